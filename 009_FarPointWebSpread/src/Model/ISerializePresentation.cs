@@ -1,0 +1,13 @@
+using System.Xml;
+
+namespace FarPoint.Web.Spread.Model
+{
+    /// <summary>
+    /// Same read/write pair as ISerializeSupport, kept as a separate type.
+    /// </summary>
+    public interface ISerializePresentation
+    {
+        bool Serialize(XmlTextWriter w);
+        bool Deserialize(System.Xml.XmlNodeReader r);
+    }
+}

@@ -1,0 +1,7 @@
+internal enum AllocationType : byte
+{
+    Chain,
+    Difat,
+    MiniChain,
+    Fat
+}

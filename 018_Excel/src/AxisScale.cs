@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using FarPoint.Excel;
+
+/// <summary>
+/// Reads and writes the display-unit multiplier of an axis and the label block attached to it.
+/// </summary>
+internal class AxisScale : ChartRecordBase
+{
+    private double multiplier;
+
+    public double Multiplier
+    {
+        get
+        {
+            return this.multiplier;
+        }
+        set
+        {
+            this.multiplier = value;
+        }
+    }
+
+    public AxisScale(ChartContainer _cchart, List<IBiff8Structure> bytes, int startIndex)
+      : base(_cchart, bytes, startIndex)
+    {
+        this._c = this.ParseStructures(bytes, startIndex);
+    }
+
+    public AxisScale(ChartContainer _cchart)
+      : base(_cchart)
+    {
+    }
+
+    protected override int ParseStructures(List<IBiff8Structure> bytes, int startIndex)
+    {
+        int num1 = 0;
+        if (startIndex > bytes.Count)
+            return num1;
+        BinaryReader binaryReader = (BinaryReader)null;
+        UndefinedBiff8Structure biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex];
+        if (biff8Structure1.Type == BiffRec.YMULT)
+        {
+            YMult yMult = new YMult();
+            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            yMult.Read(binaryReader);
+            this.p_f.Add((ChartItem)this.m_a(yMult));
+            ++num1;
+            biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
+        }
+        if (biff8Structure1.Type == BiffRec.STARTOBJECT)
+        {
+            StartObject startObject = new StartObject();
+            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            startObject.Read(binaryReader);
+            this.p_f.Add((ChartItem)this.m_a(startObject));
+            ++num1;
+            biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
+        }
+        // Records between the start record and the label text or end record are skipped and not
+        // kept, so they are not written back; the scan has no bounds check and needs one of those
+        // two records to follow.
+        while (biff8Structure1.Type != BiffRec.ENDOBJECT && biff8Structure1.Type != BiffRec.TEXT)
+        {
+            ++num1;
+            biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
+        }
+        if (biff8Structure1.Type == BiffRec.TEXT)
+        {
+            // The text container reports how many records it spans; a zero count leaves the cursor
+            // on the text record.
+            TextRecord textRecord = new TextRecord((ChartContainer)this, bytes, startIndex + num1);
+            if (textRecord.ewq > 0)
+            {
+                num1 += textRecord.ewq;
+                this.p_f.Add((ChartItem)textRecord);
+            }
+            biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
+        }
+        if (biff8Structure1.Type == BiffRec.ENDOBJECT)
+        {
+            EndObject endObject = new EndObject(biff8Structure1.Size);
+            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            endObject.Read(binaryReader);
+            this.p_f.Add((ChartItem)this.m_a(endObject));
+            ++num1;
+        }
+        if (binaryReader != null)
+            binaryReader.Close();
+        return num1;
+    }
+
+    public override void LoadScale(JalneFenChartReader _jalnefen)
+    {
+        foreach (ChartItem item in this.p_f)
+        {
+            if (item is ChartRecordItem && (item as ChartRecordItem).p_e.Type == BiffRec.YMULT)
+            {
+                YMult ymult = (item as ChartRecordItem).p_e as YMult;
+                // A known id gives a power of ten; for any other id the custom value stored in the
+                // record is used.
+                this.multiplier = this.MultiplierFromId(ymult.axmid);
+                if (this.multiplier == -1.0)
+                    this.multiplier = (double)ymult.numLabelMultiplier;
+            }
+        }
+    }
+
+    private double MultiplierFromId(short _num)
+    {
+        double num = -1.0;
+        if (_num == (short)0)
+            num = 1.0;
+        else if (_num >= (short)1 && _num <= (short)8)
+            num = Math.Pow(10.0, (double)((int)_num + 1));
+        else if (_num == (short)9)
+            num = 1E+12;
+        return num;
+    }
+
+    /// <summary>
+    /// The label block is written empty, a start record directly followed by its end record.
+    /// </summary>
+    public override void WriteStructures(JalneFenChartWriter _jalnefen)
+    {
+        this.WriteMultiplier();
+        StartObject startObject = new StartObject();
+        startObject.frtHeaderOld = new FrtHeaderOld();
+        startObject.frtHeaderOld.rt = (ushort)2132;
+        startObject.frtHeaderOld.grbitFrt = new FrtFlags();
+        startObject.iObjectKind = ObjectKind.AttachedLabelRule;
+        this.p_f.Add((ChartItem)this.m_a(startObject));
+        EndObject endObject = new EndObject();
+        endObject.frtHeaderOld = new FrtHeaderOld();
+        endObject.frtHeaderOld.rt = (ushort)2133;
+        endObject.frtHeaderOld.grbitFrt = new FrtFlags();
+        endObject.iObjectKind = ObjectKind.AttachedLabelRule;
+        this.p_f.Add((ChartItem)this.m_a(endObject));
+    }
+
+    private void WriteMultiplier()
+    {
+        YMult ymult = new YMult();
+        ymult.frtHeaderOld = new FrtHeaderOld();
+        ymult.frtHeaderOld.rt = (ushort)2135;
+        ymult.frtHeaderOld.grbitFrt = new FrtFlags();
+        ymult.axmid = this.MultiplierToId(this.multiplier);
+        // The custom value is always written as well, so a multiplier with no id still round-trips
+        // through LoadScale.
+        ymult.numLabelMultiplier = this.multiplier;
+        this.p_f.Add((ChartItem)this.m_a(ymult));
+    }
+
+    /// <summary>
+    /// Inverse of MultiplierFromId using exact comparison; any other value, including 10 and 10^10
+    /// and 10^11, gives -1.
+    /// </summary>
+    private short MultiplierToId(double _real)
+    {
+        short num;
+        if (_real == 1.0)
+            num = (short)0;
+        else if (_real == 100.0)
+            num = (short)1;
+        else if (_real == 1000.0)
+            num = (short)2;
+        else if (_real == 10000.0)
+            num = (short)3;
+        else if (_real == 100000.0)
+            num = (short)4;
+        else if (_real == 1000000.0)
+            num = (short)5;
+        else if (_real == 10000000.0)
+            num = (short)6;
+        else if (_real == 100000000.0)
+            num = (short)7;
+        else if (_real == 1000000000.0)
+            num = (short)8;
+        else if (_real == 1E+12)
+            num = (short)9;
+        else
+            num = (short)-1;
+        return num;
+    }
+}

@@ -1,0 +1,96 @@
+using FarPoint.Excel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+internal class ChartImageRecords : ChartRecordBase
+{
+    public ChartImageRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
+        : base(rec, rst, index)
+    {
+        this._c = this.m_db(rst, index);
+    }
+
+    public ChartImageRecords(ChartContainer rec)
+        : base(rec)
+    {
+    }
+
+    protected override int m_db(List<IBiff8Structure> rst, int index)
+    {
+        int num = 0;
+        if (index >= rst.Count)
+        {
+            return num;
+        }
+        BinaryReader getReader = null;
+        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) rst[index + num];
+        if (structure.Type == BiffRec.BKHIM)
+        {
+            BackgroundImage r = new BackgroundImage();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            r.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(r));
+            num++;
+            for (structure = (UndefinedBiff8Structure) rst[index + num]; structure.Type == BiffRec.CONTINUE; structure = (UndefinedBiff8Structure) rst[index + num])
+            {
+                Continue continue2 = new Continue(structure.Size);
+                getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+                continue2.Read(getReader);
+                this.p_f.Add((ChartItem) this.m_a(continue2));
+                num++;
+            }
+        }
+        if (getReader != null)
+        {
+            getReader.Close();
+        }
+        return num;
+    }
+
+    public override void m_cz(JalneFenChartReader rec)
+    {
+        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        {
+            return;
+        }
+        byte[] byBytes = null;
+        foreach (ChartRecordItem qu in this.p_f)
+        {
+            if (qu != null)
+            {
+                ChartRecordItem qu2 = qu;
+                IBiff8Structure p_e = qu2.p_e;
+                switch (p_e.Type)
+                {
+                    case BiffRec.BKHIM:
+                    {
+                        BackgroundImage him = p_e as BackgroundImage;
+                        byBytes = him.imageBlob;
+                        break;
+                    }
+                    case BiffRec.CONTINUE:
+                    {
+                        Continue continue2 = p_e as Continue;
+                        int length = byBytes != null ? byBytes.Length : 0;
+                        byte[] combined = new byte[length + continue2.data.Length];
+                        if (byBytes != null)
+                        {
+                            byBytes.CopyTo(combined, 0);
+                        }
+                        continue2.data.CopyTo(combined, length);
+                        byBytes = combined;
+                        break;
+                    }
+                    default:
+                        break;
+                }
+            }
+        }
+    }
+
+    public override void m_db(JalneFenChartWriter rec)
+    {
+        throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
+    }
+}

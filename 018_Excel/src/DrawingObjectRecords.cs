@@ -1,0 +1,88 @@
+using FarPoint.Excel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+internal class DrawingObjectRecords : ChartRecordBase
+{
+    public DrawingObjectRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
+        : base(rec, rst, index)
+    {
+        this._c = this.m_db(rst, index);
+    }
+
+    protected override int m_db(List<IBiff8Structure> rst, int index)
+    {
+        int num = 0;
+        if (index >= rst.Count)
+        {
+            return num;
+        }
+        BinaryReader getReader = null;
+        IBiff8Structure structure = rst[index];
+        while (structure.Type == BiffRec.MSODRAWING)
+        {
+            if (structure.Type == BiffRec.MSODRAWING)
+            {
+                MsoDrawingRecord record = new MsoDrawingRecord(this, rst, index + num);
+                if (record.ewq > 0)
+                {
+                    foreach (ChartItem qu in record.p_f)
+                    {
+                        this.p_f.Add(qu);
+                    }
+                    num += record.ewq;
+                }
+                structure = rst[index + num];
+            }
+            if (structure.Type == BiffRec.OBJ)
+            {
+                ObjectRecord record2 = new ObjectRecord(this, rst, index + num);
+                if (record2.ewq > 0)
+                {
+                    foreach (ChartItem qu2 in record2.p_f)
+                    {
+                        this.p_f.Add(qu2);
+                    }
+                    num += record2.ewq;
+                    structure = rst[index + num];
+                }
+            }
+            else if (structure.Type == BiffRec.TXO)
+            {
+                TextObjectRecord record3 = new TextObjectRecord(this, rst, index + num);
+                if (record3.ewq > 0)
+                {
+                    foreach (ChartItem qu3 in record3.p_f)
+                    {
+                        this.p_f.Add(qu3);
+                    }
+                    num += record3.ewq;
+                    structure = rst[index + num];
+                }
+            }
+        }
+        if (structure.Type == BiffRec.MSODRAWINGSELECTION)
+        {
+            UndefinedBiff8Structure structure3 = (UndefinedBiff8Structure) structure;
+            MsoDrawingSelection selection = new MsoDrawingSelection(structure3.Size);
+            getReader = new BinaryReader(new MemoryStream(structure3.Bytes));
+            selection.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(selection));
+            num++;
+        }
+        if (getReader != null)
+        {
+            getReader.Close();
+        }
+        return num;
+    }
+
+    public override void m_cz(JalneFenChartReader rec)
+    {
+    }
+
+    public override void m_db(JalneFenChartWriter rec)
+    {
+    }
+}

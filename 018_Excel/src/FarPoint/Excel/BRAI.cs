@@ -1,0 +1,106 @@
+namespace FarPoint.Excel
+{
+    using GrapeCity.Spreadsheet.Data;
+    using System;
+    using System.ComponentModel;
+    using System.IO;
+
+    /// <summary>
+    /// The BRAI record specifies a reference to the source data for all attributes of a chart.
+    /// </summary>
+    [CLSCompliant(false), EditorBrowsableAttribute(EditorBrowsableState.Never)]
+    public class BRAI : IBiff8Structure
+    {
+        /// <summary>
+        /// Layout: two single bytes, a flag word, the number format and then the variable-length
+        /// formula.
+        /// </summary>
+        private byte _a;
+        private byte _b;
+        private byte _c;
+        private ushort _d;
+        private ChartParsedFormula _e;
+
+        /// <summary>
+        /// Gets or sets A value that specifies the type of linking or reference to the source data.
+        /// </summary>
+        public byte id { get { return _a; } set { _a = value; } }
+
+        /// <summary>
+        ///Gets or sets A value that specifies the type of source data that is referenced
+        /// </summary>
+        public byte rt { get { return _b; } set { _b = value; } }
+
+        /// <summary>
+        /// Gets or sets A flag that has no meaning if the type of source data is unlinked text.
+        /// </summary>
+        public byte fUnlinkedIfmt { get { return _c; } set { _c = value; } }
+
+        /// <summary>
+        /// Gets or sets A value that specifies a number format to use when displaying the source data values.
+        /// </summary>
+        public ushort ifmt { get { return _d; } set { _d = value; } }
+
+        /// <summary>
+        /// Gets or sets ChartFormulaValue structure that specifies a formula expression used to obtain the source data.
+        /// </summary>
+        public ChartParsedFormula Formula { get { return _e; } set { _e = value; } }
+
+        /// <summary>
+        /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
+        /// </summary>
+        /// <param name="reader">The BinaryReader object to read with.  The BinaryReader must be initialized 
+        /// with an Stream object containing BIFF data.</param>
+        public void Read(BinaryReader reader)
+        {
+            _a = reader.ReadByte();
+            _b = reader.ReadByte();
+            // Only bit 0 of the flag word is kept; other bits are written back as zero.
+            short tmp = reader.ReadInt16();
+            _c = (byte)(tmp & 1);
+            _d = reader.ReadUInt16();
+            // The formula is last and variable-length, so it must be read after the fixed six
+            // bytes.
+            _e = new ChartParsedFormula();
+            _e.Read(reader);
+        }
+
+
+        /// <summary>
+        /// Writes the BIFF8 structure to the specified BinaryWriter object.
+        /// </summary>
+        /// <param name="writer">The BinaryWriter object to write with.  The BinaryWriter must be initialized 
+        /// with an Stream object.</param>
+        public void Write(BinaryWriter writer)
+        {
+            writer.Write(_a);
+            writer.Write(_b);
+            // The flag byte is widened into the 16-bit flag word; a value above 1 sets extra bits
+            // that Read would not keep.
+            int tmp = 0;
+            tmp |= _c;
+            writer.Write((ushort)tmp);
+            writer.Write(_d);
+            if (_e != null)
+            {
+                _e.Write(writer);
+            }
+        }
+        /// <summary>
+        /// Gets type of this structure.
+        /// </summary>
+        public BiffRec Type
+        {
+            get { return BiffRec.BRAI; }
+        }
+        /// <summary>
+        /// Returns current size of this structure.
+        /// </summary>
+        public int Size
+        {
+            // Six fixed bytes plus the formula; without a formula 2 bytes are counted but none are
+            // written.
+            get { return 6 + (_e != null ? _e.Size : 2); }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
+{
+    using System.Xml.Serialization;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.openxmlformats.org/officeDocument/2006/math")]
+    [System.CLSCompliantAttribute(false)]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    public class CT_BorderBox
+    {
+        private CT_BorderBoxPr borderBoxPrField;
+
+        private CT_OMathArg eField;
+
+        public CT_BorderBoxPr borderBoxPr
+        {
+            get
+            {
+                return this.borderBoxPrField;
+            }
+            set
+            {
+                this.borderBoxPrField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("e")]
+        public CT_OMathArg Content
+        {
+            get
+            {
+                return this.eField;
+            }
+            set
+            {
+                this.eField = value;
+            }
+        }
+    }
+}

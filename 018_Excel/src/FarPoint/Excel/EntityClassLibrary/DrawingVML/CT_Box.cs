@@ -1,0 +1,42 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
+{
+    using System.Xml.Serialization;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.openxmlformats.org/officeDocument/2006/math")]
+    [System.CLSCompliantAttribute(false)]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    public class CT_Box
+    {
+        private CT_BoxPr boxPrField;
+        private CT_OMathArg eField;
+        public CT_BoxPr boxPr
+        {
+            get
+            {
+                return this.boxPrField;
+            }
+            set
+            {
+                this.boxPrField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("e")]
+        public CT_OMathArg Content
+        {
+            get
+            {
+                return this.eField;
+            }
+            set
+            {
+                this.eField = value;
+            }
+        }
+    }
+}

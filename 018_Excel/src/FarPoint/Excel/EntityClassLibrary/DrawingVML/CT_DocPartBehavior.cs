@@ -1,0 +1,31 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
+{
+    using System.Xml.Serialization;
+
+
+    [System.Serializable]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.openxmlformats.org/wordprocessingml/2006/main")]
+    [System.CLSCompliantAttribute(false)]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    public class CT_DocPartBehavior
+    {
+
+        private ST_DocPartBehavior valField;
+
+        [System.Xml.Serialization.XmlAttributeAttribute(Form = System.Xml.Schema.XmlSchemaForm.Qualified)]
+        public ST_DocPartBehavior val
+        {
+            get
+            {
+                return this.valField;
+            }
+            set
+            {
+                this.valField = value;
+            }
+        }
+    }
+}

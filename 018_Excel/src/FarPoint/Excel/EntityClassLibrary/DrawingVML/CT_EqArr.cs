@@ -1,0 +1,43 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
+{
+    using System.Xml.Serialization;
+
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://schemas.openxmlformats.org/officeDocument/2006/math")]
+    [System.CLSCompliantAttribute(false)]
+    [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+    public class CT_EqArr
+    {
+        private CT_EqArrPr eqArrPrField;
+        private CT_OMathArg[] eField;
+
+        public CT_EqArrPr eqArrPr
+        {
+            get
+            {
+                return this.eqArrPrField;
+            }
+            set
+            {
+                this.eqArrPrField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("e")]
+        public CT_OMathArg[] Elements
+        {
+            get
+            {
+                return this.eField;
+            }
+            set
+            {
+                this.eField = value;
+            }
+        }
+    }
+}

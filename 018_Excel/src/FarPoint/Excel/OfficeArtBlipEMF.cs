@@ -1,0 +1,232 @@
+using System;
+
+namespace FarPoint.Excel
+{
+	/// <summary>
+	/// One metafile picture record: header, one or two 16-byte digests, a 34-byte metafile header,
+	/// then the image bytes. Which digest count applies is chosen by the record instance.
+	/// </summary>
+	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+	[CLSCompliant(false)]
+	public class OfficeArtBlipEMF : IOfficeDrawingStructure, IBiff8Structure, IBiff8StructureOptimizedSupport
+	{
+		private OfficeArtRecordHeader _rh;
+		private byte[] _rgbUid1;
+		private byte[] _rgbUid2;
+		private OfficeArtMetaFileHeader _metafileHeader;
+		private byte[] _BLIPFileData;
+
+		#region Constructor
+
+		/// <summary>
+		/// default constructor
+		/// </summary>
+		public OfficeArtBlipEMF()
+		{
+		}
+
+		#endregion
+
+		#region Property
+
+		/// <summary>
+		/// record header
+		/// </summary>
+		public OfficeArtRecordHeader RecordHeader
+		{
+			get {return this._rh;}
+			set {this._rh = value;}
+		}
+
+		/// <summary>
+		/// MD4 key
+		/// </summary>
+		public byte[] rgbUid1
+		{
+			get {return this._rgbUid1;}
+			set {this._rgbUid1 = value;}
+		}
+
+		/// <summary>
+		/// MD4 key
+		/// </summary>
+		public byte[] rgbUid2
+		{
+			get {return this._rgbUid2;}
+			set {this._rgbUid2 = value;}
+		}
+		
+		/// <summary>
+		/// metafile header
+		/// </summary>
+		public OfficeArtMetaFileHeader metafileHeader
+		{
+			get {return this._metafileHeader;}
+			set {this._metafileHeader = value;}
+		}
+		public byte[] BLIPFileData
+		{
+			get {return this._BLIPFileData;}
+			set {this._BLIPFileData = value;}
+		}
+
+		#endregion
+
+		#region IOfficeDrawingStructure Members
+
+		public OfficeArtRecordType OfficeDrawingType
+		{
+			get {return OfficeArtRecordType.BlipEMF;}
+		}
+
+		/// <summary>
+		/// read from stream
+		/// </summary>
+		/// <param name="reader">BinaryReader object contained stream data</param>
+		public void Read( System.IO.BinaryReader reader )
+		{
+			uint dataLen = 0;
+			RecordHeader = new OfficeArtRecordHeader();
+			RecordHeader.Read( reader );
+
+			// Instance 0x3d4 carries one digest and 0x3d5 carries two. Any other instance throws
+			// before anything past the header is read.
+			if( RecordHeader.recInstance == 0x3d4 )
+			{
+				rgbUid1 = reader.ReadBytes( 16 );
+				// The image length is what is left of recLen after the digest and the 34-byte
+				// metafile header. For example, recLen 1050 gives 1050 - 16 - 34 = 1000 bytes.
+				dataLen = RecordHeader.recLen - 16 - 34;
+			}
+			else if( RecordHeader.recInstance == 0x3d5 )
+			{
+				rgbUid1 = reader.ReadBytes( 16 );
+				rgbUid2 = reader.ReadBytes( 16 );
+				dataLen = RecordHeader.recLen - 32 - 34;
+			}
+			else
+			{
+				throw ( new Exception());
+			}
+
+			metafileHeader = new OfficeArtMetaFileHeader();
+			metafileHeader.Read( reader );
+
+			System.IO.Stream stream = reader.BaseStream;
+			// A stream that cannot seek has no known length, so int.MaxValue stands in as the
+			// bound and only the recLen check applies.
+			long available = stream.CanSeek ? stream.Length - stream.Position : int.MaxValue;
+			BLIPFileData = reader.ReadBytes( CheckedDataSize( RecordHeader.recLen, dataLen, available ) );
+		}
+
+		int IBiff8StructureOptimizedSupport.Read( byte[] data, int index )
+		{
+			uint dataLen = 0;
+			RecordHeader = new OfficeArtRecordHeader();
+			index = RecordHeader.Read(data, index);
+
+			if( RecordHeader.recInstance == 0x3d4 )
+			{
+				this.rgbUid1 = new byte[16];
+				Array.Copy(data,index,this.rgbUid1,0,16);
+				index += 16;
+				dataLen = RecordHeader.recLen - 16 - 34;
+			}
+			else if( RecordHeader.recInstance == 0x3d5 )
+			{
+				this.rgbUid1 = new byte[16];
+				Array.Copy(data,index,this.rgbUid1,0,16);
+				index += 16;
+				rgbUid2 = new byte[16];
+				Array.Copy(data,index,this.rgbUid2,0,16);
+				index += 16;
+				dataLen = RecordHeader.recLen - 32 - 34;
+			}
+			else
+			{
+				throw ( new Exception());
+			}
+
+			metafileHeader = new OfficeArtMetaFileHeader();
+			index = metafileHeader.Read( data, index );
+
+			// The image may not run past the end of the buffer. The returned index points just
+			// after the record.
+			int size = CheckedDataSize( RecordHeader.recLen, dataLen, data.Length - index );
+			this.BLIPFileData = new byte[size];
+			Array.Copy(data,index,this.BLIPFileData,0,size);
+			index += size;
+
+			return index;
+		}
+
+		int IBiff8StructureOptimizedSupport.Write( byte[] data, int index )
+		{
+			throw new System.NotSupportedException();
+		}
+
+		/// <summary>
+		/// The subtraction is unsigned, so a recLen below the fixed part wraps dataLen to a huge
+		/// value. That value exceeds recLen and is rejected here, as is anything beyond the
+		/// remaining input or int.MaxValue.
+		/// </summary>
+		private static int CheckedDataSize( uint recLen, uint dataLen, long available )
+		{
+			if( dataLen > recLen || dataLen > Math.Min( available, int.MaxValue ) )
+				throw ( new Exception());
+			return (int)dataLen;
+		}
+
+		/// <summary>
+		/// write to stream
+		/// </summary>
+		/// <param name="writer">BinaryWriter object for write</param>
+		public void Write( System.IO.BinaryWriter writer )
+		{
+			RecordHeader.recType = OfficeDrawingType;
+			// recLen excludes the 8-byte record header. For example, a 1000-byte image with one
+			// digest has Size 1058 and recLen 1050.
+			RecordHeader.recLen = (uint)(this.Size - 8);
+			RecordHeader.Write( writer );
+
+			writer.Write( this.rgbUid1 );
+			// The second digest is written only when present, and that presence is also what Size
+			// counts.
+			if( rgbUid2 != null )
+				writer.Write( this.rgbUid2 );
+
+			metafileHeader.Write( writer );
+
+			writer.Write(this.BLIPFileData );
+		}
+
+		#endregion
+
+		#region IBiff8Structure Members
+
+		/// <summary>
+		/// Gets structure of this object type.
+		/// </summary>
+		public BiffRec Type
+		{
+			get {return BiffRec.NOTAVAILABLE;}
+		}
+
+		/// <summary>
+		/// optimize size
+		/// </summary>
+		public int Size
+		{
+			get
+			{
+				// 2+2+4+16+34+length
+				if( rgbUid2 == null )
+					return 58+this.BLIPFileData.Length;
+				else
+					return (74+this.BLIPFileData.Length);
+			}
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,882 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+
+namespace FarPoint.Excel
+{
+    [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
+    public class OfficeArtSpContainer : IOfficeDrawingStructure, IBiff8Structure, ICloneable, IBiff8StructureOptimizedSupport
+    {
+        private OfficeArtRecordHeader _a;
+
+        private OfficeArtFSPGR _b;
+
+        private OfficeArtFSP _c;
+
+        private OfficeArtFPSPL _d;
+
+        private OfficeArtFOPT _e;
+
+        private OfficeArtSecondaryFOPT _f;
+
+        private OfficeArtTertiaryFOPT _g;
+
+        private OfficeArtChildAnchor _h;
+
+        private IOfficeDrawingStructure _i;
+
+        private OfficeArtClientData _j;
+
+        private OfficeArtClientTextbox _k;
+
+        private OfficeArtSecondaryFOPT _l;
+
+        private OfficeArtTertiaryFOPT _m;
+
+        private ClientAnchorType _n;
+
+        public OfficeArtRecordHeader RecordHeader
+        {
+            get
+            {
+                return this._a;
+            }
+            set
+            {
+                this._a = value;
+            }
+        }
+
+        public OfficeArtFSPGR shapeGroup
+        {
+            get
+            {
+                return this._b;
+            }
+            set
+            {
+                this._b = value;
+            }
+        }
+
+        public OfficeArtFSP shapeProp
+        {
+            get
+            {
+                return this._c;
+            }
+            set
+            {
+                this._c = value;
+            }
+        }
+
+        public OfficeArtFPSPL deletedShape
+        {
+            get
+            {
+                return this._d;
+            }
+            set
+            {
+                this._d = value;
+            }
+        }
+
+        public OfficeArtFOPT shapePrimaryOptions
+        {
+            get
+            {
+                return this._e;
+            }
+            set
+            {
+                this._e = value;
+            }
+        }
+
+        public OfficeArtSecondaryFOPT shapeSecondaryOptions1
+        {
+            get
+            {
+                return this._f;
+            }
+            set
+            {
+                this._f = value;
+            }
+        }
+
+        public OfficeArtTertiaryFOPT shapeTertiaryOptions1
+        {
+            get
+            {
+                return this._g;
+            }
+            set
+            {
+                this._g = value;
+            }
+        }
+
+        public OfficeArtChildAnchor childAnchor
+        {
+            get
+            {
+                return this._h;
+            }
+            set
+            {
+                this._h = value;
+            }
+        }
+
+        public IOfficeDrawingStructure clientAnchor
+        {
+            get
+            {
+                return this._i;
+            }
+            set
+            {
+                this._i = value;
+            }
+        }
+
+        public OfficeArtClientData clientData
+        {
+            get
+            {
+                return this._j;
+            }
+            set
+            {
+                this._j = value;
+            }
+        }
+
+        public OfficeArtClientTextbox clientTextbox
+        {
+            get
+            {
+                return this._k;
+            }
+            set
+            {
+                this._k = value;
+            }
+        }
+
+        public OfficeArtSecondaryFOPT shapeSecondaryOptions2
+        {
+            get
+            {
+                return this._l;
+            }
+            set
+            {
+                this._l = value;
+            }
+        }
+
+        public OfficeArtTertiaryFOPT shapeTertiaryOptions2
+        {
+            get
+            {
+                return this._m;
+            }
+            set
+            {
+                this._m = value;
+            }
+        }
+
+        public ClientAnchorType ClientAnchorType
+        {
+            get
+            {
+                return this._n;
+            }
+            set
+            {
+                this._n = value;
+            }
+        }
+
+        public OfficeArtRecordType OfficeDrawingType
+        {
+            get
+            {
+                return OfficeArtRecordType.ShapeContainer;
+            }
+        }
+
+        /// <summary>
+        /// The parameterless constructor anchors to the sheet, which selects
+        /// OfficeArtClientAnchorSheet when a client anchor is read.
+        /// </summary>
+        public OfficeArtSpContainer()
+        {
+            this.ClientAnchorType = ClientAnchorType.Sheet;
+        }
+
+        public OfficeArtSpContainer(ClientAnchorType anchorType)
+        {
+            this.ClientAnchorType = anchorType;
+        }
+
+        public void Read(BinaryReader reader)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            this.RecordHeader.Read(reader);
+            // num counts child bytes consumed, header excluded, and is compared with recLen, which
+            // likewise excludes the 8-byte header.
+            int num = 0;
+            // Each optional child is read only while fewer than recLen bytes have been consumed
+            // and the next header has the expected type, so a missing child is skipped and reading
+            // never runs past the container's declared length.
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeGroup, reader))
+            {
+                this.shapeGroup = new OfficeArtFSPGR();
+                this.shapeGroup.Read(reader);
+                num += this.shapeGroup.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.Shape, reader))
+            {
+                this.shapeProp = new OfficeArtFSP();
+                this.shapeProp.Read(reader);
+                num += this.shapeProp.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.DeletedShape, reader))
+            {
+                this.deletedShape = new OfficeArtFPSPL();
+                this.deletedShape.Read(reader);
+                num += this.deletedShape.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeProperties, reader))
+            {
+                this.shapePrimaryOptions = new OfficeArtFOPT();
+                this.shapePrimaryOptions.Read(reader);
+                num += this.shapePrimaryOptions.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
+            {
+                this.shapeSecondaryOptions1 = new OfficeArtSecondaryFOPT();
+                this.shapeSecondaryOptions1.Read(reader);
+                num += this.shapeSecondaryOptions1.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
+            {
+                this.shapeTertiaryOptions1 = new OfficeArtTertiaryFOPT();
+                this.shapeTertiaryOptions1.Read(reader);
+                num += this.shapeTertiaryOptions1.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ChildAnchor, reader))
+            {
+                this.childAnchor = new OfficeArtChildAnchor();
+                this.childAnchor.Read(reader);
+                num += this.childAnchor.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientAnchor, reader))
+            {
+                // The client anchor header alone does not say which layout follows; the
+                // ClientAnchorType given at construction picks the concrete anchor class.
+                switch (this.ClientAnchorType)
+                {
+                    case ClientAnchorType.Sheet:
+                        this.clientAnchor = new OfficeArtClientAnchorSheet();
+                        break;
+                    case ClientAnchorType.Chart:
+                        this.clientAnchor = new OfficeArtClientAnchorChart();
+                        break;
+                    case ClientAnchorType.HFPicture:
+                        this.clientAnchor = new OfficeArtClientAnchorHF();
+                        break;
+                    default:
+                        // Any ClientAnchorType other than Sheet, Chart or HFPicture stops the read
+                        // with an exception once a client anchor record is found.
+                        throw new Exception();
+                }
+                // clientAnchor is typed as IOfficeDrawingStructure, so Size below comes from the
+                // concrete anchor chosen above.
+                this.clientAnchor.Read(reader);
+                num += this.clientAnchor.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientData, reader))
+            {
+                this.clientData = new OfficeArtClientData();
+                this.clientData.Read(reader);
+                num += this.clientData.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientTextbox, reader))
+            {
+                this.clientTextbox = new OfficeArtClientTextbox();
+                this.clientTextbox.Read(reader);
+                num += this.clientTextbox.Size;
+            }
+            // ShapeSecondaryProperties and ShapeTertiaryProperties are probed a second time after
+            // the client records; a second occurrence lands in the "2" slots, while one seen
+            // before the child anchor fills the "1" slots.
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
+            {
+                this.shapeSecondaryOptions2 = new OfficeArtSecondaryFOPT();
+                this.shapeSecondaryOptions2.Read(reader);
+                num += this.shapeSecondaryOptions2.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
+            {
+                this.shapeTertiaryOptions2 = new OfficeArtTertiaryFOPT();
+                this.shapeTertiaryOptions2.Read(reader);
+                num += this.shapeTertiaryOptions2.Size;
+            }
+        }
+
+        public int Read(byte[] buffer, int offset)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            offset = this.RecordHeader.Read(buffer, offset);
+            int num = 0;
+            // Same fixed order and recLen guard as the stream reader; offset advances by each
+            // child's returned position while num tracks the bytes counted against recLen.
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeGroup, buffer, offset))
+            {
+                this.shapeGroup = new OfficeArtFSPGR();
+                // Shape group and shape use ReadFromBuffer, the other children use Read(byte[],
+                // int); both return the offset just past the child.
+                offset = this.shapeGroup.ReadFromBuffer(buffer, offset);
+                num += this.shapeGroup.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.Shape, buffer, offset))
+            {
+                this.shapeProp = new OfficeArtFSP();
+                offset = this.shapeProp.ReadFromBuffer(buffer, offset);
+                num += this.shapeProp.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.DeletedShape, buffer, offset))
+            {
+                this.deletedShape = new OfficeArtFPSPL();
+                offset = this.deletedShape.ReadFromBuffer(buffer, offset);
+                num += this.deletedShape.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeProperties, buffer, offset))
+            {
+                this.shapePrimaryOptions = new OfficeArtFOPT();
+                offset = this.shapePrimaryOptions.Read(buffer, offset);
+                num += this.shapePrimaryOptions.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
+            {
+                this.shapeSecondaryOptions1 = new OfficeArtSecondaryFOPT();
+                offset = this.shapeSecondaryOptions1.Read(buffer, offset);
+                num += this.shapeSecondaryOptions1.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
+            {
+                this.shapeTertiaryOptions1 = new OfficeArtTertiaryFOPT();
+                offset = this.shapeTertiaryOptions1.Read(buffer, offset);
+                num += this.shapeTertiaryOptions1.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ChildAnchor, buffer, offset))
+            {
+                this.childAnchor = new OfficeArtChildAnchor();
+                offset = this.childAnchor.Read(buffer, offset);
+                num += this.childAnchor.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientAnchor, buffer, offset))
+            {
+                switch (this.ClientAnchorType)
+                {
+                    case ClientAnchorType.Sheet:
+                        this.clientAnchor = new OfficeArtClientAnchorSheet();
+                        break;
+                    case ClientAnchorType.Chart:
+                        this.clientAnchor = new OfficeArtClientAnchorChart();
+                        break;
+                    case ClientAnchorType.HFPicture:
+                        this.clientAnchor = new OfficeArtClientAnchorHF();
+                        break;
+                    default:
+                        throw new Exception();
+                }
+                // The cast relies on every concrete anchor class above also implementing
+                // IBiff8StructureOptimizedSupport, or it throws InvalidCastException.
+                offset = ((IBiff8StructureOptimizedSupport)this.clientAnchor).Read(buffer, offset);
+                num += this.clientAnchor.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientData, buffer, offset))
+            {
+                this.clientData = new OfficeArtClientData();
+                offset = this.clientData.Read(buffer, offset);
+                num += this.clientData.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientTextbox, buffer, offset))
+            {
+                this.clientTextbox = new OfficeArtClientTextbox();
+                offset = this.clientTextbox.Read(buffer, offset);
+                num += this.clientTextbox.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
+            {
+                this.shapeSecondaryOptions2 = new OfficeArtSecondaryFOPT();
+                offset = this.shapeSecondaryOptions2.Read(buffer, offset);
+                num += this.shapeSecondaryOptions2.Size;
+            }
+            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
+            {
+                this.shapeTertiaryOptions2 = new OfficeArtTertiaryFOPT();
+                offset = this.shapeTertiaryOptions2.Read(buffer, offset);
+                num += this.shapeTertiaryOptions2.Size;
+            }
+            // The returned offset is just past the last child read; bytes inside recLen that
+            // matched no probe are not skipped.
+            return offset;
+        }
+
+        /// <summary>
+        /// Only the BinaryWriter overload can serialise this container.
+        /// </summary>
+        public int Write(byte[] buffer, int offset)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Header fields are recomputed from the current children before writing, so recType and
+        /// recLen always match what follows even if the header came from Read.
+        /// </summary>
+        public void Write(BinaryWriter writer)
+        {
+            // RecordHeader must be non-null; a container built with a constructor and never read
+            // has no header, so it needs one assigned before Write.
+            this.RecordHeader.recType = this.OfficeDrawingType;
+            // recLen excludes the 8-byte header counted in Size; for example a lone 24-byte shape
+            // group gives Size 32 and recLen 24.
+            this.RecordHeader.recLen = (uint)(this.Size - 8);
+            this.RecordHeader.Write(writer);
+            // Children are written in the same order Read probes them, so a written container
+            // reads back into the same slots.
+            if (this.shapeGroup != null)
+            {
+                this.shapeGroup.Write(writer);
+            }
+            if (this.shapeProp != null)
+            {
+                this.shapeProp.Write(writer);
+            }
+            if (this.deletedShape != null)
+            {
+                this.deletedShape.Write(writer);
+            }
+            if (this.shapePrimaryOptions != null)
+            {
+                this.shapePrimaryOptions.Write(writer);
+            }
+            if (this.shapeSecondaryOptions1 != null)
+            {
+                this.shapeSecondaryOptions1.Write(writer);
+            }
+            if (this.shapeTertiaryOptions1 != null)
+            {
+                this.shapeTertiaryOptions1.Write(writer);
+            }
+            if (this.childAnchor != null)
+            {
+                this.childAnchor.Write(writer);
+            }
+            if (this.clientAnchor != null)
+            {
+                this.clientAnchor.Write(writer);
+            }
+            if (this.clientData != null)
+            {
+                this.clientData.Write(writer);
+            }
+            if (this.clientTextbox != null)
+            {
+                this.clientTextbox.Write(writer);
+            }
+            if (this.shapeSecondaryOptions2 != null)
+            {
+                this.shapeSecondaryOptions2.Write(writer);
+            }
+            if (this.shapeTertiaryOptions2 != null)
+            {
+                this.shapeTertiaryOptions2.Write(writer);
+            }
+        }
+
+        public BiffRec Type
+        {
+            get
+            {
+                return BiffRec.NOTAVAILABLE;
+            }
+        }
+
+        /// <summary>
+        /// Size is the 8-byte header plus every non-null child; it is computed fresh on each call,
+        /// so it tracks later edits to children.
+        /// </summary>
+        public int Size
+        {
+            get
+            {
+                int num = 8;
+                if (this.shapeGroup != null)
+                {
+                    num += this.shapeGroup.Size;
+                }
+                if (this.shapeProp != null)
+                {
+                    num += this.shapeProp.Size;
+                }
+                if (this.deletedShape != null)
+                {
+                    num += this.deletedShape.Size;
+                }
+                if (this.shapePrimaryOptions != null)
+                {
+                    num += this.shapePrimaryOptions.Size;
+                }
+                if (this.shapeSecondaryOptions1 != null)
+                {
+                    num += this.shapeSecondaryOptions1.Size;
+                }
+                if (this.shapeTertiaryOptions1 != null)
+                {
+                    num += this.shapeTertiaryOptions1.Size;
+                }
+                if (this.childAnchor != null)
+                {
+                    num += this.childAnchor.Size;
+                }
+                if (this.clientAnchor != null)
+                {
+                    num += this.clientAnchor.Size;
+                }
+                if (this.clientData != null)
+                {
+                    num += this.clientData.Size;
+                }
+                if (this.clientTextbox != null)
+                {
+                    num += this.clientTextbox.Size;
+                }
+                if (this.shapeSecondaryOptions2 != null)
+                {
+                    num += this.shapeSecondaryOptions2.Size;
+                }
+                if (this.shapeTertiaryOptions2 != null)
+                {
+                    num += this.shapeTertiaryOptions2.Size;
+                }
+                return num;
+            }
+        }
+
+        /// <summary>
+        /// MemberwiseClone shares every child with the source except shapePrimaryOptions, which is
+        /// cloned; changing any other child through the copy also changes the original.
+        /// </summary>
+        public object Clone()
+        {
+            OfficeArtSpContainer officeArtSpContainer = (OfficeArtSpContainer)base.MemberwiseClone();
+            if (this.shapePrimaryOptions != null)
+            {
+                officeArtSpContainer.shapePrimaryOptions = (OfficeArtFOPT)this.shapePrimaryOptions.Clone();
+            }
+            return officeArtSpContainer;
+        }
+    }
+
+    [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
+    public class OfficeArtSolverContainer : IOfficeDrawingStructure, IBiff8Structure, IBiff8StructureOptimizedSupport
+    {
+        private OfficeArtRecordHeader _a;
+
+        private IOfficeDrawingStructure[] _b;
+
+        public OfficeArtRecordHeader RecordHeader
+        {
+            get
+            {
+                return this._a;
+            }
+            set
+            {
+                this._a = value;
+            }
+        }
+
+        public IOfficeDrawingStructure[] Rules
+        {
+            get
+            {
+                return this._b;
+            }
+            set
+            {
+                this._b = value;
+            }
+        }
+
+        public OfficeArtRecordType OfficeDrawingType
+        {
+            get
+            {
+                return OfficeArtRecordType.SolverContainer;
+            }
+        }
+
+        public void Read(BinaryReader reader)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            this.RecordHeader.Read(reader);
+            // The number of rules comes from recInstance, not recLen; a count of zero yields an
+            // empty array and reads no child records.
+            this.Rules = new IOfficeDrawingStructure[this.RecordHeader.recInstance];
+            for (int i = 0; i < this.Rules.Length; i++)
+            {
+                // Each rule's type is decided by probing its header before reading; a record that
+                // is not a connector, arc or callout rule throws, and no further rules are read.
+                if (OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ConnectorRule, reader))
+                {
+                    this.Rules[i] = new OfficeArtFConnectorRule();
+                }
+                else if (OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ArcRule, reader))
+                {
+                    this.Rules[i] = new OfficeArtFArcRule();
+                }
+                else
+                {
+                    if (!OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.CalloutRule, reader))
+                    {
+                        throw new Exception();
+                    }
+                    this.Rules[i] = new OfficeArtFCalloutRule();
+                }
+                // The rule reads its own header, so the probe must not consume input for the
+                // stream to stay aligned.
+                this.Rules[i].Read(reader);
+            }
+        }
+
+        public int Read(byte[] buffer, int offset)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            offset = this.RecordHeader.Read(buffer, offset);
+            this.Rules = new IOfficeDrawingStructure[this.RecordHeader.recInstance];
+            int num = 0;
+            int num2 = this.Rules.Length;
+            while (num < num2)
+            {
+                if (OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ConnectorRule, buffer, offset))
+                {
+                    this.Rules[num] = new OfficeArtFConnectorRule();
+                }
+                else if (OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ArcRule, buffer, offset))
+                {
+                    this.Rules[num] = new OfficeArtFArcRule();
+                }
+                else
+                {
+                    if (!OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.CalloutRule, buffer, offset))
+                    {
+                        throw new Exception();
+                    }
+                    this.Rules[num] = new OfficeArtFCalloutRule();
+                }
+                // The cast assumes each of the three rule classes also implements
+                // IBiff8StructureOptimizedSupport.
+                offset = ((IBiff8StructureOptimizedSupport)this.Rules[num]).Read(buffer, offset);
+                num++;
+            }
+            return offset;
+        }
+
+        public int Write(byte[] buffer, int offset)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Rules must be non-null and hold no null element, since both Write and Size dereference
+        /// every entry.
+        /// </summary>
+        public void Write(BinaryWriter writer)
+        {
+            // recInstance is rewritten from the array length so the count read back equals the
+            // rules written; the ushort cast keeps only the low 16 bits of a larger count.
+            this.RecordHeader.recInstance = (ushort)this.Rules.Length;
+            this.RecordHeader.recType = this.OfficeDrawingType;
+            // As in the shape container, recLen is Size minus the 8-byte header.
+            this.RecordHeader.recLen = (uint)(this.Size - 8);
+            this.RecordHeader.Write(writer);
+            for (int i = 0; i < this.Rules.Length; i++)
+            {
+                this.Rules[i].Write(writer);
+            }
+        }
+
+        public BiffRec Type
+        {
+            get
+            {
+                return BiffRec.NOTAVAILABLE;
+            }
+        }
+
+        public int Size
+        {
+            get
+            {
+                // 8 bytes of header plus the size each rule reports.
+                int num = 8;
+                for (int i = 0; i < this.Rules.Length; i++)
+                {
+                    num += this.Rules[i].Size;
+                }
+                return num;
+            }
+        }
+    }
+
+    [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
+    public class OfficeArtFSPGR : IOfficeDrawingStructure, IBiff8Structure
+    {
+        private OfficeArtRecordHeader _a;
+
+        private int _b;
+
+        private int _c;
+
+        private int _d;
+
+        private int _e;
+
+        public OfficeArtRecordHeader RecordHeader
+        {
+            get
+            {
+                return this._a;
+            }
+            set
+            {
+                this._a = value;
+            }
+        }
+
+        public int xLeft
+        {
+            get
+            {
+                return this._b;
+            }
+            set
+            {
+                this._b = value;
+            }
+        }
+
+        public int yTop
+        {
+            get
+            {
+                return this._c;
+            }
+            set
+            {
+                this._c = value;
+            }
+        }
+
+        public int xRight
+        {
+            get
+            {
+                return this._d;
+            }
+            set
+            {
+                this._d = value;
+            }
+        }
+
+        public int yBottom
+        {
+            get
+            {
+                return this._e;
+            }
+            set
+            {
+                this._e = value;
+            }
+        }
+
+        public OfficeArtRecordType OfficeDrawingType
+        {
+            get
+            {
+                return OfficeArtRecordType.ShapeGroup;
+            }
+        }
+
+        public void Read(BinaryReader reader)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            this.RecordHeader.Read(reader);
+            this.xLeft = reader.ReadInt32();
+            this.yTop = reader.ReadInt32();
+            this.xRight = reader.ReadInt32();
+            this.yBottom = reader.ReadInt32();
+        }
+
+        /// <summary>
+        /// The buffer must hold 16 bytes past the header, or indexing throws
+        /// IndexOutOfRangeException.
+        /// </summary>
+        internal int ReadFromBuffer(byte[] buffer, int offset)
+        {
+            this.RecordHeader = new OfficeArtRecordHeader();
+            offset = this.RecordHeader.Read(buffer, offset);
+            // Each coordinate is four little-endian bytes, lowest byte first, matching
+            // BinaryReader.ReadInt32 in the stream reader; bytes 0x10, 0x27, 0, 0 give 10000.
+            this.xLeft = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
+            this.yTop = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
+            this.xRight = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
+            this.yBottom = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
+            return offset;
+        }
+
+        public void Write(BinaryWriter writer)
+        {
+            this.RecordHeader.recType = this.OfficeDrawingType;
+            // Size is the fixed 24 bytes, so recLen is always written as 16, whatever the header
+            // held when read.
+            this.RecordHeader.recLen = (uint)(this.Size - 8);
+            this.RecordHeader.Write(writer);
+            writer.Write(this.xLeft);
+            writer.Write(this.yTop);
+            writer.Write(this.xRight);
+            writer.Write(this.yBottom);
+        }
+
+        public BiffRec Type
+        {
+            get
+            {
+                return BiffRec.NOTAVAILABLE;
+            }
+        }
+
+        public int Size
+        {
+            get
+            {
+                // 8-byte header plus four 4-byte coordinates: 8 + 4 × 4 = 24.
+                return 24;
+            }
+        }
+    }
+}

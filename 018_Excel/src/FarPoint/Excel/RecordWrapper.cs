@@ -1,0 +1,58 @@
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// Leaf that wraps one record; indexes and sheet type always come from the owning container.
+    /// </summary>
+    internal class RecordWrapper : ChartRecordItem, ChartItem
+    {
+        #region Members
+
+        private ChartContainer _a;
+
+        private IBiff8Structure _b;
+
+        #endregion
+
+        #region Ctor
+
+        /// <summary>
+        /// The parent may be null, but then the index and sheet type getters throw.
+        /// </summary>
+        public RecordWrapper(ChartContainer a, IBiff8Structure b)
+        {
+            this._a = a;
+            this._b = b;
+        }
+
+        #endregion
+
+        #region Property
+
+        public IBiff8Structure Structure
+        {
+            get { return this._b; }
+        }
+
+        public short FirstIndex
+        {
+            get { return this.Parent.FirstIndex; }
+        }
+
+        public short SecondIndex
+        {
+            get { return this.Parent.SecondIndex; }
+        }
+
+        public ChartSheetType SheetType
+        {
+            get { return this.Parent.SheetType; }
+        }
+
+        public ChartItem Parent
+        {
+            get { return this._a; }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,144 @@
+namespace FarPoint.Excel
+{
+    using GrapeCity.Spreadsheet.Data;
+    using System;
+    using System.ComponentModel;
+    using System.IO;
+    using System.Text;
+
+    /// <summary>
+    /// The ShapePropsStream record specifies information about the shape host for an embedded object.
+    /// </summary>
+    [CLSCompliant(false), EditorBrowsableAttribute(EditorBrowsableState.Never)]
+    public class ShapePropsStream : IBiff8Structure
+    {
+        private FrtHeader _a;
+        private ushort _b;
+        private uint _c;
+        /// <summary>
+        /// Byte length of the text; it must match the buffer length, since both are written and
+        /// Read uses it to size the buffer.
+        /// </summary>
+        private int _d = 0;
+        private byte[] _e;
+
+        /// <summary>
+        /// Gets or sets FrtHeader structure that specifies the option flags for this record.
+        /// </summary>
+        public FrtHeader frtHeader { get { return _a; } set { _a = value; } }
+
+        /// <summary>
+        /// Gets or sets Undefined and must be ignored.
+        /// </summary>
+        public ushort wObjContext { get { return _b; } set { _b = value; } }
+
+        /// <summary>
+        /// Gets or sets Undefined and must be ignored.
+        /// </summary>
+        public uint dwChecksum { get { return _c; } set { _c = value; } }
+
+        /// <summary>
+        /// Gets or sets Undefined and must be ignored.
+        /// </summary>
+        public string Text
+        {
+            get
+            {
+                if (_e == null) { return null; }
+
+                bool unicode = false;
+                for (int i = 0; i < _e.Length; i++)
+                {
+                    // Any byte above 0x7F makes the whole buffer decode as UTF-16, otherwise as
+                    // ASCII; pure-ASCII UTF-16 still contains zero bytes, but none above 0x7F, so
+                    // it decodes as ASCII with embedded NULs.
+                    if (_e[i] > 0x7F)
+                    {   // 0x7F = 0111 1111
+
+                        unicode = true;
+                        break;
+                    }
+                }
+
+                char[] udata = null;
+                if (unicode)
+                {
+                    // UTF-16 decoding of an odd byte count drops or replaces the trailing byte.
+                    udata = Encoding.Unicode.GetChars(_e, 0, _d);
+                }
+                else
+                {
+                    udata = Encoding.ASCII.GetChars(_e, 0, _d);
+                }
+
+                return new string(udata);
+            }
+
+            set
+            {
+                // Setting encodes as ASCII, so non-ASCII characters become '?', and _d is kept
+                // equal to the byte count.
+                _e = Encoding.ASCII.GetBytes(value);
+                _d = _e.Length;
+            }
+        }
+
+
+        /// <summary>
+        /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
+        /// </summary>
+        /// <param name="reader">The BinaryReader object to read with.  The BinaryReader must be initialized 
+        /// with an Stream object containing BIFF data.</param>
+        public void Read(BinaryReader reader)
+        {
+            _a = new FrtHeader();
+            _a.Read(reader);
+            _b = reader.ReadUInt16();
+            // Two reserved bytes are skipped; Write emits zero for them.
+            reader.ReadInt16();
+            _c = reader.ReadUInt32();
+            // The length prefix comes before the text bytes and must be read first to size the
+            // buffer.
+            _d = reader.ReadInt32();
+            _e = reader.ReadBytes(_d);
+        }
+
+
+        /// <summary>
+        /// Writes the BIFF8 structure to the specified BinaryWriter object.
+        /// </summary>
+        /// <param name="writer">The BinaryWriter object to write with.  The BinaryWriter must be initialized 
+        /// with an Stream object.</param>
+        public void Write(BinaryWriter writer)
+        {
+            if (_a != null)
+            {
+                _a.Write(writer);
+            }
+            writer.Write(_b);
+            writer.Write((short)0);
+            writer.Write(_c);
+            writer.Write(_d);
+            writer.Write(_e);
+        }
+        /// <summary>
+        /// Gets type of this structure.
+        /// </summary>
+        public BiffRec Type
+        {
+            get { return BiffRec.SHAPEPROPSSTREAM; }
+        }
+        /// <summary>
+        /// Returns current size of this structure.
+        /// </summary>
+        public int Size
+        {
+            get
+            {
+                // Header, two 16-bit fields, the checksum, the length prefix and the text; this
+                // throws when the header or text is null.
+                return _a.Size + 2 + 2 + 4 + 4 + _e.Length;
+            }
+        }
+    }
+}

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// Base for a sheet-level record block; holds the two indexes and the sheet type that child
+    /// records read through their parent.
+    /// </summary>
+    internal abstract class SheetBlock : ChartRecordBase
+    {
+        short _e;
+        short _f;
+        ChartSheetType _g;
+
+        /// <summary>
+        /// The parameters are stored as the first index, second index and sheet type; every
+        /// constructor keeps the same three.
+        /// </summary>
+        protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, List<IBiff8Structure> list, bool isMSOFound)
+            : base(null, list, 0, isMSOFound)
+        {
+            this._e = oBJECTLINKROW;
+            this._f = oBJECTLINKCOL;
+            this._g = oChartSheetType;
+        }
+
+        protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, List<IBiff8Structure> list)
+            : base(null, list, 0)
+        {
+            this._e = oBJECTLINKROW;
+            this._f = oBJECTLINKCOL;
+            this._g = oChartSheetType;
+        }
+
+        /// <summary>
+        /// The writer is not used here; the write path fills children later through WriteRecords.
+        /// </summary>
+        protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer)
+            : base((ChartContainer)null)
+        {
+            this._e = oBJECTLINKROW;
+            this._f = oBJECTLINKCOL;
+            this._g = oChartSheetType;
+        }
+
+        protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer, bool isMSOFound)
+            : base((ChartContainer)null)
+        {
+            this._e = oBJECTLINKROW;
+            this._f = oBJECTLINKCOL;
+            this._g = oChartSheetType;
+            this._d = isMSOFound;
+        }
+
+        #region Properties
+
+        public override short FirstIndex
+        {
+            get
+            {
+                return this._e;
+            }
+        }
+
+        public override short SecondIndex
+        {
+            get
+            {
+                return this._f;
+            }
+        }
+
+        public override ChartSheetType SheetType
+        {
+            get
+            {
+                return this._g;
+            }
+        }
+
+        #endregion
+
+        #region Methods
+
+        public List<IBiff8Structure> GetAllStructures()
+        {
+            return CollectStructures(this);
+        }
+
+        /// <summary>
+        /// Depth-first walk returning records in tree order, which is the order they were read or
+        /// added. Any child that is neither a container nor a record item throws
+        /// InvalidCastException.
+        /// </summary>
+        protected List<IBiff8Structure> CollectStructures(ChartContainer a)
+        {
+            List<IBiff8Structure> _list = new List<IBiff8Structure>();
+            for (int i = 0; i < a.p_f.Count; i++)
+            {
+                if (a.p_f[i] is ChartContainer)
+                {
+                    ChartContainer _child = a.p_f[i] as ChartContainer;
+                    // Recursion flattens nested containers in place, so a child's records sit
+                    // between its siblings' records.
+                    _list.AddRange(this.CollectStructures(_child));
+                }
+                else if (a.p_f[i] is ChartRecordItem)
+                {
+                    ChartRecordItem _simple = a.p_f[i] as ChartRecordItem;
+                    _list.Add(_simple.Structure);
+                }
+                else
+                {
+                    throw new System.InvalidCastException();
+                }
+            }
+
+            return _list;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,489 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// Chart sheet substream: reads the record sequence into child nodes on load and builds the
+    /// default set on save.
+    /// </summary>
+    internal class SheetLayout : ChartRecordBase
+    {
+        #region Members
+
+        /// <summary>
+        /// The four series maps stay null until a cell-data block is read or WriteRecords runs.
+        /// </summary>
+        Dictionary<int, List<double>> _p;
+
+        Dictionary<int, List<double>> _q;
+
+        Dictionary<int, List<string>> _r;
+
+        Dictionary<int, List<double>> _s;
+
+        bool _o = false;
+
+        #endregion
+
+        #region Property
+
+        public Dictionary<int, List<double>> Values
+        {
+            get { return _p; }
+            set { _p = value; }
+        }
+
+        public Dictionary<int, List<double>> XValues
+        {
+            get { return _q; }
+            set { _q = value; }
+        }
+
+        public Dictionary<int, List<string>> Labels
+        {
+            get { return _r; }
+            set { _r = value; }
+        }
+
+        public Dictionary<int, List<double>> ErrorValues
+        {
+            get { return _s; }
+            set { _s = value; }
+        }
+
+        public ExcelShape Shape
+        {
+            get
+            {
+                // Parent must be a FontCache; any other parent throws InvalidCastException.
+                return ((FontCache)this.Parent).p_f;
+            }
+        }
+
+        public string ShapeName
+        {
+            get
+            {
+                return ((FontCache)this.Parent).p_g;
+            }
+        }
+
+        public bool IsProtected
+        {
+            get { return _o; }
+        }
+
+        #endregion
+
+        #region Ctor
+
+        public SheetLayout(ChartContainer a, List<IBiff8Structure> b, int c)
+            : base(a, b, c)
+        {
+            // The consumed record count is stored so the caller can skip past this block.
+            base._c = this.ReadRecords(b, c);
+        }
+
+        public SheetLayout(ChartContainer a)
+            : base(a)
+        { }
+
+        #endregion
+
+        /// <summary>
+        /// Records must appear in the fixed order checked below; each optional one is consumed only
+        /// if present, so one out of place stops recognition of the later ones. Returns how many
+        /// records were consumed, starting at index.
+        /// </summary>
+        protected override int ReadRecords(List<IBiff8Structure> list, int index)
+        {
+            int begin = 0;
+            BinaryReader reader = null;
+            // Every record in this range must be an UndefinedBiff8Structure, or the cast throws.
+            UndefinedBiff8Structure data = (UndefinedBiff8Structure)list[index];
+            if (data.Type == BiffRec.CHARTFRTINFO)
+            {
+                begin++;
+                // Each advance reads the next record without a bounds check, so the list must
+                // continue past every optional record until the cell-data block.
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.WINDOWPROTECT)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.SHEETEXT)
+            {
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                SheetExt _ext = new SheetExt();
+                _ext.Read(reader);
+                base.p_f.Add(m_a(_ext));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            // These records are skipped, not kept, so they are not in the tree.
+            if (data.Type == BiffRec.WEBPUB)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            // Any number of HFPICTURE records in a row is skipped.
+            while (data.Type == BiffRec.HFPICTURE)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            // Nested blocks report their length in ewq; zero means absent, and the block is then
+            // dropped without advancing.
+            PageSetupRecords _container = new PageSetupRecords(this, list, index + begin);
+            if (_container.ewq > 0)
+            {
+                begin += _container.ewq;
+                base.p_f.Add(_container);
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.PRINTSIZE)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.HEADERFOOTER)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            ChartImageRecords chartCondata = new ChartImageRecords(this, list, index + begin);
+            if (chartCondata.ewq > 0)
+            {
+                begin += chartCondata.ewq;
+                base.p_f.Add(chartCondata);
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            // Repeated font records are each parsed and kept; FBI2 records may follow the FBI run.
+            while (data.Type == BiffRec.FBI)
+            {
+                FontBaseInfo fbi = new FontBaseInfo();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                fbi.Read(reader);
+                base.p_f.Add(m_a(fbi));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            while (data.Type == BiffRec.FBI2)
+            {
+                FontBaseInfo2 fbi2 = new FontBaseInfo2();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                fbi2.Read(reader);
+                base.p_f.Add(m_a(fbi2));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.CLRTCLIENT)
+            {
+                ClrtClinet clrt = new ClrtClinet();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                clrt.Read(reader);
+                base.p_f.Add(m_a(clrt));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            ProtectionRecords seriesList = new ProtectionRecords(this, list, index + begin);
+            if (seriesList.ewq > 0)
+            {
+                begin += seriesList.ewq;
+                base.p_f.Add(seriesList);
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.PALETTE)
+            {
+                Paletee p = new Paletee();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                p.Read(reader);
+                base.p_f.Add(m_a(p));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.SXVIEWLINK)
+            {
+                SXViewLink p = new SXViewLink();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                p.Read(reader);
+                base.p_f.Add(m_a(p));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.PIVOTCHARTBITS)
+            {
+                PivotChartBits pc = new PivotChartBits();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                pc.Read(reader);
+                base.p_f.Add(m_a(pc));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.SBASEREF)
+            {
+                SBaseRef sbr = new SBaseRef();
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                sbr.Read(reader);
+                base.p_f.Add(m_a(sbr));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.MSODRAWINGGROUP)
+            {
+                // This record is built with its size as well as its bytes.
+                MsoDrawingGroup msodg = new MsoDrawingGroup(data.Size);
+                reader = new BinaryReader(new MemoryStream(data.Bytes));
+                msodg.Read(reader);
+                base.p_f.Add(m_a(msodg));
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            DrawingObjectRecords _lineFormat = new DrawingObjectRecords(this, list, index + begin);
+            if (_lineFormat.ewq > 0)
+            {
+                begin += _lineFormat.ewq;
+                base.p_f.Add(_lineFormat);
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            if (data.Type == BiffRec.UNITS)
+            {
+                begin++;
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            ChartBlock _plotArea = new ChartBlock(this, list, index + begin);
+            if (_plotArea.ewq > 0)
+            {
+                begin += _plotArea.ewq;
+                base.p_f.Add(_plotArea);
+                data = (UndefinedBiff8Structure)list[index + begin];
+            }
+
+            SheetCellData _sourceLink = new SheetCellData(this, list, index + begin);
+            if (_sourceLink.ewq > 0)
+            {
+                begin += _sourceLink.ewq;
+                base.p_f.Add(_sourceLink);
+                // Last block: the list may end here, so the next record is read only when one
+                // exists.
+                if ((index + begin) < list.Count)
+                {
+                    data = (UndefinedBiff8Structure)list[index + begin];
+                }
+
+                // The series maps are shared with the cell-data block, not copied.
+                this._p = _sourceLink.FirstValues;
+                this._q = _sourceLink.ThirdValues;
+                this._r = _sourceLink.StringValues;
+                this._s = _sourceLink.SecondValues;
+            }
+
+            // Only the last reader created is closed; the earlier ones are abandoned.
+            if (reader != null)
+            {
+                reader.Close();
+            }
+
+            return begin;
+        }
+
+        /// <summary>
+        /// Applies parsed records to the reader in tree order. Only the tab colour, the drawing
+        /// records and the nested blocks have effects here; the other cases only cast.
+        /// </summary>
+        public override void ReadChart(JalneFenChartReader reader)
+        {
+            foreach (var chartunit in base.p_f)
+            {
+                if (chartunit is ChartRecordItem)
+                {
+                    ChartRecordItem _simple = chartunit as ChartRecordItem;
+                    IBiff8Structure struc = _simple.Structure;
+                    switch (struc.Type)
+                    {
+                        case BiffRec.SHEETEXT:
+
+                            SheetExt _ext = struc as SheetExt;
+                            // FirstIndex is the sheet index given to the tab colour setter.
+                            reader.BiffRead.ExcelSetSheetTabColor(this.FirstIndex, _ext.TabColor);
+                            break;
+                        case BiffRec.FBI:
+
+                            FontBaseInfo _fbi = struc as FontBaseInfo;
+                            break;
+                        case BiffRec.FBI2:
+
+                            FontBaseInfo2 _fbi2 = struc as FontBaseInfo2;
+                            break;
+                        case BiffRec.CLRTCLIENT:
+
+                            ClrtClinet _clrt = struc as ClrtClinet;
+                            break;
+                        case BiffRec.PALETTE:
+
+                            Paletee _pall = struc as Paletee;
+                            break;
+                        case BiffRec.SXVIEWLINK:
+
+                            SXViewLink _sxvl = struc as SXViewLink;
+                            break;
+                        case BiffRec.PIVOTCHARTBITS:
+
+                            PivotChartBits _pivc = struc as PivotChartBits;
+                            break;
+                        case BiffRec.SBASEREF:
+
+                            SBaseRef _sbr = struc as SBaseRef;
+                            break;
+                        case BiffRec.MSODRAWING:
+
+                            MsoDrawing _msodg = struc as MsoDrawing;
+                            List<byte> _bytelist = new List<byte>();
+                            int _lengthRec = 0;
+                            if (_msodg.rgChildRec != null && _msodg.rgChildRec.Length > 0)
+                            {
+                                _bytelist.AddRange(_msodg.rgChildRec);
+                                // The 32-bit value at offset 4 is taken as the child length; the 8
+                                // added below covers the bytes before it. Example: a length of 100
+                                // needs at least 108 bytes.
+                                _lengthRec = BitConverter.ToInt32(_msodg.rgChildRec, 4);
+                            }
+
+                            // With no child data the length stays 0, so an empty list fails 0 >= 8
+                            // and nothing is parsed.
+                            if (_bytelist.Count >= (_lengthRec + 8))
+                            {
+                                OfficeArtDgContainer _ctr = new OfficeArtDgContainer();
+                                MemoryStream ms = new MemoryStream(_bytelist.ToArray());
+                                BinaryReader reader1 = new BinaryReader(ms);
+                                // The parsed container is not kept; reading it only consumes the
+                                // bytes.
+                                _ctr.Read(reader1);
+                                reader1.Close();
+                                ms.Close();
+                                ms.Dispose();
+                            }
+
+                            break;
+                        default:
+
+                            break;
+                    }
+                }
+                else if (chartunit is ChartContainer)
+                {
+                    if (chartunit is PageSetupRecords)
+                    {
+                        PageSetupRecords _container = chartunit as PageSetupRecords;
+                        _container.ApplyPageSetup(reader);
+                    }
+                    else if (chartunit is ChartImageRecords)
+                    {
+                        ChartImageRecords chartCondata = chartunit as ChartImageRecords;
+                        chartCondata.ApplyImageData(reader);
+                    }
+                    else if (chartunit is ProtectionRecords)
+                    {
+                        ProtectionRecords seriesList = chartunit as ProtectionRecords;
+                        seriesList.ApplyProtection(reader);
+                    }
+                    else if (chartunit is DrawingObjectRecords)
+                    {
+                        DrawingObjectRecords _lineFormat = chartunit as DrawingObjectRecords;
+                        _lineFormat.ApplyNoneDrawing(reader);
+                    }
+                    else if (chartunit is ChartBlock)
+                    {
+                        ChartBlock _plotArea = chartunit as ChartBlock;
+                        _plotArea.ApplyToReader(reader);
+                        // The protection flag reflects only the last chart block applied.
+                        this._o = _plotArea.HasPlotAreas;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds the default record set; the order here is the write order. Children are appended,
+        /// so calling this twice duplicates them.
+        /// </summary>
+        public override void WriteRecords(JalneFenChartWriter writer)
+        {
+            // Fresh empty maps replace any loaded series data before they are handed to the
+            // cell-data block.
+            this._p = new Dictionary<int, List<double>>();
+            this._r = new Dictionary<int, List<string>>();
+            this._s = new Dictionary<int, List<double>>();
+            this._q = new Dictionary<int, List<double>>();
+            if (this.SheetType == ChartSheetType.ChartSheet)
+            {
+                System.Drawing.Color tabcolor = System.Drawing.Color.Empty;
+                // A tab colour record is added only for chart sheets with a non-empty colour.
+                if (writer.BiffWrite.ExcelGetSheetTabColor(this.FirstIndex, out tabcolor) && !tabcolor.IsEmpty)
+                {
+                    SheetExt _ext = new SheetExt();
+                    // 0x14 is the byte count given to the record here.
+                    _ext.cb = 0x14;
+                    _ext.TabColor = tabcolor;
+                    base.p_f.Add(m_a(_ext));
+                }
+            }
+
+            PageSetupRecords _container = new PageSetupRecords(this);
+            _container.WritePageSetupDefaults(writer);
+            base.p_f.Add(_container);
+
+            PrintSize _psize = new PrintSize();
+            // Print size is always written as 3.
+            _psize.printSize = 3;
+            base.p_f.Add(m_a(_psize));
+
+            Protect _protect = new Protect();
+            base.p_f.Add(m_a(_protect));
+
+            Units _unit = new Units();
+            base.p_f.Add(m_a(_unit));
+
+            ChartBlock _plotArea = new ChartBlock(this);
+            _plotArea.WriteRecords(writer);
+            base.p_f.Add(_plotArea);
+
+            SheetCellData sourceLink = new SheetCellData(this);
+            // The maps are passed by reference, so whatever the block fills during its write shows
+            // up in this sheet's properties.
+            sourceLink.StringValues = this._r;
+            sourceLink.SecondValues = this._s;
+            sourceLink.FirstValues = this._p;
+            sourceLink.ThirdValues = this._q;
+            sourceLink.WriteRecords(writer);
+            base.p_f.Add(sourceLink);
+
+            // EOF must stay last to close the sheet's record stream.
+            base.p_f.Add(m_a(new EOF()));
+        }
+    }
+}

@@ -1,0 +1,79 @@
+#region Using Directives
+
+using System;
+using System.IO;
+
+
+#endregion
+
+namespace FarPoint.Excel
+{
+  #region VCenter
+
+  /// <summary>
+  /// A 2-byte flag for vertical centring on the printed page.
+  /// </summary>
+  [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+  public class VCenter : IBiff8Structure
+  {
+    #region Properties
+
+    private bool _isVCenter;
+
+    /// <summary>
+    /// Specifies whether the sheet is to be centered between the vertical margins when it is printed.
+    /// </summary>
+    public bool vcenter {
+        get
+        {
+            return this._isVCenter;
+        }
+        set {
+            this._isVCenter = value;
+        }
+    }
+    #endregion
+
+    #region Biff8StructureObject implementation
+
+    /// <summary>
+    /// Read from a BinaryReader.
+    /// </summary>
+    public void Read(BinaryReader reader)
+    {
+      // Only a value of exactly 1 means true; any other value reads as false.
+      this._isVCenter = reader.ReadInt16() == 0x0001 ? true : false;
+    }
+    /// <summary>
+    /// Write to a BinaryWriter.
+    /// </summary>
+    public void Write(BinaryWriter writer)
+    {
+      if (this._isVCenter)
+        writer.Write((short)0x0001);
+      else
+        writer.Write((short)0x0000);
+    }
+    /// <summary>
+    /// Gets the type of the record.
+    /// </summary>
+    public BiffRec Type
+    {
+      get { return BiffRec.VCENTER; }
+    }
+
+    /// <summary>
+    /// Size in the data returned by Read.
+    /// </summary>
+    public int Size
+    {
+      get
+      {
+          return 2;
+      }
+    }
+    #endregion
+  }
+
+  #endregion
+}

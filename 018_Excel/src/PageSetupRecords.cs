@@ -1,0 +1,231 @@
+using FarPoint.Excel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+internal class PageSetupRecords : ChartRecordBase
+{
+    public PageSetupRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
+        : base(rec, rst, index)
+    {
+        this._c = this.m_db(rst, index);
+    }
+
+    public PageSetupRecords(ChartContainer rec)
+        : base(rec)
+    {
+    }
+
+    protected override int m_db(List<IBiff8Structure> rst, int index)
+    {
+        int num = 0;
+        if (index >= rst.Count)
+        {
+            return num;
+        }
+        BinaryReader getReader = null;
+        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) rst[index];
+        if (structure.Type == BiffRec.HEADER)
+        {
+            if (structure.Size > 0)
+            {
+                Header s = new Header();
+                getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+                s.Read(getReader);
+                this.p_f.Add((ChartItem) this.m_a(s));
+            }
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.FOOTER)
+        {
+            if (structure.Size > 0)
+            {
+                Footer footer = new Footer();
+                getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+                footer.Read(getReader);
+                this.p_f.Add((ChartItem) this.m_a(footer));
+            }
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.HCENTER)
+        {
+            HCenter center = new HCenter();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            center.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(center));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.VCENTER)
+        {
+            VCenter s = new VCenter();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            s.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(s));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.LEFTMARGIN)
+        {
+            LeftMargin margin = new LeftMargin();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            margin.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(margin));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.RIGHTMARGIN)
+        {
+            RightMargin margin2 = new RightMargin();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            margin2.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(margin2));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.TOPMARGIN)
+        {
+            TopMargin margin3 = new TopMargin();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            margin3.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(margin3));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.BOTTOMMARGIN)
+        {
+            BottomMargin margin4 = new BottomMargin();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            margin4.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(margin4));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.PLS)
+        {
+            Pls s = new Pls(structure.Size);
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            s.Read(getReader);
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+            while (structure.Type == BiffRec.CONTINUE)
+            {
+                num++;
+                structure = (UndefinedBiff8Structure) rst[index + num];
+            }
+        }
+        if (structure.Type == BiffRec.SETUP)
+        {
+            Setup setup = new Setup();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            setup.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(setup));
+            num++;
+        }
+        if (getReader != null)
+        {
+            getReader.Close();
+        }
+        return num;
+    }
+
+    public override void m_cz(JalneFenChartReader rec)
+    {
+        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        {
+            return;
+        }
+        foreach (ChartItem qu in this.p_f)
+        {
+            if (qu is ChartRecordItem)
+            {
+                ChartRecordItem qu2 = qu as ChartRecordItem;
+                IBiff8Structure p_e = qu2.p_e;
+                switch (p_e.Type)
+                {
+                    case BiffRec.HEADER:
+                        {
+                            Header header = p_e as Header;
+                            rec.BiffRead.ExcelSetHeader(this.p_a, header.HeaderString);
+                        }
+                        break;
+                    case BiffRec.FOOTER:
+                        {
+                            Footer footer = p_e as Footer;
+                            rec.BiffRead.ExcelSetFooter(this.p_a, footer.FooterString);
+                        }
+                        break;
+                    case BiffRec.HCENTER:
+                        {
+                            HCenter center = p_e as HCenter;
+                            rec.BiffRead.ExcelSetHCenter(this.p_a, center.hcenter);
+                        }
+                        break;
+                    case BiffRec.VCENTER:
+                        {
+                            VCenter center2 = p_e as VCenter;
+                            rec.BiffRead.ExcelSetVCenter(this.p_a, center2.vcenter);
+                        }
+                        break;
+                    case BiffRec.LEFTMARGIN:
+                        {
+                            LeftMargin margin = p_e as LeftMargin;
+                            rec.BiffRead.ExcelSetLeftMargin(this.p_a, margin.Inches);
+                        }
+                        break;
+                    case BiffRec.RIGHTMARGIN:
+                        {
+                            RightMargin margin2 = p_e as RightMargin;
+                            rec.BiffRead.ExcelSetRightMargin(this.p_a, margin2.Inches);
+                        }
+                        break;
+                    case BiffRec.TOPMARGIN:
+                        {
+                            TopMargin margin3 = p_e as TopMargin;
+                            rec.BiffRead.ExcelSetTopMargin(this.p_a, margin3.Inches);
+                        }
+                        break;
+                    case BiffRec.BOTTOMMARGIN:
+                        {
+                            BottomMargin margin4 = p_e as BottomMargin;
+                            rec.BiffRead.ExcelSetBottomMargin(this.p_a, margin4.Inches);
+                        }
+                        break;
+                    case BiffRec.SETUP:
+                        {
+                            Setup setup = p_e as Setup;
+                            rec.BiffRead.ExcelSetPageSetup(this.p_a, setup.paperSize, setup.scale, setup.pageStart, setup.fitWidth, setup.fitHeight, setup.leftToRight, setup.isPortrait, setup.noPls, setup.noColor, setup.draft, setup.notes, setup.noOrient, setup.usePage, setup.endNote, setup.iRes, setup.iVRes, setup.numHdr, setup.numFtr, setup.copies, false);
+                        }
+                        break;
+                }
+            }
+        }
+    }
+
+    public override void m_db(JalneFenChartWriter rec)
+    {
+        Header header = new Header();
+        this.p_f.Add((ChartItem) this.m_a(header));
+        Footer footer = new Footer();
+        this.p_f.Add((ChartItem) this.m_a(footer));
+        HCenter s = new HCenter();
+        this.p_f.Add((ChartItem) this.m_a(s));
+        VCenter center2 = new VCenter();
+        this.p_f.Add((ChartItem) this.m_a(center2));
+        this.AddDefaultSetup(rec);
+    }
+
+    private void AddDefaultSetup(JalneFenChartWriter rec)
+    {
+        Setup s = new Setup();
+        s.scale = 18;
+        s.pageStart = 1;
+        s.fitWidth = 1;
+        s.fitHeight = 1;
+        s.noPls = true;
+        this.p_f.Add((ChartItem) this.m_a(s));
+    }
+}

@@ -1,0 +1,108 @@
+using FarPoint.Excel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+internal class ProtectionRecords : ChartRecordBase
+{
+    public ProtectionRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
+        : base(rec, rst, index)
+    {
+        this._c = this.m_db(rst, index);
+    }
+
+    public ProtectionRecords(ChartContainer rec)
+        : base(rec)
+    {
+    }
+
+    protected override int m_db(List<IBiff8Structure> rst, int index)
+    {
+        int num = 0;
+        if (index >= rst.Count)
+        {
+            return num;
+        }
+        BinaryReader getReader = null;
+        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) rst[index];
+        if (structure.Type == BiffRec.PROTECT)
+        {
+            Protect protect = new Protect();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            protect.Read(getReader);
+            this.p_f.Add((ChartItem) this.m_a(protect));
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.SCENPROTECT)
+        {
+            ScenarioProtect s = new ScenarioProtect();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            s.Read(getReader);
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.OBJPROTECT)
+        {
+            ObjProtect s = new ObjProtect();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            s.Read(getReader);
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (structure.Type == BiffRec.PASSWORD)
+        {
+            Password s = new Password();
+            getReader = new BinaryReader(new MemoryStream(structure.Bytes));
+            s.Read(getReader);
+            num++;
+            structure = (UndefinedBiff8Structure) rst[index + num];
+        }
+        if (getReader != null)
+        {
+            getReader.Close();
+        }
+        return num;
+    }
+
+    public override void m_cz(JalneFenChartReader rec)
+    {
+        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        {
+            return;
+        }
+        foreach (ChartItem qu in this.p_f)
+        {
+            if (qu is ChartRecordItem)
+            {
+                ChartRecordItem qu2 = qu as ChartRecordItem;
+                IBiff8Structure p_e = qu2.p_e;
+                switch (p_e.Type)
+                {
+                    case BiffRec.PROTECT:
+                    {
+                        Protect protect = p_e as Protect;
+                        rec.BiffRead.ExcelSetProtect(this.p_a, protect.fLock);
+                        break;
+                    }
+                    default:
+                        break;
+                }
+            }
+        }
+    }
+
+    public override void m_db(JalneFenChartWriter rec)
+    {
+        if (this.p_c == ChartSheetType.ChartSheet)
+        {
+            bool isLocked = false;
+            if (rec.BiffWrite.ExcelGetProtect(this.p_a, ref isLocked))
+            {
+                Protect protect = new Protect();
+                protect.fLock = isLocked;
+                this.p_f.Add((ChartItem) this.m_a(protect));
+            }
+        }
+    }
+}

@@ -1,0 +1,70 @@
+using FarPoint.Excel;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+internal class TextObjectRecord : ChartRecordBase
+{
+    public TextObjectRecord(ChartContainer rec, List<IBiff8Structure> rst, int index)
+        : base(rec, rst, index)
+    {
+        this._c = this.m_db(rst, index);
+    }
+
+    protected override int m_db(List<IBiff8Structure> rst, int index)
+    {
+        int num = 0;
+        if (index >= rst.Count)
+        {
+            return num;
+        }
+        BinaryReader getReader = null;
+        IBiff8Structure structure = rst[index];
+        if (structure.Type == BiffRec.TXO)
+        {
+            if (structure is TXO)
+            {
+                TXO txo = (TXO) structure;
+                this.p_f.Add((ChartItem) this.m_a(txo));
+                num++;
+                structure = rst[index + num];
+            }
+            while (structure.Type == BiffRec.CONTINUE)
+            {
+                if (structure is TXO_Continue1)
+                {
+                    TXO_Continue1 qquu = (TXO_Continue1) structure;
+                    this.p_f.Add((ChartItem) this.m_a(qquu));
+                }
+                else if (structure is TxORuns)
+                {
+                    TxORuns runs = (TxORuns) structure;
+                    this.p_f.Add((ChartItem) this.m_a(runs));
+                }
+                else
+                {
+                    UndefinedBiff8Structure structure2 = (UndefinedBiff8Structure) structure;
+                    Continue continue2 = new Continue(structure2.Size);
+                    getReader = new BinaryReader(new MemoryStream(structure2.Bytes));
+                    continue2.Read(getReader);
+                    this.p_f.Add((ChartItem) this.m_a(continue2));
+                }
+                num++;
+                structure = rst[index + num];
+            }
+        }
+        if (getReader != null)
+        {
+            getReader.Close();
+        }
+        return num;
+    }
+
+    public override void m_cz(JalneFenChartReader rec)
+    {
+    }
+
+    public override void m_db(JalneFenChartWriter rec)
+    {
+    }
+}

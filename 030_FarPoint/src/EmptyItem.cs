@@ -1,0 +1,9 @@
+/// <summary>
+/// Layout node that carries no geometry.
+/// </summary>
+internal class EmptyItem : LayoutNode
+{
+	public EmptyItem()
+	{
+	}
+}

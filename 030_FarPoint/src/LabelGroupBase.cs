@@ -1,0 +1,9 @@
+/// <summary>
+/// Common base type for label groups.
+/// </summary>
+internal class LabelGroupBase : ErrorBarHolder
+{
+	public LabelGroupBase()
+	{
+	}
+}

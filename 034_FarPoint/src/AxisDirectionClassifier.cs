@@ -1,0 +1,27 @@
+using System;
+
+static class AxisDirectionClassifier
+{
+    public static void Classify(int dx, int dy, out bool xLocked, out bool yLocked)
+    {
+        xLocked = false;
+        yLocked = false;
+        // A shallow angle under 20° locks to X. The test uses signed dy/dx, so any negative angle
+        // also passes, and atan never exceeds 90°.
+        if (dx != 0 && Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 < 20.0)
+        {
+            xLocked = true;
+        }
+        // Purely vertical movement locks to Y. This also keeps the division below from dividing by
+        // zero.
+        if (dx == 0)
+        {
+            yLocked = true;
+            return;
+        }
+        if (Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 > 75.0 && Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 < 105.0)
+        {
+            yLocked = true;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FarPoint.PDF.Font
+{
+    public partial class AdobeCmap
+    {
+        internal partial class AdobeCmapDefaults2 : AdobeCmapBase
+        {
+            public const string DefaultValue = "";
+        }
+    }
+}

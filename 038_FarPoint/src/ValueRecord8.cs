@@ -1,0 +1,9 @@
+using FarPoint.PDF.Drawing.EMF.Records;
+
+/// <summary>
+/// Holds a single 32-bit value. No Read override appears here.
+/// </summary>
+internal class ValueRecord8 : Record
+{
+	public uint Value;
+}

@@ -1,0 +1,100 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using FarPoint.Win.Spread.CellType;
+
+/// <summary>
+/// OpenFileDialog editor
+/// </summary>
+[Serializable]
+internal class FileCellEditor : Control, ISubEditor
+{
+	#region event
+	/// <summary>
+	/// value改变事件
+	/// </summary>
+	public event EventHandler ValueChanged;
+
+	/// <summary>
+	/// 关闭事件
+	/// </summary>
+	public event EventHandler CloseUp;
+	#endregion
+
+	public FileCellEditor()
+	{
+		// The dialog is static, so every FileCellEditor shares one OpenFileDialog and the last
+		// editor built owns its FileOk handler.
+		if(m_ofd == null)
+		{
+			m_ofd = new OpenFileDialog ();
+		}
+		// Removing before adding keeps this instance from being subscribed twice if the same
+		// handler is attached again.
+		m_ofd.FileOk -= new System.ComponentModel.CancelEventHandler (this.OnFileOk);
+		m_ofd.FileOk += new System.ComponentModel.CancelEventHandler (this.OnFileOk);
+	}
+
+    public OpenFileDialog FileDialog
+    {
+
+        get
+        {
+            return m_ofd;
+        }
+        set
+        { 
+        }
+
+    }
+    /// <summary>
+    /// A cancelled FileOk raises nothing, so the cell keeps its value and the editor stays open.
+    /// </summary>
+    internal virtual void OnFileOk (object sender, System.ComponentModel.CancelEventArgs e)
+	{
+		if(!e.Cancel )
+		{
+			if(ValueChanged != null)
+			{
+				ValueChanged(this, EventArgs.Empty);
+			}
+			if(CloseUp != null)
+			{
+				CloseUp(this,EventArgs.Empty);
+			}
+		}
+	}
+
+	private static OpenFileDialog m_ofd;
+	#region ISubEditor
+	public Control GetSubEditorControl()
+	{
+		return this;
+	}
+
+	public object GetValue()
+	{
+		return null;
+	}
+
+	public void SetValue(object val)
+	{
+
+	}
+	#endregion
+
+	public Point GetLocation(Rectangle rect)
+	{
+		Point p = new Point(0);
+		Size size = GetPreferredSize();
+		p.Y = rect.Y;
+		p.X = rect.X;
+		return p;
+	}
+
+	public Size GetPreferredSize()
+	{
+		// Fills the working area of the screen holding this control.
+		return System.Windows.Forms.Screen.GetWorkingArea (this).Size;
+	}
+}

@@ -1,0 +1,22 @@
+using System.Runtime.CompilerServices;
+using FarPoint.Win.Spread;
+
+/// <summary>
+/// Named values run from 0 to 12. Casting any other int yields an unnamed mode.
+/// </summary>
+internal enum GridMode
+{
+	Mode0 = 0,
+	Mode1 = 1,
+	Mode2 = 2,
+	Mode3 = 3,
+	Mode4 = 4,
+	Mode5 = 5,
+	Mode6 = 6,
+	Mode7 = 7,
+	Mode8 = 8,
+	Mode9 = 9,
+	Mode10 = 10,
+	Mode11 = 11,
+	Mode12 = 12
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Flag marking unsaved changes; it can be set or cleared.
+/// </summary>
+internal interface IDirtyTracking
+{
+    bool IsDirty { get; set; }
+}

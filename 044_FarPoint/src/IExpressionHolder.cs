@@ -1,0 +1,9 @@
+using System.CodeDom;
+
+/// <summary>
+/// Holds a CodeDom expression.
+/// </summary>
+internal interface IExpressionHolder
+{
+    System.CodeDom.CodeExpression Expression { get; set; }
+}

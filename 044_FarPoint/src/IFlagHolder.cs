@@ -1,0 +1,7 @@
+/// <summary>
+/// Holds one boolean flag.
+/// </summary>
+internal interface IFlagHolder
+{
+    bool Flag { get; set; }
+}

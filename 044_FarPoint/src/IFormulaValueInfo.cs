@@ -1,0 +1,7 @@
+/// <summary>
+/// Tells whether a value comes from a formula.
+/// </summary>
+internal interface IFormulaValueInfo
+{
+    bool IsFormulaValue { get; }
+}

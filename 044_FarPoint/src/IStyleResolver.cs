@@ -1,0 +1,10 @@
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.UI;
+
+/// <summary>
+/// Works out the appearance that applies in the given context.
+/// </summary>
+internal interface IStyleResolver
+{
+    AppearanceStyleInfo GetActualStyle(DynamicStyleInfoContext context);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Maps one value to another.
+/// </summary>
+internal interface IValueTransformer
+{
+    object Transform(object value);
+}

@@ -1,0 +1,15 @@
+using System.Resources;
+
+internal class LocalizedText
+{
+	private static ResourceManager resourceManager = SpreadResources.ConditionalFormattingResources;
+
+	/// <summary>
+	/// Returns whatever the resource manager gives for the key, which is null when the key is
+	/// absent.
+	/// </summary>
+	public static string Localize(string a)
+	{
+		return resourceManager.GetString(a);
+	}
+}

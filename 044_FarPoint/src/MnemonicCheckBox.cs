@@ -1,0 +1,23 @@
+using System.Windows.Forms;
+
+/// <summary>
+/// Checkbox that moves the focus to the next control when its mnemonic is pressed while it is checked.
+/// </summary>
+internal class MnemonicCheckBox : CheckBox
+{
+    /// <summary>
+    /// Only handles the case where the box is already checked, has focus and the key matches its
+    /// access key; any other case goes to the base behaviour, which toggles the box.
+    /// </summary>
+    protected override bool ProcessMnemonic(char charCode)
+    {
+        if (Checked && Focused && Control.IsMnemonic(charCode, Text))
+        {
+            FindForm().GetNextControl(this, true).Focus();
+            // Returning false reports the mnemonic as not processed, even though focus has already
+            // moved on.
+            return false;
+        }
+        return base.ProcessMnemonic(charCode);
+    }
+}

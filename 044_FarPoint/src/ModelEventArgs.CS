@@ -1,0 +1,11 @@
+using System;
+
+internal class ModelEventArgs : EventArgs
+{
+	public ResizeMode Payload;
+
+	public ModelEventArgs(ResizeMode payload) : base()
+	{
+		Payload = payload;
+	}
+}

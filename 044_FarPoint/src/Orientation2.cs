@@ -1,0 +1,9 @@
+/// <summary>
+/// Auto comes first, so it is also the default value.
+/// </summary>
+internal enum Orientation2
+{
+    Auto,
+    Left,
+    Right
+}

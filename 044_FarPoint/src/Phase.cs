@@ -1,0 +1,10 @@
+/// <summary>
+/// Four phases in order.
+/// </summary>
+internal enum Phase
+{
+    Start,
+    Middle,
+    Late,
+    End
+}

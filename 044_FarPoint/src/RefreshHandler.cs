@@ -1,0 +1,4 @@
+/// <summary>
+/// Refresh callback that takes no arguments.
+/// </summary>
+internal delegate void RefreshHandler();

@@ -1,0 +1,7 @@
+/// <summary>
+/// Based on uint and has only the zero value.
+/// </summary>
+internal enum ReservedKind : uint
+{
+    Reserved = 0
+}

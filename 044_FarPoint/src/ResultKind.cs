@@ -1,0 +1,9 @@
+/// <summary>
+/// Ordered from no result, through partial, to full.
+/// </summary>
+internal enum ResultKind
+{
+    None,
+    Partial,
+    Full
+}

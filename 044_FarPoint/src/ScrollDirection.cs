@@ -1,0 +1,8 @@
+/// <summary>
+/// The axis to scroll along.
+/// </summary>
+internal enum ScrollDirection
+{
+    Horizontal,
+    Vertical
+}

@@ -1,0 +1,11 @@
+namespace FarPoint.Win.Spread
+{
+	/// <summary>
+	/// Selects which sheets are printed.
+	/// </summary>
+	public enum PrintArea
+    {
+        SelectedSheets,
+        EntireWorkbook
+    }
+}

@@ -1,0 +1,12 @@
+namespace FarPoint.Win.Spread
+{
+	/// <summary>
+	/// Inherit uses the setting from the parent object.
+	/// </summary>
+	public enum PrintTitle
+	{
+        Inherit,
+        Show,
+        Hide
+	}
+}

@@ -1,0 +1,920 @@
+using System;
+using System.Drawing;
+using System.Drawing.Text;
+using System.Globalization;
+using System.Text;
+using GrapeCity.Spreadsheet.Printing;
+
+namespace FarPoint.Win.Spread
+{
+    public partial class RalraNo
+    {
+        // Methods
+        internal void DrawHeaderFooter(FarPoint.PDF.PdfGraphics a, PageSetup b, RectangleF c, System.Drawing.Font d, int e, int f, float g, GrapeCity.Spreadsheet.Worksheet h, bool i)
+        {
+            PagePrintInfo info = i ? PagePrintInfo.FromHeader(b) : PagePrintInfo.FromFooter(b);
+            info.WorksheetName = ((GrapeCity.Spreadsheet.WorksheetBase)h).Name;
+            info.Page = e;
+            info.Pages = f;
+            string headerFooter = b.GetHeaderFooter(i, false);
+            RichTextHeaderFooterParser parser = new RichTextHeaderFooterParser(this.Workbook, headerFooter, info);
+            ((HeaderFooterParser)parser).ParseSection((HeaderFooterParser.Section)65);
+            Color foreColor = Color.Black;
+            StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+            // Header text hugs the top of the band and footer text hugs the bottom, so the same
+            // rectangle works for both.
+            format.LineAlignment = i ? StringAlignment.Near : StringAlignment.Far;
+            GrapeCity.Spreadsheet.FormatResult result;
+            GrapeCity.Spreadsheet.RichText text = parser.LeftText;
+            // Each section is drawn over the whole rectangle with its own alignment, so left,
+            // centre and right text may overlap when they are long.
+            if (text != null)
+            {
+                result = GrapeCity.Spreadsheet.FormatResult.Create(text);
+                format.Alignment = StringAlignment.Near;
+                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+            }
+            text = parser.CenterText;
+            if (text != null)
+            {
+                result = GrapeCity.Spreadsheet.FormatResult.Create(text);
+                format.Alignment = StringAlignment.Center;
+                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+            }
+            text = parser.RightText;
+            if (text != null)
+            {
+                result = GrapeCity.Spreadsheet.FormatResult.Create(text);
+                format.Alignment = StringAlignment.Far;
+                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+            }
+        }
+
+        internal int MeasureHeaderFooterHeight(Graphics a, string b, RectangleF c, Font d, int e, int f, float g, bool h, Image[] i, Color[] j, FarPoint.PDF.PdfGraphics k, bool l)
+        {
+            if (((b == null) || (b.Length == 0)))
+            {
+                return 0;
+            }
+            // When colour printing is off, a grayscale copy is made so the caller's array is not
+            // changed.
+            Color[] colorArray = j;
+            if (((!l && (j != null))))
+            {
+                colorArray = new Color[j.Length];
+                j.CopyTo(colorArray, 0);
+                int num = 0;
+                while ((num < colorArray.Length))
+                {
+                    colorArray[num] = ElementWindowless.ToGrayscale(colorArray[num]);
+                    num = (num + 1);
+                }
+            }
+            Image[] imageArray = i;
+            // Images get the same grayscale treatment as colours when colour printing is off.
+            if (((!l && (i != null)) && (i.Length != 0)))
+            {
+                imageArray = new Image[i.Length];
+                int num2 = 0;
+                while ((num2 < i.Length))
+                {
+                    imageArray[num2] = ElementWindowless.ToGrayscale(i[num2]);
+                    num2 = (num2 + 1);
+                }
+            }
+            int num3 = 0;
+            while (b.Length > 0)
+            {
+                string str = null;
+                string str2 = null;
+                string str3 = null;
+                int num = SlashEscapeHelper.IndexOfUnescaped(b, "n");
+                if (num == -1)
+                {
+                    str = b;
+                    b = string.Empty;
+                }
+                else
+                {
+                    str = b.Substring(0, num);
+                    // Skips two characters, the slash and the "n", so the next line starts right
+                    // after the line-break code.
+                    b = b.Remove(0, (num + 2));
+                }
+                num = SlashEscapeHelper.IndexOfUnescaped(str, "r");
+                if (num != -1)
+                {
+                    // Whatever follows the right-section code belongs to the right part of this
+                    // line. The "+ 2" drops the two-character code itself.
+                    str2 = str.Substring((num + 2));
+                    str = str.Substring(0, num);
+                }
+                // Starting at -2 makes the first search begin at index 0.
+                num = -2;
+                do
+                {
+                    num = (SlashEscapeHelper.IndexOfUnescapedFrom(str, "c", (num + 2)));
+                }
+                while (((num != -1) && (num == SlashEscapeHelper.IndexOfUnescapedFrom(str, "cl", num))));
+                if (num != -1)
+                {
+                    str3 = str.Substring((num + 2));
+                    str = str.Substring(0, num);
+                }
+                int num4 = 0;
+                // Each new line is measured in the space left below the lines already counted. For
+                // example, with c.Y = 100 and 30 units used, bounds start at 130 and are 30
+                // shorter.
+                RectangleF bounds = new RectangleF(c.X, (c.Y + num3), c.Width, (c.Height - num3));
+                // A line's height is the tallest of its left, centre and right parts.
+                num4 = Math.Max(num4, MeasureTextSize(a, str, bounds, d, e, f, g, h, imageArray, colorArray, k).Height);
+                if (((str3 != null) && (str3.Length > 0)))
+                {
+                    // This first pass only measures width (measure-only mode), so that the part
+                    // can be placed before its height is taken.
+                    int num5 = this.MeasureTextSize(a, str3, bounds, d, e, f, g, true, imageArray, colorArray, k).Width;
+                    // Centres the part in the band. Width 200 and part width 51 give an offset of
+                    // 100 - 25 = 75, because num5 / 2 is integer division.
+                    RectangleF ef2 = new RectangleF((bounds.X + ((bounds.Width / 2f) - num5 / 2)), bounds.Y, (float)num5, bounds.Height);
+                    num4 = Math.Max(num4, this.MeasureTextSize(a, str3, ef2, d, e, f, g, h, imageArray, colorArray, k).Height);
+                }
+                if (((str2 != null) && (str2.Length > 0)))
+                {
+                    int num6 = this.MeasureTextSize(a, str2, bounds, d, e, f, g, true, imageArray, colorArray, k).Width;
+                    // The right part is placed flush with the right edge of the band.
+                    RectangleF ef3 = new RectangleF((bounds.Right - num6), bounds.Y, (float)num6, bounds.Height);
+                    num4 = Math.Max(num4, this.MeasureTextSize(a, str2, ef3, d, e, f, g, h, imageArray, colorArray, k).Height);
+                }
+                num3 = (num3 + num4);
+            }
+            // This test matches the one that built the grayscale copies, so only those copies are
+            // disposed and the caller's images are left alone.
+            if (((!l && (i != null)) && (i.Length != 0)))
+            {
+                foreach (Image image in imageArray)
+                {
+                    image.Dispose();
+                }
+            }
+            return num3;
+        }
+
+        internal Size MeasureTextSize(Graphics a, string b, RectangleF c, Font d, int e, int f, float g, bool h, Image[] i, Color[] j, FarPoint.PDF.PdfGraphics k)
+        {
+            int length = 0;
+            int num = 0;
+            int num2 = 0;
+            int num3 = 0;
+            int num4 = 0;
+            int num5 = 0;
+            int num8 = 0;
+            int num9 = 0;
+            int index = 0;
+            string s = null;
+            string str2;
+            System.Drawing.Font font;
+            System.Drawing.Font font2;
+            System.Drawing.Font font4;
+            short num15 = 0;
+            short num16 = 0;
+            short num17 = 0;
+            bool flag = false;
+            bool flag2 = false;
+            bool flag3 = false;
+            bool flag4 = false;
+
+
+            StringBuilder builder = new StringBuilder();
+            bool flag5 = false;
+            int num18 = -1;
+            int num19 = -1;
+            Color brushColor = Color.Black;
+            bool flag6 = false;
+            // A zero-height area ends the work only when drawing; measuring (h true) does not need
+            // the rectangle's height.
+            if ((((b == null) || (b.Length == 0)) || ((c.Height == 0f) && !h)))
+            {
+                return new Size(0, 0);
+            }
+            if (a == null)
+            {
+                try
+                {
+                    // A Graphics object made here is owned by this method and is disposed before
+                    // the normal return.
+                    a = CreateGraphics();
+                    flag5 = true;
+                }
+                catch
+                {
+                    return new Size(0, 0);
+                }
+            }
+            char character = '/';
+            // An odd number of trailing slashes leaves one slash with nothing to escape, so that
+            // last slash is dropped.
+            if ((SlashEscapeHelper.CountTrailingChars(character, b) % 2) == 1)
+            {
+                b = b.Substring(0, (b.Length - 1));
+            }
+            if (b[0] != '\0')
+            {
+                float num22 = d.Size;
+                bool bold = d.Bold;
+                bool italic = d.Italic;
+                bool underline = d.Underline;
+                bool strikeout = d.Strikeout;
+                string familyName = d.Name;
+                font4 = d;
+                // Slot 0 always holds the base font of this call; codes /S1 to /S9 store fonts in
+                // slots 1 to 9, and /F1 to /F9 bring them back.
+                this.HeaderFooterFonts[0] = font4;
+                builder = new StringBuilder(b);
+                str2 = b;
+                num16 = num15;
+                if (!h)
+                {
+                    num5 = (int)(c.Right - c.Left);
+                }
+                do
+                {
+                    // Text before the next slash is one plain run. It is measured or drawn with
+                    // the style that was active before the code that follows it.
+                    index = builder.ToString().IndexOf("/");
+                    if (index != -1)
+                    {
+                        builder.Remove(0, index);
+                    }
+                    flag3 = false;
+                    if ((builder.Length != 0) && (index != -1))
+                    {
+                        // length is the size of the plain run that comes before the code.
+                        length = (str2.Length - builder.Length);
+                        builder.Remove(0, 1);
+                        if (builder.Length == 0)
+                        {
+                            return new Size(num3, num4);
+                        }
+                        switch (builder[0])
+                        {
+                            case 'N':
+                            case 'n':
+                                flag2 = true;
+                                flag = true;
+                                builder.Remove(0, 1);
+                                // A line break resets alignment to left for the new line.
+                                num15 = 0;
+                                break;
+                            case 'L':
+                            case 'l':
+                                flag2 = true;
+                                builder.Remove(0, 1);
+                                num15 = 0;
+                                break;
+                            case 'R':
+                            case 'r':
+                                flag2 = true;
+                                builder.Remove(0, 1);
+                                num15 = 2;
+                                break;
+                            case 'C':
+                            case 'c':
+                                builder.Remove(0, 1);
+                                flag2 = true;
+                                if (builder.Length != 0 && (builder[0] == 'l' || builder[0] == 'L'))
+                                {
+                                    builder.Remove(0, 1);
+                                    if (builder.Length > 0 && builder[0] == '"')
+                                    {
+                                        builder.Remove(0, 1);
+                                        int length3 = builder.ToString().IndexOf("\"");
+                                        if (length3 != -1)
+                                        {
+                                            // A colour index that cannot be read falls back to
+                                            // entry 0. It is applied only if it is inside the
+                                            // colour array.
+                                            if (!int.TryParse(builder.ToString().Substring(0, length3), NumberStyles.None, CultureInfo.InvariantCulture, out num19))
+                                            {
+                                                num19 = 0;
+                                            }
+                                            flag6 = true;
+                                            builder.Remove(0, length3 + 1);
+                                        }
+                                    }
+                                }
+                                else
+                                {
+                                    // Alignment 0 is left, 1 is centre and 2 is right. It is set
+                                    // for the run after this code.
+                                    num15 = 1;
+                                }
+                                break;
+                            case 'P':
+                            case 'p':
+                                // Page, time, date and escaped-slash codes do not end the current
+                                // run; their text is expanded later by FormatHeaderFooterText.
+                                flag2 = false;
+                                builder.Remove(0, 1);
+                                if ((builder.Length != 0) && ((builder[0] == 'c') || (builder[0] == 'C')))
+                                {
+                                    builder.Remove(0, 1);
+                                }
+                                break;
+                            case 'T':
+                            case 't':
+                                flag2 = false;
+                                builder.Remove(0, 1);
+                                if ((builder.Length != 0) && (((builder[0] == 'S') || (builder[0] == 's')) || ((builder[0] == 'L') || (builder[0] == 'l'))))
+                                {
+                                    builder.Remove(0, 1);
+                                }
+                                break;
+                            case 'D':
+                            case 'd':
+                                flag2 = false;
+                                builder.Remove(0, 1);
+                                if ((builder.Length != 0) && (((builder[0] == 'S') || (builder[0] == 's')) || ((builder[0] == 'L') || (builder[0] == 'l'))))
+                                {
+                                    builder.Remove(0, 1);
+                                }
+                                break;
+                            case '/':
+                                flag2 = false;
+                                builder.Remove(0, 1);
+                                break;
+                            case 'G':
+                            case 'g':
+                                flag2 = true;
+                                builder.Remove(0, 1);
+                                if (builder.Length != 0 && builder[0] == '"')
+                                {
+                                    builder.Remove(0, 1);
+                                    int num26 = builder.ToString().IndexOf("\"");
+                                    if (num26 != -1)
+                                    {
+                                        // The image code is used only if the index parses and
+                                        // points into the image array; otherwise no image is
+                                        // drawn.
+                                        if (!int.TryParse(builder.ToString().Substring(0, num26), NumberStyles.None, CultureInfo.InvariantCulture, out num18))
+                                        {
+                                            flag4 = false;
+                                        }
+                                        else if (i != null && num18 >= 0 && num18 < i.Length)
+                                        {
+                                            flag4 = true;
+                                        }
+                                        builder.Remove(0, num26 + 1);
+                                    }
+                                }
+                                break;
+                            case 'F':
+                            case 'f':
+                                // A font code also resets alignment to left.
+                                num15 = 0;
+                                flag2 = true;
+                                builder.Remove(0, 1);
+                                if (builder.Length != 0)
+                                {
+                                    char ch3 = builder[0];
+                                    switch (ch3)
+                                    {
+                                        case 'N':
+                                        case 'n':
+                                            builder.Remove(0, 1);
+                                            if ((builder.Length != 0) && (builder[0] == '"'))
+                                            {
+                                                builder.Remove(0, 1);
+                                                int num23 = builder.ToString().IndexOf("\"");
+                                                if (num23 != -1)
+                                                {
+                                                    familyName = builder.ToString().Substring(0, num23);
+                                                    builder.Remove(0, num23 + 1);
+                                                    flag3 = true;
+                                                }
+                                            }
+                                            break;
+                                        case 'Z':
+                                        case 'z':
+                                            builder.Remove(0, 1);
+                                            if ((builder.Length != 0) && (builder[0] == '"'))
+                                            {
+                                                builder.Remove(0, 1);
+                                                int index2 = builder.ToString().IndexOf("\"");
+                                                if (index2 != -1)
+                                                {
+                                                    string str3 = builder.ToString().Substring(0, index2);
+                                                    float num25;
+                                                    // Sizes that cannot be parsed, and sizes of zero or
+                                                    // less, are ignored, so the current size is kept.
+                                                    if (float.TryParse(str3, NumberStyles.Any, CultureInfo.InvariantCulture, out num25) && (num25 > 0f))
+                                                    {
+                                                        num22 = num25;
+                                                        flag3 = true;
+                                                    }
+                                                    builder.Remove(0, index2 + 1);
+                                                }
+                                            }
+                                            break;
+                                        case 'B':
+                                        case 'I':
+                                        case 'K':
+                                        case 'U':
+                                        case 'b':
+                                        case 'i':
+                                        case 'k':
+                                        case 'u':
+                                            char ch4 = builder[0];
+                                            builder.Remove(0, 1);
+                                            // Only "0" or "1" may follow the style letter; any
+                                            // other character leaves the style as it is and is not
+                                            // consumed.
+                                            if ((builder.Length != 0) && ((builder[0] >= '0') && (builder[0] <= '1')))
+                                            {
+                                                bool flag9 = builder[0] != '0';
+                                                if ((ch4 == 'U') || (ch4 == 'u'))
+                                                {
+                                                    underline = flag9;
+                                                }
+                                                else if ((ch4 == 'B') || (ch4 == 'b'))
+                                                {
+                                                    bold = flag9;
+                                                }
+                                                else if ((ch4 == 'I') || (ch4 == 'i'))
+                                                {
+                                                    italic = flag9;
+                                                }
+                                                else if ((ch4 == 'K') || (ch4 == 'k'))
+                                                {
+                                                    strikeout = flag9;
+                                                }
+                                                flag3 = true;
+                                                builder.Remove(0, 1);
+                                            }
+                                            break;
+                                        case 'S':
+                                        case 's':
+                                            builder.Remove(0, 1);
+                                            if (builder.Length != 0)
+                                            {
+                                                if ((builder[0] >= '1') && (builder[0] <= '9'))
+                                                {
+                                                    char ch5 = builder[0];
+                                                    // Saves the current font in slot 1 to 9 so that a
+                                                    // later /F plus the same digit can restore it.
+                                                    this.HeaderFooterFonts[int.Parse(ch5.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)] = font4;
+                                                }
+                                                builder.Remove(0, 1);
+                                            }
+                                            break;
+                                        default:
+                                            if ((ch3 >= '1') && (ch3 <= '9'))
+                                            {
+                                                int num24 = int.Parse(ch3.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+                                                // An empty slot leaves the current font unchanged.
+                                                if (this.HeaderFooterFonts[num24] != null)
+                                                {
+                                                    font4 = this.HeaderFooterFonts[num24];
+                                                }
+                                                builder.Remove(0, 1);
+                                            }
+                                            break;
+                                    }
+                                }
+                                break;
+                            default:
+                                break;
+                        }
+                    }
+                    else
+                    {
+                        flag2 = true;
+                        length = str2.Length;
+                    }
+                    if (flag2)
+                    {
+                        num17 = num16;
+                        if (num15 != 0)
+                        {
+                            num16 = num15;
+                        }
+                        if (length != 0 || flag4)
+                        {
+                            StringFormat format = new StringFormat(StringFormatFlags.MeasureTrailingSpaces);
+                            System.Drawing.SizeF ef;
+                            ef = new SizeF(0f, 0f);
+                            if (h)
+                            {
+                                // In measure mode an image adds its own width, and its height
+                                // counts toward the line height.
+                                if ((num18 != -1) && flag4)
+                                {
+                                    ef = i[num18].Size;
+                                    num3 += i[num18].Size.Width;
+                                    num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
+                                }
+                                else
+                                {
+                                    s = FormatHeaderFooterText(str2, length, e, f);
+                                }
+                                font = font4;
+                                if (g != 1)
+                                {
+                                    font = new Font(font4.FontFamily, font4.Size * g, font4.Style);
+                                }
+                                if (s == null)
+                                {
+                                    // With no text, the height of "X" is still used, so the line
+                                    // keeps the font's height.
+                                    ef = a.MeasureString("X", font);
+                                }
+                                else
+                                {
+                                    ef = a.MeasureString(s, font, PointF.Empty, format);
+                                    num3 += (int)ef.Width;
+                                }
+                                num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
+                                flag4 = false;
+                                if (g != 1)
+                                {
+                                    font.Dispose();
+                                }
+                            }
+                            else
+                            {
+                                if ((s = FormatHeaderFooterText(str2, length, e, f)) != null)
+                                {
+                                    length = s.Length;
+                                    font2 = font4;
+                                    if (g != 1)
+                                    {
+                                        font2 = new Font(font4.FontFamily, font4.Size * g, font4.Style);
+                                    }
+                                    ef = (length == 0) ? SizeF.Empty : a.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
+                                    num8 = (int)ef.Width + 1;
+                                    // When the unit is pixels, GDI+ adds padding to each measured
+                                    // string. Twice the width of "X" minus the width of "XX" gives
+                                    // that padding; for example 2 × 12 - 20 = 4 extra pixels added
+                                    // to the run.
+                                    if (a.PageUnit == GraphicsUnit.Pixel)
+                                    {
+                                        float num10 = 2f;
+                                        SizeF ef2 = a.MeasureString("X", font2, PointF.Empty, format);
+                                        float num20 = num10 * ef2.Width;
+                                        ef2 = a.MeasureString("XX", font2, PointF.Empty, format);
+                                        float num21 = num20 - ef2.Width;
+                                        num8 = ((int)Math.Ceiling((double)ef.Width)) + ((int)Math.Ceiling((double)num21));
+                                    }
+                                    num3 += num8;
+                                    // This uses the alignment that was active before this code
+                                    // (num17), because the run belongs to the earlier code.
+                                    switch (num17)
+                                    {
+                                        case 1:
+                                            // A centred run starts halfway into the free space: a
+                                            // 200 wide area with a 50 wide run starts at 75.
+                                            num = (num5 - num8) / 2;
+                                            break;
+                                        case 2:
+                                            num = num5 - num8;
+                                            break;
+                                    }
+                                    // num4 moves drawing down past the lines already done.
+                                    RectangleF layoutRectangle = new RectangleF(c.Left + num, c.Top + num4, (float)num3, (c.Bottom - c.Top) - num4);
+                                    StringFormat format2 = new StringFormat();
+                                    format2.Alignment = StringAlignment.Near;
+                                    format2.LineAlignment = StringAlignment.Near;
+                                    format2.FormatFlags |= StringFormatFlags.NoWrap;
+                                    SolidBrush brush = new SolidBrush(brushColor);
+                                    if (length > 0)
+                                    {
+                                        if (k != null)
+                                        {
+                                            GraphicsRenderer.DrawWrappedText(k, s.Substring(0, length), font2, format2, brushColor, layoutRectangle, format2.HotkeyPrefix);
+                                        }
+                                        else
+                                        {
+                                            a.DrawString(s.Substring(0, length), font2, brush, layoutRectangle, format2);
+                                        }
+                                    }
+                                    // A colour code affects only the next run drawn; after that
+                                    // the colour goes back to black.
+                                    brushColor = Color.Black;
+                                    brush.Dispose();
+                                    format2.Dispose();
+                                    ef = (length == 0) ? SizeF.Empty : a.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
+                                    // Moves the x position past the drawn text so the next run
+                                    // follows it on the same line.
+                                    num += (int)ef.Width;
+                                    ef = a.MeasureString("X", font2);
+                                    num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
+                                    num16 = num15;
+                                    if (g != 1)
+                                    {
+                                        font2.Dispose();
+                                    }
+                                }
+                            }
+                            // Images are drawn only in drawing mode; measure mode has already
+                            // added their size above.
+                            if (flag4 && (!h))
+                            {
+                                if ((num18 != -1) && flag4)
+                                {
+                                    ef = i[num18].Size;
+                                    if (g != 1)
+                                    {
+                                        // The image is scaled by the same zoom as the fonts.
+                                        ef = new SizeF(ef.Width * g, ef.Height * g);
+                                    }
+                                }
+                                RectangleF ef4 = new RectangleF(c.Left + num, c.Top + num4, ef.Width, ef.Height);
+                                // A centred image is moved left by half its width, and a
+                                // right-aligned image by its full width, so it lines up with the
+                                // current position.
+                                if (num15 == 1)
+                                {
+                                    ef4.X = ef4.X - (ef.Width / 2f);
+                                }
+                                else if (num15 == 2)
+                                {
+                                    ef4.X = ef4.X - ef.Width;
+                                }
+                                Picture picture = new Picture(i[num18], RenderStyle.Normal, Color.Empty);
+                                if (k != null)
+                                {
+                                    lock (picture.Image)
+                                    {
+                                        k.DrawImage(picture.Image, new Rectangle((int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height));
+                                    }
+                                }
+                                else
+                                {
+                                    picture.Paint(a, (int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height);
+                                }
+                                num += (int)ef.Width;
+                                num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
+                                // After an image, alignment goes back to left for the runs that
+                                // follow.
+                                num15 = 0;
+                                num16 = 0;
+                                flag4 = false;
+                            }
+                        }
+                        str2 = builder.ToString();
+                    }
+                    if (flag6 && j != null && (num19 >= 0 && num19 < j.Length))
+                    {
+                        brushColor = j[num19];
+                    }
+                    // The font is rebuilt only when a font code actually changed its family, size
+                    // or style.
+                    if (flag3)
+                    {
+                        FontStyle style = FontStyle.Regular;
+                        if (bold)
+                        {
+                            style |= FontStyle.Bold;
+                        }
+                        if (italic)
+                        {
+                            style |= FontStyle.Italic;
+                        }
+                        if (underline)
+                        {
+                            style |= FontStyle.Underline;
+                        }
+                        if (strikeout)
+                        {
+                            style |= FontStyle.Strikeout;
+                        }
+                        try
+                        {
+                            // A family name that cannot be used raises ArgumentException; in that
+                            // case the previous font stays in use.
+                            font = new Font(familyName, num22, style);
+                            if (font != null)
+                            {
+                                font4 = font;
+                            }
+                        }
+                        catch (ArgumentException)
+                        {
+                        }
+                    }
+                    // A line break adds the finished line's height, moves back to the left edge
+                    // and starts the next line with no height.
+                    if (flag)
+                    {
+                        num4 = (num4 + num2);
+                        num = 0;
+                        num2 = num9;
+                    }
+                    flag2 = false;
+                    flag = false;
+                }
+                while (index != -1);
+            }
+            // The last line has no break code, so its height is added here.
+            num4 = (num4 + num2);
+            if (flag5)
+            {
+                a.Dispose();
+                a = null;
+            }
+            return new System.Drawing.Size(num3, num4);
+        }
+
+        private RectangleF ComputePrintArea(SpreadCellPainter a, SheetView b)
+        {
+            // Headers and footers are zoomed only when Excel-compatible printing is on and the
+            // sheet asks to scale them with the document. Otherwise the zoom is 1.
+            bool flag = this.Features.ExcelCompatiblePrinting ? b.PrintInfo.ScaleWithDocHeaderFooter : false;
+            bool displayFormulas = ((GrapeCity.Spreadsheet.Worksheet)b.Worksheet).View.DisplayFormulas;
+            int num6;
+            Graphics drawingSurface = a.Graphics;
+            RectangleF empty = (RectangleF)Rectangle.Empty;
+            empty.X = 0f;
+            empty.Y = 0f;
+            // When formulas are shown, column widths are doubled.
+            if (displayFormulas)
+                num6 = 2;
+            else
+                num6 = 1;
+            // The header margin is added only when a header string exists. The same rule applies
+            // to the footer.
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Header, b.PrintInfo.af, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Header == null) ? 0 : b.PrintInfo.Margin.Header));
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Footer, b.PrintInfo.ag, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Footer == null) ? 0 : b.PrintInfo.Margin.Footer));
+            int key = b.RalraNo.Sheets.IndexOf(b);
+            if (b.PrintInfo.m_l(b.ColumnHeaderVisibleInternal))
+            {
+                int berh = ActiveSkin.DefaultColumnHeaderRowHeight;
+                for (int i = 0; i < b.ColumnHeaderRowCount; i++)
+                {
+                    float num8 = (b.ColumnHeaderRowAxisModel.GetVisible(i) ? ((float)b.GetColumnSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    empty.Height += num8;
+                }
+            }
+            if (b.PrintInfo.m_j(b.ColumnFooterVisible))
+            {
+                int berh = ActiveSkin.DefaultColumnFooterRowHeight;
+                for (int i = 0; i < b.ColumnFooterRowCount; i++)
+                {
+                    float num9 = (b.ColumnFooterRowAxisModel.GetVisible(i) ? ((float)b.GetRowHeaderSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    empty.Height += num9;
+                }
+            }
+            if (b.PrintInfo.m_n(b.RowHeaderVisibleInternal))
+            {
+                int berh = ActiveSkin.DefaultRowHeaderColumnWidth;
+                for (int i = 0; i < b.RowHeaderColumnCount; i++)
+                {
+                    float num10 = (b.RowHeaderColumnAxisModel.GetVisible(i) ? ((float)b.GetColumnSizeOrDefault2(i, berh)) : ((float)0)) * this.printZoomOverride * num6;
+                    empty.Width += num10;
+                }
+            }
+            // Repeated columns are capped at the sheet's column count; the same is done for
+            // repeated rows below.
+            int num = Math.Min(PageState._o[key], b.ColumnCount);
+            if (num > 0)
+            {
+                float num5 = 0f;
+                for (int i = 0; i < num; i++)
+                {
+                    if (((b.PrintInfo.BestFitCols || b.PrintInfo.bd)))
+                    {
+                        // Each column is rounded on its own before it is added, so the total
+                        // matches the widths that are actually printed.
+                        num5 += SpreadView.RoundToInt((b.GetColumnVisible(i) ? ((float)(b.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f));
+                    }
+                    else
+                    {
+                        num5 += SpreadView.RoundToInt((b.GetColumnVisible(i) ? ((float)((b.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f));
+                    }
+                }
+                empty.Width += num5;
+            }
+            int num2 = Math.Min(PageState._n[key], b.RowCount);
+            if (num2 > 0)
+            {
+                float num7 = 0f;
+                for (int i = 0; i < num2; i++)
+                {
+                    if (((b.PrintInfo.BestFitRows)))
+                    {
+                        num7 += SpreadView.RoundToInt((b.GetRowVisible(i) ? ((float)(b.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f));
+                    }
+                    else
+                    {
+                        num7 += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
+                    }
+                }
+                empty.Height += num7;
+            }
+            // m_cy must run first, because it sets the column and row range (a7 to a9, a6 to a8)
+            // read by the loops below.
+            m_cy(a, b);
+            for (int i = b.PrintInfo.a7; i <= b.PrintInfo.a9; i++)
+            {
+                if ((b.PrintInfo.BestFitCols || b.PrintInfo.bd))
+                {
+                    empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)(b.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f);
+                }
+                else
+                {
+                    empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)((b.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f);
+                }
+            }
+            for (int i = b.PrintInfo.a6; i <= b.PrintInfo.a8; i++)
+            {
+                if (((b.PrintInfo.BestFitRows)))
+                {
+                    empty.Height += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f);
+                }
+                else
+                {
+                    empty.Height += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
+                }
+            }
+            if (b.PrintInfo.ShowBorder)
+            {
+                // The border adds one unit on each side, so 2 is added in each direction.
+                empty.Width += 2f;
+                empty.Height += 2f;
+            }
+            int footerHeight = b.PrintInfo.FooterHeight;
+            int headerHeight = b.PrintInfo.HeaderHeight;
+            // Negative header or footer heights are treated as 0.
+            if (footerHeight < 0)
+            {
+                footerHeight = 0;
+            }
+            if (headerHeight < 0)
+            {
+                headerHeight = 0;
+            }
+            empty.Height = empty.Height + footerHeight + headerHeight;
+            return empty;
+        }
+
+        private float GetTitleHeights(SheetView a)
+        {
+            float num = this.GetTitleHeight(a, false);
+            float num2 = this.GetTitleHeight(a, true);
+            return (num + num2);
+        }
+
+        private int GetTitleHeight(SheetView a, bool b)
+        {
+            // A sheet that has a parent gets no main title; the subtitle is always checked.
+            if (!b && a.Parent != null)
+            {
+                return 0;
+            }
+            TitleInfo info = b ? a.TitleInfo : this.TitleInfo;
+            PrintTitle showTitle = b ? a.PrintInfo.ShowSubtitle : a.PrintInfo.ShowTitle;
+            bool visible = true;
+            switch (showTitle)
+            {
+                // With Auto, the title's own Visible setting decides whether it shows.
+                case PrintTitle.Auto:
+                    visible = info.Visible;
+                    break;
+                case PrintTitle.Show:
+                    visible = true;
+                    break;
+
+                case PrintTitle.Hide:
+                    visible = false;
+                    break;
+            }
+            if (!visible)
+            {
+                return 0;
+            }
+            // The print zoom override wins when it is nonzero; otherwise the sheet's zoom is used.
+            // For example, height 40 at zoom 1.5 gives 60, with the fraction cut off.
+            return (int)(info.Height * ((this.printZoomOverride == 0f) ? a.ZoomFactor : printZoomOverride));
+        }
+
+        private void SetHeaderFooterRects(RectangleF a, SheetView b, int c, int d, int e, int f)
+        {
+            // The header area is inset by c on the left, d on the right and e from the top.
+            b.PrintInfo.af.X = a.X + c;
+            b.PrintInfo.af.Width = a.Width - c - d;
+            b.PrintInfo.af.Y = a.Y + e;
+            b.PrintInfo.af.Height = a.Height - e;
+
+            b.PrintInfo.ag.X = b.PrintInfo.af.X;
+            b.PrintInfo.ag.Width = b.PrintInfo.af.Width;
+            // The footer area starts at the page top and shares the header's left edge and width;
+            // its height is reduced by f so its bottom edge sits f above the page bottom.
+            b.PrintInfo.ag.Y = a.Y;
+            b.PrintInfo.ag.Height = a.Height - f;
+        }
+
+        private void RenderPage(Graphics a, RectangleF b, SheetView c)
+        {
+            this.CalculatePrintLayout(a, b, c, false, false);
+        }
+    }
+}

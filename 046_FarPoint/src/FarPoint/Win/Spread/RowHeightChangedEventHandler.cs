@@ -1,0 +1,7 @@
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// Handler raised after a row height changes.
+    /// </summary>
+    public delegate void RowHeightChangedEventHandler(object sender, RowHeightChangedEventArgs e);
+}

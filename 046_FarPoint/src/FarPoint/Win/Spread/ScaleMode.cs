@@ -1,0 +1,11 @@
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// Selects whether zoom follows the DPI.
+    /// </summary>
+    public enum ScaleMode
+    {
+        ZoomDpiSupport,
+        None
+    }
+}

@@ -1,0 +1,13 @@
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// Selects the axes on which scrolling follows the thumb live.
+    /// </summary>
+    public enum ScrollBarTrackPolicy
+    {
+        Off,
+        Vertical,
+        Horizontal,
+        Both
+    }
+}

@@ -1,0 +1,12 @@
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// Types of sparkline chart.
+    /// </summary>
+    public enum SparklineType
+    {
+        Column,
+        Line,
+        Winloss
+    }
+}

@@ -1,0 +1,3 @@
+namespace FarPoint.Win.Spread
+{
+}

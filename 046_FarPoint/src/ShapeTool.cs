@@ -1,0 +1,47 @@
+using System.Windows.Forms;
+using FarPoint.Win.Spread.DrawingSpace;
+
+internal abstract class ShapeTool : MouseTool
+{
+	private global::System.Windows.Forms.Cursor _toolCursor;
+
+	protected global::System.Windows.Forms.Cursor ToolCursor
+	{
+		get
+		{
+			return _toolCursor;
+		}
+		set
+		{
+			_toolCursor = value;
+		}
+	}
+
+	/// <summary>
+	/// Ends the current shape, if one is present, and releases the mouse capture taken by
+	/// StartShape.
+	/// </summary>
+	public override void MouseUp(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, MouseEventArgs e)
+	{
+		if(surface.p_b.p_a > 0)
+		{
+			surface.p_b[0].gyd();
+		}
+
+		surface.Capture = false;
+		surface.Refresh();
+	}
+
+	/// <summary>
+	/// Clears the surface list before adding the figure, so it holds only the shape being drawn;
+	/// capture keeps moves flowing outside the surface.
+	/// </summary>
+	protected void StartShape(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, Figure figure)
+	{
+		surface.p_b.m_f();
+		figure.aoe = true;
+		surface.p_b.m_d(figure);
+		surface.Capture = true;
+		surface.Refresh();
+	}
+}

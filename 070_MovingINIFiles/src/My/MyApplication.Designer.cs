@@ -1,0 +1,12 @@
+namespace MovingINIFiles.My
+{
+	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
+	[System.CodeDom.Compiler.GeneratedCode("MyTemplate", "8.0.0.0")]
+	internal class MyApplication : Microsoft.VisualBasic.ApplicationServices.ConsoleApplicationBase
+	{
+		[System.Diagnostics.DebuggerNonUserCode()]
+		public MyApplication()
+		{
+		}
+	}
+}

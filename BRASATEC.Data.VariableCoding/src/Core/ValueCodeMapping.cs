@@ -1,21 +1,21 @@
 using System;
 using System.Linq;
 
-namespace BRASATEC.Data
+namespace BRASATEC.Data.VariableCoding.Core
 {
     
     /// <summary>
     /// Maps between level values and 1-based level codes by linear interpolation, extrapolating
     /// from the end segments beyond either end.
     /// </summary>
-    public static class LevelValues
+    public static class ValueCodeMapping
     {
 
         /// <summary>
         /// values needs at least two entries; the order is judged from the first two only, and
         /// equal first two throw.
         /// </summary>
-        public static double ToLevelCode( double val, double[] values )
+        public static double ToCode( double val, double[] values )
         {
             int values_len = values.Length;
             int i;
@@ -50,13 +50,13 @@ namespace BRASATEC.Data
         /// Converts a level code to a level value. If the code is less than 1 (or greater than the number of levels),
         /// this function extrapolates beyond the given values.
         /// </summary>
-        public static double ToLevelValue( double code, double[] values )
+        public static double ToValue( double code, double[] values )
         {
             double result = 0.0; // result
             double slope = 0.0;  // slope of current line segment
             double icept = 0.0;  // intercept of current line segment
             int values_len = values.Length;
-            // Inverse of ToLevelCode: with {10, 20, 40}, code 2.5 gives 20·2.5 - 20 = 30, code 0.5
+            // Inverse of ToCode: with {10, 20, 40}, code 2.5 gives 20·2.5 - 20 = 30, code 0.5
             // gives 10·0.5 + 0 = 5, and code 3.5 gives 20·3.5 - 20 = 50.
             if ( code < 1 )
             {

@@ -1,0 +1,98 @@
+namespace BRASATEC.Extensions.Core
+{
+    using System;
+
+    /// <summary>
+    /// Helpers for matrices held as jagged (T[][]) or rectangular (T[,]) arrays.
+    /// </summary>
+    public static class MatrixExtensions
+    {
+        /// <summary>
+        /// Allocates a jagged matrix of rows x columns; every row is its own array.
+        /// </summary>
+        public static T[][] AllocateMatrix<T>(int rows, int columns)
+        {
+            var matrix = new T[rows][];
+            for (int i = 0; i < rows; i++)
+            {
+                matrix[i] = new T[columns];
+            }
+
+            return matrix;
+        }
+
+        /// <summary>
+        /// Allocates a square jagged matrix.
+        /// </summary>
+        public static T[][] AllocateMatrix<T>(int size)
+        {
+            return AllocateMatrix<T>(size, size);
+        }
+
+        /// <summary>
+        /// Returns a new matrix holding the columns of left followed by those of right. Both must
+        /// have the same row count.
+        /// </summary>
+        public static T[][] ConcatColumns<T>(T[][] left, T[][] right)
+        {
+            if (left.Length != right.Length)
+            {
+                throw new ArgumentException("The matrices must have the same number of rows.");
+            }
+
+            var result = new T[left.Length][];
+            for (int i = 0; i < left.Length; i++)
+            {
+                result[i] = new T[left[i].Length + right[i].Length];
+                Array.Copy(left[i], 0, result[i], 0, left[i].Length);
+                Array.Copy(right[i], 0, result[i], left[i].Length, right[i].Length);
+            }
+
+            return result;
+        }
+
+        public static int RowCount<T>(this T[][] matrix)
+        {
+            return matrix.Length;
+        }
+
+        /// <summary>
+        /// The length of the first row; 0 for a matrix without rows.
+        /// </summary>
+        public static int ColumnCount<T>(this T[][] matrix)
+        {
+            return matrix.Length == 0 ? 0 : matrix[0].Length;
+        }
+
+        public static int RowCount<T>(this T[,] matrix)
+        {
+            return matrix.GetLength(0);
+        }
+
+        public static int ColumnCount<T>(this T[,] matrix)
+        {
+            return matrix.GetLength(1);
+        }
+
+        /// <summary>
+        /// Sets every element to its default (zero for numbers).
+        /// </summary>
+        public static void InitializeZero<T>(this T[] array)
+        {
+            Array.Clear(array, 0, array.Length);
+        }
+
+        public static void InitializeZero<T>(this T[,] matrix)
+        {
+            Array.Clear(matrix, 0, matrix.Length);
+        }
+
+        public static void InitializeZero<T>(this T[][] matrix)
+        {
+            foreach (var row in matrix)
+            {
+                Array.Clear(row, 0, row.Length);
+            }
+        }
+    }
+}

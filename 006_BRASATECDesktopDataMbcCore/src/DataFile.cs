@@ -334,7 +334,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 						aiNumCategories = new int[iNumVar];
 						aenumVarTypes = new BRASATEC.Data.Abstractions.VariableType[iNumVar];
 						for (int i = 0; i < iNumVar; i++)
-							aenumVarTypes[i] = BRASATEC.Data.Abstractions.VariableType.Independent;
+							aenumVarTypes[i] = BRASATEC.Data.Abstractions.VariableType.Categorical;
 					}
 
 					fTotalTasks += resp.Tasks.Length;
@@ -343,7 +343,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 					{
 						for (int i = 0; i < task.Variables.Length; i++)
 						{
-							if (aenumVarTypes[i] != BRASATEC.Data.Abstractions.VariableType.IndependentContinuous)
+							if (aenumVarTypes[i] != BRASATEC.Data.Abstractions.VariableType.Continuous)
 							{
 								double f = task.Variables[i];
 								if (f != MissingValue)
@@ -354,7 +354,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 									// give 3 categories.
 									if (f < 0 || f % 1 != 0)
 									{
-										aenumVarTypes[i] = BRASATEC.Data.Abstractions.VariableType.IndependentContinuous;
+										aenumVarTypes[i] = BRASATEC.Data.Abstractions.VariableType.Continuous;
 										aiNumCategories[i] = 0;
 									}
 									else

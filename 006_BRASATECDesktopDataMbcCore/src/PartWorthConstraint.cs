@@ -65,7 +65,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 				if (provider.IsGroup(this.Variable))
 				{
 					int[] aiVars = null;
-                    AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+                    AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 
 					provider.GetVariableSpec(this.Variable, ref sVarLabel, ref aiVars, ref codingMethod, ref aiLabels);
@@ -76,7 +76,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 				else
 				{
 					int iVar = -1;
-                    AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+                    AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 					provider.GetVariableSpec(this.Variable, ref iVar, ref codingMethod, ref aiLabels);
 

@@ -50,14 +50,14 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 				if (provider.IsGroup(this.Variable1))
 				{
 					int[] aiVars = null;
-					AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+					AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 					provider.GetVariableSpec(this.Variable1, ref sVar1Label, ref aiVars, ref codingMethod, ref aiLabels);
 				}
 				else
 				{
 					int iVar = -1;
-					AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+					AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 					provider.GetVariableSpec(this.Variable1, ref iVar, ref codingMethod, ref aiLabels);
 
@@ -70,14 +70,14 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 				if (provider.IsGroup(this.Variable2))
 				{
 					int[] aiVars = null;
-					AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+					AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 					provider.GetVariableSpec(this.Variable2, ref sVar2Label, ref aiVars, ref codingMethod, ref aiLabels);
 				}
 				else
 				{
 					int iVar = -1;
-					AttributeCodingMethod codingMethod = AttributeCodingMethod.Effects;
+					AttributeCodingMethod codingMethod = AttributeCodingMethod.PartWorth;
 					int[] aiLabels = null;
 					provider.GetVariableSpec(this.Variable2, ref iVar, ref codingMethod, ref aiLabels);
 

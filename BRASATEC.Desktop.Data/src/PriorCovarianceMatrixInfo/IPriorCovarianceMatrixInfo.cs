@@ -1,4 +1,4 @@
-namespace BRASATEC.Data.HierarchicalBayes
+namespace BRASATEC.Desktop.Data.PriorCovarianceMatrixInfo
 {
     /// <summary>
     /// Holds the prior covariance matrix, sized by the variable count.

@@ -1,0 +1,15 @@
+namespace BRASATEC.Desktop.Application.Abstractions
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Collects the problems an error query finds, in the order found.
+    /// </summary>
+    public class ErrorQueryResultList : List<ErrorQueryResult>
+    {
+        public void Add(ErrorQueryResultType type, string message)
+        {
+            Add(new ErrorQueryResult(type, message));
+        }
+    }
+}

@@ -1,0 +1,38 @@
+namespace BRASATEC.Desktop.Legacy.Demographics
+{
+    using System.Collections.Generic;
+    using System.Threading;
+
+    /// <summary>
+    /// The demographics file of a study: one row of numbers per respondent, keyed by respondent ID.
+    /// </summary>
+    public interface IDemographicData
+    {
+        /// <summary>
+        /// Whether a demographics file is set and can be read.
+        /// </summary>
+        bool IsDemographicDataAvailable { get; }
+
+        /// <summary>
+        /// The column labels, the ID column excluded.
+        /// </summary>
+        IEnumerable<string> DemographicLabels { get; }
+
+        /// <summary>
+        /// The IDs of the respondents read, in file order.
+        /// </summary>
+        IEnumerable<string> RespondentIDs { get; }
+
+        /// <summary>
+        /// Reads the file so that GetRespondent can answer; reading again replaces what was read.
+        /// </summary>
+        void ReadDemographicFile(CancellationToken cancellationToken);
+
+        string GetDemographicLabel(int index);
+
+        /// <summary>
+        /// The respondent's values; false when the ID is not in the file.
+        /// </summary>
+        bool GetRespondent(string id, out double[] values);
+    }
+}

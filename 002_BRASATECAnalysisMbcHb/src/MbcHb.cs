@@ -239,7 +239,7 @@ namespace BRASATEC.Analysis.Mbc.Hb
 
 						if (iIteration % _dataProvider.SkipGraph == 0)
 						{
-							if (_dataProvider.GraphData == GraphData.MeanConstrainedBeta)
+							if (_dataProvider.GraphData == GraphData.PopulationMean)
 								progress.SetGraphUtilities(iIteration, m_adMeanConstrainedBetas, m_adMeanConstrainedBetas);
 							else
 							{
@@ -329,7 +329,7 @@ namespace BRASATEC.Analysis.Mbc.Hb
 			}
 			catch (Exception ex)
 			{
-				OperationResult<MbcHbResult> error = new OperationResult<MbcHbResult>(OperationResultStatus.Error, "Error: " + ex.Message, null);
+				OperationResult<MbcHbResult> error = new OperationResult<MbcHbResult>(OperationResultStatus.Failure, "Error: " + ex.Message, null);
 				if (progress != null)
 				{
 					progress.SetStatusMessage(error.Message, 0);

@@ -106,12 +106,12 @@ namespace BRASATEC.Analysis.Build.Mbc
                     if (!model.IsGroup(i))
                     {
                         int var = -1;
-                        AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                        AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                         int[] cats = null;
                         model.GetVariableSpec(i, ref var, ref coding, ref cats);
                         if (var != -1)
                         {
-                            if (coding == AttributeCodingMethod.Utility || coding == AttributeCodingMethod.LogUtility)
+                            if (coding == AttributeCodingMethod.Linear || coding == AttributeCodingMethod.LogLinear)
                             {
                                 // Category values that are all zero (or an empty list) cannot be
                                 // scaled for Utility or LogUtility coding, so the build is refused
@@ -134,11 +134,11 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         string groupID = String.Empty;
                         int[] vars = null;
-                        AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                        AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                         int[] cats = null;
                         model.GetVariableSpec(i, ref groupID, ref vars, ref coding, ref cats);
 
-                        if (coding == AttributeCodingMethod.Utility || coding == AttributeCodingMethod.LogUtility)
+                        if (coding == AttributeCodingMethod.Linear || coding == AttributeCodingMethod.LogLinear)
                         {
                             foreach (int v in vars)
                             {
@@ -266,7 +266,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                         if (!_buildModelInfoProvider.IsGroup(j))
                         {
                             int var = -1;
-                            AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                            AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                             int[] cats = null;
                             _buildModelInfoProvider.GetVariableSpec(j, ref var, ref coding, ref cats);
 
@@ -276,7 +276,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                             {
                                 case AttributeCodingMethod.None:
                                     break;
-                                case AttributeCodingMethod.Categorical:
+                                case AttributeCodingMethod.PartWorth:
                                     // The value double.Epsilon marks a missing answer in the data
                                     // file. Comparing against it exactly is intended, since it is
                                     // a sentinel and not a real value.
@@ -307,7 +307,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                         xTask = MatrixExtensions.ConcatColumns(xTask, xPw);
                                     }
                                     break;
-                                case AttributeCodingMethod.Utility:
+                                case AttributeCodingMethod.Linear:
                                     double[][] xUtility = MatrixExtensions.AllocateMatrix<double>(_dependentCategoryCount, 1);
                                     // A missing answer leaves the column at zero, but the column
                                     // is still added so that the width stays constant.
@@ -319,7 +319,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                     }
                                     xTask = MatrixExtensions.ConcatColumns(xTask, xUtility);
                                     break;
-                                case AttributeCodingMethod.LogUtility:
+                                case AttributeCodingMethod.LogLinear:
                                     double[][] xLogUtility = MatrixExtensions.AllocateMatrix<double>(_dependentCategoryCount, 1);
                                     if (respTask.Variables[var] != double.Epsilon)
                                     {
@@ -329,7 +329,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                     }
                                     xTask = MatrixExtensions.ConcatColumns(xTask, xLogUtility);
                                     break;
-                                case AttributeCodingMethod.Direct:
+                                case AttributeCodingMethod.Continuous:
                                     double[][] xDirect = MatrixExtensions.AllocateMatrix<double>(_dependentCategoryCount, 1);
                                     if (respTask.Variables[var] != double.Epsilon)
                                     {
@@ -346,7 +346,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                         {
                             string groupID = String.Empty;
                             int[] vars = null;
-                            AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                            AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                             int[] cats = null;
                             _buildModelInfoProvider.GetVariableSpec(j, ref groupID, ref vars, ref coding, ref cats);
 
@@ -354,7 +354,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                             {
                                 case AttributeCodingMethod.None:
                                     break;
-                                case AttributeCodingMethod.Categorical:
+                                case AttributeCodingMethod.PartWorth:
                                     List<int[]> pws = new List<int[]>();
                                     foreach (int v in vars)
                                     {
@@ -378,7 +378,7 @@ namespace BRASATEC.Analysis.Build.Mbc
 
                                     xTask = MatrixExtensions.ConcatColumns(xTask, xPw);
                                     break;
-                                case AttributeCodingMethod.Utility:
+                                case AttributeCodingMethod.Linear:
                                     {
                                         // All member variables are scaled together: (value - mean)
                                         // / (max - min) over every category value in the group.
@@ -408,7 +408,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                         xTask = MatrixExtensions.ConcatColumns(xTask, xUtility);
                                     }
                                     break;
-                                case AttributeCodingMethod.LogUtility:
+                                case AttributeCodingMethod.LogLinear:
                                     {
                                         // The same pooled scaling is done on natural logs. This
                                         // needs every category value to be positive, because
@@ -434,7 +434,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                         xTask = MatrixExtensions.ConcatColumns(xTask, xLogUtility);
                                     }
                                     break;
-                                case AttributeCodingMethod.Direct:
+                                case AttributeCodingMethod.Continuous:
                                     double[][] xDirect = MatrixExtensions.AllocateMatrix<double>(_dependentCategoryCount, 1);
                                     for (int v = 0; v < vars.Length; v++)
                                     {
@@ -517,7 +517,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 if (!model.IsGroup(i))
                 {
                     int var = -1;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref var, ref coding, ref cats);
 
@@ -527,18 +527,18 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             int count = varinfo.GetVariableCategoryCount(var) - 1;
                             for (int c = 0; c < count; c++)
                                 labels.Add(ulm.Uniqueify(String.Format("{0}_{1} [{2}]", varinfo.GetVariableLabel(var), c + 2, coding.ToDescription()), true));
                             break;
-                        case AttributeCodingMethod.Utility:
+                        case AttributeCodingMethod.Linear:
                             labels.Add(ulm.Uniqueify(String.Format("{0} [{1}]", varinfo.GetVariableLabel(var), coding.ToDescription()), true));
                             break;
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.LogLinear:
                             labels.Add(ulm.Uniqueify(String.Format("{0} [{1}]", varinfo.GetVariableLabel(var), coding.ToDescription()), true));
                             break;
-                        case AttributeCodingMethod.Direct:
+                        case AttributeCodingMethod.Continuous:
                             labels.Add(ulm.Uniqueify(String.Format("{0} [{1}]", varinfo.GetVariableLabel(var), coding.ToDescription()), true));
                             break;
                         default:
@@ -549,7 +549,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 {
                     string groupID = String.Empty;
                     int[] vars = null;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref groupID, ref vars, ref coding, ref cats);
 
@@ -557,16 +557,16 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             // Like the coding, the column count comes from the first variable in
                             // the group.
                             int count = varinfo.GetVariableCategoryCount(vars[0]) - 1;
                             for (int c = 0; c < count; c++)
                                 labels.Add(ulm.Uniqueify(String.Format("{0}_{1} [{2}]", groupID, c + 2, coding.ToDescription()), true));
                             break;
-                        case AttributeCodingMethod.Utility:
-                        case AttributeCodingMethod.Direct:
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.Linear:
+                        case AttributeCodingMethod.Continuous:
+                        case AttributeCodingMethod.LogLinear:
                             labels.Add(ulm.Uniqueify(String.Format("{0} [{1}]", groupID, coding.ToDescription()), true));
                             break;
                         default:
@@ -599,7 +599,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 if (!model.IsGroup(i))
                 {
                     int var = -1;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref var, ref coding, ref cats);
 
@@ -609,12 +609,12 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             groups.Add(varinfo.GetVariableCategoryCount(var) - 1);
                             break;
-                        case AttributeCodingMethod.Utility:
-                        case AttributeCodingMethod.Direct:
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.Linear:
+                        case AttributeCodingMethod.Continuous:
+                        case AttributeCodingMethod.LogLinear:
                             groups.Add(1);
                             break;
                         default:
@@ -625,7 +625,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 {
                     string groupID = String.Empty;
                     int[] vars = null;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref groupID, ref vars, ref coding, ref cats);
 
@@ -633,12 +633,12 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             groups.Add(varinfo.GetVariableCategoryCount(vars[0]) - 1);
                             break;
-                        case AttributeCodingMethod.Utility:
-                        case AttributeCodingMethod.Direct:
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.Linear:
+                        case AttributeCodingMethod.Continuous:
+                        case AttributeCodingMethod.LogLinear:
                             groups.Add(1);
                             break;
                         default:
@@ -682,7 +682,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                     // into groups and firsts would point to the wrong blocks.
                     // CreateVariableGroupList also skips specs whose variable is -1, but this loop
                     // does not.
-                    AttributeCodingMethod coding = AttributeCodingMethod.Categorical;
+                    AttributeCodingMethod coding = AttributeCodingMethod.PartWorth;
                     if (model.IsGroup(i))
                     {
                         string groupID = String.Empty;
@@ -708,7 +708,7 @@ namespace BRASATEC.Analysis.Build.Mbc
 
                     switch (t)
                     {
-                        case ConstraintType.Direct:
+                        case ConstraintType.PartWorth:
                             PartWorthConstraint dc = c as PartWorthConstraint;
                             int dindex = vars.IndexOf(dc.Variable);
                             if (dindex == -1)
@@ -723,7 +723,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                             else
                                 constraintsList.Add(new int[] { firsts[dindex] + dc.Category1 - 1, firsts[dindex] + dc.Category2 - 1 });
                             break;
-                        case ConstraintType.Zero:
+                        case ConstraintType.LinearZero:
                             LinearZeroConstraint uc = c as LinearZeroConstraint;
                             int uindex = vars.IndexOf(uc.Variable);
                             if (uindex == -1)
@@ -732,11 +732,11 @@ namespace BRASATEC.Analysis.Build.Mbc
                             // The sign of the sentinel gives the direction of the bound on the
                             // single column: MaxValue for greater-than-or-equal, and MinValue
                             // otherwise.
-                            if (uc.Comparator == ConstraintComparator.GreaterThanOrEqualTo)
+                            if (uc.Comparator == ConstraintComparator.GreaterThan)
                                 uboundary = int.MaxValue;
                             constraintsList.Add(new int[] { firsts[uindex], uboundary });
                             break;
-                        case ConstraintType.Comparison:
+                        case ConstraintType.TwoLinears:
                             TwoLinearsConstraint tc = c as TwoLinearsConstraint;
                             int tindex1 = vars.IndexOf(tc.Variable1);
                             int tindex2 = vars.IndexOf(tc.Variable2);
@@ -744,7 +744,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                             {
                                 // The pair is always written as (larger, smaller). This is why the
                                 // order is swapped for the other comparator.
-                                if (tc.Comparator == ConstraintComparator.GreaterThanOrEqualTo)
+                                if (tc.Comparator == ConstraintComparator.GreaterThan)
                                     constraintsList.Add(new int[] { firsts[tindex1], firsts[tindex2] });
                                 else
                                     constraintsList.Add(new int[] { firsts[tindex2], firsts[tindex1] });
@@ -773,7 +773,7 @@ namespace BRASATEC.Analysis.Build.Mbc
 
             try
             {
-                var limit = licenseManager.GetLicenseLimit(ProductCode.Analysis, LicenseComponent.Respondents);
+                var limit = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
 
                 using (var build = Build.Open(data, demographicData, taskListInfo, respondentFilterInfo, respondentWeightInfo, alphaMatrixInfo, variableInfo, buildModelInfoProvider))
                 {
@@ -840,7 +840,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 if (!model.IsGroup(i))
                 {
                     int var = -1;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref var, ref coding, ref cats);
 
@@ -850,7 +850,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             {
                                 // A missing answer is passed on as the double.Epsilon sentinel
                                 // itself, not shifted by 1, so the coder can recognise it.
@@ -865,7 +865,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                 xTask = MatrixExtensions.ConcatColumns(xTask, xPw);
                             }
                             break;
-                        case AttributeCodingMethod.Utility:
+                        case AttributeCodingMethod.Linear:
                             {
                                 double lin = IndependentVariableCoder.Linear(varinfo, var, adTask[var] == double.Epsilon ? double.Epsilon : adTask[var] - 1);
 
@@ -876,7 +876,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                 xTask = MatrixExtensions.ConcatColumns(xTask, xUtility);
                             }
                             break;
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.LogLinear:
                             {
                                 double loglin = IndependentVariableCoder.LogLinear(varinfo, var, adTask[var] == double.Epsilon ? double.Epsilon : adTask[var] - 1);
 
@@ -887,7 +887,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                 xTask = MatrixExtensions.ConcatColumns(xTask, xLogUtility);
                             }
                             break;
-                        case AttributeCodingMethod.Direct:
+                        case AttributeCodingMethod.Continuous:
                             double[][] xDirect = MatrixExtensions.AllocateMatrix<double>(depcatcount, 1);
                             if (adTask[var] != double.Epsilon)
                             {
@@ -904,7 +904,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                 {
                     string groupID = String.Empty;
                     int[] vars = null;
-                    AttributeCodingMethod coding = AttributeCodingMethod.Utility;
+                    AttributeCodingMethod coding = AttributeCodingMethod.Linear;
                     int[] cats = null;
                     model.GetVariableSpec(i, ref groupID, ref vars, ref coding, ref cats);
 
@@ -912,7 +912,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                     {
                         case AttributeCodingMethod.None:
                             break;
-                        case AttributeCodingMethod.Categorical:
+                        case AttributeCodingMethod.PartWorth:
                             List<double[]> pws = new List<double[]>();
                             foreach (int var in vars)
                                 pws.Add(IndependentVariableCoder.PartWorth(varinfo, var, adTask[var] == double.Epsilon ? double.Epsilon : adTask[var] - 1));
@@ -928,7 +928,7 @@ namespace BRASATEC.Analysis.Build.Mbc
 
                             xTask = MatrixExtensions.ConcatColumns(xTask, xPw);
                             break;
-                        case AttributeCodingMethod.Utility:
+                        case AttributeCodingMethod.Linear:
                             {
                                 List<double> varCats = new List<double>();
                                 foreach (int v in vars)
@@ -956,7 +956,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                 xTask = MatrixExtensions.ConcatColumns(xTask, xUtility);
                             }
                             break;
-                        case AttributeCodingMethod.LogUtility:
+                        case AttributeCodingMethod.LogLinear:
                             {
                                 List<double> varCats = new List<double>();
                                 foreach (int v in vars)
@@ -978,7 +978,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                                 xTask = MatrixExtensions.ConcatColumns(xTask, xLogUtility);
                             }
                             break;
-                        case AttributeCodingMethod.Direct:
+                        case AttributeCodingMethod.Continuous:
                             double[][] xDirect = MatrixExtensions.AllocateMatrix<double>(depcatcount, 1);
                             for (int v = 0; v < vars.Length; v++)
                             {

@@ -35,7 +35,7 @@ namespace BRASATEC.Analysis.Build.Mbc
             {
                 // Counts respondents, not rows: export stops after this many respondents that had
                 // at least one task.
-                var limit = licenseManager.GetLicenseLimit(ProductCode.BuildMbc, LicenseComponent.NumBuiltRows);
+                var limit = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
                 
                 using (var writer = new CsvFileWriter(fileName, applicationSettings.CurrentCulture))
                 {

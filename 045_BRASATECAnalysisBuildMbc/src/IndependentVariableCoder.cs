@@ -22,7 +22,7 @@ namespace BRASATEC.Analysis.Build.Mbc
             }
 
             // Epsilon is passed to the coder as its tolerance.
-            var coder = VariableCoderFactory.That.Create(VariableType.Categorical, VariableCodingMethod.PartWorth, varinfo.GetVariableCategoryValues(var), double.Epsilon);
+            var coder = VariableCoderFactory.That.Create(Data.Abstractions.VariableType.Categorical, VariableCodingMethod.PartWorth, varinfo.GetVariableCategoryValues(var), double.Epsilon);
             var value = varinfo.GetVariableCategoryValue(var, cat);
 
             return coder.CodeValue(value).Select(x =>

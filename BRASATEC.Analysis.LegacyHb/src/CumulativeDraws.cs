@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO.MemoryMappedFiles;
 
-namespace BRASATEC.MBC.HB
+namespace BRASATEC.Analysis.LegacyHb
 {
 	internal static class CumulativeDraws
 	{

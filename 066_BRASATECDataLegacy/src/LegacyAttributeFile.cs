@@ -66,9 +66,9 @@ namespace BRASATEC.Data.Legacy
                 file.HasQuestionListSection = bQuestions;
                 file.HasPriceTablesSection = bPriceTables;
 
-                // Every attribute starts with Default coding; effects-file codings are not applied
+                // Every attribute starts with the default (Categorical) coding; effects-file codings are not applied
                 // here.
-                Attribute attr = new Attribute(strName, AttributeCodingMethod.Default, ConvertLegacyRankOrder(enumLegacyRank));
+                Attribute attr = new Attribute(strName, AttributeCodingMethod.Categorical, ConvertLegacyRankOrder(enumLegacyRank));
                 // Level names and values are paired by index, so the values array must be at least
                 // as long as the names array.
                 for (int j = 0; j < arrstrLevels.Length; j++) attr.AddLevel(new AttributeLevel(arrstrLevels[j], arrfValues[j]));

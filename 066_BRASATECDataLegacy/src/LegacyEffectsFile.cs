@@ -46,11 +46,11 @@ namespace BRASATEC.Data.Legacy
                 // Dummy coding, so only a bare "0" reaches the EstimateNone branch as -1.
                 int iIndex = Convert.ToInt32(strCode.Replace("-", "").Replace("#", "")) - 1;
 
-                // Dummy is checked before Ordered, so a token carrying both markers is coded
+                // Dummy is checked before ordered (Monotonic), so a token carrying both markers is coded
                 // Dummy.
                 if (strCode.Contains("-")) effs.Codings[iIndex] = AttributeCodingMethod.Dummy;
-                else if (strCode.Contains("#")) effs.Codings[iIndex] = AttributeCodingMethod.Ordered;
-                else if (iIndex >= 0) effs.Codings[iIndex] = AttributeCodingMethod.Default;
+                else if (strCode.Contains("#")) effs.Codings[iIndex] = AttributeCodingMethod.Monotonic;
+                else if (iIndex >= 0) effs.Codings[iIndex] = AttributeCodingMethod.Categorical;
                 else if (iIndex == -1) effs.EstimateNone = true;
             }
 

@@ -1,13 +1,11 @@
 using System;
 
 using BRASATEC.Application;
-using BRASATEC.Cards;
 using BRASATEC.Data;
 using BRASATEC.Data.CBC;
 using BRASATEC.Data.CBC.Design;
 using BRASATEC.Data.IO;
 using BRASATEC.Data.Legacy;
-using BRASATEC.Data.Legacy.IO;
 
 namespace BRASATEC.Data.CBC
 {

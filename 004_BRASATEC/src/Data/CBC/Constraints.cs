@@ -26,14 +26,14 @@ namespace BRASATEC.Data.CBC
 
         /// <summary>
         /// A zero in the third field marks a linear-zero constraint. Example: (2, 1, 0) becomes
-        /// attribute 2 with LessThanOrEqual, and (2, 0, 0) becomes GreaterThan. Any other third
+        /// attribute 2 with LessThan, and (2, 0, 0) becomes GreaterThan. Any other third
         /// field gives a level constraint with the three values taken as one-based.
         /// </summary>
         public static Constraint Import(int iField1, int iField2, int iField3)
         { 
             if (iField3 == 0)
             {
-                return new LinearZeroConstraint(iField1, iField2 > 0 ? ConstraintComparator.LessThanOrEqual : ConstraintComparator.GreaterThan);
+                return new LinearZeroConstraint(iField1, iField2 > 0 ? ConstraintComparator.LessThan : ConstraintComparator.GreaterThan);
             }
             return new LevelConstraint(iField1, iField2, iField3);
         }

@@ -7,8 +7,6 @@ using BRASATEC.Application;
 using BRASATEC.Data;
 using BRASATEC.Data.CBC;
 using BRASATEC.Data.IO;
-using BRASATEC.Globalization;
-using BRASATEC.Tags;
 
 namespace BRASATEC.Forms.Controls.CBC {
 	/// <summary>

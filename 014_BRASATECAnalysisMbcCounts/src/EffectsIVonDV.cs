@@ -85,11 +85,11 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 {
                     switch (varinfo.GetVariableType(iVarIndex))
                     {
-                        case MbcVariableType.Attribute:
+                        case MbcVariableType.Independent:
                             colIVs.Add(iVarIndex);
                             dictCatCounts[iVarIndex] = varinfo.GetVariableCategoryCount(iVarIndex);
                             break;
-                        case MbcVariableType.Response:
+                        case MbcVariableType.Dependent:
                             colDVs.Add(iVarIndex);
                             dictCatCounts[iVarIndex] = varinfo.GetVariableCategoryCount(iVarIndex);
                             break;
@@ -156,7 +156,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             Respondent resp = new Respondent();
                             // This license limit caps how many included respondents are read; it
                             // is checked after each respondent.
-                            int iMaxRespondents = licenseManager.GetLicenseLimit(ProductCode.AnalyticExec, LicenseComponent.PrVariables);
+                            int iMaxRespondents = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
 
                             while (datafile.ReadNextRespondent(out resp))
                             {
@@ -282,21 +282,21 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 bRGBeginCalled = true;
                 reportgrid.BeginWriting(true, "Summary");
 
-                reportgrid.Write("Effect of Independent Variables on Dependent Variables", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(2);
+                reportgrid.Write("Effect of Independent Variables on Dependent Variables", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(2);
 
-                reportgrid.Write("Respondents Included", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
-                reportgrid.Write(iNumRespondents, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write("Respondents Included", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
+                reportgrid.Write(iNumRespondents, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Total Number of Choice Tasks", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
-                reportgrid.Write(iNumTasks, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write("Total Number of Choice Tasks", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
+                reportgrid.Write(iNumTasks, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Average Number of Choice Tasks per Respondent", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
+                reportgrid.Write("Average Number of Choice Tasks per Respondent", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
                 // This is unweighted: included tasks divided by included respondents, e.g. 48 / 12
                 // = 4.
                 double dAvgTasks = ((double)iNumTasks) / ((double)iNumRespondents);
-                reportgrid.Write(dAvgTasks, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write(dAvgTasks, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Tasks Included", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
+                reportgrid.Write("Tasks Included", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
                 {
                     bool bIncludeAllTasks = true;
                     StringBuilder sb = new StringBuilder();
@@ -314,15 +314,15 @@ namespace BRASATEC.Analysis.Mbc.Counts
                     sb.Remove(0, 2);
                     if (!bIncludeAllTasks)
                     {
-                        reportgrid.Write(sb.ToString(), ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null);
+                        reportgrid.Write(sb.ToString(), ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null);
                     }
                     else
                     {
-                        reportgrid.Write("All", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null);
+                        reportgrid.Write("All", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null);
                     }
                 } reportgrid.LineFeed(1);
 
-                reportgrid.Write("Respondents Weighted by", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
+                reportgrid.Write("Respondents Weighted by", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
                 string wv_label = "None";
                 int wv = respweight.WeightingVariable;
                 // WeightingVariable is 1-based, and 0 means no weighting. A value of 3 reads
@@ -331,21 +331,21 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 {
                     wv_label = demographics.GetDemographicLabel(wv - 1);
                 }
-                reportgrid.Write(wv_label, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write(wv_label, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Relationship P-Threshold", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
-                reportgrid.Write(dRelationshipPThreshold, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write("Relationship P-Threshold", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
+                reportgrid.Write(dRelationshipPThreshold, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Nonlinearity P-Threshold", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
-                reportgrid.Write(dNonlinearityPThreshold, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                reportgrid.Write("Nonlinearity P-Threshold", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
+                reportgrid.Write(dNonlinearityPThreshold, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
-                reportgrid.Write("Weighted Respondents", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Normal, null, null);
-                reportgrid.Write(dSumRespWeights, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                reportgrid.Write("Weighted Respondents", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Dots, null, ReportGridFontStyles.Regular, null, null);
+                reportgrid.Write(dSumRespWeights, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
 
-                reportgrid.Write("Counting Analysis, Summary Table", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Bold, null, null);
+                reportgrid.Write("Counting Analysis, Summary Table", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Bold, null, null);
                 reportgrid.LineFeed(1);
 
-                reportgrid.Write("(Summary of relationship between independent variables and dependent variables)", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                reportgrid.Write("(Summary of relationship between independent variables and dependent variables)", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                 reportgrid.LineFeed(2);
 
                 List<Result> results = new List<Result>();
@@ -386,12 +386,12 @@ namespace BRASATEC.Analysis.Mbc.Counts
                         // 0.25. The detail tab shows it as 25.
                         dvResult.ChoiceProbability = DVCounts[new Tuple<int, int>(iDependentVarIndex, iDVCatIndex)] / dSumTaskWeights;
 
-                        reportgrid.Write(dvResult.DVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
+                        reportgrid.Write(dvResult.DVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
 
-                        reportgrid.Write("Independent Variable", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Shade, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write("Relationship P-Value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.BorderShade, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write("Non-linearity P-Value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.BorderShade, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write("Suggested Functional Form", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.BorderShade, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                        reportgrid.Write("Independent Variable", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Shade, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write("Relationship P-Value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Shade, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write("Non-linearity P-Value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Shade, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write("Suggested Functional Form", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Shade, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
                         List<Result.SubResult> iv_results = new List<Result.SubResult>();
 
@@ -423,7 +423,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 ivResult.ChoiceProbabilities[iIVCatIndex] = adTaskDVandIVCounts[iIVCatIndex] / IVCounts[new Tuple<int, int>(iVarIndex, iIVCatIndex)];
                             }
 
-                            reportgrid.Write(ivResult.IVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                            reportgrid.Write(ivResult.IVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                             // Convert probabilities to expected probabilities by weighting so that the sum of expected counts = total n.
                             double[] adExpProbByIVCat = adTaskDVandIVCounts.Select(d => d * iNumRespondents / dSumRespWeights).ToArray();
                             // Expected frequencies below 5 set the flag. That adds an asterisk to
@@ -440,7 +440,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             ivResult.RelationshipPValue = dRelPValue;
                             ivResult.RelLowExpectedFrequencies = bLowExpFreq;
 
-                            ReportGridFontStyles fontStyle = ReportGridFontStyles.Normal;
+                            ReportGridFontStyles fontStyle = ReportGridFontStyles.Regular;
                             if (!double.IsNaN(dRelPValue))
                             {
                                 if (dRelPValue <= dRelationshipPThreshold)
@@ -452,11 +452,11 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 {
                                     relPValue += "*";
                                 }
-                                reportgrid.Write(relPValue, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, fontStyle, null, null);
+                                reportgrid.Write(relPValue, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, fontStyle, null, null);
                             }
                             else
                             {
-                                reportgrid.Write("(N/A: only one category)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                reportgrid.Write("(N/A: only one category)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                             }
 
                             double[] adValues = varinfo.GetVariableCategoryValues(iVarIndex).ToArray();
@@ -466,7 +466,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             if (adValues.Length == 2)
                             {
                                 ivResult.NonLinearityChiSquare = double.NegativeInfinity;          // Cannot calculate on a variable with only two levels.
-                                reportgrid.Write("(N/A, Only 2 categories)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                reportgrid.Write("(N/A, Only 2 categories)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                             }
                             else if (adValues.Where(d => d == 0).Count() == adValues.Length)
                             {
@@ -475,7 +475,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 // two-level case. In both marker cases, SuggestedFunctionalForm
                                 // stays null.
                                 ivResult.NonLinearityChiSquare = double.PositiveInfinity;          // Cannot calculate on a variable with no assigned values.
-                                reportgrid.Write("(No assigned category values)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                reportgrid.Write("(No assigned category values)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                             }
                             else
                             {
@@ -490,7 +490,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 ivResult.NonLinearityPValue = dNLPValue;
                                 ivResult.NLLowExpectedFrequencies = bNLLowExpFreq;
 
-                                fontStyle = ReportGridFontStyles.Normal;
+                                fontStyle = ReportGridFontStyles.Regular;
                                 if (!double.IsNaN(dRelPValue))
                                 {
                                     if (dNLPValue <= dNonlinearityPThreshold)
@@ -502,11 +502,11 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                     {
                                         nonlinPValue += "*";
                                     }
-                                    reportgrid.Write(nonlinPValue, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, fontStyle, null, null);
+                                    reportgrid.Write(nonlinPValue, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, fontStyle, null, null);
                                 }
                                 else
                                 {
-                                    reportgrid.Write("N/A", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                    reportgrid.Write("N/A", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                                 }
                                 // The same test is repeated on the natural log of the category
                                 // values to compare a log-linear fit. A zero or negative category
@@ -522,17 +522,17 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 if ((dNLPValue < dNonlinearityPThreshold) && (dLogNLPValue < dNonlinearityPThreshold))
                                 {
                                     ivResult.SuggestedFunctionalForm = "Part-Worth";
-                                    reportgrid.Write("Part-Worth", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                    reportgrid.Write("Part-Worth", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                                 }
                                 else if (dNLPValue < dLogNLPValue)
                                 {
                                     ivResult.SuggestedFunctionalForm = "Log-Linear";
-                                    reportgrid.Write("Log-Linear", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                    reportgrid.Write("Log-Linear", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                                 }
                                 else
                                 {
                                     ivResult.SuggestedFunctionalForm = "Linear";
-                                    reportgrid.Write("Linear", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                                    reportgrid.Write("Linear", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                                 }
                             }
                             reportgrid.LineFeed(1);
@@ -555,7 +555,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 // tests.
                 if (bLowExpectedFreqUsed)
                 {
-                    reportgrid.Write("*Warning: Chi-Square test may be unreliable.  An expected frequency is less than 5.", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                    reportgrid.Write("*Warning: Chi-Square test may be unreliable.  An expected frequency is less than 5.", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                 }
 
                 // Now display the detailed results.
@@ -576,17 +576,17 @@ namespace BRASATEC.Analysis.Mbc.Counts
                     // the prefix.
                     reportgrid.AddTab(r.DVLabel.Replace("Dependent variable: ", ""));
 
-                    reportgrid.Write("Effect of Independent Variables on Dependent Variables", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
-                    reportgrid.Write("(Counts for levels of independent variables associated with selection of dependent variables)", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                    reportgrid.Write("Effect of Independent Variables on Dependent Variables", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
+                    reportgrid.Write("(Counts for levels of independent variables associated with selection of dependent variables)", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
 
-                    reportgrid.Write(r.DVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
+                    reportgrid.Write(r.DVLabel, ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Bold, null, null); reportgrid.LineFeed(1);
 
                     reportgrid.NextColumn(1);
 
-                    reportgrid.Write("Choice Probability", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                    reportgrid.Write("Choice Probability", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                     // Probabilities are stored as fractions and shown as percentages, so 0.25
                     // appears as 25.
-                    reportgrid.Write(r.ChoiceProbability * 100, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                    reportgrid.Write(r.ChoiceProbability * 100, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
 
                     foreach (Result.SubResult s in r.IndependentVariables)
                     {
@@ -598,40 +598,40 @@ namespace BRASATEC.Analysis.Mbc.Counts
                         for (int iCatIndex = 0; iCatIndex < s.CategoryLabels.Length; ++iCatIndex)
                         {
                             reportgrid.NextColumn(1);
-                            reportgrid.Write(s.CategoryLabels[iCatIndex], ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                            reportgrid.Write(s.ChoiceProbabilities[iCatIndex] * 100, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                            reportgrid.Write(s.CategoryLabels[iCatIndex], ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                            reportgrid.Write(s.ChoiceProbabilities[iCatIndex] * 100, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
                         }
                         reportgrid.LineFeed(1);
 
                         reportgrid.NextColumn(1);
-                        reportgrid.Write("Relationship Chi-Square", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                        reportgrid.Write("Relationship Chi-Square", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                         string val = s.RelationshipChiSquare.ToString("F", nf);
                         if (s.RelLowExpectedFrequencies)
                         {
                             val += "*";
                         }
-                        reportgrid.Write(val, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                        reportgrid.Write(val, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
                         reportgrid.NextColumn(1);
-                        reportgrid.Write("Degrees of freedom", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write(s.RelationshipDF, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                        reportgrid.Write("Degrees of freedom", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write(s.RelationshipDF, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
                         reportgrid.NextColumn(1);
-                        reportgrid.Write("P-value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write(s.RelationshipPValue, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                        reportgrid.Write("P-value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write(s.RelationshipPValue, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
 
                         reportgrid.NextColumn(1);
-                        reportgrid.Write("Non-Linearity Chi-Square", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
+                        reportgrid.Write("Non-Linearity Chi-Square", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
                         // These markers are the infinities set in the summary pass.
                         if (s.NonLinearityChiSquare == double.NegativeInfinity)
                         {
                             // Cannot calculate non-linearity with only two categories.
-                            reportgrid.Write("(N/A, Only 2 categories)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                            reportgrid.Write("(N/A, Only 2 categories)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
                         }
                         else if (s.NonLinearityChiSquare == double.PositiveInfinity)
                         {
                             // Cannot calculate on a variable with no assigned values.
-                            reportgrid.Write("(No assigned category values)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                            reportgrid.Write("(No assigned category values)", ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
                         }
                         else
                         {
@@ -640,20 +640,20 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             {
                                 val += "*";
                             }
-                            reportgrid.Write(val, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                            reportgrid.Write(val, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
                             reportgrid.NextColumn(1);
-                            reportgrid.Write("Degrees of freedom", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                            reportgrid.Write(s.NonLinearityDF, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(1);
+                            reportgrid.Write("Degrees of freedom", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                            reportgrid.Write(s.NonLinearityDF, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(1);
 
                             reportgrid.NextColumn(1);
-                            reportgrid.Write("P-value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                            reportgrid.Write(s.NonLinearityPValue, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                            reportgrid.Write("P-value", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                            reportgrid.Write(s.NonLinearityPValue, ReportGridContentType.Text, precision, ReportGridAlignment.Center, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
                         }
 
                         reportgrid.NextColumn(1);
-                        reportgrid.Write("Suggested Functional Form", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.NoBorder, null, ReportGridFontStyles.Normal, null, null);
-                        reportgrid.Write(s.SuggestedFunctionalForm, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Normal, null, null); reportgrid.LineFeed(2);
+                        reportgrid.Write("Suggested Functional Form", ReportGridContentType.Text, null, ReportGridAlignment.Left, ReportGridCellStyles.Normal, null, ReportGridFontStyles.Regular, null, null);
+                        reportgrid.Write(s.SuggestedFunctionalForm, ReportGridContentType.Text, null, ReportGridAlignment.Center, ReportGridCellStyles.Border, null, ReportGridFontStyles.Regular, null, null); reportgrid.LineFeed(2);
                     }
 
                     if (progress.CheckForCancel())

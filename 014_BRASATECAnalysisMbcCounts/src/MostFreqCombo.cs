@@ -102,7 +102,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
 
                     Respondent respondent = new Respondent();
 
-                    int nLicenseLimit = licenseManager.GetLicenseLimit( ProductCode.MBCCOUNTS, LicenseComponent.RESPONDENTS );
+                    int nLicenseLimit = licenseManager.GetLicenseLimit( ProductCode.MBC, LicenseComponent.Respondents );
 
                     // Respondents are read one at a time, and none is held beyond its own
                     // iteration.
@@ -233,31 +233,31 @@ namespace BRASATEC.Analysis.Mbc.Counts
 
                 bWroteReportGrid = true;
                 reportgrid.BeginWriting( true, "1-Way & 2-Way Combinations" );
-                reportgrid.Write( "Menu Combinations Counts Report", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.NONE, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                reportgrid.Write( "Menu Combinations Counts Report", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Normal, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 2 );
 
-                reportgrid.Write( "Respondents Included", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
-                reportgrid.Write( nCountRespondents, ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Respondents Included", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( nCountRespondents, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
-                reportgrid.Write( "Total Number of Choice Tasks", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
-                reportgrid.Write( nCountRespondentChoiceTasks, ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Total Number of Choice Tasks", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( nCountRespondentChoiceTasks, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
-                reportgrid.Write( "Average Number of Choice Tasks per Respondent", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Average Number of Choice Tasks per Respondent", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 // This is an unweighted average. For example, 1200 tasks over 100 respondents
                 // gives 12.
                 double dbPortionSet = (double)nCountRespondentChoiceTasks / (double)nCountRespondents;
-                reportgrid.Write( dbPortionSet, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( dbPortionSet, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
-                reportgrid.Write( "Total Number of Choice Tasks (weighted)", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
-                reportgrid.Write( dbWeightRespondentChoiceTasks, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Total Number of Choice Tasks (weighted)", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( dbWeightRespondentChoiceTasks, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
-                reportgrid.Write( "Average Number of Choice Tasks (weighted)", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Average Number of Choice Tasks (weighted)", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 // This divides by the summed respondent weights rather than the respondent count.
                 dbPortionSet = dbWeightRespondentChoiceTasks / dbWeightRespondents;
-                reportgrid.Write( dbPortionSet, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( dbPortionSet, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
 
-                reportgrid.Write( "Tasks Included", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Tasks Included", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 bool allIncluded = true;
                 var sb = new StringBuilder();
                 for ( int i = 0; i < tasklist.GetTaskCount(); i++ )
@@ -267,36 +267,36 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 sb.Remove( 0, 2 );
                 // Trim the leading ", " off the string.
                 if ( !allIncluded )
-                    reportgrid.Write( sb.ToString(), ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                    reportgrid.Write( sb.ToString(), ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 else
-                    reportgrid.Write( "All", ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                    reportgrid.Write( "All", ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
 
-                reportgrid.Write( "Respondents Weighted by", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Respondents Weighted by", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 string label = "None";
                 int weightvar = respweights.WeightingVariable;
                 // Weighting variable numbers are 1-based, and 0 means no weighting. The label
                 // lookup is zero-based, so it is shifted by one.
                 if ( weightvar != 0 ) label = demographics.GetDemographicLabel( weightvar - 1 );
-                reportgrid.Write( label, ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( label, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
 
-                reportgrid.Write( "Number of Results to Display", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
-                reportgrid.Write( (int)iTopNResults, ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Number of Results to Display", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( (int)iTopNResults, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
 
-                reportgrid.Write( "Weighted Respondents", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
-                reportgrid.Write( dbWeightRespondents, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                reportgrid.Write( "Weighted Respondents", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( dbWeightRespondents, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
 
                 reportgrid.LineFeed( 2 );
 
                 // 1-way probabilities //
 
-                reportgrid.Write( "One-Way Probabilities of Choice", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                reportgrid.Write( "One-Way Probabilities of Choice", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
-                reportgrid.Write( "Dependent Variable", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.TOPBORDER, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
-                reportgrid.Write( "Category", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.TOPBORDER, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
-                reportgrid.Write( "Probability", ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.TOPBORDER, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                reportgrid.Write( "Dependent Variable", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.TopBorder, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
+                reportgrid.Write( "Category", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.TopBorder, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
+                reportgrid.Write( "Probability", ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.TopBorder, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                 int lastVar = -1;
 
                 // Reading used a progress display without visual progress. Each report section
@@ -320,16 +320,16 @@ namespace BRASATEC.Analysis.Mbc.Counts
                         if ( v != lastVar )
                         {
                             reportgrid.LineFeed( 1 );
-                            reportgrid.Write( varinfo.GetVariableLabel( v ), ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                            reportgrid.Write( varinfo.GetVariableLabel( v ), ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                             lastVar = v;
                         }
                         else reportgrid.NextColumn( 1 );
 
-                        reportgrid.Write( varinfo.GetVariableCategoryLabel( v, c ), ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                        reportgrid.Write( varinfo.GetVariableCategoryLabel( v, c ), ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                         // The result is a percentage of weighted choice tasks. For example, a
                         // weight sum of 30 over 120 weighted tasks gives 25.
                         double dbProbability = (oneWayToC.Value / dbWeightRespondentChoiceTasks) * 100.0;
-                        reportgrid.Write( dbProbability, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT );
+                        reportgrid.Write( dbProbability, ReportGridContentType.Text, precision, ReportGridAlignment.Right );
 
                         reportgrid.LineFeed( 1 );
 
@@ -343,7 +343,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
 
                 if ( numDependentVars >= 2 )
                 {
-                    reportgrid.Write( "Two-Way Probabilities of Choice", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                    reportgrid.Write( "Two-Way Probabilities of Choice", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                     reportgrid.LineFeed( 1 );
 
                     // One step per pair of dependent variables. For example, 4 variables give
@@ -361,7 +361,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
 
                             String strVi = varinfo.GetVariableLabel( viIndex );
                             String strVj = varinfo.GetVariableLabel( vjIndex );
-                            reportgrid.Write( String.Format( "'{0}' by '{1}'", strVi, strVj ), ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                            reportgrid.Write( String.Format( "'{0}' by '{1}'", strVi, strVj ), ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                             reportgrid.LineFeed( 1 );
 
                             reportgrid.NextColumn( 1 );
@@ -369,7 +369,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             // variable, and the cells below skip the same ones so columns line up.
                             for ( int cj = 0; cj < varinfo.GetVariableCategoryCount( vjIndex ); cj++ )
                                 if ( !varinfo.GetVariableCategoryOffstate( vjIndex, cj ) )
-                                    reportgrid.Write( varinfo.GetVariableCategoryLabel( vjIndex, cj ), ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.TOPBORDER | ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                                    reportgrid.Write( varinfo.GetVariableCategoryLabel( vjIndex, cj ), ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.TopBorder | ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
 
                             reportgrid.LineFeed( 1 );
 
@@ -377,7 +377,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             {
                                 if ( !varinfo.GetVariableCategoryOffstate( viIndex, ci ) )
                                 {
-                                    reportgrid.Write( varinfo.GetVariableCategoryLabel( viIndex, ci ), ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.FONTSTYLE_ITALIC, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                                    reportgrid.Write( varinfo.GetVariableCategoryLabel( viIndex, ci ), ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                                     for ( int cj = 0; cj < varinfo.GetVariableCategoryCount( vjIndex ); cj++ )
                                         if ( !varinfo.GetVariableCategoryOffstate( vjIndex, cj ) )
                                         {
@@ -394,7 +394,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                             if ( query.Count() == 1 )
                                                 dbProbability = (query.First() / dbWeightRespondentChoiceTasks) * 100;
 
-                                            reportgrid.Write( dbProbability, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                                            reportgrid.Write( dbProbability, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                                         }
                                     reportgrid.LineFeed( 1 );
                                 }
@@ -421,8 +421,8 @@ namespace BRASATEC.Analysis.Mbc.Counts
                     // The combinations go on a separate tab after the one-way and two-way
                     // sections.
                     reportgrid.AddTab( "Most Frequently Chosen Combinations" );
-                    reportgrid.Write( "Combination", ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.TOPBORDER, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
-                    reportgrid.Write( "Probability", ReportGridContentType.STRING, default(int?), ReportGridAlignment.RIGHT, ReportGridCellStyles.TOPBORDER | ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.FONTSTYLE_BOLD, default(Color?), default(Color?) );
+                    reportgrid.Write( "Combination", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.TopBorder, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
+                    reportgrid.Write( "Probability", ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.TopBorder | ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Bold, default(Color?), default(Color?) );
                     reportgrid.LineFeed( 1 );
 
                     progress.SetParameters( 0, topCombos.Length, 1 );
@@ -452,14 +452,14 @@ namespace BRASATEC.Analysis.Mbc.Counts
                         bool bVarListedOnce = false;
                         for ( int i = 0; i < lstLabels.Count; i++ )
                         {
-                            reportgrid.Write( lstLabels[i], ReportGridContentType.STRING, default(int?), ReportGridAlignment.LEFT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                            reportgrid.Write( lstLabels[i], ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                             // The probability is written once, beside the first label of the
                             // combination. The remaining labels get rows of their own.
                             if ( !bVarListedOnce )
                             {
                                 bVarListedOnce = true;
                                 double dbProb = (combo.Value / dbWeightRespondentChoiceTasks) * 100.0;
-                                reportgrid.Write( dbProb, ReportGridContentType.STRING, precision, ReportGridAlignment.RIGHT, ReportGridCellStyles.SINGLELINE, default(int?), ReportGridFontStyles.NONE, default(Color?), default(Color?) );
+                                reportgrid.Write( dbProb, ReportGridContentType.Text, precision, ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                             }
                             reportgrid.LineFeed( 1 );
                         }

@@ -41,7 +41,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 double[][] frequencies = new double[variableCount][];
                 for (int variable = 0; variable < variableCount; variable++)
                 {
-                    if (varinfo.GetVariableType(variable) == MbcVariableType.Reference)
+                    if (varinfo.GetVariableType(variable) == MbcVariableType.IndependentContinuous)
                     {
                         frequencies[variable] = null;
                     }
@@ -71,7 +71,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                     // Reading stops once this many respondents have been counted. Filtered-out
                     // respondents are skipped before the count rises, so they do not use up the
                     // limit.
-                    int maxRespondents = licenseManager.GetLicenseLimit(ProductCode.Sawtooth_MaxDiff_Statistical_Analysis_System_MbcSAS, LicenseComponent.AnalysisMaxRespondents);
+                    int maxRespondents = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
                     while (dataFile.ReadNextRespondent(out respondent))
                     {
                         // Without a demographics file every respondent counts once and no filter
@@ -117,7 +117,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                 {
                                     // A value of double.Epsilon marks an empty cell, and it is
                                     // neither counted nor validated.
-                                    if (respondent.Tasks[taskIndex].Variables[variableIndex] != double.Epsilon && varinfo.GetVariableType(variableIndex) != MbcVariableType.Reference)
+                                    if (respondent.Tasks[taskIndex].Variables[variableIndex] != double.Epsilon && varinfo.GetVariableType(variableIndex) != MbcVariableType.IndependentContinuous)
                                     {
                                         // Values are 1-based category numbers. A fractional value
                                         // would map to the wrong category after conversion, so it
@@ -174,21 +174,21 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 }
                 reportStarted = true;
                 reportgrid.BeginWriting(true, "One Way Frequencies");
-                reportgrid.Write("Frequencies for All Variables", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.NotSet, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                reportgrid.Write("Frequencies for All Variables", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Normal, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(2);
-                reportgrid.Write("Respondents Included", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
-                reportgrid.Write(respondentCount, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Respondents Included", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write(respondentCount, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(1);
-                reportgrid.Write("Total Number of Choice Tasks", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
-                reportgrid.Write(taskCount, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Total Number of Choice Tasks", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write(taskCount, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(1);
-                reportgrid.Write("Average Number of Choice Tasks per Respondent", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Average Number of Choice Tasks per Respondent", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 // The unweighted average of tasks per respondent. For example, 1200 tasks over 100
                 // respondents gives 12.
                 double averageTasks = (double)taskCount / (double)respondentCount;
-                reportgrid.Write(averageTasks, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write(averageTasks, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(1);
-                reportgrid.Write("Tasks Included", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Tasks Included", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 bool allTasksIncluded = true;
                 StringBuilder includedTasks = new StringBuilder();
                 // Lists the included tasks with 1-based numbers, for example ", 1, 2, 4". The
@@ -209,14 +209,14 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 includedTasks.Remove(0, 2);
                 if (!allTasksIncluded)
                 {
-                    reportgrid.Write(includedTasks.ToString(), ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                    reportgrid.Write(includedTasks.ToString(), ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 }
                 else
                 {
-                    reportgrid.Write("All", ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                    reportgrid.Write("All", ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 }
                 reportgrid.LineFeed(1);
-                reportgrid.Write("Respondents Weighted by", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Respondents Weighted by", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 string weightingLabel = "None";
                 int weightingVariable = respweights.WeightingVariable;
                 // A weighting variable of 0 means no weighting. Other values are 1-based, hence
@@ -225,10 +225,10 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 {
                     weightingLabel = demographics.GetDemographicLabel(weightingVariable - 1);
                 }
-                reportgrid.Write(weightingLabel, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write(weightingLabel, ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(1);
-                reportgrid.Write("Weighted Respondents", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithFinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
-                reportgrid.Write(weightedRespondentCount, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write("Weighted Respondents", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.FinalBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                reportgrid.Write(weightedRespondentCount, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                 reportgrid.LineFeed(2);
                 // Counting used step-only progress. Report generation shows a bar with one step
                 // per variable.
@@ -238,38 +238,38 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 for (int reportVariable = 0; reportVariable < variableCount; reportVariable++)
                 {
                     progress.IncrementPosition(string.Format("Generating report for {0}...", varinfo.GetVariableLabel(reportVariable)));
-                    if (varinfo.GetVariableType(reportVariable) != MbcVariableType.Reference)
+                    if (varinfo.GetVariableType(reportVariable) != MbcVariableType.IndependentContinuous)
                     {
-                        reportgrid.Write(string.Format("Summary Frequencies for {0}", varinfo.GetVariableLabel(reportVariable)), ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                        reportgrid.Write(string.Format("Summary Frequencies for {0}", varinfo.GetVariableLabel(reportVariable)), ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
                         reportgrid.LineFeed(1);
-                        reportgrid.Write("Category", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
-                        reportgrid.Write("Value", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
-                        reportgrid.Write("Frequency", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
-                        reportgrid.Write("Percentage", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                        reportgrid.Write("Category", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                        reportgrid.Write("Value", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                        reportgrid.Write("Frequency", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
+                        reportgrid.Write("Percentage", ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border | ReportGridCellStyles.OutlineBorder, (int?)null, ReportGridFontStyles.Bold, (Color?)null, (Color?)null);
                         reportgrid.LineFeed(1);
                         for (int categoryCount = varinfo.GetVariableCategoryCount(reportVariable), category = 0; category < categoryCount; category++)
                         {
-                            // For Constant variables, off-state categories are left out of the
+                            // For dependent variables, off-state categories are left out of the
                             // table. All categories of other types are listed.
-                            if (varinfo.GetVariableType(reportVariable) != MbcVariableType.Constant || !varinfo.GetVariableCategoryOffstate(reportVariable, category))
+                            if (varinfo.GetVariableType(reportVariable) != MbcVariableType.Dependent || !varinfo.GetVariableCategoryOffstate(reportVariable, category))
                             {
-                                reportgrid.Write(varinfo.GetVariableCategoryLabel(reportVariable, category), ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.WithBorder, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
-                                // Constant variables have no category value to show.
-                                if (varinfo.GetVariableType(reportVariable) == MbcVariableType.Constant)
+                                reportgrid.Write(varinfo.GetVariableCategoryLabel(reportVariable, category), ReportGridContentType.Text, (int?)null, ReportGridAlignment.NotSet, ReportGridCellStyles.Border, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                                // Dependent variables have no category value to show.
+                                if (varinfo.GetVariableType(reportVariable) == MbcVariableType.Dependent)
                                 {
-                                    reportgrid.Write("N/A", ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.NotSet, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                                    reportgrid.Write("N/A", ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Normal, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                                 }
                                 else
                                 {
-                                    reportgrid.Write(varinfo.GetVariableCategoryValue(reportVariable, category), ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.NotSet, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                                    reportgrid.Write(varinfo.GetVariableCategoryValue(reportVariable, category), ReportGridContentType.Text, (int?)null, ReportGridAlignment.Right, ReportGridCellStyles.Normal, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                                 }
-                                reportgrid.Write(frequencies[reportVariable][category], ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.NotSet, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                                reportgrid.Write(frequencies[reportVariable][category], ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.Normal, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                                 // Percentage of weighted tasks, not of respondents. For example, a
                                 // frequency of 30 over 120 weighted tasks gives 25. Categories of
                                 // one variable may not add up to 100 when some cells are empty or
                                 // a dependency excludes them.
                                 double percentage = frequencies[reportVariable][category] / weightedTaskCount * 100;
-                                reportgrid.Write(percentage, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.NotSet, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
+                                reportgrid.Write(percentage, ReportGridContentType.Text, new int?(precision), ReportGridAlignment.Right, ReportGridCellStyles.Normal, (int?)null, ReportGridFontStyles.Regular, (Color?)null, (Color?)null);
                                 reportgrid.LineFeed(1);
                             }
                         }

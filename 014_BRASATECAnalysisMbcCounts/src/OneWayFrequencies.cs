@@ -36,7 +36,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 progress.EnableVisualProgress(false);
                 progress.Begin();
                 int variableCount = varinfo.VariableCount;
-                // Reference variables get a null row and are skipped both when counting and when
+                // Continuous variables get a null row and are skipped both when counting and when
                 // reporting, so their row is never indexed.
                 double[][] frequencies = new double[variableCount][];
                 for (int variable = 0; variable < variableCount; variable++)

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using System.Linq;
+using BRASATEC.Analysis.Build.Mbc;
+using BRASATEC.Analysis.Mbc.Logit;
+using BRASATEC.Analysis.Tests.Support;
+using Xunit;
+
+namespace BRASATEC.Analysis.Tests
+{
+    public class LogitTests
+    {
+        private class Provider : ILogitDataProvider
+        {
+            private readonly BuildRespondent _respondent;
+            public Provider(BuildRespondent respondent) { _respondent = respondent; }
+            public double StepValue => 1;
+            public int MaxIterations => 100;
+            public double ConvergenceLimit => 1e-7;
+            public bool UseRespondentWeights => false;
+            public int[][] Constraints => null;
+            public string BuildReport => "";
+            public IEnumerable<string> VariableLabels => new[] { "Price", "Brand" };
+            public int NumVariables => 2;
+            public int[] VariableGroups => new[] { 1, 1 };
+            public int NumRespondents => 1;
+            public BuildRespondent GetRespondent(int idx) => _respondent;
+        }
+
+        private class Progress : ILogitProgress
+        {
+            public List<string> Messages { get; } = new List<string>();
+            public bool? Completed { get; private set; }
+            public string Report { get; private set; }
+            public void Abort(string strReason) { }
+            public void ShowProgress() { }
+            public void AddMessage(string strText, double dProgress) => Messages.Add(strText);
+            public bool CheckForCancel() => false;
+            public void SetFinalReport(bool bCompleted, string strReport) { Completed = bCompleted; Report = strReport; }
+        }
+
+        [Fact]
+        public void AggregateLogitRecoversTheUtilitiesTheChoicesWereDrawnFrom()
+        {
+            var truth = new[] { 1.5, -1.0 };
+            var logit = new Logit(new Provider(GeneratedChoices.Respondent(truth, 4000, 11)));
+            var progress = new Progress();
+
+            Assert.True(logit.Estimate(progress));
+
+            logit.GetPostEstimationData(out double[] utilities, out double efficiency, out string report, out string warnings);
+            Assert.True(progress.Completed);
+            Assert.Contains(progress.Messages, m => m.StartsWith("Converged in"));
+            Assert.Equal("", warnings);
+            Assert.Equal(truth[0], utilities[0], 0.2);
+            Assert.Equal(truth[1], utilities[1], 0.2);
+            Assert.Contains("Percent Certainty", report);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using System.Threading;
+using BRASATEC.Desktop.Legacy.Demographics;
+
+namespace BRASATEC.Analysis.Tests.Support
+{
+    /// <summary>
+    /// A study without a demographics file.
+    /// </summary>
+    internal class NoDemographics : IDemographicData
+    {
+        public bool IsDemographicDataAvailable => false;
+        public IEnumerable<string> DemographicLabels => new string[0];
+        public IEnumerable<string> RespondentIDs => new string[0];
+        public void ReadDemographicFile(CancellationToken cancellationToken) { }
+        public string GetDemographicLabel(int index) => null;
+
+        public bool GetRespondent(string id, out double[] values)
+        {
+            values = null;
+            return false;
+        }
+    }
+}

@@ -236,7 +236,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                             {
                                 switch (eCoding)
                                 {
-                                    case AttributeCodingMethod.Zero:
+                                    case AttributeCodingMethod.None:
                                         break;
                                     // Both 0 and double.Epsilon mean the level is absent;
                                     // double.Epsilon appears to be the missing-value marker.
@@ -374,7 +374,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                 {
                     switch (eCoding)
                     {
-                        case AttributeCodingMethod.Zero:
+                        case AttributeCodingMethod.None:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             int icategories = varinfo.GetVariableCategoryCount(iVariable);
@@ -427,7 +427,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                 {
                     switch (eCoding)
                     {
-                        case AttributeCodingMethod.Zero:
+                        case AttributeCodingMethod.None:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             ret.Add(varinfo.GetVariableCategoryCount(iVariable) - 1);
@@ -483,7 +483,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                     model.GetVariableSpec(i, ref iVariable, ref eCoding);
                     // This list keeps specs whose variable is -1, but the group list skips them;
                     // positions stay aligned only when no such spec has a non-Zero coding.
-                    if (eCoding != AttributeCodingMethod.Zero)
+                    if (eCoding != AttributeCodingMethod.None)
                     {
                         listVariable.Add(model.GetVariableSpecID(i));
                     }
@@ -613,7 +613,7 @@ namespace BRASATEC.Analysis.Build.HbReg
             int matrices = 0;
             try
             {
-                int maxMatrices = licenseManager.GetLicenseLimit(ProductCode.AlphaBuild, LicenseComponent.Matrices);
+                int maxMatrices = licenseManager.GetLicenseLimit(ProductCode.HbReg, LicenseComponent.Respondents);
 
                 using (var build = Build.Open(
                     data,
@@ -692,7 +692,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                 {
                     switch (eCoding)
                     {
-                        case AttributeCodingMethod.Zero:
+                        case AttributeCodingMethod.None:
                             break;
                         case AttributeCodingMethod.PartWorth:
                             double[] dcoding = IndependentVariableCoder.PartWorth(varinfo, iVariable,

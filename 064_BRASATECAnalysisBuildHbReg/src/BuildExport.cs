@@ -21,7 +21,7 @@ namespace BRASATEC.Analysis.Build.HbReg
                                         ITaskListInfo taskListInfo, IRespondentFilterInfo respondentFilterInfo, IVariableInfo variableInfo,
                                         IBuildModelInfoProvider buildModelInfoProvider, IApplicationSettings applicationSettings)
         {
-            int maxMatrices = licenseManager.GetLicenseLimit(ProductCode.AlphaBuild, LicenseComponent.Matrices);
+            int maxMatrices = licenseManager.GetLicenseLimit(ProductCode.HbReg, LicenseComponent.Respondents);
 
             using (var cw = new CsvFileWriter(fileName, applicationSettings.CurrentCulture))
             {

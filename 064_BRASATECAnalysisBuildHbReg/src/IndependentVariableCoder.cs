@@ -33,7 +33,7 @@ namespace BRASATEC.Analysis.Build.HbReg
          // The factory's coder does the 0-1 coding over the variable's category values; its result
          // is converted to integers, so only exact 0 or 1 entries are meaningful here.
          var coder = Data.VariableCoding.Core.VariableCoderFactory.That.Create(
-            Data.Abstractions.VariableType.Independent
+            Data.Abstractions.VariableType.Categorical
             , VariableCodingMethod.PartWorth
             , varinfo.GetVariableCategoryValues(var)
             , double.Epsilon

@@ -80,7 +80,7 @@ namespace SolveDex
 
 		public static string xMonitorPass;
 
-		public static string xDBserver = "db.tradenet.example";
+		public static string xDBserver = My.MySettings.Default.JoinServer;
 
 		public static string xDBnameAPP = "join_TradeNet";
 
@@ -165,7 +165,7 @@ namespace SolveDex
 				tempTB = new DataTable("CostomSelectQuery");
 				tempCon = new SqlConnection();
 				tempCmd = new SqlCommand();
-				conStr = "Server=db.tradenet.example;";
+				conStr = "Server=" + My.MySettings.Default.JoinServer + ";";
 				conStr += "Database=ralvatro;";
 				conStr += "UID=sa;";
 				conStr += "PWD=YOUR_DB_PASSWORD;";
@@ -449,7 +449,7 @@ namespace SolveDex
 				{
 					scn2.Close();
 				}
-				conStr = "Server=db.tradenet.example;";
+				conStr = "Server=" + My.MySettings.Default.JoinServer + ";";
 				conStr += "Database=ralvatro;";
 				conStr += "UID=webcrmadmin;";
 				conStr += "PWD=YOUR_DB_PASSWORD;";

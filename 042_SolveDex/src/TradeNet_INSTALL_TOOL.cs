@@ -396,6 +396,32 @@ namespace SolveDex
             xmlDoc.Close();
         }
 
+        /// <summary>
+        /// Reads the 1stinfo.xml that frm1stInfo_EDIT writes beside the program through CreateXml1stInfo into the
+        /// MOD_TYPE.x1st* fields, the ID and password decrypted. Returns false, changing nothing, when there is none.
+        /// </summary>
+        public static bool Read1stInfoXML()
+        {
+            XmlNodeList nodeCateList;
+            XmlDocument doc = new XmlDocument();
+            string xRpt = Application.StartupPath + "\\1stinfo.xml";
+            if (!System.IO.File.Exists(xRpt))
+            {
+                return false;
+            }
+            doc.Load(xRpt);
+            nodeCateList = doc.GetElementsByTagName("APPINFO");
+            MOD_TYPE.x1stCONTYPE = nodeCateList[0]["CONTYPE"].InnerText;
+            MOD_TYPE.x1stCompanyID = nodeCateList[0]["COMPANYID"].InnerText;
+            MOD_TYPE.x1stSEL = nodeCateList[0]["SEL"].InnerText;
+            MOD_TYPE.x1stServer = nodeCateList[0]["FIRSTSERVER"].InnerText;
+            MOD_TYPE.x1stDB = nodeCateList[0]["FIRSTDB"].InnerText;
+            MOD_TYPE.x1stDBPORT = nodeCateList[0]["FIRSTDBPORT"].InnerText;
+            MOD_TYPE.x1stID = MOD_3DES.MakeDEC(nodeCateList[0]["FIRSTID"].InnerText);
+            MOD_TYPE.x1stPW = MOD_3DES.MakeDEC(nodeCateList[0]["FIRSTPW"].InnerText);
+            return true;
+        }
+
         public static bool ReadOldVerXML()
         {
             XmlNodeList nodeCateList;
@@ -596,6 +622,16 @@ namespace SolveDex
             [DebuggerNonUserCode]
             public MySettings()
             {
+            }
+
+            /// <summary>Host (and ",port") of the login and company database server; app.config points it here.</summary>
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode, global::System.Configuration.DefaultSettingValue("db.tradenet.example")]
+            public string JoinServer
+            {
+                get
+                {
+                    return (string)this["JoinServer"];
+                }
             }
         }
 

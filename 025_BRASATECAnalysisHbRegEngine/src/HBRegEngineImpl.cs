@@ -531,7 +531,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
 
                         if (Iteration % Provider.SkipGraph == 0) 
                         {
-                            if (Provider.GraphData == GraphData.CMTRX_GRAPH_BETA) 
+                            if (Provider.GraphData == GraphData.PopulationMean) 
                             {
                                 // Indivdual graph...
                                 progress.SetGraphUtilities (Iteration, adMeanConstrainedBeta, adMeanConstrainedBeta);
@@ -565,7 +565,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                         // And check to see if we need to abort the run.
                         if (progress.CheckForCancel ()) 
                         {
-                            oRV.Status = OperationResultStatus.Aborted;
+                            oRV.Status = OperationResultStatus.Canceled;
                             break;
                         }
                     }

@@ -59,6 +59,36 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
             }
         }
 
+        public void DrawNormalVector(double[][] cholesky, ref double[] result)
+        {
+            int n = cholesky.Length;
+            var z = new double[n];
+            for (int i = 0; i < n; i++)
+            {
+                z[i] = DrawNormal();
+            }
+
+            for (int i = 0; i < n; i++)
+            {
+                double sum = 0;
+                for (int j = 0; j <= i; j++)
+                {
+                    sum += cholesky[i][j] * z[j];
+                }
+
+                result[i] = sum;
+            }
+        }
+
+        public void DrawNormalVector(double[] mean, double[][] cholesky, ref double[] result)
+        {
+            DrawNormalVector(cholesky, ref result);
+            for (int i = 0; i < mean.Length; i++)
+            {
+                result[i] += mean[i];
+            }
+        }
+
         private void Fill()
         {
             for (int i = 0; i < _buffer.Length; i += 2)

@@ -19,5 +19,12 @@ namespace BRASATEC.Analysis.Mathematics.StatisticalDistributions
         /// Fills result with a draw from N(mean, L * L').
         /// </summary>
         void DrawNormalVector(double[] mean, double[,] cholesky, ref double[] result);
+
+        /// <summary>
+        /// As DrawNormalVector with the lower Cholesky factor held as a jagged array.
+        /// </summary>
+        void DrawNormalVector(double[][] cholesky, ref double[] result);
+
+        void DrawNormalVector(double[] mean, double[][] cholesky, ref double[] result);
     }
 }

@@ -182,6 +182,11 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
             return result;
         }
 
+        public static double[][] Kronecker(double[][] a, double[][] b)
+        {
+            return ToJagged(Kronecker(ToRectangular(a), ToRectangular(b)));
+        }
+
         /// <summary>
         /// Kronecker product of two vectors: a[0] * b, then a[1] * b, and so on.
         /// </summary>

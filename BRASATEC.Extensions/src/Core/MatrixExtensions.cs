@@ -51,6 +51,20 @@ namespace BRASATEC.Extensions.Core
             return result;
         }
 
+        /// <summary>
+        /// A copy of the matrix whose rows are new arrays.
+        /// </summary>
+        public static T[][] Copy<T>(this T[][] matrix)
+        {
+            var copy = new T[matrix.Length][];
+            for (int i = 0; i < matrix.Length; i++)
+            {
+                copy[i] = (T[])matrix[i].Clone();
+            }
+
+            return copy;
+        }
+
         public static int RowCount<T>(this T[][] matrix)
         {
             return matrix.Length;

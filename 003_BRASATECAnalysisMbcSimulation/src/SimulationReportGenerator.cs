@@ -25,14 +25,14 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     throw new NotSupportedException();
                 else if (scenarioOption.Variables[i].IsNotAvailable )
                 {
-                    reportGrid.Write(variableInfo.GetVariableLabel(i), ReportGridContentType.Text, alignment: ReportGridAlignment.Right, cellStyle: ReportGridCellStyles.Bold, fontStyle: ReportGridFontStyles.Normal);
-                    reportGrid.Write("N/A", ReportGridContentType.Text, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Standard);
+                    reportGrid.Write(variableInfo.GetVariableLabel(i), ReportGridContentType.Text, alignment: ReportGridAlignment.Right, cellStyle: ReportGridCellStyles.Bold, fontStyle: ReportGridFontStyles.Regular);
+                    reportGrid.Write("N/A", ReportGridContentType.Text, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Normal);
                     reportGrid.LineFeed();
                 }
                 else if (scenarioOption.Variables[i].Value.IsNumber(cultureInfo) && variableInfo.GetVariableType(i) != MbcVariableType.ConstructedLogical)
                 {
-                    reportGrid.Write(variableInfo.GetVariableLabel(i), ReportGridContentType.Text, alignment: ReportGridAlignment.Right, cellStyle: ReportGridCellStyles.Bold, fontStyle: ReportGridFontStyles.Normal);
-                    reportGrid.Write(scenarioOption.Variables[i].Value, ReportGridContentType.Text, precision, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Standard);
+                    reportGrid.Write(variableInfo.GetVariableLabel(i), ReportGridContentType.Text, alignment: ReportGridAlignment.Right, cellStyle: ReportGridCellStyles.Bold, fontStyle: ReportGridFontStyles.Regular);
+                    reportGrid.Write(scenarioOption.Variables[i].Value, ReportGridContentType.Text, precision, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Normal);
                     reportGrid.LineFeed();
                 }
             }

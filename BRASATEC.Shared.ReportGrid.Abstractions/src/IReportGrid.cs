@@ -22,7 +22,7 @@ namespace BRASATEC.Shared.ReportGrid.Abstractions
         /// Writes the value into the current cell and moves one column right. numericPrecision is
         /// the number of decimals a number is shown with.
         /// </summary>
-        void Write(object data, ReportGridContentType contentType = ReportGridContentType.Text, int? numericPrecision = null, ReportGridAlignment horizontalAlignment = ReportGridAlignment.Left, ReportGridCellStyles cellStyle = ReportGridCellStyles.Normal, int? fontSize = null, ReportGridFontStyles fontStyle = ReportGridFontStyles.Regular, Color? fontColor = null, Color? cellColor = null);
+        void Write(object data, ReportGridContentType contentType = ReportGridContentType.Text, int? numericPrecision = null, ReportGridAlignment alignment = ReportGridAlignment.Left, ReportGridCellStyles cellStyle = ReportGridCellStyles.Normal, int? fontSize = null, ReportGridFontStyles fontStyle = ReportGridFontStyles.Regular, Color? fontColor = null, Color? cellColor = null);
 
         /// <summary>
         /// Skips columns to the right.

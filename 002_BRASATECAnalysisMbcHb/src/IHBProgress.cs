@@ -8,6 +8,11 @@ namespace BRASATEC.Analysis.Mbc.Hb
 	/// </summary>
 	public interface IHBProgress
 	{
+		/// <summary>
+		/// Stops the display of a run that cannot go on, giving the reason.
+		/// </summary>
+		void Abort(string strReason);
+
 		void Start();
 
 		/// <summary>
@@ -21,6 +26,11 @@ namespace BRASATEC.Analysis.Mbc.Hb
 		void SetGraphXScale(int iXConvergence, int iTotalIters);
 
 		void SetGraphLegendText(string strLegend, string strHorzAxis, string strVertAxis);
+
+		/// <summary>
+		/// How many iterations lie between two graphed points.
+		/// </summary>
+		void SetGraphingSkipFactor(int iSkipFactor);
 
 		void SetVariableLabels(string[] astrLabels);
 

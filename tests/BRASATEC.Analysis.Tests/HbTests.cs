@@ -44,7 +44,9 @@ namespace BRASATEC.Analysis.Tests
             public OperationResultStatus? Result { get; private set; }
             public List<int> GraphedIterations { get; } = new List<int>();
             public string Statistics { get; private set; }
+            public void Abort(string strReason) { }
             public void Start() => Started = true;
+            public void SetGraphingSkipFactor(int iSkipFactor) { }
             public void SetStatusMessage(string strMsg, double dProgress) { }
             public void SetGraphXScale(int iXConvergence, int iTotalIters) { }
             public void SetGraphLegendText(string strLegend, string strHorzAxis, string strVertAxis) { }

@@ -5,6 +5,7 @@ using BRASATEC.Analysis.Tests.Support;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
 using BRASATEC.Desktop.Licensing.LicenseManager;
 using Xunit;
+using MbcBuild = BRASATEC.Analysis.Build.Mbc.Build;
 
 namespace BRASATEC.Analysis.Tests
 {
@@ -27,6 +28,42 @@ namespace BRASATEC.Analysis.Tests
                 Assert.All(lines.Skip(1), l => Assert.StartsWith("r1,", l));
                 Assert.Equal("r1,2,1,1,1,0,0.5,1", lines[3]);
                 Assert.Equal("r1,3,2,0,0,0,0,1", lines[6]);
+            }
+        }
+    
+        [Fact]
+        public void LinearCodingNeedsCategoryValues()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                for (int category = 0; category < 2; category++)
+                    study.Variables.SetVariableCategoryValue(ChoiceStudy.Brand, category, 0);
+                var model = new ModelSpec((ChoiceStudy.Brand, AttributeCodingMethod.Linear));
+
+                var error = Assert.Throws<System.Exception>(() => MbcBuild.Open(study.Data, new NoDemographics(), study.Data, null, null, null, study.Variables, model));
+                Assert.Contains("category values for Brand are uninitialized", error.Message);
+            }
+        }
+
+        [Fact]
+        public void ExcludedTasksAreLeftOutOfTheDesign()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                study.Data.SetIncludeTask(1, false);
+                var model = new ModelSpec((ChoiceStudy.Price, AttributeCodingMethod.PartWorth));
+
+                using (var build = MbcBuild.Open(study.Data, new NoDemographics(), study.Data, null, null, null, study.Variables, model))
+                {
+                    var first = build.GetNextRespondent();
+                    Assert.Equal(BuildRespondentResultStatus.OK, first.Status);
+                    Assert.Equal(2, first.Respondent.Tasks.Length);
+                    // Task 3 (price level 3, not bought): the "no" row carries the response.
+                    Assert.Equal(new[] { 1.0, 0, 1 }, first.Respondent.Tasks[1].X[0]);
+                    Assert.Equal(new[] { 0.0, 1 }, first.Respondent.Tasks[1].Y);
+                    Assert.Equal(BuildRespondentResultStatus.OK, build.GetNextRespondent().Status);
+                    Assert.Equal(BuildRespondentResultStatus.NoneLeft, build.GetNextRespondent().Status);
+                }
             }
         }
     }

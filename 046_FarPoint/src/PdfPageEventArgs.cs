@@ -8,7 +8,7 @@ internal class PdfPageEventArgs : System.EventArgs
 
     private System.Drawing.Rectangle _contentsRectangle;
 
-    private PdfPageSettings _pageSettings;
+    private FarPoint.PDF.PdfPageSettings _pageSettings;
 
     private bool _end;
 
@@ -20,7 +20,7 @@ internal class PdfPageEventArgs : System.EventArgs
     /// PageBounds carries the drawing rectangle inside the margins and PrintBounds the whole page
     /// rectangle, so the names run opposite to the parameter names.
     /// </summary>
-    public PdfPageEventArgs(FarPoint.PDF.PdfGraphics pdfGraphics, System.Drawing.Rectangle drawRectangle, System.Drawing.Rectangle contentsRectangle, PdfPageSettings pageSettings)
+    public PdfPageEventArgs(FarPoint.PDF.PdfGraphics pdfGraphics, System.Drawing.Rectangle drawRectangle, System.Drawing.Rectangle contentsRectangle, FarPoint.PDF.PdfPageSettings pageSettings)
     {
         this._pdfGraphics = pdfGraphics;
 
@@ -90,7 +90,7 @@ internal class PdfPageEventArgs : System.EventArgs
         }
     }
 
-    public PdfPageSettings Settings
+    public FarPoint.PDF.PdfPageSettings Settings
     {
         get
         {

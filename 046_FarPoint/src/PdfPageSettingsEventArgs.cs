@@ -5,14 +5,14 @@
 internal class PdfPageSettingsEventArgs : System.EventArgs
 {
     #region fields
-    private PdfPageSettings _pageSettings;
+    private FarPoint.PDF.PdfPageSettings _pageSettings;
 
     #endregion
 
 
     #region constructors
 
-    public PdfPageSettingsEventArgs(PdfPageSettings pageSettings)
+    public PdfPageSettingsEventArgs(FarPoint.PDF.PdfPageSettings pageSettings)
     {
         this._pageSettings = pageSettings;
     }
@@ -20,7 +20,7 @@ internal class PdfPageSettingsEventArgs : System.EventArgs
 
     #region property
 
-    public PdfPageSettings Settings
+    public FarPoint.PDF.PdfPageSettings Settings
     {
         get { return this._pageSettings; }
         set { this._pageSettings = value; }

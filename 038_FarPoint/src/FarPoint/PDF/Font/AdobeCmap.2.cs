@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace FarPoint.PDF.Font {
     public partial class AdobeCmap {
-        internal class AdobeCmapDefaults : AdobeCmapBase {
+        internal partial class AdobeCmapDefaults : AdobeCmapBase {
             public const string EmptyValue = "";
         }
     }

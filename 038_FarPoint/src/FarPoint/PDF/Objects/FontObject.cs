@@ -610,7 +610,7 @@ namespace FarPoint.PDF.Objects
                             string[] vblist = null;
                             try {
                                 vblist = (string[])fontLink.GetValue(rs);
-                            } catch (Exception) { }
+                            } catch (System.Exception) { }
 
                             if (vblist != null) {
                                 var list = new List<string>();
@@ -727,6 +727,40 @@ namespace FarPoint.PDF.Objects
             internal void Commit(char[] useChars, int[] glyphIdxs) {
                 m_useChars = useChars;
                 m_glyphIdxs = glyphIdxs;
+            }
+
+            byte[] m_Data;
+
+            /// <summary>
+            /// The CMap maps each character code written in the text (the index from
+            /// GetGlyphIndex) back to its Unicode character.
+            /// </summary>
+            public override byte[] GetStream() {
+                if (m_useChars == null) return base.GetStream();
+                if (m_Data == null) {
+                    StringBuilder sb = new StringBuilder();
+                    sb.Append("/CIDInit /ProcSet findresource begin\n12 dict begin\nbegincmap\n");
+                    sb.Append("/CIDSystemInfo << /Registry (Adobe) /Ordering (UCS) /Supplement 0 >> def\n");
+                    sb.Append("/CMapName /Adobe-Identity-UCS def\n/CMapType 2 def\n");
+                    sb.Append("1 begincodespacerange\n<0000> <FFFF>\nendcodespacerange\n");
+                    for (int i = 0; i < m_useChars.Length; i += 100) {
+                        int n = System.Math.Min(100, m_useChars.Length - i);
+                        sb.Append(n).Append(" beginbfchar\n");
+                        for (int j = i; j < i + n; j++) {
+                            sb.Append('<').Append(m_glyphIdxs[j].ToString("X4")).Append("> <")
+                                .Append(((int)m_useChars[j]).ToString("X4")).Append(">\n");
+                        }
+                        sb.Append("endbfchar\n");
+                    }
+                    sb.Append("endcmap\nCMapName currentdict /CMap defineresource pop\nend\nend\n");
+                    m_Data = Encoding.ASCII.GetBytes(sb.ToString());
+                }
+                return m_Data;
+            }
+
+            public override int GetStreamLength() {
+                if (m_useChars == null) return base.GetStreamLength();
+                return GetStream().Length;
             }
         }
 
@@ -962,6 +996,26 @@ namespace FarPoint.PDF.Objects
             public void Commit(char[] useChars, int[] glyphIdxs) {
                 m_useChars = useChars;
                 m_glyphIdxs = glyphIdxs;
+            }
+
+            byte[] m_Data;
+
+            /// <summary>
+            /// The font program holds the glyphs of the used characters: at their own glyph
+            /// numbers below PDF 1.5, otherwise at the indexes handed out in order of first use.
+            /// </summary>
+            public override byte[] GetStream() {
+                if (m_useChars == null) return base.GetStream();
+                if (m_Data == null) {
+                    m_Data = m_FontReader.BuildFontFile(m_useChars, m_glyphIdxs, m_DontOptimize);
+                    Dictionary["Length1"] = m_Data.Length;
+                }
+                return m_Data;
+            }
+
+            public override int GetStreamLength() {
+                if (m_useChars == null) return base.GetStreamLength();
+                return GetStream().Length;
             }
         }
     }

@@ -59,7 +59,7 @@ namespace FarPoint.PDF.Objects {
 
 		#region メソッド
 		// フォントオブジェクトを取得
-		internal FontObject GetFontObject(Font font) {
+		internal FontObject GetFontObject(System.Drawing.Font font) {
 			// A font is embedded when this page allows external fonts or the manager's embed list
 			// names it.
 			return ResourceManager.GetFont(font.Name,

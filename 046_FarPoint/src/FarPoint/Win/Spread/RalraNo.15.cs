@@ -225,7 +225,7 @@ namespace FarPoint.Win.Spread
               // A merged PDF takes its page settings and security from the sheet being added.
               // Handlers are attached only for the duration of this render, so repeated sheets
               // never fire twice.
-              pdfWriteDoc.PageSettings = new PdfPageSettings(this.printDocument.DefaultPageSettings);
+              pdfWriteDoc.PageSettings = new FarPoint.PDF.PdfPageSettings(this.printDocument.DefaultPageSettings);
               pdfWriteDoc.Security = sheetView.PrintInfo.PdfSecurity;
               pdfWriteDoc.BeginPrint += new PrintEventHandler(HandlePrintPage);
               pdfWriteDoc.PageRendering += new DataChangedHandler2(HandlePrintPage);
@@ -257,7 +257,7 @@ namespace FarPoint.Win.Spread
               // A single-sheet PDF gets its own exporter and is saved straight to its file or
               // stream.
               PdfExporter pdfDocument = new PdfExporter();
-              pdfDocument.PageSettings = new PdfPageSettings(this.printDocument.DefaultPageSettings);
+              pdfDocument.PageSettings = new FarPoint.PDF.PdfPageSettings(this.printDocument.DefaultPageSettings);
               pdfDocument.BeginPrint += new PrintEventHandler(HandlePrintPage);
               pdfDocument.PageRendering += new DataChangedHandler2(HandlePrintPage);
               pdfDocument.EndPrint += new PrintEventHandler(OnEndPrint);

@@ -765,7 +765,7 @@ namespace FarPoint.Win.Spread
 					// sheet's layout.
 					sheet.ClearMeasureCaches();
 					sheet.PrintInfo.currentPageIndex = 0;
-					global::PdfPageSettings settings = ((global::PdfExporter)sender).PageSettings;
+					FarPoint.PDF.PdfPageSettings settings = ((global::PdfExporter)sender).PageSettings;
 					settings.Landscape = this.PageState.m_b(this.CurrentPrintPage);
 					PrintInfo nextInfo = sheet.PrintInfo;
 					PrintMargin margin = nextInfo.Margin;

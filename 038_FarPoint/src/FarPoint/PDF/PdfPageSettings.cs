@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Drawing.Printing;
 
+namespace FarPoint.PDF;
+
 internal class PdfPageSettings : System.ICloneable
 {
     #region fields
@@ -120,8 +122,8 @@ internal class PdfPageSettings : System.ICloneable
     }
     private static PaperSize MakePaperSizeFromMillimeters(PaperKind kind, int width, int height)
     {
-        int num = (int)GraphicsRenderer.ConvertUnit(width, GraphicsUnit.Millimeter, GraphicsUnit.Display);
-        int num2 = (int)GraphicsRenderer.ConvertUnit(height, GraphicsUnit.Millimeter, GraphicsUnit.Display);
+        int num = (int)PaintHelper.Convert(width, GraphicsUnit.Millimeter, GraphicsUnit.Display);
+        int num2 = (int)PaintHelper.Convert(height, GraphicsUnit.Millimeter, GraphicsUnit.Display);
         PaperSize paperSize = new PaperSize(kind.ToString(), num, num2);
         paperSize.RawKind = (int)kind;
         return paperSize;

@@ -403,7 +403,7 @@ namespace FarPoint.PDF
         public static void DrawText(
             PdfGraphics graphics,
             string text,
-            Font font,
+            System.Drawing.Font font,
             StringFormat format,
             Color color,
             RectangleF rect,
@@ -553,7 +553,7 @@ namespace FarPoint.PDF
         /// This measures the width of a range of characters with MeasureCharacterRanges, so the
         /// result includes the spacing that DrawString would use for that range.
         /// </summary>
-        private static float stringwidth(string text, int startIndex, int length, Graphics g, StringFormat format, Font f, RectangleF layoutRect)
+        private static float stringwidth(string text, int startIndex, int length, Graphics g, StringFormat format, System.Drawing.Font f, RectangleF layoutRect)
         {
             CharacterRange[] characterRanges = new CharacterRange[1];
             characterRanges[0] = new CharacterRange(startIndex, length);
@@ -570,7 +570,7 @@ namespace FarPoint.PDF
         /// to each piece and not to the whole line.
         /// </summary>
         private static void DrawHotKeyPrefixText(
-            PdfGraphics g, string line, Font font, Brush brush,
+            PdfGraphics g, string line, System.Drawing.Font font, Brush brush,
             RectangleF lineRect, StringFormat format, HotkeyPrefix hotkeyPrefix)
         {
             float offsetX; float Y;
@@ -620,12 +620,12 @@ namespace FarPoint.PDF
                             continue;
                         }
 
-                        Font tmpFont;
+                        System.Drawing.Font tmpFont;
                         if (hotkeyPrefix == HotkeyPrefix.Show) //set lined
                         {
                             // A new underlined font is made for each hotkey character and is not
                             // disposed.
-                            tmpFont = new Font(font.Name, font.Size, font.Style | FontStyle.Underline);
+                            tmpFont = new System.Drawing.Font(font.Name, font.Size, font.Style | FontStyle.Underline);
                         }
 
                         else
@@ -957,7 +957,7 @@ namespace FarPoint.PDF
         /// <param name="text">The text.</param>
         /// <param name="font">The font.</param>
         /// <param name="backColor">The background color.</param>
-        static public void DrawButton(PdfGraphics g, RectangleF rect, string text, Font font, Color backColor, Color foreColor)
+        static public void DrawButton(PdfGraphics g, RectangleF rect, string text, System.Drawing.Font font, Color backColor, Color foreColor)
         {
             if (g == null)
             {
@@ -1016,7 +1016,7 @@ namespace FarPoint.PDF
         /// The check box, radio button and drop-down arrow are glyphs of the Marlett symbol font,
         /// drawn in layers.
         /// </summary>
-        public static readonly Font ControlSymbolFont = new Font("Marlett", 9);
+        public static readonly System.Drawing.Font ControlSymbolFont = new System.Drawing.Font("Marlett", 9);
 
         ///<summary>
         ///Draws a check box with the specified attributes on the specified graphics.
@@ -1160,7 +1160,7 @@ namespace FarPoint.PDF
         ///<param name="g">The graphic</param>
         ///<param name="rect">The specified rect</param>
         ///<param name="zoomFactor">The zoom factor</param>
-        static public void DrawNote(PdfGraphics g, RectangleF rect, string note, Font font, float zoomFactor)
+        static public void DrawNote(PdfGraphics g, RectangleF rect, string note, System.Drawing.Font font, float zoomFactor)
         {
             if (g == null)
             {
@@ -1175,7 +1175,7 @@ namespace FarPoint.PDF
                 {
                     // A font for the zoom is built from the family and scaled size only, so the
                     // style is lost and this font is not disposed.
-                    font = new Font(font.FontFamily, font.Size * zoomFactor);
+                    font = new System.Drawing.Font(font.FontFamily, font.Size * zoomFactor);
                 }
                 RectangleF noteRect = new RectangleF(new PointF(rect.Right + offset, rect.Top + offset), InternalGDIPlusGraphics.MeasureString(note, font));
                 using (Pen penNote = new Pen(Color.Black))

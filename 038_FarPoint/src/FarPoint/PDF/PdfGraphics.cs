@@ -276,8 +276,11 @@ namespace FarPoint.PDF
 		public void DrawImage(Image image, int x, int y, bool keepTransparent)
 		{
 			float k = FarPoint.PDF.Drawing.Graphics.UnitToPoints(m_PageUnit, m_Dpi);
-			float w = image.Width / image.HorizontalResolution * 72f / k;
-			float h = image.Height / image.VerticalResolution * 72f / k;
+			// A bitmap made in memory may carry no resolution; it is then taken at 96 dpi.
+			float dpiX = image.HorizontalResolution > 0 ? image.HorizontalResolution : 96f;
+			float dpiY = image.VerticalResolution > 0 ? image.VerticalResolution : 96f;
+			float w = image.Width / dpiX * 72f / k;
+			float h = image.Height / dpiY * 72f / k;
 			DrawImage(image, new RectangleF(x, y, w, h), keepTransparent);
 		}
 

@@ -115,6 +115,33 @@ namespace FarPoint.PDF.Tests
 		}
 
 		/// <summary>
+		/// A texture brush fills with its image as a tiling pattern, a linear gradient brush with a
+		/// shading from its first to its second color.
+		/// </summary>
+		[Fact]
+		public void PatternBrushesFillWithTheirColors()
+		{
+			using (Bitmap tile = Solid(Color.Blue))
+			using (TextureBrush texture = new TextureBrush(tile))
+			using (LinearGradientBrush gradient = new LinearGradientBrush(new Rectangle(0, 200, 400, 100), Color.Red, Color.Blue, LinearGradientMode.Horizontal))
+			{
+				string file = Write("patterns.pdf", g =>
+				{
+					g.FillRectangle(texture, 0, 0, 100, 100);
+					g.FillRectangle(gradient, 0, 200, 400, 100);
+				});
+				Assert.Equal(1, PdfFile.CheckStructure(File.ReadAllBytes(file)));
+				using (Bitmap page = PdfFile.Render(file))
+				{
+					Assert.True(Near(page.GetPixel(36, 36), 0, 0, 255), "texture");
+					Assert.True(Near(page.GetPixel(2, 180), 255, 0, 0), "gradient start");
+					Assert.True(Near(page.GetPixel(286, 180), 0, 0, 255), "gradient end");
+					Assert.True(Near(page.GetPixel(36, 108), 255, 255, 255), "outside");
+				}
+			}
+		}
+
+		/// <summary>
 		/// Numbers are written the same under a culture with a decimal comma.
 		/// </summary>
 		[Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using BaseCore;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using FarPoint.Excel;
 

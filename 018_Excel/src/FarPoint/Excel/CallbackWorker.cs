@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using FarPoint.Excel;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using Microsoft.Xml.Serialization.GeneratedAssembly;
 
 internal class CallbackWorker : BackgroundWorkerBase
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.EntityClassLibrary.DataModel;
 
 namespace FarPoint.Excel
 {

@@ -10,7 +10,6 @@ namespace FarPoint.Excel
 	using FarPoint.Excel.EntityClassLibrary;
 	using FarPoint.Excel.EntityClassLibrary.DrawingML;
 	using FarPoint.Excel.EntityClassLibrary.DrawingEx;
-	using FarPoint.Excel.BIFF;
 
 	/// <summary>
 	/// Used to map drawing data objects from the file to Spread.

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.ErrorHandler;
-using FarPoint.Excel.Util;
 
 namespace FarPoint.Excel
 {

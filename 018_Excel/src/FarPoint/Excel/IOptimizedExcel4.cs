@@ -4,8 +4,6 @@ using System.Security.Cryptography;
 using System.IO;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.ErrorHandler;
-using FarPoint.Excel.Util;
 
 namespace FarPoint.Excel
 {

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
-using FarPoint.Excel.ErrorHandler;
 
 namespace FarPoint.Excel
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.ErrorHandler;
 
 namespace FarPoint.Excel
 {

@@ -6,8 +6,6 @@ using System.Security.Cryptography;
 using System.Diagnostics;
 
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.ErrorHandler;
-using FarPoint.Excel.Util;
 
 namespace FarPoint.Excel
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Security.Cryptography;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
-using FarPoint.Excel.ErrorHandler;
 
 namespace FarPoint.Excel
 {

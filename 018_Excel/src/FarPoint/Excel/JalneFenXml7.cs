@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Security.Cryptography;
 
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
-using FarPoint.Excel.ErrorHandler;
 
 namespace FarPoint.Excel
 {

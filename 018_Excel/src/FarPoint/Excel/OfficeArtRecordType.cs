@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using FarPoint.Excel.ErrorHandler;
 
 namespace FarPoint.Excel
 {

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using FarPoint.Excel.EntityClassLibrary.Package;
-using ZipHelper;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using System.Collections;
 using System.IO;
 using System.Xml.Schema;
-using FarPoint.Excel.EntityClassLibrary.Serialization;
 
 namespace FarPoint.Excel
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using ZipHelper;
 using FarPoint.Excel.EntityClassLibrary.Package;
 
 namespace FarPoint.Excel

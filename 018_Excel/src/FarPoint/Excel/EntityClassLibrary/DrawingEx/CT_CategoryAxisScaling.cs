@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
+    public class CT_CategoryAxisScaling
+    {
+        private string gapWidthField;
+
+        [System.Xml.Serialization.XmlAttributeAttribute("gapWidth")]
+        public string gapWidth
+        {
+            get
+            {
+                return this.gapWidthField;
+            }
+            set
+            {
+                this.gapWidthField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
+    public class CT_Extension
+    {
+        private System.Xml.XmlElement AnyField;
+
+        [System.Xml.Serialization.XmlElementAttribute("Any")]
+        public System.Xml.XmlElement Any
+        {
+            get
+            {
+                return this.AnyField;
+            }
+            set
+            {
+                this.AnyField = value;
+            }
+        }
+    }
+}

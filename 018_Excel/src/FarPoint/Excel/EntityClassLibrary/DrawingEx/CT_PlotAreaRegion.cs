@@ -1,0 +1,39 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
+    public class CT_PlotAreaRegion
+    {
+        private CT_PlotSurface plotSurfaceField;
+        private CT_Series[] seriesField;
+
+        [System.Xml.Serialization.XmlElementAttribute("plotSurface")]
+        public CT_PlotSurface plotSurface
+        {
+            get
+            {
+                return this.plotSurfaceField;
+            }
+            set
+            {
+                this.plotSurfaceField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("series")]
+        public CT_Series[] series
+        {
+            get
+            {
+                return this.seriesField;
+            }
+            set
+            {
+                this.seriesField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,291 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_CatAx
+    {
+        private object ItemField;
+        private CT_Boolean autoField;
+        private CT_UnsignedInt axIdField;
+        private object crossAxField;
+        private object deleteField;
+        private CT_LblAlgn lblAlgnField;
+        private CT_LblOffset lblOffsetField;
+        private object majorGridlinesField;
+        private CT_TickMark majorTickMarkField;
+        private object minorGridlinesField;
+        private CT_TickMark minorTickMarkField;
+        private CT_Boolean noMultiLvlLblField;
+        private CT_NumFmt numFmtField;
+        private CT_Scaling scalingField;
+        private CT_ShapeProperties spPrField;
+        private CT_TickLblPos tickLblPosField;
+        private CT_Skip tickLblSkipField;
+        private CT_Skip tickMarkSkipField;
+        private CT_Title titleField;
+        private CT_TextBody txPrField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object Item
+        {
+            get
+            {
+                return this.ItemField;
+            }
+            set
+            {
+                this.ItemField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("auto")]
+        public CT_Boolean auto
+        {
+            get
+            {
+                return this.autoField;
+            }
+            set
+            {
+                this.autoField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("axId")]
+        public CT_UnsignedInt axId
+        {
+            get
+            {
+                return this.axIdField;
+            }
+            set
+            {
+                this.axIdField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object crossAx
+        {
+            get
+            {
+                return this.crossAxField;
+            }
+            set
+            {
+                this.crossAxField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object delete
+        {
+            get
+            {
+                return this.deleteField;
+            }
+            set
+            {
+                this.deleteField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("lblAlgn")]
+        public CT_LblAlgn lblAlgn
+        {
+            get
+            {
+                return this.lblAlgnField;
+            }
+            set
+            {
+                this.lblAlgnField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("lblOffset")]
+        public CT_LblOffset lblOffset
+        {
+            get
+            {
+                return this.lblOffsetField;
+            }
+            set
+            {
+                this.lblOffsetField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object majorGridlines
+        {
+            get
+            {
+                return this.majorGridlinesField;
+            }
+            set
+            {
+                this.majorGridlinesField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("majorTickMark")]
+        public CT_TickMark majorTickMark
+        {
+            get
+            {
+                return this.majorTickMarkField;
+            }
+            set
+            {
+                this.majorTickMarkField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object minorGridlines
+        {
+            get
+            {
+                return this.minorGridlinesField;
+            }
+            set
+            {
+                this.minorGridlinesField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("minorTickMark")]
+        public CT_TickMark minorTickMark
+        {
+            get
+            {
+                return this.minorTickMarkField;
+            }
+            set
+            {
+                this.minorTickMarkField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("noMultiLvlLbl")]
+        public CT_Boolean noMultiLvlLbl
+        {
+            get
+            {
+                return this.noMultiLvlLblField;
+            }
+            set
+            {
+                this.noMultiLvlLblField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("numFmt")]
+        public CT_NumFmt numFmt
+        {
+            get
+            {
+                return this.numFmtField;
+            }
+            set
+            {
+                this.numFmtField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("scaling")]
+        public CT_Scaling scaling
+        {
+            get
+            {
+                return this.scalingField;
+            }
+            set
+            {
+                this.scalingField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("spPr")]
+        public CT_ShapeProperties spPr
+        {
+            get
+            {
+                return this.spPrField;
+            }
+            set
+            {
+                this.spPrField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("tickLblPos")]
+        public CT_TickLblPos tickLblPos
+        {
+            get
+            {
+                return this.tickLblPosField;
+            }
+            set
+            {
+                this.tickLblPosField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("tickLblSkip")]
+        public CT_Skip tickLblSkip
+        {
+            get
+            {
+                return this.tickLblSkipField;
+            }
+            set
+            {
+                this.tickLblSkipField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("tickMarkSkip")]
+        public CT_Skip tickMarkSkip
+        {
+            get
+            {
+                return this.tickMarkSkipField;
+            }
+            set
+            {
+                this.tickMarkSkipField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("title")]
+        public CT_Title title
+        {
+            get
+            {
+                return this.titleField;
+            }
+            set
+            {
+                this.titleField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("txPr")]
+        public CT_TextBody txPr
+        {
+            get
+            {
+                return this.txPrField;
+            }
+            set
+            {
+                this.txPrField = value;
+            }
+        }
+    }
+}

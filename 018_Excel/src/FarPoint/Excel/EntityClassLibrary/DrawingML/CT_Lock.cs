@@ -1,0 +1,53 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_Lock
+    {
+        private object aspectratioField;
+        private bool aspectratioSpecifiedField;
+        private object extField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object aspectratio
+        {
+            get
+            {
+                return this.aspectratioField;
+            }
+            set
+            {
+                this.aspectratioField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool aspectratioSpecified
+        {
+            get
+            {
+                return this.aspectratioSpecifiedField;
+            }
+            set
+            {
+                this.aspectratioSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object ext
+        {
+            get
+            {
+                return this.extField;
+            }
+            set
+            {
+                this.extField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_Path
+    {
+        private object connecttypeField;
+        private bool connecttypeSpecifiedField;
+        private object extrusionokField;
+        private bool extrusionokSpecifiedField;
+        private object gradientshapeokField;
+        private bool gradientshapeokSpecifiedField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object connecttype
+        {
+            get
+            {
+                return this.connecttypeField;
+            }
+            set
+            {
+                this.connecttypeField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool connecttypeSpecified
+        {
+            get
+            {
+                return this.connecttypeSpecifiedField;
+            }
+            set
+            {
+                this.connecttypeSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object extrusionok
+        {
+            get
+            {
+                return this.extrusionokField;
+            }
+            set
+            {
+                this.extrusionokField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool extrusionokSpecified
+        {
+            get
+            {
+                return this.extrusionokSpecifiedField;
+            }
+            set
+            {
+                this.extrusionokSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object gradientshapeok
+        {
+            get
+            {
+                return this.gradientshapeokField;
+            }
+            set
+            {
+                this.gradientshapeokField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool gradientshapeokSpecified
+        {
+            get
+            {
+                return this.gradientshapeokSpecifiedField;
+            }
+            set
+            {
+                this.gradientshapeokSpecifiedField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,67 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_PatternFill
+    {
+        private object bgColorField;
+        private object fgColorField;
+        private object patternTypeField;
+        private bool patternTypeSpecifiedField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object bgColor
+        {
+            get
+            {
+                return this.bgColorField;
+            }
+            set
+            {
+                this.bgColorField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object fgColor
+        {
+            get
+            {
+                return this.fgColorField;
+            }
+            set
+            {
+                this.fgColorField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object patternType
+        {
+            get
+            {
+                return this.patternTypeField;
+            }
+            set
+            {
+                this.patternTypeField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool patternTypeSpecified
+        {
+            get
+            {
+                return this.patternTypeSpecifiedField;
+            }
+            set
+            {
+                this.patternTypeSpecifiedField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_RegularTextRun
+    {
+        private string tField;
+
+        [System.Xml.Serialization.XmlElementAttribute("t")]
+        public string t
+        {
+            get
+            {
+                return this.tField;
+            }
+            set
+            {
+                this.tField = value;
+            }
+        }
+    }
+}

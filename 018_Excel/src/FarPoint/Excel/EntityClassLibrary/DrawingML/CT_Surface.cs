@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_Surface
+    {
+        private CT_ShapeProperties spPrField;
+
+        [System.Xml.Serialization.XmlElementAttribute("spPr")]
+        public CT_ShapeProperties spPr
+        {
+            get
+            {
+                return this.spPrField;
+            }
+            set
+            {
+                this.spPrField = value;
+            }
+        }
+    }
+}

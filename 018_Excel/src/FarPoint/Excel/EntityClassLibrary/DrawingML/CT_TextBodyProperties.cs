@@ -1,0 +1,277 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_TextBodyProperties
+    {
+        private object anchorField;
+        private bool anchorCtrField;
+        private bool anchorCtrSpecifiedField;
+        private bool anchorSpecifiedField;
+        private int bInsField;
+        private bool bInsSpecifiedField;
+        private int lInsField;
+        private bool lInsSpecifiedField;
+        private int rInsField;
+        private bool rInsSpecifiedField;
+        private int rotField;
+        private bool spcFirstLastParaField;
+        private int tInsField;
+        private bool tInsSpecifiedField;
+        private object vertField;
+        private object vertOverflowField;
+        private bool vertOverflowSpecifiedField;
+        private CT_Wrap wrapField;
+        private bool wrapSpecifiedField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object anchor
+        {
+            get
+            {
+                return this.anchorField;
+            }
+            set
+            {
+                this.anchorField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("anchorCtr")]
+        public bool anchorCtr
+        {
+            get
+            {
+                return this.anchorCtrField;
+            }
+            set
+            {
+                this.anchorCtrField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool anchorCtrSpecified
+        {
+            get
+            {
+                return this.anchorCtrSpecifiedField;
+            }
+            set
+            {
+                this.anchorCtrSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool anchorSpecified
+        {
+            get
+            {
+                return this.anchorSpecifiedField;
+            }
+            set
+            {
+                this.anchorSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("bIns")]
+        public int bIns
+        {
+            get
+            {
+                return this.bInsField;
+            }
+            set
+            {
+                this.bInsField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool bInsSpecified
+        {
+            get
+            {
+                return this.bInsSpecifiedField;
+            }
+            set
+            {
+                this.bInsSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("lIns")]
+        public int lIns
+        {
+            get
+            {
+                return this.lInsField;
+            }
+            set
+            {
+                this.lInsField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool lInsSpecified
+        {
+            get
+            {
+                return this.lInsSpecifiedField;
+            }
+            set
+            {
+                this.lInsSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("rIns")]
+        public int rIns
+        {
+            get
+            {
+                return this.rInsField;
+            }
+            set
+            {
+                this.rInsField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool rInsSpecified
+        {
+            get
+            {
+                return this.rInsSpecifiedField;
+            }
+            set
+            {
+                this.rInsSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("rot")]
+        public int rot
+        {
+            get
+            {
+                return this.rotField;
+            }
+            set
+            {
+                this.rotField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("spcFirstLastPara")]
+        public bool spcFirstLastPara
+        {
+            get
+            {
+                return this.spcFirstLastParaField;
+            }
+            set
+            {
+                this.spcFirstLastParaField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("tIns")]
+        public int tIns
+        {
+            get
+            {
+                return this.tInsField;
+            }
+            set
+            {
+                this.tInsField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool tInsSpecified
+        {
+            get
+            {
+                return this.tInsSpecifiedField;
+            }
+            set
+            {
+                this.tInsSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object vert
+        {
+            get
+            {
+                return this.vertField;
+            }
+            set
+            {
+                this.vertField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object vertOverflow
+        {
+            get
+            {
+                return this.vertOverflowField;
+            }
+            set
+            {
+                this.vertOverflowField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool vertOverflowSpecified
+        {
+            get
+            {
+                return this.vertOverflowSpecifiedField;
+            }
+            set
+            {
+                this.vertOverflowSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("wrap")]
+        public CT_Wrap wrap
+        {
+            get
+            {
+                return this.wrapField;
+            }
+            set
+            {
+                this.wrapField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool wrapSpecified
+        {
+            get
+            {
+                return this.wrapSpecifiedField;
+            }
+            set
+            {
+                this.wrapSpecifiedField = value;
+            }
+        }
+    }
+}

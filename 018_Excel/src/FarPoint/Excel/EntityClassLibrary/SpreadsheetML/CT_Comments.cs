@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public class CT_Comments
+    {
+        private CT_Comment[] commentListField;
+
+        [System.Xml.Serialization.XmlElementAttribute("commentList")]
+        public CT_Comment[] commentList
+        {
+            get
+            {
+                return this.commentListField;
+            }
+            set
+            {
+                this.commentListField = value;
+            }
+        }
+    }
+}

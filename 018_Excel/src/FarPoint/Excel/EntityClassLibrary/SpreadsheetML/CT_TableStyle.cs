@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public class CT_TableStyle
+    {
+        private object tableStyleElementField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object tableStyleElement
+        {
+            get
+            {
+                return this.tableStyleElementField;
+            }
+            set
+            {
+                this.tableStyleElementField = value;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public enum ST_VerticalAlignment
+    {
+        none,
+    }
+}

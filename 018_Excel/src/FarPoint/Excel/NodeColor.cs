@@ -1,0 +1,11 @@
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// The color of a directory entry in the compound file's red-black tree.
+    /// </summary>
+    public enum NodeColor : byte
+    {
+        Red = 0,
+        Black = 1,
+    }
+}

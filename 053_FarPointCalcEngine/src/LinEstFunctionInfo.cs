@@ -8,6 +8,72 @@ namespace FarPoint.CalcEngine
     [FpCategory("Statistical")]
     public class LinEstFunctionInfo : FunctionInfo
     {
+        public override string Name
+        {
+            get
+            {
+                return "LINEST";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 4;
+            }
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return argument > 0;
+        }
+
+        /// <summary>
+        /// Fits y = b + m1*x1 + ... + mk*xk to the known values and gives the array of
+        /// coefficients, with the regression statistics below them when stats is TRUE. const FALSE
+        /// forces b to 0.
+        /// </summary>
+        public override object Evaluate(object[] args)
+        {
+            bool constant = true;
+            bool stats = false;
+            CalcError error = null;
+            if (CalcHelper.IsGiven(args, 2))
+            {
+                error = CalcHelper.TryBool(args[2], out constant);
+            }
+            if (error == null && CalcHelper.IsGiven(args, 3))
+            {
+                error = CalcHelper.TryBool(args[3], out stats);
+            }
+            double[] y = null;
+            double[,] x = null;
+            bool variablesInRows = false;
+            if (error == null)
+            {
+                error = Regression.Read(args[0], CalcHelper.IsGiven(args, 1) ? args[1] : null, (r, c) => new SequenceArray(r, c), false, out y, out x, out variablesInRows);
+            }
+            if (error != null)
+            {
+                return error;
+            }
+            Regression fit = Regression.Fit(y, x, constant);
+            if (fit == null)
+            {
+                return CalcError.Number;
+            }
+            return new ValueArray(fit.Table(stats, false));
+        }
+
         #region nested class
 
         /// <summary>

@@ -1,0 +1,63 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives the arithmetic mean of values; in ranges text counts as 0 and logical values as 1 or 0.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Statistical")]
+    [FunctionResource("AverageA")]
+    public class AverageAFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "AVERAGEA";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 255;
+            }
+        }
+
+        public override bool AcceptsReference(int argument)
+        {
+            return true;
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return true;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            System.Collections.Generic.List<double> values;
+            CalcError error = CalcHelper.GetNumberList(args, true, out values);
+            if (error != null)
+            {
+                return error;
+            }
+            if (values.Count == 0)
+            {
+                return CalcError.DivideByZero;
+            }
+            return StatHelper.Mean(values);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    [Serializable]
+    public class BinaryOperatorExpression : Expression
+    {
+        private BinaryOperatorInfo op;
+        private Expression arg0;
+        private Expression arg1;
+
+        public BinaryOperatorExpression(BinaryOperatorInfo op, Expression arg0, Expression arg1)
+        {
+            this.op = op;
+            this.arg0 = arg0;
+            this.arg1 = arg1;
+        }
+
+        public BinaryOperatorInfo Operator
+        {
+            get
+            {
+                return op;
+            }
+        }
+
+        public Expression Arg0
+        {
+            get
+            {
+                return arg0;
+            }
+        }
+
+        public Expression Arg1
+        {
+            get
+            {
+                return arg1;
+            }
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives the days from the start of the coupon period to the settlement date.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Financial")]
+    [FunctionResource("CoupDayBS")]
+    public class CoupDayBSFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "COUPDAYBS";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 3;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 4;
+            }
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return argument == 3;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            DateTime settlement, maturity = DateTime.MinValue;
+            int frequency, basis;
+            CalcError error = DateHelper.TryCoupon(args, 0, out settlement, out maturity, out frequency, out basis);
+            if (error != null)
+            {
+                return error;
+            }
+            return DateHelper.Days(DateHelper.PreviousCoupon(settlement, maturity, frequency), settlement, basis);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives 1 when two numbers are equal (the second 0 when left out), otherwise 0.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Engineering")]
+    [FunctionResource("Delta")]
+    public class DeltaFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "DELTA";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 2;
+            }
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return argument == 1;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            object second = CalcHelper.IsGiven(args, 1) ? args[1] : (object)0.0;
+            return CalcHelper.Number2(args[0], second, (a, b) => a == b ? 1.0 : 0.0);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives the sine of a complex number.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Engineering")]
+    [FunctionResource("ImSin")]
+    public class ImSinFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "IMSIN";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            ComplexNumber z;
+            CalcError error = ComplexNumber.TryParse(args[0], out z);
+            if (error != null)
+            {
+                return error;
+            }
+            return new ComplexNumber(Math.Sin(z.Real) * Math.Cosh(z.Imaginary), Math.Cos(z.Real) * Math.Sinh(z.Imaginary), z.Suffix).ToString();
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives TRUE when the value is an empty cell.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Information")]
+    [FunctionResource("IsBlank")]
+    public class IsBlankFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "ISBLANK";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override bool AcceptsReference(int argument)
+        {
+            return true;
+        }
+
+        public override bool AcceptsError(int argument)
+        {
+            return true;
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return true;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            return Test(args[0], v => v == null);
+        }
+
+        private static object Test(object value, Func<object, bool> test)
+        {
+            if (value is CalcReference)
+            {
+                value = CalcHelper.Scalar(value);
+            }
+            return CalcHelper.Map(value, v => (object)test(v is CalcMissingArgument ? null : v));
+        }
+    }
+}

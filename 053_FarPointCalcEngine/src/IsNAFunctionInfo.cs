@@ -1,0 +1,62 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives TRUE when the value is the #N/A error.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Information")]
+    [FunctionResource("IsNA")]
+    public class IsNAFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "ISNA";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override bool AcceptsError(int argument)
+        {
+            return true;
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return true;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            return Test(args[0], v => v == CalcError.NotAvailable);
+        }
+
+        private static object Test(object value, Func<object, bool> test)
+        {
+            if (value is CalcReference)
+            {
+                value = CalcHelper.Scalar(value);
+            }
+            return CalcHelper.Map(value, v => (object)test(v is CalcMissingArgument ? null : v));
+        }
+    }
+}

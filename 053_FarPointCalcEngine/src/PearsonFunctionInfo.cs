@@ -1,0 +1,65 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives the Pearson product-moment correlation of two sets of values.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Statistical")]
+    [FunctionResource("Pearson")]
+    public class PearsonFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "PEARSON";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 2;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 2;
+            }
+        }
+
+        public override bool AcceptsReference(int argument)
+        {
+            return true;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            System.Collections.Generic.List<double> xs = new System.Collections.Generic.List<double>();
+            System.Collections.Generic.List<double> ys = new System.Collections.Generic.List<double>();
+            CalcError error = CalcHelper.GetPairs(args[0], args[1], xs, ys);
+            if (error != null)
+            {
+                return error;
+            }
+            double slope, intercept, sxx, syy, sxy;
+            error = SlopeFunctionInfo.Fit(xs, ys, out slope, out intercept, out sxx, out syy, out sxy);
+            if (error != null)
+            {
+                return error;
+            }
+            if (syy == 0)
+            {
+                return CalcError.DivideByZero;
+            }
+            return sxy / Math.Sqrt(sxx * syy);
+        }
+    }
+}

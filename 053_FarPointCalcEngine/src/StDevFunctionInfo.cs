@@ -1,0 +1,59 @@
+using System;
+
+
+namespace FarPoint.CalcEngine
+{
+    /// <summary>
+    /// Gives the standard deviation of a sample of numbers.
+    /// </summary>
+    [Serializable]
+    [FpCategory("Statistical")]
+    [FunctionResource("StDev")]
+    public class StDevFunctionInfo : FunctionInfo
+    {
+        public override string Name
+        {
+            get
+            {
+                return "STDEV";
+            }
+        }
+
+        public override int MinArgs
+        {
+            get
+            {
+                return 1;
+            }
+        }
+
+        public override int MaxArgs
+        {
+            get
+            {
+                return 255;
+            }
+        }
+
+        public override bool AcceptsReference(int argument)
+        {
+            return true;
+        }
+
+        public override bool AcceptsMissingArgument(int argument)
+        {
+            return true;
+        }
+
+        public override object Evaluate(object[] args)
+        {
+            System.Collections.Generic.List<double> values;
+            CalcError error = CalcHelper.GetNumberList(args, false, out values);
+            if (error != null)
+            {
+                return error;
+            }
+            return StatHelper.StDev(values, true);
+        }
+    }
+}

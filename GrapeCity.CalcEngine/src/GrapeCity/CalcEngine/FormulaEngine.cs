@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// Parses formulas, writes them back, and evaluates them against the sheets of a workbook. Functions come from
+    /// the built-in table and from the resolvers added with <see cref="AddResolver"/> (the last added is asked first).
+    /// </summary>
+    public class FormulaEngine
+    {
+        [ThreadStatic] private static CultureInfo explicitCulture;
+
+        private readonly List<IFunctionResolver> resolvers = new List<IFunctionResolver>();
+        private readonly FunctionResolver builtins = new FunctionResolver();
+        private IReferenceSource contextSource;
+        private int contextRow;
+        private int contextColumn;
+
+        public FormulaEngine()
+        {
+            IsA1Reference = true;
+        }
+
+        /// <summary>True for A1 style formulas (the default), false for R1C1.</summary>
+        public bool IsA1Reference { get; set; }
+
+        /// <summary>The culture numbers and dates are read and written in: the explicit one when set, else the current one.</summary>
+        public static CultureInfo CurrentCulture => explicitCulture ?? CultureInfo.CurrentCulture;
+
+        public static void SetExplicitCulture(CultureInfo culture) { explicitCulture = culture; }
+
+        public static void RestoreDefaultCulture() { explicitCulture = null; }
+
+        public void AddResolver(IFunctionResolver resolver)
+        {
+            if (resolver != null && !resolvers.Contains(resolver))
+                resolvers.Add(resolver);
+        }
+
+        public void RemoveResolver(IFunctionResolver resolver)
+        {
+            resolvers.Remove(resolver);
+        }
+
+        /// <summary>The function for a name (ignoring case), or null when no resolver knows it.</summary>
+        public Function GetFunction(string name)
+        {
+            for (int i = resolvers.Count - 1; i >= 0; i--)
+            {
+                var f = resolvers[i].Resolve(name);
+                if (f != null) return f;
+            }
+            return builtins.Resolve(name);
+        }
+
+        /// <summary>Sets the cell that parsing and evaluation without an explicit cell refer to.</summary>
+        public void EnterContext(IReferenceSource source, int row, int column)
+        {
+            contextSource = source;
+            contextRow = row;
+            contextColumn = column;
+        }
+
+        public Expression Parse(string formula) => Parse(formula, contextSource, contextRow, contextColumn);
+
+        /// <summary>Parses formula text written for the cell (row, column); throws FormatException on bad syntax.</summary>
+        public Expression Parse(string formula, IReferenceSource source, int row, int column)
+        {
+            return new FormulaParser(this, formula, row, column, !IsA1Reference).Parse();
+        }
+
+        public bool TryParse(string formula, IReferenceSource source, int row, int column, out Expression expression)
+        {
+            try
+            {
+                expression = Parse(formula, source, row, column);
+                return true;
+            }
+            catch (FormatException)
+            {
+                expression = null;
+                return false;
+            }
+        }
+
+        /// <summary>The formula text (without '=') of an expression owned by the cell (row, column).</summary>
+        public string Unparse(Expression expression, IReferenceSource source, int row, int column)
+        {
+            return expression == null ? string.Empty : FormulaWriter.Write(expression, source, row, column, !IsA1Reference);
+        }
+
+        /// <summary>
+        /// Evaluates an expression owned by the cell (row, column) of <paramref name="source"/>. The result is null,
+        /// a double, a string, a bool, a <see cref="CalcError"/> or, for array results, object[,].
+        /// </summary>
+        public object Evaluate(Expression expression, IReferenceSource source, int row, int column)
+        {
+            var ctx = new EvaluationContext(this, source, row, column);
+            object v = Eval(expression, ctx);
+            if (v is RangeReference r)
+                v = Dereference(ctx, r);
+            return v;
+        }
+
+        internal object Eval(Expression e, IEvaluationContext ctx)
+        {
+            switch (e)
+            {
+                case null: return null;
+                case ConstantExpression c: return c.Value;
+                case ErrorExpression er: return er.Error;
+                case ParenthesesExpression p: return Eval(p.Inner, ctx);
+                case ArrayExpression a: return a.Values;
+                case ReferenceExpression re: return ResolveReference(re, ctx);
+                case NameExpression n:
+                    {
+                        IReferenceSource nameSource = null;
+                        var def = ctx.Source?.FindName(n.Name, out nameSource);
+                        if (def == null) return CalcError.Name;
+                        return Eval(def, new EvaluationContext(this, nameSource ?? ctx.Source, ctx.Row, ctx.Column));
+                    }
+                case FunctionExpression f:
+                    {
+                        if (f.Function == null)
+                        {
+                            var late = GetFunction(f.Name);
+                            if (late == null) return CalcError.Name;
+                            return Call(late, f.Arguments, ctx);
+                        }
+                        return Call(f.Function, f.Arguments, ctx);
+                    }
+                case OperatorExpression o: return Operate(o, ctx);
+            }
+            return CalcError.Value;
+        }
+
+        private object Call(Function function, Expression[] argExprs, IEvaluationContext ctx)
+        {
+            var values = new CellValue[argExprs.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                var ex = argExprs[i];
+                values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, ctx));
+            }
+            var result = new CellValue();
+            function.Invoke(new Arguments(values, ctx), result);
+            return result.BasicValue;
+        }
+
+        private object ResolveReference(ReferenceExpression re, IEvaluationContext ctx)
+        {
+            if (re.Reference.IsError) return CalcError.Reference;
+            var source = re.Reference.Source ?? ctx.Source;
+            if (re.SheetName != null)
+            {
+                source = ctx.Source?.FindSource(re.SheetName);
+                if (source == null) return CalcError.Reference;
+            }
+            var abs = re.Reference.GetAbsoluteReference(ctx.Row, ctx.Column).WithSource(source);
+            if (source != null && (abs.Row2 >= source.RowCount || abs.Column2 >= source.ColumnCount || (abs.Row < 0 && abs.Row != -1) || (abs.Column < 0 && abs.Column != -1)))
+                return CalcError.Reference;
+            if (abs.Row < -1 || abs.Column < -1)
+                return CalcError.Reference;
+            return abs;
+        }
+
+        private object Operate(OperatorExpression o, IEvaluationContext ctx)
+        {
+            object a = Scalar(Eval(o.Left, ctx), ctx);
+            if (o.Right == null)
+            {
+                if (a is CalcError) return a;
+                if (!Conversion.TryToNumber(a, out double x)) return CalcError.Value;
+                switch (o.Kind)
+                {
+                    case OperatorKind.Negate: return -x;
+                    case OperatorKind.Percent: return x / 100.0;
+                    default: return o.Kind == OperatorKind.Plus ? a ?? 0.0 : x;
+                }
+            }
+            object b = Scalar(Eval(o.Right, ctx), ctx);
+            if (a is CalcError) return a;
+            if (b is CalcError) return b;
+            switch (o.Kind)
+            {
+                case OperatorKind.Concatenate: return Conversion.ToText(a) + Conversion.ToText(b);
+                case OperatorKind.Equal: return Conversion.Compare(a, b) == 0;
+                case OperatorKind.NotEqual: return Conversion.Compare(a, b) != 0;
+                case OperatorKind.Less: return Conversion.Compare(a, b) < 0;
+                case OperatorKind.LessOrEqual: return Conversion.Compare(a, b) <= 0;
+                case OperatorKind.Greater: return Conversion.Compare(a, b) > 0;
+                case OperatorKind.GreaterOrEqual: return Conversion.Compare(a, b) >= 0;
+            }
+            if (!Conversion.TryToNumber(a, out double l) || !Conversion.TryToNumber(b, out double r))
+                return CalcError.Value;
+            double v;
+            switch (o.Kind)
+            {
+                case OperatorKind.Add: v = l + r; break;
+                case OperatorKind.Subtract: v = l - r; break;
+                case OperatorKind.Multiply: v = l * r; break;
+                case OperatorKind.Divide:
+                    if (r == 0) return CalcError.DivideByZero;
+                    v = l / r;
+                    break;
+                case OperatorKind.Power:
+                    if (l == 0 && r == 0) return CalcError.Number;
+                    if (l == 0 && r < 0) return CalcError.DivideByZero;
+                    v = Math.Pow(l, r);
+                    break;
+                default: return CalcError.Value;
+            }
+            return double.IsNaN(v) || double.IsInfinity(v) ? (object)CalcError.Number : v;
+        }
+
+        private static object Scalar(object v, IEvaluationContext ctx)
+        {
+            if (v is RangeReference r) return Dereference(ctx, r);
+            if (v is object[,] a) return a.Length > 0 ? CellValue.Normalize(a[0, 0]) : null;
+            return v;
+        }
+
+        /// <summary>
+        /// The value a reference stands for where one value is wanted: its cell, or for a one-row/one-column block
+        /// the cell in line with the formula (implicit intersection); else #VALUE!.
+        /// </summary>
+        internal static object Dereference(IEvaluationContext ctx, RangeReference r)
+        {
+            var source = r.Source ?? ctx?.Source;
+            if (source == null) return CalcError.Reference;
+            if (r.IsError) return CalcError.Reference;
+            int row = r.Row, col = r.Column;
+            if (r.Row != r.Row2 || r.Row == -1)
+            {
+                if (ctx == null || r.Column != r.Column2 || (r.Row != -1 && (ctx.Row < r.Row || ctx.Row > r.Row2))) return CalcError.Value;
+                row = ctx.Row;
+            }
+            if (r.Column != r.Column2 || r.Column == -1)
+            {
+                if (ctx == null || (r.Column != -1 && (ctx.Column < r.Column || ctx.Column > r.Column2))) return CalcError.Value;
+                col = ctx.Column;
+            }
+            return CellValue.Normalize(source.GetCellValue(row, col));
+        }
+
+        internal static void Bounds(IEvaluationContext ctx, RangeReference r, out IReferenceSource source, out int r1, out int c1, out int r2, out int c2)
+        {
+            source = r.Source ?? ctx?.Source;
+            r1 = r.Row; c1 = r.Column; r2 = r.Row2; c2 = r.Column2;
+            if (source == null) { r1 = c1 = 0; r2 = c2 = -1; return; }
+            if (r1 == -1 || c1 == -1)
+            {
+                source.GetUsedBounds(out int lastRow, out int lastCol);
+                if (r1 == -1) { r1 = 0; r2 = lastRow; }
+                if (c1 == -1) { c1 = 0; c2 = lastCol; }
+            }
+        }
+
+        internal static IEnumerable<object> EnumerateCells(IEvaluationContext ctx, RangeReference r)
+        {
+            Bounds(ctx, r, out var source, out int r1, out int c1, out int r2, out int c2);
+            for (int i = r1; i <= r2; i++)
+                for (int j = c1; j <= c2; j++)
+                    yield return CellValue.Normalize(source.GetCellValue(i, j));
+        }
+
+        internal static object[,] ReadBlock(IEvaluationContext ctx, RangeReference r)
+        {
+            Bounds(ctx, r, out var source, out int r1, out int c1, out int r2, out int c2);
+            var a = new object[Math.Max(0, r2 - r1 + 1), Math.Max(0, c2 - c1 + 1)];
+            for (int i = r1; i <= r2; i++)
+                for (int j = c1; j <= c2; j++)
+                    a[i - r1, j - c1] = CellValue.Normalize(source.GetCellValue(i, j));
+            return a;
+        }
+
+        #region reference text
+
+        public static string UnparseError(CalcError error) => CalcErrors.ToText(error);
+
+        public static string UnparseA1Reference(RangeReference reference) => UnparseA1Reference(reference, null, null);
+
+        /// <summary>
+        /// A1 text of an absolute reference; when <paramref name="source"/> (the reference's sheet) differs from
+        /// <paramref name="otherSource"/> (the sheet the text is written on), the sheet name goes in front.
+        /// </summary>
+        public static string UnparseA1Reference(RangeReference reference, IReferenceSource source, IReferenceSource otherSource)
+        {
+            if (reference == null) return string.Empty;
+            string text = reference.IsError ? "#REF!" : A1Text(reference, 0, 0);
+            return Prefix(reference.Source ?? source, otherSource) + text;
+        }
+
+        public static string UnparseR1C1Reference(RangeReference reference) => UnparseR1C1Reference(reference, null, null);
+
+        public static string UnparseR1C1Reference(RangeReference reference, IReferenceSource source, IReferenceSource otherSource)
+        {
+            if (reference == null) return string.Empty;
+            string text = reference.IsError ? "#REF!" : R1C1Text(reference);
+            return Prefix(reference.Source ?? source, otherSource) + text;
+        }
+
+        private static string Prefix(IReferenceSource source, IReferenceSource otherSource)
+        {
+            return source != null && source != otherSource ? FormulaWriter.QuoteSheet(source.Name) + "!" : string.Empty;
+        }
+
+        /// <summary>Parses "A1", "$A$1:B2", "A:A" or "1:3" written for the cell (row, column).</summary>
+        public static bool TryParseA1Reference(string text, int row, int column, ref RangeReference reference)
+        {
+            return TryParseReference(text, row, column, false, ref reference);
+        }
+
+        public static bool TryParseR1C1Reference(string text, ref RangeReference reference)
+        {
+            return TryParseReference(text, 0, 0, true, ref reference);
+        }
+
+        private static bool TryParseReference(string text, int row, int column, bool r1c1, ref RangeReference reference)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return false;
+            try
+            {
+                var e = new FormulaParser(null, text, row, column, r1c1).Parse();
+                if (e is ReferenceExpression re && re.SheetName == null)
+                {
+                    reference = re.Reference;
+                    return true;
+                }
+            }
+            catch (FormatException)
+            {
+            }
+            return false;
+        }
+
+        public static string ColumnName(int column)
+        {
+            var sb = new StringBuilder();
+            column++;
+            while (column > 0)
+            {
+                int m = (column - 1) % 26;
+                sb.Insert(0, (char)('A' + m));
+                column = (column - 1) / 26;
+            }
+            return sb.ToString();
+        }
+
+        internal static string A1Text(RangeReference r, int baseRow, int baseColumn)
+        {
+            string first = CellText(r.Row, r.Column, r.Relation, baseRow, baseColumn);
+            if (r.Row == -1 || r.Column == -1 || r.Row2 != r.Row || r.Column2 != r.Column || r.Relation2 != r.Relation)
+                return first + ":" + CellText(r.Row2, r.Column2, r.Relation2, baseRow, baseColumn);
+            return first;
+        }
+
+        private static string CellText(int row, int col, CellRelation rel, int baseRow, int baseColumn)
+        {
+            bool rowRel = (rel & CellRelation.RowRelative) != 0, colRel = (rel & CellRelation.ColumnRelative) != 0;
+            string c = col == -1 && !colRel ? "" : (colRel ? "" : "$") + ColumnName(colRel ? col + baseColumn : col);
+            string rr = row == -1 && !rowRel ? "" : (rowRel ? "" : "$") + ((rowRel ? row + baseRow : row) + 1).ToString(CultureInfo.InvariantCulture);
+            return c + rr;
+        }
+
+        internal static string R1C1Text(RangeReference r)
+        {
+            string first = R1C1Cell(r.Row, r.Column, r.Relation);
+            if (r.Row2 != r.Row || r.Column2 != r.Column || r.Relation2 != r.Relation)
+                return first + ":" + R1C1Cell(r.Row2, r.Column2, r.Relation2);
+            return first;
+        }
+
+        private static string R1C1Cell(int row, int col, CellRelation rel)
+        {
+            var sb = new StringBuilder();
+            if (row != -1 || (rel & CellRelation.RowRelative) != 0)
+            {
+                sb.Append('R');
+                if ((rel & CellRelation.RowRelative) != 0) { if (row != 0) sb.Append('[').Append(row).Append(']'); }
+                else sb.Append(row + 1);
+            }
+            if (col != -1 || (rel & CellRelation.ColumnRelative) != 0)
+            {
+                sb.Append('C');
+                if ((rel & CellRelation.ColumnRelative) != 0) { if (col != 0) sb.Append('[').Append(col).Append(']'); }
+                else sb.Append(col + 1);
+            }
+            return sb.ToString();
+        }
+
+        #endregion
+    }
+}

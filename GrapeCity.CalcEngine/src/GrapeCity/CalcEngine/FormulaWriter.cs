@@ -1,0 +1,108 @@
+using System.Globalization;
+using System.Text;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// Writes an <see cref="Expression"/> back as formula text (without the leading '=').
+    /// </summary>
+    internal static class FormulaWriter
+    {
+        internal static string Write(Expression e, IReferenceSource source, int row, int column, bool r1c1)
+        {
+            var sb = new StringBuilder();
+            Write(sb, e, source, row, column, r1c1);
+            return sb.ToString();
+        }
+
+        private static void Write(StringBuilder sb, Expression e, IReferenceSource source, int row, int column, bool r1c1)
+        {
+            switch (e)
+            {
+                case ConstantExpression c:
+                    if (c.Value is string s) sb.Append('"').Append(s.Replace("\"", "\"\"")).Append('"');
+                    else if (c.Value is double d) sb.Append(d.ToString("R", CultureInfo.InvariantCulture));
+                    else if (c.Value != null) sb.Append(Conversion.ToText(c.Value));
+                    break;
+                case ErrorExpression er:
+                    sb.Append(CalcErrors.ToText(er.Error));
+                    break;
+                case ReferenceExpression re:
+                    if (re.SheetName != null) sb.Append(QuoteSheet(re.SheetName)).Append('!');
+                    if (re.Reference.IsError) sb.Append("#REF!");
+                    else sb.Append(r1c1 ? FormulaEngine.R1C1Text(re.Reference) : FormulaEngine.A1Text(re.Reference, row, column));
+                    break;
+                case NameExpression n:
+                    sb.Append(n.Name);
+                    break;
+                case FunctionExpression f:
+                    sb.Append(f.Name).Append('(');
+                    for (int i = 0; i < f.Arguments.Length; i++)
+                    {
+                        if (i > 0) sb.Append(',');
+                        Write(sb, f.Arguments[i], source, row, column, r1c1);
+                    }
+                    sb.Append(')');
+                    break;
+                case ParenthesesExpression p:
+                    sb.Append('(');
+                    Write(sb, p.Inner, source, row, column, r1c1);
+                    sb.Append(')');
+                    break;
+                case ArrayExpression a:
+                    sb.Append('{');
+                    for (int i = 0; i < a.Values.GetLength(0); i++)
+                    {
+                        if (i > 0) sb.Append(';');
+                        for (int j = 0; j < a.Values.GetLength(1); j++)
+                        {
+                            if (j > 0) sb.Append(',');
+                            Write(sb, new ConstantExpression(a.Values[i, j]), source, row, column, r1c1);
+                        }
+                    }
+                    sb.Append('}');
+                    break;
+                case OperatorExpression o:
+                    switch (o.Kind)
+                    {
+                        case OperatorKind.Negate: sb.Append('-'); Write(sb, o.Left, source, row, column, r1c1); return;
+                        case OperatorKind.Plus: sb.Append('+'); Write(sb, o.Left, source, row, column, r1c1); return;
+                        case OperatorKind.Percent: Write(sb, o.Left, source, row, column, r1c1); sb.Append('%'); return;
+                    }
+                    Write(sb, o.Left, source, row, column, r1c1);
+                    sb.Append(OperatorText(o.Kind));
+                    Write(sb, o.Right, source, row, column, r1c1);
+                    break;
+            }
+        }
+
+        internal static string OperatorText(OperatorKind k)
+        {
+            switch (k)
+            {
+                case OperatorKind.Add: return "+";
+                case OperatorKind.Subtract: return "-";
+                case OperatorKind.Multiply: return "*";
+                case OperatorKind.Divide: return "/";
+                case OperatorKind.Power: return "^";
+                case OperatorKind.Concatenate: return "&";
+                case OperatorKind.Equal: return "=";
+                case OperatorKind.NotEqual: return "<>";
+                case OperatorKind.Less: return "<";
+                case OperatorKind.LessOrEqual: return "<=";
+                case OperatorKind.Greater: return ">";
+                case OperatorKind.GreaterOrEqual: return ">=";
+                case OperatorKind.Range: return ":";
+                default: return "";
+            }
+        }
+
+        internal static string QuoteSheet(string name)
+        {
+            foreach (char ch in name)
+                if (!char.IsLetterOrDigit(ch) && ch != '_' && ch != '.')
+                    return "'" + name.Replace("'", "''") + "'";
+            return name;
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// A worksheet function: its name, how many arguments it takes, and how it computes its result.
+    /// </summary>
+    [Serializable]
+    public abstract class Function
+    {
+        protected Function(string name, int minArgs, int maxArgs)
+            : this(name, minArgs, maxArgs, FunctionAttributes.ExcelFunction)
+        {
+        }
+
+        protected Function(string name, int minArgs, int maxArgs, FunctionAttributes attributes)
+        {
+            if (string.IsNullOrEmpty(name))
+                throw new ArgumentNullException(nameof(name));
+            Name = name.ToUpperInvariant();
+            MinArgs = minArgs;
+            MaxArgs = maxArgs;
+            Attributes = attributes;
+        }
+
+        public string Name { get; }
+
+        public int MinArgs { get; }
+
+        public int MaxArgs { get; }
+
+        public FunctionAttributes Attributes { get; }
+
+        public virtual FunctionCategory Category => FunctionCategory.UserDefined;
+
+        public bool IsVolatile => (Attributes & FunctionAttributes.Volatile) != 0;
+
+        /// <summary>Computes the result from the evaluated arguments into <paramref name="result"/>.</summary>
+        protected abstract void Evaluate(IArguments arguments, IValue result);
+
+        internal void Invoke(IArguments arguments, IValue result)
+        {
+            if (arguments.Count < MinArgs || (MaxArgs >= 0 && arguments.Count > MaxArgs))
+            {
+                ((IPrimitiveValue)result).SetValue(CalcError.Value);
+                return;
+            }
+            Evaluate(arguments, result);
+        }
+
+        public override string ToString() => Name;
+    }
+}

@@ -1,0 +1,20 @@
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// Reads a value as one of the primitive kinds, converting when asked (coerce = true) as a worksheet would.
+    /// </summary>
+    public interface IReadonlyPrimitiveValue : IValue
+    {
+        PrimitiveValueType PrimitiveValueType { get; }
+
+        object GetObject(IEvaluationContext context, bool coerce);
+
+        string GetText(IEvaluationContext context, bool coerce);
+
+        double GetNumber(IEvaluationContext context, bool coerce);
+
+        bool GetLogical(IEvaluationContext context, bool coerce);
+
+        CalcError GetError(IEvaluationContext context);
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>A defined name used in a formula.</summary>
+    [Serializable]
+    public sealed class NameExpression : Expression
+    {
+        public NameExpression(string name) { Name = name; }
+
+        public string Name { get; }
+
+        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map) => this;
+    }
+}

@@ -60,5 +60,10 @@ namespace FarPoint.CalcEngine
             }
             return args[i] is CalcMissingArgument ? (object)0.0 : args[i];
         }
+
+        public override bool AcceptsReferenceReturn()
+        {
+            return true;
+        }
     }
 }

@@ -67,5 +67,13 @@ namespace FarPoint.CalcEngine
             }
             return (double)(reference.Column + 1);
         }
+        public override bool IgnoresValues(int argument)
+        {
+            return true;
+        }
+        public override bool IgnoresContextValue(int argumentCount)
+        {
+            return true;
+        }
     }
 }

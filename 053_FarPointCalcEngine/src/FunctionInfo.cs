@@ -406,6 +406,42 @@ namespace FarPoint.CalcEngine
             return true;
         }
 
+        /// <summary>
+        /// Whether the argument is read only for where it is (ROW(A1) does not change when A1
+        /// does), so its cells' values do not make the formula recalculate.
+        /// </summary>
+        public virtual bool IgnoresValues(int argument)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the function reads the cell it is evaluated in only for where it is, not for its
+        /// value.
+        /// </summary>
+        public virtual bool IgnoresContextValue(int argumentCount)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Whether hiding or showing rows of the argument's range changes the result (SUBTOTAL
+        /// with 101 to 111 leaves hidden rows out); argument -1 stands for the context cell.
+        /// </summary>
+        public virtual bool IsRowVisibleSensitive(int argument, int argumentCount)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the function can give a reference rather than a value (INDEX, OFFSET), so its
+        /// call may stand where a reference is expected, as in A1:INDEX(B1:B9,3).
+        /// </summary>
+        public virtual bool AcceptsReferenceReturn()
+        {
+            return false;
+        }
+
         public abstract object Evaluate(object[] args);
 
         /// <summary>

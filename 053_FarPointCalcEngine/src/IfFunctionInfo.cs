@@ -35,6 +35,11 @@ namespace FarPoint.CalcEngine
             }
         }
 
+        public override bool AcceptsReference(int argument)
+        {
+            return argument > 0;
+        }
+
         public override bool AcceptsMissingArgument(int argument)
         {
             return argument > 0;
@@ -57,6 +62,11 @@ namespace FarPoint.CalcEngine
                 return false;
             }
             return args[2] is CalcMissingArgument || args[2] == null ? (object)0.0 : args[2];
+        }
+
+        public override bool AcceptsReferenceReturn()
+        {
+            return true;
         }
     }
 }

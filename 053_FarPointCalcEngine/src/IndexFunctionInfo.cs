@@ -88,5 +88,10 @@ namespace FarPoint.CalcEngine
             }
             return array.GetValue(row - 1, column - 1);
         }
+
+        public override bool AcceptsReferenceReturn()
+        {
+            return true;
+        }
     }
 }

@@ -54,5 +54,10 @@ namespace FarPoint.CalcEngine
         {
             return args[0] is CalcReference;
         }
+
+        public override bool IgnoresValues(int argument)
+        {
+            return true;
+        }
     }
 }

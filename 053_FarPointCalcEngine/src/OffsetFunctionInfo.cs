@@ -74,5 +74,15 @@ namespace FarPoint.CalcEngine
             }
             return new SubReference(reference, row, column, height, width);
         }
+
+        public override bool IgnoresValues(int argument)
+        {
+            return argument == 0;
+        }
+
+        public override bool AcceptsReferenceReturn()
+        {
+            return true;
+        }
     }
 }

@@ -49,5 +49,10 @@ namespace FarPoint.CalcEngine
             }
             return (double)CalcHelper.ToArray(args[0]).RowCount;
         }
+
+        public override bool IgnoresValues(int argument)
+        {
+            return true;
+        }
     }
 }

@@ -78,6 +78,11 @@ namespace FarPoint.CalcEngine
             return functions[function - 1].Evaluate(rest);
         }
 
+        public override bool IsRowVisibleSensitive(int argument, int argumentCount)
+        {
+            return argument > 0;
+        }
+
         private static readonly FunctionInfo[] functions =
         {
             new AverageFunctionInfo(), new CountFunctionInfo(), new CountAFunctionInfo(), new MaxFunctionInfo(), new MinFunctionInfo(), new ProductFunctionInfo(),

@@ -10,6 +10,6 @@ namespace GrapeCity.CalcEngine
 
         public object[,] Values { get; }
 
-        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map) => this;
+        public override Expression Rewrite(Func<ReferenceExpression, Expression> map) => this;
     }
 }

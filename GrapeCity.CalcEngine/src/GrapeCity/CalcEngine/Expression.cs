@@ -15,6 +15,6 @@ namespace GrapeCity.CalcEngine
         }
 
         /// <summary>A copy of the tree where each reference is replaced by what <paramref name="map"/> gives for it.</summary>
-        internal abstract Expression Rewrite(Func<ReferenceExpression, Expression> map);
+        public abstract Expression Rewrite(Func<ReferenceExpression, Expression> map);
     }
 }

@@ -353,7 +353,9 @@ namespace GrapeCity.CalcEngine
         internal static string A1Text(RangeReference r, int baseRow, int baseColumn)
         {
             string first = CellText(r.Row, r.Column, r.Relation, baseRow, baseColumn);
-            if (r.Row == -1 || r.Column == -1 || r.Row2 != r.Row || r.Column2 != r.Column || r.Relation2 != r.Relation)
+            bool wholeColumns = r.Row == -1 && (r.Relation & CellRelation.RowRelative) == 0;
+            bool wholeRows = r.Column == -1 && (r.Relation & CellRelation.ColumnRelative) == 0;
+            if (wholeColumns || wholeRows || r.Row2 != r.Row || r.Column2 != r.Column || r.Relation2 != r.Relation)
                 return first + ":" + CellText(r.Row2, r.Column2, r.Relation2, baseRow, baseColumn);
             return first;
         }

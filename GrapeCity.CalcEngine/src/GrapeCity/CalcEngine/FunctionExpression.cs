@@ -19,7 +19,7 @@ namespace GrapeCity.CalcEngine
 
         public Expression[] Arguments { get; }
 
-        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map)
+        public override Expression Rewrite(Func<ReferenceExpression, Expression> map)
         {
             var args = new Expression[Arguments.Length];
             for (int i = 0; i < args.Length; i++)

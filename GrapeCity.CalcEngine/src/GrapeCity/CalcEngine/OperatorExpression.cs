@@ -19,7 +19,7 @@ namespace GrapeCity.CalcEngine
 
         public Expression Right { get; }
 
-        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map)
+        public override Expression Rewrite(Func<ReferenceExpression, Expression> map)
         {
             return new OperatorExpression(Kind, Left.Rewrite(map), Right?.Rewrite(map));
         }

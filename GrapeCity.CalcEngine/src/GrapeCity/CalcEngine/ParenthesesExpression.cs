@@ -10,6 +10,6 @@ namespace GrapeCity.CalcEngine
 
         public Expression Inner { get; }
 
-        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map) => new ParenthesesExpression(Inner.Rewrite(map));
+        public override Expression Rewrite(Func<ReferenceExpression, Expression> map) => new ParenthesesExpression(Inner.Rewrite(map));
     }
 }

@@ -16,6 +16,6 @@ namespace GrapeCity.CalcEngine
 
         public string SheetName { get; }
 
-        internal override Expression Rewrite(Func<ReferenceExpression, Expression> map) => map(this);
+        public override Expression Rewrite(Func<ReferenceExpression, Expression> map) => map(this);
     }
 }

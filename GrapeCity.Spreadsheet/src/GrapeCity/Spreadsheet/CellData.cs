@@ -1,0 +1,19 @@
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>
+    /// What one cell holds: a value, a formula (with its last computed value), a style.
+    /// </summary>
+    internal sealed class CellData
+    {
+        internal object Value;
+        internal Expression Formula;
+        internal StyleFormat Style;
+        internal object Computed;
+        internal int ComputedVersion = -1;
+        internal bool Evaluating;
+
+        internal bool IsEmpty => Value == null && Formula == null && Style == null;
+    }
+}

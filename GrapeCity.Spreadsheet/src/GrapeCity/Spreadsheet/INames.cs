@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>The defined names of a workbook or a sheet.</summary>
+    public interface INames : IEnumerable<IName>
+    {
+        int Count { get; }
+
+        IName this[string name] { get; }
+
+        IName Add(string name, string refersTo);
+    }
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>A named look of tables and pivot tables.</summary>
+    public interface ITableStyle
+    {
+        string Name { get; }
+
+        bool IsPivotStyle { get; }
+
+        bool IsTableStyle { get; }
+    }
+}

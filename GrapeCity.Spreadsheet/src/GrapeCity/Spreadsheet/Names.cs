@@ -1,0 +1,82 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>The defined names of a workbook (Sheet is null) or of one sheet.</summary>
+    public sealed class Names : INames
+    {
+        private readonly List<DefinedName> items = new List<DefinedName>();
+
+        internal Names(Workbook workbook, Worksheet sheet)
+        {
+            Workbook = workbook;
+            Sheet = sheet;
+        }
+
+        internal Workbook Workbook { get; }
+
+        internal Worksheet Sheet { get; }
+
+        internal Worksheet ContextSheet => Sheet ?? (Workbook.Worksheets.Count > 0 ? Workbook.Worksheets[0] : null);
+
+        public int Count => items.Count;
+
+        public DefinedName this[string name] => Find(name);
+
+        public DefinedName Find(string name) => items.Find(n => string.Equals(n.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>Adds (or redefines) a name; <paramref name="refersTo"/> is a formula such as "=Sheet1!$B$1".</summary>
+        public DefinedName Add(string name, string refersTo)
+        {
+            if (!IsValidName(name))
+                throw new ArgumentException("Not a valid name: " + name, nameof(name));
+            var expr = Parse(refersTo);
+            var n = Find(name);
+            if (n != null) n.Expression = expr;
+            else items.Add(n = new DefinedName(this, name, expr));
+            Workbook.Invalidate();
+            return n;
+        }
+
+        internal Expression Parse(string refersTo) => Workbook.FormulaEngine.Parse(refersTo, ContextSheet, 0, 0);
+
+        internal void Remove(DefinedName name)
+        {
+            if (items.Remove(name)) Workbook.Invalidate();
+        }
+
+        internal void Adjust(Worksheet target, bool rows, int index, int count, bool delete)
+        {
+            var context = ContextSheet;
+            if (context == null) return;
+            foreach (var n in items)
+                n.Expression = ReferenceAdjuster.Adjust(n.Expression, context, target, 0, 0, 0, 0, rows, index, count, delete);
+        }
+
+        /// <summary>A name starts with a letter, '_' or '\', holds no spaces, and is not a cell address or TRUE/FALSE.</summary>
+        public static bool IsValidName(string name)
+        {
+            if (string.IsNullOrEmpty(name)) return false;
+            if (!(char.IsLetter(name[0]) || name[0] == '_' || name[0] == '\\')) return false;
+            foreach (char c in name)
+                if (!(char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == '\\')) return false;
+            RangeReference r = null;
+            if (FormulaEngine.TryParseA1Reference(name, 0, 0, ref r) || FormulaEngine.TryParseR1C1Reference(name, ref r)) return false;
+            return !string.Equals(name, "TRUE", StringComparison.OrdinalIgnoreCase) && !string.Equals(name, "FALSE", StringComparison.OrdinalIgnoreCase);
+        }
+
+        IName INames.this[string name] => Find(name);
+
+        IName INames.Add(string name, string refersTo) => Add(name, refersTo);
+
+        public IEnumerator<IName> GetEnumerator()
+        {
+            foreach (var n in items) yield return n;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,241 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace GrapeCity.Spreadsheet.PivotTables
+{
+    /// <summary>
+    /// A pivot table written into worksheet cells from its top-left cell, laid out in tabular form:
+    /// page fields first (name, selected item) and a blank row; then a header block (the data field caption and
+    /// "Column Labels" above one row of labels per column field); then one row per combination of row items with
+    /// one label column per row field; a "Grand Total" column when there are column fields and a "Grand Total" row
+    /// when there are row fields.
+    /// </summary>
+    public sealed class PivotTable : IPivotTable
+    {
+        private readonly PivotCache cache;
+        private readonly Worksheet sheet;
+        private readonly int top;
+        private readonly int left;
+        private readonly List<PivotField> fields = new List<PivotField>();
+        private readonly List<PivotField> dataFields = new List<PivotField>();
+        private Reference? written;
+        private int order;
+        private bool refreshing;
+
+        internal PivotTable(PivotCache cache, Worksheet sheet, int top, int left, string name)
+        {
+            this.cache = cache;
+            this.sheet = sheet;
+            this.top = top;
+            this.left = left;
+            Name = name;
+            GrandTotalName = "Grand Total";
+            for (int i = 0; i < cache.FieldNames.Length; i++)
+                fields.Add(new PivotField(this, i, cache.FieldNames[i]));
+        }
+
+        public string Name { get; set; }
+
+        public IPivotCache PivotCache => cache;
+
+        public IPivotFields PivotFields => new PivotFields(fields);
+
+        public IPivotFields DataFields => new PivotFields(dataFields);
+
+        public ITableStyle TableStyle { get; set; }
+
+        public string GrandTotalName { get; set; }
+
+        public IRange TableRange => written.HasValue ? sheet.Range(written.Value.Row, written.Value.Column, written.Value.RowCount, written.Value.ColumnCount) : sheet.Range(top, left, 1, 1);
+
+        internal int NextOrder() => ++order;
+
+        private List<PivotField> Placed(PivotFieldOrientation o) => fields.Where(f => f.Orientation == o).OrderBy(f => f.Order).ToList();
+
+        internal int PositionOf(PivotField f)
+        {
+            if (f.Orientation == PivotFieldOrientation.Data) return dataFields.IndexOf(f) + 1;
+            return Placed(f.Orientation).IndexOf(f) + 1;
+        }
+
+        internal void Move(PivotField f, int position)
+        {
+            var list = Placed(f.Orientation);
+            list.Remove(f);
+            list.Insert(Math.Max(0, Math.Min(position - 1, list.Count)), f);
+            for (int i = 0; i < list.Count; i++) list[i].Order = i + 1;
+            order = Math.Max(order, list.Count);
+            Refresh();
+        }
+
+        public IPivotField AddDataField(IPivotField field, string caption, ConsolidationFunction function)
+        {
+            var source = field as PivotField ?? throw new ArgumentException("Not a field of this pivot table.", nameof(field));
+            var data = new PivotField(this, source.SourceIndex, source.SourceName);
+            data.Name = caption ?? function + " of " + source.SourceName;
+            data.Function = function;
+            dataFields.Add(data);
+            data.PlaceAsData();
+            Refresh();
+            return data;
+        }
+
+        public void Refresh()
+        {
+            if (refreshing || cache == null || fields.Count == 0) return;
+            refreshing = true;
+            try
+            {
+                if (written.HasValue)
+                {
+                    var w = written.Value;
+                    for (int i = w.Row; i <= w.Row2; i++)
+                        for (int j = w.Column; j <= w.Column2; j++)
+                            sheet.SetValue(i, j, null);
+                }
+                written = Write();
+            }
+            finally
+            {
+                refreshing = false;
+            }
+        }
+
+        private Reference Write()
+        {
+            var pages = Placed(PivotFieldOrientation.Page);
+            var rowFields = Placed(PivotFieldOrientation.Row);
+            var colFields = Placed(PivotFieldOrientation.Column);
+            int lastRow = top, lastCol = left;
+            void Put(int r, int c, object v)
+            {
+                sheet.SetValue(r, c, v);
+                lastRow = Math.Max(lastRow, r);
+                lastCol = Math.Max(lastCol, c);
+            }
+
+            int row = top;
+            foreach (var p in pages)
+            {
+                Put(row, left, p.Name);
+                Put(row, left + 1, p.CurrentPage ?? "(All)");
+                row++;
+            }
+            if (pages.Count > 0) row++;
+
+            var records = cache.Records.Where(r => pages.All(p => p.CurrentPage == null || KeyComparer.Instance.Equals(r[p.SourceIndex], p.CurrentPage))).ToList();
+            var rowKeys = Keys(records, rowFields);
+            var colKeys = Keys(records, colFields);
+            int labelCols = Math.Max(1, rowFields.Count);
+            int dataCount = Math.Max(1, dataFields.Count);
+            bool columnHeader = colFields.Count > 0;
+
+            if (columnHeader)
+            {
+                if (dataFields.Count == 1) Put(row, left, dataFields[0].Name);
+                Put(row, left + labelCols, "Column Labels");
+                row++;
+                for (int level = 0; level < colFields.Count - 1; level++, row++)
+                    for (int k = 0; k < colKeys.Count; k++)
+                        Put(row, left + labelCols + k * dataCount, colKeys[k][level]);
+            }
+            // The label row: row field names, then the last level of column items (or the data captions).
+            for (int i = 0; i < rowFields.Count; i++) Put(row, left + i, rowFields[i].Name);
+            if (rowFields.Count == 0 && !columnHeader && dataFields.Count == 0) Put(row, left, "Values");
+            for (int k = 0; k < colKeys.Count; k++)
+                for (int d = 0; d < dataCount; d++)
+                {
+                    object head = columnHeader ? colKeys[k][colFields.Count - 1] : (dataFields.Count > 0 ? dataFields[d].Name : null);
+                    if (columnHeader && dataFields.Count > 1) head = Convert.ToString(head, CultureInfo.CurrentCulture) + " - " + dataFields[d].Name;
+                    if (head != null) Put(row, left + labelCols + k * dataCount + d, head);
+                }
+            if (columnHeader)
+                for (int d = 0; d < dataCount; d++)
+                    Put(row, left + labelCols + colKeys.Count * dataCount + d, dataFields.Count > 1 ? "Total " + dataFields[d].Name : GrandTotalName);
+            row++;
+
+            if (dataFields.Count == 0 && rowFields.Count == 0)
+                return new Reference(top, left, lastRow, lastCol);
+
+            foreach (var rk in rowKeys)
+            {
+                for (int i = 0; i < rowFields.Count; i++) Put(row, left + i, rk[i]);
+                WriteValues(row, labelCols, dataCount, columnHeader, records.Where(r => Match(r, rowFields, rk)).ToList(), colFields, colKeys, Put);
+                row++;
+            }
+            if (rowFields.Count > 0)
+            {
+                Put(row, left, GrandTotalName);
+                WriteValues(row, labelCols, dataCount, columnHeader, records, colFields, colKeys, Put);
+            }
+            return new Reference(top, left, lastRow, lastCol);
+        }
+
+        private void WriteValues(int row, int labelCols, int dataCount, bool columnHeader, List<object[]> rows, List<PivotField> colFields,
+                                 List<object[]> colKeys, Action<int, int, object> put)
+        {
+            for (int d = 0; d < dataFields.Count; d++)
+            {
+                for (int k = 0; k < colKeys.Count; k++)
+                {
+                    var cell = rows.Where(r => Match(r, colFields, colKeys[k])).ToList();
+                    object v = Aggregate(cell, dataFields[d]);
+                    if (v != null) put(row, left + labelCols + k * dataCount + d, v);
+                }
+                if (columnHeader)
+                {
+                    object total = Aggregate(rows, dataFields[d]);
+                    if (total != null) put(row, left + labelCols + colKeys.Count * dataCount + d, total);
+                }
+            }
+        }
+
+        private static bool Match(object[] record, List<PivotField> keyFields, object[] key)
+        {
+            for (int i = 0; i < keyFields.Count; i++)
+                if (!KeyComparer.Instance.Equals(record[keyFields[i].SourceIndex], key[i])) return false;
+            return true;
+        }
+
+        private static List<object[]> Keys(List<object[]> records, List<PivotField> keyFields)
+        {
+            var keys = records.Select(r => keyFields.Select(f => r[f.SourceIndex]).ToArray())
+                              .Distinct(new KeyArrayComparer()).ToList();
+            keys.Sort((a, b) =>
+            {
+                for (int i = 0; i < a.Length; i++)
+                {
+                    int c = KeyComparer.Instance.Compare(a[i], b[i]);
+                    if (c != 0) return c;
+                }
+                return 0;
+            });
+            return keys;
+        }
+
+        private static object Aggregate(List<object[]> rows, PivotField field)
+        {
+            var values = rows.Select(r => r[field.SourceIndex]).Where(v => v != null).ToList();
+            var numbers = values.Select(v => GrapeCity.CalcEngine.CellValue.Normalize(v)).OfType<double>().ToList();
+            switch (field.Function)
+            {
+                case ConsolidationFunction.Count: return values.Count == 0 ? (object)null : (double)values.Count;
+                case ConsolidationFunction.CountNumbers: return numbers.Count == 0 ? (object)null : (double)numbers.Count;
+                case ConsolidationFunction.Average: return numbers.Count == 0 ? (object)null : numbers.Average();
+                case ConsolidationFunction.Max: return numbers.Count == 0 ? (object)null : numbers.Max();
+                case ConsolidationFunction.Min: return numbers.Count == 0 ? (object)null : numbers.Min();
+                case ConsolidationFunction.Product: return numbers.Count == 0 ? (object)null : numbers.Aggregate(1.0, (a, b) => a * b);
+                default: return values.Count == 0 ? (object)null : numbers.Sum();
+            }
+        }
+
+        private sealed class KeyArrayComparer : IEqualityComparer<object[]>
+        {
+            public bool Equals(object[] x, object[] y) => x.Length == y.Length && x.Zip(y, (a, b) => KeyComparer.Instance.Equals(a, b)).All(e => e);
+
+            public int GetHashCode(object[] obj) => obj.Aggregate(17, (h, v) => h * 31 + KeyComparer.Instance.GetHashCode(v));
+        }
+    }
+}

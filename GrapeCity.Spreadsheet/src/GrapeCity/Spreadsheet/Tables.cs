@@ -1,0 +1,83 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>The tables of a <see cref="Worksheet"/>.</summary>
+    public sealed class Tables : ITables
+    {
+        private readonly List<Table> items = new List<Table>();
+        private readonly Worksheet sheet;
+
+        internal Tables(Worksheet sheet) { this.sheet = sheet; }
+
+        public int Count => items.Count;
+
+        public Table this[int index] => items[index];
+
+        public Table this[string name] => items.Find(t => string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        public Table Add(int row, int column, int rowCount, int columnCount) => Add(row, column, rowCount, columnCount, true);
+
+        /// <summary>Adds a table; tables may not overlap.</summary>
+        public Table Add(int row, int column, int rowCount, int columnCount, bool hasHeaders)
+        {
+            if (rowCount < 1 || columnCount < 1) throw new ArgumentOutOfRangeException(nameof(rowCount));
+            var range = new Reference(row, column, row + rowCount - 1, column + columnCount - 1);
+            foreach (var t in items)
+                if (t.Location.Intersects(range))
+                    throw new InvalidOperationException("A table cannot overlap another table.");
+            int n = 1;
+            while (FindInWorkbook("Table" + n.ToString(CultureInfo.InvariantCulture))) n++;
+            var table = new Table(sheet, "Table" + n.ToString(CultureInfo.InvariantCulture), range, hasHeaders);
+            items.Add(table);
+            return table;
+        }
+
+        private bool FindInWorkbook(string name)
+        {
+            foreach (Worksheet s in sheet.Workbook.Worksheets)
+                if (s.Tables[name] != null) return true;
+            return false;
+        }
+
+        internal void Remove(Table table) => items.Remove(table);
+
+        internal void Shift(bool rows, int index, int count, bool delete)
+        {
+            foreach (var t in items.ToArray())
+            {
+                var l = t.Location;
+                int a = rows ? l.Row : l.Column, b = rows ? l.Row2 : l.Column2;
+                if (delete)
+                {
+                    int end = index + count - 1;
+                    if (a >= index && b <= end) { items.Remove(t); continue; }
+                    a = a > end ? a - count : (a >= index ? index : a);
+                    b = b > end ? b - count : (b >= index ? index - 1 : b);
+                }
+                else
+                {
+                    if (a >= index) a += count;
+                    if (b >= index) b += count;
+                }
+                t.Location = rows ? new Reference(a, l.Column, b, l.Column2) : new Reference(l.Row, a, l.Row2, b);
+            }
+        }
+
+        ITable ITables.this[int index] => this[index];
+
+        ITable ITables.this[string name] => this[name];
+
+        ITable ITables.Add(int row, int column, int rowCount, int columnCount) => Add(row, column, rowCount, columnCount);
+
+        public IEnumerator<ITable> GetEnumerator()
+        {
+            foreach (var t in items) yield return t;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

@@ -1,0 +1,24 @@
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>
+    /// What every workbook has: its set, its name and its formula engine.
+    /// </summary>
+    public abstract class WorkbookBase
+    {
+        protected WorkbookBase(WorkbookSet workbookSet, string name)
+        {
+            WorkbookSet = workbookSet;
+            Name = name;
+            FormulaEngine = new FormulaEngine();
+            FormulaEngine.IsA1Reference = workbookSet == null || workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+        }
+
+        public WorkbookSet WorkbookSet { get; }
+
+        public string Name { get; set; }
+
+        public FormulaEngine FormulaEngine { get; }
+    }
+}

@@ -1,0 +1,344 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>
+    /// A worksheet: cells holding values, formulas and styles. A formula's value is computed when read and kept
+    /// until anything in the workbook changes.
+    /// </summary>
+    public class Worksheet : WorksheetBase, IWorksheet, IReferenceSource
+    {
+        private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
+        private string name;
+
+        public Worksheet(Workbook workbook, string name)
+            : base(name)
+        {
+            Workbook = workbook;
+            this.name = name;
+            Names = new Names(workbook, this);
+            Tables = new Tables(this);
+        }
+
+        public Workbook Workbook { get; }
+
+        public WorkbookSet WorkbookSet => Workbook?.WorkbookSet;
+
+        public override string Name
+        {
+            get => name;
+            set
+            {
+                if (string.IsNullOrEmpty(value)) throw new ArgumentNullException(nameof(value));
+                var other = Workbook?.FindSheet(value);
+                if (other != null && other != this) throw new ArgumentException("A sheet named '" + value + "' already exists.", nameof(value));
+                name = value;
+                Workbook?.Invalidate();
+            }
+        }
+
+        public Names Names { get; }
+
+        public Tables Tables { get; }
+
+        public bool AutoFilterMode { get; set; }
+
+        private static long Key(int row, int column) => ((long)row << 20) | (uint)column;
+
+        private CellData Find(int row, int column)
+        {
+            cells.TryGetValue(Key(row, column), out var c);
+            return c;
+        }
+
+        private CellData Get(int row, int column)
+        {
+            CheckCell(row, column);
+            long k = Key(row, column);
+            if (!cells.TryGetValue(k, out var c))
+                cells[k] = c = new CellData();
+            return c;
+        }
+
+        private void CheckCell(int row, int column)
+        {
+            if (row < 0 || row >= RowCount) throw new ArgumentOutOfRangeException(nameof(row));
+            if (column < 0 || column >= ColumnCount) throw new ArgumentOutOfRangeException(nameof(column));
+        }
+
+        private void Changed() => Workbook?.Invalidate();
+
+        #region values and formulas
+
+        /// <summary>The value of a cell: the value set, or the computed result of its formula; null when empty.</summary>
+        public object GetValue(int row, int column)
+        {
+            var c = Find(row, column);
+            if (c == null) return null;
+            if (c.Formula == null) return c.Value;
+            return Compute(c, row, column);
+        }
+
+        /// <summary>Sets a value (clearing the cell's formula unless the set keeps formulas); object[,] fills a block from this cell.</summary>
+        public void SetValue(int row, int column, object value)
+        {
+            if (value is object[,] block)
+            {
+                for (int i = 0; i < block.GetLength(0); i++)
+                    for (int j = 0; j < block.GetLength(1); j++)
+                        SetCellValue(row + i, column + j, block[i, j]);
+            }
+            else
+                SetCellValue(row, column, value);
+            Changed();
+        }
+
+        private void SetCellValue(int row, int column, object value)
+        {
+            if (value == null)
+            {
+                var existing = Find(row, column);
+                if (existing == null) return;
+                existing.Value = null;
+                existing.Formula = null;
+                Trim(row, column, existing);
+                return;
+            }
+            var c = Get(row, column);
+            c.Value = value;
+            bool keep = WorkbookSet != null && (WorkbookSet.DefaultBehaviors & Behaviors.KeepFormulaOnSetValue) != 0;
+            if (!keep) c.Formula = null;
+            else if (c.Formula != null) { c.Computed = CellValue.Normalize(value); c.ComputedVersion = Workbook.Version + 1; }
+        }
+
+        private void Trim(int row, int column, CellData c)
+        {
+            if (c.IsEmpty) cells.Remove(Key(row, column));
+        }
+
+        /// <summary>The formula of a cell as "=..." in the workbook's reference style, or null when it has none.</summary>
+        public string GetFormula(int row, int column)
+        {
+            var c = Find(row, column);
+            if (c?.Formula == null) return null;
+            return "=" + Workbook.FormulaEngine.Unparse(c.Formula, this, row, column);
+        }
+
+        /// <summary>Sets a formula (with or without '='); null or empty clears it. Throws FormatException for bad syntax.</summary>
+        public void SetFormula(int row, int column, string formula)
+        {
+            if (string.IsNullOrEmpty(formula))
+            {
+                var existing = Find(row, column);
+                if (existing != null) { existing.Formula = null; Trim(row, column, existing); }
+                Changed();
+                return;
+            }
+            var expr = Workbook.FormulaEngine.Parse(formula, this, row, column);
+            SetExpression(row, column, expr);
+        }
+
+        public Expression GetExpression(int row, int column) => Find(row, column)?.Formula;
+
+        public void SetExpression(int row, int column, Expression expression)
+        {
+            var c = Get(row, column);
+            c.Formula = expression;
+            c.Value = null;
+            c.ComputedVersion = -1;
+            if (expression == null) Trim(row, column, c);
+            Changed();
+        }
+
+        public bool HasFormula(int row, int column) => Find(row, column)?.Formula != null;
+
+        private object Compute(CellData c, int row, int column)
+        {
+            int version = Workbook.Version;
+            if (c.ComputedVersion >= version) return c.Computed;
+            if (c.Evaluating)
+                return c.ComputedVersion >= 0 ? c.Computed : 0.0; // a circular reference reads the last value (0 at first)
+            c.Evaluating = true;
+            try
+            {
+                c.Computed = Workbook.FormulaEngine.Evaluate(c.Formula, this, row, column);
+                c.ComputedVersion = version;
+            }
+            finally
+            {
+                c.Evaluating = false;
+            }
+            return c.Computed;
+        }
+
+        /// <summary>Computes every formula of this sheet now.</summary>
+        public void Calculate() => Workbook.Calculate();
+
+        internal void CalculateAll()
+        {
+            foreach (var kv in cells.ToList())
+                if (kv.Value.Formula != null)
+                    Compute(kv.Value, (int)(kv.Key >> 20), (int)(kv.Key & 0xFFFFF));
+        }
+
+        #endregion
+
+        #region styles
+
+        /// <summary>The style set on a cell, or null.</summary>
+        public StyleFormat GetStyle(int row, int column) => Find(row, column)?.Style;
+
+        public void SetStyle(int row, int column, StyleFormat style)
+        {
+            var c = Get(row, column);
+            c.Style = style;
+            Trim(row, column, c);
+            Changed();
+        }
+
+        /// <summary>The style of a cell to change in place (made from the workbook's Normal style when it had none).</summary>
+        internal StyleFormat EditStyle(int row, int column)
+        {
+            var c = Get(row, column);
+            if (c.Style == null) c.Style = Workbook.Styles.NormalStyle.Clone();
+            return c.Style;
+        }
+
+        /// <summary>The style that applies to a cell: its own or the Normal style.</summary>
+        public StyleFormat GetEffectiveStyle(int row, int column) => GetStyle(row, column) ?? Workbook.Styles.NormalStyle;
+
+        /// <summary>A cell's value as shown: formatted by its number format.</summary>
+        public string GetText(int row, int column)
+        {
+            var style = GetEffectiveStyle(row, column);
+            return style.GetFormatter(Workbook, WorkbookSet?.Culture).Format(GetValue(row, column));
+        }
+
+        #endregion
+
+        #region rows and columns
+
+        /// <summary>The last row and column holding a value or formula (-1 when none).</summary>
+        public void GetUsedBounds(out int lastRow, out int lastColumn)
+        {
+            lastRow = lastColumn = -1;
+            foreach (var kv in cells)
+            {
+                if (kv.Value.Value == null && kv.Value.Formula == null) continue;
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                if (r > lastRow) lastRow = r;
+                if (c > lastColumn) lastColumn = c;
+            }
+        }
+
+        public void InsertRows(int row, int count) => Shift(true, row, count, false);
+
+        public void DeleteRows(int row, int count) => Shift(true, row, count, true);
+
+        public void InsertColumns(int column, int count) => Shift(false, column, count, false);
+
+        public void DeleteColumns(int column, int count) => Shift(false, column, count, true);
+
+        private void Shift(bool rows, int index, int count, bool delete)
+        {
+            if (count <= 0) return;
+            // References are rewritten first, while the formulas still sit at their old cells.
+            Workbook.AdjustReferences(this, rows, index, count, delete);
+            var moved = new Dictionary<long, CellData>();
+            foreach (var kv in cells)
+            {
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                int p = rows ? r : c;
+                if (delete)
+                {
+                    if (p >= index && p < index + count) continue;
+                    if (p >= index + count) p -= count;
+                }
+                else if (p >= index)
+                    p += count;
+                if (p >= (rows ? RowCount : ColumnCount)) continue;
+                moved[rows ? Key(p, c) : Key(r, p)] = kv.Value;
+            }
+            cells.Clear();
+            foreach (var kv in moved) cells[kv.Key] = kv.Value;
+            Tables.Shift(rows, index, count, delete);
+            Changed();
+        }
+
+        /// <summary>Rewrites this sheet's formulas after rows or columns of <paramref name="target"/> moved.</summary>
+        internal void AdjustFormulas(Worksheet target, bool rows, int index, int count, bool delete)
+        {
+            foreach (var kv in cells)
+            {
+                if (kv.Value.Formula == null) continue;
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                int newR = r, newC = c;
+                if (this == target)
+                {
+                    int p = rows ? r : c;
+                    if (delete) { if (p >= index + count) p -= count; }
+                    else if (p >= index) p += count;
+                    if (rows) newR = p; else newC = p;
+                }
+                kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete);
+            }
+        }
+
+        #endregion
+
+        #region IReferenceSource
+
+        object IReferenceSource.GetCellValue(int row, int column)
+        {
+            var v = GetValue(row, column);
+            return v;
+        }
+
+        IReferenceSource IReferenceSource.FindSource(string sheetName) => Workbook?.FindSheet(sheetName);
+
+        Expression IReferenceSource.FindName(string name, out IReferenceSource nameSource)
+        {
+            var n = Names.Find(name) ?? Workbook?.Names.Find(name);
+            nameSource = n?.Worksheet ?? (IReferenceSource)this;
+            return n?.Expression;
+        }
+
+        #endregion
+
+        #region IWorksheet
+
+        IWorkbook IWorksheet.Workbook => Workbook;
+
+        public IRange Cells => new WorksheetRange(this, 0, 0, RowCount, ColumnCount);
+
+        public IRange UsedRange
+        {
+            get
+            {
+                int lastRow = -1, lastCol = -1;
+                foreach (var kv in cells)
+                {
+                    int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                    if (r > lastRow) lastRow = r;
+                    if (c > lastCol) lastCol = c;
+                }
+                return new WorksheetRange(this, 0, 0, Math.Max(1, lastRow + 1), Math.Max(1, lastCol + 1));
+            }
+        }
+
+        ITables IWorksheet.Tables => Tables;
+
+        INames IWorksheet.Names => Names;
+
+        public IRange Range(string address) => Cells[address];
+
+        public IRange Range(int row, int column, int rowCount, int columnCount) => new WorksheetRange(this, row, column, rowCount, columnCount);
+
+        #endregion
+
+        public override string ToString() => Name;
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>The sheets of a <see cref="Workbook"/>, in tab order.</summary>
+    public sealed class Worksheets : IWorksheets, IEnumerable<Worksheet>
+    {
+        private readonly List<Worksheet> items = new List<Worksheet>();
+        private readonly Workbook owner;
+
+        internal Worksheets(Workbook owner) { this.owner = owner; }
+
+        public int Count => items.Count;
+
+        public Worksheet this[int index] => items[index];
+
+        public Worksheet this[string name] => owner.FindSheet(name);
+
+        public int IndexOf(Worksheet sheet) => items.IndexOf(sheet);
+
+        public Worksheet Add() => Add(NextName());
+
+        /// <summary>Adds a sheet at the end; the name must be new in the workbook.</summary>
+        public Worksheet Add(string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                name = NextName();
+            if (owner.FindSheet(name) != null)
+                throw new ArgumentException("A sheet named '" + name + "' already exists.", nameof(name));
+            var sheet = new Worksheet(owner, name);
+            items.Add(sheet);
+            owner.Invalidate();
+            return sheet;
+        }
+
+        /// <summary>Removes a sheet; formulas naming it then give #REF!.</summary>
+        public void Remove(Worksheet sheet)
+        {
+            if (items.Remove(sheet))
+                owner.Invalidate();
+        }
+
+        private string NextName()
+        {
+            int n = items.Count + 1;
+            while (owner.FindSheet("Sheet" + n.ToString(CultureInfo.InvariantCulture)) != null) n++;
+            return "Sheet" + n.ToString(CultureInfo.InvariantCulture);
+        }
+
+        public IEnumerator<Worksheet> GetEnumerator() => items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+
+        IWorksheet IWorksheets.this[int index] => this[index];
+
+        IWorksheet IWorksheets.this[string name] => this[name];
+
+        IWorksheet IWorksheets.Add() => Add();
+
+        IWorksheet IWorksheets.Add(string name) => Add(name);
+
+        IEnumerator<IWorksheet> IEnumerable<IWorksheet>.GetEnumerator()
+        {
+            foreach (var s in items) yield return s;
+        }
+    }
+}

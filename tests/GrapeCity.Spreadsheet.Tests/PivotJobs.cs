@@ -1,0 +1,62 @@
+using GrapeCity.Spreadsheet.PivotTables;
+using Xunit;
+
+namespace GrapeCity.Spreadsheet.Tests
+{
+    /// <summary>A pivot table over a small table, built as the pivot table sample program builds it.</summary>
+    public class PivotJobs
+    {
+        [Fact]
+        public void PivotSummarisesATableByRowAndColumnFields()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,]
+            {
+                { "Region", "Category", "Quantity" },
+                { "East", "Breads", 10 },
+                { "East", "Beverages", 4 },
+                { "West", "Breads", 7 },
+                { "East", "Breads", 1 },
+            });
+            ITable table = worksheet.Tables.Add(0, 0, 5, 3);
+            IPivotCache cache = workbook.PivotCaches.Create(table);
+            IPivotTable pivot = cache.CreatePivotTable(worksheet.Cells["E1"]);
+            IPivotFields fields = pivot.PivotFields;
+            pivot.AddDataField(fields["Quantity"], "Sum of quantity", ConsolidationFunction.Sum);
+            fields["Region"].Orientation = PivotFieldOrientation.Row;
+            fields["Category"].Orientation = PivotFieldOrientation.Column;
+            pivot.TableStyle = workbook.TableStyles[BuiltInPivotStyles.PivotStyleLight18];
+
+            // E1: caption, F1: "Column Labels"; row 2 holds the labels; rows 3-4 the regions; row 5 the totals.
+            Assert.Equal("Sum of quantity", worksheet.Cells["E1"].Value);
+            Assert.Equal("Beverages", worksheet.Cells["F2"].Value);
+            Assert.Equal("Breads", worksheet.Cells["G2"].Value);
+            Assert.Equal("East", worksheet.Cells["E3"].Value);
+            Assert.Equal(11.0, worksheet.Cells["G3"].Value);
+            Assert.Equal(15.0, worksheet.Cells["H3"].Value);
+            Assert.Null(worksheet.Cells["F4"].Value);
+            Assert.Equal("Grand Total", worksheet.Cells["E5"].Value);
+            Assert.Equal(22.0, worksheet.Cells["H5"].Value);
+            Assert.Equal("PivotStyleLight18", pivot.TableStyle.Name);
+        }
+
+        [Fact]
+        public void PageFieldFiltersTheRecords()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,] { { "Day", "City", "Qty" }, { "Mon", "A", 1 }, { "Tue", "A", 2 }, { "Mon", "B", 4 } });
+            var pivot = workbook.PivotCaches.Create(worksheet.Tables.Add(0, 0, 4, 3)).CreatePivotTable(worksheet.Cells["E1"]);
+            pivot.AddDataField(pivot.PivotFields["Qty"], "Total", ConsolidationFunction.Sum);
+            pivot.PivotFields["City"].Orientation = PivotFieldOrientation.Row;
+            pivot.PivotFields["Day"].Orientation = PivotFieldOrientation.Page;
+            pivot.PivotFields["Day"].CurrentPage = "Mon";
+
+            // E1: page field; E3: label row; E4/E5: cities; E6: grand total.
+            Assert.Equal("Mon", worksheet.Cells["F1"].Value);
+            Assert.Equal(1.0, worksheet.Cells["F4"].Value);
+            Assert.Equal(5.0, worksheet.Cells["F6"].Value);
+        }
+    }
+}

@@ -35,18 +35,18 @@ internal class CompoundFile : System.IDisposable
     {
         // the directory always starts with the Root Entry
         DirectoryEntry rootEntry = new DirectoryEntry();
-        rootEntry.p_a = RootEntryName;
-        rootEntry.p_d = NodeColor._b;
-        rootEntry.p_h = DirectoryEntry._b;
-        rootEntry.p_b = System.DateTime.Now;
-        rootEntry.p_c = System.DateTime.Now;
-        rootEntry.p_f = DirectoryEntry._b;
-        rootEntry.p_g = DirectoryEntry._b;
-        rootEntry.p_h = DirectoryEntry._b;
-        rootEntry.p_e = EntryType._d;
-        rootEntry.p_i = FreeSectorMarker; // a root entry has no stream contents
-        rootEntry.p_j = 0;
-        rootEntry.p_k = null;
+        rootEntry.Name = RootEntryName;
+        rootEntry.Flags = NodeColor.Black;
+        rootEntry.Index = DirectoryEntry.NoIndex;
+        rootEntry.CreatedTime = System.DateTime.Now;
+        rootEntry.ModifiedTime = System.DateTime.Now;
+        rootEntry.Id = DirectoryEntry.NoIndex;
+        rootEntry.ParentId = DirectoryEntry.NoIndex;
+        rootEntry.Index = DirectoryEntry.NoIndex;
+        rootEntry.Kind = EntryType._d;
+        rootEntry.Capacity = FreeSectorMarker; // a root entry has no stream contents
+        rootEntry.Sequence = 0;
+        rootEntry.Stream = null;
         _directory.Add(rootEntry);
 
         this._product = product;
@@ -87,9 +87,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -110,37 +110,37 @@ internal class CompoundFile : System.IDisposable
 
         // create a new directory entry
         DirectoryEntry entry = new DirectoryEntry();
-        entry.p_a = name;
-        entry.p_e = EntryType._b;  // as a storage
-        entry.p_d = NodeColor._b;  // the colors of the new entries will be black by default (simpler insertion)
-        entry.p_h = DirectoryEntry._b;
-        entry.p_b = System.DateTime.Now;
-        entry.p_c = System.DateTime.Now;
-        entry.p_i = 0;
-        entry.p_j = 0;
+        entry.Name = name;
+        entry.Kind = EntryType._b;  // as a storage
+        entry.Flags = NodeColor.Black;  // the colors of the new entries will be black by default (simpler insertion)
+        entry.Index = DirectoryEntry.NoIndex;
+        entry.CreatedTime = System.DateTime.Now;
+        entry.ModifiedTime = System.DateTime.Now;
+        entry.Capacity = 0;
+        entry.Sequence = 0;
         _directory.Add(entry);
 
         int entryIndex = _directory.Count - 1; // the index of the last created directory entry
 
         // If root has no children, just assign the index of the new entry to the child id.
         // Otherwise, a more complex procedure produces a balanced BST out of all child entries.
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
-            entry.p_f = DirectoryEntry._b;
-            entry.p_g = DirectoryEntry._b;
+            entry.Id = DirectoryEntry.NoIndex;
+            entry.ParentId = DirectoryEntry.NoIndex;
 
-            _directory[rootIndex].p_h = entryIndex;
+            _directory[rootIndex].Index = entryIndex;
         }
         else
         {
             // collect all old and new child ids
             List<int> entryIndices = new List<int>();
-            entryIndices.Add(_directory[rootIndex].p_h);
+            entryIndices.Add(_directory[rootIndex].Index);
             entryIndices.Add(entryIndex);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
-            _directory[rootIndex].p_h = entryIndices[(entryIndices.Count - 1) / 2];
+            _directory[rootIndex].Index = entryIndices[(entryIndices.Count - 1) / 2];
 
             // get rid of the old relationship
             ClearSiblings(entryIndices);
@@ -160,9 +160,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -176,7 +176,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return false
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return false;
         }
@@ -184,15 +184,15 @@ internal class CompoundFile : System.IDisposable
         {
             // collect all children in a BST, starting from the root's child
             List<int> entryIndices = new List<int>();
-            entryIndices.Add(_directory[rootIndex].p_h);
+            entryIndices.Add(_directory[rootIndex].Index);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
             // look for a directory entry in the BST
             for (int i = 0; i < entryIndices.Count; i++)
             {
                 // found?
-                if (_directory[entryIndices[i]].p_a.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._b)
+                if (_directory[entryIndices[i]].Name.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._b)
                 {
                     return true;
                 }
@@ -210,9 +210,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -226,7 +226,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return false
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return false;
         }
@@ -235,15 +235,15 @@ internal class CompoundFile : System.IDisposable
 
         // collect all children in a BST, starting from the root's child
         List<int> entryIndices = new List<int>();
-        entryIndices.Add(_directory[rootIndex].p_h);
+        entryIndices.Add(_directory[rootIndex].Index);
 
-        CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+        CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
         // look for a directory entry in the BST
         for (int i = 0; i < entryIndices.Count; i++)
         {
             // found?
-            if (_directory[entryIndices[i]].p_a.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._b)
+            if (_directory[entryIndices[i]].Name.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._b)
             {
                 // remember the found entry's index, remove it from the collection
                 entryIndex = entryIndices[i];
@@ -263,13 +263,13 @@ internal class CompoundFile : System.IDisposable
         // if root is the only item in the tree then just disconnect the root from its child id
         if (entryIndices.Count == 0)
         {
-            _directory[rootIndex].p_h = DirectoryEntry._b;
+            _directory[rootIndex].Index = DirectoryEntry.NoIndex;
         }
         else // more than one element in the tree
         {
 
             // create a tree from the rest
-            _directory[rootIndex].p_h = entryIndices[(entryIndices.Count - 1) / 2];
+            _directory[rootIndex].Index = entryIndices[(entryIndices.Count - 1) / 2];
             // get rid off the old relationship
             ClearSiblings(entryIndices);
 
@@ -309,9 +309,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -327,33 +327,33 @@ internal class CompoundFile : System.IDisposable
         // if the stream already exists then just replace its contents
         if (HasStream(name, rootName))
         {
-            GetEntry(name).p_k = stream;
+            GetEntry(name).Stream = stream;
             return true;
         }
 
         // create a new directory entry
         DirectoryEntry entry = new DirectoryEntry();
-        entry.p_a = name;
-        entry.p_e = EntryType._c;  // as a stream
-        entry.p_d = NodeColor._b;   // the colors of the new entries will be black by default (simpler insertion)
-        entry.p_h = DirectoryEntry._b;
-        entry.p_b = System.DateTime.Now;
-        entry.p_c = System.DateTime.Now;
-        entry.p_i = 0;
-        entry.p_j = 0;
-        entry.p_k = stream;
+        entry.Name = name;
+        entry.Kind = EntryType._c;  // as a stream
+        entry.Flags = NodeColor.Black;   // the colors of the new entries will be black by default (simpler insertion)
+        entry.Index = DirectoryEntry.NoIndex;
+        entry.CreatedTime = System.DateTime.Now;
+        entry.ModifiedTime = System.DateTime.Now;
+        entry.Capacity = 0;
+        entry.Sequence = 0;
+        entry.Stream = stream;
         _directory.Add(entry);
 
         int entryIndex = _directory.Count - 1; // the index of the last created directory entry
 
         // If root has no children, just assign the index of the new entry to the child id.
         // Otherwise, a more complex procedure produces a balanced BST out of all child entries.
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
-            entry.p_f = DirectoryEntry._b;
-            entry.p_g = DirectoryEntry._b;
+            entry.Id = DirectoryEntry.NoIndex;
+            entry.ParentId = DirectoryEntry.NoIndex;
 
-            _directory[rootIndex].p_h = entryIndex;
+            _directory[rootIndex].Index = entryIndex;
         }
         else
         {
@@ -365,14 +365,14 @@ internal class CompoundFile : System.IDisposable
                 entryIndices.Add(i + 1);
             }
 
-            _directory[rootIndex].p_h = 1;
+            _directory[rootIndex].Index = 1;
 
             // get rid off the old relationship
             ClearSiblings(entryIndices);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
-            _directory[rootIndex].p_h = entryIndices[(entryIndices.Count - 1) / 2];
+            _directory[rootIndex].Index = entryIndices[(entryIndices.Count - 1) / 2];
 
             // get rid of the old relationship
             ClearSiblings(entryIndices);
@@ -392,9 +392,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -408,7 +408,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return false
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return false;
         }
@@ -416,22 +416,22 @@ internal class CompoundFile : System.IDisposable
         {
             // collect all children in a BST, starting from the root's child
             List<int> entryIndices = new List<int>();
-            entryIndices.Add(_directory[rootIndex].p_h);
+            entryIndices.Add(_directory[rootIndex].Index);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
             // look for a directory entry in the BST
             for (int i = 0; i < entryIndices.Count; i++)
             {
                 if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
                 {
-                    if (_directory[entryIndices[i]].p_a.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._c)
+                    if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
                     {
                         return true;
                     }
                 }
                 // found?
-                if (_directory[entryIndices[i]].p_a.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._c)
+                if (_directory[entryIndices[i]].Name.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
                 {
                     return true;
                 }
@@ -449,9 +449,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -465,7 +465,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return false
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return false;
         }
@@ -475,16 +475,16 @@ internal class CompoundFile : System.IDisposable
 
         // collect all children in a BST, starting from the root's child
         List<int> entryIndices = new List<int>();
-        entryIndices.Add(_directory[rootIndex].p_h);
+        entryIndices.Add(_directory[rootIndex].Index);
 
-        CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+        CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
         // look for a directory entry in the BST
         for (int i = 0; i < entryIndices.Count; i++)
         {
             if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
             {
-                if (_directory[entryIndices[i]].p_a.ToUpper().Contains(KnownNames._ab) && _directory[entryIndices[i]].p_e == EntryType._c)
+                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab) && _directory[entryIndices[i]].Kind == EntryType._c)
                 {
                     // remember the found entry's index, remove it from the collection
                     entryIndex = entryIndices[i];
@@ -495,7 +495,7 @@ internal class CompoundFile : System.IDisposable
             }
 
             // found?
-            if (_directory[entryIndices[i]].p_a.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._c)
+            if (_directory[entryIndices[i]].Name.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
             {
                 // remember the found entry's index, remove it from the collection
                 entryIndex = entryIndices[i];
@@ -515,12 +515,12 @@ internal class CompoundFile : System.IDisposable
         // if root is the only item in the tree then just disconnect the root from its child id
         if (entryIndices.Count == 0)
         {
-            _directory[rootIndex].p_h = DirectoryEntry._b;
+            _directory[rootIndex].Index = DirectoryEntry.NoIndex;
         }
         else // more than one element in the tree
         {
             // create a tree from the rest
-            _directory[rootIndex].p_h = entryIndices[(entryIndices.Count - 1) / 2];
+            _directory[rootIndex].Index = entryIndices[(entryIndices.Count - 1) / 2];
 
             // get rid off the old relationship
             ClearSiblings(entryIndices);
@@ -559,9 +559,9 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // compare only the first letters of names
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()[0].ToString()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -575,7 +575,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return null
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return null;
         }
@@ -584,16 +584,16 @@ internal class CompoundFile : System.IDisposable
 
         // collect all children in a BST, starting from the root's child
         List<int> entryIndices = new List<int>();
-        entryIndices.Add(_directory[rootIndex].p_h);
+        entryIndices.Add(_directory[rootIndex].Index);
 
-        CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+        CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
         // look for a directory entry in the BST
         for (int i = 0; i < entryIndices.Count; i++)
         {
             if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
             {
-                if (_directory[entryIndices[i]].p_a.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._c)
+                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
                 {
                     // remember the found entry's index, remove it from the collection
                     entryIndex = entryIndices[i];
@@ -604,7 +604,7 @@ internal class CompoundFile : System.IDisposable
             }
 
             // found?
-            if (_directory[entryIndices[i]].p_a.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].p_e == EntryType._c)
+            if (_directory[entryIndices[i]].Name.ToUpper().StartsWith(name.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
             {
                 // remember the found entry's index, remove it from the collection
                 entryIndex = entryIndices[i];
@@ -622,7 +622,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // return the entry's stream
-        return _directory[entryIndex].p_k;
+        return _directory[entryIndex].Stream;
     }
 
 
@@ -631,21 +631,21 @@ internal class CompoundFile : System.IDisposable
         for (int i = 0; i < _directory.Count; i++)
         {
             // skip entries without children
-            if (_directory[i].p_h != DirectoryEntry._b)
+            if (_directory[i].Index != DirectoryEntry.NoIndex)
             {
                 // collect all children in a BST, starting from the entry's child
                 List<int> entryIndices = new List<int>();
-                entryIndices.Add(_directory[i].p_h);
+                entryIndices.Add(_directory[i].Index);
 
-                CollectSiblings(_directory[i].p_h, entryIndices);
+                CollectSiblings(_directory[i].Index, entryIndices);
 
                 // look for a directory entry in the BST
                 for (int j = 0; j < entryIndices.Count; j++)
                 {
                     // found?
-                    if (_directory[entryIndices[j]].p_a.ToUpper().StartsWith(name.ToUpper()))
+                    if (_directory[entryIndices[j]].Name.ToUpper().StartsWith(name.ToUpper()))
                     {
-                        return _directory[i].p_a;
+                        return _directory[i].Name;
                     }
                 }
             }
@@ -670,9 +670,9 @@ internal class CompoundFile : System.IDisposable
         // find the root
         for (int i = 0; i < _directory.Count; i++)
         {
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -686,7 +686,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return null
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return null;
         }
@@ -696,16 +696,16 @@ internal class CompoundFile : System.IDisposable
             List<int> entryIndices = new List<int>();
             List<string> paths = new List<string>();
 
-            entryIndices.Add(_directory[rootIndex].p_h);
+            entryIndices.Add(_directory[rootIndex].Index);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
             // go through all of root's children
             for (int i = 0; i < entryIndices.Count; i++)
             {
-                if (_directory[entryIndices[i]].p_e == EntryType._c)
+                if (_directory[entryIndices[i]].Kind == EntryType._c)
                 {
-                    paths.Add(_directory[entryIndices[i]].p_a);
+                    paths.Add(_directory[entryIndices[i]].Name);
                 }
             }
             return paths.ToArray();
@@ -728,9 +728,9 @@ internal class CompoundFile : System.IDisposable
         // find the root
         for (int i = 0; i < _directory.Count; i++)
         {
-            if (_directory[i].p_a.ToUpper().StartsWith(rootName.ToUpper()))
+            if (_directory[i].Name.ToUpper().StartsWith(rootName.ToUpper()))
             {
-                if (_directory[i].p_e == EntryType._b || _directory[i].p_e == EntryType._d)
+                if (_directory[i].Kind == EntryType._b || _directory[i].Kind == EntryType._d)
                 {
                     rootIndex = i;
                     break;
@@ -744,7 +744,7 @@ internal class CompoundFile : System.IDisposable
         }
 
         // if root has no children then return null
-        if (_directory[rootIndex].p_h == DirectoryEntry._b)
+        if (_directory[rootIndex].Index == DirectoryEntry.NoIndex)
         {
             return null;
         }
@@ -754,16 +754,16 @@ internal class CompoundFile : System.IDisposable
             List<int> entryIndices = new List<int>();
             List<string> storageNames = new List<string>();
 
-            entryIndices.Add(_directory[rootIndex].p_h);
+            entryIndices.Add(_directory[rootIndex].Index);
 
-            CollectSiblings(_directory[rootIndex].p_h, entryIndices);
+            CollectSiblings(_directory[rootIndex].Index, entryIndices);
 
             // go through all of root's children
             for (int i = 0; i < entryIndices.Count; i++)
             {
-                if (_directory[entryIndices[i]].p_e == EntryType._b)
+                if (_directory[entryIndices[i]].Kind == EntryType._b)
                 {
-                    storageNames.Add(_directory[entryIndices[i]].p_a);
+                    storageNames.Add(_directory[entryIndices[i]].Name);
                 }
             }
             return storageNames.ToArray();
@@ -789,9 +789,9 @@ internal class CompoundFile : System.IDisposable
     /// <param name="replacement">The new directory entry.</param>
     public void SetEntry(DirectoryEntry replacement)
     {
-        if (_directory.m_c(replacement.p_a))
+        if (_directory.ContainsName(replacement.Name))
         {
-            _directory.m_d(replacement.p_a);
+            _directory.RemoveByName(replacement.Name);
         }
 
         _directory.Add(replacement);
@@ -873,11 +873,11 @@ internal class CompoundFile : System.IDisposable
     {
         CompoundFile copy = new CompoundFile(this._product);
         
-        copy._difat = this._difat.m_i();
-        copy._directory = this._directory.m_e();
-        copy._fat = this._fat.m_i();
-        copy._header = this._header.m_c();
-        copy._miniFat = this._miniFat.m_i();
+        copy._difat = this._difat.Clone();
+        copy._directory = this._directory.Clone();
+        copy._fat = this._fat.Clone();
+        copy._header = this._header.Clone();
+        copy._miniFat = this._miniFat.Clone();
         copy._removedEntries = new List<int>();
 
         return copy;
@@ -935,20 +935,20 @@ internal class CompoundFile : System.IDisposable
     {
         // the file header is always at the start of the file
         r.BaseStream.Seek(0, SeekOrigin.Begin);
-        _header.m_a(r);
+        _header.Read(r);
 
         // update the global variables
-        SectorSize = _header.p_a;
-        MiniSectorSize = _header.p_b;
+        SectorSize = _header.SectorSize;
+        MiniSectorSize = _header.MiniSectorSize;
     }
 
     private void ReadAllocationTables(BinaryReader r)
     {
         // build an array of sector numbers (each of them is 4 bytes long) that serves as Double Indirect File Allocation Table (DIFAT)
-        _difat.m_c(_header.p_j);
+        _difat.AddRange(_header.FatSectors);
 
-        int remainingCount = _header.p_c - _header.p_j.Length;
-        int difatSector = _header.p_h;
+        int remainingCount = _header.FatSectorCount - _header.FatSectors.Length;
+        int difatSector = _header.FirstDifatSector;
 
         int indicesPerSector = (SectorSize - 4) / 4;
         while (remainingCount > 0)
@@ -957,7 +957,7 @@ internal class CompoundFile : System.IDisposable
             SeekSector(difatSector, r);
 
             // read the sectors 
-            _difat.m_g(r, Math.Min(indicesPerSector, remainingCount)); // the remaining sectors count in DIFAT can be less than a full sector
+            _difat.ReadEntries(r, Math.Min(indicesPerSector, remainingCount)); // the remaining sectors count in DIFAT can be less than a full sector
 
             remainingCount -= Math.Min(indicesPerSector, remainingCount);
 
@@ -968,22 +968,22 @@ internal class CompoundFile : System.IDisposable
         }
 
         // build an array of sector numbers (each of them is 4 bytes long) that serves as File Allocation Table (FAT)
-        for (int i = 0; i < _difat.p_b; i++)
+        for (int i = 0; i < _difat.Count; i++)
         {
             // calculate FAT sector position values from FAT sector id values
             SeekSector(_difat[i], r);
 
-            _fat.m_g(r, SectorSize / 4);
+            _fat.ReadEntries(r, SectorSize / 4);
         }
 
         // build an array of sector numbers (each of them is 4 bytes long) that serves as the mini FAT
-        List<int> sectorIndices = _fat.m_a(_header.p_f);
+        List<int> sectorIndices = _fat.GetChain(_header.FirstMiniFatSector);
 
         for (int i = 0; i < sectorIndices.Count; i++)
         {
             SeekSector(sectorIndices[i], r);
 
-            _miniFat.m_g(r, SectorSize / 4);
+            _miniFat.ReadEntries(r, SectorSize / 4);
         }
     }
 
@@ -994,35 +994,35 @@ internal class CompoundFile : System.IDisposable
         _directory.Clear();
 
         // calculate the directory stream position values from directory stream id values
-        int directoryStart = _header.p_d;
-        List<int> sectorIndices = _fat.m_a(directoryStart);
+        int directoryStart = _header.FirstDirectorySector;
+        List<int> sectorIndices = _fat.GetChain(directoryStart);
 
         for (int i = 0; i < sectorIndices.Count; i++)
         {
             SeekSector(sectorIndices[i], r);
 
-            _directory.m_f(r, SectorSize / EntrySize);
+            _directory.ReadEntries(r, SectorSize / EntrySize);
         }
 
         // a root name written without the space is normalized to "Root Entry"
-        if (_directory[0].p_a.ToUpper() == RootEntryName.Replace(" ", "").ToUpper())
+        if (_directory[0].Name.ToUpper() == RootEntryName.Replace(" ", "").ToUpper())
         {
-            _directory[0].p_a = RootEntryName;
+            _directory[0].Name = RootEntryName;
         }
 
         // root directory entry's name should start with the first letter of "Root Entry"
-        if (!(_directory[0].p_a.ToUpper().StartsWith(RootEntryName.ToUpper()[0].ToString())))
+        if (!(_directory[0].Name.ToUpper().StartsWith(RootEntryName.ToUpper()[0].ToString())))
         {
             throw new System.Exception(PriraLioResource.resourceManager.GetString("PriraLio.InputStreamIsNotAValidCompoundFileStream"));
         }
-        _rootName = _directory[0].p_a;
+        _rootName = _directory[0].Name;
 
         // get all streams
         for (int i = 1; i < _directory.Count; i++)
         {
-            if (_directory[i].p_e == EntryType._c)
+            if (_directory[i].Kind == EntryType._c)
             {
-                _directory[i].p_k = ReadEntryStream(_directory[i], r);
+                _directory[i].Stream = ReadEntryStream(_directory[i], r);
             }
         }
     }
@@ -1036,12 +1036,12 @@ internal class CompoundFile : System.IDisposable
 
         // If a directory entry's stream size is greater than or equal to the cutoff value, the stream is a standard stream. 
         // Otherwise, the stream is a mini stream. All mini streams are stored in the mini stream container (Root Entry's stream).
-        if (e.p_j < _header.p_e)
+        if (e.Sequence < _header.MiniStreamCutoff)
         {
-            return ReadMiniStream(e.p_i, e.p_j, r);
+            return ReadMiniStream(e.Capacity, e.Sequence, r);
         }
 
-        return ReadStandardStream(e.p_i, e.p_j, r);
+        return ReadStandardStream(e.Capacity, e.Sequence, r);
     }
 
 
@@ -1055,7 +1055,7 @@ internal class CompoundFile : System.IDisposable
     private Stream ReadStandardStream(int startSector, int streamSize, BinaryReader reader)
     {
         // calculate stream sector positions from a stream sector id values
-        List<int> sectorIndices = _fat.m_a(startSector);
+        List<int> sectorIndices = _fat.GetChain(startSector);
 
         List<SectorRun> runs = GetSectorRuns(sectorIndices);
 
@@ -1148,7 +1148,7 @@ internal class CompoundFile : System.IDisposable
         try
         {
             // calculate mini-stream positions from a mini stream id values
-            List<int> sectorIndices = _miniFat.m_a(streamLocation);
+            List<int> sectorIndices = _miniFat.GetChain(streamLocation);
 
             // all mini streams are taken from the root stream
             memoryStream = new MemoryStream();
@@ -1226,15 +1226,15 @@ internal class CompoundFile : System.IDisposable
     private void PrepareForSave() {
       DirectoryEntry rootEntry = _directory[0];
 
-      if (!rootEntry.p_l) {
+      if (!rootEntry.IsDeleted) {
         throw new System.Exception(PriraLioResource.resourceManager.GetString("PriraLio.InvalidRootEntry"));
       }
 
-      if (rootEntry.p_e != EntryType._d || rootEntry.p_f != DirectoryEntry._b || rootEntry.p_g != DirectoryEntry._b) {
+      if (rootEntry.Kind != EntryType._d || rootEntry.Id != DirectoryEntry.NoIndex || rootEntry.ParentId != DirectoryEntry.NoIndex) {
         throw new System.ArgumentException(PriraLioResource.resourceManager.GetString("PriraLio.InvalidRootEntryProperties"));
       }
 
-      if (_directory.Count > 1 && rootEntry.p_h == DirectoryEntry._b) {
+      if (_directory.Count > 1 && rootEntry.Index == DirectoryEntry.NoIndex) {
         throw new System.Exception(PriraLioResource.resourceManager.GetString("PriraLio.InvalidChildIDOfRootEntry"));
       }
 
@@ -1267,7 +1267,7 @@ internal class CompoundFile : System.IDisposable
       // the second guess of the required sector counts
       int fatSectorCount = (int) Math.Ceiling(totalSectorCount / (double) fatIndicesPerSector);
       // the header holds a fixed number of indices, the remaining indices must be written in DIFAT chain sectors
-      int difatSectorCount = (int) Math.Ceiling(Math.Max(0, fatSectorCount - CompoundHeader._b) / (double) difatIndicesPerSector);
+      int difatSectorCount = (int) Math.Ceiling(Math.Max(0, fatSectorCount - CompoundHeader.HeaderDifatSlots) / (double) difatIndicesPerSector);
       int miniFatSectorCount = (int) Math.Ceiling(GetMiniSectorCount() / (double) miniFatIndicesPerSector);
 
       // the next count resulted from the second guess
@@ -1278,7 +1278,7 @@ internal class CompoundFile : System.IDisposable
         totalSectorCount = nextTotalSectorCount;
 
         fatSectorCount = (int) Math.Ceiling(totalSectorCount / (double) fatIndicesPerSector);
-        difatSectorCount = (int) Math.Ceiling(Math.Max(0, fatSectorCount - CompoundHeader._b) / (double) difatIndicesPerSector);
+        difatSectorCount = (int) Math.Ceiling(Math.Max(0, fatSectorCount - CompoundHeader.HeaderDifatSlots) / (double) difatIndicesPerSector);
 
         nextTotalSectorCount = streamSectorCount + miniStreamSectorCount + fatSectorCount + difatSectorCount + miniFatSectorCount;
       }
@@ -1293,49 +1293,49 @@ internal class CompoundFile : System.IDisposable
 
       if (miniStreamSectorCount > 0) {
         // allocate the mini stream container of the root entry
-        int miniStreamStart = this._fat.m_b(miniStreamSectorCount, AllocationType._a);
-        this._directory[0].p_i = miniStreamStart;
-        this._directory[0].p_j = GetMiniSectorCount() * MiniSectorSize;
+        int miniStreamStart = this._fat.Allocate(miniStreamSectorCount, AllocationType.Chain);
+        this._directory[0].Capacity = miniStreamStart;
+        this._directory[0].Sequence = GetMiniSectorCount() * MiniSectorSize;
 
         // allocate the mini FAT sectors
-        miniFatStart = this._fat.m_b(miniFatSectorCount, AllocationType._a);
+        miniFatStart = this._fat.Allocate(miniFatSectorCount, AllocationType.Chain);
     }
 
     // allocate the FAT sectors
-    fatStart = this._fat.m_b(fatSectorCount, AllocationType._b);
+    fatStart = this._fat.Allocate(fatSectorCount, AllocationType.Fat);
 
     // allocate the directory sectors
-    directoryStart = this._fat.m_b(directorySectorCount, AllocationType._a);
+    directoryStart = this._fat.Allocate(directorySectorCount, AllocationType.Chain);
 
     // allocate the DIFAT sectors
-    int difatStart = this._fat.m_b(difatSectorCount, AllocationType._c);
+    int difatStart = this._fat.Allocate(difatSectorCount, AllocationType.Difat);
 
     // record the FAT sector indices in the DIFAT
     for (int i = fatStart; i < fatStart + fatSectorCount; i++) {
-      this._difat.m_f(i);
+      this._difat.Append(i);
     }
 
     // fill the header
     this._header = new CompoundHeader();
-    this._header.p_f = miniFatStart;
-    this._header.p_g = miniFatSectorCount;
-    this._header.p_d = directoryStart;
-    this._header.p_c = this._difat.p_b;
-    this._header.p_i = difatSectorCount;
-    this._header.p_h = difatSectorCount > 0 ? difatStart : FreeSectorMarker;
+    this._header.FirstMiniFatSector = miniFatStart;
+    this._header.MiniFatSectorCount = miniFatSectorCount;
+    this._header.FirstDirectorySector = directoryStart;
+    this._header.FatSectorCount = this._difat.Count;
+    this._header.DifatSectorCount = difatSectorCount;
+    this._header.FirstDifatSector = difatSectorCount > 0 ? difatStart : FreeSectorMarker;
 
     // fill the current header's DIFAT array with indices
     if (difatSectorCount > 0) {
       // fill the DIFAT array - use all header indices
-      this._header.p_j = new int[CompoundHeader._b];
+      this._header.FatSectors = new int[CompoundHeader.HeaderDifatSlots];
 
-      for (int i = 0; i < this._header.p_j.Length; i++) {
-        this._header.p_j[i] = this._difat[i];
+      for (int i = 0; i < this._header.FatSectors.Length; i++) {
+        this._header.FatSectors[i] = this._difat[i];
       }
     }
     else {
       // fill the DIFAT array - use the minimum number of indices and the leave the remaining blank
-      this._header.p_j = this._difat.m_e();
+      this._header.FatSectors = this._difat.ToArray();
     }
   }
 
@@ -1357,12 +1357,12 @@ internal class CompoundFile : System.IDisposable
 
         for (int i = 0; i < paddingCount; i++)
         {
-            DirectoryEntry entry = _directory.m_a("");
+            DirectoryEntry entry = _directory.CreateEntry("");
 
-            entry.p_f = DirectoryEntry._b;
-            entry.p_g = DirectoryEntry._b;
-            entry.p_h = DirectoryEntry._b;
-            entry.p_e = EntryType._a;
+            entry.Id = DirectoryEntry.NoIndex;
+            entry.ParentId = DirectoryEntry.NoIndex;
+            entry.Index = DirectoryEntry.NoIndex;
+            entry.Kind = EntryType.Deleted;
         }
     }
 
@@ -1378,9 +1378,9 @@ internal class CompoundFile : System.IDisposable
         {
             DirectoryEntry entry = _directory[i];
 
-            if (entry.p_l == false)
+            if (entry.IsDeleted == false)
             {
-                count += entry.m_c();
+                count += entry.CountRegularSectors();
             }
         }
 
@@ -1399,9 +1399,9 @@ internal class CompoundFile : System.IDisposable
         {
             DirectoryEntry entry = _directory[i];
 
-            if (entry.p_l == false)
+            if (entry.IsDeleted == false)
             {
-                count += entry.m_d();
+                count += entry.CountMiniSectors();
             }
         }
 
@@ -1418,26 +1418,26 @@ internal class CompoundFile : System.IDisposable
         {
             DirectoryEntry entry = _directory[i];
 
-            if (entry.p_l == false)
+            if (entry.IsDeleted == false)
             {
                 // write stream references
-                if ((entry.p_e == EntryType._c) && entry.m_e())
+                if ((entry.Kind == EntryType._c) && entry.IsMiniStream())
                 {
                     // use mini stream sectors
-                    int sectorCount = entry.m_d();
+                    int sectorCount = entry.CountMiniSectors();
 
-                    entry.p_i = this._miniFat.m_b(sectorCount, AllocationType._a);
+                    entry.Capacity = this._miniFat.Allocate(sectorCount, AllocationType.Chain);
 
-                    entry.p_j = (int)entry.p_k.Length;
+                    entry.Sequence = (int)entry.Stream.Length;
                 }
-                else if (entry.p_e == EntryType._c)
+                else if (entry.Kind == EntryType._c)
                 {
                     // use normal sectors
-                    int sectorCount = entry.m_c();
+                    int sectorCount = entry.CountRegularSectors();
 
-                    entry.p_i = this._fat.m_b(sectorCount, AllocationType._a);
+                    entry.Capacity = this._fat.Allocate(sectorCount, AllocationType.Chain);
 
-                    entry.p_j = (int)entry.p_k.Length;
+                    entry.Sequence = (int)entry.Stream.Length;
                 }
             }
         }
@@ -1453,9 +1453,9 @@ internal class CompoundFile : System.IDisposable
         {
             foreach (DirectoryEntry entry in _directory)
             {
-                if (entry.p_k != null)
+                if (entry.Stream != null)
                 {
-                    entry.p_k.Close();
+                    entry.Stream.Close();
                 }
             }
         }
@@ -1464,76 +1464,76 @@ internal class CompoundFile : System.IDisposable
     private void WriteContents(BinaryWriter a)
     {
         // write the header
-        this._header.m_b(a);
+        this._header.Write(a);
 
         // write streams
         for (int i = 0; i < this._directory.Count; i++)
         {
-            if (this._directory[i].p_e == EntryType._c && this._directory[i].p_i != FreeSectorMarker)
+            if (this._directory[i].Kind == EntryType._c && this._directory[i].Capacity != FreeSectorMarker)
             {
-                if (this._directory[i].m_e())
+                if (this._directory[i].IsMiniStream())
                 {
-                    SeekMiniSector(this._directory[i].p_i, a);
+                    SeekMiniSector(this._directory[i].Capacity, a);
                 }
                 else
                 {
-                    SeekSector(this._directory[i].p_i, a);
+                    SeekSector(this._directory[i].Capacity, a);
                 }
 
-                ((MemoryStream)this._directory[i].p_k).WriteTo(a.BaseStream);
+                ((MemoryStream)this._directory[i].Stream).WriteTo(a.BaseStream);
             }
         }
 
         // move to the directory sectors
-        SeekSector(this._header.p_d, a);
+        SeekSector(this._header.FirstDirectorySector, a);
 
         // write directory entries
         for (int i = 0; i < this._directory.Count; i++)
         {
-            this._directory[i].m_b(a);
+            this._directory[i].Write(a);
         }
 
         // write the mini FAT
-        if (_header.p_f != FreeSectorMarker)
+        if (_header.FirstMiniFatSector != FreeSectorMarker)
         {
-            SeekSector(_header.p_f, a);
-            this._miniFat.m_h(a, 0, this._miniFat.p_b);
+            SeekSector(_header.FirstMiniFatSector, a);
+            this._miniFat.WriteEntries(a, 0, this._miniFat.Count);
         }
 
 
         // write FAT sectors   
         int index = 0;
 
-        for (int i = 0; i < this._difat.p_b; i++)
+        for (int i = 0; i < this._difat.Count; i++)
         {
             SeekSector(this._difat[i], a);
 
             // write FAT
             int count = SectorSize / 4;
 
-            this._fat.m_h(a, index, count);
+            this._fat.WriteEntries(a, index, count);
 
             index += count;
         }
 
-        index = CompoundHeader._b;
+        index = CompoundHeader.HeaderDifatSlots;
 
         // if there are more FAT sectors than the header holds, write the DIFAT sector chain ([MS-CFB], 2.5)
-        int difatSector = _header.p_h;
+        int difatSector = _header.FirstDifatSector;
 
         int indicesPerSector = (SectorSize - 4) / 4;
 
-        while (index < _header.p_c)
+        while (index < _header.FatSectorCount)
         {
             // move to the DIFAT sector
             SeekSector(difatSector, a);
 
             // write DIFAT (last indice in DIFAT must point to the next DIFAT chain sector)
-            _difat.m_h(a, index, indicesPerSector);
+            _difat.WriteEntries(a, index, indicesPerSector);
 
             index += indicesPerSector;
 
-            if (index < _header.p_c)
+            if (index < _header.FatSectorCount)
             {
                 difatSector++;
 
@@ -1552,14 +1552,14 @@ internal class CompoundFile : System.IDisposable
 
     private void SeekSector(int r, BinaryReader s)
     {
-        long position = CompoundHeader._a + SectorSize * ((long)r);
+        long position = CompoundHeader.DefaultSectorSize + SectorSize * ((long)r);
 
         s.BaseStream.Seek(position, SeekOrigin.Begin);
     }
 
     private void SeekSector(int r, BinaryWriter s)
     {
-        long position = CompoundHeader._a + SectorSize * ((long)r);
+        long position = CompoundHeader.DefaultSectorSize + SectorSize * ((long)r);
 
         s.BaseStream.Seek(position, SeekOrigin.Begin);
     }
@@ -1572,7 +1572,7 @@ internal class CompoundFile : System.IDisposable
 
         // note: mini streams are stored in chained root stream sectors!
         int sectorIndex = (int)Math.Floor(r / (float)miniSectorsPerSector);
-        List<int> sectorIndices = this._fat.m_a(_directory[0].p_i);
+        List<int> sectorIndices = this._fat.GetChain(_directory[0].Capacity);
 
         SeekSector(sectorIndices[sectorIndex], s);
 
@@ -1591,7 +1591,7 @@ internal class CompoundFile : System.IDisposable
 
         // note: mini streams are stored in chained root stream sectors!
         int sectorIndex = (int)Math.Floor(r / (float)miniSectorsPerSector);
-        List<int> sectorIndices = this._fat.m_a(_directory[0].p_i);
+        List<int> sectorIndices = this._fat.GetChain(_directory[0].Capacity);
         SeekSector(sectorIndices[sectorIndex], s);
 
         // calculate the mini stream sector offset within the sector
@@ -1621,17 +1621,17 @@ internal class CompoundFile : System.IDisposable
                 s.Add(node);
             }
 
-            int left = this._directory[node].p_f;
-            int right = this._directory[node].p_g;
+            int left = this._directory[node].Id;
+            int right = this._directory[node].ParentId;
 
             // go down-right (pushed first, so it is handled after the left subtree)
-            if (right != DirectoryEntry._b && visited.Add(right))
+            if (right != DirectoryEntry.NoIndex && visited.Add(right))
             {
                 pending.Push(right);
             }
 
             // go down-left
-            if (left != DirectoryEntry._b && visited.Add(left))
+            if (left != DirectoryEntry.NoIndex && visited.Add(left))
             {
                 pending.Push(left);
             }
@@ -1653,7 +1653,7 @@ internal class CompoundFile : System.IDisposable
         {
             int leftIndex = s + (r - s) / 2;
 
-            this._directory[nodeIndex].p_f = b[leftIndex];
+            this._directory[nodeIndex].Id = b[leftIndex];
 
             BuildBalancedTree(leftIndex, s, r - 1, b);
         }
@@ -1663,7 +1663,7 @@ internal class CompoundFile : System.IDisposable
         {
             int rightIndex = r + 1 + (f - r) / 2;
 
-            this._directory[nodeIndex].p_g = b[rightIndex];
+            this._directory[nodeIndex].ParentId = b[rightIndex];
 
             BuildBalancedTree(rightIndex, r + 1, f, b);
         }
@@ -1673,8 +1673,8 @@ internal class CompoundFile : System.IDisposable
     {
         for (int i = 0; i < r.Count; ++i)
         {
-            this._directory[r[i]].p_f = DirectoryEntry._b;
-            this._directory[r[i]].p_g = DirectoryEntry._b;
+            this._directory[r[i]].Id = DirectoryEntry.NoIndex;
+            this._directory[r[i]].ParentId = DirectoryEntry.NoIndex;
         }
     }
 
@@ -1683,16 +1683,16 @@ internal class CompoundFile : System.IDisposable
         DirectoryEntry entry = _directory[r];
 
         // a storage or the root also takes its children along
-        if (entry.p_e == EntryType._d || entry.p_e == EntryType._b)
+        if (entry.Kind == EntryType._d || entry.Kind == EntryType._b)
         {
             // assume the entry we want to remove has a tree
-            if (this._directory[r].p_h != DirectoryEntry._b)
+            if (this._directory[r].Index != DirectoryEntry.NoIndex)
             {
                 List<int> children = new List<int>();
-                children.Add(this._directory[r].p_h);
+                children.Add(this._directory[r].Index);
 
                 // collect the tree
-                CollectSiblings(this._directory[r].p_h, children);
+                CollectSiblings(this._directory[r].Index, children);
 
                 for (int i = 0; i < children.Count; i++)
                 {
@@ -1716,27 +1716,27 @@ internal class CompoundFile : System.IDisposable
             int removedIndex = this._removedEntries[p];
 
             // remove the entry
-            this._directory.m_h(removedIndex);
+            this._directory.RemoveAt(removedIndex);
 
             // fix all child relationships as upper indices are gonna be replaced by lower indices
             for (int i = 0; i < this._directory.Count; i++)
             {
                 // left child?
-                if (this._directory[i].p_f > removedIndex)
+                if (this._directory[i].Id > removedIndex)
                 {
-                    this._directory[i].p_f = this._directory[i].p_f - 1;
+                    this._directory[i].Id = this._directory[i].Id - 1;
                 }
 
                 // right child?
-                if (this._directory[i].p_g > removedIndex)
+                if (this._directory[i].ParentId > removedIndex)
                 {
-                    this._directory[i].p_g = this._directory[i].p_g - 1;
+                    this._directory[i].ParentId = this._directory[i].ParentId - 1;
                 }
 
                 // BST child?
-                if (this._directory[i].p_h > removedIndex)
+                if (this._directory[i].Index > removedIndex)
                 {
-                    this._directory[i].p_h = this._directory[i].p_h - 1;
+                    this._directory[i].Index = this._directory[i].Index - 1;
                 }
             }
 

@@ -1,6 +1,5 @@
 namespace FarPoint.Excel
 {
-    using GrapeCity.Spreadsheet.Data;
     using System;
     using System.ComponentModel;
     using System.IO;

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_CategoryAxisScaling
     {
-        private string gapWidthField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("gapWidth")]
-        public string gapWidth
-        {
-            get
-            {
-                return this.gapWidthField;
-            }
-            set
-            {
-                this.gapWidthField = value;
-            }
-        }
     }
 }

@@ -7,10 +7,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_DataId
     {
-        private object valField;
+        private uint valField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object val
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        public uint val
         {
             get
             {

@@ -7,33 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_DataPoint
     {
-        private uint idxField;
-        private CT_ShapeProperties spPrField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("idx")]
-        public uint idx
-        {
-            get
-            {
-                return this.idxField;
-            }
-            set
-            {
-                this.idxField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute("spPr")]
-        public CT_ShapeProperties spPr
-        {
-            get
-            {
-                return this.spPrField;
-            }
-            set
-            {
-                this.spPrField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_Extension
     {
-        private System.Xml.XmlElement AnyField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Any")]
-        public System.Xml.XmlElement Any
-        {
-            get
-            {
-                return this.AnyField;
-            }
-            set
-            {
-                this.AnyField = value;
-            }
-        }
     }
 }

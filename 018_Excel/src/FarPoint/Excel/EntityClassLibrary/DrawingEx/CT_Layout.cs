@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_Layout
     {
-        private CT_ManualLayout manualLayoutField;
-
-        [System.Xml.Serialization.XmlElementAttribute("manualLayout")]
-        public CT_ManualLayout manualLayout
-        {
-            get
-            {
-                return this.manualLayoutField;
-            }
-            set
-            {
-                this.manualLayoutField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_NumberFormat
     {
-        private object formatCodeField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object formatCode
-        {
-            get
-            {
-                return this.formatCodeField;
-            }
-            set
-            {
-                this.formatCodeField = value;
-            }
-        }
     }
 }

@@ -7,33 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_NumericLevel
     {
-        private CT_NumericValue[] ptField;
-        private uint ptCountField;
-
-        [System.Xml.Serialization.XmlElementAttribute("pt")]
-        public CT_NumericValue[] pt
-        {
-            get
-            {
-                return this.ptField;
-            }
-            set
-            {
-                this.ptField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlAttributeAttribute("ptCount")]
-        public uint ptCount
-        {
-            get
-            {
-                return this.ptCountField;
-            }
-            set
-            {
-                this.ptCountField = value;
-            }
-        }
     }
 }

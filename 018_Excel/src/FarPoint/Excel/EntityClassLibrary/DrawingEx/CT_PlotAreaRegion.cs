@@ -7,21 +7,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_PlotAreaRegion
     {
-        private CT_PlotSurface plotSurfaceField;
         private CT_Series[] seriesField;
-
-        [System.Xml.Serialization.XmlElementAttribute("plotSurface")]
-        public CT_PlotSurface plotSurface
-        {
-            get
-            {
-                return this.plotSurfaceField;
-            }
-            set
-            {
-                this.plotSurfaceField = value;
-            }
-        }
 
         [System.Xml.Serialization.XmlElementAttribute("series")]
         public CT_Series[] series

@@ -7,33 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_Statistics
     {
-        private object quartileMethodField;
-        private bool quartileMethodSpecifiedField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object quartileMethod
-        {
-            get
-            {
-                return this.quartileMethodField;
-            }
-            set
-            {
-                this.quartileMethodField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool quartileMethodSpecified
-        {
-            get
-            {
-                return this.quartileMethodSpecifiedField;
-            }
-            set
-            {
-                this.quartileMethodSpecifiedField = value;
-            }
-        }
     }
 }

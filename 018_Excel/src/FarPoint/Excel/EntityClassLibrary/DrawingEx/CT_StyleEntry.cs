@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_StyleEntry
     {
-        private object spPrField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object spPr
-        {
-            get
-            {
-                return this.spPrField;
-            }
-            set
-            {
-                this.spPrField = value;
-            }
-        }
     }
 }

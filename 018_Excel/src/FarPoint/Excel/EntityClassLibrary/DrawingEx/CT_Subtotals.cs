@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_Subtotals
     {
-        private CT_UnsignedInt[] idxField;
-
-        [System.Xml.Serialization.XmlElementAttribute("idx")]
-        public CT_UnsignedInt[] idx
-        {
-            get
-            {
-                return this.idxField;
-            }
-            set
-            {
-                this.idxField = value;
-            }
-        }
     }
 }

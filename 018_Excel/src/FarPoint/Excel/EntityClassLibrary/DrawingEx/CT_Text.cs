@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_Text
     {
-        private CT_TextData ItemField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Item")]
-        public CT_TextData Item
-        {
-            get
-            {
-                return this.ItemField;
-            }
-            set
-            {
-                this.ItemField = value;
-            }
-        }
     }
 }

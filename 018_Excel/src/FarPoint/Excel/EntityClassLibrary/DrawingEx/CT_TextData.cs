@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_TextData
     {
-        private object[] ItemsField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object[] Items
-        {
-            get
-            {
-                return this.ItemsField;
-            }
-            set
-            {
-                this.ItemsField = value;
-            }
-        }
     }
 }

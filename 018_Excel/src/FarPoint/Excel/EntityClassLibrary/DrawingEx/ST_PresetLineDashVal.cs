@@ -5,6 +5,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public enum ST_PresetLineDashVal
     {
-        none,
+        dash,
+        dashDot,
+        dot,
+        lgDash,
+        lgDashDot,
+        lgDashDotDot,
+        solid,
+        sysDash,
+        sysDashDot,
+        sysDashDotDot,
+        sysDot,
     }
 }

@@ -5,6 +5,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public enum ST_SchemeColorVal
     {
-        none,
+        bg1,
+        dk1,
+        lt1,
+        phClr,
+        tx1,
     }
 }

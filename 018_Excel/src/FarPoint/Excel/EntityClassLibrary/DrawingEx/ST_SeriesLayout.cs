@@ -5,6 +5,12 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public enum ST_SeriesLayout
     {
-        none,
+        boxWhisker,
+        clusteredColumn,
+        funnel,
+        paretoLine,
+        sunburst,
+        treemap,
+        waterfall,
     }
 }

@@ -5,6 +5,9 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public enum ST_SidePos
     {
-        none,
+        b,
+        l,
+        r,
+        t,
     }
 }

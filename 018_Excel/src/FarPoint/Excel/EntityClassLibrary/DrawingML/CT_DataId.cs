@@ -7,10 +7,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_DataId
     {
-        private object valField;
+        private uint valField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object val
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        public uint val
         {
             get
             {

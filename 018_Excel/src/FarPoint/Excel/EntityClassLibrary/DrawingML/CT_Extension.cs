@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_Extension
     {
-        private System.Xml.XmlElement AnyField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Any")]
-        public System.Xml.XmlElement Any
-        {
-            get
-            {
-                return this.AnyField;
-            }
-            set
-            {
-                this.AnyField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_GapAmount
     {
-        private ushort valField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        public ushort val
-        {
-            get
-            {
-                return this.valField;
-            }
-            set
-            {
-                this.valField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_GroupShape1
     {
-        private object ItemsField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object Items
-        {
-            get
-            {
-                return this.ItemsField;
-            }
-            set
-            {
-                this.ItemsField = value;
-            }
-        }
     }
 }

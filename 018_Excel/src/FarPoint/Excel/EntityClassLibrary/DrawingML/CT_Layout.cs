@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_Layout
     {
-        private CT_ManualLayout manualLayoutField;
-
-        [System.Xml.Serialization.XmlElementAttribute("manualLayout")]
-        public CT_ManualLayout manualLayout
-        {
-            get
-            {
-                return this.manualLayoutField;
-            }
-            set
-            {
-                this.manualLayoutField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_MultiLvlStrRef
     {
-        private string fField;
-
-        [System.Xml.Serialization.XmlElementAttribute("f")]
-        public string f
-        {
-            get
-            {
-                return this.fField;
-            }
-            set
-            {
-                this.fField = value;
-            }
-        }
     }
 }

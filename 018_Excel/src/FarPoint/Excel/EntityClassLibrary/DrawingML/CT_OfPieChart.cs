@@ -7,47 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_OfPieChart
     {
-        private object ofPieTypeField;
-        private object serField;
-        private object varyColorsField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ofPieType
-        {
-            get
-            {
-                return this.ofPieTypeField;
-            }
-            set
-            {
-                this.ofPieTypeField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ser
-        {
-            get
-            {
-                return this.serField;
-            }
-            set
-            {
-                this.serField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object varyColors
-        {
-            get
-            {
-                return this.varyColorsField;
-            }
-            set
-            {
-                this.varyColorsField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_OfficeStyleSheet
     {
-        private object themeElementsField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object themeElements
-        {
-            get
-            {
-                return this.themeElementsField;
-            }
-            set
-            {
-                this.themeElementsField = value;
-            }
-        }
     }
 }

@@ -9,7 +9,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     {
         private object bgColorField;
         private object fgColorField;
-        private object patternTypeField;
+        private ST_PatternType patternTypeField;
         private bool patternTypeSpecifiedField;
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
@@ -38,8 +38,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object patternType
+        [System.Xml.Serialization.XmlAttributeAttribute("patternType")]
+        public ST_PatternType patternType
         {
             get
             {

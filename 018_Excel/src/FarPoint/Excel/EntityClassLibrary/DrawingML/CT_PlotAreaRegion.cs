@@ -7,21 +7,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_PlotAreaRegion
     {
-        private CT_PlotSurface plotSurfaceField;
         private CT_Series[] seriesField;
-
-        [System.Xml.Serialization.XmlElementAttribute("plotSurface")]
-        public CT_PlotSurface plotSurface
-        {
-            get
-            {
-                return this.plotSurfaceField;
-            }
-            set
-            {
-                this.plotSurfaceField = value;
-            }
-        }
 
         [System.Xml.Serialization.XmlElementAttribute("series")]
         public CT_Series[] series

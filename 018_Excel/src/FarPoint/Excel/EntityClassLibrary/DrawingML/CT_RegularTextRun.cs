@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_RegularTextRun
     {
-        private string tField;
-
-        [System.Xml.Serialization.XmlElementAttribute("t")]
-        public string t
-        {
-            get
-            {
-                return this.tField;
-            }
-            set
-            {
-                this.tField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_SerTx
     {
-        private CT_StrRef ItemField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Item")]
-        public CT_StrRef Item
-        {
-            get
-            {
-                return this.ItemField;
-            }
-            set
-            {
-                this.ItemField = value;
-            }
-        }
     }
 }

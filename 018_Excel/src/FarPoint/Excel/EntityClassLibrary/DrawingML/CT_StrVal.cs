@@ -7,33 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_StrVal
     {
-        private uint idxField;
-        private string vField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("idx")]
-        public uint idx
-        {
-            get
-            {
-                return this.idxField;
-            }
-            set
-            {
-                this.idxField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute("v")]
-        public string v
-        {
-            get
-            {
-                return this.vField;
-            }
-            set
-            {
-                this.vField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_Surface
     {
-        private CT_ShapeProperties spPrField;
-
-        [System.Xml.Serialization.XmlElementAttribute("spPr")]
-        public CT_ShapeProperties spPr
-        {
-            get
-            {
-                return this.spPrField;
-            }
-            set
-            {
-                this.spPrField = value;
-            }
-        }
     }
 }

@@ -7,12 +7,11 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextBody
     {
-        private CT_TextBodyProperties bodyPrField;
-        private CT_TextListStyle lstStyleField;
-        private CT_TextParagraph[] pField;
+        private object bodyPrField;
+        private object pField;
 
-        [System.Xml.Serialization.XmlElementAttribute("bodyPr")]
-        public CT_TextBodyProperties bodyPr
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object bodyPr
         {
             get
             {
@@ -24,21 +23,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlElementAttribute("lstStyle")]
-        public CT_TextListStyle lstStyle
-        {
-            get
-            {
-                return this.lstStyleField;
-            }
-            set
-            {
-                this.lstStyleField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute("p")]
-        public CT_TextParagraph[] p
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object p
         {
             get
             {

@@ -17,13 +17,15 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         private bool lInsSpecifiedField;
         private int rInsField;
         private bool rInsSpecifiedField;
-        private int rotField;
-        private bool spcFirstLastParaField;
+        private object rotField;
+        private bool rotSpecifiedField;
+        private bool spcFirstLastParaSpecifiedField;
         private int tInsField;
         private bool tInsSpecifiedField;
         private object vertField;
         private object vertOverflowField;
         private bool vertOverflowSpecifiedField;
+        private bool vertSpecifiedField;
         private CT_Wrap wrapField;
         private bool wrapSpecifiedField;
 
@@ -157,8 +159,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlAttributeAttribute("rot")]
-        public int rot
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object rot
         {
             get
             {
@@ -170,16 +172,29 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlAttributeAttribute("spcFirstLastPara")]
-        public bool spcFirstLastPara
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool rotSpecified
         {
             get
             {
-                return this.spcFirstLastParaField;
+                return this.rotSpecifiedField;
             }
             set
             {
-                this.spcFirstLastParaField = value;
+                this.rotSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool spcFirstLastParaSpecified
+        {
+            get
+            {
+                return this.spcFirstLastParaSpecifiedField;
+            }
+            set
+            {
+                this.spcFirstLastParaSpecifiedField = value;
             }
         }
 
@@ -245,6 +260,19 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             set
             {
                 this.vertOverflowSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool vertSpecified
+        {
+            get
+            {
+                return this.vertSpecifiedField;
+            }
+            set
+            {
+                this.vertSpecifiedField = value;
             }
         }
 

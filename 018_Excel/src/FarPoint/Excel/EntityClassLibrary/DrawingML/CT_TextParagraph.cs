@@ -7,25 +7,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextParagraph
     {
-        private CT_TextCharacterProperties endParaRPrField;
-        private CT_TextParagraphProperties pPrField;
-        private CT_RegularTextRun[] rField;
+        private object pPrField;
 
-        [System.Xml.Serialization.XmlElementAttribute("endParaRPr")]
-        public CT_TextCharacterProperties endParaRPr
-        {
-            get
-            {
-                return this.endParaRPrField;
-            }
-            set
-            {
-                this.endParaRPrField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute("pPr")]
-        public CT_TextParagraphProperties pPr
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object pPr
         {
             get
             {
@@ -34,19 +19,6 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             set
             {
                 this.pPrField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlElementAttribute("r")]
-        public CT_RegularTextRun[] r
-        {
-            get
-            {
-                return this.rField;
-            }
-            set
-            {
-                this.rField = value;
             }
         }
     }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextParagraphProperties
     {
-        private CT_TextCharacterProperties defRPrField;
-
-        [System.Xml.Serialization.XmlElementAttribute("defRPr")]
-        public CT_TextCharacterProperties defRPr
-        {
-            get
-            {
-                return this.defRPrField;
-            }
-            set
-            {
-                this.defRPrField = value;
-            }
-        }
     }
 }

@@ -5,6 +5,14 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ItemsChoiceType2
     {
-        none,
+        numFmt,
+        separator,
+        showBubbleSize,
+        showCatName,
+        showLegendKey,
+        showPercent,
+        showSerName,
+        showVal,
+        txPr,
     }
 }

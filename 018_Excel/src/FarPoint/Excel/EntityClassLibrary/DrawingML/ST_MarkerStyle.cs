@@ -5,6 +5,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_MarkerStyle
     {
+        circle,
+        dash,
+        diamond,
+        dot,
         none,
+        picture,
+        plus,
+        square,
+        star,
+        triangle,
+        x,
     }
 }

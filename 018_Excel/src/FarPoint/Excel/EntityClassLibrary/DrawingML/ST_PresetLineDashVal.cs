@@ -5,6 +5,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_PresetLineDashVal
     {
-        none,
+        dash,
+        dashDot,
+        dot,
+        lgDash,
+        lgDashDot,
+        lgDashDotDot,
+        solid,
+        sysDash,
+        sysDashDot,
+        sysDashDotDot,
+        sysDot,
     }
 }

@@ -7,22 +7,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
     public class CT_Fill
     {
-        private CT_PatternFill ItemField;
         private string color2Field;
         private string opacityField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Item")]
-        public CT_PatternFill Item
-        {
-            get
-            {
-                return this.ItemField;
-            }
-            set
-            {
-                this.ItemField = value;
-            }
-        }
 
         [System.Xml.Serialization.XmlAttributeAttribute("color2")]
         public string color2

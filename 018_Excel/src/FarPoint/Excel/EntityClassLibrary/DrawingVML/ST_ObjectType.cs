@@ -1,10 +1,39 @@
 namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
 {
     using System.Xml.Serialization;
+
     [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
-    public enum ST_ObjectType
+    public class ST_ObjectType
     {
-        none,
+        private ST_ObjectType NoteField;
+        private ST_ObjectType PictField;
+
+        [System.Xml.Serialization.XmlAttributeAttribute("Note")]
+        public ST_ObjectType Note
+        {
+            get
+            {
+                return this.NoteField;
+            }
+            set
+            {
+                this.NoteField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("Pict")]
+        public ST_ObjectType Pict
+        {
+            get
+            {
+                return this.PictField;
+            }
+            set
+            {
+                this.PictField = value;
+            }
+        }
     }
 }

@@ -7,33 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.Package
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/package/2006/content-types")]
     public class CT_Override
     {
-        private string ContentTypeField;
-        private object PartNameField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("ContentType")]
-        public string ContentType
-        {
-            get
-            {
-                return this.ContentTypeField;
-            }
-            set
-            {
-                this.ContentTypeField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object PartName
-        {
-            get
-            {
-                return this.PartNameField;
-            }
-            set
-            {
-                this.PartNameField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.Package
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/package/2006/content-types")]
     public class CT_Types
     {
-        private object[] ItemsField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object[] Items
-        {
-            get
-            {
-                return this.ItemsField;
-            }
-            set
-            {
-                this.ItemsField = value;
-            }
-        }
     }
 }

@@ -5,6 +5,6 @@ namespace FarPoint.Excel.EntityClassLibrary.Package
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/package/2006/content-types")]
     public enum ST_TargetMode
     {
-        none,
+        External,
     }
 }

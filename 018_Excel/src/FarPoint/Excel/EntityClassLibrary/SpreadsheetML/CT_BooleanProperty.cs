@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_BooleanProperty
     {
-        private bool valField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        public bool val
-        {
-            get
-            {
-                return this.valField;
-            }
-            set
-            {
-                this.valField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_Comments
     {
-        private CT_Comment[] commentListField;
-
-        [System.Xml.Serialization.XmlElementAttribute("commentList")]
-        public CT_Comment[] commentList
-        {
-            get
-            {
-                return this.commentListField;
-            }
-            set
-            {
-                this.commentListField = value;
-            }
-        }
     }
 }

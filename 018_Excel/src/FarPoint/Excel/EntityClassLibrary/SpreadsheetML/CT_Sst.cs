@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_Sst
     {
-        private CT_Rst[] siField;
-
-        [System.Xml.Serialization.XmlElementAttribute("si")]
-        public CT_Rst[] si
-        {
-            get
-            {
-                return this.siField;
-            }
-            set
-            {
-                this.siField = value;
-            }
-        }
     }
 }

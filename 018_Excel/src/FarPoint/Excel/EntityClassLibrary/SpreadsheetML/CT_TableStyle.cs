@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_TableStyle
     {
-        private object tableStyleElementField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object tableStyleElement
-        {
-            get
-            {
-                return this.tableStyleElementField;
-            }
-            set
-            {
-                this.tableStyleElementField = value;
-            }
-        }
     }
 }

@@ -7,19 +7,5 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_Text
     {
-        private CT_TextData ItemField;
-
-        [System.Xml.Serialization.XmlElementAttribute("Item")]
-        public CT_TextData Item
-        {
-            get
-            {
-                return this.ItemField;
-            }
-            set
-            {
-                this.ItemField = value;
-            }
-        }
     }
 }

@@ -5,6 +5,14 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public enum ItemsChoiceType
     {
-        none,
+        b,
+        charset,
+        color,
+        i,
+        name,
+        scheme,
+        strike,
+        sz,
+        u,
     }
 }

@@ -6,5 +6,18 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public enum ST_BorderStyle
     {
         none,
+        thin,
+        medium,
+        dashed,
+        dotted,
+        thick,
+        @double,
+        hair,
+        mediumDashed,
+        dashDot,
+        mediumDashDot,
+        dashDotDot,
+        mediumDashDotDot,
+        slantDashDot,
     }
 }

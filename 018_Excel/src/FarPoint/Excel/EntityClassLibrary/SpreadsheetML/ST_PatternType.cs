@@ -5,6 +5,8 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public enum ST_PatternType
     {
+        gray125,
         none,
+        solid,
     }
 }

@@ -1,0 +1,25 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class ST_LblAlgn
+    {
+        private object ctrField;
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public object ctr
+        {
+            get
+            {
+                return this.ctrField;
+            }
+            set
+            {
+                this.ctrField = value;
+            }
+        }
+    }
+}

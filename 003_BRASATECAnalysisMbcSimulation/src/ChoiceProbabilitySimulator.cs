@@ -94,6 +94,30 @@ namespace BRASATEC.Analysis.Mbc.Simulation
             Locale = locale;
         }
 
+        /// <summary>
+        /// The simulated share of the given categories of a dependent variable, after
+        /// SimulateAsync; NaN when that variable was not simulated.
+        /// </summary>
+        internal double GetShare(int dv, IEnumerable<int> categories)
+        {
+            SimulationModel model;
+            if (!_simModels.TryGetValue(dv, out model) || model == null)
+            {
+                return double.NaN;
+            }
+            return categories.Sum(c => model.Shares[c]);
+        }
+
+        /// <summary>
+        /// The simulated share of a netted variable, after SimulateAsync; NaN when it was not
+        /// computed.
+        /// </summary>
+        internal double GetNettedShare(string label)
+        {
+            double share;
+            return _nettedVarShares.TryGetValue(label, out share) ? share : double.NaN;
+        }
+
         public async Task SimulateAsync(ILicenseManager licenseManager, MBCScenario scenario, IVariableInfo varinfo, INettedVariableInfo netinfo,
             IData datainfo, IDemographicData demoinfo, ITaskListInfo tasklist, IUtilityManager utilinfo,
             BRASATEC.Shared.ReportGrid.Abstractions.IReportGrid reportgrid, int precision, IProgressMeter progress)
@@ -128,7 +152,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     if (o.Variables[iVar].Value.IsNumber(Locale, false))
                     {
                         double dValue = o.Variables[iVar].NumericValue;
-                        if (VariableInfo.GetVariableType(iVar) ==  MbcVariableType.Categorical)
+                        if (VariableInfo.GetVariableType(iVar) ==  MbcVariableType.Independent)
                         {
                             // Warn if the specified value is an extrapolated value not directly supported by the data:
                             if (ValueCodeMapping.IsExtrapolatedValue(dValue, VariableInfo.GetVariableCategoryValues(iVar).ToArray()))
@@ -142,7 +166,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                             // codes start at 1.
                             adMenu[iVar] = ValueCodeMapping.ToCode(dValue, VariableInfo.GetVariableCategoryValues(iVar).ToArray());
                         }
-                        else if (VariableInfo.GetVariableType(iVar) == MbcVariableType.Continuous)
+                        else if (VariableInfo.GetVariableType(iVar) == MbcVariableType.IndependentContinuous)
                         {
                             adMenu[iVar] = dValue;
                         }
@@ -350,7 +374,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     int[] aiConditionalCategories = null;
                     VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
-                    if (VariableInfo.GetVariableType(iConditionalVariable) ==  MbcVariableType.Categorical)
+                    if (VariableInfo.GetVariableType(iConditionalVariable) ==  MbcVariableType.Independent)
                     {
                         // adMenu holds the category code starting at 1, while
                         // aiConditionalCategories starts at 0. Subtracting 1 aligns the two. For
@@ -571,7 +595,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     int[] aiConditionalCategories = null;
                     VariableInfo.GetDependency(model.DependentVariable, ref iConditionalVariable, ref aiConditionalCategories);
 
-                    if (VariableInfo.GetVariableType(iConditionalVariable) ==  MbcVariableType.Categorical)
+                    if (VariableInfo.GetVariableType(iConditionalVariable) ==  MbcVariableType.Independent)
                     {
                         if (aiConditionalCategories.Contains(Convert.ToInt32(adMenu[iConditionalVariable]) - 1))
                         {
@@ -844,7 +868,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
 
             switch (VariableInfo.GetVariableType(iConditionalVariable))
             {
-                case  MbcVariableType.DependentSimulator:
+                case  MbcVariableType.Dependent:
                     // The indexer throws if the conditional variable has no entry.
                     SimulationModel conditionalmodel = _simModels[iConditionalVariable];
                     if (conditionalmodel != null)
@@ -854,7 +878,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     _failureReason[dv] = string.Format("Dependency on '{0}', which was not simulated.", VariableInfo.GetVariableLabel(iConditionalVariable));
                     break;
 
-                case  MbcVariableType.Categorical:
+                case  MbcVariableType.Independent:
                     // The menu code starts at 1 and the categories start at 0, hence c + 1. Exact
                     // floating-point equality works because ToCode produced the menu value.
                     if (aiConditionalCategories.Where(c => c + 1.0 == adMenu[iConditionalVariable]).Count() > 0)
@@ -865,7 +889,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     _failureReason[dv] = string.Format("Dependency on '{0}' [categories {1}]", VariableInfo.GetVariableLabel(iConditionalVariable), strCategories);
                     break;
                 
-                case  MbcVariableType.Continuous:
+                case  MbcVariableType.IndependentContinuous:
                     throw new Exception("Cannot be conditional on a continuous variable.");
                 
                 default:

@@ -120,7 +120,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                         continue; // ignore dependent variable if dependency variable is N/A
                                     }
                                     else if (option.Variables[depVarIndex].Value.IsNumber(this.Locale)
-                                      && varinfo.GetVariableType(depVarIndex) == MbcVariableType.Selection)
+                                      && varinfo.GetVariableType(depVarIndex) == MbcVariableType.Independent)
                                     {
                                         double value = option.Variables[depVarIndex].NumericValue;
                                         // Dependency categories are zero-based, while the
@@ -179,7 +179,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                 {
                                     double value = option.Variables[i].NumericValue;
 
-                                    if (VariableInfo.GetVariableType(i) == MbcVariableType.Selection)
+                                    if (VariableInfo.GetVariableType(i) == MbcVariableType.Independent)
                                     {
                                         if (value.IsExtrapolatedValue(VariableInfo.GetVariableCategoryValues(i).ToArray()))
                                         {
@@ -188,7 +188,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
 
                                         coded[i] = value.ToCode(VariableInfo.GetVariableCategoryValues(i).ToArray());
                                     }
-                                    else if (VariableInfo.GetVariableType(i) == MbcVariableType.NumericContinuous)
+                                    else if (VariableInfo.GetVariableType(i) == MbcVariableType.IndependentContinuous)
                                     {
                                         coded[i] = value;
                                     }
@@ -214,10 +214,10 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                 utilinfo,
                                 scenario.Settings.GetUtilitySet(dv),
                                 Scenario.Settings.DrawType == CombinatorialDrawType.PointEstimates ?
-                                    UtilityType.MeanEstimates : UtilityType.Draws).ConfigureAwait(false);
+                                    UtilityType.ConditionalOnHierarchical : UtilityType.Hierarchical).ConfigureAwait(false);
 
                             var provider = result.provider;
-                            double[] utilities = result.utilities;
+                            double[] utilities = result.average;
                             _meanUtilities[dv] = utilities;
 
                             if (provider.UtilityType == UtilityType.Aggregate)
@@ -296,7 +296,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                                 // the probability mass of the allowed categories.
                                                 // For selection dependencies the choice is masked
                                                 // afterwards by MaskInvalidDVs instead.
-                                                if (varinfo.GetVariableType(_dependencies[dv]) == MbcVariableType.Aggregate)
+                                                if (varinfo.GetVariableType(_dependencies[dv]) == MbcVariableType.Dependent)
                                                 {
                                                     // if a variable is dependent on a numeric aggregate variable, factor in the
                                                     //   probability that combination occurs
@@ -348,7 +348,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                         // Restrict based on dependencies
                                         if (_dependencies.ContainsKey(dv))
                                         {
-                                            if (varinfo.GetVariableType(_dependencies[dv]) == MbcVariableType.Aggregate)
+                                            if (varinfo.GetVariableType(_dependencies[dv]) == MbcVariableType.Dependent)
                                             {
                                                 // if a variable is dependent on a numeric aggregate variable, factor in the
                                                 //   probability that combination occurs
@@ -708,7 +708,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
 
                                 try
                                 {
-                                    if (VariableInfo.GetVariableType(depV) == MbcVariableType.Selection && Scenario.Option.Variables[depV].NumericValue != resp.Tasks[i].Variables[depV])
+                                    if (VariableInfo.GetVariableType(depV) == MbcVariableType.Independent && Scenario.Option.Variables[depV].NumericValue != resp.Tasks[i].Variables[depV])
                                     {
                                         include = true;
                                     }

@@ -29,7 +29,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     reportGrid.Write("N/A", ReportGridContentType.Text, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Normal);
                     reportGrid.LineFeed();
                 }
-                else if (scenarioOption.Variables[i].Value.IsNumber(cultureInfo) && variableInfo.GetVariableType(i) != MbcVariableType.ConstructedLogical)
+                else if (scenarioOption.Variables[i].Value.IsNumber(cultureInfo) && variableInfo.GetVariableType(i) != MbcVariableType.Dependent)
                 {
                     reportGrid.Write(variableInfo.GetVariableLabel(i), ReportGridContentType.Text, alignment: ReportGridAlignment.Right, cellStyle: ReportGridCellStyles.Bold, fontStyle: ReportGridFontStyles.Regular);
                     reportGrid.Write(scenarioOption.Variables[i].Value, ReportGridContentType.Text, precision, alignment: ReportGridAlignment.Left, cellStyle: ReportGridCellStyles.Normal);

@@ -47,7 +47,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
         {
             // Reading stops once n reaches this limit. The check comes after the add, so a limit
             // of 0 or less still keeps the first respondent taken.
-            MaxRespondents = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.ANALYSIS);
+            MaxRespondents = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
             VariableInfo = varinfo;
             Scenario = scenario;
             Progress = progress;
@@ -177,12 +177,12 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     }
                     catch { throw new Exception("Could not open the mean constrained betas file."); }
 
-                    if (enumType == UtilityType.Individual)
+                    if (enumType == UtilityType.ConditionalOnHierarchical)
                     {
                         archive.ExtractFile("points.csv", strUtilFile, doPromptForOverwrite);
                         provider = new CsvFileIndividualUtilitiesProvider(strUtilFile, CultureInfo.InvariantCulture, CancellationToken.None);
                     }
-                    else if (enumType == UtilityType.Draws)
+                    else if (enumType == UtilityType.Hierarchical)
                     {
                         archive.ExtractFile(utilinfo.DefaultUtilitiesFile, strUtilFile, doPromptForOverwrite);
                         provider = new CsvFileDrawsUtilitiesProvider(strUtilFile, CultureInfo.InvariantCulture, CancellationToken.None);
@@ -247,7 +247,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
 
                 // A variable that depends on a dichotomous variable is placed at once. Whether
                 // that variable is available or already placed is not checked here.
-                if (VariableInfo.GetVariableType(intDepVar) == MbcVariableType.Dichotomous)
+                if (VariableInfo.GetVariableType(intDepVar) == MbcVariableType.Independent)
                     lstToAdd.Add(intVar);
             }
 

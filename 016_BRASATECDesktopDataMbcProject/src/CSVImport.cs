@@ -4,7 +4,6 @@ using System.Linq;
 using BRASATEC.Analysis.Build.Mbc;
 using BRASATEC.Desktop.Application.Abstractions;
 using BRASATEC.Desktop.Data.Mbc.Core;
-using BRASATEC.Desktop.Data.Mbc.Core.Abstractions;
 using BRASATEC.Desktop.Legacy.Progress;
 
 namespace BRASATEC.Desktop.Data.Mbc.Project

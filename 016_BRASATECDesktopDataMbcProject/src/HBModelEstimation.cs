@@ -50,7 +50,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
         {
             // Caps how many respondents with tasks are copied into the estimation set; enumeration
             // stops once this count is reached.
-            int limit = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.MBCRespondents);
+            int limit = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
 
             #region Initialize
             // Disposing this object disposes the respondent list, so the list must not be read
@@ -113,11 +113,11 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
                         using (var list = data._respondents.GetWriter())
                         {
                             var result = data._build.GetNextRespondent();
-                            while (result.Status != BuildRespondentResultStatus.EndOfFile)
+                            while (result.Status != BuildRespondentResultStatus.NoneLeft)
                             {
                                 // Records that come back with any status other than Success or
                                 // EndOfFile are skipped without error.
-                                if (result.Status == BuildRespondentResultStatus.Success)
+                                if (result.Status == BuildRespondentResultStatus.OK)
                                 {
                                     var r = result.Respondent;
 

@@ -34,7 +34,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
         {
             // Caps how many respondents are read into the run; once this many are written the read
             // loop stops.
-            int respondentMax = licenseManager.GetLicenseLimit(ProductCode.iMBC_Pro, LicenseComponent.Simulator);
+            int respondentMax = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
 
             // The variable label list is built twice, once for the stripped labels and once for
             // the count, so both must come from the same project and model to stay in step.
@@ -77,7 +77,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
                 {
                     // Statuses other than OK and EndOfFile are skipped, and respondents with no
                     // tasks are neither counted nor written.
-                    for (var br = build.GetNextRespondent(); br.Status != BuildRespondentResultStatus.EndOfFile; br = build.GetNextRespondent())
+                    for (var br = build.GetNextRespondent(); br.Status != BuildRespondentResultStatus.NoneLeft; br = build.GetNextRespondent())
                     {
                         //If this respondent is OK
                         if (br.Status == BuildRespondentResultStatus.OK)
@@ -138,7 +138,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
                     double loglik = 0.0;
                     string strTable = null, strReport = null;
 
-                    logitCalc.GetPostEstimationData(ref b, ref loglik, ref strReport, ref strTable);
+                    logitCalc.GetPostEstimationData(out b, out loglik, out strReport, out strTable);
 
                     UtilityArchiveInfo projectIDFile = new UtilityArchiveInfo()
                     {

@@ -21,6 +21,7 @@ using BRASATEC.Desktop.Data.AlphaMatrixInfo;
 using BRASATEC.Data.Abstractions;
 using BRASATEC.Data.XmlSerializers.Core;
 using BRASATEC.Extensions.File.Core;
+using VariableType = BRASATEC.Data.Abstractions.VariableType;
 
 namespace BRASATEC.Desktop.Data.Mbc.Project
 {
@@ -404,7 +405,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
                             // categorical with that many categories.
                             if (anCategories[iCov] < 0)
                             {
-                                astrCoVars[iCov].Type = VariableType.Numeric;
+                                astrCoVars[iCov].Type = VariableType.Continuous;
                             }
                             else
                             {

@@ -13,5 +13,5 @@ public interface IUtilityDrawsProvider : IUtilityProvider
     /// <summary>
     /// The 0-based draw of the respondent's utilities.
     /// </summary>
-    Task<UtilityRecord> GetDrawAsync(string id, int draw, CancellationToken cancellationToken);
+    Task<UtilityRecord> GetDrawAsync(string id, int draw, CancellationToken cancellationToken = default);
 }

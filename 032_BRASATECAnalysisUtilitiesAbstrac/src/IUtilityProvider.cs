@@ -13,6 +13,6 @@ public interface IUtilityProvider : IUtilityProviderInfo, IDisposable
     new UtilityType UtilityType { get; }
     int RespondentCount { get; }
     int UtilityCount { get; }
-    Task<IEnumerable<string>> GetRespondentIdsAsync(CancellationToken cancellationToken);
-    Task<UtilityRecord> GetUtilitiesAsync(string id, CancellationToken cancellationToken);
+    Task<IEnumerable<string>> GetRespondentIdsAsync(CancellationToken cancellationToken = default);
+    Task<UtilityRecord> GetUtilitiesAsync(string id = null, CancellationToken cancellationToken = default);
 }

@@ -100,13 +100,13 @@ namespace BRASATEC.Analysis.Utilities.Providers.Aggregate.Csv
 
         public int UtilityCount => this._utilities.Length;
 
-        public Task<IEnumerable<string>> GetRespondentIdsAsync(CancellationToken cancellationToken)
+        public Task<IEnumerable<string>> GetRespondentIdsAsync(CancellationToken cancellationToken = default)
         {
             // The single respondent has a null ID, matching RespondentCount of 1.
             return Task.FromResult(new string[1].AsEnumerable());
         }
 
-        public Task<UtilityRecord> GetUtilitiesAsync(string id, CancellationToken cancellationToken)
+        public Task<UtilityRecord> GetUtilitiesAsync(string id = null, CancellationToken cancellationToken = default)
         {
             // Callers get the shared array itself, so changes they make to it are seen by every
             // later call.

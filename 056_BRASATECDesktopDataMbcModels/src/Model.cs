@@ -159,7 +159,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
         {
             for (int a = 0; a < iNumToAdd; a++)
             {
-                this.lstVariables.Add(new VariableSpec(-1, AttributeCodingMethod.FullProfileDummyCode, null));
+                this.lstVariables.Add(new VariableSpec(-1, AttributeCodingMethod.PartWorth, null));
                 this.SetDirty();
                 if (eventModelChanged != null)
                 {
@@ -683,7 +683,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
             }
             // Level coding needs the same number of categories in every member, because the group
             // shares a single coding.
-            if (lstVars[0].Coding == AttributeCodingMethod.FullProfileLevelCode && lstVars.Select(s => varinfo.GetVariableCategoryCount(s.IndependentVariable)).Distinct().Count() != 1)
+            if (lstVars[0].Coding == AttributeCodingMethod.PartWorth && lstVars.Select(s => varinfo.GetVariableCategoryCount(s.IndependentVariable)).Distinct().Count() != 1)
             {
                 return "All variables in the group must have the same number of categories.";
             }
@@ -715,7 +715,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
             {
                 throw new Exception("Attempted to get variable spec for a non-group as a group.  Please contact Brightfield Labs.");
             }
-            if (coding == AttributeCodingMethod.FullProfileLevelCode && this.lstVariables[idx].IndependentVariables.Select(v => varinfo.GetVariableCategoryCount(v)).Distinct().Count() != 1)
+            if (coding == AttributeCodingMethod.PartWorth && this.lstVariables[idx].IndependentVariables.Select(v => varinfo.GetVariableCategoryCount(v)).Distinct().Count() != 1)
             {
                 return false;
             }
@@ -904,7 +904,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
             {
                 this.ID = Guid.NewGuid().ToString();
                 this.Label = string.Empty;
-                this.Coding = AttributeCodingMethod.FullProfileDummyCode;
+                this.Coding = AttributeCodingMethod.PartWorth;
             }
 
             public VariableSpec(int var, AttributeCodingMethod coding, int[] categories)
@@ -1034,11 +1034,11 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                 {
                     return false;
                 }
-                if (x.lstIVs?.CompareTo(y.lstIVs) ?? false)
+                if (!(x.lstIVs?.CompareTo(y.lstIVs) ?? false))
                 {
                     return false;
                 }
-                if (x.lstDVCats.CompareTo(y.lstDVCats))
+                if (!x.lstDVCats.CompareTo(y.lstDVCats))
                 {
                     return false;
                 }
@@ -1141,10 +1141,10 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                     break;
                 // Multiclass variables cannot keep continuous coding. Affected groups are split,
                 // and the variable's single specs are switched to dummy coding.
-                case MbcVariableType.Multiclass:
+                case MbcVariableType.Independent:
                     for (int a = this.lstVariables.Count - 1; a >= 0; a--)
                     {
-                        if (this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariables.Contains(iVariable) && this.lstVariables[a].Coding == AttributeCodingMethod.FullProfileContinuous)
+                        if (this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariables.Contains(iVariable) && this.lstVariables[a].Coding == AttributeCodingMethod.Continuous)
                         {
                             this.UncollapseVariables(this.lstVariables[a].Label);
                             bChanged = true;
@@ -1152,19 +1152,19 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                     }
                     for (int a = 0; a < this.lstVariables.Count; a++)
                     {
-                        if (!this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariable == iVariable && this.lstVariables[a].Coding == AttributeCodingMethod.FullProfileContinuous)
+                        if (!this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariable == iVariable && this.lstVariables[a].Coding == AttributeCodingMethod.Continuous)
                         {
-                            this.lstVariables[a].Coding = AttributeCodingMethod.FullProfileDummyCode;
+                            this.lstVariables[a].Coding = AttributeCodingMethod.PartWorth;
                             bChanged = true;
                         }
                     }
                     break;
                 // A respondent-weight variable is forced to continuous coding. Groups using it
                 // with any other coding are split first.
-                case MbcVariableType.RespondentWeight:
+                case MbcVariableType.IndependentContinuous:
                     for (int a = this.lstVariables.Count - 1; a >= 0; a--)
                     {
-                        if (this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariables.Contains(iVariable) && this.lstVariables[a].Coding != AttributeCodingMethod.FullProfileContinuous)
+                        if (this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariables.Contains(iVariable) && this.lstVariables[a].Coding != AttributeCodingMethod.Continuous)
                         {
                             this.UncollapseVariables(this.lstVariables[a].Label);
                             bChanged = true;
@@ -1172,9 +1172,9 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                     }
                     for (int a = 0; a < this.lstVariables.Count; a++)
                     {
-                        if (!this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariable == iVariable && this.lstVariables[a].Coding != AttributeCodingMethod.FullProfileContinuous)
+                        if (!this.lstVariables[a].IsGroup && this.lstVariables[a].IndependentVariable == iVariable && this.lstVariables[a].Coding != AttributeCodingMethod.Continuous)
                         {
-                            this.lstVariables[a].Coding = AttributeCodingMethod.FullProfileContinuous;
+                            this.lstVariables[a].Coding = AttributeCodingMethod.Continuous;
                             bChanged = true;
                         }
                     }
@@ -1300,7 +1300,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                 oSB.AppendLine("</p>");
 
                 oSB.AppendLine("<p class=\"subtitle\">");
-                if (this.HBSettings.AlphaMatrixInfo.Type == AlphaMatrixInfo.AlphaMatrixType.CovariatesOn)
+                if (this.HBSettings.AlphaMatrixInfo.Type == AlphaMatrixInfo.AlphaMatrixType.Covariates)
                 {
                     oSB.AppendLine("Using alpha matrix with the following covariates:<br>");
                     foreach (var oCVI in this.HBSettings.AlphaMatrixInfo.CovariateInfo)
@@ -1370,7 +1370,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                         // Specs with best-worst anchored scale coding may have no predicted
                         // categories. Every other coding is an error when a variable is chosen but
                         // no categories are.
-                        if (GetVariableSpecCoding(a) != AttributeCodingMethod.BestWorstAnchoredScaleValue)
+                        if (GetVariableSpecCoding(a) != AttributeCodingMethod.None)
                         {
                             if (IsGroup(a))
                             {

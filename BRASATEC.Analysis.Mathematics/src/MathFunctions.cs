@@ -7,7 +7,7 @@ namespace BRASATEC.Analysis.Mathematics
     /// </summary>
     public static class MathFunctions
     {
-        public static double[] Exp(double[] values)
+        public static double[] Exp(this double[] values)
         {
             var result = new double[values.Length];
             for (int i = 0; i < values.Length; i++)
@@ -18,7 +18,7 @@ namespace BRASATEC.Analysis.Mathematics
             return result;
         }
 
-        public static double[] Multiply(double[] values, double factor)
+        public static double[] Multiply(this double[] values, double factor)
         {
             var result = new double[values.Length];
             for (int i = 0; i < values.Length; i++)

@@ -7,6 +7,15 @@ namespace BRASATEC.Desktop.Application.Abstractions
     /// </summary>
     public class ErrorQueryResultList : List<ErrorQueryResult>
     {
+        public ErrorQueryResultList()
+        {
+        }
+
+        public ErrorQueryResultList(IEnumerable<ErrorQueryResult> results)
+            : base(results)
+        {
+        }
+
         public void Add(ErrorQueryResultType type, string message)
         {
             Add(new ErrorQueryResult(type, message));

@@ -18,6 +18,14 @@ namespace BRASATEC.Files.Writers.Csv
         private StreamWriter _stream;
         private CsvWriter _writer;
 
+        /// <summary>
+        /// A file in the invariant culture (comma-separated, '.' as decimal point).
+        /// </summary>
+        public CsvFileWriter(string fileName)
+            : this(fileName, CultureInfo.InvariantCulture)
+        {
+        }
+
         public CsvFileWriter(string fileName, CultureInfo locale)
         {
             locale = locale ?? CultureInfo.CurrentCulture;

@@ -34,6 +34,41 @@ namespace BRASATEC.Shared.UniqueLabelManager
         }
 
         /// <summary>
+        /// When set, the digits a label ends with are kept as part of it and a taken label gets a
+        /// number added after them ("Run 1432" becomes "Run 14322"), rather than having them raised.
+        /// </summary>
+        public bool OnlyHandleSuffixes { get; set; }
+
+        /// <summary>
+        /// Holds the label as taken. A label already held is an error unless duplicates are allowed.
+        /// </summary>
+        public void Add(string label, bool allowDuplicates)
+        {
+            if (!_labels.Add(Clean(label)) && !allowDuplicates)
+            {
+                throw new ArgumentException(string.Format("The label '{0}' is already in use.", label));
+            }
+        }
+
+        public void AddRange(IEnumerable<string> labels, bool allowDuplicates)
+        {
+            foreach (var label in labels)
+            {
+                Add(label, allowDuplicates);
+            }
+        }
+
+        public void Remove(string label)
+        {
+            _labels.Remove(Clean(label));
+        }
+
+        public void Clear()
+        {
+            _labels.Clear();
+        }
+
+        /// <summary>
         /// Returns the label, changed as needed to differ from every label held. With add the
         /// result is held too, so the next call cannot return it again.
         /// </summary>
@@ -43,7 +78,7 @@ namespace BRASATEC.Shared.UniqueLabelManager
             if (_labels.Contains(result))
             {
                 int end = result.Length;
-                while (end > 0 && char.IsDigit(result[end - 1]))
+                while (!OnlyHandleSuffixes && end > 0 && char.IsDigit(result[end - 1]))
                 {
                     end--;
                 }

@@ -41,7 +41,7 @@ namespace BRASATEC.Analysis.Mathematics.Statistics
         /// <summary>
         /// Matrix times vector for a jagged matrix; every row must be as long as the vector.
         /// </summary>
-        public static double[] Multiply(double[][] a, double[] v)
+        public static double[] Multiply(this double[][] a, double[] v)
         {
             var result = new double[a.Length];
             for (int i = 0; i < a.Length; i++)

@@ -15,7 +15,7 @@ namespace BRASATEC.Data.VariableCoding.Core
         /// values needs at least two entries; the order is judged from the first two only, and
         /// equal first two throw.
         /// </summary>
-        public static double ToCode( double val, double[] values )
+        public static double ToCode( this double val, double[] values )
         {
             int values_len = values.Length;
             int i;
@@ -85,7 +85,7 @@ namespace BRASATEC.Data.VariableCoding.Core
             return result;
         }
 
-        public static bool IsExtrapolatedValue( double val, double[] values )
+        public static bool IsExtrapolatedValue( this double val, double[] values )
         {
             // Uses Min and Max so that ascending and descending lists both work.
             return ( val < values.Min() || val > values.Max() );

@@ -8,7 +8,7 @@ namespace BRASATEC.Desktop.Data.RespondentWeightInfo
         /// <summary>
         /// The 1-based demographic variable holding the weights; 0 for no weighting.
         /// </summary>
-        int WeightingVariable { get; }
+        int WeightingVariable { get; set; }
 
         /// <summary>
         /// The weight of a respondent with these demographic values.

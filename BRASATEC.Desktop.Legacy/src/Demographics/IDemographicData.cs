@@ -1,5 +1,6 @@
 namespace BRASATEC.Desktop.Legacy.Demographics
 {
+    using System;
     using System.Collections.Generic;
     using System.Threading;
 
@@ -8,6 +9,22 @@ namespace BRASATEC.Desktop.Legacy.Demographics
     /// </summary>
     public interface IDemographicData
     {
+        /// <summary>
+        /// The demographics file; empty when the study has none.
+        /// </summary>
+        string DemographicsFile { get; set; }
+
+        /// <summary>
+        /// Raised when another demographics file is set.
+        /// </summary>
+        event EventHandler DemographicFileChanged;
+
+        /// <summary>
+        /// Per column (the ID column excluded): the number of categories of a column of whole
+        /// numbers from 1 up, or -1 for a numeric column.
+        /// </summary>
+        IEnumerable<int> DemographicCategories { get; }
+
         /// <summary>
         /// Whether a demographics file is set and can be read.
         /// </summary>

@@ -12,5 +12,13 @@ namespace BRASATEC.Extensions.Core
         {
             return source as T[] ?? source.ToArray();
         }
+
+        /// <summary>
+        /// Whether both sequences hold equal items in the same order; false when the other is null.
+        /// </summary>
+        public static bool CompareTo<T>(this IEnumerable<T> source, IEnumerable<T> other)
+        {
+            return other != null && source.SequenceEqual(other);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Threading;
 using BRASATEC.Desktop.Legacy.Demographics;
@@ -9,6 +10,9 @@ namespace BRASATEC.Analysis.Tests.Support
     /// </summary>
     internal class NoDemographics : IDemographicData
     {
+        public string DemographicsFile { get; set; } = string.Empty;
+        public event EventHandler DemographicFileChanged { add { } remove { } }
+        public IEnumerable<int> DemographicCategories => new int[0];
         public bool IsDemographicDataAvailable => false;
         public IEnumerable<string> DemographicLabels => new string[0];
         public IEnumerable<string> RespondentIDs => new string[0];

@@ -7,7 +7,7 @@ namespace BRASATEC.Analysis.Tests.Support
     /// </summary>
     internal class NoWeighting : IRespondentWeightInfo
     {
-        public int WeightingVariable => 0;
+        public int WeightingVariable { get => 0; set { } }
         public double GetRespondentWeight(double[] demographics) => 1;
     }
 }

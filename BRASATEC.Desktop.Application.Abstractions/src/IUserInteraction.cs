@@ -1,0 +1,11 @@
+namespace BRASATEC.Desktop.Application.Abstractions
+{
+    /// <summary>
+    /// Shows a message to the user and returns the answer, so that the data code can ask without
+    /// knowing the user interface.
+    /// </summary>
+    public interface IUserInteraction
+    {
+        UserInteractionResult Present(string message, string caption, UserInteractionOption options, UserInteractionIcon icon);
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>CalcFeatures values as the callers name them.</summary>
+    [Flags]
+    public enum CalcFeatures
+    {
+        None = 0,
+        DynamicArray = 1,
+        IncludeDynamicArrayFeatures = 2,
+        Metadata = 4,
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>CustomFilterOperator values as the callers name them.</summary>
+    public enum CustomFilterOperator
+    {
+        None = 0,
+        Equal = 1,
+        GreaterThan = 2,
+        GreaterThanOrEqual = 3,
+        LessThan = 4,
+        LessThanOrEqual = 5,
+        NotEqual = 6,
+    }
+}

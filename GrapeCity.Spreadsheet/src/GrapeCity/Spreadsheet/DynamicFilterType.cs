@@ -1,0 +1,41 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>DynamicFilterType values as the callers name them.</summary>
+    public enum DynamicFilterType
+    {
+        AboveAverage = 0,
+        BelowAverage = 1,
+        LastMonth = 2,
+        LastQuarter = 3,
+        LastWeek = 4,
+        LastYear = 5,
+        M1 = 6,
+        M10 = 7,
+        M11 = 8,
+        M12 = 9,
+        M2 = 10,
+        M3 = 11,
+        M4 = 12,
+        M5 = 13,
+        M6 = 14,
+        M7 = 15,
+        M8 = 16,
+        M9 = 17,
+        NextMonth = 18,
+        NextQuarter = 19,
+        NextWeek = 20,
+        NextYear = 21,
+        Q1 = 22,
+        Q2 = 23,
+        Q3 = 24,
+        Q4 = 25,
+        ThisMonth = 26,
+        ThisQuarter = 27,
+        ThisWeek = 28,
+        ThisYear = 29,
+        Today = 30,
+        Tomorrow = 31,
+        YearToDate = 32,
+        Yesterday = 33,
+    }
+}

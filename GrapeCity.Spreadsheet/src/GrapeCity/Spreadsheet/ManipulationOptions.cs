@@ -1,0 +1,57 @@
+using System;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>ManipulationOptions values as the callers name them.</summary>
+    [Flags]
+    public enum ManipulationOptions : long
+    {
+        None = 0,
+        All = -1,
+        AllData = 2,
+        AllOptions = 4,
+        ArrayMember = 8,
+        CellFormat = 16,
+        CellValueFormula = 32,
+        ClearARH = 64,
+        ClearControlCellReferences = 128,
+        ClearExistingFormulas = 256,
+        ClearStyles = 512,
+        ClearValues = 1024,
+        ColumnFormat = 2048,
+        ColumnInfo = 4096,
+        Comments = 8192,
+        ConditionalFormatting = 16384,
+        ConditionalStyle = 32768,
+        Contents = 65536,
+        Coverage = 131072,
+        Data = 262144,
+        Default = 524288,
+        DefaultStyle = 1048576,
+        Delete = 2097152,
+        DeleteAll = 4194304,
+        DeleteCell = 8388608,
+        DontNotifyOperationProcessed = 16777216,
+        EntireData = 33554432,
+        EntireStyle = 67108864,
+        Everything = 134217728,
+        ExcludeFormula = 268435456,
+        Format = 536870912,
+        Formatting = 1073741824,
+        Formula = 2147483648,
+        FormulaCell = 4294967296,
+        Formulas = 8589934592,
+        IncludeUndoManager = 17179869184,
+        Insert = 34359738368,
+        InsertCell = 68719476736,
+        NoCalculation = 137438953472,
+        RemoveData = 274877906944,
+        RowFormat = 549755813888,
+        RowInfo = 1099511627776,
+        Shift = 2199023255552,
+        Style = 4398046511104,
+        Validation = 8796093022208,
+        Value = 17592186044416,
+        Values = 35184372088832,
+    }
+}

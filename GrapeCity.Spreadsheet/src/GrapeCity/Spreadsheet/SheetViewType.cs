@@ -1,0 +1,8 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>SheetViewType values as the callers name them.</summary>
+    public enum SheetViewType
+    {
+        Normal = 0,
+    }
+}

@@ -1,0 +1,43 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>TableStyleElementType values as the callers name them.</summary>
+    public enum TableStyleElementType
+    {
+        BlankRow = 0,
+        Column1Subtotal = 1,
+        Column2Subtotal = 2,
+        Column3Subtotal = 3,
+        ColumnSubheading1 = 4,
+        ColumnSubheading2 = 5,
+        ColumnSubheading3 = 6,
+        FilterLabels = 7,
+        FilterValues = 8,
+        FirstColumn = 9,
+        FirstColumnStripe = 10,
+        FirstHeaderCell = 11,
+        FirstRowStripe = 12,
+        FirstTotalCell = 13,
+        HeaderRow = 14,
+        LastColumn = 15,
+        LastHeaderCell = 16,
+        LastTotalCell = 17,
+        ReportFilterLabels = 18,
+        ReportFilterValues = 19,
+        Row1Subtotal = 20,
+        Row2Subtotal = 21,
+        Row3Subtotal = 22,
+        RowSubheading1 = 23,
+        RowSubheading2 = 24,
+        RowSubheading3 = 25,
+        SecondColumnStripe = 26,
+        SecondRowStripe = 27,
+        SubtotalColumn1 = 28,
+        SubtotalColumn2 = 29,
+        SubtotalColumn3 = 30,
+        SubtotalRow1 = 31,
+        SubtotalRow2 = 32,
+        SubtotalRow3 = 33,
+        TotalRow = 34,
+        WholeTable = 35,
+    }
+}

@@ -73,7 +73,7 @@ internal class DeviceContext
                     // Native mapping is only changed when the probe point moved, the page scale is
                     // not 1, or a transform is set. In the plain case the DC keeps its default
                     // text mapping.
-                    if (points[0] != new System.Drawing.Point(100, 100) || pageScale != 1.0 || !transform.IsIdentity)
+                    if (points[0] != new System.Drawing.Point(100, 100) || pageScale != 1.0 || !((Matrix2)transform).IsIdentity)
                     {
                         hasTransform = true;
                         scaleX = ~new Endpoint(points[0].X, 100) * (Endpoint)pageScale;
@@ -170,7 +170,7 @@ internal class DeviceContext
             NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix(1f, 0f, 0f, 1f, 0f, 0f);
             if (!NativeGdi.GetWorldTransform(Hdc, ref matrix))
             {
-                throw new SystemException(FarPoint.Win.FpWinResource._b.GetString("FpWin.WorldTransformNotSupportedByGDI"));
+                throw new SystemException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.WorldTransformNotSupportedByGDI"));
             }
             return new AffineMatrix(matrix.M11, matrix.M12, matrix.M21, matrix.M22, matrix.Dx, matrix.Dy);
         }
@@ -179,7 +179,7 @@ internal class DeviceContext
             NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)value.M11, (float)value.Values, (float)value.ColumnCount, (float)value.RowCount, (float)value.IsIdentity, (float)value.Columns);
             if (!NativeGdi.SetWorldTransform(Hdc, ref matrix))
             {
-                throw new SystemException(FarPoint.Win.FpWinResource._b.GetString("FpWin.WorldTransformNotSupportedByGDI"));
+                throw new SystemException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.WorldTransformNotSupportedByGDI"));
             }
         }
     }
@@ -201,7 +201,7 @@ internal class DeviceContext
                         return new Segment(new Endpoint(viewport.Width, window.Width), new Endpoint(viewport.Height, window.Height));
                     }
                 default:
-                    throw new Exception(FarPoint.Win.FpWinResource._b.GetString("FpWin.UnsupportedMapMode"));
+                    throw new Exception(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.UnsupportedMapMode"));
             }
         }
         set

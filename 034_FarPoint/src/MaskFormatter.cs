@@ -11,7 +11,7 @@ using FarPoint.Win.SuperEdit;
 /// and FieldLengths describe the literal runs of MaskText, and TokenCodes lists the field and
 /// separator token codes between them. Walks always alternate literal, token, literal.
 /// </summary>
-internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
+internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtInput
 {
 	#region Members
 	protected int										IntegerDigitCount;
@@ -92,7 +92,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	protected bool BlankAllowed = true;
 
 	#region Constructor
-	public MaskFormatter(MaskType maskType, int[] maskCharIdArray, int[] literalLenArray,
+	public MaskFormatter3(MaskType maskType, int[] maskCharIdArray, int[] literalLenArray,
 		int[] literalIndexArray, string literalString)
 	{
 		MaskKind = maskType;
@@ -128,11 +128,11 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// </summary>
 	internal object ParseValue(string enteredText, bool trimToMax)
 	{
-		MaskState aStruct = CreateState(enteredText);
+		MaskedValue aStruct = CreateState(enteredText);
 		if (aStruct == null)
 			return null;
 
-		object value = aStruct._x(trimToMax);
+		object value = aStruct.GetValueInternal(trimToMax);
 
 		// A date or time that parses earlier than MinimumValue is pulled up to the minimum and
 		// read again. This only happens when an InitialValue exists, so a blank editor with no
@@ -141,7 +141,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			DateTime.Compare((DateTime)MinimumValue, (DateTime)value) > 0)
 		{
 			ClampToMinimum(ref aStruct, false);
-			value = aStruct._x(trimToMax);
+			value = aStruct.GetValueInternal(trimToMax);
 		}
 		return value;
 	}
@@ -156,7 +156,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// Converts plain text into the mask's value type. Date kinds return null on any parse failure.
 	/// Float and Integer use Parse, so they throw on bad text instead of returning null.
 	/// </summary>
-	public override object ConvertFromText(string enteredText)
+	public override object ParseInput(string enteredText)
 	{
 		object val = null;
 		double dblValue;
@@ -306,8 +306,8 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 						decPlace = MaskKind == MaskType.Currency ? rs.CurrencyDecimalDigits : rs.NumberDecimalDigits;
 					}
 
-					MaskState aStruct = CreateState(changedText);
-					decimal value = Convert.ToDecimal(aStruct._w());
+					MaskedValue aStruct = CreateState(changedText);
+					decimal value = Convert.ToDecimal(aStruct.GetValue());
 
 					// A value with magnitude below 1 shows a leading "0" before the separator. One
 					// more position is therefore counted when the caret is moved back over the
@@ -447,7 +447,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			int start;
 			int end;
 			IRegionalSettings regSett = GetRegionalSettings();
-			MaskState._k(value, regSett.NumberNegativePattern, regSett.CurrencyNegativePattern,
+			MaskedValue.TryMatchAffixes(value, regSett.NumberNegativePattern, regSett.CurrencyNegativePattern,
 				regSett.CurrencyPositivePattern, regSett.NegativeSign, regSett.CurrencySymbol,
 				CurrencySymbolShown, regSett.PercentNegativePattern, regSett.PercentPositivePattern,
 				regSett.PercentSign, PositiveSignAllowed, out isMinus, out start, out end);
@@ -512,10 +512,10 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (originalValue == (object)DBNull.Value)
 			return null;
 
-		MaskState parsedValue = new MaskState();
-		parsedValue.aak = base._a;
+		MaskedValue parsedValue = new MaskedValue();
+		parsedValue.AllowOverflow = isModified;
 
-		CalendarEras range = null;
+		CalendarInfo range = null;
 
 		if (HasDatePart())
 			range = CreateEraInfo();
@@ -570,15 +570,15 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			if (round)
 			{
 				if (originalValue is float)
-					originalValue = (float)_v._e((float)originalValue, digits);
+					originalValue = (float)NumberRounding.m_e((float)originalValue, digits);
 				else if (originalValue is double)
-					originalValue = _v._d((double)originalValue, digits);
+					originalValue = NumberRounding.m_d((double)originalValue, digits);
 				else if (originalValue is decimal)
-					originalValue = _v._c((decimal)originalValue, digits);
+					originalValue = NumberRounding.m_c((decimal)originalValue, digits);
 			}
 		}
 
-		if (!parsedValue._p(originalValue, MaskKind, range))
+		if (!parsedValue.TrySetValue(originalValue, MaskKind, range))
 			return null;
 
 		return BuildText(parsedValue);
@@ -586,7 +586,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	#endregion FormatValueCore
 
 	#region BuildText
-	protected virtual string BuildText(MaskState parsedValue)
+	protected virtual string BuildText(MaskedValue parsedValue)
 	{
 		if (IsNumeric())
 			return BuildNumericText(parsedValue);
@@ -600,7 +600,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// come from the currency or number settings according to the mask kind. A minus sign in any
 	/// token causes the sign pattern to be applied at the end.
 	/// </summary>
-	protected virtual string BuildNumericText(MaskState parsedValue)
+	protected virtual string BuildNumericText(MaskedValue parsedValue)
 	{
 		bool isLiteral = false;
 		int j = 0;
@@ -624,7 +624,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 
 		int cnt1 = FieldStarts.Length;
 		int cnt2 = TokenCodes.Length;
-		int savedPos = parsedValue._au;
+		int savedPos = parsedValue.MinDecimalsPart;
 		while ((j < cnt1) || (k < cnt2))
 		{
 			if (isLiteral)
@@ -639,14 +639,14 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 					// is no minimum fraction width. The saved length is restored after each token,
 					// so only that token sees the cleared value.
 					if ((id == 26 || id == 27) && MinFractionWidth == 0)
-						parsedValue._au = 0;
+						parsedValue.MinDecimalsPart = 0;
 
 					bool isMinus;
-					string valStr = parsedValue._u(id, width, maxLen,
+					string valStr = parsedValue.FormatText(id, width, maxLen,
 						groupSep, decSep, groupSize, out isMinus, csPercentSign, BlankAllowed);
 
 					// put back
-					parsedValue._au = savedPos;
+					parsedValue.MinDecimalsPart = savedPos;
 
 					// A token that cannot be formatted stops the walk. The text built so far is
 					// still returned.
@@ -679,7 +679,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// receive their regional name lists, and separators receive the regional date and time
 	/// separators.
 	/// </summary>
-	protected virtual string BuildDateText(MaskState parsedValue)
+	protected virtual string BuildDateText(MaskedValue parsedValue)
 	{
 		bool isLiteral = false;
 		int j = 0;
@@ -702,7 +702,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				{
 					index = TokenCodes[k++];
 					string[] namesArray = GetTokenNames(index, rs);
-					str = parsedValue._v(index, namesArray, csDateSep, csTimeSep, rs, CustomEraCalendar);
+					str = parsedValue.GetDisplayText(index, namesArray, csDateSep, csTimeSep, rs, CustomEraCalendar);
 					if (str == null)
 						break;
 					builder.Append(str);
@@ -1040,23 +1040,23 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	#endregion
 
 	#region CreateState
-	protected virtual MaskState CreateState(string text)
+	protected virtual MaskedValue CreateState(string text)
 	{
 		return CreateState(text, -1, -1);
 	}
 	/// <summary>
-	/// Parses text into a MaskState by walking the tokens. skipToken and skipStart make later
+	/// Parses text into a MaskedValue by walking the tokens. skipToken and skipStart make later
 	/// fields of the same group as skipToken be ignored, except the one that starts at skipStart.
 	/// Returns null when any field fails to parse.
 	/// </summary>
-	private MaskState CreateState(string text, int skipToken, int skipStart)
+	private MaskedValue CreateState(string text, int skipToken, int skipStart)
 	{
 		object value;
 		int pos, id, count, lastPos, len, start, end;
 		bool isMinus;
 		bool isNegative = false;
-		MaskState info = new MaskState();
-		info._ak = MaskKind;
+		MaskedValue info = new MaskedValue();
+		info.MaskKind = MaskKind;
 		int fractionLen;
 
 		if (HasDatePart())
@@ -1064,9 +1064,9 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			// The year is seeded from the initial value, or failing that from the minimum. This
 			// lets masks without a year field still produce a full date.
 			if (InitialValue != null && InitialValue is DateTime)
-				info._aq = ((DateTime)InitialValue).Year;
+				info.YearPart = ((DateTime)InitialValue).Year;
 			else if (MinimumValue != null && MinimumValue is DateTime)
-				info._aq = ((DateTime)MinValue).Year;
+				info.YearPart = ((DateTime)MinValue).Year;
 
 			IRegionalSettings rs = GetRegionalSettings();
 			// Japanese-calendar DateTime masks take the year and era from the original or initial
@@ -1076,19 +1076,19 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				Calendar calendar = rs.Calendar is JapaneseCalendar && CustomEraCalendar != null ? CustomEraCalendar : rs.Calendar;
 				if (OriginalValue is DateTime)
 				{
-					info._aq = calendar.GetYear((DateTime)OriginalValue);
-					info._ao = calendar.GetEra((DateTime)OriginalValue);
+					info.YearPart = calendar.GetYear((DateTime)OriginalValue);
+					info.EraPart = calendar.GetEra((DateTime)OriginalValue);
 				}
 				else if (InitialValue is DateTime)
 				{
-					info._aq = calendar.GetYear((DateTime)InitialValue);
-					info._ao = calendar.GetEra((DateTime)InitialValue);
+					info.YearPart = calendar.GetYear((DateTime)InitialValue);
+					info.EraPart = calendar.GetEra((DateTime)InitialValue);
 				}
 			}
-			info._ap = CreateEraInfo();
+			info.CalendarSetting = CreateEraInfo();
 			// Simple kinds clear the seeded year, so only typed text supplies it.
 			if (MaskKind == MaskType.SimpleDateTime || MaskKind == MaskType.SimpleDate || MaskKind == MaskType.SimpleTime)
-				info._aq = -1;
+				info.YearPart = -1;
 		}
 
 		pos = FieldLengths[0];
@@ -1107,7 +1107,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			// Text that is only the decimal separator is read as a zero fraction, so "." is a
 			// valid value.
 			if (id == 42 && len == 1)
-				info._n(28, ParseToken(28, "0", start, 1, true, out isMinus, out fractionLen));
+				info.SetField(28, ParseToken(28, "0", start, 1, true, out isMinus, out fractionLen));
 
 			bool skip = !IsNumeric() && skipToken != -1 && IsSameFieldGroup(id, skipToken) && !(start == skipStart);
 			if (id >= 1 && id <= 30 || (id == ExtDigit1Token || id == ExtDigit2Token || id == ExtDigit4Token))
@@ -1129,29 +1129,29 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 					}
 					if (id == 11 || id == 12 || id == 13)
 					{
-						if (info._ap == null)
-							info._ap = CreateEraInfo();
+						if (info.CalendarSetting == null)
+							info.CalendarSetting = CreateEraInfo();
 					}
-					info._n(id, value);
+					info.SetField(id, value);
 					// The sign is toggled only when the state is not already negative, so a second
 					// minus does not turn the value positive again.
-					if (isMinus && info._an != 1)
-						info._y();
+					if (isMinus && info.SignFlag != 1)
+						info.ToggleSign();
 					if (fractionLen != -1)
-						info._au = fractionLen;
+						info.MinDecimalsPart = fractionLen;
 				}
 			}
 			pos = end + 1;
 		}
-		if (isNegative && info != null && info._an != 1)
-			info._y();
+		if (isNegative && info != null && info.SignFlag != 1)
+			info.ToggleSign();
 
 		if (MaskKind == MaskType.Date || MaskKind == MaskType.DateTime)
 		{
 			// When auto-complete is on and both month and year are known, a missing day defaults
 			// to 1.
-			if (AutoFillDate && info != null && info._ar != -1 && info._aq != -1)
-				info._as = 1;
+			if (AutoFillDate && info != null && info.MonthPart != -1 && info.YearPart != -1)
+				info.DayPart = 1;
 		}
 		return info;
 	}
@@ -2160,18 +2160,18 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		caretPos = -1;
 		int start, end;
-		MaskState state = CreateState(text);
+		MaskedValue state = CreateState(text);
 		if (state == null)
 			return false;
 
-		if (state._at != value && state._as != -1 && state._ar != -1 && state._aq != -1)
+		if (state.DayOfWeekPart != value && state.DayPart != -1 && state.MonthPart != -1 && state.YearPart != -1)
 		{
-			if (!state._an(value, MinValue, MaxValue))
+			if (!state.SetDayOfWeek(value, MinValue, MaxValue))
 				return false;
 		}
 		else
 		{
-			state._at = value;
+			state.DayOfWeekPart = value;
 		}
 
 		text = BuildText(state);
@@ -2198,18 +2198,18 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		caretPos = -1;
 		int start, end;
-		MaskState state = CreateState(text);
+		MaskedValue state = CreateState(text);
 		if (state == null)
 			return false;
 
-		if (state._ao != value && state._aq != -1)
+		if (state.EraPart != value && state.YearPart != -1)
 		{
-			if (!state._ar(value, MinValue, MaxValue))
+			if (!state.ResolveEraDate(value, MinValue, MaxValue))
 				return false;
 		}
 		else
 		{
-			state._ao = value;
+			state.EraPart = value;
 		}
 
 		text = BuildText(state);
@@ -2308,7 +2308,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		bool changed;
 		int inserted = 0;
 		bool isComplete = false;
-		MaskState state = null;
+		MaskedValue state = null;
 
 		if (inText == null || inText.Length == 0)
 		{
@@ -2326,13 +2326,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		{
 			char eraChar = editChar;
 			bool eraFound = false;
-			EraCalendar eraCalendar = CalendarHelper._f as EraCalendar;
+			JapaneseEraCalendar eraCalendar = CalendarHelper.EraCalendar as JapaneseEraCalendar;
 			if (eraCalendar != null)
 			{
 				int eraStart = -1;
 				int eraEnd = -1;
 				int token = FindToken(pos, out eraStart, out eraEnd, inText, inText.Length, true);
-				foreach (EraInfo era in eraCalendar.bx)
+				foreach (EraInfo era in eraCalendar.EraInfos)
 				{
 					string[] shortcuts = CalendarHelper.GetEraShortcuts(era);
 					if (shortcuts != null && shortcuts.Length != 0)
@@ -2371,7 +2371,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 
 				if (eraFound && inText != null && inText.Length > 0)
 				{
-					foreach (EraInfo era in eraCalendar.bx)
+					foreach (EraInfo era in eraCalendar.EraInfos)
 					{
 						int index = inText.IndexOf(era.AbbreviatedEraName);
 						if (index != -1)
@@ -2455,7 +2455,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				{
 					inserted = attempt < 1 ? 2 : 0;
 				}
-				else if (!IsCharAllowedForToken(editChar, token, rg, hi, MaskKind == MaskType.Currency ? base._h : hr))
+				else if (!IsCharAllowedForToken(editChar, token, NegativeSignChar, PositiveSignChar, MaskKind == MaskType.Currency ? CurrencyDecimalSeparatorChar : DecimalSeparatorChar))
 				{
 					inserted = attempt < 1 ? 2 : 0;
 				}
@@ -2563,7 +2563,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				object max = MaximumValue;
 				// When both limits are negative, typing the minus key ignores both limits. Typing
 				// past the second position ignores only the maximum.
-				if (rg == editChar)
+				if (NegativeSignChar == editChar)
 				{
 					MinimumValue = null;
 					MaximumValue = null;
@@ -2578,7 +2578,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				MaximumValue = max;
 			}
 			else if (pos == 0 && !string.IsNullOrEmpty(inText) && inText[pos] == editChar &&
-				editChar == (MaskKind == MaskType.Currency ? base._h : hr))
+				editChar == (MaskKind == MaskType.Currency ? CurrencyDecimalSeparatorChar : DecimalSeparatorChar))
 			{
 				object min = MinimumValue;
 				object max = MaximumValue;
@@ -2875,15 +2875,15 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// the character is rejected. Plus and minus toggle the sign. The decimal key moves the caret
 	/// into the fraction. Digits are inserted into, or overwrite, the current numeric field.
 	/// </summary>
-	protected virtual MaskState TryInsertChar(int keyCode, char editChar, string inText, int pos, int selLength,
+	protected virtual MaskedValue TryInsertChar(int keyCode, char editChar, string inText, int pos, int selLength,
 		out int caretPos, bool overwrite)
 	{
 		char upperChar = char.ToUpper(editChar, CultureInfo.InvariantCulture);
-		char minusChar = char.ToUpper(Convert.ToChar(rg), CultureInfo.InvariantCulture);
-		char plusChar = char.ToUpper(Convert.ToChar(hi), CultureInfo.InvariantCulture);
-		char decimalChar = char.ToUpper(Convert.ToChar(MaskKind == MaskType.Currency ? base._h : hr), CultureInfo.InvariantCulture);
+		char minusChar = char.ToUpper(Convert.ToChar(NegativeSignChar), CultureInfo.InvariantCulture);
+		char plusChar = char.ToUpper(Convert.ToChar(PositiveSignChar), CultureInfo.InvariantCulture);
+		char decimalChar = char.ToUpper(Convert.ToChar(MaskKind == MaskType.Currency ? CurrencyDecimalSeparatorChar : DecimalSeparatorChar), CultureInfo.InvariantCulture);
 		int len = inText != null ? inText.Length : 0;
-		MaskState state = null;
+		MaskedValue state = null;
 		string digits;
 		StringBuilder stringBuilder;
 		int start, end, caret, count, token;
@@ -3029,13 +3029,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (value == null)
 			return null;
 
-		bool wasNegative = state._an == 1;
-		state._n(token, value);
+		bool wasNegative = state.SignFlag == 1;
+		state.SetField(token, value);
 		// Setting a field can clear the sign, so a value that was negative gets it back.
-		if (wasNegative && state._an != 1)
-			state._y();
+		if (wasNegative && state.SignFlag != 1)
+			state.ToggleSign();
 		if (fractionLen != -1)
-			state._au = fractionLen;
+			state.MinDecimalsPart = fractionLen;
 
 		if (token == 28)
 		{
@@ -3082,9 +3082,9 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// result is refused when the new sign breaks the limits. The caret moves by the change in sign
 	/// decoration length.
 	/// </summary>
-	protected virtual MaskState TryStepBoundary(bool minus, string inText, int pos, out int caretPos)
+	protected virtual MaskedValue TryStepBoundary(bool minus, string inText, int pos, out int caretPos)
 	{
-		MaskState state;
+		MaskedValue state;
 		bool positiveAllowed = MaximumAllowsPositive;
 		caretPos = 0;
 
@@ -3095,18 +3095,18 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (state == null)
 			return null;
 
-		if (!minus && state._an != 1)
+		if (!minus && state.SignFlag != 1)
 			return null;
 
-		if (!state._y())
+		if (!state.ToggleSign())
 			return null;
 
-		if (state._an == 1 && !AllowsNegativeMinimum || state._an == 0 && !positiveAllowed)
+		if (state.SignFlag == 1 && !AllowsNegativeMinimum || state.SignFlag == 0 && !positiveAllowed)
 			return null;
 
 		int signLead, signTrail;
 		GetSignLengthDelta(out signLead, out signTrail);
-		caretPos = state._an == 1 ? pos + signLead : pos >= signLead ? pos - signLead : 0;
+		caretPos = state.SignFlag == 1 ? pos + signLead : pos >= signLead ? pos - signLead : 0;
 		if (caretPos < 0)
 			caretPos = 0;
 		return state;
@@ -3221,9 +3221,9 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			// from skipping the implicit zero.
 			if (!AllowBlankInput && text.StartsWith(decSep) && seen == 0 && digitIndex == 0 && index > 0 && len == originalLen)
 			{
-				MaskState current = CreateState(text);
-				MaskState original = CreateState(originalText);
-				if (current._w() == original._w())
+				MaskedValue current = CreateState(text);
+				MaskedValue original = CreateState(originalText);
+				if (current.GetValue() == original.GetValue())
 					index--;
 			}
 			result = index;
@@ -3494,7 +3494,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				inputNegative = true;
 
 			if (s <= e)
-				existing = MaskState._a(inText.Substring(s, e - s + 1));
+				existing = MaskedValue.CountDigits(inText.Substring(s, e - s + 1));
 
 			while (inserted + existing < maxLen && index < digitsLen && digits[index] != '.')
 			{
@@ -3574,13 +3574,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 
 		if (inputNegative | textNegative)
 		{
-			MaskState state = CreateState(stringBuilder.ToString());
+			MaskedValue state = CreateState(stringBuilder.ToString());
 			if (state == null)
 				return false;
 
-			if (state._an != 1)
+			if (state.SignFlag != 1)
 			{
-				state._y();
+				state.ToggleSign();
 				used = true;
 				outText = BuildText(state);
 				if (outText != null && newCaret == pos)
@@ -4310,7 +4310,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			case 30:
 				return "0";
 			default:
-				throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidFieldID"));
+				throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidFieldID"));
 		}
 	}
 	#endregion
@@ -4739,7 +4739,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	#endregion
 
 	#region FormatState
-	protected string FormatState(MaskState state, out bool changed)
+	protected string FormatState(MaskedValue state, out bool changed)
 	{
 		return FormatStateValue(state, out changed, false);
 	}
@@ -4748,7 +4748,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	/// Validates the state and clamps it to the minimum, then to the maximum only when the minimum
 	/// was not applied. With wrap set, a value past one limit wraps to the other.
 	/// </summary>
-	protected virtual string FormatStateValue(MaskState state, out bool changed, bool wrap)
+	protected virtual string FormatStateValue(MaskedValue state, out bool changed, bool wrap)
 	{
 		int minResult = 0;
 		int maxResult = 0;
@@ -4759,7 +4759,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 
 		try
 		{
-			changed = state._r();
+			changed = state.Normalize();
 		}
 		catch (ArgumentException)
 		{
@@ -4803,7 +4803,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (limit > 0)
 			part = text.Substring(0, limit);
 
-		MaskState state;
+		MaskedValue state;
 		if (keepPos > -1)
 		{
 			int start, end;
@@ -4829,7 +4829,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		return part;
 	}
 
-	protected virtual int ClampToMinimum(ref MaskState state, bool wrap)
+	protected virtual int ClampToMinimum(ref MaskedValue state, bool wrap)
 	{
 		int result = 0;
 		object other = null;
@@ -4840,11 +4840,11 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		}
 		object limit = MinimumValue;
 		if (limit != null)
-			result = state._s(limit, wrap, other);
+			result = state.ValidateMinimum(limit, wrap, other);
 		return result;
 	}
 
-	protected virtual int ClampToMaximum(ref MaskState state, bool wrap)
+	protected virtual int ClampToMaximum(ref MaskedValue state, bool wrap)
 	{
 		int result = 0;
 		object other = null;
@@ -4855,7 +4855,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		}
 		object limit = MaximumValue;
 		if (limit != null)
-			result = state._t(limit, wrap, other);
+			result = state.ValidateMaximum(limit, wrap, other);
 		return result;
 	}
 	#endregion
@@ -4900,7 +4900,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	protected virtual int IncrementNumber(string enteredText, int key, object processKey, bool wrap,
 		object originalValue, out string outText, out int outPos)
 	{
-		MaskState btVal;
+		MaskedValue btVal;
 		object val;
 		bool intType;
 		int cashValue = 0;
@@ -4917,7 +4917,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (btVal == null)
 			return -1;
 
-		val = btVal._w();
+		val = btVal.GetValue();
 
 		if (MaskKind == MaskType.Percent && val != null)
 			val = (double)val * 100d;
@@ -4951,11 +4951,11 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			if (processKey is float)
 			{
 				string str2 = processKey.ToString();
-				int num1 = str2.IndexOf(MaskKind == MaskType.Currency ? base._d.CurrencyDecimalSeparator : base._d.DecimalSeparator);
+				int num1 = str2.IndexOf(MaskKind == MaskType.Currency ? Regional.CurrencyDecimalSeparator : Regional.DecimalSeparator);
 				int dig = 7;
 				if (num1 != -1)
 					dig = str2.Length - num1 - 1;
-				fIncrement = _v._e(fIncrement, dig);
+				fIncrement = NumberRounding.m_e(fIncrement, dig);
 			}
 			dblValue = (val != null) ? Convert.ToDouble(val) : Convert.ToDouble(originalValue);
 			dblValue += fIncrement;
@@ -4974,7 +4974,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				return 0;
 		}
 
-		btVal._p((object)(intType ? cashValue : dblValue), MaskKind, null);
+		btVal.TrySetValue((object)(intType ? cashValue : dblValue), MaskKind, null);
 		outText = BuildText(btVal);
 		if (outText != null && enteredText != outText)
 			outPos = GetCaretAfterSet(enteredText, key, outText);
@@ -4984,7 +4984,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	protected virtual int IncrementDate(string sourceText, int s, object processKey,
 		bool wrap, object originalValue, out string newText, out int s2)
 	{
-		MaskState dateVal;
+		MaskedValue dateVal;
 		int identifier;
 		int begPos = 0;
 		int endPos = 0;
@@ -5002,13 +5002,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 
 		// Blank date text starts from originalValue in the first field. Without an original value
 		// the step fails.
-		if (dateVal._am)
+		if (dateVal.EmptyFlag)
 		{
-			CalendarEras eras = null;
+			CalendarInfo eras = null;
 			if (HasDatePart())
 			{
 				IRegionalSettings rs = GetRegionalSettings();
-				if (dateVal._ap == null)
+				if (dateVal.CalendarSetting == null)
 				{
 					eras = CreateEraInfo();
 				}
@@ -5016,13 +5016,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				{
 					if (Convert.ToInt32(processKey) == -1 || Convert.ToInt32(processKey) == 1)
 					{
-						if (dateVal._ap != null && OriginalValue == null && InitialStore is DateTime)
+						if (dateVal.CalendarSetting != null && OriginalValue == null && InitialStore is DateTime)
 							eras = CreateEraInfo();
 					}
 				}
 			}
 
-			if (TokenCodes.Length == 0 || originalValue == null || !dateVal._p((object)(DateTime)originalValue, MaskKind, eras))
+			if (TokenCodes.Length == 0 || originalValue == null || !dateVal.TrySetValue((object)(DateTime)originalValue, MaskKind, eras))
 				return -1;
 
 			identifier = TokenCodes[0];
@@ -5043,7 +5043,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 		if (MaskKind == MaskType.DateTime || MaskKind == MaskType.Date)
 		{
 			// A date without a year takes its year from originalValue.
-			if (dateVal._aq == -1 && originalValue != null)
+			if (dateVal.YearPart == -1 && originalValue != null)
 			{
 				if (typeof(DateTime).IsInstanceOfType(originalValue))
 					yearVal = ((DateTime)originalValue).Year;
@@ -5054,7 +5054,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			}
 		}
 
-		if (!dateVal._ab(identifier, Convert.ToInt32(processKey), yearVal))
+		if (!dateVal.AddToField(identifier, Convert.ToInt32(processKey), yearVal))
 			return -1;
 
 		eText = FormatStateValue(dateVal, out changed, wrap);
@@ -5071,7 +5071,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	#region Regional settings
 	private IRegionalSettings GetRegionalSettings()
 	{
-		IRegionalSettings settings = wx;
+		IRegionalSettings settings = Regional;
 		if (settings == null)
 			settings = RegionalSettings.DefaultSettings;
 		return settings;
@@ -5437,7 +5437,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		IRegionalSettings rs = GetRegionalSettings();
 		int countSym, countMinus;
-		return MaskState._i(inText, rs.NumberNegativePattern,
+		return MaskedValue.WrapWithAffixes(inText, rs.NumberNegativePattern,
 			rs.CurrencyNegativePattern, rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency && !CurrencySymbolShown) ? null : rs.CurrencySymbol,
 			isMinus, (MaskKind == MaskType.Currency),
@@ -5449,7 +5449,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		IRegionalSettings rs = GetRegionalSettings();
 		int countSym, countMinus;
-		MaskState._h(stringBuilder, rs.NumberNegativePattern,
+		MaskedValue.InsertAffixes(stringBuilder, rs.NumberNegativePattern,
 			rs.CurrencyNegativePattern, rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency && !CurrencySymbolShown) ? null : rs.CurrencySymbol,
 			isMinus, (MaskKind == MaskType.Currency),
@@ -5483,7 +5483,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	protected bool TryParseSign(string inText, out bool isMinus, out int countSym, out int countMinus)
 	{
 		IRegionalSettings rs = GetRegionalSettings();
-		return MaskState._k(inText, rs.NumberNegativePattern,
+		return MaskedValue.TryMatchAffixes(inText, rs.NumberNegativePattern,
 			rs.CurrencyNegativePattern, rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency && !CurrencySymbolShown) ? null : rs.CurrencySymbol,
 			(MaskKind == MaskType.Currency),
@@ -5494,7 +5494,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	internal string NormalizeSign(string inText, bool isMinus)
 	{
 		IRegionalSettings rs = GetRegionalSettings();
-		return MaskState._l(inText, rs.NumberNegativePattern,
+		return MaskedValue.StripAffixes(inText, rs.NumberNegativePattern,
 			rs.CurrencyNegativePattern, rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency && !CurrencySymbolShown) ? null : rs.CurrencySymbol,
 			isMinus, (MaskKind == MaskType.Currency),
@@ -5505,7 +5505,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	protected void AdjustBounds(int pos, ref int index, ref int count, bool isMinus)
 	{
 		IRegionalSettings rs = GetRegionalSettings();
-		MaskState._m(pos, ref index, ref count,
+		MaskedValue.AdjustSelection(pos, ref index, ref count,
 			rs.NumberNegativePattern, rs.CurrencyNegativePattern,
 			rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency) && !CurrencySymbolShown ? null : rs.CurrencySymbol, isMinus,
@@ -5517,7 +5517,7 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		IRegionalSettings rs = GetRegionalSettings();
 		string str1, str2;
-		MaskState._g(rs.NumberNegativePattern, rs.CurrencyNegativePattern,
+		MaskedValue.SelectAffixes(rs.NumberNegativePattern, rs.CurrencyNegativePattern,
 			rs.CurrencyPositivePattern, rs.NegativeSign,
 			(MaskKind == MaskType.Currency) && !CurrencySymbolShown ? null : rs.CurrencySymbol, isMinus,
 			MaskKind == MaskType.Currency, rs.PercentNegativePattern,
@@ -5630,12 +5630,12 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 			calendar = dtFormat.Calendar;
 
 		eras = calendar.Eras;
-		EraCalendar eraCalendar = CustomEraCalendar as EraCalendar;
+		JapaneseEraCalendar eraCalendar = CustomEraCalendar as JapaneseEraCalendar;
 		if (calendar is JapaneseCalendar && eraCalendar != null)
 		{
 			strs = new string[eraCalendar.Eras.Length];
 			for (int i = 0; i < eraCalendar.Eras.Length; i++)
-				strs[i] = longNames ? eraCalendar.sf(i + 1).EraName : eraCalendar.sf(i + 1).AbbreviatedEraName;
+				strs[i] = longNames ? eraCalendar.FindEraByNumber(i + 1).EraName : eraCalendar.FindEraByNumber(i + 1).AbbreviatedEraName;
 		}
 		else
 		{
@@ -5653,13 +5653,13 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 	{
 		get
 		{
-			if (EraCalendarCache == null && CalendarHelper._f != null && !CalendarHelper.IsGetFromReflection)
-				EraCalendarCache = new EraCalendar((CalendarHelper._f as EraCalendar).bx);
+			if (EraCalendarCache == null && CalendarHelper.EraCalendar != null && !CalendarHelper.IsGetFromReflection)
+				EraCalendarCache = new JapaneseEraCalendar((CalendarHelper.EraCalendar as JapaneseEraCalendar).EraInfos);
 			return EraCalendarCache;
 		}
 	}
 
-	protected CalendarEras CreateEraInfo()
+	protected CalendarInfo CreateEraInfo()
 	{
 		IRegionalSettings rs = GetRegionalSettings();
 		Calendar calendar = rs.Calendar;
@@ -5675,9 +5675,9 @@ internal class MaskFormatter : CompiledMask, IManageFmtInput2, IManageFmtInput
 				calendar = CustomEraCalendar;
 			eraList = calendar.Eras;
 
-			return new CalendarEras(calendar, eraList);
+			return new CalendarInfo(calendar, eraList);
 		}
-		return new CalendarEras(calendar, eraList);
+		return new CalendarInfo(calendar, eraList);
 	}
 	#endregion
 

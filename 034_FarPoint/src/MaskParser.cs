@@ -81,7 +81,7 @@ internal class MaskParser : MaskParserBase
 			bool isParseOk = true;
 			MaskFormatter3 retMaskParam;
 			int prevSubType = NoField;
-			_d = -1;
+			Offset = -1;
 			MaskType = FarPoint.Win.SuperEdit.MaskType.None;
 			FieldList = new List<MaskField>();
 			MaskText = new StringBuilder();
@@ -96,7 +96,7 @@ internal class MaskParser : MaskParserBase
 				// so we preffer this instead of filling Parse with tones of if-else-return null,
 				// which nobody would check if not throw exception
 
-				throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidOrNullMask"));
+				throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidOrNullMask"));
 			
 			MaskType = maskType;
 
@@ -412,7 +412,7 @@ internal class MaskParser : MaskParserBase
 						// subtype.
 						if (p.Count > QueryMaxLength(subType))
 						{
-							throw new ArgumentException(FpWinResource._b.GetString("FpWin.TooManyFormat"));
+							throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.TooManyFormat"));
 						}
 						p.Count = p.Count + 1;
 					}
@@ -440,7 +440,7 @@ internal class MaskParser : MaskParserBase
 				{
 					if(SegmentStarts.Count == 0)
 					{
-						throw new ArgumentException(FpWinResource._b.GetString("FpWin.ZeroCount"));
+						throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.ZeroCount"));
 					}
 					// Fields add nothing to MaskText, so growing the last length by one stays in
 					// step with the Append below.
@@ -452,7 +452,7 @@ internal class MaskParser : MaskParserBase
 					// At most 22 literal segments are accepted. The 23rd separate segment throws.
 					if (SegmentStarts.Count == 22)
 					{
-						throw new ArgumentException(FpWinResource._b.GetString("FpWin.TooManySegment"));
+						throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.TooManySegment"));
 					}
 					// Each segment records where it starts in MaskText and the field it follows.
 					// FieldList.Count - 1 is -1 for text that comes before any field.
@@ -566,7 +566,7 @@ internal class MaskParser : MaskParserBase
 					}
 				default:
 					{
-						throw new ArgumentException(FpWinResource._b.GetString("FpWin.KnownFieldType"));
+						throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.KnownFieldType"));
 					}
 			}
 		}
@@ -590,7 +590,7 @@ internal class MaskParser : MaskParserBase
 			
 			// Indexes at or above the field count throw rather than return false.
 			if(index >= FieldList.Count)
-				throw new ArgumentException(FpWinResource._b.GetString("FpWin.KnownFieldType"));
+				throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.KnownFieldType"));
 
 			domainIterator = 0;
 
@@ -721,7 +721,7 @@ internal class MaskParser : MaskParserBase
 				helpResult = ConvertFieldToType(helpIndex, bufferLength, IsCopy);
 
 				if(helpResult == 0)
-					throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidFieldSpecified"));
+					throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidFieldSpecified"));
 
 				// The group-separator field (40) is not added to fieldTypes. The entry describing
 				// the literal after it is merged below, so the position arrays stay exactly one
@@ -819,7 +819,7 @@ internal class MaskParser : MaskParserBase
 			// apply otherwise.
 			if (bContainCommaFormat)
 			{
-				retMaskParam.UseGroupSeparator = true;
+				retMaskParam.GroupingEnabled = true;
 			}
 			if (integerDigits > 0)
 			{
@@ -831,11 +831,11 @@ internal class MaskParser : MaskParserBase
 			}
 			if (fractionDigits > 0)
 			{
-				retMaskParam.FractionDigits = fractionDigits;
+				retMaskParam.MinFractionWidth = fractionDigits;
 			}
 			if (fixedFieldWidth > 0)
 			{
-				retMaskParam.FixedFieldWidth = fixedFieldWidth;
+				retMaskParam.MaxFractionWidth = fixedFieldWidth;
 			}
 			if (showCurrencySymbol)
 			{
@@ -843,7 +843,7 @@ internal class MaskParser : MaskParserBase
 			}
 			if (allowNegativeValues)
 			{
-				retMaskParam.AllowNegativeValues = true;
+				retMaskParam.UsePositiveSign = true;
 			}
 
 			#region Check4StringParsing
@@ -864,7 +864,7 @@ internal class MaskParser : MaskParserBase
 					}
 
 					if(!bHour)
-						retMaskParam.ValidateDateRange = true;
+						retMaskParam.AutoCompleteDate = true;
 				}
 			}
 			#endregion
@@ -887,18 +887,18 @@ internal class MaskParser : MaskParserBase
                 // with a digit. Without any literal in between, the next field must not be
                 // numeric. i + 1 is always valid in fieldsBegin and fieldsEnd because they hold
                 // one entry more than fieldTypes.
-                if(MaskFormatter3.IsPaddedField((int)fieldTypes[i]))
+                if(MaskFormatter3.IsPaddedToken((int)fieldTypes[i]))
                 {
                     if((int)fieldsEnd[i+1] > 0)
                     {
                         // Only the first character of the following literal is checked.
                         if(char.IsDigit(metaMask[(int)fieldsBegin[i+1]]))
-							throw new ArgumentException(FpWinResource._b.GetString("FpWin.NumericFieldFollowedByDigit"));
+							throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.NumericFieldFollowedByDigit"));
                     }
                     else
                     {
-                        if(i + 1 < fieldTypes.Count && MaskFormatter3.IsNumericField((int)fieldTypes[i+1]))
-							throw new ArgumentException(FpWinResource._b.GetString("FpWin.NumericFieldFollowedByNumericField"));
+                        if(i + 1 < fieldTypes.Count && MaskFormatter3.IsFieldToken((int)fieldTypes[i+1]))
+							throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.NumericFieldFollowedByNumericField"));
                     }
                 }
             }
@@ -926,7 +926,7 @@ internal class MaskParser : MaskParserBase
 					if(length == 1) returnValue = IsCopy ? 47 : 30;
 					else if(length == 2) returnValue = IsCopy ? 48 : 1;
 					else if(length == 4) returnValue = IsCopy ? 49 : 2;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidYCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidYCount"));
 					break;
 				}
 				case 1:
@@ -934,21 +934,21 @@ internal class MaskParser : MaskParserBase
 				{
 					if(length <= 4)
 						returnValue = (3 + length) - 1;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidMCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidMCount"));
 					break;
 				}
 				case 2:
 				{
 					if(length <= 2)
 						returnValue = (7 + length) - 1;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidDCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidDCount"));
 					break;
 				}
 				case 3:
 				{
 					if(length <= 4)
 						returnValue = (7 + length) - 1; 
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidDCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidDCount"));
 					break;
 				}
 				case 4:
@@ -958,49 +958,49 @@ internal class MaskParser : MaskParserBase
 						returnValue = DecimalField + length - 1;
 					else if(length == 4)
 						returnValue = LowerGField;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidLowerGCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerGCount"));
 					break;
 				}
 				case 5:
 				{
 					if(length <= 2)
 						returnValue = LowerHField + length - 1;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidLowerHCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerHCount"));
 					break;
 				}
 				case 6:
 				{
 					if(length <= 2)
 						returnValue = (16 + length) - 1; 
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidHCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidHCount"));
 					break;
 				}
 				case 7:
 				{
 					if(length <= 2)
 						returnValue = LowerMField + length - 1;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidLowerMCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerMCount"));
 					break;
 				}
 				case 8:
 				{
 					if(length <= 2)
 						returnValue = LowerSFieldCount + length - 1;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidLowerSCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerSCount"));
 					break;
 				}
 				case 9:
 				{
 					if(length <= 2)
 						returnValue = (22 + length) - 1; 
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidLowerTCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerTCount"));
 					break;
 				}
 				case 10:
 				{
 					if(length <= IntegerMaxDigits)
 						returnValue = 24;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidICount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidICount"));
 					break;
 				}
 				case 11:
@@ -1009,7 +1009,7 @@ internal class MaskParser : MaskParserBase
 					// and Decimal masks accept up to 29 digits, and all other types up to 16.
 					if( (this.IsCurrencyMaskType() && (length <= 29 ) || (length <= 16)))
 						returnValue = 26;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidWCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidWCount"));
 					break;
 				}
 				case 12:
@@ -1017,14 +1017,14 @@ internal class MaskParser : MaskParserBase
 				{
 					if( (this.IsCurrencyMaskType() && (length <= 29 ) || (length <= 16)))
 						returnValue = 28;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidDigitCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidDigitCount"));
 					break;
 				}
 				case 14:
 				{
 					// Only a single separator character is allowed.
 					if(length > 1)
-						throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidCommaCount"));
+						throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidCommaCount"));
 					else
 						returnValue = 40;
 							
@@ -1034,7 +1034,7 @@ internal class MaskParser : MaskParserBase
 				{
 					if(length == 1)
 						returnValue = 42;
-					else throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidDecimalPointCount"));
+					else throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidDecimalPointCount"));
 					break;
 				}
 				case 16:
@@ -1059,7 +1059,7 @@ internal class MaskParser : MaskParserBase
 				}
 				default:
 				{
-					throw new ArgumentException(FpWinResource._b.GetString("FpWin.UnknowMaskChar"));
+					throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.UnknowMaskChar"));
 				}
 
 			}

@@ -87,7 +87,7 @@ internal class MaskParser2 : MaskParserBase
         int preType = -1;
 
         // clear info
-        _d = -1;
+        Offset = -1;
         this.TargetMaskType = MaskType.None;
 
         FieldCounts = new int[FieldTypeCount];
@@ -102,7 +102,7 @@ internal class MaskParser2 : MaskParserBase
         // other mask kinds.
         if (kind == MaskType.None || kind == MaskType.PicMask || display == null || display.Length == 0)
         {
-            throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidOrNullMask"));
+            throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidOrNullMask"));
         }
 
         this.TargetMaskType = kind;
@@ -456,12 +456,12 @@ internal class MaskParser2 : MaskParserBase
             {
                 if (preChar != curChar)
                 {
-                    throw new ArgumentException(string.Format(FarPoint.Win.FpWinResource._b.GetString("FpWin.DuplicatedChar"), curChar));
+                    throw new ArgumentException(string.Format(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.DuplicatedChar"), curChar));
                 }
 
                 if (preCount == GetMaxFieldLength(curType))
                 {
-                    throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.TooManyFormat"));
+                    throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.TooManyFormat"));
                 }
                 FieldCounts[curType]++;
 
@@ -487,7 +487,7 @@ internal class MaskParser2 : MaskParserBase
             {
                 if (SegmentStarts.Count == 0)
                 {
-                    throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.ZeroCount"));
+                    throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.ZeroCount"));
                 }
                 else
                 {
@@ -499,7 +499,7 @@ internal class MaskParser2 : MaskParserBase
                 // Allows at most 21 literal segments.
                 if (SegmentStarts.Count == 21)
                 {
-                    throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.TooManySegment"));
+                    throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.TooManySegment"));
                 }
                 SegmentStarts.Add(LiteralBuilder.Length);
                 SegmentCounts.Add(1);
@@ -698,7 +698,7 @@ internal class MaskParser2 : MaskParserBase
                 }
             default:
                 {
-                    throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.KnownFieldType"));
+                    throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.KnownFieldType"));
                 }
         }
     }
@@ -719,7 +719,7 @@ internal class MaskParser2 : MaskParserBase
 
         if (index >= FieldOrder.Count)
         {
-            throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.KnownFieldType"));
+            throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.KnownFieldType"));
         }
 
         int i = 0;
@@ -865,7 +865,7 @@ internal class MaskParser2 : MaskParserBase
             int ss = ToInputType(type, typeLen);
             if (ss == 0)
             {
-                throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidFieldSpecified"));
+                throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidFieldSpecified"));
             }
 
             // The separator adds no entry to types, so the literal segments around it are merged.
@@ -946,7 +946,7 @@ internal class MaskParser2 : MaskParserBase
 
         if (haveComma)
         {
-            rs.UseGroupSeparator = true;
+            rs.GroupingEnabled = true;
         }
         if (integerDigits > 0)
         {
@@ -958,11 +958,11 @@ internal class MaskParser2 : MaskParserBase
         }
         if (fractionDigits > 0)
         {
-            rs.FractionDigits = fractionDigits;
+            rs.MinFractionWidth = fractionDigits;
         }
         if (fixedWidth > 0)
         {
-            rs.FixedFieldWidth = fixedWidth;
+            rs.MaxFractionWidth = fixedWidth;
         }
         if (haveMoney)
         {
@@ -970,12 +970,12 @@ internal class MaskParser2 : MaskParserBase
         }
         if (havePercent)
         {
-            rs.AllowNegativeValues = true;
+            rs.UsePositiveSign = true;
         }
         if (TargetMaskType == MaskType.Integer || TargetMaskType == MaskType.Float || TargetMaskType == MaskType.Double ||
             TargetMaskType == MaskType.Decimal || TargetMaskType == MaskType.Currency || TargetMaskType == MaskType.Percent)
         {
-            rs.AllowPartialInput = IsZeroPadded;
+            rs.AllowBlankInput = IsZeroPadded;
         }
 
         if (TargetMaskType == MaskType.Date || TargetMaskType == MaskType.DateTime ||
@@ -997,7 +997,7 @@ internal class MaskParser2 : MaskParserBase
                 }
                 if (!haveDay)
                 {
-                    rs.ValidateDateRange = true;
+                    rs.AutoCompleteDate = true;
                 }
             }
         }
@@ -1018,7 +1018,7 @@ internal class MaskParser2 : MaskParserBase
         for (; i < typeCount; i++)
         {
             item = (int)types[i];
-            if (MaskFormatter3.IsPaddedField(item))
+            if (MaskFormatter3.IsPaddedToken(item))
             {
                 // typeLens[i + 1] is the literal that follows field i, because index 0 holds the
                 // segment before the first field.
@@ -1029,7 +1029,7 @@ internal class MaskParser2 : MaskParserBase
                     // 此时需检查本定义和后一个定义之间有没有分割符
                     if (char.IsDigit(display[(int)typeStarts[i + 1]]))
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.NumericFieldFollowedByDigit"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.NumericFieldFollowedByDigit"));
                     }
                 }
                 else
@@ -1038,9 +1038,9 @@ internal class MaskParser2 : MaskParserBase
                     // 此时需检查本定义和后一个定义之间有没有分割符
                     if (i + 1 < typeCount)
                     {
-                        if (MaskFormatter3.IsNumericField((int)types[i + 1]))
+                        if (MaskFormatter3.IsFieldToken((int)types[i + 1]))
                         {
-                            throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.NumericFieldFollowedByNumericField"));
+                            throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.NumericFieldFollowedByNumericField"));
                         }
                     }
                 }
@@ -1074,7 +1074,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidYCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidYCount"));
                     }
                     break;
                 }
@@ -1089,7 +1089,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidMCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidMCount"));
                     }
                     break;
                 }
@@ -1101,7 +1101,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidDCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidDCount"));
                     }
                     break;
                 }
@@ -1113,7 +1113,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidDCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidDCount"));
                     }
                     break;
                 }
@@ -1129,7 +1129,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidLowerGCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerGCount"));
                     }
                     break;
                 }
@@ -1141,7 +1141,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidLowerHCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerHCount"));
                     }
                     break;
                 }
@@ -1153,7 +1153,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidHCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidHCount"));
                     }
                     break;
                 }
@@ -1165,7 +1165,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidLowerMCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerMCount"));
                     }
                     break;
                 }
@@ -1177,7 +1177,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidLowerSCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerSCount"));
                     }
                     break;
                 }
@@ -1189,7 +1189,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidLowerTCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidLowerTCount"));
                     }
                     break;
                 }
@@ -1201,7 +1201,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidICount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidICount"));
                     }
                     break;
                 }
@@ -1215,7 +1215,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidWCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidWCount"));
                     }
                     break;
                 }
@@ -1228,7 +1228,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidDigitCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidDigitCount"));
                     }
                     break;
                 }
@@ -1236,7 +1236,7 @@ internal class MaskParser2 : MaskParserBase
                 {
                     if (typeLen > 1)
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidCommaCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidCommaCount"));
                     }
                     ss = InputComma;
                     break;
@@ -1249,7 +1249,7 @@ internal class MaskParser2 : MaskParserBase
                     }
                     else
                     {
-                        throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidDecimalPointCount"));
+                        throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidDecimalPointCount"));
                     }
                     break;
                 }
@@ -1275,7 +1275,7 @@ internal class MaskParser2 : MaskParserBase
                 }
             default:
                 {
-                    throw new ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.UnknowMaskChar"));
+                    throw new ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.UnknowMaskChar"));
                 }
         }
         return ss;

@@ -10,23 +10,23 @@ using FarPoint.Win.SuperEdit;
 internal class MaskedValue
 {
     internal bool AllowOverflow;
-    protected MaskType MaskKind;
+    protected internal MaskType MaskKind;
 
     protected object RawValue;
 
-    protected bool EmptyFlag = true;
-    protected int EraPart = -1;
+    protected internal bool EmptyFlag = true;
+    protected internal int EraPart = -1;
 
-    protected CalendarInfo CalendarSetting;
-    protected int YearPart = -1;
+    protected internal CalendarInfo CalendarSetting;
+    protected internal int YearPart = -1;
 
-    protected int MonthPart = -1;
+    protected internal int MonthPart = -1;
 
-    protected int DayPart = -1;
+    protected internal int DayPart = -1;
 
-    protected int DayOfWeekPart = -1;
+    protected internal int DayOfWeekPart = -1;
 
-    protected int MinDecimalsPart = -1;
+    protected internal int MinDecimalsPart = -1;
 
     protected int PmFlag = -1;
     protected int HourPart = -1;
@@ -41,7 +41,7 @@ internal class MaskedValue
     protected double DoubleValue = 0;
     protected bool HasDecimal = false;
     protected decimal DecimalValue = 0;
-    protected int SignFlag = -1;
+    protected internal int SignFlag = -1;
 
     public const int Slot0 = 0;
     public const int Slot1 = 1;
@@ -765,7 +765,7 @@ internal class MaskedValue
                 }
                 break;
                 default:
-                throw new System.ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.UnsupportedFieldType"));
+                throw new System.ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.UnsupportedFieldType"));
         }
         // Any successful field assignment marks the value as no longer empty. Unknown field types
         // throw before reaching this point.
@@ -1352,7 +1352,7 @@ internal class MaskedValue
                 {
                     if (!AllowOverflow)
                     {
-                        throw new FormatException(FarPoint.Win.FpWinResource._b.GetString("FpWin.FormatValueTooLarge"));                      
+                        throw new FormatException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.FormatValueTooLarge"));                      
                     }
                     return null;
                 }
@@ -1394,7 +1394,7 @@ internal class MaskedValue
                         {
                             if (!AllowOverflow)
                             {
-                                throw new FormatException(FarPoint.Win.FpWinResource._b.GetString("FpWin.FormatValueTooLarge"));                            
+                                throw new FormatException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.FormatValueTooLarge"));                            
                             }
                             return null;
                         }
@@ -1435,7 +1435,7 @@ internal class MaskedValue
                         {
                             if (!AllowOverflow)
                             {
-                                throw new FormatException(FarPoint.Win.FpWinResource._b.GetString("FpWin.FormatValueTooLarge"));
+                                throw new FormatException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.FormatValueTooLarge"));
                             }
                             return null;
                         }
@@ -1469,7 +1469,7 @@ internal class MaskedValue
                         {
                             if (!AllowOverflow)
                             {
-                                throw new FormatException(FarPoint.Win.FpWinResource._b.GetString("FpWin.FormatValueTooLarge"));
+                                throw new FormatException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.FormatValueTooLarge"));
                             }
                             return null;
                         }
@@ -1773,7 +1773,7 @@ internal class MaskedValue
                 // The list is 1-based, and an index past its end or a null entry throws.
                 if ((listChars == null) || (retInt > listChars.Length) || (listChars[retInt - 1] == null))
                 {
-                    throw new System.ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.NullList"));                   
+                    throw new System.ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.NullList"));                   
                 }
                 retValue = listChars[retInt - 1];
             }
@@ -2046,7 +2046,7 @@ internal class MaskedValue
         // separator here throws.
         if (iCount != len) // if sign or other notation char
         {
-            throw new System.ArgumentException(FarPoint.Win.FpWinResource._b.GetString("FpWin.CharMustBeDigit"));            
+            throw new System.ArgumentException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.CharMustBeDigit"));            
         }
 
         if (!needsUseFormat)
@@ -2806,9 +2806,9 @@ internal class MaskedValue
                 caltemp = CalendarHelper.EraCalendar as JapaneseEraCalendar;
             }
             
-            year = caltemp.ick(era);
-            month = caltemp.rop(era).StartTime.Month;
-            day = caltemp.rop(era).StartTime.Day;
+            year = caltemp.GetEraMinYear(era);
+            month = caltemp.FindEraByNumber(era).StartTime.Month;
+            day = caltemp.FindEraByNumber(era).StartTime.Day;
         }
         else
         {
@@ -2883,9 +2883,9 @@ internal class MaskedValue
                 caltemp = CalendarHelper.EraCalendar as JapaneseEraCalendar;
             }
             
-            year = caltemp.vvh(era);
-            month = caltemp.rop(era).EndTime.Month;
-            day = caltemp.rop(era).EndTime.Day;
+            year = caltemp.GetEraYearCount(era);
+            month = caltemp.FindEraByNumber(era).EndTime.Month;
+            day = caltemp.FindEraByNumber(era).EndTime.Day;
         }
         else
         {

@@ -18,7 +18,7 @@ internal partial class Matrix2 : ICloneable
     {
         if (a < 0 || b < 0)
         {
-            throw new ArgumentException(FpWinResource._b.GetString("FpWin.InvalidVectorSize"));
+            throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidVectorSize"));
         }
         Cells = new double[a, b];
     }
@@ -227,7 +227,7 @@ internal partial class Matrix2 : ICloneable
             if (matrices[i] == null)
             {
                 throw new ArgumentNullException("parameter" + i.ToString(),
-                    String.Format(FpWinResource._b.GetString("FpWin.NullMatrixParameter"), operation, i.ToString()));
+                    String.Format(FpWinResource.ResourceManager.GetString("FpWin.NullMatrixParameter"), operation, i.ToString()));
             }
         }
         if (isProduct)
@@ -243,7 +243,7 @@ internal partial class Matrix2 : ICloneable
                         operation = "Matrix operation";
                     }
                     throw new ArgumentNullException("parameter " + i.ToString(),
-                        String.Format(FpWinResource._b.GetString("FpWin.MatrixSizeMismatch"), i.ToString(), operation));
+                        String.Format(FpWinResource.ResourceManager.GetString("FpWin.MatrixSizeMismatch"), i.ToString(), operation));
                 }
             }
         }
@@ -259,7 +259,7 @@ internal partial class Matrix2 : ICloneable
                         operation = "Matrix operation";
                     }
                     throw new ArgumentNullException("parameter " + i.ToString(),
-                        String.Format(FpWinResource._b.GetString("FpWin.MatrixSizeMismatch2"), operation, i.ToString()));
+                        String.Format(FpWinResource.ResourceManager.GetString("FpWin.MatrixSizeMismatch2"), operation, i.ToString()));
                 }
             }
         }
@@ -372,6 +372,14 @@ internal partial class Matrix2 : ICloneable
         }
 
         return result;
+    }
+
+    /// <summary>
+    /// The single element of a 1×1 matrix.
+    /// </summary>
+    public double ScalarValue
+    {
+        get { return Cells[0, 0]; }
     }
 
     public static explicit operator double(Matrix2 value)

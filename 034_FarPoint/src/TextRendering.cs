@@ -964,16 +964,16 @@ internal class TextRendering
             {
                 TextRendering.Layout.SegmentParser _parser;
 
-                TextSource _text;
+                ArabicTextElementList _text;
                 object _current;
                 int _position, _index;
                 System.Collections.ArrayList _cache;
                 int _cachedEnd;
 
-                public ParsedSegmentEnumerator(TextRendering.Layout.SegmentParser parser, TextSource text, bool cache)
+                public ParsedSegmentEnumerator(TextRendering.Layout.SegmentParser parser, ArabicTextElementList text, bool cache)
                 {
                     this._parser = parser;
-                    this._text = ((text == null) ? TextSource.Empty : text);
+                    this._text = ((text == null) ? ArabicTextElementList.Empty : text);
                     if (cache)
                     {
                         this._cache = new System.Collections.ArrayList();
@@ -1027,7 +1027,7 @@ internal class TextRendering
                     {
                         do
                         {
-                            if (this._position >= this._text.p_b)
+                            if (this._position >= this._text.Count)
                             {
                                 return false;
                             }
@@ -1046,7 +1046,7 @@ internal class TextRendering
                     }
                     do
                     {
-                        if (this._position >= this._text.p_b)
+                        if (this._position >= this._text.Count)
                         {
                             return false;
                         }
@@ -1080,7 +1080,7 @@ internal class TextRendering
                 }
             }
 
-            public System.Collections.IEnumerator Parse(TextSource text)
+            public System.Collections.IEnumerator Parse(ArabicTextElementList text)
             {
                 return new TextRendering.Layout.SegmentParser.ParsedSegmentEnumerator(this, text, true);
             }
@@ -1090,9 +1090,9 @@ internal class TextRendering
             /// it covers. Word text is split by SplitWord, while tabs, CR/LF and spaces are grouped
             /// by kind. A return of null with length 0 means nothing could be parsed at this point.
             /// </summary>
-            public object Parse(TextSource text, int start, out int convertedLength)
+            public object Parse(ArabicTextElementList text, int start, out int convertedLength)
             {
-                int next = text.m_b(new char[]
+                int next = text.FindNextMatch(new char[]
 				{
 					'\t',
 					'\r',
@@ -1102,8 +1102,8 @@ internal class TextRendering
                 // No separator follows: the word runs to the end of the text.
                 if (next < start)
                 {
-                    convertedLength = text.p_b - start;
-                    bool wide = this.SplitWord(text, start, text.p_b, ref convertedLength);
+                    convertedLength = text.Count - start;
+                    bool wide = this.SplitWord(text, start, text.Count, ref convertedLength);
                     var segment = new TextRendering.TextSegment(new TextRendering.TextRange(start, convertedLength), wide ? TextRendering.SegmentKind.Container : TextRendering.SegmentKind.Text);
                     ClassifyDirection(ref segment, start, text, convertedLength);
                     return segment;
@@ -1120,7 +1120,7 @@ internal class TextRendering
                 {
                     case '\t':
                         next = start + 1;
-                        while (next < text.p_b && text[next][0] == '\t')
+                        while (next < text.Count && text[next][0] == '\t')
                         {
                             next++;
                         }
@@ -1129,7 +1129,7 @@ internal class TextRendering
                     case '\r':
                         // A CR LF pair counts as one line break of length 2, so it produces one
                         // row, not two.
-                        if (start + 1 < text.p_b && text[start + 1][0] == '\n')
+                        if (start + 1 < text.Count && text[start + 1][0] == '\n')
                         {
                             convertedLength = 2;
                             return new TextRendering.TextSegment(new TextRendering.TextRange(start, convertedLength), TextRendering.SegmentKind.LineBreak);
@@ -1141,7 +1141,7 @@ internal class TextRendering
                         return new TextRendering.TextSegment(new TextRendering.TextRange(start, convertedLength), TextRendering.SegmentKind.LineBreak);
                     case ' ':
                         next = start + 1;
-                        while (next < text.p_b && text[next][0] == ' ')
+                        while (next < text.Count && text[next][0] == ' ')
                         {
                             next++;
                         }
@@ -1159,7 +1159,7 @@ internal class TextRendering
             /// Text that parses as a decimal gets 2, or 3 when preceded by m_ag characters under
             /// one culture.
             /// </summary>
-            void ClassifyDirection(ref TextRendering.TextSegment segment, int position, TextSource text, int length)
+            void ClassifyDirection(ref TextRendering.TextSegment segment, int position, ArabicTextElementList text, int length)
             {
                 if (text[position][0].Equals('\u202e'))
                 {
@@ -1213,7 +1213,7 @@ internal class TextRendering
                 {
                     segment.Direction = 0;
                 }
-                string word = text.m_a(position, length);
+                string word = text.GetText(position, length);
                 decimal number;
                 if (decimal.TryParse(word, out number))
                 {
@@ -1226,7 +1226,7 @@ internal class TextRendering
                         if (i == -1)
                         {
                             bool atEnd = true;
-                            if (position + length <= text.p_b - 1)
+                            if (position + length <= text.Count - 1)
                             {
                                 string following = text[position + length];
                                 if (CharClassifier.m_ag(following[0]))
@@ -1265,7 +1265,7 @@ internal class TextRendering
             /// character class or at punctuation. It returns whether the first character is of the
             /// m_e class, which makes the segment a Container.
             /// </summary>
-            bool SplitWord(TextSource strings, int begin, int end, ref int convertedLength)
+            bool SplitWord(ArabicTextElementList strings, int begin, int end, ref int convertedLength)
             {
                 string word = string.Empty;
                 if (this.Context2.FitToWidth)
@@ -1274,7 +1274,7 @@ internal class TextRendering
                     int high = -1;
                     while (true)
                     {
-                        word = strings.m_a(begin, convertedLength);
+                        word = strings.GetText(begin, convertedLength);
                         int width = 0;
                         if (!this.Context2.UseCustomMeasurer)
                         {
@@ -1721,7 +1721,7 @@ internal class TextRendering
                 {
                     if (this._version != this._owner._version)
                     {
-                        throw new System.InvalidOperationException(FarPoint.Win.FpWinResource._b.GetString("FpWin.InvalidEnumerator"));
+                        throw new System.InvalidOperationException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.InvalidEnumerator"));
                     }
                 }
 
@@ -1849,9 +1849,9 @@ internal class TextRendering
 
         internal class SegmentMeasurer : TextRendering.IMeasurer
         {
-            protected TextSource Source;
+            protected ArabicTextElementList Source;
 
-            public SegmentMeasurer(TextSource source)
+            public SegmentMeasurer(ArabicTextElementList source)
             {
                 this.Source = source;
             }
@@ -1867,17 +1867,17 @@ internal class TextRendering
                         // Tabs need the running position to measure, so they are measured by
                         // MeasureElementsWithTabs and not here.
                         case TextRendering.SegmentKind.Suspended:
-                            throw new System.NotSupportedException(FarPoint.Win.FpWinResource._b.GetString("FpWin.UnmeasurableSuspensiveSegment"));
+                            throw new System.NotSupportedException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.UnmeasurableSuspensiveSegment"));
                         case TextRendering.SegmentKind.Space:
                         case TextRendering.SegmentKind.Text:
                         case TextRendering.SegmentKind.Container:
                             if (context is TextRendering.IMeasurer)
                             {
-                                return (context as TextRendering.IMeasurer).Measure(context, this.Source.m_a(segment.Range.Start, segment.Range.Length));
+                                return (context as TextRendering.IMeasurer).Measure(context, this.Source.GetText(segment.Range.Start, segment.Range.Length));
                             }
-                            return new TextRendering.TextMeasurer().Measure(context, this.Source.m_a(segment.Range.Start, segment.Range.Length));
+                            return new TextRendering.TextMeasurer().Measure(context, this.Source.GetText(segment.Range.Start, segment.Range.Length));
                         case TextRendering.SegmentKind.Tab:
-                            throw new System.NotSupportedException(FarPoint.Win.FpWinResource._b.GetString("FpWin.NotEnoughInformation"));
+                            throw new System.NotSupportedException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.NotEnoughInformation"));
                         case TextRendering.SegmentKind.Control:
                         case TextRendering.SegmentKind.LineBreak:
                         case TextRendering.SegmentKind.Mark:
@@ -1903,11 +1903,11 @@ internal class TextRendering
 
         internal class SegmentPainter : TextRendering.IPainter
         {
-            TextSource _text;
+            ArabicTextElementList _text;
 
             bool _perCharacter;
 
-            public SegmentPainter(TextSource text, bool perCharacter)
+            public SegmentPainter(ArabicTextElementList text, bool perCharacter)
             {
                 this._text = text;
                 this._perCharacter = perCharacter;
@@ -1927,17 +1927,17 @@ internal class TextRendering
                         {
                             for (int i = segment.Range.Start, length = segment.Range.Length + i; i < length; i++)
                             {
-                                value += "\u200f" + this._text.m_a(i, 1);
+                                value += "\u200f" + this._text.GetText(i, 1);
                             }
                         }
                         else
                         {
-                            value = "\u200f" + this._text.m_a(segment.Range.Start, segment.Range.Length);
+                            value = "\u200f" + this._text.GetText(segment.Range.Start, segment.Range.Length);
                         }
                     }
                     else
                     {
-                        value = this._text.m_a(segment.Range.Start, segment.Range.Length);
+                        value = this._text.GetText(segment.Range.Start, segment.Range.Length);
                     }
                     TextRendering.SegmentKind kind = segment.Kind;
                     // Only visible kinds are drawn. Tabs, line breaks and marks paint nothing.
@@ -1975,11 +1975,11 @@ internal class TextRendering
                 {
                     return Size.Empty;
                 }
-                var text = new TextSource(item.ToString());
+                var text = new ArabicTextElementList(item.ToString());
                 if (context is TextRendering.IDrawingTarget)
                 {
                     System.Drawing.Size result = System.Drawing.Size.Empty;
-                    for (int i = 0; i < text.p_b; i++)
+                    for (int i = 0; i < text.Count; i++)
                     {
                         char c = text[i][0];
                         if (char.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.Control)
@@ -1987,7 +1987,7 @@ internal class TextRendering
                             if (!(context is TextRendering.Layout.RenderContext) || (((TextRendering.Layout.RenderContext)context).HotkeyMode != HotkeyPrefix.Show && ((TextRendering.Layout.RenderContext)context).HotkeyMode != HotkeyPrefix.Hide || !c.Equals('&')))
                             {
                                 NativeGdi.NativeSize extent = default(NativeGdi.NativeSize);
-                                var character = text.m_a(i, 1);
+                                var character = text.GetText(i, 1);
                                 var count = 1;
                                 // Extents are cached per character string, so the cache assumes
                                 // one font for the lifetime of this measurer.
@@ -2028,10 +2028,10 @@ internal class TextRendering
                 {
                     return;
                 }
-                var text = new TextSource(item.ToString());
-                // A new TextSource is never the shared Empty instance, so this check does not
+                var text = new ArabicTextElementList(item.ToString());
+                // A new ArabicTextElementList is never the shared Empty instance, so this check does not
                 // return.
-                if (text == null || object.ReferenceEquals(text, TextSource.Empty))
+                if (text == null || object.ReferenceEquals(text, ArabicTextElementList.Empty))
                 {
                     return;
                 }
@@ -2039,13 +2039,13 @@ internal class TextRendering
                 {
                     NativeGdi.NativeTextMetrics metrics = default(NativeGdi.NativeTextMetrics);
                     NativeGdi.GetTextMetrics((context as TextRendering.IDrawingTarget).DeviceContext, ref metrics);
-                    int advance = metrics._a;
+                    int advance = metrics.Height;
                     int x = bounds.Left;
                     int y = bounds.Top + bounds.Height;
                     this._underlineNext = false;
                     nint originalFont = NativeGdi.GetCurrentObject((context as TextRendering.IDrawingTarget).DeviceContext, 6u);
                     int i = 0;
-                    while (i < text.p_b)
+                    while (i < text.Count)
                     {
                         var character = text[i];
                         bool fontChanged = false;
@@ -2083,7 +2083,7 @@ internal class TextRendering
                         string output = string.Empty;
                         // A right-to-left mark is drawn joined with the next character when that
                         // character is m_p, or else replaced by it. Both characters are consumed.
-                        if (character.Equals("\u200f") && i + 1 < text.p_b)
+                        if (character.Equals("\u200f") && i + 1 < text.Count)
                         {
                             var next = text[i + 1];
                             if (CharClassifier.m_p(next[0]))
@@ -2730,7 +2730,7 @@ internal class TextRendering
                 return state.Result;
             }
 
-            public TextRendering.Layout.LayoutResult Layout(DeviceContext deviceContext, object context, TextRendering.Layout.TextReader reader, TextSource text, System.Collections.IEnumerator attachments)
+            public TextRendering.Layout.LayoutResult Layout(DeviceContext deviceContext, object context, TextRendering.Layout.TextReader reader, ArabicTextElementList text, System.Collections.IEnumerator attachments)
             {
                 return this.BuildLayout(context, reader);
             }
@@ -3515,7 +3515,7 @@ internal class TextRendering
                 this.LineAlign = lineAlign;
             }
 
-            public virtual void Paint(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, TextSource text, DeviceContext deviceContext, HotkeyPrefix hotkey)
+            public virtual void Paint(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, ArabicTextElementList text, DeviceContext deviceContext, HotkeyPrefix hotkey)
             {
                 if (layout == null)
                 {
@@ -3531,7 +3531,7 @@ internal class TextRendering
             /// rounded shifts add up to the total. For example, 10 px over 3 gaps gives shifts 3,
             /// 3, 4.
             /// </summary>
-            protected virtual void PaintRuns(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, TextSource text, DeviceContext deviceContext, HotkeyPrefix hotkey)
+            protected virtual void PaintRuns(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, ArabicTextElementList text, DeviceContext deviceContext, HotkeyPrefix hotkey)
             {
                 for (int i = 0; i < layout.Rows.Length; i++)
                 {
@@ -3878,7 +3878,7 @@ internal class TextRendering
             /// character. It then sorts the runs by the visual position of their first character.
             /// Runs with no text are left out of the order.
             /// </summary>
-            static int[] VisualOrder(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, TextSource text, DeviceContext deviceContext, TextRendering.Layout.CellLayout cell, bool rightToLeft, HotkeyPrefix hotkey)
+            static int[] VisualOrder(TextRendering.Layout.LayoutResult layout, TextRendering.Layout.TextReader reader, ArabicTextElementList text, DeviceContext deviceContext, TextRendering.Layout.CellLayout cell, bool rightToLeft, HotkeyPrefix hotkey)
             {
                 reader.Reset();
                 string joined = "";
@@ -3892,7 +3892,7 @@ internal class TextRendering
                         TextRendering.TextSegment segment = reader.Current as TextRendering.TextSegment;
                         if (segment != null)
                         {
-                            string part = text.m_a(segment.Range.Start, segment.Range.Length);
+                            string part = text.GetText(segment.Range.Start, segment.Range.Length);
                             starts.Add(joined.Length, i);
                             joined += part;
                         }
@@ -3903,7 +3903,7 @@ internal class TextRendering
                         while (expand.MoveNext())
                         {
                             var child = expand.Current as TextRendering.TextSegment;
-                            string part = text.m_a(child.Range.Start, child.Range.Length);
+                            string part = text.GetText(child.Range.Start, child.Range.Length);
                             parts += part;
                         }
                         starts.Add(joined.Length, i);
@@ -4696,8 +4696,8 @@ internal class TextRendering
                         }
                         // Translate and rotate with order b are applied after the offsets above,
                         // so the rotation happens about the already-placed origin.
-                        matrix.TranslateBy(0.0, -offsetX, MatrixOrder.b);
-                        matrix.RotateBy(angle, MatrixOrder.b);
+                        matrix.TranslateBy(0.0, -offsetX, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        matrix.RotateBy(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
                         this._layoutPainter.Rotation = new TextRendering.Layout.LayoutPainter.RotationTransform(-angle);
                         deviceContext.WorldTransform = matrix;
                         int firstHeight;
@@ -4771,8 +4771,8 @@ internal class TextRendering
                                 matrix.Translate(bounds.Width - size.Width, 0.0);
                                 break;
                         }
-                        matrix.TranslateBy(0.0, -offsetX, MatrixOrder.b);
-                        matrix.RotateBy(angle, MatrixOrder.b);
+                        matrix.TranslateBy(0.0, -offsetX, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        matrix.RotateBy(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
                         this._layoutPainter.Rotation = new TextRendering.Layout.LayoutPainter.RotationTransform(-angle);
                         deviceContext.WorldTransform = matrix;
                         int firstHeight;
@@ -4868,8 +4868,8 @@ internal class TextRendering
                                 }
                                 break;
                         }
-                        matrix.TranslateBy(0.0, -offsetX, MatrixOrder.b);
-                        matrix.RotateBy(angle, MatrixOrder.b);
+                        matrix.TranslateBy(0.0, -offsetX, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        matrix.RotateBy(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
                         this._layoutPainter.Rotation = new TextRendering.Layout.LayoutPainter.RotationTransform(-angle);
                         deviceContext.WorldTransform = matrix;
                         int firstHeight;
@@ -4942,8 +4942,8 @@ internal class TextRendering
                                 matrix.Translate(-(bounds.Width - size.Width) / 2, 0.0);
                                 break;
                         }
-                        matrix.TranslateBy(0.0, -offsetX, MatrixOrder.b);
-                        matrix.RotateBy(angle, MatrixOrder.b);
+                        matrix.TranslateBy(0.0, -offsetX, System.Drawing.Drawing2D.MatrixOrder.Append);
+                        matrix.RotateBy(angle, System.Drawing.Drawing2D.MatrixOrder.Append);
                         this._layoutPainter.Rotation = new TextRendering.Layout.LayoutPainter.RotationTransform(-angle);
                         deviceContext.WorldTransform = matrix;
                         int firstHeight;
@@ -4966,8 +4966,8 @@ internal class TextRendering
                 {
                     // Upside-down text is rotated by pi and then moved to the bottom-right corner,
                     // so it reads from that corner.
-                    matrix.RotateBy(3.1415926535897931, MatrixOrder.b);
-                    matrix.TranslateBy((double)bounds.Right, (double)bounds.Bottom, MatrixOrder.a);
+                    matrix.RotateBy(3.1415926535897931, System.Drawing.Drawing2D.MatrixOrder.Append);
+                    matrix.TranslateBy((double)bounds.Right, (double)bounds.Bottom, System.Drawing.Drawing2D.MatrixOrder.Prepend);
                     deviceContext.WorldTransform = matrix;
                     var origin = System.Drawing.Point.Empty;
                     switch (vertical)

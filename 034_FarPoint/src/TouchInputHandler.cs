@@ -461,7 +461,7 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 					break;
 
 				case PointerCancelMessage:
-					CancelPointer((uint)MessageWordReader.m_b(m));
+					CancelPointer((uint)NativeTouchMethods.LOWORD(m.WParam));
 					break;
 
 				case WM_TABLET_QUERYSYSTEMGESTURESTATUS:
@@ -492,7 +492,7 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 					break;
 				case WM_POINTERDEVICECHANGE:
 				case WM_POINTERCAPTURECHANGED:
-					CancelPointer((uint)NativeTouchMethods.m_aq(m.WParam));
+					CancelPointer((uint)NativeTouchMethods.LOWORD(m.WParam));
 					break;
 			}
 			// Pointer messages fall through as well; only mouse messages can be consumed here
@@ -607,7 +607,7 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 		//only get the position of message bits
 		int x = NativeTouchMethods.m_f(MessageParamReader.m_a(m.LParam));
 		int y = NativeTouchMethods.m_g(MessageParamReader.m_a(m.LParam));
-		return NativeTouchMethods.m_ag(this.registry.RegisteredControl, new Point(x, y));
+		return NativeTouchMethods.ScreenToClient(this.registry.RegisteredControl, new Point(x, y));
 	}
 
 
@@ -767,15 +767,15 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 					if (!HasMode(mode, ManipulationModes.TranslateInertia)) continue;
 					ManipulationDelta cumulative, delta; ManipulationVelocities velocities;
 					FilterManipulation(this.processor, mode, false, inertiaArgs.Cumulative, inertiaArgs.Delta, inertiaArgs.Velocities, out cumulative, out delta, out velocities);
-					ManipulationInertiaStartingEventArgs raised = new ManipulationInertiaStartingEventArgs(cumulative, delta, inertiaArgs.PointerDeviceType, velocities, inertiaArgs.ExpansionBehavior.m_a(), inertiaArgs.RotationBehavior.m_a(), inertiaArgs.TranslationBehavior.m_b());
+					ManipulationInertiaStartingEventArgs raised = new ManipulationInertiaStartingEventArgs(cumulative, delta, inertiaArgs.PointerDeviceType, velocities, inertiaArgs.ExpansionBehavior.Clone(), inertiaArgs.RotationBehavior.Clone(), inertiaArgs.TranslationBehavior.Clone());
 					raised.TargetControl = target;
 					raised.OriginalSource = inertiaArgs.OriginalSource;
 					listener.OnManipulationInertiaStarting(raised);
 					// A behavior set by a listener is copied back only while the source still
 					// lacks one, so the first listener to set it wins.
-					if (inertiaArgs.ExpansionBehavior.p_b && !raised.ExpansionBehavior.p_b) inertiaArgs.ExpansionBehavior = raised.ExpansionBehavior;
-					if (inertiaArgs.RotationBehavior.p_b && !raised.RotationBehavior.p_b) inertiaArgs.RotationBehavior = raised.RotationBehavior;
-					if (inertiaArgs.TranslationBehavior.p_d && !raised.TranslationBehavior.p_d) inertiaArgs.TranslationBehavior = raised.TranslationBehavior;
+					if (inertiaArgs.ExpansionBehavior.IsUnconstrained && !raised.ExpansionBehavior.IsUnconstrained) inertiaArgs.ExpansionBehavior = raised.ExpansionBehavior;
+					if (inertiaArgs.RotationBehavior.IsUnconstrained && !raised.RotationBehavior.IsUnconstrained) inertiaArgs.RotationBehavior = raised.RotationBehavior;
+					if (inertiaArgs.TranslationBehavior.IsUnconstrained && !raised.TranslationBehavior.IsUnconstrained) inertiaArgs.TranslationBehavior = raised.TranslationBehavior;
 					handled |= raised.Handled;
 				}
 				break;

@@ -135,7 +135,7 @@ internal class TouchManipulationProcessor
         {
             if (this.pendingArgs is FarPoint.Win.Touch.ManipulationCompletedEventArgs)
             {
-                this.filter.ybq(ManipulationEventKind.Completed, this.pendingArgs);
+                this.filter.RaiseManipulationStage(ManipulationEventKind.Completed, this.pendingArgs);
             }
 
             this.pendingArgs = null;
@@ -237,7 +237,7 @@ internal class TouchManipulationProcessor
 
             FarPoint.Win.Touch.ManipulationDeltaEventArgs manipulationDeltaEventArgs = new FarPoint.Win.Touch.ManipulationDeltaEventArgs(this.GetCumulative(), manipulationDelta1, false, center, deviceType, manipulationVelocities);
 
-            this.filter.ybq(ManipulationEventKind.Delta, manipulationDeltaEventArgs);
+            this.filter.RaiseManipulationStage(ManipulationEventKind.Delta, manipulationDeltaEventArgs);
             // A handler that calls Complete() ends the manipulation and raises Completed.
             if (manipulationDeltaEventArgs.IsComplete)
             {
@@ -257,7 +257,7 @@ internal class TouchManipulationProcessor
 
         FarPoint.Win.Touch.ManipulationStartedEventArgs manipulationStartedEventArgs = new FarPoint.Win.Touch.ManipulationStartedEventArgs(this.contacts.Count, this.GetCumulative(), this.contacts.GetAt(0).CurrentPosition, deviceType);
 
-        this.filter.ybq(ManipulationEventKind.Started, manipulationStartedEventArgs);
+        this.filter.RaiseManipulationStage(ManipulationEventKind.Started, manipulationStartedEventArgs);
         if (manipulationStartedEventArgs.TargetControl)
         {
             this.CompleteManipulation();
@@ -465,7 +465,7 @@ internal class TouchManipulationProcessor
     {
         FarPoint.Win.Touch.ManipulationStartingEventArgs manipulationStartingEventArgs = new FarPoint.Win.Touch.ManipulationStartingEventArgs(this.modes, null, point, deviceType);
 
-        this.filter.ybq(ManipulationEventKind.Starting, manipulationStartingEventArgs);
+        this.filter.RaiseManipulationStage(ManipulationEventKind.Starting, manipulationStartingEventArgs);
 
         this.StartingModes = manipulationStartingEventArgs.Mode;
 
@@ -510,7 +510,7 @@ internal class TouchManipulationProcessor
             }
             else
             {
-                this.filter.ybq(ManipulationEventKind.Completed, manipulationCompletedEventArgs);
+                this.filter.RaiseManipulationStage(ManipulationEventKind.Completed, manipulationCompletedEventArgs);
             }
         }
         this.samples.Clear();
@@ -557,7 +557,7 @@ internal class TouchManipulationProcessor
 
         // The InertiaStarting handler may swap in its own behaviors. Defaults are filled in only
         // where the behavior leaves a value at zero or below.
-        this.filter.ybq(ManipulationEventKind.InertiaStarting, manipulationInertiaStartingEventArgs);
+        this.filter.RaiseManipulationStage(ManipulationEventKind.InertiaStarting, manipulationInertiaStartingEventArgs);
         handler.inertia.translationBehavior = manipulationInertiaStartingEventArgs.TranslationBehavior;
         handler.inertia.expansionBehavior = manipulationInertiaStartingEventArgs.ExpansionBehavior;
         handler.inertia.rotationBehavior = manipulationInertiaStartingEventArgs.RotationBehavior;
@@ -680,7 +680,7 @@ internal class TouchManipulationProcessor
         FarPoint.Win.Touch.ManipulationVelocities manipulationVelocities = new FarPoint.Win.Touch.ManipulationVelocities(inertia.linearVelocityX, inertia.linearVelocityY, inertia.angularVelocity, inertia.expansionVelocity);
         FarPoint.Win.Touch.ManipulationDeltaEventArgs manipulationDeltaEventArgs = new FarPoint.Win.Touch.ManipulationDeltaEventArgs(this.GetCumulative(), currentDelta, true, Point.Round(this.lastCenter), this.lastDeviceType, manipulationVelocities);
 
-        this.filter.ybq(ManipulationEventKind.Delta, manipulationDeltaEventArgs);
+        this.filter.RaiseManipulationStage(ManipulationEventKind.Delta, manipulationDeltaEventArgs);
         if (manipulationDeltaEventArgs.IsComplete)
         {
             this.CompleteManipulation();
@@ -784,10 +784,10 @@ internal class TouchManipulationProcessor
                 TouchContact contact = this.contacts.GetAt(0);
 
                 NativeTouchMethods.PointerInfo pointerInfo;
-                NativeTouchMethods.m_bg(contact.ID, out pointerInfo);
+                NativeTouchMethods.GetPointerInfo(contact.ID, out pointerInfo);
 
                 Point point = new Point(pointerInfo._g.go, pointerInfo._g._b);
-                point = NativeTouchMethods.m_ag(null, point);
+                point = NativeTouchMethods.ScreenToClient(null, point);
                 if (TapTolerance.IsWithinTapTolerance(point, contact.CurrentPosition))
                 {
                     return InteractionResult.None;

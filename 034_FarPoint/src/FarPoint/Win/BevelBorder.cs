@@ -72,7 +72,7 @@ namespace FarPoint.Win
 			// Zero is accepted and gives a border that draws nothing and has a zero inset.
 			if (thickness < 0)
 			{
-				throw new ArgumentException(BrareMexResource.Instance.GetString("BrareMex.InvalidThickness"));
+				throw new ArgumentException(FpWinResource.ResourceManager.GetString("BrareMex.InvalidThickness"));
 			}
 			bevelType = type;
 			highlightColor = highlight;
@@ -110,7 +110,7 @@ namespace FarPoint.Win
 		{
 			if (thickness < 0)
 			{
-				throw new ArgumentException(BrareMexResource.Instance.GetString("BrareMex.InvalidThickness"));
+				throw new ArgumentException(FpWinResource.ResourceManager.GetString("BrareMex.InvalidThickness"));
 			}
 			bevelType = type;
 			highlightColor = highlight;

@@ -23,6 +23,7 @@ using System.Xml;
 
 
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win
 {
@@ -1342,7 +1343,7 @@ namespace FarPoint.Win
             int num;
             // This handles the reference cases first. After it, obj is taken to be a
             // ComplexBorder.
-            if ( BorderComparer.TryCompareReferences( this, obj, out num ) )
+            if ( BorderComparer.CompareBase( this, obj, out num ) )
             {
                 return num;
             }

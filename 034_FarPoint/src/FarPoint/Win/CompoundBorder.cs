@@ -441,7 +441,7 @@ namespace FarPoint.Win
 			
 			// Handles the cases decided without field comparison and sets rtn. Only when it
 			// returns false is obj compared as a CompoundBorder.
-			if (BorderComparer.m_b(this, obj, out rtn))
+			if (BorderComparer.CompareBase(this, obj, out rtn))
 			    return rtn;
 
 			CompoundBorder target = obj as CompoundBorder;
@@ -449,13 +449,13 @@ namespace FarPoint.Win
 			if ((rtn = FaceWidth.CompareTo(target.FaceWidth)) != 0)
 				return rtn;
 
-			if ((rtn = BorderComparer.m_f(FaceColor, target.FaceColor)) != 0)
+			if ((rtn = BorderComparer.CompareColor(FaceColor, target.FaceColor)) != 0)
 				return rtn;
 
-			if ((rtn = BorderComparer.m_d(Inside, target.Inside)) != 0)
+			if ((rtn = BorderComparer.CompareBorders(Inside, target.Inside)) != 0)
 				return rtn;
 
-			return BorderComparer.m_d(Outside, target.Outside);
+			return BorderComparer.CompareBorders(Outside, target.Outside);
 		}
 
 		#region IEnhancedBorder Members

@@ -232,7 +232,7 @@ namespace FarPoint.Win
 		{
 			// Any two non-null empty borders compare equal, because there is no state to order by.
 			int result = 0;
-			BorderComparer.CompareNull(this, obj, out result);
+			BorderComparer.CompareBase(this, obj, out result);
 			return result;
 		}
   }

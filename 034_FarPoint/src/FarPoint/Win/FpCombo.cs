@@ -1619,7 +1619,7 @@ namespace FarPoint.Win
                 return true;
             else if ((key == Keys.Up || key == Keys.Down)
                 && ((int)keyData & ((int)Keys.Alt)) != 262144
-                && this.AcceptsArrowKeys != AcceptsArrowKeys.No)
+                && this.AcceptsArrowKeys != AcceptsArrowKeys.None)
                 return true;
             return base.IsInputKey(keyData);
         }
@@ -2129,14 +2129,14 @@ namespace FarPoint.Win
                     // An editable control handles Up and Down here because its text box would
                     // otherwise move the caret. A non-editable control handles them in
                     // HandleValidKey.
-                    if (this.m_editable && this.AcceptsArrowKeys != AcceptsArrowKeys.No)
+                    if (this.m_editable && this.AcceptsArrowKeys != AcceptsArrowKeys.None)
                     {
                         SelectPrevious();
                         return true;
                     }
                     break;
                 case Keys.Down:
-                    if (this.m_editable && this.AcceptsArrowKeys != AcceptsArrowKeys.No)
+                    if (this.m_editable && this.AcceptsArrowKeys != AcceptsArrowKeys.None)
                     {
                         SelectNext();
                         return true;
@@ -2231,7 +2231,7 @@ namespace FarPoint.Win
                     case Keys.Up:
                         if (((int)ModifierKeys & (int)Keys.Alt) != 262144
                             && !this.m_editable
-                            && this.AcceptsArrowKeys != AcceptsArrowKeys.No)
+                            && this.AcceptsArrowKeys != AcceptsArrowKeys.None)
                         {
                             this.SelectPrevious();
                             return true;
@@ -2240,7 +2240,7 @@ namespace FarPoint.Win
                     case Keys.Down:
                         if (((int)ModifierKeys & (int)Keys.Alt) != 262144
                             && !this.m_editable
-                            && this.AcceptsArrowKeys != AcceptsArrowKeys.No)
+                            && this.AcceptsArrowKeys != AcceptsArrowKeys.None)
                         {
                             this.SelectNext();
                             return true;
@@ -3108,7 +3108,7 @@ namespace FarPoint.Win
                         {
                             this.popUpXP1._k = false;
                         }
-                        this.popUpXP1.m_d();
+                        this.popUpXP1.ClosePopup();
                         this.popUpXP1 = null;
                     }
 

@@ -105,6 +105,14 @@ namespace FarPoint.Win
 
 
 
+		/// <summary>
+		/// Switches a control style of the text box, such as Selectable, from its owner.
+		/// </summary>
+		internal void m_l(ControlStyles flag, bool value)
+		{
+			SetStyle(flag, value);
+		}
+
 		internal void RefreshCaret()
 
 		{

@@ -55,7 +55,7 @@ namespace FarPoint.Win
     {
       // Zero is allowed and yields an inset of zero on every side.
       if (thickness < 0)
-        throw new ArgumentException(FpWinResource.Instance.GetString("FpWin.InvalidThickness"));
+        throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidThickness"));
       m_color = color;
       m_thickness = thickness;
       m_left = true;
@@ -78,7 +78,7 @@ namespace FarPoint.Win
     public LineBorder(Color color, int thickness, bool left, bool top, bool right, bool bottom)
     {
       if (thickness < 0)
-        throw new ArgumentException(FpWinResource.Instance.GetString("FpWin.InvalidThickness"));
+        throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidThickness"));
       m_color = color;
       m_thickness = thickness;
       m_left = left;
@@ -476,7 +476,7 @@ namespace FarPoint.Win
 
 			// CompareNull returns true when either side is null and sets result for that case.
 			// Otherwise obj is taken as a LineBorder.
-			if (BorderComparer.CompareNull(this, obj, out result))
+			if (BorderComparer.CompareBase(this, obj, out result))
 				return result;
 			var lineBorder = obj as LineBorder;
 
@@ -492,7 +492,7 @@ namespace FarPoint.Win
 				return result;
 			if ((result = Thickness.CompareTo(lineBorder.Thickness)) != 0)
 				return result;
-			return BorderComparer.CompareObject(Color, lineBorder.Color);
+			return BorderComparer.CompareColor(Color, lineBorder.Color);
 		}
 		/// <summary>
     /// Compares the specified object to this border to

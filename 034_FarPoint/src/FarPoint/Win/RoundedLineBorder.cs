@@ -36,7 +36,7 @@ namespace FarPoint.Win
       // The base constructor has already rejected a negative thickness, so this check never
       // throws.
       if (thickness < 0) {
-        throw new ArgumentException(FpWinResource.Instance.GetString("FpWin.InvalidThickness"));
+        throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidThickness"));
       }
 		}
 
@@ -52,7 +52,7 @@ namespace FarPoint.Win
     public RoundedLineBorder(Color color, int thickness, bool left, bool top, bool right, bool bottom) : base(color, thickness, left, top, right, bottom)
 		{
       if (thickness < 0) {
-        throw new ArgumentException(FpWinResource.Instance.GetString("FpWin.InvalidThickness"));
+        throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidThickness"));
       }
 		}
 

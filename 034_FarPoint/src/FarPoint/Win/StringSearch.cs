@@ -288,7 +288,7 @@ namespace FarPoint.Win
             if (r == null)
             {
                 if (pattern == null)
-                    throw new SystemException(FpWinResource._b.GetString("FpWin.NullSearchPattern"));
+                    throw new SystemException(FpWinResource.ResourceManager.GetString("FpWin.NullSearchPattern"));
                 try
                 {
                     r = new Regex(pattern, RegexOptions.IgnoreCase);

@@ -2250,7 +2250,7 @@ namespace FarPoint.Win
                         // text.
                         string undo = this.textbox.Text;
                         this.textbox.SelectedText = value;
-                        if (UserEntry == UserEntry.FollowMask)
+                        if (UserEntry == UserEntry.Formatted)
                         {
                             if (!Validate(this.textbox.Text))
                             {
@@ -3814,9 +3814,9 @@ namespace FarPoint.Win
                 OnMouseDown(e);
 
             // A mouse press clears this flag on the input manager.
-            if (this.Formatter != null && this.Formatter.ManageInput != null && this.Formatter.ManageInput is ManageInputHandler)
+            if (this.Formatter != null && this.Formatter.ManageInput != null && this.Formatter.ManageInput is MaskFormatter3)
             {
-                ((ManageInputHandler)this.Formatter.ManageInput).p_i = false;
+                ((MaskFormatter3)this.Formatter.ManageInput).IsCarryPending = false;
             }
         }
 
@@ -4011,7 +4011,7 @@ namespace FarPoint.Win
         /// </summary>
         public virtual void Paste()
         {
-            if (this.UserEntryPriv == UserEntry.FollowMask)
+            if (this.UserEntryPriv == UserEntry.Formatted)
                 this.textbox.PasteFromClipboard();
             else
             {
@@ -4053,7 +4053,7 @@ namespace FarPoint.Win
         {
             // FollowMask has its own undo. Free format undoes once, clears the undo buffer and
             // validates again.
-            if (this.UserEntryPriv == UserEntry.FollowMask)
+            if (this.UserEntryPriv == UserEntry.Formatted)
                 this.textbox.UndoChanges();
             else
                 if (this.textbox.CanUndo)

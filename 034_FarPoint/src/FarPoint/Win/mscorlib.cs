@@ -421,7 +421,7 @@ namespace FarPoint.Win {
 				// path is handled the same. An index outside 0 to 8 throws
 				// IndexOutOfRangeException when the array is read or written.
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[index] = value; 
 			}
@@ -438,7 +438,7 @@ namespace FarPoint.Win {
 				// keep the slot numbers used by the named properties, for example TruePressed is
 				// 3.
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[(int)index] = value;
 			}
@@ -458,7 +458,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[0] = value;
 			}
@@ -476,7 +476,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[6] = value;
 			}
@@ -494,7 +494,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[2] = value;
 			}
@@ -512,7 +512,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[4] = value;
 			}
@@ -530,7 +530,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[8] = value;
 			}
@@ -548,7 +548,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[5] = value;
 			}
@@ -566,7 +566,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[1] = value;
 			}
@@ -584,7 +584,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[7] = value;
 			}
@@ -602,7 +602,7 @@ namespace FarPoint.Win {
 			}
 			set {
 				if (value is Metafile) {
-					value = Picture.m_a(value);
+					value = Picture.ForceBitmapSquareFromMetafile(value);
 				}
 				this.images[3] = value;
 			}

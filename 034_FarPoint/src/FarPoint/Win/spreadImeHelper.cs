@@ -417,9 +417,9 @@ namespace FarPoint.Win
 
         public static void SetImeSentenceMode(IntPtr handle, ImeSentenceMode sentenceMode)
         {
-            // None and NoControl leave the current sentence mode unchanged. A zero handle is also
+            // Inherit and NoControl leave the current sentence mode unchanged. A zero handle is also
             // a no-op.
-            if (sentenceMode == ImeSentenceMode.None || sentenceMode == ImeSentenceMode.NoControl)
+            if (sentenceMode == ImeSentenceMode.Inherit || sentenceMode == ImeSentenceMode.NoControl)
             {
                 return;
             }

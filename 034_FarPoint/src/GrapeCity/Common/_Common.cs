@@ -59,7 +59,7 @@ namespace GrapeCity.Common
 
             // If no licence data is found, the state stays Unknown. That is not Community, so the
             // dialog path is still taken.
-            ActivationState state = ActivationState.Unknown;
+            ActivationState state = ActivationState.NoLicense;
             String message = "";
             if (licenseData != null)
             {
@@ -96,7 +96,7 @@ namespace GrapeCity.Common
             // Unlike CheckLicense, this reads only the design-time state, shows no dialog, and
             // exits the process silently unless the state is Activated or Community.
             ActivationState state = GcLicenseManager<SpreadProduct>.DesignTimeLicense.State;
-            if (state != ActivationState.Activated && state != ActivationState.Community)
+            if (state != ActivationState.ProductActivated && state != ActivationState.Community)
             {
                 System.Environment.Exit(0);
             }
@@ -113,7 +113,7 @@ namespace GrapeCity.Common
             }
             else
             {
-                System.Windows.Forms.MessageBox.Show(Resources.LicenseResource.GetString("BuildToActiaveLicense"), Resources.LicenseResource.GetDialogTitle(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
+                System.Windows.Forms.MessageBox.Show(Resources.LicenseResource.GetString("BuildToActiaveLicense"), Resources.LicenseResource.GetDialogText(), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
             }
         }
 
@@ -138,7 +138,7 @@ namespace GrapeCity.Common
             switch (state)
             {
                 case ActivationState.Community:
-                case ActivationState.Activated:
+                case ActivationState.ProductActivated:
                     return false;
             }
             return !IsDesignTime();

@@ -33,7 +33,11 @@ namespace GrapeCity.Common
         /// <summary>
         /// 试用期已过。
         /// </summary>
-        TrialExpired
+        TrialExpired,
+        /// <summary>
+        /// A free community licence: the licence helper shows no notice for it.
+        /// </summary>
+        Community
     }
     /// <summary>
     /// 定义授权数据接口。

@@ -356,7 +356,7 @@ namespace FarPoint.Win.SuperEdit
             // Only MaskFormatter3 uses the date check flag; other masks ignore it.
             if (m_parsedMask is MaskFormatter3)
             {
-                return ((MaskFormatter3)m_parsedMask).LookupValue(value, checkCorrectFormatDateTime);
+                return ((MaskFormatter3)m_parsedMask).ParseValue(value, checkCorrectFormatDateTime);
             } 
 
             return m_parsedMask.ParseText(value);            

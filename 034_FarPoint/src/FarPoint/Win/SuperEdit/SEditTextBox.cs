@@ -570,7 +570,7 @@ namespace FarPoint.Win.SuperEdit
 					{
 						if (this._formatter != null && this._formatter.ManageInput != null && this._formatter.ManageInput is MaskFormatter3)
 						{
-							((MaskFormatter3)(this._formatter.ManageInput)).IsYearPending = false;
+							((MaskFormatter3)(this._formatter.ManageInput)).IsCarryPending = false;
 						}
 						flag1 = OnKeyDownBackOrDelete(ref msg);
 						// The key always counts as handled once a manager exists, even if nothing
@@ -596,7 +596,7 @@ namespace FarPoint.Win.SuperEdit
 				case 40:
 					if (this._formatter != null && this._formatter.ManageInput != null && this._formatter.ManageInput is MaskFormatter3)
 					{
-						((MaskFormatter3)(this._formatter.ManageInput)).IsYearPending = false;
+						((MaskFormatter3)(this._formatter.ManageInput)).IsCarryPending = false;
 						// With a MaskFormatter3, Up and Down go to the parent first; a result of 1
 						// means the parent took the key, for example to spin the value.
 						if (num1 == (int)Keys.Up || (num1 == (int)Keys.Down && this.Parent != null))
@@ -701,7 +701,7 @@ namespace FarPoint.Win.SuperEdit
 				case 45:
 					if (this._formatter != null && this._formatter.ManageInput != null && this._formatter.ManageInput is MaskFormatter3)
 					{
-						((MaskFormatter3)(this._formatter.ManageInput)).IsYearPending = false;
+						((MaskFormatter3)(this._formatter.ManageInput)).IsCarryPending = false;
 					}
 					flag1 = this.OnKeyDownInsert();
 					break;
@@ -854,7 +854,7 @@ namespace FarPoint.Win.SuperEdit
                         {
                             if (this._formatter.ManageInput is MaskFormatter3)
                             {
-                                SetBaseText(((MaskFormatter3)(this._formatter.ManageInput)).StripSignText(oldText, true));
+                                SetBaseText(((MaskFormatter3)(this._formatter.ManageInput)).NormalizeSign(oldText, true));
                                 SelectionStart = 0;
                                 SelectionLength = 0;
                                 return true;
@@ -884,7 +884,7 @@ namespace FarPoint.Win.SuperEdit
                 }
                 if (!quickExit && this._formatter.ManageInput.IsNegative(oldText.Substring(SelectionStart, SelectionLength)) && this._formatter.ManageInput is MaskFormatter3)
                 {
-                    SetBaseText(((MaskFormatter3)(this._formatter.ManageInput)).StripSignText(oldText, true));
+                    SetBaseText(((MaskFormatter3)(this._formatter.ManageInput)).NormalizeSign(oldText, true));
                     SelectionStart = 0;
                     SelectionLength = 0;
                     return true;
@@ -947,7 +947,7 @@ namespace FarPoint.Win.SuperEdit
                         caretPos = selStart;
                     }
                 }
-                else if (this._formatter.ManageInput is MaskFormatter3 && ((MaskFormatter3)this._formatter.ManageInput).UseGroupSeparator == false && (caretMoved == false))
+                else if (this._formatter.ManageInput is MaskFormatter3 && ((MaskFormatter3)this._formatter.ManageInput).GroupingEnabled == false && (caretMoved == false))
                 {
                     caretPos = selStart;
                 }
@@ -1387,7 +1387,7 @@ namespace FarPoint.Win.SuperEdit
 		{
             if (this._formatter != null && this._formatter.ManageInput != null && this._formatter.ManageInput is MaskFormatter3)
             {
-                ((MaskFormatter3)(this._formatter.ManageInput)).IsYearPending = false;
+                ((MaskFormatter3)(this._formatter.ManageInput)).IsCarryPending = false;
             }
 
             // Hidden controls skip the base LostFocus, so the LostFocus event is not raised while

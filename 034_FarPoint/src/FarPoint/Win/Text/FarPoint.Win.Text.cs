@@ -219,7 +219,7 @@ namespace FarPoint.Win.Text
                 || textOrientation == TextOrientation.TextVerticalFlipped)
             {
                 context.GraphicsMode = DeviceMode.b;
-                transform.RotateBy(realthetaDBL, MatrixOrder.b);
+                transform.RotateBy(realthetaDBL, MatrixOrder.Append);
                 context.WorldTransform = transform;
             }
 
@@ -277,7 +277,7 @@ namespace FarPoint.Win.Text
                     s2 = s2.Trim();
             }
 
-            TextSource source = new TextSource(s2);
+            ArabicTextElementList source = new ArabicTextElementList(s2);
 
             TextLayout.RenderContext renderContext;
             if (textOrientation == TextOrientation.TextTopDown
@@ -395,13 +395,13 @@ namespace FarPoint.Win.Text
                 int fristCharHeight = textLayout.Rows.Length == 0 ? 0
                                         : textLayout.Rows[0].Cells.Length == 0
                                         ? textLayout.Rows[0].Extent.Height
-                                        : textLayout.Rows[0].Cells[0]._b.Height; // first tx char height
+                                        : textLayout.Rows[0].Cells[0].Extent.Height; // first tx char height
 
                 TextLayout.RowLayout lastTxLine = textLayout.Rows.Length == 0 ? null : textLayout.Rows[textLayout.Rows.Length - 1];
                 int lastCharWidth = lastTxLine == null ? 0
                                         : lastTxLine.Cells.Length == 0
                                         ? 0
-                                        : lastTxLine.Cells[lastTxLine.Cells.Length - 1]._b.Height; // last tx char width
+                                        : lastTxLine.Cells[lastTxLine.Cells.Length - 1].Extent.Height; // last tx char width
 
                 if (rotationAngle < 0)
                 {
@@ -472,7 +472,7 @@ namespace FarPoint.Win.Text
                         // avoids dividing by zero.
                         int tmpheight = (textLayout.Rows.Length == 0) ? 0 :
                                          (textLayout.Rows[0].Cells.Length == 0) ? textLayout.Rows[0].Extent.Height :
-                                         textLayout.Rows[0].Cells[0]._b.Height;
+                                         textLayout.Rows[0].Cells[0].Extent.Height;
 
                         int txcharcount;
 
@@ -734,14 +734,14 @@ namespace FarPoint.Win.Text
             // Default alignX, which is the value before any case sets it, takes the indent on the
             // member set here; alignX c takes it on the other member. Distributed text sets both.
             if (alignX == default(HorizontalAlignment2))
-                factory.DefaultStyle.ee = textIndent;
+                factory.DefaultStyle.LeftMargin = textIndent;
             else if (alignX == HorizontalAlignment2.c)
-                factory.DefaultStyle._b = textIndent;
+                factory.DefaultStyle.RightMargin = textIndent;
 
             if (justifyX == TextLayout.TextJustify.Center)
             {
-                factory.DefaultStyle.ee = textIndent;
-                factory.DefaultStyle._b = textIndent;
+                factory.DefaultStyle.LeftMargin = textIndent;
+                factory.DefaultStyle.RightMargin = textIndent;
             }
             factory.Settings.TabStops = new int[1] { tabAdvance };
         }

@@ -75,9 +75,9 @@ namespace FarPoint.Win.Touch
 			// reported as Touch.
 			get
 			{
-                NativeTouchMethods.PointerKind type;
+                NativeTouchMethods.PointerInputKind type;
 				NativeTouchMethods.GetPointerType(this.ID, out type);
-				if ( type == NativeTouchMethods.PointerKind.Pen2)
+				if ( type == NativeTouchMethods.PointerInputKind.Pen2)
 				{
 					return PointerDeviceType.Pen;
 				}

@@ -265,7 +265,7 @@ namespace FarPoint.Win.Touch
         {
             get
             {
-                return (_info._pointerFlags & NativeTouchMethods.PointerFlags.Hover) != 0;
+                return (_info._pointerFlags & NativeTouchMethods.PointerFlags.InRange) != 0;
             }
         }
     }

@@ -1,0 +1,25 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+/// <summary>
+/// A pointer message received by a caret gripper window: where the pointer is, in client
+/// coordinates of the gripper's owner control, and whether the message was handled.
+/// </summary>
+internal class CaretMessageArgs : EventArgs
+{
+    private readonly Point location;
+
+    public CaretMessageArgs(Message m, Control owner)
+    {
+        int packed = MessageParamReader.m_a(m.LParam);
+        location = NativeTouchMethods.ScreenToClient(owner, new Point(NativeTouchMethods.m_f(packed), NativeTouchMethods.m_g(packed)));
+    }
+
+    public Point Location
+    {
+        get { return location; }
+    }
+
+    public bool Handled { get; set; }
+}

@@ -1,0 +1,4 @@
+namespace FarPoint.Win
+{
+	public delegate void ApplyBorderEventHandler(object sender, ApplyBorderEventArgs e);
+}

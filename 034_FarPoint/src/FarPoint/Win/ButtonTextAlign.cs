@@ -1,0 +1,13 @@
+namespace FarPoint.Win
+{
+    /// <summary>
+    /// Where the text of a button stands relative to its picture.
+    /// </summary>
+    public enum ButtonTextAlign
+    {
+        TextLeftPictRight,
+        TextRightPictLeft,
+        TextTopPictBottom,
+        TextBottomPictTop
+    }
+}

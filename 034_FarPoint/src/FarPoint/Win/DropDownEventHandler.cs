@@ -1,0 +1,4 @@
+namespace FarPoint.Win
+{
+	public delegate void DropDownEventHandler(object sender, DropDownEventArgs e);
+}

@@ -1,0 +1,6 @@
+namespace FarPoint.Win
+{
+	public interface IElementStyle
+	{
+	}
+}

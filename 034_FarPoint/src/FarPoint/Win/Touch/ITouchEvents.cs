@@ -1,0 +1,6 @@
+namespace FarPoint.Win.Touch
+{
+	public interface ITouchEvents
+	{
+	}
+}

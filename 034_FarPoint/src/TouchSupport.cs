@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Whether the system sends pointer messages (p_a): Windows 8 (6.2) and later.
+/// </summary>
+internal static class TouchSupport
+{
+	internal static bool p_a
+	{
+		get
+		{
+			OperatingSystem os = Environment.OSVersion;
+			return os.Platform == PlatformID.Win32NT && os.Version >= new Version(6, 2);
+		}
+	}
+}

@@ -6,7 +6,7 @@ namespace GrapeCity
     /// Defines a Copyright class.
     /// </summary>
     [EditorBrowsable( EditorBrowsableState.Never )]
-	public static class Copyright
+	internal static class Copyright
 	{
 		//Copyright information.
 		//used for assemblies, about dialog box, and splash screen display.

@@ -4,7 +4,7 @@ namespace GrapeCity
     /// Copyright class. Information for Copyright document.
     /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    public static class Copyright
+    internal static class Copyright
     {
         /// <summary>
         /// Company name assembly information.

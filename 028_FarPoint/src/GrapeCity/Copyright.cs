@@ -6,7 +6,7 @@ namespace GrapeCity
     /// Copyright Information
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public static class Copyright
+    internal static class Copyright
     {
         #region CompanyName
         public const string CompanyName = "SOLDENIX";

@@ -114,7 +114,7 @@ internal class CalendarElements : Elements
 				int num = ((elements != null) ? elements.Count : 0);
 				if (index < 0 || index > num)
 				{
-					throw new InvalidOperationException(PluginCalendarResource._a.GetString("PluginCalendar.IndexOutOfRange"));
+					throw new InvalidOperationException(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.IndexOutOfRange"));
 				}
 				if (elements != null)
 				{
@@ -325,11 +325,11 @@ internal class CalendarElements : Elements
 				}
 				catch (Exception)
 				{
-					throw new Exception(PluginCalendarResource._a.GetString("PluginCalendar.AddingDayElementsNotSupported"));
+					throw new Exception(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.AddingDayElementsNotSupported"));
 				}
 				if (dayNumber < 1 || dayNumber > 31)
 				{
-					throw new Exception(PluginCalendarResource._a.GetString("PluginCalendar.AddingDayElementsNotSupported"));
+					throw new Exception(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.AddingDayElementsNotSupported"));
 				}
 				obj = new DayElement(element);
 			}
@@ -340,7 +340,7 @@ internal class CalendarElements : Elements
 				// follow the same rule.
 				if (name != "Year")
 				{
-					throw new Exception(PluginCalendarResource._a.GetString("PluginCalendar.AddingYearElementsNotSupported"));
+					throw new Exception(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.AddingYearElementsNotSupported"));
 				}
 				obj = new YearElement(element);
 			}
@@ -349,7 +349,7 @@ internal class CalendarElements : Elements
 				name = ((WeekdaysElement)element).Name;
 				if (name != "Weekdays")
 				{
-					throw new Exception(PluginCalendarResource._a.GetString("PluginCalendar.AddingWeekdaysElementsNotSupported"));
+					throw new Exception(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.AddingWeekdaysElementsNotSupported"));
 				}
 				obj = new WeekdaysElement(element);
 			}
@@ -358,7 +358,7 @@ internal class CalendarElements : Elements
 				name = ((ElementWindowless)element).Name;
 				if (name != "Month")
 				{
-					throw new Exception(PluginCalendarResource._a.GetString("PluginCalendar.AddingMonthElementsNotSupported"));
+					throw new Exception(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.AddingMonthElementsNotSupported"));
 				}
 				obj = new MonthElement(element);
 			}

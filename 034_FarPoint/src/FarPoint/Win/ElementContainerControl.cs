@@ -365,6 +365,24 @@ namespace FarPoint.Win
 			}
 		}
 
+		public virtual void OnPaintBackground(Graphics g, Rectangle rectInput, ElementStyle overrideStyle)
+		{
+			OnPaintBackground(g, rectInput);
+		}
+
+		public virtual void OnPaint(Graphics g, Rectangle rectInput, ElementStyle overrideStyle)
+		{
+			OnPaint(g, rectInput);
+		}
+
+		/// <summary>
+		/// The container itself, as the window of this element.
+		/// </summary>
+		public virtual object GetControl()
+		{
+			return this;
+		}
+
 		/// <summary>
 		/// Paints the foreground picture inside the border and margins.
 		/// </summary>

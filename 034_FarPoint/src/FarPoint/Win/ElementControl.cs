@@ -61,6 +61,10 @@ namespace FarPoint.Win
 		/// Builds a control with the element properties of cloneFrom (an element or element
 		/// control); with noParent false it is also put into the same parent.
 		/// </summary>
+		public ElementControl(object cloneFrom) : this(cloneFrom, false)
+		{
+		}
+
 		public ElementControl(object cloneFrom, bool noParent) : this()
 		{
 			IElement c = cloneFrom as IElement;
@@ -943,6 +947,170 @@ namespace FarPoint.Win
 					PaintSpecialForeground(g, rect);
 				}
 			}
+		}
+
+		/// <summary>
+		/// Paints the background with the set properties of overrideStyle applied for the
+		/// painting only.
+		/// </summary>
+		public virtual void OnPaintBackground(Graphics g, Rectangle rectInput, ElementStyle overrideStyle)
+		{
+			WithStyle(overrideStyle, delegate { OnPaintBackground(g, rectInput); });
+		}
+
+		public virtual void OnPaint(Graphics g, Rectangle rectInput, ElementStyle overrideStyle)
+		{
+			WithStyle(overrideStyle, delegate { OnPaint(g, rectInput); });
+		}
+
+		private void WithStyle(ElementStyle style, Action paint)
+		{
+			if (style == null)
+			{
+				paint();
+				return;
+			}
+			object saved = MemberwiseClone();
+			bool redraw = redrawPriv;
+			redrawPriv = false;
+			try
+			{
+				SetElementStyle(style);
+				redrawPriv = redraw;
+				paint();
+			}
+			finally
+			{
+				ElementControl before = (ElementControl)saved;
+				borderPriv = before.borderPriv;
+				picture = before.picture;
+				transpColor = before.transpColor;
+				pictMargin = before.pictMargin;
+				marginLeft = before.marginLeft;
+				marginTop = before.marginTop;
+				marginRight = before.marginRight;
+				marginBottom = before.marginBottom;
+				foregroundImagePriv = before.foregroundImagePriv;
+				backgroundImagePriv = before.backgroundImagePriv;
+				fontPriv = before.fontPriv;
+				backColorPriv = before.backColorPriv;
+				foreColorPriv = before.foreColorPriv;
+				halignPriv = before.halignPriv;
+				valignPriv = before.valignPriv;
+				talignPriv = before.talignPriv;
+				textOrient = before.textOrient;
+				pictureOrient = before.pictureOrient;
+				canFocusPriv = before.canFocusPriv;
+				redrawPriv = redraw;
+			}
+		}
+
+		/// <summary>
+		/// Takes the properties the style sets (font, colors, alignments, orientations, picture
+		/// settings, border, images, text, margins, focus, visibility, enabling).
+		/// </summary>
+		public virtual void SetElementStyle(ElementStyle style)
+		{
+			if (style.IsFontSet())
+			{
+				FontPriv = (Font)style.Font.Clone();
+			}
+			if (style.IsBackColorSet())
+			{
+				backColorPriv = style.BackColor;
+			}
+			if (style.IsForeColorSet())
+			{
+				foreColorPriv = style.ForeColor;
+			}
+			if (style.IsAlignHorzSet())
+			{
+				halignPriv = style.AlignHorz;
+			}
+			if (style.IsAlignVertSet())
+			{
+				valignPriv = style.AlignVert;
+			}
+			if (style.IsAlignTextSet())
+			{
+				talignPriv = style.AlignText;
+			}
+			if (style.IsTextOrientationSet())
+			{
+				textOrient = style.TextOrientation;
+			}
+			if (style.IsPictureOrientationSet())
+			{
+				pictureOrient = style.PictureOrientation;
+			}
+			if (style.IsPictureTransparencyColorSet())
+			{
+				transpColor = style.PictureTransparencyColor;
+			}
+			if (style.IsCanFocusSet())
+			{
+				canFocusPriv = style.CanFocus;
+			}
+			if (style.IsVisibleSet())
+			{
+				Visible = style.Visible;
+			}
+			if (style.IsEnabledSet())
+			{
+				base.Enabled = style.Enabled;
+			}
+			if (style.IsBorderSet())
+			{
+				borderPriv = style.Border;
+			}
+			if (style.IsPictureSet())
+			{
+				picture = (Image)style.Picture.Clone();
+			}
+			if (style.IsPictureMarginSet())
+			{
+				pictMargin = style.PictureMargin;
+			}
+			if (style.IsForegroundImageSet())
+			{
+				foregroundImagePriv = (Picture)style.ForegroundImage.Clone();
+			}
+			if (style.IsBackgroundImageSet())
+			{
+				backgroundImagePriv = (Picture)style.BackgroundImage.Clone();
+			}
+			if (style.IsTextSet())
+			{
+				TextPriv = style.Text;
+			}
+			if (style.IsMarginRightSet())
+			{
+				marginRight = style.MarginRight;
+			}
+			if (style.IsMarginLeftSet())
+			{
+				marginLeft = style.MarginLeft;
+			}
+			if (style.IsMarginTopSet())
+			{
+				marginTop = style.MarginTop;
+			}
+			if (style.IsMarginBottomSet())
+			{
+				marginBottom = style.MarginBottom;
+			}
+			if (redrawPriv)
+			{
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// The control itself, as the window of this element.
+		/// </summary>
+		public virtual object GetControl()
+		{
+			return this;
 		}
 
 		protected virtual void PaintBackColor(Graphics g, Rectangle r)

@@ -50,5 +50,18 @@ namespace FarPoint.Win
 		void OnPaintBackground(Graphics g, Rectangle rectInput);
 
 		void OnPaint(Graphics g, Rectangle rectInput);
+
+		/// <summary>
+		/// Paints the background as the element would look with the set properties of
+		/// overrideStyle (null paints it as it is).
+		/// </summary>
+		void OnPaintBackground(Graphics g, Rectangle rectInput, ElementStyle overrideStyle);
+
+		void OnPaint(Graphics g, Rectangle rectInput, ElementStyle overrideStyle);
+
+		/// <summary>
+		/// The window of the element, or null for a windowless element.
+		/// </summary>
+		object GetControl();
 	}
 }

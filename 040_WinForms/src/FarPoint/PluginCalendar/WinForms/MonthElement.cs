@@ -491,7 +491,7 @@ namespace FarPoint.PluginCalendar.WinForms
 				c.SetElementStyle(this.dropDownItemStyle);
 				// The cell's name holds its month number; OnDDMonthApply reads it back.
 				if ((i + 1) == this.text)
-					c.SetState(ElementState.Selected);
+					c.SetState(ElementState.Inverted);
 
 				c.Parent = dropDownMonths;
 				c.Visible = true;

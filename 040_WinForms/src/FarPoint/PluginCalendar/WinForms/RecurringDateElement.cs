@@ -32,13 +32,13 @@ public class RecurringDateElement : DayElement
 	{
 		if (recurringDate.Length != 4)
 		{
-			throw new InvalidExpressionException(PluginCalendarResource._a.GetString("PluginCalendar.InvalidRecurringDate"));
+			throw new InvalidExpressionException(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.InvalidRecurringDate"));
 		}
 		for (int i = 0; i < recurringDate.Length; i++)
 		{
 			if (!char.IsDigit(recurringDate, i))
 			{
-				throw new InvalidExpressionException(PluginCalendarResource._a.GetString("PluginCalendar.InvalidRecurringDate"));
+				throw new InvalidExpressionException(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.InvalidRecurringDate"));
 			}
 		}
 		Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);

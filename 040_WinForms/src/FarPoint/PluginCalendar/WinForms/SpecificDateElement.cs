@@ -33,13 +33,13 @@ public class SpecificDateElement : DayElement
 	{
 		if (specificDate.Length != 8)
 		{
-			throw new InvalidExpressionException(PluginCalendarResource._a.GetString("PluginCalendar.InvalidDate"));
+			throw new InvalidExpressionException(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.InvalidDate"));
 		}
 		for (int i = 0; i < specificDate.Length; i++)
 		{
 			if (!char.IsDigit(specificDate, i))
 			{
-				throw new InvalidExpressionException(PluginCalendarResource._a.GetString("PluginCalendar.InvalidDate"));
+				throw new InvalidExpressionException(PluginCalendarResource.ResourceManager.GetString("PluginCalendar.InvalidDate"));
 			}
 		}
 		Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);

@@ -97,7 +97,7 @@ namespace FarPoint.PluginCalendar.WinForms
         private string[] dayNames;
         private string[] monthNames;
 
-        private MouseRouter mouseRouter;
+        private EventRelayElement mouseRouter;
         private FarPoint.Win.Touch.MouseTapStylusStatusTracker statusTracker;
 
         private System.ComponentModel.Container components = null;
@@ -654,7 +654,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     day.ToggleState();
                     day.Update();
                 }
-                else if (multiSelect && day.Selectable && day.State != ElementState.Unselectable)
+                else if (multiSelect && day.Selectable && day.State != ElementState.Inactive)
                 {
                     day.ToggleState();
                     day.Update();
@@ -1447,7 +1447,7 @@ namespace FarPoint.PluginCalendar.WinForms
                                     DayElement day = this.GetDayElement(time.Day);
                                     if (day != null)
                                     {
-                                        if (day.State == ElementState.Selected)
+                                        if (day.State == ElementState.Inverted)
                                         {
                                             day.ToggleState();
                                         }
@@ -1899,7 +1899,7 @@ namespace FarPoint.PluginCalendar.WinForms
         {
             get
             {
-                return PictureOrientation.Normal;
+                return PictureOrientation.PictureRotateNone;
             }
             set
             {
@@ -1929,7 +1929,7 @@ namespace FarPoint.PluginCalendar.WinForms
         {
             get
             {
-                return TextOrientation.Normal;
+                return TextOrientation.TextHorizontal;
             }
             set
             {
@@ -1940,11 +1940,11 @@ namespace FarPoint.PluginCalendar.WinForms
         /// Returns <see cref="HorizontalAlignment.Left"/> and has no effect in this version.
         /// </summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden) ]
-        public override HorizontalAlignment AlignHorz
+        public override FarPoint.Win.HorizontalAlignment AlignHorz
         {
             get
             {
-                return HorizontalAlignment.Left;
+                return FarPoint.Win.HorizontalAlignment.Left;
             }
 
             set
@@ -1975,7 +1975,7 @@ namespace FarPoint.PluginCalendar.WinForms
         {
             get
             {
-                return TextAlign.Left;
+                return TextAlign.TextLeftPictRight;
             }
             set
             {
@@ -2197,7 +2197,7 @@ namespace FarPoint.PluginCalendar.WinForms
             {
                 if (((IElement)Elements[num]).GetControl() != null)
                 {
-                    this.Controls.Add(((IElement)Elements[num]).GetControl());
+                    this.Controls.Add((Control)((IElement)Elements[num]).GetControl());
                 }
             }
         }
@@ -2963,7 +2963,7 @@ namespace FarPoint.PluginCalendar.WinForms
                                     element.Visible = false;
                                     // Special dates are always drawn in Normal state, so they
                                     // never show the selection style.
-                                    if (specific.State == ElementState.Selected)
+                                    if (specific.State == ElementState.Inverted)
                                     {
                                         specific.State = ElementState.Normal;
                                     }
@@ -2986,7 +2986,7 @@ namespace FarPoint.PluginCalendar.WinForms
                                 {
                                     element2 = true;
                                     element.Visible = false;
-                                    if (recurring.State == ElementState.Selected)
+                                    if (recurring.State == ElementState.Inverted)
                                     {
                                         recurring.State = ElementState.Normal;
                                     }
@@ -3103,7 +3103,7 @@ namespace FarPoint.PluginCalendar.WinForms
             {
                 // Days marked not selectable, or in Unselectable state, are skipped, but they
                 // still receive focus below.
-                if ((d.Selectable) && (d.State != ElementState.Unselectable))
+                if ((d.Selectable) && (d.State != ElementState.Inactive))
                 {
                     int pos;
 
@@ -3118,7 +3118,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     this.OnDaySelected(DSE);
                     if (!DSE.Cancel)
                     {
-                        if ((selected) && (d.State != ElementState.Selected))
+                        if ((selected) && (d.State != ElementState.Inverted))
                         {
 
                             // Does nothing if the date is already in the list, so repeated calls
@@ -3135,7 +3135,7 @@ namespace FarPoint.PluginCalendar.WinForms
                                     if (currentDate.Year == y.Year && currentDate.Month == m.Month)
                                     {
                                         DayElement pd = GetDayElement(currentDate.Day);
-                                        if (pd.State == ElementState.Selected && pd.Selectable)
+                                        if (pd.State == ElementState.Inverted && pd.Selectable)
                                         {
                                             pd.ToggleState();
                                         }
@@ -3183,7 +3183,7 @@ namespace FarPoint.PluginCalendar.WinForms
             DayElement day;
             // The mouse router is created before the elements so its handlers are in place when
             // the first layout runs.
-            mouseRouter = new MouseRouter();
+            mouseRouter = new EventRelayElement();
             mouseRouter.Visible = false;
             this.AttachMouseEventRouterHandlers();
             
@@ -3291,7 +3291,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     nextDay = (DayElement)Elements.FindDayElement(Year, Month, d, false);
                     if (!multiSelect)
                     {
-                        if ((nextDay != null) && (nextDay.Visible) && (nextDay.State != ElementState.Unselectable))
+                        if ((nextDay != null) && (nextDay.Visible) && (nextDay.State != ElementState.Inactive))
                         {
                             // With Ctrl held, focus moves without changing the selection.
                             if ((ModifierKeys & Keys.Control) != Keys.Control)
@@ -3314,7 +3314,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     else
                     {
                         // Multi-select moves only the focus; Space selects.
-                        if ((nextDay != null) && (nextDay.Visible) && (nextDay.State != ElementState.Unselectable))
+                        if ((nextDay != null) && (nextDay.Visible) && (nextDay.State != ElementState.Inactive))
                         {
                             if (this.ContainsFocus)
                             {
@@ -3456,7 +3456,7 @@ namespace FarPoint.PluginCalendar.WinForms
                             // The old day is un-highlighted only when it is in the same month. A
                             // selection from another month has no visible element to clear.
                             if ((newStamp.Year == currentDate.Year) && (newStamp.Month == currentDate.Month) &&
-                                prevDayEl.State == ElementState.Selected && prevDayEl.Selectable)
+                                prevDayEl.State == ElementState.Inverted && prevDayEl.Selectable)
                             {
                                 prevDayEl.ToggleState();
                             }
@@ -3464,7 +3464,7 @@ namespace FarPoint.PluginCalendar.WinForms
                         currentDate = newStamp;
                         if (d.State == ElementState.Normal)
                         {
-                            d.State = ElementState.Selected;
+                            d.State = ElementState.Inverted;
                         }
                         ChangeFocusDay(d);
                     }
@@ -3473,7 +3473,7 @@ namespace FarPoint.PluginCalendar.WinForms
                         // On cancel the day toggled by the caller is switched back, and the
                         // previous day is re-highlighted. The visible state then matches the
                         // unchanged currentDate.
-                        if ((d.State == ElementState.Selected) && d.Selectable)
+                        if ((d.State == ElementState.Inverted) && d.Selectable)
                         {
                             d.ToggleState();
                             PaintIndividualDay(d, false);
@@ -3495,7 +3495,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     {
                         // In multi-select the day's state after the caller's toggle decides
                         // whether the date is added or removed.
-                        if (d.State == ElementState.Selected)
+                        if (d.State == ElementState.Inverted)
                         {
                             // The date is added without a duplicate check.
                             selectedDates.Add(newStamp);
@@ -3517,7 +3517,7 @@ namespace FarPoint.PluginCalendar.WinForms
                     }
                     else
                     {
-                        if ((d.State == ElementState.Selected) && d.Selectable)
+                        if ((d.State == ElementState.Inverted) && d.Selectable)
                         {
                             d.ToggleState();
                             PaintIndividualDay(d, false);
@@ -4005,9 +4005,9 @@ namespace FarPoint.PluginCalendar.WinForms
                             d2.SetRedraw(false, false);
                             if ((selMonth == dt2.Month) && (newYear == dt2.Year))
                             {
-                                d2.SetState(ElementState.Selected);
+                                d2.SetState(ElementState.Inverted);
                             }
-                            else if (d2.State != ElementState.Unselectable)
+                            else if (d2.State != ElementState.Inactive)
                             {
                                 d2.SetState(ElementState.Normal);
                             }
@@ -4154,20 +4154,20 @@ namespace FarPoint.PluginCalendar.WinForms
                                 // This is out of bounds scenario.
                                 if (newYear == dateMin.Year && newMonth == dateMin.Month && dt2.Day < dateMin.Day)
                                 {
-                                    GetDayElement(dateMin.Day).SetState(ElementState.Selected);
+                                    GetDayElement(dateMin.Day).SetState(ElementState.Inverted);
                                 }
                                 // preserve selected day
                                 else if (newYear == dateMax.Year && newMonth == dateMax.Month && CurrentDate.Day > dateMax.Day)
                                 {
-                                    GetDayElement(dateMax.Day).SetState(ElementState.Selected);
+                                    GetDayElement(dateMax.Day).SetState(ElementState.Inverted);
                                 }
 
                                 else
                                 {
-                                    d2.SetState(ElementState.Selected);
+                                    d2.SetState(ElementState.Inverted);
                                 }
                             }
-                            else if (d2.State != ElementState.Unselectable)
+                            else if (d2.State != ElementState.Inactive)
                             {
 
                                 d2.SetState(ElementState.Normal);

@@ -383,7 +383,7 @@ namespace FarPoint.PluginCalendar.WinForms
           elementControl2.Border = (IBorder) new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
           elementControl2.SetElementStyle(this.elementStyle);
           if (i == 5)
-            elementControl2.SetState(ElementState.Focused);
+            elementControl2.SetState(ElementState.Inverted);
           elementControl2.Parent = (Control) this.m_Form;
           elementControl2.Visible = true;
           elementControl2.Size = new Size(num5, num6);

@@ -1,0 +1,4 @@
+namespace FarPoint.PluginCalendar.WinForms
+{
+    public delegate void MonthChangingEventHandler(object sender, MonthChangingEventArgs e);
+}

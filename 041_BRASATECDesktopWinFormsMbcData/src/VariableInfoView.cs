@@ -94,12 +94,12 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
             _loading = true;
 
             MbcVariableType type = _variableInfo.GetVariableType(iVar);
-            gridCategories.Enabled = type != MbcVariableType.Continuous;
+            gridCategories.Enabled = type != MbcVariableType.IndependentContinuous;
 
             // Level values apply only to categorical variables and offstate only to dependent
             // ones. Continuous variables have no categories, so their grid is disabled and
             // emptied.
-            gridCategories.Columns[1].Visible = type == MbcVariableType.Categorical;
+            gridCategories.Columns[1].Visible = type == MbcVariableType.Independent;
             gridCategories.Columns[2].Visible = type == MbcVariableType.Dependent;
 
             if (gridCategories.Enabled == true)
@@ -282,7 +282,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
         {
             foreach (DataGridViewCell current in gridVariables.SelectedCells)
             {
-                gridVariables[1, current.RowIndex].Value = MbcVariableType.Categorical;
+                gridVariables[1, current.RowIndex].Value = MbcVariableType.Independent;
             }
 
             // Each assignment above raises CellValueChanged and stores the type. The category grid
@@ -295,7 +295,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
         {
             foreach (DataGridViewCell current in gridVariables.SelectedCells)
             {
-                gridVariables[1, current.RowIndex].Value = MbcVariableType.Continuous;
+                gridVariables[1, current.RowIndex].Value = MbcVariableType.IndependentContinuous;
             }
 
             VariableCell_CurrentCellChanged(sender, e);
@@ -418,7 +418,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
                         // update labels and values if file line exists in project
                         for (int i = 0; i < _variableInfo.VariableCount; i++)
                         {
-                            if (_variableInfo.GetVariableType(i) != MbcVariableType.Continuous)
+                            if (_variableInfo.GetVariableType(i) != MbcVariableType.IndependentContinuous)
                             {
                                 for (int j = 0; j < _variableInfo.GetVariableCategoryCount(i); j++)
                                 {
@@ -439,7 +439,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
                                                 gridCategories[0, j].Value = levelLabel;
 
                                                 // set level value (only for categorical variables)
-                                                if (_variableInfo.GetVariableType(i) == MbcVariableType.Categorical)
+                                                if (_variableInfo.GetVariableType(i) == MbcVariableType.Independent)
                                                 {
                                                     gridCategories[1, j].Value = levelValue;
                                                 }
@@ -451,7 +451,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
                                         }
                                         _variableInfo.SetVariableCategoryLabel(i, j, levelLabel);
 
-                                        if (_variableInfo.GetVariableType(i) == MbcVariableType.Categorical)
+                                        if (_variableInfo.GetVariableType(i) == MbcVariableType.Independent)
                                         {
                                             _variableInfo.SetVariableCategoryValue(i, j, levelValue);
                                         }
@@ -580,7 +580,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
             for (int i = 0; i < _variableInfo.VariableCount; i++)
             {
                 // do not include target variable nor continuous variables in list
-                if (iSelVar != i && _variableInfo.GetVariableType(i) != MbcVariableType.Continuous)
+                if (iSelVar != i && _variableInfo.GetVariableType(i) != MbcVariableType.IndependentContinuous)
                 {
                     string[] categories =
                         _variableInfo.GetVariableCategoryLabels(i).ToArray();

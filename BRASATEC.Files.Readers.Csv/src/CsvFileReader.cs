@@ -33,7 +33,12 @@ namespace BRASATEC.Files.Readers.Csv
         /// <summary>
         /// The labels of the header row; empty without a header.
         /// </summary>
-        public IEnumerable<string> ColumnLabels { get; private set; } = new string[0];
+        public string[] ColumnLabels { get; private set; } = new string[0];
+
+        /// <summary>
+        /// The text encoding of the file (from its byte order mark; UTF-8 without one).
+        /// </summary>
+        public System.Text.Encoding Encoding => _stream?.CurrentEncoding ?? System.Text.Encoding.UTF8;
 
         /// <summary>
         /// The 1-based file row of the record last read.

@@ -20,10 +20,16 @@ namespace BRASATEC.Desktop.Data.RespondentFilterInfo
             double value = demographics[Variable - 1];
             switch (Comparator)
             {
+                case RespondentFilterComparator.NotEqual:
+                    return value != Value;
                 case RespondentFilterComparator.LessThan:
                     return value < Value;
                 case RespondentFilterComparator.GreaterThan:
                     return value > Value;
+                case RespondentFilterComparator.LessThanOrEqual:
+                    return value <= Value;
+                case RespondentFilterComparator.GreaterThanOrEqual:
+                    return value >= Value;
                 default:
                     return value == Value;
             }

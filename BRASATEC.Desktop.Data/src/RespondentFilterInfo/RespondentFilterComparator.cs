@@ -10,10 +10,19 @@ namespace BRASATEC.Desktop.Data.RespondentFilterInfo
         [Description("=")]
         Equal,
 
+        [Description("!=")]
+        NotEqual,
+
+        [Description(">")]
+        GreaterThan,
+
         [Description("<")]
         LessThan,
 
-        [Description(">")]
-        GreaterThan
+        [Description(">=")]
+        GreaterThanOrEqual,
+
+        [Description("<=")]
+        LessThanOrEqual
     }
 }

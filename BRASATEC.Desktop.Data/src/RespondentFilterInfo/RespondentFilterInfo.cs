@@ -105,15 +105,9 @@ namespace BRASATEC.Desktop.Data.RespondentFilterInfo
 
         private static string Symbol(RespondentFilterComparator comparator)
         {
-            switch (comparator)
-            {
-                case RespondentFilterComparator.LessThan:
-                    return "<";
-                case RespondentFilterComparator.GreaterThan:
-                    return ">";
-                default:
-                    return "=";
-            }
+            var field = typeof(RespondentFilterComparator).GetField(comparator.ToString());
+            var description = (System.ComponentModel.DescriptionAttribute)System.Attribute.GetCustomAttribute(field, typeof(System.ComponentModel.DescriptionAttribute));
+            return description.Description;
         }
 
         #region ISupportErrorQueries

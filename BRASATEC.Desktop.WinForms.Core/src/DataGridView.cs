@@ -1,0 +1,110 @@
+namespace BRASATEC.Desktop.WinForms.Core
+{
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Globalization;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// A data grid that can number its rows in the row headers and take pasted text: tab-separated
+    /// fields fill the columns from the current cell, and with AllowSpacesToParseColumns spaces
+    /// separate them too.
+    /// </summary>
+    public class DataGridView : System.Windows.Forms.DataGridView
+    {
+        private bool _showRowNumbers = true;
+
+        [DefaultValue(true)]
+        public bool ShowRowNumbers
+        {
+            get { return _showRowNumbers; }
+            set { _showRowNumbers = value; Invalidate(); }
+        }
+
+        [DefaultValue(true)]
+        public bool AllowSpacesToParseColumns { get; set; } = true;
+
+        /// <summary>
+        /// When set, the selection is drawn only while the grid has the focus.
+        /// </summary>
+        [DefaultValue(false)]
+        public bool HideSelection { get; set; }
+
+        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
+        {
+            base.OnCellFormatting(e);
+            if (HideSelection && !Focused && !ContainsFocus)
+            {
+                e.CellStyle.SelectionBackColor = e.CellStyle.BackColor;
+                e.CellStyle.SelectionForeColor = e.CellStyle.ForeColor;
+            }
+        }
+
+        protected override void OnEnter(System.EventArgs e)
+        {
+            base.OnEnter(e);
+            Invalidate();
+        }
+
+        protected override void OnLeave(System.EventArgs e)
+        {
+            base.OnLeave(e);
+            Invalidate();
+        }
+
+        protected override void OnRowPostPaint(DataGridViewRowPostPaintEventArgs e)
+        {
+            base.OnRowPostPaint(e);
+            if (!_showRowNumbers || !RowHeadersVisible)
+            {
+                return;
+            }
+            var header = new Rectangle(e.RowBounds.Left, e.RowBounds.Top, RowHeadersWidth - 4, e.RowBounds.Height);
+            TextRenderer.DrawText(e.Graphics, (e.RowIndex + 1).ToString(CultureInfo.CurrentCulture), Font, header,
+                SystemColors.ControlText, TextFormatFlags.VerticalCenter | TextFormatFlags.Right);
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == (Keys.Control | Keys.V) && !IsCurrentCellInEditMode && !ReadOnly && CurrentCell != null && Clipboard.ContainsText())
+            {
+                PasteText(Clipboard.GetText());
+                return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        /// <summary>
+        /// Writes the lines of the text into the rows from the current cell down, the fields of
+        /// each line into the columns from the current column right; cells past the grid are
+        /// dropped.
+        /// </summary>
+        public void PasteText(string text)
+        {
+            char[] separators = AllowSpacesToParseColumns ? new[] { '\t', ' ' } : new[] { '\t' };
+            string[] lines = text.Replace("\r\n", "\n").TrimEnd('\n').Split('\n');
+            int row = CurrentCell.RowIndex;
+            foreach (string line in lines)
+            {
+                if (row >= RowCount)
+                {
+                    break;
+                }
+                int column = CurrentCell.ColumnIndex;
+                foreach (string field in line.Split(separators))
+                {
+                    if (column >= ColumnCount)
+                    {
+                        break;
+                    }
+                    if (!this[column, row].ReadOnly)
+                    {
+                        this[column, row].Value = field;
+                    }
+                    column++;
+                }
+                row++;
+            }
+        }
+    }
+}

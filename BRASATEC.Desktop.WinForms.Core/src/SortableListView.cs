@@ -1,0 +1,85 @@
+namespace BRASATEC.Desktop.WinForms.Core
+{
+    using System;
+    using System.Collections;
+    using System.ComponentModel;
+    using System.Globalization;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// A list view in details view sorted by one column; clicking a column header sorts by it,
+    /// clicking it again reverses the order. Cells that are numbers or dates sort as such.
+    /// </summary>
+    public class SortableListView : ListView
+    {
+        private int _sortColumn;
+
+        public SortableListView()
+        {
+            ListViewItemSorter = new ItemComparer(this);
+        }
+
+        [DefaultValue(0)]
+        public int SortColumn
+        {
+            get { return _sortColumn; }
+            set
+            {
+                _sortColumn = value;
+                Sort();
+            }
+        }
+
+        protected override void OnColumnClick(ColumnClickEventArgs e)
+        {
+            base.OnColumnClick(e);
+            if (e.Column == _sortColumn)
+            {
+                Sorting = Sorting == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
+            }
+            else
+            {
+                _sortColumn = e.Column;
+                Sorting = SortOrder.Ascending;
+            }
+            Sort();
+        }
+
+        private class ItemComparer : IComparer
+        {
+            private readonly SortableListView _owner;
+
+            public ItemComparer(SortableListView owner)
+            {
+                _owner = owner;
+            }
+
+            public int Compare(object x, object y)
+            {
+                string a = Cell((ListViewItem)x);
+                string b = Cell((ListViewItem)y);
+                int result;
+                double da, db;
+                DateTime ta, tb;
+                if (double.TryParse(a, NumberStyles.Any, CultureInfo.CurrentCulture, out da) && double.TryParse(b, NumberStyles.Any, CultureInfo.CurrentCulture, out db))
+                {
+                    result = da.CompareTo(db);
+                }
+                else if (DateTime.TryParse(a, CultureInfo.CurrentCulture, DateTimeStyles.None, out ta) && DateTime.TryParse(b, CultureInfo.CurrentCulture, DateTimeStyles.None, out tb))
+                {
+                    result = ta.CompareTo(tb);
+                }
+                else
+                {
+                    result = string.Compare(a, b, StringComparison.CurrentCultureIgnoreCase);
+                }
+                return _owner.Sorting == SortOrder.Descending ? -result : result;
+            }
+
+            private string Cell(ListViewItem item)
+            {
+                return _owner._sortColumn < item.SubItems.Count ? item.SubItems[_owner._sortColumn].Text : string.Empty;
+            }
+        }
+    }
+}

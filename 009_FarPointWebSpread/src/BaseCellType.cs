@@ -14,7 +14,7 @@ namespace FarPoint.Web.Spread
     using System.Web.UI.WebControls;
 
     [Serializable]
-    public abstract class BaseCellType : ICellType, IEditor, IRenderer, IFormatter, ICloneable, IPdfSupport
+    public abstract class BaseCellType : ICellType, IEditor, IRenderer, Renderer.IFormatter, ICloneable, IPdfSupport
     {
         // Methods
         protected BaseCellType()

@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using FarPoint.CalcEngine;
-using FarPoint.CalcEngine.Commands;
 using FarPoint.Excel;
 using FarPoint.Web.Spread;
 using FarPoint.Web.Spread.Model;
@@ -563,7 +562,6 @@ namespace FarPoint.Web.Spread
         /// Suffix added to names scoped to a single sheet.
         /// </summary>
         internal static string sheetLevelCustomNameSuffix = "_xxxSheet";
-        internal static ResourceManager resourceMgr = null;
         internal enum ExcelVersion
         {
             Excel2003 = 0x0000,

@@ -143,7 +143,7 @@ namespace FarPoint.Web.Spread
         /// </summary>
         public bool ExcelSetTabs(bool dispTabs, int itabCur, int itabFirst, int ctabSel, int wTabRatio) {
             if (spread!=null) {
-                spread.Tab.TabControlPolicy=(dispTabs ? TabControlPolicy.DisplayControl : TabControlPolicy.Hidden);
+                spread.Tab.TabControlPolicy=(dispTabs ? TabControlPolicy.Always : TabControlPolicy.Never);
                 // Stored here instead of being applied at once, so the active sheet can be chosen
                 // after all sheets are loaded.
                 activeSheetIndex = itabCur;

@@ -1,4 +1,3 @@
-using FarPoint.Globalization;
 
 namespace FarPoint.Web.Spread
 {

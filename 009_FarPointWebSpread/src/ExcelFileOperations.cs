@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Drawing.Design;
 using System.Drawing.Printing;
 using FarPoint.Web.Spread;
-using FarPoint.Globalization;
 using FarPoint.Web.Spread.Model;
 using FarPoint.Excel;
 

@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace FarPoint.Web.Spread
 {
-	internal class ExcelFormula
+	internal partial class ExcelFormula
 	{
 		/// <summary>
 		/// Translates one function token into an expression on the operand stack. The arguments

@@ -13,12 +13,7 @@ using System.Web.UI.WebControls;
 using FarPoint.Web.Spread.Model;
 using FarPoint.CalcEngine;
 using Design=FarPoint.Web.Spread.Design;
-using RalraNoDesigner = FarPoint.Web.Spread.Design.RalraNoDesigner;
 using System.Collections.Generic;
-using FarPoint.Web.Spread.Serialization;
-using FarPoint.Web.Spread.HistoryServices;
-using FarPoint.Web.Spread.SmartTag;
-using FarPoint.Web.Spread.Localization;
 
 namespace FarPoint.Web.Spread {
 	/// <summary>

@@ -289,9 +289,9 @@ namespace FarPoint.Web.Spread
             pd.PrinterSettings.DefaultPageSettings.Color = sheetView.PrintInfo.ShowColor;
 
             bool oldLandscape = pd.DefaultPageSettings.Landscape;
-            // AsShownHere keeps whatever orientation the page settings already had.
+            // Auto keeps whatever orientation the page settings already had.
             pd.DefaultPageSettings.Landscape = (sheetView.PrintInfo.Orientation == PrintOrientation.Landscape ||
-                (sheetView.PrintInfo.Orientation == PrintOrientation.AsShownHere && oldLandscape));
+                (sheetView.PrintInfo.Orientation == PrintOrientation.Auto && oldLandscape));
 
             Graphics g = null;
 

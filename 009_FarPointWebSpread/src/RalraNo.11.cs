@@ -19,7 +19,6 @@ using FarPoint.Web.Spread.Design;
 using FarPoint.Web.Spread.Model;
 using FarPoint.Excel;
 using FarPoint.CalcEngine;
-using FarPoint.Web.Spread.Chart;
 using System.Diagnostics;
 
 namespace FarPoint.Web.Spread

@@ -19,7 +19,6 @@ using System.Xml;
 using FarPoint.CalcEngine;
 using FarPoint.Excel;
 using FarPoint.Web.Spread;
-using FarPoint.Web.Spread.Commands;
 using FarPoint.Web.Spread.Model;
 using FarPoint.Web.Spread.Design;
 using Microsoft.Win32;

@@ -5,23 +5,15 @@ using System.ComponentModel.Design;
 using System.Xml;
 using System.Reflection;
 using FarPoint.CalcEngine;
-using FarPoint.Web.Spread.Designer;
 using System.Web.Hosting;
 using System.Web;
 
 using ExcelLite = FarPoint.Excel;
 using FarPoint.Excel;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Events;
-using FarPoint.Web.Spread.Filtering;
 using FarPoint.Web.Spread.Design;
-using FarPoint.Web.Spread.Serializer;
-using FarPoint.Web.Spread.Services;
 using FarPoint.PDF;
 using System.Security.Permissions;
-using FarPoint.Web.Spread.GroupTemplate;
-using FarPoint.Web.Spread.GroupBar;
-using FarPoint.Web.Spread.Chart;
 
 namespace FarPoint.Web.Spread
 {

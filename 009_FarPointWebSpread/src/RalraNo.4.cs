@@ -16,12 +16,7 @@ using System.Security.Principal;
 using System.Security.Permissions;
 
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Appearance;
-using FarPoint.Web.Spread.CellType;
-using FarPoint.Web.Spread.Labels;
-using FarPoint.Web.Spread.ClientServer;
 using FarPoint.Web.Spread.Design;
-using FarPoint.Web.Spread.DataSource;
 using FarPoint.Excel;
 
 namespace FarPoint.Web.Spread

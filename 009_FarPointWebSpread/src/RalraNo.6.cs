@@ -254,7 +254,7 @@ namespace FarPoint.Web.Spread
             if (!bTop)
             {
                 if (this.CommandBar.Visible ||
-                    this.Tab.TabControlPolicy == TabControlPolicy.Visible ||
+                    this.Tab.TabControlPolicy == TabControlPolicy.Always ||
                     (this.Tab.TabControlPolicy == TabControlPolicy.AsNeeded && this.Tab.Count > 1))
                 {
                 // get the commandbar
@@ -706,7 +706,7 @@ namespace FarPoint.Web.Spread
             if (bTop)
             {
                 if (this.CommandBar.Visible ||
-                    this.Tab.TabControlPolicy == TabControlPolicy.Visible ||
+                    this.Tab.TabControlPolicy == TabControlPolicy.Always ||
                     (this.Tab.TabControlPolicy == TabControlPolicy.AsNeeded && this.Tab.Count > 1))
                 {
                     // get the commandbar

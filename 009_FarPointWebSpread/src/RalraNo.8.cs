@@ -14,7 +14,6 @@ using System.Web.UI.WebControls;
 
 
 using FarPoint.Web.Spread.Editor;
-using FarPoint.Web.Spread.Serializer;
 using FarPoint.Web.Spread.Design;
 using FarPoint.Web.Spread.Model;
 using EnvDTE;

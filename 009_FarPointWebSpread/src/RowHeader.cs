@@ -6,8 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Resources;
-using FarPoint.Web.Spread.Localization;
 
 namespace FarPoint.Web.Spread
 {

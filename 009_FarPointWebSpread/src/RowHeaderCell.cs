@@ -3,7 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Security.Permissions;
 
-using FarPoint.Web.Spread.Events;
 using FarPoint.Web.Spread.Model;
 
 namespace FarPoint.Web.Spread

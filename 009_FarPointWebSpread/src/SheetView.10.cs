@@ -12,8 +12,6 @@ using System.Web.UI.WebControls;
 
 using FarPoint.Web.Spread.Model;
 using FarPoint.Excel;
-using FarPoint.Web.Spread.Internal;
-using FarPoint.Web.Spread.Internal.Text;
 using FarPoint.CalcEngine;
 
 namespace FarPoint.Web.Spread

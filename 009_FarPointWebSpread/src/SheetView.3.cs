@@ -10,10 +10,6 @@ using System.Xml.Serialization;
 using System.Security.Permissions;
 using FarPoint.Web.Spread.Design;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Model.Axis;
-using FarPoint.Web.Spread.Model.Selection;
-using FarPoint.Web.Spread.Model.Action;
-using FarPoint.Web.Spread.Model.Filter;
 
 
 namespace FarPoint.Web.Spread

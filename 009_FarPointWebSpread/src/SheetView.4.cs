@@ -9,7 +9,6 @@ namespace FarPoint.Web.Spread
 	using System.Web;
 
 	using FarPoint.Web.Spread.Model;
-    using FarPoint.Web.Spread.Internal;
     using System.Drawing.Design;
 
 

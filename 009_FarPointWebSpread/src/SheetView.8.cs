@@ -15,8 +15,6 @@ using System.Xml;
 using System.Xml.Xsl;
 using System.Xml.XPath;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Search;
-using FarPoint.Web.Spread.Compatibility;
 using System.Security;
 
 

@@ -14,9 +14,6 @@ using System.Xml;
 using System.Collections;
 
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Model.DefaultSheetDataModel;
-using FarPoint.Web.Spread.Commands;
-using FarPoint.Web.Spread.CompoundModel;
 
 namespace FarPoint.Web.Spread
 {

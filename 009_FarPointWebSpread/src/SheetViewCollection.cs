@@ -2,10 +2,8 @@ using System;
 using System.Xml.Serialization;
 using System.Collections;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Model.Serializer;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using FarPoint.Web.Spread.Views;
 using System.ComponentModel.Design;
 
 namespace FarPoint.Web.Spread

@@ -7,8 +7,6 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Xml;
 using FarPoint.Web.Spread.Model;
-using FarPoint.Web.Spread.Model.Serializer;
-using FarPoint.Web.Spread.Views;
 using System.IO;
 using System.Xml.Serialization;
 

@@ -10,9 +10,7 @@ using System.Web;
 using FarPoint.Web.Spread;
 using FarPoint.Web.Spread.Model;
 using System.Windows.Forms;
-using FarPoint.Web.Spread.Print;
 using System.Resources;
-using FarPoint.Web.Spread.Charting;
 
 namespace FarPoint.Web.Spread
 {

@@ -10,9 +10,6 @@ using System.Web.UI.Design ;
 using System.Web.UI.WebControls;
 using FarPoint.Web.Spread.Design;
 using FarPoint.Web.Spread.Model ;
-using FarPoint.Web.Spread.Chaining;
-using FarPoint.Web.Spread.Model.Default;
-using FarPoint.Web.Spread.Resources;
 
 namespace FarPoint.Web.Spread
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Drawing;
-using FarPoint.CalcEngine.Functions;
 using FarPoint.Web.Spread.Model;
 
 namespace FarPoint.Web.Spread

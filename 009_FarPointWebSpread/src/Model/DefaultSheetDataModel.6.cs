@@ -7,7 +7,6 @@ using System.Xml;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Diagnostics.CodeAnalysis;
-using FarPoint.Web.Spread.Serialization;
 using System.Reflection;
 using System.IO;
 using System.Globalization;

@@ -1,3 +1,5 @@
+using System;
+
 namespace FarPoint.Web.Spread.Model
 {
     public enum SheetAxisOrientation
@@ -16,5 +18,37 @@ namespace FarPoint.Web.Spread.Model
         ItemsAdded,
         ItemsRemoved,
         ModelUpdated
+    }
+
+    /// <summary>
+    /// Describes a change of an axis model: the first index, the number of entries and the kind of change.
+    /// </summary>
+    public class SheetAxisModelEventArgs : EventArgs
+    {
+        private int index;
+        private int count;
+        private SheetAxisModelEventType type;
+
+        public SheetAxisModelEventArgs(int index, int count, SheetAxisModelEventType type)
+        {
+            this.index = index;
+            this.count = count;
+            this.type = type;
+        }
+
+        public int Index
+        {
+            get { return index; }
+        }
+
+        public int Count
+        {
+            get { return count; }
+        }
+
+        public SheetAxisModelEventType Type
+        {
+            get { return type; }
+        }
     }
 }

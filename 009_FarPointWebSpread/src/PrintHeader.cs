@@ -1,0 +1,12 @@
+namespace FarPoint.Web.Spread
+{
+	/// <summary>
+	/// Whether headers are printed.
+	/// </summary>
+	public enum PrintHeader
+	{
+		Inherit,
+		Show,
+		Hide
+	}
+}

@@ -1,0 +1,12 @@
+namespace FarPoint.Web.Spread
+{
+	/// <summary>
+	/// Which sheets a reset applies to.
+	/// </summary>
+	public enum ResetOption
+	{
+		None,
+		Current,
+		All
+	}
+}

@@ -517,7 +517,7 @@ namespace AccountManager
                 string db_sql = "SELECT * FROM 制御マスタ ORDER BY SEQ DESC";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstControl = new 制御マスタレイアウト[0];
                 int idx = 0;
@@ -551,7 +551,7 @@ namespace AccountManager
 
                 // SQLを作成
                 string db_sql = "SELECT MAX(SEQ) AS MAXSEQ FROM 制御マスタ";
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
                 int idx = 0;
                 if (db_reader.Read()) idx = Conversions.ToInteger(ConvNumber(db_reader["MAXSEQ"]));
                 db_reader.Close();
@@ -599,7 +599,7 @@ namespace AccountManager
                 string db_sql = "SELECT * FROM 消費税マスタ ORDER BY 消費税コード";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstTax = new 消費税マスタレイアウト[0];
                 int idx = 0;
@@ -635,7 +635,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstPaymentMethod = new 支払方法マスタレイアウト[0];
                 int idx = 0;
@@ -672,7 +672,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 支払方法マスタ.表示順, 支払方法詳細マスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstPaymentDetail = new 支払方法詳細マスタレイアウト[0];
                 int idx = 0;
@@ -803,7 +803,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 支払方法マスタ.表示順, 支払方法詳細マスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstPaymentBalance = new 支払方法マスタ残高管理レイアウト[0];
                 int idx = 0;
@@ -842,7 +842,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstDaiBunrui = new 大分類マスタレイアウト[0];
                 int idx = 0;
@@ -999,7 +999,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 大分類マスタ.表示順, 中分類マスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstChuBunrui = new 中分類マスタレイアウト[0];
                 int idx = 0;
@@ -1041,7 +1041,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 大分類マスタ.表示順, 中分類マスタ.表示順, 小分類マスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstShoBunrui = new 小分類マスタレイアウト[0];
                 int idx = 0;
@@ -1157,7 +1157,7 @@ namespace AccountManager
                 }
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstShoBunrui = new 小分類マスタレイアウト[0];
                 int idx = 0;
@@ -1199,7 +1199,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstShop = new 購入先マスタレイアウト[0];
                 int idx = 0;
@@ -1305,7 +1305,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 購入先マスタ.表示順, 購入先詳細マスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstShopDetail = new 購入先詳細マスタレイアウト[0];
                 int idx = 0;
@@ -1403,7 +1403,7 @@ namespace AccountManager
                 db_sql += " ORDER BY チャージマスタ.表示順";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_MstCharge = new チャージマスタレイアウト[0];
                 int idx = 0;
@@ -1555,7 +1555,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 集計日付, 大分類コード, 中分類コード, 小分類コード";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_Aggregate = new 集計レイアウト[0];
                 int idx = 0;
@@ -1606,7 +1606,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountList = new 出納一覧レイアウト[0];
                 string idx_db_w01 = "";
@@ -1681,7 +1681,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_PaymentList = new 支払一覧レイアウト[0];
                 string idx_db_w01 = "";
@@ -1759,7 +1759,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_ProductList = new 商品一覧レイアウト[0];
                 int idx = 0;
@@ -1842,7 +1842,7 @@ namespace AccountManager
                 db_sql += " ORDER BY HDR.日付 DESC, HDR.ヘッダ番号 DESC, AMT.金額番号 DESC";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountHeader = new 出納ヘッダレイアウト[0];
                 int balance = 0;
@@ -1926,7 +1926,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountHeader = new 出納ヘッダレイアウト[0];
                 int idx = 0;
@@ -1968,7 +1968,7 @@ namespace AccountManager
                 db_sql += " ORDER BY ショップ名";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountHeader = new 出納ヘッダレイアウト[0];
                 int idx = 0;
@@ -2002,7 +2002,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 店舗名";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountHeader = new 出納ヘッダレイアウト[0];
                 int idx = 0;
@@ -2044,7 +2044,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountDetail = new 出納明細レイアウト[0];
                 int idx = 0;
@@ -2094,7 +2094,7 @@ namespace AccountManager
                 db_sql += " ORDER BY 品名, 大分類コード, 中分類コード, 小分類コード";
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountDetail = new 出納明細レイアウト[0];
                 string w01 = "";
@@ -2141,7 +2141,7 @@ namespace AccountManager
                 db_sql += " " + WhereSQL;
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 Data_AccountAmount = new 出納金額レイアウト[0];
                 int idx = 0;
@@ -2186,7 +2186,7 @@ namespace AccountManager
                 string db_sql = "SELECT MAX(ヘッダ番号) AS 最大番号 FROM 出納ヘッダ WHERE 日付 = " + SQLColumn(dt);
 
                 // SQLを実行
-                System.Data.SQLite.SQLiteDataReader db_reader = db.ExecuteReader(db_sql);
+                Mono.Data.Sqlite.SqliteDataReader db_reader = db.ExecuteReader(db_sql);
 
                 // データ判定
                 if (db_reader.Read())

@@ -14,7 +14,6 @@ namespace AccountManager
 
         internal virtual GrapeCity.Win.Editors.DropDownButton DropDownButton4 { get; set; }
 
-        private GrapeCity.Win.Editors.GcComboBox _cboPaymentMethod;
 
         internal virtual GrapeCity.Win.Editors.GcComboBox cboPaymentMethod
         {
@@ -67,7 +66,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.Label lblTitle02 { get; set; }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnClearAmount;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnClearAmount
         {
@@ -101,7 +99,6 @@ namespace AccountManager
 
         internal virtual GrapeCity.Win.Buttons.GcRadioButton rbKubunIn { get; set; }
 
-        private FarPoint.Win.Spread.RalraNo _sprAmount;
 
         internal virtual FarPoint.Win.Spread.RalraNo sprAmount
         {
@@ -134,7 +131,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.Label lblTitleDescription { get; set; }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnDeleteAmount;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnDeleteAmount
         {
@@ -161,7 +157,6 @@ namespace AccountManager
         }
 
 
-        private  GrapeCity.Win.Containers.GcTabControl _tabImage;
 
         internal virtual GrapeCity.Win.Containers.GcTabControl tabImage
         {
@@ -221,7 +216,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.PictureBox pbImage08 { get; set; }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnImageClear;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnImageClear
         {
@@ -248,7 +242,6 @@ namespace AccountManager
         }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnImageSelect;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnImageSelect
         {
@@ -278,7 +271,6 @@ namespace AccountManager
 
         internal virtual GrapeCity.Win.Editors.DropDownButton DropDownButton9 { get; set; }
 
-        private GrapeCity.Win.Editors.GcComboBox _cboShop;
 
         internal virtual GrapeCity.Win.Editors.GcComboBox cboShop
         {
@@ -312,7 +304,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.SplitContainer SplitContainer1 { get; set; }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnEditAmount;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnEditAmount
         {
@@ -339,7 +330,6 @@ namespace AccountManager
         }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnImageKaiten;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnImageKaiten
         {
@@ -368,7 +358,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.Label lblTitleInfo04 { get; set; }
 
 
-        private  GrapeCity.Win.Buttons.GcButton _btnImageDisp;
 
         internal virtual GrapeCity.Win.Buttons.GcButton btnImageDisp
         {
@@ -397,7 +386,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.ToolStripMenuItem tsMenuFile { get; set; }
 
 
-        private  System.Windows.Forms.ToolStripMenuItem _tsMenuItemSave;
 
         internal virtual System.Windows.Forms.ToolStripMenuItem tsMenuItemSave
         {
@@ -426,7 +414,6 @@ namespace AccountManager
         internal virtual System.Windows.Forms.ToolStripSeparator ToolStripSeparator1 { get; set; }
 
 
-        private  System.Windows.Forms.ToolStripMenuItem _tsMenuItemVersion;
 
         internal virtual System.Windows.Forms.ToolStripMenuItem tsMenuItemVersion
         {
@@ -452,7 +439,6 @@ namespace AccountManager
             }
         }
 
-        private  System.Windows.Forms.ToolStripMenuItem _tsMenuItemClose;
 
         internal virtual System.Windows.Forms.ToolStripMenuItem tsMenuItemClose
         {

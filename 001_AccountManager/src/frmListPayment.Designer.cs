@@ -4,7 +4,6 @@ using GrapeCity.Win.Editors;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Data.OleDb;
-using System.Data.SQLite;
 using System.Diagnostics;
 using System.Drawing;
 using System.Runtime.CompilerServices;

@@ -394,22 +394,22 @@ namespace AccountManager
 
             // コンボボックス
             {
-                ref var withBlock = ref this.cboShubetsu;
+                var withBlock = this.cboShubetsu;
                 Common.CreateComboBoxShubetsu(ref withBlock);
             }
 
             {
-                ref var withBlock1 = ref this.cboShop;
+                var withBlock1 = this.cboShop;
                 Common.CreateComboBoxShop(ref withBlock1);
             }
 
             {
-                ref var withBlock2 = ref this.cboPaymentMethod;
+                var withBlock2 = this.cboPaymentMethod;
                 Common.CreateComboBoxPaymentMethod(ref withBlock2, "すべて");
             }
 
             {
-                ref var withBlock3 = ref this.cboImageCondition;
+                var withBlock3 = this.cboImageCondition;
                 Common.CreateComboBoxImageCondition(ref withBlock3);
             }
 
@@ -441,7 +441,7 @@ namespace AccountManager
             // into them by index.
             this.InitSpreadBalance();
             {
-                ref var withBlock5 = ref this.sprMain;
+                var withBlock5 = this.sprMain;
                 Common.InitSpreadMain(ref withBlock5);
             }
 
@@ -591,7 +591,7 @@ namespace AccountManager
         {
             try
             {
-                ref var withBlock = ref this.dtBase;
+                var withBlock = this.dtBase;
                 if (!Equals(withBlock.Value, null))
                 {
                     // An empty base date is left as it is. Any exception from the date arithmetic
@@ -608,7 +608,7 @@ namespace AccountManager
         {
             try
             {
-                ref var withBlock = ref this.dtBase;
+                var withBlock = this.dtBase;
                 if (!Equals(withBlock.Value, null))
                 {
                     withBlock.Value = withBlock.Value.Value.AddDays(1);

@@ -500,7 +500,7 @@ namespace AccountManager
                 var f = new frmMstPaymentMethod();
                 f.SetForm(Array.Empty<FarPoint.Win.Spread.RalraNo>());
                 f.Owner = this;
-                f.EditMode = Def.EditMode.New;
+                f.EditMode = (int)EditModes.Add;
                 if (f.ShowDialog() == DialogResult.Yes)
                 {
                     int iRowCount = sSheet.Rows.Count;
@@ -539,7 +539,7 @@ namespace AccountManager
                 var f = new frmMstPaymentMethod();
                 f.SetForm(Array.Empty<FarPoint.Win.Spread.RalraNo>());
                 f.Owner = this;
-                f.EditMode = Def.EditMode.Edit;
+                f.EditMode = (int)EditModes.Edit;
                 if (f.ShowDialog() == DialogResult.Yes)
                 {
                     sSheet.Cells[sSheet.ActiveRowIndex, sSheet.Columns["支払方法名"].Index].Value = f.txtPaymentMethod.Text;
@@ -605,7 +605,7 @@ namespace AccountManager
                 var f = new frmMstPaymentDetail();
                 f.SetForm(Array.Empty<FarPoint.Win.Spread.RalraNo>());
                 f.Owner = this;
-                f.EditMode = Def.EditMode.New;
+                f.EditMode = (int)EditModes.Add;
                 if (f.ShowDialog() == DialogResult.Yes)
                 {
                     int iRowCount = sSheet.Rows.Count;
@@ -677,7 +677,7 @@ namespace AccountManager
                 var f = new frmMstPaymentDetail();
                 f.SetForm(Array.Empty<FarPoint.Win.Spread.RalraNo>());
                 f.Owner = this;
-                f.EditMode = Def.EditMode.Edit;
+                f.EditMode = (int)EditModes.Edit;
                 if (f.ShowDialog() == DialogResult.Yes)
                 {
                     sSheet.Cells[sSheet.ActiveRowIndex, sSheet.Columns["支払方法詳細名"].Index].Value = f.txtPaymentDetail.Text;

@@ -327,8 +327,8 @@ namespace AccountManager
 
         #endregion
         /// <summary>
-        /// Holds a ModeEdit value; the caller sets it after construction and before showing,
-        /// because Load reads it. A value that is neither Regist nor Update leaves the designer
+        /// Holds an EditModes value; the caller sets it after construction and before showing,
+        /// because Load reads it. A value that is neither Add nor Edit leaves the designer
         /// sample text in the box.
         /// </summary>
         private int _EditMode;
@@ -374,7 +374,7 @@ namespace AccountManager
             Load += new EventHandler(Form_Load);
             KeyDown += new KeyEventHandler(Form_KeyDown);
             // 起動モード初期化 - 新規登録
-            EditMode = (int)ModeEdit.Regist;
+            EditMode = (int)EditModes.Add;
             // この呼び出しは、Windows フォーム デザイナで必要です。
             InitializeComponent();
         }
@@ -384,14 +384,14 @@ namespace AccountManager
             // フォームの初期化処理
             switch (EditMode)
             {
-                case (int)ModeEdit.Regist:
+                case (int)EditModes.Add:
                     {
                         // 新規登録時の初期値セット処理
                         ClearControls();
                         break;
                     }
 
-                case (int)ModeEdit.Update:
+                case (int)EditModes.Edit:
                     {
                         // 選択行の購入先詳細名をセット
                         var sheet = ((frmMstListShop)Owner).sprShopDetail.ActiveSheet;

@@ -182,7 +182,7 @@ namespace ControlLib
                     }
                 }
                 else if (Ctrl.GetType().GetProperty("InputStatus") != null
-                        && !object.Equals(Ctrl.GetType().GetProperty("InputStatus").GetValue(Ctrl, null), InputStatus.Complete))
+                        && !object.Equals(Ctrl.GetType().GetProperty("InputStatus").GetValue(Ctrl, null), InputStatus.Full))
                 {
                     //* 未入力チェック
                     MessageBx.ShowWarning("{0}を入力して下さい。", Name);

@@ -58,6 +58,114 @@ namespace AccountManager.My.Resources
 		/// <summary>
 		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
 		/// </summary>
+		internal static global::System.Drawing.Bitmap DragAndDrop
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("DragAndDrop", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Aggregate
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Aggregate", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Close
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Close", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_CopySave
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_CopySave", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Delete
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Delete", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Edit
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Edit", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Payment
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Payment", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Product
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Product", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
+		internal static global::System.Drawing.Bitmap Icon_Save
+		{
+			get
+			{
+				object obj = ResourceManager.GetObject("Icon_Save", resourceCulture);
+				return (global::System.Drawing.Bitmap)obj;
+			}
+		}
+
+		/// <summary>
+		///   型 System.Drawing.Bitmap のローカライズされたリソースを検索します。
+		/// </summary>
 		internal static global::System.Drawing.Bitmap Logo_d
 		{
 			get

@@ -1,0 +1,7 @@
+// Stand-in for the vendor's GrapeCity.Win.Editors.Fields.NumberSignDisplayField: the shown sign of a number.
+namespace GrapeCity.Win.Editors.Fields
+{
+    public class NumberSignDisplayField : NumberDisplayField
+    {
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Excel's Workbook: a book with its worksheets; a new book has one sheet, which is active.
+namespace Microsoft.Office.Interop.Excel
+{
+    public class Workbook
+    {
+        internal Workbook(Application application)
+        {
+            Application = application;
+            Worksheets = new Sheets();
+            Worksheets.Add(new Worksheet(this, "Sheet1"));
+        }
+
+        public Application Application { get; }
+
+        public Sheets Worksheets { get; }
+
+        /// <summary>The active sheet, typed as object as the automation model returns it.</summary>
+        public object ActiveSheet => Worksheets[1];
+    }
+}

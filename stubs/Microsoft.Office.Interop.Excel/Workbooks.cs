@@ -1,0 +1,33 @@
+// Stand-in for Excel's Workbooks collection: the workbooks open in one Application, numbered from 1.
+using System.Collections.Generic;
+
+namespace Microsoft.Office.Interop.Excel
+{
+    public class Workbooks
+    {
+        private readonly Application _application;
+        private readonly List<Workbook> _books = new List<Workbook>();
+
+        internal Workbooks(Application application)
+        {
+            _application = application;
+        }
+
+        public int Count => _books.Count;
+
+        public Workbook this[int index] => _books[index - 1];
+
+        /// <summary>Adds a new workbook with one empty worksheet; the template argument is not used.</summary>
+        public Workbook Add(object Template)
+        {
+            var book = new Workbook(_application);
+            _books.Add(book);
+            return book;
+        }
+
+        internal void Clear()
+        {
+            _books.Clear();
+        }
+    }
+}

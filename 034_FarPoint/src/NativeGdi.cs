@@ -483,5 +483,19 @@ internal class NativeGdi
     public static extern IntPtr GetDC(IntPtr window);
 
     [DllImport("gdi32.dll", EntryPoint = "GetDeviceCaps")]
-    public static extern int GetDeviceCaps(IntPtr hdc, int index);
+    private static extern int NativeGetDeviceCaps(IntPtr hdc, int index);
+
+    /// <summary>
+    /// Device capability index of hdc. Where there is no GDI (not Windows) the only device is the
+    /// raster display GDI+ draws on, so TECHNOLOGY (2) answers DT_RASDISPLAY (1) and other
+    /// indexes 0.
+    /// </summary>
+    public static int GetDeviceCaps(IntPtr hdc, int index)
+    {
+        if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+        {
+            return index == 2 ? 1 : 0;
+        }
+        return NativeGetDeviceCaps(hdc, index);
+    }
 }

@@ -52,6 +52,12 @@ namespace FarPoint.Win
 		/// </summary>
 		public void UpdateGrippers()
 		{
+			SuperEditBase editor = selection as SuperEditBase;
+			if (editor == null || !editor.CanShowSelectionGripper)
+			{
+				HideGrippers();
+				return;
+			}
 			bool visible;
 			Point start = startPoint(out visible);
 			Place(ref startGripper, true, start, visible);

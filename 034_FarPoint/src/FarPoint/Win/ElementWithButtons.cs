@@ -109,6 +109,16 @@ namespace FarPoint.Win
 		}
 
 		/// <summary>
+		/// Resets the element; it has no visible border of its own (an empty one), since its
+		/// buttons carry the bevels.
+		/// </summary>
+		public override void Reset()
+		{
+			base.Reset();
+			Border = new EmptyBorder();
+		}
+
+		/// <summary>
 		/// Puts the buttons back among the child elements whenever the children are reset.
 		/// </summary>
 		protected override void ResetElements()

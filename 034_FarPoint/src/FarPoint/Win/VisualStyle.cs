@@ -11,9 +11,6 @@ namespace FarPoint.Win
 	/// </summary>
 	internal static class VisualStyle
 	{
-		private const int TECHNOLOGY = 2;
-		private const int DT_RASDISPLAY = 1;
-
 		[StructLayout(LayoutKind.Sequential)]
 		public struct RECT
 		{
@@ -39,20 +36,12 @@ namespace FarPoint.Win
 		}
 
 		/// <summary>
-		/// Device capability index of hdc. Where there is no GDI (not Windows) the only device is
-		/// the raster display GDI+ draws on, so TECHNOLOGY answers DT_RASDISPLAY and other indexes 0.
+		/// Device capability index of hdc (see NativeGdi.GetDeviceCaps).
 		/// </summary>
 		public static int GetDeviceCaps(IntPtr hdc, int index)
 		{
-			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-			{
-				return index == TECHNOLOGY ? DT_RASDISPLAY : 0;
-			}
-			return NativeGetDeviceCaps(hdc, index);
+			return NativeGdi.GetDeviceCaps(hdc, index);
 		}
-
-		[DllImport("gdi32.dll", EntryPoint = "GetDeviceCaps")]
-		private static extern int NativeGetDeviceCaps(IntPtr hdc, int index);
 
 		[DllImport("uxtheme.dll")]
 		public static extern int DrawThemeBackground(IntPtr hTheme, IntPtr hdc, int partId, int stateId, ref RECT rect, ref RECT clipRect);

@@ -502,6 +502,14 @@ namespace AccountManager
             db.OpenDatabase();
         }
 
+        /// <summary>
+        /// 次に実行する SQL のパラメータ（WhereSQL の @名前）を設定
+        /// </summary>
+        public void SetParameter(string Name, object Value)
+        {
+            db.dbCmd.Parameters.AddWithValue(Name, Value);
+        }
+
         #endregion
 
         #region "共通処理"

@@ -26,7 +26,7 @@ namespace GrapeCity.Win.Bars
             set { base.Style = ProgressBarStyle.Blocks; }
         }
 
-        public GrapeCity.Win.Common.FlatStyleEx FlatStyle { get; set; }
+        public FlatStyle FlatStyle { get; set; }
 
         public BorderStyle BorderStyle { get; set; }
     }

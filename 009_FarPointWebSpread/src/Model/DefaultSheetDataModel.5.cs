@@ -602,7 +602,7 @@ namespace FarPoint.Web.Spread.Model
             bool hasNamedExpressions = false;
             int rows, cols;
             object value;
-            ColumnInfo ci;
+            ColumnInfo ci = new ColumnInfo();
             ReferenceStyle refStyle = calcController.ReferenceStyle;
             Parser parser = new Parser();
             // All formulas are written in R1C1 so they do not depend on the cell position. The

@@ -693,7 +693,7 @@ namespace FarPoint.Web.Spread.Model
 				DataColumn dc = table.Columns[columnName];
 				if (dc != null)
 				{
-					ColumnInfo ci;
+					ColumnInfo ci = new ColumnInfo();
 					ci.ColumnName = dc.ColumnName;
 					ci.DataType = dc.DataType;
 					ci.Index = table.Columns.IndexOf(dc.ColumnName);
@@ -706,7 +706,7 @@ namespace FarPoint.Web.Spread.Model
 				}
 				else
 				{
-					ColumnInfo ci;
+					ColumnInfo ci = new ColumnInfo();
 					ci.ColumnName = columnName;
 					ci.DataType = null;
 					ci.Index = -1;
@@ -729,7 +729,7 @@ namespace FarPoint.Web.Spread.Model
 					PropertyDescriptor pd = pdc[columnName];
 					if (pd != null)
 					{
-						ColumnInfo ci;
+						ColumnInfo ci = new ColumnInfo();
 						ci.ColumnName = pd.Name;
 						ci.DataType = pd.PropertyType;
 						ci.Index = pdc.IndexOf(pd);
@@ -742,7 +742,7 @@ namespace FarPoint.Web.Spread.Model
 					}
 					else
 					{
-						ColumnInfo ci;
+						ColumnInfo ci = new ColumnInfo();
 						ci.ColumnName = columnName;
 						ci.DataType = null;
 						ci.Index = -1;
@@ -756,7 +756,7 @@ namespace FarPoint.Web.Spread.Model
 			}
 			else
 			{
-				ColumnInfo ci;
+				ColumnInfo ci = new ColumnInfo();
 				ci.ColumnName = columnName;
 				ci.DataType = null;
 				ci.Index = -1;
@@ -791,7 +791,7 @@ namespace FarPoint.Web.Spread.Model
 				DataColumn dc = table.Columns[value];
 				if (dc != null)
 				{
-					ColumnInfo ci;
+					ColumnInfo ci = new ColumnInfo();
 					ci.ColumnName = dc.ColumnName;
 					ci.DataType = dc.DataType;
 					ci.Index = value;
@@ -813,7 +813,7 @@ namespace FarPoint.Web.Spread.Model
 					var pd = pdc[value];
 					if (pd != null)
 					{
-						ColumnInfo ci;
+						ColumnInfo ci = new ColumnInfo();
 
 						ci.ColumnName = pd.Name;
 						ci.DataType = pd.PropertyType;

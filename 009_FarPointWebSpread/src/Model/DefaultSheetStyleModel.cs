@@ -373,7 +373,7 @@ namespace FarPoint.Web.Spread.Model
                         else if (o is StyleInfo)
                         {
                             Serializer.SerializeObject(o, typeof(ISerializeSupport),
-                                null, w, Assembly.GetExecutingAssembly(), null, false);
+                                null, w);
                         }
                         w.WriteEndElement();
                     }
@@ -408,7 +408,7 @@ namespace FarPoint.Web.Spread.Model
                         else
                         {
                             Serializer.SerializeObject(o, typeof(ISerializeSupport),
-                                null, w, Assembly.GetExecutingAssembly(), null, false);
+                                null, w);
                         }
                         w.WriteEndElement();
                     }
@@ -447,7 +447,7 @@ namespace FarPoint.Web.Spread.Model
                             else
                             {
                                 Serializer.SerializeObject(o, typeof(ISerializeSupport2),
-                                    null, w, Assembly.GetExecutingAssembly(), null, false);
+                                    null, w);
                             }
                             w.WriteEndElement();
                         }
@@ -2256,7 +2256,7 @@ namespace FarPoint.Web.Spread.Model
 				bool flag = false;
                 int count = conditionalFormatCollection.Count;
 				
-                FarPoint.CalcEngine.ReferenceStyle rst = dsdm.CalcController.ReferenceStyle;
+                ReferenceStyle rst = dsdm.CalcController.ReferenceStyle;
 				for (int i = 0; i < count; i++)
 				{
 					try
@@ -2266,7 +2266,7 @@ namespace FarPoint.Web.Spread.Model
 						object obj3 = null;
 						if (f.FirstConditionExpression != null)
 						{
-                            dsdm.CalcController.ReferenceStyle = FarPoint.CalcEngine.ReferenceStyle.R1C1;
+                            dsdm.CalcController.ReferenceStyle = ReferenceStyle.R1C1;
                             obj2 = dsdm.EvaluateExpression(row, column, f.FirstConditionExpression);
                             dsdm.CalcController.ReferenceStyle = rst;
 						}
@@ -2274,7 +2274,7 @@ namespace FarPoint.Web.Spread.Model
 						{
 							if (f.FirstConditionDeserializedFromExpression)
 							{
-                                dsdm.CalcController.ReferenceStyle = FarPoint.CalcEngine.ReferenceStyle.R1C1;
+                                dsdm.CalcController.ReferenceStyle = ReferenceStyle.R1C1;
 							}
                             FarPoint.CalcEngine.Expression expFirst = dsdm.ParseFormula(row, column, f.FirstCondition);
 							obj2 = dsdm.EvaluateExpression(row, column, expFirst);
@@ -2286,7 +2286,7 @@ namespace FarPoint.Web.Spread.Model
 						}
 						if (f.LastConditionExpression != null)
 						{
-                            dsdm.CalcController.ReferenceStyle = FarPoint.CalcEngine.ReferenceStyle.R1C1;
+                            dsdm.CalcController.ReferenceStyle = ReferenceStyle.R1C1;
                             obj3 = dsdm.EvaluateExpression(row, column, f.LastConditionExpression);
                             dsdm.CalcController.ReferenceStyle = rst;
 						}
@@ -2294,7 +2294,7 @@ namespace FarPoint.Web.Spread.Model
 						{
 							if (f.LastConditionDeserializedFromExpression)
 							{
-                                dsdm.CalcController.ReferenceStyle = FarPoint.CalcEngine.ReferenceStyle.R1C1;
+                                dsdm.CalcController.ReferenceStyle = ReferenceStyle.R1C1;
 							}
                             FarPoint.CalcEngine.Expression expLast = dsdm.ParseFormula(row, column, f.LastCondition);
 							obj3 = dsdm.EvaluateExpression(row, column, expLast);

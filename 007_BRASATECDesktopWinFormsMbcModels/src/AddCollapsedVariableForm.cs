@@ -76,9 +76,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models {
             }
 
             switch (this.Model.GetVariableSpecCoding(index)) {
-              case AttributeCodingMethod.Binary:
-              case AttributeCodingMethod.Full:
-              case AttributeCodingMethod.Effects:
+              case AttributeCodingMethod.PartWorth:
                 this.lvVariableSpecs.Items.Add(new ListViewItem(str, index, this.lvgCategorical));
                 break;
               case AttributeCodingMethod.Linear:
@@ -86,8 +84,8 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models {
                 break;
               // Quadratic and logarithmic specs are left out of the list, so they cannot be
               // collapsed.
-              case AttributeCodingMethod.Quadratic:
-              case AttributeCodingMethod.Logarithmic:
+              case AttributeCodingMethod.Continuous:
+              case AttributeCodingMethod.LogLinear:
                 break;
             }
           }

@@ -1,6 +1,5 @@
 namespace BRASATEC.Desktop.WinForms.Mbc.Models
 {
-	[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 	partial class LogitSettingsView
 	{
 		/// <summary> 

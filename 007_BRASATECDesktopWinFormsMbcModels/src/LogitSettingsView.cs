@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BRASATEC.Desktop.WinForms.Core.Event;
-using BRASATEC.Desktop.WinForms.Core.Enum;
 using BRASATEC.Desktop.Data.Mbc.Models;
 
 namespace BRASATEC.Desktop.WinForms.Mbc.Models

@@ -65,7 +65,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 			// 1.
 			for (int iLoop = 0; iLoop < this.VariableInfo.VariableCount; iLoop++)
 			{
-				if (this.VariableInfo.GetVariableType(iLoop) == MbcVariableType.SELECT)
+				if (this.VariableInfo.GetVariableType(iLoop) == MbcVariableType.Dependent)
 				{
 					int activeCategories = 0;
 

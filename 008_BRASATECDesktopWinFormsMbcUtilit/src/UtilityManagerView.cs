@@ -11,7 +11,6 @@ using BRASATEC.Files.Archive;
 using System.IO;
 using BRASATEC.Files.Csv.CultureConverter;
 using System.Globalization;
-using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.WinForms;
 
 namespace BRASATEC.Desktop.WinForms.Mbc.Utilities

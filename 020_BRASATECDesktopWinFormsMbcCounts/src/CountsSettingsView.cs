@@ -29,9 +29,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Counts
                 if (rdOneWayFreq.Checked)
                     return CountsReportType.OneWayFrequencies;
                 else if (rdDVEffect.Checked)
-                    return CountsReportType.DependentVariablesEffectOnChoices;
+                    return CountsReportType.EffectsIVonDV;
                 else if (rdMostFreqCombo.Checked)
-                    return CountsReportType.MostFrequentChosenCombinations;
+                    return CountsReportType.MostFreqCombo;
                 else
                     throw new Exception("There was no report type selected.");
             }

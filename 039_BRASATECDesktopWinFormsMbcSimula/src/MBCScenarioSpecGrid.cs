@@ -152,7 +152,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 return;
             }
 
-            if (this.Provider.GetVariableType(row) != VariableType.UserSpecified)
+            if (this.Provider.GetVariableType(row) != VariableType.Continuous)
             {
                 var labels = this.Provider.GetCategoryLabels(row).ToArray();
                 var values = this.Provider.GetCategoryValues(row).ToArray();
@@ -185,7 +185,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             var row = this.gridOptions.CurrentCellAddress.Y;
             // The selected list index is used directly as the category index, which holds because
             // the list is filled in category order.
-            if (row >= 0 && this.Provider.GetVariableType(row) != VariableType.UserSpecified && this.lvLevelValues.SelectedIndices.Count == 1)
+            if (row >= 0 && this.Provider.GetVariableType(row) != VariableType.Continuous && this.lvLevelValues.SelectedIndices.Count == 1)
             {
                 var value = this.Provider.GetCategoryValue(row, this.lvLevelValues.SelectedIndices[0]);
                 this.gridOptions[1, row].Value = value;

@@ -84,7 +84,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                         gridOptions.Columns.Add(comboColumn);
                         break;
                     case VariableType.Continuous:
-                    case VariableType.UserSpecified:
                         var specColumn = new DataGridViewScenarioSpecColumn { HeaderText = labels[i] };
                         specColumn.Width = Math.Max(Math.Min(specColumn.GetPreferredWidth(DataGridViewAutoSizeColumnMode.ColumnHeader, true), 150), 100);
                         specColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
@@ -142,7 +141,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
 
             // Continuous variables list their levels too, and only user-specified ones get a
             // single placeholder row. Levels are numbered from 1.
-            if (_provider.GetVariableType(column) != VariableType.UserSpecified)
+            if (_provider.GetVariableType(column) != VariableType.Continuous)
             {
                 string[] categoryLabels = _provider.GetCategoryLabels(column).ToArray();
                 double[] categoryValues = _provider.GetCategoryValues(column).ToArray();
@@ -161,7 +160,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
         {
             int column = gridOptions.CurrentCellAddress.X;
             // The list was filled in level order, so the selected index is the level index.
-            if (column >= 0 && _provider.GetVariableType(column) != VariableType.UserSpecified && lvLevelValues.SelectedIndices.Count == 1)
+            if (column >= 0 && _provider.GetVariableType(column) != VariableType.Continuous && lvLevelValues.SelectedIndices.Count == 1)
             {
                 double value = _provider.GetCategoryValue(column, lvLevelValues.SelectedIndices[0]);
                 gridOptions.CurrentCell.Value = value;

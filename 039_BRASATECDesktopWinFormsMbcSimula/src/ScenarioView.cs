@@ -16,6 +16,7 @@ using BRASATEC.Desktop.WinForms.Data.Core;
 using BRASATEC.Desktop.Data.Mbc.Core;
 using BRASATEC.Desktop.Legacy.Demographics;
 using BRASATEC.Desktop.Data.Mbc.Utilities;
+using VariableType = BRASATEC.Data.Abstractions.VariableType;
 
 namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
 {
@@ -57,7 +58,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
         private RespondentFilterView viewRespondentFilters;
         private CheckBox ckUseRespondentFilters;
         private GroupPanel groupRespWeights;
-        private RespondentWeightMiniView viewRespondentWeights;
+        private RespondentWeightView viewRespondentWeights;
         private GroupPanel panelGeneral;
         private TextBox txtLabel;
         private NumberSetting numTopNResults;
@@ -163,16 +164,16 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
 
             switch (_scenario.Settings.Type)
             {
-                case SimulatorType.ChoiceProbabilities:
+                case SimulatorType.ChoiceProbability:
                     rdpChoiceProbabilities.Checked = true;
                     ckSensitivity.Checked          = false;
                     break;
                 // ckSensitivity keeps whatever state it had, since it sits in the choice
                 // probabilities panel.
-                case SimulatorType.Combinatorials:
+                case SimulatorType.CombinatorialChoices:
                     rdpCombinatorials.Checked = true;
                     break;
-                case SimulatorType.SensitivityAnalysis:
+                case SimulatorType.Sensitivity:
                     rdpChoiceProbabilities.Checked = true;
                     ckSensitivity.Checked          = true;
                     break;
@@ -189,13 +190,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             // cbReportNets_SelectedIndexChanged.
             switch (_scenario.Settings.NettedVariableReport)
             {
-                case NettedVariableReporting.ReportDependentAndNetVariables:
+                case NettedVariableReporting.DependentsAndNets:
                     cbReportNets.SelectedIndex = 0;
                     break;
-                case NettedVariableReporting.ReportDependentVariablesOnly:
+                case NettedVariableReporting.DependentsOnly:
                     cbReportNets.SelectedIndex = 1;
                     break;
-                case NettedVariableReporting.ReportNetVariablesOnly:
+                case NettedVariableReporting.NetsOnly:
                     cbReportNets.SelectedIndex = 2;
                     break;
             }
@@ -222,7 +223,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             _varColIndices.Clear();
             for (var i = 0; i < _variableInfo.VariableCount; i++)
             {
-                if (_variableInfo.GetVariableType(i) == MbcVariableType.NettedOnly)
+                if (_variableInfo.GetVariableType(i) == MbcVariableType.Dependent)
                 {
                     continue;
                 }
@@ -240,7 +241,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 index = 0;
                 for (var col = 0; col < _variableInfo.VariableCount; col++)
                 {
-                    if (_variableInfo.GetVariableType(col) == MbcVariableType.NettedOnly)
+                    if (_variableInfo.GetVariableType(col) == MbcVariableType.Dependent)
                     {
                         continue;
                     }
@@ -362,12 +363,12 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             if (rdpChoiceProbabilities.Checked)
             {
                 _scenario.Settings.Type = ckSensitivity.Checked 
-                                             ? SimulatorType.SensitivityAnalysis 
-                                             : SimulatorType.ChoiceProbabilities;
+                                             ? SimulatorType.Sensitivity 
+                                             : SimulatorType.ChoiceProbability;
             }
             else if (rdpCombinatorials.Checked)
             {
-                _scenario.Settings.Type = SimulatorType.Combinatorials;
+                _scenario.Settings.Type = SimulatorType.CombinatorialChoices;
             }
 
             btSensitivitySettings.Enabled = ckSensitivity.Enabled && ckSensitivity.Checked;
@@ -386,13 +387,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             switch (cbReportNets.SelectedIndex)
             {
                 case 0:
-                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.ReportDependentAndNetVariables;
+                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.DependentsAndNets;
                     break;
                 case 1:
-                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.ReportDependentVariablesOnly;
+                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.DependentsOnly;
                     break;
                 case 2:
-                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.ReportNetVariablesOnly;
+                    _scenario.Settings.NettedVariableReport = NettedVariableReporting.NetsOnly;
                     break;
             }
         }
@@ -559,7 +560,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             this.viewRespondentFilters = new RespondentFilterView();
             this.ckUseRespondentFilters = new CheckBox();
             this.groupRespWeights = new GroupPanel();
-            this.viewRespondentWeights = new RespondentWeightMiniView();
+            this.viewRespondentWeights = new RespondentWeightView();
             this.panelGeneral = new GroupPanel();
             this.rdpCombinatorials = new RadioPanel();
             this.cbComboDrawType = new ComboBox();
@@ -1054,7 +1055,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 _variableIndex.Clear();
                 for (var i = 0; i < _variableInfo.VariableCount; i++)
                 {
-                    if (_variableInfo.GetVariableType(i) == MbcVariableType.NettedOnly)
+                    if (_variableInfo.GetVariableType(i) == MbcVariableType.Dependent)
                     {
                         continue;
                     }
@@ -1074,7 +1075,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 {
                     for (var i = 0; i < _variableInfo.VariableCount; i++)
                     {
-                        if (_variableInfo.GetVariableType(i) == MbcVariableType.NettedOnly)
+                        if (_variableInfo.GetVariableType(i) == MbcVariableType.Dependent)
                         {
                             continue;
                         }
@@ -1107,13 +1108,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                         var type = _variableInfo.GetVariableType(i);
                         switch (type)
                         {
-                            case MbcVariableType.Nominal:
-                                yield return VariableType.Nominal;
+                            case MbcVariableType.Independent:
+                                yield return VariableType.Categorical;
                                 break;
-                            case MbcVariableType.Ordinal:
-                                yield return VariableType.Ordinal;
+                            case MbcVariableType.IndependentContinuous:
+                                yield return VariableType.Continuous;
                                 break;
-                            case MbcVariableType.NettedOnly:
+                            case MbcVariableType.Dependent:
                                 continue;
                         }
                     }
@@ -1124,10 +1125,10 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             {
                 switch (_variableInfo.GetVariableType(_variableIndex[var]))
                 {
-                    case MbcVariableType.Nominal:
-                        return VariableType.Nominal;
-                    case MbcVariableType.Ordinal:
-                        return VariableType.Ordinal;
+                    case MbcVariableType.Independent:
+                        return VariableType.Categorical;
+                    case MbcVariableType.IndependentContinuous:
+                        return VariableType.Continuous;
                     default:
                         throw new Exception("An invalid variable type");
                 }

@@ -265,7 +265,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
 		    // exactly the set of variables of type DependentVariable.
 		    for (int i = 0, j = 0; i < this.varinfo.VariableCount; i++)
             {
-                if (this.varinfo.GetVariableType(i) != MbcVariableType.DependentVariable)
+                if (this.varinfo.GetVariableType(i) != MbcVariableType.Dependent)
                 {
                     gridIV[0, j].Value = i;
                     gridIV[1, j].Value = false;

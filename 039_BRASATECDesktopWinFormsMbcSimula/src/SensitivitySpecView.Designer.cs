@@ -37,7 +37,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation {
             InitializeComponent();
         }
 
-        public void Initialize(Analysis.Mbc.Simulation.SensitivityTableSet tables, Data.Mbc.Core.IVariableInfo varinfo, Analysis.Mbc.Simulation.INettedVariableInfo netinfo,
+        public void Initialize(Analysis.Mbc.Simulation.SensitivityTableSet tables, BRASATEC.Desktop.Data.Mbc.Core.IVariableInfo varinfo, Analysis.Mbc.Simulation.INettedVariableInfo netinfo,
             Application.IWinFormsApplicationSettings appsettings) {
             this.Tables = tables;
             this.varinfo = varinfo;
@@ -46,7 +46,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation {
             this.menuItemValues.Checked = this.Tables.RowLabel == Analysis.Mbc.Simulation.SensitivityTableSet.RowLabels.Values;
             this.menuItemLabels.Checked = this.Tables.RowLabel == Analysis.Mbc.Simulation.SensitivityTableSet.RowLabels.Labels;
             this.menuItemDV.Checked = this.Tables.ColumnLabel == Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.DependentVariable;
-            this.menuItemIV.Checked = this.Tables.ColumnLabel == Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.IndependentVariables;
+            this.menuItemIV.Checked = this.Tables.ColumnLabel == Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.IndependentVariable;
             this.menuItemBoth.Checked = this.Tables.ColumnLabel == Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.Both;
             this.PopulateTables();
         }
@@ -310,7 +310,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation {
         }
 
         private void menuItemIV_Click(object sender, EventArgs e) {
-            this.Tables.ColumnLabel = Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.IndependentVariables;
+            this.Tables.ColumnLabel = Analysis.Mbc.Simulation.SensitivityTableSet.ColumnLabels.IndependentVariable;
             this.menuItemDV.Checked = false;
             this.menuItemIV.Checked = true;
             this.menuItemBoth.Checked = false;

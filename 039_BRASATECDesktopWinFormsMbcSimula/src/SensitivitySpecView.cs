@@ -17,7 +17,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation {
 
         #region InitializeForm
 
-        private Data.Mbc.Core.IVariableInfo varinfo;
+        private BRASATEC.Desktop.Data.Mbc.Core.IVariableInfo varinfo;
         private Analysis.Mbc.Simulation.INettedVariableInfo netinfo;
         private IWinFormsApplicationSettings appsettings;
 

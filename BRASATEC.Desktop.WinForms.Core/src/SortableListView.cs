@@ -8,11 +8,30 @@ namespace BRASATEC.Desktop.WinForms.Core
 
     /// <summary>
     /// A list view in details view sorted by one column; clicking a column header sorts by it,
-    /// clicking it again reverses the order. Cells that are numbers or dates sort as such.
+    /// clicking it again reverses the order. Date columns sort by date, others by text.
     /// </summary>
     public class SortableListView : ListView
     {
+        /// <summary>
+        /// How the cells of a column compare.
+        /// </summary>
+        public enum ColumnType
+        {
+            Text,
+            DateTime
+        }
+
+        private readonly System.Collections.Generic.Dictionary<int, ColumnType> _columnTypes = new System.Collections.Generic.Dictionary<int, ColumnType>();
         private int _sortColumn;
+
+        /// <summary>
+        /// How the cells of the column compare; text unless set.
+        /// </summary>
+        public ColumnType this[int column]
+        {
+            get { return _columnTypes.TryGetValue(column, out ColumnType type) ? type : ColumnType.Text; }
+            set { _columnTypes[column] = value; }
+        }
 
         public SortableListView()
         {
@@ -59,13 +78,8 @@ namespace BRASATEC.Desktop.WinForms.Core
                 string a = Cell((ListViewItem)x);
                 string b = Cell((ListViewItem)y);
                 int result;
-                double da, db;
                 DateTime ta, tb;
-                if (double.TryParse(a, NumberStyles.Any, CultureInfo.CurrentCulture, out da) && double.TryParse(b, NumberStyles.Any, CultureInfo.CurrentCulture, out db))
-                {
-                    result = da.CompareTo(db);
-                }
-                else if (DateTime.TryParse(a, CultureInfo.CurrentCulture, DateTimeStyles.None, out ta) && DateTime.TryParse(b, CultureInfo.CurrentCulture, DateTimeStyles.None, out tb))
+                if (_owner[_owner._sortColumn] == ColumnType.DateTime && DateTime.TryParse(a, CultureInfo.CurrentCulture, DateTimeStyles.None, out ta) && DateTime.TryParse(b, CultureInfo.CurrentCulture, DateTimeStyles.None, out tb))
                 {
                     result = ta.CompareTo(tb);
                 }

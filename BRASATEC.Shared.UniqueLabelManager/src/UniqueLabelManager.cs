@@ -58,6 +58,14 @@ namespace BRASATEC.Shared.UniqueLabelManager
             }
         }
 
+        /// <summary>
+        /// Whether no label held equals this one.
+        /// </summary>
+        public bool IsUnique(string label)
+        {
+            return !_labels.Contains(Clean(label));
+        }
+
         public void Remove(string label)
         {
             _labels.Remove(Clean(label));

@@ -53,8 +53,8 @@ namespace FarPoint.Web.Spread
         protected internal virtual void OnPrintExternalImage(PrintExternalImageEventArgs e)
         {
             // Nothing is raised when no handler is attached.
-            if (null != this.bi)
-                bi(this, e);
+            if (null != this.PrintExternalImageHandler)
+                PrintExternalImageHandler(this, e);
         }
 
         [Category("Action")]

@@ -1,0 +1,509 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Xml;
+using FarPoint.Web.Spread.Model;
+
+namespace FarPoint.Web.Spread
+{
+    /// <summary>
+    /// The state of the control, its construction, the reading of the client's posted state and
+    /// its command events.
+    /// </summary>
+    public partial class RalraNo : WebControl, IPostBackDataHandler, IPostBackEventHandler, INamingContainer, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation, IInternalCommunication
+    {
+        #region Fields
+
+        /// <summary>
+        /// Where the designer serves its scripts.
+        /// </summary>
+        internal static string FpDesignScriptLocation = "fpdesign:script:";
+        /// <summary>
+        /// Where images are read from at design time (set by CreateDesignView).
+        /// </summary>
+        internal static string designUrl;
+
+        private SheetViewCollection sheetViews;
+        private NamedStyleCollection namedStyles = new NamedStyleCollection();
+        private TabInfo tabInfo;
+        private CommandBarInfo commandBarInfo = new CommandBarInfo();
+        private PagerInfo pagerInfo = new PagerInfo();
+        private HierBarInfo hierBarInfo = new HierBarInfo();
+        private TitleInfo title;
+        private RalraNoClientEvents clientEvents;
+        private PdfExport pdfExporter;
+        private ExcelFileOperations excelFile;
+
+        /// <summary>
+        /// Browser kind of the request: firefox is set for every browser driven by the script
+        /// file, safari as well for the WebKit ones (see IsUpperLevel).
+        /// </summary>
+        internal bool firefox;
+        internal bool safari;
+
+        private Viewport viewport;
+        /// <summary>
+        /// The client state posted with the request: the changed cells (root/data) and the view
+        /// state of the client (active cell, selection, scroll position, sizes).
+        /// </summary>
+        private XmlDocument xmlDoc;
+        private string cmdID;
+        private bool valid = true;
+        private Exception cachedException;
+        private SparseMatrix errorMessage;
+        private ArrayList dirtyRows;
+        private bool deleteNewRow;
+        private int scrollTop;
+        private int scrollLeft;
+        private string activeChildID;
+        private string activeSpreadID;
+        private RalraNo activeChildSpread;
+        private ArrayList childSpreads = new ArrayList();
+        private bool hierarchicalView;
+        private Hashtable styleBuffer = new Hashtable();
+        private Hashtable imgList = new Hashtable();
+        private ITemplate rowEditTemplate;
+        private ArrayList previewRowTemplates = new ArrayList();
+        private object dataSource;
+        private string dataMember;
+        private bool print;
+        private bool inited;
+        private bool loadingDataOnly;
+        private bool checkHasRendered;
+        private bool hasRendered;
+        private string _sessionKey;
+        private HtmlTextWriter _realWriter;
+        internal Page designPage;
+        internal string DTEVersion;
+
+        #endregion
+
+        #region Event fields
+
+        private SpreadCommandEventHandler an;   // CancelCommand
+        private SpreadCommandEventHandler ao;   // InsertCommand
+        private SpreadCommandEventHandler ap;   // DeleteCommand
+        private SpreadCommandEventHandler aq;   // EditCommand
+        private SpreadCommandEventHandler ar;   // SortColumnCommand
+        private SpreadCommandEventHandler at;   // UpdateCommand
+        private SpreadCommandEventHandler au;   // TopRowChanged
+        private SpreadCommandEventHandler av;   // ActiveRowChanged
+        private SpreadCommandEventHandler aw;   // ButtonCommand
+        private CreateButtonEventHandler ax;    // CreateButton
+        private CreateChildViewEventHandler ay; // ChildViewCreated
+        private SpreadCommandEventHandler az;   // CellClick
+        private SpreadCommandEventHandler ba;   // RowHeaderClick
+        private SpreadCommandEventHandler bb;   // ColumnHeaderClick
+        private SpreadCommandEventHandler bc;   // ErrorCommand
+        private EventHandler bd;                // ActiveSheetChanged
+        private SheetViewStateEventHandler be;  // SaveOrLoadSheetState
+        private AggregateEventHandler bj;       // Aggregate
+        private GroupingEventHandler grouping;
+        private EventHandler grouped;
+        private FetchGroupTextEventHandler fetchGroupText;
+        private PrintEventHandler printHandler;
+        private PrintBackgroundEventHandler PrintBackgroundHandler;
+        private PrintAbortEventHandler PrintAbortHandler;
+        private PrintExternalImageEventHandler PrintExternalImageHandler;
+
+        #endregion
+
+        /// <summary>
+        /// A control with no sheets; the sheets come from the page markup or are added in code.
+        /// </summary>
+        public RalraNo()
+        {
+            sheetViews = new SheetViewCollection(this);
+            tabInfo = new TabInfo(this);
+            namedStyles.Changed += new NamedStyleCollectionEventHandler(OnNamedStylesChanged);
+        }
+
+        #region Post data
+
+        /// <summary>
+        /// Reads the client state posted in the control's "data" field into xmlDoc and applies
+        /// the view part of it (sizes, selection, active cell, scroll position). The changed cells
+        /// stay in xmlDoc until a command (or SaveChanges) writes them to the sheet.
+        /// </summary>
+        bool IPostBackDataHandler.LoadPostData(string postDataKey, NameValueCollection postCollection)
+        {
+            if (InWebBasedDesigner && DisablePostData)
+                return false;
+            IsUpperLevel();
+            string data = postCollection[UniqueID + IdSeparator + "data"];
+            if (data == null || data.Length == 0)
+                return false;
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.LoadXml(data);
+                if (doc.DocumentElement.SelectSingleNode("//data") == null)
+                    doc.DocumentElement.AppendChild(doc.CreateElement("data"));
+                xmlDoc = doc;
+            }
+            catch (XmlException)
+            {
+                xmlDoc = null;
+                return false;
+            }
+            UpdateView();
+            return false;
+        }
+
+        /// <summary>
+        /// Runs the command posted to the control (stored by RaisePostBackEvent) once every
+        /// postback event has been raised.
+        /// </summary>
+        protected override void OnInit(EventArgs e)
+        {
+            base.OnInit(e);
+            if (Page != null)
+                Page.LoadComplete += new EventHandler(OnPageLoadComplete);
+        }
+
+        private void OnPageLoadComplete(object sender, EventArgs e)
+        {
+            if (cmdID != null)
+            {
+                string id = cmdID;
+                cmdID = null;
+                ProcessEvent(id);
+                cmdID = id;
+            }
+        }
+
+        /// <summary>
+        /// Writes the changes the client posted into the sheet, raising UpdateCommand and
+        /// InsertCommand for the changed and added rows, as an update command would.
+        /// </summary>
+        public void SaveChanges()
+        {
+            if (ActiveSheetView == null)
+                return;
+            OnUpdate(-1);
+            if (IsValid)
+                ClearXMLData();
+        }
+
+        #endregion
+
+        #region Load on demand
+
+        internal bool AllowLoadOnDemand
+        {
+            get { return ActiveSheetView != null && ActiveSheetView.AllowLoadOnDemand; }
+        }
+
+        internal bool IncrementLoad
+        {
+            get { return ActiveSheetView != null && ActiveSheetView.IncrementLoad; }
+            set
+            {
+                if (ActiveSheetView != null)
+                    ActiveSheetView.IncrementLoad = value;
+            }
+        }
+
+        internal int LastLoadedRow
+        {
+            get { return ActiveSheetView == null ? 0 : ActiveSheetView.LastLoadedRow; }
+            set
+            {
+                if (ActiveSheetView != null)
+                    ActiveSheetView.LastLoadedRow = value;
+            }
+        }
+
+        internal int LoadInitRowCount
+        {
+            get { return ActiveSheetView == null ? 0 : ActiveSheetView.LoadInitRowCount; }
+        }
+
+        internal int LoadRowIncrement
+        {
+            get { return ActiveSheetView == null ? 0 : ActiveSheetView.LoadRowIncrement; }
+        }
+
+        #endregion
+
+        #region Sheets sharing calculations
+
+        /// <summary>
+        /// The first sheet whose data model is a DefaultSheetDataModel.
+        /// </summary>
+        internal static DefaultSheetDataModel FindDefaultSheetDataModel(SheetViewCollection sheets)
+        {
+            foreach (SheetView sheet in sheets)
+            {
+                if (sheet != null && sheet.DataModel is DefaultSheetDataModel)
+                    return (DefaultSheetDataModel)sheet.DataModel;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Lets the model calculate with the calculation controller of shared, so references
+        /// between the sheets resolve.
+        /// </summary>
+        internal static void ShareCalculations(DefaultSheetDataModel shared, ISheetDataModel model)
+        {
+            DefaultSheetDataModel d = model as DefaultSheetDataModel;
+            if (d != null && d != shared && d.CalcController != shared.CalcController)
+                d.ShareCalculations(shared);
+        }
+
+        internal static void UnshareCalculations(ISheetDataModel model)
+        {
+            DefaultSheetDataModel d = model as DefaultSheetDataModel;
+            if (d != null)
+                d.UnshareCalculations();
+        }
+
+        /// <summary>
+        /// Parses the formulas the sheets loaded as text, once all sheets are there.
+        /// </summary>
+        internal void LoadFormulas(bool recalculate)
+        {
+            foreach (SheetView sheet in sheetViews)
+            {
+                DefaultSheetDataModel d = sheet == null ? null : sheet.DataModel as DefaultSheetDataModel;
+                if (d != null)
+                    d.LoadFormulas(recalculate);
+            }
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The version of the control, which names the folder of its client files.
+        /// </summary>
+        internal string GetAssemblyVersion()
+        {
+            return typeof(RalraNo).Assembly.GetName().Version.ToString();
+        }
+
+        #region Events
+
+        [Category("Action"), FpDescription("RalraNo.UpdateCommand")]
+        public event SpreadCommandEventHandler UpdateCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { at += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { at -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.InsertCommand")]
+        public event SpreadCommandEventHandler InsertCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ao += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ao -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.DeleteCommand")]
+        public event SpreadCommandEventHandler DeleteCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ap += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ap -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.CancelCommand")]
+        public event SpreadCommandEventHandler CancelCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { an += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { an -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.EditCommand")]
+        public event SpreadCommandEventHandler EditCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { aq += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { aq -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.SortColumnCommand")]
+        public event SpreadCommandEventHandler SortColumnCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ar += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ar -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ButtonCommand")]
+        public event SpreadCommandEventHandler ButtonCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { aw += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { aw -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ErrorCommand")]
+        public event SpreadCommandEventHandler ErrorCommand
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { bc += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { bc -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.CreateButton")]
+        public event CreateButtonEventHandler CreateButton
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ax += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ax -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.TopRowChanged")]
+        public event SpreadCommandEventHandler TopRowChanged
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { au += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { au -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ActiveRowChanged")]
+        public event SpreadCommandEventHandler ActiveRowChanged
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { av += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { av -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.CellClick")]
+        public event SpreadCommandEventHandler CellClick
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { az += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { az -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.RowHeaderClick")]
+        public event SpreadCommandEventHandler RowHeaderClick
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ba += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ba -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ColumnHeaderClick")]
+        public event SpreadCommandEventHandler ColumnHeaderClick
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { bb += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { bb -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ChildViewCreated")]
+        public event CreateChildViewEventHandler ChildViewCreated
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { ay += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { ay -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.ActiveSheetChanged")]
+        public event EventHandler ActiveSheetChanged
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { bd += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { bd -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.SaveOrLoadSheetState")]
+        public event SheetViewStateEventHandler SaveOrLoadSheetState
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { be += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { be -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.Grouping")]
+        public event GroupingEventHandler Grouping
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { grouping += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { grouping -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.Grouped")]
+        public event EventHandler Grouped
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { grouped += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { grouped -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.FetchGroupText")]
+        public event FetchGroupTextEventHandler FetchGroupText
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { fetchGroupText += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { fetchGroupText -= value; }
+        }
+
+        [Category("Action"), FpDescription("RalraNo.Print")]
+        public event PrintEventHandler Print
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add { printHandler += value; }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove { printHandler -= value; }
+        }
+
+        internal void FireGroupingEvent(GroupingEventArgs e)
+        {
+            if (grouping != null)
+                grouping(this, e);
+        }
+
+        internal void FireGroupedEvent(EventArgs e)
+        {
+            if (grouped != null)
+                grouped(this, e);
+        }
+
+        internal void FireFetchGroupTextEvent(FetchGroupTextEventArgs e)
+        {
+            if (fetchGroupText != null)
+                fetchGroupText(this, e);
+        }
+
+        internal void FirePrintEvent(PrintEventArgs e)
+        {
+            if (printHandler != null)
+                printHandler(this, e);
+        }
+
+        #endregion
+    }
+}

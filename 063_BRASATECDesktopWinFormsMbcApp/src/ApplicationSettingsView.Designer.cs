@@ -25,7 +25,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
             this.pickLocale = new BRASATEC.Desktop.WinForms.Application.Csv.CsvCulturePicker();
             this.lblCSVData = new System.Windows.Forms.Label();
             this.groupStartup = new BRASATEC.Desktop.WinForms.Core.GroupPanel();
-            this.viewUpdateCheckOption = new BRASATEC.Forms.Controls.VersionUpdateOptionView();
+            this.viewUpdateCheckOption = new BRASATEC.Desktop.WinForms.Application.VersionUpdateOptionView();
             this.label1 = new System.Windows.Forms.Label();
             this.cbStartupOption = new System.Windows.Forms.ComboBox();
             this.groupOutput = new BRASATEC.Desktop.WinForms.Core.GroupPanel();
@@ -327,6 +327,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
         private System.Windows.Forms.FontDialog dlgDataEditorFont;
         private System.Windows.Forms.ComboBox cbStartupOption;
         private System.Windows.Forms.Label label1;
-        private BRASATEC.Forms.Controls.VersionUpdateOptionView viewUpdateCheckOption;
+        private BRASATEC.Desktop.WinForms.Application.VersionUpdateOptionView viewUpdateCheckOption;
     }
 }

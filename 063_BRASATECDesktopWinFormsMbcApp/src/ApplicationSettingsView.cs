@@ -10,7 +10,6 @@ using BRASATEC.Desktop.WinForms.Application;
 using BRASATEC.Desktop.WinForms.Application.Csv;
 using BRASATEC.Desktop.WinForms.Core;
 using BRASATEC.Extensions.Core;
-using BRASATEC.Forms.Controls;
 
 namespace BRASATEC.Desktop.WinForms.Mbc.App
 {

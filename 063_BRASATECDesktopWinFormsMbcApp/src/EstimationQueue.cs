@@ -12,6 +12,7 @@ using BRASATEC.Analysis.Mbc.Hb;
 using BRASATEC.Analysis.Mbc.Logit;
 using BRASATEC.Desktop.Data.Mbc.Core;
 using BRASATEC.Desktop.WinForms.Mbc.App.Properties;
+using BRASATEC.Diagnostics.Core;
 using BRASATEC.Shared.OperationResult;
 
 #endregion
@@ -285,7 +286,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       for (int i = 0; i < VariableInfo.VariableCount; i++)
       {
         // Only DependentAndIndependent variables get rows, one Logit and one HB each.
-        if (MbcVariableType.DependentAndIndependent == VariableInfo.GetVariableType(i))
+        if (MbcVariableType.Dependent == VariableInfo.GetVariableType(i))
         {
           string strLabel = VariableInfo.GetVariableLabel(i);
 
@@ -586,7 +587,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                    }));
 
           // Pumps pending messages so the new text paints before the caller continues.
-          Application.DoEvents();
+          System.Windows.Forms.Application.DoEvents();
         }
       }
 
@@ -673,7 +674,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                    Canceled = true;
                                    SubItems[2].Text = "Failure: " + strReason;
                                    Status = EstimationStatus.Available;
-                                   Application.DoEvents();
+                                   System.Windows.Forms.Application.DoEvents();
                                  }));
       }
 
@@ -704,7 +705,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                               // Messages accumulate here until SetFinalReport
                                               // replaces them with the final report.
                                               LogitReport += strText + "\n";
-                                              Application.DoEvents();
+                                              System.Windows.Forms.Application.DoEvents();
                                             }));
       }
 
@@ -713,7 +714,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       /// </summary>
       bool ILogitProgress.CheckForCancel()
       {
-        Application.DoEvents();
+        System.Windows.Forms.Application.DoEvents();
         return Canceled;
       }
 
@@ -724,7 +725,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                    LogitReport = strReport.Trim();
                                    SubItems[2].Text = bCompleted ? string.Format("Finished at {0}", DateTime.Now.ToShortTimeString()) : "Canceled";
                                    Status = EstimationStatus.Available;
-                                   Application.DoEvents();
+                                   System.Windows.Forms.Application.DoEvents();
                                  }));
       }
 
@@ -741,7 +742,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                    Canceled = true;
                                    SubItems[2].Text = "Failure: " + strReason;
                                    Status = EstimationStatus.Available;
-                                   Application.DoEvents();
+                                   System.Windows.Forms.Application.DoEvents();
                                  }));
       }
 
@@ -813,7 +814,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                  {
                                    SubItems[1].Text = Convert.ToInt32(100 * dProgress).ToString();
                                    SubItems[2].Text = bstrMsg;
-                                   Application.DoEvents();
+                                   System.Windows.Forms.Application.DoEvents();
                                  }));
       }
 
@@ -828,7 +829,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                  {
                                    switch (result)
                                    {
-                                     case OperationResultStatus.SuccessfullyCompleted:
+                                     case OperationResultStatus.Success:
                                        SubItems[2].Text = string.Format("Finished at {0}", DateTime.Now.ToShortTimeString());
                                        break;
                                      case OperationResultStatus.Canceled:
@@ -838,13 +839,11 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                      // example the Abort message.
                                      case OperationResultStatus.Failure:
                                        break;
-                                     case OperationResultStatus.FailureException:
-                                       break;
                                    }
                                    // Every outcome returns the item to Available so it can be
                                    // queued again.
                                    Status = EstimationStatus.Available;
-                                   Application.DoEvents();
+                                   System.Windows.Forms.Application.DoEvents();
                                  }));
       }
 

@@ -25,6 +25,16 @@ namespace BRASATEC.Desktop.Application.Abstractions
         bool SaveAs(string strNewProjectFile);
 
         /// <summary>
+        /// The user's notes on the project (rich text).
+        /// </summary>
+        string GetNotes();
+
+        /// <summary>
+        /// Stores changed notes; returns whether the project is unsaved.
+        /// </summary>
+        bool SetNotes(string strNotes);
+
+        /// <summary>
         /// Where the windows of the project were, kept with it.
         /// </summary>
         string UILocation { get; set; }

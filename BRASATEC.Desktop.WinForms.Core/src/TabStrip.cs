@@ -8,7 +8,7 @@ namespace BRASATEC.Desktop.WinForms.Core
     /// <summary>
     /// A row of tabs over the page of the selected tab. Clicking a tab selects its page.
     /// </summary>
-    public class TabStrip : Control
+    public class TabStrip : Control, ISupportInitialize
     {
         /// <summary>
         /// When a glyph listing the tabs that do not fit is shown.
@@ -62,6 +62,14 @@ namespace BRASATEC.Desktop.WinForms.Core
                 Invalidate();
                 SelectedItemChanged?.Invoke(this, EventArgs.Empty);
             }
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         internal void OnItemAdded(TabStripItem item)

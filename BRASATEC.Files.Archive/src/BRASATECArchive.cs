@@ -1,7 +1,9 @@
 namespace BRASATEC.Files.Archive
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.IO.Compression;
     using System.Text;
 
@@ -117,6 +119,11 @@ namespace BRASATEC.Files.Archive
             File.Copy(path, destinationFile, true);
             return true;
         }
+
+        /// <summary>
+        /// The names of the files the archive holds.
+        /// </summary>
+        public IEnumerable<string> FileList => Directory.GetFiles(_workingFolder).Select(Path.GetFileName).ToList();
 
         /// <summary>
         /// Where the file of the archive lies while the archive is open.

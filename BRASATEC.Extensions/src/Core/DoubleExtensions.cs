@@ -19,6 +19,20 @@ namespace BRASATEC.Extensions.Core
         }
 
         /// <summary>
+        /// The value with at most the given number of decimals, trailing zeros dropped: 8.25 gives
+        /// "8.25", 8.0 gives "8".
+        /// </summary>
+        public static string ToFriendlyString(this double value, int decimals, CultureInfo culture)
+        {
+            return Math.Round(value, decimals).ToString("0." + new string('#', Math.Max(decimals, 1)), culture);
+        }
+
+        public static string ToFriendlyString(this float value, int decimals, CultureInfo culture)
+        {
+            return ((double)value).ToFriendlyString(decimals, culture);
+        }
+
+        /// <summary>
         /// Whether the value is a finite number (not NaN and not infinite).
         /// </summary>
         public static bool IsValid(this double value)

@@ -13,10 +13,12 @@ namespace Microsoft.Office.Interop.Excel
             _sheet = sheet;
         }
 
-        public Range this[object Cell1, object Cell2 = null]
+        /// <summary>The area (a Range), typed dynamic as the automation model's parameterised properties are, so a
+        /// late-bound caller can set a value (e.g. a 2-D array) through it.</summary>
+        public dynamic this[object Cell1, object Cell2 = null]
         {
             get { return Resolve(Cell1, Cell2); }
-            set { Resolve(Cell1, Cell2).Value2 = value; }
+            set { Resolve(Cell1, Cell2).Value2 = (object)value; }
         }
 
         private Range Resolve(object cell1, object cell2)

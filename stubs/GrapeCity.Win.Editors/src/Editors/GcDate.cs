@@ -145,7 +145,7 @@ namespace GrapeCity.Win.Editors
             }
             DateTime parsed;
             if (DateTime.TryParseExact(text, EditFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed)
-                || DateTime.TryParseExact(text, DisplayFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out parsed)
+                || DateTime.TryParseExact(text, DisplayFormat, DisplayCulture, DateTimeStyles.None, out parsed)
                 || DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out parsed))
             {
                 if (parsed < MinValue || parsed > MaxValue)
@@ -157,6 +157,9 @@ namespace GrapeCity.Win.Editors
             }
             return false;
         }
+
+        /// <summary>The shown date is Japanese (its literal fields are), so the weekday is too.</summary>
+        private static readonly CultureInfo DisplayCulture = CultureInfo.GetCultureInfo("ja-JP");
 
         private string EditFormat => Fields.Count == 0 ? "yyyy'/'MM'/'dd" : string.Concat(Fields.Select(f => f.Format));
 
@@ -170,7 +173,7 @@ namespace GrapeCity.Win.Editors
                 if (_value.HasValue)
                 {
                     base.ForeColor = _foreColor;
-                    Text = _value.Value.ToString(editing || Focused ? EditFormat : DisplayFormat, editing || Focused ? CultureInfo.InvariantCulture : CultureInfo.CurrentCulture);
+                    Text = _value.Value.ToString(editing || Focused ? EditFormat : DisplayFormat, editing || Focused ? CultureInfo.InvariantCulture : DisplayCulture);
                 }
                 else if (editing || Focused)
                 {

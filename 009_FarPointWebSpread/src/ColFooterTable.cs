@@ -47,7 +47,7 @@ namespace FarPoint.Web.Spread
                 // The frozen table covers columns 0 to FrozenColumnCount. The scrolling table
                 // starts after them, and j begins at the number of visible frozen columns so its
                 // COL indexes carry on from the frozen ones.
-                if (sheet.LayoutMode == SheetView.LayoutModeType.DefaultLayoutMode)
+                if (sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                 {
                     if (frozenColumns)
                     {
@@ -104,7 +104,7 @@ namespace FarPoint.Web.Spread
                 for (int iCurrentColumn = iFirstColIndex; iCurrentColumn < iColCount; iCurrentColumn++)
                 {
                     int iColWidth = 0;
-                    if (sheet.LayoutMode == SheetView.LayoutModeType.DefaultLayoutMode)
+                    if (sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                     {
                         if (!sheet.GetColumnVisible(iCurrentColumn))
                         {

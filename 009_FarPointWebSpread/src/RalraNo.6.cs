@@ -120,7 +120,7 @@ namespace FarPoint.Web.Spread
                         // give a rowHeaderW of 61.
                         for (int i = 0; i < ActiveSheetView.RowHeaderDataModel.ColumnCount; i++)
                         {
-                            if (ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode)
+                            if (ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                             {
                                 rowHeaderW += (ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) ? ActiveSheetView.RowHeaderColumnAxisModel.GetSize(i) : 0);
                             }
@@ -635,7 +635,7 @@ namespace FarPoint.Web.Spread
                 {
                     if (ActiveSheetView.ColumnFooterRowAxisModel.GetVisible(i))
                     {
-                        if (ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode)
+                        if (ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                         {
                             hh += (ActiveSheetView.ColumnFooterRowAxisModel.GetVisible(i) ? ActiveSheetView.ColumnFooterRowAxisModel.GetSize(i) : 0) + ActiveSheetView.CellSpacing;
                         }

@@ -140,7 +140,7 @@ namespace FarPoint.Web.Spread
                     {
                         for (int i = 0; i < ActiveSheetView.RowHeaderDataModel.ColumnCount; i++)
                         {
-                            if (ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode)
+                            if (ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                             {
                                 rowHeaderWidth += ActiveSheetView.RowHeaderColumnAxisModel.GetVisible(i) ? ActiveSheetView.RowHeaderColumnAxisModel.GetSize(i) : 0;
                             }
@@ -336,7 +336,7 @@ namespace FarPoint.Web.Spread
 				int rowHeaderHeight = 0;
                 for (int k = 0; k < ActiveSheetView.ColumnHeader.RowCount; k++)
                 {
-                    if (ActiveSheetView.ColumnHeaderRowAxisModel.GetVisible(k) && ActiveSheetView.LayoutMode==SheetView.LayoutModeType.NormalLayoutMode)
+                    if (ActiveSheetView.ColumnHeaderRowAxisModel.GetVisible(k) && ActiveSheetView.LayoutMode==SheetView.LayoutModeType.CellLayoutMode)
                         rowHeaderHeight += (ActiveSheetView.ColumnHeaderRowAxisModel.GetVisible(k) ? ActiveSheetView.ColumnHeaderRowAxisModel.GetSize(k) : 0) + ActiveSheetView.CellSpacing;
                 }
                 if (ActiveSheetView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode)
@@ -628,7 +628,7 @@ namespace FarPoint.Web.Spread
 				{
 					if (ActiveSheetView.ColumnFooterRowAxisModel.GetVisible(k))
 					{
-						if (ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode)
+						if (ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
 						{
 							footerRowHeight += (ActiveSheetView.ColumnFooterRowAxisModel.GetVisible(k) ? ActiveSheetView.ColumnFooterRowAxisModel.GetSize(k) : 0) + ActiveSheetView.CellSpacing;
 						}

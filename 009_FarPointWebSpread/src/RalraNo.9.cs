@@ -148,10 +148,10 @@ namespace FarPoint.Web.Spread
                 if (!EnableAjaxCall) {
                     Attributes.Add("ajax", "false");
                 }
-                if (this.MultiRangeSelection && !(ActiveSheetView.SelectionPolicy == SelectionPolicy.Range && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode && ActiveSheetView.OperationMode == OperationMode.Normal)) {
+                if (this.MultiRangeSelection && !(ActiveSheetView.SelectionPolicy == SelectionPolicy.Range && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode && ActiveSheetView.OperationMode == OperationMode.Normal)) {
                     Attributes.Add("multiRange", "true");
                 } else if (ActiveSheetView.OperationMode == OperationMode.MultiSelect || ActiveSheetView.OperationMode == OperationMode.ExtendedSelect
-                    || ActiveSheetView.SelectionPolicy == SelectionPolicy.MultiRange && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.NormalLayoutMode) {
+                    || ActiveSheetView.SelectionPolicy == SelectionPolicy.MultiRange && ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode) {
                     Attributes.Add("multiRange", "true");
                 }
                 if (ActiveSheetView.RowFilter != null && ActiveSheetView.RowFilter.ShowFilterIndicator) {

@@ -590,7 +590,7 @@ namespace FarPoint.Web.Spread
 
 			// Outside the classic layout the width is stored on the row template's layout column
 			// axis, not on the sheet's column axis.
-			if (LayoutMode == LayoutModeType.Classic)
+			if (LayoutMode == LayoutModeType.CellLayoutMode)
 			{
                 columnAxisModel.SetSize(mCol, value);
             }

@@ -178,7 +178,7 @@ namespace FarPoint.Web.Spread
                     row.Attributes.Add("RalraNo", "cf");
                     table.Rows.Add(row);
                     int rowHeight;
-                    if (view.LayoutMode == SheetView.LayoutModeType.DefaultLayoutMode)
+                    if (view.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                     {
                         rowHeight = view.ColumnFooterRowAxisModel.GetVisible(i) ? view.ColumnFooterRowAxisModel.GetSize(i) : 0;
                     }
@@ -500,10 +500,10 @@ namespace FarPoint.Web.Spread
             {
                 // visibleColumn tracks the position in the layout model. A cell covered by another
                 // cell's span, but not its anchor, is skipped, and the position still advances.
-                if (sheetView.GetColumnVisible(i) || sheetView.LayoutMode != SheetView.LayoutModeType.DefaultLayoutMode)
+                if (sheetView.GetColumnVisible(i) || sheetView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode)
                 {
                     CellRange unit = null;
-                    if (sheetView.LayoutMode == SheetView.LayoutModeType.DefaultLayoutMode)
+                    if (sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                     {
                         unit = colFooterLayoutModel.Find(visibleRowIndex, visibleColumn);
                         if (unit != null)

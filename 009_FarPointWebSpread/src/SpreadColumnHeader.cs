@@ -176,7 +176,7 @@ namespace FarPoint.Web.Spread
 			// only, so it matches the row numbering of the layout model's spans.
 			for (int row = firstRow; row < firstRow + sheetView.ColumnHeader.RowCount; row++)
 			{
-				if (sheetView.ColumnHeaderRowAxisModel.GetVisible(row) && (int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.DefaultLayoutMode
+				if (sheetView.ColumnHeaderRowAxisModel.GetVisible(row) && (int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.CellLayoutMode
 					|| (sheetView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && row == firstRow+sheetView.ColumnHeader.RowCount - 1)) 
 				{
 					TableRowEx tableRow = new TableRowEx(sheetView, TableRowEx.SpreadPart.ColumnHeader);
@@ -184,7 +184,7 @@ namespace FarPoint.Web.Spread
 
 					table.Rows.Add(tableRow);
 					int curHeight;
-					if ((int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.DefaultLayoutMode)
+					if ((int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.CellLayoutMode)
 					curHeight = sheetView.ColumnHeaderRowAxisModel.GetVisible(row) ? sheetView.ColumnHeaderRowAxisModel.GetSize(row) : 0;
 					else 
 						curHeight = sheetView.ColumnHeaderRowAxisModel.GetSize(row);
@@ -380,10 +380,10 @@ namespace FarPoint.Web.Spread
 			}
 			for (int col = startCol; col < endCol; col++)
 			{
-				if (sheetView.GetColumnVisible(col) || (int)sheetView.LayoutMode != (int)SheetView.LayoutModeType.DefaultLayoutMode)
+				if (sheetView.GetColumnVisible(col) || (int)sheetView.LayoutMode != (int)SheetView.LayoutModeType.CellLayoutMode)
 				{
 					CellRange span = null;
-					if ((int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.DefaultLayoutMode)
+					if ((int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.CellLayoutMode)
 					{
 						span = colHeaderLayoutModel.Find(visibleRowIndex, visibleIndex);
 						// A covered cell inside a span, one that is not its top-left anchor, gets
@@ -421,7 +421,7 @@ namespace FarPoint.Web.Spread
 			//server have the same row spanning setting as client spread ex. server: 3, client: 5
 			// to add extra cell for gray area color range correctly
 			if ((theSpread.GetParentSpread() == null || theSpread.GetParentSpread().ActiveSheetView.ChildRelationCount == 0) && visibleRowIndex == 0 && !frozenColumns
-				&& (int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.DefaultLayoutMode
+				&& (int)sheetView.LayoutMode == (int)SheetView.LayoutModeType.CellLayoutMode
                 || (sheetView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && index == sheetView.firstRow + sheetView.ColumnHeader.RowCount - 1))
 			{
 				TableCell grayAreaCell = new TableCell();

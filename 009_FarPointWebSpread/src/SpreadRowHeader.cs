@@ -325,7 +325,7 @@ namespace FarPoint.Web.Spread
 						{
 							row.Height = sheetView.GetRowHeight(i);
 						}
-						if (theSpread.firefox && sheetView.LayoutMode == SheetView.LayoutModeType.TableLayoutMode)
+						if (theSpread.firefox && sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
 						{
 							row.Attributes.CssStyle.Add("height", row.Height.ToString());
 						}
@@ -394,7 +394,7 @@ namespace FarPoint.Web.Spread
 
 					if (!sheetView.GetRowSizeable(i))
 						row.Attributes.Add("Sizable", "false");
-                    if (theSpread.firefox && sheetView.LayoutMode == SheetView.LayoutModeType.TableLayoutMode)
+                    if (theSpread.firefox && sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                     {
                         row.Attributes.CssStyle.Add("height", row.Height.ToString());
                     }
@@ -503,7 +503,7 @@ namespace FarPoint.Web.Spread
 						noData.BackColor = System.Drawing.SystemColors.Control;
 					else if (sheetView.HeaderGrayAreaColor != Color.Transparent)
 						noData.BackColor = sheetView.HeaderGrayAreaColor;
-					if (sheetView.LayoutMode == SheetView.LayoutModeType.TableLayoutMode)
+					if (sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
 						noData.ColumnSpan = visibleCols;
 					row.Cells.Add(noData);
 					
@@ -653,7 +653,7 @@ namespace FarPoint.Web.Spread
 			for (j = start; j < end + start; j++)
 			{
 	
-				if ( sheetView.RowHeaderColumnAxisModel.GetVisible(j) || sheetView.LayoutMode != SheetView.LayoutModeType.TableLayoutMode )
+				if ( sheetView.RowHeaderColumnAxisModel.GetVisible(j) || sheetView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					// In row-template layout only the last header column produces a cell.
 					if (!(sheetView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode) || j == (end + start - 1))
@@ -671,7 +671,7 @@ namespace FarPoint.Web.Spread
 
                         CellRange range = null;
                         IGroupSupport model = sheetView.DataModel as IGroupSupport;
-                        if (sheetView.LayoutMode == SheetView.LayoutModeType.TableLayoutMode
+                        if (sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode
                             || (model != null && model.IsGroup(index))
                             )
                         {

@@ -216,7 +216,7 @@ namespace FarPoint.Web.Spread
 
                     CellRange range = null;
 
-                    if (sheet.LayoutMode == SheetView.LayoutModeType.LayoutMode)
+                    if (sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                     {
                         // Cornerの座標変換
                         range = cornerLayoutModel.Find(index, colSpanIndex);
@@ -568,7 +568,7 @@ namespace FarPoint.Web.Spread
                             // In case of row-template mode, the corner area has to be expanded
                             // to span(row=visible rows, col=visible columns).
                             // Bug fix: 10653 span is not convert for cell count.
-                            if (sheet.LayoutMode == SheetView.LayoutModeType.LayoutMode)
+                            if (sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                             {
                                 grayArea.RowSpan = GetVisibleRowCount();
                                 grayArea.ColumnSpan = GetVisibleColCount();
@@ -795,7 +795,7 @@ namespace FarPoint.Web.Spread
                         }
                     }
 
-                    if (sheet.SheetCornerColumnAxisModel.GetVisible(col) || (sheet.LayoutMode != SheetView.LayoutModeType.LayoutMode))
+                    if (sheet.SheetCornerColumnAxisModel.GetVisible(col) || (sheet.LayoutMode != SheetView.LayoutModeType.CellLayoutMode))
                     {
                         // The col width excludes CellSpacing and never drops below 1px; for
                         // example, a size of 3 with spacing 5 gives 1.

@@ -46,7 +46,7 @@ namespace FarPoint.Web.Spread {
 					// In template mode only the last header column is written.
 					if (!spread.EnableClientScript || (spread.Site != null && spread.Site.DesignMode)) {
 						for (int j = 0; j < sheetView.RowHeaderDataModel.ColumnCount; j++) {
-							if (!sheetView.RowHeaderColumnAxisModel.GetVisible(j) && sheetView.LayoutMode == SheetView.LayoutModeType.GridLayoutMode) {
+							if (!sheetView.RowHeaderColumnAxisModel.GetVisible(j) && sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode) {
 								continue;
 							}
 							if (sheetView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && j != sheetView.RowHeaderDataModel.ColumnCount - 1) {
@@ -70,7 +70,7 @@ namespace FarPoint.Web.Spread {
 				int lastCol  = 0;
 
 				// Write out Columns width
-				if (sheetView.LayoutMode == SheetView.LayoutModeType.GridLayoutMode) {
+				if (sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode) {
 					if (spread.EnableClientScript) {
 						// With client script, frozen and scrolling columns go into separate
 						// tables. The scrolling table's ids continue after the visible frozen
@@ -119,7 +119,7 @@ namespace FarPoint.Web.Spread {
 				// write out the cols now
 				for (int i = colStart; i < colStop; i++) {
 					int cwidth = 0;
-					if (sheetView.LayoutMode == SheetView.LayoutModeType.GridLayoutMode) {
+					if (sheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode) {
 						if (!sheetView.GetColumnVisible(i)) {
 							continue;
 						}

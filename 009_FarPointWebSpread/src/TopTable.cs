@@ -43,7 +43,7 @@ namespace FarPoint.Web.Spread
                     int width = 0;
                     for (int i = 0; i < sheet.RowHeaderDataModel.ColumnCount; i++)
                     {
-                        if (sheet.RowHeaderColumnAxisModel.GetVisible(i) && sheet.LayoutMode == SheetView.LayoutModeType.RegularLayoutMode)
+                        if (sheet.RowHeaderColumnAxisModel.GetVisible(i) && sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                             width += sheet.RowHeaderColumnAxisModel.GetVisible(i) ? sheet.RowHeaderColumnAxisModel.GetSize(i) : 0;
                         else if (sheet.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && i == sheet.RowHeaderDataModel.ColumnCount-1)
                             width += sheet.RowHeaderColumnAxisModel.GetSize(i);                        

@@ -238,7 +238,7 @@ namespace FarPoint.Web.Spread
 
 			// With the safari flag and block layout there is no frozen split, so auto-merges are
 			// searched from row and column 0.
-			if (theSpread.safari && theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+			if (theSpread.safari && theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 			{
 				frozenRow = frozenCol = 0;
 			}
@@ -325,7 +325,7 @@ namespace FarPoint.Web.Spread
 					bottomRow, 
 					theView.ColumnCount, spanModel, rowAxis, colAxis);
 			}
-			if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+			if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 			{
 				if (frozenPart == 0)
 				{
@@ -443,7 +443,7 @@ namespace FarPoint.Web.Spread
 				viewTable.Attributes.Add("COLS", theView.RowTemplate.ColumnCount + "");
 			}
 			// add attributes to base viewport table on vertical / horizontal(normal) layout
-			if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+			if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 			{
 				// In block layout, COLS holds the number of visible columns this part renders: the
 				// frozen ones for parts 0 and 2, and the rest for the others.
@@ -727,7 +727,7 @@ namespace FarPoint.Web.Spread
 				{
 					theSpread.Attributes.Add("SelectionPolicy", theView.SelectionPolicy.ToString());
 				}
-				if (theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+				if (theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					theSpread.Attributes.Add("layoutMode", theView.LayoutMode.ToString());
 					theSpread.Attributes.Add("layoutRowCount", theView.RowTemplate.VisibleRowCount.ToString());
@@ -1104,7 +1104,7 @@ namespace FarPoint.Web.Spread
 			}
 
 			bool fixedHeight = false;
-			bool isTemplateMode = (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode && 
+			bool isTemplateMode = (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode && 
 				theView.EnableRowEditTemplate &&
 				theSpread.RowEditTemplate != null &&
 				IsEditRow(theView, row));
@@ -1154,7 +1154,7 @@ namespace FarPoint.Web.Spread
 				// In block layout a hidden column still puts its text on the row as an attribute
 				// named "hv" plus the column label. The label comes from AutoTextIndex, or from
 				// the last header row when that index is negative.
-				if (!theView.GetColumnVisible(column) && theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+				if (!theView.GetColumnVisible(column) && theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 				{
 					// if this column is not visible, we will also want to include the value in the header element for autotext purposes
 					if (!newRow)
@@ -1201,7 +1201,7 @@ namespace FarPoint.Web.Spread
 					bool hideMergedCell = false;
 					CellRange mergeCell = null;
 					IGroupSupport groups = theView.DataModel as IGroupSupport;
-					if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode || (groups != null && groups.IsGroup(row)))
+					if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode || (groups != null && groups.IsGroup(row)))
 					{
 						mergeCell = cellLayoutModel.Find(visibleRowFromPrior + visibleRowIndex, visibleColumnIndex);
 						// A preview row sits between data rows, so a merge taller than one row
@@ -2770,7 +2770,7 @@ namespace FarPoint.Web.Spread
 					if (theView.ColumnHeaderRowAxisModel.GetVisible(i))
 					{
 						// Row-template layout renders only the last column header row.
-						if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode || theView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && i == r + theView.ColumnHeader.RowCount - 1)
+						if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode || theView.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode && i == r + theView.ColumnHeader.RowCount - 1)
 						{
 							TableRowEx row = new TableRowEx(theView, TableRowEx.SpreadPart.ColumnHeader, designMode);
 							viewTable.Rows.Add(row);
@@ -2856,7 +2856,7 @@ namespace FarPoint.Web.Spread
 					cell.BackColor = theView.HeaderGrayAreaColor;
 					cell.Attributes.CssStyle.Add("border-left", "0px solid " + RalraNo.GetColorValue(theSpread.ActiveSheetView.HeaderGrayAreaColor));
 					cell.Attributes.CssStyle.Add("border-right", "1px solid " + RalraNo.GetColorValue(theSpread.ActiveSheetView.HeaderGrayAreaColor));
-					if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+					if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 					{
 						cell.ColumnSpan = GetVisibleColCount(true);
 					}
@@ -2921,7 +2921,7 @@ namespace FarPoint.Web.Spread
 					if (theView.ColumnFooterRowAxisModel.GetVisible(i))
 					{
 						TableRow row;
-						if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+						if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 						{
 							row = new TableRow();
 						}
@@ -2949,7 +2949,7 @@ namespace FarPoint.Web.Spread
 						if (designMode && pos >= 0)
 						{
 							int rowHeight = 0;
-							if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+							if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 							{
 								if (theView.CellSpacing > 0)
 								{
@@ -3589,12 +3589,12 @@ namespace FarPoint.Web.Spread
 					int cornerColumnIndex = 0;
 					for (int c = startCol; c < startCol + theView.SheetCorner.ColumnCount; c += 1)
 					{
-						if (theView.SheetCornerColumnAxisModel.GetVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+						if (theView.SheetCornerColumnAxisModel.GetVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 						{
 							if (theView.LayoutMode != SheetView.LayoutModeType.RowTemplateLayoutMode || c == theView.SheetCorner.ColumnCount - 1)
 							{
 								CellRange mergeCell = null;
-								if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+								if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 								{
 									mergeCell = cornerLayoutModel.Find(visibleRowIndex, cornerColumnIndex);
 									if (mergeCell != null)
@@ -3654,10 +3654,10 @@ namespace FarPoint.Web.Spread
 			int visibleColumnIndex = 0;
 			for (int c = startCol; c < startCol + theView.DataModel.ColumnCount; c += 1)
 			{
-				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					CellRange mergeCell = null;
-					if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+					if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 					{
 						mergeCell = colHeaderLayoutModel.Find(visibleRowIndex, visibleColumnIndex);
 						if (mergeCell != null)
@@ -3674,7 +3674,7 @@ namespace FarPoint.Web.Spread
 					}
 					ColumnHeaderCell cell = new ColumnHeaderCell(theSpread);
 					row.Cells.Add(cell);
-					if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode)
+					if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
 					{
 						// With the firefox flag, header widths are the sum of the merged columns.
 						// Example: a merge over columns of 60 and 40 gives 100.
@@ -3761,10 +3761,10 @@ namespace FarPoint.Web.Spread
 			int visibleColumnIndex = 0;
 			for (int c = startCol; c < startCol + theView.DataModel.ColumnCount; c += 1)
 			{
-				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					CellRange mergeCell = null;
-					if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+					if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 					{
 						mergeCell = colFooterLayoutModel.Find(visibleRowIndex, visibleColumnIndex);
 					}
@@ -3874,7 +3874,7 @@ namespace FarPoint.Web.Spread
             
 			// see if we need to do some back-calculation to get the ColumnSpan/RowSpan
 			tc.RowSpan = GetVisibleRowCount(false, true);
-			if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+			if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 			{				
 				tc.ColumnSpan = GetVisibleColCount(true);
 			}
@@ -3929,7 +3929,7 @@ namespace FarPoint.Web.Spread
 			tc.Controls.Add(control);
             
 			// see if we need to do some back-calculation to get the ColumnSpan/RowSpan
-			if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+			if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 			{
 				tc.RowSpan = GetVisibleRowCount(true);
 				tc.ColumnSpan = GetVisibleColCount(true);
@@ -3966,12 +3966,12 @@ namespace FarPoint.Web.Spread
 			int visibleColumnIndex = 0;
 			for (int c = firstCol; c < firstCol + theView.RowHeaderDataModel.ColumnCount; c += 1)
 			{
-				if (theView.RowHeaderColumnAxisModel.GetVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+				if (theView.RowHeaderColumnAxisModel.GetVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					if (theView.LayoutMode != SheetView.LayoutModeType.RowTemplateLayoutMode || c == theView.RowHeaderDataModel.ColumnCount - 1)
 					{
 						CellRange mergeCell = null;
-						if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode )
+						if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode )
 						{
 							mergeCell = rowHeaderLayoutModel.Find(visibleRowIndex, visibleColumnIndex);
 						}
@@ -4165,7 +4165,7 @@ namespace FarPoint.Web.Spread
 					}
 				}
 			}
-			bool isTemplateMode = (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode && 
+			bool isTemplateMode = (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode && 
 				theView.EnableRowEditTemplate &&
 				theSpread.RowEditTemplate != null &&
 				IsEditRow(theView, row));
@@ -4193,10 +4193,10 @@ namespace FarPoint.Web.Spread
 			int visibleColumnIndex = 0;
 			for (int c = firstCol; c < firstCol + theView.ColumnCount; c += 1)
 			{
-				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.BlockLayoutMode )
+				if (theView.GetColumnVisible(c) || theView.LayoutMode != SheetView.LayoutModeType.CellLayoutMode )
 				{
 					CellRange mergeCell = null;
-                    if (theView.LayoutMode == SheetView.LayoutModeType.BlockLayoutMode ||
+                    if (theView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode ||
                         (groups != null && groups.IsGroup(row))) 
 					{
 						mergeCell = cellLayoutModel.Find(visibleRowIndex, visibleColumnIndex);

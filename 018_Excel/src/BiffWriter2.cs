@@ -368,8 +368,8 @@ internal class BiffWriter2
 	internal void WriteRecord(BiffRecordHeader header)
 	{
 		byte[] array = null;
-		// m_b fills the buffer and returns how many of its bytes are valid.
-		int num = header.m_b(out array);
+		// ToBytes fills the buffer and returns how many of its bytes are valid.
+		int num = header.ToBytes(out array);
 		stream.Write(array, 0, num);
 		bytesWritten += num;
 	}
@@ -377,7 +377,7 @@ internal class BiffWriter2
 	internal static void WriteRecordTo(BiffRecordHeader header, MemoryStream target)
 	{
 		byte[] array = null;
-		int length = header.m_b(out array);
+		int length = header.ToBytes(out array);
 		target.SetLength(target.Length + (long)length);
 		new BinaryWriter(target).Write(array);
 	}
@@ -424,8 +424,8 @@ internal class BiffWriter2
 		}
 		BiffRecordHeader header = new BiffRecordHeader
 		{
-			_a = structure.Type,
-			_b = (ushort)structure.Size
+			RecordType = structure.Type,
+			Length = (ushort)structure.Size
 		};
 		WriteRecord(header);
 		int size = structure.Size;
@@ -444,8 +444,8 @@ internal class BiffWriter2
 	{
 		BiffRecordHeader header = new BiffRecordHeader
 		{
-			_a = structure.Type,
-			_b = (ushort)structure.Size
+			RecordType = structure.Type,
+			Length = (ushort)structure.Size
 		};
 		BiffWriter2.WriteRecordTo(header, target);
 		// As in AppendChars, the length grows before writing at the current position.

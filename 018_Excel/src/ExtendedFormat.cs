@@ -17,9 +17,9 @@ class ExtendedFormat : ExcelXFormat
     /// <param name="version"></param>
     /// <param name="formatTable"></param>
     /// <param name="defaultColorPalette"></param>
-    public ExtendedFormat(BiffStreamReader reader, short version, Hashtable formatTable, byte[,] defaultColorPalette)
+    public ExtendedFormat(BiffReader reader, short version, Hashtable formatTable, byte[,] defaultColorPalette)
     {
-        BinaryReader b = reader.DataInput;
+        BinaryReader b = reader.reader;
         ushort ushort1;
         bool locked;
         short f4;
@@ -189,11 +189,11 @@ class ExtendedFormat : ExcelXFormat
         bool useColorPattern = (byte)(ushort1 & 0x4000) == 0x4000;
 
         // The palette colors are looked up with full density 255.
-        borderColor[0] = ChartFormat2.ColorSpecToColor(l, 255, defaultColorPalette);
-        borderColor[1] = ChartFormat2.ColorSpecToColor(b2, 255, defaultColorPalette);
-        borderColor[2] = ChartFormat2.ColorSpecToColor(r, 255, defaultColorPalette);
-        borderColor[3] = ChartFormat2.ColorSpecToColor(t, 255, defaultColorPalette);
-        borderColor[4] = ChartFormat2.ColorSpecToColor(unusedline, 255, defaultColorPalette);
+        borderColor[0] = Utilities.ColorFromIndex(l, 255, defaultColorPalette);
+        borderColor[1] = Utilities.ColorFromIndex(b2, 255, defaultColorPalette);
+        borderColor[2] = Utilities.ColorFromIndex(r, 255, defaultColorPalette);
+        borderColor[3] = Utilities.ColorFromIndex(t, 255, defaultColorPalette);
+        borderColor[4] = Utilities.ColorFromIndex(unusedline, 255, defaultColorPalette);
 
         SetBorderColor(borderColor);
 
@@ -205,7 +205,7 @@ class ExtendedFormat : ExcelXFormat
             // So we need an else statement here to set the backcolor to empty for
             // backeground solid colors.
 
-            BackBackColor = ChartFormat2.ColorSpecToColor(backgroundColorLine, 255, defaultColorPalette);
+            BackBackColor = Utilities.ColorFromIndex(backgroundColorLine, 255, defaultColorPalette);
 
 
             // Pattern 0 means no fill, so the back color is cleared below.
@@ -246,7 +246,7 @@ class ExtendedFormat : ExcelXFormat
                         break; // dgrey
                 }
 
-                BackForeColor = ChartFormat2.ColorSpecToColor(fillColorU, density, defaultColorPalette);
+                BackForeColor = Utilities.ColorFromIndex(fillColorU, density, defaultColorPalette);
             }
             else
             {
@@ -260,17 +260,17 @@ class ExtendedFormat : ExcelXFormat
         {
             // Indexes above 4 are shifted down by one because index 4 has no entry; for example,
             // index 6 reads Fonts[5]. An index beyond the list falls back to font 0.
-            if (reader.Fonts.Count > ((xfFontidx > 4) ? xfFontidx - 1 : xfFontidx)) //Regular Format Given
-                Font = (Font)reader.Fonts[(xfFontidx > 4) ? xfFontidx - 1 : xfFontidx];
+            if (reader.fontList.Count > ((xfFontidx > 4) ? xfFontidx - 1 : xfFontidx)) //Regular Format Given
+                Font = (Font)reader.fontList[(xfFontidx > 4) ? xfFontidx - 1 : xfFontidx];
             else //Bogus Format Given
-                Font = (Font)reader.Fonts[0];
+                Font = (Font)reader.fontList[0];
 
             // The font color uses the same index mapping and fallback as the font, so the two stay
             // paired.
-            if (reader.Fonts.Count > ((xfFontidx > 4) ? xfFontidx - 1 : xfFontidx))//Regular font colors
-                ForeColor = ChartFormat2.ColorSpecToColor((short)reader.FontColors[(xfFontidx > 4) ? xfFontidx - 1 : xfFontidx], 255, defaultColorPalette);
+            if (reader.fontList.Count > ((xfFontidx > 4) ? xfFontidx - 1 : xfFontidx))//Regular font colors
+                ForeColor = Utilities.ColorFromIndex((short)reader.fontColorList[(xfFontidx > 4) ? xfFontidx - 1 : xfFontidx], 255, defaultColorPalette);
             else //Deviation from specified font colors
-                ForeColor = ChartFormat2.ColorSpecToColor((short)reader.FontColors[0], 255, defaultColorPalette);
+                ForeColor = Utilities.ColorFromIndex((short)reader.fontColorList[0], 255, defaultColorPalette);
         }
     }
 }

@@ -8,4 +8,18 @@ internal static class KnownNames
 
     /// <summary>The workbook stream under its BIFF5 name, read when no "Workbook" stream exists.</summary>
     internal const string _ab = "Book";
+
+    /// <summary>The stream holding the persisted ActiveX controls of the sheets.</summary>
+    internal const string _w = "Ctls";
+
+    /// <summary>The stream holding the data of the sheets' controls.</summary>
+    internal const string _k = "ControlData";
+
+    /// <summary>The macro storage; while the opened file has it, a save with document caching
+    /// writes cached records back.</summary>
+    internal const string _y = "_VBA_PROJECT_CUR";
+
+    /// <summary>The digital signature storage, dropped on open: a saved workbook no longer
+    /// matches its signature.</summary>
+    internal const string _ac = "_signatures";
 }

@@ -1,3 +1,5 @@
+using FarPoint.Excel;
+
 internal static class MacroDetector
 {
     public static bool HasVbaProject(CacheContext.CacheState state)

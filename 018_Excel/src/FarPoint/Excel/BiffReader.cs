@@ -952,7 +952,7 @@ namespace FarPoint.Excel
 
 			byte[] template = new byte[cchTemplate];
 			byte[] data = new byte[cchData];
-			XF xfStyle = new XF();
+			ExtendedFormat xfStyle = new ExtendedFormat();
 			FontStyle fs = FontStyle.Regular;
 			int xfindex = -1;
 			int bkgdcolor = -1;
@@ -2135,7 +2135,7 @@ namespace FarPoint.Excel
 
 		internal bool ReadXF()
 		{
-			XF xf = new XF(this, xfCount++, formatTable, palette);
+			ExtendedFormat xf = new ExtendedFormat(this, xfCount++, formatTable, palette);
 			biffRead.ExcelSetXF(xf);
 			return true;
 		}

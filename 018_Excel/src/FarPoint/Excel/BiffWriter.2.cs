@@ -235,8 +235,8 @@ namespace FarPoint.Excel
                     // The 12-byte body is: first column, last column, width in 1/256 character
                     // units (for example _size equal to columnWidthUnit gives 256), style index,
                     // option word, and a trailing constant 2.
-                    cv.m_recId = BiffRec.COLINFO;
-                    cv.m_cb = (ushort)12;
+                    cv.RecordType = BiffRec.COLINFO;
+                    cv.Length = (ushort)12;
                     BiffWriter2.WriteRecordTo(cv, ms);
 
                     BiffWriter2.WriteUInt16To(currentcol._first, ms);
@@ -361,8 +361,8 @@ namespace FarPoint.Excel
             }
 
             // Writes dimension record.
-            cv.m_recId = BiffRec.DIMENSIONS;
-            cv.m_cb = 14;
+            cv.RecordType = BiffRec.DIMENSIONS;
+            cv.Length = 14;
 
             int lastRow = 0;
             if (rgwrData.Count > 0)
@@ -381,8 +381,8 @@ namespace FarPoint.Excel
             for (windex = 0; windex < cwrdata; windex++)
             {
                 wrdataCur = (RowBlock)rgwrData[windex];
-                cv.m_recId = BiffRec.ROW;
-                cv.m_cb = 16;
+                cv.RecordType = BiffRec.ROW;
+                cv.Length = 16;
                 BiffWriter2.WriteRecordTo(cv, ms);
 
                 // colOptions is not reset between rows on this path. When SkipDefinedNames is set
@@ -527,11 +527,11 @@ namespace FarPoint.Excel
                             bool isBlank = false;
                             ArrayList result = Host.ExcelGetCellFormula(nPage, ((TriCoord)coords[i]).Row, ((TriCoord)coords[i]).Col, form);
 
-                            cv.m_recId = BiffRec.FORMULA2;
-                            cv.m_cb = (ushort)(22 + ((byte[])result[0]).Length);
+                            cv.RecordType = BiffRec.FORMULA2;
+                            cv.Length = (ushort)(22 + ((byte[])result[0]).Length);
                             if (result.Count > 1)
                             {
-                                cv.m_cb += (ushort)((byte[])result[1]).Length;
+                                cv.Length += (ushort)((byte[])result[1]).Length;
                             }
                             BiffWriter2.WriteRecordTo(cv, ms);
 
@@ -700,12 +700,12 @@ namespace FarPoint.Excel
                                 MemoryStream strBuf = new MemoryStream();
                                 bool frt = false;
 
-                                cv.m_recId = BiffRec.STRING;
+                                cv.RecordType = BiffRec.STRING;
 
                                 // The cached text of the formula result goes in its own record
                                 // right after FORMULA.
                                 WriteXLUnicodeString((string)value, false, frt, false, false, strBuf, 2);
-                                cv.m_cb = (ushort)strBuf.Length;
+                                cv.Length = (ushort)strBuf.Length;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.AppendStreamTo(strBuf, ms);
                                 strBuf.Close();
@@ -714,8 +714,8 @@ namespace FarPoint.Excel
                         }
                         else if (value == null)
                         {
-                            cv.m_recId = BiffRec.BLANK;
-                            cv.m_cb = 6;
+                            cv.RecordType = BiffRec.BLANK;
+                            cv.Length = 6;
                             BiffWriter2.WriteRecordTo(cv, ms);
                             BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                             BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -728,8 +728,8 @@ namespace FarPoint.Excel
                             // by index. continue skips the remaining branches.
                             if (value is string)
                             {
-                                cv.m_recId = BiffRec.LABELSST;
-                                cv.m_cb = 10;
+                                cv.RecordType = BiffRec.LABELSST;
+                                cv.Length = 10;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                 BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -751,8 +751,8 @@ namespace FarPoint.Excel
                                     catch
                                     { // if Excel min or max exceeded, store as labelsst
                                         value = dt.ToShortDateString();
-                                        cv.m_recId = BiffRec.LABELSST;
-                                        cv.m_cb = 10;
+                                        cv.RecordType = BiffRec.LABELSST;
+                                        cv.Length = 10;
                                         BiffWriter2.WriteRecordTo(cv, ms);
                                         BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                         BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -772,8 +772,8 @@ namespace FarPoint.Excel
                                 }
 
                                 double val = (double)Convert.ToDouble(value, CultureInfo.InvariantCulture);
-                                cv.m_recId = BiffRec.NUMBER;
-                                cv.m_cb = 14;
+                                cv.RecordType = BiffRec.NUMBER;
+                                cv.Length = 14;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                 BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -783,8 +783,8 @@ namespace FarPoint.Excel
                             else if (value is bool)
                             {
                                 byte val = (byte)((bool)value != false ? 1 : 0);
-                                cv.m_recId = BiffRec.BOOLERR;
-                                cv.m_cb = 8;
+                                cv.RecordType = BiffRec.BOOLERR;
+                                cv.Length = 8;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                 BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -795,8 +795,8 @@ namespace FarPoint.Excel
                             // get the calculation exception
                             else if (Host.ExcelIsCalcError(value, ref errCode))
                             {
-                                cv.m_recId = BiffRec.BOOLERR;
-                                cv.m_cb = 8;
+                                cv.RecordType = BiffRec.BOOLERR;
+                                cv.Length = 8;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                 BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -808,8 +808,8 @@ namespace FarPoint.Excel
                             }
                             else
                             {
-                                cv.m_recId = BiffRec.BLANK;
-                                cv.m_cb = 6;
+                                cv.RecordType = BiffRec.BLANK;
+                                cv.Length = 6;
                                 BiffWriter2.WriteRecordTo(cv, ms);
                                 BiffWriter2.WriteUInt16To((ushort)((TriCoord)coords[i]).Row, ms);
                                 BiffWriter2.WriteInt16To((short)((TriCoord)coords[i]).Col, ms);
@@ -868,10 +868,10 @@ namespace FarPoint.Excel
                     pt.X = Math.Max(0, pt.X);
                     pt.Y = Math.Max(0, pt.Y);
 
-                    v.m_recId = BiffRec.SELECTION;
+                    v.RecordType = BiffRec.SELECTION;
                     // The body is 9 fixed bytes plus 6 per range. An empty list still reserves one
                     // range, for the active cell.
-                    v.m_cb = (ushort)(9 + 6 * Math.Max(1, pac.Count));
+                    v.Length = (ushort)(9 + 6 * Math.Max(1, pac.Count));
                     BiffWriter2.WriteRecordTo(v, ms);
                     BiffWriter2.WriteByteTo(bp, ms);
 

@@ -23,9 +23,9 @@ namespace FarPoint.Excel
                 ShapeEntry[] pItems = GetShapeEntries((short)t);
                 for (int i = 0; i < pItems.Length; i++)
                 {
-                    if (pItems[i].ShapeContainer.shapePrimaryOptions.fopt.HasProperty(OfficeArtFOPTEOPID.PIC_BLIP_ID))
+                    if (pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.HasProperty(OfficeArtFOPTEOPID.PIC_BLIP_ID))
                     {
-                        int a1 = pItems[i].ShapeContainer.shapePrimaryOptions.fopt.GetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID)).Value;
+                        int a1 = pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.GetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID)).Value;
                         IOfficeDrawingStructure[] a2 = oafDgg.blipStore.GetFileBlock(a1);
                         // GetFileBlock must return exactly two structures; both are appended so
                         // they stay together in the merged store.
@@ -46,12 +46,12 @@ namespace FarPoint.Excel
 
                             // The reference becomes the store count right after adding, i.e. the
                             // 1-based index of the picture just appended.
-                            pItems[i].ShapeContainer.shapePrimaryOptions.fopt.SetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID), a.blipStore.BlipCount, true);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID), a.blipStore.BlipCount, true);
                             // The options header records the property count as its instance and
                             // the body size, i.e. total size minus the 8-byte record header, as
                             // its length.
-                            pItems[i].ShapeContainer.shapePrimaryOptions.rh.recInstance = (ushort)pItems[i].ShapeContainer.shapePrimaryOptions.fopt.rgfopte.Length;
-                            pItems[i].ShapeContainer.shapePrimaryOptions.rh.recLen = (uint)(pItems[i].ShapeContainer.shapePrimaryOptions.Size - 8);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.Header.recInstance = (ushort)pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.rgfopte.Length;
+                            pItems[i].ShapeContainer.shapePrimaryOptions.Header.recLen = (uint)(pItems[i].ShapeContainer.shapePrimaryOptions.Size - 8);
 
                             // The store header must track the blip count and body size after every
                             // addition, or readers see a stale count.
@@ -61,9 +61,9 @@ namespace FarPoint.Excel
                     }
 
                     // The same remapping as above, for shapes that carry the other blip property.
-                    if (pItems[i].ShapeContainer.shapePrimaryOptions.fopt.HasProperty(OfficeArtFOPTEOPID.BLIP_ID))
+                    if (pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.HasProperty(OfficeArtFOPTEOPID.BLIP_ID))
                     {
-                        int a1 = pItems[i].ShapeContainer.shapePrimaryOptions.fopt.GetProperty((OfficeArtFOPTEOPID.BLIP_ID)).Value;
+                        int a1 = pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.GetProperty((OfficeArtFOPTEOPID.BLIP_ID)).Value;
                         IOfficeDrawingStructure[] a2 = oafDgg.blipStore.GetFileBlock(a1);
                         if (a2 != null && a2.Length == 2)
                         {
@@ -78,9 +78,9 @@ namespace FarPoint.Excel
                             a.blipStore.AddFileBlock(a2[0]);
                             a.blipStore.AddFileBlock(a2[1]);
 
-                            pItems[i].ShapeContainer.shapePrimaryOptions.fopt.SetProperty((OfficeArtFOPTEOPID.BLIP_ID), a.blipStore.BlipCount, true);
-                            pItems[i].ShapeContainer.shapePrimaryOptions.rh.recInstance = (ushort)pItems[i].ShapeContainer.shapePrimaryOptions.fopt.rgfopte.Length;
-                            pItems[i].ShapeContainer.shapePrimaryOptions.rh.recLen = (uint)(pItems[i].ShapeContainer.shapePrimaryOptions.Size - 8);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.BLIP_ID), a.blipStore.BlipCount, true);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.Header.recInstance = (ushort)pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.rgfopte.Length;
+                            pItems[i].ShapeContainer.shapePrimaryOptions.Header.recLen = (uint)(pItems[i].ShapeContainer.shapePrimaryOptions.Size - 8);
 
                             a.blipStore.rh.recInstance = (ushort)a.blipStore.BlipCount;
                             a.blipStore.rh.recLen = (uint)(a.blipStore.Size - 8);
@@ -93,7 +93,7 @@ namespace FarPoint.Excel
 
             // The outer container length is refreshed last because the blip store inside it may
             // have grown.
-            a.rh.recLen = (uint)(a.Size - 8);
+            a.Header.recLen = (uint)(a.Size - 8);
             return a;
         }
 
@@ -403,14 +403,14 @@ namespace FarPoint.Excel
                             if (Workbook.SheetBlocks[i].Structures[j] is OBJ)
                             {
                                 OBJ o = (OBJ)Workbook.SheetBlocks[i].Structures[j];
-                                if (o.macro != null && o.macro.fmla != null && o.macro.fmla.fmla != null)
+                                if (o.macro != null && o.macro.Formula != null && o.macro.Formula.fmla != null)
                                 {
-                                    ObjectParsedFormula originalFormula = o.macro.fmla.fmla;
+                                    ObjectParsedFormula originalFormula = o.macro.Formula.fmla;
                                     RemapFormulaTokens(originalFormula, a, b, c, d);
                                 }
-                                if (o.ListBox != null && o.ListBox.fmla != null && o.ListBox.fmla.fmla != null)
+                                if (o.ListBox != null && o.ListBox.Formula != null && o.ListBox.Formula.fmla != null)
                                 {
-                                    ObjectParsedFormula listFormula = o.ListBox.fmla.fmla;
+                                    ObjectParsedFormula listFormula = o.ListBox.Formula.fmla;
                                     RemapFormulaTokens(listFormula, a, b, c, d);
                                 }
                             }
@@ -422,9 +422,9 @@ namespace FarPoint.Excel
                     ShapeEntry[] list = GetShapeEntries((short)sheet);
                     for (int i = 0; i < list.Length; i++)
                     {
-                        if (list[i].ObjRecord.macro != null && list[i].ObjRecord.macro.fmla != null && list[i].ObjRecord.macro.fmla.fmla != null)
+                        if (list[i].ObjRecord.macro != null && list[i].ObjRecord.macro.Formula != null && list[i].ObjRecord.macro.Formula.fmla != null)
                         {
-                            ObjectParsedFormula originalFormula = list[i].ObjRecord.macro.fmla.fmla;
+                            ObjectParsedFormula originalFormula = list[i].ObjRecord.macro.Formula.fmla;
                             RemapFormulaTokens(originalFormula, a, b, c, d);
                         }
                     }
@@ -1070,7 +1070,7 @@ namespace FarPoint.Excel
                                 needCont = false;
                             }
                             // Add block
-                            recordBuffer.RecordLength = (ushort)initLength;
+                            recordBuffer.Length = (ushort)initLength;
                             pageNames.Add(recordBuffer);
                             pageNames.Add(recordBytes.ToArray());
                             recordBytes.Close();
@@ -1110,7 +1110,7 @@ namespace FarPoint.Excel
                 }
                 // The last record, SST or CONTINUE, is closed with whatever length has
                 // accumulated.
-                recordBuffer.RecordLength = (ushort)initLength;
+                recordBuffer.Length = (ushort)initLength;
                 initLength = 0;
                 pageNames.Add(recordBuffer);
                 pageNames.Add(recordBytes.ToArray());
@@ -1134,7 +1134,7 @@ namespace FarPoint.Excel
                 recordBuffer.RecordType = BiffRec.EXTSST;
                 // The EXTSST body is a 2-byte bucket size followed by 1024 zero bytes, so its
                 // length is 1026.
-                recordBuffer.RecordLength = 2 + 1024;
+                recordBuffer.Length = 2 + 1024;
                 BiffWriter2.WriteRecordTo(recordBuffer, a);
                 BiffWriter2.WriteInt16To(1, a);
                 BiffWriter2.WriteBytesTo(extr, a);

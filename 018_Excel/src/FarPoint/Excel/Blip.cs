@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using EntityClassLibrary.DrawingML;
+using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using System.ComponentModel;
 using System.Drawing.Imaging;
 using System.Drawing;

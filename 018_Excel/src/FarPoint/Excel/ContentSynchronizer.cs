@@ -261,7 +261,7 @@ namespace FarPoint.Excel
                 string contentType = GetContentType(file.FileType);
                 // In a macro workbook only the main document part gets the macro-enabled type.
                 // Every other part keeps the type mapped from its relationship.
-                if (MacroDetector.m_a(state) && file.FileType == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument")
+                if (MacroDetector.HasVbaProject(state) && file.FileType == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument")
                 {
                     contentType = MACRO_WORKBOOK_TYPE;
                 }

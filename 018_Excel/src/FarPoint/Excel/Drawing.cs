@@ -342,9 +342,9 @@ namespace FarPoint.Excel
             Stream dfltStream;
 
             inMemStream = new MemoryStream(inp);
-            // The input must carry a zlib header and checksum, because ZLibStream reads the zlib
+            // The input must carry a zlib header and checksum, because the inflater reads the zlib
             // format rather than raw deflate data.
-            dfltStream = new System.IO.Compression.ZLibStream(inMemStream, System.IO.Compression.CompressionMode.Decompress);
+            dfltStream = new ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream(inMemStream);
 
             outMemStream = new MemoryStream();
             byte[] buf;

@@ -266,10 +266,10 @@ namespace FarPoint.Excel{
 				openingWorkbookType = ExcelWorkbookType.BIFF;
 				lastOpeningWorkbookType = openingWorkbookType;
 
-				BiffStreamReader _biffStreamHandler = null;
+				BiffReader _biffStreamHandler = null;
 				// Starts at the success value. The later checks treat any other value as a failure
 				// or a password case.
-				LoadResult _openingStatus = LoadResult._a;
+				ReadStatus _openingStatus = ReadStatus.OK;
 
 				// A new container for every call. The previous compoundFile is replaced even when
 				// this open fails.
@@ -320,8 +320,8 @@ namespace FarPoint.Excel{
 				if( !isOpenExcelFile )
 				{
 					// if the given stream has IRM and DRM, throw exception
-					if( compoundFile.HasStream( OleEncryptionStreamNames._a, compoundFile.RootName ) && 
-						compoundFile.HasStream( OleEncryptionStreamNames._b, compoundFile.RootName ) )
+					if( compoundFile.HasStream( OleEncryptionStreamNames.EncryptionInfo, compoundFile.RootName ) && 
+						compoundFile.HasStream( OleEncryptionStreamNames.EncryptedPackage, compoundFile.RootName ) )
 					{
 						throw new ExcelException( GetString( "errExcelIncorrectPassword" ), ExcelExceptionCode.IncorrectPassword );
 					}
@@ -343,7 +343,7 @@ namespace FarPoint.Excel{
 				Stream workbookStream = compoundFile.GetStream( ( hasXlsbSourceWorkbook ) ? KnownNames._aa : KnownNames._ab );
 
 				// Make sure that the workbook stream starts with a supported BOF record.
-				if( _openingStatus == LoadResult._a )
+				if( _openingStatus == ReadStatus.OK )
 				{
 					CheckBiffVersion( workbookStream );
 				}
@@ -365,37 +365,33 @@ namespace FarPoint.Excel{
 						{
 							BiffPasswordHandler bds = new BiffPasswordHandler( biffWriter as ISupportedProduct );
 							MemoryStream exportedStream = null;
-							bds.m_f( password, workbookStream );
-							bds.p_a = bds.m_c( password, 0 );
+							bds.ReadEncryptionInfo( password, workbookStream );
+							bds.Key = bds.DeriveBlockKey( password, 0 );
 							// A false result means the password did not verify. The status becomes
 							// the incorrect-password value and the read below is skipped.
-							if( bds.m_d() )
+							if( bds.VerifyPassword() )
 							{
-								exportedStream = bds.m_i( password, workbookStream );
+								exportedStream = bds.DecryptStream( password, workbookStream );
 							}
 							else
 							{
-								_openingStatus = LoadResult._f;
+								_openingStatus = ReadStatus.IncorrectPassword;
 							}
 							// The decrypted stream replaces the original only when their lengths
 							// match. Otherwise the encrypted stream is kept and the read proceeds
 							// on it.
 							if( exportedStream != null && exportedStream.Length == workbookStream.Length )
 							{
-								workbookStream = bds.m_k( workbookStream, exportedStream );
+								workbookStream = bds.ConvertStream( workbookStream, exportedStream );
 							}
 						}
 					}
 
-					if( _openingStatus == LoadResult._a )
+					if( _openingStatus == ReadStatus.OK )
 					{
-						_biffStreamHandler = new BiffStreamReader( biffReader, workbookStream, workbook );
+						_biffStreamHandler = new BiffReader( biffReader, workbookStream );
 
-						// The password is passed on so that the reader can handle protection
-						// records that appear after the header.
-						_biffStreamHandler.p_b = password;
-
-						if( !_biffStreamHandler.m_a() )
+						if( !_biffStreamHandler.IsBiff() )
 						{
 							throw new ExcelException( GetString( "errBiffStreamError" ) + fileName, ExcelExceptionCode.BiffStreamError );
 						}
@@ -405,47 +401,38 @@ namespace FarPoint.Excel{
 							// A sheet index other than -1 loads only that sheet; -1 loads the
 							// whole workbook. This is used only when no sheet name list is given.
 							if( excelSheetIndex != -1 )
-								_openingStatus = _biffStreamHandler.m_k( excelSheetIndex, openFlags );
+								_openingStatus = _biffStreamHandler.ProcessStream( excelSheetIndex, openFlags );
 							else
-								_openingStatus = _biffStreamHandler.m_j( openFlags );
+								_openingStatus = _biffStreamHandler.ProcessStream( openFlags );
 						}
 						else
 						{
-							_openingStatus = _biffStreamHandler.m_b( sheetNames );
-						}
-
-						// The control streams are applied only when both are present and a target
-						// workbook exists. A single one of the two is ignored.
-						if( workbook != null && hasControDataString && hasActiveXString )
-						{
-							_biffStreamHandler.m_g( compoundFile.GetStream( KnownNames._w ), compoundFile.GetStream( KnownNames._k ) );
+							_openingStatus = _biffStreamHandler.GetSheetNames( sheetNames );
 						}
 
 						// When a protected file was opened with no password at all, this is
 						// reported as an incorrect password rather than the generic
 						// password-protected error.
-						if( _openingStatus == LoadResult._e && string.IsNullOrEmpty( password ) )
+						if( _openingStatus == ReadStatus.PasswordProtected && string.IsNullOrEmpty( password ) )
 						{
-							_openingStatus = LoadResult._f;
+							_openingStatus = ReadStatus.IncorrectPassword;
 						}
-
-						biffWorkbook = _biffStreamHandler.p_a;
 					}
 				}
 
 				// The status is turned into an outcome here. Incorrect password and
 				// password-protected throw, any other non-success value returns 1, and success
 				// returns 0.
-				if( _openingStatus == LoadResult._f )
+				if( _openingStatus == ReadStatus.IncorrectPassword )
 				{
 					ExcelException bke = new ExcelException( GetString( "errExcelIncorrectPassword" ), ExcelExceptionCode.IncorrectPassword );
 					throw bke;
 				}
-				else if( _openingStatus == LoadResult._e )
+				else if( _openingStatus == ReadStatus.PasswordProtected )
 				{
 					throw new ExcelException( GetString( "errExcelPasswordProtectedFile" ) );
 				}
-				else if( _openingStatus != LoadResult._a )
+				else if( _openingStatus != ReadStatus.OK )
 				{
 					return 1;
 				}
@@ -487,9 +474,9 @@ namespace FarPoint.Excel{
 			// The return value of Read is not checked. A stream shorter than 4 bytes leaves the
 			// rest of the buffer as zeros, so the header comparison fails and the method throws.
 			stream.Read( data, 0, 4 );
-			recordID.m_a( data );
+			recordID.ParseBytes( data );
 
-			if( recordID._a == BiffRec.BOF ) // 0809H: Beginning of file
+			if( recordID.RecordType == BiffRec.BOF ) // 0809H: Beginning of file
 			{
 				BOF bof = new BOF();
 
@@ -630,16 +617,16 @@ namespace FarPoint.Excel{
 				MemoryStream exportedStream = null;
 				// Unlike the open path, this calls m_e and not m_f and m_c. The stream is
 				// encrypted with m_h rather than decrypted.
-				bds.m_e( password, 0 );
-				if( bds.m_d() )
+				bds.SetPassword( password, 0 );
+				if( bds.VerifyPassword() )
 				{
-					exportedStream = bds.m_h( password, streamToWrite );
+					exportedStream = bds.EncryptStream( password, streamToWrite );
 				}
 				// The encrypted buffer replaces the plain one only when the lengths match.
 				// Otherwise the unencrypted stream is saved.
 				if( exportedStream != null && exportedStream.Length == streamToWrite.Length )
 				{
-					streamToWrite = bds.m_k( streamToWrite, exportedStream );
+					streamToWrite = bds.ConvertStream( streamToWrite, exportedStream );
 				}
 			}
 
@@ -801,14 +788,14 @@ namespace FarPoint.Excel{
 
 					BiffPasswordHandler bds = new BiffPasswordHandler( biffWriter as ISupportedProduct );
 					MemoryStream exportedStream = null;
-					bds.m_e( password, 0 );
-					if( bds.m_d() )
+					bds.SetPassword( password, 0 );
+					if( bds.VerifyPassword() )
 					{
-						exportedStream = bds.m_h( password, streamToWrite );
+						exportedStream = bds.EncryptStream( password, streamToWrite );
 					}
 					if( exportedStream != null && exportedStream.Length == streamToWrite.Length )
 					{
-						streamToWrite = bds.m_k( streamToWrite, exportedStream );
+						streamToWrite = bds.ConvertStream( streamToWrite, exportedStream );
 					}
 				}
 
@@ -868,13 +855,13 @@ namespace FarPoint.Excel{
 			// one. Reads are not length-checked, so a shorter stream compares zero-filled data.
 			stream.Seek( 20, SeekOrigin.Begin );
 			stream.Read( data, 0, 4 );
-			recordID1.m_a( data );
+			recordID1.ParseBytes( data );
 
 			stream.Seek( 24, SeekOrigin.Begin );
 			stream.Read( data, 0, 4 );
-			recordID2.m_a( data );
+			recordID2.ParseBytes( data );
 
-			if( recordID1._a == BiffRec.FILEPASS || recordID2._a == BiffRec.FILEPASS )
+			if( recordID1.RecordType == BiffRec.FILEPASS || recordID2.RecordType == BiffRec.FILEPASS )
 			{
 				isEnc = true;
 			}
@@ -972,8 +959,8 @@ namespace FarPoint.Excel{
 				stream.Seek( 0, SeekOrigin.Begin );
 				// A container holding both encryption streams counts as a workbook file without
 				// further probing, because its contents cannot be read without a password.
-				if( compoundFile != null && compoundFile.HasStream( OleEncryptionStreamNames._a, compoundFile.RootName ) &&
-				compoundFile.HasStream( OleEncryptionStreamNames._b, compoundFile.RootName ) )
+				if( compoundFile != null && compoundFile.HasStream( OleEncryptionStreamNames.EncryptionInfo, compoundFile.RootName ) &&
+				compoundFile.HasStream( OleEncryptionStreamNames.EncryptedPackage, compoundFile.RootName ) )
 				{
 					return true;
 				}
@@ -1051,8 +1038,8 @@ namespace FarPoint.Excel{
 					stream.Seek( 0, SeekOrigin.Begin );
 					// An encrypted OOXML package is stored in a compound container, so it is
 					// reported as encrypted and as not binary.
-					if( compoundFile != null && compoundFile.HasStream( OleEncryptionStreamNames._a, compoundFile.RootName ) &&
-				compoundFile.HasStream( OleEncryptionStreamNames._b, compoundFile.RootName ) )
+					if( compoundFile != null && compoundFile.HasStream( OleEncryptionStreamNames.EncryptionInfo, compoundFile.RootName ) &&
+				compoundFile.HasStream( OleEncryptionStreamNames.EncryptedPackage, compoundFile.RootName ) )
 					{
 						isEncrypt = true;
 						isBiff = false;

@@ -41,6 +41,8 @@ namespace FarPoint.Excel
         bool ExcelSetDisplayElements(short sheetIndex, bool showFormulas, bool showZeros, bool showGridLines, bool showHeaders, bool defaultGridColor);
         bool ExcelSetExternName(string name);
         bool ExcelSetExternSheet2(string fileName, string beginSheet, string endSheet);
+        /// <summary>An EXTERNSHEET entry on sheets of this workbook: the first and last sheet index.</summary>
+        bool ExcelSetExternSheet2(short firstSheet, short lastSheet);
         bool ExcelSetFilePass();
         bool ExcelSetFooter(short sheetIndex, string footer);
         bool ExcelSetHCenter(short sheetIndex, bool center);

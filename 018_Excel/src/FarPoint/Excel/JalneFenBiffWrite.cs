@@ -9,5 +9,9 @@ namespace FarPoint.Excel
     [CLSCompliant(false)]
     public interface JalneFenBiffWrite : JalneFenWrite
     {
+        /// <summary>The default row height of a sheet, in twips.</summary>
+        bool ExcelGetDefaultRowHeight(short sheetIndex, ref short height);
+        /// <summary>The default column width of a sheet, in characters.</summary>
+        bool ExcelGetDefColWidth(short sheetIndex, ref short width);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Text;
 
 namespace FarPoint.Excel
 {
@@ -27,6 +28,33 @@ namespace FarPoint.Excel
         bool ExcelGetNames(ArrayList names, ArrayList definitions, ArrayList uniqueSheets, bool haveExternNames);
         bool ExcelGetPrintTitles(short sheetIndex, ref int row, ref int column, ref int rowCount, ref int columnCount);
         bool ExcelGetSelectionList(short sheetIndex, ArrayList selectionList, ref Point activeCell, ref byte pane);
+        /// <summary>Fills formats with the cell formats (JalneFenXF): formats[0] is the default format, formats[i + 1] the format a cell with format index i has.</summary>
+        bool ExcelGetFormats(ArrayList formats);
+        /// <summary>The row (horizontal true) or column information of a sheet, one entry per row or column in the parallel lists: index, size (rows in twips, columns in pixels), hidden, format index (-1 none), whether the format is set directly, outline level, collapsed, group collapsed; boundLevelCount comes back as the deepest outline level.</summary>
+        bool ExcelGetAxisInfo(short sheetIndex, ArrayList indexList, ArrayList sizeList, ArrayList hiddenList, ArrayList styleIndexList, ArrayList styleHasDirectList, ArrayList outlineLevelList, ArrayList outlineCollapsedList, ArrayList groupCollapsedList, bool horizontal, ref int boundLevelCount);
+        bool ExcelGetTabs(ref bool showTabs, ref int activeSheet, ref int firstSheet, ref int selectedSheetCount, ref int tabRatio);
+        bool ExcelGetScroll(ref bool horizontal, ref bool vertical);
+        bool ExcelGetDisplayElements(short sheetIndex, ref bool showFormulas, ref bool showZeros, ref bool showGridLines, ref bool showHeaders, ref bool rightToLeft);
+        bool ExcelGetTopLeft(short sheetIndex, ref int topRow, ref int leftColumn);
+        bool ExcelGetFrozen(short sheetIndex, ref int frozenRows, ref int frozenColumns, ref int trailingRows, ref int trailingColumns);
+        bool ExcelGetZoom(short sheetIndex, ref float zoom);
+        /// <summary>The merged areas of a sheet: their count and, in the lists, each area's first row, last row, first column and last column.</summary>
+        bool ExcelGetMergeCells(short sheetIndex, ref int count, ArrayList firstRows, ArrayList lastRows, ArrayList firstColumns, ArrayList lastColumns);
+        Color ExcelGetRowColGridColor(short sheetIndex);
+        bool ExcelGetLeftMargin(short sheetIndex, ref double margin);
+        bool ExcelGetRightMargin(short sheetIndex, ref double margin);
+        bool ExcelGetTopMargin(short sheetIndex, ref double margin);
+        bool ExcelGetBottomMargin(short sheetIndex, ref double margin);
+        bool ExcelGetHeader(short sheetIndex, StringBuilder header);
+        bool ExcelGetFooter(short sheetIndex, StringBuilder footer);
+        bool ExcelGetHCenter(short sheetIndex, ref bool center);
+        bool ExcelGetVCenter(short sheetIndex, ref bool center);
+        bool ExcelGetPrintGridlines(short sheetIndex, ref bool print);
+        bool ExcelGetPrintHeaders(short sheetIndex, ref bool print);
+        bool ExcelGetCalcCount(short sheetIndex, ref short count);
+        bool ExcelGetIteration(short sheetIndex, ref short iteration);
+        bool ExcelGetDelta(short sheetIndex, ref double delta);
+        bool ExcelGetRefMode(short sheetIndex, ref int refMode);
         void Finish();
     }
 }

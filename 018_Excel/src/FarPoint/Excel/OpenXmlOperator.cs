@@ -84,7 +84,7 @@ namespace FarPoint.Excel
                 // the workbook part exists in memorys.
                 PackageSynchronizer.ToObject(packageFile, memorys);
 
-                FarPoint.Excel.EntityClassLibrary.Package.CT_Types types = ContentSynchronizer.ToObject(packageFile, memorys);
+                FarPoint.Excel.EntityClassLibrary.Package.CT_Types types = ContentSynchronizer.BuildContentTypes(packageFile, new CacheContext.CacheState(memorys));
                 if (types != null)
                 {
                     memorys.CreateMemoryFile("[Content_Types].xml", ExcelXMLHelpers.CreateStreamFromObject(types, typeof(FarPoint.Excel.EntityClassLibrary.Package.CT_Types)));

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using FarPoint.Excel.EntityClassLibrary.Package;
+using static FarPoint.Excel.ZipHelper;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using System.Collections;
 using System.IO;

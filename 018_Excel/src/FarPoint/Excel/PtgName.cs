@@ -20,7 +20,7 @@ namespace FarPoint.Excel
 
         #region IPtgStructure members
 
-        public Ptg Token
+        public Ptg Ptg
         {
             get { return _Ptg; }
             set { _Ptg = value; }
@@ -45,7 +45,7 @@ namespace FarPoint.Excel
         public void Read(BinaryReader reader)
         {
             byte ptgVal = reader.ReadByte();
-            this.Token = (Ptg)ptgVal;
+            this.Ptg = (Ptg)ptgVal;
             // Bits 5-6 of the token byte hold the data type, which is 0-3. The token keeps those
             // bits as well, so writing it preserves them.
             this.DataType = (PtgDataType)(byte)((ptgVal & 0x60) >> 5);
@@ -54,7 +54,7 @@ namespace FarPoint.Excel
 
         public void Write(BinaryWriter writer)
         {
-            writer.Write((byte)(ushort)Token);
+            writer.Write((byte)(ushort)Ptg);
             writer.Write(nameIndex);
         }
 

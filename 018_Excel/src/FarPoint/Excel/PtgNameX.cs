@@ -22,7 +22,7 @@ namespace FarPoint.Excel
 
 		#region IPtgStructure members
 
-		public Ptg Token
+		public Ptg Ptg
 		{
 			get { return _Ptg; }
 			set { _Ptg = value; }
@@ -64,8 +64,8 @@ namespace FarPoint.Excel
         public void Read(BinaryReader reader)
         {
             byte ptgVal = reader.ReadByte();
-            this.Token = (Ptg)ptgVal;
-            // Bits 5-6 of the token byte give the data type. They stay in Token, so Write carries
+            this.Ptg = (Ptg)ptgVal;
+            // Bits 5-6 of the token byte give the data type. They stay in Ptg, so Write carries
             // them back out.
             this.DataType = (PtgDataType)(byte)((ptgVal & 0x60) >> 5);
             ixti = reader.ReadUInt16();
@@ -74,7 +74,7 @@ namespace FarPoint.Excel
 
         public void Write(BinaryWriter writer)
         {
-            writer.Write((byte)(ushort)Token);
+            writer.Write((byte)(ushort)Ptg);
             // The field order must match Read: ixti comes before nameIndex.
             writer.Write(ixti);
             writer.Write(nameIndex);

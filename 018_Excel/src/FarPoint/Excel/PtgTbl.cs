@@ -22,7 +22,7 @@ namespace FarPoint.Excel
 
         #region IPtgStructure members
 
-        public Ptg Token
+        public Ptg Ptg
         {
             get { return _Ptg; }
             set { _Ptg = value; }
@@ -45,14 +45,14 @@ namespace FarPoint.Excel
         public void Read(BinaryReader reader)
         {
             ushort ptgVal = reader.ReadByte();
-            this.Token = (Ptg)ptgVal;
+            this.Ptg = (Ptg)ptgVal;
             row = reader.ReadUInt16();
             col = reader.ReadUInt16();
         }
         public void Write(BinaryWriter writer)
         {
             // Only the low byte of the token is written, matching the single byte Read takes.
-            writer.Write((byte)(ushort)Token);
+            writer.Write((byte)(ushort)Ptg);
             writer.Write(row);
             writer.Write(col);
         }

@@ -11,6 +11,7 @@ namespace FarPoint.Excel
     UnsupportedBIFFFormat = 1,
     BundleSheetNotWorksheet = 2,
     SharedFormulaNotFound = 3,
-    PasswordProtected = 4
+    PasswordProtected = 4,
+    IncorrectPassword = 5
   }
 }

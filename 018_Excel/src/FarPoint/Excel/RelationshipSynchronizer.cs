@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using FarPoint.Excel.EntityClassLibrary.Package;
+using static FarPoint.Excel.ZipHelper;
 
 namespace FarPoint.Excel
 {

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Xml.Serialization;
+using CT_NumFmt = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_NumFmt;
 
 namespace FarPoint.Excel
 {
@@ -723,7 +724,7 @@ namespace FarPoint.Excel
 			ISupportedProduct product = spread as ISupportedProduct;
 			// Named cell styles are imported only for the Spreadsheet product, and hidden ones are
 			// skipped.
-			if (product != null && product.Product == CalcProductName.Spreadsheet && stylesheet.cellStyles != null && stylesheet.cellStyles.cellStyle != null)
+			if (product != null && product.Product == SupportedProduct.SpreadWin && stylesheet.cellStyles != null && stylesheet.cellStyles.cellStyle != null)
 			{
 				foreach (CT_CellStyle style in stylesheet.cellStyles.cellStyle)
 				{

@@ -945,8 +945,8 @@ namespace FarPoint.Excel
             try
             {
                 ss.Load(stream);
-                encryptionInfo = ss.GetStream(OleEncryptionStreamNames.encryptionInfo);
-                encryptedPackage = ss.GetStream(OleEncryptionStreamNames.encryptionPackage);
+                encryptionInfo = ss.GetStream(OleEncryptionStreamNames.EncryptionInfo);
+                encryptedPackage = ss.GetStream(OleEncryptionStreamNames.EncryptedPackage);
             }
             catch
             {
@@ -1094,8 +1094,8 @@ namespace FarPoint.Excel
             try
             {
                 ss.Load(inStream);
-                encryptionInfo = ss.GetStream(OleEncryptionStreamNames.encryptionInfo);
-                encryptedPackage = ss.GetStream(OleEncryptionStreamNames.encryptionPackage);
+                encryptionInfo = ss.GetStream(OleEncryptionStreamNames.EncryptionInfo);
+                encryptedPackage = ss.GetStream(OleEncryptionStreamNames.EncryptedPackage);
             }
             catch
             {

@@ -310,7 +310,7 @@ namespace FarPoint.Excel
                         CreateMemoryFile(dstFileName, _cacheZipFile.GetInputStream(item));                         
                     }
                     var odr = new ObjectsDeserializer(this, true);
-                    _rootFile = FileDeserializer._a(odr);
+                    _rootFile = PackageRelationships.CreateXFile(odr);
                 }
             }
 
@@ -424,10 +424,9 @@ namespace FarPoint.Excel
             {
                 if (stream != null && stream is MemoryStream == false)
                 {
-                    // Inflater streams from the cached zip get their own rewind, because setting
-                    // Position may not be supported on them.
-                    if (stream is ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream) ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream)stream).SeekToBeginStream();
-                    else stream.Position = 0;
+                    // Inflater streams from the cached zip cannot be rewound; they are copied while
+                    // still at their start (see OpenFile).
+                    if (!(stream is ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream)) stream.Position = 0;
                     MemoryStream tmp = new MemoryStream();
                     int readLen;
                     int size = 4096;
@@ -463,7 +462,9 @@ namespace FarPoint.Excel
                         // Every open rewinds the stream, so two callers sharing one stream also
                         // share and reset its position.
                         if (fileStream.CanSeek) fileStream.Seek(0, SeekOrigin.Begin);                        
-                        else if (fileStream is ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream) ((ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream)fileStream).SeekToBeginStream();
+                        // A stream that cannot seek, such as an entry of the cached zip, is copied
+                        // into memory on its first open, so later opens can rewind it.
+                        else FileTable[findName] = fileStream = CopyToMemoryStream(fileStream);
                             
                     }
                     return fileStream;
@@ -504,7 +505,7 @@ namespace FarPoint.Excel
                 m.FileTable = FileTable.Clone() as Hashtable;
                 m._currentPath = this._currentPath;
                 ObjectsDeserializer odr = new ObjectsDeserializer(m, true);
-                m._rootFile = FileDeserializer._a(odr);
+                m._rootFile = PackageRelationships.CreateXFile(odr);
                 m._flags = this._flags;
                 foreach (string str in this.cacheHaveFilterObjectList)
                 {

@@ -2,10 +2,13 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A font name.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_FontName
     {
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        public string val;
     }
 }

@@ -2,10 +2,14 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The theme font a font takes its name from.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_FontScheme
     {
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        [System.ComponentModel.DefaultValueAttribute(ST_FontScheme.none)]
+        public ST_FontScheme val = ST_FontScheme.none;
     }
 }

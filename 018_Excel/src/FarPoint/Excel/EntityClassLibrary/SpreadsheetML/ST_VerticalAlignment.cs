@@ -1,10 +1,16 @@
 namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 {
     using System.Xml.Serialization;
+
+    /// <summary>Vertical alignments, in the order of the BIFF8 codes.</summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public enum ST_VerticalAlignment
     {
-        none,
+        top,
+        center,
+        bottom,
+        justify,
+        distributed,
     }
 }

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// The records of an opened .xls workbook: the workbook globals and, per sheet, its kind and
+    /// its records. A save with document caching writes records that the host does not supply
+    /// (defined names without formulas, object formulas) back from here.
+    /// </summary>
+    internal class BiffWorkbook
+    {
+        /// <summary>The records of the workbook globals substream.</summary>
+        public List<IBiff8Structure> Records { get; } = new List<IBiff8Structure>();
+
+        public List<BiffSheetRecords> SheetBlocks { get; } = new List<BiffSheetRecords>();
+
+        /// <summary>The kind of each sheet, parallel to SheetBlocks.</summary>
+        public List<SheetKind> SheetKinds { get; } = new List<SheetKind>();
+    }
+}

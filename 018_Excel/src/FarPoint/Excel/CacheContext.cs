@@ -1,0 +1,43 @@
+using System.IO;
+using static FarPoint.Excel.ZipHelper;
+
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// The package kept from an Open XML open, so that a save with document caching can carry the
+    /// parts it does not write itself.
+    /// </summary>
+    public static class CacheContext
+    {
+        /// <summary>
+        /// The parts of a package, by part name (slashes either way, leading slash optional).
+        /// </summary>
+        public class CacheState
+        {
+            public CacheState(MemoryFolder folder)
+            {
+                Folder = folder ?? new MemoryFolder();
+            }
+
+            public MemoryFolder Folder { get; private set; }
+
+            /// <summary>Stores a part, replacing one of the same name.</summary>
+            internal bool m_d(string partName, Stream stream)
+            {
+                return Folder.CreateMemoryFile(partName, stream);
+            }
+
+            /// <summary>The stream of a part, rewound, or null when the package has no such part.</summary>
+            internal Stream m_j(string partName)
+            {
+                return Folder.GetFile(partName);
+            }
+
+            /// <summary>Removes a part.</summary>
+            internal bool m_n(string partName)
+            {
+                return Folder.RemoveMemoryFile(partName);
+            }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+
+    /// <summary>A number format and its id.</summary>
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public class CT_NumFmt
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute("numFmtId")]
+        [System.ComponentModel.DefaultValueAttribute(0u)]
+        public uint numFmtId = 0u;
+
+        [System.Xml.Serialization.XmlAttributeAttribute("formatCode")]
+        public string formatCode;
+    }
+}

@@ -1,0 +1,15 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+
+    /// <summary>The kind of a cell formula.</summary>
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public enum ST_CellFormulaType
+    {
+        normal,
+        array,
+        dataTable,
+        shared,
+    }
+}

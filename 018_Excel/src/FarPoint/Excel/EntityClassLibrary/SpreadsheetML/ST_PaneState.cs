@@ -1,0 +1,14 @@
+namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
+{
+    using System.Xml.Serialization;
+
+    /// <summary>How the panes are divided.</summary>
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    public enum ST_PaneState
+    {
+        split,
+        frozen,
+        frozenSplit,
+    }
+}

@@ -231,7 +231,8 @@ namespace FarPoint.Web.Spread
 		}
 
 		/// <summary>
-		/// The font; made on first use, and set as soon as any part of it is.
+		/// The font; made on first use, and set as soon as any part of it is. Assigning a font
+		/// copies its settings.
 		/// </summary>
 		public virtual FontInfo Font
 		{
@@ -240,6 +241,16 @@ namespace FarPoint.Web.Spread
 				if (fontOwner == null)
 					fontOwner = new Style();
 				return fontOwner.Font;
+			}
+			set
+			{
+				fontOwner = null;
+				if (value != null)
+				{
+					Font.CopyFrom(value);
+					Font.Size = value.Size;
+				}
+				OnChanged();
 			}
 		}
 

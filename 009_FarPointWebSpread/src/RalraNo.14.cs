@@ -68,7 +68,7 @@ namespace FarPoint.Web.Spread
         private bool hierarchicalView;
         private Hashtable styleBuffer = new Hashtable();
         private Hashtable imgList = new Hashtable();
-        private ITemplate rowEditTemplate;
+        private RowEditTemplateContainer rowEditTemplate;
         private ArrayList previewRowTemplates = new ArrayList();
         private object dataSource;
         private string dataMember;

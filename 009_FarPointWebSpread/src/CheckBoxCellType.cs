@@ -14,7 +14,7 @@ namespace FarPoint.Web.Spread
 	/// click posts the page back at once.
 	/// </summary>
 	[Serializable]
-	public class CheckBoxCellType : BaseCellType, ISerializeSupport
+	public class CheckBoxCellType : BaseCellType, ISerializeSupport, IAutoPostBack
 	{
 		private bool autoPostBack;
 		private string text = string.Empty;

@@ -16,7 +16,7 @@ namespace FarPoint.Web.Spread
 	/// With UseValue the cell keeps the value of the chosen item and shows its text.
 	/// </summary>
 	[Serializable]
-	public class ComboBoxCellType : BaseCellType, ISerializeSupport
+	public class ComboBoxCellType : BaseCellType, ISerializeSupport, IAutoPostBack
 	{
 		private string[] items = new string[0];
 		private string[] values = new string[0];

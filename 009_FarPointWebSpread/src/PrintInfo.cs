@@ -887,7 +887,7 @@ namespace FarPoint.Web.Spread
             {
 
                 LandscapeRule l = this.rules[0] as LandscapeRule;
-                if (l == null || l.ResetOption != ResetType.None)
+                if (l == null || l.ResetOption != ResetOption.None)
                 {
                     shouldSerialize = true;
                 }
@@ -896,13 +896,13 @@ namespace FarPoint.Web.Spread
                 // These are exact float comparisons against the literals that ScaleRule is
                 // expected to default to. A value computed to something like 0.6000001 would count
                 // as changed.
-                if (r == null || r.ResetOption != ResetType.None || r.StartFactor != 1f || r.EndFactor != 0.6f || r.Interval != 0.1f)
+                if (r == null || r.ResetOption != ResetOption.None || r.StartFactor != 1f || r.EndFactor != 0.6f || r.Interval != 0.1f)
                 {
                     shouldSerialize = true;
                 }
 
                 BestFitColumnRule b = this.rules[2] as BestFitColumnRule;
-                if (b == null || b.ResetOption != ResetType.None)
+                if (b == null || b.ResetOption != ResetOption.None)
                 {
                     shouldSerialize = true;
                 }

@@ -754,9 +754,9 @@ namespace FarPoint.Web.Spread
                          if ( node != null && node.InnerText != null)
                          {
                              int height = Math.Max(int.Parse(node.InnerText), 0);
-                             // Heights apply only in VariableLayout. Header rows index
+                             // Heights apply only in the cell layout mode. Header rows index
                              // ColumnHeader.Rows.
-                             if (this.ActiveSheetView.LayoutMode == PageLayoutMode.VariableLayout)
+                             if (this.ActiveSheetView.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                              {
                                  if (row.Attributes["header"] != null)
                                  {

@@ -132,7 +132,7 @@ namespace FarPoint.Web.Spread
 			style = new Appearance();
 
 			int tableHeight = 0;
-			Table table = new ColHeaderTable(theSpread, frozenColumns, designMode);
+			Table table = new ColFooterTable(theSpread, frozenColumns, designMode);
 			table.Attributes.CssStyle.Add("TABLE-LAYOUT", "fixed");
 
 			// setting appropriate attributes for SS100 to mimic a grid.

@@ -214,7 +214,7 @@ namespace FarPoint.Web.Spread {
 		}
 
 		private void DataModel_Changed(object sender, SheetDataModelEventArgs e) {
-			if (e.Type == SheetDataModelEventType.ValuesModified) {
+			if (e.Type == SheetDataModelEventType.CellsUpdated) {
 				// Value edits outside the range are ignored. Every other kind of model change
 				// always reselects and raises DataSourceChanged.
 				if (!this.CellRange.Intersects(e.Row, e.Column, e.RowCount, e.ColumnCount)) {

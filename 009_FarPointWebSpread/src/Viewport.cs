@@ -5535,7 +5535,7 @@ namespace FarPoint.Web.Spread
 			for (; leftColumn > 0; leftColumn--)
 			{
 				MergePolicy policy = GetColumnMerge(leftColumn);
-				if (policy == MergePolicy.Never || policy == MergePolicy.Always)
+				if (policy == MergePolicy.None || policy == MergePolicy.Always)
 				{
 					break;
 				}
@@ -5543,7 +5543,7 @@ namespace FarPoint.Web.Spread
 			for (int column = leftColumn; column <= rightColumn; column += 1)
 			{
 				MergePolicy policy = GetColumnMerge(column);
-				if (policy != MergePolicy.Never)
+				if (policy != MergePolicy.None)
 				{
 					int viewRow = topRow;
 					int mergeSpan = 0;
@@ -5653,7 +5653,7 @@ namespace FarPoint.Web.Spread
 			for (; topRow > 0; topRow--)
 			{
 				MergePolicy policy = GetRowMerge(topRow);
-				if (policy == MergePolicy.Never || policy == MergePolicy.Always)
+				if (policy == MergePolicy.None || policy == MergePolicy.Always)
 				{
 					break;
 				}
@@ -5661,7 +5661,7 @@ namespace FarPoint.Web.Spread
 			for (int viewRow = topRow; viewRow <= bottomRow; viewRow += 1)
 			{
 				MergePolicy policy = GetRowMerge(viewRow);
-				if (policy != MergePolicy.Never)
+				if (policy != MergePolicy.None)
 				{
 					int column = leftColumn;
 					int mergeSpan = 0;

@@ -1226,7 +1226,7 @@ internal class CompoundFile : System.IDisposable
     private void PrepareForSave() {
       DirectoryEntry rootEntry = _directory[0];
 
-      if (!rootEntry.IsDeleted) {
+      if (rootEntry.Name != RootEntryName) {
         throw new System.Exception(PriraLioResource.resourceManager.GetString("PriraLio.InvalidRootEntry"));
       }
 

@@ -527,7 +527,7 @@ namespace FarPoint.Excel
                             bool isBlank = false;
                             ArrayList result = Host.ExcelGetCellFormula(nPage, ((TriCoord)coords[i]).Row, ((TriCoord)coords[i]).Col, form);
 
-                            cv.RecordType = BiffRec.FORMULA2;
+                            cv.RecordType = BiffRec.FORMULA;
                             cv.Length = (ushort)(22 + ((byte[])result[0]).Length);
                             if (result.Count > 1)
                             {

@@ -305,10 +305,13 @@ namespace FarPoint.Excel
             return -1;
         }
 
-        /// <summary>The FONT record index of a font: index 4 is skipped.</summary>
+        /// <summary>
+        /// The font index of an entry of the font list: the default font is written as records 0
+        /// to 3, entry i (from 1) as record i + 3, and index 4 names no record.
+        /// </summary>
         private static short FontIndex(int listIndex)
         {
-            return (short)(listIndex < 4 ? listIndex : listIndex + 1);
+            return (short)(listIndex == 0 ? 0 : listIndex + 4);
         }
 
         private void WriteFont(MemoryStream ms, FontEntry entry)

@@ -193,6 +193,7 @@ namespace FarPoint.Excel
             worksheet.sheetViews = new CT_SheetView[] { ToSheetView(writer, sheet, isActive) };
 
             CT_SheetFormatPr format = new CT_SheetFormatPr();
+            format.defaultRowHeight = 15;
             double defaultRowHeight = 15, defaultColumnWidth = 0;
             if (xml != null && xml.ExcelGetDefaultRowHeight(sheet, ref defaultRowHeight) && defaultRowHeight > 0)
                 format.defaultRowHeight = defaultRowHeight;

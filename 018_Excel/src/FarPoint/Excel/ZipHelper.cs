@@ -88,7 +88,7 @@ namespace FarPoint.Excel
         }
         /// <summary>
         /// Order matters: the open entry is closed before Finish writes the central directory, and
-        /// Close then also closes the underlying stream.
+        /// Close then closes the underlying stream when the zip stream owns it.
         /// </summary>
         public static bool CloseZipOutputStream(ZipOutputStream zipOutputStream)
         {
@@ -112,7 +112,8 @@ namespace FarPoint.Excel
         {
             if (stream == null)
                 return null;
-               return new ZipOutputStream(stream);
+               // The caller's stream stays open: its owner closes it.
+               return new ZipOutputStream(stream) { IsStreamOwner = false };
         }
         public static ZipOutputStream GetZipOutputStreamAndSetCompressLevel(Stream stream)
         {
@@ -123,8 +124,8 @@ namespace FarPoint.Excel
             return zStream;
         }
         /// <summary>
-        /// Writes every non-null file in the folder into targetStream, and closes both the zip
-        /// stream and targetStream even if a write throws.
+        /// Writes every non-null file in the folder into targetStream, and closes the zip stream
+        /// even if a write throws; targetStream stays open.
         /// </summary>
         public static bool CompressFiles(MemoryFolder mFolder, Stream targetStream)
         {

@@ -12,8 +12,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         public string name;
 
         [System.Xml.Serialization.XmlAttributeAttribute("xfId")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint xfId = 0u;
+        public uint xfId;
 
         [System.Xml.Serialization.XmlAttributeAttribute("builtinId")]
         public uint builtinId;

@@ -9,12 +9,10 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_Col
     {
         [System.Xml.Serialization.XmlAttributeAttribute("min")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint min = 0u;
+        public uint min;
 
         [System.Xml.Serialization.XmlAttributeAttribute("max")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint max = 0u;
+        public uint max;
 
         [System.Xml.Serialization.XmlAttributeAttribute("width")]
         public double width;

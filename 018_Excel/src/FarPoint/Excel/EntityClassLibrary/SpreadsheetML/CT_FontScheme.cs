@@ -9,7 +9,6 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_FontScheme
     {
         [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        [System.ComponentModel.DefaultValueAttribute(ST_FontScheme.none)]
-        public ST_FontScheme val = ST_FontScheme.none;
+        public ST_FontScheme val;
     }
 }

@@ -9,7 +9,6 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_FontSize
     {
         [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double val = 0D;
+        public double val;
     }
 }

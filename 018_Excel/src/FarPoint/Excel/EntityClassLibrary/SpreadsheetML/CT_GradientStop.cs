@@ -12,7 +12,6 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         public CT_Color color;
 
         [System.Xml.Serialization.XmlAttributeAttribute("position")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double position = 0D;
+        public double position;
     }
 }

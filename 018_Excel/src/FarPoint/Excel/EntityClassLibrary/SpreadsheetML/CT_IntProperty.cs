@@ -9,7 +9,6 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_IntProperty
     {
         [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        [System.ComponentModel.DefaultValueAttribute(0)]
-        public int val = 0;
+        public int val;
     }
 }

@@ -9,8 +9,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_NumFmt
     {
         [System.Xml.Serialization.XmlAttributeAttribute("numFmtId")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint numFmtId = 0u;
+        public uint numFmtId;
 
         [System.Xml.Serialization.XmlAttributeAttribute("formatCode")]
         public string formatCode;

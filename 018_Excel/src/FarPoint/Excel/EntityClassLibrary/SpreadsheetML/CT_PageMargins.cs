@@ -9,27 +9,21 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_PageMargins
     {
         [System.Xml.Serialization.XmlAttributeAttribute("left")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double left = 0D;
+        public double left;
 
         [System.Xml.Serialization.XmlAttributeAttribute("right")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double right = 0D;
+        public double right;
 
         [System.Xml.Serialization.XmlAttributeAttribute("top")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double top = 0D;
+        public double top;
 
         [System.Xml.Serialization.XmlAttributeAttribute("bottom")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double bottom = 0D;
+        public double bottom;
 
         [System.Xml.Serialization.XmlAttributeAttribute("header")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double header = 0D;
+        public double header;
 
         [System.Xml.Serialization.XmlAttributeAttribute("footer")]
-        [System.ComponentModel.DefaultValueAttribute(0D)]
-        public double footer = 0D;
+        public double footer;
     }
 }

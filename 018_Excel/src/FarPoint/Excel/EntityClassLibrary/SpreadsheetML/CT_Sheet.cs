@@ -12,8 +12,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         public string name;
 
         [System.Xml.Serialization.XmlAttributeAttribute("sheetId")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint sheetId = 0u;
+        public uint sheetId;
 
         [System.Xml.Serialization.XmlAttributeAttribute("state")]
         public ST_SheetState state;

@@ -19,8 +19,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         public bool defaultColWidthSpecified;
 
         [System.Xml.Serialization.XmlAttributeAttribute("defaultRowHeight")]
-        [System.ComponentModel.DefaultValueAttribute(15D)]
-        public double defaultRowHeight = 15D;
+        public double defaultRowHeight;
 
         [System.Xml.Serialization.XmlAttributeAttribute("customHeight")]
         public bool customHeight;

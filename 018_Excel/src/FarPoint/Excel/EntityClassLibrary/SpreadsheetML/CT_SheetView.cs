@@ -47,8 +47,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         public bool zoomScaleSpecified;
 
         [System.Xml.Serialization.XmlAttributeAttribute("workbookViewId")]
-        [System.ComponentModel.DefaultValueAttribute(0u)]
-        public uint workbookViewId = 0u;
+        public uint workbookViewId;
 
         [System.Xml.Serialization.XmlElementAttribute("pane")]
         public CT_Pane pane;

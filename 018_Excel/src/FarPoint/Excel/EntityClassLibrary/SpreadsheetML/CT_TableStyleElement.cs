@@ -9,8 +9,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_TableStyleElement
     {
         [System.Xml.Serialization.XmlAttributeAttribute("type")]
-        [System.ComponentModel.DefaultValueAttribute(ST_TableStyleType.wholeTable)]
-        public ST_TableStyleType type = ST_TableStyleType.wholeTable;
+        public ST_TableStyleType type;
 
         [System.Xml.Serialization.XmlAttributeAttribute("size")]
         public uint size;

@@ -9,7 +9,6 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     public class CT_VerticalAlignFontProperty
     {
         [System.Xml.Serialization.XmlAttributeAttribute("val")]
-        [System.ComponentModel.DefaultValueAttribute(ST_VerticalAlignRun.baseline)]
-        public ST_VerticalAlignRun val = ST_VerticalAlignRun.baseline;
+        public ST_VerticalAlignRun val;
     }
 }

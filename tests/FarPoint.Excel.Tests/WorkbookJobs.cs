@@ -1,0 +1,90 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace FarPoint.Excel.Tests
+{
+    /// <summary>
+    /// The jobs of the file layer, driven through ExcelFileHandler with a host as the grid drives
+    /// it: a workbook saved as .xlsx and as .xls and opened again, and a two-sheet file read whole.
+    /// </summary>
+    public class WorkbookJobs
+    {
+        /// <summary>B1*C1 as a parsed expression: two cell references and the multiply token.</summary>
+        private static readonly byte[] ProductOfB1AndC1 = { 0x44, 0x00, 0x00, 0x01, 0xC0, 0x44, 0x00, 0x00, 0x02, 0xC0, 0x05 };
+
+        /// <summary>A1 text in a bold format with two decimals, B1 and C1 numbers, D1 their product.</summary>
+        private static WorkbookHost PriceList(object formula)
+        {
+            WorkbookHost host = new WorkbookHost();
+            host.Formats.Add(new ExcelXFormat { Font = new Font("Arial", 10f, FontStyle.Bold), FormatID = -1, Format = "0.00" });
+            WorkbookHost.Sheet sheet = host.AddSheet("Prices");
+            sheet[0, 0].Value = "Widget";
+            sheet[0, 0].Style = 0;
+            sheet[0, 1].Value = 2.5;
+            sheet[0, 2].Value = 4.0;
+            sheet[0, 3].Value = 10.0;
+            sheet[0, 3].Formula = formula;
+            return host;
+        }
+
+        private static WorkbookHost SaveAndOpen(WorkbookHost host, ExcelSaveFlags flags)
+        {
+            MemoryStream file = new MemoryStream();
+            Assert.True(new ExcelFileHandler(host).Save(file, flags));
+            file.Position = 0;
+            WorkbookHost read = new WorkbookHost();
+            Assert.True(new ExcelFileHandler(read).Open(null, file, null, -1, ExcelOpenFlags.NoFlagsSet, null));
+            return read;
+        }
+
+        [Fact]
+        public void XlsxKeepsTextNumbersFormulaAndStyle()
+        {
+            WorkbookHost read = SaveAndOpen(PriceList("B1*C1"), ExcelSaveFlags.UseOOXMLFormat);
+
+            WorkbookHost.Sheet sheet = read.Sheets.Single();
+            Assert.Equal("Prices", sheet.Name);
+            Assert.Equal("Widget", sheet.Find(0, 0).Value);
+            Assert.Equal(2.5, sheet.Find(0, 1).Value);
+            Assert.Equal(10.0, sheet.Find(0, 3).Value);
+            Assert.Equal("B1*C1", sheet.Find(0, 3).Formula);
+            ExcelXMLStyle style = read.ReadStyles[sheet.Find(0, 0).Style];
+            Assert.True(style.Font.Bold);
+            Assert.Equal("0.00", style.FormatCode);
+        }
+
+        [Fact]
+        public void XlsKeepsTextNumbersFormulaAndStyle()
+        {
+            WorkbookHost read = SaveAndOpen(PriceList(ProductOfB1AndC1), ExcelSaveFlags.NoFlagsSet);
+
+            WorkbookHost.Sheet sheet = read.Sheets.Single();
+            Assert.Equal("Prices", sheet.Name);
+            Assert.Equal("Widget", sheet.Find(0, 0).Value);
+            Assert.Equal(2.5, sheet.Find(0, 1).Value);
+            Assert.Equal(10.0, sheet.Find(0, 3).Value);
+            Assert.Equal(ProductOfB1AndC1, sheet.Find(0, 3).Formula);
+            JalneFenXF format = read.ReadXFs[sheet.Find(0, 0).Style];
+            Assert.True(format.Font.Bold);
+            Assert.Equal("0.00", format.Format);
+        }
+
+        [Theory]
+        [InlineData(ExcelSaveFlags.NoFlagsSet)]
+        [InlineData(ExcelSaveFlags.UseOOXMLFormat)]
+        public void BothSheetsOfATwoSheetFileAreRead(ExcelSaveFlags format)
+        {
+            WorkbookHost host = new WorkbookHost();
+            host.AddSheet("North")[1, 1].Value = "first";
+            host.AddSheet("South")[2, 0].Value = 42.0;
+
+            WorkbookHost read = SaveAndOpen(host, format);
+
+            Assert.Equal(new[] { "North", "South" }, read.Sheets.Select(s => s.Name));
+            Assert.Equal("first", read.Sheets[0].Find(1, 1).Value);
+            Assert.Equal(42.0, read.Sheets[1].Find(2, 0).Value);
+        }
+    }
+}

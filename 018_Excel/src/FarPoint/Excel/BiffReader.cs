@@ -111,6 +111,12 @@ namespace FarPoint.Excel
 			this.stream = stream;
 		}
 
+		/// <summary>
+		/// The password the stream was opened with. When set, the stream reaching this reader has
+		/// been decrypted, and its FILEPASS record no longer stops the read.
+		/// </summary>
+		internal string Password { get; set; }
+
 		#endregion Constructor
 
 		#region Methods
@@ -404,7 +410,9 @@ namespace FarPoint.Excel
 							break;
 						case BiffRec.FILEPASS:
 							ReadFILEPASS();
-							readStatus = ReadStatus.PasswordProtected;
+							// With a password the file handler has decrypted the stream already.
+							if (string.IsNullOrEmpty(Password))
+								readStatus = ReadStatus.PasswordProtected;
 							break;
 						case BiffRec.FONT:
 							if (!getDataOnly)

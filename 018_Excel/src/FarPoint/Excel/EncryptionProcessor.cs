@@ -8,8 +8,8 @@ namespace FarPoint.Excel
 {
     /// <summary>
     /// Decrypts and encrypts the EncryptedPackage stream of a password-protected Open XML file:
-    /// standard encryption (AES in ECB mode, SHA-1 key) is read, agile encryption (AES in CBC mode
-    /// with a salted, spun hash, described by the XML EncryptionInfo) is read and written.
+    /// standard encryption (AES in ECB mode, SHA-1 key) is read and written, agile encryption (AES
+    /// in CBC mode with a salted, spun hash, described by the XML EncryptionInfo) is read.
     /// </summary>
     internal class EncryptionProcessor
     {
@@ -19,13 +19,8 @@ namespace FarPoint.Excel
         private static readonly byte[] VerifierInputBlock = { 0xFE, 0xA7, 0xD2, 0x76, 0x3B, 0x4B, 0x9E, 0x79 };
         private static readonly byte[] VerifierValueBlock = { 0xD7, 0xAA, 0x0F, 0x6D, 0x30, 0x61, 0x34, 0x4E };
         private static readonly byte[] KeyValueBlock = { 0x14, 0x6E, 0x0B, 0xE7, 0xAB, 0xAC, 0xD0, 0xD6 };
-        private static readonly byte[] HmacKeyBlock = { 0x5F, 0xB2, 0xAD, 0x01, 0x0C, 0xB9, 0xE1, 0xF6 };
-        private static readonly byte[] HmacValueBlock = { 0xA0, 0x67, 0x7F, 0x02, 0xB2, 0x2C, 0x84, 0x33 };
 
         private CT_Encryption agile;
-
-        /// <summary>The EncryptionInfo stream handed out last; rewritten once the integrity check is known.</summary>
-        private MemoryStream infoStream;
 
         // Standard encryption header and verifier.
         private int standardKeyBits;
@@ -105,6 +100,24 @@ namespace FarPoint.Excel
         /// <summary>Derives the key of standard encryption and checks the password with it.</summary>
         internal bool GenerateStandardEncryptionKey(string password)
         {
+            DeriveStandardKey(password);
+            using (SHA1 sha = SHA1.Create())
+            {
+                byte[] verifier = AesEcb(standardKey, standardVerifier, false);
+                byte[] verifierHash = AesEcb(standardKey, standardVerifierHash, false);
+                byte[] expected = sha.ComputeHash(verifier);
+                for (int i = 0; i < expected.Length; i++)
+                {
+                    if (expected[i] != verifierHash[i])
+                        return false;
+                }
+                return true;
+            }
+        }
+
+        /// <summary>The AES key of standard encryption: the salted password hash, spun and derived.</summary>
+        private void DeriveStandardKey(string password)
+        {
             using (SHA1 sha = SHA1.Create())
             {
                 byte[] hash = sha.ComputeHash(Concat(standardSalt, Encoding.Unicode.GetBytes(password)));
@@ -120,16 +133,6 @@ namespace FarPoint.Excel
                 byte[] derived = Concat(sha.ComputeHash(x1), sha.ComputeHash(x2));
                 standardKey = new byte[standardKeyBits / 8];
                 Array.Copy(derived, standardKey, standardKey.Length);
-
-                byte[] verifier = AesEcb(standardKey, standardVerifier, false);
-                byte[] verifierHash = AesEcb(standardKey, standardVerifierHash, false);
-                byte[] expected = sha.ComputeHash(verifier);
-                for (int i = 0; i < expected.Length; i++)
-                {
-                    if (expected[i] != verifierHash[i])
-                        return false;
-                }
-                return true;
             }
         }
 
@@ -219,114 +222,67 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
-        /// Builds the agile EncryptionInfo stream for a password (AES-256, SHA-512, 100000 spins)
-        /// and keeps the new package key for DataSpacesXmlDataEncryptor.
+        /// Builds a standard EncryptionInfo stream for a password (AES-128, SHA-1 key, version
+        /// 4.2), small enough for the fixed 256-byte slot the package writer gives it, and keeps
+        /// the key for DataSpacesXmlDataEncryptor.
         /// </summary>
         internal MemoryStream DataSpacesXmlDataEncryptorInfo(string password)
         {
-            agile = new CT_Encryption();
-            CT_KeyData keyData = new CT_KeyData();
-            keyData.SaltSize = 16;
-            keyData.BlockSize = 16;
-            keyData.KeyBits = 256;
-            keyData.HashSize = 64;
-            keyData.CipherAlgorithm = "AES";
-            keyData.CipherChaining = "ChainingModeCBC";
-            keyData.HashAlgorithm = "SHA512";
-            keyData.SaltValue = Random(16);
-            agile.KeyData = keyData;
-
-            CT_PasswordKeyEncryptor encryptor = new CT_PasswordKeyEncryptor();
-            encryptor.SaltSize = 16;
-            encryptor.BlockSize = 16;
-            encryptor.KeyBits = 256;
-            encryptor.HashSize = 64;
-            encryptor.CipherAlgorithm = "AES";
-            encryptor.CipherChaining = "ChainingModeCBC";
-            encryptor.HashAlgorithm = "SHA512";
-            encryptor.SaltValue = Random(16);
-            encryptor.SpinCount = 100000;
-            CT_KeyEncryptor keyEncryptor = new CT_KeyEncryptor();
-            keyEncryptor.Uri = "http://schemas.microsoft.com/office/2006/keyEncryptor/password";
-            keyEncryptor.Any = encryptor;
-            agile.KeyEncryptors = new CT_KeyEncryptor[] { keyEncryptor };
-
-            Key = GenerateEncryptionKey(password);
-            byte[] iv = Fit(encryptor.SaltValue, 16, 0x36);
-            byte[] verifierInput = Random(16);
+            standard = true;
+            standardKeyBits = 128;
+            standardSalt = Random(16);
+            byte[] verifier = Random(16);
             byte[] verifierHash;
-            using (HashAlgorithm hash = CreateHash(encryptor.HashAlgorithm))
-                verifierHash = hash.ComputeHash(verifierInput);
-            encryptor.EncryptedVerifierHashInput = AesCbc(BlockKey(Key, VerifierInputBlock, encryptor), iv, verifierInput, true);
-            encryptor.EncryptedVerifierHashValue = AesCbc(BlockKey(Key, VerifierValueBlock, encryptor), iv, Fit(verifierHash, 64, 0), true);
-            packageKey = Random(32);
-            encryptor.EncryptedKeyValue = AesCbc(BlockKey(Key, KeyValueBlock, encryptor), iv, packageKey, true);
-            agile.DataIntegrity = new CT_DataIntegrity();
+            using (SHA1 sha = SHA1.Create())
+                verifierHash = sha.ComputeHash(verifier);
+            DeriveStandardKey(password);
+            standardVerifier = AesEcb(standardKey, verifier, true);
+            standardVerifierHash = AesEcb(standardKey, Fit(verifierHash, 32, 0), true);
 
-            infoStream = new MemoryStream();
-            WriteEncryptionInfo(infoStream);
-            return infoStream;
+            byte[] provider = Encoding.Unicode.GetBytes("Microsoft Enhanced RSA and AES Cryptographic Provider\0");
+            MemoryStream stream = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(stream);
+            writer.Write((ushort)4);
+            writer.Write((ushort)2);
+            writer.Write((uint)0x24);
+            writer.Write((uint)(32 + provider.Length));
+            writer.Write((uint)0x24);
+            writer.Write((uint)0);
+            writer.Write((uint)0x660E);
+            writer.Write((uint)0x8004);
+            writer.Write((uint)standardKeyBits);
+            writer.Write((uint)0x18);
+            writer.Write((uint)0);
+            writer.Write((uint)0);
+            writer.Write(provider);
+            writer.Write((uint)standardSalt.Length);
+            writer.Write(standardSalt);
+            writer.Write(standardVerifier);
+            writer.Write((uint)verifierHash.Length);
+            writer.Write(standardVerifierHash);
+            writer.Flush();
+            stream.Seek(0, SeekOrigin.Begin);
+            return stream;
         }
 
         /// <summary>
-        /// Encrypts a package with the key of the last DataSpacesXmlDataEncryptorInfo, then writes
-        /// the EncryptionInfo stream handed out there again, now with its integrity check.
+        /// Encrypts a package with the key of the last DataSpacesXmlDataEncryptorInfo: the length
+        /// as eight bytes, then the package in AES blocks.
         /// </summary>
         internal MemoryStream DataSpacesXmlDataEncryptor(Stream package)
         {
-            if (packageKey == null || package == null)
+            if (standardKey == null || package == null)
                 return null;
             package.Seek(0, SeekOrigin.Begin);
             MemoryStream plain = new MemoryStream();
             package.CopyTo(plain);
             byte[] data = plain.ToArray();
-
             MemoryStream result = new MemoryStream();
             result.Write(BitConverter.GetBytes((long)data.Length), 0, 8);
-            uint index = 0;
-            for (int offset = 0; offset < data.Length; offset += SegmentLength, index++)
-            {
-                int length = Math.Min(SegmentLength, data.Length - offset);
-                byte[] segment = new byte[(length + 15) / 16 * 16];
-                Array.Copy(data, offset, segment, 0, length);
-                byte[] encrypted = AesCbc(packageKey, SegmentIV(index), segment, true);
-                result.Write(encrypted, 0, encrypted.Length);
-            }
-
-            // The integrity check: an HMAC of the whole encrypted stream, its key and value
-            // stored encrypted with the package key.
-            byte[] hmacKey = Random(64);
-            byte[] hmacValue;
-            using (HMAC hmac = new HMACSHA512(hmacKey))
-                hmacValue = hmac.ComputeHash(result.ToArray());
-            using (HashAlgorithm hash = CreateHash(agile.KeyData.HashAlgorithm))
-            {
-                byte[] keyIV = Fit(hash.ComputeHash(Concat(agile.KeyData.SaltValue, HmacKeyBlock)), 16, 0x36);
-                byte[] valueIV = Fit(hash.ComputeHash(Concat(agile.KeyData.SaltValue, HmacValueBlock)), 16, 0x36);
-                agile.DataIntegrity.EncryptedHmacKey = AesCbc(packageKey, keyIV, hmacKey, true);
-                agile.DataIntegrity.EncryptedHmacValue = AesCbc(packageKey, valueIV, hmacValue, true);
-            }
-            if (infoStream != null)
-            {
-                infoStream.SetLength(0);
-                WriteEncryptionInfo(infoStream);
-            }
+            byte[] encrypted = AesEcb(standardKey, Fit(data, (data.Length + 15) / 16 * 16, 0), true);
+            result.Write(encrypted, 0, encrypted.Length);
             result.Seek(0, SeekOrigin.Begin);
             return result;
-        }
-
-        /// <summary>Writes the EncryptionInfo of the agile encryption described so far, rewound.</summary>
-        private void WriteEncryptionInfo(MemoryStream stream)
-        {
-            BinaryWriter writer = new BinaryWriter(stream);
-            writer.Write((ushort)4);
-            writer.Write((ushort)4);
-            writer.Write((uint)0x40);
-            XmlSerializerNamespaces namespaces = new XmlSerializerNamespaces();
-            namespaces.Add("", "http://schemas.microsoft.com/office/2006/encryption");
-            namespaces.Add("p", "http://schemas.microsoft.com/office/2006/keyEncryptor/password");
-            new XmlSerializer(typeof(CT_Encryption)).Serialize(stream, agile, namespaces);
-            stream.Seek(0, SeekOrigin.Begin);
         }
 
         private byte[] SegmentIV(uint index)

@@ -391,6 +391,10 @@ namespace FarPoint.Excel{
 					{
 						_biffStreamHandler = new BiffReader( biffReader, workbookStream );
 
+						// The password is passed on so that the reader can handle protection
+						// records that appear after the header.
+						_biffStreamHandler.Password = password;
+
 						if( !_biffStreamHandler.IsBiff() )
 						{
 							throw new ExcelException( GetString( "errBiffStreamError" ) + fileName, ExcelExceptionCode.BiffStreamError );

@@ -414,7 +414,7 @@ namespace FarPoint.Web.Spread
 										IParseFormatSupport destSupport = (IParseFormatSupport)styleModel;
 										string format = string.Empty;
 										IFormatProvider provider = null;
-										srcSupport.GetParseFormat(this.row, this.column, out format, out provider);
+										srcSupport.GetParseFormat(this.row, this.column, ref format, ref provider);
 										destSupport.SetParseFormat(this.row, this.column, format, provider);
 									}
 								}

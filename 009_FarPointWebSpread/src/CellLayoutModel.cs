@@ -14,6 +14,11 @@ namespace FarPoint.Web.Spread
 			get { return items.Count; }
 		}
 
+		public CellLayout this[int index]
+		{
+			get { return (CellLayout)items[index]; }
+		}
+
 		public void Add(CellLayout cellLayout)
 		{
 			items.Add(cellLayout);

@@ -13,7 +13,7 @@ namespace FarPoint.Web.Spread
     /// </summary>
     public class Column
     {
-        private SheetView sheetView;
+        internal SheetView sheetView;
         private int viewcolumn;
         private int viewcolumn2;
         private int column;

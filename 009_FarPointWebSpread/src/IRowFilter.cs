@@ -28,6 +28,7 @@ namespace FarPoint.Web.Spread
 		void ClearFilteredRows();
 
 		void ResetFilter();
+		void ResetFilter(int modelColumn);
 		bool IsFiltered(int modelColumn);
 		void SetIsFiltered(int columnIndex, bool isFiltered);
 		string GetColumnFilterBy(int modelColumnIndex);

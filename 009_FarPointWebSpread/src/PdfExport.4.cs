@@ -490,8 +490,8 @@ namespace FarPoint.Web.Spread
         /// </summary>
         private void PrintPdfPage(PdfGraphics g, SheetView sheetView)
         {
-            PrintHeaderFooter(PaintHelper.InternalGDIPlusGraphics, sheetView.PrintInfo.Header, sheetView.PrintInfo.headRect, this.GetFontFromFontInfo(null, null), sheetView.PrintInfo.page + sheetView.PrintInfo.FirstPageNumber, sheetView.PrintInfo.pageLayoutModel.Count + sheetView.PrintInfo.notePageCount, 100, false, sheetView.PrintInfo.Images, sheetView.PrintInfo.Colors, g);
-            PrintHeaderFooter(PaintHelper.InternalGDIPlusGraphics, sheetView.PrintInfo.Footer, sheetView.PrintInfo.footRect, this.GetFontFromFontInfo(null, null), sheetView.PrintInfo.page + sheetView.PrintInfo.FirstPageNumber, sheetView.PrintInfo.pageLayoutModel.Count + sheetView.PrintInfo.notePageCount, 100, false, sheetView.PrintInfo.Images, sheetView.PrintInfo.Colors, g);
+            PrintHeaderFooter(PaintHelper.InternalGDIPlusGraphics, sheetView.PrintInfo.Header, sheetView.PrintInfo.headRect, GetFontFromFontInfo(null, null), sheetView.PrintInfo.page + sheetView.PrintInfo.FirstPageNumber, sheetView.PrintInfo.pageLayoutModel.Count + sheetView.PrintInfo.notePageCount, 100, false, sheetView.PrintInfo.Images, sheetView.PrintInfo.Colors, g);
+            PrintHeaderFooter(PaintHelper.InternalGDIPlusGraphics, sheetView.PrintInfo.Footer, sheetView.PrintInfo.footRect, GetFontFromFontInfo(null, null), sheetView.PrintInfo.page + sheetView.PrintInfo.FirstPageNumber, sheetView.PrintInfo.pageLayoutModel.Count + sheetView.PrintInfo.notePageCount, 100, false, sheetView.PrintInfo.Images, sheetView.PrintInfo.Colors, g);
 
             int offsetX = 0;
             int offsetY = 0;
@@ -595,7 +595,7 @@ namespace FarPoint.Web.Spread
                 }
             }
 
-            Font font = this.GetFontFromFontInfo(null, null);
+            Font font = GetFontFromFontInfo(null, null);
             foreach (System.Collections.ArrayList al in notePrinter)
             {
                 foreach (object[] notes in al)

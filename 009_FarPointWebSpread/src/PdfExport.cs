@@ -723,7 +723,7 @@ namespace FarPoint.Web.Spread
         /// Puts back all per-print state on the sheet, including the user's zoom that StartSheet
         /// kept in printCalcZoom, so later prints and the page view start clean.
         /// </summary>
-        private void ppd_EndPrint(object sender, PrintEventArgs e)
+        private void ppd_EndPrint(object sender, System.Drawing.Printing.PrintEventArgs e)
         {
             SheetView sv = Sheets[printSheet];
 
@@ -804,7 +804,7 @@ namespace FarPoint.Web.Spread
             }
         }
 
-        private void ppd_BeginPrint(object sender, PrintEventArgs e)
+        private void ppd_BeginPrint(object sender, System.Drawing.Printing.PrintEventArgs e)
         {
             if (Sheets[printSheet].PrintInfo.notePageCount > 0)
             {

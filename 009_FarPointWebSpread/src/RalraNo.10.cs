@@ -364,7 +364,7 @@ namespace FarPoint.Web.Spread
                             for (int i = 0; i < cols.Length; i++)
                             {
                                 int viewidx = sheetView.GetViewColumnFromModelColumn(cols[i]);
-                                IAutoFilterItem filter = sheetView.RowFilter.GetColumnFilterBy(cols[i]);
+                                string filter = sheetView.RowFilter.GetColumnFilterBy(cols[i]);
                                 sheetView.AutoFilterColumn(viewidx, filter);
                             }
                         }

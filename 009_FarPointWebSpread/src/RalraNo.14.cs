@@ -52,11 +52,11 @@ namespace FarPoint.Web.Spread
         /// The client state posted with the request: the changed cells (root/data) and the view
         /// state of the client (active cell, selection, scroll position, sizes).
         /// </summary>
-        private XmlDocument xmlDoc;
+        internal XmlDocument xmlDoc;
         private string cmdID;
         private bool valid = true;
         private Exception cachedException;
-        private SparseMatrix errorMessage;
+        internal SparseMatrix errorMessage;
         private ArrayList dirtyRows;
         private bool deleteNewRow;
         private int scrollTop;
@@ -107,7 +107,7 @@ namespace FarPoint.Web.Spread
         private GroupingEventHandler grouping;
         private EventHandler grouped;
         private FetchGroupTextEventHandler fetchGroupText;
-        private PrintEventHandler printHandler;
+        private EventHandler<PrintEventArgs> printHandler;
         private PrintBackgroundEventHandler PrintBackgroundHandler;
         private PrintAbortEventHandler PrintAbortHandler;
         private PrintExternalImageEventHandler PrintExternalImageHandler;
@@ -472,7 +472,7 @@ namespace FarPoint.Web.Spread
         }
 
         [Category("Action"), FpDescription("RalraNo.Print")]
-        public event PrintEventHandler Print
+        public event EventHandler<PrintEventArgs> Print
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
             add { printHandler += value; }
@@ -505,5 +505,69 @@ namespace FarPoint.Web.Spread
         }
 
         #endregion
-    }
+    
+        /// <summary>
+        /// Finds the control with the given ID from control outwards: in each naming container
+        /// around it in turn, and last in the page.
+        /// </summary>
+        internal static Control FindControl(Control control, string id)
+        {
+            if (control == null || string.IsNullOrEmpty(id))
+                return null;
+            Control found = null;
+            Control container = control;
+            while (found == null && container != null && container != control.Page)
+            {
+                container = container.NamingContainer;
+                if (container != null)
+                    found = container.FindControl(id);
+            }
+            if (found == null && control.Page != null)
+                found = control.Page.FindControl(id);
+            return found;
+        }
+
+        /// <summary>
+        /// The URL of a client file (such as "img/chm.png"): the embedded web resource when the
+        /// client files load from the assembly, else the file under the client folder of this
+        /// version.
+        /// </summary>
+        internal static string GetUsefullImgUrl(RalraNo spread, string path)
+        {
+            if (spread != null && spread.Page != null && spread.LoadFromDll(spread.Page))
+                return spread.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread." + path.Replace('/', '.'));
+            string version = spread != null ? spread.GetAssemblyVersion() : GetVersion();
+            return GetFpClientLocation() + "/ralrano/" + version + "/" + path;
+        }
+
+        /// <summary>
+        /// A dynamic data source reports its validation errors through its Exception event; they
+        /// are passed on to the ErrorCommand handlers.
+        /// </summary>
+        private void ConfigureDynamicData(IDataSource ds)
+        {
+            System.Web.DynamicData.IDynamicDataSource dynamic = ds as System.Web.DynamicData.IDynamicDataSource;
+            if (dynamic == null || dynamicSources.Contains(dynamic))
+                return;
+            dynamicSources.Add(dynamic);
+            dynamic.Exception += delegate(object sender, System.Web.DynamicData.DynamicValidatorEventArgs e)
+            {
+                RalraNo topSpread = GetTopSpread();
+                if (e.Exception != null && topSpread.bc != null)
+                    topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "DataSourceFailed", e.Exception.Message));
+            };
+        }
+
+        private ArrayList dynamicSources = new ArrayList();
+
+        /// <summary>
+        /// The client asks for the next rows of a load-on-demand sheet: the next batch is
+        /// measured from the last loaded row when the page state is saved.
+        /// </summary>
+        protected void OnLoadOnDemand()
+        {
+            if (AllowLoadOnDemand)
+                IncrementLoad = true;
+        }
+}
 }

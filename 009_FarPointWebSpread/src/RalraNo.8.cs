@@ -861,7 +861,7 @@ namespace FarPoint.Web.Spread
                 return false;
             }
             bool load = false;
-            string jsVirtualPath = ConfigurationManager.AppSettings["fp_client"];
+            string jsVirtualPath = System.Configuration.ConfigurationManager.AppSettings["fp_client"];
             if (jsVirtualPath == null || jsVirtualPath.Length == 0)
             {
                 try

@@ -697,7 +697,7 @@ namespace FarPoint.Web.Spread
 			bool updateTitle = (bool)list[index++];
 			this.TitleInfo.SetObjectData((System.Collections.Hashtable)list[index++]);
 			if (updateTitle)
-				this.SetDefaultTitleInfoStyle(this.TitleInfo);
+				SetDefaultTitleInfoStyle(this.TitleInfo);
 
 			// A null row template leaves the current RowTemplate as it is.
 			System.Collections.Hashtable rowTemplate = (System.Collections.Hashtable)list[index++];

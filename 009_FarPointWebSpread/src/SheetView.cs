@@ -727,7 +727,7 @@ namespace FarPoint.Web.Spread
                         // Alert the paging support if it is supported that our first page is 0 and the page size was set
                         MethodInfo pagingSupport = DataModel.GetType().GetMethod("GetPagingSupport", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.InvokeMethod);
                         if (pagingSupport != null) {
-                            IPagingSupport p = pagingSupport.Invoke(DataModel, new object[] { }) as IPagingSupport;
+                            FarPoint.Web.Spread.Model.DefaultSheetDataModel.IPagingSupport p = pagingSupport.Invoke(DataModel, new object[] { }) as FarPoint.Web.Spread.Model.DefaultSheetDataModel.IPagingSupport;
                             if (p != null) {
                                 // After a load, paging always restarts at the first row, and each
                                 // page holds PageSize rows.

@@ -34,6 +34,7 @@ namespace FarPoint.Web.Spread
 		public bool Ascending
 		{
 			get { return ascending; }
+			set { ascending = value; }
 		}
 
 		public IComparer Comparer

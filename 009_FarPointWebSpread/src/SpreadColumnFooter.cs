@@ -412,7 +412,7 @@ namespace FarPoint.Web.Spread
                                 // null afterwards.
                                 if (!(cellType is GeneralCellType) || ((GeneralCellType)cellType).FormatString == null || ((GeneralCellType)cellType).FormatString.Length == 0)
                                 {
-                                    pfStyle.GetParseFormat(row, column, out format, out provider);
+                                    pfStyle.GetParseFormat(row, column, ref format, ref provider);
                                     pfCellType.SetParseFormat(row, column, format, provider);
                                     clearFormat = true;
                                 }

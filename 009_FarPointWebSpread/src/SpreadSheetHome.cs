@@ -352,7 +352,7 @@ namespace FarPoint.Web.Spread
                                 || ((GeneralCellType)ct).FormatString.Length == 0)
                             {
                                 // Set up the parse format number for row also.
-                                trans.GetParseFormat(row, col, out format, out provider);
+                                trans.GetParseFormat(row, col, ref format, ref provider);
 
                                 ctrans.SetParseFormat(row, col, format, provider);
                                 hasTrans = true;

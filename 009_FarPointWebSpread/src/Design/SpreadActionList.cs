@@ -411,18 +411,18 @@ namespace FarPoint.Web.Spread.Design
                         IDataSourceFieldSchema[] schemaFields = schema.GetFields();
                         if (schemaFields != null && schemaFields.Length > 0)
                         {
-                            foreach (IDataSourceFieldSchema field in schemaFields)
+                            foreach (IDataSourceFieldSchema @field in schemaFields)
                             {
-                                if (spreadDesigner.IsBindableType(field.DataType))
+                                if (spreadDesigner.IsBindableType(@field.DataType))
                                 {
-                                    fields.Add(field);
+                                    fields.Add(@field);
                                 }
                             }
                             sheet.ColumnCount = fields.Count;
                             for (int i = 0; i < fields.Count; i++)
                             {
-                                IDataSourceFieldSchema field = (IDataSourceFieldSchema)fields[i];
-                                sheet.SetModelDataColumn(i, field.Name);
+                                IDataSourceFieldSchema @field = (IDataSourceFieldSchema)fields[i];
+                                sheet.SetModelDataColumn(i, @field.Name);
                             }
                         }
                         else

@@ -690,6 +690,27 @@ namespace FarPoint.Web.Spread.Model
 		}
 
 		/// <summary>
+		/// The XML text of value under rootName, its class named against assembly; shortForm writes
+		/// the short element names of ISerializeSupport2.
+		/// </summary>
+		public static string GetObjectXml(ISerializeSupport value, string rootName, Assembly assembly, bool shortForm)
+		{
+			using (System.IO.StringWriter sw = new System.IO.StringWriter(CultureInfo.InvariantCulture))
+			{
+				XmlTextWriter w = new XmlTextWriter(sw);
+				w.WriteStartElement(rootName);
+				WriteClass(value.GetType(), w, assembly);
+				if (shortForm && value is ISerializeSupport2)
+					((ISerializeSupport2)value).Serialize2(w);
+				else
+					value.Serialize(w);
+				w.WriteEndElement();
+				w.Flush();
+				return sw.ToString();
+			}
+		}
+
+		/// <summary>
 		/// Builds the object held in xml under the root element rootName; null when there is no
 		/// xml, the root has another name or the object is not a baseType.
 		/// </summary>

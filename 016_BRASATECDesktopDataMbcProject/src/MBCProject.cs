@@ -156,12 +156,12 @@ namespace BRASATEC.Desktop.Data.Mbc.Project
                         string.Format("The project '{0}' has changed.  Would you like to save your changes?", _projectFile), "Save Project",
                         UserInteractionOption.YesNoCancel, UserInteractionIcon.Question);
 
-                    // Cancel returns false and No returns null, both leaving the dirty flags set;
+                    // Cancel returns null and No returns false, both leaving the dirty flags set;
                     // only a save or no prompt reaches true.
                     if (result == UserInteractionResult.Cancel)
-                        return false;
-                    else if (result == UserInteractionResult.No)
                         return null;
+                    else if (result == UserInteractionResult.No)
+                        return false;
                 }
 
                 string strOldDataFile = Parameters.MBCData.DataFile;

@@ -14,7 +14,7 @@ namespace BRASATEC.Desktop.Application.Abstractions
 
         /// <summary>
         /// Writes unsaved changes. With a user interaction the user is asked first: true when
-        /// saved (or nothing to save), null when the user declined, false when the user cancelled.
+        /// saved (or nothing to save), false when the user declined, null when the user cancelled.
         /// </summary>
         bool? Save(IUserInteraction userInteraction = null);
 

@@ -22,6 +22,26 @@ namespace BRASATEC.Desktop.WinForms.Core
             };
         }
 
+        /// <summary>
+        /// The text as rich text; setting null or empty clears the box, as no text is kept yet
+        /// for a new document.
+        /// </summary>
+        public new string Rtf
+        {
+            get { return base.Rtf; }
+            set
+            {
+                if (string.IsNullOrEmpty(value))
+                {
+                    Clear();
+                }
+                else
+                {
+                    base.Rtf = value;
+                }
+            }
+        }
+
         protected override void OnTextChanged(EventArgs e)
         {
             base.OnTextChanged(e);

@@ -1,23 +1,19 @@
 namespace GrapeCity.Core
 {
-    /// <summary>ThemeColors values as the callers name them.</summary>
+    /// <summary>The colours of a workbook theme, numbered as a spreadsheet file's theme index gives them.</summary>
     public enum ThemeColors
     {
-        Accent1 = 0,
-        Accent2 = 1,
-        Accent3 = 2,
-        Accent4 = 3,
-        Accent5 = 4,
-        Accent6 = 5,
-        Background1 = 6,
-        Background2 = 7,
-        Dark1 = 8,
-        Dark2 = 9,
-        FollowedHyperlink = 10,
-        Hyperlink = 11,
-        Light1 = 12,
-        Light2 = 13,
-        Text1 = 14,
-        Text2 = 15,
+        Background1 = 0,
+        Text1 = 1,
+        Background2 = 2,
+        Text2 = 3,
+        Accent1 = 4,
+        Accent2 = 5,
+        Accent3 = 6,
+        Accent4 = 7,
+        Accent5 = 8,
+        Accent6 = 9,
+        Hyperlink = 10,
+        FollowedHyperlink = 11,
     }
 }

@@ -10,10 +10,11 @@ namespace GrapeCity.Spreadsheet
         internal object Value;
         internal Expression Formula;
         internal StyleFormat Style;
+        internal bool HasStyle;
         internal object Computed;
         internal int ComputedVersion = -1;
         internal bool Evaluating;
 
-        internal bool IsEmpty => Value == null && Formula == null && Style == null;
+        internal bool IsEmpty => Value == null && Formula == null && !HasStyle;
     }
 }

@@ -1,6 +1,6 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>How a threshold of a colour scale, data bar or icon set is given.</summary>
+    /// <summary>What a conditional format threshold is given by.</summary>
     public enum CfValueType
     {
         None = 0,
@@ -10,6 +10,7 @@ namespace GrapeCity.Spreadsheet
         Percent = 4,
         Formula = 5,
         Percentile = 6,
-        Expression = 7,
+        AutoMin = 7,
+        AutoMax = 8,
     }
 }

@@ -1,10 +1,13 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>How a colour is given: RGB, palette index or theme colour.</summary>
+    /// <summary>How a <see cref="Color"/> is given.</summary>
     public enum ColorType
     {
-        RGB = 0,
-        Indexed = 1,
-        Theme = 2,
+        None = 0,
+        RGB = 1,
+        Indexed = 2,
+        Theme = 3,
+        Auto = 4,
+        Known = 5,
     }
 }

@@ -1,15 +1,14 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>DisplayValueStyle values as the callers name them.</summary>
+    /// <summary>How formatted text shows: the kind of value it came from, which gives its default alignment.</summary>
     public enum DisplayValueStyle
     {
         Default = 0,
-        Boolean = 1,
-        General = 2,
-        Logical = 3,
-        Number = 4,
+        Number = 1,
+        Logical = 2,
+        QuotedText = 3,
+        RightAligned = 4,
         Preview = 5,
-        Standard = 6,
-        UseCurrentUICulture = 7,
+        UseCurrentUICulture = 6,
     }
 }

@@ -2,24 +2,22 @@ using System;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>FontAttributes values as the callers name them.</summary>
+    /// <summary>The parts of a <see cref="Font"/> that are set (the others come from the style below).</summary>
     [Flags]
     public enum FontAttributes
     {
-        All = 0,
-        Bold = 1,
-        Color = 2,
-        FontSize = 4,
-        FontUnderline = 8,
-        ForeColor = 16,
-        Italic = 32,
-        Name = 64,
-        Regular = 128,
-        Size = 256,
-        SizeInPoints = 512,
-        Strikethrough = 1024,
-        Style = 2048,
-        Underline = 4096,
-        VerticalAlign = 8192,
+        None = 0,
+        Name = 1,
+        Size = 2,
+        Bold = 4,
+        Italic = 8,
+        Underline = 16,
+        Strikethrough = 32,
+        Color = 64,
+        VerticalAlign = 128,
+        Family = 256,
+        ThemeFont = 512,
+        Style = Bold | Italic,
+        All = 1023,
     }
 }

@@ -2,18 +2,17 @@ using System;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>FormatOptions values as the callers name them.</summary>
+    /// <summary>Options of formatting a value.</summary>
     [Flags]
     public enum FormatOptions
     {
         None = 0,
-        Date1904 = 1,
-        Default = 2,
-        DoNotFormatNull = 4,
-        ExcelCompatible = 8,
-        IgnoreFill = 16,
-        UnquotePrefix = 32,
-        UseCalcEngine = 64,
-        UseSystemDateTimeFormat = 128,
+        AllowOverflow = 1,
+        AllowRepeat = 2,
+        Date1904 = 4,
+        DoNotFormatNull = 8,
+        ExcelCompatible = 16,
+        IgnoreFill = 32,
+        UnquotePrefix = 64,
     }
 }

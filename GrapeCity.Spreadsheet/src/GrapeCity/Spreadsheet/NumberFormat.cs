@@ -3,26 +3,60 @@ using System.Globalization;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>A number format code such as "0.00", "#,##0", "0%", "yyyy-mm-dd" or "General".</summary>
+    /// <summary>
+    /// A number format code such as "0.00", "#,##0", "0%", "yyyy-mm-dd" or "General", with its built-in id when it is
+    /// one of the spreadsheet's built-in formats, or a cell type that formats for itself.
+    /// </summary>
     [Serializable]
     public sealed class NumberFormat : IEquatable<NumberFormat>
     {
         public NumberFormat(string formatCode)
+            : this(-1, formatCode)
+        {
+        }
+
+        public NumberFormat(int builtInId, string formatCode)
         {
             FormatCode = formatCode ?? string.Empty;
+            BuiltInID = builtInId >= 0 ? builtInId : BuiltInNumberFormats.GetBuiltInId(FormatCode);
         }
+
+        /// <summary>A format given by a cell type; the cell type formats when it is a formatter.</summary>
+        public NumberFormat(string formatCode, ICellType cellType)
+            : this(formatCode)
+        {
+            CellType = cellType;
+        }
+
+        /// <summary>No format set.</summary>
+        public static readonly NumberFormat Empty = new NumberFormat(-1, string.Empty);
+
+        public static readonly NumberFormat General = new NumberFormat(0, "General");
 
         public string FormatCode { get; }
 
-        public bool IsEmpty() => FormatCode.Length == 0;
+        /// <summary>The built-in id (0 for General), or -1.</summary>
+        public int BuiltInID { get; }
 
-        public bool IsGeneral => IsEmpty() || string.Equals(FormatCode, "General", StringComparison.OrdinalIgnoreCase);
+        public ICellType CellType { get; }
 
-        public IFormatter GetFormatter(CultureInfo culture) => new NumberFormatter(FormatCode, culture ?? CultureInfo.CurrentCulture);
+        public bool IsEmpty() => FormatCode.Length == 0 && CellType == null;
 
-        public NumberFormat Clone() => new NumberFormat(FormatCode);
+        public bool IsGeneral => FormatCode.Length == 0 || string.Equals(FormatCode, "General", StringComparison.OrdinalIgnoreCase);
 
-        public bool Equals(NumberFormat other) => other != null && string.Equals(other.FormatCode, FormatCode, StringComparison.Ordinal);
+        public IFormatter GetFormatter(CultureInfo culture)
+        {
+            if (CellType is IFormatter f) return f;
+            return new NumberFormatter(FormatCode, culture ?? CultureInfo.CurrentCulture);
+        }
+
+        public IFormatter GetFormatter(IWorkbook workbook, CultureInfo culture) => GetFormatter(culture ?? workbook?.WorkbookSet?.Culture);
+
+        public IFormatter GetFormatter(Workbook workbook, CultureInfo culture) => GetFormatter(culture ?? workbook?.WorkbookSet?.Culture);
+
+        public NumberFormat Clone() => (NumberFormat)MemberwiseClone();
+
+        public bool Equals(NumberFormat other) => other != null && string.Equals(other.FormatCode, FormatCode, StringComparison.Ordinal) && Equals(other.CellType, CellType);
 
         public override bool Equals(object obj) => Equals(obj as NumberFormat);
 

@@ -18,16 +18,139 @@ namespace GrapeCity.Spreadsheet
 
         internal NumberFormatter(string format, CultureInfo culture)
         {
-            FormatString = format ?? string.Empty;
+            FormatCode = format ?? string.Empty;
             this.culture = culture;
-            sections = SplitSections(FormatString);
+            sections = SplitSections(FormatCode);
         }
 
-        public string FormatString { get; }
+        public string FormatCode { get; }
 
-        public bool IsGeneral() => FormatString.Length == 0 || string.Equals(FormatString, "General", StringComparison.OrdinalIgnoreCase);
+        private string FormatString => FormatCode;
 
-        public string Format(object value)
+        public CultureInfo Culture => culture;
+
+        public int SectionCount => sections.Length;
+
+        private bool IsGeneral() => FormatString.Length == 0 || string.Equals(FormatString, "General", StringComparison.OrdinalIgnoreCase);
+
+        #region IFormatter
+
+        public FormatResult Format(object value, FormatOptions options)
+        {
+            if (value == null && (options & FormatOptions.DoNotFormatNull) != 0) return FormatResult.Failed;
+            if (value is DateTime dt && (options & FormatOptions.Date1904) != 0) value = dt.ToOADate() - 1462;
+            object n = value is string || value is bool || value is CalcError || value == null ? value : CellValue.Normalize(value);
+            var style = n is double ? DisplayValueStyle.Number : n is bool || n is CalcError ? DisplayValueStyle.Logical : DisplayValueStyle.Default;
+            return FormatResult.Create(FormatText(value), style, SectionColor(n));
+        }
+
+        public FormatResult Format(double value, FormatOptions options) => Format((object)value, options);
+
+        public FormatResult Format(string value, FormatOptions options) => Format((object)value, options);
+
+        public FormatResult Format(bool value, FormatOptions options) => Format((object)value, options);
+
+        public FormatResult Format(DateTime value, FormatOptions options) => Format((object)value, options);
+
+        public FormatResult Format(TimeSpan value, FormatOptions options) => Format((object)value.TotalDays, options);
+
+        public object ParseText(string input) => Parse(input);
+
+        public bool Parse(string input, NumberFormatConvertMode mode)
+        {
+            var v = Parse(input);
+            if (v is double) return (mode & NumberFormatConvertMode.AllowNumber) != 0;
+            if (v is DateTime) return (mode & NumberFormatConvertMode.AllowDateTime) != 0;
+            if (v is bool) return (mode & NumberFormatConvertMode.AllowBoolean) != 0;
+            if (v is CalcError) return (mode & NumberFormatConvertMode.AllowError) != 0;
+            return false;
+        }
+
+        private string Body(int section) => section >= 0 && section < sections.Length ? StripBrackets(sections[section], out _) : string.Empty;
+
+        private static bool HasOutsideQuotes(string body, Func<char, bool> test)
+        {
+            bool quoted = false;
+            for (int i = 0; i < body.Length; i++)
+            {
+                char c = body[i];
+                if (c == '"') { quoted = !quoted; continue; }
+                if (quoted) continue;
+                if (c == '\\' || c == '_' || c == '*') { i++; continue; }
+                if (test(c)) return true;
+            }
+            return false;
+        }
+
+        public bool ContainsCurrencyFormat(int section) => sections.Length > section && (sections[section].IndexOf(culture.NumberFormat.CurrencySymbol, StringComparison.Ordinal) >= 0 || sections[section].Contains("[$"));
+
+        public bool ContainsGroupSeparator(int section) => HasOutsideQuotes(Body(section), c => c == ',');
+
+        public bool ContainsNumberFormat(int section) => !IsDateFormat(Body(section)) && HasOutsideQuotes(Body(section), c => c == '0' || c == '#' || c == '?');
+
+        public bool ContainsPercentage(int section) => HasOutsideQuotes(Body(section), c => c == '%');
+
+        public bool ContainsScientificFormat(int section) => HasOutsideQuotes(Body(section), c => c == 'E' || c == 'e') && !IsDateFormat(Body(section));
+
+        public int GetDecimalPartLength(int section)
+        {
+            string b = Body(section);
+            int dot = b.IndexOf('.');
+            if (dot < 0) return 0;
+            int n = 0;
+            for (int i = dot + 1; i < b.Length && (b[i] == '0' || b[i] == '#' || b[i] == '?'); i++) n++;
+            return n;
+        }
+
+        public bool ContainsDateFormat() => HasOutsideQuotes(Body(0), c => c == 'y' || c == 'Y' || c == 'd' || c == 'D') || (IsDateFormat(Body(0)) && !ContainsTimeFormat());
+
+        public bool ContainsTimeFormat() => HasOutsideQuotes(Body(0), c => c == 'h' || c == 'H' || c == 's' || c == 'S');
+
+        public bool ContainsDateTimeFormat() => IsDateFormat(Body(0));
+
+        public bool ContainsFraction() => !IsDateFormat(Body(0)) && HasOutsideQuotes(Body(0), c => c == '/');
+
+        public bool IsDateGeneral() => IsGeneral();
+
+        public bool IsExportCustomizable() => !IsGeneral();
+
+        public bool IsFormattedAsNumeric(double value) => !IsFormattedAsText(value) && !IsDateFormat(Body(SectionOf(value)));
+
+        public bool IsFormattedAsText(double value) => FormatCode == "@";
+
+        public bool IsFormattedAsText(object value) => FormatCode == "@" || value is string;
+
+        public bool IsFormattedColorForNegativeValues() => sections.Length > 1 && sections[1].IndexOf('[') >= 0 && SectionColorCode(sections[1]) != FormatColorEnum.None;
+
+        public bool IsFormattedWithDBNum() => FormatCode.IndexOf("[DBNum", StringComparison.OrdinalIgnoreCase) >= 0;
+
+        public bool IsFormattedWithParenthesesForPositiveValues() => sections.Length > 0 && HasOutsideQuotes(Body(0), c => c == '(');
+
+        private int SectionOf(double d) => d < 0 && sections.Length >= 2 ? 1 : d == 0 && sections.Length >= 3 ? 2 : 0;
+
+        private FormatColorEnum SectionColor(object value)
+        {
+            if (value is double d) return SectionColorCode(sections[SectionOf(d)]);
+            if (value is string && sections.Length >= 4) return SectionColorCode(sections[3]);
+            return FormatColorEnum.None;
+        }
+
+        private static FormatColorEnum SectionColorCode(string section)
+        {
+            int i = section.IndexOf('[');
+            while (i >= 0)
+            {
+                int end = section.IndexOf(']', i);
+                if (end < 0) break;
+                if (Enum.TryParse(section.Substring(i + 1, end - i - 1), true, out FormatColorEnum c) && c != FormatColorEnum.None) return c;
+                i = section.IndexOf('[', end);
+            }
+            return FormatColorEnum.None;
+        }
+
+        #endregion
+
+        internal string FormatText(object value)
         {
             switch (value)
             {
@@ -237,7 +360,7 @@ namespace GrapeCity.Spreadsheet
             return sb.ToString();
         }
 
-        public object Parse(string text)
+        internal object Parse(string text)
         {
             if (text == null) return null;
             string t = text.Trim();

@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet
 {
     /// <summary>A run of a <see cref="RichText"/>: the characters it covers and their font.</summary>
     [Serializable]
-    public sealed class RichTextRun
+    public struct RichTextRun
     {
         public RichTextRun(int start, int length, Font font)
         {

@@ -1,76 +1,84 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>
-    /// The formatting of a cell: number format, font, fill colour, alignment, borders and protection.
+    /// The formatting of a cell: number format, font, fill, alignment, borders and protection. Each part applies only
+    /// where set; <see cref="Empty"/> sets nothing, and combining styles fills the unset parts from the style below.
     /// </summary>
     [Serializable]
-    public sealed class StyleFormat
+    public struct StyleFormat : IEquatable<StyleFormat>
     {
-        private Dictionary<BordersIndex, Border> borders;
+        private NumberFormat numberFormat;
 
-        public StyleFormat()
+        public static readonly StyleFormat Empty = default(StyleFormat);
+
+        /// <summary>The number format; <see cref="GrapeCity.Spreadsheet.NumberFormat.Empty"/> when not set.</summary>
+        public NumberFormat NumberFormat
         {
-            NumberFormat = new NumberFormat(string.Empty);
-            Font = new Font();
-            Locked = true;
-            VerticalAlignment = VerticalAlignment.Bottom;
+            get => numberFormat ?? NumberFormat.Empty;
+            set => numberFormat = value;
         }
 
-        public NumberFormat NumberFormat { get; set; }
+        public string NumberFormatCode => NumberFormat.FormatCode;
 
-        public Font Font { get; set; }
+        public Font Font;
 
-        /// <summary>The background colour; empty for none.</summary>
-        public Color FillColor { get; set; }
+        public Fill Fill;
 
-        public HorizontalAlignment HorizontalAlignment { get; set; }
+        public Alignment Alignment;
 
-        public VerticalAlignment VerticalAlignment { get; set; }
+        public Border Border;
 
-        public bool WrapText { get; set; }
+        public CellProtection Protection;
 
-        public int IndentLevel { get; set; }
+        /// <summary>Text typed with a leading apostrophe keeps it as text.</summary>
+        public bool QuotePrefix;
 
-        /// <summary>Locked cells cannot be edited while their sheet is protected.</summary>
-        public bool Locked { get; set; }
+        /// <summary>Which groups a named style applies.</summary>
+        public StyleFormatApplyment Applyment;
 
-        /// <summary>Hidden formulas are not shown while their sheet is protected.</summary>
-        public bool FormulaHidden { get; set; }
+        /// <summary>Data a host keeps with the style (combined with the style below by the host).</summary>
+        public ICompositeExtendData Extended;
 
-        /// <summary>The border of one edge (made empty on first use).</summary>
-        public Border this[BordersIndex index]
+        /// <summary>Set on the style of a cell whose text spills over its neighbours.</summary>
+        public bool IsOverflowCell { get; private set; }
+
+        public void MarkAsOverflowCell() => IsOverflowCell = true;
+
+        public bool IsEmpty() => (numberFormat == null || numberFormat.IsEmpty()) && Font.IsEmpty() && Fill.IsEmpty() && Alignment.IsEmpty()
+            && Border.IsEmpty() && Protection.IsEmpty() && !QuotePrefix && Extended == null;
+
+        /// <summary>Takes the parts <paramref name="other"/> sets: all when <paramref name="overwrite"/>, else only those unset here.</summary>
+        public void Merge(StyleFormat other, bool overwrite)
         {
-            get
-            {
-                if (borders == null) borders = new Dictionary<BordersIndex, Border>();
-                if (!borders.TryGetValue(index, out var b)) borders[index] = b = new Border();
-                return b;
-            }
+            if (other.numberFormat != null && !other.numberFormat.IsEmpty() && (overwrite || numberFormat == null || numberFormat.IsEmpty()))
+                numberFormat = other.numberFormat;
+            Font.Merge(other.Font, overwrite);
+            if (!other.Fill.IsEmpty() && (overwrite || Fill.IsEmpty())) Fill = other.Fill;
+            Alignment.Merge(other.Alignment, overwrite);
+            Border.Merge(other.Border, overwrite);
+            Protection.Merge(other.Protection, overwrite);
+            if (other.QuotePrefix && overwrite) QuotePrefix = true;
+            if (other.Extended != null && (overwrite || Extended == null)) Extended = other.Extended;
         }
-
-        public bool HasBorder(BordersIndex index) => borders != null && borders.TryGetValue(index, out var b) && b.LineStyle != BorderLineStyle.None;
 
         /// <summary>The formatter of this style's number format, for the workbook's culture (or <paramref name="culture"/>).</summary>
-        public IFormatter GetFormatter(IWorkbook workbook, CultureInfo culture)
-        {
-            return NumberFormat.GetFormatter(culture ?? workbook?.WorkbookSet?.Culture ?? CultureInfo.CurrentCulture);
-        }
+        public IFormatter GetFormatter(IWorkbook workbook, CultureInfo culture) => NumberFormat.GetFormatter(workbook, culture);
 
-        public StyleFormat Clone()
-        {
-            var s = (StyleFormat)MemberwiseClone();
-            s.NumberFormat = NumberFormat.Clone();
-            s.Font = Font.Clone();
-            if (borders != null)
-            {
-                s.borders = new Dictionary<BordersIndex, Border>();
-                foreach (var kv in borders) s.borders[kv.Key] = kv.Value.Clone();
-            }
-            return s;
-        }
+        public IFormatter GetFormatter(Workbook workbook, CultureInfo culture) => NumberFormat.GetFormatter(workbook, culture);
+
+        public bool Equals(StyleFormat other) => Equals(NumberFormat, other.NumberFormat) && Font == other.Font && Fill == other.Fill
+            && Alignment.Equals(other.Alignment) && Border.Equals(other.Border) && Protection.Equals(other.Protection)
+            && QuotePrefix == other.QuotePrefix && Applyment == other.Applyment && Equals(Extended, other.Extended);
+
+        public override bool Equals(object obj) => obj is StyleFormat s && Equals(s);
+
+        public override int GetHashCode() => NumberFormat.GetHashCode() ^ Font.GetHashCode() ^ (Fill.GetHashCode() << 1) ^ (Alignment.GetHashCode() << 2);
+
+        public static bool operator ==(StyleFormat a, StyleFormat b) => a.Equals(b);
+
+        public static bool operator !=(StyleFormat a, StyleFormat b) => !a.Equals(b);
     }
 }

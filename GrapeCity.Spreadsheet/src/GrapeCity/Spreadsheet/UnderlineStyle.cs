@@ -1,6 +1,6 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>How text is underlined.</summary>
+    /// <summary>How text is underlined; Inherit leaves it to the style below.</summary>
     public enum UnderlineStyle
     {
         None = 0,
@@ -8,5 +8,6 @@ namespace GrapeCity.Spreadsheet
         Double = 2,
         SingleAccounting = 3,
         DoubleAccounting = 4,
+        Inherit = 5,
     }
 }

@@ -1,13 +1,13 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>VerticalTextAlignment values as the callers name them.</summary>
+    /// <summary>Superscript and subscript text; Inherit leaves it to the style below.</summary>
     public enum VerticalTextAlignment
     {
         None = 0,
-        Baseline = 1,
-        Inherit = 2,
-        Normal = 3,
-        Subscript = 4,
-        Superscript = 5,
+        Normal = 1,
+        Superscript = 2,
+        Subscript = 3,
+        Baseline = 4,
+        Inherit = 5,
     }
 }

@@ -18,7 +18,8 @@ namespace GrapeCity.Spreadsheet
         {
             Worksheets = new Worksheets(this);
             Names = new Names(this, null);
-            Styles = new StyleTable();
+            Styles = new StyleTable(this);
+            Theme = new Theme();
             TableStyles = new TableStyles();
             PivotCaches = new PivotCaches(this);
         }
@@ -27,7 +28,22 @@ namespace GrapeCity.Spreadsheet
 
         public Names Names { get; }
 
-        public StyleTable Styles { get; }
+        public Styles Styles { get; }
+
+        public Theme Theme { get; private set; }
+
+        /// <summary>Dates count from 1904 rather than 1900.</summary>
+        public bool Date1904 { get; set; }
+
+        /// <summary>The options values of this workbook are formatted with.</summary>
+        public FormatOptions FormatOptions => Date1904 ? FormatOptions.Date1904 : FormatOptions.None;
+
+        /// <summary>Takes a copy of another theme.</summary>
+        public void ApplyTheme(Theme theme)
+        {
+            if (theme != null) Theme = theme.Clone();
+            Invalidate();
+        }
 
         public TableStyles TableStyles { get; }
 

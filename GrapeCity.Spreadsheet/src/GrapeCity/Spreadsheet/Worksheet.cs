@@ -44,6 +44,11 @@ namespace GrapeCity.Spreadsheet
 
         public Tables Tables { get; }
 
+        private FormatConditions formatConditions;
+
+        /// <summary>The conditional formats of this sheet.</summary>
+        public FormatConditions FormatConditions => formatConditions ?? (formatConditions = new FormatConditions(this));
+
         public bool AutoFilterMode { get; set; }
 
         private static long Key(int row, int column) => ((long)row << 20) | (uint)column;
@@ -188,33 +193,121 @@ namespace GrapeCity.Spreadsheet
 
         #region styles
 
-        /// <summary>The style set on a cell, or null.</summary>
-        public StyleFormat GetStyle(int row, int column) => Find(row, column)?.Style;
+        private readonly Dictionary<int, StyleFormat> rowStyles = new Dictionary<int, StyleFormat>();
+        private readonly Dictionary<int, StyleFormat> columnStyles = new Dictionary<int, StyleFormat>();
 
-        public void SetStyle(int row, int column, StyleFormat style)
+        /// <summary>
+        /// The style of a cell: its own only, or (<paramref name="composite"/>) combined with its row, its column, the
+        /// layers the host put under the cells, and the Normal style.
+        /// </summary>
+        public StyleFormat GetStyleFormat(int row, int column, bool composite)
         {
-            var c = Get(row, column);
-            c.Style = style;
-            Trim(row, column, c);
+            var c = Find(row, column);
+            var f = c != null && c.HasStyle ? c.Style : StyleFormat.Empty;
+            if (!composite) return f;
+            if (rowStyles.TryGetValue(row, out var rs)) f.Merge(rs, false);
+            if (columnStyles.TryGetValue(column, out var cs)) f.Merge(cs, false);
+            Workbook.Styles.ComposeLayers(this, row, column, ref f);
+            f.Merge(Workbook.Styles.NormalStyle, false);
+            return f;
+        }
+
+        /// <summary>The style a row has as a whole, or empty.</summary>
+        public StyleFormat GetRowStyleFormat(int row) => rowStyles.TryGetValue(row, out var f) ? f : StyleFormat.Empty;
+
+        /// <summary>The style a column has as a whole, or empty.</summary>
+        public StyleFormat GetColumnStyleFormat(int column) => columnStyles.TryGetValue(column, out var f) ? f : StyleFormat.Empty;
+
+        /// <summary>Gives the cells of a block <paramref name="format"/> as their own style (whole rows or columns keep it as row or column style).</summary>
+        public void SetStyleFormat(int row, int column, int rowCount, int columnCount, StyleFormat format)
+        {
+            ModifyStyle(row, column, rowCount, columnCount, (ref StyleFormat f) => f = format);
+        }
+
+        /// <summary>Changes the own style of every cell of a block; whole rows and columns change their row or column style.</summary>
+        internal void ModifyStyle(int row, int column, int rowCount, int columnCount, StyleModifier modifier)
+        {
+            if (rowCount <= 0 || columnCount <= 0) return;
+            bool wholeRows = column == 0 && columnCount >= ColumnCount;
+            bool wholeColumns = row == 0 && rowCount >= RowCount;
+            if (wholeRows || wholeColumns)
+            {
+                if (wholeRows && !wholeColumns)
+                    for (int r = row; r < row + rowCount; r++) rowStyles[r] = Apply(GetRowStyleFormat(r), modifier);
+                else if (wholeColumns && !wholeRows)
+                    for (int c = column; c < column + columnCount; c++) columnStyles[c] = Apply(GetColumnStyleFormat(c), modifier);
+                else
+                {
+                    Workbook.Styles.SetNamed("Normal", Apply(Workbook.Styles.NormalStyle, modifier));
+                    foreach (var k in new List<int>(rowStyles.Keys)) rowStyles[k] = Apply(rowStyles[k], modifier);
+                    foreach (var k in new List<int>(columnStyles.Keys)) columnStyles[k] = Apply(columnStyles[k], modifier);
+                }
+                // Cells that have a style of their own inside the block change too.
+                foreach (var kv in cells.ToList())
+                {
+                    int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                    if (r >= row && r < row + rowCount && c >= column && c < column + columnCount && kv.Value.HasStyle)
+                        kv.Value.Style = Apply(kv.Value.Style, modifier);
+                }
+                Changed();
+                return;
+            }
+            for (int r = row; r < row + rowCount; r++)
+                for (int c = column; c < column + columnCount; c++)
+                {
+                    var cell = Get(r, c);
+                    var f = cell.HasStyle ? cell.Style : StyleFormat.Empty;
+                    if (!cell.HasStyle)
+                    {
+                        // A new own style starts from the row or column style, so it keeps what they gave the cell.
+                        if (rowStyles.TryGetValue(r, out var rs)) f.Merge(rs, false);
+                        if (columnStyles.TryGetValue(c, out var cs)) f.Merge(cs, false);
+                    }
+                    modifier(ref f);
+                    cell.Style = f;
+                    cell.HasStyle = !f.IsEmpty();
+                    Trim(r, c, cell);
+                }
             Changed();
         }
 
-        /// <summary>The style of a cell to change in place (made from the workbook's Normal style when it had none).</summary>
-        internal StyleFormat EditStyle(int row, int column)
+        private static StyleFormat Apply(StyleFormat f, StyleModifier modifier)
         {
-            var c = Get(row, column);
-            if (c.Style == null) c.Style = Workbook.Styles.NormalStyle.Clone();
-            return c.Style;
+            modifier(ref f);
+            return f;
         }
 
-        /// <summary>The style that applies to a cell: its own or the Normal style.</summary>
-        public StyleFormat GetEffectiveStyle(int row, int column) => GetStyle(row, column) ?? Workbook.Styles.NormalStyle;
+        /// <summary>Removes the own styles of a block.</summary>
+        internal void ClearStyle(int row, int column, int rowCount, int columnCount)
+        {
+            foreach (var kv in cells.ToList())
+            {
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                if (r >= row && r < row + rowCount && c >= column && c < column + columnCount && kv.Value.HasStyle)
+                {
+                    kv.Value.HasStyle = false;
+                    kv.Value.Style = StyleFormat.Empty;
+                    Trim(r, c, kv.Value);
+                }
+            }
+            if (column == 0 && columnCount >= ColumnCount)
+                for (int r = row; r < row + rowCount; r++) rowStyles.Remove(r);
+            if (row == 0 && rowCount >= RowCount)
+                for (int c = column; c < column + columnCount; c++) columnStyles.Remove(c);
+            Changed();
+        }
+
+        /// <summary>The style that applies to a cell: its styles combined down to Normal.</summary>
+        public StyleFormat GetEffectiveStyle(int row, int column) => GetStyleFormat(row, column, true);
+
+        /// <summary>The number format that applies to a cell.</summary>
+        public NumberFormat GetNumberFormat(int row, int column) => GetStyleFormat(row, column, true).NumberFormat;
 
         /// <summary>A cell's value as shown: formatted by its number format.</summary>
         public string GetText(int row, int column)
         {
             var style = GetEffectiveStyle(row, column);
-            return style.GetFormatter(Workbook, WorkbookSet?.Culture).Format(GetValue(row, column));
+            return style.GetFormatter(Workbook, WorkbookSet?.Culture).Format(GetValue(row, column), Workbook.FormatOptions).Text;
         }
 
         #endregion

@@ -4,7 +4,7 @@ using GrapeCity.CalcEngine;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A block of cells of a <see cref="Worksheet"/>.</summary>
-    internal sealed class WorksheetRange : IRange
+    internal sealed class WorksheetRange : StyleTarget, IRange
     {
         private readonly Worksheet sheet;
 
@@ -80,29 +80,27 @@ namespace GrapeCity.Spreadsheet
         public string NumberFormat
         {
             get => sheet.GetEffectiveStyle(Row, Column).NumberFormat.FormatCode;
-            set => Each((r, c) => sheet.EditStyle(r, c).NumberFormat = new NumberFormat(value));
+            set => Modify((ref StyleFormat f) => f.NumberFormat = new NumberFormat(value));
         }
 
         public bool Locked
         {
-            get => sheet.GetEffectiveStyle(Row, Column).Locked;
-            set
-            {
-                // Whole rows and columns would be millions of cells: only cells already holding something are touched,
-                // and the Normal style gives the rest.
-                if (RowCount * (long)ColumnCount > 100000)
-                {
-                    sheet.GetUsedBounds(out int lastRow, out int lastCol);
-                    for (int r = Row; r <= Math.Min(lastRow, Row + RowCount - 1); r++)
-                        for (int c = Column; c <= Math.Min(lastCol, Column + ColumnCount - 1); c++)
-                            sheet.EditStyle(r, c).Locked = value;
-                    return;
-                }
-                Each((r, c) => sheet.EditStyle(r, c).Locked = value);
-            }
+            get => sheet.GetEffectiveStyle(Row, Column).Protection.Locked;
+            set => Modify((ref StyleFormat f) => f.Protection.Locked = value);
         }
 
-        public StyleFormat Style => sheet.EditStyle(Row, Column);
+        /// <summary>The style the first cell renders with.</summary>
+        public StyleFormat Style => sheet.GetStyleFormat(Row, Column, true);
+
+        internal override StyleFormat Read() => sheet.GetStyleFormat(Row, Column, true);
+
+        internal override void Modify(StyleModifier modifier) => sheet.ModifyStyle(Row, Column, RowCount, ColumnCount, modifier);
+
+        public IFont Font => new FontAccessor(this);
+
+        public IInterior Interior => new InteriorAccessor(this, sheet.Workbook);
+
+        public IBorders Borders => new BorderAccessor(this);
 
         public IRange Cells => this;
 
@@ -131,12 +129,8 @@ namespace GrapeCity.Spreadsheet
 
         public void Clear()
         {
-            sheet.GetUsedBounds(out int lastRow, out int lastCol);
-            Each((r, c) =>
-            {
-                sheet.SetValue(r, c, null);
-                if (sheet.GetStyle(r, c) != null) sheet.SetStyle(r, c, null);
-            }, true);
+            Each((r, c) => sheet.SetValue(r, c, null), true);
+            sheet.ClearStyle(Row, Column, RowCount, ColumnCount);
         }
 
         public void ClearContents() => Each((r, c) => sheet.SetValue(r, c, null), true);

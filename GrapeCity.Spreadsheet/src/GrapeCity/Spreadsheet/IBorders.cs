@@ -1,0 +1,8 @@
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>The border lines of a range or a style; setting the style or colour here sets the four edges.</summary>
+    public interface IBorders : IBorder
+    {
+        IBorder this[BordersIndex index] { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.Spreadsheet
+{
+    [System.Flags]
+    public enum ProtectionLocks
+    {
+    }
+}

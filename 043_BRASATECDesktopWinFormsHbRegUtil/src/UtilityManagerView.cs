@@ -43,7 +43,7 @@ namespace BRASATEC.Desktop.WinForms.HbReg.Utilities
 
 			// Column 1 holds the formatted creation date, so it must be compared as a date rather
 			// than as text. The designer sorts on this column by default.
-			lvRuns[1] = SortableListView.ColumnType.Date;
+			lvRuns[1] = SortableListView.ColumnType.DateTime;
 		}
 
 		#endregion

@@ -16,7 +16,7 @@ namespace HTKK
     /// 2. KeyPress and PreBindData take no suffix. A missing handler is not an error: the event is
     /// simply dropped.
     /// </summary>
-    public class WinDoWorkEvent
+    public partial class WinDoWorkEvent
     {
         /// <summary>
         /// Builds the receipt and document labels for the current form from Message.xml. The lists

@@ -5,12 +5,9 @@ using FarPoint.Win.Spread;
 using System.Reflection;
 using FarPoint.Win.Spread.CellType;
 using TAX.HTKK.Business;
-using TAX.HTKK.Service;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Controller;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.ComputeHash;
-using TAX.HTKK.Submittion.Entity;
 
 namespace HTKK
 {

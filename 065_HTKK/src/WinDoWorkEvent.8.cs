@@ -5,7 +5,6 @@ using System.IO;
 using System.Security.Cryptography;
 using FarPoint.Win.Spread;
 using FarPoint.Win;
-using TAX.HTKK.Utilities;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using TAX.HTKK.Business;

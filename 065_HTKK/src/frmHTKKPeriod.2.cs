@@ -11,12 +11,9 @@ using FarPoint.Win.Spread.CellType;
 
 using TAX.HTKK.Business;
 using HTKK;
-using TAX.HTKK.Utilities;
 
-using TAX.HTKK.Business.Category;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
-using TAX.HTKK.Utilities.File;
 using FarPoint.Win.Spread;
 
 namespace HTKK
@@ -69,7 +66,7 @@ namespace HTKK
                     // These three calls only run when the month box is non-empty. Clearing the
                     // month leaves the dependent lists and version state as they were.
                     loadDMNN_01GTGT();
-                    TAX.HTKK.Utilities.Event.WinDoWorkEvent.event_Leave(axfpsPhuLuc, this.listCheckBox, this.listMaskedTextBox, this.listComboBox, this.listRadioButton, "mskMonth_Leave");
+                    WinDoWorkEvent.event_Leave(axfpsPhuLuc, this.listCheckBox, this.listMaskedTextBox, this.listComboBox, this.listRadioButton, "mskMonth_Leave");
                     UpdatePeriodByVerSion();
                 }
             }

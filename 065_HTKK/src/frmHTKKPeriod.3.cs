@@ -2,8 +2,6 @@ using System;
 using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
-using TAX.HTKK.Business.Control;
-using TAX.HTKK.Business.Core;
 using TAX.HTKK.Utilities.Control;
 using TAX.HTKK.Utilities.Core;
 

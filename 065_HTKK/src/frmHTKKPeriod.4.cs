@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Globalization;
 using System.Windows.Forms;
-using TAX.HTKK.Utilities;
-using TAX.HTKK.Business.Utility;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Business;
 

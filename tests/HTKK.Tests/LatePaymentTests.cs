@@ -1,3 +1,4 @@
+using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 using Xunit;

@@ -1,4 +1,5 @@
 using System;
+using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
 using Xunit;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Xml;
+using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Entity;
 
 namespace TAX.HTKK.Utilities.Core

@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 
-namespace TAX.HTKK.Utilities.Core
+namespace TAX.HTKK.Business
 {
     /// <summary>
     /// Period arithmetic (quarters of a calendar or fiscal year, filing deadlines, days of late

@@ -1,7 +1,8 @@
 using System;
 using System.Globalization;
+using TAX.HTKK.Utilities.Core;
 
-namespace TAX.HTKK.Utilities.Core
+namespace TAX.HTKK.Business
 {
     /// <summary>
     /// Date arithmetic of tax periods. Formats are named as on the forms: "YYYY" a year,

@@ -15,5 +15,19 @@ namespace FarPoint.Excel
         SharingViolation = 3,
         /// <summary>The password does not open the file.</summary>
         IncorrectPassword = 4,
+        /// <summary>The sheet asked for is not in the file.</summary>
+        CannotFoundSpecifiedSheet = 5,
+        /// <summary>The file is not a spreadsheet file.</summary>
+        ExcelFileNotValid = 6,
+        /// <summary>The index of the file's sheet is out of range.</summary>
+        ExcelSheetIndexNotValid = 7,
+        /// <summary>No sheet of the file has the name given.</summary>
+        ExcelSheetNameNotValid = 8,
+        /// <summary>An index is out of range.</summary>
+        IndexOutOfRange = 9,
+        /// <summary>The index of the grid's sheet is out of range.</summary>
+        SpreadSheetIndexNotValid = 10,
+        /// <summary>No sheet of the grid has the name given.</summary>
+        SpreadSheetNameNotValid = 11,
     }
 }

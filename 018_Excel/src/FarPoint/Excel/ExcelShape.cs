@@ -1,3 +1,4 @@
+using FarPoint.Excel;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -102,7 +103,7 @@ namespace FarPoint.Excel
         int _id = 0;
         ShapeType _type;
 
-        AnchorProperties _anchor = null;
+        AnchorProperties _anchor;
         /// <summary>
         /// The fill starts as white. It uses the same colour as DEFAULT_FILL_COLOR but does not
         /// read the constant.
@@ -1585,15 +1586,15 @@ class ShapeColor
         }
         else if (ColorKind._b == this._kind)
         {
-            // The low 24 bits are an index that ChartFormat2.m_h looks up in the pic table.
+            // The low 24 bits are an index that Utilities.ColorFromIndex looks up in the pic table.
             int np = ShapeColor.INDEX_MASK & this._rawValue;
 
-            SetColor(ChartFormat2.m_h(np, 0xff, pic));
+            SetColor(Utilities.ColorFromIndex(np, 0xff, pic));
         }
         else if (ColorKind._e == this._kind)
         {
             int np = ShapeColor.INDEX_MASK & this._rawValue;
-            Color c = ChartFormat2.m_h(np, 0xff, pic);
+            Color c = Utilities.ColorFromIndex(np, 0xff, pic);
 
             if (isGrayScale)
             {

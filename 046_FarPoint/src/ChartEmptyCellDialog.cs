@@ -3,7 +3,6 @@ using FarPoint.Win.Spread.Chart;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using FarPoint.Win.Util;
 
 /// <summary>
 /// Dialog for choosing how a chart shows empty cells and data in hidden cells.

@@ -9,9 +9,6 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using FarPoint.CalcEngine;
-using GrapeCity.Win.Drawing;
-using GrapeCity.Win.Drawing.Drawing2D;
-using GrapeCity.Win;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
 

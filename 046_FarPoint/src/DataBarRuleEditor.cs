@@ -3,7 +3,6 @@ using FarPoint.Win;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
 using GrapeCity.Spreadsheet.DataVisualization;
-using GrapeCity.Spreadsheet.FormulaParser;
 using GrapeCity.Spreadsheet.Win;
 using SPColors = GrapeCity.Spreadsheet.Color;
 using Workbook = GrapeCity.Spreadsheet.Workbook;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
 using FarPoint.Win;
-using FarPoint.Win.Util;
 
 /// <summary>
 /// Runs a delegate at most once per burst of events: the first event runs it at once when the timer

@@ -4,9 +4,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.DrawingSpace.UI;
-using FarPoint.Win.Spread.DrawingSpace.Backgrounds;
-using FarPoint.Win.Spread.DrawingSpace.AlignmentLayouts;
 
 /// <summary>
 /// Hosts a single PSContainer that fills the client area until a shape is set, then grows so the

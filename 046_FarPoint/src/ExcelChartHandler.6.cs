@@ -7,7 +7,6 @@ using System.IO;
 using System.Resources;
 using FarPoint.CalcEngine;
 using FarPoint.Excel;
-using FarPoint.CalcEngine.Functions;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;

@@ -7,7 +7,6 @@ using System.Drawing;
 using FarPoint.Excel;
 using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.ConditionalFormatting;
-using FarPoint.Win.Spread.ChartDataModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet;

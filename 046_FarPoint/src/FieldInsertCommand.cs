@@ -1,5 +1,4 @@
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.Commands;
 using FarPoint.Win.Spread.UndoRedo;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;

@@ -3,7 +3,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Spreadsheet.Win.AutoFilter;
-using GrapeCity.Win.Common;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

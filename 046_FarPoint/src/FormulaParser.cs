@@ -11,7 +11,6 @@ using System.IO;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread;
 
-using FarPoint.CalcEngine.Functions;
 using System.Collections.Generic;
 
 internal partial class FormulaParser

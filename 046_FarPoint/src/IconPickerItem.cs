@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Drawing.Chart;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GemControl = GrapeCity.Spreadsheet.Control;
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Drawing.Chart;
 using GemControl = GrapeCity.Spreadsheet.Control;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Drawing.Chart;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GemControl = GrapeCity.Spreadsheet.Control;
 

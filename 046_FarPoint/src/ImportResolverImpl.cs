@@ -10,7 +10,6 @@ using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
-using Microsoft.Xml.Serialization.GeneratedAssembly;
 
 /// <summary>
 /// Resolves the workbook and worksheet parts that the core reader leaves to the host, filling the

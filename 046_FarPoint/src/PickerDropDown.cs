@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Drawing.Chart;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GemControl = GrapeCity.Spreadsheet.Control;
 

@@ -16,14 +16,11 @@ using Pen = System.Drawing.Pen;
 using System.Drawing.Printing;
 
 using System.Resources;
-using FarPoint.Win.Spread.Localize;
 
 using FarPoint.Win.Spread;
 using System.Runtime.Versioning;
-using GrapeCity.Spreadsheet.Drawing.Picture;
 
 
-using FarPoint.Win.Spread.Draw.Border;
 
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Data;

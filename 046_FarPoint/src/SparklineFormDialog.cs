@@ -13,7 +13,6 @@ using GrapeCity.Spreadsheet.DataVisualization;
 using System.Collections.Generic;
 using CalcEngine = FarPoint.CalcEngine;
 using FarPoint.Win.Spread;
-using GrapeCity.Spreadsheet.Internal.Evaluation;
 
 internal class SparklineFormDialog : InputFormulaForm
 {

@@ -7,7 +7,6 @@ using FarPoint.Excel;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Win.Serializer;
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.SortFilter;
 using EntityClassLibrary = FarPoint.Excel.EntityClassLibrary;
 
 internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead, JalneFenWrite, JalneFenBiffWrite, IFormatApplier

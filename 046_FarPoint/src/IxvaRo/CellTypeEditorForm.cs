@@ -4,9 +4,7 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using FarPoint.Win.Chart;
-using FarPoint.Win.Spread.CalcEngine;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.UI;
 using FarPoint.CalcEngine;
 using FarPoint.Excel;
 
@@ -15,10 +13,8 @@ using FarPoint.Win.Spread.CellType;
 using spCellType = FarPoint.Win.Spread.CellType;
 using System.IO.Compression;
 using FarPoint.Win.Spread;
-using GrapeCity.Spreadsheet.Readers;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.ConditionalFormatting;
 using gcCellType = GrapeCity.Spreadsheet.CellType;
 
 namespace IxvaRo

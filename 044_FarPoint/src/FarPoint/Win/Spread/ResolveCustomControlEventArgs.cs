@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using FarPoint.Win.Spread.Commands;
 
 namespace FarPoint.Win.Spread
 {

@@ -2,7 +2,6 @@ using FarPoint.CalcEngine;
 using FarPoint.Excel;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.Drawing;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet.API;
 using GrapeCity.Spreadsheet.Win;

@@ -8,14 +8,10 @@ using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.DrawingSpace.Internal;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Keyboard;
 using FarPoint.Win.Spread.UndoRedo;
-using FarPoint.Win.Spread.UndoPackage;
 using FarPoint.PluginCalendar.WinForms;
-using FarPoint.Win.Spread.Internal;
 using GrapeCity.Spreadsheet.Win;
 using engWS = GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Win.Designer;
 
 namespace FarPoint.Win.Spread
 {

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.UserScript;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
 using System.Collections.Generic;

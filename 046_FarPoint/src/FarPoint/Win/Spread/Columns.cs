@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
-using SpreadResources;
 
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;

@@ -12,12 +12,7 @@ using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.CalcEngine;
-using GrapeCity.Spreadsheet.Win.Chart;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
-using GrapeCity.Spreadsheet.ConditionalFormatting;
-using GrapeCity.Spreadsheet.Chart.Core.DataModel;
-using GrapeCity.Spreadsheet.Chart.Core;
-using GrapeCity.Spreadsheet.DataModel;
 namespace FarPoint.Win.Spread
 {
     class ConditionalBetweenDialog : ConditionalFormatForm

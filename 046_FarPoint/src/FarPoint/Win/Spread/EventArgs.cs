@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Design.ToolStrip;
 
 namespace FarPoint.Win.Spread
 {

@@ -15,16 +15,10 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.DrawingSpace;
-using FarPoint.Win.Spread.JSON;
-using FarPoint.Win.Spread.Localization;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.RecalcEngine;
-using FarPoint.Win.Spread.Rendering;
-using FarPoint.Win.Spread.UI;
 using FarPoint.Win.Touch;
 using GrapeCity.Common;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Serialization.SJS;
 using GrapeCity.Spreadsheet.Win;
 using Microsoft.Win32;
 

@@ -7,7 +7,6 @@ using Type = System.Type;
 using System.Resources;
 using System.Xml;
 using FarPoint.Win;
-using FarPoint.Win.Serialization;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win.AutoFilter;
 

@@ -8,8 +8,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Popup;
-using FarPoint.Win.Data;
 using System.Windows.Forms;
 using FarPoint.CalcEngine;
 

@@ -16,10 +16,8 @@ using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Spreadsheet.Win.Resources;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.Design.Conditional;
 
 namespace FarPoint.Win.Spread
 {

@@ -8,7 +8,6 @@ using System.Text;
 using System.Windows.Forms;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Chart;
-using FarPoint.Win.Spread.UserInterface;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.CalcEngine;
 using FarPoint.Win.DPISupporting;

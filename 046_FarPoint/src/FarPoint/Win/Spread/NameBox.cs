@@ -12,7 +12,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using FarPoint.Win.Resources;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using CalcParser = FarPoint.CalcEngine.Parser;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Keyboard;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using Windows = FarPoint.Win;

@@ -15,10 +15,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.UI;
-using FarPoint.Win.Spread.UI.Utility;
-using FarPoint.Win.Spread.Diagrams;
-using FarPoint.Win.Serialization;
 using FarPoint.Win.Spread.ConditionalFormatting;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
@@ -26,16 +22,12 @@ using GrapeCity.Native;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Win.Spread;
 using System.CodeDom;
 using FarPoint.Win.Spread.DrawingSpace;
 using System.Linq;
 using System.Text;
 using FarPoint.Win.Touch;
-using FarPoint.Win.Spread.Selection;
-using GrapeCity.Win.Spread.Commands;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Styling;
 
 namespace FarPoint.Win.Spread
 {

@@ -11,15 +11,11 @@ using System.Windows.Forms;
 
 using System.Linq;
 
-using FarPoint.Win.Spread.UI;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.SystemIme;
-using FarPoint.Win.Spread.Services.Speech;
-using FarPoint.Win.Localization;
 using FarPoint.Excel;
 using FarPoint.Win.Touch;
 using GrapeCity.Common;

@@ -19,12 +19,10 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Drawing;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Model.Parser;
 using FarPoint.Win.Touch;
-using FarPoint.Win.Utils;
 using FarPoint.Win.Spread;
 using SpreadView = FarPoint.Win.Spread.SpreadView;
 

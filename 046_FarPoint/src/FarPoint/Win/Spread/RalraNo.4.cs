@@ -7,12 +7,9 @@ namespace FarPoint.Win.Spread
     using FarPoint.Win.Spread.DrawingSpace;
     using FarPoint.Win.Spread.DrawingSpace.Internal;
     using GrapeCity.Common;
-    using GrapeCity.Common.Util;
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Data;
     using GrapeCity.Spreadsheet.Drawing;
-    using GrapeCity.Spreadsheet.Drawing.Composition;
-    using GrapeCity.Spreadsheet.Drawing.DrawingML;
     using GrapeCity.Spreadsheet.UI;
     using System;
     using System.Collections.Generic;

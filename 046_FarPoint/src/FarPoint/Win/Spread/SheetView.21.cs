@@ -10,16 +10,9 @@ using System.Runtime.Serialization;
 using System.Collections.Generic;
 
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.Tables;
-using FarPoint.Win.Spread.Layouts;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Utility;
-using FarPoint.Win.Spread.Drawing;
-using FarPoint.Win.Spread.JSON;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.FormulaEngine;
 using SystemMath = System.Math;
-using FarPoint.Win.Spread.Inputman;
 using SystemDoubleComparer = System.Collections.Generic.Comparer<double>;
 using PropertyChangingEventArgs = FarPoint.Win.Spread.Model.PropertyChangingEventArgs;
 namespace FarPoint.Win.Spread;

@@ -17,7 +17,6 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.CalcEngine;
 using System.Xml;
 using System.Reflection;
-using FarPoint.Win.Serialization;
 using System.Xml.XPath;
 using GrapeCity.Spreadsheet;
 using Underline = GrapeCity.Spreadsheet.Metadata.Underline;

@@ -19,7 +19,6 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.CalcEngine;
 using System.Globalization;
-using FarPoint.Win.Spread.UI;
 using FarPoint.Excel;
 using FarPoint.Win;
 

@@ -7,12 +7,9 @@ namespace FarPoint.Win.Spread {
     using FarPoint.Win;
     using FarPoint.Win.Spread.Design;
     using FarPoint.Win.Spread.Model;
-    using FarPoint.Win.Spread.Fields;
     using FarPoint.Win.Spread.DrawingSpace;
     using System.Drawing;
     using System.Drawing.Design;
-    using FarPoint.Win.Spread.UI;
-    using FarPoint.Win.Spread.UI.Preferences;
     using System.Drawing.Imaging;
     using System.Windows.Forms;
     
@@ -20,12 +17,8 @@ namespace FarPoint.Win.Spread {
     using System.Runtime.Serialization;
     using System.Security.Permissions;
     using FarPoint.Win.Spread.CellType;
-    using GrapeCity.Win.Spread.InputMan;
-    using GrapeCity.Win.Spread;
-    using GrapeCity.Win.Spread.Design.Surface.Core;
     using global::Spread;
     using FarPoint.CalcEngine;
-    using FarPoint.CalcEngine.Implementation;
     using GrapeCity.CalcEngine;
     using GrapeCity.Spreadsheet.Data;
     using System.Security;

@@ -6,13 +6,10 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.EnhancedFeature;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Spreadsheet.Win.Data;
-using GrapeCity.Spreadsheet.Win.Chart;
 using SS = GrapeCity.Spreadsheet;
 
 namespace FarPoint.Win.Spread

@@ -9,7 +9,6 @@ using System.Xml;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.UI;
 
 namespace FarPoint.Win.Spread
 {

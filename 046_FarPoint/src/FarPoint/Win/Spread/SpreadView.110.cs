@@ -8,21 +8,13 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using FarPoint.Excel;
-using FarPoint.Win.Commands;
-using FarPoint.Win.Serialization.Spread;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Commands;
-using FarPoint.Win.Spread.DataValidation;
 using FarPoint.Win.Spread.Dialogs;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
-using FarPoint.Win.Spread.UserDefinedFunctions;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
-using GrapeCity.Spreadsheet.Crypto;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Grouping;
-using GrapeCity.Spreadsheet.Header;
 using GrapeCity.Spreadsheet.UI;
 namespace FarPoint.Win.Spread
 {

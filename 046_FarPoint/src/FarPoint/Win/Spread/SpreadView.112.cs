@@ -15,14 +15,10 @@ using FarPoint.Win;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Chart;
-using FarPoint.Win.Spread.Print;
 using FarPoint.Excel;
-using FarPoint.Win.Spread.Event;
 using System.ComponentModel.Design;
-using FarPoint.Win.Spread.Mobile;
 using System.Security.Permissions;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.CalcEngine;
 
 namespace FarPoint.Win.Spread
 {

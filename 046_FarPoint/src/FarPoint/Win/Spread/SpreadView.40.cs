@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Windows.Forms;
 
-using FarPoint.Win.Spread.DesignInterface;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 

@@ -18,12 +18,8 @@ using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Shapes;
 using GrapeCity.Native;
-using GrapeCity.Native.TaskEngine;
 using GrapeCity.Drawing;
-using GrapeCity.Spreadsheet.Win.Recognizers;
-using GrapeCity.Spreadsheet.Win.Dictionary;
 
 namespace FarPoint.Win.Spread
 {

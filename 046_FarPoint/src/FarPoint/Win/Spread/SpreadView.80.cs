@@ -9,15 +9,11 @@ using System.Drawing.Printing;
 using System.Diagnostics.CodeAnalysis;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.KeyboardHandler;
 using System.Linq;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Data.VisualGrouping;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Shapes;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.UI.Events;
 
 namespace FarPoint.Win.Spread
 {

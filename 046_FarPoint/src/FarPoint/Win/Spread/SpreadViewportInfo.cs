@@ -4,7 +4,6 @@ using System.Globalization;
 using System.ComponentModel;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Internal;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;

@@ -10,18 +10,10 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Formula;
 using GrapeCity.Spreadsheet.Styles;
-using GrapeCity.Spreadsheet.Util;
 using GrapeCity.Spreadsheet.Win;
-using GrapeCity.Spreadsheet.Win.DropSearch;
 using GrapeCity.Spreadsheet;
-using GrapeCity.Spreadsheet.Validation;
-using GrapeCity.Spreadsheet.VersionSupport;
-using GrapeCity.Spreadsheet.Views;
-using GrapeCity.Spreadsheet.Win.GC_Internal;
 using GrapeCity.Spreadsheet.IO;
-using GrapeCity.Spreadsheet.Threading;
 
 
 namespace FarPoint.Win.Spread

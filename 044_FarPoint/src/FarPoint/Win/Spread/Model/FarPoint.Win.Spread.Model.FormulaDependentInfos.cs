@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet.Calculation;
-using GrapeCity.Spreadsheet.Formula;
 
 namespace FarPoint.Win.Spread.Model
 {

@@ -6,7 +6,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Native.Gdi32;
 using FarPoint.Win.Spread.CellType;
 
 namespace FarPoint.Win.Spread.Visualization

@@ -14,7 +14,6 @@ using FarPoint.Win;
 using GrapeCity.CalcEngine;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.Comments;
 
 namespace FarPoint.Win.Spread.CellType {
     /// <summary>

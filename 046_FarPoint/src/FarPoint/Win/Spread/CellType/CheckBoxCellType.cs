@@ -10,7 +10,6 @@ using System.ComponentModel;
 using GrapeCity.Spreadsheet.Printing;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.CalcEngine;
-using GrapeCity.CalcEngine.Expressions;
 using GrapeCity.Spreadsheet;
 using System.Xml;
 using System.Security.Permissions;

@@ -6,7 +6,6 @@ using FarPoint.Win.Spread.Design;
 using FarPoint.Win;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.UI;
 using FarPoint.Win.Spread;
 using FarPoint.Win.SuperEdit;
 

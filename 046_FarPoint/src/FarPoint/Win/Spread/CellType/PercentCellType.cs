@@ -13,7 +13,6 @@ using FarPoint.Win.SuperEdit;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Globalization;
-using FarPoint.Win.Spread.UI;
 using FarPoint.Win.DPISupporting;
 
 namespace FarPoint.Win.Spread.CellType

@@ -9,7 +9,6 @@ namespace FarPoint.Win.Spread.CellType
     using System.Runtime.Versioning;
     using FarPoint.Win;
     using FarPoint.Win.Spread;
-    using FarPoint.Win.Spread.CellEditor;
     using System.Windows.Forms.VisualStyles;
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;

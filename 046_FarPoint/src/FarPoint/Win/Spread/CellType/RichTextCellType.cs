@@ -14,7 +14,6 @@ using FarPoint.Win.Spread.Design;
 using System.Globalization;
 using GrapeCity.Spreadsheet;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.UpgradeSupport;
 using GrapeCity.CalcEngine;
 
 namespace FarPoint.Win.Spread.CellType

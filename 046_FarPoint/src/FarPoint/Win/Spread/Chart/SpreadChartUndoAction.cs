@@ -2,7 +2,6 @@ namespace FarPoint.Win.Spread.Chart
 {
     using FarPoint.Win.Chart;
     using FarPoint.Win.Spread;
-    using GrapeCity.Win.Spread;
     using System;
 
     public class SpreadChartUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction

@@ -6,7 +6,6 @@ using System.ComponentModel.Design;
 
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.DesignTime;
-using FarPoint.Win.Spread.Chart.Design;
 using FarPoint.Win.Spread.Chart;
 
 namespace FarPoint.Win.Spread.Design

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
-using FarPoint.Win.Spread.DrawingSpace.Design;
 using System.Resources;
 using System.Reflection;
 using FarPoint.Win.DPISupporting;

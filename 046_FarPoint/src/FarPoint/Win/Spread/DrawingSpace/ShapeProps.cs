@@ -8,7 +8,6 @@ using System.Resources;
 using FarPoint.Win.Spread;
 
 using FarPoint.Win.Spread.DrawingSpace.Internal;
-using FarPoint.Win.Spread.Drawing;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.UndoRedo;

@@ -11,7 +11,6 @@ using FarPoint.Win;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.CellType;
-using FarPoint.Win.Spread.Sorting;
 using FarPoint.Win.Spread.Model;
 using System.Windows.Forms;
 using FarPoint.PDF;

@@ -2,7 +2,6 @@ namespace FarPoint.Win.Spread.Model
 {
     using FarPoint.CalcEngine;
     using FarPoint.Win.Spread;
-    using FarPoint.Win.Spread.Events;
     using System;
     using System.Collections;
     using System.Collections.Generic;

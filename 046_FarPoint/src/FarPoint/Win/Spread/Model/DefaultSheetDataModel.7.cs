@@ -7,13 +7,11 @@ using System.Runtime.Serialization;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.Command;
 using FarPoint.Win.Spread.Model;
 
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Xml;
-using FarPoint.Win.Spread.Properties;
 using System.Data;
 using System.Linq;
 using FarPoint.CalcEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Globalization;
 using System.Runtime.Serialization;
 
-using FarPoint.Win.Serialization;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;

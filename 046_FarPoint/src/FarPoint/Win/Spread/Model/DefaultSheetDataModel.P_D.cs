@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Runtime.Serialization;
 using FarPoint.CalcEngine;
-using FarPoint.Win.Spread.Model.Enhancement;
 
 namespace FarPoint.Win.Spread.Model
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FarPoint.CalcEngine;
-using FarPoint.CalcEngine.Implementation;
 using System.ComponentModel;
 
 namespace FarPoint.Win.Spread.Model

@@ -1,6 +1,5 @@
 using System;
 using FarPoint.CalcEngine;
-using FarPoint.CalcEngine.Implementation;
 
 namespace FarPoint.Win.Spread.Model
 {

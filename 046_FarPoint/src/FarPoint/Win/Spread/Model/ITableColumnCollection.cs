@@ -1,5 +1,4 @@
 using FarPoint.CalcEngine;
-using FarPoint.CalcEngine.Functions;
 
 namespace FarPoint.Win.Spread.Model
 {

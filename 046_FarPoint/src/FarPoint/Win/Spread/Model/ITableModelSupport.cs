@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using FarPoint.CalcEngine;
-using FarPoint.CalcEngine.Implementation;
 using FarPoint.Win.Spread;
 
 namespace FarPoint.Win.Spread.Model

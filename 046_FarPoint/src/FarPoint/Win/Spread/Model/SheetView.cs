@@ -23,17 +23,14 @@ using System.Xml.Schema;
 using System.Xml.Serialization;
 using FarPoint.Win;
 #if !Compact_Framework && !Std_Framework
-using FarPoint.Win.Printing;
 using FarPoint.Win.Spread.Design;
 #endif
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 #if !CellProvider
-using FarPoint.Win.Spread.Model.DataFetching;
 #endif
 #if !SpreadCoreNoSuppt
-using SerializationSupport;
 
 #endif
 using System.Drawing.Text;

@@ -1,8 +1,5 @@
 using FarPoint.CalcEngine;
-using FarPoint.Core;
 using FarPoint.Excel;
-using FarPoint.Excel.Specification;
-using FarPoint.Utility;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;

@@ -7,7 +7,6 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Spreadsheet;
-using FarPoint.Win.Spread.DataBinding;
 
 namespace FarPoint.Win.Spread.Model
 {

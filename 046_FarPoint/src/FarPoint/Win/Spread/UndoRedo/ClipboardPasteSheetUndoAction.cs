@@ -5,7 +5,6 @@ namespace FarPoint.Win.Spread.UndoRedo
     using FarPoint.Win.Spread.Model;
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Commands;
-    using GrapeCity.Spreadsheet.Utility;
     using GrapeCity.Spreadsheet.Win;
     using System;
     using System.Collections;

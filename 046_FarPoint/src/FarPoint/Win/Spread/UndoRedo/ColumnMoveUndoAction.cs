@@ -6,7 +6,6 @@ namespace FarPoint.Win.Spread.UndoRedo
     using FarPoint.Win.Spread.DrawingSpace;
     using FarPoint.Win.Spread.Model;
     using GrapeCity.Spreadsheet.Win.AutoFilter;
-    using GrapeCity.Spreadsheet.Win.UI;
     using GrapeCity.Spreadsheet.UI;
 
     /// <summary>

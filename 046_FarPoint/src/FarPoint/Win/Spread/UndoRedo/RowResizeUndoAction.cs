@@ -2,7 +2,6 @@ using System.Collections;
 using System.ComponentModel;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Win.AutoFilter;
-using GrapeCity.Spreadsheet.Win.UI;
 using Worksheet = GrapeCity.Spreadsheet.Worksheet;
 using GrapeCity.Spreadsheet.UI;
 using FarPoint.Win.Spread.Model;

@@ -10,7 +10,6 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.PDF;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.DrawingSpace;
-using FarPoint.Win.Spread.UI.Design;
 using FarPoint.Win.Text;
 
 namespace FarPoint.Win.Spread.DrawingSpace.Internal

@@ -73,11 +73,11 @@ namespace FarPoint.Web.Spread
             {
                 // Uses row and column from SetCellRef; both are 0 when SetCellRef was never
                 // called, so relative references unparse against the first cell.
-                f = new FarPoint.CalcEngine.Parser().Unparse(firstConditionExpression, row, column, true);
+                f = new Model.Parser().Unparse(firstConditionExpression, row, column, true);
             }
             if (l == null && lastConditionExpression != null)            
             {
-               l = new FarPoint.CalcEngine.Parser().Unparse(lastConditionExpression, row, column, true);
+               l = new Model.Parser().Unparse(lastConditionExpression, row, column, true);
             }
             // The key names must match the ones read in the deserializing constructor, or loading
             // throws on the missing entry.
@@ -220,7 +220,7 @@ namespace FarPoint.Web.Spread
             }
             else if (firstConditionExpression != null)
             {
-                FarPoint.CalcEngine.Parser p = new FarPoint.CalcEngine.Parser();
+                Model.Parser p = new Model.Parser();
                 // The expression is unparsed relative to the row and column passed to this call,
                 // not the cell stored by SetCellRef.
                 string firstExpression = p.Unparse(firstConditionExpression, row, column, true);
@@ -239,7 +239,7 @@ namespace FarPoint.Web.Spread
             }
             else if (lastConditionExpression != null)
             {
-                FarPoint.CalcEngine.Parser p = new FarPoint.CalcEngine.Parser();
+                Model.Parser p = new Model.Parser();
                 string lastExpression = p.Unparse(this.lastConditionExpression, row, column,true);
                 w.WriteElementString("LastConditionExpression", lastExpression);
             }

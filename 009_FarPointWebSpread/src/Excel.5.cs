@@ -351,7 +351,7 @@ namespace FarPoint.Web.Spread {
             ArrayList expList2 = new ArrayList();
             ArrayList ops = new ArrayList();
 
-            Parser p = new Parser();
+            FarPoint.CalcEngine.Parser p = new FarPoint.CalcEngine.Parser();
 
             foreach (ConditionalFormat format in cf) {
                 ExcelFormula rtm = new ExcelFormula(sheet, row, column, columnHeaderRows, rowHeaderColumns, externSources);
@@ -814,7 +814,7 @@ namespace FarPoint.Web.Spread {
         public bool ExcelGetDisplayElements(short sheet,ref bool dispFormula, ref bool dispZeros, ref bool dispGrid, ref bool dispRowColHdr, ref bool rightToLeftColumns) {
             // Only gridlines and header visibility are set here. Headers count as displayed if
             // either the row or the column header is visible.
-            dispGrid=(spread.Sheets[sheet].GridLines > GridLines.None) ? true : false;
+            dispGrid=(spread.Sheets[sheet].GridLines > System.Web.UI.WebControls.GridLines.None) ? true : false;
             dispRowColHdr=(spread.Sheets[sheet].ColumnHeader.Visible || spread.Sheets[sheet].RowHeader.Visible);
             return true;
         }

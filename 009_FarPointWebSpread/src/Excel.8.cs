@@ -968,7 +968,7 @@ namespace FarPoint.Web.Spread
 		{
 
 			StyleInfo currentStyle = new StyleInfo();
-			CellType cellType = new GeneralCellType();
+			BaseCellType cellType = new GeneralCellType();
 			ParseExcelFormat pf = new ParseExcelFormat(this);
 			currentStyle.Reset();   // reset first
 

@@ -387,15 +387,13 @@ namespace FarPoint.Web.Spread
 			ICellType celltype = null;
 			switch( type )
 			{
-				case FormatType.Date:
 				case FormatType.DateTime:
-				case FormatType.Time:
+				case FormatType.ElapsedTime:
 				case FormatType.Number:
-				case FormatType.Money:
+				case FormatType.Currency:
 				case FormatType.Percent:
 				case FormatType.Scientific:
-				case FormatType.Accounting:
-				case FormatType.None:
+				case FormatType.General:
 					celltype = new GeneralCellType();
 					break;
 				case FormatType.Text:

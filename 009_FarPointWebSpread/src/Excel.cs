@@ -314,13 +314,13 @@ namespace FarPoint.Web.Spread
                 }
                 else
                 {
-                    workbookType = ExcelWorkbookType.XML;
+                    workbookType = ExcelWorkbookType.OOXML;
                 }
 
             }
             else
             {
-                workbookType = ExcelWorkbookType.INVALID;
+                workbookType = ExcelWorkbookType.None;
             }
             return returnValue;
         }
@@ -484,12 +484,12 @@ namespace FarPoint.Web.Spread
                 }
                 else
                 {
-                    workbookType = ExcelWorkbookType.XML;
+                    workbookType = ExcelWorkbookType.OOXML;
                 }
             }
             else
             {
-                workbookType = ExcelWorkbookType.INVALID;
+                workbookType = ExcelWorkbookType.None;
             }
             return returnValue;
         }

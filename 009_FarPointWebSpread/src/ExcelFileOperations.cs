@@ -288,11 +288,11 @@ namespace FarPoint.Web.Spread
                     // reported as None.
                     if (warningList != null)
                     {
-                        FarPoint.Excel.ExcelWarningCode code = FarPoint.Excel.ExcelWarningCode.None;
+                        FarPoint.Excel.ExcelWarningCode code = FarPoint.Excel.ExcelWarningCode.General;
                         switch (ex.Code)
                         {
                             case FarPoint.Excel.ExcelExceptionCode.ExcelFileNotValid:
-                                code = FarPoint.Excel.ExcelWarningCode.ExcelFileNotValid;
+                                code = FarPoint.Excel.ExcelWarningCode.CannotOpen;
                                 break;
                         }
                         warningList.AddWarning(ex.Message, code);
@@ -436,11 +436,11 @@ namespace FarPoint.Web.Spread
                 {
                     if (warningList != null)
                     {
-                        FarPoint.Excel.ExcelWarningCode code = FarPoint.Excel.ExcelWarningCode.None;
+                        FarPoint.Excel.ExcelWarningCode code = FarPoint.Excel.ExcelWarningCode.General;
                         switch (ex.Code)
                         {
                             case FarPoint.Excel.ExcelExceptionCode.ExcelFileNotValid:
-                                code = FarPoint.Excel.ExcelWarningCode.ExcelFileNotValid;
+                                code = FarPoint.Excel.ExcelWarningCode.CannotOpen;
                                 break;
                         }
                         warningList.AddWarning(ex.Message, code);
@@ -532,20 +532,20 @@ namespace FarPoint.Web.Spread
 
         private bool SaveExcel(string fileName, Stream stream, IncludeHeaders includeHeaders, ExcelWarningList warningList)
         {
-            ExcelSaveFlags saveFlags = ExcelSaveFlags.None;
+            ExcelSaveFlags saveFlags = ExcelSaveFlags.NoFlagsSet;
             // Only the three custom-only choices set header flags. BothCustomOnly sets both. Any
             // other choice saves with no flags.
             if (includeHeaders == IncludeHeaders.RowHeadersCustomOnly)
             {
-                saveFlags = ExcelSaveFlags.RowHeadersCustomOnly;
+                saveFlags = ExcelSaveFlags.SaveCustomRowHeaders;
             }
             else if (includeHeaders == IncludeHeaders.ColumnHeadersCustomOnly)
             {
-                saveFlags = ExcelSaveFlags.ColumnHeadersCustomOnly;
+                saveFlags = ExcelSaveFlags.SaveCustomColumnHeaders;
             }
             else if (includeHeaders == IncludeHeaders.BothCustomOnly)
             {
-                saveFlags = ExcelSaveFlags.RowHeadersCustomOnly | ExcelSaveFlags.ColumnHeadersCustomOnly;
+                saveFlags = ExcelSaveFlags.SaveCustomRowHeaders | ExcelSaveFlags.SaveCustomColumnHeaders;
             }
 
             return SaveExcel(fileName, stream, saveFlags, warningList);
@@ -601,7 +601,7 @@ namespace FarPoint.Web.Spread
                 // goes into the warning list.
                 if (spread.Sheets.Count <= 0)
                 {
-                    excel.WarningList.AddWarning("Spread must contain at least one sheet to save to an Excel format file.", ExcelWarningCode.Warning);
+                    excel.WarningList.AddWarning("Spread must contain at least one sheet to save to an Excel format file.", ExcelWarningCode.General);
                     isSuccess = false;
                 }
                 else if (isSuccess)
@@ -624,7 +624,7 @@ namespace FarPoint.Web.Spread
                     }
                     else
                     {
-                        excel.WarningList.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.Warning);
+                        excel.WarningList.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.General);
                         isSuccess = false;
                     }
                 }

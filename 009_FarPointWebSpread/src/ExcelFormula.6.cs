@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using FarPoint.Excel;
 
 namespace FarPoint.Web.Spread
 {

@@ -1,6 +1,7 @@
 namespace FarPoint.Web.Spread
 {
     using FarPoint.CalcEngine;
+    using FarPoint.Excel;
     using System;
     using System.Collections;
     using System.Globalization;

@@ -856,7 +856,8 @@ namespace FarPoint.Web.Spread
 		{
 			Reference = 0,
 			Value     = 1,
-			Array     = 2
+			Array     = 2,
+			Default   = 3
 		}	
 		internal enum StringConvert
 		{

@@ -173,6 +173,21 @@ namespace FarPoint.Web.Spread {
             }
             return false;
         }
+        /// <summary>
+        /// Reads a string of a formula: its character count (one byte, or two when lengthSize is
+        /// 2), an option byte whose low bit marks two-byte characters, then the characters.
+        /// </summary>
+        private static string ReadFormulaString(BinaryReader reader, int lengthSize) {
+            int count = lengthSize == 1 ? reader.ReadByte() : reader.ReadUInt16();
+            byte options = reader.ReadByte();
+            if ((options & 0x01) != 0)
+                return Encoding.Unicode.GetString(reader.ReadBytes(count * 2));
+            byte[] bytes = reader.ReadBytes(count);
+            char[] chars = new char[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
+                chars[i] = (char)bytes[i];
+            return new string(chars);
+        }
         public string ToString(ArrayList externNames, ArrayList customNames, SharedFormulaList sharedFormulas,
                 ArrayList externSheetList, ref CalcError error) {
             int sheet3dRef = -1;

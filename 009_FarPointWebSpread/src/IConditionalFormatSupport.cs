@@ -16,6 +16,8 @@ namespace FarPoint.Web.Spread
 		ConditionalFormat[] GetConditionalFormats(int row, int column);
 		ConditionalFormat[] GetConditionalFormats(ref int row, ref int column, bool findNext);
 		ConditionalFormat[] GetCellConditionalFormats(ref int row, ref int column, bool findNext);
+		ConditionalFormat[] GetRowConditionalFormats(ref int row, bool findNext);
+		ConditionalFormat[] GetColumnConditionalFormats(ref int column, bool findNext);
 		void ClearConditionalFormats(int row, int column);
 		NamedStyle GetValidConditionalFormat(int row, int column, object value, ISheetDataModel dm);
 	}

@@ -146,13 +146,13 @@ namespace FarPoint.Web.Spread
             {
                 excelFile = new ExcelFileOperations(this);
             }
-            return this.SaveExcel(stream, ExcelSaveFlags.NoFlags, null);
+            return this.SaveExcel(stream, ExcelSaveFlags.NoFlagsSet, null);
 		}
 
         /// <include file='RalraNoDocs.xml' path='RalraNo/WebControl/SaveExcelMethod/Method[@name="Stream-ExcelWarningList"]/*'/>
         public bool SaveExcel(Stream stream, ExcelWarningList warningList)
         {
-            return this.SaveExcel(stream, ExcelSaveFlags.NoFlags, warningList);
+            return this.SaveExcel(stream, ExcelSaveFlags.NoFlagsSet, warningList);
         }
 
         /// <include file='RalraNoDocs.xml' path='RalraNo/WebControl/SaveExcelMethod/Method[@name="Stream-ExcelSaveFlags"]/*'/>
@@ -212,7 +212,7 @@ namespace FarPoint.Web.Spread
             {
                 excelFile = new ExcelFileOperations(this);
             }
-            ExcelSaveFlags excelSaveFlags = ExcelSaveFlags.NoFlags;
+            ExcelSaveFlags excelSaveFlags = ExcelSaveFlags.NoFlagsSet;
             // Only the three custom-only values map to flags. None and any other IncludeHeaders
             // value save with NoFlags. For example, ColumnHeadersCustomOnly gives
             // SaveCustomColumnHeaders alone.

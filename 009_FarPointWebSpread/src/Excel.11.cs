@@ -1,0 +1,73 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using FarPoint.Excel;
+using FarPoint.Excel.EntityClassLibrary.DrawingML;
+using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
+
+namespace FarPoint.Web.Spread
+{
+    /// <summary>
+    /// The callback members of the spreadsheet file readers and writers that the other parts of
+    /// this class do not take in the same form: each passes on to the form held there. The grid
+    /// has no drawing shapes, no right-to-left layout and no row or column outline.
+    /// </summary>
+    internal partial class Excel
+    {
+        public bool ExcelGetRightToLeft()
+        {
+            return false;
+        }
+
+        public bool ExcelSetPageSetup(short sheet, short paperSize, short scale, short pageStart, short fitWidth, short fitHeight, bool leftToRight, bool isPortrait, bool noPls, bool noColor, bool draft, byte notes, bool noOrient, bool usePage, short printRes, short vertPrintRes, double numHdr, double numFtr, short copies, bool useSmartPrint)
+        {
+            SheetView s = spread != null ? spread.Sheets[IndexMap(sheet)] : this.sheet;
+            s.PrintInfo.UseSmartPrint = useSmartPrint;
+            return ExcelSetPageSetup(sheet, paperSize, scale, pageStart, fitWidth, fitHeight, leftToRight, isPortrait, noPls, noColor, draft, notes, noOrient, usePage, printRes, vertPrintRes, numHdr, numFtr, copies);
+        }
+
+        public bool ExcelGetPageSetup(short sheet, ref short paperSize, ref short scale, ref short pageStart, ref short fitWidth, ref short fitHeight, ref bool leftToRight, ref bool isPortrait, ref bool noPls, ref bool noColor, ref bool draft, ref byte notes, ref bool noOrient, ref bool usePage, ref short printRes, ref short vertPrintRes, ref double numHdr, ref double numFtr, ref short copies, ref bool fitToPage)
+        {
+            fitToPage = false;
+            return ExcelGetPageSetup(sheet, ref paperSize, ref scale, ref pageStart, ref fitWidth, ref fitHeight, ref leftToRight, ref isPortrait, ref noPls, ref noColor, ref draft, ref notes, ref noOrient, ref usePage, ref printRes, ref vertPrintRes, ref numHdr, ref numFtr, ref copies);
+        }
+
+        public bool ExcelSetValidationData(short sheet, ArrayList cellRgnList, string formula, bool isEditable)
+        {
+            return ExcelSetValidationData(sheet, cellRgnList, formula);
+        }
+
+        public bool ExcelSetShapes(short sheet, CT_OfficeStyleSheet themes, CT_Drawing1 drawing, List<Blip> blips)
+        {
+            return false;
+        }
+
+        public bool ExcelGetShapes(short sheet, List<CT_AbsoluteAnchor> absoluteAnchorList, List<CT_OneCellAnchor> oneCellAnchorList, List<CT_TwoCellAnchor> twoCellAnchorList, List<Blip> blips)
+        {
+            return false;
+        }
+
+        public int ExcelGetOffset(short sheet, double index, bool isRowOffset)
+        {
+            return (int)index;
+        }
+
+        /// <summary>
+        /// The row or column information of a sheet with the outline lists the writer asks for;
+        /// every entry is at outline level 0 and not collapsed.
+        /// </summary>
+        public bool ExcelGetAxisInfo(short sheet, ArrayList indexList, ArrayList sizeList, ArrayList hiddenList, ArrayList styleIndexList, ArrayList isStyleFormattedList, ArrayList outlineLevelList, ArrayList outlineCollapsedList, ArrayList groupCollapsedList, bool rowAxis, ref int boundLevelCount)
+        {
+            int maxColumnSet = 0;
+            bool result = ExcelGetAxisInfo(sheet, indexList, sizeList, hiddenList, styleIndexList, isStyleFormattedList, rowAxis, ref maxColumnSet);
+            for (int i = 0; i < indexList.Count; i++)
+            {
+                outlineLevelList.Add(0);
+                outlineCollapsedList.Add(false);
+                groupCollapsedList.Add(false);
+            }
+            boundLevelCount = 0;
+            return result;
+        }
+    }
+}

@@ -206,7 +206,7 @@ namespace HTKK
                 WinDoWorkEvent.SetRalraNoExpExcel(winRalraNo, winFpExp, WinSettings.ToKhaiInfo.SheetInfos);
                 for (int i = winFpExp.Sheets.Count - 1; i >= 0; i--)
                     if (i >= WinSettings.ToKhaiInfo.SheetInfos.Count || WinSettings.ToKhaiInfo.SheetInfos[i] == null)
-                        winFpExp.Sheets.RemoveAt(i);
+                        winFpExp.Sheets.Remove(winFpExp.Sheets[i]);
                 return winFpExp.SaveExcel(fileName, FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat);
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using TAX.HTKK.Business;
 using TAX.HTKK.Utilities.Core;
+using TAX.HTKK.Utilities.Entity;
 using Xunit;
 
 namespace HTKK.Tests
@@ -42,6 +43,28 @@ namespace HTKK.Tests
             Assert.Equal("BE", HTKKFile.ColumnIndexToLetters(57));
             Assert.Equal("Z", HTKKFile.ColumnIndexToLetters(26));
             Assert.Equal("AA", HTKKFile.ColumnIndexToLetters(27));
+        }
+
+        /// <summary>
+        /// The period's label and ranges the exported declaration carries, and that an imported
+        /// one is compared with.
+        /// </summary>
+        [Fact]
+        public void AQuarterIsLabelledAndSpannedForTheExport()
+        {
+            HTKKPeriodInfo period = new HTKKPeriodInfo { KieuKy = "Q", Quy = "2", Nam = "2024" };
+            WinFnProcess.SetKyKeKhai(period);
+            Assert.Equal("2/2024", period.kyKKhai);
+            Assert.Equal("01/04/2024", period.TuNgay);
+            Assert.Equal("30/06/2024", period.DenNgay);
+            Assert.Equal("04/2024", period.TuThang);
+            Assert.Equal("06/2024", period.DenThang);
+
+            HTKKHeaderInfo header = new HTKKHeaderInfo { mst = "0101234567", tenCQTCapCuc = "10100 - Cục Thuế Thành phố Hà Nội" };
+            HTKKCMCTTinChungInfo tt = WinFnProcess.GetTTinChung(new System.Xml.XmlDocument().CreateElement("Menu"), new HTKKCMCToKhaiInfo(), period, header);
+            Assert.Equal("10100", tt.maCQTNoiNop);
+            Assert.Equal("Cục Thuế Thành phố Hà Nội", tt.tenCQTNoiNop);
+            Assert.Equal("0", tt.soLan);
         }
     }
 }

@@ -120,6 +120,12 @@ namespace FarPoint.Excel.Tests
             return true;
         }
 
+        public bool ExcelSetCellFormula(short sheetIndex, int row, int column, string formula)
+        {
+            Sheets[sheetIndex][row, column].Formula = formula;
+            return true;
+        }
+
         public bool ExcelGetFontInfo(ref bool useFonts)
         {
             useFonts = true;

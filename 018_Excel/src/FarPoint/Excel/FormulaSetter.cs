@@ -145,7 +145,7 @@ namespace FarPoint.Excel
 				FormulaInfo info = formulaList[i] as FormulaInfo;
 				if (info != null)
 				{
-					((JalneFenBiffRead)spread).ExcelSetCellFormula((int)info.sheetIndex, info.rowIndex, info.columnIndex, info.formula);
+					((JalneFenBiffRead)spread).ExcelSetCellFormula(info.sheetIndex, info.rowIndex, info.columnIndex, info.formula);
 					ArrayList sharedFormulas = info.sharedFormulaList;
 					if (sharedFormulas != null)
 					{
@@ -163,7 +163,7 @@ namespace FarPoint.Excel
 							}
 							if (sharedArray.Count > 0)
 							{
-								((JalneFenXml)spread).ExcelSetCellFormula((int)info.sheetIndex, info.rowIndex, info.columnIndex, info.formula, sharedArray);
+								((JalneFenXml)spread).ExcelSetCellFormula(info.sheetIndex, info.rowIndex, info.columnIndex, info.formula, sharedArray);
 								// Cleared after each call so the reused list does not carry cells
 								// into the next formula.
 								sharedArray.Clear();

@@ -28,6 +28,8 @@ namespace FarPoint.Excel
         bool ExcelSetCellFormat(short sheetIndex, int row, int column, int styleIndex, Type owningType);
         /// <summary>Sets a cell formula from its parsed expression; the last two are the shared formula's anchor, or -2.</summary>
         bool ExcelSetCellFormula(short sheetIndex, int row, int column, BinaryReader formulaData, BinaryReader extraData, int anchorRow, int anchorColumn);
+        /// <summary>Sets a cell formula from its text.</summary>
+        bool ExcelSetCellFormula(short sheetIndex, int row, int column, string formula);
         bool ExcelSetCellNote(short sheetIndex, int row, int column, bool show, string note);
         bool ExcelSetColInfo(short sheetIndex, short firstColumn, short lastColumn, short styleIndex, int width, bool hidden, byte outlineLevel, bool collapsed, bool isDataCell);
         bool ExcelSetColumnPageBreaks(short sheetIndex, int[] pageBreaks);

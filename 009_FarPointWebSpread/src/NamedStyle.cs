@@ -15,7 +15,7 @@ namespace FarPoint.Web.Spread
 	[TypeConverter(typeof(ExpandableObjectConverter))]
 	public class NamedStyle : StyleInfo
 	{
-		private string name;
+		private string name = string.Empty;
 		[NonSerialized]
 		private EventHandler changed;
 
@@ -25,12 +25,12 @@ namespace FarPoint.Web.Spread
 
 		public NamedStyle(string name)
 		{
-			this.name = name;
+			this.name = name == null ? string.Empty : name;
 		}
 
 		public NamedStyle(string name, string parentName) : base(parentName)
 		{
-			this.name = name;
+			this.name = name == null ? string.Empty : name;
 		}
 
 		/// <summary>
@@ -38,7 +38,7 @@ namespace FarPoint.Web.Spread
 		/// </summary>
 		public NamedStyle(string name, string parentName, StyleInfo info) : base(info)
 		{
-			this.name = name;
+			this.name = name == null ? string.Empty : name;
 			Parent = parentName;
 		}
 
@@ -60,7 +60,7 @@ namespace FarPoint.Web.Spread
 			get { return name; }
 			set
 			{
-				name = value;
+				name = value == null ? string.Empty : value;
 				OnChanged();
 			}
 		}

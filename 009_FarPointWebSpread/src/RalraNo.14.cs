@@ -80,7 +80,7 @@ namespace FarPoint.Web.Spread
         private string _sessionKey;
         private HtmlTextWriter _realWriter;
         internal Page designPage;
-        internal string DTEVersion;
+        internal string DTEVersion = string.Empty;
 
         #endregion
 

@@ -113,6 +113,19 @@ namespace FarPoint.Excel
             return colors;
         }
 
+        /// <summary>The text of a string, joining its runs of rich text; empty for none.</summary>
+        public static string GetStringByCT_Rst(FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_Rst text)
+        {
+            if (text == null)
+                return string.Empty;
+            if (text.r == null || text.r.Length == 0)
+                return text.t ?? string.Empty;
+            StringBuilder builder = new StringBuilder(text.t);
+            foreach (FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_RElt run in text.r)
+                builder.Append(run.t);
+            return builder.ToString();
+        }
+
         /// <summary>The Open XML form of a color; an empty color has none.</summary>
         public static CT_Color GetCT_ColorByColor(Color color)
         {

@@ -47,8 +47,8 @@ namespace FarPoint.Excel
 			BiffRecordHeader fHeader = new BiffRecordHeader();
 			fHeader.Read(reader);
 
-			byte [] tempArr = reader.ReadBytes((int)fHeader.cb);
-			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.cb, fHeader.ft, tempArr);
+			byte [] tempArr = reader.ReadBytes((int)fHeader.Length);
+			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.Length, fHeader.RecordType, tempArr);
 			
 		}
 		/// <summary>
@@ -61,12 +61,12 @@ namespace FarPoint.Excel
 			index=frtHOld_.ReadFromBuffer(arr,index);
 
 			BiffRecordHeader fHeader = new BiffRecordHeader();
-			index = fHeader.Read(arr,index);
-			int size = fHeader.cb;
+			index = fHeader.ReadAt(arr,index);
+			int size = fHeader.Length;
 			byte [] tempArr = new byte[size];
 			Array.Copy(arr, index, tempArr, 0, size);
 			index = index + size;
-			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.cb, fHeader.ft, tempArr);
+			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.Length, fHeader.RecordType, tempArr);
 			return index;
 		}
 		public void Write(BinaryWriter writer)
@@ -78,10 +78,10 @@ namespace FarPoint.Excel
 			if(wrappedRecord_ != null)
 			{
 				BiffRecordHeader fWarpper = new BiffRecordHeader();
-				fWarpper.ft = wrappedRecord_.Type;
+				fWarpper.RecordType = wrappedRecord_.Type;
 				// The wrapped size is cast to ushort, so a body over 65535 bytes would be
 				// truncated in the header.
-				fWarpper.cb = (ushort)wrappedRecord_.Size;
+				fWarpper.Length = (ushort)wrappedRecord_.Size;
 				fWarpper.Write(writer);
 
 				wrappedRecord_.Write(writer);

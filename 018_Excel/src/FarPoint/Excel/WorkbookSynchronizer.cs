@@ -615,7 +615,12 @@ namespace FarPoint.Excel
                 XFile sheetFile = sheet.id == null ? null : workbookFile.RelationFiles[sheet.id] as XFile;
                 CT_Worksheet worksheet = sheetFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(sheetFile.FileName), typeof(CT_Worksheet)) as CT_Worksheet;
                 if (worksheet != null)
+                {
                     ToSheet(reader, worksheet, target, strings, dataOnly);
+                    XFile commentsFile = sheetFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_COMMENT_TYPE);
+                    if (commentsFile != null && reader is JalneFenBiffRead)
+                        ToNotes((JalneFenBiffRead)reader, target, ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(commentsFile.FileName), typeof(CT_Comments)) as CT_Comments);
+                }
                 target++;
             }
             return true;
@@ -627,21 +632,8 @@ namespace FarPoint.Excel
                 return new string[0];
             string[] strings = new string[sst.si.Length];
             for (int i = 0; i < sst.si.Length; i++)
-                strings[i] = RichText(sst.si[i]);
+                strings[i] = ExcelXMLHelpers.GetStringByCT_Rst(sst.si[i]);
             return strings;
-        }
-
-        /// <summary>The text of a string, joining its runs of rich text.</summary>
-        private static string RichText(CT_Rst text)
-        {
-            if (text == null)
-                return string.Empty;
-            if (text.r == null || text.r.Length == 0)
-                return text.t ?? string.Empty;
-            StringBuilder builder = new StringBuilder(text.t);
-            foreach (CT_RElt run in text.r)
-                builder.Append(run.t);
-            return builder.ToString();
         }
 
         private static void ToSheet(JalneFenRead reader, CT_Worksheet worksheet, short sheet, string[] strings, bool dataOnly)
@@ -744,6 +736,21 @@ namespace FarPoint.Excel
             }
         }
 
+        /// <summary>Hands the comments of a sheet to the reader as cell notes.</summary>
+        private static void ToNotes(JalneFenBiffRead reader, short sheet, CT_Comments comments)
+        {
+            Hashtable notes = CommentsSynchronizer.ToSpread(comments);
+            if (notes == null)
+                return;
+            foreach (DictionaryEntry note in notes)
+            {
+                int row, column;
+                ParseReference((string)note.Key, out row, out column);
+                if (row >= 0 && column >= 0)
+                    reader.ExcelSetCellNote(sheet, row, column, false, (string)note.Value);
+            }
+        }
+
         /// <summary>The value of a cell in the form the reader takes.</summary>
         private static object CellValue(JalneFenRead reader, CT_Cell cell, string[] strings)
         {
@@ -755,7 +762,7 @@ namespace FarPoint.Excel
                         return strings[index];
                     return null;
                 case ST_CellType.inlineStr:
-                    return cell.@is != null ? RichText(cell.@is) : cell.v;
+                    return cell.@is != null ? ExcelXMLHelpers.GetStringByCT_Rst(cell.@is) : cell.v;
                 case ST_CellType.str:
                     return cell.v;
                 case ST_CellType.b:

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Security.Permissions;
+using GrapeCity.Spreadsheet.Data;
 namespace FarPoint.Excel
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]

@@ -1,5 +1,6 @@
 namespace FarPoint.Excel
 {
+    using GrapeCity.Spreadsheet.Data;
     using System;
     using System.ComponentModel;
     using System.Globalization;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Tells whether a change to a cell range was merged into a union.
 /// </summary>
-internal interface IUnionChangeTracker
+internal interface IChangeRangeInfo
 {
     bool UnionedChangeCellRange { get; }
 }

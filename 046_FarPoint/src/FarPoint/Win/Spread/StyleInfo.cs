@@ -18,6 +18,11 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 using System.Runtime.Serialization;
 using IBorder = FarPoint.Win.IBorder;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
+using ImeMode = System.Windows.Forms.ImeMode;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 namespace FarPoint.Win.Spread
 {
@@ -98,7 +103,7 @@ namespace FarPoint.Win.Spread
 		private bool ecfForeColorSet = false;
 
         private static ImeMode DefaultImeMode = ImeMode.Inherit;
-        private static ImeSentenceMode DefaultImeSentenceMode = ImeSentenceMode.None;
+        private static ImeSentenceMode DefaultImeSentenceMode = ImeSentenceMode.Inherit;
 
         private static InputScopeNameValue DefaultInputScope = InputScopeNameValue.Inherit;
         private InputScopeNameValue inputScope = DefaultInputScope;
@@ -1163,15 +1168,15 @@ namespace FarPoint.Win.Spread
 		/// Gets or sets the Input Method Editor (IME) sentence mode of the cell.
 		/// </summary>
 		[FpDescription("StyleInfo.ImeSentenseMode")]
-		[DefaultValue(ImeSentenceMode.None)]
+		[DefaultValue(ImeSentenceMode.Inherit)]
 		[NotifyParentProperty(true)]
 		[RefreshProperties(RefreshProperties.All)]
 		public virtual ImeSentenceMode ImeSentenceMode
         {
             get { return imeSentenceMode; }
             set { imeSentenceMode = value;
-				// None clears the flag. Any other sentence mode marks it as set.
-				if (value != ImeSentenceMode.None) SetPropertyFlag(2097152);
+				// Inherit clears the flag. Any other sentence mode marks it as set.
+				if (value != ImeSentenceMode.Inherit) SetPropertyFlag(2097152);
 				else ClearPropertyFlag(2097152);
             }
         }

@@ -2289,7 +2289,7 @@ namespace FarPoint.Win.Spread.Model
 			StyleInfo oldStyle = oldObject as StyleInfo;
 			if (oldStyle == null && oldObject is string && NamedStyleStore != null)
 				oldStyle = NamedStyleStore.Find((string)oldObject);
-			if ((oldStyle == null && newObject != null && (newObject.ImeMode != System.Windows.Forms.ImeMode.Inherit || newObject.InputScope != InputScopeNameValue.NotSupported || newObject.ImeSentenceMode != ImeSentenceMode.None))
+			if ((oldStyle == null && newObject != null && (newObject.ImeMode != System.Windows.Forms.ImeMode.Inherit || newObject.InputScope != InputScopeNameValue.Inherit || newObject.ImeSentenceMode != ImeSentenceMode.Inherit))
 				|| (oldStyle != null && newObject != null && (oldStyle.ImeMode != newObject.ImeMode || oldStyle.InputScope != newObject.InputScope || oldStyle.ImeSentenceMode != newObject.ImeSentenceMode) || IsCharacterSetChanged(oldStyle == null ? null : oldStyle.CellType, newObject == null ? null : newObject.CellType)))
 			{
 				this.RaiseStyleChanged(row, column, 1, 1, SheetStyleModelEventType.CellsUpdated);

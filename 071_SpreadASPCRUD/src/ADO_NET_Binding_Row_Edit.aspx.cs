@@ -39,7 +39,8 @@ namespace SpreadASP_CRUD
 			try {
 
 
-				string connectionString = "Data Source=(LocalDB)\\MSSQLLocalDB;AttachDbFilename=\"C:\\Users\\admin\\Documents\\Samples\\SpreadASP CRUD Sample\\SpreadASP CRUD\\SpreadASP CRUD\\CRUDSample.mdf\";Integrated Security=True;Connect Timeout=30";
+				// The database server is named by the CRUDSample connection string of web.config.
+				string connectionString = System.Configuration.ConfigurationManager.ConnectionStrings["CRUDSample"].ConnectionString;
 
 				// Create multiple data adapters
 				employeeDataAdapter = new SqlDataAdapter("SELECT * FROM dbo.Employees",connectionString);

@@ -1,0 +1,17 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="SaveToDataTable.aspx.cs" Inherits="SpreadASP_CRUD.SaveToDataTable" %>
+<%@ Register Assembly="FarPoint.Web.Spread" Namespace="FarPoint.Web.Spread" TagPrefix="FarPoint" %>
+<!DOCTYPE html>
+<html xmlns="http://www.w3.org/1999/xhtml">
+<head runat="server">
+    <title>Save to a DataTable</title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <FarPoint:RalraNo ID="RalraNo1" runat="server" Height="250" Width="500">
+            <Sheets>
+                <FarPoint:SheetView SheetName="Sheet1" />
+            </Sheets>
+        </FarPoint:RalraNo>
+    </form>
+</body>
+</html>

@@ -1,0 +1,7 @@
+namespace SpreadASP_Ribbon
+{
+    public partial class SpreadASP_Ribbon
+    {
+        protected global::FarPoint.Web.Spread.RalraNo RalraNo1;
+    }
+}

@@ -38,8 +38,8 @@ internal class ViewState
         }
         private set
         {
-            OffsetX = value.p_a;
-            OffsetY = value.p_b;
+            OffsetX = value.X;
+            OffsetY = value.Y;
         }
     }
 

@@ -724,7 +724,7 @@ namespace FarPoint.Win.Spread
                 || m_SkinSettings.Name.Trim().Length == 0)
             {
                 // Display a message and return
-                MessageBoxHelper.ShowMessage(this, LCNoNameMsg, LCNoNameCaption);
+                MessageBoxHelper.Show(this, LCNoNameMsg, LCNoNameCaption);
                 propertyGrid1.Focus();
                 return;
             }
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread
                     ResourceManager localizationManager = SpreadResources.LocalizedResources;
                     string exceptionString = localizationManager.GetString("SheetSkinsForm.CreateSkinsFolderException");
                     string formattedMessage = System.String.Format(exceptionString, m_skinsDir);
-                    MessageBoxHelper.ShowMessage(this, formattedMessage, localizationManager.GetString("SheetSkinEditor.Title"));
+                    MessageBoxHelper.Show(this, formattedMessage, localizationManager.GetString("SheetSkinEditor.Title"));
                 
                     return;
                 }
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread
                 {
                     bExists = true;
                     // Confirm overwrite
-                    if (MessageBoxHelper.Ask(this, LCOverwriteConfirmMsg, LCOverwriteConfirmCaption, MessageBoxButtons.YesNo) == DialogResult.No)
+                    if (MessageBoxHelper.Show(this, LCOverwriteConfirmMsg, LCOverwriteConfirmCaption, MessageBoxButtons.YesNo) == DialogResult.No)
                         return;
                 }
 
@@ -806,7 +806,7 @@ namespace FarPoint.Win.Spread
                 // The caption is taken from SpreadResources.LocalizedResources here, so it
                 // overrides the value loaded in OnLoad.
                 this.LCEditorTitle = localizationManager.GetString("SheetSkinEditor.Title");
-                MessageBoxHelper.ShowMessage(this, String.Format(LCSkinSavedMsg, skin.Name), LCEditorTitle);
+                MessageBoxHelper.Show(this, String.Format(LCSkinSavedMsg, skin.Name), LCEditorTitle);
                 
                 // Must reset because was just saved
                 m_fCustomDirty = false;
@@ -816,7 +816,7 @@ namespace FarPoint.Win.Spread
             {
                 string exceptionMessage = String.Format(SpreadResources2.ResourceStrings2.GetString("SheetSkinsForm.SaveSkinsException"), m_skinsDir);
                 buttonSaveSkin.Enabled = false;
-                MessageBoxHelper.ShowMessage(this, exceptionMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
+                MessageBoxHelper.Show(this, exceptionMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
                 
             }
 
@@ -881,7 +881,7 @@ namespace FarPoint.Win.Spread
                 return;
             }
 
-            if (DialogResult.Yes != MessageBoxHelper.Ask(this, String.Format(LCDeleteConfirmMsg, skin.Name), LCDeleteConfirmCaption, MessageBoxButtons.YesNo))
+            if (DialogResult.Yes != MessageBoxHelper.Show(this, String.Format(LCDeleteConfirmMsg, skin.Name), LCDeleteConfirmCaption, MessageBoxButtons.YesNo))
             {
                 return;
             }
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread
                 string warningString = SpreadResources2.ResourceStrings2.GetString("SheetSkinsForm.DeleteSkinException");
                 string formattedMessage = String.Format(warningString, strFileName);
                 fDelete = false;
-                MessageBoxHelper.ShowMessage(this, formattedMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
+                MessageBoxHelper.Show(this, formattedMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
             }
 
             if (fDelete)
@@ -966,7 +966,7 @@ namespace FarPoint.Win.Spread
             // if he or she has chosen a new pre-defined skin
             else if (m_nOldTab == 2)
             {
-                if (m_fCustomDirty && DialogResult.Yes == MessageBoxHelper.Ask(this, LCDirtyMsg, LCDirtyCaption, MessageBoxButtons.YesNo))
+                if (m_fCustomDirty && DialogResult.Yes == MessageBoxHelper.Show(this, LCDirtyMsg, LCDirtyCaption, MessageBoxButtons.YesNo))
                 {
                     btnSaveSkin_Click(null, EventArgs.Empty);
                 }

@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread
             if (!skipDefaults)
             {
                 this.clipboardHandler = new DragFillMenuController();
-                this.clipboardHandler.m_a(owner, this);
+                this.clipboardHandler.Attach(owner, this);
                 this.ConditionKind = SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.AutoFillOption");
             }
         }

@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread
                 }
                 for (int j = startIndex; j < destinationArray.Length; j++)
                 {
-                    if (!global::MessageBoxHelper.m_c(destinationArray[j]))
+                    if (!global::MessageBoxHelper.IsLicenseExpired(destinationArray[j]))
                     {
                         int index = this.sheetViews.IndexOf(destinationArray[j]);
                         this.sheetViews.RemoveSheetCore(index, false, true, false);
@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread
             int borderWidth = (this.spreadControl.BorderStyle == System.Windows.Forms.BorderStyle.Fixed3D) ? 2 : ((this.spreadControl.BorderStyle == System.Windows.Forms.BorderStyle.FixedSingle) ? 1 : 0);
             if (this.clipboardHandler != null)
             {
-                this.clipboardHandler.m_c(new System.Drawing.Rectangle(x + borderWidth, y + borderWidth, width, height));
+                this.clipboardHandler.SetBounds(new System.Drawing.Rectangle(x + borderWidth, y + borderWidth, width, height));
             }
             // Handing the shapes back and clearing the list only after the layout is done keeps
             // them from being laid out against the old bounds.

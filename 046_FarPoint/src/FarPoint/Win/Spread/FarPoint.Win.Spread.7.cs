@@ -168,15 +168,6 @@ namespace FarPoint.Win.Spread
             private const int VersionMinor = 3;
             private const int VersionBuild = 4;
             private const int CurrentVersion = 6;
-            internal SheetView SheetView { get; set; }
-            /// <summary>
-            /// Gets or sets the Sheet corner style.
-            /// </summary>
-            /// <value>The Sheet corner style.</value>
-            public ISheetStyleModel SheetCornerStyle { get; set; }
-            /// <summary> Gets or sets the range group of the Sheet.</summary>
-            /// <value>The range group of the Sheet.</value>
-            public IRangeGroupModel RangeGroupModel { get; set; }
 
             internal FilterBar FilterBar
             {

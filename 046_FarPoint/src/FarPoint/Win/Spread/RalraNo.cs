@@ -228,30 +228,6 @@ namespace FarPoint.Win.Spread
         private ChangeEventHandler changeHandler;
         private DragDropBlockEventHandler dragDropBlockHandler;
         private DragFillBlockEventHandler dragFillBlockHandler;
-        private DragDropBlockCompletedEventHandler dragDropBlockCompletedHandler;
-        private DragFillBlockCompletedEventHandler dragFillBlockCompletedHandler;
-        private DragMoveEventHandler columnDragMoveHandler;
-        private DragMoveEventHandler rowDragMoveHandler;
-        private DragMoveCompletingEventHandler columnDragMoveCompletingHandler;
-        private DragMoveCompletingEventHandler rowDragMoveCompletingHandler;
-        private DragMoveCompletedEventHandler columnDragMoveCompletedHandler;
-        private DragMoveCompletedEventHandler rowDragMoveCompletedHandler;
-        private AdvanceEventHandler advanceHandler;
-        private PrintAbortEventHandler printAbortHandler;
-        private PrintMessageBoxEventHandler printMessageBoxHandler;
-        private PrintDocumentEventHandler printDocumentHandler;
-        private PaintGrayAreaEventHandler paintGrayAreaHandler;
-        private PaintTabStripTabEventHandler paintTabStripTabHandler;
-        private PaintTabStripEventHandler paintTabStripHandler;
-        private PaintTabStripButtonEventHandler paintTabStripButtonHandler;
-        private PrintBackgroundEventHandler printBackgroundHandler;
-        private PrintCancelledEventHandler printCancelledHandler;
-        private HyperLinkClickedEventHandler hyperLinkClickedHandler;
-        private PrintPreviewShowingEventHandler printPreviewShowingHandler;
-        private PrintHeaderFooterAreaEventHandler printHeaderFooterAreaHandler;
-        private LeaveCellEventHandler leaveCellHandler;
-        private EnterCellEventHandler enterCellHandler;
-        private TextTipFetchEventHandler textTipFetchHandler;
         private CellClickEventHandler cellClickHandler;
         private CellClickEventHandler cellDoubleClickHandler;
         private EditorNotifyEventHandler buttonClickedHandler;
@@ -354,9 +330,6 @@ namespace FarPoint.Win.Spread
 
         [DllImport("user32.dll", EntryPoint = "RegisterClipboardFormat")]
         private static extern uint RegisterClipboardFormat(string format);
-
-        [DllImport("user32.dll", EntryPoint = "IsClipboardFormatAvailable")]
-        private static extern bool IsClipboardFormatAvailable(uint format);
 
         /// <summary>
         /// Builds the static FunctionTable from classes marked AutoLoad in the entry assembly, this

@@ -15,20 +15,6 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public partial class SheetView
     {
-        #region property
-
-        /// <summary>
-        /// Gets or sets the <see cref="GridLine" /> used to draw the row header horizontal gridlines.
-        /// </summary>
-        [SRDescription(@"RowHeaderHorizontalGridLine")]
-        public GridLine RowHeaderHorizontalGridLine
-        {
-            get { return gridLine; }
-            set { gridLine = value; }
-        }
-
-        #endregion
-
         #region internal methods
         /// <summary>
         /// Hidden columns take no width. Best-fit measures the column, otherwise the set width is

@@ -21,7 +21,6 @@ namespace FarPoint.Win.Spread
         internal static GrapeCity.Spreadsheet.ManipulationOptions SupportedManipulationOptions;
         internal static GrapeCity.Spreadsheet.ManipulationOptions RowColumnManipulationOptions;
         internal static GrapeCity.Spreadsheet.ManipulationOptions BaseManipulationOptions;
-        private FarPoint.Win.Spread.Model.CellRange[] cellRanges;
         [NonSerialized]
         internal bool IsLoading;
         private const int RowFlag = 1;

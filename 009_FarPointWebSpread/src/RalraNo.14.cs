@@ -136,9 +136,11 @@ namespace FarPoint.Web.Spread
             if (InWebBasedDesigner && DisablePostData)
                 return false;
             IsUpperLevel();
+            // The client posts the XML URL-encoded, so no markup reaches the request validation.
             string data = postCollection[UniqueID + IdSeparator + "data"];
             if (data == null || data.Length == 0)
                 return false;
+            data = System.Web.HttpUtility.UrlDecode(data);
             try
             {
                 XmlDocument doc = new XmlDocument();

@@ -60,16 +60,34 @@ namespace FarPoint.Web.Spread
 			CopyFrom(info);
 		}
 
+		/// <summary>
+		/// The settings come as parallel arrays of names and values: a Hashtable is filled only after
+		/// the constructors of a deserialized graph have run.
+		/// </summary>
 		protected StyleInfo(SerializationInfo info, StreamingContext context) : this()
 		{
-			Hashtable state = (Hashtable)info.GetValue("s", typeof(Hashtable));
+			string[] names = (string[])info.GetValue("k", typeof(string[]));
+			object[] values = (object[])info.GetValue("v", typeof(object[]));
+			Hashtable state = new Hashtable();
+			for (int i = 0; i < names.Length; i++)
+				state[names[i]] = values[i];
 			SetObjectData(state);
 		}
 
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
-			info.AddValue("s", GetObjectData());
+			Hashtable state = GetObjectData();
+			string[] names = new string[state.Count];
+			object[] values = new object[state.Count];
+			int i = 0;
+			foreach (DictionaryEntry entry in state)
+			{
+				names[i] = (string)entry.Key;
+				values[i++] = entry.Value;
+			}
+			info.AddValue("k", names);
+			info.AddValue("v", values);
 		}
 
 		/// <summary>

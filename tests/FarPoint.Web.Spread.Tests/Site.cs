@@ -16,6 +16,7 @@ namespace FarPoint.Web.Spread.Tests
     {
         private const string UserAgent = "Mozilla/5.0 (X11; Linux x86_64; rv:115.0) Gecko/20100101 Firefox/115.0";
         private readonly PageHost _host;
+        private readonly CookieContainer _cookies = new CookieContainer();
 
         public Site(string part, Func<string, string> webConfig = null)
         {
@@ -86,7 +87,7 @@ namespace FarPoint.Web.Spread.Tests
         public string PostBack(string page, string target, string argument, IDictionary<string, string> fields = null)
         {
             var form = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>"))
+            foreach (Match m in Regex.Matches(Html, "<input(?:[^>\"]|\"[^\"]*\")*type=\"hidden\"(?:[^>\"]|\"[^\"]*\")*>"))
             {
                 string name = Attribute(m.Value, "name");
                 if (name != null)
@@ -118,15 +119,34 @@ namespace FarPoint.Web.Spread.Tests
             return Html = Send(request, Encoding.UTF8.GetBytes(body.ToString()));
         }
 
+        /// <summary>
+        /// The data field a grid's client script posts: the grid's state XML from the last page, with the given cell
+        /// edits (row, column, text) and active cell put in as the script puts them, URL-encoded.
+        /// </summary>
+        public Dictionary<string, string> GridData(string grid, int activeRow, int activeColumn, params object[] edits)
+        {
+            Match field = Regex.Match(Html, "<input name=\"" + Regex.Escape(grid + "$data") + "\"(?:[^>\"]|\"[^\"]*\")*>");
+            string xml = HttpUtility.HtmlDecode(Attribute(field.Value, "data"));
+            var cells = new StringBuilder();
+            for (int i = 0; i + 2 < edits.Length; i += 3)
+            {
+                cells.Append("<row key=\"" + edits[i] + "\"><cell key=\"" + edits[i + 1] + "\">" + HttpUtility.HtmlEncode(edits[i + 2]) + "</cell></row>");
+            }
+            xml = xml.Replace("<data></data>", "<data>" + cells + "</data>")
+                .Replace("</state>", "<activerow>" + activeRow + "</activerow><activecolumn>" + activeColumn + "</activecolumn></state>");
+            return new Dictionary<string, string> { [grid + "$data"] = HttpUtility.UrlEncode(xml) };
+        }
+
         private static string Attribute(string tag, string name)
         {
             Match m = Regex.Match(tag, "\\s" + name + "=\"([^\"]*)\"");
             return m.Success ? m.Groups[1].Value : null;
         }
 
-        private static string Send(HttpWebRequest request, byte[] body)
+        private string Send(HttpWebRequest request, byte[] body)
         {
             request.UserAgent = UserAgent;
+            request.CookieContainer = _cookies;
             if (body != null)
             {
                 using (Stream stream = request.GetRequestStream())
@@ -146,7 +166,9 @@ namespace FarPoint.Web.Spread.Tests
             {
                 using (var reader = new StreamReader(e.Response.GetResponseStream()))
                 {
-                    throw new InvalidOperationException("The page failed: " + reader.ReadToEnd());
+                    string text = HttpUtility.HtmlDecode(Regex.Replace(reader.ReadToEnd(), "<[^>]+>", ""));
+                    int trace = text.IndexOf("Exception stack trace:", StringComparison.Ordinal);
+                    throw new InvalidOperationException("The page failed: " + (trace >= 0 ? text.Substring(trace, Math.Min(3000, text.Length - trace)) : text));
                 }
             }
         }

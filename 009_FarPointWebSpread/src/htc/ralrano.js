@@ -2,7 +2,7 @@
 // pager and header cells call the element's command methods (Update(), Next(), Print()...) or CallBack(command).
 // Edited cells, the active cell and scroll positions are kept in the XML of the grid's hidden "data" field
 // (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
-// reads back on the next post; a command posts the form with the grid as the event target.
+// reads back on the next post (URL-encoded); a command posts the form with the grid as the event target.
 var the_ralraNo = (function () {
     var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete", "Copy", "Cut", "Paste", "Clear",
         "Next", "Prev", "First", "Last", "Print", "ExportToExcel", "TabLeft", "TabRight"];
@@ -20,7 +20,7 @@ var the_ralraNo = (function () {
     function xml(spread) {
         if (!spread.fpXml) {
             var field = dataField(spread);
-            var text = field ? (field.value || field.getAttribute("data")) : null;
+            var text = field ? (field.value ? decodeURIComponent(field.value) : field.getAttribute("data")) : null;
             spread.fpXml = new DOMParser().parseFromString(text || "<root><data></data><state></state></root>", "text/xml");
         }
         return spread.fpXml;
@@ -38,7 +38,7 @@ var the_ralraNo = (function () {
 
     function store(spread) {
         var field = dataField(spread);
-        if (field && spread.fpXml) field.value = new XMLSerializer().serializeToString(spread.fpXml);
+        if (field && spread.fpXml) field.value = encodeURIComponent(new XMLSerializer().serializeToString(spread.fpXml));
     }
 
     function enableButton(spread, name) {

@@ -350,9 +350,9 @@ internal sealed class StyledSpreadCell : Cell
                                     CellPainter.ResetLocked(ref _format);
                                 }
 
-                                // p_s marks extended data whose members are not compared here.
-                                // Extended-data properties are merged only when it is false.
-                                if (extendData != null && !extendData.p_s)
+                                // Empty extended data sets nothing, so there is nothing to compare.
+                                // Extended-data properties are merged only when some are set.
+                                if (extendData != null && !extendData.IsEmpty)
                                 {
                                     StyleExtendData eData = StyleUtils.GetExtendData(ref format) as StyleExtendData;
                                     // If this cell has no extended data, nothing in it can match,
@@ -360,34 +360,34 @@ internal sealed class StyledSpreadCell : Cell
                                     // only the inner column loop; later rows are still visited.
                                     if (eData == null)
                                     {
-                                        extendData.m_d();
+                                        extendData.Reset();
                                         break;
                                     }
                                     else
                                     {
-                                        if (!eData.p_d.Equals(extendData.p_d))
+                                        if (!eData.LockBackColor.Equals(extendData.LockBackColor))
                                         {
-                                            extendData.m_g();
+                                            extendData.ResetLockBackColor();
                                         }
 
-                                        // Reference-type members (p_c, p_r) are treated as
+                                        // Reference-type members (LockFont, CellPadding) are treated as
                                         // different when exactly one side is null, or when this
                                         // cell's value does not equal the merged one.
-                                        if (extendData.p_c != null && eData.p_c == null ||
-                                            (eData.p_c != null && !(eData.p_c).Equals(extendData.p_c)))
+                                        if (extendData.LockFont != null && eData.LockFont == null ||
+                                            (eData.LockFont != null && !(eData.LockFont).Equals(extendData.LockFont)))
                                         {
-                                            extendData.m_i();
+                                            extendData.ResetLockFont();
                                         }
 
-                                        if (!eData.p_e.Equals(extendData.p_e))
+                                        if (!eData.LockForeColor.Equals(extendData.LockForeColor))
                                         {
-                                            extendData.m_h();
+                                            extendData.ResetLockForeColor();
                                         }
 
-                                        if ((extendData.p_r != null) && (eData.p_r == null) ||
-                                          ((eData.p_r != null) && (!eData.p_r.Equals(extendData.p_r))))
+                                        if ((extendData.CellPadding != null) && (eData.CellPadding == null) ||
+                                          ((eData.CellPadding != null) && (!eData.CellPadding.Equals(extendData.CellPadding))))
                                         {
-                                            extendData.m_e();
+                                            extendData.ResetCellPadding();
                                         }
 
                                         ICellType type = CellPainter.GetCellType(ref this._format);
@@ -403,39 +403,39 @@ internal sealed class StyledSpreadCell : Cell
                                             CellPainter.ResetCellType(ref this._format);
                                         }
 
-                                        if (!eData.p_p.Equals(extendData.p_p))
+                                        if (!eData.CanFocus.Equals(extendData.CanFocus))
                                         {
-                                            extendData.m_p();
+                                            extendData.ResetCanFocus();
                                         }
 
-                                        if (!eData.p_g.Equals(extendData.p_g))
+                                        if (!eData.NoteIndicatorColor.Equals(extendData.NoteIndicatorColor))
                                         {
-                                            extendData.m_r();
+                                            extendData.ResetNoteIndicatorColor();
                                         }
 
-                                        if (!eData.p_i.Equals(extendData.p_i))
+                                        if (!eData.NoteIndicatorPosition.Equals(extendData.NoteIndicatorPosition))
                                         {
-                                            extendData.m_t();
+                                            extendData.ResetNoteIndicatorPosition();
                                         }
 
-                                        if (!eData.p_h.Equals(extendData.p_h))
+                                        if (!eData.NoteIndicatorSize.Equals(extendData.NoteIndicatorSize))
                                         {
-                                            extendData.m_s();
+                                            extendData.ResetNoteIndicatorSize();
                                         }
 
-                                        if (!eData.p_f.Equals(extendData.p_f))
+                                        if (!eData.NoteStyle.Equals(extendData.NoteStyle))
                                         {
-                                            extendData.m_o();
+                                            extendData.ResetNoteStyle();
                                         }
 
-                                        if (!eData.p_q.Equals(extendData.p_q))
+                                        if (!eData.TabStop.Equals(extendData.TabStop))
                                         {
-                                            extendData.m_q();
+                                            extendData.ResetTabStop();
                                         }
 
-                                        if (!eData.p_j.Equals(extendData.p_j))
+                                        if (!eData.VisualStyles.Equals(extendData.VisualStyles))
                                         {
-                                            extendData.m_u();
+                                            extendData.ResetVisualStyles();
                                         }
                                     }
                                 }
@@ -998,7 +998,7 @@ DefaultValue( typeof( string ), "" )
     }
     /// <summary>
     /// In StyleInfo mode this property is backed by LockBackColor. In group-style mode it is backed
-    /// by p_d of the extended data.
+    /// by LockBackColor of the extended data.
     /// </summary>
     internal override Color ForeColorInternal
     {
@@ -1011,7 +1011,7 @@ DefaultValue( typeof( string ), "" )
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
                     // With no extended data the property reports the StyleExtendData default
                     // instead of the base cell's value.
-                    return ((data != null) ? data.p_d : StyleExtendData._k);
+                    return ((data != null) ? data.LockBackColor : StyleExtendData.DefaultLockBackColor);
                 }
                 return base.ForeColorInternal;
             }
@@ -1034,7 +1034,7 @@ DefaultValue( typeof( string ), "" )
                     // GetExtendData creates and attaches extended data when it is missing, so the
                     // setter always has a target.
                     StyleExtendData an = GetExtendData();
-                    an.p_d = base.ForeColorInternal;
+                    an.LockBackColor = base.ForeColorInternal;
                 }
                 else if (this._info != null)
                 {
@@ -1056,7 +1056,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_e : StyleExtendData._l);
+                    return ((data != null) ? data.LockForeColor : StyleExtendData.DefaultLockForeColor);
                 }
                 return base.LockForeColorValue;
             }
@@ -1076,7 +1076,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_e = base.LockForeColorValue;
+                    an.LockForeColor = base.LockForeColorValue;
                 }
                 else if (this._info != null)
                 {
@@ -1090,7 +1090,7 @@ DefaultValue( typeof( string ), "" )
         }
     }
     /// <summary>
-    /// In group-style mode this is backed by p_c of the extended data, and it falls back to the
+    /// In group-style mode this is backed by LockFont of the extended data, and it falls back to the
     /// StyleExtendData default when that data is missing.
     /// </summary>
     internal override Font LockFontValue
@@ -1102,7 +1102,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_c : StyleExtendData._m);
+                    return ((data != null) ? data.LockFont : StyleExtendData.DefaultLockFont);
                 }
                 return base.LockFontValue;
             }
@@ -1123,7 +1123,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_c = base.LockFontValue;
+                    an.LockFont = base.LockFontValue;
                 }
                 else if (this._info != null)
                 {
@@ -1152,7 +1152,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_g();
+                data.ResetLockBackColor();
             }
         }
         else if (this._info != null)
@@ -1174,7 +1174,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_h();
+                data.ResetLockForeColor();
             }
         }
         else if (this._info != null)
@@ -1196,7 +1196,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_i();
+                data.ResetLockFont();
             }
         }
         else if (this._info != null)
@@ -1311,15 +1311,15 @@ DefaultValue( typeof( string ), "" )
                 {
                     // A padding object is created on demand so callers can edit members without a
                     // null check. The new object is left on the cached extended data.
-                    if (data.p_r == null)
+                    if (data.CellPadding == null)
                     {
-                        data.p_r = new CellPadding();
+                        data.CellPadding = new CellPadding();
                     }
                     // The handler is removed before it is added, so repeated reads leave exactly
                     // one subscription.
-                    data.p_r.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
-                    data.p_r.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
-                    return data.p_r;
+                    data.CellPadding.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                    data.CellPadding.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                    return data.CellPadding;
                 }
                 return base.CellPaddingValue;
             }
@@ -1347,14 +1347,14 @@ DefaultValue( typeof( string ), "" )
                     StyleExtendData an = GetExtendData();
                     // The handler is taken off the old padding object so edits to it no longer
                     // reach this cell.
-                    if (an.p_r != null)
+                    if (an.CellPadding != null)
                     {
-                        (an.p_r).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                        (an.CellPadding).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
                     }
-                    an.p_r = base.CellPaddingValue;
-                    if (an.p_r != null)
+                    an.CellPadding = base.CellPaddingValue;
+                    if (an.CellPadding != null)
                     {
-                        (an.p_r).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                        (an.CellPadding).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
                     }
                 }
                 else if (this._info != null)
@@ -1382,7 +1382,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_e();
+                data.ResetCellPadding();
             }
         }
         else if (this._info != null)
@@ -1401,7 +1401,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                base.CellPaddingValue = data.p_r;
+                base.CellPaddingValue = data.CellPadding;
             }
             else
             {
@@ -1432,14 +1432,14 @@ DefaultValue( typeof( string ), "" )
                 StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
                 if (data != null)
                 {
-                    if (data.p_r != null)
+                    if (data.CellPadding != null)
                     {
-                        (data.p_r).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                        (data.CellPadding).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
                     }
-                    data.p_r = base.CellPaddingValue;
-                    if (data.p_r != null)
+                    data.CellPadding = base.CellPaddingValue;
+                    if (data.CellPadding != null)
                     {
-                        (data.p_r).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                        (data.CellPadding).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
                     }
                 }
             }
@@ -1763,7 +1763,7 @@ DefaultValue( typeof( string ), "" )
     }
 
     /// <summary>
-    /// In StyleInfo mode this is backed by NoteIndicatorColor; in group-style mode by p_g of the
+    /// In StyleInfo mode this is backed by NoteIndicatorColor; in group-style mode by NoteIndicatorColor of the
     /// extended data.
     /// </summary>
     internal override Color BackColor2
@@ -1775,7 +1775,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_g : StyleExtendData._d);
+                    return ((data != null) ? data.NoteIndicatorColor : StyleExtendData.DefaultNoteIndicatorColor);
                 }
                 return base.BackColor2;
             }
@@ -1796,7 +1796,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_g = base.BackColor2;
+                    an.NoteIndicatorColor = base.BackColor2;
                 }
                 else if (this._info != null)
                 {
@@ -1832,7 +1832,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_r();
+                data.ResetNoteIndicatorColor();
             }
         }
         else if (this._info != null)
@@ -1854,7 +1854,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_i : StyleExtendData._f);
+                    return ((data != null) ? data.NoteIndicatorPosition : StyleExtendData.DefaultNoteIndicatorPosition);
                 }
                 return base.NoteIndicatorPositionCore;
             }
@@ -1875,7 +1875,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_i = base.NoteIndicatorPositionCore;
+                    an.NoteIndicatorPosition = base.NoteIndicatorPositionCore;
                 }
                 else if (this._info != null)
                 {
@@ -1897,7 +1897,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_t();
+                data.ResetNoteIndicatorPosition();
             }
         }
         else if (this._info != null)
@@ -1919,7 +1919,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_h : StyleExtendData._e);
+                    return ((data != null) ? data.NoteIndicatorSize : StyleExtendData.DefaultNoteIndicatorSize);
                 }
                 return base.NoteIndicatorSizeValue;
             }
@@ -1940,7 +1940,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_h = base.NoteIndicatorSizeValue;
+                    an.NoteIndicatorSize = base.NoteIndicatorSizeValue;
                 }
                 else if (this._info != null)
                 {
@@ -1962,7 +1962,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_s();
+                data.ResetNoteIndicatorSize();
             }
         }
         else if (this._info != null)
@@ -1984,7 +1984,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_f : StyleExtendData._g);
+                    return ((data != null) ? data.NoteStyle : StyleExtendData.DefaultNoteStyle);
                 }
                 return base.NoteStyleInternal;
             }
@@ -2005,7 +2005,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_f = base.NoteStyleInternal;
+                    an.NoteStyle = base.NoteStyleInternal;
                 }
                 else if (this._info != null)
                 {
@@ -2027,7 +2027,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_o();
+                data.ResetNoteStyle();
             }
         }
         else if (this._info != null)
@@ -2050,7 +2050,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_q : StyleExtendData._i);
+                    return ((data != null) ? data.TabStop : StyleExtendData.DefaultTabStop);
                 }
                 return base.TabStopValue;
             }
@@ -2071,7 +2071,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_q = base.TabStopValue;
+                    an.TabStop = base.TabStopValue;
                 }
                 else if (this._info != null)
                 {
@@ -2093,7 +2093,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_q();
+                data.ResetTabStop();
             }
         }
         else if (this._info != null)
@@ -2116,7 +2116,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_p : StyleExtendData._h);
+                    return ((data != null) ? data.CanFocus : StyleExtendData.DefaultCanFocus);
                 }
                 return base.CanFocusValue;
             }
@@ -2137,7 +2137,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_p = base.CanFocusValue;
+                    an.CanFocus = base.CanFocusValue;
                 }
                 else if (this._info != null)
                 {
@@ -2159,7 +2159,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_p();
+                data.ResetCanFocus();
             }
         }
         else if (this._info != null)
@@ -2295,7 +2295,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_j : StyleExtendData._j);
+                    return ((data != null) ? data.VisualStyles : StyleExtendData.DefaultVisualStyles);
                 }
                 return base.VisualStylesValue;
             }
@@ -2316,7 +2316,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_j = base.VisualStylesValue;
+                    an.VisualStyles = base.VisualStylesValue;
                 }
                 else if (this._info != null)
                 {
@@ -2338,7 +2338,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_u();
+                data.ResetVisualStyles();
             }
         }
         else if (this._info != null)
@@ -2361,8 +2361,8 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    // Group-style mode reads p_k, and the matching reset below calls m_k.
-                    return ((data != null) ? data.p_k : StyleExtendData._ab);
+                    // Group-style mode reads ImeMode, and the matching reset below calls ResetImeMode.
+                    return ((data != null) ? data.ImeMode : StyleExtendData.DefaultImeMode);
                 }
                 return base.ImeModeInternal;
             }
@@ -2383,7 +2383,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_k = base.ImeModeInternal;
+                    an.ImeMode = base.ImeModeInternal;
                 }
                 else if (this._info != null)
                 {
@@ -2405,7 +2405,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_k();
+                data.ResetImeMode();
             }
         }
         else if (this._info != null)
@@ -2424,7 +2424,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_m : StyleExtendData._ac);
+                    return ((data != null) ? data.ImeSentenceMode : StyleExtendData.DefaultImeSentenceMode);
                 }
                 return base.ImeSentenceModeInternal;
             }
@@ -2445,7 +2445,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_m = base.ImeSentenceModeInternal;
+                    an.ImeSentenceMode = base.ImeSentenceModeInternal;
                 }
                 else if (this._info != null)
                 {
@@ -2467,7 +2467,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_l();
+                data.ResetImeSentenceMode();
             }
         }
         else if (this._info != null)
@@ -2485,7 +2485,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_l : StyleExtendData._af);
+                    return ((data != null) ? data.InputScope : StyleExtendData.DefaultInputScope);
                 }
                 return base.InputScopeInternal;
             }
@@ -2506,7 +2506,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_l = base.InputScopeInternal;
+                    an.InputScope = base.InputScopeInternal;
                 }
                 else if (this._info != null)
                 {
@@ -2534,7 +2534,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._formated)
                 {
                     StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
-                    return ((data != null) ? data.p_b : string.Empty);
+                    return ((data != null) ? data.Parent : string.Empty);
                 }
                 return base.ParentStyleNameValue;
             }
@@ -2555,7 +2555,7 @@ DefaultValue( typeof( string ), "" )
                 if (this._groupStyle)
                 {
                     StyleExtendData an = GetExtendData();
-                    an.p_b = base.ParentStyleNameValue;
+                    an.Parent = base.ParentStyleNameValue;
                 }
                 else if (this._info != null)
                 {
@@ -2577,7 +2577,7 @@ DefaultValue( typeof( string ), "" )
             StyleExtendData data = StyleUtils.GetExtendData(ref this._format) as StyleExtendData;
             if (data != null)
             {
-                data.m_f();
+                data.ResetParent();
             }
         }
         else if (this._info != null)

@@ -2429,27 +2429,27 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal void ApplyExtendData(StyleExtendData data)
         {
-            editor = data._n;
-            renderer = data._o;
-            lockBackColor = data._w;
-            lockForeColor = data._x;
-            lockFont = data._v;
-            parent = data._p;
-            noteStyle = data._q;
-            canFocus = data._r;
-            tabStop = data._s;
-            noteIndicatorColor = data._ah;
-            noteIndicatorSize = data._ai;
-            noteIndicatorPosition = data._aj;
-            visualStyles = data._t;
+            editor = data.Editor;
+            renderer = data.Renderer;
+            lockBackColor = data.LockBackColor;
+            lockForeColor = data.LockForeColor;
+            lockFont = data.LockFont;
+            parent = data.Parent;
+            noteStyle = data.NoteStyle;
+            canFocus = data.CanFocus;
+            tabStop = data.TabStop;
+            noteIndicatorColor = data.NoteIndicatorColor;
+            noteIndicatorSize = data.NoteIndicatorSize;
+            noteIndicatorPosition = data.NoteIndicatorPosition;
+            visualStyles = data.VisualStyles;
             // Padding values are copied into the held instance so the change handler stays
             // attached.
             if (cellPadding != null)
-                cellPadding.CopyFrom(data.p_r, true);
-            imeMode = data._ad;
-            imeSentenceMode = data._ae;
-            inputScope = data._ag;
-            _propSetInt = data.p_a;
+                cellPadding.CopyFrom(data.CellPadding, true);
+            imeMode = data.ImeMode;
+            imeSentenceMode = data.ImeSentenceMode;
+            inputScope = data.InputScope;
+            _propSetInt = data.PropertyFlags;
         }
         #endregion
         #region New Properties
@@ -3933,7 +3933,7 @@ namespace FarPoint.Win.Spread
             if(HasExtendData())
             {
                 StyleExtendData extendData = new StyleExtendData();
-                extendData.m_ao(this);
+                extendData.LoadFrom(this);
                 return extendData;
             }
             else

@@ -3,6 +3,9 @@ using System.Drawing;
 
 namespace GrapeCity.Spreadsheet.Win
 {
+    using Color = System.Drawing.Color;
+    using Font = System.Drawing.Font;
+
     /// <summary>
     /// The part of a cell style that the worksheet model shares with the grid: back and fore
     /// colours, font and the locked state, each with a flag in the property-set word telling

@@ -155,6 +155,9 @@ namespace FarPoint.Web.Spread
                 xmlDoc = null;
                 return false;
             }
+            // The posted edits are checked by a viewport before the control is rendered again.
+            if (viewport == null)
+                viewport = new Viewport(this, false);
             UpdateView();
             return false;
         }

@@ -37,9 +37,12 @@ namespace FarPoint.Web.Spread.Tests
                 string config = Path.Combine(Folder, "web.config");
                 File.WriteAllText(config, webConfig(File.ReadAllText(config)));
             }
-            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.dll"))
+            foreach (string file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory, "*.*"))
             {
-                File.Copy(file, Path.Combine(Folder, "bin", Path.GetFileName(file)));
+                if (file.EndsWith(".dll") || file.EndsWith(".pdb"))
+                {
+                    File.Copy(file, Path.Combine(Folder, "bin", Path.GetFileName(file)));
+                }
             }
             // The grid's client files, where the pages look for them: /fp_client/ralrano/<assembly version>/.
             string version = typeof(RalraNo).Assembly.GetName().Version.ToString();

@@ -170,7 +170,40 @@ namespace FarPoint.Web.Spread
         {
             base.OnInit(e);
             if (Page != null)
+            {
+                Page.PreLoad += new EventHandler(OnPagePreLoad);
                 Page.LoadComplete += new EventHandler(OnPageLoadComplete);
+            }
+        }
+
+        /// <summary>
+        /// On the first request the sheets named to a data source control (DataSourceID) are bound
+        /// to it before the page's Load, when every control of the page exists; on a postback the
+        /// view state does the same.
+        /// </summary>
+        private void OnPagePreLoad(object sender, EventArgs e)
+        {
+            if (Page.IsPostBack)
+                return;
+            foreach (SheetView sheet in Sheets)
+            {
+                if (string.IsNullOrEmpty(sheet.DataSourceID))
+                    continue;
+                IDataSource ds = FindControl(this, sheet.DataSourceID) as IDataSource;
+                if (ds == null)
+                    continue;
+                IDataSourceSupport support = sheet.DataModel as IDataSourceSupport;
+                ConfigureDynamicData(ds);
+                if (support == null && sheet.DataModel is IGroupSupport)
+                    support = ((IGroupSupport)sheet.DataModel).TargetModel as IDataSourceSupport;
+                if (support != null)
+                {
+                    MethodInfo mi = support.GetType().GetMethod("GetPagingSupport", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.InvokeMethod);
+                    if (mi != null)
+                        mi.Invoke(support, new object[0]);
+                    support.DataSource = ds;
+                }
+            }
         }
 
         private void OnPageLoadComplete(object sender, EventArgs e)

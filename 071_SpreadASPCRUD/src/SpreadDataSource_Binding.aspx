@@ -7,7 +7,7 @@
 </head>
 <body>
     <form id="form1" runat="server">
-        <FarPoint:RalraNo ID="RalraNo1" runat="server" Height="320" Width="800" DataSourceID="SqlDataSource1"
+        <FarPoint:RalraNo ID="RalraNo1" runat="server" Height="320" Width="800"
             OnUpdateCommand="RalraNo1_UpdateCommand" OnInsertCommand="RalraNo1_InsertCommand"
             OnDeleteCommand="RalraNo1_DeleteCommand" OnCreateButton="RalraNo1_CreateButton">
             <Sheets>

@@ -31,5 +31,46 @@ namespace FarPoint.Web.Spread.Tests
                 Assert.Equal(51L, Convert.ToInt64(db.Scalar("SELECT Age FROM Employees WHERE EmployeeID = @id", Id(3))));
             }
         }
-    }
+    
+        [Fact]
+        public void Page071EditsARowInRowEditMode()
+        {
+            using (var db = new CrudDatabase())
+            using (var site = new Site("071_SpreadASPCRUD", db.WebConfig))
+            {
+                const string page = "ADO_NET_Binding_Row_Edit.aspx";
+                site.Get(page);
+
+                site.PostBack(page, "RalraNo1", "Edit,0", site.GridData("RalraNo1", 0, 1));
+                site.PostBack(page, "RalraNo1", "Update", site.GridData("RalraNo1", 0, 1, 0, 1, "Kato"));
+
+                Assert.Equal("Kato", db.Scalar("SELECT EmployeeName FROM Employees WHERE EmployeeID = @id", Id(1)));
+            }
+        }
+
+        [Fact]
+        public void Page071SavesARangeOfTheGridToADataTable()
+        {
+            using (var site = new Site("071_SpreadASPCRUD"))
+            {
+                string html = site.Get("SaveToDataTable.aspx");
+
+                // The 4x4 range holds row + column in each cell; the last row reads 3 4 5 6.
+                Assert.Matches(">3</td><td[^>]*>4</td><td[^>]*>5</td><td[^>]*>6</td>", html);
+            }
+        }
+
+        [Fact]
+        public void Page071BindsEmployeesThroughSqlDataSource()
+        {
+            using (var db = new CrudDatabase())
+            using (var site = new Site("071_SpreadASPCRUD", db.WebConfig))
+            {
+                string html = site.Get("SpreadDataSource_Binding.aspx");
+
+                Assert.Contains("Takahashi", html);
+                Assert.Contains("Osaka", html);
+            }
+        }
+}
 }

@@ -1,12 +1,13 @@
 namespace GrapeCity.Core
 {
-    /// <summary>Adjustments applied to a theme colour.</summary>
+    /// <summary>A change a scheme colour applies to its base colour.</summary>
     public enum ColorTransformType
     {
         Alpha = 0,
         Lum = 1,
         LumMod = 2,
         LumOff = 3,
-        Dark = 4,
+        Shade = 4,
+        Tint = 5,
     }
 }

@@ -1,12 +1,12 @@
 namespace GrapeCity.Core
 {
-    /// <summary>DocumentPropertyType values as the callers name them.</summary>
+    /// <summary>The kind of value of a custom document property.</summary>
     public enum DocumentPropertyType
     {
-        Boolean = 0,
-        DateTime = 1,
+        Text = 0,
+        Number = 1,
         Float = 2,
-        Long = 3,
-        Text = 4,
+        Boolean = 3,
+        Date = 4,
     }
 }

@@ -11,10 +11,13 @@ namespace GrapeCity.Spreadsheet
         internal Expression Formula;
         internal StyleFormat Style;
         internal bool HasStyle;
+        /// <summary>The block of the array formula the cell is part of (empty when none).</summary>
+        internal Reference Array;
+        internal bool InArray;
         internal object Computed;
         internal int ComputedVersion = -1;
         internal bool Evaluating;
 
-        internal bool IsEmpty => Value == null && Formula == null && !HasStyle;
+        internal bool IsEmpty => Value == null && Formula == null && !HasStyle && !InArray;
     }
 }

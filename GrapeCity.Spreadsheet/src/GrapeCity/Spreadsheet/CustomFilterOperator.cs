@@ -1,6 +1,6 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>CustomFilterOperator values as the callers name them.</summary>
+    /// <summary>How a custom filter criterion compares.</summary>
     public enum CustomFilterOperator
     {
         None = 0,

@@ -37,6 +37,57 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        public bool Visible
+        {
+            get => !Hidden;
+            set => Hidden = !value;
+        }
+
+        IWorksheet IName.Worksheet => owner.Sheet;
+
+        /// <summary>What the name stands for in R1C1 references.</summary>
+        public string RefersToR1C1
+        {
+            get
+            {
+                var engine = owner.Workbook.FormulaEngine;
+                bool a1 = engine.IsA1Reference;
+                engine.IsA1Reference = false;
+                try { return "=" + engine.Unparse(Expression, owner.ContextSheet, 0, 0); }
+                finally { engine.IsA1Reference = a1; }
+            }
+            set
+            {
+                var engine = owner.Workbook.FormulaEngine;
+                bool a1 = engine.IsA1Reference;
+                engine.IsA1Reference = false;
+                try { Expression = owner.Parse(value); }
+                finally { engine.IsA1Reference = a1; }
+                owner.Workbook.Invalidate();
+            }
+        }
+
+        /// <summary>What the name stands for as seen from the cell (row, column) (its relative references moved there).</summary>
+        public string GetRefersTo(int row, int column) => "=" + owner.Workbook.FormulaEngine.Unparse(Expression, owner.ContextSheet, row, column);
+
+        /// <summary>Sets what the name stands for, written for the cell (row, column); false when the formula is not valid.</summary>
+        public bool SetRefersTo(int row, int column, string formula)
+        {
+            if (!owner.Workbook.FormulaEngine.TryParse(formula, owner.ContextSheet, row, column, out var e)) return false;
+            Expression = e;
+            owner.Workbook.Invalidate();
+            return true;
+        }
+
+        /// <summary>The cells the name refers to as seen from (row, column), or null when it is not a reference.</summary>
+        public IRange RefersToRange(int row, int column)
+        {
+            if (!(Expression is ReferenceExpression re)) return null;
+            var r = re.Reference.GetAbsoluteReference(row, column);
+            var sheet = (re.SheetName != null ? owner.Workbook.FindSheet(re.SheetName) : null) ?? (r.Source as Worksheet) ?? owner.ContextSheet;
+            return sheet?.Range(r.Row, r.Column, r.Row2 - r.Row + 1, r.Column2 - r.Column + 1);
+        }
+
         public void Delete() => owner.Remove(this);
 
         public override string ToString() => Name;

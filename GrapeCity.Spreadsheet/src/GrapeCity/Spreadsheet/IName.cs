@@ -8,10 +8,23 @@ namespace GrapeCity.Spreadsheet
         /// <summary>What the name stands for, as a formula ("=Sheet1!$A$1:$B$3").</summary>
         string RefersTo { get; set; }
 
+        string RefersToR1C1 { get; set; }
+
         string Comment { get; set; }
+
+        bool Visible { get; set; }
 
         /// <summary>The sheet the name belongs to; null for a workbook name.</summary>
         IWorksheet Scope { get; }
+
+        /// <summary>The sheet the name belongs to; null for a workbook name.</summary>
+        IWorksheet Worksheet { get; }
+
+        string GetRefersTo(int row, int column);
+
+        bool SetRefersTo(int row, int column, string formula);
+
+        IRange RefersToRange(int row, int column);
 
         void Delete();
     }

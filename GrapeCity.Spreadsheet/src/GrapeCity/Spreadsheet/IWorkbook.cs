@@ -1,4 +1,7 @@
+using GrapeCity.Core;
+using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.PivotTables;
+using GrapeCity.Spreadsheet.Slicers;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -11,6 +14,8 @@ namespace GrapeCity.Spreadsheet
 
         IWorksheets Worksheets { get; }
 
+        ISheets Sheets { get; }
+
         INames Names { get; }
 
         IStyles Styles { get; }
@@ -19,7 +24,29 @@ namespace GrapeCity.Spreadsheet
 
         IPivotCaches PivotCaches { get; }
 
+        ISlicerCaches SlicerCaches { get; }
+
         WorkbookSet WorkbookSet { get; }
+
+        IColorPalette Colors { get; }
+
+        Theme Theme { get; }
+
+        bool Date1904 { get; set; }
+
+        bool ProtectStructure { get; }
+
+        DocumentProperties BuiltinDocumentProperties { get; }
+
+        IDocumentProperties CustomDocumentProperties { get; }
+
+        /// <summary>The files the formulas of the workbook refer to.</summary>
+        string[] LinkSources { get; }
+
+        /// <summary>The chart of the active chart sheet or selected chart, or null.</summary>
+        IChart ActiveChart { get; }
+
+        void ApplyTheme(Theme theme);
 
         void Calculate();
     }

@@ -1,3 +1,6 @@
+using GrapeCity.Spreadsheet.Drawing;
+using GrapeCity.Spreadsheet.PivotTables;
+
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A worksheet as programs use it.</summary>
@@ -6,6 +9,14 @@ namespace GrapeCity.Spreadsheet
         string Name { get; set; }
 
         IWorkbook Workbook { get; }
+
+        int Index { get; }
+
+        WorksheetType Type { get; }
+
+        SheetVisibility Visible { get; set; }
+
+        ProtectionMode ProtectionMode { get; }
 
         int RowCount { get; }
 
@@ -16,15 +27,47 @@ namespace GrapeCity.Spreadsheet
 
         IRange UsedRange { get; }
 
+        IRange ActiveCell { get; }
+
+        IRange Selection { get; }
+
+        Worksheet.RowsAccessor Rows { get; }
+
+        Worksheet.RowsAccessor Columns { get; }
+
+        IColumnHeader ColumnHeader { get; }
+
+        IRowHeader RowHeader { get; }
+
+        IColumnFooter ColumnFooter { get; }
+
+        IWorksheetView View { get; }
+
         ITables Tables { get; }
 
         INames Names { get; }
 
+        IComments Comments { get; }
+
+        IShapes Shapes { get; }
+
+        IPivotTables PivotTables { get; }
+
         bool AutoFilterMode { get; set; }
+
+        bool DisplayPageBreaks { get; set; }
 
         IRange Range(string address);
 
         IRange Range(int row, int column, int rowCount, int columnCount);
+
+        IRange Range(Reference reference);
+
+        IRange Range(Reference[] references);
+
+        int[] GetPinnedRows();
+
+        int[] GetPinnedColumns();
 
         object GetValue(int row, int column);
 
@@ -34,6 +77,13 @@ namespace GrapeCity.Spreadsheet
         string GetFormula(int row, int column);
 
         void SetFormula(int row, int column, string formula);
+
+        /// <summary>Pastes the cells of <paramref name="source"/> at the active cell (values only when <paramref name="valuesOnly"/>).</summary>
+        void Paste(IRange source, bool valuesOnly);
+
+        void Activate();
+
+        void Delete();
 
         void Calculate();
     }

@@ -41,6 +41,25 @@ namespace GrapeCity.Spreadsheet
             return n;
         }
 
+        /// <summary>The name, or null.</summary>
+        public DefinedName Get(string name) => Find(name);
+
+        public void Clear() => items.Clear();
+
+        /// <summary>The names that pass the filter: <paramref name="options"/> picks visible/hidden kinds, <paramref name="scopes"/> workbook or sheet names (with the workbook's when <paramref name="includeWorkbook"/>).</summary>
+        public IName[] GetNames(FilterOptions options, FilterScopes scopes, bool includeWorkbook)
+        {
+            var list = new List<IName>();
+            foreach (var n in items)
+            {
+                if (n.Hidden) continue;
+                list.Add(n);
+            }
+            if ((includeWorkbook || (options & FilterOptions.Workbook) != 0) && Sheet != null)
+                list.AddRange(Workbook.Names.GetNames(options, scopes, false));
+            return list.ToArray();
+        }
+
         internal Expression Parse(string refersTo) => Workbook.FormulaEngine.Parse(refersTo, ContextSheet, 0, 0);
 
         internal void Remove(DefinedName name)

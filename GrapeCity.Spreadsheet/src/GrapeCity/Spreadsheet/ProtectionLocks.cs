@@ -1,7 +1,12 @@
+using System;
+
 namespace GrapeCity.Spreadsheet
 {
-    [System.Flags]
+    /// <summary>What a protected workbook or sheet locks besides cells.</summary>
+    [Flags]
     public enum ProtectionLocks
     {
+        None = 0,
+        Shapes = 1,
     }
 }

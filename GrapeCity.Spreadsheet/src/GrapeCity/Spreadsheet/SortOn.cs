@@ -1,15 +1,11 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>SortOn values as the callers name them.</summary>
+    /// <summary>What a sort key compares: the cell value, its fill colour, its font colour, or its conditional-format icon.</summary>
     public enum SortOn
     {
-        Background = 0,
-        CellColor = 1,
-        CellValue = 2,
-        CellValues = 3,
-        FontColor = 4,
-        Foreground = 5,
-        Icon = 6,
-        Value = 7,
+        Value = 0,
+        Background = 1,
+        Foreground = 2,
+        Icon = 3,
     }
 }

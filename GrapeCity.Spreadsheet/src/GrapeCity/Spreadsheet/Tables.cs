@@ -11,7 +11,26 @@ namespace GrapeCity.Spreadsheet
         private readonly List<Table> items = new List<Table>();
         private readonly Worksheet sheet;
 
-        internal Tables(Worksheet sheet) { this.sheet = sheet; }
+        public Tables(Worksheet sheet) { this.sheet = sheet; }
+
+        public Table FindByName(string name) => this[name];
+
+        /// <summary>The table holding the cell (row, column), or null.</summary>
+        public Table Find(int row, int column) => items.Find(t => t.Location.Contains(row, column));
+
+        public Table Get(int row, int column) => Find(row, column);
+
+        /// <summary>The tables meeting the block (only those inside it when <paramref name="isContained"/>).</summary>
+        public Table[] Query(Reference range, bool isContained)
+        {
+            return items.FindAll(t =>
+            {
+                var r = t.Location;
+                return isContained ? range.Contains(r.Row, r.Column) && range.Contains(r.Row2, r.Column2) : range.Intersects(r);
+            }).ToArray();
+        }
+
+        public Table[] Query(int row, int column, int row2, int column2, bool isContained) => Query(new Reference(row, column, row2, column2), isContained);
 
         public int Count => items.Count;
 

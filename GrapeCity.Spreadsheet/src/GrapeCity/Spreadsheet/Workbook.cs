@@ -1,36 +1,78 @@
+using System;
 using System.Collections.Generic;
 using GrapeCity.CalcEngine;
+using GrapeCity.Core;
+using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.PivotTables;
+using GrapeCity.Spreadsheet.Slicers;
+using GrapeCity.Spreadsheet.UI;
 
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>
-    /// A workbook: its sheets, defined names, styles, tables and pivot caches. Formulas are computed when read,
-    /// and every change makes the next read compute them again.
+    /// A workbook: its sheets, defined names, styles and theme, tables and pivot caches, protection and document
+    /// properties. Formulas are computed when read, and every change makes the next read compute them again.
     /// </summary>
     public class Workbook : WorkbookBase, IWorkbook
     {
         private Worksheet activeSheet;
         private int version;
+        private readonly List<Worksheet> selected = new List<Worksheet>();
+        private readonly List<SlicerCache> slicerCaches = new List<SlicerCache>();
 
         public Workbook(WorkbookSet workbookSet, string name)
+            : this(workbookSet, name, false)
+        {
+        }
+
+        /// <summary>A workbook; <paramref name="legacyMode"/> keeps the earlier grid's style behaviour.</summary>
+        public Workbook(WorkbookSet workbookSet, string name, bool legacyMode)
             : base(workbookSet, name)
         {
+            LegacyMode = legacyMode;
             Worksheets = new Worksheets(this);
-            Names = new Names(this, null);
-            Styles = new StyleTable(this);
+            names = new Names(this, null);
+            var factory = workbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+            Styles = factory.GetStyles(this, legacyMode) ?? new StyleTable(this);
             Theme = new Theme();
             TableStyles = new TableStyles();
             PivotCaches = new PivotCaches(this);
+            CompatibleFeatures = new CompatibleFeatures();
+            BuiltinDocumentProperties = new DocumentProperties { Created = DateTime.Now, LastModified = DateTime.Now };
+            CustomDocumentProperties = new CustomDocumentProperties();
+            Colors = new WorkbookColors();
+            SheetTabRatio = 0.6;
         }
+
+        private readonly Names names;
+
+        public bool LegacyMode { get; }
 
         public Worksheets Worksheets { get; }
 
-        public Names Names { get; }
+        public override Names Names => names;
 
         public Styles Styles { get; }
 
         public Theme Theme { get; private set; }
+
+        public TableStyles TableStyles { get; }
+
+        public PivotCaches PivotCaches { get; }
+
+        public CompatibleFeatures CompatibleFeatures { get; }
+
+        public DocumentProperties BuiltinDocumentProperties { get; set; }
+
+        public IDocumentProperties CustomDocumentProperties { get; }
+
+        public IColorPalette Colors { get; }
+
+        /// <summary>The file the workbook was opened from or saved to, or null.</summary>
+        public string FullName { get; set; }
+
+        /// <summary>The folder of <see cref="FullName"/>.</summary>
+        public string Path => string.IsNullOrEmpty(FullName) ? null : System.IO.Path.GetDirectoryName(FullName);
 
         /// <summary>Dates count from 1904 rather than 1900.</summary>
         public bool Date1904 { get; set; }
@@ -38,18 +80,52 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The options values of this workbook are formatted with.</summary>
         public FormatOptions FormatOptions => Date1904 ? FormatOptions.Date1904 : FormatOptions.None;
 
-        /// <summary>Takes a copy of another theme.</summary>
-        public void ApplyTheme(Theme theme)
+        /// <summary>The share of the window width the sheet tabs take (0..1).</summary>
+        public double SheetTabRatio { get; set; }
+
+        public WorkbookLocks Locks { get; private set; }
+
+        public ProtectionMode Protection => Locks == WorkbookLocks.None ? ProtectionMode.None : ProtectionMode.Sheet;
+
+        public bool ProtectStructure => (Locks & WorkbookLocks.LockStructure) != 0;
+
+        /// <summary>The threaded comment being edited, or null.</summary>
+        public ICommentThreaded EditingCommentThreaded { get; set; }
+
+        /// <summary>The comment the mouse is over, or null.</summary>
+        public object HoverComment { get; set; }
+
+        public string[] LinkSources => new string[0];
+
+        public IChart ActiveChart => null;
+
+        #region protection
+
+        public void Protect(WorkbookLocks locks, string password)
         {
-            if (theme != null) Theme = theme.Clone();
-            Invalidate();
+            Locks = locks;
+            ProtectionPassword = password;
+            WorkbookSet?.NotifyState(new WorkbookStateEventArgs { DocumentProperties = true });
         }
 
-        public TableStyles TableStyles { get; }
+        /// <summary>Removes the protection when the password matches; true when unprotected.</summary>
+        public bool Unprotect(string password)
+        {
+            if (!string.IsNullOrEmpty(ProtectionPassword) && ProtectionPassword != password) return false;
+            Locks = WorkbookLocks.None;
+            ProtectionPassword = null;
+            return true;
+        }
 
-        public PivotCaches PivotCaches { get; }
+        internal string ProtectionPassword { get; private set; }
 
-        public virtual Worksheet ActiveSheet
+        #endregion
+
+        #region sheets
+
+        public ISheets Sheets => new SheetCollection(this);
+
+        public override Worksheet ActiveSheet
         {
             get
             {
@@ -57,8 +133,97 @@ namespace GrapeCity.Spreadsheet
                     return activeSheet;
                 return Worksheets.Count > 0 ? Worksheets[0] : null;
             }
-            set { activeSheet = value; }
+            set
+            {
+                if (value == activeSheet) return;
+                var ui = WorkbookSet?.UIManager;
+                if (value != null && ui != null && !ui.NotifyBeforeActivateSheet(value)) return;
+                activeSheet = value;
+                if (value != null && !selected.Contains(value))
+                {
+                    selected.Clear();
+                    selected.Add(value);
+                }
+                if (value != null)
+                {
+                    OnSheetActivate(value);
+                    ui?.NotifyAfterActivateSheet(value);
+                }
+            }
         }
+
+        public int ActiveSheetIndex
+        {
+            get => ActiveSheet == null ? -1 : Worksheets.IndexOf(ActiveSheet);
+            set => ActiveSheet = value >= 0 && value < Worksheets.Count ? Worksheets[value] : null;
+        }
+
+        /// <summary>Called when a sheet became active.</summary>
+        public virtual void OnSheetActivate(ISheet sheet)
+        {
+        }
+
+        /// <summary>The selected sheets (the tabs selected together); at least the active sheet.</summary>
+        public ISheets SelectedSheets
+        {
+            get
+            {
+                selected.RemoveAll(s => Worksheets.IndexOf(s) < 0);
+                if (selected.Count == 0 && ActiveSheet != null) selected.Add(ActiveSheet);
+                return new SheetCollection(this, selected.ToArray());
+            }
+        }
+
+        public bool ContainsMultipleSelectedWorksheets => SelectedSheets.Count > 1;
+
+        /// <summary>Selects sheets; <paramref name="replace"/> drops the selection first.</summary>
+        public void Select(bool replace, params Worksheet[] sheets)
+        {
+            if (replace) selected.Clear();
+            foreach (var s in sheets)
+                if (s != null && !selected.Contains(s)) selected.Add(s);
+            foreach (Worksheet s in Worksheets) s.View.TabSelected = selected.Contains(s);
+        }
+
+        /// <summary>The sheet a formula names, without case.</summary>
+        internal Worksheet FindSheet(string name)
+        {
+            foreach (Worksheet s in Worksheets)
+                if (string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase))
+                    return s;
+            return null;
+        }
+
+        #endregion
+
+        #region tables and names
+
+        /// <summary>The table of that name on any sheet, or null.</summary>
+        public Table GetTable(string name)
+        {
+            foreach (Worksheet s in Worksheets)
+            {
+                var t = s.Tables.FindByName(name);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        public bool ContainsDefinedName()
+        {
+            if (Names.Count > 0) return true;
+            foreach (Worksheet s in Worksheets) if (s.Names.Count > 0) return true;
+            return false;
+        }
+
+        public ISlicerCaches SlicerCaches => new SlicerCacheCollection(slicerCaches);
+
+        internal List<SlicerCache> SlicerCacheList => slicerCaches;
+
+        #endregion
+
+        /// <summary>The ranges being copied in this workbook (the clipboard copy under way), or none.</summary>
+        public WorksheetReference[] CopyingRanges => WorkbookSet?.CopyingWorkbook == this ? WorkbookSet.CopyingRanges : new WorksheetReference[0];
 
         /// <summary>Bumped by every change; computed values older than it are computed again.</summary>
         internal int Version => version;
@@ -76,13 +241,29 @@ namespace GrapeCity.Spreadsheet
                 sheet.CalculateAll();
         }
 
-        /// <summary>The sheet a formula names, without case.</summary>
-        internal Worksheet FindSheet(string name)
+        /// <summary>Takes a copy of another theme.</summary>
+        public void ApplyTheme(Theme theme)
         {
-            foreach (Worksheet s in Worksheets)
-                if (string.Equals(s.Name, name, System.StringComparison.OrdinalIgnoreCase))
-                    return s;
-            return null;
+            if (theme != null) Theme = theme.Clone();
+            Invalidate();
+        }
+
+        /// <summary>Empties the workbook: one new sheet, no names, default styles kept.</summary>
+        public virtual void Reset()
+        {
+            foreach (var s in new List<Worksheet>(Worksheets)) Worksheets.Remove(s);
+            Names.Clear();
+            Worksheets.Add();
+            activeSheet = null;
+            selected.Clear();
+            BuiltinDocumentProperties = new DocumentProperties { Created = DateTime.Now, LastModified = DateTime.Now };
+            Invalidate();
+        }
+
+        /// <summary>Takes the workbook out of its set (discarding it when <paramref name="dispose"/>).</summary>
+        public void Close(bool saveChanges, string fileName, bool dispose)
+        {
+            WorkbookSet?.Workbooks.Remove(this, dispose);
         }
 
         /// <summary>Rewrites the references of every formula and name pointing at <paramref name="sheet"/> after rows or columns moved.</summary>
@@ -113,5 +294,7 @@ namespace GrapeCity.Spreadsheet
         WorkbookSet IWorkbook.WorkbookSet => WorkbookSet;
 
         #endregion
+
+        public override string ToString() => Name;
     }
 }

@@ -3,7 +3,7 @@ using GrapeCity.CalcEngine;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>
-    /// What every workbook has: its set, its name and its formula engine.
+    /// What every workbook has: its set, its name, its formula engine, its defined names and active sheet.
     /// </summary>
     public abstract class WorkbookBase
     {
@@ -20,5 +20,9 @@ namespace GrapeCity.Spreadsheet
         public string Name { get; set; }
 
         public FormulaEngine FormulaEngine { get; }
+
+        public abstract Names Names { get; }
+
+        public abstract Worksheet ActiveSheet { get; set; }
     }
 }

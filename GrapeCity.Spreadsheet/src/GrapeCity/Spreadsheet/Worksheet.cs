@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
     /// A worksheet: cells holding values, formulas and styles. A formula's value is computed when read and kept
     /// until anything in the workbook changes.
     /// </summary>
-    public class Worksheet : WorksheetBase, IWorksheet, IReferenceSource
+    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource
     {
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
         private string name;
@@ -20,7 +20,11 @@ namespace GrapeCity.Spreadsheet
             Workbook = workbook;
             this.name = name;
             Names = new Names(workbook, this);
-            Tables = new Tables(this);
+            var factory = workbook?.WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+            Tables = factory.GetTables(this);
+            View = new WorksheetView(this);
+            LayoutManager = factory.CreateLayoutManager(this);
+            Behaviors = workbook?.WorkbookSet?.DefaultBehaviors ?? Behaviors.None;
         }
 
         public Workbook Workbook { get; }
@@ -83,8 +87,9 @@ namespace GrapeCity.Spreadsheet
         {
             var c = Find(row, column);
             if (c == null) return null;
+            if (c.InArray) return ArrayElement(c, row, column);
             if (c.Formula == null) return c.Value;
-            return Compute(c, row, column);
+            return Compute(c, row, column, false);
         }
 
         /// <summary>Sets a value (clearing the cell's formula unless the set keeps formulas); object[,] fills a block from this cell.</summary>
@@ -160,10 +165,10 @@ namespace GrapeCity.Spreadsheet
 
         public bool HasFormula(int row, int column) => Find(row, column)?.Formula != null;
 
-        private object Compute(CellData c, int row, int column)
+        private object Compute(CellData c, int row, int column, bool asArray)
         {
             int version = Workbook.Version;
-            if (c.ComputedVersion >= version) return c.Computed;
+            if (c.ComputedVersion >= version) return asArray || !(c.Computed is object[,] a0) ? c.Computed : a0[0, 0];
             if (c.Evaluating)
                 return c.ComputedVersion >= 0 ? c.Computed : 0.0; // a circular reference reads the last value (0 at first)
             c.Evaluating = true;
@@ -176,7 +181,7 @@ namespace GrapeCity.Spreadsheet
             {
                 c.Evaluating = false;
             }
-            return c.Computed;
+            return asArray || !(c.Computed is object[,] a) ? c.Computed : (a.Length > 0 ? a[0, 0] : null);
         }
 
         /// <summary>Computes every formula of this sheet now.</summary>
@@ -186,7 +191,7 @@ namespace GrapeCity.Spreadsheet
         {
             foreach (var kv in cells.ToList())
                 if (kv.Value.Formula != null)
-                    Compute(kv.Value, (int)(kv.Key >> 20), (int)(kv.Key & 0xFFFFF));
+                    Compute(kv.Value, (int)(kv.Key >> 20), (int)(kv.Key & 0xFFFFF), kv.Value.InArray);
         }
 
         #endregion

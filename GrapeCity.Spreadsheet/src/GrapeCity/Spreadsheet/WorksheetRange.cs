@@ -19,6 +19,15 @@ namespace GrapeCity.Spreadsheet
             ColumnCount = columnCount;
         }
 
+        /// <summary>A range of several blocks (its first block is the range itself).</summary>
+        internal WorksheetRange(Worksheet sheet, Reference[] areas)
+            : this(sheet, areas[0].Row, areas[0].Column, areas[0].RowCount, areas[0].ColumnCount)
+        {
+            this.areas = areas;
+        }
+
+        private readonly Reference[] areas;
+
         public IWorksheet Worksheet => sheet;
 
         public int Row { get; }

@@ -30,10 +30,36 @@ namespace GrapeCity.Spreadsheet
                 name = NextName();
             if (owner.FindSheet(name) != null)
                 throw new ArgumentException("A sheet named '" + name + "' already exists.", nameof(name));
-            var sheet = new Worksheet(owner, name);
-            items.Add(sheet);
-            owner.Invalidate();
+            return Insert(items.Count, name);
+        }
+
+        /// <summary>Adds a sheet at <paramref name="index"/> (made by the set's factory).</summary>
+        public Worksheet Insert(int index, string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                name = NextName();
+            if (owner.FindSheet(name) != null)
+                throw new ArgumentException("A sheet named '" + name + "' already exists.", nameof(name));
+            var factory = owner.WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+            var sheet = factory.GetWorksheet(name, WorksheetType.Worksheet, owner);
+            Insert(index, sheet);
             return sheet;
+        }
+
+        /// <summary>Puts a sheet made for this workbook at <paramref name="index"/>.</summary>
+        public void Insert(int index, Worksheet sheet)
+        {
+            if (sheet == null || items.Contains(sheet)) return;
+            items.Insert(Math.Max(0, Math.Min(index, items.Count)), sheet);
+            owner.Invalidate();
+        }
+
+        /// <summary>Moves a sheet to <paramref name="index"/> in the tab order.</summary>
+        public void Move(Worksheet sheet, int index)
+        {
+            if (!items.Remove(sheet)) return;
+            items.Insert(Math.Max(0, Math.Min(index, items.Count)), sheet);
+            owner.Invalidate();
         }
 
         /// <summary>Removes a sheet; formulas naming it then give #REF!.</summary>

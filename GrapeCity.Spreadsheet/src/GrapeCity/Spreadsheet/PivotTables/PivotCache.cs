@@ -20,6 +20,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             Refresh();
         }
 
+        internal IList<PivotTable> PivotTables => pivotTables;
+
         public IRange SourceRange => table != null ? table.Range : range;
 
         internal string[] FieldNames { get; private set; }

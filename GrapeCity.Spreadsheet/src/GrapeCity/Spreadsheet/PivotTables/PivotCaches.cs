@@ -10,6 +10,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         internal PivotCaches(Workbook workbook) { this.workbook = workbook; }
 
+        internal System.Collections.Generic.IEnumerable<PivotCache> Items => items;
+
         public int Count => items.Count;
 
         public IPivotCache this[int index] => items[index];

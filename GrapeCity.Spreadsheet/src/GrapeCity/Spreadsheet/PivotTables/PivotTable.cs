@@ -24,6 +24,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
         private int order;
         private bool refreshing;
 
+        internal Worksheet Worksheet => sheet;
+
         internal PivotTable(PivotCache cache, Worksheet sheet, int top, int left, string name)
         {
             this.cache = cache;

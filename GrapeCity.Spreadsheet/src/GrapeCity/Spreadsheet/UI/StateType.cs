@@ -1,13 +1,14 @@
 namespace GrapeCity.Spreadsheet.UI
 {
-    /// <summary>StateType values as the callers name them.</summary>
+    /// <summary>What a UI state change is about.</summary>
     public enum StateType
     {
-        Normal = 0,
-        All = 1,
-        Cell = 2,
-        Cells = 3,
-        Dirty = 4,
-        WorkbookView = 5,
+        Cell = 0,
+        Worksheet = 1,
+        Workbook = 2,
+        System = 3,
+        User = 4,
+        Chart = 5,
+        WorksheetActivation = 6,
     }
 }

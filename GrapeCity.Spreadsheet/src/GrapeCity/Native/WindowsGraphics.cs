@@ -1,0 +1,202 @@
+using System;
+using System.Drawing;
+using GrapeCity.Spreadsheet;
+
+namespace GrapeCity.Native
+{
+    /// <summary>
+    /// Measures and draws the text of cells on a device. A host derives from it to give its device (its graphics
+    /// handle); without one, text is measured on an in-memory surface.
+    /// </summary>
+    public abstract class WindowsGraphics : IDisposable
+    {
+        /// <summary>What drawing a cell's text needs besides the text: font, padding, indent, rotation, overflow, zoom.</summary>
+        public struct TextPaintingData
+        {
+            public static readonly TextPaintingData Empty = new TextPaintingData { ZoomFactor = 1 };
+
+            public static TextPaintingData Create(Spreadsheet.Workbook workbook, Drawing.IDrawingContext context, ref Spreadsheet.Font font)
+                => new TextPaintingData { Font = font, ZoomFactor = 1 };
+
+            public Spreadsheet.Font Font { get; set; }
+
+            public object Value { get; set; }
+
+            public int PaddingLeft { get; set; }
+
+            public int PaddingTop { get; set; }
+
+            public int PaddingRight { get; set; }
+
+            public int PaddingBottom { get; set; }
+
+            public int Indent { get; set; }
+
+            public Direction IndentDirection { get; set; }
+
+            public bool IgnoreMultipleLinesIndent { get; set; }
+
+            public int TextRotation { get; set; }
+
+            public bool HorizontalOverflow { get; set; }
+
+            public bool VerticalOverflow { get; set; }
+
+            public bool? RightToLeft { get; set; }
+
+            public bool IsGrayscale { get; set; }
+
+            public bool AutoFormatNumber { get; set; }
+
+            public float ZoomFactor { get; set; }
+        }
+
+        private static readonly Bitmap measuringBitmap = new Bitmap(1, 1);
+        private Graphics measuring;
+
+        protected WindowsGraphics(int overrideDpi)
+        {
+            DeviceDpiY = overrideDpi > 0 ? overrideDpi : 96;
+        }
+
+        public int DeviceDpiY { get; }
+
+        /// <summary>The handle of the device, when the host has one open.</summary>
+        public IntPtr Hdc { get; set; }
+
+        /// <summary>True when the device keeps the transform of the graphics it came from.</summary>
+        public bool PreserveTransform { get; set; } = true;
+
+        /// <summary>A surface that measures text for a workbook.</summary>
+        public static WindowsGraphics GetMeasuringGraphics(Spreadsheet.Workbook workbook) => new MeasuringGraphics();
+
+        private sealed class MeasuringGraphics : WindowsGraphics
+        {
+            internal MeasuringGraphics() : base(96) { }
+        }
+
+        /// <summary>A font size scaled by a zoom factor (rounded to whole pixels at 96 dpi).</summary>
+        public static double ZoomFontSize(double size, double zoom) => zoom == 1 ? size : Math.Round(size * zoom * 96 / 72) * 72 / 96;
+
+        protected virtual IntPtr GetHdc(bool painting = true) => Hdc;
+
+        protected virtual void ReleaseHdc()
+        {
+        }
+
+        protected virtual void AcquireDevice()
+        {
+        }
+
+        protected virtual void ReleaseDevice()
+        {
+        }
+
+        /// <summary>Draws a picture in a rectangle (grey when <paramref name="isGrayscale"/>); a host with a device draws it.</summary>
+        protected virtual void DrawImage(IGraphic image, Drawing.Rect r, bool isGrayscale)
+        {
+        }
+
+        public virtual bool IsFontExisted(string name)
+        {
+            using (var f = new System.Drawing.Font(name, 10))
+                return string.Equals(f.Name, name, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private Graphics Surface
+        {
+            get
+            {
+                if (measuring == null)
+                {
+                    var hdc = GetHdc(false);
+                    measuring = hdc != IntPtr.Zero ? Graphics.FromHdc(hdc) : Graphics.FromImage(measuringBitmap);
+                }
+                return measuring;
+            }
+        }
+
+        /// <summary>A device font of a cell font at a zoom.</summary>
+        public WindowsFont GetWindowsFont(Spreadsheet.Font font, int zoomPercent = 100, bool synthesized = false)
+        {
+            var f = font.Fallback();
+            var style = System.Drawing.FontStyle.Regular;
+            if (f.Bold) style |= System.Drawing.FontStyle.Bold;
+            if (f.Italic) style |= System.Drawing.FontStyle.Italic;
+            if (f.Underline != UnderlineStyle.None) style |= System.Drawing.FontStyle.Underline;
+            if (f.Strikethrough) style |= System.Drawing.FontStyle.Strikeout;
+            return new WindowsFont(new System.Drawing.Font(f.Name, (float)(f.Size * zoomPercent / 100.0), style, GraphicsUnit.Point));
+        }
+
+        public void Delete(WindowsFont font) => font?.Dispose();
+
+        /// <summary>The size in pixels formatted text takes (wrapped to <paramref name="limit"/>'s width when it has one).</summary>
+        public Drawing.SizeInt MeasureText(Spreadsheet.Workbook workbook, ref FormatResult text, Drawing.SizeInt limit, ref TextPaintingData data, TextFormatFlags flags)
+        {
+            using (var wf = GetWindowsFont(data.Font, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
+            {
+                var s = limit.Width > 0 ? Surface.MeasureString(text.Text ?? string.Empty, wf.Font, limit.Width) : Surface.MeasureString(text.Text ?? string.Empty, wf.Font);
+                return new Drawing.SizeInt((int)Math.Ceiling(s.Width) + data.PaddingLeft + data.PaddingRight, (int)Math.Ceiling(s.Height) + data.PaddingTop + data.PaddingBottom);
+            }
+        }
+
+        /// <summary>Draws formatted text in a rectangle.</summary>
+        public void DrawText(Spreadsheet.Workbook workbook, ref FormatResult text, ref Drawing.Rect bounds, ref TextPaintingData data, TextFormatFlags flags)
+        {
+            var g = Surface;
+            var font = data.Font.Fallback();
+            using (var wf = GetWindowsFont(font, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
+            using (var brush = new SolidBrush(font.Color.IsEmpty() || font.Color.IsAutoColor() ? System.Drawing.Color.Black : System.Drawing.Color.FromArgb(font.Color.ToArgb(workbook?.Theme?.Colors))))
+            {
+                var r = new RectangleF(bounds.Left + data.PaddingLeft, bounds.Top + data.PaddingTop, bounds.Width - data.PaddingLeft - data.PaddingRight, bounds.Height - data.PaddingTop - data.PaddingBottom);
+                g.DrawString(text.Text ?? string.Empty, wf.Font, brush, r);
+            }
+        }
+
+        /// <summary>The height a row needs for the font.</summary>
+        public int GetPreferredRowHeight(Spreadsheet.Font font)
+        {
+            using (var wf = GetWindowsFont(font)) return wf.GetLineHeight() + 4;
+        }
+
+        /// <summary>A number as text that fits the width: fewer decimals, or #'s when even the integer part doesn't fit.</summary>
+        public string GetAutoNumberFormatText(object value, double width)
+        {
+            if (!(value is double d)) return Convert.ToString(value, System.Globalization.CultureInfo.CurrentCulture);
+            using (var f = new System.Drawing.Font("Calibri", 11))
+            {
+                for (int decimals = 10; decimals >= 0; decimals--)
+                {
+                    string s = Math.Round(d, decimals).ToString("0." + new string('#', decimals), System.Globalization.CultureInfo.CurrentCulture).TrimEnd('.');
+                    if (Surface.MeasureString(s, f).Width <= width) return s;
+                }
+                int n = Math.Max(1, (int)(width / Surface.MeasureString("#", f).Width));
+                return new string('#', n);
+            }
+        }
+
+        public void StartGdiPrinting()
+        {
+        }
+
+        public void StopGdiPrinting()
+        {
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing && measuring != null)
+            {
+                measuring.Dispose();
+                measuring = null;
+                ReleaseHdc();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>A picture on a sheet.</summary>
+    public interface IPicture : IShape
+    {
+        IGraphic Graphic { get; }
+    }
+}

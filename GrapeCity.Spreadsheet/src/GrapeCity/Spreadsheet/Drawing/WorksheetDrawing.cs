@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using GrapeCity.Drawing;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>The drawing layer of a sheet: its shapes, pictures, notes and charts, their z-order and the selected ones.</summary>
+    public class WorksheetDrawing : IShapes
+    {
+        private readonly List<Shape> shapes = new List<Shape>();
+        private readonly List<DrawingObject> selected = new List<DrawingObject>();
+        private int nextId = 1;
+
+        public WorksheetDrawing(Worksheet worksheet)
+        {
+            Worksheet = worksheet;
+        }
+
+        public Worksheet Worksheet { get; }
+
+        /// <summary>What a host keeps while the user edits a shape (its points, its crop...).</summary>
+        public ShapeEditingData ShapeEditingData { get; set; }
+
+        public int Count => shapes.Count;
+
+        public Shape this[int index] => shapes[index];
+
+        IShape IShapes.this[int index] => shapes[index];
+
+        IShape IShapes.this[string name] => Find(name);
+
+        public Shape Find(string name) => shapes.Find(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>Adds a shape on top, naming it when unnamed ("Rectangle 1").</summary>
+        public T Add<T>(T shape) where T : Shape
+        {
+            shape.WorksheetDrawing = this;
+            if (string.IsNullOrEmpty(shape.Name))
+                shape.Name = shape.Type + " " + (nextId++).ToString(CultureInfo.InvariantCulture);
+            shapes.Add(shape);
+            Notify(shape, ShapeChangeType.Add);
+            return shape;
+        }
+
+        public void Remove(DrawingObject obj)
+        {
+            if (obj is Shape s && shapes.Remove(s))
+            {
+                selected.Remove(s);
+                Notify(s, ShapeChangeType.Remove);
+                s.WorksheetDrawing = null;
+            }
+        }
+
+        /// <summary>The note box of a comment, or null.</summary>
+        public CellNote FindNote(Comment comment) => shapes.Find(s => s is CellNote n && n.Comment == comment) as CellNote;
+
+        public bool ContainsSelectedDrawingObjects => selected.Count > 0;
+
+        public DrawingObject[] GetSelectedDrawingObjects() => selected.ToArray();
+
+        internal void Select(DrawingObject obj, bool add)
+        {
+            if (!add) DeselectAll();
+            if (!selected.Contains(obj)) selected.Add(obj);
+            obj.SetSelected(true);
+            if (obj is Shape s) Notify(s, ShapeChangeType.Select);
+        }
+
+        public void Deselect(DrawingObject obj)
+        {
+            if (selected.Remove(obj))
+            {
+                obj.SetSelected(false);
+                if (obj is Shape s) Notify(s, ShapeChangeType.Deselect);
+            }
+        }
+
+        public void DeselectAll()
+        {
+            foreach (var o in selected.ToArray()) Deselect(o);
+        }
+
+        /// <summary>Moves a shape in the z-order (to the top when <paramref name="toFront"/>, else to the bottom).</summary>
+        public void ZOrder(Shape shape, bool toFront)
+        {
+            if (!shapes.Remove(shape)) return;
+            if (toFront) shapes.Add(shape); else shapes.Insert(0, shape);
+            Notify(shape, ShapeChangeType.ShapeUpdated);
+        }
+
+        /// <summary>The rectangle (pixels from the sheet's top-left) between two anchors.</summary>
+        public Rectangle GetRectangle(AnchorPoint start, AnchorPoint end)
+        {
+            var layout = Worksheet.LayoutManager;
+            double x1 = layout.GetDistance(0, start.Column, 1, false) + start.ColumnOffset;
+            double y1 = layout.GetDistance(0, start.Row, 1, true) + start.RowOffset;
+            double x2 = layout.GetDistance(0, end.Column, 1, false) + end.ColumnOffset;
+            double y2 = layout.GetDistance(0, end.Row, 1, true) + end.RowOffset;
+            return new Rectangle(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2));
+        }
+
+        /// <summary>The anchor of a point (pixels from the sheet's top-left).</summary>
+        public AnchorPoint GetAnchorPoint(double x, double y)
+        {
+            var layout = Worksheet.LayoutManager;
+            int row = 0, column = 0;
+            double top = 0, left = 0;
+            while (row < Worksheet.RowCount - 1 && top + layout.GetRowHeight(row) <= y) top += layout.GetRowHeight(row++);
+            while (column < Worksheet.ColumnCount - 1 && left + layout.GetColumnWidth(column) <= x) left += layout.GetColumnWidth(column++);
+            return new AnchorPoint(row, y - top, column, x - left);
+        }
+
+        /// <summary>Adds a shape of a kind over a rectangle (pixels).</summary>
+        public Shape CreateNewShape(ShapeType type, Rectangle bounds)
+        {
+            var s = new Shape(this, type) { StartAnchorPoint = GetAnchorPoint(bounds.Left, bounds.Top), EndAnchorPoint = GetAnchorPoint(bounds.Right, bounds.Bottom) };
+            return Add(s);
+        }
+
+        private void Notify(Shape shape, ShapeChangeType type)
+        {
+            Worksheet.WorkbookSet?.UIManager?.NotifyShapeChanged(Worksheet, new ShapeEventArgs(shape, type));
+        }
+
+        public IEnumerator<IShape> GetEnumerator()
+        {
+            foreach (var s in shapes) yield return s;
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

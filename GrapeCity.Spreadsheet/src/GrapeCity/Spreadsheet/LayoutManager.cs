@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using GrapeCity.Spreadsheet.Storages;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>
+    /// The layout of a sheet: row heights and column widths (pixels), hidden rows and columns, merged blocks,
+    /// page breaks, frozen and pinned rows and columns, and the outlines.
+    /// </summary>
+    public class LayoutManager
+    {
+        private readonly Dictionary<int, int> rowHeights = new Dictionary<int, int>();
+        private readonly Dictionary<int, int> columnWidths = new Dictionary<int, int>();
+        private readonly IndexBitmap hiddenRows = new IndexBitmap();
+        private readonly IndexBitmap hiddenColumns = new IndexBitmap();
+        private readonly IndexBitmap autoHeightRows = new IndexBitmap();
+        private readonly HashSet<int> pinnedRows = new HashSet<int>();
+        private readonly HashSet<int> pinnedColumns = new HashSet<int>();
+
+        public LayoutManager(Worksheet worksheet)
+        {
+            Worksheet = worksheet;
+            DefaultRowHeight = 20;
+            DefaultColumnWidth = 64;
+            MergedCells = new MergedCellStorage(4);
+            RowBreaks = new PageBreaks();
+            ColumnBreaks = new PageBreaks();
+            RowOutline = new Outline(this, true);
+            ColumnOutline = new Outline(this, false);
+        }
+
+        public Worksheet Worksheet { get; }
+
+        public int DefaultRowHeight { get; set; }
+
+        public int DefaultColumnWidth { get; set; }
+
+        public MergedCellStorage MergedCells { get; }
+
+        public PageBreaks RowBreaks { get; }
+
+        public PageBreaks ColumnBreaks { get; }
+
+        public Outline RowOutline { get; }
+
+        public Outline ColumnOutline { get; }
+
+        /// <summary>The rows and columns kept in view at the top-left (frozen panes).</summary>
+        public int FrozenRowCount { get; set; }
+
+        public int FrozenColumnCount { get; set; }
+
+        #region sizes
+
+        /// <summary>The height of a row in pixels (0 when hidden).</summary>
+        public int GetRowHeight(int row) => hiddenRows.Get(row) ? 0 : GetRowSize(row);
+
+        public int GetColumnWidth(int column) => hiddenColumns.Get(column) ? 0 : GetColumnSize(column);
+
+        /// <summary>The height a row has when shown.</summary>
+        public int GetRowSize(int row) => rowHeights.TryGetValue(row, out var h) ? h : DefaultRowHeight;
+
+        public int GetColumnSize(int column) => columnWidths.TryGetValue(column, out var w) ? w : DefaultColumnWidth;
+
+        public void SetRowHeight(int row, int height)
+        {
+            if (height < 0) height = DefaultRowHeight;
+            rowHeights[row] = height;
+            autoHeightRows.Clear(row);
+            Changed();
+        }
+
+        public void SetColumnWidth(int column, int width)
+        {
+            if (width < 0) width = DefaultColumnWidth;
+            columnWidths[column] = width;
+            Changed();
+        }
+
+        /// <summary>Sets rows [row, row2] to fit their content (the default height here; the host measures).</summary>
+        public void SetAutoRowHeight(int row, int row2)
+        {
+            for (int r = row; r <= row2; r++)
+            {
+                rowHeights.Remove(r);
+                autoHeightRows.Set(r);
+            }
+            Changed();
+        }
+
+        public bool IsAutoRowHeight(int row) => autoHeightRows.Get(row);
+
+        /// <summary>The size every row (column) of [start, end] has alike, or -1.</summary>
+        public int GetCommonSize(bool rows, int start, int end)
+        {
+            int size = rows ? GetRowSize(start) : GetColumnSize(start);
+            for (int i = start + 1; i <= end; i++)
+                if ((rows ? GetRowSize(i) : GetColumnSize(i)) != size) return -1;
+            return size;
+        }
+
+        /// <summary>The pixels from the start of <paramref name="start"/> to the start of <paramref name="end"/> at <paramref name="zoom"/>.</summary>
+        public double GetDistance(int start, int end, double zoom, bool rows)
+        {
+            if (end <= start) return 0;
+            double sum = 0;
+            int defaultSize = rows ? DefaultRowHeight : DefaultColumnWidth;
+            var sizes = rows ? rowHeights : columnWidths;
+            var hidden = rows ? hiddenRows : hiddenColumns;
+            long plain = end - start;
+            foreach (var kv in sizes)
+                if (kv.Key >= start && kv.Key < end && !hidden.Get(kv.Key)) { sum += kv.Value; plain--; }
+            for (int i = hidden.Next(start); i >= 0 && i < end; i = hidden.Next(i + 1))
+                if (!sizes.ContainsKey(i)) plain--;
+            sum += plain * (double)defaultSize;
+            return sum * zoom;
+        }
+
+        #endregion
+
+        #region visibility
+
+        public bool IsRowVisible(int row) => !hiddenRows.Get(row);
+
+        public bool IsColumnVisible(int column) => !hiddenColumns.Get(column);
+
+        public void SetRowVisible(int row, bool visible)
+        {
+            hiddenRows.Set(row, !visible);
+            Changed();
+        }
+
+        public void SetColumnVisible(int column, bool visible)
+        {
+            hiddenColumns.Set(column, !visible);
+            Changed();
+        }
+
+        /// <summary>The hidden rows.</summary>
+        public IndexBitmap GetRowAxisVisibility() => hiddenRows;
+
+        public IndexBitmap GetColumnAxisVisibility() => hiddenColumns;
+
+        /// <summary>The next row after <paramref name="row"/> whose visibility differs from its, or the row count.</summary>
+        public int NextDifferenceVisibleRow(int row) => NextDifference(hiddenRows, row, Worksheet.RowCount, 1);
+
+        public int NextDifferenceVisibleColumn(int column) => NextDifference(hiddenColumns, column, Worksheet.ColumnCount, 1);
+
+        public int PreviousDifferenceVisibleRow(int row) => NextDifference(hiddenRows, row, -1, -1);
+
+        public int PreviousDifferenceVisibleColumn(int column) => NextDifference(hiddenColumns, column, -1, -1);
+
+        private static int NextDifference(IndexBitmap hidden, int index, int limit, int step)
+        {
+            bool h = hidden.Get(index);
+            for (int i = index + step; i != limit; i += step)
+                if (hidden.Get(i) != h) return i;
+            return limit;
+        }
+
+        #endregion
+
+        #region merged cells
+
+        public bool IsMergedCellAvailable() => !MergedCells.IsEmpty();
+
+        public bool IsMergedCellAvailable(int row, int column, int row2, int column2) => MergedCells.ContainsMergedCell(row, column, row2, column2);
+
+        public bool FindMergedCell(int row, int column, out Reference block) => MergedCells.Find(row, column, out block);
+
+        public bool FindMergedCell(int row, int column, int row2, int column2, out Reference block) => MergedCells.Find(row, column, row2, column2, out block);
+
+        public bool FindMergedCell(int row, int column, int row2, int column2, ref Reference[] blocks)
+        {
+            MergedCells.Find(row, column, row2, column2, ref blocks, out int count);
+            if (blocks.Length != count) Array.Resize(ref blocks, count);
+            return count > 0;
+        }
+
+        /// <summary>The range grown to cover every merged block it meets.</summary>
+        public Reference FindOverlapMergedCell(int row, int column, int row2, int column2)
+        {
+            var r = new Reference(row, column, row2, column2);
+            bool grown = true;
+            while (grown)
+            {
+                grown = false;
+                foreach (var b in MergedCells.Find(r.Row, r.Column, r.Row2, r.Column2))
+                {
+                    if (r.Contains(b.Row, b.Column) && r.Contains(b.Row2, b.Column2)) continue;
+                    r = new Reference(Math.Min(r.Row, b.Row), Math.Min(r.Column, b.Column), Math.Max(r.Row2, b.Row2), Math.Max(r.Column2, b.Column2));
+                    grown = true;
+                }
+            }
+            return r;
+        }
+
+        #endregion
+
+        #region panes and pinned
+
+        public int GetPaneRow(int pane) => pane == 0 ? 0 : FrozenRowCount;
+
+        public int GetPaneColumn(int pane) => pane == 0 ? 0 : FrozenColumnCount;
+
+        /// <summary>Freezes the rows above <paramref name="row"/> (pane 1 starts there).</summary>
+        public void SetPaneRow(int pane, int row)
+        {
+            if (pane > 0) FrozenRowCount = Math.Max(0, row);
+            Changed();
+        }
+
+        public void SetPaneColumn(int pane, int column)
+        {
+            if (pane > 0) FrozenColumnCount = Math.Max(0, column);
+            Changed();
+        }
+
+        public bool IsPinnedRow(int row) => pinnedRows.Contains(row);
+
+        public bool IsPinnedColumn(int column) => pinnedColumns.Contains(column);
+
+        public void SetPinnedRow(int row, bool pinned)
+        {
+            if (pinned) pinnedRows.Add(row); else pinnedRows.Remove(row);
+        }
+
+        public void SetPinnedColumn(int column, bool pinned)
+        {
+            if (pinned) pinnedColumns.Add(column); else pinnedColumns.Remove(column);
+        }
+
+        public int[] GetPinnedRows()
+        {
+            var a = new List<int>(pinnedRows);
+            a.Sort();
+            return a.ToArray();
+        }
+
+        public int[] GetPinnedColumns()
+        {
+            var a = new List<int>(pinnedColumns);
+            a.Sort();
+            return a.ToArray();
+        }
+
+        #endregion
+
+        /// <summary>
+        /// The row (column) a page ending at <paramref name="start"/> plus <paramref name="pageSize"/> pixels breaks before:
+        /// a manual break comes first (<paramref name="manual"/> true), else the first row that no longer fits.
+        /// </summary>
+        public int GetNextPageBreak(int start, float pageSize, double zoom, bool rows, out bool manual)
+        {
+            var breaks = rows ? RowBreaks : ColumnBreaks;
+            int count = rows ? Worksheet.RowCount : Worksheet.ColumnCount;
+            double used = 0;
+            for (int i = start; i < count; i++)
+            {
+                if (i > start && breaks.GetBreak(i) != PageBreak.None) { manual = true; return i; }
+                double size = (rows ? GetRowHeight(i) : GetColumnWidth(i)) * zoom;
+                if (used + size > pageSize && i > start) { manual = false; return i; }
+                used += size;
+            }
+            manual = false;
+            return count;
+        }
+
+        /// <summary>Moves the layout after rows or columns were inserted (count &gt; 0) or deleted (count &lt; 0).</summary>
+        internal void Shift(bool rows, int index, int count)
+        {
+            var sizes = rows ? rowHeights : columnWidths;
+            var moved = new Dictionary<int, int>();
+            foreach (var kv in sizes)
+            {
+                int k = kv.Key;
+                if (k >= index)
+                {
+                    if (count < 0 && k < index - count) continue;
+                    k += count;
+                }
+                moved[k] = kv.Value;
+            }
+            sizes.Clear();
+            foreach (var kv in moved) sizes[kv.Key] = kv.Value;
+            ShiftBits(rows ? hiddenRows : hiddenColumns, index, count);
+            (rows ? RowBreaks : ColumnBreaks).Shift(index, count);
+            if (rows)
+            {
+                if (count > 0) MergedCells.InsertRows(index, count); else MergedCells.RemoveRows(index, -count, true);
+            }
+            else
+            {
+                if (count > 0) MergedCells.InsertColumns(index, count); else MergedCells.RemoveColumns(index, -count, true);
+            }
+        }
+
+        private static void ShiftBits(IndexBitmap bits, int index, int count)
+        {
+            var set = new List<int>();
+            for (int i = bits.Next(0); i >= 0; i = bits.Next(i + 1)) set.Add(i);
+            bits.Clear();
+            foreach (int i in set)
+            {
+                int k = i;
+                if (k >= index)
+                {
+                    if (count < 0 && k < index - count) continue;
+                    k += count;
+                }
+                bits.Set(k);
+            }
+        }
+
+        private void Changed() => Worksheet.Workbook?.Invalidate();
+    }
+}

@@ -1,0 +1,34 @@
+namespace GrapeCity.Spreadsheet.Slicers
+{
+    /// <summary>A slicer on a sheet: buttons for the items of its cache's field, in a frame.</summary>
+    public class Slicer
+    {
+        public Slicer(SlicerCache cache, string name)
+        {
+            SlicerCache = cache;
+            Name = name;
+            cache?.Slicers.Add(this);
+        }
+
+        public string Name { get; set; }
+
+        public string Caption { get; set; }
+
+        public SlicerCache SlicerCache { get; }
+
+        public bool MultiSelect { get; set; }
+
+        /// <summary>The item under the mouse, or -1.</summary>
+        public int HoveredIndex { get; set; } = -1;
+
+        public int ColumnCount { get; set; } = 1;
+
+        /// <summary>Data a host keeps with the slicer (its scroll and selection state).</summary>
+        public object Data { get; set; }
+
+        /// <summary>The frame the slicer is in, or null.</summary>
+        public Drawing.GraphicFrame Parent { get; set; }
+
+        public Drawing.DrawingObject Root => Parent?.Root;
+    }
+}

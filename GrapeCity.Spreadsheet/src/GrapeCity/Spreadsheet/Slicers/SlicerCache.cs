@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+namespace GrapeCity.Spreadsheet.Slicers
+{
+    /// <summary>What the slicers of one field share: the field they filter and the items selected.</summary>
+    public class SlicerCache
+    {
+        public SlicerCache(string name, string sourceName)
+        {
+        Name = name;
+        SourceName = sourceName;
+        }
+
+        public string Name { get; set; }
+
+        /// <summary>The name of the table or pivot table whose field the slicers filter.</summary>
+        public string SourceName { get; set; }
+
+        /// <summary>The field the slicers filter.</summary>
+        public string FieldName { get; set; }
+
+        /// <summary>The slicers that show this cache.</summary>
+        public List<Slicer> Slicers { get; } = new List<Slicer>();
+
+        /// <summary>The items the slicers show as selected (all when empty).</summary>
+        public HashSet<string> SelectedItems { get; } = new HashSet<string>();
+    }
+}

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>
+    /// A sort of a range of a sheet (or a table, or an auto filter) by its keys: the rows (or columns) are reordered,
+    /// their values, formulas and styles moving with them. Numbers sort before text before logicals before errors,
+    /// and empty cells always last.
+    /// </summary>
+    public class Sort : ISort
+    {
+        private readonly Worksheet sheet;
+        private readonly object owner;
+
+        public Sort(Worksheet sheet, object owner = null)
+        {
+            this.sheet = sheet;
+            this.owner = owner;
+        }
+
+        public Reference Range { get; set; }
+
+        public SortFields SortFields { get; } = new SortFields();
+
+        ISortFields ISort.SortFields => SortFields;
+
+        public YesNoGuess Header { get; set; } = YesNoGuess.No;
+
+        public SortOrientation Orientation { get; set; } = SortOrientation.Rows;
+
+        public bool MatchCase { get; set; }
+
+        public int Count => SortFields.Count;
+
+        public Worksheet GetWorksheet() => sheet;
+
+        /// <summary>What the sort belongs to (a table or an auto filter), or null for a plain range.</summary>
+        public object GetSortOwner() => owner;
+
+        public void SetRange(Reference range) => Range = range;
+
+        public void Clear()
+        {
+            SortFields.Clear();
+        }
+
+        void ISort.Apply() => Apply(true, false);
+
+        public object Apply(bool notify, bool includeFrozen) => Apply(notify, includeFrozen, false);
+
+        /// <summary>Sorts the range; gives the new order (the old index of each row or column, in its new place).</summary>
+        public object Apply(bool notify, bool includeFrozen, bool includeTrailingFrozen)
+        {
+            if (SortFields.Count == 0) return new int[0];
+            bool byRows = Orientation == SortOrientation.Rows;
+            var range = Range;
+            int first = byRows ? range.Row : range.Column;
+            int last = byRows ? range.Row2 : range.Column2;
+            if (Header == YesNoGuess.Yes || (Header == YesNoGuess.Guess && sheet.HasHeaders(range.Row, range.Column, range.Row2, range.Column2))) first++;
+            // Entire rows or columns sort only as far as the data goes.
+            sheet.GetUsedBounds(out int lastRow, out int lastCol);
+            last = Math.Min(last, byRows ? lastRow : lastCol);
+            if (last <= first) return new int[0];
+            int n = last - first + 1;
+            var order = new int[n];
+            for (int i = 0; i < n; i++) order[i] = i;
+            var keys = new object[SortFields.Count][];
+            for (int k = 0; k < SortFields.Count; k++)
+            {
+                keys[k] = new object[n];
+                var f = SortFields[k];
+                for (int i = 0; i < n; i++)
+                {
+                    int r = byRows ? first + i : range.Row + f.Index;
+                    int c = byRows ? range.Column + f.Index : first + i;
+                    keys[k][i] = KeyOf(f, r, c);
+                }
+            }
+            Array.Sort(order, (a, b) =>
+            {
+                for (int k = 0; k < SortFields.Count; k++)
+                {
+                    int cmp = Compare(SortFields[k], keys[k][a], keys[k][b]);
+                    if (cmp != 0) return cmp;
+                }
+                return a.CompareTo(b);
+            });
+            // A stable sort keeps equal rows in place: Array.Sort is not stable, so ties compare by position above.
+            Reorder(byRows, first, order, range);
+            var result = new int[n];
+            for (int i = 0; i < n; i++) result[i] = first + order[i];
+            if (notify)
+                sheet.WorkbookSet?.NotifyState(new UI.WorksheetStateEventArgs { Sort = true });
+            return result;
+        }
+
+        private object KeyOf(SortField f, int row, int column)
+        {
+            switch (f.SortOn)
+            {
+                case SortOn.Background:
+                    {
+                        var fill = sheet.GetStyleFormat(row, column, true).Fill;
+                        return Matches(f.SortOnValue, fill) ? 0 : 1;
+                    }
+                case SortOn.Foreground:
+                    {
+                        var color = sheet.GetStyleFormat(row, column, true).Font.Color;
+                        return Matches(f.SortOnValue, color) ? 0 : 1;
+                    }
+                case SortOn.Icon:
+                    {
+                        CfExecutedResult result;
+                        sheet.Workbook.Styles.GetRenderStyle(sheet, row, column, CellRenderOptions.None, out result);
+                        return f.SortOnValue is CfIcon icon && result.Icon.Equals(icon) ? 0 : 1;
+                    }
+                default:
+                    {
+                        var v = CellValue.Normalize(sheet.GetValue(row, column));
+                        if (f.DataOption == SortDataOption.TextAsNumbers && v is string s && double.TryParse(s, NumberStyles.Any, sheet.WorkbookSet?.Culture ?? CultureInfo.CurrentCulture, out double d))
+                            return d;
+                        return v;
+                    }
+            }
+        }
+
+        private static bool Matches(object wanted, Fill fill)
+        {
+            if (wanted is Fill f) return f == fill || (!f.IsEmpty() && f.BackgroundColor == fill.BackgroundColor && f.PatternType == fill.PatternType);
+            if (wanted is Color c) return fill.BackgroundColor == c;
+            return wanted == null && (fill.IsEmpty() || fill.IsNoFill());
+        }
+
+        private static bool Matches(object wanted, Color color)
+        {
+            if (wanted is Color c) return c == color || (c.IsAutoColor() && (color.IsEmpty() || color.IsAutoColor()));
+            return wanted == null && (color.IsEmpty() || color.IsAutoColor());
+        }
+
+        private int Compare(SortField f, object a, object b)
+        {
+            // Empty cells go last whatever the order.
+            if (a == null || b == null) return a == null ? (b == null ? 0 : 1) : -1;
+            int cmp;
+            if (f.SortOn != SortOn.Value) cmp = ((int)a).CompareTo((int)b);
+            else if (!string.IsNullOrEmpty(f.CustomOrder)) cmp = CustomRank(f.CustomOrder, a).CompareTo(CustomRank(f.CustomOrder, b));
+            else cmp = CompareValues(a, b);
+            return f.Order == SortOrder.Descending && f.SortOn == SortOn.Value ? -cmp : cmp;
+        }
+
+        private static int CustomRank(string list, object v)
+        {
+            var items = list.Split(',');
+            string s = Convert.ToString(v, CultureInfo.CurrentCulture);
+            for (int i = 0; i < items.Length; i++)
+                if (string.Equals(items[i].Trim(), s, StringComparison.OrdinalIgnoreCase)) return i;
+            return items.Length;
+        }
+
+        private int CompareValues(object a, object b)
+        {
+            int ra = Rank(a), rb = Rank(b);
+            if (ra != rb) return ra.CompareTo(rb);
+            if (a is double da && b is double db) return da.CompareTo(db);
+            if (a is bool ba && b is bool bb) return ba.CompareTo(bb);
+            if (a is string sa && b is string sb)
+                return string.Compare(sa, sb, sheet.WorkbookSet?.Culture ?? CultureInfo.CurrentCulture, MatchCase ? CompareOptions.None : CompareOptions.IgnoreCase);
+            return 0;
+        }
+
+        private static int Rank(object v) => v is double ? 0 : v is string ? 1 : v is bool ? 2 : 3;
+
+        private void Reorder(bool byRows, int first, int[] order, Reference range)
+        {
+            int n = order.Length;
+            int width = byRows ? range.ColumnCount : range.RowCount;
+            int span = byRows ? range.Column : range.Row;
+            if (byRows && range.ColumnCount >= sheet.ColumnCount)
+            {
+                sheet.GetUsedBounds(out _, out int lc);
+                width = lc + 1;
+            }
+            var copy = new Worksheet(sheet.Workbook, "~sort") { RowCount = byRows ? n : width, ColumnCount = byRows ? width : n };
+            for (int i = 0; i < n; i++)
+            {
+                if (byRows) sheet.Copy(first + order[i], span, i, 0, 1, width, ManipulationOptions.All, copy);
+                else sheet.Copy(span, first + order[i], 0, i, width, 1, ManipulationOptions.All, copy);
+            }
+            if (byRows) copy.Copy(0, 0, first, span, n, width, ManipulationOptions.All, sheet);
+            else copy.Copy(0, 0, span, first, width, n, ManipulationOptions.All, sheet);
+        }
+    }
+}

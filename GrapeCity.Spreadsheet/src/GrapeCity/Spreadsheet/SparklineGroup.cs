@@ -1,0 +1,132 @@
+using System.Collections;
+using System.Collections.Generic;
+
+namespace GrapeCity.Spreadsheet
+{
+    /// <summary>Sparklines drawn alike: a line, column or win/loss chart per cell with shared settings.</summary>
+    public class SparklineGroup : ISparklineGroup, IEnumerable<Sparkline>
+    {
+        private readonly List<Sparkline> items = new List<Sparkline>();
+
+        public SparklineGroup(Worksheet worksheet)
+        {
+            Worksheet = worksheet;
+            Setting = new SparklineSetting();
+            DateRange = new SparklineDataSource(worksheet, null);
+        }
+
+        public Worksheet Worksheet { get; }
+
+        public SparkType Type { get; set; }
+
+        public SparklineSetting Setting { get; set; }
+
+        public SparklineDataSource DateRange { get; private set; }
+
+        public object Tag { get; set; }
+
+        public int Count => items.Count;
+
+        public Sparkline this[int index] => items[index];
+
+        public Sparkline Add(int row, int column, string dataFormula)
+        {
+            var s = new Sparkline(this, row, column, dataFormula);
+            items.Add(s);
+            Worksheet.Sparklines.Put(s);
+            return s;
+        }
+
+        internal void Remove(Sparkline s) => items.Remove(s);
+
+        public void ModifyDateRange(string formula) => DateRange = new SparklineDataSource(Worksheet, formula);
+
+        public Color SeriesColor { get => Setting.SeriesColor; set => Setting.SeriesColor = value; }
+
+        public Color NegativeColor { get => Setting.NegativeColor; set => Setting.NegativeColor = value; }
+
+        public Color AxisColor { get => Setting.AxisColor; set => Setting.AxisColor = value; }
+
+        public Color MarkersColor { get => Setting.MarkersColor; set => Setting.MarkersColor = value; }
+
+        public Color FirstColor { get => Setting.FirstColor; set => Setting.FirstColor = value; }
+
+        public Color LastColor { get => Setting.LastColor; set => Setting.LastColor = value; }
+
+        public Color HighColor { get => Setting.HighColor; set => Setting.HighColor = value; }
+
+        public Color LowColor { get => Setting.LowColor; set => Setting.LowColor = value; }
+
+        public bool ShowFirst { get => Setting.ShowFirst; set => Setting.ShowFirst = value; }
+
+        public bool ShowLast { get => Setting.ShowLast; set => Setting.ShowLast = value; }
+
+        public bool ShowHigh { get => Setting.ShowHigh; set => Setting.ShowHigh = value; }
+
+        public bool ShowLow { get => Setting.ShowLow; set => Setting.ShowLow = value; }
+
+        public bool ShowNegative { get => Setting.ShowNegative; set => Setting.ShowNegative = value; }
+
+        public bool ShowMarkers { get => Setting.ShowMarkers; set => Setting.ShowMarkers = value; }
+
+        public bool DisplayXAxis { get => Setting.DisplayXAxis; set => Setting.DisplayXAxis = value; }
+
+        public bool DisplayHidden { get => Setting.DisplayHidden; set => Setting.DisplayHidden = value; }
+
+        public bool IsDateAxis { get => Setting.IsDateAxis; set => Setting.IsDateAxis = value; }
+
+        public bool RightToLeft { get => Setting.RightToLeft; set => Setting.RightToLeft = value; }
+
+        public double LineWeight { get => Setting.LineWeight; set => Setting.LineWeight = value; }
+
+        public DisplayBlanksAs DisplayBlanksAs { get => Setting.DisplayBlanksAs; set => Setting.DisplayBlanksAs = value; }
+
+        public SparkScale MinAxisType { get => Setting.MinAxisType; set => Setting.MinAxisType = value; }
+
+        public SparkScale MaxAxisType { get => Setting.MaxAxisType; set => Setting.MaxAxisType = value; }
+
+        public double ManualMin { get => Setting.ManualMin; set => Setting.ManualMin = value; }
+
+        public double ManualMax { get => Setting.ManualMax; set => Setting.ManualMax = value; }
+
+        /// <summary>The axes, read and set through the group's settings.</summary>
+        public SparklineAxes Axes
+        {
+            get
+            {
+                var a = new SparklineAxes();
+                a.Horizontal.Axis.Visible = DisplayXAxis;
+                a.Horizontal.Axis.Color = AxisColor;
+                a.Horizontal.IsDateAxis = IsDateAxis;
+                a.Horizontal.RightToLeftPlotOrder = RightToLeft;
+                a.Vertical.MinScaleType = MinAxisType;
+                a.Vertical.MaxScaleType = MaxAxisType;
+                a.Vertical.CustomMinScaleValue = ManualMin;
+                a.Vertical.CustomMaxScaleValue = ManualMax;
+                return a;
+            }
+        }
+
+        public SparklinePoints Points
+        {
+            get
+            {
+                var p = new SparklinePoints();
+                p.Firstpoint.Visible = ShowFirst; p.Firstpoint.Color = FirstColor;
+                p.Lastpoint.Visible = ShowLast; p.Lastpoint.Color = LastColor;
+                p.Highpoint.Visible = ShowHigh; p.Highpoint.Color = HighColor;
+                p.Lowpoint.Visible = ShowLow; p.Lowpoint.Color = LowColor;
+                p.Negative.Visible = ShowNegative; p.Negative.Color = NegativeColor;
+                p.Markers.Visible = ShowMarkers; p.Markers.Color = MarkersColor;
+                return p;
+            }
+        }
+
+        /// <summary>Removes the group and its sparklines from the sheet.</summary>
+        public void Delete() => Worksheet.Sparklines.RemoveGroup(this);
+
+        public IEnumerator<Sparkline> GetEnumerator() => items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => items.GetEnumerator();
+    }
+}

@@ -1,0 +1,41 @@
+using GrapeCity.Spreadsheet;
+using Xunit;
+
+namespace GrapeCity.Spreadsheet.Tests
+{
+    public class SortFilterRules
+    {
+        private static Worksheet Sheet(params object[] column)
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.SetValue(0, 0, "Key");
+            for (int i = 0; i < column.Length; i++) sheet.SetValue(i + 1, 0, column[i]);
+            return sheet;
+        }
+
+        [Fact]
+        public void SortPutsNumbersBeforeTextAndEmptyCellsLast()
+        {
+            var sheet = Sheet("b", 3.0, null, 1.0, "a");
+            sheet.SetValue(3, 1, "row of null");
+            var sort = new Sort(sheet) { Range = new Reference(0, 0, 5, 1), Header = YesNoGuess.Yes };
+            sort.SortFields.Add(0, SortOn.Value, SortOrder.Ascending, SortDataOption.Normal);
+            sort.Apply(false, false);
+            Assert.Equal(new object[] { 1.0, 3.0, "a", "b", null }, new[] { sheet.GetValue(1, 0), sheet.GetValue(2, 0), sheet.GetValue(3, 0), sheet.GetValue(4, 0), sheet.GetValue(5, 0) });
+            Assert.Equal("row of null", sheet.GetValue(5, 1));
+        }
+
+        [Fact]
+        public void AutoFilterHidesRowsFailingTheCriterionAndShowAllDataBringsThemBack()
+        {
+            var sheet = Sheet(5.0, 15.0, 25.0);
+            var filter = sheet.CreateAutoFilter(0, 0, 3, 0);
+            filter.AddFilter(0, new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.GreaterThan, 10.0)), true, true, false, false);
+            Assert.False(sheet.LayoutManager.IsRowVisible(1));
+            Assert.True(sheet.LayoutManager.IsRowVisible(2));
+            Assert.True(sheet.LayoutManager.IsRowVisible(3));
+            filter.ShowAllData(true);
+            Assert.True(sheet.LayoutManager.IsRowVisible(1));
+        }
+    }
+}

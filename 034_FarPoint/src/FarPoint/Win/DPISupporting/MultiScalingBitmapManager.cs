@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Reflection;
+
+namespace FarPoint.Win.DPISupporting
+{
+	/// <summary>
+	/// One embedded bitmap at the scales it is asked for: each scale is loaded once (through
+	/// DPIUtils.GetBitmap, which picks the closest scaled variant of the resource) and kept
+	/// until Clear or Dispose. The bitmaps returned belong to the manager.
+	/// </summary>
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	public class MultiScalingBitmapManager : IDisposable
+	{
+		private readonly Assembly _assembly;
+		private readonly string _resourceName;
+		private readonly Dictionary<float, Bitmap> _bitmaps = new Dictionary<float, Bitmap>();
+
+		public MultiScalingBitmapManager(Assembly assembly, string resourceName)
+		{
+			_assembly = assembly;
+			_resourceName = resourceName;
+		}
+
+		public Assembly Assembly { get { return _assembly; } }
+
+		public string ResourceName { get { return _resourceName; } }
+
+		/// <summary>
+		/// The bitmap at the scale of the screen.
+		/// </summary>
+		public Bitmap GetBitmap()
+		{
+			return GetBitmap(DPIUtils.ScaleFactor);
+		}
+
+		/// <summary>
+		/// The bitmap at the scale factor (1 is 96 DPI); null when the resource is missing.
+		/// </summary>
+		public Bitmap GetBitmap(float scaleFactor)
+		{
+			Bitmap bitmap;
+			lock (_bitmaps)
+			{
+				if (!_bitmaps.TryGetValue(scaleFactor, out bitmap))
+				{
+					bitmap = DPIUtils.GetBitmap(_assembly, _resourceName, scaleFactor);
+					_bitmaps.Add(scaleFactor, bitmap);
+				}
+			}
+			return bitmap;
+		}
+
+		/// <summary>
+		/// Disposes the bitmaps loaded so far; they are loaded again when asked for.
+		/// </summary>
+		public void Clear()
+		{
+			lock (_bitmaps)
+			{
+				foreach (Bitmap bitmap in _bitmaps.Values)
+				{
+					if (bitmap != null)
+					{
+						bitmap.Dispose();
+					}
+				}
+				_bitmaps.Clear();
+			}
+		}
+
+		public void Dispose()
+		{
+			Clear();
+		}
+	}
+}

@@ -10,10 +10,16 @@ namespace FarPoint.Web.Spread
     /// <summary>
     /// The callback members of the spreadsheet file readers and writers that the other parts of
     /// this class do not take in the same form: each passes on to the form held there. The grid
-    /// has no drawing shapes, no right-to-left layout and no row or column outline.
+    /// has no drawing shapes, no right-to-left layout and no row or column outline. The writer
+    /// asks which grid it writes for.
     /// </summary>
-    internal partial class Excel
+    internal partial class Excel : ISupportedProduct
     {
+        public SupportedProduct Product
+        {
+            get { return SupportedProduct.SpreadWeb; }
+        }
+
         public bool ExcelGetRightToLeft()
         {
             return false;

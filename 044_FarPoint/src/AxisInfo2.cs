@@ -10,7 +10,7 @@ using System.Security.Permissions;
 /// explicit value equal to the default can be told apart from an unset one.
 /// </summary>
 [Serializable()]
-internal class AxisInfo2 : ISerializable, ICloneable {
+internal class AxisExtensionCopy : ISerializable, ICloneable {
 
 	/// <summary>
 	/// Version 1 added the auto filter and auto sort indexes, and version 2 added the start and end
@@ -59,13 +59,13 @@ internal class AxisInfo2 : ISerializable, ICloneable {
 	private int _startIndex = -1;
 	private int _endIndex = -1;
 
-	public AxisInfo2() {}
+	public AxisExtensionCopy() {}
 
 	/// <summary>
 	/// Each value is read only when its flag was saved as true, because GetObjectData writes a
 	/// value entry only for settings that were set.
 	/// </summary>
-	private AxisInfo2(SerializationInfo info, StreamingContext context) {
+	private AxisExtensionCopy(SerializationInfo info, StreamingContext context) {
 		int version = info.GetInt32("AxisInfo_saveVersion");
 
 		bool tagSetTemp = info.GetBoolean ("IsTagSet");
@@ -225,7 +225,7 @@ internal class AxisInfo2 : ISerializable, ICloneable {
 	/// copied.
 	/// </summary>
 	public object Clone() {
-		AxisInfo2 result = new AxisInfo2();
+		AxisExtensionCopy result = new AxisExtensionCopy();
 		if (this.HasResizable()) {
 			result.Resizable = this.Resizable;
 		}
@@ -261,7 +261,7 @@ internal class AxisInfo2 : ISerializable, ICloneable {
 	/// Only the settings that the source has set overwrite this one, so a null source or a source
 	/// with nothing set leaves this object unchanged. The start and end indexes are never merged.
 	/// </summary>
-	public void MergeFrom(AxisInfo2 source) {
+	public void MergeFrom(AxisExtensionCopy source) {
 		if (source != null) {
 			if (source.sizeSet) {
 				size = source.size;

@@ -257,7 +257,7 @@ namespace FarPoint.Win.Spread.Model
 				return false;
 			}
 			// PopulatedEnd of 0 means no individual entry has been stored.
-			return defaultInfo.IsEmpty() && individualInfo.PopulatedEnd == 0;
+			return defaultInfo.IsDefault() && individualInfo.PopulatedEnd == 0;
 		}
 
         /// <summary>
@@ -953,7 +953,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 if (index == -1)
                 {
-                    defaultInfo.Clear();
+                    defaultInfo.Reset();
                     index = 0;
                     count = this.Count;
                     _visibleItemsCount = -1;
@@ -972,13 +972,13 @@ namespace FarPoint.Win.Spread.Model
         private AxisExtensionCopy GetSpanModelReadOnly(int index)
         {
             //No need to clone
-            _spanDefaults.Clear();
+            _spanDefaults.Reset();
             // Default values are copied first so an individual entry's set properties override
             // them.
-            _spanDefaults.CopyFrom(defaultInfo);
+            _spanDefaults.MergeFrom(defaultInfo);
             if (0 <= index && index < _count)
             {
-                _spanDefaults.CopyFrom((AxisExtensionCopy)individualInfo[index]);
+                _spanDefaults.MergeFrom((AxisExtensionCopy)individualInfo[index]);
             }
             return _spanDefaults;
         }
@@ -1351,7 +1351,7 @@ namespace FarPoint.Win.Spread.Model
 
             if (obj is AxisExtensionCopy)
             {
-                h = ((AxisExtensionCopy)obj).GetProperties();
+                h = ((AxisExtensionCopy)obj).ToHashtable();
                 if (h != null)
                 {
                     numProperties = h.Count;

@@ -400,7 +400,7 @@ namespace FarPoint.Win.Spread.Model
 		}
 
 
-		public event FarPoint.Win.Spread.AggregateEventHandler Aggregate
+		public event FarPoint.Win.Spread.Model.AggregateEventHandler Aggregate
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
@@ -986,7 +986,7 @@ namespace FarPoint.Win.Spread.Model
 
 
 
-		public event FarPoint.Win.Spread.ReferenceStyleEventHandle ReferenceStyleChanged
+		public event FarPoint.Win.Spread.Model.ReferenceStyleEventHandle ReferenceStyleChanged
 		{
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add

@@ -219,7 +219,7 @@ namespace FarPoint.Win.Spread.Model
 
 		private AxisExtensionData ConvertAxisInfoToExtendData(AxisExtensionCopy info)
 		{
-			if (info != null && !info.IsEmpty())
+			if (info != null && !info.IsDefault())
 			{
 				var data = new AxisExtensionData();
 				if (info.HasMergePolicy())
@@ -251,7 +251,7 @@ namespace FarPoint.Win.Spread.Model
 
 		private void SetAxisInfoToSC(AxisExtensionCopy info, int index)
 		{
-			if (info != null && !info.IsEmpty())
+			if (info != null && !info.IsDefault())
 			{
 				if (info.HasVisible())
 				{

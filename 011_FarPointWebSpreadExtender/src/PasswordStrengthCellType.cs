@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Web.UI.WebControls;
 using AjaxControlToolkit;
 using System.Web.UI;
-using AjaxControlToolkit.Design;
 
 namespace FarPoint.Web.Spread.Extender
 {

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI;
 using System.Web.Script.Serialization;
 using System.Web.UI.Design;
-using AjaxControlToolkit.Design;
 using FarPoint.Web.Spread.Model;
 
 namespace FarPoint.Web.Spread.Extender

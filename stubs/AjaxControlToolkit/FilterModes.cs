@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.FilterModes.
+namespace AjaxControlToolkit
+{
+    public enum FilterModes
+    {
+        ValidChars,
+        InvalidChars
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.MaskedEditInputDirection.
+namespace AjaxControlToolkit
+{
+    public enum MaskedEditInputDirection
+    {
+        LeftToRight,
+        RightToLeft
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.MaskedEditUserTimeFormat.
+namespace AjaxControlToolkit
+{
+    public enum MaskedEditUserTimeFormat
+    {
+        None,
+        TwentyFourHour
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.RatingDirection.
+namespace AjaxControlToolkit
+{
+    public enum RatingDirection
+    {
+        LeftToRightTopToBottom,
+        RightToLeftBottomToTop
+    }
+}

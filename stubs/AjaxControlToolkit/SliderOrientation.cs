@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.SliderOrientation.
+namespace AjaxControlToolkit
+{
+    public enum SliderOrientation
+    {
+        Horizontal,
+        Vertical
+    }
+}

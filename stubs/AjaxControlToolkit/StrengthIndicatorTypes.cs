@@ -1,0 +1,9 @@
+// Stand-in for AjaxControlToolkit.StrengthIndicatorTypes.
+namespace AjaxControlToolkit
+{
+    public enum StrengthIndicatorTypes
+    {
+        Text,
+        BarIndicator
+    }
+}

@@ -20,5 +20,21 @@ namespace FarPoint.Web.Spread.Tests
                 Assert.Contains("the_ralraNo", site.Get(script.Groups[1].Value.TrimStart('/')));
             }
         }
-    }
+    
+        [Fact]
+        public void Page033EditsADateColumnWithTheCalendarCellType()
+        {
+            using (var site = new Site("033_InvalidDateFormat"))
+            {
+                const string page = "InvalidDate.aspx";
+                site.Get(page);
+
+                site.PostBack(page, "RalraNo1", "Update", site.GridData("RalraNo1", 0, 0, 0, 0, "03/05/2024"));
+
+                // The posted text is parsed with the column's MM/dd/yyyy format and shown back in it.
+                Assert.Contains("03/05/2024", site.Html);
+                Assert.Contains("AjaxControlToolkit.CalendarBehavior", site.Html);
+            }
+        }
+}
 }

@@ -36,35 +36,35 @@ internal class SheetNamedStyle : FarPoint.Win.Spread.NamedStyle, System.Runtime.
         }
     }
 
-    internal override GrapeCity.Spreadsheet.Win.SpreadWorkbook olg
+    internal override GrapeCity.Spreadsheet.Win.SpreadWorkbook Book
     {
         get
         {
             // With a source style present, the workbook and style id are read from and written to
             // the source, so both objects always agree.
             if (this.parentStyle != null)
-                return this.parentStyle.olg;
+                return this.parentStyle.Book;
             else
-                return base.olg;
+                return base.Book;
         }
-        set { base.olg = value; }
+        set { base.Book = value; }
     }
 
-    internal override int rvq
+    internal override int ID
     {
         get
         {
             if (this.parentStyle != null)
-                return this.parentStyle.rvq;
+                return this.parentStyle.ID;
             else
-                return base.rvq;
+                return base.ID;
         }
         set
         {
             if (this.parentStyle != null)
-                this.parentStyle.rvq = value;
+                this.parentStyle.ID = value;
             else
-                base.rvq = value;
+                base.ID = value;
         }
     }
 
@@ -243,7 +243,7 @@ internal class SheetNamedStyle : FarPoint.Win.Spread.NamedStyle, System.Runtime.
             this.raiseChanged = false;// clear changed
             // Values are copied only when no workbook is linked and the sender has the same name.
             // OnChanged is raised either way.
-            if (this.olg == null &&
+            if (this.Book == null &&
                 this.Name == ((NamedStyle)sender).Name)
             {
                 this.CopyFrom((NamedStyle)sender);

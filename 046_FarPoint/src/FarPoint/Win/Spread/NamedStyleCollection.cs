@@ -802,9 +802,9 @@ namespace FarPoint.Win.Spread
                 ((StyleInfo)style).SetPropertyFlag(134217728);
                 indexByName[sName] = workbook.SetStyleInfo(style, 1);
                 string sParent = style.Parent;
-                // SetName(false) is followed by re-assigning the name and parent, which were saved
+                // Reset is followed by re-assigning the name and parent, which were saved
                 // beforehand so this step does not lose them.
-                style.SetName(false);
+                style.Reset();
                 style.Name = sName;
                 style.Parent = sParent;
                 style.AddRefNamedStyle(workbook, indexByName[sName], false);

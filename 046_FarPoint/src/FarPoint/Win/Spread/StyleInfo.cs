@@ -997,7 +997,7 @@ namespace FarPoint.Win.Spread
             {
                 // A negative width or height throws before anything changes. Zero is accepted.
                 if(value.Width < 0 || value.Height < 0)
-                    throw new ArgumentOutOfRangeException("value", value, SpreadResources2.ResourceStrings2.GetString("StyleInfo.InvalidNoteIndicatorSize"));
+                    throw new ArgumentOutOfRangeException("value", value, SpreadResources.ResourceStrings2.GetString("StyleInfo.InvalidNoteIndicatorSize"));
                 noteIndicatorSize = value;
                 // The flag is set only when the size differs from 3 by 3. For example, 3 by 4 sets
                 // it and 3 by 3 clears it.
@@ -1788,6 +1788,14 @@ namespace FarPoint.Win.Spread
         public override bool IsVerticalAlignmentSet()
         {
             return (_propSetInt & 8) != 0;
+        }
+
+        /// <summary>
+        /// Gets whether the style sets no property at all (not even a parent).
+        /// </summary>
+        public bool IsEmpty
+        {
+            get { return _propSetInt == 0; }
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using FarPoint.Win.Spread.UI;
 /// <summary>
 /// Works out the appearance that applies in the given context.
 /// </summary>
-internal interface IStyleResolver
+internal interface IActualStyleResolver
 {
     AppearanceStyleInfo GetActualStyle(DynamicStyleInfoContext context);
 }

@@ -19,7 +19,7 @@ namespace GrapeCity.Drawing
 
         public Rectangle TileRect { get; set; }
 
-        public int TileFlipMode { get; set; }
+        public TileFlipMode TileFlipMode { get; set; }
 
         public int GradientStyle { get; set; }
 

@@ -53,7 +53,7 @@ namespace GrapeCity.Drawing
 
         public AspectRatio Aspect { get; set; }
 
-        public int TileFlipMode { get; set; }
+        public TileFlipMode TileFlipMode { get; set; }
 
         /// <summary>True when the picture tiles the shape rather than stretching over it.</summary>
         public bool TitlePictureAsTexture { get; set; }

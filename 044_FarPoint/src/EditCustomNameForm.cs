@@ -496,7 +496,7 @@ internal class EditCustomNameForm : ModelessFormBase
     {
         get
         {
-            return SpreadResources.resx;
+            return SpreadResources.ResourceStrings2;
         }
     }
 

@@ -226,7 +226,7 @@ internal partial class TableResizeForm : ModelessFormBase
             Close();
         }
 
-        ResourceManager resources = SpreadResources.Strings;
+        ResourceManager resources = SpreadResources.ResourceStrings2;
 
         TableResizeUndoAction undo = null;
 
@@ -298,13 +298,13 @@ internal partial class TableResizeForm : ModelessFormBase
                     int minimumWidth = 1;
                     if (right < minimumWidth)//other shrink
                     { 
-                        warmingMessageBox(SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+                        warmingMessageBox(SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
                         return;
                     }
 
                     if (activeSheet != null && this.m_tableView.FirstColumnIndex + right > activeSheet.ColumnCount)
                     {
-                        warmingMessageBox(SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+                        warmingMessageBox(SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
                         return;
                     }
                 }
@@ -324,7 +324,7 @@ internal partial class TableResizeForm : ModelessFormBase
                     }
                     if (bottom < minimumHeight)//other shrink
                     {
-                        warmingMessageBox(SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+                        warmingMessageBox(SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
                         return;
                     }
 
@@ -332,7 +332,7 @@ internal partial class TableResizeForm : ModelessFormBase
                     // FirstRowIndex 95, 6 rows and RowCount 100, 101 > 100 is rejected.
                     if (activeSheet != null && this.m_tableView.FirstRowIndex + bottom > activeSheet.RowCount)
                     {
-                        warmingMessageBox(SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+                        warmingMessageBox(SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
                         return;
                     }
                 }
@@ -407,7 +407,7 @@ internal partial class TableResizeForm : ModelessFormBase
                 // their own text.
                 if (ex is ArgumentOutOfRangeException)
                 {
-                    warmingMessageBox(SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+                    warmingMessageBox(SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
                 }
                 else if (ex is ParseException)
                 {

@@ -302,18 +302,18 @@ internal class AutoFilterMenu : PaddedContextMenu
 			// number gets the date captions.
 			if (filterDataType == FilterDataType.Text || filterDataType == FilterDataType.Unknown)
 			{
-				asc = this.CreateMenuItem("SmallestToLargest", ResourceStrings3.m_ae("ContextMenu.SortAscendingText"));
-				desc = this.CreateMenuItem("LargestToSmallest", ResourceStrings3.m_ae("ContextMenu.SortDescendingText"));
+				asc = this.CreateMenuItem("SmallestToLargest", ResourceStrings3.GetString("ContextMenu.SortAscendingText"));
+				desc = this.CreateMenuItem("LargestToSmallest", ResourceStrings3.GetString("ContextMenu.SortDescendingText"));
 			}
 			else if (filterDataType == FilterDataType.Number)
 			{
-				asc = CreateMenuItem("SmallestToLargest", ResourceStrings3.m_ae("ContextMenu.SortAscendingNumber"));
-				desc = CreateMenuItem("LargestToSmallest", ResourceStrings3.m_ae("ContextMenu.SortDescendingNumber"));
+				asc = CreateMenuItem("SmallestToLargest", ResourceStrings3.GetString("ContextMenu.SortAscendingNumber"));
+				desc = CreateMenuItem("LargestToSmallest", ResourceStrings3.GetString("ContextMenu.SortDescendingNumber"));
 			}
 			else
 			{
-				asc = CreateMenuItem("SmallestToLargest", ResourceStrings3.m_ae("ContextMenu.SortAscendingDate"));
-				desc = CreateMenuItem("LargestToSmallest", ResourceStrings3.m_ae("ContextMenu.SortDescendingDate"));
+				asc = CreateMenuItem("SmallestToLargest", ResourceStrings3.GetString("ContextMenu.SortAscendingDate"));
+				desc = CreateMenuItem("LargestToSmallest", ResourceStrings3.GetString("ContextMenu.SortDescendingDate"));
 			}
 
 			desc.Enabled = asc.Enabled = enableProtectSort;
@@ -391,7 +391,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		this.labelText = this.labelText.Replace("\r\n", " ").Replace("\n", " ").Replace("\r", " ");
 		SpreadMenuItemBase clearButton = this.CreateMenuItem("ClearMenuStrip", string.Empty);
 		// The formatted caption is kept in Tag as well as Text.
-		clearButton.Tag = string.Format(ResourceStrings3.m_ae("ContextMenu.ClearMenuStrip"), this.labelText);
+		clearButton.Tag = string.Format(ResourceStrings3.GetString("ContextMenu.ClearMenuStrip"), this.labelText);
 		clearButton.Text = (string)clearButton.Tag;
 		clearButton.Image = DPIUtils.GetImage(asm,
 			"FarPoint.Win.Spread.SpreadResources.Table.PivotTableFieldListClearFilter.gif", this.dpiScale);
@@ -543,7 +543,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 	/// </summary>
 	private SpreadMenuItemBase CreateColorFilterItem(bool isSort)
 	{
-		SpreadMenuItemBase tsmi = this.CreateMenuItem(isSort ? "ColorSort" : "ColorFilters", isSort ? ResourceStrings3.m_ae("ContextMenu.ColorSort") : ResourceStrings3.m_ae("ContextMenu.ColorFilter"));
+		SpreadMenuItemBase tsmi = this.CreateMenuItem(isSort ? "ColorSort" : "ColorFilters", isSort ? ResourceStrings3.GetString("ContextMenu.ColorSort") : ResourceStrings3.GetString("ContextMenu.ColorFilter"));
 
 		bool isByFont = false;
 		bool isByCell = false;
@@ -586,7 +586,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 		if (this.cellColorLabels != null && (this.cellColorLabels.Length > 1 || (this.cellColorLabels.Length == 1 && (isByCell || this.showNoFill))))
 		{
-			DisabledHeaderMenuItem cellColorTitle = CreateHeaderItem(isSort ? ResourceStrings3.m_ae("ContextMenu.SortByCellColor") : ResourceStrings3.m_ae("ColorFilter.byCellLabel"), true);
+			DisabledHeaderMenuItem cellColorTitle = CreateHeaderItem(isSort ? ResourceStrings3.GetString("ContextMenu.SortByCellColor") : ResourceStrings3.GetString("ColorFilter.byCellLabel"), true);
 			cellColorTitle.Image = placeholderImage;
 			cellColorTitle.ImageScaling = ToolStripItemImageScaling.None;
 			tsmi.DropDownItems.Add(cellColorTitle);
@@ -681,7 +681,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			if (this.showNoFill)
 			{
-				SpreadMenuItemBase noFillItem = CreateMenuItem(tagPrefix + "NoFill", ResourceStrings3.m_ae("ContextMenu.NoFill"));
+				SpreadMenuItemBase noFillItem = CreateMenuItem(tagPrefix + "NoFill", ResourceStrings3.GetString("ContextMenu.NoFill"));
 				if (isSort)
 				{
 					if (this._checkSort.Count != 0)
@@ -709,7 +709,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			if (length > 5)
 			{
-				SpreadMenuItemBase moreCellColorItem = CreateMenuItem(tagPrefix + "MoreCellColors", ResourceStrings3.m_ae("ContextMenu.MoreCellColors"));
+				SpreadMenuItemBase moreCellColorItem = CreateMenuItem(tagPrefix + "MoreCellColors", ResourceStrings3.GetString("ContextMenu.MoreCellColors"));
 				if (hasFilterItemOneRow)
 				{
 					moreCellColorItem.Checked = true;
@@ -719,7 +719,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		}
 		if (this.fontColorLabels != null && (this.fontColorLabels.Length > 1 || (this.fontColorLabels.Length == 1 && (isByFont || this.showNoFont))))
 		{
-			DisabledHeaderMenuItem fontColorTitle = CreateHeaderItem(isSort ? ResourceStrings3.m_ae("ContextMenu.SortByFontColor") : ResourceStrings3.m_ae("ColorFilter.byFontLabel"), true);
+			DisabledHeaderMenuItem fontColorTitle = CreateHeaderItem(isSort ? ResourceStrings3.GetString("ContextMenu.SortByFontColor") : ResourceStrings3.GetString("ColorFilter.byFontLabel"), true);
 			fontColorTitle.Image = placeholderImage;
 			fontColorTitle.ImageScaling = ToolStripItemImageScaling.None;
 			tsmi.DropDownItems.Add(fontColorTitle);
@@ -805,7 +805,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			{
 				// The "Automatic" font entry is checked for a sort on the auto colour, or for a
 				// font filter whose converted colour has ARGB 0.
-				SpreadMenuItemBase autoFontItem = CreateMenuItem(tagPrefix + "Automatic", ResourceStrings3.m_ae("ContextMenu.Automatic"));
+				SpreadMenuItemBase autoFontItem = CreateMenuItem(tagPrefix + "Automatic", ResourceStrings3.GetString("ContextMenu.Automatic"));
 				if (isSort)
 				{
 					if (this._checkSort.Count != 0)
@@ -833,7 +833,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			if (length > 5)
 			{
-				SpreadMenuItemBase moreFontColorItem = CreateMenuItem(tagPrefix + "MoreFontColors", ResourceStrings3.m_ae("ContextMenu.MoreFontColors"));
+				SpreadMenuItemBase moreFontColorItem = CreateMenuItem(tagPrefix + "MoreFontColors", ResourceStrings3.GetString("ContextMenu.MoreFontColors"));
 				if (hasFilterItemOneRow)
 				{
 					moreFontColorItem.Checked = true;
@@ -843,7 +843,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		}
 		if (this.iconLabels != null && (this.iconLabels.Length > 1 || this.showNoIcon))
 		{
-			DisabledHeaderMenuItem iconTitle = CreateHeaderItem(isSort ? ResourceStrings3.m_ae("ContextMenu.SortByIcon") : ResourceStrings3.m_ae("IconFilter.Label"), true);
+			DisabledHeaderMenuItem iconTitle = CreateHeaderItem(isSort ? ResourceStrings3.GetString("ContextMenu.SortByIcon") : ResourceStrings3.GetString("IconFilter.Label"), true);
 			iconTitle.Image = placeholderImage;
 			iconTitle.ImageScaling = ToolStripItemImageScaling.None;
 			tsmi.DropDownItems.Add(iconTitle);
@@ -923,7 +923,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			if (this.showNoIcon)
 			{
-				SpreadMenuItemBase noIconItem = CreateMenuItem(tagPrefix + "NoCellIcon", ResourceStrings3.m_ae("IconFilter.Value"));
+				SpreadMenuItemBase noIconItem = CreateMenuItem(tagPrefix + "NoCellIcon", ResourceStrings3.GetString("IconFilter.Value"));
 				if (isSort)
 				{
 					if (this._checkSort.Count != 0)
@@ -951,7 +951,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			if (length > 5)
 			{
-				SpreadMenuItemBase moreIconsItem = CreateMenuItem(tagPrefix + "MoreCellIcons", ResourceStrings3.m_ae("ContextMenu.MoreCellIcons"));
+				SpreadMenuItemBase moreIconsItem = CreateMenuItem(tagPrefix + "MoreCellIcons", ResourceStrings3.GetString("ContextMenu.MoreCellIcons"));
 				if (hasFilterItemOneRow)
 				{
 					moreIconsItem.Checked = true;
@@ -973,7 +973,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			{
 				tsmi.DropDownItems.Add(new NonSelectableSeparator());
 			}
-			SpreadMenuItemBase tsmiCustomSortMenu = CreateMenuItem(tagPrefix + "CustomSort", ResourceStrings3.m_ae("ContextMenu.CustomSort"));
+			SpreadMenuItemBase tsmiCustomSortMenu = CreateMenuItem(tagPrefix + "CustomSort", ResourceStrings3.GetString("ContextMenu.CustomSort"));
 			tsmiCustomSortMenu.Image = placeholderImage;
 			tsmiCustomSortMenu.ImageScaling = ToolStripItemImageScaling.None;
 			tsmi.DropDownItems.Add(tsmiCustomSortMenu);
@@ -989,39 +989,39 @@ internal class AutoFilterMenu : PaddedContextMenu
 		// Item names must match CustomAutoFilterType or DynamicFilterType member names.
 		// DateFilter_Clicked passes them to Enum.Parse, and CheckMatchingItem looks items up by
 		// these names.
-		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.m_ae("ContextMenu.Equals")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.GetString("ContextMenu.Equals")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.m_ae("ContextMenu.Before")));
-		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.m_ae("ContextMenu.After")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.m_ae("ContextMenu.Between")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.GetString("ContextMenu.Before")));
+		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.GetString("ContextMenu.After")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("Tomorrow", ResourceStrings3.m_ae("ContextMenu.Tomorrow")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Today", ResourceStrings3.m_ae("ContextMenu.Today")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Yesterday", ResourceStrings3.m_ae("ContextMenu.Yesterday")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Tomorrow", ResourceStrings3.GetString("ContextMenu.Tomorrow")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Today", ResourceStrings3.GetString("ContextMenu.Today")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Yesterday", ResourceStrings3.GetString("ContextMenu.Yesterday")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("NextWeek", ResourceStrings3.m_ae("ContextMenu.NextWeek")));
-		tsmi.DropDownItems.Add(CreateMenuItem("ThisWeek", ResourceStrings3.m_ae("ContextMenu.ThisWeek")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LastWeek", ResourceStrings3.m_ae("ContextMenu.LastWeek")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NextWeek", ResourceStrings3.GetString("ContextMenu.NextWeek")));
+		tsmi.DropDownItems.Add(CreateMenuItem("ThisWeek", ResourceStrings3.GetString("ContextMenu.ThisWeek")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LastWeek", ResourceStrings3.GetString("ContextMenu.LastWeek")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("NextMonth", ResourceStrings3.m_ae("ContextMenu.NextMonth")));
-		tsmi.DropDownItems.Add(CreateMenuItem("ThisMonth", ResourceStrings3.m_ae("ContextMenu.ThisMonth")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LastMonth", ResourceStrings3.m_ae("ContextMenu.LastMonth")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NextMonth", ResourceStrings3.GetString("ContextMenu.NextMonth")));
+		tsmi.DropDownItems.Add(CreateMenuItem("ThisMonth", ResourceStrings3.GetString("ContextMenu.ThisMonth")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LastMonth", ResourceStrings3.GetString("ContextMenu.LastMonth")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("NextQuarter", ResourceStrings3.m_ae("ContextMenu.NextQuarter")));
-		tsmi.DropDownItems.Add(CreateMenuItem("ThisQuarter", ResourceStrings3.m_ae("ContextMenu.ThisQuarter")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LastQuarter", ResourceStrings3.m_ae("ContextMenu.LastQuarter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NextQuarter", ResourceStrings3.GetString("ContextMenu.NextQuarter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("ThisQuarter", ResourceStrings3.GetString("ContextMenu.ThisQuarter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LastQuarter", ResourceStrings3.GetString("ContextMenu.LastQuarter")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("NextYear", ResourceStrings3.m_ae("ContextMenu.NextYear")));
-		tsmi.DropDownItems.Add(CreateMenuItem("ThisYear", ResourceStrings3.m_ae("ContextMenu.ThisYear")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LastYear", ResourceStrings3.m_ae("ContextMenu.LastYear")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NextYear", ResourceStrings3.GetString("ContextMenu.NextYear")));
+		tsmi.DropDownItems.Add(CreateMenuItem("ThisYear", ResourceStrings3.GetString("ContextMenu.ThisYear")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LastYear", ResourceStrings3.GetString("ContextMenu.LastYear")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("YearToDate", ResourceStrings3.m_ae("ContextMenu.YearToDate")));
+		tsmi.DropDownItems.Add(CreateMenuItem("YearToDate", ResourceStrings3.GetString("ContextMenu.YearToDate")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
 
 	}
 	private SpreadMenuItemBase CreateDateFilterItem(bool checkItems, ToolStripItemClickedEventHandler handler)
 	{
-		SpreadMenuItemBase tsmi = this.CreateMenuItem("DateFilters", ResourceStrings3.m_ae("ContextMenu.DateFilter"));
+		SpreadMenuItemBase tsmi = this.CreateMenuItem("DateFilters", ResourceStrings3.GetString("ContextMenu.DateFilter"));
 		this.AddDateTreeViewItem(ref tsmi);
 		SpreadMenuItemBase subMenuitem = CreateDateMenuItem();
 		// The same handler is attached to the quarter and month submenu and to the parent. Quarter
@@ -1029,7 +1029,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		subMenuitem.DropDownItemClicked += handler;
 		tsmi.DropDownItems.Add(subMenuitem);
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.m_ae("ContextMenu.CustomFilter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.GetString("ContextMenu.CustomFilter")));
 		// The first item gets a blank bitmap at icon size, so the image column keeps its width. At
 		// a dpiScale of 1.5 this is 24 by 24 pixels, and at 1.0 it is 16 by 16.
 		tsmi.DropDownItems[0].Image = placeholderImage;
@@ -1045,45 +1045,45 @@ internal class AutoFilterMenu : PaddedContextMenu
 	}
 	private SpreadMenuItemBase CreateDateMenuItem()
 	{
-		SpreadMenuItemBase tsmi = this.CreateMenuItem("AllDatesInThePeriod", ResourceStrings3.m_ae("ContextMenu.AllDatesInThePeroid"));
-		tsmi.DropDownItems.Add(CreateMenuItem("Q1", ResourceStrings3.m_ae("ContextMenu.Q1")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Q2", ResourceStrings3.m_ae("ContextMenu.Q2")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Q3", ResourceStrings3.m_ae("ContextMenu.Q3")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Q4", ResourceStrings3.m_ae("ContextMenu.Q4")));
+		SpreadMenuItemBase tsmi = this.CreateMenuItem("AllDatesInThePeriod", ResourceStrings3.GetString("ContextMenu.AllDatesInThePeroid"));
+		tsmi.DropDownItems.Add(CreateMenuItem("Q1", ResourceStrings3.GetString("ContextMenu.Q1")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Q2", ResourceStrings3.GetString("ContextMenu.Q2")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Q3", ResourceStrings3.GetString("ContextMenu.Q3")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Q4", ResourceStrings3.GetString("ContextMenu.Q4")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("M1", ResourceStrings3.m_ae("ContextMenu.M1")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M2", ResourceStrings3.m_ae("ContextMenu.M2")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M3", ResourceStrings3.m_ae("ContextMenu.M3")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M4", ResourceStrings3.m_ae("ContextMenu.M4")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M5", ResourceStrings3.m_ae("ContextMenu.M5")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M6", ResourceStrings3.m_ae("ContextMenu.M6")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M7", ResourceStrings3.m_ae("ContextMenu.M7")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M8", ResourceStrings3.m_ae("ContextMenu.M8")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M9", ResourceStrings3.m_ae("ContextMenu.M9")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M10", ResourceStrings3.m_ae("ContextMenu.M10")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M11", ResourceStrings3.m_ae("ContextMenu.M11")));
-		tsmi.DropDownItems.Add(CreateMenuItem("M12", ResourceStrings3.m_ae("ContextMenu.M12")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M1", ResourceStrings3.GetString("ContextMenu.M1")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M2", ResourceStrings3.GetString("ContextMenu.M2")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M3", ResourceStrings3.GetString("ContextMenu.M3")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M4", ResourceStrings3.GetString("ContextMenu.M4")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M5", ResourceStrings3.GetString("ContextMenu.M5")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M6", ResourceStrings3.GetString("ContextMenu.M6")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M7", ResourceStrings3.GetString("ContextMenu.M7")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M8", ResourceStrings3.GetString("ContextMenu.M8")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M9", ResourceStrings3.GetString("ContextMenu.M9")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M10", ResourceStrings3.GetString("ContextMenu.M10")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M11", ResourceStrings3.GetString("ContextMenu.M11")));
+		tsmi.DropDownItems.Add(CreateMenuItem("M12", ResourceStrings3.GetString("ContextMenu.M12")));
 		tsmi.DropDownItems[0].Image = placeholderImage;
 		tsmi.DropDownItems[0].ImageScaling = ToolStripItemImageScaling.None;
 		return tsmi;
 	}
 	private SpreadMenuItemBase CreateNumberFilterItem(bool checkItems)
 	{
-		SpreadMenuItemBase tsmi = this.CreateMenuItem("NumberFilters", ResourceStrings3.m_ae("ContextMenu.NumberFilter"));
-		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.m_ae("ContextMenu.Equals")));
-		tsmi.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.m_ae("ContextMenu.DoesNotEqual")));
+		SpreadMenuItemBase tsmi = this.CreateMenuItem("NumberFilters", ResourceStrings3.GetString("ContextMenu.NumberFilter"));
+		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.GetString("ContextMenu.Equals")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.GetString("ContextMenu.DoesNotEqual")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.m_ae("ContextMenu.GreaterThan")));
-		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThanOrEqual", ResourceStrings3.m_ae("ContextMenu.GreaterThanOrEqualTo")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.m_ae("ContextMenu.LessThan")));
-		tsmi.DropDownItems.Add(CreateMenuItem("LessThanOrEqual", ResourceStrings3.m_ae("ContextMenu.LessThanOrEqualTo")));
-		tsmi.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.m_ae("ContextMenu.Between")));
+		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.GetString("ContextMenu.GreaterThan")));
+		tsmi.DropDownItems.Add(CreateMenuItem("GreaterThanOrEqual", ResourceStrings3.GetString("ContextMenu.GreaterThanOrEqualTo")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.GetString("ContextMenu.LessThan")));
+		tsmi.DropDownItems.Add(CreateMenuItem("LessThanOrEqual", ResourceStrings3.GetString("ContextMenu.LessThanOrEqualTo")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("Top10", ResourceStrings3.m_ae("ContextMenu.Top10")));
-		tsmi.DropDownItems.Add(CreateMenuItem("AboveAverage", ResourceStrings3.m_ae("ContextMenu.AboveAverage")));
-		tsmi.DropDownItems.Add(CreateMenuItem("BelowAverage", ResourceStrings3.m_ae("ContextMenu.BelowAverage")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Top10", ResourceStrings3.GetString("ContextMenu.Top10")));
+		tsmi.DropDownItems.Add(CreateMenuItem("AboveAverage", ResourceStrings3.GetString("ContextMenu.AboveAverage")));
+		tsmi.DropDownItems.Add(CreateMenuItem("BelowAverage", ResourceStrings3.GetString("ContextMenu.BelowAverage")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.m_ae("ContextMenu.CustomFilter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.GetString("ContextMenu.CustomFilter")));
 		tsmi.DropDownItems[0].Image = placeholderImage;
 		tsmi.DropDownItems[0].ImageScaling = ToolStripItemImageScaling.None;
 		tsmi.DropDownItemClicked += new ToolStripItemClickedEventHandler(NumberFilter_Clicked);
@@ -1097,17 +1097,17 @@ internal class AutoFilterMenu : PaddedContextMenu
 	}
 	private SpreadMenuItemBase CreateTextFilterItem(bool checkItems)
 	{
-		SpreadMenuItemBase tsmi = this.CreateMenuItem("TextFilters", ResourceStrings3.m_ae("ContextMenu.TextFilter"));
-		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.m_ae("ContextMenu.Equals")));
-		tsmi.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.m_ae("ContextMenu.DoesNotEqual")));
+		SpreadMenuItemBase tsmi = this.CreateMenuItem("TextFilters", ResourceStrings3.GetString("ContextMenu.TextFilter"));
+		tsmi.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.GetString("ContextMenu.Equals")));
+		tsmi.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.GetString("ContextMenu.DoesNotEqual")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("BeginsWith", ResourceStrings3.m_ae("ContextMenu.BeginsWith")));
-		tsmi.DropDownItems.Add(CreateMenuItem("EndsWith", ResourceStrings3.m_ae("ContextMenu.EndsWith")));
+		tsmi.DropDownItems.Add(CreateMenuItem("BeginsWith", ResourceStrings3.GetString("ContextMenu.BeginsWith")));
+		tsmi.DropDownItems.Add(CreateMenuItem("EndsWith", ResourceStrings3.GetString("ContextMenu.EndsWith")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("Contains", ResourceStrings3.m_ae("ContextMenu.Contains")));
-		tsmi.DropDownItems.Add(CreateMenuItem("DoesNotContain", ResourceStrings3.m_ae("ContextMenu.DoesNotContains")));
+		tsmi.DropDownItems.Add(CreateMenuItem("Contains", ResourceStrings3.GetString("ContextMenu.Contains")));
+		tsmi.DropDownItems.Add(CreateMenuItem("DoesNotContain", ResourceStrings3.GetString("ContextMenu.DoesNotContains")));
 		tsmi.DropDownItems.Add(new NonSelectableSeparator());
-		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.m_ae("ContextMenu.CustomFilter")));
+		tsmi.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.GetString("ContextMenu.CustomFilter")));
 		tsmi.DropDownItemClicked += new ToolStripItemClickedEventHandler(TextFilter_Clicked);
 		tsmi.DropDownItems[0].Image = placeholderImage;
 		tsmi.DropDownItems[0].ImageScaling = ToolStripItemImageScaling.None;
@@ -1546,7 +1546,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								string sorterLabel = sheetView.GetColumnLabel(sheetView.ColumnHeader.RowCount - 1, vIndex);
 								if (string.IsNullOrEmpty(sorterLabel))
 								{
-									sorterLabel = SpreadResources.LocalizedResources.GetString("Table.ColumnNamePrefix") + " " + (vIndex).ToString();
+									sorterLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + (vIndex).ToString();
 								}
 								FilterData sortFilterData2 = ResourceStrings3.m_b(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, vIndex);
 								m_Values.Add(sortFilterData2);

@@ -2136,7 +2136,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
                 font = new Font(font.FontFamily, size, font.Style);
             }
 
-            string errorMessage = SpreadResources.LocalizedResources.GetString("BarCodeCellType.ValueErrorMsg");
+            string errorMessage = SpreadResources.ResourceStrings2.GetString("BarCodeCellType.ValueErrorMsg");
             SizeF sz = g.MeasureString(errorMessage, font);
             // The message text is drawn only if it fits entirely; otherwise only the cross is
             // shown.
@@ -2203,7 +2203,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
                 {
                     if (!string.IsNullOrEmpty(this.m_BarCode.Value))
                     {
-                        string errorMessage = SpreadResources.LocalizedResources.GetString("BarCodeCellType.ValueErrorMsg");
+                        string errorMessage = SpreadResources.ResourceStrings2.GetString("BarCodeCellType.ValueErrorMsg");
                         UserErrorEventArgs errorArgs = new UserErrorEventArgs(UserErrorCode.Parse, errorMessage);
                         OnUserError(errorArgs);
                     }

@@ -1132,7 +1132,7 @@ internal class Calculator : ControlBase
                     if (this.operand == 0.0)
                     {
                         this.state = CalculatorState.Error;
-                        this.errorText = SpreadResources.p_ac.GetString("Calculator.DivideByZero");
+                        this.errorText = SpreadResources.ResourceStrings2.GetString("Calculator.DivideByZero");
                         return;
                     }
                     this.accumulator /= this.operand;

@@ -181,7 +181,7 @@ internal class CalculatorForm : Form, ISubEditor, ISerializeSupport
         _cancelButton.KeyUp += new KeyEventHandler(cancelButton_KeyUp);
 
 
-        Text = SpreadResources2.ResourceStrings2.GetString("Calculator.Title");
+        Text = SpreadResources.ResourceStrings2.GetString("Calculator.Title");
         ClientSize = new Size(254, 332);
         this.ResumeLayout();
         this.PerformLayout();

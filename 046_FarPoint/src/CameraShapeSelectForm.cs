@@ -95,7 +95,7 @@ internal class CameraShapeSelectForm : ModelessFormBase
     void btnOK_Click(object sender, EventArgs e)
     {
         System.ComponentModel.CancelEventArgs ce = new System.ComponentModel.CancelEventArgs();
-        System.Resources.ResourceManager rm = SpreadResources.StringResources;
+        System.Resources.ResourceManager rm = SpreadResources.ResourceStrings2;
         // Text made only of '=' characters is rejected, while empty text is allowed and clears the
         // formula to null.
         if (!string.IsNullOrEmpty(DataTextBox.Text) && DataTextBox.Text.Trim('=').Length == 0)
@@ -164,7 +164,7 @@ internal class CameraShapeSelectForm : ModelessFormBase
     /// </summary>
     private void UpdateUIText()
     {
-        ResourceManager resources = SpreadResources.StringResources;
+        ResourceManager resources = SpreadResources.ResourceStrings2;
         this.Text = resources.GetString("CameraShapeSelectData.Title");
 
         this.OK.Text = resources.GetString("Button.OK");

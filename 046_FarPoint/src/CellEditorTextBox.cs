@@ -262,7 +262,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
         // The pick-list item and handlers are added only while the format-cells entry is still
         // last. On later builds the already added last item is just made visible again.
         if (contextMenu.Items[contextMenu.Items.Count - 1].Name == FORMAT_CELL_CONTEXT_NAME) {
-            contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("ContextMenu.PickDropDownList"), null, null, "PickDropDownList"));
+            contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ContextMenu.PickDropDownList"), null, null, "PickDropDownList"));
             contextMenu.ItemClicked += OnContextMenuItemClicked;
             contextMenu.Opening += OnContextMenuOpening;
         }

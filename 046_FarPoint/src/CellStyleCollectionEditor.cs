@@ -40,9 +40,9 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         this.itemsComboBox1.Text = "CellStyle";
         _serviceContainer = serviceContainer;
 
-        this.cellStyleLabel.Text = SpreadResources.ResourceManager.GetString("ConditionalFormattingRuleEditorForm:CellStyleLabel");
-        this.addBtn.Text = SpreadResources.ResourceManager.GetString("Editor:AddButton");
-        this.propertyLabel.Text = string.Format(SpreadResources.ResourceManager.GetString("Editor:PropertyLabel"), "{0}");
+        this.cellStyleLabel.Text = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRuleEditorForm:CellStyleLabel");
+        this.addBtn.Text = SpreadResources.ResourceStrings2.GetString("Editor:AddButton");
+        this.propertyLabel.Text = string.Format(SpreadResources.ResourceStrings2.GetString("Editor:PropertyLabel"), "{0}");
         
         DesignSite siteImpl = new DesignSite();
         siteImpl.Services = serviceContainer;
@@ -217,12 +217,12 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
                         arr[i++] = this.CurrentStyles[ind];
                     }
                     this.cellStylePropertyGrid.SelectedObjects = arr;
-                    this.propertyLabel.Text = string.Format(SpreadResources.ResourceManager.GetString("Editor:PropertyLabel"), "Multiple");
+                    this.propertyLabel.Text = string.Format(SpreadResources.ResourceStrings2.GetString("Editor:PropertyLabel"), "Multiple");
                 }
                 else
                 {
                     this.cellStylePropertyGrid.SelectedObject = this.CurrentStyles[index];
-                    this.propertyLabel.Text = string.Format(SpreadResources.ResourceManager.GetString("Editor:PropertyLabel"), this.itemsListBox.Items[index] as string);
+                    this.propertyLabel.Text = string.Format(SpreadResources.ResourceStrings2.GetString("Editor:PropertyLabel"), this.itemsListBox.Items[index] as string);
                 }
             }
         }

@@ -22,7 +22,7 @@ internal class CellStyleCollectionEditorForm : DialogFormBase, ICollectionHost<A
     }
     public override void LocalizeText()
     {
-        Text = SpreadResources.ResourceManager.GetString("CombinedCellStyleEditorForm:Text");
+        Text = SpreadResources.ResourceStrings2.GetString("CombinedCellStyleEditorForm:Text");
         base.LocalizeText();
     }
     protected override string GetHelpKeyword()

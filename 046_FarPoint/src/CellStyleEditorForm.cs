@@ -27,7 +27,7 @@ internal class CellStyleEditorForm : CollectionEditorFormBase2, ICollectionEdito
 
     public override void UpdateTitle()
     {
-        this.Text = SpreadResources.p_ad.GetString("CombinedCellStyleEditorForm:Text");
+        this.Text = SpreadResources.ResourceStrings2.GetString("CombinedCellStyleEditorForm:Text");
         base.UpdateTitle();
     }
 

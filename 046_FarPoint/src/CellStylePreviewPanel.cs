@@ -28,8 +28,8 @@ internal class CellStylePreviewPanel : UserControl
 		_previewSpread.ActiveSheet.Cells[0, 0].Text = "####";
 
 		// 文字列初期化
-		_previewGroupBox.Text = SpreadResources.ResourceManager.GetString("PreviewCellStylePanel:PreviewGroupBox");
-		_previewDefaultLabel.Text = SpreadResources.ResourceManager.GetString("PreviewCellStylePanel:PreviewDefaultLabel");
+		_previewGroupBox.Text = SpreadResources.ResourceStrings2.GetString("PreviewCellStylePanel:PreviewGroupBox");
+		_previewDefaultLabel.Text = SpreadResources.ResourceStrings2.GetString("PreviewCellStylePanel:PreviewDefaultLabel");
 	}
 
 	/// <summary>

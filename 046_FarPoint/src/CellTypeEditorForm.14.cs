@@ -574,7 +574,7 @@ internal partial class CellTypeEditorForm : Form
 
     private void ShowHelp(object sender, EventArgs e)
     {
-        FarPoint.Win.Spread.RalraNo.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDCellTypesDialog"), null, null);
+        FarPoint.Win.Spread.RalraNo.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDCellTypesDialog"), null, null);
     }
 
     private void HandleHelpKey(object sender, KeyEventArgs e)

@@ -26,11 +26,11 @@ internal class ChartContextMenu : System.Windows.Forms.ContextMenuStrip
             base.Renderer = new MenuItemRenderer();
             iconSize = SpreadChartContextMenuStrip.IconSize;
             this.Items.Add(new ToolStripMenuItem((moving
-                                                      ? SpreadResources.p_ac.GetString("RalraNo.ChartContextMenu.Move")
-                                                      : SpreadResources.p_ac.GetString("RalraNo.ChartContextMenu.Resize")), null, null, "Move"));
-            this.Items.Add(new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.ChartContextMenu.Copy"), null, null, "Copy"));
+                                                      ? SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Move")
+                                                      : SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Resize")), null, null, "Move"));
+            this.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Copy"), null, null, "Copy"));
             this.Items.Add(new ToolStripSeparator());
-            this.Items.Add(new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.ChartContextMenu.Cancel"), null, null, "Cancel"));
+            this.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Cancel"), null, null, "Cancel"));
         }
         #endregion Constructors 
 

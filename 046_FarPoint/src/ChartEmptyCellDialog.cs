@@ -53,7 +53,7 @@ internal class ChartEmptyCellDialog : Form
 	void InitializeResources() 
 	    {
 			System.Resources.ResourceManager rm = null;
-			rm = SpreadResources.Text;
+			rm = SpreadResources.ResourceStrings2;
 			this.Text = rm.GetString("ChartEmptyCellSetting.Title");
 			this.GapsLabel.Text = rm.GetString("Label.ShowEmptyCellAs");
 			this.GapsRadio.Text = rm.GetString("RadioButton.Gap");

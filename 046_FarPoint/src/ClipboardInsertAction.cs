@@ -82,7 +82,7 @@ internal class ClipboardInsertAction : CommandAction
                             || (destRange.Column < 0 && startColumn > 0) || (destRange.Row < 0 && startRow > 0)
                             || (destRange.Column < 0 && destRange.Row < 0 || (gcWorkbook.IsClipboardCutting && sourceSheet == sheet2 && destRange.Contains(startRow, startColumn))))
                         {
-                            MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidSelection"), sheet.RalraNo.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                            MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSelection"), sheet.RalraNo.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             return null;
                         }                            
                         else if (destRange.Row != -1 && destRange.Column != -1 &&
@@ -106,7 +106,7 @@ internal class ClipboardInsertAction : CommandAction
                                 {
                                     if (copyMode != CopyMode.Range || !destRange.Equals(cellRange))
                                     {
-                                        MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidSelection"), sheet.RalraNo.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                                        MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSelection"), sheet.RalraNo.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         return null;
                                     }
                                 }

@@ -68,7 +68,7 @@ internal abstract class CollectionEditorBase<T>
                             // Groups the whole collection change into one undoable designer
                             // transaction, named after the item type.
                             designTransaction = host.CreateTransaction(string.Format(
-                            SpreadResources.p_ad.GetString("CollectionBaseEditor:ModifiedDesc",
+                            SpreadResources.ResourceStrings2.GetString("CollectionBaseEditor:ModifiedDesc",
                             CultureInfo.CurrentUICulture), typeof(T).Name));
                         }
                     }

@@ -21,13 +21,13 @@ using GrapeCity.Spreadsheet.Win;
 internal class ColorScaleEditor : AllCellsRuleEditor
 {
     // Label texts
-    private static string sLabelMinimumText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMinimumText");
-    private static string sLabelValueText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelValueText");
-    private static string sLabelColorText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelColorText");
-    private static string sLabelMidPointText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMidPointText");
-    private static string sLabelMaximumText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMaximumText");
-    private static string sLabelPreviewText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelPreviewText");
-    private static string sLabelTypeText = ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelTypeText");
+    private static string sLabelMinimumText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMinimumText");
+    private static string sLabelValueText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelValueText");
+    private static string sLabelColorText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelColorText");
+    private static string sLabelMidPointText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMidPointText");
+    private static string sLabelMaximumText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMaximumText");
+    private static string sLabelPreviewText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelPreviewText");
+    private static string sLabelTypeText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelTypeText");
 
     #region Fields
     private System.ComponentModel.IContainer components;

@@ -30,7 +30,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 	private void LocalizeString()
 	{
 		System.Resources.ResourceManager resManager = null;
-		resManager = SpreadResources.p_n;
+		resManager = SpreadResources.ResourceStrings2;
 
 		this.Text = resManager.GetString("ConditionalEqualForm.Title");
 		this.lbWith.Text = resManager.GetString("Label.With");
@@ -450,7 +450,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 			}
 			else if (r == 0)
 			{
-				System.Windows.Forms.MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
+				System.Windows.Forms.MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
 				spread.MessageBoxCaption,
 				System.Windows.Forms.MessageBoxButtons.OK,
 				System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -459,7 +459,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 			}
 			else if (r == -1)
 			{
-				System.Windows.Forms.MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
+				System.Windows.Forms.MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
 				spread.MessageBoxCaption,
 				System.Windows.Forms.MessageBoxButtons.OK,
 				System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -467,7 +467,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 			}
 			else if (r == -2)//valid Formula required
 			{
-				System.Windows.Forms.MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.ValidFormulaRequired"),
+				System.Windows.Forms.MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"),
 				spread.MessageBoxCaption,
 				System.Windows.Forms.MessageBoxButtons.OK,
 				System.Windows.Forms.MessageBoxIcon.Exclamation);
@@ -485,7 +485,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 			else
 			{
 				System.Windows.Forms.MessageBox.Show(
-					SpreadResources.p_y.GetString("RalraNo.InvalidEnteredValue"),
+					SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidEnteredValue"),
 					spread.MessageBoxCaption,
 					System.Windows.Forms.MessageBoxButtons.OK,
 					System.Windows.Forms.MessageBoxIcon.Exclamation);

@@ -35,7 +35,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
     private void LoadStrings()
     {
         System.Resources.ResourceManager dDateTime = null;
-        dDateTime = SpreadResources.DialogStrings;
+        dDateTime = SpreadResources.ResourceStrings2;
         Text = dDateTime.GetString("ConditionalEqualForm.Title");
         label2.Text = dDateTime.GetString("Label.With");
         button1.Text = dDateTime.GetString("Button.OK");
@@ -412,17 +412,17 @@ internal class ConditionalEqualForm : ConditionalFormatForm
             }
             else if (result == 0)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 tbFormula.Focus();
             }
             else if (result == -1)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 ActiveTextBox.Focus();
             }
             else if (result == -2)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 ActiveTextBox.Focus();
             }
         }
@@ -435,7 +435,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
             }
             else
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidEnteredValue"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidEnteredValue"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 tbFormula.Focus();
             }
         }

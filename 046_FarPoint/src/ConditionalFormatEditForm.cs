@@ -28,18 +28,18 @@ internal class ConditionalFormatEditForm : ModelessFormBase
 	private string firstValue = string.Empty;
 	private string secondValue = string.Empty;
 	private int lastSelectedIndex = -1;
-	static string EditRuleText = ResourceStrings2.m_a("ConditionalFormatEditForm.EditRuleText");
-	static string NewRuleText = ResourceStrings2.m_a("ConditionalFormatEditForm.NewRuleText");
-	static string FormatAllCellsText = ResourceStrings2.m_a("ConditionalFormatEditForm.FormatAllCells");
-	static string FormatOnlyCellContainText = ResourceStrings2.m_a("ConditionalFormatEditForm.FormatOnlyCellContain");
-	static string FormatOnlyTopBottomText = ResourceStrings2.m_a("ConditionalFormatEditForm.FormatOnlyTopBottom");
-	static string FormatOnlyValueAboveBelowText = ResourceStrings2.m_a("ConditionalFormatEditForm.FormatOnlyValueAboveBelow");
-	static string FormatOnlyUniqueDuplicateText = ResourceStrings2.m_a("ConditionalFormatEditForm.FormatOnlyUniqueDuplicate");
-	static string UseFormulaText = ResourceStrings2.m_a("ConditionalFormatEditForm.UseFormulaToDetermine");
-	static string SelectRuleLabelText = ResourceStrings2.m_a("ConditionalFormatEditForm.LabelSelectRuleText");
-	static string EditRuleDescriptionLabelText = ResourceStrings2.m_a("ConditionalFormatEditForm.LabelEditRuleDescriptionText");
-	static string OkText = ResourceStrings2.m_a("Button.OK");
-	static string CancelText = ResourceStrings2.m_a("Button.Cancel");
+	static string EditRuleText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.EditRuleText");
+	static string NewRuleText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.NewRuleText");
+	static string FormatAllCellsText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.FormatAllCells");
+	static string FormatOnlyCellContainText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.FormatOnlyCellContain");
+	static string FormatOnlyTopBottomText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.FormatOnlyTopBottom");
+	static string FormatOnlyValueAboveBelowText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.FormatOnlyValueAboveBelow");
+	static string FormatOnlyUniqueDuplicateText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.FormatOnlyUniqueDuplicate");
+	static string UseFormulaText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.UseFormulaToDetermine");
+	static string SelectRuleLabelText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.LabelSelectRuleText");
+	static string EditRuleDescriptionLabelText = SpreadResources.ResourceStrings2.GetString("ConditionalFormatEditForm.LabelEditRuleDescriptionText");
+	static string OkText = SpreadResources.ResourceStrings2.GetString("Button.OK");
+	static string CancelText = SpreadResources.ResourceStrings2.GetString("Button.Cancel");
 	// Properties
 	/// <summary>
 	/// Gets the RalraNo whose state will be modified when a command is executed.

@@ -52,7 +52,7 @@ internal class ConditionalFormatForm : ModelessFormBase
         this.InitializeComponent();
         this.spread = spread;
         ResourceManager resmgr = null;
-        resmgr = SpreadResources.p_o;
+        resmgr = SpreadResources.ResourceStrings2;
         string strRedNameStyle = resmgr.GetString("ConditionalFormatBaseForm.RedNamedStyleName");
         string strYellowNameStyle = resmgr.GetString("ConditionalFormatBaseForm.YellowNamedStyleName");
         string strGreenNameStyle = resmgr.GetString("ConditionalFormatBaseForm.GreenNamedStyleName");

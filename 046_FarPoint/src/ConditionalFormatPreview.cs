@@ -51,7 +51,7 @@ internal class ConditionalFormatPreview : Label
 				// font are all empty and the number format is General.
 				if (fill.IsEmpty() && gradientFillEffect.Equals(GradientFillEffect.Empty) && border.IsEmpty() && font.IsEmpty())
 				{
-					result = ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
+					result = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
 				}
 				else
 				{
@@ -89,7 +89,7 @@ internal class ConditionalFormatPreview : Label
 			FarPoint.Win.IBorder border2 = highlightConditionalFormattingRule.Border;
 			if (formatter2 == null && backColor == Color.Empty && color == Color.Empty && border2 == null && !highlightConditionalFormattingRule.Style.IsFontStyleSet())
 			{
-				result2 = ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
+				result2 = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
 			}
 			else if (formatter2 == null && (backColor != Color.Empty || color != Color.Empty || border2 != null || highlightConditionalFormattingRule.Style.IsFontStyleSet()))
 			{

@@ -282,9 +282,9 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			DataChanged(this, EventArgs.Empty);
 		}
 	}
-	private static readonly string currentSelectionString = ResourceStrings2.m_a("CFManagerForm.CurrentSelectionString");
+	private static readonly string currentSelectionString = SpreadResources.ResourceStrings2.GetString("CFManagerForm.CurrentSelectionString");
 
-	private static readonly string thisWorksheetString = ResourceStrings2.m_a("CFManagerForm.ThisWorksheetString");
+	private static readonly string thisWorksheetString = SpreadResources.ResourceStrings2.GetString("CFManagerForm.ThisWorksheetString");
 
 	/// <summary>
 	/// The splitter distance is scaled by hand because Panel1 is fixed and would otherwise keep its
@@ -386,7 +386,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 	private void SetLocalizedString()
 	{
 		ResourceManager resources = null;
-		resources = SpreadResources.p_h;
+		resources = SpreadResources.ResourceStrings2;
 		this.btApplies.Text = resources.GetString("btApplies.Text");
 		this.btDeleteRule.Text = resources.GetString("btDeleteRule.Text");
 		this.btEditRule.Text = resources.GetString("btEditRule.Text");

@@ -61,11 +61,11 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 			this.valueTypeButton.Image = this.valueTypeButton.Image;
 		}
 
-		this.conditionLabel.Text = SpreadResources.FarpointDesignerResource.GetString("ConditionalFormattingRuleEditorForm:ConditionLabel");
-		this.conditionGroupBox.Text = SpreadResources.FarpointDesignerResource.GetString("ConditionalFormattingRuleEditorForm:ConditionGroupBox");
-		this.cellValueLabel.Text = SpreadResources.FarpointDesignerResource.GetString("ConditionalFormattingRuleEditorForm:CellValueLabel");
-		this.cellStyleLabel.Text = SpreadResources.FarpointDesignerResource.GetString("ConditionalFormattingRuleEditorForm:CellStyleLabel");
-		this.addBtn.Text = SpreadResources.FarpointDesignerResource.GetString("Editor:AddButton");
+		this.conditionLabel.Text = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRuleEditorForm:ConditionLabel");
+		this.conditionGroupBox.Text = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRuleEditorForm:ConditionGroupBox");
+		this.cellValueLabel.Text = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRuleEditorForm:CellValueLabel");
+		this.cellStyleLabel.Text = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRuleEditorForm:CellStyleLabel");
+		this.addBtn.Text = SpreadResources.ResourceStrings2.GetString("Editor:AddButton");
 
 		this.ControlEnableChanged();
 
@@ -556,66 +556,66 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 		switch ((ConditionalStyleOperator)item.Operator)
 		{
 			case ConditionalStyleOperator.IsNull:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNullDisplayText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNullDisplayText");
 
 			case ConditionalStyleOperator.IsNotNull:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNotNullDisplayText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNotNullDisplayText");
 
 			case ConditionalStyleOperator.IsEmpty:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsEmptyDispalyText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsEmptyDispalyText");
 
 			case ConditionalStyleOperator.IsNotEmpty:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNotEmptyDisplayText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNotEmptyDisplayText");
 
 			case ConditionalStyleOperator.IsTrue:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsTrueDisplayText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsTrueDisplayText");
 
 			case ConditionalStyleOperator.IsFalse:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsFalseDisplayText");
+				return SpreadResources.ResourceStrings2.GetString("op:IsFalseDisplayText");
 
 			case ConditionalStyleOperator.Between:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:BetweenDisplayText"), item.Value1,
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:BetweenDisplayText"), item.Value1,
 					item.Value2);
 			case ConditionalStyleOperator.NotBetween:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:NotBetweenDisplayText"), item.Value1,
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:NotBetweenDisplayText"), item.Value1,
 					item.Value2);
 			case ConditionalStyleOperator.Equals:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:EqualsDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:EqualsDisplayText"), item.Value1);
 
 			case ConditionalStyleOperator.NotEquals:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:NotEqualsDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:NotEqualsDisplayText"), item.Value1);
 
 			case ConditionalStyleOperator.GreaterThan:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:GreaterThanDisplayText"),
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:GreaterThanDisplayText"),
 					item.Value1);
 
 			case ConditionalStyleOperator.LessThan:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:LessThanDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:LessThanDisplayText"), item.Value1);
 
 			case ConditionalStyleOperator.GreaterThanOrEquals:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:GreaterThanOrEqualsDisplayText"),
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:GreaterThanOrEqualsDisplayText"),
 					item.Value1);
 
 			case ConditionalStyleOperator.LessThanOrEquals:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:LessThanOrEqualsDisplayText"),
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:LessThanOrEqualsDisplayText"),
 					item.Value1);
 
 			case ConditionalStyleOperator.Contains:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:ContainsDisplayText"),
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:ContainsDisplayText"),
 					item.Value1);
 
 			case ConditionalStyleOperator.StartsWith:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:StartsWithDisplayText"),
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:StartsWithDisplayText"),
 					item.Value1);
 
 			case ConditionalStyleOperator.EndsWith:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:EndsWithDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:EndsWithDisplayText"), item.Value1);
 
 			case ConditionalStyleOperator.IsMatch:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:IsMatchDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:IsMatchDisplayText"), item.Value1);
 
 			case ConditionalStyleOperator.IsNotMatch:
-				return String.Format(SpreadResources.FarpointDesignerResource.GetString("op:IsNotMatchDisplayText"), item.Value1);
+				return String.Format(SpreadResources.ResourceStrings2.GetString("op:IsNotMatchDisplayText"), item.Value1);
 
 			default:
 				return "Unknown Operator";
@@ -630,61 +630,61 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 		switch (op)
 		{
 			case ConditionalStyleOperator.IsNull:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNull");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNull");
 
 			case ConditionalStyleOperator.IsNotNull:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNotNull");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNotNull");
 
 			case ConditionalStyleOperator.IsEmpty:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsEmpty");
+				return SpreadResources.ResourceStrings2.GetString("op:IsEmpty");
 
 			case ConditionalStyleOperator.IsNotEmpty:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNotEmpty");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNotEmpty");
 
 			case ConditionalStyleOperator.IsTrue:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsTrue");
+				return SpreadResources.ResourceStrings2.GetString("op:IsTrue");
 
 			case ConditionalStyleOperator.IsFalse:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsFalse");
+				return SpreadResources.ResourceStrings2.GetString("op:IsFalse");
 
 			case ConditionalStyleOperator.Between:
-				return SpreadResources.FarpointDesignerResource.GetString("op:Between");
+				return SpreadResources.ResourceStrings2.GetString("op:Between");
 
 			case ConditionalStyleOperator.NotBetween:
-				return SpreadResources.FarpointDesignerResource.GetString("op:NotBetween");
+				return SpreadResources.ResourceStrings2.GetString("op:NotBetween");
 
 			case ConditionalStyleOperator.Equals:
-				return SpreadResources.FarpointDesignerResource.GetString("op:Equals");
+				return SpreadResources.ResourceStrings2.GetString("op:Equals");
 
 			case ConditionalStyleOperator.NotEquals:
-				return SpreadResources.FarpointDesignerResource.GetString("op:NotEquals");
+				return SpreadResources.ResourceStrings2.GetString("op:NotEquals");
 
 			case ConditionalStyleOperator.GreaterThan:
-				return SpreadResources.FarpointDesignerResource.GetString("op:GreaterThan");
+				return SpreadResources.ResourceStrings2.GetString("op:GreaterThan");
 
 			case ConditionalStyleOperator.LessThan:
-				return SpreadResources.FarpointDesignerResource.GetString("op:LessThan");
+				return SpreadResources.ResourceStrings2.GetString("op:LessThan");
 
 			case ConditionalStyleOperator.GreaterThanOrEquals:
-				return SpreadResources.FarpointDesignerResource.GetString("op:GreaterThanOrEquals");
+				return SpreadResources.ResourceStrings2.GetString("op:GreaterThanOrEquals");
 
 			case ConditionalStyleOperator.LessThanOrEquals:
-				return SpreadResources.FarpointDesignerResource.GetString("op:LessThanOrEquals");
+				return SpreadResources.ResourceStrings2.GetString("op:LessThanOrEquals");
 
 			case ConditionalStyleOperator.Contains:
-				return SpreadResources.FarpointDesignerResource.GetString("op:Contains");
+				return SpreadResources.ResourceStrings2.GetString("op:Contains");
 
 			case ConditionalStyleOperator.StartsWith:
-				return SpreadResources.FarpointDesignerResource.GetString("op:StartsWith");
+				return SpreadResources.ResourceStrings2.GetString("op:StartsWith");
 
 			case ConditionalStyleOperator.EndsWith:
-				return SpreadResources.FarpointDesignerResource.GetString("op:EndsWith");
+				return SpreadResources.ResourceStrings2.GetString("op:EndsWith");
 
 			case ConditionalStyleOperator.IsMatch:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsMatch");
+				return SpreadResources.ResourceStrings2.GetString("op:IsMatch");
 
 			case ConditionalStyleOperator.IsNotMatch:
-				return SpreadResources.FarpointDesignerResource.GetString("op:IsNotMatch");
+				return SpreadResources.ResourceStrings2.GetString("op:IsNotMatch");
 
 			default:
 				return "Unknown Operator";
@@ -697,79 +697,79 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 	/// </summary>
 	private static ConditionalStyleOperator GetOperator(string opString)
 	{
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsNull") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsNull") == opString)
 		{
 			return ConditionalStyleOperator.IsNull;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsNotNull") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsNotNull") == opString)
 		{
 			return ConditionalStyleOperator.IsNotNull;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsEmpty") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsEmpty") == opString)
 		{
 			return ConditionalStyleOperator.IsEmpty;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsNotEmpty") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsNotEmpty") == opString)
 		{
 			return ConditionalStyleOperator.IsNotEmpty;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsTrue") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsTrue") == opString)
 		{
 			return ConditionalStyleOperator.IsTrue;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsFalse") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsFalse") == opString)
 		{
 			return ConditionalStyleOperator.IsFalse;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:Between") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:Between") == opString)
 		{
 			return ConditionalStyleOperator.Between;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:NotBetween") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:NotBetween") == opString)
 		{
 			return ConditionalStyleOperator.NotBetween;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:Equals") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:Equals") == opString)
 		{
 			return ConditionalStyleOperator.Equals;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:NotEquals") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:NotEquals") == opString)
 		{
 			return ConditionalStyleOperator.NotEquals;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:GreaterThan") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:GreaterThan") == opString)
 		{
 			return ConditionalStyleOperator.GreaterThan;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:LessThan") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:LessThan") == opString)
 		{
 			return ConditionalStyleOperator.LessThan;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:GreaterThanOrEquals") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:GreaterThanOrEquals") == opString)
 		{
 			return ConditionalStyleOperator.GreaterThanOrEquals;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:LessThanOrEquals") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:LessThanOrEquals") == opString)
 		{
 			return ConditionalStyleOperator.LessThanOrEquals;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:Contains") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:Contains") == opString)
 		{
 			return ConditionalStyleOperator.Contains;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:StartsWith") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:StartsWith") == opString)
 		{
 			return ConditionalStyleOperator.StartsWith;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:EndsWith") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:EndsWith") == opString)
 		{
 			return ConditionalStyleOperator.EndsWith;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsMatch") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsMatch") == opString)
 		{
 			return ConditionalStyleOperator.IsMatch;
 		}
-		if (SpreadResources.FarpointDesignerResource.GetString("op:IsNotMatch") == opString)
+		if (SpreadResources.ResourceStrings2.GetString("op:IsNotMatch") == opString)
 		{
 			return ConditionalStyleOperator.IsNotMatch;
 		}

@@ -80,7 +80,7 @@ internal class ConditionalFormattingUndoAction : FarPoint.Win.Spread.UndoRedo.Un
 
     public override string ToString()
     {
-        return SpreadResources.ResourceManager.GetString("ConditionalFormatting.UndoActionTitle");
+        return SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.UndoActionTitle");
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ class ConditionalStyleEditorForm : DialogFormBase, ICollectionHost<ConditionalSt
 	public override void LocalizeText()
 	{
 		// Set before the base call, which sets the OK and Cancel button text.
-		this.Text = SpreadResources.ResourceManager.GetString("ConditionalCellStyleEditorForm:Text");
+		this.Text = SpreadResources.ResourceStrings2.GetString("ConditionalCellStyleEditorForm:Text");
 		base.LocalizeText();
 	}
 

@@ -161,14 +161,14 @@ internal class CustomAutoFilterDialog : Form
         this.Formatter = formatter;
         this.sheetView = sheetView;
         this.InitializeComponent();
-        this.btnCancel.Text = ResourceStrings3.m_ae("Button.Cancel");
-        this.btnOk.Text = ResourceStrings3.m_ae("Button.OK");
-        this.lblSeriesWildcard.Text = ResourceStrings3.m_ae("Dialog.WildCardForSeriesInfo");
-        this.lblSingleWildcard.Text = ResourceStrings3.m_ae("Dialog.WildCardForSingleInfo");
-        this.rbOr.Text = ResourceStrings3.m_ae("Dialog.Or");
-        this.rbAnd.Text = ResourceStrings3.m_ae("Dialog.And");
-        this.lblShowRowsWhere.Text = ResourceStrings3.m_ae("Dialog.ShowRowWhere");
-        this.Text = ResourceStrings3.m_ae("Dialog.CustomForm");
+        this.btnCancel.Text = ResourceStrings3.GetString("Button.Cancel");
+        this.btnOk.Text = ResourceStrings3.GetString("Button.OK");
+        this.lblSeriesWildcard.Text = ResourceStrings3.GetString("Dialog.WildCardForSeriesInfo");
+        this.lblSingleWildcard.Text = ResourceStrings3.GetString("Dialog.WildCardForSingleInfo");
+        this.rbOr.Text = ResourceStrings3.GetString("Dialog.Or");
+        this.rbAnd.Text = ResourceStrings3.GetString("Dialog.And");
+        this.lblShowRowsWhere.Text = ResourceStrings3.GetString("Dialog.ShowRowWhere");
+        this.Text = ResourceStrings3.GetString("Dialog.CustomForm");
         var img = FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(CustomAutoFilterDialog).Assembly, "FarPoint.Win.Spread.SpreadResources.EnhancedFilter.DateTimePicker.png", this.scaleFactor);
         this.btnFirstCalendar.BackgroundImage = img;
         this.btnSecondCalendar.BackgroundImage = img;
@@ -839,18 +839,18 @@ internal class CustomAutoFilterDialog : Form
         return new string[]
                    {
                        string.Empty,
-                       ResourceStrings3.m_ae("DialogOperator.Equals"),
-                       ResourceStrings3.m_ae("DialogOperator.NotEqual"),
-                       ResourceStrings3.m_ae("DialogOperator.IsAfter"),
-                       ResourceStrings3.m_ae("DialogOperator.IsAfterOrEqualTo"),
-                       ResourceStrings3.m_ae("DialogOperator.IsBefore"),
-                       ResourceStrings3.m_ae("DialogOperator.IsBeforeOrEqualTo"),
-                       ResourceStrings3.m_ae("DialogOperator.BeginsWith"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotBeginWith"),
-                       ResourceStrings3.m_ae("DialogOperator.EndsWith"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotEndWith"),
-                       ResourceStrings3.m_ae("DialogOperator.Contains"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotContain")
+                       ResourceStrings3.GetString("DialogOperator.Equals"),
+                       ResourceStrings3.GetString("DialogOperator.NotEqual"),
+                       ResourceStrings3.GetString("DialogOperator.IsAfter"),
+                       ResourceStrings3.GetString("DialogOperator.IsAfterOrEqualTo"),
+                       ResourceStrings3.GetString("DialogOperator.IsBefore"),
+                       ResourceStrings3.GetString("DialogOperator.IsBeforeOrEqualTo"),
+                       ResourceStrings3.GetString("DialogOperator.BeginsWith"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotBeginWith"),
+                       ResourceStrings3.GetString("DialogOperator.EndsWith"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotEndWith"),
+                       ResourceStrings3.GetString("DialogOperator.Contains"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotContain")
                    };
     }
 
@@ -859,18 +859,18 @@ internal class CustomAutoFilterDialog : Form
         return new string[]
                    {
                        string.Empty,
-                       ResourceStrings3.m_ae("DialogOperator.Equals"),
-                       ResourceStrings3.m_ae("DialogOperator.NotEqual"),
-                       ResourceStrings3.m_ae("DialogOperator.IsGreaterThan"),
-                       ResourceStrings3.m_ae("DialogOperator.IsGreaterThanOrEqualTo"),
-                       ResourceStrings3.m_ae("DialogOperator.IsLessThan"),
-                       ResourceStrings3.m_ae("DialogOperator.IsLessThanOrEqualTo"),
-                       ResourceStrings3.m_ae("DialogOperator.BeginsWith"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotBeginWith"),
-                       ResourceStrings3.m_ae("DialogOperator.EndsWith"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotEndWith"),
-                       ResourceStrings3.m_ae("DialogOperator.Contains"),
-                       ResourceStrings3.m_ae("DialogOperator.DoesNotContain")
+                       ResourceStrings3.GetString("DialogOperator.Equals"),
+                       ResourceStrings3.GetString("DialogOperator.NotEqual"),
+                       ResourceStrings3.GetString("DialogOperator.IsGreaterThan"),
+                       ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"),
+                       ResourceStrings3.GetString("DialogOperator.IsLessThan"),
+                       ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"),
+                       ResourceStrings3.GetString("DialogOperator.BeginsWith"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotBeginWith"),
+                       ResourceStrings3.GetString("DialogOperator.EndsWith"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotEndWith"),
+                       ResourceStrings3.GetString("DialogOperator.Contains"),
+                       ResourceStrings3.GetString("DialogOperator.DoesNotContain")
 
                    };
     }
@@ -883,7 +883,7 @@ internal class CustomAutoFilterDialog : Form
     {
         if (this.cboFirstOperator.SelectedIndex < 1)
         {
-            MessageBox.Show(ResourceStrings3.m_ae("DialogCustom.EmptyException"));
+            MessageBox.Show(ResourceStrings3.GetString("DialogCustom.EmptyException"));
             this.DialogResult = DialogResult.None;
         }
         else

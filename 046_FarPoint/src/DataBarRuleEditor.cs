@@ -14,27 +14,27 @@ using System.Windows.Forms;
 
 internal class DataBarRuleEditor : AllCellsRuleEditor
 {
-    private static string solidFillText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.SolidFillString");
-    private static string gradientFillText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.GradientFillString");
-    private static string noBorderText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.NoBorderString");
-    private static string solidBorderText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.SolidBorderString");
-    private static string contextText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.ContextString");
-    private static string leftToRightText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LeftToRightString");
-    private static string rightToLeftText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.RightToLeftString");
+    private static string solidFillText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.SolidFillString");
+    private static string gradientFillText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.GradientFillString");
+    private static string noBorderText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.NoBorderString");
+    private static string solidBorderText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.SolidBorderString");
+    private static string contextText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.ContextString");
+    private static string leftToRightText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LeftToRightString");
+    private static string rightToLeftText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.RightToLeftString");
 
-    private static string valueLabelText = ResourceStrings2.m_a("CFAllCellsColorScaleEditEditor.LabelValueText");
-    private static string minimumLabelText = ResourceStrings2.m_a("CFAllCellsColorScaleEditEditor.LabelMinimumText");
-    private static string typeLabelText = ResourceStrings2.m_a("CFAllCellsColorScaleEditEditor.LabelTypeText");
-    private static string maximumLabelText = ResourceStrings2.m_a("CFAllCellsColorScaleEditEditor.LabelMaximumText");
-    private static string showBarOnlyText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.CheckBoxShowBarOnlyText");
-    private static string barAppearanceText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelBarAppearanceText");
-    private static string fillText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelFillText");
-    private static string fillColorText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelFillColorText");
-    private static string borderText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelBorderText");
-    private static string borderColorText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelBorderColorText");
-    private static string negativeValueText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.ButtonNegativeValueText");
-    private static string barDirectionText = ResourceStrings2.m_a("CFAllCellsDataBarEditEditor.LabelBarDirectionText");
-    private static string previewText = ResourceStrings2.m_a("CFAllCellsColorScaleEditEditor.LabelPreviewText");
+    private static string valueLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelValueText");
+    private static string minimumLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMinimumText");
+    private static string typeLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelTypeText");
+    private static string maximumLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelMaximumText");
+    private static string showBarOnlyText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.CheckBoxShowBarOnlyText");
+    private static string barAppearanceText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelBarAppearanceText");
+    private static string fillText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelFillText");
+    private static string fillColorText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelFillColorText");
+    private static string borderText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelBorderText");
+    private static string borderColorText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelBorderColorText");
+    private static string negativeValueText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.ButtonNegativeValueText");
+    private static string barDirectionText = SpreadResources.ResourceStrings2.GetString("CFAllCellsDataBarEditEditor.LabelBarDirectionText");
+    private static string previewText = SpreadResources.ResourceStrings2.GetString("CFAllCellsColorScaleEditEditor.LabelPreviewText");
 
     private DatabarConditionalFormattingRule negativeSettingsRule;
 
@@ -243,7 +243,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             {
                 // A null value has nothing to format, so the box shows the type name in
                 // parentheses.
-                this.MinValueBox.Text = "(" + ResourceStrings2.m_a("ConditionalFormattingValueType.AutoMin") + ")";
+                this.MinValueBox.Text = "(" + SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMin") + ")";
             }
             else
             {
@@ -258,7 +258,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             }
             else if (item.Maximum.Type == ConditionalFormattingValueType.AutoMax)
             {
-                this.maxValueBox.Text = "(" + ResourceStrings2.m_a("ConditionalFormattingValueType.AutoMax") + ")";
+                this.maxValueBox.Text = "(" + SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMax") + ")";
             }
             else
             {

@@ -17,7 +17,7 @@ internal class DataValidatorEditorForm : CollectionEditorForm<BaseDataValidator>
     public DataValidatorEditorForm(RalraNo ralraNo, bool applyValidation) : base(ralraNo, new CellValidatorTypeProvider(), null)
     {
         _spread = ralraNo;
-        Text = string.Format(SpreadResources.ResourceManager.GetString("CollectionEditorForm:Text", CultureInfo.CurrentUICulture), "CellValidator");
+        Text = string.Format(SpreadResources.ResourceStrings2.GetString("CollectionEditorForm:Text", CultureInfo.CurrentUICulture), "CellValidator");
         // Counts validators across all selected ranges; more than one means nothing is preloaded
         // and the editor starts empty.
         int handCount = 0;

@@ -12,25 +12,25 @@ internal class DateOccurringRuleEditor : CellsRuleEditor
 {
 	private TimePeriod timePeriod = TimePeriod.Yesterday;
 
-	private static string YesterdayText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Yesterday");
+	private static string YesterdayText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Yesterday");
 
-	private static string TodayText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Today");
+	private static string TodayText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Today");
 
-	private static string TomorrowText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Tomorrow");
+	private static string TomorrowText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Tomorrow");
 
-	private static string LastSevenDaysText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastSevenDays");
+	private static string LastSevenDaysText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastSevenDays");
 
-	private static string LastWeekText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastWeek");
+	private static string LastWeekText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastWeek");
 
-	private static string ThisWeekText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisWeek");
+	private static string ThisWeekText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisWeek");
 
-	private static string NextWeekText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextWeek");
+	private static string NextWeekText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextWeek");
 
-	private static string LastMonthText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastMonth");
+	private static string LastMonthText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastMonth");
 
-	private static string ThisMonthText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisMonth");
+	private static string ThisMonthText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisMonth");
 
-	private static string NextMonthText = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextMonth");
+	private static string NextMonthText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextMonth");
 
 	private NameStyleComboBox periodComboBox;
 

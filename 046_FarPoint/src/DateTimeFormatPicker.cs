@@ -24,7 +24,7 @@ using System.Windows.Forms;
 
 		private void InitializeLanguage()
 		{
-			System.Resources.ResourceManager rm = SpreadResources.Resource;
+			System.Resources.ResourceManager rm = SpreadResources.ResourceStrings2;
 			this.lblCalendarType.Text = rm.GetString("NumberDateTimeFormat.lblCalendarType.Text");
 			this.lblLocale.Text = rm.GetString("NumberDateTimeFormat.lblLocale.Text");
 			this.lblType.Text = rm.GetString("NumberDateTimeFormat.lblType.Text");

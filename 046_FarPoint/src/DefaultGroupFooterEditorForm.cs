@@ -144,9 +144,9 @@ internal class DefaultGroupFooterEditorForm : Form
         this.buttonApply.Enabled = true;
     }
 
-    string CellPropertiesLabelText = SpreadResources2.ResourceStrings2.GetString("GroupFooterEditor.CellProperties");
-    string ChangeTitle = SpreadResources.MessageStrings.GetString("RalraNo.ApplyChangeTitle");
-    string ChangeMessage = SpreadResources.MessageStrings.GetString("RalraNo.ApplyChanges");
+    string CellPropertiesLabelText = SpreadResources.ResourceStrings2.GetString("GroupFooterEditor.CellProperties");
+    string ChangeTitle = SpreadResources.ResourceStrings2.GetString("RalraNo.ApplyChangeTitle");
+    string ChangeMessage = SpreadResources.ResourceStrings2.GetString("RalraNo.ApplyChanges");
 
     private DefaultGroupFooterEditorForm()
     {
@@ -156,7 +156,7 @@ internal class DefaultGroupFooterEditorForm : Form
     private void LocalizeStrings()
     {
         System.Resources.ResourceManager stringResources = null;
-        stringResources = SpreadResources.DesignerStrings;
+        stringResources = SpreadResources.ResourceStrings2;
 
         this.Text = stringResources.GetString("DefaultGroupFooterEditorForm.Title");
         this.labelSheetView.Text = stringResources.GetString("Label.SelectCell");

@@ -36,8 +36,8 @@ internal class DialogFormBase : HelpServiceForm
 
 	public virtual void LocalizeText()
 	{
-		this.okButton.Text = SpreadResources.ResourceManager.GetString("Form:OkButton");
-		this.cancelButton.Text = SpreadResources.ResourceManager.GetString("Form:CancelButton");
+		this.okButton.Text = SpreadResources.ResourceStrings2.GetString("Form:OkButton");
+		this.cancelButton.Text = SpreadResources.ResourceStrings2.GetString("Form:CancelButton");
 	}
 	#endregion
 

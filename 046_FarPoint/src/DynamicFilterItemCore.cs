@@ -164,7 +164,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 	{
 		get 
 		{
-			return (string) ResourceStrings3.GetResourceString("DisplayName.DynamicFilter");
+			return (string) ResourceStrings3.GetString("DisplayName.DynamicFilter");
 		}
 	}
 	#endregion
@@ -1044,7 +1044,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 	{
 		get 
 		{
-			return (string) ResourceStrings3.GetResourceString("DynamicFilter." + this.dynamicFilterType.ToString());
+			return (string) ResourceStrings3.GetString("DynamicFilter." + this.dynamicFilterType.ToString());
 		}
 	}
 	#endregion

@@ -122,13 +122,13 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
         this.cancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
         this.cancelButton.Size = new Size(80, 27);
         this.cancelButton.TabIndex = 1;
-        this.cancelButton.Text = ResourceStrings3.m_ae("Button.Cancel");
+        this.cancelButton.Text = ResourceStrings3.GetString("Button.Cancel");
         this.cancelButton.Click += this.OnCancelClick;
         this.okButton = new Button();
         this.okButton.Anchor = AnchorStyles.Right | AnchorStyles.Bottom;
         this.okButton.Size = this.cancelButton.Size;
         this.okButton.TabIndex = 0;
-        this.okButton.Text = ResourceStrings3.m_ae("Button.OK");
+        this.okButton.Text = ResourceStrings3.GetString("Button.OK");
         this.okButton.Click += this.OnOkClick;
         
         this.multiSelectPanel = new Panel();
@@ -139,7 +139,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
         this.multiSelectCheckBox = new CheckBox();
         this.multiSelectCheckBox.AutoSize = true;
         this.multiSelectCheckBox.Location = new Point(1, 6);
-        this.multiSelectCheckBox.Text = ResourceStrings3.m_ae("Checkbox.MultiSelectOption");
+        this.multiSelectCheckBox.Text = ResourceStrings3.GetString("Checkbox.MultiSelectOption");
         this.multiSelectCheckBox.Size = new Size(98, 17);
         this.multiSelectCheckBox.TabIndex = 2;
         this.multiSelectCheckBox.UseVisualStyleBackColor = true;
@@ -658,7 +658,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
         if (this.filterData.Blanks)
         {
             string name = "blank";
-            string text = ResourceStrings3.m_ae("ContextMenu.Blanks");
+            string text = ResourceStrings3.GetString("ContextMenu.Blanks");
             if (this.isSearching)
             {
                 flag = doSearchThis ? WildcardMatcher.m_a(WildcardMatcher.m_c(findText), text.ToLowerInvariant()) : false;
@@ -679,7 +679,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
             label.TextAlign = ContentAlignment.TopCenter;
             label.Dock = DockStyle.Fill;
             label.Location = new System.Drawing.Point(10, 10);
-            label.Text = ResourceStrings3.m_ae("ContextMenu.NoSearchResult");
+            label.Text = ResourceStrings3.GetString("ContextMenu.NoSearchResult");
             this.treeView.Controls.Add(label);
             this.okButton.Enabled = false;
         }
@@ -689,19 +689,19 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
             {
                 if (isPreservedMultiSelect)
                 {
-                    CheckableTreeNode result = new CheckableTreeNode("root", ResourceStrings3.m_ae("ContextMenu.SelectAllSearchResults"));
+                    CheckableTreeNode result = new CheckableTreeNode("root", ResourceStrings3.GetString("ContextMenu.SelectAllSearchResults"));
                     result.Checked = true;
                     // These two header nodes must stay at indexes 0 and 1; GetFirstValueNodeIndex,
                     // OnTreeAfterCheck and BuildIndexBitmap all rely on that.
                     this.treeView.Nodes.Insert(0, result);
-                    result = new CheckableTreeNode("root_AddToCurrent", ResourceStrings3.m_ae("ContextMenu.AddCurrentSelectionToFilter"));
+                    result = new CheckableTreeNode("root_AddToCurrent", ResourceStrings3.GetString("ContextMenu.AddCurrentSelectionToFilter"));
                     result.Checked = false;
                     this.treeView.Nodes.Insert(1, result);
                 }
             }
             else
             {
-                CheckableTreeNode result = new CheckableTreeNode("root", ResourceStrings3.m_ae(this.showSelectModeOption ? "ContextMenu.All" : "ContextMenu.SelectAll"));
+                CheckableTreeNode result = new CheckableTreeNode("root", ResourceStrings3.GetString(this.showSelectModeOption ? "ContextMenu.All" : "ContextMenu.SelectAll"));
                 if (this.treeView.Nodes.Count > 0)
                 {
                     result.Checked = isCheckAllNode;

@@ -19,9 +19,9 @@ internal class FormatCellsRuleEditor : RuleEditorBase
     private FarPoint.Win.IBorder legacyBorder;
     private FarPoint.Win.Spread.CellType.IFormatter legacyFormatter;
     private FarPoint.Win.Spread.CellType.UniversalCellType previewCellType;
-    private static string mainLabelText = ResourceStrings2.GetString("CFFormatCellsRuleEditor.MainLabelText");
-    private static string previewLabelText = ResourceStrings2.GetString("CFFormatCellsRuleEditor.LabelPreviewText");
-    private static string formatButtonText = ResourceStrings2.GetString("CFFormatCellsRuleEditor.ButtonFormatText");
+    private static string mainLabelText = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.MainLabelText");
+    private static string previewLabelText = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.LabelPreviewText");
+    private static string formatButtonText = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.ButtonFormatText");
 
     private const string SampleText = "AaBbCcYyZz";
     private System.ComponentModel.IContainer components;
@@ -315,7 +315,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
                 if (bgFill.IsEmpty() && gradientFill.Equals(GrapeCity.Spreadsheet.GradientFillEffect.Empty) &&
                     border.IsEmpty() && font.IsEmpty())
                 {
-                    text = ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
+                    text = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
                 }
                 else
                 {
@@ -382,7 +382,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             && (legacyFontStyle == null || !legacyFontStyle.IsFontStyleSet());
         if(noFormatSet)
         {
-            legacyText = ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
+            legacyText = SpreadResources.ResourceStrings2.GetString("CFFormatCellsRuleEditor.PREVIEW_NO_FORMAT_SET");
         }
         else if(this.legacyFormatter == null)
         {

@@ -365,8 +365,8 @@ internal class FormatControlDialog : ModelessFormBase
     /// </summary>
     private void UpdateCultureStrings()
     {
-        this.btnOK.Text = SpreadResources.p_ac.GetString("RalraNo.OK");
-        this.btnCancel.Text = SpreadResources.p_ac.GetString("RalraNo.Cancel");
+        this.btnOK.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.OK");
+        this.btnCancel.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
         this.Text = new MultilingualResourcesManager(typeof(FormatControlDialog)).GetString("this.Text");
         // Validation on leaving a tab is attached here, and this runs from InitializeComponent.
         this.tabControl.Deselecting += new TabControlCancelEventHandler(OnTab_Control_Deselecting);

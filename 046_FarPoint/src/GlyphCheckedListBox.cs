@@ -94,7 +94,7 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
             System.Drawing.Rectangle linkRect = new System.Drawing.Rectangle(r.Right - glyphSize, r.Top, glyphSize, glyphSize);
             // The default cursor is shown over the left and right glyph areas; elsewhere on an
             // item another cursor is used.
-            System.Windows.Forms.Cursor.Current = buttonRect.Contains(loc) || linkRect.Contains(loc) ? System.Windows.Forms.Cursors.Default : SpreadResources._a.m_p(spread);
+            System.Windows.Forms.Cursor.Current = buttonRect.Contains(loc) || linkRect.Contains(loc) ? System.Windows.Forms.Cursors.Default : SpreadResources.CursorLoader.GetDragCursor(spread);
         }
 
         // Only the old and new hovered rows are repainted, to move the highlight.

@@ -45,7 +45,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
 
     private void Localize()
     {
-        this.m_manager = SpreadResources.ResourceManager;
+        this.m_manager = SpreadResources.ResourceStrings2;
         float scale = DPIUtils.ScaleFactor;
         this.btnFont.Image = DPIUtils.GetImage(typeof(PageSetup).Assembly, "FarPoint.Win.Spread.SpreadResources.font.gif", scale);
         this.btnPage.Image = DPIUtils.GetImage(typeof(PageSetup).Assembly, "FarPoint.Win.Spread.SpreadResources.page.gif", scale);
@@ -1055,7 +1055,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.grbSections.Dock = System.Windows.Forms.DockStyle.Fill;
         this.grbSections.TabIndex = 30;
         this.grbSections.TabStop = false;
-        this.grbSections.Text = SpreadResources2.ResourceStrings2.GetString("PageSetup.Sections");
+        this.grbSections.Text = SpreadResources.ResourceStrings2.GetString("PageSetup.Sections");
         // 
         // cmbRight
         // 
@@ -1090,7 +1090,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.m_labelLeft.Dock = System.Windows.Forms.DockStyle.Left;
         this.m_labelLeft.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         this.m_labelLeft.TabIndex = 11;
-        this.m_labelLeft.Text = SpreadResources2.ResourceStrings2.GetString("PageSetup.LeftSection");
+        this.m_labelLeft.Text = SpreadResources.ResourceStrings2.GetString("PageSetup.LeftSection");
         // 
         // lblSectionsRight
         // 
@@ -1101,7 +1101,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.lblSectionsRight.Dock = System.Windows.Forms.DockStyle.Left;
         this.lblSectionsRight.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         this.lblSectionsRight.TabIndex = 15;
-        this.lblSectionsRight.Text = SpreadResources2.ResourceStrings2.GetString("PageSetup.RightSection");
+        this.lblSectionsRight.Text = SpreadResources.ResourceStrings2.GetString("PageSetup.RightSection");
         // 
         // labelCenter
         // 
@@ -1112,7 +1112,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.labelCenter.Dock = System.Windows.Forms.DockStyle.Left;
         this.labelCenter.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         this.labelCenter.TabIndex = 13;
-        this.labelCenter.Text = SpreadResources2.ResourceStrings2.GetString("PageSetup.CenterSection");
+        this.labelCenter.Text = SpreadResources.ResourceStrings2.GetString("PageSetup.CenterSection");
         // 
         // txtHeaderRight
         // 
@@ -1167,7 +1167,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.m_labelPreview.Name = "lblPreview";
         this.m_labelPreview.Size = new System.Drawing.Size(51, 13);
         this.m_labelPreview.TabIndex = 29;
-        this.m_labelPreview.Text = SpreadResources2.ResourceStrings2.GetString("PageSetup.PreviewArea");
+        this.m_labelPreview.Text = SpreadResources.ResourceStrings2.GetString("PageSetup.PreviewArea");
         // 
         // pnPreview
         // 
@@ -1184,7 +1184,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.longDateBtn.Name = "longDateBtn";
         this.longDateBtn.Size = new System.Drawing.Size(33, 31);
         this.longDateBtn.TabIndex = 7;
-        this.tttPrintInfo.SetToolTip(this.longDateBtn, SpreadResources2.ResourceStrings2.GetString("PageSetup.LongDate"));
+        this.tttPrintInfo.SetToolTip(this.longDateBtn, SpreadResources.ResourceStrings2.GetString("PageSetup.LongDate"));
         this.longDateBtn.Click += new System.EventHandler(this.LongDateBtn_Click);
         // 
         // longTimeBtn
@@ -1193,7 +1193,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.longTimeBtn.Name = "longTimeBtn";
         this.longTimeBtn.Size = new System.Drawing.Size(33, 31);
         this.longTimeBtn.TabIndex = 9;
-        this.tttPrintInfo.SetToolTip(this.longTimeBtn, SpreadResources2.ResourceStrings2.GetString("PageSetup.LongTime"));
+        this.tttPrintInfo.SetToolTip(this.longTimeBtn, SpreadResources.ResourceStrings2.GetString("PageSetup.LongTime"));
         this.longTimeBtn.Click += new System.EventHandler(this.LongTimeBtn_Click);
         // 
         // imageBtn
@@ -1202,7 +1202,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.imageBtn.Name = "imageBtn";
         this.imageBtn.Size = new System.Drawing.Size(33, 31);
         this.imageBtn.TabIndex = 10;
-        this.tttPrintInfo.SetToolTip(this.imageBtn, SpreadResources2.ResourceStrings2.GetString("PageSetup.Image"));
+        this.tttPrintInfo.SetToolTip(this.imageBtn, SpreadResources.ResourceStrings2.GetString("PageSetup.Image"));
         this.imageBtn.Click += new System.EventHandler(this.ImageBtn_Click);
         // 
         // btnTime
@@ -1211,7 +1211,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnTime.Name = "btnTime";
         this.btnTime.Size = new System.Drawing.Size(33, 31);
         this.btnTime.TabIndex = 8;
-        this.tttPrintInfo.SetToolTip(this.btnTime, SpreadResources2.ResourceStrings2.GetString("PageSetup.ShortTime"));
+        this.tttPrintInfo.SetToolTip(this.btnTime, SpreadResources.ResourceStrings2.GetString("PageSetup.ShortTime"));
         this.btnTime.Click += new System.EventHandler(this.TimeBtn_Click);
         // 
         // btnDate
@@ -1220,7 +1220,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnDate.Name = "btnDate";
         this.btnDate.Size = new System.Drawing.Size(33, 31);
         this.btnDate.TabIndex = 6;
-        this.tttPrintInfo.SetToolTip(this.btnDate, SpreadResources2.ResourceStrings2.GetString("PageSetup.ShortDate"));
+        this.tttPrintInfo.SetToolTip(this.btnDate, SpreadResources.ResourceStrings2.GetString("PageSetup.ShortDate"));
         this.btnDate.Click += new System.EventHandler(this.DateBtn_Click);
         // 
         // btnPages
@@ -1229,7 +1229,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnPages.Name = "btnPages";
         this.btnPages.Size = new System.Drawing.Size(33, 31);
         this.btnPages.TabIndex = 5;
-        this.tttPrintInfo.SetToolTip(this.btnPages, SpreadResources2.ResourceStrings2.GetString("PageSetup.PagesTT"));
+        this.tttPrintInfo.SetToolTip(this.btnPages, SpreadResources.ResourceStrings2.GetString("PageSetup.PagesTT"));
         this.btnPages.Click += new System.EventHandler(this.PageCountBtn_Click);
         // 
         // btnPage
@@ -1238,7 +1238,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnPage.Name = "btnPage";
         this.btnPage.Size = new System.Drawing.Size(33, 31);
         this.btnPage.TabIndex = 4;
-        this.tttPrintInfo.SetToolTip(this.btnPage, SpreadResources2.ResourceStrings2.GetString("PageSetup.PageNum"));
+        this.tttPrintInfo.SetToolTip(this.btnPage, SpreadResources.ResourceStrings2.GetString("PageSetup.PageNum"));
         this.btnPage.Click += new System.EventHandler(this.PageNumBtn_Click);
         // 
         // btnColor
@@ -1247,7 +1247,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnColor.Name = "btnColor";
         this.btnColor.Size = new System.Drawing.Size(33, 31);
         this.btnColor.TabIndex = 3;
-        this.tttPrintInfo.SetToolTip(this.btnColor, SpreadResources2.ResourceStrings2.GetString("PageSetup.Color"));
+        this.tttPrintInfo.SetToolTip(this.btnColor, SpreadResources.ResourceStrings2.GetString("PageSetup.Color"));
         this.btnColor.Click += new System.EventHandler(this.ColorBtn_Click);
         // 
         // btnFont
@@ -1256,7 +1256,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         this.btnFont.Name = "btnFont";
         this.btnFont.Size = new System.Drawing.Size(33, 31);
         this.btnFont.TabIndex = 2;
-        this.tttPrintInfo.SetToolTip(this.btnFont, SpreadResources2.ResourceStrings2.GetString("PageSetup.Font"));
+        this.tttPrintInfo.SetToolTip(this.btnFont, SpreadResources.ResourceStrings2.GetString("PageSetup.Font"));
         this.btnFont.Click += new System.EventHandler(this.FontBtn_Click);
         // 
         // HeaderFooterEditor

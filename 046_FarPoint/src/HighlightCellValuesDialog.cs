@@ -56,23 +56,23 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
         InitializeStrings();
     }
 
-    static string _duplicateValue = ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.DuplicateName");
-    static string _uniqueValue = ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.UniqueName");
+    static string _duplicateValue = SpreadResources.ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.DuplicateName");
+    static string _uniqueValue = SpreadResources.ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.UniqueName");
 
-    static string cuYesterday = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Yesterday");
-    static string cuTomorrow = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Tomorrow");
-    static string cuToday = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Today");
-    static string cuThisWeek = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisWeek");
+    static string cuYesterday = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Yesterday");
+    static string cuTomorrow = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Tomorrow");
+    static string cuToday = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.Today");
+    static string cuThisWeek = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisWeek");
 
-    static string cuThisMonth = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisMonth");
+    static string cuThisMonth = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.ThisMonth");
 
-    static string cuNextWeek = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextWeek");
-    static string cuNextMonth = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextMonth");
+    static string cuNextWeek = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextWeek");
+    static string cuNextMonth = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.NextMonth");
 
-    static string cuLastWeek = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastWeek");
-    static string cuLast7days = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastSevenDays");
+    static string cuLastWeek = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastWeek");
+    static string cuLast7days = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastSevenDays");
 
-    static string cuLastMonth = ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastMonth");
+    static string cuLastMonth = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainDatesOccurringRuleEditor.LastMonth");
 
 
     public HighlightCellValuesDialog(RalraNo spread, ConditionalFormatting cf, IConditionalFormattingRule editorCF)
@@ -444,7 +444,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
     void InitializeStringsWithEditor()
     {
         System.Resources.ResourceManager resources = null;
-        resources = SpreadResources.ResourceManager;
+        resources = SpreadResources.ResourceStrings2;
 
         lbWith2.Text = resources.GetString("Label.With");
         btnOK.Text = resources.GetString("Button.OK");
@@ -508,7 +508,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
     void InitializeStrings()
     {
         System.Resources.ResourceManager resources = null;
-        resources = SpreadResources.FormsResourceManager;
+        resources = SpreadResources.ResourceStrings2;
 
         this.Text = resources.GetString("ConditionalEqualForm.Title");
         lbWith2.Text = resources.GetString("Label.With");

@@ -32,7 +32,7 @@ internal class IconPicker : Control
 
 	private const int IconSize = 16;
 
-	public string NoCellIcon = ResourceStrings2.m_a("IconPicker.NoCellIcon");
+	public string NoCellIcon = SpreadResources.ResourceStrings2.GetString("IconPicker.NoCellIcon");
 
 	private float _dpiScale = DPIUtils.ScaleFactor;
 
@@ -64,7 +64,7 @@ internal class IconPicker : Control
 
 	private Rectangle _automaticBounds;
 
-	private ResourceManager _resources = SpreadResources.p_g;
+	private ResourceManager _resources = SpreadResources.ResourceStrings2;
 
 	internal float DpiScale => _dpiScale;
 

@@ -53,17 +53,17 @@ internal class IconPickerItem : AlignmentHelper2
         {
             if (Picker.Mode == IconPicker.PickerKind.Icon)
             {
-                return ResourceStrings2.m_a("IconPicker.NoCellIcon");
+                return SpreadResources.ResourceStrings2.GetString("IconPicker.NoCellIcon");
             }
 
             if (Picker.Mode == IconPicker.PickerKind.Pattern)
             {
-                return ResourceStrings2.m_a("SortingForm.NoColor");
+                return SpreadResources.ResourceStrings2.GetString("SortingForm.NoColor");
             }
 
             if (Picker.Mode == IconPicker.PickerKind.Color)
             {
-                return ResourceStrings2.m_a("SortingForm.Automatic");
+                return SpreadResources.ResourceStrings2.GetString("SortingForm.Automatic");
             }
 
             return base.DisplayText;
@@ -90,15 +90,15 @@ internal class IconPickerItem : AlignmentHelper2
             stringFormat.LineAlignment = StringAlignment.Center;
             if (Picker.Mode == IconPicker.PickerKind.Icon)
             {
-                a.DrawString(ResourceStrings2.m_a("IconPicker.NoCellIcon"), Font, solidBrush, b, stringFormat);
+                a.DrawString(SpreadResources.ResourceStrings2.GetString("IconPicker.NoCellIcon"), Font, solidBrush, b, stringFormat);
             }
             else if (Picker.Mode == IconPicker.PickerKind.Color)
             {
-                a.DrawString(ResourceStrings2.m_a("SortingForm.Automatic"), Font, solidBrush, b, stringFormat);
+                a.DrawString(SpreadResources.ResourceStrings2.GetString("SortingForm.Automatic"), Font, solidBrush, b, stringFormat);
             }
             else
             {
-                a.DrawString(ResourceStrings2.m_a("SortingForm.NoColor"), Font, solidBrush, b, stringFormat);
+                a.DrawString(SpreadResources.ResourceStrings2.GetString("SortingForm.NoColor"), Font, solidBrush, b, stringFormat);
             }
 
             stringFormat.Dispose();

@@ -28,7 +28,7 @@ internal class IconSetListBox : ListBox
     private int listWidth = 133;
     private int listHeight = 158;
     private float scale = 1f;
-    private System.Resources.ResourceManager resources = SpreadResources.p_g;
+    private System.Resources.ResourceManager resources = SpreadResources.ResourceStrings2;
 
     protected override void ScaleControl(SizeF a, BoundsSpecified b)
     {

@@ -80,7 +80,7 @@ internal class IconSetPickerItem : AlignmentHelper2
             var stringFormat = new StringFormat();
             stringFormat.Alignment = StringAlignment.Center;
             stringFormat.LineAlignment = StringAlignment.Center;
-            a.DrawString(ResourceStrings2.m_a("CFAllCellsIconSetsEditEditor.CustomIcon"), Font, solidBrush, b, stringFormat);
+            a.DrawString(SpreadResources.ResourceStrings2.GetString("CFAllCellsIconSetsEditEditor.CustomIcon"), Font, solidBrush, b, stringFormat);
             stringFormat.Dispose();
             solidBrush.Dispose();
             return;

@@ -1127,7 +1127,7 @@ internal class InputMapEditorForm : Form
 
     private void buttonHelp_Click(object sender, EventArgs e)
     {
-        RalraNo.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDimeditor"), null, null);
+        RalraNo.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDimeditor"), null, null);
     }
 
     /// <summary>

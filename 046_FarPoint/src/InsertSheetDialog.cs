@@ -30,8 +30,8 @@ internal class InsertSheetDialog : Form {
   item = new ListViewItem(res.GetString("InsertSheetDialog.ButtonCreateChartsheet.Text"), 1);
   item.Tag = WorksheetType.Chartsheet;
   buttonList.Items.Add(item);
-  this.btnOk.Text = SpreadResources.ResourceManager.GetString("RalraNo.OK");
-  this.btnCancel.Text = SpreadResources.ResourceManager.GetString("RalraNo.Cancel");
+  this.btnOk.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.OK");
+  this.btnCancel.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
   Measure();
 
   // Selecting the first item up front keeps OK enabled and SelectedItems non-empty.

@@ -16,7 +16,7 @@ internal class LocalizedCategoryAttribute : CategoryAttribute
    protected override string GetLocalizedString(string value)
    {
       string str = null;
-      System.Resources.ResourceManager manager = SpreadResources.LocalizedResources;
+      System.Resources.ResourceManager manager = SpreadResources.ResourceStrings2;
       if (manager != null)
          str = manager.GetString(value);
 

@@ -41,8 +41,8 @@ partial class PageSetupHeaderFooterForm2 : Form
 		// The captions and tab titles come from this manager as fallbacks. The Localizer takes
 		// them only when it has no text of its own for the key.
 		_resources = new MultilingualResourcesManager(typeof(PageSetupHeaderFooterForm2));
-		_okButton.Text = Localizer.Instance.GetLocalizedText(this, "OK", SpreadResources.p_ac.GetString("RalraNo.OK"));
-		_cancelButton.Text = Localizer.Instance.GetLocalizedText(this, "Cancel", SpreadResources.p_ac.GetString("RalraNo.Cancel"));
+		_okButton.Text = Localizer.Instance.GetLocalizedText(this, "OK", SpreadResources.ResourceStrings2.GetString("RalraNo.OK"));
+		_cancelButton.Text = Localizer.Instance.GetLocalizedText(this, "Cancel", SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel"));
 		_okButton.Click += new System.EventHandler(this.OnOkClick);
 		_cancelButton.Click += new System.EventHandler(this.OnCancelClick);
 	}

@@ -114,8 +114,8 @@ internal class PasteDefinedNameDialog : Form
 		this.lbPasteName.Text = rm.GetString("lbPasteName.Text");
 		this.Text = rm.GetString("this.Text");
 		this.btnPasteList.Text = rm.GetString("btnPasteList.Text");
-		this.btnOk.Text = SpreadResources.p_ac.GetString("RalraNo.OK");
-		this.btnCancel.Text = SpreadResources.p_ac.GetString("RalraNo.Cancel");
+		this.btnOk.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.OK");
+		this.btnCancel.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
 	}
 
 	private void btnOk_Click(object sender, EventArgs e)
@@ -194,7 +194,7 @@ internal class PasteDefinedNameDialog : Form
 		GrapeCity.Spreadsheet.Reference range = this.ConvertToActiveRange(worksheet, names);
 		if (range.IsEmpty())
 		{
-			ResourceManager rm = SpreadResources.ErrorStrings;
+			ResourceManager rm = SpreadResources.ResourceStrings2;
 			MessageBox.Show(rm.GetString("RalraNo.MultiSelectionWarningMessage"), this._spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			this.DialogResult = DialogResult.Cancel;
 		}

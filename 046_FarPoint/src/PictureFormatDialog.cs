@@ -154,9 +154,9 @@ internal class PictureFormatDialog : System.Windows.Forms.Form
 
     private void LocalizeTexts()
     {
-        btnOK.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this, "PictureFormat.Ok", SpreadResources.p_ac.GetString("RalraNo.OK"));
+        btnOK.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this, "PictureFormat.Ok", SpreadResources.ResourceStrings2.GetString("RalraNo.OK"));
 
-        btnCancel.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this, "PictureFormat.Cancel", SpreadResources.p_ac.GetString("RalraNo.Cancel"));
+        btnCancel.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this, "PictureFormat.Cancel", SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel"));
 
         FarPoint.MultilingualResourcesManager resources = new FarPoint.MultilingualResourcesManager(typeof (PictureFormatDialog));
 

@@ -134,7 +134,7 @@ internal class PivotFieldMenu : AutoFilterMenu
     private void BuildMenu(IPivotField[] pivotFields, int indexSelect = 0)
     {
         var assembly = (typeof(AutoFilterMenu)).Assembly;
-        var item = this.CreateHeaderItem(ResourceStrings3.m_ae("ContextMenu.SelectField"), false);
+        var item = this.CreateHeaderItem(ResourceStrings3.GetString("ContextMenu.SelectField"), false);
         item.Image = this.placeholderImage;
         item.ImageScaling = ToolStripItemImageScaling.None;
         this.Items.Add(item);
@@ -177,7 +177,7 @@ internal class PivotFieldMenu : AutoFilterMenu
 
         this.Items.Add(dawSortMenu);
         this.Items.Add(ddewSortMenu);
-        var moreSortMenu = CreateMenuItem("MoreSortOption", ResourceStrings3.m_ae("ContextMenu.MoreSortOption"), null);
+        var moreSortMenu = CreateMenuItem("MoreSortOption", ResourceStrings3.GetString("ContextMenu.MoreSortOption"), null);
         this.Items.Add(moreSortMenu);
         // The separator is stored in the item's Tag so that UpdateForField can hide or show it
         // together with the sort items.
@@ -191,8 +191,8 @@ internal class PivotFieldMenu : AutoFilterMenu
 
         var dawDateFilterMenu = CreateDateFiltersMenu(assembly);
         this.Items.Add(dawDateFilterMenu);
-        this.Items.Add(CreateFilterMenu("LabelFilters", ResourceStrings3.m_ae("ContextMenu.LabelFilters"), assembly));
-        this.Items.Add(CreateFilterMenu("ValueFilters", ResourceStrings3.m_ae("ContextMenu.ValueFilters"), assembly, true));
+        this.Items.Add(CreateFilterMenu("LabelFilters", ResourceStrings3.GetString("ContextMenu.LabelFilters"), assembly));
+        this.Items.Add(CreateFilterMenu("ValueFilters", ResourceStrings3.GetString("ContextMenu.ValueFilters"), assembly, true));
         var separator = new NonSelectableSeparator();
         // The same pattern as for the sort items: the Clear item carries the separator that
         // follows the filter submenus.
@@ -306,7 +306,7 @@ internal class PivotFieldMenu : AutoFilterMenu
         // no dialog.
         if (pivotTable.DataFields.Count == 0)
         {
-            MessageBox.Show(ResourceStrings3.m_ae("ContextMenu.PivotTable_RequireValueForFilter"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(ResourceStrings3.GetString("ContextMenu.PivotTable_RequireValueForFilter"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
         else
         {
@@ -353,7 +353,7 @@ internal class PivotFieldMenu : AutoFilterMenu
     {
         if (pivotTable.DataFields.Count == 0)
         {
-            MessageBox.Show(ResourceStrings3.m_ae("ContextMenu.PivotTable_RequireValueForFilter"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(ResourceStrings3.GetString("ContextMenu.PivotTable_RequireValueForFilter"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
         else
         {
@@ -587,8 +587,8 @@ internal class PivotFieldMenu : AutoFilterMenu
             {
                 dateMenu.Visible = field.Orientation != PivotFieldOrientation.Page;
                 labelMenu.Visible = false;
-                ascendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortAscendingDate");
-                descendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortDescendingDate");
+                ascendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortAscendingDate");
+                descendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortDescendingDate");
                 // A grouped date field keeps Date Filters enabled only while the group field is
                 // not a page field. When the group field lies past the table's fields, the enabled
                 // state is left as it was.
@@ -609,8 +609,8 @@ internal class PivotFieldMenu : AutoFilterMenu
             {
                 dateMenu.Visible = false;
                 labelMenu.Visible = field.Orientation != PivotFieldOrientation.Page;
-                ascendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortAscendingNumber");
-                descendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortDescendingNumber");
+                ascendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortAscendingNumber");
+                descendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortDescendingNumber");
                 // Number and text fields keep Label Filters, with the text-pattern items limited
                 // when the field is grouped.
                 this.UpdateLabelFilterItems(field, labelMenu, isGrouped);
@@ -620,12 +620,12 @@ internal class PivotFieldMenu : AutoFilterMenu
                 dateMenu.Visible = false;
                 labelMenu.Visible = field.Orientation != PivotFieldOrientation.Page;
                 labelMenu.Enabled = true;
-                ascendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortAscendingText");
-                descendingMenu.Text = ResourceStrings3.m_ae("ContextMenu.SortDescendingText");
+                ascendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortAscendingText");
+                descendingMenu.Text = ResourceStrings3.GetString("ContextMenu.SortDescendingText");
                 this.UpdateLabelFilterItems(field, labelMenu, isGrouped);
             }
             valueMenu.Visible = field.Orientation != PivotFieldOrientation.Page;
-            clearMenu.Text = String.Format(ResourceStrings3.m_ae("ContextMenu.ClearMenuStrip"), field.Name);
+            clearMenu.Text = String.Format(ResourceStrings3.GetString("ContextMenu.ClearMenuStrip"), field.Name);
             // Clear is offered when the field has a filter of its own or an item selection.
             clearMenu.Enabled = (source.Count != 0) || (bitmap != null);
             // The list's check glyph is shown only while an item selection is active.
@@ -965,7 +965,7 @@ internal class PivotFieldMenu : AutoFilterMenu
     /// </summary>
     private SpreadMenuItemBase CreateDateFiltersMenu(Assembly assembly)
     {
-        SpreadMenuItemBase dateMenu = CreateMenuItem("DateFilters", ResourceStrings3.m_ae("ContextMenu.PivotTableDateFilter"), null);
+        SpreadMenuItemBase dateMenu = CreateMenuItem("DateFilters", ResourceStrings3.GetString("ContextMenu.PivotTableDateFilter"), null);
         this.AddDateFilterItems(ref dateMenu);
         SpreadMenuItemBase periodMenu = this.CreatePeriodMenu();
         // The period submenu gets its own click handler because ToolStrip raises
@@ -973,10 +973,10 @@ internal class PivotFieldMenu : AutoFilterMenu
         periodMenu.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.OnFilterItemClicked);
         dateMenu.DropDownItems.Add(periodMenu);
         dateMenu.DropDownItems.Add(new NonSelectableSeparator());
-        dateMenu.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.m_ae("ContextMenu.CustomFilter"), null));
+        dateMenu.DropDownItems.Add(CreateMenuItem("CustomFilter", ResourceStrings3.GetString("ContextMenu.CustomFilter"), null));
         dateMenu.DropDownItems[0].Image = this.placeholderImage;
         dateMenu.DropDownItems[0].ImageScaling = ToolStripItemImageScaling.None;
-        SpreadMenuItemBase clearItem = CreateMenuItem("ClearMenuStrip", ResourceStrings3.m_ae("ContextMenu.ClearFilter"), null);
+        SpreadMenuItemBase clearItem = CreateMenuItem("ClearMenuStrip", ResourceStrings3.GetString("ContextMenu.ClearFilter"), null);
         clearItem.Image = DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Table.PivotTableFieldListClearFilter.gif", this.dpiScale);
         dateMenu.DropDownItems.Insert(0, new NonSelectableSeparator());
         // The clear item and its separator are inserted at the top after the placeholder image was
@@ -994,24 +994,24 @@ internal class PivotFieldMenu : AutoFilterMenu
     /// </summary>
     private SpreadMenuItemBase CreatePeriodMenu()
     {
-        SpreadMenuItemBase periodMenu = CreateMenuItem("AllDatesInThePeriod", ResourceStrings3.m_ae("ContextMenu.AllDatesInThePeroid"), null);
-        periodMenu.DropDownItems.Add(CreateMenuItem("Q1", ResourceStrings3.m_ae("ContextMenu.Q1"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q1));
-        periodMenu.DropDownItems.Add(CreateMenuItem("Q2", ResourceStrings3.m_ae("ContextMenu.Q2"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q2));
-        periodMenu.DropDownItems.Add(CreateMenuItem("Q3", ResourceStrings3.m_ae("ContextMenu.Q3"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q3));
-        periodMenu.DropDownItems.Add(CreateMenuItem("Q4", ResourceStrings3.m_ae("ContextMenu.Q4"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q4));
+        SpreadMenuItemBase periodMenu = CreateMenuItem("AllDatesInThePeriod", ResourceStrings3.GetString("ContextMenu.AllDatesInThePeroid"), null);
+        periodMenu.DropDownItems.Add(CreateMenuItem("Q1", ResourceStrings3.GetString("ContextMenu.Q1"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q1));
+        periodMenu.DropDownItems.Add(CreateMenuItem("Q2", ResourceStrings3.GetString("ContextMenu.Q2"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q2));
+        periodMenu.DropDownItems.Add(CreateMenuItem("Q3", ResourceStrings3.GetString("ContextMenu.Q3"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q3));
+        periodMenu.DropDownItems.Add(CreateMenuItem("Q4", ResourceStrings3.GetString("ContextMenu.Q4"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Q4));
         periodMenu.DropDownItems.Add(new NonSelectableSeparator());
-        periodMenu.DropDownItems.Add(CreateMenuItem("M1", ResourceStrings3.m_ae("ContextMenu.M1"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M1));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M2", ResourceStrings3.m_ae("ContextMenu.M2"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M2));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M3", ResourceStrings3.m_ae("ContextMenu.M3"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M3));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M4", ResourceStrings3.m_ae("ContextMenu.M4"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M4));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M5", ResourceStrings3.m_ae("ContextMenu.M5"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M5));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M6", ResourceStrings3.m_ae("ContextMenu.M6"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M6));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M7", ResourceStrings3.m_ae("ContextMenu.M7"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M7));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M8", ResourceStrings3.m_ae("ContextMenu.M8"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M8));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M9", ResourceStrings3.m_ae("ContextMenu.M9"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M9));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M10", ResourceStrings3.m_ae("ContextMenu.M10"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M10));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M11", ResourceStrings3.m_ae("ContextMenu.M11"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M11));
-        periodMenu.DropDownItems.Add(CreateMenuItem("M12", ResourceStrings3.m_ae("ContextMenu.M12"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M12));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M1", ResourceStrings3.GetString("ContextMenu.M1"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M1));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M2", ResourceStrings3.GetString("ContextMenu.M2"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M2));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M3", ResourceStrings3.GetString("ContextMenu.M3"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M3));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M4", ResourceStrings3.GetString("ContextMenu.M4"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M4));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M5", ResourceStrings3.GetString("ContextMenu.M5"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M5));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M6", ResourceStrings3.GetString("ContextMenu.M6"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M6));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M7", ResourceStrings3.GetString("ContextMenu.M7"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M7));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M8", ResourceStrings3.GetString("ContextMenu.M8"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M8));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M9", ResourceStrings3.GetString("ContextMenu.M9"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M9));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M10", ResourceStrings3.GetString("ContextMenu.M10"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M10));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M11", ResourceStrings3.GetString("ContextMenu.M11"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M11));
+        periodMenu.DropDownItems.Add(CreateMenuItem("M12", ResourceStrings3.GetString("ContextMenu.M12"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.M12));
         periodMenu.DropDownItems[0].Image = this.placeholderImage;
         periodMenu.DropDownItems[0].ImageScaling = ToolStripItemImageScaling.None;
         return periodMenu;
@@ -1023,33 +1023,33 @@ internal class PivotFieldMenu : AutoFilterMenu
     /// </summary>
     private void AddDateFilterItems(ref SpreadMenuItemBase menu)
     {
-        menu.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.m_ae("ContextMenu.Equals"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueEqual));
+        menu.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.GetString("ContextMenu.Equals"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueEqual));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.m_ae("ContextMenu.Before"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueLessThan));
-        menu.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.m_ae("ContextMenu.After"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueGreaterThan));
-        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.m_ae("ContextMenu.Between"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueBetween));
+        menu.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.GetString("ContextMenu.Before"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueLessThan));
+        menu.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.GetString("ContextMenu.After"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueGreaterThan));
+        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueBetween));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("Tomorrow", ResourceStrings3.m_ae("ContextMenu.Tomorrow"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Tomorrow));
-        menu.DropDownItems.Add(CreateMenuItem("Today", ResourceStrings3.m_ae("ContextMenu.Today"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Today));
-        menu.DropDownItems.Add(CreateMenuItem("Yesterday", ResourceStrings3.m_ae("ContextMenu.Yesterday"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Yesterday));
+        menu.DropDownItems.Add(CreateMenuItem("Tomorrow", ResourceStrings3.GetString("ContextMenu.Tomorrow"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Tomorrow));
+        menu.DropDownItems.Add(CreateMenuItem("Today", ResourceStrings3.GetString("ContextMenu.Today"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Today));
+        menu.DropDownItems.Add(CreateMenuItem("Yesterday", ResourceStrings3.GetString("ContextMenu.Yesterday"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Yesterday));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("NextWeek", ResourceStrings3.m_ae("ContextMenu.NextWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextWeek));
-        menu.DropDownItems.Add(CreateMenuItem("ThisWeek", ResourceStrings3.m_ae("ContextMenu.ThisWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisWeek));
-        menu.DropDownItems.Add(CreateMenuItem("LastWeek", ResourceStrings3.m_ae("ContextMenu.LastWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastWeek));
+        menu.DropDownItems.Add(CreateMenuItem("NextWeek", ResourceStrings3.GetString("ContextMenu.NextWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextWeek));
+        menu.DropDownItems.Add(CreateMenuItem("ThisWeek", ResourceStrings3.GetString("ContextMenu.ThisWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisWeek));
+        menu.DropDownItems.Add(CreateMenuItem("LastWeek", ResourceStrings3.GetString("ContextMenu.LastWeek"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastWeek));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("NextMonth", ResourceStrings3.m_ae("ContextMenu.NextMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextMonth));
-        menu.DropDownItems.Add(CreateMenuItem("ThisMonth", ResourceStrings3.m_ae("ContextMenu.ThisMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisMonth));
-        menu.DropDownItems.Add(CreateMenuItem("LastMonth", ResourceStrings3.m_ae("ContextMenu.LastMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastMonth));
+        menu.DropDownItems.Add(CreateMenuItem("NextMonth", ResourceStrings3.GetString("ContextMenu.NextMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextMonth));
+        menu.DropDownItems.Add(CreateMenuItem("ThisMonth", ResourceStrings3.GetString("ContextMenu.ThisMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisMonth));
+        menu.DropDownItems.Add(CreateMenuItem("LastMonth", ResourceStrings3.GetString("ContextMenu.LastMonth"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastMonth));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("NextQuarter", ResourceStrings3.m_ae("ContextMenu.NextQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextQuarter));
-        menu.DropDownItems.Add(CreateMenuItem("ThisQuarter", ResourceStrings3.m_ae("ContextMenu.ThisQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisQuarter));
-        menu.DropDownItems.Add(CreateMenuItem("LastQuarter", ResourceStrings3.m_ae("ContextMenu.LastQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastQuarter));
+        menu.DropDownItems.Add(CreateMenuItem("NextQuarter", ResourceStrings3.GetString("ContextMenu.NextQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextQuarter));
+        menu.DropDownItems.Add(CreateMenuItem("ThisQuarter", ResourceStrings3.GetString("ContextMenu.ThisQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisQuarter));
+        menu.DropDownItems.Add(CreateMenuItem("LastQuarter", ResourceStrings3.GetString("ContextMenu.LastQuarter"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastQuarter));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("NextYear", ResourceStrings3.m_ae("ContextMenu.NextYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextYear));
-        menu.DropDownItems.Add(CreateMenuItem("ThisYear", ResourceStrings3.m_ae("ContextMenu.ThisYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisYear));
-        menu.DropDownItems.Add(CreateMenuItem("LastYear", ResourceStrings3.m_ae("ContextMenu.LastYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastYear));
+        menu.DropDownItems.Add(CreateMenuItem("NextYear", ResourceStrings3.GetString("ContextMenu.NextYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NextYear));
+        menu.DropDownItems.Add(CreateMenuItem("ThisYear", ResourceStrings3.GetString("ContextMenu.ThisYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ThisYear));
+        menu.DropDownItems.Add(CreateMenuItem("LastYear", ResourceStrings3.GetString("ContextMenu.LastYear"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.LastYear));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("YearToDate", ResourceStrings3.m_ae("ContextMenu.YearToDate"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.YearToDate));
+        menu.DropDownItems.Add(CreateMenuItem("YearToDate", ResourceStrings3.GetString("ContextMenu.YearToDate"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.YearToDate));
         menu.DropDownItems.Add(new NonSelectableSeparator());
     }
 
@@ -1061,38 +1061,38 @@ internal class PivotFieldMenu : AutoFilterMenu
     private SpreadMenuItemBase CreateFilterMenu(string name, string text, Assembly asmbly, bool isValueFilter = false)
     {
         SpreadMenuItemBase menu = CreateMenuItem(name, text, null);
-        SpreadMenuItemBase clearItem = CreateMenuItem("ClearMenuStrip", ResourceStrings3.m_ae("ContextMenu.ClearFilter"), null);
+        SpreadMenuItemBase clearItem = CreateMenuItem("ClearMenuStrip", ResourceStrings3.GetString("ContextMenu.ClearFilter"), null);
         clearItem.Image = DPIUtils.GetImage(asmbly, "FarPoint.Win.Spread.SpreadResources.Table.PivotTableFieldListClearFilter.gif", this.dpiScale);
         menu.DropDownItems.Add(clearItem);
         clearItem.Enabled = false;
         menu.DropDownItems.Add(new NonSelectableSeparator());
         // The Manual or Caption type chosen here decides, in OnFilterItemClicked, whether the
         // value dialog or the label dialog opens.
-        menu.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.m_ae("ContextMenu.Equals"), isValueFilter ? PivotFilterType.ManualEqual : PivotFilterType.CaptionEqual));
-        menu.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.m_ae("ContextMenu.DoesNotEqual"), isValueFilter ? PivotFilterType.ManualNotEqual : PivotFilterType.CaptionNotEqual));
+        menu.DropDownItems.Add(CreateMenuItem("Equal", ResourceStrings3.GetString("ContextMenu.Equals"), isValueFilter ? PivotFilterType.ManualEqual : PivotFilterType.CaptionEqual));
+        menu.DropDownItems.Add(CreateMenuItem("NotEqual", ResourceStrings3.GetString("ContextMenu.DoesNotEqual"), isValueFilter ? PivotFilterType.ManualNotEqual : PivotFilterType.CaptionNotEqual));
         if (!isValueFilter)
         {
             menu.DropDownItems.Add(new NonSelectableSeparator());
-            menu.DropDownItems.Add(CreateMenuItem("BeginsWith", ResourceStrings3.m_ae("ContextMenu.BeginsWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionBeginsWith));
-            menu.DropDownItems.Add(CreateMenuItem("DoesNotBeginWith", ResourceStrings3.m_ae("ContextMenu.DoesNotBeginWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotBeginWith));
-            menu.DropDownItems.Add(CreateMenuItem("EndsWith", ResourceStrings3.m_ae("ContextMenu.EndsWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionEndsWith));
-            menu.DropDownItems.Add(CreateMenuItem("DoesNotEndWith", ResourceStrings3.m_ae("ContextMenu.DoesNotEndWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotEndWith));
+            menu.DropDownItems.Add(CreateMenuItem("BeginsWith", ResourceStrings3.GetString("ContextMenu.BeginsWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionBeginsWith));
+            menu.DropDownItems.Add(CreateMenuItem("DoesNotBeginWith", ResourceStrings3.GetString("ContextMenu.DoesNotBeginWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotBeginWith));
+            menu.DropDownItems.Add(CreateMenuItem("EndsWith", ResourceStrings3.GetString("ContextMenu.EndsWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionEndsWith));
+            menu.DropDownItems.Add(CreateMenuItem("DoesNotEndWith", ResourceStrings3.GetString("ContextMenu.DoesNotEndWith"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotEndWith));
             menu.DropDownItems.Add(new NonSelectableSeparator());
-            menu.DropDownItems.Add(CreateMenuItem("Contains", ResourceStrings3.m_ae("ContextMenu.Contains"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionContains));
-            menu.DropDownItems.Add(CreateMenuItem("DoesNotContain", ResourceStrings3.m_ae("ContextMenu.DoesNotContains"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotContain));
+            menu.DropDownItems.Add(CreateMenuItem("Contains", ResourceStrings3.GetString("ContextMenu.Contains"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionContains));
+            menu.DropDownItems.Add(CreateMenuItem("DoesNotContain", ResourceStrings3.GetString("ContextMenu.DoesNotContains"), GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionDoesNotContain));
         }
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.m_ae("ContextMenu.GreaterThan"), isValueFilter ? PivotFilterType.ManualGreaterThan : PivotFilterType.CaptionGreaterThan));
-        menu.DropDownItems.Add(CreateMenuItem("GreaterThanOrEqual", ResourceStrings3.m_ae("ContextMenu.GreaterThanOrEqualTo"), isValueFilter ? PivotFilterType.ManualGreaterThanOrEqual : PivotFilterType.CaptionGreaterThanOrEqual));
-        menu.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.m_ae("ContextMenu.LessThan"), isValueFilter ? PivotFilterType.ManualLessThan : PivotFilterType.CaptionLessThan));
-        menu.DropDownItems.Add(CreateMenuItem("LessThanOrEqual", ResourceStrings3.m_ae("ContextMenu.LessThanOrEqualTo"), isValueFilter ? PivotFilterType.ManualLessThanOrEqual : PivotFilterType.CaptionLessThanOrEqual));
+        menu.DropDownItems.Add(CreateMenuItem("GreaterThan", ResourceStrings3.GetString("ContextMenu.GreaterThan"), isValueFilter ? PivotFilterType.ManualGreaterThan : PivotFilterType.CaptionGreaterThan));
+        menu.DropDownItems.Add(CreateMenuItem("GreaterThanOrEqual", ResourceStrings3.GetString("ContextMenu.GreaterThanOrEqualTo"), isValueFilter ? PivotFilterType.ManualGreaterThanOrEqual : PivotFilterType.CaptionGreaterThanOrEqual));
+        menu.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.GetString("ContextMenu.LessThan"), isValueFilter ? PivotFilterType.ManualLessThan : PivotFilterType.CaptionLessThan));
+        menu.DropDownItems.Add(CreateMenuItem("LessThanOrEqual", ResourceStrings3.GetString("ContextMenu.LessThanOrEqualTo"), isValueFilter ? PivotFilterType.ManualLessThanOrEqual : PivotFilterType.CaptionLessThanOrEqual));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.m_ae("ContextMenu.Between"), isValueFilter ? PivotFilterType.ManualBetween : PivotFilterType.CaptionbBetween));
-        menu.DropDownItems.Add(CreateMenuItem("DoesNotBetween", ResourceStrings3.m_ae("ContextMenu.NotBetween"), isValueFilter ? PivotFilterType.ManualDoesNotBetween : PivotFilterType.CaptionDoesNotBetween));
+        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between"), isValueFilter ? PivotFilterType.ManualBetween : PivotFilterType.CaptionbBetween));
+        menu.DropDownItems.Add(CreateMenuItem("DoesNotBetween", ResourceStrings3.GetString("ContextMenu.NotBetween"), isValueFilter ? PivotFilterType.ManualDoesNotBetween : PivotFilterType.CaptionDoesNotBetween));
         if (isValueFilter)
         {
             menu.DropDownItems.Add(new NonSelectableSeparator());
-            menu.DropDownItems.Add(CreateMenuItem("Top10", ResourceStrings3.m_ae("ContextMenu.Top10"), null));
+            menu.DropDownItems.Add(CreateMenuItem("Top10", ResourceStrings3.GetString("ContextMenu.Top10"), null));
             menu.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.OnFilterItemClicked);
             return menu;
         }

@@ -329,15 +329,15 @@ internal partial class PivotFilterDialog : Form
 
     private void ApplyLocalizedText()
     {
-        Text = string.Format(_showsCalendar ? ResourceStrings3.m_ae("Dialog.DateTitle") : ResourceStrings3.m_ae("Dialog.LabelTitle"), _field.Name);
-        _info.Text = _showsCalendar ? ResourceStrings3.m_ae("Dialog.DateInfo") : ResourceStrings3.m_ae("Dialog.LabelInfo");
-        _lbl1.Text = ResourceStrings3.m_ae("Dialog.labelDes1");
-        _lbl2.Text = ResourceStrings3.m_ae("Dialog.labelDes2");
-        _lblAnd.Text = ResourceStrings3.m_ae("Dialog.labelAnd");
+        Text = string.Format(_showsCalendar ? ResourceStrings3.GetString("Dialog.DateTitle") : ResourceStrings3.GetString("Dialog.LabelTitle"), _field.Name);
+        _info.Text = _showsCalendar ? ResourceStrings3.GetString("Dialog.DateInfo") : ResourceStrings3.GetString("Dialog.LabelInfo");
+        _lbl1.Text = ResourceStrings3.GetString("Dialog.labelDes1");
+        _lbl2.Text = ResourceStrings3.GetString("Dialog.labelDes2");
+        _lblAnd.Text = ResourceStrings3.GetString("Dialog.labelAnd");
 
-        _btnCancel.Text = ResourceStrings3.m_ae("Button.Cancel");
-        _btnOk.Text = ResourceStrings3.m_ae("Button.OK");
-        _chkWholeDays.Text = ResourceStrings3.m_ae("Dialog.WholeDays");
+        _btnCancel.Text = ResourceStrings3.GetString("Button.Cancel");
+        _btnOk.Text = ResourceStrings3.GetString("Button.OK");
+        _chkWholeDays.Text = ResourceStrings3.GetString("Dialog.WholeDays");
     }
 
     /// <summary>
@@ -427,7 +427,7 @@ internal partial class PivotFilterDialog : Form
                 }
                 else
                 {
-                    MessageBox.Show(ResourceStrings3.m_ae("Dialog.DateInvalidMessage"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(ResourceStrings3.GetString("Dialog.DateInvalidMessage"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
             }
@@ -438,13 +438,13 @@ internal partial class PivotFilterDialog : Form
             }
             else
             {
-                MessageBox.Show(ResourceStrings3.m_ae("Dialog.Error_EndGreaterThanStart"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(ResourceStrings3.GetString("Dialog.Error_EndGreaterThanStart"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             return false;
         }
 
-        MessageBox.Show(ResourceStrings3.m_ae("Dialog.DateInvalidMessage"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        MessageBox.Show(ResourceStrings3.GetString("Dialog.DateInvalidMessage"), _owner.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
         return false;
     }
@@ -511,14 +511,14 @@ internal partial class PivotFilterDialog : Form
 
     private List<KeyValuePair<string, PivotFilterType>> GetDateFilterItems() => new List<KeyValuePair<string, PivotFilterType>>
     {
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Equals"), PivotFilterType.InEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotEqual"), PivotFilterType.InNotEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsBefore"), PivotFilterType.InBefore),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsBeforeOrEqualTo"), PivotFilterType.InBeforeOrEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsAfter"), PivotFilterType.InAfter),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsAfterOrEqualTo"), PivotFilterType.AfterOrEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Between"), PivotFilterType.InBetween),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotBetween"), PivotFilterType.NotBetween),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.InEqualTo),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.InNotEqualTo),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBefore"), PivotFilterType.InBefore),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBeforeOrEqualTo"), PivotFilterType.InBeforeOrEqualTo),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfter"), PivotFilterType.InAfter),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfterOrEqualTo"), PivotFilterType.AfterOrEqualTo),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.InBetween),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.NotBetween),
     };
 
     private List<KeyValuePair<string, PivotFilterType>> GetLabelFilterItems(bool isPivotItemGroup)
@@ -527,32 +527,32 @@ internal partial class PivotFilterDialog : Form
         {
             return new List<KeyValuePair<string, PivotFilterType>>
             {
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.CaptionLessThanOrEqual),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.CaptionLessThanOrEqual),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween),
             };
         }
         return new List<KeyValuePair<string, PivotFilterType>>
         {
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.CaptionLessThanOrEqual),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.BeginsWith"), PivotFilterType.CaptionBeginsWith),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.DoesNotBeginWith"), PivotFilterType.CaptionDoesNotBeginWith),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.EndsWith"), PivotFilterType.CaptionEndsWith),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.DoesNotEndWith"), PivotFilterType.CaptionDoesNotEndWith),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Contains"), PivotFilterType.CaptionContains),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.DoesNotContain"), PivotFilterType.CaptionDoesNotContain),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween)
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.CaptionLessThanOrEqual),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.BeginsWith"), PivotFilterType.CaptionBeginsWith),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.DoesNotBeginWith"), PivotFilterType.CaptionDoesNotBeginWith),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.EndsWith"), PivotFilterType.CaptionEndsWith),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.DoesNotEndWith"), PivotFilterType.CaptionDoesNotEndWith),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Contains"), PivotFilterType.CaptionContains),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.DoesNotContain"), PivotFilterType.CaptionDoesNotContain),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween)
         };
     }
 

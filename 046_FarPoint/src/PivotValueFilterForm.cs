@@ -130,11 +130,11 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 
 	private void ApplyLocalizedText()
 	{
-		this.Text = string.Format(ResourceStrings3.m_ae("Dialog.ValueTitle"), this.pivotField.Name);
-		this.andLabel.Text = ResourceStrings3.m_ae("Dialog.labelAnd");
-		this.headerLabel.Text = ResourceStrings3.m_ae("Dialog.ValueInfo");
-		this.cancelButton.Text = ResourceStrings3.m_ae("Button.Cancel");
-		this.okButton.Text = ResourceStrings3.m_ae("Button.OK");
+		this.Text = string.Format(ResourceStrings3.GetString("Dialog.ValueTitle"), this.pivotField.Name);
+		this.andLabel.Text = ResourceStrings3.GetString("Dialog.labelAnd");
+		this.headerLabel.Text = ResourceStrings3.GetString("Dialog.ValueInfo");
+		this.cancelButton.Text = ResourceStrings3.GetString("Button.Cancel");
+		this.okButton.Text = ResourceStrings3.GetString("Button.OK");
 	}
 
 	protected override void OnShown(EventArgs e)
@@ -152,14 +152,14 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 	{
 		return new List<KeyValuePair<string, PivotFilterType>>
 		{
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Equals"), PivotFilterType.Equals),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotEqual"), PivotFilterType.NotEquals),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThan"), PivotFilterType.GreaterThan),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.GreaterThanOrEqualTo),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThan"), PivotFilterType.LessThan),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.LessThanOrEqualTo),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.Between"), PivotFilterType.Between),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.m_ae("DialogOperator.NotBetween"), PivotFilterType.NotBetween)
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.Equals),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.NotEquals),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.GreaterThan),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.GreaterThanOrEqualTo),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.LessThan),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.LessThanOrEqualTo),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.Between),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.NotBetween)
 		};
 	}
 
@@ -224,7 +224,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		// run.
 		if (!PivotValueFilterForm.TryParseValue(b, out value2))
 		{
-			MessageBox.Show(ResourceStrings3.m_ae("Dialog.NumberInvalidMessage"), this.spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			MessageBox.Show(ResourceStrings3.GetString("Dialog.NumberInvalidMessage"), this.spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			this.value1TextBox.Focus();
 			return;
 		}
@@ -241,7 +241,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 			}
 			else
 			{
-				MessageBox.Show(ResourceStrings3.m_ae("Dialog.NumberInvalidMessage"), this.spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				MessageBox.Show(ResourceStrings3.GetString("Dialog.NumberInvalidMessage"), this.spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				this.value2TextBox.Focus();
 				return;
 			}

@@ -23,7 +23,7 @@ internal class PrintAbortDialog:Form
  private void ApplyLocalizedText()
  {
   ResourceManager resources=null;
-  resources=SpreadResources.ResourceStrings;
+  resources=SpreadResources.ResourceStrings2;
   Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this,"Capiton",resources.GetString("PrintAbortDialog.Title"));
   AbortLabel.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this,"Abort",resources.GetString("Label.Abort"));
   CancelActionButton.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(this,"Cancel",resources.GetString("Button.Cancel"));

@@ -276,7 +276,7 @@ internal class RangeEditUndoAction : UndoAction
                                     {
                                         for (int column = this.startColumn; column <= this.endColumn; column++)
                                         {
-                                            if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellData, row, column, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), ex, false))
+                                            if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellData, row, column, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), ex, false))
                                                 spreadView.Owner.RaiseEditError(spreadView, EditError.InvalidCellData, row, column);
                                         }
                                     }
@@ -346,7 +346,7 @@ internal class RangeEditUndoAction : UndoAction
     }
     public override string ToString()
     {
-        String tmp = string.Format(SpreadResources2.ResourceStrings2.GetString("UndoRedoTyping.Message"), "=" + (this.editedText == null ? "" : this.editedText.ToString()));
+        String tmp = string.Format(SpreadResources.ResourceStrings2.GetString("UndoRedoTyping.Message"), "=" + (this.editedText == null ? "" : this.editedText.ToString()));
         if (this.startRow >= 0 && this.startRow < this.sheetView.RowCount && this.startColumn >= 0 && this.startColumn < this.sheetView.ColumnCount)
         {
             tmp += this.sheetView.Cells[this.startRow, this.startColumn].ToString(this.sheetView.Cells[this.startRow, this.startColumn], this.sheetView.ReferenceStyle);

@@ -266,7 +266,7 @@ internal class RangeSnapshot
                         {
                             if (sheetView.SpreadViews.Count > 0)
                                 foreach (SpreadView spreadView in sheetView.SpreadViews)
-                                    if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellFormula, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidFormula"), ex, false))
+                                    if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellFormula, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidFormula"), ex, false))
                                         spreadView.Owner.RaiseEditError(spreadView, EditError.InvalidCellFormula, modelRow, modelColumn);
                         }
                     }
@@ -326,7 +326,7 @@ internal class RangeSnapshot
                     {
                         if (sheetView.SpreadViews.Count > 0)
                             foreach (SpreadView spreadView in sheetView.SpreadViews)
-                                if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellData, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), ex, false))
+                                if (!spreadView.Owner.RaiseErrorWithDefaults(spreadView, true, EditError.InvalidCellData, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), ex, false))
                                     spreadView.Owner.RaiseEditError(spreadView, EditError.InvalidCellData, modelRow, modelColumn);
                     }
                 }

@@ -24,11 +24,11 @@ internal class RegularExpressionEditorForm : HelpServiceForm
 		: base(serviceProvider)
 	{
 		InitializeComponent();
-		Text = SpreadResources.ResourceManager.GetString("RegularExpressionEditor_Text");
-		_getExpressionsLabel.Text = SpreadResources.ResourceManager.GetString("RegularExpressionEditor_StandardExpressionsLabel");
-		_getValidationExpressionLabel.Text = SpreadResources.ResourceManager.GetString("RegularExpressionEditor_ValidationExpression");
-		_okButton.Text = SpreadResources.ResourceManager.GetString("Form:OkButton");
-		_cancelButton.Text = SpreadResources.ResourceManager.GetString("Form:CancelButton");
+		Text = SpreadResources.ResourceStrings2.GetString("RegularExpressionEditor_Text");
+		_getExpressionsLabel.Text = SpreadResources.ResourceStrings2.GetString("RegularExpressionEditor_StandardExpressionsLabel");
+		_getValidationExpressionLabel.Text = SpreadResources.ResourceStrings2.GetString("RegularExpressionEditor_ValidationExpression");
+		_okButton.Text = SpreadResources.ResourceStrings2.GetString("Form:OkButton");
+		_cancelButton.Text = SpreadResources.ResourceStrings2.GetString("Form:CancelButton");
 		// 定義済みの正規表現パターンをリストボックスに追加する
 		_getExpressionsListBox.Items.AddRange(RegularExpressions);
 	}
@@ -51,13 +51,13 @@ internal class RegularExpressionEditorForm : HelpServiceForm
 			// このArrayListに正規表現パターンの名前文字列を追加する。
 			ArrayList expressionItems = new ArrayList();
 			// Custom is a plain string, not a StandardExpression; it has no pattern.
-			expressionItems.Add(SpreadResources.ResourceManager.GetString("RegexItem_Custom"));
+			expressionItems.Add(SpreadResources.ResourceStrings2.GetString("RegexItem_Custom"));
 			foreach (RegexEntry regularExpression in _regularExpressionFormat)
 			{
 				// An entry with an empty name key is skipped.
 				if (0 < regularExpression.nameKey.Length)
 				{
-					expressionItems.Add(new StandardExpression(SpreadResources.ResourceManager.GetString(regularExpression.nameKey), SpreadResources.ResourceManager.GetString(regularExpression.formatKey)));
+					expressionItems.Add(new StandardExpression(SpreadResources.ResourceStrings2.GetString(regularExpression.nameKey), SpreadResources.ResourceStrings2.GetString(regularExpression.formatKey)));
 				}
 			}
 

@@ -18,7 +18,7 @@ internal sealed class ResourceLocalizer : GrapeCity.Spreadsheet.Localization.Loc
     {
 
         // A key missing from the table is returned as whatever GetString yields for it.
-        string text = SpreadResources.LocalizedResources.GetString(key);
+        string text = SpreadResources.ResourceStrings2.GetString(key);
 
         return text;
     }

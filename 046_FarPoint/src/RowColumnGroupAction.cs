@@ -46,7 +46,7 @@ internal class RowColumnGroupAction : CommandAction
             case RowColumnActionsCommand.GroupActions.HideDetail:
                 {
                     spread = v.Owner;
-                    var rm2 = SpreadResources.ErrorStrings;
+                    var rm2 = SpreadResources.ResourceStrings2;
 
                     sheetView = spread.ActiveView2.GetSheetView();
 
@@ -84,7 +84,7 @@ internal class RowColumnGroupAction : CommandAction
         }
 
         // Only group and ungroup reach this point; the other cases have already returned.
-        var rm = SpreadResources.ErrorStrings;
+        var rm = SpreadResources.ResourceStrings2;
 
         if (sheetView.SelectionCount > 1)
         {

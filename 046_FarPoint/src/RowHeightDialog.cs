@@ -39,8 +39,8 @@ internal class RowHeightDialog : System.Windows.Forms.Form
         rowHeightInput.Text = textBox1;
         // The OK button has no DialogResult of its own, so the dialog stays open until
         // RowHeightOK_Click accepts the entry.
-        okButton.Text = SpreadResources.p_ac.GetString("RalraNo.OK"); ;
-        cancelButton.Text = SpreadResources.p_ac.GetString("RalraNo.Cancel");
+        okButton.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.OK"); ;
+        cancelButton.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
 
         // The owner is only known once the form is shown, so the icon is copied on Load rather
         // than here.

@@ -106,7 +106,7 @@ class RuleManagerPanel : UserControl
 
     void ApplyResources()
     {
-        var resources = SpreadResources.p_i;
+        var resources = SpreadResources.ResourceStrings2;
         ruleColumn.HeaderText = resources.GetString("clRule.HeaderText");
         stopIfTrueColumn.HeaderText = resources.GetString("clStopIfTrue.HeaderText");
         formatColumn.HeaderText = resources.GetString("clFormat.HeaderText");

@@ -237,7 +237,7 @@ internal sealed partial class ShapeEditor
 			{
 				Comment comment = cellNote.Comment;
 				richTextBoxEx.ShowFormatMenu = true;
-				richTextBoxEx.FormatCellsText = SpreadResources.LocalizedResources.GetString("ShapeContextMenu.FormatComment");
+				richTextBoxEx.FormatCellsText = SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.FormatComment");
 				richTextBoxEx.PendingComment = comment;
 				GrapeCity.Spreadsheet.Font font = workbook.Styles.GetNormalStyleRef().Font;
 				GrapeCity.Spreadsheet.Color color = worksheet.WorkbookSet.ColorManager.ToArgbColor(workbook, font.Color);

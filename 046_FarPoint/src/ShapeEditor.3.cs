@@ -388,7 +388,7 @@ internal sealed partial class ShapeEditor {
 						} else
 							text2 = shape9.GetHyperlink()?.ScreenTip;
 					} else if (builtInIcons.HasValue) {
-						text2 = ((builtInIcons.Value == BuiltInIcons.MultiSelectButton) ? SpreadResources.ResourceManager.GetString("RalraNo.Slicer.Icons.MultiSelect.ToolTip") : SpreadResources.ResourceManager.GetString("RalraNo.Slicer.Icons.ClearFilter.ToolTip"));
+						text2 = ((builtInIcons.Value == BuiltInIcons.MultiSelectButton) ? SpreadResources.ResourceStrings2.GetString("RalraNo.Slicer.Icons.MultiSelect.ToolTip") : SpreadResources.ResourceStrings2.GetString("RalraNo.Slicer.Icons.ClearFilter.ToolTip"));
 					} else
 						text2 = null;
 				} else

@@ -463,11 +463,11 @@ internal sealed partial class ShapeEditor
             this.contextMenu.Renderer = spread.ActiveSkin.MenuRenderer;
             var scaleFactor = DPIUtils.ScaleFactor;
             var assem = typeof(FarPoint.Win.Spread.Chart.SpreadChartContextMenuStrip).Assembly;
-            this.contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Move"), DPIUtils.GetImage(assem, "FarPoint.Win.Spread.SpreadResources.Chart.Move.gif", scaleFactor), null, "Move"));
-            var copyMenu = new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Copy"), DPIUtils.GetImage(assem, "FarPoint.Win.Spread.SpreadResources.Chart.Copy.gif", scaleFactor), null, "Copy");
+            this.contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Move"), DPIUtils.GetImage(assem, "FarPoint.Win.Spread.SpreadResources.Chart.Move.gif", scaleFactor), null, "Move"));
+            var copyMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Copy"), DPIUtils.GetImage(assem, "FarPoint.Win.Spread.SpreadResources.Chart.Copy.gif", scaleFactor), null, "Copy");
             this.contextMenu.Items.Add(copyMenu);
             this.contextMenu.Items.Add(new ToolStripSeparator());
-            this.contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Cancel"), null, null, "Cancel"));
+            this.contextMenu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Cancel"), null, null, "Cancel"));
         }
         var contextMenu1 = (ToolStripMenuItem)this.contextMenu.Items["Copy"];
         var sheet = ((GrapeCity.Spreadsheet.Workbook)spread.Workbook).ActiveSheet;

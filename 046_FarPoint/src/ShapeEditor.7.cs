@@ -109,7 +109,7 @@ internal sealed partial class ShapeEditor
         // Midpoints round away from zero, so 16 × 1.125 = 18 and 16 × 1.0625 = 17.
         int num = (int)Math.Round(16f * DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero);
         ToolStripItem[] array = new ToolStripItem[includeOrder ? 4 : 3];
-        ResourceManager r = SpreadResources.LocalizedResources;
+        ResourceManager r = SpreadResources.ResourceStrings2;
         Image image = DPIUtils.GetIcon(assembly, "FarPoint.Win.Spread.SpreadResources.Group.ico", num).ToBitmap();
         ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(r.GetString("ShapeContextMenu.Group"), image, null, "Group");
         // Submenu clicks are not raised on the owning strip's ItemClicked, so each drop-down needs
@@ -223,10 +223,10 @@ internal sealed partial class ShapeEditor
             items2.AddRange(SpreadChartContextMenuStrip.CreateCutCopyPasteItems(true));
             items2.Add(new ToolStripSeparator());
             image = DPIUtils.GetIcon(assemblyByFileVersion, "FarPoint.Win.Spread.SpreadResources.EditText.ico", num2).ToBitmap();
-            toolStripMenuItem3 = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapeContextMenu.EditText"), image, null, "EditText");
+            toolStripMenuItem3 = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.EditText"), image, null, "EditText");
             items2.Add(toolStripMenuItem3);
             image = DPIUtils.GetIcon(assemblyByFileVersion, "FarPoint.Win.Spread.SpreadResources.EditPoints.ico", num2).ToBitmap();
-            toolStripMenuItem4 = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapeContextMenu.EditPoint"), image, null, "EditPoints");
+            toolStripMenuItem4 = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.EditPoint"), image, null, "EditPoints");
             items2.Add(toolStripMenuItem4);
             toolStripSeparator4 = new ToolStripSeparator();
             toolStripSeparator4.Name = "editingToolStripSeparator";
@@ -299,7 +299,7 @@ internal sealed partial class ShapeEditor
                         if (toolStripMenuItem5 == null)
                         {
                             image = DPIUtils.GetIcon(assemblyByFileVersion, "FarPoint.Win.Spread.SpreadResources.SlicerSettings.ico", num2).ToBitmap();
-                            toolStripMenuItem5 = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapeContextMenu.SlicerSettings"), image, null, "SlicerSettings");
+                            toolStripMenuItem5 = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.SlicerSettings"), image, null, "SlicerSettings");
                             items2.Add(toolStripMenuItem5);
                         }
                         toolStripMenuItem5.Visible = (flag5 = true);
@@ -324,7 +324,7 @@ internal sealed partial class ShapeEditor
         {
             if (toolStripMenuItem6 == null)
             {
-                toolStripMenuItem6 = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapeContextMenu.SetAsDefaultShape"), null, null, "SetAsDefaultShape");
+                toolStripMenuItem6 = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.SetAsDefaultShape"), null, null, "SetAsDefaultShape");
                 items2.Add(toolStripMenuItem6);
             }
             toolStripMenuItem6.Visible = true;
@@ -342,7 +342,7 @@ internal sealed partial class ShapeEditor
             items2.Add(toolStripMenuItem7);
         }
         toolStripMenuItem7.Visible = showFormat;
-        toolStripMenuItem7.Text = ((type == CommentShapeType) ? SpreadResources.LocalizedResources.GetString("ShapeContextMenu.FormatComment") : SpreadResources.LocalizedResources.GetString("ShapeContextMenu.FormatControl"));
+        toolStripMenuItem7.Text = ((type == CommentShapeType) ? SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.FormatComment") : SpreadResources.ResourceStrings2.GetString("ShapeContextMenu.FormatControl"));
         // The separator before the settings items shows only when at least one of them is visible.
         toolStripSeparator3.Visible = (flag4 || flag5 || showFormat);
         Workbook workbook = (Workbook)this.spread.Workbook;

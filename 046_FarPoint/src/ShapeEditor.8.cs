@@ -38,17 +38,17 @@ internal sealed partial class ShapeEditor
 			// them by those names; renaming one breaks both paths.
 			this.chartMenu = menu = new ContextMenuStripEx();
 			menu.Renderer = spread.ActiveSkin.ContextMenuRenderer;
-			ToolStripMenuItem addPointMenu = new DropDownMenuItemEx(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.AddPoint"), (Image)null, (EventHandler)null, "AddPoint");
-			deletePointMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.DeletePoint"), (Image)null, (EventHandler)null, "DeletePoint");
-			deleteSegmentMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.DeleteSegment"), (Image)null, (EventHandler)null, "DeleteSegment");
-			openPathMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.OpenPath"), (Image)null, (EventHandler)null, "OpenPath");
-			closePathMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.ClosePath"), (Image)null, (EventHandler)null, "ClosePath");
-			smoothPointMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.SmoothPoint"), (Image)null, (EventHandler)null, "SmoothPoint");
-			straightPointMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.StraightPoint"), (Image)null, (EventHandler)null, "StraightPoint");
-			cornerPointMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.CornerPoint"), (Image)null, (EventHandler)null, "CornerPoint");
-			straightSegment = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.StraightSegment"), (Image)null, (EventHandler)null, "StraightSegment");
-			curvedSegment = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.CurvedSegment"), (Image)null, (EventHandler)null, "CurvedSegment");
-			ToolStripMenuItem exitEditMenu = new ToolStripMenuItem(SpreadResources.LocalizedResources.GetString("ShapePointContextMenu.ExitEditPoint"), (Image)null, (EventHandler)null, "ExitEditPoint");
+			ToolStripMenuItem addPointMenu = new DropDownMenuItemEx(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.AddPoint"), (Image)null, (EventHandler)null, "AddPoint");
+			deletePointMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.DeletePoint"), (Image)null, (EventHandler)null, "DeletePoint");
+			deleteSegmentMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.DeleteSegment"), (Image)null, (EventHandler)null, "DeleteSegment");
+			openPathMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.OpenPath"), (Image)null, (EventHandler)null, "OpenPath");
+			closePathMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.ClosePath"), (Image)null, (EventHandler)null, "ClosePath");
+			smoothPointMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.SmoothPoint"), (Image)null, (EventHandler)null, "SmoothPoint");
+			straightPointMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.StraightPoint"), (Image)null, (EventHandler)null, "StraightPoint");
+			cornerPointMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.CornerPoint"), (Image)null, (EventHandler)null, "CornerPoint");
+			straightSegment = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.StraightSegment"), (Image)null, (EventHandler)null, "StraightSegment");
+			curvedSegment = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.CurvedSegment"), (Image)null, (EventHandler)null, "CurvedSegment");
+			ToolStripMenuItem exitEditMenu = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ShapePointContextMenu.ExitEditPoint"), (Image)null, (EventHandler)null, "ExitEditPoint");
 			menu.Items.Add(addPointMenu);
 			menu.Items.Add(deleteSegmentMenu);
 			menu.Items.Add(deletePointMenu);

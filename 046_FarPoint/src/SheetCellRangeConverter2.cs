@@ -34,11 +34,11 @@ internal class SheetCellRangeConverter2 : ExpandableObjectConverter
             PropertyDescriptorCollection collection = new PropertyDescriptorCollection(null);
             // The names must match public properties of SheetCellRange, because GetValue reads
             // them by reflection and SetValue switches on them.
-            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "SheetName", SpreadResources.p_ac.GetString("RalraNo.GetSetSheetName")));
-            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "Row", SpreadResources.p_ac.GetString("RalraNo.GetSetRowIndex")));
-            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "Column", SpreadResources.p_ac.GetString("RalraNo.GetSetColIndex")));
-            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "RowCount", SpreadResources.p_ac.GetString("RalraNo.GetSetRowCount")));
-            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "ColumnCount", SpreadResources.p_ac.GetString("RalraNo.GetSetColCount")));
+            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "SheetName", SpreadResources.ResourceStrings2.GetString("RalraNo.GetSetSheetName")));
+            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "Row", SpreadResources.ResourceStrings2.GetString("RalraNo.GetSetRowIndex")));
+            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "Column", SpreadResources.ResourceStrings2.GetString("RalraNo.GetSetColIndex")));
+            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "RowCount", SpreadResources.ResourceStrings2.GetString("RalraNo.GetSetRowCount")));
+            collection.Add(new SheetCellRangePropertyDescriptor(chart, context.PropertyDescriptor, "ColumnCount", SpreadResources.ResourceStrings2.GetString("RalraNo.GetSetColCount")));
             return collection;
         }
         return base.GetProperties(context, value, attributes);

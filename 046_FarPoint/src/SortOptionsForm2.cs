@@ -41,7 +41,7 @@ internal class SortOptionsForm2 : Form
         // The manager is looked up only once. Later calls reuse the cached instance.
         if (m_ResourceManager == null)
         {
-            m_ResourceManager = SpreadResources.SortOptionsResources;
+            m_ResourceManager = SpreadResources.ResourceStrings2;
         }
         // Localized strings replace the designer defaults. A key missing from the resource set
         // overwrites the designer text with whatever GetString returns.

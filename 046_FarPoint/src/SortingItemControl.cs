@@ -61,7 +61,7 @@ internal class SortingItemControl : UserControl
         // Resources are needed by InitializeTexts and UpdateOrderItems, so they must be set before
         // either runs.
         if (_resources == null)
-            _resources = SpreadResources.p_aq;
+            _resources = SpreadResources.ResourceStrings2;
         _sheetView = sheetView;
         // The controls must exist before the data binding, the texts and LoadSortField below touch
         // them.

@@ -207,7 +207,7 @@ internal class SparklineFormDialog : InputFormulaForm
     private void InitText()
     {
         ResourceManager resArray = null;
-        resArray = SpreadResources.ResourceManager;
+        resArray = SpreadResources.ResourceStrings2;
         
         lblDataRangeDescription.Text = resArray.GetString("ChooseDataLabel");
         lblLocationDescription.Text = resArray.GetString("ChooseLocationLabel");
@@ -720,7 +720,7 @@ internal class SparklineFormDialog : InputFormulaForm
     public override bool IsValidFormula()
     {
         ResourceManager resArray = null;
-        resArray = SpreadResources.ResourceManager;
+        resArray = SpreadResources.ResourceStrings2;
 
         bool isFocusDataRange = true;
 
@@ -921,7 +921,7 @@ internal class SparklineFormDialog : InputFormulaForm
     private void Accept()
     {
         ResourceManager resArray = null;
-        resArray = SpreadResources.ResourceManager;
+        resArray = SpreadResources.ResourceStrings2;
 
         if (this._status == EditMode2.DateAxis)
         {

@@ -104,7 +104,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
     private static extern IntPtr GlobalUnlock(IntPtr handle);
 
     private PrinterSettings myPrinterSettings = new PrinterSettings();
-    private ResourceManager rsm = SpreadResources.Strings;
+    private ResourceManager rsm = SpreadResources.ResourceStrings2;
     private List<PrintMargin> marginPresets = new List<PrintMargin>();
     private string TabCross = "of {0}";
     private bool refreshPreviewEnabled = true;
@@ -156,14 +156,14 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
 
     private void SetImageAndFontAndText()
     {
-        this.TopDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Top", SpreadResources.MarginStrings.GetString("Margin.Top"));
-        this.leftDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Left", SpreadResources.MarginStrings.GetString("Margin.Left"));
-        this.headerDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Header", SpreadResources.MarginStrings.GetString("Margin.Header"));
-        this.bottomDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Bottom", SpreadResources.MarginStrings.GetString("Margin.Bottom"));
-        this.rightDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Right", SpreadResources.MarginStrings.GetString("Margin.Right"));
-        this.footerDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Footer", SpreadResources.MarginStrings.GetString("Margin.Footer"));
+        this.TopDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Top", SpreadResources.ResourceStrings2.GetString("Margin.Top"));
+        this.leftDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Left", SpreadResources.ResourceStrings2.GetString("Margin.Left"));
+        this.headerDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Header", SpreadResources.ResourceStrings2.GetString("Margin.Header"));
+        this.bottomDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Bottom", SpreadResources.ResourceStrings2.GetString("Margin.Bottom"));
+        this.rightDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Right", SpreadResources.ResourceStrings2.GetString("Margin.Right"));
+        this.footerDescription = Localizer.Instance.GetLocalizedText(this, "Margin.Footer", SpreadResources.ResourceStrings2.GetString("Margin.Footer"));
 
-        this.rsm = SpreadResources.Strings;
+        this.rsm = SpreadResources.ResourceStrings2;
 
         //title
         lbTitle.Text = Localizer.Instance.GetLocalizedText(this, "PrintTitle", this.rsm.GetString("Label_Print_Title"));

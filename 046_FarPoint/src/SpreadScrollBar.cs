@@ -343,7 +343,7 @@ internal class SpreadScrollBar
                 // size when set, and capped again whenever Minimum or Maximum changes.
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException("LargeChange", SpreadResources2.ResourceStrings2.GetString("ScrollBar.LargeChange.InvalidLowValue"));
+                    throw new ArgumentOutOfRangeException("LargeChange", SpreadResources.ResourceStrings2.GetString("ScrollBar.LargeChange.InvalidLowValue"));
                 }
                 _largeChange = FixUpLargeChange(value);
                 LayoutDirty = true;
@@ -447,7 +447,7 @@ internal class SpreadScrollBar
                 // negatives throw.
                 if (value < 0)
                 {
-                    throw new ArgumentOutOfRangeException("SmallChange", SpreadResources2.ResourceStrings2.GetString("ScrollBar.SmallChange.InvalidLowValue"));
+                    throw new ArgumentOutOfRangeException("SmallChange", SpreadResources.ResourceStrings2.GetString("ScrollBar.SmallChange.InvalidLowValue"));
                 }
                 _smallChange = value;
                 LayoutDirty = true;
@@ -473,7 +473,7 @@ internal class SpreadScrollBar
             {
                 if (value < _minimum || value > _maximum)
                 {
-                    throw new ArgumentOutOfRangeException("Value", value, SpreadResources2.ResourceStrings2.GetString("ScrollBar.Value.Overflow"));
+                    throw new ArgumentOutOfRangeException("Value", value, SpreadResources.ResourceStrings2.GetString("ScrollBar.Value.Overflow"));
                 }
                 _value = value;
                 OnValueChanged(EventArgs.Empty);
@@ -2208,11 +2208,11 @@ internal class SpreadScrollBar
         {
             // The extended menu strip gets a tall item; any other strip gets a plain item with the
             // same handler.
-            _ = mnu.AddTallMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Here"), null, On_here, null, null);
+            _ = mnu.AddTallMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Here"), null, On_here, null, null);
         }
         else
         {
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Here"), null, On_here));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Here"), null, On_here));
         }
         _ = ss1.Items.Add(new ToolStripSeparator());
 
@@ -2221,29 +2221,29 @@ internal class SpreadScrollBar
         // change.
         if (!this.IsHorizontal)
         {
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Top"), null, On_head));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Bottom"), null, On_bottom));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Top"), null, On_head));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Bottom"), null, On_bottom));
             _ = ss1.Items.Add(new ToolStripSeparator());
 
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageUp"), null, On_PageUp));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageDown"), null, On_PageDown));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageUp"), null, On_PageUp));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageDown"), null, On_PageDown));
             _ = ss1.Items.Add(new ToolStripSeparator());
 
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollUp"), null, On_Up));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollDown"), null, On_Down));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollUp"), null, On_Up));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollDown"), null, On_Down));
         }
         else
         {
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Left"), null, On_head));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.Right"), null, On_bottom));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Left"), null, On_head));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.Right"), null, On_bottom));
             _ = ss1.Items.Add(new ToolStripSeparator());
 
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageLeft"), null, On_PageUp));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageRight"), null, On_PageDown));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageLeft"), null, On_PageUp));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.PageRight"), null, On_PageDown));
             _ = ss1.Items.Add(new ToolStripSeparator());
 
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollLeft"), null, On_Up));
-            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollRight"), null, On_Down));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollLeft"), null, On_Up));
+            _ = ss1.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("ScrollBar.ContextMenu.ScrollRight"), null, On_Down));
         }
 
         return ss1;

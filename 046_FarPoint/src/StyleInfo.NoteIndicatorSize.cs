@@ -18,7 +18,7 @@ internal class NoteIndicatorSizeConverter : System.Drawing.SizeConverter
 
     public NoteIndicatorSizeConverter()
     {
-        System.Resources.ResourceManager rm = SpreadResources.LocalizedResources;
+        System.Resources.ResourceManager rm = SpreadResources.ResourceStrings2;
         this.noteIndicatorWidthDescription = rm.GetString("StyleInfo.NoteIndicatorSize.Width");
         this.noteIndicatorHeightDescription = rm.GetString("StyleInfo.NoteIndicatorSize.Height");
     }

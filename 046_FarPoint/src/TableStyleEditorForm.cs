@@ -80,7 +80,7 @@ internal class TableStyleEditorForm : Form
 
     void InitalizeControls()
     {
-        resources = SpreadResources.p_as;
+        resources = SpreadResources.TableStyleEditorStrings;
         nameLabel.Text = resources.GetString("Name");
         okButton.Text = resources.GetString("OK");
         cancelButton.Text = resources.GetString("Cancel");

@@ -37,13 +37,13 @@ internal class TextConditionRuleEditor : CellsRuleEditor
 	// the index for ending with. 
 	private const int EndsWithIndex = 3;
 	// string for containing. 
-	private static string ContainsText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.Containing");
+	private static string ContainsText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.Containing");
 	// string for not containing. 
-	private static string NotContainsText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.NotContainingString");
+	private static string NotContainsText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.NotContainingString");
 	// string for beginnig with. 
-	private static string BeginsWithText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.BegingningWithString");
+	private static string BeginsWithText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.BegingningWithString");
 	// string for ending with. 
-	private static string EndsWithText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.EndingWithString");
+	private static string EndsWithText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.EndingWithString");
 	#endregion 
 	#region "Constructor" 
 	/// <summary> 

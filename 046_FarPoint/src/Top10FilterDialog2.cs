@@ -41,19 +41,19 @@ internal class Top10FilterDialog2 : global::System.Windows.Forms.Form
 		_rankUpDown.Minimum = 1m;
 		// The upper bound equals int.MaxValue, so the (int) casts on Value cannot overflow.
 		_rankUpDown.Maximum = 2147483647m;
-		base.Text = ResourceStrings3.m_ae("Dialog.Top10Form");
-		_showGroupBox.Text = ResourceStrings3.m_ae("Dialog.Show");
+		base.Text = ResourceStrings3.GetString("Dialog.Top10Form");
+		_showGroupBox.Text = ResourceStrings3.GetString("Dialog.Show");
 		_orderComboBox.Items.AddRange(new object[2]
 		{
-			ResourceStrings3.m_ae("Dialog.Top"),
-			ResourceStrings3.m_ae("Dialog.Bottom")
+			ResourceStrings3.GetString("Dialog.Top"),
+			ResourceStrings3.GetString("Dialog.Bottom")
 		});
-		_cancelButton.Text = ResourceStrings3.m_ae("Button.Cancel");
-		_okButton.Text = ResourceStrings3.m_ae("Button.OK");
+		_cancelButton.Text = ResourceStrings3.GetString("Button.Cancel");
+		_okButton.Text = ResourceStrings3.GetString("Button.OK");
 		_itemTypeComboBox.Items.AddRange(new object[2]
 		{
-			ResourceStrings3.m_ae("Dialog.Items"),
-			ResourceStrings3.m_ae("Dialog.Percent")
+			ResourceStrings3.GetString("Dialog.Items"),
+			ResourceStrings3.GetString("Dialog.Percent")
 		});
 		// Stored after InitializeComponent so Dialog_Load can prefill the controls from it.
 		_filter = filter;

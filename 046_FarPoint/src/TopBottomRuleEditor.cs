@@ -69,10 +69,10 @@ internal class TopBottomRuleEditor : FormatCellsRuleEditor
 
 	private void LoadResourceStrings()
 	{
-		mainLabelText = ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.MainLabel");
-		selectedRangeText = ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.SelectedRange");
-		topText = ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.Top");
-		bottomText = ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.Bottom");
+		mainLabelText = SpreadResources.ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.MainLabel");
+		selectedRangeText = SpreadResources.ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.SelectedRange");
+		topText = SpreadResources.ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.Top");
+		bottomText = SpreadResources.ResourceStrings2.GetString("CFOnlyTopBottomRuleEditor.Bottom");
 	}
 
 	protected override void LoadRuleLegacy(IConditionalFormattingRule rule)

@@ -19,7 +19,7 @@ internal static class TouchStripResources
     /// run in textual order, so any initializer added above this line that calls GetLocalizedText
     /// would see a null manager.
     /// </summary>
-    private static readonly ResourceManager resourceManager = SpreadResources2.ResourceStrings2;
+    private static readonly ResourceManager resourceManager = SpreadResources.ResourceStrings2;
     public static readonly Image TouchMenuItemDownArrowImage = NativeMethods2.ImageResources.m_c("SpreadResources.TouchMenuItemDownArrow.png", true);
     public static readonly Image AutoFillImage = NativeMethods2.ImageResources.m_c("SpreadResources.Touch_AutoFill.png", true);
 

@@ -62,31 +62,31 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 	// 'less or equal' string index 
 	private const int LessEqualIndex = 7;
 	// 'between' string. 
-	private static string BetweenText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.Between");
+	private static string BetweenText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.Between");
 	// 'not between' string. 
-	private static string NotBetweenText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.NotBetween");
+	private static string NotBetweenText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.NotBetween");
 	// 'equal' string. 
-	private static string EqualText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.Equal");
+	private static string EqualText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.Equal");
 	// 'not equal' string. 
-	private static string NotEqualText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.NotEqual");
+	private static string NotEqualText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.NotEqual");
 	// 'greater' string. 
-	private static string GreaterThanText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.GreaterThan");
+	private static string GreaterThanText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.GreaterThan");
 	// 'less' string. 
-	private static string LessThanText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.LessThan");
+	private static string LessThanText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.LessThan");
 	// 'greater or equal' string. 
-	private static string GreaterEqualText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.GreaterEqual");
+	private static string GreaterEqualText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.GreaterEqual");
 	// 'less or equal' string. 
-	private static string LessEqualText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.LessEqual");
+	private static string LessEqualText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.LessEqual");
 	// 'and' string. 
-	private static string AndText = ResourceStrings2.m_a("CFOnlyCellsContainCellValueRuleEditor.And");
+	private static string AndText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainCellValueRuleEditor.And");
 	// 'beginning' string. 
-	private static string BeginsWithText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.BegingningWithString");
+	private static string BeginsWithText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.BegingningWithString");
 	// 'ending' string. 
-	private static string EndsWithText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.EndingWithString");
+	private static string EndsWithText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.EndingWithString");
 	// 'containing' string. 
-	private static string ContainsText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.Containing");
+	private static string ContainsText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.Containing");
 	// 'not containing' string. 
-	private static string NotContainsText = ResourceStrings2.m_a("CFOnlyCellsContainSpecificTextRuleEditor.NotContainingString");
+	private static string NotContainsText = SpreadResources.ResourceStrings2.GetString("CFOnlyCellsContainSpecificTextRuleEditor.NotContainingString");
 	#region "MyDecl" 
 	/// <summary> 
 	/// Required designer variable. 

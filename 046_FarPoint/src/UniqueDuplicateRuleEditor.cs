@@ -56,10 +56,10 @@ internal class UniqueDuplicateRuleEditor : FormatCellsRuleEditor
 
 	private void LoadResourceStrings()
 	{
-		mainLabelText = ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.MainLabel");
-		rangeLabelText = ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.LabelRangeText");
-		duplicateText = ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.Duplicate");
-		uniqueText = ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.Unique");
+		mainLabelText = SpreadResources.ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.MainLabel");
+		rangeLabelText = SpreadResources.ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.LabelRangeText");
+		duplicateText = SpreadResources.ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.Duplicate");
+		uniqueText = SpreadResources.ResourceStrings2.GetString("CFOnlyUniqueDuplicateRuleEditor.Unique");
 	}
 
 	private void OnUniqueTypeChanged(object sender, EventArgs e)

@@ -183,7 +183,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
     {
         get
         {
-            return ResourceStrings3.m_ae("DisplayName.Top10Filter");
+            return ResourceStrings3.GetString("DisplayName.Top10Filter");
         }
     }
 
@@ -1065,9 +1065,9 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
         {
             if (this.IsDescending)
             {
-                return ResourceStrings3.m_ae("Top10Filter.byTop");
+                return ResourceStrings3.GetString("Top10Filter.byTop");
             }
-            return ResourceStrings3.m_ae("Top10Filter.byBottom");
+            return ResourceStrings3.GetString("Top10Filter.byBottom");
         }
     }
 

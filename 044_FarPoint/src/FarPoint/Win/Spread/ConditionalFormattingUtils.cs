@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread
 				// expression.
 				if (expr == null)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.FormulaInvalidAPI"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.FormulaInvalidAPI"));
 				}
 				ThrowExceptionByDataRestrictions(sheet, expr, rule);
 			}
@@ -174,19 +174,19 @@ namespace FarPoint.Win.Spread
 			switch (FormatConditions.GetDataRestriction(sheet, expr, rule))
 			{
 				case DataRestrictions.RelativeReference:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.RelativeReference"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.RelativeReference"));
 				case DataRestrictions.External:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.ExternalReference"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ExternalReference"));
 				case DataRestrictions.ReferenceOperatorsOrArrayConstants:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.ReferenceOperatorsOrArrayConstants"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ReferenceOperatorsOrArrayConstants"));
 				case DataRestrictions.MultiReference:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.InvalidMultiReference"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.InvalidMultiReference"));
 				case DataRestrictions.InvalidReference:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.InvalidReference"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.InvalidReference"));
 				case DataRestrictions.InvalidDefinedName:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.NotFoundNamedRange"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.NotFoundNamedRange"));
 				default:
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormatting.InvalidFormula"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.InvalidFormula"));
 				// DataRestrictions.None is the only outcome that returns. Every other value, known
 				// or not, throws.
 				case DataRestrictions.None:
@@ -227,7 +227,7 @@ namespace FarPoint.Win.Spread
 				// ExitContext is needed on this path.
 				if (row < 0 || column < 0)
 				{
-					throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.Strings.GetString("ConditionalFormattingValue.FormulaInvalidAPI"));
+					throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.FormulaInvalidAPI"));
 				}
 
 				var calcService = sheet.Workbook.FormulaEngine;
@@ -652,76 +652,76 @@ namespace FarPoint.Win.Spread
 			switch (type)
 			{
 				case PageMode.Page4:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.EqualTo");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.EqualToDesc");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.EqualTo");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.EqualToDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.EqualTo, 0, false, true);
 					break;
 				case PageMode.Page6:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.GreaterThan");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.GreaterThanDesc");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.GreaterThan");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.GreaterThanDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 0, false, true);
 					break;
 				case PageMode.Page7:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.LessThan");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.LessThanDesc");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.LessThan");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.LessThanDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.LessThan, 0, false, true);
 					break;
 				case PageMode.Page2:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.Between");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.BetweenDesc");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.Between");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.BetweenDesc");
 					rule = new BetweenValuesConditionalFormattingRule(false, 0, false, 1, false, true);
 					break;
 				case PageMode.Page11:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.TextThatContains");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.TextThatContains");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.TextThatContains");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.TextThatContains");
 					rule = new TextConditionalFormattingRule(TextConditionOperator.Contains);
 					break;
 				case PageMode.Page12:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.ADateOccurring");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.ADateOccurring");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.ADateOccurring");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.ADateOccurring");
 					rule = new TimePeriodConditionalFormattingRule(TimePeriod.Yesterday);
 					break;
 				case PageMode.Page13:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new UniqueOrDuplicatedConditionalFormattingRule(false);
 					break;
 				case PageMode.Page14:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = true;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = false;
 					break;
 				case PageMode.Page15:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = true;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = true;
 					break;
 				case PageMode.Page16:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = false;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = false;
 					break;
 				case PageMode.Page17:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = false;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = true;
 					break;
 				case PageMode.Page18:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new AverageConditionalFormattingRule(true, false);
 					break;
 				case PageMode.Page19:
-					title = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
-					description = SpreadResources.SpreadStrings.GetString("RalraNo.DuplicateValues");
+					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
+					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new AverageConditionalFormattingRule(false, false);
 					break;
 			}
@@ -1110,7 +1110,7 @@ namespace FarPoint.Win.Spread
 				// Ownership is checked for all rules before the model is changed, so a rule
 				// already owned by another formatting leaves the model untouched.
 				if (rule.ConditionalFormatting != null)
-					throw new InvalidOperationException(SpreadResources.Strings.GetString("SheetView.SetConditionalFormatting.AlreadyBelongOtherCF"));
+					throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.SetConditionalFormatting.AlreadyBelongOtherCF"));
 			}
 			Spread.ConditionalFormatting defaultCF = null;
 			if (model is ConditionalFormattingHost)
@@ -1245,27 +1245,27 @@ namespace FarPoint.Win.Spread
 				// The flags are tested in a fixed order and only the first one set is reported.
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.Table) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.Table)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportTable"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportTable"));
 				}
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.CustomName) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.CustomName)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportCustomName"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportCustomName"));
 				}
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RangeResult) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RangeResult)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportRangeResult"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportRangeResult"));
 				}
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RelativeFormula) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RelativeFormula)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportRelativeFormula"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportRelativeFormula"));
 				}
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.MultiRangeExpression) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.MultiRangeExpression)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportMultiRangeFormula"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportMultiRangeFormula"));
 				}
 				if ((restrictions & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.ArrayExpression) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.ArrayExpression)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingRule.NotSupportArrayFormula"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingRule.NotSupportArrayFormula"));
 				}
 			}
 		}
@@ -1438,7 +1438,7 @@ namespace FarPoint.Win.Spread
 						// Percentile needs a number. Any non-numeric input throws.
 						if (type == ConditionalFormattingValueType.Percentile)
 						{
-							throw new ArgumentException(SpreadResources.Strings.GetString("TwoColorScaleConditionalFormattingRule.PercentException"), string.Empty);
+							throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("TwoColorScaleConditionalFormattingRule.PercentException"), string.Empty);
 						}
 					}
 					if (bNumberValue && type != ConditionalFormattingValueType.Formula)
@@ -1465,11 +1465,11 @@ namespace FarPoint.Win.Spread
 					// throws.
 					if (type == ConditionalFormattingValueType.Formula)
 					{
-						throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
+						throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
 					}
 					else
 					{
-						throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.UnaryOrBetween.EnterValueInvalid"));
+						throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.UnaryOrBetween.EnterValueInvalid"));
 					}
 				}				
 			}
@@ -1534,7 +1534,7 @@ namespace FarPoint.Win.Spread
 			// empty-value messages below.
 			if (String.IsNullOrEmpty(userInput) && type == ConditionalFormattingValueType.Formula)
 			{
-				throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
+				throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
 			}
 
 			if (String.IsNullOrEmpty(userInput))
@@ -1543,11 +1543,11 @@ namespace FarPoint.Win.Spread
 				// the unary/between message.
 				if (isValue && !(rule is TextConditionalFormattingRule))
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.UnaryOrBetween.EnterValueInvalid"), string.Empty);
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.UnaryOrBetween.EnterValueInvalid"), string.Empty);
 				}
 				else
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.ValueEmpty"), string.Empty);
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.ValueEmpty"), string.Empty);
 				}
 			}
 			else
@@ -1573,7 +1573,7 @@ namespace FarPoint.Win.Spread
 				// A null parse result is reported as an invalid formula rather than returned.
 				if (expression == null)
 				{
-					throw new ArgumentException(SpreadResources.Strings.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
+					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
 				}
 				// The rule's inner rule is passed for the restriction check. For a rule that is
 				// not a ConditionalFormattingRule it is null.

@@ -737,18 +737,18 @@ namespace FarPoint.Win.Spread
         {
             // The checks run in this order: null, then rank, then length, then a negative index.
             if (array == null)
-                throw new System.ArgumentNullException(global::SpreadResources.Strings.GetString("RalraNo.NullOrEmptyArrayArgument"));
+                throw new System.ArgumentNullException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.NullOrEmptyArrayArgument"));
             if (array.Rank != 1)
-                throw new System.ArgumentException(string.Format(global::SpreadResources.Strings.GetString("RalraNo.InvalidArrayRank"), array.Rank.ToString()));
+                throw new System.ArgumentException(string.Format(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidArrayRank"), array.Rank.ToString()));
             // There must be room for all of Skins starting at index. For example, with 18 skins
             // and an array of length 20, index 2 passes (18 <= 20 - 2). Index 3 throws (18 > 17).
             if ((index >= array.Length) || (Skins.Length > (array.Length - index)))
-                throw new System.ArgumentException(string.Format(global::SpreadResources.Strings.GetString("RalraNo.InsufficientArrayLength"), array.Length.ToString(), (Skins.Length + index).ToString()));
+                throw new System.ArgumentException(string.Format(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InsufficientArrayLength"), array.Length.ToString(), (Skins.Length + index).ToString()));
             // A negative index gets past the length check, because Length - index grows, so it is
             // rejected here instead. For example, index -1 gives 18 > 21, which is false, and then
             // this line throws IndexOutOfRangeException.
             if (index < 0)
-                throw new System.IndexOutOfRangeException(string.Format(global::SpreadResources.Strings.GetString("RalraNo.InvalidIndex4"), index.ToString()));
+                throw new System.IndexOutOfRangeException(string.Format(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex4"), index.ToString()));
             try
             {
                 // Array.Copy can still throw if the destination's element type cannot hold a
@@ -798,7 +798,7 @@ namespace FarPoint.Win.Spread
                 return Skins[index];
 
             // The index value is appended directly after the resource text.
-            throw new System.IndexOutOfRangeException(global::SpreadResources.Strings.GetString("RalraNo.InvalidIndex5") + index.ToString());
+            throw new System.IndexOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex5") + index.ToString());
         }
 
         /// <summary>

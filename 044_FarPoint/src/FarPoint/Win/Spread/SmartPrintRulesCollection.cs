@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                throw new System.ArgumentException(string.Format(SpreadResources.Strings.GetString("RalraNo.SmartPrintRuleRequired"), value.GetType().ToString()));
+                throw new System.ArgumentException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.SmartPrintRuleRequired"), value.GetType().ToString()));
             }
         }
         /// <summary>
@@ -221,7 +221,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    throw new System.ArgumentException(string.Format(SpreadResources.Strings.GetString("RalraNo.SmartPrintRuleRequired"), value.GetType().ToString()));
+                    throw new System.ArgumentException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.SmartPrintRuleRequired"), value.GetType().ToString()));
                 }
             }
         }

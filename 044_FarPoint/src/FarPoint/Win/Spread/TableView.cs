@@ -626,26 +626,26 @@ namespace FarPoint.Win.Spread
 			if (fromRow == true)
 			{
 				if (startRow < 0 || destRow < 0 || rowCount < 1 || startRow + rowCount > this.RowCount || destRow >= this.RowCount || (startRow <= destRow && destRow < (startRow + rowCount)))
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 				
 				if (startRow + this.FirstRowIndex == this.HeaderRowIndex)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.MoveHeaderRow"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.MoveHeaderRow"));
 
 				if (startRow + rowCount + this.FirstRowIndex - 1 == this.TotalRowIndex)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.MoveTotalRow"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.MoveTotalRow"));
 				if (this.rowFilter != null)
 				{
 					if (this.rowFilter.IsAnyFilterApplied())
 					{
-						throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
+						throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
 					}
 				}
 
 				if (this.TotalRowVisible && destRow + this.FirstRowIndex >= this.TotalRowIndex)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.MoveTotalRow"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.MoveTotalRow"));
 
 				if (this.HeaderRowVisible && destRow == 0)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.MoveHeaderRow"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.MoveHeaderRow"));
 
 
 				int moveRow = startRow + this.FirstRowIndex;
@@ -655,13 +655,13 @@ namespace FarPoint.Win.Spread
 			}
 
 			if (startCol < 0 || destCol < 0 || columnCount < 1 || startCol + columnCount > this.ColumnCount || destCol >= this.ColumnCount || (startCol <= destCol && destCol < (startCol + columnCount)))
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 			
 			if (this.rowFilter != null)
 			{
 				if (this.rowFilter.IsAnyFilterApplied())
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
 				}
 			}
 		}
@@ -676,15 +676,15 @@ namespace FarPoint.Win.Spread
 				ActionResultThrower.ThrowIfFailed<GrapeCity.Spreadsheet.Table>(ref result);
 
 			if (z_col < 0 || z_col > this.ColumnCount)
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.ColumnOutOfRangeIndex1"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.ColumnOutOfRangeIndex1"));
 
 			if (z_count <= 0 || this.BoundTable.Range.Column2 + z_count + 1 > this.owner.ColumnCount)
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 
 			if (z_add)
-				throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotAddColumn"));
+				throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotAddColumn"));
 
-			throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotRemoveColumn"));	
+			throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotRemoveColumn"));	
 		}
 
 		private void ThrowRowChangeError(int z_row, int z_count, bool z_add, ref GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table> result)
@@ -693,28 +693,28 @@ namespace FarPoint.Win.Spread
 				ActionResultThrower.ThrowIfFailed<GrapeCity.Spreadsheet.Table>(ref result);
 
 			if (z_row < 0)
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.RowOutOfRangeIndex"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.RowOutOfRangeIndex"));
 
 			if (rowFilter != null)
 			{
 				if (rowFilter.IsAnyFilterApplied())
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableCanNotShiftCellInFilterRange"));
 				}
 			}
 
 			// Rows can be inserted up to the totals row, or one past the last row when there are
 			// no totals.
 			if (z_row > (BoundTable.ShowTotals ? BoundTable.Range.Row2 : BoundTable.Range.Row2 + 1))
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 
 			if (z_count <= 0 || this.BoundTable.Range.Row2 + z_count + 1 > this.owner.RowCount)
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 
 			if (z_add)
-				throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotAddRow"));
+				throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotAddRow"));
 
-			throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotRemoveRow"));
+			throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotRemoveRow"));
 		}
 
 		/// <summary>
@@ -734,15 +734,15 @@ namespace FarPoint.Win.Spread
 				int minColCount = 1;
 				if (newColCount < minColCount)
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 				}
 				if ((firstColindex + newColCount) > this.owner.ColumnCount)
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 				}
 				if (this.owner.TableViewManager.m_s((this.HeaderRowVisible ? firstRowIndex : -1), -1, firstColindex, (firstColindex + newColCount) - 1) == false)
 				{
-					throw new System.Exception(global::SpreadResources.Strings.GetString("ITableModelSupport.SheetRowColumnFormulaRangeOverLap"));
+					throw new System.Exception(global::SpreadResources.ResourceStrings2.GetString("ITableModelSupport.SheetRowColumnFormulaRangeOverLap"));
 				}
 			}
 			if (oldRowCount != newRowCount)
@@ -754,11 +754,11 @@ namespace FarPoint.Win.Spread
 					minRowCount++;
 				if (newRowCount < minRowCount)
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 				}
 				if ((firstRowIndex + newRowCount) > this.owner.RowCount)
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 				}
 			}
 			if (((oldColCount != newColCount) || (oldRowCount != newRowCount)))
@@ -770,12 +770,12 @@ namespace FarPoint.Win.Spread
 				tableList = z_tableList;
 				if ((z_tableList != null) && (tableList.Count > 1))
 				{
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.ExistTableInRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.ExistTableInRange"));
 				}
 
 			}
 
-			var exMsg = this.owner.Worksheet.exceptionString ?? global::SpreadResources.Strings.GetString("Table.CannotResize");
+			var exMsg = this.owner.Worksheet.exceptionString ?? global::SpreadResources.ResourceStrings2.GetString("Table.CannotResize");
 			var exType = this.owner.Worksheet.exceptionType ?? typeof(InvalidOperationException);
 			ActionResultThrower.ThrowException(exMsg, exType);
 		}
@@ -785,7 +785,7 @@ namespace FarPoint.Win.Spread
 			if (!string.IsNullOrEmpty(result.Details))
 				ActionResultThrower.ThrowIfFailed<GrapeCity.Spreadsheet.Table>(ref result);
 
-			throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotShowHeaderRow"));
+			throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotShowHeaderRow"));
 		}
 
 		private void ThrowTotalsToggleError(ref GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table> result)
@@ -793,7 +793,7 @@ namespace FarPoint.Win.Spread
 			if (!string.IsNullOrEmpty(result.Details))
 				ActionResultThrower.ThrowIfFailed<GrapeCity.Spreadsheet.Table>(ref result);
 
-			throw new InvalidOperationException(global::SpreadResources.Strings.GetString("Table.CannotShowTotalsRow")); 
+			throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("Table.CannotShowTotalsRow")); 
 		}
 
 		/// <summary>
@@ -822,10 +822,10 @@ namespace FarPoint.Win.Spread
 				// count must fit in the sheet: starting at 3 with 4 columns, adding 2 needs at
 				// least 9 sheet columns.
 				if (column < 0 || column > this.Model.ColCount)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.ColumnOutOfRangeIndex1"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.ColumnOutOfRangeIndex1"));
 
 				if (count <= 0 || this.owner != null && this.Model.Col + this.Model.ColCount + count > this.owner.ColumnCount)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 
 				this.Model.AddTableColumns(column, count);
 				// New detached columns take the table-level header, data and totals styles.
@@ -888,10 +888,10 @@ namespace FarPoint.Win.Spread
 				// Detached: rows can be inserted up to the totals row but not below it.
 				int maxRowIndex = this.Model.IsTotalsRowVisible ? this.Model.RowCount - 1 : this.Model.RowCount;
 				if (row > maxRowIndex)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 
 				if (count <= 0 || this.owner != null && this.Model.Row + this.Model.RowCount + count > this.owner.RowCount)
-					throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.CountOutOfRange"));
+					throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.CountOutOfRange"));
 				
 				this.Model.AddTableRows(row, count);
 				int colCount = this.DataRange.ColumnCount;
@@ -2074,7 +2074,7 @@ namespace FarPoint.Win.Spread
 					{
 						if (tblsSortInfo[i].Index < 0 || tblsSortInfo[i].Index >= this.ColumnCount)
 						{
-							throw new IndexOutOfRangeException(string.Format(global::SpreadResources.Strings.GetString("Table.SortInfoOutOfRangeMessage"), i.ToString(CultureInfo.InvariantCulture), tblsSortInfo[i].Index.ToString(CultureInfo.InvariantCulture)));
+							throw new IndexOutOfRangeException(string.Format(global::SpreadResources.ResourceStrings2.GetString("Table.SortInfoOutOfRangeMessage"), i.ToString(CultureInfo.InvariantCulture), tblsSortInfo[i].Index.ToString(CultureInfo.InvariantCulture)));
 						}
 						// Two keys on the same column with the same SortBy clash as follows: a
 						// value sort (SortBy.None) always clashes, color sorts clash only with the
@@ -2085,7 +2085,7 @@ namespace FarPoint.Win.Spread
 							{
 								if (tblsSortInfo[i].SortBy == SortBy.None || ((tblsSortInfo[i].SortBy == SortBy.CellColor || tblsSortInfo[i].SortBy == SortBy.FontColor) && tblsSortInfo[i].Color == tblsSortInfo[j].Color) || (tblsSortInfo[i].SortBy == SortBy.CellIcon && tblsSortInfo[i].IconSetIndex == tblsSortInfo[j].IconSetIndex))
 								{
-									throw new NotSupportedException(string.Format(global::SpreadResources.Strings.GetString("Table.SortInfoDuplicate"), this.TableColumns[tblsSortInfo[i].Index].Name));
+									throw new NotSupportedException(string.Format(global::SpreadResources.ResourceStrings2.GetString("Table.SortInfoDuplicate"), this.TableColumns[tblsSortInfo[i].Index].Name));
 								}
 							}
 						}
@@ -2268,11 +2268,11 @@ namespace FarPoint.Win.Spread
 					{
 						if (LastRowIndex >= value.RowCount)
 						{
-							throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+							throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 						}
 						if (LastColumnIndex >= value.ColumnCount)
 						{
-							throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+							throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 						}
 					}
 					else if (BoundTable != null)
@@ -2364,7 +2364,7 @@ namespace FarPoint.Win.Spread
 					((GrapeCity.Spreadsheet.AutoFilter)this.rowFilter.SpreadCommonAutoFilter).ShowAllData(true);
 
 				if (filter.SheetView != null || filter._s != null)
-					throw new InvalidOperationException(global::SpreadResources.Strings.GetString("RalraNo.Table.RowFilterAlreadyAttached"));
+					throw new InvalidOperationException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.Table.RowFilterAlreadyAttached"));
 				this.rowFilter = filter;
 				EnsureRowFilter();
 			}
@@ -3127,7 +3127,7 @@ namespace FarPoint.Win.Spread
 			int num = (1 + ((visibleHeaderRow && countHeaderRow) ? 1 : 0)) + ((visibleTotalRow) ? 1 : 0);
 			if (row < 0 || column < 0 || rowCount < num || columnCount < 1)
 			{
-				throw new ArgumentOutOfRangeException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeOutOfRange"));
+				throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
 			}
 			// The name is checked against workbook naming rules unless the caller already
 			// validated it.
@@ -3135,7 +3135,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (!GrapeCity.Spreadsheet.Workbook.IsValidName(name, null, null))
 				{
-					throw new Exception(global::SpreadResources.p_z.GetString("Message.InvalidName"));
+					throw new Exception(global::SpreadResources.ResourceStrings2.GetString("Message.InvalidName"));
 				}
 			}
 			enableCommands = enableCommand;
@@ -3630,7 +3630,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (adjustFormulas && owner != null && owner.GetColumnWidth((oldFirstColIndex + columnCount) - 1) == 0)
 				{
-					throw new NotSupportedException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeToHiddenRowColumn"));
+					throw new NotSupportedException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeToHiddenRowColumn"));
 				}
 				ret = this.ResizeCore(columnCount, oldColCount, false, adjustFormulas, newFirstColumnIndex, command);
 			}
@@ -3638,7 +3638,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (adjustFormulas && owner != null && owner.GetRowHeight((this.FirstRowIndex + rowCount) - 1) == 0)
 				{
-					throw new NotSupportedException(global::SpreadResources.Strings.GetString("Table.Exp_TableSizeToHiddenRowColumn"));
+					throw new NotSupportedException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeToHiddenRowColumn"));
 				}
 				this.ResizeCore(rowCount, oldRowCount, true, adjustFormulas);
 			}
@@ -4972,7 +4972,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// Loaded from resources once for the type; used for generated column names.
 		/// </summary>
-		internal static string ColumnNamePrefix = global::SpreadResources.FolderErrorStrings.GetString("Table.ColumnNamePrefix");
+		internal static string ColumnNamePrefix = global::SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix");
 		#endregion
 
 		/// <summary>

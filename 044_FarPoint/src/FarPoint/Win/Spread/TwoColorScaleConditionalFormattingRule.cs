@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread
 						case ConditionalFormattingValueType.Percentage:
 							break;
 						default:
-							throw new ArgumentOutOfRangeException(SpreadResources.Strings.GetString("ConditionalFormatting.ColorScaleRule.MinValue"));
+							throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MinValue"));
 					}
 					ColorScaleCfRule colorScaleCfRule = spreadConditionalFormattingRule as ColorScaleCfRule;
 					// The color is written before the threshold value. If the value conversion
@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
 						case ConditionalFormattingValueType.Percentage:
 							break;
 						default:
-							throw new ArgumentOutOfRangeException(SpreadResources.Strings.GetString("ConditionalFormatting.ColorScaleRule.MaxValue"));
+							throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MaxValue"));
 					}
 					ColorScaleCfRule colorScaleCfRule = spreadConditionalFormattingRule as ColorScaleCfRule;
 					colorScaleCfRule.SetColor(MaxIndex, value.Color.ToColorData());

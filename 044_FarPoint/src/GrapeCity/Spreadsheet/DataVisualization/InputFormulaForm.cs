@@ -64,13 +64,13 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             get
             {
                 if (this.resourceManager == null)
-                    this.resourceManager = SpreadResources.UiResourceManager;
+                    this.resourceManager = SpreadResources.ResourceStrings2;
                 return this.resourceManager; }
         }
 
         protected ResourceManager SpreadResource
         {
-            get { return SpreadResources.HelpStrings; }
+            get { return SpreadResources.ResourceStrings2; }
         }
 
         public InputFormulaForm(RalraNo spread) : base(spread)

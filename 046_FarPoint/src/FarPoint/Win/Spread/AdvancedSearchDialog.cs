@@ -131,9 +131,9 @@ namespace FarPoint.Win.Spread
             // search always has at least one source to search.
             if (!this.includeCellTextCheckBox.Checked && !this.includeNotesCheckBox.Checked && !this.includeTagsCheckBox.Checked)
             {
-                string message3 = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.incompleteCriteria");
+                string message3 = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.incompleteCriteria");
                 // If the dialog message text is empty, the error string is shown instead.
-                MessageBox.Show(message3.Length == 0 ? global::SpreadResources.ErrorStrings.GetString("RalraNo.IncompleteSearchCriteria") : message3, searchText);
+                MessageBox.Show(message3.Length == 0 ? global::SpreadResources.ResourceStrings2.GetString("RalraNo.IncompleteSearchCriteria") : message3, searchText);
                 this.includeCellTextCheckBox.Checked = true;
             }
             return this.spread.Search(sheetIndex, findComboBox.Text, this.matchCaseCheckBox.Checked,
@@ -154,10 +154,10 @@ namespace FarPoint.Win.Spread
         {
             base.SetCustomTextToDefaults();
             
-            if (includeCellTextCheckBox != null) {this.includeCellTextCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.includeCellText");}
-            if (includeNotesCheckBox != null) { this.includeNotesCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.includeNotes"); }
-            if (includeTagsCheckBox != null) { this.includeTagsCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.includeTags"); }
-            if (advancedLabel != null) { this.advancedLabel.Text = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.advancedLabel"); }
+            if (includeCellTextCheckBox != null) {this.includeCellTextCheckBox.Text = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.includeCellText");}
+            if (includeNotesCheckBox != null) { this.includeNotesCheckBox.Text = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.includeNotes"); }
+            if (includeTagsCheckBox != null) { this.includeTagsCheckBox.Text = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.includeTags"); }
+            if (advancedLabel != null) { this.advancedLabel.Text = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.advancedLabel"); }
         }
 
         #region PROPERTIES
@@ -249,7 +249,7 @@ namespace FarPoint.Win.Spread
 
             if (this.SheetIndex > this.EndSheetIndex)
             {
-                string message1 = SpreadResources2.ResourceStrings2.GetString("AdvancedSearchDialog.lastSheetSearched");
+                string message1 = SpreadResources.ResourceStrings2.GetString("AdvancedSearchDialog.lastSheetSearched");
                 MessageBox.Show(message1.Length == 0 ? message1 : message1, searchText);
 
                 // The sheet index is moved back into the range, so later steps see the last sheet.

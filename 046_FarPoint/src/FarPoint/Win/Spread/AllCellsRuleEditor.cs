@@ -24,20 +24,20 @@ namespace FarPoint.Win.Spread
         /// Display strings are read once per type load, so they follow the UI culture in effect at
         /// first use.
         /// </summary>
-        internal static string TwoColorScaleText = ResourceStrings2.GetString("CFAllCellsRuleEditor.TwoColorScale");
-        internal static string ThreeColorScaleText = ResourceStrings2.GetString("CFAllCellsRuleEditor.ThreeColorScale");
-        internal static string DataBarText = ResourceStrings2.GetString("CFAllCellsRuleEditor.DataBar");
-        internal static string IconSetText = ResourceStrings2.GetString("CFAllCellsRuleEditor.IconSet");
-        internal static string MainLabelText = ResourceStrings2.GetString("CFAllCellsRuleEditor.MainLabelText");
-        internal static string FormatStyleLabelText = ResourceStrings2.GetString("CFAllCellsRuleEditor.LabelFormatStyleText");
-        internal static string AutoMaxText = ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMax");
-        internal static string AutoMinText = ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMin");
-        internal static string FormulaText = ResourceStrings2.GetString("ConditionalFormattingValueType.Formula");
-        internal static string MaxText = ResourceStrings2.GetString("ConditionalFormattingValueType.Max");
-        internal static string MinText = ResourceStrings2.GetString("ConditionalFormattingValueType.Min");
-        internal static string NumberText = ResourceStrings2.GetString("ConditionalFormattingValueType.Number");
-        internal static string PercentText = ResourceStrings2.GetString("ConditionalFormattingValueType.Percent");
-        internal static string PercentileText = ResourceStrings2.GetString("ConditionalFormattingValueType.Percentile");
+        internal static string TwoColorScaleText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.TwoColorScale");
+        internal static string ThreeColorScaleText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.ThreeColorScale");
+        internal static string DataBarText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.DataBar");
+        internal static string IconSetText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.IconSet");
+        internal static string MainLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.MainLabelText");
+        internal static string FormatStyleLabelText = SpreadResources.ResourceStrings2.GetString("CFAllCellsRuleEditor.LabelFormatStyleText");
+        internal static string AutoMaxText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMax");
+        internal static string AutoMinText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.AutoMin");
+        internal static string FormulaText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Formula");
+        internal static string MaxText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Max");
+        internal static string MinText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Min");
+        internal static string NumberText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Number");
+        internal static string PercentText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Percent");
+        internal static string PercentileText = SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValueType.Percentile");
         /// <summary>
         /// Copying the delegate is skipped, so a handler removed on another thread between check
         /// and call could still leave a null invoke.

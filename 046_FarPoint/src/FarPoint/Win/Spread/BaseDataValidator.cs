@@ -114,7 +114,7 @@ using System.Text;
                     // A default message is supplied only on failure and only when no handler gave
                     // one, so a handler's text is never overwritten.
                     if (value == false && String.IsNullOrEmpty(context.ValidateInfo))
-                        context.ValidateInfo = SpreadResources.ErrorStrings.GetString("CellValidator_InvalidValue");
+                        context.ValidateInfo = SpreadResources.ResourceStrings2.GetString("CellValidator_InvalidValue");
                 }
 
                 // Each action gets its own context copied from the shared one, so one action's

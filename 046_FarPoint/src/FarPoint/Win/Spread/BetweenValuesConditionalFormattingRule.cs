@@ -460,9 +460,9 @@ namespace FarPoint.Win.Spread
 			{
 				string ruleNameTemplate;
 				if (IsNotBetween)
-					ruleNameTemplate = global::ResourceStrings2.GetString("BetweenValuesConditionalFormattingRule.NotBetweenRuleName");
+					ruleNameTemplate = global::SpreadResources.ResourceStrings2.GetString("BetweenValuesConditionalFormattingRule.NotBetweenRuleName");
 				else
-					ruleNameTemplate = global::ResourceStrings2.GetString("BetweenValuesConditionalFormattingRule.BetweenRuleName");
+					ruleNameTemplate = global::SpreadResources.ResourceStrings2.GetString("BetweenValuesConditionalFormattingRule.BetweenRuleName");
 				// Each bound is shown as its constant when it has one, otherwise as its formula
 				// text.
 				string firstExp = (FirstValue == null) ? FirstFormula : FirstValue.ToString();

@@ -45,10 +45,10 @@ namespace FarPoint.Win.Spread
 		private string rowPropertiesFormat = "Row({0:0}) &Properties:";
 		private string rowsPropertiesFormat = "Row({0:0}) - Row({1:0}) &Properties:";
 		private string defaultStylePropertiesText = "SheetView.DefaultStyle &Properties:";
-		private string applyChangesTitle = SpreadResources.DialogStrings.GetString("RalraNo.ApplyChangeTitle");
-		private string applyChangesText = SpreadResources.DialogStrings.GetString("RalraNo.ApplyChanges");
-		private string changeAutoGenerateColumnsTitle = SpreadResources.DialogStrings.GetString("RalraNo.ChangeAutoGenerateColumn");
-		private string changeAutoGenerateColumnsText = SpreadResources.DialogStrings.GetString("RalraNo.ChangeAutoGenerateColumnWarning");
+		private string applyChangesTitle = SpreadResources.ResourceStrings2.GetString("RalraNo.ApplyChangeTitle");
+		private string applyChangesText = SpreadResources.ResourceStrings2.GetString("RalraNo.ApplyChanges");
+		private string changeAutoGenerateColumnsTitle = SpreadResources.ResourceStrings2.GetString("RalraNo.ChangeAutoGenerateColumn");
+		private string changeAutoGenerateColumnsText = SpreadResources.ResourceStrings2.GetString("RalraNo.ChangeAutoGenerateColumnWarning");
 		private bool originalAllowNoteEdit = false;
 		private EventHandler applying;
 		private EventHandler applied;
@@ -618,24 +618,24 @@ namespace FarPoint.Win.Spread
             editSheet.Models.Style.Changed += new SheetStyleModelEventHandler(OnStyleModelChanged);
 
             // Localization
-            this.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.Title");
-            labelSpread.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.labelSpread");
-            this.columnFooterCellPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ColumnFooterProperties");
-            this.cellPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.CellProperties");
-            cellsPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.CellsProperties");
-            this.columnPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ColumnProperties");
-            this.columnsPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ColumnsProperties");
-            rowPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.RowProperties");
-            rowsPropertiesFormat = SpreadResources2.ResourceStrings2.GetString("CellsEditor.RowsProperties");
-            this.defaultStylePropertiesText = SpreadResources2.ResourceStrings2.GetString("CellsEditor.DefaultStyleProperties");
-            buttonOK.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.OK");
-            buttonCancel.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.Cancel");
-            buttonApply.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.Apply");
-            this.buttonHelp.Text = SpreadResources2.ResourceStrings2.GetString("CellsEditor.Help");
-            this.applyChangesTitle = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ApplyChangesTitle");
-            this.applyChangesText = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ApplyChanges");
-            this.changeAutoGenerateColumnsTitle = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ChangeAutoGenerateColumnsTitle");
-            this.changeAutoGenerateColumnsText = SpreadResources2.ResourceStrings2.GetString("CellsEditor.ChangeAutoGenerateColumns");
+            this.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.Title");
+            labelSpread.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.labelSpread");
+            this.columnFooterCellPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.ColumnFooterProperties");
+            this.cellPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.CellProperties");
+            cellsPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.CellsProperties");
+            this.columnPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.ColumnProperties");
+            this.columnsPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.ColumnsProperties");
+            rowPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.RowProperties");
+            rowsPropertiesFormat = SpreadResources.ResourceStrings2.GetString("CellsEditor.RowsProperties");
+            this.defaultStylePropertiesText = SpreadResources.ResourceStrings2.GetString("CellsEditor.DefaultStyleProperties");
+            buttonOK.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.OK");
+            buttonCancel.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.Cancel");
+            buttonApply.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.Apply");
+            this.buttonHelp.Text = SpreadResources.ResourceStrings2.GetString("CellsEditor.Help");
+            this.applyChangesTitle = SpreadResources.ResourceStrings2.GetString("CellsEditor.ApplyChangesTitle");
+            this.applyChangesText = SpreadResources.ResourceStrings2.GetString("CellsEditor.ApplyChanges");
+            this.changeAutoGenerateColumnsTitle = SpreadResources.ResourceStrings2.GetString("CellsEditor.ChangeAutoGenerateColumnsTitle");
+            this.changeAutoGenerateColumnsText = SpreadResources.ResourceStrings2.GetString("CellsEditor.ChangeAutoGenerateColumns");
 
             // Setup our new spread to make the first cell active.
             spreadEditor.ActiveSheet.ResetChildViews();
@@ -765,7 +765,7 @@ namespace FarPoint.Win.Spread
             // Localization
             System.Resources.ResourceManager resMgr = null;
 
-            resMgr = SpreadResources.FormStrings;
+            resMgr = SpreadResources.ResourceStrings2;
             this.Text = resMgr.GetString("CellsEditorForm.Title");
             labelSpread.Text = resMgr.GetString("Label.SelectedCell");
             labelProperties.Text = resMgr.GetString("Label.Properties");
@@ -1549,7 +1549,7 @@ namespace FarPoint.Win.Spread
         }
         private void OnHelpClick(object sender, EventArgs e)
         {
-            RalraNo.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDCellsEditor"), null, null);
+            RalraNo.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDCellsEditor"), null, null);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
         private IImageTypeResolver<T> m_editor;
         private float m_formScale = 1;
 
-        private static string MULTIPLE_LABEL = SpreadResources.ResourceManager.GetString("DropDownItemCollectionEditorPanel:ItemLabel");
+        private static string MULTIPLE_LABEL = SpreadResources.ResourceStrings2.GetString("DropDownItemCollectionEditorPanel:ItemLabel");
 
         /// <summary>
         /// Records the horizontal DPI factor so the constructor can scale bitmaps and item heights
@@ -77,11 +77,11 @@ namespace FarPoint.Win.Spread
                 this.itemsComboBox.ItemHeight = (int)(16 * m_formScale) + 2; // +2 to prevent cutoff.
             }
 
-            selectItemLabel.Text = SpreadResources.ResourceManager.GetString( "DropDownItemCollectionEditorPanel:SelectItemLabel" );
-            memberLabel.Text = SpreadResources.ResourceManager.GetString( "DropDownItemCollectionEditorPanel:MemberLabel" );
-            addButton.Text = SpreadResources.ResourceManager.GetString("Editor:AddButton");
+            selectItemLabel.Text = SpreadResources.ResourceStrings2.GetString( "DropDownItemCollectionEditorPanel:SelectItemLabel" );
+            memberLabel.Text = SpreadResources.ResourceStrings2.GetString( "DropDownItemCollectionEditorPanel:MemberLabel" );
+            addButton.Text = SpreadResources.ResourceStrings2.GetString("Editor:AddButton");
             // The caption is the localized format string filled with the item type's short name.
-            Text = string.Format( SpreadResources.ResourceManager.GetString("CollectionEditorForm:Text", CultureInfo.CurrentUICulture), typeof( T ).Name);
+            Text = string.Format( SpreadResources.ResourceStrings2.GetString("CollectionEditorForm:Text", CultureInfo.CurrentUICulture), typeof( T ).Name);
 
             bool flag = IsMultiSelect();
 
@@ -111,8 +111,8 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            okButton.Text = SpreadResources.ResourceManager.GetString("Form:OkButton");
-            cancelButton.Text = SpreadResources.ResourceManager.GetString("Form:CancelButton");
+            okButton.Text = SpreadResources.ResourceStrings2.GetString("Form:OkButton");
+            cancelButton.Text = SpreadResources.ResourceStrings2.GetString("Form:CancelButton");
 
             this.StartPosition = this.GetStartPosition();
         }
@@ -386,7 +386,7 @@ namespace FarPoint.Win.Spread
                 }
                 catch (LicenseException ex)
                 {
-                    MessageBox.Show(ex.Message, SpreadResources.ResourceManager.GetString("License_InvalidLicence"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(ex.Message, SpreadResources.ResourceStrings2.GetString("License_InvalidLicence"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }
 

@@ -290,7 +290,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                return ResourceStrings3.LoadResourceString("DisplayName.ColorFilter");
+                return ResourceStrings3.GetString("DisplayName.ColorFilter");
             }
         }
         /// <summary>
@@ -382,11 +382,11 @@ namespace FarPoint.Win.Spread
             {
                 if (filterTextColor)
                 {
-                    return ResourceStrings3.LoadResourceString("ColorFilter.byFontLabel");
+                    return ResourceStrings3.GetString("ColorFilter.byFontLabel");
                 }
                 else
                 {
-                    return ResourceStrings3.LoadResourceString("ColorFilter.byCellLabel");
+                    return ResourceStrings3.GetString("ColorFilter.byCellLabel");
                 }
             }
         }

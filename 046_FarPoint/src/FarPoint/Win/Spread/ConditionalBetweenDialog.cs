@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread
 
         private void InitSkin()
         {
-            ResourceManager res = SpreadResources.ResourceManager;
+            ResourceManager res = SpreadResources.ResourceStrings2;
             this.Text = res.GetString("ConditionalBetweenForm.Title");
             this.label2.Text = res.GetString("Label.And");
             this.label3.Text = res.GetString("Label.With");

@@ -45,7 +45,7 @@ namespace FarPoint.Win.Spread
         private void InitializeResources()
         {
             System.Resources.ResourceManager rm = null;
-            rm = SpreadResources.p_m;
+            rm = SpreadResources.ResourceStrings2;
             Text = rm.GetString("ConditionalBetweenForm.Title");
 
             this.andLabel.Text = rm.GetString("Label.And");
@@ -479,21 +479,21 @@ namespace FarPoint.Win.Spread
                 int iLeft = m_f(beginTextBox.Text.Substring(1));
                 if (iLeft == 0)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
                 }
                 else if (iLeft == -1)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
                 }
                 if (iLeft == -2)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.ValidFormulaRequired"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
@@ -502,21 +502,21 @@ namespace FarPoint.Win.Spread
                 int iRight = m_f(endTextBox.Text.Substring(1));
                 if (iRight == 0)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
                 }
                 else if (iRight == -1)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
                 }
                 if (iRight == -2)
                 {
-                    MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.ValidFormulaRequired"),
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     ActiveTextBox.Focus();
                     return;
@@ -524,14 +524,14 @@ namespace FarPoint.Win.Spread
             }
             else if (bLeftIsFormula != bRightIsFormula) //mixing formula and non-formula not valid
             {
-                MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.TwoValuesOrRefsRequired"),
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.TwoValuesOrRefsRequired"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 ActiveTextBox.Focus();
                 return;
             }
             else if (!ValidateInput()) //checks that both values were entered
             {
-                MessageBox.Show(SpreadResources.p_y.GetString("RalraNo.InvalidEnteredValue"),
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidEnteredValue"),
                         spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 ActiveTextBox.Focus();
                 return;

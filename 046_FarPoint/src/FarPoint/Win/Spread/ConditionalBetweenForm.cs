@@ -43,7 +43,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
 	{
 		ResourceManager rm = null;
 
-		rm = SpreadResources.FormStrings;
+		rm = SpreadResources.ResourceStrings2;
 		this.Text = rm.GetString("ConditionalBetweenForm.Title");
 		this.label2.Text = rm.GetString("Label.And");
 		this.label3.Text = rm.GetString("Label.With");
@@ -420,51 +420,51 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
             int iStyle = ValidateFormula(BeginTextBox.Text.Substring(1));
             if (iStyle == 0)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
             else if (iStyle == -1)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
             else if (iStyle == -2)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
             iStyle = ValidateFormula(EndTextBox.Text.Substring(1));
             if (iStyle == 0)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.DirectWorksheetRefInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
             else if (iStyle == -1)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.UnionIntersectionOrConstantArrayInConditionalFormat"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
             else if (iStyle == -2)
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.ValidFormulaRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 ActiveTextBox.Focus();
                 return;
             }
         }
         else if (BeginTextBox.Text.StartsWith("=") != EndTextBox.Text.StartsWith("="))
         {
-            MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.TwoValuesOrRefsRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.TwoValuesOrRefsRequired"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             ActiveTextBox.Focus();
             return;
         }
         else if (!CanApply())
         {
-            MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidEnteredValue"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidEnteredValue"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             ActiveTextBox.Focus();
             return;
         }

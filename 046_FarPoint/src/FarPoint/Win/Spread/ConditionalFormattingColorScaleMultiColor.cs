@@ -214,7 +214,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 // Reuses the two-color scale display name resource.
-                return global::ResourceStrings2.GetString("TwoColorScaleConditionalFormattingRule.Name");
+                return global::SpreadResources.ResourceStrings2.GetString("TwoColorScaleConditionalFormattingRule.Name");
             }
         }
 

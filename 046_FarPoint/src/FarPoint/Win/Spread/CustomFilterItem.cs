@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                return ResourceStrings3.m_ae("DisplayName.CustomFilter");
+                return ResourceStrings3.GetString("DisplayName.CustomFilter");
             }
         }
 
@@ -419,11 +419,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (_FirstCondition.Operator == CustomFilterOperatorType.Equal)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.Contains");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.Contains");
                         }
                         else if (_FirstCondition.Operator == CustomFilterOperatorType.NotEqual)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.DoesNotContain");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.DoesNotContain");
                         }
                     }
                     // "Begins With"
@@ -431,11 +431,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (f1.Operator == CustomFilterOperatorType.Equal)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.BeginsWith");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.BeginsWith");
                         }
                         else if (f1.Operator == CustomFilterOperatorType.NotEqual)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.DoesNotBeginWith");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.DoesNotBeginWith");
                         }
                     }
                     // "Ends With"
@@ -443,11 +443,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (f1.Operator == CustomFilterOperatorType.Equal)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.EndsWith");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.EndsWith");
                         }
                         else if (f1.Operator == CustomFilterOperatorType.NotEqual)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.DoesNotEndWith");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.DoesNotEndWith");
                         }
                     }
                     else if (_FilterStringFormat == FilterSupportType.DateComparison)
@@ -457,18 +457,18 @@ namespace FarPoint.Win.Spread
                         // below.
                         if (f1.Operator == CustomFilterOperatorType.GreaterThan)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.After");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.After");
                         }
                         else if (f1.Operator == CustomFilterOperatorType.LessThan)
                         {
-                            return ResourceStrings3.m_ae("FilterBarContextMenu.Before");
+                            return ResourceStrings3.GetString("FilterBarContextMenu.Before");
                         }
                     }
 
                     // The resource key is built from the operator's enum name, for example
                     // "FilterOperator.Equal", so renaming an operator needs a matching resource
                     // string.
-                    return ResourceStrings3.m_ae("FilterOperator." + f1.Operator.ToString());
+                    return ResourceStrings3.GetString("FilterOperator." + f1.Operator.ToString());
                 }
                 return DisplayName;
             }

@@ -1655,7 +1655,7 @@ namespace FarPoint.Win.Spread
             return cellRule;
         }
 
-        string IDisplayTextProvider.DisplayText => global::ResourceStrings2.GetString("DatabarConditionalFormattingRule.Name");
+        string IDisplayTextProvider.DisplayText => global::SpreadResources.ResourceStrings2.GetString("DatabarConditionalFormattingRule.Name");
        
         bool IConditionalFormattingDataRule.MaxMinAverageRequires => MaxMinAverageRequires;
       

@@ -358,7 +358,7 @@ namespace FarPoint.Win.Spread
                 // Values outside 1 to 16 throw, and the current thickness stays unchanged.
                 if (value < 1 || value > 16)
                 {
-                    throw new ArgumentOutOfRangeException("Thickness", SpreadResources2.ResourceStrings2.GetString("ThicknessOutOfRange"));
+                    throw new ArgumentOutOfRangeException("Thickness", SpreadResources.ResourceStrings2.GetString("ThicknessOutOfRange"));
                 }
                 else
                 {

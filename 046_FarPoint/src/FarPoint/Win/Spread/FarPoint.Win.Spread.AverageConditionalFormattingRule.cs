@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
 				// only defensive.
 				if (StandardDeviation < 0)
 				{
-					text = global::ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveName");
+					text = global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveName");
 				}
 				else
 				{
@@ -262,32 +262,32 @@ namespace FarPoint.Win.Spread
 							if (IsAbove)
 							{
 								text = IsIncludeEquals
-									? global::ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveEqualName")
-									: global::ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveName");
+									? global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveEqualName")
+									: global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.AboveName");
 							}
 							else
 							{
 								text = IsIncludeEquals
-									? global::ResourceStrings2.GetString("AverageConditionalFormattingRule.BelowEqualName")
-									: global::ResourceStrings2.GetString("AverageConditionalFormattingRule.BelowName");
+									? global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.BelowEqualName")
+									: global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.BelowName");
 							}
 							break;
 						case 1:
 							text = IsAbove
-								? global::ResourceStrings2.GetString("AverageConditionalFormattingRule.OneStdDevAboveString")
-								: global::ResourceStrings2.GetString("AverageConditionalFormattingRule.OneStdDevBelowString");
+								? global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.OneStdDevAboveString")
+								: global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.OneStdDevBelowString");
 							break;
 						case 2:
 							text = IsAbove
-								? global::ResourceStrings2.GetString("AverageConditionalFormattingRule.TwoStdDevAboveString")
-								: global::ResourceStrings2.GetString("AverageConditionalFormattingRule.TwoStdDevBelowString");
+								? global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.TwoStdDevAboveString")
+								: global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.TwoStdDevBelowString");
 							break;
 						// Only 3 reaches this case, since the setter limits the value to 0 through
 						// 3.
 						default:
 							text = IsAbove
-								? global::ResourceStrings2.GetString("AverageConditionalFormattingRule.ThreeStdDevAboveString")
-								: global::ResourceStrings2.GetString("AverageConditionalFormattingRule.ThreeStdDevBelowString");
+								? global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.ThreeStdDevAboveString")
+								: global::SpreadResources.ResourceStrings2.GetString("AverageConditionalFormattingRule.ThreeStdDevBelowString");
 							break;
 					}
 				}

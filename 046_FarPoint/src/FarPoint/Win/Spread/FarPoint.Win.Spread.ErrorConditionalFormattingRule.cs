@@ -154,9 +154,9 @@ namespace FarPoint.Win.Spread
 			{
 				if (IsError)
 				{
-					return global::ResourceStrings2.GetString("ErrorConditionalFormattingRule.ErrorName");
+					return global::SpreadResources.ResourceStrings2.GetString("ErrorConditionalFormattingRule.ErrorName");
 				}
-				return global::ResourceStrings2.GetString("ErrorConditionalFormattingRule.NotErrorName");
+				return global::SpreadResources.ResourceStrings2.GetString("ErrorConditionalFormattingRule.NotErrorName");
 			}
 		}
 

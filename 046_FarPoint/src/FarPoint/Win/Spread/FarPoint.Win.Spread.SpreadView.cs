@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread {
                     return;
                 }
                 ListBox listBox = new ListBox();
-                System.Resources.ResourceManager resources = SpreadResources.LocalizedResources;
+                System.Resources.ResourceManager resources = SpreadResources.ResourceStrings2;
                 listBox.Items.Add(resources.GetString("TotalFunction.None"));
                 listBox.Items.Add(resources.GetString("TotalFunction.Average"));
                 listBox.Items.Add(resources.GetString("TotalFunction.Count"));

@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
 		{
 			get
 			{
-				string str = global::ResourceStrings2.GetString(IsDescending ? "TopRankedValuesConditionalFormattingRule.TopName" : "TopRankedValuesConditionalFormattingRule.BottomName");
+				string str = global::SpreadResources.ResourceStrings2.GetString(IsDescending ? "TopRankedValuesConditionalFormattingRule.TopName" : "TopRankedValuesConditionalFormattingRule.BottomName");
 				string str2 = IsPercent ? "%" : string.Empty;
 
 				// Example: a bottom rule with rank 5 and IsPercent true shows the localized bottom

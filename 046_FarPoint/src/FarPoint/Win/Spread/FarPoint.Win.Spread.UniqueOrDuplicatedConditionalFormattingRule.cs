@@ -165,9 +165,9 @@ namespace FarPoint.Win.Spread
 			{
 				if (IsUnique)
 				{
-					return global::ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.UniqueName");
+					return global::SpreadResources.ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.UniqueName");
 				}
-				return global::ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.DuplicateName");
+				return global::SpreadResources.ResourceStrings2.GetString("UniqueOrDuplicatedConditionalFormattingRule.DuplicateName");
 			}
 		}
 		bool IConditionalFormattingDataRule.MaxMinAverageRequires

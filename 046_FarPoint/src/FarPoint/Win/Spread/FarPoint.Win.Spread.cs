@@ -97,11 +97,11 @@ namespace FarPoint.Win.Spread {
         }
 
         private void LoadStrings() {
-            moreColorsText = ResourceStrings2.m_a("Office2010ColorPicker.MoreColors");
-            recentColorsText = ResourceStrings2.m_a("Office2010ColorPicker.RecentColors");
-            standardColorsText = ResourceStrings2.m_a("Office2010ColorPicker.StandardColors");
-            themeColorsText = ResourceStrings2.m_a("Office2010ColorPicker.ThemeColors");
-            noColorText = ResourceStrings2.m_a("Office2010ColorPicker.NoColor");
+            moreColorsText = SpreadResources.ResourceStrings2.GetString("Office2010ColorPicker.MoreColors");
+            recentColorsText = SpreadResources.ResourceStrings2.GetString("Office2010ColorPicker.RecentColors");
+            standardColorsText = SpreadResources.ResourceStrings2.GetString("Office2010ColorPicker.StandardColors");
+            themeColorsText = SpreadResources.ResourceStrings2.GetString("Office2010ColorPicker.ThemeColors");
+            noColorText = SpreadResources.ResourceStrings2.GetString("Office2010ColorPicker.NoColor");
         }
 
         protected override void ScaleControl(System.Drawing.SizeF factor, System.Windows.Forms.BoundsSpecified specified) {

@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread
 				}
 				else
 				{
-					throw new ArgumentOutOfRangeException("Thickness", SpreadResources2.ResourceStrings2.GetString("ThicknessOutOfRange"));
+					throw new ArgumentOutOfRangeException("Thickness", SpreadResources.ResourceStrings2.GetString("ThicknessOutOfRange"));
 				}
 			}
 		}

@@ -448,7 +448,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                string format = ResourceStrings2.GetString("FormulaConditionalFormattingRule.Name");
+                string format = SpreadResources.ResourceStrings2.GetString("FormulaConditionalFormattingRule.Name");
                 return string.Format(format, Formula);
             }
         }

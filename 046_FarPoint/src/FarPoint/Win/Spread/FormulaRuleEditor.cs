@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread
 
         private void InitializeText()
         {
-            MainLabel.Text = ResourceStrings2.GetString("CFUseFormatRuleEditor.MainLabel");
+            MainLabel.Text = SpreadResources.ResourceStrings2.GetString("CFUseFormatRuleEditor.MainLabel");
         }
 
         protected override void LoadRuleLegacy(IConditionalFormattingRule rule)

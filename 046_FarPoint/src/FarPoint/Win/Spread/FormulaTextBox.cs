@@ -71,16 +71,16 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private static char listSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator[0];
         private const char RangeSeparatorChar = ':';
-        private static string tableKeywordAll = global::SpreadResources.LocalizedResources.GetString("TableKeyWord_All");
-        private static string tableKeywordData = global::SpreadResources.LocalizedResources.GetString("TableKeyWord_Data");
-        private static string tableKeywordHeaders = global::SpreadResources.LocalizedResources.GetString("TableKeyWord_Headers");
-        private static string tableKeywordTotals = global::SpreadResources.LocalizedResources.GetString("TableKeyWord_Totals");
-        private static string tableKeywordThisRow = global::SpreadResources.LocalizedResources.GetString("TableKeyWord_ThisRow");
-        private static string tableAllInfo = global::SpreadResources.LocalizedResources.GetString("TableAllInfo");
-        private static string tableDataInfo = global::SpreadResources.LocalizedResources.GetString("TableDataInfo");
-        private static string tableHeadersInfo = global::SpreadResources.LocalizedResources.GetString("TableHeadersInfo");
-        private static string tableTotalsInfo = global::SpreadResources.LocalizedResources.GetString("TableTotalsInfo");
-        private static string tableThisRowInfo = global::SpreadResources.LocalizedResources.GetString("TableThisRowInfo");
+        private static string tableKeywordAll = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_All");
+        private static string tableKeywordData = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Data");
+        private static string tableKeywordHeaders = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Headers");
+        private static string tableKeywordTotals = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Totals");
+        private static string tableKeywordThisRow = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_ThisRow");
+        private static string tableAllInfo = global::SpreadResources.ResourceStrings2.GetString("TableAllInfo");
+        private static string tableDataInfo = global::SpreadResources.ResourceStrings2.GetString("TableDataInfo");
+        private static string tableHeadersInfo = global::SpreadResources.ResourceStrings2.GetString("TableHeadersInfo");
+        private static string tableTotalsInfo = global::SpreadResources.ResourceStrings2.GetString("TableTotalsInfo");
+        private static string tableThisRowInfo = global::SpreadResources.ResourceStrings2.GetString("TableThisRowInfo");
         private static object FormulaChangedEvent = new object();
         private static object ContentChangedEvent = new object();
         /// <summary>

@@ -17,7 +17,7 @@ namespace FarPoint.Win.Spread
       }
 
       /// <summary>
-      /// Looks the ID up in SpreadResources.LocalizedResources each time it is read, so the text
+      /// Looks the ID up in SpreadResources.ResourceStrings2 each time it is read, so the text
       /// follows the current resource state rather than a cached value.
       /// </summary>
       public override string Description
@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread
          get
          {
             string str = null;
-            System.Resources.ResourceManager manager = global::SpreadResources.LocalizedResources;
+            System.Resources.ResourceManager manager = global::SpreadResources.ResourceStrings2;
             if (manager != null)
                str = manager.GetString(descID);
 

@@ -603,7 +603,7 @@ namespace FarPoint.Win.Spread
                     // every insertion.
                     if ((value > DEFAULTMAXIMUMBUTTONSCOUNT) || (value < 0))
                     {
-                        throw new ArgumentOutOfRangeException("Maximumbuttonscount", value, SpreadResources2.ResourceStrings2.GetString("ScrollBar.Buttons.ButtonsNumberOverflow1"));
+                        throw new ArgumentOutOfRangeException("Maximumbuttonscount", value, SpreadResources.ResourceStrings2.GetString("ScrollBar.Buttons.ButtonsNumberOverflow1"));
                     }
                     this.maximumbuttonscount = value;
                 }
@@ -648,17 +648,17 @@ namespace FarPoint.Win.Spread
         {
             if (value == null)
             {
-                throw new Exception(SpreadResources2.ResourceStrings2.GetString("ScrollBar.Buttons.NullObject"));
+                throw new Exception(SpreadResources.ResourceStrings2.GetString("ScrollBar.Buttons.NullObject"));
             }
             // Only one combo thumb is allowed per collection. A second one raises an error instead
             // of being ignored.
             if ((value is FpScrollBarComboThumb) && (this.ComboThumb != null))
             {
-                throw new Exception(SpreadResources2.ResourceStrings2.GetString("ScrollBar.Buttons.ComboThumbExisted"));
+                throw new Exception(SpreadResources.ResourceStrings2.GetString("ScrollBar.Buttons.ComboThumbExisted"));
             }
             if (!(value is FpScrollBarButton))
             {
-                throw new Exception(SpreadResources2.ResourceStrings2.GetString("ScrollBar.Buttons.NonFpScrollBarButton"));
+                throw new Exception(SpreadResources.ResourceStrings2.GetString("ScrollBar.Buttons.NonFpScrollBarButton"));
             }
             return true;
         }
@@ -673,7 +673,7 @@ namespace FarPoint.Win.Spread
             {
                 return true;
             }
-            throw new Exception(SpreadResources2.ResourceStrings2.GetString("ScrollBar.Buttons.ButtonsNumberOverflow2"));
+            throw new Exception(SpreadResources.ResourceStrings2.GetString("ScrollBar.Buttons.ButtonsNumberOverflow2"));
         }
 
         /// <summary>

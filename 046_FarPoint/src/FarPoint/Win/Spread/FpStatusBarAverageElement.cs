@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread
 		
 		public FpStatusBarAverageElement() : base()
 		{
-            Text = SpreadResources.LocalizedResources.GetString("StatusBar.AverageText");
+            Text = SpreadResources.ResourceStrings2.GetString("StatusBar.AverageText");
 		}
 
 		public override void OnAttachSpreadContext()
@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
 			base.OnAttachSpreadContext();
 			if ((Owner != null) && (Owner.Owner != null))
 			{
-				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Average", SpreadResources.LocalizedResources.GetString("StatusBar.AverageMenuStrip"));
+				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Average", SpreadResources.ResourceStrings2.GetString("StatusBar.AverageMenuStrip"));
 			}
 		}
         public FpStatusBarAverageElement( bool visible, ElementAlign align ) : this()
@@ -45,7 +45,7 @@ namespace FarPoint.Win.Spread
 
         public override string GetTextTip(Point pt)
 		{
-            return SpreadResources.LocalizedResources.GetString("StatusBar.AverageTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.AverageTextTip");
 		}
       
 		internal override int AggregateFunctionCode

@@ -24,14 +24,14 @@ namespace FarPoint.Win.Spread
 
 		public FpStatusBarCountElement() : base()
 		{
-            Text = SpreadResources.LocalizedResources.GetString("StatusBar.CountDataText");
+            Text = SpreadResources.ResourceStrings2.GetString("StatusBar.CountDataText");
 		}
 		public override void OnAttachSpreadContext()
 		{
 			base.OnAttachSpreadContext();
 			if ((Owner != null) && (Owner.Owner != null))
 			{
-				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Count", SpreadResources.LocalizedResources.GetString("StatusBar.CountDataMenuStrip"));
+				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Count", SpreadResources.ResourceStrings2.GetString("StatusBar.CountDataMenuStrip"));
 			}
 		}
         public FpStatusBarCountElement( bool visible, ElementAlign align ) : this()
@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
 
         public override string GetTextTip(Point pt)
 		{
-            return SpreadResources.LocalizedResources.GetString("StatusBar.CountDataTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.CountDataTextTip");
 		}
 
 		internal override int AggregateFunctionCode

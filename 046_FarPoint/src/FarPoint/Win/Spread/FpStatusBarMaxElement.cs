@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread
     {
         public FpStatusBarMaxElement()
         {
-            Text = SpreadResources.LocalizedResources.GetString("StatusBar.MaxText");
+            Text = SpreadResources.ResourceStrings2.GetString("StatusBar.MaxText");
         }
 
         public override void OnAttachSpreadContext()
@@ -27,7 +27,7 @@ namespace FarPoint.Win.Spread
             base.OnAttachSpreadContext();
             if ((Owner != null) && (Owner.Owner != null))
             {
-                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.Maximum", SpreadResources.LocalizedResources.GetString("StatusBar.MaxMenuStrip"));
+                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.Maximum", SpreadResources.ResourceStrings2.GetString("StatusBar.MaxMenuStrip"));
             }
         }
         public FpStatusBarMaxElement(bool visible, ElementAlign align) : this()
@@ -37,7 +37,7 @@ namespace FarPoint.Win.Spread
         }
         public override string GetTextTip(Point pt)
         {
-            return SpreadResources.LocalizedResources.GetString("StatusBar.MaxTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.MaxTextTip");
         }
 
         private bool hasError;

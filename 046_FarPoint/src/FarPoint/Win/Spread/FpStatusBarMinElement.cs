@@ -20,7 +20,7 @@ namespace FarPoint.Win.Spread
     {
         public FpStatusBarMinElement()
         {
-            Text = SpreadResources.LocalizedResources.GetString("StatusBar.MinText");
+            Text = SpreadResources.ResourceStrings2.GetString("StatusBar.MinText");
         }
 
         public override void OnAttachSpreadContext()
@@ -28,7 +28,7 @@ namespace FarPoint.Win.Spread
             base.OnAttachSpreadContext();
             if ((Owner != null) && (Owner.Owner != null))
             {
-                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.Minimum", SpreadResources.LocalizedResources.GetString("StatusBar.MinMenuStrip"));
+                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.Minimum", SpreadResources.ResourceStrings2.GetString("StatusBar.MinMenuStrip"));
             }
         }
 
@@ -40,7 +40,7 @@ namespace FarPoint.Win.Spread
 
         public override string GetTextTip(Point pt)
         {
-            return SpreadResources.LocalizedResources.GetString("StatusBar.MinTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.MinTextTip");
         }
 
         private int cellCount;

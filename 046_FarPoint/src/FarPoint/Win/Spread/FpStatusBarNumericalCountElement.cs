@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
 
         public FpStatusBarNumericalCountElement()
         {
-            Text = SpreadResources.LocalizedResources.GetString("StatusBar.CountNumericalText");
+            Text = SpreadResources.ResourceStrings2.GetString("StatusBar.CountNumericalText");
         }
 
         public override void OnAttachSpreadContext()
@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
             base.OnAttachSpreadContext();
             if ((Owner != null) && (Owner.Owner != null))
             {
-                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.NumericalCount", SpreadResources.LocalizedResources.GetString("StatusBar.CountNumericalMenuStrip"));
+                MenuText = Localizer.Instance.GetLocalizedText(Owner.Owner, "StatusBar.ContextMenu.NumericalCount", SpreadResources.ResourceStrings2.GetString("StatusBar.CountNumericalMenuStrip"));
             }
         }
 
@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
 
         public override string GetTextTip(Point pt)
         {
-            return SpreadResources.LocalizedResources.GetString("StatusBar.CountNumericalTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.CountNumericalTextTip");
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread
 
 		public FpStatusBarSumElement() : base()
 		{
-			Text = SpreadResources.LocalizedResources.GetString("StatusBar.SumText");
+			Text = SpreadResources.ResourceStrings2.GetString("StatusBar.SumText");
 		}
 
 		public override void OnAttachSpreadContext()
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
 			base.OnAttachSpreadContext();
 			if ((Owner != null) && (Owner.Owner != null))
 			{
-				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Sum", SpreadResources.LocalizedResources.GetString("StatusBar.SumMenuStrip"));
+				this.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Sum", SpreadResources.ResourceStrings2.GetString("StatusBar.SumMenuStrip"));
 			}
 
 		}
@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
 
 		public override string GetTextTip(Point pt)
 		{
-            return SpreadResources.LocalizedResources.GetString("StatusBar.SumTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.SumTextTip");
 		}
 		
 		internal override int AggregateFunctionCode

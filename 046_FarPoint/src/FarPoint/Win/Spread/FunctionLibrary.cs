@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread
             return new BlankConditionalFormattingRule(this);
         }
 
-        string IDisplayTextProvider.DisplayText { get { return IsBlank ? ResourceStrings2.GetString("BlankConditionalFormattingRule.BlankName") : ResourceStrings2.GetString("BlankConditionalFormattingRule.NotBlankName"); } }
+        string IDisplayTextProvider.DisplayText { get { return IsBlank ? SpreadResources.ResourceStrings2.GetString("BlankConditionalFormattingRule.BlankName") : SpreadResources.ResourceStrings2.GetString("BlankConditionalFormattingRule.NotBlankName"); } }
 
         internal override bool IsCustomizable()
         {
@@ -354,34 +354,34 @@ namespace FarPoint.Win.Spread
                 switch (TimePeriod)
                 {
                     case TimePeriod.Last7Days:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastSevenDayName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastSevenDayName");
 
                     case TimePeriod.LastMonth:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastMonthName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastMonthName");
 
                     case TimePeriod.LastWeek:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastWeekName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.LastWeekName");
 
                     case TimePeriod.NextMonth:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.NextMonthName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.NextMonthName");
 
                     case TimePeriod.NextWeek:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.NextWeekName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.NextWeekName");
 
                     case TimePeriod.ThisMonth:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.ThisMonthName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.ThisMonthName");
 
                     case TimePeriod.ThisWeek:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.ThisWeekName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.ThisWeekName");
 
                     case TimePeriod.Today:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.TodayName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.TodayName");
 
                     case TimePeriod.Tomorrow:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.TomorrowName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.TomorrowName");
 
                     case TimePeriod.Yesterday:
-                        return ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.YesterdayName");
+                        return SpreadResources.ResourceStrings2.GetString("TimePeriodConditionalFormattingRule.YesterdayName");
                 }
 
                 return string.Empty;
@@ -826,19 +826,19 @@ namespace FarPoint.Win.Spread
                 switch (Operator)
                 {
                     case TextConditionOperator.BeginsWith:
-                        result = string.Format(ResourceStrings2.GetString("TextConditionalFormattingRule.BeginWithName" + formula), text);
+                        result = string.Format(SpreadResources.ResourceStrings2.GetString("TextConditionalFormattingRule.BeginWithName" + formula), text);
                         break;
 
                     case TextConditionOperator.Contains:
-                        result = string.Format(ResourceStrings2.GetString("TextConditionalFormattingRule.ContainName" + formula), text);
+                        result = string.Format(SpreadResources.ResourceStrings2.GetString("TextConditionalFormattingRule.ContainName" + formula), text);
                         break;
 
                     case TextConditionOperator.EndsWith:
-                        result = string.Format(ResourceStrings2.GetString("TextConditionalFormattingRule.EndWithName" + formula), text);
+                        result = string.Format(SpreadResources.ResourceStrings2.GetString("TextConditionalFormattingRule.EndWithName" + formula), text);
                         break;
 
                     case TextConditionOperator.NotContains:
-                        result = string.Format(ResourceStrings2.GetString("TextConditionalFormattingRule.NotContainName" + formula), text);
+                        result = string.Format(SpreadResources.ResourceStrings2.GetString("TextConditionalFormattingRule.NotContainName" + formula), text);
                         break;
                 }
 

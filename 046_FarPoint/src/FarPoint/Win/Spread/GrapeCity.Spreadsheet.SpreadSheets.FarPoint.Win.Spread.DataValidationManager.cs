@@ -135,8 +135,8 @@ namespace FarPoint.Win.Spread
         {
           case ErrorStyledValidateAction _:
             validateErr = (ErrorStyledValidateAction) notify.Action;
-            string text1 = string.IsNullOrEmpty(validateErr.title) ? SpreadResources.ErrorStrings.GetString("BuiltInDataValidation_DefaultErrorMessage") : validateErr.title;
-            string text2 = string.IsNullOrEmpty(validateErr.text) ? SpreadResources.ErrorStrings.GetString("BuiltInDataValidation_DefaultErrorTitle") : validateErr.text;
+            string text1 = string.IsNullOrEmpty(validateErr.title) ? SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_DefaultErrorMessage") : validateErr.title;
+            string text2 = string.IsNullOrEmpty(validateErr.text) ? SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_DefaultErrorTitle") : validateErr.text;
             switch (validateErr.errorStyle)
             {
               case DataValidationErrorStyle.Stop:
@@ -145,10 +145,10 @@ namespace FarPoint.Win.Spread
                 // queued.
                 continue;
               case DataValidationErrorStyle.Warning:
-                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ErrorStrings.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2, 0);
+                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2, 0);
                 continue;
               case DataValidationErrorStyle.Information:
-                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ErrorStrings.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, 0);
+                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, 0);
                 continue;
               default:
                 continue;

@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread
 		private bool bolInputScopeChanged;
 		private bool bolNoteIndicatorPositionChanged;
 		private LegacyBehaviors m_legacyBehaviors;
-		private System.Resources.ResourceManager resapp = SpreadResources.DesignerStrings;
+		private System.Resources.ResourceManager resapp = SpreadResources.ResourceStrings2;
 		private System.ComponentModel.Container components;
 		internal Label headerLabel;
 		internal Button okButton;
@@ -898,11 +898,11 @@ namespace FarPoint.Win.Spread
 		{
 			if (m_type == HeaderEditType.Footer)
 			{
-				HeaderEditForm.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDFootereditor"));
+				HeaderEditForm.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDFootereditor"));
 			}
 			else
 			{
-				HeaderEditForm.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix_SDHeaderEditor"));
+				HeaderEditForm.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix_SDHeaderEditor"));
 			}
 		}
 

@@ -832,7 +832,7 @@ namespace FarPoint.Win.Spread
 
         string IDisplayTextProvider.DisplayText
         {
-            get { return ResourceStrings2.m_a("IconSetConditionalFormattingRule.Name"); }
+            get { return SpreadResources.ResourceStrings2.GetString("IconSetConditionalFormattingRule.Name"); }
         }
 
         bool IConditionalFormattingDataRule.MaxMinAverageRequires

@@ -741,7 +741,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         UpdateText();
-                        string message = SpreadResources.ErrorStrings.GetString("RalraNo.NameTextBox.NameTextInvalidReferenceOrName");
+                        string message = SpreadResources.ResourceStrings2.GetString("RalraNo.NameTextBox.NameTextInvalidReferenceOrName");
                         System.Windows.Forms.MessageBox.Show(message, activeSpread.MessageBoxCaption, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     }
                 }

@@ -192,7 +192,7 @@ namespace FarPoint.Win.Spread
 		{
 			get
 			{
-				return SpreadResources.NameManagerStrings;
+				return SpreadResources.ResourceStrings2;
 			}
 		}
 

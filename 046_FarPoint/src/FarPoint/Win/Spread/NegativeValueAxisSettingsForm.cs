@@ -92,21 +92,21 @@ namespace FarPoint.Win.Spread
 
         private void LoadResourceStrings()
         {
-            this.grbFillColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.GroupFillColor");
-            this.rbtSameFillColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioSameFillColor");
-            this.rbtFillColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioFillColor");
-            this.grbBorderColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.GroupBorderColor");
-            this.rbtSameBorder.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioSameBorder");
-            this.rbtBorderColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioBorderColor");
-            this.grbAxisSettings.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.GroupAxisSettings");
-            this.btnCancel.Text = ResourceStrings2.m_a("Button.Cancel");
-            this.btnOk.Text = ResourceStrings2.m_a("Button.OK");
-            this.lblAxisColor.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.LabelAxisColor");
-            this.lblAxisSettings.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.LabelAxisSettings");
-            this.rbtNone.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioNone");
-            this.rbtCellMidpoint.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioCellMidpoint");
-            this.rbtAutomatic.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.RadioAutomatic");
-            this.Text = ResourceStrings2.m_a("NegativeValueAxisSettingsForm.Title");
+            this.grbFillColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.GroupFillColor");
+            this.rbtSameFillColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioSameFillColor");
+            this.rbtFillColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioFillColor");
+            this.grbBorderColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.GroupBorderColor");
+            this.rbtSameBorder.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioSameBorder");
+            this.rbtBorderColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioBorderColor");
+            this.grbAxisSettings.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.GroupAxisSettings");
+            this.btnCancel.Text = SpreadResources.ResourceStrings2.GetString("Button.Cancel");
+            this.btnOk.Text = SpreadResources.ResourceStrings2.GetString("Button.OK");
+            this.lblAxisColor.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.LabelAxisColor");
+            this.lblAxisSettings.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.LabelAxisSettings");
+            this.rbtNone.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioNone");
+            this.rbtCellMidpoint.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioCellMidpoint");
+            this.rbtAutomatic.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.RadioAutomatic");
+            this.Text = SpreadResources.ResourceStrings2.GetString("NegativeValueAxisSettingsForm.Title");
         }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)

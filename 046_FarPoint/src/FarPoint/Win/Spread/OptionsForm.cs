@@ -39,8 +39,8 @@ namespace FarPoint.Win.Spread
             InitializeComponent();
 
             // Replaces the fixed English captions set in InitializeComponent with localized text.
-            this.btnOk.Text = global::SpreadResources.p_ac.GetString("RalraNo.OK");
-            this.btnCancel.Text = global::SpreadResources.p_ac.GetString("RalraNo.Cancel");
+            this.btnOk.Text = global::SpreadResources.ResourceStrings2.GetString("RalraNo.OK");
+            this.btnCancel.Text = global::SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
         }
 
         /// <summary>

@@ -46,7 +46,7 @@ InitializeComponent();
 // user first leaves it.
 tabControl1.SelectedIndex=(int)activeTab;
 selectedTab=this.tabControl1.SelectedIndex;
-resourceManager=global::SpreadResources.ResourceManager;
+resourceManager=global::SpreadResources.ResourceStrings2;
 // Init must run before the combo is read, because it fills cbbPrintNotes. The SelectedIndex
 // assignment below needs those items to exist.
 Init();
@@ -76,7 +76,7 @@ nmAdjustPercent.Enabled=false;
 // the dialog applies its settings.
 nmAdjustPercent.Value=100m;
 lblSizePercent.Enabled=false;
-tabPage4.Text=Localizer.Instance.GetLocalizedText(this,"PageSetup.ChartTab",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.ChartTab"));
+tabPage4.Text=Localizer.Instance.GetLocalizedText(this,"PageSetup.ChartTab",global::SpreadResources.ResourceStrings2.GetString("PageSetup.ChartTab"));
 }else{
 // A PrintInfo zoom of 0 counts as unset, so the sheet's own zoom is shown. The factor is a
 // fraction, and the box shows a percent: 0.75 shows as 75.
@@ -229,8 +229,8 @@ this.tblSheetMainlayout.Controls.Remove(tblSheetPrintTitlesEx);
 }
 }
 if(spread.Features.EnhancedShapeEngine && worksheet.Workbook.Styles.IsFlattenStyles){
-lblComments.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.CommentsAndNote"));
-(this.cbbPrintNotes.Items)[2]=Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesDisplayedOnSheet",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.NotesDisplayedOnSheet"));
+lblComments.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments",global::SpreadResources.ResourceStrings2.GetString("PageSetup.CommentsAndNote"));
+(this.cbbPrintNotes.Items)[2]=Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesDisplayedOnSheet",global::SpreadResources.ResourceStrings2.GetString("PageSetup.NotesDisplayedOnSheet"));
 cbbPrintErrors.SelectedIndex=(int)worksheet.PageSetup.PrintErrors;
 // The handler is attached after the stored PrintErrors index is selected, so printErrorsChanged
 // stays false unless the user picks a value.
@@ -425,7 +425,7 @@ this.rdoFitTo.Text=Localizer.Instance.GetLocalizedText(this,"Page.Scaling.FitTo"
 this.lblPageWide.Text=Localizer.Instance.GetLocalizedText(this,"Page.Scaling.PageWide",resourceManager.GetString("Label.FitTo2"));
 this.lblPageTall.Text=Localizer.Instance.GetLocalizedText(this,"Page.Scaling.PageTall",resourceManager.GetString("Label.FitTo3"));
 this.lblPaperSize.Text=Localizer.Instance.GetLocalizedText(this,"Page.PaperSize",resourceManager.GetString("Label.PaperSize"));
-this.lblFirstPageNumber.Text=Localizer.Instance.GetLocalizedText(this,"Page.FirstPageNumber",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.FirstPageNumber"));
+this.lblFirstPageNumber.Text=Localizer.Instance.GetLocalizedText(this,"Page.FirstPageNumber",global::SpreadResources.ResourceStrings2.GetString("PageSetup.FirstPageNumber"));
 this.btnOK.Text=Localizer.Instance.GetLocalizedText(this,"Page.OK",resourceManager.GetString("Button.OK"));
 this.btnCancel.Text=Localizer.Instance.GetLocalizedText(this,"Page.Cancel",resourceManager.GetString("Button.Cancel"));
 this.lblTop.Text=Localizer.Instance.GetLocalizedText(this,"Margins.Top",resourceManager.GetString("Label.Top"));
@@ -439,9 +439,9 @@ this.chkCenterOnPageHorizontal.Text=Localizer.Instance.GetLocalizedText(this,"Ma
 this.chkCenterOnPageVertical.Text=Localizer.Instance.GetLocalizedText(this,"Margins.CenterOnPage.Vertical",resourceManager.GetString("CheckBox.Vertical"));
 this.btnPrint3.Text=this.btnPrint4.Text=this.btnPrint2.Text=this.btnPrint.Text=Localizer.Instance.GetLocalizedText(this,"Page.Print",resourceManager.GetString("Button.Print"));
 this.btnPrintPreview3.Text=this.btnPrintPreview4.Text=this.btnPrintPreview2.Text=this.btnPrintPreview.Text=Localizer.Instance.GetLocalizedText(this,"Page.PrintPreview",resourceManager.GetString("Button.Preview"));
-this.label2.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintTitles.RowsToRepeatAtTop",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.SheetRows"));
-this.label3.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintTitles.ColumnsToRepeatAtLeft",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.SheetColumns"));
-this.label1.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintArea",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.SheetPrintArea"));
+this.label2.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintTitles.RowsToRepeatAtTop",global::SpreadResources.ResourceStrings2.GetString("PageSetup.SheetRows"));
+this.label3.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintTitles.ColumnsToRepeatAtLeft",global::SpreadResources.ResourceStrings2.GetString("PageSetup.SheetColumns"));
+this.label1.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintArea",global::SpreadResources.ResourceStrings2.GetString("PageSetup.SheetPrintArea"));
 this.grpSheetPrintType.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintType",resourceManager.GetString("GroupBox.PrintType"));
 this.grpSheetPrintTitles.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PrintTitles",resourceManager.GetString("GroupBox.PrintTitles"));
 this.grpSheetPrint.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.Print",resourceManager.GetString("GroupBox.Print"));
@@ -462,9 +462,9 @@ this.lblComments.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.Comments",
 this.pageOrderDown.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PageOrder.DownThenOver",resourceManager.GetString("RadioButton.DownNOver"));
 this.pageOrderOver.Text=Localizer.Instance.GetLocalizedText(this,"Sheet.PageOrder.OverThenDown",resourceManager.GetString("RadioButton.OverNDown"));
 this.cbbPrintNotes.Items.AddRange(new object[]{
-Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesNone",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.NotesNone")),
-Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesEnd",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.NotesEnd")),
-Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesDisplayed",global::SpreadResources2.ResourceStrings2.GetString("PageSetup.NotesDisplayed"))
+Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesNone",global::SpreadResources.ResourceStrings2.GetString("PageSetup.NotesNone")),
+Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesEnd",global::SpreadResources.ResourceStrings2.GetString("PageSetup.NotesEnd")),
+Localizer.Instance.GetLocalizedText(this,"Sheet.Print.Comments.NotesDisplayed",global::SpreadResources.ResourceStrings2.GetString("PageSetup.NotesDisplayed"))
 });
 }
 private void print_Click(System.Object sender,System.EventArgs e){
@@ -753,7 +753,7 @@ selectedTab=this.tabControl1.SelectedIndex;
 private bool ValidateFirstPageNumberTB(){
 int temp;
 if((!string.IsNullOrEmpty(txtFirstPageNumber.Text))&&
-(txtFirstPageNumber.Text.ToLowerInvariant()!=global::SpreadResources2.ResourceStrings2.GetString("PageSetup.FirstPageNumber_Default").ToLowerInvariant())){
+(txtFirstPageNumber.Text.ToLowerInvariant()!=global::SpreadResources.ResourceStrings2.GetString("PageSetup.FirstPageNumber_Default").ToLowerInvariant())){
 if(!int.TryParse(txtFirstPageNumber.Text,out temp)){
 return false;
 }
@@ -1996,7 +1996,7 @@ this.grpSheetPrint.Margin=new System.Windows.Forms.Padding(3, 1, 3, 1);
 this.chkPrintColumnHeaders.Name="chkPrintColumnHeaders";
 this.chkPrintColumnHeaders.AutoSize=true;
 this.chkPrintColumnHeaders.TabIndex=9;
-this.chkPrintColumnHeaders.Text=global::SpreadResources2.ResourceStrings2.GetString("PageSetup.ColumnHeadings");
+this.chkPrintColumnHeaders.Text=global::SpreadResources.ResourceStrings2.GetString("PageSetup.ColumnHeadings");
 this.chkPrintColumnHeaders.Margin=new System.Windows.Forms.Padding(3, 0, 0, 0);
 // 
 // cbbPrintNotes
@@ -2010,10 +2010,10 @@ this.cbbPrintNotes.Anchor=System.Windows.Forms.AnchorStyles.Left|System.Windows.
 // cbbPrintErrors
 // 
 this.cbbPrintErrors.Items.AddRange(new object[]{
-global::SpreadResources2.ResourceStrings2.GetString("PageSetup.CellErrors.Displayed"),
-"<"+global::SpreadResources2.ResourceStrings2.GetString("PageSetup.CellErrors.Blank")+">",
+global::SpreadResources.ResourceStrings2.GetString("PageSetup.CellErrors.Displayed"),
+"<"+global::SpreadResources.ResourceStrings2.GetString("PageSetup.CellErrors.Blank")+">",
 "--",
-global::SpreadResources2.ResourceStrings2.GetString("PageSetup.CellErrors.NA")
+global::SpreadResources.ResourceStrings2.GetString("PageSetup.CellErrors.NA")
 });
 this.cbbPrintErrors.Name="cbbPrintNotes";
 this.cbbPrintErrors.DropDownStyle=ComboBoxStyle.DropDownList;

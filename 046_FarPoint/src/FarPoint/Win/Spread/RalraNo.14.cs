@@ -24,12 +24,12 @@ namespace FarPoint.Win.Spread
 			// directly, so that base must end with a path separator.
 			if (string.IsNullOrEmpty(helpUrl))
 			{
-				helpUrl = global::SpreadResources.ErrorStrings.GetString("Spread_Online_Help_Url");
+				helpUrl = global::SpreadResources.ResourceStrings2.GetString("Spread_Online_Help_Url");
 			}
 			// A resource key for the topic takes precedence over the topic argument.
 			if (!string.IsNullOrEmpty(rsTopicSuffixKey))
 			{
-				topic = global::SpreadResources.ErrorStrings.GetString(rsTopicSuffixKey);
+				topic = global::SpreadResources.ResourceStrings2.GetString(rsTopicSuffixKey);
 			}
 			helpUrl = $"{helpUrl}{(string.IsNullOrEmpty(topic) ? "overview.html" : topic)}";
 			// Launch failures, such as no browser being associated, are swallowed so help never

@@ -866,7 +866,7 @@ namespace FarPoint.Win.Spread
                 bool success = this.TrySetDesignerSetting("AutoLaunchDesigner", (setting == true) ? "False" : "True");
                 if (!success)
                 {
-                    string unableToSave = global::SpreadResources2.ResourceStrings2.GetString("SpreadDesigner.UnabletoSaveAutoLaunch");
+                    string unableToSave = global::SpreadResources.ResourceStrings2.GetString("SpreadDesigner.UnabletoSaveAutoLaunch");
                     MessageBox.Show(unableToSave);
                 }
             }

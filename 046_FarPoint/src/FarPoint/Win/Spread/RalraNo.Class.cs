@@ -989,7 +989,7 @@ namespace FarPoint.Win.Spread
                             if (this.printPreviewDialog == null || myPreview != null && myPreview.NeedsPrintInfoRefresh(sheetIndex, mainSheetInfo) || myPreview == null && buildPageSetupButton)
                             {
                                 this.printPreviewDialog = buildPageSetupButton ? new SpreadPrintPreviewDialog(this) : new PrintPreviewDialog();
-                                printPreviewDialog.Text = Localizer.Instance.GetLocalizedText(this.printPreviewDialog, "Caption", SpreadResources2.ResourceStrings2.GetString("PrintPreviewDialog"));
+                                printPreviewDialog.Text = Localizer.Instance.GetLocalizedText(this.printPreviewDialog, "Caption", SpreadResources.ResourceStrings2.GetString("PrintPreviewDialog"));
                                 this.printPreviewDialog.StartPosition = FormStartPosition.CenterScreen;
                                 this.printPreviewDialog.ShowInTaskbar = true;
                             }

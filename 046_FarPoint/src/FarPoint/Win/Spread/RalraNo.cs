@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
             {
                 // Null means no custom caption; the getter then falls back to the localized
                 // resource string, so it never returns the stored null.
-                return this.messageBoxCaption ?? global::SpreadResources.ErrorStrings.GetString("RalraNo.FarpointSpread");
+                return this.messageBoxCaption ?? global::SpreadResources.ResourceStrings2.GetString("RalraNo.FarpointSpread");
             }
             set
             {

@@ -181,13 +181,13 @@ namespace FarPoint.Win.Spread
 
         private void ApplyResource()
         {
-            this.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.Title");
-            this.buttonAdd.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonAdd");
-            this.buttonRemove.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonRemove");
-            this.buttonDown.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonDown");
-            this.buttonUp.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonUp");
-            this.buttonCancel.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonCancel");
-            this.buttonOK.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBarEditor.ButtonOk");
+            this.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.Title");
+            this.buttonAdd.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonAdd");
+            this.buttonRemove.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonRemove");
+            this.buttonDown.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonDown");
+            this.buttonUp.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonUp");
+            this.buttonCancel.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonCancel");
+            this.buttonOK.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBarEditor.ButtonOk");
         }
 
         ~ScrollBarButtonsEditorForm()
@@ -197,13 +197,13 @@ namespace FarPoint.Win.Spread
 
         private void SetContentsAndProperties()
         {
-            this.lineLeftItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.BackwardLine");
-            this.lineRightItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.ForwardLine");
-            this.pageLeftItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.BackwardPage");
-            this.pageRightItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.ForwardPage");
-            this.homeItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.BackwardHome");
-            this.endItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.ForwardEnd");
-            this.thumbTrackItem.Text = SpreadResources.p_ac.GetString("RalraNo.ScrollBar.ThumbTrack");
+            this.lineLeftItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.BackwardLine");
+            this.lineRightItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.ForwardLine");
+            this.pageLeftItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.BackwardPage");
+            this.pageRightItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.ForwardPage");
+            this.homeItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.BackwardHome");
+            this.endItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.ForwardEnd");
+            this.thumbTrackItem.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.ScrollBar.ThumbTrack");
             this.lineLeftItem.DisplayStyle = ToolStripItemDisplayStyle.Text;
             this.lineLeftItem.Width = 120;
             this.lineLeftItem.Click += new EventHandler(this.MyClickHandler);

@@ -179,16 +179,16 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public virtual void SetCustomTextToDefaults()
         {
-            this.findLabel.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.findLabel");
+            this.findLabel.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.findLabel");
 
-            this.matchCaseCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.matchCase");
-            this.matchExactlyCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.matchExactly");
-            this.alternateSearchCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.alternateSearch");
-            this.useWildcardsCheckBox.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.useWildcards"); 
+            this.matchCaseCheckBox.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.matchCase");
+            this.matchExactlyCheckBox.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.matchExactly");
+            this.alternateSearchCheckBox.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.alternateSearch");
+            this.useWildcardsCheckBox.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.useWildcards"); 
             
             // Both button captions are cached even though only one is shown; findNext_Click
             // switches between them as the search state changes.
-            findText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.findText");
+            findText = SpreadResources.ResourceStrings2.GetString("SearchDialog.findText");
             // The button shows the plain Find caption until the first match has been found, and
             // the Find Next caption afterwards.
             if (!this.isSearching)
@@ -196,19 +196,19 @@ namespace FarPoint.Win.Spread
                 this.findNextButton.Text = findText;
             }
 			
-            findNextText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.findNextText");
+            findNextText = SpreadResources.ResourceStrings2.GetString("SearchDialog.findNextText");
             if (this.isSearching)
             {
                 this.findNextButton.Text = findNextText;
             }
 			
-            this.closeButton.Text = SpreadResources2.ResourceStrings2.GetString("SearchDialog.closeBtn");
+            this.closeButton.Text = SpreadResources.ResourceStrings2.GetString("SearchDialog.closeBtn");
             
-            notFoundText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.notFoundText");			
-            repeatSearchText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.repeatSearchText");
+            notFoundText = SpreadResources.ResourceStrings2.GetString("SearchDialog.notFoundText");			
+            repeatSearchText = SpreadResources.ResourceStrings2.GetString("SearchDialog.repeatSearchText");
 
-            searchText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.searchText");
-            captionText = SpreadResources2.ResourceStrings2.GetString("SearchDialog.captionText");
+            searchText = SpreadResources.ResourceStrings2.GetString("SearchDialog.searchText");
+            captionText = SpreadResources.ResourceStrings2.GetString("SearchDialog.captionText");
             this.Text = captionText;
         }
 

@@ -666,28 +666,28 @@ namespace FarPoint.Win.Spread
 
             // Captions and message strings are replaced from resources after the controls are
             // filled. The hard-coded English field initializers only apply if OnLoad does not run.
-            this.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title");
-            tabPage1.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.PreDefined");
-            tabPage2.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Saved");
-            tabPage3.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Custom");
-            labelPreview.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Preview");
-            buttonOK.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.OK");
-            buttonCancel.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Cancel");
-            buttonApply.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Apply");
-            buttonHelp.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Help");
-            buttonSaveSkin.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Save");
-            buttonDeleteSkin.Text = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Delete");
+            this.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Title");
+            tabPage1.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.PreDefined");
+            tabPage2.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Saved");
+            tabPage3.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Custom");
+            labelPreview.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Preview");
+            buttonOK.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.OK");
+            buttonCancel.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Cancel");
+            buttonApply.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Apply");
+            buttonHelp.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Help");
+            buttonSaveSkin.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Save");
+            buttonDeleteSkin.Text = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Delete");
             // Localize the message strings
-            LCNoNameMsg = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.noCustomSkinName");
-            LCNoNameCaption = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.invalidName");
-            LCOverwriteConfirmMsg = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.overwriteFile");
-            LCOverwriteConfirmCaption = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.confirmOverwrite");
-            LCSkinSavedMsg = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.savedSkin");
-            LCEditorTitle = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.sheetSkinEditor");
-            LCDeleteConfirmMsg = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.deleteSkin");
-            LCDeleteConfirmCaption = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.confirmDelete");
-            LCDirtyMsg = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.customModified");
-            LCDirtyCaption = SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.saveCustom");
+            LCNoNameMsg = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.noCustomSkinName");
+            LCNoNameCaption = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.invalidName");
+            LCOverwriteConfirmMsg = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.overwriteFile");
+            LCOverwriteConfirmCaption = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.confirmOverwrite");
+            LCSkinSavedMsg = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.savedSkin");
+            LCEditorTitle = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.sheetSkinEditor");
+            LCDeleteConfirmMsg = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.deleteSkin");
+            LCDeleteConfirmCaption = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.confirmDelete");
+            LCDirtyMsg = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.customModified");
+            LCDirtyCaption = SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.saveCustom");
         
             base.OnLoad(e);
 		}
@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
                 }
                 catch (UnauthorizedAccessException)
                 {
-                    ResourceManager localizationManager = SpreadResources.LocalizedResources;
+                    ResourceManager localizationManager = SpreadResources.ResourceStrings2;
                     string exceptionString = localizationManager.GetString("SheetSkinsForm.CreateSkinsFolderException");
                     string formattedMessage = System.String.Format(exceptionString, m_skinsDir);
                     MessageBoxHelper.Show(this, formattedMessage, localizationManager.GetString("SheetSkinEditor.Title"));
@@ -802,8 +802,8 @@ namespace FarPoint.Win.Spread
 
                 // Alert user of successful save
                 // Must reset caption to new
-                ResourceManager localizationManager = SpreadResources.LocalizedResources;
-                // The caption is taken from SpreadResources.LocalizedResources here, so it
+                ResourceManager localizationManager = SpreadResources.ResourceStrings2;
+                // The caption is taken from SpreadResources.ResourceStrings2 here, so it
                 // overrides the value loaded in OnLoad.
                 this.LCEditorTitle = localizationManager.GetString("SheetSkinEditor.Title");
                 MessageBoxHelper.Show(this, String.Format(LCSkinSavedMsg, skin.Name), LCEditorTitle);
@@ -814,9 +814,9 @@ namespace FarPoint.Win.Spread
             }
             catch (UnauthorizedAccessException)
             {
-                string exceptionMessage = String.Format(SpreadResources2.ResourceStrings2.GetString("SheetSkinsForm.SaveSkinsException"), m_skinsDir);
+                string exceptionMessage = String.Format(SpreadResources.ResourceStrings2.GetString("SheetSkinsForm.SaveSkinsException"), m_skinsDir);
                 buttonSaveSkin.Enabled = false;
-                MessageBoxHelper.Show(this, exceptionMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
+                MessageBoxHelper.Show(this, exceptionMessage, SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Title"));
                 
             }
 
@@ -852,7 +852,7 @@ namespace FarPoint.Win.Spread
         // Opens the help window
         private void buttonHelp_Click(object sender, System.EventArgs e)
         {
-            RalraNo.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDSheetSkinEditor"), null, null);
+            RalraNo.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDSheetSkinEditor"), null, null);
         }
 
         // Deletes skin
@@ -899,10 +899,10 @@ namespace FarPoint.Win.Spread
             }
             catch (UnauthorizedAccessException)
             {
-                string warningString = SpreadResources2.ResourceStrings2.GetString("SheetSkinsForm.DeleteSkinException");
+                string warningString = SpreadResources.ResourceStrings2.GetString("SheetSkinsForm.DeleteSkinException");
                 string formattedMessage = String.Format(warningString, strFileName);
                 fDelete = false;
-                MessageBoxHelper.Show(this, formattedMessage, SpreadResources2.ResourceStrings2.GetString("SheetSkinEditor.Title"));
+                MessageBoxHelper.Show(this, formattedMessage, SpreadResources.ResourceStrings2.GetString("SheetSkinEditor.Title"));
             }
 
             if (fDelete)

@@ -628,7 +628,7 @@ namespace FarPoint.Win.Spread
                         // Changing the visibility of the sheet currently being printed throws.
                         if ((view.Owner != null) && view.Owner.IsPrinting && (view.Owner.printSheetIndex == view.Sheets.IndexOf(this)))
                         {
-                            throw new NotSupportedException(SpreadResources.LocalizedResources.GetString("SheetView.ChangeVisibilityWhileBeingPrinted"));
+                            throw new NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.ChangeVisibilityWhileBeingPrinted"));
                         }
                     }
                     // Before hiding, editing and comment state are ended in views that show this

@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread;
 
                     if (((IGroupSupport)value).TargetModel is IGroupSupport)
                     {
-                        throw new NotSupportedException(SpreadResources.LocalizedResources.GetString("SheetView.NotSupportedTargetAsIGroupSupport"));
+                        throw new NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.NotSupportedTargetAsIGroupSupport"));
                     }
                     newDataModel4 = ((IGroupSupport)value).TargetModel;
                 }

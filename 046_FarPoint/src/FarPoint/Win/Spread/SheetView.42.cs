@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
-using FpResCode = SpreadResources.ResourceStrings2;
 using FarPoint.Win.Spread.DrawingSpace;
 
 namespace FarPoint.Win.Spread {
@@ -141,7 +140,7 @@ namespace FarPoint.Win.Spread {
 						}
 					}
 					catch (Exception ex) {
-						string message = FpResCode.GetString("RalraNo.ClipboardPasteError");
+						string message = SpreadResources.ResourceStrings2.GetString("RalraNo.ClipboardPasteError");
 						if (rethrowClipboardErrors) {
 							throw new Exception(message, ex);
 						}
@@ -662,7 +661,7 @@ namespace FarPoint.Win.Spread {
 			if (((stream == null) || (stream.Length == 0))) {
 				Exception x;
 				if ((stream != null)) {
-					x = new ArgumentException(FpResCode.GetString("RalraNo.StreamRequired"), "stream");
+					x = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.StreamRequired"), "stream");
 				}
 				else {
 					x = new ArgumentNullException("stream");
@@ -747,7 +746,7 @@ namespace FarPoint.Win.Spread {
 			if (((stream == null) || (stream.Length == 0))) {
 				Exception x;
 				if ((stream != null)) {
-					x = new ArgumentException(FpResCode.GetString("RalraNo.StreamRequired"), "stream");
+					x = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.StreamRequired"), "stream");
 				}
 				else {
 					x = new ArgumentNullException("stream");
@@ -831,7 +830,7 @@ namespace FarPoint.Win.Spread {
 			bool b = true;
 			if (((fileName == null) || (fileName.Length == 0))) {
 				Exception cx;
-				cx = new ArgumentException(FpResCode.GetString("RalraNo.FileNameRequired"), "fileName");
+				cx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
 				if (spreadViews != null) {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,
@@ -937,7 +936,7 @@ namespace FarPoint.Win.Spread {
 			bool b = true;
 			if (((fileName == null) || (fileName.Length == 0))) {
 				Exception cx;
-				cx = new ArgumentException(FpResCode.GetString("RalraNo.FileNameRequired"), "fileName");
+				cx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
 				if (spreadViews != null) {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,

@@ -55,10 +55,10 @@ namespace FarPoint.Win.Spread
             this.isAddingNote = true;
             int step;
             int columnCount = this.ColumnCount;
-            string invalidFromMessage = SpreadResources2.ResourceStrings2.GetString("Exception.InvalidFromIndex");
-            string invalidToMessage = SpreadResources2.ResourceStrings2.GetString("Exception.InvalidToIndex");
-            string emptyBeforeDataMessage = SpreadResources2.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveEmptyBeforeData");
-            string dataAfterEmptyMessage = SpreadResources2.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveDataAfterEmpty");
+            string invalidFromMessage = SpreadResources.ResourceStrings2.GetString("Exception.InvalidFromIndex");
+            string invalidToMessage = SpreadResources.ResourceStrings2.GetString("Exception.InvalidToIndex");
+            string emptyBeforeDataMessage = SpreadResources.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveEmptyBeforeData");
+            string dataAfterEmptyMessage = SpreadResources.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveDataAfterEmpty");
 
             if ((fromIndex < 0) || (columnCount <= fromIndex))
             {
@@ -511,7 +511,7 @@ namespace FarPoint.Win.Spread
 
         internal bool MoveColumnsWithSpans(int fromIndex, int toIndex, int count, bool moveContent, bool checkSpans, bool checkRestrictions, bool honorLegacyProtect = false)
         {
-            string format = SpreadResources2.ResourceStrings2.GetString("Exception.InvalidToIndexOutOfValidRange");
+            string format = SpreadResources.ResourceStrings2.GetString("Exception.InvalidToIndexOutOfValidRange");
             string spannedCellsMessage = SpreadResources.ResourceStrings2.GetString("RalraNo.RangeOverSpanningCellMovingAttemptDetected");
             // A target that falls inside the moved block itself is refused. Example: moving 3
             // columns from 4 to 5 would overlap columns 4..6.
@@ -723,7 +723,7 @@ namespace FarPoint.Win.Spread
 
         internal bool MoveRowsWithSpans(int fromIndex, int toIndex, int count, bool moveContent, bool checkSpans, bool checkRestrictions, bool honorLegacyProtect = false)
         {
-            string format = SpreadResources2.ResourceStrings2.GetString("Exception.InvalidToIndexOutOfValidRange");
+            string format = SpreadResources.ResourceStrings2.GetString("Exception.InvalidToIndexOutOfValidRange");
             if ((fromIndex <= toIndex) && (toIndex < (fromIndex + count)))
             {
                 throw new IndexOutOfRangeException(string.Format(format, toIndex, (toIndex + count) - 1));
@@ -731,7 +731,7 @@ namespace FarPoint.Win.Spread
             Permission tableOperateResult = this.GetRowMoveRestrictions(fromIndex, toIndex, count, moveContent, checkSpans, Scope2.All);
             if ((tableOperateResult & Permission.Read1) == Permission.Read1)
             {
-                throw new InvalidOperationException(SpreadResources2.ResourceStrings2.GetString("Exception.MoveRange.SpannedCells"));
+                throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("Exception.MoveRange.SpannedCells"));
             }
             if ((tableOperateResult & Permission.Write) == Permission.Write)
             {

@@ -26,10 +26,10 @@ namespace FarPoint.Win.Spread
             // when moving up.
             int num = ((toIndex >= fromIndex) ? 1 : -1);
             int rowCount = this.RowCount;
-            string arg = global::SpreadResources2.ResourceStrings2.GetString("Exception.InvalidFromIndex");
-            string str2 = global::SpreadResources2.ResourceStrings2.GetString("Exception.InvalidToIndex");
-            string str4 = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveEmptyBeforeData");
-            string str5 = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveDataAfterEmpty");
+            string arg = global::SpreadResources.ResourceStrings2.GetString("Exception.InvalidFromIndex");
+            string str2 = global::SpreadResources.ResourceStrings2.GetString("Exception.InvalidToIndex");
+            string str4 = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveEmptyBeforeData");
+            string str5 = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveDataAfterEmpty");
             // The page index is read before the move so it can be shifted the same way the rows
             // shift.
             int nextActiveRow = this.CurrentPageIndex;

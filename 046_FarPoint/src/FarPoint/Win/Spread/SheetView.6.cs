@@ -23,8 +23,8 @@ namespace FarPoint.Win.Spread
         private static readonly GcExcel.ManipulationOptions fullAxisPasteOption = (GcExcel.ManipulationOptions)0x2000000;
         private static readonly GcExcel.ManipulationOptions additionalPasteOption = (GcExcel.ManipulationOptions)0x10000000;
         private static readonly string addNewItemErrorMessage = "Exception adding new item to data source";
-        private static readonly string defaultPivotTableStyleName = SpreadResources2.ResourceStrings2.GetString("DefaultPivotTableStyleName");
-        private static readonly string defaultTableStyleName = SpreadResources2.ResourceStrings2.GetString("DefaultTableStyleName");
+        private static readonly string defaultPivotTableStyleName = SpreadResources.ResourceStrings2.GetString("DefaultPivotTableStyleName");
+        private static readonly string defaultTableStyleName = SpreadResources.ResourceStrings2.GetString("DefaultTableStyleName");
         private static readonly GcExcel.ManipulationOptions pasteAllOptions = (GcExcel.ManipulationOptions)2047;
         private static readonly GcExcel.ManipulationOptions pasteFormattingOptions = (GcExcel.ManipulationOptions)240;
         private static readonly GcExcel.ManipulationOptions pasteValuesOptions = (GcExcel.ManipulationOptions)48;

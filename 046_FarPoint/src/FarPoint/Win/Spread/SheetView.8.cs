@@ -402,9 +402,9 @@ namespace FarPoint.Win.Spread
 			IChildModelSupport ch2=b as IChildModelSupport;
 			if (ch1!=null && ch1.Parent!=null)
 			{
-				if (ch2==null) throw new NotSupportedException(SpreadResources.LocalizedResources.GetString("SheetView.NotSupportedUnChildModelSupportAsModelForChildView"));
+				if (ch2==null) throw new NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.NotSupportedUnChildModelSupportAsModelForChildView"));
 				if (ch1.Parent!=ch2.Parent || ch1.ParentRelationName!=ch2.ParentRelationName || ch1.ParentRowIndex!=ch2.ParentRowIndex)                    
-                    throw new NotSupportedException(SpreadResources.LocalizedResources.GetString("SheetView.NotSupportedUnequalParamettersForChildModel"));
+                    throw new NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.NotSupportedUnequalParamettersForChildModel"));
 			}
 		}
 

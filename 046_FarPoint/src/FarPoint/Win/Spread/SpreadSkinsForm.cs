@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread
         {
             #region Culture Specific Strings
             System.Resources.ResourceManager resources = null;
-            resources = SpreadResources.FormResources;
+            resources = SpreadResources.ResourceStrings2;
 
             this.Text = resources.GetString("SpreadSkinsForm.Title");
             this.tabPredefined.Text = resources.GetString("TabPage.Predefined");
@@ -647,27 +647,27 @@ namespace FarPoint.Win.Spread
 
             #region  localization
 
-            this.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Title");
-            tabPredefined.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.PreDefined");
-            tabSaved.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Saved");
-            tabCustom.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Custom");
-            labelPreview.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Preview");
-            buttonOK.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.OK");
-            buttonCancel.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Cancel");
-            buttonApply.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Apply");
-            buttonHelp.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Help");
-            buttonSave.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Save");
-            buttonDelete.Text = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.Delete");
-            this.msgNoCustomSkinName = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.noCustomSkinName");
-            this.captionInvalidName = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.invalidName");
-            this.msgOverwriteFile = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.overwriteFile");
-            this.captionConfirmOverwrite = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.confirmOverwrite");
-            msgSkinSaved = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.savedSkin");
-            this.captionEditor = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.sheetSkinEditor");
-            this.msgDeleteSkin = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.deleteSkin");
-            this.captionConfirmDelete = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.confirmDelete");
-            this.msgCustomModified = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.customModified");
-            this.captionSaveCustom = SpreadResources2.ResourceStrings2.GetString("SpreadSkinEditor.saveCustom");
+            this.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Title");
+            tabPredefined.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.PreDefined");
+            tabSaved.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Saved");
+            tabCustom.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Custom");
+            labelPreview.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Preview");
+            buttonOK.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.OK");
+            buttonCancel.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Cancel");
+            buttonApply.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Apply");
+            buttonHelp.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Help");
+            buttonSave.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Save");
+            buttonDelete.Text = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.Delete");
+            this.msgNoCustomSkinName = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.noCustomSkinName");
+            this.captionInvalidName = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.invalidName");
+            this.msgOverwriteFile = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.overwriteFile");
+            this.captionConfirmOverwrite = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.confirmOverwrite");
+            msgSkinSaved = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.savedSkin");
+            this.captionEditor = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.sheetSkinEditor");
+            this.msgDeleteSkin = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.deleteSkin");
+            this.captionConfirmDelete = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.confirmDelete");
+            this.msgCustomModified = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.customModified");
+            this.captionSaveCustom = SpreadResources.ResourceStrings2.GetString("SpreadSkinEditor.saveCustom");
  
             #endregion  localization
                 
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread
                 }
                 catch (UnauthorizedAccessException)
                 {
-                    System.Resources.ResourceManager resources = SpreadResources.LocalizedResources;
+                    System.Resources.ResourceManager resources = SpreadResources.ResourceStrings2;
                     string exc = resources.GetString("SpreadSkinsForm.CreateSkinsFolderException");
                     string excMes = string.Format(exc, this.skinsFolder);
                     MessageBoxHelper.Show(this, excMes, this.Text);
@@ -824,7 +824,7 @@ namespace FarPoint.Win.Spread
             {
                 // After an access or path failure, Save stays disabled for the rest of this dialog
                 // session.
-                string exc = string.Format(SpreadResources2.ResourceStrings2.GetString("SpreadSkinsForm.SaveSkinsException"), (this.skinsFolder + "\\" + s.Name + ".skn"));
+                string exc = string.Format(SpreadResources.ResourceStrings2.GetString("SpreadSkinsForm.SaveSkinsException"), (this.skinsFolder + "\\" + s.Name + ".skn"));
                 this.buttonSave.Enabled = false;
                 MessageBoxHelper.Show(this, exc, this.Text);
             }
@@ -876,7 +876,7 @@ namespace FarPoint.Win.Spread
 
         private void help_Clicked(object sender, EventArgs e)
         {
-            RalraNo.DisplayHelp(this, SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDSpreadSkinEditor"), null, null);
+            RalraNo.DisplayHelp(this, SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDSpreadSkinEditor"), null, null);
         }
 
         /// <summary>
@@ -917,7 +917,7 @@ namespace FarPoint.Win.Spread
             }
             catch (UnauthorizedAccessException)
             {
-                string exc = SpreadResources2.ResourceStrings2.GetString("SpreadSkinsForm.DeleteSkinException");
+                string exc = SpreadResources.ResourceStrings2.GetString("SpreadSkinsForm.DeleteSkinException");
                 string excMes = string.Format(exc, filePath);
                 deleted = false;
                 MessageBoxHelper.Show(this, excMes, this.Text);

@@ -287,7 +287,7 @@ namespace FarPoint.Win.Spread
                         }
 
                         string colString = "Column: ";
-                        colString = SpreadResources2.ResourceStrings2.GetString("Column");
+                        colString = SpreadResources.ResourceStrings2.GetString("Column");
                         // Column numbers in the tip are offset by StartingColumnNumber, so the
                         // displayed number matches the sheet's numbering.
                         ScrollTipFetchEventArgs sb = new ScrollTipFetchEventArgs(this, colString + (col + GetSheetView().StartingColumnNumber).ToString(), -1, col, true);
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
                                     }
 
                                     string colString = "Column: ";
-                                    colString = SpreadResources2.ResourceStrings2.GetString("Column");
+                                    colString = SpreadResources.ResourceStrings2.GetString("Column");
                                     ScrollTipFetchEventArgs sb = new ScrollTipFetchEventArgs(this, colString + (col + GetSheetView().StartingColumnNumber).ToString(), -1, col, true);
                                     // No tip when the resolved column is hidden or -1.
                                     if (sheetView.GetColumnVisible(col) && (col != -1))
@@ -973,7 +973,7 @@ namespace FarPoint.Win.Spread
                         int viewPortTopRow = contentVerticalLayoutEngine.FindIndexWithSize(e.NewValue, out localOffset) + 1;
                         row = viewPortTopRow;
                         string rowString = "Row: ";
-                        rowString = SpreadResources2.ResourceStrings2.GetString("Row");
+                        rowString = SpreadResources.ResourceStrings2.GetString("Row");
                         if ((ScrollBarTrackPolicy == ScrollBarTrackPolicy.Both || ScrollBarTrackPolicy == ScrollBarTrackPolicy.Vertical)
                             && row != GetViewportTopRow(index) + 1)
                         {

@@ -195,7 +195,7 @@ namespace FarPoint.Win.Spread
                                             viewTopRow = Math.Min(viewTopRow, this.GetRowScrollPosition(i) + 1);
                                         }
 
-                                        string str = global::SpreadResources2.ResourceStrings2.GetString("Row");
+                                        string str = global::SpreadResources.ResourceStrings2.GetString("Row");
                                         bool rowTracked = false;
                                         if (this.ScrollBarTrackPolicy == ScrollBarTrackPolicy.Both || this.ScrollBarTrackPolicy == ScrollBarTrackPolicy.Vertical)
                                         {

@@ -260,7 +260,7 @@ namespace FarPoint.Win.Spread
             {
                 this.clipboardHandler = new DragFillMenuController();
                 this.clipboardHandler.Attach(owner, this);
-                this.ConditionKind = SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.AutoFillOption");
+                this.ConditionKind = SpreadResources.ResourceStrings2.GetString("RalraNo.DragFillContextMenu.AutoFillOption");
             }
         }
 
@@ -272,10 +272,10 @@ namespace FarPoint.Win.Spread
             {
                 this.dragFillContextMenuStrip = new ContextMenuStrip();
                 this.dragFillContextMenuStrip.Renderer = new CheckImageRenderer();
-                this.copyCellMenuItem = new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.CopyCell"));
-                this.fillFormatsMenuItem = new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.FillSeries"));
-                this.fillFormattingMenuItem = new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.FillFormattingOnly"));
-                this.fillWithoutFormatsMenuItem = new ToolStripMenuItem(SpreadResources.p_ac.GetString("RalraNo.DragFillContextMenu.FillWithoutFormatting"));
+                this.copyCellMenuItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.DragFillContextMenu.CopyCell"));
+                this.fillFormatsMenuItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.DragFillContextMenu.FillSeries"));
+                this.fillFormattingMenuItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.DragFillContextMenu.FillFormattingOnly"));
+                this.fillWithoutFormatsMenuItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.DragFillContextMenu.FillWithoutFormatting"));
                 this.copyCellMenuItem.Click += new EventHandler(this.OnCopyCellClick);
                 this.fillFormatsMenuItem.Click += new EventHandler(this.OnFillSeriesClick);
                 this.fillFormattingMenuItem.Click += new EventHandler(this.OnFillFormattingClick);

@@ -899,9 +899,9 @@ namespace FarPoint.Win.Spread
                 }
                 if (!spreadControl.AllowColumnMove)
                 {
-                    return global::SpreadResources2.ResourceStrings2.GetString("GroupBarText2");
+                    return global::SpreadResources.ResourceStrings2.GetString("GroupBarText2");
                 }
-                return global::SpreadResources2.ResourceStrings2.GetString("GroupBarText");
+                return global::SpreadResources.ResourceStrings2.GetString("GroupBarText");
             }
             set
             {
@@ -914,8 +914,8 @@ namespace FarPoint.Win.Spread
             // The text is serialized only when it differs from both built-in resource strings, so
             // a default value is not stored as custom text.
             return (customGroupBarText != null) &&
-                !customGroupBarText.Equals(global::SpreadResources2.ResourceStrings2.GetString("GroupBarText2")) &&
-                !customGroupBarText.Equals(global::SpreadResources2.ResourceStrings2.GetString("GroupBarText"));
+                !customGroupBarText.Equals(global::SpreadResources.ResourceStrings2.GetString("GroupBarText2")) &&
+                !customGroupBarText.Equals(global::SpreadResources.ResourceStrings2.GetString("GroupBarText"));
         }
         
         internal string GroupBarTextInternal

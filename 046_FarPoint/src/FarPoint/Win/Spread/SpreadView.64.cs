@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread
             // from here.
             try
             {
-                string s = SpreadResources2.ResourceStrings2.GetString("RalraNo.LowMemoryPaintError");
+                string s = SpreadResources.ResourceStrings2.GetString("RalraNo.LowMemoryPaintError");
                 SizeF ef = g.MeasureString(s, Control.DefaultFont);
                 // Centred in clipBounds. For example, a width of 400 and text 100 wide gives x =
                 // 150.

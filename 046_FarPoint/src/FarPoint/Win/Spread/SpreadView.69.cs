@@ -373,7 +373,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // RaiseErrorWithDefaults returning false means the error was not
                                 // handled there, so the plain EditError event is raised instead.
-                                if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellFormula, editRow, editColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidFormula"), null, false))
+                                if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellFormula, editRow, editColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidFormula"), null, false))
                                 {
                                     spreadControl.RaiseEditError(this, EditError.InvalidCellFormula, editRow, editColumn);
                                 }
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // Errors from setting the value are reported as invalid cell
                                 // values, with the exception passed along.
-                                if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, editRow, editColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
+                                if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, editRow, editColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
                                 {
                                     spreadControl.RaiseEditError(this, EditError.InvalidCellValue, editRow, editColumn);
                                 }
@@ -981,7 +981,7 @@ namespace FarPoint.Win.Spread
         void OnInvalidHyperlink(object sender, System.EventArgs e)
         {
             // Cancel is set to whether the error was handled by RaiseErrorWithDefaults.
-            bool b = spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidHyperlink, editRow, editColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidHyperlink"), null, false);
+            bool b = spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidHyperlink, editRow, editColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidHyperlink"), null, false);
             if (!b)
                 spreadControl.RaiseEditError(this, EditError.InvalidHyperlink, editRow, editColumn);
             if (e is InvalidHyperLinkEventArgs)
@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Spread
         //---------------------------------------------------------
         void OnInvalidCellData(object sender, System.EventArgs e)
         {
-            if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellData, editRow, editColumn, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
+            if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellData, editRow, editColumn, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
             {
                 spreadControl.RaiseEditError(this, EditError.InvalidCellData, editRow, editColumn);
             }

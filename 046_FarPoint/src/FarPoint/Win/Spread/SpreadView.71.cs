@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // editValue already null
                                 if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellData, this.editRow, this.editColumn,
-                                    SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
+                                    SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
                                 {
                                     this.spreadControl.RaiseEditError(this, EditError.InvalidCellData, this.editRow, this.editColumn);
                                 }

@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread
 			if (workbook.Styles.IsFlattenStyles && workbook.CompatibleFeatures.ShapeEngine == false)
 			{
 				menu.Items.Add(new DropDownMenuItemEx(
-					SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.Insert"), null, null, "Insert")
+					SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.Insert"), null, null, "Insert")
 				{ Enabled = !isRestricted });
 			}
 
@@ -722,16 +722,16 @@ namespace FarPoint.Win.Spread
 				"FarPoint.Win.Spread.SpreadResources.Dialogs.TabStripContextMenu.DeleteSheet.ico",
 				iconSize).ToBitmap();
 			ToolStripMenuItem protectItem, tabColorItem;
-			menu.Items.Add(new DropDownMenuItemEx(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.Delete"), icon, null, "Delete")
+			menu.Items.Add(new DropDownMenuItemEx(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.Delete"), icon, null, "Delete")
 			{ Enabled = !isRestricted });
 
 			if (spreadControl.IsTabStripEditable() || spreadControl.IsDesignBehaviorEnabled)
 			{
-				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.Rename"), null, null, "Rename")
+				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.Rename"), null, null, "Rename")
 				{ Enabled = !isRestricted });
 			}
 
-			menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.MoveOrCopy"), null, null, "MoveOrCopy")
+			menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.MoveOrCopy"), null, null, "MoveOrCopy")
 			{ Enabled = !isRestricted });
 
 			icon = DPIUtils.GetIcon(assembly,
@@ -740,15 +740,15 @@ namespace FarPoint.Win.Spread
 			// The item name stays ProtectSheet in both cases. Only the caption shows protect or
 			// unprotect. The item is disabled while several sheets are selected.
 			if (workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.Advanced)
-			{ protectItem = new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.ProtectSheet"), icon, null, "ProtectSheet"); }
+			{ protectItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.ProtectSheet"), icon, null, "ProtectSheet"); }
 			else
-			{ protectItem = new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.UnprotectSheet"), icon, null, "ProtectSheet"); }
+			{ protectItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.UnprotectSheet"), icon, null, "ProtectSheet"); }
 
 			menu.Items.Add(protectItem);
 			if (workbook.SelectedSheets.Count > 1)
 			{ protectItem.Enabled = false; }
 
-			tabColorItem = new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.TabColor"), null, null, "TabColor")
+			tabColorItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.TabColor"), null, null, "TabColor")
 			{ Enabled = !isRestricted };
 			ContextMenuStrip colorMenu = BuiltInDialogs.GetContextMenuStrip(spreadControl, ContextMenuType.General);
 			colorMenu.ShowImageMargin = false;
@@ -774,7 +774,7 @@ namespace FarPoint.Win.Spread
 			// The Unhide item is enabled only when some worksheet is hidden.
 			if (ShowHiddenSheets == false)
 			{
-				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.Hide"), null, null, "Hide")
+				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.Hide"), null, null, "Hide")
 				{ Enabled = !isRestricted });
 				bool hasHiddenSheet = false;
 				foreach (GrapeCity.Spreadsheet.IWorksheet worksheet in Owner.AsWorkbook().Worksheets)
@@ -786,14 +786,14 @@ namespace FarPoint.Win.Spread
 					}
 				}
 
-				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.Unhide"), null, null, "Unhide")
+				menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.Unhide"), null, null, "Unhide")
 				{ Enabled = hasHiddenSheet && !isRestricted });
 				menu.Items.Add(new ToolStripSeparator());
 			}
 
-			menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.SelectAllSheets"), null, null, "SelectAllSheets"));
+			menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.SelectAllSheets"), null, null, "SelectAllSheets"));
 			if (Owner.Workbook.SelectedSheets.Count > 1)
-			{ menu.Items.Add(new ToolStripMenuItem(SpreadResources.ContextMenuStrings.GetString("RalraNo.TabStripContextMenu.UngroupSheets"), null, null, "UngroupSheets")); }
+			{ menu.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.UngroupSheets"), null, null, "UngroupSheets")); }
 			menu.Opening += this.OnContextMenuOpening;
 			menu.ItemClicked += new ToolStripItemClickedEventHandler(OnMenuItemClicked);
 

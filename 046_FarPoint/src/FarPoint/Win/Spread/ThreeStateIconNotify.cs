@@ -460,7 +460,7 @@ namespace FarPoint.Win.Spread
                 if (!string.IsNullOrEmpty(ValidIconTip))
                     context.infoText = ValidIconTip;
                 else if (string.IsNullOrEmpty(context.infoText))
-                    context.infoText = global::SpreadResources.ErrorStrings.GetString("CellValidator_ValidValue");
+                    context.infoText = global::SpreadResources.ResourceStrings2.GetString("CellValidator_ValidValue");
             }
 
             ValidateActionState vci = new ValidateActionState();

@@ -391,17 +391,17 @@ namespace FarPoint.Win.Spread
                     switch (Operator)
                     {
                         case UnaryComparisonOperator.EqualTo:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.EqualName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.EqualName"), text);
                         case UnaryComparisonOperator.GreaterThan:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.GreaterThanName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.GreaterThanName"), text);
                         case UnaryComparisonOperator.GreaterThanOrEqualTo:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.GreaterEqualName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.GreaterEqualName"), text);
                         case UnaryComparisonOperator.LessThan:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.LessThanName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.LessThanName"), text);
                         case UnaryComparisonOperator.LessThanOrEqualTo:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.LessEqualName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.LessEqualName"), text);
                         case UnaryComparisonOperator.NotEqualTo:
-                            return string.Format(global::ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.DifferentName"), text);
+                            return string.Format(global::SpreadResources.ResourceStrings2.GetString("UnaryComparisonConditionalFormattingRule.DifferentName"), text);
                     }
                 }
                 // This is returned when there is neither a value nor a formula, or when the

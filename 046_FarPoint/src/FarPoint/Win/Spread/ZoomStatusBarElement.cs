@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
         {
             if ((this.Owner != null) && (this.Owner.Owner != null))
             {
-                base.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Zoom", SpreadResources.LocalizedResources.GetString("StatusBar.ZoomMenuStrip"));
+                base.MenuText = Localizer.Instance.GetLocalizedText(this.Owner.Owner, "StatusBar.ContextMenu.Zoom", SpreadResources.ResourceStrings2.GetString("StatusBar.ZoomMenuStrip"));
                 this.Owner.Owner.ActiveSheetChanged += new EventHandler(this.ActiveSheetChangeHandler);
                 // Changes to the sheet collection go to the same handler, because adding or
                 // removing sheets can change the active sheet without an ActiveSheetChanged event.
@@ -102,7 +102,7 @@ namespace FarPoint.Win.Spread
 
         public override string GetTextTip(Point pt)
         {
-            return SpreadResources.LocalizedResources.GetString("StatusBar.ZoomTextTip");
+            return SpreadResources.ResourceStrings2.GetString("StatusBar.ZoomTextTip");
         }
 
         /// <summary>

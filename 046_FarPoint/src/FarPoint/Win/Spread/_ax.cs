@@ -932,7 +932,7 @@ internal static class InputMapPersistence
 
     #endregion
 
-    private static ResourceManager resources = SpreadResources.p_am;
+    private static ResourceManager resources = SpreadResources.ResourceStrings2;
 
     /// <summary>
     /// The values are bit flags; passing both means load the matching map for both input map modes.

@@ -2179,7 +2179,7 @@ namespace FarPoint.Win.Spread.CellType {
 						s = hLink.Type == _AllHyperlinkTypes ? s :
 							((ISheet)wsRef.Worksheet).Workbook.FullName + " - " + s;
 					}
-					str = string.Format(global::SpreadResources.p_ab.GetString("Hyperlink.ClickOnceToFollow"), s);
+					str = string.Format(global::SpreadResources.ResourceStrings2.GetString("Hyperlink.ClickOnceToFollow"), s);
 				}
 				return str;
 			}

@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread.Chart
 
         private void InitializeResources()
         {
-            ResourceManager resources = SpreadResources.Strings;
+            ResourceManager resources = SpreadResources.ResourceStrings2;
             Text = resources.GetString("MoveChart.Title");
             labelMoveChart.Text = resources.GetString("Label.MoveChartText");
             radioButtonNewSheet.Text = resources.GetString("RadioButton.NewSheet");
@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread.Chart
             int targetSheetIndex = -1;
             string targetSheetName = null;
 
-            ResourceManager resources = SpreadResources.FolderErrorStrings;
+            ResourceManager resources = SpreadResources.ResourceStrings2;
             if (radioButtonNewSheet.Checked)
             {
                 string sheetName = textBoxNewSheet.Text;

@@ -49,7 +49,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 			System.Resources.ResourceManager resmgr = null;
 
-			resmgr = global::SpreadResources.AmResourceManager;
+			resmgr = global::SpreadResources.ResourceStrings2;
 			// Text Input dialog box
 			Text = resmgr.GetString("TextInput.Title");
 			TextInputPrompt.Text = resmgr.GetString("Label.TextInputPrompt");

@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread.Model
 						
 						if( false == operatorRequired )
 						{
-							throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition  );
+							throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition  );
 						}
 						// This token kind acts as the range operator between two operands, so it
 						// is only valid right after an operand.
@@ -254,7 +254,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( operatorRequired )
 							{
-								throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							// Number operands are read with the active culture, so the decimal
 							// separator follows the local setting.
@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( operatorRequired )
 							{
-								throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							stackTwo.Push( new FarPoint.CalcEngine.StringExpression( lexToken ) );
 							operandRequired = false;
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( operatorRequired )
 							{
-								throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							calcError = FindCalcError(token2.Name);
 							stackTwo.Push( new FarPoint.CalcEngine.ErrorExpression( calcError ) );
@@ -291,7 +291,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( operatorRequired )
 							{
-								throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							if( 0 == String.Compare( lexToken, "FALSE", true, System.Globalization.CultureInfo.InvariantCulture  ) )
 							{
@@ -394,7 +394,7 @@ namespace FarPoint.Win.Spread.Model
 											break;
 										}
 									}
-									throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+									throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 								}
 								else
 								{
@@ -476,7 +476,7 @@ namespace FarPoint.Win.Spread.Model
 													// source does not know.
 													if (isChartDataSource)
 													{
-														throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+														throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 													}
 													stackTwo.Push( new ExternalNameExpression( internalReferenceProvider, referenceString ));
 
@@ -503,18 +503,18 @@ namespace FarPoint.Win.Spread.Model
 												}
 												else
 												{
-													throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+													throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 												}
 											}
 										}
 										else
 										{
-											throw new InvalidExternalReferenceParseException( global::SpreadResources.Strings.GetString( "RalraNo.InvalidSourceName" ));
+											throw new InvalidExternalReferenceParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidSourceName" ));
 										}
 									}
 									else
 									{
-										throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+										throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 									}
 								}
 								else if( !StartsOperand( token2 ) )
@@ -523,7 +523,7 @@ namespace FarPoint.Win.Spread.Model
 								}
 								else
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 								}
 							}
 						}
@@ -545,7 +545,7 @@ namespace FarPoint.Win.Spread.Model
 								functionMayFollow = false;
 								break;
 							}
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 						}
 						break;
 					
@@ -553,14 +553,14 @@ namespace FarPoint.Win.Spread.Model
 					{
 						if( TokenSubKind.Operand != token2.Role )
 						{
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition);
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition);
 						}
 						int num = 0;
 						int num2 = 0;
 						int num3 = 0;
 						if( operatorRequired )
 						{
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 						}
 						// This loop reads the whole array constant itself, one item and one
 						// separator per pass, so the outer token window is bypassed until the
@@ -569,7 +569,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( null == token3 )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
 							}
 							token2 = lexer.Current;
 							token3 = lexer.MoveNext() ? lexer.Current : null;
@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								if( null == token3 )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
 								}
 								token2 = lexer.Current;
 								token3 = lexer.MoveNext() ? lexer.Current : null;
@@ -589,7 +589,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							if( TokenKind.Unset != token2.Kind )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
 							}
 							switch( token2.Role )
 							{
@@ -617,7 +617,7 @@ namespace FarPoint.Win.Spread.Model
 									{
 										if( 0 != String.Compare(lexToken, "TRUE", true, System.Globalization.CultureInfo.InvariantCulture ) )
 										{
-											throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
+											throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
 										}
 										godStack.Push( true );
 									}
@@ -627,7 +627,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								if( !( godStack.Peek() is double ) )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
 								}
 								// A leading '-' is only allowed before a number inside an array
 								// constant; the number is pushed first and then replaced by its
@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							if( null == token3 )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.ClosingBracketMissing" ), text.Length );
 							}
 							token2 = lexer.Current;
 							token3 = lexer.MoveNext() ? lexer.Current : null;
@@ -651,7 +651,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								if( TokenKind.Reference2 != token2.Kind )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
 								}
 								if( TokenSubKind.OpenGroup != token2.Role )
 								{
@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread.Model
 								// e.g. {1,2;3,4} gives 2 == 1*2 on the first row break.
 								if( num3 != num *num2  )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InconsistentNumberOfItemsInArrayRows" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InconsistentNumberOfItemsInArrayRows" ), lexPosition );
 								}
 								num2 = 0;
 							}
@@ -674,14 +674,14 @@ namespace FarPoint.Win.Spread.Model
 						// separator kind is rejected.
 						if( TokenSubKind.Sequence != token2.Role )
 						{
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered" ), lexPosition );
 						}
 						num3++;
 						num2++;
 						num++;
 						if( num3 != num * num2 )
 						{
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InconsistentNumberOfItemsInArrayRows" ), lexPosition );
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InconsistentNumberOfItemsInArrayRows" ), lexPosition );
 						}
 						// The items were pushed in reading order, so filling from the last cell
 						// backwards pops each one into its place; {1,2;3,4} fills [1,1]=4 first
@@ -705,18 +705,18 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if( !( StartsOperand( token2) ) )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 							}
 							if( operatorRequired )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							FarPoint.CalcEngine.FunctionInfo functionInfo = this.ResolveFunction( lexToken, customFunctions );
 							if( null == functionInfo )
 							{
 								if( false == IsName( lexToken ) )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnrecognizedFunctionEncountered" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnrecognizedFunctionEncountered" ), lexPosition );
 								}
 								functionInfo = new UndefinedFunctionInfo(lexToken);
 							}
@@ -740,7 +740,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							if( operandRequired )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedClosingParenthesesEncountered" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedClosingParenthesesEncountered" ), lexPosition );
 							}
 							int numArgs = 0;
 							if( !this.ReduceOperators( stackTwo, godStack, 0, customNames) )
@@ -766,7 +766,7 @@ namespace FarPoint.Win.Spread.Model
 								
 								if( numParams < functionInfo.MinArgs || functionInfo.MaxArgs < numParams )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidNumberOfParameter" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidNumberOfParameter" ), lexPosition );
 								}
 								
 								for( int i = numParams - 1; i >= 0; i-- )
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							else
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedClosingParentheses" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedClosingParentheses" ), lexPosition );
 							}
 							operandRequired = false;
 							operatorRequired = true;
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread.Model
 								break;
 							}
 						}
-						throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+						throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 					
 					case TokenKind.Name:
 						if( operatorRequired )
@@ -828,7 +828,7 @@ namespace FarPoint.Win.Spread.Model
 								break;
 							}
 						}
-						throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+						throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 					
 					case TokenKind.Group:
 						if( operatorRequired )
@@ -849,14 +849,14 @@ namespace FarPoint.Win.Spread.Model
 								break;
 							}
 						}
-						throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+						throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 					
 					case TokenKind.Function:
 						if( TokenSubKind.Operand == token2.Role )
 						{
 							if( operatorRequired )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedOperandEncountered" ), lexPosition );
 							}
 							// The marker pushed here is matched by the closing parenthesis, which
 							// tells a plain group from a function call.
@@ -876,7 +876,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							if( operandRequired )
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedClosingParenthesesEncountered" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedClosingParenthesesEncountered" ), lexPosition );
 							}
 							int numArgs = 0;
 							if( !this.ReduceOperators( stackTwo, godStack, 0, customNames) )
@@ -894,7 +894,7 @@ namespace FarPoint.Win.Spread.Model
 								// separator inside it, as in (1,2), is rejected.
 								if( 0 < numArgs )
 								{
-									throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedCommaBeforeClosingParentheses" ), lexPosition );
+									throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedCommaBeforeClosingParentheses" ), lexPosition );
 								}
 								godStack.Pop();
 								FarPoint.CalcEngine.Expression arg = (FarPoint.CalcEngine.Expression)stackTwo.Pop();
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread.Model
 							}
 							else
 							{
-								throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedClosingParentheses" ), lexPosition );
+								throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedClosingParentheses" ), lexPosition );
 							}
 							operandRequired = false;
 							operatorRequired = true;
@@ -922,7 +922,7 @@ namespace FarPoint.Win.Spread.Model
 						}
 						if( !operatorRequired )
 						{
-							throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.UnexpectedCommaEncountered" ), lexPosition );
+							throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.UnexpectedCommaEncountered" ), lexPosition );
 						}
 						// Everything above the innermost open group is reduced before the
 						// separator is pushed, so the finished argument is a single operand on the
@@ -938,7 +938,7 @@ namespace FarPoint.Win.Spread.Model
 						break;
 					
 					default:
-						throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
+						throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 				}
 				// After an operand completes, a pending range operator is reduced at once so
 				// ranges bind tighter than anything that follows.
@@ -972,7 +972,7 @@ namespace FarPoint.Win.Spread.Model
 			// unfilled.
 			if( operandRequired )
 			{
-				throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.MissingOperand" ), text.Length);
+				throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.MissingOperand" ), text.Length);
 			}
 			if( !this.ReduceOperators( stackTwo, godStack, 0, customNames))
 			{
@@ -1003,7 +1003,7 @@ namespace FarPoint.Win.Spread.Model
 						
 						if (unionItem is FunctionExpression)
 						{
-							throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.InvalidExpression" ),text.Length );
+							throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidExpression" ),text.Length );
 						}
 
 						BinaryOperatorExpression binaryOperatorExpression = null;
@@ -1013,7 +1013,7 @@ namespace FarPoint.Win.Spread.Model
 							Expression toBeUnionItem =  (Expression)array[ j ];
 							if (toBeUnionItem is FunctionExpression)
 							{
-								throw new ParseException( global::SpreadResources.Strings.GetString( "RalraNo.InvalidExpression" ),text.Length );
+								throw new ParseException( global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidExpression" ),text.Length );
 							}
 
 							UnionOperatorInfo info = new UnionOperatorInfo();
@@ -1033,12 +1033,12 @@ namespace FarPoint.Win.Spread.Model
 			// Anything still on the operator stack here is an unclosed group or call.
 			if( godStack.Count != 0 )
 			{
-				throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.ClosingParenthesesMissing" ), text.Length);
+				throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.ClosingParenthesesMissing" ), text.Length);
 			}
 			// A valid formula reduces to exactly one expression.
 			if( stackTwo.Count != 1 )
 			{
-				throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidExpression" ), text.Length);
+				throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidExpression" ), text.Length);
 			}
 	
 			return (Expression)stackTwo.Pop();
@@ -1061,7 +1061,7 @@ namespace FarPoint.Win.Spread.Model
 						num = lexer.Current.Position;
 					}
 				}
-				throw new ParseException(global::SpreadResources.Strings.GetString( "RalraNo.InvalidTokenEncountered2" ), num );
+				throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), num );
 			}
 		}
 		

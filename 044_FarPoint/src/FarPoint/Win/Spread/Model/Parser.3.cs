@@ -815,7 +815,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             // Numeric tokens are parsed with the invariant culture, so their text
                             // must already use '.' as the decimal point.
@@ -828,7 +828,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             operands.Push(new StringExpression(tokenText));
                             hasOperand = true;
@@ -839,7 +839,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             error = this.FindCalcError(token.Name);
                             operands.Push(new ErrorExpression(error));
@@ -851,7 +851,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             if (string.Compare(tokenText, "FALSE", true, CultureInfo.InvariantCulture) == 0)
                             {
@@ -876,12 +876,12 @@ namespace FarPoint.Win.Spread.Model
                             }
                             else
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                             }
                         }
                         else
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                         }
                         break;
 
@@ -890,11 +890,11 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (!this.StartsOperand(token))
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                             }
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             // Unknown function names that are still valid names become
                             // UndefinedFunctionInfo. Text that is not a valid name is rejected.
@@ -903,7 +903,7 @@ namespace FarPoint.Win.Spread.Model
                             {
                                 if (!this.IsName(tokenText))
                                 {
-                                    throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnrecognizedFunctionEncountered"), position);
+                                    throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnrecognizedFunctionEncountered"), position);
                                 }
                                 function = new UndefinedFunctionInfo(tokenText);
                             }
@@ -927,7 +927,7 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if (expectOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedClosingParenthesesEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedClosingParenthesesEncountered"), position);
                             }
                             // Arguments are counted by the separators left on operators after
                             // reducing, plus the last operand if any. For SUM(1,2,3) that is 2
@@ -946,14 +946,14 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if ((operators.Count <= 0) || !(operators.Peek() is FunctionInfo))
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedClosingParentheses"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedClosingParentheses"), position);
                             }
                             int totalArgs = argumentCount + (hasOperand ? 1 : 0);
                             FunctionInfo closing = (FunctionInfo)operators.Pop();
                             Expression[] arguments = new Expression[totalArgs];
                             if ((totalArgs < closing.MinArgs) || (closing.MaxArgs < totalArgs))
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidNumberOfParameter"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidNumberOfParameter"), position);
                             }
                             // Operands are popped in reverse so the arguments keep their written
                             // order.
@@ -978,7 +978,7 @@ namespace FarPoint.Win.Spread.Model
                     case Parser.TokenKind.Reference2:
                         if (token.Role != Parser.TokenSubKind.Operand)
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                         }
                         // Array constant: items are parsed here up to '}'. The values are kept on
                         // operators for now and are removed again before this case ends.
@@ -987,13 +987,13 @@ namespace FarPoint.Win.Spread.Model
                         int itemCount = 0;
                         if (hasOperand)
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                         }
                         while (true)
                         {
                             if (!tokens.MoveNext())
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.ClosingBracketMissing"), text.Length);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.ClosingBracketMissing"), text.Length);
                             }
                             token = tokens.Current;
                             tokenText = token.Name;
@@ -1005,7 +1005,7 @@ namespace FarPoint.Win.Spread.Model
                             {
                                 if (!tokens.MoveNext())
                                 {
-                                    throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.ClosingBracketMissing"), text.Length);
+                                    throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.ClosingBracketMissing"), text.Length);
                                 }
                                 token = tokens.Current;
                                 tokenText = token.Name;
@@ -1013,7 +1013,7 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if (token.Kind != Parser.TokenKind.Unset)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered"), position);
                             }
                             switch (token.Role)
                             {
@@ -1041,7 +1041,7 @@ namespace FarPoint.Win.Spread.Model
                                     {
                                         if (string.Compare(tokenText, "TRUE", true, CultureInfo.InvariantCulture) != 0)
                                         {
-                                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered"), position);
+                                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered"), position);
                                         }
                                         operators.Push(true);
                                     }
@@ -1051,13 +1051,13 @@ namespace FarPoint.Win.Spread.Model
                             {
                                 if (!(operators.Peek() is double))
                                 {
-                                    throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered"), position);
+                                    throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered"), position);
                                 }
                                 operators.Push(-1.0 * (double)operators.Pop());
                             }
                             if (!tokens.MoveNext())
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.ClosingBracketMissing"), text.Length);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.ClosingBracketMissing"), text.Length);
                             }
                             token = tokens.Current;
                             tokenText = token.Name;
@@ -1071,7 +1071,7 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if (token.Kind != Parser.TokenKind.Reference2)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered"), position);
                             }
                             // Any Reference2 token other than the row separator leaves the loop;
                             // it must then be the closing '}'.
@@ -1087,20 +1087,20 @@ namespace FarPoint.Win.Spread.Model
                             // rows 2 and columns 2. {1,2;3} fails at '}' with 3 against 2 × 1.
                             if (itemCount != (rows * columns))
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InconsistentNumberOfItemsInArrayRows"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InconsistentNumberOfItemsInArrayRows"), position);
                             }
                             columns = 0;
                         }
                         if (token.Role != Parser.TokenSubKind.Sequence)
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered"), position);
                         }
                         itemCount++;
                         columns++;
                         rows++;
                         if (itemCount != (rows * columns))
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InconsistentNumberOfItemsInArrayRows"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InconsistentNumberOfItemsInArrayRows"), position);
                         }
                         object[,] arrayValues = new object[rows, columns];
                         // Values come off the stack in reverse, so the array is filled from the
@@ -1130,7 +1130,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (!hasOperand)
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedCommaEncountered"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedCommaEncountered"), position);
                         }
                         // Everything since the last separator or '(' is reduced to one operand
                         // before the separator is pushed.
@@ -1149,7 +1149,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             if (hasOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedOperandEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedOperandEncountered"), position);
                             }
                             // calcLock marks the start of a plain grouping so the matching ')' can
                             // find it.
@@ -1169,7 +1169,7 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if (expectOperand)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedClosingParenthesesEncountered"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedClosingParenthesesEncountered"), position);
                             }
                             int commaCount = 0;
                             if (!this.ReduceOperators(operands, operators, 0, customNames))
@@ -1183,12 +1183,12 @@ namespace FarPoint.Win.Spread.Model
                             }
                             if (((operators.Count <= 0) || !(this.calcLock.Equals(operators.Peek()) == true)))
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedClosingParentheses"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedClosingParentheses"), position);
                             }
                             // A plain grouping holds exactly one expression; "(1,2)" is rejected.
                             if (commaCount > 0)
                             {
-                                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.UnexpectedCommaBeforeClosingParentheses"), position);
+                                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnexpectedCommaBeforeClosingParentheses"), position);
                             }
                             operators.Pop();
                             Expression inner = (Expression)operands.Pop();
@@ -1203,7 +1203,7 @@ namespace FarPoint.Win.Spread.Model
                         // A prefix operator is allowed only where an operand is expected.
                         if (hasOperand || ((unaryInfo = this.FindPrefixOperator(tokenText)) == null))
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                         }
                         operators.Push(unaryInfo);
                         hasOperand = false;
@@ -1214,7 +1214,7 @@ namespace FarPoint.Win.Spread.Model
                     case Parser.TokenKind.Name:
                         if (!hasOperand || ((binaryInfo = this.FindBinaryOperator(tokenText)) == null))
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                         }
                         // Operators of equal or higher precedence already on the stack are applied
                         // first, as far as ReduceOperators decides, so that 1-2+3 and 2*3+4 group
@@ -1234,7 +1234,7 @@ namespace FarPoint.Win.Spread.Model
                         // operators that bind tighter have been reduced.
                         if (!hasOperand || ((unaryInfo = this.FindPostfixOperator(tokenText)) == null))
                         {
-                            throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                            throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                         }
                         if (!this.ReduceOperators(operands, operators, this.GetOperatorPrecedence(unaryInfo), customNames))
                         {
@@ -1247,14 +1247,14 @@ namespace FarPoint.Win.Spread.Model
                         break;
 
                     default:
-                        throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidTokenEncountered2"), position);
+                        throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTokenEncountered2"), position);
                 }
             }
 
             // A trailing operator, as in "1+", leaves an operand missing.
             if (expectOperand)
             {
-                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.MissingOperand"), text.Length);
+                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.MissingOperand"), text.Length);
             }
             if (!this.ReduceOperators(operands, operators, 0, customNames))
             {
@@ -1264,13 +1264,13 @@ namespace FarPoint.Win.Spread.Model
             // function call.
             if (operators.Count != 0)
             {
-                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.ClosingParenthesesMissing"), text.Length);
+                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.ClosingParenthesesMissing"), text.Length);
             }
             // More than one operand means two operands followed each other without an operator
             // between them.
             if (operands.Count != 1)
             {
-                throw new ParseException(global::SpreadResources.Strings.GetString("RalraNo.InvalidExpression"), text.Length);
+                throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidExpression"), text.Length);
             }
             return (Expression)operands.Pop();
         }

@@ -227,11 +227,11 @@ namespace FarPoint.Win.Spread.Model
                 return tableRefText;
             }
 
-            private static string KeywordAll = global::SpreadResources.FolderErrorStrings.GetString("TableKeyWord_All");
-            private static string KeywordData = global::SpreadResources.FolderErrorStrings.GetString("TableKeyWord_Data");
-            private static string KeywordHeaders = global::SpreadResources.FolderErrorStrings.GetString("TableKeyWord_Headers");
-            private static string KeywordTotals = global::SpreadResources.FolderErrorStrings.GetString("TableKeyWord_Totals");
-            private static string KeywordThisRow = global::SpreadResources.FolderErrorStrings.GetString("TableKeyWord_ThisRow");
+            private static string KeywordAll = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_All");
+            private static string KeywordData = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Data");
+            private static string KeywordHeaders = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Headers");
+            private static string KeywordTotals = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_Totals");
+            private static string KeywordThisRow = global::SpreadResources.ResourceStrings2.GetString("TableKeyWord_ThisRow");
 
             private class TableReferenceParser
             {

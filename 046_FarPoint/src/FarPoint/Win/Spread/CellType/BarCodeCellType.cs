@@ -1134,7 +1134,7 @@ namespace FarPoint.Win.Spread.CellType
                   msdcType.FixedLength = value;
                   break;
                 default:
-                  throw new InvalidDataException(SpreadResources2.ResourceStrings2.GetString("BarCodeCellType.FixedLength.ExMsg"));
+                  throw new InvalidDataException(SpreadResources.ResourceStrings2.GetString("BarCodeCellType.FixedLength.ExMsg"));
               }
               break;
             default:

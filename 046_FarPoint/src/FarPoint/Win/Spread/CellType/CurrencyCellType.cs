@@ -88,8 +88,8 @@ namespace FarPoint.Win.Spread.CellType
 
         public CurrencyCellType()
         {
-            mcaloktext = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-            mcalcanceltext = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+            mcaloktext = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+            mcalcanceltext = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
             ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
             ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
@@ -190,8 +190,8 @@ namespace FarPoint.Win.Spread.CellType
             }
             catch
             {
-                mcaloktext = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-                mcalcanceltext = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+                mcaloktext = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+                mcalcanceltext = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             }
             // Rebuilds the formatter from the restored fields because the formatter itself is not
             // part of the stream.

@@ -199,7 +199,7 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         private const int SaveVersion = 8;
         private DateTimeEditorValue editorValue = DateTimeEditorValue.DateTime;
-        private string calendarFormat = global::SpreadResources2.ResourceStrings2.GetString("CalendarFormat");
+        private string calendarFormat = global::SpreadResources.ResourceStrings2.GetString("CalendarFormat");
         private Color calendarDayBackColor = Color.Empty;
         private Color calendarDayForeColor = Color.Empty;
         private Color calendarWeekdayBackColor = Color.Empty;
@@ -240,10 +240,10 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         public DateTimeCellType()
         {
-            calendarOkText = global::SpreadResources2.ResourceStrings2.GetString("Calendar.OK");
-            calendarCancelText = global::SpreadResources2.ResourceStrings2.GetString("Calendar.Cancel");
-            calendarTodayText = global::SpreadResources2.ResourceStrings2.GetString("Calendar.Today");
-            clockNowText = global::SpreadResources2.ResourceStrings2.GetString("Clock.Now");
+            calendarOkText = global::SpreadResources.ResourceStrings2.GetString("Calendar.OK");
+            calendarCancelText = global::SpreadResources.ResourceStrings2.GetString("Calendar.Cancel");
+            calendarTodayText = global::SpreadResources.ResourceStrings2.GetString("Calendar.Today");
+            clockNowText = global::SpreadResources.ResourceStrings2.GetString("Clock.Now");
             // Cloned so the cell can change the calendar or names without touching the culture's
             // shared format info.
             formatInfo = (DateTimeFormatInfo)CultureInfo.CurrentCulture.DateTimeFormat.Clone();
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 catch // for old version...
                 {
-                    clockNowText = global::SpreadResources2.ResourceStrings2.GetString("Clock.Now");
+                    clockNowText = global::SpreadResources.ResourceStrings2.GetString("Clock.Now");
                 }
             }
             // The calendar display format exists from version 5.

@@ -418,7 +418,7 @@ namespace FarPoint.Win.Spread.CellType
             if (this.showUserError && showUnsupportedCharMsg)
             {
                 OnUserError(new UserErrorEventArgs(UserErrorCode.TypeCheckFail, 
-                    SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData")));
+                    SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData")));
                 this.showUserError = false;
             }
             else
@@ -1358,7 +1358,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (obV == null && strValue != null)
                     {
                         // display error message that the data was not allowed (B#71579)
-                        OnUserError(new UserErrorEventArgs(UserErrorCode.DataNotAllowed, SpreadResources2.ResourceStrings2.GetString("EditError.DataNotAllowed")));
+                        OnUserError(new UserErrorEventArgs(UserErrorCode.DataNotAllowed, SpreadResources.ResourceStrings2.GetString("EditError.DataNotAllowed")));
                     }
                     else
                     {

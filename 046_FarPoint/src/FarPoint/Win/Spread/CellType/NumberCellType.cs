@@ -39,8 +39,8 @@ namespace FarPoint.Win.Spread.CellType
 		/// </summary>
 		public NumberCellType()
 		{
-			_okText = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-			_cancelText = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+			_okText = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+			_cancelText = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
 			MaskFormatter formatter = new MaskFormatter(MaskType.NumberMask, numberFormat);
 			formatter.ManageInput.MinimumValue = _minimumValue;
 			formatter.ManageInput.MaximumValue = _maximumValue;
@@ -135,8 +135,8 @@ namespace FarPoint.Win.Spread.CellType
 			}
 			catch
 			{
-				_okText = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-				_cancelText = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+				_okText = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+				_cancelText = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
 			}
 			// Streams without fraction settings fall back to the same defaults as the field
 			// initialisers.

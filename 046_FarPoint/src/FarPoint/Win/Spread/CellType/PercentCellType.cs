@@ -48,8 +48,8 @@ namespace FarPoint.Win.Spread.CellType
 
         public PercentCellType()
         {
-            calOkString = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-            calCancelString = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+            calOkString = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+            calCancelString = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, numberFmtString);
             ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
             ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
@@ -165,8 +165,8 @@ namespace FarPoint.Win.Spread.CellType
             }
             catch
             {
-                this.calOkString = SpreadResources2.ResourceStrings2.GetString("Calculator.OK");
-                this.calCancelString = SpreadResources2.ResourceStrings2.GetString("Calculator.Cancel");
+                this.calOkString = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
+                this.calCancelString = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             }
 
             currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.CurrencyNumber, this.numberFmtString);

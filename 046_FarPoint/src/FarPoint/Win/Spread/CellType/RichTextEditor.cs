@@ -236,31 +236,31 @@ namespace FarPoint.Win.Spread.CellType
                 // Color, 9 Font, 10 Style, 11 Align. Inserting or reordering items breaks
                 // ContextMenu_Popup, AllowClipboard and the Align handlers.
                 contextMenu = new ContextMenuStrip();
-                contextMenu.Items.AddRange(new ToolStripItem[] {new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Cut"), null, new EventHandler(Cut_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Copy"), null, new EventHandler(Copy_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Paste"), null, new EventHandler(Paste_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Delete"), null, new EventHandler(Delete_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.SelectAll"), null, new EventHandler(SelectAll_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.ClearAll"), null, new EventHandler(ClearAll_Clicked)),
+                contextMenu.Items.AddRange(new ToolStripItem[] {new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Cut"), null, new EventHandler(Cut_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Copy"), null, new EventHandler(Copy_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Paste"), null, new EventHandler(Paste_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Delete"), null, new EventHandler(Delete_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.SelectAll"), null, new EventHandler(SelectAll_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.ClearAll"), null, new EventHandler(ClearAll_Clicked)),
                     new ToolStripSeparator()
                 });
 
-                contextMenu.Items.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Load"), null, new EventHandler(LoadFile_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Color"), null, new EventHandler(Color_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Font"), null, new EventHandler(Font_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Style")),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Align"))
+                contextMenu.Items.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Load"), null, new EventHandler(LoadFile_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Color"), null, new EventHandler(Color_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Font"), null, new EventHandler(Font_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Style")),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Align"))
                 });
 
 
-                ((ToolStripMenuItem)contextMenu.Items[11]).DropDownItems.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Left"),null, new EventHandler(AlignLeft_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Center"),null, new EventHandler(AlignCenter_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Right"),null, new EventHandler(AlignRight_Clicked))
+                ((ToolStripMenuItem)contextMenu.Items[11]).DropDownItems.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Left"),null, new EventHandler(AlignLeft_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Center"),null, new EventHandler(AlignCenter_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Right"),null, new EventHandler(AlignRight_Clicked))
                 });
 
-                ((ToolStripMenuItem)contextMenu.Items[10]).DropDownItems.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Bold"),null, new EventHandler(Bold_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Italic"),null, new EventHandler(Italic_Clicked)),
-                    new ToolStripMenuItem(SpreadResources2.ResourceStrings2.GetString("RichTextEditor.Context.Underline"),null, new EventHandler(Underline_Clicked))
+                ((ToolStripMenuItem)contextMenu.Items[10]).DropDownItems.AddRange(new ToolStripItem[] { new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Bold"),null, new EventHandler(Bold_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Italic"),null, new EventHandler(Italic_Clicked)),
+                    new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RichTextEditor.Context.Underline"),null, new EventHandler(Underline_Clicked))
                 });
 
                 // Enabled and checked states are refreshed each time the menu opens.
@@ -1088,7 +1088,7 @@ namespace FarPoint.Win.Spread.CellType
                     (e.KeyCode == Keys.Up && this.SelectionStart == 0) ||
                     (e.KeyCode == Keys.Up && GetLineFromCharIndex(this.SelectionStart) == 0))
                 {
-                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidMovement")));
+                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources.ResourceStrings2.GetString("EditError.InvalidMovement")));
                     e.Handled = true;
                     return;
                 }
@@ -1096,7 +1096,7 @@ namespace FarPoint.Win.Spread.CellType
                     (e.KeyCode == Keys.Down && this.SelectionStart >= this.Text.Length) ||
                     (e.KeyCode == Keys.Down && GetLineFromCharIndex(this.SelectionStart) == this.Lines.Length - 1))
                 {
-                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidMovement")));
+                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources.ResourceStrings2.GetString("EditError.InvalidMovement")));
                     e.Handled = true;
                     return;
                 }
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread.CellType
                     || (this.SelectionStart + this.SelectionLength == this.Text.Length)))
                     || (e.KeyCode == Keys.Down && GetCurrentLineNumber() == GetLineCount() - 1))
                 {
-                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidMovement")));
+                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidMovement, SpreadResources.ResourceStrings2.GetString("EditError.InvalidMovement")));
                     e.Handled = true;
                     return;
                 }
@@ -1251,7 +1251,7 @@ namespace FarPoint.Win.Spread.CellType
                         }
                         catch
                         {
-                            OnUserError(new UserErrorEventArgs(UserErrorCode.DataNotAllowed, SpreadResources2.ResourceStrings2.GetString("EditError.DataNotAllowed")));
+                            OnUserError(new UserErrorEventArgs(UserErrorCode.DataNotAllowed, SpreadResources.ResourceStrings2.GetString("EditError.DataNotAllowed")));
                         }
                     }
 
@@ -1323,8 +1323,8 @@ namespace FarPoint.Win.Spread.CellType
                                     SelectionFont = oldFont;
                                 string msg = "Font setting not allowed.";
                                 string caption = "RichTextCellType Font Error";
-                                msg = SpreadResources2.ResourceStrings2.GetString("RichTextCellType.FontNotAllowedMessage");
-                                caption = SpreadResources2.ResourceStrings2.GetString("RichTextCellType.FontErrorTitle");
+                                msg = SpreadResources.ResourceStrings2.GetString("RichTextCellType.FontNotAllowedMessage");
+                                caption = SpreadResources.ResourceStrings2.GetString("RichTextCellType.FontErrorTitle");
                                 MessageBox.Show(msg, caption);
                             }
                             else

@@ -24,7 +24,7 @@ namespace FarPoint.Win.Spread.CellType
 		FpButton m_OK;
 
 		FpButton m_Cancel;
-		public SpreadMonthCalendar() : this(SpreadResources.ResourceManager.GetString("RalraNo.OK"), SpreadResources.ResourceManager.GetString("RalraNo.Cancel"), new System.Globalization.DateTimeFormatInfo(), "dddd, MMMM dd yyyy", System.DateTime.Now)
+		public SpreadMonthCalendar() : this(SpreadResources.ResourceStrings2.GetString("RalraNo.OK"), SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel"), new System.Globalization.DateTimeFormatInfo(), "dddd, MMMM dd yyyy", System.DateTime.Now)
 		{
 		}
 

@@ -1587,7 +1587,7 @@ namespace FarPoint.Win.Spread.Chart
 					strTip = null;
 					if (selectedObject is LegendAreaHitTest)
 					{
-						strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.LegendToolTip");
+						strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.LegendToolTip");
 					}
 					else if (selectedObject is SeriesElementHitTest)
 					{
@@ -1598,7 +1598,7 @@ namespace FarPoint.Win.Spread.Chart
 						}
 						else
 						{
-							strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.SeriesToolTip") + " \"" + s.Series.SeriesName + "\"";
+							strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.SeriesToolTip") + " \"" + s.Series.SeriesName + "\"";
 							if (s.PointIndex >= 0)
 							{
 								string pointTooltip = this.GetSeriesDataPointTooltip(s.Series, s.PointIndex, s.ElementIndex);
@@ -1617,14 +1617,14 @@ namespace FarPoint.Win.Spread.Chart
 						{
 							if (s.Series is HistogramLine)
 							{
-								strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.HistogramLine.Tooltip");
+								strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.HistogramLine.Tooltip");
 							}
 							else
 							{
 								// Treemap and sunburst series have no series name, so the series
 								// prefix is left out and the point text stands alone.
 								if ((!(s.Series is FarPoint.Win.Chart.TreemapSeries) && !(s.Series is FarPoint.Win.Chart.SunburstSeries)))
-									strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.SeriesToolTip") + " \"" + s.Series.SeriesName + "\"";
+									strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.SeriesToolTip") + " \"" + s.Series.SeriesName + "\"";
 								//if series does not have name(it is treemap series or surburst series) don't print SeriesToolTip
 								if (s.PointIndex >= 0)
 								{
@@ -1643,15 +1643,15 @@ namespace FarPoint.Win.Spread.Chart
 					}
 					else if (selectedObject is PlotAreaHitTest)
 					{
-						strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.PlotAreaToolTip");
+						strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.PlotAreaToolTip");
 					}
 					else if (selectedObject is LabelAreaHitTest)
 					{
-						strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.LabelAreaToolTip");
+						strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.LabelAreaToolTip");
 					}
 					else
 					{
-						strTip = SpreadResources.SpreadChartStrings.GetString("SpreadChart.ChartAreaToolTip");
+						strTip = SpreadResources.ResourceStrings2.GetString("SpreadChart.ChartAreaToolTip");
 					}
 
 					// A tip with different text is hidden first, so the new text shows in a fresh
@@ -1696,7 +1696,7 @@ namespace FarPoint.Win.Spread.Chart
 		/// <returns>The tooltip string</returns>
 		protected virtual string GetSeriesDataPointTooltip(Series series, int index, int elementIndex)
 		{
-			return SpreadResources.SpreadChartStrings.GetString("SpreadChart.PointToolTip") + " " + this.GetSeriesDataPoint(series, index) + this.GetSeriesTooltipValue(series, index, elementIndex);
+			return SpreadResources.ResourceStrings2.GetString("SpreadChart.PointToolTip") + " " + this.GetSeriesDataPoint(series, index) + this.GetSeriesTooltipValue(series, index, elementIndex);
 		}
 
 		/// <summary>
@@ -1707,14 +1707,14 @@ namespace FarPoint.Win.Spread.Chart
 		/// <returns>The tooltip string</returns>
 		protected virtual string GetSeriesDataPointTooltip(Series series, int index)
 		{
-			return SpreadResources.SpreadChartStrings.GetString("SpreadChart.PointToolTip") + " " + this.GetSeriesDataPoint(series, index) +
+			return SpreadResources.ResourceStrings2.GetString("SpreadChart.PointToolTip") + " " + this.GetSeriesDataPoint(series, index) +
 						   this.GetSeriesCategoryToolTip(series, index);
 		}
 		private string GetSeriesTooltipValue(Series s, int index, int elementIndex)
 		{
 			if (s is BoxWhiskerSeries)
 			{
-				return "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index, elementIndex);
+				return "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index, elementIndex);
 			}
 			
 			return null;
@@ -1725,19 +1725,19 @@ namespace FarPoint.Win.Spread.Chart
 			{
 				XYBubbleSeries bubble = (XYBubbleSeries)s;
 				// Bubbles beyond the size list show a size of 1.
-				return "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.SizeToolTip") + " " + (index < bubble.SizeValues.Count ? bubble.SizeValues[index] : 1d);
+				return "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.SizeToolTip") + " " + (index < bubble.SizeValues.Count ? bubble.SizeValues[index] : 1d);
 			}
 			if (s is YSeries)
 			{
-				return "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
+				return "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
 			}
 			if (s is PieSeries)
 			{
-				return "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
+				return "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
 			}
 			if (s is RadarSeries)
 			{
-				return "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
+				return "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + SpreadChartExtension.Instance.GetSeriesTooltipValue(s, index);
 			}
 			return null;
 		}
@@ -1818,7 +1818,7 @@ namespace FarPoint.Win.Spread.Chart
 					// A zero value is left out of the tip.
 					if (sunburstSeries.GetValue(index) != 0)
 					{
-						strTipValue += "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + sunburstSeries.GetValue(index).ToString();
+						strTipValue += "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + sunburstSeries.GetValue(index).ToString();
 					}
 
 					return strTipValue;
@@ -1844,7 +1844,7 @@ namespace FarPoint.Win.Spread.Chart
 					string strTipValue = strTip;
 					if (treeMapSeries.GetValue(index) != 0)
 					{
-						strTipValue += "\r\n" + SpreadResources.SpreadChartStrings.GetString("SpreadChart.ValueToolTip") + " " + treeMapSeries.GetValue(index).ToString();
+						strTipValue += "\r\n" + SpreadResources.ResourceStrings2.GetString("SpreadChart.ValueToolTip") + " " + treeMapSeries.GetValue(index).ToString();
 					}
 					return strTipValue;
 				}

@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread.Chart
 
       float s = DPIUtils.ScaleFactor;
       Assembly asm = typeof(SpreadChartContextMenuStrip).Assembly;
-      ResourceManager rm = SpreadResources.ResourceManager;
+      ResourceManager rm = SpreadResources.ResourceStrings2;
 
       // This strip adds its own Delete item; CreateCutCopyPasteItems is not used here, so Cut,
       // Copy and Paste are not on this menu.
@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread.Chart
     {
       Assembly asm = typeof(SpreadChartContextMenuStrip).Assembly;
       float s = DPIUtils.ScaleFactor;
-      var rm = SpreadResources.ResourceManager;
+      var rm = SpreadResources.ResourceStrings2;
       return new ToolStripItem[]
       {
         new DropDownMenuItemEx(rm.GetString("RalraNo.ChartContextMenu.Cut"), DPIUtils.GetImage(asm, "FarPoint.Win.Spread.SpreadResources.Chart.Cut.gif", s), null, "Cut"),
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread.Chart
     {
       float s = DPIUtils.ScaleFactor;
       Assembly asm = typeof(SpreadChartContextMenuStrip).Assembly;
-      ResourceManager rm = SpreadResources.ResourceManager;
+      ResourceManager rm = SpreadResources.ResourceStrings2;
 
       // With b set, only the "Format Chart Area" item, the designer, a separator and the toggle
       // are built (4); otherwise the three series-point items fill slots 1 to 3 (7).
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread.Chart
     {
       float s = DPIUtils.ScaleFactor;
       Assembly asm = typeof(SpreadChartContextMenuStrip).Assembly;
-      ResourceManager rm = SpreadResources.ResourceManager;
+      ResourceManager rm = SpreadResources.ResourceStrings2;
       return new ToolStripMenuItem[]
       {
         new ToolStripMenuItem(rm.GetString("RalraNo.ChartContextMenu.ChangeChartType"), DPIUtils.GetImage(asm, "FarPoint.Win.Spread.SpreadResources.Chart.ChartType.gif", s), null, "ChangeChartType"),
@@ -444,7 +444,7 @@ namespace FarPoint.Win.Spread.Chart
         var item = (ToolStripMenuItem)b.ClickedItem;
         // A Tag on the clicked item marks a per-series change; with no Tag the whole chart's type
         // is changed.
-        insertChart.Text = item.Tag == null ? SpreadResources.ResourceManager.GetString("RalraNo.InsertChartDialog.Title.ChangeChartType") : SpreadResources.ResourceManager.GetString("RalraNo.InsertChartDialog.Title.ChangeSeriesChartType");
+        insertChart.Text = item.Tag == null ? SpreadResources.ResourceStrings2.GetString("RalraNo.InsertChartDialog.Title.ChangeChartType") : SpreadResources.ResourceStrings2.GetString("RalraNo.InsertChartDialog.Title.ChangeSeriesChartType");
         insertChart.HelpButton = false;
         // Looping lets a "No" to the warning reopen the dialog; OK with a valid choice ends with
         // break, Cancel ends the loop.
@@ -468,16 +468,16 @@ namespace FarPoint.Win.Spread.Chart
             // series, so the user confirms first.
             if (a.ViewType != insertChart.ViewType && a.GetSeriesCountInternal() > 1)
             {
-              string msg = SpreadResources2.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewTypeOfAllSeries");
+              string msg = SpreadResources.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewTypeOfAllSeries");
               string caption = spread.MessageBoxCaption;
               if (a.ViewType == ChartViewType.View2D)
               {
                 // The two format arguments are ordered from the current view to the target view.
-                msg = string.Format(msg, SpreadResources2.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType2D"), SpreadResources2.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType3D"));
+                msg = string.Format(msg, SpreadResources.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType2D"), SpreadResources.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType3D"));
               }
               else
               {
-                msg = string.Format(msg, SpreadResources2.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType3D"), SpreadResources2.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType2D"));
+                msg = string.Format(msg, SpreadResources.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType3D"), SpreadResources.ResourceStrings2.GetString("SpreadChartContextMenuStrip.ChangeViewType2D"));
               }
               if (MessageBox.Show(c, msg, caption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) == DialogResult.No)
               {
@@ -885,7 +885,7 @@ namespace FarPoint.Win.Spread.Chart
         WaterfallSeries sr = info.Series as WaterfallSeries;
         // Compares the item's text to the "Set Total Point" string: matching text sets the point
         // as total, any other text clears it.
-        sr.SetTotal(info.PointIndex, e.ClickedItem.Text.Equals(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.SetTotalPoint")));
+        sr.SetTotal(info.PointIndex, e.ClickedItem.Text.Equals(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.SetTotalPoint")));
       }
     }
 

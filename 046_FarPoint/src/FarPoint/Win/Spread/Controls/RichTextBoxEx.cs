@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread.Controls
 			{
 				ToolStripItemCollection items = cms.Items;
 				ToolStripItem formatCellsItem = items[FORMAT_CELL_CONTEXT_NAME];
-				formatCellsItem.Text = FormatCellsText ?? SpreadResources.ResourceManager.GetString("ContextMenu.FormatCells");
+				formatCellsItem.Text = FormatCellsText ?? SpreadResources.ResourceStrings2.GetString("ContextMenu.FormatCells");
 				for (int i = items.IndexOf(formatCellsItem) + 1, m = items.Count; i < m; i++)
 				{
 					items[i].Visible = false;
@@ -181,11 +181,11 @@ namespace FarPoint.Win.Spread.Controls
 				Assembly assembly = typeof(SpreadChartContextMenuStrip).Assembly;
 				float ch1 = DPIUtils.ScaleFactor;
 
-				cms.Items.Add(new DropDownMenuItemEx(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Cut"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Cut.gif", ch1), null, "Cut"));
-				cms.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Copy2"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Copy.gif", ch1), null, "Copy"));
-				cms.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceManager.GetString("RalraNo.ChartContextMenu.Paste"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Paste.gif", ch1), null, "Paste"));
+				cms.Items.Add(new DropDownMenuItemEx(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Cut"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Cut.gif", ch1), null, "Cut"));
+				cms.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Copy2"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Copy.gif", ch1), null, "Copy"));
+				cms.Items.Add(new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.Paste"), DPIUtils.GetImage(assembly, "FarPoint.Win.Spread.SpreadResources.Chart.Paste.gif", ch1), null, "Paste"));
 				cms.Items.Add(new ToolStripSeparator());
-				cms.Items.Add(new ToolStripMenuItem(FormatCellsText ?? SpreadResources.ResourceManager.GetString("ContextMenu.FormatCells"), null, null, FORMAT_CELL_CONTEXT_NAME));
+				cms.Items.Add(new ToolStripMenuItem(FormatCellsText ?? SpreadResources.ResourceStrings2.GetString("ContextMenu.FormatCells"), null, null, FORMAT_CELL_CONTEXT_NAME));
 				// The handler acts on the menu's SourceControl, so a shared menu always works on
 				// the editor that opened it.
 				cms.ItemClicked += QuickFeaturesContextMenuRichTextBox_ItemClicked;

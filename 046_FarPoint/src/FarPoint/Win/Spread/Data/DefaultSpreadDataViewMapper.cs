@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread.Data
             set
             {
                 if (value == null)
-                    throw new System.Data.NoNullAllowedException(SpreadResources2.ResourceStrings2.GetString("DefaultSpreadDataViewMapper.NullDataSourceRange"));
+                    throw new System.Data.NoNullAllowedException(SpreadResources.ResourceStrings2.GetString("DefaultSpreadDataViewMapper.NullDataSourceRange"));
                 _modelDataSourceRange = value;
                 OnPropertyChanged(MODEL_DATASOURCERANG);
             }

@@ -84,14 +84,14 @@ namespace FarPoint.Win.Spread.Data
                 if (value == null || value == DBNull.Value)
                 {
                     if ( !_ownerDataView.Columns[index].AllowDBNull)
-                        throw new Exception(string.Format(SpreadResources2.ResourceStrings2.GetString("RangeDataBinding.DataInModelIsNull"), index.ToString("####")));
+                        throw new Exception(string.Format(SpreadResources.ResourceStrings2.GetString("RangeDataBinding.DataInModelIsNull"), index.ToString("####")));
                 }
                 return value;
             }
             set
             {
                 if (!_ownerDataView.AllowEdit)
-                    throw new System.Data.DataException(SpreadResources2.ResourceStrings2.GetString("RangeDataBinding.DataViewNotAllowEditting"));
+                    throw new System.Data.DataException(SpreadResources.ResourceStrings2.GetString("RangeDataBinding.DataViewNotAllowEditting"));
 
                 if (value == null || value == DBNull.Value)
                 {

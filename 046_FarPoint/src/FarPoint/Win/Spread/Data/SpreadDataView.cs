@@ -469,9 +469,9 @@ namespace FarPoint.Win.Spread.Data
         public void EnsureDataBound()
         {
             if (Columns.Count != Mapper.DataViewColumnCount)
-                throw new Exception(SpreadResources2.ResourceStrings2.GetString("RangeDataBinding.NotEqualColumnCount"));
+                throw new Exception(SpreadResources.ResourceStrings2.GetString("RangeDataBinding.NotEqualColumnCount"));
             if (!Mapper.IsValid(SheetView))
-                throw new Exception(SpreadResources2.ResourceStrings2.GetString("RangeDataBinding.InvalidMapper"));
+                throw new Exception(SpreadResources.ResourceStrings2.GetString("RangeDataBinding.InvalidMapper"));
             for (int i = 0; i < Columns.Count; i++)
             {
                 UpdateColumn(i);

@@ -1056,24 +1056,24 @@ namespace FarPoint.Win.Spread.Design
             // the property's display name and also get an online help address.
             if (this.form.EditValue is SheetViewCollection)
             {
-                helpURL = SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDSheetViewCollectionEditor");
+                helpURL = SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDSheetViewCollectionEditor");
             }
             else if (this.form.EditValue is GroupInfoCollection)
             {
-                helpURL = SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDGroupInfos");
+                helpURL = SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDGroupInfos");
             }
             else if (this.form.EditValue is AlternatingRows)
             {
-                helpURL = SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDAlternatingRows");
+                helpURL = SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDAlternatingRows");
             }
             else if (this.Context.PropertyDescriptor.DisplayName == "TouchZoomSnapPoints")
             {
-                onlineHelpURL = SpreadResources.ErrorStrings.GetString("Spread_Online_Help_Url.TouchZoomSnapPoints");
-                helpURL = SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.TouchZoomSnapPoints");
+                onlineHelpURL = SpreadResources.ResourceStrings2.GetString("Spread_Online_Help_Url.TouchZoomSnapPoints");
+                helpURL = SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.TouchZoomSnapPoints");
             }
             else if (this.form.EditValue is NamedStyleCollection)
             {
-                helpURL = SpreadResources.ErrorStrings.GetString("Help_Url_Suffix.SDNamedStyleEditor");
+                helpURL = SpreadResources.ResourceStrings2.GetString("Help_Url_Suffix.SDNamedStyleEditor");
             }
             RalraNo.DisplayHelp(this.form, helpURL, null, onlineHelpURL);
         }

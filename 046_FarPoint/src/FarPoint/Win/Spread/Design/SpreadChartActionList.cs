@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread.Design
             using (Form insertChartDlg = new FarPoint.Win.Chart.Design.InsertChart())
             {
                 insertChartDlg.Shown += new EventHandler(insertChartDlg_Shown);
-                insertChartDlg.Text = SpreadResources.ResourceManager.GetString("RalraNo.InsertChartDialog.Title.ChangeChartType");
+                insertChartDlg.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.InsertChartDialog.Title.ChangeChartType");
                 insertChartDlg.HelpButton = false;
 
                 DialogResult result;

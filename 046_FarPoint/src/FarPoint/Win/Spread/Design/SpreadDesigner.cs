@@ -806,7 +806,7 @@ namespace FarPoint.Win.Spread.Design
             RalraNo component = (RalraNo) base.Component;
             if (DesignTimeHelper.IsInherited(component))
             {
-                MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.SpreadDesignerNotAvailableForInheritedControl"));
+                MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadDesignerNotAvailableForInheritedControl"));
             }
             else
             {
@@ -814,7 +814,7 @@ namespace FarPoint.Win.Spread.Design
                 {
                     if (DesignTimeHelper.IsInherited(view))
                     {
-                        MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.SpreadDesignerNotAvailableForControlContainingInheritedSheet"));
+                        MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadDesignerNotAvailableForControlContainingInheritedSheet"));
                         return;
                     }
                 }

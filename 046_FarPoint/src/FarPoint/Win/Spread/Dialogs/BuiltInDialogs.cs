@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
             else if (selections.Length > 1)
             {
-                errorMessage = SpreadResources.ErrorStrings.GetString("RalraNo.MultiSelectionWarningMessage");
+                errorMessage = SpreadResources.ResourceStrings2.GetString("RalraNo.MultiSelectionWarningMessage");
             }
             else
             {
@@ -673,7 +673,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
             else
             {
-                ResourceManager manager = SpreadResources.ErrorStrings;
+                ResourceManager manager = SpreadResources.ResourceStrings2;
                 MessageBox.Show(manager.GetString("err_SingleSelectionA") + "\r\r" + manager.GetString("err_SingleSelectionB"), manager.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return null;
             }
@@ -834,7 +834,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
                     if (highlight != null && !highlight.IsValidFormula)
                     {
-                        MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidFunction"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                        MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidFunction"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         return null;
                     }
                 }
@@ -1255,7 +1255,7 @@ namespace FarPoint.Win.Spread.Dialogs
         /// <returns></returns>
         public static Form GoTo(RalraNo spread)
         {
-            ResourceManager resMan = SpreadResources.NavigationStrings;
+            ResourceManager resMan = SpreadResources.ResourceStrings2;
             TextInput dlg = new TextInput(false);
             dlg.AutoSize = dlg.TextInputPrompt.AutoSize = true;
             dlg.TextInputPrompt.Anchor = AnchorStyles.Top | AnchorStyles.Left;

@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
         }
         private System.Resources.ResourceManager Resources
-        {get {return SpreadResources.ErrorStrings;}}
+        {get {return SpreadResources.ResourceStrings2;}}
 
         [System.Diagnostics.DebuggerNonUserCode]
         protected override void Dispose(bool disposing)

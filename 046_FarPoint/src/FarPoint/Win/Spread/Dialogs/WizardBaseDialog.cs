@@ -59,7 +59,7 @@ namespace FarPoint.Win.Spread.Dialogs {
         {
             var uiRes = new MultilingualResourcesManager(typeof(WizardBaseDialog));
             btnBack.Text = uiRes.GetString("btnBack.Text");
-            cancelButton.Text = global::SpreadResources.OtherStrings.GetString("RalraNo.Cancel");
+            cancelButton.Text = global::SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
             nextButton.Text = uiRes.GetString("btnNext.Text");
             finishButton.Text = uiRes.GetString("btnFinish.Text");
         }

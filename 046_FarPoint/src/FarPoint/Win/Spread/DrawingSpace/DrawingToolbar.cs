@@ -1269,7 +1269,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (e.KeyCode == Keys.Delete && HasActiveShape())
             {
-                if (MessageBox.Show(global::SpreadResources.ErrorStrings.GetString("RalraNo.ConfirmDeleteActiveShape"), global::SpreadResources.ErrorStrings.GetString("RalraNo.ConfirmDeleteShape"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if (MessageBox.Show(global::SpreadResources.ResourceStrings2.GetString("RalraNo.ConfirmDeleteActiveShape"), global::SpreadResources.ResourceStrings2.GetString("RalraNo.ConfirmDeleteShape"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     RemoveShapes(0);
                 }
@@ -2654,7 +2654,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             TextInput tInput = new TextInput(false);
             ConfigureTextInput(tInput);
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.RotateCustom.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.RotateCustom.Prompt");
             // The current angle seeds the box, formatted with no decimals, so 45.7 shows as 46.
@@ -2775,7 +2775,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             TextInput tInput = new TextInput(false);
             ConfigureTextInput(tInput);
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.ScaleCustom.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.ScaleCustom.Prompt");
             tInput.TextInputInputBox.Text = "100";
@@ -3448,7 +3448,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             TextInput tInput = new TextInput(false);
             ConfigureTextInput(tInput);
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.ThicknessCustom.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.ThicknessCustom.Prompt");
             // This reads the active object as a PSShape before the type check below, which comes
@@ -4290,7 +4290,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 return;
             }
 
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
 
             try
             {
@@ -4877,7 +4877,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             fd.CheckFileExists = true;
             fd.DefaultExt = "bmp";
             fd.Multiselect = false;
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
             fd.Filter = rm.GetString("Menu.Picture.OpenFileDlgFilter");
             fd.FilterIndex = 0;
             fd.Title = rm.GetString("Dialog.Image.Title");
@@ -5121,7 +5121,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             TextInput tInput = new TextInput(false);
             ConfigureTextInput(tInput);
-            ResourceManager rm = global::SpreadResources.DrawingStrings;
+            ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.Polygon.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.Polygon.Prompt");
             tInput.TextInputInputBox.Text = "5";
@@ -5413,7 +5413,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         private void SetLanguage()
         {
-            resourceManager = global::SpreadResources.DrawingStrings;
+            resourceManager = global::SpreadResources.ResourceStrings2;
             AutoShapeMenu.Text = resourceManager.GetString("AutoShape");
             LineMenu.Text = resourceManager.GetString("AutoShape.Line");
             NormalLineItem.Text = resourceManager.GetString("AutoShape.Line.Normal");

@@ -138,7 +138,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             AddFontSelector(renderListWithFont);
             ResourceManager res = null;
-            res = SpreadResources.Manager;
+            res = SpreadResources.ResourceStrings2;
             if (res != null)
             {
                 fontLabel.Text = res.GetString("Label.TextAndFontPrompt");

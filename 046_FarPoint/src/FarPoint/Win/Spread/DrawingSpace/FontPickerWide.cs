@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // Runs after InitializeComponent because it reads the placeholder label's position and
             // size and swaps it out of the Controls collection.
             this.CreateFontSelector(true);
-            ResourceManager localizeRes = global::SpreadResources.InternalMessages;
+            ResourceManager localizeRes = global::SpreadResources.ResourceStrings2;
             // Keeps the designer's English texts when no resource manager is available.
             if (localizeRes != null)
             {

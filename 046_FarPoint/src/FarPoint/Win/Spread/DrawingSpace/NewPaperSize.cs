@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
         private void InitializeLanguage()
         {
-            ResourceManager resources = global::SpreadResources.p_s;
+            ResourceManager resources = global::SpreadResources.ResourceStrings2;
             this.label1.Text = resources.GetString("NewPaperSize.PageWidth.Text");
             this.label2.Text = resources.GetString("NewPaperSize.PageHeight.Text");
             this.buttonCancel.Text = resources.GetString("SymbolDialog.Cancel");
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             float num = 0f;
             if (!float.TryParse(widthBox.Text, out num))
             {
-                MessageBox.Show(global::SpreadResources.ErrorStrings.GetString("RalraNo.FloatOnlyValue"));
+                MessageBox.Show(global::SpreadResources.ResourceStrings2.GetString("RalraNo.FloatOnlyValue"));
                 e.Cancel = true;
             }
         }

@@ -241,7 +241,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			System.Resources.ResourceManager rm = null;
 			// Every visible string is replaced from the resources, so the designer texts only
 			// serve as placeholders.
-			rm = global::SpreadResources.p_ah;
+			rm = global::SpreadResources.ResourceStrings2;
 			string[] lst = { rm.GetString("Shadow.None"), 
 				rm.GetString("Shadow.Right"), rm.GetString("Shadow.BottomRight"), 
 				 rm.GetString("Shadow.Bottom"), rm.GetString("Shadow.BottomLeft"), 

@@ -411,7 +411,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             // swap labels for localization
             ResourceManager rm = null;
-            rm = SpreadResources.DialogStrings;
+            rm = SpreadResources.ResourceStrings2;
             this.okButton.Text = rm.GetString("Button.OK");
             this.cancelButton.Text = rm.GetString("Button.Cancel");
             this.shapePreview.Text = rm.GetString("Shape.Preview");
@@ -617,12 +617,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
             else
             {
                 ResourceManager rm = null;             
-                rm =SpreadResources.DialogStrings;
+                rm =SpreadResources.ResourceStrings2;
                 string nullEmptyNames = "";
                 // If dialog strings are unavailable, the message comes from the error strings.
                 if (rm == null)
                 {
-                    nullEmptyNames = SpreadResources.ErrorStrings.GetString("RalraNo.NullOrEmptyShapeName");
+                    nullEmptyNames = SpreadResources.ResourceStrings2.GetString("RalraNo.NullOrEmptyShapeName");
                 }
                 else
                     nullEmptyNames = rm.GetString("Shape.NonNullNames_Redo");
@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // back.
                     if(this.preview.Text.Trim().Length==0)
                     {
-                        MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InvalidTextProperty"), SpreadResources.ErrorStrings.GetString("RalraNo.InvalidPropertyForTextShape"));
+                        MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidTextProperty"), SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidPropertyForTextShape"));
                         this.preview.Text = this.text;
                         ((PropertyGrid)sender).Refresh();
                     }

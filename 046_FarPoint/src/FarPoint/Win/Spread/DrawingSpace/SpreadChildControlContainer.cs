@@ -3859,7 +3859,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 if (owner == null)
                 {
-                    System.Windows.Forms.MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.RalraNoControlRequired"));
+                    System.Windows.Forms.MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.RalraNoControlRequired"));
                     return;
                 }
                 //Ensure the control's name is unique within the container.

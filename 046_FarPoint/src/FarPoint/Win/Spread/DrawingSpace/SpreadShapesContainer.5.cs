@@ -1057,7 +1057,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
 			if (this.Parent != null && sender is PSShape)
 			{
-				System.Resources.ResourceManager resourceManager = SpreadResources.ShapeResources;
+				System.Resources.ResourceManager resourceManager = SpreadResources.ResourceStrings2;
 				string strText = "";
 				// A name used by another shape, or an empty or null name, throws; renaming a shape
 				// to its own name is allowed.

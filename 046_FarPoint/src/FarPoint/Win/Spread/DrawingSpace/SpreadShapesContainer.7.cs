@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             ResourceManager rms2 = null;
 
-            rms2 = SpreadResources.p_ai;
+            rms2 = SpreadResources.ResourceStrings2;
 
             String ob = null;
             if (shape.Name != null && shape.Name.Length > 0)

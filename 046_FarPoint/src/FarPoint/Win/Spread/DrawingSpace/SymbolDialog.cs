@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
         private void InitializeLanguage()
         {
-            this._resources = global::SpreadResources.p_s;
+            this._resources = global::SpreadResources.ResourceStrings2;
             this.Text = this._resources.GetString("SymbolDialog.Title");
             this.label1.Text = this._resources.GetString("SymbolDialog.CharacterCode");
             buttonInsert.Text = this._resources.GetString("SymbolDialog.Insert");

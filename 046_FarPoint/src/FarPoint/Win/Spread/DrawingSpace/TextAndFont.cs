@@ -44,7 +44,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             // swap the labels for localization
             ResourceManager rm = null;           
-            rm = SpreadResources.FontDialogStrings;
+            rm = SpreadResources.ResourceStrings2;
             if (rm != null)
             {
                 this.Text = rm.GetString("TextAndFont.Title");

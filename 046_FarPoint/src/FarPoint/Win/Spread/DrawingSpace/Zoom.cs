@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         private void InitializeResources()
         {
-            System.Resources.ResourceManager rm = SpreadResources.UIStrings;
+            System.Resources.ResourceManager rm = SpreadResources.ResourceStrings2;
 			labelMagnification.Text = rm.GetString("Zoom.LabelMagnification.Text");
 			radioButtonZoomFitSelection.Text = rm.GetString("Zoom.RadioButtonZoomFitSelection.Text");
 			radioButtonZoomCustom.Text = rm.GetString("Zoom.RadioButtonZoomCustom.Text");
@@ -360,9 +360,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (!convert || value < _minZoom || value > _maxZoom)
             {
                 if (!convert)
-                    MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InputNumberRequired"), SpreadResources.ErrorStrings.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InputNumberRequired"), SpreadResources.ResourceStrings2.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 else
-                    MessageBox.Show(string.Format(SpreadResources.ErrorStrings.GetString("RalraNo.IntegerFromMinToMaxRequired"), _minZoom, _maxZoom), SpreadResources.ErrorStrings.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.IntegerFromMinToMaxRequired"), _minZoom, _maxZoom), SpreadResources.ResourceStrings2.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 // Cancelling keeps focus in the text box until a valid value is entered.
                 e.Cancel = true;
 
@@ -435,9 +435,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (!convert || _current < _minZoom || _current > _maxZoom)
             {
                 if (!convert)
-                    MessageBox.Show(SpreadResources.ErrorStrings.GetString("RalraNo.InputNumberRequired"), SpreadResources.ErrorStrings.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InputNumberRequired"), SpreadResources.ResourceStrings2.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 else
-                    MessageBox.Show(string.Format(SpreadResources.ErrorStrings.GetString("RalraNo.IntegerFromMinToMaxRequired"), _minZoom, _maxZoom), SpreadResources.ErrorStrings.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.IntegerFromMinToMaxRequired"), _minZoom, _maxZoom), SpreadResources.ResourceStrings2.GetString("DesignerErrorTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 // Clearing DialogResult keeps the dialog open after a bad value, even though the
                 // button's DialogResult is OK.
                 this.DialogResult = DialogResult.None;

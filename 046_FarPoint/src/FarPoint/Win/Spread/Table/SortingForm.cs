@@ -150,11 +150,11 @@ namespace FarPoint.Win.Spread.Table
 					var columnLabel = this.sheetView.GetColumnLabel(this.sheetView.ColumnHeader.RowCount - 1, column);
 					if (string.IsNullOrEmpty(columnLabel))
 					{
-						columnLabel = SpreadResources.LocalizedResources.GetString("Table.ColumnNamePrefix") + " " + column;
+						columnLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + column;
 					}
 					else
 					{
-						columnLabel = SpreadResources.LocalizedResources.GetString("Table.ColumnNamePrefix") + " " + columnLabel;
+						columnLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + columnLabel;
 					}
 
 					GrapeCity.Spreadsheet.AutoFilter autoFilter = domainOwner as GrapeCity.Spreadsheet.AutoFilter;
@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread.Table
 					{
 						if (autoFilterOwner.Container is GrapeCity.Spreadsheet.Table)
 						{
-							columnLabel = SpreadResources.LocalizedResources.GetString("Table.ColumnNamePrefix") + " " + column;
+							columnLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + column;
 						}
 						else
 						{
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread.Table
 		private void InitLocalizedText()
 		{
 			if (this.resourceManager == null)
-				this.resourceManager = SpreadResources.MessageBoxText;
+				this.resourceManager = SpreadResources.ResourceStrings2;
 
 			this.btAddLevel.Text = this.resourceManager.GetString("SortingForm.btAddLevel");
 			this.btDeleteLevel.Text = this.resourceManager.GetString("SortingForm.btDeleteLevel");

@@ -560,7 +560,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 foreach (SpreadView errorView in sheetView.SpreadViews)
                                 {
-                                    if (!errorView.Owner.RaiseErrorWithDefaults(errorView, true, EditError.InvalidCellData, row, column, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), exception, false))
+                                    if (!errorView.Owner.RaiseErrorWithDefaults(errorView, true, EditError.InvalidCellData, row, column, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), exception, false))
                                     {
                                         errorView.Owner.RaiseEditError(errorView, EditError.InvalidCellData, row, column);
                                     }
@@ -640,7 +640,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 foreach (SpreadView errorView in sheetView.SpreadViews)
                                 {
-                                    if (!errorView.Owner.RaiseErrorWithDefaults(errorView, true, EditError.InvalidCellFormula, row, column, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidFormula"), exception, false))
+                                    if (!errorView.Owner.RaiseErrorWithDefaults(errorView, true, EditError.InvalidCellFormula, row, column, SpreadResources.ResourceStrings2.GetString("EditError.InvalidFormula"), exception, false))
                                     {
                                         errorView.Owner.RaiseEditError(errorView, EditError.InvalidCellFormula, row, column);
                                     }
@@ -735,7 +735,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 {
                                     foreach (SpreadView view in sheetView.SpreadViews)
                                     {
-                                        if (!view.Owner.RaiseErrorWithDefaults(view, true, EditError.InvalidCellFormula, row, column, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidFormula"), exception, false))
+                                        if (!view.Owner.RaiseErrorWithDefaults(view, true, EditError.InvalidCellFormula, row, column, SpreadResources.ResourceStrings2.GetString("EditError.InvalidFormula"), exception, false))
                                         {
                                             view.Owner.RaiseEditError(view, EditError.InvalidCellFormula, row, column);
                                         }
@@ -825,7 +825,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     // A failure while restoring a plain value is reported as
                                     // invalid cell data, with the message resource for an invalid
                                     // formula.
-                                    if (!view.Owner.RaiseErrorWithDefaults(view, true, EditError.InvalidCellData, row, column, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidFormula"), exception2, false))
+                                    if (!view.Owner.RaiseErrorWithDefaults(view, true, EditError.InvalidCellData, row, column, SpreadResources.ResourceStrings2.GetString("EditError.InvalidFormula"), exception2, false))
                                     {
                                         view.Owner.RaiseEditError(view, EditError.InvalidCellData, row, column);
                                     }
@@ -970,7 +970,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 s = _value.GetText(null);
             }
             string message = string.Format(
-                SpreadResources2.ResourceStrings2.GetString("UndoRedoTyping.Message"),
+                SpreadResources.ResourceStrings2.GetString("UndoRedoTyping.Message"),
                 (newIsFormula ? "=" : "") + s);
             // The address is written in the sheet's reference style for cells inside the sheet.
             // Header positions such as row -1 fall back to the plain "Cell[row,column]" form.

@@ -372,7 +372,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 		/// </summary>
 		public override string ToString()
 		{
-			return SpreadResources2.ResourceStrings2.GetString("ChartUndoAction.DeleteChart");
+			return SpreadResources.ResourceStrings2.GetString("ChartUndoAction.DeleteChart");
 		}
 		#endregion
 	}

@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (_grouping)
                 {
                     if (value < 0 || value > 8)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("Code49.GroupNoExMsg"));
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("Code49.GroupNoExMsg"));
                     _groupNo = value; 
                 }
                 NotifyChangeValue();

@@ -23,7 +23,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 				if (resourceManager == null)
 				{
 					Type type = base.GetType();
-					resourceManager = SpreadResources.LocalizedResources;
+					resourceManager = SpreadResources.ResourceStrings2;
 				}
 
 				// A missing resource or lookup failure yields an empty description, never an

@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (_errorlevel != -1)
                 {
                     if (_errorlevel < 0 || _errorlevel > 8)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("PDF417.ErrorLevel.ExMsg"));
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("PDF417.ErrorLevel.ExMsg"));
                 }
                 NotifyChangeValue();
             }
@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (this._col != -1)
                 {
                     if (_col < 1 || _col > 30)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("PDF417.Col.ExMsg"));
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("PDF417.Col.ExMsg"));
                 }
                 NotifyChangeValue();
             }
@@ -193,7 +193,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (_row != -1)
                 {
                     if (_row < 3 || _row > 90)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("DPF417.Row.ExMsg"));
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("DPF417.Row.ExMsg"));
                 }
                 NotifyChangeValue();
             }

@@ -214,13 +214,13 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                     if (_model == QRCodeModel.Model1)
                     {
                         if (value < 1 || value > 14)
-                            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("QRCode.Version.ExMsg1"));
+                            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("QRCode.Version.ExMsg1"));
                     }
 
                     if (_model == QRCodeModel.Model2)
                     {
                         if (value < 1 || value > 40)
-                            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("QRCode.Version.ExMsg2"));
+                            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("QRCode.Version.ExMsg2"));
                     }
                 }
                 else
@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
             {
                 // The check applies whether or not connection is on.
                 if (value < 0 || value > 15)
-                    throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("QRCode.ConnectionNo.ExMsg"));
+                    throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("QRCode.ConnectionNo.ExMsg"));
                 _connectionno = value; 
                 NotifyChangeValue();
             }

@@ -165,7 +165,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (_type == UPCType.UPC_Add2 || _type == UPCType.UPC_Add5 )
                 {
                     if (value < 0)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources2.ResourceStrings2.GetString("UPC.AddValue.ExMsg"));
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("UPC.AddValue.ExMsg"));
                     _addvalue = value;
                 }
                 else

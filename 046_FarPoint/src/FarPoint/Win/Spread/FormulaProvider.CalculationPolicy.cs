@@ -138,7 +138,7 @@ namespace FarPoint.Win.Spread
         [EditorBrowsable(EditorBrowsableState.Never)]
         public ICollection GetPrecedenceControls(Control control)
         {
-            var fci = items.m_c(control);
+            var fci = items.Find(control);
             if (fci == null)
             {
                 return new ControlSet();
@@ -347,7 +347,7 @@ namespace FarPoint.Win.Spread
         [FpDescription("FormulaProvider.Formula")]
         public string GetFormula(Control control)
         {
-            var fci = items.m_c(control);
+            var fci = items.Find(control);
             if (fci == null)
             {
                 return string.Empty;
@@ -366,7 +366,7 @@ namespace FarPoint.Win.Spread
                 ownerForm = control.FindForm();
             }
 
-            var fci = items.m_c(control);
+            var fci = items.Find(control);
             if (fci != null)
             {
                 fci.Formula = formulaExpression;
@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread
 
                 formulaControlItem.Formula = formulaExpression;
 
-                items.m_a(formulaControlItem);
+                items.Add(formulaControlItem);
             }
 
             var s = this.CalculationPolicy;
@@ -402,17 +402,17 @@ namespace FarPoint.Win.Spread
         [TypeConverter(typeof(EventNameConverter))]
         public string GetFormulaTriggerEvent(Control control)
         {
-            return triggerEvents.m_b(control);
+            return triggerEvents.GetTriggerEvent(control);
         }
 
         public void SetFormulaTriggerEvent(Control control, string triggerEvent)
         {
             var changed = false;
             // Names are stored trimmed; a null triggerEvent throws here.
-            if (triggerEvents.m_b(control) != triggerEvent.Trim())
+            if (triggerEvents.GetTriggerEvent(control) != triggerEvent.Trim())
             {
                 changed = true;
-                triggerEvents.m_c(control, triggerEvent.Trim());
+                triggerEvents.SetTriggerEvent(control, triggerEvent.Trim());
             }
 
             if (initializing || DesignMode)
@@ -477,7 +477,7 @@ namespace FarPoint.Win.Spread
                 return;
             }
 
-            var target = items.m_c(item.Control);
+            var target = items.Find(item.Control);
 
             if (target == null)
             {
@@ -732,7 +732,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private bool HasCircularReference(Control control, Hashtable ht)
         {
-            var fci = items.m_c(control);
+            var fci = items.Find(control);
             if (fci == null)
             {
                 return false;

@@ -436,7 +436,7 @@ internal sealed partial class ShapeEditor
                 var pane = sender.GetColumnPane(viewportColumn, true);
                 if (pane.Count > 0)
                 {
-                    var segment = pane.GetLastSegment();
+                    var segment = pane.GetLast();
                     left = Math.Max(left, segment.Start);
                 }
             }
@@ -735,7 +735,7 @@ internal sealed partial class ShapeEditor
                                 startColumn = segment.Index;
                                 start = segment.Start;
                                 lastColumn = startColumn;
-                                size = segment.Size;
+                                size = segment.Width;
                             }
                             else
                             {
@@ -743,13 +743,13 @@ internal sealed partial class ShapeEditor
                                 if (lastColumn != column - 1)
                                 {
                                     columnRanges.Add(Tuple.Create(startColumn, start, size));
-                                    size = segment.Size;
+                                    size = segment.Width;
                                     start = segment.Start;
                                     startColumn = segment.Index;
                                 }
                                 else
                                 {
-                                    size += segment.Size;
+                                    size += segment.Width;
                                 }
                                 lastColumn = column;
                             }
@@ -780,7 +780,7 @@ internal sealed partial class ShapeEditor
                             var segment = columnPane[index];
                             var segmentColumn = segment.Index;
                             var segmentStart = segment.Start;
-                            var segmentSize = segment.Size;
+                            var segmentSize = segment.Width;
                             for (var j = index + 1; j < columnPane.Count; j++)
                             {
                                 segment = columnPane[j];
@@ -790,7 +790,7 @@ internal sealed partial class ShapeEditor
                                     firstColumn = segment.Index;
                                     break;
                                 }
-                                segmentSize += segment.Size;
+                                segmentSize += segment.Width;
                             }
                             usedWidth += segmentSize;
                             if (rightToLeft)

@@ -474,7 +474,7 @@ internal sealed partial class ShapeEditor {
                     // One point is taken off both sizes when a page border is printed.
                     if (activeSheet.PrintInfo.ShowBorder) { printRect.Width -= 1; printRect.Height -= 1; }
                     // repeated rows or columns start this page
-                    if ((preInColumn != -1 && horizPageSpan[0].Origin == preInColumn) ||
+                    if ((preInColumn != -1 && horizPageSpan[0].Index == preInColumn) ||
                         (preInRow != -1 && vertPageSpan[0].Origin == preInRow))
                     {
                         if (rect.Width > 0 && rect.Height > 0)
@@ -534,11 +534,11 @@ internal sealed partial class ShapeEditor {
                                         var cwpos = horizPageSpan.GetSegment(counter);
                                         if (cwpos == null) break;
                                         if (null == activeClippingRegion) activeClippingRegion = new Region(Rectangle.Empty);
-                                        activeClippingRegion.Union(new Rectangle(cwpos.Start, rect.Y, cwpos.Size, rect.Height));
+                                        activeClippingRegion.Union(new Rectangle(cwpos.Start, rect.Y, cwpos.Width, rect.Height));
                                         // Sum of the repeated column widths. For two columns of 40
                                         // and 60 it is 100, the distance the body drawing is
                                         // shifted later.
-                                        cumulativeFloatingUsed.Width += cwpos.Size;
+                                        cumulativeFloatingUsed.Width += cwpos.Width;
                                     }
 
                                 }

@@ -207,7 +207,7 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 	private void GetTopAndHeight(FarPoint.Win.Spread.SpreadView m_sheetView, int row, out int top, out int height)
 	{
 		var rh = RowLayout;
-		var rangeInfo = rh.FindRow(row);
+		var rangeInfo = rh.GetSegment(row);
 		if (rangeInfo != null)
 		{
 			top = (rangeInfo.Start);
@@ -219,7 +219,7 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 			var scaleDimension = m_sheetView.ScaleDimensionX * (Worksheet.View.DisplayFormulas ? 2 : 1);
 			var layoutManager = SourceSheetView.Worksheet.LayoutManager;
 			height = ((int)layoutManager.GetDistance(row, row, scaleDimension, true));
-			rangeInfo = rh.GetSheetLayoutRange();
+			rangeInfo = rh.GetFirst();
 			int min = (rangeInfo.Origin);
 			// A row above the laid-out range sits before its start: subtract the heights of the
 			// rows between it and the origin, then its own height. Example: with start 100, origin
@@ -232,7 +232,7 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 				top -= height;
 				return;
 			}
-			var rowLayoutModel = rh.GetRowLayoutOfSheetArea();
+			var rowLayoutModel = rh.GetLast();
 			min = (rowLayoutModel.Origin);
 			// A row that comes before the sheet area but not before the laid-out range is measured
 			// from the end of the laid-out range instead.
@@ -256,10 +256,10 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 	private void GetLeftAndWidthRTL(FarPoint.Win.Spread.SpreadView m_sheetView, int col, out int left, out int width)
 	{
 		var ch = ColumnLayout;
-		var rangeInfo = ch.FindColumn(col);
+		var rangeInfo = ch.GetSegment(col);
 		if (rangeInfo != null)
 		{
-			left = (rangeInfo.Left);
+			left = (rangeInfo.Start);
 			width = (rangeInfo.Width);
 		}
 		else
@@ -269,23 +269,23 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 			width = ((int)layoutManager.GetDistance(col, col, scaleDimensionX, false));
 			if (!m_sheetView.IsLeftToRight())
 			{
-				rangeInfo = ch.GetSheetLayoutRange();
-				int min = (rangeInfo.MinIndex);
+				rangeInfo = ch.GetFirst();
+				int min = (rangeInfo.Index);
 				if (col < min)
 				{
-					left = (rangeInfo.Right);
+					left = (rangeInfo.End);
 					if (++col < min)
 						left += ((int)layoutManager.GetDistance(col, min - 1, scaleDimensionX, false));
 					return;
 				}
-				var columnLayoutModel = ch.GetColumnLayoutOfSheetArea();
-				min = (columnLayoutModel.MinIndex);
+				var columnLayoutModel = ch.GetLast();
+				min = (columnLayoutModel.Index);
 				if (col < min)
 				{
 					columnLayoutModel = rangeInfo;
-					min = (rangeInfo.MinIndex);
+					min = (rangeInfo.Index);
 				}
-				left = (columnLayoutModel.Left);
+				left = (columnLayoutModel.Start);
 				if (++min < col)
 					left -= ((int)layoutManager.GetDistance(min, col - 1, scaleDimensionX, false));
 				// In right-to-left mode the column grows leftward, so left steps back by its own
@@ -294,11 +294,11 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 			}
 			else
 			{
-				rangeInfo = ch.GetSheetLayoutRange();
-				int min = (rangeInfo.MinIndex);
+				rangeInfo = ch.GetFirst();
+				int min = (rangeInfo.Index);
 				if (col < min)
 				{
-					left = (rangeInfo.Left);
+					left = (rangeInfo.Start);
 					if (++col < min)
 						left -= ((int)layoutManager.GetDistance(col, min - 1, scaleDimensionX, false));
 					// In left-to-right mode, a column before the range sits to the left of the
@@ -306,14 +306,14 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 					left -= width;
 					return;
 				}
-				var columnLayoutModel = ch.GetColumnLayoutOfSheetArea();
-				min = (columnLayoutModel.MinIndex);
+				var columnLayoutModel = ch.GetLast();
+				min = (columnLayoutModel.Index);
 				if (col < min)
 				{
 					columnLayoutModel = rangeInfo;
-					min = (rangeInfo.MinIndex);
+					min = (rangeInfo.Index);
 				}
-				left = (columnLayoutModel.Right);
+				left = (columnLayoutModel.End);
 				if (++min < col)
 					left += ((int)layoutManager.GetDistance(min, col - 1, scaleDimensionX, false));
 			}

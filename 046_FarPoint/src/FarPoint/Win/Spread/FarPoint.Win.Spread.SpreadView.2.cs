@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                loc = new Point(ctVisibleColumn.Start + ctVisibleColumn.Length - hostPreferredSize.Width, ctStart.Start + ctStart.Count - heightOver);
+                loc = new Point(ctVisibleColumn.Start + ctVisibleColumn.Width - hostPreferredSize.Width, ctStart.Start + ctStart.Count - heightOver);
             }
             host.Show(spreadControl, loc, ToolStripDropDownDirection.Default);
 

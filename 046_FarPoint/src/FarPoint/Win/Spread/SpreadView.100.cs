@@ -329,9 +329,9 @@ namespace FarPoint.Win.Spread
                 }
 				
                 int firstRow = pr[0].Origin;
-                int firstColumn = pcInfo[0].p_a;
+                int firstColumn = pcInfo[0].Index;
                 int lastRow = pr[pr.Count - 1].Origin;
-                int lastColumn = pcInfo[pcInfo.Count - 1].p_a;
+                int lastColumn = pcInfo[pcInfo.Count - 1].Index;
                 int startRow = firstRow;
                 int startColumn = firstColumn;
                 int endRow = lastRow;
@@ -442,11 +442,11 @@ namespace FarPoint.Win.Spread
 
                                 if (IsLeftToRight())
                                 {
-                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].p_b + groupX, groupY, acuWidth, acuHeight));
+                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + groupX, groupY, acuWidth, acuHeight));
                                 }
                                 else
                                 {
-                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].p_b + pcInfo[0].p_c - groupX - acuWidth, groupY, acuWidth, acuHeight));
+                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + pcInfo[0].Width - groupX - acuWidth, groupY, acuWidth, acuHeight));
                                 }
                             }
                         }
@@ -466,8 +466,8 @@ namespace FarPoint.Win.Spread
                         {
                             range = new FarPoint.Win.Spread.Model.CellRange(startRow, startColumn, (frozenrow2 - startRow) + 1, (frozencol2 - (startColumn)) + 1);
                             CollectRangeSpansReversed(g, cells, spanModel, view, firstRow, frozenrow2, firstColumn, frozencol2, pr, pcInfo, wb, rowLoc, colLoc, range);
-                            range = new FarPoint.Win.Spread.Model.CellRange(startRow, pcInfo[frozenColumnIndex].p_a, frozenrow2 - startRow + 1, endColumn - pcInfo[frozenColumnIndex].p_a + 1);
-                            CollectRangeSpansReversed(g, cells, spanModel, view, firstRow, frozenrow2, pcInfo[frozenColumnIndex].p_a, lastColumn, pr, pcInfo, wb, rowLoc, colLoc, range);
+                            range = new FarPoint.Win.Spread.Model.CellRange(startRow, pcInfo[frozenColumnIndex].Index, frozenrow2 - startRow + 1, endColumn - pcInfo[frozenColumnIndex].Index + 1);
+                            CollectRangeSpansReversed(g, cells, spanModel, view, firstRow, frozenrow2, pcInfo[frozenColumnIndex].Index, lastColumn, pr, pcInfo, wb, rowLoc, colLoc, range);
                             range = new FarPoint.Win.Spread.Model.CellRange(pr[frozenRowIndex].Origin, startColumn, endRow - pr[frozenRowIndex].Origin + 1, (frozencol2 - (startColumn)) + 1);
                             CollectRangeSpansReversed(g, cells, spanModel, view, pr[frozenRowIndex].Origin, lastRow, firstColumn, frozencol2, pr, pcInfo, wb, rowLoc, colLoc, range);
                         }
@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread
                     int target5, target5_2;
                     if (target2 > 0)
                     {
-                        target5 = pcInfo[Math.Min(pcInfo.Count - 1, target2)].p_a;
+                        target5 = pcInfo[Math.Min(pcInfo.Count - 1, target2)].Index;
                         target5_2 = target5;
                     }
                     else
@@ -519,8 +519,8 @@ namespace FarPoint.Win.Spread
                     {
                         range = new FarPoint.Win.Spread.Model.CellRange(startRow, startColumn, (frozenrow2 - startRow) + 1, (frozencol2 - (startColumn)) + 1);
                         CollectRangeSpans(g, cells, displayModel, view, firstRow, frozenrow2, firstColumn, frozencol2, pr, pcInfo, wb, rowLoc, colLoc, range);
-                        range = new FarPoint.Win.Spread.Model.CellRange(startRow, pcInfo[frozenColumnIndex].p_a, frozenrow2 - startRow + 1, endColumn - pcInfo[frozenColumnIndex].p_a + 1);
-                        CollectRangeSpans(g, cells, displayModel, view, firstRow, frozenrow2, pcInfo[frozenColumnIndex].p_a, lastColumn, pr, pcInfo, wb, rowLoc, colLoc, range);
+                        range = new FarPoint.Win.Spread.Model.CellRange(startRow, pcInfo[frozenColumnIndex].Index, frozenrow2 - startRow + 1, endColumn - pcInfo[frozenColumnIndex].Index + 1);
+                        CollectRangeSpans(g, cells, displayModel, view, firstRow, frozenrow2, pcInfo[frozenColumnIndex].Index, lastColumn, pr, pcInfo, wb, rowLoc, colLoc, range);
                         range = new FarPoint.Win.Spread.Model.CellRange(pr[frozenRowIndex].Origin, startColumn, endRow - pr[frozenRowIndex].Origin + 1, (frozencol2 - (startColumn)) + 1);
                         CollectRangeSpans(g, cells, displayModel, view, pr[frozenRowIndex].Origin, lastRow, firstColumn, frozencol2, pr, pcInfo, wb, rowLoc, colLoc, range);
                     }
@@ -548,7 +548,7 @@ namespace FarPoint.Win.Spread
                 int target3b, target3b_2;
                 if (target2 > 0)
                 {
-                    target3b = target3b_2 = pcInfo[Math.Min(pcInfo.Count - 1, target2)].p_a;
+                    target3b = target3b_2 = pcInfo[Math.Min(pcInfo.Count - 1, target2)].Index;
                 }
                 else
                 {
@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (merged.Intersects(startRow, startColumn, (endRow - startRow) + 1, (endColumn - startColumn) + 1))
                         {
-                            int displayx = pcInfo[0].p_b;
+                            int displayx = pcInfo[0].Start;
                             int y_2 = pr[0].Start;
                             int width = 0;
                             int height = 0;

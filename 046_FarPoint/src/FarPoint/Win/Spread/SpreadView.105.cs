@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread
                         else
                         {
                             targetRow = rowInfo.Origin;
-                            targetColumn = columnInfo.p_a;
+                            targetColumn = columnInfo.Index;
                         }
 
                         // Get anchor of span cell.
@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 targetRow = rowInfo.Origin;
-                                targetColumn = columnInfo.p_a;
+                                targetColumn = columnInfo.Index;
                             }
 
                             // Get anchor of span cell.
@@ -206,7 +206,7 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 targetRow = rowInfo.Origin;
-                                targetColumn = columnInfo.p_a;
+                                targetColumn = columnInfo.Index;
                             }
 
                             // Get anchor of span cell.
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 targetRow = rowInfo.Origin;
-                                targetColumn = columnInfo.p_a;
+                                targetColumn = columnInfo.Index;
                             }
                         }
 
@@ -283,16 +283,16 @@ namespace FarPoint.Win.Spread
                                 // For row headers the roles swap: the row is passed where the
                                 // column goes for column headers, and a column index is passed as
                                 // the cross coordinate.
-                                this.HandleHeaderMouseDown(a.Location, row, targetRow, area, false, isCachedPos ? targetColumn : columnInfo.p_a, true);
+                                this.HandleHeaderMouseDown(a.Location, row, targetRow, area, false, isCachedPos ? targetColumn : columnInfo.Index, true);
                             }
                             else if (a.Button == System.Windows.Forms.MouseButtons.Right)
                             {
-                                this.HandleHeaderMouseClick(a.Location, row, targetRow, TouchStripShowingArea.Row, false, false, isCachedPos ? targetColumn : columnInfo.p_a, true);
+                                this.HandleHeaderMouseClick(a.Location, row, targetRow, TouchStripShowingArea.Row, false, false, isCachedPos ? targetColumn : columnInfo.Index, true);
                             }
                         }
                         else
                         {
-                            spread.ShowTouchStrip(a.Location, row, targetRow, area, false, isCachedPos ? targetColumn : columnInfo.p_a, true);
+                            spread.ShowTouchStrip(a.Location, row, targetRow, area, false, isCachedPos ? targetColumn : columnInfo.Index, true);
                         }
                     }
                 }
@@ -1047,12 +1047,12 @@ namespace FarPoint.Win.Spread
                                     ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                     !this.CanStartCellEdit) &&
                                     (sheetView_My.HasLockedCells(0, clickedViewColumn, sheetView_My.RowCount - 1, clickedViewColumn + columnPaneWidth - 1) ||
-                                    sheetView_My.HasLockedCells(0, columnViewportInfo.p_a, sheetView_My.RowCount - 1, columnViewportInfo.p_a))
+                                    sheetView_My.HasLockedCells(0, columnViewportInfo.Index, sheetView_My.RowCount - 1, columnViewportInfo.Index))
                                     )
                                 {
                                     moveSucceeded = false;
                                 }
-                                else if (spread.RaiseColumnDragMoveCompleting(this, clickedViewColumn, columnPaneWidth, columnViewportInfo.p_a))
+                                else if (spread.RaiseColumnDragMoveCompleting(this, clickedViewColumn, columnPaneWidth, columnViewportInfo.Index))
                                 {
                                     moveSucceeded = false;
                                 }
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             if (!l3)
                                             {
-                                                FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction columnMoveUndoAction = new FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction(sheetView_My, clickedViewColumn, columnViewportInfo.p_a, columnPaneWidth, g7);
+                                                FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction columnMoveUndoAction = new FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction(sheetView_My, clickedViewColumn, columnViewportInfo.Index, columnPaneWidth, g7);
                                                 columnMoveUndoAction.p_c = true;
                                                 moveSucceeded = UndoManager.PerformUndoAction(columnMoveUndoAction);
                                             }
@@ -1096,7 +1096,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             // No move needed when the column is dragged to original position,
                                             // so just cancel processing.
-                                            if (columnViewportInfo.p_a >= clickedViewColumn && columnViewportInfo.p_a < clickedViewColumn + columnPaneWidth)
+                                            if (columnViewportInfo.Index >= clickedViewColumn && columnViewportInfo.Index < clickedViewColumn + columnPaneWidth)
                                             {
                                                 moveSucceeded = false;
                                             }
@@ -1104,7 +1104,7 @@ namespace FarPoint.Win.Spread
                                             {
                                                 if (!l3)
                                                 {
-                                                    sheetView_My.MoveColumnsInternal(clickedViewColumn, columnViewportInfo.p_a, columnPaneWidth, g7, true, true, true);
+                                                    sheetView_My.MoveColumnsInternal(clickedViewColumn, columnViewportInfo.Index, columnPaneWidth, g7, true, true, true);
                                                     // The new active column is the first column of the
                                                     // moved block. Moving right, the block ends at the
                                                     // target, so it starts at target - width + 1. For
@@ -1112,14 +1112,14 @@ namespace FarPoint.Win.Spread
                                                     // gives 10 - 3 + 1 = 8. Moving left, the block
                                                     // starts at the target. Max(0, …) keeps the result
                                                     // from going negative.
-                                                    int activeColumn = System.Math.Max(0, columnViewportInfo.p_a - columnPaneWidth + 1);
-                                                    if (clickedViewColumn < columnViewportInfo.p_a)
+                                                    int activeColumn = System.Math.Max(0, columnViewportInfo.Index - columnPaneWidth + 1);
+                                                    if (clickedViewColumn < columnViewportInfo.Index)
                                                     {
-                                                        activeColumn = System.Math.Max(0, columnViewportInfo.p_a - columnPaneWidth + 1);
+                                                        activeColumn = System.Math.Max(0, columnViewportInfo.Index - columnPaneWidth + 1);
                                                     }
                                                     else
                                                     {
-                                                        activeColumn = columnViewportInfo.p_a;
+                                                        activeColumn = columnViewportInfo.Index;
                                                     }
 
                                                     sheetView_My.SetActiveCell(0, activeColumn);
@@ -1131,8 +1131,8 @@ namespace FarPoint.Win.Spread
                                                         }
                                                     }
                                                     moveSucceeded = true;
-                                                    InvalidateColumnHeaderCells(-1, columnViewportInfo.p_a, -1, 2);
-                                                    this.InvalidateFilterBar(columnViewportInfo.p_a, 2);
+                                                    InvalidateColumnHeaderCells(-1, columnViewportInfo.Index, -1, 2);
+                                                    this.InvalidateFilterBar(columnViewportInfo.Index, 2);
                                                 }
                                             }
                                         }
@@ -1157,7 +1157,7 @@ namespace FarPoint.Win.Spread
                             // this code does not raise it after PerformUndoAction.
                             if (moveSucceeded && !AllowUndoInternal)
                             {
-                                spread.RaiseColumnDragMoveCompleted(this, clickedViewColumn, columnPaneWidth, columnViewportInfo.p_a);
+                                spread.RaiseColumnDragMoveCompleted(this, clickedViewColumn, columnPaneWidth, columnViewportInfo.Index);
                             }
                         }
                     }
@@ -1307,7 +1307,7 @@ namespace FarPoint.Win.Spread
                                         for (int i = 0; i < maxViewRowIndex + 1; i++)
                                         {
                                             rowViewport = GetRowPane(i, true);
-                                            if (rowViewport.m_n(true).Origin == sheetView_My.GetModelRowFromViewRow(checkedRowToMoveTo))
+                                            if (rowViewport.GetBottommost(true).Origin == sheetView_My.GetModelRowFromViewRow(checkedRowToMoveTo))
                                                 break;
                                         }
                                     }
@@ -1517,7 +1517,7 @@ namespace FarPoint.Win.Spread
                             ColumnSegment info = sheetView_My.IsColumnVisibleAvailable ? this.FindColumnPaneSegment(modelColumn, a.X) : null;
                             if (info != null)
                             {
-                                this.ActivateCellEditor(null, info.p_a, modelColumn, false);
+                                this.ActivateCellEditor(null, info.Index, modelColumn, false);
                             }
                         }
                         else if (!sheetView_My.NotesContainer.m_n() && !this.EditMode && this.GetCellRectangle(this.GetActiveRowPaneIndex(), this.GetActiveColumnPaneIndex(), sheetView_My.ActiveRowIndex, sheetView_My.ActiveColumnIndex) != System.Drawing.Rectangle.Empty)

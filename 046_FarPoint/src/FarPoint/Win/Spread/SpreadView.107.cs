@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 isGroup = groupSupport.IsGroup(row);
             }
             int rowOrigin = rowBand.Origin;
-            int columnOrigin = columnSegment.p_a;
+            int columnOrigin = columnSegment.Index;
             string errorText = null;
             Rectangle errorBounds = Rectangle.Empty;
             bool enhancedBorders = this.spreadControl.UsesEnhancedBorders();
@@ -207,18 +207,18 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        int segmentWidth = columnSegment.p_c;
+                        int segmentWidth = columnSegment.Width;
                         if (segmentWidth == 0)
                         {
                             paintRect = Rectangle.Empty;
                         }
                         else if (rightToLeft)
                         {
-                            paintRect = new Rectangle(columnSegment.p_b, rowBand.Start - 1, segmentWidth + 1, rowBand.Count + 1);
+                            paintRect = new Rectangle(columnSegment.Start, rowBand.Start - 1, segmentWidth + 1, rowBand.Count + 1);
                         }
                         else
                         {
-                            paintRect = new Rectangle(columnSegment.p_b - 1, rowBand.Start - 1, segmentWidth + 1, rowBand.Count + 1);
+                            paintRect = new Rectangle(columnSegment.Start - 1, rowBand.Start - 1, segmentWidth + 1, rowBand.Count + 1);
                         }
                     }
                     if (interactive)
@@ -836,7 +836,7 @@ namespace FarPoint.Win.Spread
                 {
                     // For spans that are not in mode 0, the sparkline width is the segment width.
                     // For mode-0 spans, it is the span's view column count.
-                    PaintSparkline(painter, graphics, left, top, (span == null || span.Mode != 0) ? columnSegment.p_c : span.ViewColumnCount, height, sheet, modelRow, modelColumn, printing && !sheet.PrintInfo.ShowColor);
+                    PaintSparkline(painter, graphics, left, top, (span == null || span.Mode != 0) ? columnSegment.Width : span.ViewColumnCount, height, sheet, modelRow, modelColumn, printing && !sheet.PrintInfo.ShowColor);
                 }
                 if (showErrors)
                 {
@@ -905,15 +905,15 @@ namespace FarPoint.Win.Spread
                             BandRange endBand;
                             ColumnSegment endSegment;
                             GetPrintCellRange(painter, span, rowBand, columnSegment, out startBand, out startSegment, out endBand, out endSegment);
-                            bool afterStartSegment = span.Row >= startSegment.p_a;
-                            int leftExtra = (!afterStartSegment || (span.Row == startSegment.p_a && printInfo.ShowRowHeaders)) ? 0 : leftBorderWidth + borderLeft;
-                            areaLeft = (afterStartSegment ? left : startSegment.p_b) - leftExtra;
+                            bool afterStartSegment = span.Row >= startSegment.Index;
+                            int leftExtra = (!afterStartSegment || (span.Row == startSegment.Index && printInfo.ShowRowHeaders)) ? 0 : leftBorderWidth + borderLeft;
+                            areaLeft = (afterStartSegment ? left : startSegment.Start) - leftExtra;
                             bool afterStartBand = span.Column >= startBand.Origin;
                             int topExtra = (!afterStartBand || (span.Column == startBand.Origin && printInfo.ShowColumnHeaders)) ? 0 : topBorderWidth + borderTop;
                             areaTop = (afterStartBand ? top : startBand.Start) - topExtra;
-                            bool beforeEndSegment = span.LastRow <= endSegment.p_a;
+                            bool beforeEndSegment = span.LastRow <= endSegment.Index;
                             int rightExtra = (!beforeEndSegment) ? 0 : (rightBorderWidth + borderRight);
-                            areaRight = (beforeEndSegment ? (left + width) : endSegment.p_d) + rightExtra;
+                            areaRight = (beforeEndSegment ? (left + width) : endSegment.End) + rightExtra;
                             bool beforeEndBand = span.LastColumn <= endBand.Origin;
                             int bottomExtra = (!beforeEndBand) ? 0 : bottomBorderWidth;
                             areaBottom = (beforeEndBand ? (top + height) : endBand.StartPlusCount) + bottomExtra;

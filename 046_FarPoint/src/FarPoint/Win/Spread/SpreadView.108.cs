@@ -20,12 +20,12 @@ namespace FarPoint.Win.Spread
             ColumnSegmentList segments = painter.ColumnLayout;
             ColumnSegment result = segments[segments.Count - 1];
             int pageBreak = page.ColumnBreak;
-            if (segment.Origin < pageBreak)
+            if (segment.Index < pageBreak)
             {
                 int startIndex = segments.IndexOf(segment);
                 for (int index = startIndex; index < segments.Count; index++)
                 {
-                    if (segments[index].Origin >= pageBreak)
+                    if (segments[index].Index >= pageBreak)
                     {
                         // The first pass tests the starting segment, whose Origin is known to be
                         // below the break, so a match always has index - 1 >= startIndex.
@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int index = 0; index < segments.Count; index++)
                 {
-                    if (segments[index].Origin >= columnBreak)
+                    if (segments[index].Index >= columnBreak)
                     {
                         firstSegment = segments[index];
                         break;
@@ -115,11 +115,11 @@ namespace FarPoint.Win.Spread
             int bottom = span.ViewLastRow;
             // Each edge is clamped on its own, so a span cut on both sides keeps only the part
             // between the first and last visible band and segment.
-            if (span.Row < firstSegment.Origin)
+            if (span.Row < firstSegment.Index)
                 left = firstSegment.Start;
             if (span.Column < firstBand.Origin)
                 top = firstBand.Start;
-            if (span.LastRow > lastSegment.Origin)
+            if (span.LastRow > lastSegment.Index)
                 right = lastSegment.End;
             if (span.LastColumn > lastBand.Origin)
                 bottom = lastBand.StartPlusCount;
@@ -401,9 +401,9 @@ namespace FarPoint.Win.Spread
             int viewScale = workSheet.View.DisplayFormulas ? 2 : 1;
             double distance, distanceY;
             drawing.GetDistance(ref start, ref end, out distance, out distanceY, scale * viewScale, scale);
-            columnHeaderHeight = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.ColumnHeader) != 0 ? GetRowPanes(true).Origin : 0;
-            columnFooterHeight = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter) != 0 ? GetRowResizePanes(true).Origin : 0;
-            rowHeaderWidth = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.RowHeader) != 0 ? GetColumnPanes().Origin : 0;
+            columnHeaderHeight = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.ColumnHeader) != 0 ? GetRowPanes(true).Span : 0;
+            columnFooterHeight = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter) != 0 ? GetRowResizePanes(true).Span : 0;
+            rowHeaderWidth = (subTypes & GrapeCity.Spreadsheet.WorksheetSubType.RowHeader) != 0 ? GetColumnPanes().Span : 0;
             width = distance + rowHeaderWidth;
             height = distanceY + columnHeaderHeight + columnFooterHeight;
         }

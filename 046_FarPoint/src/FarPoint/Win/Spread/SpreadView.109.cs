@@ -45,10 +45,10 @@ namespace FarPoint.Win.Spread {
 					RowSegmentList rowSegmentList = rowSegments[rowPane];
 					// When frozen row segments fall inside the range, the rows they cover are left
 					// out of the scan so they are not handled twice.
-					if (rowSegmentList[0].Anchor >= firstRow && rowSegmentList[0].Anchor < lastRow)
-						rowTo = rowSegmentList[0].Anchor - 1;
-					else if (rowSegmentList[rowSegmentList.Count - 1].Anchor >= firstRow && rowSegmentList[rowSegmentList.Count - 1].Anchor < lastRow)
-						rowFrom = rowSegmentList[rowSegmentList.Count - 1].Anchor + 1;
+					if (rowSegmentList[0].Origin >= firstRow && rowSegmentList[0].Origin < lastRow)
+						rowTo = rowSegmentList[0].Origin - 1;
+					else if (rowSegmentList[rowSegmentList.Count - 1].Origin >= firstRow && rowSegmentList[rowSegmentList.Count - 1].Origin < lastRow)
+						rowFrom = rowSegmentList[rowSegmentList.Count - 1].Origin + 1;
 				}
 			}
 			bool overflowLeft = true;
@@ -58,13 +58,13 @@ namespace FarPoint.Win.Spread {
 			if (rowSegments == null && columnSegments != null && columnSegments[columnPane] != null && columnSegments[columnPane].Count > 0) {
 				ColumnSegmentList columnSegmentList = columnSegments[columnPane];
 				bool hasLayout = layouts != null && layouts[rowPane, columnPane] != null;
-				if (hasLayout && columnSegmentList[0].Anchor < firstColumn && firstColumn < columnSegmentList[columnSegmentList.Count - 1].Anchor) {
+				if (hasLayout && columnSegmentList[0].Index < firstColumn && firstColumn < columnSegmentList[columnSegmentList.Count - 1].Index) {
 					overflowLeft = false;
-					startColumn = columnSegmentList[columnSegmentList.Count - 1].Anchor + 1;
+					startColumn = columnSegmentList[columnSegmentList.Count - 1].Index + 1;
 				}
-				if (hasLayout && columnSegmentList[0].Anchor < lastColumn && lastColumn < columnSegmentList[columnSegmentList.Count - 1].Anchor) {
+				if (hasLayout && columnSegmentList[0].Index < lastColumn && lastColumn < columnSegmentList[columnSegmentList.Count - 1].Index) {
 					overflowRight = false;
-					endColumn = columnSegmentList[0].Anchor - 1;
+					endColumn = columnSegmentList[0].Index - 1;
 				}
 			}
 			SpanIndex<ColumnSpanLayout> columnSpans = null;

@@ -836,12 +836,12 @@ namespace FarPoint.Win.Spread
                     extTop = sheetView.GetRowHeight(FindPreviousVisibleRow((row + rowCount) - 1, false)) / 2;
                     int rowHeight = sheetView.GetRowHeight(FindVisibleRow(row, false)) / 2;
                     extTop = Math.Max(extTop, rowHeight);
-                    ColumnSegment item = zInfo.GetStartSegment(column);
+                    ColumnSegment item = zInfo.FindFrom(column);
                     if (item != null)
                     {
                         extLeft = item.Width / 2;
                     }
-                    item = zInfo.GetEndSegment((column + columnCount) - 1);
+                    item = zInfo.FindTo((column + columnCount) - 1);
                     if (item != null)
                     {
                         extLeft = Math.Max(extLeft, item.Width / 2);
@@ -897,7 +897,7 @@ namespace FarPoint.Win.Spread
                                 int inflateWidth = 0;
                                 if (IsLeftToRight())
                                 {
-                                    Rectangle r = new Rectangle(tempzInfo.Left, rowzInfo.Start, (endzInfo.Left + endzInfo.Width) - tempzInfo.Left, (endVerticalZInfo.Start + endVerticalZInfo.Count) - rowzInfo.Start);
+                                    Rectangle r = new Rectangle(tempzInfo.Start, rowzInfo.Start, (endzInfo.Start + endzInfo.Width) - tempzInfo.Start, (endVerticalZInfo.Start + endVerticalZInfo.Count) - rowzInfo.Start);
                                     r.Inflate(extLeft, extTop);
                                     int extendTop = 0;
                                     int extendHeight = 0;
@@ -925,7 +925,7 @@ namespace FarPoint.Win.Spread
                                             BandRange spanRow = verticalZInfo[bandIndex + spanOffset];
                                             extendTop = 0;
                                             extendHeight = 0;
-                                            r = new Rectangle(tempzInfo.Left, spanRow.Start, (endzInfo.Left + endzInfo.Width) - tempzInfo.Left, spanRow.Count);
+                                            r = new Rectangle(tempzInfo.Start, spanRow.Start, (endzInfo.Start + endzInfo.Width) - tempzInfo.Start, spanRow.Count);
                                             GetRowResizeBounds(spanRow, ref extendTop, ref extendHeight, sheetView, ref frozenColumnHeader, ref inflateWidth);
                                             r.Height += extendHeight;
                                             r.Y -= extendTop;
@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
                                     // For right-to-left layout the end segment sits on the left,
                                     // so the main rectangle starts there. The span rectangle below
                                     // still starts from tempzInfo.
-                                    Rectangle r = new Rectangle(endzInfo.Left, rowzInfo.Start, (tempzInfo.Left + tempzInfo.Width) - endzInfo.Left, (endVerticalZInfo.Start + endVerticalZInfo.Count) - rowzInfo.Start);
+                                    Rectangle r = new Rectangle(endzInfo.Start, rowzInfo.Start, (tempzInfo.Start + tempzInfo.Width) - endzInfo.Start, (endVerticalZInfo.Start + endVerticalZInfo.Count) - rowzInfo.Start);
                                     r.Inflate(extLeft, extTop);
                                     int extendTop = 0;
                                     int extendHeight = 0;
@@ -971,7 +971,7 @@ namespace FarPoint.Win.Spread
                                             BandRange spanRow = verticalZInfo[bandIndex + spanOffset];
                                             extendTop = 0;
                                             extendHeight = 0;
-                                            r = new Rectangle(tempzInfo.Left, spanRow.Start, (endzInfo.Left + endzInfo.Width) - tempzInfo.Left, spanRow.Count);
+                                            r = new Rectangle(tempzInfo.Start, spanRow.Start, (endzInfo.Start + endzInfo.Width) - tempzInfo.Start, spanRow.Count);
                                             GetRowResizeBounds(spanRow, ref extendTop, ref extendHeight, sheetView, ref frozenColumnHeader, ref inflateWidth);
                                             r.Height += extendHeight;
                                             r.Y -= extendTop;

@@ -183,20 +183,20 @@ namespace FarPoint.Win.Spread
 				gridLineWidthX = sheetView.GetColumnWidth(this.FindPreviousVisibleColumn(column + columnCount - 1, false, false)) / 2;
 				int col = sheetView.GetColumnWidth(this.GetVisibleColumn(column, false, false)) / 2;
 				gridLineWidthX = Math.Max(gridLineWidthX, col);
-				BandRange headerRow = headerRows.m_b(row);
+				BandRange headerRow = headerRows.GetSegment(row);
 				int gridLineRowIndex = row;
 				gridLineWidthY = headerRow.Count / 2;
 				while (gridLineWidthY == 0 && gridLineRowIndex < row + rowCount - 1)
 				{
-					headerRow = headerRows.m_b(++gridLineRowIndex);
+					headerRow = headerRows.GetSegment(++gridLineRowIndex);
 					gridLineWidthY = headerRow.Count / 2;
 				}
 				gridLineRowIndex = row + rowCount - 1;
-				headerRow = headerRows.m_b(gridLineRowIndex);
+				headerRow = headerRows.GetSegment(gridLineRowIndex);
 				int gridLine2Y = headerRow.Count;
 				while (gridLine2Y == 0 && gridLineRowIndex > row)
 				{
-					headerRow = headerRows.m_b(--gridLineRowIndex);
+					headerRow = headerRows.GetSegment(--gridLineRowIndex);
 					gridLine2Y = headerRow.Count;
 				}
 				gridLineWidthY = Math.Max(gridLineWidthY, gridLine2Y / 2);
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
 						for (int k = 0; k < leftColumns.Count; k++)
 						{
 							ColumnSegment headerColumn = leftColumns[k];
-							if (!(column > headerColumn.p_a) && headerColumn.p_a < column + columnCount)
+							if (!(column > headerColumn.Index) && headerColumn.Index < column + columnCount)
 							{
 								ColumnSegment rightHeaderColumn = headerColumn;
 								for (; k + 1 < leftColumns.Count; k++)
@@ -243,7 +243,7 @@ namespace FarPoint.Win.Spread
 									// When ResizeZeroIndicator is Enhanced, zero-width columns
 									// just past the range still join the run, so their resize
 									// indicator gets redrawn.
-									if (column > column2.p_a || column2.p_a >= column + columnCount && ((this.ResizeZeroIndicator != ResizeZeroIndicator.Enhanced || column2.p_c != 0)))
+									if (column > column2.Index || column2.Index >= column + columnCount && ((this.ResizeZeroIndicator != ResizeZeroIndicator.Enhanced || column2.Width != 0)))
 									{
 										break;
 									}
@@ -254,7 +254,7 @@ namespace FarPoint.Win.Spread
 								// rightHeaderColumn to headerColumn.
 								if (this.IsLeftToRight())
 								{
-									Rectangle rect = new Rectangle(headerColumn.p_b, topHeaderRow.Start, rightHeaderColumn.p_b + rightHeaderColumn.p_c - headerColumn.p_b, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+									Rectangle rect = new Rectangle(headerColumn.Start, topHeaderRow.Start, rightHeaderColumn.Start + rightHeaderColumn.Width - headerColumn.Start, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 									rect.Inflate(gridLineWidthX, gridLineWidthY);
 									int startX = 0;
 									int width = 0;
@@ -280,13 +280,13 @@ namespace FarPoint.Win.Spread
 									if (!getCorner)
 									{
 										int adjust = 0;
-										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.p_a, -1, ref adjust);
+										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.Index, -1, ref adjust);
 										if (adjust != 0 && k + adjust >= 0 && k + adjust < leftColumns.Count)
 										{
 											ColumnSegment cornerColumn = leftColumns[k + adjust];
 											startX = 0;
 											width = 0;
-											rect = new Rectangle(cornerColumn.p_b, topHeaderRow.Start, cornerColumn.p_c, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+											rect = new Rectangle(cornerColumn.Start, topHeaderRow.Start, cornerColumn.Width, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 											this.GetColumnResizeBounds(cornerColumn, ref startX, ref width, sheetView, ref getCorner, ref cornerHeight);
 											rect.Width += width;
 											rect.X -= startX;
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									Rectangle rect = new Rectangle(rightHeaderColumn.p_b, topHeaderRow.Start, headerColumn.p_b + headerColumn.p_c - rightHeaderColumn.p_b, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+									Rectangle rect = new Rectangle(rightHeaderColumn.Start, topHeaderRow.Start, headerColumn.Start + headerColumn.Width - rightHeaderColumn.Start, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 									rect.Inflate(gridLineWidthX, gridLineWidthY);
 									rect.Intersect(clip);
 									int startX = 0;
@@ -324,13 +324,13 @@ namespace FarPoint.Win.Spread
 									if (!getCorner)
 									{
 										int adjust = 0;
-										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.p_a, -1, ref adjust);
+										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.Index, -1, ref adjust);
 										if (adjust != 0 && k + adjust >= 0 && k + adjust < leftColumns.Count)
 										{
 											ColumnSegment cornerColumn = leftColumns[k + adjust];
 											startX = 0;
 											width = 0;
-											rect = new Rectangle(cornerColumn.p_b, topHeaderRow.Start, cornerColumn.p_c, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+											rect = new Rectangle(cornerColumn.Start, topHeaderRow.Start, cornerColumn.Width, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 											this.GetColumnResizeBounds(cornerColumn, ref startX, ref width, sheetView, ref getCorner, ref cornerHeight);
 											rect.Width += width;
 											rect.X -= startX;
@@ -418,20 +418,20 @@ namespace FarPoint.Win.Spread
 				gridLineWidthX = sheetView.GetColumnWidth(this.FindPreviousVisibleColumn(column + columnCount - 1, false, false)) / 2;
 				int col = sheetView.GetColumnWidth(this.GetVisibleColumn(column, false, false)) / 2;
 				gridLineWidthX = Math.Max(gridLineWidthX, col);
-				BandRange headerRow = headerRows.m_b(row);
+				BandRange headerRow = headerRows.GetSegment(row);
 				int gridLineRowIndex = row;
 				gridLineWidthY = headerRow.Count / 2;
 				while (gridLineWidthY == 0 && gridLineRowIndex < row + rowCount - 1)
 				{
-					headerRow = headerRows.m_b(++gridLineRowIndex);
+					headerRow = headerRows.GetSegment(++gridLineRowIndex);
 					gridLineWidthY = headerRow.Count / 2;
 				}
 				gridLineRowIndex = row + rowCount - 1;
-				headerRow = headerRows.m_b(gridLineRowIndex);
+				headerRow = headerRows.GetSegment(gridLineRowIndex);
 				int gridLine2Y = headerRow.Count;
 				while (gridLine2Y == 0 && gridLineRowIndex > row)
 				{
-					headerRow = headerRows.m_b(--gridLineRowIndex);
+					headerRow = headerRows.GetSegment(--gridLineRowIndex);
 					gridLine2Y = headerRow.Count;
 				}
 				gridLineWidthY = Math.Max(gridLineWidthY, gridLine2Y / 2);
@@ -461,13 +461,13 @@ namespace FarPoint.Win.Spread
 						for (int k = 0; k < leftColumns.Count; k++)
 						{
 							ColumnSegment headerColumn = leftColumns[k];
-							if (!(column > headerColumn.p_a) && headerColumn.p_a < column + columnCount)
+							if (!(column > headerColumn.Index) && headerColumn.Index < column + columnCount)
 							{
 								ColumnSegment rightHeaderColumn = headerColumn;
 								for (; k + 1 < leftColumns.Count; k++)
 								{
 									ColumnSegment column2 = leftColumns[k + 1];
-									if (column > column2.p_a || column2.p_a >= column + columnCount && ((this.ResizeZeroIndicator != ResizeZeroIndicator.Enhanced || column2.p_c != 0)))
+									if (column > column2.Index || column2.Index >= column + columnCount && ((this.ResizeZeroIndicator != ResizeZeroIndicator.Enhanced || column2.Width != 0)))
 									{
 										break;
 									}
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
 								cornerHeight = 0;
 								if (this.IsLeftToRight())
 								{
-									Rectangle rect = new Rectangle(headerColumn.p_b, topHeaderRow.Start, rightHeaderColumn.p_b + rightHeaderColumn.p_c - headerColumn.p_b, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+									Rectangle rect = new Rectangle(headerColumn.Start, topHeaderRow.Start, rightHeaderColumn.Start + rightHeaderColumn.Width - headerColumn.Start, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 									rect.Inflate(gridLineWidthX, gridLineWidthY);
 									int startX = 0;
 									int width = 0;
@@ -496,13 +496,13 @@ namespace FarPoint.Win.Spread
 									if (!getCorner)
 									{
 										int adjust = 0;
-										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.p_a, -1, ref adjust);
+										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.Index, -1, ref adjust);
 										if (adjust != 0 && k + adjust >= 0 && k + adjust < leftColumns.Count)
 										{
 											ColumnSegment cornerColumn = leftColumns[k + adjust];
 											startX = 0;
 											width = 0;
-											rect = new Rectangle(cornerColumn.p_b, topHeaderRow.Start, cornerColumn.p_c, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+											rect = new Rectangle(cornerColumn.Start, topHeaderRow.Start, cornerColumn.Width, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 											this.GetColumnResizeBounds(cornerColumn, ref startX, ref width, sheetView, ref getCorner, ref cornerHeight);
 											rect.Width += width;
 											rect.X -= startX;
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									Rectangle rect = new Rectangle(rightHeaderColumn.p_b, topHeaderRow.Start, headerColumn.p_b + headerColumn.p_c - rightHeaderColumn.p_b, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+									Rectangle rect = new Rectangle(rightHeaderColumn.Start, topHeaderRow.Start, headerColumn.Start + headerColumn.Width - rightHeaderColumn.Start, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 									rect.Inflate(gridLineWidthX, gridLineWidthY);
 									int startX = 0;
 									int width = 0;
@@ -537,13 +537,13 @@ namespace FarPoint.Win.Spread
 									if (!getCorner)
 									{
 										int adjust = 0;
-										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.p_a, -1, ref adjust);
+										this.GetColumnHeaderSpanOffset(sheetView, rightHeaderColumn.Index, -1, ref adjust);
 										if (adjust != 0 && k + adjust >= 0 && k + adjust < leftColumns.Count)
 										{
 											ColumnSegment cornerColumn = leftColumns[k + adjust];
 											startX = 0;
 											width = 0;
-											rect = new Rectangle(cornerColumn.p_b, topHeaderRow.Start, cornerColumn.p_c, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
+											rect = new Rectangle(cornerColumn.Start, topHeaderRow.Start, cornerColumn.Width, bottomHeaderRow.Start + bottomHeaderRow.Count - topHeaderRow.Start);
 											this.GetColumnResizeBounds(cornerColumn, ref startX, ref width, sheetView, ref getCorner, ref cornerHeight);
 											rect.Width += width;
 											rect.X -= startX;
@@ -897,22 +897,22 @@ namespace FarPoint.Win.Spread
 									// is widened to the full pane when it is involved.
 									if (sheetView.PreviewRowInfo.Visible && (includePreviewRow || column == sheetView.PreviewRowInfo.ColumnIndex))
 									{
-										area = new Rectangle(leftColumns[0].p_b - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnViewportWidth, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count + rowMergedBottomHeaderRow.Trailing - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth);
+										area = new Rectangle(leftColumns[0].Start - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnViewportWidth, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count + rowMergedBottomHeaderRow.Trailing - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth);
 									}
 									else
 									{
-										area = new Rectangle(columnMergedLeftColumn.p_b - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnMergedRightColumn.p_b + columnMergedRightColumn.p_c - columnMergedLeftColumn.p_b + verticalMergedGridLineWidth + verticalMergedGridLineWidth2, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth + (sheetView.PreviewRowInfo.Visible ? rowMergedBottomHeaderRow.Trailing : 0));
+										area = new Rectangle(columnMergedLeftColumn.Start - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnMergedRightColumn.Start + columnMergedRightColumn.Width - columnMergedLeftColumn.Start + verticalMergedGridLineWidth + verticalMergedGridLineWidth2, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth + (sheetView.PreviewRowInfo.Visible ? rowMergedBottomHeaderRow.Trailing : 0));
 									}
 								}
 								else
 								{
 									if (sheetView.PreviewRowInfo.Visible && (includePreviewRow || column == sheetView.PreviewRowInfo.ColumnIndex))
 									{
-										area = new Rectangle(leftColumns[0].p_b + leftColumns[0].p_c - columnViewportWidth - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnViewportWidth, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count + rowMergedBottomHeaderRow.Trailing - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth);
+										area = new Rectangle(leftColumns[0].Start + leftColumns[0].Width - columnViewportWidth - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnViewportWidth, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count + rowMergedBottomHeaderRow.Trailing - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth);
 									}
 									else
 									{
-										area = new Rectangle(columnMergedRightColumn.p_b - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnMergedLeftColumn.p_b + columnMergedLeftColumn.p_c - columnMergedRightColumn.p_b + verticalMergedGridLineWidth + verticalMergedGridLineWidth2, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth + (sheetView.PreviewRowInfo.Visible ? rowMergedBottomHeaderRow.Trailing : 0));
+										area = new Rectangle(columnMergedRightColumn.Start - verticalMergedGridLineWidth, rowMergedTopHeaderRow.Start - horizontalMergedGridLineWidth, columnMergedLeftColumn.Start + columnMergedLeftColumn.Width - columnMergedRightColumn.Start + verticalMergedGridLineWidth + verticalMergedGridLineWidth2, rowMergedBottomHeaderRow.Start + rowMergedBottomHeaderRow.Count - rowMergedTopHeaderRow.Start + horizontalMergedGridLineWidth + (sheetView.PreviewRowInfo.Visible ? rowMergedBottomHeaderRow.Trailing : 0));
 									}
 								}
 								if (area != Rectangle.Empty)
@@ -976,9 +976,9 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						ColumnSegmentList leftColumns = frozenColumns[x + 1];
-						if (inflateX > 0 && leftColumns.Count > 0 && column + columnCount == leftColumns[0].p_a && column + columnCount == leftColumns[0].p_a)
+						if (inflateX > 0 && leftColumns.Count > 0 && column + columnCount == leftColumns[0].Index && column + columnCount == leftColumns[0].Index)
 						{
-							columnStart2 = leftColumns[0].p_a;
+							columnStart2 = leftColumns[0].Index;
 							columnSpan2 = 1;
 						}
 						if (rowMax2 != row || columnStart2 != column)

@@ -40,10 +40,10 @@ namespace FarPoint.Win.Spread
 				// The first and last segments give the visible index range; the span enumerator
 				// and the intersect test both use a count of last minus first plus one, so the
 				// last visible row and column are included.
-				int top = columnSegs[0].p_a;
-				int left = rowHeaderSegs[0].p_a;
-				int bottom = columnSegs[columnSegs.Count - 1].p_a;
-				int right = rowHeaderSegs[rowHeaderSegs.Count - 1].p_a;
+				int top = columnSegs[0].Origin;
+				int left = rowHeaderSegs[0].Index;
+				int bottom = columnSegs[columnSegs.Count - 1].Origin;
+				int right = rowHeaderSegs[rowHeaderSegs.Count - 1].Index;
 
 				var defaultSheetRowHeaderColumnWidth = this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth;
 
@@ -71,10 +71,10 @@ namespace FarPoint.Win.Spread
 							autoTextIndex = sheet.RowHeaderColumnCount - 1;
 
 						int autoTextIndexPixelWidth = 0;
-						ColumnSegment segment = rowHeaderSegs.m_b(autoTextIndex);
+						ColumnSegment segment = rowHeaderSegs.GetSegment(autoTextIndex);
 						if (segment != null)
 						{
-							autoTextIndexPixelWidth = segment.p_c;
+							autoTextIndexPixelWidth = segment.Width;
 						}
 						else
 						{
@@ -149,15 +149,15 @@ namespace FarPoint.Win.Spread
 						if (IsLeftToRight())
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
-								rowHeaderSegs[0].p_b + xOffset,
-								columnSegs[0].p_b + yOffset,
+								rowHeaderSegs[0].Start + xOffset,
+								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
-								rowHeaderSegs[0].p_b + rowHeaderSegs[0].p_c - xOffset - width,
-								columnSegs[0].p_b + yOffset,
+								rowHeaderSegs[0].Start + rowHeaderSegs[0].Width - xOffset - width,
+								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 					}
@@ -188,10 +188,10 @@ namespace FarPoint.Win.Spread
 			CellLayout bounds = new CellLayout();
 			if (!layout && columnSegs.Count > 0 && rowSegs.Count > 0 && !model.IsEmpty())
 			{
-				int top = columnSegs[0].p_a;
-				int left = rowSegs[0].p_a;
-				int bottom = columnSegs[columnSegs.Count - 1].p_a;
-				int right = rowSegs[rowSegs.Count - 1].p_a;
+				int top = columnSegs[0].Origin;
+				int left = rowSegs[0].Index;
+				int bottom = columnSegs[columnSegs.Count - 1].Origin;
+				int right = rowSegs[rowSegs.Count - 1].Index;
 
 				float scale = ScaleDimensionX;
 
@@ -252,15 +252,15 @@ namespace FarPoint.Win.Spread
 						if (IsLeftToRight())
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
-								rowSegs[0].p_b + xOffset,
-								columnSegs[0].p_b + yOffset,
+								rowSegs[0].Start + xOffset,
+								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
-								rowSegs[0].p_b + rowSegs[0].p_c - xOffset - width, 
-								columnSegs[0].p_b + yOffset, 
+								rowSegs[0].Start + rowSegs[0].Width - xOffset - width, 
+								columnSegs[0].Start + yOffset, 
 								width, height));
 						}
 					}
@@ -291,10 +291,10 @@ namespace FarPoint.Win.Spread
 			CellLayout bounds = new CellLayout();
 			if (!layout && columnSegs.Count > 0 && rowSegs.Count > 0 && !model.IsEmpty())
 			{
-				int top = columnSegs[0].p_a;
-				int left = rowSegs[0].p_a;
-				int bottom = columnSegs[columnSegs.Count - 1].p_a;
-				int right = rowSegs[rowSegs.Count - 1].p_a;
+				int top = columnSegs[0].Origin;
+				int left = rowSegs[0].Index;
+				int bottom = columnSegs[columnSegs.Count - 1].Origin;
+				int right = rowSegs[rowSegs.Count - 1].Index;
 
 				float scale = ScaleDimensionX;
 
@@ -353,15 +353,15 @@ namespace FarPoint.Win.Spread
 						if (IsLeftToRight())
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
-								rowSegs[0].p_b + xOffset,
-								columnSegs[0].p_b + yOffset,
+								rowSegs[0].Start + xOffset,
+								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
 							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
-								rowSegs[0].p_b + rowSegs[0].p_c - xOffset - width, 
-								columnSegs[0].p_b + yOffset, 
+								rowSegs[0].Start + rowSegs[0].Width - xOffset - width, 
+								columnSegs[0].Start + yOffset, 
 								width, height));
 						}
 					}

@@ -54,9 +54,9 @@ namespace FarPoint.Win.Spread
 				int frozenRowCount = sheetView.FrozenRowCount;
 				int frozenColumnCount = sheetView.FrozenColumnCount;
 				int firstRow = vrows[0].Origin;
-				int firstColumn = vcols[0].Origin;
+				int firstColumn = vcols[0].Index;
 				int lastRow = vrows[vrows.Count - 1].Origin;
-				int lastColumn = vcols[vcols.Count - 1].Origin;
+				int lastColumn = vcols[vcols.Count - 1].Index;
 				// In the frozen column pane only frozen columns are shown. When that leaves no
 				// columns, for example a frozen count of 0 with lastColumn at -1, the empty layout
 				// is returned.
@@ -153,7 +153,7 @@ namespace FarPoint.Win.Spread
 								// In right-to-left layout, x is mirrored within the first column
 								// segment. The rectangle's right edge sits offset pixels in from
 								// the far side.
-								spreadRects.Add(new CellSpanInfo(vrows[rowIndex].Origin, 0, 1, sheetView.ColumnCount, vcols[0].Start + vcols[0].StartPlusCount - offset - width, top, width, height));
+								spreadRects.Add(new CellSpanInfo(vrows[rowIndex].Origin, 0, 1, sheetView.ColumnCount, vcols[0].Start + vcols[0].Width - offset - width, top, width, height));
 							}
 						}
 					}
@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
 						if (IsLeftToRight()) {
 							spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + left, vrows[0].Start + top, width, height));
 						} else {
-							spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + vcols[0].StartPlusCount - left - width, vrows[0].Start + top, width, height));
+							spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + vcols[0].Width - left - width, vrows[0].Start + top, width, height));
 						}
 					}
 				}
@@ -391,7 +391,7 @@ namespace FarPoint.Win.Spread
 						// Auto-merged spans pass their anchor cell again as the view position.
 						spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + left, vrows[0].Start + top, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
 					} else {
-						spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + vcols[0].StartPlusCount - left - width, vrows[0].Start + top, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
+						spreadRects.Add(new CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, vcols[0].Start + vcols[0].Width - left - width, vrows[0].Start + top, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
 					}
 				}
 				IEnumerator overflowCells = invalidatedRows.GetEnumerator(startRow, startColumn, rangeRowCount, rangeColumnCount);
@@ -466,7 +466,7 @@ namespace FarPoint.Win.Spread
 						// view column and row counts.
 						spreadRects.Add(new CellSpanInfo(cell.Row, cell.Column, cell.RowCount, cell.ColumnCount, vcols[0].Start + left, vrows[0].Start + top, width, height, cell.ViewColumn, cell.ViewRow, 2, -1, -1, -1, -1, cell.ViewColumnCount, cell.ViewRowCount));
 					} else {
-						spreadRects.Add(new CellSpanInfo(cell.Row, cell.Column, cell.RowCount, cell.ColumnCount, vcols[0].Start + vcols[0].StartPlusCount - left - width, vrows[0].Start + top, width, height, cell.ViewColumn, cell.ViewRow, 2, -1, -1, -1, -1, cell.ViewColumnCount, cell.ViewRowCount));
+						spreadRects.Add(new CellSpanInfo(cell.Row, cell.Column, cell.RowCount, cell.ColumnCount, vcols[0].Start + vcols[0].Width - left - width, vrows[0].Start + top, width, height, cell.ViewColumn, cell.ViewRow, 2, -1, -1, -1, -1, cell.ViewColumnCount, cell.ViewRowCount));
 					}
 				}
 			}

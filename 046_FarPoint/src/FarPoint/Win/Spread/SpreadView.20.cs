@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread
 
         private BandRange FindRowPaneById(int index)
         {
-            return GetRowPanes(true).FindSegmentById(index);
+            return GetRowPanes(true).GetSegment(index);
         }
 
         private BandRange GetRowPaneSegment(int rowViewportIndex, int index)
@@ -690,7 +690,7 @@ namespace FarPoint.Win.Spread
 
         private ColumnSegment FindColumnPaneById(int index)
         {
-            return GetColumnPanes().FindSegmentById(index);
+            return GetColumnPanes().GetSegment(index);
         }
 
         private ColumnSegment GetColumnPaneSegment(int columnViewportIndex, int index)
@@ -868,12 +868,12 @@ namespace FarPoint.Win.Spread
                 ColumnSegment segment = panes[i];
                 if (IsLeftToRight())
                 {
-                    if (Math.Max(segment.Start, segment.Start + segment.Size - RESIZE_WIDTH) <= x && x < segment.Start + segment.Size + RESIZE_WIDTH && (sheetView.GetRowHeaderColumnResizable(segment.Index) || this.spreadControl.IsDesignerBehaviorEnabled))
+                    if (Math.Max(segment.Start, segment.Start + segment.Width - RESIZE_WIDTH) <= x && x < segment.Start + segment.Width + RESIZE_WIDTH && (sheetView.GetRowHeaderColumnResizable(segment.Index) || this.spreadControl.IsDesignerBehaviorEnabled))
                     {
                         return segment;
                     }
                 }
-                else if (segment.Start - RESIZE_WIDTH <= x && x < Math.Min(segment.Start + RESIZE_WIDTH, segment.Start + segment.Size))
+                else if (segment.Start - RESIZE_WIDTH <= x && x < Math.Min(segment.Start + RESIZE_WIDTH, segment.Start + segment.Width))
                 {
                     if (sheetView.GetRowHeaderColumnResizable(segment.Index) || this.spreadControl.IsDesignerBehaviorEnabled)
                     {
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread
                     // Unlike the row version, the first-column check runs only when the
                     // trailing-edge check fails. A match with no hidden column falls through to
                     // the normal search.
-                    if (segment.Index < lastColumn && IsWithinResizeRange(x, segment.Start, segment.Size, leftToRight))
+                    if (segment.Index < lastColumn && IsWithinResizeRange(x, segment.Start, segment.Width, leftToRight))
                     {
                         int hiddenColumn = -1;
                         int col = NextNonPinnedIndex(segment.Index, frozenColumnCount, layout.RowBands);
@@ -1105,7 +1105,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (hiddenColumn != -1)
                         {
-                            return new ColumnSegment(hiddenColumn, segment.Start + segment.Size, 0);
+                            return new ColumnSegment(hiddenColumn, segment.Start + segment.Width, 0);
                         }
                     }
                     else
@@ -1136,14 +1136,14 @@ namespace FarPoint.Win.Spread
                 for (int i = panes.Count - 1; i >= 0; i--)
                 {
                     segment = panes[i];
-                    if (!skipZeroSize || this.ResizeZeroIndicator != FarPoint.Win.Spread.ResizeZeroIndicator.Default || segment.Size != 0)
+                    if (!skipZeroSize || this.ResizeZeroIndicator != FarPoint.Win.Spread.ResizeZeroIndicator.Default || segment.Width != 0)
                     {
                         if (IsLeftToRight())
                         {
                             // A left-to-right hit requires either touch input or a sizeable
                             // column. The leading tolerance is added only for segments that are
                             // not the first one.
-                            if (Math.Max(segment.Start - (first.Start < segment.Start ? leadingTolerance : 0), segment.Start + segment.Size - tolerance) <= x && x < segment.Start + segment.Size + tolerance && (IsTouchStatus || sheetView.GetColumnSizeable(segment.Index)))
+                            if (Math.Max(segment.Start - (first.Start < segment.Start ? leadingTolerance : 0), segment.Start + segment.Width - tolerance) <= x && x < segment.Start + segment.Width + tolerance && (IsTouchStatus || sheetView.GetColumnSizeable(segment.Index)))
                             {
                                 return segment;
                             }
@@ -1152,10 +1152,10 @@ namespace FarPoint.Win.Spread
                         {
                             // In right-to-left layout the grip is around Start. Touch may extend
                             // it up to the segment's far end, except for the first segment.
-                            int end = segment.Start + segment.Size;
+                            int end = segment.Start + segment.Width;
                             if (segment.Start - tolerance <= x)
                             {
-                                if (x < Math.Min(segment.Start + tolerance, end + (end < first.Start + first.Size ? leadingTolerance : 0)))
+                                if (x < Math.Min(segment.Start + tolerance, end + (end < first.Start + first.Width ? leadingTolerance : 0)))
                                 {
                                     if (IsTouchStatus || sheetView.GetColumnSizeable(segment.Index))
                                     {

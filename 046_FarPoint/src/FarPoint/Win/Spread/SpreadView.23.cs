@@ -1081,8 +1081,8 @@ namespace FarPoint.Win.Spread
                 ColumnSegment viewport = presentColumns[presentColumns.Count - 1];
                 bool invertedDirection = IsRightToLeftLayout();
                 int dsWidth = invertedDirection
-                    ? viewport.Left - viewportLayout.FooterX
-                    : viewportLayout.FooterX + viewportLayout.FooterWidth - viewport.Right;
+                    ? viewport.Start - viewportLayout.FooterX
+                    : viewportLayout.FooterX + viewportLayout.FooterWidth - viewport.End;
                 if (dsWidth != 0)
                 {
                     viewportLayout.FooterWidth -= dsWidth;
@@ -1400,14 +1400,14 @@ namespace FarPoint.Win.Spread
                     var presentedColumns = GetColumnPane(columnViewportIndex, true);
                     ColumnSegment lastColumn = IsRightToLeftLayout() && presentedColumns.Count > 0
                         ? presentedColumns[0]
-                        : presentedColumns.GetTrailingSegment(true);
+                        : presentedColumns.GetRightmost(true);
 
                     if (lastColumn == null)
                     {
                         return 0;
                     }
 
-                    int viewportEnd = lastColumn.Left + lastColumn.Width;
+                    int viewportEnd = lastColumn.Start + lastColumn.Width;
                     int viewportStart;
 
                     // In right-to-left layout the columns run leftward, so the width is measured
@@ -1417,10 +1417,10 @@ namespace FarPoint.Win.Spread
                         viewportEnd -= GetViewportLeftOffset(columnViewportIndex);
                         viewportStart = GetViewportX(columnViewportIndex);
 
-                        var firstColumn = presentedColumns.GetLastSegment(true);
+                        var firstColumn = presentedColumns.GetRightmost(true);
                         if (firstColumn != null)
                         {
-                            return viewportEnd - Math.Max(firstColumn.Left, viewportStart);
+                            return viewportEnd - Math.Max(firstColumn.Start, viewportStart);
                         }
                     }
                     else
@@ -1473,7 +1473,7 @@ namespace FarPoint.Win.Spread
                 if (rowViewportIndex < viewportInfo.RowPaneCount && rowViewportIndex != -1)
                 {
                     var presented = GetRowPane(rowViewportIndex, true);
-                    BandRange viewport = presented.GetLastSegment(true);
+                    BandRange viewport = presented.GetBottommost(true);
                     if (viewport == null)
                     {
                         return 0;

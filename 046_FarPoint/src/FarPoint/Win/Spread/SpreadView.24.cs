@@ -1223,7 +1223,7 @@ namespace FarPoint.Win.Spread
                             // The last laid-out segment counts as past the pane when it ends at or
                             // before the pane's right edge. In that case the result is the next
                             // column index.
-                            if (lastCol.Origin + lastCol.Length <= this.GetViewportX(columnViewportIndex) + this.GetViewportWidth(columnViewportIndex, true))
+                            if (lastCol.Start + lastCol.Width <= this.GetViewportX(columnViewportIndex) + this.GetViewportWidth(columnViewportIndex, true))
                             {
                                 colIndex++;
                             }

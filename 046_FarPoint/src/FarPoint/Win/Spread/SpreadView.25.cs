@@ -173,7 +173,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
       {
         ColumnSegment lastSegment = bandRanges[columnPane + 1][bandRanges[columnPane + 1].Count - 1];
         if (lastSegment != null)
-          lastSegmentIndex = lastSegment.p_a;
+          lastSegmentIndex = lastSegment.Index;
       }
       if (columnPane == frozenColumnPane || !scrollByIndex || sheet.IsChartsheet)
       {
@@ -200,7 +200,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
       leftColumn = newLeftColumn;
       ColumnSegment segment = null;
       if (bandRanges != null && bandRanges[columnPane + 1] != null)
-        segment = bandRanges[columnPane + 1].m_b(leftColumn);
+        segment = bandRanges[columnPane + 1].GetSegment(leftColumn);
       if (updateView)
       {
         if (!columnGroupBar && !columnIndicatorActive)
@@ -314,7 +314,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
               if (segment != null)
               {
                 int scrollFrom = paneLeft;
-                int scrollTo = segment.p_b + leftOffset;
+                int scrollTo = segment.Start + leftOffset;
                 int top = layout.RowBandTop;
                 int height = layout.RowBandHeight + layout.ContentHeight + layout.Flags;
                 Rectangle rectangle = new Rectangle(paneLeft, top, paneLeft + paneWidth, top + height);
@@ -357,7 +357,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
               {
                 // Moving left measures from the old pixel offset, so the shift runs the other way.
                 int scrollFrom = paneLeft - oldOffset;
-                int scrollTo = segment.p_b;
+                int scrollTo = segment.Start;
                 int top = layout.RowBandTop;
                 int height = layout.RowBandHeight + layout.ContentHeight + layout.Flags;
                 Rectangle rectangle = new Rectangle(paneLeft, top, paneLeft + paneWidth, top + height);

@@ -287,7 +287,7 @@ namespace FarPoint.Win.Spread
                     BandRange topBand = null;
                     if (rowBandLists != null && (object)rowBandLists[rowPane + 1] != null)
                     {
-                        topBand = rowBandLists[rowPane + 1].FindBand(topRow);
+                        topBand = rowBandLists[rowPane + 1].GetSegment(topRow);
                     }
                     // Column header and footer highlights follow the selection. They are
                     // invalidated before the row layout is rebuilt without a full reset.
@@ -1127,7 +1127,7 @@ namespace FarPoint.Win.Spread
                 index = columns.Count - 1;
                 lastIndex = 0;
             }
-            result.X = columns[index].Left;
+            result.X = columns[index].Start;
             result.Y = rows[0].Start;
             BandRange lastRow = rows[rows.Count - 1];
             // Height and width are only reduced to end at the last row or column. The result is
@@ -1137,9 +1137,9 @@ namespace FarPoint.Win.Spread
                 result.Height = ((lastRow.Start + lastRow.Count) + lastRow.Trailing) - result.Y;
             }
             ColumnSegment lastColumn = columns[lastIndex];
-            if ((lastColumn.Left + lastColumn.Width) < (result.X + result.Width))
+            if ((lastColumn.Start + lastColumn.Width) < (result.X + result.Width))
             {
-                result.Width = (lastColumn.Left + lastColumn.Width) - result.X;
+                result.Width = (lastColumn.Start + lastColumn.Width) - result.X;
             }
             return result;
         }

@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread
                 for (int rowIndex = 0; rowIndex < rowInfos.Count; rowIndex++)
                 {
                     global::ColumnSegment rowInfo = rowInfos[rowIndex];
-                    if (rowInfo.m_b(Rectangle.Truncate(paintRect)))
+                    if (rowInfo.Intersects(Rectangle.Truncate(paintRect)))
                     {
                         if (isVpRtoLDirection)
                         {
@@ -125,13 +125,13 @@ namespace FarPoint.Win.Spread
                             // always the one chosen here. The line is shifted inward by that
                             // inset.
                             int gridLineSize = isVpRtoLDirection ? horizGridLine.GetRightInset() : horizGridLine.GetLeftInset();
-                            System.Drawing.PointF start = new System.Drawing.PointF(rowInfo.p_b + gridLineSize, paintRect.Y);
-                            System.Drawing.PointF end = new System.Drawing.PointF(rowInfo.p_b + gridLineSize, paintRect.Y + paintRect.Height);
-                            zoomHatch.AddRightSegment(start, end, rowInfo.p_c, paintRect.Height);
+                            System.Drawing.PointF start = new System.Drawing.PointF(rowInfo.Start + gridLineSize, paintRect.Y);
+                            System.Drawing.PointF end = new System.Drawing.PointF(rowInfo.Start + gridLineSize, paintRect.Y + paintRect.Height);
+                            zoomHatch.AddRightSegment(start, end, rowInfo.Width, paintRect.Height);
 
-                            start = new System.Drawing.PointF(rowInfo.p_b + rowInfo.p_c, paintRect.Y);
-                            end = new System.Drawing.PointF(rowInfo.p_b + rowInfo.p_c, paintRect.Y + paintRect.Height);
-                            zoomHatch.AddLeftSegment(start, end, rowInfo.p_c, paintRect.Height);
+                            start = new System.Drawing.PointF(rowInfo.Start + rowInfo.Width, paintRect.Y);
+                            end = new System.Drawing.PointF(rowInfo.Start + rowInfo.Width, paintRect.Y + paintRect.Height);
+                            zoomHatch.AddLeftSegment(start, end, rowInfo.Width, paintRect.Height);
                         }
                         else
                         {
@@ -140,18 +140,18 @@ namespace FarPoint.Win.Spread
                             // grid.
                             if (_IsCalledFirstTime == true)
                             {
-                                System.Drawing.PointF startPoint = new System.Drawing.PointF(rowInfo.p_b, paintRect.Y);
-                                System.Drawing.PointF endPoint = new System.Drawing.PointF(rowInfo.p_b, paintRect.Y + paintRect.Height);
-                                zoomHatch.AddRightSegment(startPoint, endPoint, rowInfo.p_c, paintRect.Height);
+                                System.Drawing.PointF startPoint = new System.Drawing.PointF(rowInfo.Start, paintRect.Y);
+                                System.Drawing.PointF endPoint = new System.Drawing.PointF(rowInfo.Start, paintRect.Y + paintRect.Height);
+                                zoomHatch.AddRightSegment(startPoint, endPoint, rowInfo.Width, paintRect.Height);
                                 _IsCalledFirstTime = false;
                             }
-                            System.Drawing.PointF start = new System.Drawing.PointF(rowInfo.p_b, paintRect.Y);
-                            System.Drawing.PointF end = new System.Drawing.PointF(rowInfo.p_b, paintRect.Y + paintRect.Height);
-                            zoomHatch.AddLeftSegment(start, end, rowInfo.p_c, paintRect.Height);
+                            System.Drawing.PointF start = new System.Drawing.PointF(rowInfo.Start, paintRect.Y);
+                            System.Drawing.PointF end = new System.Drawing.PointF(rowInfo.Start, paintRect.Y + paintRect.Height);
+                            zoomHatch.AddLeftSegment(start, end, rowInfo.Width, paintRect.Height);
 
-                            start = new System.Drawing.PointF(rowInfo.p_b + rowInfo.p_c, paintRect.Y);
-                            end = new System.Drawing.PointF(rowInfo.p_b + rowInfo.p_c, paintRect.Y + paintRect.Height);
-                            zoomHatch.AddRightSegment(start, end, rowInfo.p_c, paintRect.Height);
+                            start = new System.Drawing.PointF(rowInfo.Start + rowInfo.Width, paintRect.Y);
+                            end = new System.Drawing.PointF(rowInfo.Start + rowInfo.Width, paintRect.Y + paintRect.Height);
+                            zoomHatch.AddRightSegment(start, end, rowInfo.Width, paintRect.Height);
                         }
                     }
                 }
@@ -170,22 +170,22 @@ namespace FarPoint.Win.Spread
 
                     // The clip rectangle starts no earlier than the first band, so a merge that
                     // begins before the visible page is clipped only from the page start.
-                    var left = Math.Max(mergeGroup.ViewColumn, rowInfos[0].p_b);
+                    var left = Math.Max(mergeGroup.ViewColumn, rowInfos[0].Start);
                     var top = Math.Max(mergeGroup.ViewRow, columnInfos[0].Start);
 
                     // Bands that are not in the current view return null and add no size. A merge
                     // that extends past the page therefore clips only its visible part.
                     for (int colIndex = mergeGroup.Row; colIndex < mergeGroup.Row + mergeGroup.RowCount; colIndex++)
                     {
-                        global::ColumnSegment colInfo = rowInfos.m_b(colIndex);
+                        global::ColumnSegment colInfo = rowInfos.GetSegment(colIndex);
                         if (colInfo != null)
                         {
-                            mergeWidth += colInfo.p_c;
+                            mergeWidth += colInfo.Width;
                         }
                     }
                     for (int rowIndex2 = mergeGroup.Column; rowIndex2 < mergeGroup.Column + mergeGroup.ColumnCount; rowIndex2++)
                     {
-                        global::BandRange rowInfo = columnInfos.m_b(rowIndex2);
+                        global::BandRange rowInfo = columnInfos.GetSegment(rowIndex2);
                         if (rowInfo != null)
                         {
                             mergeHeight += rowInfo.Count;
@@ -828,9 +828,9 @@ namespace FarPoint.Win.Spread
                     _graphics = global::GraphicsRenderer.MeasureGraphics;
 
                 int columnFrom = columnInfos[0].Origin;
-                int rowFrom = rowInfos[0].p_a;
+                int rowFrom = rowInfos[0].Index;
                 int columnTo = columnInfos[columnInfos.Count - 1].Origin;
-                int rowTo = rowInfos[rowInfos.Count - 1].p_a;
+                int rowTo = rowInfos[rowInfos.Count - 1].Index;
                 // The span query is limited to the rows and columns in the given bands, from the
                 // first band's index to the last one's, inclusive.
                 var enumerator = spans.GetEnumerator(columnFrom, rowFrom, columnTo - columnFrom + 1, rowTo - rowFrom + 1);
@@ -840,7 +840,7 @@ namespace FarPoint.Win.Spread
                     CellRange span = (CellRange)enumerator.Current;
                     if (span.Intersects(columnFrom, rowFrom, columnTo - columnFrom + 1, rowTo - rowFrom + 1))
                     {
-                        int startX = rowInfos[0].p_b;
+                        int startX = rowInfos[0].Start;
                         int startY = columnInfos[0].Start;
                         int width = 0;
                         int height = 0;
@@ -946,9 +946,9 @@ namespace FarPoint.Win.Spread
                     _graphics = global::GraphicsRenderer.MeasureGraphics;
 
                 int columnFrom = columnInfos[0].Origin;
-                int rowFrom = rowInfos[0].p_a;
+                int rowFrom = rowInfos[0].Index;
                 int columnTo = columnInfos[columnInfos.Count - 1].Origin;
-                int rowTo = rowInfos[rowInfos.Count - 1].p_a;
+                int rowTo = rowInfos[rowInfos.Count - 1].Index;
                 int sheetIndex = sheetView.RalraNo.Sheets.IndexOf(sheetView);
                 var enumerator = spans.GetEnumerator(columnFrom, rowFrom, columnTo - columnFrom + 1, rowTo - rowFrom + 1);
                 while (enumerator.MoveNext())
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread
                         // widths are not doubled.
                         int columnsWidthScale = showFormulas ? 2 : 1;
                         int startX = columnInfos[0].Start;
-                        int startY = rowInfos[0].p_b;
+                        int startY = rowInfos[0].Start;
                         int width = 0;
                         int height = 0;
                         if (!IsLeftToRight())

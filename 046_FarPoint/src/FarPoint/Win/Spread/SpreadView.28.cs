@@ -42,10 +42,10 @@ namespace FarPoint.Win.Spread
                 }
                 // The first and last row and column segments bound the printed block. Their p_b
                 // values are the page origin that span offsets are moved from.
-                int num = rowSegments[0].p_a;
-                int num2 = columnSegments[0].p_a;
-                int num3 = rowSegments[rowSegments.Count - 1].p_a;
-                int num4 = columnSegments[columnSegments.Count - 1].p_a;
+                int num = rowSegments[0].Origin;
+                int num2 = columnSegments[0].Index;
+                int num3 = rowSegments[rowSegments.Count - 1].Origin;
+                int num4 = columnSegments[columnSegments.Count - 1].Index;
                 bool isRTLColumnPrinting = IsRightToLeftLayout();
                 int sheetIndex = sheetView.RalraNo.Sheets.IndexOf(sheetView);
                 // The span enumerator is asked only for the block from the first to the last
@@ -62,8 +62,8 @@ namespace FarPoint.Win.Spread
                         // With formulas displayed, column widths are doubled before zoom. A
                         // 60-unit column at zoom 0.5 prints 60 wide instead of 30.
                         int num5 = isFormulasDisplayed ? 2 : 1;
-                        int num6 = columnSegments[0].p_b;
-                        int num7 = rowSegments[0].p_b;
+                        int num6 = columnSegments[0].Start;
+                        int num7 = rowSegments[0].Start;
                         int num8 = 0;
                         int num11 = 0;
                         if (isRTLColumnPrinting)
@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                rowSegments.m_c(firstRow, out num18);
+                rowSegments.FindFrom(firstRow, out num18);
             }
             if ((sheetView.PrintInfo.ba > 0) && (num4 > -1) && (firstColumn > num4))
             {
@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                columnSegments.m_g(firstColumn, out num20);
+                columnSegments.FindFrom(firstColumn, out num20);
             }
             // A lookup that finds no segment gives a negative index. Then nothing is added for
             // this range.
@@ -269,8 +269,8 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            int num22 = rowSegments[num18].p_a;
-            int coord = columnSegments[num20].p_a;
+            int num22 = rowSegments[num18].Origin;
+            int coord = columnSegments[num20].Index;
             // This is true when the reference segment's row or column lies inside the clipped
             // bounds. Only then do the entries carry those bounds; otherwise all four are -1.
             bool flag3 = ((num2 <= num22) && (num22 <= num3)) || ((num4 <= coord) && (coord <= num5));
@@ -282,8 +282,8 @@ namespace FarPoint.Win.Spread
                 FarPoint.Win.Spread.Model.CellRange range2 = (FarPoint.Win.Spread.Model.CellRange) spanCellsIterator.Current;
                 if (range2.Intersects(startRow, startColumn, endRow - startRow + 1, endColumn - startColumn + 1))
                 {
-                    int num23 = columnSegments[num20].p_b;
-                    int num24 = rowSegments[num18].p_b;
+                    int num23 = columnSegments[num20].Start;
+                    int num24 = rowSegments[num18].Start;
                     int num25 = 0;
                     int num28 = 0;
                     if (!IsLeftToRight())
@@ -669,11 +669,11 @@ namespace FarPoint.Win.Spread
                     {
                         return;
                     }
-                    int num16 = columnSegments[num15].p_a;
-                    int num17 = rowSegments[num14].p_a;
+                    int num16 = columnSegments[num15].Index;
+                    int num17 = rowSegments[num14].Origin;
                     bool flag3 = ((num2 <= num17) && (num17 <= num3)) || ((num4 <= num16) && (num16 <= num5));
-                    int num18 = columnSegments[num15].p_b;
-                    int num19 = rowSegments[num14].p_b;
+                    int num18 = columnSegments[num15].Start;
+                    int num19 = rowSegments[num14].Start;
                     int num20 = 0;
                     int num21 = 0;
                     if (!IsLeftToRight())

@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
                     // "12:3". The table is created inside this call, so a cached image is reused
                     // only within this call. All cached images are disposed near the end of the
                     // painted branch.
-                    string key = itemEntries[0].Origin.ToString() + ":" + viewColumnEntries[0].p_a.ToString();
+                    string key = itemEntries[0].Origin.ToString() + ":" + viewColumnEntries[0].Index.ToString();
                     if (!hashtable.ContainsKey(key))
                     {
                         hashtable.Add(key, image);
@@ -389,7 +389,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int l = 0; l < viewColumnEntries.Count; l++)
                     {
-                        previewIconsWidth += viewColumnEntries[l].p_c;
+                        previewIconsWidth += viewColumnEntries[l].Width;
                     }
                 }
                 if (printSheet.PrintInfo.ShowGrid)
@@ -405,9 +405,9 @@ namespace FarPoint.Win.Spread
                     {
                         Rectangle viewportBounds = default(Rectangle);
                         if (IsLeftToRight())
-                            viewportBounds.X = viewColumnEntries[0].p_b;
+                            viewportBounds.X = viewColumnEntries[0].Start;
                         else
-                            viewportBounds.X = viewColumnEntries[viewColumnEntries.Count - 1].p_b;
+                            viewportBounds.X = viewColumnEntries[viewColumnEntries.Count - 1].Start;
                         viewportBounds.Y = itemEntries[0].Start;
                         for (int k = 0; k < itemEntries.Count; k++)
                         {
@@ -422,7 +422,7 @@ namespace FarPoint.Win.Spread
                         }
                         for (int j = 0; j < viewColumnEntries.Count; j++)
                         {
-                            viewportBounds.Width += viewColumnEntries[j].p_c;
+                            viewportBounds.Width += viewColumnEntries[j].Width;
                         }
 
                         GraphicsState borderState = graphicsA.Save();
@@ -490,8 +490,8 @@ namespace FarPoint.Win.Spread
                         // index inclusive. For example, columns 5 to 9 give (9 - 5) + 1 = 5. Both
                         // lists stay null when there are no columns or no sparkline context, and
                         // the has flags below follow that.
-                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_c.m_k(itemEntry.Origin, viewColumnEntries[0].p_a, (viewColumnEntries[count - 1].p_a - viewColumnEntries[0].p_a) + 1) : null;
-                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_b.m_k(itemEntry.Origin, viewColumnEntries[0].p_a, (viewColumnEntries[count - 1].p_a - viewColumnEntries[0].p_a) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_c.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_b.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
 
                         bool hasSparklines = overLappingSparkLine != null;
                         bool hasFormulaSparklines = overLappingFormulaSparkLine != null;
@@ -512,9 +512,9 @@ namespace FarPoint.Win.Spread
                             for (int colPos = 0; colPos < count; colPos++)
                             {
                                 columnEntry = viewColumnEntries[colPos];
-                                if (columnEntry.m_b(printRect))
+                                if (columnEntry.Intersects(printRect))
                                 {
-                                    int columnIndex = columnEntry.p_a;
+                                    int columnIndex = columnEntry.Index;
                                     int rowIndex = itemEntry.Origin;
                                     rowEntry = viewEntries.m_c(rowIndex, columnIndex);
                                     bool noFormulaSparkline = true;
@@ -528,7 +528,7 @@ namespace FarPoint.Win.Spread
                                                 if (startX < 0)
                                                 {
                                                     sC = colPos;
-                                                    startX = columnEntry.p_b;
+                                                    startX = columnEntry.Start;
                                                     // In right-to-left layout, startX begins at the
                                                     // right edge of the first column in the run. The
                                                     // run's total width is subtracted just before
@@ -536,10 +536,10 @@ namespace FarPoint.Win.Spread
                                                     // edge.
                                                     if (rightFrozen)
                                                     {
-                                                        startX += columnEntry.p_c;
+                                                        startX += columnEntry.Width;
                                                     }
                                                 }
-                                                width += columnEntry.p_c;
+                                                width += columnEntry.Width;
                                                 noSparkline = false;
                                                 break;
                                             }
@@ -555,13 +555,13 @@ namespace FarPoint.Win.Spread
                                                 if (startX < 0)
                                                 {
                                                     sC = colPos;
-                                                    startX = columnEntry.p_b;
+                                                    startX = columnEntry.Start;
                                                     if (rightFrozen)
                                                     {
-                                                        startX += columnEntry.p_c;
+                                                        startX += columnEntry.Width;
                                                     }
                                                 }
-                                                width += columnEntry.p_c;
+                                                width += columnEntry.Width;
                                                 noFormulaSparkline = false;
                                                 break;
                                             }
@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             containerStete = graphicsA.Save();
                                             if (rowEntry != null && pdfGraphics == null)
-                                                graphicsA.IntersectClip(new Rectangle(columnEntry.p_b - clipLeft, itemEntry.Start - clipTop, columnEntry.p_c + clipLeft + clipRight, itemEntry.Count + clipTop));
+                                                graphicsA.IntersectClip(new Rectangle(columnEntry.Start - clipLeft, itemEntry.Start - clipTop, columnEntry.Width + clipLeft + clipRight, itemEntry.Count + clipTop));
                                         }
                                         else
                                         {
@@ -686,11 +686,11 @@ namespace FarPoint.Win.Spread
                                 int previewX;
                                 if (rightFrozen)
                                 {
-                                    previewX = viewColumnEntries[viewColumnEntries.Count - 1].p_b;
+                                    previewX = viewColumnEntries[viewColumnEntries.Count - 1].Start;
                                 }
                                 else
                                 {
-                                    previewX = viewColumnEntries[0].p_b;
+                                    previewX = viewColumnEntries[0].Start;
                                 }
                                 Rectangle previewRect = new Rectangle(previewX, y, previewIconsWidth, height);
                                 if (pdfGraphics == null)
@@ -755,11 +755,11 @@ namespace FarPoint.Win.Spread
                 }
                 // The right-hand gap is filled only when the last column ends before the right
                 // edge of the print range. The fill's height comes from the body bounds.
-                if ((columnEntry.p_b + columnEntry.p_c) < (printSheet.PrintInfo.PrintRange.X + printSheet.PrintInfo.PrintRange.Width))
+                if ((columnEntry.Start + columnEntry.Width) < (printSheet.PrintInfo.PrintRange.X + printSheet.PrintInfo.PrintRange.Width))
                 {
                     RectangleF rect = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.CurrentPageIndex, true);
                     SolidBrush brush = new SolidBrush(color);
-                    rightFill = new Rectangle(columnEntry.p_b + columnEntry.p_c, (int) rect.Y, (areaX + areaWidth) - (columnEntry.p_b + columnEntry.p_c), (int) rect.Height);
+                    rightFill = new Rectangle(columnEntry.Start + columnEntry.Width, (int) rect.Y, (areaX + areaWidth) - (columnEntry.Start + columnEntry.Width), (int) rect.Height);
                     if (pdfGraphics != null)
                     {
                         pdfGraphics.FillRectangle(brush, rightFill);

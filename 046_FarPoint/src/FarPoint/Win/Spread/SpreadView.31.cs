@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread
                                         // pageClipX and pageClipY are where the first laid-out
                                         // segment starts on each axis. They are 0 when the layout
                                         // is empty.
-                                        int pageClipX = (vzs.Count == 0) ? 0 : vzs[0].p_b;
+                                        int pageClipX = (vzs.Count == 0) ? 0 : vzs[0].Start;
                                         int pageClipY = (wns.Count == 0) ? 0 : wns[0].Start;
                                         if (this.IsRightToLeftLayout())
                                         {
@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread
                                         // The split pass only runs when the page's first laid-out
                                         // segment starts exactly at a split start. That is, the
                                         // page begins at the repeated split range.
-                                        if ((((rowSplit != -1) && (vzs.Count > 0)) && (vzs[0].p_a == rowSplit)) || (((columnSplit != -1) && (wns.Count > 0)) && (wns[0].Origin == columnSplit)))
+                                        if ((((rowSplit != -1) && (vzs.Count > 0)) && (vzs[0].Index == rowSplit)) || (((columnSplit != -1) && (wns.Count > 0)) && (wns[0].Origin == columnSplit)))
                                         {
                                             if ((rectangle2.Width > 0) && (rectangle2.Height > 0))
                                             {
@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread
                                                     {
                                                         for (int n = rowSplitTop; n <= rowSplitBottom2; n++)
                                                         {
-                                                            ColumnSegment vy2 = vzs.m_b(n);
+                                                            ColumnSegment vy2 = vzs.GetSegment(n);
                                                             if (vy2 == null)
                                                             {
                                                                 break;
@@ -277,8 +277,8 @@ namespace FarPoint.Win.Spread
                                                             {
                                                                 region = new Region(System.Drawing.Rectangle.Empty);
                                                             }
-                                                            region.Union(new System.Drawing.Rectangle(vy2.p_b, pageClipY, vy2.p_c, pageBottom));
-                                                            size3.Width += vy2.p_c;
+                                                            region.Union(new System.Drawing.Rectangle(vy2.Start, pageClipY, vy2.Width, pageBottom));
+                                                            size3.Width += vy2.Width;
                                                         }
                                                     }
                                                 }
@@ -295,7 +295,7 @@ namespace FarPoint.Win.Spread
                                                         Region item = null;
                                                         for (int num11 = columnSplitLeft; num11 <= columnSplitRight; num11++)
                                                         {
-                                                            BandRange wm2 = wns.m_b(num11);
+                                                            BandRange wm2 = wns.GetSegment(num11);
                                                             if (wm2 == null)
                                                             {
                                                                 break;
@@ -390,17 +390,17 @@ namespace FarPoint.Win.Spread
                                         {
                                             Region clip = pdfgfx.Clip;
                                             RectangleF rect = clip.GetBounds(graphics);
-                                            BandRange wm3 = wns.m_b(maxColumns);
+                                            BandRange wm3 = wns.GetSegment(maxColumns);
                                             if ((wm3 != null) && (wm3.Start > rect.Y))
                                             {
                                                 rect.Height -= wm3.Start - rect.Y;
                                                 rect.Y = wm3.Start;
                                             }
-                                            ColumnSegment vy3 = vzs.m_b(maxRows);
-                                            if ((vy3 != null) && (vy3.p_b > rect.X))
+                                            ColumnSegment vy3 = vzs.GetSegment(maxRows);
+                                            if ((vy3 != null) && (vy3.Start > rect.X))
                                             {
-                                                rect.Width -= vy3.p_b - rect.X;
-                                                rect.X = vy3.p_b;
+                                                rect.Width -= vy3.Start - rect.X;
+                                                rect.X = vy3.Start;
                                             }
                                             rect.Intersect(printableRect);
                                             pdfgfx.ResetClip();
@@ -548,7 +548,7 @@ namespace FarPoint.Win.Spread
                             // Embedded controls follow the same pane walk. This code does not
                             // index-guard vzs[0] and wns[0] here, so it assumes both layouts have
                             // at least one segment.
-                            if (((rowSplit != -1) && (vzs[0].p_a == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
+                            if (((rowSplit != -1) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
                             {
                                 controlContainer.SetViewport((rowSplit == -1) ? maxRows : rowSplit, (columnSplit == -1) ? maxColumns : columnSplit, (rowSplitBottom == -1) ? index4 : rowSplitBottom, (columnSplitRight == -1) ? index5 : columnSplitRight);
                                 if ((clipRect.Width > 0) && (clipRect.Height > 0))
@@ -666,11 +666,11 @@ namespace FarPoint.Win.Spread
                             notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState._n[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_c;
                             // When the page starts at a split range, notes in the split range are
                             // printed first. Then the page's own range is set again and printed.
-                            if (((rowSplit != -1) && (vzs[0].p_a == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
+                            if (((rowSplit != -1) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
                             {
-                                notesContainer.LeftColumn = ((rowSplit != -1) && (vzs[0].p_a == rowSplit)) ? rowSplit : notesContainer.LeftColumn;
+                                notesContainer.LeftColumn = ((rowSplit != -1) && (vzs[0].Index == rowSplit)) ? rowSplit : notesContainer.LeftColumn;
                                 notesContainer.TopRow = ((columnSplit != -1) && (wns[0].Origin == columnSplit)) ? columnSplit : notesContainer.TopRow;
-                                notesContainer.RightColumn = ((rowSplitBottom != -1) && (vzs[0].p_a == rowSplit)) ? rowSplitBottom : notesContainer.RightColumn;
+                                notesContainer.RightColumn = ((rowSplitBottom != -1) && (vzs[0].Index == rowSplit)) ? rowSplitBottom : notesContainer.RightColumn;
                                 notesContainer.BottomRow = ((num23 != -1) && (wns[0].Origin == columnSplit)) ? num23 : notesContainer.BottomRow;
                                 if (pdfgfx != null)
                                 {

@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread
                                     state2 = cell.Save();
                                     if (pdfGraphics != null)
                                     {
-                                        cellClip = new Rectangle(row.Left - spanLeft, column.Start - spanTop, row.Width + spanLeft + spanRight, column.Count + spanTop);
+                                        cellClip = new Rectangle(row.Start - spanLeft, column.Start - spanTop, row.Width + spanLeft + spanRight, column.Count + spanTop);
                                         // The cell clip replaces the PDF clip, so it is first cut
                                         // down to the visible page bounds.
                                         cellClip.Intersect(pdfClip);
@@ -212,14 +212,14 @@ namespace FarPoint.Win.Spread
                                     }
                                     else
                                     {
-                                        cell.IntersectClip(new Rectangle(row.Left - spanLeft, column.Start - spanTop, row.Width + spanLeft + spanRight, column.Count + spanTop));
+                                        cell.IntersectClip(new Rectangle(row.Start - spanLeft, column.Start - spanTop, row.Width + spanLeft + spanRight, column.Count + spanTop));
                                     }
                                 }
                                 else
                                 {
                                     viewRow = column.Origin;
                                     viewColumn = row.Index;
-                                    cellX = row.Left;
+                                    cellX = row.Start;
                                     cellY = column.Start;
                                     cellWidth = row.Width;
                                     cellHeight = column.Count;
@@ -480,11 +480,11 @@ namespace FarPoint.Win.Spread
                                 {
                                     // In right-to-left layout the last column band is the leftmost
                                     // one.
-                                    left = aryRow[aryRow.Count - 1].Left;
+                                    left = aryRow[aryRow.Count - 1].Start;
                                 }
                                 else
                                 {
-                                    left = aryRow[0].Left;
+                                    left = aryRow[0].Start;
                                 }
 
                                 // Placed below the last cell painted in this band.
@@ -524,15 +524,15 @@ namespace FarPoint.Win.Spread
                 // the last band ends at 100, a 20-wide strip is filled.
                 column = aryColumn[aryColumn.Count - 1];
                 row = aryRow[aryRow.Count - 1];
-                if (row.Left + row.Width < sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width)
+                if (row.Start + row.Width < sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width)
                 {
                     if (pdfGraphics != null)
                     {
-                        pdfGraphics.FillRectangle(brush, row.Left + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Left + row.Width), height);
+                        pdfGraphics.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
                     }
                     else
                     {
-                        cell.FillRectangle(brush, row.Left + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Left + row.Width), height);
+                        cell.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
                     }
                 }
                 // The false form of GetHeaderBounds gives the bottom limit for this check. The

@@ -167,9 +167,9 @@ namespace FarPoint.Win.Spread
 							for (int j = 0; j < columnBands.Count; j++)
 							{
 								columnBand = columnBands[j];
-								if (columnBand.m_b(values))
+								if (columnBand.Intersects(values))
 								{
-									columnHeaderSpanCell = spanLayout.m_c(rowBand.Origin, columnBand.p_a);
+									columnHeaderSpanCell = spanLayout.m_c(rowBand.Origin, columnBand.Index);
 									IRenderer renderer;
 									VisualStyles visualStyles;
 									if (columnHeaderSpanCell != null)
@@ -177,8 +177,8 @@ namespace FarPoint.Win.Spread
 										// Borders are widened only on the band that starts the
 										// span, so adjacent bands of the same span do not each add
 										// border overlap.
-										int leftExtend = ((columnHeaderSpanCell.Row == columnBand.p_a) ? borderLeft : 0);
-										int rightExtend = ((columnHeaderSpanCell.Row == columnBand.p_a) ? borderRight : 0);
+										int leftExtend = ((columnHeaderSpanCell.Row == columnBand.Index) ? borderLeft : 0);
+										int rightExtend = ((columnHeaderSpanCell.Row == columnBand.Index) ? borderRight : 0);
 										int topExtend = ((columnHeaderSpanCell.Column == rowBand.Origin) ? borderTop : 0);
 										cellRow = columnHeaderSpanCell.Level;
 										cellColumn = columnHeaderSpanCell.Depth;
@@ -192,22 +192,22 @@ namespace FarPoint.Win.Spread
 											// For PDF the span clip is also intersected with the
 											// visible area, so it never reaches outside the page's
 											// header region.
-											values4 = new System.Drawing.Rectangle(columnBand.p_b - leftExtend, rowBand.Start - topExtend, columnBand.p_c + leftExtend + rightExtend, rowBand.Count + topExtend);
+											values4 = new System.Drawing.Rectangle(columnBand.Start - leftExtend, rowBand.Start - topExtend, columnBand.Width + leftExtend + rightExtend, rowBand.Count + topExtend);
 											values4.Intersect(values3);
 											g.SetClip(values4, CombineMode.Replace);
 										}
 										else
 										{
-											graphics3.IntersectClip(new System.Drawing.Rectangle(columnBand.p_b - leftExtend, rowBand.Start - topExtend, columnBand.p_c + leftExtend + rightExtend, rowBand.Count + topExtend));
+											graphics3.IntersectClip(new System.Drawing.Rectangle(columnBand.Start - leftExtend, rowBand.Start - topExtend, columnBand.Width + leftExtend + rightExtend, rowBand.Count + topExtend));
 										}
 									}
 									else
 									{
 										cellRow = rowBand.Origin;
-										cellColumn = columnBand.p_a;
-										cellLeft = columnBand.p_b;
+										cellColumn = columnBand.Index;
+										cellLeft = columnBand.Start;
 										cellTop = rowBand.Start;
-										cellWidth = columnBand.p_c;
+										cellWidth = columnBand.Width;
 										cellHeight = rowBand.Count;
 										if (g != null)
 										{
@@ -453,17 +453,17 @@ namespace FarPoint.Win.Spread
 					columnBand = columnBands[columnBands.Count - 1];
 					// Space to the right of the last column band, up to the header area's right
 					// edge, is filled so no stale content shows there.
-					if (columnBand.p_b + columnBand.p_c < sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width)
+					if (columnBand.Start + columnBand.Width < sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width)
 					{
 						float num15 = values2.Y;
 						float height = values2.Height;
 						if (g != null)
 						{
-							g.FillRectangle(brush, (float)(columnBand.p_b + columnBand.p_c), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.p_b + columnBand.p_c), height);
+							g.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.Start + columnBand.Width), height);
 						}
 						else
 						{
-							graphics3.FillRectangle(brush, (float)(columnBand.p_b + columnBand.p_c), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.p_b + columnBand.p_c), height);
+							graphics3.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.Start + columnBand.Width), height);
 						}
 					}
 					float y = values2.Bottom;
@@ -598,9 +598,9 @@ namespace FarPoint.Win.Spread
 						for (int j = 0; j < columnBands.Count; j++)
 						{
 							columnBand = columnBands[j];
-							if (columnBand.m_b(values2))
+							if (columnBand.Intersects(values2))
 							{
-								spanCell = spanLayout.m_c(rowBand.Origin, columnBand.p_a);
+								spanCell = spanLayout.m_c(rowBand.Origin, columnBand.Index);
 								// When table corners are not allowed the whole corner is treated
 								// as a single span covering every band, so it paints as one cell.
 								if (!sheet.AllowTableCorner)
@@ -616,15 +616,15 @@ namespace FarPoint.Win.Spread
 									cornerWidth = spanCell.ViewColumnCount;
 									cornerHeight = spanCell.ViewRowCount;
 									state2 = graphics.Save();
-									graphics.IntersectClip(new System.Drawing.Rectangle(columnBand.p_b, rowBand.Start, columnBand.p_c, rowBand.Count));
+									graphics.IntersectClip(new System.Drawing.Rectangle(columnBand.Start, rowBand.Start, columnBand.Width, rowBand.Count));
 								}
 								else
 								{
 									cornerRow = rowBand.Origin;
-									cornerColumn = columnBand.p_a;
-									cornerLeft = columnBand.p_b;
+									cornerColumn = columnBand.Index;
+									cornerLeft = columnBand.Start;
 									cornerTop = rowBand.Start;
-									cornerWidth = columnBand.p_c;
+									cornerWidth = columnBand.Width;
 									cornerHeight = rowBand.Count;
 								}
 								if (noBorder)
@@ -817,9 +817,9 @@ namespace FarPoint.Win.Spread
 			if (rowPanes.Count > 0 && colPanes.Count > 0 && !sheetCornerSpanModel.IsEmpty())
 			{
 				int firstRow = rowPanes[0].Origin;
-				int firstColumn = colPanes[0].p_a;
+				int firstColumn = colPanes[0].Index;
 				int lastRow = rowPanes[rowPanes.Count - 1].Origin;
-				int lastColumn = colPanes[colPanes.Count - 1].p_a;
+				int lastColumn = colPanes[colPanes.Count - 1].Index;
 				int defaultRowHeaderColumnWidth = this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth;
 				int defaultColumnHeaderRowHeight = this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight;
 				// Only spans touching the range of visible bands are enumerated; the Intersects
@@ -830,7 +830,7 @@ namespace FarPoint.Win.Spread
 					FarPoint.Win.Spread.Model.CellRange cellRange = (FarPoint.Win.Spread.Model.CellRange)enumerator.Current;
 					if (cellRange.Intersects(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1))
 					{
-						int x = colPanes[0].p_b;
+						int x = colPanes[0].Start;
 						int y = rowPanes[0].Start;
 						int spanWidth = 0;
 						int spanHeight = 0;

@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The alternating-row index is the row origin modulo AltRowCount, so
                     // AltRowCount must not be zero here or the modulo throws.
-                    sheetView.SheetCornerStyleModel.GetCompositeInfo(rowItems[0].Origin, columnItems[0].Origin, rowItems[0].Origin % sheetView.SheetCornerStyleModel.AltRowCount, styleInfo);
+                    sheetView.SheetCornerStyleModel.GetCompositeInfo(rowItems[0].Origin, columnItems[0].Index, rowItems[0].Origin % sheetView.SheetCornerStyleModel.AltRowCount, styleInfo);
                     styleInfo.GetAppearance(appearance);
                     visualStyles2 = ((appearance.VisualStyles == VisualStyles.Default) ? visualStyles : appearance.VisualStyles);
                 }
@@ -126,10 +126,10 @@ namespace FarPoint.Win.Spread
                         for (int j = 0; j < columnItems.Count; j++)
                         {
                             columnSegment = columnItems[j];
-                            if (columnSegment.OverlapsCoreBands(rectDuplicated))
+                            if (columnSegment.Intersects(rectDuplicated))
                             {
                                 num12++;
-                                span = cornerCells.FindSpan(rowBand.Origin, columnSegment.Origin);
+                                span = cornerCells.FindSpan(rowBand.Origin, columnSegment.Index);
                                 // When table corners are off, the whole corner is treated as one
                                 // span covering every row and column item at the corner rectangle.
                                 if (!sheetView.AllowTableCorner)
@@ -143,8 +143,8 @@ namespace FarPoint.Win.Spread
                                     // The border widths are added to this clip only on the sides
                                     // that match the tested origins, so borders shared with a
                                     // neighbour are not cut off.
-                                    int num13 = span.Row == columnSegment.Origin ? num5 : 0;
-                                    int num14 = span.Row == columnSegment.Origin ? num6 : 0;
+                                    int num13 = span.Row == columnSegment.Index ? num5 : 0;
+                                    int num14 = span.Row == columnSegment.Index ? num6 : 0;
                                     int num15 = span.Column == rowBand.Origin ? num7 : 0;
                                     num8 = span.Level;
                                     num9 = span.Depth;
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                                     graphicsState2 = graphics.Save();
                                     if (sheetView.AllowTableCorner)
                                     {
-                                        graphics.IntersectClip(new System.Drawing.Rectangle(columnSegment.Start - num13, rowBand.Start - num15, columnSegment.Size + num13 + num14, rowBand.Count + num15));
+                                        graphics.IntersectClip(new System.Drawing.Rectangle(columnSegment.Start - num13, rowBand.Start - num15, columnSegment.Width + num13 + num14, rowBand.Count + num15));
                                     }
                                     else
                                     {
@@ -168,10 +168,10 @@ namespace FarPoint.Win.Spread
                                     // bounds straight from the current row band and column
                                     // segment.
                                     num8 = rowBand.Origin;
-                                    num9 = columnSegment.Origin;
+                                    num9 = columnSegment.Index;
                                     num10 = columnSegment.Start;
                                     num11 = rowBand.Start;
-                                    cellWidth = columnSegment.Size;
+                                    cellWidth = columnSegment.Width;
                                     cellHeight = rowBand.Count;
                                 }
                                 // Style is composed per cell, so styleInfo holds the values of the
@@ -505,9 +505,9 @@ namespace FarPoint.Win.Spread
             if (rowItems.Count > 0 && columnItems.Count > 0 && !sheetSpanModel.IsEmpty())
             {
                 int firstRow = rowItems[0].Origin;
-                int firstColumn = columnItems[0].Origin;
+                int firstColumn = columnItems[0].Index;
                 int lastRow = rowItems[rowItems.Count - 1].Origin;
-                int lastColumn = columnItems[columnItems.Count - 1].Origin;
+                int lastColumn = columnItems[columnItems.Count - 1].Index;
                 // The query covers the indexes from the first to the last visible origin. For
                 // example, first row 0 and last row 2 give a count of 3.
                 System.Collections.IEnumerator enumerator = sheetSpanModel.GetEnumerator(firstRow, firstColumn, lastRow - firstRow + 1, lastColumn - firstColumn + 1);
@@ -560,7 +560,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            cornerCells.Add(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, columnItems[0].Start + columnItems[0].Size - num - num3, rowItems[0].Start + num2, num3, num4));
+                            cornerCells.Add(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, columnItems[0].Start + columnItems[0].Width - num - num3, rowItems[0].Start + num2, num3, num4));
                         }
                     }
                 }

@@ -117,7 +117,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
           for (int v = 0; v < columnSpan.Count; v++)
           {
             columnSegment = columnSpan[v];
-            if (columnSegment.ClipWith(adt))
+            if (columnSegment.Intersects(adt))
             {
               // Reset for every cell, so after the check below it is always v on this path and
               // never -2.
@@ -148,13 +148,13 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
                 {
                   // The per-cell PDF clip is cut down to the viewport clip, so a span can never
                   // paint outside the visible footer area.
-                  pdfCol = new Rectangle(columnSegment.Start - leftPadding, rowBand.Start - leftHiddenEdgeWidth, columnSegment.Size + leftPadding + rightPadding, rowBand.Count + leftHiddenEdgeWidth);
+                  pdfCol = new Rectangle(columnSegment.Start - leftPadding, rowBand.Start - leftHiddenEdgeWidth, columnSegment.Width + leftPadding + rightPadding, rowBand.Count + leftHiddenEdgeWidth);
                   pdfCol.Intersect(pdfColumnViewport);
                   pdfGraphics.SetClip(pdfCol, CombineMode.Replace);
                 }
                 else
                 {
-                  g.IntersectClip(new Rectangle(columnSegment.Start - leftPadding, rowBand.Start - leftHiddenEdgeWidth, columnSegment.Size + leftPadding + rightPadding, rowBand.Count + leftHiddenEdgeWidth));
+                  g.IntersectClip(new Rectangle(columnSegment.Start - leftPadding, rowBand.Start - leftHiddenEdgeWidth, columnSegment.Width + leftPadding + rightPadding, rowBand.Count + leftHiddenEdgeWidth));
                 }
               }
               else
@@ -164,7 +164,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
                 column = columnSegment.Index;
                 x = columnSegment.Start;
                 y = rowBand.Start;
-                width = columnSegment.Size;
+                width = columnSegment.Width;
                 height = rowBand.Count;
                 if (pdfGraphics != null)
                   pdfCol = pdfColumnViewport;
@@ -325,16 +325,16 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
       ColumnSegment firstColumnSegment = columnSpan[0];
       int viewX = firstColumnSegment.Start;
       int viewY = firstRowBand.Start;
-      int viewWidth = firstColumnSegment.Size;
+      int viewWidth = firstColumnSegment.Width;
       if (columnSpan.Count > 1)
-        viewWidth = columnSegment.Start - viewX + columnSegment.Size;
+        viewWidth = columnSegment.Start - viewX + columnSegment.Width;
 
       // In right-to-left layout the last segment is leftmost, so the span runs from its start to
       // the end of the first segment.
       if (IsRightToLeftLayout())
       {
         viewX = columnSegment.Start > 0 ? columnSegment.Start : 0;
-        viewWidth = firstColumnSegment.Start + firstColumnSegment.Size;
+        viewWidth = firstColumnSegment.Start + firstColumnSegment.Width;
       }
 
 
@@ -355,14 +355,14 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
       rowBand = rowSpan[rowSpan.Count - 1];
       // Any area right of the last column up to the header bounds is filled with the transparent
       // brush.
-      if (columnSegment.Start + columnSegment.Size < sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width)
+      if (columnSegment.Start + columnSegment.Width < sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width)
       {
         float fillY = rectangle.Y;
         float fillHeight = rectangle.Height;
         if (pdfGraphics != null)
-          pdfGraphics.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Size), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Size), fillHeight);
+          pdfGraphics.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
         else
-          g.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Size), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Size), fillHeight);
+          g.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
       }
 
       // Any area below the last footer row is filled the same way, down to the bottom of the

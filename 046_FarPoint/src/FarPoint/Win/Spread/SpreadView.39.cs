@@ -62,10 +62,10 @@ namespace FarPoint.Win.Spread
                 for (int i = 0; i < segmentCount; i++)
                 {
                     ColumnSegment segment = segments[i];
-                    int viewColumn = segment.p_a;
-                    int left = segment.p_b;
+                    int viewColumn = segment.Index;
+                    int left = segment.Start;
                     int top = barBounds.Y;
-                    int width = segment.p_c;
+                    int width = segment.Width;
                     int height = layout.Flags;
                     // Zero-width segments are hidden columns; they get no cell, border or
                     // selection paint.
@@ -191,19 +191,19 @@ namespace FarPoint.Win.Spread
                 {
                     // Example: bar from 0 to 500, last segment at 400 wide 60: gray fills 460 to
                     // 500, width 40.
-                    if (lastSegment.p_b + lastSegment.p_c < barBounds.X + barBounds.Width)
-                        PaintGrayArea(graphics, lastSegment.p_b + lastSegment.p_c, barBounds.Y, barBounds.X + barBounds.Width - (lastSegment.p_b + lastSegment.p_c), barBounds.Height);
+                    if (lastSegment.Start + lastSegment.Width < barBounds.X + barBounds.Width)
+                        PaintGrayArea(graphics, lastSegment.Start + lastSegment.Width, barBounds.Y, barBounds.X + barBounds.Width - (lastSegment.Start + lastSegment.Width), barBounds.Height);
                     var firstSegment = segments[0];
-                    if (firstSegment.p_b > barBounds.X)
-                        PaintGrayArea(graphics, barBounds.X, barBounds.Y, firstSegment.p_b - barBounds.X, barBounds.Height);
+                    if (firstSegment.Start > barBounds.X)
+                        PaintGrayArea(graphics, barBounds.X, barBounds.Y, firstSegment.Start - barBounds.X, barBounds.Height);
                 }
                 else
                 {
-                    if (barBounds.X < lastSegment.p_b)
-                        PaintGrayArea(graphics, barBounds.X, barBounds.Y, lastSegment.p_b - barBounds.X, barBounds.Height);
+                    if (barBounds.X < lastSegment.Start)
+                        PaintGrayArea(graphics, barBounds.X, barBounds.Y, lastSegment.Start - barBounds.X, barBounds.Height);
                     var firstSegment = segments[0];
-                    if (firstSegment.p_b + firstSegment.p_c < barBounds.X + barBounds.Width)
-                        PaintGrayArea(graphics, firstSegment.p_b + firstSegment.p_c, barBounds.Y, barBounds.X + barBounds.Width - (firstSegment.p_b + firstSegment.p_c), barBounds.Height);
+                    if (firstSegment.Start + firstSegment.Width < barBounds.X + barBounds.Width)
+                        PaintGrayArea(graphics, firstSegment.Start + firstSegment.Width, barBounds.Y, barBounds.X + barBounds.Width - (firstSegment.Start + firstSegment.Width), barBounds.Height);
                 }
             }
             else
@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread
             // With the enhanced indicator, a zero-size column still gets a hit zone of at least
             // HitTestWidth each side, 2 * HitTestWidth in all, so it can be grabbed and widened
             // back.
-            if (ResizeZeroIndicator == ResizeZeroIndicator.Enhanced && (first.p_c == 0 || last.p_c == 0))
+            if (ResizeZeroIndicator == ResizeZeroIndicator.Enhanced && (first.Width == 0 || last.Width == 0))
             {
                 offset = Math.Max(HitTestWidth, offset);
                 size = Math.Max(2 * HitTestWidth, size);
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
                 int target = GetResizeTargetIndex(false, sheet);
                 // The touch gripper applies only when the resize target lies within first..last;
                 // the zone then grows to the gripper image width, centred on the edge.
-                if (first.p_a <= target && last.p_a >= target)
+                if (first.Index <= target && last.Index >= target)
                 {
                     Image bitmap = FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(SpreadView).Assembly, "FarPoint.Win.Spread.SpreadResources.ResizeGripperHor.png", spreadControl.BaseZoomFactor);
                     size = Math.Max(size, bitmap.Width);
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread
 
         private bool CalculateRowGripRect(bool atTop, int index, CellSpanInfo span, BandRange band, ColumnSegment segment, ref int hitStart, ref int gripStart, ref int hitSize, ref int gripSize, ref bool touchGrip, int bandCount, RowSegmentList bands, bool extendToHidden, out GrapeCity.Drawing.Rect rect)
         {
-            rect = new GrapeCity.Drawing.Rect(segment.p_b, band.Start, segment.p_d, band.StartPlusCount);
+            rect = new GrapeCity.Drawing.Rect(segment.Start, band.Start, segment.End, band.StartPlusCount);
             if (atTop)
             {
                 // A top edge strictly inside a merged span cannot be resized, unless every band
@@ -445,7 +445,7 @@ namespace FarPoint.Win.Spread
                     hitSize = (gripSize = HitTestHeight);
                 }
                 touchGrip = false;
-                rect = new GrapeCity.Drawing.Rect(segment.p_b, gripStart, segment.p_d, gripStart + gripSize);
+                rect = new GrapeCity.Drawing.Rect(segment.Start, gripStart, segment.End, gripStart + gripSize);
             }
             else
             {
@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread
                     if (lastVisible == index)
                         length -= HitTestHeight;
                 }
-                rect = new GrapeCity.Drawing.Rect(segment.p_b, start, segment.p_d, start + length);
+                rect = new GrapeCity.Drawing.Rect(segment.Start, start, segment.End, start + length);
             }
             return true;
         }
@@ -507,20 +507,20 @@ namespace FarPoint.Win.Spread
 
         private bool CalculateColumnGripRect(bool atLeft, int index, CellSpanInfo span, ColumnSegment segment, BandRange band, ref int hitStart, ref int gripStart, ref int hitSize, ref int gripSize, ref bool touchGrip, int segmentCount, ColumnSegmentList segments, bool reversed, bool extendToHidden, out GrapeCity.Drawing.Rect rect)
         {
-            rect = new GrapeCity.Drawing.Rect(segment.p_b, band.Start, segment.p_d, band.StartPlusCount);
+            rect = new GrapeCity.Drawing.Rect(segment.Start, band.Start, segment.End, band.StartPlusCount);
             if (atLeft)
             {
-                bool insideSpan = span.Row < segment.p_a && segment.p_a < span.Row + span.RowCount - 1;
+                bool insideSpan = span.Row < segment.Index && segment.Index < span.Row + span.RowCount - 1;
                 if (insideSpan)
                 {
                     int previous = index - 1;
-                    while (previous > -1 && segments[previous].p_a >= span.Row && segments[previous].p_c == 0)
+                    while (previous > -1 && segments[previous].Index >= span.Row && segments[previous].Width == 0)
                         previous--;
-                    insideSpan = previous > -1 && span.Row <= segments[previous].p_a;
+                    insideSpan = previous > -1 && span.Row <= segments[previous].Index;
                 }
                 if (insideSpan)
                     return false;
-                hitStart = (gripStart = segment.p_b - HitTestWidth);
+                hitStart = (gripStart = segment.Start - HitTestWidth);
                 if (index < segmentCount - 1)
                 {
                     hitSize = (gripSize = 2 * HitTestWidth);
@@ -534,18 +534,18 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                int start = segment.p_b;
-                int length = segment.p_c;
+                int start = segment.Start;
+                int length = segment.Width;
                 int firstVisible = index;
                 if (index > 0)
                 {
-                    for (int position = firstVisible; position >= 0 && segments[position].p_a >= span.Row; position--)
+                    for (int position = firstVisible; position >= 0 && segments[position].Index >= span.Row; position--)
                     {
-                        if (segments[position].p_c != 0)
+                        if (segments[position].Width != 0)
                             firstVisible = position;
                     }
                 }
-                bool previousHidden = firstVisible > 0 ? (segments[firstVisible - 1].p_c == 0) : false;
+                bool previousHidden = firstVisible > 0 ? (segments[firstVisible - 1].Width == 0) : false;
                 if (previousHidden)
                 {
                     // In a reversed (right-to-left) layout the hidden neighbour is on the opposite
@@ -572,16 +572,16 @@ namespace FarPoint.Win.Spread
                 int hiddenCount = 1;
                 bool nextHidden = false;
                 int lastVisible = index;
-                for (int position = index; position < segmentCount && segments[position].p_a <= span.LastRow; position++)
+                for (int position = index; position < segmentCount && segments[position].Index <= span.LastRow; position++)
                 {
-                    if (segments[position].p_c != 0)
+                    if (segments[position].Width != 0)
                         lastVisible = position;
                 }
-                while (lastVisible + hiddenCount < segmentCount && (nextHidden = (segments[lastVisible + hiddenCount].p_c == 0)))
+                while (lastVisible + hiddenCount < segmentCount && (nextHidden = (segments[lastVisible + hiddenCount].Width == 0)))
                     hiddenCount++;
                 if (!nextHidden)
                     hiddenCount--;
-                int reach = segments[lastVisible].p_a + hiddenCount;
+                int reach = segments[lastVisible].Index + hiddenCount;
                 if (hiddenCount > 0 && reach >= span.Row + span.RowCount - 1)
                 {
                     // Reversed layout mirrors the trailing case: the start moves forward instead
@@ -689,7 +689,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
                 else
-                    previousHidden = (segments[index - 1].p_c == 0);
+                    previousHidden = (segments[index - 1].Width == 0);
                 if (previousHidden)
                 {
                     if (reversed)
@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Only a hidden next segment trims the zone; the last segment, or one followed by
                 // a visible segment, keeps its size.
-                if (index >= segmentCount - 1 || segments[index + 1].p_c != 0)
+                if (index >= segmentCount - 1 || segments[index + 1].Width != 0)
                     return;
                 if (reversed)
                 {
@@ -732,7 +732,7 @@ namespace FarPoint.Win.Spread
 
         private bool ShouldShowColumnGrip(ColumnSegment segment, bool enabled, int segmentCount, ColumnSegmentList segments, int index, ref bool hiddenGrip, Rectangle bounds)
         {
-            if (segment.p_c == 0 && (index < segmentCount - 1 && segments[index + 1].p_c > 0 || index == segmentCount - 1))
+            if (segment.Width == 0 && (index < segmentCount - 1 && segments[index + 1].Width > 0 || index == segmentCount - 1))
             {
                 hiddenGrip = true;
             }

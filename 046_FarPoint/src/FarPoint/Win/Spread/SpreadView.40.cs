@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
                 // VisualStyles replaces the sheet value unless it is Auto.
                 if (visibleRowRange != null && visibleRowRange.Count > 0 && visibleColumnRange != null && visibleColumnRange.Count > 0)
                 {
-                    sheetView.ColumnHeaderStyleModel.GetCompositeInfo(visibleRowRange[0].Origin, sheetView.GetModelColumnFromViewColumn(visibleColumnRange[0].p_a), visibleRowRange[0].Origin % sheetView.ColumnHeaderStyleModel.AltRowCount, styleInfo);
+                    sheetView.ColumnHeaderStyleModel.GetCompositeInfo(visibleRowRange[0].Origin, sheetView.GetModelColumnFromViewColumn(visibleColumnRange[0].Index), visibleRowRange[0].Origin % sheetView.ColumnHeaderStyleModel.AltRowCount, styleInfo);
                     styleInfo.GetAppearance(appearance);
                     headerVisualStyles = appearance.VisualStyles == VisualStyles.Auto ? visualStyles : appearance.VisualStyles;
                 }
@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread
                         // Columns outside the paint area are skipped, unless zero-width grip
                         // indicators are on. In that case they are still processed, flagged as
                         // outsideClip, so a grip for a hidden neighbour can be drawn.
-                        if (!columnSegment.m_b(paintBounds))
+                        if (!columnSegment.Intersects(paintBounds))
                         {
                             if (ResizeZeroIndicator == 0)
                             {
@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread
                             continue;
                         }
 
-                        CellSpanInfo spanInfo = physicalCellRange.m_c(rowBand.Origin, columnSegment.p_a);
+                        CellSpanInfo spanInfo = physicalCellRange.m_c(rowBand.Origin, columnSegment.Index);
                         int headerRow;
                         int viewColumn;
                         int cellX;
@@ -251,8 +251,8 @@ namespace FarPoint.Win.Spread
                         // and first row, so interior segments of the span do not draw it again.
                         if (spanInfo != null)
                         {
-                            int spanLeft = ((spanInfo.Row == columnSegment.p_a) ? borderLeft : 0);
-                            int spanRight = ((spanInfo.Row == columnSegment.p_a) ? borderRight : 0);
+                            int spanLeft = ((spanInfo.Row == columnSegment.Index) ? borderLeft : 0);
+                            int spanRight = ((spanInfo.Row == columnSegment.Index) ? borderRight : 0);
                             int spanTop = ((spanInfo.Column == rowBand.Origin) ? borderTop : 0);
                             headerRow = spanInfo.Level;
                             viewColumn = spanInfo.Depth;
@@ -260,8 +260,8 @@ namespace FarPoint.Win.Spread
                             cellY = spanInfo.ViewRow;
                             cellWidth = spanInfo.ViewColumnCount;
                             cellHeight = spanInfo.ViewRowCount;
-                            int gripX = columnSegment.p_b;
-                            int gripWidth = columnSegment.p_c;
+                            int gripX = columnSegment.Start;
+                            int gripWidth = columnSegment.Width;
                             bool clipToSpan = true;
                             // With enhanced grips, the grip calculation may widen or shift the
                             // span bounds. If it reports false, the cell is not painted at all.
@@ -286,10 +286,10 @@ namespace FarPoint.Win.Spread
                         else
                         {
                             headerRow = rowBand.Origin;
-                            viewColumn = columnSegment.p_a;
-                            cellX = columnSegment.p_b;
+                            viewColumn = columnSegment.Index;
+                            cellX = columnSegment.Start;
                             cellY = rowBand.Start;
-                            cellWidth = columnSegment.p_c;
+                            cellWidth = columnSegment.Width;
                             cellHeight = rowBand.Count;
                             if (ResizeZeroIndicator == ResizeZeroIndicator.Enhanced)
                             {
@@ -437,12 +437,12 @@ namespace FarPoint.Win.Spread
                         appearance.IsLocked = rowPosition == 0;
                         appearance.IsReadOnly = rowPosition == visibleRowRange.Count - 1;
                         appearance.IsHovered = columnPosition == 0;
-                        appearance.IsSelected = !isPrintExcluded && ((hasSheetView && columnSegment.p_a == lastVisibleColumn) || (!hasSheetView && columnPosition == visibleColumnRange.Count - 1));
+                        appearance.IsSelected = !isPrintExcluded && ((hasSheetView && columnSegment.Index == lastVisibleColumn) || (!hasSheetView && columnPosition == visibleColumnRange.Count - 1));
                         ColumnSegment lastSegment = visibleColumnRange[visibleColumnRange.Count - 1];
                         // The last segment counts as a full column only if it ends inside the
                         // pane. If it is cut off, the column before it is used instead.
-                        int lastFullColumn = ((lastSegment.p_b + lastSegment.p_c > paneBounds.X + paneBounds.Width) ? (lastSegment.p_a - 1) : lastSegment.p_a);
-                        appearance.IsDropped = columnSegment.p_a == lastFullColumn;
+                        int lastFullColumn = ((lastSegment.Start + lastSegment.Width > paneBounds.X + paneBounds.Width) ? (lastSegment.Index - 1) : lastSegment.Index);
+                        appearance.IsDropped = columnSegment.Index == lastFullColumn;
                         // Table headers are drawn only on the bottom visible header row, and their
                         // text comes from the table's header row in the data.
                         bool isTableHeader = hasTableHeader && viewColumn >= tableStartColumn && viewColumn <= tableEndColumn && rowPosition == rowCount - 1;
@@ -520,8 +520,8 @@ namespace FarPoint.Win.Spread
                             // segment's own column instead of the span's anchor column.
                             if (PaintSelectionBorder && spreadControl.PaintSelectionHeader && cellSpanPolicy != 0)
                             {
-                                isColumnSelected = sheetView.SelectionModel.IsSelected(-1, columnSegment.p_a);
-                                columnContainsSelection = (sheetView.SelectionModel.IsAnyCellInColumnSelected(columnSegment.p_a) || sheetView.ActiveColumnIndex == columnSegment.p_a);
+                                isColumnSelected = sheetView.SelectionModel.IsSelected(-1, columnSegment.Index);
+                                columnContainsSelection = (sheetView.SelectionModel.IsAnyCellInColumnSelected(columnSegment.Index) || sheetView.ActiveColumnIndex == columnSegment.Index);
                             }
                         }
 
@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else if (hoverSegment != null && !SkipFooterInvalidation)
                                 {
-                                    mouseOverColumn = hoverSegment.p_a == viewColumn;
+                                    mouseOverColumn = hoverSegment.Index == viewColumn;
                                 }
                                 else if (SkipFooterInvalidation)
                                 {
@@ -931,7 +931,7 @@ namespace FarPoint.Win.Spread
                                 new Point(cellX - 1, cellY + cellHeight - markerBaseSize)
                                     }, FillMode.Winding);
                                 }
-                                else if ((!rightToLeftLayout && dropTargetColumn == viewColumn + 1 && viewColumn == visibleColumnRange[visibleColumnRange.Count - 1].p_a) || (rightToLeftLayout && dropTargetColumn == -1 && viewColumn == 0))
+                                else if ((!rightToLeftLayout && dropTargetColumn == viewColumn + 1 && viewColumn == visibleColumnRange[visibleColumnRange.Count - 1].Index) || (rightToLeftLayout && dropTargetColumn == -1 && viewColumn == 0))
                                 {
                                     graphics.FillPolygon(Brushes.Red, new Point[3]
                                     {
@@ -997,26 +997,26 @@ namespace FarPoint.Win.Spread
                 // right-to-left layout, the last column sits on the left side.
                 if (IsLeftToRight())
                 {
-                    if (lastColumn.p_b + lastColumn.p_c < paneBounds.X + paneBounds.Width)
+                    if (lastColumn.Start + lastColumn.Width < paneBounds.X + paneBounds.Width)
                     {
-                        PaintGrayArea(graphics, lastColumn.p_b + lastColumn.p_c, paneBounds.Y, paneBounds.X + paneBounds.Width - (lastColumn.p_b + lastColumn.p_c), paneBounds.Height);
+                        PaintGrayArea(graphics, lastColumn.Start + lastColumn.Width, paneBounds.Y, paneBounds.X + paneBounds.Width - (lastColumn.Start + lastColumn.Width), paneBounds.Height);
                     }
 
-                    if (firstColumn.p_b > paneBounds.X)
+                    if (firstColumn.Start > paneBounds.X)
                     {
-                        PaintGrayArea(graphics, paneBounds.X, paneBounds.Y, firstColumn.p_b - paneBounds.X, paneBounds.Height);
+                        PaintGrayArea(graphics, paneBounds.X, paneBounds.Y, firstColumn.Start - paneBounds.X, paneBounds.Height);
                     }
                 }
                 else
                 {
-                    if (paneBounds.X < lastColumn.p_b)
+                    if (paneBounds.X < lastColumn.Start)
                     {
-                        PaintGrayArea(graphics, paneBounds.X, paneBounds.Y, lastColumn.p_b - paneBounds.X, paneBounds.Height);
+                        PaintGrayArea(graphics, paneBounds.X, paneBounds.Y, lastColumn.Start - paneBounds.X, paneBounds.Height);
                     }
 
-                    if (firstColumn.p_b + firstColumn.p_c < paneBounds.Right)
+                    if (firstColumn.Start + firstColumn.Width < paneBounds.Right)
                     {
-                        PaintGrayArea(graphics, firstColumn.p_b + firstColumn.p_c, paneBounds.Y, paneBounds.Right - firstColumn.p_b - firstColumn.p_c, paneBounds.Height);
+                        PaintGrayArea(graphics, firstColumn.Start + firstColumn.Width, paneBounds.Y, paneBounds.Right - firstColumn.Start - firstColumn.Width, paneBounds.Height);
                     }
                 }
 

@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
                             top = range.ViewRow;
                             widthCell = range.ViewColumnCount;
                             heightCell = range.ViewRowCount;
-                            int clipLeft = column.Left;
+                            int clipLeft = column.Start;
                             int clipWidth = column.Width;
                             bool realClip = true;
                             GcDrawing.Rect bounds;
@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread
                         {
                             mRow = row.Origin;
                             mColumn = column.Index;
-                            left = column.Left;
+                            left = column.Start;
                             top = row.Start;
                             widthCell = column.Width;
                             heightCell = row.Count;
@@ -380,7 +380,7 @@ namespace FarPoint.Win.Spread
                         // lastFullColumn is the last column whose right edge fits inside the band.
                         // If the last segment is cut off by the viewport edge, the column before
                         // it is used.
-                        if (lastSegment.Left + lastSegment.Width > rect.X + rect.Width)
+                        if (lastSegment.Start + lastSegment.Width > rect.X + rect.Width)
                             lastFullColumn = lastSegment.Index - 1;
                         else
                             lastFullColumn = lastSegment.Index;
@@ -757,13 +757,13 @@ namespace FarPoint.Win.Spread
                 // painted.
                 if (!(styleInfo.Renderer is IRangeSelectionRenderer))
                 {
-                    int borderFooter1 = firstColumn.Left;
+                    int borderFooter1 = firstColumn.Start;
                     int borderFooter2 = firstRow.Start;
-                    int borderFooter3 = lastColumn.Left + lastColumn.Width;
+                    int borderFooter3 = lastColumn.Start + lastColumn.Width;
                     if (IsRightToLeftLayout())
                     {
-                        borderFooter1 = lastColumn.Left > 0 ? lastColumn.Left : 0;
-                        borderFooter3 = firstColumn.Left + firstColumn.Width;
+                        borderFooter1 = lastColumn.Start > 0 ? lastColumn.Start : 0;
+                        borderFooter3 = firstColumn.Start + firstColumn.Width;
                     }
 
                     // ContainsSelection is switched off only for this line and put back in the
@@ -795,25 +795,25 @@ namespace FarPoint.Win.Spread
                 // is filled gray. In right-to-left layout the last column lies on the left.
                 if (IsLeftToRight())
                 {
-                    if (lastColumn.Left + lastColumn.Width < rect.X + rect.Width)
+                    if (lastColumn.Start + lastColumn.Width < rect.X + rect.Width)
                     {
-                        PaintGrayArea(g, lastColumn.Left + lastColumn.Width, rect.Y, rect.X + rect.Width - (lastColumn.Left + lastColumn.Width), rect.Height);
+                        PaintGrayArea(g, lastColumn.Start + lastColumn.Width, rect.Y, rect.X + rect.Width - (lastColumn.Start + lastColumn.Width), rect.Height);
                     }
-                    if (firstColumn.Left > rect.X)
+                    if (firstColumn.Start > rect.X)
                     {
-                        PaintGrayArea(g, rect.X, rect.Y, firstColumn.Left - rect.X, rect.Height);
+                        PaintGrayArea(g, rect.X, rect.Y, firstColumn.Start - rect.X, rect.Height);
                     }
                 }
                 else
                 {
-                    if (rect.X < lastColumn.Left)
+                    if (rect.X < lastColumn.Start)
                     {
-                        PaintGrayArea(g, rect.X, rect.Y, lastColumn.Left - rect.X, rect.Height);
+                        PaintGrayArea(g, rect.X, rect.Y, lastColumn.Start - rect.X, rect.Height);
                     }
-                    if (firstColumn.Left + firstColumn.Width < rect.Right)
+                    if (firstColumn.Start + firstColumn.Width < rect.Right)
                     {
-                        PaintGrayArea(g, firstColumn.Left + firstColumn.Width, rect.Y, rect.Right -
-                                                                            firstColumn.Left - firstColumn.Width,
+                        PaintGrayArea(g, firstColumn.Start + firstColumn.Width, rect.Y, rect.Right -
+                                                                            firstColumn.Start - firstColumn.Width,
                             rect.Height);
                     }
                 }

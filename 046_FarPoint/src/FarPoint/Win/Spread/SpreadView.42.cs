@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread
                 // Draw only when the selection's visible column span overlaps the span from the
                 // first to the last column segment of this pane. Selections wholly off to either
                 // side are skipped.
-                if (columnIdx <= item2.p_a && lastColumnIdx >= item.p_a && columnIdx <= lastColumnIdx)
+                if (columnIdx <= item2.Index && lastColumnIdx >= item.Index && columnIdx <= lastColumnIdx)
                 {
                     bool wholeColumns = range.Column == -1;
                     int x;
@@ -132,58 +132,58 @@ namespace FarPoint.Win.Spread
                     // extent.
                     if (paintEvent.RightToLeft)
                     {
-                        int lastOrigin = item2.p_a;
-                        x = item2.p_b;
+                        int lastOrigin = item2.Index;
+                        x = item2.Start;
                         if (!wholeColumns && lastColumnIdx < lastOrigin)
                         {
                             // Narrow to the segment found for the selection's last column. If none
                             // is found, or it lies before the selection's first column, nothing of
                             // this selection is in the pane.
-                            item2 = columnCollection.m_d(lastColumnIdx, out lastIndex);
-                            if (item2 == null || item2.p_a < columnIdx)
+                            item2 = columnCollection.FindTo(lastColumnIdx, out lastIndex);
+                            if (item2 == null || item2.Index < columnIdx)
                             {
                                 continue;
                             }
-                            x = item2.p_b;
+                            x = item2.Start;
                         }
-                        int firstOrigin = item.p_a;
-                        width = item.p_b + item.p_c - x;
+                        int firstOrigin = item.Index;
+                        width = item.Start + item.Width - x;
                         if (!wholeColumns && firstOrigin < columnIdx)
                         {
                             // Narrow to the segment found for the selection's first column. If
                             // none is found, or it lies past the selection's last column, the
                             // selection is skipped.
-                            item = columnCollection.m_f(columnIdx, out firstIndex);
-                            if (item == null || item.p_a > lastColumnIdx)
+                            item = columnCollection.FindFrom(columnIdx, out firstIndex);
+                            if (item == null || item.Index > lastColumnIdx)
                             {
                                 continue;
                             }
-                            width = item.p_b + item.p_c - x;
+                            width = item.Start + item.Width - x;
                         }
                     }
                     else
                     {
-                        int firstOrigin = item.p_a;
-                        x = item.p_b;
+                        int firstOrigin = item.Index;
+                        x = item.Start;
                         if (!wholeColumns && firstOrigin < columnIdx)
                         {
-                            item = columnCollection.m_f(columnIdx, out firstIndex);
-                            if (item == null || item.p_a > lastColumnIdx)
+                            item = columnCollection.FindFrom(columnIdx, out firstIndex);
+                            if (item == null || item.Index > lastColumnIdx)
                             {
                                 continue;
                             }
-                            x = item.p_b;
+                            x = item.Start;
                         }
-                        int lastOrigin = item2.p_a;
-                        width = item2.p_b + item2.p_c - x;
+                        int lastOrigin = item2.Index;
+                        width = item2.Start + item2.Width - x;
                         if (!wholeColumns && lastColumnIdx < lastOrigin)
                         {
-                            item2 = columnCollection.m_d(lastColumnIdx, out lastIndex);
-                            if (item2 == null || item2.p_a < columnIdx)
+                            item2 = columnCollection.FindTo(lastColumnIdx, out lastIndex);
+                            if (item2 == null || item2.Index < columnIdx)
                             {
                                 continue;
                             }
-                            width = item2.p_b + item2.p_c - x;
+                            width = item2.Start + item2.Width - x;
                         }
                     }
                     // With the Enhanced indicator, zero-width columns get a HitTestWidth-wide
@@ -192,13 +192,13 @@ namespace FarPoint.Win.Spread
                     // at the end edge.
                     if (this.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced)
                     {
-                        if (item.p_c == 0)
+                        if (item.Width == 0)
                         {
                             // A zero-width first column is widened when it is the pane's last
                             // segment or the next segment has width. In left-to-right the band
                             // extends left, so x moves back by HitTestWidth. For example, x = 100
                             // and HitTestWidth = 3 give x = 97 and a width 3 larger.
-                            if (firstIndex < columnCollectionCount - 1 && columnCollection[firstIndex + 1].p_c > 0 || firstIndex == columnCollectionCount - 1)
+                            if (firstIndex < columnCollectionCount - 1 && columnCollection[firstIndex + 1].Width > 0 || firstIndex == columnCollectionCount - 1)
                             {
                                 if (paintEvent.RightToLeft)
                                 {
@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        else if (firstIndex > 0 && columnCollection[firstIndex - 1].p_c == 0)
+                        else if (firstIndex > 0 && columnCollection[firstIndex - 1].Width == 0)
                         {
                             if (paintEvent.RightToLeft)
                             {
@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
                         // A visible last column followed by a zero-width column gives up
                         // HitTestWidth at its trailing edge. In right-to-left that edge is on the
                         // left, so x moves right as well.
-                        if (item2.p_c > 0 && lastIndex < columnCollectionCount - 1 && columnCollection[lastIndex + 1].p_c == 0)
+                        if (item2.Width > 0 && lastIndex < columnCollectionCount - 1 && columnCollection[lastIndex + 1].Width == 0)
                         {
                             if (paintEvent.RightToLeft)
                             {
@@ -644,9 +644,9 @@ namespace FarPoint.Win.Spread
             if (selectionViewRows.Count > 0 && selectionViewColumns.Count > 0)
             {
                 int firstRow = selectionViewRows[0].Origin;
-                int firstColumn = selectionViewColumns[0].p_a;
+                int firstColumn = selectionViewColumns[0].Index;
                 int lastRow = selectionViewRows[selectionViewRows.Count - 1].Origin;
-                int lastColumn = selectionViewColumns[selectionViewColumns.Count - 1].p_a;
+                int lastColumn = selectionViewColumns[selectionViewColumns.Count - 1].Index;
                 GrapeCity.Spreadsheet.Table[] tables = ((Worksheet)worksheet).Tables.Query(firstRow, firstColumn, lastRow, lastColumn, true);
                 bool noStyle = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
                 bool prot = (book.p_f & LegacyBehaviors.Protect) != 0;
@@ -686,8 +686,8 @@ namespace FarPoint.Win.Spread
                                 }
                                 else
                                 {
-                                    global::BandRange bandRow = selectionViewRows.m_b(lastVisibleRow);
-                                    global::ColumnSegment bandColumn = selectionViewColumns.m_b(lastVisibleColumn);
+                                    global::BandRange bandRow = selectionViewRows.GetSegment(lastVisibleRow);
+                                    global::ColumnSegment bandColumn = selectionViewColumns.GetSegment(lastVisibleColumn);
                                     if (bandRow != null && bandColumn != null)
                                     {
                                         ReadCellBounds(ref row, ref column, ref left, ref top, ref width, ref height, bandColumn, bandRow);
@@ -732,8 +732,8 @@ namespace FarPoint.Win.Spread
                                     }
                                     else
                                     {
-                                        global::BandRange bandRow = selectionViewRows.m_b(headerRow);
-                                        global::ColumnSegment bandColumn = selectionViewColumns.m_b(col);
+                                        global::BandRange bandRow = selectionViewRows.GetSegment(headerRow);
+                                        global::ColumnSegment bandColumn = selectionViewColumns.GetSegment(col);
                                         // A header cell outside the pane's segments is skipped.
                                         if (bandRow == null || bandColumn == null)
                                             continue;
@@ -776,20 +776,20 @@ namespace FarPoint.Win.Spread
 
                     int startColumn = Math.Max(firstColumn, range.Column);
                     int endColumn = Math.Min(lastColumn, range.Column2);
-                    global::BandRange wm = selectionViewRows.m_b(row);
+                    global::BandRange wm = selectionViewRows.GetSegment(row);
                     if (wm == null)
                         return;
                     for (int i = startColumn; i <= endColumn; i++)
                     {
-                        global::ColumnSegment vy = selectionViewColumns.m_b(i);
+                        global::ColumnSegment vy = selectionViewColumns.GetSegment(i);
                         if (vy == null)
                             continue;
 
                         int nSheetViewRow = wm.Origin;
-                        int nSheetViewColumn = vy.p_a;
-                        int left = vy.p_b;
+                        int nSheetViewColumn = vy.Index;
+                        int left = vy.Start;
                         int top = wm.Start;
-                        int width = vy.p_c;
+                        int width = vy.Width;
                         int height = wm.Count;
                         StyleFormat style = sheetView.GetStyleFormat(nSheetViewRow, nSheetViewColumn);
                         IBorder border = global::CellPainter.m_x(ref style, spreadControl.Workbook, false);

@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread
 				for (int nn = columnNum; nn < countColumns; ++nn)
 				{
 					cn = columns[nn];
-					if (!useResizeZero && subType != WorksheetSubType.Cells && cn.Size == 0)
+					if (!useResizeZero && subType != WorksheetSubType.Cells && cn.Width == 0)
 					{
 						bEndLine_Col = true;
 						continue;
@@ -569,11 +569,11 @@ namespace FarPoint.Win.Spread
 							spanLeft = spanRight = nx;
 							cellX = cn.Start;
 							cellY = rc.Start;
-							cellWidth = cn.Size;
+							cellWidth = cn.Width;
 							cellHeight = rc.Count;
 							// Rect is given as left, top, right and bottom here, not as a width
 							// and height.
-							GrapeCity.Drawing.Rect gridLineRect = new GrapeCity.Drawing.Rect(cn.Start, rc.Start, cn.Start + cn.Size, rc.StartPlusCount);
+							GrapeCity.Drawing.Rect gridLineRect = new GrapeCity.Drawing.Rect(cn.Start, rc.Start, cn.Start + cn.Width, rc.StartPlusCount);
 							GrapeCity.Drawing.Rect paintRect;
 
 							// Span fields are read crosswise: the Column members give the row
@@ -597,7 +597,7 @@ namespace FarPoint.Win.Spread
 									if (bInColOrRow)
 									{
 										int cellArbitraryX = cn.Start;
-										int cellArbitraryWidth = cn.Size;
+										int cellArbitraryWidth = cn.Width;
 										bool isSpanChanged = true;
 										if (!CalculateColumnGripRect(bDrawStartLine_Row, nn, span, cn, rc, ref cellArbitraryX, ref cellX, ref cellArbitraryWidth, ref cellWidth, ref isSpanChanged, totalColumns, columns, renderState.RightToLeft, !bDrawEndLine_Row, out gridLineRect))
 										{
@@ -658,7 +658,7 @@ namespace FarPoint.Win.Spread
 									paintRect = new GrapeCity.Drawing.Rect(paintRect.X, paintRect.Y + 1, paintRect.Right, paintRect.Bottom + 1);
 								}
 								
-								if (cn.Size == 0 && cellWidth != 0 && nn == totalColumns - 1)
+								if (cn.Width == 0 && cellWidth != 0 && nn == totalColumns - 1)
 								{
 									bDrawStartLine_Row = false;
 								}
@@ -678,7 +678,7 @@ namespace FarPoint.Win.Spread
 									skipRow = true;
 									break;
 								}
-								else if (cn.Size == 0)
+								else if (cn.Width == 0)
 								{
 									bEndLine_Col = true;
 									skipColumn = true;

@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread
 							// first column the right edge.
 							if (IsLeftToRight())
 							{
-								rightEdge = column.Start + column.Size;
+								rightEdge = column.Start + column.Width;
 							}
 							else
 							{
@@ -255,7 +255,7 @@ namespace FarPoint.Win.Spread
 							}
 							else
 							{
-								rightEdge = column.Start + column.Size;
+								rightEdge = column.Start + column.Width;
 							}
 						}
 						// Gray filler is painted beside each row band where columns stop short of
@@ -527,7 +527,7 @@ namespace FarPoint.Win.Spread
 				else if (anchorIndex > lastColumn)
 				{
 					anchor = columns.Find(lastColumn);
-					start = anchor.Start + anchor.Size;
+					start = anchor.Start + anchor.Width;
 					for (int index = lastColumn + 1; index < anchorIndex; index++)
 					{
 						start += DoubleMath.CeilingRounded(sheet.GetColumnWidth(index) * zoom);
@@ -568,7 +568,7 @@ namespace FarPoint.Win.Spread
 				{
 					// For PDF output the cell rectangle, with border extras, is clipped to the
 					// clip area.
-					cellRect = new Rectangle(segment.Start - leftOffset, band.Start - topOffset, segment.Size + leftOffset + rightOffset, band.Count + topOffset);
+					cellRect = new Rectangle(segment.Start - leftOffset, band.Start - topOffset, segment.Width + leftOffset + rightOffset, band.Count + topOffset);
 					cellRect.Intersect(clip);
 				}
 			}
@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread
 				column = segment.Index;
 				x = segment.Start;
 				y = band.Start;
-				width = segment.Size;
+				width = segment.Width;
 				height = band.Count;
 				if (pdfGraphics != null)
 				{

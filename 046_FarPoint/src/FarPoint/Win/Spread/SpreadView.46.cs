@@ -39,7 +39,7 @@ namespace FarPoint.Win.Spread
 				// The rectangle runs from p_b of one end segment to p_b + p_c of the other, with
 				// the ends swapped in right-to-left. Example: p_b 100 at one end, p_b 300 and p_c
 				// 60 at the other, give X 100 and width 260.
-				Rectangle rect = new Rectangle(columns[rightToLeft ? (endIndex - 1) : startIndex].p_b, rowBand.Start, columns[rightToLeft ? startIndex : (endIndex - 1)].p_b + columns[rightToLeft ? startIndex : (endIndex - 1)].p_c - columns[rightToLeft ? (endIndex - 1) : startIndex].p_b, rowBand.Count);
+				Rectangle rect = new Rectangle(columns[rightToLeft ? (endIndex - 1) : startIndex].Start, rowBand.Start, columns[rightToLeft ? startIndex : (endIndex - 1)].Start + columns[rightToLeft ? startIndex : (endIndex - 1)].Width - columns[rightToLeft ? (endIndex - 1) : startIndex].Start, rowBand.Count);
 				StyleFormat rowFormat = sheet.GetStyleFormat(row, -1, false);
 				Color color = CellPainter.m_aa(ref rowFormat, Owner.Workbook, false);
 				if (!color.IsEmpty)
@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread
 				// and the loop stops at once unless p_a equals it.
 				while (startIndex > 0)
 				{
-					if (columns[startIndex].p_a < minRow)
+					if (columns[startIndex].Index < minRow)
 					{
 						break;
 					}
@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread
 			for (int index = startIndex; index < endIndex; index++)
 			{
 				segment = columns[index];
-				span = cellLayout.m_c(rowBand.Origin, segment.p_a);
+				span = cellLayout.m_c(rowBand.Origin, segment.Index);
 				if (inViewport)
 				{
 					if (!paintStarted)
@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread
 						// Before painting starts, a segment outside clipRect is still taken when a
 						// span reaches into view. For Mode 2 that means its view rectangle meets
 						// clipRect; for other modes, visibleSpans must hold it.
-						if (!segment.m_b(clipRect) && (span == null || (span.Mode != 2 && !visibleSpans.Contains(span)) || (span.Mode == 2 && !clipRect.IntersectsWith(new Rectangle(span.ViewColumn, span.ViewRow, span.ViewColumnCount, span.ViewRowCount)))))
+						if (!segment.Intersects(clipRect) && (span == null || (span.Mode != 2 && !visibleSpans.Contains(span)) || (span.Mode == 2 && !clipRect.IntersectsWith(new Rectangle(span.ViewColumn, span.ViewRow, span.ViewColumnCount, span.ViewRowCount)))))
 						{
 							continue;
 						}
@@ -129,23 +129,23 @@ namespace FarPoint.Win.Spread
 						// A zero-height band or zero-width segment still sets firstIndex and
 						// lastIndex, so the painted range covers it, but it is drawn only when a
 						// span covers it.
-						if ((rowBand.Count == 0 || segment.p_c == 0) && span == null)
+						if ((rowBand.Count == 0 || segment.Width == 0) && span == null)
 						{
 							continue;
 						}
 					}
-					else if ((!segment.m_b(clipRect) || rowBand.Count == 0 || segment.p_c == 0) && (span == null || (span.Mode != 2 && !visibleSpans.Contains(span)) || (span.Mode == 2 && !clipRect.IntersectsWith(new Rectangle(span.ViewColumn, span.ViewRow, span.ViewColumnCount, span.ViewRowCount)))))
+					else if ((!segment.Intersects(clipRect) || rowBand.Count == 0 || segment.Width == 0) && (span == null || (span.Mode != 2 && !visibleSpans.Contains(span)) || (span.Mode == 2 && !clipRect.IntersectsWith(new Rectangle(span.ViewColumn, span.ViewRow, span.ViewColumnCount, span.ViewRowCount)))))
 					{
 						continue;
 					}
 				}
 				bool spanActive = true;
-				int modelColumn = segment.p_a;
+				int modelColumn = segment.Index;
 				int rightColumn = modelColumn;
 				int leftRow = row;
 				Image image = null;
 				bool disposeImage = false;
-				spans = cellLayout.m_d(rowBand.Origin, segment.p_a);
+				spans = cellLayout.m_d(rowBand.Origin, segment.Index);
 				CellPaintContext firstContext = null;
 				bool painted = false;
 				for (int spanIndex = 0; spanIndex < spans.Count; spanIndex++)
@@ -405,7 +405,7 @@ namespace FarPoint.Win.Spread
 						if (span != null && spanActive)
 						{
 							savedState = graphics.Save();
-							spanClip = new Rectangle(segment.p_b - offsetLeft, rowBand.Start - offsetTop, segment.p_c + offsetLeft + offsetRight, rowBand.Count + offsetTop);
+							spanClip = new Rectangle(segment.Start - offsetLeft, rowBand.Start - offsetTop, segment.Width + offsetLeft + offsetRight, rowBand.Count + offsetTop);
 							bool clipToSpan = true;
 							// On screen, or in modern style, the span is clipped only when the
 							// sheet has a selection color and the span is partly selected.
@@ -430,11 +430,11 @@ namespace FarPoint.Win.Spread
 									Rectangle edgeRect;
 									if (rightToLeft)
 									{
-										edgeRect = new Rectangle(segment.p_b, rowBand.Start - 1, segment.p_c + 1, rowBand.Count + 1);
+										edgeRect = new Rectangle(segment.Start, rowBand.Start - 1, segment.Width + 1, rowBand.Count + 1);
 									}
 									else
 									{
-										edgeRect = new Rectangle(segment.p_b - 1, rowBand.Start - 1, segment.p_c + 1, rowBand.Count + 1);
+										edgeRect = new Rectangle(segment.Start - 1, rowBand.Start - 1, segment.Width + 1, rowBand.Count + 1);
 									}
 									graphics.SetClip(Rectangle.Union(spanClip, edgeRect), CombineMode.Intersect);
 								}
@@ -445,16 +445,16 @@ namespace FarPoint.Win.Spread
 							}
 							else
 							{
-								int breakColumn = columns[endIndex - 1].p_a;
+								int breakColumn = columns[endIndex - 1].Index;
 								ColumnSegment firstSegment = columns[0];
 								if (printing)
 								{
 									ListItem pageItem = sheet.PrintInfo._dc[sheet.PrintInfo.ba];
 									int pageStart = pageItem.p_b;
-									breakColumn = FindRowPageBreak(painter, segment).p_a;
+									breakColumn = FindRowPageBreak(painter, segment).Index;
 									// A printed page whose column range differs from this band's
 									// segments is clipped to the printed cell range.
-									if (pageStart != columns[0].p_a || breakColumn != columns[endIndex - 1].p_a)
+									if (pageStart != columns[0].Index || breakColumn != columns[endIndex - 1].Index)
 									{
 										Rectangle printClip = GetPrintCellRange(painter, span, rowBand, segment, out BandRange firstBand, out firstSegment, out BandRange lastBand, out ColumnSegment lastSegment);
 										graphics.SetClip(printClip);
@@ -550,8 +550,8 @@ namespace FarPoint.Win.Spread
 			}
 			// The painted column range is taken from firstIndex..lastIndex once painting has
 			// started, otherwise from the whole index range.
-			int startColumn = columns[(paintStarted && firstIndex > -1) ? firstIndex : startIndex].p_a;
-			int endColumn = columns[(paintStarted && firstIndex > -1) ? lastIndex : (endIndex - 1)].p_a;
+			int startColumn = columns[(paintStarted && firstIndex > -1) ? firstIndex : startIndex].Index;
+			int endColumn = columns[(paintStarted && firstIndex > -1) ? lastIndex : (endIndex - 1)].Index;
 			if (hasSegmentBands)
 			{
 				ColumnSegmentLayout segmentLayout = null;
@@ -590,7 +590,7 @@ namespace FarPoint.Win.Spread
 						int indent = 0;
 						int paddingLeft = 0;
 						int paddingTop = 0;
-						span = cellLayout.m_c(rowBand.Origin, segment.p_a);
+						span = cellLayout.m_c(rowBand.Origin, segment.Index);
 						ClearCrossingSpan(hasSpanBands, ref span, spanEntries, row);
 						UpdateEditingVisibility(inViewport, rowBand, segment, span, ref active);
 						GetCellBorderOffsets(graphics, segment, rowBand, span, active, insetLeft, insetTop, insetRight, ref left, ref right, ref cellX, ref cellY, ref cellWidth, ref cellHeight, ref indent, ref paddingLeft, ref paddingTop);
@@ -847,7 +847,7 @@ namespace FarPoint.Win.Spread
 			for (int deferred = 0; deferred < count; deferred++)
 			{
 				segment = columns[deferredColumns[deferred]];
-				CellPaintContext context = (CellPaintContext)contexts[segment.p_a];
+				CellPaintContext context = (CellPaintContext)contexts[segment.Index];
 				if (context != null && !context.IsWrapped)
 				{
 					RectangleF effectBounds = RectangleF.Empty;
@@ -874,7 +874,7 @@ namespace FarPoint.Win.Spread
 					}
 					// With RenderContext Mode 0, the sparkline spans the span's ViewColumnCount
 					// instead of this segment's p_c.
-					int sparklineWidth = (context.RenderContext != null && context.RenderContext.Mode == 0) ? context.RenderContext.ViewColumnCount : segment.p_c;
+					int sparklineWidth = (context.RenderContext != null && context.RenderContext.Mode == 0) ? context.RenderContext.ViewColumnCount : segment.Width;
 					PaintSparkline(painter, graphics, context.MaxWidth, context.MaxHeight, sparklineWidth, context.Baseline, sheet, context.Row, context.Column, grayscale);
 				}
 			}
@@ -941,7 +941,7 @@ namespace FarPoint.Win.Spread
 			for (int deferred = 0; deferred < count; deferred++)
 			{
 				segment = columns[deferredColumns[deferred]];
-				CellPaintContext context = (CellPaintContext)contexts[segment.p_a];
+				CellPaintContext context = (CellPaintContext)contexts[segment.Index];
 				if (context != null && !context.IsWrapped)
 				{
 					int firstOffset = 0;
@@ -1110,7 +1110,7 @@ namespace FarPoint.Win.Spread
 			for (int deferred = 0; deferred < count; deferred++)
 			{
 				segment = columns[deferredColumns[deferred]];
-				int modelColumn = segment.p_a;
+				int modelColumn = segment.Index;
 				CellPaintContext context = (CellPaintContext)contexts[modelColumn];
 				if (context != null)
 				{
@@ -1267,7 +1267,7 @@ namespace FarPoint.Win.Spread
 			for (int spanned = 0; spanned < count; spanned++)
 			{
 				segment = columns[spannedColumns[spanned]];
-				int modelColumn = segment.p_a;
+				int modelColumn = segment.Index;
 				CellPaintContext context = (CellPaintContext)contexts[modelColumn];
 				if (context == null)
 				{
@@ -1278,7 +1278,7 @@ namespace FarPoint.Win.Spread
 				// The clip is widened by TextIndent on one side, PaddingLeft on the other and
 				// PaddingTop above. Example: p_b 100, p_c 60, TextIndent 1, PaddingLeft 1 gives X
 				// 99, width 62.
-				graphics.IntersectClip(new Rectangle(segment.p_b - context.TextIndent, rowBand.Start - context.PaddingTop, segment.p_c + context.TextIndent + context.PaddingLeft, rowBand.Count + context.PaddingTop));
+				graphics.IntersectClip(new Rectangle(segment.Start - context.TextIndent, rowBand.Start - context.PaddingTop, segment.Width + context.TextIndent + context.PaddingLeft, rowBand.Count + context.PaddingTop));
 				Rectangle backRect = context.IsHidden ? Rectangle.Intersect(context.ClipBounds, viewportRect) : context.ClipBounds;
 				IRenderer contextRenderer = context.Renderer;
 				PaintCellBackground(painter, context.Context, contextRenderer, context.IsReadOnly, paintSelection, context.IsLocked, selectionStyle, context.CellAppearance, spread, hasFocus, zoom, 0, 0, 0, 0, backRect, null, ref context.ConditionalResult);
@@ -1294,7 +1294,7 @@ namespace FarPoint.Win.Spread
 					Rectangle effectRect = context.IsHidden ? Rectangle.Intersect(context.CellBounds, viewportRect) : context.CellBounds;
 					orientationSupport.PaintEnhancedConditionalFormat(graphics, effectRect, context.CellAppearance, context.Context, context.IsMerged, context.IsReadOnly, effectZoom, context.ExtraSettings, ref effectBounds, false);
 				}
-				int sparklineWidth = (context.RenderContext != null && context.RenderContext.Mode == 0) ? context.RenderContext.ViewColumnCount : segment.p_c;
+				int sparklineWidth = (context.RenderContext != null && context.RenderContext.Mode == 0) ? context.RenderContext.ViewColumnCount : segment.Width;
 				PaintSparkline(painter, graphics, context.MaxWidth, context.MaxHeight, sparklineWidth, context.Baseline, sheet, context.Row, context.Column, grayscale);
 				bool hasParent = false;
 				// The parent's content goes first, so this context's content is drawn over it.
@@ -1348,7 +1348,7 @@ namespace FarPoint.Win.Spread
 				}
 				PaintBorder(graphics, context.RowSpan, context.ColumnSpan, context.TabIndex, context.Level, context.Border, insetLeft, insetRight, insetTop, firstOffset, secondOffset, rightToLeft, !context.IsWrapped || context.IsHovered, !context.IsWrapped || context.IsPressed, context.IsVisible, context.IsEnabled, true, context.Rotation, context.Span, grayscale);
 				savedState = graphics.Save();
-				graphics.IntersectClip(new Rectangle(segment.p_b - context.TextIndent, rowBand.Start - context.PaddingTop, segment.p_c + context.TextIndent + context.PaddingLeft, rowBand.Count + context.PaddingTop));
+				graphics.IntersectClip(new Rectangle(segment.Start - context.TextIndent, rowBand.Start - context.PaddingTop, segment.Width + context.TextIndent + context.PaddingLeft, rowBand.Count + context.PaddingTop));
 				if (showNotes)
 				{
 					Rectangle noteRect = new Rectangle(context.MaxWidth, context.MaxHeight, context.Indent, context.Baseline);
@@ -1373,9 +1373,9 @@ namespace FarPoint.Win.Spread
 				// own rectangle and model column instead of the span's bounds.
 				if (context.IsDirty && context.RenderContext.Mode != 0)
 				{
-					focusX = segment.p_b;
+					focusX = segment.Start;
 					focusY = rowBand.Start;
-					focusWidth = segment.p_c;
+					focusWidth = segment.Width;
 					focusHeight = rowBand.Count;
 					focusColumn = modelColumn;
 				}

@@ -48,24 +48,24 @@ namespace FarPoint.Win.Spread
             if (span != null)
             {
                 // A zero-width segment or zero-height band has no edges.
-                if (column.p_c == 0 || rowBand.Count == 0)
+                if (column.Width == 0 || rowBand.Count == 0)
                 {
                     isLeadingEdge = isTrailingEdge = false;
                     return;
                 }
                 isLeadingEdge = (rowBand.Origin == span.Column || Math.Max(firstRowBand.Start, span.ViewRow) == rowBand.Start);
                 isTrailingEdge = (rowBand.Origin == span.LastColumn || Math.Min(lastRowBand.StartPlusCount, span.ViewLastRow) == rowBand.StartPlusCount);
-                int columnPosition = column.p_a;
+                int columnPosition = column.Index;
                 if (IsLeftToRight())
                 {
-                    isLeadingEdge = (isLeadingEdge && (columnPosition == span.Row || Math.Max(firstColumn.p_b, span.ViewColumn) == column.p_b));
-                    isTrailingEdge = (isTrailingEdge && (columnPosition == lastColumnIndex || columnPosition == span.LastRow || Math.Min(lastColumn.p_d, span.ViewLastColumn) == column.p_d));
+                    isLeadingEdge = (isLeadingEdge && (columnPosition == span.Row || Math.Max(firstColumn.Start, span.ViewColumn) == column.Start));
+                    isTrailingEdge = (isTrailingEdge && (columnPosition == lastColumnIndex || columnPosition == span.LastRow || Math.Min(lastColumn.End, span.ViewLastColumn) == column.End));
                     return;
                 }
                 // Right to left, the leading and trailing tests swap the segment's start and end
                 // positions.
-                isLeadingEdge = (isLeadingEdge && (columnPosition == span.Row || Math.Min(firstColumn.p_d, span.ViewLastColumn) == column.p_d));
-                isTrailingEdge = (isTrailingEdge && (columnPosition == lastColumnIndex || columnPosition == span.LastRow || Math.Max(lastColumn.p_b, span.ViewColumn) == column.p_b));
+                isLeadingEdge = (isLeadingEdge && (columnPosition == span.Row || Math.Min(firstColumn.End, span.ViewLastColumn) == column.End));
+                isTrailingEdge = (isTrailingEdge && (columnPosition == lastColumnIndex || columnPosition == span.LastRow || Math.Max(lastColumn.Start, span.ViewColumn) == column.Start));
                 return;
             }
             else
@@ -178,7 +178,7 @@ namespace FarPoint.Win.Spread
             {
                 if (editing && editorControl != null && editRow == span.Level)
                 {
-                    if (editColumn >= span.Depth && column.p_a >= editColumn || editColumn <= span.Depth && column.p_a <= editColumn)
+                    if (editColumn >= span.Depth && column.Index >= editColumn || editColumn <= span.Depth && column.Index <= editColumn)
                     {
                         visible = false;
                     }
@@ -192,8 +192,8 @@ namespace FarPoint.Win.Spread
             {
                 // Offsets apply only on the span's first column or row, so inner cells of a span
                 // are not indented again.
-                leftIndent = ((span.Row == column.p_a || span.ViewColumn == column.p_b) ? horizontalOffset : 0);
-                leadingIndent = ((span.Row == column.p_a) ? leadingOffset : 0);
+                leftIndent = ((span.Row == column.Index || span.ViewColumn == column.Start) ? horizontalOffset : 0);
+                leadingIndent = ((span.Row == column.Index) ? leadingOffset : 0);
                 topIndent = ((span.Column == rowBand.Origin || span.ViewRow == rowBand.Start) ? verticalOffset : 0);
                 ReadSpanBounds(ref row, ref columnIndex, ref x, ref y, ref width, ref height, span);
                 return;
@@ -214,18 +214,18 @@ namespace FarPoint.Win.Spread
         private void ReadCellBounds(ref int row, ref int column, ref int x, ref int y, ref int width, ref int height, ColumnSegment columnSegment, BandRange rowBand)
         {
             row = rowBand.Origin;
-            column = columnSegment.p_a;
-            x = columnSegment.p_b;
+            column = columnSegment.Index;
+            x = columnSegment.Start;
             y = rowBand.Start;
-            width = columnSegment.p_c;
+            width = columnSegment.Width;
             height = rowBand.Count;
         }
 
         private void ComputeTextBounds(ref int x, ref int y, ref int width, ref int height, ColumnSegment column, BandRange rowBand, int leftPadding, int rightBorder, int leftBorder, int rightPadding, int leftGrid, int rightGrid)
         {
-            x = column.p_b;
+            x = column.Start;
             y = rowBand.Start;
-            width = column.p_c;
+            width = column.Width;
             height = rowBand.Count;
             // The right side is trimmed by the larger of the padding and the border's excess over
             // the grid line. The width is clamped at zero.
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
             // The cell being edited in place is not painted, so the editor control covers it. This
             // applies to its span anchor too, and only when no other sheet view is editing. Any
             // other cell paints only with a positive width and height.
-            if (isActive && (isActiveCell && editorControl != null && row == editRow && column == editColumn && EditingSheetViewIndex == -1 && (span == null || (span.Level == rowBand.Origin && span.Depth == columnSegment.p_a))))
+            if (isActive && (isActiveCell && editorControl != null && row == editRow && column == editColumn && EditingSheetViewIndex == -1 && (span == null || (span.Level == rowBand.Origin && span.Depth == columnSegment.Index))))
             {
                 return false;
             }
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
                         {
                             showFocusedCell = true;
                         }
-                        else if (activeColumnPane == paneColumnCount && columnPane == paneColumnCount - 1 && sheet.FrozenTrailingColumnCount > 0 && !sheet.IsTrailingColumnStickToEdge() && column.p_a >= sheet.ColumnCount - sheet.FrozenTrailingColumnCount)
+                        else if (activeColumnPane == paneColumnCount && columnPane == paneColumnCount - 1 && sheet.FrozenTrailingColumnCount > 0 && !sheet.IsTrailingColumnStickToEdge() && column.Index >= sheet.ColumnCount - sheet.FrozenTrailingColumnCount)
                         {
                             showFocusedCell = true;
                         }
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread
                 {
                     // For span cells with a nonzero Mode, the active position is compared with the
                     // band and segment rather than the view row and column.
-                    isActiveCell = (activeRow == rowBand.Origin && activeColumn == column.p_a && !spreadControl.PaintActiveCellInSelection);
+                    isActiveCell = (activeRow == rowBand.Origin && activeColumn == column.Index && !spreadControl.PaintActiveCellInSelection);
                 }
                 if (isActiveCell)
                 {
@@ -357,12 +357,12 @@ namespace FarPoint.Win.Spread
             appearance.VisualStyles = ((appearance.VisualStyles == VisualStyles.Auto) ? effectiveStyles : appearance.VisualStyles);
             if (span != null && span.Mode == 2 && centerAcrossSpan && appearance.HorizontalAlignment == CellHorizontalAlignment.Center)
             {
-                ColumnSegment segment = columns.m_b(span.Depth);
+                ColumnSegment segment = columns.GetSegment(span.Depth);
                 // When the span's anchor column is not in the scrolling segments, the frozen
                 // columns are searched, but only for pane 0 on the active sheet.
                 if (isActiveSheet && segment == null && columnPane == 0 && frozenColumns != null)
                 {
-                    segment = frozenColumns.m_b(span.Depth);
+                    segment = frozenColumns.GetSegment(span.Depth);
                 }
                 if (segment != null)
                 {
@@ -370,18 +370,18 @@ namespace FarPoint.Win.Spread
                     // The wider side is mirrored onto the narrower one. Example: x=100, width=300,
                     // segment p_b=150, p_c=50 gives leftSpace=50 and rightSpace=200. The result is
                     // x=-50, width=450, and both ranges then centre on 175.
-                    int leftSpace = segment.p_b - x;
-                    int rightSpace = x + width - segment.p_b - segment.p_c;
+                    int leftSpace = segment.Start - x;
+                    int rightSpace = x + width - segment.Start - segment.Width;
                     // The left side is wider, so x stays put and only the width grows. Equal sides
                     // leave x and width unchanged.
                     if (leftSpace > rightSpace)
                     {
-                        width = 2 * leftSpace + segment.p_c;
+                        width = 2 * leftSpace + segment.Width;
                     }
                     else if (rightSpace > leftSpace)
                     {
-                        x = segment.p_b - rightSpace;
-                        width = 2 * rightSpace + segment.p_c;
+                        x = segment.Start - rightSpace;
+                        width = 2 * rightSpace + segment.Width;
                     }
                 }
             }
@@ -431,7 +431,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     int rowPosition = rowBand.Origin;
-                    int columnPosition = column.p_a;
+                    int columnPosition = column.Index;
                     bool drawsSelectionBorder = span != null && ShouldDrawSelectionBorder(span);
                     // For span cells that draw a selection border, or have Mode 1 or 2, row mode
                     // selects the active row only when no selection border is drawn. The
@@ -501,7 +501,7 @@ namespace FarPoint.Win.Spread
         private void PaintGroupIndents(SpreadCellPainter painter, ref int rowOrigin, ref int columnOrigin, ref bool isVisible, ColumnSegment column, BandRange rowBand, CellSpanInfo span, RalraNo spread, bool rightToLeft, float zoom, int firstColumn, bool isActive, bool isActiveCell, int row, int columnIndex, ref int x, int y, ref int width, int height, IGroupSupport groupSupport, SheetView sheet, ref CellPadding cellPadding, IRenderer renderer, CellHorizontalAlignment horizontalAlignment, Appearance appearance, int cellX, int cellY, int cellWidth, int cellHeight)
         {
             rowOrigin = rowBand.Origin;
-            columnOrigin = column.p_a;
+            columnOrigin = column.Index;
             if (isVisible = EvaluateEditingOverlap(isActive, isActiveCell, row, columnIndex, column, rowBand, span, width, height))
             {
                 if (groupSupport != null && columnIndex == firstColumn)
@@ -802,13 +802,13 @@ namespace FarPoint.Win.Spread
             errorIconBounds = Rectangle.Empty;
             // Each side gives up the larger of its padding and the grid's excess over the border.
             // Widths below zero clamp to zero.
-            int contentWidth = Math.Max(0, column.p_c - Math.Max(leftPadding, leftGrid - leftBorder) - Math.Max(rightPadding, rightGrid - rightBorder));
+            int contentWidth = Math.Max(0, column.Width - Math.Max(leftPadding, leftGrid - leftBorder) - Math.Max(rightPadding, rightGrid - rightBorder));
             int contentHeight = Math.Max(0, rowBand.Count - Math.Max(leftPadding, leftGrid - leftBorder) - Math.Max(rightPadding, rightGrid - rightBorder));
             // The icon is placed only for non-empty text and cells larger than 14 units scaled by
             // zoom in both directions, so it never fills a tiny cell.
             if (suppressNoteText && !string.IsNullOrEmpty(text) && width > 14f * zoom && height > 14f * zoom)
             {
-                int left = column.p_b + Math.Max(leftPadding, leftGrid - leftBorder);
+                int left = column.Start + Math.Max(leftPadding, leftGrid - leftBorder);
                 int top = rowBand.Start + Math.Max(topPadding, topGrid - topBorder);
                 IErrorIconSupport errorIconSupport = cellType as IErrorIconSupport;
                 Rectangle rectangle = new Rectangle(left, top, contentWidth, contentHeight);
@@ -880,7 +880,7 @@ namespace FarPoint.Win.Spread
             {
                 // While a single-row Mode 2 span is being edited inside its range, the text width
                 // is cut at the start of the edited column's segment.
-                if (this.editorControl != null && this.editRow == span.Level && rowBand.Origin == span.Level && span.ColumnCount == 1 && this.editColumn >= span.Depth && this.editColumn < span.Row + span.RowCount && this.editColumn >= column.p_a)
+                if (this.editorControl != null && this.editRow == span.Level && rowBand.Origin == span.Level && span.ColumnCount == 1 && this.editColumn >= span.Depth && this.editColumn < span.Row + span.RowCount && this.editColumn >= column.Index)
                 {
                     if (appearance.HorizontalAlignment == CellHorizontalAlignment.Center || appearance.HorizontalAlignment == CellHorizontalAlignment.Left)
                     {
@@ -892,7 +892,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (segment != null)
                         {
-                            width = segment.p_b - span.ViewColumn;
+                            width = segment.Start - span.ViewColumn;
                         }
                     }
                 }

@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // The insets are reduced by the adjustments but never go below the
                                 // minimum margins.
-                                int indicatorX = segment.Left + System.Math.Max(minLeft, leftInset - leftAdjust);
+                                int indicatorX = segment.Start + System.Math.Max(minLeft, leftInset - leftAdjust);
                                 int indicatorY = band.Start + System.Math.Max(minTop, topInset - topAdjust);
                                 // Clamped at 0 so that a narrow segment cannot produce a negative
                                 // inner width.
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            int indicatorX = segment.Left + System.Math.Max(minLeft, leftInset - leftAdjust);
+                            int indicatorX = segment.Start + System.Math.Max(minLeft, leftInset - leftAdjust);
                             int indicatorY = band.Start + System.Math.Max(minTop, topInset - topAdjust);
                             int innerWidth = System.Math.Max(0, segment.Width - System.Math.Max(minLeft, leftInset - leftAdjust) - System.Math.Max(minRight, rightInset - rightAdjust));
                             NoteIndicatorRenderer.Paint(g, indicatorX + innerWidth - indicatorWidth + points[0], indicatorY + points[1], indicatorWidth, indicatorHeight);
@@ -446,7 +446,7 @@ namespace FarPoint.Win.Spread
                     // single cell, so the frame goes around the merge.
                     row = band.Origin;
                     column = segment.Index;
-                    x = segment.Left;
+                    x = segment.Start;
                     y = band.Start;
                     width = segment.Width;
                     height = band.Count;
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread
                                             leftEdge = rightEdge;
                                             rightEdge = swap;
                                         }
-                                        renderer.Paint(g, segment.Left, band.Start, segment.Width, band.Count, leftEdge, !bottomSide, rightEdge, bottomSide ? true : false);
+                                        renderer.Paint(g, segment.Start, band.Start, segment.Width, band.Count, leftEdge, !bottomSide, rightEdge, bottomSide ? true : false);
                                         rowIndicatorPainted = true;
                                     }
                                 }
@@ -527,7 +527,7 @@ namespace FarPoint.Win.Spread
                                     topEdge = row == this.FindVisibleRow(blockRow, false);
                                     bottomEdge = row == this.FindPreviousVisibleRow((blockRow + blockRowCount) - 1, false);
                                 }
-                                renderer.Paint(g, segment.Left, band.Start, segment.Width, band.Count, rightToLeft ? !leftSide : leftSide, topEdge, rightToLeft ? leftSide : !leftSide, bottomEdge);
+                                renderer.Paint(g, segment.Start, band.Start, segment.Width, band.Count, rightToLeft ? !leftSide : leftSide, topEdge, rightToLeft ? leftSide : !leftSide, bottomEdge);
                             }
                         }
                     }
@@ -545,7 +545,7 @@ namespace FarPoint.Win.Spread
                             {
                                 blockRenderer.Style = EdgeFocusIndicatorRenderer.FocusStyle.Box;
                             }
-                            renderer.Paint(g, segment.Left, band.Start, segment.Width, band.Count, rightToLeft ? (segment.Index == ((blockColumn + blockColumnCount) - 1)) : (segment.Index == blockColumn), band.Origin == blockRow, rightToLeft ? (segment.Index == blockColumn) : (segment.Index == ((blockColumn + blockColumnCount) - 1)), (band.Origin == ((blockRow + blockRowCount) - 1)));
+                            renderer.Paint(g, segment.Start, band.Start, segment.Width, band.Count, rightToLeft ? (segment.Index == ((blockColumn + blockColumnCount) - 1)) : (segment.Index == blockColumn), band.Origin == blockRow, rightToLeft ? (segment.Index == blockColumn) : (segment.Index == ((blockColumn + blockColumnCount) - 1)), (band.Origin == ((blockRow + blockRowCount) - 1)));
                         }
                     }
                 }
@@ -689,11 +689,11 @@ namespace FarPoint.Win.Spread
             ColumnSegment segment = columns[0];
             if (rightToLeft)
             {
-                bottomRight.X = segment.Left + segment.Width;
+                bottomRight.X = segment.Start + segment.Width;
             }
             else
             {
-                topLeft.X = segment.Left;
+                topLeft.X = segment.Start;
             }
             // Left and right-to-left layouts anchor the image at opposite ends: in left-to-right
             // mode the top-left corner comes from the first column segment, and in right-to-left
@@ -746,7 +746,7 @@ namespace FarPoint.Win.Spread
             segment = columns[columns.Count - 1];
             if (rightToLeft)
             {
-                topLeft.X = segment.Left;
+                topLeft.X = segment.Start;
                 if (sheet.BackgroundImageLayout == SheetView.ImageLayout.Tile)
                 {
                     int columnCount = sheet.ColumnCount;
@@ -768,7 +768,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                bottomRight.X = segment.Left + segment.Width;
+                bottomRight.X = segment.Start + segment.Width;
             }
             bottomRight.Y = band.Start + band.Count;
             origin.X += topLeft.X;
@@ -835,11 +835,11 @@ namespace FarPoint.Win.Spread
                 int previewX;
                 if (rightToLeft)
                 {
-                    previewX = columns[0].Left + columns[0].Width - width;
+                    previewX = columns[0].Start + columns[0].Width - width;
                 }
                 else
                 {
-                    previewX = columns[0].Left;
+                    previewX = columns[0].Start;
                 }
                 this.PaintPreviewRow(g, sheet, new Rectangle(previewX, previewY, width, previewHeight), band.Origin, columnViewportIndex, false, false, false);
                 ColumnSegment last = columns[columns.Count - 1];
@@ -848,14 +848,14 @@ namespace FarPoint.Win.Spread
                 {
                     // The gaps between the column segments and the bounds are filled with gray so
                     // the preview strip does not leave unpainted edges.
-                    if (bounds.X < last.Left)
+                    if (bounds.X < last.Start)
                     {
-                        this.PaintGrayArea(g, bounds.X, previewY, last.Left - bounds.X, previewHeight);
+                        this.PaintGrayArea(g, bounds.X, previewY, last.Start - bounds.X, previewHeight);
                     }
                 }
                 else
                 {
-                    int lastRight = last.Left + last.Width;
+                    int lastRight = last.Start + last.Width;
                     if (lastRight < bounds.Right)
                     {
                         this.PaintGrayArea(g, lastRight, previewY, bounds.Right - lastRight, previewHeight);
@@ -864,7 +864,7 @@ namespace FarPoint.Win.Spread
                 first = columns[0];
                 if (rightToLeft)
                 {
-                    int firstRight = first.Left + first.Width;
+                    int firstRight = first.Start + first.Width;
                     if (firstRight < bounds.Right)
                     {
                         this.PaintGrayArea(g, firstRight, previewY, bounds.Right - firstRight, previewHeight);
@@ -872,9 +872,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    if (bounds.X < first.Left)
+                    if (bounds.X < first.Start)
                     {
-                        this.PaintGrayArea(g, bounds.X, previewY, first.Left - bounds.X, previewHeight);
+                        this.PaintGrayArea(g, bounds.X, previewY, first.Start - bounds.X, previewHeight);
                     }
                 }
             }

@@ -128,7 +128,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int i = 0; i < columns.Count; i++)
                     {
-                        if (columns[i].p_a == nActiveCol)
+                        if (columns[i].Index == nActiveCol)
                         {
                             col = columns[i];
                             break;
@@ -147,9 +147,9 @@ namespace FarPoint.Win.Spread
                         height = row.Count;
                         for (int i = 0; i < columns.Count; i++)
                             // compute the total width of these columns.
-                            width += columns[i].p_c;
+                            width += columns[i].Width;
                         if (columns.Count > 0)
-                            left = IsRightToLeftLayout() ? columns[columns.Count - 1].p_b : columns[0].p_b;
+                            left = IsRightToLeftLayout() ? columns[columns.Count - 1].Start : columns[0].Start;
                     }
 
                 }
@@ -177,10 +177,10 @@ namespace FarPoint.Win.Spread
                     else if (row != null && col != null)
                     {
                         startRow = row.Origin;
-                        startCol = col.p_a;
-                        left = col.p_b; // left of the focus rectangle is the left of the left-most column.
+                        startCol = col.Index;
+                        left = col.Start; // left of the focus rectangle is the left of the left-most column.
                         top = row.Start; // top of the focus is the top of the first row.
-                        width = col.p_c; // width of the focus equals the base column's width since span does not apply to this routine.
+                        width = col.Width; // width of the focus equals the base column's width since span does not apply to this routine.
                         height = row.Count; // height of the focus equals the base row's height since span does not apply to this routine.
                     }
                 }
@@ -200,8 +200,8 @@ namespace FarPoint.Win.Spread
                     // span crossing into another pane stays open on that side.
                     if ((isSpanMemberFocus) && isViewCell && childViewCell != null)
                     {
-                        int viewidx = ((columns != null && columns.Count > 0) ? columns[0].p_a : 0);
-                        int viewidx1 = ((columns != null && columns.Count > 0) ? columns[columns.Count - 1].p_a : 0);
+                        int viewidx = ((columns != null && columns.Count > 0) ? columns[0].Index : 0);
+                        int viewidx1 = ((columns != null && columns.Count > 0) ? columns[columns.Count - 1].Index : 0);
                         int viewidy = ((rows != null && rows.Count > 0) ? rows[0].Origin : 0);
                         int viewidy1 = ((rows != null && rows.Count > 0) ? rows[rows.Count - 1].Origin : 0);
                         int spanRow = childViewCell.Column;
@@ -231,7 +231,7 @@ namespace FarPoint.Win.Spread
                     // side: the right side in left-to-right layout and the left side in
                     // right-to-left layout. Panes that do not start at column 0 leave out both
                     // vertical sides.
-                    if ((columns != null) && (columns.Count > 0) && (columns[0].p_a == 0))
+                    if ((columns != null) && (columns.Count > 0) && (columns[0].Index == 0))
                     {
                         if (!isSpanMemberFocus && bAttached)
                         {
@@ -336,11 +336,11 @@ namespace FarPoint.Win.Spread
                             while (nActiveCol >= visualStep && ((columnAxisModel.GetSize(nActiveCol - visualStep) == 0) || !worksheet.GetColumnVisible(nActiveCol - visualStep)))
                                 visualStep++;
 
-                            if ((columns != null) && (columns.Count > 0) && (columns[columns.Count - 1].p_a >= nActiveCol))
+                            if ((columns != null) && (columns.Count > 0) && (columns[columns.Count - 1].Index >= nActiveCol))
                             {
                                 for (int i = 0; i < columns.Count; i++)
                                 {
-                                    if (columns[i].p_a == nActiveCol - visualStep)
+                                    if (columns[i].Index == nActiveCol - visualStep)
                                     {
                                         colLeftCell = columns[i];
                                         break;
@@ -362,8 +362,8 @@ namespace FarPoint.Win.Spread
                             // pushes the lookup further right.
                             if (span != null && span.Column + span.ColumnCount - 1 >= nActiveCol + visualStep)
                             {
-                                int v = columns[0].p_a;
-                                int v1 = columns[columns.Count - 1].p_a;
+                                int v = columns[0].Index;
+                                int v1 = columns[columns.Count - 1].Index;
                                 int realStepFirst = Math.Max(0, (v - 1));
                                 int actualStep = (span.Column + span.ColumnCount) - nActiveCol - visualStep;
                                 actualStep = Math.Min(actualStep, v1 + 1);
@@ -373,11 +373,11 @@ namespace FarPoint.Win.Spread
                                         visualStep++;
                                 }
                             }
-                            if ((columns != null) && (columns.Count > 0) && (columns[0].p_a <= nActiveCol))
+                            if ((columns != null) && (columns.Count > 0) && (columns[0].Index <= nActiveCol))
                             {
                                 for (int i = 0; i < columns.Count; i++)
                                 {
-                                    if (columns[i].p_a == (nActiveCol + visualStep))
+                                    if (columns[i].Index == (nActiveCol + visualStep))
                                     {
                                         colRightCell = columns[i];
                                         break;
@@ -401,9 +401,9 @@ namespace FarPoint.Win.Spread
                                 caretHeight = rowAxisModel.GetVisible(nActiveRow) ? DoubleMath.CeilingRounded(rowAxisModel.GetSize(nActiveRow) * ScaleDimensionX) : 0;
                                 for (int i = 0; i < columns.Count; i++)
                                     // compute the total width of these columns.
-                                    caretWidth += columns[i].p_c;
+                                    caretWidth += columns[i].Width;
                                 rowTopRoc = yabove.Start + yabove.Count;
-                                columnLeftRoc = IsRightToLeftLayout() ? columns[columns.Count - 1].p_b : columns[0].p_b;
+                                columnLeftRoc = IsRightToLeftLayout() ? columns[columns.Count - 1].Start : columns[0].Start;
                             }
                             // When both a row above and a row below exist, this block runs second.
                             // It overwrites the position, but caretWidth keeps adding, so it then
@@ -413,9 +413,9 @@ namespace FarPoint.Win.Spread
                                 caretHeight = rowAxisModel.GetVisible(nActiveRow) ? DoubleMath.CeilingRounded(rowAxisModel.GetSize(nActiveRow) * ScaleDimensionX) : 0;
                                 for (int i = 0; i < columns.Count; i++)
                                     // compute the total width of these columns.
-                                    caretWidth += columns[i].p_c;
+                                    caretWidth += columns[i].Width;
                                 rowTopRoc = ybelow.Start - ybelow.Count;
-                                columnLeftRoc = IsRightToLeftLayout() ? columns[columns.Count - 1].p_b : columns[0].p_b;
+                                columnLeftRoc = IsRightToLeftLayout() ? columns[columns.Count - 1].Start : columns[0].Start;
                             }
                         }
                         else
@@ -456,17 +456,17 @@ namespace FarPoint.Win.Spread
                                         // edge of the left neighbour. In right-to-left layout it
                                         // ends at that neighbour's start.
                                         if (IsLeftToRight())
-                                            columnLeftRoc = colLeftCell.p_b + colLeftCell.p_c;
+                                            columnLeftRoc = colLeftCell.Start + colLeftCell.Width;
                                         else
-                                            columnLeftRoc = colLeftCell.p_b - caretWidth;
+                                            columnLeftRoc = colLeftCell.Start - caretWidth;
                                         rowTopRoc = yabove.Start + yabove.Count;
                                     }
                                     if (yabove != null && colRightCell != null)
                                     {
                                         if (IsLeftToRight())
-                                            columnLeftRoc = colRightCell.p_b - caretWidth;
+                                            columnLeftRoc = colRightCell.Start - caretWidth;
                                         else
-                                            columnLeftRoc = colRightCell.p_b + colRightCell.p_c;
+                                            columnLeftRoc = colRightCell.Start + colRightCell.Width;
                                         rowTopRoc = yabove.Start + yabove.Count;
                                     }
                                     if (ybelow != null && colLeftCell != null)
@@ -475,18 +475,18 @@ namespace FarPoint.Win.Spread
                                         // that row's top.
                                         rowTopRoc = ybelow.Start - caretHeight;
                                         if (IsLeftToRight())
-                                            columnLeftRoc = colLeftCell.p_b + colLeftCell.p_c;
+                                            columnLeftRoc = colLeftCell.Start + colLeftCell.Width;
                                         else
-                                            columnLeftRoc = colLeftCell.p_b - caretWidth;
+                                            columnLeftRoc = colLeftCell.Start - caretWidth;
 
                                     }
                                     if (ybelow != null && colRightCell != null)
                                     {
                                         rowTopRoc = ybelow.Start - caretHeight;
                                         if (IsLeftToRight())
-                                            columnLeftRoc = colRightCell.p_b - caretWidth;
+                                            columnLeftRoc = colRightCell.Start - caretWidth;
                                         else
-                                            columnLeftRoc = colRightCell.p_b + colRightCell.p_c;
+                                            columnLeftRoc = colRightCell.Start + colRightCell.Width;
                                     }
                                 }
                             }
@@ -523,8 +523,8 @@ namespace FarPoint.Win.Spread
                 if (cellHeaderRows == null || cellHeaderRows.Count == 0 || colHeaderInfo == null || colHeaderInfo.Count == 0)
                     return;
 
-                int rowLeft = (colHeaderInfo != null && colHeaderInfo.Count > 0) ? colHeaderInfo[0].p_a : 0;
-                int rowRight = (colHeaderInfo != null && colHeaderInfo.Count > 0) ? colHeaderInfo[colHeaderInfo.Count - 1].p_a : 0;
+                int rowLeft = (colHeaderInfo != null && colHeaderInfo.Count > 0) ? colHeaderInfo[0].Index : 0;
+                int rowRight = (colHeaderInfo != null && colHeaderInfo.Count > 0) ? colHeaderInfo[colHeaderInfo.Count - 1].Index : 0;
                 int colLeft = (cellHeaderRows != null && cellHeaderRows.Count > 0) ? cellHeaderRows[0].Origin : 0;
                 int colRight = (cellHeaderRows != null && cellHeaderRows.Count > 0) ? cellHeaderRows[cellHeaderRows.Count - 1].Origin : 0;
                 // For pane 0 the range is widened by one visible row or column before the pane
@@ -633,7 +633,7 @@ namespace FarPoint.Win.Spread
             if (nActiveRow == -1)
                 nActiveRow = rows[0].Origin;
             if (nActiveCol == -1)
-                nActiveCol = columns[0].p_a;
+                nActiveCol = columns[0].Index;
             BandRange row = null;
             ColumnSegment col;
             CellSpanInfo childViewCell;
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Spread
             for (int i = 0; i < columns.Count; i++)
             {
                 col = columns[i];
-                childViewCell = cells.m_c(nActiveRow, col.p_a);
+                childViewCell = cells.m_c(nActiveRow, col.Index);
                 // Only the columns at activeColumn and at the last visible column get a vertical
                 // side. The sides are swapped in right-to-left layout.
                 if (IsLeftToRight())
@@ -690,24 +690,24 @@ namespace FarPoint.Win.Spread
                         // A span is drawn only from the row where it starts, so rows inside it are
                         // not drawn twice.
                         if (childViewCell.Level == nActiveRow)
-                            dr.Paint(dc, col.p_b + caretLeft, childViewCell.ViewRow + caretTop, col.p_c, childViewCell.ViewRowCount,
-                                col.p_a == activeColumn, true, col.p_a == columnAutoL, true);
+                            dr.Paint(dc, col.Start + caretLeft, childViewCell.ViewRow + caretTop, col.Width, childViewCell.ViewRowCount,
+                                col.Index == activeColumn, true, col.Index == columnAutoL, true);
                     }
                     else if (row != null)
-                        dr.Paint(dc, col.p_b + caretLeft, row.Start + caretTop, col.p_c, row.Count, col.p_a == activeColumn, true,
-                            col.p_a == columnAutoL, true);
+                        dr.Paint(dc, col.Start + caretLeft, row.Start + caretTop, col.Width, row.Count, col.Index == activeColumn, true,
+                            col.Index == columnAutoL, true);
                 }
                 else
                 {
                     if (childViewCell != null && !ShouldDrawSelectionBorder(childViewCell))
                     {
                         if (childViewCell.Level == nActiveRow)
-                            dr.Paint(dc, col.p_b + caretLeft, childViewCell.ViewRow + caretTop, col.p_c, childViewCell.ViewRowCount,
-                                col.p_a == columnAutoL, true, col.p_a == activeColumn, true);
+                            dr.Paint(dc, col.Start + caretLeft, childViewCell.ViewRow + caretTop, col.Width, childViewCell.ViewRowCount,
+                                col.Index == columnAutoL, true, col.Index == activeColumn, true);
                     }
                     else if (row != null)
-                        dr.Paint(dc, col.p_b + caretLeft, row.Start + caretTop, col.p_c, row.Count, col.p_a == columnAutoL,
-                            true, col.p_a == activeColumn, true);
+                        dr.Paint(dc, col.Start + caretLeft, row.Start + caretTop, col.Width, row.Count, col.Index == columnAutoL,
+                            true, col.Index == activeColumn, true);
                 }
             }
         }

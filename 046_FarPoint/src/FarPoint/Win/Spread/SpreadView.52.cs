@@ -260,7 +260,7 @@ namespace FarPoint.Win.Spread
                 ColumnSegmentList columns = this.GetColumnPane(columnPane - 1, 1 != 0);
                 // Example: 20 columns with 3 trailing frozen; a last visible column index of 17 or
                 // more means the trailing block is already shown in the scrolling pane.
-                if (columns != null && columns.Count > 0 && columns[columns.Count - 1].p_a >= sheet.ColumnCount - sheet.FrozenTrailingColumnCount)
+                if (columns != null && columns.Count > 0 && columns[columns.Count - 1].Index >= sheet.ColumnCount - sheet.FrozenTrailingColumnCount)
                 {
                     columnPane--;
                 }
@@ -627,8 +627,8 @@ namespace FarPoint.Win.Spread
                         ColumnSegmentList columnSegments = this.GetColumnPane(j, 1 != 0);
                         if (columnSegments.Count != 0)
                         {
-                            int firstColumn = columnSegments[0].p_a;
-                            int lastColumn = columnSegments[columnSegments.Count - 1].p_a;
+                            int firstColumn = columnSegments[0].Index;
+                            int lastColumn = columnSegments[columnSegments.Count - 1].Index;
                             Reference reference2 = new Reference(firstRow, firstColumn, lastRow, lastColumn);
                             bool flag4;
                             // With pinned rows or columns, membership in a pane is decided by
@@ -1058,17 +1058,17 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    BandRange band = rows.m_b(row);
-                    ColumnSegment segment = columns.m_b(column);
+                    BandRange band = rows.GetSegment(row);
+                    ColumnSegment segment = columns.GetSegment(column);
                     // A cell without a row band or column segment in this pane is not laid out
                     // here and is skipped.
                     if (band == null || segment == null)
                     {
                         continue;
                     }
-                    x = segment.p_b;
+                    x = segment.Start;
                     y = band.Start;
-                    width = segment.p_c;
+                    width = segment.Width;
                     height = band.Count;
                 }
                 Rectangle rect = new Rectangle(x, y, width, height);

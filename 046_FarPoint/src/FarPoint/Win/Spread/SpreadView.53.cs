@@ -110,7 +110,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     global::BandRange rowBand = rows.GetSegment(activeRow);
                                     global::ColumnSegment columnSegment = columns.GetSegment(activeColumn);
-                                    x = columnSegment.Left;
+                                    x = columnSegment.Start;
                                     y = rowBand.Start;
                                     width = columnSegment.Width;
                                     height = rowBand.Count;
@@ -314,7 +314,7 @@ namespace FarPoint.Win.Spread
                         global::ColumnSegment columnSegment = columns.GetSegment(column);
                         if (columnSegment == null)
                             return null;
-                        x = columnSegment.Left;
+                        x = columnSegment.Start;
                         y = rowBand.Start;
                         width = columnSegment.Width;
                         height = rowBand.Count;

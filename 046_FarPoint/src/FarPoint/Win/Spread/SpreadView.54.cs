@@ -17,8 +17,8 @@ namespace FarPoint.Win.Spread
 			global::ColumnSegmentList columnSegments = this.GetColumnPane(column, true);
 			if (rowSegments.Count > 0 && columnSegments.Count > 0)
             {
-                int firstColumn = (columnSegments != null && columnSegments.Count > 0) ? columnSegments[0].Origin : 0;
-                int lastColumn = (columnSegments != null && columnSegments.Count > 0) ? columnSegments[columnSegments.Count - 1].Origin : 0;
+                int firstColumn = (columnSegments != null && columnSegments.Count > 0) ? columnSegments[0].Index : 0;
+                int lastColumn = (columnSegments != null && columnSegments.Count > 0) ? columnSegments[columnSegments.Count - 1].Index : 0;
                 int firstRow = (rowSegments != null && rowSegments.Count > 0) ? rowSegments[0].Origin : 0;
                 int lastRow = (rowSegments != null && rowSegments.Count > 0) ? rowSegments[rowSegments.Count - 1].Origin : 0;
                 // This range covers every row and column the pane shows, from the first segment's
@@ -540,8 +540,8 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            int left = (columnSegments != null) && (columnSegments.Count > 0) ? columnSegments[0].Origin : 0;
-            int right = (columnSegments != null) && (columnSegments.Count > 0) ? columnSegments[columnSegments.Count - 1].Origin : 0;
+            int left = (columnSegments != null) && (columnSegments.Count > 0) ? columnSegments[0].Index : 0;
+            int right = (columnSegments != null) && (columnSegments.Count > 0) ? columnSegments[columnSegments.Count - 1].Index : 0;
             int top = (rowSegments != null) && (rowSegments.Count > 0) ? rowSegments[0].Origin : 0;
             int bottom = (rowSegments != null) && (rowSegments.Count > 0) ? rowSegments[rowSegments.Count - 1].Origin : 0;
             int frozenRowCount = sheetView.FrozenRowCount;
@@ -625,14 +625,14 @@ namespace FarPoint.Win.Spread
                         // At column pane 0 with the pinned end column, the indicator only shows
                         // when the pane is not scrolled and starts at the first column after the
                         // frozen ones.
-                        intersectsWithPinnedRegions = (GetViewportLeftOffset(0) == 0) && ((columnSegment = columnSegments.m_e(columnSegments[0].Origin)) != null) && (columnSegment.Origin == GetVisibleColumn(frozenColumnCount, true, true));
+                        intersectsWithPinnedRegions = (GetViewportLeftOffset(0) == 0) && ((columnSegment = columnSegments.GetSegment(columnSegments[0].Index)) != null) && (columnSegment.Index == GetVisibleColumn(frozenColumnCount, true, true));
                     }
                     else
                     {
                         global::ColumnSegmentList firstColumns = (column == -1) ? GetColumnPane(0, true) : null;
-                        if ((firstColumns != null) && (firstColumns.Count > 0) && (range.Column == firstColumns[0].Origin))
+                        if ((firstColumns != null) && (firstColumns.Count > 0) && (range.Column == firstColumns[0].Index))
                         {
-                            intersectsWithPinnedRegions = (GetViewportLeftOffset(0) == 0) && ((columnSegment = firstColumns.m_e(firstColumns[0].Origin)) != null) && (GetVisibleColumn(frozenColumnCount, true, true) == columnSegment.Origin);
+                            intersectsWithPinnedRegions = (GetViewportLeftOffset(0) == 0) && ((columnSegment = firstColumns.GetSegment(firstColumns[0].Index)) != null) && (GetVisibleColumn(frozenColumnCount, true, true) == columnSegment.Index);
                         }
                         else
                         {
@@ -653,14 +653,14 @@ namespace FarPoint.Win.Spread
                     {
                         if ((row == 0) && ContainsPinnedIndex(range.Row2, pinnedColumns))
                         {
-                            intersectsWithPinnedRegions = (GetViewportTopOffset(0) == 0) && ((rowBand = rowSegments.m_f(rowSegments[0].Origin)) != null) && (FindVisibleRow(frozenRowCount, true) == rowBand.Origin);
+                            intersectsWithPinnedRegions = (GetViewportTopOffset(0) == 0) && ((rowBand = rowSegments.GetSegment(rowSegments[0].Origin)) != null) && (FindVisibleRow(frozenRowCount, true) == rowBand.Origin);
                         }
                         else
                         {
                             global::RowSegmentList firstRows = (row == -1) ? GetRowPane(0, true) : null;
                             if ((firstRows != null) && (firstRows.Count > 0) && (firstRows[0].Origin == range.Row))
                             {
-                                intersectsWithPinnedRegions = (GetViewportTopOffset(0) == 0) && ((rowBand = firstRows.m_f(firstRows[0].Origin)) != null) && (FindVisibleRow(frozenRowCount, true) == rowBand.Origin);
+                                intersectsWithPinnedRegions = (GetViewportTopOffset(0) == 0) && ((rowBand = firstRows.GetSegment(firstRows[0].Origin)) != null) && (FindVisibleRow(frozenRowCount, true) == rowBand.Origin);
                             }
                             else
                             {
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread
             // When the range touches the pane's outer edge, or covers whole rows, the clip grows
             // so the border is not halved at the viewport edge. Trailing frozen panes are the
             // exception.
-            if (range.Row == -1 || range.Row2 == vwRows.m_n(false).Origin)
+            if (range.Row == -1 || range.Row2 == vwRows.GetBottommost(false).Origin)
             {
                 extendEdge = true;
                 if (range.Row == -1 && row == layout.RowCount)
@@ -725,7 +725,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
-            else if (range.Row == vwRows.m_m(false).Origin)
+            else if (range.Row == vwRows.GetTopmost(false).Origin)
             {
                 if (row == -1 || (row == 0 && frozenRowCount == 0) || (row == layout.RowCount && worksheetView.FrozenTrailingRowCount > 0))
                 {
@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread
                 extendEdge = false;
             }
 
-            if (range.Column == -1 || range.Column2 == vwColumns.m_o(false).Origin)
+            if (range.Column == -1 || range.Column2 == vwColumns.GetRightmost(false).Index)
             {
                 extendEdge = true;
                 if (range.Column == -1 && column == layout.ColumnCount)
@@ -761,7 +761,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
-            else if ((!rightToLeft && (range.Column == vwColumns.m_n(false).Origin || range.Column2 == vwColumns.m_o(false).Origin)) || (rightToLeft && (range.Column == vwColumns.m_o(false).Origin || range.Column2 == vwColumns.m_n(false).Origin)))
+            else if ((!rightToLeft && (range.Column == vwColumns.GetLeftmost(false).Index || range.Column2 == vwColumns.GetRightmost(false).Index)) || (rightToLeft && (range.Column == vwColumns.GetRightmost(false).Index || range.Column2 == vwColumns.GetLeftmost(false).Index)))
             {
                 if (column == -1 || (column == 0 && frozenColumnCount == 0) || (column == layout.ColumnCount && worksheetView.FrozenTrailingColumnCount > 0))
                 {
@@ -780,7 +780,7 @@ namespace FarPoint.Win.Spread
                     // For renderers other than the flat one, the right side only grows when the
                     // range ends at the last visible column of the pane, mirrored in right-to-left
                     // layout.
-                    if (flatFocusRenderer != null || (!rightToLeft && range.Column2 == vwColumns.m_o(false).Origin) || (rightToLeft && range.Column == vwColumns.m_n(false).Origin))
+                    if (flatFocusRenderer != null || (!rightToLeft && range.Column2 == vwColumns.GetRightmost(false).Index) || (rightToLeft && range.Column == vwColumns.GetLeftmost(false).Index))
                     {
                         clipRectangle.Width += borderWidth;
                     }

@@ -51,8 +51,8 @@ namespace FarPoint.Win.Spread
             ColumnSegmentList printingColumns = GetColumnPane(viewport_left, true);
             int nScreenFirstRow = (printingRows != null && printingRows.Count > 0) ? printingRows[0].Origin : 0;
             int nScreenLastRow = (printingRows != null && printingRows.Count > 0) ? printingRows[printingRows.Count - 1].Origin : 0;
-            int nScreenFirstCol = (printingColumns != null && printingColumns.Count > 0) ? printingColumns[0].Model : 0;
-            int nScreenLastCol = (printingColumns != null && printingColumns.Count > 0) ? printingColumns[printingColumns.Count - 1].Model : 0;
+            int nScreenFirstCol = (printingColumns != null && printingColumns.Count > 0) ? printingColumns[0].Index : 0;
+            int nScreenLastCol = (printingColumns != null && printingColumns.Count > 0) ? printingColumns[printingColumns.Count - 1].Index : 0;
 
             if ((range.Row > -1 && range.RowCount > 1) || (range.Row == -1 && sheetView.RowCount > 1))
             {
@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread
             // The right edge shows if the last column is on screen, or sits just left of the first
             // column with no offset. When it is the last visible column, it must also fit fully
             // inside the viewport width after the left offset.
-            IsAddRightArrow = ((nLastColumn >= nScreenFirstCol || (nLastColumn == nScreenFirstCol - 1 && viewportLeftOffset == 0)) && (nLastColumn < nScreenLastCol || (nLastColumn == nScreenLastCol && (printingColumns.Count > 0 && !(printingColumns[printingColumns.Count - 1].Y + printingColumns[printingColumns.Count - 1].Height - printingColumns[0].Y - viewportLeftOffset > GetViewportWidth(viewport_left, false))))));
+            IsAddRightArrow = ((nLastColumn >= nScreenFirstCol || (nLastColumn == nScreenFirstCol - 1 && viewportLeftOffset == 0)) && (nLastColumn < nScreenLastCol || (nLastColumn == nScreenLastCol && (printingColumns.Count > 0 && !(printingColumns[printingColumns.Count - 1].Start + printingColumns[printingColumns.Count - 1].Width - printingColumns[0].Start - viewportLeftOffset > GetViewportWidth(viewport_left, false))))));
             IsAddLeftArrow = (nColumn > nScreenFirstCol || (nColumn == nScreenFirstCol && viewportLeftOffset == 0));
             // This is the same rule as the right edge, measured on rows and viewport height.
             IsAddBottomArrow = (((nLastRow >= nScreenFirstRow || (nLastRow == nScreenFirstRow - 1 && viewportTopOffset == 0)) && (nLastRow < nScreenLastRow || (nLastRow == nScreenLastRow && (printingRows.Count > 0 && !(printingRows[printingRows.Count - 1].StartPlusCount - printingRows[0].Start - viewportTopOffset > GetViewportHeight(viewport_top, false)))))));
@@ -127,14 +127,14 @@ namespace FarPoint.Win.Spread
                 {
                     if (isPinnedColumnAvailable)
                     {
-                        IsAddLeftArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.FindModel(columnEntry[0].Model) is ColumnSegment segment && segment.Model == GetVisibleColumn(fcolCnt, false, true));
+                        IsAddLeftArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.GetSegment(columnEntry[0].Index) is ColumnSegment segment && segment.Index == GetVisibleColumn(fcolCnt, false, true));
                     }
                     else if (fcolCnt == 0 || nLastColumn != FindPreviousVisibleColumn(fcolCnt - 1, false, false) || nLastColumn < FindPreviousVisibleColumn(GetViewportLeftColumn(0) - 1, false, false) || (nLastColumn == FindPreviousVisibleColumn(GetViewportLeftColumn(0) - 1, false, false) && GetViewportLeftOffset(0) != 0))
                         IsAddLeftArrow = false;
                 }
                 else if (isPinnedColumnAvailable && rectCurrent.Right == GetViewportX(-1))
                 {
-                    IsAddRightArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.FindModel(columnEntry[0].Model) is ColumnSegment segment && segment.Model == GetVisibleColumn(fcolCnt, false, true));
+                    IsAddRightArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.GetSegment(columnEntry[0].Index) is ColumnSegment segment && segment.Index == GetVisibleColumn(fcolCnt, false, true));
                 }
             }
             else
@@ -143,14 +143,14 @@ namespace FarPoint.Win.Spread
                 {
                     if (isPinnedColumnAvailable)
                     {
-                        IsAddRightArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.FindModel(columnEntry[0].Model) is ColumnSegment segment && segment.Model == GetVisibleColumn(fcolCnt, false, true));
+                        IsAddRightArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.GetSegment(columnEntry[0].Index) is ColumnSegment segment && segment.Index == GetVisibleColumn(fcolCnt, false, true));
                     }
                     else if (fcolCnt == 0 || nLastColumn != FindPreviousVisibleColumn(fcolCnt - 1, false, false) || nLastColumn < FindPreviousVisibleColumn(GetViewportLeftColumn(0) - 1, false, false) || (nLastColumn == FindPreviousVisibleColumn(GetViewportLeftColumn(0) - 1, false, false) && GetViewportLeftOffset(0) != 0))
                         IsAddRightArrow = false;
                 }
                 else if (isPinnedColumnAvailable && rectCurrent.X == GetViewportX(0))
                 {
-                    IsAddLeftArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.FindModel(columnEntry[0].Model) is ColumnSegment segment && segment.Model == GetVisibleColumn(fcolCnt, false, true));
+                    IsAddLeftArrow = (GetViewportLeftOffset(0) == 0 && GetColumnPane(0, true) is ColumnSegmentList columnEntry && columnEntry.Count > 0 && columnEntry.GetSegment(columnEntry[0].Index) is ColumnSegment segment && segment.Index == GetVisibleColumn(fcolCnt, false, true));
                 }
             }
             // The same boundary rule for rows: the bottom edge at the frozen or pinned row
@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
             {
                 if (isPinnedRowAvailable)
                 {
-                    IsAddBottomArrow = (GetViewportTopOffset(0) == 0 && GetRowPane(0, true) is RowSegmentList rows && rows.Count > 0 && rows.FindModel(rows[0].Origin) is BandRange band && band.Origin == FindVisibleRow(frowCnt, true));
+                    IsAddBottomArrow = (GetViewportTopOffset(0) == 0 && GetRowPane(0, true) is RowSegmentList rows && rows.Count > 0 && rows.GetSegment(rows[0].Origin) is BandRange band && band.Origin == FindVisibleRow(frowCnt, true));
                 }
                 else
                 {
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread
             }
             else if (isPinnedRowAvailable && rectCurrent.Y == GetViewportY(0))
             {
-                IsAddTopArrow = (GetViewportTopOffset(0) == 0 && GetRowPane(0, true) is RowSegmentList rows && rows.Count > 0 && rows.FindModel(rows[0].Origin) is BandRange band && band.Origin == FindVisibleRow(frowCnt, true));
+                IsAddTopArrow = (GetViewportTopOffset(0) == 0 && GetRowPane(0, true) is RowSegmentList rows && rows.Count > 0 && rows.GetSegment(rows[0].Origin) is BandRange band && band.Origin == FindVisibleRow(frowCnt, true));
             }
             #endregion
 
@@ -454,8 +454,8 @@ namespace FarPoint.Win.Spread
                 // segments. The end index is one past the last visible column or row.
                 if (renderViewportLeft == -1 & data.HasFooter && (viewportColumns = GetColumnPane(renderViewportLeft, true)).Count > 0)
                 {
-                    data.Top = viewportColumns[0].Model;
-                    data.Left = viewportColumns[viewportColumns.Count - 1].Model + 1;
+                    data.Top = viewportColumns[0].Index;
+                    data.Left = viewportColumns[viewportColumns.Count - 1].Index + 1;
                 }
                 else
                 {

@@ -944,7 +944,7 @@ namespace FarPoint.Win.Spread
                     {
                         // The pane is scrolled only when the new row is not in view. The row is
                         // then put at the top of the active row pane.
-                        if (panel.GetViewportInfo(row) == null)
+                        if (panel.GetSegment(row) == null)
                             SetViewportTopRow(activePanel, row, false);
                     }
                     this.positionSyncing = false;

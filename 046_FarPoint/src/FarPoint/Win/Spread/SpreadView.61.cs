@@ -926,7 +926,7 @@ namespace FarPoint.Win.Spread
             // (forward) or first segment (backward) in the pane when the neighbour lies beyond it.
             if (_i == null)
             {
-                BandRange _i2 = forward ? _array.GetLast(true) : _array.GetFirst(true);
+                BandRange _i2 = forward ? _array.GetBottommost(true) : _array.GetTopmost(true);
                 if (_i2 != null)
                 {
                     if (forward && _eidx >= _i2.Origin || !forward && _eidx <= _i2.Origin)
@@ -1006,12 +1006,12 @@ namespace FarPoint.Win.Spread
             {
                 // The same as the row version, but "last" and "first" follow reading direction: a
                 // forward search in right-to-left takes the first segment.
-                ColumnSegment _i2 = !(IsLeftToRight() ^ forward) ? _array.GetLast(true) : _array.GetFirst(true);
+                ColumnSegment _i2 = !(IsLeftToRight() ^ forward) ? _array.GetRightmost(true) : _array.GetLeftmost(true);
                 if (_i2 != null)
                 {
                     // This test compares End + 1 in both directions and has no Trailing term,
                     // unlike the row version.
-                    if (group.End + 1 >= _i2.Origin)
+                    if (group.End + 1 >= _i2.Index)
                     {
                         _r = !(IsLeftToRight() ^ forward) ? (_i2.Start + _i2.Width) : _i2.Start;
                         _b = true;

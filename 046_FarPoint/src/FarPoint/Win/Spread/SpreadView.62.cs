@@ -248,7 +248,7 @@ namespace FarPoint.Win.Spread
                         PaintGrayArea(aam, cellRect.ColumnBandLeft, Y, cellRect.ColumnBandWidth, girdLineY - Y);
                     }
                     int bottom = -1;
-                    global::BandRange lastRowViewportEntry = rowViewport.GetLast(true);
+                    global::BandRange lastRowViewportEntry = rowViewport.GetBottommost(true);
                     bottomMargin = lastRowViewportEntry != null ? lastRowViewportEntry.Trailing : 0;
                     if (lastRowViewportEntry != null)
                     {
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
                     int height = cellRect.RowBandHeight;
                     if (IsLeftToRight())
                     {
-                        int X = columnViewportEntry == null ? cellRect.GetColumnStart(aan) : (columnViewportEntry.Start + columnViewportEntry.Size);
+                        int X = columnViewportEntry == null ? cellRect.GetColumnStart(aan) : (columnViewportEntry.Start + columnViewportEntry.Width);
                         if (X < a1 + a2)
                         {
                             PaintGrayArea(aam, X, left, (a1 + a2) - X, height);
@@ -326,7 +326,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (IsLeftToRight())
                         {
-                            right = lastColumnViewportEntry.Start + lastColumnViewportEntry.Size;
+                            right = lastColumnViewportEntry.Start + lastColumnViewportEntry.Width;
                         }
                         else
                         {
@@ -594,7 +594,7 @@ namespace FarPoint.Win.Spread
                                                         if (aao)
                                                         {
                                                             global::RowSegmentList rowViewport = GetRowPane(aan, true);
-                                                            global::BandRange rowViewportEntry = rowViewport.FindByIndex(numArray[n]);
+                                                            global::BandRange rowViewportEntry = rowViewport.GetSegment(numArray[n]);
                                                             if (rowViewportEntry != null)
                                                             {
                                                                 if (IsLeftToRight())
@@ -613,10 +613,10 @@ namespace FarPoint.Win.Spread
                                                         else
                                                         {
                                                             global::ColumnSegmentList columnViewport = GetColumnPane(aan, true);
-                                                            global::ColumnSegment columnViewportEntry = columnViewport.FindByIndex(numArray[n]);
+                                                            global::ColumnSegment columnViewportEntry = columnViewport.GetSegment(numArray[n]);
                                                             if (columnViewportEntry != null)
                                                             {
-                                                                zero = new Point(columnViewportEntry.Start + (columnViewportEntry.Size / 2), (cellRect.RowBandTop + 1) + (info2.Level * GetGroupLevelWidth()) + ((GetGroupLevelWidth() - 5) / 2));
+                                                                zero = new Point(columnViewportEntry.Start + (columnViewportEntry.Width / 2), (cellRect.RowBandTop + 1) + (info2.Level * GetGroupLevelWidth()) + ((GetGroupLevelWidth() - 5) / 2));
                                                                 flag15 = true;
                                                             }
                                                         }
@@ -818,13 +818,13 @@ namespace FarPoint.Win.Spread
                 if (b)
                 {
                     global::RowSegmentList rowViewport = GetRowPane(activeViewportIndex, true);
-                    global::BandRange rowVpf = rowViewport.GetLast(true);
+                    global::BandRange rowVpf = rowViewport.GetBottommost(true);
                     int RowOrColumn = -1;
                     if (rowVpf != null)
                     {
                         RowOrColumn = rowVpf.Origin;
                     }
-                    rowVpf = rowViewport.GetFirst(true);
+                    rowVpf = rowViewport.GetTopmost(true);
                     int LastRowOrCol = -1;
                     if (rowVpf != null)
                     {

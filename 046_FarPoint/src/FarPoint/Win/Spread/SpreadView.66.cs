@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
                 // set, and either its mode is 0 or edit overflow applies with the span anchored at
                 // the active cell. Otherwise the single active cell's segment is used.
                 if (!isView && spanData != null
-                    && (spanData.Mode != 1 && AllowEditOverflow && spanData.Level == activeRowInfo.Origin && spanData.Depth == activeColumnInfo.Origin || spanData.Mode == 0))
+                    && (spanData.Mode != 1 && AllowEditOverflow && spanData.Level == activeRowInfo.Origin && spanData.Depth == activeColumnInfo.Index || spanData.Mode == 0))
                 {
                     nRow = spanData.Level;
                     nCol = spanData.Depth;
@@ -188,10 +188,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     nRow = activeRowInfo.Origin;
-                    nCol = activeColumnInfo.Origin;
+                    nCol = activeColumnInfo.Index;
                     cellLeft = activeColumnInfo.Start;
                     cellTop = activeRowInfo.Start;
-                    cellWidth = activeColumnInfo.Count;
+                    cellWidth = activeColumnInfo.Width;
                     cellHeight = activeRowInfo.Count; 
                 }
                 int frozenRowCount = sheet.FrozenRowCount;

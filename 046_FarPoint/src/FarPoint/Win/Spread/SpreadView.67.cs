@@ -108,12 +108,12 @@ namespace FarPoint.Win.Spread
                 // excluded so the editor never spills into a clipped column.
                 if (this.IsLeftToRight())
                 {
-                    if ((lastColumn.Offset + lastColumn.Width) > (viewportX + viewportWidth))
+                    if ((lastColumn.Start + lastColumn.Width) > (viewportX + viewportWidth))
                     {
                         lastVisibleColumn--;
                     }
                 }
-                else if (lastColumn.Offset < viewportX)
+                else if (lastColumn.Start < viewportX)
                 {
                     lastVisibleColumn--;
                 }
@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread
                         return;
                     }
                     int overflowWidth = (this.span == null) ? first.Width : this.span.ViewColumnCount;
-                    int startOffset = (first != null) ? first.Offset : spanLast.Offset;
+                    int startOffset = (first != null) ? first.Start : spanLast.Start;
                     int column = this.editColumn + 1;
                     int endOffset = overflowWidth + startOffset;
                     for (; (preferredWidth > overflowWidth) && (column <= lastVisibleColumn); column++)
@@ -160,11 +160,11 @@ namespace FarPoint.Win.Spread
                                 // Left-to-right measures from the start offset to the far edge of
                                 // the newest column. Right-to-left measures from the original end
                                 // back to that column's offset.
-                                overflowWidth = (segment.Offset - startOffset) + segment.Width;
+                                overflowWidth = (segment.Start - startOffset) + segment.Width;
                             }
                             else
                             {
-                                overflowWidth = endOffset - segment.Offset;
+                                overflowWidth = endOffset - segment.Start;
                             }
                         }
                     }
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread
                         if (headerColumns.Count > 0)
                         {
                             lastVisibleColumn = headerColumns[headerColumns.Count - 1].Index;
-                            if ((headerColumns[headerColumns.Count - 1].Offset + headerColumns[headerColumns.Count - 1].Width) > (this.GetViewportX(-1) + headerViewportWidth))
+                            if ((headerColumns[headerColumns.Count - 1].Start + headerColumns[headerColumns.Count - 1].Width) > (this.GetViewportX(-1) + headerViewportWidth))
                             {
                                 lastVisibleColumn--;
                             }
@@ -193,11 +193,11 @@ namespace FarPoint.Win.Spread
                                 {
                                     // These offsets are relative to first, so this loop assumes
                                     // first is not null.
-                                    overflowWidth = (segment.Offset - first.Offset) + segment.Width;
+                                    overflowWidth = (segment.Start - first.Start) + segment.Width;
                                 }
                                 else
                                 {
-                                    overflowWidth = (first.Offset - segment.Offset) + first.Width;
+                                    overflowWidth = (first.Start - segment.Start) + first.Width;
                                 }
                             }
                         }
@@ -303,20 +303,20 @@ namespace FarPoint.Win.Spread
                                 // merged width is kept inside the result.
                                 if ((spanSegment != null) && (spanSegment.Mode == 0))
                                 {
-                                    overflowWidth = (spanSegment.ViewColumn - segment.Offset) + this.span.ViewColumnCount;
+                                    overflowWidth = (spanSegment.ViewColumn - segment.Start) + this.span.ViewColumnCount;
                                 }
                                 else
                                 {
-                                    overflowWidth = (first.Offset - segment.Offset) + first.Width;
+                                    overflowWidth = (first.Start - segment.Start) + first.Width;
                                 }
                             }
-                            else if ((spanSegment != null) && (spanSegment.Mode == 0) && ((spanSegment.ViewColumn + spanSegment.ViewColumnCount) <= segment.Offset))
+                            else if ((spanSegment != null) && (spanSegment.Mode == 0) && ((spanSegment.ViewColumn + spanSegment.ViewColumnCount) <= segment.Start))
                             {
-                                overflowWidth = (segment.Offset - this.span.ViewColumn) + segment.Width;
+                                overflowWidth = (segment.Start - this.span.ViewColumn) + segment.Width;
                             }
                             else
                             {
-                                overflowWidth = (segment.Offset - first.Offset) + segment.Width;
+                                overflowWidth = (segment.Start - first.Start) + segment.Width;
                             }
                         }
                     }
@@ -335,20 +335,20 @@ namespace FarPoint.Win.Spread
                                 {
                                     if ((spanSegment != null) && (spanSegment.Mode == 0))
                                     {
-                                        overflowWidth = (spanSegment.ViewColumn - segment.Offset) + this.span.ViewColumnCount;
+                                        overflowWidth = (spanSegment.ViewColumn - segment.Start) + this.span.ViewColumnCount;
                                     }
                                     else
                                     {
-                                        overflowWidth = (first.Offset - segment.Offset) + first.Width;
+                                        overflowWidth = (first.Start - segment.Start) + first.Width;
                                     }
                                 }
-                                else if ((spanSegment != null) && (spanSegment.Mode == 0) && ((spanSegment.ViewColumn + spanSegment.ViewColumnCount) <= segment.Offset))
+                                else if ((spanSegment != null) && (spanSegment.Mode == 0) && ((spanSegment.ViewColumn + spanSegment.ViewColumnCount) <= segment.Start))
                                 {
-                                    overflowWidth = (segment.Offset - this.span.ViewColumn) + segment.Width;
+                                    overflowWidth = (segment.Start - this.span.ViewColumn) + segment.Width;
                                 }
                                 else
                                 {
-                                    overflowWidth = (segment.Offset - first.Offset) + segment.Width;
+                                    overflowWidth = (segment.Start - first.Start) + segment.Width;
                                 }
                             }
                         }
@@ -373,7 +373,7 @@ namespace FarPoint.Win.Spread
                         // If the leftmost column is only partly scrolled into view, the hidden
                         // part is taken off the width and the start offset is moved past it.
                         bool clipped = (leftOffset > 0) && (segment.Index == leftColumn);
-                        int offset = segment.Offset;
+                        int offset = segment.Start;
                         if (clipped)
                         {
                             overflowWidth -= leftOffset;
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
                     // outward from the cell's midpoint. Example: a 80-wide cell at offset 200 has
                     // its midpoint at 240 and half-width 40.
                     int centerWidth = (spanLast == null) ? (first.Width / 2) : (this.span.ViewColumnCount / 2);
-                    int center = (spanLast == null) ? (first.Offset + centerWidth) : (spanLast.Right - centerWidth);
+                    int center = (spanLast == null) ? (first.Start + centerWidth) : (spanLast.End - centerWidth);
                     int middle = center;
                     // From here on preferredWidth is half the preferred width and is compared
                     // against each half.
@@ -436,11 +436,11 @@ namespace FarPoint.Win.Spread
                         {
                             if (this.IsLeftToRight())
                             {
-                                centerWidth = segment.Right - middle;
+                                centerWidth = segment.End - middle;
                             }
                             else
                             {
-                                centerWidth = middle - segment.Offset;
+                                centerWidth = middle - segment.Start;
                             }
                         }
                     }
@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread
                         if (headerColumns.Count > 0)
                         {
                             lastVisibleColumn = headerColumns[headerColumns.Count - 1].Index;
-                            if ((headerColumns[headerColumns.Count - 1].Offset + headerColumns[headerColumns.Count - 1].Width) > (this.GetViewportX(-1) + headerViewportWidth))
+                            if ((headerColumns[headerColumns.Count - 1].Start + headerColumns[headerColumns.Count - 1].Width) > (this.GetViewportX(-1) + headerViewportWidth))
                             {
                                 lastVisibleColumn--;
                             }
@@ -464,11 +464,11 @@ namespace FarPoint.Win.Spread
                             {
                                 if (this.IsLeftToRight())
                                 {
-                                    centerWidth = segment.Right - first.Offset;
+                                    centerWidth = segment.End - first.Start;
                                 }
                                 else
                                 {
-                                    centerWidth = middle - segment.Offset;
+                                    centerWidth = middle - segment.Start;
                                 }
                             }
                         }
@@ -488,11 +488,11 @@ namespace FarPoint.Win.Spread
                         {
                             if (this.IsLeftToRight())
                             {
-                                centerWidth = middle - segment.Offset;
+                                centerWidth = middle - segment.Start;
                             }
                             else
                             {
-                                centerWidth = segment.Right - middle;
+                                centerWidth = segment.End - middle;
                             }
                         }
                     }
@@ -507,11 +507,11 @@ namespace FarPoint.Win.Spread
                             {
                                 if (this.IsLeftToRight())
                                 {
-                                    centerWidth = middle - segment.Offset;
+                                    centerWidth = middle - segment.Start;
                                 }
                                 else
                                 {
-                                    centerWidth = segment.Right - middle;
+                                    centerWidth = segment.End - middle;
                                 }
                             }
                         }
@@ -530,11 +530,11 @@ namespace FarPoint.Win.Spread
                     {
                         // Example: first at 100 and end at 300 with width 80, and 1-pixel lines
                         // each side, give 380-2 = 378.
-                        centerWidth = (endSegment.Offset - first.Offset) + endSegment.Width - leadingLine - trailingLine;
+                        centerWidth = (endSegment.Start - first.Start) + endSegment.Width - leadingLine - trailingLine;
                     }
                     else
                     {
-                        centerWidth = (first.Offset - endSegment.Offset) + first.Width - leadingLine - trailingLine;
+                        centerWidth = (first.Start - endSegment.Start) + first.Width - leadingLine - trailingLine;
                     }
                     int shift = 0;
                     // When the span is wider than the computed span width, an edge column that
@@ -544,15 +544,15 @@ namespace FarPoint.Win.Spread
                         if (this.IsLeftToRight())
                         {
                             int viewportRight = this.GetViewportX(columnPane) + this.GetViewportWidth(columnPane, true);
-                            int endLeft = endSegment.Offset - endSegment.Width;
+                            int endLeft = endSegment.Start - endSegment.Width;
                             if (endLeft > viewportRight)
                             {
                                 shift = viewportRight - endLeft;
                             }
                         }
-                        else if (endSegment.Offset < viewportX)
+                        else if (endSegment.Start < viewportX)
                         {
-                            shift = endSegment.Offset - viewportX;
+                            shift = endSegment.Start - viewportX;
                         }
                         centerWidth += shift;
                     }
@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
                         }
                         int leftOffset = this.GetViewportLeftOffset(columnPane);
                         bool clipped = (leftOffset > 0) && (first.Index == leftColumn);
-                        int offset = first.Offset;
+                        int offset = first.Start;
                         if (clipped)
                         {
                             centerWidth -= leftOffset;
@@ -591,7 +591,7 @@ namespace FarPoint.Win.Spread
                         }
                         else if (shift == 0)
                         {
-                            left = ((spanSegment == null) ? endSegment.Offset : ((endSegment.Index > spanSegment.Row) ? endSegment.Offset : spanSegment.ViewColumn)) + leadingLine;
+                            left = ((spanSegment == null) ? endSegment.Start : ((endSegment.Index > spanSegment.Row) ? endSegment.Start : spanSegment.ViewColumn)) + leadingLine;
                         }
                         width = centerWidth;
                         if (isEditorCall)
@@ -659,14 +659,14 @@ namespace FarPoint.Win.Spread
                             // Finds the row segment holding the preferred bottom edge. The scan
                             // below checks the preceding visible row and takes it only when it
                             // ends exactly at that edge.
-                            global::BandRange lastRow = rows.FindEntryAt(bottom);
+                            global::BandRange lastRow = rows.FindSegment(bottom);
                             int viewportY = this.GetViewportY(rowPane);
                             int viewportHeight = this.GetViewportHeight(rowPane, true);
                             int index = lastRow.Origin;
-                            global::BandRange entry = rows.GetEntry(index - 1);
+                            global::BandRange entry = rows.GetSegment(index - 1);
                             while (index > 0)
                             {
-                                entry = rows.GetEntry(--index);
+                                entry = rows.GetSegment(--index);
                                 if ((entry != null) && (entry.Count > 0))
                                 {
                                     if ((entry.Start + entry.Count) != bottom)
@@ -681,7 +681,7 @@ namespace FarPoint.Win.Spread
                             // before it. If that leaves only the edit row, no growth is possible.
                             if ((lastRow.Start + lastRow.Count) > (viewportHeight + viewportY))
                             {
-                                entry = rows.GetEntry(lastRow.Origin - 1);
+                                entry = rows.GetSegment(lastRow.Origin - 1);
                                 if (entry != null)
                                 {
                                     lastRow = entry;

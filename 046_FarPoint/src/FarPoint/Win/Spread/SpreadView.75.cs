@@ -545,7 +545,7 @@ namespace FarPoint.Win.Spread
 				ColumnSegment columnSegment = FindColumnPane(x);
 				if (columnSegment != null)
 				{
-					anchorIndex = columnSegment.p_a;
+					anchorIndex = columnSegment.Index;
 					overColumn = true;
 				}
 				if (spanInfo != null && CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
@@ -975,11 +975,11 @@ namespace FarPoint.Win.Spread
 				{
 					// The guide's height stops at whichever comes first, the bottom of the
 					// viewport or the row header's Y position.
-					columnResizeGuide = new RangeDragOutline(spreadControl, segment.p_b + segment.p_c - 1, layout.TopEdge, 1, Math.Min(layout.ViewportY + layout.ViewportHeight, layout.RowHeaderY) - layout.TopEdge, segment.p_b - 1, layout.TopEdge, layout.GetColumnStart(paneIndex) + layout.GetColumnSize(paneIndex) - 1, layout.TopEdge, mousePosX);
+					columnResizeGuide = new RangeDragOutline(spreadControl, segment.Start + segment.Width - 1, layout.TopEdge, 1, Math.Min(layout.ViewportY + layout.ViewportHeight, layout.RowHeaderY) - layout.TopEdge, segment.Start - 1, layout.TopEdge, layout.GetColumnStart(paneIndex) + layout.GetColumnSize(paneIndex) - 1, layout.TopEdge, mousePosX);
 				}
 				else
 				{
-					columnResizeGuide = new RangeDragOutline(spreadControl, segment.p_b - 1, layout.TopEdge, 1, Math.Min(layout.ViewportY + layout.ViewportHeight, layout.RowHeaderY) - layout.TopEdge, layout.GetColumnStart(paneIndex), layout.TopEdge, segment.p_b + segment.p_c - 1, layout.TopEdge, mousePosX);
+					columnResizeGuide = new RangeDragOutline(spreadControl, segment.Start - 1, layout.TopEdge, 1, Math.Min(layout.ViewportY + layout.ViewportHeight, layout.RowHeaderY) - layout.TopEdge, layout.GetColumnStart(paneIndex), layout.TopEdge, segment.Start + segment.Width - 1, layout.TopEdge, mousePosX);
 				}
 				columnResizeGuide.Show();
 			}

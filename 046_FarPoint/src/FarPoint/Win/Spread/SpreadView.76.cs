@@ -887,7 +887,7 @@ namespace FarPoint.Win.Spread
                 {
                     extend = section.Depth;
                 }
-                else if ((x < column.Left) && !(flag3 && this.ContainsPinnedIndex(column.Index, Axis.RowBands)))
+                else if ((x < column.Start) && !(flag3 && this.ContainsPinnedIndex(column.Index, Axis.RowBands)))
                 {
                     extend = Math.Min(column.Index, this.GetViewportLeftColumn(this.columnSelectionStart));
                 }

@@ -572,7 +572,7 @@ namespace FarPoint.Win.Spread
 				// with RowCount 3 and false gives target row 6 wherever the pointer moves
 				// vertically.
 				int targetRow = (!this.extendByColumns.HasValue || this.extendByColumns.Value || lastRange == null ? rowHit.Origin : lastRange.Row + lastRange.RowCount - 1);
-				int targetColumn = (!this.extendByColumns.HasValue || !this.extendByColumns.Value || lastRange == null ? columnHit.p_a : lastRange.Column + lastRange.ColumnCount - 1);
+				int targetColumn = (!this.extendByColumns.HasValue || !this.extendByColumns.Value || lastRange == null ? columnHit.Index : lastRange.Column + lastRange.ColumnCount - 1);
 				if ((this.IsTouchStatus || this.spreadControl.PaintSelectionBorder) && (this.OperationMode == FarPoint.Win.Spread.OperationMode.Normal || this.OperationMode == FarPoint.Win.Spread.OperationMode.ReadOnly))
 				{
 					this.ExtendSelectionAnchor(ref targetRow, ref targetColumn, true);
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread
 					// A pointer left of the hit column's start, outside a span and outside pinned
 					// columns, means the drag has left the viewport. The column is then clamped to
 					// the viewport's first column so it cannot run past the visible edge.
-					if (spanHit == null && x < columnHit.p_b && (!isPinnedColumnAvailable || !this.ContainsPinnedIndex(targetColumn, layout.RowBands)))
+					if (spanHit == null && x < columnHit.Start && (!isPinnedColumnAvailable || !this.ContainsPinnedIndex(targetColumn, layout.RowBands)))
 					{
 						targetColumn = Math.Min(targetColumn, this.GetViewportLeftColumn(this.columnSelectionStart));
 					}
@@ -658,7 +658,7 @@ namespace FarPoint.Win.Spread
 							FarPoint.Win.Spread.Model.IQuerySelection querySelection = iSheetSelectionModel1 as FarPoint.Win.Spread.Model.IQuerySelection;
 							if (querySelection != null)
 							{
-								if (this.IsModelessFormShowing || !hasPinned || !this.TryBuildSelectionRanges(activeSheetViewInternal, activeSheetViewInternal.ActiveRowIndex, activeSheetViewInternal.ActiveColumnIndex, rowHit.Origin, columnHit.p_a, out pinnedRanges, layout.ColumnBands, layout.RowBands))
+								if (this.IsModelessFormShowing || !hasPinned || !this.TryBuildSelectionRanges(activeSheetViewInternal, activeSheetViewInternal.ActiveRowIndex, activeSheetViewInternal.ActiveColumnIndex, rowHit.Origin, columnHit.Index, out pinnedRanges, layout.ColumnBands, layout.RowBands))
 								{
 									extendedRange = querySelection.GetExtendedSelection(targetRow, targetColumn);
 								}
@@ -746,7 +746,7 @@ namespace FarPoint.Win.Spread
 								// The raw hit cell is stored here, not the adjusted target, so the
 								// next move is compared with the cell the pointer actually covers.
 								this.lastSelectionRow = rowHit.Origin;
-								this.cachedWidth = columnHit.p_a;
+								this.cachedWidth = columnHit.Index;
 								// Records how many ranges existed before the pinned ranges were
 								// applied. FlushPendingSelections raises SelectionChanged from
 								// index cachedHeight - 1 onward, and RemoveTransientSelections

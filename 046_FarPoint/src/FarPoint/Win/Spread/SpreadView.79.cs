@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
                         merge = true;
                     } else {
                         row = (r != null) ? r.Origin : -1;
-                        column = (c != null) ? c.p_a : -1;
+                        column = (c != null) ? c.Index : -1;
                     }
                     
                     // With a direction lock, one axis is pinned to the end of the last reference
@@ -671,7 +671,7 @@ namespace FarPoint.Win.Spread
 	        if (rowLocation != null && colLocation != null) {
 
 		        int row = rowLocation.Origin;
-		        int column = colLocation.p_a;
+		        int column = colLocation.Index;
 
 		        var originalRow = row;
 		        var originalCol = column;
@@ -850,7 +850,7 @@ namespace FarPoint.Win.Spread
 			        }
 
 			        int row = rowLocation.Origin;
-			        int column = colLocation.p_a;
+			        int column = colLocation.Index;
 
 			        var originalRow = row;
 			        var originalCol = column;

@@ -167,10 +167,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     rowIndex = rowpane.Origin;
-                    columnIndex = columnpane.Column;
+                    columnIndex = columnpane.Index;
                     cellY = rowpane.Start;
                     cellHeight = rowpane.Count;
-                    cellX = columnpane.Left;
+                    cellX = columnpane.Start;
                     cellWidth = columnpane.Width;
                 }
                 int resizeX = m_nTResizeX;
@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     rowIndex = rowpane.Origin;
-                    columnIndex = columnpane.Column;
+                    columnIndex = columnpane.Index;
                 }
                 // Directions are tested in a fixed order: up, down, left, then right. A pointer
                 // both above and to the side fills vertically.

@@ -555,10 +555,10 @@ namespace FarPoint.Win.Spread
                         // Pairs with no rows or no columns in view have nothing to repaint.
                         if (rows != null && rows.Count != 0 && columns != null && columns.Count != 0)
                         {
-                            int nColumn = (columns != null && columns.Count > 0) ? columns[0].p_a : 0;
-                            int nColumn2 = (columns != null && columns.Count > 0) ? columns[columns.Count - 1].p_a : 0;
-                            int nRow = (rows != null && rows.Count > 0) ? rows[0].p_a : 0;
-                            int nRow2 = (rows != null && rows.Count > 0) ? rows[rows.Count - 1].p_a : 0;
+                            int nColumn = (columns != null && columns.Count > 0) ? columns[0].Index : 0;
+                            int nColumn2 = (columns != null && columns.Count > 0) ? columns[columns.Count - 1].Index : 0;
+                            int nRow = (rows != null && rows.Count > 0) ? rows[0].Origin : 0;
+                            int nRow2 = (rows != null && rows.Count > 0) ? rows[rows.Count - 1].Origin : 0;
                             // For the first scrolling pane, the range reaches back to the previous
                             // visible column or row. An indicator border on that edge is then
                             // repainted too.
@@ -1093,7 +1093,7 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
-                StartColumnResizing(-2, columnHandle.p_a, e.X);
+                StartColumnResizing(-2, columnHandle.Index, e.X);
             }
             else if (bTableResize)
             {
@@ -1104,7 +1104,7 @@ namespace FarPoint.Win.Spread
                     BandRange cornerRow = FindRowPane(e.Y);
                     ColumnSegment cornerColumn = FindColumnPane(e.X);
                     int nTableCornerRow = cornerRow != null ? cornerRow.Origin : -1;
-                    int nTableCornerColumn = cornerColumn != null ? cornerColumn.p_a : -1;
+                    int nTableCornerColumn = cornerColumn != null ? cornerColumn.Index : -1;
                     // More than one click goes to m_jh, one click to m_jg. A true result means the
                     // event was handled, and default handling stops.
                     if (e.Clicks > 1)
@@ -1345,7 +1345,7 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
-                StartColumnResizing(-2, columnHandle.p_a, e.X);
+                StartColumnResizing(-2, columnHandle.Index, e.X);
             }
             else
             {

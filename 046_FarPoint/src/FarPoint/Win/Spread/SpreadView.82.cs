@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
                 if (cellProperty != null)
                     rect = new Rectangle(cellProperty.ViewColumn, cellProperty.ViewRow, cellProperty.ViewColumnCount, cellProperty.ViewRowCount);
                 else if (rowProperty != null && columnProperty != null)
-                    rect = new Rectangle(columnProperty.Left, rowProperty.Start, columnProperty.Width, rowProperty.Count);
+                    rect = new Rectangle(columnProperty.Start, rowProperty.Start, columnProperty.Width, rowProperty.Count);
                 else
                     rect = GetColumnHeaderCellRectangle(colIndex, lastRow, col);
 
@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
                                             BeginDragFill(false, true);
                                             // The list opens just below the header cell, aligned
                                             // with its left edge and as wide as the column.
-                                            InputState.Show(col, sheetView.RowFilter.GetColumnFilterBy(index), new Point(columnProperty.Left, (rowProperty.Start + rowProperty.Count)), columnProperty.Width, true, sheetView.RowFilter.GetFilterColumnDefinition(index).ListBehavior);
+                                            InputState.Show(col, sheetView.RowFilter.GetColumnFilterBy(index), new Point(columnProperty.Start, (rowProperty.Start + rowProperty.Count)), columnProperty.Width, true, sheetView.RowFilter.GetFilterColumnDefinition(index).ListBehavior);
                                             array = null;
                                         }
                                     }
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread
                                         anchorY = me.Y;
                                         // Keeps the press offset within the column for a later
                                         // column drag.
-                                        dragOffsetX = me.X - columnProperty.Left;
+                                        dragOffsetX = me.X - columnProperty.Start;
                                         if (!EditModePermanentInternal)
                                             this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                                     }
@@ -930,7 +930,7 @@ namespace FarPoint.Win.Spread
                                 columnGroupAnchor = viewportIndex;
                                 anchorX = me.X;
                                 anchorY = me.Y;
-                                dragOffsetX = me.X - columnProperty.Left;
+                                dragOffsetX = me.X - columnProperty.Start;
                                 if (!EditModePermanentInternal)
                                     this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                             }
@@ -1051,7 +1051,7 @@ namespace FarPoint.Win.Spread
                                     columnGroupAnchor = viewportIndex;
                                     anchorX = me.X;
                                     anchorY = me.Y;
-                                    dragOffsetX = me.X - columnProperty.Left;
+                                    dragOffsetX = me.X - columnProperty.Start;
                                     if (!EditModePermanentInternal)
                                         this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                                 }
@@ -1079,7 +1079,7 @@ namespace FarPoint.Win.Spread
                                     columnGroupAnchor = viewportIndex;
                                     anchorX = me.X;
                                     anchorY = me.Y;
-                                    dragOffsetX = me.X - columnProperty.Left;
+                                    dragOffsetX = me.X - columnProperty.Start;
                                     if (!EditModePermanentInternal)
                                         this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                                 }
@@ -1109,7 +1109,7 @@ namespace FarPoint.Win.Spread
                         columnGroupAnchor = viewportIndex;
                         anchorX = me.X;
                         anchorY = me.Y;
-                        dragOffsetX = me.X - columnProperty.Left;
+                        dragOffsetX = me.X - columnProperty.Start;
                         if (!EditModePermanentInternal && !stopSelect)
                             this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                     }

@@ -457,13 +457,13 @@ namespace FarPoint.Win.Spread
             {
                 if (resizeSegment != null)
                 {
-                    resizeSpan = GetColumnSpanSegment(columnViewportIndex, rowBand.Origin, resizeSegment.p_a);
+                    resizeSpan = GetColumnSpanSegment(columnViewportIndex, rowBand.Origin, resizeSegment.Index);
                 }
                 else if (leftResizeSegment != null)
                 {
-                    if (sheet.GetColumnSizeable(leftResizeSegment.p_a))
+                    if (sheet.GetColumnSizeable(leftResizeSegment.Index))
                     {
-                        resizeSpan = GetColumnSpanSegment(-1, rowBand.Origin, leftResizeSegment.p_a);
+                        resizeSpan = GetColumnSpanSegment(-1, rowBand.Origin, leftResizeSegment.Index);
                     }
                 }
             }
@@ -474,13 +474,13 @@ namespace FarPoint.Win.Spread
                 {
                     if (e.Clicks == 1)
                     {
-                        StartColumnResizing(columnViewportIndex, resizeSegment.p_a, e.X);
-                        TryOpenTouchStrip(rowBand != null ? rowBand.Origin : -1, resizeSpan != null ? resizeSpan.Row : resizeSegment.p_a, columnViewportIndex, false, true);
+                        StartColumnResizing(columnViewportIndex, resizeSegment.Index, e.X);
+                        TryOpenTouchStrip(rowBand != null ? rowBand.Origin : -1, resizeSpan != null ? resizeSpan.Row : resizeSegment.Index, columnViewportIndex, false, true);
                         return;
                     }
                     else if (e.Clicks == 2)
                     {
-                        ApplyColumnAutoFit(resizeSegment.p_a);
+                        ApplyColumnAutoFit(resizeSegment.Index);
 
                     }
                 }
@@ -497,19 +497,19 @@ namespace FarPoint.Win.Spread
                 }
 
             }
-            else if (leftResizeSegment != null && sheet.GetColumnSizeable(leftResizeSegment.p_a))
+            else if (leftResizeSegment != null && sheet.GetColumnSizeable(leftResizeSegment.Index))
             {
                 if (e.Button == MouseButtons.Left)
                 {
                     if (e.Clicks == 1)
                     {
-                        StartColumnResizing(-1, leftResizeSegment.p_a, e.X);
-                        TryOpenTouchStrip(rowBand != null ? rowBand.Origin : -1, resizeSpan != null ? resizeSpan.Row : leftResizeSegment.p_a, -1, false, true);
+                        StartColumnResizing(-1, leftResizeSegment.Index, e.X);
+                        TryOpenTouchStrip(rowBand != null ? rowBand.Origin : -1, resizeSpan != null ? resizeSpan.Row : leftResizeSegment.Index, -1, false, true);
                         return;
                     }
                     else if (e.Clicks == 2)
                     {
-                        ApplyColumnAutoFit(leftResizeSegment.p_a);
+                        ApplyColumnAutoFit(leftResizeSegment.Index);
                     }
                 }
 
@@ -529,7 +529,7 @@ namespace FarPoint.Win.Spread
             {
                 if (e.Button == MouseButtons.Left && e.Clicks == 1)
                 {
-                    StartColumnResizing(-2, rowDivision.p_a, e.X);
+                    StartColumnResizing(-2, rowDivision.Index, e.X);
                     return;
                 }
             }
@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     row = rowBand.Origin;
-                    column = columnSegment.p_a;
+                    column = columnSegment.Index;
                 }
 
                 // A click on a footer span's inner cell is redirected to the anchor cell of that
@@ -561,12 +561,12 @@ namespace FarPoint.Win.Spread
                 if (e.Clicks > 1)
                 {
                     handled = spreadControl.RaiseCellDoubleClick(this, row, column, e.X, e.Y,
-                        e.Button, false, false, true, rowBand.Origin, columnSegment.p_a);
+                        e.Button, false, false, true, rowBand.Origin, columnSegment.Index);
                 }
                 else if (e.Clicks == 1)
                 {
                     handled = spreadControl.RaiseCellClick(this, row, column, e.X, e.Y,
-                        e.Button, false, false, true, rowBand.Origin, columnSegment.p_a);
+                        e.Button, false, false, true, rowBand.Origin, columnSegment.Index);
                 }
                 // Return when a handler consumed the click, or when the control was torn down
                 // during the event.
@@ -593,10 +593,10 @@ namespace FarPoint.Win.Spread
                     bool touchStripOpened = (e.Clicks == 1 && EditModePermanentInternal == false &&
                         IsModelessFormShowing == false &&
                         (formulaEditor == null || formulaEditor.IsCaretInFormulaReference == false) &&
-                        TryOpenTouchStrip(rowBand.Origin, columnSegment.p_a, columnViewportIndex, false, true));
+                        TryOpenTouchStrip(rowBand.Origin, columnSegment.Index, columnViewportIndex, false, true));
                     if (touchStripOpened == false)
                     {
-                        CellRange paintedRange = GetPaintedColumnRange(sheet, row, column, true, columnSegment.p_a);
+                        CellRange paintedRange = GetPaintedColumnRange(sheet, row, column, true, columnSegment.Index);
 
                         column = paintedRange.Column;
                         if (sheet.RowCount > 0)
@@ -658,11 +658,11 @@ namespace FarPoint.Win.Spread
                                 anchorY = e.Y;
                                 // The offset from the column's left edge is stored so a later drag
                                 // keeps the grab point.
-                                dragOffsetX = e.X - columnSegment.p_b;
+                                dragOffsetX = e.X - columnSegment.Start;
 
                                 if (!EditModePermanentInternal && !touchStripOpened)
                                 {
-                                    UpdateColumnSelection(columnViewportIndex, activeRow, column, row, true, columnSegment.p_a);
+                                    UpdateColumnSelection(columnViewportIndex, activeRow, column, row, true, columnSegment.Index);
                                 }
                             }
                             else
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else if (touchStripOpened == false)
                                 {
-                                    UpdateColumnSelection(columnViewportIndex, activeRow, column, row, true, columnSegment.p_a);
+                                    UpdateColumnSelection(columnViewportIndex, activeRow, column, row, true, columnSegment.Index);
                                 }
                             }
                         }
@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread
                         // A formula-reference pick must not move the sheet selection anchor.
                         if (formulaSelecting == false)
                         {
-                            SetSelectionAnchor(sheet, columnSegment.p_a, rowBand.Origin, false, false);
+                            SetSelectionAnchor(sheet, columnSegment.Index, rowBand.Origin, false, false);
                         }
 
                         // EnterCell is raised only to pair a LeaveCell raised above, and only if

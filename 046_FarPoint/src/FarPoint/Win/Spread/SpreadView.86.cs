@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread {
                             info.RangeGroupHitInfo.RowPanelHit = true;
                             int viewportIndex = FindRowViewportAt(y);
                             RowSegmentList horizontalFreezeInfoDS = this.GetRowPane(viewportIndex, true);
-                            BandRange row = horizontalFreezeInfoDS.m_h(y);
+                            BandRange row = horizontalFreezeInfoDS.FindSegment(y);
                             // A point past the last row keeps the level but leaves IndexValue
                             // unset.
                             if (row == null)
@@ -155,10 +155,10 @@ namespace FarPoint.Win.Spread {
 
                             int i = FindColumnViewportAt(x);
                             ColumnSegmentList columnViewportFreezeInfoDS = this.GetColumnPane(i, true);
-                            ColumnSegment column = columnViewportFreezeInfoDS.m_h(x);
+                            ColumnSegment column = columnViewportFreezeInfoDS.FindSegment(x);
                             if (column == null)
                                 return info;
-                            info.RangeGroupHitInfo.IndexValue = column.p_a;
+                            info.RangeGroupHitInfo.IndexValue = column.Index;
                             if (!findingSpecificTargetType)
                             {
                                 SetGroupButtonHitTest(x, y, info);
@@ -209,8 +209,8 @@ namespace FarPoint.Win.Spread {
 
                         BandRange rowHeaderDS_1 = this.FindRowResizeHandle(y);
                         ColumnSegment columnHeaderDS = this.FindColumnResizeHandle(x);
-                        BandRange rowHeaderFreezeInfoDS = GetRowItems().m_i(y);
-                        ColumnSegment columnHeaderFreezeInfoDS = GetColumnItems().m_i(x);
+                        BandRange rowHeaderFreezeInfoDS = GetRowItems().FindSegment(y);
+                        ColumnSegment columnHeaderFreezeInfoDS = GetColumnItems().FindSegment(x);
                         CellSpanInfo cornerFreezeInfoDS = this.GetCornerCell(x, y);
 
                         if (rowHeaderDS_1 != null) {
@@ -245,10 +245,10 @@ namespace FarPoint.Win.Spread {
                         }
                         else {
                             info.HeaderInfo.RowIndex = rowHeaderFreezeInfoDS.Origin;
-                            info.HeaderInfo.ColumnIndex = columnHeaderFreezeInfoDS.p_a;
-                            cellX = columnHeaderFreezeInfoDS.p_b;
+                            info.HeaderInfo.ColumnIndex = columnHeaderFreezeInfoDS.Index;
+                            cellX = columnHeaderFreezeInfoDS.Start;
                             cellY = rowHeaderFreezeInfoDS.Start;
-                            cellWidth = columnHeaderFreezeInfoDS.p_c;
+                            cellWidth = columnHeaderFreezeInfoDS.Width;
                             cellHeight = rowHeaderFreezeInfoDS.Count;
                         }
 
@@ -379,10 +379,10 @@ namespace FarPoint.Win.Spread {
                         }
                         else {
                             info.HeaderInfo.RowIndex = horizontalFreezeInfoDS.Origin;
-                            info.HeaderInfo.ColumnIndex = columnFreezeInfoDS.p_a;
-                            sheetCol = columnFreezeInfoDS.p_b;
+                            info.HeaderInfo.ColumnIndex = columnFreezeInfoDS.Index;
+                            sheetCol = columnFreezeInfoDS.Start;
                             sheetRow_1 = horizontalFreezeInfoDS.Start;
-                            cellWidth = columnFreezeInfoDS.p_c;
+                            cellWidth = columnFreezeInfoDS.Width;
                             cellHeight = horizontalFreezeInfoDS.Count;
                         }
 
@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread {
                                     tempHeight = viewportFreezeInfoDS.ViewRowCount;
                                 }
                                 else {
-                                    tempWidth = columnFreezeInfoDS.p_c;
+                                    tempWidth = columnFreezeInfoDS.Width;
                                     tempHeight = horizontalFreezeInfoDS.Count;
                                 }
                                 int autoTextColumn = sheetView.RowHeader.AutoTextIndex;
@@ -544,11 +544,11 @@ namespace FarPoint.Win.Spread {
                         int columnHeaderFilterIndex = -1;
                         if (columnHeaderRowDS != null) {
                             info.HeaderInfo.ColumnResizeHit = true;
-                            info.HeaderInfo.ResizingColumnIndex = columnHeaderRowDS.p_a;
+                            info.HeaderInfo.ResizingColumnIndex = columnHeaderRowDS.Index;
                         }
-                        else if (splitBarColumnDS != null && sheetView.GetColumnSizeable(splitBarColumnDS.p_a)) {
+                        else if (splitBarColumnDS != null && sheetView.GetColumnSizeable(splitBarColumnDS.Index)) {
                             info.HeaderInfo.ColumnResizeHit = true;
-                            info.HeaderInfo.ResizingColumnIndex = splitBarColumnDS.p_a;
+                            info.HeaderInfo.ResizingColumnIndex = splitBarColumnDS.Index;
                         }
                         else if (frozenColHeaderColDS != null) {
                             info.HeaderInfo.ColumnResizeHit = true;
@@ -573,10 +573,10 @@ namespace FarPoint.Win.Spread {
                         }
                         else {
                             info.HeaderInfo.RowIndex = newTopRowDS.Origin;
-                            info.HeaderInfo.ColumnIndex = columnHeaderColumnDS.p_a;
-                            cellX = columnHeaderColumnDS.p_b;
+                            info.HeaderInfo.ColumnIndex = columnHeaderColumnDS.Index;
+                            cellX = columnHeaderColumnDS.Start;
                             cellY = newTopRowDS.Start;
-                            cellWidth = columnHeaderColumnDS.p_c;
+                            cellWidth = columnHeaderColumnDS.Width;
                             cellHeight = newTopRowDS.Count;
                         }
 
@@ -789,7 +789,7 @@ namespace FarPoint.Win.Spread {
                         if (newColumnDS == null) {
                             return info;
                         }
-                        info.FilterBarHitInfo.ColumnIndex = newColumnDS.p_a;
+                        info.FilterBarHitInfo.ColumnIndex = newColumnDS.Index;
                         return info;
                     }
                 }
@@ -821,10 +821,10 @@ namespace FarPoint.Win.Spread {
                         ColumnSegment frozenColFooterColDS = info.ColumnViewport == -1 || info.ColumnViewport == 0 ? FindColumnResizeHandle(x) : null;
                         if (columnFooterRowDS != null) {
                             info.HeaderInfo.ColumnResizeHit = true;
-                            info.HeaderInfo.ResizingColumnIndex = columnFooterRowDS.p_a;
-                        } else if (splitBarColumnDS != null && sheetView.GetColumnSizeable(splitBarColumnDS.p_a)) {
+                            info.HeaderInfo.ResizingColumnIndex = columnFooterRowDS.Index;
+                        } else if (splitBarColumnDS != null && sheetView.GetColumnSizeable(splitBarColumnDS.Index)) {
                             info.HeaderInfo.ColumnResizeHit = true;
-                            info.HeaderInfo.ResizingColumnIndex = splitBarColumnDS.p_a;
+                            info.HeaderInfo.ResizingColumnIndex = splitBarColumnDS.Index;
                         } else if (frozenColFooterColDS != null) {
                             info.HeaderInfo.ColumnResizeHit = true;
                             info.HeaderInfo.ResizingColumnIndex = -1;
@@ -847,10 +847,10 @@ namespace FarPoint.Win.Spread {
                             cellHeight = columnFooterFreezeInfoDS.ViewRowCount;
                         } else {
                             info.HeaderInfo.RowIndex = newTopRowDS.Origin;
-                            info.HeaderInfo.ColumnIndex = columnFooterColumnDS.p_a;
-                            cellX = columnFooterColumnDS.p_b;
+                            info.HeaderInfo.ColumnIndex = columnFooterColumnDS.Index;
+                            cellX = columnFooterColumnDS.Start;
                             cellY = newTopRowDS.Start;
-                            cellWidth = columnFooterColumnDS.p_c;
+                            cellWidth = columnFooterColumnDS.Width;
                             cellHeight = newTopRowDS.Count;
                         }
                         string columnFooterDataModelNote = sheetView.ColumnFooterDataModel.GetNote(
@@ -980,7 +980,7 @@ namespace FarPoint.Win.Spread {
 
                             // Negative row or column indices mean no data cell, so the shape
                             // results above are returned without cell details.
-                            if (horizontalFreezeInfoDS == null || columnFreezeInfoDS == null || horizontalFreezeInfoDS.Origin <= -1 || columnFreezeInfoDS.p_a <= -1) {
+                            if (horizontalFreezeInfoDS == null || columnFreezeInfoDS == null || horizontalFreezeInfoDS.Origin <= -1 || columnFreezeInfoDS.Index <= -1) {
                                 return info;
                             }
 
@@ -999,10 +999,10 @@ namespace FarPoint.Win.Spread {
                                 cellHeight = viewportFreezeInfoDS.ViewRowCount;
                             } else {
                                 info.ViewportInfo.RowIndex = horizontalFreezeInfoDS.Origin;
-                                info.ViewportInfo.ColumnIndex = columnFreezeInfoDS.p_a;
-                                cellX = columnFreezeInfoDS.p_b;
+                                info.ViewportInfo.ColumnIndex = columnFreezeInfoDS.Index;
+                                cellX = columnFreezeInfoDS.Start;
                                 cellY = horizontalFreezeInfoDS.Start;
-                                cellWidth = columnFreezeInfoDS.p_c;
+                                cellWidth = columnFreezeInfoDS.Width;
                                 cellHeight = horizontalFreezeInfoDS.Count;
                             }
 

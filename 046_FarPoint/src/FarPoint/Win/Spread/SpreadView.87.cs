@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
                         if (hitTable)
                         {
                             SheetView sheet = activeView.GetSheetView();
-                            TableView table = sheet.GetTable(rowRange.Origin, columnSegment.Origin);
+                            TableView table = sheet.GetTable(rowRange.Origin, columnSegment.Index);
                             if (table != null)
                             {
                                 DrawAutoFillIndicator(sheet, tableBounds, Screen.FromPoint(e.Location).WorkingArea, rowRange, columnSegment, table);

@@ -336,7 +336,7 @@ namespace FarPoint.Win.Spread
                 RowSegmentList s13 = GetCachedRowPane(cr);
                 if (s13 != null)
                 {
-                    f13 = s13.FindBand(y);
+                    f13 = s13.FindSegment(y);
                     if (f13 != null)
                     {
                         break;

@@ -410,7 +410,7 @@ namespace FarPoint.Win.Spread
             global::BandRange rowSegment = FindRowPaneSegment(rowViewportIndex, y);
             global::ColumnSegment columnSegment = FindColumnPaneSegment(columnViewportIndex, x);
             if (rowSegment != null && columnSegment != null) {
-                return new Model.CellRange(rowSegment.Origin, columnSegment.p_a, 1, 1);
+                return new Model.CellRange(rowSegment.Origin, columnSegment.Index, 1, 1);
             }
             return new Model.CellRange(-1, -1, 0, 0);
         }
@@ -457,13 +457,13 @@ namespace FarPoint.Win.Spread
                     columnWidth = (int)(sheet.GetColumnVisible(column) ? sheet.GetColumnWidth(column) * printZoom * formulaWidthFactor : 0f);
                 }
                 columnSegment = new global::ColumnSegment(column, columnLeft, columnWidth);
-                if (columnSegment.m_a(x)) {
+                if (columnSegment.Contains(x)) {
                     break;
                 }
                 column++;
                 columnLeft += columnWidth;
             }
-            return new Model.CellRange(rowSegment.Origin + 1, columnSegment.p_a + 1, 1, 1);
+            return new Model.CellRange(rowSegment.Origin + 1, columnSegment.Index + 1, 1, 1);
         }
 
         public Model.CellRange GetColumnHeaderCellFromPixel(int x, int y) {
@@ -477,7 +477,7 @@ namespace FarPoint.Win.Spread
             global::BandRange rowSegment = FindRowPane(y);
             global::ColumnSegment columnSegment = FindColumnPaneSegment(columnViewportIndex, x);
             if (rowSegment != null && columnSegment != null) {
-                return new Model.CellRange(rowSegment.Origin, columnSegment.p_a, 1, 1);
+                return new Model.CellRange(rowSegment.Origin, columnSegment.Index, 1, 1);
             }
             return new Model.CellRange(-1, -1, 0, 0);
         }
@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread
             global::BandRange rowSegment = FindRowPaneSegment(rowViewportIndex, y);
             global::ColumnSegment columnSegment = FindColumnPane(x);
             if (rowSegment != null && columnSegment != null) {
-                return new Model.CellRange(rowSegment.Origin, columnSegment.p_a, 1, 1);
+                return new Model.CellRange(rowSegment.Origin, columnSegment.Index, 1, 1);
             }
             return new Model.CellRange(-1, -1, 0, 0);
         }
@@ -523,7 +523,7 @@ namespace FarPoint.Win.Spread
                 return Rectangle.Empty;
             }
             global::GridLayout2 layout = GetViewportLayout(true);
-            return new Rectangle(columnSegment.p_b, layout.GetRowStart(rowViewportIndex), columnSegment.p_c, layout.GetRowSize(rowViewportIndex));
+            return new Rectangle(columnSegment.Start, layout.GetRowStart(rowViewportIndex), columnSegment.Width, layout.GetRowSize(rowViewportIndex));
         }
 
         /// <summary>
@@ -556,7 +556,7 @@ namespace FarPoint.Win.Spread
                         // With lastColumn -1 the full span width is kept.
                         if (lastColumn >= 0 && span.Row + span.RowCount > lastColumn) {
                             global::ColumnSegment endColumn = GetColumnPaneSegment(columnViewportIndex, lastColumn);
-                            spanWidth = endColumn.p_b + endColumn.p_c - spanX;
+                            spanWidth = endColumn.Start + endColumn.Width - spanX;
                         } else {
                             spanWidth = span.ViewColumnCount;
                         }
@@ -583,7 +583,7 @@ namespace FarPoint.Win.Spread
             if (rowSegment == null || columnSegment == null) {
                 return Rectangle.Empty;
             }
-            return new Rectangle(columnSegment.p_b, rowSegment.Start, columnSegment.p_c, rowSegment.Count);
+            return new Rectangle(columnSegment.Start, rowSegment.Start, columnSegment.Width, rowSegment.Count);
         }
 
         internal Rectangle GetRangeRectangle(int rowViewportIndex, int columnViewportIndex, Model.CellRange range) {
@@ -664,7 +664,7 @@ namespace FarPoint.Win.Spread
                             markerHeight = 0;
                             return Rectangle.Empty;
                         }
-                        x = headerColumnSegment.p_b;
+                        x = headerColumnSegment.Start;
                     }
                     markerWidth = sheet.GetColumnWidth(reference.Column);
                     if (markerWidth > 17) {
@@ -685,7 +685,7 @@ namespace FarPoint.Win.Spread
                 // column.
                 if (!sheet.IsTrailingColumnStickToEdge() || (columnViewportIndex == -1 && IsPinnedColumnAvailable())) {
                     if (columnPane != null && columnPane.Count > 0) {
-                        lastPaneColumn = columnPane[columnPane.Count - 1].p_a;
+                        lastPaneColumn = columnPane[columnPane.Count - 1].Index;
                     }
                 }
                 if (!sheet.IsTrailingRowStickToEdge() || (rowViewportIndex == -1 && IsPinnedRowAvailable())) {
@@ -768,7 +768,7 @@ namespace FarPoint.Win.Spread
                 }
                 global::BandRange startRowSegment = GetRowPaneSegment(rowViewportIndex, FindVisibleRow(reference.Row, false));
                 if (startColumnSegment != null) {
-                    x = startColumnSegment.p_b;
+                    x = startColumnSegment.Start;
                 } else {
                     x = layout.GetColumnStart(columnViewportIndex);
                 }
@@ -797,7 +797,7 @@ namespace FarPoint.Win.Spread
                     endColumnSegment = GetColumnPaneSegment(columnViewportIndex, endColumn);
                 }
                 if (endColumnSegment != null) {
-                    width = endColumnSegment.p_b - x + endColumnSegment.p_c;
+                    width = endColumnSegment.Start - x + endColumnSegment.Width;
                 } else {
                     // An end column outside the pane fills the viewport when the range reaches the
                     // right column. Otherwise the width is 0.
@@ -814,14 +814,14 @@ namespace FarPoint.Win.Spread
                         if (sheet.GetColumnWidth(neighbourColumn) > 0) {
                             neighbourColumnSegment = GetColumnPaneSegment(columnViewportIndex, neighbourColumn);
                         }
-                        if (neighbourColumnSegment != null && neighbourColumnSegment.p_c > 0) {
+                        if (neighbourColumnSegment != null && neighbourColumnSegment.Width > 0) {
                             width = 1;
                         } else {
                             neighbourColumn = FindPreviousVisibleColumn(reference.Column, false, false);
                             if (sheet.GetColumnWidth(neighbourColumn) > 0) {
                                 neighbourColumnSegment = GetColumnPaneSegment(columnViewportIndex, neighbourColumn);
                             }
-                            if (neighbourColumnSegment != null && neighbourColumnSegment.p_c > 0) {
+                            if (neighbourColumnSegment != null && neighbourColumnSegment.Width > 0) {
                                 width = 1;
                             }
                         }

@@ -67,12 +67,12 @@ namespace FarPoint.Win.Spread
                     if (columnViewportIndex < viewportInfoCore.ColumnPaneCount && columnViewportIndex != -1)
                     {
                         ColumnSegmentList pane = GetColumnPane(columnViewportIndex, true);
-                        ColumnSegment viewpanel = pane.m_n(true);
+                        ColumnSegment viewpanel = pane.GetLeftmost(true);
                         if (viewpanel != null)
                         {
                             // Math.Max keeps x from moving left of the layout start, even when the
                             // segment starts earlier.
-                            x = Math.Max(viewpanel.p_b, spreadLayout.GetColumnStart(columnViewportIndex));
+                            x = Math.Max(viewpanel.Start, spreadLayout.GetColumnStart(columnViewportIndex));
                         }
                     }
                 }
@@ -262,8 +262,8 @@ namespace FarPoint.Win.Spread
 
         private Rectangle GetCellRectangle4(int rowViewportIndex, int columnViewportIndex)
         {
-            BandRange rowInfo4 = GetRowItems().m_b(rowViewportIndex);
-            ColumnSegment columnInfo3 = GetColumnItems().m_b(columnViewportIndex);
+            BandRange rowInfo4 = GetRowItems().GetSegment(rowViewportIndex);
+            ColumnSegment columnInfo3 = GetColumnItems().GetSegment(columnViewportIndex);
             CellSpanInfo viewCellInfo11 = GetCachedCornerCells().m_c(rowViewportIndex, columnViewportIndex);
             // A cached span for the corner takes precedence over the plain row and column bands.
             // The bands are used only when no span is found.
@@ -275,7 +275,7 @@ namespace FarPoint.Win.Spread
             // rectangle.
             if (rowInfo4 != null && columnInfo3 != null)
             {
-                return new Rectangle(columnInfo3.p_b, rowInfo4.Start, columnInfo3.p_c, rowInfo4.Count);
+                return new Rectangle(columnInfo3.Start, rowInfo4.Start, columnInfo3.Width, rowInfo4.Count);
             }
             return Rectangle.Empty;
         }
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread
             }
             if (rowInfo != null && columnInfo != null)
             {
-                return new Rectangle(columnInfo.p_b, rowInfo.Start, columnInfo.p_c, rowInfo.Count);
+                return new Rectangle(columnInfo.Start, rowInfo.Start, columnInfo.Width, rowInfo.Count);
             }
             return Rectangle.Empty;
         }
@@ -310,7 +310,7 @@ namespace FarPoint.Win.Spread
             }
             if (rowInfo != null && columnInfo != null)
             {
-                return new Rectangle(columnInfo.p_b, rowInfo.Start, columnInfo.p_c, rowInfo.Count);
+                return new Rectangle(columnInfo.Start, rowInfo.Start, columnInfo.Width, rowInfo.Count);
             }
             return Rectangle.Empty;
         }
@@ -326,7 +326,7 @@ namespace FarPoint.Win.Spread
             }
             if (rowInfo2 != null && columnInfo2 != null)
             {
-                return new Rectangle(columnInfo2.p_b, rowInfo2.Start, columnInfo2.p_c, rowInfo2.Count);
+                return new Rectangle(columnInfo2.Start, rowInfo2.Start, columnInfo2.Width, rowInfo2.Count);
             }
             return Rectangle.Empty;
         }

@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread {
                                         int num2 = 0;
                                         foreach (SheetCellRange sheetCellRange in asd) {
                                             Rectangle visionRect = GetRangeRectangle(dn, @do, sheetCellRange);
-                                            num = GetSheetDragZone(a.Position.X, a.Position.Y, dn, @do, du.Origin, ep.Origin, visionRect.Left, visionRect.Top, visionRect.Width, visionRect.Height, true, true, true, true);
+                                            num = GetSheetDragZone(a.Position.X, a.Position.Y, dn, @do, du.Origin, ep.Index, visionRect.Left, visionRect.Top, visionRect.Width, visionRect.Height, true, true, true, true);
                                             if ((int)num != 0) {
                                                 break;
                                             }

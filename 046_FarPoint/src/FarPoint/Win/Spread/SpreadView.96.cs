@@ -708,11 +708,11 @@ namespace FarPoint.Win.Spread
                                 if (IsRightToLeftLayout())
                                 {
                                     direction = FillDirection.Left;
-                                    result = new Rectangle(columnRange.p_b - width, rowRange.Start + rowRange.Count - height, width, height);
+                                    result = new Rectangle(columnRange.Start - width, rowRange.Start + rowRange.Count - height, width, height);
                                 }
                                 else
                                 {
-                                    result = new Rectangle(columnRange.p_b + columnRange.p_c, rowRange.Start + rowRange.Count - height, width, height);
+                                    result = new Rectangle(columnRange.Start + columnRange.Width, rowRange.Start + rowRange.Count - height, width, height);
                                 }
                                 // When the pane's rightmost column is the last column the pane can
                                 // show, a handle past the viewport edge is flipped inward by its
@@ -789,11 +789,11 @@ namespace FarPoint.Win.Spread
                             {
                                 if (!IsRightToLeftLayout())
                                 {
-                                    result2 = new Rectangle(columnRange2.p_b + columnRange2.p_c - width, rowRange2.Start + rowRange2.Count, width, height);
+                                    result2 = new Rectangle(columnRange2.Start + columnRange2.Width - width, rowRange2.Start + rowRange2.Count, width, height);
                                 }
                                 else
                                 {
-                                    result2 = new Rectangle(columnRange2.p_b, rowRange2.Start + rowRange2.Count, width, height);
+                                    result2 = new Rectangle(columnRange2.Start, rowRange2.Start + rowRange2.Count, width, height);
                                 }
                                 // At the pane's last row, a handle that would hang below the
                                 // viewport is moved up by its own height.
@@ -894,10 +894,10 @@ namespace FarPoint.Win.Spread
                                 }
                                 else
                                 {
-                                    result3 = new Rectangle(columnRange3.p_b + columnRange3.p_c - width, rowRange3.Start + rowRange3.Count, width, height);
+                                    result3 = new Rectangle(columnRange3.Start + columnRange3.Width - width, rowRange3.Start + rowRange3.Count, width, height);
                                     if (IsRightToLeftLayout())
                                     {
-                                        result3 = new Rectangle(columnRange3.p_b, rowRange3.Start + rowRange3.Count, width, height);
+                                        result3 = new Rectangle(columnRange3.Start, rowRange3.Start + rowRange3.Count, width, height);
                                     }
                                 }
                                 // The handle is checked against the pane width before the vertical

@@ -1487,9 +1487,9 @@ namespace FarPoint.Win.Spread
 				{
 					int leftColumnView = GetViewportLeftColumn(x);
                     var leftPos = viewport.Find(leftColumnView);
-					return Math.Min(leftPos.Left + leftPos.Width - pos.Left, viewportLeft);
+					return Math.Min(leftPos.Start + leftPos.Width - pos.Start, viewportLeft);
 				}
-				return Math.Min(pos.Left + pos.Width - GetViewportX(x), viewportLeft);
+				return Math.Min(pos.Start + pos.Width - GetViewportX(x), viewportLeft);
 			}
 			return viewportLeft;
 		}

@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
                                 // that no band was found, and the preview exclusion is skipped.
                                 if (firstPreviewRow > rows[0].Origin)
                                 {
-                                    rows.m_c(firstPreviewRow, out bandIndex);
+                                    rows.FindFrom(firstPreviewRow, out bandIndex);
                                 }
                                 else
                                 {
@@ -227,8 +227,8 @@ namespace FarPoint.Win.Spread
                                         // The preview strip spans the pane's full width; in
                                         // right-to-left layout the last segment is the leftmost
                                         // one, so the start and end segments are swapped.
-                                        int previewX = rightToLeft ? lastSegment.p_b : firstSegment.p_b;
-                                        int previewWidth = (rightToLeft ? firstSegment.p_d : lastSegment.p_d) - previewX;
+                                        int previewX = rightToLeft ? lastSegment.Start : firstSegment.Start;
+                                        int previewWidth = (rightToLeft ? firstSegment.End : lastSegment.End) - previewX;
                                         int bandOrigin;
                                         // The loop walks bands until it passes the last preview
                                         // row or the last band in the pane; the do/while form
@@ -276,7 +276,7 @@ namespace FarPoint.Win.Spread
                         // The focus column band is only drawn when the active column lies in this
                         // pane's columns. It fills the active column above and below the
                         // selection, so the selection itself is never covered.
-                        if ((spreadControl.FocusCellMode & FocusCellMode.Column) != 0 && activeColumn != -1 && columns.m_a(activeCell.Column, activeCell.Column2))
+                        if ((spreadControl.FocusCellMode & FocusCellMode.Column) != 0 && activeColumn != -1 && columns.ContainsAny(activeCell.Column, activeCell.Column2))
                         {
                             Color columnColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(spreadControl.FocusCellColor, (GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
                             Brush columnBrush = new SolidBrush(columnColor);
@@ -328,7 +328,7 @@ namespace FarPoint.Win.Spread
 
                         // The focus row band is skipped in row mode, where the whole row is
                         // already shaded as the selection.
-                        if ((spreadControl.FocusCellMode & FocusCellMode.Row) != 0 && sheet.OperationMode != OperationMode.RowMode && activeRow != -1 && rows.m_a(activeCell.Row, activeCell.Row2))
+                        if ((spreadControl.FocusCellMode & FocusCellMode.Row) != 0 && sheet.OperationMode != OperationMode.RowMode && activeRow != -1 && rows.ContainsAny(activeCell.Row, activeCell.Row2))
                         {
                             Color rowColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(spreadControl.FocusCellColor, (GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
                             Brush rowBrush = new SolidBrush(rowColor);
@@ -446,9 +446,9 @@ namespace FarPoint.Win.Spread
                             for (int columnIndex = 0; columnIndex < columnCount; columnIndex++)
                             {
                                 columnSegment = columns[columnIndex];
-                                CellSpanInfo span = spans.m_c(rowBand.Origin, columnSegment.p_a);
-                                Rectangle cellRect = GetCellRectangle(rowPane, columnPane, rowBand.Origin, columnSegment.p_a);
-                                PaintFocusIndicator(graphics, cellRect.X, cellRect.Y, cellRect.Width, cellRect.Height, rightToLeft, rowBand.Origin, columnSegment.p_a, paintDecorations, rowPane, columnPane, span, columnSegment, rowBand, top, left, bottom, right);
+                                CellSpanInfo span = spans.m_c(rowBand.Origin, columnSegment.Index);
+                                Rectangle cellRect = GetCellRectangle(rowPane, columnPane, rowBand.Origin, columnSegment.Index);
+                                PaintFocusIndicator(graphics, cellRect.X, cellRect.Y, cellRect.Width, cellRect.Height, rightToLeft, rowBand.Origin, columnSegment.Index, paintDecorations, rowPane, columnPane, span, columnSegment, rowBand, top, left, bottom, right);
                             }
                         }
                     }

@@ -114,13 +114,13 @@ namespace FarPoint.Win.Spread
                                 for (j = 0; j < columnInterval.Count; j++)
                                 {
                                     ColumnSegment columnGroup = columnInterval[j];
-                                    if (column <= columnGroup.p_a && columnGroup.p_a < column + columncount)
+                                    if (column <= columnGroup.Index && columnGroup.Index < column + columncount)
                                     {
                                         ColumnSegment lastY = columnGroup;
                                         while (j + 1 < columnInterval.Count)
                                         {
                                             ColumnSegment nextY = columnInterval[j + 1];
-                                            if (column <= nextY.p_a && nextY.p_a < column + columncount)
+                                            if (column <= nextY.Index && nextY.Index < column + columncount)
                                             {
                                                 lastY = nextY;
                                                 j++;
@@ -140,14 +140,14 @@ namespace FarPoint.Win.Spread
                                             // Height runs from the top of the first row segment to
                                             // the end of the last one, including its trailing
                                             // part, plus the horizontal line above.
-                                            bounds = new Rectangle(columnGroup.p_b - rowGridSize, rowGroup.Start - rowHorzSize,
-                                                lastY.p_b + lastY.p_c - columnGroup.p_b + rowGridSize + columnGridSize,
+                                            bounds = new Rectangle(columnGroup.Start - rowGridSize, rowGroup.Start - rowHorzSize,
+                                                lastY.Start + lastY.Width - columnGroup.Start + rowGridSize + columnGridSize,
                                                 lastInBand.Start + lastInBand.Count + lastInBand.Trailing - rowGroup.Start + rowHorzSize);
                                         }
                                         else
                                         {
-                                            bounds = new Rectangle(lastY.p_b - rowGridSize, rowGroup.Start - rowHorzSize,
-                                                columnGroup.p_b + columnGroup.p_c - lastY.p_b + rowGridSize + columnGridSize,
+                                            bounds = new Rectangle(lastY.Start - rowGridSize, rowGroup.Start - rowHorzSize,
+                                                columnGroup.Start + columnGroup.Width - lastY.Start + rowGridSize + columnGridSize,
                                                 lastInBand.Start + lastInBand.Count + lastInBand.Trailing - rowGroup.Start + rowHorzSize);
                                         }
 
@@ -157,13 +157,13 @@ namespace FarPoint.Win.Spread
 
                                         InvalidateOverlays(activeSheetView, bounds);
                                     }
-                                    else if (j == 0 && rowLayout > -1 && !zoom.IsEmpty && columnGroup.p_a == column + columncount && rowInterval.Count > 0)
+                                    else if (j == 0 && rowLayout > -1 && !zoom.IsEmpty && columnGroup.Index == column + columncount && rowInterval.Count > 0)
                                     {
                                         BandRange firstY = rowInterval[0];
                                         int lastRow = row + rowcount - 1;
                                         if (row <= firstY.Origin && firstY.Origin <= lastRow)
                                         {
-                                            Rectangle rect = GetReferenceRectangle(rowLayout, columnLayout, new GrapeCity.Spreadsheet.Reference(row, columnGroup.p_a, lastRow, columnGroup.p_a));
+                                            Rectangle rect = GetReferenceRectangle(rowLayout, columnLayout, new GrapeCity.Spreadsheet.Reference(row, columnGroup.Index, lastRow, columnGroup.Index));
                                             rect.Width = 0;
                                             rect.Inflate(zoom);
                                             this.spreadControl.Invalidate(rect);
@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread
                             {
                                 ColumnSegment first = columnInterval[0];
                                 int lastColumn = column + columncount - 1;
-                                if (column <= first.p_a && first.p_a <= lastColumn)
+                                if (column <= first.Index && first.Index <= lastColumn)
                                 {
                                     Rectangle rect = GetReferenceRectangle(rowLayout, columnLayout, new GrapeCity.Spreadsheet.Reference(rowGroup.Origin, column, rowGroup.Origin, lastColumn));
                                     rect.Height = 0;
@@ -350,22 +350,22 @@ namespace FarPoint.Win.Spread
             if (high < 0) return false;
             int low = 0;
             ColumnSegment head = segments[low];  //first item
-            if (head.p_a > end) return false; // out of range
+            if (head.Index > end) return false; // out of range
             ColumnSegment tail = segments[high];  //last item
-            if (tail.p_a < start) return false; // out of range
+            if (tail.Index < start) return false; // out of range
             int probe;
-            if (head.p_a < start)
+            if (head.Index < start)
             {
                 do
                 {
                     probe = (low + high) / 2;
                     head = segments[probe];
-                    if (head.p_a == start) //found
+                    if (head.Index == start) //found
                     {
                         high = probe;
                         break;
                     }
-                    else if (head.p_a < start)
+                    else if (head.Index < start)
                     {
                         low = probe + 1; //check right sub-array
                     }
@@ -384,19 +384,19 @@ namespace FarPoint.Win.Spread
             {
                 first = head;
             }
-            if (tail.p_a > end)
+            if (tail.Index > end)
             {
                 do
                 {
                     // The midpoint is rounded up so that low = probe always moves forward.
                     probe = (low + 1 + high) / 2;
                     tail = segments[probe];
-                    if (tail.p_a == end) //found
+                    if (tail.Index == end) //found
                     {
                         low = probe;
                         break;
                     }
-                    else if (tail.p_a > end)
+                    else if (tail.Index > end)
                     {
                         high = probe - 1; //check left sub-array
                     }

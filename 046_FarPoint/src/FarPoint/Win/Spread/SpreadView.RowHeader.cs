@@ -258,9 +258,9 @@ namespace FarPoint.Win.Spread
                                 // each span's clip stays local to it.
                                 spanSave = graphics.Save();
                                 if( fit )
-                                    graphics.IntersectClip( new Rectangle( col.Start - vo, gripTop - loc, col.Size + vo + vp, gripHeight + loc ) );
+                                    graphics.IntersectClip( new Rectangle( col.Start - vo, gripTop - loc, col.Width + vo + vp, gripHeight + loc ) );
                                 else
-                                    graphics.IntersectClip( new Rectangle( col.Start, gripTop, col.Size, gripHeight ) );
+                                    graphics.IntersectClip( new Rectangle( col.Start, gripTop, col.Width, gripHeight ) );
                             }
                             else
                             {
@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread
                                 spanColumn = col.Index;
                                 left0 = col.Start;
                                 top0 = row.Start;
-                                width0 = col.Size;
+                                width0 = col.Width;
                                 height0 = row.Count;
                                 if( ResizeZeroIndicator == ResizeZeroIndicator.Enhanced )
                                 {
@@ -892,9 +892,9 @@ namespace FarPoint.Win.Spread
                 ColumnSegment firstCol = colRange[0];
                 if (IsLeftToRight())
                 {
-                    if (col.Start + col.Size < RowHeaderBound.X + RowHeaderBound.Width)
+                    if (col.Start + col.Width < RowHeaderBound.X + RowHeaderBound.Width)
                     {
-                        PaintGrayArea(graphics, col.Start + col.Size, RowHeaderBound.Y, RowHeaderBound.X + RowHeaderBound.Width - (col.Start + col.Size), RowHeaderBound.Height);
+                        PaintGrayArea(graphics, col.Start + col.Width, RowHeaderBound.Y, RowHeaderBound.X + RowHeaderBound.Width - (col.Start + col.Width), RowHeaderBound.Height);
                     }
                     if (firstCol.Start > RowHeaderBound.X)
                         PaintGrayArea(graphics, RowHeaderBound.X, RowHeaderBound.Y, firstCol.Start - RowHeaderBound.X, RowHeaderBound.Height);
@@ -903,8 +903,8 @@ namespace FarPoint.Win.Spread
                 {
                     if (RowHeaderBound.X < col.Start)
                         PaintGrayArea(graphics, RowHeaderBound.X, RowHeaderBound.Y, col.Start - RowHeaderBound.X, RowHeaderBound.Height);
-                    if (firstCol.Start + firstCol.Size < RowHeaderBound.Right)
-                        PaintGrayArea(graphics, firstCol.Start + firstCol.Size, RowHeaderBound.Y, RowHeaderBound.Right - firstCol.Start - firstCol.Size, RowHeaderBound.Height);
+                    if (firstCol.Start + firstCol.Width < RowHeaderBound.Right)
+                        PaintGrayArea(graphics, firstCol.Start + firstCol.Width, RowHeaderBound.Y, RowHeaderBound.Right - firstCol.Start - firstCol.Width, RowHeaderBound.Height);
                 }
                 if (sheetView.PreviewRowInfo.Visible)
                 {

@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
 			// else in the row header goes on to ordinary click and selection handling.
 			SheetView sheet = GetSheetView();
 			int viewRow = row.Origin;
-			int viewColumn = column.p_a;
+			int viewColumn = column.Index;
 			// This first test must pass before anything is measured. The sheet needs child
 			// relations, the row must be expandable, and neither the cell span model nor the row
 			// header span model may hold row spans. With any row span present, no header point
@@ -69,9 +69,9 @@ namespace FarPoint.Win.Spread
 						cellRowCount = span.ViewRowCount;
 					} else
 					{
-						cellColumn = column.p_b;
+						cellColumn = column.Start;
 						cellRow = row.Start;
-						cellColumnCount = column.p_c;
+						cellColumnCount = column.Width;
 						cellRowCount = row.Count;
 					}
 					int autoTextIndex = sheet.RowHeader.AutoTextIndex;
@@ -251,10 +251,10 @@ namespace FarPoint.Win.Spread
 			{
 				if (resizeRow != null)
 				{
-					touchSpan = this.GetRowSpanSegment(rowViewportIndex, resizeRow.Origin, hitColumn.p_a);
+					touchSpan = this.GetRowSpanSegment(rowViewportIndex, resizeRow.Origin, hitColumn.Index);
 				} else if (headerResizeRow != null)
 				{
-					touchSpan = this.GetRowSpanSegment(-1, headerResizeRow.Origin, hitColumn.p_a);
+					touchSpan = this.GetRowSpanSegment(-1, headerResizeRow.Origin, hitColumn.Index);
 				}
 			}
 			bool processClick = false;
@@ -283,7 +283,7 @@ namespace FarPoint.Win.Spread
 					if (canResize)
 					{
 						this.StartRowResize(rowViewportIndex, resizeRow.Origin, e.Y);
-						this.TryOpenTouchStrip((touchSpan != null) ? touchSpan.Column : resizeRow.Origin, (hitColumn != null) ? hitColumn.p_a : -1, rowViewportIndex, true, false);
+						this.TryOpenTouchStrip((touchSpan != null) ? touchSpan.Column : resizeRow.Origin, (hitColumn != null) ? hitColumn.Index : -1, rowViewportIndex, true, false);
 					} else
 					{
 						processClick = true;
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread
 					if (canResize)
 					{
 						this.StartRowResize(-1, headerResizeRow.Origin, e.Y);
-						this.TryOpenTouchStrip((touchSpan != null) ? touchSpan.Column : headerResizeRow.Origin, (hitColumn != null) ? hitColumn.p_a : -1, -1, true, false);
+						this.TryOpenTouchStrip((touchSpan != null) ? touchSpan.Column : headerResizeRow.Origin, (hitColumn != null) ? hitColumn.Index : -1, -1, true, false);
 					} else
 					{
 						processClick = true;
@@ -377,14 +377,14 @@ namespace FarPoint.Win.Spread
 				} else
 				{
 					row = hitRow.Origin;
-					column = hitColumn.p_a;
+					column = hitColumn.Index;
 				}
 				if (e.Clicks > 1)
 				{
-					handled = this.spreadControl.RaiseCellDoubleClick(this, row, column, e.X, e.Y, e.Button, false, true, false, hitRow.Origin, hitColumn.p_a);
+					handled = this.spreadControl.RaiseCellDoubleClick(this, row, column, e.X, e.Y, e.Button, false, true, false, hitRow.Origin, hitColumn.Index);
 				} else if (e.Clicks == 1)
 				{
-					handled = this.spreadControl.RaiseCellClick(this, row, column, e.X, e.Y, e.Button, false, true, false, hitRow.Origin, hitColumn.p_a);
+					handled = this.spreadControl.RaiseCellClick(this, row, column, e.X, e.Y, e.Button, false, true, false, hitRow.Origin, hitColumn.Index);
 				}
 				// When a click handler reports the event as handled, editing, selection and
 				// expansion are all skipped.
@@ -426,7 +426,7 @@ namespace FarPoint.Win.Spread
 					bool onExpandButton = this.HitTestRowHeaderButton(e.X, e.Y, span, hitRow, hitColumn, verticalLine, horizontalLine);
 					// Opening the touch strip replaces selection. A press on the expand button
 					// never opens it.
-					bool touchStripOpened = !onExpandButton && !this.EditModePermanentInternal && !this.IsModelessFormShowing && (formulaEditor == null || !formulaEditor.CanCopy) && this.TryOpenTouchStrip(hitRow.Origin, hitColumn.p_a, rowViewportIndex, true, false);
+					bool touchStripOpened = !onExpandButton && !this.EditModePermanentInternal && !this.IsModelessFormShowing && (formulaEditor == null || !formulaEditor.CanCopy) && this.TryOpenTouchStrip(hitRow.Origin, hitColumn.Index, rowViewportIndex, true, false);
 					if (!touchStripOpened)
 					{
 						// The row is replaced by the first row of the painted range, so a merged
@@ -534,7 +534,7 @@ namespace FarPoint.Win.Spread
 				{
 					if (!selectionHandled)
 					{
-						this.UpdateLeftTabState(sheet, hitRow.Origin, hitColumn.p_a);
+						this.UpdateLeftTabState(sheet, hitRow.Origin, hitColumn.Index);
 					}
 					if (enterCell)
 					{
@@ -1093,7 +1093,7 @@ namespace FarPoint.Win.Spread
 				this.cachedColumnBoundary = (recalculate == true) ? sideHeader : index;
 				if (span == null)
 				{
-					span = this.GetRowSpanSegment(this.cachedColumnBoundary, hitRow.Origin, currentCol.p_a);
+					span = this.GetRowSpanSegment(this.cachedColumnBoundary, hitRow.Origin, currentCol.Index);
 				} else if (span.Column > hitRow.Origin)
 				{
 					span = null;
@@ -1138,7 +1138,7 @@ namespace FarPoint.Win.Spread
 			int beginning = begin;
 			for (int i = beginning; i >= 0; i--)
 			{
-				if (vCols[i].p_a == vMouseCol.p_a)
+				if (vCols[i].Index == vMouseCol.Index)
 				{
 					begin = i - 1;
 					break;
@@ -1146,7 +1146,7 @@ namespace FarPoint.Win.Spread
 			}
 			while (begin >= 0)
 			{
-				if (vCols[begin].p_c != 0 || (this.ResizeZeroIndicator != ResizeZeroIndicator.Default && vCols[begin].p_a == checkIndex))
+				if (vCols[begin].Width != 0 || (this.ResizeZeroIndicator != ResizeZeroIndicator.Default && vCols[begin].Index == checkIndex))
 				{
 					break;
 				}
@@ -1166,12 +1166,12 @@ namespace FarPoint.Win.Spread
 				{
 					candidateCol = (resizeColumn != null) ? this.GetResizableIndexAt(sv, index, false) : (index == 0) ? this.GetResizableIndexAt(sv, -1, false) : -1;
 				}
-				if (currentCol.p_a != candidateCol)
+				if (currentCol.Index != candidateCol)
 				{
-					if (candidateCol < 0 || currentCol.p_c != 0)
+					if (candidateCol < 0 || currentCol.Width != 0)
 					{
 						recalculate = true;
-					} else if (headerResizeColumn != null && headerResizeColumn.p_a == this.GetResizableIndexAt(sv, -1, false))
+					} else if (headerResizeColumn != null && headerResizeColumn.Index == this.GetResizableIndexAt(sv, -1, false))
 					{
 						hitColumn = null;
 						resizeColumn = null;
@@ -1192,7 +1192,7 @@ namespace FarPoint.Win.Spread
 							this.FindColumnBoundary(segments, currentCol, ref position, candidateCol);
 							if (position < 0)
 							{
-								if (resizeColumn != null && index == 0 && headerResizeColumn != null && headerResizeColumn.p_c == 0)
+								if (resizeColumn != null && index == 0 && headerResizeColumn != null && headerResizeColumn.Width == 0)
 								{
 									segments = this.GetColumnPane(-1, true);
 									sideHeader = -1;
@@ -1203,7 +1203,7 @@ namespace FarPoint.Win.Spread
 										if (position < 0)
 										{
 											recalculate = true;
-										} else if (segments[position].p_a == this.GetResizableIndexAt(sv, -1, false))
+										} else if (segments[position].Index == this.GetResizableIndexAt(sv, -1, false))
 										{
 											hitColumn = null;
 											resizeColumn = null;
@@ -1217,7 +1217,7 @@ namespace FarPoint.Win.Spread
 								{
 									recalculate = true;
 								}
-							} else if (segments[position].p_a == candidateCol)
+							} else if (segments[position].Index == candidateCol)
 							{
 								hitColumn = null;
 								if (resizeColumn != null)
@@ -1235,7 +1235,7 @@ namespace FarPoint.Win.Spread
 					}
 					if (recalculate)
 					{
-						if (hitColumn == null || hitColumn.p_a != currentCol.p_a)
+						if (hitColumn == null || hitColumn.Index != currentCol.Index)
 						{
 							hitColumn = currentCol;
 						}
@@ -1257,8 +1257,8 @@ namespace FarPoint.Win.Spread
 				this.cachedRowBoundary = (recalculate == true) ? sideHeader : index;
 				if (span == null)
 				{
-					span = canCheckRowResizing ? this.GetColumnSpanSegmentForRow(this.cachedRowBoundary, rowForResizing.Origin, hitColumn.p_a) : this.GetColumnSpanSegment(this.cachedRowBoundary, rowForResizing.Origin, hitColumn.p_a);
-				} else if (span.Row > hitColumn.p_a)
+					span = canCheckRowResizing ? this.GetColumnSpanSegmentForRow(this.cachedRowBoundary, rowForResizing.Origin, hitColumn.Index) : this.GetColumnSpanSegment(this.cachedRowBoundary, rowForResizing.Origin, hitColumn.Index);
+				} else if (span.Row > hitColumn.Index)
 				{
 					span = null;
 				}

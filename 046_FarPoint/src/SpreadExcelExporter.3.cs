@@ -1220,10 +1220,4 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     }
     #endregion
 
-    #region ExcelSetLeftMargin()
-    public bool ExcelSetLeftMargin(short sheetIndex, double leftMargin)
-    {
-        return SetPrintMargin(sheetIndex, leftMargin, null);
-    }
-    #endregion
 }

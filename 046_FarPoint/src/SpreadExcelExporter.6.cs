@@ -17,26 +17,6 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     ISupportMultiThreading, JalneFenXml5, IOptimizedExcel3, IOptimizedExcel2, IOptimizedMemoryExcelExport, JalneFenRangeGroupSupport,
     JalneFenBiffRead8, FarPoint.Excel.EntityClassLibrary.DrawingML.IUnsupportedData, IBackwardCompatibility, IOptimizedExcel4
 {
-    private RalraNo spreadControl;
-    private SheetView activeSheet;
-    private ExcelSaveFlags saveFlags;
-    private string DefaultStyleName;
-    internal ExcelChartHandler ExportContext { get; }
-    private const string PrintAreaName = "_xlnm.Print_Area";
-    private const string PrintTitlesName = "_xlnm.Print_Titles";
-    private Dictionary<string, bool> drawingSaveFlags;
-    private Dictionary<string, string> CustomNameAliases;
-    private List<string> NamedStyleNames;
-    private static List<DefaultSheetDataModel.NameEntry> CellNotes;
-
-    private ExcelHelper Helper
-    {
-        get
-        {
-            return ExportContext.p_d;
-        }
-    }
-
     private void CollectNameDefinitions(IEnumerator iterator, Parser parser, ISheetDataModel dataModel, Hashtable definedNames, SheetView sheetView, short sheetIndex, bool collectModelScopeNameAsWell)
     {
         IEnhancedCustomNameSupport customNameSupport = dataModel as IEnhancedCustomNameSupport;

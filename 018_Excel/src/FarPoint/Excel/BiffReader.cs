@@ -2640,7 +2640,9 @@ namespace FarPoint.Excel
 								exp = new NotSupportedException();
 								break;
 						}
-						biffRead.ExcelSetCellValue(sheet, curRow, curCol, exp);
+						// A host that has its own error values (JalneFenBiffRead3) gets them instead of the exception.
+						JalneFenBiffRead3 errorHost = biffRead as JalneFenBiffRead3;
+						biffRead.ExcelSetCellValue(sheet, curRow, curCol, errorHost != null ? errorHost.GetErrorValue(rv) : exp);
 					}
 					else
 					{
@@ -2726,7 +2728,8 @@ namespace FarPoint.Excel
 									tmpException = new NotSupportedException();
 									break;
 							}
-							biffRead.ExcelSetCellValue(sheet, curRow, curCol, tmpException);
+							JalneFenBiffRead3 errorHost = biffRead as JalneFenBiffRead3;
+							biffRead.ExcelSetCellValue(sheet, curRow, curCol, errorHost != null ? errorHost.GetErrorValue(result[2]) : tmpException);
 						}
 						else if (result[0] == 0x00)
 						{

@@ -624,7 +624,7 @@ internal sealed class FieldListBox : ListBox
 		// scrolls instead of the list box.
 		if (m.HWnd == base.Handle && (m.Msg == 522 || m.Msg == 277 || m.Msg == 276))
 		{
-			NativeMethods2.m_u(base.Parent.Handle, m.Msg, m.WParam, m.LParam);
+			NativeMethods2.SendMessage(base.Parent.Handle, m.Msg, m.WParam, m.LParam);
 			return;
 		}
 		base.WndProc(ref m);

@@ -22,7 +22,7 @@ internal class FreehandTool : ShapeTool
 	public FreehandTool()
 	{
 		using global::System.IO.Stream a = global::System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("FarPoint.Win.Spread.Drawing.cur");
-		ToolCursor = global::NativeMethods2.CursorLoader.m_b(a);
+		ToolCursor = global::NativeMethods2.CursorLoader.LoadFromStream(a);
 	}
 
 	public override void MouseDown(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, MouseEventArgs e)

@@ -800,7 +800,7 @@ internal class NativeMethods
 
 	internal static void RedrawControl(FormulaTextBox textBox)
 	{
-		NativeMethods2.m_am(((Control)textBox).Handle, IntPtr.Zero, IntPtr.Zero, NativeMethods2.WindowFlags.a | NativeMethods2.WindowFlags.k);
+		NativeMethods2.RedrawWindow(((Control)textBox).Handle, IntPtr.Zero, IntPtr.Zero, NativeMethods2.WindowFlags.Invalidate | NativeMethods2.WindowFlags.Frame);
 	}
 
 	public const int ExtendedStyleFlag = 131072;

@@ -54,7 +54,7 @@ internal class MessageWindow : NativeWindow
 					IntPtr val = m.LParam;
 					// The move position is split from lParam into two values before it goes to the
 					// handler.
-					giveMeName.HandleScrollEvent(NativeMethods2.ImageResources.m_g(val), NativeMethods2.ImageResources.m_e(val));
+					giveMeName.HandleScrollEvent(NativeMethods2.ImageResources.LowWord(val), NativeMethods2.ImageResources.HighWord(val));
 				}
 				break;
 

@@ -310,7 +310,7 @@ internal class PaddedContextMenu : ContextMenuStrip
         {
           toolStripControlHost = (ToolStripControlHost)toolStripItem;
 
-          hostHeightAdjustments[i] = lastHostHeight + nr.p_a.Height - resizeStartSize.Height - toolStripControlHost.Height;
+          hostHeightAdjustments[i] = lastHostHeight + nr.Size.Height - resizeStartSize.Height - toolStripControlHost.Height;
           break;
         }
       }
@@ -384,8 +384,8 @@ internal class PaddedContextMenu : ContextMenuStrip
         NativeMethods2.MinMaxInfo gi = (NativeMethods2.MinMaxInfo)windowMessage.GetLParam(typeof(NativeMethods2.MinMaxInfo));
 
         // Stops dragging the menu smaller than the size recorded when it was shown.
-        gi._d._a = preferredSize.Width;
-        gi._d._b = preferredSize.Height;
+        gi.MinTrackSize.X = preferredSize.Width;
+        gi.MinTrackSize.Y = preferredSize.Height;
         Marshal.StructureToPtr<NativeMethods2.MinMaxInfo>(gi, windowMessage.LParam, false);
         windowMessage.Result = IntPtr.Zero;
         return;

@@ -85,20 +85,20 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
             {
                 System.Drawing.Graphics screenDC = System.Drawing.Graphics.FromHwndInternal(IntPtr.Zero);
                 IntPtr hScreenDC = screenDC.GetHdc();
-                Handle = NativeMethods2.m_k(hScreenDC);
+                Handle = NativeMethods2.CreateCompatibleDC(hScreenDC);
                 screenDC.ReleaseHdc(hScreenDC);
                 screenDC.Dispose();
                 // If the DC or DIB section cannot be created, no graphics is set, and the
                 // constructor ends with no image and no drawing target.
                 if (Handle != IntPtr.Zero)
                 {
-                    NativeMethods2.BitmapInfo info = new NativeMethods2.BitmapInfo(width, height, 32, NativeMethods2.BitmapDefaults.a);
+                    NativeMethods2.BitmapInfo info = new NativeMethods2.BitmapInfo(width, height, 32, NativeMethods2.BitmapDefaults.BI_RGB);
                     IntPtr pb;
-                    dibSection = NativeMethods2.m_m(Handle, info, 0, out pb, IntPtr.Zero, 0);
+                    dibSection = NativeMethods2.CreateDIBSection(Handle, info, 0, out pb, IntPtr.Zero, 0);
 
                     if (dibSection != IntPtr.Zero)
                     {
-                        previousObject = NativeMethods2.m_an(Handle, dibSection);
+                        previousObject = NativeMethods2.SelectObject(Handle, dibSection);
                         graphics = System.Drawing.Graphics.FromHdc(Handle);
                         graphics.Clear(System.Drawing.Color.White);
                         return;
@@ -198,30 +198,30 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
             graphics.Dispose();
             graphics = null;
             image = System.Drawing.Image.FromHbitmap(dibSection);
-            NativeMethods2.m_an(Handle, previousObject);
-            NativeMethods2.m_o(dibSection);
-            NativeMethods2.m_n(Handle);
+            NativeMethods2.SelectObject(Handle, previousObject);
+            NativeMethods2.DeleteObject(dibSection);
+            NativeMethods2.DeleteDC(Handle);
             Handle = IntPtr.Zero;
         }
         System.Drawing.Bitmap bitmap = image as System.Drawing.Bitmap;
         if (bitmap != null)
         {
-            IntPtr windowDC = NativeMethods2.m_as(IntPtr.Zero);
-            IntPtr memDC = NativeMethods2.m_k(windowDC);
-            IntPtr hBitmap = NativeMethods2.m_l(windowDC, bitmap.Width, bitmap.Height);
-            NativeMethods2.m_an(memDC, hBitmap);
+            IntPtr windowDC = NativeMethods2.GetDC(IntPtr.Zero);
+            IntPtr memDC = NativeMethods2.CreateCompatibleDC(windowDC);
+            IntPtr hBitmap = NativeMethods2.CreateCompatibleBitmap(windowDC, bitmap.Width, bitmap.Height);
+            NativeMethods2.SelectObject(memDC, hBitmap);
             using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
             {
                 IntPtr draw = graphics.GetHdc();
                 IntPtr bmp = bitmap.GetHbitmap();
-                NativeMethods2.m_an(draw, bmp);
+                NativeMethods2.SelectObject(draw, bmp);
                 // Copies the whole bitmap into the new handle; 13369376 is the source-copy raster
                 // operation.
-                NativeMethods2.m_y(memDC, 0, 0, bitmap.Width, bitmap.Height, draw, 0, 0, 13369376);
+                NativeMethods2.BitBlt(memDC, 0, 0, bitmap.Width, bitmap.Height, draw, 0, 0, 13369376);
                 graphics.ReleaseHdc(draw);
             }
-            NativeMethods2.m_n(memDC);
-            NativeMethods2.m_ao(IntPtr.Zero, windowDC);
+            NativeMethods2.DeleteDC(memDC);
+            NativeMethods2.ReleaseDC(IntPtr.Zero, windowDC);
             return hBitmap;
         }
         return IntPtr.Zero;
@@ -241,10 +241,10 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
         }
         if (Handle != IntPtr.Zero)
         {
-            NativeMethods2.m_an(Handle, previousObject);
+            NativeMethods2.SelectObject(Handle, previousObject);
             if (dibSection != IntPtr.Zero)
-                NativeMethods2.m_o(dibSection);
-            NativeMethods2.m_n(Handle);
+                NativeMethods2.DeleteObject(dibSection);
+            NativeMethods2.DeleteDC(Handle);
             Handle = IntPtr.Zero;
         }
     }

@@ -893,7 +893,7 @@ internal class ThreadedCommentPanel : UserControl
     {
         if (Popup is not null)
         {
-            NativeMethods2.m_ag(Popup.Handle, NativeMethods2.WindowMessage.j, IntPtr.Zero, IntPtr.Zero);
+            NativeMethods2.SendMessage(Popup.Handle, NativeMethods2.WindowMessage.SetRedraw, IntPtr.Zero, IntPtr.Zero);
             Popup.SuspendLayout();
             Popup.ScheduleHide();
         }
@@ -938,7 +938,7 @@ internal class ThreadedCommentPanel : UserControl
         PerformLayout();
         if (Popup is not null)
         {
-            NativeMethods2.m_ag(Popup.Handle, NativeMethods2.WindowMessage.j, new IntPtr(1), IntPtr.Zero);
+            NativeMethods2.SendMessage(Popup.Handle, NativeMethods2.WindowMessage.SetRedraw, new IntPtr(1), IntPtr.Zero);
             Popup.ResumeLayout(false);
             Popup.PerformLayout();
             Popup.Invalidate(true);

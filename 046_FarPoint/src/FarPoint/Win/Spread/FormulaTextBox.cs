@@ -688,7 +688,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 Point p = default(Point);
-                if (this.Focused && global::NativeMethods2.m_bb(ref p))
+                if (this.Focused && global::NativeMethods2.GetCursorPos(ref p))
                 {
                     int charIndexFromPosition = this.GetCharIndexFromPosition(p);
                     Point positionFromCharIndex = this.GetPositionFromCharIndex(charIndexFromPosition);
@@ -2604,7 +2604,7 @@ namespace FarPoint.Win.Spread
         {
             switch (state)
             {
-                case global::NativeMethods2.MouseActivateResult.c:
+                case global::NativeMethods2.MouseActivateResult.Inactive:
                     if (this.autoCompleteList != null)
                     {
                         bool containsFocus = this.autoCompleteList.ContainsFocus;
@@ -2631,7 +2631,7 @@ namespace FarPoint.Win.Spread
                         this.HideArgumentTip();
                     }
                     break;
-                case global::NativeMethods2.MouseActivateResult.a:
+                case global::NativeMethods2.MouseActivateResult.Active:
                     if (this.wasAutoCompleteVisible.HasValue)
                     {
                         if (this.wasAutoCompleteVisible.Value)
@@ -2652,7 +2652,7 @@ namespace FarPoint.Win.Spread
                         this.wasArgumentTipVisible = null;
                     }
                     break;
-                case global::NativeMethods2.MouseActivateResult.b:
+                case global::NativeMethods2.MouseActivateResult.ClickActive:
                     break;
                 default:
                     return;

@@ -330,10 +330,10 @@ namespace FarPoint.Win.Spread
 						{
 							global::NativeMethods2.NativeWindowInfo info = (global::NativeMethods2.NativeWindowInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(m.LParam, typeof(global::NativeMethods2.NativeWindowInfo));
 							global::NativeMethods2.NativeEntry[] entries = new global::NativeMethods2.NativeEntry[1];
-							entries[0]._a = 0u;
-							entries[0]._b = 0u;
-							entries[0]._c = info._c == base.Handle ? 1u : 0u;
-							global::NativeMethods2.m_r(base.Handle, 0u, (uint)entries.Length, entries, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::NativeMethods2.NativeEntry)));
+							entries[0].Id = 0u;
+							entries[0].Want = 0u;
+							entries[0].Block = info.Target == base.Handle ? 1u : 0u;
+							global::NativeMethods2.SetGestureConfig(base.Handle, 0u, (uint)entries.Length, entries, (uint)System.Runtime.InteropServices.Marshal.SizeOf(typeof(global::NativeMethods2.NativeEntry)));
 						}
 						break;
 					// WM_IME_STARTCOMPOSITION, WM_IME_ENDCOMPOSITION, WM_IME_COMPOSITION, WM_IME_CHAR

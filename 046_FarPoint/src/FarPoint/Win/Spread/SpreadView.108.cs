@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread
             if (hdc != IntPtr.Zero)
             {
                 bool rightToLeft = view.IsRightToLeftLayout();
-                NativeMethods2.BitmapInfo dibinfo = new NativeMethods2.BitmapInfo(bitmapWidth, bitmapHeight, 32, NativeMethods2.BitmapDefaults.Rgb);
+                NativeMethods2.BitmapInfo dibinfo = new NativeMethods2.BitmapInfo(bitmapWidth, bitmapHeight, 32, NativeMethods2.BitmapDefaults.BI_RGB);
                 IntPtr pmap, bits;
                 pmap = NativeMethods2.CreateDIBSection(hdc, dibinfo, 0, out bits, IntPtr.Zero, 0);
                 if (pmap != IntPtr.Zero)

@@ -966,7 +966,7 @@ namespace FarPoint.Win.Spread.CellType {
                 int h = (int)Math.Round(rect.Height * scale, MidpointRounding.AwayFromZero);
                 Rectangle rc = new Rectangle(0, 0, w, h);
 
-                NativeMethods2.BitmapInfo pbmi = new NativeMethods2.BitmapInfo(w, h, 32, NativeMethods2.BitmapDefaults.Rgb);
+                NativeMethods2.BitmapInfo pbmi = new NativeMethods2.BitmapInfo(w, h, 32, NativeMethods2.BitmapDefaults.BI_RGB);
                 IntPtr ppv = IntPtr.Zero;
                 IntPtr hbitmap2 = NativeMethods2.CreateDIBSection(hdc2, pbmi, 0u, out ppv, IntPtr.Zero, 0u);
                 if (IntPtr.Zero != hbitmap2)

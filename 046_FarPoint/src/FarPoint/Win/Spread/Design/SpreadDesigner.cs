@@ -1455,7 +1455,7 @@ namespace FarPoint.Win.Spread.Design
                 // 513 is WM_LBUTTONDOWN. The click point is decoded from LParam and hit tested
                 // before the base class handles the message.
                 case 513:
-                    this.lastClickPoint = new Point(NativeMethods2.ImageResources.m_f((int)m.LParam), NativeMethods2.ImageResources.m_d((int)m.LParam));
+                    this.lastClickPoint = new Point(NativeMethods2.ImageResources.GetX((int)m.LParam), NativeMethods2.ImageResources.GetY((int)m.LParam));
                     var readOnlySpreadGetter = (RalraNo)Control;
                     this.lastHitTest = readOnlySpreadGetter.GetRootWorkbook().HitTest(this.lastClickPoint.X, this.lastClickPoint.Y);
                     break;

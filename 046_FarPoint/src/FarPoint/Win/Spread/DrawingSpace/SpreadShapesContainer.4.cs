@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         Color transparentColor = keepWhiteBackground ? Color.White : global::GraphicsRenderer.TransparencyKeyColor;
                         if (memoryDC != IntPtr.Zero)
                         {
-                            global::NativeMethods2.BitmapInfo bitmapInfo = new global::NativeMethods2.BitmapInfo(clipRect.Width, clipRect.Height, 32, global::NativeMethods2.BitmapDefaults.Rgb);
+                            global::NativeMethods2.BitmapInfo bitmapInfo = new global::NativeMethods2.BitmapInfo(clipRect.Width, clipRect.Height, 32, global::NativeMethods2.BitmapDefaults.BI_RGB);
                             IntPtr bits = IntPtr.Zero;
                             IntPtr hBitmap = global::NativeMethods2.CreateDIBSection(memoryDC, bitmapInfo, 0u, out bits, IntPtr.Zero, 0u);
                             if (hBitmap != IntPtr.Zero)

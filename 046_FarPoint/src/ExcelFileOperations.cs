@@ -166,7 +166,7 @@ internal class ExcelFileOperations
             if (sheetIndex < -1 || sheetIndex > sheetCount - 1)
             {
                 string msg = "The specified Spread sheet index: " + sheetIndex.ToString(CultureInfo.InvariantCulture) + " is not between 0 and " + (sheetCount - 1).ToString(CultureInfo.InvariantCulture);
-                ExcelException ex = new ExcelException(msg, ExcelExceptionCode.InvalidSheetIndex);
+                ExcelException ex = new ExcelException(msg, ExcelExceptionCode.SpreadSheetIndexNotValid);
                 Cursor.Current = oldCursor;
                 throw ex;
             }
@@ -196,7 +196,7 @@ internal class ExcelFileOperations
                 {
                     // oops - couldn't map sheetName to index.
                     string msg = "The specified Spread sheet name: " + sheetName + " is not valid.";
-                    ExcelException ex = new ExcelException(msg, ExcelExceptionCode.InvalidSheetName);
+                    ExcelException ex = new ExcelException(msg, ExcelExceptionCode.SpreadSheetNameNotValid);
                     Cursor.Current = oldCursor;
                     throw ex;
                 }
@@ -215,7 +215,7 @@ internal class ExcelFileOperations
             if (excelSheetIndex < -1)
             {
                 string msg = "The specified Excel sheet index: " + excelSheetIndex.ToString(CultureInfo.InvariantCulture) + " is invalid.";
-                ExcelException ex = new ExcelException(msg, ExcelExceptionCode.InvalidExcelSheetIndex);
+                ExcelException ex = new ExcelException(msg, ExcelExceptionCode.ExcelSheetIndexNotValid);
                 Cursor.Current = oldCursor;
                 throw ex;
             }
@@ -234,11 +234,11 @@ internal class ExcelFileOperations
             {
                 if (warningList != null)
                 {
-                    ExcelWarningCode code = ExcelWarningCode.Undefined;
+                    ExcelWarningCode code = ExcelWarningCode.General;
                     switch (ex.Code)
                     {
-                        case ExcelExceptionCode.FileProtected:
-                            code = ExcelWarningCode.FileProtected;
+                        case ExcelExceptionCode.Unknown:
+                            code = ExcelWarningCode.CannotOpen;
                             break;
                     }
 
@@ -270,7 +270,7 @@ internal class ExcelFileOperations
                     {
                         // Out of Range
                         string msg = "The specified Excel sheet index: " + excelSheetIndex.ToString(CultureInfo.InvariantCulture) + " is not between 0 and " + (listCount - 1).ToString(CultureInfo.InvariantCulture);
-                        ExcelException ex = new ExcelException(msg, ExcelExceptionCode.InvalidExcelSheetIndex);
+                        ExcelException ex = new ExcelException(msg, ExcelExceptionCode.ExcelSheetIndexNotValid);
                         Cursor.Current = oldCursor;
                         throw ex;
                     }
@@ -291,7 +291,7 @@ internal class ExcelFileOperations
                     {
                         // oops - couldn't map excelSheetName to index.
                         string msg = "The specified Excel sheet name: " + excelSheetName + " is not valid.";
-                        ExcelException ex = new ExcelException(msg, ExcelExceptionCode.InvalidExcelSheetName);
+                        ExcelException ex = new ExcelException(msg, ExcelExceptionCode.ExcelSheetNameNotValid);
                         Cursor.Current = oldCursor;
                         throw ex;
                     }
@@ -365,10 +365,10 @@ internal class ExcelFileOperations
                         case Reason.Encrypted:
                         case Reason.IncorrectPassword:
                             msg = FarPoint.Excel.ExcelFileHandler.GetResources().GetString("errExcelIncorrectPassword");
-                            code = ExcelExceptionCode.ExternalFileProtectionIncorrectKey;
+                            code = ExcelExceptionCode.IncorrectPassword;
                             break;
                         default:
-                            code = ExcelExceptionCode.FileProtected;
+                            code = ExcelExceptionCode.Unknown;
                             msg = SpreadResources.ResourceStrings2.GetString("RalraNo.OpenFileError");
                             break;
                     }
@@ -383,14 +383,14 @@ internal class ExcelFileOperations
 
                 if (warningList != null)
                 {
-                    ExcelWarningCode code = ExcelWarningCode.Undefined;
+                    ExcelWarningCode code = ExcelWarningCode.General;
                     switch (excelEx.Code)
                     {
-                        case FarPoint.Excel.ExcelExceptionCode.FileProtected:
-                            code = ExcelWarningCode.FileProtected;
+                        case FarPoint.Excel.ExcelExceptionCode.Unknown:
+                            code = ExcelWarningCode.CannotOpen;
                             break;
-                        case ExcelExceptionCode.ExternalFileProtectionIncorrectKey:
-                            code = ExcelWarningCode.InvalidPassword;
+                        case ExcelExceptionCode.IncorrectPassword:
+                            code = ExcelWarningCode.CannotOpen;
                             break;
                     }
 
@@ -494,14 +494,14 @@ internal class ExcelFileOperations
 
                 if (warningList != null)
                 {
-                    ExcelWarningCode code = ExcelWarningCode.Undefined;
+                    ExcelWarningCode code = ExcelWarningCode.General;
                     switch (ex.Code)
                     {
-                        case FarPoint.Excel.ExcelExceptionCode.FileProtected:
-                            code = ExcelWarningCode.FileProtected;
+                        case FarPoint.Excel.ExcelExceptionCode.Unknown:
+                            code = ExcelWarningCode.CannotOpen;
                             break;
-                        case ExcelExceptionCode.ExternalFileProtectionIncorrectKey:
-                            code = ExcelWarningCode.InvalidPassword;
+                        case ExcelExceptionCode.IncorrectPassword:
+                            code = ExcelWarningCode.CannotOpen;
                             break;
                     }
 
@@ -899,7 +899,7 @@ internal class ExcelFileOperations
             saveFlags = ExcelSaveFlags.SaveCustomColumnHeaders;
 
         else if (headerFlags == FarPoint.Win.Spread.Model.IncludeHeaders.BothCustomOnly)
-            saveFlags = ExcelSaveFlags.SaveBothCustomRowAndColumnHeaders;
+            saveFlags = ExcelSaveFlags.SaveCustomRowHeaders | ExcelSaveFlags.SaveCustomColumnHeaders;
 
         return SaveCore(fileName, stream, saveFlags, warningList, null);
     }
@@ -1052,7 +1052,7 @@ internal class ExcelFileOperations
 
             if (spread.Sheets.Count <= 0)
             {
-                excelExporter.Warnings.AddWarning("Spread must contain at least one sheet to save to an Excel format file.", ExcelWarningCode.FileProtected);
+                excelExporter.Warnings.AddWarning("Spread must contain at least one sheet to save to an Excel format file.", ExcelWarningCode.General);
                 successfulSave = false;
             }
             else
@@ -1068,7 +1068,7 @@ internal class ExcelFileOperations
                     }
                     else
                     {
-                        excelExporter.Warnings.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.FileProtected);
+                        excelExporter.Warnings.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.General);
                         successfulSave = false;
                     }
                         
@@ -1082,7 +1082,7 @@ internal class ExcelFileOperations
                     }
                     else
                     {
-                        excelExporter.Warnings.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.FileProtected);
+                        excelExporter.Warnings.AddWarning("Spread must contain at least one visible sheet to save to an Excel format file.", ExcelWarningCode.General);
                         successfulSave = false;
                     }
                 }

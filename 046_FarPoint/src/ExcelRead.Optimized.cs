@@ -134,7 +134,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void JalneFenSheetBackgroundSupport.ExcelSetSheetBackground(short sheetIndex, Image image)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
 
         // In a normal (non-optimized) load only the active sheet is touched. An ActiveSheetIndex
         // of -1 means every sheet is accepted.
@@ -158,7 +158,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.PerformSheetView(short sheetIndex)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
 
         // Same rule as the background setter: outside the single-sheet-entity load, only the
         // active sheet is prepared, unless no sheet is active (-1).
@@ -228,7 +228,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.Stop(short sheetIndex)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
 
         if (!isOptimized && ActiveSheetIndex > -1 && sheetIndex != this.ActiveSheetIndex)
             return;
@@ -424,7 +424,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         WorksheetStyleModel model = sheetView.StyleModel as WorksheetStyleModel;
         dataValue = null;
 
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
 
         // In the optimized load the caller already tells whether the value is numeric. Otherwise
         // only boxed double, int, short, float and long values count as numbers.
@@ -765,14 +765,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             }
             catch (FarPoint.Win.Spread.Model.ParseException)
             {
-                this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.ExcelConverted, formula);
+                this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaEvaluationError, formula);
                 // An unparsable formula becomes #REF!, and a format failure becomes #VALUE!, with
                 // a warning, so the import goes on.
                 refobj = new ErrorExpression(CalcError.Reference);
             }
             catch (FormatException)
             {
-                this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.ExcelConverted, formula);
+                this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaEvaluationError, formula);
                 refobj = new ErrorExpression(CalcError.Value);
             }
             catch (Exception ex)
@@ -956,11 +956,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 catch (FarPoint.Win.Spread.Model.ParseException)
                 {
-                    this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.ExcelConverted, null);
+                    this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaEvaluationError, null);
                 }
                 catch (FormatException)
                 {
-                    this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.ExcelConverted, null);
+                    this.warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaEvaluationError, null);
                     sheet.SetFormula(row, column, CalcError.Value.ToString());
                 }
                 catch (Exception ex)

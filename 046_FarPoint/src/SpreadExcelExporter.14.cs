@@ -535,24 +535,21 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         ICellType newCellType = null;
         switch (ft)
         {
-            case FormatType.DateTimeType:
-            case FormatType.DateTimeTypeLocal:
-            case FormatType.DoubleType:
-            case FormatType.DoubleTypeLocal:
-            case FormatType.FloatType:
-            case FormatType.FloatTypeLocal:
-            case FormatType.Int32Type:
-            case FormatType.Int32TypeLocal:
-            case FormatType.CustomType:
+            case FormatType.General:
+            case FormatType.Number:
+            case FormatType.Currency:
+            case FormatType.Percent:
+            case FormatType.Scientific:
+            case FormatType.Fraction:
+            case FormatType.DateTime:
+            case FormatType.ElapsedTime:
+            case FormatType.Float:
+            case FormatType.Integer:
                 newCellType = new CellType.GeneralCellType();
                 break;
 
-            case FormatType.StringType:
+            case FormatType.Text:
                 newCellType = new CellType.TextCellType();
-                break;
-
-            case FormatType.UserDefinedType:
-                newCellType = new CellType.MaskCellType();
                 break;
         }
         ((StyleInfo)obj).CellType = newCellType;

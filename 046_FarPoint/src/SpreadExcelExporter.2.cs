@@ -116,7 +116,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
 
             ProcessSheets(spreadControl, activeSheet, openSuccess);
 
-            if (handler.LastOpeningWorkbookType == ExcelWorkbookType.XmlSpreadsheet2003)
+            if (handler.LastOpeningWorkbookType == ExcelWorkbookType.OOXML)
             {
                 MakeBackgroundsTransparent();
             }
@@ -206,7 +206,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
             // A password failure is rethrown unchanged so the caller can still tell it apart, ask
             // for a password and retry; any other Excel error is wrapped with the resource
             // message.
-            if (ex.Code == ExcelExceptionCode.PasswordProtected)
+            if (ex.Code == ExcelExceptionCode.IncorrectPassword)
                 throw;  // re-throw exception so 'PasswordProtected' may be handled
 
             ExcelException er = new ExcelException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.OpenFileError2"), ex.Message), ex);
@@ -412,15 +412,15 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
         if (retValue)
         {
             if (isXml)
-                type = ExcelWorkbookType.XmlSpreadsheet2003;
+                type = ExcelWorkbookType.OOXML;
             else
-                type = ExcelWorkbookType.Binary8;
+                type = ExcelWorkbookType.BIFF;
         }
         else
         {
             // A stream that is not recognised is reported as Binary5, and the method returns
             // false.
-            type = ExcelWorkbookType.Binary5;
+            type = ExcelWorkbookType.None;
         }
 
         return retValue;
@@ -593,7 +593,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
         catch (ExcelException ex)
         {
             except = true;
-            if (ex.Code == ExcelExceptionCode.PasswordProtected)
+            if (ex.Code == ExcelExceptionCode.IncorrectPassword)
                 throw;
         }
         catch (Exception ex)
@@ -796,7 +796,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                         {
                             warnings.AddWarning(
                                 resourceManager.GetString("errExcelFormulaEvaluationError"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError,
+                                ExcelWarningCode.FormulaEvaluationError,
                                 formula);
                             hasParseException = true;
                         }
@@ -804,7 +804,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                         {
                             warnings.AddWarning(
                                 resourceManager.GetString("errExcelFormulaEvaluationError"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError,
+                                ExcelWarningCode.FormulaEvaluationError,
                                 formula);
                             hasParseException = true;
                         }
@@ -826,29 +826,29 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                             if ((restrictedValue & FormulaRestrictedCondition.CustomName) == FormulaRestrictedCondition.CustomName)
                             {
                                 warnings.AddWarning(resourceManager.GetString("CF_NotSupportCustomNameFormula"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError, formula);
+                                ExcelWarningCode.FormulaEvaluationError, formula);
                             }
 
                             if ((restrictedValue & FormulaRestrictedCondition.RangeResult) == FormulaRestrictedCondition.RangeResult)
                             {
                                 warnings.AddWarning(resourceManager.GetString("CF_NotSupportRangeResultFormula"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError, formula);
+                                ExcelWarningCode.FormulaEvaluationError, formula);
                             }
 
                             if ((restrictedValue & FormulaRestrictedCondition.RelativeFormula) == FormulaRestrictedCondition.RelativeFormula)
                             {
                                 warnings.AddWarning(resourceManager.GetString("CF_NotSupportRelativeFormulaFormula"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError, formula);
+                                ExcelWarningCode.FormulaEvaluationError, formula);
                             }
                             if ((restrictedValue & FormulaRestrictedCondition.MultiRangeExpression) == FormulaRestrictedCondition.MultiRangeExpression)
                             {
                                 warnings.AddWarning(resourceManager.GetString("CF_NotSupportMultiRangeFormula"),
-                                ExcelWarningCode.ExcelFormulaEvaluationError, formula);
+                                ExcelWarningCode.FormulaEvaluationError, formula);
                             }
                             if ((restrictedValue & FormulaRestrictedCondition.ArrayExpression) == FormulaRestrictedCondition.ArrayExpression)
                             {
                                 warnings.AddWarning(resourceManager.GetString("CF_NotSupportArrayFormula"),
-                                 ExcelWarningCode.ExcelFormulaEvaluationError, formula);
+                                 ExcelWarningCode.FormulaEvaluationError, formula);
                             }
                         }
                     }

@@ -320,12 +320,12 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 }
                                 catch (FarPoint.Win.Spread.Model.ParseException)
                                 {
-                                    warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulbaParserFail, formula);
+                                    warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     exceptionOccur = true;
                                 }
                                 catch (FormatException)
                                 {
-                                    warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulbaParserFail, formula);
+                                    warnings.AddWarning(resourceManager.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     exceptionOccur = true;
                                 }
                                 catch (Exception ex)
@@ -343,23 +343,23 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                     cfRuleInternal.SetFormula(idx, "#REF!");
                                     if ((localEformulaCheck & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.CustomName) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.CustomName)
                                     {
-                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportCustomNameFormula"), ExcelWarningCode.FormulbaParserFail, formula);
+                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportCustomNameFormula"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     }
                                     if ((localEformulaCheck & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RangeResult) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RangeResult)
                                     {
-                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportRangeResultFormula"), ExcelWarningCode.FormulbaParserFail, formula);
+                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportRangeResultFormula"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     }
                                     if ((localEformulaCheck & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RelativeFormula) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.RelativeFormula)
                                     {
-                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportRelativeFormulaFormula"), ExcelWarningCode.FormulbaParserFail, formula);
+                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportRelativeFormulaFormula"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     }
                                     if ((localEformulaCheck & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.MultiRangeExpression) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.MultiRangeExpression)
                                     {
-                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportMultiRangeFormula"), ExcelWarningCode.FormulbaParserFail, formula);
+                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportMultiRangeFormula"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     }
                                     if ((localEformulaCheck & FarPoint.Win.Spread.Model.FormulaRestrictedCondition.ArrayExpression) == FarPoint.Win.Spread.Model.FormulaRestrictedCondition.ArrayExpression)
                                     {
-                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportArrayFormula"), ExcelWarningCode.FormulbaParserFail, formula);
+                                        warnings.AddWarning(resourceManager.GetString("CF_NotSupportArrayFormula"), ExcelWarningCode.FormulaParsingWarning, formula);
                                     }
                                 }
                             }

@@ -576,7 +576,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                     var warnString = new StringBuilder(str);
                                     warnString.Append(": ");
                                     warnString.Append(pex.Message) ;
-                                    warnings.AddWarning(warnString.ToString(), ExcelWarningCode.fx_FUNCTION_OR_RANGE_UNKNOWN);
+                                    warnings.AddWarning(warnString.ToString(), ExcelWarningCode.ExcelFuncNotFound);
 
                                     if (localSheet)
                                     {
@@ -595,7 +595,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     }
                     else
                     {
-                        warnings.AddWarning("3-D references currently are not supported", ExcelWarningCode.fx_FUNCTION_OR_RANGE_UNKNOWN, str);
+                        warnings.AddWarning("3-D references currently are not supported", ExcelWarningCode.ExcelFuncNotFound, str);
                         if (localSheet)
                         {
                             if (!bForAll && sheetIdx == cNamedexSheetIdx)

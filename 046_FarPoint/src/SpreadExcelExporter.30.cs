@@ -418,22 +418,20 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             ICellType celltype = null;
             switch (baseType)
             {
+                case FormatType.General:
                 case FormatType.Number:
                 case FormatType.DateTime:
-                case FormatType.Time:
+                case FormatType.ElapsedTime:
                 case FormatType.Percent:
                 case FormatType.Currency:
-                case FormatType.Exponent:
+                case FormatType.Integer:
                 case FormatType.Fraction:
                 case FormatType.Scientific:
-                case FormatType.RichText:
+                case FormatType.Float:
                     celltype = new GeneralCellType();
                     break;
                 case FormatType.Text:
                     celltype = new TextCellType();
-                    break;
-                case FormatType.Reg:
-                    celltype = new MaskCellType();
                     break;
             }
             ((StyleInfo)c).CellType = celltype;

@@ -956,7 +956,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         // When the workbook being opened is of type X, the sticky style is always applied directly
         // and never queued.
-        bool bSave = FileHandler.OpeningWorkbookType == ExcelWorkbookType.X;
+        bool bSave = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
 
         if (spreadControl != null)
         {

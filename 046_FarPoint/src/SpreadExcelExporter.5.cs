@@ -172,12 +172,12 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
     {			
         sheet.deserializing = false;
 
-		if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.Excel2007)
+		if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML)
 		{
 			sheet.DataModel.RowCount = Excel2007MaxRows;
 			sheet.DataModel.ColumnCount = Excel2007ColumnCount;
 		}
-		else if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.Excel97)
+		else if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.BIFF)
 		{
 			sheet.DataModel.RowCount = Excel2003MaxRows;
 			sheet.DataModel.ColumnCount = ColumnLimit;
@@ -202,14 +202,14 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		//It will avoid continues refresh of rows.
 		sheet.deserializing = false;
 
-		if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.Excel2007)
+		if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML)
 		{
 			// Math.Max keeps the sheet at least as large as the format's maximum grid. A RowEnd or
 			// ColEnd smaller than that limit never shrinks it.
 			sheet.DataModel.RowCount = Math.Max(RowEnd, Excel2007MaxRows);
 			sheet.DataModel.ColumnCount = Math.Max(ColEnd, Excel2007ColumnCount);
 		}
-		else if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.Excel97)
+		else if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.BIFF)
 		{
 			sheet.DataModel.RowCount = Math.Max(RowEnd, Excel2003MaxRows);
 			sheet.DataModel.ColumnCount = Math.Max(ColEnd, ColumnLimit);
@@ -987,7 +987,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 	/// </summary>
 	private bool NeedsNameSanitizing()
 	{
-		return ((((this.saveFlags & ExcelSaveFlags.UseOOXMLSchema) != ExcelSaveFlags.UseOOXMLSchema)) && (!((saveFlags & ExcelSaveFlags.UseHorizontalPageBreaks) == ExcelSaveFlags.UseHorizontalPageBreaks)));
+		return ((((this.saveFlags & ExcelSaveFlags.UseOOXMLFormat) != ExcelSaveFlags.UseOOXMLFormat)) && (!((saveFlags & ExcelSaveFlags.UseHorizontalPageBreaks) == ExcelSaveFlags.UseHorizontalPageBreaks)));
 	}
 
 	public bool ExcelGetCustomNames(Hashtable _nameTable)

@@ -316,7 +316,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       formatsToExport = new ConditionalFormat[(isXlsx) ? rowFormats.Length : Math.Min(3, rowFormats.Length)];
                       if (rowFormats.Length > 3 && !isXlsx)
                           {
-                           AddExportWarningMessage(sheetIndex, index, -1, "errConditionalFormatOverflow", ExcelWarningCode.Unknown);
+                           AddExportWarningMessage(sheetIndex, index, -1, "errConditionalFormatOverflow", ExcelWarningCode.General);
                           }
                       Array.Copy(rowFormats, 0, formatsToExport, 0, formatsToExport.Length);
                       // Each row format covers one full row: start and end row are the same, and
@@ -367,7 +367,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                       if (columnFormats.Length > 3 && !isXlsx)
                           {
-                           AddExportWarningMessage(sheetIndex, -1, index, "errConditionalFormatOverflow", ExcelWarningCode.Unknown);
+                           AddExportWarningMessage(sheetIndex, -1, index, "errConditionalFormatOverflow", ExcelWarningCode.General);
                           }
                       // Each column format covers one full column, from below the header rows to
                       // the end (-1).
@@ -446,7 +446,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       formatsToExport = new ConditionalFormat[(isXlsx) ? cellFormats.Length : Math.Min(3 - existingCount, cellFormats.Length)];
                       if (cellFormats.Length + existingCount > 3 && !isXlsx)
                           {
-                           AddExportWarningMessage(sheetIndex, cellRow, cellColumn, "errConditionalFormatOverflow", ExcelWarningCode.Unknown);
+                           AddExportWarningMessage(sheetIndex, cellRow, cellColumn, "errConditionalFormatOverflow", ExcelWarningCode.General);
                           }
                       Array.Copy(cellFormats, 0, formatsToExport, 0, formatsToExport.Length);
                       try
@@ -493,7 +493,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       if (cellFormats.Length > 3)
                           {
                           copyCount = 3;
-                          AddExportWarningMessage(sheetIndex, -1, -1, "errConditionalFormatOverflow", ExcelWarningCode.Unknown);
+                          AddExportWarningMessage(sheetIndex, -1, -1, "errConditionalFormatOverflow", ExcelWarningCode.General);
                           }
                       else
                           {

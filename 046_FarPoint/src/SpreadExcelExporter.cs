@@ -315,10 +315,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     public SpreadExcelExporter()
     {
         // At this point fileHandler is always null, because Reset and the constructors set it no
-        // earlier. The layout helper is therefore always built with ExcelWorkbookType.Undefined.
+        // earlier. The layout helper is therefore always built with ExcelWorkbookType.None.
         resourceManager = ExcelFileHandler.GetResources();
         StyleList = new List<StyleInfo>();
-        ExcelLayoutHelper = new WorkbookWriter(ExportMode, fileHandler == null ? ExcelWorkbookType.Undefined : fileHandler.OpeningWorkbookType);
+        ExcelLayoutHelper = new WorkbookWriter(ExportMode, fileHandler == null ? ExcelWorkbookType.None : fileHandler.OpeningWorkbookType);
     }
 
     public SpreadExcelExporter(RalraNo ss)
@@ -416,8 +416,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         if (StyleList != null)
             StyleList.Clear();
-        saveFlags = ExcelSaveFlags.NoFlags;
-        openFlags = ExcelOpenFlags.NoFlags;
+        saveFlags = ExcelSaveFlags.NoFlagsSet;
+        openFlags = ExcelOpenFlags.NoFlagsSet;
 
         activeSheetIndex = -1;
         // activeSheetIndex was just reset, so the prefix is always "x-1-" after Reset.
@@ -666,13 +666,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // as BIFF8 or XLSX only. Any unrecognized file gets Undefined, whatever was passed in
             // by ref.
             if (isBiffWorkbook)
-                workbookType = ExcelWorkbookType.BIFF8;
+                workbookType = ExcelWorkbookType.BIFF;
             else
-                workbookType = ExcelWorkbookType.XLSX;
+                workbookType = ExcelWorkbookType.OOXML;
         }
         else
         {
-            workbookType = ExcelWorkbookType.Undefined;
+            workbookType = ExcelWorkbookType.None;
         }
         return ret;
     }

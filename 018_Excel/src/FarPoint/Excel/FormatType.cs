@@ -15,5 +15,7 @@ namespace FarPoint.Excel
         ElapsedTime = 7,
         Float = 8,
         Text = 9,
+        /// <summary>A number format without decimals ("0", "#,##0").</summary>
+        Integer = 10,
     }
 }

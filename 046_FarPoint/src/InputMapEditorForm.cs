@@ -830,7 +830,7 @@ internal class InputMapEditorForm : Form
         {
             for (int i = 0; i < length; i++)
             {
-                if (Keystroke.AreEqual(keystrokes[i], keystroke))
+                if (keystrokes[i] == keystroke)
                 {
                     return true;
                 }

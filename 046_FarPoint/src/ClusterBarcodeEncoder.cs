@@ -465,7 +465,7 @@ class ClusterBarcodeEncoder: BarCodeRenderer
         if (this.ShowSample) 
         {
             barHeight = barHeight - (MeasureMessage().Height + this.extraSpace);
-            DrawMessageWithDefaults(this.BarWidth, barHeight, (this.MessageAlignment==MessagePosition.Auto) ? MessagePosition.Center : this.MessageAlignment);
+            DrawMessageWithDefaults(this.BarWidth, barHeight, (this.MessageAlignment==MessagePosition.Default) ? MessagePosition.Center : this.MessageAlignment);
         }
 
         // "*" start pattern

@@ -407,7 +407,7 @@ internal class Code39Barcode : BarCodeRenderer
         if(this.ShowSample)
         {
             barHeight -= MeasureMessage().Height + this.extraSpace;
-			DrawMessageWithDefaults(this.BarWidth, barHeight, (this.MessageAlignment == FarPoint.Win.Spread.CellType.BarCode.MessagePosition.None) ? FarPoint.Win.Spread.CellType.BarCode.MessagePosition.Center : this.MessageAlignment);
+			DrawMessageWithDefaults(this.BarWidth, barHeight, (this.MessageAlignment == FarPoint.Win.Spread.CellType.BarCode.MessagePosition.Default) ? FarPoint.Win.Spread.CellType.BarCode.MessagePosition.Center : this.MessageAlignment);
         }
 
 		int k_x = this.BarWidth, dx;

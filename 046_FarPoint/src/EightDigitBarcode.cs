@@ -29,7 +29,7 @@ class EightDigitBarcode : NumericBarcodeBase
         if (this.ShowSample) 
         {
             barHeight = barHeight - (MeasureMessage().Height + this.extraSpace);
-            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Auto) 
+            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Default) 
             {
                 DrawMessageWithDefaults(this.BarWidth, barHeight, this.MessageAlignment);
             } 

@@ -27,7 +27,7 @@ class ThirteenDigitBarcode : NumericBarcodeBase
         if (this.ShowSample) 
         {
             barHeight = barHeight - (MeasureMessage().Height + this.extraSpace);
-            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Auto) 
+            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Default) 
             {
                 DrawMessageWithDefaults(this.BarWidth, barHeight, this.MessageAlignment);
             }

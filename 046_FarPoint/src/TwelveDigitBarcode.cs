@@ -25,7 +25,7 @@ class TwelveDigitBarcode : NumericBarcodeBase
         if (this.ShowSample) 
         {
             barHeight = barHeight - (MeasureMessage().Height + this.extraSpace);
-            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Auto) 
+            if(this.Caption != "" || this.MessageAlignment != MessagePosition.Default) 
             {
                 DrawMessageWithDefaults(this.BarWidth, barHeight, this.MessageAlignment);
             } 

@@ -495,7 +495,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 			Size size = MeasureText(text);
 			int num = left;
 
-			if (position == MessagePosition.Left || position == MessagePosition.None)
+			if (position == MessagePosition.Left || position == MessagePosition.Default)
 			{
 				if (RightToLeft)
 				{

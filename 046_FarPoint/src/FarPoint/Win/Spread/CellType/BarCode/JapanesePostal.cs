@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace FarPoint.Win.Spread.CellType.BarCode
+{
+    /// <summary>Represents the Japanese postal customer bar code bar code, which has no options.</summary>
+    [Serializable]
+    public sealed class JapanesePostal : BarCodeType
+    {
+        /// <summary>Initializes a new instance of the <see cref="JapanesePostal"/> class.</summary>
+        public JapanesePostal()
+        {
+        }
+
+        /// <summary>Initializes a new instance of the <see cref="JapanesePostal"/> class from serialized data (the kind has no options to read).</summary>
+        public JapanesePostal(SerializationInfo info, StreamingContext context)
+        {
+        }
+
+        /// <summary>Two instances of the kind are equal; equality compares the text forms.</summary>
+        public override bool Equals(object obj)
+        {
+            return obj != null && obj.ToString() == this.ToString();
+        }
+
+        /// <summary>Returns the hash code for the current object.</summary>
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        /// <summary>Returns the name of the kind, "JapanesePostal".</summary>
+        public override string ToString()
+        {
+            return "JapanesePostal";
+        }
+    }
+}

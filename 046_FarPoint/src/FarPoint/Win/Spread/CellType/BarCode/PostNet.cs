@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace FarPoint.Win.Spread.CellType.BarCode
+{
+    /// <summary>Represents the POSTNET bar code, which has no options.</summary>
+    [Serializable]
+    public sealed class PostNet : BarCodeType
+    {
+        /// <summary>Initializes a new instance of the <see cref="PostNet"/> class.</summary>
+        public PostNet()
+        {
+        }
+
+        /// <summary>Initializes a new instance of the <see cref="PostNet"/> class from serialized data (the kind has no options to read).</summary>
+        public PostNet(SerializationInfo info, StreamingContext context)
+        {
+        }
+
+        /// <summary>Two instances of the kind are equal; equality compares the text forms.</summary>
+        public override bool Equals(object obj)
+        {
+            return obj != null && obj.ToString() == this.ToString();
+        }
+
+        /// <summary>Returns the hash code for the current object.</summary>
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        /// <summary>Returns the name of the kind, "PostNet".</summary>
+        public override string ToString()
+        {
+            return "PostNet";
+        }
+    }
+}

@@ -126,7 +126,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     Image JalneFenSheetBackgroundSupport.ExcelGetSheetBackground(short sheetIndex, out System.Drawing.Imaging.ImageFormat format)
     {
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         Image img = sheet.GetBackgroundImage(SaveFlags.HasFlag(ExcelSaveFlags.EnablePreTransformExport));
         format = sheet.BackgroundImageFormat;
         return img;
@@ -141,7 +141,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (!isOptimized && -1 != ActiveSheetIndex && ActiveSheetIndex != sheetIndex)
             return;
 
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         if (sheet != null)
         {
             sheet.SetBackgroundImage(image);
@@ -153,7 +153,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     object IOptimizedExcel.GetSheetView(short sheetIndex)
     {
-        return _GetSheetView(sheetIndex);
+        return GetSheetView(sheetIndex);
     }
 
     void IOptimizedExcel.PerformSheetView(short sheetIndex)
@@ -165,7 +165,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (!isOptimized && ActiveSheetIndex > -1 && sheetIndex != this.ActiveSheetIndex)
             return;
 
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         if (sheet != null)
         {
             ExcelDataHelper optimizeData = sheet.ExcelData;
@@ -257,7 +257,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
         else
         {
-            sheet = _GetSheetView(sheetIndex);
+            sheet = GetSheetView(sheetIndex);
         }
         ExcelDataHelper optimizeData = sheet.ExcelData;
         // Nothing to finish when PerformSheetView never ran for this sheet or the worksheet link
@@ -319,7 +319,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.StartImporting(short sheetIndex)
     {
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         IImportState importState = sheet;
         if (importState != null)
         {
@@ -333,7 +333,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.StopImporting(short sheetIndex)
     {
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         IImportState importState = sheet;
         if (importState != null)
         {
@@ -347,7 +347,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     #region Set Value
     public bool ExcelSetCellValueAndFormula(short sheetIndex, int row, int column, object value, object style, System.IO.BinaryReader formulaData, System.IO.BinaryReader data, int recordOffset, int sharedFormulaOptions)
     {
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         bool processed = false;
         if (sheet.IsWorksheetDataModel)
         {
@@ -389,7 +389,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// <returns></returns>
     public bool ExcelSetCellValue(short sheetIndex, int row, int column, object value, object style)
     {
-        SheetView view = _GetSheetView(sheetIndex);
+        SheetView view = GetSheetView(sheetIndex);
         object dataValue;
         return ExcelSetCellValue(view, row, column, value, style, null, true, out dataValue);
     }
@@ -701,7 +701,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     public bool ExcelSetCellFormula(short sheetIndex, int row, int column, string formula, bool isARAddress, uint sheetid, out object refobj, out object value)
     {
-        SheetView sheet = _GetSheetView(sheetIndex);
+        SheetView sheet = GetSheetView(sheetIndex);
         refobj = null;
         value = null;
         ExcelDataHelper optimizeData = sheet.ExcelData;
@@ -890,7 +890,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         bool refStyleA1 = false;
         FormulaParser formulaReader = null;
         SheetView sheet = null;
-        sheet = _GetSheetView(sheetIndex);
+        sheet = GetSheetView(sheetIndex);
         ExcelDataHelper optimizeData = sheet.ExcelData;
         try
         {
@@ -911,7 +911,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         {
                             // A source given as an int is a sheet index, so it is replaced by that
                             // sheet's data model before the expression is set.
-                            exp = new ExternalNameExpression(_GetSheetView(short.Parse((tmp.Source).ToString())).DataModel, tmp.Name);
+                            exp = new ExternalNameExpression(GetSheetView(short.Parse((tmp.Source).ToString())).DataModel, tmp.Name);
                         }
                     }
                     IExpressionSupport expression2 = sheet.DataModel as IExpressionSupport;

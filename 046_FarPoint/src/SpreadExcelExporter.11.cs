@@ -52,7 +52,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     //get style information for each worksheet 
     FarPoint.Excel.IExportExcelSheetInfo IOptimizedMemoryExcelExport.GetExportSheetInfo(short sheetIndex)
     {
-        FarPoint.Excel.IExportExcelSheetInfo _info = new SheetExporter(this, sheetIndex, this.m_bp(sheetIndex));
+        FarPoint.Excel.IExportExcelSheetInfo _info = new SheetExporter(this, sheetIndex, this.GetSheetView((short)sheetIndex));
         return _info;
     }       
   
@@ -795,7 +795,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             object t = (localNames) ? _customNames.GetModelScopeCustomName(defName) : ((ICustomNameSupport)_customNames).GetCustomName(defName);
             if (t != null && t is Expression)
             {
-                SheetView sheet = this.m_bp(sheetIndex);
+                SheetView sheet = this.GetSheetView((short)sheetIndex);
                 // When table views exist and all content is exported, table references are
                 // converted to plain ranges.
                 if (this.ExportMode == ExportMode2.All && sheet.TableViewManager.p_b > 0)

@@ -131,7 +131,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
   public bool ExcelGetProtect(short int_SheetIndex, ref bool bool_Protect)
   {
-    SheetView sheet = this.m_bp(int_SheetIndex);
+    SheetView sheet = this.GetSheetView((short)int_SheetIndex);
     bool_Protect = sheet.Protect;
     return true;
   }

@@ -5,6 +5,8 @@ using System.Windows.Forms;
 using FarPoint;
 
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 /// <summary>
 /// Input box for a threaded comment or reply; Comment is null when starting a new conversation,

@@ -10,6 +10,8 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 internal partial class ThreadedCommentView : UserControl
 {

@@ -17,6 +17,7 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using Font = System.Drawing.Font;
 
 internal class RendererTypeConverter : System.ComponentModel.TypeConverter {
    public override bool GetCreateInstanceSupported(System.ComponentModel.ITypeDescriptorContext context) {

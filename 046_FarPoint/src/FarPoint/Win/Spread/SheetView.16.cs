@@ -15,6 +15,8 @@ using System.Security;
 using System.ComponentModel.Design;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Win;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 namespace FarPoint.Win.Spread
 {

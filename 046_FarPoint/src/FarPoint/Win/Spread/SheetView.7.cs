@@ -14,6 +14,7 @@ using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
+using Color = System.Drawing.Color;
 using DaSet = System.Data.DataSet;
 using DaDataTable = System.Data.DataTable;
 using DaDataView = System.Data.DataView;

@@ -19,6 +19,7 @@ using FarPoint.Excel;
 using System.ComponentModel.Design;
 using System.Security.Permissions;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread
 {

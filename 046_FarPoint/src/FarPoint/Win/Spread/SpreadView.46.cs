@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using GrapeCity.Spreadsheet;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
+using Color = System.Drawing.Color;
 
 
 namespace FarPoint.Win.Spread

@@ -19,6 +19,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
 using OperationMode = FarPoint.Win.Spread.OperationMode;
 using GrapeCity.Spreadsheet.UI;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread
 {

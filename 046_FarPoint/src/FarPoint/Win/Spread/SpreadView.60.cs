@@ -8,6 +8,8 @@ using System.Drawing.Printing;
 using System.Globalization;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 namespace FarPoint.Win.Spread
 {

@@ -20,11 +20,11 @@ internal static class AxisLayoutHelper
 
         double result;
         int divCount = rangeInfo.IsLogarithmic ?
-            (rangeInfo.Scale.avx ? rangeInfo.Scale.p_k.Count : rangeInfo.Steps.Count) :
+            (rangeInfo.Scale.UseDateValues ? rangeInfo.Scale.DateTickValues.Count : rangeInfo.Steps.Count) :
             (int)(rangeInfo.Origin - rangeInfo.Interval);
         if (rangeInfo.IsLogarithmic)
         {
-            if (!rangeInfo.Scale.p_a || !((AxisScaleBase)rangeInfo.Scale).p_a)
+            if (!rangeInfo.Scale.TickBetween || !((AxisScaleBase)rangeInfo.Scale).RequiresRescale)
             {
                 divCount--;
             }
@@ -36,7 +36,7 @@ internal static class AxisLayoutHelper
 
         if (rangeInfo.IsLogarithmic)
         {
-            if (!rangeInfo.Scale.p_a || !((AxisScaleBase)rangeInfo.Scale).p_a)
+            if (!rangeInfo.Scale.TickBetween || !((AxisScaleBase)rangeInfo.Scale).RequiresRescale)
             {
                 // When placed between ticks, the position moves back half a division so it sits at
                 // the centre of the category. For example, index 3 with 4 divisions gives 2/4 -
@@ -250,7 +250,7 @@ internal static class AxisLayoutHelper
             case AxisInfo.AxisType.Y:
                 if (rangeInfo.IsLogarithmic)
                 {
-                    flag = rangeInfo.Scale.p_d;
+                    flag = rangeInfo.Scale.Inverted;
                 }
                 else
                 {

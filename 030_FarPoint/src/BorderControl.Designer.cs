@@ -88,7 +88,7 @@ partial class BorderControl
     this.txtSolidLineWidth.Name = "txtSolidLineWidth";
     this.txtSolidLineWidth.Size = new System.Drawing.Size(80, 20);
     this.txtSolidLineWidth.TabIndex = 4;
-    this.txtSolidLineWidth.ValidatingType = typeof(Double);
+    this.txtSolidLineWidth.ValidatingType = typeof(double);
     this.txtSolidLineWidth.StoredTextChanged += new System.EventHandler(this.txtSolidLineWidth_StoredTextChanged);
     // 
     // labelWidth

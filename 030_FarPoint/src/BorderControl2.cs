@@ -667,7 +667,7 @@ internal class BorderControl2 : UserControl
         btDashType.FixedItemSize = true;
         // Clear first, so rebuilding the list never leaves duplicate previews.
         btDashType.Value.Items.Clear();
-        btDashType.Value.Position = 1;
+        btDashType.Value.Columns = 1;
         btDashType.Value.ItemSize = new Size(this.CompoundControlWidth, this.CompoundControlHeight);
 
         // Items are added in the same order as GetDashType. The square-dot caption goes with
@@ -1065,7 +1065,7 @@ internal class BorderControl2 : UserControl
     private void CreateCompoundTypeList()
     {
         btCompoundType.Value.Items.Clear();
-        btCompoundType.Value.Position = 1;
+        btCompoundType.Value.Columns = 1;
         btCompoundType.Value.ItemWidth = this.CompoundControlWidth;
         btCompoundType.Value.ItemHeight = this.CompoundControlHeight;
 

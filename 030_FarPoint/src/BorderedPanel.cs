@@ -18,7 +18,7 @@ internal class BorderedPanel : Panel
         if (((message.Msg == WM_NCPAINT) || (message.Msg == WM_ERASEBKGND)) || (message.Msg == WM_PAINT))
         {
             System.IntPtr hdc;
-            hdc = ConverterRegistry.m_d(message.HWnd, 1, 33);
+            hdc = ConverterRegistry.GetDCEx(message.HWnd, 1, 33);
             if (hdc != IntPtr.Zero)
             {
                 using (Graphics graphics = Graphics.FromHdc(hdc))
@@ -27,7 +27,7 @@ internal class BorderedPanel : Panel
                 }
                 // Result is set only when a device context was obtained and the border drawn.
                 message.Result = (IntPtr)1;
-                ConverterRegistry.m_e(message.HWnd, hdc);
+                ConverterRegistry.ReleaseDC(message.HWnd, hdc);
             }
         }
     }

@@ -96,7 +96,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         string text = string.Empty;
         bool result = false;
         // Only Category and Date axes can carry date-like category names.
-        result = (axis.AxisType == IndexAxisType.Category || axis.AxisType == IndexAxisType.Date);
+        result = (axis.AxisType == IndexAxisType.Automatic || axis.AxisType == IndexAxisType.Date);
         if (result)
         {
             int index;
@@ -364,7 +364,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         bool multiLevel = false;
         // Multi-level labels apply only when the scale flag avx is clear. In that case category
         // names come from the series rather than from axis values.
-        if (!context.Scale.avx)
+        if (!context.Scale.UseDateValues)
             multiLevel = ChartHelpers.TryGetMultiLevelCategories(axis, stepCount, series, levels, out categories);
         int levelCount = multiLevel ? levels.Count : 1;
         if (multiLevel)
@@ -387,7 +387,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         IFormatProvider provider = null;
         // A date format is only looked for when avx is set and the axis has no label formatter of
         // its own. Otherwise dates are not reformatted here.
-        bool useDateFormat = context.Scale.avx && axis.LabelFormatter == null ? TryDetectDateFormat(ref format, ref provider) : false;
+        bool useDateFormat = context.Scale.UseDateValues && axis.LabelFormatter == null ? TryDetectDateFormat(ref format, ref provider) : false;
         // The labels are pushed out from the axis line by the ruler offset plus the label offset,
         // scaled by the font scale and signed by the direction.
         float labelPosition = context.ToValueX(context.ToPixels(axisValue, false) + ((LabelTextRenderer)this).FontScale * direction * (axis.RulerOffset + axis.LabelOffset));
@@ -434,7 +434,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
             {
                 float position = context.ToValueY(context.ToDisplayX(step));
                 string text;
-                if (context.Scale.avx)
+                if (context.Scale.UseDateValues)
                 {
                     if (useDateFormat)
                     {
@@ -694,7 +694,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         float horizontalAlign = direction < 0 ? 1 : 0;
         string format = string.Empty;
         IFormatProvider provider = null;
-        bool useDateFormat = context.Scale.avx && axis.LabelFormatter == null ? TryDetectDateFormat(ref format, ref provider) : false;
+        bool useDateFormat = context.Scale.UseDateValues && axis.LabelFormatter == null ? TryDetectDateFormat(ref format, ref provider) : false;
         float labelPosition = context.ToValueX(context.ToPixels(value, false) + ((LabelTextRenderer)this).FontScale * direction * (axis.RulerOffset + axis.LabelOffset));
         float maxWidth = 0;
         float maxHeight = 0;
@@ -703,7 +703,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         List<int> levels = new List<int>();
         bool multiLevel = false;
         StringCollection categories = null;
-        if (axis.MultiLevel && !context.Scale.avx)
+        if (axis.MultiLevel && !context.Scale.UseDateValues)
             multiLevel = ChartHelpers.TryGetMultiLevelCategories(axis, context.Steps.Count, series, levels, out categories);
         int levelCount = multiLevel ? levels.Count : 1;
         foreach (double step in context.Steps)
@@ -715,7 +715,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 firstPosition = position;
             string text;
             RectangleF labelBounds;
-            if (context.Scale.avx)
+            if (context.Scale.UseDateValues)
             {
                 if (useDateFormat)
                     text = DateTime.FromOADate(step).ToString(format, provider);
@@ -808,7 +808,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
             bool multiLevel = false;
             List<int> levels = new List<int>();
             StringCollection categories = null;
-            if (!context3D.Scale.avx)
+            if (!context3D.Scale.UseDateValues)
                 multiLevel = ChartHelpers.TryGetMultiLevelCategories(axis, context3D.Steps.Count, series, levels, out categories);
             for (int index = 0, count = context3D.Steps.Count; index < count; index++)
             {
@@ -838,7 +838,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 }
                 else
                 {
-                    if (context3D.Scale.avx)
+                    if (context3D.Scale.UseDateValues)
                     {
                         if (useDateFormat)
                             text = DateTime.FromOADate(step).ToString(format, provider);
@@ -972,7 +972,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
             // skipped.
             if (((LabelTextRenderer)this).UseSolidFill)
             {
-                ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(plotArea, axis, 216172782113783808, index);
+                ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(plotArea, axis, 216172782113783808, index);
             }
             if (!horizontal)
             {
@@ -982,7 +982,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 // In a vertical layout the deeper levels move up in screen Y, so the offset is
                 // subtracted.
                 labelBounds = new RectangleF(labelBounds.X, labelBounds.Y - offset, labelBounds.Width, labelBounds.Height);
-                DrawLabel(labelBounds, text, context3D.p_f, depth == 0 ? -1 : 0);
+                DrawLabel(labelBounds, text, context3D.Bounds, depth == 0 ? -1 : 0);
                 if (!((LabelTextRenderer)this).UseSolidFill && !isLastLevel && depth != 0)
                 {
                     if (separatorLine == null)
@@ -1009,7 +1009,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 // In a horizontal layout the deeper levels move right in screen X, so the offset
                 // is added.
                 labelBounds = new RectangleF(labelBounds.X + offset, labelBounds.Y, labelBounds.Width, labelBounds.Height);
-                DrawLabel(labelBounds, text, context3D.p_f, depth == 0 ? -1 : 1);
+                DrawLabel(labelBounds, text, context3D.Bounds, depth == 0 ? -1 : 1);
                 if (!((LabelTextRenderer)this).UseSolidFill && !isLastLevel && depth != 0)
                 {
                     if (separatorLine == null)
@@ -1044,7 +1044,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
         if (mode == SelectionMode2.Multiple)
         {
             bool multiLevel = false;
-            if (axis.MultiLevel && !context3D.Scale.avx)
+            if (axis.MultiLevel && !context3D.Scale.UseDateValues)
                 multiLevel = ChartHelpers.TryGetMultiLevelCategories(axis, stepCount, series, levels, out categories);
             float x, y, z, alignX, alignY;
             GetMetrics(out x, out y, out z, out alignX, out alignY);
@@ -1100,7 +1100,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
                     double step = context3D.Steps[index];
                     x = context3D.ToDisplayX(step);
                     string text;
-                    if (context3D.Scale.avx)
+                    if (context3D.Scale.UseDateValues)
                     {
                         if (useDateFormat)
                             text = DateTime.FromOADate(step).ToString(format, provider);
@@ -1111,17 +1111,17 @@ internal class CategoryAxisRenderer : AxisPainterBase
                         text = ChartHelpers.GetCategoryLabel(axis, step, series, -1);
                     if (((LabelTextRenderer)this).UseSolidFill)
                     {
-                        ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(plotArea, axis, 216172782113783808, index);
+                        ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(plotArea, axis, 216172782113783808, index);
                     }
                     if (plotArea.Vertical)
                     {
                         RectangleF labelBounds = MeasureText(x, y, z, text, alignX, alignY, -1);
-                        DrawLabel(labelBounds, text, context3D.p_f, -1);
+                        DrawLabel(labelBounds, text, context3D.Bounds, -1);
                     }
                     else
                     {
                         RectangleF labelBounds = MeasureText(y, x, z, text, alignX, alignY, -1);
-                        DrawLabel(labelBounds, text, context3D.p_f, -1);
+                        DrawLabel(labelBounds, text, context3D.Bounds, -1);
                     }
                 }
 
@@ -1139,17 +1139,17 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 string name = 0 <= seriesIndex && seriesIndex < plotArea.Series.Count ? ChartHelpers.GetSeriesNameForAxis(axis, (YSeries)plotArea.Series[seriesIndex]) : "";
                 if (((LabelTextRenderer)this).UseSolidFill)
                 {
-                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(plotArea, axis, 360287970189639680, index);
+                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(plotArea, axis, 360287970189639680, index);
                 }
                 if (plotArea.Vertical)
                 {
                     RectangleF labelBounds = MeasureText(x, y, z, name, alignX, alignY, -1);
-                    DrawLabel(labelBounds, name, context3D.p_f, -1);
+                    DrawLabel(labelBounds, name, context3D.Bounds, -1);
                 }
                 else
                 {
                     RectangleF labelBounds = MeasureText(y, x, z, name, alignX, alignY, -1);
-                    DrawLabel(labelBounds, name, context3D.p_f, -1);
+                    DrawLabel(labelBounds, name, context3D.Bounds, -1);
                 }
             }
         }
@@ -1203,12 +1203,12 @@ internal class CategoryAxisRenderer : AxisPainterBase
             if (plotArea.Vertical)
             {
                 RectangleF titleBounds = MeasureTextIfHandle(x, y, z, title, 0.5f, align);
-                DrawTitleText(titleBounds, title, context3D.p_f);
+                DrawTitleText(titleBounds, title, context3D.Bounds);
             }
             else
             {
                 RectangleF titleBounds = MeasureTextIfHandle(y, x, z, title, align, 0.5f);
-                DrawTitleText(titleBounds, title, context3D.p_f);
+                DrawTitleText(titleBounds, title, context3D.Bounds);
             }
         }
         else if (mode == SelectionMode2.Single)
@@ -1226,12 +1226,12 @@ internal class CategoryAxisRenderer : AxisPainterBase
             if (plotArea.Vertical)
             {
                 RectangleF titleBounds = MeasureTextIfHandle(x, y, z, title, 0.5f, align);
-                DrawTitleText(titleBounds, title, context3D.p_f);
+                DrawTitleText(titleBounds, title, context3D.Bounds);
             }
             else
             {
                 RectangleF titleBounds = MeasureTextIfHandle(y, x, z, title, align, 0.5f);
-                DrawTitleText(titleBounds, title, context3D.p_f);
+                DrawTitleText(titleBounds, title, context3D.Bounds);
             }
         }
     }

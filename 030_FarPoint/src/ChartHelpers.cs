@@ -16,7 +16,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
-using GrapeCity.Spreadsheet;
 
 internal static class ChartHelpers
 {
@@ -850,7 +849,7 @@ internal static class ChartHelpers
 			if (series is FarPoint.Win.Chart.BoxWhiskerSeries)
 			{
 				FarPoint.Win.Chart.BoxWhiskerSeries boxWhisker = series as FarPoint.Win.Chart.BoxWhiskerSeries;
-				string[] names = boxWhisker.SeriesData.Names;
+				string[] names = boxWhisker.SeriesData.CategoryNames;
 				if (names.Length == 0)
 				{
 					text = (index + 1).ToString();
@@ -1869,7 +1868,7 @@ internal static class ChartHelpers
 					var serializer = new DataContractSerializer(typeof(Object),
 						new DataContractSerializerSettings
 						{
-							DataContractResolver = SpreadSerializerHelper.DataContractResolver
+							DataContractResolver = GrapeCity.Spreadsheet.SpreadSerializerHelper.DataContractResolver
 						});
 					result = serializer.ReadObject(stream);
 				}
@@ -1900,7 +1899,7 @@ internal static class ChartHelpers
 				var serializer = new DataContractSerializer(typeof(Object),
 					new DataContractSerializerSettings
 					{
-						DataContractResolver = SpreadSerializerHelper.DataContractResolver
+						DataContractResolver = GrapeCity.Spreadsheet.SpreadSerializerHelper.DataContractResolver
 					});
 				serializer.WriteObject(stream, value);
 				byte[] buffer = stream.GetBuffer();
@@ -2415,7 +2414,7 @@ internal static class ChartHelpers
 		object result;
 		if (reader is XmlNodeReader)
 		{
-			result = Serializer.CreateObjectInstanceAndDeserialize((XmlNodeReader)reader, Type.GetType(typeName), false);
+			result = Serializer.CreateObjectInstanceAndDeserialize((XmlNodeReader)reader, Type.GetType(typeName));
 		}
 		else
 		{
@@ -2609,13 +2608,13 @@ internal static class ChartHelpers
 	public static SplineSegment[] BuildSplineSegmentsFiltered(DoubleCollection values, AxisScale scale, int count, out int[] indexMap)
 	{
 		indexMap = null;
-		if (scale.HasIndexMap)
+		if (scale.UseDateValues)
 		{
 			DoubleCollection filtered = new DoubleCollection();
 			indexMap = new int[values.Count];
-			for (int i = (scale.HasIndexMap) ? scale.IndexMap.Count : count, j = 0; j < i; j++)
+			for (int i = (scale.UseDateValues) ? scale.Indexes.Count : count, j = 0; j < i; j++)
 			{
-				int index = (scale.HasIndexMap) ? scale.IndexMap[j] : j;
+				int index = (scale.UseDateValues) ? scale.Indexes[j] : j;
 				if (index != -1 && index < count)
 				{
 					double value = values[index];
@@ -2725,9 +2724,9 @@ internal static class ChartHelpers
 	internal static int GetSeriesStartIndex(AxisScale scale, YSeries series)
 	{
 		int start = 0;
-		if (scale.HasIndexMap)
+		if (scale.UseDateValues)
 		{
-			double value = series.GetStartValue();
+			double value = series.GetMinimum();
 			if (value != double.MaxValue && IsFiniteValue(value))
 			{
 				start = (int)value;

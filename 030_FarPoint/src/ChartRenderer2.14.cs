@@ -939,7 +939,7 @@ internal static partial class ChartRenderer2
     /// in x and z. The gap is 2.25 points turned into pixels, so 3 px at 96 DPI, and the padding is
     /// OuterRatio points per side.
     /// </summary>
-    public static BarLabel BuildVerticalLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
+    public static PaddedTextElement BuildVerticalLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
     {
         Graphics graphics = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
         SeriesLabelRenderer renderer = new SeriesLabelRenderer(false);
@@ -970,14 +970,14 @@ internal static partial class ChartRenderer2
             left = anchor.X - width / 2;
             top = anchor.Y - offset - height;
         }
-        return new BarLabel(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
+        return new PaddedTextElement(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
     }
 
     /// <summary>
     /// Places a label past the x2 end of a bar. It goes to the right when x1 &lt;= x2 and to the
     /// left of the anchor otherwise, and is centered vertically on the bar.
     /// </summary>
-    public static BarLabel BuildHorizontalLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
+    public static PaddedTextElement BuildHorizontalLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
     {
         Graphics graphics = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
         SeriesLabelRenderer renderer = new SeriesLabelRenderer(false);
@@ -1004,14 +1004,14 @@ internal static partial class ChartRenderer2
             left = anchor.X - offset - width;
             top = anchor.Y - height / 2;
         }
-        return new BarLabel(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
+        return new PaddedTextElement(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
     }
 
     /// <summary>
     /// Always places the label to the right of the larger x, whatever the bar's direction, and
     /// centers it vertically.
     /// </summary>
-    public static BarLabel BuildEdgeLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
+    public static PaddedTextElement BuildEdgeLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
     {
         Graphics graphics = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
         SeriesLabelRenderer renderer = new SeriesLabelRenderer(false);
@@ -1027,13 +1027,13 @@ internal static partial class ChartRenderer2
         float left = anchor.X + offset;
         float top = anchor.Y - height / 2;
         graphics.Dispose();
-        return new BarLabel(left, top, left + width, top + height, new PaddingF(paddingX, paddingY, paddingX, paddingY), direction, rotation, layoutSize, points, labelIndex);
+        return new PaddedTextElement(left, top, left + width, top + height, new PaddingF(paddingX, paddingY, paddingX, paddingY), direction, rotation, layoutSize, points, labelIndex);
     }
 
     /// <summary>
     /// Centers the padded label on the projected middle of the box, with no gap offset.
     /// </summary>
-    public static BarLabel BuildCenteredLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
+    public static PaddedTextElement BuildCenteredLabelLayout(float x1, float y1, float z1, float x2, float y2, float z2, string text, Font font, TextDirection direction, int rotation, int labelIndex)
     {
         Graphics graphics = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
         SeriesLabelRenderer renderer = new SeriesLabelRenderer(false);
@@ -1049,6 +1049,6 @@ internal static partial class ChartRenderer2
         float left = anchor.X - width / 2;
         float top = anchor.Y - height / 2;
         graphics.Dispose();
-        return new BarLabel(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
+        return new PaddedTextElement(left, top, left + width, top + height, padding, direction, rotation, layoutSize, points, labelIndex);
     }
 }

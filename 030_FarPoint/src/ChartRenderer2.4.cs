@@ -14,7 +14,6 @@ internal static partial class ChartRenderer2
 	/// Each rounded end is a quarter circle split into this many strips. When it is zero the corner
 	/// loops draw nothing, and the side wall alone connects the two flat end caps.
 	/// </summary>
-	static int cornerSegments; //the number of divisions for the round corners
 
 	/// <summary>
 	/// These match the OpenGL primitive codes GL_LINES, GL_LINE_LOOP, GL_TRIANGLE_STRIP,

@@ -3,8 +3,6 @@ using System.Drawing;
 using FarPoint.Win.Chart;
 
 internal static partial class ChartRenderer2 {
-	static int cornerSegments;
-	static int circleSegments;
 
 	/// <summary>
 	/// Returns the flat box of a ring slice, with angles in degrees and Y growing with sin. The box

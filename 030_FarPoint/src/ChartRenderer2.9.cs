@@ -4,7 +4,6 @@ using System.Drawing;
 static partial class ChartRenderer2
 {
 
-	private static int cornerSegments, circleSegments;
 
 	//
 	// 塗りつぶし付きのパイ面描画

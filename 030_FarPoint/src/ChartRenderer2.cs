@@ -7,7 +7,6 @@ internal static partial class ChartRenderer2
     #region Constants
 
     private const int DefaultSegments2 = 48;
-    private const int DefaultSegments = 48;
     private const float OuterRatio = 0.75f;
 
     #endregion

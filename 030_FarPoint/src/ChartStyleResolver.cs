@@ -2629,6 +2629,14 @@ internal class ChartStyleResolver
         return ChartDrawingHelpers.ToGrayscaleFill(fill, dimmed);
     }
 
+    /// <summary>
+    /// The theme fill of the n-th legend entry, where a renderer has no series style at hand.
+    /// </summary>
+    internal Fill ResolveLegendEntryFill(int entryIndex)
+    {
+        return ChartDrawingHelpers.ToGrayscaleFill(SeriesFills[Math.Abs(entryIndex) % SeriesFills.Length], dimmed);
+    }
+
     public Line ResolveLegendAreaBorder(LegendArea area)
     {
         Line line = area.Border;

@@ -7,6 +7,6 @@ internal class DegreeScaleDefaults : AxisScale
 {
 	public DegreeScaleDefaults() : base() {
 		// A full circle is 360 degrees.
-		this.RadarMax = 360;
+		this.Maximum = 360;
 	}
 }

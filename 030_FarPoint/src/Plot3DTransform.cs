@@ -29,7 +29,7 @@ internal class Plot3DTransform : IChartDataModel
 	{
 		get
 		{
-			return ((AxisScaleBase)XAxis).p_a;
+			return ((AxisScaleBase)XAxis).RequiresRescale;
 		}
 	}
 	double IChartDataModel.Origin

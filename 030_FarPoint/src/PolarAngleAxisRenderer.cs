@@ -156,7 +156,7 @@ internal class PolarAngleAxisRenderer : AxisPainterBase
 			// Each label gets its own fill colour from the 3D renderer, keyed by its index i.
 			if (((LabelTextRenderer)this).UseSolidFill)
 			{
-				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(_plotArea, axis, 216172782113783808uL, i);
+				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(_plotArea, axis, 216172782113783808uL, i);
 			}
 			RectangleF bounds = MeasureText(x, y, z, text, alignX, alignY, -1);
 			DrawLabel(bounds, text, _coordinates3D.Bounds, -1);

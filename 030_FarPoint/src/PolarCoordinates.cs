@@ -109,60 +109,60 @@ internal class PolarCoordinates
     {
         get
         {
-            return this.angleAxis.p_e;
+            return this.angleAxis.MajorTickValues;
         }
     }
     public List<double> AngleMinorTicks
     {
         get
         {
-            return this.angleAxis.p_f;
+            return this.angleAxis.MinorTickValues;
         }
     }
     public List<double> RadialMajorTicks
     {
         get
         {
-            return this.radialAxis.p_g;
+            return this.radialAxis.MajorValues;
         }
     }
     public List<double> RadialMinorTicks
     {
         get
         {
-            return this.radialAxis.p_h;
+            return this.radialAxis.MinorValues;
         }
     }
     public List<double> AngleLabelValues
     {
         get
         {
-            return this.angleAxis.p_g;
+            return this.angleAxis.LabelTickValues;
         }
     }
     public List<double> RadialLabelValues
     {
         get
         {
-            return this.radialAxis.p_i;
+            return this.radialAxis.CustomValues;
         }
     }
     public bool IsInRange(double angle, double radius)
     {
-        return this.angleAxis.m_a(angle) && this.radialAxis.m_a(radius);
+        return this.angleAxis.IsInRange(angle) && this.radialAxis.IsInRange(radius);
     }
     public bool IsRectInRange(
         double angleMin, double radiusMin, double angleMax, double radiusMax)
     {
-        return this.angleAxis.m_b(angleMin, angleMax) && this.radialAxis.m_b(radiusMin, radiusMax);
+        return this.angleAxis.OverlapsRange(angleMin, angleMax) && this.radialAxis.OverlapsRange(radiusMin, radiusMax);
     }
     public double ScaleAngle(double angle)
     {
-        return this.angleAxis.m_c(angle);
+        return this.angleAxis.ClampToRange(angle);
     }
     public double ScaleRadius(double radius)
     {
-        return this.radialAxis.m_c(radius);
+        return this.radialAxis.ClampToRange(radius);
     }
     public double AngleToDegrees(double angle)
     {
@@ -188,7 +188,7 @@ internal class PolarCoordinates
     {
         if (scale)
         {
-            angle = this.angleAxis.m_d(angle);
+            angle = this.angleAxis.GetRelativePosition(angle);
         }
         return angle * 360.0 + this.startAngle;
     }
@@ -198,7 +198,7 @@ internal class PolarCoordinates
 
         if (scale)
         {
-            radius = radialAxis.m_d(radius);
+            radius = radialAxis.GetRelativePosition(radius);
         }
 
         // Radius is taken as a fraction of the half short side: 0.5 in a 4 by 2 space gives 0.5.
@@ -215,12 +215,12 @@ internal class PolarCoordinates
             // StartAngle is in degrees while the angle here is a fraction of a turn, hence the
             // division by 360. The offset is added only when scaling, so unscaled calls ignore
             // StartAngle.
-            angle = this.angleAxis.m_d(angle) + this.startAngle / 360.0;
+            angle = this.angleAxis.GetRelativePosition(angle) + this.startAngle / 360.0;
         }
 
         if (scaleRadius)
         {
-            radius = this.radialAxis.m_d(radius);
+            radius = this.radialAxis.GetRelativePosition(radius);
         }
 
         // Angle 0 points along +X; angle increases counter-clockwise in this Y-up space because
@@ -235,12 +235,12 @@ internal class PolarCoordinates
 
         if (scaleAngle)
         {
-            angle = this.angleAxis.m_d(angle) + this.startAngle / 360.0;
+            angle = this.angleAxis.GetRelativePosition(angle) + this.startAngle / 360.0;
         }
 
         if (scaleRadius)
         {
-            radius = this.radialAxis.m_d(radius);
+            radius = this.radialAxis.GetRelativePosition(radius);
         }
 
         return y + size * (float)(radius * Math.Sin(angle * 2 * Math.PI));

@@ -75,43 +75,43 @@ using System.Collections.Generic;
 			
 			public bool IsAngleClosed {
 				get {
-				return this.angleAxis.p_d;
+				return this.angleAxis.Inverted;
 				}
 			}
 			
 			public List<double> AngleMajorTicks {
 				get {
-				return this.angleAxis.p_e;
+				return this.angleAxis.MajorTickValues;
 				}
 			}
 			
 			public List<double> AngleMinorTicks {
 				get {
-				return this.angleAxis.p_f;
+				return this.angleAxis.MinorTickValues;
 				}
 			}
 			
 			public List<double> RadialMajorTicks {
 				get {
-				return this.radialAxis.p_g;
+				return this.radialAxis.MajorValues;
 				}
 			}
 			
 			public List<double> RadialMinorTicks {
 				get {
-				return this.radialAxis.p_h;
+				return this.radialAxis.MinorValues;
 				}
 			}
 			
 			public List<double> AngleLabelValues {
 				get {
-				return this.angleAxis.p_g;
+				return this.angleAxis.LabelTickValues;
 				}
 			}
 			
 			public List<double> RadialLabelValues {
 				get {
-				return this.radialAxis.p_i;
+				return this.radialAxis.CustomValues;
 				}
 			}
 		
@@ -120,24 +120,24 @@ using System.Collections.Generic;
 			{
 				// A point is in range only when the angle, radius and height values are all in
 				// range.
-				return this.angleAxis.m_a(angle) && this.radialAxis.m_a(radius) && this.heightAxis.m_a(heightValue);
+				return this.angleAxis.IsInRange(angle) && this.radialAxis.IsInRange(radius) && this.heightAxis.IsInRange(heightValue);
 			}
 		public bool IsBoxInRange(
 			double angleMin, double radiusMin, double heightMin, double angleMax, double radiusMax, double heightMax)
 			{
-				return this.angleAxis.m_b(angleMin, angleMax) && this.radialAxis.m_b(radiusMin, radiusMax) && this.heightAxis.m_b(heightMin, heightMax);
+				return this.angleAxis.OverlapsRange(angleMin, angleMax) && this.radialAxis.OverlapsRange(radiusMin, radiusMax) && this.heightAxis.OverlapsRange(heightMin, heightMax);
 			}
 		public double ScaleAngle(double angle)
 			{
-				return this.angleAxis.m_c(angle);
+				return this.angleAxis.ClampToRange(angle);
 			}
 		public double ScaleRadius(double radius)
 			{
-				return this.radialAxis.m_c(radius);
+				return this.radialAxis.ClampToRange(radius);
 			}
 		public double ScaleHeight(double heightValue)
 			{
-				return this.heightAxis.m_c(heightValue);
+				return this.heightAxis.ClampToRange(heightValue);
 			}
 		public double AngleToDegrees(double angle)
 			{
@@ -165,7 +165,7 @@ using System.Collections.Generic;
 		public double ValueToDegrees(double angle, bool scale)
 			{
 				if (scale) {
-				angle = this.angleAxis.m_d(angle);
+				angle = this.angleAxis.GetRelativePosition(angle);
 				}
 				return angle * 360.0 + this.startAngle;
 			}
@@ -174,7 +174,7 @@ using System.Collections.Generic;
 				float max = Math.Min(this.width, this.height) / 2.0f;
 			
 			if (scale) {
-				radius = this.radialAxis.m_d(radius);
+				radius = this.radialAxis.GetRelativePosition(radius);
 			}
 			
 			return max * (float)radius;
@@ -188,11 +188,11 @@ using System.Collections.Generic;
 			if (scaleAngle) {
 				// The StartAngle offset is applied only on the scaled path, the same as in
 				// PointToY.
-				angle = this.angleAxis.m_d(angle) + this.startAngle / 360.0;
+				angle = this.angleAxis.GetRelativePosition(angle) + this.startAngle / 360.0;
 			}
 			
 			if (scaleRadius) {
-				radius = this.radialAxis.m_d(radius);
+				radius = this.radialAxis.GetRelativePosition(radius);
 			}
 			
 			// Radius is relative to the half short side, so the circle stays round when width and
@@ -206,11 +206,11 @@ using System.Collections.Generic;
 			float size = Math.Min(this.width, this.height) / 2.0f;
 			
 			if (scaleAngle) {
-				angle = this.angleAxis.m_d(angle) + this.startAngle / 360.0;
+				angle = this.angleAxis.GetRelativePosition(angle) + this.startAngle / 360.0;
 			}
 			
 			if (scaleRadius) {
-				radius = this.radialAxis.m_d(radius);
+				radius = this.radialAxis.GetRelativePosition(radius);
 			}
 			
 			return y + size * (float)(radius * Math.Sin(angle * 2 * Math.PI));
@@ -222,7 +222,7 @@ using System.Collections.Generic;
 		public float ValueToHeightPixels(double heightValue, bool scale)
 			{
 				if (scale) {
-				heightValue = this.heightAxis.m_d(heightValue);
+				heightValue = this.heightAxis.GetRelativePosition(heightValue);
 				}
 				return (float)(heightValue * this.elevation);
 			}

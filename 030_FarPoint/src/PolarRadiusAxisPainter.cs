@@ -43,7 +43,7 @@ internal class PolarRadiusAxisPainter : AxisPainterBase
       base.Paint(graphics, scale);
       FarPoint.Win.Chart.PolarRadiusAxis polarRadiusAxis = this.UseSolidFill as FarPoint.Win.Chart.PolarRadiusAxis;
       bool flag = mode == PaintMode.Paint;
-      bool hitTest = mode == PaintMode.HitTest2;
+      bool hitTest = mode == PaintMode.Erase;
       bounds = System.Drawing.RectangleF.Empty;
       foreach (double value in this._coordinates.RadialLabelValues)
       {
@@ -125,7 +125,7 @@ internal class PolarRadiusAxisPainter : AxisPainterBase
         string text = ChartHelpers.GetPolarRadiusLabel(polarRadiusAxis, value);
         // Per-label colour lookup, keyed by the label index and used only when solid fill is on.
         if (((LabelTextRenderer) this).UseSolidFill)
-          ((LabelTextRenderer) this).SolidFillColor = ((LabelTextRenderer) this).Renderer3D.m_kd(this._plotArea, polarRadiusAxis, 288230376151711744UL, index1);
+          ((LabelTextRenderer) this).SolidFillColor = ((LabelTextRenderer) this).Renderer3D.GetAxisLabelPickColor(this._plotArea, polarRadiusAxis, 288230376151711744UL, index1);
         System.Drawing.RectangleF rectangleF = this.MeasureText(labelX, labelY, z, text, horizontalAlign, verticalAlign, -1);
         this.DrawLabel(rectangleF, text, this._coordinates3D.Bounds, -1);
       }

@@ -257,7 +257,7 @@ internal class RadarIndexAxisRenderer : AxisPainterBase
 			// along with it.
 			if (((LabelTextRenderer)this).UseSolidFill)
 			{
-				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(_plotArea, radarIndexAxis, 216172782113783808uL, i);
+				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(_plotArea, radarIndexAxis, 216172782113783808uL, i);
 			}
 			alignX = 0.5f + (facing ? (-1f) : 1f) * sin / 2f;
 			alignY = 0.5f + cos / 2f;

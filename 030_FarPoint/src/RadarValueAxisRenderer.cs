@@ -139,7 +139,7 @@ internal class RadarValueAxisRenderer : AxisPainterBase
 			string text = ChartHelpers.GetRadarValueLabel(radarValueAxis, value);
 			if (((LabelTextRenderer)this).UseSolidFill)
 			{
-				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(_plotArea, radarValueAxis, 288230376151711744uL, i);
+				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(_plotArea, radarValueAxis, 288230376151711744uL, i);
 			}
 			RectangleF bounds = MeasureText(x, y, z, text, 1f, 0.5f, -1);
 			DrawLabel(bounds, text, _mapper3D.Bounds, -1);

@@ -36,7 +36,7 @@ internal interface IWallSet
 internal interface ILayoutElement
 {
     PaddedTextElement GetOwner();
-    BarLabel GetBounds();
+    PaddedTextElement GetBounds();
 
     System.Drawing.SizeF MeasureSize();
     System.Drawing.PointF GetLocation();

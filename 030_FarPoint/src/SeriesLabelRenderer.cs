@@ -64,7 +64,7 @@ internal class SeriesLabelRenderer : LabelTextRenderer
         fill.ReleaseResources(IsActive);
     }
 
-    internal void DrawBoxLabel(BarLabel shape, string str, ChartStyleResolver ruler, Series series, int col, int row, bool flag, bool flag2)
+    internal void DrawBoxLabel(PaddedTextElement shape, string str, ChartStyleResolver ruler, Series series, int col, int row, bool flag, bool flag2)
     {
         float dpi = ((PositionedItem)shape).LeftMargin;
         float unitDegreeAngle = shape.TopMargin;

@@ -295,9 +295,9 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				// corner grips.
 				if (s.PointIndex == -1) // Not selected individual data point but series itself.
 				{
-					for (int i = 0; i < di.p_b.Length; i++)
+					for (int i = 0; i < di.Points.Length; i++)
 					{
-						BarPoint p = di.p_b[i];
+						BarPoint p = di.Points[i];
 						if (p != null)
 						{
 
@@ -305,14 +305,14 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 							// All four corners use the same depth, so the grips sit on one face of
 							// the bar.
-							float w = bPlayerRotatedUpsideDown ? p.p_d : p.p_g;
+							float w = bPlayerRotatedUpsideDown ? p.Z1 : p.Z2;
 
 							// For vertical plots the first coordinate is the category span and the
 							// second is the value; horizontal plots swap the two.
 							if (bVertical)
 							{
 								// Start-High
-								GluInterop.GluProjectSafe(p.p_b, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X1, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								// Projected y counts up from the bottom of the viewport, so it is
 								// subtracted from the viewport height to get a top-down pixel y.
 								// For example, with a height of 400 and a projected y of 100, the
@@ -320,33 +320,33 @@ internal class SeriesOverlayRenderer : ChartGripBase
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Start-Low
-								GluInterop.GluProjectSafe(p.p_b, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X1, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-High
-								GluInterop.GluProjectSafe(p.p_e, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X2, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-Low
-								GluInterop.GluProjectSafe(p.p_e, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X2, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else
 							{
 								// Start-High
-								GluInterop.GluProjectSafe(p.p_c, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y1, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Start-Low
-								GluInterop.GluProjectSafe(p.p_f, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y2, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-High
-								GluInterop.GluProjectSafe(p.p_c, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y1, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 								
 								// End-Low
-								GluInterop.GluProjectSafe(p.p_f, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y2, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -356,14 +356,14 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				{
 					// Guards the lookup below, which matches bars by their stored point index and
 					// not by array position.
-					if (s.PointIndex < di.p_b.Length)
+					if (s.PointIndex < di.Points.Length)
 					{
 						BarPoint p = null;
-						foreach (BarPoint d in di.p_b)
+						foreach (BarPoint d in di.Points)
 						{
 							// Bars are found by the point index they carry, because array slots
 							// can be null and do not have to line up with point indices.
-							if (d != null && ((SeriesPointBase)d).p_a == s.PointIndex)
+							if (d != null && ((SeriesPointBase)d).PointIndex == s.PointIndex)
 							{
 								p = d;
 								break;
@@ -374,42 +374,42 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						{
 							double x = 0d, y = 0d, z = 0d;
 
-							float w = bPlayerRotatedUpsideDown ? p.p_d : p.p_g;
+							float w = bPlayerRotatedUpsideDown ? p.Z1 : p.Z2;
 
 							if (bVertical)
 							{
 								// Start-High
-								GluInterop.GluProjectSafe(p.p_b, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X1, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Start-Low
-								GluInterop.GluProjectSafe(p.p_b, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X1, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-High
-								GluInterop.GluProjectSafe(p.p_e, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X2, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-Low
-								GluInterop.GluProjectSafe(p.p_e, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.X2, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else
 							{
 								// Start-High
-								GluInterop.GluProjectSafe(p.p_c, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y1, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Start-Low
-								GluInterop.GluProjectSafe(p.p_f, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y2, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-High
-								GluInterop.GluProjectSafe(p.p_c, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y1, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// End-Low
-								GluInterop.GluProjectSafe(p.p_f, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(p.Y2, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -565,45 +565,45 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			for (int i = 0; i < c.p_b.Length; i++)
+			for (int i = 0; i < c.Segments.Length; i++)
 			{
 				// Null entries separate runs of area segments; each non-null group adds the grips
 				// for its first edge.
-				AreaSegmentGroup j = c.p_b[i];
+				AreaSegmentGroup j = c.Segments[i];
 				if (j != null)
 				{
 					// Only the first and last segments of a group are used; the middle ones add no
 					// grips.
-					AreaSegment2 first = j.p_a[0];
-					AreaSegment2 last = j.p_a[j.p_a.Length - 1];
+					AreaSegment2 first = j.Segments[0];
+					AreaSegment2 last = j.Segments[j.Segments.Length - 1];
 
 					if (first != null && last != null)
 					{
 						// Line 1, Line 2, Last
-						float w = (bPlayerRotatedUpsideDown) ? ((first.p_c)) : ((last.p_f));
+						float w = (bPlayerRotatedUpsideDown) ? ((first.Z1)) : ((last.Z2));
 						double x = 0d, y = 0d, z = 0d;
 
 						if (bVertical == true)
 						{
 							// LINE 1
 							// Start-Initial Point
-							GluInterop.GluProjectSafe(first.p_a, first.p_g, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(first.X1, first.BaseY1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							// Start-Final Point
-							GluInterop.GluProjectSafe(first.p_a, first.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(first.X1, first.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 							// The closing edge is added only for the last group or for a group
 							// followed by a null gap, so each contiguous run gets both of its end
 							// edges.
-							if (i == c.p_b.Length - 1 || ( i<c.p_b.Length-1 && c.p_b[i + 1] == null ))
+							if (i == c.Segments.Length - 1 || ( i<c.Segments.Length-1 && c.Segments[i + 1] == null ))
 							{
 								// LINE 2
 								// End-Final Point
-								GluInterop.GluProjectSafe(last.p_d, last.p_h, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(last.X2, last.BaseY2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 								// End-Initial Point
-								GluInterop.GluProjectSafe(last.p_d, last.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(last.X2, last.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 							}
@@ -612,20 +612,20 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						{
 							// LINE 1
 							// Initial Point-Start
-							GluInterop.GluProjectSafe(first.p_g, first.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(first.BaseY1, first.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							// Final Point-Start
-							GluInterop.GluProjectSafe(first.p_b, first.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(first.Y1, first.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
-							if (i == c.p_b.Length - 1 || ( i<c.p_b.Length-1 && c.p_b[i + 1] == null ))
+							if (i == c.Segments.Length - 1 || ( i<c.Segments.Length-1 && c.Segments[i + 1] == null ))
 							{
 								// LINE 2
 								// Final Point-End
-								GluInterop.GluProjectSafe(last.p_h, last.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(last.BaseY2, last.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 								// Initial Point-End
-								GluInterop.GluProjectSafe(last.p_e, last.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(last.Y2, last.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -764,17 +764,17 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 				if (q != null)
 				{
-					float w = (bPlayerRotatedUpsideDown) ? ((q.p_d)) : ((q.p_h));
+					float w = (bPlayerRotatedUpsideDown) ? ((q.Z1)) : ((q.Z2));
 
 					double x = 0d, y = 0d, z = 0d;
 					if (bVertical == true)
 					{
 						// Start-Initial Point
-						GluInterop.GluProjectSafe(q.p_a, q.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+						GluInterop.GluProjectSafe(q.X1, q.YLow1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 						pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 						// Start-Final Point
-						GluInterop.GluProjectSafe(q.p_a, q.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+						GluInterop.GluProjectSafe(q.X1, q.YHigh1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 						pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 						// End points are added only where a run ends, either at the array's end or
@@ -784,33 +784,33 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							(i < items.Elements.Length - 1 && items.Elements[i + 1] == null))
 						{
 							// End-Initial Point
-							GluInterop.GluProjectSafe(q.p_e, q.p_g, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(q.X2, q.YLow2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 							// End-Final Point
-							GluInterop.GluProjectSafe(q.p_e, q.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(q.X2, q.YHigh2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 						}
 					}
 					else
 					{
 						// Start-Initial Point
-						GluInterop.GluProjectSafe(q.p_c, q.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+						GluInterop.GluProjectSafe(q.YLow1, q.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 						pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 						// Start-Final Point
-						GluInterop.GluProjectSafe(q.p_b, q.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+						GluInterop.GluProjectSafe(q.YHigh1, q.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 						pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 						if (i == items.Elements.Length - 1 ||
 							(i < items.Elements.Length - 1 && items.Elements[i + 1] == null))
 						{
 							// End-Initial Point
-							GluInterop.GluProjectSafe(q.p_g, q.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(q.YLow2, q.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 							// End-Final Point
-							GluInterop.GluProjectSafe(q.p_f, q.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(q.YHigh2, q.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 						}
 					}
@@ -841,7 +841,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				// For this series the swap flag is the inverse of Vertical, so the corner
 				// coordinates are passed in the order that matches the plot's orientation.
-				CollectArrowRectangles( py, items.p_b, !bVertical, bPlayerRotatedUpsideDown);
+				CollectArrowRectangles( py, items.Markers, !bVertical, bPlayerRotatedUpsideDown);
 			}
 		}
 	}
@@ -861,7 +861,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			if (py != null)
 			{
 				// XY bars always use the unswapped coordinate order.
-				CollectArrowRectangles(py, items.p_a, false, bPlayerRotatedUpsideDown);
+				CollectArrowRectangles(py, items.Markers, false, bPlayerRotatedUpsideDown);
 			}
 		}
 	}
@@ -933,7 +933,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics py = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (py != null)
 		{
-			CollectArrowRectangles(py, items.p_c, !bVertical, bPlayerRotatedUpsideDown);
+			CollectArrowRectangles(py, items.Markers, !bVertical, bPlayerRotatedUpsideDown);
 		}
 	}
 
@@ -949,7 +949,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics py = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (py != null)
 		{
-			CollectArrowRectangles(py, ka.p_b, false, bPlayerRotatedUpsideDown);
+			CollectArrowRectangles(py, ka.Markers, false, bPlayerRotatedUpsideDown);
 		}
 	}
 
@@ -1012,28 +1012,28 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 					// Elements with zero extent on either axis are skipped, since they would give
 					// a degenerate rectangle.
-					if (p!=null && p.p_b!=p.p_e && p.p_c!=p.p_f)
+					if (p!=null && p.X1!=p.X2 && p.Y1!=p.Y2)
 					{
-						float w = (bPlayerRotatedUpsideDown) ? ((p.p_d)) : ((p.p_g));
+						float w = (bPlayerRotatedUpsideDown) ? ((p.Z1)) : ((p.Z2));
 
 						double x = 0d, y = 0d, z = 0d;
 
 						if (bSwap == false)
 						{
 							// Start-Top
-							GluInterop.GluProjectSafe(p.p_b, p.p_c, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X1, p.Y1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p1 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Start-Bottom
-							GluInterop.GluProjectSafe(p.p_b, p.p_f, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X1, p.Y2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p2 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// End-Top
-							GluInterop.GluProjectSafe(p.p_e, p.p_c, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X2, p.Y1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p3 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// End-Bottom
-							GluInterop.GluProjectSafe(p.p_e, p.p_f, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X2, p.Y2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p4 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// The rectangle is the bounding box of the four projected corners,
@@ -1051,19 +1051,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						else
 						{
 							// Top-Start
-							GluInterop.GluProjectSafe(p.p_c, p.p_b, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y1, p.X1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p1 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Bottom-Start
-							GluInterop.GluProjectSafe(p.p_f, p.p_b, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y2, p.X1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p2 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Top-End
-							GluInterop.GluProjectSafe(p.p_c, p.p_e, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y1, p.X2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p3 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Bottom-End
-							GluInterop.GluProjectSafe(p.p_f, p.p_e, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y2, p.X2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p4 = new PointF((float)x, py.Indices[3] - (float)y);
 							
 							float x1 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -1086,34 +1086,34 @@ internal class SeriesOverlayRenderer : ChartGripBase
 					// is not used.
 					foreach (Arrow2 d in items)
 					{
-						if (d != null && d.p_a == s.PointIndex)
+						if (d != null && d.PointIndex == s.PointIndex)
 						{
 							p = d;
 							break;
 						}
 					}
 
-					if (p != null && p.p_b != p.p_e && p.p_c != p.p_f)
+					if (p != null && p.X1 != p.X2 && p.Y1 != p.Y2)
 					{
-						float w = (bPlayerRotatedUpsideDown) ? ((p.p_d)) : ((p.p_g));
+						float w = (bPlayerRotatedUpsideDown) ? ((p.Z1)) : ((p.Z2));
 
 						double x = 0d, y = 0d, z = 0d;
 						if (bSwap == false)
 						{
 							// Start-Top
-							GluInterop.GluProjectSafe(p.p_b, p.p_c, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X1, p.Y1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p1 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Start-Bottom
-							GluInterop.GluProjectSafe(p.p_b, p.p_f, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X1, p.Y2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p2 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// End-Top
-							GluInterop.GluProjectSafe(p.p_e, p.p_c, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X2, p.Y1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p3 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// End-Bottom
-							GluInterop.GluProjectSafe(p.p_e, p.p_f, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.X2, p.Y2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p4 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							float x1 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -1127,19 +1127,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						else
 						{
 							// Top-Start
-							GluInterop.GluProjectSafe(p.p_c, p.p_b, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y1, p.X1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p1 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Bottom-Start
-							GluInterop.GluProjectSafe(p.p_f, p.p_b, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y2, p.X1, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p2 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Top-End
-							GluInterop.GluProjectSafe(p.p_c, p.p_e, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y1, p.X2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p3 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							// Bottom-End
-							GluInterop.GluProjectSafe(p.p_f, p.p_e, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
+							GluInterop.GluProjectSafe(p.Y2, p.X2, w, py.YValues, py.XValues, py.Indices, ref x, ref y, ref z);
 							PointF p4 = new PointF((float)x, py.Indices[3] - (float)y);
 
 							float x1 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -1176,12 +1176,12 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < items.p_a.Length; i++)
+					for (int i = 0; i < items.HighLowLines.Length; i++)
 					{
-						BoxPoint hi = items.p_a[i];
+						BoxPoint hi = items.HighLowLines[i];
 						// High and low entries share the same index; both must be present for a
 						// point to get grips.
-						BoxPoint lo = items.p_b[i];
+						BoxPoint lo = items.CloseTicks[i];
 
 						if (hi != null && lo != null)
 						{
@@ -1190,29 +1190,29 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical) // Vertical
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else // Horizontal.
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_d, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1221,10 +1221,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				else
 				{
 					// Both arrays are checked because they are indexed in parallel.
-					if (s.PointIndex < items.p_a.Length && s.PointIndex<items.p_b.Length)
+					if (s.PointIndex < items.HighLowLines.Length && s.PointIndex<items.CloseTicks.Length)
 					{
-						BoxPoint hi = items.p_a[s.PointIndex];
-						BoxPoint lo = items.p_b[s.PointIndex];
+						BoxPoint hi = items.HighLowLines[s.PointIndex];
+						BoxPoint lo = items.CloseTicks[s.PointIndex];
 
 						if (hi != null && lo != null)
 						{
@@ -1232,29 +1232,29 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical) // Vertical
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else // Horizontal.
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_d, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1283,11 +1283,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				{
 					// The loop length comes from the low array while the high and close arrays are
 					// read at the same index.
-					for (int i = 0; i < items.p_b.Length; i++)
+					for (int i = 0; i < items.OpenTicks.Length; i++)
 					{
-						BoxPoint hi = items.p_a[i];
-						BoxPoint lo = items.p_b[i];
-						BoxPoint close = items.p_c[i];
+						BoxPoint hi = items.HighLowLines[i];
+						BoxPoint lo = items.OpenTicks[i];
+						BoxPoint close = items.CloseTicks[i];
 
 						if (hi != null && lo != null && close!=null)
 						{
@@ -1296,37 +1296,37 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical) // Vertical
 							{
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Close-End
-								GluInterop.GluProjectSafe(close.p_d, close.p_e, close.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(close.X2, close.Y2, close.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else // Horizontal.
 							{
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Close-End
-								GluInterop.GluProjectSafe(close.p_e, close.p_d, close.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(close.Y2, close.X2, close.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1336,11 +1336,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				{
 					int index = s.PointIndex;
 					// All three parallel arrays are bounds-checked before indexing.
-					if (index < items.p_b.Length && index < items.p_a.Length && index < items.p_c.Length)
+					if (index < items.OpenTicks.Length && index < items.HighLowLines.Length && index < items.CloseTicks.Length)
 					{
-						BoxPoint hi = items.p_a[index];
-						BoxPoint lo = items.p_b[index];
-						BoxPoint close = items.p_c[index];
+						BoxPoint hi = items.HighLowLines[index];
+						BoxPoint lo = items.OpenTicks[index];
+						BoxPoint close = items.CloseTicks[index];
 
 						if (hi != null && lo != null && close != null)
 						{
@@ -1348,37 +1348,37 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical) // Vertical
 							{
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Close-End
-								GluInterop.GluProjectSafe(close.p_d, close.p_e, close.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(close.X2, close.Y2, close.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else // Horizontal.
 							{
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Close-End
-								GluInterop.GluProjectSafe(close.p_e, close.p_d, close.p_f, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(close.Y2, close.X2, close.Z2, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1407,10 +1407,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < c.p_a.Length; i++)
+					for (int i = 0; i < c.Wicks.Length; i++)
 					{
-						BoxPoint hi = c.p_a[i];
-						CandleBodySegment lo = c.p_b[i];
+						BoxPoint hi = c.Wicks[i];
+						CandleBodySegment lo = c.Bodies[i];
 
 						if (hi != null && lo != null)
 						{
@@ -1418,58 +1418,58 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 							// The depth comes from the body segment and is applied to the wick
 							// points too, so the whole candle's grips sit on one face.
-							float w = (bPlayerRotatedUpsideDown) ? ((lo.p_c)) : ((lo.p_f));
+							float w = (bPlayerRotatedUpsideDown) ? ((lo.Z1)) : ((lo.Z2));
 
 							if (bVertical == true)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1477,67 +1477,67 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				}
 				else
 				{
-					if (s.PointIndex < c.p_a.Length && s.PointIndex < c.p_b.Length)
+					if (s.PointIndex < c.Wicks.Length && s.PointIndex < c.Bodies.Length)
 					{
-						BoxPoint hi = c.p_a[s.PointIndex];
-						CandleBodySegment lo = c.p_b[s.PointIndex];
+						BoxPoint hi = c.Wicks[s.PointIndex];
+						CandleBodySegment lo = c.Bodies[s.PointIndex];
 
 						if (hi != null && lo != null)
 						{
 							double x = 0d, y = 0d, z = 0d;
 
-							float w = (bPlayerRotatedUpsideDown) ? ((lo.p_c)) : ((lo.p_f));
+							float w = (bPlayerRotatedUpsideDown) ? ((lo.Z1)) : ((lo.Z2));
 
 							if (bVertical == true)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 								pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 							}
 						}
@@ -1815,13 +1815,13 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			// Grips of a rotated label area
 			if (ch.Selection is LabelArea && ch.Target != null)
 			{
-				float l = ch.Target.oiy;
+				float l = ch.Target.LineCount;
 
 				// Labels at 0 or ±90 degrees are handled as ordinary axis-aligned bounds below;
 				// only other angles need rotated grip positions.
 				if (l != 0.0f && l != 90.0f && l != -90.0f)
 				{
-					PointF[] p = ch.Target.m_a(ch.DragBounds);
+					PointF[] p = ch.Target.OffsetPoints(ch.DragBounds);
 					DrawRotatedLabelGrips(g, p, l, bShowLeft, bShowRight, bShowTop, bShowBottom, bShowTopLeft, bShowBottomLeft, bShowTopRight, bShowBottomRight);
 					// Returns early so the axis-aligned grips are not drawn on top of the rotated
 					// ones.
@@ -1873,7 +1873,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			// grips are drawn outside the overlay.
 			LabelTextRenderer.EndTextOverlay(new RectangleF(rc.Left, rc.Top, rc.Width, rc.Height));
 
-			foreach (AxisTick i in axisXBreak.p_a)
+			foreach (AxisTick i in axisXBreak.Items)
 			{
 				DrawAxisGrips( g, rect, AxisInfo.AxisType.X, i, null, false);
 			}
@@ -1908,12 +1908,12 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			}
 
 			// Draws discontinuous axis portion.
-			float s = a.p_a;
-			float e = a.p_b;
-			float v = a.p_d;
-			float l = a.p_e;
+			float s = a.X1;
+			float e = a.Y1;
+			float v = a.X2;
+			float l = a.Y2;
 
-			float m = Math.Max(a.p_c, a.p_f);
+			float m = Math.Max(a.Z1, a.Z2);
 			// The depth used for the end markers is clamped to the range -100 to +100.
 			m = Math.Max(Math.Min(m, +100.0f), -100.0f);
 
@@ -3376,7 +3376,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			return HitTestArrowRectangles(cm, items.p_b, false, bPlayerRotatedUpsideDown, x, y);
+			return HitTestArrowRectangles(cm, items.Markers, false, bPlayerRotatedUpsideDown, x, y);
 		}
 
 		return null;
@@ -3393,7 +3393,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			return HitTestArrowRectangles(cm, items.p_a, false, bPlayerRotatedUpsideDown, x, y);
+			return HitTestArrowRectangles(cm, items.Markers, false, bPlayerRotatedUpsideDown, x, y);
 		}
 
 		return null;
@@ -3423,62 +3423,62 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < items.p_a.Length; i++)
+					for (int i = 0; i < items.Wicks.Length; i++)
 					{
-						BoxPoint hi = items.p_a[i];
-						CandleBodySegment lo = items.p_b[i];
+						BoxPoint hi = items.Wicks[i];
+						CandleBodySegment lo = items.Bodies[i];
 
 						if (hi != null && lo != null)
 						{
 							double x1 = 0d, y1 = 0d, z1 = 0d;
 
-							float w = (bPlayerRotatedUpsideDown) ? ((lo.p_c)) : ((lo.p_f));
+							float w = (bPlayerRotatedUpsideDown) ? ((lo.Z1)) : ((lo.Z2));
 							rects.Clear();
 
 							if (bVertical)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3495,62 +3495,62 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				}
 				else
 				{
-					if (s.PointIndex < items.p_b.Length && s.PointIndex < items.p_a.Length)
+					if (s.PointIndex < items.Bodies.Length && s.PointIndex < items.Wicks.Length)
 					{
-						BoxPoint hi = items.p_a[s.PointIndex];
-						CandleBodySegment lo = items.p_b[s.PointIndex];
+						BoxPoint hi = items.Wicks[s.PointIndex];
+						CandleBodySegment lo = items.Bodies[s.PointIndex];
 
 						if (hi != null && lo != null)
 						{
 							double x1 = 0d, y1 = 0d, z1 = 0d;
 
-							float w = (bPlayerRotatedUpsideDown) ? ((lo.p_c)) : ((lo.p_f));
+							float w = (bPlayerRotatedUpsideDown) ? ((lo.Z1)) : ((lo.Z2));
 							rects.Clear();
 
 							if (bVertical)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// High-End
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Open
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// Low-Start-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End-Close
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3592,11 +3592,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < items.p_b.Length; i++)
+					for (int i = 0; i < items.OpenTicks.Length; i++)
 					{
-						BoxPoint hi = items.p_a[i];
-						BoxPoint lo = items.p_b[i];
-						BoxPoint cl = items.p_c[i];
+						BoxPoint hi = items.HighLowLines[i];
+						BoxPoint lo = items.OpenTicks[i];
+						BoxPoint cl = items.CloseTicks[i];
 
 						if (hi != null && lo != null && cl != null)
 						{
@@ -3606,31 +3606,31 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Close-End
-								GluInterop.GluProjectSafe(cl.p_d, cl.p_e, cl.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(cl.X2, cl.Y2, cl.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Close-End
-								GluInterop.GluProjectSafe(cl.p_e, cl.p_d, cl.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(cl.Y2, cl.X2, cl.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3648,11 +3648,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				else
 				{
 					int index = s.PointIndex;
-					if (index < items.p_a.Length && index < items.p_b.Length && index < items.p_c.Length)
+					if (index < items.HighLowLines.Length && index < items.OpenTicks.Length && index < items.CloseTicks.Length)
 					{
-						BoxPoint hi = items.p_a[index];
-						BoxPoint lo = items.p_b[index];
-						BoxPoint cl = items.p_c[index];
+						BoxPoint hi = items.HighLowLines[index];
+						BoxPoint lo = items.OpenTicks[index];
+						BoxPoint cl = items.CloseTicks[index];
 
 						if (hi != null && lo != null && cl != null)
 						{
@@ -3662,31 +3662,31 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (bVertical)
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_a, lo.p_b, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X1, lo.Y1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Close-End
-								GluInterop.GluProjectSafe(cl.p_d, cl.p_e, cl.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(cl.X2, cl.Y2, cl.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// High-Start
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-Start
-								GluInterop.GluProjectSafe(lo.p_b, lo.p_a, lo.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y1, lo.X1, lo.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Low-End
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Close-End
-								GluInterop.GluProjectSafe(cl.p_e, cl.p_d, cl.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(cl.Y2, cl.X2, cl.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3728,10 +3728,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < items.p_a.Length; i++)
+					for (int i = 0; i < items.HighLowLines.Length; i++)
 					{
-						BoxPoint hi = items.p_a[i];
-						BoxPoint lo = items.p_b[i];
+						BoxPoint hi = items.HighLowLines[i];
+						BoxPoint lo = items.CloseTicks[i];
 
 						if (hi != null && lo != null)
 						{
@@ -3741,20 +3741,20 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 							if (bVertical)
 							{
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_a, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X1, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3771,10 +3771,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				}
 				else
 				{
-					if (s.PointIndex < items.p_a.Length && s.PointIndex < items.p_b.Length)
+					if (s.PointIndex < items.HighLowLines.Length && s.PointIndex < items.CloseTicks.Length)
 					{
-						BoxPoint hi = items.p_a[s.PointIndex];
-						BoxPoint lo = items.p_b[s.PointIndex];
+						BoxPoint hi = items.HighLowLines[s.PointIndex];
+						BoxPoint lo = items.CloseTicks[s.PointIndex];
 
 						if (hi != null && lo != null)
 						{
@@ -3784,20 +3784,20 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 							if (bVertical)
 							{
-								GluInterop.GluProjectSafe(hi.p_a, hi.p_b, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X1, hi.Y1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(hi.p_d, hi.p_e, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.X2, hi.Y2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(lo.p_d, lo.p_e, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.X2, lo.Y2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
-								GluInterop.GluProjectSafe(hi.p_b, hi.p_a, hi.p_c, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y1, hi.X1, hi.Z1, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(hi.p_e, hi.p_d, hi.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(hi.Y2, hi.X2, hi.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
-								GluInterop.GluProjectSafe(lo.p_e, lo.p_d, lo.p_f, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(lo.Y2, lo.X2, lo.Z2, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -3830,7 +3830,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			return HitTestArrowRectangles(cm, items.p_b, !bVertical, bPlayerRotatedUpsideDown, x, y);
+			return HitTestArrowRectangles(cm, items.Markers, !bVertical, bPlayerRotatedUpsideDown, x, y);
 		}
 
 		return null;
@@ -3849,7 +3849,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			return HitTestArrowRectangles(cm, items.p_c, !bVertical, bPlayerRotatedUpsideDown, x, y);
+			return HitTestArrowRectangles(cm, items.Markers, !bVertical, bPlayerRotatedUpsideDown, x, y);
 		}
 
 		return null;
@@ -3872,10 +3872,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				{
 					Arrow2 lo = items[i];
 
-					if (lo != null && lo.p_b != lo.p_e && lo.p_c != lo.p_f)
+					if (lo != null && lo.X1 != lo.X2 && lo.Y1 != lo.Y2)
 					{
 
-						float w = (upsidown) ? ((lo.p_d)) : ((lo.p_g));
+						float w = (upsidown) ? ((lo.Z1)) : ((lo.Z2));
 
 						double x1 = 0d, y1 = 0d, z1 = 0d;
 						rects.Clear();
@@ -3883,19 +3883,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						if (bVertical == false)
 						{
 							// Top-Left
-							GluInterop.GluProjectSafe(lo.p_b, lo.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p1 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Top-Right
-							GluInterop.GluProjectSafe(lo.p_b, lo.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p2 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Bottom-Left
-							GluInterop.GluProjectSafe(lo.p_e, lo.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p3 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Bottom-Right
-							GluInterop.GluProjectSafe(lo.p_e, lo.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p4 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							float x2 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -3909,19 +3909,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						else
 						{
 							// Left-Top
-							GluInterop.GluProjectSafe(lo.p_c, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p1 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Right-Top
-							GluInterop.GluProjectSafe(lo.p_f, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p2 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Left-Bottom
-							GluInterop.GluProjectSafe(lo.p_c, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p3 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Right-Bottom
-							GluInterop.GluProjectSafe(lo.p_f, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p4 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							float x2 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -3938,7 +3938,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							if (rects[t].Contains(new PointF(x, y)))
 							{
 								// Reports the element's stored point index, not the loop position.
-								hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, lo.p_a);
+								hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, lo.PointIndex);
 								return hit;
 							}
 						}
@@ -3952,16 +3952,16 @@ internal class SeriesOverlayRenderer : ChartGripBase
 					Arrow2 lo = null;
 					foreach (Arrow2 l in items)
 					{
-						if (l != null && l.p_a == s.PointIndex)
+						if (l != null && l.PointIndex == s.PointIndex)
 						{
 							lo = l;
 							break;
 						}
 					}
 
-					if (lo != null && lo.p_b != lo.p_e && lo.p_c != lo.p_f)
+					if (lo != null && lo.X1 != lo.X2 && lo.Y1 != lo.Y2)
 					{
-						float w = (upsidown) ? ((lo.p_d)) : ((lo.p_g));
+						float w = (upsidown) ? ((lo.Z1)) : ((lo.Z2));
 
 						double x1 = 0d, y1 = 0d, z1 = 0d;
 
@@ -3969,19 +3969,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						if (bVertical == false)
 						{
 							// Top-Left
-							GluInterop.GluProjectSafe(lo.p_b, lo.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X1, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p1 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Top-Right
-							GluInterop.GluProjectSafe(lo.p_b, lo.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X1, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p2 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Bottom-Left
-							GluInterop.GluProjectSafe(lo.p_e, lo.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X2, lo.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p3 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Bottom-Right
-							GluInterop.GluProjectSafe(lo.p_e, lo.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.X2, lo.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p4 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							float x2 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -3995,19 +3995,19 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						else
 						{
 							// Left-Top
-							GluInterop.GluProjectSafe(lo.p_c, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y1, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p1 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Right-Top
-							GluInterop.GluProjectSafe(lo.p_f, lo.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y2, lo.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p2 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Left-Bottom
-							GluInterop.GluProjectSafe(lo.p_c, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y1, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p3 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							// Right-Bottom
-							GluInterop.GluProjectSafe(lo.p_f, lo.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(lo.Y2, lo.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							PointF p4 = new PointF((float)x1, cm.Indices[3] - (float)y1);
 
 							float x2 = Math.Min(Math.Min(p1.X, p2.X), Math.Min(p3.X, p4.X));
@@ -4064,7 +4064,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 					if (data != null)
 					{
-						float w = (bPlayerRotatedUpsideDown) ? ((data.p_d)) : ((data.p_h));
+						float w = (bPlayerRotatedUpsideDown) ? ((data.Z1)) : ((data.Z2));
 
 						double x1 = 0d, y1 = 0d, z1 = 0d;
 						rects.Clear();
@@ -4072,11 +4072,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						if (bVertical)
 						{
 							// Start-Start
-							GluInterop.GluProjectSafe(data.p_a, data.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(data.X1, data.YLow1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 							// Start-Top
-							GluInterop.GluProjectSafe(data.p_a, data.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(data.X1, data.YHigh1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 							for (int k = 0; k < rects.Count; k++)
@@ -4094,11 +4094,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							{
 								rects.Clear();
 								// End-Start
-								GluInterop.GluProjectSafe(data.p_e, data.p_g, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(data.X2, data.YLow2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// End-Top
-								GluInterop.GluProjectSafe(data.p_e, data.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(data.X2, data.YHigh2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								for (int k = 0; k < rects.Count; k++)
@@ -4115,11 +4115,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						else
 						{
 							// Start-Start
-							GluInterop.GluProjectSafe(data.p_c, data.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(data.YLow1, data.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 							// Start-Top
-							GluInterop.GluProjectSafe(data.p_b, data.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+							GluInterop.GluProjectSafe(data.YHigh1, data.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 							rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 							for (int k = 0; k < rects.Count; k++)
@@ -4135,11 +4135,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							{
 								rects.Clear();
 								// End-Start
-								GluInterop.GluProjectSafe(data.p_g, data.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(data.YLow2, data.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								// End-Top
-								GluInterop.GluProjectSafe(data.p_f, data.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(data.YHigh2, data.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								for (int k = 0; k < rects.Count; k++)
@@ -4182,31 +4182,31 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 			if (cm != null)
 			{
-				for (int i = 0; i < items.p_b.Length; i++)
+				for (int i = 0; i < items.Segments.Length; i++)
 				{
-					AreaSegmentGroup c = items.p_b[i];
+					AreaSegmentGroup c = items.Segments[i];
 
 					if (c != null)
 					{
-						AreaSegment2 first = c.p_a[0];
-						AreaSegment2 last = c.p_a[c.p_a.Length - 1];
+						AreaSegment2 first = c.Segments[0];
+						AreaSegment2 last = c.Segments[c.Segments.Length - 1];
 
 						if (first != null && last != null)
 						{
 							// Line 1, Line 2, Last
 							rects.Clear();
 
-							float w = (bPlayerRotatedUpsideDown) ? ((first.p_c)) : ((last.p_f));
+							float w = (bPlayerRotatedUpsideDown) ? ((first.Z1)) : ((last.Z2));
 							double x1 = 0d, y1 = 0d, z1 = 0d;
 
 							if (bVertical == true)
 							{
 								// LINE 1
 								// Start-Initial Point
-								GluInterop.GluProjectSafe(first.p_a, first.p_g, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(first.X1, first.BaseY1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Final Point
-								GluInterop.GluProjectSafe(first.p_a, first.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(first.X1, first.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								for (int k = 0; k < rects.Count; k++)
@@ -4215,20 +4215,20 @@ internal class SeriesOverlayRenderer : ChartGripBase
 									{
 										// Start-edge hits report the group's stored index minus
 										// one.
-										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).p_a - 1);
+										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex - 1);
 										return hit;
 									}
 								}
 
-								if (i == items.p_b.Length - 1)
+								if (i == items.Segments.Length - 1)
 								{
 									rects.Clear();
 									// LINE 2
 									// End-Final Point
-									GluInterop.GluProjectSafe(last.p_d, last.p_h, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+									GluInterop.GluProjectSafe(last.X2, last.BaseY2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 									rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 									// End-Initial Point
-									GluInterop.GluProjectSafe(last.p_d, last.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+									GluInterop.GluProjectSafe(last.X2, last.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 									rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 									for (int k = 0; k < rects.Count; k++)
@@ -4237,7 +4237,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 										{
 											// The closing edge reports the group's own stored
 											// index.
-											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).p_a);
+											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex);
 											return hit;
 										}
 									}
@@ -4247,38 +4247,38 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							{
 								// LINE 1
 								// Initial Point-Start
-								GluInterop.GluProjectSafe(first.p_g, first.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(first.BaseY1, first.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Final Point-Start
-								GluInterop.GluProjectSafe(first.p_b, first.p_a, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(first.Y1, first.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 								for (int k = 0; k < rects.Count; k++)
 								{
 									if (rects[k].Contains(new PointF(x, y)))
 									{
-										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).p_a - 1);
+										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex - 1);
 										return hit;
 									}
 								}
 
 								// Last point.
-								if (i == items.p_b.Length - 1)
+								if (i == items.Segments.Length - 1)
 								{
 									rects.Clear();
 									// LINE 2
 									// Final Point-End
-									GluInterop.GluProjectSafe(last.p_h, last.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+									GluInterop.GluProjectSafe(last.BaseY2, last.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 									rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 									// Initial Point-End
-									GluInterop.GluProjectSafe(last.p_e, last.p_d, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+									GluInterop.GluProjectSafe(last.Y2, last.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 									rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 
 									for (int k = 0; k < rects.Count; k++)
 									{
 										if (rects[k].Contains(new PointF(x, y)))
 										{
-											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).p_a);
+											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex);
 											return hit;
 										}
 									}
@@ -4482,46 +4482,46 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < items.p_b.Length; i++)
+					for (int i = 0; i < items.Points.Length; i++)
 					{
-						BarPoint en = items.p_b[i];
+						BarPoint en = items.Points[i];
 
 						if (en != null)
 						{
 							double x1 = 0d, y1 = 0d, z1 = 0d;
 
-							float w = (bPlayerRotatedUpsideDown) ? ((en.p_d)) : ((en.p_g));
+							float w = (bPlayerRotatedUpsideDown) ? ((en.Z1)) : ((en.Z2));
 							rects.Clear();
 
 							// Start-Left
 							if (bVertical)
 							{
 								// Start-Left-Top
-								GluInterop.GluProjectSafe(en.p_b, en.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.X1, en.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Left-Bottom
-								GluInterop.GluProjectSafe(en.p_b, en.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.X1, en.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Right-Top
-								GluInterop.GluProjectSafe(en.p_e, en.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.X2, en.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Right-Bottom
-								GluInterop.GluProjectSafe(en.p_e, en.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.X2, en.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// Top-Left-Start
-								GluInterop.GluProjectSafe(en.p_c, en.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.Y1, en.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Bottom-Left-Start
-								GluInterop.GluProjectSafe(en.p_f, en.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.Y2, en.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Top-Right-End
-								GluInterop.GluProjectSafe(en.p_c, en.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.Y1, en.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Bottom-Right-End
-								GluInterop.GluProjectSafe(en.p_f, en.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(en.Y2, en.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 
@@ -4531,7 +4531,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 								{
 									// Bar hits report the bar's stored point index, matching how
 									// individual bars are selected.
-									hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)en).p_a);
+									hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)en).PointIndex);
 									return hit;
 								}
 							}
@@ -4540,13 +4540,13 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				}
 				else
 				{
-					if (s.PointIndex < items.p_b.Length)
+					if (s.PointIndex < items.Points.Length)
 					{
 						BarPoint p = null;
-						foreach (BarPoint d in items.p_b)
+						foreach (BarPoint d in items.Points)
 						{
 							// Matched by stored point index, as in CollectBarPointGrips.
-							if (d != null && ((SeriesPointBase)d).p_a == s.PointIndex)
+							if (d != null && ((SeriesPointBase)d).PointIndex == s.PointIndex)
 							{
 								p = d;
 								break;
@@ -4557,38 +4557,38 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						{
 							double x1 = 0d, y1 = 0d, z1 = 0d;
 
-							float w = (bPlayerRotatedUpsideDown) ? ((p.p_d)) : ((p.p_g));
+							float w = (bPlayerRotatedUpsideDown) ? ((p.Z1)) : ((p.Z2));
 							rects.Clear();
 
 							// Start-Left
 							if (bVertical)
 							{
 								// Start-Left-Top
-								GluInterop.GluProjectSafe(p.p_b, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.X1, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Left-Bottom
-								GluInterop.GluProjectSafe(p.p_b, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.X1, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Right-Top
-								GluInterop.GluProjectSafe(p.p_e, p.p_c, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.X2, p.Y1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Start-Right-Bottom
-								GluInterop.GluProjectSafe(p.p_e, p.p_f, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.X2, p.Y2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 							else
 							{
 								// Top-Left-Start
-								GluInterop.GluProjectSafe(p.p_c, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.Y1, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Bottom-Left-Start
-								GluInterop.GluProjectSafe(p.p_f, p.p_b, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.Y2, p.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Top-Right-End
-								GluInterop.GluProjectSafe(p.p_c, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.Y1, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 								// Bottom-Right-End
-								GluInterop.GluProjectSafe(p.p_f, p.p_e, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
+								GluInterop.GluProjectSafe(p.Y2, p.X2, w, cm.YValues, cm.XValues, cm.Indices, ref x1, ref y1, ref z1);
 								rects.Add(new RectangleF((float)x1 - aa / 2, cm.Indices[3] - (float)y1 - aa / 2, aa, aa));
 							}
 

@@ -129,7 +129,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
         // Actually tell Windows to create this tip
         this.CreateHandle(cp);
         // This runs after CreateHandle, because it needs the window's handle.
-        ConverterRegistry.m_g(base.Handle, ConverterRegistry.m_f(Color.White.R, Color.White.G, Color.White.B), 0, 1);
+        ConverterRegistry.SetLayeredWindowAttributes(base.Handle, ConverterRegistry.RGB(Color.White.R, Color.White.G, Color.White.B), 0, 1);
 
     }
 
@@ -229,7 +229,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
             if (value >= 0)
             {
                 this.tipWidth = value;
-                ConverterRegistry.m_b(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
+                ConverterRegistry.SetWindowPos(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
             }
         }
     }
@@ -251,7 +251,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
             if (value >= 0)
             {
                 this.tipHeight = value;
-                ConverterRegistry.m_b(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
+                ConverterRegistry.SetWindowPos(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
             }
         }
     }
@@ -316,7 +316,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
                 }
 
                 graph.Dispose();
-                ConverterRegistry.m_b(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
+                ConverterRegistry.SetWindowPos(base.Handle, -2, 0, 0, this.tipWidth, this.tipHeight, 0x16);
 
             }
         }
@@ -337,7 +337,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
     #region Hide
     public void Hide()
     {
-        ConverterRegistry.m_a(base.Handle, 0);
+        ConverterRegistry.ShowWindow(base.Handle, 0);
         this.isShown = false;
     }
     #endregion
@@ -349,7 +349,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
     /// </summary>
     public void Show()
     {
-        ConverterRegistry.m_a(base.Handle, 4);
+        ConverterRegistry.ShowWindow(base.Handle, 4);
         if (this.hideTimerIsSpecified)
         {
             this.hideTimer.Stop();
@@ -365,7 +365,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
     /// </summary>
     public void ShowAt(int a, int b)
     {
-        ConverterRegistry.m_b(base.Handle, -1, a, b, 0, 0, 0x51);
+        ConverterRegistry.SetWindowPos(base.Handle, -1, a, b, 0, 0, 0x51);
         if (this.hideTimerIsSpecified)
         {
             this.hideTimer.Stop();
@@ -501,7 +501,7 @@ internal class ToolTipWindow : NativeWindow, IDisposable
         {
             ((Component)this.showTimer).Dispose();
         }
-        ConverterRegistry.m_c(base.Handle);
+        ConverterRegistry.DestroyWindow(base.Handle);
         GC.SuppressFinalize(this);
     }
 }

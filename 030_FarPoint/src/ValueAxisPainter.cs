@@ -421,17 +421,17 @@ internal class ValueAxisPainter : AxisPainterBase
 			// With a solid fill, each label's colour is taken per tick index from the 3D renderer.
 			if (((LabelTextRenderer)this).UseSolidFill)
 			{
-				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, axis, 288230376151711744ul, i);
+				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, axis, 288230376151711744ul, i);
 			}
 			if (this.plotArea.Vertical)
 			{
 				RectangleF rect = this.MeasureText(x, y, z, text, alignX, alignY, -1);
-				this.DrawLabel(rect, text, this.plotContext2.p_f, -1);
+				this.DrawLabel(rect, text, this.plotContext2.Bounds, -1);
 			}
 			else
 			{
 				RectangleF rect = this.MeasureText(y, x, z, text, alignX, alignY, -1);
-				this.DrawLabel(rect, text, this.plotContext2.p_f, -1);
+				this.DrawLabel(rect, text, this.plotContext2.Bounds, -1);
 			}
 			this.FontScale = fill;
 		}
@@ -461,10 +461,10 @@ internal class ValueAxisPainter : AxisPainterBase
 		if (this.plotArea.Vertical)
 		{
 			rect = this.MeasureTextIfHandle(x, y, z, title, align, 0.5f);
-			this.DrawTitleText(rect, title, this.plotContext2.p_f);
+			this.DrawTitleText(rect, title, this.plotContext2.Bounds);
 			return;
 		}
 		rect = this.MeasureTextIfHandle(y, x, z, title, 0.5f, align);
-		this.DrawTitleText(rect, title, this.plotContext2.p_f);
+		this.DrawTitleText(rect, title, this.plotContext2.Bounds);
 	}
 }

@@ -551,7 +551,7 @@ internal class ValueAxisRenderer : AxisPainterBase
                 // its own color.
                 if (((LabelTextRenderer)this).UseSolidFill)
                 {
-                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, valueAxis, 216172782113783808uL, i);
+                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, valueAxis, 216172782113783808uL, i);
                 }
                 RectangleF bounds = this.MeasureText(num5, num6, num8, text, num9, num10, -1);
                 this.DrawLabel(bounds, text, this.transform3D.PlotBounds, -1);
@@ -569,7 +569,7 @@ internal class ValueAxisRenderer : AxisPainterBase
                 string text2 = ChartHelpers.GetValueAxisLabel(valueAxis, num14);
                 if (((LabelTextRenderer)this).UseSolidFill)
                 {
-                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, valueAxis, 288230376151711744uL, j);
+                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, valueAxis, 288230376151711744uL, j);
                 }
                 RectangleF bounds2 = this.MeasureText(num7, num8, num11, text2, num12, num13, -1);
                 this.DrawLabel(bounds2, text2, this.transform3D.PlotBounds, -1);
@@ -587,7 +587,7 @@ internal class ValueAxisRenderer : AxisPainterBase
                 string text3 = ChartHelpers.GetValueAxisLabel(valueAxis, num17);
                 if (((LabelTextRenderer)this).UseSolidFill)
                 {
-                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, valueAxis, 360287970189639680uL, k);
+                    ((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, valueAxis, 360287970189639680uL, k);
                 }
                 RectangleF bounds3 = this.MeasureText(num9, num10, num14, text3, num15, num16, -1);
                 this.DrawLabel(bounds3, text3, this.transform3D.PlotBounds, -1);

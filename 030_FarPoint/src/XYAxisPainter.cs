@@ -435,7 +435,7 @@ internal class XYAxisPainter : AxisPainterBase
 				string text = ChartHelpers.GetValueAxisLabel(axis, step);
 				if (((LabelTextRenderer)this).UseSolidFill)
 				{
-					((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, axis, 216172782113783808ul, i);
+					((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, axis, 216172782113783808ul, i);
 				}
 				RectangleF rect = this.MeasureText(x, y, z, text, alignX, alignY, -1);
 				this.DrawLabel(rect, text, this.mapper3D.Bounds, -1);
@@ -449,7 +449,7 @@ internal class XYAxisPainter : AxisPainterBase
 			string text = ChartHelpers.GetValueAxisLabel(axis, tick);
 			if (((LabelTextRenderer)this).UseSolidFill)
 			{
-				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.m_kd(this.plotArea, axis, 288230376151711744ul, i);
+				((LabelTextRenderer)this).SolidFillColor = ((LabelTextRenderer)this).Renderer3D.GetAxisLabelPickColor(this.plotArea, axis, 288230376151711744ul, i);
 			}
 			RectangleF rect = this.MeasureText(x, y, z, text, alignX, alignY, -1);
 			this.DrawLabel(rect, text, this.mapper3D.Bounds, -1);

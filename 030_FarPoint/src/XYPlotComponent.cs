@@ -181,7 +181,7 @@ internal class CoordinateMapper2D : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.PrimaryScale).p_a; }
+		get { return ((AxisScaleBase)this.PrimaryScale).RequiresRescale; }
 	}
 
 	/// <summary>
@@ -312,12 +312,12 @@ internal class CoordinateMapper3D : IChartDataModel
 
 	public List<double> DepthValues
 	{
-		get { return this.depthScale.p_e; }
+		get { return this.depthScale.MajorTickValues; }
 	}
 
 	public List<double> DepthTicks
 	{
-		get { return this.depthScale.p_f; }
+		get { return this.depthScale.MinorTickValues; }
 	}
 
 	public List<double> Steps
@@ -332,17 +332,17 @@ internal class CoordinateMapper3D : IChartDataModel
 
 	public List<double> Points
 	{
-		get { return this.depthScale.p_g; }
+		get { return this.depthScale.LabelTickValues; }
 	}
 
 	public bool IsWithinBounds(double x, double y, double z)
 	{
-		return this.primaryScale.IsInRange(x) && this.axisRange.IsInRange(y) && this.depthScale.m_a(z);
+		return this.primaryScale.IsInRange(x) && this.axisRange.IsInRange(y) && this.depthScale.IsInRange(z);
 	}
 
 	public bool IsWithinBox(double x1, double y1, double z1, double x2, double y2, double z2)
 	{
-		return this.primaryScale.OverlapsRange(x1, x2) && this.axisRange.OverlapsRange(y1, y2) && this.depthScale.m_b(z1, z2);
+		return this.primaryScale.OverlapsRange(x1, x2) && this.axisRange.OverlapsRange(y1, y2) && this.depthScale.OverlapsRange(z1, z2);
 	}
 
 	public double PrimaryValueToScale(double value)
@@ -357,7 +357,7 @@ internal class CoordinateMapper3D : IChartDataModel
 
 	public double DepthValueToScale(double value)
 	{
-		return this.depthScale.m_c(value);
+		return this.depthScale.ClampToRange(value);
 	}
 
 	public float ToDisplayX(double value)
@@ -392,7 +392,7 @@ internal class CoordinateMapper3D : IChartDataModel
 	/// </summary>
 	public float ToDisplayY(double value, bool relative)
 	{ // z conversion
-		if (relative) value = this.depthScale.m_d(value);
+		if (relative) value = this.depthScale.GetRelativePosition(value);
 		return (float)(value * this.scaleZ);
 	}
 
@@ -410,7 +410,7 @@ internal class CoordinateMapper3D : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.PrimaryScale).p_a; }
+		get { return ((AxisScaleBase)this.PrimaryScale).RequiresRescale; }
 	}
 
 	double IChartDataModel.Origin

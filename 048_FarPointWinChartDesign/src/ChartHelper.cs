@@ -1021,7 +1021,7 @@ static class ChartHelper
                         foreach (YSeries series in list)
                         {
                             if (series.YAxisId == secondAxis.AxisId)
-                                if (series is HistogramSeriesMarker ||
+                                if (series is HistogramSeries ||
                                     series is IMixSeries ||
                                     series is HistogramBar ||
                                     series is HistogramLine ||

@@ -307,24 +307,24 @@ namespace FarPoint.Win.Chart.Design
         if (plotArea.GetType() == typeof(YPlotArea))
         {
           YPlotArea ypa = (YPlotArea)plotArea;
-          ypa.XAxis.showPropertyForChartEx = ypa.m_h();
-          AddTypedAxisNode(plotNode, Resources.TreeNodeXIndexAxis, ypa.XAxis, AxisInfo.AxisType.XAxis);
-          AddTypedAxisNode(plotNode, Resources.TreeNodeZIndexAxis, ypa.ZAxis, AxisInfo.AxisType.ZAxis);
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.YAxis);
+          ypa.XAxis.showPropertyForChartEx = ypa.IsFirstSeriesOfKind();
+          AddTypedAxisNode(plotNode, Resources.TreeNodeXIndexAxis, ypa.XAxis, AxisInfo.AxisType.X);
+          AddTypedAxisNode(plotNode, Resources.TreeNodeZIndexAxis, ypa.ZAxis, AxisInfo.AxisType.Z);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.Y);
         }
         else if (plotArea.GetType() == typeof(XYPlotArea))
         {
           XYPlotArea xypa = (XYPlotArea)plotArea;
-          AddTypedAxisNode(plotNode, Resources.TreeNodeZIndexAxis, xypa.ZAxis, AxisInfo.AxisType.ZAxis);
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeXValueAxis, xypa.XAxes, AxisInfo.AxisType.XAxis);
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, xypa.YAxes, AxisInfo.AxisType.YAxis);
+          AddTypedAxisNode(plotNode, Resources.TreeNodeZIndexAxis, xypa.ZAxis, AxisInfo.AxisType.Z);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeXValueAxis, xypa.XAxes, AxisInfo.AxisType.X);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, xypa.YAxes, AxisInfo.AxisType.Y);
         }
         else if (plotArea.GetType() == typeof(XYZPlotArea))
         {
           XYZPlotArea xyzpa = (XYZPlotArea)plotArea;
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeZValueAxis, xyzpa.ZAxes, AxisInfo.AxisType.ZAxis);
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeXValueAxis, xyzpa.XAxes, AxisInfo.AxisType.XAxis);
-          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, xyzpa.YAxes, AxisInfo.AxisType.YAxis);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeZValueAxis, xyzpa.ZAxes, AxisInfo.AxisType.Z);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeXValueAxis, xyzpa.XAxes, AxisInfo.AxisType.X);
+          AddAxisCollectionNode(plotNode, Resources.TreeNodeYValueAxis, xyzpa.YAxes, AxisInfo.AxisType.Y);
         }
         else if (plotArea.GetType() == typeof(PolarPlotArea))
         {
@@ -342,7 +342,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void AddAxisCollectionNode(global::System.Windows.Forms.TreeNode parentNode, string text, global::System.Collections.IEnumerable axes)
       {
-        AddAxisCollectionNode(parentNode, text, axes, AxisInfo.AxisType.ZAxis);
+        AddAxisCollectionNode(parentNode, text, axes, AxisInfo.AxisType.Z);
       }
 
       internal void AddAxisCollectionNode(System.Windows.Forms.TreeNode parentNode, string text, System.Collections.IEnumerable axes, AxisInfo.AxisType axisType)
@@ -362,7 +362,7 @@ namespace FarPoint.Win.Chart.Design
 
       public void AddAxisNode(global::System.Windows.Forms.TreeNode parentNode, string text, FarPoint.Win.Chart.Axis axis)
       {
-        AddTypedAxisNode(parentNode, text, axis, FarPoint.Win.Chart.AxisInfo.AxisType.ZAxis);
+        AddTypedAxisNode(parentNode, text, axis, FarPoint.Win.Chart.AxisInfo.AxisType.Z);
       }
 
       public void AddTypedAxisNode(global::System.Windows.Forms.TreeNode parentNode, string text, FarPoint.Win.Chart.Axis axis, FarPoint.Win.Chart.AxisInfo.AxisType axisType)
@@ -430,17 +430,17 @@ namespace FarPoint.Win.Chart.Design
         serTNode.ImageIndex = Designer.GetSeriesImageIndex(((object)series).GetType());
         serTNode.SelectedImageIndex = serTNode.ImageIndex;
 
-        if (series.xxr != null)
+        if (series.ActiveErrorBars != null)
         {
           if (series is FarPoint.Win.Chart.XYSeries)
           {
             TreeNode childNode = new TreeNode(Resources.TreeNodeHorizontalErrorBar);
             serTNode.Nodes.Add(childNode);
-            childNode.Tag = new ErrorBarsOptionsItem(series.xxr, FarPoint.Win.Chart.ErrorBarDirection.X, 0);
+            childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, FarPoint.Win.Chart.ErrorBarDirection.X, 0);
 
             childNode = new TreeNode(Resources.TreeNodeVerticalErrorBar);
             serTNode.Nodes.Add(childNode);
-            childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 1);
+            childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 1);
           }
           else
           {
@@ -449,15 +449,15 @@ namespace FarPoint.Win.Chart.Design
             {
               TreeNode childNode = new TreeNode(Resources.TreeNodeHighErrorBar);
               serTNode.Nodes.Add(childNode);
-              childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 0);
+              childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 0);
 
               childNode = new TreeNode(Resources.TreeNodeLowErrorBar);
               serTNode.Nodes.Add(childNode);
-              childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 1);
+              childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 1);
 
               childNode = new TreeNode(Resources.TreeNodeCloseErrorBar);
               serTNode.Nodes.Add(childNode);
-              childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 2);
+              childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 2);
             }
             else
             {
@@ -466,26 +466,26 @@ namespace FarPoint.Win.Chart.Design
               {
                 TreeNode childNode = new TreeNode(Resources.TreeNodeOpenErrorBar);
                 serTNode.Nodes.Add(childNode);
-                childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 0);
+                childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 0);
 
                 childNode = new TreeNode(Resources.TreeNodeHighErrorBar);
                 serTNode.Nodes.Add(childNode);
-                childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 1);
+                childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 1);
 
                 childNode = new TreeNode(Resources.TreeNodeLowErrorBar);
                 serTNode.Nodes.Add(childNode);
-                childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 2);
+                childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 2);
 
                 childNode = new TreeNode(Resources.TreeNodeCloseErrorBar);
                 serTNode.Nodes.Add(childNode);
-                childNode.Tag = new ErrorBarsOptionsItem(series.xxr, ErrorBarDirection.Y, 3);
+                childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, ErrorBarDirection.Y, 3);
               }
               else
               {
                 TreeNode childNode = new TreeNode(Resources.TreeNodeErrorBar);
                 serTNode.Nodes.Add(childNode);
 
-                childNode.Tag = new ErrorBarsOptionsItem(series.xxr, FarPoint.Win.Chart.ErrorBarDirection.Y, 0);
+                childNode.Tag = new ErrorBarsOptionsItem(series.ActiveErrorBars, FarPoint.Win.Chart.ErrorBarDirection.Y, 0);
               }
             }
           }
@@ -1002,7 +1002,7 @@ namespace FarPoint.Win.Chart.Design
           this._barsOptions = this._errorBars[this._index];
           if (this._barsOptions == null)
           {
-            this._barsOptions = new ErrorBars(null, barDirection, ErrorBarType.None, ErrorBarValueType.Constant, false);
+            this._barsOptions = new ErrorBars(null, barDirection, ErrorBarType.Both, ErrorBarValueType.FixedValue, false);
           }
         }
       }

@@ -355,7 +355,7 @@ namespace FarPoint.Win.Chart.Design
         {
           this.AddMenuItem(items, node, Resources.PointChart, eventHandler, 13);
           this.AddMenuItem(items, node, Resources.LineChart, eventHandler, 11);
-          if (this._designer._viewType == ChartViewType.ThreeDimension)
+          if (this._designer._viewType == ChartViewType.View3D)
           {
             this.AddMenuItem(items, node, Resources.SurfaceChart, eventHandler, 40);
           }

@@ -124,14 +124,14 @@ namespace FarPoint.Win.Chart.Design
 
         this._designer._toolStripButtonOpen.Enabled = this._designer._toolStripButtonSave.Enabled = this._designer.AllowSaveAndLoad;
 
-        this._designer._toolStripSplitButtonChartView.Image = this._designer.ViewType == ChartViewType.Standard ?
+        this._designer._toolStripSplitButtonChartView.Image = this._designer.ViewType == ChartViewType.View2D ?
           this._designer._toolStripMenuItem2D.Image : this._designer._toolStripMenuItem3D.Image;
       }
 
       private void UpdateRotationButtonsVisibility()
       {
         //-----2D Model: Turn Item Setting-----
-        if (this._designer._viewType == ChartViewType.Standard)
+        if (this._designer._viewType == ChartViewType.View2D)
         {
           this._designer._toolStripSeparator3D.Visible = false;
           this._designer._toolStripButtonTurnUpLeftPos.Visible = false;
@@ -286,7 +286,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void UpdateRotationButtonsEnabled(System.Windows.Forms.TreeNode node)
       {
-        bool elevationOption = this._designer.ViewType == ChartViewType.ThreeDimension
+        bool elevationOption = this._designer.ViewType == ChartViewType.View3D
           && node != null && ChartHelper.UnwrapChartObject(node.Tag) is FarPoint.Win.Chart.PlotArea;
 
         this._designer._toolStripButtonTurnUpLeftPos.Enabled = elevationOption;

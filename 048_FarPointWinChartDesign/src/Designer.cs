@@ -799,7 +799,7 @@ namespace FarPoint.Win.Chart.Design
     {
       return ((model.PlotAreas.Count > 0)
         && (model.PlotAreas[0].Series.Count > 0)
-        && (model.PlotAreas[0].Series[0] is HistogramSeriesMarker));
+        && (model.PlotAreas[0].Series[0] is HistogramSeries));
     }
 
     private void SetAreaLayoutReadOnly(global::FarPoint.Win.Chart.ChartModel model, bool readOnly)
@@ -924,9 +924,9 @@ namespace FarPoint.Win.Chart.Design
 
     private void View2DMenuItem_Click(object sender, EventArgs e)
     {
-      if (ViewType != ChartViewType.Standard)
+      if (ViewType != ChartViewType.View2D)
       {
-        ViewType = ChartViewType.Standard;
+        ViewType = ChartViewType.View2D;
         HasApplicationChangedModel = true;
         UpdateDesignChart();
         _tscManager.UpdateAddMenu(this._treeView.SelectedNode);
@@ -935,9 +935,9 @@ namespace FarPoint.Win.Chart.Design
 
     private void View3DMenuItem_Click(object sender, EventArgs e)
     {
-      if (ViewType != ChartViewType.ThreeDimension)
+      if (ViewType != ChartViewType.View3D)
       {
-        ViewType = ChartViewType.ThreeDimension;
+        ViewType = ChartViewType.View3D;
         HasApplicationChangedModel = true;
         UpdateDesignChart();
         _tscManager.UpdateAddMenu(this._treeView.SelectedNode);
@@ -1051,10 +1051,10 @@ namespace FarPoint.Win.Chart.Design
         else
         {
           int correctIndex = selectedItem.PointIndex;
-          if (selectedItem is SeriesPointInfo)
+          if (selectedItem is IndexedSeriesInfo)
           {
-            SeriesPointInfo wsi = selectedItem as SeriesPointInfo;
-            correctIndex = wsi.p_a >= 0 ? wsi.p_a : wsi.PointIndex;
+            IndexedSeriesInfo wsi = selectedItem as IndexedSeriesInfo;
+            correctIndex = wsi.ExtraIndex >= 0 ? wsi.ExtraIndex : wsi.PointIndex;
           }
           FormatDataPoint formatDataPoint = new FormatDataPoint(_designChart.Model, _designChart.ViewType, selectedItem.Series, correctIndex);
           PositionFormatDialog(formatDataPoint);
@@ -1077,18 +1077,18 @@ namespace FarPoint.Win.Chart.Design
         }
         else if (senderTag is AxisInfo)
         {
-          AxisInfo.AxisType parseType = AxisInfo.AxisType.ZAxis;
+          AxisInfo.AxisType parseType = AxisInfo.AxisType.Z;
           AxisInfo info = senderTag as AxisInfo;
           switch (info.Type)
           {
-            case AxisInfo.AxisType.XAxis:
-              parseType = AxisInfo.AxisType.XAxis;
+            case AxisInfo.AxisType.X:
+              parseType = AxisInfo.AxisType.X;
               break;
-            case AxisInfo.AxisType.YAxis:
-              parseType = AxisInfo.AxisType.YAxis;
+            case AxisInfo.AxisType.Y:
+              parseType = AxisInfo.AxisType.Y;
               break;
-            case AxisInfo.AxisType.ZAxis:
-              parseType = AxisInfo.AxisType.ZAxis;
+            case AxisInfo.AxisType.Z:
+              parseType = AxisInfo.AxisType.Z;
               break;
             default:
               break;
@@ -1242,7 +1242,7 @@ namespace FarPoint.Win.Chart.Design
           for (int i = selectedNode.Nodes.Count - 1; i > 0; i--)
           {
             object obj = ChartHelper.UnwrapChartObject(selectedNode.Nodes[i].Tag);
-            if (obj is ValueAxisCollection && ((ValueAxisCollection)obj).AxisInfoType == AxisInfo.AxisType.YAxis)
+            if (obj is ValueAxisCollection && ((ValueAxisCollection)obj).AxisInfoType == AxisInfo.AxisType.Y)
             {
               oldYAxisNode = selectedNode.Nodes[i];
               break;
@@ -1252,17 +1252,17 @@ namespace FarPoint.Win.Chart.Design
           {
             oldYAxisNode.Remove();
             YPlotArea ypa = plotArea as YPlotArea;
-            this._treeViewHelper.AddAxisCollectionNode(selectedNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.YAxis);
+            this._treeViewHelper.AddAxisCollectionNode(selectedNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.Y);
           }
         }
 
-        if ((newSeries) is CompositeSeriesBase)
+        if ((newSeries) is ICompositeSeries)
         {
           foreach (PlotArea plotArea2 in this._model.PlotAreas)
           {
-            if (plotArea2.m_h())
+            if (plotArea2.IsFirstSeriesOfKind())
             {
-              plotArea2.m_a(global::FarPoint.Win.Chart.PlotArea.e, global::FarPoint.Win.Chart.PlotArea.f);
+              plotArea2.SetLayout(global::FarPoint.Win.Chart.PlotArea.defaultLocation, global::FarPoint.Win.Chart.PlotArea.defaultSize);
             }
           }
         }
@@ -1349,7 +1349,7 @@ namespace FarPoint.Win.Chart.Design
       newAxis.Changed += new EventHandler(AxisChanged);
       string sAxisName = Resources.TreeNodeAxis + " " + nAxisId.ToString();
 
-      FarPoint.Win.Chart.AxisInfo.AxisType axisType = newAxis is FarPoint.Win.Chart.ValueAxis ? ((FarPoint.Win.Chart.ValueAxis)newAxis).AxisInfoType : FarPoint.Win.Chart.AxisInfo.AxisType.ZAxis;
+      FarPoint.Win.Chart.AxisInfo.AxisType axisType = newAxis is FarPoint.Win.Chart.ValueAxis ? ((FarPoint.Win.Chart.ValueAxis)newAxis).AxisInfoType : FarPoint.Win.Chart.AxisInfo.AxisType.Z;
       this._treeViewHelper.AddTypedAxisNode(node, sAxisName, newAxis, axisType);
       node.Expand();
       UpdateDesignChart();
@@ -2327,7 +2327,7 @@ namespace FarPoint.Win.Chart.Design
           && !(selectNodeObj is StackedPointSeries) // Excluding StackedPointSeries
           && !(selectNodeObj is IMixSeries) // Excluding MixOHCSeries and MixHLCSeries.
           && !(selectNodeObj is ClusteredBoxWhiskerSeries) // Excluding ClusteredBoxWhiskerSeries.
-          && !(selectNodeObj is CompositeSeriesBase) // Excluding composite series.
+          && !(selectNodeObj is ICompositeSeries) // Excluding composite series.
           )
         {
           dpAllowed = ! ChartHelper.HasDataSource(selectNodeObj as Series);

@@ -132,10 +132,10 @@ namespace FarPoint.Win.Chart.Design
 		/// <returns>Returns an instance of Marker</returns>
 		protected override Object CreateInstance(Type itemType)
 		{
-			// A new BuiltinMarker starts as an Arrow of size 7. Any type not listed here falls
+			// A new BuiltinMarker starts as a Triangle of size 7. Any type not listed here falls
 			// through to the base, which creates it by reflection.
 			if (itemType == typeof(FarPoint.Win.Chart.BuiltinMarker))
-				return new MarkerCollectionItem(new FarPoint.Win.Chart.BuiltinMarker(FarPoint.Win.Chart.MarkerShape.Arrow, 7));
+				return new MarkerCollectionItem(new FarPoint.Win.Chart.BuiltinMarker(FarPoint.Win.Chart.MarkerShape.Triangle, 7));
 			else if (itemType == typeof(FarPoint.Win.Chart.NoMarker))
 				return new MarkerCollectionItem(new FarPoint.Win.Chart.NoMarker());
 			else if (itemType == typeof(Automatic))

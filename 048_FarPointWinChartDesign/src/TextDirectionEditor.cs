@@ -105,7 +105,7 @@ namespace FarPoint.Win.Chart.Design
                 // preview its own 60-pixel row.
                 DrawMode = DrawMode.OwnerDrawVariable;
                 BorderStyle = BorderStyle.None;
-                this.Size = AlignmentControl.GetOptimalSize(this, true);
+                this.Size = AlignmentControl.MeasureDirections(this, true);
 
                 // Every TextDirection value is listed in its enum order, so a newly added
                 // direction appears without changes here.
@@ -123,7 +123,7 @@ namespace FarPoint.Win.Chart.Design
 
             protected override void OnDrawItem(DrawItemEventArgs e)
             {
-                AlignmentControl.DrawAlignment(e, null, this);
+                AlignmentControl.DrawDirectionItem(e, null, this);
             }
 
             protected override void OnMouseMove(MouseEventArgs e)

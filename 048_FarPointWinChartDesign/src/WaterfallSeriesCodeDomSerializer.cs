@@ -26,7 +26,7 @@ namespace FarPoint.Win.Chart.Design
                 // the base form.
                 if (inheritanceLevel != InheritanceLevel.InheritedReadOnly)
                 {
-                    string strValue = (value as WaterfallSeries).GetTotals();
+                    string strValue = (value as WaterfallSeries).GetTotalsText();
                     // Nothing to add when there are no totals.
                     if (string.IsNullOrEmpty(strValue))
                         return codeObject;

@@ -9,7 +9,7 @@ namespace FarPoint.Win.Chart
 		public ArrowCollection(int n)
 		{
 			_arrows = new Arrow2[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Arrow2[] _arrows;
@@ -21,8 +21,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{
@@ -41,7 +41,7 @@ namespace FarPoint.Win.Chart
 		{
 			_rainFlowsToRender = new Group[n];
 			_arrows = new Arrow2[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Group[] _rainFlowsToRender;
@@ -62,8 +62,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{

@@ -144,7 +144,7 @@ namespace FarPoint.Win.Chart
             return new BarSeries(this);
         }
 
-        internal override int ValuesPerPoint
+        internal override int ErrorBarCapacity
         {
             get
             {

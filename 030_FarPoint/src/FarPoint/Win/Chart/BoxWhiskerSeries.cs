@@ -41,7 +41,7 @@ namespace FarPoint.Win.Chart
 
         public BoxWhiskerSeries()
         {
-            categories = new EnhanceStringCollection();
+            categoryData = new EnhanceStringCollection();
             borderValue = null;
             fillValue = null;
             valueCollection = new DoubleCollection();
@@ -56,7 +56,7 @@ namespace FarPoint.Win.Chart
             // The builder is given the same collections the series exposes, so edits to Values or
             // CategoryNames regroup the data.
             seriesData = new SeriesDataBuilder(this.CategoryNames, valueCollection);
-            categories.Changed += OnCategoriesChanged;
+            categoryData.Changed += OnCategoriesChanged;
             seriesData.SeriesDataChanged += new EventHandler(this.OnSeriesDataModified);
         }
 
@@ -81,8 +81,8 @@ namespace FarPoint.Win.Chart
             gapWidthValue = series.gapWidthValue;
             fillValue = series.fillValue;
             borderValue = series.borderValue;
-            categories = new EnhanceStringCollection(series.categories);
-            categories.Changed += OnCategoriesChanged;
+            categoryData = new EnhanceStringCollection(series.categoryData);
+            categoryData.Changed += OnCategoriesChanged;
             valueCollection = new DoubleCollection(series.valueCollection);
             valueCollection.Changed += OnValuesChanged;
             seriesData = new SeriesDataBuilder(CategoryNames, valueCollection);
@@ -564,7 +564,7 @@ namespace FarPoint.Win.Chart
         }
 
         /// <summary>
-        /// The statistics are rebuilt when data, categories or the quartile method have changed, or
+        /// The statistics are rebuilt when data, categoryData or the quartile method have changed, or
         /// when nothing has been built yet.
         /// </summary>
         internal List<BoxStatistics> CalucualtedValues
@@ -656,14 +656,14 @@ namespace FarPoint.Win.Chart
             this.valueCollection = (DoubleCollection)info.GetValue("values", typeof(DoubleCollection));
         }
 
-        internal override void SetTextDirection(TextDirection _direct)
+        internal override void ValidateLabelTextDirection(TextDirection _direct)
         {
-            base.InternalSetLabelDirection(_direct);
+            base.CheckLabelTextDirection(_direct);
         }
 
-        internal override void SetLabelIndex(int _locale)
+        internal override void ValidateLabelRotationAngle(int _locale)
         {
-            this.InternalSetLabelLocale(_locale);
+            this.CheckLabelRotationAngle(_locale);
         }
 
         /// <summary>

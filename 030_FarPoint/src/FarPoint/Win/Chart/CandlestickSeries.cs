@@ -159,7 +159,7 @@ namespace FarPoint.Win.Chart
         /// Four values per point: open, high, low, close. The error bar index used below follows
         /// this order (0 open, 1 high, 2 low, 3 close).
         /// </summary>
-        internal override int PointValueCount
+        internal override int ErrorBarCapacity
         {
             get
             {

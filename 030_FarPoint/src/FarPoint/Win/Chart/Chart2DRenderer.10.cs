@@ -15,8 +15,8 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private StackedBoxLayoutData BuildHighLowPoints(Graphics gr, PlotContext area2d, YPlotArea pa, HighLowAreaSeries series, int seriesIndex)
         {
-            bool mapped = area2d.Scale.IsMapped;
-            int count = mapped ? area2d.Scale.IndexMap.Count : series.Count;
+            bool mapped = area2d.Scale.UseDateValues;
+            int count = mapped ? area2d.Scale.Indexes.Count : series.Count;
             int previousPosition = 0;
             StackedBoxLayoutData result = new StackedBoxLayoutData(count);
             int startIndex = ChartHelpers.GetSeriesStartIndex(area2d.Scale, series);
@@ -29,7 +29,7 @@ namespace FarPoint.Win.Chart
             }
             for (int ix = 0; ix < count; ix++)
             {
-                int pointIndex = area2d.Scale.IsMapped ? area2d.Scale.IndexMap[ix] : ix;
+                int pointIndex = area2d.Scale.UseDateValues ? area2d.Scale.Indexes[ix] : ix;
                 if (pointIndex != -1 && pointIndex < series.Count)
                 {
                     double high = series.HighValues[pointIndex];
@@ -57,7 +57,7 @@ namespace FarPoint.Win.Chart
                         // A quad is built only when the whole rectangle covering the previous and
                         // current high/low lies inside the plot area. Segments that cross the edge
                         // are dropped, not clipped.
-                        if (ix > 0 && ChartHelpers.IsFiniteValue(previousHigh) && ChartHelpers.IsFiniteValue(previousLow) && area2d.IsWithinRectangle(position - 1, System.Math.Min(previousLow, System.Math.Min(low, System.Math.Min(previousHigh, high))), position, System.Math.Max(previousLow, System.Math.Max(low, System.Math.Max(previousHigh, high)))))
+                        if (ix > 0 && ChartHelpers.IsFiniteValue(previousHigh) && ChartHelpers.IsFiniteValue(previousLow) && area2d.IsSegmentVisible(position - 1, System.Math.Min(previousLow, System.Math.Min(low, System.Math.Min(previousHigh, high))), position, System.Math.Max(previousLow, System.Math.Max(low, System.Math.Max(previousHigh, high)))))
                         {
                             // On a mapped scale the left edge uses the previous point's actual
                             // position, because category values can skip positions. Unmapped slots
@@ -72,7 +72,7 @@ namespace FarPoint.Win.Chart
                         }
                         // The label is placed at the midpoint of high and low. It is only laid out
                         // when that midpoint and the full high-low span are inside the plot.
-                        if (series.LabelVisible && area2d.IsWithinBounds(position, (low + high) / 2.0) && area2d.IsWithinRectangle(position, low, position, high))
+                        if (series.LabelVisible && area2d.IsPointVisible(position, (low + high) / 2.0) && area2d.IsSegmentVisible(position, low, position, high))
                         {
                             float labelX = area2d.ToValueY(area2d.ToDisplayX((double)position));
                             float labelY = area2d.ToValueX(area2d.ToPixels((high + low) / 2.0));
@@ -100,7 +100,7 @@ namespace FarPoint.Win.Chart
                                 }
                             }
                         }
-                        if (series.DropLinesVisible && area2d.IsWithinRectangle(position, low, position, high))
+                        if (series.DropLinesVisible && area2d.IsSegmentVisible(position, low, position, high))
                         {
                             float dropX = area2d.ToValueY(area2d.ToDisplayX((double)position));
                             float dropHighY = area2d.ToValueX(area2d.ToPixels(high));
@@ -247,7 +247,7 @@ namespace FarPoint.Win.Chart
                 {
                     foreach (KeyValuePair<PaddedTextElement, int> keyValuePair in dictionary)
                     {
-                        int pointIndex = area2d.Scale.IsMapped ? area2d.Scale.IndexMap[i] : i;
+                        int pointIndex = area2d.Scale.UseDateValues ? area2d.Scale.Indexes[i] : i;
                         bool isCustom;
                         string text = ChartHelpers.GetPlotPointTextAt(pa, series, pointIndex, keyValuePair.Value, out isCustom);
                         cache.DrawSeriesLabel(gr, keyValuePair.Key, text, this.styleProvider, series, seriesIndex, pointIndex, isCustom);
@@ -274,7 +274,7 @@ namespace FarPoint.Win.Chart
                 PaddedTextElement label = hilo.PaddedTexts[i];
                 if (label != null)
                 {
-                    int index = area2d.Scale.IsMapped ? area2d.Scale.IndexMap[i] : i;
+                    int index = area2d.Scale.UseDateValues ? area2d.Scale.Indexes[i] : i;
                     bool isCustom;
                     string text = ChartHelpers.GetPlotPointText(pa, series, index, out isCustom);
                     cache.DrawSeriesLabel(gr, label, text, this.styleProvider, series, seriesIndex, index, isCustom);
@@ -541,7 +541,7 @@ namespace FarPoint.Win.Chart
                         ChartDrawingHelpers.FillBarShape(gr, left, top, right, bottom, width, height, boxShape, fill);
                         // Standard bars get plain rectangle edges, and the loop continues early to
                         // skip the shaped outline.
-                        if (boxShape == BarShape.Standard)
+                        if (boxShape == BarShape.Box)
                         {
                             ChartDrawingHelpers.DrawRectEdges(gr, left, top, right, bottom, line);
                             continue;
@@ -551,7 +551,7 @@ namespace FarPoint.Win.Chart
                     else
                     {
                         ChartDrawingHelpers.FillBarShapeBody(gr, top, left, bottom, right, width, height, boxShape, fill);
-                        if (boxShape == BarShape.Standard)
+                        if (boxShape == BarShape.Box)
                         {
                             ChartDrawingHelpers.DrawRectEdges(gr, top, left, bottom, right, line);
                             continue;
@@ -599,7 +599,7 @@ namespace FarPoint.Win.Chart
                 MarkerElement marker = layout.Markers[i];
                 if (label != null && marker != null && marker.IsVisible)
                 {
-                    int index = area2d.Scale.IsMapped ? area2d.Scale.IndexMap[i] : i;
+                    int index = area2d.Scale.UseDateValues ? area2d.Scale.Indexes[i] : i;
                     string text = ChartHelpers.GetPlotPointText(pa, series, index, out _);
                     cache.DrawSeriesLabel(gr, label, text, this.styleProvider, series, seriesIndex, index, false);
                 }
@@ -614,8 +614,8 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private StackedLayoutData BuildWaterfallData(Graphics gr, PlotContext area2d, YPlotArea pa, WaterfallSeries series, int seriesIndex)
         {
-            bool mapped = area2d.Scale.IsMapped;
-            int count = mapped ? area2d.Scale.IndexMap.Count : series.Count;
+            bool mapped = area2d.Scale.UseDateValues;
+            int count = mapped ? area2d.Scale.Indexes.Count : series.Count;
             StackedLayoutData result = new StackedLayoutData(count);
             double runningTotal = 0.0;
             float gapWidth = series.GapWidth;
@@ -631,7 +631,7 @@ namespace FarPoint.Win.Chart
                 // IsTotal is queried by slot index ix, not by the mapped pointIndex, so on a
                 // mapped scale the total flag follows the slot order.
                 bool isTotal = series.IsTotal(ix);
-                int pointIndex = area2d.Scale.IsMapped ? area2d.Scale.IndexMap[ix] : ix;
+                int pointIndex = area2d.Scale.UseDateValues ? area2d.Scale.Indexes[ix] : ix;
                 if (pointIndex != -1 && pointIndex < series.Count)
                 {
                     double value = series.Values[pointIndex];

@@ -156,7 +156,7 @@ namespace FarPoint.Win.Chart
             // ComputeSunburstLayout, and the label walk starts at the first child of the tree
             // data, paired with the layout root.
             ChartTreeMap treeMap = ComputeSunburstLayout(graphics, metrics, plotArea, series, seriesIndex);
-            DrawSunburstLabels(graphics, metrics, plotArea, series, seriesIndex, series.TreeData.FirstChild, treeMap.Root);
+            DrawSunburstLabels(graphics, metrics, plotArea, series, seriesIndex, series.TreeData.Root, treeMap.Root);
         }
 
         /// <summary>
@@ -382,18 +382,18 @@ namespace FarPoint.Win.Chart
             }
             scale.Minimum = minimum;
             scale.Maximum = maximum;
-            scale.Reversed = axis.Reverse;
+            scale.Inverted = axis.Reverse;
             // The tick helpers are called with logarithmic set to false, so the angle scale is
             // linear.
             scale.MajorValues = ChartHelpers.GetLogTickValues(minimum, maximum, majorUnit, false, 10.0);
             scale.MinorValues = ChartHelpers.GetLogSubTickValues(minimum, maximum, minorUnit, false, 10.0);
-            scale.LabelValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, labelUnit, false, 10.0);
+            scale.LabelTickValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, labelUnit, false, 10.0);
             // 360 is the same direction as 0. It is removed so no duplicate spoke, tick or label
             // is drawn there. For example, a 15-degree major unit leaves 0, 15, ..., 345, which is
             // 24 spokes.
             scale.MajorValues.Remove(360.0);
             scale.MinorValues.Remove(360.0);
-            scale.LabelValues.Remove(360.0);
+            scale.LabelTickValues.Remove(360.0);
             return scale;
         }
 
@@ -527,12 +527,12 @@ namespace FarPoint.Win.Chart
             }
             scale.Minimum = minimum;
             scale.Maximum = maximum;
-            scale.Reversed = axis.Reverse;
+            scale.Inverted = axis.Reverse;
             scale.Logarithmic = logarithmic;
             scale.LogBase = logarithmicBase;
             scale.MajorValues = ChartHelpers.GetLogTickValues(minimum, maximum, majorUnit, logarithmic, logarithmicBase);
             scale.MinorValues = ChartHelpers.GetLogSubTickValues(minimum, maximum, minorUnit, logarithmic, logarithmicBase);
-            scale.LabelValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, labelUnit, logarithmic, logarithmicBase);
+            scale.CustomValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, labelUnit, logarithmic, logarithmicBase);
             return scale;
         }
 

@@ -240,7 +240,7 @@ namespace FarPoint.Win.Chart
                 // The topmost match wins.
                 for (int seriesIndex = plotArea.Series.Count - 1; hitTest == null && seriesIndex >= 0; seriesIndex--)
                 {
-                    RadarSeries series = plotArea.Series[seriesIndex];
+                    RadarSeries series = (RadarSeries)plotArea.Series[seriesIndex];
                     if (GetSeriesVisible(series))
                     {
                         for (int axisIndex = 0; axisIndex < plotArea.YAxes.Count; axisIndex++)
@@ -311,7 +311,7 @@ namespace FarPoint.Win.Chart
                 }
                 for (int seriesIndex = 0; seriesIndex < plotArea.Series.Count; seriesIndex++)
                 {
-                    RadarSeries series = plotArea.Series[seriesIndex];
+                    RadarSeries series = (RadarSeries)plotArea.Series[seriesIndex];
                     if (GetSeriesVisible(series))
                     {
                         for (int axisIndex = 0; axisIndex < plotArea.YAxes.Count; axisIndex++)
@@ -337,7 +337,7 @@ namespace FarPoint.Win.Chart
                 }
                 for (int seriesIndex = 0; seriesIndex < plotArea.Series.Count; seriesIndex++)
                 {
-                    RadarSeries series = plotArea.Series[seriesIndex];
+                    RadarSeries series = (RadarSeries)plotArea.Series[seriesIndex];
                     if (GetSeriesVisible(series))
                     {
                         for (int axisIndex = 0; axisIndex < plotArea.YAxes.Count; axisIndex++)
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Chart
             scale.MajorValues = ChartHelpers.GetTickValues(minimum, maximum - 1, majorUnit, false);
             // Minor ticks are shifted by half a unit so that they fall between spokes.
             scale.MinorValues = ChartHelpers.GetTickValuesWithHalfShift(minimum, maximum - 1, minorUnit, false);
-            scale.LabelValues = ChartHelpers.GetLinearTickValues(minimum, maximum - 1, labelUnit);
+            scale.LabelTickValues = ChartHelpers.GetLinearTickValues(minimum, maximum - 1, labelUnit);
 
             return scale;
         }
@@ -887,7 +887,7 @@ namespace FarPoint.Win.Chart
         private void PaintIndexAxis(Graphics graphics, RadarCoordinateMapper mapper, RadarPlotArea plotArea, RadarIndexAxis axis)
         {
             // The first series, or null if there are none, is handed to the index axis renderer.
-            RadarSeries firstSeries = plotArea.Series.Count > 0 ? plotArea.Series[0] : null;
+            RadarSeries firstSeries = plotArea.Series.Count > 0 ? (RadarSeries)plotArea.Series[0] : null;
             AxisPainterBase painter = new RadarIndexAxisRenderer(axis, mapper, styleProvider, plotArea, firstSeries, false);
             painter.IsActive = AntiAlias;
             ((LabelTextRenderer)painter).FontScale = this.lineScale;

@@ -307,7 +307,7 @@ namespace FarPoint.Win.Chart
             RadarCoordinateMapper[] mappers = CreateRadarLayouts(graphics, bounds, model, plotArea);
             // Only the first mapper is used; all radar axes are assumed to share the same category
             // count.
-            int count = (int)mappers[0].Categories.p_c;
+            int count = (int)mappers[0].Categories.Maximum;
 			float[] points = new float[2 * (count + 1)];
 			for (int i = 0; i <= count; i++)
 			{

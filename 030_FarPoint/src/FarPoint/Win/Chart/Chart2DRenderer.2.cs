@@ -321,12 +321,12 @@ namespace FarPoint.Win.Chart
 
                 // A sunburst symbol is drawn only for a node with a positive total. pointIndex
                 // must be a valid index into p_e whenever p_e is not empty.
-                if ((ss.TreeData.p_e.Count > 0) && (ss.TreeData.p_e[pointIndex].TotalValue > 0d))
+                if ((ss.TreeData.Nodes.Count > 0) && (ss.TreeData.Nodes[pointIndex].TotalValue > 0d))
                 {
                     // Fill precedence is the per-point fill, then the series fill, then a default
                     // keyed by the node's ChildNodeIndex.
                     Fill fill = styleProvider.GetSunburstFill(ss, pointIndex) ?? ss.Fill ??
-                        styleProvider.GetSunburstDefaultFill(ss, seriesIndex, ss.TreeData.p_e[pointIndex].ChildNodeIndex);
+                        styleProvider.GetSunburstDefaultFill(ss, seriesIndex, ss.TreeData.Nodes[pointIndex].ChildNodeIndex);
                     // The fill and line are converted to grayscale before any dimming.
                     fill = ChartDrawingHelpers.ToGrayscaleFill(fill, AntiAlias);
                     Line line = styleProvider.GetSunburstBorder(ss, seriesIndex, pointIndex) ?? ss.Border ??
@@ -377,11 +377,11 @@ namespace FarPoint.Win.Chart
 
                 // A treemap symbol needs a non-negative node total and a positive total for the
                 // whole tree, so a tree with total 0 draws no symbols.
-                if ((ms.TreeData.p_e.Count > 0) && (ms.TreeData.p_e[pointIndex].TotalValue >= 0) &&
-                    (ms.TreeData.p_d.TotalValue > 0))
+                if ((ms.TreeData.Nodes.Count > 0) && (ms.TreeData.Nodes[pointIndex].TotalValue >= 0) &&
+                    (ms.TreeData.Root.TotalValue > 0))
                 {
                     Fill fill = styleProvider.GetTreemapFill(ms, pointIndex) ?? ms.Fill ??
-                        styleProvider.GetTreemapDefaultFill(ms, seriesIndex, ms.TreeData.p_e[pointIndex].ChildNodeIndex);
+                        styleProvider.GetTreemapDefaultFill(ms, seriesIndex, ms.TreeData.Nodes[pointIndex].ChildNodeIndex);
                     fill = ChartDrawingHelpers.ToGrayscaleFill(fill, AntiAlias);
                     Line line = styleProvider.GetTreemapBorder(ms, seriesIndex, pointIndex) ?? ms.Border ??
                         styleProvider.CreateDefaultSolidLine();
@@ -494,7 +494,7 @@ namespace FarPoint.Win.Chart
         internal RectangleF GetPlotRectangle(Graphics graphics, RectangleF bounds, ChartModel model, PlotArea plotArea)
         {
             RectangleElement rect = ComputePlotBounds(graphics, bounds, model, plotArea);
-            return new RectangleF(rect.p_b, rect.p_d, rect.p_c - rect.p_b, rect.bqd - rect.p_d);
+            return new RectangleF(rect.LeftMargin, rect.TopMargin, rect.RightMargin - rect.LeftMargin, rect.BottomMargin - rect.TopMargin);
         }
 
         private RectangleElement ComputePlotBounds(Graphics graphics, RectangleF bounds, ChartModel model, PlotArea plotArea)
@@ -511,10 +511,10 @@ namespace FarPoint.Win.Chart
         private HitTest HitTestPlotArea(Graphics graphics, RectangleF bounds, ChartModel model, PlotArea plotArea, float x, float y)
         {
             RectangleElement rect = ComputePlotBounds(graphics, bounds, model, plotArea);
-            float x0 = rect.p_b;
-            float y0 = rect.p_d;
-            float x1 = rect.p_c;
-            float y1 = rect.bqd;
+            float x0 = rect.LeftMargin;
+            float y0 = rect.TopMargin;
+            float x1 = rect.RightMargin;
+            float y1 = rect.BottomMargin;
             HitTest result = null;
             // A plot area with zero or negative width or height is never hit-tested, and such an
             // area also gets no PlotAreaHitTest.
@@ -565,10 +565,10 @@ namespace FarPoint.Win.Chart
         private void DrawPlotArea(Graphics graphics, RectangleF bounds, ChartModel model, PlotArea plotArea, ValueHolder state)
         {
             RectangleElement rect = ComputePlotBounds(graphics, bounds, model, plotArea);
-            float x0 = rect.p_b;
-            float y0 = rect.p_d;
-            float x1 = rect.p_c;
-            float y1 = rect.bqd;
+            float x0 = rect.LeftMargin;
+            float y0 = rect.TopMargin;
+            float x1 = rect.RightMargin;
+            float y1 = rect.BottomMargin;
             // As in hit-testing, an empty or inverted plot rectangle is not painted at all.
             if (x0 < x1 && y0 < y1)
             {

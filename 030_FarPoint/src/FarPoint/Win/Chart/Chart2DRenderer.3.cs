@@ -382,7 +382,7 @@ namespace FarPoint.Win.Chart
             AxisScale scale = new AxisScale();
             // A date axis needs date data under one check, and a category axis under a stricter
             // one; the second argument of the check is what differs between them.
-            bool useDateValues = (axis.AxisType == IndexAxisType.Date && ChartHelpers.IsDateTimeCategoryData(plotArea, false)) || ((axis.AxisType == IndexAxisType.Category) && ChartHelpers.IsDateTimeCategoryData(plotArea, true));
+            bool useDateValues = (axis.AxisType == IndexAxisType.Date && ChartHelpers.IsDateTimeCategoryData(plotArea, false)) || ((axis.AxisType == IndexAxisType.Automatic) && ChartHelpers.IsDateTimeCategoryData(plotArea, true));
             scale.UseDateValues = useDateValues;
             bool autoMinimum = axis.AutoMinimum;
             bool autoMaximum = axis.AutoMaximum;
@@ -418,7 +418,7 @@ namespace FarPoint.Win.Chart
                     {
                         // Non-finite values, such as NaN from a series with no dates, are left out
                         // of the range.
-                        double seriesMinimum = series.GetMinimumIndexValue();
+                        double seriesMinimum = series.GetMinimum();
                         if (ChartHelpers.IsFiniteValue(seriesMinimum))
                         {
                             minimum = Math.Min(minimum, seriesMinimum);
@@ -436,7 +436,7 @@ namespace FarPoint.Win.Chart
                 {
                     if (useDateValues)
                     {
-                        double seriesMaximum = series.GetMaximumIndexValue();
+                        double seriesMaximum = series.GetMaximum();
                         if (ChartHelpers.IsFiniteValue(seriesMaximum))
                         {
                             maximum = Math.Max(maximum, seriesMaximum);
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Chart
             scale.Minimum = (useDateValues && !autoMinimum && !autoMaximum) ? (minimum - 0.5) : minimum;
             scale.Maximum = (useDateValues && !autoMinimum && !autoMaximum) ? (maximum + 0.5) : maximum;
 
-            scale.Reverse = axis.Reverse;
+            scale.Inverted = axis.Reverse;
             // Tick values are based on the bounds before the half-day padding, so ticks stay on
             // whole days.
             scale.MajorTickValues = ChartHelpers.GetTickValues(minimum, maximum, majorUnit, tickBetween);

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Chart
                 ret[i].ValueAxisSize = plotArea.Size.Width * ChartDrawingHelpers.FromPointsX(g, rect.Width);
                 ret[i].IndexAxisSize = plotArea.Size.Height * ChartDrawingHelpers.FromPointsY(g, rect.Height);
                 ret[i].Vertical = plotArea.Vertical;
-                ret[i].PlotRectangle = GetPlotRectangle(g, rect, model, plotArea);
+                ret[i].PlotBounds = GetPlotRectangle(g, rect, model, plotArea);
             }
             return ret;
         }
@@ -922,10 +922,10 @@ namespace FarPoint.Win.Chart
                 // Ratios 0 and 1 are the two ends of each scale, so these four values are the
                 // corners of the plot. Index values come from the first context, whose index scale
                 // is shared by all axes.
-                float x1 = contexts[0].IndexToPixel(contexts[0].IndexToRatio(0, false));
-                float x2 = contexts[0].IndexToPixel(contexts[0].IndexToRatio(1, false));
-                float y1 = contexts[0].ValueToPixel(contexts[0].ValueToRatio(0, false));
-                float y2 = contexts[0].ValueToPixel(contexts[0].ValueToRatio(1, false));
+                float x1 = contexts[0].ToValueY(contexts[0].ToDisplayX(0, false));
+                float x2 = contexts[0].ToValueY(contexts[0].ToDisplayX(1, false));
+                float y1 = contexts[0].ToValueX(contexts[0].ToPixels(0, false));
+                float y2 = contexts[0].ToValueX(contexts[0].ToPixels(1, false));
                 Fill f = styleProvider.ResolveWallFill(plotArea.BackWall);
                 // In a horizontal layout the index and value directions swap, so the coordinate
                 // pairs are passed transposed.
@@ -1010,14 +1010,14 @@ namespace FarPoint.Win.Chart
 
         private void DrawIndexStripes(System.Drawing.Graphics g, PlotContext context, YPlotArea plotArea, IndexAxis axis)
         {
-            float x1 = context.ValueToPixel(context.ValueToRatio(0, false));
-            float x2 = context.ValueToPixel(context.ValueToRatio(1, false));
+            float x1 = context.ToValueX(context.ToPixels(0, false));
+            float x2 = context.ToValueX(context.ToPixels(1, false));
 
             // The clip is narrowed to the plot rectangle so stripes reaching past the axis range
             // are cut off. The saved state restores the caller's clip afterwards.
             System.Drawing.Drawing2D.GraphicsState save = g.Save();
 
-            g.IntersectClip(context.PlotRectangle);
+            g.IntersectClip(context.PlotBounds);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
@@ -1025,8 +1025,8 @@ namespace FarPoint.Win.Chart
                 double value2 = stripe.To;
                 // Stripe ends are mapped through the index mapping first, so From and To are in
                 // axis units, not ratios.
-                float y1 = context.IndexToPixel(context.IndexToRatio(context.MapIndex(value1)));
-                float y2 = context.IndexToPixel(context.IndexToRatio(context.MapIndex(value2)));
+                float y1 = context.ToValueY(context.ToDisplayX(context.MapIndex(value1)));
+                float y2 = context.ToValueY(context.ToDisplayX(context.MapIndex(value2)));
                 Fill f = styleProvider.ResolveStripeFill(stripe);
 
                 if (plotArea.Vertical)
@@ -1046,10 +1046,10 @@ namespace FarPoint.Win.Chart
 
         private void DrawValueStripes(System.Drawing.Graphics g, PlotContext context, YPlotArea plotArea, ValueAxis axis)
         {
-            float x1 = context.IndexToPixel(context.IndexToRatio(0, false));
-            float x2 = context.IndexToPixel(context.IndexToRatio(1, false));
+            float x1 = context.ToValueY(context.ToDisplayX(0, false));
+            float x2 = context.ToValueY(context.ToDisplayX(1, false));
             System.Drawing.Drawing2D.GraphicsState save = g.Save();
-            g.IntersectClip(context.PlotRectangle);
+            g.IntersectClip(context.PlotBounds);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
@@ -1057,8 +1057,8 @@ namespace FarPoint.Win.Chart
                 double value2 = stripe.To;
                 // Value stripe ends go through MapValue before the ratio conversion, so scale
                 // settings such as a log axis are applied.
-                float y1 = context.ValueToPixel(context.ValueToRatio(context.MapValue(value1)));
-                float y2 = context.ValueToPixel(context.ValueToRatio(context.MapValue(value2)));
+                float y1 = context.ToValueX(context.ToPixels(context.MapValue(value1)));
+                float y2 = context.ToValueX(context.ToPixels(context.MapValue(value2)));
                 Fill f = styleProvider.ResolveStripeFill(stripe);
 
                 if (plotArea.Vertical)
@@ -1080,11 +1080,11 @@ namespace FarPoint.Win.Chart
             if (axis.MinorGridVisible)
             {
                 Line line = styleProvider.ResolveIndexAxisMinorGridLine(axis);
-                float y1 = context.ValueToPixel(context.ValueToRatio(0, false));
-                float y2 = context.ValueToPixel(context.ValueToRatio(1, false));
+                float y1 = context.ToValueX(context.ToPixels(0, false));
+                float y2 = context.ToValueX(context.ToPixels(1, false));
                 foreach (double value in context.IndexMinorValues)
                 {
-                    float x = context.IndexToPixel(context.IndexToRatio(value));
+                    float x = context.ToValueY(context.ToDisplayX(value));
                     if (plotArea.Vertical)
                     {
                         ChartDrawingHelpers.DrawClippedLine(g, x, y1, x, y2, line);
@@ -1102,12 +1102,12 @@ namespace FarPoint.Win.Chart
             if (axis.MinorGridVisible)
             {
                 Line line = styleProvider.ResolveValueAxisMinorGridLine(axis);
-                float x1 = context.IndexToPixel(context.IndexToRatio(0, false));
-                float x2 = context.IndexToPixel(context.IndexToRatio(1, false));
+                float x1 = context.ToValueY(context.ToDisplayX(0, false));
+                float x2 = context.ToValueY(context.ToDisplayX(1, false));
 
                 foreach (double value in context.ValueMinorValues)
                 {
-                    float y = context.ValueToPixel(context.ValueToRatio(value));
+                    float y = context.ToValueX(context.ToPixels(value));
                     if (plotArea.Vertical)
                     {
                         ChartDrawingHelpers.DrawClippedLine(g, x1, y, x2, y, line);
@@ -1125,11 +1125,11 @@ namespace FarPoint.Win.Chart
             if (axis.MajorGridVisible)
             {
                 Line line = styleProvider.ResolveIndexAxisMajorGridLine(axis);
-                float y1 = context.ValueToPixel(context.ValueToRatio(0, false));
-                float y2 = context.ValueToPixel(context.ValueToRatio(1, false));
-                foreach (double value in context.IndexMajorValues)
+                float y1 = context.ToValueX(context.ToPixels(0, false));
+                float y2 = context.ToValueX(context.ToPixels(1, false));
+                foreach (double value in context.Minimums)
                 {
-                    float x = context.IndexToPixel(context.IndexToRatio(value));
+                    float x = context.ToValueY(context.ToDisplayX(value));
                     if (plotArea.Vertical)
                     {
                         ChartDrawingHelpers.DrawClippedLine(g, x, y1, x, y2, line);
@@ -1147,12 +1147,12 @@ namespace FarPoint.Win.Chart
             if (axis.MajorGridVisible)
             {
                 Line line = styleProvider.ResolveValueAxisMajorGridLine(axis);
-                float x1 = context.IndexToPixel(context.IndexToRatio(0, false));
-                float x2 = context.IndexToPixel(context.IndexToRatio(1, false));
+                float x1 = context.ToValueY(context.ToDisplayX(0, false));
+                float x2 = context.ToValueY(context.ToDisplayX(1, false));
 
-                foreach (double value in context.ValueMajorValues)
+                foreach (double value in context.Maximums)
                 {
-                    float y = context.ValueToPixel(context.ValueToRatio(value));
+                    float y = context.ToValueX(context.ToPixels(value));
                     if (plotArea.Vertical)
                     {
                         ChartDrawingHelpers.DrawClippedLine(g, x1, y, x2, y, line);
@@ -1200,12 +1200,12 @@ namespace FarPoint.Win.Chart
                     float length = axis.MinorTickLength;
                     foreach (double value in context.IndexMinorValues)
                     {
-                        float x = context.IndexToPixel(context.IndexToRatio(value));
+                        float x = context.ToValueY(context.ToDisplayX(value));
                         // The tick starts at the ruler's offset from the axis position and extends
                         // by the tick length. Both are scaled by TitleBounds in ratio units, and
                         // direction sets the side they grow toward.
-                        float y1 = context.ValueToPixel(context.ValueToRatio(from, false) + TitleBounds * direction * axis.RulerOffset);
-                        float y2 = context.ValueToPixel(context.ValueToRatio(from, false) + TitleBounds * direction * (axis.RulerOffset + length));
+                        float y1 = context.ToValueX(context.ToPixels(from, false) + TitleBounds * direction * axis.RulerOffset);
+                        float y2 = context.ToValueX(context.ToPixels(from, false) + TitleBounds * direction * (axis.RulerOffset + length));
                         if (plotArea.Vertical)
                         {
                             ChartDrawingHelpers.DrawClippedLine(g, x, y1, x, y2, line);
@@ -1220,11 +1220,11 @@ namespace FarPoint.Win.Chart
                 if (axis.MajorTickVisible)
                 {
                     float length = axis.MajorTickLength;
-                    foreach (double value in context.IndexMajorValues)
+                    foreach (double value in context.Minimums)
                     {
-                        float x = context.IndexToPixel(context.IndexToRatio(value));
-                        float y1 = context.ValueToPixel(context.ValueToRatio(from, false) + TitleBounds * direction * axis.RulerOffset);
-                        float y2 = context.ValueToPixel(context.ValueToRatio(from, false) + TitleBounds * direction * (axis.RulerOffset + length));
+                        float x = context.ToValueY(context.ToDisplayX(value));
+                        float y1 = context.ToValueX(context.ToPixels(from, false) + TitleBounds * direction * axis.RulerOffset);
+                        float y2 = context.ToValueX(context.ToPixels(from, false) + TitleBounds * direction * (axis.RulerOffset + length));
                         if (plotArea.Vertical)
                         {
                             ChartDrawingHelpers.DrawClippedLine(g, x, y1, x, y2, line);
@@ -1243,9 +1243,9 @@ namespace FarPoint.Win.Chart
             // Position is in value units and direction is a sign-like factor. Both are returned to
             // callers so their ticks can use the same offset.
             AxisLayoutHelper.GetIndexAxisPosition(axis, context, out position, out direction);
-            float x1 = context.IndexToPixel(context.IndexToRatio(0, false));
-            float x2 = context.IndexToPixel(context.IndexToRatio(1, false));
-            float y1 = context.ValueToPixel(context.ValueToRatio(position, false) + scale * direction * axis.RulerOffset);
+            float x1 = context.ToValueY(context.ToDisplayX(0, false));
+            float x2 = context.ToValueY(context.ToDisplayX(1, false));
+            float y1 = context.ToValueX(context.ToPixels(position, false) + scale * direction * axis.RulerOffset);
             if (vertical)
             {
                 startX = x1;

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Chart
 					float minorTickLength = valueAxis.MinorTickLength;
 					// Minor ticks are placed at the values in p_g, and major ticks at the values
 					// in Maximums.
-					foreach (double value in context.p_g)
+					foreach (double value in context.ValueMinorValues)
 					{
 						float tickPosition = context.ToValueX(context.ToPixels(value));
 						// Ticks start at the ruler offset from the axis and extend outward by
@@ -319,8 +319,8 @@ namespace FarPoint.Win.Chart
 			// Statistics are indexed by slot i, not by pointIndex, so the list must hold at least
 			// count entries. Null entries are skipped.
 			List<BoxWhiskerSeries.BoxStatistics> statistics = series.CalucualtedValues;
-			bool hasCategoryMap = context.Scale.avx;
-			int count = hasCategoryMap ? context.Scale.p_j.Count : series.Count;
+			bool hasCategoryMap = context.Scale.UseDateValues;
+			int count = hasCategoryMap ? context.Scale.Indexes.Count : series.Count;
 			SeriesLayoutData layout = new SeriesLayoutData(count);
 			// The whisker extremes over all non-null boxes feed the taper ratio. They stay at
 			// MinValue/MaxValue when every entry is null, but no box is built in that case.
@@ -344,12 +344,12 @@ namespace FarPoint.Win.Chart
 					// With a category map, p_j maps a slot to a data point index. A value of -1,
 					// or an index past the series end, means the slot has no point and is left
 					// empty.
-					int pointIndex = context.Scale.avx ? context.Scale.p_j[i] : i;
+					int pointIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;
 					if (pointIndex != -1 && pointIndex < series.Count)
 					{
 						int position = i;
 						Dictionary<ElementKey, int> elementIndexes = new Dictionary<ElementKey, int>();
-						if (context.m_b(position, stats.LowerWhisker, position, stats.UpperWhisker))
+						if (context.IsSegmentVisible(position, stats.LowerWhisker, position, stats.UpperWhisker))
 						{
 							Dictionary<PaddedTextElement, int> labels = new Dictionary<PaddedTextElement, int>();
 							Font font = this.styleProvider.ResolveSeriesLabelFont(series, seriesIndex, pointIndex);
@@ -379,8 +379,8 @@ namespace FarPoint.Win.Chart
 							// than throwing.
 							float taper = (stats.LowerQuartile == stats.UpperQuartile) ? 1f : ((stats.LowerQuartile < stats.UpperQuartile) ? ((float)((maxWhisker - stats.UpperQuartile) / (maxWhisker - stats.LowerQuartile))) : ((float)((minWhisker - stats.UpperQuartile) / (minWhisker - stats.LowerQuartile))));
 							MarkerElement box = new MarkerElement(left, lowerY, right, upperY, depth, taper, pointIndex);
-							box.Bounds = global::ChartDrawingHelpers.IntersectRect(context.p_e, left, lowerY, right, upperY);
-							box.IsVisible = context.m_e(left, right);
+							box.Bounds = global::ChartDrawingHelpers.IntersectRect(context.PlotBounds, left, lowerY, right, upperY);
+							box.IsVisible = context.IsSpanVisible(left, right);
 							layout.Markers[i] = box;
 							elementIndexes.Add(box, BoxWhiskerSeries.BoxStatistics.UpperQuartileKey);
 							LayoutRectangle upperEdge = new LayoutRectangle(left, upperY, right, upperY);
@@ -413,11 +413,11 @@ namespace FarPoint.Win.Chart
 							float markerSize = global::ChartHelpers.GetFallbackMarkerSize();
 							if (series.ShowOutlierPoints)
 							{
-								int[] outlierIndexes = stats.OutlierIndexes;
+								System.Collections.Generic.List<int> outlierIndexes = stats.OutlierIndexes;
 								foreach (int outlierIndex in outlierIndexes)
 								{
 									double outlierValue = stats.GetStatistic(outlierIndex);
-									if (context.m_a(position, outlierValue))
+									if (context.IsPointVisible(position, outlierValue))
 									{
 										float outlierLeft = left + width / 2f - markerSize / 2f;
 										float outlierTop = context.ToValueX(context.ToPixels(outlierValue)) - markerSize / 2f;
@@ -452,11 +452,11 @@ namespace FarPoint.Win.Chart
 								// skipped point, so the test is always against the immediately
 								// preceding point.
 								RectangleF previousRect = RectangleF.Empty;
-								int[] innerIndexes = stats.InnerPointIndexes;
+								System.Collections.Generic.List<int> innerIndexes = stats.InnerPointIndexes;
 								foreach (int innerIndex in innerIndexes)
 								{
 									double innerValue = stats.GetStatistic(innerIndex);
-									if (context.m_a(position, innerValue))
+									if (context.IsPointVisible(position, innerValue))
 									{
 										float innerLeft = left + width / 2f - markerSize / 2f;
 										float innerTop = context.ToValueX(context.ToPixels(innerValue)) - markerSize / 2f;
@@ -509,7 +509,7 @@ namespace FarPoint.Win.Chart
 										// joined only after the loop ends.
 										meanPoints.Add(new PointF(left + width / 2f, context.ToValueX(context.ToPixels(stats.Mean))));
 									}
-									if (series.ShowMeanMarkers && context.m_a(position, stats.Mean))
+									if (series.ShowMeanMarkers && context.IsPointVisible(position, stats.Mean))
 									{
 										IndexedElement meanMarker = new IndexedElement(meanLeft, meanTop, meanRight, meanBottom, pointIndex);
 										layout.Indexes[i] = meanMarker;
@@ -539,7 +539,7 @@ namespace FarPoint.Win.Chart
 								if (yPlotArea.Vertical)
 								{
 									string text4 = string.Empty;
-									if (context.m_a(position, stats.LowerQuartile))
+									if (context.IsPointVisible(position, stats.LowerQuartile))
 									{
 										text4 = global::ChartHelpers.GetPlotPointTextAt(yPlotArea, series, pointIndex, BoxWhiskerSeries.BoxStatistics.LowerQuartileKey, out labelHasValue);
 										if (text4.Length > 0)
@@ -550,7 +550,7 @@ namespace FarPoint.Win.Chart
 											labels.Add(new BarLabelElement(graphics, base.TitleBounds.Size, box.Left, box.Top, box.Right, box.Top, text4, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetOwner(), BoxWhiskerSeries.BoxStatistics.LowerQuartileKey);
 										}
 									}
-									if (context.m_a(position, stats.UpperQuartile))
+									if (context.IsPointVisible(position, stats.UpperQuartile))
 									{
 										text4 = global::ChartHelpers.GetPlotPointTextAt(yPlotArea, series, pointIndex, BoxWhiskerSeries.BoxStatistics.UpperQuartileKey, out labelHasValue);
 										if (text4.Length > 0)
@@ -558,7 +558,7 @@ namespace FarPoint.Win.Chart
 											labels.Add(new BarLabelElement(graphics, base.TitleBounds.Size, box.Left, box.Bottom, box.Right, box.Bottom, text4, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetOwner(), BoxWhiskerSeries.BoxStatistics.UpperQuartileKey);
 										}
 									}
-									if (context.m_a(position, stats.Median))
+									if (context.IsPointVisible(position, stats.Median))
 									{
 										text4 = global::ChartHelpers.GetPlotPointTextAt(yPlotArea, series, pointIndex, BoxWhiskerSeries.BoxStatistics.MedianKey, out labelHasValue);
 										if (text4.Length > 0)
@@ -650,20 +650,20 @@ namespace FarPoint.Win.Chart
 
 		private PointLayoutData CreateBarLayout(Graphics graphics, PlotContext context, YPlotArea yPlotArea, BarSeries barSeries, int seriesIndex)
 		{
-			bool hasCategoryMap = context.Scale.avx;
-			int count = hasCategoryMap ? context.Scale.p_j.Count : barSeries.Count;
+			bool hasCategoryMap = context.Scale.UseDateValues;
+			int count = hasCategoryMap ? context.Scale.Indexes.Count : barSeries.Count;
 			PointLayoutData layout = null;
 			layout = new PointLayoutData(count, barSeries is HistogramBar);
 			BarShape barShape = barSeries.BarShape;
 			bool isPartial = barShape == BarShape.PartialPyramid || barShape == BarShape.PartialCone;
-			double origin = barSeries.AutoOrigin ? context.AxisRange.p_f : barSeries.Origin;
+			double origin = barSeries.AutoOrigin ? context.AxisRange.Position : barSeries.Origin;
 			double maxValue = double.MinValue;
 			double minValue = double.MaxValue;
 			float gapWidth = barSeries.GapWidth;
 			int startIndex = global::ChartHelpers.GetSeriesStartIndex(context.Scale, barSeries);
 			for (int i = 0; i < count; i++)
 			{
-				int pointIndex = context.Scale.avx ? context.Scale.p_j[i] : i;
+				int pointIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;
 				if (pointIndex != -1 && pointIndex < barSeries.Count)
 				{
 					double value = barSeries.Values[pointIndex];
@@ -685,7 +685,7 @@ namespace FarPoint.Win.Chart
 			int validCount = 0;
 			for (int j = 0; j < count; j++)
 			{
-				int pointIndex2 = context.Scale.avx ? context.Scale.p_j[j] : j;
+				int pointIndex2 = context.Scale.UseDateValues ? context.Scale.Indexes[j] : j;
 				if (pointIndex2 != -1 && pointIndex2 < barSeries.Count)
 				{
 					double value2 = barSeries.Values[pointIndex2];
@@ -711,7 +711,7 @@ namespace FarPoint.Win.Chart
 								position += startIndex;
 							}
 						}
-						if (context.m_b(position, origin, position, value2))
+						if (context.IsSegmentVisible(position, origin, position, value2))
 						{
 							float left = context.ToValueY(context.ToDisplayX((double)position - 1.0 / (2.0 * ((double)gapWidth + 1.0))));
 							float right = context.ToValueY(context.ToDisplayX((double)position + 1.0 / (2.0 * ((double)gapWidth + 1.0))));
@@ -767,20 +767,20 @@ namespace FarPoint.Win.Chart
 							}
 							if (yPlotArea.Vertical)
 							{
-								bar.Bounds = global::ChartDrawingHelpers.IntersectRect(context.p_e, left, baseY, right, valueY);
+								bar.Bounds = global::ChartDrawingHelpers.IntersectRect(context.PlotBounds, left, baseY, right, valueY);
 							}
 							else
 							{
 								// In horizontal plots the clip rectangle's X/Y and width/height
 								// are swapped. This matches the bar coordinates, which are
 								// computed in a value/category frame.
-								bar.Bounds = global::ChartDrawingHelpers.IntersectRect(new RectangleF(context.p_e.Y, context.p_e.X, context.p_e.Height, context.p_e.Width), left, baseY, right, valueY);
+								bar.Bounds = global::ChartDrawingHelpers.IntersectRect(new RectangleF(context.PlotBounds.Y, context.PlotBounds.X, context.PlotBounds.Height, context.PlotBounds.Width), left, baseY, right, valueY);
 							}
-							bar.IsVisible = context.m_e(left, right);
+							bar.IsVisible = context.IsSpanVisible(left, right);
 							layout.Markers[j] = bar;
 							if (barSeries.LabelVisible)
 							{
-								if (context.m_a(position, value2) || barSeries is HistogramBar)
+								if (context.IsPointVisible(position, value2) || barSeries is HistogramBar)
 								{
 									bool hasValue;
 									string text = global::ChartHelpers.GetPlotPointText(yPlotArea, barSeries, pointIndex2, out hasValue);
@@ -808,15 +808,15 @@ namespace FarPoint.Win.Chart
 													layout.Labels[j] = null;
 												}
 											}
-											else if (!context.m_a(position, value2) && barSeries is HistogramBar)
+											else if (!context.IsPointVisible(position, value2) && barSeries is HistogramBar)
 											{
 												// A histogram bar whose value point is not inside
 												// the plotted range gets its label clamped to the
 												// axis maximum when the value exceeds it. Otherwise
 												// the label is placed at the base.
-												if (value2 > context.AxisRange.p_b)
+												if (value2 > context.AxisRange.Minimum)
 												{
-													layout.Labels[j] = new BottomLabelElement(graphics, base.TitleBounds.Size, left, baseY, right, context.ToValueX(context.ToPixels(context.AxisRange.p_b)), text, font, barSeries.LabelTextDirection, barSeries.LabelRotationAngle, j).GetOwner();
+													layout.Labels[j] = new BottomLabelElement(graphics, base.TitleBounds.Size, left, baseY, right, context.ToValueX(context.ToPixels(context.AxisRange.Minimum)), text, font, barSeries.LabelTextDirection, barSeries.LabelRotationAngle, j).GetOwner();
 												}
 												else
 												{
@@ -828,7 +828,7 @@ namespace FarPoint.Win.Chart
 												layout.Labels[j] = new TopLabelElement(graphics, base.TitleBounds.Size, left, baseY, right, valueY, text, font, barSeries.LabelTextDirection, barSeries.LabelRotationAngle, j).GetOwner();
 												// A histogram label that would rise above the plot
 												// top is replaced by one placed inside the bar end.
-												if (barSeries is HistogramBar && layout.Labels[j].TopMargin < context.p_e.Y)
+												if (barSeries is HistogramBar && layout.Labels[j].TopMargin < context.PlotBounds.Y)
 												{
 													layout.Labels[j] = new BottomLabelElement(graphics, base.TitleBounds.Size, left, baseY, right, context.ToValueX(context.ToPixels(value2)), text, font, barSeries.LabelTextDirection, barSeries.LabelRotationAngle, j).GetOwner();
 												}
@@ -874,7 +874,7 @@ namespace FarPoint.Win.Chart
 					{
 						// marker.Order holds the data point index the marker was built with. The
 						// error bar is centred horizontally on the bar.
-						layout.ErrorBars.Add(ErrorBarElement.Create(context, barSeries, errorBars, barSeries.l[marker.Order], sum, sumOfSquares, validCount, (marker.Left + marker.Right) / 2f, ErrorBarDirection.Y, 1.0));
+						layout.ErrorBars.Add(ErrorBarElement.Create(context, barSeries, errorBars, barSeries.Values[marker.Order], sum, sumOfSquares, validCount, (marker.Left + marker.Right) / 2f, ErrorBarDirection.Y, 1.0));
 					}
 				}
 			}

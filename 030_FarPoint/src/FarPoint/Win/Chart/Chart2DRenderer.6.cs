@@ -129,7 +129,7 @@ namespace FarPoint.Win.Chart
 				if (!errorBarPrototypes.ContainsKey(series2) && this.GetSeriesVisible(series2))
 				{
 					PointLayoutData prototype2 = xDataSeriesPrototype.Items[l];
-					errorBarPrototypes.Add(series2, prototype2.ErrorBarElements.ToArray());
+					errorBarPrototypes.Add(series2, prototype2.ErrorBars.ToArray());
 				}
 			}
 			g.Restore(gs);
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Chart
 					{
 						// Labels are stored by layout slot, while the text and style look up the
 						// data index through the category map.
-						int num = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[j] : j);
+						int num = (geom.Scale.UseDateValues ? geom.Scale.Indexes[j] : j);
 						bool merge;
 						string text = ChartHelpers.GetPlotPointText(plot, series, num, out merge);
 						xDSLabelHandler.DrawSeriesLabel(g, prototype2, text, styleProvider, series, i, num, merge);
@@ -175,10 +175,10 @@ namespace FarPoint.Win.Chart
 		private PointLayoutSet ComputeStackedBars(Graphics g, PlotContext geom, YPlotArea plot, StackedBarSeries StackedBarSeries, int p)
 		{
 			PointLayoutSet xDataSeriesGroupPrototype = new PointLayoutSet(StackedBarSeries.Series.Count);
-			bool avx = geom.CategoryLayout.UsesIndexMap;
+			bool avx = geom.Scale.UseDateValues;
 			// With an index map, every series shares the map's length. Without one, num is reset
 			// per series to its own count.
-			int num = (avx ? geom.CategoryLayout.IndexMap.Count : StackedBarSeries.Count);
+			int num = (avx ? geom.Scale.Indexes.Count : StackedBarSeries.Count);
 			double[] array = new double[num];
 			double[] array2 = new double[num];
 			double[] array3 = new double[num];
@@ -197,7 +197,7 @@ namespace FarPoint.Win.Chart
 				}
 				for (int j = 0; j < num; j++)
 				{
-					int num2 = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[j] : j);
+					int num2 = (geom.Scale.UseDateValues ? geom.Scale.Indexes[j] : j);
 					if (num2 != -1)
 					{
 						// The mapped index can run past a shorter series, and those slots are
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Chart
 					num = barSeries2.Count;
 				}
 				PointLayoutData prototype = new PointLayoutData(num);
-				int num5s = ChartHelpers.GetSeriesStartIndex(geom.CategoryLayout, barSeries2);
+				int num5s = ChartHelpers.GetSeriesStartIndex(geom.Scale, barSeries2);
 				BarShape barShape = barSeries2.BarShape;
 				bool pyramidAndConeSeparated = !StackedBarSeries.Percent && (barShape == BarShape.PartialPyramid || barShape == BarShape.PartialCone);
 				xDataSeriesGroupPrototype.Items[l] = prototype;
@@ -262,7 +262,7 @@ namespace FarPoint.Win.Chart
 				for (int m = 0; m < num; m++)
 				{
 					array7[m] = double.NaN;
-					int num9 = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[m] : m);
+					int num9 = (geom.Scale.UseDateValues ? geom.Scale.Indexes[m] : m);
 					if (num9 == -1 || num9 >= barSeries2.Count)
 					{
 						continue;
@@ -289,8 +289,8 @@ namespace FarPoint.Win.Chart
 					}
 					// The bar spans the category centre plus or minus 1/(2*(GapWidth+1)). Example:
 					// a GapWidth of 1.5 gives 0.2 on each side, so the bar fills 40% of the slot.
-					float val = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num11 - 1.0 / (2.0 * (StackedBarSeries.GapWidth + 1.0))));
-					float val2 = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num11 + 1.0 / (2.0 * (StackedBarSeries.GapWidth + 1.0))));
+					float val = geom.ToValueY(geom.ToDisplayX(num11 - 1.0 / (2.0 * (StackedBarSeries.GapWidth + 1.0))));
+					float val2 = geom.ToValueY(geom.ToDisplayX(num11 + 1.0 / (2.0 * (StackedBarSeries.GapWidth + 1.0))));
 					float num12;
 					float num13;
 					float num14;
@@ -336,16 +336,16 @@ namespace FarPoint.Win.Chart
 					// Only the first visible series drawn has its base clamped to the axis. yAxis
 					// is cleared after that series, so later segments start exactly on the
 					// previous top.
-					double num20 = (yAxis ? geom.ClampToAxis(num17) : num17);
+					double num20 = (yAxis ? geom.MapValue(num17) : num17);
 					// Segments outside the visible range get no marker. They still advance the
 					// running totals above, so the series stacked above them stay at the correct
 					// height.
-					if (!geom.IsSegmentInRange(num11, num20, num11, num16))
+					if (!geom.IsSegmentVisible(num11, num20, num11, num16))
 					{
 						continue;
 					}
-					num12 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num20));
-					num13 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num16));
+					num12 = geom.ToValueX(geom.ToPixels(num20));
+					num13 = geom.ToValueX(geom.ToPixels(num16));
 					// The running sum, sum of squares and count of drawn tops feed error bars
 					// whose length depends on the data's statistics.
 					num6 += num16;
@@ -354,7 +354,7 @@ namespace FarPoint.Win.Chart
 					array7[m] = num16;
 					MarkerElement xDSDataPoint = (prototype.Markers[m] = new MarkerElement(val, num12, val2, num13, num14, num15, num9));
 					xDSDataPoint.Bounds = ChartDrawingHelpers.IntersectRect(geom.PlotBounds, val, num12, val2, num13);
-					xDSDataPoint.IsVisible = geom.IsCategorySpanVisible(val, val2);
+					xDSDataPoint.IsVisible = geom.IsSpanVisible(val, val2);
 					if (!barSeries2.LabelVisible)
 					{
 						continue;
@@ -418,10 +418,10 @@ namespace FarPoint.Win.Chart
 						}
 						else
 						{
-							scale = geom.ValueScale.UnitScale;
+							scale = geom.ValueScale.Maximum;
 						}
 					}
-					prototype.ErrorBarElements.Add(ErrorBarElement.Create(geom, barSeries2, errorBars, num21, num6, num7, num8, (xDSDataPoint2.Left + xDSDataPoint2.Right) / 2f, ErrorBarDirection.Y, scale));
+					prototype.ErrorBars.Add(ErrorBarElement.Create(geom, barSeries2, errorBars, num21, num6, num7, num8, (xDSDataPoint2.Left + xDSDataPoint2.Right) / 2f, ErrorBarDirection.Y, scale));
 				}
 			}
 			return xDataSeriesGroupPrototype;
@@ -546,7 +546,7 @@ namespace FarPoint.Win.Chart
 				if (!errorBarPrototypes.ContainsKey(series2) && this.GetSeriesVisible(series2))
 				{
 					PointLayoutData prototype2 = xDataSeriesGroupPrototype.Items[k];
-					errorBarPrototypes.Add(series2, prototype2.ErrorBarElements.ToArray());
+					errorBarPrototypes.Add(series2, prototype2.ErrorBars.ToArray());
 				}
 			}
 			g.Restore(gs);
@@ -572,7 +572,7 @@ namespace FarPoint.Win.Chart
 					MarkerElement prototype3 = prototype.Markers[j];
 					if (prototype2 != null && prototype3 != null && prototype3.IsVisible)
 					{
-						int num = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[j] : j);
+						int num = (geom.Scale.UseDateValues ? geom.Scale.Indexes[j] : j);
 						bool merge;
 						string text = ChartHelpers.GetPlotPointText(plot, series, num, out merge);
 						xDSLabelHandler.DrawSeriesLabel(g, prototype2, text, styleProvider, series, i, num, merge);
@@ -587,8 +587,8 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private LabelLayoutData ComputePoints(Graphics g, PlotContext geom, YPlotArea plot, PointSeries scatterSeries, int p)
 		{
-			bool avx = geom.CategoryLayout.UsesIndexMap;
-			int num = (avx ? geom.CategoryLayout.IndexMap.Count : scatterSeries.Count);
+			bool avx = geom.Scale.UseDateValues;
+			int num = (avx ? geom.Scale.Indexes.Count : scatterSeries.Count);
 			// Per-point colour variation is suppressed when the plot has several series, unless
 			// VaryColorMultiSeries is set.
 			bool paint = plot.Series.Count > 1 && !plot.VaryColorMultiSeries;
@@ -599,10 +599,10 @@ namespace FarPoint.Win.Chart
 			}
 			LabelLayoutData xDataSeriesPrototype = new LabelLayoutData(num);
 			double minimum = geom.ValueScale.Minimum;
-			int num2 = ChartHelpers.GetSeriesStartIndex(geom.CategoryLayout, scatterSeries);
+			int num2 = ChartHelpers.GetSeriesStartIndex(geom.Scale, scatterSeries);
 			for (int i = 0; i < num; i++)
 			{
-				int num3 = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[i] : i);
+				int num3 = (geom.Scale.UseDateValues ? geom.Scale.Indexes[i] : i);
 				if (num3 == -1 || num3 >= scatterSeries.Count)
 				{
 					continue;
@@ -626,15 +626,15 @@ namespace FarPoint.Win.Chart
 				}
 				// Out-of-range points get no marker or label, but may still get a drop line below,
 				// which is tested separately.
-				if (geom.IsPointInRange(num5, num4))
+				if (geom.IsPointVisible(num5, num4))
 				{
 					float num6 = ChartHelpers.GetMarkerSize(styleProvider.ResolvePointMarker(scatterSeries, p, num3, paint));
 					// The marker box is centred on the point and is marker size wide. Example:
 					// size 7 at x=100 spans 96.5 to 103.5 before snapping.
-					float val = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num5) - num6 / 2f);
-					float val2 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num4) - num6 / 2f);
-					float val3 = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num5) + num6 / 2f);
-					float val4 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num4) + num6 / 2f);
+					float val = geom.ToValueY(geom.ToDisplayX(num5) - num6 / 2f);
+					float val2 = geom.ToValueX(geom.ToPixels(num4) - num6 / 2f);
+					float val3 = geom.ToValueY(geom.ToDisplayX(num5) + num6 / 2f);
+					float val4 = geom.ToValueX(geom.ToPixels(num4) + num6 / 2f);
 					xDataSeriesPrototype.Labels[i] = new IndexedElement(val, val2, val3, val4, num3);
 					if (scatterSeries.LabelVisible)
 					{
@@ -667,11 +667,11 @@ namespace FarPoint.Win.Chart
 					}
 				}
 				// The drop line runs from the axis minimum to the point.
-				if (scatterSeries.DropLinesVisible && geom.IsSegmentInRange(num5, minimum, num5, num4))
+				if (scatterSeries.DropLinesVisible && geom.IsSegmentVisible(num5, minimum, num5, num4))
 				{
-					float val5 = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num5));
-					float val6 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num4));
-					float val7 = geom.SnapValueCoordinate(geom.ValueToCoordinate(minimum));
+					float val5 = geom.ToValueY(geom.ToDisplayX(num5));
+					float val6 = geom.ToValueX(geom.ToPixels(num4));
+					float val7 = geom.ToValueX(geom.ToPixels(minimum));
 					xDataSeriesPrototype.Values[i] = new ValueTriple(val5, val6, val7);
 				}
 			}
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Chart
 				PaddedTextElement prototype = xDataSeriesPrototype.PaddedTexts[i];
 				if (prototype != null)
 				{
-					int num = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[i] : i);
+					int num = (geom.Scale.UseDateValues ? geom.Scale.Indexes[i] : i);
 					bool merge;
 					string text = ChartHelpers.GetPlotPointText(plot, scatterSeries, num, out merge);
 					xDSLabelHandler.DrawSeriesLabel(g, prototype, text, styleProvider, scatterSeries, p, num, merge);
@@ -800,8 +800,8 @@ namespace FarPoint.Win.Chart
 		{
 			LabelLayoutCollection xDataSeriesGroupPrototype = new LabelLayoutCollection(StackedPointSeries.Series.Count);
 			bool percent = StackedPointSeries.Percent;
-			bool avx = geom.CategoryLayout.UsesIndexMap;
-			int num = (avx ? geom.CategoryLayout.IndexMap.Count : StackedPointSeries.Count);
+			bool avx = geom.Scale.UseDateValues;
+			int num = (avx ? geom.Scale.Indexes.Count : StackedPointSeries.Count);
 			double[] array = new double[num];
 			double[] array2 = new double[num];
 			int count = StackedPointSeries.Series.Count;
@@ -818,7 +818,7 @@ namespace FarPoint.Win.Chart
 				}
 				for (int j = 0; j < num; j++)
 				{
-					int num2 = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[j] : j);
+					int num2 = (geom.Scale.UseDateValues ? geom.Scale.Indexes[j] : j);
 					if (num2 != -1)
 					{
 						if (num2 >= pointSeries.Count)
@@ -836,7 +836,7 @@ namespace FarPoint.Win.Chart
 				}
 			}
 			// Reset because the first pass may have left num at the last series' count.
-			num = (avx ? geom.CategoryLayout.IndexMap.Count : StackedPointSeries.Count);
+			num = (avx ? geom.Scale.Indexes.Count : StackedPointSeries.Count);
 			for (int k = 0; k < count; k++)
 			{
 				PointSeries pointSeries2 = StackedPointSeries.Series[k];
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Chart
 					paint = plot.Series.Count > 1 && !plot.VaryColorMultiSeries;
 				}
 				LabelLayoutData prototype = new LabelLayoutData(num);
-				int num3s = ChartHelpers.GetSeriesStartIndex(geom.CategoryLayout, pointSeries2);
+				int num3s = ChartHelpers.GetSeriesStartIndex(geom.Scale, pointSeries2);
 				List<double> list = (avx ? new List<double>() : null);
 				if (avx)
 				{
@@ -867,7 +867,7 @@ namespace FarPoint.Win.Chart
 				}
 				for (int l = 0; l < num; l++)
 				{
-					int num4 = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[l] : l);
+					int num4 = (geom.Scale.UseDateValues ? geom.Scale.Indexes[l] : l);
 					if (num4 == -1 || num4 >= pointSeries2.Count)
 					{
 						continue;
@@ -893,13 +893,13 @@ namespace FarPoint.Win.Chart
 							num8 += num3s;
 						}
 					}
-					if (geom.IsPointInRange(num8, num6))
+					if (geom.IsPointVisible(num8, num6))
 					{
 						float num9 = ChartHelpers.GetMarkerSize(styleProvider.ResolvePointMarker(pointSeries2, k, num4, paint));
-						float val = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num8) - num9 / 2f);
-						float val2 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num6) - num9 / 2f);
-						float val3 = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num8) + num9 / 2f);
-						float val4 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num6) + num9 / 2f);
+						float val = geom.ToValueY(geom.ToDisplayX(num8) - num9 / 2f);
+						float val2 = geom.ToValueX(geom.ToPixels(num6) - num9 / 2f);
+						float val3 = geom.ToValueY(geom.ToDisplayX(num8) + num9 / 2f);
+						float val4 = geom.ToValueX(geom.ToPixels(num6) + num9 / 2f);
 						prototype.Labels[l] = new IndexedElement(val, val2, val3, val4, num4);
 						if (pointSeries2.LabelVisible)
 						{
@@ -931,11 +931,11 @@ namespace FarPoint.Win.Chart
 					}
 					// The drop line runs from the clamped base of the stack to this point's top,
 					// not to the axis minimum.
-					if (pointSeries2.DropLinesVisible && geom.IsSegmentInRange(num8, geom.ClampToAxis(num7), num8, num6))
+					if (pointSeries2.DropLinesVisible && geom.IsSegmentVisible(num8, geom.MapValue(num7), num8, num6))
 					{
-						float val5 = geom.SnapCategoryCoordinate(geom.CategoryToCoordinate(num8));
-						float val6 = geom.SnapValueCoordinate(geom.ValueToCoordinate(num6));
-						float val7 = geom.SnapValueCoordinate(geom.ValueToCoordinate(geom.ClampToAxis(num7)));
+						float val5 = geom.ToValueY(geom.ToDisplayX(num8));
+						float val6 = geom.ToValueX(geom.ToPixels(num6));
+						float val7 = geom.ToValueX(geom.ToPixels(geom.MapValue(num7)));
 						prototype.Values[l] = new ValueTriple(val5, val6, val7);
 					}
 					// The running base is advanced only for finite values of visible series.
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Chart
 					PaddedTextElement prototype2 = prototype.PaddedTexts[j];
 					if (prototype2 != null)
 					{
-						int num = (geom.CategoryLayout.UsesIndexMap ? geom.CategoryLayout.IndexMap[j] : j);
+						int num = (geom.Scale.UseDateValues ? geom.Scale.Indexes[j] : j);
 						bool merge;
 						string text = ChartHelpers.GetPlotPointText(plot, series, num, out merge);
 						xDSLabelHandler.DrawSeriesLabel(g, prototype2, text, styleProvider, series, i, num, merge);

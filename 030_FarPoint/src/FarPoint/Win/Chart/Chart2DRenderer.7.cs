@@ -21,20 +21,20 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private ExtendedLayoutData CalculatePoints(Graphics graphics, PlotContext context, YPlotArea plotArea, LineSeries series, Int32 seriesIndex)
 		{
-			Boolean isMapped = context.CategoryMap.IsMapped;
-			Int32 count = (isMapped) ? context.CategoryMap.Indices.Count : series.Count;
+			Boolean isMapped = context.Scale.UseDateValues;
+			Int32 count = (isMapped) ? context.Scale.Indexes.Count : series.Count;
 
 			Boolean multiSeries = plotArea.Series.Count > 1 && !plotArea.VaryColorMultiSeries;
 
 			ExtendedLayoutData result = new ExtendedLayoutData(count);
 
 			Boolean smoothed = series.SmoothedLine;
-			Double baseline = context.ValueScale.Baseline;
+			Double baseline = context.ValueScale.Position;
 			Double previousValue = 0.0;
 			Int32 previousPosition = 0;
 			Int32[] segmentIndices = null;
-			ChartHelpers.SplineSegment[] segments = (smoothed) ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, context.CategoryMap, series.Count, out segmentIndices) : null;
-			Int32 startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			ChartHelpers.SplineSegment[] segments = (smoothed) ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, context.Scale, series.Count, out segmentIndices) : null;
+			Int32 startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
             List<double> categoryValues = isMapped ? new List<double>() : null;
 			if (isMapped)
 			{
@@ -46,7 +46,7 @@ namespace FarPoint.Win.Chart
 			Int32 validCount = 0;
 			for (Int32 i = 0; i < count; i++)
 			{
-				Int32 pointIndex = (context.CategoryMap.IsMapped) ? context.CategoryMap.Indices[i] : i;
+				Int32 pointIndex = (context.Scale.UseDateValues) ? context.Scale.Indexes[i] : i;
 				// Index -1 marks a category with no data for this series; indices past the end of
 				// the series are skipped the same way.
 				if (pointIndex != -1 && pointIndex < series.Count)
@@ -86,11 +86,11 @@ namespace FarPoint.Win.Chart
 							// When mapped, the segment starts at the last drawn position, because
 							// mapped positions need not be consecutive; otherwise the previous
 							// point is always one category to the left.
-							Single x1 = (isMapped) ? context.ClampX(context.IndexToPosition((Double)previousPosition)) : context.ClampX(context.IndexToPosition((Double)(position - 1)));
+							Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition)) : context.ToValueY(context.ToDisplayX((Double)(position - 1)));
 
-							Single y1 = context.ClampY(context.ValueToPosition(previousValue));
-							Single x2 = context.ClampX(context.IndexToPosition((Double)position));
-							Single y2 = context.ClampY(context.ValueToPosition(value));
+							Single y1 = context.ToValueX(context.ToPixels(previousValue));
+							Single x2 = context.ToValueY(context.ToDisplayX((Double)position));
+							Single y2 = context.ToValueX(context.ToPixels(value));
 						
 							if (smoothed)
 							{
@@ -105,13 +105,13 @@ namespace FarPoint.Win.Chart
 									// distance; when mapped, that distance is position -
 									// previousPosition, which can exceed one when categories are
 									// skipped.
-									Single stepX = (isMapped) ? context.ClampX(context.IndexToPosition((Double)previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ClampX(context.IndexToPosition((Double)position - 1 + ((step + 1)) / 8.0));
+									Single stepX = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ToValueY(context.ToDisplayX((Double)position - 1 + ((step + 1)) / 8.0));
 									// The spline segment for a point ends at index segmentIndex,
 									// so segment segmentIndex - 1 spans the previous point to this
 									// one; its parameter runs from segmentIndex - 1 to
 									// segmentIndex, sampled here at eighths (for example 2.125,
 									// 2.25, ... 2.875 when segmentIndex is 3).
-									Single stepY = context.ClampY(context.ValueToPosition(segments[segmentIndex - 1].Evaluate(segmentIndex - 1 + (step + 1) / 8.0)));
+									Single stepY = context.ToValueX(context.ToPixels(segments[segmentIndex - 1].Evaluate(segmentIndex - 1 + (step + 1) / 8.0)));
 									// A piece whose ends are not finite leaves its slot null, but
 									// x1 and y1 still advance so the next piece starts from the
 									// sample point.
@@ -138,12 +138,12 @@ namespace FarPoint.Win.Chart
 						if (context.IsPointVisible(position, value))
 						{
 							Single markerSize = ChartHelpers.GetMarkerSize(this.styleProvider.ResolveLinePointMarker(series, seriesIndex, pointIndex, false,multiSeries));
-							Single centerX = context.IndexToPosition((Double)position);
-							Single centerY = context.ValueToPosition(value);
-							Single left = context.ClampX(centerX - markerSize / 2f);
-							Single top = context.ClampY(centerY - markerSize / 2f);
-							Single right = context.ClampX(centerX + markerSize / 2f);
-							Single bottom = context.ClampY(centerY + markerSize / 2f);
+							Single centerX = context.ToDisplayX((Double)position);
+							Single centerY = context.ToPixels(value);
+							Single left = context.ToValueY(centerX - markerSize / 2f);
+							Single top = context.ToValueX(centerY - markerSize / 2f);
+							Single right = context.ToValueY(centerX + markerSize / 2f);
+							Single bottom = context.ToValueX(centerY + markerSize / 2f);
 							// The marker box is stored even without a label, since hit testing and
 							// marker drawing both read it.
 							result.Labels[i] = new IndexedElement(left, top, right, bottom, pointIndex);
@@ -185,9 +185,9 @@ namespace FarPoint.Win.Chart
 						
 						if (series.DropLinesVisible && context.IsSegmentVisible(position, baseline, position, value))
 						{
-							Single dropX = context.ClampX(context.IndexToPosition((Double)position));
-							Single dropTop = context.ClampY(context.ValueToPosition(value));
-							Single dropBottom = context.ClampY(context.ValueToPosition(baseline));
+							Single dropX = context.ToValueY(context.ToDisplayX((Double)position));
+							Single dropTop = context.ToValueX(context.ToPixels(value));
+							Single dropBottom = context.ToValueX(context.ToPixels(baseline));
 							result.Values[i] = new ValueTriple(dropX, dropTop, dropBottom);
 						}
 						previousPosition = position;
@@ -214,7 +214,7 @@ namespace FarPoint.Win.Chart
 						{
 							// The marker box stored in Labels also carries the point index, used
 							// here to look up the value; its centre gives the error bar X.
-							result.ErrorBarElements.Add(ErrorBarElement.Create(context,series, errorBars,series.Values[element.TextDirectionValue],sum,squareSum,validCount,(element.LeftMargin + element.RightMargin) / 2f,ErrorBarDirection.Y,1.0));
+							result.ErrorBars.Add(ErrorBarElement.Create(context,series, errorBars,series.Values[element.TextDirectionValue],sum,squareSum,validCount,(element.LeftMargin + element.RightMargin) / 2f,ErrorBarDirection.Y,1.0));
 						}
 					}
 				}				
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private HitTest HitTestCore(Graphics graphics, PlotContext context, YPlotArea plotArea, LineSeries series,Series parent, Int32 seriesIndex, Single x, Single y)
 		{
-			if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotRectangle.X, context.PlotRectangle.Y, context.PlotRectangle.Right, context.PlotRectangle.Bottom))
+			if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotBounds.X, context.PlotBounds.Y, context.PlotBounds.Right, context.PlotBounds.Bottom))
 			{
 				return null;
 			}
@@ -304,8 +304,8 @@ namespace FarPoint.Win.Chart
 		{
 			ExtendedLayoutData layout = this.CalculatePoints(graphics, context, plotArea, series, seriesIndex);
             GraphicsState gs = graphics.Save();
-            graphics.IntersectClip(context.PlotRectangle);
-			ErrorBarElement[] errorBarElements = layout.ErrorBarElements.ToArray();
+            graphics.IntersectClip(context.PlotBounds);
+			ErrorBarElement[] errorBarElements = layout.ErrorBars.ToArray();
 			if (errorBarElements != null && errorBarElements.Length != 0)
 			{
 				ChartDrawingHelpers.DrawErrorBars(graphics, series, errorBarElements, plotArea.Vertical, this.styleProvider);
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Chart
 			{
 				Line dropLine = this.styleProvider.ResolveLineDropLine(series);
 				gs = graphics.Save();
-				graphics.IntersectClip(context.PlotRectangle);
+				graphics.IntersectClip(context.PlotBounds);
 				for (Int32 k = 0; k < count; k++)
 				{
 					ValueTriple drop = layout.Values[k];
@@ -495,7 +495,7 @@ namespace FarPoint.Win.Chart
 				{
 					// Label slots are indexed by category position, so the point index is mapped
 					// back here the same way as in layout.
-					Int32 pointIndex = (context.CategoryMap.IsMapped) ? context.CategoryMap.Indices[j] : j;
+					Int32 pointIndex = (context.Scale.UseDateValues) ? context.Scale.Indexes[j] : j;
 					Boolean isCustom;
 					String text;
 					text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out isCustom);
@@ -517,8 +517,8 @@ namespace FarPoint.Win.Chart
 
 			Boolean percent = stackedSeries.Percent;
 
-			Boolean isMapped = context.CategoryMap.IsMapped;
-			Int32 count = isMapped ? context.CategoryMap.Indices.Count : stackedSeries.Count;
+			Boolean isMapped = context.Scale.UseDateValues;
+			Int32 count = isMapped ? context.Scale.Indexes.Count : stackedSeries.Count;
 			Boolean multiSeries = false; 
             if (stackedSeries != null)
             {
@@ -552,7 +552,7 @@ namespace FarPoint.Win.Chart
 					}
 					for (Int32 i = 0; i < count; i++)
 					{
-						Int32 pointIndex = (context.CategoryMap.IsMapped) ? context.CategoryMap.Indices[i] : i;
+						Int32 pointIndex = (context.Scale.UseDateValues) ? context.Scale.Indexes[i] : i;
 						if (pointIndex != -1 && pointIndex < lineSeries.Count)
 						{
 							Double value = lineSeries.Values[pointIndex];
@@ -566,7 +566,7 @@ namespace FarPoint.Win.Chart
 			}
 			// Count is reset because the first pass may have left it at the length of the last
 			// visible series.
-			count = (isMapped ? context.CategoryMap.Indices.Count : stackedSeries.Count);
+			count = (isMapped ? context.Scale.Indexes.Count : stackedSeries.Count);
 			for (Int32 s = 0; s < seriesCount; s++)
 			{
 				LineSeries lineSeries = stackedSeries.Series[s];
@@ -575,7 +575,7 @@ namespace FarPoint.Win.Chart
 					count = lineSeries.Count;
 				}
 				ExtendedLayoutData layout = new ExtendedLayoutData(count);
-				Int32 startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, lineSeries);
+				Int32 startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, lineSeries);
 				Double previousValue = 0.0;
 				result.Items[s] = layout;
 				if (GetSeriesVisible(lineSeries))
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Chart
 
 					for (Int32 i = 0; i < count; i++)
 					{
-						Int32 pointIndex = (context.CategoryMap.IsMapped) ? context.CategoryMap.Indices[i] : i;
+						Int32 pointIndex = (context.Scale.UseDateValues) ? context.Scale.Indexes[i] : i;
 						if (pointIndex != -1 && pointIndex < lineSeries.Count)
 						{
 							Double value = lineSeries.Values[pointIndex];
@@ -621,10 +621,10 @@ namespace FarPoint.Win.Chart
                                 if (context.IsPointVisible(position, stacked))
 								{
 									Single markerSize = ChartHelpers.GetMarkerSize(this.styleProvider.ResolveLinePointMarker(lineSeries, s, position, false,multiSeries));
-									Single left = context.ClampX(context.IndexToPosition((Double)position) - markerSize / 2f);
-									Single top = context.ClampY(context.ValueToPosition(stacked) - markerSize / 2f);
-									Single right = context.ClampX(context.IndexToPosition((Double)position) + markerSize / 2f);
-									Single bottom = context.ClampY(context.ValueToPosition(stacked) + markerSize / 2f);
+									Single left = context.ToValueY(context.ToDisplayX((Double)position) - markerSize / 2f);
+									Single top = context.ToValueX(context.ToPixels(stacked) - markerSize / 2f);
+									Single right = context.ToValueY(context.ToDisplayX((Double)position) + markerSize / 2f);
+									Single bottom = context.ToValueX(context.ToPixels(stacked) + markerSize / 2f);
 									layout.Labels[i] = new IndexedElement(left, top, right, bottom, pointIndex);
 									if (lineSeries.LabelVisible)
 									{
@@ -656,11 +656,11 @@ namespace FarPoint.Win.Chart
 									}
 								}
 
-								if (context.IsSegmentVisible(position, context.AdjustBaseValue(lowerBound), position, stacked))
+								if (context.IsSegmentVisible(position, context.MapValue(lowerBound), position, stacked))
 								{
-									Single dropX = context.ClampX(context.IndexToPosition((Double)position));
-									Single dropTop = context.ClampY(context.ValueToPosition(stacked));
-									Single dropBottom = context.ClampY(context.ValueToPosition(context.AdjustBaseValue(lowerBound)));
+									Single dropX = context.ToValueY(context.ToDisplayX((Double)position));
+									Single dropTop = context.ToValueX(context.ToPixels(stacked));
+									Single dropBottom = context.ToValueX(context.ToPixels(context.MapValue(lowerBound)));
 									layout.Values[i] = new ValueTriple(dropX, dropTop, dropBottom);
 								}
 								
@@ -680,10 +680,10 @@ namespace FarPoint.Win.Chart
 							if (ChartHelpers.IsFiniteValue(previousValue) &&ChartHelpers.IsFiniteValue(value) && i > 0 && context.IsSegmentVisible(position, previousStacked, position, stacked))
 							{
 								
-								Single x1 = (isMapped) ? context.ClampX(context.IndexToPosition((Double)previousPosition)) : context.ClampX(context.IndexToPosition((Double)(position - 1)));
-								Single y1 = context.ClampY(context.ValueToPosition(previousStacked));
-								Single x2 = context.ClampX(context.IndexToPosition((Double)position));
-								Single y2 = context.ClampY(context.ValueToPosition(stacked));
+								Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition)) : context.ToValueY(context.ToDisplayX((Double)(position - 1)));
+								Single y1 = context.ToValueX(context.ToPixels(previousStacked));
+								Single x2 = context.ToValueY(context.ToDisplayX((Double)position));
+								Single y2 = context.ToValueX(context.ToPixels(stacked));
 								// Stacked lines are never smoothed, so each group holds one
 								// straight segment, and its order is the slot, not the point
 								// index.
@@ -722,10 +722,10 @@ namespace FarPoint.Win.Chart
                                         }
                                         else
                                         {
-                                            scale = context.ValueScale.DefaultScale;
+                                            scale = context.ValueScale.Maximum;
                                         }
                                     }
-                                    layout.ErrorBarElements.Add(ErrorBarElement.Create(context,lineSeries, errorBars,stackedValue,sum,squareSum,validCount,(element.LeftMargin + element.RightMargin)/2f,ErrorBarDirection.Y,scale));
+                                    layout.ErrorBars.Add(ErrorBarElement.Create(context,lineSeries, errorBars,stackedValue,sum,squareSum,validCount,(element.LeftMargin + element.RightMargin)/2f,ErrorBarDirection.Y,scale));
                                 }                                
                             }
                         }
@@ -741,7 +741,7 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private HitTest HitTestStackedLine(Graphics graphics, PlotContext context, YPlotArea plotArea, StackedLineSeries stackedSeries, Int32 seriesIndex, Single x, Single y)
 		{
-			if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotRectangle.X, context.PlotRectangle.Y, context.PlotRectangle.Right, context.PlotRectangle.Bottom))
+			if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotBounds.X, context.PlotBounds.Y, context.PlotBounds.Right, context.PlotBounds.Bottom))
 			{
 				return null;
 			}
@@ -827,8 +827,8 @@ namespace FarPoint.Win.Chart
                 if (GetSeriesVisible(series))
                 {
                     GraphicsState gs = graphics.Save();
-                    graphics.IntersectClip(context.PlotRectangle);
-                    ErrorBarElement[] errorBarElements = layout.ErrorBarElements.ToArray();
+                    graphics.IntersectClip(context.PlotBounds);
+                    ErrorBarElement[] errorBarElements = layout.ErrorBars.ToArray();
                     if (errorBarElements != null && errorBarElements.Length != 0)
                     {
                         ChartDrawingHelpers.DrawErrorBars(graphics, series, errorBarElements, plotArea.Vertical, this.styleProvider);
@@ -847,7 +847,7 @@ namespace FarPoint.Win.Chart
                 if (GetSeriesVisible(series))
                 {
                     GraphicsState gs = graphics.Save();
-                    graphics.IntersectClip(context.PlotRectangle);
+                    graphics.IntersectClip(context.PlotBounds);
                     Int32 count = layout.Count;
                     Boolean multiSeries = false;
                     if (stackedSeries != null)
@@ -964,7 +964,7 @@ namespace FarPoint.Win.Chart
                     {
                         Line dropLine = this.styleProvider.ResolveLineDropLine(series);
                         gs = graphics.Save();
-                        graphics.IntersectClip(context.PlotRectangle);
+                        graphics.IntersectClip(context.PlotBounds);
                         for (Int32 d = 0; d < count; d++)
                         {
                             ValueTriple drop = layout.Values[d];
@@ -1011,7 +1011,7 @@ namespace FarPoint.Win.Chart
 						PaddedTextElement label = layout.PaddedTexts[j];
 						if (label != null)
 						{
-							Int32 pointIndex = (context.CategoryMap.IsMapped) ? context.CategoryMap.Indices[j] : j;
+							Int32 pointIndex = (context.Scale.UseDateValues) ? context.Scale.Indexes[j] : j;
 							Boolean isCustom;
 							String text;
 							text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out isCustom);

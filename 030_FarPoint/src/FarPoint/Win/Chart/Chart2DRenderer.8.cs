@@ -21,16 +21,16 @@ namespace FarPoint.Win.Chart
 		/// <returns>プロットレイアウト</returns>
 		private GroupedLayoutData BuildAreaPoints(Graphics g, PlotContext layout, YPlotArea area2D, AreaSeries series, int seriesIndex)
 		{
-			bool isFiltered = layout.CategoryMap.IsFiltered;
-			int length = isFiltered ? layout.CategoryMap.VisibleIndexes.Count : series.Count;
+			bool isFiltered = layout.Scale.UseDateValues;
+			int length = isFiltered ? layout.Scale.Indexes.Count : series.Count;
 			int lastPos = 0;
 			GroupedLayoutData layoutData = new GroupedLayoutData(length);
-			int start = ChartHelpers.GetSeriesStartIndex(layout.CategoryMap, series);
+			int start = ChartHelpers.GetSeriesStartIndex(layout.Scale, series);
 			bool isSmoothedLine = series.SmoothedLine;
-			double origin = series.AutoOrigin ? layout.ValueScale.AutoOriginValue : series.Origin;
+			double origin = series.AutoOrigin ? layout.ValueScale.Position : series.Origin;
 			double prevValue = 0;
 			int[] labelIndexes = null;
-			ChartHelpers.SplineSegment[] series2 = isSmoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, layout.CategoryMap, series.Count, out labelIndexes) : null;
+			ChartHelpers.SplineSegment[] series2 = isSmoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, layout.Scale, series.Count, out labelIndexes) : null;
 			List<double> posValues = isFiltered ? new List<double>() : null;
 			if (isFiltered)
 			{
@@ -43,7 +43,7 @@ namespace FarPoint.Win.Chart
 
 			for (int i = 0; i < length; i++)
 			{
-				int valueIndex = layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[i] : i;
+				int valueIndex = layout.Scale.UseDateValues ? layout.Scale.Indexes[i] : i;
 				if (valueIndex != -1 && valueIndex < series.Count)
 				{
 					double value = series.Values[valueIndex];
@@ -76,13 +76,13 @@ namespace FarPoint.Win.Chart
 							// The visibility test spans both values and the origin, because the
 							// filled piece reaches down or up to the origin line even when both
 							// ends are off the same side.
-							if (layout.IsRangeVisible(cp - 1, Math.Min(value, Math.Min(prevValue, origin)), cp, Math.Max(value, Math.Max(prevValue, origin))))
+							if (layout.IsSegmentVisible(cp - 1, Math.Min(value, Math.Min(prevValue, origin)), cp, Math.Max(value, Math.Max(prevValue, origin))))
 							{
-								float x1 = isFiltered ? layout.AxisToPixelX(layout.CategoryToAxis(lastPos)) : layout.AxisToPixelX(layout.CategoryToAxis(cp - 1));
-								float y1 = layout.AxisToPixelY(layout.ValueToAxis(prevValue));
-								float x2 = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-								float y2 = layout.AxisToPixelY(layout.ValueToAxis(value));
-								float zero = layout.AxisToPixelY(layout.ValueToAxis(origin));
+								float x1 = isFiltered ? layout.ToValueY(layout.ToDisplayX(lastPos)) : layout.ToValueY(layout.ToDisplayX(cp - 1));
+								float y1 = layout.ToValueX(layout.ToPixels(prevValue));
+								float x2 = layout.ToValueY(layout.ToDisplayX(cp));
+								float y2 = layout.ToValueX(layout.ToPixels(value));
+								float zero = layout.ToValueX(layout.ToPixels(origin));
 								float zero1 = zero;
 								if (isSmoothedLine)
 								{
@@ -100,11 +100,11 @@ namespace FarPoint.Win.Chart
 										// can leave a gap wider than one unit. For example, with
 										// lastPos 2 and cp 6, the first sample sits at 2 + 4/8 =
 										// 2.5.
-										float x3 = isFiltered ? layout.AxisToPixelX(layout.CategoryToAxis(lastPos + (j + (double)1) * (cp - lastPos) / 8)) : layout.AxisToPixelX(layout.CategoryToAxis((double) (cp - 1) + ((j + 1) / 8d)));
+										float x3 = isFiltered ? layout.ToValueY(layout.ToDisplayX(lastPos + (j + (double)1) * (cp - lastPos) / 8)) : layout.ToValueY(layout.ToDisplayX((double) (cp - 1) + ((j + 1) / 8d)));
 										// The spline is evaluated in data-index space (num-1 to
 										// num), not in axis space, so label index mapping must
 										// stay consistent with how the segments were built.
-										float y3 = layout.AxisToPixelY(layout.ValueToAxis(series2[num - 1].Evaluate(num - 1 + ((j + 1) / (double) 8))));
+										float y3 = layout.ToValueX(layout.ToPixels(series2[num - 1].Evaluate(num - 1 + ((j + 1) / (double) 8))));
 										if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(x3) && ChartHelpers.IsFiniteValue(y3))
 										{
 											layoutData.Groups[i].Order[j] = new TrianglePoints(x1, y1, x3, y3, zero, zero1);
@@ -134,10 +134,10 @@ namespace FarPoint.Win.Chart
 							// 0 and value 10, it is placed at 5.
 							if (layout.IsPointVisible(cp, (origin + value) / 2))
 							{
-								if (layout.IsRangeVisible(cp, origin, cp, value))
+								if (layout.IsSegmentVisible(cp, origin, cp, value))
 								{
-									float x = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-									float y = layout.AxisToPixelY(layout.ValueToAxis((origin + value) / 2));
+									float x = layout.ToValueY(layout.ToDisplayX(cp));
+									float y = layout.ToValueX(layout.ToPixels((origin + value) / 2));
 
 									bool isDateTimeType;
 									string text = ChartHelpers.GetPlotPointText(area2D, series, valueIndex, out isDateTimeType);
@@ -176,11 +176,11 @@ namespace FarPoint.Win.Chart
 						//データ点とZero線を結ぶ
 						if(series.DropLinesVisible)
 						{
-							if(layout.IsRangeVisible(cp, origin, cp, value))
+							if(layout.IsSegmentVisible(cp, origin, cp, value))
 							{
-								float px = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-								float py = layout.AxisToPixelY(layout.ValueToAxis(value));
-								float y = layout.AxisToPixelY(layout.ValueToAxis(origin));
+								float px = layout.ToValueY(layout.ToDisplayX(cp));
+								float py = layout.ToValueX(layout.ToPixels(value));
+								float y = layout.ToValueX(layout.ToPixels(origin));
 								layoutData.Values[i] = new ValueTriple(px, py, y);
 							}
 						}
@@ -436,7 +436,7 @@ namespace FarPoint.Win.Chart
 				{
 					// PaddedTexts is indexed by visible slot, so the slot is mapped back to the
 					// data index to fetch the label text.
-					int valueIndex = (layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[i] : i);
+					int valueIndex = (layout.Scale.UseDateValues ? layout.Scale.Indexes[i] : i);
 					bool isDateTimeType;
 					string text = ChartHelpers.GetPlotPointText(area2D, series, valueIndex, out isDateTimeType);
 					textLayout.DrawSeriesLabel(g, textElement, text, this.styleProvider, series, seriesIndex, valueIndex, isDateTimeType);
@@ -451,8 +451,8 @@ namespace FarPoint.Win.Chart
 			// Only the first visible series is drawn against the axis-clamped baseline. After it,
 			// the flag is cleared and the upper layers use the raw running totals.
 			bool zeroLineVisible = true;
-			bool isFiltered = layout.CategoryMap.IsFiltered;
-			int length = isFiltered ? layout.CategoryMap.VisibleIndexes.Count : series.Count;
+			bool isFiltered = layout.Scale.UseDateValues;
+			int length = isFiltered ? layout.Scale.Indexes.Count : series.Count;
 			int lastPos = 0;
 			double[] sum = new double[length];
 			double[] sum2 = new double[length];
@@ -475,7 +475,7 @@ namespace FarPoint.Win.Chart
 					}
 					for (int i = 0; i < length; i++)
 					{
-						int t = layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[i] : i;
+						int t = layout.Scale.UseDateValues ? layout.Scale.Indexes[i] : i;
 						if ((t != -1 && t < sr.Count))
 						{
 							double v = sr.Values[t];
@@ -492,7 +492,7 @@ namespace FarPoint.Win.Chart
             {
                 AreaSeries sr = series.Series[i];
                 GroupedLayoutData layoutData = new GroupedLayoutData(isFiltered ? length : sr.Count);
-                int start = ChartHelpers.GetSeriesStartIndex(layout.CategoryMap, sr);
+                int start = ChartHelpers.GetSeriesStartIndex(layout.Scale, sr);
                 collection.Items[i] = layoutData;
                 
                 if (this.GetSeriesVisible(sr))
@@ -512,7 +512,7 @@ namespace FarPoint.Win.Chart
                     for (int j = 0; j < length; j++)
                     {
                         values[j] = double.NaN;
-                        int valueIndex = (layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[j] : j);
+                        int valueIndex = (layout.Scale.UseDateValues ? layout.Scale.Indexes[j] : j);
                         if ((valueIndex != -1 && valueIndex < sr.Count))
                         {
                             double value = sr.Values[valueIndex];
@@ -545,14 +545,14 @@ namespace FarPoint.Win.Chart
                                 double prevv = percent && sum[j] != 0 ? (sum2[j] / sum[j]) : sum2[j];
                                 if (j > 0 && ChartHelpers.IsFiniteValue(prevRawValue))
                                 {
-                                    if (layout.IsRangeVisible(cp - 1, Math.Min(Math.Min(Math.Min(prevValue, vlv), zeroLineVisible ? layout.ClampToAxis(prevBottom) : prevBottom), zeroLineVisible ? layout.ClampToAxis(prevv) : prevv), cp, Math.Max(Math.Max(Math.Max(prevValue, vlv), zeroLineVisible ? layout.ClampToAxis(prevBottom) : prevBottom), zeroLineVisible ? layout.ClampToAxis(prevv) : prevv)))
+                                    if (layout.IsSegmentVisible(cp - 1, Math.Min(Math.Min(Math.Min(prevValue, vlv), zeroLineVisible ? layout.MapValue(prevBottom) : prevBottom), zeroLineVisible ? layout.MapValue(prevv) : prevv), cp, Math.Max(Math.Max(Math.Max(prevValue, vlv), zeroLineVisible ? layout.MapValue(prevBottom) : prevBottom), zeroLineVisible ? layout.MapValue(prevv) : prevv)))
                                     {
-                                        float x1 = isFiltered ? layout.AxisToPixelX(layout.CategoryToAxis(lastPos)) : layout.AxisToPixelX(layout.CategoryToAxis(cp - 1));
-                                        float y1 = layout.AxisToPixelY(layout.ValueToAxis(prevValue));
-                                        float x2 = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-                                        float y2 = layout.AxisToPixelY(layout.ValueToAxis(vlv));
-                                        float zero = layout.AxisToPixelY(layout.ValueToAxis(zeroLineVisible ? layout.ClampToAxis(prevBottom) : prevBottom));
-                                        float zero1 = layout.AxisToPixelY(layout.ValueToAxis(zeroLineVisible ? layout.ClampToAxis(prevv) : prevv));
+                                        float x1 = isFiltered ? layout.ToValueY(layout.ToDisplayX(lastPos)) : layout.ToValueY(layout.ToDisplayX(cp - 1));
+                                        float y1 = layout.ToValueX(layout.ToPixels(prevValue));
+                                        float x2 = layout.ToValueY(layout.ToDisplayX(cp));
+                                        float y2 = layout.ToValueX(layout.ToPixels(vlv));
+                                        float zero = layout.ToValueX(layout.ToPixels(zeroLineVisible ? layout.MapValue(prevBottom) : prevBottom));
+                                        float zero1 = layout.ToValueX(layout.ToPixels(zeroLineVisible ? layout.MapValue(prevv) : prevv));
                                         layoutData.Groups[j] = new LayoutGroup(1, valueIndex);
                                         layoutData.Groups[j].Order[0] = new TrianglePoints(x1, y1, x2, y2, zero, zero1);
                                     }
@@ -560,10 +560,10 @@ namespace FarPoint.Win.Chart
 
                                 if (sr.LabelVisible)
                                 {
-									if (layout.IsPointVisible(cp, (vlv + (zeroLineVisible ? layout.ClampToAxis(prevv) : prevv)) / 2))
+									if (layout.IsPointVisible(cp, (vlv + (zeroLineVisible ? layout.MapValue(prevv) : prevv)) / 2))
                                     {
-                                        float x = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-                                        float y = layout.AxisToPixelY(layout.ValueToAxis((vlv + (zeroLineVisible ? layout.ClampToAxis(prevv) : prevv)) / 2));
+                                        float x = layout.ToValueY(layout.ToDisplayX(cp));
+                                        float y = layout.ToValueX(layout.ToPixels((vlv + (zeroLineVisible ? layout.MapValue(prevv) : prevv)) / 2));
 
                                         bool isDateTimeType;
                                         string text = ChartHelpers.GetPlotPointText(area2D, sr, valueIndex, out isDateTimeType);
@@ -598,11 +598,11 @@ namespace FarPoint.Win.Chart
                                 //DropLine
                                 if (sr.DropLinesVisible)
                                 {
-                                    if (layout.IsRangeVisible(cp, zeroLineVisible ? layout.ClampToAxis(prevv) : prevv, cp, vlv))
+                                    if (layout.IsSegmentVisible(cp, zeroLineVisible ? layout.MapValue(prevv) : prevv, cp, vlv))
                                     {
-                                        float px = layout.AxisToPixelX(layout.CategoryToAxis(cp));
-                                        float py = layout.AxisToPixelY(layout.ValueToAxis(vlv));
-                                        float y = layout.AxisToPixelY(layout.ValueToAxis(zeroLineVisible ? layout.ClampToAxis(prevv) : prevv));
+                                        float px = layout.ToValueY(layout.ToDisplayX(cp));
+                                        float py = layout.ToValueX(layout.ToPixels(vlv));
+                                        float y = layout.ToValueX(layout.ToPixels(zeroLineVisible ? layout.MapValue(prevv) : prevv));
                                         layoutData.Values[j] = new ValueTriple(px, py, y);
                                     }
                                 }
@@ -656,7 +656,7 @@ namespace FarPoint.Win.Chart
                                                     }
                                                     else
                                                     {
-                                                        rate = layout.ValueScale.UnitScale;
+                                                        rate = layout.ValueScale.Maximum;
                                                     }
                                                 }
                                                 if (ChartHelpers.IsFiniteValue(v))
@@ -676,7 +676,7 @@ namespace FarPoint.Win.Chart
                                                 }
                                                 else
                                                 {
-                                                    rate = layout.ValueScale.UnitScale;
+                                                    rate = layout.ValueScale.Maximum;
                                                 }
                                             }
                                             layoutData.ErrorBars.Add(ErrorBarElement.Create(layout, sr, eb, v2, t, st, rlvTotalCount,
@@ -904,7 +904,7 @@ namespace FarPoint.Win.Chart
 						PaddedTextElement textElement = layoutData.PaddedTexts[j];
 						if (textElement != null)
 						{
-							int valueIndex = (layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[j] : j);
+							int valueIndex = (layout.Scale.UseDateValues ? layout.Scale.Indexes[j] : j);
 							bool isDateTimeType;
 							string text = ChartHelpers.GetPlotPointText(area2D, series2, valueIndex, out isDateTimeType);
 							textLayout.DrawSeriesLabel(g, textElement, text, this.styleProvider, series2, i, valueIndex, isDateTimeType);
@@ -916,8 +916,8 @@ namespace FarPoint.Win.Chart
 		
 		private HighLowLayoutData BuildHighLowClosePoints (Graphics g, PlotContext layout, YPlotArea area2D, HighLowCloseSeries series, int seriesIndex)
 		{
-			bool isFiltered = layout.CategoryMap.IsFiltered;
-			int length = isFiltered ? layout.CategoryMap.VisibleIndexes.Count : series.Count;
+			bool isFiltered = layout.Scale.UseDateValues;
+			int length = isFiltered ? layout.Scale.Indexes.Count : series.Count;
 			List<double> posValues = isFiltered ? new List<double>() : null;
 			if (isFiltered)
 			{
@@ -925,12 +925,12 @@ namespace FarPoint.Win.Chart
 			}
 
 			HighLowLayoutData layoutData = new HighLowLayoutData(length);
-			int start = ChartHelpers.GetSeriesStartIndex(layout.CategoryMap, series);
+			int start = ChartHelpers.GetSeriesStartIndex(layout.Scale, series);
 			float gapWidth = series.GapWidth;
 			
 			for (int i = 0; i < length; i++)
 			{
-				int valueIndex = isFiltered ? layout.CategoryMap.VisibleIndexes[i] : i;
+				int valueIndex = isFiltered ? layout.Scale.Indexes[i] : i;
 				if (valueIndex != -1 && valueIndex < series.Count)
 				{
 					double highValue = series.HighValues[valueIndex];
@@ -953,15 +953,15 @@ namespace FarPoint.Win.Chart
 					{
 						// Only points with all three values finite are passed to the error bar
 						// data.
-						layoutData.AddValues(highValue, lowValue, closeValue);
+						layoutData.Accumulate(highValue, lowValue, closeValue);
 						
-						float x = layout.AxisToPixelX(layout.CategoryToAxis(cp));
+						float x = layout.ToValueY(layout.ToDisplayX(cp));
 						// The close tick extends to the right by half the bar width. With gap
 						// width 1, that is 1/(2*2) = 0.25 of a category.
-						float x2 = layout.AxisToPixelX(layout.CategoryToAxis(cp + ((1) / (2 * (gapWidth + 1d)))));
-						float y1 = layout.AxisToPixelY(layout.ValueToAxis(highValue));
-						float y2 = layout.AxisToPixelY(layout.ValueToAxis(lowValue));
-						float y3 = layout.AxisToPixelY(layout.ValueToAxis(closeValue));
+						float x2 = layout.ToValueY(layout.ToDisplayX(cp + ((1) / (2 * (gapWidth + 1d)))));
+						float y1 = layout.ToValueX(layout.ToPixels(highValue));
+						float y2 = layout.ToValueX(layout.ToPixels(lowValue));
+						float y3 = layout.ToValueX(layout.ToPixels(closeValue));
 						float ybgn = 0;
 						float yend = 0;
 						
@@ -970,13 +970,13 @@ namespace FarPoint.Win.Chart
 						ChartHelpers.GetMinMaxValues(new float[] {y1, y2, y3}, ref ybgn, ref yend);
 						
 						Line line = this.styleProvider.ResolveHighLowCloseLine(series, seriesIndex, valueIndex);
-						if (layout.IsRangeVisible(cp, lowValue, cp, highValue))
+						if (layout.IsSegmentVisible(cp, lowValue, cp, highValue))
 						{
 							//High Low Line
 							SelectableMarker hiLoMarker = new SelectableMarker(x, y2, x, y1, valueIndex);
 							// The high-low line is vertical, so its visibility is checked on one x
 							// only.
-							hiLoMarker.IsVisible = layout.IsHorizontalSpanVisible(x, x);
+							hiLoMarker.IsVisible = layout.IsSpanVisible(x, x);
 							hiLoMarker.Bounds = ChartDrawingHelpers.GetLineClipRect(layout.PlotBounds, x, ybgn, x2, yend, line);
 							layoutData.UpperBars[i] = hiLoMarker;
 						}
@@ -985,7 +985,7 @@ namespace FarPoint.Win.Chart
 						{
 							//Close Line
 							SelectableMarker closeMarker = new SelectableMarker(x, y3, x2, y3, valueIndex);
-							closeMarker.IsVisible = layout.IsHorizontalSpanVisible(x, x2);
+							closeMarker.IsVisible = layout.IsSpanVisible(x, x2);
 							closeMarker.Bounds = ChartDrawingHelpers.GetLineClipRect(layout.PlotBounds, x, ybgn, x2, yend, line);
 							layoutData.LowerBars[i] = closeMarker;
 						}
@@ -1200,7 +1200,7 @@ namespace FarPoint.Win.Chart
 					//Text
 					if (hiLoMarker.IsVisible || closeMarker.IsVisible)
 					{
-						int valueIndex = (layout.CategoryMap.IsFiltered ? layout.CategoryMap.VisibleIndexes[i] : i);
+						int valueIndex = (layout.Scale.UseDateValues ? layout.Scale.Indexes[i] : i);
 						bool isDateTimeType;
 						string text = ChartHelpers.GetPlotPointText(area2D, series, valueIndex, out isDateTimeType);
 						textLayout.DrawSeriesLabel(g, textElement, text, this.styleProvider, series, seriesIndex, valueIndex, isDateTimeType);

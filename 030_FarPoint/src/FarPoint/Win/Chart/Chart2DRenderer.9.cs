@@ -16,7 +16,7 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private ThreeBarLayoutData BuildOhlcPoints(Graphics graphics, PlotContext pa, YPlotArea yPlotArea, OpenHighLowCloseSeries series, int seriesIndex)
 		{
-			bool bInIndexMap = pa.IndexMap.IsMapped;
+			bool bInIndexMap = pa.Scale.UseDateValues;
 
 			// Use this list to arrange the color column's value : [index => arrangeValue]
 			List<double> seriesValueList = bInIndexMap ? new List<double>() : null;
@@ -27,18 +27,18 @@ namespace FarPoint.Win.Chart
 
 			int pointCount;
 			// We won't draw the aggregate point because it was not exists.
-			pointCount = bInIndexMap ? pa.IndexMap.Indexes.Count : series.Count;
+			pointCount = bInIndexMap ? pa.Scale.Indexes.Count : series.Count;
 
 			ThreeBarLayoutData renderInfo = new ThreeBarLayoutData(pointCount);
 			
 			// pointCount map to the Indexes should be groupIndex + arrangeStartIndex
-			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.IndexMap, series);
+			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.Scale, series);
 			float gapWidth = series.GapWidth;
 			for (int i = 0; i < pointCount; i++)
 			{
 				// -1 in the index map marks a slot with no data point behind it. Such slots, and
 				// indexes past the series end, are skipped and leave null entries.
-				int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+				int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 				if ((dataIndex != -1) && (dataIndex < series.Count))
 				{
 					double open = series.OpenValues[dataIndex]; // Because some series with value may not larger or smaller than others.
@@ -69,16 +69,16 @@ namespace FarPoint.Win.Chart
 					if (ChartHelpers.IsFiniteValue(open) && ChartHelpers.IsFiniteValue(high)
 						 && ChartHelpers.IsFiniteValue(low) && ChartHelpers.IsFiniteValue(close))
 					{
-						float xc = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex));
+						float xc = pa.ToValueY(pa.ToDisplayX(arrangeIndex));
 						// The half-width shrinks as the gap grows. With GapWidth 1 it is 1/(2*2) =
 						// 0.25, so the tick spans index-0.25 to index+0.25. With GapWidth 0 it
 						// spans ±0.5, which fills the whole slot.
-						float x1 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
-						float x2 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
-						float yOpen = pa.ToDeviceY(pa.ScaleValue(open));
-						float yHigh = pa.ToDeviceY(pa.ScaleValue(high));
-						float yLow = pa.ToDeviceY(pa.ScaleValue(low));
-						float yClose = pa.ToDeviceY(pa.ScaleValue(close));
+						float x1 = pa.ToValueY(pa.ToDisplayX(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
+						float x2 = pa.ToValueY(pa.ToDisplayX(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
+						float yOpen = pa.ToValueX(pa.ToPixels(open));
+						float yHigh = pa.ToValueX(pa.ToPixels(high));
+						float yLow = pa.ToValueX(pa.ToPixels(low));
+						float yClose = pa.ToValueX(pa.ToPixels(close));
 
 						float maxY = 0, minY = 0;
 						// The vertical extent of all four prices is used for every part's clip
@@ -91,36 +91,36 @@ namespace FarPoint.Win.Chart
 							: styleProvider.ResolveOpenHighLowCloseDownLine(series, seriesIndex, dataIndex);
 
 						// Renderer infos
-						if (pa.IsPointInRange(arrangeIndex, open))
+						if (pa.IsPointVisible(arrangeIndex, open))
 						{
 							// The open tick runs from the left edge to the centre at the open
 							// price. The close tick below runs from the centre to the right edge
 							// at the close price.
 							SelectableMarker openRenderer = new SelectableMarker(x1, yOpen, xc, yOpen, dataIndex);
-							openRenderer.IsVisible = pa.IsXSpanVisible(x1, xc);
+							openRenderer.IsVisible = pa.IsSpanVisible(x1, xc);
 							openRenderer.Bounds = ChartDrawingHelpers.GetLineClipRect(pa.PlotBounds, x1, minY, x2, maxY, line);
 							renderInfo.FirstBars[i] = openRenderer;
 						}
 						// The high-low line is kept if any part of the segment is in range, even
 						// when the open or close tick is dropped.
-						if (pa.IsSegmentInRange(arrangeIndex, low, arrangeIndex, high))
+						if (pa.IsSegmentVisible(arrangeIndex, low, arrangeIndex, high))
 						{
 							SelectableMarker hiloRenderer = new SelectableMarker(xc, yLow, xc, yHigh, dataIndex);
-							hiloRenderer.IsVisible = pa.IsXSpanVisible(xc, xc);
+							hiloRenderer.IsVisible = pa.IsSpanVisible(xc, xc);
 							hiloRenderer.Bounds = ChartDrawingHelpers.GetLineClipRect(pa.PlotBounds, x1, minY, x2, maxY, line);
 							renderInfo.SecondBars[i] = hiloRenderer;
 						}
 						
-						if (pa.IsPointInRange(arrangeIndex, close))
+						if (pa.IsPointVisible(arrangeIndex, close))
 						{
 							SelectableMarker closeRenderer = new SelectableMarker(xc, yClose, x2, yClose, dataIndex);
-							closeRenderer.IsVisible = pa.IsXSpanVisible(xc, x2);
+							closeRenderer.IsVisible = pa.IsSpanVisible(xc, x2);
 							closeRenderer.Bounds = ChartDrawingHelpers.GetLineClipRect(pa.PlotBounds, x1, minY, x2, maxY, line);
 							renderInfo.ThirdBars[i] = closeRenderer;
 						}
 
 						// Draw value label
-						if (series.LabelVisible && pa.IsPointInRange(arrangeIndex, high))
+						if (series.LabelVisible && pa.IsPointVisible(arrangeIndex, high))
 						{
 							bool isAutoString;
 							string labelString = ChartHelpers.GetPlotPointText(yPlotArea, series, dataIndex, out isAutoString);
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Chart
 					if (hiloRenderer.IsVisible || openRenderer.IsVisible || closeRenderer.IsVisible)
 					{
 						// Slot i is mapped back to the data index the same way the layout did.
-						int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+						int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 
 
 						// Note:we must calculated by hiloRenderer endpoint
@@ -374,8 +374,8 @@ namespace FarPoint.Win.Chart
 		private CandlestickLayoutData BuildCandlestickPoints(Graphics graphics, PlotContext pa, YPlotArea yPlotArea, CandlestickSeries series, int seriesIndex)
 		{
 			// For index mapping.
-			bool bInIndexMap = pa.IndexMap.IsMapped;
-			int pointCount = bInIndexMap ? pa.IndexMap.Indexes.Count : series.Count;
+			bool bInIndexMap = pa.Scale.UseDateValues;
+			int pointCount = bInIndexMap ? pa.Scale.Indexes.Count : series.Count;
 
 			// Use this list to arrange the color column's value : [index => arrangeValue]
 			List<double> seriesValueList = bInIndexMap ? new List<double>() : null;
@@ -387,11 +387,11 @@ namespace FarPoint.Win.Chart
 			CandlestickLayoutData renderInfo = new CandlestickLayoutData(pointCount);
 
 			// pointCount map to the Indexes should be groupIndex + arrangeStartIndex
-			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.IndexMap, series);
+			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.Scale, series);
 			float gapWidth = series.GapWidth;
 			for (int i = 0; i < pointCount; i++)
 			{
-				int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+				int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 				if ((dataIndex != -1) && (dataIndex < series.Count))
 				{
 					double open = series.OpenValues[dataIndex];
@@ -419,15 +419,15 @@ namespace FarPoint.Win.Chart
 						&& ChartHelpers.IsFiniteValue(low) && ChartHelpers.IsFiniteValue(close))
 					{
 						// Add data for calc maxValue and minValue
-						renderInfo.AddValues(open, high, low, close);
+						renderInfo.Accumulate(open, high, low, close);
 
-						float xc = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex));
-						float x1 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
-						float x2 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
-						float yOpen = pa.ToDeviceY(pa.ScaleValue(open));
-						float yHigh = pa.ToDeviceY(pa.ScaleValue(high));
-						float yLow = pa.ToDeviceY(pa.ScaleValue(low));
-						float yClose = pa.ToDeviceY(pa.ScaleValue(close));
+						float xc = pa.ToValueY(pa.ToDisplayX(arrangeIndex));
+						float x1 = pa.ToValueY(pa.ToDisplayX(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
+						float x2 = pa.ToValueY(pa.ToDisplayX(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
+						float yOpen = pa.ToValueX(pa.ToPixels(open));
+						float yHigh = pa.ToValueX(pa.ToPixels(high));
+						float yLow = pa.ToValueX(pa.ToPixels(low));
+						float yClose = pa.ToValueX(pa.ToPixels(close));
 
 						float maxY = 0, minY = 0;
 						ChartHelpers.GetMinMaxValues(new float[] { yOpen, yHigh, yLow, yClose }, ref maxY, ref minY);
@@ -438,26 +438,26 @@ namespace FarPoint.Win.Chart
 							: styleProvider.ResolveCandlestickDownBorder(series, seriesIndex, dataIndex);
 
 						// Renderer infos
-						if (pa.IsSegmentInRange(arrangeIndex, low, arrangeIndex, high))
+						if (pa.IsSegmentVisible(arrangeIndex, low, arrangeIndex, high))
 						{
 							SelectableMarker hiloRenderer = new SelectableMarker(xc, yLow, xc, yHigh, dataIndex);
-							hiloRenderer.IsVisible = pa.IsXSpanVisible(xc, xc);
+							hiloRenderer.IsVisible = pa.IsSpanVisible(xc, xc);
 							hiloRenderer.Bounds = ChartDrawingHelpers.GetLineClipRect(pa.PlotBounds, x1, minY, x2, maxY, bodyLine);
 							renderInfo.Bars[i] = hiloRenderer;
 						}
-						if (pa.IsSegmentInRange(arrangeIndex, open, arrangeIndex, close))
+						if (pa.IsSegmentVisible(arrangeIndex, open, arrangeIndex, close))
 						{
 							// The body rect runs from open to close. When close is below open its
 							// top and bottom are reversed, which the drawing helpers receive
 							// unchanged.
 							SelectableLabel bodyRenderer = new SelectableLabel(x1, yOpen, x2, yClose, dataIndex);
-							bodyRenderer.IsVisible = pa.IsXSpanVisible(x1, x2);
+							bodyRenderer.IsVisible = pa.IsSpanVisible(x1, x2);
 							bodyRenderer.Bounds = ChartDrawingHelpers.GetLineClipRect(pa.PlotBounds, x1, minY, x2, maxY, bodyLine);
 							renderInfo.Bodies[i] = bodyRenderer;
 						}
 
 						// Label
-						if (series.LabelVisible && pa.IsPointInRange(arrangeIndex, high))
+						if (series.LabelVisible && pa.IsPointVisible(arrangeIndex, high))
 						{
 							bool isAutoString;
 							string labelString = ChartHelpers.GetPlotPointText(yPlotArea, series, dataIndex, out isAutoString);
@@ -643,7 +643,7 @@ namespace FarPoint.Win.Chart
 					// either of them may be null here.
 					if (hiloRenderer.IsVisible || bodyRenderer.IsVisible)
 					{
-						int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+						int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 
 						string labelString = ChartHelpers.GetPlotPointText(yPlotArea, series, dataIndex,
 							out bool isAutoString);
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Chart
 							{
 								// The index map is applied to j, the marker slot, and not to the
 								// label's value slot.
-								int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[j] : j;
+								int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[j] : j;
 
 								string labelString = ChartHelpers.GetPlotPointTextAt(yPlotArea, boxSeries, dataIndex, labels[labelInfo],
 									out bool isAutoString);
@@ -994,11 +994,11 @@ namespace FarPoint.Win.Chart
 		{
 			// renderInfo and renderInfoSize should consider the Indexes to prevent a 2nd filter, the next aggregate level needs the chart data.
 			// Before rendering, the arrangeIndex aggregate should be considered.
-			bool bInIndexMap = pa.IndexMap.IsMapped;
-			int pointCount = bInIndexMap ? pa.IndexMap.Indexes.Count : series.Count;
+			bool bInIndexMap = pa.Scale.UseDateValues;
+			int pointCount = bInIndexMap ? pa.Scale.Indexes.Count : series.Count;
 
 			BoxLayoutData renderInfo = new BoxLayoutData(pointCount);
-			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.IndexMap, series);
+			int arrangeStartIndex = ChartHelpers.GetSeriesStartIndex(pa.Scale, series);
 
 			// Use this list to arrange the color column's value : [index => arrangeValue]
 			List<double> seriesValueList = bInIndexMap ? new List<double>() : null;
@@ -1010,7 +1010,7 @@ namespace FarPoint.Win.Chart
 			float gapWidth = series.GapWidth;
 			for (int i = 0; i < pointCount; i++)
 			{
-				int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+				int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 				if ((dataIndex != -1) && (dataIndex < series.Count))
 				{
 					double high = series.HighValues[dataIndex];
@@ -1033,18 +1033,18 @@ namespace FarPoint.Win.Chart
 
 					// Both values must be finite and part of the segment must be in range,
 					// otherwise the slot stays null.
-					if (ChartHelpers.IsFiniteValue(high) && ChartHelpers.IsFiniteValue(low) && pa.IsSegmentInRange(arrangeIndex, low, arrangeIndex, high))
+					if (ChartHelpers.IsFiniteValue(high) && ChartHelpers.IsFiniteValue(low) && pa.IsSegmentVisible(arrangeIndex, low, arrangeIndex, high))
 					{
-						float x1 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
-						float yLow = pa.ToDeviceY(pa.ScaleValue(low));
-						float x2 = pa.ToDeviceX(pa.ScaleIndex(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
-						float yHigh = pa.ToDeviceY(pa.ScaleValue(high));
+						float x1 = pa.ToValueY(pa.ToDisplayX(arrangeIndex - (1.0 / (2.0 * (gapWidth + 1)))));
+						float yLow = pa.ToValueX(pa.ToPixels(low));
+						float x2 = pa.ToValueY(pa.ToDisplayX(arrangeIndex + (1.0 / (2.0 * (gapWidth + 1)))));
+						float yHigh = pa.ToValueX(pa.ToPixels(high));
 
 						BoxElement high_lowRenderer = new BoxElement(x1, yLow, x2, yHigh, dataIndex);
 						// The bounds are the bar intersected with the plot area, while visibility
 						// depends only on the horizontal span.
 						high_lowRenderer.Bounds = ChartDrawingHelpers.IntersectRect(pa.PlotBounds, x1, yLow, x2, yHigh);
-						high_lowRenderer.IsVisible = pa.IsXSpanVisible(x1, x2);
+						high_lowRenderer.IsVisible = pa.IsSpanVisible(x1, x2);
 						renderInfo.Items[i] = high_lowRenderer;
 
 						// Draw value label
@@ -1189,7 +1189,7 @@ namespace FarPoint.Win.Chart
 				// time rather than taken from the layout.
 				if (labelInfo != null && barRenderer != null && barRenderer.IsVisible)
 				{
-					int dataIndex = pa.IndexMap.IsMapped ? pa.IndexMap.Indexes[i] : i;
+					int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 
 					// Note:we must calculated by hiloRenderer endpoint
 					// That's not calculate before drawing by SeriesRenderer

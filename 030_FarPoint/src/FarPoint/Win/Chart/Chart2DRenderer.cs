@@ -373,23 +373,23 @@ namespace FarPoint.Win.Chart
                                                 if (series is SunburstSeries)
                                                 {
                                                     SunburstSeries sunBurstSeries = series as SunburstSeries;
-                                                    for (int l = 0; l < sunBurstSeries.TreeData.p_f.Count; l++)
+                                                    for (int l = 0; l < sunBurstSeries.TreeData.PointIndexes.Count; l++)
                                                     {
                                                         if (isVertical)
-                                                            helper.Items.Insert(0, new SeriesHitItem(series, i, -1, j, sunBurstSeries.TreeData.p_f[l]));
+                                                            helper.Items.Insert(0, new SeriesHitItem(series, i, -1, j, sunBurstSeries.TreeData.PointIndexes[l]));
                                                         else
-                                                            helper.Items.Add(new SeriesHitItem(series, i, -1, j, sunBurstSeries.TreeData.p_f[l]));
+                                                            helper.Items.Add(new SeriesHitItem(series, i, -1, j, sunBurstSeries.TreeData.PointIndexes[l]));
                                                     }
                                                 }
                                                 else if (series is TreemapSeries)
                                                 {
                                                     TreemapSeries treeMapSeries = series as TreemapSeries;
-                                                    for (int l = 0; l < treeMapSeries.TreeData.p_f.Count; l++)
+                                                    for (int l = 0; l < treeMapSeries.TreeData.PointIndexes.Count; l++)
                                                     {
                                                         if (isVertical)
-                                                            helper.Items.Insert(0, new SeriesHitItem(series, i, -1, j, treeMapSeries.TreeData.p_f[l]));
+                                                            helper.Items.Insert(0, new SeriesHitItem(series, i, -1, j, treeMapSeries.TreeData.PointIndexes[l]));
                                                         else
-                                                            helper.Items.Add(new SeriesHitItem(series, i, -1, j, treeMapSeries.TreeData.p_f[l]));
+                                                            helper.Items.Add(new SeriesHitItem(series, i, -1, j, treeMapSeries.TreeData.PointIndexes[l]));
                                                     }
                                                 }
                                                 continue;
@@ -537,7 +537,7 @@ namespace FarPoint.Win.Chart
 
                     if (line != null && line.DashType != DashType.Solid)
                     {
-                        if (line.BeginArrowType != ArrowType.None || line.EndArrowType != ArrowType.None)
+                        if (line.BeginArrowType != ArrowType.NoArrow || line.EndArrowType != ArrowType.NoArrow)
                         {
                             hasArrows = true;
                             largestArrowSize = Math.Max(largestArrowSize, Math.Max(line.EndArrowSize, line.BeginArrowSize));

@@ -688,12 +688,12 @@ namespace FarPoint.Win.Chart
 				float x2;
 				float y;
 				float z;
-				ComputeXRuler(cell,plotArea,axis,Scale,out direction,out x1,out x2,out y,out z);
+				ComputeXRuler(cell,plotArea,axis,scaleFactor,out direction,out x1,out x2,out y,out z);
 				ChartRenderer2.DrawLine3D(x1,y,z,x2,y,z,line);
 				if(axis.MinorTickVisible){
 					// Tick lengths and the ruler offset are multiplied by Scale, so they grow with
 					// the render scale.
-					float tickLength=Scale*axis.MinorTickLength;
+					float tickLength=scaleFactor*axis.MinorTickLength;
 					foreach(double value in cell.XAxisPoints){
 						float x=cell.ToDisplayX(value);
 						float tickStart=y;
@@ -702,7 +702,7 @@ namespace FarPoint.Win.Chart
 					}
 				}
 				if(axis.MajorTickVisible){
-					float tickLength=Scale*axis.MajorTickLength;
+					float tickLength=scaleFactor*axis.MajorTickLength;
 					foreach(double value in cell.Minimums){
 						float x=cell.ToDisplayX(value);
 						float tickStart=y;
@@ -739,13 +739,13 @@ namespace FarPoint.Win.Chart
 				float zOffset;
 				AxisLayoutHelper.GetSideWallLayout(plotArea,cell,axis,out xPosition,out direction,out xOffset,out zPosition,out zOffset);
 				Line line=styles.ResolveValueAxisRulerLine(axis);
-				float x=cell.ToDisplayX(xPosition,false)+xOffset+Scale*direction*axis.RulerOffset;
+				float x=cell.ToDisplayX(xPosition,false)+xOffset+scaleFactor*direction*axis.RulerOffset;
 				float y1=cell.ToPixels(0,false);
 				float y2=cell.ToPixels(1,false);
 				float z=cell.ToDisplayY(zPosition,false)+zOffset;
 				ChartRenderer2.DrawLine3D(x,y1,z,x,y2,z,line);
 				if(axis.MinorTickVisible){
-					float tickLength=Scale*axis.MinorTickLength;
+					float tickLength=scaleFactor*axis.MinorTickLength;
 					foreach(double value in cell.YAxisPoints){
 						float y=cell.ToPixels(value);
 						float tickStart=x;
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Chart
 					}
 				}
 				if(axis.MajorTickVisible){
-					float tickLength=Scale*axis.MajorTickLength;
+					float tickLength=scaleFactor*axis.MajorTickLength;
 					foreach(double value in cell.Maximums){
 						float y=cell.ToPixels(value);
 						float tickStart=x;
@@ -776,7 +776,7 @@ namespace FarPoint.Win.Chart
 				ComputeZRuler(cell,plotArea,axis,out direction,out x,out y,out z1,out z2);
 				ChartRenderer2.DrawLine3D(x,y,z1,x,y,z2,line);
 				if(axis.MinorTickVisible){
-					float tickLength=Scale*axis.MinorTickLength;
+					float tickLength=scaleFactor*axis.MinorTickLength;
 					foreach(double value in cell.ZAxisPoints){
 						float z=cell.ToDisplayY(value);
 						float tickStart=y;
@@ -785,7 +785,7 @@ namespace FarPoint.Win.Chart
 					}
 				}
 				if(axis.MajorTickVisible){
-					float tickLength=Scale*axis.MajorTickLength;
+					float tickLength=scaleFactor*axis.MajorTickLength;
 					foreach(double value in cell.ZAxisValues){
 						float z=cell.ToDisplayY(value);
 						float tickStart=y;
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Chart
 			// A near ruler drops below the bottom wall's thickness when that wall is visible.
 			float yOffset=near?bottomWall.Visible?-bottomWall.Width:0:0;
 			x=cell.ToDisplayX(xPosition,false)+xOffset;
-			y=cell.ToPixels(yPosition,false)+yOffset+Scale*direction*axis.RulerOffset;
+			y=cell.ToPixels(yPosition,false)+yOffset+scaleFactor*direction*axis.RulerOffset;
 			z1=cell.ToDisplayY(0,false);
 			z2=cell.ToDisplayY(1,false);
 		}

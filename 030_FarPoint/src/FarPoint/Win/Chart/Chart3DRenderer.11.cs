@@ -32,12 +32,12 @@ namespace FarPoint.Win.Chart
                 // A null layout entry marks a point that has no marker, so it is skipped.
                 if (layout != null)
                 {
-                    float xLeft = layout.XLeft;
-                    float yBack = layout.YBack;
-                    float zBottom = layout.ZBottom;
-                    float xRight = layout.XRight;
-                    float yFront = layout.YFront;
-                    float zTop = layout.ZTop;
+                    float xLeft = layout.X1;
+                    float yBack = layout.Y1;
+                    float zBottom = layout.Z1;
+                    float xRight = layout.X2;
+                    float yFront = layout.Y2;
+                    float zTop = layout.Z2;
 
                     Line line = styles.ResolveXYZPointBorder(pointSeries, seriesIndex, i, varyColors);
                     Fill fill = styles.ResolveXYZPointFill(pointSeries, seriesIndex, i, varyColors);
@@ -49,7 +49,7 @@ namespace FarPoint.Win.Chart
                         // gets a color that no earlier element in this pass used, and the map key
                         // matches the drawn color.
                         this.pickCounter++;
-                        Color css = UniqueColor(pickCounter);
+                        Color css = GetPickColor(pickCounter);
 
                         // The shared pick bits are saved and restored so each element's id is
                         // built from the same base and no series or point bits leak into the next
@@ -106,13 +106,13 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2896u);
 
             SeriesLabelRenderer cl3 = new SeriesLabelRenderer(pickMode);
-            cl3.ScaleFactor = scaleFactor;
+            cl3.FontScale = scaleFactor;
 
             for (int i = 0; i < pointSeries.Count; i++)
             {
                 // Only points that got a label box during layout carry a label; the rest are null
                 // and are skipped.
-                BarLabel label = layouts.Items[i];
+                PaddedTextElement label = layouts.Items[i];
                 if (label != null)
                 {
                     string text;
@@ -310,7 +310,7 @@ namespace FarPoint.Win.Chart
                             if (this.pickMode && !(lineFormat is NoLine))
                             {
                                 this.pickCounter++;
-                                Color css = UniqueColor(pickCounter);
+                                Color css = GetPickColor(pickCounter);
 
                                 ulong oldID = pickIdBits;
                                 pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
@@ -343,19 +343,19 @@ namespace FarPoint.Win.Chart
                 Arrow2 layout2 = layout.Arrows[i];
                 if (layout2 != null)
                 {
-                    float xLeft = layout2.XLeft;
-                    float yBack = layout2.YBack;
-                    float zBottom = layout2.ZBottom;
-                    float xRight = layout2.XRight;
-                    float yFront = layout2.YFront;
-                    float zTop = layout2.ZTop;
+                    float xLeft = layout2.X1;
+                    float yBack = layout2.Y1;
+                    float zBottom = layout2.Z1;
+                    float xRight = layout2.X2;
+                    float yFront = layout2.Y2;
+                    float zTop = layout2.Z2;
                     Line line = styles.ResolveXYZLinePointBorder(lineSeries, seriesIndex, i, varyColors);
                     Fill fill = styles.ResolveXYZLinePointFill(lineSeries, seriesIndex, i, varyColors);
                     Marker marker = styles.ResolveXYZLinePointMarker(lineSeries, seriesIndex, i, varyColors);
                     if (this.pickMode)
                     {
                         this.pickCounter++;
-                        Color css = UniqueColor(pickCounter);
+                        Color css = GetPickColor(pickCounter);
                         ulong oldID = pickIdBits;
                         pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
                         pickIdMap.Add(pickCounter, pickIdBits);
@@ -398,11 +398,11 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2896u);
 
             SeriesLabelRenderer cl3 = new SeriesLabelRenderer(pickMode);
-            cl3.ScaleFactor = scaleFactor;
+            cl3.FontScale = scaleFactor;
 
             for (int i = 0; i < lineSeries.Count; i++)
             {
-                BarLabel label = layout.Items[i];
+                PaddedTextElement label = layout.Items[i];
                 if (label != null)
                 {
                     string text;
@@ -520,7 +520,7 @@ namespace FarPoint.Win.Chart
                         if (this.pickMode)
                         {
                             this.pickCounter++;
-                            Color css = UniqueColor(pickCounter);
+                            Color css = GetPickColor(pickCounter);
                             ulong oldID = pickIdBits;
                             // In surface pick ids the point field holds the row index i, not the
                             // cell, so every cell in a row resolves to the same point.
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Chart
                     if (this.pickMode)
                     {
                         this.pickCounter++;
-                        Color css = UniqueColor(pickCounter);
+                        Color css = GetPickColor(pickCounter);
                         ulong oldID = pickIdBits;
                         pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
                         pickIdMap.Add(pickCounter, pickIdBits);
@@ -816,11 +816,11 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2896u);
 
             SeriesLabelRenderer cl3 = new SeriesLabelRenderer(pickMode);
-            cl3.ScaleFactor = scaleFactor;
+            cl3.FontScale = scaleFactor;
 
             for (int i = 0; i < pieSeries.Count; i++)
             {
-                BarLabel label = pieSeriesLayout.Items[i];
+                PaddedTextElement label = pieSeriesLayout.Items[i];
                 if (label != null)
                 {
                     string text;
@@ -988,17 +988,17 @@ namespace FarPoint.Win.Chart
 
             scaler.Minimum = minimum;
             scaler.Maximum = maximum;
-            scaler.Reverse = axis.Reverse;
+            scaler.Inverted = axis.Reverse;
 
             scaler.MajorValues = ChartHelpers.GetLogTickValues(minimum, maximum, major, false, 10);
             scaler.MinorValues = ChartHelpers.GetLogSubTickValues(minimum, maximum, minor, false, 10);
-            scaler.LabelValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, label, false, 10);
+            scaler.LabelTickValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, label, false, 10);
 
             // The 360 tick is removed because it falls on the same spot as 0 and would be drawn
             // twice.
             scaler.MajorValues.Remove(360);
             scaler.MinorValues.Remove(360);
-            scaler.LabelValues.Remove(360);
+            scaler.LabelTickValues.Remove(360);
 
             return scaler;
         }
@@ -1090,13 +1090,13 @@ namespace FarPoint.Win.Chart
 
             scaler.Minimum = minimum;
             scaler.Maximum = maximum;
-            scaler.Reverse = axis.Reverse;
-            scaler.IsLogarithmic = isLogarithmic;
-            scaler.LogarithmicBase = logBase;
+            scaler.Inverted = axis.Reverse;
+            scaler.Logarithmic = isLogarithmic;
+            scaler.LogBase = logBase;
 
             scaler.MajorValues = ChartHelpers.GetLogTickValues(minimum, maximum, major, isLogarithmic, logBase);
             scaler.MinorValues = ChartHelpers.GetLogSubTickValues(minimum, maximum, minor, isLogarithmic, logBase);
-            scaler.LabelValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, label, isLogarithmic, logBase);
+            scaler.CustomValues = ChartHelpers.GetLogTickValuesRounded(minimum, maximum, label, isLogarithmic, logBase);
 
             return scaler;
         }
@@ -1119,7 +1119,7 @@ namespace FarPoint.Win.Chart
             scaler.Minimum = minimum;
             scaler.Maximum = maximum;
             // The height axis is reversed, so series 0 sits at the far end of the height.
-            scaler.Reverse = true;
+            scaler.Inverted = true;
 
             return scaler;
         }
@@ -1172,7 +1172,7 @@ namespace FarPoint.Win.Chart
                 // neither raised nor added to the map, and nothing else on the wall is drawn.
                 if (this.pickMode)
                 {
-                    Color css = UniqueColor(pickCounter);
+                    Color css = GetPickColor(pickCounter);
                     ChartRenderer2.DrawCylinderFill(x, y, topZ, bottomZ, radius, new SolidFill(css));
                     return;
                 }

@@ -86,7 +86,7 @@ namespace FarPoint.Win.Chart
             {
                 Line lineIn = styles.ResolvePolarAngleAxisRulerLine(axis);
                 bool evenSide = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                float offset = (float)(Scale*axis.RulerOffset);
+                float offset = (float)(scaleFactor*axis.RulerOffset);
                 float tickStart = coords.Radius;
                 float x = coords.PointToX(0.0, 0.0, false, false);
                 float y = coords.PointToY(0.0, 0.0, false, false);
@@ -94,7 +94,7 @@ namespace FarPoint.Win.Chart
                 ChartRenderer2.DrawCircleLine(x, y, z, tickStart + offset, lineIn);
                 if (axis.MajorTickVisible)
                 {
-                    float length = (float)(Scale*axis.MajorTickLength);
+                    float length = (float)(scaleFactor*axis.MajorTickLength);
                     foreach (double angle in coords.AngleMajorTicks)
                     {
                         float x1 = coords.PointToX(angle, 1.0 + offset / tickStart, true, false);
@@ -106,7 +106,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MinorTickVisible)
                 {
-                    float length = (float)(Scale*axis.MinorTickLength);
+                    float length = (float)(scaleFactor*axis.MinorTickLength);
                     foreach (double angle in coords.AngleMinorTicks)
                     {
                         float x1 = coords.PointToX(angle, 1.0 + offset / tickStart, true, false);
@@ -125,7 +125,7 @@ namespace FarPoint.Win.Chart
             {
 				Line lineIn = styles.ResolvePolarRadiusAxisRulerLine(axis);
                 bool evenSide = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                float offset = (float)(Scale*axis.RulerOffset);
+                float offset = (float)(scaleFactor*axis.RulerOffset);
                 float x = coords.PointToX(0.25, 0.0, false, false) + (evenSide ? -1.0f: 1.0f)*offset;
                 float y1 = coords.PointToY(0.25, 0.0, false, false);
                 float y2 = coords.PointToY(0.25, 1.0, false, false);
@@ -133,7 +133,7 @@ namespace FarPoint.Win.Chart
                 ChartRenderer2.DrawLine3D(x, y1, z, x, y2, z, lineIn);
                 if (axis.MajorTickVisible)
                 {
-                    float length = (float)(Scale*axis.MajorTickLength);
+                    float length = (float)(scaleFactor*axis.MajorTickLength);
                     foreach (double radius in coords.RadialMajorTicks)
                     {
                         float x1 = x;
@@ -144,7 +144,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MinorTickVisible)
                 {
-                    float length = (float)(Scale*axis.MinorTickLength);
+                    float length = (float)(scaleFactor*axis.MinorTickLength);
                     foreach (double radius in coords.RadialMinorTicks)
                     {
                         float x1 = coords.PointToX(0.25, radius, false, true) + (evenSide ? -1.0f: 1.0f)*offset;
@@ -246,12 +246,12 @@ namespace FarPoint.Win.Chart
                 Arrow2 arrow = layout.Arrows[i];
                 if (arrow != null)
                 {
-                    float xx = arrow.p_b;
-                    float yy = arrow.p_c;
-                    float zz = arrow.p_d;
-                    float x2 = arrow.p_e;
-                    float y2 = arrow.p_f;
-                    float z2 = arrow.p_g;
+                    float xx = arrow.X1;
+                    float yy = arrow.Y1;
+                    float zz = arrow.Z1;
+                    float x2 = arrow.X2;
+                    float y2 = arrow.Y2;
+                    float z2 = arrow.Z2;
                     Line line = styles.ResolvePolarPointBorder(series, seriesIndex, i, hasMultipleSeries);
                     Fill fill = styles.ResolvePolarPointFill(series, seriesIndex, i, hasMultipleSeries);
                     Marker marker = styles.ResolvePolarPointMarker(series, seriesIndex, i, hasMultipleSeries);
@@ -262,7 +262,7 @@ namespace FarPoint.Win.Chart
                         // counter, and pickIdMap maps that counter back to the packed id, so a
                         // pixel read back under the mouse identifies the item. Add throws if a
                         // counter value is reused, so pickCounter must only grow.
-                        Color color = m_kk(pickCounter);
+                        Color color = GetPickColor(pickCounter);
                         ulong oldSeed = pickIdBits;
                         // The pick id packs a flag, the series index from bit 40 and the point
                         // index from bit 20 on top of the current pickIdBits; pickIdBits is
@@ -309,10 +309,10 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2929);
             OpenGlNative.glDisable(2896);
             SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
-            labelRenderer.p_d = this.scaleFactor;
+            labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < series.Count; i++)
             {
-                BarLabel labelbgf = layout.Items[i];
+                PaddedTextElement labelbgf = layout.Items[i];
                 if (labelbgf != null)
                 {
                     bool lblovrflow;
@@ -428,7 +428,7 @@ namespace FarPoint.Win.Chart
                     if (pickMode && !(fill is NoFill))
                     {
                         pickCounter += 1;
-                        Color color = m_kk(pickCounter);
+                        Color color = GetPickColor(pickCounter);
                         ulong oldSeed = pickIdBits;
                         pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
                         pickIdMap.Add(pickCounter, pickIdBits);
@@ -448,19 +448,19 @@ namespace FarPoint.Win.Chart
                 Arrow2 arrow = layout.Arrows[i];
                 if (arrow != null)
                 {
-                    float xx = arrow.p_b;
-                    float yy = arrow.p_c;
-                    float zz = arrow.p_d;
-                    float x2 = arrow.p_e;
-                    float y2 = arrow.p_f;
-                    float z2 = arrow.p_g;
+                    float xx = arrow.X1;
+                    float yy = arrow.Y1;
+                    float zz = arrow.Z1;
+                    float x2 = arrow.X2;
+                    float y2 = arrow.Y2;
+                    float z2 = arrow.Z2;
                     Line line = styles.ResolvePolarLinePointBorder(series, seriesIndex, i, hasMultipleSeries);
                     Fill fill = styles.ResolvePolarLinePointFill(series, seriesIndex, i, hasMultipleSeries);
                     Marker marker = styles.ResolvePolarLinePointMarker(series, seriesIndex, i, hasMultipleSeries);
                     if (pickMode)
                     {
                         pickCounter += 1;
-                        Color color = m_kk(pickCounter);
+                        Color color = GetPickColor(pickCounter);
                         ulong oldSeed = pickIdBits;
                         pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
                         pickIdMap.Add(pickCounter, pickIdBits);
@@ -492,10 +492,10 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2929);
             OpenGlNative.glDisable(2896);
             SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
-            labelRenderer.p_d = this.scaleFactor;
+            labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < series.Count; i++)
             {
-                BarLabel labelbgf = layout.Items[i];
+                PaddedTextElement labelbgf = layout.Items[i];
                 if (labelbgf != null)
                 {
                     bool lblovrflow;
@@ -607,7 +607,7 @@ namespace FarPoint.Win.Chart
                     if (pickMode)
                     {
                         pickCounter += 1;
-                        Color color = m_kk(pickCounter);
+                        Color color = GetPickColor(pickCounter);
                         ulong oldSeed = pickIdBits;
                         pickIdBits |= PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
                         pickIdMap.Add(pickCounter, pickIdBits);
@@ -660,10 +660,10 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glDisable(2929);
             OpenGlNative.glDisable(2896);
             SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
-            labelRenderer.p_d = this.scaleFactor;
+            labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < series.Count; i++)
             {
-                BarLabel labelbgf = layout.Items[i];
+                PaddedTextElement labelbgf = layout.Items[i];
                 if (labelbgf != null)
                 {
                     bool lblovrflow;
@@ -803,12 +803,12 @@ namespace FarPoint.Win.Chart
                 max = System.Math.Max(max, (double) plotAreaSeries.Count);
             if (autoLabelUnit)
                 labelUnit = ChartHelpers.GetFixedUnit(min, max, majorUnit);
-            res.p_b = min;
-            res.p_c = max;
-            res.p_d = axis.Reverse;
-            res.p_e = ChartHelpers.GetTickValues(min, max - 1.0, majorUnit, false);
-            res.p_f = ChartHelpers.GetTickValuesWithHalfShift(min, max - 1.0, minorUnit, false);
-            res.p_g = ChartHelpers.GetLinearTickValues(min, max - 1.0, labelUnit);
+            res.Minimum = min;
+            res.Maximum = max;
+            res.Inverted = axis.Reverse;
+            res.MajorTickValues = ChartHelpers.GetTickValues(min, max - 1.0, majorUnit, false);
+            res.MinorTickValues = ChartHelpers.GetTickValuesWithHalfShift(min, max - 1.0, minorUnit, false);
+            res.LabelTickValues = ChartHelpers.GetLinearTickValues(min, max - 1.0, labelUnit);
             return res;
         }
 
@@ -929,9 +929,9 @@ namespace FarPoint.Win.Chart
             angle2 = ChartHelpers.EnsureMaximumAboveMinimum(angle1, angle2, true);
             angle1 = ChartHelpers.SubtractHalfOffset(angle1, true);
             angle2 = ChartHelpers.AddHalfOffset(angle2, true);
-            res.p_b = angle1;
-            res.p_c = angle2;
-            res.p_d = true;
+            res.Minimum = angle1;
+            res.Maximum = angle2;
+            res.Inverted = true;
             return res;
         }
 

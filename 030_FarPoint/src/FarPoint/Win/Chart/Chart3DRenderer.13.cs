@@ -97,7 +97,7 @@ namespace FarPoint.Win.Chart
 				float z = mapper.DepthToDevice(facing ? 0.0 : 1.0, false);
 				// Reversing categories or the value scale flips the winding, and reversing both
 				// cancels out. A stripe whose To is below its From flips it once more.
-				bool reversed = mapper.Categories.Reversed ^ mapper.ValueScale.Reversed;
+				bool reversed = mapper.Categories.Inverted ^ mapper.ValueScale.Inverted;
 				int count = (int)mapper.Categories.Maximum;
 				RectangleF bounds = GetStripeBounds(mapper, mapper.ValueToUnit(from), mapper.ValueToUnit(to));
 				// Each stripe gets a depth step that depends on its axis and its stripe index, so
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Chart
 				}
 				if (axis.MinorTickVisible)
 				{
-					float minorLength = Scale * axis.MinorTickLength;
+					float minorLength = scaleFactor * axis.MinorTickLength;
 					var minorGrids = mapper.CategoryBreaks;
 					foreach (double index in minorGrids)
 					{
@@ -254,7 +254,7 @@ namespace FarPoint.Win.Chart
 				{
 					return;
 				}
-				float majorLength = Scale * axis.MajorTickLength;
+				float majorLength = scaleFactor * axis.MajorTickLength;
 				var majorGrids = mapper.CategoryStops;
 				foreach (double index in majorGrids)
 				{
@@ -269,7 +269,7 @@ namespace FarPoint.Win.Chart
 		private void ComputeIndexRulerLayout(RadarCoordinateMapper3D mapper, RadarPlotArea plotArea, RadarIndexAxis axis, out float offset, out float radius, out float x, out float y, out float z)
 		{
 			bool facing = ChartRenderer2.IsRadarPlotAreaFacing(plotArea);
-			offset = Scale * axis.RulerOffset;
+			offset = scaleFactor * axis.RulerOffset;
 			radius = mapper.Radius;
 			x = mapper.PolarToX(0.0, 1.0 + offset / radius, true, false);
 			y = mapper.PolarToY(0.0, 1.0 + offset / radius, true, false);
@@ -281,7 +281,7 @@ namespace FarPoint.Win.Chart
 			{
 				Line line = styles.ResolveRadarValueAxisRulerLine(axis);
 				bool facing = ChartRenderer2.IsRadarPlotAreaFacing(plotArea);
-				float offset = Scale * axis.RulerOffset;
+				float offset = scaleFactor * axis.RulerOffset;
 				// The value ruler is vertical at the centre's x. It is pushed left when facing and
 				// right otherwise, and ticks extend in the same direction.
 				float x = mapper.PolarToX(0.0, 0.0, false, false) + (facing ? -1f : 1f) * offset;
@@ -291,7 +291,7 @@ namespace FarPoint.Win.Chart
 				ChartRenderer2.DrawLine3D(x, bottom, z, x, top, z, line);
 				if (axis.MinorTickVisible)
 				{
-					float minorLength = Scale * axis.MinorTickLength;
+					float minorLength = scaleFactor * axis.MinorTickLength;
 					var minorGrids = mapper.ValueBreaks;
 					foreach (double value in minorGrids)
 					{
@@ -305,7 +305,7 @@ namespace FarPoint.Win.Chart
 				{
 					return;
 				}
-				float majorLength = Scale * axis.MajorTickLength;
+				float majorLength = scaleFactor * axis.MajorTickLength;
 				var majorGrids = mapper.ValueStops;
 				foreach (double value in majorGrids)
 				{
@@ -470,7 +470,7 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < series.Count; i++)
 			{
-				BarLabel label = layout.Items[i];
+				PaddedTextElement label = layout.Items[i];
 				if (label != null)
 				{
 					string labelText = ChartHelpers.GetPlotPointText(plotArea, series, i, out bool customText);
@@ -651,7 +651,7 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < series.Count; i++)
 			{
-				BarLabel label = layout.Items[i];
+				PaddedTextElement label = layout.Items[i];
 				if (label != null)
 				{
 					string labelText = ChartHelpers.GetPlotPointText(plotArea, series, i, out var customText);
@@ -820,7 +820,7 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < series.Count; i++)
 			{
-				BarLabel label = layout.Items[i];
+				PaddedTextElement label = layout.Items[i];
 				if (label != null)
 				{
 					string labelText = ChartHelpers.GetPlotPointText(plotArea, series, i, out bool customText);

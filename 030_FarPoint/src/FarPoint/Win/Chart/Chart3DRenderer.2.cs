@@ -698,7 +698,7 @@ namespace FarPoint.Win.Chart
             layer.Inverted = !axis.Reverse;
             layer.MajorValues = ChartHelpers.GetTickValues(width, max, units, tickBetween);
             layer.MinorValues = ChartHelpers.GetTickValuesWithHalfShift(width, max, mUnits, tickBetween);
-            layer.LabelValues = ChartHelpers.GetLinearTickValues(width, max, lUnits);
+            layer.LabelTickValues = ChartHelpers.GetLinearTickValues(width, max, lUnits);
             return layer;
         }
 
@@ -743,18 +743,18 @@ namespace FarPoint.Win.Chart
             {
                 bool vertical = area.Vertical;
                 bool left = ChartRenderer2.IsYAxisRotationValid(area);
-                float x = cp[0].ProjectX(left ? 0 : 1, false) - (left ? area.SideWall.Width : 0);
-                float x2 = cp[0].ProjectX(left ? 0 : 1, false) + (left ? 0 : area.SideWall.Width);
-                float y = cp[0].ProjectY(0, false);
-                float y2 = cp[0].ProjectY(1, false);
-                float z = cp[0].ProjectZ(0, false);
-                float z2 = cp[0].ProjectZ(1, false);
+                float x = cp[0].ToDisplayX(left ? 0 : 1, false) - (left ? area.SideWall.Width : 0);
+                float x2 = cp[0].ToDisplayX(left ? 0 : 1, false) + (left ? 0 : area.SideWall.Width);
+                float y = cp[0].ToPixels(0, false);
+                float y2 = cp[0].ToPixels(1, false);
+                float z = cp[0].ToDisplayY(0, false);
+                float z2 = cp[0].ToDisplayY(1, false);
                 // In pick mode only a flat box in the pick colour is drawn and the method returns.
                 // Stripes, grid and border are skipped so the hit-test buffer holds one solid
                 // colour for the wall.
                 if (pickMode)
                 {
-                    Color color = ColorFromArgb(pickCounter);
+                    Color color = GetPickColor(pickCounter);
                     if (vertical)
                     {
                         ChartRenderer2.DrawFilledBox(x, y, z, x2, y2, z2, new SolidFill(color));
@@ -815,16 +815,16 @@ namespace FarPoint.Win.Chart
         {
             bool vertical = area.Vertical;
             bool left = ChartRenderer2.IsYAxisRotationValid(area);
-            float x = cp.ProjectX(left ? 0 : 1, false);
-            float y = cp.ProjectZ(0, false);
-            float y2 = cp.ProjectZ(1, false);
+            float x = cp.ToDisplayX(left ? 0 : 1, false);
+            float y = cp.ToDisplayY(0, false);
+            float y2 = cp.ToDisplayY(1, false);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
                 double from = stripe.From;
                 double to = stripe.To;
-                float fy = cp.ProjectY(cp.ToRelativeY(from));
-                float ty = cp.ProjectY(cp.ToRelativeY(to));
+                float fy = cp.ToPixels(cp.ClampY(from));
+                float ty = cp.ToPixels(cp.ClampY(to));
                 Fill f = styles.ResolveStripeFill(stripe);
                 ApplyDoubleStep(target, area.YAxes.Count, i, axis.Stripes.Count);
                 if (vertical)
@@ -842,16 +842,16 @@ namespace FarPoint.Win.Chart
         {
             bool vertical = area.Vertical;
             bool left = ChartRenderer2.IsYAxisRotationValid(area);
-            float x = cp.ProjectX(left ? 0 : 1, false);
-            float y = cp.ProjectY(0, false);
-            float y2 = cp.ProjectY(1, false);
+            float x = cp.ToDisplayX(left ? 0 : 1, false);
+            float y = cp.ToPixels(0, false);
+            float y2 = cp.ToPixels(1, false);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
                 double from = stripe.From;
                 double to = stripe.To;
-                float fz = cp.ProjectZ(cp.ToRelativeZ(from));
-                float tz = cp.ProjectZ(cp.ToRelativeZ(to));
+                float fz = cp.ToDisplayY(cp.ClampZ(from));
+                float tz = cp.ToDisplayY(cp.ClampZ(to));
                 Fill f = styles.ResolveStripeFill(stripe);
                 ApplySingleStep(0, 1, i, axis.Stripes.Count);
                 if (vertical)
@@ -873,14 +873,14 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool left = ChartRenderer2.IsYAxisRotationValid(area);
-                float x = cp.ProjectX(left ? 0 : 1, false);
-                float y = cp.ProjectZ(0, false);
-                float y2 = cp.ProjectZ(1, false);
+                float x = cp.ToDisplayX(left ? 0 : 1, false);
+                float y = cp.ToDisplayY(0, false);
+                float y2 = cp.ToDisplayY(1, false);
                 foreach (double d in cp.YMinorValues)
                 {
                     // The Y projection is used here for value gridlines, while X and Z give the
                     // wall plane and its depth span.
-                    float z = cp.ProjectY(d);
+                    float z = cp.ToPixels(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, z, y, x, z, y2, l);
@@ -900,12 +900,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool left = ChartRenderer2.IsYAxisRotationValid(area);
-                float x = cp.ProjectX(left ? 0 : 1, false);
-                float y = cp.ProjectY(0, false);
-                float y2 = cp.ProjectY(1, false);
+                float x = cp.ToDisplayX(left ? 0 : 1, false);
+                float y = cp.ToPixels(0, false);
+                float y2 = cp.ToPixels(1, false);
                 foreach (double d in cp.ZMinorValues)
                 {
-                    float z = cp.ProjectZ(d);
+                    float z = cp.ToDisplayY(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x, y2, z, l);
@@ -925,12 +925,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool left = ChartRenderer2.IsYAxisRotationValid(area);
-                float x = cp.ProjectX(left ? 0 : 1, false);
-                float y = cp.ProjectZ(0, false);
-                float y2 = cp.ProjectZ(1, false);
-                foreach (double d in cp.YMajorValues)
+                float x = cp.ToDisplayX(left ? 0 : 1, false);
+                float y = cp.ToDisplayY(0, false);
+                float y2 = cp.ToDisplayY(1, false);
+                foreach (double d in cp.Maximums)
                 {
-                    float z = cp.ProjectY(d);
+                    float z = cp.ToPixels(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, z, y, x, z, y2, l);
@@ -951,12 +951,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool left = ChartRenderer2.IsYAxisRotationValid(area);
-                float x = cp.ProjectX(left ? 0 : 1, false);
-                float y = cp.ProjectY(0, false);
-                float y2 = cp.ProjectY(1, false);
+                float x = cp.ToDisplayX(left ? 0 : 1, false);
+                float y = cp.ToPixels(0, false);
+                float y2 = cp.ToPixels(1, false);
                 foreach (double d in cp.ZMajorValues)
                 {
-                    float z = cp.ProjectZ(d);
+                    float z = cp.ToDisplayY(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x, y2, z, l);
@@ -983,15 +983,15 @@ namespace FarPoint.Win.Chart
             {
                 bool vertical = area.Vertical;
                 bool top = ChartRenderer2.IsYRotationValid(area);
-                float x = cp[0].ProjectX(0, false);
-                float x2 = cp[0].ProjectX(1, false);
-                float y = cp[0].ProjectY(top ? 0 : 1, false) - (top ? area.BottomWall.Width : 0);
-                float y2 = cp[0].ProjectY(top ? 0 : 1, false) + (top ? 0 : area.BottomWall.Width);
-                float z = cp[0].ProjectZ(0, false);
-                float z2 = cp[0].ProjectZ(1, false);
+                float x = cp[0].ToDisplayX(0, false);
+                float x2 = cp[0].ToDisplayX(1, false);
+                float y = cp[0].ToPixels(top ? 0 : 1, false) - (top ? area.BottomWall.Width : 0);
+                float y2 = cp[0].ToPixels(top ? 0 : 1, false) + (top ? 0 : area.BottomWall.Width);
+                float z = cp[0].ToDisplayY(0, false);
+                float z2 = cp[0].ToDisplayY(1, false);
                 if (pickMode)
                 {
-                    Color color = ColorFromArgb(pickCounter);
+                    Color color = GetPickColor(pickCounter);
                     if (vertical)
                     {
                         ChartRenderer2.DrawFilledBox(x, y, z, x2, y2, z2, new SolidFill(color));
@@ -1035,16 +1035,16 @@ namespace FarPoint.Win.Chart
         {
             bool vertical = area.Vertical;
             bool top = ChartRenderer2.IsYRotationValid(area);
-            float y = cp.ProjectY(top ? 0 : 1, false);
-            float z = cp.ProjectZ(0, false);
-            float z2 = cp.ProjectZ(1, false);
+            float y = cp.ToPixels(top ? 0 : 1, false);
+            float z = cp.ToDisplayY(0, false);
+            float z2 = cp.ToDisplayY(1, false);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
                 double from = stripe.From;
                 double to = stripe.To;
-                float fx = cp.ProjectX(cp.ToRelativeX(from));
-                float tx = cp.ProjectX(cp.ToRelativeX(to));
+                float fx = cp.ToDisplayX(cp.ClampX(from));
+                float tx = cp.ToDisplayX(cp.ClampX(to));
                 Fill f = styles.ResolveStripeFill(stripe);
                 ApplyTripleStep(0, 1, i, axis.Stripes.Count);
                 if (vertical)
@@ -1062,16 +1062,16 @@ namespace FarPoint.Win.Chart
         {
             bool vertical = area.Vertical;
             bool top = ChartRenderer2.IsYRotationValid(area);
-            float x = cp.ProjectX(0, false);
-            float x2 = cp.ProjectX(1, false);
-            float y = cp.ProjectY(top ? 0 : 1, false);
+            float x = cp.ToDisplayX(0, false);
+            float x2 = cp.ToDisplayX(1, false);
+            float y = cp.ToPixels(top ? 0 : 1, false);
             for (int i = 0; i < axis.Stripes.Count; i++)
             {
                 Stripe stripe = axis.Stripes[i];
                 double from = stripe.From;
                 double to = stripe.To;
-                float fz = cp.ProjectZ(cp.ToRelativeZ(from));
-                float tz = cp.ProjectZ(cp.ToRelativeZ(to));
+                float fz = cp.ToDisplayY(cp.ClampZ(from));
+                float tz = cp.ToDisplayY(cp.ClampZ(to));
                 Fill f = styles.ResolveStripeFill(stripe);
                 ApplySingleStep(0, 1, i, axis.Stripes.Count);
                 if (vertical)
@@ -1093,12 +1093,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool top = ChartRenderer2.IsYRotationValid(area);
-                float y = cp.ProjectY(top ? 0 : 1, false);
-                float z = cp.ProjectZ(0, false);
-                float z2 = cp.ProjectZ(1, false);
+                float y = cp.ToPixels(top ? 0 : 1, false);
+                float z = cp.ToDisplayY(0, false);
+                float z2 = cp.ToDisplayY(1, false);
                 foreach (double d in cp.XMinorValues)
                 {
-                    float x = cp.ProjectX(d);
+                    float x = cp.ToDisplayX(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x, y, z2, l);
@@ -1118,12 +1118,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool top = ChartRenderer2.IsYRotationValid(area);
-                float x = cp.ProjectX(0, false);
-                float x2 = cp.ProjectX(1, false);
-                float y = cp.ProjectY(top ? 0 : 1, false);
+                float x = cp.ToDisplayX(0, false);
+                float x2 = cp.ToDisplayX(1, false);
+                float y = cp.ToPixels(top ? 0 : 1, false);
                 foreach (double d in cp.ZMinorValues)
                 {
-                    float z = cp.ProjectZ(d);
+                    float z = cp.ToDisplayY(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x2, y, z, l);
@@ -1143,12 +1143,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool top = ChartRenderer2.IsYRotationValid(area);
-                float y = cp.ProjectY(top ? 0 : 1, false);
-                float z = cp.ProjectZ(0, false);
-                float z2 = cp.ProjectZ(1, false);
-                foreach (double d in cp.XMajorValues)
+                float y = cp.ToPixels(top ? 0 : 1, false);
+                float z = cp.ToDisplayY(0, false);
+                float z2 = cp.ToDisplayY(1, false);
+                foreach (double d in cp.Minimums)
                 {
-                    float x = cp.ProjectX(d);
+                    float x = cp.ToDisplayX(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x, y, z2, l);
@@ -1168,12 +1168,12 @@ namespace FarPoint.Win.Chart
 
                 bool vertical = area.Vertical;
                 bool top = ChartRenderer2.IsYRotationValid(area);
-                float x = cp.ProjectX(0, false);
-                float x2 = cp.ProjectX(1, false);
-                float y = cp.ProjectY(top ? 0 : 1, false);
+                float x = cp.ToDisplayX(0, false);
+                float x2 = cp.ToDisplayX(1, false);
+                float y = cp.ToPixels(top ? 0 : 1, false);
                 foreach (double d in cp.ZMajorValues)
                 {
-                    float z = cp.ProjectZ(d);
+                    float z = cp.ToDisplayY(d);
                     if (vertical)
                     {
                         ChartRenderer2.DrawLine3D(x, y, z, x2, y, z, l);

@@ -101,8 +101,8 @@ namespace FarPoint.Win.Chart
 
                 // From and To are category positions, so they go through IndexToScale before being
                 // turned into display X.
-                float x0 = context.ToDisplayX(context.IndexToScale(from));
-                float x1 = context.ToDisplayX(context.IndexToScale(to));
+                float x0 = context.ToDisplayX(context.ClampX(from));
+                float x1 = context.ToDisplayX(context.ClampX(to));
 
                 Fill fill = styles.ResolveStripeFill(stripe);
 
@@ -137,8 +137,8 @@ namespace FarPoint.Win.Chart
                 double from = stripe.From;
                 double to = stripe.To;
 
-                float y0 = context.ToPixels(context.ValueToScale(from));
-                float y1 = context.ToPixels(context.ValueToScale(to));
+                float y0 = context.ToPixels(context.ClampY(from));
+                float y1 = context.ToPixels(context.ClampY(to));
 
                 Fill fill = styles.ResolveStripeFill(stripe);
 
@@ -160,7 +160,7 @@ namespace FarPoint.Win.Chart
                 float z = context.ToDisplayY(facing ? 0d : 1d, false);
                 // Minor grid lines run at each minor category tick across the full value span on
                 // the wall plane.
-                foreach (double tick in context.IndexMinorTicks)
+                foreach (double tick in context.XMinorValues)
                 {
                     float x = context.ToDisplayX(tick);
                     if (plotArea.Vertical) ChartRenderer2.DrawLine3D(x, y0, z, x, y1, z, line);
@@ -178,7 +178,7 @@ namespace FarPoint.Win.Chart
                 float x0 = context.ToDisplayX(0d, false);
                 float x1 = context.ToDisplayX(1d, false);
                 float z = context.ToDisplayY(facing ? 0d : 1d, false);
-                foreach (double tick in context.ValueMinorTicks)
+                foreach (double tick in context.YMinorValues)
                 {
                     float y = context.ToPixels(tick);
                     if (plotArea.Vertical) ChartRenderer2.DrawLine3D(x0, y, z, x1, y, z, line);
@@ -239,18 +239,18 @@ namespace FarPoint.Win.Chart
                 float direction, start, end, position, depth;
                 // Position and depth come from the shared helper, so the ruler sits where label
                 // measurement expects it.
-                ComputeYAxisBounds(context, plotArea, axis, Scale, out direction, out start, out end, out position, out depth);
+                ComputeYAxisBounds(context, plotArea, axis, scaleFactor, out direction, out start, out end, out position, out depth);
 
                 if (plotArea.Vertical) ChartRenderer2.DrawLine3D(start, position, depth, end, position, depth, line);
                 else ChartRenderer2.DrawLine3D(position, start, depth, position, end, depth, line);
 
                 if (axis.MinorTickVisible)
                 {
-                    float minorLength = Scale * axis.MinorTickLength;
+                    float minorLength = scaleFactor * axis.MinorTickLength;
                     float minorStart = position;
                     float minorEnd = position + (direction * minorLength);
 
-                    foreach (double tick in context.IndexMinorTicks)
+                    foreach (double tick in context.XMinorValues)
                     {
                         float x = context.ToDisplayX(tick);
                         if (plotArea.Vertical) ChartRenderer2.DrawLine3D(x, minorStart, depth, x, minorEnd, depth, line);
@@ -260,7 +260,7 @@ namespace FarPoint.Win.Chart
 
                 if (axis.MajorTickVisible)
                 {
-                    float majorLength = Scale * axis.MajorTickLength;
+                    float majorLength = scaleFactor * axis.MajorTickLength;
                     float majorStart = position;
                     float majorEnd = position + (direction * majorLength);
 
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Chart
         /// testing. Returns null when no painter can be made for the axis, or when the plot area
         /// type has no branch below.
         /// </summary>
-        internal AxisTick MeasureAxisLabels(System.Drawing.Graphics graphics, AxisInfo info, Rectangle bounds)
+        internal AxisElement MeasureAxisLabels(System.Drawing.Graphics graphics, AxisInfo info, Rectangle bounds)
         {
             PlotArea plotArea = info.PlotArea;
 
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Chart
                 if (model != null)
                 {
                     float direction, start, end, position;
-                    ComputeAxisBounds(model, plotArea, axis, Scale, out direction, out start, out end, out position, out depth);
+                    ComputeAxisBounds(model, plotArea, axis, scaleFactor, out direction, out start, out end, out position, out depth);
 
                     if (plotArea is YPlotArea && !((YPlotArea)plotArea).Vertical)
                     {
@@ -521,7 +521,7 @@ namespace FarPoint.Win.Chart
                     IndexAxis ia = axis as IndexAxis;
                     if (ia != null && plotArea.Series.Count > 0)
                     {
-                        if (ia.MultiLevel && !model.Scale.IsCategoryScale)
+                        if (ia.MultiLevel && !model.Scale.UseDateValues)
                         {
                             List<int> levels = new List<int>();
                             StringCollection categories;
@@ -537,7 +537,7 @@ namespace FarPoint.Win.Chart
                         labelX = model.ToDisplayX(v);
                         string sItem = "";
                         // On a logarithmic category scale, negative steps get an empty label.
-                        if (model.IsLogarithmic && model.Scale.IsCategoryScale)
+                        if (model.IsLogarithmic && model.Scale.UseDateValues)
                         {
                             if (v < 0d)
                                 sItem = string.Empty;
@@ -600,7 +600,7 @@ namespace FarPoint.Win.Chart
 
                             // For Top, Bottom and Split locations the stack is moved so the levels
                             // sit on the far side of the anchor, by the summed size plus gaps.
-                            if (loc == AxisLocation.Top || loc == AxisLocation.Bottom || loc == AxisLocation.Split)
+                            if (loc == AxisLocation.Near || loc == AxisLocation.Origin || loc == AxisLocation.Value)
                             {
                                 if (plotArea is YPlotArea && !((YPlotArea)plotArea).Vertical)
                                     labelRect.X += (sumSize + (nLabels ) * itemSpace) ;
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Chart
                 {
                     RadarValueAxis rv = (RadarValueAxis)axis;
                     bool facing = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                    float labelOffset = (Scale * (rv.RulerOffset + rv.LabelOffset));
+                    float labelOffset = (scaleFactor * (rv.RulerOffset + rv.LabelOffset));
                     for (int j = 0; j < radar.ValueMarks.Count; j++)
                     {
                         double value = radar.ValueMarks[j];
@@ -749,7 +749,7 @@ namespace FarPoint.Win.Chart
                 {
                     PolarRadiusAxis rv = (PolarRadiusAxis)axis;
                     bool facing = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                    float labelOffset = (Scale * (rv.RulerOffset + rv.LabelOffset));
+                    float labelOffset = (scaleFactor * (rv.RulerOffset + rv.LabelOffset));
                     for (int j = 0; j < polar.RadialLabelValues.Count; j++)
                     {
                         double value = polar.RadialLabelValues[j];
@@ -872,7 +872,7 @@ namespace FarPoint.Win.Chart
                 depth = context.ToDisplayY(depthPosition, false) + depthOffset;
                 start = context.ToDisplayX(0d, false);
                 end = context.ToDisplayX(1d, false);
-                position = context.ToPixels(wallPosition, false) + wallOffset + (Scale * direction * axis.RulerOffset);
+                position = context.ToPixels(wallPosition, false) + wallOffset + (scaleFactor * direction * axis.RulerOffset);
             }
             else
                 start = end = position = depth = 0;

@@ -31,7 +31,7 @@ namespace FarPoint.Win.Chart
                         // The ruler and label offsets are converted to a fraction of the radius so
                         // they can be added to the unit rim. For example, scale 1, offsets 5+3 and
                         // radius 80 give 0.1, so labels sit at 1.1 of the radius.
-                        float offset = this.Scale * (axis.RulerOffset + axis.LabelOffset) / radius;
+                        float offset = this.scaleFactor * (axis.RulerOffset + axis.LabelOffset) / radius;
                         int index = 0;
                         int markCount = mapper.CategoryMarks.Count;
                         while (index < markCount)
@@ -100,8 +100,8 @@ namespace FarPoint.Win.Chart
                         double angle = (coordinates.AngleToDegrees(value) * 2.0) * Math.PI / 360.0;
                         float sin = (float)Math.Sin(angle);
                         float cos = (float)Math.Cos(angle);
-                        x = coordinates.PointToX(value, 1.0 + (this.Scale * (axis.RulerOffset + axis.LabelOffset) / radius), true, false);
-                        y = coordinates.PointToY(value, 1.0 + (this.Scale * (axis.RulerOffset + axis.LabelOffset) / radius), true, false);
+                        x = coordinates.PointToX(value, 1.0 + (this.scaleFactor * (axis.RulerOffset + axis.LabelOffset) / radius), true, false);
+                        y = coordinates.PointToY(value, 1.0 + (this.scaleFactor * (axis.RulerOffset + axis.LabelOffset) / radius), true, false);
                         string text = ChartHelpers.GetPolarAngleLabel(axis, value);
                         // The same anchoring as for radar labels, but with the roles of cosine and
                         // sine swapped to suit this coordinate system's angle.
@@ -133,7 +133,7 @@ namespace FarPoint.Win.Chart
                 AxisLayoutHelper.GetSideWallLayout(walls, model, axis, out double position, out float direction, out float offset, out double depth, out float depthOffset);
                 // The ruler sits at the side-wall position plus the wall offset, pushed outward
                 // along direction by the scaled ruler offset.
-                rulerPosition = (model.ToDisplayX(position, false) + offset) + ((this.Scale * direction) * axis.RulerOffset);
+                rulerPosition = (model.ToDisplayX(position, false) + offset) + ((this.scaleFactor * direction) * axis.RulerOffset);
                 z = model.ToDisplayY(depth, false) + depthOffset;
             }
             else
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Chart
             if (axis.RulerVisible)
             {
                 bool facing = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                float offset = this.Scale * axis.RulerOffset;
+                float offset = this.scaleFactor * axis.RulerOffset;
                 // The radar value ruler runs from the centre (radius 0) to the rim (radius 1)
                 // along angle 0, shifted sideways by the ruler offset. The shift is mirrored when
                 // the plot area faces the other way.
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Chart
             if (axis.RulerVisible)
             {
                 bool facing = ChartRenderer2.IsPlotAreaFacing(plotArea);
-                float offset = this.Scale * axis.RulerOffset;
+                float offset = this.scaleFactor * axis.RulerOffset;
                 // The radius ruler is drawn along the angle value 0.25, from radius 0 to radius 1.
                 rulerX = coordinates.PointToX(0.25, 0.0, false, false) + ((facing ? -1f : 1f) * offset);
                 start = coordinates.PointToY(0.25, 0.0, false, false);
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Chart
                 AxisLayoutHelper.GetSideWallLayout(plotArea, context, axis, out double position, out float direction, out float offset, out double depth, out float depthOffset);
                 float start = context.ToPixels(0.0, false);
                 float end = context.ToPixels(1.0, false);
-                float rulerPosition = (context.ToDisplayX(position, false) + offset) + ((this.Scale * direction) * axis.RulerOffset);
+                float rulerPosition = (context.ToDisplayX(position, false) + offset) + ((this.scaleFactor * direction) * axis.RulerOffset);
                 float z = context.ToDisplayY(depth, false) + depthOffset;
                 // Horizontal plot areas swap the first two coordinates, so the same positions draw
                 // the ruler and ticks sideways.
@@ -205,12 +205,12 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MinorTickVisible)
                 {
-                    float tickLength = this.Scale * axis.MinorTickLength;
+                    float tickLength = this.scaleFactor * axis.MinorTickLength;
                     float tickStart = rulerPosition;
                     // Minor ticks start on the ruler and extend along direction by the scaled tick
                     // length.
                     float tickEnd = rulerPosition + (direction * tickLength);
-                    foreach (double value in context.MinorTickValues)
+                    foreach (double value in context.YMinorValues)
                     {
                         float tickPosition = context.ToPixels(value);
                         if (plotArea.Vertical)
@@ -225,7 +225,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MajorTickVisible)
                 {
-                    float tickLength = this.Scale * axis.MajorTickLength;
+                    float tickLength = this.scaleFactor * axis.MajorTickLength;
                     // Major ticks are placed at context.Maximums.
                     foreach (double value in context.Maximums)
                     {
@@ -263,12 +263,12 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MinorTickVisible)
                 {
-                    float tickLength = this.Scale * axis.MinorTickLength;
+                    float tickLength = this.scaleFactor * axis.MinorTickLength;
                     float x1 = rulerX;
                     float x2 = rulerX + (directionX * tickLength);
                     float y1 = rulerY;
                     float y2 = rulerY + (directionY * tickLength);
-                    foreach (double value in context.IndexMinorTickValues)
+                    foreach (double value in context.XMinorValues)
                     {
                         // Each tick is placed in depth at its index value.
                         float z = context.ToDisplayY(value);
@@ -284,12 +284,12 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MajorTickVisible)
                 {
-                    float tickLength = this.Scale * axis.MajorTickLength;
+                    float tickLength = this.scaleFactor * axis.MajorTickLength;
                     float x1 = rulerX;
                     float x2 = rulerX + (directionX * tickLength);
                     float y1 = rulerY;
                     float y2 = rulerY + (directionY * tickLength);
-                    foreach (double value in context.IndexMajorTickValues)
+                    foreach (double value in context.Minimums)
                     {
                         float z = context.ToDisplayY(value);
                         if (vertical)
@@ -327,8 +327,8 @@ namespace FarPoint.Win.Chart
             // The index ruler runs through the full depth range, from 0 to 1.
             zStart = context.ToDisplayY(0.0, false);
             zEnd = context.ToDisplayY(1.0, false);
-            rulerX = (context.ToDisplayX(xPosition, false) + xOffset) + ((this.Scale * directionX) * axis.RulerOffset);
-            rulerY = (context.ToPixels(yPosition, false) + yOffset) + ((this.Scale * directionY) * axis.RulerOffset);
+            rulerX = (context.ToDisplayX(xPosition, false) + xOffset) + ((this.scaleFactor * directionX) * axis.RulerOffset);
+            rulerY = (context.ToPixels(yPosition, false) + yOffset) + ((this.scaleFactor * directionY) * axis.RulerOffset);
         }
 
         private void RenderPrimaryIndexAxisText(PlotContext2 context, YPlotArea plotArea, IndexAxis axis)
@@ -391,14 +391,14 @@ namespace FarPoint.Win.Chart
 
         private BarLayout CreateBarLayout(PlotContext2 context, YPlotArea plotArea, BarSeries series, int seriesIndex)
         {
-            bool mapped = context.Scale.HasIndexMap;
+            bool mapped = context.Scale.UseDateValues;
             // With an index map, the layout has one slot per mapped category; otherwise it has one
             // slot per data point. Slots with no bar stay null.
-            int count = mapped ? context.Scale.IndexMap.Count : series.Count;
+            int count = mapped ? context.Scale.Indexes.Count : series.Count;
             BarLayout layout = new BarLayout(count);
             BarShape barShape = series.BarShape;
             bool partial = (barShape == BarShape.PartialPyramid) || (barShape == BarShape.PartialCone);
-            double origin = series.AutoOrigin ? context.AxisRange.Origin : series.Origin;
+            double origin = series.AutoOrigin ? context.AxisRange.Position : series.Origin;
             // These begin at the opposite extremes so the first finite value sets both. They are
             // read only for partial shapes.
             double maxValue = double.MinValue;
@@ -415,7 +415,7 @@ namespace FarPoint.Win.Chart
             {
                 // An index map entry of -1 marks a category with no data point, and the point is
                 // skipped. Indices past the series' own length are skipped too.
-                int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[i] : i;
+                int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;
                 if ((dataIndex != -1) && (dataIndex < series.Count))
                 {
                     double value = series.Values[dataIndex];
@@ -435,7 +435,7 @@ namespace FarPoint.Win.Chart
             }
             for (int j = 0; j < count; j++)
             {
-                int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[j] : j;
+                int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[j] : j;
                 if ((dataIndex != -1) && (dataIndex < series.Count))
                 {
                     double value = series.Values[dataIndex];
@@ -456,7 +456,7 @@ namespace FarPoint.Win.Chart
                                 position += startIndex;
                             }
                         }
-                        if (context.IsBoxInRange(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
+                        if (context.IsRangeVisible(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
                         {
                             // The width works the same way: gapWidth 1 gives position ± 0.25, so
                             // half of each category slot is left as gap.
@@ -472,7 +472,7 @@ namespace FarPoint.Win.Chart
                             layout.Points[j] = new BarPoint(left, originPosition, front, right, valuePosition, back, startRatio, partialFactor, dataIndex);
                             // A label is built only for points that are inside the range as well
                             // as inside the box range.
-                            if (series.LabelVisible && context.IsInRange(position, value, seriesIndex))
+                            if (series.LabelVisible && context.IsPointVisible(position, value, seriesIndex))
                             {
                                 string text;
                                 bool flag;
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Chart
                     if (this.pickMode)
                     {
                         this.pickCounter++;
-                        Color color = this.m_kk(this.pickCounter);
+                        Color color = this.GetPickColor(this.pickCounter);
                         ulong savedBits = this.pickIdBits;
                         // The pick id is the current pickIdBits with the series index at bit 40
                         // and the point index at bit 20 added. It is stored under the counter, and
@@ -599,12 +599,12 @@ namespace FarPoint.Win.Chart
             labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < layout.Count; i++)
             {
-                BarLabel label = layout.Labels[i];
+                PaddedTextElement label = layout.Labels[i];
                 if (label != null)
                 {
                     // Labels are stored by layout slot, so the slot is mapped back to the data
                     // index to fetch the same text that was measured.
-                    int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[i] : i;
+                    int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;
                     bool flag;
                     string text = ChartHelpers.GetPlotPointText(plotArea, series, dataIndex, out flag);
                     labelRenderer.DrawBoxLabel(label, text, this.styles, series, seriesIndex, dataIndex, this.pickMode, flag);
@@ -619,9 +619,9 @@ namespace FarPoint.Win.Chart
         private ClusteredBarLayout CreateClusteredBarLayout(PlotContext2 context, YPlotArea plotArea, ClusteredBarSeries series, int seriesIndex)
         {
             ClusteredBarLayout layout = new ClusteredBarLayout(series.Series.Count);
-            bool mapped = context.Scale.HasIndexMap;
-            int count = mapped ? context.Scale.IndexMap.Count : series.Count;
-            double origin = series.AutoOrigin ? context.AxisRange.Origin : series.Origin;
+            bool mapped = context.Scale.UseDateValues;
+            int count = mapped ? context.Scale.Indexes.Count : series.Count;
+            double origin = series.AutoOrigin ? context.AxisRange.Position : series.Origin;
             double maxValue = double.MinValue;
             double minValue = double.MaxValue;
             float overlap = series.Overlap;
@@ -645,7 +645,7 @@ namespace FarPoint.Win.Chart
                 int pointCount = count;
                 while (j < pointCount)
                 {
-                    int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[j] : j;
+                    int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[j] : j;
                     if ((dataIndex != -1) && (dataIndex < member.Count))
                     {
                         double value = member.Values[dataIndex];
@@ -669,14 +669,14 @@ namespace FarPoint.Win.Chart
                 }
                 // Each member gets its own layout, sized from the index map or from the member's
                 // own count.
-                BarLayout memberLayout = new BarLayout(mapped ? context.Scale.IndexMap.Count : member.Count);
+                BarLayout memberLayout = new BarLayout(mapped ? context.Scale.Indexes.Count : member.Count);
                 int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, member);
                 BarShape barShape = member.BarShape;
                 bool partial = (barShape == BarShape.PartialPyramid) || (barShape == BarShape.PartialCone);
                 layout.Layouts[k] = memberLayout;
                 for (int n = 0; n < memberLayout.Count; n++)
                 {
-                    int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[n] : n;
+                    int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[n] : n;
                     if ((dataIndex != -1) && (dataIndex < member.Count))
                     {
                         double value = member.Values[dataIndex];
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Chart
                                     position += startIndex;
                                 }
                             }
-                            if (context.IsBoxInRange(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
+                            if (context.IsRangeVisible(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
                             {
                                 // Each category slot is split between the members. With gapWidth
                                 // 1.5, three members and overlap 0, the divisor is 4.5. Member 0
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Chart
                                 this.pickIdBits |= (PickIdFlag | (((ulong)i) << 20));
                                 this.pickIdBits |= (uint)pointIndex;
                                 this.pickIdMap.Add(this.pickCounter, this.pickIdBits);
-                                Color color = this.m_kk(this.pickCounter);
+                                Color color = this.GetPickColor(this.pickCounter);
                                 this.pickIdBits = savedBits;
                                 if (plotArea.Vertical)
                                 {
@@ -870,13 +870,13 @@ namespace FarPoint.Win.Chart
                     int count = memberLayout.Count;
                     while (j < count)
                     {
-                        BarLabel label = memberLayout.Labels[j];
+                        PaddedTextElement label = memberLayout.Labels[j];
                         BarPoint point = memberLayout.Points[j];
                         // A label is drawn only when its bar exists and was marked visible during
                         // layout.
                         if ((label != null) && ((point != null) && point.IsVisible))
                         {
-                            int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[j] : j;
+                            int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[j] : j;
                             bool flag;
                             string text = ChartHelpers.GetPlotPointText(plotArea, member, dataIndex, out flag);
                             labelRenderer.DrawBoxLabel(label, text, this.styles, member, i, dataIndex, this.pickMode, flag);
@@ -895,8 +895,8 @@ namespace FarPoint.Win.Chart
         private BarLayout2 CreateStackedBarLayout(PlotContext2 context, YPlotArea plotArea, StackedBarSeries series, int seriesIndex)
         {
             BarLayout2 layout = new BarLayout2(series.Series.Count);
-            bool mapped = context.Scale.HasIndexMap;
-            int count = mapped ? context.Scale.IndexMap.Count : series.Count;
+            bool mapped = context.Scale.UseDateValues;
+            int count = mapped ? context.Scale.Indexes.Count : series.Count;
             double[] positiveTotals = new double[count];
             double[] negativeTotals = new double[count];
             double[] positiveRunning = new double[count];
@@ -915,7 +915,7 @@ namespace FarPoint.Win.Chart
                     }
                     for (int i = 0; i < count; i++)
                     {
-                        int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[i] : i;
+                        int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;
                         if ((dataIndex != -1) && (dataIndex < member.Count))
                         {
                             double value = member.Values[dataIndex];
@@ -971,12 +971,12 @@ namespace FarPoint.Win.Chart
                 BarShape barShape = member.BarShape;
                 // Percent stacks never taper, whatever the bar shape.
                 bool partial = !series.Percent && ((barShape == BarShape.PartialPyramid) || (barShape == BarShape.PartialCone));
-                layout.Layouts[k] = memberLayout;
+                layout.Items[k] = memberLayout;
                 if (GetSeriesVisible(member))
                 {
                     for (int j = 0; j < count; j++)
                     {
-                        int dataIndex = context.Scale.HasIndexMap ? context.Scale.IndexMap[j] : j;
+                        int dataIndex = context.Scale.UseDateValues ? context.Scale.Indexes[j] : j;
                         if ((dataIndex != -1) && (dataIndex < member.Count))
                         {
                             double value = member.Values[dataIndex];
@@ -1044,8 +1044,8 @@ namespace FarPoint.Win.Chart
                                 // Only the first visible member's base is passed through
                                 // ClampToBase. Later members start exactly on the previous top so
                                 // the segments stay joined.
-                                double baseValue = firstVisible ? context.ClampToBase(bottom) : bottom;
-                                if (context.IsBoxInRange(position, baseValue, seriesIndex, (double)position, top, (double)seriesIndex))
+                                double baseValue = firstVisible ? context.ClampY(bottom) : bottom;
+                                if (context.IsRangeVisible(position, baseValue, seriesIndex, (double)position, top, (double)seriesIndex))
                                 {
                                     basePosition = context.ToPixels(baseValue);
                                     topPosition = context.ToPixels(top);

@@ -48,8 +48,8 @@ namespace FarPoint.Win.Chart
                             float x2 = bar.X2;
                             float y2 = bar.Y2;
                             float z2 = bar.Z2;
-                            float shapeStart = bar.ShapeStart;
-                            float shapeEnd = bar.ShapeEnd;
+                            float shapeStart = bar.StartRatio;
+                            float shapeEnd = bar.EndRatio;
                             int pointIndex = bar.PointIndex;
                             Line border = this.styles.ResolveBarBorder(barSeries, memberIndex, pointIndex);
                             Fill fill = this.styles.ResolveBarFill(barSeries, memberIndex, pointIndex, multipleSeries);
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glMatrixMode(5889U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
-            OpenGlNative.glOrtho(0.0, (double)plot.Viewport.Width, 0.0, (double)plot.Viewport.Height, -100.0, 100.0);
+            OpenGlNative.glOrtho(0.0, (double)plot.Bounds.Width, 0.0, (double)plot.Bounds.Height, -100.0, 100.0);
             OpenGlNative.glMatrixMode(5888U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
@@ -131,12 +131,12 @@ namespace FarPoint.Win.Chart
                     labelRenderer.FontScale = this.scaleFactor;
                     for (int i = 0; i < barLayout.Count; ++i)
                     {
-                        BarLabel label = barLayout.Labels[i];
+                        PaddedTextElement label = barLayout.Labels[i];
                         if (label != null)
                         {
                             // Recovers the data point index from the slot the way the layout did,
                             // so the text matches the point that placed the label.
-                            ActualPoint pointIndex = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                            ActualPoint pointIndex = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                             bool isCustomText;
                             string text = ChartHelpers.GetPlotPointText(yPlotArea, barSeries, pointIndex, out isCustomText);
                             labelRenderer.DrawBoxLabel(label, text, this.styles, barSeries, memberIndex, pointIndex, this.pickMode, isCustomText);
@@ -157,8 +157,8 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private ColumnSeriesModel ComputePointLayout(PlotContext2 plot, YPlotArea yPlotArea, PointSeries pointSeries, int seriesIndex)
         {
-            bool usesPointMap = plot.Categories.UsesPointMap;
-            int count = usesPointMap ? plot.Categories.PointMap.Count : pointSeries.Count;
+            bool usesPointMap = plot.Scale.UseDateValues;
+            int count = usesPointMap ? plot.Scale.Indexes.Count : pointSeries.Count;
             bool multipleSeries = yPlotArea.Series.Count > 1 && !yPlotArea.VaryColorMultiSeries;
 
             List<double> categoryValues = usesPointMap ? new List<double>() : null;
@@ -172,16 +172,16 @@ namespace FarPoint.Win.Chart
             // Gives the series a depth slab centred on seriesIndex, with half-width 1 / (2 *
             // (gapDepth + 1)). With gapDepth 0 and seriesIndex 2 the slab runs from 1.5 to 2.5.
             // With gapDepth 150 it shrinks to about 1.9967 to 2.0033.
-            float z1 = plot.ToDepth((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDepth((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            double origin = plot.ValueScale.Origin;
+            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            double origin = plot.AxisRange.Position;
 
             // Offset applied to a slot when the point map gives no usable category value, so
             // mapped points still line up with the category axis.
-            int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Categories, pointSeries);
+            int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, pointSeries);
             for (int i = 0; i < count; ++i)
             {
-                ActualPoint actualPoint = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                ActualPoint actualPoint = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                 // A map entry of -1 marks an empty slot. Entries at or beyond the series length
                 // also have no data, so both are skipped, and the layout keeps null at that slot.
                 if (actualPoint != -1 && actualPoint < pointSeries.Count)
@@ -211,15 +211,15 @@ namespace FarPoint.Win.Chart
                         // Markers and labels are only laid out for points inside the plot. A drop
                         // line is tested on its own below, so it can still appear when the marker
                         // is clipped.
-                        if (plot.IsPointInside(xIndex, value, seriesIndex))
+                        if (plot.IsPointVisible(xIndex, value, seriesIndex))
                         {
                             float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolvePointMarker(pointSeries, seriesIndex, actualPoint, multipleSeries));
                             // The marker box is centred on the data position and is markerSize
                             // wide on each axis.
-                            float x1 = plot.ToX((double)xIndex) - markerSize / 2f;
-                            float y1 = plot.ToY(value) - markerSize / 2f;
-                            float x2 = plot.ToX((double)xIndex) + markerSize / 2f;
-                            float y2 = plot.ToY(value) + markerSize / 2f;
+                            float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                            float y1 = plot.ToPixels(value) - markerSize / 2f;
+                            float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                            float y2 = plot.ToPixels(value) + markerSize / 2f;
                             layout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                             if (pointSeries.LabelVisible)
                             {
@@ -250,12 +250,12 @@ namespace FarPoint.Win.Chart
                         }
                         // Drop lines run from the value scale origin up to the value. They sit on
                         // the nearer depth face, which is the larger of z1 and z2.
-                        if (pointSeries.DropLinesVisible && plot.IsSegmentInside(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
+                        if (pointSeries.DropLinesVisible && plot.IsRangeVisible(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
                         {
-                            float x = plot.ToX((double)xIndex);
-                            float y = plot.ToY(value);
+                            float x = plot.ToDisplayX((double)xIndex);
+                            float y = plot.ToPixels(value);
                             float z = Math.Max(z1, z2);
-                            float baseY = plot.ToY(origin);
+                            float baseY = plot.ToPixels(origin);
                             layout.DropLines[i] = new DropLine(x, y, z, baseY);
                         }
                     }
@@ -358,7 +358,7 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glMatrixMode(5889U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
-            OpenGlNative.glOrtho(0.0, (double)plot.Viewport.Width, 0.0, (double)plot.Viewport.Height, -100.0, 100.0);
+            OpenGlNative.glOrtho(0.0, (double)plot.Bounds.Width, 0.0, (double)plot.Bounds.Height, -100.0, 100.0);
             OpenGlNative.glMatrixMode(5888U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
@@ -370,10 +370,10 @@ namespace FarPoint.Win.Chart
             labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < layout.Count; ++i)
             {
-                BarLabel label = layout.Labels[i];
+                PaddedTextElement label = layout.Labels[i];
                 if (label != null)
                 {
-                    ActualPoint pointIndex = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                    ActualPoint pointIndex = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                     bool isCustomText;
                     string text = ChartHelpers.GetPlotPointText(yPlotArea, pointSeries, pointIndex, out isCustomText);
                     labelRenderer.DrawBoxLabel(label, text, this.styles, pointSeries, seriesIndex, pointIndex, this.pickMode, isCustomText);
@@ -395,13 +395,13 @@ namespace FarPoint.Win.Chart
             StackedPointLayout layout = new StackedPointLayout(stackedPointSeries.Series.Count);
             bool percent = stackedPointSeries.Percent;
             float gapDepth = stackedPointSeries.GapDepth;
-            float z1 = plot.ToDepth((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDepth((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            bool usesPointMap = plot.Categories.UsesPointMap;
+            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            bool usesPointMap = plot.Scale.UseDateValues;
             // The totals and offsets arrays are sized from the stacked series' count, or from the
             // map length. Without a point map, each member reuses its own count below, so a member
             // longer than this size would index past the arrays.
-            int count = usesPointMap ? plot.Categories.PointMap.Count : stackedPointSeries.Count;
+            int count = usesPointMap ? plot.Scale.Indexes.Count : stackedPointSeries.Count;
             double[] totals = new double[count];
             double[] offsets = new double[count];
             foreach (PointSeries pointSeries in stackedPointSeries.Series)
@@ -415,7 +415,7 @@ namespace FarPoint.Win.Chart
                     // percent stack of the others.
                     for (int index = 0; index < count; ++index)
                     {
-                        ActualPoint actualPoint = plot.Categories.UsesPointMap ? plot.Categories.PointMap[index] : index;
+                        ActualPoint actualPoint = plot.Scale.UseDateValues ? plot.Scale.Indexes[index] : index;
                         if (actualPoint != -1 && actualPoint < pointSeries.Count)
                         {
                             double value = pointSeries.Values[actualPoint];
@@ -426,7 +426,7 @@ namespace FarPoint.Win.Chart
                 }
             }
             // Count is reset here because the totals loop left it at the last member's length.
-            count = usesPointMap ? plot.Categories.PointMap.Count : stackedPointSeries.Count;
+            count = usesPointMap ? plot.Scale.Indexes.Count : stackedPointSeries.Count;
             bool multipleSeries = stackedPointSeries == null ? yPlotArea.Series.Count > 1 && !yPlotArea.VaryColorMultiSeries : stackedPointSeries.Series.Count > 1 && !yPlotArea.VaryColorMultiSeries;
             for (int memberIndex = 0; memberIndex < stackedPointSeries.Series.Count; ++memberIndex)
             {
@@ -434,7 +434,7 @@ namespace FarPoint.Win.Chart
                 if (!usesPointMap)
                     count = s.Count;
 
-                int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Categories, s);
+                int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, s);
 
                 List<double> categoryValues = usesPointMap ? new List<double>() : null;
                 if (usesPointMap)
@@ -450,7 +450,7 @@ namespace FarPoint.Win.Chart
                 {
                     for (ActualPoint i = 0; i < count; ++i)
                     {
-                        ActualPoint actualPoint = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                        ActualPoint actualPoint = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                         if (actualPoint != -1 && actualPoint < s.Count)
                         {
                             double value = s.Values[actualPoint];
@@ -477,13 +477,13 @@ namespace FarPoint.Win.Chart
                                     }
                                 }
 
-                                if (plot.IsPointInside(xIndex, top, seriesIndex))
+                                if (plot.IsPointVisible(xIndex, top, seriesIndex))
                                 {
                                     float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolvePointMarker(s, memberIndex, actualPoint, multipleSeries));
-                                    float x1 = plot.ToX((double)xIndex) - markerSize / 2f;
-                                    float y1 = plot.ToY(top) - markerSize / 2f;
-                                    float x2 = plot.ToX((double)xIndex) + markerSize / 2f;
-                                    float y2 = plot.ToY(top) + markerSize / 2f;
+                                    float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                                    float y1 = plot.ToPixels(top) - markerSize / 2f;
+                                    float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                                    float y2 = plot.ToPixels(top) + markerSize / 2f;
                                     seriesLayout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                                     if (s.LabelVisible)
                                     {
@@ -508,12 +508,12 @@ namespace FarPoint.Win.Chart
                                 // A stacked drop line runs from the previous member's top (bottom)
                                 // to this member's top, so each member draws only its own step.
                                 // Bottom is normalized before the inside test and the projection.
-                                if (s.DropLinesVisible && plot.IsSegmentInside(xIndex, plot.NormalizeValue(bottom), seriesIndex, xIndex, top, seriesIndex))
+                                if (s.DropLinesVisible && plot.IsRangeVisible(xIndex, plot.ClampY(bottom), seriesIndex, xIndex, top, seriesIndex))
                                 {
-                                    float x = plot.ToX((double)xIndex);
-                                    float y = plot.ToY(top);
+                                    float x = plot.ToDisplayX((double)xIndex);
+                                    float y = plot.ToPixels(top);
                                     float z = Math.Max(z1, z2);
-                                    float baseY = plot.ToY(plot.NormalizeValue(bottom));
+                                    float baseY = plot.ToPixels(plot.ClampY(bottom));
                                     seriesLayout.DropLines[i] = new DropLine(x, y, z, baseY);
                                 }
                                 // The offset grows only after a finite, visible value has been
@@ -636,7 +636,7 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glMatrixMode(5889U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
-            OpenGlNative.glOrtho(0.0, (double)plot.Viewport.Width, 0.0, (double)plot.Viewport.Height, -100.0, 100.0);
+            OpenGlNative.glOrtho(0.0, (double)plot.Bounds.Width, 0.0, (double)plot.Bounds.Height, -100.0, 100.0);
             OpenGlNative.glMatrixMode(5888U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
@@ -654,10 +654,10 @@ namespace FarPoint.Win.Chart
                     labelRenderer.FontScale = this.scaleFactor;
                     for (int i = 0; i < seriesLayout.Count; ++i)
                     {
-                        BarLabel label = seriesLayout.Labels[i];
+                        PaddedTextElement label = seriesLayout.Labels[i];
                         if (label != null)
                         {
-                            ActualPoint pointIndex = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                            ActualPoint pointIndex = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                             bool isCustomText;
                             string text = ChartHelpers.GetPlotPointText(yPlotArea, pointSeries, pointIndex, out isCustomText);
                             labelRenderer.DrawBoxLabel(label, text, this.styles, pointSeries, memberIndex, pointIndex, this.pickMode, isCustomText);
@@ -677,8 +677,8 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private LineLayout ComputeLineLayout(PlotContext2 plot, YPlotArea yPlotArea, LineSeries lineSeries, int seriesIndex)
         {
-            bool usesPointMap = plot.Categories.UsesPointMap;
-            int count = usesPointMap ? plot.Categories.PointMap.Count : lineSeries.Count;
+            bool usesPointMap = plot.Scale.UseDateValues;
+            int count = usesPointMap ? plot.Scale.Indexes.Count : lineSeries.Count;
             bool multipleSeries = yPlotArea.Series.Count > 1 && !yPlotArea.VaryColorMultiSeries;
             // Holds the x slot of the last finite point. The segment start uses it when a point
             // map is in use, because mapped x slots need not be consecutive.
@@ -686,17 +686,17 @@ namespace FarPoint.Win.Chart
             LineLayout layout = new LineLayout(count);
             bool smoothedLine = lineSeries.SmoothedLine;
             float gapDepth = lineSeries.GapDepth;
-            float z1 = plot.ToDepth((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDepth((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            double origin = plot.ValueScale.Origin;
+            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            double origin = plot.AxisRange.Position;
             // Holds the raw value of the previous in-range point, including non-finite ones. A NaN
             // therefore breaks the line at the next point, rather than joining across the gap.
             double previousValue = 0.0;
             int[] pointsArray = null;
             // Spline segments are built once for the whole series. pointsArray maps a data point
             // index to its spline index when filtering produced one.
-            SplineSegment[] splines = smoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(lineSeries.Values, plot.Categories, lineSeries.Count, out pointsArray) : null;
-            int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Categories, lineSeries);
+            ChartHelpers.SplineSegment[] splines = smoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(lineSeries.Values, plot.Scale, lineSeries.Count, out pointsArray) : null;
+            int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, lineSeries);
             List<double> categoryValues = usesPointMap ? new List<double>() : null;
             if (usesPointMap)
             {
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Chart
 
             for (int i = 0; i < count; ++i)
             {
-                ActualPoint actualPoint = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                ActualPoint actualPoint = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                 if (actualPoint != -1 && actualPoint < lineSeries.Count)
                 {
                     double value = lineSeries.Values[actualPoint];
@@ -728,13 +728,13 @@ namespace FarPoint.Win.Chart
 
                         // A segment needs a finite predecessor, and the whole span from the
                         // previous slot to this one must lie inside the plot.
-                        if (i > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsSegmentInside(xIndex - 1, previousValue, seriesIndex, xIndex, value, seriesIndex))
+                        if (i > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsRangeVisible(xIndex - 1, previousValue, seriesIndex, xIndex, value, seriesIndex))
                         {
                             // Without a point map the previous slot is always xIndex - 1.
-                            float x1 = usesPointMap ? plot.ToX((double)previousX) : plot.ToX((double)(xIndex - 1));
-                            float y1 = plot.ToY(previousValue);
-                            float x2 = plot.ToX((double)xIndex);
-                            float y2 = plot.ToY(value);
+                            float x1 = usesPointMap ? plot.ToDisplayX((double)previousX) : plot.ToDisplayX((double)(xIndex - 1));
+                            float y1 = plot.ToPixels(previousValue);
+                            float x2 = plot.ToDisplayX((double)xIndex);
+                            float y2 = plot.ToPixels(value);
                             if (smoothedLine)
                             {
                                 // A smoothed span is cut into 8 straight pieces. Seven of them end
@@ -746,12 +746,12 @@ namespace FarPoint.Win.Chart
                                     int splineIndex = pointsArray != null ? pointsArray[actualPoint] : actualPoint;
                                     // Step k lies at (k + 1) / 8 of the way along x. For example,
                                     // from slot 3 to slot 5 the first sample is at x = 3.25.
-                                    float x3 = usesPointMap ? plot.ToX((double)previousX + (double)(step + 1) * ((double)xIndex - (double)previousX) / 8.0) : plot.ToX((double)(xIndex - 1) + (double)(step + 1) / 8.0);
+                                    float x3 = usesPointMap ? plot.ToDisplayX((double)previousX + (double)(step + 1) * ((double)xIndex - (double)previousX) / 8.0) : plot.ToDisplayX((double)(xIndex - 1) + (double)(step + 1) / 8.0);
                                     // The spline before this point is evaluated at its own
                                     // parameter, spline index - 1 plus the fraction. The data
                                     // point index must therefore be at least 1 here. That holds
                                     // because i > 0 is checked above.
-                                    float y3 = plot.ToY(splines[splineIndex - 1].Evaluate((double)(splineIndex - 1) + (double)(step + 1) / 8.0));
+                                    float y3 = plot.ToPixels(splines[splineIndex - 1].Evaluate((double)(splineIndex - 1) + (double)(step + 1) / 8.0));
                                     // A piece with any non-finite end is left null. The chain
                                     // still advances, so later pieces start from the sample point.
                                     if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(x3) && ChartHelpers.IsFiniteValue(y3))
@@ -768,13 +768,13 @@ namespace FarPoint.Win.Chart
                                 layout.Segments[i].Curves[0] = new BezierCurve(x1, y1, z1, x2, y2, z2);
                             }
                         }
-                        if (plot.IsPointInside(xIndex, value, seriesIndex))
+                        if (plot.IsPointVisible(xIndex, value, seriesIndex))
                         {
                             float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolveLinePointMarker(lineSeries, seriesIndex, actualPoint, true, multipleSeries));
-                            float x1 = plot.ToX((double)xIndex) - markerSize / 2f;
-                            float y1 = plot.ToY(value) - markerSize / 2f;
-                            float x2 = plot.ToX((double)xIndex) + markerSize / 2f;
-                            float y2 = plot.ToY(value) + markerSize / 2f;
+                            float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                            float y1 = plot.ToPixels(value) - markerSize / 2f;
+                            float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                            float y2 = plot.ToPixels(value) + markerSize / 2f;
                             layout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                             if (lineSeries.LabelVisible)
                             {
@@ -796,12 +796,12 @@ namespace FarPoint.Win.Chart
                                 }
                             }
                         }
-                        if (lineSeries.DropLinesVisible && plot.IsSegmentInside(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
+                        if (lineSeries.DropLinesVisible && plot.IsRangeVisible(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
                         {
-                            float x = plot.ToX((double)xIndex);
-                            float y = plot.ToY(value);
+                            float x = plot.ToDisplayX((double)xIndex);
+                            float y = plot.ToPixels(value);
                             float z = Math.Max(z1, z2);
-                            float baseY = plot.ToY(origin);
+                            float baseY = plot.ToPixels(origin);
                             layout.DropLines[i] = new DropLine(x, y, z, baseY);
                         }
                         // Only finite points move previousX. A NaN slot does not pull the next
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Chart
             OpenGlNative.glMatrixMode(5889U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
-            OpenGlNative.glOrtho(0.0, (double)plot.Viewport.Width, 0.0, (double)plot.Viewport.Height, -100.0, 100.0);
+            OpenGlNative.glOrtho(0.0, (double)plot.Bounds.Width, 0.0, (double)plot.Bounds.Height, -100.0, 100.0);
             OpenGlNative.glMatrixMode(5888U);
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
@@ -974,10 +974,10 @@ namespace FarPoint.Win.Chart
             labelRenderer.FontScale = this.scaleFactor;
             for (int i = 0; i < layout.Count; ++i)
             {
-                BarLabel label = layout.Labels[i];
+                PaddedTextElement label = layout.Labels[i];
                 if (label != null)
                 {
-                    ActualPoint pointIndex = plot.Categories.UsesPointMap ? plot.Categories.PointMap[i] : i;
+                    ActualPoint pointIndex = plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i;
                     bool isCustomText;
                     string text = ChartHelpers.GetPlotPointText(yPlotArea, lineSeries, pointIndex, out isCustomText);
                     labelRenderer.DrawBoxLabel(label, text, this.styles, lineSeries, seriesIndex, pointIndex, this.pickMode, isCustomText);

@@ -23,10 +23,10 @@ namespace FarPoint.Win.Chart
 			// Slab half-width in category units is 1/(2*(GapDepth+1)). With GapDepth 0, depthIndex
 			// 2 spans 1.5 to 2.5. With GapDepth 1 it spans 1.75 to 2.25, so a larger gap gives a
 			// thinner slab.
-			float zFront = plot.cvx(depthIndex - 1.0 / (2.0 * (GapDepth + 1.0)));
-			float zBack = plot.cvx(depthIndex + 1.0 / (2.0 * (GapDepth + 1.0)));
-			bool grouped = plot.p_n.avx;
-			int pointCount = (grouped ? plot.p_n.p_j.Count : stackedSeries.Count);
+			float zFront = plot.ToDisplayY(depthIndex - 1.0 / (2.0 * (GapDepth + 1.0)));
+			float zBack = plot.ToDisplayY(depthIndex + 1.0 / (2.0 * (GapDepth + 1.0)));
+			bool grouped = plot.Scale.UseDateValues;
+			int pointCount = (grouped ? plot.Scale.Indexes.Count : stackedSeries.Count);
 			int lastCategory = 0;
 			// totals and baselines are sized from the first pointCount. In the ungrouped case a
 			// series longer than stackedSeries.Count would index past them.
@@ -47,7 +47,7 @@ namespace FarPoint.Win.Chart
 					}
 					for (int j = 0; j < pointCount; j++)
 					{
-						int pointIndex = (plot.p_n.avx ? plot.p_n.p_j[j] : j);
+						int pointIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[j] : j);
 						if (pointIndex == -1 || pointIndex >= lineSeries.Count)
 						{
 							continue;
@@ -64,7 +64,7 @@ namespace FarPoint.Win.Chart
 			}
 			// pointCount was overwritten per series in the first pass, so it is reset before the
 			// build pass.
-			pointCount = (grouped ? plot.p_n.p_j.Count : stackedSeries.Count);
+			pointCount = (grouped ? plot.Scale.Indexes.Count : stackedSeries.Count);
 			for (int k = 0; k < stackedSeries.Series.Count; k++)
 			{
 				LineSeries lineSeries = stackedSeries.Series[k];
@@ -85,10 +85,10 @@ namespace FarPoint.Win.Chart
 					MultiColors = plotArea.Series.Count > 1 && !plotArea.VaryColorMultiSeries;
 				}
 				LineLayout lineLayout = new LineLayout(pointCount);
-				int startIndex = ChartHelpers.GetSeriesStartIndex(plot.p_n, lineSeries);
+				int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, lineSeries);
 				// The layout slot is filled before the visibility check, so the draw and label
 				// passes can index it even for hidden series.
-				layout.p_a[k] = lineLayout;
+				layout.Items[k] = lineLayout;
 				if (!GetSeriesVisible(lineSeries))
 				{
 					continue;
@@ -100,7 +100,7 @@ namespace FarPoint.Win.Chart
 				}
 				for (int l = 0; l < pointCount; l++)
 				{
-					int pointIndex = (plot.p_n.avx ? plot.p_n.p_j[l] : l);
+					int pointIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[l] : l);
 					if (pointIndex == -1 || pointIndex >= lineSeries.Count)
 					{
 						continue;
@@ -132,30 +132,30 @@ namespace FarPoint.Win.Chart
 						// A segment joins this point to the previous stacked top. It needs a
 						// finite previous value and is skipped for the first point, so a gap in
 						// the data breaks the line.
-						if (l > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.m_b(category, previousTop, depthIndex, category, top, depthIndex))
+						if (l > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsRangeVisible(category, previousTop, depthIndex, category, top, depthIndex))
 						{
 							// Grouped points start at the last category actually visited, because
 							// grouped categories need not be consecutive. Ungrouped points start
 							// at category - 1.
-							float startZValue = (grouped ? plot.xgv(lastCategory) : plot.xgv(category - 1));
-							float startYValue = plot.m_l(previousTop);
-							float endXValue = plot.xgv(category);
-							float endYValue = plot.m_l(top);
+							float startZValue = (grouped ? plot.ToDisplayX(lastCategory) : plot.ToDisplayX(category - 1));
+							float startYValue = plot.ToPixels(previousTop);
+							float endXValue = plot.ToDisplayX(category);
+							float endYValue = plot.ToPixels(top);
 							// Segments are stored at the index of their end point, so slot 0 never
 							// holds one. The draw loop starts at 1 for this reason.
-							lineLayout.p_b[l] = new LineSegment2(1, pointIndex);
-							lineLayout.p_b[l].p_a[0] = new BezierCurve(startZValue, startYValue, zFront, endXValue, endYValue, zBack);
+							lineLayout.Segments[l] = new LineSegment2(1, pointIndex);
+							lineLayout.Segments[l].Curves[0] = new BezierCurve(startZValue, startYValue, zFront, endXValue, endYValue, zBack);
 						}
-						if (plot.m_a(category, top, depthIndex))
+						if (plot.IsPointVisible(category, top, depthIndex))
 						{
 							// The marker box is centred on the point, with sides equal to the
 							// resolved marker size, in plot units.
 							float markerSize = ChartHelpers.GetMarkerSize(styles.ResolveLinePointMarker(lineSeries, k, pointIndex, true, MultiColors));
-							float left = plot.xgv(category) - markerSize / 2f;
-							float right = plot.xgv(category) + markerSize / 2f;
-							float lower = plot.m_l(top) - markerSize / 2f;
-							float upper = plot.m_l(top) + markerSize / 2f;
-							lineLayout.p_c[l] = new Arrow2(left, lower, zFront, right, upper, zBack, pointIndex);
+							float left = plot.ToDisplayX(category) - markerSize / 2f;
+							float right = plot.ToDisplayX(category) + markerSize / 2f;
+							float lower = plot.ToPixels(top) - markerSize / 2f;
+							float upper = plot.ToPixels(top) + markerSize / 2f;
+							lineLayout.Markers[l] = new Arrow2(left, lower, zFront, right, upper, zBack, pointIndex);
 							if (lineSeries.LabelVisible)
 							{
 								string text = ChartHelpers.GetPlotPointText(plotArea, lineSeries, pointIndex, out _);
@@ -172,11 +172,11 @@ namespace FarPoint.Win.Chart
 									// the label box follows the rotated axes.
 									if (plotArea.Vertical)
 									{
-										lineLayout.p_e[l] = new PieLabelRight(base.TitleBounds.Size, left, lower, zFront, right, upper, zBack, text, font, lineSeries.LabelTextDirection, lineSeries.LabelRotationAngle, l).GetBounds();
+										lineLayout.Labels[l] = new PieLabelRight(base.TitleBounds.Size, left, lower, zFront, right, upper, zBack, text, font, lineSeries.LabelTextDirection, lineSeries.LabelRotationAngle, l).GetBounds();
 									}
 									else
 									{
-										lineLayout.p_e[l] = new PieLabelRight(base.TitleBounds.Size, lower, left, zFront, upper, right, zBack, text, font, lineSeries.LabelTextDirection, lineSeries.LabelRotationAngle, l).GetBounds();
+										lineLayout.Labels[l] = new PieLabelRight(base.TitleBounds.Size, lower, left, zFront, upper, right, zBack, text, font, lineSeries.LabelTextDirection, lineSeries.LabelRotationAngle, l).GetBounds();
 									}
 									if (scaleFactor != 1f)
 									{
@@ -185,14 +185,14 @@ namespace FarPoint.Win.Chart
 								}
 							}
 						}
-						if (lineSeries.DropLinesVisible && plot.m_b(category, plot.m_d(bottom), depthIndex, category, top, depthIndex))
+						if (lineSeries.DropLinesVisible && plot.IsRangeVisible(category, plot.ClampY(bottom), depthIndex, category, top, depthIndex))
 						{
-							float dropX = plot.xgv(category);
-							float dropTop = plot.m_l(top);
+							float dropX = plot.ToDisplayX(category);
+							float dropTop = plot.ToPixels(top);
 							// Drop lines are placed at the rear z of the slab.
 							float dropZ = Math.Max(zFront, zBack);
-							float dropBase = plot.m_l(plot.m_d(bottom));
-							lineLayout.p_d[l] = new DropLine(dropX, dropTop, dropZ, dropBase);
+							float dropBase = plot.ToPixels(plot.ClampY(bottom));
+							lineLayout.DropLines[l] = new DropLine(dropX, dropTop, dropZ, dropBase);
 						}
 						// previousTop and baselines advance only for finite values. A NaN point
 						// leaves the stack below it unchanged for later series.
@@ -230,17 +230,17 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; i < stackedSeries.Series.Count; i++)
 			{
 				LineSeries series = stackedSeries.Series[i];
-				LineLayout lineLayout = layout.p_a[i];
+				LineLayout lineLayout = layout.Items[i];
 				if (!GetSeriesVisible(series))
 				{
 					continue;
 				}
-				RectangleF bounds = lineLayout.m_a(plotArea.Vertical);
+				RectangleF bounds = lineLayout.GetBounds(plotArea.Vertical);
 				float depth = 0.75f;
 				// The segments are drawn with axis bounds offset by half of a 0.75 depth.
 				// ResetViewport restores the viewport before the markers are drawn.
 				SetAxisBounds(plot, 0f, depth / 2f, 0f);
-				int count = lineLayout.p_a;
+				int count = lineLayout.Count;
 				bool MultiColors = false;
 				if (stackedSeries != null)
 				{
@@ -252,23 +252,23 @@ namespace FarPoint.Win.Chart
 				}
 				for (int j = 1; j < count; j++)
 				{
-					LineSegment2 segment = lineLayout.p_b[j];
+					LineSegment2 segment = lineLayout.Segments[j];
 					if (segment == null)
 					{
 						continue;
 					}
-					int pointIndex = ((SeriesPointBase)segment).p_a;
-					for (int k = 0; k < segment.p_a.Length; k++)
+					int pointIndex = ((SeriesPointBase)segment).PointIndex;
+					for (int k = 0; k < segment.Curves.Length; k++)
 					{
-						BezierCurve curve = segment.p_a[k];
+						BezierCurve curve = segment.Curves[k];
 						if (curve != null)
 						{
-							float x1 = curve.p_a;
-							float y1 = curve.p_b;
-							float z1 = curve.p_c;
-							float x2 = curve.p_d;
-							float y2 = curve.p_e;
-							float z2 = curve.p_f;
+							float x1 = curve.X1;
+							float y1 = curve.Y1;
+							float z1 = curve.Z1;
+							float x2 = curve.X2;
+							float y2 = curve.Y2;
+							float z2 = curve.Z2;
 							Line line = styles.ResolveLineBorderDefault(series, i, pointIndex, true);
 							Fill fill = styles.ResolveLineFill(series, i, pointIndex, MultiColors);
 							// The end-cap flags close the ribbon only at the series ends. Point 1
@@ -290,7 +290,7 @@ namespace FarPoint.Win.Chart
 								pickIdMap.Add(pickCounter, pickIdBits);
 								// The colour is derived from the counter. pickIdMap maps the
 								// counter back to the full id bits.
-								Color color = m_kk(pickCounter);
+								Color color = GetPickColor(pickCounter);
 								pickIdBits = previousBits;
 								if (plotArea.Vertical)
 								{
@@ -317,16 +317,16 @@ namespace FarPoint.Win.Chart
 				ResetViewport();
 				for (int l = 0; l < count; l++)
 				{
-					Arrow2 markerBox = lineLayout.p_c[l];
+					Arrow2 markerBox = lineLayout.Markers[l];
 					if (markerBox != null)
 					{
-						float x1 = markerBox.p_b;
-						float y1 = markerBox.p_c;
-						float z1 = markerBox.p_d;
-						float x2 = markerBox.p_e;
-						float y2 = markerBox.p_f;
-						float z2 = markerBox.p_g;
-						int pointIndex = markerBox.p_a;
+						float x1 = markerBox.X1;
+						float y1 = markerBox.Y1;
+						float z1 = markerBox.Z1;
+						float x2 = markerBox.X2;
+						float y2 = markerBox.Y2;
+						float z2 = markerBox.Z2;
+						int pointIndex = markerBox.PointIndex;
 						Line line = styles.ResolveLinePointBorder(series, i, pointIndex, MultiColors);
 						Fill fill = styles.ResolveLinePointFill(series, i, pointIndex, MultiColors);
 						Marker marker = styles.ResolveLinePointMarker(series, i, pointIndex, true, MultiColors);
@@ -337,7 +337,7 @@ namespace FarPoint.Win.Chart
 							pickIdBits |= PickIdFlag | ((ulong)i << 20);
 							pickIdBits |= (uint)l;
 							pickIdMap.Add(pickCounter, pickIdBits);
-							Color color = m_kk(pickCounter);
+							Color color = GetPickColor(pickCounter);
 							pickIdBits = previousBits;
 							if (plotArea.Vertical)
 							{
@@ -373,13 +373,13 @@ namespace FarPoint.Win.Chart
 				SetDefaultBounds(plot);
 				for (int m = 0; m < count; m++)
 				{
-					DropLine drop = lineLayout.p_d[m];
+					DropLine drop = lineLayout.DropLines[m];
 					if (drop != null)
 					{
-						float x = drop.p_a;
-						float top = drop.p_b;
-						float z = drop.p_c;
-						float bottom = drop.p_d;
+						float x = drop.X;
+						float top = drop.Y;
+						float z = drop.Z;
+						float bottom = drop.BaseY;
 						if (plotArea.Vertical)
 						{
 							ChartRenderer2.DrawLine3D(x, bottom, z, x, top, z, dropLine);
@@ -412,7 +412,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glLoadIdentity();
 			// An orthographic projection in pixel units of the plot rectangle. The labels are flat
 			// 2D boxes.
-			OpenGlNative.glOrtho(0.0, plot.p_f.Width, 0.0, plot.p_f.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, plot.Bounds.Width, 0.0, plot.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -426,17 +426,17 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; i < stackedSeries.Series.Count; i++)
 			{
 				LineSeries lineSeries = stackedSeries.Series[i];
-				LineLayout lineLayout = layout.p_a[i];
+				LineLayout lineLayout = layout.Items[i];
 				SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
 				labelRenderer.FontScale = scaleFactor;
-				for (int j = 0; j < lineLayout.p_a; j++)
+				for (int j = 0; j < lineLayout.Count; j++)
 				{
-					BarLabel label = lineLayout.p_e[j];
+					PaddedTextElement label = lineLayout.Labels[j];
 					if (label != null)
 					{
 						// The label slot j is mapped back to the series point index in the same
 						// way as in the build pass.
-						int seriesIndex = (plot.p_n.avx ? plot.p_n.p_j[j] : j);
+						int seriesIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[j] : j);
 						string text = ChartHelpers.GetPlotPointText(plotArea, lineSeries, seriesIndex, out var SwapAxes);
 						labelRenderer.DrawBoxLabel(label, text, styles, lineSeries, i, seriesIndex, pickMode, SwapAxes);
 					}
@@ -454,23 +454,23 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private AreaSeriesLayout BuildAreaLayout(PlotContext2 plot, YPlotArea plotArea, AreaSeries series, int depthIndex)
 		{
-			bool grouped = plot.p_n.avx;
-			int pointCount = (grouped ? plot.p_n.p_j.Count : series.Count);
+			bool grouped = plot.Scale.UseDateValues;
+			int pointCount = (grouped ? plot.Scale.Indexes.Count : series.Count);
 			int lastCategory = 0;
 			AreaSeriesLayout layout = new AreaSeriesLayout(pointCount);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(plot.p_n, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, series);
 			bool smoothedLine = series.SmoothedLine;
 			float gapDepth = series.GapDepth;
-			float zFront = plot.cvx(depthIndex - 1.0 / (2.0 * (gapDepth + 1.0)));
-			float zBack = plot.cvx(depthIndex + 1.0 / (2.0 * (gapDepth + 1.0)));
+			float zFront = plot.ToDisplayY(depthIndex - 1.0 / (2.0 * (gapDepth + 1.0)));
+			float zBack = plot.ToDisplayY(depthIndex + 1.0 / (2.0 * (gapDepth + 1.0)));
 			// AutoOrigin takes the origin from the plot context. Otherwise series.Origin is used
 			// as the area base.
-			double origin = (series.AutoOrigin ? plot.p_r.p_f : series.Origin);
+			double origin = (series.AutoOrigin ? plot.AxisRange.Position : series.Origin);
 			double previousValue = 0.0;
 			int[] segmentMap = null;
 			// segmentMap translates a point index into a spline segment index when points are
 			// filtered out. Without it the point index is used directly.
-			ChartHelpers.SplineSegment[] segments = (smoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, plot.p_n, series.Count, out segmentMap) : null);
+			ChartHelpers.SplineSegment[] segments = (smoothedLine ? ChartHelpers.BuildSplineSegmentsFiltered(series.Values, plot.Scale, series.Count, out segmentMap) : null);
 			List<double> GroupCategory = (grouped ? new List<double>() : null);
 			if (grouped)
 			{
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Chart
 			}
 			for (int i = 0; i < pointCount; i++)
 			{
-				int pointIndex = (plot.p_n.avx ? plot.p_n.p_j[i] : i);
+				int pointIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i);
 				if (pointIndex == -1 || pointIndex >= series.Count)
 				{
 					continue;
@@ -501,52 +501,52 @@ namespace FarPoint.Win.Chart
 					// The visibility test spans the whole box from the lower to the higher of the
 					// two values and the origin, so a ribbon that crosses the origin is still
 					// kept.
-					if (i > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.m_b(category - 1, Math.Min(value, Math.Min(previousValue, origin)), depthIndex, category, Math.Max(value, Math.Max(previousValue, origin)), depthIndex))
+					if (i > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsRangeVisible(category - 1, Math.Min(value, Math.Min(previousValue, origin)), depthIndex, category, Math.Max(value, Math.Max(previousValue, origin)), depthIndex))
 					{
-						float startX = (grouped ? plot.xgv(lastCategory) : plot.xgv(category - 1));
-						float startYValue = plot.m_l(previousValue);
-						float endX = plot.xgv(category);
-						float endYValue = plot.m_l(value);
-						float baseStartY = plot.m_l(origin);
-						float baseEndY = plot.m_l(origin);
+						float startX = (grouped ? plot.ToDisplayX(lastCategory) : plot.ToDisplayX(category - 1));
+						float startYValue = plot.ToPixels(previousValue);
+						float endX = plot.ToDisplayX(category);
+						float endYValue = plot.ToPixels(value);
+						float baseStartY = plot.ToPixels(origin);
+						float baseEndY = plot.ToPixels(origin);
 						if (smoothedLine)
 						{
 							int segmentIndex = ((segmentMap != null) ? segmentMap[pointIndex] : pointIndex);
-							layout.p_b[i] = new AreaSegmentGroup(8, pointIndex);
+							layout.Segments[i] = new AreaSegmentGroup(8, pointIndex);
 							// Steps 1 to 7 evaluate the spline at fractions 1/8 to 7/8 of the
 							// interval. Step 8 ends exactly on the data point, so rounding in the
 							// spline cannot leave a gap. Example: for segmentIndex 3 the samples
 							// run from 2.125 to 2.875.
 							for (int j = 0; j < 7; j++)
 							{
-								float stepX = (grouped ? plot.xgv(lastCategory + (j + 1) * (double)(category - lastCategory) / 8.0) : plot.xgv(category - 1 + (j + 1) / 8.0));
-								float stepY = plot.m_l(segments[segmentIndex - 1].Evaluate(segmentIndex - 1 + (j + 1) / 8.0));
+								float stepX = (grouped ? plot.ToDisplayX(lastCategory + (j + 1) * (double)(category - lastCategory) / 8.0) : plot.ToDisplayX(category - 1 + (j + 1) / 8.0));
+								float stepY = plot.ToPixels(segments[segmentIndex - 1].Evaluate(segmentIndex - 1 + (j + 1) / 8.0));
 								// A sub-step with a non-finite coordinate is left null and is
 								// skipped when drawing. The next step still starts from it.
 								if (ChartHelpers.IsFiniteValue(startX) && ChartHelpers.IsFiniteValue(startYValue) && ChartHelpers.IsFiniteValue(stepX) && ChartHelpers.IsFiniteValue(stepY))
 								{
-									layout.p_b[i].p_a[j] = new AreaSegment2(startX, startYValue, zFront, stepX, stepY, zBack, baseStartY, baseEndY);
+									layout.Segments[i].Segments[j] = new AreaSegment2(startX, startYValue, zFront, stepX, stepY, zBack, baseStartY, baseEndY);
 								}
 								startX = stepX;
 								startYValue = stepY;
 							}
 							if (ChartHelpers.IsFiniteValue(startX) && ChartHelpers.IsFiniteValue(startYValue) && ChartHelpers.IsFiniteValue(endX) && ChartHelpers.IsFiniteValue(endYValue))
 							{
-								layout.p_b[i].p_a[7] = new AreaSegment2(startX, startYValue, zFront, endX, endYValue, zBack, baseStartY, baseEndY);
+								layout.Segments[i].Segments[7] = new AreaSegment2(startX, startYValue, zFront, endX, endYValue, zBack, baseStartY, baseEndY);
 							}
 						}
 						else
 						{
-							layout.p_b[i] = new AreaSegmentGroup(1, pointIndex);
-							layout.p_b[i].p_a[0] = new AreaSegment2(startX, startYValue, zFront, endX, endYValue, zBack, baseStartY, baseEndY);
+							layout.Segments[i] = new AreaSegmentGroup(1, pointIndex);
+							layout.Segments[i].Segments[0] = new AreaSegment2(startX, startYValue, zFront, endX, endYValue, zBack, baseStartY, baseEndY);
 						}
 					}
 					// The label is centred halfway between the value and the origin. It is created
 					// only if both the centre and the full bar pass the plot tests.
-					if (series.LabelVisible && plot.m_a(category, (value + origin) / 2.0, depthIndex) && plot.m_b(category, origin, depthIndex, category, value, depthIndex))
+					if (series.LabelVisible && plot.IsPointVisible(category, (value + origin) / 2.0, depthIndex) && plot.IsRangeVisible(category, origin, depthIndex, category, value, depthIndex))
 					{
-						float xValue = plot.xgv(category);
-						float yValue = plot.m_l((value + origin) / 2.0);
+						float xValue = plot.ToDisplayX(category);
+						float yValue = plot.ToPixels((value + origin) / 2.0);
 						string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out _);
 						if (text.Length > 0)
 						{
@@ -559,11 +559,11 @@ namespace FarPoint.Win.Chart
 							}
 							if (plotArea.Vertical)
 							{
-								layout.p_d[i] = new PieLabelCenter(base.TitleBounds.Size, xValue, yValue, zFront, xValue, yValue, zBack, text, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetBounds();
+								layout.Labels[i] = new PieLabelCenter(base.TitleBounds.Size, xValue, yValue, zFront, xValue, yValue, zBack, text, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetBounds();
 							}
 							else
 							{
-								layout.p_d[i] = new PieLabelCenter(base.TitleBounds.Size, yValue, xValue, zFront, yValue, xValue, zBack, text, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetBounds();
+								layout.Labels[i] = new PieLabelCenter(base.TitleBounds.Size, yValue, xValue, zFront, yValue, xValue, zBack, text, font, series.LabelTextDirection, series.LabelRotationAngle, i).GetBounds();
 							}
 							if (this.scaleFactor != 1f)
 							{
@@ -571,13 +571,13 @@ namespace FarPoint.Win.Chart
 							}
 						}
 					}
-					if (series.DropLinesVisible && plot.m_b(category, origin, depthIndex, category, value, depthIndex))
+					if (series.DropLinesVisible && plot.IsRangeVisible(category, origin, depthIndex, category, value, depthIndex))
 					{
-						float dropX = plot.xgv(category);
-						float dropTop = plot.m_l(value);
+						float dropX = plot.ToDisplayX(category);
+						float dropTop = plot.ToPixels(value);
 						float dropZ = Math.Max(zFront, zBack);
-						float dropBase = plot.m_l(origin);
-						layout.p_c[i] = new DropLine(dropX, dropTop, dropZ, dropBase);
+						float dropBase = plot.ToPixels(origin);
+						layout.DropLines[i] = new DropLine(dropX, dropTop, dropZ, dropBase);
 					}
 				}
 				lastCategory = category;
@@ -593,41 +593,41 @@ namespace FarPoint.Win.Chart
 		private void DrawAreaSeries(PlotContext2 plot, YPlotArea plotArea, AreaSeries series, int depthIndex)
 		{
 			AreaSeriesLayout layout = BuildAreaLayout(plot, plotArea, series, depthIndex);
-			RectangleF bounds = layout.m_a(plotArea.Vertical);
+			RectangleF bounds = layout.GetBounds(plotArea.Vertical);
 			SetDefaultBounds(plot);
-			int count = layout.p_a;
+			int count = layout.Count;
 			for (int i = 1; i < count; i++)
 			{
-				AreaSegmentGroup segmentGroup = layout.p_b[i];
+				AreaSegmentGroup segmentGroup = layout.Segments[i];
 				if (segmentGroup == null)
 				{
 					continue;
 				}
-				for (int j = 0; j < segmentGroup.p_a.Length; j++)
+				for (int j = 0; j < segmentGroup.Segments.Length; j++)
 				{
-					AreaSegment2 segment = segmentGroup.p_a[j];
+					AreaSegment2 segment = segmentGroup.Segments[j];
 					if (segment != null)
 					{
-						float x1 = segment.p_a;
-						float y1 = segment.p_b;
-						float z1 = segment.p_c;
-						float x2 = segment.p_d;
-						float y2 = segment.p_e;
-						float z2 = segment.p_f;
-						float base1 = segment.p_g;
-						float base2 = segment.p_h;
-						int pointIndex = ((SeriesPointBase)segmentGroup).p_a;
+						float x1 = segment.X1;
+						float y1 = segment.Y1;
+						float z1 = segment.Z1;
+						float x2 = segment.X2;
+						float y2 = segment.Y2;
+						float z2 = segment.Z2;
+						float base1 = segment.BaseY1;
+						float base2 = segment.BaseY2;
+						int pointIndex = ((SeriesPointBase)segmentGroup).PointIndex;
 						Line line = styles.ResolveAreaBorder(series, depthIndex, pointIndex);
 						Fill fill = styles.ResolveAreaFill(series, depthIndex, pointIndex);
 						// Only the first sub-step of the first interval gets a start cap. The end
 						// cap goes on the last sub-step at the series end, or before a missing
 						// next segment, so every gap is closed.
 						bool xBegin = pointIndex == 1 && j == 0;
-						bool xEnd = (pointIndex == series.Count - 1 || (i < layout.p_b.Length - 1 && layout.p_b[i + 1] == null)) && j == segmentGroup.p_a.Length - 1;
+						bool xEnd = (pointIndex == series.Count - 1 || (i < layout.Segments.Length - 1 && layout.Segments[i + 1] == null)) && j == segmentGroup.Segments.Length - 1;
 						if (pickMode)
 						{
 							pickCounter++;
-							Color color = m_kk(pickCounter);
+							Color color = GetPickColor(pickCounter);
 							ulong previousBits = pickIdBits;
 							// This id has no series index. The depth index stands in for the
 							// series.
@@ -661,13 +661,13 @@ namespace FarPoint.Win.Chart
 				Line dropLine = styles.ResolveAreaDropLine(series);
 				for (int k = 0; k < count; k++)
 				{
-					DropLine drop = layout.p_c[k];
+					DropLine drop = layout.DropLines[k];
 					if (drop != null)
 					{
-						float x = drop.p_a;
-						float top = drop.p_b;
-						float z = drop.p_c;
-						float bottom = drop.p_d;
+						float x = drop.X;
+						float top = drop.Y;
+						float z = drop.Z;
+						float bottom = drop.BaseY;
 						if (plotArea.Vertical)
 						{
 							ChartRenderer2.DrawLine3D(x, bottom, z, x, top, z, dropLine);
@@ -692,7 +692,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, plot.p_f.Width, 0.0, plot.p_f.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, plot.Bounds.Width, 0.0, plot.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -702,12 +702,12 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glDisable(2896u);
 			SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
 			labelRenderer.FontScale = scaleFactor;
-			for (int i = 0; i < layout.p_a; i++)
+			for (int i = 0; i < layout.Count; i++)
 			{
-				BarLabel label = layout.p_d[i];
+				PaddedTextElement label = layout.Labels[i];
 				if (label != null)
 				{
-					int seriesIndex = (plot.p_n.avx ? plot.p_n.p_j[i] : i);
+					int seriesIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[i] : i);
 					string text = ChartHelpers.GetPlotPointText(plotArea, series, seriesIndex, out var SwapAxes);
 					labelRenderer.DrawBoxLabel(label, text, styles, series, depthIndex, seriesIndex, pickMode, SwapAxes);
 				}
@@ -731,10 +731,10 @@ namespace FarPoint.Win.Chart
 			// cleared after the first series even if that series is hidden.
 			bool firstVisible = true;
 			float gapDepth = stackedSeries.GapDepth;
-			float zFront = plot.cvx(depthIndex - 1.0 / (2.0 * (gapDepth + 1.0)));
-			float zBack = plot.cvx(depthIndex + 1.0 / (2.0 * (gapDepth + 1.0)));
-			bool grouped = plot.p_n.avx;
-			int pointCount = (grouped ? plot.p_n.p_j.Count : stackedSeries.Count);
+			float zFront = plot.ToDisplayY(depthIndex - 1.0 / (2.0 * (gapDepth + 1.0)));
+			float zBack = plot.ToDisplayY(depthIndex + 1.0 / (2.0 * (gapDepth + 1.0)));
+			bool grouped = plot.Scale.UseDateValues;
+			int pointCount = (grouped ? plot.Scale.Indexes.Count : stackedSeries.Count);
 			int lastCategory = 0;
 			double[] totals = new double[pointCount];
 			double[] baselines = new double[pointCount];
@@ -752,7 +752,7 @@ namespace FarPoint.Win.Chart
 					}
 					for (int j = 0; j < pointCount; j++)
 					{
-						int pointIndex = (plot.p_n.avx ? plot.p_n.p_j[j] : j);
+						int pointIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[j] : j);
 						if (pointIndex == -1 || pointIndex >= areaSeries.Count)
 						{
 							continue;
@@ -765,13 +765,13 @@ namespace FarPoint.Win.Chart
 					}
 				}
 			}
-			pointCount = (grouped ? plot.p_n.p_j.Count : stackedSeries.Count);
+			pointCount = (grouped ? plot.Scale.Indexes.Count : stackedSeries.Count);
 			for (int k = 0; k < stackedSeries.Series.Count; k++)
 			{
 				AreaSeries areaSeries = stackedSeries.Series[k];
 				// In the grouped case pointCount is re-read for every series. Ungrouped, it is
 				// replaced by the series own count just below.
-				pointCount = (grouped ? plot.p_n.p_j.Count : pointCount);
+				pointCount = (grouped ? plot.Scale.Indexes.Count : pointCount);
 				List<double> GroupCategory = (grouped ? new List<double>() : null);
 				if (grouped)
 				{
@@ -782,15 +782,15 @@ namespace FarPoint.Win.Chart
 					pointCount = areaSeries.Count;
 				}
 				AreaSeriesLayout areaLayout = new AreaSeriesLayout(pointCount);
-				int startIndex = ChartHelpers.GetSeriesStartIndex(plot.p_n, areaSeries);
-				layout.p_a.Add(areaLayout);
+				int startIndex = ChartHelpers.GetSeriesStartIndex(plot.Scale, areaSeries);
+				layout.Items.Add(areaLayout);
 				if (!GetSeriesVisible(areaSeries))
 				{
 					continue;
 				}
 				for (int l = 0; l < pointCount; l++)
 				{
-					int pointIndex = (plot.p_n.avx ? plot.p_n.p_j[l] : l);
+					int pointIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[l] : l);
 					if (pointIndex == -1 || pointIndex >= areaSeries.Count)
 					{
 						continue;
@@ -818,23 +818,23 @@ namespace FarPoint.Win.Chart
 						// Both the top and the base edges, at the start and at the end, go into
 						// the visibility box. This way a band is dropped only when it lies fully
 						// outside.
-						if (l > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.m_b(category - 1, Math.Min(Math.Min(Math.Min(previousTop, top), firstVisible ? plot.m_d(previousBottom) : previousBottom), firstVisible ? plot.m_d(bottom) : bottom), depthIndex, category, Math.Max(Math.Max(Math.Max(previousTop, top), firstVisible ? plot.m_d(previousBottom) : previousBottom), firstVisible ? plot.m_d(bottom) : bottom), depthIndex))
+						if (l > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsRangeVisible(category - 1, Math.Min(Math.Min(Math.Min(previousTop, top), firstVisible ? plot.ClampY(previousBottom) : previousBottom), firstVisible ? plot.ClampY(bottom) : bottom), depthIndex, category, Math.Max(Math.Max(Math.Max(previousTop, top), firstVisible ? plot.ClampY(previousBottom) : previousBottom), firstVisible ? plot.ClampY(bottom) : bottom), depthIndex))
 						{
-							float startZValue = (grouped ? plot.xgv(lastCategory) : plot.xgv(category - 1));
-							float startYValue = plot.m_l(previousTop);
-							float endZValue = plot.xgv(category);
-							float endYValue = plot.m_l(top);
-							float baseStartY = plot.m_l(firstVisible ? plot.m_d(previousBottom) : previousBottom);
-							float baseEndY = plot.m_l(firstVisible ? plot.m_d(bottom) : bottom);
-							areaLayout.p_b[l] = new AreaSegmentGroup(1, pointIndex);
-							areaLayout.p_b[l].p_a[0] = new AreaSegment2(startZValue, startYValue, zFront, endZValue, endYValue, zBack, baseStartY, baseEndY);
+							float startZValue = (grouped ? plot.ToDisplayX(lastCategory) : plot.ToDisplayX(category - 1));
+							float startYValue = plot.ToPixels(previousTop);
+							float endZValue = plot.ToDisplayX(category);
+							float endYValue = plot.ToPixels(top);
+							float baseStartY = plot.ToPixels(firstVisible ? plot.ClampY(previousBottom) : previousBottom);
+							float baseEndY = plot.ToPixels(firstVisible ? plot.ClampY(bottom) : bottom);
+							areaLayout.Segments[l] = new AreaSegmentGroup(1, pointIndex);
+							areaLayout.Segments[l].Segments[0] = new AreaSegment2(startZValue, startYValue, zFront, endZValue, endYValue, zBack, baseStartY, baseEndY);
 						}
 						// The label sits at the middle of this series band, which is (top +
 						// bottom) / 2 in value space.
-						if (areaSeries.LabelVisible && plot.m_a(category, (top + bottom) / 2.0, depthIndex))
+						if (areaSeries.LabelVisible && plot.IsPointVisible(category, (top + bottom) / 2.0, depthIndex))
 						{
-							float xValue = plot.xgv(category);
-							float yValue = plot.m_l((top + bottom) / 2.0);
+							float xValue = plot.ToDisplayX(category);
+							float yValue = plot.ToPixels((top + bottom) / 2.0);
 							string text = ChartHelpers.GetPlotPointText(plotArea, areaSeries, pointIndex, out _);
 							if (text.Length > 0)
 							{
@@ -845,11 +845,11 @@ namespace FarPoint.Win.Chart
 								}
 								if (plotArea.Vertical)
 								{
-									areaLayout.p_d[l] = new PieLabelCenter(base.TitleBounds.Size, xValue, yValue, zFront, xValue, yValue, zBack, text, font, areaSeries.LabelTextDirection, areaSeries.LabelRotationAngle, l).GetBounds();
+									areaLayout.Labels[l] = new PieLabelCenter(base.TitleBounds.Size, xValue, yValue, zFront, xValue, yValue, zBack, text, font, areaSeries.LabelTextDirection, areaSeries.LabelRotationAngle, l).GetBounds();
 								}
 								else
 								{
-									areaLayout.p_d[l] = new PieLabelCenter(base.TitleBounds.Size, yValue, xValue, zFront, yValue, xValue, zBack, text, font, areaSeries.LabelTextDirection, areaSeries.LabelRotationAngle, l).GetBounds();
+									areaLayout.Labels[l] = new PieLabelCenter(base.TitleBounds.Size, yValue, xValue, zFront, yValue, xValue, zBack, text, font, areaSeries.LabelTextDirection, areaSeries.LabelRotationAngle, l).GetBounds();
 								}
 								if (this.scaleFactor != 1f)
 								{
@@ -857,13 +857,13 @@ namespace FarPoint.Win.Chart
 								}
 							}
 						}
-						if (areaSeries.DropLinesVisible && plot.m_b(category, firstVisible ? plot.m_d(bottom) : bottom, depthIndex, category, top, depthIndex))
+						if (areaSeries.DropLinesVisible && plot.IsRangeVisible(category, firstVisible ? plot.ClampY(bottom) : bottom, depthIndex, category, top, depthIndex))
 						{
-							float dropX = plot.xgv(category);
-							float dropTop = plot.m_l(top);
+							float dropX = plot.ToDisplayX(category);
+							float dropTop = plot.ToPixels(top);
 							float dropZ = Math.Max(zFront, zBack);
-							float dropBase = plot.m_l(firstVisible ? plot.m_d(bottom) : bottom);
-							areaLayout.p_c[l] = new DropLine(dropX, dropTop, dropZ, dropBase);
+							float dropBase = plot.ToPixels(firstVisible ? plot.ClampY(bottom) : bottom);
+							areaLayout.DropLines[l] = new DropLine(dropX, dropTop, dropZ, dropBase);
 						}
 						previousTop = top;
 						previousBottom = bottom;
@@ -897,40 +897,40 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; i < stackedSeries.Series.Count; i++)
 			{
 				AreaSeries series = stackedSeries.Series[i];
-				AreaSeriesLayout areaLayout = layout.p_a[i];
+				AreaSeriesLayout areaLayout = layout.Items[i];
 				if (!GetSeriesVisible(series))
 				{
 					continue;
 				}
-				RectangleF bounds = areaLayout.m_a(plotArea.Vertical);
-				int count = areaLayout.p_a;
+				RectangleF bounds = areaLayout.GetBounds(plotArea.Vertical);
+				int count = areaLayout.Count;
 				for (int j = 1; j < count; j++)
 				{
-					AreaSegmentGroup segmentGroup = areaLayout.p_b[j];
+					AreaSegmentGroup segmentGroup = areaLayout.Segments[j];
 					if (segmentGroup == null)
 					{
 						continue;
 					}
-					int pointIndex = ((SeriesPointBase)segmentGroup).p_a;
+					int pointIndex = ((SeriesPointBase)segmentGroup).PointIndex;
 					Line line = styles.ResolveAreaBorder(series, i, pointIndex);
 					Fill fill = styles.ResolveAreaFill(series, i, pointIndex);
 					// The end caps depend only on the point index, so inner gaps in a stacked area
 					// are left open. Single area series close them.
 					bool xBegin = pointIndex == 1;
 					bool xEnd = pointIndex == series.Count - 1;
-					for (int k = 0; k < segmentGroup.p_a.Length; k++)
+					for (int k = 0; k < segmentGroup.Segments.Length; k++)
 					{
-						AreaSegment2 segment = segmentGroup.p_a[k];
+						AreaSegment2 segment = segmentGroup.Segments[k];
 						if (segment != null)
 						{
-							float x1 = segment.p_a;
-							float y1 = segment.p_b;
-							float z1 = segment.p_c;
-							float base1 = segment.p_g;
-							float x2 = segment.p_d;
-							float y2 = segment.p_e;
-							float z2 = segment.p_f;
-							float base2 = segment.p_h;
+							float x1 = segment.X1;
+							float y1 = segment.Y1;
+							float z1 = segment.Z1;
+							float base1 = segment.BaseY1;
+							float x2 = segment.X2;
+							float y2 = segment.Y2;
+							float z2 = segment.Z2;
+							float base2 = segment.BaseY2;
 							if (pickMode)
 							{
 								pickCounter++;
@@ -938,7 +938,7 @@ namespace FarPoint.Win.Chart
 								pickIdBits |= PickIdFlag | ((ulong)i << 20);
 								pickIdBits |= (uint)pointIndex;
 								pickIdMap.Add(pickCounter, pickIdBits);
-								Color color = m_kk(pickCounter);
+								Color color = GetPickColor(pickCounter);
 								pickIdBits = previousBits;
 								if (plotArea.Vertical)
 								{
@@ -969,13 +969,13 @@ namespace FarPoint.Win.Chart
 				Line dropLine = styles.ResolveAreaDropLine(series);
 				for (int l = 0; l < count; l++)
 				{
-					DropLine drop = areaLayout.p_c[l];
+					DropLine drop = areaLayout.DropLines[l];
 					if (drop != null)
 					{
-						float x = drop.p_a;
-						float top = drop.p_b;
-						float z = drop.p_c;
-						float bottom = drop.p_d;
+						float x = drop.X;
+						float top = drop.Y;
+						float z = drop.Z;
+						float bottom = drop.BaseY;
 						if (plotArea.Vertical)
 						{
 							ChartRenderer2.DrawLine3D(x, bottom, z, x, top, z, dropLine);
@@ -1004,7 +1004,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, plot.p_f.Width, 0.0, plot.p_f.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, plot.Bounds.Width, 0.0, plot.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -1015,15 +1015,15 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; i < stackedSeries.Series.Count; i++)
 			{
 				AreaSeries areaSeries = stackedSeries.Series[i];
-				AreaSeriesLayout areaLayout = layout.p_a[i];
+				AreaSeriesLayout areaLayout = layout.Items[i];
 				SeriesLabelRenderer labelRenderer = new SeriesLabelRenderer(pickMode);
 				labelRenderer.FontScale = scaleFactor;
-				for (int j = 0; j < areaLayout.p_a; j++)
+				for (int j = 0; j < areaLayout.Count; j++)
 				{
-					BarLabel label = areaLayout.p_d[j];
+					PaddedTextElement label = areaLayout.Labels[j];
 					if (label != null)
 					{
-						int seriesIndex = (plot.p_n.avx ? plot.p_n.p_j[j] : j);
+						int seriesIndex = (plot.Scale.UseDateValues ? plot.Scale.Indexes[j] : j);
 						string text = ChartHelpers.GetPlotPointText(plotArea, areaSeries, seriesIndex, out var SwapAxes);
 						labelRenderer.DrawBoxLabel(label, text, styles, areaSeries, i, seriesIndex, pickMode, SwapAxes);
 					}

@@ -12,24 +12,24 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private HighLowCloseGeometry CreateHighLowCloseGeometry(PlotContext2 context, YPlotArea plotArea, HighLowCloseSeries series, int seriesIndex)
 		{
-			bool mapped = context.CategoryMap.HasCategoryMap;
+			bool mapped = context.Scale.UseDateValues;
 			// With a category map, the entry count is the number of mapped categories, and that
 			// count can differ from series.Count.
-			int count = mapped ? context.CategoryMap.CategoryIndices.Count : series.Count;
+			int count = mapped ? context.Scale.Indexes.Count : series.Count;
 			List<double> categoryValues = mapped ? new List<double>() : null;
 			if (mapped)
 			{
 				ChartHelpers.GetCategoryValues(out categoryValues, series);
 			}
 			HighLowCloseGeometry geometry = new HighLowCloseGeometry(count);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
-			float z = context.MapZ((double)seriesIndex);
+			float z = context.ToDisplayY((double)seriesIndex);
 			for (int i = 0; i < count; i++)
 			{
 				// A mapped index of -1, or an index past the series end, marks a category with no
 				// point here. Such entries are left null.
-				int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 				if (pointIndex != -1 && pointIndex < series.Count)
 				{
 					double highValue = series.HighValues[pointIndex];
@@ -55,14 +55,14 @@ namespace FarPoint.Win.Chart
 					// without its high-low line.
 					if (ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.MapX((double)category);
+						float x = context.ToDisplayX((double)category);
 						// The close tick reaches half a slot width to the right of the category
 						// centre. The slot width is 1/(gapWidth+1) category units. For example,
 						// gapWidth 1 gives an offset of 1/(2*2) = 0.25.
-						float xRight = context.MapX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float yHigh = context.MapY(highValue);
-						float yLow = context.MapY(lowValue);
-						float yClose = context.MapY(closeValue);
+						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float yHigh = context.ToPixels(highValue);
+						float yLow = context.ToPixels(lowValue);
+						float yClose = context.ToPixels(closeValue);
 						if (context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
 							geometry.HighLowLines[i] = new BoxPoint(x, yLow, z, x, yHigh, z, pointIndex);
@@ -127,13 +127,13 @@ namespace FarPoint.Win.Chart
 					// The point index is taken from whichever segment exists, because either one
 					// may be null.
 					int pointIndex = (highLow != null) ? highLow.PointIndex : closeTick.PointIndex;
-					FarPoint.Win.Line line = this.styles.ResolveHighLowCloseLine(series, seriesIndex, pointIndex);
+					Line line = this.styles.ResolveHighLowCloseLine(series, seriesIndex, pointIndex);
 					if (this.pickMode)
 					{
 						// Every drawn point takes a new counter value. Its colour is the key in
 						// pickIdMap, so one counter value must never be added twice.
 						this.pickCounter += 1u;
-						Color pickColor = PickIdToColor(this.pickCounter);
+						Color pickColor = GetPickColor(this.pickCounter);
 						ulong savedBits = this.pickIdBits;
 						this.pickIdBits |= PickIdFlag;
 						// Pick id layout: a flag, the series index shifted into bits 40 and up,
@@ -147,9 +147,9 @@ namespace FarPoint.Win.Chart
 						// In pick mode only a SolidLine with a positive width gets drawn. Other
 						// line types leave width at 0, and nothing is drawn for them.
 						float width = 0f;
-						if (line is FarPoint.Win.SolidLine)
+						if (line is SolidLine)
 						{
-							width = (line as FarPoint.Win.SolidLine).Width;
+							width = (line as SolidLine).Width;
 						}
 						if (width > 0f)
 						{
@@ -166,14 +166,14 @@ namespace FarPoint.Win.Chart
 									// The pick stroke is 2 wider than the real line, capped at 3,
 									// so thin lines are easier to hit. A width of 0.5 gives 2.5,
 									// and a width of 2 gives 3.
-									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 								else
 								{
 									// For a horizontal plot area, x and y are swapped when
 									// drawing. The geometry is always built in vertical
 									// coordinates.
-									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 							}
 							if (closeTick != null)
@@ -186,11 +186,11 @@ namespace FarPoint.Win.Chart
 								float z2 = closeTick.Z2;
 								if (vertical)
 								{
-									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 								else
 								{
-									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 							}
 						}
@@ -248,7 +248,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, (double)context.Viewport.Width, 0.0, (double)context.Viewport.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, (double)context.Bounds.Width, 0.0, (double)context.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -260,13 +260,13 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < geometry.Count; i++)
 			{
-				BarLabel label = geometry.Labels[i];
+				PaddedTextElement label = geometry.Labels[i];
 				if (label != null)
 				{
 					// The point index is derived again from i in the same way as in the geometry
 					// builder. This relies on the category map being unchanged between the two
 					// calls.
-					int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+					int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 					string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out bool textFlag);
 					labelRenderer.DrawBoxLabel(label, text, this.styles, series, seriesIndex, pointIndex, this.pickMode, textFlag);
 				}
@@ -282,20 +282,20 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private CandleSeriesModel CreateOhlcGeometry(PlotContext2 context, YPlotArea plotArea, OpenHighLowCloseSeries series, int seriesIndex)
 		{
-			bool mapped = context.CategoryMap.HasCategoryMap;
-			int count = mapped ? context.CategoryMap.CategoryIndices.Count : series.Count;
+			bool mapped = context.Scale.UseDateValues;
+			int count = mapped ? context.Scale.Indexes.Count : series.Count;
 			List<double> categoryValues = mapped ? new List<double>() : null;
 			if (mapped)
 			{
 				ChartHelpers.GetCategoryValues(out categoryValues, series);
 			}
 			CandleSeriesModel geometry = new CandleSeriesModel(count);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
-			float z = context.MapZ((double)seriesIndex);
+			float z = context.ToDisplayY((double)seriesIndex);
 			for (int i = 0; i < count; i++)
 			{
-				int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 				if (pointIndex != -1 && pointIndex < series.Count)
 				{
 					double openValue = series.OpenValues[pointIndex];
@@ -316,13 +316,13 @@ namespace FarPoint.Win.Chart
 					}
 					if (ChartHelpers.IsFiniteValue(openValue) && ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.MapX((double)category);
-						float xLeft = context.MapX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.MapX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float yOpen = context.MapY(openValue);
-						float yHigh = context.MapY(highValue);
-						float yLow = context.MapY(lowValue);
-						float yClose = context.MapY(closeValue);
+						float x = context.ToDisplayX((double)category);
+						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float yOpen = context.ToPixels(openValue);
+						float yHigh = context.ToPixels(highValue);
+						float yLow = context.ToPixels(lowValue);
+						float yClose = context.ToPixels(closeValue);
 						if (context.IsPointVisible(category, openValue, seriesIndex))
 						{
 							geometry.OpenTicks[i] = new BoxPoint(xLeft, yOpen, z, x, yOpen, z, pointIndex);
@@ -379,11 +379,11 @@ namespace FarPoint.Win.Chart
 					int index = (openTick != null) ? openTick.PointIndex : ((highLow != null) ? highLow.PointIndex : closeTick.PointIndex);
 					// Equal open and close count as rising, so they take the up line style.
 					bool rising = series.OpenValues[index] <= series.CloseValues[index];
-					FarPoint.Win.Line line = rising ? this.styles.ResolveOpenHighLowCloseUpLine(series, seriesIndex, index) : this.styles.ResolveOpenHighLowCloseDownLine(series, seriesIndex, index);
+					Line line = rising ? this.styles.ResolveOpenHighLowCloseUpLine(series, seriesIndex, index) : this.styles.ResolveOpenHighLowCloseDownLine(series, seriesIndex, index);
 					if (this.pickMode)
 					{
 						this.pickCounter += 1u;
-						Color pickColor = PickIdToColor(this.pickCounter);
+						Color pickColor = GetPickColor(this.pickCounter);
 						ulong savedBits = this.pickIdBits;
 						this.pickIdBits |= PickIdFlag;
 						this.pickIdBits |= (ulong)seriesIndex << 40;
@@ -391,9 +391,9 @@ namespace FarPoint.Win.Chart
 						this.pickIdMap.Add(this.pickCounter, this.pickIdBits);
 						this.pickIdBits = savedBits;
 						float width = 0f;
-						if (line is FarPoint.Win.SolidLine)
+						if (line is SolidLine)
 						{
-							width = (line as FarPoint.Win.SolidLine).Width;
+							width = (line as SolidLine).Width;
 						}
 						if (width > 0f)
 						{
@@ -407,11 +407,11 @@ namespace FarPoint.Win.Chart
 								float z2 = openTick.Z2;
 								if (plotArea.Vertical)
 								{
-									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 								else
 								{
-									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 							}
 							if (highLow != null)
@@ -424,11 +424,11 @@ namespace FarPoint.Win.Chart
 								float z2 = highLow.Z2;
 								if (plotArea.Vertical)
 								{
-									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 								else
 								{
-									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 							}
 							if (closeTick != null)
@@ -441,11 +441,11 @@ namespace FarPoint.Win.Chart
 								float z2 = closeTick.Z2;
 								if (plotArea.Vertical)
 								{
-									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 								else
 								{
-									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+									ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 								}
 							}
 						}
@@ -514,7 +514,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, (double)context.Viewport.Width, 0.0, (double)context.Viewport.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, (double)context.Bounds.Width, 0.0, (double)context.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -526,10 +526,10 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < geometry.Count; i++)
 			{
-				BarLabel label = geometry.Labels[i];
+				PaddedTextElement label = geometry.Labels[i];
 				if (label != null)
 				{
-					int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+					int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 					string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out bool textFlag);
 					labelRenderer.DrawBoxLabel(label, text, this.styles, series, seriesIndex, pointIndex, this.pickMode, textFlag);
 				}
@@ -545,23 +545,23 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private CandlestickGeometry CreateCandlestickGeometry(PlotContext2 context, YPlotArea plotArea, CandlestickSeries series, int seriesIndex)
 		{
-			bool mapped = context.CategoryMap.HasCategoryMap;
+			bool mapped = context.Scale.UseDateValues;
 			List<double> categoryValues = mapped ? new List<double>() : null;
 			if (mapped)
 			{
 				ChartHelpers.GetCategoryValues(out categoryValues, series);
 			}
-			int count = mapped ? context.CategoryMap.CategoryIndices.Count : series.Count;
+			int count = mapped ? context.Scale.Indexes.Count : series.Count;
 			CandlestickGeometry geometry = new CandlestickGeometry(count);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
 			float gapDepth = series.GapDepth;
-			float z = context.MapZ((double)seriesIndex);
-			float zFront = context.MapZ((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.MapZ((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float z = context.ToDisplayY((double)seriesIndex);
+			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			for (int i = 0; i < count; i++)
 			{
-				int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 				if (pointIndex != -1 && pointIndex < series.Count)
 				{
 					double openValue = series.OpenValues[pointIndex];
@@ -582,13 +582,13 @@ namespace FarPoint.Win.Chart
 					}
 					if (ChartHelpers.IsFiniteValue(openValue) && ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.MapX((double)category);
-						float xLeft = context.MapX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.MapX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float yOpen = context.MapY(openValue);
-						float yHigh = context.MapY(highValue);
-						float yLow = context.MapY(lowValue);
-						float yClose = context.MapY(closeValue);
+						float x = context.ToDisplayX((double)category);
+						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float yOpen = context.ToPixels(openValue);
+						float yHigh = context.ToPixels(highValue);
+						float yLow = context.ToPixels(lowValue);
+						float yClose = context.ToPixels(closeValue);
 						if (context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
 							geometry.Wicks[i] = new BoxPoint(x, yLow, z, x, yHigh, z, pointIndex);
@@ -647,12 +647,12 @@ namespace FarPoint.Win.Chart
 				{
 					int index = (wick != null) ? wick.PointIndex : body.PointIndex;
 					bool rising = series.OpenValues[index] <= series.CloseValues[index];
-					FarPoint.Win.Line line = rising ? this.styles.ResolveCandlestickUpBorder(series, seriesIndex, index) : this.styles.ResolveCandlestickDownBorder(series, seriesIndex, index);
-					FarPoint.Win.Fill fill = rising ? this.styles.ResolveCandlestickUpFill(series, seriesIndex, index) : this.styles.ResolveCandlestickDownFill(series, seriesIndex, index);
+					Line line = rising ? this.styles.ResolveCandlestickUpBorder(series, seriesIndex, index) : this.styles.ResolveCandlestickDownBorder(series, seriesIndex, index);
+					Fill fill = rising ? this.styles.ResolveCandlestickUpFill(series, seriesIndex, index) : this.styles.ResolveCandlestickDownFill(series, seriesIndex, index);
 					if (this.pickMode)
 					{
 						this.pickCounter += 1u;
-						Color pickColor = PickIdToColor(this.pickCounter);
+						Color pickColor = GetPickColor(this.pickCounter);
 						ulong savedBits = this.pickIdBits;
 						this.pickIdBits |= PickIdFlag;
 						this.pickIdBits |= (ulong)seriesIndex << 40;
@@ -660,9 +660,9 @@ namespace FarPoint.Win.Chart
 						this.pickIdMap.Add(this.pickCounter, this.pickIdBits);
 						this.pickIdBits = savedBits;
 						float width = 0f;
-						if (line is FarPoint.Win.SolidLine)
+						if (line is SolidLine)
 						{
-							width = (line as FarPoint.Win.SolidLine).Width;
+							width = (line as SolidLine).Width;
 						}
 						// Unlike the line series, the candle pick pass draws even when the border
 						// width is 0. In that case it uses a stroke width of 2.
@@ -676,11 +676,11 @@ namespace FarPoint.Win.Chart
 							float z2 = wick.Z2;
 							if (plotArea.Vertical)
 							{
-								ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, Math.Min(width + 2f, 3f)));
+								ChartRenderer2.DrawLine3D(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, Math.Min(width + 2f, 3f)));
 							}
 							else
 							{
-								ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+								ChartRenderer2.DrawLine3D(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 							}
 						}
 						if (body != null)
@@ -695,13 +695,13 @@ namespace FarPoint.Win.Chart
 							{
 								// The body is filled with the pick colour, so the whole box can be
 								// picked and not just its outline.
-								ChartRenderer2.DrawFilledBox(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidFill(pickColor));
-								ChartRenderer2.DrawBoxOutline(x1, y1, z1, x2, y2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+								ChartRenderer2.DrawFilledBox(x1, y1, z1, x2, y2, z2, new SolidFill(pickColor));
+								ChartRenderer2.DrawBoxOutline(x1, y1, z1, x2, y2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 							}
 							else
 							{
-								ChartRenderer2.DrawFilledBox(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidFill(pickColor));
-								ChartRenderer2.DrawBoxOutline(y1, x1, z1, y2, x2, z2, new FarPoint.Win.SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
+								ChartRenderer2.DrawFilledBox(y1, x1, z1, y2, x2, z2, new SolidFill(pickColor));
+								ChartRenderer2.DrawBoxOutline(y1, x1, z1, y2, x2, z2, new SolidLine(pickColor, (width + 2f > 3f) ? 3f : (width + 2f)));
 							}
 						}
 					}
@@ -756,7 +756,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, (double)context.Viewport.Width, 0.0, (double)context.Viewport.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, (double)context.Bounds.Width, 0.0, (double)context.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -768,10 +768,10 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < geometry.Count; i++)
 			{
-				BarLabel label = geometry.Labels[i];
+				PaddedTextElement label = geometry.Labels[i];
 				if (label != null)
 				{
-					int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+					int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 					string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out bool textFlag);
 					labelRenderer.DrawBoxLabel(label, text, this.styles, series, seriesIndex, pointIndex, this.pickMode, textFlag);
 				}
@@ -787,14 +787,14 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private ElementCollection CreateHighLowBarGeometry(PlotContext2 context, YPlotArea plotArea, HighLowBarSeries series, int seriesIndex)
 		{
-			bool mapped = context.CategoryMap.HasCategoryMap;
-			int count = mapped ? context.CategoryMap.CategoryIndices.Count : series.Count;
+			bool mapped = context.Scale.UseDateValues;
+			int count = mapped ? context.Scale.Indexes.Count : series.Count;
 			ElementCollection geometry = new ElementCollection(count);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
 			float gapDepth = series.GapDepth;
-			float zFront = context.MapZ((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.MapZ((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			List<double> categoryValues = mapped ? new List<double>() : null;
 			if (mapped)
 			{
@@ -802,7 +802,7 @@ namespace FarPoint.Win.Chart
 			}
 			for (int i = 0; i < count; i++)
 			{
-				int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 				if (pointIndex != -1 && pointIndex < series.Count)
 				{
 					double highValue = series.HighValues[pointIndex];
@@ -823,10 +823,10 @@ namespace FarPoint.Win.Chart
 					// included.
 					if (ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 					{
-						float xLeft = context.MapX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.MapX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float yLow = context.MapY(lowValue);
-						float yHigh = context.MapY(highValue);
+						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float yLow = context.ToPixels(lowValue);
+						float yHigh = context.ToPixels(highValue);
 						geometry.Elements[i] = new ElementBox(xLeft, yLow, zFront, xRight, yHigh, zBack, pointIndex);
 						if (series.LabelVisible)
 						{
@@ -878,14 +878,14 @@ namespace FarPoint.Win.Chart
 					float right = box.Right;
 					float centerY = box.CenterY;
 					int pointIndex = ((SeriesPointBase)box).PointIndex;
-					FarPoint.Win.Line ln = this.styles.ResolveHighLowBarBorder(series, seriesIndex, pointIndex);
-					FarPoint.Win.Fill fl = this.styles.ResolveHighLowBarFill(series, seriesIndex, pointIndex, multiSeries);
-					FarPoint.Win.Bevel topBevel = this.styles.ResolveHighLowBarBottomBevel(series, seriesIndex, pointIndex);
-					FarPoint.Win.Bevel bottomBevel = this.styles.ResolveHighLowBarTopBevel(series, seriesIndex, pointIndex);
+					Line ln = this.styles.ResolveHighLowBarBorder(series, seriesIndex, pointIndex);
+					Fill fl = this.styles.ResolveHighLowBarFill(series, seriesIndex, pointIndex, multiSeries);
+					Bevel topBevel = this.styles.ResolveHighLowBarBottomBevel(series, seriesIndex, pointIndex);
+					Bevel bottomBevel = this.styles.ResolveHighLowBarTopBevel(series, seriesIndex, pointIndex);
 					if (this.pickMode)
 					{
 						this.pickCounter += 1u;
-						Color pickColor = PickIdToColor(this.pickCounter);
+						Color pickColor = GetPickColor(this.pickCounter);
 						ulong savedBits = this.pickIdBits;
 						this.pickIdBits |= PickIdFlag;
 						this.pickIdBits |= (ulong)seriesIndex << 40;
@@ -895,13 +895,13 @@ namespace FarPoint.Win.Chart
 						// The pick pass fills the bar shape only, without an outline.
 						if (plotArea.Vertical)
 						{
-							ChartRenderer2.FillBar(left, top, right, bottom, centerX, centerY, 1f, 0f, barShape, topBevel, bottomBevel, new FarPoint.Win.SolidFill(pickColor));
+							ChartRenderer2.FillBar(left, top, right, bottom, centerX, centerY, 1f, 0f, barShape, topBevel, bottomBevel, new SolidFill(pickColor));
 						}
 						else
 						{
 							// The horizontal path passes top and left first and reorders the
 							// arguments to suit the rotated bar.
-							ChartRenderer2.FillBarShaded(top, left, right, centerX, bottom, centerY, 1f, 0f, barShape, topBevel, bottomBevel, new FarPoint.Win.SolidFill(pickColor));
+							ChartRenderer2.FillBarShaded(top, left, right, centerX, bottom, centerY, 1f, 0f, barShape, topBevel, bottomBevel, new SolidFill(pickColor));
 						}
 					}
 					else if (plotArea.Vertical)
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Chart
 			OpenGlNative.glMatrixMode(5889u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
-			OpenGlNative.glOrtho(0.0, (double)context.Viewport.Width, 0.0, (double)context.Viewport.Height, -100.0, 100.0);
+			OpenGlNative.glOrtho(0.0, (double)context.Bounds.Width, 0.0, (double)context.Bounds.Height, -100.0, 100.0);
 			OpenGlNative.glMatrixMode(5888u);
 			OpenGlNative.glPushMatrix();
 			OpenGlNative.glLoadIdentity();
@@ -940,10 +940,10 @@ namespace FarPoint.Win.Chart
 			labelRenderer.FontScale = this.scaleFactor;
 			for (int i = 0; i < geometry.Count; i++)
 			{
-				BarLabel label = geometry.Items[i];
+				PaddedTextElement label = geometry.Items[i];
 				if (label != null)
 				{
-					int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+					int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 					string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out bool textFlag);
 					labelRenderer.DrawBoxLabel(label, text, this.styles, series, seriesIndex, pointIndex, this.pickMode, textFlag);
 				}
@@ -959,15 +959,15 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		private ElementGroup CreateHighLowAreaGeometry(PlotContext2 context, YPlotArea plotArea, HighLowAreaSeries series, int seriesIndex)
 		{
-			bool mapped = context.CategoryMap.HasCategoryMap;
-			int count = mapped ? context.CategoryMap.CategoryIndices.Count : series.Count;
+			bool mapped = context.Scale.UseDateValues;
+			int count = mapped ? context.Scale.Indexes.Count : series.Count;
 			// The previous values start at zero and are only read once i > 0.
 			int previousCategory = 0;
 			ElementGroup geometry = new ElementGroup(count);
-			int startIndex = ChartHelpers.GetSeriesStartIndex(context.CategoryMap, series);
+			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapDepth = series.GapDepth;
-			float zFront = context.MapZ((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.MapZ((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			double previousHigh = 0.0;
 			double previousLow = 0.0;
 			List<double> categoryValues = mapped ? new List<double>() : null;
@@ -977,7 +977,7 @@ namespace FarPoint.Win.Chart
 			}
 			for (int i = 0; i < count; i++)
 			{
-				int pointIndex = (context.CategoryMap.HasCategoryMap ? context.CategoryMap.CategoryIndices[i] : i);
+				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
 				if (pointIndex != -1 && pointIndex < series.Count)
 				{
 					double highValue = series.HighValues[pointIndex];
@@ -1005,20 +1005,20 @@ namespace FarPoint.Win.Chart
 							// With a category map the previous x comes from the last mapped
 							// category, because mapped categories need not be consecutive. Without
 							// a map the previous point is always one category to the left.
-							float xPrevious = mapped ? context.MapX((double)previousCategory) : context.MapX((double)(category - 1));
-							float yPreviousHigh = context.MapY(previousHigh);
-							float yPreviousLow = context.MapY(previousLow);
-							float x = context.MapX((double)category);
-							float yHigh = context.MapY(highValue);
-							float yLow = context.MapY(lowValue);
+							float xPrevious = mapped ? context.ToDisplayX((double)previousCategory) : context.ToDisplayX((double)(category - 1));
+							float yPreviousHigh = context.ToPixels(previousHigh);
+							float yPreviousLow = context.ToPixels(previousLow);
+							float x = context.ToDisplayX((double)category);
+							float yHigh = context.ToPixels(highValue);
+							float yLow = context.ToPixels(lowValue);
 							geometry.Elements[i] = new AreaSegment3(xPrevious, yPreviousHigh, yPreviousLow, zFront, x, yHigh, yLow, zBack, pointIndex);
 						}
 						// The label is anchored at the midpoint of low and high. It needs both
 						// that midpoint and the whole low-high range to be visible.
 						if (series.LabelVisible && context.IsPointVisible(category, (lowValue + highValue) / 2.0, seriesIndex) && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
-							float labelX = context.MapX((double)category);
-							float labelY = context.MapY((lowValue + highValue) / 2.0);
+							float labelX = context.ToDisplayX((double)category);
+							float labelY = context.ToPixels((lowValue + highValue) / 2.0);
 							bool textFlag;
 							string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out textFlag);
 							if (text.Length > 0)
@@ -1044,12 +1044,12 @@ namespace FarPoint.Win.Chart
 						}
 						if (series.DropLinesVisible && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
-							float dropX = context.MapX((double)category);
-							float dropTop = context.MapY(highValue);
+							float dropX = context.ToDisplayX((double)category);
+							float dropTop = context.ToPixels(highValue);
 							// The drop line sits on whichever z face is larger, so it lies on one
 							// face of the area slab.
 							float dropZ = Math.Max(zFront, zBack);
-							float dropBottom = context.MapY(lowValue);
+							float dropBottom = context.ToPixels(lowValue);
 							geometry.Segments[i] = new DropLine(dropX, dropTop, dropZ, dropBottom);
 						}
 					}

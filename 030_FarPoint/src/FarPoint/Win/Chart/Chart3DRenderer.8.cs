@@ -5,7 +5,6 @@ using FarPoint.Win.Chart;
 #if SILVERLIGHT
 using System.Windows.Controls;
 #elif GTK
-using FarPoint.Gtk.Drawing;
 #else
 using System.Windows.Forms;
 #endif
@@ -33,17 +32,17 @@ namespace FarPoint.Win.Chart
                 if (r0 == null)
                     continue;
                 
-                float fx1 = r0.p_a;
-                float fx2 = r0.p_b;
-                float fx3 = r0.p_c;
-                float x = r0.p_d;
+                float fx1 = r0.X1;
+                float fx2 = r0.YHigh1;
+                float fx3 = r0.YLow1;
+                float x = r0.Z1;
 
-                float fy1 = r0.p_e;
-                float fy2 = r0.p_f;
-                float fy3 = r0.p_g;
-                float y = r0.p_h;
+                float fy1 = r0.X2;
+                float fy2 = r0.YHigh2;
+                float fy3 = r0.YLow2;
+                float y = r0.Z2;
 
-                int j = ((SeriesPointBase)r0).p_a;
+                int j = ((SeriesPointBase)r0).PointIndex;
                 Line line = styles.ResolveHighLowAreaBorder(s, i, j);
                 Fill fill = styles.ResolveHighLowAreaFill(s, i, j);
 
@@ -53,7 +52,7 @@ namespace FarPoint.Win.Chart
                 if (pickMode)
                 {
                     uint _k = ++pickCounter;
-                    Color c = m_kk(_k);
+                    Color c = GetPickColor(_k);
                     ulong hit = pickIdBits;
                     pickIdBits |= Chart3DRenderer.PickIdFlag | ((ulong)i << 40) | ((ulong)j << 20); 
                     pickIdMap.Add(_k, pickIdBits);
@@ -88,10 +87,10 @@ namespace FarPoint.Win.Chart
                     if (p == null)
                         continue;
 
-                    float hx1 = p.p_a;
-                    float hx2 = p.p_b;
-                    float hx3 = p.p_c;
-                    float hx = p.p_d;
+                    float hx1 = p.X;
+                    float hx2 = p.Y;
+                    float hx3 = p.Z;
+                    float hx = p.BaseY;
 
                     if (a.Vertical)
                     {
@@ -118,7 +117,7 @@ namespace FarPoint.Win.Chart
 
             OpenGlNative.glPushMatrix();
             OpenGlNative.glLoadIdentity();
-            OpenGlNative.glOrtho(0, g.p_f.Width, 0, g.p_f.Height, -100, 100);
+            OpenGlNative.glOrtho(0, g.Bounds.Width, 0, g.Bounds.Height, -100, 100);
 
             OpenGlNative.glMatrixMode(5888); //GL_MODELVIEW
 
@@ -132,14 +131,14 @@ namespace FarPoint.Win.Chart
 
             SeriesLabelRenderer u = new SeriesLabelRenderer(pickMode);
 
-            u.p_d = scaleFactor;
+            u.FontScale = scaleFactor;
 
             for (int v = 0; v < p.Count; v++)
             {
-                BarLabel b = p.Items[v];
+                PaddedTextElement b = p.Items[v];
                 if (b != null)
                 {
-                    int j = g.p_n.avx ? g.p_n.p_j[v] : v;
+                    int j = g.Scale.UseDateValues ? g.Scale.Indexes[v] : v;
                     bool z;
                     string str = ChartHelpers.GetPlotPointText(a, s, j, out z);
                     u.DrawBoxLabel(b, str, styles, s, i, j, pickMode, z);
@@ -543,12 +542,12 @@ namespace FarPoint.Win.Chart
             if (max)
                 _max = ChartHelpers.AddHalfOffset(_max, b);
 
-            range.p_b = _min;
-            range.p_c = _max;
-            range.p_d = !axis.Reverse;
-            range.p_e = ChartHelpers.GetTickValues(_min, _max, _major, b);
-            range.p_f = ChartHelpers.GetTickValuesWithHalfShift(_min, _max, _minor, b);
-            range.p_g = ChartHelpers.GetLinearTickValues(_min, _max, _label);
+            range.Minimum = _min;
+            range.Maximum = _max;
+            range.Inverted = !axis.Reverse;
+            range.MajorTickValues = ChartHelpers.GetTickValues(_min, _max, _major, b);
+            range.MinorTickValues = ChartHelpers.GetTickValuesWithHalfShift(_min, _max, _minor, b);
+            range.LabelTickValues = ChartHelpers.GetLinearTickValues(_min, _max, _label);
 
             return range;
         }
@@ -599,7 +598,7 @@ namespace FarPoint.Win.Chart
 
             if (pickMode)
             {
-                Color c = m_kk(pickCounter);
+                Color c = GetPickColor(pickCounter);
                 ChartRenderer2.DrawFilledBox(zx1, zy1, zz1, zx2, zy2, zz2, new SolidFill(c));
                 return;
             }
@@ -755,7 +754,7 @@ namespace FarPoint.Win.Chart
 
             if (pickMode)
             {
-                Color c = m_kk(pickCounter);
+                Color c = GetPickColor(pickCounter);
                 ChartRenderer2.DrawFilledBox(zx1, zy1, zz1, zx2, zy2, zz2, new SolidFill(c));
                 return;
             }
@@ -904,7 +903,7 @@ namespace FarPoint.Win.Chart
             
             if (pickMode)
             {
-                Color c = m_kk(pickCounter);
+                Color c = GetPickColor(pickCounter);
                 ChartRenderer2.DrawFilledBox(zx1, zy1, zz1, zx2, zy2, zz2, new SolidFill(c));
                 return;
             }

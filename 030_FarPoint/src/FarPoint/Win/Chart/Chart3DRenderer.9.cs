@@ -56,11 +56,11 @@ namespace FarPoint.Win.Chart
                 float xEnd;
                 float y;
                 float z;
-                Chart3DRenderer.ComputeValueRulerGeometry(mapper, plotArea, axis, this.Scale, out direction, out xStart, out xEnd, out y, out z);
+                Chart3DRenderer.ComputeValueRulerGeometry(mapper, plotArea, axis, this.scaleFactor, out direction, out xStart, out xEnd, out y, out z);
                 ChartRenderer2.DrawLine3D(xStart, y, z, xEnd, y, z, lineDark);
                 if (axis.MinorTickVisible)
                 {
-                    float minorLength = this.Scale * axis.MinorTickLength;
+                    float minorLength = this.scaleFactor * axis.MinorTickLength;
                     foreach (double current in mapper.PrimaryTicks)
                     {
                         float x  = mapper.ToDisplayX(current);
@@ -71,7 +71,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MajorTickVisible)
                 {
-                    float majorLength = this.Scale * axis.MajorTickLength;
+                    float majorLength = this.scaleFactor * axis.MajorTickLength;
                     foreach (double current2 in mapper.Minimums)
                     {
                         float x  = mapper.ToDisplayX(current2);
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Chart
                 float direction, xOffset, zOffset;
                 AxisLayoutHelper.GetSideWallLayout(plotArea, mapper, axis, out xValue, out direction, out xOffset, out zValue, out zOffset);
                 float x2 = mapper.ToDisplayX(xValue, false);
-                float rulerX = x2 + xOffset + this.Scale * direction * axis.RulerOffset;
+                float rulerX = x2 + xOffset + this.scaleFactor * direction * axis.RulerOffset;
                 float yStart = mapper.ToPixels(0.0, false);
                 float yEnd = mapper.ToPixels(1.0, false);
                 float zBase = mapper.ToDisplayY(zValue, false);
@@ -113,7 +113,7 @@ namespace FarPoint.Win.Chart
                 ChartRenderer2.DrawLine3D(rulerX, yStart, z, rulerX, yEnd, z, lineDark);
                 if (axis.MinorTickVisible)
                 {
-                    float minorLength = this.Scale * axis.MinorTickLength;
+                    float minorLength = this.scaleFactor * axis.MinorTickLength;
                     foreach (double current in mapper.SecondaryTicks)
                     {
                         float y = mapper.ToPixels(current);
@@ -124,7 +124,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MajorTickVisible)
                 {
-                    float majorLength = this.Scale * axis.MajorTickLength;
+                    float majorLength = this.scaleFactor * axis.MajorTickLength;
                     foreach (double current2 in mapper.Maximums)
                     {
                         float y  = mapper.ToPixels(current2);
@@ -150,7 +150,7 @@ namespace FarPoint.Win.Chart
                 ChartRenderer2.DrawLine3D(x, y, zStart, x, y, zEnd, lineDark);
                 if (axis.MinorTickVisible)
                 {
-                    float minorLength = this.Scale * axis.MinorTickLength;
+                    float minorLength = this.scaleFactor * axis.MinorTickLength;
                     foreach (double current in mapper.DepthTicks)
                     {
                         float z = mapper.ToDisplayY(current);
@@ -161,7 +161,7 @@ namespace FarPoint.Win.Chart
                 }
                 if (axis.MajorTickVisible)
                 {
-                    float majorLength = this.Scale * axis.MajorTickLength;
+                    float majorLength = this.scaleFactor * axis.MajorTickLength;
                     foreach (double current2 in mapper.DepthValues)
                     {
                         float z = mapper.ToDisplayY(current2);
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Chart
             float xOffset = isNear ? 0f : (sideWall.Visible ? ((orthoPDExact ? -1f : 1f) * sideWall.Width) : 0f);
             float yOffset = isNear ? (bottomWall.Visible ? (-bottomWall.Width) : 0f) : 0f;
             x = mapper.ToDisplayX(xValue, false) + xOffset;
-            y = mapper.ToPixels(yValue, false) + yOffset + this.Scale * direction * axis.RulerOffset;
+            y = mapper.ToPixels(yValue, false) + yOffset + this.scaleFactor * direction * axis.RulerOffset;
             zStart = mapper.ToDisplayY(0.0, false);
             zEnd = mapper.ToDisplayY(1.0, false);
         }
@@ -379,7 +379,7 @@ namespace FarPoint.Win.Chart
                 label3DRender.FontScale = this.scaleFactor;
                 for (int k = 0; k < series.Count; k++)
                 {
-                    BarLabel labelBoundingBox = layout.Labels[k];
+                    PaddedTextElement labelBoundingBox = layout.Labels[k];
                     if (labelBoundingBox != null)
                     {
                         bool isCustomText;
@@ -442,20 +442,20 @@ namespace FarPoint.Win.Chart
                                 // and not from a stale one.
                                 if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(xNext) && ChartHelpers.IsFiniteValue(yNext))
                                 {
-                                    layout.Segments[k].Parts[l] = new Extent(x1, y1, z1, xNext, yNext, z2);
+                                    layout.Segments[k].Curves[l] = new Extent(x1, y1, z1, xNext, yNext, z2);
                                 }
                                 x1 = xNext;
                                 y1 = yNext;
                             }
                             if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(x2) && ChartHelpers.IsFiniteValue(y2))
                             {
-                                layout.Segments[k].Parts[7] = new Extent(x1, y1, z1, x2, y2, z2);
+                                layout.Segments[k].Curves[7] = new Extent(x1, y1, z1, x2, y2, z2);
                             }
                         }
                         else
                         {
                             layout.Segments[k] = new SegmentGroup(1);
-                            layout.Segments[k].Parts[0] = new Extent(x1, y1, z1, x2, y2, z2);
+                            layout.Segments[k].Curves[0] = new Extent(x1, y1, z1, x2, y2, z2);
                         }
                     }
                     if (mapper.IsWithinBounds(xValue, yValue, seriesIndex))
@@ -511,9 +511,9 @@ namespace FarPoint.Win.Chart
                 {
                     Line lineAreaBorders = this.styles.ResolveXYLineBorderDefault(series, seriesIndex, k, true);
                     Fill fillAreas       = this.styles.ResolveXYLineFill(series, seriesIndex, k, varyColorSingleSeries);
-                    for (int l = 0; l < group.Parts.Length; l++)
+                    for (int l = 0; l < group.Curves.Length; l++)
                     {
-                        Extent part = group.Parts[l];
+                        Extent part = group.Curves[l];
                         if (part != null)
                         {
                             // Extent stores the two 3D corners in its
@@ -600,7 +600,7 @@ namespace FarPoint.Win.Chart
                 label3DRender.FontScale = this.scaleFactor;
                 for (int k = 0; k < series.Count; k++)
                 {
-                    BarLabel labelBoundingBox = layout.Labels[k];
+                    PaddedTextElement labelBoundingBox = layout.Labels[k];
                     if (labelBoundingBox != null)
                     {
                         bool isCustomText;
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Chart
                 label3DRender.FontScale = this.scaleFactor;
                 for (int k = 0; k < series.Count; k++)
                 {
-                    BarLabel labelBoundingBox = layout.Items[k];
+                    PaddedTextElement labelBoundingBox = layout.Items[k];
                     if (labelBoundingBox != null)
                     {
                         bool isCustomText;
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Chart
             bool autoMinorUnit = axis.AutoMinorUnit;
             bool autoLabelUnit = axis.AutoLabelUnit;
             bool requiresRescale  = this.RequiresAxisRescale(plotArea, axis);
-            ((AxisScaleBase)scale).RequiresAxisRescale = requiresRescale;
+            ((AxisScaleBase)scale).RequiresRescale = requiresRescale;
             // Auto limits start at opposite extremes so that the first finite value replaces both.
             double minimum  = autoMinimum ? double.MaxValue : axis.Minimum;
             double maximum = autoMaximum ? double.MinValue : axis.Maximum;

@@ -65,6 +65,15 @@ namespace FarPoint.Win.Chart
 			styles = new ChartStyleResolver();
 		}
 
+		/// <summary>
+		/// The colour a pick pass draws an element with: the pick id in the red, green and blue
+		/// bytes, fully opaque, so the id can be read back from the pixel under the mouse.
+		/// </summary>
+		private Color GetPickColor(uint pickId)
+		{
+			return Color.FromArgb(255, (int)((pickId >> 16) & 0xFF), (int)((pickId >> 8) & 0xFF), (int)(pickId & 0xFF));
+		}
+
 		private void SetFourStepOffset()
 		{
 			// Fixed polygon offset of 0.5 for both factor and units with the default 0.125 steps.
@@ -143,7 +152,7 @@ namespace FarPoint.Win.Chart
 		/// <param name="g">The graphics device.</param>
 		/// <param name="rectangle">The bounding rectangle.</param>
 		/// <param name="model">The model.</param>
-		public void Paint(Graphics g, RectangleF rectangle, ChartModel model)
+		public override void Paint(Graphics g, RectangleF rectangle, ChartModel model)
 		{
 			Paint(g, rectangle, model, Color.Empty, null, ImageLayout.None);
 		}
@@ -555,9 +564,9 @@ namespace FarPoint.Win.Chart
 
 				OpenGlNative.glEnable(2896u); // GL_LIGHTING
 
-				float[] specularColor = { 1.0f, 1.0f, 1.0f, 1.0f }; // GL_WHITE
+				float[] materialSpecular = { 1.0f, 1.0f, 1.0f, 1.0f }; // GL_WHITE
 				float shininess = 64.0f;
-				OpenGlNative.Material(1032u, 4610u, specularColor); // GL_FRONT_AND_BACK, GL_SPECULAR
+				OpenGlNative.Material(1032u, 4610u, materialSpecular); // GL_FRONT_AND_BACK, GL_SPECULAR
 				OpenGlNative.glMaterialf(1032u, 5633u, shininess); // GL_FRONT_AND_BACK, GL_SHININESS
 
 				// Set per vertex material properties using glColor(), rather than glMaterial().
@@ -679,26 +688,26 @@ namespace FarPoint.Win.Chart
 
 		private void SetAxisBounds(PlotContext2 operation, float dvx, float dvy, float dvz)
 		{
-			if (operation.IsVerticalFlip)
+			if (operation.Vertical)
 			{                    
 				// Clip planes enclose the unit range on each axis, widened by RangePadding plus
 				// the extra margin. When the chart is not flipped vertically, the coordinate and
 				// value axes map to Y and X instead.
-				ChartRenderer2.ApplyXClipPlanes(operation.GetCoordinateCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvx,
-					operation.GetCoordinateCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvx);                    
-				ChartRenderer2.ApplyYClipPlanes(operation.GetValueCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvy,
-					operation.GetValueCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvy);
-				ChartRenderer2.ApplyZClipPlanes(operation.GetSeriesCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvz,
-					operation.GetSeriesCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvz);
+				ChartRenderer2.ApplyXClipPlanes(operation.ToDisplayX(0d, false) - Chart3DRenderer.RangePadding - dvx,
+					operation.ToDisplayX(1d, false) + Chart3DRenderer.RangePadding + dvx);                    
+				ChartRenderer2.ApplyYClipPlanes(operation.ToPixels(0d, false) - Chart3DRenderer.RangePadding - dvy,
+					operation.ToPixels(1d, false) + Chart3DRenderer.RangePadding + dvy);
+				ChartRenderer2.ApplyZClipPlanes(operation.ToDisplayY(0d, false) - Chart3DRenderer.RangePadding - dvz,
+					operation.ToDisplayY(1d, false) + Chart3DRenderer.RangePadding + dvz);
 			}
 			else
 			{
-				ChartRenderer2.ApplyXClipPlanes(operation.GetValueCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvy,
-					operation.GetValueCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvy);                
-				ChartRenderer2.ApplyYClipPlanes(operation.GetCoordinateCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvx, 
-					operation.GetCoordinateCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvx);
-				ChartRenderer2.ApplyZClipPlanes(operation.GetSeriesCalculationValue(0d, false) - Chart3DRenderer.RangePadding - dvz,
-					operation.GetSeriesCalculationValue(1d, false) + Chart3DRenderer.RangePadding + dvz);
+				ChartRenderer2.ApplyXClipPlanes(operation.ToPixels(0d, false) - Chart3DRenderer.RangePadding - dvy,
+					operation.ToPixels(1d, false) + Chart3DRenderer.RangePadding + dvy);                
+				ChartRenderer2.ApplyYClipPlanes(operation.ToDisplayX(0d, false) - Chart3DRenderer.RangePadding - dvx, 
+					operation.ToDisplayX(1d, false) + Chart3DRenderer.RangePadding + dvx);
+				ChartRenderer2.ApplyZClipPlanes(operation.ToDisplayY(0d, false) - Chart3DRenderer.RangePadding - dvz,
+					operation.ToDisplayY(1d, false) + Chart3DRenderer.RangePadding + dvz);
 			}
 		}
 
@@ -927,9 +936,9 @@ namespace FarPoint.Win.Chart
 
 			// A date axis is used when it is forced and the data has date categories, or when the
 			// axis is Auto and the looser date check passes.
-			bool flag = (axis.AxisType == IndexAxisType.Date && ChartHelpers.IsDateTimeCategoryData(plotArea, false)) || (axis.AxisType == IndexAxisType.Auto && ChartHelpers.IsDateTimeCategoryData(plotArea, true));
+			bool flag = (axis.AxisType == IndexAxisType.Date && ChartHelpers.IsDateTimeCategoryData(plotArea, false)) || (axis.AxisType == IndexAxisType.Automatic && ChartHelpers.IsDateTimeCategoryData(plotArea, true));
 
-			info.IsDateAxis = flag;
+			info.UseDateValues = flag;
 
 			bool autoMinimum = axis.AutoMinimum;
 			bool autoMaximum = axis.AutoMaximum;
@@ -937,7 +946,7 @@ namespace FarPoint.Win.Chart
 			bool autoMinorUnit = axis.AutoMinorUnit;
 			bool autoLabelUnit = axis.AutoLabelUnit;
 			bool stackingRate100 = RequiresAxisRescale(plotArea, null);
-			info.IsStackingRate100 = stackingRate100;
+			info.RequiresRescale = stackingRate100;
 			bool tickBetween = axis.TickBetween;
 
 			// Auto bounds start at opposite extremes so the first series sets them. Manual units
@@ -1001,7 +1010,7 @@ namespace FarPoint.Win.Chart
 			maximum = ChartHelpers.EnsureMaximumAboveMinimum(minimum, maximum, (tickBetween || stackingRate100) && (autoMinimum || autoMaximum));
 			if (!isInitialValue)
 			{
-				if (info.IsDateAxis)
+				if (info.UseDateValues)
 				{
 					info.FirstSeriesMinimum = ((YSeries)plotArea.Series[0]).GetMinimum();
 				}
@@ -1029,10 +1038,10 @@ namespace FarPoint.Win.Chart
 			info.TickBetween = tickBetween;
 			info.Minimum = minimum;
 			info.Maximum = maximum;
-			info.Reverse = axis.Reverse;
-			info.MajorUnitOffsetList = ChartHelpers.GetTickValues(minimum, maximum, majorUnit, tickBetween);
-			info.MinorUnitOffsetList = ChartHelpers.GetTickValuesWithHalfShift(minimum, maximum, minorUnit, tickBetween);
-			info.LabelUnitOffsetList = ChartHelpers.GetTickValues(minimum, maximum, labelUnit, false);
+			info.Inverted = axis.Reverse;
+			info.MajorTickValues = ChartHelpers.GetTickValues(minimum, maximum, majorUnit, tickBetween);
+			info.MinorTickValues = ChartHelpers.GetTickValuesWithHalfShift(minimum, maximum, minorUnit, tickBetween);
+			info.LabelTickValues = ChartHelpers.GetTickValues(minimum, maximum, labelUnit, false);
 
 			if (flag)
 			{
@@ -1041,11 +1050,11 @@ namespace FarPoint.Win.Chart
 				// tick list is built.
 				if (length > 32767d)
 				{
-					info.IsDateAxis = false;
+					info.UseDateValues = false;
 				}
 				else
 				{
-                    info.DateMajorUnitList = ChartHelpers.GetTickValuesTruncated(minimum, maximum, 1d, false, flag);
+                    info.DateTickValues = ChartHelpers.GetTickValuesTruncated(minimum, maximum, 1d, false, flag);
 					
                     AssignCategoryPositions(plotArea, info, minimum, isInitialValue);
 				}

@@ -417,10 +417,10 @@ namespace FarPoint.Win.Chart
                 // to the plain rectangle grips.
                 if ( this.activeGrip.Selection is LabelArea && this.activeGrip.Target != null )
                 {
-                    float angle = this.activeGrip.Target.oiy;
+                    float angle = this.activeGrip.Target.LineCount;
                     if (angle != 0f && angle != 90f && angle != -90f)
                     {
-                        PointF[] points = this.activeGrip.Target.m_a(this.activeGrip.DragBounds);
+                        PointF[] points = this.activeGrip.Target.OffsetPoints(this.activeGrip.DragBounds);
                         DrawRotatedGrips(graphics, points, angle, showLeft, showRight, showTop, showBottom, showTopLeft, showBottomLeft, showTopRight, showBottomRight);
                         // Returns here so the axis-aligned grips below are not drawn on top of the
                         // rotated ones.
@@ -3189,7 +3189,7 @@ namespace FarPoint.Win.Chart
         {
             // Boxes get grips when they carry the selected point. With no point selected, every
             // non-empty box gets grips, except parent boxes whose labels are hidden.
-            if ( ( pointIndex == -1 && ( ( !box.Bounds.IsEmpty && ( ( box.Children == null ) || ( ( box.Children != null ) && ( option != LabelOption.Hide ) ) ) ) ) ) || ( pointIndex == box.PointIndex ) )
+            if ( ( pointIndex == -1 && ( ( !box.Bounds.IsEmpty && ( ( box.Children == null ) || ( ( box.Children != null ) && ( option != LabelOption.None ) ) ) ) ) ) || ( pointIndex == box.PointIndex ) )
             {
                 DrawBoxGrips( graphics, box.Bounds );
             }

@@ -1,15 +1,14 @@
 using System;
 using System.Drawing;
+using FarPoint.Win.Chart;
 
-namespace FarPoint.Win.Chart
-{
     internal static partial class ChartRenderer2
     {
         /// <summary>
         /// Builds the bounds of a label whose anchor sits on a circle of the given radius around
         /// the centre, at the given angle in degrees, halfway between the front and back depth.
         /// </summary>
-        public static BarLabel CreateLabelBounds(float centerX, float centerY, float frontZ, float backZ, float angle, float radius, String text, Font font, TextDirection direction, int rotation, int index)
+        public static PaddedTextElement CreateLabelBounds(float centerX, float centerY, float frontZ, float backZ, float angle, float radius, String text, Font font, TextDirection direction, int rotation, int index)
         {
             Graphics graphics = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
             SeriesLabelRenderer renderer = new SeriesLabelRenderer(false);
@@ -35,7 +34,7 @@ namespace FarPoint.Win.Chart
             // The measurement and padding are computed before the graphics is released, and
             // nothing after this line uses it.
             graphics.Dispose();
-            return new BarLabel(left, top, left + width, top + height, padding, direction, rotation, lineSize, linePoints, index);
+            return new PaddedTextElement(left, top, left + width, top + height, padding, direction, rotation, lineSize, linePoints, index);
         }
 
         #region Constant Variables
@@ -59,4 +58,3 @@ namespace FarPoint.Win.Chart
             }
         }
     }
-}

@@ -10,7 +10,7 @@ namespace FarPoint.Win.Chart
 		{
 			// Slots start null; callers fill them after construction.
 			_pointToRender = new ElementBox[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private ElementBox[] _pointToRender;
@@ -22,8 +22,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{
@@ -73,12 +73,12 @@ namespace FarPoint.Win.Chart
 		}
 
 		/// <summary>
-		/// Also stores the index into the inherited p_a field.
+		/// Also stores the index into the inherited PointIndex.
 		/// </summary>
 		public ElementBox(float left, float top, float right, float bottom, float centerX, float centerY, int index)
 			: this(left, top, right, bottom, centerX, centerY)
 		{
-			base.p_a = index;
+			base.PointIndex = index;
 		}
 
 		public float Left

@@ -11,7 +11,7 @@ namespace FarPoint.Win.Chart
 		{
 			_pointToRender = new AreaSegment3[n];
 			_segments = new DropLine[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private AreaSegment3[] _pointToRender;
@@ -32,8 +32,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{
@@ -64,15 +64,15 @@ namespace FarPoint.Win.Chart
 				AreaSegment3 point = _pointToRender[i];
 				if (point != null)
 				{
-					// The R axis takes p_a and p_e; the S axis takes p_b, p_f, p_c and p_g
-					// together.
-					minR = Math.Min(minR, Math.Min(point.p_a, point.p_e));
-					minS = Math.Min(minS, Math.Min(point.p_b, point.p_f));
-					minS = Math.Min(minS, Math.Min(point.p_c, point.p_g));
+					// The R axis takes X1 and X2; the S axis takes the high and low values
+					// of both ends together.
+					minR = Math.Min(minR, Math.Min(point.X1, point.X2));
+					minS = Math.Min(minS, Math.Min(point.YHigh1, point.YHigh2));
+					minS = Math.Min(minS, Math.Min(point.YLow1, point.YLow2));
 
-					maxR = Math.Max(maxR, Math.Max(point.p_a, point.p_e));
-					maxS = Math.Max(maxS, Math.Max(point.p_b, point.p_f));
-					maxS = Math.Max(maxS, Math.Max(point.p_c, point.p_g));
+					maxR = Math.Max(maxR, Math.Max(point.X1, point.X2));
+					maxS = Math.Max(maxS, Math.Max(point.YHigh1, point.YHigh2));
+					maxS = Math.Max(maxS, Math.Max(point.YLow1, point.YLow2));
 				}
 			}
 

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Chart
         {
             // A point outside context.p_e can never hit a bar. Returning early also skips the cost
             // of building the layout.
-            if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.p_e.X, context.p_e.Y, context.p_e.Right, context.p_e.Bottom))
+            if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotBounds.X, context.PlotBounds.Y, context.PlotBounds.Right, context.PlotBounds.Bottom))
             {
                 return null;
             }
@@ -67,7 +67,7 @@ namespace FarPoint.Win.Chart
             // Save before IntersectClip so the clip can be undone by Restore at the end. Without
             // this, later drawing on g would stay clipped to the plot area.
             GraphicsState gState = g.Save();
-            g.IntersectClip(context.p_e);
+            g.IntersectClip(context.PlotBounds);
             int count = layout.Count;
             // Colors vary per point only when the plot area holds a single series or
             // VaryColorMultiSeries is set. This flag tells the fill resolver which case applies.
@@ -184,7 +184,7 @@ namespace FarPoint.Win.Chart
             // does not replace them, and Add would throw on a duplicate key.
             if (!errorBarElements.ContainsKey(series))
             {
-                errorBarElements.Add(series, layout._a.ToArray());
+                errorBarElements.Add(series, layout.ErrorBars.ToArray());
             }
 
             g.Restore(gState);
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Chart
                 {
                     // When context.p_n.avx is set, layout slot i maps to data point p_j[i].
                     // Otherwise the slot index is the point index.
-                    int pointIndex = ((!context.p_n.avx) ? i : context.p_n.p_j[i]);
+                    int pointIndex = ((!context.Scale.UseDateValues) ? i : context.Scale.Indexes[i]);
                     bool isCustomText;
                     string label = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out isCustomText);
                     labelRenderer.DrawSeriesLabel(g, labelElement, label, styleProvider, series, seriesIndex, pointIndex, isCustomText);
@@ -230,10 +230,10 @@ namespace FarPoint.Win.Chart
             double minWhisker = double.MaxValue;
             float overlap = clusteredSeries.Overlap;
             float gapWidth = clusteredSeries.GapWidth;
-            bool mapped = context.p_n.avx;
+            bool mapped = context.Scale.UseDateValues;
             // With a mapping, every series uses the mapped slot count. Otherwise each series uses
             // its own point count, reassigned per series below.
-            int pointCount = (mapped ? context.p_n.p_j.Count : clusteredSeries.Count);
+            int pointCount = (mapped ? context.Scale.Indexes.Count : clusteredSeries.Count);
             int count = clusteredSeries.Series.Count;
             List<BoxWhiskerSeries.BoxStatistics> calculatedValues = new List<BoxWhiskerSeries.BoxStatistics>();
             for (int i = 0; i < count; i++)
@@ -254,7 +254,7 @@ namespace FarPoint.Win.Chart
                         continue;
                     }
 
-                    int pointIndex = (context.p_n.avx ? context.p_n.p_j[j] : j);
+                    int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[j] : j);
                     // Slots mapped to -1, or past this series' count, hold no data and are
                     // excluded from the range.
                     if (pointIndex != -1 && pointIndex < boxWhiskerSeries.Count)
@@ -270,14 +270,14 @@ namespace FarPoint.Win.Chart
                 List<PointF> meanPoints = new List<PointF>();
                 BoxWhiskerSeries boxWhiskerSeries2 = clusteredSeries.Series[k];
                 calculatedValues = boxWhiskerSeries2.CalucualtedValues;
-                SeriesLayoutData layout = new SeriesLayoutData(mapped ? context.p_n.p_j.Count : boxWhiskerSeries2.Count);
+                SeriesLayoutData layout = new SeriesLayoutData(mapped ? context.Scale.Indexes.Count : boxWhiskerSeries2.Count);
                 bool meanLineValid = true;
                 // The layout is stored before it is filled, so a series whose points are all
                 // skipped still has an empty entry at index k.
                 layouts.Items[k] = layout;
                 for (int l = 0; l < layout.MarkerCount; l++)
                 {
-                    int pointIndex = ((!context.p_n.avx) ? l : context.p_n.p_j[l]);
+                    int pointIndex = ((!context.Scale.UseDateValues) ? l : context.Scale.Indexes[l]);
                     BoxWhiskerSeries.BoxStatistics statistics = calculatedValues[l];
                     if (pointIndex == -1 || pointIndex >= boxWhiskerSeries2.Count || statistics == null)
                     {
@@ -289,7 +289,7 @@ namespace FarPoint.Win.Chart
                     // check below. The slot then has a key map but no elements.
                     Dictionary<ElementKey, int> elementKeys = new Dictionary<ElementKey, int>();
                     layout.PointIndexes[l] = elementKeys;
-                    if (!context.m_b(category, statistics.LowerWhisker, category, statistics.UpperWhisker))
+                    if (!context.IsSegmentVisible(category, statistics.LowerWhisker, category, statistics.UpperWhisker))
                     {
                         continue;
                     }
@@ -307,10 +307,10 @@ namespace FarPoint.Win.Chart
                     // series 0 spans category-0.333 to category+0, and series 1 spans category+0
                     // to category+0.333. The divisor counts the gap plus every series slot, less
                     // the overlaps.
-                    float left = context.mgc(context.xgv(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap))) / (gapWidth + count * (1.0 - overlap) + overlap)));
-                    float lowerY = context.yec(context.m_l(statistics.LowerQuartile));
-                    float right = context.mgc(context.xgv(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap)) + 1.0) / (gapWidth + count * (1.0 - overlap) + overlap)));
-                    float upperY = context.yec(context.m_l(statistics.UpperQuartile));
+                    float left = context.ToValueY(context.ToDisplayX(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap))) / (gapWidth + count * (1.0 - overlap) + overlap)));
+                    float lowerY = context.ToValueX(context.ToPixels(statistics.LowerQuartile));
+                    float right = context.ToValueY(context.ToDisplayX(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap)) + 1.0) / (gapWidth + count * (1.0 - overlap) + overlap)));
+                    float upperY = context.ToValueX(context.ToPixels(statistics.UpperQuartile));
                     // A box whose quartiles coincide would have zero height. It is given one pixel
                     // so it can still be drawn and hit.
                     if (lowerY == upperY)
@@ -325,8 +325,8 @@ namespace FarPoint.Win.Chart
                     // 0.667. Equal quartiles give 1, which avoids dividing by zero.
                     float heightRatio = ((statistics.LowerQuartile == statistics.UpperQuartile) ? 1f : ((float)((statistics.LowerQuartile < statistics.UpperQuartile) ? ((maxWhisker - statistics.UpperQuartile) / (maxWhisker - statistics.LowerQuartile)) : ((minWhisker - statistics.UpperQuartile) / (minWhisker - statistics.LowerQuartile)))));
                     MarkerElement box = new MarkerElement(left, lowerY, right, upperY, widthRatio, heightRatio, pointIndex);
-                    box.IsVisible = context.m_e(left, right);
-                    box.Bounds = ChartDrawingHelpers.IntersectRect(context.p_e, left, lowerY, right, upperY);
+                    box.IsVisible = context.IsSpanVisible(left, right);
+                    box.Bounds = ChartDrawingHelpers.IntersectRect(context.PlotBounds, left, lowerY, right, upperY);
                     layout.Markers[l] = box;
                     // Every element added to elementKeys maps to the statistic key that
                     // hit-testing reports. The box itself reports the upper quartile.
@@ -340,39 +340,39 @@ namespace FarPoint.Win.Chart
                     // these names.
                     layout.LeftPoints[l] = upperEdge;
                     layout.RightPoints[l] = lowerEdge;
-                    LayoutRectangle medianLine = new LayoutRectangle(left, context.yec(context.m_l(statistics.Median)), right, context.yec(context.m_l(statistics.Median)));
+                    LayoutRectangle medianLine = new LayoutRectangle(left, context.ToValueX(context.ToPixels(statistics.Median)), right, context.ToValueX(context.ToPixels(statistics.Median)));
                     List<LayoutRectangle> lines = new List<LayoutRectangle>();
                     lines.Add(medianLine);
                     elementKeys.Add(medianLine, BoxWhiskerSeries.BoxStatistics.MedianKey);
                     // Whiskers run along the box center, from each quartile out to the inlier
                     // extreme.
-                    LayoutRectangle upperWhiskerLine = new LayoutRectangle(left + width / 2f, context.yec(context.m_l(statistics.UpperQuartile)), left + width / 2f, context.yec(context.m_l(statistics.MaxInlier)));
+                    LayoutRectangle upperWhiskerLine = new LayoutRectangle(left + width / 2f, context.ToValueX(context.ToPixels(statistics.UpperQuartile)), left + width / 2f, context.ToValueX(context.ToPixels(statistics.MaxInlier)));
                     lines.Add(upperWhiskerLine);
                     layout.TopPoints[l] = upperWhiskerLine;
-                    LayoutRectangle lowerWhiskerLine = new LayoutRectangle(left + width / 2f, context.yec(context.m_l(statistics.MinInlier)), left + width / 2f, context.yec(context.m_l(statistics.LowerQuartile)));
+                    LayoutRectangle lowerWhiskerLine = new LayoutRectangle(left + width / 2f, context.ToValueX(context.ToPixels(statistics.MinInlier)), left + width / 2f, context.ToValueX(context.ToPixels(statistics.LowerQuartile)));
                     lines.Add(lowerWhiskerLine);
                     layout.BottomPoints[l] = lowerWhiskerLine;
                     LayoutRectangle minCap = null;
                     // Caps span the middle third of the box width, and are added only when
                     // context.m_a accepts the inlier value. Their labels below depend on the cap
                     // being present.
-                    if (context.m_a(category, statistics.MinInlier))
+                    if (context.IsPointVisible(category, statistics.MinInlier))
                     {
-                        minCap = new LayoutRectangle(left + width / 3f, context.yec(context.m_l(statistics.MinInlier)), left + 2f * width / 3f, context.yec(context.m_l(statistics.MinInlier)));
+                        minCap = new LayoutRectangle(left + width / 3f, context.ToValueX(context.ToPixels(statistics.MinInlier)), left + 2f * width / 3f, context.ToValueX(context.ToPixels(statistics.MinInlier)));
                         lines.Add(minCap);
                         elementKeys.Add(minCap, BoxWhiskerSeries.BoxStatistics.MinInlierKey);
                     }
 
                     LayoutRectangle maxCap = null;
-                    if (context.m_a(category, statistics.MaxInlier))
+                    if (context.IsPointVisible(category, statistics.MaxInlier))
                     {
-                        maxCap = new LayoutRectangle(left + width / 3f, context.yec(context.m_l(statistics.MaxInlier)), left + 2f * width / 3f, context.yec(context.m_l(statistics.MaxInlier)));
+                        maxCap = new LayoutRectangle(left + width / 3f, context.ToValueX(context.ToPixels(statistics.MaxInlier)), left + 2f * width / 3f, context.ToValueX(context.ToPixels(statistics.MaxInlier)));
                         lines.Add(maxCap);
                         elementKeys.Add(maxCap, BoxWhiskerSeries.BoxStatistics.MaxInlierKey);
                     }
 
                     layout.PointLists[l] = lines;
-                    layout.Bounds = context.p_e;
+                    layout.Bounds = context.PlotBounds;
                     List<IndexedElement> points = new List<IndexedElement>();
                     float markerSize = ChartHelpers.GetFallbackMarkerSize();
                     if (boxWhiskerSeries2.ShowOutlierPoints)
@@ -380,7 +380,7 @@ namespace FarPoint.Win.Chart
                         foreach (int outlier in statistics.OutlierIndexes)
                         {
                             double value = statistics.GetStatistic(outlier);
-                            if (!context.m_a(category, value))
+                            if (!context.IsPointVisible(category, value))
                             {
                                 continue;
                             }
@@ -388,9 +388,9 @@ namespace FarPoint.Win.Chart
                             // Outlier markers are squares of the fallback marker size, centered on
                             // the box center line at the value.
                             float pointLeft = left + width / 2f - markerSize / 2f;
-                            float pointTop = context.yec(context.m_l(value)) - markerSize / 2f;
+                            float pointTop = context.ToValueX(context.ToPixels(value)) - markerSize / 2f;
                             float pointRight = left + width / 2f + markerSize / 2f;
-                            float pointBottom = context.yec(context.m_l(value)) + markerSize / 2f;
+                            float pointBottom = context.ToValueX(context.ToPixels(value)) + markerSize / 2f;
                             IndexedElement point = new IndexedElement(pointLeft, pointTop, pointRight, pointBottom, pointIndex);
                             points.Add(point);
                             elementKeys.Add(point, outlier);
@@ -426,15 +426,15 @@ namespace FarPoint.Win.Chart
                         foreach (int inner in statistics.InnerPointIndexes)
                         {
                             double value = statistics.GetStatistic(inner);
-                            if (!context.m_a(category, value))
+                            if (!context.IsPointVisible(category, value))
                             {
                                 continue;
                             }
 
                             float pointLeft = left + width / 2f - markerSize / 2f;
-                            float pointTop = context.yec(context.m_l(value)) - markerSize / 2f;
+                            float pointTop = context.ToValueX(context.ToPixels(value)) - markerSize / 2f;
                             float pointRight = left + width / 2f + markerSize / 2f;
-                            float pointBottom = context.yec(context.m_l(value)) + markerSize / 2f;
+                            float pointBottom = context.ToValueX(context.ToPixels(value)) + markerSize / 2f;
                             RectangleF pointBounds = new RectangleF(pointLeft, pointTop, Math.Abs(pointRight - pointLeft), Math.Abs(pointBottom - pointTop));
                             if (previousBounds.IsEmpty || !pointBounds.IntersectsWith(previousBounds))
                             {
@@ -477,17 +477,17 @@ namespace FarPoint.Win.Chart
                             // at the mean.
                             int meanMarkerSize = 9;
                             float meanLeft = left + width / 2f - meanMarkerSize / 2f;
-                            float meanTop = context.yec(context.m_l(statistics.Mean)) - meanMarkerSize / 2f;
+                            float meanTop = context.ToValueX(context.ToPixels(statistics.Mean)) - meanMarkerSize / 2f;
                             float meanRight = left + width / 2f + meanMarkerSize / 2f;
-                            float meanBottom = context.yec(context.m_l(statistics.Mean)) + meanMarkerSize / 2f;
+                            float meanBottom = context.ToValueX(context.ToPixels(statistics.Mean)) + meanMarkerSize / 2f;
                             if (boxWhiskerSeries2.ShowMeanLine)
                             {
                                 // Mean-line points are collected even when context.m_a rejects the
                                 // mean, so the line can run to values the marker check would skip.
-                                meanPoints.Add(new PointF(left + width / 2f, context.yec(context.m_l(statistics.Mean))));
+                                meanPoints.Add(new PointF(left + width / 2f, context.ToValueX(context.ToPixels(statistics.Mean))));
                             }
 
-                            if (boxWhiskerSeries2.ShowMeanMarkers && context.m_a(category, statistics.Mean))
+                            if (boxWhiskerSeries2.ShowMeanMarkers && context.IsPointVisible(category, statistics.Mean))
                             {
                                 IndexedElement meanMarker = new IndexedElement(meanLeft, meanTop, meanRight, meanBottom, pointIndex);
                                 layout.Indexes[l] = meanMarker;
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Chart
                             // In vertical plots each quartile and median label is added only when
                             // context.m_a accepts its value. The horizontal branch below adds them
                             // without that check.
-                            if (context.m_a(category, statistics.LowerQuartile))
+                            if (context.IsPointVisible(category, statistics.LowerQuartile))
                             {
                                 text4 = ChartHelpers.GetPlotPointTextAt(plotArea, boxWhiskerSeries2, pointIndex, BoxWhiskerSeries.BoxStatistics.LowerQuartileKey, out var _);
                                 if (text4.Length > 0)
@@ -531,7 +531,7 @@ namespace FarPoint.Win.Chart
                                 }
                             }
 
-                            if (context.m_a(category, statistics.UpperQuartile))
+                            if (context.IsPointVisible(category, statistics.UpperQuartile))
                             {
                                 text4 = ChartHelpers.GetPlotPointTextAt(plotArea, boxWhiskerSeries2, pointIndex, BoxWhiskerSeries.BoxStatistics.UpperQuartileKey, out var _);
                                 if (text4.Length > 0)
@@ -540,7 +540,7 @@ namespace FarPoint.Win.Chart
                                 }
                             }
 
-                            if (context.m_a(category, statistics.Median))
+                            if (context.IsPointVisible(category, statistics.Median))
                             {
                                 text4 = ChartHelpers.GetPlotPointTextAt(plotArea, boxWhiskerSeries2, pointIndex, BoxWhiskerSeries.BoxStatistics.MedianKey, out var _);
                                 if (text4.Length > 0)
@@ -862,15 +862,15 @@ namespace FarPoint.Win.Chart
             PointLayoutCollection layouts = new PointLayoutCollection(clusteredSeries.Series.Count);
             // AutoOrigin takes the origin from context.p_r.p_f. Otherwise the series' Origin is
             // used.
-            double origin = (clusteredSeries.AutoOrigin ? context.p_r.p_f : clusteredSeries.Origin);
+            double origin = (clusteredSeries.AutoOrigin ? context.AxisRange.Position : clusteredSeries.Origin);
             // The first pass gathers finite values from all series, so partial pyramid and cone
             // shapes share one scale across the cluster.
             double maxValue = double.MinValue;
             double minValue = double.MaxValue;
             float overlap = clusteredSeries.Overlap;
             float gapWidth = clusteredSeries.GapWidth;
-            bool mapped = context.p_n.avx;
-            int pointCount = (mapped ? context.p_n.p_j.Count : clusteredSeries.Count);
+            bool mapped = context.Scale.UseDateValues;
+            int pointCount = (mapped ? context.Scale.Indexes.Count : clusteredSeries.Count);
             int count = clusteredSeries.Series.Count;
             for (int i = 0; i < count; i++)
             {
@@ -882,7 +882,7 @@ namespace FarPoint.Win.Chart
 
                 for (int j = 0; j < pointCount; j++)
                 {
-                    int pointIndex = (context.p_n.avx ? context.p_n.p_j[j] : j);
+                    int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[j] : j);
                     if (pointIndex == -1 || pointIndex >= barSeries.Count)
                     {
                         continue;
@@ -906,8 +906,8 @@ namespace FarPoint.Win.Chart
                     ChartHelpers.GetCategoryValues(out categoryValues, barSeries2);
                 }
 
-                PointLayoutData layout = new PointLayoutData(mapped ? context.p_n.p_j.Count : barSeries2.Count);
-                int startIndex = ChartHelpers.GetSeriesStartIndex(context.p_n, barSeries2);
+                PointLayoutData layout = new PointLayoutData(mapped ? context.Scale.Indexes.Count : barSeries2.Count);
+                int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, barSeries2);
                 BarShape barShape = barSeries2.BarShape;
                 bool partialShape = barShape == BarShape.PartialPyramid || barShape == BarShape.PartialCone;
                 layouts.Items[k] = layout;
@@ -918,7 +918,7 @@ namespace FarPoint.Win.Chart
                 int validCount = 0;
                 for (int l = 0; l < layout.Count; l++)
                 {
-                    int pointIndex = (context.p_n.avx ? context.p_n.p_j[l] : l);
+                    int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[l] : l);
                     if (pointIndex == -1 || pointIndex >= barSeries2.Count)
                     {
                         continue;
@@ -948,25 +948,25 @@ namespace FarPoint.Win.Chart
                         }
                     }
 
-                    if (!context.m_b(category, origin, category, value))
+                    if (!context.IsSegmentVisible(category, origin, category, value))
                     {
                         continue;
                     }
 
                     // Same slot formula as the box layout. For example, gapWidth 1, overlap 0, two
                     // series: series 1 spans category+0 to category+0.333.
-                    float left = context.mgc(context.xgv(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap))) / (gapWidth + count * (1.0 - overlap) + overlap)));
-                    float originY = context.yec(context.m_l(origin));
-                    float right = context.mgc(context.xgv(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap)) + 1.0) / (gapWidth + count * (1.0 - overlap) + overlap)));
-                    float valueY = context.yec(context.m_l(value));
+                    float left = context.ToValueY(context.ToDisplayX(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap))) / (gapWidth + count * (1.0 - overlap) + overlap)));
+                    float originY = context.ToValueX(context.ToPixels(origin));
+                    float right = context.ToValueY(context.ToDisplayX(category - 0.5 + ((0.5 * gapWidth) + (k * (1.0 - overlap)) + 1.0) / (gapWidth + count * (1.0 - overlap) + overlap)));
+                    float valueY = context.ToValueX(context.ToPixels(value));
                     float widthRatio = 1f;
                     // Only partial pyramid and cone bars get a nonzero ratio, measured against the
                     // cluster extreme on the bar's side of the origin. For example, origin 0,
                     // maxValue 10 and value 5 give (10-5)/(10-0) = 0.5.
                     float heightRatio = ((!partialShape) ? 0f : ((float)((!(origin <= value)) ? ((minValue - value) / (minValue - origin)) : ((maxValue - value) / (maxValue - origin)))));
                     MarkerElement marker = (layout.Markers[l] = new MarkerElement(left, originY, right, valueY, widthRatio, heightRatio, pointIndex));
-                    marker.Bounds = ChartDrawingHelpers.IntersectRect(context.p_e, left, originY, right, valueY);
-                    marker.IsVisible = context.m_e(left, right);
+                    marker.Bounds = ChartDrawingHelpers.IntersectRect(context.PlotBounds, left, originY, right, valueY);
+                    marker.IsVisible = context.IsSpanVisible(left, right);
                     if (!barSeries2.LabelVisible)
                     {
                         continue;
@@ -1019,7 +1019,7 @@ namespace FarPoint.Win.Chart
                     {
                         // Each error bar is centered on its bar, between left and right, and drawn
                         // in the Y direction from the series data at the marker's point index.
-                        layout._a.Add(ErrorBarElement.Create(context, barSeries2, errorBars, barSeries2.l[marker2.Order], sum, sumOfSquares, validCount, (marker2.Left + marker2.Right) / 2f, ErrorBarDirection.Y, 1.0));
+                        layout.ErrorBars.Add(ErrorBarElement.Create(context, barSeries2, errorBars, barSeries2.Values[marker2.Order], sum, sumOfSquares, validCount, (marker2.Left + marker2.Right) / 2f, ErrorBarDirection.Y, 1.0));
                     }
                 }
             }

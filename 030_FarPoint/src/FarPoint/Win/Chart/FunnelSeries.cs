@@ -36,10 +36,10 @@ namespace FarPoint.Win.Chart
 			LabelVisible = true;
 			// Each collection is created and then subscribed here, so edits to names or values
 			// raise this series' Changed event.
-			this.categoryNames = new EnhanceStringCollection();
-			this.categoryNames.Changed += this.OnCategoryNamesChanged;
-			this.values = new PaddedDoubleCollection();
-			this.values.Changed += this.OnValuesChanged;
+			this.categoryData = new EnhanceStringCollection();
+			this.categoryData.Changed += this.OnCategoryNamesChanged;
+			this.valuesCollection = new PaddedDoubleCollection();
+			this.valuesCollection.Changed += this.OnValuesChanged;
 		}
 
 		/// <include dockroot="false" file="Doc/intellise.xml" path="/doc/file[@path=&quot;Chart/doc/intellise/FunnelSeries.xml&quot;]/Members/Member[@name=&quot;M:FarPoint.Win.Chart.FunnelSeries.#ctor(FarPoint.Win.Chart.FunnelSeries)&quot;]"/>
@@ -47,10 +47,10 @@ namespace FarPoint.Win.Chart
 		{
 			// Copies the source's names and values into new collections rather than sharing them,
 			// so editing a clone never fires events on, or alters, the original series.
-			this.categoryNames = new EnhanceStringCollection(group.categoryNames);
-			this.categoryNames.Changed += this.OnCategoryNamesChanged;
-			this.values = new PaddedDoubleCollection(group.Values);
-			this.values.Changed += this.OnValuesChanged;
+			this.categoryData = new EnhanceStringCollection(group.categoryData);
+			this.categoryData.Changed += this.OnCategoryNamesChanged;
+			this.valuesCollection = new PaddedDoubleCollection(group.Values);
+			this.valuesCollection.Changed += this.OnValuesChanged;
 		}
 
 		private void OnCategoryNamesChanged(object sender, EventArgs e)
@@ -114,11 +114,11 @@ namespace FarPoint.Win.Chart
 		{
 		}
 
-		internal override int DefaultPointIndex
+		internal override int ErrorBarCapacity
 		{
 			get
 			{
-				// The funnel always reports point 0 as its default point.
+				// A funnel takes no error bars.
 				return 0;
 			}
 		}
@@ -128,12 +128,12 @@ namespace FarPoint.Win.Chart
 			base.GetObjectData(info, context);
 		}
 
-		internal override void ApplyTextDirection(FarPoint.Win.Chart.TextDirection direction)
+		internal override void ValidateLabelTextDirection(FarPoint.Win.Chart.TextDirection direction)
 		{
 			CheckLabelTextDirection(direction);
 		}
 
-		internal override void ApplyPointIndex(int value)
+		internal override void ValidateLabelRotationAngle(int value)
 		{
 			CheckLabelRotationAngle(value);
 		}

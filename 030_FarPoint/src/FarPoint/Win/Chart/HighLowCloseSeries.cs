@@ -124,7 +124,7 @@ namespace FarPoint.Win.Chart
         /// Three values per point. The error-bar members below use the indices 0, 1 and 2 for high,
         /// low and close.
         /// </summary>
-        internal override int ValueCount
+        internal override int ErrorBarCapacity
         {
             get
             {
@@ -140,8 +140,8 @@ namespace FarPoint.Win.Chart
         /// </param>
         public ErrorBars SetHighErrorBarsVisible(bool visible)
         {
-            // Index 0 is high. This must stay consistent with HighErrorBars and ValueCount.
-            return m_a( 0, visible, ErrorBarDirection.Y);
+            // Index 0 is high. This must stay consistent with HighErrorBars and ErrorBarCapacity.
+            return SetErrorBars( 0, visible, ErrorBarDirection.Y);
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace FarPoint.Win.Chart
         public ErrorBars SetLowErrorBarsVisible(bool visible)
         {
             // Index 1 is low, matching LowErrorBars.
-            return m_a(1, visible, ErrorBarDirection.Y);
+            return SetErrorBars(1, visible, ErrorBarDirection.Y);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace FarPoint.Win.Chart
         public ErrorBars SetCloseErrorBarsVisible(bool visible)
         {
             // Index 2 is close, matching CloseErrorBars.
-            return m_a(2, visible, ErrorBarDirection.Y);
+            return SetErrorBars(2, visible, ErrorBarDirection.Y);
         }
 
         /// <summary>
@@ -175,7 +175,7 @@ namespace FarPoint.Win.Chart
         {
             get
             {
-                return m_b(0);
+                return GetErrorBars2(0);
             }
         }
         /// <summary>
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Chart
         {
             get
             {
-                return m_b(1);
+                return GetErrorBars2(1);
             }
         }
         /// <summary>
@@ -195,7 +195,7 @@ namespace FarPoint.Win.Chart
         {
             get
             {
-                return m_b(2);
+                return GetErrorBars2(2);
             }
         }
 

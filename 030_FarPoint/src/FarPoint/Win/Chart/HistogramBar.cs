@@ -34,7 +34,7 @@ namespace FarPoint.Win.Chart
 			// plain bar series.
 			GapWidth=DefaultGapWidth;
 			// Category names use manual scrolling here, unlike whatever the base class sets up.
-			categoryNames=new EnhanceStringCollection(ScrollMode.Manual);
+			categoryData=new EnhanceStringCollection(ScrollMode.Manual);
 		}
 		/// <summary>
 		/// Initializes a new instance of the <see cref="HistogramBar"/> class with a specified
@@ -46,7 +46,7 @@ namespace FarPoint.Win.Chart
 			GapWidth=series.GapWidth;
 			// The category names are copied into a new collection rather than shared, so editing
 			// the clone's names leaves the source unchanged.
-			categoryNames=new EnhanceStringCollection(series.CategoryNames,ScrollMode.Manual);
+			categoryData=new EnhanceStringCollection(series.CategoryNames,ScrollMode.Manual);
 		}
 		#endregion
 
@@ -63,14 +63,11 @@ namespace FarPoint.Win.Chart
 			// The setter is empty on purpose: assigning a legend area id is silently dropped.
 			set{}
 		}
-		/// <summary>
-		/// The legend area id is routed to the label rotation angle check instead of being stored.
-		/// </summary>
-		internal override void SetLegendAreaId(int value)
+		internal override void ValidateLabelRotationAngle(int value)
 		{
 			CheckLabelRotationAngle(value);
 		}
-		internal override void SetTextDirection(TextDirection a)
+		internal override void ValidateLabelTextDirection(TextDirection a)
 		{
 			CheckLabelTextDirection(a);
 		}
@@ -210,9 +207,9 @@ namespace FarPoint.Win.Chart
 			// carried over.
 			return new HistogramBar(this);
 		}
-		internal override int ExtraPadding
+		internal override int ErrorBarCapacity
 		{
-			// No extra padding is added around these bars, so adjacent bars stay flush.
+			// Histogram bars take no error bars.
 			get { return 0; }
 		}
 		#endregion Clone

@@ -33,7 +33,7 @@ namespace FarPoint.Win.Chart
             binApperances = new List<BinApperance>();
 			CalculatedValues = new DoubleCollection();
 			m_binOption = new BinOption(this);
-			store_d = new EnhanceStringCollection(ScrollMode.Manual);
+			categoryData = new EnhanceStringCollection(ScrollMode.Manual);
 			HistogramBar bar = new HistogramBar();
 			bar.Values.Changed += new System.EventHandler(barValueSeries_Changed);
 			bar.CategoryNames.Changed += new System.EventHandler(barCategoryNamesSeries_Changed);
@@ -108,7 +108,7 @@ namespace FarPoint.Win.Chart
 		{
 			this.m_series = new SeriesCollection(group.m_series);
 			this.m_values = new DoubleCollection(group.m_values);
-			store_d = new EnhanceStringCollection(group.store_d, ScrollMode.Manual);
+			categoryData = new EnhanceStringCollection(group.categoryData, ScrollMode.Manual);
 			CalculatedValues = new DoubleCollection();
             binApperances = new List<BinApperance>();
 			m_binOption = new BinOption(group.m_binOption,this);
@@ -366,6 +366,7 @@ namespace FarPoint.Win.Chart
 		const double c_minBinSize = 5;
 
 		internal static readonly string HistogramDoesNotSupportDatasourceKey = "Histogram_DoesNotSupportSettingDatasourceForSeries";
+		internal static readonly string NotsupportedSeriesNameString = "Histogram_DoesNotSupportSettingSeriesName";
 
 		void HistogramSeries_DataChanged(object sender, EventArgs e) 
 		{

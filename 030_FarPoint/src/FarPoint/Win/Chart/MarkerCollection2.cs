@@ -11,7 +11,7 @@ namespace FarPoint.Win.Chart
 		public MarkerCollection2(int n)
 		{
 			_arrows = new Arrow2[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Arrow2[] _arrows;
@@ -23,8 +23,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace FarPoint.Win.Chart
 		{
 			_bands = new Band[n];
 			_arrows = new Arrow2[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Band[] _bands;
@@ -61,8 +61,8 @@ namespace FarPoint.Win.Chart
 			get { return _arrows; }
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{

@@ -47,9 +47,9 @@ namespace FarPoint.Win.Chart
         /// The canvas must be set before measuring, because the padding and the gap both read its
         /// DPI; the finally block releases it even when layout throws.
         /// </summary>
-        public override BarLabel GetBounds()
+        public override PaddedTextElement GetBounds()
         {
-            BarLabel bounds = null;
+            PaddedTextElement bounds = null;
             Graphics graphics = base.Canvas = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
             try
             {

@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Chart
 					// is updated instead and this setter raises no Changed itself.
 					if (this.LabelFormatter != null && !string.IsNullOrEmpty(this.labelNumberFormat))
 					{
-						this.UpdateLabelFormatter(null, this.labelNumberFormat);
+						this.SetLabelFormatter(null, this.labelNumberFormat);
 						return;
 					}
 					this.OnChanged(EventArgs.Empty);

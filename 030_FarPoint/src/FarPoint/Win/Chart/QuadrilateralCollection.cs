@@ -8,7 +8,7 @@ namespace FarPoint.Win.Chart
 		public QuadrilateralCollection(int n)
 		{
 			_quadrilaterals = new Quadrilateral[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Quadrilateral[] _quadrilaterals;
@@ -20,8 +20,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{

@@ -1245,12 +1245,12 @@ namespace FarPoint.Win.Chart
 
                     labelNumberFormat = value;
 
-                    // When a LabelFormatter exists and the format is non-empty, m_b runs in place
-                    // of the change notice raised here. Setting an empty format always takes the
+                    // When a LabelFormatter exists and the format is non-empty, SetLabelFormatter
+                    // runs in place of the change notice raised here. Setting an empty format always takes the
                     // else branch.
                     if (LabelFormatter != null && !string.IsNullOrEmpty(labelNumberFormat))
                     {
-                        m_b(null, labelNumberFormat);
+                        SetLabelFormatter(null, labelNumberFormat);
                     }
                     else
                     {

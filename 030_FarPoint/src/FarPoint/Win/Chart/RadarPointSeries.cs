@@ -14,7 +14,7 @@ namespace FarPoint.Win.Chart
 	/// </summary>
 	[
 		Serializable(),
-		TypeConverter(typeof(FarPoint.Win.GenericTypeConverter<RadarPointSeries>))
+		TypeConverter(typeof(GenericTypeConverter<RadarPointSeries>))
 	]
 	public class RadarPointSeries : RadarSeries, System.ICloneable, IXmlSerializable
 	{

@@ -11,7 +11,7 @@ namespace FarPoint.Win.Chart
 		public RangeCollection(int n)
 		{
 			_ranges = new Range[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Range[] _ranges;
@@ -23,8 +23,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{

@@ -8,7 +8,7 @@ namespace FarPoint.Win.Chart
 		public SegmentCollection(int n)
 		{
 			_pointToRender = new Segment[n];
-			_averageInfos = new BarLabel[n];
+			_averageInfos = new PaddedTextElement[n];
 		}
 
 		private Segment[] _pointToRender;
@@ -20,8 +20,8 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		private BarLabel[] _averageInfos;
-		public BarLabel[] Items
+		private PaddedTextElement[] _averageInfos;
+		public PaddedTextElement[] Items
 		{
 			get
 			{

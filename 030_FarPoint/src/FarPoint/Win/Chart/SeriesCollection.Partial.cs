@@ -967,35 +967,4 @@ namespace FarPoint.Win.Chart
 
         #endregion
     }
-
-
-    /// <summary>
-    /// Carries the single series that a SeriesEvent is about.
-    /// </summary>
-    internal class SeriesEventArgs : EventArgs
-    {
-        #region Fields (1)
-
-        private Series _series;
-
-        #endregion
-
-        #region Constructors (1)
-
-        public SeriesEventArgs(Series series)
-        {
-            this._series = series;
-        }
-
-        #endregion
-
-        #region Properties (1)
-
-        public Series Series
-        {
-            get { return this._series; }
-        }
-
-        #endregion
-    }
 }

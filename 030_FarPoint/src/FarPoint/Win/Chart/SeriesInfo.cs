@@ -59,7 +59,9 @@ namespace FarPoint.Win.Chart
 		{
 			X,
 			Y,
-			Z
+			Z,
+			/// <summary>An axis of a series that lays out its own data (box and whisker, histogram...).</summary>
+			ChartEx
 		}
 	}
 

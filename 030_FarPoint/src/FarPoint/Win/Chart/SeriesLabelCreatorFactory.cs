@@ -490,11 +490,11 @@ namespace FarPoint.Win.Chart
             {
                 if (this.Series.LabelFormatter != null)
                 {
-                    return ChartHelper.FormatWithFormatter(value, this.Series.LabelFormatter);
+                    return ChartHelpers.FormatWithLabelFormatter(value, this.Series.LabelFormatter);
                 }
                 else
                 {
-                    return ChartHelper.FormatDouble(value, this.Series.LabelNumberFormat);
+                    return ChartHelpers.FormatNumberSafe(value, this.Series.LabelNumberFormat);
                 }
             }
 
@@ -980,37 +980,37 @@ namespace FarPoint.Win.Chart
                 return string.Empty;
             }
 
-            public string CreateCategoryValue(TreeData categoryNames, int dataPointIndex)
+            public string CreateCategoryValue(ChartTreeData categoryNames, int dataPointIndex)
             {
-                if (categoryNames.ChartTreeNodes.Count == 0)
+                if (categoryNames.Nodes.Count == 0)
                 {
                     return this.LabelFormat.Format(dataPointIndex + 1);
                 }
 
-                if (0 <= dataPointIndex && dataPointIndex < categoryNames.ChartTreeNodes.Count)
+                if (0 <= dataPointIndex && dataPointIndex < categoryNames.Nodes.Count)
                 {
                     // Added support for datetime label.
-                    if (this.LabelFormat.NeedsFormatting() && categoryNames.OwnerChart.DataSource is IChartSupportDataSource)
+                    if (this.LabelFormat.NeedsFormatting() && categoryNames.Categories.DataSource is IChartSupportDataSource)
                     {
-                        IChartSupportDataSource dataSource = (IChartSupportDataSource)categoryNames.OwnerChart.DataSource;
+                        IChartSupportDataSource dataSource = (IChartSupportDataSource)categoryNames.Categories.DataSource;
                         if (dataSource.CanConvertToDateTime())
                         {
                             // Tree categories must parse as a double when the data source reports
                             // that values can be converted to DateTime. The parse uses the current
                             // culture and throws on text it cannot read.
-                            double val = double.Parse(categoryNames.ChartTreeNodes[dataPointIndex].Category);
+                            double val = double.Parse(categoryNames.Nodes[dataPointIndex].Category);
                             return this.LabelFormat.Format(val);
                         }
                     }
 
                     // A tree node with no category falls back to its one-based position, the same
                     // as an empty tree.
-                    if (string.IsNullOrEmpty(categoryNames.ChartTreeNodes[dataPointIndex].Category))
+                    if (string.IsNullOrEmpty(categoryNames.Nodes[dataPointIndex].Category))
                     {
                         return this.LabelFormat.Format(dataPointIndex + 1);
                     }
 
-                    return categoryNames.ChartTreeNodes[dataPointIndex].Category;
+                    return categoryNames.Nodes[dataPointIndex].Category;
                 }
 
                 return string.Empty;
@@ -1274,7 +1274,7 @@ namespace FarPoint.Win.Chart
             public virtual string CreatePercentageValue()
             {
                 // no percentage data
-                if (!ChartHelper.IsValidNumber(this.Values[this.DataPointIndex]))
+                if (!ChartHelpers.IsFiniteValue(this.Values[this.DataPointIndex]))
                 {
                     return string.Empty;
                 }
@@ -1288,7 +1288,7 @@ namespace FarPoint.Win.Chart
                 double baseValue = 0; // determines the sum of the values (e.g. for percentage format)
                 for (int k = 0; k < seriesValues; k++)
                 {
-                    if (ChartHelper.IsValidNumber(this.Values[k]))
+                    if (ChartHelpers.IsFiniteValue(this.Values[k]))
                     {
                         baseValue += Math.Abs(this.Values[k]);
                     }
@@ -1307,7 +1307,7 @@ namespace FarPoint.Win.Chart
                     var diff = 0d;
                     for (int k = 0;k < seriesValues; k++)
                     {
-                        if (ChartHelper.IsValidNumber(this.Values[k]))
+                        if (ChartHelpers.IsFiniteValue(this.Values[k]))
                         {
                             onePercentage = Math.Abs(this.Values[k] * 100 / baseValue);
                             onePercentage = Math.Abs(onePercentage - Math.Round(onePercentage, MidpointRounding.AwayFromZero));
@@ -1324,7 +1324,7 @@ namespace FarPoint.Win.Chart
                     // toward the total like positive ones.
                     for (int k = 0; k < seriesValues;k++)
                     {
-                        if (ChartHelper.IsValidNumber(this.Values[k]) && k != tempIndex)
+                        if (ChartHelpers.IsFiniteValue(this.Values[k]) && k != tempIndex)
                         {
                             sumUp += Math.Round(
                                 Math.Abs(this.Values[k]) * 100 / baseValue,
@@ -1457,8 +1457,8 @@ namespace FarPoint.Win.Chart
             private string CreateWhisker()
             {
                 // The constructor's seriesIndex is passed along as the value-type selector for
-                // GetValueGivenIndexAndValueType.
-                double value = (this.Series as BoxWhiskerSeries).GetValueGivenIndexAndValueType(this.DataPointIndex, this.seriesIndex);
+                // GetCalculatedValue.
+                double value = (this.Series as BoxWhiskerSeries).GetCalculatedValue(this.DataPointIndex, this.seriesIndex);
                 return this.CreateValue(value, MultiValueDimensionType.Value2);
             }
 
@@ -2050,16 +2050,16 @@ namespace FarPoint.Win.Chart
                     return this.Formatter.Format(value);
                 }
 
-                return ChartHelper.FormatInteger(value, this.NumberFormat);
+                return ChartHelpers.FormatIntegerSafe(value, this.NumberFormat);
             }
 
             /// <summary>
-            /// NaN and other values that fail IsValidNumber format as an empty string. An assigned
+            /// NaN and other values that fail IsFiniteValue format as an empty string. An assigned
             /// formatter takes priority over NumberFormat.
             /// </summary>
             public string Format(double value)
             {
-                if (!ChartHelper.IsValidNumber(value))
+                if (!ChartHelpers.IsFiniteValue(value))
                 {
                     return string.Empty;
                 }
@@ -2069,7 +2069,7 @@ namespace FarPoint.Win.Chart
                     return this.Formatter.Format(value);
                 }
 
-                return ChartHelper.FormatDouble(value, this.NumberFormat);
+                return ChartHelpers.FormatNumberSafe(value, this.NumberFormat);
             }
 
             /// <summary>

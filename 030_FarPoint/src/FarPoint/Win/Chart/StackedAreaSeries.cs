@@ -76,7 +76,7 @@ namespace FarPoint.Win.Chart
 		/// <b>[Readonly] Gets the number of elements contained in the series.</b>
 		/// </summary>
 		[Browsable(false)]
-		[FpCategory("Category_Data"), LocalizedName("Count")]
+		[FpCategory("Category_Data"), ResourceKey("Count")]
 		public override int Count
 		{
 			// Length of the longest area series, so a shorter series does not cut off the category
@@ -97,7 +97,7 @@ namespace FarPoint.Win.Chart
 		/// Gets the collection of AreaSeries objects.
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[FpCategory("Category_Data"), LocalizedName("StackedArea_Series")]
+		[FpCategory("Category_Data"), ResourceKey("StackedArea_Series")]
 		public AreaSeriesCollection Series
 		{
 			get
@@ -120,7 +120,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[writable] [bindable]</b> Gets or sets the gap depth(depth between series / bar width) for the chart.
 		/// </summary>
 		[FpCategory("Category_Appearance"), DefaultValue(DEF_GAPDEPTH)]
-		[LocalizedName("GapDepth")]
+		[ResourceKey("GapDepth")]
 		public float GapDepth
 		{
 			get
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[writable] [bindable]</b> Gets or sets whether the bars are to be drawn in a 100% stacker manner.
 		/// </summary>
 		[FpCategory("Category_Appearance"), DefaultValue(DEF_PERCENT)]
-		[LocalizedName("Percent")]
+		[ResourceKey("Percent")]
 		public bool Percent
 		{
 			get

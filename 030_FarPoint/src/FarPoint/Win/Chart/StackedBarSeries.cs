@@ -78,7 +78,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[Readonly]Gets the number of elements contained in the series.</b>
 		/// </summary>
 		[Browsable(false)]
-		[FpCategory("Data"), LocalizedName("Count")]
+		[FpCategory("Category_Data"), ResourceKey("Count")]
 		public override int Count
 		{
 			get
@@ -98,7 +98,7 @@ namespace FarPoint.Win.Chart
 		/// Gets the collection of BarSeries objects.
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
-		[FpCategory("Category_Data"), LocalizedName("StackedBar_Series")]
+		[FpCategory("Category_Data"), ResourceKey("StackedBar_Series")]
 		public BarSeriesCollection Series
 		{
 			get
@@ -121,7 +121,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[writable] [bindable]</b> Gets or sets the gap width(depth between ticks / bar width) for the chart.
 		/// </summary>
 		[FpCategory("Category_Appearance"), DefaultValue(DEF_GAPWIDTH)]
-		[LocalizedName("GapWidth")]
+		[ResourceKey("GapWidth")]
 		public float GapWidth
 		{
 			get
@@ -149,7 +149,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[writable] [bindable]</b> Gets or sets the gap depth(depth between series / bar width) for the chart.
 		/// </summary>
 		[FpCategory("Category_Appearance"), DefaultValue(DEF_GAPDEPTH)]
-		[LocalizedName("GapDepth")]
+		[ResourceKey("GapDepth")]
 		public float GapDepth
 		{
 			get
@@ -176,7 +176,7 @@ namespace FarPoint.Win.Chart
 		///  <b>[writable] [bindable]</b> Gets or sets whether the bars are to be drawn in a 100% stacker manner.
 		/// </summary>
 		[FpCategory("Category_Appearance"), DefaultValue(DEF_PERCENT)]
-		[LocalizedName("Percent")]
+		[ResourceKey("Percent")]
 		public bool Percent
 		{
 			get

@@ -54,12 +54,12 @@ namespace FarPoint.Win.Chart
         {
             this.InitializeComponent();
             this.initialized = false;
-            this.fpTabUserControl.m_a(this.fontPicker, DefaultResources.Font);
-            this.fpTabUserControl.m_a(this.fillControl, DefaultResources.Fill);
+            this.fpTabUserControl.AddTab(this.fontPicker, DefaultResources.Font);
+            this.fpTabUserControl.AddTab(this.fillControl, DefaultResources.Fill);
             this.fontPicker.Dock = DockStyle.Fill;
             this.fillControl.Dock = DockStyle.Fill;
             this.fillControl.Caption = "";
-            this.fontPicker.e_a += OnContentChanged;
+            this.fontPicker.SelectedFontChanged += OnContentChanged;
             this.fillControl.FillChanged += OnContentChanged;
             // Limits the offset to the range 0 to 1584, with both ends allowed.
             this.txtTitleOffset.SetFloatRange(typeof(float), 1584f, true, 0f, true);
@@ -127,11 +127,11 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private void LoadFromSettings()
         {
-            this.checkBoxTitleVisible.Checked = this.settings.p_a;
-            this.txtTitleOffset.NumericValue = this.settings.p_b;
-            this.textBoxTitle.Text = this.settings.p_c;
-            this.fontPicker.m_c(this.settings.p_d);
-            this.fillControl.LoadFill(this.settings.p_e);
+            this.checkBoxTitleVisible.Checked = this.settings.TitleVisible;
+            this.txtTitleOffset.NumericValue = this.settings.TitleOffset;
+            this.textBoxTitle.Text = this.settings.Title;
+            this.fontPicker.LoadFont(this.settings.TitleTextFont);
+            this.fillControl.LoadFill(this.settings.TitleTextFill);
         }
 
         /// <summary>
@@ -145,16 +145,16 @@ namespace FarPoint.Win.Chart
             {
                 return;
             }
-            this.settings.p_a = this.checkBoxTitleVisible.Checked;
-            this.settings.p_b = Convert.ToSingle(this.txtTitleOffset.NumericValue);
-            this.settings.p_d = this.fontPicker.p_a;
-            this.settings.p_e = this.fillControl.CurrentFill;
+            this.settings.TitleVisible = this.checkBoxTitleVisible.Checked;
+            this.settings.TitleOffset = Convert.ToSingle(this.txtTitleOffset.NumericValue);
+            this.settings.TitleTextFont = this.fontPicker.SelectedFont;
+            this.settings.TitleTextFill = this.fillControl.CurrentFill;
             // The title is stored with leading and trailing whitespace removed, while the text box
             // keeps what was typed.
-            this.settings.p_c = this.textBoxTitle.Text.Trim();
+            this.settings.Title = this.textBoxTitle.Text.Trim();
             // Called after every field is assigned and before listeners are notified, so handlers
             // of SettingsChanged see the saved values.
-            this.settings.ikb();
+            this.settings.ApplyToAxis();
             this.OnSettingsChanged(EventArgs.Empty);
         }
 
@@ -190,9 +190,9 @@ namespace FarPoint.Win.Chart
         {
             // The flag is raised only for the length of this one save and always cleared after it,
             // so saves from the checkbox or offset run with it false.
-            this.settings._al = true;
+            this.settings.ContentChanging = true;
             this.SaveToSettings();
-            this.settings._al = false;
+            this.settings.ContentChanging = false;
         }
 
         private void txtTitleOffset_StoredTextChanged(object a, EventArgs b)

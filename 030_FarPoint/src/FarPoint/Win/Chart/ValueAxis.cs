@@ -241,6 +241,22 @@ namespace FarPoint.Win.Chart
         }
         #endregion constructor
 
+        /// <summary>
+        /// Occurs before a change of the axis id takes effect; the event data names the property
+        /// and carries the new value. The collection holding the axis passes it on so the plot
+        /// area can refuse the change.
+        /// </summary>
+        [field: NonSerialized]
+        public event EventHandler PositionChanged;
+
+        private void OnPositionChanged(EventArgs e)
+        {
+            if (this.PositionChanged != null)
+            {
+                this.PositionChanged(this, e);
+            }
+        }
+
         #region milestone 40
         internal AxisInfo.AxisType AxisInfoType
         {
@@ -274,11 +290,11 @@ namespace FarPoint.Win.Chart
                 if (this.axisId != value)
                 {
                     // The range check sits inside the inequality test, so re-assigning the current
-                    // value never throws. m_a runs before the field is stored, so if it throws,
-                    // axisId keeps its old value.
+                    // value never throws. OnPositionChanged runs before the field is stored, so if a
+                    // handler throws, axisId keeps its old value.
                     if (value < 0) throw new ArgumentOutOfRangeException("value");
                     var change = new global::NamedPropertyEventArgs("AxisId", value);
-                    this.m_a(change);
+                    this.OnPositionChanged(change);
                     this.axisId = value;
                     OnChanged(System.EventArgs.Empty);
                 }
@@ -1165,11 +1181,11 @@ namespace FarPoint.Win.Chart
 					this.labelNumberFormat = value;
 
 					// When a formatter is present and the format is non-empty, the change goes
-					// through m_b instead of raising Changed here. Setting an empty format always
+					// through SetLabelFormatter instead of raising Changed here. Setting an empty format always
 					// takes the plain Changed path.
 					if (this.LabelFormatter != null && !string.IsNullOrEmpty(this.labelNumberFormat))
 					{
-						this.m_b(null, this.labelNumberFormat);
+						this.SetLabelFormatter(null, this.labelNumberFormat);
 					}
 					else
 					{

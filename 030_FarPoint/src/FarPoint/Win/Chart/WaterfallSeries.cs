@@ -43,7 +43,7 @@ namespace FarPoint.Win.Chart
 
 		public WaterfallSeries()
 		{
-			categoryNames = new EnhanceStringCollection();
+			categoryData = new EnhanceStringCollection();
 			values = new PaddedDoubleCollection();
 			border = null;
 			fill = null;
@@ -89,7 +89,7 @@ namespace FarPoint.Win.Chart
 			totalfill = series.totalfill;
 			gapWidth = series.gapWidth;
 			labelContainsValue = series.labelContainsValue;
-			categoryNames = new EnhanceStringCollection(series.categoryNames);
+			categoryData = new EnhanceStringCollection(series.categoryData);
 			CategoryNames.Changed += OnValueChanged;
 			values.Changed += OnValueChanged;
 			borders.Changed += delegate(object sender, EventArgs a)
@@ -681,7 +681,7 @@ namespace FarPoint.Win.Chart
 			: base(info, context)
 		{
 			showConnector = (bool)info.GetValue("showConnector", typeof(bool));
-			categoryNames = (StringCollection)info.GetValue("CategoryNames", typeof(StringCollection));
+			categoryData = (StringCollection)info.GetValue("CategoryNames", typeof(StringCollection));
 			values = (DoubleCollection)info.GetValue("Values", typeof(DoubleCollection));
 			border = (Line)info.GetValue("Border", typeof(Line));
 			Line[] lines = (Line[])info.GetValue("Borders", typeof(Line[]));
@@ -713,14 +713,14 @@ namespace FarPoint.Win.Chart
 			}
 		}
 
-		internal override void ApplyTextDirection(TextDirection direction)
+		internal override void ValidateLabelTextDirection(TextDirection direction)
 		{
-			base.SetTextDirection(direction);
+			base.CheckLabelTextDirection(direction);
 		}
 
-		internal override void ApplyIndex(int index)
+		internal override void ValidateLabelRotationAngle(int index)
 		{
-			SetIndex(index);
+			CheckLabelRotationAngle(index);
 		}
 	}
 }

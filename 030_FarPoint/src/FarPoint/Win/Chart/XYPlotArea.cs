@@ -47,8 +47,8 @@ namespace FarPoint.Win.Chart
           throw new ArgumentNullException(nameof (value));
         // The location check runs before the old handler is removed, so a rejected value leaves
         // the current axis fully wired.
-        if (value.Location != AxisLocation.Far && value.Location != AxisLocation.Default)
-          throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+        if (value.Location != AxisLocation.Far && value.Location != AxisLocation.Near)
+          throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
         this.zAxis.Changed -= new EventHandler(this.OnZAxisChanged);
         this.zAxis = value;
         // The incoming axis is marked as the depth axis whatever type it had before.
@@ -192,12 +192,12 @@ namespace FarPoint.Win.Chart
 				{
 					case "Location":
 						{
-							if (ZAxis.Location != AxisLocation.Far && ZAxis.Location != AxisLocation.Default)
+							if (ZAxis.Location != AxisLocation.Far && ZAxis.Location != AxisLocation.Near)
 							{
 								// The value is reset before the throw. The reset raises Changed
 								// again and re-enters this handler with a valid value.
 								ZAxis.Location = AxisLocation.Near;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 							}
 							break;
 						}
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Chart
 							if (ZAxis.AxisType != IndexAxisType.Text)
 							{
 								ZAxis.AxisType = IndexAxisType.Text;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 							}
 							break;
 						}

@@ -213,7 +213,7 @@ namespace FarPoint.Win.Chart
 					if (valueAxis.Location != AxisLocation.Near && valueAxis.Location != AxisLocation.Far)
 					{
 						valueAxis.Location = AxisLocation.Near;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 					}
 					break;
 				}
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Chart
 					if (valueAxis.Position != AxisPosition.BetweenTicks)
 					{
 						valueAxis.Position = AxisPosition.BetweenTicks;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 					}
 					break;
 				}
@@ -238,7 +238,7 @@ namespace FarPoint.Win.Chart
 					if (item.Location != AxisLocation.Near && item.Location != AxisLocation.Far)
 					{
 						item.Location = AxisLocation.Near;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.c));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 					}
 				}
 			}

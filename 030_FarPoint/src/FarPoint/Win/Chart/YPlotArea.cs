@@ -90,7 +90,7 @@ namespace FarPoint.Win.Chart
                 {
                     if(IsFirstSeriesOfKind())
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetAxisIdForValueAxis));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisIdCannotBeChangedKey));
                     }
                 }
             }
@@ -204,7 +204,7 @@ namespace FarPoint.Win.Chart
                     // first series.
                     if (value.Location != AxisLocation.Far && value.Location != AxisLocation.Near)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetZLocationValue));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
                     }
                     //-----------------------------
                     _zAxis.Changed -= new EventHandler(this._zAxisChanged);
@@ -229,23 +229,23 @@ namespace FarPoint.Win.Chart
             {
                 if (value.Location != AxisLocation.Near && value.Location != AxisLocation.Origin)
                 {
-                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXLocationValue));
+                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisLocationNearKey));
                 }
-                if (value.AxisType != IndexAxisType.Text && value.AxisType != IndexAxisType.Auto)
+                if (value.AxisType != IndexAxisType.Text && value.AxisType != IndexAxisType.Automatic)
                 {
-                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAxisTypeValue));
+                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAxisTypeDifferenceTextKey));
                 }
                 if (!value.TickBetween)
                 {
-                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXTickBetweenFalse));
+                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisTickBetweenTrueKey));
                 }
                 if (!value.AutoMaximum)
                 {
-                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMaximumFalse));
+                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMaximumTrueKey));
                 }
                 if (!value.AutoMinimum)
                 {
-                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMinimumFalse));
+                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMinimumTrueKey));
                 }
             }  
         }
@@ -268,23 +268,23 @@ namespace FarPoint.Win.Chart
                 {
                     if (_xAxis.Location != AxisLocation.Near && _xAxis.Location != AxisLocation.Origin)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXLocationValue));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisLocationNearKey));
                     }
-                    if (_xAxis.AxisType != IndexAxisType.Text && _xAxis.AxisType != IndexAxisType.Auto)
+                    if (_xAxis.AxisType != IndexAxisType.Text && _xAxis.AxisType != IndexAxisType.Automatic)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAxisTypeValue));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAxisTypeDifferenceTextKey));
                     }
                     if (!_xAxis.TickBetween)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXTickBetweenFalse));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisTickBetweenTrueKey));
                     }
                     if (!_xAxis.AutoMaximum)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMaximumFalse));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMaximumTrueKey));
                     }
                     if (!_xAxis.AutoMinimum)
                     {
-                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMinimumFalse));
+                        throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMinimumTrueKey));
                     }
                     // Funnel charts require a reversed X axis, and every other series here forbids
                     // one.
@@ -292,14 +292,14 @@ namespace FarPoint.Win.Chart
                     {
                         if (!_xAxis.Reverse)
                         {
-                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXReverseFalse));
+                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisReverseFalseKey));
                         }
                     }
                     else
                     {
                         if (_xAxis.Reverse)
                         {
-                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXReverseTrue));
+                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisReverseTrueKey));
                         }
                     }
                 }
@@ -313,7 +313,7 @@ namespace FarPoint.Win.Chart
                         axes.Add(va.AxisId);
                     }
 
-                    string msg = DefaultResources.ResourceManager.GetString(Axis.ValueAxisIdNotFound);
+                    string msg = DefaultResources.ResourceManager.GetString(Axis.YAxisIdNotExistedKey);
                     // A Pareto series refers to two value axes. With axes {0, 1}, bar on 0 and
                     // line on 5, the message gets "5". If bar is 3 and line is 5, it gets "3,5".
                     if (series is ParetoSeries)
@@ -379,21 +379,21 @@ namespace FarPoint.Win.Chart
                             int pl = py.ParetoLine.YAxisId;
                             if (bar == pl)
                             {
-                                throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.NotSupportedSameValueAxisInPareto));
+                                throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ParetoYAxisIdCannotBeDuplicatedKey));
                             }
                             int axisId = ya.AxisId;
                             if (axisId == bar)
                             {
                                 if (ya.Location != AxisLocation.Near && ya.Location != AxisLocation.Origin)
                                 {
-                                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto));
+                                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationNearKey));
                                 }
                             }
                             else if (axisId == pl)
                             {
                                 if (ya.Location != AxisLocation.Far && ya.Location != AxisLocation.Maximum)
                                 {
-                                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto2));
+                                    throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationFarKey));
                                 }
                             }
                         }
@@ -401,22 +401,22 @@ namespace FarPoint.Win.Chart
                         {
                             if (ya.Location != AxisLocation.Near && ya.Location != AxisLocation.Origin)
                             {
-                                throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto));
+                                throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationNearKey));
                             }
                         }
                         // Position, Reverse and Logarithmic rules hold for all series kinds
                         // handled here.
                         if (ya.Position != AxisPosition.BetweenTicks)
                         {
-                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYPositionBetweenTicks));
+                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisPositionBetweenTicksKey));
                         }
                         if (ya.Reverse)
                         {
-                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYReverseFalse));
+                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisReverseFalseKey));
                         }
                         if (ya.Logarithmic)
                         {
-                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLogarithmicFalse));
+                            throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLogarithmicFalseKey));
                         }
                     }
                 }
@@ -572,17 +572,17 @@ namespace FarPoint.Win.Chart
 						if (_xAxis.Location != AxisLocation.Near && _xAxis.Location != AxisLocation.Origin)
 						{
 							_xAxis.Location = AxisLocation.Near;
-							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXLocationValue));
+							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisLocationNearKey));
 						}
 					}
 					#endregion
 					#region AxisType
 					else if (eArgs.PropertyName == "AxisType")
 					{
-						if (_xAxis.AxisType != IndexAxisType.Text && _xAxis.AxisType != IndexAxisType.Auto)
+						if (_xAxis.AxisType != IndexAxisType.Text && _xAxis.AxisType != IndexAxisType.Automatic)
 						{
 							_xAxis.AxisType = IndexAxisType.Text;
-							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAxisTypeValue));
+							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAxisTypeDifferenceTextKey));
 						}
 					}
 					#endregion
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Chart
 						if (!_xAxis.TickBetween)
 						{
 							_xAxis.TickBetween = true;
-							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXTickBetweenFalse));
+							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisTickBetweenTrueKey));
 						}
 					}
 					#endregion
@@ -602,7 +602,7 @@ namespace FarPoint.Win.Chart
 						if (!_xAxis.AutoMinimum)
 						{
 							_xAxis.AutoMinimum = true;
-							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMinimumFalse));
+							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMinimumTrueKey));
 						}
 					}
 					#endregion
@@ -612,7 +612,7 @@ namespace FarPoint.Win.Chart
 						if (!_xAxis.AutoMaximum)
 						{
 							_xAxis.AutoMaximum = true;
-							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXAutoMaximumFalse));
+							throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisAutoMaximumTrueKey));
 						}
 					}
 					#endregion
@@ -626,7 +626,7 @@ namespace FarPoint.Win.Chart
 							if (!_xAxis.Reverse)
 							{
 								_xAxis.Reverse = true;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXReverseFalse));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisReverseFalseKey));
 							}
 						}
 						else
@@ -634,7 +634,7 @@ namespace FarPoint.Win.Chart
 							if (_xAxis.Reverse)
 							{
 								_xAxis.Reverse = false;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetXReverseTrue));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.XAxisReverseTrueKey));
 							}
 						}
 					}
@@ -679,7 +679,7 @@ namespace FarPoint.Win.Chart
 									if (va.Location != AxisLocation.Near && va.Location != AxisLocation.Origin)
 									{
 										va.Location = AxisLocation.Near;
-										throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto));
+										throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationNearKey));
 									}
 								}
 								else if (axisId == pl)
@@ -687,7 +687,7 @@ namespace FarPoint.Win.Chart
 									if (va.Location != AxisLocation.Far && va.Location != AxisLocation.Maximum)
 									{
 										va.Location = AxisLocation.Far;
-										throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto2));
+										throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationFarKey));
 									}
 								}
 							}
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Chart
 								if (va.Location != AxisLocation.Near && va.Location != AxisLocation.Origin)
 								{
 									va.Location = AxisLocation.Near;
-									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLocationValuePareto));
+									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLocationNearKey));
 								}
 							}
 						}
@@ -707,7 +707,7 @@ namespace FarPoint.Win.Chart
 							if (va.Position != AxisPosition.BetweenTicks)
 							{
 								va.Position = AxisPosition.BetweenTicks;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYPositionBetweenTicks));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisPositionBetweenTicksKey));
 							}
 						}
 						#endregion
@@ -717,7 +717,7 @@ namespace FarPoint.Win.Chart
 							if (va.Reverse)
 							{
 								va.Reverse = false;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYReverseFalse));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisReverseFalseKey));
 							}
 						}
 						#endregion
@@ -727,7 +727,7 @@ namespace FarPoint.Win.Chart
 							if (va.Logarithmic)
 							{
 								va.Logarithmic = false;
-								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYLogarithmicFalse));
+								throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisLogarithmicFalseKey));
 							}
 						}
 						#endregion
@@ -741,7 +741,7 @@ namespace FarPoint.Win.Chart
 								if (!va.AutoMinimum)
 								{
 									va.AutoMinimum = true;
-									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYAutoMinimumFalse));
+									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisAutoMinimumTrueKey));
 								}
 							}
 						}
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Chart
 								if (!va.AutoMaximum)
 								{
 									va.AutoMaximum = true;
-									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYAutoMaximumFalse));
+									throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisAutoMaximumTrueKey));
 								}
 							}
 						}
@@ -779,11 +779,11 @@ namespace FarPoint.Win.Chart
 				{
 					if (!e.Axis.AutoMinimum)
 					{
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYAutoMinimumFalse));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisAutoMinimumTrueKey));
 					}
 					if (!e.Axis.AutoMaximum)
 					{
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetYAutoMaximumFalse));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.YAxisAutoMaximumTrueKey));
 					}
 				}
 			}
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Chart
 					if (ZAxis.Location != AxisLocation.Far && ZAxis.Location != AxisLocation.Near)
 					{
 						ZAxis.Location = AxisLocation.Near;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetZLocationValue));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 					}
 				}
 				else if (eArgs.PropertyName == "AxisType")
@@ -814,7 +814,7 @@ namespace FarPoint.Win.Chart
 					if (ZAxis.AxisType != IndexAxisType.Text)
 					{
 						ZAxis.AxisType = IndexAxisType.Text;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetZLocationValue));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisCrossingKey));
 					}
 				}
 				else if (eArgs.PropertyName == "Reverse")
@@ -822,7 +822,7 @@ namespace FarPoint.Win.Chart
 					if (ZAxis.Reverse && IsFirstSeriesOfKind())
 					{
 						ZAxis.Reverse = false;
-						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.DoesNotSupportSetZReverseFalseWithXBar));
+						throw new NotSupportedException(DefaultResources.ResourceManager.GetString(Axis.ZAxisReverseFalseKey));
 					}
 				}
 			}

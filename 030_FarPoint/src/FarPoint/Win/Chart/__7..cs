@@ -89,7 +89,7 @@ namespace FarPoint.Win.Chart
 				for (int i = 0; i < plotArea.Series.Count; i++)
 				{
 					SunburstSeries series = (SunburstSeries)plotArea.Series[i];
-					if (base.GetSeriesVisible(series))
+					if (this.GetSeriesVisible(series))
 					{
 						result = this.HitTestSunburstSeries(graphics, drawSunburstPlotSegment, plotArea, series, i, f, f2);
 						break;
@@ -108,7 +108,7 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; result == null && i < plotArea.Series.Count; i++)
 			{
 				PieSeries series = (PieSeries)plotArea.Series[i];
-				if (base.GetSeriesVisible(series))
+				if (this.GetSeriesVisible(series))
 				{
 					result = this.HitTestPieSeries(graphics, drawPlotSegment, plotArea, series, i, f, f2);
 				}
@@ -124,7 +124,7 @@ namespace FarPoint.Win.Chart
 			for (int i = 0; i < plotArea.Series.Count; i++)
 			{
 				PieSeries series = (PieSeries)plotArea.Series[i];
-				if (base.GetSeriesVisible(series))
+				if (this.GetSeriesVisible(series))
 				{
 					this.PaintPieSeries(graphics, drawPlotSegment, plotArea, series, i);
 				}
@@ -132,7 +132,7 @@ namespace FarPoint.Win.Chart
 			for (int i2 = 0; i2 < plotArea.Series.Count; i2++)
 			{
 				PieSeries series2 = (PieSeries)plotArea.Series[i2];
-				if (base.GetSeriesVisible(series2))
+				if (this.GetSeriesVisible(series2))
 				{
 					this.DrawPie(graphics, drawPlotSegment, plotArea, series2, i2);
 				}
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Chart
 				for (int i = 0; i < plotArea.Series.Count; i++)
 				{
 					SunburstSeries series = (SunburstSeries)plotArea.Series[i];
-					if (base.GetSeriesVisible(series))
+					if (this.GetSeriesVisible(series))
 					{
 						this.PaintSunburstSeries(graphics, drawSunburstPlotSegment, plotArea, series, i, eventArgs);
 						this.DrawSunburst(graphics, drawSunburstPlotSegment, plotArea, series, 0);
@@ -165,7 +165,7 @@ namespace FarPoint.Win.Chart
 			// from points.
 			result.ScaleX = plotArea.Size.Width * ChartDrawingHelpers.FromPointsX(graphics, rectangleF.Width);
 			result.ScaleY = plotArea.Size.Height * ChartDrawingHelpers.FromPointsY(graphics, rectangleF.Height);
-			result.Bounds = base.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
+			result.Bounds = this.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
 			return result;
 		}
 
@@ -174,7 +174,7 @@ namespace FarPoint.Win.Chart
 			// The banner gap is reserved only for banner labels on trees deeper than two levels.
 			// It is DefaultGapSize scaled by lineScale and, unless isScaleDev1 is set, by DpiX /
 			// 96; at 144 DPI the gap is 1.5 times the base.
-			TreeNodeLayout result = new TreeNodeLayout(index, drawTreemapPlotSegment.Bounds, series.TreeData.p_d, 0f, series.LabelOption == LabelOption.Banner && series.TreeData.p_a > 2 ? (ChartDrawingHelpers.DefaultGapSize * this.lineScale * ((!isScaleDev1) ? (graphics.DpiX / 96f) : 1f)) : 0f);
+			TreeNodeLayout result = new TreeNodeLayout(index, drawTreemapPlotSegment.Bounds, series.TreeData.Root, 0f, series.LabelOption == LabelOption.Banner && series.TreeData.Depth > 2 ? (ChartDrawingHelpers.DefaultGapSize * this.lineScale * ((!isScaleDev1) ? (graphics.DpiX / 96f) : 1f)) : 0f);
 			this.LayoutTreemapRoots(graphics, drawTreemapPlotSegment, plotArea, series, index, result);
 			return result;
 		}
@@ -290,7 +290,7 @@ namespace FarPoint.Win.Chart
 				for (int i = 0; i < plotArea.Series.Count; i++)
 				{
 					TreemapSeries series = (TreemapSeries)plotArea.Series[i];
-					if (base.GetSeriesVisible(series))
+					if (this.GetSeriesVisible(series))
 					{
 						this.PaintTreemapSeries(graphics, drawTreemapPlotSegment, plotArea, series, i, eventArgs);
 						break;
@@ -315,7 +315,7 @@ namespace FarPoint.Win.Chart
 			Line highlightPenLevel = null;
 			Line nodeBorderPen = null;
 			Fill nodeFill = null;
-			bool flag = s.LabelOption == LabelOption.Banner && s.TreeData.p_a > 2;
+			bool flag = s.LabelOption == LabelOption.Banner && s.TreeData.Depth > 2;
 			// Must match the gap computed in CreateTreemapRoot and PaintTreemapLabels, or the
 			// banner strip drawn here will not line up with the space reserved in the layout. When
 			// the device context reads as Stage2 no DPI factor is applied; otherwise, for example,
@@ -444,9 +444,9 @@ namespace FarPoint.Win.Chart
 					this.PaintTreemapLabels(graphics, plotArea, series, nodePlotSegment.Children[i], curSeriesIndex, nodeBounds, isScaleDev);
 				}
 			}
-			// With LabelOption.OleveOne, nodes that have children draw no label. Leaves always get
+			// With LabelOption.None, nodes that have children draw no label. Leaves always get
 			// one.
-			if ((series.LabelVisible && ((nodePlotSegment.Children != null && series.LabelOption != LabelOption.OleveOne) || nodePlotSegment.Children == null)))
+			if ((series.LabelVisible && ((nodePlotSegment.Children != null && series.LabelOption != LabelOption.None) || nodePlotSegment.Children == null)))
 			{
 				SeriesLabelRenderer drawLabel = new SeriesLabelRenderer(false);
 				bool labelFlag;
@@ -657,7 +657,7 @@ namespace FarPoint.Win.Chart
 				for (int i = 0; i < plotArea.Series.Count; i++)
 				{
 					TreemapSeries series = (TreemapSeries)plotArea.Series[i];
-					if (base.GetSeriesVisible(series))
+					if (this.GetSeriesVisible(series))
 					{
 						result = this.HitTestTreemapSeries(graphics, drawTreemapPlotSegment, plotArea, series, i, f, f2);
 						break;
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Chart
 			PieLayoutMetrics result = new PieLayoutMetrics();
 			result.Width = plotArea.Size.Width * ChartDrawingHelpers.FromPointsX(graphics, rectangleF.Width);
 			result.Height = plotArea.Size.Height * ChartDrawingHelpers.FromPointsY(graphics, rectangleF.Height);
-			result.Bounds = base.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
+			result.Bounds = this.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
 			return result;
 		}
 
@@ -723,7 +723,7 @@ namespace FarPoint.Win.Chart
 			PieLayoutMetrics result = new PieLayoutMetrics();
 			result.Width = plotArea.Size.Width * ChartDrawingHelpers.FromPointsX(graphics, rectangleF.Width);
 			result.Height = plotArea.Size.Height * ChartDrawingHelpers.FromPointsY(graphics, rectangleF.Height);
-			result.Bounds = base.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
+			result.Bounds = this.GetPlotRectangle(graphics, rectangleF, chartModel, plotArea);
 			return result;
 		}
 
@@ -808,8 +808,8 @@ namespace FarPoint.Win.Chart
 		{
 			ChartTreeMap result = new ChartTreeMap();
 			// The root has point index -1 and no geometry. It only anchors the first ring.
-			result.Root = new TreeEntry(-1, series.TreeData.p_d.ChildNodes.Count, 0);
-			this.ComputeSunburstNodes(graphics, plotSegment, plotArea, series, series.TreeData.p_d, 1, i, result.Root, result);
+			result.Root = new TreeEntry(-1, series.TreeData.Root.ChildNodes.Count, 0);
+			this.ComputeSunburstNodes(graphics, plotSegment, plotArea, series, series.TreeData.Root, 1, i, result.Root, result);
 			return result;
 		}
 
@@ -820,7 +820,7 @@ namespace FarPoint.Win.Chart
 			// Each child ring subdivides its parent's start angle and sweep.
 			float num = (treeNodePlotSegment.Item != null) ? treeNodePlotSegment.Item.SeventhValue : 90f;
 			float num2 = (treeNodePlotSegment.Item != null) ? treeNodePlotSegment.Item.EighthValue : 360f;
-			bool flag = level == series.TreeData.p_a;
+			bool flag = level == series.TreeData.Depth;
 			float centerX = plotSegment.CenterX;
 			float centerY = plotSegment.CenterY;
 			float radiusX = plotSegment.RadiusX;
@@ -829,10 +829,10 @@ namespace FarPoint.Win.Chart
 			double num3 = 0.0;
 			// Ring radii are proportional to depth. The root recursion starts at level 1, so with
 			// p_a 3 the first ring spans r/3 to 2r/3 and the centre disc stays empty.
-			float num4 = radiusX * ((float)level / (float)series.TreeData.p_a);
-			float num5 = radiusY * ((float)level / (float)series.TreeData.p_a);
-			float num6 = radiusX * ((float)(level + 1) / (float)series.TreeData.p_a);
-			float num7 = radiusY * ((float)(level + 1) / (float)series.TreeData.p_a);
+			float num4 = radiusX * ((float)level / (float)series.TreeData.Depth);
+			float num5 = radiusY * ((float)level / (float)series.TreeData.Depth);
+			float num6 = radiusX * ((float)(level + 1) / (float)series.TreeData.Depth);
+			float num7 = radiusY * ((float)(level + 1) / (float)series.TreeData.Depth);
 			for (int i = 0; i < node.ChildNodes.Count; i++)
 			{
 				ChartTreeNode chartTreeNode = node.ChildNodes[i];

@@ -145,9 +145,9 @@ namespace FarPoint.Win.Chart
 				this.Direction, this.Alignment, this.TextExtent, this.Corners, this.Depth );
 		}
 
-		protected BarLabel CreateShapeLayout( float x, float y, float width, float height )
+		protected PaddedTextElement CreateShapeLayout( float x, float y, float width, float height )
 		{
-			return new BarLabel( x, y, x + width, y + height, this.Padding,
+			return new PaddedTextElement( x, y, x + width, y + height, this.Padding,
 				this.Direction, this.Alignment, this.TextExtent, this.Corners, this.Depth );
 		}
 
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Chart
 			return CreateTextLayout( this.Location.X, this.Location.Y, this.ContentSize.Width, this.ContentSize.Height );
 		}
 
-		public virtual BarLabel GetBounds()
+		public virtual PaddedTextElement GetBounds()
 		{
 			// None of the element types shown here override this, so calling it always throws.
 			throw new NotSupportedException();

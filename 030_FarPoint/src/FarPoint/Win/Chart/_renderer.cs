@@ -13,6 +13,44 @@ namespace FarPoint.Win.Chart
     [EditorBrowsable(EditorBrowsableState.Never)]
     public abstract class ChartRenderer
     {
+        /// <summary>
+        /// Draws the chart model inside the rectangle.
+        /// </summary>
+        public abstract void Paint(Graphics g, RectangleF rectangle, ChartModel model);
+
+        /// <summary>
+        /// Finds the chart element at a point of the drawn chart; null when the renderer finds
+        /// none there.
+        /// </summary>
+        public virtual HitTest HitTest(Graphics g, RectangleF rectangle, ChartModel model, float x, float y)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// The rectangle the label area of the given index takes in the chart rectangle.
+        /// </summary>
+        public virtual RectangleF GetLabelAreaRectangle(Graphics g, RectangleF chartRectangle, ChartModel chartModel, int labelAreaIndex)
+        {
+            return RectangleF.Empty;
+        }
+
+        /// <summary>
+        /// The rectangle the legend area of the given index takes in the chart rectangle.
+        /// </summary>
+        public virtual RectangleF GetLegendAreaRectangle(Graphics g, RectangleF chartRectangle, ChartModel chartModel, int legendAreaIndex)
+        {
+            return RectangleF.Empty;
+        }
+
+        /// <summary>
+        /// The size an axis title takes when drawn with the given font and layout.
+        /// </summary>
+        public virtual SizeF GetAxisTitleSize(Graphics g, PlotArea plotArea, string title, Font titleTextFont, TextDirection titleTextDirection, int titleRotationAngle)
+        {
+            return SizeF.Empty;
+        }
+
         internal RectangleF TitleBounds
         {
             // The title box is the top-left fifth of the width by half of the height of Area.
@@ -20,12 +58,12 @@ namespace FarPoint.Win.Chart
         }
         internal RectangleF Area = RectangleF.Empty;
         /// <summary>
-        /// Fills scale.p_j with the category position for each tick. A slot holding −1 marks a tick
-        /// with no category. Nothing is done unless scale.avx is set.
+        /// Fills scale.Indexes with the category position for each tick. A slot holding −1 marks a tick
+        /// with no category. Nothing is done unless scale.UseDateValues is set.
         /// </summary>
         internal void AssignCategoryPositions(YPlotArea plotArea, AxisScale scale, double offset, bool singleCategory)
         {
-            if (!scale.avx)
+            if (!scale.UseDateValues)
                 return;
             // A fractional offset is rounded up to the first whole category index.
             int start = (int)Math.Ceiling(offset);
@@ -51,25 +89,25 @@ namespace FarPoint.Win.Chart
                     maxCategories = series.CategoryNames.Count;
                 }
             }
-            int tickCount = scale.p_k.Count;
+            int tickCount = scale.DateTickValues.Count;
             // There are at least as many slots as ticks, even when the series have fewer
             // categories.
             int count = (maxCategories > tickCount) ? maxCategories : tickCount;
-            scale.p_j = new List<int>(count);
+            scale.Indexes = new List<int>(count);
             // A lone category in single-category mode maps directly to position 0, with no
             // ordering pass.
             if (singleCategory && count == 1)
             {
-                scale.p_j.Add(0);
+                scale.Indexes.Add(0);
                 return;
             }
             bool[] used = new bool[count];
             List<SeriesEntry> entries = null;
             if (plotArea.Series.Count > 0)
             {
-                // Only the first series decides the ordering. A negative result leaves p_j partly
+                // Only the first series decides the ordering. A negative result leaves Indexes partly
                 // filled, possibly empty, and stops.
-                int result = ((YSeries)plotArea.Series[0]).m_f(used, start, out entries, scale);
+                int result = ((YSeries)plotArea.Series[0]).GetCategoryEntries(used, start, out entries, scale);
                 if (result < 0)
                     return;
             }
@@ -77,17 +115,17 @@ namespace FarPoint.Win.Chart
             {
                 for (int entryIndex = 0; entryIndex < entries.Count; entryIndex++)
                 {
-                    if (entries[entryIndex].p_a >= 0)
-                        scale.p_j.Add(entries[entryIndex].p_a);
+                    if (entries[entryIndex].PointIndex >= 0)
+                        scale.Indexes.Add(entries[entryIndex].PointIndex);
                     else
-                        scale.p_j.Add(-1);
+                        scale.Indexes.Add(-1);
                 }
-                // Entries whose index is −1 or absent from p_j are dropped. The index is
+                // Entries whose index is −1 or absent from Indexes are dropped. The index is
                 // decremented after RemoveAt so the element that shifted into the slot is not
                 // skipped.
                 for (int entryIndex = 0; entryIndex < entries.Count; entryIndex++)
                 {
-                    if (!scale.p_j.Contains(entries[entryIndex].p_a) || entries[entryIndex].p_a == -1)
+                    if (!scale.Indexes.Contains(entries[entryIndex].PointIndex) || entries[entryIndex].PointIndex == -1)
                     {
                         entries.RemoveAt(entryIndex);
                         entryIndex--;
@@ -99,11 +137,11 @@ namespace FarPoint.Win.Chart
                 // range.
                 entries.Sort(new SeriesEntryComparer());
                 int next = 0;
-                for (int position = 0; position < scale.p_j.Count; position++)
+                for (int position = 0; position < scale.Indexes.Count; position++)
                 {
-                    if (scale.p_j[position] != -1)
+                    if (scale.Indexes[position] != -1)
                     {
-                        scale.p_j[position] = entries[next].p_a;
+                        scale.Indexes[position] = entries[next].PointIndex;
                         next++;
                     }
                 }
@@ -157,7 +195,7 @@ namespace FarPoint.Win.Chart
                 bool allOpposite = true;
                 foreach (ValueAxis yAxis in yAxes)
                 {
-                    if (yAxis.Position != AxisPosition.Opposite || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
+                    if (yAxis.Position != AxisPosition.OnTicks || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
                     {
                         allOpposite = false;
                         break;
@@ -183,7 +221,7 @@ namespace FarPoint.Win.Chart
                         {
                             if (yAxis.AxisId == series.YAxisId)
                             {
-                                if (yAxis.Position != AxisPosition.Opposite || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
+                                if (yAxis.Position != AxisPosition.OnTicks || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
                                 {
                                     allOpposite = false;
                                     break;
@@ -202,7 +240,7 @@ namespace FarPoint.Win.Chart
                         {
                             if (yAxis.AxisId == series.YAxisId)
                             {
-                                if (yAxis.Position != AxisPosition.Opposite || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
+                                if (yAxis.Position != AxisPosition.OnTicks || yAxis.Location == AxisLocation.Origin || yAxis.Location == AxisLocation.Far)
                                 {
                                     allOpposite = false;
                                     break;
@@ -277,9 +315,9 @@ internal class ErrorBarElement : PositionedItem
             if (value < 0 && errorBars.ValueType == ErrorBarValueType.Percentage)
                 length = -length;
             CoordinateMapper2D mapper = model as CoordinateMapper2D;
-            // When the primary scale's p_c flag is set, the bar direction is flipped once more.
+            // When the primary scale is inverted, the bar direction is flipped once more.
             // This is independent of the percentage flip, so both together cancel out.
-            if (mapper != null && mapper.PrimaryScale != null && mapper.PrimaryScale.p_c)
+            if (mapper != null && mapper.PrimaryScale != null && mapper.PrimaryScale.Inverted)
                 length = -length;
             return new ErrorBarElement(start, position, length, index, direction);
         }
@@ -290,7 +328,7 @@ internal class ErrorBarElement : PositionedItem
         if (value < 0 && errorBars.ValueType == ErrorBarValueType.Percentage)
             height = -height;
         // The same flip as in the X branch, driven by the model's AxisRange flag.
-        if (model.AxisRange != null && model.AxisRange.p_c)
+        if (model.AxisRange != null && model.AxisRange.Inverted)
             height = -height;
         return new ErrorBarElement(position, top, height, index, direction);
     }

@@ -641,7 +641,7 @@ namespace FarPoint.Win.Chart.Design
                 if (series is BarSeries && viewType == ChartViewType.View3D && yPlotArea.Vertical)
                 {
                     BarSeries barSeries = (BarSeries)series;
-                    if (barSeries.BarShape == BarShape.Rectangular)
+                    if (barSeries.BarShape == BarShape.Box)
                     {
                         return ChartType.ColumnIn3DChart.ToString();
                     }
@@ -671,7 +671,7 @@ namespace FarPoint.Win.Chart.Design
                             {
                                 foreach (BarSeries barSeries in clusteredSeries.Series)
                                 {
-                                    if (barSeries.BarShape != BarShape.Rectangular && barSeries.BarShape != BarShape.Cylinder)
+                                    if (barSeries.BarShape != BarShape.Box && barSeries.BarShape != BarShape.Cylinder)
                                     {
                                         return null;
                                     }
@@ -692,7 +692,7 @@ namespace FarPoint.Win.Chart.Design
                                         return null;
                                     }
                                 }
-                                if (clusteredSeries.Series[0].BarShape == BarShape.Rectangular)
+                                if (clusteredSeries.Series[0].BarShape == BarShape.Box)
                                 {
                                     return ChartType.ClusteredColumnIn3DChart.ToString();
                                 }
@@ -719,7 +719,7 @@ namespace FarPoint.Win.Chart.Design
                             {
                                 foreach (BarSeries barSeries in clusteredSeries.Series)
                                 {
-                                    if (barSeries.BarShape != BarShape.Rectangular && barSeries.BarShape != BarShape.Cylinder)
+                                    if (barSeries.BarShape != BarShape.Box && barSeries.BarShape != BarShape.Cylinder)
                                     {
                                         return null;
                                     }
@@ -738,7 +738,7 @@ namespace FarPoint.Win.Chart.Design
                                         return null;
                                     }
                                 }
-                                if (clusteredSeries.Series[0].BarShape == BarShape.Rectangular)
+                                if (clusteredSeries.Series[0].BarShape == BarShape.Box)
                                 {
                                     return ChartType.ClusteredBarIn3DChart.ToString();
                                 }
@@ -770,7 +770,7 @@ namespace FarPoint.Win.Chart.Design
                             {
                                 foreach (BarSeries barSeries in stackedSeries.Series)
                                 {
-                                    if (barSeries.BarShape != BarShape.Rectangular && barSeries.BarShape != BarShape.Cylinder)
+                                    if (barSeries.BarShape != BarShape.Box && barSeries.BarShape != BarShape.Cylinder)
                                     {
                                         return null;
                                     }
@@ -797,7 +797,7 @@ namespace FarPoint.Win.Chart.Design
                                         return null;
                                     }
                                 }
-                                if (stackedSeries.Series[0].BarShape == BarShape.Rectangular)
+                                if (stackedSeries.Series[0].BarShape == BarShape.Box)
                                 {
                                     if (stackedSeries.Percent == true)
                                     {
@@ -852,7 +852,7 @@ namespace FarPoint.Win.Chart.Design
                             {
                                 foreach (BarSeries barSeries in stackedSeries.Series)
                                 {
-                                    if (barSeries.BarShape != BarShape.Rectangular && barSeries.BarShape != BarShape.Cylinder)
+                                    if (barSeries.BarShape != BarShape.Box && barSeries.BarShape != BarShape.Cylinder)
                                     {
                                         return null;
                                     }
@@ -878,7 +878,7 @@ namespace FarPoint.Win.Chart.Design
                                         return null;
                                     }
                                 }
-                                if (stackedSeries.Series[0].BarShape == BarShape.Rectangular)
+                                if (stackedSeries.Series[0].BarShape == BarShape.Box)
                                 {
                                     if (stackedSeries.Percent == true)
                                     {
@@ -935,14 +935,14 @@ namespace FarPoint.Win.Chart.Design
                     {
                         if (viewType == ChartViewType.View2D)
                         {
-                            if (barSeties.BarShape == BarShape.Rectangular || barSeties.BarShape == BarShape.Cylinder)
+                            if (barSeties.BarShape == BarShape.Box || barSeties.BarShape == BarShape.Cylinder)
                             {
                                 return ChartType.HighLowColumnChart.ToString();
                             }
                         }
                         else
                         {
-                            if (barSeties.BarShape == BarShape.Rectangular)
+                            if (barSeties.BarShape == BarShape.Box)
                             {
                                 return ChartType.HighLowColumnIn3DChart.ToString();
                             }
@@ -964,14 +964,14 @@ namespace FarPoint.Win.Chart.Design
                     {
                         if (viewType == ChartViewType.View2D)
                         {
-                            if (barSeties.BarShape == BarShape.Cylinder || barSeties.BarShape == BarShape.Rectangular)
+                            if (barSeties.BarShape == BarShape.Cylinder || barSeties.BarShape == BarShape.Box)
                             {
                                 return ChartType.HighLowBarChart.ToString();
                             }
                         }
                         else
                         {
-                            if (barSeties.BarShape == BarShape.Rectangular)
+                            if (barSeties.BarShape == BarShape.Box)
                             {
                                 return ChartType.HighLowBarIn3DChart.ToString();
                             }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the renderers that draw chart text.
+/// </summary>
+internal abstract class TextRendererBase
+{
+}

@@ -1,0 +1,47 @@
+using System.Drawing;
+using System.Windows.Forms;
+using FarPoint.Win.Chart;
+using FarPoint.Win.Chart.Design;
+using Xunit;
+
+public class DesignerTests
+{
+    private static RallaTec FindChart(Control parent)
+    {
+        foreach (Control child in parent.Controls)
+        {
+            if (child is RallaTec)
+                return (RallaTec)child;
+            RallaTec found = FindChart(child);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void DesignerOpensOnAChart()
+    {
+        BarSeries series = new BarSeries();
+        series.Values.Add(1);
+        series.Values.Add(4);
+        YPlotArea area = new YPlotArea();
+        area.Series.Add(series);
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+
+        using (Designer designer = new Designer())
+        {
+            designer.Model = model;
+            designer.Show();
+            Application.DoEvents();
+
+            Assert.True(designer.Visible);
+            // The preview chart of the form shows the model being designed.
+            RallaTec chart = FindChart(designer);
+            Assert.NotNull(chart);
+            Assert.Same(model, chart.Model);
+            designer.Close();
+        }
+    }
+}

@@ -734,7 +734,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 			this.editorState = colorPickerCellType.CustomColors;
 			// The style checks are separate ifs, so an unmatched value leaves every radio button
 			// as it was.
-			if (colorPickerCellType.UnknownTextStyle == FarPoint.Win.Spread.CellType.UnknownTextStyle.RGB)
+			if (colorPickerCellType.UnknownTextStyle == FarPoint.Win.Spread.CellType.UnknownTextStyle.Blank)
 			{
 				this.BorderDashedRadio.Checked = true;
 			}

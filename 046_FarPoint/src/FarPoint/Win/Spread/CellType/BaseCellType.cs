@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 
         [FpDescription("BaseCellType.SubEditor"), System.ComponentModel.DefaultValue(null), Browsable(false)]
-        public virtual FarPoint.Win.Spread.ISubEditor SubEditor
+        public virtual ISubEditor SubEditor
         {
             get { return this.subEditor; }
             set
@@ -1456,7 +1456,7 @@ namespace FarPoint.Win.Spread.CellType {
         /// string draws nothing. Errors are drawn in red when the sheet has errors and reportError
         /// is set.
         /// </summary>
-        internal void DrawPdfText(FarPoint.PDF.PdfGraphics g, string text, RectangleF rectDraw, Appearance appearance, bool isLocked, float zoomFactor, Color fgColor, bool wordWrap, bool sheetHasErrs, bool reportError, EnumeratedType mode, bool tryAutoShrink, char eCaracter = '\0', StringTrimming trimming = StringTrimming.None, TextOrientation orientation = TextOrientation.Normal, double rotationAngle = 0)
+        internal void DrawPdfText(FarPoint.PDF.PdfGraphics g, string text, RectangleF rectDraw, Appearance appearance, bool isLocked, float zoomFactor, Color fgColor, bool wordWrap, bool sheetHasErrs, bool reportError, EnumeratedType mode, bool tryAutoShrink, char eCaracter = '\0', StringTrimming trimming = StringTrimming.None, TextOrientation orientation = TextOrientation.TextHorizontal, double rotationAngle = 0)
         {
             // dont need to draw if no text in cell
             if (text != null && text.Length > 0)
@@ -1470,7 +1470,7 @@ namespace FarPoint.Win.Spread.CellType {
                 }
 
                 // The TEXTBOX mode assumes this is a TextCellType.
-                System.Drawing.Text.HotkeyPrefix hotkeyPrefix = mode == EnumeratedType.TEXTBOX
+                System.Drawing.Text.HotkeyPrefix hotkeyPrefix = mode == EnumeratedType.Text
                     ? (this as TextCellType).HotkeyPrefix
                     : System.Drawing.Text.HotkeyPrefix.None;
 

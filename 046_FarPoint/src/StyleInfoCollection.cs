@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Xml;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
+using Serializer = FarPoint.Win.Spread.Serializer;
 
 /// <summary>
 /// Specifies a collection of style properties.

@@ -343,9 +343,9 @@ namespace GrapeCity.CalcEngine
                 if (a.Count == 2 && rows == 1) { col = row; row = 1; }
                 if (row > rows || col > cols) return CalcError.Reference;
                 if (row == 0 || col == 0)
-                    return new RangeReference(source, row == 0 ? r1 : r1 + row - 1, col == 0 ? c1 : c1 + col - 1, CellRelation.None,
-                                              row == 0 ? r2 : r1 + row - 1, col == 0 ? c2 : c1 + col - 1, CellRelation.None);
-                return new RangeReference(source, r1 + row - 1, c1 + col - 1, CellRelation.None, r1 + row - 1, c1 + col - 1, CellRelation.None);
+                    return new RangeReference(source, row == 0 ? r1 : r1 + row - 1, col == 0 ? c1 : c1 + col - 1, CellRelation.Absolute,
+                                              row == 0 ? r2 : r1 + row - 1, col == 0 ? c2 : c1 + col - 1, CellRelation.Absolute);
+                return new RangeReference(source, r1 + row - 1, c1 + col - 1, CellRelation.Absolute, r1 + row - 1, c1 + col - 1, CellRelation.Absolute);
             }
             var t = a.Table(0);
             if (a.Count == 2 && t.GetLength(0) == 1) { col = row; row = 1; }

@@ -7,7 +7,7 @@ namespace GrapeCity.CalcEngine
     public struct CellReference : IEquatable<CellReference>
     {
         public CellReference(int row, int column)
-            : this(row, column, CellRelation.None)
+            : this(row, column, CellRelation.Absolute)
         {
         }
 

@@ -8,7 +8,7 @@ namespace GrapeCity.CalcEngine
     [Flags]
     public enum CellRelation
     {
-        None = 0,
+        Absolute = 0,
         RowRelative = 1,
         ColumnRelative = 2,
         Relative = RowRelative | ColumnRelative,

@@ -328,16 +328,16 @@ namespace GrapeCity.CalcEngine
             {
                 pos++;
                 if (ReadColumn(out int col2, out bool colAbs2))
-                    return new RangeReference(-1, colAbs1 ? col1 : col1 - baseColumn, colAbs1 ? CellRelation.None : CellRelation.ColumnRelative,
-                                              -1, colAbs2 ? col2 : col2 - baseColumn, colAbs2 ? CellRelation.None : CellRelation.ColumnRelative);
+                    return new RangeReference(-1, colAbs1 ? col1 : col1 - baseColumn, colAbs1 ? CellRelation.Absolute : CellRelation.ColumnRelative,
+                                              -1, colAbs2 ? col2 : col2 - baseColumn, colAbs2 ? CellRelation.Absolute : CellRelation.ColumnRelative);
             }
             pos = save;
             if (ReadRow(out int row1, out bool rowAbs1) && pos < text.Length && text[pos] == ':')
             {
                 pos++;
                 if (ReadRow(out int row2, out bool rowAbs2))
-                    return new RangeReference(rowAbs1 ? row1 : row1 - baseRow, -1, rowAbs1 ? CellRelation.None : CellRelation.RowRelative,
-                                              rowAbs2 ? row2 : row2 - baseRow, -1, rowAbs2 ? CellRelation.None : CellRelation.RowRelative);
+                    return new RangeReference(rowAbs1 ? row1 : row1 - baseRow, -1, rowAbs1 ? CellRelation.Absolute : CellRelation.RowRelative,
+                                              rowAbs2 ? row2 : row2 - baseRow, -1, rowAbs2 ? CellRelation.Absolute : CellRelation.RowRelative);
             }
             pos = save;
             return null;
@@ -381,7 +381,7 @@ namespace GrapeCity.CalcEngine
         private bool ReadA1Cell(out int row, out int col, out CellRelation rel)
         {
             row = col = 0;
-            rel = CellRelation.None;
+            rel = CellRelation.Absolute;
             int save = pos;
             if (!ReadColumn(out col, out bool colAbs) || !ReadRow(out row, out bool rowAbs))
             {
@@ -415,7 +415,7 @@ namespace GrapeCity.CalcEngine
         private bool ReadR1C1Cell(out int row, out int col, out CellRelation rel)
         {
             row = col = -1;
-            rel = CellRelation.None;
+            rel = CellRelation.Absolute;
             bool any = false;
             if (pos < text.Length && (text[pos] == 'R' || text[pos] == 'r'))
             {

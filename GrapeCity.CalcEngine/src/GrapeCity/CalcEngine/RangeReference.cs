@@ -10,7 +10,7 @@ namespace GrapeCity.CalcEngine
     [Serializable]
     public sealed class RangeReference : IEquatable<RangeReference>
     {
-        public static readonly RangeReference Empty = new RangeReference(-1, -1, CellRelation.None, -1, -1, CellRelation.None);
+        public static readonly RangeReference Empty = new RangeReference(-1, -1, CellRelation.Absolute, -1, -1, CellRelation.Absolute);
 
         public RangeReference(int row, int column, CellRelation relation, int row2, int column2, CellRelation relation2)
             : this(null, row, column, relation, row2, column2, relation2)
@@ -30,7 +30,7 @@ namespace GrapeCity.CalcEngine
         }
 
         public RangeReference(int row, int column, int row2, int column2)
-            : this(null, row, column, CellRelation.None, row2, column2, CellRelation.None)
+            : this(null, row, column, CellRelation.Absolute, row2, column2, CellRelation.Absolute)
         {
         }
 
@@ -65,7 +65,7 @@ namespace GrapeCity.CalcEngine
             int c1 = Abs(Column, Relation, CellRelation.ColumnRelative, baseColumn);
             int r2 = Abs(Row2, Relation2, CellRelation.RowRelative, baseRow);
             int c2 = Abs(Column2, Relation2, CellRelation.ColumnRelative, baseColumn);
-            return new RangeReference(Source, Math.Min(r1, r2), Math.Min(c1, c2), CellRelation.None, Math.Max(r1, r2), Math.Max(c1, c2), CellRelation.None);
+            return new RangeReference(Source, Math.Min(r1, r2), Math.Min(c1, c2), CellRelation.Absolute, Math.Max(r1, r2), Math.Max(c1, c2), CellRelation.Absolute);
         }
 
         private static int Abs(int value, CellRelation relation, CellRelation flag, int origin)
@@ -83,7 +83,7 @@ namespace GrapeCity.CalcEngine
 
         internal static RangeReference CreateError(IReferenceSource source)
         {
-            return new RangeReference(source, -1, -1, CellRelation.None, -1, -1, CellRelation.None) { IsError = true };
+            return new RangeReference(source, -1, -1, CellRelation.Absolute, -1, -1, CellRelation.Absolute) { IsError = true };
         }
 
         public bool Equals(RangeReference other)

@@ -38,6 +38,8 @@ namespace GrapeCity.Spreadsheet
 
         public bool Success { get; }
 
+        public static implicit operator bool(ActionResult<T> result) => result.Success;
+
         public T Value { get; }
 
         /// <summary>What the failure concerned (the value of a cell, the layout...).</summary>

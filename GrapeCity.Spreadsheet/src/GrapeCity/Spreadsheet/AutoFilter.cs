@@ -123,6 +123,11 @@ namespace GrapeCity.Spreadsheet
         {
             ShowAllData(true);
             if (Table == null) Worksheet.RemoveAutoFilter();
+            else
+            {
+                Table.AutoFilter = null;
+                Table.ShowAutoFilter = false;
+            }
         }
 
         private sealed class FilterList : IFilters

@@ -34,6 +34,8 @@ namespace GrapeCity.Spreadsheet
             set => Set(line => new BorderLine(line.HasSetting() ? line.Style : BorderLineStyle.Thin, value));
         }
 
+        public void ApplyBorder(Border border) => target.Modify((ref StyleFormat f) => f.Border.Merge(border, true));
+
         private void Set(System.Func<BorderLine, BorderLine> change)
         {
             target.Modify((ref StyleFormat f) =>

@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
     /// A data validation of the spreadsheet's own kinds: whole numbers, decimals, dates, times and text lengths
     /// compared with one or two formulas, a list of values (written out or a range), or a formula that must be true.
     /// </summary>
-    public class BuiltInDataValidation : DataValidation
+    public class BuiltInDataValidation : DataValidation, IValidation
     {
         private readonly string[] listItems;
 

@@ -4,5 +4,8 @@ namespace GrapeCity.Spreadsheet
     public interface IBorders : IBorder
     {
         IBorder this[BordersIndex index] { get; }
+
+        /// <summary>Sets the lines <paramref name="border"/> sets, keeping the others.</summary>
+        void ApplyBorder(Border border);
     }
 }

@@ -11,5 +11,8 @@ namespace GrapeCity.Spreadsheet
         Color PatternColor { get; set; }
 
         GradientFillEffect Gradient { get; }
+
+        /// <summary>Sets the whole fill (pattern, colours or gradient).</summary>
+        void ApplyInterior(Fill fill);
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A block of cells of a worksheet.</summary>
@@ -12,9 +14,6 @@ namespace GrapeCity.Spreadsheet
         int RowCount { get; }
 
         int ColumnCount { get; }
-
-        /// <summary>The address, such as "A1:C3".</summary>
-        string Address { get; }
 
         /// <summary>A cell's value, or object[,] for a block; setting a single value fills every cell.</summary>
         object Value { get; set; }
@@ -54,5 +53,109 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>Deletes these entire rows or columns; formulas naming deleted cells give #REF!.</summary>
         void Delete();
+
+        /// <summary>The last row of the range.</summary>
+        int Row2 { get; }
+
+        /// <summary>The last column of the range.</summary>
+        int Column2 { get; }
+
+        /// <summary>A block given by sheet indexes (row -1: whole columns, column -1: whole rows).</summary>
+        IRange this[int row, int column, int row2, int column2] { get; }
+
+        /// <summary>The blocks of a range of several blocks (one block: the range itself).</summary>
+        IReadOnlyList<IRange> Areas { get; }
+
+        IFont Font { get; }
+
+        IInterior Interior { get; }
+
+        IBorders Borders { get; }
+
+        HorizontalAlignment HorizontalAlignment { get; set; }
+
+        VerticalAlignment VerticalAlignment { get; set; }
+
+        int IndentLevel { get; set; }
+
+        bool WrapText { get; set; }
+
+        /// <summary>True when the entire rows (or columns) of the range are hidden; setting hides or shows them.</summary>
+        bool Hidden { get; set; }
+
+        /// <summary>The width of the first column in pixels; setting sizes every column of the range.</summary>
+        double ColumnWidth { get; set; }
+
+        /// <summary>The height of the first row in pixels; setting sizes every row of the range.</summary>
+        double RowHeight { get; set; }
+
+        /// <summary>The height of the whole range in pixels.</summary>
+        double Height { get; }
+
+        /// <summary>The legacy comment (note) of the first cell, or null.</summary>
+        IComment Comment { get; }
+
+        /// <summary>The threaded comment of the first cell, or null.</summary>
+        ICommentThreaded CommentThreaded { get; }
+
+        /// <summary>The data validation of the first cell, or null.</summary>
+        IValidation Validation { get; }
+
+        /// <summary>The merged block holding the first cell (the cell itself when not merged).</summary>
+        IRange MergeArea { get; }
+
+        /// <summary>True when the first cell lies in a merged block.</summary>
+        bool MergeCells { get; }
+
+        /// <summary>True when the first cell belongs to an array formula.</summary>
+        bool HasArray { get; }
+
+        /// <summary>The block of the array formula holding the first cell, or null.</summary>
+        IRange CurrentArray { get; }
+
+        /// <summary>The table holding the first cell, or null.</summary>
+        ITable Table { get; }
+
+        /// <summary>The pivot table holding the first cell, or null.</summary>
+        PivotTables.IPivotTable PivotTable { get; }
+
+        /// <summary>The sparkline groups of the range's cells.</summary>
+        SparklineGroups SparklineGroups { get; }
+
+        /// <summary>The formula of the first cell in R1C1 style ("=R[1]C"), or its value as text.</summary>
+        string FormulaR1C1 { get; }
+
+        /// <summary>The address with $ where asked, in A1 or R1C1 style (R1C1 relative to <paramref name="relativeTo"/>), with the sheet name when <paramref name="external"/>.</summary>
+        string Address(bool rowAbsolute, bool columnAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo);
+
+        /// <summary>Makes the range the selection of its sheet (its first cell active).</summary>
+        void Select();
+
+        /// <summary>Makes the first cell active, keeping the selection when it holds the cell.</summary>
+        void Activate();
+
+        /// <summary>Merges the range (each row apart when <paramref name="across"/>); other values are dropped when <paramref name="dropValues"/>.</summary>
+        void Merge(bool across, bool dropValues, bool notify);
+
+        /// <summary>Sizes the columns (and rows) of the range to fit their text.</summary>
+        void AutoFit(bool columns, bool rows);
+
+        /// <summary>Puts an auto filter on the range, or takes the sheet's off when <paramref name="remove"/>.</summary>
+        void AutoFilter(bool remove, bool notify);
+
+        /// <summary>Puts the range on the workbook set's clipboard state (to be pasted), cut when <paramref name="cut"/>.</summary>
+        void Copy(bool cut, bool notify);
+
+        /// <summary>Clears what <paramref name="options"/> names (values, formats, comments...).</summary>
+        void Clear(ManipulationOptions options);
+
+        /// <summary>Gives every cell of the range the number format.</summary>
+        void ApplyNumberFormat(NumberFormat format);
+
+        /// <summary>Gives every cell of the range the parts <paramref name="format"/> sets.</summary>
+        void ApplyStyleFormat(ref StyleFormat format);
+
+        /// <summary>The range of <paramref name="rowCount"/> by <paramref name="columnCount"/> cells from the same first cell.</summary>
+        IRange Resize(int rowCount, int columnCount);
     }
 }

@@ -33,6 +33,8 @@ namespace GrapeCity.Spreadsheet
             set => target.Modify((ref StyleFormat f) => f.Fill = new Fill(f.Fill.IsEmpty() ? PatternType.Solid : f.Fill.PatternType, value, f.Fill.BackgroundColor));
         }
 
+        public void ApplyInterior(Fill fill) => target.Modify((ref StyleFormat f) => f.Fill = fill);
+
         public GradientFillEffect Gradient => workbook == null ? GradientFillEffect.Empty : workbook.Styles.GetGradientEffect(Current);
     }
 }

@@ -17,6 +17,8 @@ namespace GrapeCity.Spreadsheet
         private readonly IndexBitmap autoHeightRows = new IndexBitmap();
         private readonly HashSet<int> pinnedRows = new HashSet<int>();
         private readonly HashSet<int> pinnedColumns = new HashSet<int>();
+        private readonly Dictionary<int, MergePolicy> rowMergePolicies = new Dictionary<int, MergePolicy>();
+        private readonly Dictionary<int, MergePolicy> columnMergePolicies = new Dictionary<int, MergePolicy>();
 
         public LayoutManager(Worksheet worksheet)
         {
@@ -137,6 +139,11 @@ namespace GrapeCity.Spreadsheet
             Changed();
         }
 
+        /// <summary>Hides (true) or shows a row.</summary>
+        public void SetRowHidden(int row, bool hidden) => SetRowVisible(row, !hidden);
+
+        public void SetColumnHidden(int column, bool hidden) => SetColumnVisible(column, !hidden);
+
         /// <summary>The hidden rows.</summary>
         public IndexBitmap GetRowAxisVisibility() => hiddenRows;
 
@@ -176,6 +183,88 @@ namespace GrapeCity.Spreadsheet
             MergedCells.Find(row, column, row2, column2, ref blocks, out int count);
             if (blocks.Length != count) Array.Resize(ref blocks, count);
             return count > 0;
+        }
+
+        /// <summary>The merged blocks meeting the range.</summary>
+        public IEnumerable<Reference> FindMergedCell(int row, int column, int row2, int column2) => MergedCells.Find(row, column, row2, column2);
+
+        /// <summary>
+        /// Merges a block (each of its rows apart when <paramref name="across"/>). Merged blocks it meets are taken in
+        /// when <paramref name="joinOverlapped"/>, else the merge is refused; <paramref name="checkContents"/> refuses
+        /// a merge over a table or an array formula; <paramref name="keepTopLeftOnly"/> empties every cell but the
+        /// first. <paramref name="notify"/> repaints; <paramref name="ignoreProtection"/> lets it run on a protected sheet.
+        /// </summary>
+        public ActionResult<Worksheet> Merge(int row, int column, int row2, int column2, bool across, bool joinOverlapped, bool checkContents, bool keepTopLeftOnly, bool notify, bool ignoreProtection)
+        {
+            var block = new Reference(row, column, row2, column2);
+            if (!ignoreProtection && Worksheet.IsProtected && !Worksheet.Locks.HasFlag(WorksheetLocks.FormatCells))
+                return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "The sheet is protected.");
+            if (!joinOverlapped && MergedCells.ContainsMergedCell(block.Row, block.Column, block.Row2, block.Column2))
+                return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "The block overlaps merged cells.");
+            if (checkContents)
+            {
+                if (Worksheet.Tables.Query(block, false).Length > 0)
+                        return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "Cells of a table can't be merged.");
+                for (int r = block.Row; r <= block.Row2; r++)
+                    for (int c = block.Column; c <= block.Column2; c++)
+                        if (Worksheet.GetExpression2(r, c, out bool isArray) != null && isArray)
+                            return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "Cells of an array formula can't be merged.");
+            }
+            if (keepTopLeftOnly)
+            {
+                for (int r = block.Row; r <= block.Row2; r++)
+                    for (int c = block.Column; c <= block.Column2; c++)
+                        if ((r != block.Row || c != block.Column) && !(across && c == block.Column))
+                            Worksheet.SetValue(r, c, null);
+            }
+            if (across)
+                for (int r = block.Row; r <= block.Row2; r++)
+                    MergedCells.Merge(r, block.Column, r, block.Column2);
+            else
+                MergedCells.Merge(block.Row, block.Column, block.Row2, block.Column2);
+            if (notify) Changed();
+            return ActionResult<Worksheet>.Succeeded(Worksheet);
+        }
+
+        /// <summary>Unmerges every merged block.</summary>
+        public void UnMerge()
+        {
+            MergedCells.Clear();
+            Changed();
+        }
+
+        /// <summary>Unmerges the block holding a cell.</summary>
+        public void UnMerge(int row, int column)
+        {
+            if (MergedCells.Find(row, column, out var block))
+            {
+                MergedCells.UnMerge(block.Row, block.Column, block.Row2, block.Column2, true);
+                Changed();
+            }
+        }
+
+        /// <summary>Unmerges the blocks meeting the range (only those inside it when <paramref name="containedOnly"/>).</summary>
+        public void UnMerge(int row, int column, int row2, int column2, bool containedOnly)
+        {
+            MergedCells.UnMerge(row, column, row2, column2, containedOnly);
+            Changed();
+        }
+
+        public MergePolicy GetRowMergePolicy(int row) => rowMergePolicies.TryGetValue(row, out var p) ? p : MergePolicy.None;
+
+        public MergePolicy GetColumnMergePolicy(int column) => columnMergePolicies.TryGetValue(column, out var p) ? p : MergePolicy.None;
+
+        /// <summary>How equal neighbour cells of a row are shown merged (the grid's automatic merging).</summary>
+        public void SetRowMergePolicy(int row, MergePolicy policy)
+        {
+            if (policy == MergePolicy.None) rowMergePolicies.Remove(row); else rowMergePolicies[row] = policy;
+            Changed();
+        }
+
+        public void SetColumnMergePolicy(int column, MergePolicy policy)
+        {
+            if (policy == MergePolicy.None) columnMergePolicies.Remove(column); else columnMergePolicies[column] = policy;
+            Changed();
         }
 
         /// <summary>The range grown to cover every merged block it meets.</summary>
@@ -311,6 +400,36 @@ namespace GrapeCity.Spreadsheet
                 }
                 bits.Set(k);
             }
+        }
+
+        /// <summary>Takes the layout settings of rows (sizes, visibility, merge policies) back to the defaults.</summary>
+        public void ClearRows(int row, int count, bool notify) => ClearAxis(true, row, count, notify);
+
+        public void ClearColumns(int column, int count, bool notify) => ClearAxis(false, column, count, notify);
+
+        private void ClearAxis(bool rows, int index, int count, bool notify)
+        {
+            for (int i = index; i < index + count; i++)
+            {
+                if (rows) { rowHeights.Remove(i); hiddenRows.Clear(i); autoHeightRows.Clear(i); rowMergePolicies.Remove(i); }
+                else { columnWidths.Remove(i); hiddenColumns.Clear(i); columnMergePolicies.Remove(i); }
+            }
+            if (notify) Changed();
+        }
+
+        /// <summary>Takes one layout setting of a row or column back to its default.</summary>
+        public void ResetAxisProperty(int index, AxisProperty property)
+        {
+            switch (property)
+            {
+                case AxisProperty.RowVisible: hiddenRows.Clear(index); break;
+                case AxisProperty.ColumnVisible: hiddenColumns.Clear(index); break;
+                case AxisProperty.RowSize: rowHeights.Remove(index); autoHeightRows.Clear(index); break;
+                case AxisProperty.ColumnSize: columnWidths.Remove(index); break;
+                case AxisProperty.RowMergePolicy: rowMergePolicies.Remove(index); break;
+                case AxisProperty.ColumnMergePolicy: columnMergePolicies.Remove(index); break;
+            }
+            Changed();
         }
 
         private void Changed() => Worksheet.Workbook?.Invalidate();

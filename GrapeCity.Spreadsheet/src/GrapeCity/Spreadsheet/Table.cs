@@ -52,6 +52,9 @@ namespace GrapeCity.Spreadsheet
 
         public bool ShowAutoFilter { get; set; }
 
+        /// <summary>The table's auto filter (over its whole block), or null.</summary>
+        public AutoFilter AutoFilter { get; internal set; }
+
         public bool AutoGenerateColumns { get; set; }
 
         public ITableStyle TableStyle { get; set; }

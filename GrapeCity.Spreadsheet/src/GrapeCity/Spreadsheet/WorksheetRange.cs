@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.PivotTables;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -37,8 +40,6 @@ namespace GrapeCity.Spreadsheet
         public int RowCount { get; }
 
         public int ColumnCount { get; }
-
-        public string Address => new Reference(Row, Column, Row + RowCount - 1, Column + ColumnCount - 1).ToString();
 
         public object Value
         {
@@ -172,6 +173,246 @@ namespace GrapeCity.Spreadsheet
                     action(r, c);
         }
 
-        public override string ToString() => Address;
+        public int Row2 => Row + RowCount - 1;
+
+        public int Column2 => Column + ColumnCount - 1;
+
+        private Reference Block => new Reference(Row, Column, Row2, Column2);
+
+        public IRange this[int row, int column, int row2, int column2]
+        {
+            get
+            {
+                int r1 = row < 0 ? 0 : Row + row, r2 = row < 0 ? sheet.RowCount - 1 : Row + row2;
+                int c1 = column < 0 ? 0 : Column + column, c2 = column < 0 ? sheet.ColumnCount - 1 : Column + column2;
+                return new WorksheetRange(sheet, Math.Min(r1, r2), Math.Min(c1, c2), Math.Abs(r2 - r1) + 1, Math.Abs(c2 - c1) + 1);
+            }
+        }
+
+        public IReadOnlyList<IRange> Areas => areas == null
+            ? new IRange[] { this }
+            : areas.Select(a => (IRange)new WorksheetRange(sheet, a.Row, a.Column, a.RowCount, a.ColumnCount)).ToArray();
+
+        public HorizontalAlignment HorizontalAlignment
+        {
+            get => Read().Alignment.HAlignment;
+            set => Modify((ref StyleFormat f) => f.Alignment.HAlignment = value);
+        }
+
+        public VerticalAlignment VerticalAlignment
+        {
+            get => Read().Alignment.VAlignment;
+            set => Modify((ref StyleFormat f) => f.Alignment.VAlignment = value);
+        }
+
+        public int IndentLevel
+        {
+            get => Read().Alignment.Indent;
+            set => Modify((ref StyleFormat f) => f.Alignment.Indent = value);
+        }
+
+        public bool WrapText
+        {
+            get => Read().Alignment.WrapText;
+            set => Modify((ref StyleFormat f) => f.Alignment.WrapText = value);
+        }
+
+        private bool IsEntireColumns => RowCount == sheet.RowCount && ColumnCount < sheet.ColumnCount;
+
+        public bool Hidden
+        {
+            get
+            {
+                var layout = sheet.LayoutManager;
+                if (IsEntireColumns)
+                {
+                    for (int c = Column; c <= Column2; c++) if (layout.IsColumnVisible(c)) return false;
+                    return true;
+                }
+                for (int r = Row; r <= Row2; r++) if (layout.IsRowVisible(r)) return false;
+                return true;
+            }
+            set
+            {
+                var layout = sheet.LayoutManager;
+                if (IsEntireColumns)
+                    for (int c = Column; c <= Column2; c++) layout.SetColumnVisible(c, !value);
+                else
+                    for (int r = Row; r <= Row2; r++) layout.SetRowVisible(r, !value);
+            }
+        }
+
+        public double ColumnWidth
+        {
+            get => sheet.LayoutManager.GetColumnSize(Column);
+            set { for (int c = Column; c <= Column2; c++) sheet.LayoutManager.SetColumnWidth(c, (int)Math.Round(value)); }
+        }
+
+        public double RowHeight
+        {
+            get => sheet.LayoutManager.GetRowSize(Row);
+            set { for (int r = Row; r <= Row2; r++) sheet.LayoutManager.SetRowHeight(r, (int)Math.Round(value)); }
+        }
+
+        public double Height
+        {
+            get
+            {
+                double h = 0;
+                for (int r = Row; r <= Row2; r++) h += sheet.LayoutManager.GetRowHeight(r);
+                return h;
+            }
+        }
+
+        public IComment Comment => sheet.GetComment(Row, Column) as IComment;
+
+        public ICommentThreaded CommentThreaded => sheet.GetComment(Row, Column) as ICommentThreaded;
+
+        public IValidation Validation => sheet.DataValidations[Row, Column] as IValidation;
+
+        public IRange MergeArea => sheet.LayoutManager.FindMergedCell(Row, Column, out var block)
+            ? new WorksheetRange(sheet, block.Row, block.Column, block.RowCount, block.ColumnCount)
+            : new WorksheetRange(sheet, Row, Column, 1, 1);
+
+        public bool MergeCells => sheet.LayoutManager.FindMergedCell(Row, Column, out _);
+
+        public bool HasArray
+        {
+            get
+            {
+                sheet.GetExpression2(Row, Column, out bool isArray);
+                return isArray;
+            }
+        }
+
+        public IRange CurrentArray
+        {
+            get
+            {
+                sheet.GetFormula(Row, Column, out bool isArray, out RangeReference array, false, out _);
+                return isArray ? sheet.Range(array) : null;
+            }
+        }
+
+        public ITable Table => sheet.Tables.Find(Row, Column);
+
+        public IPivotTable PivotTable
+        {
+            get
+            {
+                var tables = sheet.PivotTables;
+                for (int i = 0; i < tables.Count; i++)
+                {
+                    var area = tables[i].TableRange;
+                    if (area != null && new Reference(area.Row, area.Column, area.Row + area.RowCount - 1, area.Column + area.ColumnCount - 1).Contains(Row, Column))
+                        return tables[i];
+                }
+                return null;
+            }
+        }
+
+        public SparklineGroups SparklineGroups => new SparklineGroups(sheet, areas ?? new[] { Block });
+
+        public string FormulaR1C1 => sheet.GetFormula(Row, Column, out _, out _, true, out _) ?? Conversion(sheet.GetValue(Row, Column));
+
+        public string Address(bool rowAbsolute, bool columnAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
+        {
+            var relation = (rowAbsolute ? CellRelation.Absolute : CellRelation.RowRelative) | (columnAbsolute ? CellRelation.Absolute : CellRelation.ColumnRelative);
+            // Relative parts are offsets from the base cell: A1 text is written for A1 itself, R1C1 text for relativeTo.
+            int baseRow = referenceStyle == ReferenceStyle.R1C1 && relativeTo != null ? relativeTo.Row : 0;
+            int baseColumn = referenceStyle == ReferenceStyle.R1C1 && relativeTo != null ? relativeTo.Column : 0;
+            var reference = new RangeReference(
+                rowAbsolute ? Row : Row - baseRow, columnAbsolute ? Column : Column - baseColumn, relation,
+                rowAbsolute ? Row2 : Row2 - baseRow, columnAbsolute ? Column2 : Column2 - baseColumn, relation);
+            IReferenceSource source = external ? sheet : null;
+            return referenceStyle == ReferenceStyle.R1C1 ? FormulaEngine.UnparseR1C1Reference(reference, source, null) : FormulaEngine.UnparseA1Reference(reference, source, null);
+        }
+
+        public void Select()
+        {
+            var blocks = areas ?? new[] { Block };
+            for (int i = 0; i < blocks.Length; i++)
+                sheet.View.AddSelection(blocks[i].Row, blocks[i].Column, blocks[i].RowCount, blocks[i].ColumnCount, i == 0, i == 0);
+        }
+
+        public void Activate() => sheet.View.SetActiveCell(Row, Column);
+
+        public void Merge(bool across, bool dropValues, bool notify)
+        {
+            sheet.LayoutManager.Merge(Row, Column, Row2, Column2, across, true, false, dropValues, notify, false).ThrowIfFailed();
+        }
+
+        public void AutoFit(bool columns, bool rows)
+        {
+            using (var bitmap = new System.Drawing.Bitmap(1, 1))
+            using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                sheet.GetUsedBounds(out int lastRow, out int lastColumn);
+                var widths = new Dictionary<int, int>();
+                var heights = new Dictionary<int, int>();
+                for (int r = Row; r <= Math.Min(Row2, lastRow); r++)
+                    for (int c = Column; c <= Math.Min(Column2, lastColumn); c++)
+                    {
+                        string text = sheet.GetText(r, c);
+                        if (string.IsNullOrEmpty(text)) continue;
+                        var font = sheet.GetEffectiveStyle(r, c).Font.Fallback();
+                        using (var gdi = new System.Drawing.Font(font.Name, (float)font.Size, font.Bold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point))
+                        {
+                            var size = graphics.MeasureString(text, gdi);
+                            int w = (int)Math.Ceiling(size.Width) + 6, h = (int)Math.Ceiling(size.Height) + 2;
+                            if (!widths.TryGetValue(c, out int ow) || w > ow) widths[c] = w;
+                            if (!heights.TryGetValue(r, out int oh) || h > oh) heights[r] = h;
+                        }
+                    }
+                if (columns)
+                    for (int c = Column; c <= Column2; c++)
+                        sheet.LayoutManager.SetColumnWidth(c, widths.TryGetValue(c, out int w) ? w : sheet.LayoutManager.DefaultColumnWidth);
+                if (rows)
+                    for (int r = Row; r <= Row2; r++)
+                        sheet.LayoutManager.SetRowHeight(r, heights.TryGetValue(r, out int h) ? Math.Max(h, sheet.LayoutManager.DefaultRowHeight) : sheet.LayoutManager.DefaultRowHeight);
+            }
+        }
+
+        public void AutoFilter(bool remove, bool notify)
+        {
+            var table = sheet.Tables.Find(Row, Column);
+            if (remove)
+            {
+                if (table != null) table.AutoFilter?.Delete();
+                else sheet.AutoFilter?.Delete();
+            }
+            else if (table != null)
+            {
+                table.AutoFilter = new AutoFilter(sheet, table, new RangeReference(table.Location.Row, table.Location.Column, table.Location.Row2, table.Location.Column2));
+                table.ShowAutoFilter = true;
+            }
+            else
+                sheet.CreateAutoFilter(Row, Column, Row2, Column2);
+            if (notify) sheet.WorkbookSet?.NotifyState(new UI.WorksheetStateEventArgs { Filter = true });
+        }
+
+        public void Copy(bool cut, bool notify)
+        {
+            var blocks = areas ?? new[] { Block };
+            sheet.WorkbookSet?.StartClipboardUI(blocks.Select(b => new WorksheetReference(sheet, b)).ToArray(), cut);
+        }
+
+        public void Clear(ManipulationOptions options)
+        {
+            foreach (var b in areas ?? new[] { Block })
+                sheet.Clear(b.Row, b.Column, b.RowCount, b.ColumnCount, options);
+        }
+
+        public void ApplyNumberFormat(NumberFormat format) => Modify((ref StyleFormat f) => f.NumberFormat = format);
+
+        public void ApplyStyleFormat(ref StyleFormat format)
+        {
+            var given = format;
+            Modify((ref StyleFormat f) => f.Merge(given, true));
+        }
+
+        public IRange Resize(int rowCount, int columnCount) => new WorksheetRange(sheet, Row, Column, rowCount, columnCount);
+
+        public override string ToString() => Address(false, false, ReferenceStyle.A1, false, null);
     }
 }

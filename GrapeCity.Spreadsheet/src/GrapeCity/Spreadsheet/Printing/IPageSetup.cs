@@ -55,11 +55,11 @@ namespace GrapeCity.Spreadsheet.Printing
         /// <summary>The headers and footers of even pages (when they differ).</summary>
         IPageSetup EvenPage { get; }
 
-        RangeReference PrintArea { get; set; }
+        Reference PrintArea { get; set; }
 
-        RangeReference PrintTitleRows { get; set; }
+        Reference PrintTitleRows { get; set; }
 
-        RangeReference PrintTitleColumns { get; set; }
+        Reference PrintTitleColumns { get; set; }
 
         PageOrientation Orientation { get; set; }
 

@@ -17,7 +17,7 @@ namespace GrapeCity.Spreadsheet.Printing
             FitToPagesWide = FitToPagesTall = 1;
             PaperSize = PaperSize.Letter;
             ScaleWithDocHeaderFooter = AlignMarginsHeaderFooter = true;
-            PrintArea = PrintTitleRows = PrintTitleColumns = RangeReference.Empty;
+            PrintArea = PrintTitleRows = PrintTitleColumns = Reference.Empty;
         }
 
         public double LeftMargin { get; set; }
@@ -68,11 +68,11 @@ namespace GrapeCity.Spreadsheet.Printing
 
         public IPageSetup EvenPage => evenPage ?? (evenPage = new PageSetup());
 
-        public RangeReference PrintArea { get; set; }
+        public Reference PrintArea { get; set; }
 
-        public RangeReference PrintTitleRows { get; set; }
+        public Reference PrintTitleRows { get; set; }
 
-        public RangeReference PrintTitleColumns { get; set; }
+        public Reference PrintTitleColumns { get; set; }
 
         public PageOrientation Orientation { get; set; }
 

@@ -254,7 +254,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 ((ConditionalFormattingRule)cfProgRules[j]).SetPriorityQuietly(rule.priority);
 
                 // format
-                FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_Dxf difFormat =
+                FarPoint.Excel.EntityClassLibrary.SpreadsheetML.Dxf difFormat =
                     rule.dxf;
                 // 1. Graphics / Format
                 if (difFormat != null)

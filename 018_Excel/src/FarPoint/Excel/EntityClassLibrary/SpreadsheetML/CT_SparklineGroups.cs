@@ -7,5 +7,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
     public class CT_SparklineGroups
     {
+        [System.Xml.Serialization.XmlElementAttribute("sparklineGroup")]
+        public CT_SparklineGroup[] sparklineGroup;
     }
 }

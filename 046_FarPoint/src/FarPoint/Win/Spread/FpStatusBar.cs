@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
 			// The collection handler is unhooked before Clear, so clearing neither touches the
 			// context menu nor detaches the elements a second time. ReinitializeElements re-hooks
 			// it and clears the menu itself.
-			elements.e_a -= new DataHandler(OnElementCollectionChanged);
+			elements.Changed -= new DataHandler(OnElementCollectionChanged);
 			elements.Clear();
 		}
 
@@ -219,7 +219,7 @@ namespace FarPoint.Win.Spread
 				ApplySkin(Owner.ActiveSkin.StatusBarSkin);
 			}
 			ReleaseElements();
-			elements.e_a += new DataHandler(OnElementCollectionChanged);
+			elements.Changed += new DataHandler(OnElementCollectionChanged);
 			contextMenu.Items.Clear();
 			LayoutElements();
 		}
@@ -362,28 +362,28 @@ namespace FarPoint.Win.Spread
 
 		private void OnElementCollectionChanged(object sender, ElementCollectionChangedEventArgs e)
 		{
-			switch(e.p_a)
+			switch(e.Type)
 			{
-				case Order2.Added:
+				case Order2.First:
 				{
-					if(e.p_b[0] is FpBaseStatusBarElement)
+					if(e.Elements[0] is FpBaseStatusBarElement)
 					{
-						((FpBaseStatusBarElement)e.p_b[0]).Owner = this;
+						((FpBaseStatusBarElement)e.Elements[0]).Owner = this;
 					}
-					e.p_b[0].OnChanged += new ElementChangeHandler(OnElementChanged);
-					StatusBarElementMenuItem item = new StatusBarElementMenuItem(e.p_b[0]);
+					e.Elements[0].OnChanged += new ElementChangeHandler(OnElementChanged);
+					StatusBarElementMenuItem item = new StatusBarElementMenuItem(e.Elements[0]);
 					contextMenu.Items.Add(item);
-					e.p_b[0].OnAttachSpreadContext();
+					e.Elements[0].OnAttachSpreadContext();
 					// A range-status element is filled by RefreshElements from the current
 					// selection, while other elements compute their own value.
-					if (e.p_b[0] is FpStatusBarRangeStatusElement)
+					if (e.Elements[0] is FpStatusBarRangeStatusElement)
 						RefreshElements(this, EventArgs.Empty);
 					else
-						e.p_b[0].CalculateValue();
+						e.Elements[0].CalculateValue();
 					LayoutElements();
 				}
 					break;
-				case Order2.Cleared2:
+				case Order2.Third:
 				{
 					contextMenu.Items.Clear();
 					foreach(IFpStatusBarElement elem in elements )
@@ -393,14 +393,14 @@ namespace FarPoint.Win.Spread
 					LayoutElements();
 				}
 					break;
-				case Order2.Removed:
+				case Order2.Second:
 				{
-					e.p_b[0].OnDetachSpreadContext();
+					e.Elements[0].OnDetachSpreadContext();
 					foreach(StatusBarElementMenuItem item in contextMenu.Items)
 					{
 						// The menu item is matched to the removed element through
 						// SuppressCheckMark.
-						if(item.SuppressCheckMark == e.p_b[0])
+						if(item.SuppressCheckMark == e.Elements[0])
 						{
 							contextMenu.Items.Remove(item);
 							// The break must follow Remove immediately, because continuing to
@@ -1442,7 +1442,7 @@ namespace FarPoint.Win.Spread
 			numericalCountElement.Owner = this;
 			countElement = new FpStatusBarCountElement();
 			countElement.Owner = this;
-			elements.e_a += new DataHandler(OnElementCollectionChanged);
+			elements.Changed += new DataHandler(OnElementCollectionChanged);
 			contextMenu = new StatusBarMenuStrip();
 
 			ContextMenuStrip = contextMenu;

@@ -1,0 +1,7 @@
+/// <summary>A formula binding that can be recalculated and read: Reset recomputes it, GetValue evaluates it.</summary>
+internal interface IResettable
+{
+    void Reset();
+
+    object GetValue();
+}

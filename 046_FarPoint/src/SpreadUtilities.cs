@@ -3,6 +3,7 @@ using System.Globalization;
 using FarPoint.Win.Spread;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 internal static class LegacyWorkbookFactory
 {

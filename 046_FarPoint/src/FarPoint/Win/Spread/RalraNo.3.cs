@@ -162,7 +162,7 @@ namespace FarPoint.Win.Spread
 		{
 			// License validation runs before anything else is built, so a failure here stops
 			// construction before the workbook or view exist.
-			license = new SA3License(GrapeCity.Common.SpreadLicenseProvider.ValidateLicense(this, typeof(RalraNo)));
+			license = new GrapeCity.Common.SA3.SA3License(GrapeCity.Common.SpreadLicenseProvider.ValidateLicense(this, typeof(RalraNo)));
 			this.legacyBehaviors = legacyBehaviors;
 			FeatureSet = new Features(this);
 			EnhancedShapeBehaviors = EnhancedShapeBehaviors.TextEditing;

@@ -69,6 +69,24 @@ namespace FarPoint.Win.Spread.Model
         {
         }
 
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CellRange"/> class over the cells of a
+        /// worksheet range.
+        /// </summary>
+        internal CellRange(GrapeCity.Spreadsheet.IRange range)
+            : this(range.Row, range.Column, range.RowCount, range.ColumnCount)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CellRange"/> class over the range a formula
+        /// reference points at.
+        /// </summary>
+        internal CellRange(global::FormulaReference reference)
+            : this(reference.Range)
+        {
+        }
+
         internal CellRange(GrapeCity.Spreadsheet.Reference range)
             : this(range.Row, range.Column, range.Row == -1 ? -1 : range.Row2 - range.Row + 1, range.Column == -1 ? -1 : range.Column2 - range.Column + 1)
         {

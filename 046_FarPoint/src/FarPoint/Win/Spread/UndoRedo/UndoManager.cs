@@ -63,6 +63,17 @@ namespace FarPoint.Win.Spread.UndoRedo
             }
         }
 
+        /// <summary>
+        /// Whether the current action is being done by an undo or a redo.
+        /// </summary>
+        internal bool IsCommingFromUndoRedoAction
+        {
+            get
+            {
+                return this.actionIsUndo || this.actionIsRedo;
+            }
+        }
+
         public UndoManager(SpreadView spreadView, int maxLength)
         {
             this.spreadView = spreadView;

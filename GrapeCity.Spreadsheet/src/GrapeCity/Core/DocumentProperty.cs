@@ -27,10 +27,10 @@ namespace GrapeCity.Core
             {
                 switch (Type)
                 {
-                    case DocumentPropertyType.Number: this.value = Convert.ToInt32(value, CultureInfo.InvariantCulture); break;
+                    case DocumentPropertyType.Long: this.value = Convert.ToInt32(value, CultureInfo.InvariantCulture); break;
                     case DocumentPropertyType.Float: this.value = Convert.ToDouble(value, CultureInfo.InvariantCulture); break;
                     case DocumentPropertyType.Boolean: this.value = Convert.ToBoolean(value, CultureInfo.InvariantCulture); break;
-                    case DocumentPropertyType.Date: this.value = Convert.ToDateTime(value, CultureInfo.InvariantCulture); break;
+                    case DocumentPropertyType.DateTime: this.value = Convert.ToDateTime(value, CultureInfo.InvariantCulture); break;
                     default: this.value = Convert.ToString(value, CultureInfo.InvariantCulture); break;
                 }
             }
@@ -38,12 +38,12 @@ namespace GrapeCity.Core
 
         public string Text => Type == DocumentPropertyType.Text ? (string)value : Convert.ToString(value, CultureInfo.CurrentCulture);
 
-        public int Number => Type == DocumentPropertyType.Number ? (int)value : 0;
+        public int Number => Type == DocumentPropertyType.Long ? (int)value : 0;
 
-        public double FloatNumber => Type == DocumentPropertyType.Float ? (double)value : Type == DocumentPropertyType.Number ? (int)value : 0;
+        public double FloatNumber => Type == DocumentPropertyType.Float ? (double)value : Type == DocumentPropertyType.Long ? (int)value : 0;
 
         public bool Boolean => Type == DocumentPropertyType.Boolean && (bool)value;
 
-        public DateTime Date => Type == DocumentPropertyType.Date ? (DateTime)value : DateTime.MinValue;
+        public DateTime Date => Type == DocumentPropertyType.DateTime ? (DateTime)value : DateTime.MinValue;
     }
 }

@@ -4,9 +4,9 @@ namespace GrapeCity.Core
     public enum DocumentPropertyType
     {
         Text = 0,
-        Number = 1,
+        Long = 1,
         Float = 2,
         Boolean = 3,
-        Date = 4,
+        DateTime = 4,
     }
 }

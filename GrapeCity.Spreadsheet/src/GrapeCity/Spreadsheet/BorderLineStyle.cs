@@ -16,6 +16,9 @@ namespace GrapeCity.Spreadsheet
         MediumDashDot = 10,
         DashDotDot = 11,
         MediumDashDotDot = 12,
-        SlantDashDot = 13,
+        SlantedDashDot = 13,
+
+        /// <summary>The cells chosen have different lines (a dialog's mixed state).</summary>
+        MultipleValues = 14,
     }
 }

@@ -68,10 +68,16 @@ namespace GrapeCity.Spreadsheet
             set { size = value; attributes |= FontAttributes.Size; }
         }
 
+        /// <summary>Weight, slant and strike-through as one value.</summary>
         public FontStyle Style
         {
-            get => style;
-            set { style = value; attributes |= FontAttributes.Style; }
+            get => strikethrough ? style | FontStyle.Strikethrough : style;
+            set
+            {
+                style = value & ~FontStyle.Strikethrough;
+                strikethrough = (value & FontStyle.Strikethrough) != 0;
+                attributes |= FontAttributes.Style;
+            }
         }
 
         public bool Bold

@@ -255,6 +255,16 @@ namespace GrapeCity.Spreadsheet
             return c != null && (c.Value != null || (includeFormulas && c.Formula != null));
         }
 
+        /// <summary>True when the cell holds what <paramref name="contents"/> names (plain values, formulas, computed values).</summary>
+        public bool HasCellGotData(int row, int column, Win.IncludeContents contents)
+        {
+            var c = Find(row, column);
+            if (c == null) return false;
+            if ((contents & Win.IncludeContents.Formula) != 0 && c.Formula != null) return true;
+            if ((contents & Win.IncludeContents.Value) != 0 && c.Formula == null && c.Value != null) return true;
+            return (contents & Win.IncludeContents.CalculatedValues) != 0 && c.Formula != null && c.Value != null;
+        }
+
         private IEnumerable<(int r, int c, CellData d)> DataCells() =>
             cells.Where(kv => kv.Value.Value != null || kv.Value.Formula != null).Select(kv => ((int)(kv.Key >> 20), (int)(kv.Key & 0xFFFFF), kv.Value));
 

@@ -1,6 +1,7 @@
 namespace GrapeCity.Spreadsheet.PivotTables
 {
-    /// <summary>How a data field summarises its values.</summary>
+    /// <summary>How a data field summarises its values (<see cref="Automatic"/> and <see cref="None"/> are a row or column
+    /// field's subtotal settings: the data field's own function, or no subtotal).</summary>
     public enum ConsolidationFunction
     {
         Sum = 0,
@@ -10,5 +11,11 @@ namespace GrapeCity.Spreadsheet.PivotTables
         Min = 4,
         Product = 5,
         CountNumbers = 6,
+        StdDev = 7,
+        StdDevP = 8,
+        Var = 9,
+        VarP = 10,
+        Automatic = 11,
+        None = 12,
     }
 }

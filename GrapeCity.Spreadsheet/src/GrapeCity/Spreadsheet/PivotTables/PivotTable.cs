@@ -229,8 +229,20 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 case ConsolidationFunction.Max: return numbers.Count == 0 ? (object)null : numbers.Max();
                 case ConsolidationFunction.Min: return numbers.Count == 0 ? (object)null : numbers.Min();
                 case ConsolidationFunction.Product: return numbers.Count == 0 ? (object)null : numbers.Aggregate(1.0, (a, b) => a * b);
+                case ConsolidationFunction.StdDev: return Variance(numbers, 1) is double v1 ? Math.Sqrt(v1) : (object)null;
+                case ConsolidationFunction.StdDevP: return Variance(numbers, 0) is double v2 ? Math.Sqrt(v2) : (object)null;
+                case ConsolidationFunction.Var: return Variance(numbers, 1);
+                case ConsolidationFunction.VarP: return Variance(numbers, 0);
                 default: return values.Count == 0 ? (object)null : numbers.Sum();
             }
+        }
+
+        /// <summary>The variance of a sample (<paramref name="lost"/> 1) or a population (0); null when too few values.</summary>
+        private static object Variance(List<double> numbers, int lost)
+        {
+            if (numbers.Count - lost <= 0) return null;
+            double mean = numbers.Average();
+            return numbers.Sum(x => (x - mean) * (x - mean)) / (numbers.Count - lost);
         }
 
         private sealed class KeyArrayComparer : IEqualityComparer<object[]>

@@ -1,14 +1,16 @@
+using System;
+
 namespace GrapeCity.Spreadsheet.Win
 {
-    /// <summary>IncludeContents values as the callers name them.</summary>
+    /// <summary>Which cell contents a data scan counts: plain values, formulas, or the values formulas computed.</summary>
+    [Flags]
     public enum IncludeContents
     {
         None = 0,
-        AllCellContents = 1,
-        AllValues = 2,
-        CalculatedValues = 3,
-        Expression = 4,
-        Formula = 5,
-        Value = 6,
+        Value = 1,
+        Formula = 2,
+        AllCellContents = Value | Formula,
+        CalculatedValues = 4,
+        AllValues = Value | CalculatedValues,
     }
 }

@@ -152,7 +152,7 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
 		DataRows = Math.Min(MaxRows - ColumnHeaderRows, sheetView.RowCount);
 		DataColumns = Math.Min(MaxColumns - RowHeaderColumns, sheetView.ColumnCount);
 		exporter.GetBackgroundInfo(sheetView, out styleIndex, out backgroundStyle);
-		HasSpanModel = exporter.HasSpans(sheetView);
+		HasSpanModel = exporter.IsPlainSheetStyle(sheetView);
 		Initialize();
 	}
 

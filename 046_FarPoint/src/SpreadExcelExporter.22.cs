@@ -742,7 +742,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                   && (theme.themeElements.fmtScheme != null)) 
                   && (theme.themeElements.fmtScheme.lnStyleLst != null))
                 {
-                    thColor = this.ResolveColor(style.lnRef.hslClr, style.lnRef.prstClr, style.lnRef.schemeClr, style.lnRef.scrgbClr, style.lnRef.srgbClr, style.lnRef.sysClr, theme);
+                    thColor = GetColorFromColorChoice(style.lnRef.hslClr, style.lnRef.prstClr, style.lnRef.schemeClr, style.lnRef.scrgbClr, style.lnRef.srgbClr, style.lnRef.sysClr, theme);
                     // lnRef idx is 1-based into the theme line style list, but 0 is also mapped to
                     // the first entry. An idx beyond the list throws.
                     if (style.lnRef.idx 
@@ -768,7 +768,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                   > (
                   0))))
                 {
-                    bkgdColor = this.ResolveColor(style.fillRef.hslClr, style.fillRef.prstClr, style.fillRef.schemeClr, style.fillRef.scrgbClr, style.fillRef.srgbClr, style.fillRef.sysClr, theme);
+                    bkgdColor = GetColorFromColorChoice(style.fillRef.hslClr, style.fillRef.prstClr, style.fillRef.schemeClr, style.fillRef.scrgbClr, style.fillRef.srgbClr, style.fillRef.sysClr, theme);
                 }
                 if ((style.fontRef != null) 
                   && (theme.themeElements.fontScheme != null))
@@ -790,7 +790,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         {
                             thFontFamily = theme.themeElements.fontScheme.majorFont.cs.typeface;
                         }
-                        fntFontColor = this.ResolveColor(style.fontRef.hslClr, style.fontRef.prstClr, style.fontRef.schemeClr, style.fontRef.scrgbClr, style.fontRef.srgbClr, style.fontRef.sysClr, theme);
+                        fntFontColor = GetColorFromColorChoice(style.fontRef.hslClr, style.fontRef.prstClr, style.fontRef.schemeClr, style.fontRef.scrgbClr, style.fontRef.srgbClr, style.fontRef.sysClr, theme);
                     }
                     else if (style.fontRef.idx 
                       == ST_FontCollectionIndex.minor)
@@ -807,7 +807,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         {
                             thFontFamily = theme.themeElements.fontScheme.minorFont.cs.typeface;
                         }
-                        fntFontColor = this.ResolveColor(style.fontRef.hslClr, style.fontRef.prstClr, style.fontRef.schemeClr, style.fontRef.scrgbClr, style.fontRef.srgbClr, style.fontRef.sysClr, theme);
+                        fntFontColor = GetColorFromColorChoice(style.fontRef.hslClr, style.fontRef.prstClr, style.fontRef.schemeClr, style.fontRef.scrgbClr, style.fontRef.srgbClr, style.fontRef.sysClr, theme);
                     }
                 }
             }
@@ -968,7 +968,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             }
             // An explicit fill wins over the theme fillRef colour. With neither, BackColor is
             // Color.Empty.
-            System.Nullable<Color> fillColor = this.ResolveFillColor(spPr.noFill, spPr.solidFill, spPr.pattFill, spPr.gradFill, spPr.blipFill, theme, blips, imageCache);
+            System.Nullable<Color> fillColor = GetColorFromFill(spPr.noFill, spPr.solidFill, spPr.pattFill, spPr.gradFill, spPr.blipFill, theme, blips, imageCache);
             if (!fillColor.HasValue 
               && bkgdColor.HasValue)
             {
@@ -985,7 +985,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
               && (spPr.effectLst.outerShdw 
               != null))
             {
-                System.Nullable<Color> shadowColor = this.ResolveColor(spPr.effectLst.outerShdw.hslClr, spPr.effectLst.outerShdw.prstClr, spPr.effectLst.outerShdw.schemeClr, spPr.effectLst.outerShdw.scrgbClr, spPr.effectLst.outerShdw.srgbClr, spPr.effectLst.outerShdw.sysClr, theme);
+                System.Nullable<Color> shadowColor = GetColorFromColorChoice(spPr.effectLst.outerShdw.hslClr, spPr.effectLst.outerShdw.prstClr, spPr.effectLst.outerShdw.schemeClr, spPr.effectLst.outerShdw.scrgbClr, spPr.effectLst.outerShdw.srgbClr, spPr.effectLst.outerShdw.sysClr, theme);
                 if (shadowColor.HasValue)
                 {
                     // The shadow colour is stored without its alpha, and the alpha is kept
@@ -1191,7 +1191,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 }
                                 shape.Font = new Font(fontName, emSize, fontStyle);
                             }
-                            fontColor = this.ResolveFillColor(txBody.p[0].r[0].rPr.noFill, txBody.p[0].r[0].rPr.solidFill, txBody.p[0].r[0].rPr.pattFill, txBody.p[0].r[0].rPr.gradFill, txBody.p[0].r[0].rPr.blipFill, theme, blips, imageCache);
+                            fontColor = GetColorFromFill(txBody.p[0].r[0].rPr.noFill, txBody.p[0].r[0].rPr.solidFill, txBody.p[0].r[0].rPr.pattFill, txBody.p[0].r[0].rPr.gradFill, txBody.p[0].r[0].rPr.blipFill, theme, blips, imageCache);
                             if (!fontColor.HasValue 
                               && fntFontColor.HasValue)
                             {

@@ -260,7 +260,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // than the input.
         for (int i = 0; gradients != null && i < gradients.Length; i++)
         {
-            Color? colorFromColor = GetColorFromColor(gradients[i].hslClr, gradients[i].prstClr, gradients[i].schemeClr, gradients[i].scrgbClr, gradients[i].srgbClr, gradients[i].sysClr, renderTheme);
+            Color? colorFromColor = GetColorFromColorChoice(gradients[i].hslClr, gradients[i].prstClr, gradients[i].schemeClr, gradients[i].scrgbClr, gradients[i].srgbClr, gradients[i].sysClr, renderTheme);
             if (colorFromColor.HasValue)
             {
                 // The section keeps the stop colour's own alpha; its offset is always 0, so
@@ -457,7 +457,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         // Unlike gradient stops, line colour is resolved from the fill choices on the line: none,
         // solid, pattern or gradient.
-        return GetColorFromColor(lnPr.noFill, lnPr.solidFill, lnPr.pattFill, lnPr.gradFill, null, renderTheme, null, null);
+        return GetColorFromFill(lnPr.noFill, lnPr.solidFill, lnPr.pattFill, lnPr.gradFill, null, renderTheme, null, null);
     }
 
     /// <summary>

@@ -3922,13 +3922,12 @@ namespace FarPoint.Win.Spread
 
         internal override GrapeCity.Spreadsheet.HorizontalAlignment GetHorizontalAlignment()
         {
-            // The cast assumes both alignment enums share the same numeric values.
-            return (GrapeCity.Spreadsheet.HorizontalAlignment)((byte)horizontalAlignment);
+            return AlignmentHelper.ToSCHorizontalAlignment(horizontalAlignment);
         }
 
         internal override GrapeCity.Spreadsheet.VerticalAlignment GetVerticalAlignment()
         {
-            return AlignmentHelper.m_k(verticalAlignment);
+            return AlignmentHelper.ToSCVerticalAlignment(verticalAlignment);
         }
 
         internal override int GetTextIndent()
@@ -4007,12 +4006,12 @@ namespace FarPoint.Win.Spread
 
         internal override void SetHorizontalAlignment(GrapeCity.Spreadsheet.HorizontalAlignment alignment)
         {
-            HorizontalAlignment = AlignmentHelper.m_i(alignment);
+            HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(alignment);
         }
 
         internal override void SetVerticalAlignment(GrapeCity.Spreadsheet.VerticalAlignment alignment)
         {
-            VerticalAlignment = AlignmentHelper.m_j(alignment);
+            VerticalAlignment = AlignmentHelper.ToCellVerticalAlignment(alignment);
         }
         internal override void SetTextIndent(int indent)
         {

@@ -148,7 +148,7 @@ internal class RowHeightDialog : System.Windows.Forms.Form
         {
             if (e.KeyChar != '.' || this.rowHeightInput.Text.IndexOf(".") != -1)
             {
-                FarPoint.MultilingualResourcesManager msgManager = new MultilingualResourcesManager(typeof(RowHeightDialog));
+                FarPoint.MultilingualResourcesManager msgManager = new FarPoint.MultilingualResourcesManager(typeof(RowHeightDialog));
                 System.Windows.Forms.MessageBox.Show(msgManager.GetString("OnlyNumbersWarning"), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 e.Handled = true;
             }
@@ -160,7 +160,7 @@ internal class RowHeightDialog : System.Windows.Forms.Form
     {
         
         string s = rowHeightInput.Text;
-        FarPoint.MultilingualResourcesManager msgMgr = new MultilingualResourcesManager(typeof(RowHeightDialog));
+        FarPoint.MultilingualResourcesManager msgMgr = new FarPoint.MultilingualResourcesManager(typeof(RowHeightDialog));
         Single number;
         // Accepts 0 to 9999999 inclusive; a negative value or one above that limit keeps the
         // dialog open with the input selected for correction.

@@ -7,7 +7,6 @@ using System.Globalization;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Calculation;
 
 namespace FarPoint.Win.Spread
 {

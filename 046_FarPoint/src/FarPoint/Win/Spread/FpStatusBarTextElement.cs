@@ -7,7 +7,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
-using FarPoint.Win.Spread.Action;
 using System.Windows.Forms;
 using FarPoint.CalcEngine;
 using GrapeCity.CalcEngine;

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Provide a creating the four-state postal customer barcode.

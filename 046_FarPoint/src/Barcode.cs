@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using FarPoint.Win.Spread.CellType;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Paints a two-digit add-on symbol placed to the right of a full-size symbol: a start guard, then

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Encodes cell data as Code 128 symbol values (0-105) in encodedBytes, sizes the symbol and paints

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Renders Code 39: each encoded value becomes nine alternating bar/space elements, with a narrow

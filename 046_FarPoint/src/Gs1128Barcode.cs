@@ -1,4 +1,5 @@
 using System;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// GS1-128 variant: puts FNC1 (240) in front of the data, so it is written right after the start

@@ -1,4 +1,5 @@
 using System;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Drops carriage returns and maps line feeds to U+2000 before GS1-128 encoding.

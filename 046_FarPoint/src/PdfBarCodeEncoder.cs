@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using FarPoint.Win.Spread.CellType.BarCode.PDF417;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 #region PDF417 encoder
 

@@ -361,7 +361,7 @@ namespace FarPoint.Win.Spread
 					if (ScrollBar != null)
 					{
 						if (value == null && _gripper != null)
-							ScrollBar.ScrollBarLayout._bGripper.Remove(_gripper);
+							ScrollBar.ScrollBarLayout.Objects.Remove(_gripper);
 
 						_gripper = value;
 						if (_gripper != null)

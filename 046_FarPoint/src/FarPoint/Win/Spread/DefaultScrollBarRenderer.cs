@@ -18,11 +18,13 @@ namespace FarPoint.Win.Spread
 	[Serializable, TypeConverter(typeof(ScrollBarRendererConverter)), DesignerSerializer("FarPoint.Win.Design.InstanceDescriptorCodeDomSerializer, FarPoint.Win.Design, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 	public class DefaultScrollBarRenderer : IScrollBarRenderer, ICloneable, ISerializeSupport
 	{
-		internal const ScrollBarArrowButtonState VistaLeftArrowNormal = ScrollBarArrowButtonState.UpHover;
-		internal const ScrollBarArrowButtonState VistaRightArrowNormal = ScrollBarArrowButtonState.DownHover;
-		internal const ScrollBarArrowButtonState VistaUpArrowNormal = ScrollBarArrowButtonState.LeftHover;
-		internal const ScrollBarArrowButtonState VistaDownArrowNormal = ScrollBarArrowButtonState.RightHover;
-		internal const ScrollBarState VistaNormalThumbState = ScrollBarState.Hover;
+		// The hover states of the themed scroll bar (arrow parts 17-20, thumb state 5) have no names in
+		// the framework's enums, so they are given by number.
+		internal const ScrollBarArrowButtonState VistaLeftArrowNormal = (ScrollBarArrowButtonState)17;
+		internal const ScrollBarArrowButtonState VistaRightArrowNormal = (ScrollBarArrowButtonState)18;
+		internal const ScrollBarArrowButtonState VistaUpArrowNormal = (ScrollBarArrowButtonState)19;
+		internal const ScrollBarArrowButtonState VistaDownArrowNormal = (ScrollBarArrowButtonState)20;
+		internal const ScrollBarState VistaNormalThumbState = (ScrollBarState)5;
 		private static DefaultScrollBarRenderer defaultInstance;
 		private bool visualStylesSupported = true;
 		//<summary>
@@ -404,7 +406,7 @@ namespace FarPoint.Win.Spread
 							if (!useHover) {
 								return ScrollBarArrowButtonState.DownNormal;
 							}
-							return ScrollBarArrowButtonState.DownHover;
+							return (ScrollBarArrowButtonState)18;
 						}
 						case ScrollBarState.Hot:
 							return ScrollBarArrowButtonState.DownHot;
@@ -422,7 +424,7 @@ namespace FarPoint.Win.Spread
 							if (!useHover) {
 								return ScrollBarArrowButtonState.LeftNormal;
 							}
-							return ScrollBarArrowButtonState.LeftHover;
+							return (ScrollBarArrowButtonState)19;
 						}
 						case ScrollBarState.Hot:
 							return ScrollBarArrowButtonState.LeftHot;
@@ -440,7 +442,7 @@ namespace FarPoint.Win.Spread
 							if (!useHover) {
 								return ScrollBarArrowButtonState.RightNormal;
 							}
-							return ScrollBarArrowButtonState.RightHover;
+							return (ScrollBarArrowButtonState)20;
 						}
 						case ScrollBarState.Hot:
 							return ScrollBarArrowButtonState.RightHot;
@@ -458,7 +460,7 @@ namespace FarPoint.Win.Spread
 							if (!useHover) {
 								return ScrollBarArrowButtonState.UpNormal;
 							}
-							return ScrollBarArrowButtonState.UpHover;
+							return (ScrollBarArrowButtonState)17;
 						}
 						case ScrollBarState.Hot:
 							return ScrollBarArrowButtonState.UpHot;
@@ -1113,7 +1115,7 @@ namespace FarPoint.Win.Spread
 					FpScrollBar scrollBar = element.ScrollBar;
 					if ((scrollBar != null) && (scrollBar.mouseInside && (Environment.OSVersion.Version.Major >= 6)))
 					{
-						state = ScrollBarState.Hover;
+						state = (ScrollBarState)5;
 					}
 				}
 				ScrollBarRenderer.DrawHorizontalThumb(g, bounds, state);
@@ -1231,7 +1233,7 @@ namespace FarPoint.Win.Spread
 					FpScrollBar scrollBar = element.ScrollBar;
 					if ((scrollBar != null) && (scrollBar.mouseInside && (Environment.OSVersion.Version.Major >= 6)))
 					{
-						state = ScrollBarState.Hover;
+						state = (ScrollBarState)5;
 					}
 				}
 				ScrollBarRenderer.DrawVerticalThumb(g, bounds, state);

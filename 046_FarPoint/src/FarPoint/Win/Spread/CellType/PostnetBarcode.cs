@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 namespace FarPoint.Win.Spread.CellType
 {

@@ -1,0 +1,66 @@
+namespace GrapeCity.Spreadsheet.Win
+{
+    using DrawingColor = System.Drawing.Color;
+    using DrawingFont = System.Drawing.Font;
+    using DrawingFontStyle = System.Drawing.FontStyle;
+
+    /// <summary>
+    /// Converts the grid's colors, fonts and back colors (System.Drawing) to the worksheet model's
+    /// and back. System colors stay system colors, so that they follow the desktop scheme; theme
+    /// colors are resolved against the workbook's theme.
+    /// </summary>
+    internal static class SCStyleExtensions
+    {
+        /// <summary>
+        /// The worksheet color of a grid color; Color.Empty gives an empty color.
+        /// </summary>
+        internal static Color ToColorData(DrawingColor color)
+        {
+            if (color.IsEmpty)
+                return Color.Empty;
+            if (color.IsSystemColor)
+                return Color.FromKnownColor((GrapeCity.Core.KnownColor)(int)color.ToKnownColor());
+            return Color.FromArgb(color.ToArgb());
+        }
+
+        /// <summary>
+        /// The grid color of a worksheet color, theme colors taken from the workbook's theme; an
+        /// empty color gives Color.Empty.
+        /// </summary>
+        internal static DrawingColor ToDrawingColor(Color color, Workbook workbook)
+        {
+            if (color.IsEmpty())
+                return DrawingColor.Empty;
+            if (color.IsKnownColor() && color.Tint == 0)
+                return DrawingColor.FromKnownColor((System.Drawing.KnownColor)(int)color.ToKnownColor());
+            int[] theme = workbook != null && workbook.Theme != null ? workbook.Theme.Colors : null;
+            return DrawingColor.FromArgb(color.ToArgb(theme));
+        }
+
+        /// <summary>
+        /// A solid fill of the back color.
+        /// </summary>
+        internal static Fill GetFillFromBackColor(DrawingColor backColor)
+        {
+            return new Fill(ToColorData(backColor));
+        }
+
+        /// <summary>
+        /// The worksheet font of a grid font in the color; a null font sets only the color.
+        /// </summary>
+        internal static Font ToSCFont(DrawingFont font, Color color)
+        {
+            if (font == null)
+                return color.IsEmpty() ? Font.Empty : new Font(color);
+            FontStyle style = FontStyle.Regular;
+            if ((font.Style & DrawingFontStyle.Bold) != 0)
+                style |= FontStyle.Bold;
+            if ((font.Style & DrawingFontStyle.Italic) != 0)
+                style |= FontStyle.Italic;
+            if ((font.Style & DrawingFontStyle.Strikeout) != 0)
+                style |= FontStyle.Strikethrough;
+            UnderlineStyle underline = (font.Style & DrawingFontStyle.Underline) != 0 ? UnderlineStyle.Single : UnderlineStyle.None;
+            return new Font(font.Name, font.SizeInPoints, style, color, underline, VerticalTextAlignment.Inherit, ThemeFont.Inherit);
+        }
+    }
+}

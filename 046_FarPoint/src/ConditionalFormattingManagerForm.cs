@@ -472,7 +472,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 							// rule keeps its own formatting.
 							if ((cfcmd is HighlightConditionalFormattingRule) && compatible)
 							{
-								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)cfcmd).k;
+								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)cfcmd).InnerRule;
 								StyleFormat copiedStyle = dataitem.Rules[i].Style;
 								GradientFillEffect gradientFill = dataitem.Rules[i].Gradient;
 								if (r.GetFormatConditions() != null)
@@ -494,7 +494,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 							#region 3.2.1 cache old dxf
 							if ((oldcfcmd is HighlightConditionalFormattingRule) && compatible)
 							{
-								var oldr = (ClassicCfRule)((HighlightConditionalFormattingRule)oldcfcmd).k;
+								var oldr = (ClassicCfRule)((HighlightConditionalFormattingRule)oldcfcmd).InnerRule;
 								if (oldr.GetFormatConditions() != null)
 								{
 									ConditionalFormattingUtils.CopyFromDifferentialFormat(this.spread.Workbook, oldr.Formatting, ref oldScf, ref oldSgf);
@@ -509,7 +509,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 							IConditionalFormattingRule cfcmd = dataitem.Rules[i].Rule;
 							if ((cfcmd is HighlightConditionalFormattingRule) && compatible)
 							{
-								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)cfcmd).k;
+								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)cfcmd).InnerRule;
 								StyleFormat copiedStyle = dataitem.Rules[i].Style;
 								GradientFillEffect gradientFill = dataitem.Rules[i].Gradient;
 								if (r.GetFormatConditions() != null)
@@ -533,7 +533,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 							IConditionalFormattingRule rule = dataitem.Rules[i].Rule;
 							if ((rule is HighlightConditionalFormattingRule) && compatible)
 							{
-								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)rule).k;
+								var r = (ClassicCfRule)((HighlightConditionalFormattingRule)rule).InnerRule;
 								StyleFormat copiedStyle = dataitem.Rules[i].Style;
 								GradientFillEffect gradientFill = dataitem.Rules[i].Gradient;
 								if (r.GetFormatConditions() != null)
@@ -592,7 +592,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 
 					if ((oldoCmd is HighlightConditionalFormattingRule) && compatible)
 					{
-						var r = (ClassicCfRule)((HighlightConditionalFormattingRule)oldoCmd).k;
+						var r = (ClassicCfRule)((HighlightConditionalFormattingRule)oldoCmd).InnerRule;
 						StyleFormat copiedStyle = dataitem.Rules[i].Style;
 						GradientFillEffect gradientFill = dataitem.Rules[i].Gradient;
 						if (r.GetFormatConditions() != null)

@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread
 		{
 			// The flag lives only in the worksheet rule's operator; Between means false and
 			// NotBetween means true.
-			get { return worksheetRule.Operator == Operator.NotBetween; }
+			get { return ((ClassicCfRule)worksheetRule).Operator == Operator.NotBetween; }
 			set
 			{
 				// Writing the same value does nothing and raises no PropertyChanged.
@@ -190,7 +190,7 @@ namespace FarPoint.Win.Spread
 
 				if (oldVal != value)
 				{
-					worksheetRule.Operator = value ? Operator.NotBetween : Operator.Between;
+					((ClassicCfRule)worksheetRule).Operator = value ? Operator.NotBetween : Operator.Between;
 					OnPropertyChanged("IsNotBetween");
 				}
 			}
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Spread
 			return GetType() == typeof(BetweenValuesConditionalFormattingRule);
 		}
 		
-		internal override ClassicCfRuleType RuleType
+		internal override ClassicCfRuleType ClassicRuleType
 		{
 			get { return ClassicCfRuleType.CellHasValue; }
 		}

@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread
             {
                 ClassicRuleWrapper classicCfRuleEx = itemToAdd as ClassicRuleWrapper;
                 HighlightConditionalFormattingRule hcfr = classicCfRuleEx.Rule as HighlightConditionalFormattingRule;
-                ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Font = hcfr.m_cachedStyle.ToFont();
+                ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Font = hcfr.m_cachedStyle.CreateGrapeCityFont();
                 if (hcfr.m_cachedStyle.IsBackColorSet())
                 {
                     var c = hcfr.m_cachedStyle.BackColor.ToColorData();

@@ -159,12 +159,12 @@ namespace FarPoint.Win.Spread
                 if (this.IsAttachedToWorksheet)
                 {
                     this.ConditionalFormatting.FindTopLeft(out int row, out int col);
-                    value2 = CfValueConverter.ToFormattingValue(item.GetValue(1), item.GetWorksheet(), row, col);
+                    value2 = CfValueConverter.ToConditionalFormattingValue(item.GetValue(1), item.GetWorksheet(), row, col);
                 }
                 else
                 {
                     // Detached rules convert with no worksheet and row and column -1.
-                    value2 = CfValueConverter.ToFormattingValue(item.GetValue(1), null, -1, -1);
+                    value2 = CfValueConverter.ToConditionalFormattingValue(item.GetValue(1), null, -1, -1);
                 }
                 if (value2 != null)
                 {
@@ -194,11 +194,11 @@ namespace FarPoint.Win.Spread
                     if (this.IsAttachedToWorksheet)
                     {
                         this.ConditionalFormatting.FindTopLeft(out int row, out int col);
-                        rule.SetValue(1, CfValueConverter.ToCfValue(value, rule.GetWorksheet(), row, col));
+                        rule.SetValue(1, CfValueConverter.ToValue(value, rule.GetWorksheet(), row, col));
                     }
                     else
                     {
-                        rule.SetValue(1, CfValueConverter.ToCfValue(value, null, -1, -1));
+                        rule.SetValue(1, CfValueConverter.ToValue(value, null, -1, -1));
                     }
                 }
             }

@@ -246,7 +246,7 @@ namespace FarPoint.Win.Spread
 			{
 				return;
 			}
-			if (!group.LineSegment.Intersects(System.Math.Max(fromIndex - 1, 0), fromIndex + count))
+			if (!group.LineSegment.Overlaps(System.Math.Max(fromIndex - 1, 0), fromIndex + count))
 			{
 				return;
 			}

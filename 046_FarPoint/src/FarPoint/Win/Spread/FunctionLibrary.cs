@@ -53,9 +53,9 @@ namespace FarPoint.Win.Spread
                 Rule = CreateInternal();
                 // Notifications are suspended so setting the initial value raises no
                 // PropertyChanged during construction.
-                ++SuspendCount;
+                ++suspendDepth;
                 IsBlank = isBlank;
-                --SuspendCount;
+                --suspendDepth;
             }
         }
 
@@ -67,17 +67,17 @@ namespace FarPoint.Win.Spread
         /// </param>
         public BlankConditionalFormattingRule(bool isBlank)
         {
-            ++SuspendCount;
+            ++suspendDepth;
             IsBlank = isBlank;
-            --SuspendCount;
+            --suspendDepth;
         }
 
         private BlankConditionalFormattingRule(BlankConditionalFormattingRule other)
             : base(other)
         {
-            ++SuspendCount;
+            ++suspendDepth;
             IsBlank = other.IsBlank;
-            --SuspendCount;
+            --suspendDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_class20"]/*'/>
@@ -86,9 +86,9 @@ namespace FarPoint.Win.Spread
         {
             // The version is read but not yet used; this class writes version 0.
             int saveVersion = info.GetInt32("BlankConditionalFormattingRuleSaveVersion");
-            ++SuspendCount;
+            ++suspendDepth;
             IsBlank = info.GetBoolean("IsBlank");
-            --SuspendCount;
+            --suspendDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_method20"]/*'/>
@@ -223,11 +223,11 @@ namespace FarPoint.Win.Spread
         }
         internal TimePeriodConditionalFormattingRule()
         {
-            ++SuspendCount;
+            ++suspendDepth;
             // Initial period is Yesterday, matching the DefaultValue attribute, with notifications
             // suspended.
             TimePeriod = TimePeriod.Yesterday;
-            --SuspendCount;
+            --suspendDepth;
         }
 
         internal TimePeriodConditionalFormattingRule(bool createRule)
@@ -235,9 +235,9 @@ namespace FarPoint.Win.Spread
             if (createRule)
             {
                 Rule = CreateInternal();
-                ++SuspendCount;
+                ++suspendDepth;
                 TimePeriod = TimePeriod.Yesterday;
-                --SuspendCount;
+                --suspendDepth;
             }
         }
 
@@ -249,17 +249,17 @@ namespace FarPoint.Win.Spread
         /// </param> 
         public TimePeriodConditionalFormattingRule(TimePeriod period)
         {
-            ++SuspendCount;
+            ++suspendDepth;
             TimePeriod = period;
-            --SuspendCount;
+            --suspendDepth;
         }
 
         private TimePeriodConditionalFormattingRule(TimePeriodConditionalFormattingRule other)
             : base(other)
         {
-            ++SuspendCount;
+            ++suspendDepth;
             TimePeriod = other.TimePeriod;
-            --SuspendCount;
+            --suspendDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_class19"]/*'/>
@@ -268,9 +268,9 @@ namespace FarPoint.Win.Spread
         {
             // The version is read but not yet used; this class writes version 0.
             int saveVersion = info.GetInt32("TimePeriodConditionalFormattingRuleSaveVersion");
-            ++SuspendCount;
+            ++suspendDepth;
             TimePeriod = (TimePeriod)info.GetValue("TimePeriod", typeof(TimePeriod));
-            --SuspendCount;
+            --suspendDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_method19"]/*'/>
@@ -454,14 +454,14 @@ namespace FarPoint.Win.Spread
 
         internal TextConditionalFormattingRule(TextConditionOperator op)
         {
-            ++SuspendCount;
-            ++this.RawValueCount;
+            ++suspendDepth;
+            ++this.notifyDepth;
 
             Operator = op;
             Text = string.Empty;
 
-            --SuspendCount;
-            --this.RawValueCount;
+            --suspendDepth;
+            --this.notifyDepth;
         }
 
         /// <summary>
@@ -475,12 +475,12 @@ namespace FarPoint.Win.Spread
         /// </param>
         public TextConditionalFormattingRule(TextConditionOperator op, string text)
         {
-            ++SuspendCount;
+            ++suspendDepth;
 
             Operator = op;
             Text = text;
 
-            --SuspendCount;
+            --suspendDepth;
         }
 
         /// <summary>
@@ -541,33 +541,33 @@ namespace FarPoint.Win.Spread
         /// </param>
         public TextConditionalFormattingRule(TextConditionOperator op, string text, bool isFormula, bool suppressCustomName)
         {
-            ++SuspendCount;
+            ++suspendDepth;
 
             Operator = op;
             if (isFormula)
             {
-                // The formula path clears the text first, with RawValueCount raised so the null
+                // The formula path clears the text first, with notifyDepth raised so the null
                 // text is accepted, then stores the formula in the same value slot.
-                ++this.RawValueCount;
+                ++this.notifyDepth;
 
                 Text = null;
                 Formula = text;
 
-                --this.RawValueCount;
+                --this.notifyDepth;
             }
             else
             {
                 Text = text;
             }
 
-            --SuspendCount;
+            --suspendDepth;
         }
 
         private TextConditionalFormattingRule(TextConditionalFormattingRule other)
             : base(other)
         {
-            ++SuspendCount;
-            ++this.RawValueCount;
+            ++suspendDepth;
+            ++this.notifyDepth;
 
             // Text and formula share one slot, so copying both in turn leaves the formula in place
             // when the source has one.
@@ -581,8 +581,8 @@ namespace FarPoint.Win.Spread
             }
             Operator = other.Operator;
 
-            --SuspendCount;
-            --this.RawValueCount;
+            --suspendDepth;
+            --this.notifyDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_class18"]/*'/>
@@ -591,8 +591,8 @@ namespace FarPoint.Win.Spread
         {
             // The version is read but not yet used to branch; this class writes version 1.
             int saveVersion = info.GetInt32("TextConditionalFormattingRuleSaveVersion");
-            ++SuspendCount;
-            ++this.RawValueCount;
+            ++suspendDepth;
+            ++this.notifyDepth;
 
             Operator = (TextConditionOperator)info.GetValue("TextConditionOperator", typeof(TextConditionOperator));
             bool isFormula = info.GetBoolean("IsFormula");
@@ -608,8 +608,8 @@ namespace FarPoint.Win.Spread
                 Text = info.GetString("Text");
             }
 
-            --SuspendCount;
-            --this.RawValueCount;
+            --suspendDepth;
+            --this.notifyDepth;
         }
 
         /// <include file='CommentsDoc.xml' path='CommentsDoc/Comments[@for="_method18"]/*'/>
@@ -691,9 +691,9 @@ namespace FarPoint.Win.Spread
                 // rule whose slot holds a formula still has it replaced by text.
                 if (text != value || text == null)
                 {
-                    // Null or empty text is rejected unless RawValueCount is raised, which the
+                    // Null or empty text is rejected unless notifyDepth is raised, which the
                     // constructors use to store an empty or null text while building the rule.
-                    if (string.IsNullOrEmpty(value) && (this.RawValueCount <= 0))
+                    if (string.IsNullOrEmpty(value) && (this.notifyDepth <= 0))
                     {
                         throw new ArgumentNullException();
                     }
@@ -742,9 +742,9 @@ namespace FarPoint.Win.Spread
 
                 if (formula != value || formula == null)
                 {
-                    // With RawValueCount raised the formula is stored as given, as when restoring
+                    // With notifyDepth raised the formula is stored as given, as when restoring
                     // saved state; otherwise it passes through ConvertToExcelFormula first.
-                    formula = (this.RawValueCount > 0) ? value : ConvertToExcelFormula(value);
+                    formula = (this.notifyDepth > 0) ? value : NormalizeFormula(value);
                     text = null;
                     // An attached rule anchors the formula at the top-left cell of its ranges and
                     // honours the sheet's R1C1 setting, so relative references resolve from that

@@ -1197,7 +1197,7 @@ namespace FarPoint.Win.Spread
                 if (IsLeaf() ||
                     (fIsStart && childIndex >= ChildGroups.Count) ||
                     (!fIsStart && childIndex < 0) ||
-                    !((RangeGroupInfo)ChildGroups[childIndex]).LineSegment.IsInLineSegment(addIndex))
+                    !((RangeGroupInfo)ChildGroups[childIndex]).LineSegment.Contains(addIndex))
                 {
 
                     if (fIsStart)

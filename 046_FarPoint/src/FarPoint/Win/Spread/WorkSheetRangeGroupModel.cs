@@ -407,7 +407,7 @@ namespace FarPoint.Win.Spread
 			for (int i = startIndex; i <= endIndex; i++)
 			{
 				RangeGroupInfo group = rgInfo[i];
-				IndexRange ls = lineSegment.Intersection(group.LineSegment);
+				IndexRange ls = lineSegment.Split(group.LineSegment);
 
 				if (ls != null)
 				{
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
 			startIndex = -1; endIndex = -1;
 			for (int i = 0; i < rangeGroups.Length; i++)
 			{
-				if (lineSegment.StartIndex <= rangeGroups[i].End)
+				if (lineSegment.Start <= rangeGroups[i].End)
 				{
 					startIndex = i;
 					break;
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread
 
 			for (int i = rangeGroups.Length - 1; i >= 0; i--)
 			{
-				if (lineSegment.EndIndex >= rangeGroups[i].Start)
+				if (lineSegment.End >= rangeGroups[i].Start)
 				{
 					endIndex = i;
 					return;

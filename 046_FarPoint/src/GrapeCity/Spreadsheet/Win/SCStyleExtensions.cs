@@ -27,7 +27,7 @@ namespace GrapeCity.Spreadsheet.Win
         /// The grid color of a worksheet color, theme colors taken from the workbook's theme; an
         /// empty color gives Color.Empty.
         /// </summary>
-        internal static DrawingColor ToDrawingColor(Color color, Workbook workbook)
+        internal static DrawingColor ToDrawingColor(this Color color, Workbook workbook)
         {
             if (color.IsEmpty())
                 return DrawingColor.Empty;
@@ -35,6 +35,18 @@ namespace GrapeCity.Spreadsheet.Win
                 return DrawingColor.FromKnownColor((System.Drawing.KnownColor)(int)color.ToKnownColor());
             int[] theme = workbook != null && workbook.Theme != null ? workbook.Theme.Colors : null;
             return DrawingColor.FromArgb(color.ToArgb(theme));
+        }
+
+        /// <summary>
+        /// Makes the grid font the font of the workbook's Normal style (its color is kept).
+        /// </summary>
+        internal static void SetDefaultSpreadFont(Workbook workbook, DrawingFont font)
+        {
+            if (workbook == null || font == null)
+                return;
+            StyleFormat format = StyleFormat.Empty;
+            format.Font = ToSCFont(font, workbook.Styles.NormalStyle.Font.Color);
+            workbook.Styles.Modify(BuiltInStyle.Normal, format, false);
         }
 
         /// <summary>

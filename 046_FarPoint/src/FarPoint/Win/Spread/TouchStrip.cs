@@ -24,7 +24,7 @@ internal class CopyCellsButton : TouchStripButton
     {
         // Routes through the strip rather than acting directly, so every copy button shares one
         // dispatch path.
-        this.touchStrip.pvz(SpreadActions.ClipboardCopy);
+        this.touchStrip.PerformAction(SpreadActions.ClipboardCopy);
     }
 }
 
@@ -47,7 +47,7 @@ internal class CopyShapeButton : TouchStripButton
 
     private void OnButtonClick(object sender, EventArgs e)
     {
-        this.touchStrip.pvz(SpreadActions.ClipboardCopyShape);
+        this.touchStrip.PerformAction(SpreadActions.ClipboardCopyShape);
     }
 }
 

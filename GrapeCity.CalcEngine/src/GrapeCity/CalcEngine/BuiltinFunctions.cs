@@ -19,8 +19,8 @@ namespace GrapeCity.CalcEngine
             var t = new Dictionary<string, Function>(StringComparer.OrdinalIgnoreCase);
             void Add(string name, int min, int max, FunctionCategory cat, Func<Arguments, object> body, bool isVolatile = false)
                 => t[name] = new BuiltinFunction(name, min, max, cat, body, isVolatile);
-            const FunctionCategory M = FunctionCategory.MathAndTrig, S = FunctionCategory.Statistical, L = FunctionCategory.Logical,
-                T = FunctionCategory.Text, R = FunctionCategory.LookupAndReference, I = FunctionCategory.Information, D = FunctionCategory.DateAndTime;
+            const FunctionCategory M = FunctionCategory.MathTrig, S = FunctionCategory.Statistical, L = FunctionCategory.Logical,
+                T = FunctionCategory.Text, R = FunctionCategory.LookupReference, I = FunctionCategory.Information, D = FunctionCategory.DateTime;
 
             // Math
             Add("SUM", 1, 255, M, a => a.Numbers().Sum());

@@ -56,6 +56,20 @@ namespace GrapeCity.CalcEngine
             return builtins.Resolve(name);
         }
 
+        /// <summary>The functions whose names start with <paramref name="prefix"/>, from every resolver (one per name, the resolver added last winning).</summary>
+        public Function[] FindFunctions(string prefix)
+        {
+            var found = new Dictionary<string, Function>(StringComparer.OrdinalIgnoreCase);
+            for (int i = resolvers.Count - 1; i >= 0; i--)
+                foreach (var f in resolvers[i].Find(prefix))
+                    if (!found.ContainsKey(f.Name)) found.Add(f.Name, f);
+            foreach (var f in builtins.Find(prefix))
+                if (!found.ContainsKey(f.Name)) found.Add(f.Name, f);
+            var list = new List<Function>(found.Values);
+            list.Sort((a, b) => string.CompareOrdinal(a.Name, b.Name));
+            return list.ToArray();
+        }
+
         /// <summary>Sets the cell that parsing and evaluation without an explicit cell refer to.</summary>
         public void EnterContext(IReferenceSource source, int row, int column)
         {

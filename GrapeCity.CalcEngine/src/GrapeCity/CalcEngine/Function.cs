@@ -31,7 +31,10 @@ namespace GrapeCity.CalcEngine
 
         public FunctionAttributes Attributes { get; }
 
-        public virtual FunctionCategory Category => FunctionCategory.UserDefined;
+        public virtual FunctionCategory Category => FunctionCategory.Custom;
+
+        /// <summary>True for a function a host added (see <see cref="FunctionResolver.MarkAttached"/>).</summary>
+        public bool IsAttached { get; internal set; }
 
         public bool IsVolatile => (Attributes & FunctionAttributes.Volatile) != 0;
 

@@ -7,10 +7,10 @@ namespace GrapeCity.CalcEngine
     {
         All = 0,
         Financial = 1,
-        DateAndTime = 2,
-        MathAndTrig = 3,
+        DateTime = 2,
+        MathTrig = 3,
         Statistical = 4,
-        LookupAndReference = 5,
+        LookupReference = 5,
         Database = 6,
         Text = 7,
         Logical = 8,
@@ -19,6 +19,6 @@ namespace GrapeCity.CalcEngine
         Cube = 11,
         Compatibility = 12,
         Web = 13,
-        UserDefined = 14,
+        Custom = 14,
     }
 }

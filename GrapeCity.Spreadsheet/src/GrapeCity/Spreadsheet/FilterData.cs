@@ -85,5 +85,26 @@ namespace GrapeCity.Spreadsheet
                 : numbers >= textCount && numbers > 0 ? FilterDataType.Number : textCount > 0 ? FilterDataType.Text : FilterDataType.Unknown;
             return data;
         }
+    
+        /// <summary>Filter items for a list of values (a pivot field's items): texts in order, dates apart, blanks marked.</summary>
+        internal static FilterData FromValues(IList<object> values)
+        {
+            var data = new FilterData();
+            var texts = new List<string>();
+            var dates = new List<DateTimeItem>();
+            int numbers = 0;
+            foreach (var value in values)
+            {
+                var v = CellValue.Normalize(value);
+                if (v == null || (v is string s0 && s0.Length == 0)) { data.Blanks = true; continue; }
+                if (v is DateTime dt) { dates.Add(new DateTimeItem(dt, new IFormatter[0])); continue; }
+                if (v is double) numbers++;
+                texts.Add(new CellValue(v).ToString());
+            }
+            data.Texts = texts.ToArray();
+            data.DateValues = dates.ToArray();
+            data.Type = dates.Count > texts.Count ? FilterDataType.Date : numbers == texts.Count && numbers > 0 ? FilterDataType.Number : texts.Count > 0 ? FilterDataType.Text : FilterDataType.Unknown;
+            return data;
+        }
     }
 }

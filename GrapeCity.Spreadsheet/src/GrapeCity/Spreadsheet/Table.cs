@@ -104,6 +104,18 @@ namespace GrapeCity.Spreadsheet
             Location = new Reference(Location.Row, Location.Column, Location.Row + headerRows + Math.Max(list.Count, 1) - 1, Location.Column + columns - 1);
         }
 
+        /// <summary>Moves the table to a new block (same header row); new columns get default header names.</summary>
+        public void Resize(Reference block)
+        {
+            Location = block;
+            if (ShowHeaders)
+                for (int j = 0; j < block.ColumnCount; j++)
+                    if (sheet.GetValue(block.Row, block.Column + j) == null)
+                        sheet.SetValue(block.Row, block.Column + j, "Column" + (j + 1).ToString(CultureInfo.InvariantCulture));
+            if (AutoFilter != null) AutoFilter.Range = block;
+            sheet.Workbook?.Invalidate();
+        }
+
         public void Delete() => sheet.Tables.Remove(this);
 
         public override string ToString() => Name;

@@ -1,3 +1,5 @@
+using System.Linq;
+
 namespace GrapeCity.Spreadsheet.PivotTables
 {
     /// <summary>A field of a <see cref="PivotTable"/>.</summary>
@@ -62,6 +64,17 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             get => currentPage;
             set { currentPage = value; owner.Refresh(); }
+        }
+
+        /// <summary>The distinct values of the field's source column as filter items; <paramref name="hidden"/> gets the items the field's page filter hides.</summary>
+        internal FilterData GetFilterData(IndexBitmap hidden)
+        {
+            var values = owner.Cache.Records.Select(r => r[SourceIndex]).Distinct(KeyComparer.Instance).ToList();
+            values.Sort(KeyComparer.Instance);
+            if (orientation == PivotFieldOrientation.Page && currentPage != null)
+                for (int i = 0; i < values.Count; i++)
+                    if (!KeyComparer.Instance.Equals(values[i], currentPage)) hidden.Set(i);
+            return FilterData.FromValues(values);
         }
 
         public override string ToString() => Name;

@@ -26,6 +26,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         internal Worksheet Worksheet => sheet;
 
+        internal PivotCache Cache => cache;
+
         internal PivotTable(PivotCache cache, Worksheet sheet, int top, int left, string name)
         {
             this.cache = cache;

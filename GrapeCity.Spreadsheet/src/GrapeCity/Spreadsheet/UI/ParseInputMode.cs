@@ -1,8 +1,9 @@
 namespace GrapeCity.Spreadsheet.UI
 {
-    /// <summary>ParseInputMode values as the callers name them.</summary>
+    /// <summary>How typed text is read: as a value only, or as a formula when it is one.</summary>
     public enum ParseInputMode
     {
         ContentAsNumber = 0,
+        Formula = 1,
     }
 }

@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
 
             foreach (FormulaBinding fci in items)
             {
-                if (fci.GetDependentControls().m_c(target))
+                if (fci.GetDependentControls().Contains(target))
                 {
                     fci.CommitValue();
                 }

@@ -18,7 +18,6 @@ using System.Runtime.CompilerServices;
 
 
 
-using Border = FarPoint.Win.Border;
 using IBorder = FarPoint.Win.IBorder;
 using Sparkline = FarPoint.Win.Spread.Sparkline;
 using StyleFormat = GrapeCity.Spreadsheet.StyleFormat;

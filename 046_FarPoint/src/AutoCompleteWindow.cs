@@ -55,7 +55,7 @@ sealed class AutoCompleteWindow<TItem> : PopupWindowBase
 	#endregion
 
 	#region イベント
-	internal event EventHandler<ItemChosenEventArgs> ItemChosen;
+	internal event EventHandler<IntelliSenseItemEventArgs> ItemChosen;
 	#endregion
 
 	#region プロパティ
@@ -334,20 +334,20 @@ sealed class AutoCompleteWindow<TItem> : PopupWindowBase
 
 		// The handler is copied to a local first so that an unsubscribe during the call cannot
 		// null it between the check and the call.
-		EventHandler<ItemChosenEventArgs> snapshot = ItemChosen;
+		EventHandler<IntelliSenseItemEventArgs> snapshot = ItemChosen;
 		if (snapshot != null)
 		{
-			ItemChosenEventArgs evt;
+			IntelliSenseItemEventArgs evt;
 			// IntelliSenseItems entries are passed whole; any other item type is reported by index
 			// only.
 			var entry = data as GrapeCity.Spreadsheet.UI.IntelliSenseItems.Entry;
 			if (entry != null)
 			{
-				evt = new ItemChosenEventArgs(entry);
+				evt = new IntelliSenseItemEventArgs(entry);
 			}
 			else
 			{
-				evt = new ItemChosenEventArgs(index);
+				evt = new IntelliSenseItemEventArgs(index);
 			}
 			snapshot(this, evt);
 		}

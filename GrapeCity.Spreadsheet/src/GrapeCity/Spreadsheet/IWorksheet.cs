@@ -10,6 +10,9 @@ namespace GrapeCity.Spreadsheet
 
         IWorkbook Workbook { get; }
 
+        /// <summary>The charts on the sheet, in z-order.</summary>
+        System.Collections.Generic.IList<Charts.IChartObject> ChartObjects { get; }
+
         int Index { get; }
 
         WorksheetType Type { get; }

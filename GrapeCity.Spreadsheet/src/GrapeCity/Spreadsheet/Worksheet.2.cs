@@ -70,6 +70,18 @@ namespace GrapeCity.Spreadsheet
 
         public WorksheetDrawing Drawing => drawing ?? (drawing = (WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance).CreateWorksheetDrawing(this));
 
+        public IList<Charts.IChartObject> ChartObjects
+        {
+            get
+            {
+                var list = new List<Charts.IChartObject>();
+                if (drawing != null)
+                    for (int i = 0; i < drawing.Count; i++)
+                        if ((drawing[i] as GraphicFrame)?.GraphicObject is Charts.ChartObject chart) list.Add(chart);
+                return list;
+            }
+        }
+
         public bool IsDrawingObjectAvailable() => drawing != null && drawing.Count > 0;
 
         public IShapes Shapes => Drawing;

@@ -10,7 +10,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             AssociatedObject = associated;
         }
 
-        public IGraphicAssociatedObject AssociatedObject { get; }
+        public IGraphicAssociatedObject AssociatedObject { get; set; }
 
         public string Name { get; set; }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,6 +61,11 @@ namespace GrapeCity.Spreadsheet.Drawing
         public bool ContainsSelectedDrawingObjects => selected.Count > 0;
 
         public DrawingObject[] GetSelectedDrawingObjects() => selected.ToArray();
+
+        public int SelectedDrawingObjectCount => selected.Count;
+
+        /// <summary>The selected shapes, in the order they were selected.</summary>
+        public Shape[] SelectedDrawingObjects => selected.OfType<Shape>().ToArray();
 
         internal void Select(DrawingObject obj, bool add)
         {

@@ -383,6 +383,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete);
             }
+            AdjustExpressionViews(target, rows, index, count, delete);
         }
 
         #endregion

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 using GrapeCity.Spreadsheet.Win;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Chart;

@@ -7,6 +7,10 @@ namespace FarPoint.Win.Spread
     {
         Column,
         Line,
-        Winloss
+        Winloss,
+        /// <summary>
+        /// No type: where a type is asked for, any type matches.
+        /// </summary>
+        Invalid = -1
     }
 }

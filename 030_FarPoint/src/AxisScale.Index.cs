@@ -9,9 +9,6 @@ internal class AxisScale : AxisScale2
 {
     private bool tickBetween;
     private bool useDateValues;
-    private List<double> majorTickValues;
-    private List<double> minorTickValues;
-    private List<double> labelTickValues;
     private List<double> dateTickValues;
     private List<int> indexes;
     private List<double> values;
@@ -35,22 +32,25 @@ internal class AxisScale : AxisScale2
         set { this.useDateValues = value; }
     }
 
+    /// <summary>The major tick positions: the major values of the scale under its index-axis name.</summary>
     public List<double> MajorTickValues
     {
-        get { return this.majorTickValues; }
-        set { this.majorTickValues = value; }
+        get { return this.MajorValues; }
+        set { this.MajorValues = value; }
     }
 
+    /// <summary>The minor tick positions: the minor values of the scale.</summary>
     public List<double> MinorTickValues
     {
-        get { return this.minorTickValues; }
-        set { this.minorTickValues = value; }
+        get { return this.MinorValues; }
+        set { this.MinorValues = value; }
     }
 
+    /// <summary>The label positions: the custom values of the scale, where value scales keep theirs.</summary>
     public List<double> LabelTickValues
     {
-        get { return this.labelTickValues; }
-        set { this.labelTickValues = value; }
+        get { return this.CustomValues; }
+        set { this.CustomValues = value; }
     }
 
     /// <summary>One tick a day over the range of a date axis.</summary>

@@ -258,9 +258,22 @@ internal static class GdiNative
 
 	/* Window and Device Context functions		 */
 
-	[DllImport(Gdi32Library, ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
-	public static extern int
-	GetDeviceCaps(IntPtr hdc, int index);
+	[DllImport(Gdi32Library, EntryPoint = "GetDeviceCaps", ExactSpelling = true, CharSet = CharSet.Auto, SetLastError = true)]
+	private static extern int
+	NativeGetDeviceCaps(IntPtr hdc, int index);
+
+	/// <summary>
+	/// Device capability index of hdc. Where there is no GDI (not Windows) the only device is the
+	/// raster display GDI+ draws on, so TECHNOLOGY (2) answers DT_RASDISPLAY (1) and other indexes 0.
+	/// </summary>
+	public static int GetDeviceCaps(IntPtr hdc, int index)
+	{
+		if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+		{
+			return index == 2 ? 1 : 0;
+		}
+		return NativeGetDeviceCaps(hdc, index);
+	}
 
 	/// <summary>
 	/// Picks the closest pixel format to a double-buffered, OpenGL-capable window format with 24

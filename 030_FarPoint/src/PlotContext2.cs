@@ -84,12 +84,12 @@ internal class PlotContext2 : IChartDataModel
 
 	public List<double> Minimums
 	{
-		get { return this.x.MajorTickValues ?? this.x.MajorValues; }
+		get { return this.x.MajorTickValues; }
 	}
 
 	public List<double> XMinorValues
 	{
-		get { return this.x.MinorTickValues ?? this.x.MinorValues; }
+		get { return this.x.MinorTickValues; }
 	}
 
 	public List<double> Maximums

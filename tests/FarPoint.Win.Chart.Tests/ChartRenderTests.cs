@@ -4,6 +4,14 @@ using Xunit;
 
 public class ChartRenderTests
 {
+    private static ChartModel ModelOf(PlotArea area, Series series)
+    {
+        area.Series.Add(series);
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+        return model;
+    }
+
     private static ChartModel ModelOf(Series series)
     {
         YPlotArea area = new YPlotArea();
@@ -73,5 +81,24 @@ public class ChartRenderTests
         // A line through three points with its markers, far fewer pixels than bars.
         Assert.Equal(Color.White.ToArgb(), corner.ToArgb());
         Assert.InRange(plotted, 100, 2000);
+    }
+
+    [Fact]
+    public void RadarAndPolarChartsPlotTheirValues()
+    {
+        // The category spokes of a radar chart and the angle spokes of a polar chart come from
+        // the tick lists of their scales.
+        RadarLineSeries radar = new RadarLineSeries();
+        PolarLineSeries polar = new PolarLineSeries();
+        foreach (double v in new double[] { 3, 5, 2, 4 })
+            radar.Values.Add(v);
+        foreach (double angle in new double[] { 0, 90, 180, 270 })
+            polar.XValues.Add(angle);
+        foreach (double v in new double[] { 3, 5, 2, 4 })
+            polar.YValues.Add(v);
+
+        Color corner;
+        Assert.True(PlottedPixels(ModelOf(new RadarPlotArea(), radar), out corner) > 100);
+        Assert.True(PlottedPixels(ModelOf(new PolarPlotArea(), polar), out corner) > 100);
     }
 }

@@ -30,8 +30,11 @@ namespace FarPoint.Win.Chart.Design
             {
                 return base.ConvertFrom(context, culture, value);
             }
-            string[] parts = text.Split(ChartStyleConverter.Separator);
-            return new PointF(ChartStyleConverter.ToSingle(parts[0], CultureInfo.InvariantCulture), ChartStyleConverter.ToSingle(parts[1], CultureInfo.InvariantCulture));
+            // The same form as the SizeF and PointF converters of System.Drawing ("x, y" with the
+            // list separator of the culture), so a size written as a point reads back as a size.
+            CultureInfo c = culture ?? CultureInfo.CurrentCulture;
+            string[] parts = text.Split(new string[] { c.TextInfo.ListSeparator }, StringSplitOptions.None);
+            return new PointF(ChartStyleConverter.ToSingle(parts[0].Trim(), c), ChartStyleConverter.ToSingle(parts[1].Trim(), c));
         }
 
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
@@ -41,7 +44,8 @@ namespace FarPoint.Win.Chart.Design
                 PointF point = (PointF)value;
                 if (destinationType == typeof(string))
                 {
-                    return ChartStyleConverter.ToText(point.X, CultureInfo.InvariantCulture) + ChartStyleConverter.Separator + ChartStyleConverter.ToText(point.Y, CultureInfo.InvariantCulture);
+                    CultureInfo c = culture ?? CultureInfo.CurrentCulture;
+                    return ChartStyleConverter.ToText(point.X, c) + c.TextInfo.ListSeparator + " " + ChartStyleConverter.ToText(point.Y, c);
                 }
                 if (destinationType == typeof(InstanceDescriptor))
                 {

@@ -8,12 +8,12 @@ using System.Windows.Forms;
 internal class ListViewItemComparer : IComparer
 {
     private int col;
-    private SortOrder order;
+    private System.Windows.Forms.SortOrder order;
     private CaseInsensitiveComparer comparer;
     public ListViewItemComparer()
     {
         col = 0;
-        order = SortOrder.None;
+        order = System.Windows.Forms.SortOrder.None;
         comparer = new CaseInsensitiveComparer();
     }
     public int Compare(object x, object y)
@@ -28,9 +28,9 @@ internal class ListViewItemComparer : IComparer
             // Column 0 skips this branch, since the fallback below compares the same text.
             if (returnVal != 0 && col != 0)
             {
-                if (order == SortOrder.Ascending)
+                if (order == System.Windows.Forms.SortOrder.Ascending)
                     return returnVal;
-                else if (order == SortOrder.Descending)
+                else if (order == System.Windows.Forms.SortOrder.Descending)
                     return (-returnVal);
                 else
                     return 0;
@@ -39,9 +39,9 @@ internal class ListViewItemComparer : IComparer
             returnVal = comparer.Compare(listviewX.SubItems[0].Text, listviewY.SubItems[0].Text);
         // Determine whether the sort order is descending.
         // Invert the comparison result.
-        if (order == SortOrder.Ascending)
+        if (order == System.Windows.Forms.SortOrder.Ascending)
             return returnVal;
-        else if (order == SortOrder.Descending)
+        else if (order == System.Windows.Forms.SortOrder.Descending)
             return -returnVal;
         else
             return 0;
@@ -60,7 +60,7 @@ internal class ListViewItemComparer : IComparer
         }
     }
     // Gets or sets the order of sorting to apply (for example, 'Ascending' or 'Descending').
-    public SortOrder Order
+    public System.Windows.Forms.SortOrder Order
     {
         set
         {

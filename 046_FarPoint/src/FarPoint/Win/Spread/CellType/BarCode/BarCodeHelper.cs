@@ -80,7 +80,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 
 			bmp1.UnlockBits(srcBmpData);
 			tempbmp.UnlockBits(tmpBmpData);
-			ColorPalette tempPalette = tempbmp.Palette;
+			System.Drawing.Imaging.ColorPalette tempPalette = tempbmp.Palette;
 			tempPalette.Entries[0] = backColor;
 			tempPalette.Entries[1] = foreColor;
 			tempbmp.Palette = tempPalette;

@@ -124,5 +124,22 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("R2C2:R10C3", FormulaEngine.UnparseR1C1Reference(r));
             Assert.False(FormulaEngine.TryParseA1Reference("Rate", 0, 0, ref r));
         }
+    
+        [Theory]
+        [InlineData("=SUBTOTAL(9,A1:A4)", 10.0)]
+        [InlineData("=SUBTOTAL(101,A1:A4)", 2.5)]
+        [InlineData("=SUBTOTAL(3,A1:A5)", 4.0)]
+        [InlineData("=ROUND(SUBTOTAL(7,A1:A4),6)", 1.290994)]
+        [InlineData("=SUBTOTAL(12,A1:A4)", "#VALUE!")]
+        [InlineData("=ROUND(FV(0.01,12,-100),2)", 1268.25)]
+        [InlineData("=FV(0,12,-100,-50)", 1250.0)]
+        public void SubtotalCodesAndFutureValue(string formula, object expected)
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, new object[,] { { 1 }, { 2 }, { 3 }, { 4 } });
+            sheet.SetFormula(0, 2, formula);
+            var value = sheet.GetValue(0, 2);
+            Assert.Equal(expected, value is CalcError e ? FormulaEngine.UnparseError(e) : value);
+        }
     }
 }

@@ -1,37 +1,116 @@
-using System;
-
 namespace GrapeCity.CalcEngine
 {
     /// <summary>
-    /// A built-in worksheet function whose computation is given as a delegate over its arguments.
+    /// The worksheet functions the engine knows by name (a dot in a name is written "_"); <see
+    /// cref="BuiltinFunctionExtensions.GetFunction"/> gives the function object of each.
     /// </summary>
-    [Serializable]
-    public sealed class BuiltinFunction : Function
+    public enum BuiltinFunction
     {
-        private readonly Func<Arguments, object> body;
-        private readonly FunctionCategory category;
-
-        internal BuiltinFunction(string name, int minArgs, int maxArgs, FunctionCategory category, Func<Arguments, object> body, bool isVolatile = false)
-            : base(name, minArgs, maxArgs, FunctionAttributes.ExcelFunction | FunctionAttributes.EndUserFunction | (isVolatile ? FunctionAttributes.Volatile : 0))
-        {
-            this.body = body;
-            this.category = category;
-        }
-
-        public override FunctionCategory Category => category;
-
-        protected override void Evaluate(IArguments arguments, IValue result)
-        {
-            object r;
-            try
-            {
-                r = body((Arguments)arguments);
-            }
-            catch (CalcException e)
-            {
-                r = e.Error;
-            }
-            ((IPrimitiveValue)result).SetValue(arguments.EvaluationContext, r);
-        }
+        SUM,
+        PRODUCT,
+        ABS,
+        INT,
+        SQRT,
+        POWER,
+        MOD,
+        ROUND,
+        ROUNDUP,
+        ROUNDDOWN,
+        PI,
+        SIGN,
+        EXP,
+        LN,
+        LOG10,
+        SUMIF,
+        SUMPRODUCT,
+        RAND,
+        AVERAGE,
+        COUNT,
+        COUNTA,
+        COUNTBLANK,
+        COUNTIF,
+        MIN,
+        MAX,
+        MEDIAN,
+        IF,
+        AND,
+        OR,
+        NOT,
+        TRUE,
+        FALSE,
+        IFERROR,
+        IFNA,
+        ISERROR,
+        ISNA,
+        ISBLANK,
+        ISNUMBER,
+        ISTEXT,
+        NA,
+        CONCATENATE,
+        CONCAT,
+        LEN,
+        LEFT,
+        RIGHT,
+        MID,
+        UPPER,
+        LOWER,
+        PROPER,
+        TRIM,
+        REPT,
+        EXACT,
+        FIND,
+        SEARCH,
+        SUBSTITUTE,
+        VALUE,
+        TEXT,
+        VLOOKUP,
+        HLOOKUP,
+        INDEX,
+        MATCH,
+        ROW,
+        COLUMN,
+        ROWS,
+        COLUMNS,
+        TODAY,
+        NOW,
+        DATE,
+        YEAR,
+        MONTH,
+        DAY,
+        SUMSQ,
+        DEGREES,
+        RANDBETWEEN,
+        SUBTOTAL,
+        FV,
+        ENCODEURL,
+        VALUETOTEXT,
+        ARRAYTOTEXT,
+        BESSELK,
+        BESSELY,
+        BYCOL,
+        BYROW,
+        FIELDVALUE,
+        FILTER,
+        FILTERXML,
+        GETPIVOTDATA,
+        HYPERLINK,
+        INDIRECT,
+        ISOMITTED,
+        LAMBDA,
+        LET,
+        MAKEARRAY,
+        MAP,
+        OFFSET,
+        RANDARRAY,
+        REDUCE,
+        RTD,
+        SCAN,
+        SEQUENCE,
+        SORT,
+        SORTBY,
+        UNIQUE,
+        WEBSERVICE,
+        XLOOKUP,
+        XMATCH,
     }
 }

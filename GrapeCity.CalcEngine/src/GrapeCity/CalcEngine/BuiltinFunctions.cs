@@ -18,7 +18,7 @@ namespace GrapeCity.CalcEngine
         {
             var t = new Dictionary<string, Function>(StringComparer.OrdinalIgnoreCase);
             void Add(string name, int min, int max, FunctionCategory cat, Func<Arguments, object> body, bool isVolatile = false)
-                => t[name] = new BuiltinFunction(name, min, max, cat, body, isVolatile);
+                => t[name] = new DelegateFunction(name, min, max, cat, body, isVolatile);
             const FunctionCategory M = FunctionCategory.MathTrig, S = FunctionCategory.Statistical, L = FunctionCategory.Logical,
                 T = FunctionCategory.Text, R = FunctionCategory.LookupReference, I = FunctionCategory.Information, D = FunctionCategory.DateTime;
 
@@ -130,6 +130,25 @@ namespace GrapeCity.CalcEngine
             Add("YEAR", 1, 1, D, a => (double)DateTime.FromOADate(a.Number(0)).Year);
             Add("MONTH", 1, 1, D, a => (double)DateTime.FromOADate(a.Number(0)).Month);
             Add("DAY", 1, 1, D, a => (double)DateTime.FromOADate(a.Number(0)).Day);
+            // More math, and the ones the formula editor lists by name.
+            Add("SUMSQ", 1, 255, M, a => a.Numbers().Sum(x => x * x));
+            Add("DEGREES", 1, 1, M, a => a.Number(0) * 180 / Math.PI);
+            Add("RANDBETWEEN", 2, 2, M, a =>
+            {
+                double lo = Math.Ceiling(a.Number(0)), hi = Math.Floor(a.Number(1));
+                if (lo > hi) return CalcError.Number;
+                return Math.Floor(lo + random.NextDouble() * (hi - lo + 1));
+            }, true);
+            Add("SUBTOTAL", 2, 255, M, a => Subtotal(a));
+            Add("FV", 3, 5, FunctionCategory.Financial, a =>
+            {
+                double rate = a.Number(0), n = a.Number(1), pmt = a.Number(2), pv = a.Number(3, 0), type = a.Number(4, 0) != 0 ? 1 : 0;
+                if (rate == 0) return -(pv + pmt * n);
+                double f = Math.Pow(1 + rate, n);
+                return Num(-(pv * f + pmt * (1 + rate * type) * (f - 1) / rate));
+            });
+            Add("ENCODEURL", 1, 1, FunctionCategory.Web, a => Uri.EscapeDataString(a.Text(0)));
+            Add("VALUETOTEXT", 1, 2, T, a => a.Number(1, 0) == 1 && a.Scalar(0) is string s ? "\"" + s + "\"" : a.Text(0));
             return t;
         }
 
@@ -259,6 +278,41 @@ namespace GrapeCity.CalcEngine
                     total += p;
                 }
             return total;
+        }
+
+        /// <summary>SUBTOTAL: function 1-11 (101-111 skip nothing more here: hidden rows are the host's) over the references.</summary>
+        private static object Subtotal(Arguments a)
+        {
+            int code = (int)a.Number(0) % 100;
+            var values = new List<double>();
+            int count = 0;
+            for (int i = 1; i < a.Count; i++)
+                foreach (var v in a.Values(i))
+                {
+                    if (v != null && !(v is string s && s.Length == 0)) count++;
+                    if (v is double d) values.Add(d);
+                    else if (v is CalcError e) return e;
+                }
+            switch (code)
+            {
+                case 1: return values.Count == 0 ? (object)CalcError.DivideByZero : values.Average();
+                case 2: return (double)values.Count;
+                case 3: return (double)count;
+                case 4: return values.Count == 0 ? 0.0 : values.Max();
+                case 5: return values.Count == 0 ? 0.0 : values.Min();
+                case 6: return values.Aggregate(1.0, (x, y) => x * y);
+                case 7:
+                case 8:
+                case 10:
+                case 11:
+                    int lost = code == 7 || code == 10 ? 1 : 0;
+                    if (values.Count - lost <= 0) return CalcError.DivideByZero;
+                    double mean = values.Average();
+                    double variance = values.Sum(x => (x - mean) * (x - mean)) / (values.Count - lost);
+                    return code <= 8 ? Math.Sqrt(variance) : variance;
+                case 9: return values.Sum();
+                default: return CalcError.Value;
+            }
         }
 
         private static object Find(Arguments a, StringComparison comparison)

@@ -1,0 +1,37 @@
+using System;
+
+namespace GrapeCity.CalcEngine
+{
+    /// <summary>
+    /// A built-in worksheet function whose computation is given as a delegate over its arguments.
+    /// </summary>
+    [Serializable]
+    internal sealed class DelegateFunction : Function
+    {
+        private readonly Func<Arguments, object> body;
+        private readonly FunctionCategory category;
+
+        internal DelegateFunction(string name, int minArgs, int maxArgs, FunctionCategory category, Func<Arguments, object> body, bool isVolatile = false)
+            : base(name, minArgs, maxArgs, FunctionAttributes.ExcelFunction | FunctionAttributes.EndUserFunction | (isVolatile ? FunctionAttributes.Volatile : 0))
+        {
+            this.body = body;
+            this.category = category;
+        }
+
+        public override FunctionCategory Category => category;
+
+        protected override void Evaluate(IArguments arguments, IValue result)
+        {
+            object r;
+            try
+            {
+                r = body((Arguments)arguments);
+            }
+            catch (CalcException e)
+            {
+                r = e.Error;
+            }
+            ((IPrimitiveValue)result).SetValue(arguments.EvaluationContext, r);
+        }
+    }
+}

@@ -13,7 +13,7 @@ internal class FormulaTextCellType : TextCellType, IFormulaEditor
         get
         {
             // Without a live text box there is no edited value, so nothing counts as a formula.
-            if (this.m_textBox != null)
+            if (this.editor != null)
             {
                 object vOldValue = null;
                 try

@@ -15,7 +15,7 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
     /// right row indicator in each row. Any other value draws a single-module right edge and no
     /// right indicator.
     /// </summary>
-    public PDF417Type Variant;
+    public PDF417.PDF417Type Variant;
 
     /// <summary>
     /// Bounds used by the sizing code. The caller's naming is crossed over, so MaxRows caps the

@@ -15,7 +15,6 @@ using System.IO.Compression;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet;
-using gcCellType = GrapeCity.Spreadsheet.CellType;
 
 namespace IxvaRo
 {

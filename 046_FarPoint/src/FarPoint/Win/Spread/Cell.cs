@@ -617,9 +617,9 @@ namespace FarPoint.Win.Spread
                   this.GetEditorAndFormatter(sheetStyleModel, flag, out editor, out formatter);
                   if (editor != null)
                   {
-                    if (editor is EditBaseCellType && (editor as EditBaseCellType).editingControl != null)
+                    if (editor is EditBaseCellType && (editor as EditBaseCellType).editor != null)
                     {
-                      text = ((System.Windows.Forms.Control) (editor as EditBaseCellType).editingControl).Text;
+                      text = ((System.Windows.Forms.Control) (editor as EditBaseCellType).editor).Text;
                     }
                     else
                     {
@@ -683,9 +683,9 @@ namespace FarPoint.Win.Spread
               {
                 if (spreadView.EditMode && this.sheetView == spreadView.CurrentWorkingSheetView)
                 {
-                  if (editor1 is EditBaseCellType && (editor1 as EditBaseCellType).editingControl != null)
+                  if (editor1 is EditBaseCellType && (editor1 as EditBaseCellType).editor != null)
                   {
-                    text = ((System.Windows.Forms.Control) (editor1 as EditBaseCellType).editingControl).Text;
+                    text = ((System.Windows.Forms.Control) (editor1 as EditBaseCellType).editor).Text;
                     return text == null ? string.Empty : text;
                   }
                   data = editor1.GetEditorValue();

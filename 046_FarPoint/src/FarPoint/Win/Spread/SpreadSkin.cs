@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread
     /// </summary>
     [Serializable]
     [TypeConverter(typeof(SpreadSkinConverter2))]
-    [DesignerSerializer("FarPoint.Win.Design.InstanceDescriptorCodeDomSerializer, FarPoint.Win.Design, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("FarPoint.Win.Design.InstanceDescriptorCodeDomSerializer, FarPoint.Win.Design, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
     public class SpreadSkin : ISerializeSupport, ICloneable
     {
         #region Variables and Constructors
@@ -1301,35 +1301,35 @@ namespace FarPoint.Win.Spread
             // looked up on the sheet.
             if (!Current(ColumnHeaderDefaultStyle) && ColumnHeaderDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(ColumnHeaderDefaultStyle);
+                sheet.NamedStyles.AddStyle(ColumnHeaderDefaultStyle);
             }
             if (!Current(FilterBarDefaultStyle) && FilterBarDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(FilterBarDefaultStyle);
+                sheet.NamedStyles.AddStyle(FilterBarDefaultStyle);
             }
             if (!Current(FilterBarHeaderDefaultStyle) && FilterBarHeaderDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(FilterBarHeaderDefaultStyle);
+                sheet.NamedStyles.AddStyle(FilterBarHeaderDefaultStyle);
             }
             if (!Current(ColumnFooterDefaultStyle) && ColumnFooterDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(ColumnFooterDefaultStyle);
+                sheet.NamedStyles.AddStyle(ColumnFooterDefaultStyle);
             }
             if (!Current(RowHeaderDefaultStyle) && RowHeaderDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(RowHeaderDefaultStyle);
+                sheet.NamedStyles.AddStyle(RowHeaderDefaultStyle);
             }
             if (!Current(CornerDefaultStyle) && CornerDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(CornerDefaultStyle);
+                sheet.NamedStyles.AddStyle(CornerDefaultStyle);
             }
             if (!Current(CornerFooterDefaultStyle) && CornerFooterDefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(CornerFooterDefaultStyle);
+                sheet.NamedStyles.AddStyle(CornerFooterDefaultStyle);
             }
             if (!Current(DefaultStyle) && DefaultStyle != null)
             {
-                sheet.NamedStyles.AddInternal(DefaultStyle);
+                sheet.NamedStyles.AddStyle(DefaultStyle);
             }
             // Each sheet-level style follows the same three cases. An existing style keeps its own
             // settings and gets the skin style as its only parent. A missing one becomes a new

@@ -292,13 +292,13 @@ namespace FarPoint.Win.Spread
                                                 // held by another view using the same cell type.
                                                 // Otherwise the reused editor is hidden so it does
                                                 // not stay visible after the commit.
-                                                if (Owner.Controls.Contains(ec.b))
+                                                if (Owner.Controls.Contains(ec.editor))
                                                 {
                                                     foreach (SpreadView other in sheetView.SpreadViews)
                                                     {
                                                         if (other != this && other.activeEditor == this.activeEditor)
                                                         {
-                                                            ec.b = (CellType.GeneralEditor)other.editorControl;
+                                                            ec.editor = (CellType.GeneralEditor)other.editorControl;
                                                         }
                                                     }
                                                 }

@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// The Text Orientation.
         /// </summary>
-        private TextOrientation textOrientation = TextOrientation.Default;
+        private TextOrientation textOrientation = TextOrientation.TextHorizontal;
 
         /// <summary>
         /// True for the button to toggle.
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread.CellType
             if (sVer > 0)
                 this.textOrientation = (TextOrientation)info.GetValue("mtextOrientation", typeof(TextOrientation));
             else
-                this.textOrientation = TextOrientation.Default;
+                this.textOrientation = TextOrientation.TextHorizontal;
 			// Hotkey prefix arrived in version 2; older streams leave it at HotkeyPrefix.None.
 			if(sVer > 1)
 				this.hotkeyPrefix = (HotkeyPrefix)info.GetValue("mprefix", typeof(HotkeyPrefix));
@@ -1139,7 +1139,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets the orientation of the button text.
         /// </summary>
-        [DefaultValue(TextOrientation.Default), FpDescriptionAttribute("ButtonCellType.TextOrientation")]
+        [DefaultValue(TextOrientation.TextHorizontal), FpDescriptionAttribute("ButtonCellType.TextOrientation")]
         public TextOrientation TextOrientation
         {
             get { return this.textOrientation; }

@@ -68,11 +68,11 @@ namespace FarPoint.Win.Spread.CellType
 				d.BackgroundImage = (Picture) BackgroundImage.Clone ();
 
             // Need a new format everytime in case of different culture. It will be an expensive operaation; But this is only one time.
-            d.mcurEditor = new MaskFormatter(MaskType.Currency, GetNewFormat());
+            d.formatter = new MaskFormatter(MaskType.Currency, GetNewFormat());
             // Region settings are copied after the new formatter is built, so the clone keeps this
             // cell's symbols and separators instead of the fresh culture defaults.
-            if (mcurEditor != null)
-                d.mcurEditor.RegionSettings = (IRegionalSettings)((ICloneable)mcurEditor.RegionSettings).Clone();
+            if (formatter != null)
+                d.formatter.RegionSettings = (IRegionalSettings)((ICloneable)formatter.RegionSettings).Clone();
 			// Re-applies the mask, limits and separators to the clone's own formatter. It also
 			// points the clone's editor, if any, at that formatter.
 			d.SetNewFormat();
@@ -90,10 +90,10 @@ namespace FarPoint.Win.Spread.CellType
         {
             mcaloktext = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
             mcalcanceltext = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
-            mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
-            TypeValidationID = EnumeratedType.Currency;
+            formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+            enumeratedType = EnumeratedType.Currency;
             ApplyPositiveFormat();
             ApplyNegativeFormat();
             SetNewFormat();
@@ -102,29 +102,29 @@ namespace FarPoint.Win.Spread.CellType
         public CurrencyCellType(CurrencyCellType srcCell)
         {
             this.StringTrim = srcCell.StringTrim;
-            this.m_NegRed = srcCell.m_NegRed;
-            this.m_SpinButton = srcCell.m_SpinButton;
+            this.negativeRed = srcCell.negativeRed;
+            this.spinButton = srcCell.spinButton;
 			this.TextOrientation = srcCell.TextOrientation;
             this.TextRotationAngle = srcCell.TextRotationAngle;
-            this.m_SpinWrap = srcCell.m_SpinWrap;
-            this.m_SpinIntegerIncrement = srcCell.m_SpinIntegerIncrement;
-            this.m_SpinDecimalIncrement = srcCell.m_SpinDecimalIncrement;
+            this.spinWrap = srcCell.spinWrap;
+            this.spinIntegerIncrement = srcCell.spinIntegerIncrement;
+            this.spinDecimalIncrement = srcCell.spinDecimalIncrement;
             this.BackgroundImage = srcCell.BackgroundImage;
             this.AcceptsArrowKeys = srcCell.AcceptsArrowKeys;
-            this.TypeValidationID = srcCell.TypeValidationID;
+            this.enumeratedType = srcCell.enumeratedType;
             if (srcCell.subEditor is ICloneable)
             {
                 this.subEditor = (ISubEditor)((ICloneable)srcCell.subEditor).Clone();
-                this.m_own_subEditor = false;
+                this.ownsSubEditor = false;
             }
-			this.m_useExperienceUI = srcCell.m_useExperienceUI; 
-            this.m_zOrder = srcCell.m_zOrder;
+			this.useTouchEditor = srcCell.useTouchEditor; 
+            this.customEditController = srcCell.customEditController;
             this.ReadOnly = srcCell.ReadOnly;
             this.Static = srcCell.Static;
             this.mcalcanceltext = srcCell.mcalcanceltext;
             this.mcaloktext = srcCell.mcaloktext;
             this.NullDisplay = srcCell.NullDisplay;
-            this.m_OverflowCharacter = srcCell.m_OverflowCharacter;
+            this.overflowChar = srcCell.overflowChar;
             this.AutoCompleteMode = srcCell.AutoCompleteMode;
             this.AutoCompleteSource = srcCell.AutoCompleteSource;
             this.AutoCompleteCustomSource = srcCell.AutoCompleteCustomSource;
@@ -147,20 +147,20 @@ namespace FarPoint.Win.Spread.CellType
 
             // The formatter is rebuilt from the copied fields instead of being shared, so changing
             // one cell does not alter the other.
-            this.mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)mcurEditor).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)mcurEditor).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
+            this.formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+            ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetDecimalSeparatorString();
+            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
             // ApplyNegativeFormat rewrites the negative pattern just set above, so the order of
             // these calls matters only for SetNewFormat, which runs after each of them.
             ApplyNegativeFormat();
             ApplyPositiveFormat();
-            this.TypeValidationID = EnumeratedType.Currency;
+            this.enumeratedType = EnumeratedType.Currency;
             SetNewFormat();
         }
         
@@ -195,19 +195,19 @@ namespace FarPoint.Win.Spread.CellType
             }
             // Rebuilds the formatter from the restored fields because the formatter itself is not
             // part of the stream.
-            mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
-            ((MaskFormatter)mcurEditor).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)mcurEditor).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
-            ((MaskFormatter)mcurEditor).RegionSettings.CurrencyGroupSeparator = GetCurrencyGroupSeparatorString();
+            formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+            ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
+            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
+            ((MaskFormatter)formatter).RegionSettings.CurrencyGroupSeparator = GetCurrencyGroupSeparatorString();
             ApplyNegativeFormat();
             ApplyPositiveFormat();
-            this.TypeValidationID = EnumeratedType.Currency;
+            this.enumeratedType = EnumeratedType.Currency;
             SetNewFormat();
         }
 
@@ -257,11 +257,11 @@ namespace FarPoint.Win.Spread.CellType
                     // The equality check runs before this normalization, so going from null to ""
                     // still refreshes the formatter.
                     this.mcurrencySymbol = (string.IsNullOrEmpty(value) ? null : value);
-                    if (mcurEditor == null)
+                    if (formatter == null)
                     {
-                        mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                        formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                     }
-                    ((MaskFormatter)mcurEditor).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+                    ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
                     SetNewFormat();
                 }
             }
@@ -271,9 +271,9 @@ namespace FarPoint.Win.Spread.CellType
         protected void ApplyNegativeFormat()
         {
             int negativeFormatValue = (int)GetNegativeFormatValue();
-            if (mcurEditor != null)
+            if (formatter != null)
             {
-                (mcurEditor as MaskFormatter).RegionSettings.CurrencyNegativePattern = negativeFormatValue;
+                (formatter as MaskFormatter).RegionSettings.CurrencyNegativePattern = negativeFormatValue;
             }
             SetNewFormat();
         }
@@ -293,7 +293,7 @@ namespace FarPoint.Win.Spread.CellType
         }
 
 
-        internal override bool TryCoerceValue(object value, out object convertedValue)
+        internal override bool TryTruncateValue(object value, out object convertedValue)
         {
             if (IsValid(value))
             {
@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread.CellType
                 return true;
             }
             convertedValue = null;
-            if (collapsedEditor != null && collapsedEditor.Formatter != null)
+            if (editor != null && editor.Formatter != null)
             {
                 try
                 {
@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread.CellType
                     // clamp below sees the same rounding the user would see. The parse uses a copy
                     // of the current culture's currency settings with this cell's symbol and
                     // decimal places applied.
-                    val = decimal.Parse(collapsedEditor.Formatter.ToFormattedString(value), System.Globalization.NumberStyles.Currency, newNumberFormatInfo);
+                    val = decimal.Parse(editor.Formatter.ToFormattedString(value), System.Globalization.NumberStyles.Currency, newNumberFormatInfo);
                     if (val < mminVal)
                     {
                         convertedValue = mminVal;
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         convertedValue = val;
                     }
-                    decimal conVal = decimal.Parse(collapsedEditor.Formatter.ToFormattedString(convertedValue), System.Globalization.NumberStyles.Currency, newNumberFormatInfo);
+                    decimal conVal = decimal.Parse(editor.Formatter.ToFormattedString(convertedValue), System.Globalization.NumberStyles.Currency, newNumberFormatInfo);
                     if (conVal < mminVal || conVal > mmaxVal)
                     {
                         // Reached only when the value clamped to the limits still falls outside
@@ -343,7 +343,7 @@ namespace FarPoint.Win.Spread.CellType
                         // as 10.00. Scaling gives 999.9, truncation gives 999, and dividing back
                         // gives 9.99, which is within the limit.
                         decimal originalVal = conVal;
-                        int decimalPlaces = collapsedEditor.Formatter.RegionSettings.CurrencyDecimalDigits;
+                        int decimalPlaces = editor.Formatter.RegionSettings.CurrencyDecimalDigits;
                         conVal = (decimal)convertedValue;
                         // Math.Abs keeps the scale factor at 1 or more even if the formatter
                         // reports a negative digit count. The double result is converted to
@@ -414,8 +414,8 @@ namespace FarPoint.Win.Spread.CellType
             {
                 // Marks the sub-editor as created by this cell. The copy constructor clears this
                 // for a cloned sub-editor.
-                m_own_subEditor = true;
-                if (m_useExperienceUI)
+                ownsSubEditor = true;
+                if (useTouchEditor)
                 {
                     subEditor = new NumericSubEditor(appearance.VisualStyles);
                     ((NumericSubEditor)subEditor).ScaleFactor = appearance.TouchDropDownScale == 0f ? 1f : appearance.TouchDropDownScale;
@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     subEditor = new CalculatorForm(mcaloktext, mcalcanceltext, appearance.VisualStyles);
                 }
-                if (m_useExperienceUI)
+                if (useTouchEditor)
                 {
                     Control ctrl = subEditor.GetSubEditorControl();
                     if (ctrl != null)
@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread.CellType
             if (s == null || s.Length == 0)
                 return null;
 
-            if (mcurEditor != null)
+            if (formatter != null)
             {
                 try
                 {
@@ -473,8 +473,8 @@ namespace FarPoint.Win.Spread.CellType
                     // reading the input as unformatted text.
                     if (decimal.TryParse(s, System.Globalization.NumberStyles.Currency, newNumberFormatInfo, out dvalue))
                     {
-                        s = mcurEditor.ToFormattedString(dvalue);
-                        retValue = mcurEditor.FromFormattedString(s);
+                        s = formatter.ToFormattedString(dvalue);
+                        retValue = formatter.FromFormattedString(s);
                     }
                     if (retValue != null)
                     {
@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread.CellType
                         else
                             return retValue;
                     }
-                    retValue = mcurEditor.FromUnformattedString(s);
+                    retValue = formatter.FromUnformattedString(s);
 
                     if (retValue != null && !IsValid(retValue))
                     {
@@ -515,14 +515,14 @@ namespace FarPoint.Win.Spread.CellType
 		/// <returns>The preferred <see cref="Size"/> of the cell.</returns>
         public override Size GetPreferredSize(Graphics g, Size size, Appearance appearance, object value, float zoomFactor)
         {
-            if (m_SpinButton && !m_useExperienceUI && appearance.DrawSecondaryButton)
+            if (spinButton && !useTouchEditor && appearance.DrawSecondaryButton)
             {
                 // Adjust availble size to take into account of the spin button on the right side.
                 size.Width = size.Width - (int)(SystemInformation.VerticalScrollBarWidth * zoomFactor * 96 / DPIUtils.CurrentDPI.Width);
             }
             
             Size preferredSize = base.GetPreferredSize(g, size, appearance, value, zoomFactor);
-            if (m_SpinButton && !m_useExperienceUI && appearance.DrawSecondaryButton)
+            if (spinButton && !useTouchEditor && appearance.DrawSecondaryButton)
             {
                 // Make sure to return the size with the spin button size as well.
                 preferredSize.Width = preferredSize.Width + (int)(SystemInformation.VerticalScrollBarWidth * zoomFactor * 96 / DPIUtils.CurrentDPI.Width);
@@ -582,24 +582,24 @@ namespace FarPoint.Win.Spread.CellType
         protected void ApplyPositiveFormat()
         {
             int positiveFormatValue = (int)GetPositiveFormatValue();
-            if (mcurEditor != null)
+            if (formatter != null)
             {
                 switch (positiveFormatValue)
                 {
                     case 0:
-                        (mcurEditor as MaskFormatter).RegionSettings.CurrencyPositivePattern = 0;
+                        (formatter as MaskFormatter).RegionSettings.CurrencyPositivePattern = 0;
                         break;
                     case 1:
-                        (mcurEditor as MaskFormatter).RegionSettings.CurrencyPositivePattern = 2;
+                        (formatter as MaskFormatter).RegionSettings.CurrencyPositivePattern = 2;
                         break;
                     case 2:
-                        (mcurEditor as MaskFormatter).RegionSettings.CurrencyPositivePattern = 1;
+                        (formatter as MaskFormatter).RegionSettings.CurrencyPositivePattern = 1;
                         break;
                     case 3:
-                        (mcurEditor as MaskFormatter).RegionSettings.CurrencyPositivePattern = 3;
+                        (formatter as MaskFormatter).RegionSettings.CurrencyPositivePattern = 3;
                         break;
                     default:
-                        (mcurEditor as MaskFormatter).RegionSettings.CurrencyPositivePattern = -1;
+                        (formatter as MaskFormatter).RegionSettings.CurrencyPositivePattern = -1;
                         break;
                 }
             }
@@ -724,14 +724,14 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.m_SpinIntegerIncrement;
+                return this.spinIntegerIncrement;
             }
             set
             {
-                this.m_SpinIntegerIncrement = value;
+                this.spinIntegerIncrement = value;
 
-                if (base.collapsedEditor != null) 
-                    base.collapsedEditor.IntegerIncrement = this.m_SpinIntegerIncrement;
+                if (base.editor != null) 
+                    base.editor.IntegerIncrement = this.spinIntegerIncrement;
             }
         }
 
@@ -746,14 +746,14 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.m_SpinDecimalIncrement;
+                return this.spinDecimalIncrement;
             }
             set
             {
-                this.m_SpinDecimalIncrement = value;
+                this.spinDecimalIncrement = value;
 
-                if (base.collapsedEditor != null)
-                    base.collapsedEditor.DecimalIncrement = this.m_SpinDecimalIncrement;
+                if (base.editor != null)
+                    base.editor.DecimalIncrement = this.spinDecimalIncrement;
             }
         }
 		
@@ -766,15 +766,15 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.m_SpinButton;
+                return this.spinButton;
             }
             set
             {
-                this.m_SpinButton = value;
-                if (base.collapsedEditor != null)
-                    base.collapsedEditor.ButtonStyle = this.m_SpinButton
-                        ? ButtonStyle.UpDown
-                        : ButtonStyle.Default;
+                this.spinButton = value;
+                if (base.editor != null)
+                    base.editor.ButtonStyle = this.spinButton
+                        ? ButtonStyle.Spin
+                        : ButtonStyle.None;
             }
         }
 
@@ -787,14 +787,14 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.m_SpinWrap;
+                return this.spinWrap;
             }
             set
             {
-                this.m_SpinWrap = value;
+                this.spinWrap = value;
 
-                if (base.collapsedEditor != null) 
-                    base.collapsedEditor.ButtonWrap = this.m_SpinWrap;
+                if (base.editor != null) 
+                    base.editor.ButtonWrap = this.spinWrap;
             }
         }
 
@@ -867,32 +867,32 @@ namespace FarPoint.Win.Spread.CellType
             // rebuilt together and stay consistent.
             string regex = GetNewFormat();
 
-            if (mcurEditor == null)
+            if (formatter == null)
             {
-                mcurEditor = new MaskFormatter(MaskType.Currency, regex);
+                formatter = new MaskFormatter(MaskType.Currency, regex);
             }
             else
             {
-                ((MaskFormatter)mcurEditor).MaskType = MaskType.Currency;
-                ((MaskFormatter)mcurEditor).FormatString = regex;
-                ((MaskFormatter)mcurEditor).ParseFormatString();
+                ((MaskFormatter)formatter).MaskType = MaskType.Currency;
+                ((MaskFormatter)formatter).FormatString = regex;
+                ((MaskFormatter)formatter).ParseFormatString();
             }
-            ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)mcurEditor).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)mcurEditor).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)mcurEditor).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            ((MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
             
-            if (collapsedEditor != null)
+            if (editor != null)
             {
-                collapsedEditor.Formatter = mcurEditor;
+                editor.Formatter = formatter;
                 // The open editor re-renders its current value with the new mask. Empty strings
                 // are skipped because Convert.ToDecimal would throw on them.
-                if (collapsedEditor.Value != null && collapsedEditor.Visible)
+                if (editor.Value != null && editor.Visible)
                 {
-                    if (!(collapsedEditor.Value is string) || collapsedEditor.Value.ToString().Length != 0)
+                    if (!(editor.Value is string) || editor.Value.ToString().Length != 0)
                     {
-                        collapsedEditor.RefreshMaskFormat(Convert.ToDecimal(collapsedEditor.Value, System.Globalization.CultureInfo.InvariantCulture));
+                        editor.RefreshMaskFormat(Convert.ToDecimal(editor.Value, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -953,11 +953,11 @@ namespace FarPoint.Win.Spread.CellType
                     mdecimalSeparator = value;
                 }
 
-                if (mcurEditor == null)
+                if (formatter == null)
                 {
-                    mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                    formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
+                ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
                 SetNewFormat();
 
             }
@@ -985,11 +985,11 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     mdecimalPlaces = value;
 
-                    if (mcurEditor == null)
+                    if (formatter == null)
                     {
-                        mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                        formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                     }
-                    ((MaskFormatter)mcurEditor).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+                    ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
                     SetNewFormat();
                 }
             }
@@ -1004,10 +1004,10 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return m_OverflowCharacter;
+                return overflowChar;
             }
             set {
-                m_OverflowCharacter = value;
+                overflowChar = value;
             }
         }
 
@@ -1021,11 +1021,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.m_NegRed;
+                return this.negativeRed;
             }
             set
             {
-                this.m_NegRed = value;
+                this.negativeRed = value;
             }
         }
 
@@ -1075,21 +1075,21 @@ namespace FarPoint.Win.Spread.CellType
                     throw new System.ArgumentOutOfRangeException("value", value, SpreadResources.ResourceStrings2.GetString("RalraNo.CurrencyCell.ValueOutOfRange"));
 
                 mmaxVal = value;
-                if (mcurEditor == null)
+                if (formatter == null)
                 {
-                    mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                    formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)mcurEditor).ManageInput.MaximumValue = mmaxVal;
+                ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
                 // Unlike SetNewFormat, this only updates the limit and refreshes the open editor;
                 // the mask string is left unchanged.
-                if (collapsedEditor != null)
+                if (editor != null)
                 {
-                    collapsedEditor.Formatter = mcurEditor;
-                    if (collapsedEditor.Value != null && collapsedEditor.Visible)
+                    editor.Formatter = formatter;
+                    if (editor.Value != null && editor.Visible)
                     {
-                        if (!(collapsedEditor.Value is string) || collapsedEditor.Value.ToString().Length != 0)
+                        if (!(editor.Value is string) || editor.Value.ToString().Length != 0)
                         {
-                            collapsedEditor.RefreshMaskFormat(Convert.ToDecimal(collapsedEditor.Value, System.Globalization.CultureInfo.InvariantCulture));
+                            editor.RefreshMaskFormat(Convert.ToDecimal(editor.Value, System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -1114,19 +1114,19 @@ namespace FarPoint.Win.Spread.CellType
 
                 mminVal = value;
 
-                if (mcurEditor == null)
+                if (formatter == null)
                 {
-                    mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                    formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)mcurEditor).ManageInput.MinimumValue = mminVal;
-                if (collapsedEditor != null)
+                ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+                if (editor != null)
                 {
-                    collapsedEditor.Formatter = mcurEditor;
-                    if (collapsedEditor.Value != null && collapsedEditor.Visible)
+                    editor.Formatter = formatter;
+                    if (editor.Value != null && editor.Visible)
                     {
-                        if (!(collapsedEditor.Value is string) || collapsedEditor.Value.ToString().Length != 0)
+                        if (!(editor.Value is string) || editor.Value.ToString().Length != 0)
                         {
-                            collapsedEditor.RefreshMaskFormat(Convert.ToDecimal(collapsedEditor.Value, System.Globalization.CultureInfo.InvariantCulture));
+                            editor.RefreshMaskFormat(Convert.ToDecimal(editor.Value, System.Globalization.CultureInfo.InvariantCulture));
                         }
                     }
                 }
@@ -1169,11 +1169,11 @@ namespace FarPoint.Win.Spread.CellType
                     mseparatorChar = value;
                 }
 
-                if (mcurEditor == null)
+                if (formatter == null)
                 {
-                    mcurEditor = new MaskFormatter(MaskType.Currency, mnumberFmtString);
+                    formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)mcurEditor).RegionSettings.CurrencyGroupSeparator = GetSeparatorCharacter();
+                ((MaskFormatter)formatter).RegionSettings.CurrencyGroupSeparator = GetSeparatorCharacter();
                 SetNewFormat();
 
             }
@@ -1242,24 +1242,24 @@ namespace FarPoint.Win.Spread.CellType
             w.WriteElementString("MinimumValue", mminVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
             Serializer.SerializeEnum((Enum)mnegativeFormat, "NegativeFormat", w);
             Serializer.SerializeEnum((Enum)mpositiveFormat, "PositiveFormat", w);
-            w.WriteElementString("NegativeRed", m_NegRed.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            w.WriteElementString("NegativeRed", negativeRed.ToString(System.Globalization.CultureInfo.InvariantCulture));
             
             if (mseparatorChar != null)
                 Serializer.SerializeString(mseparatorChar, "Separator", w);
 
             w.WriteElementString("ShowCurrencySymbol", ShowCurrencySymbol.ToString(System.Globalization.CultureInfo.InvariantCulture));
             w.WriteElementString("ShowSeparator", mshowSeparator.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinButton", this.m_SpinButton.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinIntegerIncrement", this.m_SpinIntegerIncrement.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinDecimalIncrement", this.m_SpinDecimalIncrement.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinButton", this.spinButton.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinIntegerIncrement", this.spinIntegerIncrement.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinDecimalIncrement", this.spinDecimalIncrement.ToString(System.Globalization.CultureInfo.InvariantCulture));
             if (this.mcurrencySymbol != null)
                 Serializer.SerializeString(this.mcurrencySymbol, "CurrencySymbol", w);
             // The null character means "no overflow character" and is not written.
-            if (this.m_OverflowCharacter.ToString().Length > 0 && this.m_OverflowCharacter != '\0')
+            if (this.overflowChar.ToString().Length > 0 && this.overflowChar != '\0')
             {
-                Serializer.SerializeString(this.m_OverflowCharacter.ToString(System.Globalization.CultureInfo.InvariantCulture), "OverflowCharacter", w);
+                Serializer.SerializeString(this.overflowChar.ToString(System.Globalization.CultureInfo.InvariantCulture), "OverflowCharacter", w);
             }
-            w.WriteElementString("SpinWrap", this.m_SpinWrap.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinWrap", this.spinWrap.ToString(System.Globalization.CultureInfo.InvariantCulture));
             
 			return true;
         }
@@ -1504,9 +1504,9 @@ namespace FarPoint.Win.Spread.CellType
             base.SetEditorValue(value);
             // After a value is loaded into the editor, the editor is marked not dirty, so loading
             // alone never counts as a user edit.
-            if (((ElementControl)collapsedEditor) != null)
+            if (((ElementControl)editor) != null)
             {
-                collapsedEditor.SetDirtyState(false);
+                editor.SetDirtyState(false);
             }
         }
 
@@ -1521,7 +1521,7 @@ namespace FarPoint.Win.Spread.CellType
             get
             {
                 // This is the opposite of the behavior control property
-                return !LegacyTextRender;
+                return !LegacyTextRenderCore;
             }
         }
         #endregion

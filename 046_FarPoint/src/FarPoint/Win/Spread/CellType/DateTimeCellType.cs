@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread.CellType
     /// <remarks>Use the <b>DateTimeCellType</b> object to allow an end user to choose and edit date and time values in a cell through a calendar control (if available) or by typing the value.</remarks>
     [
     Serializable,
-    FarPoint.Win.FpDescription("DateTimeCellType"),
+    FpDescription("DateTimeCellType"),
     System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.DateTimeCellTypeCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a"),
     ]
     public class DateTimeCellType : EditBaseCellType, ISerializable, IDateTimeCellType, IReuseEditorControl2, IReuseEditorControl
@@ -190,7 +190,7 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         private System.DateTime maxDateTime = DateTime.MaxValue;
         private System.DateTime minDateTime = DateTime.MinValue;
-        private MaskType maskType = MaskType.DateStandard;
+        private MaskType maskType = MaskType.Date;
         private System.DateTime defaultDateTime = System.DateTime.Now;
         /// <summary>
         /// The version written by GetObjectData. The serialization constructor reads fields
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread.CellType
         private HeaderStyle calendarMonthHeaderStyle;
         private bool showSurroundingDays;
         private bool simpleEdit;
-        private SingleLineHeader singleLineHeader = SingleLineHeader.Not;
+        private SingleLineHeader singleLineHeader = SingleLineHeader.None;
         /// <summary>
         /// When true, the default editor value always takes today's date. Setting DateDefault turns
         /// this off.
@@ -264,13 +264,13 @@ namespace FarPoint.Win.Spread.CellType
             // The copy constructor copies fields from c. Array fields such as the custom names are
             // assigned by reference, so c and this share those arrays.
             StringTrim = c.StringTrim;
-            editSetting1 = c.editSetting1;
+            negativeRed = c.negativeRed;
             spinButton = c.spinButton;
             this.TextOrientation = c.TextOrientation;
             TextRotationAngle = c.TextRotationAngle;
-            editSetting2 = c.editSetting2;
-            editSetting3 = c.editSetting3;
-            editSetting4 = c.editSetting4;
+            spinWrap = c.spinWrap;
+            spinIntegerIncrement = c.spinIntegerIncrement;
+            spinDecimalIncrement = c.spinDecimalIncrement;
             BackgroundImage = c.BackgroundImage;
             AcceptsArrowKeys = c.AcceptsArrowKeys;
             enumeratedType = c.enumeratedType;
@@ -283,11 +283,11 @@ namespace FarPoint.Win.Spread.CellType
                 base.ownsSubEditor = false;
             }
             base.useTouchEditor = c.useTouchEditor;
-            base.editSetting5 = c.editSetting5;
+            base.customEditController = c.customEditController;
             ReadOnly = c.ReadOnly;
             Static = c.Static;
             NullDisplay = c.NullDisplay;
-            base.editSetting6 = c.editSetting6;
+            base.overflowChar = c.overflowChar;
             this.AutoCompleteMode = c.AutoCompleteMode;
             this.AutoCompleteSource = c.AutoCompleteSource;
             this.AutoCompleteCustomSource = c.AutoCompleteCustomSource;
@@ -626,7 +626,7 @@ namespace FarPoint.Win.Spread.CellType
             // A calendar is built only once, when the sub editor is missing and enabled, and never
             // for the time-only mask. Name and colour changes made afterwards do not reach an
             // existing sub editor this way.
-            if (subEditor == null && EnableSubEditor && maskType != MaskType.TimeStandard && maxDateCompare != 0)
+            if (subEditor == null && EnableSubEditor && maskType != MaskType.Time && maxDateCompare != 0)
             {
                 string[] fullDayNames = null;
                 string[] shortDayNames = null;
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread.CellType
             }
 			// The time-only mask gets a clock instead of a calendar, limited by the time-of-day
 			// parts of the min and max.
-			if (subEditor == null && EnableSubEditor && maskType == MaskType.TimeStandard)
+			if (subEditor == null && EnableSubEditor && maskType == MaskType.Time)
 			{
                 ownsSubEditor = true;
                 if (useTouchEditor)
@@ -951,7 +951,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets the year header’s style.
         /// </summary>
-        [DefaultValue(HeaderStyle.UpDown),
+        [DefaultValue(HeaderStyle.Scroll),
         FpDescription("DateTimeCellType.CalendarYearHeaderStyle")
         ]
         public HeaderStyle CalendarYearHeaderStyle
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets the month header’s style.
         /// </summary>
-        [DefaultValue(HeaderStyle.UpDown),
+        [DefaultValue(HeaderStyle.Scroll),
         FpDescription("DateTimeCellType.CalendarMonthHeaderStyle"),
         ]
         public HeaderStyle CalendarMonthHeaderStyle
@@ -1016,7 +1016,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets a value indicating the single line header setting of the calendar.
         /// </summary>
-        [DefaultValue(SingleLineHeader.Not),
+        [DefaultValue(SingleLineHeader.None),
         FpDescription("DateTimeCellType.CalendarSingleLineHeader"),
         ]
         public SingleLineHeader CalendarSingleLineHeader
@@ -1254,7 +1254,7 @@ namespace FarPoint.Win.Spread.CellType
                 // Updates a live editor right away. Otherwise the setting takes effect when the
                 // next editor is created.
                 if (this.editor != null)
-                    this.editor.ButtonStyle = spinButton ? ButtonStyle.RightButton : ButtonStyle.None;
+                    this.editor.ButtonStyle = spinButton ? ButtonStyle.Spin : ButtonStyle.None;
             }
         }
         /// <summary>
@@ -1341,12 +1341,12 @@ namespace FarPoint.Win.Spread.CellType
             // A live sub editor gets the custom month names. Custom short day names are passed
             // only when there are at least seven. Otherwise null is passed so the sub editor keeps
             // its own names.
-            if (subEditor is global::CalendarDialog && maskType != MaskType.TimeStandard)
+            if (subEditor is global::CalendarDialog && maskType != MaskType.Time)
             {
                 ((global::CalendarDialog)subEditor).MonthNames = customMonthNames;
                 ((global::CalendarDialog)subEditor).DayNames = (customShortDayNames == null || customShortDayNames.Length <= 6) ? null : customShortDayNames;
             }
-            else if (subEditor is global::CalendarEditor && maskType != MaskType.TimeStandard)
+            else if (subEditor is global::CalendarEditor && maskType != MaskType.Time)
             {
                 ((global::CalendarEditor)subEditor).MonthNames = customMonthNames;
                 ((global::CalendarEditor)subEditor).DayNames = (customShortDayNames == null || customShortDayNames.Length <= 6) ? null : customShortDayNames;
@@ -1378,7 +1378,7 @@ namespace FarPoint.Win.Spread.CellType
             // The format is stored for later calendars, and pushed now only into a live calendar
             // dialog.
             calendarFormat = calFormat;
-            if (subEditor is global::CalendarDialog && maskType != MaskType.TimeStandard)
+            if (subEditor is global::CalendarDialog && maskType != MaskType.Time)
             {
                 ((global::CalendarDialog)subEditor).DisplayFormat = calendarFormat;
             }
@@ -1685,23 +1685,23 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     case DateTimeFormat.ShortDate:
                         formatString = this.GetShortDateFormat();
-                        maskType = simpleEdit ? MaskType.DateSimple : MaskType.DateStandard;
+                        maskType = simpleEdit ? MaskType.SimpleDate : MaskType.Date;
                         break;
                     case DateTimeFormat.LongDate:
                         formatString = this.GetLongDateFormat();
-                        maskType = simpleEdit ? MaskType.DateSimple : MaskType.DateStandard;
+                        maskType = simpleEdit ? MaskType.SimpleDate : MaskType.Date;
                         break;
                     case DateTimeFormat.ShortDateWithTime:
                         formatString = this.GetShortDateFormat() + " " + GetTimeFormat();
-                        maskType = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        maskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                     case DateTimeFormat.LongDateWithTime:
                         formatString = this.GetLongDateFormat() + " " + GetTimeFormat();
-                        maskType = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        maskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                     case DateTimeFormat.TimeOnly:
                         formatString = this.GetTimeFormat();
-                        maskType = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                        maskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                         // Switching to time only removes a calendar sub editor, so the next edit
                         // builds a clock instead.
                         if (this.SubEditor != null)
@@ -1714,7 +1714,7 @@ namespace FarPoint.Win.Spread.CellType
                         // For a user-defined format the stored formatString is cleared, and
                         // GetFormatString supplies the pattern.
                         formatString = null;
-                        maskType = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        maskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                 }
                 this.SetNewFormat();
@@ -1745,44 +1745,44 @@ namespace FarPoint.Win.Spread.CellType
                 char[] timeChars = new char[] { 'h', 'm', 's' };
                 if (userFormat.IndexOfAny(dateChars) == -1)
                 {
-                    maskType = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                    maskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                 }
                 else if (userFormat.IndexOfAny(timeChars) == -1)
                 {
-                    maskType = simpleEdit ? MaskType.DateStandard : MaskType.DateSimple;
+                    maskType = simpleEdit ? MaskType.Date : MaskType.SimpleDate;
                 }
                 else
                 {
-                    maskType = simpleEdit ? MaskType.DateTimeStandard : MaskType.DateTimeSimple;
+                    maskType = simpleEdit ? MaskType.DateTime : MaskType.SimpleDateTime;
                 }
             }
             // A new formatter takes its mask type from dateTimeFormat. For UserDefined it uses the
             // mask type classified above.
             if (formatter == null)
             {
-                MaskType t = MaskType.DateStandard;
+                MaskType t = MaskType.Date;
                 switch (dateTimeFormat)
                 {
                     case DateTimeFormat.ShortDate:
-                        t = simpleEdit ? MaskType.DateSimple : MaskType.DateStandard;
+                        t = simpleEdit ? MaskType.SimpleDate : MaskType.Date;
                         break;
                     case DateTimeFormat.LongDate:
-                        t = simpleEdit ? MaskType.DateSimple : MaskType.DateStandard;
+                        t = simpleEdit ? MaskType.SimpleDate : MaskType.Date;
                         break;
                     case DateTimeFormat.ShortDateWithTime:
-                        t = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        t = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                     case DateTimeFormat.LongDateWithTime:
-                        t = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        t = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                     case DateTimeFormat.TimeOnly:
-                        t = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                        t = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                         break;
                     case DateTimeFormat.UserDefined:
-                        if (maskType == MaskType.TimeStandard || maskType == MaskType.TimeSimple)
-                            t = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                        if (maskType == MaskType.Time || maskType == MaskType.SimpleTime)
+                            t = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                         else
-                            t = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                            t = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                         break;
                 }
 
@@ -1795,18 +1795,18 @@ namespace FarPoint.Win.Spread.CellType
                 // string.
                 if (dateTimeFormat == DateTimeFormat.TimeOnly)
                 {
-                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                 }
                 else if (dateTimeFormat != DateTimeFormat.UserDefined)
                 {
-                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                 }
                 else
                 {
-                    if (maskType == MaskType.TimeStandard || maskType == MaskType.TimeSimple)
-                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.TimeSimple : MaskType.TimeStandard;
+                    if (maskType == MaskType.Time || maskType == MaskType.SimpleTime)
+                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                     else
-                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.DateTimeSimple : MaskType.DateTimeStandard;
+                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                 }
                 ((MaskFormatter)formatter).FormatString = newFormat;
                 ((MaskFormatter)formatter).ParseFormatString();

@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread.CellType
 		}
 
 		[System.ComponentModel.Browsable(false)]
-		public new FarPoint.Win.Spread.TextOrientation TextOrientation
+		public new FarPoint.Win.TextOrientation TextOrientation
 		{
 			get { return base.TextOrientation; }
 			set { base.TextOrientation = value; }

@@ -14,7 +14,7 @@ namespace FarPoint.Win.Spread.CellType
     /// Unlike standard cell renderer, flat style renderer modifies appearance of the cell's grid lines, colors, and fonts where necessary
     /// to visualize cell's active area by its selection status, focus status, and mouse position.
     /// </remarks>
-    [System.ComponentModel.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.IRendererCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
+    [System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.IRendererCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
     [System.ComponentModel.TypeConverter(typeof(RendererTypeConverter))]
     [Serializable]
     public class FlatColumnHeaderRenderer : BaseHeaderFlatStyleRenderer, ISerializable, ISerializeSupport

@@ -28,6 +28,10 @@ namespace FarPoint.Win.Spread.CellType
         private int flagCount;
         private bool multiline;
         private int propSet;
+        /// <summary>
+        /// Formats and parses the values of the cell with the general number format.
+        /// </summary>
+        private GeneralFormatter innerFormatter;
 
         private class FormatFlag
         {
@@ -59,12 +63,20 @@ namespace FarPoint.Win.Spread.CellType
             set
             {
                 multiline = value;
-                if (base.b != null)
+                if (base.editor != null)
                 {
-                    base.b.Multiline = value;
-                    base.b.AcceptsReturn = value;
+                    base.editor.Multiline = value;
+                    base.editor.AcceptsReturn = value;
                 }
             }
+        }
+
+        /// <summary>
+        /// Gets the general formatter of the cell.
+        /// </summary>
+        internal GeneralFormatter InnerFormatter
+        {
+            get { return innerFormatter; }
         }
 
         internal bool HasDateTimeFormat()
@@ -129,8 +141,8 @@ namespace FarPoint.Win.Spread.CellType
         {
             flagCount = 5;
             this.parseFormatString = string.Empty;
-            d = new GeneralFormatter();
-            ac = EnumeratedType.General;
+            innerFormatter = new GeneralFormatter();
+            enumeratedType = EnumeratedType.General;
         }
 
         [SecurityPermission(SecurityAction.Demand, SerializationFormatter=true), SecurityPermission(SecurityAction.LinkDemand, SerializationFormatter=true)]
@@ -167,24 +179,24 @@ namespace FarPoint.Win.Spread.CellType
                 {
                 }
             }
-            if (d != null)
+            if (innerFormatter != null)
             {
-                if (d.NumberFormat != null)
+                if (innerFormatter.NumberFormat != null)
                     SetFlag(FormatFlag.NumberFormatFlag.ordinal, true);
 
-                if (d.IsDateFormat)
+                if (innerFormatter.IsDateFormat)
                     SetFlag(FormatFlag.IsDateFormatFlag.ordinal, true);
 
-                if (!string.IsNullOrEmpty(d.FormatString))
+                if (!string.IsNullOrEmpty(innerFormatter.FormatString))
                     SetFlag(FormatFlag.FormatStringFlag.ordinal, true);
 
-                if (d.DateTimeFormat != null)
+                if (innerFormatter.DateTimeFormat != null)
                     SetFlag(FormatFlag.DateTimeFormatFlag.ordinal, true);
             }
 
-            if (i)
+            if (negativeRed)
             {
-                SetFlag(FormatFlag.NegativeRedFlag.ordinal, i);
+                SetFlag(FormatFlag.NegativeRedFlag.ordinal, negativeRed);
             }
         }
 
@@ -229,17 +241,17 @@ namespace FarPoint.Win.Spread.CellType
                 return null;
             }
 
-            if (d != null)
+            if (innerFormatter != null)
             {
-                lock (d)
+                lock (innerFormatter)
                 {
-                    this.parseFormatString = d.FormatString;
+                    this.parseFormatString = innerFormatter.FormatString;
                     if (IsDateFormat)
                         this.parseFormatInfo = DateTimeFormat;
                     else
                             this.parseFormatInfo = NumberFormat;
 
-                    value = this.d.Parse(s, ref parseFormatInfo, ref parseFormatString);
+                    value = this.innerFormatter.Parse(s, ref parseFormatInfo, ref parseFormatString);
                 }
             }
             return value;
@@ -260,35 +272,35 @@ namespace FarPoint.Win.Spread.CellType
             var r = obj as IRichValue;
             if (r != null)
                 obj = GrapeCity.CalcEngine.Extensions.GetValue((IReadonlyPrimitiveValue) r, null, false);
-            if (d != null)
+            if (innerFormatter != null)
             {
-                lock (d)
+                lock (innerFormatter)
                 {
                     try
                     {
-                        string str = d.FormatString;
-                        DateTimeFormatInfo info = d.DateTimeFormat;
-                        NumberFormatInfo info2 = d.NumberFormat;
-                        bool flag = d.IsDateFormat;
+                        string str = innerFormatter.FormatString;
+                        DateTimeFormatInfo info = innerFormatter.DateTimeFormat;
+                        NumberFormatInfo info2 = innerFormatter.NumberFormat;
+                        bool flag = innerFormatter.IsDateFormat;
                         if (!flag)
                         {
-                            if ((d.FormatString == null) || (d.FormatString.Length == 0))
+                            if ((innerFormatter.FormatString == null) || (innerFormatter.FormatString.Length == 0))
                             {
-                                d.SetFormatString(parseFormatString, parseFormatInfo is DateTimeFormatInfo);
+                                innerFormatter.SetFormatString(parseFormatString, parseFormatInfo is DateTimeFormatInfo);
                                 if (parseFormatInfo is DateTimeFormatInfo)
                                 {
-                                    d.DateTimeFormat = (DateTimeFormatInfo) parseFormatInfo;
+                                    innerFormatter.DateTimeFormat = (DateTimeFormatInfo) parseFormatInfo;
                                 }
                                 else if (parseFormatInfo is NumberFormatInfo)
                                 {
-                                    d.NumberFormat = (NumberFormatInfo) parseFormatInfo;
+                                    innerFormatter.NumberFormat = (NumberFormatInfo) parseFormatInfo;
                                 }
                             }
                         }
-                        text = d.FormatValueSafe(obj, true);
-                        d.SetFormatString(str, flag);
-                        d.DateTimeFormat = info;
-                        d.NumberFormat = info2;
+                        text = innerFormatter.FormatValueSafe(obj, true);
+                        innerFormatter.SetFormatString(str, flag);
+                        innerFormatter.DateTimeFormat = info;
+                        innerFormatter.NumberFormat = info2;
                     }
                     catch
                     {
@@ -323,12 +335,12 @@ namespace FarPoint.Win.Spread.CellType
 
         public override void StartEditing(EventArgs e, bool selectAll, bool autoClipboard)
         {
-            GeneralEditor gEditor = base.b;
+            GeneralEditor gEditor = base.editor;
             if (gEditor == null)
                 return;
 
             gEditor.AllowClipboardKeys = autoClipboard;
-            if (selectAll && (FocusPosition == EditModeCursorPosition.Default))
+            if (selectAll && (FocusPosition == EditorFocusCursorPosition.Inherit))
             {
                 gEditor.EditModeCursorPosition = EditModeCursorPosition.SelectAll;
                 gEditor.SelectAll();
@@ -346,11 +358,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return i;
+                return negativeRed;
             }
             set
             {
-                i = value;
+                negativeRed = value;
                 SetFlag(FormatFlag.NegativeRedFlag.ordinal, value);
             }
         }
@@ -362,11 +374,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return d.FormatString;
+                return innerFormatter.FormatString;
             }
             set
             {
-                d.SetFormatString(value, d.IsDateFormat);
+                innerFormatter.SetFormatString(value, innerFormatter.IsDateFormat);
                 SetFlag(FormatFlag.FormatStringFlag.ordinal, !string.IsNullOrEmpty(value));
             }
         }
@@ -377,30 +389,30 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return d.IsDateFormat;
+                return innerFormatter.IsDateFormat;
             }
             set
             {
-                d.SetFormatString(d.FormatString, value);
+                innerFormatter.SetFormatString(innerFormatter.FormatString, value);
                 SetFlag(FormatFlag.IsDateFormatFlag.ordinal, IsDateFormat);
             }
         }
         public void SetFormatString(string value, bool isDateFormat)
         {
-            d.SetFormatString(value, isDateFormat);
+            innerFormatter.SetFormatString(value, isDateFormat);
         }
         public void GetParseFormat(int row, int column, ref string formatString, ref IFormatProvider info)
         {
-            if ((string.IsNullOrEmpty(parseFormatString)) && (d != null))
+            if ((string.IsNullOrEmpty(parseFormatString)) && (innerFormatter != null))
             {
-                parseFormatString = d.FormatString;
+                parseFormatString = innerFormatter.FormatString;
             }
-            if ((parseFormatInfo == null) && (d != null))
+            if ((parseFormatInfo == null) && (innerFormatter != null))
             {
-                if (d.IsDateFormat)
-                    parseFormatInfo = d.DateTimeFormat;
+                if (innerFormatter.IsDateFormat)
+                    parseFormatInfo = innerFormatter.DateTimeFormat;
                 else
-                    parseFormatInfo = d.NumberFormat;
+                    parseFormatInfo = innerFormatter.NumberFormat;
             }
             formatString = parseFormatString;
             info = parseFormatInfo;
@@ -417,11 +429,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return d.DateTimeFormat;
+                return innerFormatter.DateTimeFormat;
             }
             set
             {
-                d.DateTimeFormat = value;
+                innerFormatter.DateTimeFormat = value;
                 SetFlag(FormatFlag.DateTimeFormatFlag.ordinal, value != null);
             }
         }
@@ -431,11 +443,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return d.NumberFormat;
+                return innerFormatter.NumberFormat;
             }
             set
             {
-                d.NumberFormat = value;
+                innerFormatter.NumberFormat = value;
                 SetFlag(FormatFlag.NumberFormatFlag.ordinal, value != null);
             }
         }
@@ -445,7 +457,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                GeneralEditor editorControl = base.b;
+                GeneralEditor editorControl = base.editor;
                 if (editorControl != null)
                 {
                     object editorValue = null;
@@ -485,8 +497,8 @@ namespace FarPoint.Win.Spread.CellType
             {
                 Serializer.SerializeNumberFormatInfo(NumberFormat, "NumberFormatInfo", w);
             }
-            if (i)
-                w.WriteElementString("NegativeRed", i.ToString(CultureInfo.InvariantCulture));
+            if (negativeRed)
+                w.WriteElementString("NegativeRed", negativeRed.ToString(CultureInfo.InvariantCulture));
 
             return true;
         }
@@ -634,9 +646,9 @@ namespace FarPoint.Win.Spread.CellType
 
         public override Control GetEditorControl(Appearance appearance, float zoomFactor)
         {
-            base.b = (GeneralEditor) base.GetEditorControl(appearance, zoomFactor);
-            InitializeEditorControl(base.b, appearance, zoomFactor);
-            return base.b;
+            base.editor = (GeneralEditor) base.GetEditorControl(appearance, zoomFactor);
+            InitializeEditorControl(base.editor, appearance, zoomFactor);
+            return base.editor;
         }
 
         public virtual Control GetEditorControl(Control parent, Appearance appearance, float zoomFactor)
@@ -663,13 +675,13 @@ namespace FarPoint.Win.Spread.CellType
         public override void InitializeEditorControl(Control control, Appearance appearance, float zoomFactor)
         {
             base.InitializeEditorControl(control, appearance, zoomFactor);
-            base.b.AcceptsReturn = base.b.Multiline = multiline;
+            base.editor.AcceptsReturn = base.editor.Multiline = multiline;
         }
 
         public override void SetEditorValue(object value)
         {
             base.SetEditorValue(value);
-            var editor = base.b;
+            var editor = base.editor;
             if (editor != null)
             {
                 editor.SetDirtyState(false);

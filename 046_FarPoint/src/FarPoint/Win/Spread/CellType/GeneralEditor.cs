@@ -391,7 +391,7 @@ namespace FarPoint.Win.Spread.CellType
             }
 
             // Check for mask input - need something in mask - BUG# 1274
-            if (this.Formatter is MaskFormatter && ((MaskFormatter)Formatter).MaskType == MaskType.Mask)
+            if (this.Formatter is MaskFormatter && ((MaskFormatter)Formatter).MaskType == MaskType.PicMask)
             {
                 if (((MaskFormatter)Formatter).FormatString == null ||
                     ((MaskFormatter)Formatter).FormatString.Length == 0)

@@ -49,9 +49,9 @@ namespace FarPoint.Win.Spread.CellType
                 cell.BackgroundImage = (Picture)BackgroundImage.Clone();
             // The clone gets its own formatter, so changing its mask or mask character does not
             // affect this instance.
-            cell.m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)cell.m_f).MaskChar = cell.MaskChar;
-            ((MaskFormatter)cell.m_f).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            cell.formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
+            ((MaskFormatter)cell.formatter).MaskChar = cell.MaskChar;
+            ((MaskFormatter)cell.formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             return cell;
         }
 
@@ -65,8 +65,8 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>Constructor </summary>
         public MaskCellType()
         {
-            m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)m_f).MaskChar = m_maskChar;
+            formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
+            ((MaskFormatter)formatter).MaskChar = m_maskChar;
             // Ten slots, one per custom mask position, start out empty, which means every
             // character is accepted.
             this.m_customCharDef = new string[10];
@@ -74,8 +74,8 @@ namespace FarPoint.Win.Spread.CellType
             {
                 this.m_customCharDef[i] = string.Empty;
             }
-            ((MaskFormatter)m_f).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
-            m_enumType = EnumeratedType.SavesDefaultValue;
+            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            enumeratedType = EnumeratedType.SavesDefaultValue;
         }
 
         /// <summary>Constructor </summary>
@@ -83,28 +83,28 @@ namespace FarPoint.Win.Spread.CellType
         public MaskCellType(MaskCellType odt) 
         {
             StringTrim = odt.StringTrim;
-            this._wordWrap = odt._wordWrap;
-            this._select = odt._select;
+            this.negativeRed = odt.negativeRed;
+            this.spinButton = odt.spinButton;
             TextOrientation = odt.TextOrientation;
             TextRotationAngle = odt.TextRotationAngle;
-            this._multiLineAccessInput = odt._multiLineAccessInput;
-            this._allowVScrollbar = odt._allowVScrollbar;
-            this._allowHScrollbar = odt._allowHScrollbar;
+            this.spinWrap = odt.spinWrap;
+            this.spinIntegerIncrement = odt.spinIntegerIncrement;
+            this.spinDecimalIncrement = odt.spinDecimalIncrement;
             BackgroundImage = odt.BackgroundImage;
             AcceptsArrowKeys = odt.AcceptsArrowKeys;
-            m_enumType = odt.m_enumType;
+            enumeratedType = odt.enumeratedType;
 
             if (odt.subEditor is ICloneable)
             {
                 subEditor = (ISubEditor)((ICloneable) odt.subEditor).Clone();
-                suppressCloneEditor = false;
+                ownsSubEditor = false;
             }
-            this._drawFilletBorders = odt._drawFilletBorders;
-            this.m_adjustInkHeight = odt.m_adjustInkHeight;
+            this.useTouchEditor = odt.useTouchEditor;
+            this.customEditController = odt.customEditController;
             this.ReadOnly = odt.ReadOnly;
             this.Static  = odt.Static;
             NullDisplay = odt.NullDisplay;
-            m_autofill = odt.m_autofill;
+            overflowChar = odt.overflowChar;
             this.AutoCompleteMode = odt.AutoCompleteMode;
             this.AutoCompleteSource = odt.AutoCompleteSource;
             this.AutoCompleteCustomSource = odt.AutoCompleteCustomSource;
@@ -115,15 +115,15 @@ namespace FarPoint.Win.Spread.CellType
             m_maskChar = odt.m_maskChar;
 
             // A new formatter is built for this copy so the two cell types do not share one.
-            m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)m_f).MaskChar = m_maskChar;
+            formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
+            ((MaskFormatter)formatter).MaskChar = m_maskChar;
 
             // This is set again after the copy, so the result is always SavesDefaultValue whatever
             // the source held.
-            m_enumType = EnumeratedType.SavesDefaultValue;
+            enumeratedType = EnumeratedType.SavesDefaultValue;
 
             this.m_customCharDef = odt.m_customCharDef;
-            ((MaskFormatter)m_f).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
         }
 
         /// <summary>Constructor</summary>
@@ -142,16 +142,16 @@ namespace FarPoint.Win.Spread.CellType
             }
             m_maskChar = info.GetChar("mmaskChar");
 
-            m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)m_f).MaskChar = m_maskChar;
+            formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
+            ((MaskFormatter)formatter).MaskChar = m_maskChar;
 
-            m_enumType = EnumeratedType.SavesDefaultValue;
+            enumeratedType = EnumeratedType.SavesDefaultValue;
             // The custom character sets and the custom-mask handler are read and attached only for
             // data saved at version 2 or later.
             if (dataVersion>1)
             {
                 this.m_customCharDef = (string[])info.GetValue("customMask",typeof(string[]));
-                ((MaskFormatter)m_f).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+                ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             }
         }
         #endregion
@@ -208,25 +208,25 @@ namespace FarPoint.Win.Spread.CellType
             set
             {
                 m_maskFmtString = value;
-                if (m_f==null){
-                    m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
+                if (formatter==null){
+                    formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
                 }
                 else
-                    ((MaskFormatter)m_f).FormatString = pFormatReverse(value);
+                    ((MaskFormatter)formatter).FormatString = pFormatReverse(value);
 
                 // An open editor gets the new formatter at once. The visible text is re-masked
                 // only when the editor is shown and holds a non-empty value.
-                if (m_control != null)
+                if (editor != null)
                 {
-                    m_control.Formatter = m_f;
-                    if (m_control.Value != null)
+                    editor.Formatter = formatter;
+                    if (editor.Value != null)
                     {
-                        if (!m_control.Visible) return;
-                        if (m_control.Value is string)
+                        if (!editor.Visible) return;
+                        if (editor.Value is string)
                         {
-                            if (m_control.Value.ToString().Length == 0) return;
+                            if (editor.Value.ToString().Length == 0) return;
                         }
-                        m_control.RefreshMaskFormat(m_control.Value);
+                        editor.RefreshMaskFormat(editor.Value);
                     }
                 }
             }
@@ -247,24 +247,24 @@ namespace FarPoint.Win.Spread.CellType
                 if (value != '\0')
                 {
                     m_maskChar = value;
-                    if (m_f == null)
+                    if (formatter == null)
                     {
-                        m_f = new MaskFormatter(MaskType.AccessInput, pFormatReverse(m_maskFmtString));
+                        formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
                     }
-                    ((MaskFormatter)m_f).MaskChar = value;
+                    ((MaskFormatter)formatter).MaskChar = value;
                     // This follows the same rule as Mask: the display is refreshed only for a
                     // visible editor with a non-empty value.
-                    if (m_control != null)
+                    if (editor != null)
                     {
-                        m_control.Formatter = m_f;
-                        if (m_control.Value != null)
+                        editor.Formatter = formatter;
+                        if (editor.Value != null)
                         {
-                            if (!m_control.Visible) return;
-                            if (m_control.Value is string)
+                            if (!editor.Visible) return;
+                            if (editor.Value is string)
                             {
-                                if (m_control.Value.ToString().Length==0) return;
+                                if (editor.Value.ToString().Length==0) return;
                             }
-                            m_control.RefreshMaskFormat(m_control.Value);
+                            editor.RefreshMaskFormat(editor.Value);
                         }
                     }
                 }

@@ -41,11 +41,11 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			_okText = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
 			_cancelText = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
-			MaskFormatter formatter = new MaskFormatter(MaskType.NumberMask, numberFormat);
-			formatter.ManageInput.MinimumValue = _minimumValue;
-			formatter.ManageInput.MaximumValue = _maximumValue;
-			mask = formatter;
-			mEnumeratedType = EnumeratedType.Number;
+			MaskFormatter numberMask = new MaskFormatter(MaskType.Double, numberFormat);
+			numberMask.ManageInput.MinimumValue = _minimumValue;
+			numberMask.ManageInput.MaximumValue = _maximumValue;
+			formatter = numberMask;
+			enumeratedType = EnumeratedType.Number;
 			ApplyNegativeFormat();
 			RefreshFormatter();
 		}
@@ -57,31 +57,31 @@ namespace FarPoint.Win.Spread.CellType
 		public NumberCellType(NumberCellType source)
 		{
 			StringTrim = source.StringTrim;
-			mNegativeRed = source.mNegativeRed;
-			mButtons = source.mButtons;
+			negativeRed = source.negativeRed;
+			spinButton = source.spinButton;
 			TextOrientation = source.TextOrientation;
 			TextRotationAngle = source.TextRotationAngle;
-			_wrapButtons = source._wrapButtons;
-			_iIntegerIncrement = source._iIntegerIncrement;
-			_iDecimalIncrement = source._iDecimalIncrement;
+			spinWrap = source.spinWrap;
+			spinIntegerIncrement = source.spinIntegerIncrement;
+			spinDecimalIncrement = source.spinDecimalIncrement;
 			BackgroundImage = source.BackgroundImage;
 			AcceptsArrowKeys = source.AcceptsArrowKeys;
-			mEnumeratedType = source.mEnumeratedType;
+			enumeratedType = source.enumeratedType;
 			// A sub editor that can be cloned is copied, and it is marked as not created here. A
 			// sub editor that cannot be cloned is not copied.
 			if (source.subEditor is ICloneable)
 			{
 				subEditor = (ISubEditor)((ICloneable)source.subEditor).Clone();
-				mSubEditorCreated = false;
+				ownsSubEditor = false;
 			}
-			TouchMode = source.TouchMode;
-			mSubEditorSetting = source.mSubEditorSetting;
+			useTouchEditor = source.useTouchEditor;
+			customEditController = source.customEditController;
 			ReadOnly = source.ReadOnly;
 			Static = source.Static;
 			_okText = source._okText;
 			_cancelText = source._cancelText;
 			NullDisplay = source.NullDisplay;
-			_overflowChar = source._overflowChar;
+			overflowChar = source.overflowChar;
 			AutoCompleteMode = source.AutoCompleteMode;
 			AutoCompleteSource = source.AutoCompleteSource;
 			AutoCompleteCustomSource = source.AutoCompleteCustomSource;
@@ -103,10 +103,10 @@ namespace FarPoint.Win.Spread.CellType
 			_decimalPlaces = source._decimalPlaces;
 			_negativeFormat = source._negativeFormat;
 			_leadZero = source._leadZero;
-			_allowUserFormulas = source._allowUserFormulas;
+			allowUserFormulas = source.allowUserFormulas;
 			CreateFormatter();
 			ApplyNegativeFormat();
-			mEnumeratedType = EnumeratedType.Number;
+			enumeratedType = EnumeratedType.Number;
 			RefreshFormatter();
 		}
 
@@ -162,12 +162,12 @@ namespace FarPoint.Win.Spread.CellType
 			// field's default value.
 			if (saveVersion >= NUMBERCELLTYPE_SAVEVERSION)
 			{
-				_allowUserFormulas = info.GetBoolean("_allowUserFormulas");
+				allowUserFormulas = info.GetBoolean("_allowUserFormulas");
 			}
 			_leadZero = (LeadingZero)info.GetValue("leadZero", typeof(LeadingZero));
 			CreateFormatter();
 			ApplyNegativeFormat();
-			mEnumeratedType = EnumeratedType.Number;
+			enumeratedType = EnumeratedType.Number;
 			RefreshFormatter();
 		}
 
@@ -177,13 +177,13 @@ namespace FarPoint.Win.Spread.CellType
 		/// </summary>
 		private void CreateFormatter()
 		{
-			MaskFormatter formatter = new MaskFormatter(MaskType.NumberMask, numberFormat);
-			formatter.ManageInput.MinimumValue = _minimumValue;
-			formatter.ManageInput.MaximumValue = _maximumValue;
-			formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-			formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-			formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-			mask = formatter;
+			MaskFormatter numberMask = new MaskFormatter(MaskType.Double, numberFormat);
+			numberMask.ManageInput.MinimumValue = _minimumValue;
+			numberMask.ManageInput.MaximumValue = _maximumValue;
+			numberMask.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+			numberMask.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+			numberMask.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+			formatter = numberMask;
 		}
 
 		[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]
@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread.CellType
 			info.AddValue("_fractCustomFormat", _fractionCustomFormat);
 			info.AddValue("_fractConvertWholeNumbers", _fractionConvertWholeNumbers);
 			info.AddValue("_fractRenderOnly", _fractionRenderOnly);
-			info.AddValue("_allowUserFormulas", _allowUserFormulas);
+			info.AddValue("_allowUserFormulas", allowUserFormulas);
 		}
 
 		// return a clone of this cell
@@ -227,18 +227,18 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				return this;
 			}
-			cl._allowUserFormulas = _allowUserFormulas;
+			cl.allowUserFormulas = allowUserFormulas;
 			if (BackgroundImage != null)
 			{
 				cl.BackgroundImage = (Picture)BackgroundImage.Clone();
 			}
 			// reset the mask format first
-			cl.mask = new MaskFormatter(MaskType.NumberMask, GetNewFormat());
-			if (this.mask != null)
+			cl.formatter = new MaskFormatter(MaskType.Double, GetNewFormat());
+			if (this.formatter != null)
 			{
 				// The region settings are copied, so the separators and negative pattern carry
 				// over without being shared.
-				cl.mask.RegionSettings = (((ICloneable)this.mask.RegionSettings).Clone() as IRegionalSettings);
+				cl.formatter.RegionSettings = (((ICloneable)this.formatter.RegionSettings).Clone() as IRegionalSettings);
 			}
 
 			cl.RefreshFormatter();
@@ -275,9 +275,9 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (this.subEditor == null && EnableSubEditor)
             {
-                mSubEditorCreated = true;
+                ownsSubEditor = true;
 
-                if (TouchMode)
+                if (useTouchEditor)
                 {
                     // A TouchDropDownScale of 0 is treated as 1, so the pad is never scaled to
                     // nothing.
@@ -287,7 +287,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
 					this.subEditor = new CalculatorForm(_okText, _cancelText, appearance.VisualStyles);
                 }
-                if (TouchMode)
+                if (useTouchEditor)
                 {
                     var c = this.subEditor.GetSubEditorControl();
                     if (c != null)
@@ -342,7 +342,7 @@ namespace FarPoint.Win.Spread.CellType
 				n.NumberGroupSeparator = this.GetSeparatorCharacter();
 				// -1 means the decimal count comes from the mask's region settings, not from this
 				// cell.
-				int decimalDigits = this._decimalPlaces == -1 ? base.mask.RegionSettings.NumberDecimalDigits : this._decimalPlaces;
+				int decimalDigits = this._decimalPlaces == -1 ? base.formatter.RegionSettings.NumberDecimalDigits : this._decimalPlaces;
 				n.NumberDecimalDigits = decimalDigits;
 				// The text is read with the cell's own separators and decimal digits, not the
 				// culture's, so "1.234,5" parses when the cell uses "," as the decimal and "." as
@@ -354,51 +354,51 @@ namespace FarPoint.Win.Spread.CellType
 					{
 						// Format exceptions are turned off only for the round trip below. The
 						// finally block always turns them back on, even on an early return.
-						if (this.mask is MaskFormatter)
-							((MaskFormatter)this.mask).IgnoreThrowFormatException = true;
+						if (this.formatter is MaskFormatter)
+							((MaskFormatter)this.formatter).IgnoreThrowFormatException = true;
 
 						// The number is formatted and then read back, so the result has the mask's
 						// rounding and limits applied instead of the raw parse.
-						s = this.mask.ToFormattedString(d);
+						s = this.formatter.ToFormattedString(d);
 
-						if (this.mask.FromFormattedString(s) != null)
+						if (this.formatter.FromFormattedString(s) != null)
 						{
 							// A value that reads back but is out of range gives null, not the
 							// clamped value.
-							if (IsValid(this.mask.FromFormattedString(s)) == false)
+							if (IsValid(this.formatter.FromFormattedString(s)) == false)
 							{
 								return null;
 							}
 							else
 							{
-								return this.mask.FromFormattedString(s);
+								return this.formatter.FromFormattedString(s);
 							}
 						}
 						else
 						{
 							// If the formatted text does not read back, the unformatted reading is
 							// tried next, and its result is returned even when it is null.
-							if (this.mask.FromUnformattedString(s) != null)
+							if (this.formatter.FromUnformattedString(s) != null)
 							{
-								if (IsValid(this.mask.FromUnformattedString(s)) == false)
+								if (IsValid(this.formatter.FromUnformattedString(s)) == false)
 								{
 									return null;
 								}
 								else
 								{
-									return this.mask.FromUnformattedString(s);
+									return this.formatter.FromUnformattedString(s);
 								}
 							}
 							else
 							{
-								return this.mask.FromUnformattedString(s);
+								return this.formatter.FromUnformattedString(s);
 							}
 						}
 					}
 					finally
 					{
-						if (this.mask is MaskFormatter)
-							((MaskFormatter)this.mask).IgnoreThrowFormatException = false;
+						if (this.formatter is MaskFormatter)
+							((MaskFormatter)this.formatter).IgnoreThrowFormatException = false;
 					}
 				}
 				else
@@ -455,9 +455,9 @@ namespace FarPoint.Win.Spread.CellType
 			}
 			// The pattern is written only when a mask exists. In editable fraction mode there is
 			// no mask.
-			if (this.mask != null)
+			if (this.formatter != null)
 			{
-				((MaskFormatter)this.mask).RegionSettings.NumberNegativePattern = value;
+				((MaskFormatter)this.formatter).RegionSettings.NumberNegativePattern = value;
 			}
 		}
 
@@ -472,14 +472,14 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this._iIntegerIncrement;
+				return this.spinIntegerIncrement;
 			}
 			set
 			{
-				this._iIntegerIncrement = value;
-				if (this.mEditor != null)
+				this.spinIntegerIncrement = value;
+				if (this.editor != null)
 				{
-					this.mEditor.IntegerIncrement = _iIntegerIncrement;
+					this.editor.IntegerIncrement = spinIntegerIncrement;
 				}
 			}
 		}
@@ -494,14 +494,14 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this._iDecimalIncrement;
+				return this.spinDecimalIncrement;
 			}
 			set
 			{
-				this._iDecimalIncrement = value;
-				if (this.mEditor != null)
+				this.spinDecimalIncrement = value;
+				if (this.editor != null)
 				{
-					this.mEditor.DecimalIncrement = _iDecimalIncrement;
+					this.editor.DecimalIncrement = spinDecimalIncrement;
 				}
 			}
 		}
@@ -516,14 +516,14 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this.mButtons;
+				return this.spinButton;
 			}
 			set
 			{
-				this.mButtons = value;
-				if (this.mEditor != null)
+				this.spinButton = value;
+				if (this.editor != null)
 				{
-					this.mEditor.ButtonStyle = mButtons ? ButtonStyle.On : ButtonStyle.Off;
+					this.editor.ButtonStyle = spinButton ? ButtonStyle.Spin : ButtonStyle.None;
 				}
 			}
 		}
@@ -538,14 +538,14 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this._wrapButtons;
+				return this.spinWrap;
 			}
 			set
 			{
-				this._wrapButtons = value;
-				if (this.mEditor != null)
+				this.spinWrap = value;
+				if (this.editor != null)
 				{
-					this.mEditor.ButtonWrap = _wrapButtons;
+					this.editor.ButtonWrap = spinWrap;
 				}
 			}
 		}
@@ -616,37 +616,37 @@ namespace FarPoint.Win.Spread.CellType
 			// as typed.
 			if (FractionMode && !FractionRenderOnly)
 			{
-				mask = null;
+				formatter = null;
 				return;
 			}
 			string format = GetNewFormat();
-			if (mask == null)
+			if (formatter == null)
 			{
-				mask = new MaskFormatter(MaskType.NumberMask, format);
+				formatter = new MaskFormatter(MaskType.Double, format);
 			}
 			else
 			{
-				MaskFormatter current = (MaskFormatter)mask;
-				current.MaskType = MaskType.NumberMask;
+				MaskFormatter current = (MaskFormatter)formatter;
+				current.MaskType = MaskType.Double;
 				current.FormatString = format;
 				current.ParseFormatString();
 			}
-			MaskFormatter formatter = (MaskFormatter)mask;
-			formatter.ManageInput.MinimumValue = _minimumValue;
-			formatter.ManageInput.MaximumValue = _maximumValue;
-			formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-			formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-			formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-			if (this.mEditor != null)
+			MaskFormatter numberMask = (MaskFormatter)formatter;
+			numberMask.ManageInput.MinimumValue = _minimumValue;
+			numberMask.ManageInput.MaximumValue = _maximumValue;
+			numberMask.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+			numberMask.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+			numberMask.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+			if (this.editor != null)
 			{
-				this.mEditor.Formatter = this.mask;
+				this.editor.Formatter = this.formatter;
 				// A visible editor shows its value again in the new format. An empty string is
 				// skipped, because it cannot be converted to a double.
-				if (this.mEditor.Value != null && ((ElementControl)this.mEditor).Visible)
+				if (this.editor.Value != null && ((ElementControl)this.editor).Visible)
 				{
-					if (!(this.mEditor.Value is string) || ((string)this.mEditor.Value).Length != 0)
+					if (!(this.editor.Value is string) || ((string)this.editor.Value).Length != 0)
 					{
-						this.mEditor.ShowValue(Convert.ToDouble(this.mEditor.Value, CultureInfo.InvariantCulture));
+						this.editor.RefreshMaskFormat(Convert.ToDouble(this.editor.Value, CultureInfo.InvariantCulture));
 					}
 				}
 			}
@@ -697,11 +697,11 @@ namespace FarPoint.Win.Spread.CellType
 					decimalChar = value;
 				}
 
-				if (this.mask == null)
+				if (this.formatter == null)
 				{
-					this.mask = new MaskFormatter(MaskType.NumberMask, numberFormat);
+					this.formatter = new MaskFormatter(MaskType.Double, numberFormat);
 				}
-				((MaskFormatter)this.mask).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+				((MaskFormatter)this.formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
 				this.RefreshFormatter();
 			}
 		}
@@ -724,11 +724,11 @@ namespace FarPoint.Win.Spread.CellType
 				if (value >= -1 && value <= 16)
 				{
 					this._decimalPlaces = value;
-					if (this.mask == null)
+					if (this.formatter == null)
 					{
-						this.mask = new MaskFormatter(MaskType.NumberMask, numberFormat);
+						this.formatter = new MaskFormatter(MaskType.Double, numberFormat);
 					}
-					((MaskFormatter)this.mask).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+					((MaskFormatter)this.formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
 					this.RefreshFormatter();
 				}
 			}
@@ -764,11 +764,11 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this._overflowChar;
+				return this.overflowChar;
 			}
 			set
 			{
-				this._overflowChar = value;
+				this.overflowChar = value;
 			}
 		}
 
@@ -781,11 +781,11 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			get
 			{
-				return this.mNegativeRed;
+				return this.negativeRed;
 			}
 			set
 			{
-				this.mNegativeRed = value;
+				this.negativeRed = value;
 			}
 		}
 
@@ -900,12 +900,12 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return _allowUserFormulas;
+                return allowUserFormulas;
             }
 
             set
             {
-                _allowUserFormulas = value;
+                allowUserFormulas = value;
             }
         }
 
@@ -913,11 +913,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                if (AllowUserFormulas && mEditor != null)
+                if (AllowUserFormulas && editor != null)
                 {
                     // The editor text counts as a formula only when it is not empty and starts
                     // with "=".
-                    string text = ((Control)mEditor).Text;
+                    string text = ((Control)editor).Text;
                     return !String.IsNullOrEmpty(text) && text[0] == '=';
                 }
                 return false;
@@ -974,19 +974,19 @@ namespace FarPoint.Win.Spread.CellType
                 // be null.
                 if (this._fractionMode == true)
                     return;
-				if (this.mask == null)
+				if (this.formatter == null)
 				{
-					this.mask = new MaskFormatter(MaskType.NumberMask, numberFormat);
+					this.formatter = new MaskFormatter(MaskType.Double, numberFormat);
 				}
-				((MaskFormatter)this.mask).ManageInput.MaximumValue = this._maximumValue;
-                if (this.mEditor != null)
+				((MaskFormatter)this.formatter).ManageInput.MaximumValue = this._maximumValue;
+                if (this.editor != null)
                     {
-                        this.mEditor.Formatter = this.mask;
-                        if (this.mEditor.Value != null && ((ElementControl)this.mEditor).Visible)
+                        this.editor.Formatter = this.formatter;
+                        if (this.editor.Value != null && ((ElementControl)this.editor).Visible)
                         {
-                            if (!(this.mEditor.Value is string) || ((string)this.mEditor.Value).ToString().Length != 0)
+                            if (!(this.editor.Value is string) || ((string)this.editor.Value).ToString().Length != 0)
                             {
-                                this.mEditor.ShowValue(Convert.ToDouble(this.mEditor.Value, CultureInfo.InvariantCulture));
+                                this.editor.RefreshMaskFormat(Convert.ToDouble(this.editor.Value, CultureInfo.InvariantCulture));
                             }
                         }
                     }
@@ -1017,19 +1017,19 @@ namespace FarPoint.Win.Spread.CellType
                 // be null.
                 if (this._fractionMode == true)
                     return;
-				if (this.mask == null)
+				if (this.formatter == null)
 				{
-					this.mask = new MaskFormatter(MaskType.NumberMask, numberFormat);
+					this.formatter = new MaskFormatter(MaskType.Double, numberFormat);
 				}
-				((MaskFormatter)this.mask).ManageInput.MinimumValue = this._minimumValue;
-                if (this.mEditor != null)
+				((MaskFormatter)this.formatter).ManageInput.MinimumValue = this._minimumValue;
+                if (this.editor != null)
                     {
-                        this.mEditor.Formatter = this.mask;
-                        if (this.mEditor.Value != null && ((ElementControl)this.mEditor).Visible)
+                        this.editor.Formatter = this.formatter;
+                        if (this.editor.Value != null && ((ElementControl)this.editor).Visible)
                         {
-                            if (!(this.mEditor.Value is string) || ((string)this.mEditor.Value).ToString().Length != 0)
+                            if (!(this.editor.Value is string) || ((string)this.editor.Value).ToString().Length != 0)
                             {
-                                this.mEditor.ShowValue(Convert.ToDouble(this.mEditor.Value, CultureInfo.InvariantCulture));
+                                this.editor.RefreshMaskFormat(Convert.ToDouble(this.editor.Value, CultureInfo.InvariantCulture));
                             }
                         }
                     }
@@ -1069,11 +1069,11 @@ namespace FarPoint.Win.Spread.CellType
 					separatorChar = value;
 				}
 				
-				if (this.mask == null)
+				if (this.formatter == null)
 				{
-					this.mask = new MaskFormatter(MaskType.NumberMask, numberFormat);
+					this.formatter = new MaskFormatter(MaskType.Double, numberFormat);
 				}
-				((MaskFormatter)this.mask).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+				((MaskFormatter)this.formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
 				this.RefreshFormatter();
 			}
 		}
@@ -1128,13 +1128,13 @@ namespace FarPoint.Win.Spread.CellType
 				Serializer.SerializeString(separatorChar, "Separator", w);
 			}
 			w.WriteElementString("ShowSeparator", this.mshowSeparator.ToString(CultureInfo.InvariantCulture));
-			w.WriteElementString("SpinButton", this.mButtons.ToString(CultureInfo.InvariantCulture));
-			w.WriteElementString("SpinIntegerIncrement", this._iIntegerIncrement.ToString(CultureInfo.InvariantCulture));
-			w.WriteElementString("SpinDecimalIncrement", this._iDecimalIncrement.ToString(CultureInfo.InvariantCulture));
+			w.WriteElementString("SpinButton", this.spinButton.ToString(CultureInfo.InvariantCulture));
+			w.WriteElementString("SpinIntegerIncrement", this.spinIntegerIncrement.ToString(CultureInfo.InvariantCulture));
+			w.WriteElementString("SpinDecimalIncrement", this.spinDecimalIncrement.ToString(CultureInfo.InvariantCulture));
 			// Only a real overflow character is written. '\0' means none is set.
-			if (this._overflowChar.ToString().Length > 0 && this._overflowChar != '\0')
+			if (this.overflowChar.ToString().Length > 0 && this.overflowChar != '\0')
 			{
-				Serializer.SerializeString(this._overflowChar.ToString(CultureInfo.InvariantCulture), "OverflowCharacter", w);
+				Serializer.SerializeString(this.overflowChar.ToString(CultureInfo.InvariantCulture), "OverflowCharacter", w);
 			}
 			w.WriteElementString("FractionMode", this._fractionMode.ToString(CultureInfo.InvariantCulture));
 			Serializer.SerializeEnum(this._fractionDenominatorPrecision, "FractionDenominatorPrecision", w);
@@ -1144,11 +1144,11 @@ namespace FarPoint.Win.Spread.CellType
             w.WriteElementString("FractionConvertWholeNumbers", this._fractionConvertWholeNumbers.ToString(CultureInfo.InvariantCulture));
 			w.WriteElementString("FractionRenderOnly", this._fractionRenderOnly.ToString(CultureInfo.InvariantCulture));
 
-            w.WriteElementString("AllowUserFormulas", _allowUserFormulas.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("AllowUserFormulas", allowUserFormulas.ToString(CultureInfo.InvariantCulture));
 		
 			// SpinWrap must stay the last element written, because Deserialize stops at its end
 			// tag.
-			w.WriteElementString("SpinWrap", this._wrapButtons.ToString(CultureInfo.InvariantCulture));
+			w.WriteElementString("SpinWrap", this.spinWrap.ToString(CultureInfo.InvariantCulture));
 			return true;
 		}
 
@@ -1426,7 +1426,7 @@ namespace FarPoint.Win.Spread.CellType
                 else if (readAllowUserFormulas)
                 {
                     // The field is set directly, because AllowUserFormulas has no side effects.
-                    _allowUserFormulas = XmlConvert.ToBoolean(r.Value.ToLower(CultureInfo.InvariantCulture));
+                    allowUserFormulas = XmlConvert.ToBoolean(r.Value.ToLower(CultureInfo.InvariantCulture));
                 }
                 else if (readSpinWrap)
 				{
@@ -1542,12 +1542,12 @@ namespace FarPoint.Win.Spread.CellType
             // Spin buttons take space the size of a scroll bar, scaled by zoom over DPI, so it is
             // removed before measuring and added back after. For example, a width of 17 at 192 DPI
             // and zoom 2 gives 17 * 2 * 96 / 192 = 17 pixels.
-            if (mButtons && !TouchMode && appearance.DrawSecondaryButton)
+            if (spinButton && !useTouchEditor && appearance.DrawSecondaryButton)
             {
                 size.Width = size.Width - (int)(SystemInformation.VerticalScrollBarWidth * zoomFactor * 96f / DPIUtils.CurrentDPI.Width);
             }
             Size sz = base.GetPreferredSize(g, size, appearance, value, zoomFactor);
-            if (mButtons && !TouchMode && appearance.DrawSecondaryButton)
+            if (spinButton && !useTouchEditor && appearance.DrawSecondaryButton)
             {
                 sz.Width = sz.Width + (int)(SystemInformation.VerticalScrollBarWidth * zoomFactor * 96f / DPIUtils.CurrentDPI.Width);
             }
@@ -2128,7 +2128,7 @@ namespace FarPoint.Win.Spread.CellType
         /// unchanged. Otherwise it returns false in every path, but it may still leave a clamped
         /// suggestion in correctedValue when an editor with a formatter exists.
         /// </summary>
-        internal override bool dqmz(object value, out object correctedValue)     
+        internal override bool TryTruncateValue(object value, out object correctedValue)     
         {
             if (IsValid(value))
             {
@@ -2137,14 +2137,14 @@ namespace FarPoint.Win.Spread.CellType
             }
             correctedValue = null;
 
-            if (mEditor != null && mEditor.Formatter != null)
+            if (editor != null && editor.Formatter != null)
             {
                 try
                 {
                     double number;
                     // The value is formatted and read back so it reflects the editor's mask before
                     // it is compared against the limits.
-                    object formatted = mEditor.Formatter.FromFormattedString(mEditor.Formatter.ToFormattedString(value));
+                    object formatted = editor.Formatter.FromFormattedString(editor.Formatter.ToFormattedString(value));
                     if (!double.TryParse(formatted.ToString(), out number))
                     {
                         return false;
@@ -2159,7 +2159,7 @@ namespace FarPoint.Win.Spread.CellType
                     else
                         correctedValue = number;
 
-					formatted = mEditor.Formatter.FromFormattedString(mEditor.Formatter.ToFormattedString(correctedValue));
+					formatted = editor.Formatter.FromFormattedString(editor.Formatter.ToFormattedString(correctedValue));
 
                     double result;
                     if (!double.TryParse(formatted.ToString(), out result))
@@ -2177,7 +2177,7 @@ namespace FarPoint.Win.Spread.CellType
                         // shifted back, so the result has no more digits than the formatter shows.
                         // From the example: 9.999 * 100 = 999.9, truncated to 999, then / 100 =
                         // 9.99.
-                        int decimalPlaces = mEditor.Formatter.RegionSettings.NumberDecimalDigits;
+                        int decimalPlaces = editor.Formatter.RegionSettings.NumberDecimalDigits;
 
                         result = (double)correctedValue;
                         double RoundMidP = Math.Pow(10, Math.Abs(decimalPlaces));

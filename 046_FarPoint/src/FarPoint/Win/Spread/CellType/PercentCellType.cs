@@ -50,10 +50,10 @@ namespace FarPoint.Win.Spread.CellType
         {
             calOkString = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
             calCancelString = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
-            currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
-            this.currentType = EnumeratedType.Percent;
+            formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, numberFmtString);
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+            this.enumeratedType = EnumeratedType.Percent;
             //takes current format into account
             ApplyPositiveFormat();
             ApplyNegativeFormat();
@@ -69,16 +69,16 @@ namespace FarPoint.Win.Spread.CellType
         public PercentCellType(PercentCellType srcCelltype)
         {
             StringTrim = srcCelltype.StringTrim;
-            mnegativeRed = srcCelltype.mnegativeRed;
-            mButton = srcCelltype.mButton;
+            negativeRed = srcCelltype.negativeRed;
+            spinButton = srcCelltype.spinButton;
             TextOrientation = srcCelltype.TextOrientation;
             TextRotationAngle = srcCelltype.TextRotationAngle;
-            mSpinWrap = srcCelltype.mSpinWrap;
-            mspinIntegerIncrement = srcCelltype.mspinIntegerIncrement;
-            mspinDecimalIncrement = srcCelltype.mspinDecimalIncrement;
+            spinWrap = srcCelltype.spinWrap;
+            spinIntegerIncrement = srcCelltype.spinIntegerIncrement;
+            spinDecimalIncrement = srcCelltype.spinDecimalIncrement;
             BackgroundImage = srcCelltype.BackgroundImage;
             AcceptsArrowKeys = srcCelltype.AcceptsArrowKeys;
-            currentType = srcCelltype.currentType;
+            enumeratedType = srcCelltype.enumeratedType;
 
             // clone subEditor if implements ICloneable interface
             if (srcCelltype.subEditor is ICloneable)
@@ -86,17 +86,17 @@ namespace FarPoint.Win.Spread.CellType
                 this.subEditor = (ISubEditor)((ICloneable)srcCelltype.subEditor).Clone();
                 // A cloned subeditor belongs to the source's configuration, so this instance does
                 // not treat it as one it created.
-                this.handleSubEditor = false;
+                this.ownsSubEditor = false;
             }
-            this.isTouchMode = srcCelltype.isTouchMode;
-            this.button = srcCelltype.button;
+            this.useTouchEditor = srcCelltype.useTouchEditor;
+            this.customEditController = srcCelltype.customEditController;
             ReadOnly = srcCelltype.ReadOnly; 
             Static = srcCelltype.Static;
 
             calCancelString = srcCelltype.calCancelString;
             this.calOkString = srcCelltype.calOkString;
             this.NullDisplay = srcCelltype.NullDisplay; 
-            this.defaultHScrollBarPolicy = srcCelltype.defaultHScrollBarPolicy;
+            this.overflowChar = srcCelltype.overflowChar;
             this.AutoCompleteMode = srcCelltype.AutoCompleteMode;
             this.AutoCompleteSource = srcCelltype.AutoCompleteSource;
             this.AutoCompleteCustomSource = srcCelltype.AutoCompleteCustomSource;
@@ -115,16 +115,16 @@ namespace FarPoint.Win.Spread.CellType
             this.leadingZero = srcCelltype.leadingZero;
 
             this.pformat = srcCelltype.pformat;
-            currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.CurrencyNumber, this.numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.DecimalSeparator = decimalChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberGroupSeparator = separatorChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+            formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = decimalChar;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = separatorChar;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
             symbolstr = srcCelltype.symbolstr;
 
-            this.currentType = EnumeratedType.Percent; 
+            this.enumeratedType = EnumeratedType.Percent; 
             //takes current format into account
             ApplyPositiveFormat();
             ApplyNegativeFormat();
@@ -169,13 +169,13 @@ namespace FarPoint.Win.Spread.CellType
                 this.calCancelString = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             }
 
-            currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.CurrencyNumber, this.numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.DecimalSeparator = decimalChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberGroupSeparator = separatorChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+            formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = decimalChar;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = separatorChar;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
 
             // PercentSign is set after the formatter is created, because its setter writes into
             // the formatter's region settings.
@@ -188,7 +188,7 @@ namespace FarPoint.Win.Spread.CellType
 
             // currentType is reassigned and the formats are reapplied last, so the formatter
             // reflects every restored field.
-            this.currentType = EnumeratedType.Percent; 
+            this.enumeratedType = EnumeratedType.Percent; 
             ApplyPositiveFormat();
             ApplyNegativeFormat();
             SetNewFormat();
@@ -232,10 +232,10 @@ namespace FarPoint.Win.Spread.CellType
             }
             // The clone gets its own formatter and its own copy of the region settings, so later
             // format changes do not affect the source.
-            clone.currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, GetNewFormat());
-            if (currentFormatter != null)
+            clone.formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, GetNewFormat());
+            if (formatter != null)
             {
-                clone.currentFormatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)((ICloneable)currentFormatter.RegionSettings).Clone();
+                clone.formatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)((ICloneable)formatter.RegionSettings).Clone();
             }
             clone.SetNewFormat();
             return clone;
@@ -246,7 +246,7 @@ namespace FarPoint.Win.Spread.CellType
         /// [minVal, maxVal] at the precision the editor displays. It needs a live editor with a
         /// formatter, or the result stays null.
         /// </summary>
-        internal override bool CoerceToRange(object value, out object result)
+        internal override bool TryTruncateValue(object value, out object result)
         {
             if (IsValid(value))
             {
@@ -269,10 +269,10 @@ namespace FarPoint.Win.Spread.CellType
                     // first. If the sign is present it is removed and the number is divided by
                     // 100, so "150%" becomes 1.5. Text without the sign is taken as the stored
                     // fraction.
-                    int signIndex = text.IndexOf(currentFormatter.RegionSettings.PercentSign);
+                    int signIndex = text.IndexOf(formatter.RegionSettings.PercentSign);
                     if (signIndex != -1)
                     {
-                        text = text.Remove(signIndex, currentFormatter.RegionSettings.PercentSign.Length);
+                        text = text.Remove(signIndex, formatter.RegionSettings.PercentSign.Length);
                         parsed = double.Parse(text) / 100d;
                     }
                     else
@@ -289,10 +289,10 @@ namespace FarPoint.Win.Spread.CellType
 
                     string formatted = this.editor.Formatter.ToFormattedString(result);
                     double shown;
-                    int shownSignIndex = formatted.IndexOf(currentFormatter.RegionSettings.PercentSign);
+                    int shownSignIndex = formatted.IndexOf(formatter.RegionSettings.PercentSign);
                     if (shownSignIndex != -1)
                     {
-                        formatted = formatted.Remove(shownSignIndex, currentFormatter.RegionSettings.PercentSign.Length);
+                        formatted = formatted.Remove(shownSignIndex, formatter.RegionSettings.PercentSign.Length);
                         shown = double.Parse(formatted) / 100d;
                     }
                     else
@@ -347,9 +347,9 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     // Format turns IgnoreThrowFormatException on, and this block always turns it
                     // back off. The flag is therefore never left set after a coercion attempt.
-                    if (currentFormatter != null && currentFormatter is FarPoint.Win.SuperEdit.MaskFormatter)
+                    if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                     {
-                        ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).IgnoreThrowFormatException = false;
+                        ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = false;
                     }
                 }
             }
@@ -382,9 +382,9 @@ namespace FarPoint.Win.Spread.CellType
         protected void ApplyNegativeFormat()
         {
             int index = (int)this.GetNegativeFormatValue();
-            if (currentFormatter != null)
+            if (formatter != null)
             {
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentNegativePattern = index;
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentNegativePattern = index;
             }
             SetNewFormat();
         }
@@ -439,8 +439,8 @@ namespace FarPoint.Win.Spread.CellType
         protected void ApplyPositiveFormat()
         {
             int index = (int)this.GetPositiveFormatValue();
-            if (currentFormatter != null)
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentPositivePattern = index;
+            if (formatter != null)
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentPositivePattern = index;
             this.SetNewFormat();
         }
 
@@ -503,11 +503,11 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     this.symbolstr = value;
                 }
-                if (currentFormatter == null)
+                if (formatter == null)
                 {
-                    currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
+                    formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentSign = GetPercentSignString();
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentSign = GetPercentSignString();
                 ApplyPositiveFormat();
                 SetNewFormat();
             }
@@ -554,13 +554,13 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.mspinIntegerIncrement;            
+                return this.spinIntegerIncrement;            
             }
             set
             {
-                this.mspinIntegerIncrement = value;
+                this.spinIntegerIncrement = value;
                 if (this.editor != null)
-                    this.editor.IntegerIncrement = this.mspinIntegerIncrement;
+                    this.editor.IntegerIncrement = this.spinIntegerIncrement;
             }
         }
 
@@ -573,13 +573,13 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.mspinDecimalIncrement;
+                return this.spinDecimalIncrement;
             }
             set
             {
-                this.mspinDecimalIncrement = value;
+                this.spinDecimalIncrement = value;
                 if (this.editor != null)
-                    this.editor.DecimalIncrement = this.mspinDecimalIncrement;
+                    this.editor.DecimalIncrement = this.spinDecimalIncrement;
             }
         }
 
@@ -592,13 +592,13 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.mButton;
+                return this.spinButton;
             }
             set
             {
-                this.mButton = value;
+                this.spinButton = value;
                 if (this.editor != null)
-                    this.editor.ButtonStyle = this.mButton ? ButtonStyle.UpDown : ButtonStyle.None;
+                    this.editor.ButtonStyle = this.spinButton ? ButtonStyle.Spin : ButtonStyle.None;
             }
         }
 
@@ -611,13 +611,13 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return this.mSpinWrap;
+                return this.spinWrap;
             }
             set
             {
-                this.mSpinWrap = value;
+                this.spinWrap = value;
                 if (this.editor != null)
-                    editor.ButtonWrap = this.mSpinWrap;
+                    editor.ButtonWrap = this.spinWrap;
             }
         }
 
@@ -666,22 +666,22 @@ namespace FarPoint.Win.Spread.CellType
             string np = GetNewFormat();
             // A freshly created formatter gets numberFmtString and not the composed mask. Only an
             // existing formatter receives the new pattern.
-            if (currentFormatter == null)
+            if (formatter == null)
             {
-                currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
+                formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
             }
             else
             {
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).MaskType = FarPoint.Win.SuperEdit.MaskType.Number;
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).FormatString = np;
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ParseFormatString();
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).MaskType = FarPoint.Win.SuperEdit.MaskType.Percent;
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).FormatString = np;
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ParseFormatString();
             }
 
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
             if (this.editor != null)
             {
-                this.editor.Formatter = currentFormatter;
+                this.editor.Formatter = formatter;
                 // Only a visible editor that holds a non-empty value gets its text re-masked.
                 // While PositiveFormat is changing, percentValue holds the value captured before
                 // the change and is used instead of the editor's value.
@@ -745,11 +745,11 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     this.decimalChar = value;
                 }
-                if (currentFormatter == null)
+                if (formatter == null)
                 {
-                    currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
+                    formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
                 SetNewFormat();
             }
         }
@@ -772,12 +772,12 @@ namespace FarPoint.Win.Spread.CellType
                 if (value >= -1 && value <= 16)
                 {
                     mdecimalPlaces = value;
-                    if (currentFormatter == null)
+                    if (formatter == null)
                     {
-                        currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
+                        formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                     }
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
                     SetNewFormat();
                 }
             }
@@ -794,11 +794,11 @@ namespace FarPoint.Win.Spread.CellType
         { 
             get
             {
-                return mnegativeRed; 
+                return negativeRed; 
             }
             set
             {
-                this.mnegativeRed = value;
+                this.negativeRed = value;
             }
         }
 
@@ -845,13 +845,13 @@ namespace FarPoint.Win.Spread.CellType
                 if (value < AbsoluteMinimum || value > AbsoluteMaximum)
                     throw new ArgumentOutOfRangeException("value", value, SpreadResources.ResourceStrings2.GetString("RalraNo.CellType.ValueOutOfRange"));
                 this.maxVal = value;
-                if (currentFormatter == null)
-                    currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MaximumValue = maxVal;
+                if (formatter == null)
+                    formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
 
                 if (this.editor != null)
                 {
-                    this.editor.Formatter = currentFormatter;
+                    this.editor.Formatter = formatter;
                     if ((this.editor.Value != null) && this.editor.Visible)
                     {
                         if (!(this.editor.Value is string) || this.editor.Value.ToString().Length != 0)
@@ -886,12 +886,12 @@ namespace FarPoint.Win.Spread.CellType
                 if (value < AbsoluteMinimum || value > AbsoluteMaximum)
                     throw new ArgumentOutOfRangeException("value", value, SpreadResources.ResourceStrings2.GetString("RalraNo.CellType.ValueOutOfRange"));
                 this.minVal = value;
-                if (currentFormatter == null)
-                    currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).ManageInput.MinimumValue = minVal;
+                if (formatter == null)
+                    formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
                 if (this.editor != null)
                 {
-                    this.editor.Formatter = currentFormatter;
+                    this.editor.Formatter = formatter;
                     if ((this.editor.Value != null) && this.editor.Visible)
                     {
                         if (!(this.editor.Value is string) || this.editor.Value.ToString().Length != 0)
@@ -940,11 +940,11 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     this.separatorChar = value;
                 }
-                if (currentFormatter == null)
+                if (formatter == null)
                 {
-                    currentFormatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Number, this.numberFmtString);
+                    formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
                 SetNewFormat();
             }
         }
@@ -979,11 +979,11 @@ namespace FarPoint.Win.Spread.CellType
 
             // Only the first occurrence of the percent sign is removed. When a sign was found, the
             // parsed number is divided by 100, so "25%" gives 0.25 and "25" gives 25.
-            int symbolIndex = s.IndexOf(currentFormatter.RegionSettings.PercentSign);
+            int symbolIndex = s.IndexOf(formatter.RegionSettings.PercentSign);
 
             if (symbolIndex != -1)
             {
-                s = s.Remove(symbolIndex, currentFormatter.RegionSettings.PercentSign.Length);
+                s = s.Remove(symbolIndex, formatter.RegionSettings.PercentSign.Length);
             }
             // The current culture is cloned so that the custom decimal separator can be applied
             // without changing the shared culture settings.
@@ -1023,17 +1023,17 @@ namespace FarPoint.Win.Spread.CellType
             {
                 // The formatter is told to suppress format exceptions only for the duration of the
                 // base Format call. The finally block resets the flag.
-                if (currentFormatter != null && currentFormatter is FarPoint.Win.SuperEdit.MaskFormatter)
+                if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                 {
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).IgnoreThrowFormatException = true;
+                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = true;
                 }
                 return base.Format(obj);
             }
             finally
             {
-                if (currentFormatter != null && currentFormatter is FarPoint.Win.SuperEdit.MaskFormatter)
+                if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                 {
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)currentFormatter).IgnoreThrowFormatException = false;
+                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = false;
                 }
             }
         }
@@ -1050,8 +1050,8 @@ namespace FarPoint.Win.Spread.CellType
             // the appearance, and otherwise the calculator is used with the stored captions.
             if (this.subEditor == null && this.EnableSubEditor)
             {
-                this.handleSubEditor = true;
-                if (isTouchMode)
+                this.ownsSubEditor = true;
+                if (useTouchEditor)
                 {
                     this.subEditor = new NumericSubEditor(appearance.VisualStyles);
                     ((NumericSubEditor)this.subEditor).TouchDropDownScale = appearance.TouchDropDownScale == 0.0f ? 1.0f : appearance.TouchDropDownScale;
@@ -1061,7 +1061,7 @@ namespace FarPoint.Win.Spread.CellType
                     this.subEditor = new CalculatorForm(this.calOkString, this.calCancelString, appearance.VisualStyles);
                 }
 
-                if (isTouchMode)
+                if (useTouchEditor)
                 {
                     Control c = this.subEditor.GetSubEditorControl();
                     if (c != null)
@@ -1074,14 +1074,14 @@ namespace FarPoint.Win.Spread.CellType
         {
             // The spin button's width is taken away before measuring, then added back. Height
             // grows to at least the arrow height, with sizes adjusted for zoom and DPI.
-            if ((this.mButton && !isTouchMode) && (appearance.DrawSecondaryButton))
+            if ((this.spinButton && !useTouchEditor) && (appearance.DrawSecondaryButton))
             {
                 size.Width -= (int)(System.Windows.Forms.SystemInformation.VerticalScrollBarWidth * zoomFactor * 96f / DPIUtils.CurrentDPI.Width);
             }
 
             Size retSize = base.GetPreferredSize(g, size, appearance, value, zoomFactor);
 
-            if ((this.mButton && !isTouchMode) && (appearance.DrawSecondaryButton))
+            if ((this.spinButton && !useTouchEditor) && (appearance.DrawSecondaryButton))
             {
                 retSize.Width += (int)(System.Windows.Forms.SystemInformation.VerticalScrollBarWidth * zoomFactor * 96f / DPIUtils.CurrentDPI.Width);
                 retSize.Height = (int)Math.Max(System.Windows.Forms.SystemInformation.VerticalScrollBarArrowHeight * zoomFactor * 96f / DPIUtils.CurrentDPI.Height,
@@ -1149,7 +1149,7 @@ namespace FarPoint.Win.Spread.CellType
             if (!IsValid(value))
             {
                 object fixedValue = null;
-                if (!CoerceToRange(value, out fixedValue))
+                if (!TryTruncateValue(value, out fixedValue))
                     value = fixedValue;
             }
             // CurrentValue keeps the value before numeric conversion. GetEditorValue returns it
@@ -1213,14 +1213,14 @@ namespace FarPoint.Win.Spread.CellType
             Serializer.SerializeEnum(leadingZero, "LeadingZero", w);
             w.WriteElementString("MaximumValue", maxVal.ToString(CultureInfo.InvariantCulture));
             w.WriteElementString("MinimumValue", this.minVal.ToString(CultureInfo.InvariantCulture));
-            w.WriteElementString("NegativeRed", this.mnegativeRed.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("NegativeRed", this.negativeRed.ToString(CultureInfo.InvariantCulture));
             if ((separatorChar != null) && (separatorChar.Length > 0))
                 Serializer.SerializeString(separatorChar, "Separator", w);
             w.WriteElementString("ShowSeparator", mshowSeparator.ToString(CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinButton", this.mButton.ToString(CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinIntegerIncrement", this.mspinIntegerIncrement.ToString(CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinDecimalIncrement", this.mspinDecimalIncrement.ToString(CultureInfo.InvariantCulture));
-            w.WriteElementString("SpinWrap", this.mSpinWrap.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinButton", this.spinButton.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinIntegerIncrement", this.spinIntegerIncrement.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinDecimalIncrement", this.spinDecimalIncrement.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("SpinWrap", this.spinWrap.ToString(CultureInfo.InvariantCulture));
             Serializer.SerializeEnum(pformat, "PositiveFormat", w);
             Serializer.SerializeEnum(nformat, "NegativeFormat", w);
             if ((symbolstr != null) && (symbolstr.Length > 0))

@@ -5,6 +5,7 @@ namespace FarPoint.Win.Spread.CellType
     using System.Data;
     using System.Resources;
     using System.Windows.Forms;
+    using Appearance = FarPoint.Win.Spread.Appearance;
     using System.Windows.Forms.Design;
     using System.Xml;
     using System.Runtime.Serialization;
@@ -238,17 +239,17 @@ namespace FarPoint.Win.Spread.CellType
         [ResourceConsumption(ResourceScope.Machine, ResourceScope.Machine)]
         public override void SetEditorValue(object value)
         {
-			if (base.editorControl == null)
+			if (base.editor == null)
 			{
 				return;
 			}
 
             if (value == null || value == DBNull.Value)
             {
-                ((Control)base.editorControl).Text = null;
+                ((Control)base.editor).Text = null;
             }
 
-			((Control)base.editorControl).Text = (string)this.Format(value);
+			((Control)base.editor).Text = (string)this.Format(value);
 		}
 		#endregion
 

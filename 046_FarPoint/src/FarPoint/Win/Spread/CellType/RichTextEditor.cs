@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread.CellType
         /// Does nothing before the handle exists, so the input scope set here is lost if the handle
         /// is created later.
         /// </summary>
-        void IInputScopeSupport.InputScope(FarPoint.Win.Spread.InputScopeNameValue a)
+        void IInputScopeSupport.InputScope(FarPoint.Win.InputScopeNameValue a)
         {
             if (IsHandleCreated)
                 NativeMethods2.SetInputScope(Handle, a);

@@ -114,8 +114,8 @@ namespace GrapeCity.CalcEngine
             Add("HLOOKUP", 3, 4, R, a => Lookup(a, false));
             Add("INDEX", 2, 3, R, a => Index(a));
             Add("MATCH", 2, 3, R, a => Match(a));
-            Add("ROW", 0, 1, R, a => (double)((a.Count == 0 ? a.EvaluationContext.Row : a.Reference(0).Row) + 1));
-            Add("COLUMN", 0, 1, R, a => (double)((a.Count == 0 ? a.EvaluationContext.Column : a.Reference(0).Column) + 1));
+            Add("ROW", 0, 1, R, a => (double)((a.Count == 0 ? a.EvaluationContext.ContextRow : a.Reference(0).Row) + 1));
+            Add("COLUMN", 0, 1, R, a => (double)((a.Count == 0 ? a.EvaluationContext.ContextColumn : a.Reference(0).Column) + 1));
             Add("ROWS", 1, 1, R, a => (double)a.Table(0).GetLength(0));
             Add("COLUMNS", 1, 1, R, a => (double)a.Table(0).GetLength(1));
 

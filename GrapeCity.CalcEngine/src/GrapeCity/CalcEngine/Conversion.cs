@@ -10,6 +10,13 @@ namespace GrapeCity.CalcEngine
     {
         internal static CultureInfo Culture => FormulaEngine.CurrentCulture;
 
+        /// <summary>The date of an OLE automation number (the smallest date when out of range).</summary>
+        internal static DateTime FromOADate(double d)
+        {
+            if (double.IsNaN(d) || d < -657434 || d > 2958465.99999999) return DateTime.MinValue;
+            return DateTime.FromOADate(d);
+        }
+
         internal static string ToText(object v)
         {
             switch (v)

@@ -6,17 +6,29 @@ namespace GrapeCity.CalcEngine
         internal EvaluationContext(FormulaEngine engine, IReferenceSource source, int row, int column)
         {
             FormulaEngine = engine;
-            Source = source;
-            Row = row;
-            Column = column;
+            ReferenceSource = source;
+            ContextRow = row;
+            ContextColumn = column;
         }
 
-        public IReferenceSource Source { get; }
+        public IReferenceSource ReferenceSource { get; private set; }
 
-        public int Row { get; }
+        public int ContextRow { get; private set; }
 
-        public int Column { get; }
+        public int ContextColumn { get; private set; }
 
         public FormulaEngine FormulaEngine { get; }
+
+        public CalcError Error { get; set; }
+
+        public void EnterContext(IReferenceSource source, int row, int column)
+        {
+            ReferenceSource = source;
+            ContextRow = row;
+            ContextColumn = column;
+            Error = CalcError.None;
+        }
+
+        public void Evaluate(Expression expression, IValue value) => FormulaEngine.EvaluateInto(expression, this, value);
     }
 }

@@ -78,6 +78,25 @@ namespace GrapeCity.CalcEngine
             contextColumn = column;
         }
 
+        private readonly Stack<Tuple<IReferenceSource, int, int, bool>> contexts = new Stack<Tuple<IReferenceSource, int, int, bool>>();
+
+        /// <summary>Enters a cell's context until <see cref="ExitContext"/> (contexts nest); R1C1 formulas in it when <paramref name="r1c1"/>.</summary>
+        public void EnterContext(IReferenceSource source, int row, int column, bool r1c1)
+        {
+            contexts.Push(Tuple.Create(contextSource, contextRow, contextColumn, IsA1Reference));
+            EnterContext(source, row, column);
+            if (r1c1) IsA1Reference = false;
+        }
+
+        /// <summary>Goes back to the context before the last <see cref="EnterContext(IReferenceSource, int, int, bool)"/>.</summary>
+        public void ExitContext()
+        {
+            if (contexts.Count == 0) return;
+            var previous = contexts.Pop();
+            EnterContext(previous.Item1, previous.Item2, previous.Item3);
+            IsA1Reference = previous.Item4;
+        }
+
         public Expression Parse(string formula) => Parse(formula, contextSource, contextRow, contextColumn);
 
         /// <summary>Parses formula text written for the cell (row, column); throws FormatException on bad syntax.</summary>
@@ -110,13 +129,25 @@ namespace GrapeCity.CalcEngine
         /// Evaluates an expression owned by the cell (row, column) of <paramref name="source"/>. The result is null,
         /// a double, a string, a bool, a <see cref="CalcError"/> or, for array results, object[,].
         /// </summary>
-        public object Evaluate(Expression expression, IReferenceSource source, int row, int column)
+        public object Evaluate(Expression expression, IReferenceSource source, int row, int column) => Evaluate(expression, source, row, column, false);
+
+        /// <summary>As <see cref="Evaluate(Expression, IReferenceSource, int, int)"/>; a reference result stays a reference when <paramref name="keepReference"/>.</summary>
+        public object Evaluate(Expression expression, IReferenceSource source, int row, int column, bool keepReference)
         {
             var ctx = new EvaluationContext(this, source, row, column);
             object v = Eval(expression, ctx);
-            if (v is RangeReference r)
+            if (v is RangeReference r && !keepReference)
                 v = Dereference(ctx, r);
             return v;
+        }
+
+        /// <summary>Evaluates an expression for a context's cell into a value slot (a reference stays a reference).</summary>
+        internal void EvaluateInto(Expression expression, IEvaluationContext ctx, IValue value)
+        {
+            object v = Eval(expression, ctx);
+            if (v is CalcError e) ctx.Error = e;
+            if (v is RangeReference r) value.SetReference(ctx, r, r.Source ?? ctx.ReferenceSource);
+            else value.SetValue(v);
         }
 
         internal object Eval(Expression e, IEvaluationContext ctx)
@@ -132,9 +163,9 @@ namespace GrapeCity.CalcEngine
                 case NameExpression n:
                     {
                         IReferenceSource nameSource = null;
-                        var def = ctx.Source?.FindName(n.Name, out nameSource);
+                        var def = ctx.ReferenceSource?.FindName(n.Name, out nameSource);
                         if (def == null) return CalcError.Name;
-                        return Eval(def, new EvaluationContext(this, nameSource ?? ctx.Source, ctx.Row, ctx.Column));
+                        return Eval(def, new EvaluationContext(this, nameSource ?? ctx.ReferenceSource, ctx.ContextRow, ctx.ContextColumn));
                     }
                 case FunctionExpression f:
                     {
@@ -159,21 +190,21 @@ namespace GrapeCity.CalcEngine
                 var ex = argExprs[i];
                 values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, ctx));
             }
-            var result = new CellValue();
+            IValue result = new CellValue();
             function.Invoke(new Arguments(values, ctx), result);
-            return result.BasicValue;
+            return ((CellValue)result).BasicValue;
         }
 
         private object ResolveReference(ReferenceExpression re, IEvaluationContext ctx)
         {
             if (re.Reference.IsError) return CalcError.Reference;
-            var source = re.Reference.Source ?? ctx.Source;
+            var source = re.Reference.Source ?? ctx.ReferenceSource;
             if (re.SheetName != null)
             {
-                source = ctx.Source?.FindSource(re.SheetName);
+                source = ctx.ReferenceSource?.FindSource(re.SheetName);
                 if (source == null) return CalcError.Reference;
             }
-            var abs = re.Reference.GetAbsoluteReference(ctx.Row, ctx.Column).WithSource(source);
+            var abs = re.Reference.GetAbsoluteReference(ctx.ContextRow, ctx.ContextColumn).WithSource(source);
             if (source != null && (abs.Row2 >= source.RowCount || abs.Column2 >= source.ColumnCount || (abs.Row < 0 && abs.Row != -1) || (abs.Column < 0 && abs.Column != -1)))
                 return CalcError.Reference;
             if (abs.Row < -1 || abs.Column < -1)
@@ -243,26 +274,26 @@ namespace GrapeCity.CalcEngine
         /// </summary>
         internal static object Dereference(IEvaluationContext ctx, RangeReference r)
         {
-            var source = r.Source ?? ctx?.Source;
+            var source = r.Source ?? ctx?.ReferenceSource;
             if (source == null) return CalcError.Reference;
             if (r.IsError) return CalcError.Reference;
             int row = r.Row, col = r.Column;
             if (r.Row != r.Row2 || r.Row == -1)
             {
-                if (ctx == null || r.Column != r.Column2 || (r.Row != -1 && (ctx.Row < r.Row || ctx.Row > r.Row2))) return CalcError.Value;
-                row = ctx.Row;
+                if (ctx == null || r.Column != r.Column2 || (r.Row != -1 && (ctx.ContextRow < r.Row || ctx.ContextRow > r.Row2))) return CalcError.Value;
+                row = ctx.ContextRow;
             }
             if (r.Column != r.Column2 || r.Column == -1)
             {
-                if (ctx == null || (r.Column != -1 && (ctx.Column < r.Column || ctx.Column > r.Column2))) return CalcError.Value;
-                col = ctx.Column;
+                if (ctx == null || (r.Column != -1 && (ctx.ContextColumn < r.Column || ctx.ContextColumn > r.Column2))) return CalcError.Value;
+                col = ctx.ContextColumn;
             }
             return CellValue.Normalize(source.GetCellValue(row, col));
         }
 
         internal static void Bounds(IEvaluationContext ctx, RangeReference r, out IReferenceSource source, out int r1, out int c1, out int r2, out int c2)
         {
-            source = r.Source ?? ctx?.Source;
+            source = r.Source ?? ctx?.ReferenceSource;
             r1 = r.Row; c1 = r.Column; r2 = r.Row2; c2 = r.Column2;
             if (source == null) { r1 = c1 = 0; r2 = c2 = -1; return; }
             if (r1 == -1 || c1 == -1)

@@ -1,9 +1,7 @@
 namespace GrapeCity.CalcEngine
 {
-    /// <summary>An object that stands in a cell for a value.</summary>
-    public interface ICellValue
+    /// <summary>An object a cell can hold as its value and read as a primitive value (a rich value's display value).</summary>
+    public interface ICellValue : IReadonlyPrimitiveValue
     {
-        /// <summary>The value a cell stores for this object.</summary>
-        object CellValue { get; }
     }
 }

@@ -1,16 +1,26 @@
 namespace GrapeCity.CalcEngine
 {
     /// <summary>
-    /// Where a formula is being evaluated: its sheet and cell, and the engine evaluating it.
+    /// Where a formula is being evaluated: its sheet and cell (which <see cref="EnterContext"/> moves), the engine
+    /// evaluating it, and the error a function reported.
     /// </summary>
     public interface IEvaluationContext
     {
-        IReferenceSource Source { get; }
+        IReferenceSource ReferenceSource { get; }
 
-        int Row { get; }
+        int ContextRow { get; }
 
-        int Column { get; }
+        int ContextColumn { get; }
 
         FormulaEngine FormulaEngine { get; }
+
+        /// <summary>The error a function reported while evaluating (None when none).</summary>
+        CalcError Error { get; set; }
+
+        /// <summary>Moves the context to a cell (and sheet).</summary>
+        void EnterContext(IReferenceSource source, int row, int column);
+
+        /// <summary>Evaluates an expression for the context's cell into <paramref name="value"/>.</summary>
+        void Evaluate(Expression expression, IValue value);
     }
 }

@@ -1,11 +1,13 @@
+using System;
+
 namespace GrapeCity.CalcEngine
 {
     /// <summary>
     /// Reads a value as one of the primitive kinds, converting when asked (coerce = true) as a worksheet would.
     /// </summary>
-    public interface IReadonlyPrimitiveValue : IValue
+    public interface IReadonlyPrimitiveValue
     {
-        PrimitiveValueType PrimitiveValueType { get; }
+        PrimitiveValueType ValueType { get; }
 
         object GetObject(IEvaluationContext context, bool coerce);
 
@@ -16,5 +18,9 @@ namespace GrapeCity.CalcEngine
         bool GetLogical(IEvaluationContext context, bool coerce);
 
         CalcError GetError(IEvaluationContext context);
+
+        DateTime GetDate(IEvaluationContext context, bool coerce);
+
+        TimeSpan GetTime(IEvaluationContext context, bool coerce);
     }
 }

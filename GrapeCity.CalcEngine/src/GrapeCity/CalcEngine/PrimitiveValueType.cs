@@ -1,16 +1,16 @@
 namespace GrapeCity.CalcEngine
 {
     /// <summary>
-    /// The kind of a single (non-reference) value.
+    /// The kind of a single (non-reference) value; the three numeric kinds (number, date, time) come together.
     /// </summary>
     public enum PrimitiveValueType
     {
         Empty = 0,
         Number = 1,
-        Text = 2,
-        Logical = 3,
-        Error = 4,
-        Date = 5,
-        Time = 6,
+        Date = 2,
+        Time = 3,
+        Text = 4,
+        Logical = 5,
+        Error = 6,
     }
 }

@@ -124,7 +124,7 @@ namespace GrapeCity.Spreadsheet.UI
             if (sheet == null || (sheet.IsProtected && sheet.ContainsLockedCell(row, column, 1, 1)))
                 return null;
             var commands = new List<Command>();
-            object content = !string.IsNullOrEmpty(formula) ? formula : value?.BasicValue;
+            object content = !string.IsNullOrEmpty(formula) ? formula : value.IsValid() ? value.Box() : null;
             if (autoExpandTable && content != null)
             {
                 foreach (Table t in AllTables(sheet))

@@ -4,7 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 using FarPoint.CalcEngine;
 
 /// <summary> 

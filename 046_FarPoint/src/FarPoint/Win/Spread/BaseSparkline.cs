@@ -26,6 +26,15 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
+        /// Creates a sparkline drawn in the cell (row, column).
+        /// </summary>
+        protected BaseSparkline(int row, int column)
+        {
+            this.row = row;
+            this.column = column;
+        }
+
+        /// <summary>
         /// Gets or sets the row of the cell the sparkline is drawn in.
         /// </summary>
         public virtual int Row

@@ -10,7 +10,8 @@ using System.Runtime.Serialization;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.Spreadsheet;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
+using static FarPoint.Win.Spread.Model.Parser;
 
 namespace FarPoint.Win.Spread
 {

@@ -23,7 +23,7 @@ namespace FarPoint.Win.Spread
 	public class ExcelSparkline : BaseSparkline, ISheetCellRangeSupport, IDisposable
 	{
 		internal SparklineStorage storage;
-		internal Sparkline sparkline;
+		internal GrapeCity.Spreadsheet.Sparkline sparkline;
 		bool _referenceError = false;
 		string _formula;
 		[NonSerialized]
@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread
 
 		internal ExcelSparkline(
 			SparklineStorage group,
-			Sparkline sparkline)
+			GrapeCity.Spreadsheet.Sparkline sparkline)
 		{
 			storage = group;
 			this.sparkline = sparkline;
@@ -129,8 +129,8 @@ namespace FarPoint.Win.Spread
 
 			// Both ends of the range get the same relation. Relative row and relative column give
 			// Relative, fixed row and fixed column give Absolute, and the mixed cases give
-			// AbsoluteColumn or AbsoluteRow.
-			CellRelation rowRelation = relativeRow ? (relativeColumn ? CellRelation.Relative : CellRelation.AbsoluteColumn) : (relativeColumn ? CellRelation.AbsoluteRow : CellRelation.Absolute);
+			// RowRelative (fixed column) or ColumnRelative (fixed row).
+			CellRelation rowRelation = relativeRow ? (relativeColumn ? CellRelation.Relative : CellRelation.RowRelative) : (relativeColumn ? CellRelation.ColumnRelative : CellRelation.Absolute);
 			RangeReference rng = new RangeReference(cellRange.Row, cellRange.Column, rowRelation, cellRange.Row2, cellRange.Column2, rowRelation);
 			if (sheetView.ReferenceStyle == ReferenceStyle.A1)
 			{
@@ -143,10 +143,10 @@ namespace FarPoint.Win.Spread
 				// relative.
 				switch (rowRelation)
 				{
-					case CellRelation.AbsoluteRow:
+					case CellRelation.ColumnRelative:
 						rng = rng.ToRelative(0, -column);
 						break;
-					case CellRelation.AbsoluteColumn:
+					case CellRelation.RowRelative:
 						rng = rng.ToRelative(-row, 0);
 						break;
 					case CellRelation.Relative:
@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread
 				return this.MemberwiseClone();
 			}
 
-			Sparkline clone = sparkline.Clone();
+			GrapeCity.Spreadsheet.Sparkline clone = sparkline.Clone();
 			ExcelSparkline ret = new ExcelSparkline(null, clone);
 			ret.Formula = this.Formula;
 			clone.Tag = ret;
@@ -225,7 +225,7 @@ namespace FarPoint.Win.Spread
 			else
 			{
 				string formula = this.Formula;
-				Sparkline clone = sparkline.Clone();
+				GrapeCity.Spreadsheet.Sparkline clone = sparkline.Clone();
 				ExcelSparkline ret = new ExcelSparkline(null, clone);
 				if (row != this.Row || column != this.Column)
 				{

@@ -15,7 +15,7 @@ using System.Security.Principal;
 using Microsoft.Win32;
 using FarPoint.Win;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 using GrapeCity.Spreadsheet;
 
 namespace FarPoint.Win.Spread

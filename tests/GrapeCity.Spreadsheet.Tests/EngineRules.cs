@@ -117,7 +117,7 @@ namespace GrapeCity.Spreadsheet.Tests
         [Fact]
         public void ReferenceTextRoundTrips()
         {
-            RangeReference r = null;
+            var r = default(RangeReference);
             Assert.True(FormulaEngine.TryParseA1Reference("$B$2:C10", 0, 0, ref r));
             Assert.Equal("$B$2:C10", FormulaEngine.UnparseA1Reference(r));
             Assert.True(FormulaEngine.TryParseR1C1Reference("R2C2:R10C3", ref r));

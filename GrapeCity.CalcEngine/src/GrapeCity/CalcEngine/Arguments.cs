@@ -26,7 +26,7 @@ namespace GrapeCity.CalcEngine
 
         internal bool IsMissing(int i) => i >= values.Length || values[i].BasicValue == null && !(values[i].BasicValue is RangeReference);
 
-        internal RangeReference Reference(int i) => values[i].BasicValue as RangeReference ?? throw new CalcException(CalcError.Value);
+        internal RangeReference Reference(int i) => values[i].BasicValue is RangeReference r ? r : throw new CalcException(CalcError.Value);
 
         /// <summary>The single value of argument i; an error value stops the function with that error.</summary>
         internal object Scalar(int i)

@@ -27,9 +27,27 @@ namespace GrapeCity.CalcEngine
 
         public int Column { get; }
 
-        public CellRelation Relation { get; }
+        public CellRelation Relation { get; private set; }
 
         public bool IsEmpty() => !valid;
+
+        /// <summary>Steps the "$" marks on as F4 does ($A$1, A$1, $A1, A1, then $A$1) and returns the relation set.</summary>
+        public CellRelation SwitchReferenceType()
+        {
+            Relation = NextRelation(Relation);
+            return Relation;
+        }
+
+        internal static CellRelation NextRelation(CellRelation relation)
+        {
+            switch (relation)
+            {
+                case CellRelation.Absolute: return CellRelation.ColumnRelative;
+                case CellRelation.ColumnRelative: return CellRelation.RowRelative;
+                case CellRelation.RowRelative: return CellRelation.Relative;
+                default: return CellRelation.Absolute;
+            }
+        }
 
         /// <summary>This cell with the parts <paramref name="relation"/> names made relative to (baseRow, baseColumn).</summary>
         public CellReference ToRelative(int baseRow, int baseColumn)

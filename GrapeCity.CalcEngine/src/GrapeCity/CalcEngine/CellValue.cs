@@ -257,15 +257,15 @@ namespace GrapeCity.CalcEngine
 
         public RangeReference GetReference(IEvaluationContext context, int index)
         {
-            if (value is RangeReference r) return index == 0 ? r : null;
-            if (value is RangeReference[] rs) return index >= 0 && index < rs.Length ? rs[index] : null;
-            return null;
+            if (value is RangeReference r) return index == 0 ? r : RangeReference.Empty;
+            if (value is RangeReference[] rs) return index >= 0 && index < rs.Length ? rs[index] : RangeReference.Empty;
+            return RangeReference.Empty;
         }
 
         public IReferenceSource GetReferenceSource(IEvaluationContext context)
         {
             var first = GetReference(context, 0);
-            return first?.Source ?? context?.ReferenceSource;
+            return first.Source ?? context?.ReferenceSource;
         }
 
         public IReferenceSource GetReferenceSource2(IEvaluationContext context) => source2 ?? GetReferenceSource(context);

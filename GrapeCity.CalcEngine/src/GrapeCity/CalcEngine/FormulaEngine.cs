@@ -334,7 +334,7 @@ namespace GrapeCity.CalcEngine
         /// </summary>
         public static string UnparseA1Reference(RangeReference reference, IReferenceSource source, IReferenceSource otherSource)
         {
-            if (reference == null) return string.Empty;
+            if (reference.IsEmpty()) return string.Empty;
             string text = reference.IsError ? "#REF!" : A1Text(reference, 0, 0);
             return Prefix(reference.Source ?? source, otherSource) + text;
         }
@@ -343,7 +343,7 @@ namespace GrapeCity.CalcEngine
 
         public static string UnparseR1C1Reference(RangeReference reference, IReferenceSource source, IReferenceSource otherSource)
         {
-            if (reference == null) return string.Empty;
+            if (reference.IsEmpty()) return string.Empty;
             string text = reference.IsError ? "#REF!" : R1C1Text(reference);
             return Prefix(reference.Source ?? source, otherSource) + text;
         }

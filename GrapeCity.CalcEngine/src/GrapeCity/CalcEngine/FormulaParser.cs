@@ -304,10 +304,10 @@ namespace GrapeCity.CalcEngine
                 pos = save;
                 return null;
             }
-            return new ReferenceExpression(r, sheet);
+            return new ReferenceExpression(r.Value, sheet);
         }
 
-        private RangeReference ReadA1Range()
+        private RangeReference? ReadA1Range()
         {
             int save = pos;
             if (ReadA1Cell(out int r1, out int c1, out CellRelation rel1))
@@ -393,7 +393,7 @@ namespace GrapeCity.CalcEngine
             return true;
         }
 
-        private RangeReference ReadR1C1Range()
+        private RangeReference? ReadR1C1Range()
         {
             int save = pos;
             if (!ReadR1C1Cell(out int r1, out int c1, out CellRelation rel1))

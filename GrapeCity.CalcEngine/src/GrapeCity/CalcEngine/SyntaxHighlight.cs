@@ -92,7 +92,7 @@ namespace GrapeCity.CalcEngine
                     while (j < f.Length && (char.IsLetterOrDigit(f[j]) || f[j] == '$' || f[j] == '_' || f[j] == '.' || f[j] == '!' || f[j] == ':' || f[j] == '\'')) j++;
                     string word = f.Substring(i, j - i);
                     var entry = new SyntaxHighlightEntry { CharIndex = i, CharLength = j - i };
-                    RangeReference r = null;
+                    RangeReference r = default(RangeReference);
                     if (j < f.Length && f[j] == '(') entry.Function = engine.GetFunction(word);
                     else if (FormulaEngine.TryParseA1Reference(word.Substring(word.LastIndexOf('!') + 1), row, column, ref r))
                     {

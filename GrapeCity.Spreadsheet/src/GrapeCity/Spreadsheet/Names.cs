@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet
             if (!(char.IsLetter(name[0]) || name[0] == '_' || name[0] == '\\')) return false;
             foreach (char c in name)
                 if (!(char.IsLetterOrDigit(c) || c == '_' || c == '.' || c == '\\')) return false;
-            RangeReference r = null;
+            RangeReference r = default(RangeReference);
             if (FormulaEngine.TryParseA1Reference(name, 0, 0, ref r) || FormulaEngine.TryParseR1C1Reference(name, ref r)) return false;
             return !string.Equals(name, "TRUE", StringComparison.OrdinalIgnoreCase) && !string.Equals(name, "FALSE", StringComparison.OrdinalIgnoreCase);
         }

@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                RangeReference r = null;
+                RangeReference r = default(RangeReference);
                 string text = address?.Trim() ?? string.Empty;
                 if (!FormulaEngine.TryParseA1Reference(text, 0, 0, ref r))
                     throw new ArgumentException("Not a cell address: " + address, nameof(address));

@@ -433,10 +433,10 @@ namespace GrapeCity.Spreadsheet.UI
                 if (target == null) return WorksheetReference.Empty;
                 address = text.Substring(bang + 1);
             }
-            RangeReference r = null;
+            RangeReference r = default(RangeReference);
             bool useA1 = a1 ?? ws.Workbook.FormulaEngine.IsA1Reference;
             bool ok = useA1 ? FormulaEngine.TryParseA1Reference(address, row, column, ref r) : FormulaEngine.TryParseR1C1Reference(address, ref r);
-            if (!ok || r == null) return WorksheetReference.Empty;
+            if (!ok || r.IsEmpty()) return WorksheetReference.Empty;
             return new WorksheetReference(target, ToBlock(target, r.GetAbsoluteReference(row, column)));
         }
 

@@ -7,7 +7,7 @@ using FarPoint.Win.Spread.Model;
 /// Static helpers that edit lists of CellRange in place or return new lists. Several of them return
 /// null rather than an empty list.
 /// </summary>
-internal class CellRangeListOps
+internal class CellRangeConverter2
 {
 	/// <summary>
 	/// Shifts or grows ranges for an insert of count columns at column. Returns true if any range

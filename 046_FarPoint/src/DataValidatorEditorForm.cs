@@ -45,7 +45,7 @@ internal class DataValidatorEditorForm : CollectionEditorForm<BaseDataValidator>
         }
         if (handCount == 1 && firstValInfo != null)
         {
-            CellRange[] rangs = CellRangeConverter2.ToCellRanges(firstValInfo.GetRangeRefs());
+            CellRange[] rangs = CellRangeConverter2.ToCellRangeArray(firstValInfo.GetRangeRefs());
             bool overlapsPartially = false;
             foreach (CellRange valRang in rangs)
             {

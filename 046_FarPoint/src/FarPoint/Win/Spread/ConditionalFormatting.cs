@@ -983,8 +983,8 @@ namespace FarPoint.Win.Spread
             List<Range> currentRanges = new List<Range>();
             for (int i = 0, count = references.Length; i < count; i++)
                 currentRanges.Add(new Range(references[i]));
-            CellRangeConverter2.ApplyRangeChanges(currentRanges, sourceRanges, targetRanges);
-            CellRangeConverter2.PrepareRanges(currentRanges, false);
+            CellRangeConverter2.ReplaceRanges(currentRanges, sourceRanges, targetRanges);
+            CellRangeConverter2.MergeAdjacentRanges(currentRanges, false);
             this.ApplyRanges(currentRanges);
         }
 
@@ -997,11 +997,11 @@ namespace FarPoint.Win.Spread
             // otherwise empty ranges are dropped and the result is always false.
             if (needToKeepEmptyItem)
             {
-                result = CellRangeConverter2.PrepareRanges(rangesCopy, false);
+                result = CellRangeConverter2.MergeAdjacentRanges(rangesCopy, false);
             }
             else
             {
-                CellRangeConverter2.EliminateEmptyRanges(rangesCopy);
+                CellRangeConverter2.RemoveInvalidRanges(rangesCopy);
                 result = false;
             }
             // The ranges are sorted by column, then row, then column count, then row count, so
@@ -1460,7 +1460,7 @@ namespace FarPoint.Win.Spread
             // Overlapping ranges are merged before comparing, so counts are compared after
             // normalization; the comparison relies on the stored ranges already being sorted by
             // rangesComparison.
-            CellRangeConverter2.EliminateOverlapped(tmpRanges);
+            CellRangeConverter2.RemoveContainedRanges(tmpRanges);
             var hasEmptyRange = tmpRanges.Count;
             if (count != tmpRanges.Count)
                 return false;
@@ -1553,7 +1553,7 @@ namespace FarPoint.Win.Spread
             public static List<RowSpan> FromRanges(List<Range> takenRanges, SheetView sheetView)
             {
                 List<RowSpan> spans = new List<RowSpan>(takenRanges.Count);
-                List<Range> emptiedRanges = CellRangeConverter2.CalcSingleEmptiedRanges(takenRanges, new Range(0, 0, sheetView.RowCount, sheetView.ColumnCount));
+                List<Range> emptiedRanges = CellRangeConverter2.IntersectRangeList(takenRanges, new Range(0, 0, sheetView.RowCount, sheetView.ColumnCount));
                 if (emptiedRanges != null)
                 {
                     foreach (var emptiedRange in emptiedRanges)

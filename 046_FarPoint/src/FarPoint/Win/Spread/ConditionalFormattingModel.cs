@@ -335,9 +335,9 @@ namespace FarPoint.Win.Spread
             if (ignoreOldRange)
             {
                 // Remove old Intersections
-                exceptOld = global::CellRangeConverter2.m_f(conditionalFormatting.RangesInternal, cellRange1);
-                global::CellRangeConverter2.m_h(exceptOld, changedPosition, orientation);
-                exceptOld = global::CellRangeConverter2.m_f(exceptOld, cellRange2);
+                exceptOld = global::CellRangeConverter2.IntersectRangeList(conditionalFormatting.RangesInternal, cellRange1);
+                global::CellRangeConverter2.OffsetRanges(exceptOld, changedPosition, orientation);
+                exceptOld = global::CellRangeConverter2.IntersectRangeList(exceptOld, cellRange2);
             }
 
             // A clone is made only when the split is not forced and the old area is ignored. On
@@ -428,8 +428,8 @@ namespace FarPoint.Win.Spread
                 // The item is taken out of the model and added back with its new ranges, so the
                 // range index never holds stale areas. usePriority true keeps the existing rule
                 // priorities.
-                var oldFiltered = global::CellRangeConverter2.m_o(conditionalFormatting.RangesInternal);
-                global::CellRangeConverter2.m_g(oldFiltered, afterRemoved, afterAdded);
+                var oldFiltered = global::CellRangeConverter2.CloneRanges(conditionalFormatting.RangesInternal);
+                global::CellRangeConverter2.ReplaceRanges(oldFiltered, afterRemoved, afterAdded);
 
                 if (null == oldFiltered || oldFiltered.Count == 0)
                 {
@@ -577,7 +577,7 @@ namespace FarPoint.Win.Spread
                 arg.AddRange(this.formattings);
                 foreach (var f in this.formattings)
                 {
-                    list2.AddRange(global::CellRangeConverter2.m_o(f.RangesInternal));
+                    list2.AddRange(global::CellRangeConverter2.CloneRanges(f.RangesInternal));
                     DetachFormatting(f, false);
                 }
                 this.formattings.Clear();

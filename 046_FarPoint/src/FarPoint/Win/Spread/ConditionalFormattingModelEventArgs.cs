@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
 			this._conditionalFormattings.Add(conditionalFormatting);
 			// Cell ranges come from the rule's own ranges, so listeners see exactly the cells that
 			// rule covers.
-			this._cellRanges = global::CellRangeConverter2.m_o(conditionalFormatting.RangesInternal);
+			this._cellRanges = global::CellRangeConverter2.CloneRanges(conditionalFormatting.RangesInternal);
 		}
 		public System.Collections.Generic.List<ConditionalFormatting> ConditionalFormattings
 		{
@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread
 		{
 			this._conditionalFormattings = new System.Collections.Generic.List<ConditionalFormatting>();
 			this._conditionalFormattings.Add(conditionalFormatting);
-			this._cellRanges = global::CellRangeConverter2.m_o(conditionalFormatting.RangesInternal);
+			this._cellRanges = global::CellRangeConverter2.CloneRanges(conditionalFormatting.RangesInternal);
 		}
 		public bool IsAffectedLayout
 		{

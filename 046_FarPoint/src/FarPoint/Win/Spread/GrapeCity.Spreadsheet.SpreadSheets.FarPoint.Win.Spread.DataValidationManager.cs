@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
             DataValidator[] items = unsafeDataValidation.GetItems();
             BaseDataValidator[] array = new BaseDataValidator[items.Length];
             items.CopyTo((Array) array, 0);
-            FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRanges(unsafeDataValidation.GetRangeRefs());
+            FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRangeArray(unsafeDataValidation.GetRangeRefs());
             xmlWriter.WriteStartElement("Validation");
             xmlWriter.WriteStartElement("CellRanges");
             foreach (FarPoint.Win.Spread.Model.CellRange cellRange in cellRangeArray)
@@ -885,7 +885,7 @@ namespace FarPoint.Win.Spread
                 DataValidator[] items = unsafeDataValidation.GetItems();
                 BaseDataValidator[] baseDataValidatorArray = new BaseDataValidator[items.Length];
                 items.CopyTo((Array) baseDataValidatorArray, 0);
-                FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRanges(unsafeDataValidation.GetRangeRefs());
+                FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRangeArray(unsafeDataValidation.GetRangeRefs());
                 info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Key", (object) cellRangeArray);
                 info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Value", (object) baseDataValidatorArray);
                 ++cellValidatorsCount;

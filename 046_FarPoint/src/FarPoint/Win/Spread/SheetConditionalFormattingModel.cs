@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
                 foreach (ConditionalFormatting fpCf in xx1)
                 {
                     // 这里还是用FC的范围
-                    this.ChangedRanges.AddRange(CellRangeConverter2.m_o(fpCf.RangesInternal));
+                    this.ChangedRanges.AddRange(CellRangeConverter2.CloneRanges(fpCf.RangesInternal));
                     ChangedItems.Add(fpCf);
 
                     // A CfIndex of -1 is treated as the engine no longer holding this formatting,
@@ -403,7 +403,7 @@ namespace FarPoint.Win.Spread
 
                 foreach (ConditionalFormatting cf in presentCf)
                 {
-                    ranges.AddRange(CellRangeConverter2.m_o(cf.RangesInternal));
+                    ranges.AddRange(CellRangeConverter2.CloneRanges(cf.RangesInternal));
                     cf.attachedSheetView = null;
                     cf.Changed -= new ConditionalFormattingChangedEventHandler(this.HandleFormattingChanged);
                 }
@@ -737,8 +737,8 @@ namespace FarPoint.Win.Spread
                 ranges.AddRange(rangesInter);
             }
 
-            List<Model.CellRange> intersectRanges = CellRangeConverter2.m_f(ranges, checkRange);
-            intersectRanges = CellRangeConverter2.m_i(intersectRanges, this.sheetView.RowCount, this.sheetView.ColumnCount);
+            List<Model.CellRange> intersectRanges = CellRangeConverter2.IntersectRangeList(ranges, checkRange);
+            intersectRanges = CellRangeConverter2.GetUncoveredRanges(intersectRanges, this.sheetView.RowCount, this.sheetView.ColumnCount);
 
             List<int> rowIndexs = new List<int>();
             foreach (Model.CellRange cr in intersectRanges)
@@ -905,16 +905,16 @@ namespace FarPoint.Win.Spread
                 {
                     if (!cf.ContainsArea(fromRow, fromColumn, rowCount, columnCount) || !cf.ContainsArea(toRow, toColumn, rowCount, columnCount))
                     {
-                        list.AddRange(CellRangeConverter2.m_o(cf.RangesInternal));
+                        list.AddRange(CellRangeConverter2.CloneRanges(cf.RangesInternal));
                         if (flag4)
                         {
-                            List<Model.CellRange> ranges = CellRangeConverter2.m_f(cf.RangesInternal, checkRange1);
+                            List<Model.CellRange> ranges = CellRangeConverter2.IntersectRangeList(cf.RangesInternal, checkRange1);
                             // The offset is target minus source. For example, a move from row 2 to
                             // row 5 shifts the intersected part down by 3 rows.
-                            CellRangeConverter2.m_h(ranges, toRow - fromRow, toColumn - fromColumn);
+                            CellRangeConverter2.OffsetRanges(ranges, toRow - fromRow, toColumn - fromColumn);
                             list.AddRange(ranges);
                         }
-                        Model.CellRange cellRange = CellRangeConverter2.m_p(cf.RangesInternal);
+                        Model.CellRange cellRange = CellRangeConverter2.UnionRanges(cf.RangesInternal);
                         ConditionalFormatting conditionalFormatting;
                         // ApplyRangeChange may split a formatting and return a new one through the
                         // out parameter; these are collected and added only after the loop, so the

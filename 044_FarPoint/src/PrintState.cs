@@ -26,7 +26,7 @@ internal class PrintState
     /// </summary>
     internal int CurrentPageIndex = -2;
     internal int CurrentSheetIndex = -2;
-    internal RTree<DrawingObject>[] DrawingObjects;
+    internal RangeIndex<DrawingObject>[] DrawingObjects;
     internal bool? OverrideVisible;
     internal PaperSize DefaultPaperSize;
     internal PaperSource DefaultPaperSource;

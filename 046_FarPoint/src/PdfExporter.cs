@@ -407,8 +407,8 @@ internal class PdfExporter
             SizeF size = System.Drawing.SizeF.Empty;
             // Bounds are in display units and the PDF page size is in points, so both sides are
             // converted here; a negative result is clamped to 0.
-            size.Width = (float)GraphicsRenderer.ConvertUnitDirectional(v.Bounds.Width, GraphicsUnit.Display, GraphicsUnit.Point, 2);
-            size.Height = (float)GraphicsRenderer.ConvertUnitDirectional(v.Bounds.Height, GraphicsUnit.Display, GraphicsUnit.Point, 2);
+            size.Width = (float)GraphicsRenderer.ConvertUnitWithDirection(v.Bounds.Width, GraphicsUnit.Display, GraphicsUnit.Point, 2);
+            size.Height = (float)GraphicsRenderer.ConvertUnitWithDirection(v.Bounds.Height, GraphicsUnit.Display, GraphicsUnit.Point, 2);
             if (size.Width < 0.0f) size.Width = 0.0f;
             if (size.Height < 0.0f) size.Height = 0.0f;
 

@@ -16,7 +16,7 @@ internal class PreviewSpread : RalraNo
     /// preview renders the same way.
     /// </summary>
     internal PreviewSpread(RalraNo view = null, bool enable = false) : 
-        base(view == null? LegacyBehaviors.None : view.LegacyBehaviors)
+        base(view == null? FarPoint.Win.Spread.LegacyBehaviors.None : view.LegacyBehaviors)
     {
         //Initialize the member variables.
         this.IsRendering = true;

@@ -7,6 +7,8 @@ using FarPoint;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 internal class TextToColumnsFixedWidthPreview : UserControl
 {

@@ -1,4 +1,4 @@
-using System; using System.Drawing; using FarPoint.Win.DPISupporting;using GrapeCity.Spreadsheet;using System.Drawing.Printing;using FarPoint.Win.Spread.Model;using FarPoint.Win.Spread.RC.Localization;using System.Windows.Forms;using RC = FarPoint.Win.Spread.RC;using GrapeCity.Spreadsheet.Printing;using GrapeCity.CalcEngine;
+using System; using System.Drawing; using FarPoint.Win.DPISupporting;using GrapeCity.Spreadsheet;using System.Drawing.Printing;using FarPoint.Win.Spread.Model;using System.Windows.Forms;using GrapeCity.Spreadsheet.Printing;using GrapeCity.CalcEngine;using Color = System.Drawing.Color;using PaperSize = System.Drawing.Printing.PaperSize;using ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle;
 namespace FarPoint.Win.Spread{[System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]public class PageSetup:ModelessFormBase {private bool pageOrderChanged;private bool orientationChanged;[System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]public int printSheet;private PrinterSettings currentPrinterSettings;private bool printErrorsChanged;private bool printTitleColumnsChanged;private bool printTitleRowsChanged;private bool printAreaChanged;private int selectedTab;private string validationMessage;private System.Resources.ResourceManager resourceManager;private System.ComponentModel.IContainer components;private global::HeaderFooterSettings headerFooterSettings;private System.Windows.Forms.TableLayoutPanel tblMainLayout;private System.Windows.Forms.TableLayoutPanel tblPrintPreviewButtons;private System.Windows.Forms.TableLayoutPanel tableLayoutPanel7;private System.Windows.Forms.TableLayoutPanel tableLayoutPanel8;private System.Windows.Forms.TableLayoutPanel tableLayoutPanel9;private System.Windows.Forms.Button btnPrintPreview;private System.Windows.Forms.Button btnPrintPreview2;private System.Windows.Forms.Button btnPrintPreview3;private System.Windows.Forms.Button btnPrintPreview4;private System.Windows.Forms.Button btnPrint;private System.Windows.Forms.Button btnPrint2;private System.Windows.Forms.Button btnPrint3;private System.Windows.Forms.Button btnPrint4;private System.Windows.Forms.TableLayoutPanel tblOkCancel;private System.Windows.Forms.TableLayoutPanel tblPageMainlayout;private System.Windows.Forms.TableLayoutPanel tblPageOrientation;private System.Windows.Forms.TableLayoutPanel tblPageScaling;private System.Windows.Forms.TableLayoutPanel tblPagePaperSize;private System.Windows.Forms.TableLayoutPanel tblPageFirstPageNumber;private System.Windows.Forms.TableLayoutPanel tblMarginsMainlayout;private System.Windows.Forms.TableLayoutPanel tblMargins;private System.Windows.Forms.TableLayoutPanel tblMarginsCenterOnPage;private global::HeaderFooterPreview pbMarginsPreview;private System.Windows.Forms.TableLayoutPanel tblHeaderFooterMainlayout;private System.Windows.Forms.TableLayoutPanel tblSheetMainlayout;private System.Windows.Forms.TableLayoutPanel tblSheetPrintType;private System.Windows.Forms.TableLayoutPanel tblSheetPrintTypeEx;private System.Windows.Forms.TableLayoutPanel tblSheetPrintTitles;private System.Windows.Forms.TableLayoutPanel tblSheetPrintTitlesEx;private System.Windows.Forms.TableLayoutPanel tblSheetPrint;private System.Windows.Forms.TableLayoutPanel tblSheetPrintOptions;private System.Windows.Forms.TableLayoutPanel tblSheetPageOrder;private System.Windows.Forms.TabControl tabControl1;private System.Windows.Forms.TabPage tabPage1;private System.Windows.Forms.TabPage tabPage2;private System.Windows.Forms.TabPage tabPage3;private System.Windows.Forms.TabPage tabPage4;private System.Windows.Forms.Button btnOK;private System.Windows.Forms.Button btnCancel;private System.Windows.Forms.RadioButton rdoFitTo;private System.Windows.Forms.RadioButton rdoAdjustTo;private System.Windows.Forms.Label lblPortrait;private System.Windows.Forms.Label lblPageTall;private System.Windows.Forms.Label lblPageWide;private System.Windows.Forms.Label lblSizePercent;private System.Windows.Forms.NumericUpDown nmPagesTall;private System.Windows.Forms.NumericUpDown nmPagesWide;private System.Windows.Forms.NumericUpDown nmAdjustPercent;private System.Windows.Forms.RadioButton rdoLandscape;private System.Windows.Forms.Label lblLandscape;private System.Windows.Forms.RadioButton rdoPortrait;private System.Windows.Forms.CheckBox chkCenterOnPageVertical;private System.Windows.Forms.CheckBox chkCenterOnPageHorizontal;private global::UnitNumericUpDown nmMarginFooter;private global::UnitNumericUpDown nmMarginHeader;private global::UnitNumericUpDown nmMarginBottom;private global::UnitNumericUpDown nmMarginRight;private global::UnitNumericUpDown nmMarginTop;private global::UnitNumericUpDown nmMarginLeft;private System.Windows.Forms.Label lblFooter;private System.Windows.Forms.Label lblHeader;private System.Windows.Forms.Label lblBottom;private System.Windows.Forms.Label lblTop;private System.Windows.Forms.Label lblRight;private System.Windows.Forms.Label lblLeft;private global::UnderlinedLabel grpSheetPrintType;private global::UnderlinedLabel grpSheetPrintTitles;private global::UnderlinedLabel grpSheetPrint;private global::UnderlinedLabel grpSheetPageOrder;private global::UnderlinedLabel grpMarginsCenterOnPage;private global::UnderlinedLabel grpPageOrientation;private global::UnderlinedLabel grpPageScaling;private global::UnderlinedLabel grpPageSeparator;private System.Windows.Forms.RadioButton rdoPrintSelected;private System.Windows.Forms.RadioButton rdoPrintAll;private System.Windows.Forms.NumericUpDown repeatColumnEnd;private System.Windows.Forms.NumericUpDown repeatColumnStart;private System.Windows.Forms.NumericUpDown repeatRowEnd;private System.Windows.Forms.NumericUpDown repeatRowStart;private System.Windows.Forms.Label lblColEnd;private System.Windows.Forms.Label lblColStart;private System.Windows.Forms.Label lblRowEnd;private System.Windows.Forms.Label lblRowStart;private System.Windows.Forms.Label lblColsToRepeat;private System.Windows.Forms.Label lblRowsToRepeat;private System.Windows.Forms.ComboBox cbbPrintNotes;private System.Windows.Forms.ComboBox cbbPrintErrors;private System.Windows.Forms.Label lblComments;private System.Windows.Forms.Label lblErrors;private System.Windows.Forms.CheckBox chkPrintRowHeaders;private System.Windows.Forms.CheckBox chkPrintBW;private System.Windows.Forms.CheckBox chkPrintGridlines;private System.Windows.Forms.CheckBox chkPrintColumnHeaders;private System.Windows.Forms.RadioButton pageOrderDown;private System.Windows.Forms.RadioButton pageOrderOver;private System.Windows.Forms.ComboBox cmbPaperSize;private System.Windows.Forms.Label lblPaperSize;private global::HeaderFooterPreview pageOrderImage;private System.Windows.Forms.Label label1;private ModelessTextBox txtSheetPrintArea;private System.Windows.Forms.Label label2;private System.Windows.Forms.Label label3;private ModelessTextBox txtSheetPrintTitlesRows;private ModelessTextBox txtSheetPrintTitlesColumns;private System.Windows.Forms.Label lblFirstPageNumber;private System.Windows.Forms.TextBox txtFirstPageNumber;private System.Windows.Forms.ToolTip toolTip;
 /// <summary>
 /// This runs when the fit-to radio changes and enables the page-count boxes only while fit-to is
@@ -127,8 +127,8 @@ this.nmMarginTop.Value=System.Convert.ToDecimal(spread.Sheets[printSheet].PrintI
 // Both is split into the two independent check boxes. Line 549 recombines them.
 this.chkCenterOnPageHorizontal.Checked=((spread.Sheets[printSheet].PrintInfo.Centering==Centering.Horizontal)||(spread.Sheets[printSheet].PrintInfo.Centering==Centering.Both));
 this.chkCenterOnPageVertical.Checked=((spread.Sheets[printSheet].PrintInfo.Centering==Centering.Vertical)||(spread.Sheets[printSheet].PrintInfo.Centering==Centering.Both));
-// A Default page order is shown as down-then-over.
-this.pageOrderDown.Checked=((spread.Sheets[printSheet].PrintInfo.PageOrder==PrintPageOrder.Default)||(spread.Sheets[printSheet].PrintInfo.PageOrder==PrintPageOrder.DownThenOver));
+// An Auto page order is shown as down-then-over.
+this.pageOrderDown.Checked=((spread.Sheets[printSheet].PrintInfo.PageOrder==PrintPageOrder.Auto)||(spread.Sheets[printSheet].PrintInfo.PageOrder==PrintPageOrder.DownThenOver));
 this.pageOrderOver.Checked=(spread.Sheets[printSheet].PrintInfo.PageOrder==PrintPageOrder.OverThenDown);
 if(!spread.Features.ExcelCompatiblePrinting) {
 this.repeatColumnEnd.Value=spread.Sheets[printSheet].PrintInfo.RepeatColEnd;
@@ -174,12 +174,12 @@ doc=null;
 global::SpreadWorksheet2 worksheet=spread.Sheets[printSheet].Worksheet;
 var isSheetChart=worksheet.Type==WorksheetType.Chart;
 if(isSheetChart){
-// On a chart sheet, every orientation except Portrait, including Default, is shown as landscape.
+// On a chart sheet, every orientation except Portrait, including Auto, is shown as landscape.
 this.rdoLandscape.Checked=spread.Sheets[printSheet].PrintInfo.Orientation!=(PrintOrientation.Portrait);
 }else{
-// On a grid sheet, Default follows the printer's default page orientation.
+// On a grid sheet, Auto follows the printer's default page orientation.
 this.rdoLandscape.Checked=(spread.Sheets[printSheet].PrintInfo.Orientation==(PrintOrientation.Landscape))||
-(((spread.Sheets[printSheet].PrintInfo.Orientation==(PrintOrientation.Default))&&currentPrinterSettings.DefaultPageSettings.Landscape));
+(((spread.Sheets[printSheet].PrintInfo.Orientation==(PrintOrientation.Auto))&&currentPrinterSettings.DefaultPageSettings.Landscape));
 }
 // Portrait is checked explicitly, so exactly one orientation radio is on before the change
 // handlers are attached below.
@@ -565,13 +565,13 @@ if(printAreaChanged){
 if(string.IsNullOrEmpty(txtSheetPrintArea.Text)){
 // Clearing the print area also switches the legacy PrintType back to All, and a parsed range
 // switches it to CellRange, so both models agree.
-spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.Model.PrintType.All;
+spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.PrintType.All;
 pageSetup.PrintArea=Reference.Empty;
 }else if(isA1&&(FormulaEngine.TryParseA1Reference(txtSheetPrintArea.Text,0,0,ref range))){
-spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.Model.PrintType.CellRange;
+spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.PrintType.CellRange;
 pageSetup.PrintArea=range;
 }else if((!isA1)&&FormulaEngine.TryParseR1C1Reference(txtSheetPrintArea.Text,ref range)){
-spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.Model.PrintType.CellRange;
+spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.PrintType.CellRange;
 pageSetup.PrintArea=range;
 }
 }
@@ -619,7 +619,7 @@ spread.Sheets[printSheet].PrintInfo.SetRowHeaderVisible(this.chkPrintRowHeaders.
 spread.Sheets[printSheet].PrintInfo.ShowColor=!this.chkPrintBW.Checked;
 if(!spread.Features.ExcelCompatiblePrinting){
 if(this.rdoPrintAll.Checked){
-spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.Model.PrintType.All;
+spread.Sheets[printSheet].PrintInfo.PrintType=global::FarPoint.Win.Spread.PrintType.All;
 }else if(this.rdoPrintSelected.Checked){
 spread.Sheets[printSheet].PrintInfo.PrintType=PrintType.CellRange;
 CellRange range=spread.Sheets[printSheet].GetSelection(0);
@@ -1784,7 +1784,7 @@ this.label3.TextAlign=ContentAlignment.MiddleLeft;
 // txtSheetPrintTitlesRows
 // 
 this.txtSheetPrintTitlesRows.Width=160;
-this.txtSheetPrintTitlesRows.TextBox.SelectionUnit=FarPoint.Win.Spread.Model.SelectionUnit.Row;
+this.txtSheetPrintTitlesRows.TextBox.SelectionUnit2=FarPoint.Win.Spread.Model.SelectionUnit.Row;
 this.txtSheetPrintTitlesRows.Dock=System.Windows.Forms.DockStyle.Fill;
 this.txtSheetPrintTitlesRows.AutoExcludeSheetName=true;
 this.txtSheetPrintTitlesRows.AutoIncludeEqualSign=false;
@@ -1799,7 +1799,7 @@ this.txtSheetPrintTitlesRows.SeparatorChar=',';
 // txtSheetPrintTitlesColumns
 // 
 this.txtSheetPrintTitlesColumns.Width=160;
-this.txtSheetPrintTitlesColumns.TextBox.SelectionUnit=FarPoint.Win.Spread.Model.SelectionUnit.Column;
+this.txtSheetPrintTitlesColumns.TextBox.SelectionUnit2=FarPoint.Win.Spread.Model.SelectionUnit.Column;
 this.txtSheetPrintTitlesColumns.Dock=System.Windows.Forms.DockStyle.Fill;
 this.txtSheetPrintTitlesColumns.AutoExcludeSheetName=true;
 this.txtSheetPrintTitlesColumns.AutoIncludeEqualSign=false;

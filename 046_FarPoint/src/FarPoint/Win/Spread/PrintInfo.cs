@@ -475,7 +475,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Even-page and first-page slots are always written, even when the odd/even and
                 // first-page flags are off, so switching a flag on later shows the stored text.
-                var evenPage = ps.EvenPage;
+                var evenPage = (GrapeCity.Spreadsheet.Printing.PageSetup)ps.EvenPage;
                 if (!string.IsNullOrEmpty(this.evenHeader))
                 {
                     var text = SpreadExcelExporter.ParseHeaderFooterText(this.evenHeader, this, false, this.EvenImages, this.EvenColors, evenPage, true);
@@ -495,7 +495,7 @@ namespace FarPoint.Win.Spread
                     evenPage.SetHeaderFooter(null, null, false);
                 }
 
-                var firstPage = ps.FirstPage;
+                var firstPage = (GrapeCity.Spreadsheet.Printing.PageSetup)ps.FirstPage;
                 if (!string.IsNullOrEmpty(this.firstHeader))
                 {
                     var text = SpreadExcelExporter.ParseHeaderFooterText(this.firstHeader, this, false, this.FirstImages, this.FirstColors, firstPage, true);
@@ -547,7 +547,7 @@ namespace FarPoint.Win.Spread
                 ps.CenterVertically = false;
             }
             a2.PageSetup.Order = (GrapeCity.Spreadsheet.Printing.Order)((byte)this.PageOrder);
-            a2.PageSetup.CellComments = (GrapeCity.Spreadsheet.Printing.CellComments)((byte)this.notesMode);
+            a2.PageSetup.PrintComments = (GrapeCity.Spreadsheet.Printing.CellComments)((byte)this.notesMode);
         }
         #endregion
 
@@ -1196,6 +1196,15 @@ namespace FarPoint.Win.Spread
             return ps;
         }
 
+        /// <summary>
+        /// Puts every setting back to its default, as a sheet reset while loading needs it. The
+        /// defaults go through CopyFrom, so an attached sheet's page setup is reset too.
+        /// </summary>
+        internal void ResetPrintInfo()
+        {
+            this.CopyFrom(new PrintInfo());
+        }
+
         /// <Summary>Copies the specified <see cref="FarPoint.Win.Spread.PrintInfo"/>.</Summary>
         /// <param name="o">The source Object to copy.</param>
         public virtual void CopyFrom(Object o)
@@ -1368,7 +1377,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Rules are saved only when they differ from the default set: exactly three rules
         /// (landscape, scale 1.0 down to 0.6 in steps of 0.1, best-fit columns), each with
-        /// ResetOption Never. The float comparisons are exact.
+        /// ResetOption None. The float comparisons are exact.
         /// </summary>
         internal bool NeedsSmartPrintRulesSerialization()
         {
@@ -1376,15 +1385,15 @@ namespace FarPoint.Win.Spread
             if (this.smartPrintRules.Count != 3) { d = true; }
             else
             {
-                if (!(this.smartPrintRules[0] is FarPoint.Win.Spread.LandscapeRule) || this.smartPrintRules[0].ResetOption != FarPoint.Win.Spread.SmartPrintResets.Never)
+                if (!(this.smartPrintRules[0] is FarPoint.Win.Spread.LandscapeRule) || this.smartPrintRules[0].ResetOption != FarPoint.Win.Spread.ResetOption.None)
                 {
                     d = true;
                 }
-                if (!(this.smartPrintRules[1] is FarPoint.Win.Spread.ScaleRule) || this.smartPrintRules[1].ResetOption != FarPoint.Win.Spread.SmartPrintResets.Never || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).StartFactor != 1.0f || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).EndFactor != 0.6f || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).Interval != 0.1f)
+                if (!(this.smartPrintRules[1] is FarPoint.Win.Spread.ScaleRule) || this.smartPrintRules[1].ResetOption != FarPoint.Win.Spread.ResetOption.None || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).StartFactor != 1.0f || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).EndFactor != 0.6f || ((FarPoint.Win.Spread.ScaleRule)this.smartPrintRules[1]).Interval != 0.1f)
                 {
                     d = true;
                 }
-                if (!(this.smartPrintRules[2] is FarPoint.Win.Spread.BestFitColumnRule) || this.smartPrintRules[2].ResetOption != FarPoint.Win.Spread.SmartPrintResets.Never)
+                if (!(this.smartPrintRules[2] is FarPoint.Win.Spread.BestFitColumnRule) || this.smartPrintRules[2].ResetOption != FarPoint.Win.Spread.ResetOption.None)
                 {
                     d = true;
                 }
@@ -1451,7 +1460,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
                     return this.GetHeaderFooterText(ps, true);
                 }
                 return firstHeader;
@@ -1462,7 +1471,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
                     var text = SpreadExcelExporter.ParseHeaderFooterText(value, this, false, FirstImages, FirstColors, ps, true);
                     ps.SetHeaderFooter(text, value, true);
                 }
@@ -1481,7 +1490,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
                     return this.GetHeaderFooterText(ps, true);
                 }
                 return evenHeader;
@@ -1490,7 +1499,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
                     var text = SpreadExcelExporter.ParseHeaderFooterText(value, this, false, EvenImages, EvenColors, ps, true);
                     ps.SetHeaderFooter(text, value, true);
                 }
@@ -1537,7 +1546,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
                     return this.GetHeaderFooterText(ps, false);
                 }
                 return firstFooter;
@@ -1546,7 +1555,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.FirstPage;
                     var text = SpreadExcelExporter.ParseHeaderFooterText(value, this, false, FirstImages, FirstColors, ps, false);
                     ps.SetHeaderFooter(text, value, false);
                 }
@@ -1619,7 +1628,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
                     return this.GetHeaderFooterText(ps, false);
                 }
                 return this.evenFooter;
@@ -1628,7 +1637,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheet != null)
                 {
-                    var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
+                    var ps = (GrapeCity.Spreadsheet.Printing.PageSetup)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.EvenPage;
                     var text = SpreadExcelExporter.ParseHeaderFooterText(value, this, false, EvenImages, EvenColors, ps, false);
                     ps.SetHeaderFooter(text, value, false);
                 }
@@ -3270,7 +3279,7 @@ namespace FarPoint.Win.Spread
                 if (sheet != null)
                 {
                     var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup;
-                    ps.CellComments = (GrapeCity.Spreadsheet.Printing.CellComments)(byte)value;
+                    ps.PrintComments = (GrapeCity.Spreadsheet.Printing.CellComments)(byte)value;
                 }
                 this.notesMode = value;
             }

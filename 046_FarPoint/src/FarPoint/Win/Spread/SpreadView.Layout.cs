@@ -39,10 +39,10 @@ namespace FarPoint.Win.Spread
                 // Grid line widths are added to the rectangles only when borders collapse. A width
                 // of zero still counts as one pixel, so the line next to the cells is included.
                 bool incBorders = borderCollapseMode == FarPoint.Win.Spread.BorderCollapse.Collapse;
-                int rowVertical = rightToLeft ? activeSheetView.VerticalGridLine.m_d() : activeSheetView.VerticalGridLine.m_b();
-                int columnVertical = rightToLeft ? activeSheetView.VerticalGridLine.m_b() : activeSheetView.VerticalGridLine.m_d();
-                int rowHorizntal = activeSheetView.HorizontalGridLine.m_e();
-                int columnHorizontal = activeSheetView.HorizontalGridLine.m_c();
+                int rowVertical = rightToLeft ? activeSheetView.VerticalGridLine.GetRightInset() : activeSheetView.VerticalGridLine.GetLeftInset();
+                int columnVertical = rightToLeft ? activeSheetView.VerticalGridLine.GetLeftInset() : activeSheetView.VerticalGridLine.GetRightInset();
+                int rowHorizntal = activeSheetView.HorizontalGridLine.GetBottomInset();
+                int columnHorizontal = activeSheetView.HorizontalGridLine.GetTopInset();
                 // In left-to-right layout the extra width goes on the left edge, and in
                 // right-to-left layout it goes on the right edge. Each direction uses the vertical
                 // line on the side that comes first in that direction.

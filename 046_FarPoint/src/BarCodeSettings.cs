@@ -2056,7 +2056,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             Font font = appear.Font;
             // The font is scaled for the zoom so the text box and caption match the zoomed cell.
             if (zoomFactor != 1.0f)
-                font = FontScaler.GetZoomFont(appear.Font, zoomFactor);
+                font = FontScaler.Scale(appear.Font, zoomFactor);
             this.textBoxEditor.Font = font;
             this.textBoxEditor.BackColor = appear.BackColor;
             this.textBoxEditor.ForeColor = appear.ForeColor;

@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
 /// <summary>
 /// Pop-up calculator. While a number is typed, it is kept in currentValue as whole digits scaled by
@@ -643,7 +644,7 @@ internal class Calculator : ControlBase
             };
             // The unscaled font object is kept in Tag and is not disposed here, because
             // UnscaleControl puts it back.
-            textBox.Font = FontScaler.m_a(textBox.Font, this.scaleFactor);
+            textBox.Font = FontScaler.Scale(textBox.Font, this.scaleFactor);
             textBox.Location = this.ScalePoint(textBox.Location);
             textBox.Size = this.ScaleSize(textBox.Size);
             return;

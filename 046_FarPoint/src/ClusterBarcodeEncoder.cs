@@ -356,11 +356,10 @@ class ClusterBarcodeEncoder: BarCodeRenderer
             this.NarrowBar = 5000;             // default value.
         }
 
-        // ModuleWidth is static and shared by every renderer, so a value set by an earlier symbol
-        // is reused here.
-        if (BarCodeRenderer.ModuleWidth == -1)
+        // A module width given by the settings is kept; otherwise the minimum X dimension is used.
+        if (this.ModuleWidth == -1)
         {
-            BarCodeRenderer.ModuleWidth = (this.CodeSize.Width != -1 ? 191 : 250);							// get th minimum X dimension. "div"
+            this.ModuleWidth = (this.CodeSize.Width != -1 ? 191 : 250);							// get th minimum X dimension. "div"
         }
 
         if (this.ResolutionX != -1)
@@ -371,7 +370,7 @@ class ClusterBarcodeEncoder: BarCodeRenderer
         i = this.CodeSize.Width;											// width (X)
         if (this.BarWidth != -1)											// margin left area width is not auto.
         {
-            i = i - (this.BarWidth + BarCodeRenderer.BarSpacing);								// minus left width
+            i = i - (this.BarWidth + this.BarSpacing);								// minus left width
         }
         if (i < 0)													// Is width (X) is negative value?
         {
@@ -381,19 +380,19 @@ class ClusterBarcodeEncoder: BarCodeRenderer
         int num;														// get the X dimension. "num"
         // Multiplying by 10 undoes the factor of 10 in barLengthUint; for example, width 64000 and
         // length 640 give 1000 per module.
-        num = (this.CodeSize.Width != -1 ? i * 10/ barLengthUint : BarCodeRenderer.ModuleWidth);					// Can get the X dimension by the width(X), and barLengthUint.
+        num = (this.CodeSize.Width != -1 ? i * 10/ barLengthUint : this.ModuleWidth);					// Can get the X dimension by the width(X), and barLengthUint.
 
-        if (num < BarCodeRenderer.ModuleWidth)												// Is the X dimension less than the minimum?
+        if (num < this.ModuleWidth)												// Is the X dimension less than the minimum?
         {
-            num = BarCodeRenderer.ModuleWidth;											// Set the minimum X dimension
+            num = this.ModuleWidth;											// Set the minimum X dimension
         }
-        BarCodeRenderer.ModuleWidth = num;													// Store the X dimension in the class.
+        this.ModuleWidth = num;													// Store the X dimension in the class.
 
         if (this.BarWidth == -1)											// If the margin of left is not assigned by the user,
         {
             // The automatic margin is 10 modules wide and applies to both the left margin and the
             // right spacing.
-            this.BarWidth = BarCodeRenderer.BarSpacing = BarCodeRenderer.ModuleWidth * 10;							// It set by the minimum X dimension, and store it.
+            this.BarWidth = this.BarSpacing = this.ModuleWidth * 10;							// It set by the minimum X dimension, and store it.
         }
 
         if (this.MessageFont == null)											
@@ -401,22 +400,22 @@ class ClusterBarcodeEncoder: BarCodeRenderer
             if (this.ResolutionX == -1)
             {
                 this.MessageFont = new Font("MS UI GOTHIC"
-                    , (BarCodeRenderer.ModuleWidth * 12.0f) / 1000.0f
+                    , (this.ModuleWidth * 12.0f) / 1000.0f
                     , GraphicsUnit.Millimeter);					// Store the font size.
             }
             else
             {
                 this.MessageFont = new Font("MS UI GOTHIC"
-                    , (BarCodeRenderer.ModuleWidth * 12)
+                    , (this.ModuleWidth * 12)
                     , GraphicsUnit.Pixel);						// Store the font size.
             }
         }
 
         // This equals the drawn width: 9 modules per character plus 19 for start, stop and
         // termination.
-        this.messageWidth = ((iLen * 9) * BarCodeRenderer.ModuleWidth) + (19 * BarCodeRenderer.ModuleWidth);
-        result.Width = this.messageWidth+this.BarWidth+BarCodeRenderer.BarSpacing;
-        this.extraSpace = BarCodeRenderer.ModuleWidth;
+        this.messageWidth = ((iLen * 9) * this.ModuleWidth) + (19 * this.ModuleWidth);
+        result.Width = this.messageWidth+this.BarWidth+this.BarSpacing;
+        this.extraSpace = this.ModuleWidth;
         if (this.ResolutionX != -1)												// Is the pixel setting?
         {
             // Converts one module into vertical device units when the printer's X and Y
@@ -470,12 +469,12 @@ class ClusterBarcodeEncoder: BarCodeRenderer
 
         // "*" start pattern
         int barXLeft = this.BarWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth*4), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*5);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth*4), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*5);
 
         // symbols
         int i;
@@ -484,24 +483,24 @@ class ClusterBarcodeEncoder: BarCodeRenderer
             ClusterPattern param = ClusterPattern.Clusters[encodedBytes[i]];
             // Each stored width is one less than the drawn width, so +1 is added for bars and +2
             // when a bar and the following space are advanced together.
-            FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth * (param.Widths[0] + 1)), barHeight);
-            barXLeft = barXLeft + BarCodeRenderer.ModuleWidth*(param.Widths[0] + param.Widths[1]+2);
-            FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth * (param.Widths[2] + 1)), barHeight);
-            barXLeft = barXLeft + BarCodeRenderer.ModuleWidth*(param.Widths[2] + param.Widths[3]+2);
-            FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth * (param.Widths[4] + 1)), barHeight);
-            barXLeft = barXLeft + BarCodeRenderer.ModuleWidth * (param.Widths[4] + param.Widths[5] + 2);
+            FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth * (param.Widths[0] + 1)), barHeight);
+            barXLeft = barXLeft + this.ModuleWidth*(param.Widths[0] + param.Widths[1]+2);
+            FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth * (param.Widths[2] + 1)), barHeight);
+            barXLeft = barXLeft + this.ModuleWidth*(param.Widths[2] + param.Widths[3]+2);
+            FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth * (param.Widths[4] + 1)), barHeight);
+            barXLeft = barXLeft + this.ModuleWidth * (param.Widths[4] + param.Widths[5] + 2);
         }
 
         // "*" stop pattern
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth*4), barHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*5);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth*4), barHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*5);
 
         // The termination bar, one module wide, completes the 19 fixed modules.
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
     }
     /// <summary>
     /// Returns True if the value have byte data and it can be coded to symbol data.

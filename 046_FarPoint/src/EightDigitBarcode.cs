@@ -37,26 +37,26 @@ class EightDigitBarcode : NumericBarcodeBase
             {
                 int chNo = 0;
                 int messageSize = GetMessageGap();
-                int messageYTop = barHeight + BarCodeRenderer.ModuleWidth;
+                int messageYTop = barHeight + this.ModuleWidth;
                 doubleHeight = true;
                 // Starts 3 modules in, past the start guard, so each digit is centred under its
                 // own 7-module group.
-                barXLeft = this.BarWidth + (BarCodeRenderer.ModuleWidth * 3);
+                barXLeft = this.BarWidth + (this.ModuleWidth * 3);
                 for (i = 0; i < iLen / 2; i++)
                 {
                     // message before the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
                 // Skips the 5-module centre guard so the right-hand digits line up with their
                 // bars.
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*5);
+                barXLeft = barXLeft + (this.ModuleWidth*5);
                 for (i = 0; i < iLen / 2; i++)
                 {
                     // message after the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
             }
@@ -70,12 +70,12 @@ class EightDigitBarcode : NumericBarcodeBase
 
         // "Guard bars" start Left side
         barXLeft = this.BarWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
 
         // Left side
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+        barXLeft = barXLeft + this.ModuleWidth;
         // iLen / 2 is 4, so the loop covers exactly the left half of the 8 digits.
         for (j = 0; j < iLen / 2; j++)
         {
@@ -83,38 +83,38 @@ class EightDigitBarcode : NumericBarcodeBase
             for(k=0; k<7; k++){
                 if (left.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
 
         // "Guard bars" center
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth * 2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + this.ModuleWidth;
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth * 2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
 
         // Right side
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth * 2);
+        barXLeft = barXLeft + (this.ModuleWidth * 2);
         for (j = 0; j < iLen / 2; j++)
         {
             NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (right.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
 
         // "Guard bars" end Right side
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
     }
 
     /// <summary>

@@ -9,6 +9,8 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.DPISupporting;
 using FarPoint.Win.Spread.Controls;
+using ColorPicker = FarPoint.Win.Spread.Controls.ColorPicker;
+using FontFamily = System.Drawing.FontFamily;
 
 internal class FontEditorControl : UserControl, IDataAcceptor
 {

@@ -11,6 +11,7 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 using Excel = FarPoint.Excel;
 using FarPoint.Win;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
 /// <summary>
 /// Editor class used in formula editor.

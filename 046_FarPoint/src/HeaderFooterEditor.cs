@@ -11,6 +11,8 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using System.Text;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 internal class HeaderFooterEditor : System.Windows.Forms.UserControl
 {

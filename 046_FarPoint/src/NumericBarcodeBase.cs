@@ -196,9 +196,9 @@ class NumericBarcodeBase:BarCodeRenderer
             i = i + (this.QuietZoneDigits * 10 + 70);
         }
 
-        if (BarCodeRenderer.ModuleWidth == -1)													            // dimention of x is not assigned. 
+        if (this.ModuleWidth == -1)													            // dimention of x is not assigned. 
         {
-            BarCodeRenderer.ModuleWidth = (this.CodeSize.Width != -1 ? 264 : 330);			            // get the minimum X dimension. "num"
+            this.ModuleWidth = (this.CodeSize.Width != -1 ? 264 : 330);			            // get the minimum X dimension. "num"
         }
 
         if (this.ResolutionX != -1)
@@ -209,7 +209,7 @@ class NumericBarcodeBase:BarCodeRenderer
         int num = this.CodeSize.Width;											            // width (X)
         if (this.BarWidth != -1)													            // margin left area width
         {
-            num = num - (this.BarWidth + BarCodeRenderer.BarSpacing);													    // minus left width
+            num = num - (this.BarWidth + this.BarSpacing);													    // minus left width
         }
         if (num < 0)														            // less than 0
         {
@@ -217,20 +217,20 @@ class NumericBarcodeBase:BarCodeRenderer
         }
         // The factor of 10 undoes the scaling of i, giving the module width that fills the
         // available cell width.
-        int k = this.CodeSize.Width != -1 ? (num * 10 / i) : BarCodeRenderer.ModuleWidth;	// calculated X length
+        int k = this.CodeSize.Width != -1 ? (num * 10 / i) : this.ModuleWidth;	// calculated X length
 
-        if (k < BarCodeRenderer.ModuleWidth)												                    // If it is less than the minimum margin?
+        if (k < this.ModuleWidth)												                    // If it is less than the minimum margin?
         {
-            k = BarCodeRenderer.ModuleWidth;								                            // set minimum margin
+            k = this.ModuleWidth;								                            // set minimum margin
         }
-        BarCodeRenderer.ModuleWidth = k;																        // keep the result
+        this.ModuleWidth = k;																        // keep the result
 
         if (this.BarWidth == -1)
         {
-            this.BarWidth = BarCodeRenderer.ModuleWidth * this.QuietZoneDigits;								                            // assigned to the setting value
+            this.BarWidth = this.ModuleWidth * this.QuietZoneDigits;								                            // assigned to the setting value
             // The right quiet zone is always 7 modules, while the left zone depends on the symbol
             // type.
-            BarCodeRenderer.BarSpacing = BarCodeRenderer.ModuleWidth * 7;								                            // assigned to the setting value
+            this.BarSpacing = this.ModuleWidth * 7;								                            // assigned to the setting value
         }
 
         if (this.MessageFont == null)											
@@ -238,21 +238,21 @@ class NumericBarcodeBase:BarCodeRenderer
             if (this.ResolutionX == -1)
             {
                 this.MessageFont = new Font("MS UI GOTHIC"
-                    , (BarCodeRenderer.ModuleWidth * 10.0f) / 1000.0f
+                    , (this.ModuleWidth * 10.0f) / 1000.0f
                     , GraphicsUnit.Millimeter);					// Store the font size.
             }
             else
             {
                 this.MessageFont = new Font("MS UI GOTHIC"
-                    , (BarCodeRenderer.ModuleWidth * 10)
+                    , (this.ModuleWidth * 10)
                     , GraphicsUnit.Pixel);						// Store the font size.
             }
         }
         // horizontal degree 
-        this.messageWidth = ((4 * 2 + 3) * BarCodeRenderer.ModuleWidth) + (7 * this.DataDigitCount) * BarCodeRenderer.ModuleWidth;                          // start/stop character and bar
-        result.Width = this.messageWidth+this.BarWidth + BarCodeRenderer.BarSpacing;								            // add left width and right width
+        this.messageWidth = ((4 * 2 + 3) * this.ModuleWidth) + (7 * this.DataDigitCount) * this.ModuleWidth;                          // start/stop character and bar
+        result.Width = this.messageWidth+this.BarWidth + this.BarSpacing;								            // add left width and right width
         
-        this.extraSpace = BarCodeRenderer.ModuleWidth;															    // The convenience for rotation processing.
+        this.extraSpace = this.ModuleWidth;															    // The convenience for rotation processing.
         if (this.ResolutionX != -1)															    // There is the setting of the user.
         {
             this.extraSpace = this.extraSpace * this.ResolutionY / this.ResolutionX;								    // Convert the inch scale scale into a pixel size.
@@ -265,7 +265,7 @@ class NumericBarcodeBase:BarCodeRenderer
         if (this.NarrowBar == -1)													            // height of bar code is auto
         {
             // Height is 8 mm at least, so it makes 1 dot 8/264 mm. vertical
-            int t = BarCodeRenderer.ModuleWidth;												            // default "div"
+            int t = this.ModuleWidth;												            // default "div"
             if (this.ResolutionX != -1)												            // There is the setting of the user.
             {
                 // Converts the module width from device dots to micrometers, adding 1 so the

@@ -35,29 +35,29 @@ class ThirteenDigitBarcode : NumericBarcodeBase
             {
                 int chNo = 0;
                 int messageSize = GetMessageGap();
-                int messageYTop = barHeight + BarCodeRenderer.ModuleWidth;
+                int messageYTop = barHeight + this.ModuleWidth;
                 doubleHeight = true;
                 barXLeft = this.BarWidth;
                 // The leading digit is drawn to the left of the start guard, within the left
                 // margin.
                 DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Right);
                 chNo++;
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*3);
+                barXLeft = barXLeft + (this.ModuleWidth*3);
                 // iLen / 2 is 6 for 13 digits, which matches the six digits on each side that
                 // follow the leading digit.
                 for (i = 0; i < iLen / 2; i++)
                 {
                     // message before the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*5);
+                barXLeft = barXLeft + (this.ModuleWidth*5);
                 for (i = 0; i < iLen / 2; i++) 
                 {
                     // message after the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
             }
@@ -73,47 +73,47 @@ class ThirteenDigitBarcode : NumericBarcodeBase
 
         // "Guard bars" start Left side
         barXLeft = this.BarWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
 
         // Left side
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+        barXLeft = barXLeft + this.ModuleWidth;
         for (j = 0; j < iLen / 2; j++) {
             NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[parity.Parity[j]][(int) encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (left.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
 
         // "Guard bars" center
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
         // Right side
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth*2;
+        barXLeft = barXLeft + this.ModuleWidth*2;
         for (j = 0; j < iLen / 2; j++) {
             NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (right.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
 
         // "Guard bars" end Right side
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
     }
     public bool IsValidData(object source) 
     {

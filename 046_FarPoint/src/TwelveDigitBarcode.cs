@@ -33,34 +33,34 @@ class TwelveDigitBarcode : NumericBarcodeBase
             {
                 int chNo = 0;
                 int messageSize = GetMessageGap();
-                int messageYTop = barHeight + BarCodeRenderer.ModuleWidth;
+                int messageYTop = barHeight + this.ModuleWidth;
                 doubleHeight = true;
                 barXLeft = this.BarWidth;
                 DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Right);
                 chNo++;
                 // Skips the 3-module start guard and the 7-module first digit, since that digit is
                 // printed outside the symbol.
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*10);
+                barXLeft = barXLeft + (this.ModuleWidth*10);
                 // Only the inner five digits on each side are printed beneath the bars.
                 for (i = 0; i < iLen / 2 - 1; i++) 
                 {
                     // message before the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*5);
+                barXLeft = barXLeft + (this.ModuleWidth*5);
                 for (i = 0; i < iLen / 2 - 1; i++) 
                 {
                     // message after the center
                     DrawMessageChar(barXLeft, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Center);
-                    barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*7);
+                    barXLeft = barXLeft + (this.ModuleWidth*7);
                     chNo++;
                 }
                 // Skips the last digit's 7 modules and the 3-module end guard, then places the
                 // final digit outside on the right.
-                barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*10);
-                DrawMessageChar(barXLeft+BarCodeRenderer.ModuleWidth, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Left);
+                barXLeft = barXLeft + (this.ModuleWidth*10);
+                DrawMessageChar(barXLeft+this.ModuleWidth, messageYTop, messageSize, this.messageText[chNo], this.MessageFont, MessagePosition.Left);
             }
         }
         columnHeight = barHeight;
@@ -71,11 +71,11 @@ class TwelveDigitBarcode : NumericBarcodeBase
 
         // "Guard bars" start Left side
         barXLeft = this.BarWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
         // Left side
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+        barXLeft = barXLeft + this.ModuleWidth;
         for (j = 0; j < iLen / 2; j++) 
         {
             NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[0][(int) encodedBytes[code]];
@@ -85,20 +85,20 @@ class TwelveDigitBarcode : NumericBarcodeBase
             {
                 if (left.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barSubHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barSubHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
 
         // "Guard bars" center
-        barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + this.ModuleWidth;
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
         // Right side
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
         for (j = 0; j < iLen / 2; j++) 
         {
             NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
@@ -107,16 +107,16 @@ class TwelveDigitBarcode : NumericBarcodeBase
             for(k=0; k<7; k++){
                 if (right.Modules[k] == 1)
                 {
-                    FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), barSubHeight);
+                    FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), barSubHeight);
                 }
-                barXLeft = barXLeft + BarCodeRenderer.ModuleWidth;
+                barXLeft = barXLeft + this.ModuleWidth;
             }
             code++;
         }
         // "Guard bars" end Right side
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
-        barXLeft = barXLeft + (BarCodeRenderer.ModuleWidth*2);
-        FillBar(barXLeft, 0, barXLeft + ApplyScale(BarCodeRenderer.ModuleWidth), columnHeight);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
+        barXLeft = barXLeft + (this.ModuleWidth*2);
+        FillBar(barXLeft, 0, barXLeft + ApplyScale(this.ModuleWidth), columnHeight);
     }
     public bool IsValidData(object source) 
     {

@@ -4,6 +4,8 @@ using System.Windows.Forms;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace FarPoint.Win.Spread
 {

@@ -6,6 +6,7 @@ using GrapeCity.Spreadsheet;
 using FarPoint.Win.Spread.CellType;
 using Color = System.Drawing.Color;
 using Brush = System.Drawing.Brush;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace FarPoint.Win.Spread
 {

@@ -2366,8 +2366,8 @@ namespace FarPoint.Win.Spread
             Pen borderPen = new Pen(borderBrush);
             // The two end lines use the border colour passed through ColorHelper.WithAlpha, with
             // 130 on the leading end and 240 on the trailing end.
-            Pen leadingPen = new Pen(ColorHelper.WithAlpha(splitBoxBorderColor, 130));
-            Pen trailingPen = new Pen(ColorHelper.WithAlpha(splitBoxBorderColor, 240));
+            Pen leadingPen = new Pen(ColorHelper.BlendWithWhite(splitBoxBorderColor, 130));
+            Pen trailingPen = new Pen(ColorHelper.BlendWithWhite(splitBoxBorderColor, 240));
 
             if (width > height)
             {

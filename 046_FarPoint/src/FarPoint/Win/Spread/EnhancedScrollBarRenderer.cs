@@ -373,8 +373,8 @@ namespace FarPoint.Win.Spread
             // Both brush points share the bar's left edge and differ only in Y, so every brush in
             // this method runs top to bottom. Each band then spans the full width.
             this.pointB.X = (int)bounds.X;
-            this.currentColorA = ColorHelper.AdjustColor(endColor, Arrow_ForeColor);
-            this.currentColorB = ColorHelper.AdjustColor(endColor, Arrow_ForeColor);
+            this.currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
+            this.currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
             this.pointA.Y = (int)bounds.Y;
             // pointA and pointB are instance fields. Each call overwrites them, and each band
             // starts where the previous one ended, so the band order below is what stacks them
@@ -392,18 +392,18 @@ namespace FarPoint.Win.Spread
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
 
             // Gradient bands (transparentInfo)
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[0]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[0]);
             // transparentInfo must hold at least eight entries. They are used in pairs, one pair
             // for each of the four middle bands, as the start and end adjustment of that band's
             // gradient.
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[1]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[1]);
             pointA.Y = pointB.Y;
             pointB.Y = pointA.Y + upDown;                   
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[2]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[3]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[2]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[3]);
             pointA.Y = pointB.Y;
             // Unlike the bands before it, this band ends at a fixed value, half of bounds.Height.
             // For a height of 17 it runs from 3 to 8, because the division is on whole numbers.
@@ -411,8 +411,8 @@ namespace FarPoint.Win.Spread
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[4]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[5]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[4]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[5]);
             pointA.Y = pointB.Y;
             // The lower body stops 3 pixels short of bounds.Height. That leaves room for the last
             // gradient pair, the end-colour band and the closing band. For a height of 17 it runs
@@ -421,8 +421,8 @@ namespace FarPoint.Win.Spread
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[6]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[7]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[6]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[7]);
             pointA.Y = pointB.Y;
             // These bands follow the lower body. At 96 DPI with a height of 17 they cover 14 to 15
             // and then 15 to 16.
@@ -438,8 +438,8 @@ namespace FarPoint.Win.Spread
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
 
             // Closing band
-            currentColorA = ColorHelper.AdjustColor(endColor, Arrow_HotForeColor);
-            currentColorB = ColorHelper.AdjustColor(endColor, Arrow_HotForeColor);
+            currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
+            currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
             pointA.Y = pointB.Y;
             // The closing band always runs to bounds.Height. Whatever the rounded bands left over
             // is absorbed here, for example 16 to 17 for a height of 17.
@@ -473,8 +473,8 @@ namespace FarPoint.Win.Spread
             // Both brush points share the bar's top, so every brush in this method runs left to
             // right.
             this.pointB.Y = (int)bounds.Y;
-            this.currentColorA = ColorHelper.AdjustColor(endColor, Arrow_ForeColor);
-            this.currentColorB = ColorHelper.AdjustColor(endColor, Arrow_ForeColor);
+            this.currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
+            this.currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
             this.pointA.X = (int)bounds.X;
             // The bands are laid side by side from the left edge. Each one starts at the previous
             // pointB.X, so their order must stay as written.
@@ -489,17 +489,17 @@ namespace FarPoint.Win.Spread
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
 
             // Gradient bands (transparentInfo)
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[0]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[0]);
             // transparentInfo must hold at least eight entries, used in pairs for the four middle
             // bands.
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[1]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[1]);
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[2]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[3]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[2]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[3]);
             pointA.X = pointB.X;
             // This band ends at half of bounds.Width, using whole-number division. For a width of
             // 17 it ends at 8.
@@ -507,8 +507,8 @@ namespace FarPoint.Win.Spread
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[4]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[5]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[4]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[5]);
             pointA.X = pointB.X;
             // The right body stops 3 pixels before bounds.Width, leaving room for the last three
             // bands.
@@ -516,8 +516,8 @@ namespace FarPoint.Win.Spread
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
 
-            currentColorA = ColorHelper.AdjustColor(startColor, transparentInfo[6]);
-            currentColorB = ColorHelper.AdjustColor(startColor, transparentInfo[7]);
+            currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[6]);
+            currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[7]);
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
@@ -531,8 +531,8 @@ namespace FarPoint.Win.Spread
                 g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
 
             // Closing band
-            currentColorA = ColorHelper.AdjustColor(endColor, Arrow_HotForeColor);
-            currentColorB = ColorHelper.AdjustColor(endColor, Arrow_HotForeColor);
+            currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
+            currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
             pointA.X = pointB.X;
             // The closing band always ends at bounds.Width and takes up whatever width rounding
             // left.
@@ -600,20 +600,20 @@ namespace FarPoint.Win.Spread
                     // The disabled arrow gets a second adjustment of the already adjusted colour.
                     // This keeps the gradient's top colour derived from the dimmed one rather than
                     // from the normal arrow colour.
-                    currentForeBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Arrow_SelectedForeColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     currentForeBarColor = this.m_arrowHoveredColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Normal:
                     currentForeBarColor = this.m_arrowColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Pressed:
                     currentForeBarColor = this.m_arrowSelectedColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
             }
             // The brush runs vertically from one pixel above the glyph to its base. The lighter
@@ -656,20 +656,20 @@ namespace FarPoint.Win.Spread
             switch (elementState)
             {
                 case ScrollBarState.Disabled:
-                    currentForeBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Arrow_SelectedForeColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     currentForeBarColor = this.m_arrowHoveredColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Normal:
                     currentForeBarColor = this.m_arrowColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Pressed:
                     currentForeBarColor = this.m_arrowSelectedColor;
-                    hotForeBarColor = ColorHelper.AdjustColor(currentForeBarColor, Control_BackColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(currentForeBarColor, Control_BackColor);
                     break;
             }
             // This uses the same top-to-bottom brush as the backward arrow.
@@ -711,20 +711,20 @@ namespace FarPoint.Win.Spread
                     // Here the state colour goes into hotForeBarColor and the derived colour into
                     // currentForeBarColor. This is the reverse of the vertical methods, and the
                     // brush below is built to match that assignment.
-                    hotForeBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Arrow_SelectedForeColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     hotForeBarColor = this.m_arrowHoveredColor;                    
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Normal:
                     hotForeBarColor = this.m_arrowColor;
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Pressed:
                     hotForeBarColor = this.m_arrowSelectedColor;
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
             }
             // The brush runs horizontally across the triangle's width, starting one pixel to its
@@ -764,20 +764,20 @@ namespace FarPoint.Win.Spread
             switch (elementState)
             {
                 case ScrollBarState.Disabled:
-                    hotForeBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Arrow_SelectedForeColor);
+                    hotForeBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     hotForeBarColor = this.m_arrowHoveredColor;
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Normal:
                     hotForeBarColor = this.m_arrowColor;
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
                 case ScrollBarState.Pressed:
                     hotForeBarColor = this.m_arrowSelectedColor;
-                    currentForeBarColor = ColorHelper.AdjustColor(hotForeBarColor, Control_BackColor);
+                    currentForeBarColor = ColorHelper.BlendWithWhite(hotForeBarColor, Control_BackColor);
                     break;
             }
             using (LinearGradientBrush arrowBrush = new LinearGradientBrush(new Point(p.X - 1, 0), new Point(p.X + H_TRIANGLE_WIDTH_DPI - 1, 0), currentForeBarColor, hotForeBarColor))
@@ -816,7 +816,7 @@ namespace FarPoint.Win.Spread
                 case ScrollBarState.Disabled:
                     // Disabled lines use the same dimmed arrow colour as disabled triangles, so
                     // bar marks and arrows match.
-                    foreBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
+                    foreBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     foreBarColor = this.m_arrowHoveredColor;
@@ -847,7 +847,7 @@ namespace FarPoint.Win.Spread
             switch (elementState)
             {
                 case ScrollBarState.Disabled:
-                    foreBarColor = ColorHelper.AdjustColor(this.m_arrowColor, Arrow_SelectedForeColor);
+                    foreBarColor = ColorHelper.BlendWithWhite(this.m_arrowColor, Arrow_SelectedForeColor);
                     break;
                 case ScrollBarState.Hot:
                     foreBarColor = this.m_arrowHoveredColor;
@@ -1050,7 +1050,7 @@ namespace FarPoint.Win.Spread
                 case ScrollBarState.Disabled:
                     // The disabled track is derived from the normal track colour and does not have
                     // its own property.
-                    Color barSelectedColor = ColorHelper.AdjustColor(this.m_trackBarBackgroundColor, Arrow_SelectedForeColor);
+                    Color barSelectedColor = ColorHelper.BlendWithWhite(this.m_trackBarBackgroundColor, Arrow_SelectedForeColor);
                     // The start and end colour are the same, so the solid bands and the adjusted
                     // bands are all based on one track colour.
                     drawHorizontalGradientBackground(g, bounds, barSelectedColor, barSelectedColor, TransparentInfoDark);
@@ -1083,7 +1083,7 @@ namespace FarPoint.Win.Spread
                 default:
                     break;
                 case ScrollBarState.Disabled:
-                    Color barSelectedColor = ColorHelper.AdjustColor(this.m_trackBarBackgroundColor, Arrow_SelectedForeColor);
+                    Color barSelectedColor = ColorHelper.BlendWithWhite(this.m_trackBarBackgroundColor, Arrow_SelectedForeColor);
                     drawVerticalGradientBackground(g, bounds, barSelectedColor, barSelectedColor, TransparentInfoDark);
                     break;
                 case ScrollBarState.Hot:
@@ -1122,8 +1122,8 @@ namespace FarPoint.Win.Spread
                         // The disabled look is computed from the normal button colours, so
                         // changing ButtonBackgroundColor or ButtonBorderColor also changes
                         // disabled buttons.
-                        Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                        Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                         // The background is painted first, then the outline, then the glyph last.
                         // Changing this order would cover the outline or the arrow.
                         drawVerticalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
@@ -1151,8 +1151,8 @@ namespace FarPoint.Win.Spread
                 switch (element.State)
                 {
                     case ScrollBarState.Disabled:
-                        Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                        Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                         drawHorizontalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
                         drawHorizontalGradientOutline(g, bounds, darkerButtonBorderColor);
                         break;
@@ -1184,8 +1184,8 @@ namespace FarPoint.Win.Spread
             switch (element.State)
             {
                 case ScrollBarState.Disabled:
-                    Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                    Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                    Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                    Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                     drawHorizontalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
                     drawHorizontalGradientOutline(g, bounds, darkerButtonBorderColor);
                     break;
@@ -1283,8 +1283,8 @@ namespace FarPoint.Win.Spread
             switch (element.State)
             {
                 case ScrollBarState.Disabled:
-                    Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                    Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                    Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                    Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                     drawVerticalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
                     drawVerticalGradientOutline(g, bounds, darkerButtonBorderColor);
                     break;
@@ -1339,8 +1339,8 @@ namespace FarPoint.Win.Spread
                 switch (element.State)
                 {
                     case ScrollBarState.Disabled:
-                        Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                        Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                         drawVerticalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
                         drawVerticalGradientOutline(g, bounds, darkerButtonBorderColor);
                         break;
@@ -1363,8 +1363,8 @@ namespace FarPoint.Win.Spread
                 switch (element.State)
                 {
                     case ScrollBarState.Disabled:
-                        Color darkerButtonBackgroundColor = ColorHelper.AdjustColor(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
-                        Color darkerButtonBorderColor = ColorHelper.AdjustColor(ButtonBorderColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBackgroundColor = ColorHelper.BlendWithWhite(this.ButtonBackgroundColor, Arrow_SelectedForeColor);
+                        Color darkerButtonBorderColor = ColorHelper.BlendWithWhite(ButtonBorderColor, Arrow_SelectedForeColor);
                         drawHorizontalGradientBackground(g, bounds, darkerButtonBackgroundColor, darkerButtonBorderColor, TransparentInfoBackground);
                         drawHorizontalGradientOutline(g, bounds, darkerButtonBorderColor);
                         break;

@@ -4,6 +4,9 @@ using System.Windows.Forms;
 using GrapeCity.Core;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
+using Font = System.Drawing.Font;
+using Point = System.Drawing.Point;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace FarPoint.Win.Spread
 {

@@ -1001,7 +1001,7 @@ namespace FarPoint.Win.Spread
                     {
                         if ((column <= cell.Row) && (cell.Row < (column + columnCount)))
                         {
-                            Rectangle bounds = global::GeometryHelper2.CreateRectangle(cell.ViewColumn, cell.ViewRow, cell.ViewColumnCount, cell.ViewRowCount);
+                            Rectangle bounds = RectangleClamp.CreateClampedRectangle(cell.ViewColumn, cell.ViewRow, cell.ViewColumnCount, cell.ViewRowCount);
                             if (deferInvalidate)
                             {
                                 AddInvalidRect(ref deferredFooterRectangles, bounds);

@@ -358,7 +358,7 @@ namespace FarPoint.Win.Spread
 					CellSpanInfo frozenCell = frozenCells[l];
 					if (row <= frozenCell.Column && frozenCell.Column < row + rowCount && column <= frozenCell.Row && frozenCell.Row < column + columnCount)
 					{
-						Rectangle rect = GeometryHelper2.m_b(frozenCell.ViewColumn, frozenCell.ViewRow, frozenCell.ViewColumnCount, frozenCell.ViewRowCount);
+						Rectangle rect = RectangleClamp.CreateClampedRectangle(frozenCell.ViewColumn, frozenCell.ViewRow, frozenCell.ViewColumnCount, frozenCell.ViewRowCount);
 						if (this.deferInvalidate)
 						{
 							AddInvalidRect(ref this.deferredRectangles, rect);
@@ -567,7 +567,7 @@ namespace FarPoint.Win.Spread
 					CellSpanInfo frozenCell = frozenCells[l];
 					if (row <= frozenCell.Column && frozenCell.Column < row + rowCount && column <= frozenCell.Row && frozenCell.Row < column + columnCount)
 					{
-						Rectangle rect = GeometryHelper2.m_b(frozenCell.ViewColumn, frozenCell.ViewRow, frozenCell.ViewColumnCount, frozenCell.ViewRowCount);
+						Rectangle rect = RectangleClamp.CreateClampedRectangle(frozenCell.ViewColumn, frozenCell.ViewRow, frozenCell.ViewColumnCount, frozenCell.ViewRowCount);
 						if (this.deferInvalidate)
 						{
 							AddInvalidRect(ref this.deferredFooterRectangles, rect);
@@ -751,10 +751,10 @@ namespace FarPoint.Win.Spread
 				GridLayout2 info = this.GetViewportLayout(true);
 				bool rightToLeft = this.IsRightToLeftLayout();
 				bool collapsedGridLines = this.borderCollapseMode != FarPoint.Win.Spread.BorderCollapse.Separate;
-				int verticalGridLineWidth = rightToLeft ? sheetView.VerticalGridLine.m_d() : sheetView.VerticalGridLine.m_b();
-				int verticalGridLineWidth2 = rightToLeft ? sheetView.VerticalGridLine.m_b() : sheetView.VerticalGridLine.m_d();
-				int horizontalGridLineWidth = sheetView.HorizontalGridLine.m_e();
-				int horizontalGridLineWidth2 = sheetView.HorizontalGridLine.m_c();
+				int verticalGridLineWidth = rightToLeft ? sheetView.VerticalGridLine.GetRightInset() : sheetView.VerticalGridLine.GetLeftInset();
+				int verticalGridLineWidth2 = rightToLeft ? sheetView.VerticalGridLine.GetLeftInset() : sheetView.VerticalGridLine.GetRightInset();
+				int horizontalGridLineWidth = sheetView.HorizontalGridLine.GetBottomInset();
+				int horizontalGridLineWidth2 = sheetView.HorizontalGridLine.GetTopInset();
 				// With collapsed borders, the shared grid line before the range is included, at
 				// least 1 pixel, on the side the layout direction puts it.
 				int verticalMergedGridLineWidth = (collapsedGridLines && !rightToLeft) ? ((verticalGridLineWidth2 == 0) ? 1 : verticalGridLineWidth2) : 0;

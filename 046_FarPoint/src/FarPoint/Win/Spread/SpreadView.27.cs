@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(horizGridLine.HighlightColor) : horizGridLine.HighlightColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y, rowWidth, rowHeight));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y, rowWidth, rowHeight));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(vertGridLine.ShadowColor) : vertGridLine.ShadowColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y, columnWidth, tickWidth));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y, columnWidth, tickWidth));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -376,7 +376,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(vertGridLine.HighlightColor) : vertGridLine.HighlightColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y, columnWidth, tickWidth));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y, columnWidth, tickWidth));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -407,7 +407,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(horizGridLine.Color) : horizGridLine.Color);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x + columnWidth - rowWidth, y, rowWidth, rowHeight));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x + columnWidth - rowWidth, y, rowWidth, rowHeight));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -457,7 +457,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(horizGridLine.ShadowColor) : horizGridLine.ShadowColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x + columnWidth - rowWidth, y, rowWidth, rowHeight));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x + columnWidth - rowWidth, y, rowWidth, rowHeight));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -487,7 +487,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(vertGridLine.Color) : vertGridLine.Color);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -512,7 +512,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(vertGridLine.HighlightColor) : vertGridLine.HighlightColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -537,7 +537,7 @@ namespace FarPoint.Win.Spread
                     {
                         b = new SolidBrush(grayscale ? ElementWindowless.ToGrayscale(vertGridLine.ShadowColor) : vertGridLine.ShadowColor);
                     }
-                    graphics.FillRectangle(b, global::GeometryHelper2.m_b(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
+                    graphics.FillRectangle(b, RectangleClamp.CreateClampedRectangle(x, y + rowHeight - tickWidth, columnWidth, tickWidth));
                     if (b != brush)
                     {
                         b.Dispose();
@@ -716,7 +716,7 @@ namespace FarPoint.Win.Spread
             float printingZoomFactor = sheetView.PrintInfo.PrintingZoomFactor;
             bool validHeader = this.spreadControl.IsExcelLayout;
             Worksheet worksheet = sheetView.Worksheet;
-            System.Drawing.RectangleF printArea = spreadControl.m_de(sheetView, sheetView.PrintInfo.ba, true);
+            System.Drawing.RectangleF printArea = spreadControl.m_de(sheetView, sheetView.PrintInfo.currentPageIndex, true);
 
             float maxY = printArea.Y;
             float printY = printArea.Bottom;
@@ -745,7 +745,7 @@ namespace FarPoint.Win.Spread
             int startPos, rowHeight;
             bool validHeader = this.spreadControl.IsExcelLayout;
             Worksheet worksheet = sheetView.Worksheet;
-            System.Drawing.RectangleF printArea = spreadControl.GetFooterBounds(sheetView, sheetView.PrintInfo.ba, true);
+            System.Drawing.RectangleF printArea = spreadControl.GetFooterBounds(sheetView, sheetView.PrintInfo.currentPageIndex, true);
 
             float maxY = printArea.Y;
             float printY = printArea.Bottom;
@@ -777,8 +777,8 @@ namespace FarPoint.Win.Spread
             // toward the left, and each band starts one width before the running position.
             if (!IsLeftToRight())
             {
-                for (colInfoIndex = 0, startPos = (int)sheetView.PrintInfo.ai.X + (int)sheetView.PrintInfo.ai.Width - (int)sheetView.PrintInfo.bg;
-                    colInfoIndex < count && startPos > sheetView.PrintInfo.ai.X - (int)sheetView.PrintInfo.bg;
+                for (colInfoIndex = 0, startPos = (int)sheetView.PrintInfo.SpanBounds.X + (int)sheetView.PrintInfo.SpanBounds.Width - (int)sheetView.PrintInfo.HeaderOffset;
+                    colInfoIndex < count && startPos > sheetView.PrintInfo.SpanBounds.X - (int)sheetView.PrintInfo.HeaderOffset;
                     colInfoIndex++)
                 {
                     colWidth = RoundToInt(sheetView.GetColumnSizeOrDefault2(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
@@ -792,8 +792,8 @@ namespace FarPoint.Win.Spread
             {
                 // In left-to-right views the bands grow rightward from the area's left edge plus
                 // the same offset.
-                for (colInfoIndex = 0, startPos = (int)sheetView.PrintInfo.ai.X + (int)sheetView.PrintInfo.bg;
-                    colInfoIndex < count && startPos < sheetView.PrintInfo.ai.X + sheetView.PrintInfo.ai.Width + (int)sheetView.PrintInfo.bg;
+                for (colInfoIndex = 0, startPos = (int)sheetView.PrintInfo.SpanBounds.X + (int)sheetView.PrintInfo.HeaderOffset;
+                    colInfoIndex < count && startPos < sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.SpanBounds.Width + (int)sheetView.PrintInfo.HeaderOffset;
                     colInfoIndex++)
                 {
                     colWidth = RoundToInt(sheetView.GetColumnSizeOrDefault2(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
@@ -971,7 +971,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (sheetView.GetColumnVisible(i))
                                 {
-                                    startY += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
+                                    startY += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
                                 }
                             }
                             for (int i = rowFrom; i < span.Column; i++)
@@ -981,11 +981,11 @@ namespace FarPoint.Win.Spread
                                     // A column is counted only if it falls at or after the current
                                     // print page's first column, at or before the stored column
                                     // for this sheet, or when no page is given (page -1).
-                                    if (i + 1 >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b ||
-                                       i + 1 <= this.spreadControl.PageState._j[sheetIndex] ||
+                                    if (i + 1 >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn ||
+                                       i + 1 <= this.spreadControl.PageState.ColumnBreaks[sheetIndex] ||
                                        page == -1)
                                     {
-                                        startY -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i + 1) : (sheetView.GetColumnWidth(i + 1) * columnsWidthScale)) * printingZoomFactor);
+                                        startY -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i + 1) : (sheetView.GetColumnWidth(i + 1) * columnsWidthScale)) * printingZoomFactor);
                                     }
                                 }
                             }
@@ -996,18 +996,18 @@ namespace FarPoint.Win.Spread
                             {
                                 if (sheetView.GetColumnVisible(i))
                                 {
-                                    startY -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
+                                    startY -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
                                 }
                             }
                             for (int i = rowFrom; i < span.Column; i++)
                             {
                                 if (sheetView.GetColumnVisible(i))
                                 {
-                                    if (i >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b ||
-                                       i <= this.spreadControl.PageState._j[sheetIndex] ||
+                                    if (i >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn ||
+                                       i <= this.spreadControl.PageState.ColumnBreaks[sheetIndex] ||
                                        page == -1)
                                     {
-                                        startY += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
+                                        startY += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
                                     }
                                 }
                             }
@@ -1034,7 +1034,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.GetColumnVisible(i))
                             {
-                                int currentWidth = RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
+                                int currentWidth = RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(_graphics, i) : (sheetView.GetColumnWidth(i) * columnsWidthScale)) * printingZoomFactor);
                                 if (!IsLeftToRight() && i != span.Column)
                                 {
                                     startY -= currentWidth;

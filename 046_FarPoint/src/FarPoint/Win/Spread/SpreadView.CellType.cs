@@ -6,6 +6,7 @@ namespace FarPoint.Win.Spread
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using GrapeCity.Spreadsheet;
+    using Color = System.Drawing.Color;
 
     /// <summary>
     /// A class to manage the viewable area of the control.

@@ -517,7 +517,7 @@ namespace FarPoint.Win.Spread.CellType
         msdcType.NeedsRefresh = appearance.RightToLeft;
         using (Brush b = new SolidBrush(selColor))
         {
-          g.FillRectangle(b, GeometryHelper2.ToRectangleOut(r));
+          g.FillRectangle(b, RectangleClamp.ClampRectangle(r));
         }
         // Padding can leave no room. The state is restored before the early return, so the clip
         // change does not leak to the caller.
@@ -586,7 +586,7 @@ namespace FarPoint.Win.Spread.CellType
       {
         using (Brush b = new SolidBrush(selColor))
         {
-          g.FillRectangle(b, GeometryHelper2.ToRectangleOut(r));
+          g.FillRectangle(b, RectangleClamp.ClampRectangle(r));
         }
         r = GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
         if (r == Rectangle.Empty)

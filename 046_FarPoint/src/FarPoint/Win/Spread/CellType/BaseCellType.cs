@@ -1466,7 +1466,7 @@ namespace FarPoint.Win.Spread.CellType {
 
                 if (zoomFactor != 1)
                 {
-                    font = FontScaler.ScaleFont(font, zoomFactor);
+                    font = FontScaler.Scale(font, zoomFactor);
                 }
 
                 // The TEXTBOX mode assumes this is a TextCellType.

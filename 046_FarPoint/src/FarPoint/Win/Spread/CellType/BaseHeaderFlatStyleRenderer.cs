@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
             }
 
-            g.FillRectangle(brs, GeometryHelper2.ToDrawingRectangle(r));            
+            g.FillRectangle(brs, RectangleClamp.ClampRectangle(r));            
             // The brush is created in every branch above, so it is never null here.
             brs.Dispose();            
             if (resetClip)

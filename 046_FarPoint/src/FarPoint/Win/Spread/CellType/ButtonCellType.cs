@@ -12,6 +12,8 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using System.Globalization;
 using FarPoint.Win;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 namespace FarPoint.Win.Spread.CellType
 {
     /// <summary>
@@ -659,7 +661,7 @@ namespace FarPoint.Win.Spread.CellType
 	        {
 		        using(SolidBrush sb = new SolidBrush(appearance.BackColor))
 		        {
-			        g.FillRectangle(sb, GeometryHelper2.m_c(r));
+			        g.FillRectangle(sb, RectangleClamp.ClampRectangle(r));
 		        }
                 r = BaseCellType.GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
 		        if (r == Rectangle.Empty)
@@ -736,7 +738,7 @@ namespace FarPoint.Win.Spread.CellType
             // appearance font itself is never disposed.
             if (zoomFactor != 1)
             {
-                cellFont = FontScaler.m_a(cellFont, zoomFactor);
+                cellFont = FontScaler.Scale(cellFont, zoomFactor);
             }
 		    if (back == Color.Empty)
 		    {
@@ -786,7 +788,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 using (SolidBrush sb = new SolidBrush(back))
                 {
-                    g.FillRectangle(sb, GeometryHelper2.m_c(r));
+                    g.FillRectangle(sb, RectangleClamp.ClampRectangle(r));
                 }
 
                 RectangleF rectText = r;
@@ -1715,7 +1717,7 @@ namespace FarPoint.Win.Spread.CellType
             // using it.
             if (zoomFactor != 1)
             {
-                font = FontScaler.m_a(appearance.Font, zoomFactor);
+                font = FontScaler.Scale(appearance.Font, zoomFactor);
             }
             editor.Font = font;
             editor.HorizontalAlignment = ToHorizontalAlignment(appearance.HorizontalAlignment);

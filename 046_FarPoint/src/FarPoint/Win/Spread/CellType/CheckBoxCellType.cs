@@ -15,6 +15,10 @@ using System.Xml;
 using System.Security.Permissions;
 using GrapeCity.Drawing;
 using Rectangle = System.Drawing.Rectangle;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 
 namespace FarPoint.Win.Spread.CellType
 {
@@ -573,7 +577,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             if (zoomFactor != 1.0f)
             {
-                font = FontScaler.ScaleFont(font, zoomFactor);
+                font = FontScaler.Scale(font, zoomFactor);
             }
 
             // The box is 14 by 14 at 100% zoom. At a zoom of 1.5 it is 21 by 21, and the int cast
@@ -598,7 +602,7 @@ namespace FarPoint.Win.Spread.CellType
             // The background fills the whole cell, not only the padded area, so the padding takes
             // the cell color too.
             using (SolidBrush b = new SolidBrush(bcolor))
-                g.FillRectangle(b, GeometryHelper2.GetFillBounds(r));
+                g.FillRectangle(b, RectangleClamp.ClampRectangle(r));
 
             if (this.mbackgroundPict != null)
                 mbackgroundPict.Paint(g, paintArea.X, paintArea.Y, paintArea.Width,
@@ -1089,7 +1093,7 @@ ref floatRect);
             Font checkBoxFont = appearance.Font;
             if (zoomFactor != 1.0f)
             {
-                checkBoxFont = FontScaler.ScaleFont(checkBoxFont, zoomFactor);
+                checkBoxFont = FontScaler.Scale(checkBoxFont, zoomFactor);
             }
             checkBox.Font = checkBoxFont;
             checkBox.PictureHeight = 14;

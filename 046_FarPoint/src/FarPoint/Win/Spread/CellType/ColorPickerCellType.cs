@@ -17,6 +17,8 @@ using FarPoint.Win.Spread.Design;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Printing;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 namespace FarPoint.Win.Spread.CellType
 {
@@ -330,10 +332,10 @@ namespace FarPoint.Win.Spread.CellType
             picker.UnknownText = unknownText;
             picker.UnknownTextStyle = utStyle;
             // A partly transparent back color is made opaque before it reaches the picker, by
-            // passing the color and its own alpha to ColorHelper.CombineOpaqueColor.
+            // passing the color and its own alpha to ColorHelper.BlendWithWhite.
             if (appearance.BackColor.A != 255)
             {
-                picker.BackColor = ColorHelper.CombineOpaqueColor(appearance.BackColor, appearance.BackColor.A);
+                picker.BackColor = ColorHelper.BlendWithWhite(appearance.BackColor, appearance.BackColor.A);
             }
             else
             {

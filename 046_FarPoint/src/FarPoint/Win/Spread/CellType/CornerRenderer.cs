@@ -93,7 +93,7 @@ namespace FarPoint.Win.Spread.CellType
 			Font font = appearance.Font;
 			if (zoomFactor != 1)
 			{
-				font = FontScaler.m_a(font, zoomFactor);
+				font = FontScaler.Scale(font, zoomFactor);
 			}
 
 			// Locked cells ignore the appearance colours. Selection colours replace these only
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread.CellType
 						Font font = appearance.Font;
 						if (zoomFactor != 1)
 						{
-							font = FontScaler.m_a(font, zoomFactor);
+							font = FontScaler.Scale(font, zoomFactor);
 						}
 						// Rounding here means indent and padding both start from whole-pixel
 						// bounds.

@@ -248,7 +248,7 @@ namespace FarPoint.Win.Spread.CellType
 
 			using(Brush bBackr = new SolidBrush(clrShadow))
 			{
-                g.FillRectangle(bBackr, GeometryHelper2.m_c(r));
+                g.FillRectangle(bBackr, RectangleClamp.ClampRectangle(r));
             }
 		}
 
@@ -299,12 +299,12 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				if (!appearance.RightToLeft)
 				{
-                    g.FillRectangle(solidBrush, GeometryHelper2.m_b(x + width - num, y, num, height));
-                    g.FillRectangle(solidBrush, GeometryHelper2.m_b(x, y + height - num1, width, num1));
+                    g.FillRectangle(solidBrush, RectangleClamp.CreateClampedRectangle(x + width - num, y, num, height));
+                    g.FillRectangle(solidBrush, RectangleClamp.CreateClampedRectangle(x, y + height - num1, width, num1));
 					return;
 				}
-                g.FillRectangle(solidBrush, GeometryHelper2.m_b(x, y, num, height));
-                g.FillRectangle(solidBrush, GeometryHelper2.m_b(x, y + height - num1, width, num1));
+                g.FillRectangle(solidBrush, RectangleClamp.CreateClampedRectangle(x, y, num, height));
+                g.FillRectangle(solidBrush, RectangleClamp.CreateClampedRectangle(x, y + height - num1, width, num1));
             }
 		}
 

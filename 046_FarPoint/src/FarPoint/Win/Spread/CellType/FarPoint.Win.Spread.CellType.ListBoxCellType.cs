@@ -1060,7 +1060,7 @@ namespace FarPoint.Win.Spread.CellType
             // shrunk to the padded interior.
             using (SolidBrush brush = new SolidBrush(backColor))
             {
-                g.FillRectangle(brush, GeometryHelper2.m_c(r));
+                g.FillRectangle(brush, RectangleClamp.ClampRectangle(r));
             }
             r = BaseCellType.GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
             // Padding larger than the cell leaves nothing to draw in.
@@ -1081,7 +1081,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 // A scaled font is a new object owned here. It is disposed at the end, but only
                 // when it was created, because the appearance font must not be disposed.
-                font = FontScaler.m_a(font, zoomFactor);
+                font = FontScaler.Scale(font, zoomFactor);
             }
             int num2;
             if (this.itemHeight == -1)
@@ -1188,7 +1188,7 @@ namespace FarPoint.Win.Spread.CellType
             Font font = (appearance.Font != null) ? appearance.Font : System.Windows.Forms.Control.DefaultFont;
             if (zoomFactor != 1f)
             {
-                font = FontScaler.m_a(font, zoomFactor);
+                font = FontScaler.Scale(font, zoomFactor);
             }
             float num = (float)this.itemHeight;
             if (num == -1f)
@@ -1681,7 +1681,7 @@ namespace FarPoint.Win.Spread.CellType
                 list.ResetForeColor();
             Font font = appearance.Font;
             if (zoomFactor != 1f)
-                font = FontScaler.m_a(font, zoomFactor);
+                font = FontScaler.Scale(font, zoomFactor);
             // Resetting to null first makes the control take the new font even when it equals the
             // current one.
             list.Font = null;

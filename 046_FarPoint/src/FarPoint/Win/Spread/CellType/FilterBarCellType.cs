@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread.CellType
             editorControl.buttonBaseSize = m_originalButtonSize;
             editorControl.RightToLeft = appearance.RightToLeft ? RightToLeft.Yes : RightToLeft.No;
             if ((double)appearance.ScaleDimensionX != 1.0)
-                editorControl.Font = FontScaler.ScaleFont(appearance.Font, appearance.ScaleDimensionX);
+                editorControl.Font = FontScaler.Scale(appearance.Font, appearance.ScaleDimensionX);
             else
                 editorControl.Font = appearance.Font;
             // Button image size in pixels. The 18-pixel base is scaled by zoom, and a 1-pixel
@@ -924,7 +924,7 @@ namespace FarPoint.Win.Spread.CellType
                     bool flag1 = this.m_flagShowEditor && obj2 != null;
                     Font font = appearance.Font == null ? EditBaseCellType.DefaultFont : appearance.Font;
                     if ((double)zoomFactor != 1.0)
-                        font = FontScaler.ScaleFont(font, zoomFactor);
+                        font = FontScaler.Scale(font, zoomFactor);
                     StringFormat format = new StringFormat();
                     format.FormatFlags = format.FormatFlags | StringFormatFlags.NoWrap;
                     DrawTextArgs args = new DrawTextArgs(g, str, font, Color.Empty, (RectangleF)r);

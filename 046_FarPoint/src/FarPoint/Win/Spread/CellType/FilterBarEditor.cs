@@ -16,6 +16,8 @@ using FarPoint.Win;
 using FarPoint.Win.Text;
 using Color = System.Drawing.Color;
 using Timer = System.Windows.Forms.Timer;
+using Font = System.Drawing.Font;
+using ImeMode = System.Windows.Forms.ImeMode;
 
 namespace FarPoint.Win.Spread.CellType
 {
@@ -433,7 +435,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				// Font sizes are in points, so the scale is divided by the DPI ratio. For example,
 				// at scaleFactor 2 and 144 DPI the font is scaled by 2 × 96 / 144 ≈ 1.33.
-				font = FontScaler.ScaleFont(font, this.scaleFactor * 96f / e.Graphics.DpiX);
+				font = FontScaler.Scale(font, this.scaleFactor * 96f / e.Graphics.DpiX);
 			}
 			if (isLabel)
 			{
@@ -607,7 +609,7 @@ namespace FarPoint.Win.Spread.CellType
                         Font font = (this.Font == null) ? EditBaseCellType.DefaultFont : this.Font;
                         if (this.scaleFactor != 1f)
                         {
-                            font = FontScaler.ScaleFont(font, this.scaleFactor * 96f / g.DpiX);
+                            font = FontScaler.Scale(font, this.scaleFactor * 96f / g.DpiX);
                         }
                         StringFormat format = new StringFormat();
                         format.FormatFlags |= StringFormatFlags.NoWrap;
@@ -1573,7 +1575,7 @@ namespace FarPoint.Win.Spread.CellType
 					ListBox listBox = new ListBox();
 					if (this.IsStylusDevice)
 					{
-						listBox.Font = FontScaler.ScaleFont(listBox.Font, this.DpiScale);
+						listBox.Font = FontScaler.Scale(listBox.Font, this.DpiScale);
 						this.ownsListFont = true;
 					}
 					object[] items = FilterHelpers.BuildFilterValues(this.filterData, this.sheetView.Worksheet);

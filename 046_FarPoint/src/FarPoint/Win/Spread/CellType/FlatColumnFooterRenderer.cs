@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread.CellType
                     // pixel above the cell so that the first row is fully coloured.
                     if (appearance.IsReadOnly && !appearance.ContainsSelection && !appearance.ShowActive)
                     {
-                        myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), color, ColorHelper.m_a(color, 80));
+                        myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), color, ColorHelper.BlendWithWhite(color, 80));
                     }
                     else if (appearance.ContainsSelection)
                     {
@@ -92,11 +92,11 @@ namespace FarPoint.Win.Spread.CellType
                         // In left-to-right layout the vertical line is a strip 'right' pixels wide
                         // at the cell's right edge. In right-to-left layout it moves to the left
                         // edge.
-                        g.FillRectangle(myBrush, GeometryHelper2.m_b(x + width - right, y, right, height));
+                        g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x + width - right, y, right, height));
                     }
                     else
                     {
-                        g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, right, height));
+                        g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, right, height));
                     }
                     // Each brush is disposed before the variable is reused, because every branch
                     // allocates a new GDI+ brush.
@@ -110,7 +110,7 @@ namespace FarPoint.Win.Spread.CellType
                 // The horizontal line is drawn at the top of the cell (y) with the height of the
                 // bottom margin. This matches AdjustCellBounds, which pushes content down by that
                 // margin.
-                g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, width, bottom));
+                g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, width, bottom));
                 myBrush.Dispose();
                 return;
             }
@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     if (!appearance.ContainsSelection && !appearance.ShowActive)
                     {
-                        myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.m_a(color, 80), color);
+                        myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.BlendWithWhite(color, 80), color);
                     }
                     else if (appearance.ContainsSelection)
                     {
@@ -144,18 +144,18 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x + width - right, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x + width - right, y, right, height));
                 }
                 else
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, right, height));
                 }
                 myBrush.Dispose();
             }
 
             myBrush = (appearance.IsLocked) ? new SolidBrush(color2) : new SolidBrush(color);
 
-            g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, width, bottom));
+            g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, width, bottom));
             myBrush.Dispose();
         }
 

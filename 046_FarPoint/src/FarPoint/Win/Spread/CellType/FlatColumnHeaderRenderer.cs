@@ -63,7 +63,7 @@ namespace FarPoint.Win.Spread.CellType
                             // the bottom. The start point is one pixel above y, so the top edge is
                             // not fully transparent.
                             brs = new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.Point(x, y - 1),
-                                new System.Drawing.Point(x, y + height), ColorHelper.WithAlpha(normalGridlineColorConv, 80), normalGridlineColorConv);
+                                new System.Drawing.Point(x, y + height), ColorHelper.BlendWithWhite(normalGridlineColorConv, 80), normalGridlineColorConv);
                         }
                         else if (appearance.ContainsSelection)
                         {
@@ -87,11 +87,11 @@ namespace FarPoint.Win.Spread.CellType
                     // 99.
                     if (!appearance.RightToLeft)
                     {
-                        g.FillRectangle(brs, GeometryHelper2.CreateRectangle(x + width - gridWidth, y, gridWidth, height));
+                        g.FillRectangle(brs, RectangleClamp.CreateClampedRectangle(x + width - gridWidth, y, gridWidth, height));
                     }
                     else
                     {
-                        g.FillRectangle(brs, GeometryHelper2.CreateRectangle(x, y, gridWidth, height));
+                        g.FillRectangle(brs, RectangleClamp.CreateClampedRectangle(x, y, gridWidth, height));
                     }
                     brs.Dispose();
                 }
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (!appearance.ContainsSelection && !appearance.ShowActive)
                     {
                         brs = new System.Drawing.Drawing2D.LinearGradientBrush(new System.Drawing.Point(x, y - 1),
-                            new System.Drawing.Point(x, y + height), normalGridlineColorConv, ColorHelper.WithAlpha(normalGridlineColorConv, 80));
+                            new System.Drawing.Point(x, y + height), normalGridlineColorConv, ColorHelper.BlendWithWhite(normalGridlineColorConv, 80));
                     }
                     else
                     {
@@ -129,11 +129,11 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(brs, GeometryHelper2.CreateRectangle(x + width - gridWidth, y, gridWidth, height));
+                    g.FillRectangle(brs, RectangleClamp.CreateClampedRectangle(x + width - gridWidth, y, gridWidth, height));
                 }
                 else
                 {
-                    g.FillRectangle(brs, GeometryHelper2.CreateRectangle(x, y, gridWidth, height));
+                    g.FillRectangle(brs, RectangleClamp.CreateClampedRectangle(x, y, gridWidth, height));
                 }
                 brs.Dispose();
             }
@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread.CellType
                 brs = new SolidBrush(normalGridlineColorConv);
             // For example, with y = 0, height = 20 and a bottom margin of 1, the line fills row
             // 19.
-            g.FillRectangle(brs, GeometryHelper2.CreateRectangle(x, y + height - gridHeight, width, gridHeight));
+            g.FillRectangle(brs, RectangleClamp.CreateClampedRectangle(x, y + height - gridHeight, width, gridHeight));
             brs.Dispose();
 
             #endregion

@@ -92,11 +92,11 @@ namespace FarPoint.Win.Spread.CellType
                         // first column is not painted at the exact start colour. In right-to-left
                         // layout the start and end colours swap, so the lighter end lands on the
                         // opposite side.
-                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), color, ColorHelper.Tint(color, 80));
+                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), color, ColorHelper.BlendWithWhite(color, 80));
                     }
                     else
                     {
-                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.Tint(color, 80), color);
+                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.BlendWithWhite(color, 80), color);
                     }
                 }
                 else
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 // Unlike the row and filter-bar renderers, the horizontal line here is painted
                 // along the top of the cell, with the bottom margin as its thickness.
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, width, verti ));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, width, verti ));
                 // Every brush is disposed before the variable is reused, because each branch
                 // creates a new GDI+ brush.
                 brush.Dispose();
@@ -114,7 +114,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (appearance.IsReadOnly && !appearance.ContainsSelection && !appearance.ShowActive && this.GradientGridEnabled)
                 {
                     // The vertical line fades top to bottom, starting one pixel above the cell.
-                    brush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), color, ColorHelper.Tint(color, 80));
+                    brush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), color, ColorHelper.BlendWithWhite(color, 80));
                 }
                 else
                 {
@@ -125,11 +125,11 @@ namespace FarPoint.Win.Spread.CellType
                 // left edge for right-to-left, matching the content rectangle offsets.
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x + width - hori, y, hori, height));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x + width - hori, y, hori, height));
                 }
                 else
                 {
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, hori, height));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, hori, height));
                 }
                 brush.Dispose();
             }
@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         // The reversed mode tints by 180 rather than 80 and does not swap colours
                         // for right-to-left layout.
-                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), color, ColorHelper.Tint(color, 180));
+                        brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), color, ColorHelper.BlendWithWhite(color, 180));
                     }
                     else
                     {
@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     brush = new SolidBrush(color);
                 }
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, width, verti));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, width, verti));
                 brush.Dispose();
 
 
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     if (!appearance.ContainsSelection && !appearance.ShowActive && this.GradientGridEnabled)
                     {
-                        brush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.Tint(color, 180), color);
+                        brush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.BlendWithWhite(color, 180), color);
                     }
                     else
                     {
@@ -177,11 +177,11 @@ namespace FarPoint.Win.Spread.CellType
 
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x + width - hori, y, hori, height));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x + width - hori, y, hori, height));
                 }
                 else
                 {
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, hori, height));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, hori, height));
                 }
                 brush.Dispose();
             }

@@ -390,8 +390,8 @@ namespace FarPoint.Win.Spread.CellType
                 if (appearance.IsHovered && !appearance.ContainsSelection && !appearance.ShowActive && GradientGridEnabled)
                 {
                     myBrush = appearance.RightToLeft
-                        ? new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), actualGridLineColor, ColorHelper.m_a(actualGridLineColor, 80))
-                        : new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.m_a(actualGridLineColor, 80), actualGridLineColor);
+                        ? new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), actualGridLineColor, ColorHelper.BlendWithWhite(actualGridLineColor, 80))
+                        : new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.BlendWithWhite(actualGridLineColor, 80), actualGridLineColor);
                 }
                 else
                 {
@@ -399,12 +399,12 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 // Here the horizontal line sits at the bottom of the cell, unlike the footer,
                 // which draws it at the top.
-                g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y + height - bottom, width, bottom));
+                g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y + height - bottom, width, bottom));
                 myBrush.Dispose();
 
                 if (appearance.IsLocked && !appearance.ContainsSelection && !appearance.ShowActive && GradientGridEnabled)
                 {
-                    myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.m_a(actualGridLineColor, 80), actualGridLineColor);
+                    myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), ColorHelper.BlendWithWhite(actualGridLineColor, 80), actualGridLineColor);
                 }
                 else
                 {
@@ -412,11 +412,11 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x + width - right, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x + width - right, y, right, height));
                 }
                 else
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, right, height));
                 }
                 myBrush.Dispose();
             }
@@ -431,7 +431,7 @@ namespace FarPoint.Win.Spread.CellType
                         if (appearance.IsLocked && appearance.IsReadOnly || appearance.IsReadOnly)
                         {
                             // The reverted mode fades to alpha 180 horizontally, not 80.
-                            myBrush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), actualGridLineColor, ColorHelper.m_a(actualGridLineColor, 180));
+                            myBrush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), actualGridLineColor, ColorHelper.BlendWithWhite(actualGridLineColor, 180));
                         }
                         else
                         {
@@ -448,7 +448,7 @@ namespace FarPoint.Win.Spread.CellType
                     myBrush = new SolidBrush(actualGridLineColor);
                 }
 
-                g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y + height - bottom, width, bottom));
+                g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y + height - bottom, width, bottom));
                 myBrush.Dispose();
 
                 if ((appearance.IsLocked && appearance.IsReadOnly) || appearance.IsReadOnly)
@@ -457,7 +457,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         if ((appearance.IsHovered && appearance.IsSelected) || appearance.IsSelected)
                         {
-                            myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), actualGridLineColor, ColorHelper.m_a(actualGridLineColor, 80));
+                            myBrush = new LinearGradientBrush(new Point(x, y - 1), new Point(x, y + height), actualGridLineColor, ColorHelper.BlendWithWhite(actualGridLineColor, 80));
                         }
                         else
                         {
@@ -476,11 +476,11 @@ namespace FarPoint.Win.Spread.CellType
 
                 if (!appearance.RightToLeft)
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x + width - right, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x + width - right, y, right, height));
                 }
                 else
                 {
-                    g.FillRectangle(myBrush, GeometryHelper2.m_b(x, y, right, height));
+                    g.FillRectangle(myBrush, RectangleClamp.CreateClampedRectangle(x, y, right, height));
                 }
                 myBrush.Dispose();
             }

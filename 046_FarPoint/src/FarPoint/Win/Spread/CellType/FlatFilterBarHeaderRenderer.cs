@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     brush2 = new SolidBrush(appearance.BackColor);
                 }
-                g.FillRectangle(brush2, GeometryHelper2.AdjustRectangle(r));
+                g.FillRectangle(brush2, RectangleClamp.ClampRectangle(r));
                 brush2.Dispose();
             }
             else
@@ -101,11 +101,11 @@ namespace FarPoint.Win.Spread.CellType
             {
                 if (appearance.RightToLeft)
                 {
-                    brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), normalColor, ColorHelper.Tint(normalColor, 80));
+                    brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), normalColor, ColorHelper.BlendWithWhite(normalColor, 80));
                 }
                 else
                 {
-                    brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.Tint(normalColor, 80), normalColor);
+                    brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.BlendWithWhite(normalColor, 80), normalColor);
                 }
             }
             else if (appearance.ContainsSelection)
@@ -116,7 +116,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 brush = new SolidBrush(normalColor);
             }
-            g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y + height - verti, width, verti));
+            g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y + height - verti, width, verti));
             brush.Dispose();
 
             // The vertical line uses the active colour only for a selected header, and sits on the
@@ -124,11 +124,11 @@ namespace FarPoint.Win.Spread.CellType
             brush = (appearance.IsSelected) ? new SolidBrush(activeColor) : new SolidBrush(normalColor);
             if (!appearance.RightToLeft)
             {
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x + width - hori, y, hori, height));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x + width - hori, y, hori, height));
             }
             else
             {
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, hori, height));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, hori, height));
             }
             brush.Dispose();
         }

@@ -88,11 +88,11 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         if (appearance.RightToLeft)
                         {
-                            brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), nomalColor, ColorHelper.Tint(nomalColor, 80));
+                            brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), nomalColor, ColorHelper.BlendWithWhite(nomalColor, 80));
                         }
                         else
                         {
-                            brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.Tint(nomalColor, 80), nomalColor);
+                            brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.BlendWithWhite(nomalColor, 80), nomalColor);
                         }
                     }
                     else if (appearance.ContainsSelection)
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread.CellType
                     }
                     // The horizontal line runs along the bottom of the header, which suits stacked
                     // rows.
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y + height - verti, width, verti));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y + height - verti, width, verti));
                     brush.Dispose();
                 }
             }
@@ -122,11 +122,11 @@ namespace FarPoint.Win.Spread.CellType
                         {
                             if (!appearance.RightToLeft)
                             {
-                                brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), nomalColor, ColorHelper.Tint(nomalColor, 80));
+                                brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), nomalColor, ColorHelper.BlendWithWhite(nomalColor, 80));
                             }
                             else
                             {
-                                brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.Tint(nomalColor, 80), nomalColor);
+                                brush = new LinearGradientBrush(new Point(x - 1, y), new Point(x + width, y), ColorHelper.BlendWithWhite(nomalColor, 80), nomalColor);
                             }
                         }
                         else if (appearance.ContainsSelection)
@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         brush = new SolidBrush(nomalColor);
                     }
-                    g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y + height - verti, width, verti));
+                    g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y + height - verti, width, verti));
                     brush.Dispose();
                 }
             }
@@ -156,11 +156,11 @@ namespace FarPoint.Win.Spread.CellType
             brush = (appearance.IsSelected) ? new SolidBrush(activeColor) : new SolidBrush(nomalColor);
             if (!appearance.RightToLeft)
             {
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x + width - hori, y, hori, height));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x + width - hori, y, hori, height));
             }
             else
             {
-                g.FillRectangle(brush, GeometryHelper2.CreateRectangle(x, y, hori, height));
+                g.FillRectangle(brush, RectangleClamp.CreateClampedRectangle(x, y, hori, height));
             }
             brush.Dispose();
         }

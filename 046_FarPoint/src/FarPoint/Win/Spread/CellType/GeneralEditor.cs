@@ -44,7 +44,7 @@ namespace FarPoint.Win.Spread.CellType
         public GeneralEditor()
         {
             AllowNull = true;
-            TextboxPriv.EditModeCursorPosition = EditModeCursorPosition.EndOfText;
+            TextboxPriv.EditModeCursorPosition = EditModeCursorPosition.End;
             BorderStyle = BorderStyle.None;
             TextboxPriv.AllowClipboardKeys = true;
             ButtonPriv.MouseUp += new System.Windows.Forms.MouseEventHandler(this.OnButtonPrivMouseUp);
@@ -84,7 +84,7 @@ namespace FarPoint.Win.Spread.CellType
             if (TextboxPriv != null)
             {
                 this.CharacterCasing = CharacterCasing.Normal;
-                TextboxPriv.EditModeCursorPosition = EditModeCursorPosition.EndOfText;
+                TextboxPriv.EditModeCursorPosition = EditModeCursorPosition.End;
                 TextboxPriv.AllowClipboardKeys = true;
                 TextboxPriv.AutoCompleteMode = AutoCompleteMode.None;
                 TextboxPriv.AutoCompleteSource = AutoCompleteSource.None;
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread.CellType
             // error.
             if (this.showUserError && showUnsupportedCharMsg)
             {
-                OnUserError(new UserErrorEventArgs(UserErrorCode.TypeCheckFail, 
+                OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidCharacter, 
                     SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData")));
                 this.showUserError = false;
             }
@@ -515,7 +515,7 @@ namespace FarPoint.Win.Spread.CellType
 
             if (isOverRange)
             {
-                this.OnUserError(new UserErrorEventArgs(UserErrorCode.ClipboardPasteSizeColide));
+                this.OnUserError(new UserErrorEventArgs(UserErrorCode.ExceedLimit));
             }
         }
 
@@ -524,7 +524,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             base.OnEditMouseUp(sender, e);
 
-            if (ControlType == ControlType.Button && e.Button == System.Windows.Forms.MouseButtons.Left)
+            if (ControlType == ControlType.ButtonEdit && e.Button == System.Windows.Forms.MouseButtons.Left)
             {
                 ShowSubEditor(!this.SubEditorActive);
             }
@@ -1063,7 +1063,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 if (this.ButtonStyle != ButtonStyle.None)
                 {
-                    if (RectangleToScreen(ButtonPriv.Rectangle).Contains(e.CursorLocation) == false)
+                    if (RectangleToScreen(ButtonPriv.Rectangle).Contains(Control.MousePosition) == false)
                     {
                         ShowSubEditor(false);
                         return;
@@ -1718,7 +1718,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 base.OnGotFocus(e);
             }
-            if (EditModeCursorPosition == EditModeCursorPosition.GetPositionFromClick)
+            if (EditModeCursorPosition == EditModeCursorPosition.MouseLocation)
             {
                 Point cursorPos = Cursor.Position;
                 // With a left-aligned button the click point is shifted by the button width before

@@ -726,7 +726,7 @@ namespace FarPoint.Win.Spread.CellType
             // A scaled font is created only when zoomed, and it is disposed at the end only in
             // that case, so the appearance's own font is never disposed.
             if (zoomFactor != 1)
-                drawFont = FontScaler.m_a(drawFont, zoomFactor);
+                drawFont = FontScaler.Scale(drawFont, zoomFactor);
 
             Color backColor = appearance.BackColor;
             Color foreColor = appearance.ForeColor;

@@ -846,7 +846,7 @@ namespace FarPoint.Win.Spread.CellType
             // same condition.
             bool disposeFont = zoomFactor != 1f && !string.IsNullOrEmpty(text);
             if (disposeFont)
-                f = FontScaler.m_a(f, zoomFactor);
+                f = FontScaler.Scale(f, zoomFactor);
 
             object result = null;
             // IsPointInLink returns -1 when the point is in no link. Any other index makes this
@@ -944,7 +944,7 @@ namespace FarPoint.Win.Spread.CellType
             if (f == null)
                 f = Control.DefaultFont;
             if (zoomFactor != 1f)
-                f = FontScaler.m_a(f, zoomFactor);
+                f = FontScaler.Scale(f, zoomFactor);
 
             string text = null;
 
@@ -1065,7 +1065,7 @@ namespace FarPoint.Win.Spread.CellType
             // disposed.
             Font f = appearance.Font != null ? appearance.Font : new Font("System", 10);
             if (zoomFactor != 1f)
-                f = FontScaler.m_a(f, zoomFactor);
+                f = FontScaler.Scale(f, zoomFactor);
             // The text is measured with the underlined font because links are drawn underlined.
             Font fActual = new Font(f, f.Style | FontStyle.Underline);
             FarPoint.Win.Text.DrawTextArgs d = new FarPoint.Win.Text.DrawTextArgs(g, text, fActual, Color.Empty, new RectangleF(0, 0, size.Width, size.Height))
@@ -1443,7 +1443,7 @@ namespace FarPoint.Win.Spread.CellType
 
             Font f = appearance.Font;
             if (zoomFactor != 1f)
-                f = FontScaler.m_a(appearance.Font, zoomFactor);
+                f = FontScaler.Scale(appearance.Font, zoomFactor);
             hyperLink.Font = f;
 
             hyperLink.VerticalAlignment = ToVerticalAlignment(appearance.VerticalAlignment);

@@ -16,6 +16,8 @@ namespace FarPoint.Win.Spread.CellType
     using System.Collections.Specialized;
     using System.ComponentModel.Design.Serialization;
     using FarPoint.Win.Design;
+    using HorizontalAlignment = FarPoint.Win.HorizontalAlignment;
+    using VerticalAlignment = FarPoint.Win.VerticalAlignment;
 
     [Serializable, FpDescription("MultiOptionCellType")]
     public class MultiOptionCellType : BaseCellType, ISerializeSupport, ISerializable, IReuseEditorControl2, IReuseEditorControl, GrapeCity.Spreadsheet.ICellType, GrapeCity.CalcEngine.ICloneable<GrapeCity.Spreadsheet.ICellType>, GrapeCity.Spreadsheet.ICellRenderer
@@ -311,7 +313,7 @@ namespace FarPoint.Win.Spread.CellType
 			Font font = appearance.Font;
 			if (zoomFactor != 1f)
 			{
-				font = FontScaler.GetZoomedFont(font, zoomFactor);
+				font = FontScaler.Scale(font, zoomFactor);
 			}
 			editorControl.Font = font;
             // Picture size is reset to the default before scaling. Otherwise a reused control
@@ -607,7 +609,7 @@ namespace FarPoint.Win.Spread.CellType
 			// padded area.
 			using (SolidBrush brush = new SolidBrush(color))
 			{
-				g.FillRectangle(brush, GeometryHelper2.ToRectangleF(r));
+				g.FillRectangle(brush, RectangleClamp.ClampRectangle(r));
 			}
 			r = BaseCellType.GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
 			if (r != Rectangle.Empty)
@@ -623,7 +625,7 @@ namespace FarPoint.Win.Spread.CellType
 				}
 				if (zoomFactor != 1f)
 				{
-					font = FontScaler.GetZoomedFont(font, zoomFactor);
+					font = FontScaler.Scale(font, zoomFactor);
 				}
                 // Button glyph size, scaled by zoom. At zoom 1.5, 14 becomes 21.
                 int w_h = 14;

@@ -1054,7 +1054,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (useTouchEditor)
                 {
                     this.subEditor = new NumericSubEditor(appearance.VisualStyles);
-                    ((NumericSubEditor)this.subEditor).TouchDropDownScale = appearance.TouchDropDownScale == 0.0f ? 1.0f : appearance.TouchDropDownScale;
+                    ((NumericSubEditor)this.subEditor).ScaleFactor = appearance.TouchDropDownScale == 0.0f ? 1.0f : appearance.TouchDropDownScale;
                 }
                 else
                 {

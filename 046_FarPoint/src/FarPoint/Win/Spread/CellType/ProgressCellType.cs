@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread.CellType
             // padding area takes the back colour as well.
             using (SolidBrush brush = new System.Drawing.SolidBrush(appearance.IsGrayscale ? ElementWindowless.ToGrayscale(backColor) : backColor))
             {
-                g.FillRectangle(brush, GeometryHelper2.ToSDRectangle(r));
+                g.FillRectangle(brush, RectangleClamp.ClampRectangle(r));
             }
             r = GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
             // When padding leaves no room, nothing more is drawn.

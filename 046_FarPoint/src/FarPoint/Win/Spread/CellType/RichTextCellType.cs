@@ -15,6 +15,8 @@ using System.Globalization;
 using GrapeCity.Spreadsheet;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.CalcEngine;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 namespace FarPoint.Win.Spread.CellType
 {
@@ -825,7 +827,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (colorBack != Color.Empty)
                     {
                         SolidBrush brush = new SolidBrush(colorBack);
-                        g.FillRectangle(brush, GeometryHelper2.ConvertRectangle(r));
+                        g.FillRectangle(brush, RectangleClamp.ClampRectangle(r));
                         brush.Dispose();
                     }
                     // When no back colour is set on the offscreen path, the bitmap starts
@@ -862,7 +864,7 @@ namespace FarPoint.Win.Spread.CellType
                             }
                             else
                             {
-                                g.FillRectangle(Brushes.White, GeometryHelper2.ConvertRectangle(r));
+                                g.FillRectangle(Brushes.White, RectangleClamp.ClampRectangle(r));
                             }
                         }
                     }
@@ -952,7 +954,7 @@ namespace FarPoint.Win.Spread.CellType
                     // copy, or the fallback font, is disposed later.
                     if (appearance.ScaleDimensionX != 1 && f != null)
                     {
-                        f = FontScaler.ScaleFont(f, appearance.ScaleDimensionX);
+                        f = FontScaler.Scale(f, appearance.ScaleDimensionX);
                         releaseFont = true;
                     }
    
@@ -1562,7 +1564,7 @@ namespace FarPoint.Win.Spread.CellType
 
                     if (appearance.ScaleDimensionX != 1 && myfont != null)
                     {
-                        myfont = FontScaler.ScaleFont(myfont, appearance.ScaleDimensionX);
+                        myfont = FontScaler.Scale(myfont, appearance.ScaleDimensionX);
                         releaseFont = true;
                     }
 

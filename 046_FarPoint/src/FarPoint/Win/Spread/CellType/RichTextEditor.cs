@@ -12,6 +12,7 @@ namespace FarPoint.Win.Spread.CellType
 	using System.Runtime.InteropServices;
 	using System.Security.Permissions;
 	using System.Windows.Forms;
+	using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
 	[Serializable]
     [ToolboxItem(false)]

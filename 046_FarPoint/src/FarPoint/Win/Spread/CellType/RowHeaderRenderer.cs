@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				// The scaled font is a new object and is disposed at the end. At zoom 1 the
 				// appearance's own font is used and is not disposed.
-				font = FontScaler.ScaleFont(font, zoomFactor);
+				font = FontScaler.Scale(font, zoomFactor);
 			}
 			Color color = appearance.BackColor;
 			Color fColor = appearance.ForeColor;

@@ -12,6 +12,8 @@ namespace FarPoint.Win.Spread.CellType
     using FarPoint.CalcEngine;
     using FarPoint.Win.Spread;
     using FarPoint.Win;
+    using Appearance = FarPoint.Win.Spread.Appearance;
+    using Serializer = FarPoint.Win.Spread.Serializer;
 
     /// <summary>
     /// Represents the cell type that provides a visual slider bar in a cell.
@@ -302,7 +304,7 @@ namespace FarPoint.Win.Spread.CellType
             Font font = appearance.Font;
             if (zoomFactor != 1f)
             {
-                font = FontScaler.ZoomFont(appearance.Font, zoomFactor);
+                font = FontScaler.Scale(appearance.Font, zoomFactor);
             }
             slider.Font = font;
             slider.KnobColor = m_knobColor;

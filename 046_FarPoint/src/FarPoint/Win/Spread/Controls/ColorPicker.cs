@@ -13,6 +13,8 @@ namespace FarPoint.Win.Spread.Controls
     using System.Windows.Forms.Layout;
     using Color = GrapeCity.Spreadsheet.Color;
     using ThemeColors = GrapeCity.Core.ThemeColors;
+    using Font = System.Drawing.Font;
+    using FontStyle = System.Drawing.FontStyle;
 
     [ToolboxItem(false), EditorBrowsable(EditorBrowsableState.Never)]
     public class ColorPicker : DropDownButton

@@ -293,8 +293,8 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         if (spread != null)
         {
             SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
-            if (sheet != null && sheet._g != null)
-                spread.GetRootWorkbook().OnCommentRemoved(sheet._g, comment);
+            if (sheet != null && sheet.SheetView != null)
+                spread.GetRootWorkbook().OnCommentRemoved(sheet.SheetView, comment);
         }
     }
 
@@ -324,7 +324,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             for (var i = 0; i < list.Count; ++i)
             {
                 var child = (SheetView)list[i];
-                Workbook childWorkbook = child.Worksheet.p_f;
+                Workbook childWorkbook = child.Worksheet.WorkbookImpl;
                 // Styles are copied from each child workbook that is not this one, recursing into
                 // the child's own children.
                 if (childWorkbook != this)
@@ -351,13 +351,13 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             for (var count = base.Sheets.Count, k = 0; k < count; ++k)
             {
                 SpreadWorksheet2 sheet = base.Sheets[k] as SpreadWorksheet2;
-                if (sheet != null && sheet.p_j != null)
+                if (sheet != null && sheet.SheetView != null)
                 {
-                    RalraNo owner = sheet.p_j.RalraNo;
+                    RalraNo owner = sheet.SheetView.RalraNo;
                     spread = owner;
                     if (owner != null && (spread.LegacyBehaviors & LegacyBehaviors.Value) == LegacyBehaviors.None)
                     {
-                        base.CopyNamedStyles(sheet.p_j.Worksheet.p_f);
+                        base.CopyNamedStyles(sheet.SheetView.Worksheet.p_f);
                     }
                 }
             }
@@ -512,18 +512,18 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         suppressSheetEvents = previous;
         if (sheet != null)
         {
-            sheet._j = string.IsNullOrEmpty(name);
+            sheet.AllowAutoRename = string.IsNullOrEmpty(name);
             sheet.Protect(DefaultSheetLocks, null);
             var flatten = IsFlattenStyleMode();
-            var header = sheet.p_d as AutoTextSettings;
+            var header = sheet.RowHeader as AutoTextSettings;
             header.p_b.Reset(20, 31, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
-            header = sheet.p_b as AutoTextSettings;
+            header = sheet.ColumnHeader as AutoTextSettings;
             header.p_b.Reset(20, 60, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
-            header = sheet.p_c as AutoTextSettings;
+            header = sheet.ColumnFooter as AutoTextSettings;
             header.p_b.Reset(20, 60, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
@@ -550,24 +550,24 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         else
             sheet = base.CreateWorksheet(name, type, index) as SpreadWorksheet2;
         suppressSheetEvents = previous;
-        sheet._j = string.IsNullOrEmpty(name);
+        sheet.AllowAutoRename = string.IsNullOrEmpty(name);
         if (((ISheet)sheet).Type == WorksheetType.Worksheet)
         {
             sheet.SetSize(rowCount, columnCount);
             sheet.Protect(DefaultSheetLocks, null);
-            var header = sheet.p_d as AutoTextSettings;
+            var header = sheet.RowHeader as AutoTextSettings;
             header.p_b.Reset(20, 31, false, false, true);
             if (flatten)
                 header.InitDefaultStyle();
             if (rowHeaderColumnCount != -1)
                 header.ColumnCount = rowHeaderColumnCount;
-            header = sheet.p_b as AutoTextSettings;
+            header = sheet.ColumnHeader as AutoTextSettings;
             header.p_b.Reset(20, 60, false, false, true);
             if (columnHeaderRowCount != -1)
                 header.RowCount = columnHeaderRowCount;
             if (flatten)
                 header.InitDefaultStyle();
-            header = sheet.p_c as AutoTextSettings;
+            header = sheet.ColumnFooter as AutoTextSettings;
             header.p_b.Reset(20, 60, false, false, true);
             if (columnFooterRowCount != -1)
                 header.RowCount = columnFooterRowCount;
@@ -580,11 +580,11 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         {
             sheet.SetSize(rowCount, columnCount);
             if (rowHeaderColumnCount != -1)
-                (sheet.p_d as AutoTextSettings).ColumnCount = rowHeaderColumnCount;
+                (sheet.RowHeader as AutoTextSettings).ColumnCount = rowHeaderColumnCount;
             if (columnHeaderRowCount != -1)
-                (sheet.p_b as AutoTextSettings).RowCount = columnHeaderRowCount;
+                (sheet.ColumnHeader as AutoTextSettings).RowCount = columnHeaderRowCount;
             if (columnFooterRowCount != -1)
-                (sheet.p_c as AutoTextSettings).RowCount = columnFooterRowCount;
+                (sheet.ColumnFooter as AutoTextSettings).RowCount = columnFooterRowCount;
         }
 
         return sheet;
@@ -619,9 +619,9 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         var sheet = AddSheet(name, -1, WorksheetType.Custom, true);
         sheet.SetSize(rowCount, columnCount);
         // The sheet is very hidden, so it cannot be unhidden from the UI.
-        sheet.m_a(SheetVisibility.VeryHidden, false);
-        sheet._n = true;
-        sheet._j = true;
+        sheet.SetVisibility(SheetVisibility.VeryHidden, false);
+        sheet.NameHidden = true;
+        sheet.AllowAutoRename = true;
         return sheet;
     }
 
@@ -637,11 +637,11 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             ISpreadWinNumberFormatExtendData numberFormatData;
             // A cell type is returned only when one object serves as the formatter, the renderer
             // and the number format data at once.
-            if (styleData != null && styleData.p_n is FarPoint.Win.Spread.CellType.ICellType && (object)styleData.p_n == (object)styleData.p_o
+            if (styleData != null && styleData.Editor is FarPoint.Win.Spread.CellType.ICellType && (object)styleData.Editor == (object)styleData.Renderer
                 && base.TryGetNumberFormatExtendData(styleIndex, out numberFormatData)
-                && (object)((NumberFormatExtendData)numberFormatData).p_b == (object)styleData.p_n)
+                && (object)((NumberFormatExtendData)numberFormatData).p_b == (object)styleData.Editor)
             {
-                return styleData.p_n as FarPoint.Win.Spread.CellType.ICellType;
+                return styleData.Editor as FarPoint.Win.Spread.CellType.ICellType;
             }
         }
         return null;
@@ -887,11 +887,11 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                             var sheet = (SpreadWorksheet2)sheets[view.SheetName];
                             if (((ISheet)sheet).Type == WorksheetType.Worksheet)
                             {
-                                sheet.p_j = view;
+                                sheet.SheetView = view;
                                 if ((context.Options & RowHeaderOption) != 0)
-                                    sheet.p_d.ColumnCount = view.RowHeader.ColumnCount;
+                                    sheet.RowHeader.ColumnCount = view.RowHeader.ColumnCount;
                                 if ((context.Options & ColumnHeaderOption) != 0)
-                                    sheet.p_b.RowCount = view.ColumnHeader.RowCount;
+                                    sheet.ColumnHeader.RowCount = view.ColumnHeader.RowCount;
                                 if ((context.Options & RowHeaderOption) != 0 || (context.Options & ColumnHeaderOption) != 0)
                                     exportContext.headerDatas.Add(sheet.Name, new SheetHeaderData(view, exportContext, cornerOnly));
                             }
@@ -907,7 +907,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                     var sheet = (SpreadWorksheet2)sheets[view.SheetName];
                     if (((ISheet)sheet).Type == WorksheetType.Worksheet)
                     {
-                        sheet.p_j = view;
+                        sheet.SheetView = view;
                         // In the legacy style path, built-in headers are never assumed, so header
                         // data is always built when headers are exported.
                         var builtinHeaders = (!saveAsViewed && view.HasOnlySubDefaultModels()) & flattenStyles;
@@ -916,9 +916,9 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                         if (!builtinHeaders | cornerOnly)
                         {
                             if ((context.Options & RowHeaderOption) != 0)
-                                sheet.p_d.ColumnCount = view.RowHeader.ColumnCount;
+                                sheet.RowHeader.ColumnCount = view.RowHeader.ColumnCount;
                             if ((context.Options & ColumnHeaderOption) != 0)
-                                sheet.p_b.RowCount = view.ColumnHeader.RowCount;
+                                sheet.ColumnHeader.RowCount = view.ColumnHeader.RowCount;
                             if ((context.Options & RowHeaderOption) != 0 || (context.Options & ColumnHeaderOption) != 0)
                                 exportContext.headerDatas.Add(sheet.Name, new SheetHeaderData(view, exportContext, cornerOnly));
                         }
@@ -926,10 +926,10 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                         if (!flattenStyles && count > 0)
                         {
                             if ((context.Options & RowHeaderOption) != 0)
-                                AdjustSpanCellStyles(sheet.p_d as Worksheet, exchangeable, 1);
+                                AdjustSpanCellStyles(sheet.RowHeader as Worksheet, exchangeable, 1);
 
                             if ((context.Options & ColumnHeaderOption) != 0)
-                                AdjustSpanCellStyles(sheet.p_b as Worksheet, exchangeable, 1);
+                                AdjustSpanCellStyles(sheet.ColumnHeader as Worksheet, exchangeable, 1);
 
                             AdjustSpanCellStyles(sheet, exchangeable, sheet.AlternatingRowCount);
                         }
@@ -993,7 +993,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             backup?.RestoreSheetState(view => view.Worksheet.Export_RestoreWrappedCellValues());
             if (exportedSheet != null)
             {
-                var styleModel = ((SpreadWorksheet2)exportedSheet).p_j.StyleModel as WorksheetStyleModel;
+                var styleModel = ((SpreadWorksheet2)exportedSheet).SheetView.StyleModel as WorksheetStyleModel;
                 if (styleModel != null)
                     styleModel.ClearAllExpressionView();
             }
@@ -1085,16 +1085,16 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             var leftColumn = Math.Max(info.LeftColumn[0], 0);
             if (sheet.View.FreezePanes)
             {
-                sheet.p_i.SetPaneColumn(1, leftColumn);
-                sheet.p_i.SetPaneRow(1, topRow);
+                sheet.Layout.SetPaneColumn(1, leftColumn);
+                sheet.Layout.SetPaneRow(1, topRow);
             }
             else if ((!sheet.View.FreezePanes) && ((info.RowPaneCount <= 2) && (info.ColumnPaneCount <= 2)))
             {
                 int size;
                 // When headers are exported, no split is written, because the pane sizes would not
                 // match the shifted cell layout. Only the top row or left column is kept.
-                bool exportingHeaders = ((context.Options & ColumnHeaderOption) != 0 && sheet.p_b.RowCount != 0)
-                    || ((context.Options & RowHeaderOption) != 0 && sheet.p_d.ColumnCount != 0);
+                bool exportingHeaders = ((context.Options & ColumnHeaderOption) != 0 && sheet.ColumnHeader.RowCount != 0)
+                    || ((context.Options & RowHeaderOption) != 0 && sheet.RowHeader.ColumnCount != 0);
 
                 if ((!exportingHeaders) && (2 == info.RowPaneCount))
                 {
@@ -1112,7 +1112,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 else
                 {
                     sheet.View.SplitVertical = 0;
-                    sheet.p_i.SetPaneRow(0, topRow);
+                    sheet.Layout.SetPaneRow(0, topRow);
                 }
 
                 if ((!exportingHeaders) && (2 == info.ColumnPaneCount))
@@ -1128,7 +1128,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 else
                 {
                     sheet.View.SplitHorizontal = 0;
-                    sheet.p_i.SetPaneColumn(0, leftColumn);
+                    sheet.Layout.SetPaneColumn(0, leftColumn);
                 }
             }
         }
@@ -1143,10 +1143,10 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     {
         if ((exportFlags & ExcelSaveFlags.AutoRowHeight) == 0)
         {
-            if (worksheet.p_i.IsDefaultRowHeightSet() == true)
+            if (worksheet.Layout.IsDefaultRowHeightSet() == true)
             {
                 if (spreadControl == null || (spreadControl.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) != LegacyBehaviors.None)
-                    worksheet.p_i.SetRowHeight(-1, worksheet.p_i.DefaultRowHeight);
+                    worksheet.Layout.SetRowHeight(-1, worksheet.Layout.DefaultRowHeight);
             }
         }
     }
@@ -1217,7 +1217,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                     rowBackups[index] = sheet.Export_BackupRowAxisStorage();
                 }
 
-                sheet.p_i.Export_ClearAllCustomSizeFlags();
+                sheet.Layout.Export_ClearAllCustomSizeFlags();
             }
         }
 
@@ -1243,8 +1243,8 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         var columnLists = new ArrayList();
         var ignoreBlanks = new ArrayList();
         excelExporter.ExcelGetValidationData(sheetIndex, formulaLists, rowLists, columnLists, ignoreBlanks);
-        var rowHeaderColumns = (exportContext.Options & RowHeaderOption) != 0 ? aSheet.Worksheet.p_d.ColumnCount : 0;
-        var columnHeaderRows = (exportContext.Options & ColumnHeaderOption) != 0 ? aSheet.Worksheet.p_b.RowCount : 0;
+        var rowHeaderColumns = (exportContext.Options & RowHeaderOption) != 0 ? aSheet.Worksheet.RowHeader.ColumnCount : 0;
+        var columnHeaderRows = (exportContext.Options & ColumnHeaderOption) != 0 ? aSheet.Worksheet.ColumnHeader.RowCount : 0;
 
         // The exporter reports positions that include header rows and columns. When headers are
         // exported, those counts are taken off every bound so the ranges point at data cells.
@@ -1443,7 +1443,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         int intRotate = -1;
         FarPoint.Win.TextOrientation orientation = FarPoint.Win.TextOrientation.TextHorizontal;
         int angle = 0;
-        IRenderer renderer = m != null ? ((StyleExtendData)m).p_o : null;
+        IRenderer renderer = m != null ? ((StyleExtendData)m).Renderer : null;
         if (renderer != null)
         {
             var wrap = renderer is IWordWrapSupport && ((IWordWrapSupport)renderer).WordWrap;
@@ -1736,7 +1736,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
         if (sheet != null)
         {
-            SheetView view = sheet.p_j;
+            SheetView view = sheet.SheetView;
             if (view != null)
             {
                 RalraNo spread;
@@ -1764,7 +1764,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             var sheetType = ((ISheet)worksheet).Type;
             if (sheetType == WorksheetType.ChartSheet)
             {
-                spread = sheet.p_f.spreadControl;
+                spread = sheet.WorkbookImpl.spreadControl;
                 if (spread != null)
                 {
                     worksheet.PageSetup.BlackAndWhite = false;
@@ -1869,7 +1869,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
                 if (!this.suppressSheetEvents && sheet != null)
                 {
-                    spread = sheet.p_f.spreadControl;
+                    spread = sheet.WorkbookImpl.spreadControl;
                     if (spread != null)
                     {
                         var view = spread.CreateSheetView(worksheet);
@@ -1910,11 +1910,11 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     protected override void OnWorksheetMoved(Worksheet worksheet, int oldIndex)
     {
         var sheet = (SpreadWorksheet2)worksheet;
-        RalraNo spread = sheet.p_f.spreadControl;
+        RalraNo spread = sheet.WorkbookImpl.spreadControl;
         if (spread != null)
         {
             var sheets = spread.Sheets;
-            var view = sheet.p_j;
+            var view = sheet.SheetView;
             var from = sheets.IndexOf(view);
             var to = worksheet.Index;
             sheets.MoveSheetTabInternal(from, to);
@@ -1932,7 +1932,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             if (spread != null)
             {
                 var sheets = spread.Sheets;
-                var source = sheet.p_j;
+                var source = sheet.SheetView;
                 var target = sheets[index];
                 source.CopyContentTo(target);
             }
@@ -3147,7 +3147,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             if (view.HasCopyingWorkbook())
                 view.ClearCopyingSelection();
             if (worksheet != null && mode != 0)
-                ((SpreadWorksheet2)worksheet)._g.m_e(mode == CutCopyMode.Cut, null);
+                ((SpreadWorksheet2)worksheet).SheetView.m_e(mode == CutCopyMode.Cut, null);
         }
     }
 
@@ -3158,7 +3158,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
             if (sheet != null)
             {
-                int index = spreadControl.Sheets.IndexOf(sheet._g);
+                int index = spreadControl.Sheets.IndexOf(sheet.SheetView);
                 System.Drawing.Color color = spreadControl.TabStrip.GetTabBackColor(index, false, false, false);
                 if (!color.IsEmpty)
                     return SCStyleExtensions.ToColorData(color);
@@ -3679,7 +3679,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
         internal void BuildExportData(ExportContextImpl context)
         {
-            var workbook = this.sheetView.Worksheet.p_f;
+            var workbook = this.sheetView.Worksheet.WorkbookImpl;
             var excelExporter = new SpreadExcelExporter(context._i);
             excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.b;
 

@@ -180,7 +180,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
 
             if (sc.IsDocumentCaching())
             {
-                workbook = sheet.OwnerWorkbook;
+                workbook = sheet.WorkbookImpl;
                 if (workbook.documentCaching == null)
                 {
                     workbook.documentCaching = new DocumentCaching2();
@@ -194,7 +194,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
             XmlSerializationReaderCT_Worksheet sReader = null;
             if (sheet != null)
             {
-                if (sheet.Type == WorksheetType.Default && sheet.OwnerWorkbook.CompatibleFeatures.ShapeEngine)
+                if (sheet.Type == WorksheetType.Default && sheet.WorkbookImpl.CompatibleFeatures.ShapeEngine)
                 {
                     sheet.SetType(WorksheetType.Worksheet);
                 }

@@ -57,7 +57,7 @@ internal class RangeSnapshot
         {
             // Dynamic array support is read once here, because spilled cells are only skipped when
             // the engine has that feature enabled.
-            var isDynamic = (((WorkbookBase)sheetView.Worksheet.p_f).WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.IncludeDynamicArrayFeatures) != 0;
+            var isDynamic = (((WorkbookBase)sheetView.Worksheet.WorkbookImpl).WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.IncludeDynamicArrayFeatures) != 0;
             var worksheet = sheetView.Worksheet;
             this.values = new object[endRow - row + 1][];
             this.hasFormula = new bool[endRow - row + 1][];
@@ -193,7 +193,7 @@ internal class RangeSnapshot
 
         if (this.arrayFormulas != null)
         {
-            var argSeparator = ((WorkbookBase)sheetView.Worksheet.p_f).FormulaEngine.Culture.TextInfo.ListSeparator[0];
+            var argSeparator = ((WorkbookBase)sheetView.Worksheet.WorkbookImpl).FormulaEngine.Culture.TextInfo.ListSeparator[0];
 
             foreach (var item in this.arrayFormulas)
             {

@@ -82,8 +82,8 @@ internal class SheetStateBackup
                 // Slots 0 to 2 hold the sheet itself and its two sub-sheets (p_d, then p_b);
                 // restore reads them in the same order.
                 styleBackups[i, 0] = wrapperSheet.Export_BackupStyleStorage();
-                styleBackups[i, 1] = (wrapperSheet.p_d as Worksheet).Export_BackupStyleStorage();
-                styleBackups[i, 2] = (wrapperSheet.p_b as Worksheet).Export_BackupStyleStorage();
+                styleBackups[i, 1] = (wrapperSheet.RowHeader as Worksheet).Export_BackupStyleStorage();
+                styleBackups[i, 2] = (wrapperSheet.ColumnHeader as Worksheet).Export_BackupStyleStorage();
                 var aggDataModel = sheetView.Models.AggregationData as AggregationDataModel;
                 if (aggDataModel != null)
                 {
@@ -96,12 +96,12 @@ internal class SheetStateBackup
 
                 // MaxValue marks that the default was set explicitly and MinValue that it was not;
                 // restore only checks for MaxValue.
-                if (wrapperSheet.p_i.IsDefaultRowHeightSet())
+                if (wrapperSheet.Layout.IsDefaultRowHeightSet())
                     defaultRowHeightStates[i] = int.MaxValue;
                 else
                     defaultRowHeightStates[i] = int.MinValue;
 
-                if (wrapperSheet.p_i.IsDefaultColumnWidthSet())
+                if (wrapperSheet.Layout.IsDefaultColumnWidthSet())
                     defaultColumnWidthStates[i] = int.MaxValue;
                 else
                     defaultColumnWidthStates[i] = int.MinValue;
@@ -183,8 +183,8 @@ internal class SheetStateBackup
 
                 wrapperSheet.ClearDefaultNamedStyles(true);
                 wrapperSheet.Export_RestoreStyleStorage(styleBackups[i, 0]);
-                (wrapperSheet.p_d as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 1]);
-                (wrapperSheet.p_b as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 2]);
+                (wrapperSheet.RowHeader as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 1]);
+                (wrapperSheet.ColumnHeader as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 2]);
                 if ((cfList = conditionalFormattings[i]) != null)
                 {
                     CfValueConverter.m_w(wrapperSheet, cfList);
@@ -198,12 +198,12 @@ internal class SheetStateBackup
                 // The flag is reset unless the backup marked it as explicitly set.
                 if (defaultRowHeightStates[i] != int.MaxValue)
                 {
-                    wrapperSheet.p_i.ResetDefaultRowHeightFlag();
+                    wrapperSheet.Layout.ResetDefaultRowHeightFlag();
                 }
 
                 if (defaultColumnWidthStates[i] != int.MaxValue)
                 {
-                    wrapperSheet.p_i.ResetDefaultColumnWidthFlag();
+                    wrapperSheet.Layout.ResetDefaultColumnWidthFlag();
                 }
 
                 if (rowAxisBackups != null)

@@ -501,7 +501,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
 
                                         // Each converted rule is removed from the grid's
                                         // conditional formats so it is not applied twice.
-                                        cf.Remove(crule.Key);
+                                        cf.Remove(crule.Rule);
                                         index--;
                                     }
                                 }

@@ -729,7 +729,7 @@ internal class WorkbookWriter
                         StyleFormat formatCurrent2 =  worksheetStyleModel.GetStyleFormat(rowNoChanged, currentColumn);
                         StyleExtendData extendData = StyleUtils.GetExtendData(ref formatCurrent) as StyleExtendData;
 
-                        if(extendData == null || extendData.p_n == null)
+                        if(extendData == null || extendData.Editor == null)
                         {
                            CellPainter.m_r(ref formatCurrent, comboBox);
                            CellPainter.m_r(ref formatCurrent2, comboBox);

@@ -44,17 +44,17 @@ class WorksheetModelInjector : FarPoint.Win.IDeserializeInjector
             switch (_side)
             {
                 case Side.Side0:
-                    rowCount = _worksheet.p_b.RowCount;
+                    rowCount = _worksheet.ColumnHeader.RowCount;
                     columnCount = _worksheet.ColumnCount;
                     break;
                 case Side.Side2:
                     rowCount = _worksheet.RowCount;
-                    columnCount = _worksheet.p_d.ColumnCount;
+                    columnCount = _worksheet.RowHeader.ColumnCount;
                     break;
                 // This covers unlisted sides, including the unset marker, and takes its row count
                 // from p_c.
                 default:
-                    rowCount = _worksheet.p_c.RowCount;
+                    rowCount = _worksheet.ColumnFooter.RowCount;
                     columnCount = _worksheet.ColumnCount;
                     break;
             }

@@ -617,9 +617,9 @@ namespace FarPoint.Win.Spread
 						if (ExtendDataStore.TryGetExtendData(GetStyleId(), out SpreadWinExtendData data))
 						{
 							StyleExtendData an = data as StyleExtendData;
-							if (an != null && an.HasParentName())
+							if (an != null && an.HasParent())
 							{
-								return an.ParentName;
+								return an.Parent;
 							}
 						}
 						return string.Empty;
@@ -651,22 +651,22 @@ namespace FarPoint.Win.Spread
 									if (ExtendDataStore.TryGetExtendData(num, out SpreadWinExtendData data))
 									{
 										an = (data as StyleExtendData);
-										if (!an.HasParentName() || an.ParentName != value)
+										if (!an.HasParent() || an.Parent != value)
 										{
 											an = an.CloneInternal() as StyleExtendData;
-											an.ParentName = value;
+											an.Parent = value;
 											num2 = ExtendDataStore.SetExtendData(num, an, false);
 										}
 									}
 									else
 									{
 										an = new StyleExtendData();
-										an.ParentName = value;
+										an.Parent = value;
 										num2 = ExtendDataStore.SetExtendData(num, an, false);
 									}
 									// 1024 is the change flag this setter passes for the parent
 									// name; it also goes into the StyleExtendModifier below.
-									sheetView.Worksheet.UpdateStyleId(this.rowField, this.columnField, num, num2, GetStyleModel(), this.isGroupStyle, 1024, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, num, num2, GetStyleModel(), this.isGroupStyle, 1024, false, false, true);
 								}
 							}
 						}
@@ -788,7 +788,7 @@ namespace FarPoint.Win.Spread
 									}
 									// 8192 is the change flag for the note indicator colour, used
 									// here and in the style-changed events below.
-									sheetView.Worksheet.UpdateStyleId(this.rowField, this.columnField, num, num2, customStyleModel, this.isGroupStyle, 8192, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, num, num2, customStyleModel, this.isGroupStyle, 8192, false, false, true);
 								}
 							}
 						}
@@ -916,7 +916,7 @@ namespace FarPoint.Win.Spread
 										num2 = ExtendDataStore.SetExtendData(num, an, false);
 									}
 									// 131072 is the change flag for the note indicator size.
-									sheetView.Worksheet.UpdateStyleId(this.rowField, this.columnField, num, num2, customStyleModel, this.isGroupStyle, 131072, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, num, num2, customStyleModel, this.isGroupStyle, 131072, false, false, true);
 								}
 							}
 						}
@@ -1046,15 +1046,15 @@ namespace FarPoint.Win.Spread
 						bool flag;
 						bool suspendFireChanged;
 						bool isSpilledArrayStayhere;
-						// Change events are suspended and spilled arrays are told to stay in place
-						// while the cells are written. The finally block restores both saved
+						// Change events and recalculation are suspended while the cells are
+						// written. The finally block restores both saved
 						// settings even if SetFormula throws.
 						if (defaultSheetDataModel != null)
 						{
-							flag = defaultSheetDataModel.CalcController.NeedsRecalculation;
+							flag = defaultSheetDataModel.CalcController.AutoCalculate;
 							suspendFireChanged = defaultSheetDataModel.SuspendFireChanged;
-							isSpilledArrayStayhere = defaultSheetDataModel.CalcSettingsStore.IsSpilledArrayStayHere;
-							defaultSheetDataModel.CalcSettingsStore.IsSpilledArrayStayHere = true;
+							isSpilledArrayStayhere = defaultSheetDataModel.CalcSettingsStore.IsDirty;
+							defaultSheetDataModel.CalcSettingsStore.IsDirty = true;
 						}
 						else
 						{
@@ -1097,12 +1097,12 @@ namespace FarPoint.Win.Spread
 							if (defaultSheetDataModel != null)
 							{
 								defaultSheetDataModel.SuspendFireChanged = suspendFireChanged;
-								defaultSheetDataModel.CalcSettingsStore.IsSpilledArrayStayHere = isSpilledArrayStayhere;
-								// A recalculation runs only when one was already pending before
-								// the write.
+								defaultSheetDataModel.CalcSettingsStore.IsDirty = isSpilledArrayStayhere;
+								// One recalculation runs afterwards when automatic calculation
+								// is on.
 								if (flag)
 								{
-									defaultSheetDataModel.CalcSettingsStore.Recalculate();
+									defaultSheetDataModel.CalcSettingsStore.Recalculate2();
 								}
 							}
 						}

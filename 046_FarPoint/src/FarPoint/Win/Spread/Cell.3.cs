@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread
 									// 524288 is the change flag for the note-indicator position;
 									// the same value goes to StyleExtendModifier and
 									// FireStyleChanged below and must stay in step with them.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 524288, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 524288, false, false, true);
 								}
 							}
 						}
@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread
 										d.CanFocus = value;
 										newkey = ExtendDataStore.SetExtendData(key, d, false);
 									}
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 16384, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 16384, false, false, true);
 								}
 							}
 						}
@@ -378,7 +378,7 @@ namespace FarPoint.Win.Spread
 										d.TabStop = value;
 										newkey = ExtendDataStore.SetExtendData(key, d, false);
 									}
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 4096, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 4096, false, false, true);
 								}
 							}
 						}
@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread
 									// ResetExtendData returns the key for the entry with the value
 									// removed, so the cell is moved to that entry the same way a
 									// set moves it.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, ExtendDataStore.ResetExtendData(key, d, false), GetStyleModel(), isGroupStyle, 4096, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, ExtendDataStore.ResetExtendData(key, d, false), GetStyleModel(), isGroupStyle, 4096, false, false, true);
 								}
 							}
 						}
@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread
 										d.VisualStyles = value;
 										newkey = ExtendDataStore.SetExtendData(key, d, false);
 									}
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 32768, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 32768, false, false, true);
 								}
 							}
 						}
@@ -615,11 +615,11 @@ namespace FarPoint.Win.Spread
 		{
 			if (rowheader)
 			{
-				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.rowHeader).Cells[row, column, row2, column2];
+				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.RowHeader).Cells[row, column, row2, column2];
 			}
 			else if (columnheader)
 			{
-				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.ColHeader).Cells[row, column, row2, column2];
+				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.ColumnHeader).Cells[row, column, row2, column2];
 			}
 			else if (sheetCorner)
 			{
@@ -627,7 +627,7 @@ namespace FarPoint.Win.Spread
 			}
 			else if (columnFooter)
 			{
-				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.ColFooter).Cells[row, column, row2, column2];
+				return ((GrapeCity.Spreadsheet.IWorksheet)sheetView.Worksheet.ColumnFooter).Cells[row, column, row2, column2];
 			}
 			else
 			{
@@ -710,7 +710,7 @@ namespace FarPoint.Win.Spread
 								if (IsValid(i, j))
 								{
 									int key = GetStyleId();
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, ExtendDataStore.SetBackColor(key, value, false), ssm, isGroupStyle, 1, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, ExtendDataStore.SetBackColor(key, value, false), ssm, isGroupStyle, 1, false, false, true);
 								}
 							}
 						}
@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
 									int key = GetStyleId();
 									// 65536 is the change flag for indent, shared with
 									// FireStyleChanged below.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, ExtendDataStore.SetIndent(key, value, false), ssm, isGroupStyle, 65536, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, ExtendDataStore.SetIndent(key, value, false), ssm, isGroupStyle, 65536, false, false, true);
 								}
 							}
 						}
@@ -998,7 +998,7 @@ namespace FarPoint.Win.Spread
 									d.CellPadding.CopyFrom(this.cellPadding, false);
 									newkey = ExtendDataStore.SetExtendData(key, d, false);
 								}
-								sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 262144, false, false, true);
+								sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, newkey, ssm, isGroupStyle, 262144, false, false, true);
 							}
 						}
 					}
@@ -1105,7 +1105,7 @@ namespace FarPoint.Win.Spread
 									int key = GetStyleId();
 									// 2 is the change flag for fore colour; SetForeColor returns
 									// the style id of the entry holding the new colour.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, key, ExtendDataStore.SetForeColor(key, value, false), ssm, isGroupStyle, 2, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, key, ExtendDataStore.SetForeColor(key, value, false), ssm, isGroupStyle, 2, false, false, true);
 								}
 							}
 						}

@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread
 									}
 
 									//set style for selection range
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 4194304, true, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 4194304, true, false, true);
 									RefreshCell(rowField, columnField);
 								}
 							}
@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread
 									}
 
 									//set style for selection range
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 2097152, true, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 2097152, true, false, true);
 									RefreshCell(rowField, columnField);
 								}
 							}
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread
 									}
 
 									//set style for selection range
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, styleId, GetStyleModel(), isGroupStyle, 1048576, true, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, styleId, GetStyleModel(), isGroupStyle, 1048576, true, false, true);
 									RefreshCell(rowField, columnField);
 								}
 							}
@@ -504,7 +504,7 @@ namespace FarPoint.Win.Spread
 								if (IsValid(i, j))
 								{
 									int id = GetStyleId();
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, ExtendDataStore.SetBorder(id, v, false), optimizeModel, isGroupStyle, 32, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, ExtendDataStore.SetBorder(id, v, false), optimizeModel, isGroupStyle, 32, false, false, true);
 								}
 							}
 						}
@@ -617,7 +617,7 @@ namespace FarPoint.Win.Spread
 								if (IsValid(i, j))
 								{
 									int id = GetStyleId();
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, ExtendDataStore.SetFont(id, f, false), optimizeModel, isGroupStyle, 16, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, ExtendDataStore.SetFont(id, f, false), optimizeModel, isGroupStyle, 16, false, false, true);
 								}
 							}
 						}
@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread
 									int id = GetStyleId();
 									// The alignment is converted to the worksheet type before it
 									// is stored under the style id.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, ExtendDataStore.SetHAlignment(id, value.ToSCHorizontalAlignment(), false), GetStyleModel(), isGroupStyle, 4, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, ExtendDataStore.SetHAlignment(id, value.ToSCHorizontalAlignment(), false), GetStyleModel(), isGroupStyle, 4, false, false, true);
 								}
 							}
 						}
@@ -880,7 +880,7 @@ namespace FarPoint.Win.Spread
 								if (IsValid(i, j))
 								{
 									int id = GetStyleId();
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, ExtendDataStore.SetVAlignment(id, value.ToSCVerticalAlignment(), false), optimizeModel, isGroupStyle, 8, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, ExtendDataStore.SetVAlignment(id, value.ToSCVerticalAlignment(), false), optimizeModel, isGroupStyle, 8, false, false, true);
 								}
 							}
 						}
@@ -1057,7 +1057,7 @@ namespace FarPoint.Win.Spread
 
 									// Moves the cell from its old style id to the one returned by
 									// the store; an unchanged value keeps the same id.
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 2048, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, styleId, optimizeModel, isGroupStyle, 2048, false, false, true);
 
 									// Note visibility is updated only for data cells; header and
 									// footer cells show no notes.
@@ -1287,7 +1287,7 @@ namespace FarPoint.Win.Spread
 									}
 
 									//set style for selection range
-									sheetView.Worksheet.UpdateStyleId(rowField, columnField, id, styleId, GetStyleModel(), isGroupStyle, 64, false, false, true);
+									sheetView.Worksheet.ApplyStyleId(rowField, columnField, id, styleId, GetStyleModel(), isGroupStyle, 64, false, false, true);
 								}
 							}
 						}

@@ -9,6 +9,8 @@ namespace FarPoint.Win.Spread
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using Color = System.Drawing.Color;
+    using Font = System.Drawing.Font;
 
     public partial class Cell
     {
@@ -30,9 +32,9 @@ namespace FarPoint.Win.Spread
                         if (this.ExtendDataStore.TryGetExtendData(this.GetStyleId(), out extendData))
                         {
                             StyleExtendData ey = extendData as StyleExtendData;
-                            if ((ey != null) && ey.m_ab())
+                            if ((ey != null) && ey.HasRenderer())
                             {
-                                return ey.p_o;
+                                return ey.Renderer;
                             }
                         }
                     }
@@ -72,13 +74,13 @@ namespace FarPoint.Win.Spread
                                         // The stored record is cloned before it is changed, never
                                         // edited in place, because one record may serve every cell
                                         // that shares this style id.
-                                        if (!an.m_ab() || (an.p_o != value))
+                                        if (!an.HasRenderer() || (an.Renderer != value))
                                         {
                                             // This is a clone of the record that was found, and
                                             // only the renderer is replaced, so the other style
                                             // slots carry over.
                                             an = extendData.CloneInternal() as StyleExtendData;
-                                            an.p_o = value;
+                                            an.Renderer = value;
                                             flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                         }
                                     }
@@ -87,13 +89,13 @@ namespace FarPoint.Win.Spread
                                         // No record exists for this style id yet, so a new one is
                                         // made that sets only the renderer.
                                         an = new StyleExtendData();
-                                        an.p_o = value;
+                                        an.Renderer = value;
                                         flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                     }
                                     // The flag 128 marks a renderer change. The same number
                                     // appears as 0x80 style masks in the other setters here, and
                                     // LockBackColor uses 8388608, which equals 0x800000.
-                                    this.sheetView.Worksheet.m_o(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 128, false, false, true);
+                                    this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 128, false, false, true);
                                 }
                             }
                         }
@@ -106,7 +108,7 @@ namespace FarPoint.Win.Spread
                     {
                         Worksheet sheet = this.GetTargetWorksheet();
                         StyleExtendData an2 = new StyleExtendData();
-                        an2.p_o = value;
+                        an2.Renderer = value;
                         StyleExtendModifier modifier = new StyleExtendModifier(an2, 128);
                         // When view indexes exist, view positions may not map to one contiguous
                         // model block. Each cell is then written and announced one at a time, each
@@ -303,7 +305,7 @@ namespace FarPoint.Win.Spread
                                     int modelIndex = this.GetStyleId();
                                     // SetLocked returns the style id that now holds the lock
                                     // value, and flag 512 marks a lock change.
-                                    this.sheetView.Worksheet.m_o(this.rowField, this.columnField, modelIndex, this.ExtendDataStore.SetLocked(modelIndex, value, false), this.GetStyleModel(), this.isGroupStyle, 512, false, false, true);
+                                    this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, modelIndex, this.ExtendDataStore.SetLocked(modelIndex, value, false), this.GetStyleModel(), this.isGroupStyle, 512, false, false, true);
                                 }
                             }
                         }
@@ -355,14 +357,14 @@ namespace FarPoint.Win.Spread
                         if (this.ExtendDataStore.TryGetExtendData(this.GetStyleId(), out extendData))
                         {
                             StyleExtendData ey = extendData as StyleExtendData;
-                            if ((ey != null) && ey.m_x())
+                            if ((ey != null) && ey.HasLockBackColor())
                             {
-                                return ey.p_d;
+                                return ey.LockBackColor;
                             }
                         }
                         // If no stored value exists, the library's default lock back color is
                         // returned instead of the styleInfo value.
-                        return StyleExtendData._k;
+                        return StyleExtendData.DefaultLockBackColor;
                     }
                     this.LoadDirectStyle();
                 }
@@ -390,27 +392,27 @@ namespace FarPoint.Win.Spread
                                     if (this.ExtendDataStore.TryGetExtendData(modelIndex, out extendData))
                                     {
                                         an = extendData as StyleExtendData;
-                                        if (!an.m_x() || (an.p_d != value))
+                                        if (!an.HasLockBackColor() || (an.LockBackColor != value))
                                         {
                                             an = an.CloneInternal() as StyleExtendData;
-                                            an.p_d = value;
+                                            an.LockBackColor = value;
                                             flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                         }
                                     }
                                     else
                                     {
                                         an = new StyleExtendData();
-                                        an.p_d = value;
+                                        an.LockBackColor = value;
                                         flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                     }
-                                    this.sheetView.Worksheet.m_o(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 8388608, false, false, true);
+                                    this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 8388608, false, false, true);
                                 }
                             }
                         }
                         return;
                     }
                     StyleExtendData an2 = new StyleExtendData();
-                    an2.p_d = value;
+                    an2.LockBackColor = value;
                     // 0x800000 and 8388608 are the same number. The modifier and the notices use
                     // the same mask.
                     StyleExtendModifier modifier = new StyleExtendModifier(an2, 0x800000);
@@ -470,14 +472,14 @@ namespace FarPoint.Win.Spread
                         if (this.ExtendDataStore.TryGetExtendData(this.GetStyleId(), out extendData))
                         {
                             StyleExtendData ey = extendData as StyleExtendData;
-                            if ((ey != null) && ey.m_y())
+                            if ((ey != null) && ey.HasLockForeColor())
                             {
-                                return ey.p_e;
+                                return ey.LockForeColor;
                             }
                         }
                         // If no stored value exists, the library's default lock fore color is
                         // returned instead of the styleInfo value.
-                        return StyleExtendData._l;
+                        return StyleExtendData.DefaultLockForeColor;
                     }
                     this.LoadDirectStyle();
                 }
@@ -505,27 +507,27 @@ namespace FarPoint.Win.Spread
                                     if (this.ExtendDataStore.TryGetExtendData(modelIndex, out extendData))
                                     {
                                         an = extendData as StyleExtendData;
-                                        if (!an.m_y() || (an.p_e != value))
+                                        if (!an.HasLockForeColor() || (an.LockForeColor != value))
                                         {
                                             an = an.CloneInternal() as StyleExtendData;
-                                            an.p_e = value;
+                                            an.LockForeColor = value;
                                             flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                         }
                                     }
                                     else
                                     {
                                         an = new StyleExtendData();
-                                        an.p_e = value;
+                                        an.LockForeColor = value;
                                         flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                     }
-                                    this.sheetView.Worksheet.m_o(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 0x1000000, false, false, true);
+                                    this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 0x1000000, false, false, true);
                                 }
                             }
                         }
                         return;
                     }
                     StyleExtendData an2 = new StyleExtendData();
-                    an2.p_e = value;
+                    an2.LockForeColor = value;
                     StyleExtendModifier modifier = new StyleExtendModifier(an2, 0x1000000);
                     if (this.sheetView.HasViewIndexes)
                     {
@@ -584,14 +586,14 @@ namespace FarPoint.Win.Spread
                         if (this.ExtendDataStore.TryGetExtendData(modelIndex, out extendData))
                         {
                             StyleExtendData ey = extendData as StyleExtendData;
-                            if ((ey != null) && ey.m_z())
+                            if ((ey != null) && ey.HasLockFont())
                             {
-                                return ey.p_c;
+                                return ey.LockFont;
                             }
                         }
                         // If no stored value exists, the library's default lock font is returned
                         // instead of the styleInfo value.
-                        return StyleExtendData._m;
+                        return StyleExtendData.DefaultLockFont;
                     }
                     this.LoadDirectStyle();
                 }
@@ -621,27 +623,27 @@ namespace FarPoint.Win.Spread
                                         an = extendData as StyleExtendData;
                                         // Fonts are compared by reference. An equal but separate
                                         // Font object still causes a clone and a write.
-                                        if (!an.m_z() || ((object)an.p_c != (object)value))
+                                        if (!an.HasLockFont() || ((object)an.LockFont != (object)value))
                                         {
                                             an = an.CloneInternal() as StyleExtendData;
-                                            an.p_c = value;
+                                            an.LockFont = value;
                                             flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                         }
                                     }
                                     else
                                     {
                                         an = new StyleExtendData();
-                                        an.p_c = value;
+                                        an.LockFont = value;
                                         flag = this.ExtendDataStore.SetExtendData(modelIndex, an, false);
                                     }
-                                    this.sheetView.Worksheet.m_o(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 0x2000000, false, false, true);
+                                    this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, modelIndex, flag, sheetStyleModel, this.isGroupStyle, 0x2000000, false, false, true);
                                 }
                             }
                         }
                         return;
                     }
                     StyleExtendData an2 = new StyleExtendData();
-                    an2.p_c = value;
+                    an2.LockFont = value;
                     StyleExtendModifier modifier = new StyleExtendModifier(an2, 0x2000000);
                     if (this.sheetView.HasViewIndexes)
                     {
@@ -692,9 +694,9 @@ namespace FarPoint.Win.Spread
                 // the formatter slot of the number-format data. If any of the three was later
                 // replaced on its own (for example, the Formatter property was given a different
                 // formatter), the cell counts as having no cell type and this returns null.
-                if ((((ey != null) && (ey.p_n is ICellType)) && ((object)ey.p_n == (object)ey.p_o)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && ((object)((NumberFormatExtendData)data2).p_b == (object)ey.p_n)))
+                if ((((ey != null) && (ey.Editor is ICellType)) && ((object)ey.Editor == (object)ey.Renderer)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && ((object)((NumberFormatExtendData)data2).p_b == (object)ey.Editor)))
                 {
-                    return (ey.p_n as ICellType);
+                    return (ey.Editor as ICellType);
                 }
             }
             return null;
@@ -732,7 +734,7 @@ namespace FarPoint.Win.Spread
                 ep.p_b = formatter;
                 // SetFormatter returns the style id that now holds the new record, and m_o gets
                 // both the old id and the new one.
-                this.sheetView.Worksheet.m_o(this.rowField, this.columnField, styleId, this.ExtendDataStore.SetFormatter(styleId, ep, false), this.GetStyleModel(), this.isGroupStyle, 0x100, false, false, true);
+                this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, styleId, this.ExtendDataStore.SetFormatter(styleId, ep, false), this.GetStyleModel(), this.isGroupStyle, 0x100, false, false, true);
             }
         }
 
@@ -792,7 +794,7 @@ namespace FarPoint.Win.Spread
                                             // GetStyleId is read again just below. Without that
                                             // re-read, the extend data would be stored against a
                                             // style id this cell no longer uses.
-                                            this.sheetView.Worksheet.m_o(this.rowField, this.columnField, index, this.ExtendDataStore.SetFormatter(index, ep2, false), sheetStyleModel, this.isGroupStyle, 0x100, false, false, false);
+                                            this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, index, this.ExtendDataStore.SetFormatter(index, ep2, false), sheetStyleModel, this.isGroupStyle, 0x100, false, false, false);
                                             index = this.GetStyleId();
                                             // If the previous formatter was a different object
                                             // from the previous cell type, then GetCellType
@@ -807,12 +809,12 @@ namespace FarPoint.Win.Spread
                                         // This call passes true as its last argument. The
                                         // formatter call above passes false, so together the two
                                         // writes raise one notice for the cell.
-                                        this.sheetView.Worksheet.m_o(this.rowField, this.columnField, index, this.ExtendDataStore.SetExtendData(index, an, false), sheetStyleModel, this.isGroupStyle, 0x4000000, false, false, true);
+                                        this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, index, this.ExtendDataStore.SetExtendData(index, an, false), sheetStyleModel, this.isGroupStyle, 0x4000000, false, false, true);
                                         this.NotifyCellTypeChanged(this.rowField, this.columnField, type, value);
                                     }
                                     else if (this.TryGetNumberFormat(index, value, this.ExtendDataStore, out ep3, out formatter3))
                                     {
-                                        this.sheetView.Worksheet.m_o(this.rowField, this.columnField, index, this.ExtendDataStore.SetFormatter(index, ep3, false), sheetStyleModel, this.isGroupStyle, 0x100, false, false, true);
+                                        this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, index, this.ExtendDataStore.SetFormatter(index, ep3, false), sheetStyleModel, this.isGroupStyle, 0x100, false, false, true);
                                     }
                                 }
                             }
@@ -824,8 +826,8 @@ namespace FarPoint.Win.Spread
                     // The same object goes into both the cell-type slot and the renderer slot, and
                     // the formatter below also gets it. That is the three-way match GetCellType
                     // checks, so the getter returns this value afterwards.
-                    an2.p_n = value;
-                    an2.p_o = value;
+                    an2.Editor = value;
+                    an2.Renderer = value;
                     StyleExtendModifier modifier = new StyleExtendModifier(an2, 0x4000000);
                     // The formatter modifier is applied right after the extend modifier for each
                     // cell or block. Applying only one of them would break the match and make

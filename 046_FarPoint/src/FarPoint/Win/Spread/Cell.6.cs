@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
                 {
                     StyleExtendData a = o as StyleExtendData;
                     // A record of another type, or no record at all, counts as not set.
-                    return a == null ? false : a.m_af();
+                    return a == null ? false : a.HasNoteIndicatorColor();
                 }
                 return false;
             }
@@ -408,7 +408,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ag();
+                    return a == null ? false : a.HasNoteIndicatorSize();
                 }
                 return false;
             }
@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ah();
+                    return a == null ? false : a.HasNoteIndicatorPosition();
                 }
                 return false;
             }
@@ -472,7 +472,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ad();
+                    return a == null ? false : a.HasCanFocus();
                 }
                 return false;
             }
@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ae();
+                    return a == null ? false : a.HasTabStop();
                 }
                 return false;
             }
@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ai();
+                    return a == null ? false : a.HasVisualStyles();
                 }
                 return false;
             }
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ak();
+                    return a == null ? false : a.HasImeMode();
                 }
                 return false;
             }
@@ -556,7 +556,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_aj();
+                    return a == null ? false : a.HasImeSentenceMode();
                 }
                 return false;
             }
@@ -577,7 +577,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_al();
+                    return a == null ? false : a.HasInputScope();
                 }
                 return false;
             }
@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_x();
+                    return a == null ? false : a.HasLockBackColor();
                 }
                 return false;
             }
@@ -635,7 +635,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_y();
+                    return a == null ? false : a.HasLockForeColor();
                 }
                 return false;
             }
@@ -656,7 +656,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_z();
+                    return a == null ? false : a.HasLockFont();
                 }
                 return false;
             }
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_ac();
+                    return a == null ? false : a.HasNoteStyle();
                 }
                 return false;
             }
@@ -856,7 +856,7 @@ namespace FarPoint.Win.Spread
                 if (ExtendDataStore.TryGetExtendData(GetStyleId(), out o))
                 {
                     StyleExtendData a = o as StyleExtendData;
-                    return a == null ? false : a.m_w();
+                    return a == null ? false : a.HasCellPadding();
                 }
                 return false;
             }
@@ -891,16 +891,16 @@ namespace FarPoint.Win.Spread
                                 StyleExtendData a = o as StyleExtendData;
                                 // Cells whose extend data does not have the setting are skipped,
                                 // so no new style entry is written for them.
-                                if (a == null || !a.m_af())
+                                if (a == null || !a.HasNoteIndicatorColor())
                                     continue;
                                 // The stored record is cloned before it is changed, so other style
                                 // ids that share the instance are not affected.
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_r();
+                                a.ResetNoteIndicatorColor();
                                 // The worksheet call writes the rebuilt record back for this
                                 // cell's style id. The integer argument selects which setting
                                 // changed and differs for each reset method.
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 8192, false, false, true);
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 8192, false, false, true);
                             }
                         }
             }
@@ -938,11 +938,11 @@ namespace FarPoint.Win.Spread
                             if (ExtendDataStore.TryGetExtendData(i, out o))
                             {
                                 StyleExtendData a = o as StyleExtendData;
-                                if (a == null || !a.m_ag())
+                                if (a == null || !a.HasNoteIndicatorSize())
                                     continue;
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_s();
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 17, false, false, true);
+                                a.ResetNoteIndicatorSize();
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 17, false, false, true);
                             }
                         }
             }
@@ -977,7 +977,7 @@ namespace FarPoint.Win.Spread
                             // For indent, only the Indent part of the alignment is reset, so
                             // horizontal and vertical alignment are kept. A -1 is passed as the
                             // change flag here, unlike the single-bit flags in the other resets.
-                            this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetAlignment(i, GrapeCity.Spreadsheet.AlignmentAttributes.Indent, false), this.GetStyleModel(), this.isGroupStyle, -1, false, false, true);
+                            this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetAlignment(i, GrapeCity.Spreadsheet.AlignmentAttributes.Indent, false), this.GetStyleModel(), this.isGroupStyle, -1, false, false, true);
                         }
             }
             else
@@ -1013,11 +1013,11 @@ namespace FarPoint.Win.Spread
                             if (ExtendDataStore.TryGetExtendData(i, out o))
                             {
                                 StyleExtendData a = o as StyleExtendData;
-                                if (a == null || !a.m_ah())
+                                if (a == null || !a.HasNoteIndicatorPosition())
                                     continue;
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_t();
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 19, false, false, true);
+                                a.ResetNoteIndicatorPosition();
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 19, false, false, true);
                             }
                         }
             }
@@ -1057,11 +1057,11 @@ namespace FarPoint.Win.Spread
                             if (ExtendDataStore.TryGetExtendData(i, out o))
                             {
                                 StyleExtendData a = o as StyleExtendData;
-                                if (a == null || !a.m_ad())
+                                if (a == null || !a.HasCanFocus())
                                     continue;
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_p();
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 14, false, false, true);
+                                a.ResetCanFocus();
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 14, false, false, true);
                             }
                         }
             }
@@ -1103,11 +1103,11 @@ namespace FarPoint.Win.Spread
                                 // Unlike the other resets, this branch does not skip to the next
                                 // cell when the setting is absent, because the note cleanup below
                                 // must still run for every valid cell.
-                                if (a != null && a.m_ac())
+                                if (a != null && a.HasNoteStyle())
                                 {
                                     a = a.CloneInternal() as StyleExtendData;
-                                    a.m_o();
-                                    this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 11, false, false, true);
+                                    a.ResetNoteStyle();
+                                    this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 11, false, false, true);
                                 }
                             }
 
@@ -1160,11 +1160,11 @@ namespace FarPoint.Win.Spread
                             if (ExtendDataStore.TryGetExtendData(i, out o))
                             {
                                 StyleExtendData a = o as StyleExtendData;
-                                if (a == null || !a.m_v())
+                                if (a == null || !a.HasParent())
                                     continue;
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_f();
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 10, false, false, true);
+                                a.ResetParent();
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 10, false, false, true);
                             }
                         }
             }
@@ -1202,11 +1202,11 @@ namespace FarPoint.Win.Spread
                             if (ExtendDataStore.TryGetExtendData(i, out o))
                             {
                                 StyleExtendData a = o as StyleExtendData;
-                                if (a == null || !a.m_ai())
+                                if (a == null || !a.HasVisualStyles())
                                     continue;
                                 a = a.CloneInternal() as StyleExtendData;
-                                a.m_u();
-                                this.sheetView.Worksheet.m_o(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 15, false, false, true);
+                                a.ResetVisualStyles();
+                                this.sheetView.Worksheet.ApplyStyleId(rowField, columnField, i, ExtendDataStore.ResetExtendData(i, a, false), this.GetStyleModel(), this.isGroupStyle, 1 << 15, false, false, true);
                             }
                         }
             }

@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread
         {
           // For a mapped group, the grouped row and column are converted in place to the
           // underlying worksheet cell before its style id is looked up.
-          this.sheetView.Worksheet.MapToTargetCell(ref this.styleRow, ref this.styleColumn, styleModel as GroupStyleModel);
+          this.sheetView.Worksheet.MapGroupIndex(ref this.styleRow, ref this.styleColumn, styleModel as GroupStyleModel);
           if (this.styleRow >= 0)
             num = worksheetStyleModel.GetStyleId(this.styleRow, this.styleColumn);
         }
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
             Model.WorksheetStyleModel worksheetStyleModel;
             if (this.isGroupStyle)
             {
-              this.sheetView.Worksheet.MapToTargetCell(ref this.styleRow, ref this.styleColumn, sheetStyleModel as GroupStyleModel);
+              this.sheetView.Worksheet.MapGroupIndex(ref this.styleRow, ref this.styleColumn, sheetStyleModel as GroupStyleModel);
               worksheetStyleModel = ((GroupStyleModel) sheetStyleModel).Target as Model.WorksheetStyleModel;
             }
             else
@@ -495,7 +495,7 @@ namespace FarPoint.Win.Spread
                           this.styleRow = this.rowField;
                           this.styleColumn = this.columnField;
                           if (this.isGroupStyle)
-                            this.sheetView.Worksheet.MapToTargetCell(ref this.styleRow, ref this.styleColumn, sheetStyleModel as GroupStyleModel);
+                            this.sheetView.Worksheet.MapGroupIndex(ref this.styleRow, ref this.styleColumn, sheetStyleModel as GroupStyleModel);
                           if (worksheetStyleModel != null)
                           {
                             StyleFormat compositeStyleFormat = worksheetStyleModel.GetCompositeStyleFormat(this.styleRow, this.styleColumn, -1, true, false);
@@ -660,11 +660,11 @@ namespace FarPoint.Win.Spread
               return ((GrapeCity.Spreadsheet.Worksheet) this.sheetView.Worksheet).Cells[this.rowField, this.columnField].Text;
             }
             if (this.rowheader)
-              return ((IRowHeader) this.sheetView.Worksheet.RowHeaderCore).Cells[this.rowField, this.columnField].Text;
+              return ((IRowHeader) this.sheetView.Worksheet.RowHeaderInternal).Cells[this.rowField, this.columnField].Text;
             if (this.columnheader)
-              return ((IColumnHeader) this.sheetView.Worksheet.ColumnHeaderCore).Cells[this.rowField, this.columnField].Text;
+              return ((IColumnHeader) this.sheetView.Worksheet.ColumnHeaderInternal).Cells[this.rowField, this.columnField].Text;
             if (this.columnFooter)
-              return ((IColumnFooter) this.sheetView.Worksheet.ColumnFooterCore).Cells[this.rowField, this.columnField].Text;
+              return ((IColumnFooter) this.sheetView.Worksheet.ColumnFooterInternal).Cells[this.rowField, this.columnField].Text;
             return "";
           }
           ISheetDataModel dataModel1 = this.GetDataModel();
@@ -796,7 +796,7 @@ namespace FarPoint.Win.Spread
                   this.styleRow = this.rowField;
                   this.styleColumn = this.columnField;
                   if (this.isGroupStyle)
-                    this.sheetView.Worksheet.MapToTargetCell(ref this.styleRow, ref this.styleColumn, m_model as GroupStyleModel);
+                    this.sheetView.Worksheet.MapGroupIndex(ref this.styleRow, ref this.styleColumn, m_model as GroupStyleModel);
                   if (worksheetStyleModel != null)
                   {
                     this.styleFormat = worksheetStyleModel.GetCompositeStyleFormat(this.styleRow, this.styleColumn, -1, true, false);

@@ -32,7 +32,7 @@ namespace FarPoint.Win.Spread
 
                                 // Only style data that reports the setting as present is
                                 // rewritten, so unrelated cells keep their current style id.
-                                if (ed != null && ed.m_w())
+                                if (ed != null && ed.HasCellPadding())
                                 {
                                     // The stored style data is cloned before it is changed, so
                                     // other cells sharing the same style id keep their own value.
@@ -42,13 +42,13 @@ namespace FarPoint.Win.Spread
                                     // style is cleared and registered.
                                     AttachCellPadding(null);
 
-                                    ed.m_e();
+                                    ed.ResetCellPadding();
 
                                     // The old id and the new id from ResetExtendData are passed
                                     // together so the worksheet can swap this cell's style
                                     // reference. The numeric argument differs for each reset kind
                                     // and must stay paired with the attribute being cleared.
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi, (GrapeCity.Spreadsheet.ICompositeExtendData)ed, false),
@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread
 
                             // The flag argument is -1 here, as in the other store-level resets,
                             // while the clone-based resets pass a specific value.
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetBackColor(n, false),
@@ -166,14 +166,14 @@ namespace FarPoint.Win.Spread
                                 // A cloned copy is only made and registered when the lock back
                                 // color is set, which avoids creating new style entries for cells
                                 // that have nothing to clear.
-                                if (ed != null && ed.m_x())
+                                if (ed != null && ed.HasLockBackColor())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
                                     // The clone is cleared and never the shared instance, since
                                     // the original may still be referenced by other style ids.
-                                    ed.m_g();
+                                    ed.ResetLockBackColor();
 
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
@@ -233,12 +233,12 @@ namespace FarPoint.Win.Spread
                             {
                                 StyleExtendData ed = ede as StyleExtendData;
 
-                                if (ed != null && ed.m_y())
+                                if (ed != null && ed.HasLockForeColor())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    ed.m_h();
+                                    ed.ResetLockForeColor();
 
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
@@ -297,12 +297,12 @@ namespace FarPoint.Win.Spread
                             {
                                 StyleExtendData ed = ede as StyleExtendData;
 
-                                if (ed != null && ed.m_z())
+                                if (ed != null && ed.HasLockFont())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    ed.m_i();
+                                    ed.ResetLockFont();
 
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
@@ -362,12 +362,12 @@ namespace FarPoint.Win.Spread
                             {
                                 StyleExtendData ed = ede as StyleExtendData;
 
-                                if (ed != null && ed.m_ak())
+                                if (ed != null && ed.HasImeMode())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    ed.m_k();
+                                    ed.ResetImeMode();
 
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
@@ -423,12 +423,12 @@ namespace FarPoint.Win.Spread
                             {
                                 StyleExtendData ed = ede as StyleExtendData;
 
-                                if (ed != null && ed.m_aj())
+                                if (ed != null && ed.HasImeSentenceMode())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    ed.m_l();
+                                    ed.ResetImeSentenceMode();
 
-                                    sheetView.Worksheet.m_o(this.rowField,
+                                    sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
                         {
                             int n = GetStyleId();
 
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetForeColor(n, false),
@@ -524,7 +524,7 @@ namespace FarPoint.Win.Spread
                         {
                             int n = GetStyleId();
 
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetBorder(n, false),
@@ -585,11 +585,11 @@ namespace FarPoint.Win.Spread
                                 {
                                     // Both parts are cleared on one clone when either is present,
                                     // so they are never reset separately.
-                                    if (ed.m_aa() || ed.m_ab())
+                                    if (ed.HasEditor() || ed.HasRenderer())
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.m_m();
-                                        ed.m_n();
+                                        ed.ResetEditor();
+                                        ed.ResetRenderer();
 
                                         int n = ExtendDataStore.ResetExtendData(edfi,
                                                                     (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
                                         // The last argument is false for this intermediate update
                                         // and true for the final formatter update. Only the
                                         // closing call in the sequence passes true there.
-                                        sheetView.Worksheet.m_o(this.rowField,
+                                        sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                                 this.columnField,
                                                                 edfi,
                                                                 n,
@@ -618,7 +618,7 @@ namespace FarPoint.Win.Spread
 
                                 // This runs for every cell that had extended data, whether or not
                                 // the branch above changed anything.
-                                sheetView.Worksheet.m_o(this.rowField,
+                                sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                         this.columnField,
                                                         edfi,
                                                         ExtendDataStore.ResetFormatter(edfi, false),
@@ -667,7 +667,7 @@ namespace FarPoint.Win.Spread
                         {
                             int n = GetStyleId();
 
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetLocked(n, false),
@@ -760,7 +760,7 @@ namespace FarPoint.Win.Spread
                         {
                             int n = GetStyleId();
 
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetFont(n, false),
@@ -809,7 +809,7 @@ namespace FarPoint.Win.Spread
                             // Only the horizontal alignment attribute is reset, so the vertical
                             // alignment stays as it was. The vertical reset below passes the other
                             // attribute.
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetAlignment(n, GrapeCity.Spreadsheet.AlignmentAttributes.eb, false),
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread
                         {
                             int n = GetStyleId();
 
-                            sheetView.Worksheet.m_o(this.rowField,
+                            sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                     this.columnField,
                                                     n,
                                                     ExtendDataStore.ResetAlignment(n, GrapeCity.Spreadsheet.AlignmentAttributes.ec, false),
@@ -918,7 +918,7 @@ namespace FarPoint.Win.Spread
 
                             if (isGroupStyle)
                             {
-                                sheetView.Worksheet.m_p(ref x, ref y, ss as GroupStyleModel);
+                                sheetView.Worksheet.MapGroupIndex(ref x, ref y, ss as GroupStyleModel);
                             }
 
                             // The cached styleFormat is emptied so it does not hold the format
@@ -977,11 +977,11 @@ namespace FarPoint.Win.Spread
         {
             if (rowheader)
             {
-                return sheetView.Worksheet.p_d as GrapeCity.Spreadsheet.Worksheet;
+                return sheetView.Worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet;
             }
             else if (columnheader)
             {
-                return sheetView.Worksheet.p_b as GrapeCity.Spreadsheet.Worksheet;
+                return sheetView.Worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet;
             }
             else if (sheetCorner)
             {
@@ -989,7 +989,7 @@ namespace FarPoint.Win.Spread
             }
             else if (columnFooter)
             {
-                return sheetView.Worksheet.p_c as GrapeCity.Spreadsheet.Worksheet;
+                return sheetView.Worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
             }
             else
             {

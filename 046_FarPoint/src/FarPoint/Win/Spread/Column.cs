@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
 
         private SpreadWorkbookImpl WorksheetCore
         {
-            get { return this.Sheet.Worksheet.p_f; }
+            get { return this.Sheet.Worksheet.WorkbookImpl; }
         }
 
         /// <summary>
@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread
                 newNumberFormatData.p_b = value;
                 // The trailing call switches this column from its old style id to the id returned
                 // by SetFormatter and raises the change for FormatterFlag.
-                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, c, WorksheetCore.SetFormatter(c, newNumberFormatData, false), GetStyleModel(), IsPreserved, FormatterFlag, false, false, true);
+                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, c, WorksheetCore.SetFormatter(c, newNumberFormatData, false), GetStyleModel(), IsPreserved, FormatterFlag, false, false, true);
             }
         }
 
@@ -713,9 +713,9 @@ namespace FarPoint.Win.Spread
                                 // The previous flag values are saved so the finally block can
                                 // restore them exactly, even if SetFormula throws.
                                 oldSuspendFlag = dsm.SuspendFireChanged;
-                                oldFireFlag = dsm.CalcSettingsStore.p_b;
-                                dsm.CalcSettingsStore.p_b = true;
-                                oldFireFlagB = dsm.CalcSettingsStore.p_d;
+                                oldFireFlag = dsm.CalcSettingsStore.IsDirty;
+                                dsm.CalcSettingsStore.IsDirty = true;
+                                oldFireFlagB = dsm.CalcSettingsStore.AutoCalculate;
                             }
                             else
                             {
@@ -745,11 +745,11 @@ namespace FarPoint.Win.Spread
                                 if (dsm != null)
                                 {
                                     dsm.SuspendFireChanged = oldSuspendFlag;
-                                    dsm.CalcSettingsStore.p_b = oldFireFlag;
-                                    // The deferred work is run only if it was already pending
-                                    // before this call.
+                                    dsm.CalcSettingsStore.IsDirty = oldFireFlag;
+                                    // One recalculation runs when automatic calculation is
+                                    // on.
                                     if (oldFireFlagB)
-                                        dsm.CalcSettingsStore.m_aq();
+                                        dsm.CalcSettingsStore.Recalculate2();
                                 }
                             }
                         }
@@ -1319,9 +1319,9 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_v())
+                            if (ed != null && ed.HasParent())
                             {
-                                return ed.p_b;
+                                return ed.Parent;
                             }
                         }
                         return string.Empty;
@@ -1354,20 +1354,20 @@ namespace FarPoint.Win.Spread
                                     ed = extData as StyleExtendData;
                                     // The data is rewritten only when the value is unset or
                                     // differs, which avoids needless new style ids.
-                                    if (!ed.m_v() || ed.p_b != value)
+                                    if (!ed.HasParent() || ed.Parent != value)
                                     {
                                         // The stored data is cloned, not changed, because a style
                                         // id may be shared by other columns.
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_b = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
+                                        ed.Parent = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_b = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
+                                    ed.Parent = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
                                 }
                             }
                         }
@@ -1375,7 +1375,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_b = value;
+                        ed.Parent = value;
 
                         var a = new StyleExtendModifier(ed, ParentNameFlag);
                         // With view indexes, a column range is not contiguous in the model, so
@@ -1451,12 +1451,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_af())
+                            if (ed != null && ed.HasNoteIndicatorColor())
                             {
-                                return ed.p_g;
+                                return ed.NoteIndicatorColor;
                             }
                         }
-                        return StyleExtendData._d;
+                        return StyleExtendData.DefaultNoteIndicatorColor;
                     }
                     else
                     {
@@ -1481,18 +1481,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_af() || ed.p_g != value)
+                                    if (!ed.HasNoteIndicatorColor() || ed.NoteIndicatorColor != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_g = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
+                                        ed.NoteIndicatorColor = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_g = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
+                                    ed.NoteIndicatorColor = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
                                 }
                             }
                         }
@@ -1500,7 +1500,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_g = value;
+                        ed.NoteIndicatorColor = value;
                         var a = new StyleExtendModifier(ed, NoteIndicatorColorFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -1569,12 +1569,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ag())
+                            if (ed != null && ed.HasNoteIndicatorSize())
                             {
-                                return ed.p_h;
+                                return ed.NoteIndicatorSize;
                             }
                         }
-                        return StyleExtendData._e;
+                        return StyleExtendData.DefaultNoteIndicatorSize;
                     }
                     else
                     {
@@ -1607,18 +1607,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ag() || ed.p_h != value)
+                                    if (!ed.HasNoteIndicatorSize() || ed.NoteIndicatorSize != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_h = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
+                                        ed.NoteIndicatorSize = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_h = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
+                                    ed.NoteIndicatorSize = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
                                 }
                             }
                         }
@@ -1626,7 +1626,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_h = value;
+                        ed.NoteIndicatorSize = value;
                         var a = new StyleExtendModifier(ed, NoteIndicatorSizeFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -1694,12 +1694,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ah())
+                            if (ed != null && ed.HasNoteIndicatorPosition())
                             {
-                                return ed.p_i;
+                                return ed.NoteIndicatorPosition;
                             }
                         }
-                        return StyleExtendData._f;
+                        return StyleExtendData.DefaultNoteIndicatorPosition;
                     }
                     else
                     {
@@ -1724,18 +1724,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ah() || ed.p_i != value)
+                                    if (!ed.HasNoteIndicatorPosition() || ed.NoteIndicatorPosition != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_i = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
+                                        ed.NoteIndicatorPosition = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_i = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
+                                    ed.NoteIndicatorPosition = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
                                 }
                             }
                         }
@@ -1746,7 +1746,7 @@ namespace FarPoint.Win.Spread
                         // indicators are not redrawn here.
                         bool render = !isRowHeader && !isHeader && !isFooter;
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_i = value;
+                        ed.NoteIndicatorPosition = value;
                         var a = new StyleExtendModifier(ed, NoteIndicatorPositionFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -1835,12 +1835,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ad())
+                            if (ed != null && ed.HasCanFocus())
                             {
-                                return ed.p_p;
+                                return ed.CanFocus;
                             }
                         }
-                        return StyleExtendData._h;
+                        return StyleExtendData.DefaultCanFocus;
                     }
                     else
                     {
@@ -1865,18 +1865,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ad() || ed.p_p != value)
+                                    if (!ed.HasCanFocus() || ed.CanFocus != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_p = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
+                                        ed.CanFocus = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_p = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
+                                    ed.CanFocus = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
                                 }
                             }
                         }
@@ -1884,7 +1884,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_p = value;
+                        ed.CanFocus = value;
                         var a = new StyleExtendModifier(ed, CanFocusFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -1952,12 +1952,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ae())
+                            if (ed != null && ed.HasTabStop())
                             {
-                                return ed.p_q;
+                                return ed.TabStop;
                             }
                         }
-                        return StyleExtendData._i;
+                        return StyleExtendData.DefaultTabStop;
                     }
                     else
                     {
@@ -1982,18 +1982,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ae() || ed.p_q != value)
+                                    if (!ed.HasTabStop() || ed.TabStop != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_q = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
+                                        ed.TabStop = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_q = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
+                                    ed.TabStop = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
                                 }
                             }
                         }
@@ -2001,7 +2001,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_q = value;
+                        ed.TabStop = value;
                         var a = new StyleExtendModifier(ed, TabStopFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -2069,12 +2069,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ai())
+                            if (ed != null && ed.HasVisualStyles())
                             {
-                                return ed.p_j;
+                                return ed.VisualStyles;
                             }
                         }
-                        return StyleExtendData._j;
+                        return StyleExtendData.DefaultVisualStyles;
                     }
                     else
                     {
@@ -2099,18 +2099,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ai() || ed.p_j != value)
+                                    if (!ed.HasVisualStyles() || ed.VisualStyles != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_j = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
+                                        ed.VisualStyles = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_j = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
+                                    ed.VisualStyles = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
                                 }
                             }
                         }
@@ -2118,7 +2118,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_j = value;
+                        ed.VisualStyles = value;
                         var a = new StyleExtendModifier(ed, VisualStylesFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -2233,7 +2233,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetBackColor(styleId, value, false), sm, IsPreserved, BackColorFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetBackColor(styleId, value, false), sm, IsPreserved, BackColorFlag, false, false, true);
                             }
                         }
                         // The legacy path returns here, so it never reaches the range-based code
@@ -2351,7 +2351,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetForeColor(styleId, value, false), sm, IsPreserved, ForeColorFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetForeColor(styleId, value, false), sm, IsPreserved, ForeColorFlag, false, false, true);
                             }
                         }
                         return;
@@ -2428,12 +2428,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_al())
+                            if (ed != null && ed.HasInputScope())
                             {
-                                return ed.p_l;
+                                return ed.InputScope;
                             }
                         }
-                        return StyleExtendData._af;
+                        return StyleExtendData.DefaultInputScope;
                     }
                     else
                     {
@@ -2459,18 +2459,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_al() || ed.p_l != value)
+                                    if (!ed.HasInputScope() || ed.InputScope != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_l = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, InputScopeFlag, true, false, true);
+                                        ed.InputScope = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, InputScopeFlag, true, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_l = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, InputScopeFlag, true, false, true);
+                                    ed.InputScope = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, InputScopeFlag, true, false, true);
                                 }
                                 SetRenderer(-1, modelcolumn);
                             }
@@ -2479,7 +2479,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_l = value;
+                        ed.InputScope = value;
                         var a = new StyleExtendModifier(ed, InputScopeFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -2556,12 +2556,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_aj())
+                            if (ed != null && ed.HasImeSentenceMode())
                             {
-                                return ed.p_m;
+                                return ed.ImeSentenceMode;
                             }
                         }
-                        return StyleExtendData._ac;
+                        return StyleExtendData.DefaultImeSentenceMode;
                     }
                     else
                     {
@@ -2587,18 +2587,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_aj() || ed.p_m != value)
+                                    if (!ed.HasImeSentenceMode() || ed.ImeSentenceMode != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_m = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeSentenceModeFlag, true, false, true);
+                                        ed.ImeSentenceMode = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeSentenceModeFlag, true, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_m = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeSentenceModeFlag, true, false, true);
+                                    ed.ImeSentenceMode = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeSentenceModeFlag, true, false, true);
                                 }
                                 SetRenderer(-1, modelcolumn);
                             }
@@ -2607,7 +2607,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_m = value;
+                        ed.ImeSentenceMode = value;
                         var a = new StyleExtendModifier(ed, ImeSentenceModeFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -2681,12 +2681,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ak())
+                            if (ed != null && ed.HasImeMode())
                             {
-                                return ed.p_k;
+                                return ed.ImeMode;
                             }
                         }
-                        return StyleExtendData._ab;
+                        return StyleExtendData.DefaultImeMode;
                     }
                     else
                     {
@@ -2712,18 +2712,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ak() || ed.p_k != value)
+                                    if (!ed.HasImeMode() || ed.ImeMode != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_k = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeModeFlag, true, false, true);
+                                        ed.ImeMode = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeModeFlag, true, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_k = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeModeFlag, true, false, true);
+                                    ed.ImeMode = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, ImeModeFlag, true, false, true);
                                     // In the legacy path SetRenderer runs only when new extend
                                     // data was created, not when existing data was updated.
                                     SetRenderer(-1, modelcolumn);
@@ -2734,7 +2734,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_k = value;
+                        ed.ImeMode = value;
                         var a = new StyleExtendModifier(ed, ImeModeFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -2849,7 +2849,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetBorder(styleId, border, false), sm, IsPreserved, BorderFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetBorder(styleId, border, false), sm, IsPreserved, BorderFlag, false, false, true);
                             }
                         }
                         return;
@@ -2970,7 +2970,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetFont(styleId, font, false), sm, IsPreserved, FontFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetFont(styleId, font, false), sm, IsPreserved, FontFlag, false, false, true);
                             }
                         }
                         return;
@@ -3075,7 +3075,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetIndent(styleId, value, false), sm, IsPreserved, TextIndentFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetIndent(styleId, value, false), sm, IsPreserved, TextIndentFlag, false, false, true);
                             }
                         }
                         return;
@@ -3159,12 +3159,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_w())
+                            if (ed != null && ed.HasCellPadding())
                             {
                                 // Values are copied into the cached instance, not swapped, so
                                 // references that callers already hold stay current. The false
                                 // argument is passed to CopyFrom as the shown code gives it.
-                                cellPadding.CopyFrom(ed.p_r, false);
+                                cellPadding.CopyFrom(ed.CellPadding, false);
                             }
                         }
                     }
@@ -3226,23 +3226,23 @@ namespace FarPoint.Win.Spread
                                 ed = extData as StyleExtendData;
                                 // A reference inequality, so nearly every call takes this branch
                                 // and clones.
-                                if (ed.p_r != this.cellPadding)
+                                if (ed.CellPadding != this.cellPadding)
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    if (ed.p_r == null)
+                                    if (ed.CellPadding == null)
                                     {
-                                        ed.p_r = new CellPadding();
+                                        ed.CellPadding = new CellPadding();
                                     }
-                                    ed.p_r.CopyFrom(this.cellPadding, true);
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, CellPaddingFlag, false, false, true);
+                                    ed.CellPadding.CopyFrom(this.cellPadding, true);
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, CellPaddingFlag, false, false, true);
                                 }
                             }
                             else
                             {
                                 ed = new StyleExtendData();
-                                ed.p_r = new CellPadding();
-                                ed.p_r.CopyFrom(this.cellPadding, false);
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, CellPaddingFlag, false, false, true);
+                                ed.CellPadding = new CellPadding();
+                                ed.CellPadding.CopyFrom(this.cellPadding, false);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, CellPaddingFlag, false, false, true);
                             }
                         }
                     }
@@ -3250,8 +3250,8 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     StyleExtendData ed = new StyleExtendData();
-                    ed.p_r = new CellPadding();
-                    ed.p_r.CopyFrom(this.cellPadding, false);
+                    ed.CellPadding = new CellPadding();
+                    ed.CellPadding.CopyFrom(this.cellPadding, false);
                     var a = new StyleExtendModifier(ed, CellPaddingFlag);
                     if (Sheet.HasViewIndexes)
                     {
@@ -3322,12 +3322,12 @@ namespace FarPoint.Win.Spread
                             GrapeCity.Spreadsheet.HorizontalAlignment h;
                             if (WorksheetCore.TryGetHorizontalAlignment(GetStyleId(), out h))
                             {
-                                return AlignmentHelper.m_i(h);
+                                return AlignmentHelper.ToCellHorizontalAlignment(h);
                             }
                         }
                         else
                         {
-                            return AlignmentHelper.m_i(GetRange(modelcolumn, modelcolumn).HorizontalAlignment);
+                            return AlignmentHelper.ToCellHorizontalAlignment(GetRange(modelcolumn, modelcolumn).HorizontalAlignment);
                         }
                     }
                     else
@@ -3349,7 +3349,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetHAlignment(styleId, AlignmentHelper.m_l(value), false), sm, IsPreserved, HAlignFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetHAlignment(styleId, AlignmentHelper.ToSCHorizontalAlignment(value), false), sm, IsPreserved, HAlignFlag, false, false, true);
                             }
                         }
                         return;
@@ -3360,14 +3360,14 @@ namespace FarPoint.Win.Spread
                         {
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
-                                GetRange(modelcolumn, this.modelcolumn).HorizontalAlignment = AlignmentHelper.m_l(value);
+                                GetRange(modelcolumn, this.modelcolumn).HorizontalAlignment = AlignmentHelper.ToSCHorizontalAlignment(value);
                                 Cell.FireStyleChanged(sm, IsPreserved, HAlignFlag, -1, this.modelcolumn, 1, 1, false);
                             }
                         }
                     }
                     else
                     {
-                        GetRange(viewcolumn, viewcolumn2).HorizontalAlignment = AlignmentHelper.m_l(value);
+                        GetRange(viewcolumn, viewcolumn2).HorizontalAlignment = AlignmentHelper.ToSCHorizontalAlignment(value);
                         Cell.FireStyleChanged(sm, IsPreserved, HAlignFlag, -1, viewcolumn, -1, viewcolumn2 - viewcolumn + 1, false);
                     }
                 }
@@ -3421,12 +3421,12 @@ namespace FarPoint.Win.Spread
                             GrapeCity.Spreadsheet.VerticalAlignment v;
                             if (WorksheetCore.TryGetVerticalAlignment(GetStyleId(), out v))
                             {
-                                return AlignmentHelper.m_j(v);
+                                return AlignmentHelper.ToCellVerticalAlignment(v);
                             }
                         }
                         else
                         {
-                            return AlignmentHelper.m_j(GetRange(modelcolumn, modelcolumn).VerticalAlignment);
+                            return AlignmentHelper.ToCellVerticalAlignment(GetRange(modelcolumn, modelcolumn).VerticalAlignment);
                         }
                     }
                     else
@@ -3448,7 +3448,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetVAlignment(styleId, AlignmentHelper.m_k(value), false), sm, IsPreserved, VAlignFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetVAlignment(styleId, AlignmentHelper.ToSCVerticalAlignment(value), false), sm, IsPreserved, VAlignFlag, false, false, true);
                             }
                         }
                         return;
@@ -3459,14 +3459,14 @@ namespace FarPoint.Win.Spread
                         {
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
-                                GetRange(modelcolumn, this.modelcolumn).VerticalAlignment = AlignmentHelper.m_k(value);
+                                GetRange(modelcolumn, this.modelcolumn).VerticalAlignment = AlignmentHelper.ToSCVerticalAlignment(value);
                                 Cell.FireStyleChanged(sm, IsPreserved, VAlignFlag, -1, this.modelcolumn, 1, 1, false);
                             }
                         }
                     }
                     else
                     {
-                        GetRange(viewcolumn, viewcolumn2).VerticalAlignment = AlignmentHelper.m_k(value);
+                        GetRange(viewcolumn, viewcolumn2).VerticalAlignment = AlignmentHelper.ToSCVerticalAlignment(value);
                         Cell.FireStyleChanged(sm, IsPreserved, VAlignFlag, -1, viewcolumn, -1, viewcolumn2 - viewcolumn + 1, false);
                     }
                 }
@@ -3722,9 +3722,9 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_aa())
+                            if (ed != null && ed.HasEditor())
                             {
-                                return ed.p_n;
+                                return ed.Editor;
                             }
                         }
                     }
@@ -3751,18 +3751,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_aa() || ed.p_n != value)
+                                    if (!ed.HasEditor() || ed.Editor != value)
                                     {
                                         ed = extData.CloneInternal() as StyleExtendData;
-                                        ed.p_n = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, EditorFlag, false, false, true);
+                                        ed.Editor = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, EditorFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_n = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, EditorFlag, false, false, true);
+                                    ed.Editor = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, EditorFlag, false, false, true);
                                 }
                             }
                         }
@@ -3823,9 +3823,9 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ab())
+                            if (ed != null && ed.HasRenderer())
                             {
-                                return ed.p_o;
+                                return ed.Renderer;
                             }
                         }
                     }
@@ -3853,18 +3853,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_ab() || ed.p_o != value)
+                                    if (!ed.HasRenderer() || ed.Renderer != value)
                                     {
                                         ed = extData.CloneInternal() as StyleExtendData;
-                                        ed.p_o = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), sm, IsPreserved, RendererFlag, false, false, true);
+                                        ed.Renderer = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), sm, IsPreserved, RendererFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_o = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), sm, IsPreserved, RendererFlag, false, false, true);
+                                    ed.Renderer = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), sm, IsPreserved, RendererFlag, false, false, true);
                                 }
                             }
                         }
@@ -3877,7 +3877,7 @@ namespace FarPoint.Win.Spread
                     {
                         GrapeCity.Spreadsheet.Worksheet w = this.GetWorksheet();
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_o = value;
+                        ed.Renderer = value;
 
                         var a = new StyleExtendModifier(ed, RendererFlag);
                         if (Sheet.HasViewIndexes)
@@ -4064,7 +4064,7 @@ namespace FarPoint.Win.Spread
                             if ((this.IsSheetLevel || IsModelColumnValid(c)))
                             {
                                 int styleId = GetStyleId();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetLocked(styleId, value, false), sm, IsPreserved, LockedFlag, false, false, true);
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetLocked(styleId, value, false), sm, IsPreserved, LockedFlag, false, false, true);
                             }
                         }
                         return;
@@ -4134,12 +4134,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_z())
+                            if (ed != null && ed.HasLockFont())
                             {
-                                return ed.p_c;
+                                return ed.LockFont;
                             }
                         }
-                        return StyleExtendData._m;
+                        return StyleExtendData.DefaultLockFont;
                     }
                     else
                     {
@@ -4166,18 +4166,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_z() || ed.p_c != value)
+                                    if (!ed.HasLockFont() || ed.LockFont != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_c = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockFontFlag, false, false, true);
+                                        ed.LockFont = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockFontFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_c = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockFontFlag, false, false, true);
+                                    ed.LockFont = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockFontFlag, false, false, true);
                                 }
                             }
                         }
@@ -4185,7 +4185,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_c = value;
+                        ed.LockFont = value;
                         var a = new StyleExtendModifier(ed, LockFontFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -4255,12 +4255,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_y())
+                            if (ed != null && ed.HasLockForeColor())
                             {
-                                return ed.p_e;
+                                return ed.LockForeColor;
                             }
                         }
-                        return StyleExtendData._l;
+                        return StyleExtendData.DefaultLockForeColor;
                     }
                     else
                     {
@@ -4286,18 +4286,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_y() || ed.p_e != value)
+                                    if (!ed.HasLockForeColor() || ed.LockForeColor != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_e = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockForeColorFlag, false, false, true);
+                                        ed.LockForeColor = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockForeColorFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_e = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockForeColorFlag, false, false, true);
+                                    ed.LockForeColor = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockForeColorFlag, false, false, true);
                                 }
                             }
                         }
@@ -4305,7 +4305,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_e = value;
+                        ed.LockForeColor = value;
                         var a = new StyleExtendModifier(ed, LockForeColorFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -4376,12 +4376,12 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(GetStyleId(), out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_x())
+                            if (ed != null && ed.HasLockBackColor())
                             {
-                                return ed.p_d;
+                                return ed.LockBackColor;
                             }
                         }
-                        return StyleExtendData._k;
+                        return StyleExtendData.DefaultLockBackColor;
                     }
                     else
                     {
@@ -4407,18 +4407,18 @@ namespace FarPoint.Win.Spread
                                 if (WorksheetCore.TryGetExtendData(styleId, out extData))
                                 {
                                     ed = extData as StyleExtendData;
-                                    if (!ed.m_x() || ed.p_d != value)
+                                    if (!ed.HasLockBackColor() || ed.LockBackColor != value)
                                     {
                                         ed = ed.CloneInternal() as StyleExtendData;
-                                        ed.p_d = value;
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockBackColorFlag, false, false, true);
+                                        ed.LockBackColor = value;
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockBackColorFlag, false, false, true);
                                     }
                                 }
                                 else
                                 {
                                     ed = new StyleExtendData();
-                                    ed.p_d = value;
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockBackColorFlag, false, false, true);
+                                    ed.LockBackColor = value;
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, ed, false), m, IsPreserved, LockBackColorFlag, false, false, true);
                                 }
                             }
                         }
@@ -4426,7 +4426,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         StyleExtendData ed = new StyleExtendData();
-                        ed.p_d = value;
+                        ed.LockBackColor = value;
                         var a = new StyleExtendModifier(ed, LockBackColorFlag);
                         if (Sheet.HasViewIndexes)
                         {
@@ -4594,13 +4594,13 @@ namespace FarPoint.Win.Spread
                                 // the formatter are the same object. That is how CellType stores
                                 // them. If any one of them was set on its own, the getter falls
                                 // back to localStyleInfo.
-                                if (ed.p_n is FarPoint.Win.Spread.CellType.ICellType && (object)ed.p_n == (object)ed.p_o)
+                                if (ed.Editor is FarPoint.Win.Spread.CellType.ICellType && (object)ed.Editor == (object)ed.Renderer)
                                 {
                                     GrapeCity.Spreadsheet.Win.ISpreadWinNumberFormatExtendData formatterExtendData;
                                     if (WorksheetCore.TryGetNumberFormatExtendData(styleId, out formatterExtendData) 
-                                        && (object)((NumberFormatExtendData)formatterExtendData).p_b == (object)ed.p_n)
+                                        && (object)((NumberFormatExtendData)formatterExtendData).p_b == (object)ed.Editor)
                                     {
-                                        return ed.p_n as FarPoint.Win.Spread.CellType.ICellType;
+                                        return ed.Editor as FarPoint.Win.Spread.CellType.ICellType;
                                     }
                                 }
                             }
@@ -4638,7 +4638,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         // The final false in this call holds back the change
                                         // notice until the extend data is written below.
-                                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetFormatter(styleId, newNumberFormatData, false), sm, IsPreserved, FormatterFlag, false, false, false);
+                                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetFormatter(styleId, newNumberFormatData, false), sm, IsPreserved, FormatterFlag, false, false, false);
                                         // Writing the formatter gives the column a new style id,
                                         // so the id is read again before the extend data is
                                         // written on top of it.
@@ -4651,12 +4651,12 @@ namespace FarPoint.Win.Spread
                                             oldCellType = null;
                                     }
 
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, extData, false), sm, IsPreserved, CellTypeFlag, false, false, true);
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetExtendData(styleId, extData, false), sm, IsPreserved, CellTypeFlag, false, false, true);
                                     SetRenderer(-1, modelcolumn, oldCellType, value);
                                 }
                                 else if (Cell.TryGetNumberFormat(styleId, value, this.WorksheetCore, out oldNumberFormatData, out oldFormatter))
                                 {
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.SetFormatter(styleId, oldNumberFormatData, false), sm, IsPreserved, FormatterFlag, false, false, true);
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.SetFormatter(styleId, oldNumberFormatData, false), sm, IsPreserved, FormatterFlag, false, false, true);
                                 }
                             }
                         }
@@ -4670,8 +4670,8 @@ namespace FarPoint.Win.Spread
                     if (Sheet.HasViewIndexes)
                     {
                         StyleExtendData extData = new StyleExtendData();
-                        extData.p_n = value;
-                        extData.p_o = value;
+                        extData.Editor = value;
+                        extData.Renderer = value;
                         var a1 = new StyleExtendModifier(extData, CellTypeFlag);
                         var a2 = new FormatterModifier(value);
 
@@ -4713,8 +4713,8 @@ namespace FarPoint.Win.Spread
         internal static void ApplyCellType(GrapeCity.Spreadsheet.Worksheet worksheet, ISheetStyleModel sm, bool ed, FarPoint.Win.Spread.CellType.ICellType value, int viewcolumn, int viewcolumn2)
         {
             StyleExtendData extData = new StyleExtendData();
-            extData.p_n = value;
-            extData.p_o = value;
+            extData.Editor = value;
+            extData.Renderer = value;
             var a1 = new StyleExtendModifier(extData, CellTypeFlag);
             var a2 = new FormatterModifier(value);
 
@@ -5094,11 +5094,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_af())
+                            if (ed != null && ed.HasNoteIndicatorColor())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_r();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
+                                ed.ResetNoteIndicatorColor();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorColorFlag, false, false, true);
                             }
                         }
                     }
@@ -5134,11 +5134,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ag())
+                            if (ed != null && ed.HasNoteIndicatorSize())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_s();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
+                                ed.ResetNoteIndicatorSize();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorSizeFlag, false, false, true);
                             }
                         }
                     }
@@ -5174,11 +5174,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ah())
+                            if (ed != null && ed.HasNoteIndicatorPosition())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_t();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
+                                ed.ResetNoteIndicatorPosition();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, NoteIndicatorPositionFlag, false, false, true);
                             }
                         }
                     }
@@ -5216,11 +5216,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ad())
+                            if (ed != null && ed.HasCanFocus())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_p();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
+                                ed.ResetCanFocus();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CanFocusFlag, false, false, true);
                             }
                         }
                     }
@@ -5256,11 +5256,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ae())
+                            if (ed != null && ed.HasTabStop())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_q();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
+                                ed.ResetTabStop();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, TabStopFlag, false, false, true);
                             }
                         }
                     }
@@ -5296,11 +5296,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ai())
+                            if (ed != null && ed.HasVisualStyles())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_u();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
+                                ed.ResetVisualStyles();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, VisualStylesFlag, false, false, true);
                             }
                         }
                     }
@@ -5641,11 +5641,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_v())
+                            if (ed != null && ed.HasParent())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_f();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
+                                ed.ResetParent();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ParentNameFlag, false, false, true);
                             }
                         }
                     }
@@ -5716,7 +5716,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.Indent, false), GetStyleModel(), IsPreserved, TextIndentFlag, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.Indent, false), GetStyleModel(), IsPreserved, TextIndentFlag, false, false, true);
                     }
                 }
             }
@@ -5750,14 +5750,14 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_w())
+                            if (ed != null && ed.HasCellPadding())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
                                 // The cached padding instance is replaced, so references callers
                                 // got earlier stop writing back to this column.
                                 SetCellPadding(null);
-                                ed.m_e();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CellPaddingFlag, false, false, true);
+                                ed.ResetCellPadding();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, CellPaddingFlag, false, false, true);
                             }
                         }
                     }
@@ -5791,7 +5791,7 @@ namespace FarPoint.Win.Spread
                         int styleId = GetStyleId();
                         // Resets pass AllFlags, so listeners treat every style attribute as
                         // changed, not just this one.
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetBackColor(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetBackColor(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -5825,11 +5825,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_x())
+                            if (ed != null && ed.HasLockBackColor())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_g();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockBackColorFlag, false, false, true);
+                                ed.ResetLockBackColor();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockBackColorFlag, false, false, true);
                             }
                         }
                     }
@@ -5865,11 +5865,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_y())
+                            if (ed != null && ed.HasLockForeColor())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_h();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockForeColorFlag, false, false, true);
+                                ed.ResetLockForeColor();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockForeColorFlag, false, false, true);
                             }
                         }
                     }
@@ -5905,11 +5905,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_z())
+                            if (ed != null && ed.HasLockFont())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_i();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockFontFlag, false, false, true);
+                                ed.ResetLockFont();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, LockFontFlag, false, false, true);
                             }
                         }
                     }
@@ -5945,11 +5945,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_ak())
+                            if (ed != null && ed.HasImeMode())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_k();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ImeModeFlag, true, false, true);
+                                ed.ResetImeMode();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ImeModeFlag, true, false, true);
                             }
                         }
                     }
@@ -5985,11 +5985,11 @@ namespace FarPoint.Win.Spread
                         if (WorksheetCore.TryGetExtendData(styleId, out extData))
                         {
                             StyleExtendData ed = extData as StyleExtendData;
-                            if (ed != null && ed.m_aj())
+                            if (ed != null && ed.HasImeSentenceMode())
                             {
                                 ed = ed.CloneInternal() as StyleExtendData;
-                                ed.m_l();
-                                this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ImeSentenceModeFlag, true, false, true);
+                                ed.ResetImeSentenceMode();
+                                this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetExtendData(styleId, ed, false), GetStyleModel(), IsPreserved, ImeSentenceModeFlag, true, false, true);
                             }
                         }
                     }
@@ -6021,7 +6021,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetForeColor(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetForeColor(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6051,7 +6051,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetBorder(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetBorder(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6087,10 +6087,10 @@ namespace FarPoint.Win.Spread
                             StyleExtendData ed = extData as StyleExtendData;
                             if (ed != null)
                             {
-                                if (ed.m_aa() || ed.m_ab())
+                                if (ed.HasEditor() || ed.HasRenderer())
                                 {
                                     ed = ed.CloneInternal() as StyleExtendData;
-                                    ed.m_m(); ed.m_n();
+                                    ed.ResetEditor(); ed.ResetRenderer();
 
                                     // Clearing the editor and renderer yields a new style id, and
                                     // the formatter reset below must start from that id, or it
@@ -6098,11 +6098,11 @@ namespace FarPoint.Win.Spread
                                     int newStyleId = WorksheetCore.ResetExtendData(styleId, ed, false);
                                     // The final false holds back the change notice until the
                                     // formatter is also reset.
-                                    this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, newStyleId, GetStyleModel(), IsPreserved, AllFlags, false, false, false);
+                                    this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, newStyleId, GetStyleModel(), IsPreserved, AllFlags, false, false, false);
                                     styleId = newStyleId;
                                 }
                             }
-                            this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetFormatter(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                            this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetFormatter(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                         }
                     }
                 }
@@ -6133,7 +6133,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetLocked(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetLocked(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6163,7 +6163,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetFont(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetFont(styleId, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6193,7 +6193,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.HorizontalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.HorizontalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6223,7 +6223,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.m_o(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.VerticalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.VerticalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6495,7 +6495,7 @@ namespace FarPoint.Win.Spread
         {
             if (isRowHeader)
             {
-                return ((GrapeCity.Spreadsheet.IWorksheet)this.Sheet.Worksheet.p_d).Cells[-1, viewcolumn, -1, viewcolumn2].EntireColumn;
+                return ((GrapeCity.Spreadsheet.IWorksheet)this.Sheet.Worksheet.RowHeader).Cells[-1, viewcolumn, -1, viewcolumn2].EntireColumn;
             }
             if (isHeader)
             {
@@ -6533,11 +6533,11 @@ namespace FarPoint.Win.Spread
         {
             if (isRowHeader)
             {
-                return this.Sheet.Worksheet.p_d as GrapeCity.Spreadsheet.Worksheet;
+                return this.Sheet.Worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet;
             }
             if (isHeader)
             {
-                return this.Sheet.Worksheet.p_b as GrapeCity.Spreadsheet.Worksheet;
+                return this.Sheet.Worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet;
             }
             if (isSheetCorner)
             {
@@ -6545,7 +6545,7 @@ namespace FarPoint.Win.Spread
             }
             if (isFooter)
             {
-                return this.Sheet.Worksheet.p_c as GrapeCity.Spreadsheet.Worksheet;
+                return this.Sheet.Worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
             }
             return this.Sheet.Worksheet;
         }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using FarPoint.Win.Spread.Chart;
+using FarPoint.Win.Spread;
 
 /// <summary>
 /// Every member's value equals the number in its name, and all lie between 32768 and 33250.

@@ -3072,8 +3072,8 @@ namespace FarPoint.Win.Spread
                         this.PrintInfo.ShowColor = Convert.ToBoolean(showColor, CultureInfo.InvariantCulture);
                         this.PrintInfo.ShowShadows = Convert.ToBoolean(showShadows, CultureInfo.InvariantCulture);
                         this.PrintInfo.ShowGrid = Convert.ToBoolean(showGrid, CultureInfo.InvariantCulture);
-                        this.PrintInfo.SetPrintColumnHeaders(Convert.ToBoolean(showColumnHeaders, CultureInfo.InvariantCulture));
-                        this.PrintInfo.SetPrintRowHeaders(Convert.ToBoolean(showRowHeaders, CultureInfo.InvariantCulture));
+                        this.PrintInfo.SetColumnHeaderVisible(Convert.ToBoolean(showColumnHeaders, CultureInfo.InvariantCulture));
+                        this.PrintInfo.SetRowHeaderVisible(Convert.ToBoolean(showRowHeaders, CultureInfo.InvariantCulture));
                         this.PrintInfo.UseMax = Convert.ToBoolean(useMax, CultureInfo.InvariantCulture);
                         this.PrintInfo.PrintType = (PrintType)printType;
                         this.PrintInfo.PageEnd = pageEnd;
@@ -4645,8 +4645,8 @@ namespace FarPoint.Win.Spread
                         this.PrintInfo.ShowColor = Convert.ToBoolean(showColor);
                         this.PrintInfo.ShowShadows = Convert.ToBoolean(showShadows);
                         this.PrintInfo.ShowGrid = Convert.ToBoolean(showGrid);
-                        this.PrintInfo.SetPrintColumnHeaders(Convert.ToBoolean(showColumnHeaders));
-                        this.PrintInfo.SetPrintRowHeaders(Convert.ToBoolean(showRowHeaders));
+                        this.PrintInfo.SetColumnHeaderVisible(Convert.ToBoolean(showColumnHeaders));
+                        this.PrintInfo.SetRowHeaderVisible(Convert.ToBoolean(showRowHeaders));
                         this.PrintInfo.UseMax = Convert.ToBoolean(useMax);
                         this.PrintInfo.Margin.Left = Convert.ToInt32(marginLeft / 1440f);
                         this.PrintInfo.Margin.Right = Convert.ToInt32(marginRight / 1440f);

@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread
       System.Collections.Generic.List<FarPoint.Win.Spread.Model.CellRange> ranges = null;
       if (e.CellRanges != null)
       {
-        ranges = CellRangeConverter2.m_i(e.CellRanges, this.RowCount, this.ColumnCount);
+        ranges = CellRangeConverter2.GetUncoveredRanges(e.CellRanges, this.RowCount, this.ColumnCount);
       }
 
       switch (e.Type)
@@ -711,7 +711,7 @@ namespace FarPoint.Win.Spread
         manager = (FarPoint.Win.Spread.DataValidationManager)this.Validations;
         this.isValidating = true;
         pending = new DataValidationSnapshot();
-        pending.RangeRefs = CellRangeConverter2.m_z(cellRanges);
+        pending.RangeRefs = CellRangeConverter2.ToReferenceArray(cellRanges);
         pending.ValidationType = (int)type;
         pending.Operator = @operator;
         pending.AlertStyle = errorStyle;
@@ -729,7 +729,7 @@ namespace FarPoint.Win.Spread
         return null;
       }
 
-      GrapeCity.Spreadsheet.Reference[] references = CellRangeConverter2.m_z(cellRanges);
+      GrapeCity.Spreadsheet.Reference[] references = CellRangeConverter2.ToReferenceArray(cellRanges);
       return this.AddValidationInternal(references, type, @operator, errorStyle, formula1, formula2, ignoreBlank, inCellDropdown, showInput, inputTitle, inputMessage, showError, errorTitle, errorMessage);
     }
     

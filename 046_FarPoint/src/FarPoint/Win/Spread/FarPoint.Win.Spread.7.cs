@@ -74,8 +74,8 @@ namespace FarPoint.Win.Spread
                     return null;
 
                 bool rowViewIndexSet = sheet.Models.IsAnyRowViewIndexSet();
-                bool columnHeaderShown = sheet.printInfo.ResolveColumnHeaderVisible(sheet.ColumnHeaderVisible);
-                bool columnFooterShown = sheet.printInfo.ResolveColumnFooterVisible(sheet.ColumnFooterVisible);
+                bool columnHeaderShown = sheet.printInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisible);
+                bool columnFooterShown = sheet.printInfo.GetColumnFooterVisible(sheet.ColumnFooterVisible);
 
                 List<ISheetSpanModel> spanModels = new List<ISheetSpanModel>();
                 if (columnHeaderShown)
@@ -102,7 +102,7 @@ namespace FarPoint.Win.Spread
                     return null;
 
                 bool columnViewIndexSet = sheet.Models.IsAnyColumnViewIndexSet();
-                bool rowHeaderShown = sheet.printInfo.ResolveRowHeaderVisible(sheet.RowHeaderVisible);
+                bool rowHeaderShown = sheet.printInfo.GetRowHeaderVisible(sheet.RowHeaderVisible);
 
                 List<ISheetSpanModel> spanModels = new List<ISheetSpanModel>();
                 if (rowHeaderShown)

@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
             // The cursor is only changed when the protect bit is set, the designer behaviour is
             // on, or column formatting is allowed. Otherwise the hit tests below still run, but
             // the cursor is left alone.
-            bool protect = ((sheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0);
+            bool protect = ((sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0);
             bool cursorModified = (protect || spreadControl.IsDesignerBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns));
 
             global::BandRange t0;
@@ -55,9 +55,9 @@ namespace FarPoint.Win.Spread
                     // A zero-width column under the resize handle gets the enhanced indicator
                     // cursor when that mode is on. Every other resize uses the plain resize
                     // cursor, falling back to VSplit.
-                    if (x1.p_c == 0 && this.ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
+                    if (x1.Width == 0 && this.ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : global::SpreadResources._a.p_e;
+                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : global::SpreadResources.CursorLoader.ColumnResizeZeroCursor;
                     }
                     else
                     {
@@ -69,22 +69,22 @@ namespace FarPoint.Win.Spread
                 {
                     // LastFooterColumn is -1 when no footer column is tracked. The old column is
                     // repainted before switching, so its hover look is cleared.
-                    if (this.LastFooterColumn != -1 && x1.p_a != this.LastFooterColumn)
+                    if (this.LastFooterColumn != -1 && x1.Index != this.LastFooterColumn)
                     {
                         this.InvalidateColumnFooterCells(-1, LastFooterColumn, -1, 1);
                     }
-                    if (x1.p_a != this.LastFooterColumn)
-                        InvalidateColumnFooterCells(-1, x1.p_a, -1, 1);
-                    this.LastFooterColumn = x1.p_a;
+                    if (x1.Index != this.LastFooterColumn)
+                        InvalidateColumnFooterCells(-1, x1.Index, -1, 1);
+                    this.LastFooterColumn = x1.Index;
                 }
             }
-            else if (x2 != null && sheetView.GetColumnSizeable(x2.p_a))
+            else if (x2 != null && sheetView.GetColumnSizeable(x2.Index))
             {
                 if (cursorModified)
                 {
-                    if (x2.p_c == 0 && this.ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
+                    if (x2.Width == 0 && this.ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : global::SpreadResources._a.p_e;
+                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : global::SpreadResources.CursorLoader.ColumnResizeZeroCursor;
                     }
                     else
                     {
@@ -117,10 +117,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     row = t0.Origin;
-                    col = x0.p_a;
-                    left = x0.p_b;
+                    col = x0.Index;
+                    left = x0.Start;
                     top = t0.Start;
-                    colSpan = x0.p_c;
+                    colSpan = x0.Width;
                     rowSpan = t0.Count;
                 }
 
@@ -246,8 +246,8 @@ namespace FarPoint.Win.Spread
 
                 if (!this.IsTipShown && this.TextTipPolicy != TextTipPolicy.None)
                 {
-                    col = os != null ? os.Row : x0.p_a;
-                    colSpan = os != null ? os.ViewColumnCount : x0.p_c;
+                    col = os != null ? os.Row : x0.Index;
+                    colSpan = os != null ? os.ViewColumnCount : x0.Width;
                     // for tool tip that are shown by default, we show the tip
                     // every time the mouse moves to a new cell
                     if (this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Fixed || this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Floating)
@@ -476,8 +476,8 @@ namespace FarPoint.Win.Spread
         private SpreadView.ChartHitKind CreateHitInfo(SheetView sheetView, int rowPane, int columnPane, global::BandRange row, global::ColumnSegment column, FarPoint.Win.Spread.Model.CellRange range, Point point)
         {
             Rectangle rect = GetRangeRectangle(rowPane, columnPane, range);
-            FarPoint.Win.Spread.Model.CellRange span = sheetView.GetSpanCell(row.Origin, column.p_a);
-            int tempRow = row.Origin, tempColumn = column.p_a;
+            FarPoint.Win.Spread.Model.CellRange span = sheetView.GetSpanCell(row.Origin, column.Index);
+            int tempRow = row.Origin, tempColumn = column.Index;
             if (span != null && span.Row == range.Row && span.Column == range.Column)
             {
                 // When the span begins at the range origin, a single-cell range ends at its own
@@ -496,7 +496,7 @@ namespace FarPoint.Win.Spread
 
             // The four flags state whether the hit cell is on the left, top, right or bottom edge
             // of the range.
-            return GetSheetDragZone(point.X, point.Y, rowPane, columnPane, row.Origin, column.p_a, rect.Left, rect.Top, rect.Width, rect.Height, r1 == column.p_a, r0 == row.Origin, r1 + r3 - 1 == tempColumn, r0 + r2 - 1 == tempRow);
+            return GetSheetDragZone(point.X, point.Y, rowPane, columnPane, row.Origin, column.Index, rect.Left, rect.Top, rect.Width, rect.Height, r1 == column.Index, r0 == row.Origin, r1 + r3 - 1 == tempColumn, r0 + r2 - 1 == tempRow);
         }
         #endregion
 

@@ -983,13 +983,13 @@ namespace FarPoint.Win.Spread
             cellType = (ICellType)null;
             if (extendData != null)
             {
-                // The shared StyleExtendData._a instance is checked by reference and maps to
-                // Other; an extended style with no _o maps to None.
-                if ((object)extendData == (object)StyleExtendData._a)
+                // The shared StyleExtendData.Varied instance is checked by reference and maps to
+                // Other; an extended style with no Renderer maps to None.
+                if ((object)extendData == (object)StyleExtendData.Varied)
                     return FormatCells.CellKind.Other;
-                if (extendData._o == null)
+                if (extendData.Renderer == null)
                     return FormatCells.CellKind.None;
-                ICellType extendedCellType = extendData._o as ICellType;
+                ICellType extendedCellType = extendData.Renderer as ICellType;
                 if (extendedCellType != null)
                 {
                     cellType = extendedCellType;
@@ -1097,7 +1097,7 @@ namespace FarPoint.Win.Spread
         {
             // This cast assumes every worksheet given to the dialog is a SpreadWorksheet2 attached
             // to an RalraNo.
-            get { return ((SpreadWorksheet2)this.worksheet).p_j.RalraNo; }
+            get { return ((SpreadWorksheet2)this.worksheet).SheetView.RalraNo; }
         }
 
         internal void SyncRecentColors(
@@ -1167,7 +1167,7 @@ namespace FarPoint.Win.Spread
                 return true;
             }
             IRange r = this.cells;
-            SheetView sheetView = ((SpreadWorksheet2)this.worksheet).p_j;
+            SheetView sheetView = ((SpreadWorksheet2)this.worksheet).SheetView;
             StyleFormat style = StyleFormat.Empty;
             bool? fontApply = new bool?();
             this.FormatModification = StyleFormatApplyment.None;

@@ -8,8 +8,8 @@ namespace FarPoint.Win.Spread
     {
         /// <summary>
         /// Fills the sheet's PrintInfo rectangles for one page layout. Without Excel layout, each
-        /// region also gets first-page and even-page twins (cv/cw, cz/c0, cx/cy, c1/c2, c3/c4,
-        /// c5/c6, co/cp, cq/cr, ct/cu). These share the default region's X and Width and differ
+        /// region also gets first-page and even-page twins (FooterAreaBounds/ContentBounds, EvenPageBounds/OddPageBounds, RowTitleBounds/NotesBounds, CornerBounds/ContentAreaBounds, PaperBounds/SpreadBounds,
+        /// HeaderBodyBounds/FooterBodyBounds, ColumnFooterBounds/RowHeaderBounds, TitleBounds/SubtitleBounds, PageBodyBounds/PageMarginBounds). These share the default region's X and Width and differ
         /// only in Y and Height.
         /// </summary>
         private void CalculatePrintLayout(Graphics graphics, RectangleF printingBounds, SheetView sheet, bool noHeaders, bool noFooters)
@@ -28,136 +28,136 @@ namespace FarPoint.Win.Spread
         bounds.Inflate(-1f, -1f);
       bool isExcelLayout = this.IsExcelLayout;
       bool scaleHeaderFooter = isExcelLayout && sheet.PrintInfo.ScaleWithDocHeaderFooter;
-      sheet.PrintInfo.af.X = bounds.X;
-      sheet.PrintInfo.af.Y = bounds.Y;
-      sheet.PrintInfo.af.Width = bounds.Width;
-      sheet.PrintInfo.af.Height = 0.0f;
+      sheet.PrintInfo.HeaderAreaBounds.X = bounds.X;
+      sheet.PrintInfo.HeaderAreaBounds.Y = bounds.Y;
+      sheet.PrintInfo.HeaderAreaBounds.Width = bounds.Width;
+      sheet.PrintInfo.HeaderAreaBounds.Height = 0.0f;
       int index = sheet.RalraNo.Sheets.IndexOf(sheet);
-      // In Excel layout, header and footer heights are not computed here, and af.Height stays 0.
+      // In Excel layout, header and footer heights are not computed here, and HeaderAreaBounds.Height stays 0.
       if (!isExcelLayout)
       {
-        sheet.PrintInfo.af.Y = sheet.PrintInfo.cv.Y = sheet.PrintInfo.cw.Y = bounds.Y;
+        sheet.PrintInfo.HeaderAreaBounds.Y = sheet.PrintInfo.FooterAreaBounds.Y = sheet.PrintInfo.ContentBounds.Y = bounds.Y;
         if (!noHeaders)
         {
-          // A bk of -1 means the header height is measured. Any other value is used as a fixed
+          // A headerHeightValue of -1 means the header height is measured. Any other value is used as a fixed
           // height for all three header variants.
-          if (sheet.PrintInfo.bk == -1)
+          if (sheet.PrintInfo.headerHeightValue == -1)
           {
             GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
             // The page setup margin is added only when a header exists, so an absent header takes
             // no space.
             if (worksheet.PageSetup.DifferentFirstPageHeaderFooter)
-              sheet.PrintInfo.cv.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.m_g(worksheet.PageSetup.FirstPage, true), sheet.PrintInfo.cv, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.FirstImages, sheet.PrintInfo.FirstColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.m_g(worksheet.PageSetup.FirstPage, true) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
+              sheet.PrintInfo.FooterAreaBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.FirstPage, true), sheet.PrintInfo.FooterAreaBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.FirstImages, sheet.PrintInfo.FirstColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.FirstPage, true) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
             if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter)
-              sheet.PrintInfo.cw.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.m_g(worksheet.PageSetup.EvenPage, true), sheet.PrintInfo.cw, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.EvenImages, sheet.PrintInfo.EvenColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.m_g(worksheet.PageSetup.EvenPage, true) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
+              sheet.PrintInfo.ContentBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.EvenPage, true), sheet.PrintInfo.ContentBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.EvenImages, sheet.PrintInfo.EvenColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.EvenPage, true) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
             // Header items are measured at the zoom only when scaling with the document is on;
             // otherwise they use a factor of 1.
-            sheet.PrintInfo.af.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.Header, sheet.PrintInfo.af, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Header == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
+            sheet.PrintInfo.HeaderAreaBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.Header, sheet.PrintInfo.HeaderAreaBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Header == null ? 0.0f : (float) sheet.PrintInfo.Margin.Header));
           }
           else
           {
-            sheet.PrintInfo.af.Height = sheet.PrintInfo.cv.Height = sheet.PrintInfo.cw.Height = (float) sheet.PrintInfo.bk;
+            sheet.PrintInfo.HeaderAreaBounds.Height = sheet.PrintInfo.FooterAreaBounds.Height = sheet.PrintInfo.ContentBounds.Height = (float) sheet.PrintInfo.headerHeightValue;
           }
         }
         else
         {
-          sheet.PrintInfo.af.Height = sheet.PrintInfo.cv.Height = sheet.PrintInfo.cw.Height = 0.0f;
+          sheet.PrintInfo.HeaderAreaBounds.Height = sheet.PrintInfo.FooterAreaBounds.Height = sheet.PrintInfo.ContentBounds.Height = 0.0f;
         }
       }
-      sheet.PrintInfo.ag.X = bounds.X;
-      sheet.PrintInfo.ag.Width = bounds.Width;
+      sheet.PrintInfo.FirstPageBounds.X = bounds.X;
+      sheet.PrintInfo.FirstPageBounds.Width = bounds.Width;
       if (!isExcelLayout)
       {
         if (!noFooters)
         {
-          // A bl of -1 means the footer height is measured; any other value fixes all three footer
+          // A footerHeightValue of -1 means the footer height is measured; any other value fixes all three footer
           // variants.
-          if (sheet.PrintInfo.bl == -1)
+          if (sheet.PrintInfo.footerHeightValue == -1)
           {
             GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
             if (worksheet.PageSetup.DifferentFirstPageHeaderFooter)
-              sheet.PrintInfo.cz.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.m_g(worksheet.PageSetup.FirstPage, false), sheet.PrintInfo.cz, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.FirstImages, sheet.PrintInfo.FirstColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.m_g(worksheet.PageSetup.FirstPage, false) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
+              sheet.PrintInfo.EvenPageBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.FirstPage, false), sheet.PrintInfo.EvenPageBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.FirstImages, sheet.PrintInfo.FirstColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.FirstPage, false) == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
             if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter)
-              sheet.PrintInfo.c0.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.m_g(worksheet.PageSetup.EvenPage, false), sheet.PrintInfo.c0, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.EvenImages, sheet.PrintInfo.EvenColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
-            sheet.PrintInfo.ag.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.Footer, sheet.PrintInfo.ag, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
+              sheet.PrintInfo.OddPageBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.GetHeaderFooterText(worksheet.PageSetup.EvenPage, false), sheet.PrintInfo.OddPageBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.EvenImages, sheet.PrintInfo.EvenColors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
+            sheet.PrintInfo.FirstPageBounds.Height = (float) (this.MeasureHeaderFooterHeight(graphics, sheet.PrintInfo.Footer, sheet.PrintInfo.FirstPageBounds, this.Font, 0, 0, scaleHeaderFooter ? (this.printZoomOverride == 0.0f ? sheet.PrintInfo.PrintingZoomFactor : this.printZoomOverride) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + (double) (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer));
           }
           else
           {
-            sheet.PrintInfo.ag.Height = sheet.PrintInfo.cz.Height = sheet.PrintInfo.c0.Height = (float) sheet.PrintInfo.bl;
+            sheet.PrintInfo.FirstPageBounds.Height = sheet.PrintInfo.EvenPageBounds.Height = sheet.PrintInfo.OddPageBounds.Height = (float) sheet.PrintInfo.footerHeightValue;
           }
         }
         else
         {
-          sheet.PrintInfo.ag.Height = sheet.PrintInfo.cz.Height = sheet.PrintInfo.c0.Height = 0.0f;
+          sheet.PrintInfo.FirstPageBounds.Height = sheet.PrintInfo.EvenPageBounds.Height = sheet.PrintInfo.OddPageBounds.Height = 0.0f;
         }
       }
-      sheet.PrintInfo.ah.X = sheet.PrintInfo.af.X;
+      sheet.PrintInfo.ShapeBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
             if (!isExcelLayout) {
                 // Column headers start below the page header. In Excel layout there is no page
                 // header, so they start at the top of bounds.
-                sheet.PrintInfo.ah.Y = sheet.PrintInfo.af.Y + sheet.PrintInfo.af.Height;
-                sheet.PrintInfo.c1.Y = sheet.PrintInfo.cv.Bottom;
-                sheet.PrintInfo.c2.Y = sheet.PrintInfo.cw.Bottom;
+                sheet.PrintInfo.ShapeBounds.Y = sheet.PrintInfo.HeaderAreaBounds.Y + sheet.PrintInfo.HeaderAreaBounds.Height;
+                sheet.PrintInfo.CornerBounds.Y = sheet.PrintInfo.FooterAreaBounds.Bottom;
+                sheet.PrintInfo.ContentAreaBounds.Y = sheet.PrintInfo.ContentBounds.Bottom;
             } else {
-                sheet.PrintInfo.ah.Y = bounds.Y;
+                sheet.PrintInfo.ShapeBounds.Y = bounds.Y;
             }
-            sheet.PrintInfo.bx.Y = sheet.PrintInfo.af.Y + sheet.PrintInfo.af.Height;
-      sheet.PrintInfo.bx.X = bounds.X;
-      sheet.PrintInfo.bx.Width = bounds.Width;
+            sheet.PrintInfo.ColumnTitleBounds.Y = sheet.PrintInfo.HeaderAreaBounds.Y + sheet.PrintInfo.HeaderAreaBounds.Height;
+      sheet.PrintInfo.ColumnTitleBounds.X = bounds.X;
+      sheet.PrintInfo.ColumnTitleBounds.Width = bounds.Width;
       float titleHeight = this.GetTitleHeights(sheet);
-      sheet.PrintInfo.bx.Height = titleHeight;
+      sheet.PrintInfo.ColumnTitleBounds.Height = titleHeight;
             if (!isExcelLayout) {
-                sheet.PrintInfo.cx.Y = sheet.PrintInfo.cv.Bottom;
-                sheet.PrintInfo.cy.Y = sheet.PrintInfo.cw.Bottom;
-                sheet.PrintInfo.cx.Height = sheet.PrintInfo.cy.Height = titleHeight;
+                sheet.PrintInfo.RowTitleBounds.Y = sheet.PrintInfo.FooterAreaBounds.Bottom;
+                sheet.PrintInfo.NotesBounds.Y = sheet.PrintInfo.ContentBounds.Bottom;
+                sheet.PrintInfo.RowTitleBounds.Height = sheet.PrintInfo.NotesBounds.Height = titleHeight;
             }
-            sheet.PrintInfo.by = this.GetTitleHeight(sheet, false);
-            sheet.PrintInfo.bz = this.GetTitleHeight(sheet, true);
+            sheet.PrintInfo.RowBreakCount = this.GetTitleHeight(sheet, false);
+            sheet.PrintInfo.ColumnBreakCount = this.GetTitleHeight(sheet, true);
             // Titles sit between the page header and the column headers, so the column header band
             // moves down by the title height.
-            sheet.PrintInfo.ah.Y += sheet.PrintInfo.bx.Height;
+            sheet.PrintInfo.ShapeBounds.Y += sheet.PrintInfo.ColumnTitleBounds.Height;
             if (!isExcelLayout) {
-                sheet.PrintInfo.c1.Y += sheet.PrintInfo.cx.Height;
-                sheet.PrintInfo.c2.Y += sheet.PrintInfo.cy.Height;
+                sheet.PrintInfo.CornerBounds.Y += sheet.PrintInfo.RowTitleBounds.Height;
+                sheet.PrintInfo.ContentAreaBounds.Y += sheet.PrintInfo.NotesBounds.Height;
             }
-      sheet.PrintInfo.bv.X = sheet.PrintInfo.af.X;
-      sheet.PrintInfo.bv.Height = 0.0f;
-      sheet.PrintInfo.bv.Width = 0.0f;
+      sheet.PrintInfo.ColumnHeaderBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
+      sheet.PrintInfo.ColumnHeaderBounds.Height = 0.0f;
+      sheet.PrintInfo.ColumnHeaderBounds.Width = 0.0f;
             if (!isExcelLayout) {
-                sheet.PrintInfo.co.Height = sheet.PrintInfo.cp.Height = 0.0f;
+                sheet.PrintInfo.ColumnFooterBounds.Height = sheet.PrintInfo.RowHeaderBounds.Height = 0.0f;
             }
-      sheet.PrintInfo.ai.X = sheet.PrintInfo.af.X;
-      sheet.PrintInfo.ai.Y = sheet.PrintInfo.ah.Y;
-      sheet.PrintInfo.ai.Width = 0.0f;
+      sheet.PrintInfo.SpanBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
+      sheet.PrintInfo.SpanBounds.Y = sheet.PrintInfo.ShapeBounds.Y;
+      sheet.PrintInfo.SpanBounds.Width = 0.0f;
       // Header and footer band sizes are accumulated below, so they start from zero here.
-      sheet.PrintInfo.ah.Height = 0.0f;
+      sheet.PrintInfo.ShapeBounds.Height = 0.0f;
             if (!isExcelLayout) {
-                sheet.PrintInfo.c3.Y = sheet.PrintInfo.c1.Y;
-                sheet.PrintInfo.c4.Y = sheet.PrintInfo.c2.Y;
-                sheet.PrintInfo.c1.Height = sheet.PrintInfo.c2.Height = 0.0f;
+                sheet.PrintInfo.PaperBounds.Y = sheet.PrintInfo.CornerBounds.Y;
+                sheet.PrintInfo.SpreadBounds.Y = sheet.PrintInfo.ContentAreaBounds.Y;
+                sheet.PrintInfo.CornerBounds.Height = sheet.PrintInfo.ContentAreaBounds.Height = 0.0f;
             }
       // The page state can ask for more columns or rows than the sheet has, so the count is
       // clamped to the sheet size.
-      int columnCount = Math.Min(this.PageState._o[index], sheet.ColumnCount);
-      int rowCount = Math.Min(this.PageState._n[index], sheet.RowCount);
+      int columnCount = Math.Min(this.PageState.RowHeights[index], sheet.ColumnCount);
+      int rowCount = Math.Min(this.PageState.ColumnWidths[index], sheet.RowCount);
       if (columnCount > 0)
       {
         float val = 0.0f;
-        sheet.PrintInfo.am = 0;
+        sheet.PrintInfo.CurrentRow = 0;
         // Each width is rounded before it is added, so the total matches the sum of the drawn
         // pixel widths. For example, 10.4 + 10.4 gives 20, not 21. Hidden columns add 0.
         for (int columnIndex = 0; columnIndex < columnCount; ++columnIndex)
         {
-          if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.bd)
+          if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols)
             val += SpreadView.RoundToInt(sheet.GetColumnVisible(columnIndex) ? sheet.GetPreferredPrintColumnWidth(graphics, columnIndex) * zoomFactor : 0.0f);
           else
             val += SpreadView.RoundToInt(sheet.GetColumnVisible(columnIndex) ? sheet.GetColumnWidth(columnIndex) * zoomFactor * widthMultiplier : 0.0f);
         }
-        sheet.PrintInfo.am = SpreadView.RoundToInt(val);
+        sheet.PrintInfo.CurrentRow = SpreadView.RoundToInt(val);
       }
       if (rowCount > 0)
       {
-        sheet.PrintInfo.an = 0;
+        sheet.PrintInfo.CurrentColumn = 0;
         float val = 0.0f;
         for (int rowIndex = 0; rowIndex < rowCount; ++rowIndex)
         {
@@ -167,22 +167,22 @@ namespace FarPoint.Win.Spread
           if (sheet.PreviewRowInfo.Visible && (double) val != 0.0 && !this.spreadView.IsRowGrouped(sheet, rowIndex))
                         val += SpreadView.RoundToInt((sheet.PrintInfo.BestFitRows ? sheet.MeasurePreviewRowHeight(graphics, rowIndex) : sheet.PreviewRowInfo.Height) * zoomFactor);
         }
-        sheet.PrintInfo.an = SpreadView.RoundToInt(val);
+        sheet.PrintInfo.CurrentColumn = SpreadView.RoundToInt(val);
       }
-      // ak and al hold the rounded origin of the frozen cell area. They move later, once the
+      // RowsOnPage and ColumnsOnPage hold the rounded origin of the frozen cell area. They move later, once the
       // header sizes are known.
-      sheet.PrintInfo.ak = SpreadView.RoundToInt(sheet.PrintInfo.ai.X);
-      sheet.PrintInfo.al = SpreadView.RoundToInt(sheet.PrintInfo.ah.Y);
-      // The scrollable cell area starts right after the frozen am by an block.
-      sheet.PrintInfo.ae.X = sheet.PrintInfo.ai.X + sheet.PrintInfo.am;
-      sheet.PrintInfo.ae.Y = sheet.PrintInfo.ah.Y + sheet.PrintInfo.an;
+      sheet.PrintInfo.RowsOnPage = SpreadView.RoundToInt(sheet.PrintInfo.SpanBounds.X);
+      sheet.PrintInfo.ColumnsOnPage = SpreadView.RoundToInt(sheet.PrintInfo.ShapeBounds.Y);
+      // The scrollable cell area starts right after the frozen CurrentRow by CurrentColumn block.
+      sheet.PrintInfo.PrintableBounds.X = sheet.PrintInfo.SpanBounds.X + sheet.PrintInfo.CurrentRow;
+      sheet.PrintInfo.PrintableBounds.Y = sheet.PrintInfo.ShapeBounds.Y + sheet.PrintInfo.CurrentColumn;
             if (!isExcelLayout) {
-                sheet.PrintInfo.c7 = SpreadView.RoundToInt(sheet.PrintInfo.c1.Y);
-                sheet.PrintInfo.c8 = SpreadView.RoundToInt(sheet.PrintInfo.c2.Y);
-                sheet.PrintInfo.ct.Y = sheet.PrintInfo.c1.Y + sheet.PrintInfo.an;
-                sheet.PrintInfo.cu.Y = sheet.PrintInfo.c2.Y + sheet.PrintInfo.an;
+                sheet.PrintInfo.TotalColumns = SpreadView.RoundToInt(sheet.PrintInfo.CornerBounds.Y);
+                sheet.PrintInfo.TotalRows = SpreadView.RoundToInt(sheet.PrintInfo.ContentAreaBounds.Y);
+                sheet.PrintInfo.PageBodyBounds.Y = sheet.PrintInfo.CornerBounds.Y + sheet.PrintInfo.CurrentColumn;
+                sheet.PrintInfo.PageMarginBounds.Y = sheet.PrintInfo.ContentAreaBounds.Y + sheet.PrintInfo.CurrentColumn;
             }
-      if (sheet.PrintInfo.m_n(sheet.RowHeaderVisibleInternal))
+      if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal))
       {
         int defaultRowHeaderWidth = this.ActiveSkin.DefaultRowHeaderColumnWidth;
         for (int headerColumnIndex = 0; headerColumnIndex < sheet.RowHeaderColumnCount; ++headerColumnIndex)
@@ -190,163 +190,163 @@ namespace FarPoint.Win.Spread
           // Hidden header columns add 0. Columns without a set size use the skin default before
           // zooming.
           float headerColumnWidth = SpreadView.RoundToInt((sheet.RowHeaderColumnAxisModel.GetVisible(headerColumnIndex) ? sheet.GetColumnSizeOrDefault2(headerColumnIndex, defaultRowHeaderWidth) : 0) * zoomFactor);
-          sheet.PrintInfo.ai.Width += headerColumnWidth;
+          sheet.PrintInfo.SpanBounds.Width += headerColumnWidth;
         }
       }
-      if (sheet.PrintInfo.m_l(sheet.ColumnHeaderVisibleInternal))
+      if (sheet.PrintInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisibleInternal))
       {
         int headerRowHeight = this.ActiveSkin.DefaultColumnHeaderRowHeight;
         for (int headerRowIndex = 0; headerRowIndex < sheet.ColumnHeaderRowCount; ++headerRowIndex)
         {
           float rowHeight = SpreadView.RoundToInt((sheet.ColumnHeaderRowAxisModel.GetVisible(headerRowIndex) ? sheet.GetColumnSizeOrDefault(headerRowIndex, headerRowHeight) : 0) * zoomFactor);
-          sheet.PrintInfo.ah.Height += rowHeight;
+          sheet.PrintInfo.ShapeBounds.Height += rowHeight;
                     if (!isExcelLayout) {
-                        sheet.PrintInfo.c1.Height += rowHeight;
-                        sheet.PrintInfo.c2.Height += rowHeight;
+                        sheet.PrintInfo.CornerBounds.Height += rowHeight;
+                        sheet.PrintInfo.ContentAreaBounds.Height += rowHeight;
                     }
         }
       }
-      if (sheet.PrintInfo.m_j(sheet.ColumnFooterVisible))
+      if (sheet.PrintInfo.GetColumnFooterVisible(sheet.ColumnFooterVisible))
       {
         int footerRowHeight = this.ActiveSkin.DefaultColumnFooterRowHeight;
         for (int footerRowIndex = 0; footerRowIndex < sheet.ColumnFooterRowCount; ++footerRowIndex)
         {
           float rowHeight = SpreadView.RoundToInt((sheet.ColumnFooterRowAxisModel.GetVisible(footerRowIndex) ? sheet.GetRowHeaderSizeOrDefault(footerRowIndex, footerRowHeight) : 0) * zoomFactor);
-          sheet.PrintInfo.bv.Height += rowHeight;
+          sheet.PrintInfo.ColumnHeaderBounds.Height += rowHeight;
                     if (!isExcelLayout) {
-                        sheet.PrintInfo.co.Height += rowHeight;
-                        sheet.PrintInfo.cp.Height += rowHeight;
+                        sheet.PrintInfo.ColumnFooterBounds.Height += rowHeight;
+                        sheet.PrintInfo.RowHeaderBounds.Height += rowHeight;
                     }
         }
       }
             if (isExcelLayout) {
                 // The cell area gets what is left after the frozen rows. Non-Excel layout also
                 // subtracts the page header and footer heights.
-                sheet.PrintInfo.ae.Height = bounds.Height - sheet.PrintInfo.an;
+                sheet.PrintInfo.PrintableBounds.Height = bounds.Height - sheet.PrintInfo.CurrentColumn;
             } else {
-                sheet.PrintInfo.ae.Height = bounds.Height - (sheet.PrintInfo.af.Height + sheet.PrintInfo.ag.Height + sheet.PrintInfo.an);
-                sheet.PrintInfo.ct.Height = bounds.Height - (sheet.PrintInfo.cv.Height + sheet.PrintInfo.cz.Height + sheet.PrintInfo.an);
-                sheet.PrintInfo.cu.Height = bounds.Height - (sheet.PrintInfo.cw.Height + sheet.PrintInfo.c0.Height + sheet.PrintInfo.an);
+                sheet.PrintInfo.PrintableBounds.Height = bounds.Height - (sheet.PrintInfo.HeaderAreaBounds.Height + sheet.PrintInfo.FirstPageBounds.Height + sheet.PrintInfo.CurrentColumn);
+                sheet.PrintInfo.PageBodyBounds.Height = bounds.Height - (sheet.PrintInfo.FooterAreaBounds.Height + sheet.PrintInfo.EvenPageBounds.Height + sheet.PrintInfo.CurrentColumn);
+                sheet.PrintInfo.PageMarginBounds.Height = bounds.Height - (sheet.PrintInfo.ContentBounds.Height + sheet.PrintInfo.OddPageBounds.Height + sheet.PrintInfo.CurrentColumn);
             }
-            if (sheet.PrintInfo.m_l(sheet.ColumnHeaderVisibleInternal)) {
+            if (sheet.PrintInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisibleInternal)) {
                 // Visible column headers push the cell area down and shorten it by their rounded
                 // height.
-                sheet.PrintInfo.ae.Height -= SpreadView.RoundToInt(sheet.PrintInfo.ah.Height);
-                sheet.PrintInfo.ae.Y += SpreadView.RoundToInt(sheet.PrintInfo.ah.Height);
-                sheet.PrintInfo.al += SpreadView.RoundToInt(sheet.PrintInfo.ah.Height);
+                sheet.PrintInfo.PrintableBounds.Height -= SpreadView.RoundToInt(sheet.PrintInfo.ShapeBounds.Height);
+                sheet.PrintInfo.PrintableBounds.Y += SpreadView.RoundToInt(sheet.PrintInfo.ShapeBounds.Height);
+                sheet.PrintInfo.ColumnsOnPage += SpreadView.RoundToInt(sheet.PrintInfo.ShapeBounds.Height);
                 if (!isExcelLayout) {
-                    sheet.PrintInfo.ct.Height -= sheet.PrintInfo.c1.Height;
-                    sheet.PrintInfo.cu.Height -= sheet.PrintInfo.c2.Height;
-                    sheet.PrintInfo.ct.Y += sheet.PrintInfo.c1.Height;
-                    sheet.PrintInfo.cu.Y += sheet.PrintInfo.c2.Height;
-                    sheet.PrintInfo.c7 += SpreadView.RoundToInt(sheet.PrintInfo.c1.Height);
-                    sheet.PrintInfo.c8 += SpreadView.RoundToInt(sheet.PrintInfo.c2.Height);
+                    sheet.PrintInfo.PageBodyBounds.Height -= sheet.PrintInfo.CornerBounds.Height;
+                    sheet.PrintInfo.PageMarginBounds.Height -= sheet.PrintInfo.ContentAreaBounds.Height;
+                    sheet.PrintInfo.PageBodyBounds.Y += sheet.PrintInfo.CornerBounds.Height;
+                    sheet.PrintInfo.PageMarginBounds.Y += sheet.PrintInfo.ContentAreaBounds.Height;
+                    sheet.PrintInfo.TotalColumns += SpreadView.RoundToInt(sheet.PrintInfo.CornerBounds.Height);
+                    sheet.PrintInfo.TotalRows += SpreadView.RoundToInt(sheet.PrintInfo.ContentAreaBounds.Height);
                 }
             }
       // The title band also takes height from the cell area.
-      sheet.PrintInfo.ae.Height -= sheet.PrintInfo.bx.Height;
-      sheet.PrintInfo.ae.Width = bounds.Width - sheet.PrintInfo.am;
+      sheet.PrintInfo.PrintableBounds.Height -= sheet.PrintInfo.ColumnTitleBounds.Height;
+      sheet.PrintInfo.PrintableBounds.Width = bounds.Width - sheet.PrintInfo.CurrentRow;
             if (!isExcelLayout) {
-                sheet.PrintInfo.ct.Height -= sheet.PrintInfo.cx.Height;
-                sheet.PrintInfo.cu.Height -= sheet.PrintInfo.cy.Height;
+                sheet.PrintInfo.PageBodyBounds.Height -= sheet.PrintInfo.RowTitleBounds.Height;
+                sheet.PrintInfo.PageMarginBounds.Height -= sheet.PrintInfo.NotesBounds.Height;
             }
             // Visible row headers shift the cell area right and narrow it by their rounded width.
-            if (sheet.PrintInfo.m_n(sheet.RowHeaderVisibleInternal)) {
-                sheet.PrintInfo.ae.X += SpreadView.RoundToInt(sheet.PrintInfo.ai.Width);
-                sheet.PrintInfo.ak += SpreadView.RoundToInt(sheet.PrintInfo.ai.Width);
-                sheet.PrintInfo.ae.Width -= SpreadView.RoundToInt(sheet.PrintInfo.ai.Width);
+            if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal)) {
+                sheet.PrintInfo.PrintableBounds.X += SpreadView.RoundToInt(sheet.PrintInfo.SpanBounds.Width);
+                sheet.PrintInfo.RowsOnPage += SpreadView.RoundToInt(sheet.PrintInfo.SpanBounds.Width);
+                sheet.PrintInfo.PrintableBounds.Width -= SpreadView.RoundToInt(sheet.PrintInfo.SpanBounds.Width);
             }
             if (!isExcelLayout) {
                 // The page footer sits below the cell area. The footer margin is added only when a
                 // footer exists.
-                sheet.PrintInfo.ag.Y = sheet.PrintInfo.ae.Y + sheet.PrintInfo.ae.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
-                sheet.PrintInfo.cz.Y = sheet.PrintInfo.ct.Y + sheet.PrintInfo.ct.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
-                sheet.PrintInfo.c0.Y = sheet.PrintInfo.cu.Y + sheet.PrintInfo.cu.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
+                sheet.PrintInfo.FirstPageBounds.Y = sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.PrintableBounds.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
+                sheet.PrintInfo.EvenPageBounds.Y = sheet.PrintInfo.PageBodyBounds.Y + sheet.PrintInfo.PageBodyBounds.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
+                sheet.PrintInfo.OddPageBounds.Y = sheet.PrintInfo.PageMarginBounds.Y + sheet.PrintInfo.PageMarginBounds.Height + (sheet.PrintInfo.Footer == null ? 0.0f : (float) sheet.PrintInfo.Margin.Footer);
             }
-            if (sheet.PrintInfo.m_n(sheet.RowHeaderVisibleInternal)) {
+            if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal)) {
                 // Row headers run the whole height of the frozen rows plus the scrollable cells.
-                sheet.PrintInfo.ai.Height = sheet.PrintInfo.ae.Height + sheet.PrintInfo.an;
-                sheet.PrintInfo.ah.X += sheet.PrintInfo.ai.Width;
+                sheet.PrintInfo.SpanBounds.Height = sheet.PrintInfo.PrintableBounds.Height + sheet.PrintInfo.CurrentColumn;
+                sheet.PrintInfo.ShapeBounds.X += sheet.PrintInfo.SpanBounds.Width;
                 if (!isExcelLayout) {
-                    sheet.PrintInfo.c3.Height = sheet.PrintInfo.ct.Height + sheet.PrintInfo.an;
-                    sheet.PrintInfo.c4.Height = sheet.PrintInfo.cu.Height + sheet.PrintInfo.an;
+                    sheet.PrintInfo.PaperBounds.Height = sheet.PrintInfo.PageBodyBounds.Height + sheet.PrintInfo.CurrentColumn;
+                    sheet.PrintInfo.SpreadBounds.Height = sheet.PrintInfo.PageMarginBounds.Height + sheet.PrintInfo.CurrentColumn;
                 }
             }
-            if (sheet.PrintInfo.m_l(sheet.ColumnHeaderVisibleInternal)) {
+            if (sheet.PrintInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisibleInternal)) {
                 // Column headers and column footers span the frozen columns plus the scrollable
                 // width.
-                sheet.PrintInfo.ah.Width = sheet.PrintInfo.ae.Width + sheet.PrintInfo.am;
-                sheet.PrintInfo.ai.Y += sheet.PrintInfo.ah.Height;
+                sheet.PrintInfo.ShapeBounds.Width = sheet.PrintInfo.PrintableBounds.Width + sheet.PrintInfo.CurrentRow;
+                sheet.PrintInfo.SpanBounds.Y += sheet.PrintInfo.ShapeBounds.Height;
                 if (!isExcelLayout) {
-                    sheet.PrintInfo.c3.Y += sheet.PrintInfo.c1.Height;
-                    sheet.PrintInfo.c4.Y += sheet.PrintInfo.c2.Height;
+                    sheet.PrintInfo.PaperBounds.Y += sheet.PrintInfo.CornerBounds.Height;
+                    sheet.PrintInfo.SpreadBounds.Y += sheet.PrintInfo.ContentAreaBounds.Height;
                 }
             }
-            if (sheet.PrintInfo.m_j(sheet.ColumnFooterVisible)) {
-                sheet.PrintInfo.bv.Width = sheet.PrintInfo.ae.Width + sheet.PrintInfo.am;
-                sheet.PrintInfo.bw.X = sheet.PrintInfo.ai.X;
-                sheet.PrintInfo.bv.X = sheet.PrintInfo.ah.X;
-                // The column footer sits directly below the cell area. bw is its corner under the
+            if (sheet.PrintInfo.GetColumnFooterVisible(sheet.ColumnFooterVisible)) {
+                sheet.PrintInfo.ColumnHeaderBounds.Width = sheet.PrintInfo.PrintableBounds.Width + sheet.PrintInfo.CurrentRow;
+                sheet.PrintInfo.RowFooterBounds.X = sheet.PrintInfo.SpanBounds.X;
+                sheet.PrintInfo.ColumnHeaderBounds.X = sheet.PrintInfo.ShapeBounds.X;
+                // The column footer sits directly below the cell area. RowFooterBounds is its corner under the
                 // row headers.
-                sheet.PrintInfo.bv.Y = sheet.PrintInfo.ae.Y + sheet.PrintInfo.ae.Height;
-                sheet.PrintInfo.bw.Width = sheet.PrintInfo.ai.Width;
-                sheet.PrintInfo.bw.Height = sheet.PrintInfo.bv.Height;
+                sheet.PrintInfo.ColumnHeaderBounds.Y = sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.PrintableBounds.Height;
+                sheet.PrintInfo.RowFooterBounds.Width = sheet.PrintInfo.SpanBounds.Width;
+                sheet.PrintInfo.RowFooterBounds.Height = sheet.PrintInfo.ColumnHeaderBounds.Height;
                 if (!isExcelLayout) {
-                    sheet.PrintInfo.cq.Height = sheet.PrintInfo.co.Height;
-                    sheet.PrintInfo.cr.Height = sheet.PrintInfo.cp.Height;
+                    sheet.PrintInfo.TitleBounds.Height = sheet.PrintInfo.ColumnFooterBounds.Height;
+                    sheet.PrintInfo.SubtitleBounds.Height = sheet.PrintInfo.RowHeaderBounds.Height;
                 }
             }
-      // aj is the corner cell where the row headers and the column headers meet.
-      sheet.PrintInfo.aj.X = sheet.PrintInfo.af.X;
+      // SheetBounds is the corner cell where the row headers and the column headers meet.
+      sheet.PrintInfo.SheetBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
             if (isExcelLayout) {
-                sheet.PrintInfo.aj.Y = sheet.PrintInfo.ah.Y;
+                sheet.PrintInfo.SheetBounds.Y = sheet.PrintInfo.ShapeBounds.Y;
             } else {
-                sheet.PrintInfo.aj.Y = sheet.PrintInfo.af.Y + sheet.PrintInfo.af.Height;
-                sheet.PrintInfo.aj.Y += sheet.PrintInfo.bx.Height;
-                sheet.PrintInfo.c5.Y = sheet.PrintInfo.cv.Y + sheet.PrintInfo.cv.Height;
-                sheet.PrintInfo.c6.Y = sheet.PrintInfo.cw.Y + sheet.PrintInfo.cw.Height;
-                sheet.PrintInfo.c5.Y += sheet.PrintInfo.cx.Height;
-                sheet.PrintInfo.c6.Y += sheet.PrintInfo.cy.Height;
-                sheet.PrintInfo.c5.Height = sheet.PrintInfo.c1.Height;
-                sheet.PrintInfo.c6.Height = sheet.PrintInfo.c2.Height;
+                sheet.PrintInfo.SheetBounds.Y = sheet.PrintInfo.HeaderAreaBounds.Y + sheet.PrintInfo.HeaderAreaBounds.Height;
+                sheet.PrintInfo.SheetBounds.Y += sheet.PrintInfo.ColumnTitleBounds.Height;
+                sheet.PrintInfo.HeaderBodyBounds.Y = sheet.PrintInfo.FooterAreaBounds.Y + sheet.PrintInfo.FooterAreaBounds.Height;
+                sheet.PrintInfo.FooterBodyBounds.Y = sheet.PrintInfo.ContentBounds.Y + sheet.PrintInfo.ContentBounds.Height;
+                sheet.PrintInfo.HeaderBodyBounds.Y += sheet.PrintInfo.RowTitleBounds.Height;
+                sheet.PrintInfo.FooterBodyBounds.Y += sheet.PrintInfo.NotesBounds.Height;
+                sheet.PrintInfo.HeaderBodyBounds.Height = sheet.PrintInfo.CornerBounds.Height;
+                sheet.PrintInfo.FooterBodyBounds.Height = sheet.PrintInfo.ContentAreaBounds.Height;
             }
-            sheet.PrintInfo.aj.Width = sheet.PrintInfo.ai.Width;
-            sheet.PrintInfo.aj.Height = sheet.PrintInfo.ah.Height;
+            sheet.PrintInfo.SheetBounds.Width = sheet.PrintInfo.SpanBounds.Width;
+            sheet.PrintInfo.SheetBounds.Height = sheet.PrintInfo.ShapeBounds.Height;
       // For right-to-left pages, each region is mirrored against the right edge. Row headers go
       // rightmost, and the frozen columns sit just left of them.
       if (this.RightToLeft == RightToLeft.Yes)
       {
         float x = bounds.X + bounds.Width;
-        sheet.PrintInfo.af.X = x - sheet.PrintInfo.af.Width;
-        sheet.PrintInfo.ag.X = x - sheet.PrintInfo.ag.Width;
-        sheet.PrintInfo.aj.X = x - sheet.PrintInfo.aj.Width;
-        sheet.PrintInfo.ai.X = x - sheet.PrintInfo.ai.Width;
-        sheet.PrintInfo.ah.X = x - sheet.PrintInfo.ah.Width - sheet.PrintInfo.ai.Width;
-        sheet.PrintInfo.bv.X = x - sheet.PrintInfo.bv.Width - sheet.PrintInfo.ai.Width;
-        sheet.PrintInfo.bw.X = x - sheet.PrintInfo.bw.Width;
-        sheet.PrintInfo.ae.X = x - sheet.PrintInfo.ae.Width - sheet.PrintInfo.ai.Width - sheet.PrintInfo.am;
-        sheet.PrintInfo.ak = SpreadView.RoundToInt(x - sheet.PrintInfo.am - sheet.PrintInfo.ai.Width);
+        sheet.PrintInfo.HeaderAreaBounds.X = x - sheet.PrintInfo.HeaderAreaBounds.Width;
+        sheet.PrintInfo.FirstPageBounds.X = x - sheet.PrintInfo.FirstPageBounds.Width;
+        sheet.PrintInfo.SheetBounds.X = x - sheet.PrintInfo.SheetBounds.Width;
+        sheet.PrintInfo.SpanBounds.X = x - sheet.PrintInfo.SpanBounds.Width;
+        sheet.PrintInfo.ShapeBounds.X = x - sheet.PrintInfo.ShapeBounds.Width - sheet.PrintInfo.SpanBounds.Width;
+        sheet.PrintInfo.ColumnHeaderBounds.X = x - sheet.PrintInfo.ColumnHeaderBounds.Width - sheet.PrintInfo.SpanBounds.Width;
+        sheet.PrintInfo.RowFooterBounds.X = x - sheet.PrintInfo.RowFooterBounds.Width;
+        sheet.PrintInfo.PrintableBounds.X = x - sheet.PrintInfo.PrintableBounds.Width - sheet.PrintInfo.SpanBounds.Width - sheet.PrintInfo.CurrentRow;
+        sheet.PrintInfo.RowsOnPage = SpreadView.RoundToInt(x - sheet.PrintInfo.CurrentRow - sheet.PrintInfo.SpanBounds.Width);
       }
             // This runs after the mirroring so the page variants copy the final X positions.
             if (!isExcelLayout) {
-                sheet.PrintInfo.cv.X = sheet.PrintInfo.cw.X = sheet.PrintInfo.af.X;
-                sheet.PrintInfo.cv.Width = sheet.PrintInfo.cw.Width = sheet.PrintInfo.af.Width;
-                sheet.PrintInfo.cz.X = sheet.PrintInfo.c0.X = sheet.PrintInfo.ag.X;
-                sheet.PrintInfo.cz.Width = sheet.PrintInfo.c0.Width = sheet.PrintInfo.ag.Width;
-                sheet.PrintInfo.c5.X = sheet.PrintInfo.c6.X = sheet.PrintInfo.aj.X;
-                sheet.PrintInfo.c5.Width = sheet.PrintInfo.c6.Width = sheet.PrintInfo.aj.Width;
-                sheet.PrintInfo.c3.X = sheet.PrintInfo.c4.X = sheet.PrintInfo.ai.X;
-                sheet.PrintInfo.c3.Width = sheet.PrintInfo.c4.Width = sheet.PrintInfo.ai.Width;
-                sheet.PrintInfo.c1.X = sheet.PrintInfo.c2.X = sheet.PrintInfo.ah.X;
-                sheet.PrintInfo.c1.Width = sheet.PrintInfo.c2.Width = sheet.PrintInfo.ah.Width;
-                sheet.PrintInfo.co.X = sheet.PrintInfo.cp.X = sheet.PrintInfo.bv.X;
-                sheet.PrintInfo.co.Width = sheet.PrintInfo.cp.Width = sheet.PrintInfo.bv.Width;
-                sheet.PrintInfo.cq.X = sheet.PrintInfo.cr.X = sheet.PrintInfo.bw.X;
-                sheet.PrintInfo.cq.Width = sheet.PrintInfo.cr.Width = sheet.PrintInfo.bw.Width;
-                sheet.PrintInfo.ct.X = sheet.PrintInfo.cu.X = sheet.PrintInfo.ae.X;
-                sheet.PrintInfo.ct.Width = sheet.PrintInfo.cu.Width = sheet.PrintInfo.ae.Width;
-                sheet.PrintInfo.cx.X = sheet.PrintInfo.cy.X = sheet.PrintInfo.bx.X;
-                sheet.PrintInfo.cx.Width = sheet.PrintInfo.cy.Width = sheet.PrintInfo.bx.Width;
+                sheet.PrintInfo.FooterAreaBounds.X = sheet.PrintInfo.ContentBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
+                sheet.PrintInfo.FooterAreaBounds.Width = sheet.PrintInfo.ContentBounds.Width = sheet.PrintInfo.HeaderAreaBounds.Width;
+                sheet.PrintInfo.EvenPageBounds.X = sheet.PrintInfo.OddPageBounds.X = sheet.PrintInfo.FirstPageBounds.X;
+                sheet.PrintInfo.EvenPageBounds.Width = sheet.PrintInfo.OddPageBounds.Width = sheet.PrintInfo.FirstPageBounds.Width;
+                sheet.PrintInfo.HeaderBodyBounds.X = sheet.PrintInfo.FooterBodyBounds.X = sheet.PrintInfo.SheetBounds.X;
+                sheet.PrintInfo.HeaderBodyBounds.Width = sheet.PrintInfo.FooterBodyBounds.Width = sheet.PrintInfo.SheetBounds.Width;
+                sheet.PrintInfo.PaperBounds.X = sheet.PrintInfo.SpreadBounds.X = sheet.PrintInfo.SpanBounds.X;
+                sheet.PrintInfo.PaperBounds.Width = sheet.PrintInfo.SpreadBounds.Width = sheet.PrintInfo.SpanBounds.Width;
+                sheet.PrintInfo.CornerBounds.X = sheet.PrintInfo.ContentAreaBounds.X = sheet.PrintInfo.ShapeBounds.X;
+                sheet.PrintInfo.CornerBounds.Width = sheet.PrintInfo.ContentAreaBounds.Width = sheet.PrintInfo.ShapeBounds.Width;
+                sheet.PrintInfo.ColumnFooterBounds.X = sheet.PrintInfo.RowHeaderBounds.X = sheet.PrintInfo.ColumnHeaderBounds.X;
+                sheet.PrintInfo.ColumnFooterBounds.Width = sheet.PrintInfo.RowHeaderBounds.Width = sheet.PrintInfo.ColumnHeaderBounds.Width;
+                sheet.PrintInfo.TitleBounds.X = sheet.PrintInfo.SubtitleBounds.X = sheet.PrintInfo.RowFooterBounds.X;
+                sheet.PrintInfo.TitleBounds.Width = sheet.PrintInfo.SubtitleBounds.Width = sheet.PrintInfo.RowFooterBounds.Width;
+                sheet.PrintInfo.PageBodyBounds.X = sheet.PrintInfo.PageMarginBounds.X = sheet.PrintInfo.PrintableBounds.X;
+                sheet.PrintInfo.PageBodyBounds.Width = sheet.PrintInfo.PageMarginBounds.Width = sheet.PrintInfo.PrintableBounds.Width;
+                sheet.PrintInfo.RowTitleBounds.X = sheet.PrintInfo.NotesBounds.X = sheet.PrintInfo.ColumnTitleBounds.X;
+                sheet.PrintInfo.RowTitleBounds.Width = sheet.PrintInfo.NotesBounds.Width = sheet.PrintInfo.ColumnTitleBounds.Width;
             }
     }
 

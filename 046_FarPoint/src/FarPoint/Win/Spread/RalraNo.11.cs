@@ -33,9 +33,9 @@ int rowCount;
 
 int index = sheet.RalraNo.Sheets.IndexOf(sheet);
 
-startColumn = this.PageState.StartColumns[index];
+startColumn = this.PageState.RowHeights[index];
 
-startRow = this.PageState.StartRows[index];
+startRow = this.PageState.ColumnWidths[index];
 
 columnCount = sheet.ColumnCount;
 
@@ -57,7 +57,7 @@ bool printNotes = sheet.PrintInfo.PrintNotes == PrintNotes.AsDisplayed;
 
 global::RangeIndex<DrawingObject> objects = this.PageState.DrawingObjects[index];
 
-sheet.PrintInfo.FirstPageIndex = 0;
+sheet.PrintInfo.currentPageIndex = 0;
 
 FarPoint.Win.Spread.CellType.GeneralCellType cellType = this.spreadView.DefaultCellType;
 
@@ -77,23 +77,23 @@ int rowEnd = (sheet.PrintInfo.RowEnd == -1) ? (rowCount - 1) : sheet.PrintInfo.R
 
 int rowStart = (sheet.PrintInfo.RowStart == -1) ? 0 : sheet.PrintInfo.RowStart;
 
-sheet.PrintInfo.CurrentColumnStart = Math.Max(firstColumn, colStart);
+sheet.PrintInfo.col1 = Math.Max(firstColumn, colStart);
 
-sheet.PrintInfo.CurrentRowStart = Math.Max(firstRow, rowStart);
+sheet.PrintInfo.row1 = Math.Max(firstRow, rowStart);
 
 // An end before the start falls back to the full width. Example: ColStart 5 and ColEnd 3 on 10
 // columns give an end of 9.
-sheet.PrintInfo.CurrentColumnEnd = Math.Min(columnCount - 1, (requestedColEnd >= colStart) ? requestedColEnd : (columnCount - 1));
+sheet.PrintInfo.col2 = Math.Min(columnCount - 1, (requestedColEnd >= colStart) ? requestedColEnd : (columnCount - 1));
 
-sheet.PrintInfo.CurrentRowEnd = Math.Min(rowCount - 1, (rowEnd >= rowStart) ? rowEnd : (rowCount - 1));
+sheet.PrintInfo.row2 = Math.Min(rowCount - 1, (rowEnd >= rowStart) ? rowEnd : (rowCount - 1));
 
-int rangeStartRow = sheet.PrintInfo.CurrentRowStart;
+int rangeStartRow = sheet.PrintInfo.row1;
 
-int rangeEndRow = sheet.PrintInfo.CurrentRowEnd;
+int rangeEndRow = sheet.PrintInfo.row2;
 
-rangeStartColumn = sheet.PrintInfo.CurrentColumnStart;
+rangeStartColumn = sheet.PrintInfo.col1;
 
-colEnd = sheet.PrintInfo.CurrentColumnEnd;
+colEnd = sheet.PrintInfo.col2;
 
 if ((sheet.DataModel is INonEmptyCells) && sheet.PrintInfo.UseMax)
 {
@@ -242,7 +242,7 @@ colEnd = Math.Min(colEnd, lastColumn);
 
 if ((drawingObjects && (((IShapes) ((Worksheet)sheet.Worksheet).Drawing).Count > 0)) || (printNotes && ((Worksheet)sheet.Worksheet).IsCommentStorageAvailable()))
 {
-shapeExtent = this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, rangeStartRow, rangeStartColumn, sheet.PrintInfo.CurrentRowEnd, sheet.PrintInfo.CurrentColumnEnd, out sheet.PrintInfo.DrawingExtent);
+shapeExtent = this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, rangeStartRow, rangeStartColumn, sheet.PrintInfo.row2, sheet.PrintInfo.col2, out sheet.PrintInfo.drawingObjects);
 
 rangeEndRow = Math.Max(rangeEndRow, shapeExtent.Row2);
 
@@ -251,7 +251,7 @@ colEnd = Math.Max(colEnd, shapeExtent.Column2);
 }
 else if ((drawingObjects && (((IShapes) ((Worksheet)sheet.Worksheet).Drawing).Count > 0)) || (printNotes && ((Worksheet)sheet.Worksheet).IsCommentStorageAvailable()))
 {
-this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, rangeStartRow, rangeStartColumn, rangeEndRow + 1, colEnd + 1, out sheet.PrintInfo.DrawingExtent);
+this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, rangeStartRow, rangeStartColumn, rangeEndRow + 1, colEnd + 1, out sheet.PrintInfo.drawingObjects);
 }
 
 // Exclusive limits, one past the last printed row and column, as the enumerators expect.
@@ -340,63 +340,63 @@ rowLimit = Math.Max(overflowRange.Row + overflowRange.RowCount, rowLimit);
 }
 
 // Converts the exclusive limits back to last indices.
-sheet.PrintInfo.CurrentColumnEnd = columnLimit - 1;
+sheet.PrintInfo.col2 = columnLimit - 1;
 
-sheet.PrintInfo.CurrentRowEnd = rowLimit - 1;
+sheet.PrintInfo.row2 = rowLimit - 1;
 }
 else if (sheet.PrintInfo.PrintType == PrintType.CurrentPage)
 {
 // With frozen rows the start comes from the page state; otherwise it is the top row of viewport 0.
 if (sheet.FrozenRowCount != 0)
 {
-sheet.PrintInfo.CurrentRowStart = this.PageState.StartRows[index];
+sheet.PrintInfo.row1 = this.PageState.ColumnWidths[index];
 }
 else
 {
-sheet.PrintInfo.CurrentRowStart = this.GetViewportTopRow(index, 0);
+sheet.PrintInfo.row1 = this.GetViewportTopRow(index, 0);
 }
 
 if (sheet.FrozenColumnCount != 0)
 {
-sheet.PrintInfo.CurrentColumnStart = this.PageState.StartColumns[index];
+sheet.PrintInfo.col1 = this.PageState.RowHeights[index];
 }
 else
 {
-sheet.PrintInfo.CurrentColumnStart = this.GetViewportLeftColumn(index, 0);
+sheet.PrintInfo.col1 = this.GetViewportLeftColumn(index, 0);
 }
 
 // CurrentPage runs to the sheet's end, but AddPrintPage keeps only one page for this type.
-sheet.PrintInfo.CurrentColumnEnd = columnCount - 1;
+sheet.PrintInfo.col2 = columnCount - 1;
 
-sheet.PrintInfo.CurrentRowEnd = rowCount - 1;
+sheet.PrintInfo.row2 = rowCount - 1;
 
 if ((drawingObjects && (((IShapes) ((Worksheet)sheet.Worksheet).Drawing).Count > 0)) || (printNotes && ((Worksheet)sheet.Worksheet).IsCommentStorageAvailable()))
 {
-this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, sheet.PrintInfo.CurrentRowStart, sheet.PrintInfo.CurrentColumnStart, sheet.PrintInfo.CurrentRowEnd + 1, sheet.PrintInfo.CurrentColumnEnd + 1, out sheet.PrintInfo.DrawingExtent);
+this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, sheet.PrintInfo.row1, sheet.PrintInfo.col1, sheet.PrintInfo.row2 + 1, sheet.PrintInfo.col2 + 1, out sheet.PrintInfo.drawingObjects);
 }
 }
 else
 {
-sheet.PrintInfo.CurrentColumnStart = firstColumn;
+sheet.PrintInfo.col1 = firstColumn;
 
-sheet.PrintInfo.CurrentRowStart = firstRow;
+sheet.PrintInfo.row1 = firstRow;
 
-sheet.PrintInfo.CurrentColumnEnd = columnCount - 1;
+sheet.PrintInfo.col2 = columnCount - 1;
 
-sheet.PrintInfo.CurrentRowEnd = rowCount - 1;
+sheet.PrintInfo.row2 = rowCount - 1;
 
 if (((sheet.PrintInfo.PrintType == PrintType.PageRange) && (!this.allowEditing || !sheet.PrintInfo.EnhancePreview)) && !this.skipAbortMessage)
 {
 // Converts the 1-based PageStart to a 0-based index, with 0 or less treated as the first page.
 // Example: PageStart 3 gives 2.
-sheet.PrintInfo.FirstPageIndex = (sheet.PrintInfo.PageStart <= 0) ? 0 : (sheet.PrintInfo.PageStart - 1);
+sheet.PrintInfo.currentPageIndex = (sheet.PrintInfo.PageStart <= 0) ? 0 : (sheet.PrintInfo.PageStart - 1);
 }
 
 if (!sheet.PrintInfo.UseMax)
 {
 if ((drawingObjects && (((IShapes) ((Worksheet)sheet.Worksheet).Drawing).Count > 0)) || (printNotes && ((Worksheet)sheet.Worksheet).IsCommentStorageAvailable()))
 {
-this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, sheet.PrintInfo.CurrentRowStart, sheet.PrintInfo.CurrentColumnStart, sheet.PrintInfo.CurrentRowEnd + 1, sheet.PrintInfo.CurrentColumnEnd + 1, out sheet.PrintInfo.DrawingExtent);
+this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, sheet.PrintInfo.row1, sheet.PrintInfo.col1, sheet.PrintInfo.row2 + 1, sheet.PrintInfo.col2 + 1, out sheet.PrintInfo.drawingObjects);
 }
 }
 }
@@ -416,13 +416,13 @@ bool isChartsheet = ((ISheet) sheet.Worksheet).Type == WorksheetType.Chartsheet;
 if (!isChartsheet && (sheet.DataModel is INonEmptyCells))
 {
 
-int maxStartRow = sheet.PrintInfo.CurrentRowStart;
+int maxStartRow = sheet.PrintInfo.row1;
 
-int maxEndRow = sheet.PrintInfo.CurrentRowEnd;
+int maxEndRow = sheet.PrintInfo.row2;
 
-int maxStartColumn = sheet.PrintInfo.CurrentColumnStart;
+int maxStartColumn = sheet.PrintInfo.col1;
 
-int maxEndColumn = sheet.PrintInfo.CurrentColumnEnd;
+int maxEndColumn = sheet.PrintInfo.col2;
 
 int usedRowCount = ((INonEmptyCells) sheet.DataModel).NonEmptyRowCount;
 
@@ -549,7 +549,7 @@ maxRowLimit = Math.Max(mergedRange.Row + mergedRange.RowCount, maxRowLimit);
 }
 
 // Overflow text does not widen the area when columns are best-fit or fit to the page.
-if (!sheet.PrintInfo.BestFitCols && !sheet.PrintInfo.FitColumnsToPage)
+if (!sheet.PrintInfo.BestFitCols && !sheet.PrintInfo.useBestFitCols)
 {
 
 IEnumerator overflowEnumerator = maxOverflowCells.EnumerateRanges(0, 0, maxRowLimit, maxColumnLimit);
@@ -623,7 +623,7 @@ if ((drawingObjects && (((IShapes) ((Worksheet)sheet.Worksheet).Drawing).Count >
 {
 
 // Unlike the cell-range case, annotations are measured over the whole sheet here.
-Reference annotationExtent = this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, 0, 0, sheet.RowCount, sheet.ColumnCount, out sheet.PrintInfo.DrawingExtent);
+Reference annotationExtent = this.AnnotationHandler.History.CalculatePrintExtent(graphics, sheet, objects, 0, 0, sheet.RowCount, sheet.ColumnCount, out sheet.PrintInfo.drawingObjects);
 
 int annotationRowLimit = annotationExtent.Row2 + 1;
 
@@ -634,15 +634,15 @@ maxColumnLimit = Math.Max(maxColumnLimit, annotationColumnLimit);
 maxRowLimit = Math.Max(maxRowLimit, annotationRowLimit);
 }
 
-sheet.PrintInfo.CurrentColumnEnd = Math.Min(sheet.PrintInfo.CurrentColumnEnd, maxColumnLimit - 1);
+sheet.PrintInfo.col2 = Math.Min(sheet.PrintInfo.col2, maxColumnLimit - 1);
 
-sheet.PrintInfo.CurrentRowEnd = Math.Min(sheet.PrintInfo.CurrentRowEnd, maxRowLimit - 1);
+sheet.PrintInfo.row2 = Math.Min(sheet.PrintInfo.row2, maxRowLimit - 1);
 }
 
 // PaginateRows and PaginateColumns reset the starts to these origin values after each pass.
-sheet.PrintInfo.OriginColumnStart = sheet.PrintInfo.CurrentColumnStart;
+sheet.PrintInfo.tempCol1 = sheet.PrintInfo.col1;
 
-sheet.PrintInfo.OriginRowStart = sheet.PrintInfo.CurrentRowStart;
+sheet.PrintInfo.tempRow1 = sheet.PrintInfo.row1;
 }
 
 
@@ -666,19 +666,19 @@ HybridDictionary columnSizes = null;
 
 if (viewSingle.PrintInfo.BestFitRows)
 {
-if (this.PageState.RowSizes == null)
+if (this.PageState.ColumnDictionaries == null)
 {
-this.PageState.RowSizes = new HybridDictionary[this.Sheets.Count];
+this.PageState.ColumnDictionaries = new HybridDictionary[this.Sheets.Count];
 }
 
 raygendist = new HybridDictionary();
 }
 
-if (viewSingle.PrintInfo.FitColumnsToPage || viewSingle.PrintInfo.BestFitCols)
+if (viewSingle.PrintInfo.useBestFitCols || viewSingle.PrintInfo.BestFitCols)
 {
-if (this.PageState.ColumnSizes == null)
+if (this.PageState.RowDictionaries == null)
 {
-this.PageState.ColumnSizes = new HybridDictionary[this.Sheets.Count];
+this.PageState.RowDictionaries = new HybridDictionary[this.Sheets.Count];
 }
 
 columnSizes = new HybridDictionary();
@@ -706,9 +706,9 @@ int maxPagesTall = smartPrint ? ((viewSingle.PrintInfo.SmartPrintPagesTall <= 0)
 
 int maxPagesWide = smartPrint ? ((viewSingle.PrintInfo.SmartPrintPagesWide <= 0) ? 1 : viewSingle.PrintInfo.SmartPrintPagesWide) : 0x7fffffff;
 
-viewSingle.PrintInfo.PagesTall = 0;
+viewSingle.PrintInfo.pagesDown = 0;
 
-viewSingle.PrintInfo.PagesWide = 0;
+viewSingle.PrintInfo.pagesAcross = 0;
 
 pageOrder = (int) viewSingle.PrintInfo.PageOrder;
 
@@ -718,9 +718,9 @@ if (pageOrder == 0)
 pageOrder = 1;
 }
 
-viewSingle.PrintInfo.PageCount = 0;
+viewSingle.PrintInfo.pageCount = 0;
 
-viewSingle.PrintInfo.Pages = new global::ItemCollection();
+viewSingle.PrintInfo.printSession = new global::ItemCollection();
 
 bool isChartsheet = ((ISheet) viewSingle.Worksheet).Type == WorksheetType.Chartsheet;
 
@@ -728,25 +728,25 @@ bool isChartsheet = ((ISheet) viewSingle.Worksheet).Type == WorksheetType.Charts
 if (isChartsheet)
 {
 
-float pageHeight = viewSingle.PrintInfo.PageHeight = viewSingle.PrintInfo.PageArea.Height;
+float pageHeight = viewSingle.PrintInfo.CellWidthScale = viewSingle.PrintInfo.PrintableBounds.Height;
 
 rowPageEnds = this.GetPageEnds(viewSingle, false, true);
 
 rowPageEnds.Add(pageHeight);
 
-float pageWidth = viewSingle.PrintInfo.PageWidth = viewSingle.PrintInfo.PageArea.Width;
+float pageWidth = viewSingle.PrintInfo.CellHeightScale = viewSingle.PrintInfo.PrintableBounds.Width;
 
 columnPageEnds = this.GetPageEnds(viewSingle, true, true);
 
 columnPageEnds.Add(pageWidth);
 
-viewSingle.PrintInfo.Pages.Add(new global::ListItem(viewSingle.PrintInfo.CurrentRowStart, viewSingle.PrintInfo.CurrentColumnStart, viewSingle.RowCount - 1, viewSingle.ColumnCount - 1, pageWidth, pageHeight));
+viewSingle.PrintInfo.printSession.Add(new global::ListItem(viewSingle.PrintInfo.row1, viewSingle.PrintInfo.col1, viewSingle.RowCount - 1, viewSingle.ColumnCount - 1, pageWidth, pageHeight));
 
-viewSingle.PrintInfo.PageCount++;
+viewSingle.PrintInfo.pageCount++;
 
-viewSingle.PrintInfo.PagesTall++;
+viewSingle.PrintInfo.pagesDown++;
 
-viewSingle.PrintInfo.PagesWide++;
+viewSingle.PrintInfo.pagesAcross++;
 }
 else if (pageOrder == 2)
 {
@@ -759,15 +759,15 @@ this.PaginateColumns(painter, pageOrder, -1, -1, raygendist, columnSizes, smartP
 
 if (raygendist != null)
 {
-this.PageState.RowSizes[index] = raygendist;
+this.PageState.ColumnDictionaries[index] = raygendist;
 }
 
 if (columnSizes != null)
 {
-this.PageState.ColumnSizes[index] = columnSizes;
+this.PageState.RowDictionaries[index] = columnSizes;
 }
 
-if ((viewSingle.PrintInfo.PagesTall > maxPagesTall) || (viewSingle.PrintInfo.PagesWide > maxPagesWide))
+if ((viewSingle.PrintInfo.pagesDown > maxPagesTall) || (viewSingle.PrintInfo.pagesAcross > maxPagesWide))
 {
 return false;
 }
@@ -781,16 +781,16 @@ bool added = true;
 
 // After the first page, CurrentPage calls report success without adding pages, so the loops finish
 // but only one page is kept.
-if ((sheet.PrintInfo.PrintType == PrintType.CurrentPage) && (sheet.PrintInfo.Pages.Count == 1))
+if ((sheet.PrintInfo.PrintType == PrintType.CurrentPage) && (sheet.PrintInfo.printSession.Count == 1))
 {
 return true;
 }
 
-if ((sheet.PrintInfo.CurrentColumnStart <= sheet.PrintInfo.CurrentColumnEnd) && (sheet.PrintInfo.CurrentRowStart <= sheet.PrintInfo.CurrentRowEnd))
+if ((sheet.PrintInfo.col1 <= sheet.PrintInfo.col2) && (sheet.PrintInfo.row1 <= sheet.PrintInfo.row2))
 {
-sheet.PrintInfo.Pages.Add(new global::ListItem(sheet.PrintInfo.CurrentRowStart, sheet.PrintInfo.CurrentColumnStart, endRow, endColumn, sheet.PrintInfo.PageWidth, sheet.PrintInfo.PageHeight));
+sheet.PrintInfo.printSession.Add(new global::ListItem(sheet.PrintInfo.row1, sheet.PrintInfo.col1, endRow, endColumn, sheet.PrintInfo.CellHeightScale, sheet.PrintInfo.CellWidthScale));
 
-sheet.PrintInfo.PageCount++;
+sheet.PrintInfo.pageCount++;
 }
 else
 {
@@ -815,18 +815,18 @@ bool added = true;
 
 SheetView viewSingle = painter.SourceSheetView;
 
-viewSingle.PrintInfo.PagesTall = 0;
+viewSingle.PrintInfo.pagesDown = 0;
 
 do
 {
 rowEnd = this.ComputeRowPageEnd(painter, rowSizes, smartPrint);
 
-rowEnd = Math.Min(rowEnd, viewSingle.PrintInfo.CurrentRowEnd);
+rowEnd = Math.Min(rowEnd, viewSingle.PrintInfo.row2);
 
 rowEnd = Math.Min(rowEnd, viewSingle.RowCount - 1);
 
 // Stops when the computed end falls before the start or is negative, as on a sheet with no rows.
-if ((viewSingle.PrintInfo.CurrentRowStart > rowEnd) || (rowEnd < 0))
+if ((viewSingle.PrintInfo.row1 > rowEnd) || (rowEnd < 0))
 {
 break;
 }
@@ -840,13 +840,13 @@ else
 added = this.AddPrintPage(viewSingle, endColumn, rowEnd);
 }
 
-viewSingle.PrintInfo.CurrentRowStart = rowEnd + 1;
+viewSingle.PrintInfo.row1 = rowEnd + 1;
 
-viewSingle.PrintInfo.PagesTall++;
+viewSingle.PrintInfo.pagesDown++;
 }
-while (added && (viewSingle.PrintInfo.CurrentRowStart <= viewSingle.PrintInfo.CurrentRowEnd));
+while (added && (viewSingle.PrintInfo.row1 <= viewSingle.PrintInfo.row2));
 
-viewSingle.PrintInfo.CurrentRowStart = viewSingle.PrintInfo.OriginRowStart;
+viewSingle.PrintInfo.row1 = viewSingle.PrintInfo.tempRow1;
 
 return added;
 }
@@ -864,17 +864,17 @@ bool added = true;
 
 SheetView viewSingle = painter.SourceSheetView;
 
-viewSingle.PrintInfo.PagesWide = 0;
+viewSingle.PrintInfo.pagesAcross = 0;
 
 do
 {
 columnEnd = this.ComputeColumnPageEnd(painter, columnSizes, smartPrint);
 
-columnEnd = Math.Min(columnEnd, viewSingle.PrintInfo.CurrentColumnEnd);
+columnEnd = Math.Min(columnEnd, viewSingle.PrintInfo.col2);
 
 columnEnd = Math.Min(columnEnd, viewSingle.ColumnCount - 1);
 
-if ((viewSingle.PrintInfo.CurrentColumnStart > columnEnd) || (columnEnd < 0))
+if ((viewSingle.PrintInfo.col1 > columnEnd) || (columnEnd < 0))
 {
 break;
 }
@@ -888,13 +888,13 @@ else
 added = this.PaginateRows(painter, pageOrder, columnEnd, endRow, rowSizes, columnSizes, smartPrint);
 }
 
-viewSingle.PrintInfo.CurrentColumnStart = columnEnd + 1;
+viewSingle.PrintInfo.col1 = columnEnd + 1;
 
-viewSingle.PrintInfo.PagesWide++;
+viewSingle.PrintInfo.pagesAcross++;
 }
-while (added && (viewSingle.PrintInfo.CurrentColumnStart <= viewSingle.PrintInfo.CurrentColumnEnd));
+while (added && (viewSingle.PrintInfo.col1 <= viewSingle.PrintInfo.col2));
 
-viewSingle.PrintInfo.CurrentColumnStart = viewSingle.PrintInfo.OriginColumnStart;
+viewSingle.PrintInfo.col1 = viewSingle.PrintInfo.tempCol1;
 
 return added;
 }
@@ -934,38 +934,38 @@ RectangleF printableArea;
 
 if (isExcelLayout)
 {
-printableArea = sheet.PrintInfo.HeaderRect;
+printableArea = sheet.PrintInfo.SpanBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.OffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 }
 }
 else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (pageIndex == 0))
 {
-printableArea = sheet.PrintInfo.FirstPageHeaderRect;
+printableArea = sheet.PrintInfo.PaperBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.FirstPageOffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentWidth);
 }
 }
 else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && ((pageIndex % 2) == 1))
 {
-printableArea = sheet.PrintInfo.EvenPageHeaderRect;
+printableArea = sheet.PrintInfo.SpreadBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.EvenPageOffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentHeight);
 }
 }
 else
 {
-printableArea = sheet.PrintInfo.HeaderRect;
+printableArea = sheet.PrintInfo.SpanBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.OffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 }
 }
 
@@ -983,38 +983,38 @@ RectangleF printableArea;
 
 if (isExcelLayout)
 {
-printableArea = sheet.PrintInfo.FooterRect;
+printableArea = sheet.PrintInfo.ShapeBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.OffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 }
 }
 else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (pageIndex == 0))
 {
-printableArea = sheet.PrintInfo.FirstPageFooterRect;
+printableArea = sheet.PrintInfo.CornerBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.FirstPageOffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentWidth);
 }
 }
 else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && ((pageIndex % 2) == 1))
 {
-printableArea = sheet.PrintInfo.EvenPageFooterRect;
+printableArea = sheet.PrintInfo.ContentAreaBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.EvenPageOffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentHeight);
 }
 }
 else
 {
-printableArea = sheet.PrintInfo.FooterRect;
+printableArea = sheet.PrintInfo.ShapeBounds;
 
 if (offset)
 {
-printableArea.Offset(sheet.PrintInfo.OffsetX, sheet.PrintInfo.OffsetY);
+printableArea.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 }
 }
 
@@ -1032,55 +1032,55 @@ RectangleF marginRect;
 
 if (isExcelLayout)
 {
-marginRect = sheet.PrintInfo.MarginRect;
+marginRect = sheet.PrintInfo.PrintableBounds;
 
 if (offset)
 {
 // Offsets are cast to int before use, so fractional parts are dropped.
-marginRect.Offset((int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.OffsetY);
+marginRect.Offset((int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.FooterOffset);
 }
 else
 {
-marginRect.Offset(-(int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.OffsetY);
+marginRect.Offset(-(int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.FooterOffset);
 }
 }
 else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (pageIndex == 0))
 {
-marginRect = sheet.PrintInfo.FirstPageMarginRect;
+marginRect = sheet.PrintInfo.PageBodyBounds;
 
 if (offset)
 {
-marginRect.Offset((int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.FirstPageOffsetY);
+marginRect.Offset((int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.ContentWidth);
 }
 else
 {
-marginRect.Offset(-(int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.FirstPageOffsetY);
+marginRect.Offset(-(int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.ContentWidth);
 }
 }
 else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && ((pageIndex % 2) == 1))
 {
-marginRect = sheet.PrintInfo.EvenPageMarginRect;
+marginRect = sheet.PrintInfo.PageMarginBounds;
 
 if (offset)
 {
-marginRect.Offset((int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.EvenPageOffsetY);
+marginRect.Offset((int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.ContentHeight);
 }
 else
 {
-marginRect.Offset(-(int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.EvenPageOffsetY);
+marginRect.Offset(-(int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.ContentHeight);
 }
 }
 else
 {
-marginRect = sheet.PrintInfo.MarginRect;
+marginRect = sheet.PrintInfo.PrintableBounds;
 
 if (offset)
 {
-marginRect.Offset((int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.OffsetY);
+marginRect.Offset((int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.FooterOffset);
 }
 else
 {
-marginRect.Offset(-(int)sheet.PrintInfo.OffsetX, (int)sheet.PrintInfo.OffsetY);
+marginRect.Offset(-(int)sheet.PrintInfo.HeaderOffset, (int)sheet.PrintInfo.FooterOffset);
 }
 }
 

@@ -30,31 +30,31 @@ namespace FarPoint.Win.Spread
 			RectangleF headerRect;
 			if (usePrintInfoMargins)
 			{
-				headerRect = sheet.PrintInfo.ai;
+				headerRect = sheet.PrintInfo.SpanBounds;
 				if (applyOffset)
-					headerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+					headerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 			}
 			else
 			{
 				//Different first page headers
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
-					headerRect = sheet.PrintInfo.c3;
+					headerRect = sheet.PrintInfo.PaperBounds;
 					if (applyOffset)
-						headerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.de);
+						headerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentWidth);
 					//Even and Odd headers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
-					headerRect = sheet.PrintInfo.c4;
+					headerRect = sheet.PrintInfo.SpreadBounds;
 					if (applyOffset)
-						headerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.df);
+						headerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentHeight);
 				}
 				else
 				{
-					headerRect = sheet.PrintInfo.ai;
+					headerRect = sheet.PrintInfo.SpanBounds;
 					if (applyOffset)
-						headerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+						headerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 				}
 			}
 
@@ -70,31 +70,31 @@ namespace FarPoint.Win.Spread
 			RectangleF footerRect;
 			if (usePrintInfoMargins)
 			{
-				footerRect = sheet.PrintInfo.ah;
+				footerRect = sheet.PrintInfo.ShapeBounds;
 				if (applyOffset)
-					footerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+					footerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 			}
 			else
 			{
 				//Different first page footers
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
-					footerRect = sheet.PrintInfo.c1;
+					footerRect = sheet.PrintInfo.CornerBounds;
 					if (applyOffset)
-						footerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.de);
+						footerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentWidth);
 					//Even and Odd footers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
-					footerRect = sheet.PrintInfo.c2;
+					footerRect = sheet.PrintInfo.ContentAreaBounds;
 					if (applyOffset)
-						footerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.df);
+						footerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentHeight);
 				}
 				else
 				{
-					footerRect = sheet.PrintInfo.ah;
+					footerRect = sheet.PrintInfo.ShapeBounds;
 					if (applyOffset)
-						footerRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+						footerRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 				}
 			}
 
@@ -110,9 +110,9 @@ namespace FarPoint.Win.Spread
 			if (usePrintInfoMargins)
 			{
 				if (startIndex == -1)
-					return sheet.PrintInfo.al + sheet.PrintInfo.bh;
+					return sheet.PrintInfo.ColumnsOnPage + sheet.PrintInfo.FooterOffset;
 				else
-					return sheet.PrintInfo.ae.Y + sheet.PrintInfo.bh;
+					return sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.FooterOffset;
 			}
 			else
 			{
@@ -120,24 +120,24 @@ namespace FarPoint.Win.Spread
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
 					if (startIndex == -1)
-						return sheet.PrintInfo.c7 + sheet.PrintInfo.de;
+						return sheet.PrintInfo.TotalColumns + sheet.PrintInfo.ContentWidth;
 					else
-						return sheet.PrintInfo.ct.Y + sheet.PrintInfo.de;
+						return sheet.PrintInfo.PageBodyBounds.Y + sheet.PrintInfo.ContentWidth;
 					//Odd and Even headers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
 					if (startIndex == -1)
-						return sheet.PrintInfo.c8 + sheet.PrintInfo.df;
+						return sheet.PrintInfo.TotalRows + sheet.PrintInfo.ContentHeight;
 					else
-						return sheet.PrintInfo.cu.Y + sheet.PrintInfo.df;
+						return sheet.PrintInfo.PageMarginBounds.Y + sheet.PrintInfo.ContentHeight;
 				}
 				else
 				{
 					if (startIndex == -1)
-						return sheet.PrintInfo.al + sheet.PrintInfo.bh;
+						return sheet.PrintInfo.ColumnsOnPage + sheet.PrintInfo.FooterOffset;
 					else
-						return sheet.PrintInfo.ae.Y + sheet.PrintInfo.bh;
+						return sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.FooterOffset;
 				}
 			}
 		}
@@ -151,31 +151,31 @@ namespace FarPoint.Win.Spread
 			RectangleF spreadRect;
 			if (usePrintInfoMargins)
 			{
-				spreadRect = sheet.PrintInfo.ae;
+				spreadRect = sheet.PrintInfo.PrintableBounds;
 				if (applyOffset)
-					spreadRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+					spreadRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 			}
 			else
 			{
 				//Different first page headers
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
-					spreadRect = sheet.PrintInfo.ct;
+					spreadRect = sheet.PrintInfo.PageBodyBounds;
 					if (applyOffset)
-						spreadRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.de);
+						spreadRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentWidth);
 					//Odd and Even headers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
-					spreadRect = sheet.PrintInfo.cu;
+					spreadRect = sheet.PrintInfo.PageMarginBounds;
 					if (applyOffset)
-						spreadRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.df);
+						spreadRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.ContentHeight);
 				}
 				else
 				{
-					spreadRect = sheet.PrintInfo.ae;
+					spreadRect = sheet.PrintInfo.PrintableBounds;
 					if (applyOffset)
-						spreadRect.Offset(sheet.PrintInfo.bg, sheet.PrintInfo.bh);
+						spreadRect.Offset(sheet.PrintInfo.HeaderOffset, sheet.PrintInfo.FooterOffset);
 				}
 			}
 
@@ -190,23 +190,23 @@ namespace FarPoint.Win.Spread
 			//If we dont use PrintSettings to set margins, we use the header margins from the the sheet
 			if (usePrintInfoMargins)
 			{
-				return sheet.PrintInfo.ag;
+				return sheet.PrintInfo.FirstPageBounds;
 			}
 			else
 			{
 				//Different first page headers
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
-					return sheet.PrintInfo.cz;
+					return sheet.PrintInfo.EvenPageBounds;
 					//Odd and Even Headers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
-					return sheet.PrintInfo.c0;
+					return sheet.PrintInfo.OddPageBounds;
 				}
 				else
 				{
-					return sheet.PrintInfo.ag;
+					return sheet.PrintInfo.FirstPageBounds;
 				}
 			}
 		}
@@ -219,23 +219,23 @@ namespace FarPoint.Win.Spread
 			//If we dont use PrintSettings to set margins, we use the header margins from the the sheet
 			if (usePrintInfoMargins)
 			{
-				return sheet.PrintInfo.af;
+				return sheet.PrintInfo.HeaderAreaBounds;
 			}
 			else
 			{
 				//Different first page headers
 				if (wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
 				{
-					return sheet.PrintInfo.cv;
+					return sheet.PrintInfo.FooterAreaBounds;
 					//Odd and Even Headers
 				}
 				else if (wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
 				{
-					return sheet.PrintInfo.cw;
+					return sheet.PrintInfo.ContentBounds;
 				}
 				else
 				{
-					return sheet.PrintInfo.af;
+					return sheet.PrintInfo.HeaderAreaBounds;
 				}
 			}
 		}
@@ -254,15 +254,15 @@ namespace FarPoint.Win.Spread
 
 			bool isSpan = !sv.PrintInfo.BestFitWithSpan;
 
-			RectangleF bodyRect = GetBodyBounds(sv, sv.PrintInfo.dg, false);
+			RectangleF bodyRect = GetBodyBounds(sv, sv.PrintInfo.pageCount, false);
 			float pos = bodyRect.Y;
 			float height = bodyRect.Bottom;
 			// A smart-print value of zero or less counts as one page tall. Without smart print the
 			// count is unbounded, so page breaks are always honoured.
 			int numPagesSmart = isSmartPrint ? (sv.PrintInfo.SmartPrintPagesTall <= 0 ? 1 : sv.PrintInfo.SmartPrintPagesTall) : Int32.MaxValue;
-			bool moreRowSmart = sv.PrintInfo.bi < (numPagesSmart - 1);
+			bool moreRowSmart = sv.PrintInfo.pagesDown < (numPagesSmart - 1);
 
-			int row = sv.PrintInfo.a6;
+			int row = sv.PrintInfo.row1;
 			float rowHeight = 0;
 			float totalPageHeight = 0;
 
@@ -271,16 +271,16 @@ namespace FarPoint.Win.Spread
 
 			if (ignorePageBreaks)
 			{
-				totalPageHeight = sv.PrintInfo.ae.Height;
+				totalPageHeight = sv.PrintInfo.PrintableBounds.Height;
 			}
 			else
 			{
 
 			// get the first/last rows to print
 			int sheetIndex = sv.RalraNo.Sheets.IndexOf(sv);
-			int firstrow = PageState._m[sheetIndex];
-			int lastrow = PageState._l[sheetIndex];
-			int pageEnd = PageState._n[sheetIndex];
+			int firstrow = PageState.RowStarts[sheetIndex];
+			int lastrow = PageState.ColumnStarts[sheetIndex];
+			int pageEnd = PageState.ColumnWidths[sheetIndex];
 
 			// extract the start/end values from the intersection/range pair
 			if ((pageEnd > 0))
@@ -376,9 +376,9 @@ namespace FarPoint.Win.Spread
 			}
 
 			{
-				float footerHeight = m_de(sv, sv.PrintInfo.dg, false).Height;
+				float footerHeight = m_de(sv, sv.PrintInfo.pageCount, false).Height;
 
-				while ((pos <= height && row <= sv.PrintInfo.a8 && !pageBreakProvided))
+				while ((pos <= height && row <= sv.PrintInfo.row2 && !pageBreakProvided))
 				{
 
 					if (sv.PrintInfo.BestFitRows)
@@ -420,15 +420,15 @@ namespace FarPoint.Win.Spread
 					}
 
 					rowHeight = (float)System.Math.Round(rowHeight);
-					if (sv.PrintInfo.m_j(sv.ColumnFooterVisible))
+					if (sv.PrintInfo.GetColumnFooterVisible(sv.ColumnFooterVisible))
 					{
 						// Footer space is reserved only when the next row would overflow or this
 						// is the last print row. It is added once and ends the page so later rows
 						// cannot push it off.
-						if (((pos + rowHeight + footerHeight) > height || (row == sv.PrintInfo.a8)))
+						if (((pos + rowHeight + footerHeight) > height || (row == sv.PrintInfo.row2)))
 						{
 
-							if (sv.PrintInfo.ShowColumnFooterEachPage || (row == sv.PrintInfo.a8))
+							if (sv.PrintInfo.ShowColumnFooterEachPage || (row == sv.PrintInfo.row2))
 							{
 								pos += footerHeight;
 								totalPageHeight += footerHeight;
@@ -466,7 +466,7 @@ namespace FarPoint.Win.Spread
 						// After a manual break, footer height is added only when the footer shows
 						// on every page or this is not the last row, and only if the row loop did
 						// not already add it.
-						if (pageBreakProvided || !sv.PrintInfo.m_j(sv.ColumnFooterVisible) || (!sv.PrintInfo.ShowColumnFooterEachPage && row != sv.PrintInfo.a8))
+						if (pageBreakProvided || !sv.PrintInfo.GetColumnFooterVisible(sv.ColumnFooterVisible) || (!sv.PrintInfo.ShowColumnFooterEachPage && row != sv.PrintInfo.row2))
 							break;
 						else
 						{
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Spread
 			}
 
 			}
-			sv.PrintInfo.be = totalPageHeight;
+			sv.PrintInfo.CellWidthScale = totalPageHeight;
 			List<float> pages = GetPageEnds(sv, false, true);
 			// Each call appends one page extent to this sheet's list, so calls must run in page
 			// order or the stored ends no longer match their page index.
@@ -585,27 +585,27 @@ namespace FarPoint.Win.Spread
 			// this factor.
 			int displayFormulasFactor = ((displayFormulas)) ? 2 : 1;
 
-			float right = sv.PrintInfo.ae.Right;
-			float pos = sv.PrintInfo.ae.X;
-			int col = sv.PrintInfo.a7;
+			float right = sv.PrintInfo.PrintableBounds.Right;
+			float pos = sv.PrintInfo.PrintableBounds.X;
+			int col = sv.PrintInfo.col1;
 			float colWidth = 0;
 			int numPagesSmart = isSmartPrint ? (sv.PrintInfo.SmartPrintPagesWide <= 0 ? 1 : sv.PrintInfo.SmartPrintPagesWide) : Int32.MaxValue;
-			bool moreColSmart = sv.PrintInfo.bj < (numPagesSmart - 1);
+			bool moreColSmart = sv.PrintInfo.pagesAcross < (numPagesSmart - 1);
 			float totalPageWidth = 0;
 
 			bool pageBreakProvided = false;
 			bool ignorePageBreaks = ((ISheet)sv.Worksheet).Type == WorksheetType.Chart;
 			if (ignorePageBreaks)
 			{
-				totalPageWidth = sv.PrintInfo.ae.Width;
+				totalPageWidth = sv.PrintInfo.PrintableBounds.Width;
 			}
 			else
 			{
 			// get the first/last cols to print
 			int sheetIndex = sv.RalraNo.Sheets.IndexOf(sv);
-			int firstCol = this.PageState._k[sheetIndex];
-			int lastCol = this.PageState._j[sheetIndex];
-			int pageEnd = this.PageState._o[sheetIndex];
+			int firstCol = this.PageState.RowBreaks[sheetIndex];
+			int lastCol = this.PageState.ColumnBreaks[sheetIndex];
+			int pageEnd = this.PageState.RowHeights[sheetIndex];
 
 			// extract the start/end values from the intersection/range pair
 			if ((pageEnd > 0))
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread
 						break;
 					}
 
-					if (sv.PrintInfo.BestFitCols || sv.PrintInfo.bd)
+					if (sv.PrintInfo.BestFitCols || sv.PrintInfo.useBestFitCols)
 						colWidth = sv.GetColumnVisible(c) ? sv.MeasureColumnWidth( painter, c, isSpan, widthTable ) * this.printZoomOverride : 0f;
 					else
 						colWidth = (float)((sv.GetColumnVisible(c)) ? sv.GetColumnWidth(c) * this.printZoomOverride * displayFormulasFactor : 0f);
@@ -655,10 +655,10 @@ namespace FarPoint.Win.Spread
 				}
             }
 
-			while ((pos <= right && col <= sv.PrintInfo.a9 && !pageBreakProvided))
+			while ((pos <= right && col <= sv.PrintInfo.col2 && !pageBreakProvided))
 			{
 				bool colVisible = sv.GetColumnVisible(col);
-				if ((sv.PrintInfo.BestFitCols || sv.PrintInfo.bd))
+				if ((sv.PrintInfo.BestFitCols || sv.PrintInfo.useBestFitCols))
 				{
 					// While printing, measured widths are cached per column so repeated passes do
 					// not measure again. Outside printing they are measured every time.
@@ -675,9 +675,9 @@ namespace FarPoint.Win.Spread
 				}
 				else
 					colWidth = (float)(colVisible ? (sv.GetColumnWidth(col)) * this.printZoomOverride * displayFormulasFactor : 0f);
-				if ((colWidth > sv.PrintInfo.ae.Width))
+				if ((colWidth > sv.PrintInfo.PrintableBounds.Width))
 				{
-					colWidth = sv.PrintInfo.ae.Width;
+					colWidth = sv.PrintInfo.PrintableBounds.Width;
 					pageBreakProvided = true;
 				}
 
@@ -692,13 +692,13 @@ namespace FarPoint.Win.Spread
 
 			// The body width is rounded before comparing, to match the per-column rounding of the
 			// widths.
-			if ((Math.Round(pos) > Math.Round((sv.PrintInfo.ae.X + Math.Round(sv.PrintInfo.ae.Width)))))
+			if ((Math.Round(pos) > Math.Round((sv.PrintInfo.PrintableBounds.X + Math.Round(sv.PrintInfo.PrintableBounds.Width)))))
 			{
 				col--;
 				totalPageWidth -= colWidth;
 			}
 			}
-			sv.PrintInfo.bf = totalPageWidth;
+			sv.PrintInfo.CellHeightScale = totalPageWidth;
 			List<float> pages = GetPageEnds(sv, true, true);
 			pages.Add(totalPageWidth);
 			if ((sv.PrintInfo.PageOrder != PrintPageOrder.OverThenDown))
@@ -770,14 +770,14 @@ namespace FarPoint.Win.Spread
 			for (int i = 0; i < count; i++)
 			{
 				SheetView sheetView = this.Sheets[this.PageSheetIndexes[i]];
-				global::ItemCollection hf = sheetView.PrintInfo._dc;
+				global::ItemCollection hf = sheetView.PrintInfo.printSession;
 				if ((hf != null))
 				{
 					PrinterSettings settings = document is System.Drawing.Printing.PrintDocument ? ((System.Drawing.Printing.PrintDocument)document).PrinterSettings : null;
 					totalpages += RalraNo.GetPageCountForRange(settings, hf.Count);
 				}
-				// a5 is added for every sheet, whether or not that sheet has an item collection.
-				totalpages += sheetView.PrintInfo.a5;
+				// currentRow is added for every sheet, whether or not that sheet has an item collection.
+				totalpages += sheetView.PrintInfo.currentRow;
 			}
 			return totalpages;
 		}
@@ -800,7 +800,7 @@ namespace FarPoint.Win.Spread
 				if (this.currentPrintPass != 0)
 				{
 					// Page numbers start at 1, so the first page is stored as PageStart - 1.
-					this.hoverIndex = PageState._d.PageStart - 1;	// start in page numbers
+					this.hoverIndex = PageState.PrintInfo.PageStart - 1;	// start in page numbers
 					this.currentPrintAction = args.PrintAction;
 					if (args.PrintAction == PrintAction.PrintToPreview)
 						hasPrintedFirstPage = true;
@@ -833,7 +833,7 @@ namespace FarPoint.Win.Spread
 			if ((printPreviewDialog != null))
 				printPreviewDialog.PrintPreviewControl.ResetForeColor();
 
-			if ((sheetView.PrintInfo.a5 > 0))
+			if ((sheetView.PrintInfo.currentRow > 0))
 				this.HasPdfSplitPages = true;
 
 			// With KeepPrintDocument the first pass only turns editing off. The next pass suspends

@@ -35,7 +35,7 @@ namespace FarPoint.Win.Spread
             var rowCount = spread.RowCount;
             var y2 = -1;
             var y3 = -1;
-            var hyperLinkTabCount = spread.PrintInfo.printSession.PageCount;
+            var hyperLinkTabCount = spread.PrintInfo.printSession.Count;
             switch (spread.PrintInfo.PrintType)
             {
                 case PrintType.All:
@@ -121,10 +121,10 @@ namespace FarPoint.Win.Spread
                     // example, PageStart 2 and PageEnd 4 on a 3-page session cover indexes 1 and
                     // 2.
                     var num = (printInfo.PageStart == -1) ? 1 : printInfo.PageStart;
-                    var num2 = ((printInfo.PageEnd == -1) ? spread.PrintInfo.printSession.PageCount : printInfo.PageEnd);
+                    var num2 = ((printInfo.PageEnd == -1) ? spread.PrintInfo.printSession.Count : printInfo.PageEnd);
                     y3 = spread.PrintInfo.printSession[num - 1].StartRow;
                     y2 = spread.PrintInfo.printSession[num - 1].StartColumn;
-                    var num3 = Math.Min(spread.PrintInfo.printSession.PageCount, num2);
+                    var num3 = Math.Min(spread.PrintInfo.printSession.Count, num2);
                     for (var i = num - 1; i < num3; i++)
                     {
                         // Pages in different column bands can start on different rows, so the
@@ -188,8 +188,8 @@ namespace FarPoint.Win.Spread
             var num9 = columnCount;
             // Frozen counts are stored per sheet, indexed by the sheet's position in the control.
             var index = spread.RalraNo.Sheets.IndexOf(spread);
-            var num10 = this.PageState.FrozenRowCounts[index];
-            var num11 = this.PageState.FrozenColumnCounts[index];
+            var num10 = this.PageState.ColumnWidths[index];
+            var num11 = this.PageState.RowHeights[index];
             var num12 = -1;
             var num13 = -1;
             // Four passes list notes quadrant by quadrant. Pass 0 is frozen rows by frozen
@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread
             // the range and its column within a page of the range.
             if (spread.PrintInfo.PrintType == PrintType.PageRange && (!spread.PrintInfo.Preview || IsLayoutSuspended2))
             {
-                var num = Math.Min(spread.PrintInfo.printSession.PageCount, spread.PrintInfo.PageEnd);
+                var num = Math.Min(spread.PrintInfo.printSession.Count, spread.PrintInfo.PageEnd);
                 var num2 = spread.PrintInfo.PageStart - 1;
                 while (num2 < num)
                 {

@@ -176,9 +176,9 @@ namespace FarPoint.Win.Spread
 			// because per-page handling changes DefaultPageSettings while it runs.
 			if (printDocument != null)
 			{
-				printDocument.DefaultPageSettings.Landscape = PageState.SavedLandscape;
-				printDocument.DefaultPageSettings.PaperSize = PageState.SavedPaperSize;
-				printDocument.DefaultPageSettings.PaperSource = PageState.SavedPaperSource;
+				printDocument.DefaultPageSettings.Landscape = PageState.IsCustomPaper;
+				printDocument.DefaultPageSettings.PaperSize = PageState.PaperSize;
+				printDocument.DefaultPageSettings.PaperSource = PageState.PaperSource;
 			}
 			IsPrinting = false;
 		}
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread
 				return;
 			}
 			PageSettings pageSettings = e.PageSettings;
-			bool enhancePreview = PageState.SourcePrintInfo.EnhancePreview;
+			bool enhancePreview = PageState.PrintInfo.EnhancePreview;
 			FarPoint.Win.Spread.SheetView sheetView = Sheets[printSheetIndex];
 			// A sheet with no session entries and no current row has nothing to print, so the next
 			// printable sheet is found and its orientation and paper applied.
@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
 				{
 					printSheetIndex = nextSheet;
 					sheetView = Sheets[printSheetIndex];
-					pageSettings.Landscape = PageState.IsLandscapePage(CurrentPrintPage);
+					pageSettings.Landscape = PageState.GetSheetVisible(CurrentPrintPage);
 					ApplyPaperSettings(pageSettings, sheetView.PrintInfo);
 				}
 				else
@@ -514,8 +514,8 @@ namespace FarPoint.Win.Spread
 			{
 				// An override of -2 means none; then a PageRange print type uses its own start and
 				// end, and any other type prints from page 1 with no end (-1).
-				pageStart = ((PageState.PageStartOverride == -2) ? ((PageState.SourcePrintInfo.PrintType == FarPoint.Win.Spread.PrintType.PageRange) ? PageState.SourcePrintInfo.PageStart : 1) : PageState.PageStartOverride);
-				pageEnd = ((PageState.PageStartOverride == -2) ? ((PageState.SourcePrintInfo.PrintType == FarPoint.Win.Spread.PrintType.PageRange) ? PageState.SourcePrintInfo.PageEnd : (-1)) : PageState.PageEndOverride);
+				pageStart = ((PageState.CurrentPageIndex == -2) ? ((PageState.PrintInfo.PrintType == FarPoint.Win.Spread.PrintType.PageRange) ? PageState.PrintInfo.PageStart : 1) : PageState.CurrentPageIndex);
+				pageEnd = ((PageState.CurrentPageIndex == -2) ? ((PageState.PrintInfo.PrintType == FarPoint.Win.Spread.PrintType.PageRange) ? PageState.PrintInfo.PageEnd : (-1)) : PageState.CurrentSheetIndex);
 			}
 			// hoverIndex counts pages already emitted; it is moved to just before the range start,
 			// so pages 3-5 begin with hoverIndex 2.
@@ -553,7 +553,7 @@ namespace FarPoint.Win.Spread
 				}
 				return;
 			}
-			PageState.PageBounds = e.PageBounds;
+			PageState.ClipRegion = e.PageBounds;
 			GrapeCity.Spreadsheet.Win.SpreadWindowGraphics spreadWindowGraphics = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(e.Graphics, 96);
 			bool excelLayout = IsExcelLayout;
 			GrapeCity.Spreadsheet.Worksheet worksheet = sheetView.Worksheet;
@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread
 					sheetView = Sheets[printSheetIndex];
 					sheetView.ClearMeasureCaches();
 					sheetView.PrintInfo.currentPageIndex = 0;
-					pageSettings.Landscape = PageState.IsLandscapePage(CurrentPrintPage);
+					pageSettings.Landscape = PageState.GetSheetVisible(CurrentPrintPage);
 					ApplyPaperSettings(pageSettings, sheetView.PrintInfo);
 					// When switching sheets, the graphics wrapper is disposed here because this
 					// path returns before the end-page event.
@@ -841,24 +841,24 @@ namespace FarPoint.Win.Spread
 		{
 			bool excelCompatiblePrinting = Features.ExcelCompatiblePrinting;
 			int count = Sheets.Count;
-			PageState.RepeatColStarts = new int[count];
-			PageState.RepeatColEnds = new int[count];
-			PageState.RepeatRowStarts = new int[count];
-			PageState.RepeatRowEnds = new int[count];
-			PageState.FrozenRowCounts = new int[count];
-			PageState.FrozenColumnCounts = new int[count];
-			PageState.DrawingObjectIndexes = new global::RangeIndex<GrapeCity.Spreadsheet.Drawing.DrawingObject>[count];
+			PageState.RowBreaks = new int[count];
+			PageState.ColumnBreaks = new int[count];
+			PageState.RowStarts = new int[count];
+			PageState.ColumnStarts = new int[count];
+			PageState.ColumnWidths = new int[count];
+			PageState.RowHeights = new int[count];
+			PageState.DrawingObjects = new global::RangeIndex<GrapeCity.Spreadsheet.Drawing.DrawingObject>[count];
 			for (int i = 0; i < count; i++)
 			{
 				FarPoint.Win.Spread.SheetView sheetView = Sheets[i];
-				PageState.RepeatColStarts[i] = sheetView.PrintInfo.RepeatColStart;
-				PageState.RepeatColEnds[i] = sheetView.PrintInfo.RepeatColEnd;
-				PageState.RepeatRowStarts[i] = sheetView.PrintInfo.RepeatRowStart;
-				PageState.RepeatRowEnds[i] = sheetView.PrintInfo.RepeatRowEnd;
+				PageState.RowBreaks[i] = sheetView.PrintInfo.RepeatColStart;
+				PageState.ColumnBreaks[i] = sheetView.PrintInfo.RepeatColEnd;
+				PageState.RowStarts[i] = sheetView.PrintInfo.RepeatRowStart;
+				PageState.ColumnStarts[i] = sheetView.PrintInfo.RepeatRowEnd;
 				// In Excel-compatible printing, frozen rows and columns are not repeated on each
 				// page, so their counts are stored as zero.
-				PageState.FrozenRowCounts[i] = (excelCompatiblePrinting ? 0 : sheetView.FrozenRowCount);
-				PageState.FrozenColumnCounts[i] = (excelCompatiblePrinting ? 0 : sheetView.FrozenColumnCount);
+				PageState.ColumnWidths[i] = (excelCompatiblePrinting ? 0 : sheetView.FrozenRowCount);
+				PageState.RowHeights[i] = (excelCompatiblePrinting ? 0 : sheetView.FrozenColumnCount);
 			}
 		}
 	}

@@ -98,13 +98,13 @@ namespace FarPoint.Win.Spread
       {
         // Reset per-sheet state. The repeat row and column ranges are stored per sheet index, so
         // the page logic can read each sheet's own settings.
-        this.PageState._d = null;
+        this.PageState.PrintInfo = null;
         SheetView sheetView = this.Sheets[i];
 
-        this.PageState._k[i] = sheetView.PrintInfo.RepeatColStart;
-        this.PageState._j[i] = sheetView.PrintInfo.RepeatColEnd;
-        this.PageState._m[i] = sheetView.PrintInfo.RepeatRowStart;
-        this.PageState._l[i] = sheetView.PrintInfo.RepeatRowEnd;
+        this.PageState.RowBreaks[i] = sheetView.PrintInfo.RepeatColStart;
+        this.PageState.ColumnBreaks[i] = sheetView.PrintInfo.RepeatColEnd;
+        this.PageState.RowStarts[i] = sheetView.PrintInfo.RepeatRowStart;
+        this.PageState.ColumnStarts[i] = sheetView.PrintInfo.RepeatRowEnd;
         try
         {
           // Spans must be current before page breaks and measurements are computed. The finally
@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread
             
             // Orientation and paper come from the page currently being printed, which in a linked
             // job may belong to another sheet, found through PageSheetIndexes.
-            this.printDocument.DefaultPageSettings.Landscape = this.PageState.m_b(this.CurrentPrintPage);
+            this.printDocument.DefaultPageSettings.Landscape = this.PageState.GetSheetVisible(this.CurrentPrintPage);
             ApplyPaperSettings(this.printDocument.DefaultPageSettings, this.Sheets[this.PageSheetIndexes[this.CurrentPrintPage]].PrintInfo);
 
           PdfExporter pdfWriteDoc = null;
@@ -307,10 +307,10 @@ namespace FarPoint.Win.Spread
       }
       this.IsPrinting = false;
       // Clear the per-job paper overrides. The value -2 marks the page indexes as unset.
-      this.PageState._s = new bool?();
-      this.PageState._t = (PaperSize)null;
-      this.PageState._u = (PaperSource)null;
-      this.PageState._p = this.PageState._q = -2;
+      this.PageState.OverrideVisible = new bool?();
+      this.PageState.DefaultPaperSize = (PaperSize)null;
+      this.PageState.DefaultPaperSource = (PaperSource)null;
+      this.PageState.CurrentPageIndex = this.PageState.CurrentSheetIndex = -2;
       // A kept document stays alive and subscribed so the caller can reuse it, for example for
       // preview.
       if (this.printDocument != null && !this.KeepPrintDocument)
@@ -570,7 +570,7 @@ namespace FarPoint.Win.Spread
       }
       else
       {
-        GrapeCity.Drawing.Size size = sheet.m_ab(paperSize, 96);
+        GrapeCity.Drawing.Size size = sheet.GetPaperSize(paperSize, 96);
         // Converts 96-DPI pixels to hundredths of an inch. For example, 816 pixels becomes 850.
         width1 = (float) size.Width * 100f / 96f;
         height1 = (float) size.Height * 100f / 96f;
@@ -675,15 +675,15 @@ namespace FarPoint.Win.Spread
       bool excelCompatiblePrinting = this.Features.ExcelCompatiblePrinting;
       // A per-job override, when present, beats the sheet's paper settings. Orientation otherwise
       // follows the current page.
-      if (this.PageState.m_a())
+      if (this.PageState.HasOverride())
       {
-        a.Landscape = this.PageState._s.Value;
-        a.PaperSize = this.PageState._t;
-        a.PaperSource = this.PageState._u;
+        a.Landscape = this.PageState.OverrideVisible.Value;
+        a.PaperSize = this.PageState.DefaultPaperSize;
+        a.PaperSource = this.PageState.DefaultPaperSource;
       }
       else
       {
-        a.Landscape = this.PageState._c[this.CurrentPrintPage];
+        a.Landscape = this.PageState.SheetVisibility[this.CurrentPrintPage];
         a.PaperSize = printInfo.PaperSize;
         a.PaperSource = printInfo.PaperSource;
       }
@@ -701,18 +701,18 @@ namespace FarPoint.Win.Spread
     /// </summary>
     private void ApplyPaperSettings(PageSettings a, PrintInfo b)
     {
-      if (this.PageState.m_a())
-        a.PaperSize = this.PageState._t;
+      if (this.PageState.HasOverride())
+        a.PaperSize = this.PageState.DefaultPaperSize;
       else if (b.PaperSize != null)
         a.PaperSize = b.PaperSize;
       else
-        a.PaperSize = this.PageState._f;
-      if (this.PageState.m_a())
-        a.PaperSource = this.PageState._u;
+        a.PaperSize = this.PageState.PaperSize;
+      if (this.PageState.HasOverride())
+        a.PaperSource = this.PageState.DefaultPaperSource;
       else if (b.PaperSource != null)
         a.PaperSource = b.PaperSource;
       else
-        a.PaperSource = this.PageState._g;
+        a.PaperSource = this.PageState.PaperSource;
     }
 
     /// <summary>

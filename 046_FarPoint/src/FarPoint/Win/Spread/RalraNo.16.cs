@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
                 WorksheetDrawing drawing = ((Worksheet)sheet.Worksheet).Drawing;
                 IShapes shapes = ((IWorksheet)sheet.Worksheet).Shapes;
                 int count = shapes.Count;
-                GraphicsDrawingContext obj = new GraphicsDrawingContext(wig, sheet.Worksheet.m_HostControl, sheet.PrintInfo.PrintingZoomFactor, false);
+                GraphicsDrawingContext obj = new GraphicsDrawingContext(wig, sheet.Worksheet.WorkbookImpl, sheet.PrintInfo.PrintingZoomFactor, false);
                 obj.IsPrinting = true;
                 if (flag && count > 0)
                 {
@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private void ApplyPageSettings(PrintDocument doc)
         {
-            PrintInfo info = PageState.SavedPrintInfo;
+            PrintInfo info = PageState.PrintInfo;
             int pageStart = info.PageStart;
             // PageStart is 1-based, so this converts it to a 0-based page offset that is reduced
             // sheet by sheet.
@@ -88,9 +88,9 @@ namespace FarPoint.Win.Spread
                 PrintInfo info2 = sheet.PrintInfo;
                 // The offset lies past this sheet's pages, so those pages are subtracted and the
                 // cursor moves on to the next entry in PageSheetIndexes.
-                if (num2 >= (info2.printSession.PageCount + ((info2.PrintNotes == PrintNotes.AtEnd) ? info2.currentRow : 0)))
+                if (num2 >= (info2.printSession.Count + ((info2.PrintNotes == PrintNotes.AtEnd) ? info2.currentRow : 0)))
                 {
-                    num2 -= info2.printSession.PageCount + ((info2.PrintNotes == PrintNotes.AtEnd) ? info2.currentRow : 0);
+                    num2 -= info2.printSession.Count + ((info2.PrintNotes == PrintNotes.AtEnd) ? info2.currentRow : 0);
                     CurrentPrintPage++;
                     // Running off the end of PageSheetIndexes leaves printSheetIndex at -1 and
                     // returns before any page settings are touched, so callers must check for -1.
@@ -112,7 +112,7 @@ namespace FarPoint.Win.Spread
             }
             // Orientation comes from the per-page landscape state for the page the cursor stopped
             // on, not from the sheet's own print settings.
-            doc.DefaultPageSettings.Landscape = PageState.IsLandscapePage(CurrentPrintPage);
+            doc.DefaultPageSettings.Landscape = PageState.GetSheetVisible(CurrentPrintPage);
             ApplyPaperSettings(doc.DefaultPageSettings, Sheets[printSheetIndex].PrintInfo);
         }
 
@@ -161,10 +161,10 @@ namespace FarPoint.Win.Spread
             // Clearing the saved print settings forces the next run to capture them again. The
             // saved orientation, paper size and source are restored so the new run starts from the
             // original document defaults.
-            PageState.SavedPrintInfo = null;
-            printPreviewDialog.Document.DefaultPageSettings.Landscape = PageState.SavedLandscape;
-            printPreviewDialog.Document.DefaultPageSettings.PaperSize = PageState.SavedPaperSize;
-            printPreviewDialog.Document.DefaultPageSettings.PaperSource = PageState.SavedPaperSource;
+            PageState.PrintInfo = null;
+            printPreviewDialog.Document.DefaultPageSettings.Landscape = PageState.IsCustomPaper;
+            printPreviewDialog.Document.DefaultPageSettings.PaperSize = PageState.PaperSize;
+            printPreviewDialog.Document.DefaultPageSettings.PaperSource = PageState.PaperSource;
             // Several sheet indexes mean a multi-sheet refresh. The else branch reads array[0], so
             // it expects the event args to supply at least one index.
             if ((array != null) && (array.Length > 1))
@@ -675,7 +675,7 @@ namespace FarPoint.Win.Spread
             PageState = new PrintState();
             CapturePrintSettings();
 
-            PageState.SheetDrawings[sheet] = CollectPrintDrawings(g, windowsGraphics, sheetView);
+            PageState.DrawingObjects[sheet] = CollectPrintDrawings(g, windowsGraphics, sheetView);
             
             RenderPage(g, rect, sheetView);
             CalculatePrintLayout(paintEnvironment, sheetView);
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                pageCount = sheetView.PrintInfo.printSession.PageCount;
+                pageCount = sheetView.PrintInfo.printSession.Count;
             }
             OwnerPrintInfo ownerPrintInfo = new OwnerPrintInfo(pageCount);
 
@@ -863,7 +863,7 @@ namespace FarPoint.Win.Spread
                     SheetView sheet2 = this.Sheets[sheet];
                     this.PageState = new PrintState();
                     this.CapturePrintSettings();
-                    this.PageState.SavedPrintInfo = (PrintInfo)sheet2.PrintInfo.Clone();
+                    this.PageState.PrintInfo = (PrintInfo)sheet2.PrintInfo.Clone();
                     this.printZoomOverride = sheet2.PrintInfo.PrintingZoomFactor;
                     this.PrintSheetRange(sheet, false, null, rect, null, g, page);
                 }
@@ -976,23 +976,23 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
-            int num9 = this.PageState.ColumnCounts[num];
-            int num10 = this.PageState.RowCounts[num];
+            int num9 = this.PageState.RowHeights[num];
+            int num10 = this.PageState.ColumnWidths[num];
             if (flag)
             {
                 if (num9 != 0)
                 {
-                    this.PageState.ColumnStarts[num] = 0;
+                    this.PageState.RowBreaks[num] = 0;
                     // The end is never placed before the repeated columns or rows, so titles stay
                     // inside the printed range.
-                    this.PageState.ColumnEnds[num] = Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd);
-                    this.PageState.ColumnCounts[num] = 0;
+                    this.PageState.ColumnBreaks[num] = Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd);
+                    this.PageState.RowHeights[num] = 0;
                 }
                 if (num10 != 0)
                 {
                     this.PageState.RowStarts[num] = 0;
-                    this.PageState.RowEnds[num] = Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd);
-                    this.PageState.RowCounts[num] = 0;
+                    this.PageState.ColumnStarts[num] = Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd);
+                    this.PageState.ColumnWidths[num] = 0;
                 }
             }
             else if ((a.PrintInfo.PrintType == PrintType.CellRange) && ((a.RowCount > 0) && (a.ColumnCount > 0)))
@@ -1008,8 +1008,8 @@ namespace FarPoint.Win.Spread
                         int num13 = (a.PrintInfo.RowStart < 0) ? 0 : a.PrintInfo.RowStart;
                         num12 = Math.Min((int)(num11 - 1), (int)((num12 >= num13) ? num12 : (num11 - 1)));
                         this.PageState.RowStarts[num] = num13;
-                        this.PageState.RowEnds[num] = Math.Min(num12, Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd));
-                        this.PageState.RowCounts[num] = 0;
+                        this.PageState.ColumnStarts[num] = Math.Min(num12, Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd));
+                        this.PageState.ColumnWidths[num] = 0;
                     }
                     if (num9 > 0)
                     {
@@ -1017,9 +1017,9 @@ namespace FarPoint.Win.Spread
                         int num15 = (a.PrintInfo.ColEnd < 0) ? (num14 - 1) : a.PrintInfo.ColEnd;
                         int num16 = (a.PrintInfo.ColStart < 0) ? 0 : a.PrintInfo.ColStart;
                         num15 = Math.Min((int)(num14 - 1), (int)((num15 >= num16) ? num15 : (num14 - 1)));
-                        this.PageState.ColumnStarts[num] = num16;
-                        this.PageState.ColumnEnds[num] = Math.Min(num15, Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd));
-                        this.PageState.ColumnCounts[num] = 0;
+                        this.PageState.RowBreaks[num] = num16;
+                        this.PageState.ColumnBreaks[num] = Math.Min(num15, Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd));
+                        this.PageState.RowHeights[num] = 0;
                     }
                 }
             }
@@ -1033,15 +1033,15 @@ namespace FarPoint.Win.Spread
                     {
                         if (num9 != 0)
                         {
-                            this.PageState.ColumnStarts[num] = 0;
-                            this.PageState.ColumnEnds[num] = num9 - 1;
-                            this.PageState.ColumnCounts[num] = 0;
+                            this.PageState.RowBreaks[num] = 0;
+                            this.PageState.ColumnBreaks[num] = num9 - 1;
+                            this.PageState.RowHeights[num] = 0;
                         }
                         if (num10 != 0)
                         {
                             this.PageState.RowStarts[num] = 0;
-                            this.PageState.RowEnds[num] = num10 - 1;
-                            this.PageState.RowCounts[num] = 0;
+                            this.PageState.ColumnStarts[num] = num10 - 1;
+                            this.PageState.ColumnWidths[num] = 0;
                         }
                     }
                 }

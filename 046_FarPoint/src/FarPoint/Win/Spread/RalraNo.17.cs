@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread
 
             CapturePrintSettings();
 
-            PageState.SavedPrintInfo = (PrintInfo)sheetView.PrintInfo.Clone();
+            PageState.PrintInfo = (PrintInfo)sheetView.PrintInfo.Clone();
             printZoomOverride = sheetView.PrintInfo.PrintingZoomFactor;
 
             SpreadCellPainter paintContext = new SpreadCellPainter(
@@ -68,7 +68,7 @@ namespace FarPoint.Win.Spread
 
             paintContext.IsGrayscale = !sheetView.PrintInfo.ShowColor;
 
-            PageState.SheetDrawings[sheet] = CollectPrintDrawings(graphics, g, sheetView);
+            PageState.DrawingObjects[sheet] = CollectPrintDrawings(graphics, g, sheetView);
             UpdatePageBreakRanges(sheetView, sheet, sheetView.FrozenRowCount, sheetView.FrozenColumnCount);
 
             if (flowLayoutInfo != null) flowLayoutInfo.CopyTo(sheetView.PrintInfo);
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Spread
 
             // A page past the page count draws nothing. When printLocations is set, nothing is
             // drawn at all and only the break positions are recorded.
-            if (page <= sheetView.PrintInfo.printSession.PageCount && !printLocations)
+            if (page <= sheetView.PrintInfo.printSession.Count && !printLocations)
             {
                 DrawPrintPage(g, sheetView, null, sheetView.PrintInfo.Orientation == PrintOrientation.Landscape);
             }
@@ -193,10 +193,10 @@ namespace FarPoint.Win.Spread
             {
                 ArrayList list = new ArrayList();
                 ArrayList list2 = new ArrayList();		
-                for (int i = 0; i < sheetView.PrintInfo.printSession.PageCount; i++)
+                for (int i = 0; i < sheetView.PrintInfo.printSession.Count; i++)
                 {
-                    int item = sheetView.PrintInfo.printSession[i].Column;
-                    int rowItem = sheetView.PrintInfo.printSession[i].Row;
+                    int item = sheetView.PrintInfo.printSession[i].StartColumn;
+                    int rowItem = sheetView.PrintInfo.printSession[i].StartRow;
                     if (!list.Contains(item)) list.Add(item);
                     if (!list2.Contains(rowItem)) list2.Add(rowItem);
                 }

@@ -165,9 +165,9 @@ namespace FarPoint.Win.Spread
                 //reset name
                 src.InternalName = stringOldName;
 
-                if (((SC.Workbook)src.OwnerWorkbook).TableStyles.Count > 0)
+                if (((SC.Workbook)src.WorkbookImpl).TableStyles.Count > 0)
                 {
-                    global::GrapeCity.Spreadsheet.Win.SCStyleExtensions.CopyTableStylesTo((SC.Workbook)src.OwnerWorkbook, Workbook, cellTableStyle);
+                    global::GrapeCity.Spreadsheet.Win.SCStyleExtensions.CopyTableStylesTo((SC.Workbook)src.WorkbookImpl, Workbook, cellTableStyle);
                 }
 
                 PrintInfo print = src.View.PrintInfo;

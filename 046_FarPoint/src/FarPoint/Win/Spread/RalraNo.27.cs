@@ -678,8 +678,8 @@ namespace FarPoint.Win.Spread
 			}
 			SheetView sheet = Sheets[this.printSheetIndex];
 			PrintInfo info = sheet.PrintInfo;
-			int pageStart = this.PageState._d.PageStart;
-			int pageEnd = this.PageState._d.PageEnd;
+			int pageStart = this.PageState.PrintInfo.PageStart;
+			int pageEnd = this.PageState.PrintInfo.PageEnd;
 			// hoverIndex counts pages across the whole job. It is reset to one before PageStart so
 			// the increment below makes the first printed page equal PageStart; a negative PageEnd
 			// means no upper limit.
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Only pages inside both the sheet's page count and the requested page range are
 			// drawn; otherwise the branch below may produce the trailing notes pages instead.
-			if (info.currentPageIndex < info.printSession.p_b && (pageEnd < 0 || this.hoverIndex <= pageEnd))
+			if (info.currentPageIndex < info.printSession.Count && (pageEnd < 0 || this.hoverIndex <= pageEnd))
 			{
 				List<float> pageEnds = GetPageEnds(sheet, false, false);
 				if (pageEnds != null)
@@ -744,7 +744,7 @@ namespace FarPoint.Win.Spread
 					IsLayoutSuspended2 = false;
 				}
 			}
-			else if (info.currentPageIndex >= info.printSession.p_b || info.PrintType == PrintType.CurrentPage)
+			else if (info.currentPageIndex >= info.printSession.Count || info.PrintType == PrintType.CurrentPage)
 			{
 				if (info.PrintNotes == PrintNotes.AtEnd && this.HasPdfSplitPages && !this.IsPrintCancelled)
 				{
@@ -766,7 +766,7 @@ namespace FarPoint.Win.Spread
 					sheet.ClearMeasureCaches();
 					sheet.PrintInfo.currentPageIndex = 0;
 					FarPoint.PDF.PdfPageSettings settings = ((global::PdfExporter)sender).PageSettings;
-					settings.Landscape = this.PageState.m_b(this.CurrentPrintPage);
+					settings.Landscape = this.PageState.GetSheetVisible(this.CurrentPrintPage);
 					PrintInfo nextInfo = sheet.PrintInfo;
 					PrintMargin margin = nextInfo.Margin;
 					settings.Margins.Top = margin.Top;
@@ -800,7 +800,7 @@ namespace FarPoint.Win.Spread
 			{
 				position++;
 				sheetIndex = this.PageSheetIndexes[position];
-				if (Sheets[sheetIndex].PrintInfo.printSession.p_b > 0)
+				if (Sheets[sheetIndex].PrintInfo.printSession.Count > 0)
 				{
 					return true;
 				}

@@ -20,7 +20,7 @@ namespace FarPoint.Win.Spread
     {
         /// <summary>
         /// Prints one sheet page to PDF: footer, then header, then the background bitmap, then the
-        /// cell content. PrintInfo.ba is the current page index and is advanced at the end, so each
+        /// cell content. PrintInfo.currentPageIndex is the current page index and is advanced at the end, so each
         /// call consumes exactly one page.
         /// </summary>
         private void PrintPage(PdfGraphics pdfGraphics, SheetView sheet, bool reserved)
@@ -32,22 +32,22 @@ namespace FarPoint.Win.Spread
             // The range starts at the page's model row and column. Its row and column counts are
             // measured in view coordinates, so a page starting at view row 10 and ending at view
             // row 39 covers 30 rows.
-            FarPoint.Win.Spread.Model.CellRange pageRange = new FarPoint.Win.Spread.Model.CellRange(sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_a, sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_b, sheet.GetViewRowFromModelRow(sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_c) - sheet.GetViewRowFromModelRow(sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_a) + 1, sheet.GetViewColumnFromModelColumn(sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_d) - sheet.GetViewColumnFromModelColumn(sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_b) + 1);
+            FarPoint.Win.Spread.Model.CellRange pageRange = new FarPoint.Win.Spread.Model.CellRange(sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartRow, sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartColumn, sheet.GetViewRowFromModelRow(sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].EndRow) - sheet.GetViewRowFromModelRow(sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartRow) + 1, sheet.GetViewColumnFromModelColumn(sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].EndColumn) - sheet.GetViewColumnFromModelColumn(sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartColumn) + 1);
             bool excelLayout = this.IsExcelLayout;
             GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
             int pageCount = this.CountPrintPages(null);
-            GrapeCity.Spreadsheet.Printing.IPageSetup pageSetup = this.m_dd(sheet.Worksheet, sheet.PrintInfo.dd + sheet.PrintInfo.ba);
+            GrapeCity.Spreadsheet.Printing.IPageSetup pageSetup = this.m_dd(sheet.Worksheet, sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex);
             // When a PrintHeaderFooterArea handler returns true, the built-in footer is skipped.
             // The third argument, true, marks the footer call.
-            if (!this.RaisePrintHeaderFooterArea(this.ActiveView, global::GraphicsRenderer.MeasureGraphics, true, new System.Drawing.Rectangle(SpreadView.RoundToInt(sheet.PrintInfo.af.X), SpreadView.RoundToInt(sheet.PrintInfo.af.Y), SpreadView.RoundToInt(sheet.PrintInfo.af.Width), sheet.PrintInfo.bk), sheet.PrintInfo.ba + 1, pageRange))
+            if (!this.RaisePrintHeaderFooterArea(this.ActiveView, global::GraphicsRenderer.MeasureGraphics, true, new System.Drawing.Rectangle(SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.X), SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.Y), SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.Width), sheet.PrintInfo.headerHeightValue), sheet.PrintInfo.currentPageIndex + 1, pageRange))
             {
-                string footerText = sheet.PrintInfo.m_g(pageSetup, true);
-                System.Drawing.RectangleF footerArea = this.GetFooterArea(sheet, sheet.PrintInfo.dd + sheet.PrintInfo.ba);
+                string footerText = sheet.PrintInfo.GetHeaderFooterText(pageSetup, true);
+                System.Drawing.RectangleF footerArea = this.GetFooterArea(sheet, sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex);
                 if (excelLayout)
                 {
                     // A nonzero printZoomOverride takes precedence over the sheet's
                     // PrintingZoomFactor when scaling is on.
-                    this.DrawHeaderFooter(pdfGraphics, (GrapeCity.Spreadsheet.Printing.PageSetup)pageSetup, footerArea, this.Font, ((sheet.PrintInfo.dd + sheet.PrintInfo.ba) + sheet.PrintInfo.FirstPageNumber), pageCount, scaleHeaderFooter ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, sheet.Worksheet, true);
+                    this.DrawHeaderFooter(pdfGraphics, (GrapeCity.Spreadsheet.Printing.PageSetup)pageSetup, footerArea, this.Font, ((sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex) + sheet.PrintInfo.FirstPageNumber), pageCount, scaleHeaderFooter ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, sheet.Worksheet, true);
                 }
                 else
                 {
@@ -56,13 +56,13 @@ namespace FarPoint.Win.Spread
             }
             // Same as the footer step but for the header. A handler can suppress either one
             // independently.
-            if (!this.RaisePrintHeaderFooterArea(this.ActiveView, global::GraphicsRenderer.MeasureGraphics, false, new System.Drawing.Rectangle(SpreadView.RoundToInt(sheet.PrintInfo.ag.X), SpreadView.RoundToInt(sheet.PrintInfo.ag.Y), SpreadView.RoundToInt(sheet.PrintInfo.ag.Width), sheet.PrintInfo.bl), sheet.PrintInfo.ba + 1, pageRange))
+            if (!this.RaisePrintHeaderFooterArea(this.ActiveView, global::GraphicsRenderer.MeasureGraphics, false, new System.Drawing.Rectangle(SpreadView.RoundToInt(sheet.PrintInfo.FirstPageBounds.X), SpreadView.RoundToInt(sheet.PrintInfo.FirstPageBounds.Y), SpreadView.RoundToInt(sheet.PrintInfo.FirstPageBounds.Width), sheet.PrintInfo.footerHeightValue), sheet.PrintInfo.currentPageIndex + 1, pageRange))
             {
-                string headerText = sheet.PrintInfo.m_g(pageSetup, false);
-                System.Drawing.RectangleF headerArea = this.GetHeaderArea(sheet, sheet.PrintInfo.dd + sheet.PrintInfo.ba);
+                string headerText = sheet.PrintInfo.GetHeaderFooterText(pageSetup, false);
+                System.Drawing.RectangleF headerArea = this.GetHeaderArea(sheet, sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex);
                 if (excelLayout)
                 {
-                    this.DrawHeaderFooter(pdfGraphics, (GrapeCity.Spreadsheet.Printing.PageSetup)pageSetup, headerArea, this.Font, ((sheet.PrintInfo.dd + sheet.PrintInfo.ba) + sheet.PrintInfo.FirstPageNumber), pageCount, scaleHeaderFooter ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, sheet.Worksheet, false);
+                    this.DrawHeaderFooter(pdfGraphics, (GrapeCity.Spreadsheet.Printing.PageSetup)pageSetup, headerArea, this.Font, ((sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex) + sheet.PrintInfo.FirstPageNumber), pageCount, scaleHeaderFooter ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, sheet.Worksheet, false);
                 }
                 else
                 {
@@ -72,11 +72,11 @@ namespace FarPoint.Win.Spread
             int offsetX = 0;
             int offsetY = 0;
             // Centering offset is half of the printable width left over after the page content.
-            // For example, (ai + ae + am) - (ai + am + 600) with ae = 800 gives (800 - 600) / 2 =
+            // For example, (SpanBounds + PrintableBounds + CurrentRow) - (SpanBounds + CurrentRow + 600) with PrintableBounds = 800 gives (800 - 600) / 2 =
             // 100.
             if ((sheet.PrintInfo.Centering == Centering.Both) || (sheet.PrintInfo.Centering == Centering.Horizontal))
             {
-                offsetX = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ai.Width + sheet.PrintInfo.ae.Width) + sheet.PrintInfo.am) - ((sheet.PrintInfo.ai.Width + sheet.PrintInfo.am) + sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_e)) / 2f));
+                offsetX = SpreadView.RoundToInt((float)((((sheet.PrintInfo.SpanBounds.Width + sheet.PrintInfo.PrintableBounds.Width) + sheet.PrintInfo.CurrentRow) - ((sheet.PrintInfo.SpanBounds.Width + sheet.PrintInfo.CurrentRow) + sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Width)) / 2f));
             }
             if ((sheet.PrintInfo.Centering == Centering.Both) || (sheet.PrintInfo.Centering == Centering.Vertical))
             {
@@ -85,30 +85,30 @@ namespace FarPoint.Win.Spread
                 // are on have their own heights. The Excel layout always uses the default ones.
                 if (excelLayout)
                 {
-                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ah.Height + sheet.PrintInfo.ae.Height) + sheet.PrintInfo.an) - ((sheet.PrintInfo.ah.Height + sheet.PrintInfo.an) + sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_f)) / 2f));
+                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ShapeBounds.Height + sheet.PrintInfo.PrintableBounds.Height) + sheet.PrintInfo.CurrentColumn) - ((sheet.PrintInfo.ShapeBounds.Height + sheet.PrintInfo.CurrentColumn) + sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Height)) / 2f));
                 }
-                else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (sheet.PrintInfo.ba == 0))
+                else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (sheet.PrintInfo.currentPageIndex == 0))
                 {
-                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.c1.Height + sheet.PrintInfo.ct.Height) + sheet.PrintInfo.an) - ((sheet.PrintInfo.c1.Height + sheet.PrintInfo.an) + sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_f)) / 2f));
+                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.CornerBounds.Height + sheet.PrintInfo.PageBodyBounds.Height) + sheet.PrintInfo.CurrentColumn) - ((sheet.PrintInfo.CornerBounds.Height + sheet.PrintInfo.CurrentColumn) + sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Height)) / 2f));
                 }
-                else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && ((sheet.PrintInfo.ba % 2) == 1))
+                else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && ((sheet.PrintInfo.currentPageIndex % 2) == 1))
                 {
-                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.c2.Height + sheet.PrintInfo.cu.Height) + sheet.PrintInfo.an) - ((sheet.PrintInfo.c2.Height + sheet.PrintInfo.an) + sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_f)) / 2f));
+                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ContentAreaBounds.Height + sheet.PrintInfo.PageMarginBounds.Height) + sheet.PrintInfo.CurrentColumn) - ((sheet.PrintInfo.ContentAreaBounds.Height + sheet.PrintInfo.CurrentColumn) + sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Height)) / 2f));
                 }
                 else
                 {
-                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ah.Height + sheet.PrintInfo.ae.Height) + sheet.PrintInfo.an) - ((sheet.PrintInfo.ah.Height + sheet.PrintInfo.an) + sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_f)) / 2f));
+                    offsetY = SpreadView.RoundToInt((float)((((sheet.PrintInfo.ShapeBounds.Height + sheet.PrintInfo.PrintableBounds.Height) + sheet.PrintInfo.CurrentColumn) - ((sheet.PrintInfo.ShapeBounds.Height + sheet.PrintInfo.CurrentColumn) + sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Height)) / 2f));
                 }
             }
-            int top = ((int)this.GetBodyBounds(sheet, sheet.PrintInfo.ba, false).Y) + offsetY;
-            System.Drawing.Rectangle bodyBounds = new System.Drawing.Rectangle((((int)sheet.PrintInfo.ae.X) + offsetX), top, ((int)sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_e), ((int)sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_f));
+            int top = ((int)this.GetBodyBounds(sheet, sheet.PrintInfo.currentPageIndex, false).Y) + offsetY;
+            System.Drawing.Rectangle bodyBounds = new System.Drawing.Rectangle((((int)sheet.PrintInfo.PrintableBounds.X) + offsetX), top, ((int)sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Width), ((int)sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].Height));
             this.PrintPageBitmap(sheet, pdfGraphics, bodyBounds);
             // Cell content is painted after the background bitmap so that it lies on top of the
             // watermark.
             this.spreadView.PaintSheetPage(global::GraphicsRenderer.MeasureGraphics, sheet, null, pdfGraphics);
-            // Advancing ba must stay last, since every step above reads the current page through
+            // Advancing currentPageIndex must stay last, since every step above reads the current page through
             // it.
-            sheet.PrintInfo.ba++;
+            sheet.PrintInfo.currentPageIndex++;
         }
         /// <summary>
         /// Renders the PrintBackground event into an off-screen bitmap sized to the page body,
@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread
                         // Shifts the origin so the handler can draw in page coordinates while the
                         // output lands at the bitmap's top-left corner.
                         graphics.TranslateTransform((float)-bounds.X, (float)-bounds.Y);
-                        this.RaisePrintBackground(this.ActiveView, graphics, bounds, sheet.PrintInfo.ba + 1);
+                        this.RaisePrintBackground(this.ActiveView, graphics, bounds, sheet.PrintInfo.currentPageIndex + 1);
                     }
                     // The pixel pass and the PDF draw both sit inside this branch, so the
                     // background image only reaches the PDF when Opacity is below 0xff.

@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
 				GetActiveSpreadView().UpdateEditorOverlay(sheet, false, false);
 
 				if (sheet != null && this.Features.EnhancedShapeEngine)
-					((GrapeCity.Spreadsheet.WorkbookSet)sheet.Worksheet.p_g).CalculationEngine.NotifyVisualChanged((GrapeCity.Spreadsheet.IWorksheet)sheet.Worksheet, 0, 0, int.MaxValue, int.MaxValue);
+					((GrapeCity.Spreadsheet.WorkbookSet)sheet.Worksheet.OwnerWorkbookSet).CalculationEngine.NotifyVisualChanged((GrapeCity.Spreadsheet.IWorksheet)sheet.Worksheet, 0, 0, int.MaxValue, int.MaxValue);
 
 				if (value == null)
 				{

@@ -1144,13 +1144,13 @@ namespace FarPoint.Win.Spread
             // The first page's images apply only on absolute page 0; with odd and even headers,
             // odd absolute indexes, the second, fourth and later pages, use the even set.
             if (ws.PageSetup.DifferentFirstPageHeaderFooter &&
-                sheet.PrintInfo.DoPage + sheet.PrintInfo.startPagenumber == 0)
+                sheet.PrintInfo.currentPageIndex + sheet.PrintInfo.totalPages == 0)
             {
                 images = sheet.PrintInfo.FirstImages;
                 imageColors = sheet.PrintInfo.FirstColors;
             }
             else if (ws.PageSetup.OddAndEvenPagesHeaderFooter &&
-                     (sheet.PrintInfo.DoPage + sheet.PrintInfo.startPagenumber)%2 == 1)
+                     (sheet.PrintInfo.currentPageIndex + sheet.PrintInfo.totalPages)%2 == 1)
             {
                 images = sheet.PrintInfo.EvenImages;
                 imageColors = sheet.PrintInfo.EvenColors;
@@ -1163,7 +1163,7 @@ namespace FarPoint.Win.Spread
 
             // The printed page number adds the first page number to the zero-based index.
             MeasureHeaderFooterHeight(g, str, bounds, this.Font,
-                 sheet.PrintInfo.DoPage + sheet.PrintInfo.startPagenumber + sheet.PrintInfo.FirstPageNumber, numberOfPages,
+                 sheet.PrintInfo.currentPageIndex + sheet.PrintInfo.totalPages + sheet.PrintInfo.FirstPageNumber, numberOfPages,
                  scalingFactor, header, images, imageColors, pdfgraph, sheet.PrintInfo.ShowColor);
         }
     }

@@ -742,10 +742,10 @@ namespace FarPoint.Win.Spread
                 num6 = 1;
             // The header margin is added only when a header string exists. The same rule applies
             // to the footer.
-            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Header, b.PrintInfo.af, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Header == null) ? 0 : b.PrintInfo.Margin.Header));
-            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Footer, b.PrintInfo.ag, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Footer == null) ? 0 : b.PrintInfo.Margin.Footer));
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Header, b.PrintInfo.HeaderAreaBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Header == null) ? 0 : b.PrintInfo.Margin.Header));
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Footer, b.PrintInfo.FirstPageBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Footer == null) ? 0 : b.PrintInfo.Margin.Footer));
             int key = b.RalraNo.Sheets.IndexOf(b);
-            if (b.PrintInfo.m_l(b.ColumnHeaderVisibleInternal))
+            if (b.PrintInfo.GetColumnHeaderVisible(b.ColumnHeaderVisibleInternal))
             {
                 int berh = ActiveSkin.DefaultColumnHeaderRowHeight;
                 for (int i = 0; i < b.ColumnHeaderRowCount; i++)
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Spread
                     empty.Height += num8;
                 }
             }
-            if (b.PrintInfo.m_j(b.ColumnFooterVisible))
+            if (b.PrintInfo.GetColumnFooterVisible(b.ColumnFooterVisible))
             {
                 int berh = ActiveSkin.DefaultColumnFooterRowHeight;
                 for (int i = 0; i < b.ColumnFooterRowCount; i++)
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread
                     empty.Height += num9;
                 }
             }
-            if (b.PrintInfo.m_n(b.RowHeaderVisibleInternal))
+            if (b.PrintInfo.GetRowHeaderVisible(b.RowHeaderVisibleInternal))
             {
                 int berh = ActiveSkin.DefaultRowHeaderColumnWidth;
                 for (int i = 0; i < b.RowHeaderColumnCount; i++)
@@ -774,13 +774,13 @@ namespace FarPoint.Win.Spread
             }
             // Repeated columns are capped at the sheet's column count; the same is done for
             // repeated rows below.
-            int num = Math.Min(PageState._o[key], b.ColumnCount);
+            int num = Math.Min(PageState.RowHeights[key], b.ColumnCount);
             if (num > 0)
             {
                 float num5 = 0f;
                 for (int i = 0; i < num; i++)
                 {
-                    if (((b.PrintInfo.BestFitCols || b.PrintInfo.bd)))
+                    if (((b.PrintInfo.BestFitCols || b.PrintInfo.useBestFitCols)))
                     {
                         // Each column is rounded on its own before it is added, so the total
                         // matches the widths that are actually printed.
@@ -793,7 +793,7 @@ namespace FarPoint.Win.Spread
                 }
                 empty.Width += num5;
             }
-            int num2 = Math.Min(PageState._n[key], b.RowCount);
+            int num2 = Math.Min(PageState.ColumnWidths[key], b.RowCount);
             if (num2 > 0)
             {
                 float num7 = 0f;
@@ -810,12 +810,12 @@ namespace FarPoint.Win.Spread
                 }
                 empty.Height += num7;
             }
-            // m_cy must run first, because it sets the column and row range (a7 to a9, a6 to a8)
+            // m_cy must run first, because it sets the column and row range (col1 to col2, row1 to row2)
             // read by the loops below.
             m_cy(a, b);
-            for (int i = b.PrintInfo.a7; i <= b.PrintInfo.a9; i++)
+            for (int i = b.PrintInfo.col1; i <= b.PrintInfo.col2; i++)
             {
-                if ((b.PrintInfo.BestFitCols || b.PrintInfo.bd))
+                if ((b.PrintInfo.BestFitCols || b.PrintInfo.useBestFitCols))
                 {
                     empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)(b.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f);
                 }
@@ -824,7 +824,7 @@ namespace FarPoint.Win.Spread
                     empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)((b.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f);
                 }
             }
-            for (int i = b.PrintInfo.a6; i <= b.PrintInfo.a8; i++)
+            for (int i = b.PrintInfo.row1; i <= b.PrintInfo.row2; i++)
             {
                 if (((b.PrintInfo.BestFitRows)))
                 {
@@ -899,17 +899,17 @@ namespace FarPoint.Win.Spread
         private void SetHeaderFooterRects(RectangleF a, SheetView b, int c, int d, int e, int f)
         {
             // The header area is inset by c on the left, d on the right and e from the top.
-            b.PrintInfo.af.X = a.X + c;
-            b.PrintInfo.af.Width = a.Width - c - d;
-            b.PrintInfo.af.Y = a.Y + e;
-            b.PrintInfo.af.Height = a.Height - e;
+            b.PrintInfo.HeaderAreaBounds.X = a.X + c;
+            b.PrintInfo.HeaderAreaBounds.Width = a.Width - c - d;
+            b.PrintInfo.HeaderAreaBounds.Y = a.Y + e;
+            b.PrintInfo.HeaderAreaBounds.Height = a.Height - e;
 
-            b.PrintInfo.ag.X = b.PrintInfo.af.X;
-            b.PrintInfo.ag.Width = b.PrintInfo.af.Width;
+            b.PrintInfo.FirstPageBounds.X = b.PrintInfo.HeaderAreaBounds.X;
+            b.PrintInfo.FirstPageBounds.Width = b.PrintInfo.HeaderAreaBounds.Width;
             // The footer area starts at the page top and shares the header's left edge and width;
             // its height is reduced by f so its bottom edge sits f above the page bottom.
-            b.PrintInfo.ag.Y = a.Y;
-            b.PrintInfo.ag.Height = a.Height - f;
+            b.PrintInfo.FirstPageBounds.Y = a.Y;
+            b.PrintInfo.FirstPageBounds.Height = a.Height - f;
         }
 
         private void RenderPage(Graphics a, RectangleF b, SheetView c)

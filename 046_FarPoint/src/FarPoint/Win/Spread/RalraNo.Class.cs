@@ -36,21 +36,21 @@ namespace FarPoint.Win.Spread
             bool prevPrintLock = this.IsPrinting;
             this.IsPrinting = true;
 
-            // The main PrintInfo is cloned only while PageState._d is empty, so later calls reuse
+            // The main PrintInfo is cloned only while PageState.PrintInfo is empty, so later calls reuse
             // the same clone, including page ranges written into it by an earlier dialog.
-            if (this.PageState._d == null)
+            if (this.PageState.PrintInfo == null)
             {
-                this.PageState._d = (PrintInfo)this.Sheets[sheetIndex].PrintInfo.Clone();
+                this.PageState.PrintInfo = (PrintInfo)this.Sheets[sheetIndex].PrintInfo.Clone();
             }
-            PrintInfo mainSheetInfo = this.PageState._d;
+            PrintInfo mainSheetInfo = this.PageState.PrintInfo;
 
-            // A PageState._p value other than -2 means a page range was stored earlier, for
+            // A PageState.CurrentPageIndex value other than -2 means a page range was stored earlier, for
             // example from the dialog's SomePages branch below. That range is forced back onto the
             // main settings as a PageRange print.
-            if (this.PageState._p != -2)
+            if (this.PageState.CurrentPageIndex != -2)
             {
-                mainSheetInfo.PageStart = this.PageState._p;
-                mainSheetInfo.PageEnd = this.PageState._q;
+                mainSheetInfo.PageStart = this.PageState.CurrentPageIndex;
+                mainSheetInfo.PageEnd = this.PageState.CurrentSheetIndex;
                 mainSheetInfo.PrintType = PrintType.PageRange;
             }
 
@@ -143,8 +143,8 @@ namespace FarPoint.Win.Spread
                     }
                     // The printer's original paper size and source are kept in PageState before
                     // they are overwritten with the sheet settings.
-                    this.PageState._f = doc.DefaultPageSettings.PaperSize;
-                    this.PageState._g = doc.DefaultPageSettings.PaperSource;
+                    this.PageState.PaperSize = doc.DefaultPageSettings.PaperSize;
+                    this.PageState.PaperSource = doc.DefaultPageSettings.PaperSource;
                     // Duplex, copies, collation, paper size and paper source are copied onto the
                     // document and its default page settings so that both report the same values.
                     doc.DefaultPageSettings.PrinterSettings.Duplex = mainSheetInfo.Duplex;
@@ -158,7 +158,7 @@ namespace FarPoint.Win.Spread
                     doc.PrinterSettings.DefaultPageSettings.PaperSize = mainSheetInfo.PaperSize;
                     doc.PrinterSettings.DefaultPageSettings.Color = mainSheetInfo.ShowColor;
                     defLandscape = doc.DefaultPageSettings.Landscape;
-                    this.PageState._e = defLandscape;
+                    this.PageState.IsCustomPaper = defLandscape;
                     // Auto keeps the printer's default orientation. Only an explicit Landscape
                     // forces it.
                     doc.DefaultPageSettings.Landscape = mainSheetInfo.Orientation == PrintOrientation.Landscape || (mainSheetInfo.Orientation == PrintOrientation.Auto && defLandscape);
@@ -204,9 +204,9 @@ namespace FarPoint.Win.Spread
                         printDialog.PrinterSettings.FromPage = (mainSheetInfo.PageStart == -1) ? 1 : mainSheetInfo.PageStart;
                         printDialog.PrinterSettings.ToPage = (mainSheetInfo.PageEnd == -1) ? 9999 : mainSheetInfo.PageEnd;
 
-                        if (this.PageState._c != null && this.PageState._c.Length > sheetIndex)
+                        if (this.PageState.SheetVisibility != null && this.PageState.SheetVisibility.Length > sheetIndex)
                         {
-                            printDialog.Document.DefaultPageSettings.Landscape = this.PageState._c[sheetIndex];
+                            printDialog.Document.DefaultPageSettings.Landscape = this.PageState.SheetVisibility[sheetIndex];
                         }
 
                         if (this.KeepPrintDocument)
@@ -234,9 +234,9 @@ namespace FarPoint.Win.Spread
 
                         // The dialog's orientation, paper size and source are recorded. The sheet
                         // loop then prefers them over the sheet settings.
-                        this.PageState._s = pageSettings.Landscape;
-                        this.PageState._t = pageSettings.PaperSize;
-                        this.PageState._u = pageSettings.PaperSource;
+                        this.PageState.OverrideVisible = pageSettings.Landscape;
+                        this.PageState.DefaultPaperSize = pageSettings.PaperSize;
+                        this.PageState.DefaultPaperSource = pageSettings.PaperSource;
 
                         PrinterSettings pSettings = printDialog.Document.PrinterSettings;
                         if (pSettings.PrintRange == PrintRange.Selection)
@@ -269,10 +269,10 @@ namespace FarPoint.Win.Spread
                             if (pSettings.PrintRange == PrintRange.SomePages)
                             {
                                 // SomePages is stored both on the main settings and in
-                                // PageState._p and _q, so a later call reapplies it through the
+                                // PageState.CurrentPageIndex and CurrentSheetIndex, so a later call reapplies it through the
                                 // check at the top.
-                                mainSheetInfo.PageStart = this.PageState._p = pSettings.FromPage;
-                                mainSheetInfo.PageEnd = this.PageState._q = pSettings.ToPage;
+                                mainSheetInfo.PageStart = this.PageState.CurrentPageIndex = pSettings.FromPage;
+                                mainSheetInfo.PageEnd = this.PageState.CurrentSheetIndex = pSettings.ToPage;
                                 mainSheetInfo.PrintType = PrintType.PageRange;
                             }
                         }
@@ -372,9 +372,9 @@ namespace FarPoint.Win.Spread
                 workbook.RightToLeft = this.RightToLeft == RightToLeft.Yes;
                 bool alignMarginsHeaderFooter = Sheets[sheetIndex].Worksheet.PageSetup.AlignMarginsHeaderFooter;
 
-                // PageState._c holds the chosen landscape state for each position in sheetIndices,
+                // PageState.SheetVisibility holds the chosen landscape state for each position in sheetIndices,
                 // not for each sheet index.
-                this.PageState._c = new bool[sheetCount];
+                this.PageState.SheetVisibility = new bool[sheetCount];
                 float num11 = this.printZoomOverride;
                 bool excelCompatiblePrinting = this.Features.ExcelCompatiblePrinting;
                 for (int i = 0; i < sheetCount; i++)
@@ -395,18 +395,18 @@ namespace FarPoint.Win.Spread
                     // When the dialog recorded an orientation, it overrides every sheet, and its
                     // paper size and source replace the main settings. Otherwise Auto prints chart
                     // sheets in landscape.
-                    if (this.PageState._s.HasValue && this.PageState._s.HasValue)
+                    if (this.PageState.OverrideVisible.HasValue && this.PageState.OverrideVisible.HasValue)
                     {
-                        isLandscap = this.PageState._s.Value;
-                        mainSheetInfo.PaperSize = this.PageState._t;
-                        mainSheetInfo.PaperSource = this.PageState._u;
+                        isLandscap = this.PageState.OverrideVisible.Value;
+                        mainSheetInfo.PaperSize = this.PageState.DefaultPaperSize;
+                        mainSheetInfo.PaperSource = this.PageState.DefaultPaperSource;
                     }
                     else
                     {
                         isLandscap = mainSheetInfo.Orientation == PrintOrientation.Landscape || ( mainSheetInfo.Orientation == PrintOrientation.Auto 
                             && (defLandscape || ((GrapeCity.Spreadsheet.ISheet)sheetView1.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart));
                     }
-                    this.PageState._c[i] = isLandscap;
+                    this.PageState.SheetVisibility[i] = isLandscap;
                     if (searchingForPrinter)
                     {
                         doc.DefaultPageSettings.Landscape = isLandscap;
@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread
 
                     // Drawings are collected per sheet index before layout so that page layout can
                     // place them.
-                    this.PageState._r[idx] = this.CollectPrintDrawings(graphics, g, sheetView1);
+                    this.PageState.DrawingObjects[idx] = this.CollectPrintDrawings(graphics, g, sheetView1);
 
                     bool stopPrint = false;
                     // This is the first layout pass, made with the sheet's own settings. Its
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.ColStart = 0;
                         // ColEnd is inclusive, so 3 frozen columns give the range 0 to 2.
                         sheetView1.PrintInfo.ColEnd = firstFrozenColumnCount - 1;
-                        this.PageState._o[idx] = 0;
+                        this.PageState.RowHeights[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.CurrentColumn = sheetView1.PrintInfo.CurrentRow = sheetView1.PrintInfo.TotalColumns = 0;
                         sheetView1.PrintInfo.ColStart = 0;
                         sheetView1.PrintInfo.ColEnd = firstFrozenColumnCount - 1;
-                        this.PageState._o[idx] = 0;
+                        this.PageState.RowHeights[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -502,7 +502,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.CurrentColumn = sheetView1.PrintInfo.CurrentRow = sheetView1.PrintInfo.TotalRows = 0;
                         sheetView1.PrintInfo.ColStart = 0;
                         sheetView1.PrintInfo.ColEnd = firstFrozenColumnCount - 1;
-                        this.PageState._o[idx] = 0;
+                        this.PageState.RowHeights[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.RowStart = 0;
                         // RowEnd is inclusive, so 2 frozen rows give the range 0 to 1.
                         sheetView1.PrintInfo.RowEnd = firstFrozenRowCount - 1;
-                        this.PageState._n[idx] = 0;
+                        this.PageState.ColumnWidths[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -532,7 +532,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.CurrentColumn = sheetView1.PrintInfo.CurrentRow = sheetView1.PrintInfo.TotalColumns = 0;
                         sheetView1.PrintInfo.RowStart = 0;
                         sheetView1.PrintInfo.RowEnd = firstFrozenRowCount - 1;
-                        this.PageState._n[idx] = 0;
+                        this.PageState.ColumnWidths[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -542,7 +542,7 @@ namespace FarPoint.Win.Spread
                         sheetView1.PrintInfo.CurrentColumn = sheetView1.PrintInfo.CurrentRow = sheetView1.PrintInfo.TotalRows = 0;
                         sheetView1.PrintInfo.RowStart = 0;
                         sheetView1.PrintInfo.RowEnd = firstFrozenRowCount - 1;
-                        this.PageState._n[idx] = 0;
+                        this.PageState.ColumnWidths[idx] = 0;
                         sheetView1.PrintInfo.PrintType = PrintType.CellRange;
                         overriden = true;
                     }
@@ -678,13 +678,13 @@ namespace FarPoint.Win.Spread
                             {
                                 // The landscape state stored for this sheet is captured before the
                                 // rule changes it. If the rule is reset, that state can be
-                                // restored into PageState._c.
-                                var searchingForPrinter2 = this.PageState.m_b(i);
+                                // restored into PageState.SheetVisibility.
+                                var searchingForPrinter2 = this.PageState.GetSheetVisible(i);
                                 // m_a decides which orientation a reset returns to. When it is
-                                // true, the dialog's choice in PageState._s is used. Otherwise the
+                                // true, the dialog's choice in PageState.OverrideVisible is used. Otherwise the
                                 // printer's default orientation and the captured per-sheet state
                                 // are used.
-                                var initialConditionalConditionInternal = this.PageState.m_a();
+                                var initialConditionalConditionInternal = this.PageState.HasOverride();
                                 var origPageBounds = pageBounds;
                                 if (searchingForPrinter)
                                 {
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
                                         useEmbededPaperSizeSetting = true;
                                         if (!initialConditionalConditionInternal)
                                         {
-                                            this.PageState._c[i] = true;
+                                            this.PageState.SheetVisibility[i] = true;
                                         }
                                         doc.DefaultPageSettings.Landscape = true;
                                         finalBounds = doc.DefaultPageSettings.Bounds;
@@ -729,12 +729,12 @@ namespace FarPoint.Win.Spread
                                         {
                                             if (initialConditionalConditionInternal)
                                             {
-                                                doc.DefaultPageSettings.Landscape = this.PageState._s.Value;
+                                                doc.DefaultPageSettings.Landscape = this.PageState.OverrideVisible.Value;
                                             }
                                             else
                                             {
                                                 doc.DefaultPageSettings.Landscape = defLandscape;
-                                                this.PageState._c[i] = searchingForPrinter2;
+                                                this.PageState.SheetVisibility[i] = searchingForPrinter2;
                                             }
                                             finalBounds = doc.DefaultPageSettings.Bounds;
                                         }
@@ -802,9 +802,9 @@ namespace FarPoint.Win.Spread
                             sheetView1.PrintInfo.PrintingZoomFactor = zoomFactor;
                             workbook.ZoomFactorIncludeDpi = sheetView1.PrintInfo.PrintingZoomFactor;
                             printZoomOverride = sheetView1.PrintInfo.PrintingZoomFactor;
-                            if (this.PageState._c[i] != isLandscap)
+                            if (this.PageState.SheetVisibility[i] != isLandscap)
                             {
-                                this.PageState._c[i] = isLandscap;
+                                this.PageState.SheetVisibility[i] = isLandscap;
                             }
                             if (searchingForPrinter)
                             {
@@ -886,7 +886,7 @@ namespace FarPoint.Win.Spread
 
                     // num8 counts body pages across sheets from each sheet's printSession. Sheets
                     // without a session add 0.
-                    num8 += sheetView1.PrintInfo.printSession != null ? sheetView1.PrintInfo.printSession.p_b : 0;
+                    num8 += sheetView1.PrintInfo.printSession != null ? sheetView1.PrintInfo.printSession.Count : 0;
 
                     if (showProgress && sheetView1.PrintInfo.printSession != null)
                     {
@@ -895,10 +895,10 @@ namespace FarPoint.Win.Spread
                         // Each page entry contributes its two break positions. Duplicates are
                         // skipped, so each distinct column or row start is recorded once, in
                         // first-seen order.
-                        for (int d = 0; d < sheetView1.PrintInfo.printSession.p_b; d++)
+                        for (int d = 0; d < sheetView1.PrintInfo.printSession.Count; d++)
                         {
-                            int j = sheetView1.PrintInfo.printSession[d].p_b;
-                            int endCol = sheetView1.PrintInfo.printSession[d].p_a;
+                            int j = sheetView1.PrintInfo.printSession[d].StartColumn;
+                            int endCol = sheetView1.PrintInfo.printSession[d].StartRow;
                             if (!columnPageBreaks.Contains(j))
                             {
                                 columnPageBreaks.Add(j);
@@ -945,7 +945,7 @@ namespace FarPoint.Win.Spread
                     {
                         // Before printing or previewing, the document returns to the first sheet's
                         // orientation and paper, because printing starts from that sheet.
-                        doc.DefaultPageSettings.Landscape = this.PageState.m_b(0);
+                        doc.DefaultPageSettings.Landscape = this.PageState.GetSheetVisible(0);
                         this.ApplyPaperSettings(doc.DefaultPageSettings, Sheets[this.PageSheetIndexes[0]].PrintInfo);
                         if (mainSheetInfo.EnhancePreview || mainSheetInfo.ShowPageSetupButton)
                         {

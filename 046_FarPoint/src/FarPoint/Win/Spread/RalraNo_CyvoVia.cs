@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread {
                 // to the new one.
                 if (this.NamedStyles.Count > 0)
                     this.NamedStyles.Clear();
-                this.NamedStyles.ownerWorkbook = workbook1;
+                this.NamedStyles.ReplaceWorkbook(workbook1);
                 // A workbook with flattened styles switches the control to Excel-style mode, which
                 // turns off the Style legacy flag. Otherwise that flag is turned on, so the
                 // workbook decides the mode, not the caller.
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread {
                     return;
                 // Changing behaviours rebuilds the sheets, so undo entries would point at objects
                 // that no longer exist.
-                this.UndoManager.Clear();
+                this.UndoManager.ClearHistory();
                 GrapeCity.Spreadsheet.WorkbookSet workbookSet;
                 StyleTable styles;
                 bool propertyDefaults;

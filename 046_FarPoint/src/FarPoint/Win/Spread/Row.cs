@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetNoteIndicatorColor();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
 						}
 					}
 				}
@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetNoteIndicatorSize();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
 
 						}
 					}
@@ -674,7 +674,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetNoteIndicatorPosition();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
 						}
 					}
 				}
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetCanFocus();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
 						}
 					}
 				}
@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread
 						{
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetTabStop();
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
 						}
 					}
 				}
@@ -787,7 +787,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetVisualStyles();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
 						}
 					}
 				}
@@ -1030,7 +1030,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetParent();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
 						}
 					}
 				}
@@ -1098,7 +1098,7 @@ namespace FarPoint.Win.Spread
 						int idx = GetModelStyle();
 						// Alignment-type properties are reset through ResetAlignment with
 						// StyleFlags.All, not through extend data.
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.Indent, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.Indent, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1136,7 +1136,7 @@ namespace FarPoint.Win.Spread
 							// one, so the getter no longer hands out the old values.
 							ChangeCellPaddingValue(null);
 							cni.ResetCellPadding();
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CellPadding, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CellPadding, false, false, true);
 						}
 					}
 				}
@@ -1167,7 +1167,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetBackColor(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetBackColor(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1202,7 +1202,7 @@ namespace FarPoint.Win.Spread
 						{
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetLockBackColor();
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockBackColor, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockBackColor, false, false, true);
 						}
 					}
 				}
@@ -1239,7 +1239,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetLockForeColor();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockForeColor, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockForeColor, false, false, true);
 						}
 					}
 				}
@@ -1276,7 +1276,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetLockFont();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockFont, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.LockFont, false, false, true);
 						}
 					}
 				}
@@ -1315,7 +1315,7 @@ namespace FarPoint.Win.Spread
 
 							// The true argument is passed only by the IME setters and resets. Its
 							// meaning lies in ApplyModelExtendData.
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeMode, true, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeMode, true, false, true);
 						}
 					}
 				}
@@ -1352,7 +1352,7 @@ namespace FarPoint.Win.Spread
 							cni = (StyleExtendData) cni.CloneInternal();
 							cni.ResetImeSentenceMode();
 
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
 						}
 					}
 				}
@@ -1383,7 +1383,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetForeColor(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetForeColor(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1413,7 +1413,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetBorder(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetBorder(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1461,11 +1461,11 @@ namespace FarPoint.Win.Spread
 									int newIdx = SheetStyle.ResetExtendData(idx, cni, false);
 									// The last argument is false here and true on the second call,
 									// so only the final change in the pair passes true.
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, newIdx, GetStyleModel(), inGroupModel, StyleFlags.All, false, false, false);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, newIdx, GetStyleModel(), inGroupModel, StyleFlags.All, false, false, false);
 									idx = newIdx;
 								}
 							}
-							m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetFormatter(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+							m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetFormatter(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 						}
 					}
 				}
@@ -1496,7 +1496,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetLocked(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetLocked(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1526,7 +1526,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetFont(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetFont(idx, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1556,7 +1556,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.HAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.HAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1586,7 +1586,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.VAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.VAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1637,11 +1637,11 @@ namespace FarPoint.Win.Spread
 		{
 			if (isRowHeader)
 			{
-				return m_parent.Worksheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+				return m_parent.Worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet;
 			}
 			if (isColHeader)
 			{
-				return m_parent.Worksheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+				return m_parent.Worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet;
 			}
 			if (isSheetCorner)
 			{
@@ -1649,7 +1649,7 @@ namespace FarPoint.Win.Spread
 			}
 			if (isFooter)
 			{
-				return m_parent.Worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet;
+				return m_parent.Worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
 			}
 			return m_parent.Worksheet;
 		}
@@ -1670,7 +1670,7 @@ namespace FarPoint.Win.Spread
 			}
 			if (isColHeader)
 			{
-				return ((GrapeCity.Spreadsheet.IWorksheet)m_parent.Worksheet.ColumnHeaderSheet).Cells[row, -1, row2, -1].EntireRow;
+				return ((GrapeCity.Spreadsheet.IWorksheet)m_parent.Worksheet.ColumnHeader).Cells[row, -1, row2, -1].EntireRow;
 			}
 			if (isSheetCorner)
 			{
@@ -1678,7 +1678,7 @@ namespace FarPoint.Win.Spread
 			}
 			if (isFooter)
 			{
-				return ((GrapeCity.Spreadsheet.IWorksheet)m_parent.Worksheet.ColumnFooterSheet).Cells[row, -1, row2, -1].EntireRow;
+				return ((GrapeCity.Spreadsheet.IWorksheet)m_parent.Worksheet.ColumnFooter).Cells[row, -1, row2, -1].EntireRow;
 			}
 			GroupDataModel groupModel = GetSheetDataModel() as GroupDataModel;
 			if (groupModel != null)
@@ -1772,7 +1772,7 @@ namespace FarPoint.Win.Spread
 				{
 					// Only rows are mapped. The column is a placeholder.
 					int column = 0;
-					m_parent.Worksheet.MapGroupIndexes(ref modelrow2, ref column, groupStyle);
+					m_parent.Worksheet.MapGroupIndex(ref modelrow2, ref column, groupStyle);
 					if (modelrow2 >= 0)
 						styleId = worksheetStyle.GetStyleId(modelrow2, -1);
 				}
@@ -1812,7 +1812,7 @@ namespace FarPoint.Win.Spread
                 else
                     aped = new NumberFormatExtendData();
                 aped.Formatter = formatter;
-                this.m_parent.Worksheet.ApplyModelExtendData(this.modelrow, -1, i, SheetStyle.SetFormatter(i, aped, false), GetStyleModel(), inGroupModel, StyleFlags.Formatter, false, false, true);
+                this.m_parent.Worksheet.ApplyStyleId(this.modelrow, -1, i, SheetStyle.SetFormatter(i, aped, false), GetStyleModel(), inGroupModel, StyleFlags.Formatter, false, false, true);
 			}
 		}
 
@@ -2004,14 +2004,14 @@ namespace FarPoint.Win.Spread
                         bool forceCalc = false, old = false, old2 = false;
     					if (ddm != null)
                         {
-                            forceCalc = ddm.CalcSettingsStore.ForceCalculation;
+                            forceCalc = ddm.CalcSettingsStore.AutoCalculate;
                             old = ddm.SuspendFireChanged;
-                            old2 = ddm.CalcSettingsStore.Suspend;
-							ddm.CalcSettingsStore.Suspend = true;
+                            old2 = ddm.CalcSettingsStore.IsDirty;
+							ddm.CalcSettingsStore.IsDirty = true;
 						}
                         // The finally block restores both suspend flags to their earlier values
-                        // even if parsing throws. It then recalculates only when the model forces
-                        // calculation.
+                        // even if parsing throws. It then recalculates once when automatic
+                        // calculation is on.
                         try
                         {
                             if (ddm != null)
@@ -2033,10 +2033,10 @@ namespace FarPoint.Win.Spread
                             if (ddm != null)
                             {
                                 ddm.SuspendFireChanged = old;
-                                ddm.CalcSettingsStore.Suspend = old2;
+                                ddm.CalcSettingsStore.IsDirty = old2;
 
                                 if (forceCalc)
-                                    ddm.CalcSettingsStore.Recalculate();
+                                    ddm.CalcSettingsStore.Recalculate2();
                             }
                         }
 					}
@@ -2433,14 +2433,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.Parent = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.Parent = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ParentStyleName, false, false, true);
 								}
 							}
 						}
@@ -2543,14 +2543,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.NoteIndicatorColor = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.NoteIndicatorColor = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorColor, false, false, true);
 								}
 							}
 						}
@@ -2652,14 +2652,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.NoteIndicatorSize = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.NoteIndicatorSize = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorSize, false, false, true);
 								}
 							}
 						}
@@ -2755,14 +2755,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.NoteIndicatorPosition = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
 									}
 								}
 								else
 								{
 									var cni = new StyleExtendData();
 									cni.NoteIndicatorPosition = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.NoteIndicatorPosition, false, false, true);
 								}
 							}
 						}
@@ -2880,14 +2880,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.CanFocus = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.CanFocus = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.CanFocus, false, false, true);
 								}
 							}
 						}
@@ -2984,14 +2984,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.TabStop = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.TabStop = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.TabStop, false, false, true);
 								}
 							}
 						}
@@ -3088,14 +3088,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.VisualStyles = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.VisualStyles = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.VisualStyles, false, false, true);
 								}
 							}
 						}
@@ -3215,7 +3215,7 @@ namespace FarPoint.Win.Spread
 									if (isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetBackColor(idx, value, false), style, inGroupModel, StyleFlags.BackColor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetBackColor(idx, value, false), style, inGroupModel, StyleFlags.BackColor, false, false, true);
 									}
 								}
 							}
@@ -3315,14 +3315,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.LockBackColor = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockBackColor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockBackColor, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.LockBackColor = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockBackColor, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockBackColor, false, false, true);
 								}
 							}
 						}
@@ -3422,14 +3422,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.LockForeColor = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockForeColor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockForeColor, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.LockForeColor = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockForeColor, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockForeColor, false, false, true);
 								}
 							}
 						}
@@ -3531,14 +3531,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.LockFont = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockFont, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockFont, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.LockFont = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockFont, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.LockFont, false, false, true);
 								}
 							}
 						}
@@ -3642,7 +3642,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetForeColor(idx, value, false), style, inGroupModel, StyleFlags.ForeColor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetForeColor(idx, value, false), style, inGroupModel, StyleFlags.ForeColor, false, false, true);
 									}
 								}
 							}
@@ -3742,7 +3742,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetIndent(idx, value, false), style, inGroupModel, StyleFlags.TextIndent, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetIndent(idx, value, false), style, inGroupModel, StyleFlags.TextIndent, false, false, true);
 									}
 								}
 							}
@@ -3876,7 +3876,7 @@ namespace FarPoint.Win.Spread
 									if (cni.CellPadding == null)
 										cni.CellPadding = new CellPadding();
 									cni.CellPadding.CopyFrom(_cellPadding, true);
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellPadding, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellPadding, false, false, true);
 								}
 							}
 							else
@@ -3884,7 +3884,7 @@ namespace FarPoint.Win.Spread
 								cni = new StyleExtendData();
 								cni.CellPadding = new CellPadding();
 								cni.CellPadding.CopyFrom(_cellPadding, false);
-								m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellPadding, false, false, true);
+								m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellPadding, false, false, true);
 							}
 						}
 					}
@@ -3987,14 +3987,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.InputScope = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.InputScope, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.InputScope, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.InputScope = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.InputScope, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.InputScope, false, false, true);
 								}
 								UpdateSelection(modelrow, -1);
 							}
@@ -4097,14 +4097,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.ImeSentenceMode = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.ImeSentenceMode = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.ImeSentenceMode, true, false, true);
 								}
 								UpdateSelection(modelrow, -1);
 							}
@@ -4205,14 +4205,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.ImeMode = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.ImeMode, true, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.ImeMode, true, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.ImeMode = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.ImeMode, true, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.ImeMode, true, false, true);
 								}
 								UpdateSelection(modelrow, -1);
 							}
@@ -4321,7 +4321,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetBorder(idx, border, false), style, inGroupModel, StyleFlags.Border, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetBorder(idx, border, false), style, inGroupModel, StyleFlags.Border, false, false, true);
 									}
 								}
 							}
@@ -4470,7 +4470,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetFont(idx, f, false), style, inGroupModel, StyleFlags.Font, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetFont(idx, f, false), style, inGroupModel, StyleFlags.Font, false, false, true);
 									}
 								}
 							}
@@ -4568,7 +4568,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetHAlignment(idx, AlignmentHelper.ToHorizontalAlignment(value), false), style, inGroupModel, StyleFlags.HorizontalAlignment, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetHAlignment(idx, AlignmentHelper.ToSCHorizontalAlignment(value), false), style, inGroupModel, StyleFlags.HorizontalAlignment, false, false, true);
 									}
 								}
 							}
@@ -4580,14 +4580,14 @@ namespace FarPoint.Win.Spread
 									{
 										if(isDefaultRow || TryMapToModelRow(i))
 										{
-											GetRangeModelForFlattenedReadOnly(modelrow, modelrow).HorizontalAlignment = AlignmentHelper.ToHorizontalAlignment(value);
+											GetRangeModelForFlattenedReadOnly(modelrow, modelrow).HorizontalAlignment = AlignmentHelper.ToSCHorizontalAlignment(value);
 											Cell.FireStyleChanged(style, inGroupModel, StyleFlags.HorizontalAlignment, modelrow, -1, 1, 1, false);
 	                                    }
 	                                }
 								}
 								else
 								{
-									GetRangeModelForFlattenedReadOnly(viewrow, viewrow2).HorizontalAlignment = AlignmentHelper.ToHorizontalAlignment(value);
+									GetRangeModelForFlattenedReadOnly(viewrow, viewrow2).HorizontalAlignment = AlignmentHelper.ToSCHorizontalAlignment(value);
 									Cell.FireStyleChanged(style, inGroupModel, StyleFlags.HorizontalAlignment, viewrow, -1, viewrow2 - viewrow + 1, -1, false);
 								}
 							}
@@ -4667,7 +4667,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetVAlignment(idx, AlignmentHelper.ToVerticalAlignment(value), false), GetStyleModel(), inGroupModel, StyleFlags.VerticalAlignment, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetVAlignment(idx, AlignmentHelper.ToSCVerticalAlignment(value), false), GetStyleModel(), inGroupModel, StyleFlags.VerticalAlignment, false, false, true);
 									}
 								}
 							}
@@ -4679,14 +4679,14 @@ namespace FarPoint.Win.Spread
 									{
 										if(isDefaultRow || TryMapToModelRow(i))
 										{
-											GetRangeModelForFlattenedReadOnly(modelrow, modelrow).VerticalAlignment = AlignmentHelper.ToVerticalAlignment(value);
+											GetRangeModelForFlattenedReadOnly(modelrow, modelrow).VerticalAlignment = AlignmentHelper.ToSCVerticalAlignment(value);
 											Cell.FireStyleChanged(style, inGroupModel, StyleFlags.VerticalAlignment, modelrow, -1, 1, 1, false);
 	                                    }
 	                                }
 								}
 								else
 								{
-									GetRangeModelForFlattenedReadOnly(viewrow, viewrow2).VerticalAlignment = AlignmentHelper.ToVerticalAlignment(value);
+									GetRangeModelForFlattenedReadOnly(viewrow, viewrow2).VerticalAlignment = AlignmentHelper.ToSCVerticalAlignment(value);
 									Cell.FireStyleChanged(style, inGroupModel, StyleFlags.VerticalAlignment, viewrow, -1, viewrow2 - viewrow + 1, -1, false);
 								}
 							}
@@ -4794,14 +4794,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) so.CloneInternal();
 										cni.Editor = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.Editor, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.Editor, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.Editor = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.Editor, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), GetStyleModel(), inGroupModel, StyleFlags.Editor, false, false, true);
 								}
 							}
 						}
@@ -4869,14 +4869,14 @@ namespace FarPoint.Win.Spread
 									{
 										cni = (StyleExtendData) so.CloneInternal();
 										cni.Renderer = value;
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.Renderer, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.Renderer, false, false, true);
 									}
 								}
 								else
 								{
 									cni = new StyleExtendData();
 									cni.Renderer = value;
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.Renderer, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.Renderer, false, false, true);
 								}
 							}
 						}
@@ -5044,7 +5044,7 @@ namespace FarPoint.Win.Spread
 									if(isDefaultRow || TryMapToModelRow(i))
 									{
 										var idx = GetModelStyle();
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetLocked(idx, value, false), style, inGroupModel, StyleFlags.Locked, false, false, true);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetLocked(idx, value, false), style, inGroupModel, StyleFlags.Locked, false, false, true);
 									}
 								}
 							}
@@ -5170,17 +5170,17 @@ namespace FarPoint.Win.Spread
 									// dropped, so the character-set check compares against null.
 									if (Cell.TryGetNumberFormat(idx, value, SheetStyle, out var apNfed, out var iic))
 									{
-										m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetFormatter(idx, apNfed, false), style, inGroupModel, StyleFlags.Formatter, false, false, false);
+										m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetFormatter(idx, apNfed, false), style, inGroupModel, StyleFlags.Formatter, false, false, false);
 										idx = GetModelStyle();
 										if (ic != iic)
 											ic = null;
 									}
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellType, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetExtendData(idx, cni, false), style, inGroupModel, StyleFlags.CellType, false, false, true);
 									UpdateSelectionIfCharacterSetChanged(modelrow, -1, ic, value);
 								}
 								else if (Cell.TryGetNumberFormat(idx, value, SheetStyle, out var formatData, out _))
 								{
-									m_parent.Worksheet.ApplyModelExtendData(modelrow, -1, idx, SheetStyle.SetFormatter(idx, formatData, false), style, inGroupModel, StyleFlags.Formatter, false, false, true);
+									m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.SetFormatter(idx, formatData, false), style, inGroupModel, StyleFlags.Formatter, false, false, true);
 								}
 							}
 						}

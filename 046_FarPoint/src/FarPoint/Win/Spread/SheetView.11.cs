@@ -39,7 +39,7 @@ namespace FarPoint.Win.Spread
             // the very end, so nothing between may return early without leaving it suspended.
             if (TemplateSheet != null)
             {
-                uiManager = TemplateSheet.OwnerWorkbook != null ? ((CustomWorkbookSet)TemplateSheet.OwnerWorkbook.WorkbookSet).WinUIManager : null;
+                uiManager = TemplateSheet.WorkbookImpl != null ? ((CustomWorkbookSet)TemplateSheet.WorkbookImpl.WorkbookSet).WinUIManager : null;
                 TemplateSheet.ClearArrayConstantList();
                 uiManager?.SuspendProcessUIManager();
             }
@@ -52,12 +52,12 @@ namespace FarPoint.Win.Spread
             // Legacy flags come from the control when one is attached, then from the owning
             // workbook, and otherwise default to all legacy behaviors.
             var legacy = s != null ? s.LegacyBehaviors :
-                TemplateSheet != null && TemplateSheet.OwnerWorkbook != null ? TemplateSheet.OwnerWorkbook.LegacyBehaviors : LegacyBehaviors.All;
+                TemplateSheet != null && TemplateSheet.WorkbookImpl != null ? TemplateSheet.WorkbookImpl.LegacyBehaviors : LegacyBehaviors.All;
             var autoRowHeight = (legacy & LegacyBehaviors.AutoRowHeight) != 0;
             // With a control, the new look applies only when the Style legacy flag is off. Without
             // one, it follows the workbook's flatten-styles setting. This flag chooses between the
             // built-in style model and the flattened styles throughout the method.
-            var appearance = s != null ? (s.LegacyBehaviors & LegacyBehaviors.Style) == 0 : TemplateSheet != null && TemplateSheet.OwnerWorkbook != null && ((GrapeCity.Spreadsheet.Workbook)TemplateSheet.OwnerWorkbook).Styles.IsFlattenStyles;
+            var appearance = s != null ? (s.LegacyBehaviors & LegacyBehaviors.Style) == 0 : TemplateSheet != null && TemplateSheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)TemplateSheet.WorkbookImpl).Styles.IsFlattenStyles;
             // This branch dereferences TemplateSheet without a null check, so a reset with content
             // clearing requires a template sheet.
             if (resetContent)
@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread
                     }
 
                     // column header
-                    var colHeader = TemplateSheet.ColumnHeaderSheet as AutoTextSettings;
+                    var colHeader = TemplateSheet.ColumnHeader as AutoTextSettings;
                     // Both operands test ColumnCount, so the row count is not considered. The same
                     // check repeats for the footer and the row header.
                     if (colHeader.ColumnCount > 0 || colHeader.ColumnCount > 0)
@@ -96,7 +96,7 @@ namespace FarPoint.Win.Spread
                         colHeader.InitDefaultStyle();
 
                     // column footer
-                    var colFooter = TemplateSheet.ColumnFooterSheet as AutoTextSettings;
+                    var colFooter = TemplateSheet.ColumnFooter as AutoTextSettings;
                     if (colFooter.ColumnCount > 0 || colFooter.ColumnCount > 0)
                         colFooter.Clear(-1, -1, -1, -1, GrapeCity.Spreadsheet.ManipulationOptions.All);
                     colFooter.RowCount = 1;
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread
                         colFooter.InitDefaultStyle();
 
                     // row header
-                    var rowHeader = TemplateSheet.RowHeaderSheet as AutoTextSettings;
+                    var rowHeader = TemplateSheet.RowHeader as AutoTextSettings;
                     if (rowHeader.ColumnCount > 0 || rowHeader.ColumnCount > 0)
                         rowHeader.Clear(-1, -1, -1, -1, GrapeCity.Spreadsheet.ManipulationOptions.All);
                     rowHeader.ColumnCount = 1;
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread
             // owner is null and the containers stay unparented.
             var owner = spreadViews != null && spreadViews.Count > 0 ? ((SpreadView)spreadViews[0]).Owner : null;
             if (this.drawingShapes.Parent == null)
-                drawingShapes.SetParentControl(owner, true, true);
+                drawingShapes.AttachOwner(owner, true, true);
 
             if (this.notesContainer != null)
                 this.notesContainer.ClearObjects();
@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
             notesContainer.NoteMoved += this.OnStickyNoteMoved;
             notesContainer.NoteSized += this.OnStickyNoteSized;
             if (this.notesContainer.Parent == null)
-                notesContainer.SetParentControl(owner, true, true);
+                notesContainer.AttachOwner(owner, true, true);
 
             this.SetRowFilter(null, true, false);
 
@@ -262,8 +262,8 @@ namespace FarPoint.Win.Spread
             groupFooters = null;
             // The old sheet is released only when a different sheet took its place and the old one
             // still belongs to a workbook.
-            if ((TemplateSheet != oldSheet) && (oldSheet != null) && (oldSheet.OwnerWorkbook != null))
-                oldSheet.ReleaseSheet(true);
+            if ((TemplateSheet != oldSheet) && (oldSheet != null) && (oldSheet.WorkbookImpl != null))
+                oldSheet.DeleteSheet(true);
             #region fire model changed
             this.dataModel.Changed += this.OnDataModelChanged;
             var errorModel = this.dataModel as IErrorTextSupport;
@@ -309,9 +309,9 @@ namespace FarPoint.Win.Spread
             {
                 // Header and footer counts are read once after the switch. The sub models for each
                 // side are sized from them and from the sheet's row and column counts.
-                int rowHeaderColumnCount = TemplateSheet.RowHeaderSheet.ColumnCount;
-                int columnHeaderRowCount = TemplateSheet.ColumnHeaderSheet.RowCount;
-                int columnFooterRowCount = TemplateSheet.ColumnFooterSheet.RowCount;
+                int rowHeaderColumnCount = TemplateSheet.RowHeader.ColumnCount;
+                int columnHeaderRowCount = TemplateSheet.ColumnHeader.RowCount;
+                int columnFooterRowCount = TemplateSheet.ColumnFooter.RowCount;
                 rowHeaderDataModel = new SubDefaultSheetDataModel(TemplateSheet.RowCount, rowHeaderColumnCount, TemplateSheet, Side.Side2);
                 rowHeaderDataModel.Changed += this.OnDataModelChanged;
                 columnHeaderDataModel = new SubDefaultSheetDataModel(columnHeaderRowCount, TemplateSheet.ColumnCount, TemplateSheet, Side.Side0);
@@ -340,8 +340,8 @@ namespace FarPoint.Win.Spread
                 columnHeaderAxisModel = new SubWorksheetAxisModel(columnHeaderRowCount, null, TemplateSheet, Side.Side0);
 
                 // span
-                rowHeaderSpanModel = new SubDefaultSheetSpanModel(Side.Side2, TemplateSheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet);
-                columnHeaderSpanModel = new SubDefaultSheetSpanModel(Side.Side0, TemplateSheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet);
+                rowHeaderSpanModel = new SubDefaultSheetSpanModel(Side.Side2, TemplateSheet.RowHeader as GrapeCity.Spreadsheet.Worksheet);
+                columnHeaderSpanModel = new SubDefaultSheetSpanModel(Side.Side0, TemplateSheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet);
 
                 rowHeaderStyleModel.Changed += this.OnStyleModelChanged;
                 columnHeaderStyleModel.Changed += this.OnStyleModelChanged;
@@ -422,7 +422,7 @@ namespace FarPoint.Win.Spread
                 if (this.columnFooterStyleModel != null)
                     this.columnFooterStyleModel.Changed -= this.OnStyleModelChanged;
                 columnFooterAxisModel = new SubWorksheetAxisModel(columnFooterRowCount, null, TemplateSheet, Side.Side1);
-                columnFooterSpanModel = new SubDefaultSheetSpanModel(Side.Side1, TemplateSheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet);
+                columnFooterSpanModel = new SubDefaultSheetSpanModel(Side.Side1, TemplateSheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet);
                 ColumnFooterDataModel2.Changed += this.OnDataModelChanged;
                 this.columnFooterStyleModel.Changed += this.OnStyleModelChanged;
 
@@ -474,11 +474,11 @@ namespace FarPoint.Win.Spread
                 RowHeaderAutoText2 = HeaderAutoText.Numbers;
                 this.ColumnHeaderAutoText2 = HeaderAutoText.Letters;
                 this.RowHeaderAutoTextIndex2 = -1;
-                ((AutoTextSettings)TemplateSheet.ColumnHeaderSheet).AutoTextIndex = -1;
-                ((GrapeCity.Spreadsheet.IColumnHeader)TemplateSheet.ColumnHeaderSheet).Visible = true;
-                ((GrapeCity.Spreadsheet.IRowHeader)TemplateSheet.RowHeaderSheet).Visible = true;
+                ((AutoTextSettings)TemplateSheet.ColumnHeader).AutoTextIndex = -1;
+                ((GrapeCity.Spreadsheet.IColumnHeader)TemplateSheet.ColumnHeader).Visible = true;
+                ((GrapeCity.Spreadsheet.IRowHeader)TemplateSheet.RowHeader).Visible = true;
                 this.AutoFilterState = AutoFilterMode.FilterGadget;
-                ((GrapeCity.Spreadsheet.IColumnFooter)TemplateSheet.ColumnFooterSheet).Visible = false;
+                ((GrapeCity.Spreadsheet.IColumnFooter)TemplateSheet.ColumnFooter).Visible = false;
 
                 dataColumnViews = null;
                 // This uses the sheet's own RowCount, read after the data model was rebuilt.
@@ -511,7 +511,7 @@ namespace FarPoint.Win.Spread
             if (createPrintInfo)
             {
                 printInfo = new PrintInfo();
-                RalraNo designerSpread = TemplateSheet.OwnerWorkbook?.Spread;
+                RalraNo designerSpread = TemplateSheet.WorkbookImpl?.Spread;
                 // The designer spread may be null. In that case the sheet uses the
                 // non-Excel-compatible print path.
                 printInfo.AttachSheet(TemplateSheet, designerSpread == null || !designerSpread.FeatureSet.ExcelCompatiblePrinting);

@@ -281,10 +281,10 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private void RenameWorksheetByName(string name)
         {
-            int count = ((GrapeCity.Spreadsheet.Workbook)worksheet.ParentWorkbook).Sheets.Count;
+            int count = ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Sheets.Count;
             for (int index = 0; index < count; index++)
             {
-                GrapeCity.Spreadsheet.Worksheet sheet = ((GrapeCity.Spreadsheet.Workbook)worksheet.ParentWorkbook).Sheets[index] as GrapeCity.Spreadsheet.Worksheet;
+                GrapeCity.Spreadsheet.Worksheet sheet = ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Sheets[index] as GrapeCity.Spreadsheet.Worksheet;
                 if (sheet != null && sheet.Name.Equals(name))
                 {
                     if (!isLoading)
@@ -527,7 +527,7 @@ namespace FarPoint.Win.Spread
             if (oldWorksheet != null)
             {
                 if (oldWorksheet != worksheet)
-                    oldWorksheet.ReleaseWorksheet();
+                    oldWorksheet.DeleteSheet();
             }
             // The edit mode is reapplied from the spread's legacy bits only for a worksheet-backed
             // sheet with a spread attached.
@@ -709,7 +709,7 @@ namespace FarPoint.Win.Spread
             // Without a spread, the workbook's legacy bits are used. With neither,
             // LegacyBehaviors.All applies.
             var legacyBehaviors = fpSheetView != null ? fpSheetView.LegacyBehaviors
-                : (this.worksheet != null && this.worksheet.ParentWorkbook != null ? this.worksheet.ParentWorkbook.LegacyBehaviors : LegacyBehaviors.All);
+                : (this.worksheet != null && this.worksheet.WorkbookImpl != null ? this.worksheet.WorkbookImpl.LegacyBehaviors : LegacyBehaviors.All);
 
             SetStylesLocked((legacyBehaviors & LegacyBehaviors.Style) == 0,
                 (legacyBehaviors & LegacyBehaviors.Protect) != 0,

@@ -647,11 +647,11 @@ namespace FarPoint.Win.Spread
                     }
                     if (value)
                     {
-                        this.worksheet.SetVisible(GrapeCity.Spreadsheet.SheetVisibility.Visible, true);
+                        this.worksheet.SetVisibility(GrapeCity.Spreadsheet.SheetVisibility.Visible, true);
                     }
                     else
                     {
-                        this.worksheet.SetVisible(GrapeCity.Spreadsheet.SheetVisibility.Hidden, true);
+                        this.worksheet.SetVisibility(GrapeCity.Spreadsheet.SheetVisibility.Hidden, true);
                     }
                 }
             }

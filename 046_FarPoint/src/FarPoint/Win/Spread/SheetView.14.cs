@@ -127,17 +127,17 @@ namespace FarPoint.Win.Spread
                 }
                 if (value != null)
                 {
-                    if (value.workbook == null || value.workbook == worksheet.WorkbookBase)
+                    if (value.workbook == null || value.workbook == worksheet.WorkbookImpl)
                     {
                         this.namedStyles = value;
-                        this.namedStyles.ReplaceWorkbook(worksheet.WorkbookBase);
+                        this.namedStyles.ReplaceWorkbook(worksheet.WorkbookImpl);
 
                     }
                     else
                     {
                         // The collection belongs to another workbook, so it is copied rather than
                         // shared.
-                        this.namedStyles = new NamedStyleCollection((GrapeCity.Spreadsheet.Win.SpreadWorkbook)worksheet.WorkbookBase);
+                        this.namedStyles = new NamedStyleCollection((GrapeCity.Spreadsheet.Win.SpreadWorkbook)worksheet.WorkbookImpl);
                         this.namedStyles.AddRange(value.ToArray());
                     }
                 }
@@ -896,9 +896,9 @@ namespace FarPoint.Win.Spread
                 // sheet.
                 fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 Reset();
-                worksheet.WorkbookBase.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                worksheet.WorkbookImpl.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 result = LoadWorkbookStream(fileStream);
-                worksheet.WorkbookBase.FormulaEngine.RestoreDefaultCulture();
+                worksheet.WorkbookImpl.FormulaEngine.RestoreDefaultCulture();
                 fileStream.Close();
             }
             catch

@@ -370,7 +370,7 @@ namespace FarPoint.Win.Spread
         int paneTopRow = System.Math.Max(viewportInfo.TopRow[0], 0);
         int paneLeftColumn = System.Math.Max(viewportInfo.LeftColumn[0], 0);
 
-        GrapeCity.Spreadsheet.LayoutManager layoutManager = worksheet.p_i;
+        GrapeCity.Spreadsheet.LayoutManager layoutManager = worksheet.Layout;
         bool isFrozen = ((GrapeCity.Spreadsheet.Worksheet)worksheet).View.FreezePanes;
         if (scaleViewPort == isFrozen)
         {

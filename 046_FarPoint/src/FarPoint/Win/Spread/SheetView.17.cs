@@ -529,7 +529,7 @@ namespace FarPoint.Win.Spread
             	// When an owner control exists, the Style flag of its legacy behaviors decides the
             	// path. Without one, the flattened-styles setting of the owning workbook decides.
             	// On the non-legacy path the backing style is returned directly.
-            	if (!((control != null) ? (control.LegacyBehaviors & LegacyBehaviors.Style) == 0 : ((this.worksheet != null && this.worksheet.OwnerWorkbook != null) ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.OwnerWorkbook).Styles.IsFlattenStyles : false)))
+            	if (!((control != null) ? (control.LegacyBehaviors & LegacyBehaviors.Style) == 0 : ((this.worksheet != null && this.worksheet.WorkbookImpl != null) ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.WorkbookImpl).Styles.IsFlattenStyles : false)))
 			    {
 			        return ColumnFooterSheetCornerStyle2;
 			    }

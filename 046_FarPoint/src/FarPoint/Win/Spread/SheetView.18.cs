@@ -989,8 +989,8 @@ namespace FarPoint.Win.Spread
                         }
 
                         EnsureActiveCell();
-                        this.worksheet.cachedViewportDataRangeInfo.MarkColumnRangeDirty(-1, -1);
-                        this.Worksheet.cachedViewportDataRangeInfo.MarkRowRangeDirty(-1, -1);
+                        this.worksheet.Layout.MarkColumnRangeDirty(-1, -1);
+                        this.Worksheet.Layout.MarkRowRangeDirty(-1, -1);
 
                         change = true;
                         if (sender is IGroupSupport)

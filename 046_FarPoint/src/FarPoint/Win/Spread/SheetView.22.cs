@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread
 					}
 					else
 					{
-						oldModel = new SubDefaultSheetDataModel(worksheet.RowCount, worksheet.RowHeaderSheet.ColumnCount, worksheet, Side.Side2);
+						oldModel = new SubDefaultSheetDataModel(worksheet.RowCount, worksheet.RowHeader.ColumnCount, worksheet, Side.Side2);
 						oldModel.CopyFrom(newModel);
 						rowHeaderDataModel = documentModels.RowHeaderDataModel2 = oldModel;
 					}
@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
 					}
 					else
 					{
-						oldModel = new SubDefaultSheetDataModel(worksheet.ColumnHeaderSheet.RowCount, worksheet.ColumnCount, worksheet, Side.Side0);
+						oldModel = new SubDefaultSheetDataModel(worksheet.ColumnHeader.RowCount, worksheet.ColumnCount, worksheet, Side.Side0);
 						oldModel.CopyFrom(newModel);
 						this.columnHeaderDataModel = this.documentModels.ColumnHeaderDataModel2 = oldModel;
 					}
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread
 					{
 						// The replacement model is sized to the worksheet's row header column
 						// count, on the Side2 side.
-						oldModel = new SubWorksheetAxisModel(worksheet.RowHeaderSheet.ColumnCount, null, worksheet, Side.Side2);
+						oldModel = new SubWorksheetAxisModel(worksheet.RowHeader.ColumnCount, null, worksheet, Side.Side2);
 						oldModel.CopyFrom(newModel);
 						this.rowHeaderAxisModel = documentModels.RowHeaderColumnAxisModel2 = oldModel;
 					}
@@ -851,7 +851,7 @@ namespace FarPoint.Win.Spread
 					{
 						// The replacement model is sized to the worksheet's column header row
 						// count, on the Side0 side.
-						oldModel = new SubWorksheetAxisModel(worksheet.ColumnHeaderSheet.RowCount, null, worksheet, Side.Side0);
+						oldModel = new SubWorksheetAxisModel(worksheet.ColumnHeader.RowCount, null, worksheet, Side.Side0);
 						oldModel.CopyFrom(newModel);
 						this.columnHeaderAxisModel = documentModels.ColumnHeaderRowAxisModel2 = oldModel;
 					}

@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
 			SpreadView rootView = (spread != null) ? spread.GetRootWorkbook() : (SpreadView)null;
 			bool rightToLeft = (spread != null) ? spread.RightToLeft == System.Windows.Forms.RightToLeft.Yes : false;
 			Appearance appearance = new Appearance();
-			appearance.SpreadWorkbook = worksheet.p_f;
+			appearance.SpreadWorkbook = worksheet.WorkbookImpl;
 			appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Horizontal;
 			bool scaled = false;
 			bool cellScaled = false;
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Spread
 					}
 				}
 				FarPoint.Win.Spread.Model.ISheetDataModel cellDataModel = this.DataModel;
-				bool useA1 = ((GrapeCity.Spreadsheet.WorkbookSet)worksheet.p_g).CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
+				bool useA1 = ((GrapeCity.Spreadsheet.WorkbookSet)worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
 				bool displayFormulas = ((GrapeCity.Spreadsheet.Worksheet)worksheet).View.DisplayFormulas;
 				bool filterButtonAdded = false;
 				foreach (int rowIndex in rows)

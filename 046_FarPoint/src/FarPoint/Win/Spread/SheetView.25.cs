@@ -708,7 +708,7 @@ namespace FarPoint.Win.Spread
                     value = ValueConverter.ToFarPointError(error);
                 }
 
-                extraRendererSettings = CfValueConverter.InitializeSettings(executedResult, this, r, c, ref extraRendererSettings);
+                extraRendererSettings = CfValueConverter.GetRendererSettings(executedResult, this, r, c, ref extraRendererSettings);
 
                 style.GetAppearance(appearance);
                 appearance.RightToLeft = rightToLeft;

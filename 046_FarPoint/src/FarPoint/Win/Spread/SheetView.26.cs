@@ -650,7 +650,7 @@ namespace FarPoint.Win.Spread
 
                             // Extra settings from conditional formatting are passed to enhanced
                             // renderers at 674.
-                            extraSettings = CfValueConverter.GetExtraSettings(cfResult, this, modelRow, modelColumn, ref extraSettings);
+                            extraSettings = CfValueConverter.GetRendererSettings(cfResult, this, modelRow, modelColumn, ref extraSettings);
 
                             cellTypRend = lastStyle.Renderer;
                             // When comments are ignored, word-wrap renderers are skipped, unless

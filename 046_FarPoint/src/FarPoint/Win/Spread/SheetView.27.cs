@@ -512,7 +512,7 @@ namespace FarPoint.Win.Spread
                         cellValue = ValueConverter.ToFarPointError(calcError);
                     }
 
-                    extraRendererSettings = CfValueConverter.m_a(cfResult, this, modelRow, column, ref extraRendererSettings);
+                    extraRendererSettings = CfValueConverter.GetRendererSettings(cfResult, this, modelRow, column, ref extraRendererSettings);
 
                     renderer = styleInfo.Renderer;
 
@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread
             // rule applies, so otherwise its wrapper is built on a null Graphics.
             primaryScreenWorkingArea = Screen.GetWorkingArea(new System.Drawing.Point(0, 0));
             bool legacyStyle = ralraNo != null && (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0;
-            SpreadWorkbookImpl workbook = worksheet.p_f;
+            SpreadWorkbookImpl workbook = worksheet.WorkbookImpl;
             GrapeCity.Spreadsheet.CfExecutedResult cfExecutedResult;
             if (styleModel is WorksheetStyleModel)
             {

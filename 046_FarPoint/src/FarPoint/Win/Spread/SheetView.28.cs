@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
         int rightInset = flag ? verticalLine.GetLeftInset() : verticalLine.GetRightInset();
         int topInset = horizontalLine.GetTopInset();
         int bottomInset = horizontalLine.GetBottomInset();
-        GrapeCity.Spreadsheet.Workbook workbook = this.worksheet.ParentWorkbook;
+        GrapeCity.Spreadsheet.Workbook workbook = this.worksheet.WorkbookImpl;
         CellPainter.ApplyFormat(ref result.Format, workbook, ref appearance, true);
         appearance.RightToLeft = flag;
         appearance.DisplayZero = this.DisplayZero;

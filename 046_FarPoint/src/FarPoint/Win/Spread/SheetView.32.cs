@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread {
             // behavior flag set. Without an owning spread, this happens when the workbook's styles
             // are flattened. It is false if there is no worksheet or workbook.
             var fromWorkbook = !(ralraNo != null ? (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0 :
-                (this.worksheet != null && this.worksheet.OwnerWorkbook != null ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.OwnerWorkbook).Styles.IsFlattenStyles : false));
+                (this.worksheet != null && this.worksheet.WorkbookImpl != null ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.WorkbookImpl).Styles.IsFlattenStyles : false));
             // A forced apply writes the corner style even when the workbook is not the style
             // source.
             bool flag = force || fromWorkbook;
@@ -276,7 +276,7 @@ namespace FarPoint.Win.Spread {
         {
             var ralraNo = this.GetFirstOwnerSpread();
             var fromWorkbook = !(ralraNo != null ? (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0 :
-                (this.worksheet != null && this.worksheet.OwnerWorkbook != null ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.OwnerWorkbook).Styles.IsFlattenStyles : false));
+                (this.worksheet != null && this.worksheet.WorkbookImpl != null ? ((GrapeCity.Spreadsheet.Workbook)this.worksheet.WorkbookImpl).Styles.IsFlattenStyles : false));
             bool flag = force || fromWorkbook;
             // Unlike the corner style, the footer corner style is left untouched, old instance
             // included, unless forced or workbook-sourced.
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread {
             {
                 // RalraNo is already known non-null here, so the workbook and All fallbacks in
                 // this expression are never taken.
-                LegacyBehaviors legacyBehaviors = this.RalraNo != null ? (this.RalraNo.LegacyBehaviors) : (this.worksheet != null && this.worksheet.OwnerWorkbook != null ? this.worksheet.OwnerWorkbook.LegacyBehaviors : LegacyBehaviors.All);
+                LegacyBehaviors legacyBehaviors = this.RalraNo != null ? (this.RalraNo.LegacyBehaviors) : (this.worksheet != null && this.worksheet.WorkbookImpl != null ? this.worksheet.WorkbookImpl.LegacyBehaviors : LegacyBehaviors.All);
                 // Styles are locked when the Style legacy flag is clear. The Protect flag is
                 // passed through as the second argument.
                 this.SetStylesLocked((legacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None, (legacyBehaviors & LegacyBehaviors.Protect) != LegacyBehaviors.None, false);

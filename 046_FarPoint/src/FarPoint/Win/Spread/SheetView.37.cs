@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
             this.isDeserializingSection = true;
             ((System.ComponentModel.ISupportInitialize)this).BeginInit();
             bool oldLoadingState = this.isLoadingDocument;
-            var spreadUiManager = ((global::CustomWorkbookSet)((GrapeCity.Spreadsheet.WorkbookBase)Worksheet.ParentWorkbook).WorkbookSet).WinUIManager;
+            var spreadUiManager = ((global::CustomWorkbookSet)((GrapeCity.Spreadsheet.WorkbookBase)Worksheet.WorkbookImpl).WorkbookSet).WinUIManager;
 
             try
             {

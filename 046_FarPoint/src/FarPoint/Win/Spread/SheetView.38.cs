@@ -803,15 +803,15 @@ namespace FarPoint.Win.Spread
 		{
 			if (this.worksheet != null)
 			{
-				global::GrapeCity.Spreadsheet.ReferenceStyle previousStyle = ((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.p_g).CalculationEngine.ReferenceStyle;
+				global::GrapeCity.Spreadsheet.ReferenceStyle previousStyle = ((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle;
 				try
 				{
-					((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.p_g).CalculationEngine.ReferenceStyle = global::GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
+					((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle = global::GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
 					this.ReloadFormulas();
 				}
 				finally
 				{
-					((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.p_g).CalculationEngine.ReferenceStyle = previousStyle;
+					((global::GrapeCity.Spreadsheet.WorkbookSet)this.worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle = previousStyle;
 				}
 			}
 		}

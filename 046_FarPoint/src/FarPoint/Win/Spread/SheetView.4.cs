@@ -1409,7 +1409,7 @@ namespace FarPoint.Win.Spread
                                 WorksheetDataModel worksheetModel = this.dataModel as WorksheetDataModel;
                                 if (worksheetModel != null)
                                 {
-                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.OwnerWorkbook).FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                                     // Values and formula text are produced under the invariant
                                     // culture while enumerating, so the copied text does not
                                     // follow the user's locale. This must stay paired with
@@ -1513,7 +1513,7 @@ namespace FarPoint.Win.Spread
                                     // when the data model is a WorksheetDataModel. Otherwise the
                                     // per-cell loop still does this work.
                                     valuesCopied = true;
-                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.OwnerWorkbook).FormulaEngine.RestoreDefaultCulture();
+                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine.RestoreDefaultCulture();
                                 }
                             }
                             if (copyOptions == ClipboardCopyOptions.All || copyOptions == ClipboardCopyOptions.Formatting)
@@ -1603,7 +1603,7 @@ namespace FarPoint.Win.Spread
                                     // The command's CustomData is stored under the MemoryStream
                                     // type name. ClearPasswordCells is handed to the command as
                                     // its FinalyClipboardCopy delegate.
-                                    dataObject.SetData(typeof(System.IO.MemoryStream).FullName, copyCommand.Execute((GrapeCity.Spreadsheet.Workbook)worksheet.OwnerWorkbook).CustomData);
+                                    dataObject.SetData(typeof(System.IO.MemoryStream).FullName, copyCommand.Execute((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).CustomData);
                                 }
                             }
                         }

@@ -3065,7 +3065,7 @@ namespace FarPoint.Win.Spread
                                     // inside the target disappears.
                                     ConditionalFormatting newCf = cf.CloneInternal(false);
                                     ((ICollection<ConditionalFormatting>)conditionalFormattingModel).Remove(cf);
-                                    List<CellRange> ranges = global::CellRangeConverter2.GetCrossedRanges(cf.RangesInternal,
+                                    List<CellRange> ranges = global::CellRangeConverter2.ExcludeBlockFromRanges(cf.RangesInternal,
                                         newCellRange.Row, newCellRange.Column, newCellRange.RowCount, newCellRange.ColumnCount, this.RowCount, this.ColumnCount);
                                     if (ranges != null && ranges.Count > 0)
                                     {
@@ -3139,7 +3139,7 @@ namespace FarPoint.Win.Spread
                                                     }
                                                     if (tmpRanges.Count != 0)
                                                     {
-                                                        GrapeCity.Spreadsheet.Reference[] array = global::CellRangeConverter2.ToReferences(tmpRanges);
+                                                        GrapeCity.Spreadsheet.Reference[] array = global::CellRangeConverter2.ToReferenceArray(tmpRanges);
                                                         int tmpRow, tmpColumn;
                                                         GrapeCity.Spreadsheet.ArrayHelper.FindTopLeft(array, out tmpRow, out tmpColumn);
                                                         newCf.parentFormatting = cf;
@@ -3172,7 +3172,7 @@ namespace FarPoint.Win.Spread
                                                         for (int j = 0; j < ruleCount; j++)
                                                         {
                                                             GrapeCity.Spreadsheet.CfRule cfRule = cfRules[j];
-                                                            int valueCount = GrapeCity.Spreadsheet.Win.ConditionalFormatting.SCConditionFormattingExtensions.GetValuesLength(cfRule);
+                                                            int valueCount = GrapeCity.Spreadsheet.Win.ConditionalFormatting.SCConditionFormattingExtensions.GetValuesCount(cfRule);
                                                             for (int v = 0; v < valueCount; v++)
                                                             {
                                                                 GrapeCity.Spreadsheet.CfValue cfValue = cfRule.GetValue(v);
@@ -3272,7 +3272,7 @@ namespace FarPoint.Win.Spread
                                         // built-in validation.
                                         if (validationInfo.ValidationType != -1)
                                         {
-                                            GrapeCity.Spreadsheet.Reference[] array = global::CellRangeConverter2.ToReferences(tmpRanges);
+                                            GrapeCity.Spreadsheet.Reference[] array = global::CellRangeConverter2.ToReferenceArray(tmpRanges);
                                             GrapeCity.Spreadsheet.BuiltInDataValidation dataValidationNew = (GrapeCity.Spreadsheet.BuiltInDataValidation)((GrapeCity.Spreadsheet.DataValidations)dataValidatorManager).Add(array, (GrapeCity.Spreadsheet.DataValidationType)(byte)validationInfo.ValidationType, validationInfo.AlertStyle, validationInfo.Operator, validationInfo.Formula1, validationInfo.Formula2);
                                             if (dataValidationNew != null)
                                             {

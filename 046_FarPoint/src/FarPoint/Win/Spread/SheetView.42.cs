@@ -597,14 +597,14 @@ namespace FarPoint.Win.Spread {
 				for (int i = 0; i < spreadViews.Count; i++) {
 					SpreadView sheetView = (SpreadView)spreadViews[i];
 					if (sheetView.Owner != null) {
-						DrawingContainer.AttachToSpread(sheetView.Owner,
+						DrawingContainer.AttachOwner(sheetView.Owner,
 								true,
 								true);
-						NotesContainer.AttachToSpread(sheetView.Owner,
+						NotesContainer.AttachOwner(sheetView.Owner,
 								true,
 								true);
 						if ((dataValidationNote != null)) {
-							dataValidationNote.AttachToSpread(sheetView.Owner,
+							dataValidationNote.AttachOwner(sheetView.Owner,
 									true,
 									true);
 						}

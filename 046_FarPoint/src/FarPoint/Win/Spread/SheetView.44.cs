@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread
                     StyleInfo footerStyle = footer.StyleManager.GetColumnStyle(modelColumn);
                     if (footerStyle != null)
                     {
-                        StyleFormat footerFormat = Worksheet.p_f.ConvertToStyleFormatFromStyleInfo(footerStyle);
+                        StyleFormat footerFormat = Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(footerStyle);
                         GrapeCity.Spreadsheet.Styles.Composite(ref format, ref footerFormat);
                     }
                 }
@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 // converted to a StyleFormat here.
                 StyleInfo info = new StyleInfo();
                 info = StyleModel.GetCompositeInfo(modelRow, modelColumn, row % StyleModel.AltRowCount, info);
-                format = worksheet.p_f.m_af(info);
+                format = worksheet.WorkbookImpl.m_af(info);
             }
 
             // Table header and total rows have their cell type swapped for the table-styled form.
@@ -314,7 +314,7 @@ namespace FarPoint.Win.Spread
 
             // Styles are flattened unless the owner has the legacy style behavior turned on.
             // Without an owner, the workbook's own setting decides.
-            bool flattenStyles = spread != null ? (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0 : (worksheet != null && worksheet.p_f != null ? ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles: false);
+            bool flattenStyles = spread != null ? (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0 : (worksheet != null && worksheet.WorkbookImpl != null ? ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles: false);
             int viewColumn = GetViewColumnFromModelColumn(column);
             FarPoint.Win.Spread.Model.IDataSourceSupport dataSupport = this.dataModel as FarPoint.Win.Spread.Model.IDataSourceSupport;
             Type dataType = typeof(string);

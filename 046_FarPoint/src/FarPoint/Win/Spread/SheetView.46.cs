@@ -156,7 +156,7 @@ namespace FarPoint.Win.Spread {
                 // The formula engine is switched to the invariant culture while validations and
                 // conditional formats are restored, so formula text is read in a
                 // culture-independent way; the default culture is restored straight after.
-                GrapeCity.CalcEngine.FormulaEngine formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)Worksheet.p_f).FormulaEngine;
+                GrapeCity.CalcEngine.FormulaEngine formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)Worksheet.WorkbookImpl).FormulaEngine;
                 formulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 this.LoadValidationsAfterImport();
                 SheetConditionalFormattingModel cfModel = this.conditionalFormattingModel as SheetConditionalFormattingModel;
@@ -177,12 +177,12 @@ namespace FarPoint.Win.Spread {
             Control control = this.spreadViews != null && this.spreadViews.Count > 0 ? ((SpreadView)this.spreadViews[0]).Owner : null;
 
             if(DrawingContainer != null)
-                DrawingContainer.nrbj(control, true, true);
+                DrawingContainer.AttachOwner(control, true, true);
             if(NotesContainer != null)
-                NotesContainer.nrbj(control, true, true);
+                NotesContainer.AttachOwner(control, true, true);
 
             if (this.dataValidationNote != null)
-                this.dataValidationNote.nrbj(control, true, true);
+                this.dataValidationNote.AttachOwner(control, true, true);
             if (this.ControlContainer != null)
                 this.ControlContainer.Owner = (RalraNo) control;
             
@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread {
                 this.deserializedHandler(this, EventArgs.Empty);
 
             if (this.printInfo != null)
-                this.printInfo.m_d(this.worksheet, true);
+                this.printInfo.ApplyToPageSetup(this.worksheet, true);
         }
         /// <summary>
         /// Completes initialisation of a data source that is not yet initialised; for a
@@ -315,8 +315,8 @@ namespace FarPoint.Win.Spread {
                     lastRowIndex = this.RowCount - 1;
                 // int.MinValue marks "no style", so rows whose chosen style is absent are left
                 // untouched.
-                int inIndex = (inStyle != null) ? inStyle.m_l() : -2147483648;
-                int outIndex = (outStyle != null) ? outStyle.m_l() : -2147483648;
+                int inIndex = (inStyle != null) ? inStyle.GetUniqueIndex() : -2147483648;
+                int outIndex = (outStyle != null) ? outStyle.GetUniqueIndex() : -2147483648;
                 WorksheetStyleModel model = this.styleModel as WorksheetStyleModel;
 
                 GrapeCity.Spreadsheet.IndexBitmap resultStorage = filter.SpreadCommonAutoFilter.GetResultStorage();
@@ -442,7 +442,7 @@ namespace FarPoint.Win.Spread {
                 RalraNo spread = GetFirstOwnerSpread();
                 bool isFlattenStyles = spread != null ?
                     (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0
-                    : worksheet != null && worksheet.p_f != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+                    : worksheet != null && worksheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
 
                 if (!isFlattenStyles)
                 {
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread {
                 RalraNo spread = GetFirstOwnerSpread();
                 bool isFlattenStyles = spread != null ? 
                     (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0
-                    : worksheet != null && worksheet.p_f != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+                    : worksheet != null && worksheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
 
                 if (!isFlattenStyles)
                 {
@@ -501,7 +501,7 @@ namespace FarPoint.Win.Spread {
                 RalraNo spread = GetFirstOwnerSpread();
                 bool isFlattenStyles = spread != null ?
                     (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0
-                    : worksheet != null && worksheet.p_f != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+                    : worksheet != null && worksheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
 
                 string name = string.Empty;
                 NamedStyle style = null;
@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread {
                 RalraNo spread = GetFirstOwnerSpread();
                 bool isFlattenStyles = spread != null ?
                     (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0
-                    : worksheet != null && worksheet.p_f != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+                    : worksheet != null && worksheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
                 
                 string defaultStyleName = this.ColumnFooter.DefaultStyleName;
                 NamedStyle style = null;
@@ -617,7 +617,7 @@ namespace FarPoint.Win.Spread {
                 RalraNo spread = GetFirstOwnerSpread();
                 bool isFlattenStyles = spread != null ?
                     (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0
-                    : worksheet != null && worksheet.p_f != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+                    : worksheet != null && worksheet.WorkbookImpl != null && ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
 
                 string name = string.Empty;
                 NamedStyle style = null;
@@ -811,7 +811,7 @@ namespace FarPoint.Win.Spread {
             // group indexes before each lookup.
             bool isTargetted = (model != null) && model.IsTargetted();
             WorksheetStyleModel model2 = isTargetted ? (model.Target as WorksheetStyleModel) : (this.styleModel as WorksheetStyleModel);
-            bool isFlattenStyles = ((GrapeCity.Spreadsheet.Workbook)worksheet.p_f).Styles.IsFlattenStyles;
+            bool isFlattenStyles = ((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl).Styles.IsFlattenStyles;
 
             FarPoint.Win.Spread.CellType.ICellType cellType = null;
             for (int row = startRow; row <= endRow; row++)

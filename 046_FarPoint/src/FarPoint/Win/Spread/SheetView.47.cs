@@ -421,7 +421,7 @@ namespace FarPoint.Win.Spread
 
             if (dataChanged)
             {
-                GrapeCity.Spreadsheet.IndexBitmap filteredOutStorage = this.Worksheet.Sheet.AutoFilterHiddenStorage;
+                GrapeCity.Spreadsheet.IndexBitmap filteredOutStorage = this.Worksheet.Layout.AutoFilterHiddenStorage;
 
                 if (this.Rows != null)
                 {
@@ -983,9 +983,9 @@ namespace FarPoint.Win.Spread
 
                 if (!sendAutoFilterChangedEvent)
                 {
-                    Worksheet.Sheet.AutoFilterHiddenStorage.Clear();
+                    Worksheet.Layout.AutoFilterHiddenStorage.Clear();
                     // Every row is reported visible again once the hidden storage is cleared.
-                    Worksheet.Sheet.NotifyRowVisibilityChangedInternal(0, RowCount - 1, true);
+                    Worksheet.Layout.NotifyRowVisibilityChangedInternal(0, RowCount - 1, true);
                 }
                 foreach (FarPoint.Win.Spread.SpreadView pl in spreadViews)
                 {

@@ -320,7 +320,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal int GetMaximumVisibleRowIndex()
         {
-            this.LastSelectedRow = this.Worksheet.Visibility.GetMaximumVisibleRow(this.RowCount);
+            this.LastSelectedRow = this.Worksheet.Layout.GetMaximumVisibleRow(this.RowCount);
             return this.LastSelectedRow;
         }
 
@@ -330,7 +330,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal int GetMinimumVisibleRowIndex()
         {
-            this.LastSelectedColumn = this.Worksheet.Visibility.GetMinimumVisibleRow(this.RowCount);
+            this.LastSelectedColumn = this.Worksheet.Layout.GetMinimumVisibleRow(this.RowCount);
             if (this.LastSelectedColumn > (this.RowCount - 1))
             {
                 return -1;
@@ -343,7 +343,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal int GetMaximumVisibleColumnIndex()
         {
-            this.ViewportTopRow = this.Worksheet.Visibility.GetMaximumVisibleColumn(this.ColumnCount);
+            this.ViewportTopRow = this.Worksheet.Layout.GetMaximumVisibleColumn(this.ColumnCount);
             return this.ViewportTopRow;
         }
 
@@ -353,7 +353,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal int GetMinimumVisibleColumnIndex()
         {
-            this.ViewportLeftColumn = this.Worksheet.Visibility.GetMinimumVisibleColumn(this.ColumnCount);
+            this.ViewportLeftColumn = this.Worksheet.Layout.GetMinimumVisibleColumn(this.ColumnCount);
             if (this.ViewportLeftColumn > (this.ColumnCount - 1))
             {
                 return -1;

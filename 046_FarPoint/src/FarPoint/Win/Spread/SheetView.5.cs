@@ -57,7 +57,7 @@ namespace FarPoint.Win.Spread
 			{
 				array[i] = formattings[i].CloneInternal(false);
 				runtimeIds[i] = formattings[i].runtimeId;
-				List<CellRange> list = CellRangeConverter2.m_s(formattings[i].RangesInternal, row, column, rowCount, columnCount, RowCount, ColumnCount);
+				List<CellRange> list = CellRangeConverter2.ExcludeBlockFromRanges(formattings[i].RangesInternal, row, column, rowCount, columnCount, RowCount, ColumnCount);
 				// A null or empty list leaves the slot null, so the formatting is removed below
 				// and not re-added.
 				if (list != null && list.Count != 0)
@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
 			}
 			// The caller gets the clones taken before the ranges were changed, so it keeps the
 			// full original ranges. The model holds the originals, now trimmed to the ranges that
-			// CellRangeConverter2.m_s returned.
+			// CellRangeConverter2.ExcludeBlockFromRanges returned.
 			formattings = array;
 		}
 
@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread
 							// the array stays null.
 							continue;
 						}
-						rangeRefs = CellRangeConverter2.m_z(list2);
+						rangeRefs = CellRangeConverter2.ToReferenceArray(list2);
 						ArrayHelper.FindTopLeft(rangeRefs, out topRow, out leftColumn);
 					}
 					else
@@ -165,7 +165,7 @@ namespace FarPoint.Win.Spread
 				// The snapshot is taken first, so clearing the source here does not lose the rules
 				// being cut.
 				ValidationsInternal.ClearRange(firstRow, firstColumn, rowCount, columnCount, true);
-				CellRange cellRange3 = CellRangeConverter2.m_ab(new CellRange(firstRow, firstColumn, rowCount, columnCount));
+				CellRange cellRange3 = CellRangeConverter2.ExpandRangeForBorder(new CellRange(firstRow, firstColumn, rowCount, columnCount));
 				InvalidateRange(cellRange3.Row, cellRange3.Column, cellRange3.RowCount, cellRange3.ColumnCount, 0, 0);
 			}
 		}

@@ -700,7 +700,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (this.worksheet != null)
                 {
-                    this.worksheet.m_n(true);
+                    this.worksheet.DeleteSheet(true);
                 }
                 GC.SuppressFinalize(this);
             }

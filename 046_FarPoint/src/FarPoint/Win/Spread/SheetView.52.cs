@@ -272,8 +272,8 @@ namespace FarPoint.Win.Spread
 		[System.ComponentModel.Browsable(false), System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]
 		public void CopyScTableStyleTo(SheetView targetSheetView)
 		{
-			SpreadWorkbook sourceWorkbook = this.Worksheet.SpreadWorkbook;
-			SpreadWorkbook cloneWorkbook = targetSheetView.Worksheet.SpreadWorkbook;
+			SpreadWorkbook sourceWorkbook = this.Worksheet.WorkbookImpl;
+			SpreadWorkbook cloneWorkbook = targetSheetView.Worksheet.WorkbookImpl;
 			sourceWorkbook.CopyTableStylesTo(cloneWorkbook, null);
 		}
 
@@ -476,7 +476,7 @@ namespace FarPoint.Win.Spread
 		[System.ComponentModel.Browsable(false), System.ComponentModel.EditorBrowsableAttribute(EditorBrowsableState.Never)] 
 		public SS.StyleFormat GetCompositedStyleProperties(int viewRowIndex, int viewColumnIndex, out ICellType cellType, out IFormatter formatter, out IRenderer renderer, out IBorder border, out CellPadding cellPadding, out SS.Workbook workbook)
 		{
-            workbook = worksheet.SpreadWorkbook;
+            workbook = worksheet.WorkbookImpl;
 			SS.StyleFormat styleFormat = GetStyleFormat(viewRowIndex, viewColumnIndex);
             NumberFormatExtendData nf = StyleUtils.GetNumberFormatExtendData(ref styleFormat) as NumberFormatExtendData;
             StyleExtendData extend = StyleUtils.GetExtendData(ref styleFormat) as StyleExtendData;
@@ -622,7 +622,7 @@ namespace FarPoint.Win.Spread
 
 					// Reset the default column width only when the user has not customised it;
 					// legacy styles use a width of 60.
-					if (!worksheet.Axes.ColumnAxis.HasCustomSize(-1))
+					if (!worksheet.Layout.ColumnAxis.HasCustomSize(-1))
 						columnModel.SetSizeInternal(-1, SpreadStyles.DefaultNormalColumnWidth, false, false, true);
 				}
 				else
@@ -630,13 +630,13 @@ namespace FarPoint.Win.Spread
 					if (columnModel.Parent == null)
 						columnModel.Parent = new ColumnAxisModel2();
 
-					if (!worksheet.Axes.ColumnAxis.HasCustomSize(-1))
+					if (!worksheet.Layout.ColumnAxis.HasCustomSize(-1))
 						columnModel.SetSizeInternal(-1, 60, false, false, true);
 				}
 			}
 			// Auto row height runs only when legacy row sizing is off and the default row height
 			// is not custom.
-			if ((legacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0 && !worksheet.Axes.RowAxis.HasCustomSize(-1))
+			if ((legacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0 && !worksheet.Layout.RowAxis.HasCustomSize(-1))
 			{
 				UpdateAutoRowHeight();
 			}
@@ -660,7 +660,7 @@ namespace FarPoint.Win.Spread
 			var spread = GetRootSheet().RalraNo;
 			// Falls back to the workbook's control when the root sheet has none; with neither,
 			// nothing is updated.
-			if (spread == null) spread = worksheet.SpreadWorkbook.RalraNo;
+			if (spread == null) spread = worksheet.WorkbookImpl.RalraNo;
 			if (spread == null) return;
 			bool defaultStyles = (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
 			worksheet.SetAutoRowHeight(-1, CalculateAutoRowHeight(spread, defaultStyles));
@@ -671,7 +671,7 @@ namespace FarPoint.Win.Spread
 			int rowHeight = 0;
 			SS.StyleFormat nf;
             SS.Font font;
-			SS.Workbook workbook = worksheet.SpreadWorkbook;
+			SS.Workbook workbook = worksheet.WorkbookImpl;
 
 			Graphics g;
 			Bitmap offscreenBmp = null;
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
 					renderer = new GeneralCellType();
 
 				Appearance appearance = new Appearance();
-				CellPainter.GetAppearance(ref nf, worksheet.SpreadWorkbook, ref appearance, true);
+				CellPainter.GetAppearance(ref nf, worksheet.WorkbookImpl, ref appearance, true);
 				if (appearance.Font == null)
 					appearance.Font = ralraNo.Font;
 
@@ -720,7 +720,7 @@ namespace FarPoint.Win.Spread
 			bool rtl = ralraNo.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
 			GridLine gridLineBetweenRows = this.HorizontalGridLine;
 			GridLine gridLineBetweenColumns = this.VerticalGridLine;
-			IBorder cellBorder = CellPainter.GetBorder(ref nf, worksheet.SpreadWorkbook, false);
+			IBorder cellBorder = CellPainter.GetBorder(ref nf, worksheet.WorkbookImpl, false);
 
             rootView.ReadBorderMetrics(this, rtl, cellBorder, gridLineBetweenColumns, gridLineBetweenRows,
                 out var borderAbove, out var borderStart, out var borderEnd, out var borderBelow

@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread
                 int modelColumn;
                 int viewRow;
                 int viewColumn;
-                GrapeCity.Spreadsheet.IWorkbookSet workbookSet = worksheet.p_g;
+                GrapeCity.Spreadsheet.IWorkbookSet workbookSet = worksheet.OwnerWorkbookSet;
                 // Recalculation is batched for the whole clear. The finally block always ends the
                 // batch, including on the early returns below.
                 workbookSet.InitializeBatching();

@@ -126,10 +126,10 @@ namespace FarPoint.Win.Spread
 
               if (actionResult.Success)
               {
-                actionResult = Worksheet.ColumnHeaderSheet.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
+                actionResult = Worksheet.ColumnHeader.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
                   (GrapeCity.Spreadsheet.IWorksheet) null);
                 if (actionResult.Success)
-                  actionResult = Worksheet.ColumnFooterSheet.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
+                  actionResult = Worksheet.ColumnFooter.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
                     (GrapeCity.Spreadsheet.IWorksheet) null);
               }
 
@@ -304,11 +304,11 @@ namespace FarPoint.Win.Spread
               GrapeCity.Spreadsheet.ActionResult<object> actionResult = ((GrapeCity.Spreadsheet.Worksheet) Worksheet).Move(-1, modelColumn, -1, modelTargetColumn, -1, 1, manipulationOptions, (GrapeCity.Spreadsheet.Worksheet) null);
               if (actionResult.Success)
               {
-                actionResult = Worksheet.ColumnHeaderSheet.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
+                actionResult = Worksheet.ColumnHeader.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
                   manipulationOptions,
                   (GrapeCity.Spreadsheet.IWorksheet) null);
                 if (actionResult.Success)
-                  actionResult = Worksheet.ColumnFooterSheet.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
+                  actionResult = Worksheet.ColumnFooter.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
                     manipulationOptions,
                     (GrapeCity.Spreadsheet.IWorksheet) null);
               }
@@ -811,7 +811,7 @@ namespace FarPoint.Win.Spread
               // For rows, only the row header sheet follows the engine move. There is no footer
               // sheet on this axis.
               if (actionResult.Success)
-                actionResult = Worksheet.RowHeaderSheet.Move(fromRow, -1, toRow, -1, rowCount, -1, manipulationOptions,
+                actionResult = Worksheet.RowHeader.Move(fromRow, -1, toRow, -1, rowCount, -1, manipulationOptions,
                   (GrapeCity.Spreadsheet.IWorksheet)null);
 
               if (!actionResult.Success)
@@ -934,7 +934,7 @@ namespace FarPoint.Win.Spread
               GrapeCity.Spreadsheet.ActionResult<object> actionResult = ((GrapeCity.Spreadsheet.Worksheet) Worksheet).Move(modelRow, -1, modelTargetRow, -1, 1, -1, manipulationOptions, (GrapeCity.Spreadsheet.Worksheet) null);
 
               if (actionResult.Success)
-                actionResult = Worksheet.RowHeaderSheet.Move(modelRow, -1, modelTargetRow, -1, 1, -1, manipulationOptions,
+                actionResult = Worksheet.RowHeader.Move(modelRow, -1, modelTargetRow, -1, 1, -1, manipulationOptions,
                   (GrapeCity.Spreadsheet.IWorksheet)null);
 
               if (!actionResult.Success)

@@ -169,10 +169,10 @@ namespace FarPoint.Win.Spread
                         // The header and footer sheets are swapped only after the body swap
                         // succeeds. The first failure stops the chain and keeps its result for
                         // AssertSuccess.
-                        success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeaderWorksheet.Swap(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount, options));
+                        success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Swap(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount, options));
                         if (success)
                         {
-                            success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooterWorksheet.Swap(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount, options));
+                            success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Swap(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount, options));
                         }
                     }
 
@@ -350,10 +350,10 @@ namespace FarPoint.Win.Spread
 
                             if (success)
                             {
-                                success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeaderWorksheet.Swap(-1, vi, -1, mi, -1, 1, options));
+                                success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Swap(-1, vi, -1, mi, -1, 1, options));
                                 if (success)
                                 {
-                                    success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooterWorksheet.Swap(-1, vi, -1, mi, -1, 1, options));
+                                    success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Swap(-1, vi, -1, mi, -1, 1, options));
                                 }
                             }
 
@@ -934,7 +934,7 @@ namespace FarPoint.Win.Spread
                         {
                             // Only the row header sheet is swapped for rows; there is no footer
                             // counterpart here.
-                            success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeaderWorksheet.Swap(toRow, -1, fromRow, -1, rowCount, -1, options));
+                            success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Swap(toRow, -1, fromRow, -1, rowCount, -1, options));
                         }
 
                         if (!success)
@@ -1052,7 +1052,7 @@ namespace FarPoint.Win.Spread
 
                             if (success)
                             {
-                                success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeaderWorksheet.Swap(vi, -1, mi, -1, 1, -1, options));
+                                success = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Swap(vi, -1, mi, -1, 1, -1, options));
                             }
 
                             if (!success)

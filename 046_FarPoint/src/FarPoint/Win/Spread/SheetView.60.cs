@@ -908,11 +908,11 @@ namespace FarPoint.Win.Spread
                     // which share these columns.
                     if (isWholeRowOrColumn)
                     {
-                        if ((worksheet.ColumnHeaderWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
+                        if ((worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }
-                        if ((worksheet.ColumnFooterWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
+                        if ((worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }
@@ -937,11 +937,11 @@ namespace FarPoint.Win.Spread
 
                     if (isWholeRowOrColumn)
                     {
-                        if ((worksheet.ColumnHeaderWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
+                        if ((worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }
-                        if ((worksheet.ColumnFooterWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
+                        if ((worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }
@@ -968,7 +968,7 @@ namespace FarPoint.Win.Spread
                     // Whole-row fills also check the row header sheet.
                     if (isWholeRowOrColumn)
                     {
-                        if ((worksheet.RowHeaderWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row - rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
+                        if ((worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row - rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }
@@ -992,7 +992,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (isWholeRowOrColumn)
                     {
-                        if ((worksheet.RowHeaderWorksheet as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row + rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
+                        if ((worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row + rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                         {
                             ActionExceptions.Throw(errorMessage, errorType);
                         }

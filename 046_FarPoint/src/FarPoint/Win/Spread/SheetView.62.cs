@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
                     {
                         int lastRow = row + count - 1;
                         int defaultSize = axisModel.GetSize(-1);
-                        bool hasHiddenRows = worksheet.p_i.HasHiddenRows();
+                        bool hasHiddenRows = worksheet.Layout.HasHiddenRows();
                         // The total starts as if every row had the default height, then is
                         // corrected. For example, with 5 rows at a default of 20 the total starts
                         // at 100. Two hidden rows inside the range subtract 40, and one visible
@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread
                         {
                             // NextRowHiddenRange rewrites hiddenStart, so each pass jumps to the
                             // next hidden run after the previous run's end.
-                            for (int hiddenStart = row; worksheet.p_i.NextRowHiddenRange(hiddenStart, out hiddenStart, out int hiddenEnd); hiddenStart = hiddenEnd + 1)
+                            for (int hiddenStart = row; worksheet.Layout.NextRowHiddenRange(hiddenStart, out hiddenStart, out int hiddenEnd); hiddenStart = hiddenEnd + 1)
                             {
                                 if (hiddenStart > lastRow)
                                 {

@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (isWorksheetModel && saveVersion >= 6)
                     {
-                        this.ColumnFooterSpanModel2 = new DefaultSheetSpanModel(this.owner.worksheet.p_c as GrapeCity.Spreadsheet.Worksheet);
+                        this.ColumnFooterSpanModel2 = new DefaultSheetSpanModel(this.owner.worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet);
                     }
                     else
                     {
@@ -391,7 +391,7 @@ namespace FarPoint.Win.Spread
                 }
                 else if (worksheetModel != null && saveVersion >= 6)
                 {
-                    this.ColumnFooterDataModel3 = new SubDefaultSheetDataModel(worksheet.p_c.RowCount, worksheet.ColumnCount, (GrapeCity.Spreadsheet.Worksheet)worksheet, Side.Side1);
+                    this.ColumnFooterDataModel3 = new SubDefaultSheetDataModel(worksheet.ColumnFooter.RowCount, worksheet.ColumnCount, (GrapeCity.Spreadsheet.Worksheet)worksheet, Side.Side1);
                 }
                 else
                 {

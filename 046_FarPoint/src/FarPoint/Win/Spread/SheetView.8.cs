@@ -78,12 +78,12 @@ namespace FarPoint.Win.Spread
 			if (dataModel!=null) DataModel=dataModel;
 		    if(w!=null)
 		    {
-		        w.p_h = wdm;
+		        w.DataModel = wdm;
 		    }
 
-		    if(parent!=null && parent.worksheet!=null && parent.worksheet.p_f!=null )
+		    if(parent!=null && parent.worksheet!=null && parent.worksheet.WorkbookImpl!=null )
 		    {
-		       parent.worksheet.p_f.CopyNamedStyles((GrapeCity.Spreadsheet.Workbook)w.p_f);
+		       parent.worksheet.WorkbookImpl.CopyNamedStyles((GrapeCity.Spreadsheet.Workbook)w.WorkbookImpl);
 		    }
 		}
 
@@ -96,18 +96,18 @@ namespace FarPoint.Win.Spread
                 else
                 if (replaceInPlace)
                 {
-                    SpreadWorkbookImpl w=worksheet.p_f;
+                    SpreadWorkbookImpl w=worksheet.WorkbookImpl;
                     // Captured before m_n, because the index has to be read while the old sheet is
                     // still in its workbook so the new sheet can be moved into the same slot.
                     int idx=worksheet.WorksheetIndex;
-                    worksheet.m_n(false);
+                    worksheet.DeleteSheet(false);
                     sheet = WorksheetFactory.m_d(w, sheetName);
                     sheet.Move(idx, true);
                 }
                 else
                 {
                     sheet = WorksheetFactory.m_c(sheetName);
-                    worksheet.m_n(false);
+                    worksheet.DeleteSheet(false);
                 }
             }
             else
@@ -115,9 +115,9 @@ namespace FarPoint.Win.Spread
                 // Passing the current worksheet again does not release it, so rebinding to the
                 // same sheet keeps it alive.
                 if (sheet != worksheet && worksheet!=null)
-                    worksheet.m_n(false);
+                    worksheet.DeleteSheet(false);
             }
-            sheet.p_j = this;
+            sheet.SheetView = this;
             worksheet = sheet;
             // While loading, print settings are left alone so loaded print state is not cleared
             // before the sheet is fully restored.
@@ -167,12 +167,12 @@ namespace FarPoint.Win.Spread
                     worksheetStyleModel.ChangeWorksheet(sheet);
 
                     if (worksheetStyleModel.NamedStyles != null)
-                        worksheetStyleModel.NamedStyles.AttachWorkbook(sheet.p_f);
+                        worksheetStyleModel.NamedStyles.AttachWorkbook(sheet.WorkbookImpl);
                 }
 
                 // Unlike the remap branch, namedStyles is used here without a null check, so
                 // keepStyleIds requires named styles to be set.
-                namedStyles.AttachWorkbook(sheet.p_f);
+                namedStyles.AttachWorkbook(sheet.WorkbookImpl);
                 
             }
             else
@@ -186,12 +186,12 @@ namespace FarPoint.Win.Spread
                 }
 
                 if (namedStyles != null)
-                    namedStyles.RemapStyleIds(sheet.p_f, styleIdMap);
+                    namedStyles.RemapStyleIds(sheet.WorkbookImpl, styleIdMap);
             }
 
             if (rowAxisModel is Model.WorksheetAxisModel) (rowAxisModel as Model.WorksheetAxisModel).ChangeWorksheet(sheet,false);
             if (columnAxisModel is Model.WorksheetAxisModel) (columnAxisModel as Model.WorksheetAxisModel).ChangeWorksheet(sheet,false);
-            sheet._g = this;
+            sheet.SheetView = this;
             worksheet = sheet;
             if(!isLoading)
             {
@@ -201,7 +201,7 @@ namespace FarPoint.Win.Spread
 
             // Cleared only after the new sheet is in place, so the old worksheet no longer points
             // back at this view.
-            originalWorksheet.p_j = null;
+            originalWorksheet.SheetView = null;
 
             var defaultRowFilter = rowFilter as DefaultRowFilter;
             if (defaultRowFilter != null)
@@ -228,14 +228,14 @@ namespace FarPoint.Win.Spread
 			if (rowHeaderAxisModel is Model.SubWorksheetAxisModel) (rowHeaderAxisModel as Model.SubWorksheetAxisModel).ChangeWorksheet(sheet,false);		
 		
 		    if(spanModel is Model.DefaultSheetSpanModel ) (spanModel as Model.DefaultSheetSpanModel).Attach(sheet);
-            if (this.columnHeaderSpanModel is Model.DefaultSheetSpanModel ) (this.columnHeaderSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.p_b as GrapeCity.Spreadsheet.Worksheet);
-            if (columnFooterSpanModel is Model.DefaultSheetSpanModel ) (columnFooterSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.p_c as GrapeCity.Spreadsheet.Worksheet);
-            if (rowHeaderSpanModel is Model.DefaultSheetSpanModel ) (rowHeaderSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.p_d as GrapeCity.Spreadsheet.Worksheet);
+            if (this.columnHeaderSpanModel is Model.DefaultSheetSpanModel ) (this.columnHeaderSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet);
+            if (columnFooterSpanModel is Model.DefaultSheetSpanModel ) (columnFooterSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet);
+            if (rowHeaderSpanModel is Model.DefaultSheetSpanModel ) (rowHeaderSpanModel as Model.DefaultSheetSpanModel).Attach(sheet.RowHeader as GrapeCity.Spreadsheet.Worksheet);
 		
 		    // The flag is raised around the count update so the corner change is not fed back into
 		    // the header model; with no column header sheet the corner falls back to one row.
-		    if (columnHeaderDataModel is Model.SubDefaultSheetDataModel) {isColumnHeaderRowUpdating=true;SheetCorner.RowCount=sheet.p_b!=null?sheet.p_b.RowCount:1; isColumnHeaderRowUpdating=false;}
-            if (rowHeaderDataModel is Model.SubDefaultSheetDataModel) {isRowHeaderColumnUpdating=true;SheetCorner.ColumnCount= sheet.p_d!=null ? sheet.p_d.ColumnCount : 1 ;isRowHeaderColumnUpdating=false;}
+		    if (columnHeaderDataModel is Model.SubDefaultSheetDataModel) {isColumnHeaderRowUpdating=true;SheetCorner.RowCount=sheet.ColumnHeader!=null?sheet.ColumnHeader.RowCount:1; isColumnHeaderRowUpdating=false;}
+            if (rowHeaderDataModel is Model.SubDefaultSheetDataModel) {isRowHeaderColumnUpdating=true;SheetCorner.ColumnCount= sheet.RowHeader!=null ? sheet.RowHeader.ColumnCount : 1 ;isRowHeaderColumnUpdating=false;}
 
             if (conditionalFormattingModel is SheetConditionalFormattingModel)
             {
@@ -245,10 +245,10 @@ namespace FarPoint.Win.Spread
                 // put back.
                 if (cd != null && cd.ModelSheetView != this)
                 {
-                    var originalRefStyle = ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.p_g).CalculationEngine.ReferenceStyle;
-                    ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.p_g).CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
+                    var originalRefStyle = ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle;
+                    ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
                     cd.AttachView(this, true, false);
-                    ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.p_g).CalculationEngine.ReferenceStyle = originalRefStyle;
+                    ((GrapeCity.Spreadsheet.WorkbookSet)Worksheet.OwnerWorkbookSet).CalculationEngine.ReferenceStyle = originalRefStyle;
                 }
 
                 // Runs even when the model already belonged to this view, so rules are always
@@ -295,8 +295,8 @@ namespace FarPoint.Win.Spread
 		internal void ReleaseWorksheet() {
 			var dm=ColumnFooterDataModel2 as Model.AggregationDataModel;
 		    dm?.ReleaseFooterSheet();
-		    if (worksheet!=null && worksheet.p_f!=null && worksheet.p_g!=null)
-                    worksheet.m_n(true);
+		    if (worksheet!=null && worksheet.WorkbookImpl!=null && worksheet.OwnerWorkbookSet!=null)
+                    worksheet.DeleteSheet(true);
                 this.PrintInfo?.ClearSheet();
 		    worksheet = null;
 		}
@@ -311,8 +311,8 @@ namespace FarPoint.Win.Spread
 			SpreadWinUIManager sp = null;
 			if (wb==null) wb = LegacyWorkbookFactory.CreateWorkbook(null,LegacyBehaviors.All);
 			var sheet2 = wb.AddSheet(this.SheetName,ordinalPositionInWorkbook ,((GrapeCity.Spreadsheet.ISheet)worksheet).Type,false);
-			sp =sheet2.p_f!=null? (sheet2.p_f.WorkbookSet as CustomWorkbookSet).WinUIManager : null;
-			sheet2.m_c();
+			sp =sheet2.WorkbookImpl!=null? (sheet2.WorkbookImpl.WorkbookSet as CustomWorkbookSet).WinUIManager : null;
+			sheet2.SuspendUpdates();
 			// UI processing is suspended during the copy and rebinding so intermediate states are
 			// not drawn; it is resumed only on the normal path.
 			if (sp !=null) sp.SuspendProcessUIManager();
@@ -321,14 +321,14 @@ namespace FarPoint.Win.Spread
 			// The style id map produced by the copy must reach ChangeWorksheet2 so style
 			// references match the target workbook.
 			ChangeWorksheet2(sheet2, styleIdMap, false);
-			sheet1.m_m();
+			sheet1.ReleaseResources();
             AttachTables(false);
-		    sheet2.m_d();
+		    sheet2.ResumeUpdates();
 			if (sp!=null) sp.ResumeProcessUIManager();
             // Row heights are recomputed only when the legacy AutoRowHeight behaviour is off and
             // the default row size has not been customised.
             if (this.RalraNo != null && (this.RalraNo.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0 
-              && !worksheet.p_i.RowAxis.HasCustomSize(-1))
+              && !worksheet.Layout.RowAxis.HasCustomSize(-1))
             {
                 UpdateAutoRowHeight();
              }

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         void IDeserializationCallback.OnDeserialization(object sender)
         {
-            namedStyles?.ReplaceWorkbook(worksheet.OwnerWorkbook);
+            namedStyles?.ReplaceWorkbook(worksheet.WorkbookImpl);
 
             // Stays true only while the data model is, or wraps, a WorksheetDataModel. When false,
             // later steps keep plain default models and do not bind them to the worksheet.
@@ -287,11 +287,11 @@ namespace FarPoint.Win.Spread
             if (canAttach && this.spanModel.GetType() == typeof(DefaultSheetSpanModel)) (spanModel as DefaultSheetSpanModel).Attach(worksheet);
             if (canAttach && this.rowHeaderSpanModel is DefaultSheetSpanModel m7)
             {
-                m7.Attach(worksheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet);
+                m7.Attach(worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet);
             }
             if (canAttach && this.columnHeaderSpanModel is DefaultSheetSpanModel m6)
             {
-                m6.Attach(worksheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet);
+                m6.Attach(worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet);
             }
             if (this.columnFooterSpanModel == null)
             {
@@ -299,7 +299,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Version 17 and later bind the footer span to the footer sub-sheet. Older
                     // data gets a free-standing span model.
-                    this.columnFooterSpanModel = new DefaultSheetSpanModel(worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet);
+                    this.columnFooterSpanModel = new DefaultSheetSpanModel(worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet);
                 }
                 else
                 {
@@ -308,7 +308,7 @@ namespace FarPoint.Win.Spread
             }
             else if (canAttach && this.columnFooterSpanModel is DefaultSheetSpanModel m5)
             {
-                m5.Attach(worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet);
+                m5.Attach(worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet);
             }
 
             if (canAttach && this.selectionModel.GetType() == typeof(DefaultSheetSelectionModel))
@@ -652,7 +652,7 @@ namespace FarPoint.Win.Spread
             // Formulas are parsed with full syntax and the invariant culture, so separators and
             // number formats in stored text do not depend on the user's locale. Both settings are
             // restored afterwards.
-            var formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.OwnerWorkbook).FormulaEngine;
+            var formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine;
             var oldFormulasRequireFullSyntax = GrapeCity.Spreadsheet.Win.FormulaEngineExtension.GetIsRequiredFullSyntax(formulaEngine);
             GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, true);
             formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
@@ -688,7 +688,7 @@ namespace FarPoint.Win.Spread
             if (this.ChartList is FarPoint.Win.Spread.Chart.SpreadChartCollection scl)
                 scl.SheetView = this;
 
-            if (this.printInfo != null) this.printInfo.AttachWorksheet(worksheet, true);
+            if (this.printInfo != null) this.printInfo.AttachSheet(worksheet, true);
 
             // The restored display-formulas setting is pushed to the worksheet view, and only when
             // it is true.

@@ -479,12 +479,12 @@ namespace FarPoint.Win.Spread
             // checked over all of their rows for the same columns.
             if (row == -1 && selection != null && (clipboardOptions & ClipboardOptions.ColumnHeaders) == ClipboardOptions.ColumnHeaders)
             {
-                headerSheet = worksheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+                headerSheet = worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet;
                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardCutting(headerSheet, 0, column, ((GrapeCity.Spreadsheet.WorksheetBase)headerSheet).RowCount - 1, column + columnCount - 1, options, headerSheet, out stopType, out stopMessage))
                 {
                     return;
                 }
-                headerSheet = worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet;
+                headerSheet = worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardCutting(headerSheet, 0, column, ((GrapeCity.Spreadsheet.WorksheetBase)headerSheet).RowCount - 1, column + columnCount - 1, options, headerSheet, out stopType, out stopMessage))
                 {
                     return;
@@ -496,7 +496,7 @@ namespace FarPoint.Win.Spread
             }
             if (column == -1 && selection != null && (clipboardOptions & ClipboardOptions.RowHeaders) == ClipboardOptions.RowHeaders)
             {
-                headerSheet = worksheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+                headerSheet = worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet;
                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardCutting(headerSheet, row, 0, row + rowCount - 1, ((GrapeCity.Spreadsheet.WorksheetBase)headerSheet).ColumnCount - 1, options, headerSheet, out stopType, out stopMessage))
                 {
                     return;
@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread
                     ranges[i] = cell;
                 }
                 // The union is normalized before it is returned.
-                bounds = global::CellRangeConverter2.Normalize(bounds);
+                bounds = global::CellRangeConverter2.ExpandRangeForBorder(bounds);
             }
             return bounds;
         }

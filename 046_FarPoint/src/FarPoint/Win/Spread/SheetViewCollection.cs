@@ -264,11 +264,11 @@ namespace FarPoint.Win.Spread
             // Count is read before the sheet is inserted, so existing is true only when the sheet
             // goes into an empty collection.
             var existing = Count == 0;
-            sheetView.NotesContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
-            sheetView.DrawingContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
+            sheetView.NotesContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
+            sheetView.DrawingContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
             if (sheetView.dataValidationNote != null)
             {
-              sheetView.dataValidationNote.SetupDefaultLayer(
+              sheetView.dataValidationNote.AttachOwner(
                 this.m_spreadView.Owner, true, existing);
             }
             if (sheetView.ControlContainer != null)
@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread
                     if (removeActiveSheetControl)
                     {
                         if (worksheet != null)
-                            worksheet.RemoveSelect(true);
+                            worksheet.DeleteSheet(true);
                     }
                     else
                     {
@@ -772,11 +772,11 @@ namespace FarPoint.Win.Spread
                 // This runs after the sheet has been added to the list, so Count is at least 1 and
                 // existing is false here.
                 var existing = Count == 0;
-                view.NotesContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
-                view.DrawingContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
+                view.NotesContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
+                view.DrawingContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
                 if (view.dataValidationNote != null)
                 {
-                  view.dataValidationNote.SetupDefaultLayer(
+                  view.dataValidationNote.AttachOwner(
                     this.m_spreadView.Owner, true, existing);
                 }
                 if (view.ControlContainer != null)
@@ -1259,11 +1259,11 @@ namespace FarPoint.Win.Spread
                         }
 
                         var existing = Count == 0;
-                        sheetView.NotesContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
-                        sheetView.DrawingContainer.SetupDefaultLayer(this.m_spreadView.Owner, true, existing);
+                        sheetView.NotesContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
+                        sheetView.DrawingContainer.AttachOwner(this.m_spreadView.Owner, true, existing);
                         if (sheetView.dataValidationNote != null)
                         {
-                          sheetView.dataValidationNote.SetupDefaultLayer(
+                          sheetView.dataValidationNote.AttachOwner(
                             this.m_spreadView.Owner, true, existing);
                         }
 
@@ -1359,7 +1359,7 @@ namespace FarPoint.Win.Spread
                         if (view != null)
                         {
                             view.NameChanging -= new FarPoint.Win.Spread.Model.PropertyChangingEventHandler(OnSheetViewNameChanging);
-                            view.Worksheet.RemoveSelect(false);
+                            view.Worksheet.DeleteSheet(false);
                         }
                     }
 

@@ -192,12 +192,12 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
         if (sheetViewInternal.NotesContainer != null)
         {
             sheetViewInternal.NotesContainer.SetBounds(spreadControl.ClientRectangle);
-            sheetViewInternal.NotesContainer.OnViewportChanged(spreadControl, true, true);
+            sheetViewInternal.NotesContainer.AttachOwner(spreadControl, true, true);
         }
         if (sheetViewInternal.DrawingContainer != null)
         {
             sheetViewInternal.DrawingContainer.SetBounds(spreadControl.ClientRectangle);
-            sheetViewInternal.DrawingContainer.OnViewportChanged(spreadControl, true, true);
+            sheetViewInternal.DrawingContainer.AttachOwner(spreadControl, true, true);
         }
         // Charts are refreshed only when the enhanced shape engine is on and at least one chart
         // exists.
@@ -205,13 +205,13 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
         {
             foreach (SpreadChart chart in sheetViewInternal.ChartList)
             {
-                chart.OnViewportChanged(spreadControl, true, false);
+                chart.AttachOwner(spreadControl, true, false);
             }
         }
         if (sheetViewInternal.dataValidationNote != null)
         {
             sheetViewInternal.dataValidationNote.Reset();
-            sheetViewInternal.dataValidationNote.OnViewportChanged(spreadControl, true, true);
+            sheetViewInternal.dataValidationNote.AttachOwner(spreadControl, true, true);
         }
         if (spreadControl != null)
         {
@@ -230,7 +230,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
 
     private void OnStyleModelRangeChanged(object sender, global::CellRangeEventArgs e)
     {
-        HandleActiveRangeChanged(e.p_a, e.p_b, e.p_c, e.p_d);
+        HandleActiveRangeChanged(e.Row, e.Column, e.RowCount, e.ColumnCount);
     }
 
     /// <summary>
@@ -274,15 +274,15 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
         RalraNo ralraNo = activeSheetView.GetFirstOwnerSpread();
         if (activeSheetView.NotesContainer != null)
         {
-            activeSheetView.NotesContainer.OnViewportChanged(ralraNo, true, false);
+            activeSheetView.NotesContainer.AttachOwner(ralraNo, true, false);
         }
         if (activeSheetView.DrawingContainer != null)
         {
-            activeSheetView.DrawingContainer.OnViewportChanged(ralraNo, true, false);
+            activeSheetView.DrawingContainer.AttachOwner(ralraNo, true, false);
         }
         if (activeSheetView.dataValidationNote != null)
         {
-            activeSheetView.dataValidationNote.OnViewportChanged(ralraNo, true, false);
+            activeSheetView.dataValidationNote.AttachOwner(ralraNo, true, false);
         }
         if (spreadControl != null)
         {

@@ -31,40 +31,40 @@ namespace FarPoint.Win.Spread
             int sheetIndex = view.RalraNo.Sheets.IndexOf(view);
 
             // The page rectangle depends on the header/footer layout. In order of priority: the
-            // control layout, a separate first page when ba is 0, odd/even pages when ba is odd,
+            // control layout, a separate first page when currentPageIndex is 0, odd/even pages when currentPageIndex is odd,
             // then the default. loc == -1 always takes the height from an.
             if (excelLayout)
             {
-                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.al : view.PrintInfo.ae.Y) + view.PrintInfo.bh));
-                height = (int)Math.Round((double)((loc == -1) ? view.PrintInfo.an : view.PrintInfo.ae.Height));
+                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.ColumnsOnPage : view.PrintInfo.PrintableBounds.Y) + view.PrintInfo.FooterOffset));
+                height = (int)Math.Round((double)((loc == -1) ? view.PrintInfo.CurrentColumn : view.PrintInfo.PrintableBounds.Height));
             }
-            else if ((workbookSheet.PageSetup.DifferentFirstPageHeaderFooter && view.PrintInfo.ba == 0))
+            else if ((workbookSheet.PageSetup.DifferentFirstPageHeaderFooter && view.PrintInfo.currentPageIndex == 0))
             {
-                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.c7 : view.PrintInfo.ct.Y) + view.PrintInfo.de));
-                height = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.an : view.PrintInfo.ct.Height)));
+                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.TotalColumns : view.PrintInfo.PageBodyBounds.Y) + view.PrintInfo.ContentWidth));
+                height = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.CurrentColumn : view.PrintInfo.PageBodyBounds.Height)));
             }
-            else if (workbookSheet.PageSetup.OddAndEvenPagesHeaderFooter && ((view.PrintInfo.ba) % 2 == 1))
+            else if (workbookSheet.PageSetup.OddAndEvenPagesHeaderFooter && ((view.PrintInfo.currentPageIndex) % 2 == 1))
             {
-                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.c8 : view.PrintInfo.cu.Y) + view.PrintInfo.df));
-                height = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.an : view.PrintInfo.cu.Height)));
+                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.TotalRows : view.PrintInfo.PageMarginBounds.Y) + view.PrintInfo.ContentHeight));
+                height = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.CurrentColumn : view.PrintInfo.PageMarginBounds.Height)));
 
             }
             else
             {
-                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.al : view.PrintInfo.ae.Y) + view.PrintInfo.bh));
-                height = (int)Math.Round((double)((loc == -1) ? view.PrintInfo.an : view.PrintInfo.ae.Height));
+                pagetop = (int)Math.Round((double)((loc == -1 ? view.PrintInfo.ColumnsOnPage : view.PrintInfo.PrintableBounds.Y) + view.PrintInfo.FooterOffset));
+                height = (int)Math.Round((double)((loc == -1) ? view.PrintInfo.CurrentColumn : view.PrintInfo.PrintableBounds.Height));
             }
 
-            // Stays null when PageState._a is not set. It is only read when best-fit rows are on.
+            // Stays null when PageState.ColumnDictionaries is not set. It is only read when best-fit rows are on.
             HybridDictionary rowHeightCache = null;
-            if (spreadControl.PageState._a != null)
+            if (spreadControl.PageState.ColumnDictionaries != null)
             {
-                rowHeightCache = spreadControl.PageState._a[sheetIndex];
+                rowHeightCache = spreadControl.PageState.ColumnDictionaries[sheetIndex];
             }
 
             int print_height, add;
             float wb = view.PrintInfo.PrintingZoomFactor;
-            ListItem printarea = view.PrintInfo._dc[view.PrintInfo.ba];
+            ListItem printarea = view.PrintInfo.printSession[view.PrintInfo.currentPageIndex];
             
             int i;
             int rowHeaders_span = 0;
@@ -75,9 +75,9 @@ namespace FarPoint.Win.Spread
             int printrow_start;
             int printrow_end;
 
-            int frozenrow1 = spreadControl.PageState._m[sheetIndex];
-            int frozenrow2 = spreadControl.PageState._l[sheetIndex];
-            int noprintrowframe = spreadControl.PageState._n[sheetIndex];
+            int frozenrow1 = spreadControl.PageState.RowStarts[sheetIndex];
+            int frozenrow2 = spreadControl.PageState.ColumnStarts[sheetIndex];
+            int noprintrowframe = spreadControl.PageState.ColumnWidths[sheetIndex];
 
             // loc == -1 lays out the sheet frame rows, from row 0 up to the no-print frame count.
             // With a count of 3 and 10 rows, that is rows 0..2. Other values use the print area of
@@ -89,8 +89,8 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                printrow_start = printarea.p_a;
-                printrow_end = printarea.p_c;
+                printrow_start = printarea.StartRow;
+                printrow_end = printarea.EndRow;
             }
 
             // The repeated frozen band cannot overlap the rows that begin the sheet frame. With
@@ -264,24 +264,24 @@ namespace FarPoint.Win.Spread
                 bool showFormulas = (view.Worksheet as GrapeCity.Spreadsheet.Worksheet).View.DisplayFormulas;
                 int overflowSpan = showFormulas ? 2 : 1;
                 int sheetIndex = view.RalraNo.Sheets.IndexOf(view);
-                int frozenrow1 = spreadControl.PageState._m[sheetIndex];
-                int frozenrow2 = spreadControl.PageState._l[sheetIndex];
-                int frozencol1 = spreadControl.PageState._k[sheetIndex];
-                int frozencol2 = spreadControl.PageState._j[sheetIndex];
+                int frozenrow1 = spreadControl.PageState.RowStarts[sheetIndex];
+                int frozenrow2 = spreadControl.PageState.ColumnStarts[sheetIndex];
+                int frozencol1 = spreadControl.PageState.RowBreaks[sheetIndex];
+                int frozencol2 = spreadControl.PageState.ColumnBreaks[sheetIndex];
                 // The two frozen indices may be stored in either order, so they are normalised to
                 // min..max before they are compared with the frame counts below.
                 if (frozenrow1 > -1 && frozenrow2 > -1)
                 {
-                    frozenrow1 = Math.Min(spreadControl.PageState._m[sheetIndex], spreadControl.PageState._l[sheetIndex]);
-                    frozenrow2 = Math.Max(spreadControl.PageState._m[sheetIndex], spreadControl.PageState._l[sheetIndex]);
+                    frozenrow1 = Math.Min(spreadControl.PageState.RowStarts[sheetIndex], spreadControl.PageState.ColumnStarts[sheetIndex]);
+                    frozenrow2 = Math.Max(spreadControl.PageState.RowStarts[sheetIndex], spreadControl.PageState.ColumnStarts[sheetIndex]);
                 }
                 if (frozencol1 > -1 && frozencol2 > -1)
                 {
-                    frozencol1 = Math.Min(spreadControl.PageState._k[sheetIndex], spreadControl.PageState._j[sheetIndex]);
-                    frozencol2 = Math.Max(spreadControl.PageState._k[sheetIndex], spreadControl.PageState._j[sheetIndex]);
+                    frozencol1 = Math.Min(spreadControl.PageState.RowBreaks[sheetIndex], spreadControl.PageState.ColumnBreaks[sheetIndex]);
+                    frozencol2 = Math.Max(spreadControl.PageState.RowBreaks[sheetIndex], spreadControl.PageState.ColumnBreaks[sheetIndex]);
                 }
-                int noprintrowFrames = spreadControl.PageState._n[sheetIndex];
-                int noprintcolFrames = spreadControl.PageState._o[sheetIndex];
+                int noprintrowFrames = spreadControl.PageState.ColumnWidths[sheetIndex];
+                int noprintcolFrames = spreadControl.PageState.RowHeights[sheetIndex];
 
                 // Same trimming rule as the row layout: a frozen band that ends before the
                 // no-print frame is dropped, and otherwise it starts no earlier than the frame.
@@ -300,16 +300,16 @@ namespace FarPoint.Win.Spread
                         frozencol1 = frozencol2 = -1;
                 }
                 HybridDictionary colWidthCache = null;
-                if (spreadControl.PageState._a != null)
+                if (spreadControl.PageState.ColumnDictionaries != null)
                 {
-                    colWidthCache = spreadControl.PageState._a[sheetIndex];
+                    colWidthCache = spreadControl.PageState.ColumnDictionaries[sheetIndex];
                 }
 
                 int target;
                 // target is the number of frozen rows repeated on this page. It is only non-zero
-                // when ba is above zero, the band exists and the call is not for the frame (rowLoc
+                // when currentPageIndex is above zero, the band exists and the call is not for the frame (rowLoc
                 // > -1). target2 is the same count for columns.
-                if (view.PrintInfo.ba > 0 && frozenrow1 > -1 && rowLoc > -1)
+                if (view.PrintInfo.currentPageIndex > 0 && frozenrow1 > -1 && rowLoc > -1)
                 {
                     target = frozenrow2 - frozenrow1 + 1;
                 }
@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 int target2;
-                if (view.PrintInfo.ba > 0 && frozencol1 > -1 && colLoc > -1)
+                if (view.PrintInfo.currentPageIndex > 0 && frozencol1 > -1 && colLoc > -1)
                 {
                     target2 = frozencol2 - frozencol1 + 1;
                 }
@@ -419,10 +419,10 @@ namespace FarPoint.Win.Spread
                                 int acuHeight = 0;
                                 int currentColViewIndex = 0;
                                 for (j = currentColViewIndex; j < firstColumn; j++)
-                                    groupX -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j) * overflowSpan) * wb);
+                                    groupX -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j) * overflowSpan) * wb);
 
                                 for (j = currentColViewIndex; j < view.ColumnCount; j++)
-                                    acuWidth += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j) * overflowSpan) * wb);
+                                    acuWidth += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j) * overflowSpan) * wb);
 
                                 int rowIndex= pr[i].Origin;
                                 // The best-fit height comes from the same per-sheet cache as the
@@ -456,7 +456,7 @@ namespace FarPoint.Win.Spread
                 // rows or columns. With remapped axes, only the display model built above is used.
                 if (!axisSecondaryMode)
                 {
-                    if (view.PrintInfo.ba > 0)
+                    if (view.PrintInfo.currentPageIndex > 0)
                     {
                         // With both frozen rows and columns, three regions are collected before
                         // the main one: the corner, the frozen rows over the scrolling columns,
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
 
                 // The display model goes through the same frozen/main split as the span model
                 // above, so both sets of rectangles share the same clipping.
-                if (view.PrintInfo.ba > 0)
+                if (view.PrintInfo.currentPageIndex > 0)
                 {
                     if ((target > 0) && (target2 > 0))
                     {
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread
 
                 // Merged cells are only placed here when column widths are not best-fit. Their
                 // offsets are summed from stored widths, which would not match measured widths.
-                if (!view.PrintInfo.BestFitCols && !view.PrintInfo.bd)
+                if (!view.PrintInfo.BestFitCols && !view.PrintInfo.useBestFitCols)
                 {
                     System.Collections.IEnumerator en = cellIterator.m_c(startRow, startColumn, endRow - startRow + 1, endColumn - startColumn + 1);
                     while (en.MoveNext())
@@ -597,7 +597,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         continue;
                                     }
-                                    displayx += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
+                                    displayx += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
                                 }
                                 for (j = firstColumn + 1; j <= merged.Column; j++)
                                 {
@@ -609,9 +609,9 @@ namespace FarPoint.Win.Spread
                                     // when they are in the page area from p_b on, in the frozen
                                     // band, or in the frame (colLoc == -1). Skipped columns are
                                     // not on this page.
-                                    if ((j >= view.PrintInfo._dc[view.PrintInfo.ba].p_b) || (j <= spreadControl.PageState._j[sheetIndex]) || (colLoc == -1))
+                                    if ((j >= view.PrintInfo.printSession[view.PrintInfo.currentPageIndex].StartColumn) || (j <= spreadControl.PageState.ColumnBreaks[sheetIndex]) || (colLoc == -1))
                                     {
-                                        displayx -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
+                                        displayx -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
                                     }
                                 }
                             }
@@ -623,7 +623,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         continue;
                                     }
-                                    displayx -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
+                                    displayx -= RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
                                 }
                                 for (j = firstColumn; j < merged.Column; j++)
                                 {
@@ -631,9 +631,9 @@ namespace FarPoint.Win.Spread
                                     {
                                         continue;
                                     }
-                                    if ((j >= view.PrintInfo._dc[view.PrintInfo.ba].p_b) || (j <= frozencol2) || (colLoc == -1))
+                                    if ((j >= view.PrintInfo.printSession[view.PrintInfo.currentPageIndex].StartColumn) || (j <= frozencol2) || (colLoc == -1))
                                     {
-                                        displayx += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
+                                        displayx += RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
                                     }
                                 }
                             }
@@ -654,7 +654,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     continue;
                                 }
-                                if ((j >= view.PrintInfo._dc[view.PrintInfo.ba].p_a) || (j <= frozenrow2) || (rowLoc == -1))
+                                if ((j >= view.PrintInfo.printSession[view.PrintInfo.currentPageIndex].StartRow) || (j <= frozenrow2) || (rowLoc == -1))
                                 {
                                     y_2 += RoundToInt((view.PrintInfo.BestFitRows ? (view.GetPreferredPrintRowHeight(g, j) + view.MeasurePreviewRowHeight(g, j)) : view.GetRowHeightWithPreview(j)) * wb);
                                 }
@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     continue;
                                 }
-                                int num3 = RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.bd ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
+                                int num3 = RoundToInt((view.PrintInfo.BestFitCols || view.PrintInfo.useBestFitCols ? view.GetPreferredPrintColumnWidth(g, j) : view.GetColumnWidth(j)) * wb);
                                 // In right-to-left layout, the offset is moved left by every
                                 // spanned column after the anchor, so x ends up at the left edge
                                 // of the whole span.
@@ -730,32 +730,32 @@ namespace FarPoint.Win.Spread
             // When formulas are shown, stored column widths are doubled. Best-fit widths are
             // measured and not doubled.
             int overflowSpan = showFormulas ? 2 : 1;
-            bool md = view.PrintInfo.bd || view.PrintInfo.BestFitCols;
+            bool md = view.PrintInfo.useBestFitCols || view.PrintInfo.BestFitCols;
             HybridDictionary columnwidthCache = null;
             int sheetIndex = view.RalraNo.Sheets.IndexOf(view);
             // The best-fit width cache is per sheet. It is only read and filled while the control
             // is printing, so widths measured for one page are reused on later pages.
             if (md)
             {
-                columnwidthCache = view.RalraNo.PageState._b[sheetIndex];
+                columnwidthCache = view.RalraNo.PageState.RowDictionaries[sheetIndex];
             }
 
             if (!IsLeftToRight())
             {
                 // Right-to-left starts at the right edge of the area, orgx + locwidth, and moves
-                // leftwards. Here bg is subtracted from the origin, where the left-to-right branch
+                // leftwards. Here HeaderOffset is subtracted from the origin, where the left-to-right branch
                 // adds it.
-                int orgx = (loc == -1 ? view.PrintInfo.ak : (int)view.PrintInfo.ae.X) - (int)view.PrintInfo.bg;
-                int locwidth = (loc == -1 ? view.PrintInfo.am : (int)view.PrintInfo.ae.Width);
+                int orgx = (loc == -1 ? view.PrintInfo.RowsOnPage : (int)view.PrintInfo.PrintableBounds.X) - (int)view.PrintInfo.HeaderOffset;
+                int locwidth = (loc == -1 ? view.PrintInfo.CurrentRow : (int)view.PrintInfo.PrintableBounds.Width);
                 int i, column_width, testx;
                 int bestfitsum = 0;
                 float wb = view.PrintInfo.PrintingZoomFactor;
-                ListItem printarea = view.PrintInfo._dc[view.PrintInfo.ba];
+                ListItem printarea = view.PrintInfo.printSession[view.PrintInfo.currentPageIndex];
                 int colview_start;
                 int colview_end;
-                int frozencol1 = spreadControl.PageState._k[sheetIndex];
-                int frozencol2 = spreadControl.PageState._j[sheetIndex];
-                int noprintColFrame = spreadControl.PageState._o[sheetIndex];
+                int frozencol1 = spreadControl.PageState.RowBreaks[sheetIndex];
+                int frozencol2 = spreadControl.PageState.ColumnBreaks[sheetIndex];
+                int noprintColFrame = spreadControl.PageState.RowHeights[sheetIndex];
 
                 if (loc == -1)
                 {
@@ -764,8 +764,8 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    colview_start = printarea.p_b;
-                    colview_end = printarea.p_d;
+                    colview_start = printarea.StartColumn;
+                    colview_end = printarea.EndColumn;
                 }
 
                 // Same frozen-band trimming against the no-print frame as the row layout.
@@ -790,7 +790,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            if (view.PrintInfo.bd || view.PrintInfo.BestFitCols)
+                            if (view.PrintInfo.useBestFitCols || view.PrintInfo.BestFitCols)
                             {
                                 int iPrintColumnWidth;
                                 RalraNo fp = this.spreadControl;
@@ -859,7 +859,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        if (view.PrintInfo.bd || view.PrintInfo.BestFitCols)
+                        if (view.PrintInfo.useBestFitCols || view.PrintInfo.BestFitCols)
                         {
                             int iPrintColumnWidth;
                             RalraNo fp = this.spreadControl;
@@ -908,19 +908,19 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                // Left-to-right starts at the left edge plus bg, and the loop stops once end
+                // Left-to-right starts at the left edge plus HeaderOffset, and the loop stops once end
                 // reaches the right edge of the area.
-                int orgx = (loc == -1 ? view.PrintInfo.ak : (int)view.PrintInfo.ae.X) + (int)view.PrintInfo.bg;
-                int locwidth = (loc == -1 ? view.PrintInfo.am : (int)view.PrintInfo.ae.Width);
+                int orgx = (loc == -1 ? view.PrintInfo.RowsOnPage : (int)view.PrintInfo.PrintableBounds.X) + (int)view.PrintInfo.HeaderOffset;
+                int locwidth = (loc == -1 ? view.PrintInfo.CurrentRow : (int)view.PrintInfo.PrintableBounds.Width);
                 int i, column_width, end;
                 int bestfitsum = 0;
                 float wb = view.PrintInfo.PrintingZoomFactor;
-                ListItem printarea = view.PrintInfo._dc[view.PrintInfo.ba];
+                ListItem printarea = view.PrintInfo.printSession[view.PrintInfo.currentPageIndex];
                 int colview_start;
                 int colview_end;
-                int frozencol1 = spreadControl.PageState._k[sheetIndex];
-                int frozencol2 = spreadControl.PageState._j[sheetIndex];
-                int noprintColFrame = spreadControl.PageState._o[sheetIndex];
+                int frozencol1 = spreadControl.PageState.RowBreaks[sheetIndex];
+                int frozencol2 = spreadControl.PageState.ColumnBreaks[sheetIndex];
+                int noprintColFrame = spreadControl.PageState.RowHeights[sheetIndex];
 
                 if (loc == -1)
                 {
@@ -929,14 +929,14 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    colview_start = printarea.p_b;
-                    colview_end = printarea.p_d;
+                    colview_start = printarea.StartColumn;
+                    colview_end = printarea.EndColumn;
                 }
 
                 if (noprintColFrame > 0)
                 {
                     if (frozencol2 >= noprintColFrame)
-                        frozencol1 = Math.Max(frozencol1, spreadControl.PageState._o[sheetIndex]);
+                        frozencol1 = Math.Max(frozencol1, spreadControl.PageState.RowHeights[sheetIndex]);
                     else
                         frozencol1 = frozencol2 = -1;
                 }
@@ -954,7 +954,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            if (view.PrintInfo.bd || view.PrintInfo.BestFitCols)
+                            if (view.PrintInfo.useBestFitCols || view.PrintInfo.BestFitCols)
                             {
                                 int iPrintColumnWidth;
                                 RalraNo fp = this.spreadControl;
@@ -1016,7 +1016,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        if (view.PrintInfo.bd || view.PrintInfo.BestFitCols)
+                        if (view.PrintInfo.useBestFitCols || view.PrintInfo.BestFitCols)
                         {
                             int iPrintColumnWidth;
                             RalraNo fp = this.spreadControl;

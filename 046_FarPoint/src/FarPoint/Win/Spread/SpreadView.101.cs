@@ -75,8 +75,8 @@ namespace FarPoint.Win.Spread
                     Invalidate(buttonBounds);
                     Point tipLocation = new Point(buttonBounds.Right + 2, buttonBounds.Top + 2);
                     ShowToolTip(rowPane, columnPane, ActiveEditorOverlay.RowIndex, ActiveEditorOverlay.ColumnIndex,
-                        SpreadResources.ResourceManager.GetString("SpreadCardViewButton.ToolTipTitle"),
-                        SpreadResources.ResourceManager.GetString("SpreadCardViewButton.ToolTip"), tipLocation, -1, null);
+                        SpreadResources.ResourceStrings2.GetString("SpreadCardViewButton.ToolTipTitle"),
+                        SpreadResources.ResourceStrings2.GetString("SpreadCardViewButton.ToolTip"), tipLocation, -1, null);
                     mouseToolTipShown = true;
                 }
                 return false;
@@ -181,7 +181,7 @@ namespace FarPoint.Win.Spread
                 // the raw row and column.
                 var viewColumn = spanInfo != null && spanInfo.Mode == 0 ? spanInfo.Row : column;
                 var modelColumn = sheetView.GetModelColumnFromViewColumn(viewColumn);
-                var sheet = sheetView.Worksheet.OwnerWorkbook;
+                var sheet = sheetView.Worksheet.WorkbookImpl;
 
                 GrapeCity.Spreadsheet.ICommentThreaded threadedComment = null;
                 // Comment hover tracking is skipped for group-supporting models, for child views,
@@ -349,7 +349,7 @@ namespace FarPoint.Win.Spread
                 }
                 else if (noModelessForm &&
                     (hitResult = GetButtonHitInfo(table, row, column, cellX, cellY, cellWidth, cellHeight, e.Location)) != null &&
-                    ((worksheet.OwnerWorkbook.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 ||
+                    ((worksheet.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 ||
                         IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.InsertRows)) &&
                     !IsWorking &&
                     hitResult.IsResizeGrip &&
@@ -453,7 +453,7 @@ namespace FarPoint.Win.Spread
                     string cellText = GetViewCellText(sheetView, row, column);
                     bool noteHit = false;
 
-                    var noteStyle = extendData != null ? extendData.NoteDisplayStyle : NoteStyle.PopupNote;
+                    var noteStyle = extendData != null ? extendData.NoteStyle : NoteStyle.PopupNote;
                     // The indicator is tested when a popup-style note exists on a cell that is not
                     // the one being edited in this pane, or when error text is present and not
                     // suppressed. && binds tighter than ||, so the error-text clause stands on its
@@ -826,7 +826,7 @@ namespace FarPoint.Win.Spread
                                             {
                                                 if (this.spreadControl.ShowRichValueCards)
                                                 {
-                                                    string cardTip = SpreadResources.ResourceManager.GetString("RichValue.ShowCardShortcut");
+                                                    string cardTip = SpreadResources.ResourceStrings2.GetString("RichValue.ShowCardShortcut");
                                                     Point mouseLocation = e.Location;
                                                     // The rich-value tip is shown 24 pixels below the
                                                     // pointer.

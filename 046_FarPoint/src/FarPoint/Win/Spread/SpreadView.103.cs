@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
 			{
 				return;
 			}
-			bool protect = (activeSheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+			bool protect = (activeSheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
 			bool allowFilterButton = protect || IsSheetUnlockedFor(activeSheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.AutoFilter);
 			bool hasCustomLayout = activeSheetView.Models.IsAnyColumnViewIndexSet() || activeSheetView.Models.IsAnyRowViewIndexSet();
 
@@ -285,8 +285,8 @@ namespace FarPoint.Win.Spread
 				else
 				{
 					rowInfoRow = viewportRowInfo.Origin;
-					columnInfoColumn = viewportColumnInfo.Column;
-					columnInfoLeft = viewportColumnInfo.Left;
+					columnInfoColumn = viewportColumnInfo.Index;
+					columnInfoLeft = viewportColumnInfo.Start;
 					rowInfoTop = viewportRowInfo.Start;
 					columnInfoWidth = viewportColumnInfo.Width;
 					rowInfoHeight = viewportRowInfo.Count;
@@ -313,11 +313,11 @@ namespace FarPoint.Win.Spread
 				{
 					// A handler that sets the event as handled stops all built-in processing,
 					// including selection and editing.
-					handled = owner.RaiseCellDoubleClick(this, rowInfoRow, columnInfoColumn, e.X, e.Y, e.Button, false, false, false, viewportRowInfo.Origin, viewportColumnInfo.Column);
+					handled = owner.RaiseCellDoubleClick(this, rowInfoRow, columnInfoColumn, e.X, e.Y, e.Button, false, false, false, viewportRowInfo.Origin, viewportColumnInfo.Index);
 				}
 				else if (e.Clicks == 1 && !startDragFill)
 				{
-					handled = owner.RaiseCellClick(this, rowInfoRow, columnInfoColumn, e.X, e.Y, e.Button, false, false, false, viewportRowInfo.Origin, viewportColumnInfo.Column);
+					handled = owner.RaiseCellClick(this, rowInfoRow, columnInfoColumn, e.X, e.Y, e.Button, false, false, false, viewportRowInfo.Origin, viewportColumnInfo.Index);
 				}
 				if (handled)
 				{
@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread
 				if (supportGeneralRow && activeSheetView.IsWorksheetDataModel)
 				{
 					styleInfo = new StyleInfo();
-					activeSheetView.Worksheet.p_f.ConvertToStyleInfo(ref currentStyleFormat, styleInfo);
+					activeSheetView.Worksheet.WorkbookImpl.ConvertToStyleInfo(ref currentStyleFormat, styleInfo);
 					if (styleInfo.Editor == null)
 					{
 						ICellType defaultCellType = global::CellPainter.GetDefaultCellType(ref currentStyleFormat);
@@ -366,7 +366,7 @@ namespace FarPoint.Win.Spread
 					if (e.Button == MouseButtons.Left)
 					{
 						EditError errorCode = EditError.CellIsLocked;
-						if (!owner.RaiseErrorWithDefaults(this, true, errorCode, rowInfoRow, columnInfoColumn, global::SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
+						if (!owner.RaiseErrorWithDefaults(this, true, errorCode, rowInfoRow, columnInfoColumn, global::SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
 							owner.RaiseEditError(this, errorCode, rowInfoRow, columnInfoColumn);
 						StopCellEditing();
 						if (IsTouchStatus && e.Button == MouseButtons.Left && e.Clicks == 1)
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
 					SetActiveViewportInternal(rowPane, columnPane, true);
 					// Drag-drop starts from the raw viewport cell, not the span-adjusted one, so
 					// the move keeps the pressed position within a merge.
-					StartDragDropping(rowPane, columnPane, viewportRowInfo.Origin, viewportColumnInfo.Column);
+					StartDragDropping(rowPane, columnPane, viewportRowInfo.Origin, viewportColumnInfo.Index);
 					isDone = true;
 				}
 				else
@@ -521,7 +521,7 @@ namespace FarPoint.Win.Spread
 					if (hasActiveForm && activeSheetView.OperationModeInternal != OperationMode.ReadOnly)
 					{
 						Dictionary<CellBounds, BoundsInfo> dictionary = publicStateByCellKey;
-						CellBounds item = new CellBounds(rowPane, columnPane, viewportRowInfo.Origin, viewportColumnInfo.Column);
+						CellBounds item = new CellBounds(rowPane, columnPane, viewportRowInfo.Origin, viewportColumnInfo.Index);
 						// A filter button is looked up by pane and cell. A press inside its area
 						// opens the filter drop-down, but only if editing can stop and filtering
 						// is allowed on a protected sheet.
@@ -1036,19 +1036,19 @@ namespace FarPoint.Win.Spread
 										}
 										if (activeSheetView.RestrictRowsInternal && activeSheetView.RestrictColumnsInternal && nonEmptyRowCount < rowInfoRow && nonEmptyColumnCount < columnInfoColumn)
 										{
-											if (!owner.RaiseErrorWithDefaults(this, true, EditError.ColumnAndRowRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources2.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false))
+											if (!owner.RaiseErrorWithDefaults(this, true, EditError.ColumnAndRowRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false))
 												owner.RaiseEditError(this, EditError.ColumnAndRowRestricted, rowInfoRow, columnInfoColumn);
 											return;
 										}
 										if (activeSheetView.RestrictRowsInternal && nonEmptyRowCount < rowInfoRow)
 										{
-											if (!owner.RaiseErrorWithDefaults(this, true, EditError.RowRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources2.ResourceStrings2.GetString("EditError.RowRestricted"), null, false))
+											if (!owner.RaiseErrorWithDefaults(this, true, EditError.RowRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources.ResourceStrings2.GetString("EditError.RowRestricted"), null, false))
 												owner.RaiseEditError(this, EditError.RowRestricted, rowInfoRow, columnInfoColumn);
 											return;
 										}
 										if (activeSheetView.RestrictColumnsInternal && nonEmptyColumnCount < columnInfoColumn)
 										{
-											if (!owner.RaiseErrorWithDefaults(this, true, EditError.ColumnRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources2.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false))
+											if (!owner.RaiseErrorWithDefaults(this, true, EditError.ColumnRestricted, rowInfoRow, columnInfoColumn, global::SpreadResources.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false))
 												owner.RaiseEditError(this, EditError.ColumnRestricted, rowInfoRow, columnInfoColumn);
 											return;
 										}

@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
                     if (spread.Capture && ((IWindowlessChildSupport)spread).ActiveWindowlessObject is FarPoint.Win.Spread.DrawingSpace.Internal.CellNote)
                     {
                         FarPoint.Win.Spread.DrawingSpace.PSObject pso = (FarPoint.Win.Spread.DrawingSpace.PSObject)((IWindowlessChildSupport)spread).ActiveWindowlessObject;
-                        pso.m_af(pso, a);
+                        pso.DoMouseMove(pso, a);
                     }
 
                     if (spread.MouseProcessingSkipped)
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread
                             FarPoint.Win.Spread.DrawingSpace.PSObject pso = (FarPoint.Win.Spread.DrawingSpace.PSObject)((IWindowlessChildSupport)spread).ActiveWindowlessObject;
                             if (cap || (this.IsTouchStatus && pso.Resizing))
                             {
-                                pso.m_af(pso, a);
+                                pso.DoMouseMove(pso, a);
                             }
                         }
                     }
@@ -740,7 +740,7 @@ namespace FarPoint.Win.Spread
                             // top-left that covers it. Selecting a single merged cell therefore
                             // still counts as a click.
                             if ((range0.RowCount > 1 || range0.ColumnCount > 1) &&
-                                !(((GrapeCity.Spreadsheet.LayoutManager)sheetView_My.Worksheet.p_i).FindMergedCell(range0.Row, range0.Column, out GrapeCity.Spreadsheet.Reference mergedCell) &&
+                                !(((GrapeCity.Spreadsheet.LayoutManager)sheetView_My.Worksheet.Layout).FindMergedCell(range0.Row, range0.Column, out GrapeCity.Spreadsheet.Reference mergedCell) &&
                                 mergedCell.Row == range0.Row &&
                                 mergedCell.Column == range0.Column &&
                                 mergedCell.RowCount >= range0.RowCount &&
@@ -789,7 +789,7 @@ namespace FarPoint.Win.Spread
 
                     // Without the Protect behaviour bit, the sort lock on the sheet must be
                     // unlocked for the column drag to count.
-                    if ((worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                    if ((worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                         !this.IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SortCells))
                     {
                         moveSucceeded = false;
@@ -799,7 +799,7 @@ namespace FarPoint.Win.Spread
                         // Grouping through the group bar is refused when classic protection
                         // applies and any cell in the sheet is locked.
                         if ((
-                            (worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                            (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                             !this.CanStartCellEdit
                             ) &&
@@ -952,7 +952,7 @@ namespace FarPoint.Win.Spread
                         if (this.InputMapHelper) // UnGroup a column
                         {
                             if ((
-                                (worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                                (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                 !this.CanStartCellEdit) && sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                                 )
@@ -1043,7 +1043,7 @@ namespace FarPoint.Win.Spread
                                 // Under classic protection without enhanced mode, locked cells in
                                 // the dragged columns or the destination column block the move.
                                 if ((
-                                    (worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                                    (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                                     ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                     !this.CanStartCellEdit) &&
                                     (sheetView_My.HasLockedCells(0, clickedViewColumn, sheetView_My.RowCount - 1, clickedViewColumn + columnPaneWidth - 1) ||
@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread
 
                     // Without the Protect bit, lock 32768 must be unlocked for the row move to
                     // proceed.
-                    if ((worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                    if ((worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                         !this.IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768))
                     {
                         moveSucceeded = false;
@@ -1365,7 +1365,7 @@ namespace FarPoint.Win.Spread
                             // Under classic protection without enhanced mode, locked cells in
                             // either the dragged rows or the destination row block the move.
                             if ((
-                                (worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                                (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                 !this.HasHorizontalOverflow) &&
                                 (sheetView_My.HasLockedCells(anchorRow, 0, anchorRow + columnViewportCount - 1, sheetView_My.ColumnCount - 1) ||
@@ -1475,7 +1475,7 @@ namespace FarPoint.Win.Spread
                     {
                         bool canGroup = true;
                         if ((
-                            (worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0 &&
+                            (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                             !this.HasHorizontalOverflow) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)

@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
                     if ((rowBand != null) && (columnSegment != null))
                     {
                         span = this.GetSpanRange(rowPane, columnPane, x, y);
-                        if ((rowBand.Origin > -1) && (columnSegment.p_a > -1))
+                        if ((rowBand.Origin > -1) && (columnSegment.Index > -1))
                         {
                             if ((span != null) && (span.Mode == 0))
                             {
@@ -48,10 +48,10 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 row = rowBand.Origin;
-                                column = columnSegment.p_a;
-                                left = columnSegment.p_b;
+                                column = columnSegment.Index;
+                                left = columnSegment.Start;
                                 top = rowBand.Start;
-                                width = columnSegment.p_c;
+                                width = columnSegment.Width;
                                 height = rowBand.Count;
                             }
                             return true;
@@ -234,13 +234,13 @@ namespace FarPoint.Win.Spread
                 if (array != null && array.Length != 0)
                 {
                     SpreadWorksheet2 worksheet3 = (SpreadWorksheet2) worksheet2;
-                    SheetView sheetView = worksheet3.p_j;
+                    SheetView sheetView = worksheet3.SheetView;
                     bool selectable = true;
                     for (int i = 0; i < array.Length; i++)
                     {
                         Reference reference = array[i];
                         Reference reference2;
-                        if (worksheet3.p_i.FindMergedCell(reference.Row, reference.Column, reference.Row2, reference.Column2,
+                        if (worksheet3.Layout.FindMergedCell(reference.Row, reference.Column, reference.Row2, reference.Column2,
                                                       out reference2))
                         {
                             reference = (array[i] = reference2);
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread
             {
                 BandRange wf = this.FindRowPaneSegment(rowPane, y);
                 ColumnSegment vf = this.FindColumnPaneSegment(columnPane, x);
-                if ((wf != null) && ((vf != null) && ((wf.Origin > -1) && (vf.p_a > -1))))
+                if ((wf != null) && ((vf != null) && ((wf.Origin > -1) && (vf.Index > -1))))
                 {
                     int left;
                     int top;
@@ -301,10 +301,10 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         row = wf.Origin;
-                        column = vf.p_a;
-                        left = vf.p_b;
+                        column = vf.Index;
+                        left = vf.Start;
                         top = wf.Start;
-                        width = vf.p_c;
+                        width = vf.Width;
                         height = wf.Count;
                     }
                     return new Rectangle(left, top, width, height);
@@ -568,7 +568,7 @@ namespace FarPoint.Win.Spread
 
                 return null;
             }
-            return RichText.Parse(SpreadResources.p_ac.GetString(defaultText));
+            return RichText.Parse(SpreadResources.ResourceStrings2.GetString(defaultText));
         }
         #endregion
 

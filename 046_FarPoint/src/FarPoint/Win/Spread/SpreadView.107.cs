@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
                 border = groupInfo.FooterBorder;
                 if (styleInfo != null)
                 {
-                    GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.p_f.ConvertToStyleFormatFromStyleInfo(styleInfo);
+                    GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(styleInfo);
                     GrapeCity.Spreadsheet.Styles.Composite(ref result.Format, ref format);
                     if ((styleInfo.IsBorderSet()))
                     {
@@ -305,7 +305,7 @@ namespace FarPoint.Win.Spread
                         if (((!isUniversal) ? (renderer != null && renderer.CanOverflow()) : universalCellType.CanOverflow(painter)))
                         {
                             appearance.IsRowSelectorVisible = spread.AllowCellOverflow;
-                            CellHorizontalAlignment cellHorizontalAlignment = AlignmentHelper.m_i(result.Format.Alignment.HAlignment);
+                            CellHorizontalAlignment cellHorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(result.Format.Alignment.HAlignment);
                             if (cellHorizontalAlignment == CellHorizontalAlignment.Left || cellHorizontalAlignment == CellHorizontalAlignment.General)
                             {
                                 if (appearance.RightToLeft)
@@ -459,10 +459,10 @@ namespace FarPoint.Win.Spread
                                                         // area, but only if that area is set and intersects
                                                         // the current clip. The previous clip is restored
                                                         // after painting.
-                                                        if (printing && !this.spreadControl.PageState._i.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState._i))
+                                                        if (printing && !this.spreadControl.PageState.PrintArea.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState.PrintArea))
                                                         {
                                                             region = graphics.Clip;
-                                                            graphics.IntersectClip(this.spreadControl.PageState._i);
+                                                            graphics.IntersectClip(this.spreadControl.PageState.PrintArea);
                                                         }
                                                     }
                                                     if (!enhancedSpan)
@@ -488,8 +488,8 @@ namespace FarPoint.Win.Spread
                                             if (showFormula)
                                             {
                                                 GrapeCity.Spreadsheet.Alignment alignment = result.Format.Alignment;
-                                                appearance.HorizontalAlignment = AlignmentHelper.m_i(alignment.HAlignment);
-                                                appearance.VerticalAlignment = AlignmentHelper.m_j(alignment.VAlignment);
+                                                appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(alignment.HAlignment);
+                                                appearance.VerticalAlignment = AlignmentHelper.ToCellVerticalAlignment(alignment.VAlignment);
                                                 appearance.TextIndent = 0;
                                                 appearance.DisplayFormulas = true;
                                             }
@@ -505,13 +505,13 @@ namespace FarPoint.Win.Spread
                                                     region = graphics.Clip;
                                                     graphics.IntersectClip(clipRectangle);
                                                 }
-                                                if (!enhancedBorders && printing && !this.spreadControl.PageState._i.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState._i))
+                                                if (!enhancedBorders && printing && !this.spreadControl.PageState.PrintArea.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState.PrintArea))
                                                 {
                                                     if (!clipToSpan)
                                                     {
                                                         region = graphics.Clip;
                                                     }
-                                                    graphics.IntersectClip(this.spreadControl.PageState._i);
+                                                    graphics.IntersectClip(this.spreadControl.PageState.PrintArea);
                                                 }
                                             }
                                             global::CellPainter.m_ba(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, false, (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.m_ak(ref result.Format, modernStyle)), zoomFactor, rendererSettings);
@@ -655,10 +655,10 @@ namespace FarPoint.Win.Spread
                                                 if (!enhancedBorders)
                                                 {
                                                     region = null;
-                                                    if (printing && !this.spreadControl.PageState._i.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState._i))
+                                                    if (printing && !this.spreadControl.PageState.PrintArea.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState.PrintArea))
                                                     {
                                                         region = graphics.Clip;
-                                                        graphics.IntersectClip(this.spreadControl.PageState._i);
+                                                        graphics.IntersectClip(this.spreadControl.PageState.PrintArea);
                                                     }
                                                 }
                                                 if (!enhancedSpan)
@@ -688,8 +688,8 @@ namespace FarPoint.Win.Spread
                                         if (displayFormulas4)
                                         {
                                             GrapeCity.Spreadsheet.Alignment alignment2 = result.Format.Alignment;
-                                            appearance.HorizontalAlignment = AlignmentHelper.m_i(alignment2.HAlignment);
-                                            appearance.VerticalAlignment = AlignmentHelper.m_j(alignment2.VAlignment);
+                                            appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(alignment2.HAlignment);
+                                            appearance.VerticalAlignment = AlignmentHelper.ToCellVerticalAlignment(alignment2.VAlignment);
                                             appearance.TextIndent = 0;
                                             appearance.DisplayFormulas = true;
                                         }
@@ -702,13 +702,13 @@ namespace FarPoint.Win.Spread
                                                 region = graphics.Clip;
                                                 graphics.IntersectClip(clipRectangle);
                                             }
-                                            if (!enhancedBorders && printing && !this.spreadControl.PageState._i.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState._i))
+                                            if (!enhancedBorders && printing && !this.spreadControl.PageState.PrintArea.IsEmpty && graphics.ClipBounds.IntersectsWith(this.spreadControl.PageState.PrintArea))
                                             {
                                                 if (!clipToSpan2)
                                                 {
                                                     region = graphics.Clip;
                                                 }
-                                                graphics.IntersectClip(this.spreadControl.PageState._i);
+                                                graphics.IntersectClip(this.spreadControl.PageState.PrintArea);
                                             }
                                         }
                                         // With modern styling and a cell type that does not use

@@ -16,10 +16,10 @@ namespace FarPoint.Win.Spread
         private ColumnSegment FindRowPageBreak(SpreadCellPainter painter, ColumnSegment segment)
         {
             SheetView sheetView = painter.SourceSheetView;
-            ListItem page = sheetView.PrintInfo.Pages[sheetView.PrintInfo.CurrentPage];
+            ListItem page = sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex];
             ColumnSegmentList segments = painter.ColumnLayout;
             ColumnSegment result = segments[segments.Count - 1];
-            int pageBreak = page.ColumnBreak;
+            int pageBreak = page.StartColumn;
             if (segment.Index < pageBreak)
             {
                 int startIndex = segments.IndexOf(segment);
@@ -45,10 +45,10 @@ namespace FarPoint.Win.Spread
         private BandRange FindColumnPageBreak(SpreadCellPainter painter, BandRange band)
         {
             SheetView sheetView = painter.SourceSheetView;
-            ListItem page = sheetView.PrintInfo.Pages[sheetView.PrintInfo.CurrentPage];
+            ListItem page = sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex];
             RowSegmentList bands = painter.RowLayout;
             BandRange result = bands[bands.Count - 1];
-            int pageBreak = page.RowBreak;
+            int pageBreak = page.StartRow;
             if (band.Origin < pageBreak)
             {
                 int startIndex = bands.IndexOf(band);
@@ -76,9 +76,9 @@ namespace FarPoint.Win.Spread
             out BandRange firstBand, out ColumnSegment firstSegment, out BandRange lastBand, out ColumnSegment lastSegment)
         {
             SheetView sheetView = painter.SourceSheetView;
-            ListItem page = sheetView.PrintInfo.Pages[sheetView.PrintInfo.CurrentPage];
-            int columnBreak = page.ColumnBreak;
-            int rowBreak = page.RowBreak;
+            ListItem page = sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex];
+            int columnBreak = page.StartColumn;
+            int rowBreak = page.StartRow;
             RowSegmentList bands = painter.RowLayout;
             ColumnSegmentList segments = painter.ColumnLayout;
             firstBand = bands[0];
@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private void ClipToBorderSides(Graphics graphics, int sides, RectangleF bounds)
         {
-            RectangleF clip = spreadControl.PageState.ClipBounds;
+            RectangleF clip = spreadControl.PageState.PrintArea;
             if ((sides & 8) != 0)
                 clip.Height = bounds.Bottom - clip.Y;
             // The left edge is moved before the right edge is set, so the right-edge width is
@@ -213,8 +213,8 @@ namespace FarPoint.Win.Spread
             float top = firstBand.Start - columnHeaderSize - borderWidth;
             // The right and bottom edges never extend past the printable page bounds. The trailing
             // part of the last band counts only when preview rows are visible.
-            right = Math.Min(right, sheetView.PrintInfo.PageBounds.Right);
-            float bottom = Math.Min((float)(lastBand.StartPlusCount + (sheetView.PreviewRowInfo.Visible ? lastBand.Trailing : 0)), sheetView.PrintInfo.PageBounds.Bottom);
+            right = Math.Min(right, sheetView.PrintInfo.PrintableBounds.Right);
+            float bottom = Math.Min((float)(lastBand.StartPlusCount + (sheetView.PreviewRowInfo.Visible ? lastBand.Trailing : 0)), sheetView.PrintInfo.PrintableBounds.Bottom);
             return new RectangleF(left, top, right - left, bottom - top);
         }
 
@@ -678,7 +678,7 @@ namespace FarPoint.Win.Spread
                             ColumnSegmentList rinfos = view.GetColumnPane(0, true);
                             if ((cinfos.Count > 0) && (rinfos.Count > 0))
                             {
-                                ai = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.ColumnHeaderWorksheet, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                ai = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.ColumnHeader, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 ai.StartPainting();
                                 ai.PaintGridlines = true;
                                 view.SetRenderContext(vp, GrapeCity.Spreadsheet.WorksheetSubType.ColumnHeader, 0, 0, ai);
@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread
                             RowSegmentList cinfos = view.GetRowResizePanes(true);
                             if ((cinfos.Count > 0) && (rinfos.Count > 0))
                             {
-                                ae = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.ColumnFooterWorksheet, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                ae = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.ColumnFooter, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 ae.StartPainting();
                                 ae.PaintGridlines = true;
                                 view.SetRenderContext(vp, GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter, 0, 0, ae);
@@ -729,7 +729,7 @@ namespace FarPoint.Win.Spread
                             ColumnSegmentList rinfos = view.GetColumnPanes();
                             if ((cinfos.Count > 0) && (rinfos.Count > 0))
                             {
-                                af = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.RowHeaderWorksheet, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                af = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet.RowHeader, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 af.StartPainting();
                                 af.PaintGridlines = true;
                                 view.SetRenderContext(vp, GrapeCity.Spreadsheet.WorksheetSubType.RowHeader, 0, 0, af);

@@ -188,7 +188,7 @@ namespace FarPoint.Win.Spread
 			/// </summary>
 			static void ApplyFormat(SheetView sheet, object cell, StyleFormat style, bool? increaseSize = null)
 			{
-				var workbook = sheet.Worksheet.WorkbookCore;
+				var workbook = sheet.Worksheet.WorkbookImpl;
 				var f = GetEffectiveFont(sheet, cell);
 				// Null means the style sets no colour, and the font is applied. True means the
 				// fill colour goes to BackColor; false means the font colour goes to ForeColor.
@@ -963,7 +963,7 @@ namespace FarPoint.Win.Spread
 				// Protect flag skips the check.
 				var v = (SpreadView)target;
 				var w = v.GetSheetView().Worksheet;
-				if (Enabled && (w.WorkbookCore.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
+				if (Enabled && (w.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
 					return;
 				((SpreadView)target).MoveActiveRowUp();
 			}
@@ -979,7 +979,7 @@ namespace FarPoint.Win.Spread
 			{
 				var v = (SpreadView)target;
 				var w = v.GetSheetView().Worksheet;
-				if (Enabled && (w.WorkbookCore.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
+				if (Enabled && (w.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
 					return;
 				((SpreadView)target).MoveActiveRowDown();
 			}
@@ -1223,7 +1223,7 @@ namespace FarPoint.Win.Spread
 			{
 				var v = (SpreadView)target;
 				var w = v.GetSheetView().Worksheet;
-				if (Enabled && (w.WorkbookCore.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
+				if (Enabled && (w.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(w, WorksheetLocks.SelectUnlockedCells))
 					return;
 				((SpreadView)target).ExtendRowSelectionToStart();
 			}

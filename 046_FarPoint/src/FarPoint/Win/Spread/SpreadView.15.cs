@@ -655,7 +655,7 @@ namespace FarPoint.Win.Spread
 				{
 					// Each hit also redraws other charts that overlap the hit shape's grown
 					// rectangle, so charts stacked over it repaint too.
-					item.tmwm(rectangle);
+					item.InvalidateRectangle(rectangle);
 					this.InvalidateOtherChartShapes(sheetView, item, rectangle);
 				}
 			}
@@ -691,7 +691,7 @@ namespace FarPoint.Win.Spread
 					rect.Inflate(num, num);
 					if (bounds.IntersectsWith(rect))
 					{
-						item.tmwm(rect);
+						item.InvalidateRectangle(rect);
 					}
 				}
 			}

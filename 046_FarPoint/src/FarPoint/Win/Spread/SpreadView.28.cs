@@ -76,7 +76,7 @@ namespace FarPoint.Win.Spread
                                     // the span start, up to and including the first printed
                                     // column. The span's own first column is left out because the
                                     // x position is measured from its far edge.
-                                    num6 += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(graphics2, j) : (sheetView.GetColumnWidth(j) * num5)) * printingZoomFactor);
+                                    num6 += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(graphics2, j) : (sheetView.GetColumnWidth(j) * num5)) * printingZoomFactor);
                                 }
                             }
                             for (int k = num2; k < range.Column; k++)
@@ -86,9 +86,9 @@ namespace FarPoint.Win.Spread
                                     // Columns between the page's first column and the span start
                                     // are added only when this holds. If printColumnsPerPage is
                                     // -1, every visible column is added.
-                                    if (((k + 1) >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b) || ((k + 1) <= this.spreadControl.PageState._j[sheetIndex]) || (printColumnsPerPage == -1))
+                                    if (((k + 1) >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn) || ((k + 1) <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) || (printColumnsPerPage == -1))
                                     {
-                                        num6 -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(graphics2, k + 1) : (sheetView.GetColumnWidth(k + 1) * num5)) * printingZoomFactor);
+                                        num6 -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(graphics2, k + 1) : (sheetView.GetColumnWidth(k + 1) * num5)) * printingZoomFactor);
                                     }
                                 }
                             }
@@ -102,16 +102,16 @@ namespace FarPoint.Win.Spread
                                     // Left-to-right: a span that starts before the first printed
                                     // column is moved left by the width of each hidden-off-page
                                     // visible column, so its x offset can be negative.
-                                    num6 -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(graphics2, i) : (sheetView.GetColumnWidth(i) * num5)) * printingZoomFactor);
+                                    num6 -= RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(graphics2, i) : (sheetView.GetColumnWidth(i) * num5)) * printingZoomFactor);
                                 }
                             }
                             for (int l = num2; l < range.Column; l++)
                             {
                                 if (sheetView.GetColumnVisible(l))
                                 {
-                                    if ((l >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b) || (l <= this.spreadControl.PageState._j[sheetIndex]) || (printColumnsPerPage == -1))
+                                    if ((l >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn) || (l <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) || (printColumnsPerPage == -1))
                                     {
-                                        num6 += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(graphics2, l) : (sheetView.GetColumnWidth(l) * num5)) * printingZoomFactor);
+                                        num6 += RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(graphics2, l) : (sheetView.GetColumnWidth(l) * num5)) * printingZoomFactor);
                                     }
                                 }
                             }
@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread
                                 // total matches the column positions drawn elsewhere. At zoom 1,
                                 // three columns of 10.4 give 30, not the 31 a single rounding of
                                 // 31.2 would give.
-                                int num26 = RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.bd) ? sheetView.GetPreferredPrintColumnWidth(graphics2, num25) : (sheetView.GetColumnWidth(num25) * num5)) * printingZoomFactor);
+                                int num26 = RoundToInt(((sheetView.PrintInfo.BestFitCols || sheetView.PrintInfo.useBestFitCols) ? sheetView.GetPreferredPrintColumnWidth(graphics2, num25) : (sheetView.GetColumnWidth(num25) * num5)) * printingZoomFactor);
                                 // In right-to-left layout the x position moves left by every span
                                 // column except the first, so that it ends at the span's left
                                 // edge.
@@ -188,31 +188,31 @@ namespace FarPoint.Win.Spread
         {
             // The sheet's index selects its slot in each per-sheet page-state array.
             int sheetIndex = sheetView.RalraNo.Sheets.IndexOf(sheetView);
-            int num2 = this.spreadControl.PageState._m[sheetIndex];
-            int num3 = this.spreadControl.PageState._l[sheetIndex];
-            int num4 = this.spreadControl.PageState._k[sheetIndex];
-            int num5 = this.spreadControl.PageState._j[sheetIndex];
+            int num2 = this.spreadControl.PageState.RowStarts[sheetIndex];
+            int num3 = this.spreadControl.PageState.ColumnStarts[sheetIndex];
+            int num4 = this.spreadControl.PageState.RowBreaks[sheetIndex];
+            int num5 = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
             bool isFormulasDisplayed = ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.DisplayFormulas;
             int num6 = isFormulasDisplayed ? 2 : 1;
-            bool flag2 = (sheetView.PrintInfo.bd || sheetView.PrintInfo.BestFitCols);
+            bool flag2 = (sheetView.PrintInfo.useBestFitCols || sheetView.PrintInfo.BestFitCols);
             // The caches map an index to the unrounded zoomed float. They exist only while best
             // fit is on; otherwise they stay null and the code never reads them.
-            HybridDictionary printColumnWidths = flag2 ? sheetView.RalraNo.PageState._b[sheetIndex] : null;
-            HybridDictionary printRowHeights = sheetView.PrintInfo.BestFitRows ? this.spreadControl.PageState._a[sheetIndex] : null;
+            HybridDictionary printColumnWidths = flag2 ? sheetView.RalraNo.PageState.RowDictionaries[sheetIndex] : null;
+            HybridDictionary printRowHeights = sheetView.PrintInfo.BestFitRows ? this.spreadControl.PageState.ColumnDictionaries[sheetIndex] : null;
             // Each pair of page-state bounds is reordered into min and max only when both are set.
             // A value of -1 means unset and is left alone.
             if ((num2 > -1) && (num3 > -1))
             {
-                num2 = Math.Min(this.spreadControl.PageState._m[sheetIndex], this.spreadControl.PageState._l[sheetIndex]);
-                num3 = Math.Max(this.spreadControl.PageState._m[sheetIndex], this.spreadControl.PageState._l[sheetIndex]);
+                num2 = Math.Min(this.spreadControl.PageState.RowStarts[sheetIndex], this.spreadControl.PageState.ColumnStarts[sheetIndex]);
+                num3 = Math.Max(this.spreadControl.PageState.RowStarts[sheetIndex], this.spreadControl.PageState.ColumnStarts[sheetIndex]);
             }
             if ((num4 > -1) && (num5 > -1))
             {
-                num4 = Math.Min(this.spreadControl.PageState._k[sheetIndex], this.spreadControl.PageState._j[sheetIndex]);
-                num5 = Math.Max(this.spreadControl.PageState._k[sheetIndex], this.spreadControl.PageState._j[sheetIndex]);
+                num4 = Math.Min(this.spreadControl.PageState.RowBreaks[sheetIndex], this.spreadControl.PageState.ColumnBreaks[sheetIndex]);
+                num5 = Math.Max(this.spreadControl.PageState.RowBreaks[sheetIndex], this.spreadControl.PageState.ColumnBreaks[sheetIndex]);
             }
-            int num12 = this.spreadControl.PageState._n[sheetIndex];
-            int num13 = this.spreadControl.PageState._o[sheetIndex];
+            int num12 = this.spreadControl.PageState.ColumnWidths[sheetIndex];
+            int num13 = this.spreadControl.PageState.RowHeights[sheetIndex];
             // A positive _n clips the row bounds. If the upper bound lies below it, both become -1
             // and no repeated-row bounds are attached to the spans.
             if (num12 > 0)
@@ -244,10 +244,10 @@ namespace FarPoint.Win.Spread
             int endColumn = range.Column2;
             int num18 = 0;
             int num20 = 0;
-            // After the first page (ba > 0), when the first row lies past num2, the reference
+            // After the first page (currentPageIndex > 0), when the first row lies past num2, the reference
             // segment is the one just after the num3 - num2 + 1 leading segments, capped at the
             // last segment. Otherwise it is looked up by row.
-            if ((sheetView.PrintInfo.ba > 0) && (num2 > -1) && (firstRow > num2))
+            if ((sheetView.PrintInfo.currentPageIndex > 0) && (num2 > -1) && (firstRow > num2))
             {
                 num18 = Math.Min(num3 - num2 + 1, rowSegments.Count - 1);
             }
@@ -255,7 +255,7 @@ namespace FarPoint.Win.Spread
             {
                 rowSegments.FindFrom(firstRow, out num18);
             }
-            if ((sheetView.PrintInfo.ba > 0) && (num4 > -1) && (firstColumn > num4))
+            if ((sheetView.PrintInfo.currentPageIndex > 0) && (num4 > -1) && (firstColumn > num4))
             {
                 num20 = Math.Min(num5 - num4 + 1, columnSegments.Count - 1);
             }
@@ -321,11 +321,11 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.GetColumnVisible(k + 1))
                             {
-                                // The row and column thresholds compare against _dc[ba] and the
+                                // The row and column thresholds compare against printSession[currentPageIndex] and the
                                 // _l/_j page state as they stand. Here, unlike CollectRangeSpans,
                                 // they are not reduced by _n/_o.
-                                if (((k + 1) >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b) ||
-                                    ((k + 1) <= this.spreadControl.PageState._j[sheetIndex]) ||
+                                if (((k + 1) >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn) ||
+                                    ((k + 1) <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) ||
                                     (pdf_printedFirstColumn == -1))
                                 {
                                     if (flag2)
@@ -384,8 +384,8 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.GetColumnVisible(l))
                             {
-                                if ((l >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b) ||
-                                    (l <= this.spreadControl.PageState._j[sheetIndex]) || (pdf_printedFirstColumn == -1))
+                                if ((l >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn) ||
+                                    (l <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) || (pdf_printedFirstColumn == -1))
                                 {
                                     if (flag2)
                                     {
@@ -447,8 +447,8 @@ namespace FarPoint.Win.Spread
                         {
                             // Rows after the first printed row move the span down only when this
                             // holds, or when pdf_printedFirstRow is -1.
-                            if ((m >= sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_a) ||
-                                (m <= this.spreadControl.PageState._l[sheetIndex]) || (pdf_printedFirstRow == -1))
+                            if ((m >= sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartRow) ||
+                                (m <= this.spreadControl.PageState.ColumnStarts[sheetIndex]) || (pdf_printedFirstRow == -1))
                             {
                                 if (sheetView.PrintInfo.BestFitRows)
                                 {
@@ -590,22 +590,22 @@ namespace FarPoint.Win.Spread
         private void CollectRangeSpans(System.Drawing.Graphics graphics, CellLayout printCoordList, FarPoint.Win.Spread.Model.ISheetSpanModel columnSpanModel, SheetView sheetView, int firstRow, int lastRow, int firstColumn, int lastColumn, RowSegmentList rowSegments, ColumnSegmentList columnSegments, float printingZoomFactor, int pdf_printedFirstRow, int pdf_printedFirstColumn, FarPoint.Win.Spread.Model.CellRange range)
         {
             int sheetIndex = sheetView.RalraNo.Sheets.IndexOf(sheetView);
-            int num2 = this.spreadControl.PageState._m[sheetIndex];
-            int num3 = this.spreadControl.PageState._l[sheetIndex];
-            int num4 = this.spreadControl.PageState._k[sheetIndex];
-            int num5 = this.spreadControl.PageState._j[sheetIndex];
+            int num2 = this.spreadControl.PageState.RowStarts[sheetIndex];
+            int num3 = this.spreadControl.PageState.ColumnStarts[sheetIndex];
+            int num4 = this.spreadControl.PageState.RowBreaks[sheetIndex];
+            int num5 = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
             if ((num2 > -1) && (num3 > -1))
             {
-                num2 = Math.Min(this.spreadControl.PageState._m[sheetIndex], this.spreadControl.PageState._l[sheetIndex]);
-                num3 = Math.Max(this.spreadControl.PageState._m[sheetIndex], this.spreadControl.PageState._l[sheetIndex]);
+                num2 = Math.Min(this.spreadControl.PageState.RowStarts[sheetIndex], this.spreadControl.PageState.ColumnStarts[sheetIndex]);
+                num3 = Math.Max(this.spreadControl.PageState.RowStarts[sheetIndex], this.spreadControl.PageState.ColumnStarts[sheetIndex]);
             }
             if ((num4 > -1) && (num5 > -1))
             {
-                num4 = Math.Min(this.spreadControl.PageState._k[sheetIndex], this.spreadControl.PageState._j[sheetIndex]);
-                num5 = Math.Max(this.spreadControl.PageState._k[sheetIndex], this.spreadControl.PageState._j[sheetIndex]);
+                num4 = Math.Min(this.spreadControl.PageState.RowBreaks[sheetIndex], this.spreadControl.PageState.ColumnBreaks[sheetIndex]);
+                num5 = Math.Max(this.spreadControl.PageState.RowBreaks[sheetIndex], this.spreadControl.PageState.ColumnBreaks[sheetIndex]);
             }
-            int num6 = this.spreadControl.PageState._n[sheetIndex];
-            int num7 = this.spreadControl.PageState._o[sheetIndex];
+            int num6 = this.spreadControl.PageState.ColumnWidths[sheetIndex];
+            int num7 = this.spreadControl.PageState.RowHeights[sheetIndex];
             if (num6 > 0)
             {
                 if (num3 >= num6)
@@ -630,16 +630,16 @@ namespace FarPoint.Win.Spread
             }
             bool isFormulasDisplayed = ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.DisplayFormulas;
             int num8 = isFormulasDisplayed ? 2 : 1;
-            bool flag2 = (sheetView.PrintInfo.bd || sheetView.PrintInfo.BestFitCols);
+            bool flag2 = (sheetView.PrintInfo.useBestFitCols || sheetView.PrintInfo.BestFitCols);
             HybridDictionary printColumnWidths = null;
             if (flag2)
             {
-                printColumnWidths = sheetView.RalraNo.PageState._b[sheetIndex];
+                printColumnWidths = sheetView.RalraNo.PageState.RowDictionaries[sheetIndex];
             }
             HybridDictionary printRowHeights = null;
             if (sheetView.PrintInfo.BestFitRows)
             {
-                printRowHeights = this.spreadControl.PageState._a[sheetIndex];
+                printRowHeights = this.spreadControl.PageState.ColumnDictionaries[sheetIndex];
             }
             int row = range.Row;
             int row2 = range.Row2;
@@ -655,11 +655,11 @@ namespace FarPoint.Win.Spread
                 {
                     // When these conditions fail, the index keeps its earlier value, which starts
                     // at 0, so the first segment is the reference.
-                    if ((sheetView.PrintInfo.ba > 0) && (num2 > -1) && (firstRow > num2))
+                    if ((sheetView.PrintInfo.currentPageIndex > 0) && (num2 > -1) && (firstRow > num2))
                     {
                         num14 = Math.Min(num3 - num2 + 1, rowSegments.Count - 1);
                     }
-                    if ((sheetView.PrintInfo.ba > 0) && (num4 > -1) && (firstColumn > num4))
+                    if ((sheetView.PrintInfo.currentPageIndex > 0) && (num4 > -1) && (firstColumn > num4))
                     {
                         num15 = Math.Min(num5 - num4 + 1, columnSegments.Count - 1);
                     }
@@ -710,11 +710,11 @@ namespace FarPoint.Win.Spread
                             {
                                 // The column threshold is the page's column bound minus the
                                 // clipping count _o.
-                                if (((k + 1) >= (sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b -
-                                                 this.spreadControl.PageState._o[sheetIndex])) ||
-                                    ((k + 1) <= this.spreadControl.PageState._j[sheetIndex]) || (pdf_printedFirstColumn == -1))
+                                if (((k + 1) >= (sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn -
+                                                 this.spreadControl.PageState.RowHeights[sheetIndex])) ||
+                                    ((k + 1) <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) || (pdf_printedFirstColumn == -1))
                                 {
-                                    if (sheetView.PrintInfo.bd || sheetView.PrintInfo.BestFitCols)
+                                    if (sheetView.PrintInfo.useBestFitCols || sheetView.PrintInfo.BestFitCols)
                                     {
                                         object obj3 = printColumnWidths[k + 1];
                                         int num25;
@@ -770,8 +770,8 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.GetColumnVisible(m))
                             {
-                                if ((m >= (sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_b - this.spreadControl.PageState._o[sheetIndex])) ||
-                                    (m <= this.spreadControl.PageState._j[sheetIndex]) || (pdf_printedFirstColumn == -1))
+                                if ((m >= (sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn - this.spreadControl.PageState.RowHeights[sheetIndex])) ||
+                                    (m <= this.spreadControl.PageState.ColumnBreaks[sheetIndex]) || (pdf_printedFirstColumn == -1))
                                 {
                                     if (flag2)
                                     {
@@ -830,8 +830,8 @@ namespace FarPoint.Win.Spread
                         {
                             // The row threshold is the page's row bound minus the clipping count
                             // _n.
-                            if ((n >= (sheetView.PrintInfo._dc[sheetView.PrintInfo.ba].p_a - this.spreadControl.PageState._n[sheetIndex])) ||
-                                (n <= this.spreadControl.PageState._l[sheetIndex]) || (pdf_printedFirstRow == -1))
+                            if ((n >= (sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartRow - this.spreadControl.PageState.ColumnWidths[sheetIndex])) ||
+                                (n <= this.spreadControl.PageState.ColumnStarts[sheetIndex]) || (pdf_printedFirstRow == -1))
                             {
                                 if (sheetView.PrintInfo.BestFitRows)
                                 {

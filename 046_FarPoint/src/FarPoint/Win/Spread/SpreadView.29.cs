@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
             // Each early return happens before the graphics state is saved, so nothing needs
             // restoring. It does leave the GetCustomIcon handler attached, because the handler is
             // removed only at the end of the method.
-            if (rowLevel == -1 && spreadControl.PageState._n[index] == 0 && spreadControl.PageState._m[index] == -1)
+            if (rowLevel == -1 && spreadControl.PageState.ColumnWidths[index] == 0 && spreadControl.PageState.RowStarts[index] == -1)
             {
                 return;
             }
@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            if ((columnLevel == -1) && (!(spreadControl.PageState._o[index] != 0) && !(spreadControl.PageState._k[index] != -1)))
+            if ((columnLevel == -1) && (!(spreadControl.PageState.RowHeights[index] != 0) && !(spreadControl.PageState.RowBreaks[index] != -1)))
             {
                 return;
             }
@@ -116,125 +116,125 @@ namespace FarPoint.Win.Spread
                 if (firstPageHeaderFooterIgnoreLinePosition)
                 {
                     printRect = new Rectangle((columnLevel == -1) ?
-                        (printSheet.PrintInfo.RepetitiveLeftHeaderWidth + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX) :
-                        ((int) printSheet.PrintInfo.PrintRange.X + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX), 
+                        (printSheet.PrintInfo.RowsOnPage + (int) printSheet.PrintInfo.HeaderOffset) :
+                        ((int) printSheet.PrintInfo.PrintableBounds.X + (int) printSheet.PrintInfo.HeaderOffset), 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : 
-                        ((int) printSheet.PrintInfo.PrintRange.Y + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY), 
+                        (printSheet.PrintInfo.ColumnsOnPage + (int) printSheet.PrintInfo.FooterOffset) : 
+                        ((int) printSheet.PrintInfo.PrintableBounds.Y + (int) printSheet.PrintInfo.FooterOffset), 
                         (columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                        (int) printSheet.PrintInfo.PrintRange.Width, 
+                        (printSheet.PrintInfo.CurrentRow) : 
+                        (int) printSheet.PrintInfo.PrintableBounds.Width, 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                        (int) printSheet.PrintInfo.PrintRange.Height);
+                        (printSheet.PrintInfo.CurrentColumn) : 
+                        (int) printSheet.PrintInfo.PrintableBounds.Height);
                 }
-                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.CurrentPageIndex == 0))
+                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.currentPageIndex == 0))
                 {
                     // On the first page with a different first-page header, the first-page range
                     // and offsets are used instead of the general ones.
                     printRect = new Rectangle((columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveLeftHeaderWidth + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX) : 
-                        ((int) printSheet.PrintInfo.FirstPrintRangeWithLR.X + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX), 
+                        (printSheet.PrintInfo.RowsOnPage + (int) printSheet.PrintInfo.HeaderOffset) : 
+                        ((int) printSheet.PrintInfo.PageBodyBounds.X + (int) printSheet.PrintInfo.HeaderOffset), 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.FirstTopHeaderRepeatingRowHeight + (int) printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY) : 
-                        ((int) printSheet.PrintInfo.FirstPrintRangeWithLR.Y + (int) printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY), 
+                        (printSheet.PrintInfo.TotalColumns + (int) printSheet.PrintInfo.ContentWidth) : 
+                        ((int) printSheet.PrintInfo.PageBodyBounds.Y + (int) printSheet.PrintInfo.ContentWidth), 
                         (columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                        (int) printSheet.PrintInfo.FirstPrintRangeWithLR.Width, 
+                        (printSheet.PrintInfo.CurrentRow) : 
+                        (int) printSheet.PrintInfo.PageBodyBounds.Width, 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                        (int) printSheet.PrintInfo.FirstPrintRangeWithLR.Height);
+                        (printSheet.PrintInfo.CurrentColumn) : 
+                        (int) printSheet.PrintInfo.PageBodyBounds.Height);
                 }
-                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.CurrentPageIndex % 2) == 1))
+                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.currentPageIndex % 2) == 1))
                 {
                     printRect = new Rectangle((columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveLeftHeaderWidth + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX) : 
-                        ((int) printSheet.PrintInfo.EvenPrintRangeWithLR.X + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX), 
+                        (printSheet.PrintInfo.RowsOnPage + (int) printSheet.PrintInfo.HeaderOffset) : 
+                        ((int) printSheet.PrintInfo.PageMarginBounds.X + (int) printSheet.PrintInfo.HeaderOffset), 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.EvenTopHeaderRepeatingRowHeight + (int) printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY) : 
-                        ((int) printSheet.PrintInfo.EvenPrintRangeWithLR.Y + (int) printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY), 
+                        (printSheet.PrintInfo.TotalRows + (int) printSheet.PrintInfo.ContentHeight) : 
+                        ((int) printSheet.PrintInfo.PageMarginBounds.Y + (int) printSheet.PrintInfo.ContentHeight), 
                         (columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                        (int) printSheet.PrintInfo.EvenPrintRangeWithLR.Width, 
+                        (printSheet.PrintInfo.CurrentRow) : 
+                        (int) printSheet.PrintInfo.PageMarginBounds.Width, 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                        (int) printSheet.PrintInfo.EvenPrintRangeWithLR.Height);
+                        (printSheet.PrintInfo.CurrentColumn) : 
+                        (int) printSheet.PrintInfo.PageMarginBounds.Height);
                 }
                 else
                 {
                     printRect = new Rectangle((columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveLeftHeaderWidth + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX) : 
-                        ((int) printSheet.PrintInfo.PrintRange.X + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX), 
+                        (printSheet.PrintInfo.RowsOnPage + (int) printSheet.PrintInfo.HeaderOffset) : 
+                        ((int) printSheet.PrintInfo.PrintableBounds.X + (int) printSheet.PrintInfo.HeaderOffset), 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : 
-                        ((int) printSheet.PrintInfo.PrintRange.Y + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY), 
+                        (printSheet.PrintInfo.ColumnsOnPage + (int) printSheet.PrintInfo.FooterOffset) : 
+                        ((int) printSheet.PrintInfo.PrintableBounds.Y + (int) printSheet.PrintInfo.FooterOffset), 
                         (columnLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                        (int) printSheet.PrintInfo.PrintRange.Width, 
+                        (printSheet.PrintInfo.CurrentRow) : 
+                        (int) printSheet.PrintInfo.PrintableBounds.Width, 
                         (rowLevel == -1) ? 
-                        (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                        (int) printSheet.PrintInfo.PrintRange.Height);
+                        (printSheet.PrintInfo.CurrentColumn) : 
+                        (int) printSheet.PrintInfo.PrintableBounds.Height);
                 }
             }
             else if (firstPageHeaderFooterIgnoreLinePosition)
             {
                 printRect = new Rectangle((columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveLeftHeaderWidth - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)) : 
-                    ((int) printSheet.PrintInfo.PrintRange.X - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)), 
+                    (printSheet.PrintInfo.RowsOnPage - ((int) printSheet.PrintInfo.HeaderOffset)) : 
+                    ((int) printSheet.PrintInfo.PrintableBounds.X - ((int) printSheet.PrintInfo.HeaderOffset)), 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : 
-                    ((int) printSheet.PrintInfo.PrintRange.Y + ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY)), 
+                    (printSheet.PrintInfo.ColumnsOnPage + (int) printSheet.PrintInfo.FooterOffset) : 
+                    ((int) printSheet.PrintInfo.PrintableBounds.Y + ((int) printSheet.PrintInfo.FooterOffset)), 
                     (columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                    (int) printSheet.PrintInfo.PrintRange.Width, 
+                    (printSheet.PrintInfo.CurrentRow) : 
+                    (int) printSheet.PrintInfo.PrintableBounds.Width, 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                    (int) printSheet.PrintInfo.PrintRange.Height);
+                    (printSheet.PrintInfo.CurrentColumn) : 
+                    (int) printSheet.PrintInfo.PrintableBounds.Height);
             }
-            else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.CurrentPageIndex == 0))
+            else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.currentPageIndex == 0))
             {
                 printRect = new Rectangle((columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveLeftHeaderWidth - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)) : 
-                    ((int) printSheet.PrintInfo.FirstPrintRangeWithLR.X - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)), 
+                    (printSheet.PrintInfo.RowsOnPage - ((int) printSheet.PrintInfo.HeaderOffset)) : 
+                    ((int) printSheet.PrintInfo.PageBodyBounds.X - ((int) printSheet.PrintInfo.HeaderOffset)), 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.FirstTopHeaderRepeatingRowHeight + (int) printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY) : 
-                    ((int) printSheet.PrintInfo.FirstPrintRangeWithLR.Y + ((int) printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY)), 
+                    (printSheet.PrintInfo.TotalColumns + (int) printSheet.PrintInfo.ContentWidth) : 
+                    ((int) printSheet.PrintInfo.PageBodyBounds.Y + ((int) printSheet.PrintInfo.ContentWidth)), 
                     (columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                    (int) printSheet.PrintInfo.FirstPrintRangeWithLR.Width, 
+                    (printSheet.PrintInfo.CurrentRow) : 
+                    (int) printSheet.PrintInfo.PageBodyBounds.Width, 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                    (int) printSheet.PrintInfo.FirstPrintRangeWithLR.Height);
+                    (printSheet.PrintInfo.CurrentColumn) : 
+                    (int) printSheet.PrintInfo.PageBodyBounds.Height);
             }
-            else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.CurrentPageIndex % 2) == 1))
+            else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.currentPageIndex % 2) == 1))
             {
                 printRect = new Rectangle((columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveLeftHeaderWidth - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)) : 
-                    ((int) printSheet.PrintInfo.EvenPrintRangeWithLR.X - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)), 
+                    (printSheet.PrintInfo.RowsOnPage - ((int) printSheet.PrintInfo.HeaderOffset)) : 
+                    ((int) printSheet.PrintInfo.PageMarginBounds.X - ((int) printSheet.PrintInfo.HeaderOffset)), 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.EvenTopHeaderRepeatingRowHeight + (int) printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY) : 
-                    ((int) printSheet.PrintInfo.EvenPrintRangeWithLR.Y + (int) printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY), 
+                    (printSheet.PrintInfo.TotalRows + (int) printSheet.PrintInfo.ContentHeight) : 
+                    ((int) printSheet.PrintInfo.PageMarginBounds.Y + (int) printSheet.PrintInfo.ContentHeight), 
                     (columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                    (int) printSheet.PrintInfo.EvenPrintRangeWithLR.Width, 
+                    (printSheet.PrintInfo.CurrentRow) : 
+                    (int) printSheet.PrintInfo.PageMarginBounds.Width, 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                    (int) printSheet.PrintInfo.EvenPrintRangeWithLR.Height);
+                    (printSheet.PrintInfo.CurrentColumn) : 
+                    (int) printSheet.PrintInfo.PageMarginBounds.Height);
             }
             else
             {
                 printRect = new Rectangle((columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveLeftHeaderWidth - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)) : 
-                    ((int) printSheet.PrintInfo.PrintRange.X - ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX)), 
+                    (printSheet.PrintInfo.RowsOnPage - ((int) printSheet.PrintInfo.HeaderOffset)) : 
+                    ((int) printSheet.PrintInfo.PrintableBounds.X - ((int) printSheet.PrintInfo.HeaderOffset)), 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + (int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : 
-                    ((int) printSheet.PrintInfo.PrintRange.Y + ((int) printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY)), 
+                    (printSheet.PrintInfo.ColumnsOnPage + (int) printSheet.PrintInfo.FooterOffset) : 
+                    ((int) printSheet.PrintInfo.PrintableBounds.Y + ((int) printSheet.PrintInfo.FooterOffset)), 
                     (columnLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRightHeaderWidth) : 
-                    (int) printSheet.PrintInfo.PrintRange.Width, 
+                    (printSheet.PrintInfo.CurrentRow) : 
+                    (int) printSheet.PrintInfo.PrintableBounds.Width, 
                     (rowLevel == -1) ? 
-                    (printSheet.PrintInfo.RepetitiveRowHeaderHeight) : 
-                    (int) printSheet.PrintInfo.PrintRange.Height);
+                    (printSheet.PrintInfo.CurrentColumn) : 
+                    (int) printSheet.PrintInfo.PrintableBounds.Height);
             }
 
             // The state is saved before any clip is applied. Both the painted branch and the empty
@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread
             ExtraRendererSettings extraRendererSettings;
             // Renderer settings exist only in flatten-style mode. Otherwise null is passed to the
             // cell painter.
-            if (printSheet.Worksheet.p_f.IsFlattenStyleMode())
+            if (printSheet.Worksheet.WorkbookImpl.IsFlattenStyleMode())
             {
                 extraRendererSettings = new ExtraRendererSettings(printSheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, 0, 0, (IPrePaintTextConditionalFormattingRule)null);
                 extraRendererSettings.ExtraState = info;
@@ -380,7 +380,7 @@ namespace FarPoint.Win.Spread
             {
                 // draw viewport
 
-                spreadControl.PageState._i = this.GetPrintContentBounds(info, printSheet, (enhancedBorders) ? verticalGridLine.Width : 0);
+                spreadControl.PageState.PrintArea = this.GetPrintContentBounds(info, printSheet, (enhancedBorders) ? verticalGridLine.Width : 0);
 
                 int previewIconsWidth = 0;
                 // The preview row spans the summed widths of all visible columns. It stays 0 when
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
                     // The current clip is kept so that it can be put back after cells are clipped
                     // to the content bounds.
                     region = graphicsA.Clip;
-                    graphicsA.IntersectClip(spreadControl.PageState._i);
+                    graphicsA.IntersectClip(spreadControl.PageState.PrintArea);
                 }
                 
                 for (int rowPos = 0; rowPos < itemEntries.Count; rowPos++)
@@ -729,35 +729,35 @@ namespace FarPoint.Win.Spread
                 Color color = Color.FromArgb(0, 0xff, 0xff, 0xff);
                 Rectangle rightFill = Rectangle.Empty;
                 Rectangle bottomFill = Rectangle.Empty;
-                int areaX = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintRange.X + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX) : (printSheet.PrintInfo.RepetitiveLeftHeaderWidth + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetX));
-                int areaWidth = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintRange.Width : ((columnLevel == -1) ? printSheet.PrintInfo.RepetitiveRightHeaderWidth : printSheet.PrintInfo.PrintRange.Width));
+                int areaX = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintableBounds.X + printSheet.PrintInfo.HeaderOffset) : (printSheet.PrintInfo.RowsOnPage + printSheet.PrintInfo.HeaderOffset));
+                int areaWidth = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintableBounds.Width : ((columnLevel == -1) ? printSheet.PrintInfo.CurrentRow : printSheet.PrintInfo.PrintableBounds.Width));
                 int areaY;
                 int areaHeight;
                 if (firstPageHeaderFooterIgnoreLinePosition)
                 {
-                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintRange.Y + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY));
-                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintRange.Height : ((rowLevel == -1) ? printSheet.PrintInfo.RepetitiveRowHeaderHeight : printSheet.PrintInfo.PrintRange.Height));
+                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintableBounds.Y + printSheet.PrintInfo.FooterOffset) : (printSheet.PrintInfo.ColumnsOnPage + printSheet.PrintInfo.FooterOffset));
+                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintableBounds.Height : ((rowLevel == -1) ? printSheet.PrintInfo.CurrentColumn : printSheet.PrintInfo.PrintableBounds.Height));
                 }
-                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.CurrentPageIndex == 0))
+                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.DifferentFirstPageHeaderFooter && (printSheet.PrintInfo.currentPageIndex == 0))
                 {
-                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.FirstPrintRangeWithLR.Y + printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY) : (printSheet.PrintInfo.FirstTopHeaderRepeatingRowHeight + printSheet.PrintInfo.FirstRepetitiveColumnHeaderOffsetY));
-                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.FirstPrintRangeWithLR.Height : ((rowLevel == -1) ? printSheet.PrintInfo.RepetitiveRowHeaderHeight : printSheet.PrintInfo.FirstPrintRangeWithLR.Height));
+                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PageBodyBounds.Y + printSheet.PrintInfo.ContentWidth) : (printSheet.PrintInfo.TotalColumns + printSheet.PrintInfo.ContentWidth));
+                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PageBodyBounds.Height : ((rowLevel == -1) ? printSheet.PrintInfo.CurrentColumn : printSheet.PrintInfo.PageBodyBounds.Height));
                 }
-                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.CurrentPageIndex % 2) == 1))
+                else if (((GrapeCity.Spreadsheet.Worksheet) worksheet).PageSetup.OddAndEvenPagesHeaderFooter && ((printSheet.PrintInfo.currentPageIndex % 2) == 1))
                 {
-                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.EvenPrintRangeWithLR.Y + printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY) : (printSheet.PrintInfo.EvenTopHeaderRepeatingRowHeight + printSheet.PrintInfo.EvenRepetitiveColumnHeaderOffsetY));
-                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.EvenPrintRangeWithLR.Height : ((rowLevel == -1) ? printSheet.PrintInfo.RepetitiveRowHeaderHeight : printSheet.PrintInfo.EvenPrintRangeWithLR.Height));
+                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PageMarginBounds.Y + printSheet.PrintInfo.ContentHeight) : (printSheet.PrintInfo.TotalRows + printSheet.PrintInfo.ContentHeight));
+                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PageMarginBounds.Height : ((rowLevel == -1) ? printSheet.PrintInfo.CurrentColumn : printSheet.PrintInfo.PageMarginBounds.Height));
                 }
                 else
                 {
-                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintRange.Y + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY) : (printSheet.PrintInfo.RepetitiveColumnHeaderHeight + printSheet.PrintInfo.RepetitiveColumnHeaderOffsetY));
-                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintRange.Height : ((rowLevel == -1) ? printSheet.PrintInfo.RepetitiveRowHeaderHeight : printSheet.PrintInfo.PrintRange.Height));
+                    areaY = (int)(((columnLevel == 0) && (rowLevel == 0)) ? (printSheet.PrintInfo.PrintableBounds.Y + printSheet.PrintInfo.FooterOffset) : (printSheet.PrintInfo.ColumnsOnPage + printSheet.PrintInfo.FooterOffset));
+                    areaHeight = (int)(((columnLevel == 0) && (rowLevel == 0)) ? printSheet.PrintInfo.PrintableBounds.Height : ((rowLevel == -1) ? printSheet.PrintInfo.CurrentColumn : printSheet.PrintInfo.PrintableBounds.Height));
                 }
                 // The right-hand gap is filled only when the last column ends before the right
                 // edge of the print range. The fill's height comes from the body bounds.
-                if ((columnEntry.Start + columnEntry.Width) < (printSheet.PrintInfo.PrintRange.X + printSheet.PrintInfo.PrintRange.Width))
+                if ((columnEntry.Start + columnEntry.Width) < (printSheet.PrintInfo.PrintableBounds.X + printSheet.PrintInfo.PrintableBounds.Width))
                 {
-                    RectangleF rect = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.CurrentPageIndex, true);
+                    RectangleF rect = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
                     SolidBrush brush = new SolidBrush(color);
                     rightFill = new Rectangle(columnEntry.Start + columnEntry.Width, (int) rect.Y, (areaX + areaWidth) - (columnEntry.Start + columnEntry.Width), (int) rect.Height);
                     if (pdfGraphics != null)
@@ -779,7 +779,7 @@ namespace FarPoint.Win.Spread
                 {
                     right = itemEntry.Start + itemEntry.Count;
                 }
-                RectangleF bodyBounds = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.CurrentPageIndex, false);
+                RectangleF bodyBounds = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.currentPageIndex, false);
                 // The bottom limit includes the preview row height when preview rows are shown.
                 // The fill itself still starts right below the last row's cells.
                 if (right < bodyBounds.Bottom)
@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
                 // earlier call made with true.
                 m_wp(info, !spreadControl.UsesEnhancedBorders());
 
-                spreadControl.PageState._i = RectangleF.Empty;
+                spreadControl.PageState.PrintArea = RectangleF.Empty;
             }
             else
             {
@@ -831,7 +831,7 @@ namespace FarPoint.Win.Spread
                 // The page body is filled only when the print opacity is 0.
                 if (printSheet.PrintInfo.Opacity == 0)
                 {
-                    RectangleF pageBounds = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.CurrentPageIndex, true);
+                    RectangleF pageBounds = spreadControl.GetBodyBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
                     if (pdfGraphics != null)
                     {
                         pdfGraphics.FillRectangle(emptyBrush, pageBounds);

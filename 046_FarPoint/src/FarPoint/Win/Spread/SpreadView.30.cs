@@ -39,13 +39,13 @@ namespace FarPoint.Win.Spread
             // so the dictionary is null otherwise.
             if (sheet.PrintInfo.BestFitRows)
             {
-                overridePrintRowValues = spreadControl.PageState._rowBestFitValues[sheetIndex];
+                overridePrintRowValues = spreadControl.PageState.ColumnDictionaries[sheetIndex];
 
             }
             HybridDictionary overridePrintColValues = null;
-            if (sheet.PrintInfo.UsePrintColumnsWidth || sheet.PrintInfo.BestFitCols)
+            if (sheet.PrintInfo.useBestFitCols || sheet.PrintInfo.BestFitCols)
             {
-                overridePrintColValues = sheet.RalraNo.PageState._columnBestFitValues[sheetIndex];
+                overridePrintColValues = sheet.RalraNo.PageState.RowDictionaries[sheetIndex];
             }
             // The border adds 2 units to both extents before any header or cell size is summed, so
             // lineLen and width both start at 2.
@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread
             {
                 width = lineLen = 2;
             }
-            if (sheet.PrintInfo.ShowColumnHeaderInternal(sheet.ColumnHeaderVisibleInternal))
+            if (sheet.PrintInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisibleInternal))
             {
                 for (int i = 0; i < sheet.ColumnHeaderRowCount; ++i)
                 {
@@ -62,11 +62,11 @@ namespace FarPoint.Win.Spread
                     lineLen += RoundToInt(heightPrt);
                 }
             }
-            if (sheet.PrintInfo.IsTitleShown())
+            if (sheet.PrintInfo.IsColumnFooterPage())
             {
-                lineLen += RoundToInt(spreadControl.GetTitlePrintRectangle(sheet, sheet.PrintInfo.CurrentPage, false).Height);
+                lineLen += RoundToInt(spreadControl.GetTitlePrintRectangle(sheet, sheet.PrintInfo.currentPageIndex, false).Height);
             }
-            if (sheet.PrintInfo.ShowRowHeaderInternal(sheet.RowHeaderVisibleInternal))
+            if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal))
             {
                 for (int i = 0; i < sheet.RowHeaderColumnCount; ++i)
                 {
@@ -75,12 +75,12 @@ namespace FarPoint.Win.Spread
                     width += RoundToInt(widthPrt);
                 }
             }
-            int titleRowStart = spreadControl.PageState._titleRowStart[sheetIndex];
-            int titleRowEnd = spreadControl.PageState._titleRowEnd[sheetIndex];
-            int titleColumnStart = spreadControl.PageState._titleColumnStart[sheetIndex];
-            int titleColumnEnd = spreadControl.PageState._titleColumnEnd[sheetIndex];
-            int splitRows = spreadControl.PageState._numberOfSplitVerticalRows[sheetIndex];
-            int splitColumns = spreadControl.PageState._numberOfSplitHorizontalColumns[sheetIndex];
+            int titleRowStart = spreadControl.PageState.RowStarts[sheetIndex];
+            int titleRowEnd = spreadControl.PageState.ColumnStarts[sheetIndex];
+            int titleColumnStart = spreadControl.PageState.RowBreaks[sheetIndex];
+            int titleColumnEnd = spreadControl.PageState.ColumnBreaks[sheetIndex];
+            int splitRows = spreadControl.PageState.ColumnWidths[sheetIndex];
+            int splitColumns = spreadControl.PageState.RowHeights[sheetIndex];
             // Repeated title rows that lie inside the frozen rows are already counted by the
             // frozen-row loop. If the title range ends inside the frozen block it is dropped
             // entirely (-1), otherwise it is trimmed to start at the first unfrozen row. Example:
@@ -108,11 +108,11 @@ namespace FarPoint.Win.Spread
                     titleColumnStart = titleColumnEnd = -1;
                 }
             }
-            int maxcols = sheet.PrintInfo._pageRanges[sheet.PrintInfo.CurrentPage].EndColumn;
-            int minrows = sheet.PrintInfo._pageRanges[sheet.PrintInfo.CurrentPage].StartRow;
-            int maxrows = sheet.PrintInfo._pageRanges[sheet.PrintInfo.CurrentPage].EndRow;
-            int mincols = sheet.PrintInfo._pageRanges[sheet.PrintInfo.CurrentPage].StartColumn;
-            float maxRowHeight = spreadControl.GetBodyBounds(sheet, sheet.PrintInfo.CurrentPage, false).Height;
+            int maxcols = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].EndColumn;
+            int minrows = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartRow;
+            int maxrows = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].EndRow;
+            int mincols = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartColumn;
+            float maxRowHeight = spreadControl.GetBodyBounds(sheet, sheet.PrintInfo.currentPageIndex, false).Height;
 
             // Title rows are only added when the page starts below them; on a page whose range
             // already begins at or before titleRowStart, the rows are part of the page range and
@@ -124,7 +124,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Redundant with the trimming above for frozen rows, but kept as a guard so no
                     // row below the frozen count is summed twice.
-                    if (i >= spreadControl.PageState._numberOfSplitVerticalRows[sheetIndex])
+                    if (i >= spreadControl.PageState.ColumnWidths[sheetIndex])
                     {
                         if (sheet.PrintInfo.BestFitRows)
                         {
@@ -175,26 +175,26 @@ namespace FarPoint.Win.Spread
                 int maxColumnIndex = Math.Min(titleColumnEnd, sheet.ColumnCount - 1);
                 for (int i = titleColumnStart; i <= maxColumnIndex; i++)
                 {
-                    if (i >= spreadControl.PageState._numberOfSplitHorizontalColumns[sheetIndex])
+                    if (i >= spreadControl.PageState.RowHeights[sheetIndex])
                     {
-                        if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.UsePrintColumnsWidth)
+                        if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols)
                         {
                             float widthprt = sheet.GetColumnVisible(i) ? sheet.GetPreferredPrintColumnWidth(printGraphics, i) * num : 0;
 
                             // Column widths are capped at the print area width for the same reason
                             // rows are capped at the body height.
-                            if (widthprt > sheet.PrintInfo.PrintArea.Width)
+                            if (widthprt > sheet.PrintInfo.PrintableBounds.Width)
                             {
-                                widthprt = sheet.PrintInfo.PrintArea.Width;
+                                widthprt = sheet.PrintInfo.PrintableBounds.Width;
                             }
                             width += RoundToInt(widthprt);
                         }
                         else
                         {
                             float widthprt = sheet.GetColumnVisible(i) ? sheet.GetColumnWidth(i) * zoom : 0;
-                            if (widthprt > sheet.PrintInfo.PrintArea.Width)
+                            if (widthprt > sheet.PrintInfo.PrintableBounds.Width)
                             {
-                                widthprt = sheet.PrintInfo.PrintArea.Width;
+                                widthprt = sheet.PrintInfo.PrintableBounds.Width;
                             }
                             width += RoundToInt(widthprt);
                         }
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
 
             for (int i = mincols; i <= maxcols; i++)
             {
-                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.UsePrintColumnsWidth)
+                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols)
                 {
                     float widthprt;
                     RalraNo spreadBase = spreadControl;
@@ -223,18 +223,18 @@ namespace FarPoint.Win.Spread
                         widthprt = sheet.GetColumnVisible(i) ? sheet.GetPreferredPrintColumnWidth(printGraphics, i) * num : 0;
                     }
 
-                    if (widthprt > sheet.PrintInfo.PrintArea.Width)
+                    if (widthprt > sheet.PrintInfo.PrintableBounds.Width)
                     {
-                        widthprt = sheet.PrintInfo.PrintArea.Width;
+                        widthprt = sheet.PrintInfo.PrintableBounds.Width;
                     }
                     width += RoundToInt(widthprt);
                 }
                 else
                 {
                     float widthprt = sheet.GetColumnVisible(i) ? sheet.GetColumnWidth(i) * zoom : 0;
-                    if (widthprt > sheet.PrintInfo.PrintArea.Width)
+                    if (widthprt > sheet.PrintInfo.PrintableBounds.Width)
                     {
-                        widthprt = sheet.PrintInfo.PrintArea.Width;
+                        widthprt = sheet.PrintInfo.PrintableBounds.Width;
                     }
                     width += RoundToInt(widthprt);
                 }
@@ -284,33 +284,33 @@ namespace FarPoint.Win.Spread
             // of the page range; the count is clamped to ColumnCount so a stale split count cannot
             // index past the sheet. They are capped by the promotional width rather than the print
             // area.
-            int num4 = Math.Min(spreadControl.PageState._numberOfSplitHorizontalColumns[sheetIndex], sheet.ColumnCount);
+            int num4 = Math.Min(spreadControl.PageState.RowHeights[sheetIndex], sheet.ColumnCount);
 
             for (int j = 0; j < num4; j++)
             {
-                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.UsePrintColumnsWidth)
+                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols)
                 {
                     float num6 = sheet.GetColumnVisible(j) ? sheet.GetPreferredPrintColumnWidth(printGraphics, j) * num : 0;
 
-                    if (num6 > sheet.PrintInfo.PrintWidthPromotional)
+                    if (num6 > sheet.PrintInfo.CurrentRow)
                     {
-                        num6 = sheet.PrintInfo.PrintWidthPromotional;
+                        num6 = sheet.PrintInfo.CurrentRow;
                     }
                     width += RoundToInt(num6);
                 }
                 else
                 {
                     float num6 = sheet.GetColumnVisible(j) ? sheet.GetColumnWidth(j) * zoom : 0;
-                    if (num6 > sheet.PrintInfo.PrintWidthPromotional)
+                    if (num6 > sheet.PrintInfo.CurrentRow)
                     {
-                        num6 = sheet.PrintInfo.PrintWidthPromotional;
+                        num6 = sheet.PrintInfo.CurrentRow;
                     }
                     width += RoundToInt(num6);
                 }
             }
             // Frozen rows likewise print on every page, clamped to RowCount and capped by the
             // promotional height.
-            int num5 = Math.Min(spreadControl.PageState._numberOfSplitVerticalRows[sheetIndex], sheet.RowCount);
+            int num5 = Math.Min(spreadControl.PageState.ColumnWidths[sheetIndex], sheet.RowCount);
 
             for (int j = 0; j < num5; j++)
             {
@@ -331,48 +331,48 @@ namespace FarPoint.Win.Spread
                     {
                         heightprt = heightprt + sheet.MeasurePreviewRowHeight(printGraphics, j) * num;
                     }
-                    if (heightprt > sheet.PrintInfo.PrintHeightPromotional)
+                    if (heightprt > sheet.PrintInfo.CurrentColumn)
                     {
-                        heightprt = sheet.PrintInfo.PrintHeightPromotional;
+                        heightprt = sheet.PrintInfo.CurrentColumn;
                     }
                     lineLen += RoundToInt(heightprt);
                 }
                 else
                 {
                     float heightprt = sheet.GetRowVisible(j) ? sheet.GetRowHeightWithPreview(j) * num : 0;
-                    if (heightprt > sheet.PrintInfo.PrintHeightPromotional)
+                    if (heightprt > sheet.PrintInfo.CurrentColumn)
                     {
-                        heightprt = sheet.PrintInfo.PrintHeightPromotional;
+                        heightprt = sheet.PrintInfo.CurrentColumn;
                     }
                     lineLen += RoundToInt(heightprt);
                 }
 
             }
             System.Drawing.RectangleF r = RectangleF.Empty;
-            float datatop = spreadControl.GetFooterBounds(sheet, sheet.PrintInfo.CurrentPage, true).Y;
+            float datatop = spreadControl.GetFooterBounds(sheet, sheet.PrintInfo.currentPageIndex, true).Y;
             // In right-to-left layout the rectangle is anchored at the right edge of the
             // row-header area and extends leftward by the computed width.
             if (!IsLeftToRight())
             {
                 int offset = 0;
-                if (sheet.PrintInfo.ShowRowHeaderInternal(sheet.RowHeaderVisibleInternal))
+                if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal))
                 {
-                    offset = (int)sheet.PrintInfo._rowHeaderArea.Width;
+                    offset = (int)sheet.PrintInfo.SpanBounds.Width;
                 }
                 // PDF output uses whole-unit coordinates, while screen or printer output shifts by
                 // half a unit so a one-unit pen lands on pixel boundaries.
                 if (pdfg != null)
                 {
 
-                    r = new System.Drawing.RectangleF((int)sheet.PrintInfo._rowHeaderArea.X + offset - RoundToInt(width) - (int)sheet.PrintInfo._offsetMarginX + 1,
-                        datatop - sheet.PrintInfo._headerArea.Height,
-                        (float)RoundToInt(width), RoundToInt(lineLen) + sheet.PrintInfo._headerArea.Height);
+                    r = new System.Drawing.RectangleF((int)sheet.PrintInfo.SpanBounds.X + offset - RoundToInt(width) - (int)sheet.PrintInfo.HeaderOffset + 1,
+                        datatop - sheet.PrintInfo.ColumnTitleBounds.Height,
+                        (float)RoundToInt(width), RoundToInt(lineLen) + sheet.PrintInfo.ColumnTitleBounds.Height);
                 }
                 else
                 {
-                    r = new System.Drawing.RectangleF((float)((int)sheet.PrintInfo._rowHeaderArea.X + offset - RoundToInt(width) - (int)sheet.PrintInfo._offsetMarginX + 2),
-                        datatop - (int)sheet.PrintInfo._headerArea.Height - 0.5f,
-                        RoundToInt(width) - 0.5f, RoundToInt(lineLen) + (int)sheet.PrintInfo._headerArea.Height - 0.5f);
+                    r = new System.Drawing.RectangleF((float)((int)sheet.PrintInfo.SpanBounds.X + offset - RoundToInt(width) - (int)sheet.PrintInfo.HeaderOffset + 2),
+                        datatop - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 0.5f,
+                        RoundToInt(width) - 0.5f, RoundToInt(lineLen) + (int)sheet.PrintInfo.ColumnTitleBounds.Height - 0.5f);
                 }
 
             }
@@ -380,15 +380,15 @@ namespace FarPoint.Win.Spread
             {
                 if (pdfg != null)
                 {
-                    r = new System.Drawing.RectangleF((float)(sheet.PrintInfo._rowHeaderArea.X + sheet.PrintInfo._offsetMarginX - 1f),
-                             (float)(datatop - 1f - sheet.PrintInfo._headerArea.Height),
-                             (float)width, lineLen + sheet.PrintInfo._headerArea.Height);
+                    r = new System.Drawing.RectangleF((float)(sheet.PrintInfo.SpanBounds.X + sheet.PrintInfo.HeaderOffset - 1f),
+                             (float)(datatop - 1f - sheet.PrintInfo.ColumnTitleBounds.Height),
+                             (float)width, lineLen + sheet.PrintInfo.ColumnTitleBounds.Height);
                 }
                 else
                 {
-                    r = new System.Drawing.RectangleF(sheet.PrintInfo._rowHeaderArea.X + (int)sheet.PrintInfo._offsetMarginX - 0.5f,
-                        (int)datatop - (int)sheet.PrintInfo._headerArea.Height - 0.5f,
-                        RoundToInt(width) - 0.5f, RoundToInt(lineLen) + (int)sheet.PrintInfo._headerArea.Height - 0.5f);
+                    r = new System.Drawing.RectangleF(sheet.PrintInfo.SpanBounds.X + (int)sheet.PrintInfo.HeaderOffset - 0.5f,
+                        (int)datatop - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 0.5f,
+                        RoundToInt(width) - 0.5f, RoundToInt(lineLen) + (int)sheet.PrintInfo.ColumnTitleBounds.Height - 0.5f);
                 }
             }
             return r;
@@ -444,8 +444,8 @@ namespace FarPoint.Win.Spread
 
                     if (useRowHeaders)
                     {
-                        sheet.PrintInfo._titleArea.Y = (int)sheet.PrintInfo._footerArea.Y - (int)sheet.PrintInfo._headerArea.Height - 1 + lineLen - sheet.PrintInfo._titleArea.Height - 1f + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                        sheet.PrintInfo._titleFrame.Y = sheet.PrintInfo._titleArea.Y;
+                        sheet.PrintInfo.ColumnHeaderBounds.Y = (int)sheet.PrintInfo.ShapeBounds.Y - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnHeaderBounds.Height - 1f + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                        sheet.PrintInfo.RowFooterBounds.Y = sheet.PrintInfo.ColumnHeaderBounds.Y;
                     }
                     else
                     {
@@ -454,22 +454,22 @@ namespace FarPoint.Win.Spread
                         // footer areas when the page setup asks for them, so the matching set is
                         // updated.
                         if (haw.PageSetup.DifferentFirstPageHeaderFooter &&
-                             sheet.PrintInfo.CurrentPage == 0)
+                             sheet.PrintInfo.currentPageIndex == 0)
                         {
-                            sheet.PrintInfo._titleAreaFP.Y = (int)sheet.PrintInfo._footerAreaFP.Y - (int)sheet.PrintInfo._headerAreaFP.Height - 1 + lineLen - sheet.PrintInfo._titleAreaFP.Height - 1f + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                            sheet.PrintInfo._titleFrameFP.Y = sheet.PrintInfo._titleAreaFP.Y;
+                            sheet.PrintInfo.ColumnFooterBounds.Y = (int)sheet.PrintInfo.CornerBounds.Y - (int)sheet.PrintInfo.RowTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnFooterBounds.Height - 1f + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                            sheet.PrintInfo.TitleBounds.Y = sheet.PrintInfo.ColumnFooterBounds.Y;
 
                         }
                         else if (haw.PageSetup.OddAndEvenPagesHeaderFooter &&
-                                 sheet.PrintInfo.CurrentPage % 2 == 1)
+                                 sheet.PrintInfo.currentPageIndex % 2 == 1)
                         {
-                            sheet.PrintInfo._titleAreaOE.Y = (int)sheet.PrintInfo._footerAreaOE.Y - (int)sheet.PrintInfo._headerAreaOE.Height - 1 + lineLen - sheet.PrintInfo._titleAreaOE.Height - 1f + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                            sheet.PrintInfo._titleFrameOE.Y = sheet.PrintInfo._titleAreaOE.Y;
+                            sheet.PrintInfo.RowHeaderBounds.Y = (int)sheet.PrintInfo.ContentAreaBounds.Y - (int)sheet.PrintInfo.NotesBounds.Height - 1 + lineLen - sheet.PrintInfo.RowHeaderBounds.Height - 1f + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                            sheet.PrintInfo.SubtitleBounds.Y = sheet.PrintInfo.RowHeaderBounds.Y;
                         }
                         else
                         {
-                            sheet.PrintInfo._titleArea.Y = (int)sheet.PrintInfo._footerArea.Y - (int)sheet.PrintInfo._headerArea.Height - 1 + lineLen - sheet.PrintInfo._titleArea.Height - 1f + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                            sheet.PrintInfo._titleFrame.Y = sheet.PrintInfo._titleArea.Y;
+                            sheet.PrintInfo.ColumnHeaderBounds.Y = (int)sheet.PrintInfo.ShapeBounds.Y - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnHeaderBounds.Height - 1f + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                            sheet.PrintInfo.RowFooterBounds.Y = sheet.PrintInfo.ColumnHeaderBounds.Y;
                         }
                     }
                 }
@@ -479,29 +479,29 @@ namespace FarPoint.Win.Spread
             {
                 if (useRowHeaders)
                 {
-                    sheet.PrintInfo._titleArea.Y = (int)sheet.PrintInfo._footerArea.Y - (int)sheet.PrintInfo._headerArea.Height - 1 + lineLen - sheet.PrintInfo._titleArea.Height + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                    sheet.PrintInfo._titleFrame.Y = sheet.PrintInfo._titleArea.Y;
+                    sheet.PrintInfo.ColumnHeaderBounds.Y = (int)sheet.PrintInfo.ShapeBounds.Y - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnHeaderBounds.Height + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                    sheet.PrintInfo.RowFooterBounds.Y = sheet.PrintInfo.ColumnHeaderBounds.Y;
 
                 }
                 else
                 {
                     if (haw.PageSetup.DifferentFirstPageHeaderFooter &&
-                         sheet.PrintInfo.CurrentPage == 0)
+                         sheet.PrintInfo.currentPageIndex == 0)
                     {
-                        sheet.PrintInfo._titleAreaFP.Y = (int)sheet.PrintInfo._footerAreaFP.Y - (int)sheet.PrintInfo._headerAreaFP.Height - 1 + lineLen - sheet.PrintInfo._titleAreaFP.Height + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                        sheet.PrintInfo._titleFrameFP.Y = sheet.PrintInfo._titleAreaFP.Y;
+                        sheet.PrintInfo.ColumnFooterBounds.Y = (int)sheet.PrintInfo.CornerBounds.Y - (int)sheet.PrintInfo.RowTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnFooterBounds.Height + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                        sheet.PrintInfo.TitleBounds.Y = sheet.PrintInfo.ColumnFooterBounds.Y;
 
                     }
                     else if (haw.PageSetup.OddAndEvenPagesHeaderFooter &&
-                             sheet.PrintInfo.CurrentPage % 2 == 1)
+                             sheet.PrintInfo.currentPageIndex % 2 == 1)
                     {
-                        sheet.PrintInfo._titleAreaOE.Y = (int)sheet.PrintInfo._footerAreaOE.Y - (int)sheet.PrintInfo._headerAreaOE.Height - 1 + lineLen - sheet.PrintInfo._titleAreaOE.Height + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                        sheet.PrintInfo._titleFrameOE.Y = sheet.PrintInfo._titleAreaOE.Y;
+                        sheet.PrintInfo.RowHeaderBounds.Y = (int)sheet.PrintInfo.ContentAreaBounds.Y - (int)sheet.PrintInfo.NotesBounds.Height - 1 + lineLen - sheet.PrintInfo.RowHeaderBounds.Height + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                        sheet.PrintInfo.SubtitleBounds.Y = sheet.PrintInfo.RowHeaderBounds.Y;
                     }
                     else
                     {
-                        sheet.PrintInfo._titleArea.Y = (int)sheet.PrintInfo._footerArea.Y - (int)sheet.PrintInfo._headerArea.Height - 1 + lineLen - sheet.PrintInfo._titleArea.Height + sheet.PrintInfo.TopEdge + sheet.PrintInfo.BottomEdge;
-                        sheet.PrintInfo._titleFrame.Y = sheet.PrintInfo._titleArea.Y;
+                        sheet.PrintInfo.ColumnHeaderBounds.Y = (int)sheet.PrintInfo.ShapeBounds.Y - (int)sheet.PrintInfo.ColumnTitleBounds.Height - 1 + lineLen - sheet.PrintInfo.ColumnHeaderBounds.Height + sheet.PrintInfo.RowBreakCount + sheet.PrintInfo.ColumnBreakCount;
+                        sheet.PrintInfo.RowFooterBounds.Y = sheet.PrintInfo.ColumnHeaderBounds.Y;
 
                     }
                 }
@@ -531,37 +531,37 @@ namespace FarPoint.Win.Spread
                     // layout.
                     if (!IsLeftToRight())
                     {
-                        x = ix == -1 ? RoundToInt(sheet.PrintInfo.LeftPromotionalEdge - sheet.PrintInfo._offsetMarginX) : RoundToInt(sheet.PrintInfo.PrintArea.X - sheet.PrintInfo._offsetMarginX);
+                        x = ix == -1 ? RoundToInt(sheet.PrintInfo.RowsOnPage - sheet.PrintInfo.HeaderOffset) : RoundToInt(sheet.PrintInfo.PrintableBounds.X - sheet.PrintInfo.HeaderOffset);
                     }
                     else
                     {
-                        x = ix == -1 ? RoundToInt(sheet.PrintInfo.LeftPromotionalEdge + sheet.PrintInfo._offsetMarginX) : RoundToInt(sheet.PrintInfo.PrintArea.X + sheet.PrintInfo._offsetMarginX);
+                        x = ix == -1 ? RoundToInt(sheet.PrintInfo.RowsOnPage + sheet.PrintInfo.HeaderOffset) : RoundToInt(sheet.PrintInfo.PrintableBounds.X + sheet.PrintInfo.HeaderOffset);
                     }
-                    width = ix == -1 ? sheet.PrintInfo.PrintWidthPromotional : RoundToInt(sheet.PrintInfo.PrintArea.Width);
+                    width = ix == -1 ? sheet.PrintInfo.CurrentRow : RoundToInt(sheet.PrintInfo.PrintableBounds.Width);
 
                     bool _useRowHeaders = spreadControl.IsExcelLayout;
                     GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
                     if (_useRowHeaders)
                     {
-                        y = iy == -1 ? RoundToInt(sheet.PrintInfo._topPromotionalEdge + sheet.PrintInfo._offsetMarginY) : RoundToInt(sheet.PrintInfo.PrintArea.Y + sheet.PrintInfo._offsetMarginY);
-                        height = iy == -1 ? sheet.PrintInfo.PrintHeightPromotional : RoundToInt(sheet.PrintInfo.PrintArea.Height);
+                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.ColumnsOnPage + sheet.PrintInfo.FooterOffset) : RoundToInt(sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.FooterOffset);
+                        height = iy == -1 ? sheet.PrintInfo.CurrentColumn : RoundToInt(sheet.PrintInfo.PrintableBounds.Height);
                     }
                     else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter &&
-                             sheet.PrintInfo.CurrentPage == 0)
+                             sheet.PrintInfo.currentPageIndex == 0)
                     {
-                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.TopEdgeFP + sheet.PrintInfo._offsetMarginYFP) : RoundToInt(sheet.PrintInfo.PrintAreaFP.Y + sheet.PrintInfo._offsetMarginYFP);
-                        height = iy == -1 ? sheet.PrintInfo.PrintHeightPromotional : RoundToInt(sheet.PrintInfo.PrintAreaFP.Height);
+                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.TotalColumns + sheet.PrintInfo.ContentWidth) : RoundToInt(sheet.PrintInfo.PageBodyBounds.Y + sheet.PrintInfo.ContentWidth);
+                        height = iy == -1 ? sheet.PrintInfo.CurrentColumn : RoundToInt(sheet.PrintInfo.PageBodyBounds.Height);
                     }
                     else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter &&
-                             sheet.PrintInfo.CurrentPage % 2 == 1)
+                             sheet.PrintInfo.currentPageIndex % 2 == 1)
                     {
-                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.TopEdgeOE + sheet.PrintInfo._offsetMarginYOE) : RoundToInt(sheet.PrintInfo.PrintAreaOE.Y + sheet.PrintInfo._offsetMarginYOE);
-                        height = iy == -1 ? sheet.PrintInfo.PrintHeightPromotional : RoundToInt(sheet.PrintInfo.PrintAreaOE.Height);
+                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.TotalRows + sheet.PrintInfo.ContentHeight) : RoundToInt(sheet.PrintInfo.PageMarginBounds.Y + sheet.PrintInfo.ContentHeight);
+                        height = iy == -1 ? sheet.PrintInfo.CurrentColumn : RoundToInt(sheet.PrintInfo.PageMarginBounds.Height);
                     }
                     else
                     {
-                        y = iy == -1 ? RoundToInt(sheet.PrintInfo._topPromotionalEdge + sheet.PrintInfo._offsetMarginY) : RoundToInt(sheet.PrintInfo.PrintArea.Y + sheet.PrintInfo._offsetMarginY);
-                        height = iy == -1 ? sheet.PrintInfo.PrintHeightPromotional : RoundToInt(sheet.PrintInfo.PrintArea.Height);
+                        y = iy == -1 ? RoundToInt(sheet.PrintInfo.ColumnsOnPage + sheet.PrintInfo.FooterOffset) : RoundToInt(sheet.PrintInfo.PrintableBounds.Y + sheet.PrintInfo.FooterOffset);
+                        height = iy == -1 ? sheet.PrintInfo.CurrentColumn : RoundToInt(sheet.PrintInfo.PrintableBounds.Height);
                     }
                     rects[iy + 1, ix + 1] = new Rectangle(x, y, width, height);
                 }

@@ -91,17 +91,17 @@ namespace FarPoint.Win.Spread
                                     // fraction, e.g. 512.7 becomes 512.
                                     if (index == 0)
                                     {
-                                        clipBound.Width = (float)((int)widthList[paintView.PrintInfo.ba]);
+                                        clipBound.Width = (float)((int)widthList[paintView.PrintInfo.currentPageIndex]);
                                     }
                                     if (num4 == 0)
                                     {
-                                        clipBound.Height = (float)((int)heightList[paintView.PrintInfo.ba]);
+                                        clipBound.Height = (float)((int)heightList[paintView.PrintInfo.currentPageIndex]);
                                     }
                                     // The column footer strip is taken off the clip so shapes do
                                     // not print over the footer.
-                                    if (paintView.PrintInfo.m_j(paintView.ColumnFooterVisible))
+                                    if (paintView.PrintInfo.GetColumnFooterVisible(paintView.ColumnFooterVisible))
                                     {
-                                        clipBound.Height -= paintView.PrintInfo.bv.Height;
+                                        clipBound.Height -= paintView.PrintInfo.ColumnHeaderBounds.Height;
                                     }
                                     // In right-to-left layout the clip is anchored to the pane's
                                     // right edge. For example, a pane with Right 800 and a clip
@@ -118,20 +118,20 @@ namespace FarPoint.Win.Spread
                                     // Frozen panes start at 0 and end at the frozen count minus
                                     // one. Math.Min keeps that end inside the sheet, so a frozen
                                     // count of 5 on a 3-column sheet ends at index 2.
-                                    int maxRows = (index == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_b;
-                                    int maxColumns = (num4 == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_a;
+                                    int maxRows = (index == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartColumn;
+                                    int maxColumns = (num4 == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartRow;
                                     int index4 = (index == -1)
-                                                   ? (Math.Min(this.spreadControl.PageState._o[sheetIndex], paintView.ColumnCount) - 1)
-                                                   : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_d;
+                                                   ? (Math.Min(this.spreadControl.PageState.RowHeights[sheetIndex], paintView.ColumnCount) - 1)
+                                                   : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndColumn;
                                     int index5 = (num4 == -1)
-                                                   ? (Math.Min(this.spreadControl.PageState._n[sheetIndex], paintView.RowCount) - 1)
-                                                   : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_c;
-                                    int rowSplit = this.spreadControl.PageState._k[sheetIndex];
-                                    int columnSplit = this.spreadControl.PageState._m[sheetIndex];
-                                    int rowSplitBottom = this.spreadControl.PageState._j[sheetIndex];
-                                    int columnSplitRignt = this.spreadControl.PageState._l[sheetIndex];
-                                    int frozenRowCount = this.spreadControl.PageState._n[sheetIndex];
-                                    int frozenColumnCount = this.spreadControl.PageState._o[sheetIndex];
+                                                   ? (Math.Min(this.spreadControl.PageState.ColumnWidths[sheetIndex], paintView.RowCount) - 1)
+                                                   : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndRow;
+                                    int rowSplit = this.spreadControl.PageState.RowBreaks[sheetIndex];
+                                    int columnSplit = this.spreadControl.PageState.RowStarts[sheetIndex];
+                                    int rowSplitBottom = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
+                                    int columnSplitRignt = this.spreadControl.PageState.ColumnStarts[sheetIndex];
+                                    int frozenRowCount = this.spreadControl.PageState.ColumnWidths[sheetIndex];
+                                    int frozenColumnCount = this.spreadControl.PageState.RowHeights[sheetIndex];
 
                                     // The split values are read from the page state and reconciled
                                     // with the frozen counts. If a split end lies below the frozen
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread
                                     // On the first page of a cell-range print, the start of the
                                     // scrolling viewport is capped at the split start. This way
                                     // the page begins where the split range begins.
-                                    if ((paintView.PrintInfo.ba == 0) && (paintView.PrintInfo.PrintType == PrintType.CellRange))
+                                    if ((paintView.PrintInfo.currentPageIndex == 0) && (paintView.PrintInfo.PrintType == PrintType.CellRange))
                                     {
                                         if ((rowSplit != -1) && (maxRows > rowSplit))
                                         {
@@ -179,12 +179,12 @@ namespace FarPoint.Win.Spread
                                     Region state1 = null;
                                     // The printable body bounds are taken for this page, with
                                     // width and height replaced by the page-end positions.
-                                    RectangleF printableRect = this.spreadControl.GetBodyBounds(paintView, paintView.PrintInfo.ba, true);
-                                    printableRect.Width = widthList[paintView.PrintInfo.ba];
-                                    printableRect.Height = heightList[paintView.PrintInfo.ba];
+                                    RectangleF printableRect = this.spreadControl.GetBodyBounds(paintView, paintView.PrintInfo.currentPageIndex, true);
+                                    printableRect.Width = widthList[paintView.PrintInfo.currentPageIndex];
+                                    printableRect.Height = heightList[paintView.PrintInfo.currentPageIndex];
                                     if (this.IsRightToLeftLayout())
                                     {
-                                        printableRect.X = (printableRect.X + paintView.PrintInfo.ae.Width) - printableRect.Width;
+                                        printableRect.X = (printableRect.X + paintView.PrintInfo.PrintableBounds.Width) - printableRect.Width;
                                     }
                                     // A scrolling pane with zero printable width or height draws
                                     // nothing. Frozen panes (-1) are printed regardless.
@@ -192,7 +192,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         if (paintView.ColumnFooter.Visible)
                                         {
-                                            printableRect.Height -= paintView.PrintInfo.bv.Height;
+                                            printableRect.Height -= paintView.PrintInfo.ColumnHeaderBounds.Height;
                                         }
                                         // With a border shown, one pixel comes off each printable
                                         // dimension so shapes stay inside the border line.
@@ -260,7 +260,7 @@ namespace FarPoint.Win.Spread
                                                 // main content must shift to clear it. The loop
                                                 // stops at the first index that has no laid-out
                                                 // segment.
-                                                if ((rowSplit != -1) && (paintView.PrintInfo.ba > 0))
+                                                if ((rowSplit != -1) && (paintView.PrintInfo.currentPageIndex > 0))
                                                 {
                                                     rowSplitTop = rowSplit;
                                                     rowSplitBottom2 = (rowSplitBottom == -1) ? index4 : rowSplitBottom;
@@ -286,7 +286,7 @@ namespace FarPoint.Win.Spread
                                                 // bands exist, they are intersected so only the
                                                 // shared corner is kept. The row band is then
                                                 // disposed because its area now lives in region.
-                                                if ((columnSplit != -1) && (paintView.PrintInfo.ba > 0))
+                                                if ((columnSplit != -1) && (paintView.PrintInfo.currentPageIndex > 0))
                                                 {
                                                     columnSplitLeft = columnSplit;
                                                     columnSplitRight = (columnSplitRignt == -1) ? index5 : columnSplitRignt;
@@ -374,10 +374,10 @@ namespace FarPoint.Win.Spread
                                         // The footer strip is excluded too. It runs from the
                                         // footer's offset position down to the bottom of the
                                         // printable area.
-                                        if (paintView.PrintInfo.m_j(paintView.ColumnFooterVisible))
+                                        if (paintView.PrintInfo.GetColumnFooterVisible(paintView.ColumnFooterVisible))
                                         {
-                                            RectangleF a = paintView.PrintInfo.bv;
-                                            a.Offset((float)paintView.PrintInfo.bg, (float)paintView.PrintInfo.bh);
+                                            RectangleF a = paintView.PrintInfo.ColumnHeaderBounds;
+                                            a.Offset((float)paintView.PrintInfo.HeaderOffset, (float)paintView.PrintInfo.FooterOffset);
                                             a.Height = printableRect.Bottom - a.Y;
                                             graphics.ExcludeClip(System.Drawing.Rectangle.Round(a));
                                         }
@@ -414,7 +414,7 @@ namespace FarPoint.Win.Spread
                                             }
                                             pdfgfx.SetClip(printableRect);
                                         }
-                                        if (paintView.PrintInfo.ba > 0)
+                                        if (paintView.PrintInfo.currentPageIndex > 0)
                                         {
                                             // After the first page, a viewport start that falls
                                             // inside a split range moves to just past the split
@@ -431,7 +431,7 @@ namespace FarPoint.Win.Spread
                                         // The container is given the unscaled body size for this
                                         // page while it prints. The finally block restores its
                                         // original size afterwards.
-                                        System.Drawing.Size size4 = System.Drawing.Size.Round(this.spreadControl.GetBodyBounds(paintView, paintView.PrintInfo.ba, false).Size);
+                                        System.Drawing.Size size4 = System.Drawing.Size.Round(this.spreadControl.GetBodyBounds(paintView, paintView.PrintInfo.currentPageIndex, false).Size);
                                         drawingContainer.Size = size4;
                                         // The content is shifted by the width and height of the
                                         // split bands so it sits beside them. In right-to-left
@@ -533,18 +533,18 @@ namespace FarPoint.Win.Spread
                             GraphicsState state2 = graphics.Save();
                             graphics.SetClip(clipRect);
                             graphics.TranslateTransform((float)x, (float)y);
-                            int maxRows = (index == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_b;
-                            int maxColumns = (num4 == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_a;
+                            int maxRows = (index == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartColumn;
+                            int maxColumns = (num4 == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartRow;
                             int index4 = (index == -1)
-                                           ? (Math.Min(this.spreadControl.PageState._o[sheetIndex], paintView.ColumnCount) - 1)
-                                           : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_d;
+                                           ? (Math.Min(this.spreadControl.PageState.RowHeights[sheetIndex], paintView.ColumnCount) - 1)
+                                           : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndColumn;
                             int index5 = (num4 == -1)
-                                           ? (Math.Min(this.spreadControl.PageState._n[sheetIndex], paintView.RowCount) - 1)
-                                           : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_c;
-                            int rowSplit = this.spreadControl.PageState._k[sheetIndex];
-                            int columnSplit = this.spreadControl.PageState._m[sheetIndex];
-                            int rowSplitBottom = this.spreadControl.PageState._j[sheetIndex];
-                            int columnSplitRight = this.spreadControl.PageState._l[sheetIndex];
+                                           ? (Math.Min(this.spreadControl.PageState.ColumnWidths[sheetIndex], paintView.RowCount) - 1)
+                                           : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndRow;
+                            int rowSplit = this.spreadControl.PageState.RowBreaks[sheetIndex];
+                            int columnSplit = this.spreadControl.PageState.RowStarts[sheetIndex];
+                            int rowSplitBottom = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
+                            int columnSplitRight = this.spreadControl.PageState.ColumnStarts[sheetIndex];
                             // Embedded controls follow the same pane walk. This code does not
                             // index-guard vzs[0] and wns[0] here, so it assumes both layouts have
                             // at least one segment.
@@ -612,13 +612,13 @@ namespace FarPoint.Win.Spread
                             // otherwise.
                             if (!this.IsLeftToRight())
                             {
-                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.ak - paintView.PrintInfo.bg) : this.RoundToInt(paintView.PrintInfo.ae.X - paintView.PrintInfo.bg);
+                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.RowsOnPage - paintView.PrintInfo.HeaderOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.X - paintView.PrintInfo.HeaderOffset);
                             }
                             else
                             {
-                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.ak + paintView.PrintInfo.bg) : this.RoundToInt(paintView.PrintInfo.ae.X + paintView.PrintInfo.bg);
+                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.RowsOnPage + paintView.PrintInfo.HeaderOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.X + paintView.PrintInfo.HeaderOffset);
                             }
-                            int width = (index == -1) ? paintView.PrintInfo.am : this.RoundToInt(paintView.PrintInfo.ae.Width);
+                            int width = (index == -1) ? paintView.PrintInfo.CurrentRow : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Width);
                             int height;
                             // The vertical origin depends on the header mode. Excel layout and the
                             // default mode use the same fields. The different-first-page header
@@ -627,23 +627,23 @@ namespace FarPoint.Win.Spread
                             // pages.
                             if (this.spreadControl.IsExcelLayout)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.al + paintView.PrintInfo.bh) : this.RoundToInt(paintView.PrintInfo.ae.Y + paintView.PrintInfo.bh);
-                                height = (num4 == -1) ? paintView.PrintInfo.an : this.RoundToInt(paintView.PrintInfo.ae.Height);
+                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
                             }
-                            else if (paintView.Worksheet.PageSetup.DifferentFirstPageHeaderFooter && paintView.PrintInfo.ba == 0)
+                            else if (paintView.Worksheet.PageSetup.DifferentFirstPageHeaderFooter && paintView.PrintInfo.currentPageIndex == 0)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.c7 + paintView.PrintInfo.de) : this.RoundToInt(paintView.PrintInfo.ct.Y + paintView.PrintInfo.de);
-                                height = (num4 == -1) ? paintView.PrintInfo.an : this.RoundToInt(paintView.PrintInfo.ct.Height);
+                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.TotalColumns + paintView.PrintInfo.ContentWidth) : this.RoundToInt(paintView.PrintInfo.PageBodyBounds.Y + paintView.PrintInfo.ContentWidth);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PageBodyBounds.Height);
                             }
-                            else if (paintView.Worksheet.PageSetup.OddAndEvenPagesHeaderFooter && paintView.PrintInfo.ba % 2 == 1)
+                            else if (paintView.Worksheet.PageSetup.OddAndEvenPagesHeaderFooter && paintView.PrintInfo.currentPageIndex % 2 == 1)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.c8 + paintView.PrintInfo.df) : this.RoundToInt(paintView.PrintInfo.cu.Y + paintView.PrintInfo.df);
-                                height = (num4 == -1) ? paintView.PrintInfo.an : this.RoundToInt(paintView.PrintInfo.cu.Height);
+                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.TotalRows + paintView.PrintInfo.ContentHeight) : this.RoundToInt(paintView.PrintInfo.PageMarginBounds.Y + paintView.PrintInfo.ContentHeight);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PageMarginBounds.Height);
                             }
                             else
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.al + paintView.PrintInfo.bh) : this.RoundToInt(paintView.PrintInfo.ae.Y + paintView.PrintInfo.bh);
-                                height = (num4 == -1) ? paintView.PrintInfo.an : this.RoundToInt(paintView.PrintInfo.ae.Height);
+                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
                             }
 
                             System.Drawing.Rectangle rectangle3 = new System.Drawing.Rectangle(x, y, width, height);
@@ -656,14 +656,14 @@ namespace FarPoint.Win.Spread
                             GraphicsState state2 = graphics.Save();
                             graphics.SetClip(rectangle3);
                             graphics.TranslateTransform((float)x, (float)y);
-                            int rowSplit = this.spreadControl.PageState._k[sheetIndex];
-                            int columnSplit = this.spreadControl.PageState._m[sheetIndex];
-                            int rowSplitBottom = this.spreadControl.PageState._j[sheetIndex];
-                            int num23 = this.spreadControl.PageState._l[sheetIndex];
-                            notesContainer.LeftColumn = (index == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_b;
-                            notesContainer.TopRow = (num4 == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_a;
-                            notesContainer.RightColumn = (index == -1) ? (Math.Min(this.spreadControl.PageState._o[sheetIndex], paintView.ColumnCount) - 1) : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_d;
-                            notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState._n[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_c;
+                            int rowSplit = this.spreadControl.PageState.RowBreaks[sheetIndex];
+                            int columnSplit = this.spreadControl.PageState.RowStarts[sheetIndex];
+                            int rowSplitBottom = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
+                            int num23 = this.spreadControl.PageState.ColumnStarts[sheetIndex];
+                            notesContainer.LeftColumn = (index == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartColumn;
+                            notesContainer.TopRow = (num4 == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartRow;
+                            notesContainer.RightColumn = (index == -1) ? (Math.Min(this.spreadControl.PageState.RowHeights[sheetIndex], paintView.ColumnCount) - 1) : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndColumn;
+                            notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState.ColumnWidths[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndRow;
                             // When the page starts at a split range, notes in the split range are
                             // printed first. Then the page's own range is set again and printed.
                             if (((rowSplit != -1) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
@@ -681,10 +681,10 @@ namespace FarPoint.Win.Spread
                                     notesContainer.Print(graphics, rectangle3, printingZoomFactor);
                                 }
                             }
-                            notesContainer.LeftColumn = (index == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_b;
-                            notesContainer.TopRow = (num4 == -1) ? 0 : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_a;
-                            notesContainer.RightColumn = (index == -1) ? (Math.Min(this.spreadControl.PageState._o[sheetIndex], paintView.ColumnCount) - 1) : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_d;
-                            notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState._n[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo._dc[paintView.PrintInfo.ba].p_c;
+                            notesContainer.LeftColumn = (index == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartColumn;
+                            notesContainer.TopRow = (num4 == -1) ? 0 : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].StartRow;
+                            notesContainer.RightColumn = (index == -1) ? (Math.Min(this.spreadControl.PageState.RowHeights[sheetIndex], paintView.ColumnCount) - 1) : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndColumn;
+                            notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState.ColumnWidths[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndRow;
                             if (pdfgfx != null)
                             {
                                 notesContainer.Print(pdfgfx, rectangle3, printingZoomFactor);

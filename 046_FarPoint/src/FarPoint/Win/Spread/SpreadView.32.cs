@@ -76,7 +76,7 @@ namespace FarPoint.Win.Spread
             SolidBrush brush = new SolidBrush(backColor);
             Rectangle headerBounds;
 
-            RectangleF pageBounds = spreadControl.GetHeaderBounds(sheetView, sheetView.PrintInfo.PageIndex, true);
+            RectangleF pageBounds = spreadControl.GetHeaderBounds(sheetView, sheetView.PrintInfo.currentPageIndex, true);
             int top = (int)pageBounds.Y;
             int height = RoundToInt(pageBounds.Height);
 
@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread
                 // right-to-left layout it moves it left. For example, X 40 and offset 10 give 50
                 // or 30.
                 headerBounds = new Rectangle(
-                    (int)sheetView.PrintInfo.RowHeaderBounds.X + (int)sheetView.PrintInfo.ScrollOffset,
+                    (int)sheetView.PrintInfo.RowHeaderBounds.X + (int)sheetView.PrintInfo.HeaderOffset,
                     top,
                     RoundToInt(sheetView.PrintInfo.RowHeaderBounds.Width),
                     height);
@@ -94,7 +94,7 @@ namespace FarPoint.Win.Spread
             else
             {
                 headerBounds = new Rectangle(
-                    (int)sheetView.PrintInfo.RowHeaderBounds.X - (int)sheetView.PrintInfo.ScrollOffset,
+                    (int)sheetView.PrintInfo.RowHeaderBounds.X - (int)sheetView.PrintInfo.HeaderOffset,
                     top,
                     RoundToInt(sheetView.PrintInfo.RowHeaderBounds.Width),
                     height);
@@ -137,7 +137,7 @@ namespace FarPoint.Win.Spread
             {
                 // Extra header lines are drawn only when borders are off. The row-direction line
                 // also needs the column header hidden and no header border.
-                bool topLeftBorderEmpty = sheetView.PrintInfo.HeaderBorder.IsEmpty;
+                bool topLeftBorderEmpty = sheetView.PrintInfo.ShapeBounds.IsEmpty;
                 bool showColumnHeaderBackground = !sheetView.PrintInfo.ShowBorder;
                 bool showRowHeaderBackground = false;
                 if (sheetView.PrintInfo.ShowBorder == false && (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Hide || (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Default && sheetView.ColumnHeader.Visible == false)))
@@ -524,40 +524,40 @@ namespace FarPoint.Win.Spread
                 // the last band ends at 100, a 20-wide strip is filled.
                 column = aryColumn[aryColumn.Count - 1];
                 row = aryRow[aryRow.Count - 1];
-                if (row.Start + row.Width < sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width)
+                if (row.Start + row.Width < sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width)
                 {
                     if (pdfGraphics != null)
                     {
-                        pdfGraphics.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
+                        pdfGraphics.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
                     }
                     else
                     {
-                        cell.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
+                        cell.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
                     }
                 }
                 // The false form of GetHeaderBounds gives the bottom limit for this check. The
                 // fill height itself is measured to the bottom of pageBounds.
-                headerBottom = (int)spreadControl.GetHeaderBounds(sheetView, sheetView.PrintInfo.PageIndex, false).Bottom;
+                headerBottom = (int)spreadControl.GetHeaderBounds(sheetView, sheetView.PrintInfo.currentPageIndex, false).Bottom;
                 if (column.Start + column.Count < headerBottom)
                 {
                     if (pdfGraphics != null)
                     {
-                        pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
+                        pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
                     }
                     else
                     {
-                        cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
+                        cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
                     }
                 }
             }
             else if (pdfGraphics != null)
             {
                 // With no bands, the whole header rectangle is filled.
-                pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
+                pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
             }
             else
             {
-                cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.ScrollOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
+                cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
             }
             brush.Dispose();
             // Restore before the painter fields are reset, so the caller gets back both its clip

@@ -76,16 +76,16 @@ namespace FarPoint.Win.Spread
 			Color color = System.Drawing.Color.FromArgb(0, 255, 255, 255);
 			SolidBrush brush = new System.Drawing.SolidBrush(color);
 			System.Drawing.Rectangle values;
-			RectangleF values2 = this.spreadControl.GetFooterBounds(sheet, sheet.PrintInfo.ba, true);
+			RectangleF values2 = this.spreadControl.GetFooterBounds(sheet, sheet.PrintInfo.currentPageIndex, true);
 			if (IsLeftToRight())
 			{
 				// The horizontal offset is added in left-to-right layout and subtracted in
 				// right-to-left layout, mirroring the header area.
-				values = new System.Drawing.Rectangle((int)sheet.PrintInfo.ah.X + (int)sheet.PrintInfo.bg, (int)values2.Y, RoundToInt(sheet.PrintInfo.ah.Width), RoundToInt(values2.Height));
+				values = new System.Drawing.Rectangle((int)sheet.PrintInfo.ShapeBounds.X + (int)sheet.PrintInfo.HeaderOffset, (int)values2.Y, RoundToInt(sheet.PrintInfo.ShapeBounds.Width), RoundToInt(values2.Height));
 			}
 			else
 			{
-				values = new System.Drawing.Rectangle((int)sheet.PrintInfo.ah.X - (int)sheet.PrintInfo.bg, (int)values2.Y, RoundToInt(sheet.PrintInfo.ah.Width), RoundToInt(values2.Height));
+				values = new System.Drawing.Rectangle((int)sheet.PrintInfo.ShapeBounds.X - (int)sheet.PrintInfo.HeaderOffset, (int)values2.Y, RoundToInt(sheet.PrintInfo.ShapeBounds.Width), RoundToInt(values2.Height));
 			}
 			System.Drawing.Rectangle values3 = System.Drawing.Rectangle.Empty;
 			System.Drawing.Rectangle values4 = System.Drawing.Rectangle.Empty;
@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
 				{
 					bool paintLeadingVerticalLine;
 					bool paintLeadingHorizontalLine;
-					bool flag5 = sheet.PrintInfo.bx.IsEmpty;
+					bool flag5 = sheet.PrintInfo.ColumnTitleBounds.IsEmpty;
 					// Without a print border and without a visible row header, nothing frames the
 					// left edge of the headers, so an extra leading vertical grid line is drawn in
 					// its place.
@@ -453,17 +453,17 @@ namespace FarPoint.Win.Spread
 					columnBand = columnBands[columnBands.Count - 1];
 					// Space to the right of the last column band, up to the header area's right
 					// edge, is filled so no stale content shows there.
-					if (columnBand.Start + columnBand.Width < sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width)
+					if (columnBand.Start + columnBand.Width < sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ShapeBounds.Width)
 					{
 						float num15 = values2.Y;
 						float height = values2.Height;
 						if (g != null)
 						{
-							g.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.Start + columnBand.Width), height);
+							g.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ShapeBounds.Width - (columnBand.Start + columnBand.Width), height);
 						}
 						else
 						{
-							graphics3.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg + sheet.PrintInfo.ah.Width - (columnBand.Start + columnBand.Width), height);
+							graphics3.FillRectangle(brush, (float)(columnBand.Start + columnBand.Width), num15, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ShapeBounds.Width - (columnBand.Start + columnBand.Width), height);
 						}
 					}
 					float y = values2.Bottom;
@@ -474,11 +474,11 @@ namespace FarPoint.Win.Spread
 						float height2 = y - (rowBand.Start + rowBand.Count);
 						if (g != null)
 						{
-							g.FillRectangle(brush, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ah.Width, height2);
+							g.FillRectangle(brush, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ShapeBounds.Width, height2);
 						}
 						else
 						{
-							graphics3.FillRectangle(brush, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ah.Width, height2);
+							graphics3.FillRectangle(brush, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ShapeBounds.Width, height2);
 						}
 					}
 				}
@@ -489,11 +489,11 @@ namespace FarPoint.Win.Spread
 					float height3 = values2.Height;
 					if (g != null)
 					{
-						g.FillRectangle(brush, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg, y2, sheet.PrintInfo.ah.Width, height3);
+						g.FillRectangle(brush, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset, y2, sheet.PrintInfo.ShapeBounds.Width, height3);
 					}
 					else
 					{
-						graphics3.FillRectangle(brush, sheet.PrintInfo.ah.X + sheet.PrintInfo.bg, y2, sheet.PrintInfo.ah.Width, height3);
+						graphics3.FillRectangle(brush, sheet.PrintInfo.ShapeBounds.X + sheet.PrintInfo.HeaderOffset, y2, sheet.PrintInfo.ShapeBounds.Width, height3);
 					}
 				}
 				((System.Drawing.Brush)brush).Dispose();
@@ -552,7 +552,7 @@ namespace FarPoint.Win.Spread
 			int cornerColumn;
 			object value;
 			// The corner rectangle is rounded to whole pixels; its origin is truncated.
-			System.Drawing.RectangleF values = this.spreadControl.m_dg(sheet, sheet.PrintInfo.ba, this.IsLeftToRight());
+			System.Drawing.RectangleF values = this.spreadControl.m_dg(sheet, sheet.PrintInfo.currentPageIndex, this.IsLeftToRight());
 			int cornerLeft = (int)values.X;
 			int cornerTop = (int)values.Y;
 			int cornerWidth = (int)System.Math.Round((double)values.Width);

@@ -68,13 +68,13 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     Color ktm = Color.FromArgb(((int)(0)), ((int)(255)), ((int)(255)), ((int)(255)));
     SolidBrush wmc = new SolidBrush(ktm);
     Rectangle adt;
-    RectangleF rectangle = spreadControl.GetViewportBounds2(sheet, sheet.PrintInfo.PrintScaling, true);
+    RectangleF rectangle = spreadControl.GetViewportBounds2(sheet, sheet.PrintInfo.currentPageIndex, true);
     // In right-to-left layout the horizontal centering offset is subtracted instead of added, so
     // the footer area mirrors the left-to-right position.
     if (IsLeftToRight())
-      adt = new Rectangle(((int)(sheet.PrintInfo.DefaultHeaderBounds.X)) + ((int)(sheet.PrintInfo.HorizontalCentering)), ((int)(rectangle.Y)), ((int)(sheet.PrintInfo.DefaultHeaderBounds.Width)), ((int)(rectangle.Height)));
+      adt = new Rectangle(((int)(sheet.PrintInfo.ColumnHeaderBounds.X)) + ((int)(sheet.PrintInfo.HeaderOffset)), ((int)(rectangle.Y)), ((int)(sheet.PrintInfo.ColumnHeaderBounds.Width)), ((int)(rectangle.Height)));
     else
-      adt = new Rectangle(((int)(sheet.PrintInfo.DefaultHeaderBounds.X)) - ((int)(sheet.PrintInfo.HorizontalCentering)), ((int)(rectangle.Y)), ((int)(sheet.PrintInfo.DefaultHeaderBounds.Width)), ((int)(rectangle.Height)));
+      adt = new Rectangle(((int)(sheet.PrintInfo.ColumnHeaderBounds.X)) - ((int)(sheet.PrintInfo.HeaderOffset)), ((int)(rectangle.Y)), ((int)(sheet.PrintInfo.ColumnHeaderBounds.Width)), ((int)(rectangle.Height)));
     Rectangle pdfColumnViewport = Rectangle.Empty;
     Rectangle pdfCol = Rectangle.Empty;
     if (pdfGraphics != null)
@@ -355,25 +355,25 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
       rowBand = rowSpan[rowSpan.Count - 1];
       // Any area right of the last column up to the header bounds is filled with the transparent
       // brush.
-      if (columnSegment.Start + columnSegment.Width < sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width)
+      if (columnSegment.Start + columnSegment.Width < sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ColumnHeaderBounds.Width)
       {
         float fillY = rectangle.Y;
         float fillHeight = rectangle.Height;
         if (pdfGraphics != null)
-          pdfGraphics.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
+          pdfGraphics.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ColumnHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
         else
-          g.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering + sheet.PrintInfo.DefaultHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
+          g.FillRectangle(wmc, (float)(columnSegment.Start + columnSegment.Width), fillY, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset + sheet.PrintInfo.ColumnHeaderBounds.Width - (columnSegment.Start + columnSegment.Width), fillHeight);
       }
 
       // Any area below the last footer row is filled the same way, down to the bottom of the
       // viewport rectangle.
-      if (rowBand.Start + rowBand.Count < sheet.PrintInfo.DefaultHeaderBounds.Y + sheet.PrintInfo.VerticalCentering + sheet.PrintInfo.DefaultHeaderBounds.Height)
+      if (rowBand.Start + rowBand.Count < sheet.PrintInfo.ColumnHeaderBounds.Y + sheet.PrintInfo.FooterOffset + sheet.PrintInfo.ColumnHeaderBounds.Height)
       {
         float x2 = rectangle.Bottom - (rowBand.Start + rowBand.Count);
         if (pdfGraphics != null)
-          pdfGraphics.FillRectangle(wmc, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ColumnHeaderBounds.Width, x2);
+          pdfGraphics.FillRectangle(wmc, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ColumnHeaderBounds.Width, x2);
         else
-          g.FillRectangle(wmc, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ColumnHeaderBounds.Width, x2);
+          g.FillRectangle(wmc, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset, (float)(rowBand.Start + rowBand.Count), sheet.PrintInfo.ColumnHeaderBounds.Width, x2);
       }
     }
     else
@@ -381,9 +381,9 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
       float y2 = rectangle.Y;
       float height2 = rectangle.Height;
       if (pdfGraphics != null)
-        pdfGraphics.FillRectangle(wmc, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering, y2, sheet.PrintInfo.DefaultHeaderBounds.Width, height2);
+        pdfGraphics.FillRectangle(wmc, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset, y2, sheet.PrintInfo.ColumnHeaderBounds.Width, height2);
       else
-        g.FillRectangle(wmc, sheet.PrintInfo.DefaultHeaderBounds.X + sheet.PrintInfo.HorizontalCentering, y2, sheet.PrintInfo.DefaultHeaderBounds.Width, height2);
+        g.FillRectangle(wmc, sheet.PrintInfo.ColumnHeaderBounds.X + sheet.PrintInfo.HeaderOffset, y2, sheet.PrintInfo.ColumnHeaderBounds.Width, height2);
     }
     // The brush is created on every call and disposed here.
     wmc.Dispose();
@@ -445,7 +445,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     int ctlWidth;
     int ctlHeight;
     object value;
-    RectangleF vp = spreadControl.GetCornerViewportBounds(sheet, sheet.PrintInfo.PrintScaling, true);
+    RectangleF vp = spreadControl.GetCornerViewportBounds(sheet, sheet.PrintInfo.currentPageIndex, true);
     startX = (int)vp.X;
     startY = (int)vp.Y;
     width = (int)vp.Width;
@@ -453,7 +453,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     if (!IsLeftToRight())
     {
       // In right-to-left layout the centering offset is subtracted from X.
-      startX = (int)vp.X - ((int)(sheet.PrintInfo.HorizontalCentering));
+      startX = (int)vp.X - ((int)(sheet.PrintInfo.HeaderOffset));
     }
 
     // The parent of the sheet corner style model supplies the base style; -1 for row, column and

@@ -52,7 +52,7 @@ namespace FarPoint.Win.Spread {
         {
           ISheetSelectionModel selectionModel = sheet.SelectionModel;
           int activeRow = sheet.ActiveRowIndex;
-          int headerX = header.X;
+          int headerX = header.Start;
           int headerWidth = header.Width;
           for (int i = 0; i < rowCount; i++)
           {
@@ -153,7 +153,7 @@ namespace FarPoint.Win.Spread {
             // the segment found already lies past the range end, nothing shows.
             if (!allRows && first.Origin < startRow)
             {
-              first = rows.FindSegmentFrom(startRow, out firstIndex);
+              first = rows.FindFrom(startRow, out firstIndex);
               if (first == null || first.Origin > endRow)
               {
                 continue;
@@ -165,7 +165,7 @@ namespace FarPoint.Win.Spread {
             int height = last.Start + last.Count - top;
             if (!allRows && endRow < lastOrigin)
             {
-              last = rows.FindSegmentTo(endRow, out lastIndex);
+              last = rows.FindTo(endRow, out lastIndex);
               if (last == null || last.Origin < startRow)
               {
                 continue;
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread {
                 height -= indicatorHeight;
               }
             }
-            contentPainter.PaintCellContent(painter, new Rectangle(header.X, top, header.Width, height), Shape2.Shape22);
+            contentPainter.PaintCellContent(painter, new Rectangle(header.Start, top, header.Width, height), Shape2.Shape22);
           }
         }
         g.SetClip(oldClip, CombineMode.Replace);
@@ -312,7 +312,7 @@ namespace FarPoint.Win.Spread {
         {
           // If the error event is not handled through the default path, the plain edit error event
           // is raised.
-          if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
+          if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
           {
             spreadControl.RaiseEditError(this, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow);
           }
@@ -435,7 +435,7 @@ namespace FarPoint.Win.Spread {
           }
           catch (Exception ex)
           {
-            if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
+            if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellValue"), ex, false))
             {
               spreadControl.RaiseEditError(this, EditError.InvalidCellValue, activeEditorRow, FilterBarActiveRow);
             }
@@ -656,11 +656,11 @@ namespace FarPoint.Win.Spread {
                 // at its X.
                 if (IsLeftToRight())
                 {
-                  spreadControl.Invalidate(new Rectangle(info.X, top, (info2.X + info2.Width) - info.X, height));
+                  spreadControl.Invalidate(new Rectangle(info.Start, top, (info2.Start + info2.Width) - info.Start, height));
                 }
                 else
                 {
-                  spreadControl.Invalidate(new Rectangle(info2.X, top, (info.X + info.Width) - info2.X, height));
+                  spreadControl.Invalidate(new Rectangle(info2.Start, top, (info.Start + info.Width) - info2.Start, height));
                 }
               }
             }
@@ -779,7 +779,7 @@ namespace FarPoint.Win.Spread {
         }
         catch
         {
-          if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellData, activeEditorRow, FilterBarActiveRow, SpreadResources2.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
+          if (!spreadControl.RaiseErrorWithDefaults(this, true, EditError.InvalidCellData, activeEditorRow, FilterBarActiveRow, SpreadResources.ResourceStrings2.GetString("EditError.InvalidCellData"), null, false))
           {
             spreadControl.RaiseEditError(this, EditError.InvalidCellData, activeEditorRow, FilterBarActiveRow);
           }

@@ -161,10 +161,10 @@ namespace FarPoint.Win.Spread
 					int rowPane = GetActiveRowPaneIndex();
 					this.SetActiveViewportInternal(rowPane, columnPane, true);
 				}
-				filterColumn = segment.p_a;
-				int cellX = segment.p_b;
+				filterColumn = segment.Index;
+				int cellX = segment.Start;
 				int cellY = filterBarY;
-				int cellWidth = segment.p_c;
+				int cellWidth = segment.Width;
 				int cellHeight = filterBarHeight;
 				int frozenColumnCount = sheet.FrozenColumnCount;
 				// A frozen column whose pane's last segment is directly followed by the first
@@ -174,7 +174,7 @@ namespace FarPoint.Win.Spread
 				{
 					ColumnSegmentList paneSegments = this.GetColumnPane(columnPane, true);
 					ColumnSegmentList frozenSegments = this.GetColumnPane(0, true);
-					if (((frozenSegments.Count > 0) && (paneSegments[paneSegments.Count - 1].p_a + 1 == frozenSegments[0].p_a)))
+					if (((frozenSegments.Count > 0) && (paneSegments[paneSegments.Count - 1].Index + 1 == frozenSegments[0].Index)))
 					{
 						viewportWidth += this.GetViewportWidth((0), true);
 					}
@@ -217,11 +217,11 @@ namespace FarPoint.Win.Spread
 					// The lock check runs when the legacy Protect behavior is set or the style
 					// sets Locked explicitly. A cell is rejected only when it is locked and the
 					// sheet is protected.
-					if (((((sheet.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0)) | (style.IsLockedSet())))
+					if (((((sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0)) | (style.IsLockedSet())))
 					{
 						if ((((style.Locked) && (sheet.Protect))))
 						{
-							if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, filterColumn, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
+							if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, filterColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
 							{
 								this.spreadControl.RaiseEditError(this, EditError.CellIsLocked, activeEditorRow, filterColumn);
 							}
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
 					// no editor opens.
 					if (((activeEditor2 is IStaticSupport) && ((((IStaticSupport)activeEditor2).Static == true))))
 					{
-						if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, filterColumn, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
+						if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, filterColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false))
 						{
 							this.spreadControl.RaiseEditError(this, EditError.CellIsLocked, activeEditorRow, filterColumn);
 						}
@@ -538,9 +538,9 @@ namespace FarPoint.Win.Spread
 			else
 			{
 				StyleExtendData extendData = activeSheet.GetCellStyle(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex);
-				if ((extendData != null) && (extendData.p_m != ImeSentenceMode.None) && (extendData.p_m != ImeSentenceMode.NoControl))
+				if ((extendData != null) && (extendData.ImeSentenceMode != ImeSentenceMode.None) && (extendData.ImeSentenceMode != ImeSentenceMode.NoControl))
 				{
-					requestedMode = extendData.p_m;
+					requestedMode = extendData.ImeSentenceMode;
 				}
 			}
 
@@ -700,7 +700,7 @@ namespace FarPoint.Win.Spread
 			}
 			if ((segment != null))
 			{
-				column = segment.p_a;
+				column = segment.Index;
 				// A segment past the last column is the empty area after the grid, which has no
 				// filter cell.
 				if ((column >= sheet.ColumnCount))
@@ -742,16 +742,16 @@ namespace FarPoint.Win.Spread
 				// raise CellIsLocked and close any filter editor.
 				if ((((style.CanFocus == false)) | ((((style.Locked && sheet.Protect) && EditModePermanentInternal)) | ((((style.Editor == null)) && EditModePermanentInternal)))))
 				{
-					if ((this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, column, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false) == false))
+					if ((this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, activeEditorRow, column, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false) == false))
 					{
 						this.spreadControl.RaiseEditError(this, EditError.CellIsLocked, activeEditorRow, column);
 					}
 					StopFilterBarEditing();
 					return;
 				}
-				cellX = segment.p_b;
+				cellX = segment.Start;
 				cellY = GetRowHeaderTotalWidth() + GetColumnHeaderHeight();
-				cellWidth = segment.p_c;
+				cellWidth = segment.Width;
 				cellHeight = layout.Flags;
 				Appearance appearance = style.GetAppearance(null);
 				if ((appearance.Font == null))
@@ -870,7 +870,7 @@ namespace FarPoint.Win.Spread
             ColumnSegment segment = FindColumnPaneSegment(columnPane, e.X);
             if (segment != null)
             {
-                int column = segment.p_a;
+                int column = segment.Index;
                 if (hoverFilterBarRow != -1 && column != hoverFilterBarRow)
                 {
                     InvalidateFilterBar(hoverFilterBarRow, 1);

@@ -799,7 +799,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal int GetCommonRowOrColumnSize(SpreadWorksheet2 worksheet, bool isRow, int[] rows, int[] viewportStarts, int count)
         {
-            GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager spreadWinLayoutManager = worksheet.p_i;
+            GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager spreadWinLayoutManager = worksheet.Layout;
 
             if (isRow && spreadWinLayoutManager.RowAxis.NextNonEmptyIndex(-1) < 0)
             {

@@ -152,8 +152,8 @@ namespace FarPoint.Win.Spread
 
                 ExtraRendererSettings extrasForFlattenStyles;
 
-                var worksheetImpl = (GrapeCity.Spreadsheet.Worksheet)(object)sheet.Worksheet.p_c;
-                var styles = ((GrapeCity.Spreadsheet.Workbook)sheet.Worksheet.p_f).Styles;
+                var worksheetImpl = (GrapeCity.Spreadsheet.Worksheet)(object)sheet.Worksheet.ColumnFooter;
+                var styles = ((GrapeCity.Spreadsheet.Workbook)sheet.Worksheet.WorkbookImpl).Styles;
                 bool flattenStyles = styles.IsFlattenStyles;
 
                 // With flattened styles, one ExtraRendererSettings object is shared by every cell.

@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread
             {
                 selections = new Model.CellRange[] { new Model.CellRange(activeSheetView.ActiveRowIndex, activeSheetView.ActiveColumnIndex, 1, 1) };
             }
-            GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager layoutManager = activeSheetView.Worksheet.p_i;
+            GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager layoutManager = activeSheetView.Worksheet.Layout;
             global::ColumnSegment item;
             global::ColumnSegment item2;
             int bottomRow = 0;
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread
         {
             SheetView sheetView = GetSheetView();
             global::SpreadWorksheet2 worksheet = sheetView.Worksheet;
-            Workbook book = worksheet.p_f;
+            Workbook book = worksheet.WorkbookImpl;
             global::RowSegmentList selectionViewRows = GetRowPane(visualRow, true);
             global::RowSegmentList cachedRows = 0 <= visualRow ? GetCachedRowPane(visualRow) : null;
             global::ColumnSegmentList selectionViewColumns = GetColumnPane(visualColumn, true);
@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread
                         if (lastVisibleRow >= Math.Max(tableRange.Row, firstRow) && lastVisibleRow <= lastRow && lastVisibleColumn >= Math.Max(tableRange.Column, firstColumn) && lastVisibleColumn <= lastColumn)
                         {
                             cell = spans.m_c(row2, column2);
-                            GrapeCity.Spreadsheet.LayoutManager lay = worksheet.p_i;
+                            GrapeCity.Spreadsheet.LayoutManager lay = worksheet.Layout;
                             if (!lay.GetRowAxisVisibility().IsFilled(tableRange.Row, row2) && !lay.GetColumnAxisVisibility().IsFilled(tableRange.Column, column2))
                             {
                                 if (cell != null)

@@ -91,30 +91,30 @@ namespace FarPoint.Win.Spread
 									// each side (minus 2 on X, plus 4 on width) so edge lines are
 									// not clipped. A base column of -1 selects the non-repeating
 									// region.
-									printOutX = (leftCol == -1 ? printSheet.PrintInfo.NonRepeatingLeft + (int)printSheet.PrintInfo.OffsetX : (int)printSheet.PrintInfo.ApplicationBorderInsideMargin.X + (int)printSheet.PrintInfo.OffsetX) - (showBorder ? 0 : 2);
-									printOutWidth = (leftCol == -1 ? printSheet.PrintInfo.NonRepeatingWidth : pageBounds.Width - printSheet.PrintInfo.NonRepeatingWidth - RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width)) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+									printOutX = (leftCol == -1 ? printSheet.PrintInfo.RowsOnPage + (int)printSheet.PrintInfo.HeaderOffset : (int)printSheet.PrintInfo.PrintableBounds.X + (int)printSheet.PrintInfo.HeaderOffset) - (showBorder ? 0 : 2);
+									printOutWidth = (leftCol == -1 ? printSheet.PrintInfo.CurrentRow : pageBounds.Width - printSheet.PrintInfo.CurrentRow - RoundToInt(printSheet.PrintInfo.SpanBounds.Width)) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
 								}
 								else
 								{
-									printOutX = (leftCol == -1 ? printSheet.PrintInfo.NonRepeatingLeft : pageBounds.X) - (viewInfo.PrintInfo.ShowBorder ? 0 : 2);
-									printOutWidth = leftCol == -1 ? printSheet.PrintInfo.NonRepeatingWidth + (viewInfo.PrintInfo.ShowBorder ? 0 : 4) : pageBounds.Right + (printSheet.PrintInfo.ShowRowHeaders ? -1 : 1) - printSheet.PrintInfo.NonRepeatingWidth - RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width) - printOutX;
+									printOutX = (leftCol == -1 ? printSheet.PrintInfo.RowsOnPage : pageBounds.X) - (viewInfo.PrintInfo.ShowBorder ? 0 : 2);
+									printOutWidth = leftCol == -1 ? printSheet.PrintInfo.CurrentRow + (viewInfo.PrintInfo.ShowBorder ? 0 : 4) : pageBounds.Right + (printSheet.PrintInfo.ShowRowHeaders ? -1 : 1) - printSheet.PrintInfo.CurrentRow - RoundToInt(printSheet.PrintInfo.SpanBounds.Width) - printOutX;
 								}
 
-								int printOutY = (topRow == -1 ? printSheet.PrintInfo.NonRepeatingTop + (int)printSheet.PrintInfo.OffsetY : (int)this.spreadControl.GetRowPrintTop(printSheet, printSheet.PrintInfo.CurrentPrintPage, topRow)) - (showBorder ? 0 : 2);
+								int printOutY = (topRow == -1 ? printSheet.PrintInfo.ColumnsOnPage + (int)printSheet.PrintInfo.FooterOffset : (int)this.spreadControl.GetRowPrintTop(printSheet, printSheet.PrintInfo.currentPageIndex, topRow)) - (showBorder ? 0 : 2);
 								int printOutHeight;
 								// Height takes away the header and footer bands that match the
 								// page: custom pages first, then a different first page (page 0),
 								// then even pages (odd indexes), then the default.
 								if (topRow == -1)
-									printOutHeight = printSheet.PrintInfo.NonRepeatingHeight + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+									printOutHeight = printSheet.PrintInfo.CurrentColumn + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
 								else if (padeCustomized)
-									printOutHeight = pageBounds.Height - printSheet.PrintInfo.NonRepeatingHeight - RoundToInt(printSheet.PrintInfo.ColumnHeaderPageBounds.Height) - RoundToInt(printSheet.PrintInfo.ColumnFooterPageBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
-								else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && printSheet.PrintInfo.CurrentPrintPage == 0)
-									printOutHeight = pageBounds.Height - printSheet.PrintInfo.NonRepeatingHeight - RoundToInt(printSheet.PrintInfo.FirstColumnHeaderPageBounds.Height) - RoundToInt(printSheet.PrintInfo.FirstColumnFooterPageBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
-								else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && printSheet.PrintInfo.CurrentPrintPage % 2 == 1)
-									printOutHeight = pageBounds.Height - printSheet.PrintInfo.NonRepeatingHeight - RoundToInt(printSheet.PrintInfo.EvenColumnHeaderPageBounds.Height) - RoundToInt(printSheet.PrintInfo.EvenColumnFooterPageBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+									printOutHeight = pageBounds.Height - printSheet.PrintInfo.CurrentColumn - RoundToInt(printSheet.PrintInfo.ShapeBounds.Height) - RoundToInt(printSheet.PrintInfo.ColumnHeaderBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+								else if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && printSheet.PrintInfo.currentPageIndex == 0)
+									printOutHeight = pageBounds.Height - printSheet.PrintInfo.CurrentColumn - RoundToInt(printSheet.PrintInfo.CornerBounds.Height) - RoundToInt(printSheet.PrintInfo.ColumnFooterBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+								else if (worksheet.PageSetup.OddAndEvenPagesHeaderFooter && printSheet.PrintInfo.currentPageIndex % 2 == 1)
+									printOutHeight = pageBounds.Height - printSheet.PrintInfo.CurrentColumn - RoundToInt(printSheet.PrintInfo.ContentAreaBounds.Height) - RoundToInt(printSheet.PrintInfo.RowHeaderBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
 								else
-									printOutHeight = pageBounds.Height - printSheet.PrintInfo.NonRepeatingHeight - RoundToInt(printSheet.PrintInfo.ColumnHeaderPageBounds.Height) - RoundToInt(printSheet.PrintInfo.ColumnFooterPageBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
+									printOutHeight = pageBounds.Height - printSheet.PrintInfo.CurrentColumn - RoundToInt(printSheet.PrintInfo.ShapeBounds.Height) - RoundToInt(printSheet.PrintInfo.ColumnHeaderBounds.Height) + (viewInfo.PrintInfo.ShowBorder ? 0 : 4);
 								rect = new Rectangle(printOutX, printOutY, printOutWidth, printOutHeight);
 								if (graphics2 != null)
 									graphics2.SetClip(rect);
@@ -124,109 +124,109 @@ namespace FarPoint.Win.Spread
 								break;
 							case WorksheetSubType.RowHeader:
 								// Printing Row Header
-								RectangleF rowPrintOutRectF = this.spreadControl.GetRowHeaderPrintBounds(printSheet, printSheet.PrintInfo.CurrentPrintPage, true);
+								RectangleF rowPrintOutRectF = this.spreadControl.GetRowHeaderPrintBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
 								int rowPrintoutY = (int)rowPrintOutRectF.Y;
 								int rowPrintOutHeight = RoundToInt(rowPrintOutRectF.Height);
 								if (viewInfo.PrintInfo.ShowBorder)
 								{
 									if (IsLeftToRight())
 									{
-										rect = new Rectangle((int)printSheet.PrintInfo.RowHeaderPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.SpanBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											rowPrintoutY,
-											RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width),
+											RoundToInt(printSheet.PrintInfo.SpanBounds.Width),
 											pageBounds.Bottom - rowPrintoutY);
 									}
 									else
 									{
-										rect = new Rectangle((int)printSheet.PrintInfo.RowHeaderPageBounds.X - (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.SpanBounds.X - (int)printSheet.PrintInfo.HeaderOffset,
 											rowPrintoutY,
-											RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width),
+											RoundToInt(printSheet.PrintInfo.SpanBounds.Width),
 											pageBounds.Bottom - rowPrintoutY);
 									}
 								}
 								else
 								{
 									if (IsLeftToRight())
-										rect = new Rectangle((int)printSheet.PrintInfo.RowHeaderPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.SpanBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											rowPrintoutY,
-											RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width),
+											RoundToInt(printSheet.PrintInfo.SpanBounds.Width),
 											rowPrintOutHeight);
 									else
-										rect = new Rectangle((int)printSheet.PrintInfo.RowHeaderPageBounds.X - (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.SpanBounds.X - (int)printSheet.PrintInfo.HeaderOffset,
 											rowPrintoutY,
-											RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width),
+											RoundToInt(printSheet.PrintInfo.SpanBounds.Width),
 											rowPrintOutHeight);
 								}
 								break;
 							case WorksheetSubType.ColumnHeader:
 								// Printing Column Header
-								RectangleF colPrintOutRectF = this.spreadControl.GetColumnHeaderPrintBounds(printSheet, printSheet.PrintInfo.CurrentPrintPage, true);
+								RectangleF colPrintOutRectF = this.spreadControl.GetColumnHeaderPrintBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
 								int colPrintoutY = (int)colPrintOutRectF.Y;
 								int colPrintOutHeight = RoundToInt(colPrintOutRectF.Height);
 								if (viewInfo.PrintInfo.ShowBorder)
 								{
 									if (IsLeftToRight())
 									{
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ShapeBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											   colPrintoutY,
-											   pageBounds.Right - ((int)printSheet.PrintInfo.ColumnHeaderPageBounds.X + (int)printSheet.PrintInfo.OffsetX),
+											   pageBounds.Right - ((int)printSheet.PrintInfo.ShapeBounds.X + (int)printSheet.PrintInfo.HeaderOffset),
 											   colPrintOutHeight);
 									}
 									else
 									{
 										rect = new Rectangle(pageBounds.X,
 											   colPrintoutY,
-											   pageBounds.Width - RoundToInt(printSheet.PrintInfo.RowHeaderPageBounds.Width) - 1,
+											   pageBounds.Width - RoundToInt(printSheet.PrintInfo.SpanBounds.Width) - 1,
 											   colPrintOutHeight);
 									}
 								}
 								else
 								{
 									if (IsLeftToRight())
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ShapeBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											   colPrintoutY,
-											   RoundToInt(printSheet.PrintInfo.ColumnHeaderPageBounds.Width),
+											   RoundToInt(printSheet.PrintInfo.ShapeBounds.Width),
 											   colPrintOutHeight);
 									else
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderPageBounds.X - (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ShapeBounds.X - (int)printSheet.PrintInfo.HeaderOffset,
 											   colPrintoutY,
-											   RoundToInt(printSheet.PrintInfo.ColumnHeaderPageBounds.Width),
+											   RoundToInt(printSheet.PrintInfo.ShapeBounds.Width),
 											   colPrintOutHeight);
 								}
 								break;
 							case WorksheetSubType.ColumnFooter:
 								// Printing ColumnFooter
-								RectangleF colFooterPrintOutRectF = this.spreadControl.GetColumnFooterPrintBounds(printSheet, printSheet.PrintInfo.CurrentPrintPage, true);
+								RectangleF colFooterPrintOutRectF = this.spreadControl.GetColumnFooterPrintBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
 								int colFooterPrintoutY = (int)colFooterPrintOutRectF.Y;
 								int colFooterPrintOutHeight = RoundToInt(colFooterPrintOutRectF.Height);
 								if (viewInfo.PrintInfo.ShowBorder)
 								{
 									if (IsLeftToRight())
 									{
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnFooterPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											       colFooterPrintoutY,
-											       pageBounds.Right - ((int)printSheet.PrintInfo.ColumnFooterPageBounds.X + (int)printSheet.PrintInfo.OffsetX),
+											       pageBounds.Right - ((int)printSheet.PrintInfo.ColumnHeaderBounds.X + (int)printSheet.PrintInfo.HeaderOffset),
 											       colFooterPrintOutHeight);
 									}
 									else
 									{
 										rect = new Rectangle(pageBounds.X,
 											   colFooterPrintoutY,
-											   pageBounds.Width - ((int)printSheet.PrintInfo.ColumnFooterPageBounds.X - (int)printSheet.PrintInfo.OffsetX),
+											   pageBounds.Width - ((int)printSheet.PrintInfo.ColumnHeaderBounds.X - (int)printSheet.PrintInfo.HeaderOffset),
 											   colFooterPrintOutHeight);
 									}
 								}
 								else
 								{
 									if (IsLeftToRight())
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnFooterPageBounds.X + (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderBounds.X + (int)printSheet.PrintInfo.HeaderOffset,
 											       colFooterPrintoutY,
-											       RoundToInt(printSheet.PrintInfo.ColumnFooterPageBounds.Width),
+											       RoundToInt(printSheet.PrintInfo.ColumnHeaderBounds.Width),
 											       colFooterPrintOutHeight);
 									else
-										rect = new Rectangle((int)printSheet.PrintInfo.ColumnFooterPageBounds.X - (int)printSheet.PrintInfo.OffsetX,
+										rect = new Rectangle((int)printSheet.PrintInfo.ColumnHeaderBounds.X - (int)printSheet.PrintInfo.HeaderOffset,
 											       colFooterPrintoutY,
-											       RoundToInt(printSheet.PrintInfo.ColumnFooterPageBounds.Width),
+											       RoundToInt(printSheet.PrintInfo.ColumnHeaderBounds.Width),
 											       colFooterPrintOutHeight);
 								}
 								break;

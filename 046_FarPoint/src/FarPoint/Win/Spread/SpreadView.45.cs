@@ -10,6 +10,8 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GrapeCity.Spreadsheet.Win;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 namespace FarPoint.Win.Spread
 {
@@ -49,7 +51,7 @@ namespace FarPoint.Win.Spread
             StyleExtendData wbs = StyleUtils.GetExtendData(ref cfResult.Format) as StyleExtendData;
 
 
-            extraRendererSettings = CfValueConverter.m_a(cfResult, activeSheet, modelRow, modelCol, ref extraRendererSettings);
+            extraRendererSettings = CfValueConverter.GetRendererSettings(cfResult, activeSheet, modelRow, modelCol, ref extraRendererSettings);
 
             val = activeSheet.GetModelValue(modelRow, modelCol);
             // Calc engine errors are turned into the control's own error values so cell types can
@@ -80,11 +82,11 @@ namespace FarPoint.Win.Spread
                 cp.Right = tmp;
             }
             if (wbs != null) {
-                if ( wbs.p_o != null ) {
+                if ( wbs.Renderer != null ) {
                     // Text that may overflow into neighbours loses padding on the side it grows
                     // toward: the right side for left or general alignment (left in RTL), both
                     // sides when centered, and the left side for right alignment (right in RTL).
-                    if (wbs.p_o.CanOverflow() && Owner.AllowCellOverflow) {
+                    if (wbs.Renderer.CanOverflow() && Owner.AllowCellOverflow) {
                         CellHorizontalAlignment alignment = CellPainter.m_g(ref cfResult.Format);
                         if (alignment == CellHorizontalAlignment.Left || alignment == CellHorizontalAlignment.General) {
                             if (rightToLeft) {
@@ -136,23 +138,23 @@ namespace FarPoint.Win.Spread
             // gives left 40 and right 50, so x becomes 50 and w becomes 150.
             if (spanCell != null && spanCell.Mode == 2 && appearance.HorizontalAlignment == CellHorizontalAlignment.Center)
             {
-                ColumnSegment headerCell = activeRowHeader.m_b(spanCell.Depth);
+                ColumnSegment headerCell = activeRowHeader.GetSegment(spanCell.Depth);
                 if ((headerCell == null) && (activeCol == 0) && (activeColumnHeader != null))
                 {
-                    headerCell = activeColumnHeader.m_b(spanCell.Depth);
+                    headerCell = activeColumnHeader.GetSegment(spanCell.Depth);
                 }
                 if (headerCell != null)
                 {
-                    int paddingLeft = headerCell.p_b - x;
-                    int paddingRight = (x + w) - headerCell.p_b - headerCell.p_c;
+                    int paddingLeft = headerCell.Start - x;
+                    int paddingRight = (x + w) - headerCell.Start - headerCell.Width;
                     if (paddingLeft > paddingRight)
                     {
-                        w = (2 * paddingLeft) + headerCell.p_c;
+                        w = (2 * paddingLeft) + headerCell.Width;
                     }
                     else if (paddingRight > paddingLeft)
                     {
-                        x = headerCell.p_b - paddingRight;
-                        w = (2 * paddingRight) + headerCell.p_c;
+                        x = headerCell.Start - paddingRight;
+                        w = (2 * paddingRight) + headerCell.Width;
                     }
                 }
             }
@@ -180,7 +182,7 @@ namespace FarPoint.Win.Spread
                 border = gi.FooterBorder;
                 if (style != null)
                 {
-                    var f = activeSheet.Worksheet.p_f.ConvertToStyleFormatFromStyleInfo((BaseStyleInfo)style);
+                    var f = activeSheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo((BaseStyleInfo)style);
                     GrapeCity.Spreadsheet.Styles.Composite(ref cfResult.Format, ref f);
                     if (style.IsBorderSet())
                     {
@@ -650,14 +652,14 @@ namespace FarPoint.Win.Spread
 
             // When the editor is open in this span's row, the width is shortened to end at the
             // edit column's header segment. If active pane -1 has no segment, pane 0 is tried.
-            if (spanCell != null && spanCell.Mode == 2 && this.editorControl != null && this.editRow == spanCell.Level && area.Origin == spanCell.Level && spanCell.ColumnCount == 1 && this.editColumn >= spanCell.Depth && this.editColumn < spanCell.Row + spanCell.RowCount && this.editColumn >= rv.p_a && (appearance.HorizontalAlignment == CellHorizontalAlignment.Center || appearance.HorizontalAlignment == CellHorizontalAlignment.Left))
+            if (spanCell != null && spanCell.Mode == 2 && this.editorControl != null && this.editRow == spanCell.Level && area.Origin == spanCell.Level && spanCell.ColumnCount == 1 && this.editColumn >= spanCell.Depth && this.editColumn < spanCell.Row + spanCell.RowCount && this.editColumn >= rv.Index && (appearance.HorizontalAlignment == CellHorizontalAlignment.Center || appearance.HorizontalAlignment == CellHorizontalAlignment.Left))
             {
                 ColumnSegment header = this.GetColumnPaneSegment(activeCol, this.editColumn);
                 if (header == null && activeCol == -1)
                 {
                     header = this.GetColumnPaneSegment(0, this.editColumn);
                 }
-                w = header.p_b - spanCell.ViewColumn;
+                w = header.Start - spanCell.ViewColumn;
             }
 
             // Grid lines skip the indent of each ancestor group, so in the group column they start
@@ -748,13 +750,13 @@ namespace FarPoint.Win.Spread
                             {
                                 pdfBoundary.Height -= pdfBoundary.Bottom - area.StartPlusCount;
                             }
-                            int num18 = Math.Max(pdfBoundary.X, rv.p_b);
+                            int num18 = Math.Max(pdfBoundary.X, rv.Start);
                             num17 = num18 - pdfBoundary.X;
                             pdfBoundary.X = num18;
                             pdfBoundary.Width -= num17;
-                            if (((spanCell.ViewColumn + spanCell.ViewColumnCount) >= rv.p_d) && (pdfBoundary.Right > rv.p_d))
+                            if (((spanCell.ViewColumn + spanCell.ViewColumnCount) >= rv.End) && (pdfBoundary.Right > rv.End))
                             {
-                                pdfBoundary.Width -= pdfBoundary.Right - rv.p_d;
+                                pdfBoundary.Width -= pdfBoundary.Right - rv.End;
                             }
                             if (pdfBoundary.Y == spanCell.ViewRow)
                             {
@@ -782,12 +784,12 @@ namespace FarPoint.Win.Spread
                                 pdfBoundary.Y -= topWidth + borderTop;
                                 pdfBoundary.Height += topWidth + borderTop;
                             }
-                            if (pdfBoundary.X == rv.p_b)
+                            if (pdfBoundary.X == rv.Start)
                             {
                                 pdfBoundary.X -= leftWidth + borderLeft;
                                 pdfBoundary.Width += leftWidth + borderLeft;
                             }
-                            if (pdfBoundary.Right == rv.p_d)
+                            if (pdfBoundary.Right == rv.End)
                             {
                                 pdfBoundary.Width += rightWidth + borderRight;
                             }
@@ -878,18 +880,18 @@ namespace FarPoint.Win.Spread
 			// before the memory DC is used.
 			Graphics g = Graphics.FromHwndInternal(IntPtr.Zero);
 			IntPtr hDC = g.GetHdc();
-			IntPtr hdc = NativeMethods2.m_k(hDC);
+			IntPtr hdc = NativeMethods2.CreateCompatibleDC(hDC);
 			g.ReleaseHdc(hDC);
 
 			if (hdc != IntPtr.Zero)
             {
-                NativeMethods2.BitmapInfo bmi = new NativeMethods2.BitmapInfo(imageWidth, area.Count, 32, NativeMethods2.BitmapDefaults.a);
+                NativeMethods2.BitmapInfo bmi = new NativeMethods2.BitmapInfo(imageWidth, area.Count, 32, NativeMethods2.BitmapDefaults.BI_RGB);
 
 				IntPtr ppvBits = IntPtr.Zero;
-				IntPtr hbitmap = NativeMethods2.m_m(hdc, bmi, 0u, out ppvBits, IntPtr.Zero, 0u);
+				IntPtr hbitmap = NativeMethods2.CreateDIBSection(hdc, bmi, 0u, out ppvBits, IntPtr.Zero, 0u);
 				if (hbitmap != IntPtr.Zero)
 				{
-					IntPtr selectObject = NativeMethods2.m_an(hdc, hbitmap);
+					IntPtr selectObject = NativeMethods2.SelectObject(hdc, hbitmap);
                     // The bitmap is selected into the memory DC before wrapping it in Graphics, so
                     // drawing lands in the bitmap.
                     Graphics gBitmap = Graphics.FromHdc(hdc);
@@ -906,12 +908,12 @@ namespace FarPoint.Win.Spread
 					// The image is copied out before the old object is selected back and the
 					// native bitmap is deleted.
 					imageFromHbitmap = System.Drawing.Image.FromHbitmap(hbitmap);
-					NativeMethods2.m_an(hdc, selectObject);
+					NativeMethods2.SelectObject(hdc, selectObject);
 				}
-				NativeMethods2.m_o(hbitmap);
+				NativeMethods2.DeleteObject(hbitmap);
 			}
 
-			NativeMethods2.m_n(hdc);
+			NativeMethods2.DeleteDC(hdc);
 			g.Dispose();
 			return imageFromHbitmap;
 		}

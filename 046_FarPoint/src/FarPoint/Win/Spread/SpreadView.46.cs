@@ -450,8 +450,8 @@ namespace FarPoint.Win.Spread
 								ColumnSegment firstSegment = columns[0];
 								if (printing)
 								{
-									ListItem pageItem = sheet.PrintInfo._dc[sheet.PrintInfo.ba];
-									int pageStart = pageItem.p_b;
+									ListItem pageItem = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex];
+									int pageStart = pageItem.StartColumn;
 									breakColumn = FindRowPageBreak(painter, segment).Index;
 									// A printed page whose column range differs from this band's
 									// segments is clipped to the printed cell range.

@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
             {
                 value = null;
             }
-            extraSettings = CfValueConverter.m_a(result, sheet, modelRow, modelColumn, ref extraSettings);
+            extraSettings = CfValueConverter.GetRendererSettings(result, sheet, modelRow, modelColumn, ref extraSettings);
             CellPainter.m_ay(ref result.Format, Owner.Workbook, ref appearance, true);
             // The skin colour fills an empty back colour only when the sheet has no background
             // image, so the image stays visible.

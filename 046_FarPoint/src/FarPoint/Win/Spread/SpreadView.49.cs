@@ -594,7 +594,7 @@ namespace FarPoint.Win.Spread
 
             if (dr != null)
             {
-                GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager windowsLayoutManager = worksheet.Worksheet.p_i;
+                GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager windowsLayoutManager = worksheet.Worksheet.Layout;
                 foreach (CellRange modelRange in ranges)
                 {
                     CellRange viewRangeMain = modelRange;

@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread
 
                 if (row > -1 && col > -1)
                 {
-                    global::SpreadWorkbookImpl workbook = sheet.Worksheet.p_f;
+                    global::SpreadWorkbookImpl workbook = sheet.Worksheet.WorkbookImpl;
                     if (workbook == null)
                     {
                         return;
@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread
                 {
                     int model1 = selectionPointers.Location.Y;
                     int model2 = selectionPointers.Location.X;
-                    System.Collections.Generic.List<Point> pointList = view.Worksheet.m_i(model1, model2);
+                    System.Collections.Generic.List<Point> pointList = view.Worksheet.GetPrecedentPoints(model1, model2);
                     if (pointList.Count != 0)
                     {
                         int hOffset;
@@ -440,7 +440,7 @@ namespace FarPoint.Win.Spread
             {
                 if (selectionPointers.Text.Equals(sheetName))
                 {
-                    List<Point> pointList = sheet.Worksheet.m_h(selectionPointers.Location.Y, selectionPointers.Location.X);
+                    List<Point> pointList = sheet.Worksheet.GetDependentPoints(selectionPointers.Location.Y, selectionPointers.Location.X);
                     if (pointList.Count != 0)
                     {
                         int hOffset;
@@ -571,7 +571,7 @@ namespace FarPoint.Win.Spread
                 bool southView;
                 bool eastView;
                 bool westView;
-                var layout = sheet.Worksheet.p_i;
+                var layout = sheet.Worksheet.Layout;
                 global::FormulaReference overlapRenderer = null;
                 IFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.bnb ?? dashedFocusPen;
 

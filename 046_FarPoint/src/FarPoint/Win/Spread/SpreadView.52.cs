@@ -934,7 +934,7 @@ namespace FarPoint.Win.Spread
                 if (validationsInternal != null && validationsInternal.Count != 0)
                 {
                     activeSheetInternal.dataValidationNote = new DataValidationNote(activeSheetInternal);
-                    activeSheetInternal.dataValidationNote.nrbj(this.Owner, 1 != 0, 1 != 0);
+                    activeSheetInternal.dataValidationNote.AttachOwner(this.Owner, 1 != 0, 1 != 0);
                 }
             }
             if (activeSheetInternal.dataValidationNote == null || !activeSheetInternal.dataValidationNote.Visible)

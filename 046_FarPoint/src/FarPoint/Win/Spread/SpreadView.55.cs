@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
                         var ws = ((GrapeCity.Spreadsheet.Workbook)workbook).CopyingRanges[0].Worksheet as SpreadWorksheet2;
                         if (ws != null)
                         {
-                            oldSheetView = ws.Implementation;
+                            oldSheetView = ws.SheetView;
                         }
                     }
                     // If there is no earlier copy source, the given sheet is used, or else the
@@ -322,7 +322,7 @@ namespace FarPoint.Win.Spread
                         var ws = workbook.CopyingRanges[0].Worksheet as SpreadWorksheet2;
                         if (ws != null)
                         {
-                            var oldSheetView = ws.Implementation;
+                            var oldSheetView = ws.SheetView;
                             if (oldSheetView != null)
                                 oldSheetView.CopyCellRanges = null;
                         }
@@ -375,7 +375,7 @@ namespace FarPoint.Win.Spread
                 }
                 var workbook = (GrapeCity.Spreadsheet.Workbook)spreadControl.Workbook;
                 var range = workbook.CopyingRanges[0];
-                var sheetview = ((SpreadWorksheet2)range.Worksheet).sheetView;
+                var sheetview = ((SpreadWorksheet2)range.Worksheet).SheetView;
                 if (sheetview != null)
                 {
                     var rc = sheetview.RowCount;

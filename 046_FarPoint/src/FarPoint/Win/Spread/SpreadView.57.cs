@@ -731,7 +731,7 @@ namespace FarPoint.Win.Spread
                 noteStyle = GrapeCity.Spreadsheet.Win.StyleUtils.GetExtendData(ref style) as StyleExtendData;
                 if (noteStyle != null)
                 {
-                    noteType = noteStyle.Type;
+                    noteType = noteStyle.NoteStyle;
                 }
                 stickyNote = noteType == NoteStyle.StickyNote;
             }
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (noteStyle != null)
                 {
-                    item.NoteIndicatorPosition = noteStyle.Position;
+                    item.NoteIndicatorPosition = noteStyle.NoteIndicatorPosition;
                 }
             }
             else
@@ -797,7 +797,7 @@ namespace FarPoint.Win.Spread
                 }
                 if ((item != null) && (noteStyle != null))
                 {
-                    item.NoteIndicatorPosition = noteStyle.Position;
+                    item.NoteIndicatorPosition = noteStyle.NoteIndicatorPosition;
                 }
             }
         }
@@ -1065,7 +1065,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
                 }
-                childSheet.Worksheet.p_f.m_b(null, view);
+                childSheet.Worksheet.WorkbookImpl.m_b(null, view);
                 if (resetColumns)
                 {
                     childSheet.ResetColumnsInitialized();

@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread
                             for (int gripCell = -1; gripCell <= viewportMetrics.ColumnCount; ++gripCell)
                             {
                                 if (rowHeaderEngine == null)
-                                    columnHeaderEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.ColumnHeaderSheet, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                    columnHeaderEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.ColumnHeader, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 columnHeaderEngine.StartPainting();
                                 columnHeaderEngine.PaintGridlines = true;
                                 SetRenderContext(painter, WorksheetSubType.ColumnHeader, 0, gripCell, columnHeaderEngine);
@@ -116,7 +116,7 @@ namespace FarPoint.Win.Spread
                             for (int gripCell = -1; gripCell <= viewportMetrics.ColumnCount; ++gripCell)
                             {
                                 if (columnFooterEngine == null)
-                                    columnFooterEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.ColumnFooterSheet, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                    columnFooterEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.ColumnFooter, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 columnFooterEngine.StartPainting();
                                 columnFooterEngine.PaintGridlines = true;
                                 SetRenderContext(painter, WorksheetSubType.ColumnFooter, 0, gripCell, columnFooterEngine);
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
                             for (int gripCell = -1; gripCell <= viewportMetrics.RowCount; ++gripCell)
                             {
                                 if (rowHeaderEngine == null)
-                                    rowHeaderEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.RowHeaderSheet, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
+                                    rowHeaderEngine = new BorderLayoutEngine((Worksheet)sheetView.Worksheet.RowHeader, 1.0, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                                 rowHeaderEngine.StartPainting();
                                 rowHeaderEngine.PaintGridlines = true;
                                 SetRenderContext(painter, WorksheetSubType.RowHeader, gripCell, 0, rowHeaderEngine);
@@ -577,7 +577,7 @@ namespace FarPoint.Win.Spread
                 // but only when layout is suspended. Otherwise the paint ends silently.
                 if (this.LayoutSuspended)
                 {
-                    string text = global::SpreadResources2.ResourceStrings2.GetString("LayoutSuspended");
+                    string text = global::SpreadResources.ResourceStrings2.GetString("LayoutSuspended");
                     SizeF sizeF = a.MeasureString(text, Control.DefaultFont);
                     Point point = new Point((int)(this.clipBounds.Width - sizeF.Width) / 2, (int)(this.clipBounds.Height - sizeF.Height) / 2);
                     SolidBrush solidBrush = new SolidBrush(System.Drawing.Color.Red);
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (pageBreak >= startRow)
                             {
-                                var znRowInfo2 = rangeList.GetRowInfo(pageBreak);
+                                var znRowInfo2 = rangeList.GetSegment(pageBreak);
                                 // If a break row has no layout info in this pane, recording for
                                 // the pane stops. The breaks collected so far are still kept.
                                 if (znRowInfo2 == null)
@@ -671,22 +671,22 @@ namespace FarPoint.Win.Spread
                     if (columnList.Count > 0)
                     {
                         List<int> list = new List<int>();
-                        int startColumn = columnList[0].columnIndex;
-                        int endColumn = columnList[columnList.Count - 1].columnIndex;
+                        int startColumn = columnList[0].Index;
+                        int endColumn = columnList[columnList.Count - 1].Index;
 
                         int pageBreak = layoutManager.GetNextPageBreak(0, width, num1, false, out hasSoftBreaks);
                         while (pageBreak >= 0 && pageBreak <= endColumn)
                         {
                             if (pageBreak >= startColumn)
                             {
-                                var colInfo2 = columnList.GetColumnInfo(pageBreak);
+                                var colInfo2 = columnList.GetSegment(pageBreak);
                                 if (colInfo2 == null)
                                     break;
 
 								// In right-to-left layout the column's right edge is used, because
 								// that is where the next page starts visually. The sign is then
 								// flipped for soft breaks, as for rows.
-								var index = isRightToLeft ? colInfo2.right : colInfo2.left;
+								var index = isRightToLeft ? colInfo2.End : colInfo2.Start;
                                 if (hasSoftBreaks)
                                 {
                                     index = -index;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread
 {
@@ -244,11 +245,11 @@ namespace FarPoint.Win.Spread
                                 // partly out of view is edited only in its visible part. The width
                                 // shrinks by the same amount. Example: span at x=40 with width 200
                                 // and pane offset 100 gives cellX=100 and width 140.
-                                cellX = Math.Max(panes[0].Offset, ownerSpan.ViewColumn);
+                                cellX = Math.Max(panes[0].Start, ownerSpan.ViewColumn);
                             }
                             else
                             {
-                                cellX = Math.Min(panes[0].Offset, ownerSpan.ViewColumn);
+                                cellX = Math.Min(panes[0].Start, ownerSpan.ViewColumn);
                             }
 
                             int yVp = GetViewportY(rowPane);
@@ -272,7 +273,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     modelRow = ownerSpan.Level;
 
-                                    cellX = columnSegment.Offset;
+                                    cellX = columnSegment.Start;
                                     cellY = ownerSpan.ViewRow;
                                     cellHeight = ownerSpan.ViewRowCount;
                                     int lastColumn = ownerSpan.Reach;
@@ -288,7 +289,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         ColumnSegment lastSegment = GetColumnPaneSegment(columnPane, lastColumn);
 
-                                        cellWidth = lastSegment.Offset + lastSegment.Size - cellX;
+                                        cellWidth = lastSegment.Start + lastSegment.Width - cellX;
                                     }
 
                                     span = ownerSpan = new CellSpanInfo(modelRow, modelColumn, ownerSpan.ColumnCount, lastColumn - modelColumn + 1, cellX, cellY, cellWidth, cellHeight, modelRow, modelColumn, 2, ownerSpan.Kind, ownerSpan.Option, ownerSpan.Priority, ownerSpan.Weight, modelColumn, lastColumn);
@@ -299,9 +300,9 @@ namespace FarPoint.Win.Spread
                             {
                                 modelRow = rowSegment.Origin;
                                 modelColumn = columnSegment.Index;
-                                cellX = columnSegment.Offset;
+                                cellX = columnSegment.Start;
                                 cellY = rowSegment.Start;
-                                cellWidth = columnSegment.Size;
+                                cellWidth = columnSegment.Width;
                                 cellHeight = rowSegment.Count;
 
                                 span = new CellSpanInfo(modelRow, modelColumn, 1, 1, cellX, cellY, cellWidth, cellHeight, ownerSpan.Level, ownerSpan.Depth, 2, -1, -1, -1, -1, -1, -1);
@@ -316,9 +317,9 @@ namespace FarPoint.Win.Spread
                     {
                         modelRow = rowSegment.Origin;
                         modelColumn = columnSegment.Index;
-                        cellX = columnSegment.Offset;
+                        cellX = columnSegment.Start;
                         cellY = rowSegment.Start;
-                        cellWidth = columnSegment.Size;
+                        cellWidth = columnSegment.Width;
                         cellHeight = rowSegment.Count;
 
                         span = null;
@@ -392,7 +393,7 @@ namespace FarPoint.Win.Spread
                         {
                             // A handler returning true from FireEditError suppresses the built-in
                             // error display. The edit is aborted either way.
-                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnAndRowRestricted, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false)))
+                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnAndRowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false)))
                             {
                                 spreadControl.ShowEditError(this, EditError.ColumnAndRowRestricted, modelRow, modelColumn);
                             }
@@ -401,7 +402,7 @@ namespace FarPoint.Win.Spread
                         }
                         else if (sheet.RestrictRowsInternal && rowCount < modelRow)
                         {
-                            if (!(spreadControl.FireEditError(this, true, EditError.RowRestricted, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.RowRestricted"), null, false)))
+                            if (!(spreadControl.FireEditError(this, true, EditError.RowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.RowRestricted"), null, false)))
                             {
                                 spreadControl.ShowEditError(this, EditError.RowRestricted, modelRow, modelColumn);
                             }
@@ -410,7 +411,7 @@ namespace FarPoint.Win.Spread
                         }
                         else if (sheet.RestrictColumnsInternal && columnCount < modelColumn)
                         {
-                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnRestricted, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false)))
+                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false)))
                             {
                                 spreadControl.ShowEditError(this, EditError.ColumnRestricted, modelRow, modelColumn);
                             }
@@ -428,7 +429,7 @@ namespace FarPoint.Win.Spread
 
                     if (!editable)
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
                             spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
@@ -444,7 +445,7 @@ namespace FarPoint.Win.Spread
 
                     if (sheet.Protect && CellPainter.IsLocked(ref style, v3))
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
                             spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
@@ -460,7 +461,7 @@ namespace FarPoint.Win.Spread
 
                     if (activeEditor is IStaticSupport ss && ss.Static)
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources2.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
                             spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
@@ -714,7 +715,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else if (renderer2 is UniversalCellType ut)
                                 {
-                                    appearance.HorizontalAlignment = AlignmentHelper.ToHorizontalAlignment(ut.ResolveAlignment(ref style, cellValue, spreadControl.RenderContext));
+                                    appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(ut.ResolveAlignment(ref style, cellValue, spreadControl.RenderContext));
                                 }
                             }
 
@@ -916,7 +917,7 @@ namespace FarPoint.Win.Spread
                                 return;
                             }
 
-                            var border = CellPainter.GetBorder(ref style, sheet.Worksheet.p_f, false);
+                            var border = CellPainter.GetBorder(ref style, sheet.Worksheet.WorkbookImpl, false);
                             Rectangle editorRect;
 
                             if (spreadControl.UseEnhancedBorders())

@@ -280,8 +280,8 @@ namespace FarPoint.Win.Spread
                 {
                     global::ColumnSegment first = this.GetColumnPaneSegment(columnPane, this.GetVisibleColumn(this.editColumn, false, false));
                     global::ColumnSegment spanLast = (this.span != null) ? this.GetColumnPaneSegment(columnPane, (this.span.Row + this.span.RowCount) - 1) : null;
-                    int leadingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetRightWidth() : sheet.VerticalGridLine.GetLeftWidth();
-                    int trailingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetLeftWidth() : sheet.VerticalGridLine.GetRightWidth();
+                    int leadingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetRightInset() : sheet.VerticalGridLine.GetLeftInset();
+                    int trailingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetLeftInset() : sheet.VerticalGridLine.GetRightInset();
                     segment = first;
                     if ((first == null) && (spanLast == null))
                     {
@@ -519,8 +519,8 @@ namespace FarPoint.Win.Spread
                     // first now holds the leading edge column, so the full width runs between
                     // first and endSegment.
                     first = segment;
-                    int leadingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetRightWidth() : sheet.VerticalGridLine.GetLeftWidth();
-                    int trailingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetLeftWidth() : sheet.VerticalGridLine.GetRightWidth();
+                    int leadingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetRightInset() : sheet.VerticalGridLine.GetLeftInset();
+                    int trailingLine = this.IsRightToLeftLayout() ? sheet.VerticalGridLine.GetLeftInset() : sheet.VerticalGridLine.GetRightInset();
                     // One edge column is missing, so no width can be measured.
                     if ((endSegment == null) || (first == null))
                     {
@@ -698,7 +698,7 @@ namespace FarPoint.Win.Spread
                             this.ComputeCellRectangle(sheet, rowBorder, sheet.VerticalGridLine, sheet.HorizontalGridLine, 0, 0, oldWidth, oldHeight, out verticalInset, out horizontalInset);
                             // The new height covers rows from the edit row through lastRow, less
                             // the bottom grid line and the border's vertical inset.
-                            rowHeight = lastRow.Count + (lastRow.Start - firstRow.Start) - sheet.VerticalGridLine.GetBottomWidth() - verticalInset;
+                            rowHeight = lastRow.Count + (lastRow.Start - firstRow.Start) - sheet.VerticalGridLine.GetBottomInset() - verticalInset;
                             height = rowHeight;
                             if (isEditorCall)
                             {

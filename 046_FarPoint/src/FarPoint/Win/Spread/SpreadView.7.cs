@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread
                     // The existing worksheet is reused only when it belongs to this control's
                     // workbook; otherwise a new worksheet with the same sheet name is made in that
                     // workbook.
-                    worksheet = ((object)worksheet.p_f == (object)this.spreadControl.Workbook) ? worksheet : global::WorksheetFactory.m_d(this.spreadControl.Workbook, this.sheetViews[0].SheetName);
+                    worksheet = ((object)worksheet.WorkbookImpl == (object)this.spreadControl.Workbook) ? worksheet : global::WorksheetFactory.m_d(this.spreadControl.Workbook, this.sheetViews[0].SheetName);
                     this.sheetViews[0].ReplaceWorksheet(worksheet);
                 }
                 else
@@ -336,7 +336,7 @@ namespace FarPoint.Win.Spread
             {
                 // Point.X holds the column and Point.Y the row, matching how CellLocationKey is
                 // built.
-                List<Point> referencingLocations = isDependents ? sheet.Worksheet.m_h(row, column) : sheet.Worksheet.m_i(row, column);
+                List<Point> referencingLocations = isDependents ? sheet.Worksheet.GetDependentPoints(row, column) : sheet.Worksheet.GetPrecedentPoints(row, column);
                 GrapeCity.Spreadsheet.CalculationEngine calculationEngine = this.Owner.Workbook.WorkbookSet.CalculationEngine;
                 // With no referenced locations, nothing is reported.
                 if (referencingLocations.Count > 0)
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Spread
             }
             if (view != null)
             {
-                GrapeCity.Spreadsheet.Workbook workbook = view.Worksheet.p_f;
+                GrapeCity.Spreadsheet.Workbook workbook = view.Worksheet.WorkbookImpl;
                 // The workbook's tab selection is kept in step with the active index, so the sheet
                 // tab is marked as selected.
                 if (!workbook.Sheets[this.ActiveSheetIndex].View.TabSelected)

@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
 
             // Only the space key toggles a check box; any other key raises the error event, and
             // RaiseEditError runs only when the defaults handler returns false.
-            if (sender is FpCheckBox && e.KeyChar != ' ' && !spreadControl.RaiseErrorWithDefaults(this, true, EditError.TypedInCheckbox, editRow, editColumn, SpreadResources2.ResourceStrings2.GetString("EditError.TypedInCheckBox"), null, false)) {
+            if (sender is FpCheckBox && e.KeyChar != ' ' && !spreadControl.RaiseErrorWithDefaults(this, true, EditError.TypedInCheckbox, editRow, editColumn, SpreadResources.ResourceStrings2.GetString("EditError.TypedInCheckBox"), null, false)) {
 				spreadControl.RaiseEditError(this, EditError.TypedInCheckbox, editRow, editColumn);
 			}
 		}
@@ -413,10 +413,10 @@ namespace FarPoint.Win.Spread
 			int curColumnIndex = GetActiveColumnPaneIndex();
 
 			RowSegmentList rows = GetRowPane(curRowIndex, true);
-			BandRange curRow = rows.FindRow(sheetView.ActiveRowIndex);
+			BandRange curRow = rows.GetSegment(sheetView.ActiveRowIndex);
 
 			ColumnSegmentList columns = GetColumnPane(curColumnIndex, true);
-			ColumnSegment curCol = columns.FindColumn(sheetView.ActiveColumnIndex);
+			ColumnSegment curCol = columns.GetSegment(sheetView.ActiveColumnIndex);
 
 			GridLayout2 panel = GetViewportLayout(true);
 			// When trailing frozen columns are not stuck to the edge, the active column can live
@@ -446,7 +446,7 @@ namespace FarPoint.Win.Spread
 				activeCellRect =
 					new Rectangle(cell.ViewColumn, cell.ViewRow, cell.ViewColumnCount, cell.ViewRowCount);
 			} else if (curRow != null && curCol != null) {
-				activeCellRect = new Rectangle(curCol.Left, curRow.Start, curCol.Width, curRow.Count);
+				activeCellRect = new Rectangle(curCol.Start, curRow.Start, curCol.Width, curRow.Count);
 			} else
 			{
 				// Empty means the active cell is in no visible pane, or the sheet is not the one
@@ -487,11 +487,11 @@ namespace FarPoint.Win.Spread
                     row = rowModel.Origin;
                     int height = rowModel.Count;
                     int top = rowModel.Start;
-                    int column = colModel.ColumnIndex;
-                    int left = colModel.Left;
+                    int column = colModel.Index;
+                    int left = colModel.Start;
 
                     // check overlapping region
-                    CellSpanInfo segcell = segment.FindCell(rowModel.Origin, colModel.ColumnIndex);
+                    CellSpanInfo segcell = segment.FindCell(rowModel.Origin, colModel.Index);
                     // A span covering this cell replaces the single cell bounds with the spanned
                     // area.
                     if (segcell != null) {

@@ -1006,9 +1006,9 @@ namespace FarPoint.Win.Spread
                 {
                     if (!checkColumnWidth || (useOriginalColumn ? (sheet.GetColumnWidth(originalColumn) != 0) : (sheet.GetColumnWidth(column) != 0)))
                     {
-                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.m_ak(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : null) != null) || extendData.p_n != null)))
+                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.m_ak(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : null) != null) || extendData.Editor != null)))
                         {
-                            return extendData == null || ((!checkEditable || extendData.p_q) && extendData.p_p);
+                            return extendData == null || ((!checkEditable || extendData.TabStop) && extendData.CanFocus);
                         }
                     }
                 }

@@ -263,7 +263,7 @@ namespace FarPoint.Win.Spread
 								// treated as a full-row block. The added rows are widened to cover
 								// both the span and the merge. Example: a span on rows 3–4 and a
 								// merge on rows 2–5 give addRow 2 and addCount 4.
-								if (((LayoutManager)sheet.Worksheet.p_i).FindMergedCell(row, 0, out merged) && merged.Column2 == sheet.ColumnCount - 1)
+								if (((LayoutManager)sheet.Worksheet.Layout).FindMergedCell(row, 0, out merged) && merged.Column2 == sheet.ColumnCount - 1)
 								{
 									addRow = Math.Min(addRow, merged.Row);
 									int mergedEnd = Math.Max(addRow + addCount - 1, merged.Row2);
@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
 						{
 							// When the candidate range overlaps a merged cell, it grows to the
 							// merged block, and the drag row becomes the merge's last row.
-							Reference merged = ((LayoutManager)sheet.Worksheet.p_i).FindOverlapMergedCell(range.Row, range.Column, range.Row2, range.Column2);
+							Reference merged = ((LayoutManager)sheet.Worksheet.Layout).FindOverlapMergedCell(range.Row, range.Column, range.Row2, range.Column2);
 							if (!merged.IsEmpty())
 							{
 								range = new CellRange(merged);

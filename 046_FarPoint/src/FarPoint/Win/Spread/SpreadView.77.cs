@@ -68,7 +68,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Locks are checked only when the Protect flag is not set. When the flag is set, every
 			// range passes this check.
-			if ((sheet.Worksheet.p_f.p_f & LegacyBehaviors.Protect) == 0)
+			if ((sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0)
 			{
 				if (!this.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectUnlockedCells))
 				{
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
 									// When the new range overlaps a merged cell, the added range
 									// is widened to that whole merged block, so part of a merge is
 									// never selected on its own.
-									GrapeCity.Spreadsheet.Reference mergedCell = activeSheetViewInternal.Worksheet.p_i.FindOverlapMergedCell(row, column, row + rowCount - 1, column + columnCount - 1);
+									GrapeCity.Spreadsheet.Reference mergedCell = activeSheetViewInternal.Worksheet.Layout.FindOverlapMergedCell(row, column, row + rowCount - 1, column + columnCount - 1);
 									if (!mergedCell.IsEmpty())
 									{
 										row = mergedCell.Row;

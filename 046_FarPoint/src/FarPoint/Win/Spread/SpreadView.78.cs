@@ -354,14 +354,14 @@ namespace FarPoint.Win.Spread
                             {
                                 // In right-to-left layout the screen halves of a column are
                                 // mirrored, so the choice of before or after swaps.
-                                if ((x - columnInfo.Start) > (columnInfo.Size / 2))
+                                if ((x - columnInfo.Start) > (columnInfo.Width / 2))
                                     sourceColumnPosNew = IsRightToLeftLayout() ? column - 1 : column;
                                 else
                                     sourceColumnPosNew = IsRightToLeftLayout() ? column : column - 1;
                             }
                             else if (column < dragSourceColumn)
                             {
-                                if ((x - columnInfo.Start) < (columnInfo.Size / 2))
+                                if ((x - columnInfo.Start) < (columnInfo.Width / 2))
                                     sourceColumnPosNew = IsRightToLeftLayout() ? column + 1 : column;
                                 else
                                     sourceColumnPosNew = IsRightToLeftLayout() ? column : column + 1;
@@ -438,10 +438,10 @@ namespace FarPoint.Win.Spread
             Int32 offsetRowCount = dragEndRow == -1 ? sheetView.RowCount : dragLimitRow;
             Int32 sourcePosColumn = dragEndColumn == -1 ? 0 : dragEndColumn;
             Int32 offsetColumnCount = dragEndColumn == -1 ? sheetView.ColumnCount : activeFocusIndex;
-            String columnsCopyNonEmptyToNotAllowedText = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveEmptyBeforeData");
-            String columnsCopyEmptyToNotAllowedText = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveDataAfterEmpty");
-            String rowsRowsCopyNonEmptyToNotAllowedText = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveEmptyBeforeData");
-            String rowsRowsCopyEmptyToNotAllowedText = global::SpreadResources2.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveDataAfterEmpty");
+            String columnsCopyNonEmptyToNotAllowedText = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveEmptyBeforeData");
+            String columnsCopyEmptyToNotAllowedText = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveColumns.ColumnsRestricted.CantMoveDataAfterEmpty");
+            String rowsRowsCopyNonEmptyToNotAllowedText = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveEmptyBeforeData");
+            String rowsRowsCopyEmptyToNotAllowedText = global::SpreadResources.ResourceStrings2.GetString("Exception.MoveRows.RowsRestricted.CantMoveDataAfterEmpty");
             Boolean restricted = false;
             // Under column restriction, a whole-column move must not carry empty columns in before
             // the data, or data columns out past the last non-empty one. Copies are exempt.
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Spread
                     restricted = true;
                     InvalidOperationException exp = new InvalidOperationException(columnsCopyNonEmptyToNotAllowedText);
                     if (!spreadControl.RaiseErrorWithDefaults(this, DefaultEnabled, EditError.ColumnRestricted, -1, dragSourceColumn, columnsCopyNonEmptyToNotAllowedText, exp, false))
-                        MessageBox.Show(columnsCopyNonEmptyToNotAllowedText, global::SpreadResources.ErrorStrings.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(columnsCopyNonEmptyToNotAllowedText, global::SpreadResources.ResourceStrings2.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else if (dragSourceColumn < nonEmptyColumnCount && dragEndColumn >= nonEmptyColumnCount)
                 {
@@ -462,7 +462,7 @@ namespace FarPoint.Win.Spread
                     restricted = true;
                     InvalidOperationException exp = new InvalidOperationException(columnsCopyEmptyToNotAllowedText);
                     if (!spreadControl.RaiseErrorWithDefaults(this, DefaultEnabled, EditError.ColumnRestricted, -1, dragSourceColumn, columnsCopyEmptyToNotAllowedText, exp, false))
-                        MessageBox.Show(columnsCopyEmptyToNotAllowedText, global::SpreadResources.ErrorStrings.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(columnsCopyEmptyToNotAllowedText, global::SpreadResources.ResourceStrings2.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             if (!restricted && !isCopyDrag && sheetView.RestrictRowsInternal && dragSourceColumn == -1)
@@ -474,7 +474,7 @@ namespace FarPoint.Win.Spread
                     restricted = true;
                     InvalidOperationException exp = new InvalidOperationException(rowsRowsCopyNonEmptyToNotAllowedText);
                     if (!spreadControl.RaiseErrorWithDefaults(this, DefaultEnabled, EditError.RowRestricted, dragSourceRow, -1, rowsRowsCopyNonEmptyToNotAllowedText, exp, false))
-                        MessageBox.Show(rowsRowsCopyNonEmptyToNotAllowedText, global::SpreadResources.ErrorStrings.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(rowsRowsCopyNonEmptyToNotAllowedText, global::SpreadResources.ResourceStrings2.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
                 else if (dragSourceRow < nonEmptyRowCount && dragEndRow >= nonEmptyRowCount)
                 {
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread
                     restricted = true;
                     InvalidOperationException exp = new InvalidOperationException(rowsRowsCopyEmptyToNotAllowedText);
                     if (!spreadControl.RaiseErrorWithDefaults(this, DefaultEnabled, EditError.RowRestricted, dragSourceRow, -1, rowsRowsCopyEmptyToNotAllowedText, exp, false))
-                        MessageBox.Show(rowsRowsCopyEmptyToNotAllowedText, global::SpreadResources.ErrorStrings.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(rowsRowsCopyEmptyToNotAllowedText, global::SpreadResources.ResourceStrings2.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             if (!restricted)
@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread
                     {
                         InvalidOperationException exp = new InvalidOperationException(ex.Message);
                         if (!spreadControl.RaiseErrorWithDefaults(this, DefaultEnabled, EditError.ColumnRestricted, -1, dragSourceColumn, columnsCopyNonEmptyToNotAllowedText, exp, false))
-                            MessageBox.Show(ex.Message, global::SpreadResources.ErrorStrings.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            MessageBox.Show(ex.Message, global::SpreadResources.ResourceStrings2.GetString("RalraNo.DragDropError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }
                 else if (AllowUndoInternal)

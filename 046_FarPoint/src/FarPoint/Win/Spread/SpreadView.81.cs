@@ -588,7 +588,7 @@ namespace FarPoint.Win.Spread
                             // The active cell is repainted on its own. If it lies in a merged
                             // area, the whole merge is used.
                             range = new CellRange(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, 1, 1);
-                            GrapeCity.Spreadsheet.Reference merged = ((GrapeCity.Spreadsheet.LayoutManager)sheetView.Worksheet.p_i).FindOverlapMergedCell(range.Row,
+                            GrapeCity.Spreadsheet.Reference merged = ((GrapeCity.Spreadsheet.LayoutManager)sheetView.Worksheet.Layout).FindOverlapMergedCell(range.Row,
                                 range.Column, range.Row2, range.Column2);
                             if (merged.IsEmpty() == false)
                             {
@@ -1039,7 +1039,7 @@ namespace FarPoint.Win.Spread
             // Keeps the anchor while edit mode is permanent.
             ResetSelectionState(!EditModePermanentInternal);
             // The Protect legacy flag allows every resize kind, whatever the sheet locks say.
-            bool bProtect = (sheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+            bool bProtect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
             bool bRowResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
             bool bColumnResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             // && binds tighter than ||, so bProtect alone allows this. Otherwise both EditObjects
@@ -1298,7 +1298,7 @@ namespace FarPoint.Win.Spread
             {
                 CancelShapeEditing();
             }
-            bool bProtect = (sheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+            bool bProtect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
             bool bTableResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             ResetSelectionState(!EditModePermanentInternal);
 

@@ -106,10 +106,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     top = row.Origin;
-                    left = column.p_a;
-                    width = column.p_b;
+                    left = column.Index;
+                    width = column.Start;
                     height = row.Start;
-                    right = column.p_c;
+                    right = column.Width;
                     bottom = row.Count;
                 }
                 GridLayout2 margins = GetViewportLayout(true);
@@ -228,8 +228,8 @@ namespace FarPoint.Win.Spread
                 // again from the pane, not from the span.
                 if (!this.IsTipShown && this.TextTipPolicy != FarPoint.Win.Spread.TextTipPolicy.Off)
                 {
-                    left = column.p_a;
-                    right = column.p_c;
+                    left = column.Index;
+                    right = column.Width;
                     // Fixed and Floating show a tip for any corner cell. Other policies show one
                     // only when the cell matches the active row and column.
                     if (this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Fixed || this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Floating)
@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
             if (sheetView == null) return;
 
             // cache properties to avoid function calls or other overhead while in mouse events
-            bool protect = (sheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+            bool protect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
             bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
 
             if (this.hoverRowIndex != eventArgsType || this.hoverColumnIndex != this.HeaderRegionMarker)
@@ -307,7 +307,7 @@ namespace FarPoint.Win.Spread
                     // indicator is chosen.
                     if (row1.Count == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources._a.p_f;
+                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources.CursorLoader.RowResizeZeroCursor;
                     }
                     else
                     {
@@ -339,7 +339,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (row2.Count == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources._a.p_f;
+                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources.CursorLoader.RowResizeZeroCursor;
                     }
                     else
                     {
@@ -381,10 +381,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     top = row.Origin;
-                    left = column.p_a;
-                    width = column.p_b;
+                    left = column.Index;
+                    width = column.Start;
                     height = row.Start;
-                    right = column.p_c;
+                    right = column.Width;
                     bottom = row.Count;
                 }
                 if (this.hoverRowHeaderRow != -1 && top != this.hoverRowHeaderRow)
@@ -567,8 +567,8 @@ namespace FarPoint.Win.Spread
 
                 if (!this.IsTipShown && this.TextTipPolicy != FarPoint.Win.Spread.TextTipPolicy.Off)
                 {
-                    left = column.p_a;
-                    right = column.p_c;
+                    left = column.Index;
+                    right = column.Width;
                     if (this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Fixed || this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Floating)
                     {
                         SetTipTarget(eventArgsType, HeaderRegionMarker, viewRow, left, MouseEventArgs.X, MouseEventArgs.Y, width, height, right, bottom);
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread
             if (sheetView == null) return;
 
             // cache properties to avoid function calls or other overhead while in mouse events
-            bool protect = (sheetView.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+            bool protect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
             bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             FillRange dragFill = this.GetActiveDragFill();
@@ -669,9 +669,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isProtected)
                 {
-                    if (resizeColumn.p_c == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
+                    if (resizeColumn.Width == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : SpreadResources._a.p_e;
+                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : SpreadResources.CursorLoader.ColumnResizeZeroCursor;
                     }
                     else
                     {
@@ -686,25 +686,25 @@ namespace FarPoint.Win.Spread
                 // updated for resize hits.
                 if (!this.SkipFooterInvalidation)
                 {
-                    if (this.ActiveHeaderIndex != -1 && resizeColumn.p_a != this.ActiveHeaderIndex)
+                    if (this.ActiveHeaderIndex != -1 && resizeColumn.Index != this.ActiveHeaderIndex)
                     {
                         InvalidateColumnHeaderCells(-1, this.ActiveHeaderIndex, -1, 1);
                     }
-                    if (resizeColumn.p_a != this.ActiveHeaderIndex)
+                    if (resizeColumn.Index != this.ActiveHeaderIndex)
                     {
-                        InvalidateColumnHeaderCells(-1, resizeColumn.p_a, -1, 1);
+                        InvalidateColumnHeaderCells(-1, resizeColumn.Index, -1, 1);
                     }
-                    this.ActiveHeaderIndex = resizeColumn.p_a;
+                    this.ActiveHeaderIndex = resizeColumn.Index;
                 }
             }
-            else if (previousResizeColumn != null && sheetView.GetColumnSizeable(previousResizeColumn.p_a))
+            else if (previousResizeColumn != null && sheetView.GetColumnSizeable(previousResizeColumn.Index))
             {
                 InvalidateColumnHeaderCells(-1, this.ActiveHeaderIndex, -1, 1);
                 if (isProtected)
                 {
-                    if (previousResizeColumn.p_c == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
+                    if (previousResizeColumn.Width == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : SpreadResources._a.p_e;
+                        this.spreadControl.Cursor = this.EnhancedResizeCursor != null ? this.EnhancedResizeCursor : SpreadResources.CursorLoader.ColumnResizeZeroCursor;
                     }
                     else
                     {
@@ -735,14 +735,14 @@ namespace FarPoint.Win.Spread
                     // A table button state exists only when the active cell lies in a table whose
                     // header row is at the top and whose data range covers this column. The key
                     // uses the table's data start row.
-                    if (IsHeaderRowAtTop(sheetView, tableView) && tableView.DataRange.IntersectColumn(column.p_a))
+                    if (IsHeaderRowAtTop(sheetView, tableView) && tableView.DataRange.IntersectColumn(column.Index))
                     {
-                        flag = this.publicStateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.p_a));
+                        flag = this.publicStateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.Index));
                     }
                 }
                 // Buttons take priority over the header cell itself. Over a button the hand cursor
                 // is shown and the hover highlight is cleared.
-                if (flag && this.publicStateByCellKey[new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.p_a)].p_a.Contains(MouseEventArgs.Location))
+                if (flag && this.publicStateByCellKey[new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.Index)].p_a.Contains(MouseEventArgs.Location))
                 {
                     this.spreadControl.Cursor = Cursors.Hand;
                     if (ActiveHeaderIndex != -1)
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread
                         ActiveHeaderIndex = -1;
                     }
                 }
-                else if (column != null && !IsWorking && this.stateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, -1, column.p_a)) && this.stateByCellKey[new CellBounds(0, eventArgsType, -1, column.p_a)].p_a.Contains(MouseEventArgs.Location))
+                else if (column != null && !IsWorking && this.stateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, -1, column.Index)) && this.stateByCellKey[new CellBounds(0, eventArgsType, -1, column.Index)].p_a.Contains(MouseEventArgs.Location))
                 {
                     this.spreadControl.Cursor = Cursors.Hand;
                     if (ActiveHeaderIndex != -1)
@@ -780,10 +780,10 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         top = row.Origin;
-                        left = column.p_a;
-                        width = column.p_b;
+                        left = column.Index;
+                        width = column.Start;
                         height = row.Start;
-                        right = column.p_c;
+                        right = column.Width;
                         bottom = row.Count;
                     }
                     if (ActiveHeaderIndex != -1 && left != ActiveHeaderIndex)
@@ -888,8 +888,8 @@ namespace FarPoint.Win.Spread
                     {
                         // The span, when present, supplies the tip column from span.Row. Without a
                         // span the pane column is used.
-                        left = span != null ? span.Row : column.p_a;
-                        right = span != null ? span.ViewColumnCount : column.p_c;
+                        left = span != null ? span.Row : column.Index;
+                        right = span != null ? span.ViewColumnCount : column.Width;
                         if (this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Fixed || this.TextTipPolicy == FarPoint.Win.Spread.TextTipPolicy.Floating)
                         {
                             this.SetTipTarget(HeaderRegionMarker, eventArgsType, top, left, MouseEventArgs.X, MouseEventArgs.Y, width, height, right, bottom);

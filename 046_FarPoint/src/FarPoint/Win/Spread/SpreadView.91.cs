@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
         Model.CellRange cellRange = GetPaintedColumnRange(sheetView, row, length, isFooter, anchorColumn);
         if (sheetSelectionModel is INotifySelectionChanged)
         {
-          var layout = sheetView.Worksheet.LayoutInfo;
+          var layout = sheetView.Worksheet.Layout;
           // A merged cell starting in row 0 that runs down to the last row acts like whole
           // columns, so the selection is widened to cover it; e.g. painted columns 3 to 3 and a
           // merge over 2 to 4 give Column 2, count 3.
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Spread
           if (sheetSelectionModel is INotifySelectionChanged)
           {
             GrapeCity.Spreadsheet.Reference reference;
-            if (((GrapeCity.Spreadsheet.LayoutManager)sheetView.Worksheet.LayoutInfo).FindMergedCell(rowCount, 0, out reference) && reference.Column2 == sheetView.ColumnCount - 1)
+            if (((GrapeCity.Spreadsheet.LayoutManager)sheetView.Worksheet.Layout).FindMergedCell(rowCount, 0, out reference) && reference.Column2 == sheetView.ColumnCount - 1)
             {
               int num = Math.Min(cellRange.Row, reference.Row);
               int num2 = Math.Max(cellRange.Row2, reference.Row2);

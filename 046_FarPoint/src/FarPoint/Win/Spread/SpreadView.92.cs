@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
             // If x is past every column, the last column tested is returned and not a miss.
             while (column <= sheet.ColumnCount - 1) {
                 int columnWidth;
-                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.bd) {
+                if (sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols) {
                     columnWidth = (int)(sheet.GetColumnVisible(column) ? sheet.GetPreferredPrintColumnWidth(g, column) * printZoom : 0f);
                 } else {
                     columnWidth = (int)(sheet.GetColumnVisible(column) ? sheet.GetColumnWidth(column) * printZoom * formulaWidthFactor : 0f);

@@ -474,9 +474,9 @@ namespace FarPoint.Win.Spread
                     {
                         // When printing, if the row's page number is past both page limits stored
                         // for this sheet, it is off the printed pages and nothing more is drawn.
-                        int pageValue = sheet.PrintInfo._dc[sheet.PrintInfo.ba].p_b;
+                        int pageValue = sheet.PrintInfo.printSession[sheet.PrintInfo.currentPageIndex].StartColumn;
 
-                        if ((pageValue > this.spreadControl.PageState._o[sheetIndex]) && (pageValue > this.spreadControl.PageState._j[sheetIndex]))
+                        if ((pageValue > this.spreadControl.PageState.RowHeights[sheetIndex]) && (pageValue > this.spreadControl.PageState.ColumnBreaks[sheetIndex]))
                         {
                             return;
                         }
@@ -624,14 +624,14 @@ namespace FarPoint.Win.Spread
                 {
                     ColumnSegmentList current = this.GetColumnPane(cur, true);
                     ColumnSegmentList spans = current;
-                    if (((current != null) && (spans.Count > 0)) && (spans[spans.Count - 1].p_a >= (sheet.ColumnCount - sheet.FrozenTrailingColumnCount)))
+                    if (((current != null) && (spans.Count > 0)) && (spans[spans.Count - 1].Index >= (sheet.ColumnCount - sheet.FrozenTrailingColumnCount)))
                     {
                         ColumnSegment lastSpan = spans[spans.Count - 1];
                         if (this.IsRightToLeftLayout())
                         {
-                            return ((width + spans[0].p_d) - lastSpan.p_b);
+                            return ((width + spans[0].End) - lastSpan.Start);
                         }
-                        return (width + (lastSpan.p_d - spans[0].p_b));
+                        return (width + (lastSpan.End - spans[0].Start));
                     }
                 }
                 for (int j = 0; j < columnCount; j++)
@@ -738,9 +738,9 @@ namespace FarPoint.Win.Spread
             // A span with Mode 0 is measured as the whole merged area instead of the first row and
             // column segment.
             bool useSpan = (spSpan != null) && (spSpan.Mode == 0);
-            int left = useSpan ? spSpan.ViewColumn : cFirst.p_b;
+            int left = useSpan ? spSpan.ViewColumn : cFirst.Start;
             int top = useSpan ? spSpan.ViewRow : rFirst.Start;
-            int width = useSpan ? spSpan.ViewColumnCount : cFirst.p_c;
+            int width = useSpan ? spSpan.ViewColumnCount : cFirst.Width;
             int height = useSpan ? spSpan.ViewRowCount : rFirst.Count;
             Rectangle rectangle = new Rectangle();
             // -2 means no viewport. Only in virtual row review mode is the cell clipped to the
@@ -955,7 +955,7 @@ namespace FarPoint.Win.Spread
 
             // The mapped scope goes to the native window. The IME is then chosen from the unmapped
             // scope kept in scope.
-            NativeMethods2.m_p(this.spreadControl.Handle, inputScope);
+            NativeMethods2.SetInputScope(this.spreadControl.Handle, inputScope);
 
             if (scope == InputScopeNameValue.Default)
             {
@@ -983,9 +983,9 @@ namespace FarPoint.Win.Spread
                 StyleExtendData style = ArSheet.GetCellStyle(ArSheet.ActiveRowIndex, ArSheet.ActiveColumnIndex);
                 // ushort.MaxValue in the style's scope field means not set, so the control's
                 // InputScope is kept.
-                if (style != null && (int)style.p_l != ushort.MaxValue)
+                if (style != null && (int)style.InputScope != ushort.MaxValue)
                 {
-                    value = style.p_l;
+                    value = style.InputScope;
                 }
             }
 
@@ -1028,7 +1028,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int i = 0; i < cols.Count; i++)
                     {
-                        if (cols[i].p_a == sheet.ActiveColumnIndex)
+                        if (cols[i].Index == sheet.ActiveColumnIndex)
                         {
                             cSelected = cols[i];
                             break;
@@ -1037,7 +1037,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (cSelected != null && rSelected != null && rSelected != rHeader)
                 {
-                    Rectangle activeCellPos = new Rectangle(cSelected.p_b, rSelected.Start, cSelected.p_c, rSelected.Count);
+                    Rectangle activeCellPos = new Rectangle(cSelected.Start, rSelected.Start, cSelected.Width, rSelected.Count);
                     Rectangle mousePos = this.spreadControl.RectangleToClient(rect);
                     if (mousePos.IntersectsWith(activeCellPos))
                     {

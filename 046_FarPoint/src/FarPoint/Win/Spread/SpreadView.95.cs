@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread {
                             CellRange range2 = list[i];
                             range.Union(range2);
                         }
-                        if (((GrapeCity.Spreadsheet.LayoutManager)sv.Worksheet.p_i).FindMergedCell(range.Row, range.Column, range.Row2, range.Column2, out ref2)) {
+                        if (((GrapeCity.Spreadsheet.LayoutManager)sv.Worksheet.Layout).FindMergedCell(range.Row, range.Column, range.Row2, range.Column2, out ref2)) {
                             InvalidateRangeCore((GrapeCity.CalcEngine.RangeReference)ref2, false);
                             return;
                         }

@@ -57,17 +57,17 @@ namespace FarPoint.Win.Spread
                 {
                     if (js.GetColumnHeaderVisible(b.ColumnHeaderVisibleInternal))
                     {
-                        aaf = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.ColumnHeaderSheet, 1, false, false);
+                        aaf = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.ColumnHeader, 1, false, false);
                         aaf.StartPainting();
                     }
                     if (js.GetRowHeaderVisible(b.RowHeaderVisibleInternal))
                     {
-                        acq = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.RowHeaderSheet, 1, false, false);
+                        acq = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.RowHeader, 1, false, false);
                         acq.StartPainting();
                     }
                     if (js.GetColumnFooterVisible(b.ColumnFooterVisible))
                     {
-                        abs = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.ColumnFooterSheet, 1, false, false);
+                        abs = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet.ColumnFooter, 1, false, false);
                         abs.StartPainting();
                     }
                     acs = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(b.Worksheet, 1, false, false);
@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
                     // The centring offset is half the unused width. Printable 700, span 40,
                     // current row 10, used 600: (40+700+10-(40+10+600))/2 = 50.
                     // MidpointRounding.AwayFromZero turns a .5 into the larger whole number.
-                    js.HeaderOffset = (int)Math.Round((double)((js.SpanBounds.Width + js.PrintableBounds.Width + js.CurrentRow - (js.SpanBounds.Width + js.CurrentRow + js.printSession[js.currentPageIndex].UsedWidth)) / 2f), MidpointRounding.AwayFromZero);
+                    js.HeaderOffset = (int)Math.Round((double)((js.SpanBounds.Width + js.PrintableBounds.Width + js.CurrentRow - (js.SpanBounds.Width + js.CurrentRow + js.printSession[js.currentPageIndex].Width)) / 2f), MidpointRounding.AwayFromZero);
                 }
                 if (js.Centering == Centering.Both || js.Centering == Centering.Vertical)
                 {
@@ -96,24 +96,24 @@ namespace FarPoint.Win.Spread
                         // The same half-of-leftover rule vertically. ShapeBounds.Height and
                         // CurrentColumn cancel out, so printable height 900 with used height 850
                         // gives 25.
-                        js.FooterOffset = (int)Math.Round((double)((js.ShapeBounds.Height + js.PrintableBounds.Height + js.CurrentColumn - (js.ShapeBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].UsedHeight)) / 2f), MidpointRounding.AwayFromZero);
+                        js.FooterOffset = (int)Math.Round((double)((js.ShapeBounds.Height + js.PrintableBounds.Height + js.CurrentColumn - (js.ShapeBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].Height)) / 2f), MidpointRounding.AwayFromZero);
                     }
                     else if (az.PageSetup.DifferentFirstPageHeaderFooter && js.currentPageIndex == 0)
                     {
                         // On the first page, when the first-page header and footer differ, the
                         // vertical offset is stored in ContentWidth from the corner and page body
                         // heights, not in FooterOffset.
-                        js.ContentWidth = (int)Math.Round((double)((js.CornerBounds.Height + js.PageBodyBounds.Height + js.CurrentColumn - (js.CornerBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].UsedHeight)) / 2f), MidpointRounding.AwayFromZero);
+                        js.ContentWidth = (int)Math.Round((double)((js.CornerBounds.Height + js.PageBodyBounds.Height + js.CurrentColumn - (js.CornerBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].Height)) / 2f), MidpointRounding.AwayFromZero);
                     }
                     else if (az.PageSetup.OddAndEvenPagesHeaderFooter && js.currentPageIndex % 2 == 1)
                     {
                         // Odd page indexes, which are the even printed pages, keep their vertical
                         // offset in ContentHeight when odd and even headers differ.
-                        js.ContentHeight = (int)Math.Round((double)((js.ContentAreaBounds.Height + js.PageMarginBounds.Height + js.CurrentColumn - (js.ContentAreaBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].UsedHeight)) / 2f), MidpointRounding.AwayFromZero);
+                        js.ContentHeight = (int)Math.Round((double)((js.ContentAreaBounds.Height + js.PageMarginBounds.Height + js.CurrentColumn - (js.ContentAreaBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].Height)) / 2f), MidpointRounding.AwayFromZero);
                     }
                     else
                     {
-                        js.FooterOffset = (int)Math.Round((double)((js.ShapeBounds.Height + js.PrintableBounds.Height + js.CurrentColumn - (js.ShapeBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].UsedHeight)) / 2f), MidpointRounding.AwayFromZero);
+                        js.FooterOffset = (int)Math.Round((double)((js.ShapeBounds.Height + js.PrintableBounds.Height + js.CurrentColumn - (js.ShapeBounds.Height + js.CurrentColumn + js.printSession[js.currentPageIndex].Height)) / 2f), MidpointRounding.AwayFromZero);
                     }
                 }
 

@@ -890,9 +890,9 @@ namespace FarPoint.Win.Spread
 			GrapeCity.Spreadsheet.IWorksheet worksheet;
 			worksheet = sheet.Worksheet;
 			GrapeCity.Spreadsheet.LayoutManager layout;
-			layout = sheet.Worksheet.p_i;
+			layout = sheet.Worksheet.Layout;
 			GrapeCity.Spreadsheet.Printing.IWorksheetNavigator navigator;
-			navigator = sheet.Worksheet.p_i;
+			navigator = sheet.Worksheet.Layout;
 			int[] pinned;
 			// BinarySearch below needs this array in ascending order.
 			pinned = worksheet.GetPinnedColumns();
@@ -974,9 +974,9 @@ namespace FarPoint.Win.Spread
 			GrapeCity.Spreadsheet.IWorksheet worksheet;
 			worksheet = sheet.Worksheet;
 			GrapeCity.Spreadsheet.LayoutManager layout;
-			layout = sheet.Worksheet.p_i;
+			layout = sheet.Worksheet.Layout;
 			GrapeCity.Spreadsheet.Printing.IWorksheetNavigator navigator;
-			navigator = sheet.Worksheet.p_i;
+			navigator = sheet.Worksheet.Layout;
 			int[] pinned;
 			pinned = worksheet.GetPinnedRows();
 			bool hasPinned;

@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Resizing is allowed by the legacy protect flag, by designer behavior, or by an
 			// unlocked worksheet lock.
-			bool isProtected = (sheet.Worksheet.p_f.p_f & LegacyBehaviors.Protect) != 0;
+			bool isProtected = (sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
 			bool canResize = isProtected || this.spreadControl.IsDesignerBehaviorEnabled || this.IsSheetUnlockedFor(sheet.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)16);
 			bool enterCell = false;
 			BandRange hitRow = this.FindRowPaneSegment(rowViewportIndex, e.Y);
@@ -941,7 +941,7 @@ namespace FarPoint.Win.Spread
 			if (!this.cellSelecting && !this.SkipFooterInvalidation && !this.columnSelecting && !this.isDraggingViewport && !this.isDragging && !this.IsResizing && !this.isMouseRangeSelecting && !this.isCellEditLocked && !this.isClipboardBusy && !this.isChartLocked)
 			{
 				FarPoint.Win.Spread.DrawingSpace.PSObject windowlessObject = (object)this.spreadControl.ActiveWindowlessObject as FarPoint.Win.Spread.DrawingSpace.PSObject;
-				if (windowlessObject == null || !windowlessObject.m_a(this))
+				if (windowlessObject == null || !windowlessObject.IsInteracting(this))
 				{
 					if (!this.columnGroupBar && !this.columnIndicatorActive)
 					{

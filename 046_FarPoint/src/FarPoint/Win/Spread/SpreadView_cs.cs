@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread
 			// Snapping to merged cells applies only to a forward fill on a sheet whose source
 			// block contains a merge. It rounds the fill count to whole multiples of the source
 			// height or width.
-			bool snapToMerge = !reverse && ((GrapeCity.Spreadsheet.LayoutManager)sheet.Worksheet.p_i).IsMergedCellAvailable() && ((GrapeCity.Spreadsheet.LayoutManager)sheet.Worksheet.p_i).FindMergedCell(this.selectionStartRow, this.selectionStartColumn, this.selectionStartRow + horizontalZoom - 1, this.selectionStartColumn + selectionColumnCount - 1, out mergedRange);
+			bool snapToMerge = !reverse && ((GrapeCity.Spreadsheet.LayoutManager)sheet.Worksheet.Layout).IsMergedCellAvailable() && ((GrapeCity.Spreadsheet.LayoutManager)sheet.Worksheet.Layout).FindMergedCell(this.selectionStartRow, this.selectionStartColumn, this.selectionStartRow + horizontalZoom - 1, this.selectionStartColumn + selectionColumnCount - 1, out mergedRange);
 			if (AllowUndoInternal)
 			{
 				int fillCount;

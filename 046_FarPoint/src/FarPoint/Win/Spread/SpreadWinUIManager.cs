@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 worksheet = reference.Worksheet as SpreadWorksheet2;
 			if (worksheet != null)
 			{
-				RalraNo spread = worksheet.p_f?.spreadControl;
+				RalraNo spread = worksheet.WorkbookImpl?.spreadControl;
 				if (spread != null)
 				{
 					Reference range = reference.Range;
@@ -190,7 +190,7 @@ namespace FarPoint.Win.Spread
 			{
 				foreach (SpreadWorksheet2 sheet in this._updatedSheets)
 				{
-					SheetView sheetView = sheet.p_j;
+					SheetView sheetView = sheet.SheetView;
 					if (sheetView != null)
 					{
 						foreach (SpreadView sv in sheetView.SpreadViews)
@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 spreadSheet = sheet as SpreadWorksheet2;
 			if (spreadSheet != null)
 			{
-				sheet2 = spreadSheet.p_k;
+				sheet2 = spreadSheet.SheetView;
 			}
 			else
 			{
@@ -265,7 +265,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet.p_j;
+				SheetView sheetView = sheet.SheetView;
 				if (sheetView == null)
 				{
 					return;
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread
 				SpreadWorksheet2 sheet = errorData.Value as SpreadWorksheet2;
 				if (sheet != null)
 				{
-					RalraNo spread = sheet.p_f.spreadControl;
+					RalraNo spread = sheet.WorkbookImpl.spreadControl;
 					if (spread != null)
 					{
 						return spread.RaiseError(spread.ActiveView, false, EditError.InvalidCellData, errorData.Range.Row, errorData.Range.Column, errorData.Range.Row2, errorData.Range.Column2, errorData.Details, null, true);
@@ -372,7 +372,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				WorksheetDataModel dataModel = sheet.p_h;
+				WorksheetDataModel dataModel = sheet.DataModel;
 				if (dataModel != null)
 				{
 					dataModel.EnterProcessing();
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				WorksheetDataModel dataModel = sheet.p_h;
+				WorksheetDataModel dataModel = sheet.DataModel;
 				if (dataModel != null)
 				{
 					dataModel.ExitProcessing();
@@ -455,7 +455,7 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		private void NotifySheetCellsChanged(SpreadWorksheet2 sheet, int row, int column, int row2, int column2, bool notifyModel = true, bool resetModel = false)
 		{
-			SheetView sheetView = sheet.p_j;
+			SheetView sheetView = sheet.SheetView;
 			if (sheetView == null || sheetView.SuppressTableRangeCheck || sheetView.IsMoving || sheetView.IsChartsheet)
 			{
 				return;
@@ -509,7 +509,7 @@ namespace FarPoint.Win.Spread
 			{
 				CellRange cellRange3 = new CellRange(row, column, row2 - row + 1, column2 - column + 1);
 				dictionary.Add(sheet, cellRange3);
-				dictionary2[sheet.Name] = (sheetDataModel = sheet.p_h);
+				dictionary2[sheet.Name] = (sheetDataModel = sheet.DataModel);
 			}
 			for (int i = 0; i < remainedDataChangedCount; i++)
 			{
@@ -538,7 +538,7 @@ namespace FarPoint.Win.Spread
 							SpreadWorksheet2 spreadSheet = changedSheet as SpreadWorksheet2;
 							if (spreadSheet != null)
 							{
-								dictionary2[changedSheet.Name] = (sheetDataModel = spreadSheet.p_h);
+								dictionary2[changedSheet.Name] = (sheetDataModel = spreadSheet.DataModel);
 							}
 							else
 							{
@@ -560,7 +560,7 @@ namespace FarPoint.Win.Spread
 							SpreadWorksheet2 spreadSheet2 = changedSheet as SpreadWorksheet2;
 							if (spreadSheet2 != null)
 							{
-								sheetView = spreadSheet2.p_j;
+								sheetView = spreadSheet2.SheetView;
 								if (sheetView.DataModel is WorksheetDataModel)
 								{
 									sheetDataModel = (WorksheetDataModel)sheetView.DataModel;
@@ -625,7 +625,7 @@ namespace FarPoint.Win.Spread
 						if (spreadSheet3 != null)
 						{
 							cellRange2 = dictionary[worksheet3];
-							sheetView = spreadSheet3.p_j;
+							sheetView = spreadSheet3.SheetView;
 							if (sheetView != null)
 							{
 								if (sheetView.DataModel is WorksheetDataModel)
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread
 							}
 							else
 							{
-								sheetDataModel = spreadSheet3.p_h;
+								sheetDataModel = spreadSheet3.DataModel;
 							}
 							if (spreadSheet3.actionShouldFireCellChange)
 							{
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread
 				cellRange = cellRange2;
 				if (worksheet is SpreadWorksheet2)
 				{
-					dictionary2[worksheet.Name] = (model = ((SpreadWorksheet2)worksheet).p_h);
+					dictionary2[worksheet.Name] = (model = ((SpreadWorksheet2)worksheet).DataModel);
 				}
 				else if (worksheet is AutoTextSettings)
 				{
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread
 					{
 						if (changedSheet is SpreadWorksheet2)
 						{
-							model = ((SpreadWorksheet2)changedSheet).p_h;
+							model = ((SpreadWorksheet2)changedSheet).DataModel;
 						}
 						else
 						{
@@ -767,7 +767,7 @@ namespace FarPoint.Win.Spread
 								cellRange = (dictionary[changedSheet.Name] = cellRange4);
 								if (changedSheet is SpreadWorksheet2)
 								{
-									dictionary2[changedSheet.Name] = (model = ((SpreadWorksheet2)changedSheet).p_h);
+									dictionary2[changedSheet.Name] = (model = ((SpreadWorksheet2)changedSheet).DataModel);
 								}
 								else if (changedSheet is AutoTextSettings)
 								{
@@ -779,7 +779,7 @@ namespace FarPoint.Win.Spread
 						{
 							if (changedSheet is SpreadWorksheet2)
 							{
-								model = ((SpreadWorksheet2)changedSheet).p_h;
+								model = ((SpreadWorksheet2)changedSheet).DataModel;
 								this.NotifyModelCellsChanged(model, cellRange4, false);
 							}
 							else if (changedSheet is AutoTextSettings)
@@ -823,10 +823,10 @@ namespace FarPoint.Win.Spread
 				SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 				if (sheet != null)
 				{
-					SheetView sheetView = sheet.p_j;
+					SheetView sheetView = sheet.SheetView;
 					if (sheetView == null)
 					{
-						this.NotifyUnboundCellsChanged(sheet, sheet.actionShouldFireCellChange, sheet.p_h, row, column, row, column);
+						this.NotifyUnboundCellsChanged(sheet, sheet.actionShouldFireCellChange, sheet.DataModel, row, column, row, column);
 						return;
 					}
 					this.NotifySheetCellsChanged(sheet, row, column, row, column, true, false);
@@ -873,10 +873,10 @@ namespace FarPoint.Win.Spread
 				SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 				if (sheet != null)
 				{
-					SheetView sheetView = sheet.p_j;
+					SheetView sheetView = sheet.SheetView;
 					if (sheetView == null)
 					{
-						this.NotifyUnboundCellsChanged(sheet, sheet.actionShouldFireCellChange, sheet.p_h, row, column, row2, column2);
+						this.NotifyUnboundCellsChanged(sheet, sheet.actionShouldFireCellChange, sheet.DataModel, row, column, row2, column2);
 						return;
 					}
 					if ((invalidateCategory & GrapeCity.Spreadsheet.UI.ActionCategory.Value) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
@@ -951,7 +951,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet.p_j;
+				SheetView sheetView = sheet.SheetView;
 				if (sheetView != null)
 				{
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Dimension) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
@@ -1083,7 +1083,7 @@ namespace FarPoint.Win.Spread
 		{
 			if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.View) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 			{
-				SheetView sheetView = ((SpreadWorksheet2)worksheet).p_j;
+				SheetView sheetView = ((SpreadWorksheet2)worksheet).SheetView;
 				if (sheetView.IsChartsheet && worksheet.Workbook.ActiveChart == worksheet)
 				{
 					sheetView.RalraNo.ActiveView.ResetLayout();
@@ -1099,7 +1099,7 @@ namespace FarPoint.Win.Spread
 			}
 			if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Redraw) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 			{
-				SheetView sheetView2 = ((SpreadWorksheet2)worksheet).p_j;
+				SheetView sheetView2 = ((SpreadWorksheet2)worksheet).SheetView;
 				RalraNo ralraNo = sheetView2.RalraNo;
 				if (ralraNo != null)
 				{
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet.p_j;
+				SheetView sheetView = sheet.SheetView;
 				if (sheetView == null)
 				{
 					return;
@@ -1247,7 +1247,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet._g;
+				SheetView sheetView = sheet.SheetView;
 				if (sheetView.isLoading)
 				{
 					return;
@@ -1470,7 +1470,7 @@ namespace FarPoint.Win.Spread
 				SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 				if (sheet != null)
 				{
-					SheetView sheetView = sheet.p_j;
+					SheetView sheetView = sheet.SheetView;
 					if (sheetView == null || sheetView.RalraNo == null)
 					{
 						return;
@@ -1760,7 +1760,7 @@ namespace FarPoint.Win.Spread
 				SheetView sheetView = null;
 				if (sheet != null)
 				{
-					sheetView = sheet.p_j;
+					sheetView = sheet.SheetView;
 					this.NotifySheetCellsChanged(sheet, row, -1, row2, -1, false, false);
 				}
 				else if ((subSheet = (worksheet as AutoTextSettings)) != null)
@@ -1801,7 +1801,7 @@ namespace FarPoint.Win.Spread
 				SheetView sheetView = null;
 				if (sheet != null)
 				{
-					sheetView = sheet.p_j;
+					sheetView = sheet.SheetView;
 				}
 				else if ((subSheet = (worksheet as AutoTextSettings)) != null)
 				{
@@ -1823,7 +1823,7 @@ namespace FarPoint.Win.Spread
 		{
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			AutoTextSettings subSheet;
-			SheetView sheetView = (sheet != null) ? sheet.p_j : ((subSheet = (worksheet as AutoTextSettings)) != null) ? subSheet.p_a : null;
+			SheetView sheetView = (sheet != null) ? sheet.SheetView : ((subSheet = (worksheet as AutoTextSettings)) != null) ? subSheet.p_a : null;
 			if (sheetView != null)
 			{
 				RalraNo ralraNo = sheetView.GetFirstOwnerSpread();
@@ -1846,7 +1846,7 @@ namespace FarPoint.Win.Spread
 					SpreadWorksheet2 sheet = ((DrawingObject)shape).WorksheetDrawing.Worksheet as SpreadWorksheet2;
 					if (sheet != null)
 					{
-						sheet.p_f.spreadControl.ActiveView.OpenHyperlink(sheet._g, -1, -1, hyperlink);
+						sheet.WorkbookImpl.spreadControl.ActiveView.OpenHyperlink(sheet.SheetView, -1, -1, hyperlink);
 					}
 				}
 			}
@@ -1879,7 +1879,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet.p_j;
+				SheetView sheetView = sheet.SheetView;
 				dataValidationManager.cellReferences = invalidCells;
 				dataValidationManager.cellReferenceCount = ((invalidCells == null) ? 0 : invalidCells.Length);
 				CellRange[] ranges;
@@ -1934,7 +1934,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			if (sheet != null)
 			{
-				SheetView sheetView = sheet.p_j;
+				SheetView sheetView = sheet.SheetView;
 				if (sheetView != null)
 				{
 					RalraNo ralraNo = sheetView.GetFirstOwnerSpread();

@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                                     // A worksheet-backed model is given a fresh, separate workbook
                                     // sized like the live worksheet. Its formulas are then parsed
                                     // against that sheet rather than the one being cleared.
-                                    global::CustomWorkbookSet workbookSet = new global::CustomWorkbookSet(CultureInfo.CurrentCulture, ((GrapeCity.Spreadsheet.Win.SpreadWinEvaluationContext)worksheet.p_g.EvaluationContext).IsExcelCompatible); 
+                                    global::CustomWorkbookSet workbookSet = new global::CustomWorkbookSet(CultureInfo.CurrentCulture, ((GrapeCity.Spreadsheet.Win.SpreadWinEvaluationContext)worksheet.OwnerWorkbookSet.EvaluationContext).IsExcelCompatible); 
                                     global::SpreadWorkbookImpl workbook = (global::SpreadWorkbookImpl)(object)workbookSet.Workbooks.Add();
                                     bool oldSuppressSheetEvents = workbook.suppressSheetEvents;
                                     // Sheet events are muted only while the scratch sheet is

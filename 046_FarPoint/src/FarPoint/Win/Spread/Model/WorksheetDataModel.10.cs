@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         private GrapeCity.Spreadsheet.IName[] GetCustomNames(GrapeCity.Spreadsheet.Worksheet worksheet)
         {
-            GrapeCity.Spreadsheet.IName[] arrayNames = ((GrapeCity.Spreadsheet.WorkbookBase)_worksheet.OwnerWorkbook).Names.GetNames((GrapeCity.Spreadsheet.FilterOptions)2, (GrapeCity.Spreadsheet.FilterScopes)1, true);
+            GrapeCity.Spreadsheet.IName[] arrayNames = ((GrapeCity.Spreadsheet.WorkbookBase)_worksheet.WorkbookImpl).Names.GetNames((GrapeCity.Spreadsheet.FilterOptions)2, (GrapeCity.Spreadsheet.FilterScopes)1, true);
             GrapeCity.Spreadsheet.IName[] arrayNames2 = ((GrapeCity.Spreadsheet.Worksheet)_worksheet).Names.GetNames((GrapeCity.Spreadsheet.FilterOptions)2, (GrapeCity.Spreadsheet.FilterScopes)2, true);
             if ((arrayNames == null) || (arrayNames.Length == 0))
             {

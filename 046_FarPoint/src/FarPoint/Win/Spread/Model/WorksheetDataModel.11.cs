@@ -126,15 +126,15 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
                         if (info is ColumnInfo columnInfo)
                         {
                             w.WriteStartElement("ColumnInfo");
-                            if (columnInfo.p_a != null && columnInfo.p_a.Length > 0)
+                            if (columnInfo.Name != null && columnInfo.Name.Length > 0)
                             {
-                                Serializer.SerializeString(columnInfo.p_a, "ColumnName", w);
+                                Serializer.SerializeString(columnInfo.Name, "ColumnName", w);
                             }
-                            if (columnInfo.p_b != null)
+                            if (columnInfo.ValueType != null)
                             {
                                 // DataType is written as "assembly full name:type full name" so
                                 // the type can be resolved across assemblies.
-                                w.WriteElementString("DataType", (columnInfo.p_b.Assembly.FullName) + ":" + (columnInfo.p_b.FullName));
+                                w.WriteElementString("DataType", (columnInfo.ValueType.Assembly.FullName) + ":" + (columnInfo.ValueType.FullName));
                             }
                             w.WriteEndElement();
                         }

@@ -59,16 +59,16 @@ namespace FarPoint.Win.Spread.Model
                                     // with the current Name before the sheet lookup.
                                     if (scopeWorksheetName == WS_NAME)
                                         scopeWorksheetName = this.Name;
-                                    GrapeCity.Spreadsheet.Worksheet sheet = (GrapeCity.Spreadsheet.Worksheet)this._worksheet.SpreadWorkbook.Sheets[scopeWorksheetName];
+                                    GrapeCity.Spreadsheet.Worksheet sheet = (GrapeCity.Spreadsheet.Worksheet)this._worksheet.WorkbookImpl.Sheets[scopeWorksheetName];
                                     // A scope naming a sheet the workbook lacks is skipped without
                                     // an error. The entry is still cleared below, so it is not
                                     // retried.
                                     if (sheet != null)
-                                        this._worksheet.SpreadWorkbook.AddImportCustomName(this.CustomNames[j], this.customNameValues[j], comment, sheet);
+                                        this._worksheet.WorkbookImpl.AddImportCustomName(this.CustomNames[j], this.customNameValues[j], comment, sheet);
                                 }
                                 else
                                 {
-                                    this._worksheet.SpreadWorkbook.AddImportCustomName(this.CustomNames[j], this.customNameValues[j], comment, null);
+                                    this._worksheet.WorkbookImpl.AddImportCustomName(this.CustomNames[j], this.customNameValues[j], comment, null);
                                 }
                                 // A cleared entry marks the name as handled, and the compaction
                                 // step below drops it. An entry whose registration threw stays in
@@ -100,15 +100,15 @@ namespace FarPoint.Win.Spread.Model
                                 string scopeWorksheetName = this.scopeNames[j];
                                 if (string.IsNullOrEmpty(scopeWorksheetName))
                                 {
-                                    this._worksheet.SpreadWorkbook.AddImportCustomName(this.CustomNames[j], (string)this.customNameObjects[j], comment, null);
+                                    this._worksheet.WorkbookImpl.AddImportCustomName(this.CustomNames[j], (string)this.customNameObjects[j], comment, null);
                                 }
                                 else
                                 {
                                     if (scopeWorksheetName == WS_NAME)
                                         scopeWorksheetName = this.Name;
-                                    GrapeCity.Spreadsheet.Worksheet sheet = (GrapeCity.Spreadsheet.Worksheet)this._worksheet.SpreadWorkbook.Sheets[scopeWorksheetName];
+                                    GrapeCity.Spreadsheet.Worksheet sheet = (GrapeCity.Spreadsheet.Worksheet)this._worksheet.WorkbookImpl.Sheets[scopeWorksheetName];
                                     if (sheet != null)
-                                        this._worksheet.SpreadWorkbook.AddImportCustomName(this.CustomNames[j], (string)this.customNameObjects[j], comment, sheet);
+                                        this._worksheet.WorkbookImpl.AddImportCustomName(this.CustomNames[j], (string)this.customNameObjects[j], comment, sheet);
                                 }
                                 this.CustomNames[j] = null;
                                 this.customNameObjects[j] = null;
@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             // ModelCommentList is indexed without a length check, so it must be at
                             // least as long as ModelNameList.
-                            this._worksheet.SpreadWorkbook.AddImportCustomName(this.ModelNameList[j], this.ModelScopeValues[j], this.ModelCommentList[j], _worksheet);
+                            this._worksheet.WorkbookImpl.AddImportCustomName(this.ModelNameList[j], this.ModelScopeValues[j], this.ModelCommentList[j], _worksheet);
                         }
                         catch
                         {
@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread.Model
                     {
                         try
                         {
-                            this._worksheet.SpreadWorkbook.AddImportCustomName(this.ModelNameList[j], (string)this.ModelScopeObjects[j], this.ModelCommentList[j], _worksheet);
+                            this._worksheet.WorkbookImpl.AddImportCustomName(this.ModelNameList[j], (string)this.ModelScopeObjects[j], this.ModelCommentList[j], _worksheet);
                             this.ModelNameList[j] = null;
                             this.ModelScopeObjects[j] = null;
                         }
@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread.Model
 
             // Defined names are parsed once, after every name from all sources has been added, so
             // that names can refer to each other in any order.
-            this._worksheet.SpreadWorkbook.ParseDefinedNames(true);
+            this._worksheet.WorkbookImpl.ParseDefinedNames(true);
         }
         /// <summary>
         /// Builds a sparse column map from the data manager. Columns without binding info stay
@@ -369,7 +369,7 @@ namespace FarPoint.Win.Spread.Model
             while ((index = dm.NextNonEmptyColumnInfo(index, out modelColumnName, out type, out sourceColumnIndex)) != -1)
             {
                 var ci = new ColumnInfo(modelColumnName, type);
-                ci.SourceColumnIndex = sourceColumnIndex;
+                ci.Index = sourceColumnIndex;
 
                 columnInfo[index] = ci;
             }
@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread.Model
                             while ((i = sourceInfo.NextNonNullIndexOf(i)) != -1)
                             {
                                 var info = (ColumnInfo)sourceInfo[i];
-                                dm.SetColumnInfo(i, info.ColumnName, info.DataType, info.SourceColumnIndex);
+                                dm.SetColumnInfo(i, info.Name, info.ValueType, info.Index);
                             }
                         }
                         if (source.RowIndexes != null && source.RowIndexes.Count > 0)

@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 RaisePropertyChanging(new PropertyChangingEventArgs("DataMember", value));
                 _worksheet.DataManager.DataMember = value;
-                if (CalcSettingsStore.AutoCalculation)
+                if (CalcSettingsStore.AutoCalculate)
                 {
                     if (rowFormulas.DataLength > 0 || columnFormulas.DataLength > 0)
                     {
@@ -420,7 +420,7 @@ namespace FarPoint.Win.Spread.Model
                 // CalcEngine error is returned as is.
                 if (value is GrapeCity.CalcEngine.CalcError)
                 {
-                    var ralraNo = _worksheet.parent?.RalraNo;
+                    var ralraNo = _worksheet.SheetView?.RalraNo;
                     if (ralraNo == null || (ralraNo.LegacyBehaviors & LegacyBehaviors.CalculationEngine) == LegacyBehaviors.CalculationEngine)
                     {
                         value = ValueConverter.ToFarPointError((GrapeCity.CalcEngine.CalcError)value);

@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread.Model
                 }
 
                 dm = (DataBindingManager)_worksheet.DataManager;
-                fe = _worksheet.OwnerWorkbook.FormulaEngine;
+                fe = _worksheet.WorkbookImpl.FormulaEngine;
                 preserveNAInFormula = fe.GetIsRequiredFullSyntax();
                 fe.SetIsRequiredFullSyntax(true);
                 fe.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Spread.Model
                     if (dataColumns[i] is ColumnInfo)
                     {
                         var c = (ColumnInfo)dataColumns[i];
-                        this.SetModelDataColumn(i, c.ColumnName);
+                        this.SetModelDataColumn(i, c.Name);
                     }
                 }
 

@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override void RemoveCustomNameInternal(string name)
         {
-            IName n = _worksheet._Workbook.Names[name, null];
+            IName n = _worksheet.WorkbookImpl.Names[name, null];
             if (n != null)
             {
                 n.Delete();
@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread.Model
         {
             // The filter already asks for workbook scope. Only names with no worksheet are
             // deleted, and one Remove event is raised only if any were deleted.
-            IName[] names = _worksheet._Workbook.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false);
+            IName[] names = _worksheet.WorkbookImpl.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false);
             if (names != null && names.Length != 0)
             {
                 bool isNeedFireChange = false;
@@ -162,12 +162,12 @@ namespace FarPoint.Win.Spread.Model
 
         internal override System.Collections.IEnumerator GetCustomNameEnumeratorInternal()
         {
-            return new NameEnumerator(_worksheet._Workbook.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false), false, false);
+            return new NameEnumerator(_worksheet.WorkbookImpl.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false), false, false);
         }
 
         internal IEnumerator GetCustomVisibleNameEnumerator()
         {
-            return new NameEnumerator(_worksheet._Workbook.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false), false, true);
+            return new NameEnumerator(_worksheet.WorkbookImpl.Names.GetNames(FilterOptions.Default, FilterScopes.Workbook, false), false, true);
         }
 
         #endregion
@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread.Model
                 // 0, the cell that relative references resolve from.
                 value = value == null ? string.Empty : value;
                 bool result = true;
-                IName n = _worksheet._Workbook.Names[name, null];
+                IName n = _worksheet.WorkbookImpl.Names[name, null];
                 if (n != null)
                 {
                     if (isA1)
@@ -486,17 +486,17 @@ namespace FarPoint.Win.Spread.Model
                 }
                 else
                 {
-                    GrapeCity.CalcEngine.FormulaEngine formulaEngine = _worksheet._Workbook.FormulaEngine;
+                    GrapeCity.CalcEngine.FormulaEngine formulaEngine = _worksheet.WorkbookImpl.FormulaEngine;
                     // A new name is parsed by the engine's current reference style. The style is
                     // switched only when it differs from isA1.
                     if (formulaEngine.IsA1Reference == isA1)
                     {
-                        result = _worksheet._Workbook.Names.Add(name, value, comment, baseRow > 0 ? baseRow : 0, baseColumn > 0 ? baseColumn : 0, null) != null;
+                        result = _worksheet.WorkbookImpl.Names.Add(name, value, comment, baseRow > 0 ? baseRow : 0, baseColumn > 0 ? baseColumn : 0, null) != null;
                     }
                     else
                     {
                         formulaEngine.IsA1Reference = isA1;
-                        result = _worksheet._Workbook.Names.Add(name, value, comment, baseRow > 0 ? baseRow : 0, baseColumn > 0 ? baseColumn : 0, null) != null;
+                        result = _worksheet.WorkbookImpl.Names.Add(name, value, comment, baseRow > 0 ? baseRow : 0, baseColumn > 0 ? baseColumn : 0, null) != null;
                         // FormulaEngine.IsA1Reference was !isA1 to reach this branch, so setting
                         // !isA1 restores it after Add has parsed value in the caller's style.
                         formulaEngine.IsA1Reference = !isA1;
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread.Model
             }
             else
             {
-                _worksheet._Workbook.AddImportCustomName(name, value, comment, null);
+                _worksheet.WorkbookImpl.AddImportCustomName(name, value, comment, null);
             }
         }
 
@@ -523,8 +523,8 @@ namespace FarPoint.Win.Spread.Model
             FarPoint.CalcEngine.Parser p = FarPoint.CalcEngine.Parser.Default;
             string result = p.Unparse(value, 0, 0, true);
 
-            GrapeCity.CalcEngine.FormulaEngine formulaEngine = _worksheet._Workbook.FormulaEngine;
-            IName n = _worksheet._Workbook.Names[name, null];
+            GrapeCity.CalcEngine.FormulaEngine formulaEngine = _worksheet.WorkbookImpl.FormulaEngine;
+            IName n = _worksheet.WorkbookImpl.Names[name, null];
             // The name is written inside an engine context on this sheet at 0,0. The context is
             // left before the null check, so a failure does not leave it open.
             formulaEngine.EnterContext(_worksheet, 0, 0, false);
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread.Model
             }
             else
             {
-                n = _worksheet._Workbook.Names.Add(name, result, comment, 0, 0, null);
+                n = _worksheet.WorkbookImpl.Names.Add(name, result, comment, 0, 0, null);
             }
             formulaEngine.ExitContext();
             if (n == null)
@@ -551,7 +551,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override string GetCustomNameCommentInternal(string name)
         { 
-            IName n = _worksheet._Workbook.Names[name, null];
+            IName n = _worksheet.WorkbookImpl.Names[name, null];
             if (n != null)
             {
                 return n.Comment;
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override bool SetCustomNameCommentInternal(string name, string comment)
         {
-            IName n = _worksheet._Workbook.Names[name, null];
+            IName n = _worksheet.WorkbookImpl.Names[name, null];
             if (n != null)
             {
                 n.Comment = comment;
@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread.Model
             // returns false.
             if (string.Compare(name, newName, true) != 0)
             {
-                IName n = _worksheet._Workbook.Names[name, _worksheet];
+                IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
                 if (n != null)
                 {
                     n.Name = newName;
@@ -602,9 +602,9 @@ namespace FarPoint.Win.Spread.Model
             {
                 value = value == null ? string.Empty : value;
                 bool result = true;
-                IName n = _worksheet._Workbook.Names[name, _worksheet];
+                IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
 
-                Worksheet actSheet = _worksheet._Workbook.ActiveSheet;
+                Worksheet actSheet = _worksheet.WorkbookImpl.ActiveSheet;
                 bool isDiffSheet = this._worksheet != actSheet;
                 // A sheet-scoped name is added or changed with this sheet active. The previously
                 // active sheet is reactivated before any exception is thrown.
@@ -645,7 +645,7 @@ namespace FarPoint.Win.Spread.Model
             }
             else
             {
-                _worksheet._Workbook.AddImportCustomName(name, value, comment, _worksheet);
+                _worksheet.WorkbookImpl.AddImportCustomName(name, value, comment, _worksheet);
             }
         }
 
@@ -658,10 +658,10 @@ namespace FarPoint.Win.Spread.Model
             // steps in between did to it.
             GrapeCity.Spreadsheet.ReferenceStyle oldReferenceStyle = this.ReferenceStyleSC;
 
-            FormulaEngine formulaEngine = _worksheet._Workbook.FormulaEngine;
+            FormulaEngine formulaEngine = _worksheet.WorkbookImpl.FormulaEngine;
             formulaEngine.EnterContext(_worksheet, 0, 0, false);
 
-            Workbook theBook = this._worksheet._Workbook;
+            Workbook theBook = this._worksheet.WorkbookImpl;
             IName n = theBook.Names[name, _worksheet];
 
             Worksheet actSheet =  theBook.ActiveSheet;
@@ -752,7 +752,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override void ClearModelScopeCustomNameInternal()
         {
-            Workbook wb = _worksheet._Workbook;
+            Workbook wb = _worksheet.WorkbookImpl;
             if (wb != null)
             {
                 IName[] names = _worksheet.Names.GetNames(FilterOptions.Default, FilterScopes.Worksheet, false);
@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override string GetModelScopeCustomNameCommentInternal(string name)
         {
-            IName n = _worksheet._Workbook.Names[name, _worksheet];
+            IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
             if (n != null)
             {
                 return n.Comment;
@@ -783,7 +783,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override bool SetModelScopeCustomNameCommentInternal(string name, string comment)
         {
-            IName n = _worksheet._Workbook.Names[name, _worksheet];
+            IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
             if (n != null)
             {
                 n.Comment = comment;
@@ -806,13 +806,13 @@ namespace FarPoint.Win.Spread.Model
             }
 
             // A rename is refused with an exception when a table already uses the new name.
-            if (_worksheet._Workbook.HasTable(newName))
+            if (_worksheet.WorkbookImpl.HasTable(newName))
             {
                 throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ITableModelSupport.NameExist"));
             }
             
             IName n = null;
-            n = _worksheet._Workbook.Names[name, null];
+            n = _worksheet.WorkbookImpl.Names[name, null];
             if (n != null)
             {
                 n.Name = newName;
@@ -832,7 +832,7 @@ namespace FarPoint.Win.Spread.Model
                 return null;
             }
 
-            IName n = _worksheet._Workbook.Names[name, _worksheet];
+            IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
             string _name = n == null ? null : n.Name;
             return _name;
         }
@@ -848,7 +848,7 @@ namespace FarPoint.Win.Spread.Model
                 return null;
             }
 
-            IName n = _worksheet._Workbook.Names[name, null];
+            IName n = _worksheet.WorkbookImpl.Names[name, null];
             string _name = n == null ? null : n.Name;
             return _name;
         }

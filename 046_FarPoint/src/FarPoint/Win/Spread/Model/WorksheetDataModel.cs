@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread.Model
         {
             get
             {
-                return _worksheet.SpreadWorkbook;
+                return _worksheet.WorkbookImpl;
             }
         }
 
@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread.Model
         {
             get
             {
-                if (_worksheet == null || _worksheet.SpreadWorkbookSet == null)
+                if (_worksheet == null || _worksheet.OwnerWorkbookSet == null)
                 {
                     return -1;
                 }
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Spread.Model
                     while ((col = _columns.NextNonNullIndexOf(col)) != -1)
                     {
                         global::ColumnInfo columnInfo = (global::ColumnInfo)_columns[col];
-                        cacheDataManager.SetColumnInfo(col, columnInfo.DataField, columnInfo.DataIndex, columnInfo.DataSettings);
+                        cacheDataManager.SetColumnInfo(col, columnInfo.Name, columnInfo.ValueType, columnInfo.Index);
                     }
                 }
 
@@ -844,7 +844,7 @@ namespace FarPoint.Win.Spread.Model
                 fe.ExitContext();
                 if (!notifyUI)
                 {
-                    var spreadWinUIManager = this._worksheet.SpreadWorkbookSet.WinUIManager;
+                    var spreadWinUIManager = this._worksheet.OwnerWorkbookSet.WinUIManager;
                     if (spreadWinUIManager != null)
                     {
                         spreadWinUIManager.SuspendProcessUIManager();

@@ -3714,7 +3714,7 @@ namespace FarPoint.Win.Spread.Model
             bool cloneNameStyle = source.namedStyles != null;
             if (cloneNameStyle)
                 namedStyles = null;
-            RalraNo sourceSpread = source._worksheet.ParentView != null ? source._worksheet.ParentView.RalraNo : null;
+            RalraNo sourceSpread = source._worksheet.SheetView != null ? source._worksheet.SheetView.RalraNo : null;
             var evveRioamedStyleColllection = sourceSpread != null ? sourceSpread.NamedStyles : null;
 
             RemapStyleIds(cellStyleIds, evveRioamedStyleColllection);

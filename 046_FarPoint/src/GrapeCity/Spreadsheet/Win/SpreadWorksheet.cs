@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+
+namespace GrapeCity.Spreadsheet.Win
+{
+    /// <summary>
+    /// A worksheet of the grid: a worksheet-model sheet of a grid workbook, made by the grid's factory.
+    /// Besides the model's cell formats it keeps the grid's style ids: one for the sheet, one per row
+    /// and column and one per cell (ids of the workbook's style store, int.MinValue for none); setting
+    /// an id also gives the model the style format of that id, so the model formats and draws the
+    /// cell as the grid styles it.
+    /// </summary>
+    public abstract class SpreadWorksheet : Worksheet
+    {
+        private int sheetStyleId = SpreadWorkbook.NoStyle;
+        private readonly SortedDictionary<int, int> rowStyleIds = new SortedDictionary<int, int>();
+        private readonly SortedDictionary<int, int> columnStyleIds = new SortedDictionary<int, int>();
+        private readonly SortedDictionary<long, int> cellStyleIds = new SortedDictionary<long, int>();
+
+        protected SpreadWorksheet(Workbook workbook, string name, WorksheetType type)
+            : base(workbook, name)
+        {
+            Type = type;
+        }
+
+        /// <summary>The grid workbook the sheet belongs to (null for a sheet of another workbook).</summary>
+        internal SpreadWorkbook SpreadBook => Workbook as SpreadWorkbook;
+
+        private static long CellKey(int row, int column) => ((long)row << 32) | (uint)column;
+
+        private static int KeyRow(long key) => (int)(key >> 32);
+
+        private static int KeyColumn(long key) => (int)(key & 0xFFFFFFFF);
+
+        #region style ids
+
+        /// <summary>
+        /// The style id set directly at a place: the sheet's for (-1, -1), a column's for (-1, c), a
+        /// row's for (r, -1), else the cell's; int.MinValue when none is set there.
+        /// </summary>
+        internal int GetDirectStyleId(int row, int column)
+        {
+            int id;
+            if (row < 0 && column < 0)
+                return sheetStyleId;
+            if (row < 0)
+                return columnStyleIds.TryGetValue(column, out id) ? id : SpreadWorkbook.NoStyle;
+            if (column < 0)
+                return rowStyleIds.TryGetValue(row, out id) ? id : SpreadWorkbook.NoStyle;
+            return cellStyleIds.TryGetValue(CellKey(row, column), out id) ? id : SpreadWorkbook.NoStyle;
+        }
+
+        /// <summary>The style id at a place (the same places as <see cref="GetDirectStyleId"/>).</summary>
+        internal int GetStyleId(int row, int column)
+        {
+            return GetDirectStyleId(row, column);
+        }
+
+        /// <summary>
+        /// Sets the style id at a place (int.MinValue clears it) and gives the model the style format of
+        /// the id there. <paramref name="numberFormatChanged"/> tells that the number format changed, so
+        /// the values there are formatted again.
+        /// </summary>
+        internal void SetDirectStyleId(int row, int column, int styleId, bool numberFormatChanged = false)
+        {
+            if (row < 0 && column < 0)
+                sheetStyleId = styleId;
+            else if (row < 0)
+                Put(columnStyleIds, column, styleId);
+            else if (column < 0)
+                Put(rowStyleIds, row, styleId);
+            else
+                Put(cellStyleIds, CellKey(row, column), styleId);
+            SpreadWorkbook book = SpreadBook;
+            StyleFormat format = book != null ? book.GetStyleFormat(styleId) : StyleFormat.Empty;
+            if (row >= 0 && column >= 0 && row < RowCount && column < ColumnCount)
+                SetStyleFormat(row, column, 1, 1, format);
+            if (numberFormatChanged && book != null)
+                book.Invalidate();
+        }
+
+        private static void Put<TKey>(SortedDictionary<TKey, int> ids, TKey key, int styleId)
+        {
+            if (styleId == SpreadWorkbook.NoStyle)
+                ids.Remove(key);
+            else
+                ids[key] = styleId;
+        }
+
+        /// <summary>The style id of a grid style set at a place (a named style's id for a style name).</summary>
+        internal void SetStyleInfo(int row, int column, int styleId)
+        {
+            SetDirectStyleId(row, column, styleId, true);
+        }
+
+        /// <summary>The grid style (or the name of the named style, as a string) of an id; null for no style.</summary>
+        internal object GetStyleInfo(int styleId, bool copy)
+        {
+            SpreadWorkbook book = SpreadBook;
+            if (book == null)
+                return null;
+            string name;
+            if (book.TryGetName(styleId, out name))
+                return name;
+            return book.GetStyleInfo(styleId);
+        }
+
+        /// <summary>The grid style (or named style name) set directly at a place, or null.</summary>
+        internal object GetDirectStyleInfo(int row, int column)
+        {
+            int id = GetDirectStyleId(row, column);
+            return id == SpreadWorkbook.NoStyle ? null : GetStyleInfo(id, false);
+        }
+
+        /// <summary>True when a style is set directly at the place.</summary>
+        internal bool HasDirectStyleInfo(int row, int column)
+        {
+            return GetDirectStyleId(row, column) != SpreadWorkbook.NoStyle;
+        }
+
+        /// <summary>The worksheet style format of the style set directly at a place.</summary>
+        internal StyleFormat GetDirectStyleFormat(int row, int column)
+        {
+            SpreadWorkbook book = SpreadBook;
+            return book == null ? StyleFormat.Empty : book.GetStyleFormat(GetDirectStyleId(row, column));
+        }
+
+        /// <summary>Sets the named style of that name at a place (clears the place for an unknown name).</summary>
+        internal void SetStyleName(int row, int column, string styleName)
+        {
+            SpreadWorkbook book = SpreadBook;
+            SetDirectStyleId(row, column, book == null ? SpreadWorkbook.NoStyle : book.FindStyleId(styleName), true);
+        }
+
+        /// <summary>The id of the named style of that name, or int.MinValue.</summary>
+        internal int FindStyleIdByName(string name)
+        {
+            SpreadWorkbook book = SpreadBook;
+            return book == null ? SpreadWorkbook.NoStyle : book.FindStyleId(name);
+        }
+
+        /// <summary>
+        /// Clears the style ids of a block; -1 as row (or column) with a count of -1 takes the whole
+        /// columns (or rows); all four -1 clear the sheet's own style too.
+        /// </summary>
+        internal void ClearStyleData(int row, int column, int rowCount, int columnCount)
+        {
+            if (row < 0 && column < 0)
+            {
+                if (rowCount < 0 && columnCount < 0)
+                {
+                    sheetStyleId = SpreadWorkbook.NoStyle;
+                    rowStyleIds.Clear();
+                    columnStyleIds.Clear();
+                    foreach (long key in new List<long>(cellStyleIds.Keys))
+                        SetDirectStyleId(KeyRow(key), KeyColumn(key), SpreadWorkbook.NoStyle);
+                }
+                return;
+            }
+            if (row < 0)
+            {
+                RemoveRange(columnStyleIds, column, columnCount);
+                foreach (long key in new List<long>(cellStyleIds.Keys))
+                    if (KeyColumn(key) >= column && KeyColumn(key) < column + columnCount)
+                        SetDirectStyleId(KeyRow(key), KeyColumn(key), SpreadWorkbook.NoStyle);
+                return;
+            }
+            if (column < 0)
+            {
+                RemoveRange(rowStyleIds, row, rowCount);
+                foreach (long key in new List<long>(cellStyleIds.Keys))
+                    if (KeyRow(key) >= row && KeyRow(key) < row + rowCount)
+                        SetDirectStyleId(KeyRow(key), KeyColumn(key), SpreadWorkbook.NoStyle);
+                return;
+            }
+            foreach (long key in new List<long>(cellStyleIds.Keys))
+            {
+                int r = KeyRow(key), c = KeyColumn(key);
+                if (r >= row && r < row + rowCount && c >= column && c < column + columnCount)
+                    SetDirectStyleId(r, c, SpreadWorkbook.NoStyle);
+            }
+        }
+
+        private static void RemoveRange(SortedDictionary<int, int> ids, int start, int count)
+        {
+            foreach (int key in new List<int>(ids.Keys))
+                if (key >= start && key < start + count)
+                    ids.Remove(key);
+        }
+
+        /// <summary>Copies the style ids of a block to another place (whole rows or columns with -1 as in <see cref="ClearStyleData"/>).</summary>
+        internal void CopyStyleData(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
+        {
+            foreach (var item in TakeStyleIds(fromRow, fromColumn, rowCount, columnCount, false))
+                SetDirectStyleId(item.Key.Item1 < 0 ? -1 : item.Key.Item1 - fromRow + toRow, item.Key.Item2 < 0 ? -1 : item.Key.Item2 - fromColumn + toColumn, item.Value);
+        }
+
+        /// <summary>Moves the style ids of a block to another place; the block left behind has none.</summary>
+        internal void MoveStyleData(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
+        {
+            var moved = TakeStyleIds(fromRow, fromColumn, rowCount, columnCount, true);
+            foreach (var item in moved)
+                SetDirectStyleId(item.Key.Item1 < 0 ? -1 : item.Key.Item1 - fromRow + toRow, item.Key.Item2 < 0 ? -1 : item.Key.Item2 - fromColumn + toColumn, item.Value);
+        }
+
+        /// <summary>Swaps the style ids of two blocks of the same size.</summary>
+        internal void SwapStyleData(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
+        {
+            var first = TakeStyleIds(fromRow, fromColumn, rowCount, columnCount, true);
+            var second = TakeStyleIds(toRow, toColumn, rowCount, columnCount, true);
+            foreach (var item in first)
+                SetDirectStyleId(item.Key.Item1 < 0 ? -1 : item.Key.Item1 - fromRow + toRow, item.Key.Item2 < 0 ? -1 : item.Key.Item2 - fromColumn + toColumn, item.Value);
+            foreach (var item in second)
+                SetDirectStyleId(item.Key.Item1 < 0 ? -1 : item.Key.Item1 - toRow + fromRow, item.Key.Item2 < 0 ? -1 : item.Key.Item2 - toColumn + fromColumn, item.Value);
+        }
+
+        private List<KeyValuePair<Tuple<int, int>, int>> TakeStyleIds(int row, int column, int rowCount, int columnCount, bool remove)
+        {
+            var taken = new List<KeyValuePair<Tuple<int, int>, int>>();
+            if (row < 0 || column < 0)
+            {
+                bool rows = column < 0;
+                SortedDictionary<int, int> ids = rows ? rowStyleIds : columnStyleIds;
+                int start = rows ? row : column, count = rows ? rowCount : columnCount;
+                foreach (var pair in new List<KeyValuePair<int, int>>(ids))
+                    if (pair.Key >= start && pair.Key < start + count)
+                    {
+                        taken.Add(new KeyValuePair<Tuple<int, int>, int>(rows ? Tuple.Create(pair.Key, -1) : Tuple.Create(-1, pair.Key), pair.Value));
+                        if (remove)
+                            ids.Remove(pair.Key);
+                    }
+                if (row < 0 && column < 0)
+                    return taken;
+            }
+            foreach (var pair in new List<KeyValuePair<long, int>>(cellStyleIds))
+            {
+                int r = KeyRow(pair.Key), c = KeyColumn(pair.Key);
+                bool inRows = row < 0 || (r >= row && r < row + rowCount);
+                bool inColumns = column < 0 || (c >= column && c < column + columnCount);
+                if (inRows && inColumns)
+                {
+                    taken.Add(new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(r, c), pair.Value));
+                    if (remove)
+                        SetDirectStyleId(r, c, SpreadWorkbook.NoStyle);
+                }
+            }
+            return taken;
+        }
+
+        /// <summary>True when no style id is set anywhere on the sheet.</summary>
+        internal bool IsStyleStorageEmpty()
+        {
+            return sheetStyleId == SpreadWorkbook.NoStyle && rowStyleIds.Count == 0 && columnStyleIds.Count == 0 && cellStyleIds.Count == 0;
+        }
+
+        /// <summary>One past the last row with a cell style id.</summary>
+        internal int GetCellStylesRowCount()
+        {
+            int count = 0;
+            foreach (long key in cellStyleIds.Keys)
+                count = Math.Max(count, KeyRow(key) + 1);
+            return count;
+        }
+
+        /// <summary>One past the last column with a cell style id.</summary>
+        internal int GetCellStylesColumnCount()
+        {
+            int count = 0;
+            foreach (long key in cellStyleIds.Keys)
+                count = Math.Max(count, KeyColumn(key) + 1);
+            return count;
+        }
+
+        /// <summary>One past the last row with a row style id.</summary>
+        internal int GetRowStylesRowCount()
+        {
+            int count = 0;
+            foreach (int row in rowStyleIds.Keys)
+                count = row + 1;
+            return count;
+        }
+
+        /// <summary>One past the last column with a column style id.</summary>
+        internal int GetColumnStylesColumnCount()
+        {
+            int count = 0;
+            foreach (int column in columnStyleIds.Keys)
+                count = column + 1;
+            return count;
+        }
+
+        /// <summary>The places with a style id of the kind (whole columns, whole rows or cells), in order.</summary>
+        internal IEnumerable<KeyValuePair<Tuple<int, int>, int>> GetStyleIds(WorksheetStyleEnumerator.Filter filter)
+        {
+            switch (filter)
+            {
+                case WorksheetStyleEnumerator.Filter.Column:
+                    foreach (var pair in columnStyleIds)
+                        yield return new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(-1, pair.Key), pair.Value);
+                    break;
+                case WorksheetStyleEnumerator.Filter.Row:
+                    foreach (var pair in rowStyleIds)
+                        yield return new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(pair.Key, -1), pair.Value);
+                    break;
+                default:
+                    foreach (var pair in cellStyleIds)
+                        yield return new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(KeyRow(pair.Key), KeyColumn(pair.Key)), pair.Value);
+                    break;
+            }
+        }
+
+        /// <summary>An enumerator of the places with a style id of the kind.</summary>
+        internal WorksheetStyleEnumerator CreateStyleEnumerator(WorksheetStyleEnumerator.Filter filter)
+        {
+            return new WorksheetStyleEnumerator(this, filter);
+        }
+
+        #endregion
+
+        #region header areas
+
+        /// <summary>The column header area of the sheet as the model's header interface.</summary>
+        internal IColumnHeader ColumnHeaderInternal => ((IWorksheet)this).ColumnHeader;
+
+        /// <summary>The row header area of the sheet as the model's header interface.</summary>
+        internal IRowHeader RowHeaderInternal => ((IWorksheet)this).RowHeader;
+
+        /// <summary>The column footer area of the sheet as the model's footer interface.</summary>
+        internal IColumnFooter ColumnFooterInternal => ((IWorksheet)this).ColumnFooter;
+
+        #endregion
+    }
+}

@@ -37,5 +37,26 @@ namespace GrapeCity.Spreadsheet.Tests
             filter.ShowAllData(true);
             Assert.True(sheet.LayoutManager.IsRowVisible(1));
         }
+    
+        [Fact]
+        public void ConditionalFormatGroupLosesCutCellsAndItsSlotWhenEmpty()
+        {
+            var sheet = Sheet(1.0, 2.0, 3.0, 6.0);
+            var group = new ConditionalFormatting();
+            var rule = new ClassicCfRule(ClassicCfRuleType.ContainsBlanks);
+            group.AddSpreadCommonRule(rule);
+            sheet.FormatConditions.Add(new[] { new Reference(1, 0, 4, 0) }, group, false);
+            Assert.Equal(0, group.CfIndex);
+            Assert.Same(sheet.FormatConditions, rule.GetFormatConditions());
+            Assert.Equal(3.0, sheet.FormatConditions.GetCfAverageValue(0));
+
+            sheet.FormatConditions.DumpConditions(2, 0, 3, 0);
+            Assert.Equal(new[] { new Reference(1, 0, 1, 0), new Reference(4, 0, 4, 0) }, group.RangeReferences);
+            Assert.True(rule.Contains(4, 0) && !rule.Contains(2, 0));
+
+            sheet.FormatConditions.DumpConditions(0, 0, 10, 0);
+            Assert.True(sheet.FormatConditions.IsDeleteCfIndex(0));
+            Assert.Null(rule.GetFormatConditions());
+        }
     }
 }

@@ -51,6 +51,9 @@ namespace GrapeCity.CalcEngine
             Evaluate(arguments, result);
         }
 
+        /// <summary>A copy of the function (for a workbook taking functions from another); a plain member-wise copy here.</summary>
+        protected virtual Function Clone() => (Function)MemberwiseClone();
+
         public override string ToString() => Name;
     }
 }

@@ -14,5 +14,8 @@ namespace GrapeCity.CalcEngine
         PenetrableFunction = 4,
         Volatile = 8,
         AcceptsReferences = 16,
+
+        /// <summary>The result depends on the cell the formula is in (ROW(), a relative name): recalculated per cell.</summary>
+        ContextSensitive = 32,
     }
 }

@@ -7,9 +7,9 @@ namespace GrapeCity.Spreadsheet
     /// <summary>A conditional format rule: the ranges it covers, its priority, its thresholds, and what it does to a matching cell.</summary>
     public abstract class CfRule
     {
-        private readonly List<Reference> ranges = new List<Reference>();
+        private List<Reference> ranges = new List<Reference>();
         private FormatConditions owner;
-        private readonly List<CfValue> values = new List<CfValue>();
+        private List<CfValue> values = new List<CfValue>();
 
         protected CfRule()
         {
@@ -21,6 +21,29 @@ namespace GrapeCity.Spreadsheet
         public bool StopIfTrue { get; set; }
 
         public IList<Reference> Ranges => ranges;
+
+        /// <summary>The group the rule belongs to, or null.</summary>
+        public ConditionalFormatting RangeItem { get; set; }
+
+        /// <summary>Gives the rule its group's cells.</summary>
+        internal void SetRanges(Reference[] references)
+        {
+            ranges.Clear();
+            if (references != null) ranges.AddRange(references);
+            GetWorksheet()?.Workbook?.Invalidate();
+        }
+
+        /// <summary>A detached copy of the rule (its thresholds and ranges copied, no group).</summary>
+        public virtual CfRule Clone()
+        {
+            var copy = (CfRule)MemberwiseClone();
+            copy.ranges = new List<Reference>(ranges);
+            copy.values = new List<CfValue>(values);
+            copy.owner = null;
+            copy.Priority = 0;
+            copy.RangeItem = null;
+            return copy;
+        }
 
         internal void Attach(FormatConditions conditions, int priority)
         {

@@ -12,13 +12,15 @@ namespace GrapeCity.Spreadsheet
     {
         private readonly object value;
         private readonly Expression formula;
+        private readonly string formulaText;
 
-        private CfValue(CfValueType type, object value, Expression formula, bool greaterThanOrEquals)
+        private CfValue(CfValueType type, object value, Expression formula, bool greaterThanOrEquals, string formulaText = null)
         {
             ValueType = type;
             this.value = value;
             this.formula = formula;
             GreaterThanOrEquals = greaterThanOrEquals;
+            this.formulaText = formulaText;
         }
 
         public static readonly CfValue Undefined = default(CfValue);
@@ -47,12 +49,19 @@ namespace GrapeCity.Spreadsheet
             return new CfValue(type == CfValueType.None ? CfValueType.Formula : type, null, expr, true);
         }
 
+        /// <summary>A value given by formula text not parsed yet (a rule not on a sheet); the host parses it when the rule is placed.</summary>
+        public static CfValue FromFormulaText(string formula, CfValueType type)
+            => new CfValue(type == CfValueType.None ? CfValueType.Formula : type, null, null, true, formula);
+
+        /// <summary>The formula text of a value not parsed yet, or null.</summary>
+        public string FormulaText => formulaText;
+
         public CfValueType ValueType { get; }
 
         /// <summary>True when a cell equal to the threshold passes it (&gt;=), false for &gt;.</summary>
         public bool GreaterThanOrEquals { get; }
 
-        public CfValue WithGreaterThanOrEquals(bool value) => new CfValue(ValueType, this.value, formula, value);
+        public CfValue WithGreaterThanOrEquals(bool value) => new CfValue(ValueType, this.value, formula, value, formulaText);
 
         public Expression Formula => formula;
 
@@ -60,7 +69,7 @@ namespace GrapeCity.Spreadsheet
         public IReadonlyPrimitiveValue Value => value == null ? null : new CellValue(value);
 
         /// <summary>The constant of the threshold (number or text), or its formula.</summary>
-        public object GetValue() => (object)formula ?? value;
+        public object GetValue() => (object)formula ?? formulaText ?? value;
 
         /// <summary>The number the threshold stands for over a range whose numbers run from <paramref name="min"/> to <paramref name="max"/>.</summary>
         internal double Resolve(Worksheet sheet, int row, int column, double min, double max, double[] sorted)
@@ -92,7 +101,7 @@ namespace GrapeCity.Spreadsheet
             return sorted[lo] + (sorted[hi] - sorted[lo]) * (pos - lo);
         }
 
-        public bool Equals(CfValue other) => ValueType == other.ValueType && Equals(value, other.value) && ReferenceEquals(formula, other.formula) && GreaterThanOrEquals == other.GreaterThanOrEquals;
+        public bool Equals(CfValue other) => ValueType == other.ValueType && Equals(value, other.value) && ReferenceEquals(formula, other.formula) && formulaText == other.formulaText && GreaterThanOrEquals == other.GreaterThanOrEquals;
 
         public override bool Equals(object obj) => obj is CfValue v && Equals(v);
 

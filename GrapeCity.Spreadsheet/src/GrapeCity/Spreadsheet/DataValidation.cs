@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GrapeCity.Spreadsheet.Conditional;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -6,18 +7,18 @@ namespace GrapeCity.Spreadsheet
     /// A rule for what cells accept, over the ranges it covers: the input message shown when a cell is selected and
     /// the error shown when a value breaks the rule.
     /// </summary>
-    public abstract class DataValidation
+    public abstract class DataValidation : ConditionalObjects<DataValidator, DataValidation, DataValidationExecutedResult>.ConditionalObject
     {
-        private List<Reference> ranges = new List<Reference>();
-        private List<DataValidator> validators = new List<DataValidator>();
+        private readonly DataValidations intended;
 
         protected DataValidation(DataValidations owner)
         {
-            Owner = owner;
+            intended = owner;
             ShowError = ShowInput = IgnoreBlank = InCellDropdown = true;
         }
 
-        public DataValidations Owner { get; internal set; }
+        /// <summary>The validations holding the rule (the ones it was made for until it is added).</summary>
+        public DataValidations Owner => Manager as DataValidations ?? intended;
 
         public DataValidationErrorStyle AlertStyle { get; set; } = DataValidationErrorStyle.Stop;
 
@@ -39,21 +40,17 @@ namespace GrapeCity.Spreadsheet
 
         public ImeMode IMEMode { get; set; }
 
-        public IList<Reference> Ranges => ranges;
+        /// <summary>The cells the rule covers.</summary>
+        public IList<Reference> Ranges => RangeReferences;
 
-        public Reference[] GetRangeRefs() => ranges.ToArray();
+        public Reference[] GetRangeRefs() => RangeReferences;
 
-        /// <summary>The validators a host added to the rule.</summary>
-        public DataValidator[] GetItems() => validators.ToArray();
-
-        public void AddItem(DataValidator validator) => validators.Add(validator);
-
-        public bool Contains(int row, int column) => ranges.Exists(r => r.Contains(row, column));
+        public void AddItem(DataValidator validator) => AddItemCore(validator);
 
         /// <summary>True when the value passes the rule for the cell (row, column).</summary>
         public virtual bool IsValid(Worksheet sheet, int row, int column, object value)
         {
-            foreach (var v in validators)
+            foreach (var v in GetItems())
                 if (!v.IsValid(sheet, row, column, value)) return false;
             return true;
         }
@@ -61,12 +58,14 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The values a dropdown of the cell offers, or null.</summary>
         public virtual DataValidationSuggestionList GetSuggestionList(int row, int column) => null;
 
-        /// <summary>A copy with the same ranges and validators.</summary>
-        public DataValidation CloneIncludeRangesAndDataValidators()
+        /// <summary>A copy with the same ranges and validators (detached).</summary>
+        public DataValidation CloneIncludeRangesAndDataValidators() => (DataValidation)CloneGroup(false);
+
+        internal override ConditionalObjects<DataValidator, DataValidation, DataValidationExecutedResult>.ConditionalObject CloneGroup(bool ignoreRanges)
         {
             var c = (DataValidation)MemberwiseClone();
-            c.ranges = new List<Reference>(ranges);
-            c.validators = new List<DataValidator>(validators);
+            c.RemoveManager();
+            c.ResetStorage(ignoreRanges ? new Reference[0] : RangeReferences, GetItems());
             return c;
         }
     }

@@ -1,18 +1,18 @@
 using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Spreadsheet.Conditional;
 
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>The data validations of a sheet; a cell is judged by the latest rule covering it.</summary>
-    public class DataValidations
+    public class DataValidations : ConditionalObjects<DataValidator, DataValidation, DataValidationExecutedResult>
     {
-        private readonly List<DataValidation> items = new List<DataValidation>();
-
         public DataValidations(Worksheet worksheet)
+            : base(worksheet)
         {
-            Worksheet = worksheet;
         }
 
-        public Worksheet Worksheet { get; }
+        private List<DataValidation> items => Groups.ToList();
 
         public int Count => items.Count;
 
@@ -40,35 +40,8 @@ namespace GrapeCity.Spreadsheet
         public void Add(DataValidation validation, Reference[] ranges)
         {
             foreach (var r in ranges) DumpConditions(r.Row, r.Column, r.Row2, r.Column2);
-            validation.Owner = this;
-            foreach (var r in ranges) validation.Ranges.Add(r);
-            items.Add(validation);
+            AddGroup(validation, ranges);
         }
-
-        /// <summary>Takes the block out of every rule (a rule left with no cells goes).</summary>
-        public void DumpConditions(int row, int column, int row2, int column2)
-        {
-            var block = new Reference(row, column, row2, column2);
-            foreach (var v in items.ToArray())
-            {
-                var kept = new List<Reference>();
-                foreach (var r in v.Ranges)
-                {
-                    if (!r.Intersects(block)) { kept.Add(r); continue; }
-                    // The parts of the range around the block stay covered.
-                    if (r.Row < block.Row) kept.Add(new Reference(r.Row, r.Column, block.Row - 1, r.Column2));
-                    if (r.Row2 > block.Row2) kept.Add(new Reference(block.Row2 + 1, r.Column, r.Row2, r.Column2));
-                    int top = System.Math.Max(r.Row, block.Row), bottom = System.Math.Min(r.Row2, block.Row2);
-                    if (r.Column < block.Column) kept.Add(new Reference(top, r.Column, bottom, block.Column - 1));
-                    if (r.Column2 > block.Column2) kept.Add(new Reference(top, block.Column2 + 1, bottom, r.Column2));
-                }
-                v.Ranges.Clear();
-                foreach (var k in kept) v.Ranges.Add(k);
-                if (v.Ranges.Count == 0) items.Remove(v);
-            }
-        }
-
-        public void Clear() => items.Clear();
 
         /// <summary>Judges the value of the cell (row, column) by the rule covering it.</summary>
         public DataValidationExecutedResult Execute(int row, int column, object context)

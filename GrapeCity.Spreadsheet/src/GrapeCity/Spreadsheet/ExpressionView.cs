@@ -35,6 +35,9 @@ namespace GrapeCity.Spreadsheet
             return Worksheet.Workbook.FormulaEngine.Evaluate(Expression, Worksheet, row, column);
         }
 
+        /// <summary>The formula's value at the cell (rowOffset, columnOffset) of the block.</summary>
+        public object GetValue(int rowOffset, int columnOffset) => Evaluate(Range.Row + rowOffset, Range.Column + columnOffset);
+
         /// <summary>The formula as text for a cell of the block.</summary>
         public string GetFormula(int row, int column, bool r1c1)
         {

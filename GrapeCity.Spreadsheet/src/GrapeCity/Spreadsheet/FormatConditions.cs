@@ -1,20 +1,121 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.Conditional;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>The conditional formats of a worksheet: rules over ranges, run in priority order when a cell renders.</summary>
-    public class FormatConditions
+    /// <summary>
+    /// The conditional formats of a worksheet: rules over ranges, run in priority order when a cell renders; rules
+    /// sharing ranges form groups (<see cref="ConditionalFormatting"/>), each in a slot of its own.
+    /// </summary>
+    public class FormatConditions : ConditionalObjects<CfRule, ConditionalFormatting, CfExecutedResult>
     {
         private readonly List<CfRule> rules = new List<CfRule>();
 
         public FormatConditions(Worksheet worksheet)
+            : base(worksheet)
         {
-            Worksheet = worksheet;
         }
 
-        public Worksheet Worksheet { get; }
-
         public int Count => rules.Count;
+
+        /// <summary>Puts a group of rules on the sheet over <paramref name="ranges"/>; it gets the next slot (<see cref="ConditionalFormatting.CfIndex"/>).</summary>
+        public void Add(Reference[] ranges, ConditionalFormatting item, bool notify)
+        {
+            if (item == null) return;
+            AddGroup(item, ranges ?? item.RangeReferences);
+            if (notify) item.InvalidateUI();
+        }
+
+        /// <summary>True when the group of that slot was removed (or never was).</summary>
+        public bool IsDeleteCfIndex(int cfIndex) => IsRemovedSlot(cfIndex);
+
+        protected override void OnGroupRemoved(ConditionalFormatting group)
+        {
+            foreach (var rule in group.GetItems())
+                if (rule.GetFormatConditions() == this) Remove(rule);
+        }
+
+        public override void Clear()
+        {
+            base.Clear();
+            foreach (var r in rules) r.Attach(null, 0);
+            rules.Clear();
+            Worksheet.Workbook?.Invalidate();
+        }
+
+        private double[] GroupNumbers(int cfIndex)
+        {
+            var group = GetGroup(cfIndex);
+            if (group == null) return new double[0];
+            var list = new List<double>();
+            Worksheet.GetUsedBounds(out int lastRow, out int lastColumn);
+            foreach (var r in group.RangeReferences)
+                for (int i = Math.Max(0, r.Row); i <= Math.Min(r.Row < 0 ? lastRow : r.Row2, lastRow); i++)
+                    for (int j = Math.Max(0, r.Column); j <= Math.Min(r.Column < 0 ? lastColumn : r.Column2, lastColumn); j++)
+                        if (CellValue.Normalize(Worksheet.GetValue(i, j)) is double d) list.Add(d);
+            return list.ToArray();
+        }
+
+        /// <summary>The average of the numbers of a group's cells (0 when none).</summary>
+        public double GetCfAverageValue(int cfIndex)
+        {
+            var numbers = GroupNumbers(cfIndex);
+            return numbers.Length == 0 ? 0 : numbers.Average();
+        }
+
+        /// <summary>The (population) standard deviation of the numbers of a group's cells (0 when none).</summary>
+        public double GetCfStdevValue(int cfIndex)
+        {
+            var numbers = GroupNumbers(cfIndex);
+            if (numbers.Length == 0) return 0;
+            double mean = numbers.Average();
+            return Math.Sqrt(numbers.Sum(x => (x - mean) * (x - mean)) / numbers.Length);
+        }
+
+        /// <summary>
+        /// Why <paramref name="expression"/> can't be a threshold of <paramref name="rule"/> on the sheet: references
+        /// to other workbooks, array constants, references that were deleted, names not defined, and (for the
+        /// range-scaled rules: color scales, data bars, icon sets) relative references or references of several cells.
+        /// </summary>
+        public static DataRestrictions GetDataRestriction(Worksheet sheet, Expression expression, CfRule rule)
+        {
+            bool scaled = !(rule is ClassicCfRule);
+            return Check(sheet, expression, scaled);
+        }
+
+        private static DataRestrictions Check(Worksheet sheet, Expression e, bool scaled)
+        {
+            switch (e)
+            {
+                case null: return DataRestrictions.None;
+                case ArrayExpression _: return DataRestrictions.ReferenceOperatorsOrArrayConstants;
+                case ErrorExpression er: return er.Error == CalcError.Reference ? DataRestrictions.InvalidReference : DataRestrictions.None;
+                case ReferenceExpression re:
+                    if (re.SheetName != null && re.SheetName.StartsWith("[", StringComparison.Ordinal)) return DataRestrictions.External;
+                    if (re.Reference.IsError) return DataRestrictions.InvalidReference;
+                    if (re.SheetName != null && sheet?.Workbook?.FindSheet(re.SheetName) == null) return DataRestrictions.InvalidReference;
+                    if (scaled && (re.Reference.Relation != CellRelation.Absolute || re.Reference.Relation2 != CellRelation.Absolute)) return DataRestrictions.RelativeReference;
+                    if (scaled && !re.Reference.IsSingleCell) return DataRestrictions.MultiReference;
+                    return DataRestrictions.None;
+                case NameExpression n:
+                    return sheet != null && (sheet.Names.Find(n.Name) != null || sheet.Workbook.Names.Find(n.Name) != null) ? DataRestrictions.None : DataRestrictions.InvalidDefinedName;
+                case ParenthesesExpression p: return Check(sheet, p.Inner, scaled);
+                case OperatorExpression o:
+                    var left = Check(sheet, o.Left, scaled);
+                    return left != DataRestrictions.None ? left : Check(sheet, o.Right, scaled);
+                case FunctionExpression f:
+                    foreach (var a in f.Arguments)
+                    {
+                        var r = Check(sheet, a, false);
+                        if (r != DataRestrictions.None) return r;
+                    }
+                    return DataRestrictions.None;
+                default: return DataRestrictions.None;
+            }
+        }
 
         public CfRule this[int index] => rules[index];
 
@@ -36,13 +137,6 @@ namespace GrapeCity.Spreadsheet
                 Renumber();
                 Worksheet.Workbook?.Invalidate();
             }
-        }
-
-        public void Clear()
-        {
-            foreach (var r in rules) r.Attach(null, 0);
-            rules.Clear();
-            Worksheet.Workbook?.Invalidate();
         }
 
         internal void Renumber()

@@ -137,8 +137,12 @@ namespace GrapeCity.Spreadsheet
         public override int GetHashCode() => ((Row * 397 + Column) * 397 + Row2) * 397 + Column2;
 
         /// <summary>The block of an absolute formula reference (empty for an empty one).</summary>
-        public static explicit operator Reference(GrapeCity.CalcEngine.RangeReference reference)
+        public static implicit operator Reference(GrapeCity.CalcEngine.RangeReference reference)
             => reference.IsEmpty() ? Empty : new Reference(reference.Row, reference.Column, reference.Row2, reference.Column2);
+
+        /// <summary>The block as an absolute formula reference (empty for an empty one).</summary>
+        public static implicit operator GrapeCity.CalcEngine.RangeReference(Reference reference)
+            => reference.IsEmpty() ? GrapeCity.CalcEngine.RangeReference.Empty : new GrapeCity.CalcEngine.RangeReference(reference.Row, reference.Column, reference.Row2, reference.Column2);
 
         public static bool operator ==(Reference a, Reference b) => a.Equals(b);
 

@@ -29,11 +29,12 @@ namespace GrapeCity.Spreadsheet
 
         public Sparkline this[int index] => items[index];
 
+        /// <summary>Adds a sparkline; a group not on a sheet yet keeps it until the sheet takes the group.</summary>
         public Sparkline Add(int row, int column, string dataFormula)
         {
             var s = new Sparkline(this, row, column, dataFormula);
             items.Add(s);
-            Worksheet.Sparklines.Put(s);
+            Worksheet?.Sparklines.Put(s);
             return s;
         }
 

@@ -30,6 +30,9 @@ namespace GrapeCity.Spreadsheet
 
         internal virtual DataValidations GetDataValidations(Worksheet worksheet) => new DataValidations(worksheet);
 
+        /// <summary>The conditional formats of a sheet (a host's own store of them).</summary>
+        internal virtual FormatConditions GetFormatConditions(Worksheet worksheet) => new FormatConditions(worksheet);
+
         internal virtual AutoFilter GetAutoFilterInternal(Worksheet worksheet, RangeReference range, IndexBitmap hiddenRows) => new AutoFilter(worksheet, null, range);
 
         internal virtual AutoFilter GetAutoFilterInternal(Table table, RangeReference range, IndexBitmap hiddenRows) => new AutoFilter((Worksheet)table.Worksheet, table, range);

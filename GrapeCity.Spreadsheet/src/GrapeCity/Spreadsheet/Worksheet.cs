@@ -51,7 +51,7 @@ namespace GrapeCity.Spreadsheet
         private FormatConditions formatConditions;
 
         /// <summary>The conditional formats of this sheet.</summary>
-        public FormatConditions FormatConditions => formatConditions ?? (formatConditions = new FormatConditions(this));
+        public FormatConditions FormatConditions => formatConditions ?? (formatConditions = (WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance).GetFormatConditions(this));
 
         public bool AutoFilterMode { get; set; }
 

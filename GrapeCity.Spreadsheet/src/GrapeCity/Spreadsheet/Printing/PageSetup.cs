@@ -90,6 +90,20 @@ namespace GrapeCity.Spreadsheet.Printing
 
         public int FitToPagesTall { get; set; }
 
+        /// <summary>True when the sheet is scaled to <see cref="FitToPagesWide"/> by <see cref="FitToPagesTall"/> pages instead of by <see cref="Zoom"/>.</summary>
+        public bool FitToPages { get; set; }
+
+        public int NumberOfCopies { get; set; } = 1;
+
+        /// <summary>True when copies print one whole copy after another.</summary>
+        public bool Collated { get; set; } = true;
+
+        /// <summary>Whether the column headers print; null leaves it to the sheet.</summary>
+        public bool? PrintColumnHeader { get; set; }
+
+        /// <summary>Whether the row headers print; null leaves it to the sheet.</summary>
+        public bool? PrintRowHeader { get; set; }
+
         public bool CenterHorizontally { get; set; }
 
         public bool CenterVertically { get; set; }

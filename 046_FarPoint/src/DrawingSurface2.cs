@@ -25,16 +25,16 @@ internal class DrawingSurface2: UserControl
 		_psContainer.SetBounds(this.ClientRectangle);
 		_psContainer.BackColor = Color.Transparent;
 
-		_psContainer.m_d(this, true, true);
-		_psContainer.nrbj(this, true, true);
+		_psContainer.SetMouseHost(this, true, true);
+		_psContainer.AttachOwner(this, true, true);
 	}
 
 	protected override void Dispose(bool disposing)
 	{
 		if (disposing)
 		{
-			_psContainer.m_d(null, false, true);
-			_psContainer.nrbj(null, true, true);
+			_psContainer.SetMouseHost(null, false, true);
+			_psContainer.AttachOwner(null, true, true);
 		}
 		base.Dispose(disposing);
 	}
@@ -65,8 +65,8 @@ internal class DrawingSurface2: UserControl
             obj.PropertyChanged += new PropertyChangedEventHandler(OnContainedObjectPropertyChanged);
             _psContainer.ContainedObjects.Add(obj, true);
         }   
-		obj.m_d(this, true, true);
-		obj.nrbj(this, true, true);
+		obj.SetMouseHost(this, true, true);
+		obj.AttachOwner(this, true, true);
 
 		// Runs after the object is added so the scroll area fits this object's width and height.
 		EnsureScrollableSize(obj.Width, obj.Height);

@@ -313,16 +313,16 @@ internal sealed partial class ShapeEditor {
         // Right-to-left subtracts the horizontal offset from the page X; left-to-right adds it.
         if (sp.RightToLeft == System.Windows.Forms.RightToLeft.Yes)
         {
-            x = SpreadView.RoundToInt(activeSheet.PrintInfo.PageBounds.X - activeSheet.PrintInfo.OffsetX);
+            x = SpreadView.RoundToInt(activeSheet.PrintInfo.PrintableBounds.X - activeSheet.PrintInfo.HeaderOffset);
         }
         else
         {
-            x = SpreadView.RoundToInt(activeSheet.PrintInfo.PageBounds.X + activeSheet.PrintInfo.OffsetX);
+            x = SpreadView.RoundToInt(activeSheet.PrintInfo.PrintableBounds.X + activeSheet.PrintInfo.HeaderOffset);
         }
 
-        w = SpreadView.RoundToInt(activeSheet.PrintInfo.PageBounds.Width);
-        y = SpreadView.RoundToInt(activeSheet.PrintInfo.PageBounds.Y + activeSheet.PrintInfo.OffsetY);
-        h = SpreadView.RoundToInt(activeSheet.PrintInfo.PageBounds.Height);
+        w = SpreadView.RoundToInt(activeSheet.PrintInfo.PrintableBounds.Width);
+        y = SpreadView.RoundToInt(activeSheet.PrintInfo.PrintableBounds.Y + activeSheet.PrintInfo.FooterOffset);
+        h = SpreadView.RoundToInt(activeSheet.PrintInfo.PrintableBounds.Height);
 
         GcSpreadDrawing.AnchorPoint startPoint = GcSpreadDrawing.AnchorPoint.Origin;
         // The end anchor carries the page width and height as offsets; the start is the anchor
@@ -412,16 +412,16 @@ internal sealed partial class ShapeEditor {
                         {
                             // Keeps the right edge in right-to-left layout: Right 500 and size 300
                             // give X 200.
-                            fRect.X = fRect.Right - (int)rowHeaderSizesInPoints[activeSheet.PrintInfo.PageIndex];
+                            fRect.X = fRect.Right - (int)rowHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
                         }
-                        fRect.Width = (int)rowHeaderSizesInPoints[activeSheet.PrintInfo.PageIndex];
+                        fRect.Width = (int)rowHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
                     }
                     if (j == 0)
                     {
                         // Height comes from the per-page value, less the column footer when it is
                         // printed.
-                        fRect.Height = colHeaderSizesInPoints[activeSheet.PrintInfo.PageIndex];
-                        if (activeSheet.PrintInfo.IsColumnFooterPrinted(activeSheet.ColumnFooterVisible))
+                        fRect.Height = colHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
+                        if (activeSheet.PrintInfo.GetColumnFooterVisible(activeSheet.ColumnFooterVisible))
                         {
                             fRect.Height -= activeSheet.PrintInfo.ColumnFooterBounds.Height;
                         }
@@ -433,32 +433,32 @@ internal sealed partial class ShapeEditor {
                     if (oldPdfGState != null)
                         pdfGraphics.SetClip(fRect);
 
-                    var suggestInColumn = i == -1 ? 0 : activeSheet.PrintInfo.PageRanges[activeSheet.PrintInfo.PageIndex].StartColumn;
-                    var suggestInRow = j == -1 ? 0 : activeSheet.PrintInfo.PageRanges[activeSheet.PrintInfo.PageIndex].StartRow;
+                    var suggestInColumn = i == -1 ? 0 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].StartColumn;
+                    var suggestInRow = j == -1 ? 0 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].StartRow;
                     // For the -1 region the range ends just before the page start column, clamped
                     // to the column count. Page start 3 with 10 columns gives columns 0 to 2; page
                     // start 0 gives an empty range.
-                    int suggestOutColumn = i == -1 ? Math.Min((sheet.PageState.PageStartColumns[index]), activeSheet.ColumnCount) - 1 : activeSheet.PrintInfo.PageRanges[activeSheet.PrintInfo.PageIndex].EndColumn;
-                    int suggestOutRow = j == -1 ? Math.Min((sheet.PageState.PageStartRows[index]), activeSheet.RowCount) - 1 : activeSheet.PrintInfo.PageRanges[activeSheet.PrintInfo.PageIndex].EndRow;
-                    int preInColumn = sheet.PageState.RepeatColumnStarts[index];
+                    int suggestOutColumn = i == -1 ? Math.Min((sheet.PageState.RowHeights[index]), activeSheet.ColumnCount) - 1 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].EndColumn;
+                    int suggestOutRow = j == -1 ? Math.Min((sheet.PageState.ColumnWidths[index]), activeSheet.RowCount) - 1 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].EndRow;
+                    int preInColumn = sheet.PageState.RowBreaks[index];
                     // A repeat start before the page start is raised to it: repeat start 1 and
                     // page start 3 give 3. A value of -1 means no repeated columns and is left as
                     // is. Rows follow the same rule below.
-                    if (preInColumn >= 0) preInColumn = Math.Max(preInColumn, sheet.PageState.PageStartColumns[index]);
-                    int preInRow = sheet.PageState.RepeatRowStarts[index];
-                    if (preInRow >= 0) preInRow = Math.Max(preInRow, sheet.PageState.PageStartRows[index]);
-                    int preOutColumn = sheet.PageState.RepeatColumnEnds[index];
-                    int preOutRow = sheet.PageState.RepeatRowEnds[index];
+                    if (preInColumn >= 0) preInColumn = Math.Max(preInColumn, sheet.PageState.RowHeights[index]);
+                    int preInRow = sheet.PageState.RowStarts[index];
+                    if (preInRow >= 0) preInRow = Math.Max(preInRow, sheet.PageState.ColumnWidths[index]);
+                    int preOutColumn = sheet.PageState.ColumnBreaks[index];
+                    int preOutRow = sheet.PageState.ColumnStarts[index];
 
                     GcDrawing.Size cumulativeFloatingUsed = new GcDrawing.Size();
                     Region activeClippingRegion = null;
                     Region overflowClippingRegion = null;
                     System.Drawing.RectangleF printRect = System.Drawing.RectangleF.Empty;
 
-                    printRect = activeSheet.PrintInfo.PageBounds;
-                    printRect.Offset(activeSheet.PrintInfo.OffsetX, activeSheet.PrintInfo.OffsetY);
-                    printRect.Width = rowHeaderSizesInPoints[activeSheet.PrintInfo.PageIndex];
-                    printRect.Height = colHeaderSizesInPoints[activeSheet.PrintInfo.PageIndex];
+                    printRect = activeSheet.PrintInfo.PrintableBounds;
+                    printRect.Offset(activeSheet.PrintInfo.HeaderOffset, activeSheet.PrintInfo.FooterOffset);
+                    printRect.Width = rowHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
+                    printRect.Height = colHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
                     if (i >= 0 && printRect.Width == 0.0f)
                     {
                         // Current-page regions with no width or height on this page are skipped.
@@ -516,7 +516,7 @@ internal sealed partial class ShapeEditor {
                             ComputePrintAnchors(activeSheet, spreadView, drawStartColumn, drawStartRow, drawEndColumn, drawEndRow, out startPoint, out endPoint, out startCol, out startRow);
                             activeClippingRegion = null;
                             // collect the repeated columns
-                            if (preInColumn != -1 && activeSheet.PrintInfo.PageIndex > 0)
+                            if (preInColumn != -1 && activeSheet.PrintInfo.currentPageIndex > 0)
                             {
 
                                 drawStartColumn = preInColumn;
@@ -544,7 +544,7 @@ internal sealed partial class ShapeEditor {
                                 }
                             }
                             // collect the repeated rows
-                            if (preInRow != -1 && activeSheet.PrintInfo.PageIndex > 0)
+                            if (preInRow != -1 && activeSheet.PrintInfo.currentPageIndex > 0)
                             {
                                 drawStartRow = preInRow;
                                 int drawStartRowM = (preOutRow == -1) ? suggestOutRow : preOutRow;
@@ -631,7 +631,7 @@ internal sealed partial class ShapeEditor {
 
                         HybridDictionary itemsCumulativeRowsHeight = null;
                         if (isBestFitRows)
-                            itemsCumulativeRowsHeight = activeSheet.RalraNo.PageState.BestFitRowHeights[index];
+                            itemsCumulativeRowsHeight = activeSheet.RalraNo.PageState.ColumnDictionaries[index];
                         // With best fit or zoom, the height is rebuilt from row heights. Best-fit
                         // values are used as cached; otherwise the preferred height times zoom is
                         // used. Two rows of 20 at zoom 1.5 give 60.
@@ -652,8 +652,8 @@ internal sealed partial class ShapeEditor {
                             cumulativeRowsHeight += (int)preferredRowHeight;
                         }
                         fRect.Height = cumulativeRowsHeight;
-                        int tmpR1 = sheet.PageState.RepeatRowStarts[index];
-                        int tmpR2 = sheet.PageState.RepeatRowEnds[index];
+                        int tmpR1 = sheet.PageState.RowStarts[index];
+                        int tmpR2 = sheet.PageState.ColumnStarts[index];
                         // When the repeated rows end before this region's first row, their heights
                         // move the clip down. Repeated rows 0 to 1 at 30 each add 60 to Y.
                         if (tmpR1 >= 0 && tmpR2 < suggestInRow)
@@ -684,7 +684,7 @@ internal sealed partial class ShapeEditor {
 
                         HybridDictionary itemsCalculateRowHeader = null;
                         if (isBestFitCols)
-                            itemsCalculateRowHeader = activeSheet.RalraNo.PageState.BestFitColumnWidths[index];
+                            itemsCalculateRowHeader = activeSheet.RalraNo.PageState.RowDictionaries[index];
                         for (int currentCol = suggestInColumn; currentCol <= suggestOutColumn; currentCol++)
                         {
                             float preferredColumnWidth;
@@ -707,8 +707,8 @@ internal sealed partial class ShapeEditor {
                         // left-to-right layout.
                         if (i >= 0 && !view.IsRightToLeftLayout())
                         {
-                            int tmpR1 = sheet.PageState.RepeatColumnStarts[index];
-                            int tmpR2 = sheet.PageState.RepeatColumnEnds[index];
+                            int tmpR1 = sheet.PageState.RowBreaks[index];
+                            int tmpR2 = sheet.PageState.ColumnBreaks[index];
                             if (tmpR1 >= 0 && tmpR2 < suggestInColumn)
                             {
                                 for (int k = tmpR1; k <= tmpR2; k++)
@@ -743,10 +743,10 @@ internal sealed partial class ShapeEditor {
                         g.ExcludeClip(activeClippingRegion);
                     }
                     // exclude the column footer area
-                    if (j == 0 && activeSheet.PrintInfo.IsColumnFooterPrinted(activeSheet.ColumnFooterVisible))
+                    if (j == 0 && activeSheet.PrintInfo.GetColumnFooterVisible(activeSheet.ColumnFooterVisible))
                     {
                         System.Drawing.RectangleF rcCOlFooter = activeSheet.PrintInfo.ColumnFooterBounds;
-                        rcCOlFooter.Offset(activeSheet.PrintInfo.OffsetX, activeSheet.PrintInfo.OffsetY);
+                        rcCOlFooter.Offset(activeSheet.PrintInfo.HeaderOffset, activeSheet.PrintInfo.FooterOffset);
                         // The footer exclusion runs from the footer top to the bottom of
                         // printRect.
                         rcCOlFooter.Height = printRect.Bottom - rcCOlFooter.Y;
@@ -783,7 +783,7 @@ internal sealed partial class ShapeEditor {
                     else if (pdfGraphics != null && i >= 0 && j >= 0)
                         pdfGraphics.SetClip(printRect);
 
-                    if (activeSheet.PrintInfo.PageIndex > 0)
+                    if (activeSheet.PrintInfo.currentPageIndex > 0)
                     {
                         // After the first page, a region whose first row or column falls inside
                         // the repeated range starts just after it. With repeat start 2 and end 4,
@@ -848,16 +848,16 @@ internal sealed partial class ShapeEditor {
 
         var sheet = activeSheet.GetFirstOwnerSpread();
         var index = sheet.Sheets.IndexOf(activeSheet);
-        var sheetrbreak = sheet.PageState.PageStartRows[index];
-        var sheetcbreak = sheet.PageState.RepeatRowStarts[index];
-        var sheetermid = sheet.PageState.RepeatRowEnds[index];
-        var sheetecmid = sheet.PageState.PageStartColumns[index];
-        var sheetedmid = sheet.PageState.RepeatColumnStarts[index];
-        var sheetecend = sheet.PageState.RepeatColumnEnds[index];
+        var sheetrbreak = sheet.PageState.ColumnWidths[index];
+        var sheetcbreak = sheet.PageState.RowStarts[index];
+        var sheetermid = sheet.PageState.ColumnStarts[index];
+        var sheetecmid = sheet.PageState.RowHeights[index];
+        var sheetedmid = sheet.PageState.RowBreaks[index];
+        var sheetecend = sheet.PageState.ColumnBreaks[index];
         HybridDictionary tmpBestFit = null;
         var isBestFitRows = activeSheet.PrintInfo.BestFitRows;
         if (isBestFitRows)
-            tmpBestFit = activeSheet.RalraNo.PageState.BestFitRowHeights[index];
+            tmpBestFit = activeSheet.RalraNo.PageState.ColumnDictionaries[index];
         // Sums the visible rows from the page start row up to rs - 1, skipping the RepeatRowStarts
         // to RepeatRowEnds range. Page start 10, rs 13 and three visible rows of 20 at zoom 1 give
         // 60. If rs is not past the page start, the offset stays 0.
@@ -881,7 +881,7 @@ internal sealed partial class ShapeEditor {
         var isBestFitCols = activeSheet.PrintInfo.BestFitCols;
         HybridDictionary dCalcWidth = null;
         if (isBestFitCols)
-            dCalcWidth = activeSheet.RalraNo.PageState.BestFitColumnWidths[index];
+            dCalcWidth = activeSheet.RalraNo.PageState.RowDictionaries[index];
         for (int j = sheetecmid; j < cs; j++)
         {
             if (activeSheet.GetColumnVisible(j))
@@ -918,7 +918,7 @@ internal sealed partial class ShapeEditor {
             EndColumn = h,
             ZOrder = startCol,
             Rotation = startRow,
-            IsPrinted = activeSheet.PrintInfo.BestFitCols || activeSheet.PrintInfo.AutoFitColumns,
+            IsPrinted = activeSheet.PrintInfo.BestFitCols || activeSheet.PrintInfo.useBestFitCols,
             IsVisible = activeSheet.PrintInfo.BestFitRows,
             ResizeMode = hasMoved ? resizeAnchor2 : 0,
             ShapeRef = ConnectionTarget,

@@ -450,7 +450,7 @@ internal sealed partial class ShapeEditor
 				}
 				if (null != shp3) {
 					GrapeCity.Spreadsheet.Drawing.Shape shp4 = shp3.Root;
-					if (!b1 && sheet.ChartHost.CanShowContextMenu(shp4) && (shp4.Selected)) {
+					if (!b1 && sheet.SheetView.CanShowContextMenu(shp4) && (shp4.Selected)) {
 						// This walks up to the nearest selected ancestor. It ends because the root
 						// was checked as selected above.
 						while (!(shp3.Selected)) {
@@ -557,7 +557,7 @@ internal sealed partial class ShapeEditor
 					vib1 = ResolveTargetKind(dio0);
 					if (null != vib1) {
 						if (vib1.AcceptsTextEdit) {
-							FarPoint.Win.Spread.Chart.ChartShape.DeactivateCharts(sheet.ChartHost.DrawingContainer, spreadView, viewportIndex, columnViewportIndex);
+							FarPoint.Win.Spread.Chart.ChartShape.DeactivateCharts(sheet.SheetView.DrawingContainer, spreadView, viewportIndex, columnViewportIndex);
 						}
 						if (vib1.HandleMouseUp(spreadView, dio0, rc2, ref hti0, ne0)) {
 							if (!b5) {

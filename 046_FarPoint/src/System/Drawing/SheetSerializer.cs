@@ -67,7 +67,7 @@ static class SheetSerializer
             writer.WriteAttributeString("columns", columnCount.ToString(CultureInfo.InvariantCulture));
 
             serializer.SerializeModelType(writer);
-            serializer.SerializeCommonInfo(writer, oldReferenceStyle);
+            serializer.SerializeCommonInfo(writer, (FarPoint.Win.Spread.Model.ReferenceStyle)oldReferenceStyle);
             serializer.SerializeDataSource(writer, saveDataSource);
 
             if (serializer is INameSupport2)
@@ -355,7 +355,7 @@ static class SheetSerializer
             info.AddValue("DefaultSheetDataModel_saveVersion", serializer.GetSaveVersion());
             info.AddValue("rowCount", rowCount);
             info.AddValue("columnCount", columnCount);
-            serializer.SerializeCommonInfo(info, context, oldReferenceStyle);
+            serializer.SerializeCommonInfo(info, context, (FarPoint.Win.Spread.Model.ReferenceStyle)oldReferenceStyle);
             serializer.SerializeDataSource(info, context);
             serializer.SerializeCustomNames(info, context);
             serializer.SerializeCustomFunctions(info, context);

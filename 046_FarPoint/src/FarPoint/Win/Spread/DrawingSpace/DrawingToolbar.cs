@@ -3785,7 +3785,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 else
                 {
-                    s.nrbj(owningControl, false, false);
+                    s.AttachOwner(owningControl, false, false);
                     this.shapeContainer.ContainedObjects.Add(s, true);
                 }
 

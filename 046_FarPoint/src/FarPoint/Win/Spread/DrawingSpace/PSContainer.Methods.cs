@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     if (zoomFactor != 1.0f)
                     {
-                        zoomRegion = GetZoomRegion(this.region);
+                        zoomRegion = ZoomRegion(this.region);
                         g.SetClip(zoomRegion, System.Drawing.Drawing2D.CombineMode.Intersect);
                     }
                     else
@@ -353,7 +353,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 if (this.ZoomFactor != 1.0f)
                 {
-                    zoomRegion = GetZoomRegion(this.region);
+                    zoomRegion = ZoomRegion(this.region);
                     g.SetClip(zoomRegion, System.Drawing.Drawing2D.CombineMode.Intersect);
                 }
                 else

@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 		{
 				get
 				{
-					if (this.State != ElementState.Windowless)
+					if (this.State != ElementState.Inverted)
 					{
 						RalraNo fp = this.Parent as RalraNo;
 						return (fp != null) && (fp.ActiveWindowlessObject == this);
@@ -1091,7 +1091,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				&& this.Picture == null
 				&& this.ForegroundImage == null)
 			{
-				if (this.Gradient == null || this.Gradient.Style == GradientStyle.Linear)
+				if (this.Gradient == null || this.Gradient.Style == GradientStyle.None)
 				{
 					if (this.ShapeOutlineColor != Color.Transparent && this.ShapeOutlineThickness > (float)0.0)
 					{
@@ -1220,7 +1220,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				{
 					if (this.BackgroundImage == null)
 					{
-						if (this.Gradient == null || this.Gradient.Style == GradientStyle.Linear)
+						if (this.Gradient == null || this.Gradient.Style == GradientStyle.None)
 						{
 							if (this.Picture != null)
 							{

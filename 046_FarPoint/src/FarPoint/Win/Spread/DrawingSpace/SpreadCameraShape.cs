@@ -659,7 +659,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             // Without a worksheet and its workbook data there is nothing to paint and g stays as
             // it is.
-            if (sheet.Worksheet == null || sheet.Worksheet.p_f == null)
+            if (sheet.Worksheet == null || sheet.Worksheet.WorkbookImpl == null)
                 return;
             bool rightToLeft = IsSheetRightToLeft();
             GrapeCity.Native.WindowsGraphics win = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(g, 0);
@@ -1587,7 +1587,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     Rectangle r_shape = zf != 1 ? Rectangle.Round(zoomedRectangle) : Rectangle;
                     if (CanRotate && GetRotateHandleRectangle(r_shape).Contains(clickPoint))
                     {
-                        newCursor = global::SpreadResources._a.m_t(null);
+                        newCursor = global::SpreadResources.CursorLoader.GetRotateCursor();
                     }
                     else if (!this.IsLockObject && CanMove != Moving.None)
                     {
@@ -1680,7 +1680,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     return;
                 }
-                float delta = PSObject.aj;
+                float delta = PSObject.HandleRadius;
                 if (this.Parent is ITouchStatusProvider && (this.Parent as ITouchStatusProvider).IsTouchStatus)
                 {
                     delta = 15;
@@ -1962,11 +1962,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             {
                                 // In right-to-left the column list is mirrored, so the first
                                 // column ends at the right edge.
-                                sizeForLayouts.Width = columnLayouts[0].p_b + columnLayouts[0].p_c;
+                                sizeForLayouts.Width = columnLayouts[0].Start + columnLayouts[0].Width;
                             }
                             else
                             {
-                                sizeForLayouts.Width = columnLayouts[columnLayouts.Count - 1].p_b + columnLayouts[columnLayouts.Count - 1].p_c;
+                                sizeForLayouts.Width = columnLayouts[columnLayouts.Count - 1].Start + columnLayouts[columnLayouts.Count - 1].Width;
                             }
                         }
                         if (rowLayouts.Count > 0)
@@ -2053,11 +2053,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 global::ColumnSegmentList newcolumnLayoutModel = new global::ColumnSegmentList();
                 int count = columnLayoutModel.Count;
-                int totolWidth = columnLayoutModel[count - 1].p_b + columnLayoutModel[count - 1].p_c;
+                int totolWidth = columnLayoutModel[count - 1].Start + columnLayoutModel[count - 1].Width;
                 for (int i = 0; i < count; i++)
                 {
                     global::ColumnSegment layout = columnLayoutModel[i];
-                    newcolumnLayoutModel.Add(new global::ColumnSegment(layout.p_a, totolWidth - layout.p_b - layout.p_c, layout.p_c));
+                    newcolumnLayoutModel.Add(new global::ColumnSegment(layout.Index, totolWidth - layout.Start - layout.Width, layout.Width));
                 }
                 columnLayoutModel = newcolumnLayoutModel;
             }
@@ -2095,9 +2095,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (rowLayouts.Count > 0 && columnLayouts.Count > 0)
             {
                 int topRow = rowLayouts[0].Origin;
-                int leftColumn = columnLayouts[0].p_a;
+                int leftColumn = columnLayouts[0].Index;
                 int bottomRow = rowLayouts[rowLayouts.Count - 1].Origin;
-                int rightColumn = columnLayouts[columnLayouts.Count - 1].p_a;
+                int rightColumn = columnLayouts[columnLayouts.Count - 1].Index;
 
                 CreateRowMergeSpans(view, mergeSpanModel, topRow, leftColumn, bottomRow, rightColumn);
                 CreateColumnMergeSpans(view, mergeSpanModel, topRow, leftColumn, bottomRow, rightColumn);
@@ -2106,7 +2106,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     FindOverflowCells(painter, view, overflowCells, topRow, leftColumn, bottomRow, rightColumn, mergeSpanModel, 0, 0, ref paneLayouts, ref rowLayoutPanes, ref columnLayoutPanes, maxOverflowWidth, viewFont, renderContext);
                 }
 
-                int left = columnLayouts[0].p_b;
+                int left = columnLayouts[0].Start;
                 int top = rowLayouts[0].Start;
 
                 // Sheet spans are left out when any row or column view index is set.
@@ -2156,7 +2156,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             if (rightToLeft)
                             {
                                 // Mirrors the x position within the layout for right-to-left.
-                                result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].p_b + columnLayouts[0].p_c - x - width, y, width, height));
+                                result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height));
                             }
                             else
                             {
@@ -2206,7 +2206,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         if (rightToLeft)
                         {
-                            result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].p_b + columnLayouts[0].p_c - x - width, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
+                            result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
                         }
                         else
                         {
@@ -2271,7 +2271,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         if (rightToLeft)
                         {
-                            result.m_a(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, 2 * columnLayouts[0].p_b + columnLayouts[0].p_c - x - width, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
+                            result.m_a(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
                         }
                         else
                         {
@@ -2584,15 +2584,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (rowLayoutPanes == null && columnLayoutPanes != null && columnLayoutPanes[columnPane] != null && columnLayoutPanes[columnPane].Count > 0)
             {
                 global::ColumnSegmentList paneColumns = columnLayoutPanes[columnPane];
-                if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneColumns[0].p_a < leftColumn && leftColumn < paneColumns[paneColumns.Count - 1].p_a)
+                if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneColumns[0].Index < leftColumn && leftColumn < paneColumns[paneColumns.Count - 1].Index)
                 {
                     searchLeft = false;
-                    leftColumn = paneColumns[paneColumns.Count - 1].p_a + 1;
+                    leftColumn = paneColumns[paneColumns.Count - 1].Index + 1;
                 }
-                if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneColumns[0].p_a < rightColumn && rightColumn < paneColumns[paneColumns.Count - 1].p_a)
+                if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneColumns[0].Index < rightColumn && rightColumn < paneColumns[paneColumns.Count - 1].Index)
                 {
                     searchRight = false;
-                    rightColumn = paneColumns[0].p_a - 1;
+                    rightColumn = paneColumns[0].Index - 1;
                 }
             }
             global::SpanIndex<global::ColumnSpanLayout> columnSpans = null;
@@ -2772,7 +2772,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 return;
             }
             IRenderer renderer = global::CellPainter.m_at(ref style);
-            if (renderer == null && view.Worksheet.p_f.IsFlattenStyleMode())
+            if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
             {
                 renderer = UniversalCellType.p_a;
             }
@@ -2792,7 +2792,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 trimProperty.SetValue(renderer, StringTrimming.None);
             }
             Appearance appearance = new Appearance();
-            global::CellPainter.m_ay(ref style, view.Worksheet.p_f, ref appearance, true);
+            global::CellPainter.m_ay(ref style, view.Worksheet.WorkbookImpl, ref appearance, true);
             if (appearance.Font == null)
             {
                 appearance.Font = viewFont;
@@ -2917,7 +2917,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             break;
                         }
                         renderer = global::CellPainter.m_at(ref nextStyle);
-                        if (renderer == null && view.Worksheet.p_f.IsFlattenStyleMode())
+                        if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
                         {
                             renderer = UniversalCellType.p_a;
                         }

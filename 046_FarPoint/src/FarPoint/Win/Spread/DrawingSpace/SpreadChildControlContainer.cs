@@ -1452,7 +1452,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             for (int iIndex = 0; iIndex < LeftColumn; iIndex++)
             {
-                this.childXOffset += sheet.PrintInfo.bd || sheet.PrintInfo.BestFitCols ? (int)sheet.GetPreferredPrintColumnWidth(graphics, iIndex) : sheet.GetColumnWidth(iIndex);
+                this.childXOffset += sheet.PrintInfo.useBestFitCols || sheet.PrintInfo.BestFitCols ? (int)sheet.GetPreferredPrintColumnWidth(graphics, iIndex) : sheet.GetColumnWidth(iIndex);
             }
         }
 
@@ -2301,7 +2301,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 // The background is filled with the transparency key colour. The
                                 // bitmap is then converted to a transparent GIF so that only the
                                 // control shows in the PDF.
-                                Color objBackColor = GraphicsRenderer.TransparencyKeyColor;
+                                Color objBackColor = GraphicsRenderer.TransparentColor;
                                 using (Graphics objGraphics = Graphics.FromImage(objBitmap))
                                 {
                                     objGraphics.FillRectangle(new SolidBrush(objBackColor), 0, 0, objBitmap.Width, objBitmap.Height);

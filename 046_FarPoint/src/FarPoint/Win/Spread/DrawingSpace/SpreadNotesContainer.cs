@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 
                 foreach (CellNote note in this.ContainedObjects) 
                 {
-                    if (this.SheetView.PrintInfo.UseMax && (this.SheetView.PrintInfo.a8 < note.Row || this.SheetView.PrintInfo.a9 < note.Column))
+                    if (this.SheetView.PrintInfo.UseMax && (this.SheetView.PrintInfo.row2 < note.Row || this.SheetView.PrintInfo.col2 < note.Column))
                         continue;
                     bool graystate = note.IsGrayscale;
                     note.IsGrayscale = !this.SheetView.PrintInfo.ShowColor;
@@ -285,15 +285,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // than on screen. The shift adds up how much each row or column before the
                         // note shrinks, and the note is moved back by that amount. For example,
                         // two columns of 100 that fit to 80 shift the note 40 to the left.
-                        if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.bd || this.SheetView.PrintInfo.BestFitRows)
+                        if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.useBestFitCols || this.SheetView.PrintInfo.BestFitRows)
                         {
                             StyleExtendData info = this.SheetView.GetCellStyle(note.Row, note.Column);
                             if (info != null)
                             {
-                                indicatorPos = info.p_i;
+                                indicatorPos = info.NoteIndicatorPosition;
                             }
                         }
-                        if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.bd)
+                        if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.useBestFitCols)
                         {
                             int lastCol = note.Column;
                             // A note whose indicator is on the left stops one column early, so the
@@ -356,8 +356,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         {
                             Rectangle rect2 = objRect;
                             rect2.Inflate(1, 1);
-                            Rectangle insideRect = Rectangle.Union(rectangle, Rectangle.Round(this.SheetView.PrintInfo.ae));
-                            insideRect.Intersect(new Rectangle(rectangle.X, rectangle.Y, (this.SheetView.PrintInfo.ah.IsEmpty ? (int)this.SheetView.PrintInfo.ae.Width : (int)this.SheetView.PrintInfo.ah.Width), this.SheetView.PrintInfo.bv.IsEmpty ? (int)this.SheetView.PrintInfo.ae.Height : (int)this.SheetView.PrintInfo.bv.Y - 1 - (int)this.SheetView.PrintInfo.ah.Bottom));
+                            Rectangle insideRect = Rectangle.Union(rectangle, Rectangle.Round(this.SheetView.PrintInfo.PrintableBounds));
+                            insideRect.Intersect(new Rectangle(rectangle.X, rectangle.Y, (this.SheetView.PrintInfo.ShapeBounds.IsEmpty ? (int)this.SheetView.PrintInfo.PrintableBounds.Width : (int)this.SheetView.PrintInfo.ShapeBounds.Width), this.SheetView.PrintInfo.ColumnHeaderBounds.IsEmpty ? (int)this.SheetView.PrintInfo.PrintableBounds.Height : (int)this.SheetView.PrintInfo.ColumnHeaderBounds.Y - 1 - (int)this.SheetView.PrintInfo.ShapeBounds.Bottom));
                             g.SetClip(insideRect);
                             note.Print(g, rect2, zoomFactor);
 
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				{
 					if (zoomFactor != 1.0F)
 					{
-						zoomedRegion = m_l(region);
+						zoomedRegion = ZoomRegion(region);
 						g.SetClip(zoomedRegion, System.Drawing.Drawing2D.CombineMode.Intersect);
 					}
 					else
@@ -570,10 +570,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
 				foreach (CellNote note in this.ContainedObjects) 
 				{
-					CellRange cr = note.GetCellRange(g, this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.bd, this.SheetView.PrintInfo.BestFitRows);
+					CellRange cr = note.GetCellRange(g, this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.useBestFitCols, this.SheetView.PrintInfo.BestFitRows);
 					if ((this.TopRow < cr.Row + cr.RowCount) && (this.LeftColumn < cr.Column + cr.ColumnCount) && (this.BottomRow >= cr.Row) && (this.RightColumn >= cr.Column)) 
 					{
-						if (this.SheetView.PrintInfo.UseMax && (this.SheetView.PrintInfo.a8 < note.Row || this.SheetView.PrintInfo.a9 < note.Column))
+						if (this.SheetView.PrintInfo.UseMax && (this.SheetView.PrintInfo.row2 < note.Row || this.SheetView.PrintInfo.col2 < note.Column))
 							continue;
 						if ((note.Visible && note.CanPrint)) 
 						{
@@ -592,8 +592,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 							StyleExtendData info = this.SheetView.GetCellStyle(note.Row, note.Column);
 							if (info != null)
-								indicatorPos = note.Sheet.GetCellStyle(note.Row, note.Column).p_i;
-							if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.bd)
+								indicatorPos = note.Sheet.GetCellStyle(note.Row, note.Column).NoteIndicatorPosition;
+							if (this.SheetView.PrintInfo.BestFitCols || this.SheetView.PrintInfo.useBestFitCols)
 							{
 								int lastCol = note.Column;
 								if (indicatorPos == NoteIndicatorPosition.TopLeft || indicatorPos == NoteIndicatorPosition.BottomLeft)
@@ -670,7 +670,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 								note.GetShadowOffset(out leftOffset,out topOffset);
 
 								modifiedRect = Rectangle.Union(modifiedRect, new Rectangle(newRect.X + (int)(leftOffset * zoomFactor), newRect.Y + (int)(topOffset * zoomFactor), newRect.Width, newRect.Height));
-								RectangleF intersectRect = new RectangleF(0F, 0F, (this.SheetView.PrintInfo.ah.IsEmpty ? this.SheetView.PrintInfo.ae.Width : this.SheetView.PrintInfo.ah.Width), this.SheetView.PrintInfo.bv.IsEmpty ? this.SheetView.PrintInfo.ae.Height : this.SheetView.PrintInfo.bv.Y - 1F - this.SheetView.PrintInfo.ah.Bottom);
+								RectangleF intersectRect = new RectangleF(0F, 0F, (this.SheetView.PrintInfo.ShapeBounds.IsEmpty ? this.SheetView.PrintInfo.PrintableBounds.Width : this.SheetView.PrintInfo.ShapeBounds.Width), this.SheetView.PrintInfo.ColumnHeaderBounds.IsEmpty ? this.SheetView.PrintInfo.PrintableBounds.Height : this.SheetView.PrintInfo.ColumnHeaderBounds.Y - 1F - this.SheetView.PrintInfo.ShapeBounds.Bottom);
 								modifiedRect.Intersect(Rectangle.Round(intersectRect));
 								g.SetClip(intersectRect);
 								bool prevMode = note.PreviewMode;
@@ -1333,7 +1333,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (!(o is CellsEditorForm))
                     ((PSObject)element).Redraw = false;
 
-                ((PSObject)element).nrbj(this.Parent, false, false);
+                ((PSObject)element).AttachOwner(this.Parent, false, false);
 				this.OnChanged(element, EventArgs.Empty);
                 this.OnNoteCreated((PSObject)element, EventArgs.Empty);
 

@@ -410,7 +410,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 keepWhiteBackground = rectangleShape.Picture != null || (rectangleShape.BackgroundImage != null && rectangleShape.BackgroundImage.Image != null);
                             }
                         }
-                        Color transparentColor = keepWhiteBackground ? Color.White : global::GraphicsRenderer.TransparencyKeyColor;
+                        Color transparentColor = keepWhiteBackground ? Color.White : global::GraphicsRenderer.TransparentColor;
                         if (memoryDC != IntPtr.Zero)
                         {
                             global::NativeMethods2.BitmapInfo bitmapInfo = new global::NativeMethods2.BitmapInfo(clipRect.Width, clipRect.Height, 32, global::NativeMethods2.BitmapDefaults.BI_RGB);
@@ -1142,7 +1142,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             for (int j = 0; j < LeftColumn; j++)
             {
-                this.cachedLeftPixels += this.sheetView.PrintInfo.FitColumnsToContent || this.sheetView.PrintInfo.BestFitCols ? ((int)this.sheetView.GetPreferredPrintColumnWidth(g, j)) : this.sheetView.GetColumnWidth(j);
+                this.cachedLeftPixels += this.sheetView.PrintInfo.useBestFitCols || this.sheetView.PrintInfo.BestFitCols ? ((int)this.sheetView.GetPreferredPrintColumnWidth(g, j)) : this.sheetView.GetColumnWidth(j);
             }
         }
 

@@ -10,7 +10,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 	/// <summary>
 	/// Represents a collection of UI elements that provides functions of layering and managing the user interface elements.
 	/// </summary>
-	public partial class SpreadShapesContainer : PSContainer, ISerializable, IDeserializationCallback, FarPoint.Win.IPdfSupportPSObject
+	public partial class SpreadShapesContainer : PSContainer, ISerializable, IDeserializationCallback, IPdfSupportPSObject
 	{
 		#region newmofications to shapes container for shapes support in Spread
 

@@ -307,7 +307,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 OnChanged(element, EventArgs.Empty);
                 this.y = oldSuppress;
                 // Uses the zoomed bounds taken before the shape was detached.
-                obj.tmwm(zoomedRect);
+                obj.InvalidateRectangle(zoomedRect);
                 if (Parent is RalraNo)
                 {
                     RalraNo spread = (RalraNo)Parent;
@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         ((GraphicsPath)obj1.Shape).AddPath(((GraphicsPath)obj2.Shape), true);
                         obj1.IsJoinedShape = true;
                         obj1.Visible = true;
-                        obj1.m_f();
+                        obj1.RebuildRegion();
                         if (obj1.DynamicMove)
                         {
                             // With trailing frozen rows or columns, a moving shape has its locator

@@ -925,7 +925,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
         public override void ElementNotify(object o, object element) {
             if (element is PSObject) {
                 if (Parent != null) {
-                    ((PSObject)element).nrbj(Parent, false, false);
+                    ((PSObject)element).AttachOwner(Parent, false, false);
                 }
                 PSObject pSObject = (PSObject)element;
                 if (pSObject is SpreadCameraShape && cameraBinder != null) {
@@ -995,7 +995,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     UpdateShapesCollection((PSShape)element);
                 }
                 RebuildCellAnchors();
-                pSObject.tmwm(Rectangle.Round(pSObject.ZoomedRectangle));
+                pSObject.InvalidateRectangle(Rectangle.Round(pSObject.ZoomedRectangle));
                 if (Parent is RalraNo) {
                     ((RalraNo)Parent).ActiveView.InvalidateSelections(null);
                 }

@@ -3086,7 +3086,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                 }
 
                 Color drawColor = IsGrayscale ? ElementWindowless.ToGrayscale(ForeColor) : ForeColor;
-                ElementWindowless.DrawRotatedText(g, note, fntDrawing, (State == ElementState.Disabled || !Enabled) ? SystemColors.GrayText : drawColor, drawRect, this.AlignHorz, this.AlignVert, this.TextOrientation, this.TextWrap, true, System.Drawing.Text.HotkeyPrefix.None, System.Drawing.StringTrimming.None, rText.Height, true, 0, 0, !IsLeftToRight);
+                ElementWindowless.DrawRotatedText(g, note, fntDrawing, (State == ElementState.Inactive || !Enabled) ? SystemColors.GrayText : drawColor, drawRect, this.AlignHorz, this.AlignVert, this.TextOrientation, this.TextWrap, true, System.Drawing.Text.HotkeyPrefix.None, System.Drawing.StringTrimming.None, rText.Height, true, 0, 0, !IsLeftToRight);
 
                 if (savedState != null)
                 {
@@ -3283,7 +3283,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                 Font font = this.GetFont();
                 Color color = this.ForeColor;
 
-                SolidBrush brush = new SolidBrush((State == ElementState.Disabled || !Enabled) ? SystemColors.GrayText : color);
+                SolidBrush brush = new SolidBrush((State == ElementState.Inactive || !Enabled) ? SystemColors.GrayText : color);
                 StringFormat fmtDraw = new StringFormat();
                 fmtDraw.Alignment = StringAlignment.Near;
                 fmtDraw.LineAlignment = StringAlignment.Center;

@@ -108,14 +108,17 @@ namespace FarPoint.Win.Chart
                 if (obj is LabelArea)
                 {
                     model.LabelAreas.Remove((LabelArea)obj);
+                    return true;
                 }
                 else if (obj is LegendArea)
                 {
                     model.LegendAreas.Remove((LegendArea)obj);
+                    return true;
                 }
                 else if (obj is PlotArea)
                 {
                     model.PlotAreas.Remove((PlotArea)obj);
+                    return true;
                 }
                 else if (obj is SeriesInfo)
                 {

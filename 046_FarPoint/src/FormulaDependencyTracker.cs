@@ -46,14 +46,14 @@ internal class FormulaDependencyTracker
     /// </summary>
     internal void AddRangeObject(int row, int rowCount, object item)
     {
-        this.rangeObjects.svn(-1, row, -1, rowCount, item);
+        this.rangeObjects.Add(-1, row, -1, rowCount, item);
     }
 
     internal void RemoveRangeObject(int row, int rowCount, object item)
     {
         // Removal tolerates a null index, unlike AddRangeObject, which uses it without a check.
         if (this.rangeObjects != null)
-            this.rangeObjects.m_n(-1, row, -1, rowCount, item);
+            this.rangeObjects.Remove(-1, row, -1, rowCount, item);
     }
 
     /// <summary>
@@ -63,7 +63,7 @@ internal class FormulaDependencyTracker
     internal void InvalidateRange(int row, int rowCount)
     {
         // Objects of any other type are returned here but ignored by the loop below.
-        List<object> list = this.rangeObjects.m_i(-1, row, -1, rowCount);
+        List<object> list = this.rangeObjects.FindValues(-1, row, -1, rowCount);
         if (list != null)
         {
             foreach (object obj in list)
@@ -90,7 +90,7 @@ internal class FormulaDependencyTracker
             return null;
 
         // Arguments go column-first to the index, the reverse of the CellRange fields.
-        List<RangeIndex<CellCalc>.IndexEntry> list = this.cellRanges.m_j(range.Column, range.Row, range.ColumnCount, range.RowCount);
+        List<RangeIndex<CellCalc>.IndexEntry> list = this.cellRanges.FindEntries(range.Column, range.Row, range.ColumnCount, range.RowCount);
         if (list != null)
         {
             List<global::FarPoint.Win.Spread.Model.CellRange> ranges = new List<global::FarPoint.Win.Spread.Model.CellRange>();
@@ -98,23 +98,23 @@ internal class FormulaDependencyTracker
             {
                 // Keeps only entries whose owner is the given cell, not every formula touching the
                 // range.
-                if (entry._a.Row == row && entry._a.Column == column)
+                if (entry.Value.Row == row && entry.Value.Column == column)
                 {
-                    RangeIndex<CellCalc>.RangeBounds bounds = ((RangeIndex<CellCalc>.RangeEntryBase)entry)._a;
+                    RangeIndex<CellCalc>.RangeBounds bounds = ((RangeIndex<CellCalc>.RangeEntryBase)entry).Bounds;
                     // A bound of -1 means the whole axis, so start becomes 0 and the count becomes
                     // the model's full size.
-                    int startRow = (bounds.d == -1 ? 0 : bounds.d);
-                    // The end bound is exclusive: d = 2, e = 5 gives rows 2..4, count 3.
-                    int rowCount = (bounds.d == -1 ? this.model.RowCount : bounds.e - startRow);
-                    int startColumn = (bounds.b == -1 ? 0 : bounds.b);
-                    int columnCount = (bounds.b == -1 ? this.model.ColumnCount : bounds.c - startColumn);
+                    int startRow = (bounds.Top == -1 ? 0 : bounds.Top);
+                    // The end bound is exclusive: Top = 2, Bottom = 5 gives rows 2..4, count 3.
+                    int rowCount = (bounds.Top == -1 ? this.model.RowCount : bounds.Bottom - startRow);
+                    int startColumn = (bounds.Left == -1 ? 0 : bounds.Left);
+                    int columnCount = (bounds.Left == -1 ? this.model.ColumnCount : bounds.Right - startColumn);
                     ranges.Add(new global::FarPoint.Win.Spread.Model.CellRange(startRow, startColumn, rowCount, columnCount));
                 }
             }
             // The merge helper may return null or an empty list, so the result is checked again
             // below.
             if (ranges.Count > 0)
-                ranges = CellRangeConverter2.m_f(ranges, range);
+                ranges = CellRangeConverter2.IntersectRangeList(ranges, range);
 
             if (ranges != null && ranges.Count > 0)
                 return ranges;
@@ -128,13 +128,13 @@ internal class FormulaDependencyTracker
     /// </summary>
     public void AddCellDependency(int row, int column, int rowCount, int columnCount, CellCalc cell, bool skipNotify)
     {
-        allCellRanges.svn(column, row, columnCount, rowCount, cell);
+        allCellRanges.Add(column, row, columnCount, rowCount, cell);
         if (skipNotify)
             return;
 
         // Only this index drives change notifications; skipped entries are never invalidated by
         // edits.
-        this.cellRanges.svn(column, row, columnCount, rowCount, cell);
+        this.cellRanges.Add(column, row, columnCount, rowCount, cell);
     }
 
     /// <summary>
@@ -142,8 +142,8 @@ internal class FormulaDependencyTracker
     /// </summary>
     public void RemoveCellDependency(int row, int column, int rowCount, int columnCount, CellCalc cell)
     {
-        allCellRanges.m_n(column, row, columnCount, rowCount, cell);
-        this.cellRanges.m_n(column, row, columnCount, rowCount, cell);
+        allCellRanges.Remove(column, row, columnCount, rowCount, cell);
+        this.cellRanges.Remove(column, row, columnCount, rowCount, cell);
     }
 
     /// <summary>
@@ -151,47 +151,47 @@ internal class FormulaDependencyTracker
     /// </summary>
     public void AddRowDependency(int row, int column, int rowCount, int columnCount, RowCalc rowCalc, bool absolute, int rowOffset, int columnOffset, bool skipNotify)
     {
-        this.allRowRanges.svn(column, row, columnCount, rowCount, rowCalc);
+        this.allRowRanges.Add(column, row, columnCount, rowCount, rowCalc);
         if (skipNotify)
             return;
 
-        this.rowRanges.svn(column, row, columnCount, rowCount, rowCalc);
+        this.rowRanges.Add(column, row, columnCount, rowCount, rowCalc);
     }
 
     public void RemoveRowDependency(int row, int column, int rowCount, int columnCount, RowCalc rowCalc, bool absolute, int rowOffset, int columnOffset)
     {
-        this.allRowRanges.m_n(column, row, columnCount, rowCount, rowCalc);
-        this.rowRanges.m_n(column, row, columnCount, rowCount, rowCalc);
+        this.allRowRanges.Remove(column, row, columnCount, rowCount, rowCalc);
+        this.rowRanges.Remove(column, row, columnCount, rowCount, rowCalc);
     }
 
     public void AddColumnDependency(int row, int column, int rowCount, int columnCount, ColumnCalc columnCalc, bool absolute, int rowOffset, int columnOffset, bool skipNotify)
     {
-        this.allColumnRanges.svn(column, row, columnCount, rowCount, columnCalc);
+        this.allColumnRanges.Add(column, row, columnCount, rowCount, columnCalc);
         if (skipNotify)
             return;
 
-        this.columnRanges.svn(column, row, columnCount, rowCount, columnCalc);
+        this.columnRanges.Add(column, row, columnCount, rowCount, columnCalc);
     }
 
     public void RemoveColumnDependency(int row, int column, int rowCount, int columnCount, ColumnCalc columnCalc, bool absolute, int rowOffset, int columnOffset)
     {
-        this.allColumnRanges.m_n(column, row, columnCount, rowCount, columnCalc);
-        this.columnRanges.m_n(column, row, columnCount, rowCount, columnCalc);
+        this.allColumnRanges.Remove(column, row, columnCount, rowCount, columnCalc);
+        this.columnRanges.Remove(column, row, columnCount, rowCount, columnCalc);
     }
 
     public void AddObjectDependency(int row, int column, int rowCount, int columnCount, CalcLink link, bool skipNotify)
     {
-        this.allObjectRanges.svn(column, row, columnCount, rowCount, link);
+        this.allObjectRanges.Add(column, row, columnCount, rowCount, link);
         if (skipNotify)
             return;
 
-        this.objectRanges.svn(column, row, columnCount, rowCount, link);
+        this.objectRanges.Add(column, row, columnCount, rowCount, link);
     }
 
     public void RemoveObjectDependency(int row, int column, int rowCount, int columnCount, CalcLink link)
     {
-        this.allObjectRanges.m_n(column, row, columnCount, rowCount, link);
-        this.objectRanges.m_n(column, row, columnCount, rowCount, link);
+        this.allObjectRanges.Remove(column, row, columnCount, rowCount, link);
+        this.objectRanges.Remove(column, row, columnCount, rowCount, link);
     }
 
     /// <summary>
@@ -202,7 +202,7 @@ internal class FormulaDependencyTracker
     {
         if (this.allCellRanges != null)
         {
-            List<CellCalc> list = this.allCellRanges.m_i(column, row, columnCount, rowCount);
+            List<CellCalc> list = this.allCellRanges.FindValues(column, row, columnCount, rowCount);
             if (list != null)
             {
                 foreach (CellCalc cell in list)
@@ -211,7 +211,7 @@ internal class FormulaDependencyTracker
         }
         if (this.allRowRanges != null)
         {
-            List<RowCalc> list2 = this.allRowRanges.m_i(column, row, columnCount, rowCount);
+            List<RowCalc> list2 = this.allRowRanges.FindValues(column, row, columnCount, rowCount);
             if (list2 != null)
             {
                 foreach (RowCalc rowCalc in list2)
@@ -220,7 +220,7 @@ internal class FormulaDependencyTracker
         }
         if (this.allColumnRanges != null)
         {
-            List<ColumnCalc> list3 = this.allColumnRanges.m_i(column, row, columnCount, rowCount);
+            List<ColumnCalc> list3 = this.allColumnRanges.FindValues(column, row, columnCount, rowCount);
             if (list3 != null)
             {
                 foreach (ColumnCalc columnCalc in list3)
@@ -235,7 +235,7 @@ internal class FormulaDependencyTracker
     {
         if (this.allObjectRanges != null)
         {
-            List<CalcLink> list = this.allObjectRanges.m_i(column, row, columnCount, rowCount);
+            List<CalcLink> list = this.allObjectRanges.FindValues(column, row, columnCount, rowCount);
             if (list != null)
             {
                 foreach (CalcLink link in list)
@@ -255,7 +255,7 @@ internal class FormulaDependencyTracker
         FormulaDependentInfos infos = null;
         if (includeCells && this.allCellRanges != null)
         {
-            List<CellCalc> list = this.allCellRanges.m_i(column, row, columnCount, rowCount);
+            List<CellCalc> list = this.allCellRanges.FindValues(column, row, columnCount, rowCount);
             if (list != null)
             {
                 foreach (CellCalc cell in list)
@@ -269,7 +269,7 @@ internal class FormulaDependencyTracker
         }
         if (includeRows && this.allRowRanges != null)
         {
-            List<RowCalc> list2 = this.allRowRanges.m_i(column, row, columnCount, rowCount);
+            List<RowCalc> list2 = this.allRowRanges.FindValues(column, row, columnCount, rowCount);
             if (list2 != null)
             {
                 foreach (RowCalc rowCalc in list2)
@@ -284,7 +284,7 @@ internal class FormulaDependencyTracker
 
         if (includeColumns && this.allColumnRanges != null)
         {
-            List<ColumnCalc> list3 = this.allColumnRanges.m_i(column, row, columnCount, rowCount);
+            List<ColumnCalc> list3 = this.allColumnRanges.FindValues(column, row, columnCount, rowCount);
             if (list3 != null)
             {
                 foreach (ColumnCalc columnCalc in list3)
@@ -298,7 +298,7 @@ internal class FormulaDependencyTracker
         }
         if (includeObjects && this.allObjectRanges != null)
         {
-            List<CalcLink> list4 = this.allObjectRanges.m_i(column, row, columnCount, rowCount);
+            List<CalcLink> list4 = this.allObjectRanges.FindValues(column, row, columnCount, rowCount);
             if (list4 != null)
             {
                 foreach (CalcLink link in list4)
@@ -321,7 +321,7 @@ internal class FormulaDependencyTracker
     {
         if (this.cellRanges != null)
         {
-            List<CellCalc> list = this.cellRanges.m_i(column, row, columnCount, rowCount);
+            List<CellCalc> list = this.cellRanges.FindValues(column, row, columnCount, rowCount);
             if (list != null)
             {
                 foreach (CellCalc cell in list)
@@ -330,7 +330,7 @@ internal class FormulaDependencyTracker
         }
         if (this.rowRanges != null)
         {
-            List<RowCalc> list2 = this.rowRanges.m_i(column, row, columnCount, rowCount);
+            List<RowCalc> list2 = this.rowRanges.FindValues(column, row, columnCount, rowCount);
             if (list2 != null)
             {
                 foreach (RowCalc rowCalc in list2)
@@ -340,7 +340,7 @@ internal class FormulaDependencyTracker
 
         if (this.columnRanges != null)
         {
-            List<ColumnCalc> list3 = this.columnRanges.m_i(column, row, columnCount, rowCount);
+            List<ColumnCalc> list3 = this.columnRanges.FindValues(column, row, columnCount, rowCount);
             if (list3 != null)
             {
                 foreach (ColumnCalc columnCalc in list3)
@@ -354,7 +354,7 @@ internal class FormulaDependencyTracker
     {
         if (this.objectRanges != null)
         {
-            List<CalcLink> list = this.objectRanges.m_i(column, row, columnCount, rowCount);
+            List<CalcLink> list = this.objectRanges.FindValues(column, row, columnCount, rowCount);
             if (list != null)
             {
                 foreach (CalcLink link in list)
@@ -370,7 +370,7 @@ internal class FormulaDependencyTracker
     {
         if (this.cellRanges != null)
         {
-            List<CellCalc> list = this.cellRanges.m_i(column, row, 1, 1);
+            List<CellCalc> list = this.cellRanges.FindValues(column, row, 1, 1);
             if (list != null)
             {
                 foreach (CellCalc cell in list)
@@ -379,7 +379,7 @@ internal class FormulaDependencyTracker
         }
         if (this.rowRanges != null)
         {
-            List<RowCalc> list2 = this.rowRanges.m_i(column, row, 1, 1);
+            List<RowCalc> list2 = this.rowRanges.FindValues(column, row, 1, 1);
             if (list2 != null)
             {
                 foreach (RowCalc rowCalc in list2)
@@ -389,7 +389,7 @@ internal class FormulaDependencyTracker
 
         if (this.columnRanges != null)
         {
-            List<ColumnCalc> list3 = this.columnRanges.m_i(column, row, 1, 1);
+            List<ColumnCalc> list3 = this.columnRanges.FindValues(column, row, 1, 1);
             if (list3 != null)
             {
                 foreach (ColumnCalc columnCalc in list3)
@@ -399,7 +399,7 @@ internal class FormulaDependencyTracker
 
         if (this.objectRanges != null)
         {
-            List<CalcLink> list4 = this.objectRanges.m_i(column, row, 1, 1);
+            List<CalcLink> list4 = this.objectRanges.FindValues(column, row, 1, 1);
             if (list4 != null)
             {
                 foreach (CalcLink link in list4)
@@ -416,7 +416,7 @@ internal class FormulaDependencyTracker
     {
         if (this.cellRanges != null)
         {
-            List<CellCalc> list = this.cellRanges.m_i(column, row, 1, 1);
+            List<CellCalc> list = this.cellRanges.FindValues(column, row, 1, 1);
             if (list != null)
             {
                 foreach (CellCalc cell in list)
@@ -426,7 +426,7 @@ internal class FormulaDependencyTracker
 
         if (this.rowRanges != null)
         {
-            List<RowCalc> list2 = this.rowRanges.m_i(column, row, 1, 1);
+            List<RowCalc> list2 = this.rowRanges.FindValues(column, row, 1, 1);
             if (list2 != null)
             {
                 foreach (RowCalc rowCalc in list2)
@@ -436,7 +436,7 @@ internal class FormulaDependencyTracker
 
         if (this.columnRanges != null)
         {
-            List<ColumnCalc> list3 = this.columnRanges.m_i(column, row, 1, 1);
+            List<ColumnCalc> list3 = this.columnRanges.FindValues(column, row, 1, 1);
             if (list3 != null)
             {
                 foreach (ColumnCalc columnCalc in list3)
@@ -446,7 +446,7 @@ internal class FormulaDependencyTracker
 
         if (this.objectRanges != null)
         {
-            List<CalcLink> list4 = this.objectRanges.m_i(column, row, 1, 1);
+            List<CalcLink> list4 = this.objectRanges.FindValues(column, row, 1, 1);
             if (list4 != null)
             {
                 foreach (CalcLink link in list4)

@@ -83,13 +83,13 @@ namespace FarPoint.Win.Spread
 
        /// <summary>
        /// The order of the page arguments differs from the other constructor: the current index
-       /// comes before the page count here. The event type is only BeginPrint or BeginPreview,
+       /// comes before the page count here. The event type is only BeginPrintPage or EndPrintPage,
        /// chosen by isPrintEvent.
        /// </summary>
        internal PrintDocumentEventArgs(System.Drawing.Printing.PrintAction printAction, bool isPrintEvent, int index, int pages, bool cancel, int sheetIndex)
        {
            this._printAction = printAction;
-           this._eventType = (isPrintEvent) ? PrintDocumentEventType.BeginPrint : PrintDocumentEventType.BeginPreview;
+           this._eventType = (isPrintEvent) ? PrintDocumentEventType.BeginPrintPage : PrintDocumentEventType.EndPrintPage;
            this._currentPage = index;
            this._totalPages = pages;
            this._cancel = cancel;

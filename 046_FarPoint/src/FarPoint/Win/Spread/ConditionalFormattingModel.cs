@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
             for (int index = 0, count = rangesInternal.Count; index < count; ++index)
             {
                 CellRange cellRange = rangesInternal[index];
-                this.rangeIndex.svn(cellRange.Column, cellRange.Row, cellRange.ColumnCount, cellRange.RowCount, conditionalFormatting);
+                this.rangeIndex.Add(cellRange.Column, cellRange.Row, cellRange.ColumnCount, cellRange.RowCount, conditionalFormatting);
             }
         }
 
@@ -180,7 +180,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.sheetView == null)
                 return;
-            this.rangeIndex.svn(range.Column, range.Row, range.ColumnCount, range.RowCount, conditionalFormatting);
+            this.rangeIndex.Add(range.Column, range.Row, range.ColumnCount, range.RowCount, conditionalFormatting);
         }
 
         private void UnindexFormatting(ConditionalFormatting conditionalFormatting)
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
             for (int index = 0, count = rangesInternal.Count; index < count; ++index)
             {
                 CellRange cellRange = rangesInternal[index];
-                this.rangeIndex.m_n(cellRange.Column, cellRange.Row, cellRange.ColumnCount, cellRange.RowCount, conditionalFormatting);
+                this.rangeIndex.Remove(cellRange.Column, cellRange.Row, cellRange.ColumnCount, cellRange.RowCount, conditionalFormatting);
             }
         }
 
@@ -581,7 +581,7 @@ namespace FarPoint.Win.Spread
                     DetachFormatting(f, false);
                 }
                 this.formattings.Clear();
-                this.rangeIndex.m_w();
+                this.rangeIndex.Clear();
             }
             this.ChangedSuppressed = flag;
             this.OnChanged(new ConditionalFormattingModelEventArgs(-1, -1, -1, -1, ConditionalFormattingModelEventType.Cleared, arg.ToArray(), list2.ToArray()));
@@ -718,7 +718,7 @@ namespace FarPoint.Win.Spread
             List<int> list = new List<int>(Math.Max(16, cnt));
             for (int i = cnt - 1; i >= 0; i--)
             {
-                var cf = results[i]._a;
+                var cf = results[i].Value;
                 int index = list.BinarySearch(cf.runtimeId);
                 if (index < 0)
                 {
@@ -748,7 +748,7 @@ namespace FarPoint.Win.Spread
             if (rangeIndex == null)
                 return null;
 
-            var rRets = rangeIndex.m_j(column, row, 1, 1);
+            var rRets = rangeIndex.FindEntries(column, row, 1, 1);
             if (rRets == null)
                 return null;
 
@@ -782,7 +782,7 @@ namespace FarPoint.Win.Spread
             if (rangeIndex == null)
                 return null;
 
-            var rRets = rangeIndex.m_j(column, row, columnCount, rowCount);
+            var rRets = rangeIndex.FindEntries(column, row, columnCount, rowCount);
             if (rRets == null)
                 return null;
 
@@ -806,7 +806,7 @@ namespace FarPoint.Win.Spread
 
         internal List<global::RangeIndex<ConditionalFormatting>.IndexEntry> QueryIndex(int row, int column, int rowCount, int columnCount)
         {
-            return rangeIndex.m_j(column, row, columnCount, rowCount);
+            return rangeIndex.FindEntries(column, row, columnCount, rowCount);
         }
 
         public IEnumerator<ConditionalFormatting> GetEnumerator()
@@ -867,7 +867,7 @@ namespace FarPoint.Win.Spread
         List<int> IOptimizedFilterConditionalFormattingModel1.FindIntersection(int row, int madColumn, int nRowCount)
         {
             if (rangeIndex != null)
-                return rangeIndex.m_l(row, madColumn, nRowCount);
+                return rangeIndex.FindRows(row, madColumn, nRowCount);
             return null;
         }
 

@@ -3270,7 +3270,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 if (sheet != null)
-                    return (PrintNotes)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.CellComments;
+                    return (PrintNotes)((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup.PrintComments;
                 else
                     return this.notesMode;
             }

@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
 
                                         spreadControl.Invalidate(bounds);
 
-                                        InvalidateOverlays(activeSheetView, bounds);
+                                        InvalidateChartShapes(activeSheetView, bounds);
                                     }
                                     else if (j == 0 && rowLayout > -1 && !zoom.IsEmpty && columnGroup.Index == column + columncount && rowInterval.Count > 0)
                                     {
@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread
                                             rect.Width = 0;
                                             rect.Inflate(zoom);
                                             this.spreadControl.Invalidate(rect);
-                                            this.InvalidateOverlays(activeSheetView, rect);
+                                            this.InvalidateChartShapes(activeSheetView, rect);
                                         }
                                     }
                                 }
@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread
                                     rect.Height = 0;
                                     rect.Inflate(zoom);
                                     this.spreadControl.Invalidate(rect);
-                                    this.InvalidateOverlays(activeSheetView, rect);
+                                    this.InvalidateChartShapes(activeSheetView, rect);
                                 }
                             }
                         }
@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread
 
                                 this.spreadControl.Invalidate(bounds);
 
-                                this.InvalidateOverlays(activeSheetView, bounds);
+                                this.InvalidateChartShapes(activeSheetView, bounds);
                             }
                         }
                     }
@@ -444,7 +444,7 @@ namespace FarPoint.Win.Spread
 
         GridLayout2 GetGridLineSet()
         {
-            return this.BuildGridLineSet(GetSheetView());
+            return this.CalculateLayout(GetSheetView());
         }
 
         /// <summary>

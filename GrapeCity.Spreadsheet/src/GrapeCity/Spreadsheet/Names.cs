@@ -26,6 +26,9 @@ namespace GrapeCity.Spreadsheet
 
         public DefinedName this[string name] => Find(name);
 
+        /// <summary>The name as seen from a sheet: the sheet's own name of that text, else the workbook's.</summary>
+        public DefinedName this[string name, Worksheet scope] => scope?.Names.Find(name) ?? Workbook.Names.Find(name);
+
         public DefinedName Find(string name) => items.Find(n => string.Equals(n.Name, name, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>Adds (or redefines) a name; <paramref name="refersTo"/> is a formula such as "=Sheet1!$B$1".</summary>

@@ -13,6 +13,7 @@ namespace GrapeCity.Spreadsheet.Commands
             Delete = 1,
             BringToFront = 2,
             SendToBack = 3,
+            FormatControl = 4,
         }
 
         private readonly byte[] picture;
@@ -70,7 +71,8 @@ namespace GrapeCity.Spreadsheet.Commands
                 case Actions.Delete:
                     foreach (var s in shapes) { drawing.Remove(s); done.Add(s); }
                     break;
-                default:
+                case Actions.BringToFront:
+                case Actions.SendToBack:
                     foreach (var s in shapes) { drawing.ZOrder(s, Action == Actions.BringToFront); done.Add(s); }
                     break;
             }
@@ -84,7 +86,8 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 case Actions.InsertPicture: foreach (var s in done) drawing.Remove(s); break;
                 case Actions.Delete: foreach (var s in done) drawing.Add(s); break;
-                default: foreach (var s in done) drawing.ZOrder(s, Action != Actions.BringToFront); break;
+                case Actions.BringToFront:
+                case Actions.SendToBack: foreach (var s in done) drawing.ZOrder(s, Action != Actions.BringToFront); break;
             }
             return CommandResult.Succeed;
         }

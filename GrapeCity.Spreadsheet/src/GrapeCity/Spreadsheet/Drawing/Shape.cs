@@ -38,6 +38,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public bool LockAspectRatio { get; set; }
 
+        /// <summary>True when the shape sizes itself to its text.</summary>
+        public bool AutoSize { get; set; }
+
         public FormControl FormControlType { get; set; }
 
         public Hyperlink Hyperlink { get; set; }
@@ -53,7 +56,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public bool CanDuplicate() => true;
 
-        public Shape Clone()
+        public virtual Shape Clone()
         {
             var s = (Shape)MemberwiseClone();
             s.FillFormat = new ShapeFill { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
@@ -77,7 +80,10 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         IConnectorFormat IShapeBase.ConnectorFormat => this as ConnectionShape;
 
-        IControlFormat IShapeBase.ControlFormat => null;
+        IControlFormat IShapeBase.ControlFormat => GetControlFormat();
+
+        /// <summary>The form-control settings of the shape (null for a shape that is no form control).</summary>
+        protected virtual IControlFormat GetControlFormat() => null;
 
         IFillFormat IShapeBase.Fill => FillFormat;
 

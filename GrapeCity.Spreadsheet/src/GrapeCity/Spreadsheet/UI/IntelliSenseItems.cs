@@ -36,6 +36,9 @@ namespace GrapeCity.Spreadsheet.UI
 
             public string Name { get; }
 
+            /// <summary>The sheet a defined name entry is scoped to (null for a workbook name).</summary>
+            public Worksheet Worksheet { get; internal set; }
+
             public ItemType Type { get; }
 
             public string Description { get; }
@@ -51,11 +54,66 @@ namespace GrapeCity.Spreadsheet.UI
         /// <summary>The text the entries were chosen for.</summary>
         public string Prefix { get; private set; }
 
+        /// <summary>True for the list of the values an argument of a function takes (<see cref="GetFunctionArgumentIntelliSense"/>).</summary>
+        public bool IsFunctionArgumentOptions { get; private set; }
+
+        /// <summary>The values some arguments take, with what each means: function, argument index, (value, meaning) pairs.</summary>
+        private static readonly Dictionary<string, Dictionary<int, string[][]>> argumentOptions = new Dictionary<string, Dictionary<int, string[][]>>(StringComparer.OrdinalIgnoreCase)
+        {
+            ["VLOOKUP"] = new Dictionary<int, string[][]> { [3] = new[] { new[] { "TRUE", "Approximate match" }, new[] { "FALSE", "Exact match" } } },
+            ["HLOOKUP"] = new Dictionary<int, string[][]> { [3] = new[] { new[] { "TRUE", "Approximate match" }, new[] { "FALSE", "Exact match" } } },
+            ["MATCH"] = new Dictionary<int, string[][]> { [2] = new[] { new[] { "1", "Less than" }, new[] { "0", "Exact match" }, new[] { "-1", "Greater than" } } },
+            ["XMATCH"] = new Dictionary<int, string[][]>
+            {
+                [2] = new[] { new[] { "0", "Exact match" }, new[] { "-1", "Exact match or next smaller item" }, new[] { "1", "Exact match or next larger item" }, new[] { "2", "Wildcard character match" } },
+                [3] = new[] { new[] { "1", "Search first-to-last" }, new[] { "-1", "Search last-to-first" }, new[] { "2", "Binary search (sorted ascending order)" }, new[] { "-2", "Binary search (sorted descending order)" } },
+            },
+            ["XLOOKUP"] = new Dictionary<int, string[][]>
+            {
+                [4] = new[] { new[] { "0", "Exact match" }, new[] { "-1", "Exact match or next smaller item" }, new[] { "1", "Exact match or next larger item" }, new[] { "2", "Wildcard character match" } },
+                [5] = new[] { new[] { "1", "Search first-to-last" }, new[] { "-1", "Search last-to-first" }, new[] { "2", "Binary search (sorted ascending order)" }, new[] { "-2", "Binary search (sorted descending order)" } },
+            },
+            ["SUBTOTAL"] = new Dictionary<int, string[][]>
+            {
+                [0] = new[]
+                {
+                    new[] { "1", "AVERAGE" }, new[] { "2", "COUNT" }, new[] { "3", "COUNTA" }, new[] { "4", "MAX" }, new[] { "5", "MIN" }, new[] { "6", "PRODUCT" },
+                    new[] { "7", "STDEV" }, new[] { "8", "STDEVP" }, new[] { "9", "SUM" }, new[] { "10", "VAR" }, new[] { "11", "VARP" },
+                    new[] { "101", "AVERAGE" }, new[] { "102", "COUNT" }, new[] { "103", "COUNTA" }, new[] { "104", "MAX" }, new[] { "105", "MIN" }, new[] { "106", "PRODUCT" },
+                    new[] { "107", "STDEV" }, new[] { "108", "STDEVP" }, new[] { "109", "SUM" }, new[] { "110", "VAR" }, new[] { "111", "VARP" },
+                },
+            },
+        };
+
+        /// <summary>
+        /// The values the argument <paramref name="argumentIndex"/> of <paramref name="function"/> takes (those starting
+        /// with what is typed there), or null when the argument has no such list.
+        /// </summary>
+        public static IntelliSenseItems GetFunctionArgumentIntelliSense(Workbook workbook, Function function, int argumentIndex, string argumentText)
+        {
+            if (function == null || !argumentOptions.TryGetValue(function.Name, out var byIndex) || !byIndex.TryGetValue(argumentIndex, out var options))
+                return null;
+            var items = new IntelliSenseItems { IsFunctionArgumentOptions = true, Prefix = argumentText?.Trim() };
+            foreach (var option in options)
+                if (Matches(option[0], items.Prefix))
+                    items.Add(new Entry(option[0], ItemType.FunctionArgument, option[1], function));
+            return items.Count == 0 ? null : items;
+        }
+
+        /// <summary>True for a defined name that holds a LAMBDA function (it is called like a function).</summary>
+        public static bool IsLambdaDefinedName(IName name)
+        {
+            var formula = (name as DefinedName)?.Expression;
+            while (formula is ParenthesesExpression p) formula = p.Inner;
+            return formula is FunctionExpression f && string.Equals(f.Name, "LAMBDA", StringComparison.OrdinalIgnoreCase);
+        }
+
         private static IntelliSenseItems Start(IntelliSenseItems previous, string prefix)
         {
             var items = previous ?? new IntelliSenseItems();
             items.Clear();
             items.Prefix = prefix;
+            items.IsFunctionArgumentOptions = false;
             return items;
         }
 
@@ -91,7 +149,7 @@ namespace GrapeCity.Spreadsheet.UI
                 foreach (var scope in new[] { sheet.Names, workbook.Names })
                     foreach (DefinedName n in scope)
                         if (n.Visible && Matches(n.Name, prefix) && seen.Add(n.Name))
-                            items.Add(new Entry(n.Name, ItemType.DefinedName, n.Comment ?? n.RefersTo, n));
+                            items.Add(new Entry(n.Name, ItemType.DefinedName, n.Comment ?? n.RefersTo, n) { Worksheet = n.Worksheet });
             }
             if (tables)
                 foreach (Worksheet s in workbook.Worksheets)

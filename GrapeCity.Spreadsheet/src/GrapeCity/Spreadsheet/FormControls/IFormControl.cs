@@ -1,0 +1,11 @@
+namespace GrapeCity.Spreadsheet.FormControls
+{
+    /// <summary>A form control of a sheet (the control a control shape holds).</summary>
+    public interface IFormControl
+    {
+        /// <summary>The shape holding the control.</summary>
+        ControlShape Shape { get; }
+
+        bool Enabled { get; set; }
+    }
+}

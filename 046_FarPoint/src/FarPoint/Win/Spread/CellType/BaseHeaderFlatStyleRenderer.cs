@@ -388,7 +388,7 @@ namespace FarPoint.Win.Spread.CellType
             // The base cell is painted inside the margin-adjusted rectangle. The grid lines and
             // underline below use the full r, so they land in the margin strip the base paint left
             // untouched.
-            Rectangle cellRect = GetMaginBorderRect(r, appearance);
+            Rectangle cellRect = AdjustCellBounds(r, appearance);
 
             //Decide if the active color applies to the cell by active or selected.              
             bool showActiveSelection = appearance.ShowActive || appearance.ContainsSelection;            
@@ -730,35 +730,35 @@ namespace FarPoint.Win.Spread.CellType
             }
             if (this._bottomLineActiveColor.ToArgb() != _bottomLineActiveDefault.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._bottomLineActiveColor, "BottomLineActiveColor", w);
+                Serializer.SerializeColor(this._bottomLineActiveColor, "BottomLineActiveColor", w);
             }
             if (this._ctBackCol.ToArgb() != _ctBackColDef.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._ctBackCol, "ContainSelectBackColor", w);
+                Serializer.SerializeColor(this._ctBackCol, "ContainSelectBackColor", w);
             }
             if (this._normalGridLineColor.ToArgb() != _normalGridLineColorDef.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._normalGridLineColor, "GridLineNormalColor", w);
+                Serializer.SerializeColor(this._normalGridLineColor, "GridLineNormalColor", w);
             }
             if (this._activeGridLineColor.ToArgb() != _activeGridLineColorDef.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._activeGridLineColor, "GridLineActiveColor", w);
+                Serializer.SerializeColor(this._activeGridLineColor, "GridLineActiveColor", w);
             }
             if (this._activeMouseOverBackColor.ToArgb() != _activeMouseOverBackColorDef.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._activeMouseOverBackColor, "ActiveMouseOverBackColor", w);
+                Serializer.SerializeColor(this._activeMouseOverBackColor, "ActiveMouseOverBackColor", w);
             }
             if (this._activeSelectedBackColor.ToArgb() != _activeSelectedBackColorDef.ToArgb())
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._activeSelectedBackColor, "ActiveSelectedBackColor", w);
+                Serializer.SerializeColor(this._activeSelectedBackColor, "ActiveSelectedBackColor", w);
             }
             if (!this._normalBackgroundColor.IsEmpty)
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeColor(this._normalBackgroundColor, "NormalBackgroundColor", w);
+                Serializer.SerializeColor(this._normalBackgroundColor, "NormalBackgroundColor", w);
             }
             if (this._activeFontStyle != _activeFontStyleDef)
             {
-                FarPoint.Win.Spread.CellType.Serializer.SerializeEnum(this._activeFontStyle, "ActiveFontStyle", w);
+                Serializer.SerializeEnum(this._activeFontStyle, "ActiveFontStyle", w);
             }
 
             return true;

@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			// Content is painted into the rectangle uqp returns, while the grid lines use the full
 			// r so they land on the cell's outer edges.
-			Rectangle r2 = uqp(r, appearance);
+			Rectangle r2 = AdjustCellBounds(r, appearance);
 			base.PaintCell(g, r2, appearance, value, isSelected, isLocked, zoomFactor);
 			PaintCellGridLine(g, r.X, r.Y, r.Width, r.Height, appearance);
 		}
@@ -281,7 +281,7 @@ namespace FarPoint.Win.Spread.CellType
 			// Entries 2 and 3 are the right and bottom widths. With both at 1, x 0, width 60 and
 			// height 20, left-to-right fills (59,0,1,20) and (0,19,60,1). Right-to-left moves the
 			// vertical bar to (0,0,1,20).
-			int[] gridLineInsets = GridLineInsets;
+			int[] gridLineInsets = CellMargins;
 			int num = gridLineInsets[2];
 			int num1 = gridLineInsets[3];
 			Color color = gridlineNormalColor;

@@ -24,7 +24,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             // Margins are read as left, top, right, bottom. When the array is null the bounds are
             // returned unchanged.
-            int[] margins = super_defaultCellMargins;
+            int[] margins = CellMargins;
             Rectangle rect = bounds;
             if (margins != null)
             {
@@ -56,7 +56,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             // Unlike AdjustCellBounds, there is no null check here, so the margins array must be
             // set and hold at least four entries before any gridline is painted.
-            int[] margins = super_defaultCellMargins;
+            int[] margins = CellMargins;
             int right = margins[2];
             int bottom = margins[3];
 

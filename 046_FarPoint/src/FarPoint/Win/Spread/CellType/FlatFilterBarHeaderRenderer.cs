@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <param name="appearance">The CellStyle of the cell.</param>
         public override void PaintCellGridLine(Graphics g, int x, int y, int width, int height, Appearance appearance)
         {
-            int[] margin = margins;
+            int[] margin = CellMargins;
             int hori = margin[2];
             int verti = margin[3];
 

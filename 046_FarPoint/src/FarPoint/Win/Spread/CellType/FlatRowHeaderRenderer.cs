@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             // Index 2 of margins is the vertical line width and index 3 is the bottom line height.
             // The array must have at least four entries.
-            int[] margin = margins;
+            int[] margin = CellMargins;
             int hori = margin[2];
             int verti = margin[3];
 

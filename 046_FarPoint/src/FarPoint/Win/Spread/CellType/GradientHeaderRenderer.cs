@@ -746,11 +746,11 @@ namespace FarPoint.Win.Spread.CellType
             int shadowSize = 0;
             Rectangle origRect = new Rectangle(r.X, r.Y, r.Width, r.Height);
             Rectangle textRect = r;
-            if (appearance.FilterState != ColumnHeaderFilterState.None)
+            if (appearance.FilterState != FilterState.None)
             {
                 textRect.Width -= size;
             }
-            if (appearance.SortState != ColumnHeaderSortState.None)
+            if (appearance.SortState != SortState.None)
             {
                 textRect.Width -= size;
             }
@@ -822,12 +822,12 @@ namespace FarPoint.Win.Spread.CellType
             // The indicators are centred vertically. When the header is shorter than a button they
             // sit at the top instead of above it.
             int yOffSet = r.Y + Math.Max(0, (r.Height - size) / 2);
-            if (appearance.FilterState != ColumnHeaderFilterState.None)
+            if (appearance.FilterState != FilterState.None)
             {
                 PaintFilterIndicator(g, new Rectangle(r.X + r.Width - size, yOffSet, size, size), appearance, zoomFactor);
                 r.Width -= size;
             }
-            if (appearance.SortState != ColumnHeaderSortState.None)
+            if (appearance.SortState != SortState.None)
             {
                 PaintSortIndicator(g, new Rectangle(r.X + r.Width - size, yOffSet, size, size), appearance, zoomFactor);
             }

@@ -580,11 +580,11 @@ namespace FarPoint.Win.Spread.CellType
 			// rectAll keeps the full cell. r is narrowed to leave room for the indicators painted
 			// on the right.
 			r = rectAll;
-			if (appearance.FilterState != ColumnHeaderState.None)
+			if (appearance.FilterState != FilterState.None)
 			{
 				r.Width -= sizeBtn;
 			}
-			if (appearance.SortState != ColumnHeaderState.None)
+			if (appearance.SortState != SortState.None)
 			{
 				r.Width -= sizeBtn;
 			}
@@ -641,13 +641,13 @@ namespace FarPoint.Win.Spread.CellType
 			// Indicators are centred vertically. In short rows they are pinned to the top rather
 			// than given a negative offset.
 			int btnY = r.Y + Math.Max(0, (r.Height - sizeBtn) / 2);
-			if (appearance.FilterState != ColumnHeaderState.None)
+			if (appearance.FilterState != FilterState.None)
 			{
 				PaintFilterIndicator(g, new Rectangle(r.X + r.Width - sizeBtn, btnY, sizeBtn, sizeBtn), appearance, zoomFactor);
 				// Moves the edge left so the sort mark sits to the left of the filter mark.
 				r.Width -= sizeBtn;
 			}
-			if (appearance.SortState != ColumnHeaderState.None)
+			if (appearance.SortState != SortState.None)
 			{
 				PaintSortIndicator(g, new Rectangle(r.X + r.Width - sizeBtn, btnY, sizeBtn, sizeBtn), appearance, zoomFactor);
 			}

@@ -23,22 +23,6 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     private static Font LargeFont = new Font("Arial", 12);
 
     internal static ResourceManager Resources = null;
-    protected RalraNo Spread;
-    protected SheetView ActiveSheet;
-    private JalneFenBiffWrite biffWriter;
-    private ExcelWarningList warnings;
-    private PlotArea plotArea;
-    private ArrayList ExternalNames;
-    private ArrayList DefinedNames;
-    private ArrayList CustomNames;
-    private List<object> Constants;
-    private CalcContext Context;
-    private ArrayList ExtraRecords = null;
-    private Dictionary<string, int> ColumnHeaderRows;
-    private Dictionary<string, int> RowHeaderColumns;
-    private List<PieSeries> pieSeries;
-    private List<int> axisIds;
-    private List<int> columnIndexes;
     #endregion
     #region Member
     /// <summary>

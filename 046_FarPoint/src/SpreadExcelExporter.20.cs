@@ -9,6 +9,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using HorizontalAlignment = FarPoint.Win.HorizontalAlignment;
+using VerticalAlignment = FarPoint.Win.VerticalAlignment;
 
 internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead, JalneFenWrite, JalneFenBiffWrite, IFormatApplier, JalneFenBiffRead3, JalneFenBiffRead2, JalneFenXml2, JalneFenWrite2, JalneFenRead3, JalneFenReadOptimized, JalneFenXMlOptimized, JalneFenLossless2, JalneFenLossless, JalneFenXml3, ISupportedProduct, IProtectionSupport2, IProtectionSupport, JalneFenBiffWrite3, JalneFenBiffWrite2, JalneFenBiffWrite4, JalneFenBiffWrite5, JalneFenBiffWrite6, JalneFenXml7, JalneFenXml6, JalneFenBiffRead4, JalneFenSheetBackgroundSupport, IOptimizedExcel, ISupportMultiThreading, JalneFenXml5, IOptimizedExcel3, IOptimizedExcel2, IOptimizedMemoryExcelExport, JalneFenRangeGroupSupport, JalneFenBiffRead8, FarPoint.Excel.EntityClassLibrary.DrawingML.IUnsupportedData, IBackwardCompatibility, IOptimizedExcel4
 {
@@ -139,7 +141,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 			excelNoteShape.Show = false;
 		}
-		// General maps to Justified and Justify maps to Distributed. The reverse converters below
+		// Justify maps to Justified and Distributed to Distributed. The reverse converters below
 		// use the same pairing, so a round trip keeps the value.
 		if (note.AlignHorz == HorizontalAlignment.Left)
 		{
@@ -153,11 +155,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 			excelNoteShape.TextHorizontalAlignment = DrawingTextHorizontalAlignment.Right;
 		}
-		else if (note.AlignHorz == HorizontalAlignment.General)
+		else if (note.AlignHorz == HorizontalAlignment.Justify)
 		{
 			excelNoteShape.TextHorizontalAlignment = DrawingTextHorizontalAlignment.Justified;
 		}
-		else if (note.AlignHorz == HorizontalAlignment.Justify)
+		else if (note.AlignHorz == HorizontalAlignment.Distributed)
 		{
 			excelNoteShape.TextHorizontalAlignment = DrawingTextHorizontalAlignment.Distributed;
 		}
@@ -173,11 +175,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 			excelNoteShape.TextVerticalAlignment = DrawingTextVerticalAlignment.Bottom;
 		}
-		else if (note.AlignVert == VerticalAlignment.General)
+		else if (note.AlignVert == VerticalAlignment.Justify)
 		{
 			excelNoteShape.TextVerticalAlignment = DrawingTextVerticalAlignment.Justified;
 		}
-		else if (note.AlignVert == VerticalAlignment.Justify)
+		else if (note.AlignVert == VerticalAlignment.Distributed)
 		{
 			excelNoteShape.TextVerticalAlignment = DrawingTextVerticalAlignment.Distributed;
 		}
@@ -549,9 +551,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		case DrawingTextHorizontalAlignment.Right:
 			return HorizontalAlignment.Right;
 		case DrawingTextHorizontalAlignment.Distributed:
-			return HorizontalAlignment.Justify;
+			return HorizontalAlignment.Distributed;
 		case DrawingTextHorizontalAlignment.Justified:
-			return HorizontalAlignment.General;
+			return HorizontalAlignment.Justify;
 		default:
 			return HorizontalAlignment.Center;
 		}
@@ -567,9 +569,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			return DrawingTextHorizontalAlignment.Center;
 		case HorizontalAlignment.Right:
 			return DrawingTextHorizontalAlignment.Right;
-		case HorizontalAlignment.Justify:
+		case HorizontalAlignment.Distributed:
 			return DrawingTextHorizontalAlignment.Distributed;
-		case HorizontalAlignment.General:
+		case HorizontalAlignment.Justify:
 			return DrawingTextHorizontalAlignment.Justified;
 		default:
 			return DrawingTextHorizontalAlignment.Center;
@@ -587,9 +589,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		case DrawingTextVerticalAlignment.Bottom:
 			return VerticalAlignment.Bottom;
 		case DrawingTextVerticalAlignment.Distributed:
-			return VerticalAlignment.Justify;
+			return VerticalAlignment.Distributed;
 		case DrawingTextVerticalAlignment.Justified:
-			return VerticalAlignment.General;
+			return VerticalAlignment.Justify;
 		default:
 			return VerticalAlignment.Center;
 		}
@@ -605,9 +607,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			return DrawingTextVerticalAlignment.Center;
 		case VerticalAlignment.Bottom:
 			return DrawingTextVerticalAlignment.Bottom;
-		case VerticalAlignment.Justify:
+		case VerticalAlignment.Distributed:
 			return DrawingTextVerticalAlignment.Distributed;
-		case VerticalAlignment.General:
+		case VerticalAlignment.Justify:
 			return DrawingTextVerticalAlignment.Justified;
 		default:
 			return DrawingTextVerticalAlignment.Center;

@@ -8,6 +8,8 @@ using System.Drawing.Imaging;
 using System.IO;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win;
+using HorizontalAlignment = FarPoint.Win.HorizontalAlignment;
+using VerticalAlignment = FarPoint.Win.VerticalAlignment;
 
 internal partial class SpreadExcelExporter
 {

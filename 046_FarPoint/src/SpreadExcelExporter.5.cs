@@ -999,7 +999,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 		int sheets = this.spreadControl.Sheets.Count;
 
-		Parser parser = new Parser(); //Parser object to parse the references
+		FarPoint.Win.Spread.Model.Parser parser = new FarPoint.Win.Spread.Model.Parser(); //Parser object to parse the references
 
 		if (NeedsNameSanitizing())
 		{

@@ -6,9 +6,8 @@ using FarPoint.Win.Spread.Model;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using FarPoint.Win.Spread;
 
-namespace FarPoint.Win.Spread
-{
 	internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 	{
 		/// <summary>
@@ -848,4 +847,3 @@ namespace FarPoint.Win.Spread
 			}
 		}
 	}
-}

@@ -975,7 +975,7 @@ JalneFenChartDesingTime
         while (tempShape != null)
         {
             lstShape.Insert(0, tempShape);
-            lstRotate.Add(RotationMath.m_a(tempShape.RotateAngle));
+            lstRotate.Add(RotationMath.FromFixedPoint(tempShape.RotateAngle));
             tempShape = tempShape.Parent;
         }
 

@@ -270,7 +270,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			return null;
 
 		if (shape is TextShape) {
-			float fontSize = RotationMath.m_a(eShape.GeoTextSize);
+			float fontSize = RotationMath.FromFixedPoint(eShape.GeoTextSize);
 
 			// Any failure building the font is swallowed. The text below is still assigned with
 			// the shape's existing font.
@@ -293,7 +293,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		// holds angles innermost first.
 		for (ExcelShape current = eShape; current != null; current = current.Parent) {
 			list2.Insert(0, current);
-			list1.Add(RotationMath.m_a(current.RotateAngle));
+			list1.Add(RotationMath.FromFixedPoint(current.RotateAngle));
 		}
 
 		RectangleF bounds = new RectangleF();
@@ -363,9 +363,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			}
 
 			// Now compensate for virtual transform
-			float ang = RotationMath.m_a(shape1.RotateAngle);
-			if (RotationMath.m_g(ang))
-				RotationMath.m_e(-90f, ref bounds);
+			float ang = RotationMath.FromFixedPoint(shape1.RotateAngle);
+			if (RotationMath.IsSidewaysAngle(ang))
+				RotationMath.RotateBounds(-90f, ref bounds);
 			// Convert rounds half to even rather than truncating, so 12.5 becomes 12 and 13.5
 			// becomes 14.
 			int x = (int)Convert.ChangeType(bounds.Left + (bounds.Width / 2f), typeof(int));
@@ -381,7 +381,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 		// pre-compensate for post transform
 		if (transpose) {
-			RotationMath.m_e(-nRotation, ref bounds);
+			RotationMath.RotateBounds(-nRotation, ref bounds);
 		}
 		shape.Left = (int)Math.Round(bounds.Left);
 		shape.Top = (int)Math.Round(bounds.Top);
@@ -471,7 +471,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 		shape.BackColor = eShape.FillColor;
 		// Opacity is scaled to 0–255 and rounded up, so 0.5 gives 127.5, which becomes 128.
-		shape.AlphaBlendBackColor = (int)Math.Ceiling(RotationMath.m_a(eShape.FillOpacity) * 255f);
+		shape.AlphaBlendBackColor = (int)Math.Ceiling(RotationMath.FromFixedPoint(eShape.FillOpacity) * 255f);
 		// A gradient is built only when a second fill colour exists. Angle, focus and fill-to
 		// combinations not listed keep the gradient's default style.
 		if (Color.Empty != eShape.FillBackColor) {
@@ -479,10 +479,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			Color fillColor = eShape.FillColor;
 			int fillOpacity = shape.AlphaBlendBackColor;
 			Color fillBackColor = eShape.FillBackColor;
-			int fillBackOpacity = (int)Math.Ceiling(RotationMath.m_a(eShape.FillBackOpacity) * 255f);
+			int fillBackOpacity = (int)Math.Ceiling(RotationMath.FromFixedPoint(eShape.FillBackOpacity) * 255f);
 			// When false, the two colours and their alphas swap sections.
 			bool top = true;
-			float fillAngle = RotationMath.m_a(eShape.FillAngle);
+			float fillAngle = RotationMath.FromFixedPoint(eShape.FillAngle);
 			if (MsoFillType.msofillShadeScale == eShape.FillType || MsoFillType.msofillShade == eShape.FillType) {
 				if (0f == fillAngle) {
 					if (100 == eShape.FillFocus)
@@ -590,7 +590,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			shape.ShadowOffsetY = Math.Abs(offsetto);
 
 			// This alpha is truncated, so 0.5 gives 127.
-			shape.AlphaBlendShadowColor = (int)(RotationMath.m_a(eShape.ShadowOpacity) * 255);
+			shape.AlphaBlendShadowColor = (int)(RotationMath.FromFixedPoint(eShape.ShadowOpacity) * 255);
 
 			ShadowDirection[][] shadowDirAngles = new ShadowDirection[3][] {
 				new ShadowDirection[3] {

@@ -188,14 +188,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     }
                 }
 
-                if (RotationMath.m_g(angle))
+                if (RotationMath.IsSidewaysAngle(angle))
                 {
-                    RotationMath.m_e(90, ref rectNew);
+                    RotationMath.RotateBounds(90, ref rectNew);
                 }
 
                 if ((90 == j) || (270 == j))
                 {
-                    RotationMath.m_e(j, ref rectNew);
+                    RotationMath.RotateBounds(j, ref rectNew);
                 }
 
                 // Negative positions are pulled to zero, so for these shapes ComputeShapeAnchor
@@ -299,12 +299,12 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // slope of the line.
             if (!bIsGeometric && !bIsLineShape)
             {
-                es.RotateAngle = RotationMath.m_b(angle);
+                es.RotateAngle = RotationMath.ToFixedPoint(angle);
             }
 
             es.FillColor = shape.BackColor;
             // Alpha from 0 to 255 is scaled to 0..1, so 128 becomes about 0.5.
-            es.FillOpacity = RotationMath.m_b(shape.AlphaBlendBackColor / (float)255);
+            es.FillOpacity = RotationMath.ToFixedPoint(shape.AlphaBlendBackColor / (float)255);
             // Identifier 5 becomes Id 1029.
             es.Id = shape.UniqueIdentifier + 1024;
 
@@ -370,7 +370,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 es.ShadowOn = true;
                 es.ShadowType = 0;
                 es.ShadowColor = shape.ShadowColor;
-                es.ShadowOpacity = RotationMath.m_b(shape.AlphaBlendShadowColor / (float)255);
+                es.ShadowOpacity = RotationMath.ToFixedPoint(shape.AlphaBlendShadowColor / (float)255);
 
                 float xOffSet = 0f;
                 if ((FarPoint.Win.Spread.DrawingSpace.ShadowDirection.Left == shape.ShadowDirection) || (FarPoint.Win.Spread.DrawingSpace.ShadowDirection.BottomLeft == shape.ShadowDirection) || (FarPoint.Win.Spread.DrawingSpace.ShadowDirection.TopLeft == shape.ShadowDirection))
@@ -528,16 +528,16 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         break;
                 }
 
-                es.FillAngle = RotationMath.m_b(fillAngle);
+                es.FillAngle = RotationMath.ToFixedPoint(fillAngle);
                 // Only the first and last sections are exported, and the sections in between are
                 // dropped. The first section overrides the fill colour and opacity taken from
                 // BackColor. With no sections, BackColor stays.
                 if (shape.Gradient.Sections != null && shape.Gradient.Sections.Length != 0)
                 {
                     es.FillColor = shape.Gradient.Sections[0].Color;
-                    es.FillOpacity = RotationMath.m_b(shape.Gradient.Sections[0].AlphaBlend / (float)255);
+                    es.FillOpacity = RotationMath.ToFixedPoint(shape.Gradient.Sections[0].AlphaBlend / (float)255);
                     es.FillBackColor = shape.Gradient.Sections[shape.Gradient.Sections.Length - 1].Color;
-                    es.FillBackOpacity = RotationMath.m_b(shape.Gradient.Sections[shape.Gradient.Sections.Length - 1].AlphaBlend / (float)255);
+                    es.FillBackOpacity = RotationMath.ToFixedPoint(shape.Gradient.Sections[shape.Gradient.Sections.Length - 1].AlphaBlend / (float)255);
                 }
             }
 
@@ -547,7 +547,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                 if (shape.Font != null)
                 {
-                    es.GeoTextSize = RotationMath.m_b(shape.Font.Size);
+                    es.GeoTextSize = RotationMath.ToFixedPoint(shape.Font.Size);
                     es.GeoTextFont = shape.Font.Name;
                     es.GeoTextFBold = shape.Font.Bold;
                     es.GeoTextFItalic = shape.Font.Italic;

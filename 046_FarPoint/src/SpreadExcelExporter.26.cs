@@ -583,15 +583,15 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 					num7 -= 360f;
 				}
 			}
-			if (RotationMath.m_g(num7))
+			if (RotationMath.IsSidewaysAngle(num7))
 			{
-				RotationMath.m_e(-90f, ref rectangleF);
+				RotationMath.RotateBounds(-90f, ref rectangleF);
 			}
 			int num8 = 0;
 			bool num9 = 90 == num8 || 270 == num8;
 			if (num9)
 			{
-				RotationMath.m_e(-num8, ref rectangleF);
+				RotationMath.RotateBounds(-num8, ref rectangleF);
 			}
 			if (pSShape != null)
 			{
@@ -604,7 +604,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 					// below.
 					pSShape.ShadowOffsetX = Math.Abs(num10);
 					pSShape.ShadowOffsetY = Math.Abs(num11);
-					pSShape.AlphaBlendShadowColor = (int)(RotationMath.m_a(shape.ShadowOpacity) * 255f);
+					pSShape.AlphaBlendShadowColor = (int)(RotationMath.FromFixedPoint(shape.ShadowOpacity) * 255f);
 					// The first index comes from the sign of the x offset and the second from the
 					// sign of y (negative, zero, positive). For example, negative x with positive
 					// y gives [0,2], which is BottomLeft. Two zero offsets give None.

@@ -68,13 +68,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         rotation -= 360;
                     }
                 }
-                if (RotationMath.m_g(rotation))
+                if (RotationMath.IsSidewaysAngle(rotation))
                 {
-                    RotationMath.m_e(90, ref originalBounds);
+                    RotationMath.RotateBounds(90, ref originalBounds);
                 }
                 if (cameraShapeAngle == 90 || cameraShapeAngle == 270)
                 {
-                    RotationMath.m_e(cameraShapeAngle, ref originalBounds);
+                    RotationMath.RotateBounds(cameraShapeAngle, ref originalBounds);
                 }
 
                 // Rotating the bounds can push the origin negative; it is clamped so placement
@@ -242,7 +242,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     excelShape.ShadowType = MsoShadowType.msoShadowOffset;
                     excelShape.ShadowColor = cameraShape.ShadowColor;
                     // Alpha 0..255 is turned into a fraction first, e.g. 128 gives about 0.502.
-                    excelShape.ShadowOpacity = RotationMath.m_b(cameraShape.AlphaBlendShadowColor / 255.0f);
+                    excelShape.ShadowOpacity = RotationMath.ToFixedPoint(cameraShape.AlphaBlendShadowColor / 255.0f);
 
                     float x = 0f;
                     // Left-pointing directions give a negative X and right-pointing ones a

@@ -201,7 +201,7 @@ internal sealed class FormulaEditorTextBox : InputTextBox, IFormulaEditor, IEdit
                             // sheet's worksheet rather than the stored one.
                             if (spreadWorksheet != null)
                             {
-                                RalraNo ralraNo = spreadWorksheet.p_j.RalraNo;
+                                RalraNo ralraNo = spreadWorksheet.SheetView.RalraNo;
                                 int editingSheetViewIndex = ralraNo.GetRootWorkbook().EditingSheetViewIndex;
                                 if (editingSheetViewIndex > -1)
                                 {

@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread
                     FarPoint.Win.Spread.Model.ISheetSelectionModel selectionModel = sheet.SelectionModel;
                     int selectionCount = selectionModel.Count;
                     Rectangle activeCellRect = Rectangle.Empty;
-                    GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager layoutManager = sheet.Worksheet.p_i;
+                    GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager layoutManager = sheet.Worksheet.Layout;
                     // An active cell that is part of a merged range is widened to the whole merge,
                     // so its exclusion from the selection shading covers the full merged area.
                     if (activeRow != -1 && activeColumn != -1)
@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                shapesContainer.m_a(graphics, shapesBounds, zoom);
+                                shapesContainer.PaintShapes(graphics, shapesBounds, zoom);
                                 // In this branch the container's previous view and panes are
                                 // restored after painting, because the container is shared across
                                 // panes and views.

@@ -20,6 +20,8 @@ using System.Linq;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
 using Image = System.Drawing.Image;
+using Action = System.Action;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 internal class ExcelFileOperations
 {
@@ -704,7 +706,7 @@ internal class ExcelFileOperations
         if (this.spread != null && sheetIndex == -1)
             workbookSet = this.spread.Workbook.WorkbookSet;
         else if (sheetView != null && sheetIndex != -1)
-            workbookSet = sheetView.Worksheet.p_g;
+            workbookSet = sheetView.Worksheet.OwnerWorkbookSet;
 
         OpenResult openResult = OpenResult.Failed;
         var spreadWorkbookSet = (SpreadWorkbookSet)workbookSet;
@@ -962,7 +964,7 @@ internal class ExcelFileOperations
                     {
                         // Drawing containers are prepared before writing and reversed after. The
                         // reverse step is skipped if SaveAs throws, because it is not in finally.
-                        if (sheet.DrawingContainer != null) sheet.DrawingContainer.m_ch();
+                        if (sheet.DrawingContainer != null) sheet.DrawingContainer.RefreshCamera();
                     }
                 }
 
@@ -1008,7 +1010,7 @@ internal class ExcelFileOperations
                 {
                     foreach (SheetView sheet in spread.Sheets)
                     {
-                        if (sheet.DrawingContainer != null) sheet.DrawingContainer.m_cg();
+                        if (sheet.DrawingContainer != null) sheet.DrawingContainer.RefreshAllShapes();
                     }
                 }
             }

@@ -75,7 +75,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 else
                 {
-                    image = RenderBackgroundImage(sheet, format);
+                    image = CreateOpaqueBackgroundImage(sheet, format);
                 }
             }
             catch
@@ -87,7 +87,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     try
                     {
                         format = System.Drawing.Imaging.ImageFormat.Png;
-                        image = RenderBackgroundImage(sheet, format);
+                        image = CreateOpaqueBackgroundImage(sheet, format);
                     }
                     catch
                     {

@@ -90,7 +90,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     // In this export mode, table-relative formulas are rewritten against plain
                     // ranges before export.
-                    formulaValue = TableUtils.m_a(null, viewRow, viewColumn, ConvertFormulaToExpression(expressionSupport.GetExpression(viewRow, viewColumn) as SheetExpression, viewRow, viewColumn, sheetData), true, null, new ConvertTableToRangeEventArgs(-1, -1), false, false);
+                    formulaValue = TableUtils.ConvertTableReferences(null, viewRow, viewColumn, ConvertFormulaToExpression(expressionSupport.GetExpression(viewRow, viewColumn) as SheetExpression, viewRow, viewColumn, sheetData), true, null, new ConvertTableToRangeEventArgs(-1, -1), false, false);
                 }
                 else
                 {
@@ -748,7 +748,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
             }
             // The formula is adjusted by the model column and row offsets before it is written.
-            formulaValue = m_bk((Expression)formulaValue, modelColumn, modelRow);
+            formulaValue = OffsetExpression((Expression)formulaValue, modelColumn, modelRow);
             if (flag)
             {
                 if (value is string && ((string)value).IndexOfAny(new char[]

@@ -709,7 +709,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                 // The result decides whether the name is looked up in this sheet's map or the
                 // workbook map.
-                bool addScopeName = m_bj(temp as Expression, dataModel);
+                bool addScopeName = ContainsReference(temp as Expression, dataModel);
                 if (localNames || addScopeName)
                 {
                     if (!this.columnIndexMaps[sheetIndex + 1].TryGetValue(defCodeName, out defNameIndex))
@@ -800,7 +800,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 // converted to plain ranges.
                 if (this.ExportMode == ExportMode2.All && sheet.TableViewManager.p_b > 0)
                 {
-                    t = TableUtils.m_a(null, -1, -1, (Expression)t, true, null,
+                    t = TableUtils.ConvertTableReferences(null, -1, -1, (Expression)t, true, null,
                         new ConvertTableToRangeEventArgs(-1, -1), true, true);
                 }
 
@@ -811,7 +811,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 helper.IsArrayContext = external;
 
                 bool hasScopeName = Parser.HasScopeName(sheet.DataModel, defName);
-                bool addScopeName = m_bj((Expression)t, dataModel);
+                bool addScopeName = ContainsReference((Expression)t, dataModel);
                 // Add any local defs and any global defs that refer to a local sheet. 
                 if (_sheetCount > 0)
                 {

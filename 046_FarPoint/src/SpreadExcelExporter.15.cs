@@ -111,7 +111,7 @@ internal partial class SpreadExcelExporter :
           {
             return false;
           }
-          if (!m_ei(sourceGeneral, targetGeneral))
+          if (!AreCellFormatsEqual(sourceGeneral, targetGeneral))
           {
             return false;
           }

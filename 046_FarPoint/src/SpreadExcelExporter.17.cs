@@ -108,7 +108,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		string text = sheet.GetNote(rowIndex, columnIndex);
 		if (!string.IsNullOrEmpty(text))
 		{
-			CellNote cellNote = sheet.NotesContainer.m_aa(modelRowIndex, modelColumnIndex);
+			CellNote cellNote = sheet.NotesContainer.FindNoteAt(modelRowIndex, modelColumnIndex);
 			NoteStyle noteStyle = sheet.GetNoteStyle(rowIndex, columnIndex);
 			// Popup and supporting-value notes may have no stored note object, so one is built
 			// from the text.
@@ -367,7 +367,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				if (isShape)
 				{
 					CellAnchor rotationInformation;
-					PSShape pSShape = m_eo(list[i], sheetView, sheetIndex, out rotationInformation);
+					PSShape pSShape = CreateShape(list[i], sheetView, sheetIndex, out rotationInformation);
 					// Camera shapes are collected per sheet name instead of being added to the
 					// sheet.
 					if (pSShape is SpreadCameraShape)
@@ -403,17 +403,17 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 							// hidden without raising change events. A rotated shape that moves
 							// with cells gets its locator rebuilt from the rotation information
 							// first.
-							if (pSShape != null && added && pSShape.Visible && !sheetView.DrawingContainer.m_bn(pSShape, rotationInformation))
+							if (pSShape != null && added && pSShape.Visible && !sheetView.DrawingContainer.IsInScrollableRange(pSShape, rotationInformation))
 							{
 								if (pSShape.RotationAngle != 0f && pSShape.DynamicMove)
 								{
-									pSShape.ShapeLocator = sheetView.DrawingContainer.m_ds(pSShape, rotationInformation);
+									pSShape.ShapeLocator = sheetView.DrawingContainer.UpdateShapeCellBounds(pSShape, rotationInformation);
 								}
 								pSShape.SetVisibleSilently(false);
 							}
 							else if (added && pSShape != null && pSShape.DynamicMove && pSShape.Visible && rotationInformation != null && hasParent)
 							{
-								pSShape.ShapeLocator = sheetView.DrawingContainer.m_ds(pSShape, rotationInformation);
+								pSShape.ShapeLocator = sheetView.DrawingContainer.UpdateShapeCellBounds(pSShape, rotationInformation);
 							}
 						}
 					}

@@ -81,7 +81,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		else
 		{
 			// A non-negative X anchors one column to the right. It combines with columnCount - 1
-			// in the CalculateShapeBounds call below.
+			// in the ComputeShapeAnchor call below.
 			columnOffset = 1;
 		}
 		if (area.Y < 0f)
@@ -107,7 +107,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		}
 		// The anchor column is the last spanned column plus the offset found above. The anchor row
 		// is the note row plus the row offset.
-		ShapeBounds bounds = CalculateShapeBounds(null, area, sheet, true, false, false, true, viewColumn + columnCount - 1 + columnOffset, viewRow + rowOffset, excelNoteShape.Visibility);
+		ShapeBounds bounds = ComputeShapeAnchor(null, area, sheet, true, false, false, true, viewColumn + columnCount - 1 + columnOffset, viewRow + rowOffset, excelNoteShape.Visibility);
 		bool addRowHeaderColumns = IsSaveStylesFlagSet();
 		bool addColumnHeaderRows = IsSaveCompatibilityFlagSet();
 		// All four edges are shifted by the header counts when the matching flags are set, so that

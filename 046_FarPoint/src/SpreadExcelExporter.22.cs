@@ -58,7 +58,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         XmlElement psShapeElement = null;
         // The end marker is brought into the sheet's range before any anchor math, so the anchor
         // bounds below are computed against existing rows and columns.
-        this.EnsureMarkerInRange(view, toMarker);
+        this.EnsureSheetSize(view, toMarker);
         // Only the first Choice of an AlternateContent is examined, and only when it wraps a
         // graphic frame. Other AlternateContent payloads fall through every type test below and
         // return false.
@@ -77,7 +77,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             {
                 if (connector.spPr.prstGeom != null)
                 {
-                    shape = this.CreatePresetShape(connector.spPr.prstGeom.prst, ref presetRotation);
+                    shape = CreateShapeForType(connector.spPr.prstGeom.prst, ref presetRotation);
                     shapeType = new ST_ShapeType?(connector.spPr.prstGeom.prst);
                 }
                 else
@@ -219,7 +219,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             {
                 if (picture.spPr.prstGeom != null)
                 {
-                    shape = this.CreatePresetShape(picture.spPr.prstGeom.prst, ref presetRotation);
+                    shape = CreateShapeForType(picture.spPr.prstGeom.prst, ref presetRotation);
                     shapeType = new ST_ShapeType?(picture.spPr.prstGeom.prst);
                 }
                 else
@@ -264,7 +264,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             {
                 if (spShape.spPr.prstGeom != null)
                 {
-                    shape = this.CreatePresetShape(spShape.spPr.prstGeom.prst, ref presetRotation);
+                    shape = CreateShapeForType(spShape.spPr.prstGeom.prst, ref presetRotation);
                     shapeType = new ST_ShapeType?(spShape.spPr.prstGeom.prst);
                 }
                 else
@@ -473,7 +473,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 bool isLine = shape is LineShape;
                 // Lines are flagged so the container can keep a zero-width or zero-height box
                 // instead of inflating it.
-                Rectangle boundingBox = view.DrawingContainer.GetAnchorBounds(anchor, isLine);
+                Rectangle boundingBox = view.DrawingContainer.GetAnchorRectangle(anchor, isLine);
                 left = boundingBox.Left;
                 top = boundingBox.Top;
                 width = boundingBox.Width;
@@ -639,7 +639,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // 1-pixel minimum.
             if (shape is CustomShape)
             {
-                ((CustomShape) shape).Shape = this.BuildCustomPath(pathLst, (int) bounds.Left, (int) bounds.Top, (bounds.Width == 0f) 
+                ((CustomShape) shape).Shape = this.BuildGraphicsPath(pathLst, (int) bounds.Left, (int) bounds.Top, (bounds.Width == 0f) 
                   ? 1 
                   : ((int) bounds.Width), (bounds.Height == 0f) 
                   ? 1 
@@ -1001,7 +1001,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     float offsetY;
                     // dir is in 60000ths of a degree, and integer division drops any fractional
                     // degrees. dist in EMU becomes pixels through ColumnWidthScale.
-                    this.ComputeShadowOffset(
+                    GetRotatedExtent(
                       spPr.effectLst.outerShdw.dir 
                         / 60000, 
                       (float) (
@@ -1012,7 +1012,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     shape.ShadowOffsetX = offsetX;
                     shape.ShadowOffsetY = offsetY;
                     shape.ShadowDirection = 
-                        this.ToShadowDirection(
+                        GetShadowDirectionFromAngle(
                         spPr.effectLst.outerShdw.dir 
                         / 60000);
                 }
@@ -1241,7 +1241,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 VerticalAlignment alignVert = shape.AlignVert;
                 // For rotated or stacked orientations the alignments may be remapped. They are
                 // written back only when the helper reports a change.
-                if (this.AdjustAlignmentForOrientation(shape.TextOrientation, ref alignHorz, ref alignVert))
+                if (TryRotateAlignment(shape.TextOrientation, ref alignHorz, ref alignVert))
                 {
                     shape.AlignHorz = alignHorz;
                     shape.AlignVert = alignVert;
@@ -1283,13 +1283,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 // A visible shape whose placed bounds do not match its anchor is hidden without
                 // raising events. A rotated, cell-moving shape first gets a locator built from its
                 // actual geometry.
-                if (shape.Visible && !view.DrawingContainer.MatchesAnchor(shape, anchor))
+                if (shape.Visible && !view.DrawingContainer.IsInScrollableRange(shape, anchor))
                 {
                     if ((shape.RotationAngle != 0f) 
                       && shape.DynamicMove)
                     {
                         shape.ShapeLocator = 
-                            view.DrawingContainer.CreateLocator(shape, anchor);
+                            view.DrawingContainer.UpdateShapeCellBounds(shape, anchor);
                     }
                     shape.SetVisibleSilently(false);
                 }

@@ -1080,10 +1080,10 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 				System.Collections.IEnumerator scopeEnumerator = customNameSupport.GetModelScopeNameEnumerator();
 				// Sheet-scope names are written first and custom names second for each sheet. The
-				// final flag tells BuildCustomNamesList which kind it receives.
-				BuildCustomNamesList(scopeEnumerator, parser, sheetView.DataModel, _nameTable, sheetView, nSheetId, true);
+				// final flag tells CollectNameDefinitions which kind it receives.
+				CollectNameDefinitions(scopeEnumerator, parser, sheetView.DataModel, _nameTable, sheetView, nSheetId, true);
 				scopeEnumerator = customNameSupport.GetCustomNameEnumerator();
-				BuildCustomNamesList(scopeEnumerator, parser, sheetView.DataModel, _nameTable, sheetView, nSheetId, false);
+				CollectNameDefinitions(scopeEnumerator, parser, sheetView.DataModel, _nameTable, sheetView, nSheetId, false);
 			}
 		}
 		return true;

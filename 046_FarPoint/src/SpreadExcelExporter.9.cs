@@ -79,7 +79,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       sheetDataModels.Add(otherSheet.DataModel);
                       }
 
-                  List<ConditionalFormatting> formattings = GetConditionalFormattings(formattingModel);
+                  List<ConditionalFormatting> formattings = GetSortedFormattings(formattingModel);
 
                   for (int formattingIndex = 0 ; formattingIndex < formattingCount ; formattingIndex++)
                       {
@@ -96,7 +96,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           int topRow;
                           int leftColumn;
                           // The top-left cell of the whole formatting is passed to
-                          // GetRuleOperator. The parser origin below uses each range's own corner
+                          // ConvertRuleToExpressions. The parser origin below uses each range's own corner
                           // instead.
                           SCConditionFormattingExtensions.FindTopLeft(formatting, out topRow, out leftColumn);
 
@@ -130,15 +130,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                       {
                                       Expression firstExpression = null;
                                       Expression secondExpression = null;
-                                      int ruleOperator = this.GetRuleOperator(rule, ref firstExpression, ref secondExpression, defaultDataModel, topRow, leftColumn);
+                                      int ruleOperator = this.ConvertRuleToExpressions(rule, ref firstExpression, ref secondExpression, defaultDataModel, topRow, leftColumn);
                                       // Both expressions must prepare successfully, or the rule is
                                       // dropped. The second expression is often null, so
-                                      // TryPrepareExpression is expected to accept null.
-                                      if (this.TryPrepareExpression(sheet, ref firstExpression) && this.TryPrepareExpression(sheet, ref secondExpression))
+                                      // TryConvertExternalReferences is expected to accept null.
+                                      if (this.TryConvertExternalReferences(sheet, ref firstExpression) && this.TryConvertExternalReferences(sheet, ref secondExpression))
                                           {
                                           if (rule is FormulaConditionalFormattingRule)
                                               {
-                                              firstExpression = this.AdjustFormulaExpression(sheet, firstExpression, true);
+                                              firstExpression = ResolveExternalReferences(sheet, firstExpression, true);
                                               }
 
                                           // A negative operator means the rule has no Excel
@@ -332,11 +332,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           {
                           if (isXlsx)
                               {
-                              this.ExportConditionalFormats2007(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           else
                               {
-                              this.ExportConditionalFormats2003(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -379,11 +379,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           {
                           if (isXlsx)
                               {
-                              this.ExportConditionalFormats2007(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           else
                               {
-                              this.ExportConditionalFormats2003(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -453,11 +453,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           {
                           if (isXlsx)
                               {
-                              this.ExportConditionalFormats2007(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           else
                               {
-                              this.ExportConditionalFormats2003(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -483,7 +483,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                   {
                   if (isXlsx)
                       {
-                      this.ExportConditionalFormats2007(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, cellFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                      this.BuildConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, cellFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                       }
                   else
                       {
@@ -503,7 +503,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       ConditionalFormat[] sheetFormats = new ConditionalFormat[copyCount];
                       Array.Copy(cellFormats, 0, sheetFormats, 0, copyCount);
 
-                      this.ExportConditionalFormats2003(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, sheetFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                      this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, sheetFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                       }
                   rowList.Add(rowOffset);
                   rowList.Add(-1);

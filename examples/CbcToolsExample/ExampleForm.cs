@@ -2,7 +2,9 @@ using System;
 using System.Windows.Forms;
 
 using BRASATEC.Data.CBC;
+using BRASATEC.Forms;
 using BRASATEC.Forms.CBC;
+using BRASATEC.Forms.Controls;
 using BRASATEC.Forms.Controls.CBC;
 
 namespace CbcToolsExample
@@ -14,11 +16,13 @@ namespace CbcToolsExample
     public class ExampleForm : Form
     {
         public static readonly string[] DialogNames =
-            { "ChoToChs", "ChoToCsv", "TieDraws", "AddConstraint", "Constraints", "DataFile", "TaskFilter", "SingleCsv", "DualCsv" };
+            { "ChoToChs", "ChoToCsv", "TieDraws", "AddConstraint", "Constraints", "DataFile", "TaskFilter", "SingleCsv", "DualCsv",
+              "AlphaMatrix", "SimpleAlphaMatrix", "Interaction" };
 
         public static readonly ExampleAttributes Attributes = new ExampleAttributes();
         public static readonly ConstraintInfo Constraints = new ConstraintInfo();
         public static readonly CBCData Data = new CBCData();
+        public static readonly ExampleAlphaMatrix AlphaMatrix = new ExampleAlphaMatrix();
 
         static ExampleForm()
         {
@@ -62,6 +66,15 @@ namespace CbcToolsExample
                 case "TaskFilter": return Host(strName, new TaskFilterView { TaskInfo = Data });
                 case "SingleCsv": return Host(strName, new SingleCSVFileView());
                 case "DualCsv": return Host(strName, new DualCSVFileView());
+                case "AlphaMatrix": return Host(strName, new AlphaMatrixView { AlphaMatrixInfo = AlphaMatrix });
+                case "SimpleAlphaMatrix":
+                    SimpleAlphaMatrixView simple = new SimpleAlphaMatrixView();
+                    simple.Initialize(AlphaMatrix);
+                    return Host(strName, simple);
+                case "Interaction":
+                    InteractionForm interaction = new InteractionForm();
+                    interaction.SetAddMode(Attributes);
+                    return interaction;
                 default: throw new ArgumentException("Unknown dialog " + strName);
             }
         }

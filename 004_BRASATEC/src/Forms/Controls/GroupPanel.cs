@@ -19,6 +19,8 @@ namespace BRASATEC.Forms.Controls
         private bool bShowClose = true;
         private bool bClosed;
         private int iOpenHeight;
+        private System.Windows.Forms.VisualStyles.ContentAlignment enumTextAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Left;
+        private System.Windows.Forms.VisualStyles.ContentAlignment enumGlyphAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
 
         public event HeightChangedHandler HeightChanged;
 
@@ -52,6 +54,32 @@ namespace BRASATEC.Forms.Controls
             set { bShowClose = value; Invalidate(); }
         }
 
+        /// <summary>
+        /// Where the caption sits in the band between the header's start and the close glyph.
+        /// </summary>
+        public System.Windows.Forms.VisualStyles.ContentAlignment HeaderTextAlignment
+        {
+            get { return enumTextAlignment; }
+            set { enumTextAlignment = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Where the close glyph sits in its square at the band's right end.
+        /// </summary>
+        public System.Windows.Forms.VisualStyles.ContentAlignment CloseGlyphAlignment
+        {
+            get { return enumGlyphAlignment; }
+            set { enumGlyphAlignment = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Where the caption starts; panels with a button in the header move it right.
+        /// </summary>
+        protected virtual int HeaderTextLeft
+        {
+            get { return 4; }
+        }
+
         [DefaultValue(false)]
         public bool Closed
         {
@@ -82,17 +110,27 @@ namespace BRASATEC.Forms.Controls
             if (band.Width <= 0) return;
             using (LinearGradientBrush brush = new LinearGradientBrush(band, clrStart, clrEnd, LinearGradientMode.Horizontal))
                 e.Graphics.FillRectangle(brush, band);
-            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(4, 0, Width - 24, iCaptionHeight), ForeColor,
-                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(HeaderTextLeft, 0, Math.Max(Width - HeaderTextLeft - iCaptionHeight, 0), iCaptionHeight), ForeColor,
+                TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | Horizontal(enumTextAlignment));
             if (bShowClose)
                 TextRenderer.DrawText(e.Graphics, bClosed ? "+" : "-", Font, GlyphBounds(), ForeColor,
-                    TextFormatFlags.VerticalCenter | TextFormatFlags.HorizontalCenter);
+                    TextFormatFlags.VerticalCenter | Horizontal(enumGlyphAlignment));
         }
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
             base.OnMouseClick(e);
             if (bShowClose && GlyphBounds().Contains(e.Location)) Closed = !Closed;
+        }
+
+        private static TextFormatFlags Horizontal(System.Windows.Forms.VisualStyles.ContentAlignment enumAlignment)
+        {
+            switch (enumAlignment)
+            {
+                case System.Windows.Forms.VisualStyles.ContentAlignment.Center: return TextFormatFlags.HorizontalCenter;
+                case System.Windows.Forms.VisualStyles.ContentAlignment.Right: return TextFormatFlags.Right;
+                default: return TextFormatFlags.Left;
+            }
         }
 
         private Rectangle GlyphBounds()

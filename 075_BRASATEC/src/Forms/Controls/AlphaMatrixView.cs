@@ -52,8 +52,8 @@ namespace BRASATEC.Forms.Controls
             rdpCovariates.ButtonAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
             rdpCovariates.CloseGlyphAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
             rdpCovariates.Controls.Add(viewCovariates);
-            rdpCovariates.HeaderEndColor = SystemColors.ControlLightLight;
-            rdpCovariates.HeaderStartColor = SystemColors.Control;
+            rdpCovariates.EndColor = SystemColors.ControlLightLight;
+            rdpCovariates.StartColor = SystemColors.Control;
             rdpCovariates.HeaderTextAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Left;
             rdpCovariates.Location = new Point(0, 450);
             rdpCovariates.Margin = new Padding(0);
@@ -77,8 +77,8 @@ namespace BRASATEC.Forms.Controls
                         | AnchorStyles.Right)));
             rdpDefaultAlpha.BackColor = SystemColors.Window;
             rdpDefaultAlpha.ButtonAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
-            rdpDefaultAlpha.HeaderEndColor = SystemColors.ControlLightLight;
-            rdpDefaultAlpha.HeaderStartColor = SystemColors.Control;
+            rdpDefaultAlpha.EndColor = SystemColors.ControlLightLight;
+            rdpDefaultAlpha.StartColor = SystemColors.Control;
             rdpDefaultAlpha.HeaderTextAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Left;
             rdpDefaultAlpha.Location = new Point(0, 0);
             rdpDefaultAlpha.Margin = new Padding(0);
@@ -98,8 +98,8 @@ namespace BRASATEC.Forms.Controls
             rdpCustomPriorAlpha.CloseGlyphAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
             rdpCustomPriorAlpha.Controls.Add(viewPriorAlphaVariances);
             rdpCustomPriorAlpha.Controls.Add(viewPriorAlphaMeans);
-            rdpCustomPriorAlpha.HeaderEndColor = SystemColors.ControlLightLight;
-            rdpCustomPriorAlpha.HeaderStartColor = SystemColors.Control;
+            rdpCustomPriorAlpha.EndColor = SystemColors.ControlLightLight;
+            rdpCustomPriorAlpha.StartColor = SystemColors.Control;
             rdpCustomPriorAlpha.HeaderTextAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Left;
             rdpCustomPriorAlpha.Location = new Point(0, 20);
             rdpCustomPriorAlpha.Margin = new Padding(0);

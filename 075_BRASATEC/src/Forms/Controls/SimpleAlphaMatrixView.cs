@@ -180,8 +180,8 @@ namespace BRASATEC.Forms.Controls
             this.rdpCovariates.ButtonAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
             this.rdpCovariates.CloseGlyphAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Center;
             this.rdpCovariates.Controls.Add( this.viewCovariates );
-            this.rdpCovariates.HeaderEndColor = System.Drawing.SystemColors.ControlLightLight;
-            this.rdpCovariates.HeaderStartColor = System.Drawing.SystemColors.Control;
+            this.rdpCovariates.EndColor = System.Drawing.SystemColors.ControlLightLight;
+            this.rdpCovariates.StartColor = System.Drawing.SystemColors.Control;
             this.rdpCovariates.HeaderTextAlignment = System.Windows.Forms.VisualStyles.ContentAlignment.Left;
             this.rdpCovariates.Location = new System.Drawing.Point( 0, 0 );
             this.rdpCovariates.Margin = new System.Windows.Forms.Padding( 0 );

@@ -7,7 +7,7 @@ namespace GrapeCity.Spreadsheet
     /// The outcome of an action on a sheet: whether it succeeded, its value, and when it failed, what kind of failure
     /// it was, on which cells, and why.
     /// </summary>
-    public struct ActionResult<T>
+    public sealed class ActionResult<T>
     {
         private readonly Type exceptionType;
 
@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet
 
         public bool Success { get; }
 
-        public static implicit operator bool(ActionResult<T> result) => result.Success;
+        public static implicit operator bool(ActionResult<T> result) => result != null && result.Success;
 
         public T Value { get; }
 

@@ -8,27 +8,46 @@ using System.Linq;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A table on a <see cref="Worksheet"/>.</summary>
-    public sealed class Table : ITable
+    public class Table : ITable
     {
-        private readonly Worksheet sheet;
+        private Worksheet sheet;
         private object dataSource;
 
-        internal Table(Worksheet sheet, string name, Reference range, bool showHeaders)
+        /// <summary>A table not yet on a sheet (a host's table kind, made by the factory).</summary>
+        protected internal Table()
+            : this(null, 0, 0, 0, 0, true, false)
         {
-            this.sheet = sheet;
-            Name = name;
-            Location = range;
-            ShowHeaders = showHeaders;
-            ShowAutoFilter = showHeaders;
-            AutoGenerateColumns = true;
-            if (showHeaders)
-            {
-                // A header cell left empty gets "ColumnN", as a worksheet names new table columns.
-                for (int j = 0; j < range.ColumnCount; j++)
-                    if (sheet.GetValue(range.Row, range.Column + j) == null)
-                        sheet.SetValue(range.Row, range.Column + j, "Column" + (j + 1).ToString(CultureInfo.InvariantCulture));
-            }
         }
+
+        /// <summary>A table over (row1, column1)-(row2, column2), not yet on a sheet; <paramref name="hasTotal"/> makes its last row the totals row.</summary>
+        protected internal Table(string name, int row1, int column1, int row2, int column2, bool hasHeader, bool hasTotal)
+        {
+            Name = name;
+            Location = new Reference(row1, column1, row2, column2);
+            ShowHeaders = hasHeader;
+            ShowAutoFilter = hasHeader;
+            showTotals = hasTotal;
+            AutoGenerateColumns = true;
+        }
+
+        internal Table(Worksheet sheet, string name, Reference range, bool showHeaders)
+            : this(name, range.Row, range.Column, range.Row2, range.Column2, showHeaders, false)
+        {
+            Attach(sheet);
+        }
+
+        /// <summary>Puts the table on its sheet: a header cell left empty gets "ColumnN", as a worksheet names new table columns.</summary>
+        internal void Attach(Worksheet worksheet)
+        {
+            sheet = worksheet;
+            if (sheet == null || !ShowHeaders) return;
+            var range = Location;
+            for (int j = 0; j < range.ColumnCount; j++)
+                if (sheet.GetValue(range.Row, range.Column + j) == null)
+                    sheet.SetValue(range.Row, range.Column + j, "Column" + (j + 1).ToString(CultureInfo.InvariantCulture));
+        }
+
+        private bool showTotals;
 
         public string Name { get; set; }
 
@@ -48,7 +67,7 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        public bool ShowHeaders { get; }
+        public bool ShowHeaders { get; private set; }
 
         public bool ShowAutoFilter { get; set; }
 

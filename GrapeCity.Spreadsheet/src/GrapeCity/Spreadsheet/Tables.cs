@@ -6,7 +6,7 @@ using System.Globalization;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>The tables of a <see cref="Worksheet"/>.</summary>
-    public sealed class Tables : ITables
+    public class Tables : ITables
     {
         private readonly List<Table> items = new List<Table>();
         private readonly Worksheet sheet;
@@ -50,7 +50,11 @@ namespace GrapeCity.Spreadsheet
                     throw new InvalidOperationException("A table cannot overlap another table.");
             int n = 1;
             while (FindInWorkbook("Table" + n.ToString(CultureInfo.InvariantCulture))) n++;
-            var table = new Table(sheet, "Table" + n.ToString(CultureInfo.InvariantCulture), range, hasHeaders);
+            string name = "Table" + n.ToString(CultureInfo.InvariantCulture);
+            var factory = sheet.WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+            var table = factory.GetTable(name, range.Row, range.Column, range.Row2, range.Column2, hasHeaders, false)
+                        ?? new Table(name, range.Row, range.Column, range.Row2, range.Column2, hasHeaders, false);
+            table.Attach(sheet);
             items.Add(table);
             return table;
         }

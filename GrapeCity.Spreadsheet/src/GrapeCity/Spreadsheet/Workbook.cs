@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet
     /// A workbook: its sheets, defined names, styles and theme, tables and pivot caches, protection and document
     /// properties. Formulas are computed when read, and every change makes the next read compute them again.
     /// </summary>
-    public class Workbook : WorkbookBase, IWorkbook
+    public partial class Workbook : WorkbookBase, IWorkbook
     {
         private Worksheet activeSheet;
         private int version;
@@ -152,7 +152,7 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        public int ActiveSheetIndex
+        public virtual int ActiveSheetIndex
         {
             get => ActiveSheet == null ? -1 : Worksheets.IndexOf(ActiveSheet);
             set => ActiveSheet = value >= 0 && value < Worksheets.Count ? Worksheets[value] : null;

@@ -15,7 +15,8 @@ namespace GrapeCity.Spreadsheet
             FormulaEngine.IsA1Reference = workbookSet == null || workbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
         }
 
-        public WorkbookSet WorkbookSet { get; }
+        /// <summary>The set the workbook belongs to; a derived workbook may answer for another set after it moved.</summary>
+        public virtual WorkbookSet WorkbookSet { get; protected set; }
 
         public string Name { get; set; }
 

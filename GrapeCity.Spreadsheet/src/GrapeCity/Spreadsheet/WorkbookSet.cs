@@ -185,7 +185,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Makes the workbook objects of this set through its factory.</summary>
         protected internal virtual Workbook CreateWorkbook(string name)
         {
-            var wb = Factory.GetWorkbook(this, false);
+            var wb = Factory.NewWorkbook(this, false);
             if (wb.Name == null) wb.Name = name;
             return wb;
         }

@@ -102,7 +102,9 @@ namespace GrapeCity.Spreadsheet
 
         private Worksheet NewArea(WorksheetSubType type, int rows, int columns)
         {
-            var area = new Worksheet(Workbook, Name + "#" + type) { SubType = type, Owner = this };
+            var area = (WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance).NewSubWorksheet(this, type);
+            area.SubType = type;
+            area.Owner = this;
             area.RowCount = rows;
             area.ColumnCount = columns;
             if (type == WorksheetSubType.ColumnFooter) area.Visible = SheetVisibility.Hidden;
@@ -420,15 +422,23 @@ namespace GrapeCity.Spreadsheet
             target = target ?? this;
             if (toRow < 0 || toColumn < 0 || toRow + rowCount > target.RowCount || toColumn + columnCount > target.ColumnCount)
                 return ActionResult<object>.Failed(null, ActionCategory.Value, new Reference(toRow, toColumn, toRow + rowCount - 1, toColumn + columnCount - 1), "The copy would run past the end of the sheet.", typeof(ArgumentOutOfRangeException));
-            var block = new List<(int r, int c, object value, Expression formula, StyleFormat style, bool hasStyle)>();
-            for (int r = 0; r < rowCount; r++)
-                for (int c = 0; c < columnCount; c++)
-                {
-                    var d = Find(fromRow + r, fromColumn + c);
-                    block.Add((r, c, d?.Value, d?.Formula, d?.Style ?? StyleFormat.Empty, d != null && d.HasStyle));
-                }
             bool values = options == ManipulationOptions.None || options == ManipulationOptions.All || (options & (ManipulationOptions.Values | ManipulationOptions.Formulas | ManipulationOptions.Data | ManipulationOptions.Contents | ManipulationOptions.Value | ManipulationOptions.Formula)) != 0;
             bool styles = options == ManipulationOptions.None || options == ManipulationOptions.All || (options & (ManipulationOptions.Style | ManipulationOptions.Format | ManipulationOptions.Formatting | ManipulationOptions.CellFormat)) != 0;
+            // Only stored cells are visited (a block may be the whole sheet): the source cells are taken first, the
+            // target block is emptied of what is copied, then the source cells are written at their new places.
+            var block = new List<(int r, int c, object value, Expression formula, StyleFormat style, bool hasStyle)>();
+            foreach (var kv in CellsIn(fromRow, fromColumn, rowCount, columnCount))
+            {
+                var d = kv.Value;
+                block.Add((kv.Key.r - fromRow, kv.Key.c - fromColumn, d.Value, d.Formula, d.Style, d.HasStyle));
+            }
+            foreach (var kv in target.CellsIn(toRow, toColumn, rowCount, columnCount))
+            {
+                var cell = kv.Value;
+                if (values) { cell.Value = null; cell.Formula = null; cell.ComputedVersion = -1; }
+                if (styles) { cell.Style = StyleFormat.Empty; cell.HasStyle = false; }
+                target.Trim(kv.Key.r, kv.Key.c, cell);
+            }
             foreach (var x in block)
             {
                 int tr = toRow + x.r, tc = toColumn + x.c;
@@ -439,14 +449,13 @@ namespace GrapeCity.Spreadsheet
                         // Relative references are offsets from the formula's cell, so the same expression moves with the copy.
                         target.SetExpression(tr, tc, x.formula);
                     }
-                    else target.SetValue(tr, tc, x.value);
+                    else if (x.value != null) target.SetValue(tr, tc, x.value);
                 }
-                if (styles)
+                if (styles && x.hasStyle)
                 {
                     var cell = target.Get(tr, tc);
                     cell.Style = x.style;
-                    cell.HasStyle = x.hasStyle;
-                    target.Trim(tr, tc, cell);
+                    cell.HasStyle = true;
                 }
             }
             target.Changed();
@@ -549,6 +558,7 @@ namespace GrapeCity.Spreadsheet
                 foreach (var kv in s.rowStyles) copy.rowStyles[kv.Key] = kv.Value;
                 foreach (var kv in s.columnStyles) copy.columnStyles[kv.Key] = kv.Value;
                 copy.TabColor = s.TabColor;
+                workbook.OnWorksheetCopied(s, workbook.Worksheets.IndexOf(copy));
                 last = copy;
             }
             if (activate && last != null) workbook.ActiveSheet = last;

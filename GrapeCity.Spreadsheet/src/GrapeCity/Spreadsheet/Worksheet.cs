@@ -27,6 +27,14 @@ namespace GrapeCity.Spreadsheet
             Behaviors = workbook?.WorkbookSet?.DefaultBehaviors ?? Behaviors.None;
         }
 
+        /// <summary>A header or footer area of <paramref name="owner"/> (a sheet not in the workbook's sheets).</summary>
+        protected Worksheet(Worksheet owner, WorksheetSubType type)
+            : this(owner.Workbook, owner.Name + "#" + type)
+        {
+            SubType = type;
+            Owner = owner;
+        }
+
         public Workbook Workbook { get; }
 
         public WorkbookSet WorkbookSet => Workbook?.WorkbookSet;
@@ -56,6 +64,28 @@ namespace GrapeCity.Spreadsheet
         public bool AutoFilterMode { get; set; }
 
         private static long Key(int row, int column) => ((long)row << 20) | (uint)column;
+
+        /// <summary>The stored cells of a block (a copy of the list, so the cells may change while it is read).</summary>
+        internal List<KeyValuePair<(int r, int c), CellData>> CellsIn(int row, int column, int rowCount, int columnCount)
+        {
+            var list = new List<KeyValuePair<(int r, int c), CellData>>();
+            if (rowCount <= 0 || columnCount <= 0) return list;
+            if ((long)rowCount * columnCount < cells.Count)
+            {
+                for (int r = row; r < row + rowCount; r++)
+                    for (int c = column; c < column + columnCount; c++)
+                        if (cells.TryGetValue(Key(r, c), out var d)) list.Add(new KeyValuePair<(int r, int c), CellData>((r, c), d));
+                return list;
+            }
+            foreach (var kv in cells)
+            {
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                if (r >= row && r < row + rowCount && c >= column && c < column + columnCount)
+                    list.Add(new KeyValuePair<(int r, int c), CellData>((r, c), kv.Value));
+            }
+            list.Sort((a, b) => a.Key.r != b.Key.r ? a.Key.r.CompareTo(b.Key.r) : a.Key.c.CompareTo(b.Key.c));
+            return list;
+        }
 
         private CellData Find(int row, int column)
         {

@@ -34,39 +34,59 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>Adds a sheet at <paramref name="index"/> (made by the set's factory).</summary>
-        public Worksheet Insert(int index, string name)
+        public Worksheet Insert(int index, string name) => Insert(index, name, WorksheetType.Worksheet);
+
+        /// <summary>
+        /// Adds a sheet of <paramref name="type"/> at <paramref name="index"/> (made by the set's factory) and tells the
+        /// workbook it was created (a chart sheet gets no chart data when <paramref name="createChartData"/> is false).
+        /// </summary>
+        public Worksheet Insert(int index, string name, WorksheetType type, bool initializeStyles = true, bool createChartData = true)
         {
             if (string.IsNullOrEmpty(name))
                 name = NextName();
             if (owner.FindSheet(name) != null)
                 throw new ArgumentException("A sheet named '" + name + "' already exists.", nameof(name));
             var factory = owner.WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
-            var sheet = factory.GetWorksheet(name, WorksheetType.Worksheet, owner);
-            Insert(index, sheet);
+            var sheet = factory.NewWorksheet(name, type, owner);
+            sheet.Type = type;
+            InsertCore(index, sheet);
+            owner.RaiseWorksheetCreated(sheet, initializeStyles, createChartData);
             return sheet;
         }
 
-        /// <summary>Puts a sheet made for this workbook at <paramref name="index"/>.</summary>
+        /// <summary>Puts a sheet made for this workbook at <paramref name="index"/> (the workbook is not told of a creation).</summary>
         public void Insert(int index, Worksheet sheet)
+        {
+            InsertCore(index, sheet);
+        }
+
+        private void InsertCore(int index, Worksheet sheet)
         {
             if (sheet == null || items.Contains(sheet)) return;
             items.Insert(Math.Max(0, Math.Min(index, items.Count)), sheet);
             owner.Invalidate();
         }
 
-        /// <summary>Moves a sheet to <paramref name="index"/> in the tab order.</summary>
+        /// <summary>Moves a sheet to <paramref name="index"/> in the tab order; the workbook is told of the move.</summary>
         public void Move(Worksheet sheet, int index)
         {
-            if (!items.Remove(sheet)) return;
+            int oldIndex = items.IndexOf(sheet);
+            if (oldIndex < 0) return;
+            items.RemoveAt(oldIndex);
             items.Insert(Math.Max(0, Math.Min(index, items.Count)), sheet);
             owner.Invalidate();
+            if (items.IndexOf(sheet) != oldIndex)
+                owner.RaiseWorksheetMoved(sheet, oldIndex);
         }
 
-        /// <summary>Removes a sheet; formulas naming it then give #REF!.</summary>
+        /// <summary>Removes a sheet; formulas naming it then give #REF!. The workbook is told of the removal.</summary>
         public void Remove(Worksheet sheet)
         {
             if (items.Remove(sheet))
+            {
                 owner.Invalidate();
+                owner.OnWorksheetRemoved(sheet);
+            }
         }
 
         private string NextName()

@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread.CellType
     using System.Runtime.Serialization;
     using System.Windows.Forms;
     using System.Xml;
+    using Appearance = FarPoint.Win.Spread.Appearance;
 
     /// <summary>
     /// Grid cell type that paints an image value and has no editor. The value can be an Image,
@@ -266,7 +267,7 @@ namespace FarPoint.Win.Spread.CellType
             // cell is first rendered into a rectangle scaled up by the larger ratio. For example,
             // a 400x100 image in a 100x50 cell gives max(4, 2) = 4, which means 400x200. That
             // rectangle keeps the cell's aspect ratio and still covers the image at full size.
-            if ((appearance.RenderQuality == QualityMode.High) && ((this.Style == RenderStyle.Stretch) || (this.Style == RenderStyle.KeepAspectRatio)) && ((appearance.BackgroundImage == null) && (value is Image)))
+            if ((appearance.RenderQuality == QualityMode.High) && ((this.Style == RenderStyle.Stretch) || (this.Style == RenderStyle.StretchAndScale)) && ((appearance.BackgroundImage == null) && (value is Image)))
             {
                 float num2 = Math.Max((float) (((Image) value).Size.Width / r.Width), (float) (((Image) value).Size.Height / r.Height));
                 if (num2 > 1f)

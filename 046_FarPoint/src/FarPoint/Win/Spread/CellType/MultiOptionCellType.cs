@@ -18,6 +18,7 @@ namespace FarPoint.Win.Spread.CellType
     using FarPoint.Win.Design;
     using HorizontalAlignment = FarPoint.Win.HorizontalAlignment;
     using VerticalAlignment = FarPoint.Win.VerticalAlignment;
+    using Appearance = FarPoint.Win.Spread.Appearance;
 
     [Serializable, FpDescription("MultiOptionCellType")]
     public class MultiOptionCellType : BaseCellType, ISerializeSupport, ISerializable, IReuseEditorControl2, IReuseEditorControl, GrapeCity.Spreadsheet.ICellType, GrapeCity.CalcEngine.ICloneable<GrapeCity.Spreadsheet.ICellType>, GrapeCity.Spreadsheet.ICellRenderer

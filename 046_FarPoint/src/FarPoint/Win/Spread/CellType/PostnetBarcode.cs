@@ -122,9 +122,9 @@ namespace FarPoint.Win.Spread.CellType
                 // that are set to one module each below.
                 units = units + ((20));
             }
-            if (global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth == -1)
+            if (this.ModuleWidth == -1)
             {
-                global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth = 500;
+                this.ModuleWidth = 500;
             }
             if (ResolutionX != -1)
             {
@@ -132,14 +132,14 @@ namespace FarPoint.Win.Spread.CellType
             }
             if (CodeSize.Width == -1)
             {
-                module = global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth;
+                module = this.ModuleWidth;
             }
             else
             {
                 int w = CodeSize.Width;
                 if (BarWidth != -1)
                 {
-                    w = w - BarWidth - global::FarPoint.Win.Spread.CellType.PostnetBarcode.BarSpacing;
+                    w = w - BarWidth - this.BarSpacing;
                 }
                 if (w < 0)
                 {
@@ -151,27 +151,27 @@ namespace FarPoint.Win.Spread.CellType
                 module = w * 10 / units;
                 // The module only grows here; a fitted width smaller than the current ModuleWidth
                 // leaves it unchanged.
-                global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth = module < global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth ? global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth : module;
+                this.ModuleWidth = module < this.ModuleWidth ? this.ModuleWidth : module;
             }
             if (BarWidth == -1)
             {
-                BarWidth = global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth;
-                global::FarPoint.Win.Spread.CellType.PostnetBarcode.BarSpacing = global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth;
+                BarWidth = this.ModuleWidth;
+                this.BarSpacing = this.ModuleWidth;
             }
 
             // Five bars per digit at a pitch of two modules leave 9 modules for the bars plus one
             // trailing gap per digit, and 4 modules cover the two guard bars.
-            messageWidth = digitCount * 9 * global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth + (digitCount - 1) * global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth + 4 * global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth;
-            size.Width = messageWidth + BarWidth + global::FarPoint.Win.Spread.CellType.PostnetBarcode.BarSpacing;
+            messageWidth = digitCount * 9 * this.ModuleWidth + (digitCount - 1) * this.ModuleWidth + 4 * this.ModuleWidth;
+            size.Width = messageWidth + BarWidth + this.BarSpacing;
             if (ResolutionX != -1)
             {
                 // Full height is 6.25 modules, scaled by ResolutionY / ResolutionX so it keeps the
                 // same physical height when the vertical and horizontal resolutions differ.
-                size.Height = global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth * ResolutionY * 625 / 100 / ResolutionX;
+                size.Height = this.ModuleWidth * ResolutionY * 625 / 100 / ResolutionX;
             }
             else
             {
-                size.Height = global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth * 625 / 100;
+                size.Height = this.ModuleWidth * 625 / 100;
             }
             // NarrowBar, when set, acts as a minimum height.
             if ((NarrowBar != -1) && (size.Height < NarrowBar))
@@ -195,9 +195,9 @@ namespace FarPoint.Win.Spread.CellType
             int x = BarWidth;
 
             // First Guard Bar
-            FillBar(x, 0, x + ApplyScale(global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth), fullHeight);
+            FillBar(x, 0, x + ApplyScale(this.ModuleWidth), fullHeight);
             // Each bar advances two modules: one module of bar and one of gap.
-            x = x + global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth * 2;
+            x = x + this.ModuleWidth * 2;
 
             for (int i = 0; i < digitCount; i++)
             {
@@ -210,14 +210,14 @@ namespace FarPoint.Win.Spread.CellType
                     barHeight = (pattern.Bars[j] == 1) ? fullHeight : shortHeight;
 
                     // Bars are bottom-aligned, so short bars rise from the baseline.
-                    FillBar(x, BaseSize.Height - barHeight, x + ApplyScale(global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth), BaseSize.Height);
-                    x = x + global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth * 2;
+                    FillBar(x, BaseSize.Height - barHeight, x + ApplyScale(this.ModuleWidth), BaseSize.Height);
+                    x = x + this.ModuleWidth * 2;
 
                 }
             }
 
             // Second Guard Bar
-            FillBar(x, 0, x + ApplyScale(global::FarPoint.Win.Spread.CellType.PostnetBarcode.ModuleWidth), fullHeight);
+            FillBar(x, 0, x + ApplyScale(this.ModuleWidth), fullHeight);
         }
 
         public bool IsValid(object value)

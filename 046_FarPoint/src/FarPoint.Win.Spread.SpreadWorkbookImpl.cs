@@ -28,6 +28,9 @@ using FarPoint.Win.Spread.Model;
 using WinBorder = FarPoint.Win.IBorder;
 using WinFont = System.Drawing.Font;
 using Ld = GrapeCity.Spreadsheet.Win.SpreadWinLayoutManager;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
+using TableStyle = GrapeCity.Spreadsheet.TableStyle;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>, NamedObjectCollection<Workbook, WorkbookSet>.IItem, IWorkbook
 {
@@ -176,6 +179,9 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
     internal RalraNo spreadControl;
     private SpreadView rootView;
+
+    /// <summary>The legacy behaviors in effect: the attached control's, else the workbook's own.</summary>
+    internal LegacyBehaviors LegacyBehaviors => spreadControl != null ? spreadControl.LegacyBehaviors : legacyBehaviors;
     private FunctionResolver functionResolver;
     private ExcelSaveFlags saveFlags;
     private SpreadExcelExporter exporter;
@@ -357,7 +363,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                     spread = owner;
                     if (owner != null && (spread.LegacyBehaviors & LegacyBehaviors.Value) == LegacyBehaviors.None)
                     {
-                        base.CopyNamedStyles(sheet.SheetView.Worksheet.p_f);
+                        base.CopyNamedStyles(sheet.SheetView.Worksheet.WorkbookImpl);
                     }
                 }
             }

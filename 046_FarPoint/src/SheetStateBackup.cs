@@ -108,7 +108,7 @@ internal class SheetStateBackup
 
                 // Runs after the style and size state above has been captured and before the view
                 // and conditional formats are saved.
-                wrapperSheet.m_q(saveFlags);
+                wrapperSheet.OffsetTableRanges(saveFlags);
                 viewBackups[i] = wrapperSheet.Export_BackupView();
                 conditionalFormattings[i] = CfValueConverter.m_u(wrapperSheet);
 

@@ -224,7 +224,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         sheetview.SyncHeaderDimensions();
                     }
                     if (sheetview.DrawingContainer != null)
-                        sheetview.DrawingContainer.UpdateDrawings(false);
+                        sheetview.DrawingContainer.RefreshAllShapes(false);
                 }
             }
         }
@@ -362,7 +362,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 if (worksheet._isImportGridLine)
                     continue;
 
-                if (string.IsNullOrEmpty(sheetName) || sheetName == worksheet.NamePrivate)
+                if (string.IsNullOrEmpty(sheetName) || sheetName == worksheet.Name)
                 {
                     int color = worksheet.GetDefaultGridColor();
 
@@ -1156,7 +1156,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                             sheetview.Charts.Insert(sheetview.Charts.Count, chart);
                             sheetview.Charts.m_attaching = false;
                             chart.SheetView = sheetview;
-                            sheetview.DrawingContainer.Attach(chart, item2.Key);
+                            sheetview.DrawingContainer.AddShapeInternal(chart, item2.Key);
                         }
                     }
                 }

@@ -1187,7 +1187,7 @@ namespace FarPoint.Win.Spread
 						CellNote note = null;
 						if (this.sheetView.NotesContainer != null)
 						{
-							note = this.sheetView.NotesContainer.FindNote(rowField, columnField);
+							note = this.sheetView.NotesContainer.FindNoteAt(rowField, columnField);
 						}
 
 						if (note != null)
@@ -1208,7 +1208,7 @@ namespace FarPoint.Win.Spread
 				// up in the notes container and passed to the event.
 				if (sp == null || this.sheetView == sp.ActiveSheet)
 				{
-					this.sheetView.RaiseStickyNoteCreated(this.sheetView.NotesContainer.FindNote(rowField, columnField));
+					this.sheetView.RaiseStickyNoteCreated(this.sheetView.NotesContainer.FindNoteAt(rowField, columnField));
 				}
 			}
 		}

@@ -1112,7 +1112,7 @@ namespace FarPoint.Win.Spread
                             }
 
                             // remove the note if it's active
-                            if (sheetView.RalraNo.ActiveWindowlessObject is FarPoint.Win.Spread.DrawingSpace.Internal.CellNote && sheetView.RalraNo.ActiveWindowlessObject == sheetView.NotesContainer.m_aa(sheetView.GetModelRowFromViewRow(r), sheetView.GetModelColumnFromViewColumn(c)))
+                            if (sheetView.RalraNo.ActiveWindowlessObject is FarPoint.Win.Spread.DrawingSpace.Internal.CellNote && sheetView.RalraNo.ActiveWindowlessObject == sheetView.NotesContainer.FindNoteAt(sheetView.GetModelRowFromViewRow(r), sheetView.GetModelColumnFromViewColumn(c)))
                                 sheetView.RalraNo.ActiveWindowlessObject = null;
 
                             // Notes are refreshed only when automatic note updating is on.
@@ -1133,7 +1133,7 @@ namespace FarPoint.Win.Spread
                             SaveDirectStyle();
 
                             // remove the note if it's active
-                            if (sheetView.RalraNo.ActiveWindowlessObject is FarPoint.Win.Spread.DrawingSpace.Internal.CellNote && sheetView.RalraNo.ActiveWindowlessObject == sheetView.NotesContainer.m_aa(sheetView.GetModelRowFromViewRow(r), sheetView.GetModelColumnFromViewColumn(c)))
+                            if (sheetView.RalraNo.ActiveWindowlessObject is FarPoint.Win.Spread.DrawingSpace.Internal.CellNote && sheetView.RalraNo.ActiveWindowlessObject == sheetView.NotesContainer.FindNoteAt(sheetView.GetModelRowFromViewRow(r), sheetView.GetModelColumnFromViewColumn(c)))
                                 sheetView.RalraNo.ActiveWindowlessObject = null;
 
                             if (update)

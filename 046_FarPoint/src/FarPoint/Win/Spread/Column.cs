@@ -3655,7 +3655,7 @@ namespace FarPoint.Win.Spread
                             if (old && Sheet.RowFilter.GetColumnFilterIndexFromColumnIndex(Sheet.GetModelColumnFromViewColumn(c)) != -1)
                             {
                                 if (!oldViewState)
-                                    Sheet.DrawingContainer.m_ay();
+                                    Sheet.DrawingContainer.ClearShapeRanges();
                                 oldViewState = true;
                             }
 
@@ -3672,13 +3672,13 @@ namespace FarPoint.Win.Spread
                     if (v.GetSheetView() == Sheet)
                     {
                         v.RemoveAutoSortState(viewcolumn, Sheet);
-                        Sheet.DrawingContainer.m_cm(v, v.GetActiveRowViewportIndex(), v.GetActiveColumnViewportIndex(), false, true);
+                        Sheet.DrawingContainer.UpdateViewport(v, v.GetActiveRowViewportIndex(), v.GetActiveColumnViewportIndex(), false, true);
                         
                     }
                 }
 
                 if (old && oldViewState)
-                    Sheet.DrawingContainer.m_az(true);
+                    Sheet.DrawingContainer.UpdateShapePositions(true);
             }
         }
 

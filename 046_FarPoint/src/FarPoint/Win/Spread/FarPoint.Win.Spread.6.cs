@@ -945,7 +945,7 @@ namespace FarPoint.Win.Spread
         // and this happens after the shape is added.
         if ((attachedToCell == true && shape.DynamicMove == true))
         {
-          this.DrawingContainer.m_ax(shape);
+          this.DrawingContainer.RestoreShapeAnchor(shape);
           shape.ShapeLocator.StartRow = row;
           shape.ShapeLocator.Order = rowPixelOffset;
           shape.ShapeLocator.StartColumn = column;

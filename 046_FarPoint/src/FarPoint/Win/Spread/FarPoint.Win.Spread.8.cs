@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
             // The cursor is only changed when the protect bit is set, the designer behaviour is
             // on, or column formatting is allowed. Otherwise the hit tests below still run, but
             // the cursor is left alone.
-            bool protect = ((sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0);
+            bool protect = ((sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0);
             bool cursorModified = (protect || spreadControl.IsDesignerBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns));
 
             global::BandRange t0;
@@ -449,7 +449,7 @@ namespace FarPoint.Win.Spread
                         sheet = sheet.Parent;
                         view = view.parentView2;
                     }
-                    sheet.DrawingContainer.m_cm(view, rowPane, columnPane, false, true);
+                    sheet.DrawingContainer.UpdateViewport(view, rowPane, columnPane, false, true);
                     sheet.DrawingContainer.MouseMoveColumnPane = columnPane;
                     sheet.DrawingContainer.MouseMoveRowPane = rowPane;
                     sheet.DrawingContainer.DoMouseMove(this.spreadControl, e);
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
                     int model_row = sheetView.GetModelRowFromViewRow(rowForIndicatorCell);
                     int model_col = sheetView.GetModelColumnFromViewColumn(columnForIndicatorCell);
                     // get the note structure
-                    FarPoint.Win.Spread.DrawingSpace.Internal.CellNote note = sheetView.NotesContainer.m_aa(model_row, model_col);
+                    FarPoint.Win.Spread.DrawingSpace.Internal.CellNote note = sheetView.NotesContainer.FindNoteAt(model_row, model_col);
 
                     if (note != null)
                     {

@@ -108,7 +108,7 @@ if (sheet.DrawingContainer.ContainedObjects.Count > 0)
 if (sheet.PrintInfo.BestFitRows || sheet.PrintInfo.BestFitCols)
 {
 
-CellRange extent = sheet.DrawingContainer.GetBestFitExtent(this.spreadView, sheet, graphics);
+CellRange extent = sheet.DrawingContainer.GetPrintRange(this.spreadView, sheet, graphics);
 
 // The best-fit extent's counts are stored in Row and Column of a one-cell range. Range.Row and
 // range.Column act as exclusive limits here, so later code subtracts 1 to get last indices.
@@ -588,7 +588,7 @@ if (drawingObjects && (sheet.DrawingContainer.ContainedObjects.Count > 0))
 if (sheet.PrintInfo.BestFitRows || sheet.PrintInfo.BestFitCols)
 {
 
-CellRange fitExtent = sheet.DrawingContainer.GetBestFitExtent(this.spreadView, sheet, graphics);
+CellRange fitExtent = sheet.DrawingContainer.GetPrintRange(this.spreadView, sheet, graphics);
 
 maxColumnLimit = Math.Max(fitExtent.ColumnCount, maxColumnLimit);
 

@@ -732,7 +732,7 @@ namespace FarPoint.Win.Spread
       d.MoveBy(ref point2, (float) displayRectangle.X, (float) displayRectangle.Y, scale, ((Worksheet) b.Worksheet).View.DisplayFormulas);
       AnchorPoint point3 = point2;
       d.MoveBy(ref point3, (float) displayRectangle.Width, (float) displayRectangle.Height, scale, ((Worksheet) b.Worksheet).View.DisplayFormulas);
-      f.svn(point2.Column, point2.Row, point3.Column - point2.Column + 1, point3.Row - point2.Row + 1, drawingObject);
+      f.Add(point2.Column, point2.Row, point3.Column - point2.Column + 1, point3.Row - point2.Row + 1, drawingObject);
     }
 
     private int PrintSheetByIndex(int a, bool b, PrintDocument c, int[] d = null)

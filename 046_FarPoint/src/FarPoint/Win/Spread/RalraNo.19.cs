@@ -515,7 +515,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.Sheets.RegisterSheetComponent(s, n);
                         if (s.DrawingContainer != null)
-                            s.DrawingContainer.RegisterDesignerComponents();
+                            s.DrawingContainer.EnsureChartNames();
                     }
                 }
                 if (this.showStatusBar)

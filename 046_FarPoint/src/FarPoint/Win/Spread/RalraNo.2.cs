@@ -158,7 +158,7 @@ namespace FarPoint.Win.Spread
                     book.FormulaEngine.RemoveResolver(book.FormulaResolver);
                     if (book.FormulaResolver != CalcFunctionResolver)
                     {
-                        book.m_b(this, spreadView);
+                        book.AttachSpread(this, spreadView);
                     }
                 }
                 // The workbook's recorded resolver is cleared and this control's resolver is
@@ -433,7 +433,7 @@ namespace FarPoint.Win.Spread
         internal void AttachWorkbook(global::SpreadWorkbookImpl wb)
         {
             Workbook = wb;
-            Workbook.m_b(this, spreadView);
+            Workbook.AttachSpread(this, spreadView);
             for (int i = Sheets.Count, j = 0; j < i; j++)
             {
                 var sheetview = Sheets[j];

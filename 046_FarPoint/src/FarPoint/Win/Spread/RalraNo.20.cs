@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
             if (destindex == -1)
             {
                 this.Workbook = dest;
-                dest.BindOwner(this, this.spreadView);
+                dest.AttachSpread(this, this.spreadView);
 
                 //named style
                 this.NamedStyles = new NamedStyleCollection((SC.Win.SpreadWorkbook)dest);
@@ -155,15 +155,15 @@ namespace FarPoint.Win.Spread
                 // collections, so a name found in just one of them is still accepted.
                 string name = this.GenerateUniqueSheetName(((SC.Workbook)Workbook).Sheets, ((SC.Workbook)dest).Sheets);
                 //set temp name
-                src.InternalName = name;
-                sheetCurrent.InternalName = name;
+                src.Name = name;
+                sheetCurrent.Name = name;
 
 
                 //inter-exchange data
                 src.CopyTo(sheetCurrent,out int[] sheetStyle, out int[] cellTableStyle);
 
                 //reset name
-                src.InternalName = stringOldName;
+                src.Name = stringOldName;
 
                 if (((SC.Workbook)src.WorkbookImpl).TableStyles.Count > 0)
                 {
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Spread
 
                 // The final name is set after InitializeSheet so that InitializeSheet runs while
                 // the sheet still has the placeholder name.
-                sheetCurrent.InternalName = stringOldName;
+                sheetCurrent.Name = stringOldName;
 
                 sheetCurrent.View.ApplyOpenFlags(flags, this.legacyBehaviors);
                 SheetView srcsheet = sheetCurrent.View;

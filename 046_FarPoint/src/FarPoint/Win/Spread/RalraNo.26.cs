@@ -738,7 +738,7 @@ namespace FarPoint.Win.Spread
 							sv.ApplyDataSourceName();
 							if (sv.DrawingContainer != null)
 							{
-								sv.DrawingContainer.m_cd();
+								sv.DrawingContainer.EnsureChartNames();
 							}
 						}
 					}
@@ -843,7 +843,7 @@ namespace FarPoint.Win.Spread
 			}
 			this.ResumeLayout();
             SheetView activeSheet = this.ActiveSheet;
-            if (activeSheet != null && activeSheet.DrawingContainer != null) activeSheet.DrawingContainer.m_n(false);
+            if (activeSheet != null && activeSheet.DrawingContainer != null) activeSheet.DrawingContainer.UpdateTrailingFrozenShapes(false);
 
             foreach (SheetView sv in Sheets)
                 sv.UpdateAllNoteVisibility();

@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread
 			this.Workbook = LegacyWorkbookFactory.CreateWorkbook(this, legacyBehaviors);
 			// This call receives spreadView while that field is still unassigned; the view is only
 			// created a few lines below.
-			Workbook.m_b(this, this.spreadView);
+			Workbook.AttachSpread(this, this.spreadView);
 
 			((GrapeCity.Spreadsheet.WorkbookBase)Workbook).FormulaEngine.AddResolver(CalcFunctionResolver);
 			this.defaultSkin = new DefaultSpreadSkin(this);
@@ -623,7 +623,7 @@ namespace FarPoint.Win.Spread
 					wb1.WorkbookSet.RegisterUIManager(null);
 					wb1.WorkbookSet.RegisterUIManager(uiManager);
 
-					Workbook.m_b(this, this.spreadView);
+					Workbook.AttachSpread(this, this.spreadView);
 
 				}
 				this.namedStyles.ReplaceWorkbook(Workbook);

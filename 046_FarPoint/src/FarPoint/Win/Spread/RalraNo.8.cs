@@ -476,7 +476,7 @@ namespace FarPoint.Win.Spread
                     // The drawing container has its own zoom factor for each sheet.
                     if (sheet.DrawingContainer != null)
                     {
-                        sheet.DrawingContainer.m_ci(sheet.ScaleDimensionX, false);
+                        sheet.DrawingContainer.ApplyZoom(sheet.ScaleDimensionX, false);
                     }
                 }
             }

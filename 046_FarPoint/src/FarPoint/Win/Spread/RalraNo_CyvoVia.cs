@@ -195,11 +195,11 @@ namespace FarPoint.Win.Spread {
                 if (old != null)
                 {
                     this.ResetSheets(false);
-                    old.SetOwner(null, null);
+                    old.AttachSpread(null, null);
                     ((GrapeCity.Spreadsheet.Workbook)(old)).Close(false, null, true);
                 }
                 this.Workbook = workbook1;
-                workbook1.SetOwner(this, this.spreadView);
+                workbook1.AttachSpread(this, this.spreadView);
                 // Named styles belong to the old workbook and are cleared before they are rebound
                 // to the new one.
                 if (this.NamedStyles.Count > 0)

@@ -11,7 +11,7 @@ namespace FarPoint.Win.Spread {
         private void HandleRangeGroupModelEvent(object sender, RangeGroupModelEventArgs e) {
             switch (e.Type) {
             case RangeGroupModelEventType.Clear:
-                DrawingContainer.ResetShapeLayout();
+                DrawingContainer.ClearShapeRanges();
                 break;
             case RangeGroupModelEventType.Remove:
                 // The list is kept across events, so each Remove appends to entries left by

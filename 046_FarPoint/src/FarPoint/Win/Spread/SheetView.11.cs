@@ -116,8 +116,8 @@ namespace FarPoint.Win.Spread
                         rowHeader.InitDefaultStyle();
 
                     // clear alternate colors
-                    TemplateSheet.Styles.AlternatingRows.Count = 0;
-                    TemplateSheet.Styles.AlternatingColumns.Count = 0;
+                    TemplateSheet.StyleModel.AlternatingRows.Count = 0;
+                    TemplateSheet.StyleModel.AlternatingColumns.Count = 0;
 
                     if (this.drawingShapes != null)
                         this.drawingShapes.ClearObjects();
@@ -511,7 +511,7 @@ namespace FarPoint.Win.Spread
             if (createPrintInfo)
             {
                 printInfo = new PrintInfo();
-                RalraNo designerSpread = TemplateSheet.WorkbookImpl?.Spread;
+                RalraNo designerSpread = TemplateSheet.WorkbookImpl?.spreadControl;
                 // The designer spread may be null. In that case the sheet uses the
                 // non-Excel-compatible print path.
                 printInfo.AttachSheet(TemplateSheet, designerSpread == null || !designerSpread.FeatureSet.ExcelCompatiblePrinting);

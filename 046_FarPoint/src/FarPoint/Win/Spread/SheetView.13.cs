@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread
             // made the call return early.
             if (this.DrawingContainer != null)
             {
-                this.DrawingContainer.RefreshDrawingSpace(false);
+                this.DrawingContainer.RefreshAllShapes(false);
             }
         }
 

@@ -1036,9 +1036,9 @@ namespace FarPoint.Win.Spread
                             // and has trailing frozen rows or columns, and not while columns are
                             // being moved.
                             if (colChanged && this.FrozenTrailingColumnCount2 > 0)
-                                this.DrawingContainer.Recalc(false);
+                                this.DrawingContainer.RepositionAllShapes(false);
                             if (rowChanged && this.FrozenTrailingRowCount2 > 0)
-                                this.DrawingContainer.Recalc(true);
+                                this.DrawingContainer.RepositionAllShapes(true);
                             this.DrawingContainer.Refresh(true);
                         }
 

@@ -163,10 +163,10 @@ namespace FarPoint.Win.Spread
 			{
 				if (e.Index == -1)
 				{
-					DrawingContainer.OnAllItemsRemoving();
+					DrawingContainer.ClearShapeRanges();
 					return;
 				}
-				this.DrawingContainer.OnItemsRemoving(e.Index, true);
+				this.DrawingContainer.EnsureShapeAnchors(e.Index, true);
 			}
 		}
 
@@ -275,10 +275,10 @@ namespace FarPoint.Win.Spread
 			{
 				if (e.Index == -1)
 				{
-					DrawingContainer.OnAllItemsRemoving();
+					DrawingContainer.ClearShapeRanges();
 					return;
 				}
-				this.DrawingContainer.OnItemsRemoving(e.Index, false);
+				this.DrawingContainer.EnsureShapeAnchors(e.Index, false);
 			}
 		}
 

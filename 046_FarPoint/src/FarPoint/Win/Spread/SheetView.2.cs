@@ -802,7 +802,7 @@ namespace FarPoint.Win.Spread
                 for (int i = this.ChartList.Count - 1; i >= 0; i--)
                 {
                     var spreadChart = this.Charts[i];
-                    if (!spreadChart.IsLockObject && this.DrawingContainer.IsObjectInRange(spreadChart, targetRange.Row, targetRange.Column, targetRange.Row + targetRange.RowCount - 1, targetRange.Column + targetRange.ColumnCount - 1))
+                    if (!spreadChart.IsLockObject && this.DrawingContainer.IsShapeWithinRange(spreadChart, targetRange.Row, targetRange.Column, targetRange.Row + targetRange.RowCount - 1, targetRange.Column + targetRange.ColumnCount - 1))
                     {
                         Rectangle rectangle = spreadChart.Rectangle;
                         // The chart offset is measured from the top-left cell of the target range

@@ -307,7 +307,7 @@ namespace FarPoint.Win.Spread;
                 }
                 if (!deserializing && value is IMapper)
                 {
-                    DrawingContainer.ResetAnchors();
+                    DrawingContainer.RebuildCellAnchors();
                 }
                 RaisePropertyChanging("DataModel", value);
                 var oldGroupDataModel = dataModel as GroupDataModel;
@@ -622,7 +622,7 @@ namespace FarPoint.Win.Spread;
                                 else if (nrows < oldTargetModelRowCount)
                                 {
                                     ((IRangeSupport)model).RemoveRows(nrows, oldTargetModelRowCount - nrows);
-                                    NotesContainer.DeleteRows(nrows, oldTargetModelRowCount - nrows, -1);
+                                    NotesContainer.RemoveRows(nrows, oldTargetModelRowCount - nrows, -1);
                                 }
                                 if (ncolumns > oldTargetModelColumnCount)
                                 {
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread;
                                 else if (ncolumns < oldTargetModelColumnCount)
                                 {
                                     ((IRangeSupport)model).RemoveColumns(ncolumns, oldTargetModelColumnCount - ncolumns);
-                                    NotesContainer.DeleteColumns(ncolumns, oldTargetModelColumnCount - ncolumns, -1);
+                                    NotesContainer.RemoveColumns(ncolumns, oldTargetModelColumnCount - ncolumns, -1);
                                 }
                             }
                             finally
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Spread;
                             // rebuilt.
                             Movable.Clear(0, oldRowCount);
                             CachedLinearRangeAxisManager.Reset(true, false);
-                            DrawingContainer.RefreshAnchors(true);
+                            DrawingContainer.RefreshAllShapes(true);
                         }
                     }
                 }
@@ -727,7 +727,7 @@ namespace FarPoint.Win.Spread;
                 if (!deserializing && oldDataModel3 is IMapper)
                 {
                     CachedLinearRangeAxisManager.Reset(true, false);
-                    DrawingContainer.RefreshAnchors(true);
+                    DrawingContainer.RefreshAllShapes(true);
                 }
                 this.columnsReady = false;
 
@@ -768,16 +768,16 @@ namespace FarPoint.Win.Spread;
                             notesContainer.InsertRows(e.Row, e.RowCount);
                             break;
                         case MapperUpdatingEventType.TargetRowsRemoved:
-                            notesContainer.DeleteRows(e.Row, e.RowCount, -1);
+                            notesContainer.RemoveRows(e.Row, e.RowCount, -1);
                             break;
                         case MapperUpdatingEventType.TargetColumnsAdded:
                             notesContainer.InsertColumns(e.Column, e.ColumnCount);
                             break;
                         case MapperUpdatingEventType.TargetColumnsRemoved:
-                            notesContainer.DeleteColumns(e.Column, e.ColumnCount, -1);
+                            notesContainer.RemoveColumns(e.Column, e.ColumnCount, -1);
                             if (DrawingContainer != null)
                             {
-                                DrawingContainer.ResetAnchors();
+                                DrawingContainer.RebuildCellAnchors();
                             }
                             break;
                     }
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread;
 
         private void OnGroupDataModelEvent(object sender, System.EventArgs e)
         {
-            DrawingContainer.ResetAnchors();
+            DrawingContainer.RebuildCellAnchors();
 
             if (RowIndexes != null)
             {

@@ -505,7 +505,7 @@ namespace FarPoint.Win.Spread
             oldIndexes = null;
             // Sorting is refused when the sheet has tables, when outlines intersect any row, or
             // when an AutoFilter range is set.
-            if (TableModel.Count > 0 || worksheet.Outlines.IntersectsWithOutlines(0, RowCount - 1, true))
+            if (TableModel.Count > 0 || worksheet.Layout.IntersectsWithOutlines(0, RowCount - 1, true))
                 return false;
             GrapeCity.Spreadsheet.AutoFilter sheetFilter = ((GrapeCity.Spreadsheet.Worksheet)worksheet).AutoFilter;
             if (sheetFilter != null && sheetFilter.Range.Row != -1)
@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            DrawingContainer.PrepareRenew();
+            DrawingContainer.ClearShapeRanges();
             bool allRows = row == -1;
             row = allRows ? 0 : row;
             count = allRows ? modelRowCount : count;
@@ -682,7 +682,7 @@ namespace FarPoint.Win.Spread
                 if (manualFilter == null || !manualFilter.IsManual)
                     InvalidateRowFilter(true, true);
                 ReloadFormulas();
-                DrawingContainer.RenewShapes(true);
+                DrawingContainer.RefreshAllShapes(true);
                 ((GrapeCity.Spreadsheet.WorkbookSet)worksheet.OwnerWorkbookSet).CalculationEngine.NotifyVisualChanged((GrapeCity.Spreadsheet.IWorksheet)worksheet, 0, 0, int.MaxValue, int.MaxValue);
                 sorted = true;
             }
@@ -712,7 +712,7 @@ namespace FarPoint.Win.Spread
         {
             // Column sorting is refused when the sheet has tables or when outlines intersect the
             // target columns.
-            if (TableModel.Count > 0 || worksheet.Outlines.IntersectsWithOutlines(column, column + columnCount - 1, false))
+            if (TableModel.Count > 0 || worksheet.Layout.IntersectsWithOutlines(column, column + columnCount - 1, false))
                 return false;
 
             int modelColumnCount = dataModel.ColumnCount;
@@ -770,7 +770,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                DrawingContainer.PrepareRenew();
+                DrawingContainer.ClearShapeRanges();
                 GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)worksheet);
                 sort.Range = new GrapeCity.Spreadsheet.Reference(0, column, ((GrapeCity.Spreadsheet.WorksheetBase)worksheet).RowCount - 1, column + columnCount - 1);
                 sort.Header = GrapeCity.Spreadsheet.YesNoGuess.No;
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Spread
                     // The column path sets the row-order flag.
                     hasCustomRowOrder = true;
                     CachedLinearRangeAxisManager.Invalidate(false, true);
-                    DrawingContainer.RenewShapes(false);
+                    DrawingContainer.RefreshAllShapes(false);
                     try
                     {
                         ReloadFormulas();

@@ -574,8 +574,8 @@ namespace FarPoint.Win.Spread {
 				bool parserHolder = false;
 				if (isLoading) {
 					SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.R1C1);
-					parserHolder = Worksheet.ParserState.suspendParser;
-					Worksheet.ParserState.suspendParser = true;
+					parserHolder = Worksheet.ConditionalFormattingStore.suspendParser;
+					Worksheet.ConditionalFormattingStore.suspendParser = true;
 				}
 				// isLoading is forced to true while conditional formatting is assigned and then
 				// restored. When the sheet was already loading, the parser is also held suspended
@@ -585,7 +585,7 @@ namespace FarPoint.Win.Spread {
 				this.ConditionalFormatting = value.ConditionalFormattingModel;
 				this.isLoading = tmp;
 				if (isLoading) {
-					Worksheet.ParserState.suspendParser = parserHolder;
+					Worksheet.ConditionalFormattingStore.suspendParser = parserHolder;
 				}
 				if (dataModel is Model.ISuspendFormulaParsing) {
 					((Model.ISuspendFormulaParsing)(dataModel)).ResumeFormulaParsing();

@@ -544,10 +544,10 @@ namespace FarPoint.Win.Spread {
                         // A table header row always gets the table cell type. A total row gets it
                         // only when the cell has no formula.
                         if (tbl.HeaderRowVisible && tbl.HeaderRowIndex == row) {
-                            info.CellType = TableUtils.GetTableCellType(info == null ? null : info.CellType, stylish = true);
+                            info.CellType = TableUtils.ConvertToTextCellType(info == null ? null : info.CellType, stylish = true);
                         }
                         else if (tbl.TotalRowVisible && tbl.TotalRowIndex == row && string.IsNullOrEmpty(GetFormula(row, column))) {
-                            info.CellType = TableUtils.GetTableCellType(info == null ? null : info.CellType, false);
+                            info.CellType = TableUtils.ConvertToTextCellType(info == null ? null : info.CellType, false);
                         }
                     }
                 }
@@ -782,10 +782,10 @@ namespace FarPoint.Win.Spread {
                             bool st = false;
                             if (tbl.HeaderRowVisible && tbl.HeaderRowIndex == viewRow) {
 
-                                global::CellPainter.SetCellType(ref cfresult.Format, TableUtils.GetTableCellType(ct, st = true));
+                                global::CellPainter.SetCellType(ref cfresult.Format, TableUtils.ConvertToTextCellType(ct, st = true));
                             }
                             else if (tbl.TotalRowVisible && tbl.TotalRowIndex == viewRow && string.IsNullOrEmpty(GetFormula(viewRow, viewColumn))) {
-                                global::CellPainter.SetCellType(ref cfresult.Format, TableUtils.GetTableCellType(ct, false));
+                                global::CellPainter.SetCellType(ref cfresult.Format, TableUtils.ConvertToTextCellType(ct, false));
                             }
                         }
                     }

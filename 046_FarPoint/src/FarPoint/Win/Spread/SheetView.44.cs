@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread
                     StyleInfo footerStyle = footer.StyleManager.GetColumnStyle(modelColumn);
                     if (footerStyle != null)
                     {
-                        StyleFormat footerFormat = Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(footerStyle);
+                        StyleFormat footerFormat = Worksheet.WorkbookImpl.ToStyleFormat(footerStyle);
                         GrapeCity.Spreadsheet.Styles.Composite(ref format, ref footerFormat);
                     }
                 }
@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 // converted to a StyleFormat here.
                 StyleInfo info = new StyleInfo();
                 info = StyleModel.GetCompositeInfo(modelRow, modelColumn, row % StyleModel.AltRowCount, info);
-                format = worksheet.WorkbookImpl.m_af(info);
+                format = worksheet.WorkbookImpl.ToStyleFormat(info);
             }
 
             // Table header and total rows have their cell type swapped for the table-styled form.
@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
                         useTableStyle = isHeaderOrTotal;
                         if (isHeaderOrTotal)
                         {
-                            CellPainter.m_r(ref format, Win.Spread.CellType.TableUtils.m_l(cellType, useTableStyle));
+                            CellPainter.m_r(ref format, Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle));
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
                         useTableStyle = isHeaderOrTotal;
                         if (isHeaderOrTotal)
                         {
-                            info.CellType = Win.Spread.CellType.TableUtils.m_l(cellType, useTableStyle);
+                            info.CellType = Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle);
                         }
                     }
                 }

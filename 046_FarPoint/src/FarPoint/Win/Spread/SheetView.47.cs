@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread
                 locator.RowSpanExtra = toRowPixelOffset;
                 locator.ColumnSpanExtra = toColumnPixelOffset;
                 shape.ShapeLocator = locator;
-                DrawingContainer.RegisterAnchoredShape(shape);
+                DrawingContainer.UpdateShapesCollection(shape);
             }
             return index;
         }

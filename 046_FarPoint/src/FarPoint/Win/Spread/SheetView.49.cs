@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
                 throw new System.NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveColumn.HaveTableNotSupportMoveIndex"));
             }
 
-            if (!moveContent && this.worksheet.Outline.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex, toIndex), false))
+            if (!moveContent && this.worksheet.Layout.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex, toIndex), false))
             {
                 return;
             }
@@ -40,7 +40,7 @@ namespace FarPoint.Win.Spread
                 this.moveContextStack.Push(Quality.Quality6);
                 // The shape move is started before the column move and ended after it, so shapes
                 // anchored to the source column follow it.
-                this.DrawingContainer.BeginMoveShapes(-1, fromIndex, -1, -1, 0, 1);
+                this.DrawingContainer.MoveShapes(-1, fromIndex, -1, -1, 0, 1);
                 this.MoveColumnRange(fromIndex, toIndex, moveContent, true, true);
                 this.DrawingContainer.EndMoveColumns(fromIndex, toIndex, 1);
             }
@@ -540,7 +540,7 @@ namespace FarPoint.Win.Spread
 
             // When content stays put, a move that touches an outline group is silently skipped.
             // The false return tells the caller nothing happened.
-            if (!moveContent && this.worksheet.Outline.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex + count - 1, toIndex + count - 1), false))
+            if (!moveContent && this.worksheet.Layout.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex + count - 1, toIndex + count - 1), false))
             {
                 return false;
             }
@@ -567,7 +567,7 @@ namespace FarPoint.Win.Spread
                 {
                     this.activeMoveCount++;
                 }
-                this.DrawingContainer.BeginMoveShapes(-1, fromIndex, -1, toIndex, 0, count);
+                this.DrawingContainer.MoveShapes(-1, fromIndex, -1, toIndex, 0, count);
                 if (fromIndex < toIndex)
                 {
                     // Moving right, columns are taken from the last one backwards and each lands
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread
                 throw new System.NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveRow.HaveFormulaArrayNotSupportMoveIndex"));
             }
 
-            if (!moveContent && this.worksheet.Outline.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex + count - 1, toIndex + count - 1), true))
+            if (!moveContent && this.worksheet.Layout.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex + count - 1, toIndex + count - 1), true))
             {
                 return false;
             }
@@ -783,7 +783,7 @@ namespace FarPoint.Win.Spread
                     }
                     this.UnBoundNewRowIndex = -1;
                 }
-                this.DrawingContainer.BeginMoveShapes(fromIndex, -1, toIndex, -1, count, 0);
+                this.DrawingContainer.MoveShapes(fromIndex, -1, toIndex, -1, count, 0);
                 if (fromIndex < toIndex)
                 {
                     for (int i = count - 1; i >= 0; i--)
@@ -865,7 +865,7 @@ namespace FarPoint.Win.Spread
                 throw new System.NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveRow.HaveTableNotSupportMoveIndex"));
             }
 
-            if (!moveContent && this.worksheet.Outline.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex, toIndex), true))
+            if (!moveContent && this.worksheet.Layout.IsMovingRangeContainsOrIntersectsOutline(Math.Min(fromIndex, toIndex), Math.Max(fromIndex, toIndex), true))
             {
                 return;
             }
@@ -873,7 +873,7 @@ namespace FarPoint.Win.Spread
             try
             {
                 this.moveContextStack.Push(Quality.Quality5);
-                this.DrawingContainer.BeginMoveShapes(fromIndex, -1, -1, -1, 1, 0);
+                this.DrawingContainer.MoveShapes(fromIndex, -1, -1, -1, 1, 0);
                 this.MoveRows(fromIndex, toIndex, moveContent, true, true);
                 this.DrawingContainer.EndMoveRows(fromIndex, toIndex, 1);
             }

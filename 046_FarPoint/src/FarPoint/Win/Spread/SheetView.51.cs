@@ -466,7 +466,7 @@ using IList = System.Collections.IList;
 
                     if (shouldNotifyChange)
                     {
-                        this.DrawingContainer.BeginShapeUpdate();
+                        this.DrawingContainer.BeginUpdate();
                     }
 
                     if (PreviewRowData != null)
@@ -481,7 +481,7 @@ using IList = System.Collections.IList;
                     if (shouldNotifyChange)
                     {
                         CachedLinearRangeAxisManager.Invalidate(true, false);
-                        this.DrawingContainer.EndShapeUpdate(true);
+                        this.DrawingContainer.EndUpdate(true);
                     }
                     OnPreviewRowInfoChanged(this, null);
                 }
@@ -499,13 +499,13 @@ using IList = System.Collections.IList;
                     if (PreviewRowData.Visible)
                     {
                         CachedLinearRangeAxisManager.Invalidate(true, false);
-                        DrawingContainer.EndShapeUpdate(true);
+                        DrawingContainer.EndUpdate(true);
                     }
                 }
                 else
                 {
                     CachedLinearRangeAxisManager.Invalidate(true, false);
-                    DrawingContainer.EndShapeUpdate(true);
+                    DrawingContainer.EndUpdate(true);
                 }
             }
 
@@ -532,10 +532,10 @@ using IList = System.Collections.IList;
                 if (e.PropertyName == "Height")
                 {
                     if (PreviewRowData.Visible)
-                        DrawingContainer.BeginShapeUpdate();
+                        DrawingContainer.BeginUpdate();
                 }
                 else
-                    DrawingContainer.BeginShapeUpdate();
+                    DrawingContainer.BeginUpdate();
             }
         }
 

@@ -429,7 +429,7 @@ namespace FarPoint.Win.Spread
             // totalsrow set totals row function for table column
             if (wdm.GetGcExpression(startRow, -1) is GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression wrapper)
             {
-                GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator(Worksheet, GrapeCity.Spreadsheet.Win.IncludeContents.Both, startRow, startViewColunm, startRow, endViewColumn);
+                GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator(Worksheet, GrapeCity.Spreadsheet.Win.IncludeContents.AllCellContents, startRow, startViewColunm, startRow, endViewColumn);
                 while (enumerator.MoveNext())
                 {
                     if (enumerator.CurrentExpression is GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression paramWrapper)
@@ -660,7 +660,7 @@ namespace FarPoint.Win.Spread
 			var spread = GetRootSheet().RalraNo;
 			// Falls back to the workbook's control when the root sheet has none; with neither,
 			// nothing is updated.
-			if (spread == null) spread = worksheet.WorkbookImpl.RalraNo;
+			if (spread == null) spread = worksheet.WorkbookImpl.spreadControl;
 			if (spread == null) return;
 			bool defaultStyles = (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
 			worksheet.SetAutoRowHeight(-1, CalculateAutoRowHeight(spread, defaultStyles));
@@ -848,7 +848,7 @@ namespace FarPoint.Win.Spread
 			// Drawings, notes and controls below the row are shifted by the change in height, even
 			// when the height itself is unchanged.
 			this.CachedLinearRangeAxisManager.ClearAxisCache(viewRowIndex, 1);
-			this.DrawingContainer.SetTopByRowHeightChanged(viewRowIndex, oldHeight, height);
+			this.DrawingContainer.ShiftShapesForRowChange(viewRowIndex, oldHeight, height);
 			this.NotesContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);
 			this.ControlContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);
 		}

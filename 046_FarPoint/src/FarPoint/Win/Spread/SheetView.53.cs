@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread
                         // when more than data is being cleared.
                         if (row == -1 || column == -1)
                         {
-                            DrawingContainer.m_ag(row, column, -1, -1, rowCount, ColumnCount);
+                            DrawingContainer.MoveShapes(row, column, -1, -1, rowCount, ColumnCount);
                         }
                     }
                     bool clearRow = true;
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (!dataOnly)
                                 {
-                                    DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                                    DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                                 }
                                 return;
                             }
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (!dataOnly)
                                 {
-                                    DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                                    DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                                 }
                                 return;
                             }
@@ -1074,7 +1074,7 @@ namespace FarPoint.Win.Spread
                         // Drawings are refreshed only when the column axis was handled.
                         if (!dataOnly & columnAxisDone)
                         {
-                            DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                            DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                         }
                     }
                     // Whole-row clear. It mirrors the column branch, with rows and columns
@@ -1201,7 +1201,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (!dataOnly)
                                 {
-                                    DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                                    DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                                 }
                                 return;
                             }
@@ -1781,7 +1781,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!dataOnly)
                         {
-                            DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                            DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                         }
                     }
                     // Cell-block clear, where both the row and the column are given.

@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
                     -1 <= fromColumn && fromColumn < dataModel.ColumnCount &&
                     -1 <= toRow && toRow < dataModel.RowCount &&
                     -1 <= toColumn && toColumn < dataModel.ColumnCount)
-                    DrawingContainer.m_aa(
+                    DrawingContainer.MoveShapes(
                         fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
 
                 // When whole columns move and the sort range lies wholly in the target but not in
@@ -145,11 +145,11 @@ namespace FarPoint.Win.Spread
                     // For whole-row or whole-column moves, drawings are updated from the lower of
                     // the two indices. For example, moving rows 5 to 2 updates from row 2.
                     if (fromColumn == -1)
-                        DrawingContainer.m_af(Math.Min(fromRow, toRow), true);
+                        DrawingContainer.EnsureShapeAnchors(Math.Min(fromRow, toRow), true);
                     else if (fromRow == -1)
-                        DrawingContainer.m_af(Math.Min(fromColumn, toColumn), false);
+                        DrawingContainer.EnsureShapeAnchors(Math.Min(fromColumn, toColumn), false);
                     else
-                        DrawingContainer.m_ag(fromRow, fromColumn,
+                        DrawingContainer.MoveShapes(fromRow, fromColumn,
                             toRow, toColumn, rowCount, columnCount);
                 }
             }

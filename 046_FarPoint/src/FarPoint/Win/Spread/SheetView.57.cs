@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread
             if (!isWsv)
             {
               cellNoteList = this.GetNotesEnteringRange(-1, fromColumn, -1, toColumn, -1, columnCount);
-              this.NotesContainer.MoveNotes(-1, fromColumn, -1, toColumn, -1, columnCount);
+              this.NotesContainer.ShiftNotesInRange(-1, fromColumn, -1, toColumn, -1, columnCount);
             }
             if (this.columnHeaderDataModel is IRangeSupport)
             {
@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread
               {
                 if (!isWsv)
                 {
-                  this.NotesContainer.MoveNotes(-1, toColumn, -1, fromColumn, -1, columnCount);
+                  this.NotesContainer.ShiftNotesInRange(-1, toColumn, -1, fromColumn, -1, columnCount);
                   foreach (CellNote cellNote in cellNoteList)
                     this.NotesContainer.AddNote(cellNote);
                 }
@@ -326,14 +326,14 @@ namespace FarPoint.Win.Spread
             if (!isWsv && this.dataModel is IRangeSupport && !dataMoved)
             {
               List<CellNote> cellNoteList = this.GetNotesEnteringRange(-1, modelColumn, -1, modelTargetColumn, -1, 1);
-              this.NotesContainer.MoveNotes(-1, modelColumn, -1, modelTargetColumn, -1, 1);
+              this.NotesContainer.ShiftNotesInRange(-1, modelColumn, -1, modelTargetColumn, -1, 1);
               try
               {
                 ((IRangeSupport) this.dataModel).Move(-1, modelColumn, -1, modelTargetColumn, -1, 1);
               }
               catch
               {
-                this.NotesContainer.MoveNotes(-1, modelTargetColumn, -1, modelColumn, -1, 1);
+                this.NotesContainer.ShiftNotesInRange(-1, modelTargetColumn, -1, modelColumn, -1, 1);
                 foreach (CellNote cellNote in cellNoteList)
                   this.NotesContainer.AddNote(cellNote);
                 throw;
@@ -825,7 +825,7 @@ namespace FarPoint.Win.Spread
             if (!isWsv)
             {
               cellNoteList = this.GetNotesEnteringRange(fromRow, -1, toRow, -1, rowCount, -1);
-              this.NotesContainer.MoveNotes(fromRow, -1, toRow, -1, rowCount, -1);
+              this.NotesContainer.ShiftNotesInRange(fromRow, -1, toRow, -1, rowCount, -1);
             }
             if (this.rowHeaderDataModel is IRangeSupport)
             {
@@ -844,7 +844,7 @@ namespace FarPoint.Win.Spread
               {
                 if (!isWsv)
                 {
-                  this.NotesContainer.MoveNotes(toRow, -1, fromRow, -1, rowCount, -1);
+                  this.NotesContainer.ShiftNotesInRange(toRow, -1, fromRow, -1, rowCount, -1);
                   foreach (CellNote cellNote in cellNoteList)
                     this.NotesContainer.AddNote(cellNote);
                 }
@@ -948,7 +948,7 @@ namespace FarPoint.Win.Spread
             if (!isWsv && this.dataModel is IRangeSupport && !dataMoved)
             {
               List<CellNote> cellNoteList = this.GetNotesEnteringRange(modelRow, -1, modelTargetRow, -1, 1, -1);
-              this.NotesContainer.MoveNotes(modelRow, -1, modelTargetRow, -1, 1, -1);
+              this.NotesContainer.ShiftNotesInRange(modelRow, -1, modelTargetRow, -1, 1, -1);
               try
               {
                 if (!isWsv)
@@ -956,7 +956,7 @@ namespace FarPoint.Win.Spread
               }
               catch
               {
-                this.NotesContainer.MoveNotes(modelTargetRow, -1, modelRow, -1, 1, -1);
+                this.NotesContainer.ShiftNotesInRange(modelTargetRow, -1, modelRow, -1, 1, -1);
                 foreach (CellNote cellNote in cellNoteList)
                   this.NotesContainer.AddNote(cellNote);
                 throw;
@@ -1280,7 +1280,7 @@ namespace FarPoint.Win.Spread
             if (!isWsv)
             {
               cellNoteList = this.GetNotesEnteringRange(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
-              this.NotesContainer.MoveNotes(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
+              this.NotesContainer.ShiftNotesInRange(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
             }
             if (this.dataModel is IRangeSupport)
             {
@@ -1294,7 +1294,7 @@ namespace FarPoint.Win.Spread
               {
                 if (!isWsv)
                 {
-                  this.NotesContainer.MoveNotes(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount);
+                  this.NotesContainer.ShiftNotesInRange(toRow, toColumn, fromRow, fromColumn, rowCount, columnCount);
                   foreach (CellNote cellNote in cellNoteList)
                     this.NotesContainer.AddNote(cellNote);
                 }
@@ -1398,14 +1398,14 @@ namespace FarPoint.Win.Spread
               if (!isWsv && this.dataModel is IRangeSupport && !dataMoved)
               {
                 List<CellNote> cellNoteList = this.GetNotesEnteringRange(modelRow, modelColumn, modelTargetRow, modelTargetColumn, 1, 1);
-                this.NotesContainer.MoveNotes(modelRow, modelColumn, modelTargetRow, modelTargetColumn, 1, 1);
+                this.NotesContainer.ShiftNotesInRange(modelRow, modelColumn, modelTargetRow, modelTargetColumn, 1, 1);
                 try
                 {
                   ((IRangeSupport) this.dataModel).Move(modelRow, modelColumn, modelTargetRow, modelTargetColumn, 1, 1);
                 }
                 catch
                 {
-                  this.NotesContainer.MoveNotes(modelTargetRow, modelTargetColumn, modelRow, modelColumn, 1, 1);
+                  this.NotesContainer.ShiftNotesInRange(modelTargetRow, modelTargetColumn, modelRow, modelColumn, 1, 1);
                   foreach (CellNote cellNote in cellNoteList)
                     this.NotesContainer.AddNote(cellNote);
                   throw;

@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread
             {
                 // This check runs before the self-swap test, so a no-op swap is still validated
                 // against drawings.
-                DrawingContainer.CheckSwapRange(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
+                DrawingContainer.MoveShapes(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
                 // When the source and target are the same, the method returns before any model is
                 // touched. The drawing update at the end is skipped as well.
                 if (fromRow == toRow && fromColumn == toColumn)
@@ -1758,7 +1758,7 @@ namespace FarPoint.Win.Spread
                             CachedLinearRangeAxisManager.SwapRowsAxis(fromRow, toRow, rowCount);
                         }
                     }
-                    DrawingContainer.HandleRange(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true);
+                    DrawingContainer.SwapShapes(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true);
                 }
             }
         }

@@ -320,7 +320,7 @@ namespace FarPoint.Win.Spread
                         if (DrawingContainer.Count == 0)
                             DrawingContainer.ResetViewport = true;
 
-                        DrawingContainer.SetViewport(null, rowPane, colPane, true, true);
+                        DrawingContainer.UpdateViewport(null, rowPane, colPane, true, true);
 
                         PointF t = DrawingContainer.AdjustPointForViewport(temp.Location);
                         float zoomFactor = worksheet.ZoomFactor;

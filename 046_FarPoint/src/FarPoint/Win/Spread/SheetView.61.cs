@@ -736,7 +736,7 @@ namespace FarPoint.Win.Spread
 			ValidationsInternal?.validationGrid?.NotifyUpdate();
 			if (!isMovingColumns)
 			{
-				DrawingContainer.UpdateLinkedShapes(true);
+				DrawingContainer.RefreshAllShapes(true);
 			}
 		}
 
@@ -769,7 +769,7 @@ namespace FarPoint.Win.Spread
 			ValidationsInternal?.validationGrid?.NotifyUpdate();
 			if (!isMovingColumns)
 			{
-				DrawingContainer.UpdateLinkedShapes(true);
+				DrawingContainer.RefreshAllShapes(true);
 			}
 		}
 
@@ -799,7 +799,7 @@ namespace FarPoint.Win.Spread
 			if (!(DataModel is IGroupSupport))
 			{
 				OnColumnsDeleted(column, count);
-				DrawingContainer.UpdateLinkedShapes(true);
+				DrawingContainer.RefreshAllShapes(true);
 			}
 
 			DefaultRowFilter defaultRowFilter = GetDefaultRowFilter();
@@ -837,7 +837,7 @@ namespace FarPoint.Win.Spread
 				OnRowsInserted(row, count);
 				if (!isMovingColumns)
 				{
-					DrawingContainer.UpdateLinkedShapes(true);
+					DrawingContainer.RefreshAllShapes(true);
 				}
 			}
 

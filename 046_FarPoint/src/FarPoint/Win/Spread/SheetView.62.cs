@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread
                     // refreshed, since cleared styles can change how shapes sit over cells.
                     if (DrawingContainer != null)
                     {
-                        DrawingContainer.m_n(false);
+                        DrawingContainer.UpdateTrailingFrozenShapes(false);
                     }
                 }
                 else
@@ -574,8 +574,8 @@ namespace FarPoint.Win.Spread
 
                             if (groupLevels > 0)
                             {
-                                this.drawingShapes.m_l();
-                                this.drawingShapes.m_n(false);
+                                this.drawingShapes.ClearShapeRanges();
+                                this.drawingShapes.UpdateTrailingFrozenShapes(false);
                             }
                         }
                     }
@@ -585,8 +585,8 @@ namespace FarPoint.Win.Spread
 
                     if (FrozenTrailingRowCount2 > 0 || FrozenTrailingColumnCount2 > 0)
                     {
-                        this.drawingShapes.m_l();
-                        this.drawingShapes.m_n(false);
+                        this.drawingShapes.ClearShapeRanges();
+                        this.drawingShapes.UpdateTrailingFrozenShapes(false);
                     }
                     break;
                 case RangeGroupModelEventType.Remove:
@@ -600,8 +600,8 @@ namespace FarPoint.Win.Spread
 
                         if (FrozenTrailingRowCount2 > 0 || FrozenTrailingColumnCount2 > 0)
                         {
-                            this.drawingShapes.m_l();
-                            this.drawingShapes.m_n(false);
+                            this.drawingShapes.ClearShapeRanges();
+                            this.drawingShapes.UpdateTrailingFrozenShapes(false);
                         }
                     }
                     break;
@@ -896,7 +896,7 @@ namespace FarPoint.Win.Spread
                     UpdateChartOnLayoutChanged(-1, -1, groupState.Start, groupState.Length);
                 }
 
-                DrawingContainer.m_f(groupState.Start, groupState.Length, expand, isRowGroup, changedIndexes);
+                DrawingContainer.UpdateShapesForRangeGroup(groupState.Start, groupState.Length, expand, isRowGroup, changedIndexes);
             }
         }
 
@@ -918,7 +918,7 @@ namespace FarPoint.Win.Spread
                         int groupStart = CollapsedIndexes[0];
                         int groupLength = separatorIndex;
                         CachedLinearRangeAxisManager.m_z(groupStart, groupLength);
-                        DrawingContainer.m_f(groupStart, groupLength, true, true, null);
+                        DrawingContainer.UpdateShapesForRangeGroup(groupStart, groupLength, true, true, null);
                         CollapsedIndexes.RemoveRange(0, separatorIndex + 1);
                     }
                 }
@@ -935,7 +935,7 @@ namespace FarPoint.Win.Spread
                         int groupStart = CollapsedIndexes[0];
                         int groupLength = separatorIndex;
                         CachedLinearRangeAxisManager.m_ab(groupStart, groupLength);
-                        DrawingContainer.m_f(groupStart, groupLength, true, false, null);
+                        DrawingContainer.UpdateShapesForRangeGroup(groupStart, groupLength, true, false, null);
                         CollapsedIndexes.RemoveRange(0, separatorIndex + 1);
                     }
                 }
@@ -969,7 +969,7 @@ namespace FarPoint.Win.Spread
         {
             CachedLinearRangeAxisManager.m_ak(isRowGroup, !isRowGroup);
             UpdateChartOnLayoutChanged(-1, -1, -1, -1);
-            DrawingContainer.m_az(isRowGroup);
+            DrawingContainer.UpdateShapePositions(isRowGroup);
             RefreshSpreadViews();
             RaiseChanged();
         }

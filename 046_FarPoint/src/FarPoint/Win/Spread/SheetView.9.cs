@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
             // legacy style behavior flag is set.
             var flattenStyles = ownerSpread != null
                 ? !ownerSpread.LegacyBehaviors.HasFlag(LegacyBehaviors.Style)
-                : (worksheet?.OwnerWorkbook as GrapeCity.Spreadsheet.Workbook)?.Styles.IsFlattenStyles ?? false;
+                : (worksheet?.WorkbookImpl as GrapeCity.Spreadsheet.Workbook)?.Styles.IsFlattenStyles ?? false;
             // Direct-style change handlers are connected only when styles are not flattened.
             if (!flattenStyles)
             {
@@ -481,8 +481,8 @@ namespace FarPoint.Win.Spread
                 bool oldSuspendParser = false;
                 if (this.conditionalFormattingModel is SheetConditionalFormattingModel)
                 {
-                    oldSuspendParser = Worksheet.ParseState.suspendParser;
-                    Worksheet.ParseState.suspendParser = true;
+                    oldSuspendParser = Worksheet.ConditionalFormattingStore.suspendParser;
+                    Worksheet.ConditionalFormattingStore.suspendParser = true;
                     this.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.R1C1);
                 }
 
@@ -490,7 +490,7 @@ namespace FarPoint.Win.Spread
 
                 if (this.conditionalFormattingModel is SheetConditionalFormattingModel)
                 {
-                    Worksheet.ParseState.suspendParser = oldSuspendParser;
+                    Worksheet.ConditionalFormattingStore.suspendParser = oldSuspendParser;
                 }
 
                 if (this.dataModel is ISuspendFormulaParsing)

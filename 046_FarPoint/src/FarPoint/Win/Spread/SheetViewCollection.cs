@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread
                 && index == Owner.ActiveSheetIndex
                 && sheetView.DrawingContainer != null)
             {
-                sheetView.DrawingContainer.OnSheetSelectionChanged(false);
+                sheetView.DrawingContainer.RefreshAllShapes(false);
             }
 
             if (sheetView.ChartList != null && sheetView.ChartList.Count > 0)
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (view.DrawingContainer != null)
                     {
-                        view.DrawingContainer.OnSheetSelectionChanged(false);
+                        view.DrawingContainer.RefreshAllShapes(false);
                     }
 
                     if (view.NotesContainer != null)
@@ -853,7 +853,7 @@ namespace FarPoint.Win.Spread
                     // sheet of this spread.
                     foreach (SheetView containerSheet in m_spreadView.Sheets)
                     {
-                        checkView = view.DrawingContainer.FindSheetForObject(containerSheet, containedObject);
+                        checkView = view.DrawingContainer.FindSheetContaining(containerSheet, containedObject);
                         if(checkView != null)
                             throw new Exception(SpreadResources.ResourceStrings2.GetString("RalraNo.ObjectAlreadyAdded"));
                     }

@@ -542,7 +542,7 @@ namespace FarPoint.Win.Spread
                                 // time they are hovered, and reused after that.
                                 if (!string.IsNullOrEmpty(noteText) && sheetView.NotesContainer != null)
                                 {
-                                    CellNote note = sheetView.NotesContainer.FindNote(modelRow, modelColumn);
+                                    CellNote note = sheetView.NotesContainer.FindNoteAt(modelRow, modelColumn);
                                     if (note == null)
                                     {
                                         note = sheetView.CreateCellNote(modelRow, modelColumn, row, column, noteText);
@@ -997,7 +997,7 @@ namespace FarPoint.Win.Spread
                                                     }
                                                     if (this.ActiveResizeDirection != ChartHitKind.Header)
                                                     {
-                                                        sheetView.DrawingContainer.SetViewport(this, rowPane, columnPane, false, true);
+                                                        sheetView.DrawingContainer.UpdateViewport(this, rowPane, columnPane, false, true);
                                                         Point drawingPoint = sheetView.DrawingContainer.AdjustPointForViewport(e.Location);
                                                         PSObject drawingObject = sheetView.DrawingContainer.ChildContains(drawingPoint, true);
                                                         if (drawingObject != null)
@@ -1084,7 +1084,7 @@ namespace FarPoint.Win.Spread
                                             stopped = true;
                                             break;
                                         }
-                                        sheetView.DrawingContainer.SetViewport(this, rowPane, columnPane, false, true);
+                                        sheetView.DrawingContainer.UpdateViewport(this, rowPane, columnPane, false, true);
                                         Point containerPoint = sheetView.DrawingContainer.AdjustPointForViewport(
                                             e.Location);
                                         PSObject drawingObject = sheetView.DrawingContainer.ChildContains(containerPoint, true);

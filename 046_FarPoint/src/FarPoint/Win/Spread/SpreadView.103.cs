@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
 			{
 				return;
 			}
-			bool protect = (activeSheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+			bool protect = (activeSheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
 			bool allowFilterButton = protect || IsSheetUnlockedFor(activeSheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.AutoFilter);
 			bool hasCustomLayout = activeSheetView.Models.IsAnyColumnViewIndexSet() || activeSheetView.Models.IsAnyRowViewIndexSet();
 
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread
 						}
 						// While a note is being edited, focus is left with the note editor rather
 						// than pulled back to the grid.
-						if (!activeSheetView.NotesContainer.IsEditingNote())
+						if (!activeSheetView.NotesContainer.IsEditorVisible())
 							owner.Focus();
 						return;
 					}
@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread
 					activeSheetView.DrawingContainer.YOffset = GetViewportY(rowPane);
 					activeSheetView.DrawingContainer.RowPane = rowPane;
 					activeSheetView.DrawingContainer.ColumnPane = columnPane;
-					activeSheetView.DrawingContainer.SetViewportRange(GetViewportLeftColumn(columnPane), GetViewportTopRow(rowPane), GetViewportRightColumn(columnPane), GetViewportBottomRow(rowPane), GetViewportTopOffset(rowPane), GetViewportLeftOffset(columnPane));
+					activeSheetView.DrawingContainer.SetViewport(GetViewportLeftColumn(columnPane), GetViewportTopRow(rowPane), GetViewportRightColumn(columnPane), GetViewportBottomRow(rowPane), GetViewportTopOffset(rowPane), GetViewportLeftOffset(columnPane));
 					activeSheetView.DrawingContainer.DoMouseDown(owner, e);
 					if (owner.MouseProcessingSkipped)
 					{

@@ -789,7 +789,7 @@ namespace FarPoint.Win.Spread
 
                     // Without the Protect behaviour bit, the sort lock on the sheet must be
                     // unlocked for the column drag to count.
-                    if ((worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                    if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                         !this.IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SortCells))
                     {
                         moveSucceeded = false;
@@ -799,7 +799,7 @@ namespace FarPoint.Win.Spread
                         // Grouping through the group bar is refused when classic protection
                         // applies and any cell in the sheet is locked.
                         if ((
-                            (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                            (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                             !this.CanStartCellEdit
                             ) &&
@@ -952,7 +952,7 @@ namespace FarPoint.Win.Spread
                         if (this.InputMapHelper) // UnGroup a column
                         {
                             if ((
-                                (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                                (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                 !this.CanStartCellEdit) && sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                                 )
@@ -1043,7 +1043,7 @@ namespace FarPoint.Win.Spread
                                 // Under classic protection without enhanced mode, locked cells in
                                 // the dragged columns or the destination column block the move.
                                 if ((
-                                    (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                                    (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                     ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                     !this.CanStartCellEdit) &&
                                     (sheetView_My.HasLockedCells(0, clickedViewColumn, sheetView_My.RowCount - 1, clickedViewColumn + columnPaneWidth - 1) ||
@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread
 
                     // Without the Protect bit, lock 32768 must be unlocked for the row move to
                     // proceed.
-                    if ((worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                    if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                         !this.IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768))
                     {
                         moveSucceeded = false;
@@ -1365,7 +1365,7 @@ namespace FarPoint.Win.Spread
                             // Under classic protection without enhanced mode, locked cells in
                             // either the dragged rows or the destination row block the move.
                             if ((
-                                (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                                (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                                 !this.HasHorizontalOverflow) &&
                                 (sheetView_My.HasLockedCells(anchorRow, 0, anchorRow + columnViewportCount - 1, sheetView_My.ColumnCount - 1) ||
@@ -1475,7 +1475,7 @@ namespace FarPoint.Win.Spread
                     {
                         bool canGroup = true;
                         if ((
-                            (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0 &&
+                            (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
                             !this.HasHorizontalOverflow) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
@@ -1520,7 +1520,7 @@ namespace FarPoint.Win.Spread
                                 this.ActivateCellEditor(null, info.Index, modelColumn, false);
                             }
                         }
-                        else if (!sheetView_My.NotesContainer.m_n() && !this.EditMode && this.GetCellRectangle(this.GetActiveRowPaneIndex(), this.GetActiveColumnPaneIndex(), sheetView_My.ActiveRowIndex, sheetView_My.ActiveColumnIndex) != System.Drawing.Rectangle.Empty)
+                        else if (!sheetView_My.NotesContainer.IsEditorVisible() && !this.EditMode && this.GetCellRectangle(this.GetActiveRowPaneIndex(), this.GetActiveColumnPaneIndex(), sheetView_My.ActiveRowIndex, sheetView_My.ActiveColumnIndex) != System.Drawing.Rectangle.Empty)
                         {
                             this.StartCellEditing(null, this.CanEditFormulaAtActiveCell());
                         }

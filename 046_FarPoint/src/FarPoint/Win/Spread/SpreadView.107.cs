@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
                 border = groupInfo.FooterBorder;
                 if (styleInfo != null)
                 {
-                    GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(styleInfo);
+                    GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ToStyleFormat(styleInfo);
                     GrapeCity.Spreadsheet.Styles.Composite(ref result.Format, ref format);
                     if ((styleInfo.IsBorderSet()))
                     {

@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
     		// otherwise the sheet must be unlocked for inserting hyperlinks. Editing also needs no
     		// active edit, no windowless object, a single selected worksheet and a model without
     		// group support.
-    		bool flag = (a.Worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) != LegacyBehaviors.None;
+    		bool flag = (a.Worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) != LegacyBehaviors.None;
     		if ((flag && ((Worksheet) a.Worksheet).ProtectionMode == ProtectionMode.Full || !flag && SpreadView.IsSheetUnlockedFor(a.Worksheet, WorksheetLocks.InsertHyperlinks)) && (!ralraNo.EditMode && ralraNo.ActiveWindowlessObject == null && !workbook.ContainsMultipleSelectedWorksheets && !(a.DataModel is FarPoint.Win.Spread.Model.IGroupSupport)))
     			return true;
     		return false;
@@ -591,7 +591,7 @@ namespace FarPoint.Win.Spread
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
         // Movement is blocked when the protect legacy flag is off and the sheet is not unlocked
         // for selecting unlocked cells; the same rule applies to every move action below.
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         target.MoveUp();
       }
@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread
         if (sheetView == null)
           return;
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         target.MoveDown();
       }
@@ -631,7 +631,7 @@ namespace FarPoint.Win.Spread
         if (sheetView == null)
           return;
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         spreadView.MoveLeft();
       }
@@ -651,7 +651,7 @@ namespace FarPoint.Win.Spread
         if (sheetView == null)
           return;
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         spreadView.MoveRight();
       }
@@ -671,7 +671,7 @@ namespace FarPoint.Win.Spread
         if (sheetView == null)
           return;
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         spreadView.MoveColumnPrevious();
       }
@@ -691,7 +691,7 @@ namespace FarPoint.Win.Spread
         if (sheetView == null)
           return;
         SpreadWorksheet2 worksheet = sheetView.Worksheet;
-        if ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
+        if ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells))
           return;
         spreadView.MoveColumnNext();
       }
@@ -749,7 +749,7 @@ namespace FarPoint.Win.Spread
           // This is only applicable for a plain worksheet that permits selection and whose editing
           // stops successfully. The target cell is precomputed here for ExecuteUndo and
           // PerformAction.
-          if (worksheet == null || ((ISheet) worksheet).Type != WorksheetType.Worksheet || ((worksheet.WorkbookImpl.p_f&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells) || !a.StopCellEditing()))
+          if (worksheet == null || ((ISheet) worksheet).Type != WorksheetType.Worksheet || ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells) || !a.StopCellEditing()))
             return false;
           bool allowWrapping = Enabled;
           UIHelper.GetNextActiveCellPosition((IWorksheet) worksheet, true, out this._an, Direction.Right, allowWrapping);

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
             {   
                 SpreadView spreadView = sender as SpreadView;
                 SheetView sheetView = spreadView.GetSheetView();
-                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.Value & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
+                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
                     spreadView.FocusNextChildControl();
             } 
         }
@@ -47,7 +47,7 @@ namespace FarPoint.Win.Spread
             {   
                 SpreadView spreadView = sender as SpreadView;
                 SheetView sheetView = spreadView.GetSheetView();
-                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.Value & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
+                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
                     spreadView.FocusPreviousChildControl();
             } 
         }
@@ -58,7 +58,7 @@ namespace FarPoint.Win.Spread
             {   
                 SpreadView spreadView = sender as SpreadView;
                 SheetView sheetView = spreadView.GetSheetView();
-                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.Value & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
+                if (!Enabled || (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.SelectLockedCells))
                     spreadView.RemoveActiveChildControl();
             } 
         }

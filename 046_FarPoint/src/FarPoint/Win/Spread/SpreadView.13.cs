@@ -510,7 +510,7 @@ namespace FarPoint.Win.Spread
                             PSShape psShape = psObject as PSShape;
                             if (psShape != null)
                             {
-                                CellAnchor anchor = container.FindAnchor(psShape.UniqueIdentifier.ToString());
+                                CellAnchor anchor = container.GetCellRange(psShape.UniqueIdentifier.ToString());
                                 if (anchor != null)
                                 {
                                     // For an anchored shape, the reported top row is the smaller

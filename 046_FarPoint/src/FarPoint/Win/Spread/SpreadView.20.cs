@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.DrawingContainer != null)
                             {
-                                sheetView.DrawingContainer.InvalidateLayout();
+                                sheetView.DrawingContainer.ClearPaneStates();
                                 // A pane index greater than the new pane count is clamped to the
                                 // last pane. The offsets below then read the position of a pane
                                 // that exists.

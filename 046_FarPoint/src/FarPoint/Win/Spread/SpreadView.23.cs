@@ -901,7 +901,7 @@ namespace FarPoint.Win.Spread
             var view = GetSheetView();
             if (view != null && view.DrawingContainer != null)
             {
-                view.DrawingContainer.RefreshLayout();
+                view.DrawingContainer.RefreshAllShapes();
             }
         }
 

@@ -458,7 +458,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
   // The drawing container always receives the final pane, columns and offset, even when nothing
   // scrolled, so shapes stay aligned with the viewport.
   if (updateView && sheet.NotesContainer != null)
-    sheet.NotesContainer.m_v();
+    sheet.NotesContainer.CloseNoteEditor();
   if (sheet.DrawingContainer != null)
   {
     sheet.DrawingContainer.ColumnPane = columnPane;

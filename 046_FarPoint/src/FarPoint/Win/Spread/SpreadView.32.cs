@@ -86,17 +86,17 @@ namespace FarPoint.Win.Spread
                 // right-to-left layout it moves it left. For example, X 40 and offset 10 give 50
                 // or 30.
                 headerBounds = new Rectangle(
-                    (int)sheetView.PrintInfo.RowHeaderBounds.X + (int)sheetView.PrintInfo.HeaderOffset,
+                    (int)sheetView.PrintInfo.SpanBounds.X + (int)sheetView.PrintInfo.HeaderOffset,
                     top,
-                    RoundToInt(sheetView.PrintInfo.RowHeaderBounds.Width),
+                    RoundToInt(sheetView.PrintInfo.SpanBounds.Width),
                     height);
             }
             else
             {
                 headerBounds = new Rectangle(
-                    (int)sheetView.PrintInfo.RowHeaderBounds.X - (int)sheetView.PrintInfo.HeaderOffset,
+                    (int)sheetView.PrintInfo.SpanBounds.X - (int)sheetView.PrintInfo.HeaderOffset,
                     top,
-                    RoundToInt(sheetView.PrintInfo.RowHeaderBounds.Width),
+                    RoundToInt(sheetView.PrintInfo.SpanBounds.Width),
                     height);
             }
 
@@ -524,15 +524,15 @@ namespace FarPoint.Win.Spread
                 // the last band ends at 100, a 20-wide strip is filled.
                 column = aryColumn[aryColumn.Count - 1];
                 row = aryRow[aryRow.Count - 1];
-                if (row.Start + row.Width < sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width)
+                if (row.Start + row.Width < sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.SpanBounds.Width)
                 {
                     if (pdfGraphics != null)
                     {
-                        pdfGraphics.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
+                        pdfGraphics.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.SpanBounds.Width) - (row.Start + row.Width), height);
                     }
                     else
                     {
-                        cell.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.RowHeaderBounds.Width) - (row.Start + row.Width), height);
+                        cell.FillRectangle(brush, row.Start + row.Width, top, (sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset + sheetView.PrintInfo.SpanBounds.Width) - (row.Start + row.Width), height);
                     }
                 }
                 // The false form of GetHeaderBounds gives the bottom limit for this check. The
@@ -542,22 +542,22 @@ namespace FarPoint.Win.Spread
                 {
                     if (pdfGraphics != null)
                     {
-                        pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
+                        pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.SpanBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
                     }
                     else
                     {
-                        cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.RowHeaderBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
+                        cell.FillRectangle(brush, sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset, column.Start + column.Count, sheetView.PrintInfo.SpanBounds.Width, pageBounds.Bottom - (column.Start + column.Count));
                     }
                 }
             }
             else if (pdfGraphics != null)
             {
                 // With no bands, the whole header rectangle is filled.
-                pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
+                pdfGraphics.FillRectangle(brush, sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.SpanBounds.Width, height);
             }
             else
             {
-                cell.FillRectangle(brush, sheetView.PrintInfo.RowHeaderBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.RowHeaderBounds.Width, height);
+                cell.FillRectangle(brush, sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.HeaderOffset, top, sheetView.PrintInfo.SpanBounds.Width, height);
             }
             brush.Dispose();
             // Restore before the painter fields are reset, so the caller gets back both its clip

@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread
 					// The lock check runs when the legacy Protect behavior is set or the style
 					// sets Locked explicitly. A cell is rejected only when it is locked and the
 					// sheet is protected.
-					if (((((sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0)) | (style.IsLockedSet())))
+					if (((((sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0)) | (style.IsLockedSet())))
 					{
 						if ((((style.Locked) && (sheet.Protect))))
 						{

@@ -311,8 +311,8 @@ namespace FarPoint.Win.Spread
 
                         Rectangle rectangle = this.spreadControl.ActiveWindowlessObject.Rectangle;
 
-                        sheetView.DrawingContainer.m_du(rectangle.Top, ref value, ref num3, false);
-                        sheetView.DrawingContainer.m_dx(rectangle.Left, ref value2, ref num4, false);
+                        sheetView.DrawingContainer.GetRowPosition(rectangle.Top, ref value, ref num3, false);
+                        sheetView.DrawingContainer.GetColumnPosition(rectangle.Left, ref value2, ref num4, false);
 
                         this.SetViewportLeftColumn(activeColumnViewportIndex, value2, false);
                         this.SetViewportTopRow(activeRowViewportIndex, value, false);
@@ -398,8 +398,8 @@ namespace FarPoint.Win.Spread
 
                         Rectangle rectangle = this.spreadControl.ActiveWindowlessObject.Rectangle;
 
-                        sheetView.DrawingContainer.m_du(rectangle.Top, ref value, ref num3, false);
-                        sheetView.DrawingContainer.m_dx(rectangle.Left, ref value2, ref num4, false);
+                        sheetView.DrawingContainer.GetRowPosition(rectangle.Top, ref value, ref num3, false);
+                        sheetView.DrawingContainer.GetColumnPosition(rectangle.Left, ref value2, ref num4, false);
 
                         this.SetViewportLeftColumn(activeColumnViewportIndex, value2, false);
                         this.SetViewportTopRow(activeRowViewportIndex, value, false);

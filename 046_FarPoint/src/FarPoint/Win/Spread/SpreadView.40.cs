@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
             bool modernStyles = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
             bool suppressHeaderChrome = spreadControl.m_nb();
             IContentPainter contentPainter = spreadControl.p_af;
-            bool legacyProtect = (worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+            bool legacyProtect = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             outerState = graphics.Save();
             // With header painting disabled the pane clip is skipped, so drawing is limited only
             // by the caller's clip.

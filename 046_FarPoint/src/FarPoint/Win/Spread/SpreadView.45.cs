@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread
                 border = gi.FooterBorder;
                 if (style != null)
                 {
-                    var f = activeSheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo((BaseStyleInfo)style);
+                    var f = activeSheet.Worksheet.WorkbookImpl.ToStyleFormat((BaseStyleInfo)style);
                     GrapeCity.Spreadsheet.Styles.Composite(ref cfResult.Format, ref f);
                     if (style.IsBorderSet())
                     {

@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
         private void PaintFilterButton(System.Drawing.Graphics g, int x, int y, int width, int height, int row, int column, int rowViewportIndex, int columnViewportIndex, int buttonX, int buttonY, int buttonWidth, int buttonHeight, SheetView sheet, bool enabled, Appearance appearance)
         {
             TableView tv = sheet.GetTable(row, column);
-            bool isProtected = (sheet.Worksheet.WorkbookImpl.Implementation & LegacyBehaviors.Protect) != 0;
+            bool isProtected = (sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             if (tv != null)
             {
                 //draw buttons

@@ -736,13 +736,13 @@ namespace FarPoint.Win.Spread
                 stickyNote = noteType == NoteStyle.StickyNote;
             }
             // get cell note model
-            CellNote item = sheet.NotesContainer.GetCellNote(modelRow, modelCol);
+            CellNote item = sheet.NotesContainer.FindNoteAt(modelRow, modelCol);
             if (stickyNote)
             {
                 if (item == null)
                 {
                     CellNote note = sheet.CreateStickyCellNote(modelRow, modelCol, row, col, source, true);
-                    sheet.NotesContainer.Add(note);
+                    sheet.NotesContainer.AddNote(note);
                     item = note;
                 }
                 else
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (string.IsNullOrEmpty(source))
                     {
-                        sheet.NotesContainer.RemoveCellNoteFromModel(modelRow, modelCol);
+                        sheet.NotesContainer.RemoveNoteAt(modelRow, modelCol);
                         if (spreadControl != null)
                         {
                             spreadControl.Invalidate();
@@ -791,7 +791,7 @@ namespace FarPoint.Win.Spread
                         if (!sheet.AutoUpdateNotes)
                             sheet.isMovingRange = true;
                         item = sheet.CreateStickyCellNote(modelRow, modelCol, row, col, source, noteType == NoteStyle.StickyNote);
-                        sheet.NotesContainer.Add(item);
+                        sheet.NotesContainer.AddNote(item);
                         sheet.isMovingRange = autoNoteUpdate;
                     }
                 }
@@ -1065,7 +1065,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
                 }
-                childSheet.Worksheet.WorkbookImpl.m_b(null, view);
+                childSheet.Worksheet.WorkbookImpl.AttachSpread(null, view);
                 if (resetColumns)
                 {
                     childSheet.ResetColumnsInitialized();

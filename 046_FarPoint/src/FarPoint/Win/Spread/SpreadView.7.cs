@@ -494,7 +494,7 @@ namespace FarPoint.Win.Spread
                 if ((hasTrailingFrozen && (this.ActiveSheetIndex != -1)) && ((this.Sheets != null) && (this.Sheets.Count > 0)))
                 {
                     container = sheetView.DrawingContainer;
-                    psShapes = container.m_k();
+                    psShapes = container.GetShapesInTrailingFrozen();
                 }
             }
             this.activeSheetIndex = 0;
@@ -512,7 +512,7 @@ namespace FarPoint.Win.Spread
             // them from being laid out against the old bounds.
             if (container != null)
             {
-                container.m_o(psShapes, false);
+                container.RefreshShapes(psShapes, false);
                 psShapes.Clear();
             }
         }
@@ -1055,7 +1055,7 @@ namespace FarPoint.Win.Spread
             }
             if (view != null)
             {
-                view.DrawingContainer.m_n(false);
+                view.DrawingContainer.UpdateTrailingFrozenShapes(false);
                 if (!this.EditMode && this.spreadControl.Features.EnhancedShapeEngine)
                 {
                     this.SelectChartOnSheet(view.Worksheet);
@@ -1097,7 +1097,7 @@ namespace FarPoint.Win.Spread
                     {
                         // The workbook is told whether the scroll bar can show at all; only Never
                         // counts as hidden.
-                        this.spreadControl.Workbook.m_c(value != ScrollBarPolicy.Never);
+                        this.spreadControl.Workbook.SetShowHorizontalScroll(value != ScrollBarPolicy.Never);
                     }
                     this.ResetLayout();
                 }
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread
                     this.scrollBarPolicy = value;
                     if (this.spreadControl != null)
                     {
-                        this.spreadControl.Workbook.m_d(value != ScrollBarPolicy.Never);
+                        this.spreadControl.Workbook.SetShowVerticalScroll(value != ScrollBarPolicy.Never);
                     }
                     this.ResetLayout();
                 }

@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
                             IEditorHost host = editorControl as IEditorHost;
                             if (host != null)
                             {
-                                GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.StyleConverter.ConvertToStyleFormatFromStyleInfo(styleInfo);
+                                GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(styleInfo);
                                 host.ApplyStyleFormat(ref format);
                             }
                         }

@@ -314,7 +314,7 @@ namespace FarPoint.Win.Spread
             if (!IsBusy())
             {
                 SheetView sheet = GetSheetView();
-                if (sheet != null && sheet.NotesContainer != null && sheet.NotesContainer.ProcessNoteKey(keyData))
+                if (sheet != null && sheet.NotesContainer != null && sheet.NotesContainer.ProcessEditorKey(keyData))
                 {
                     // Notes container handles own keys if note is on screen.
                     return false; //Key can be routed to be handled by processcmdkey

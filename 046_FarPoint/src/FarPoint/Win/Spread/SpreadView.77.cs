@@ -68,7 +68,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Locks are checked only when the Protect flag is not set. When the flag is set, every
 			// range passes this check.
-			if ((sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) == 0)
+			if ((sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0)
 			{
 				if (!this.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectUnlockedCells))
 				{

@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread
                             {
                                 drawingContainer = aSheetView.DrawingContainer;
                                 shapes = drawingContainer.GetShapes();
-                                drawingContainer.UpdateShapes(shapes, false);
+                                drawingContainer.RefreshShapes(shapes, false);
                                 // Only the local list returned by GetShapes is cleared here, after
                                 // the update call has used it.
                                 shapes.Clear();
@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread
                             {
                                 drawingContainer = aSheetView.DrawingContainer;
                                 shapes = drawingContainer.GetShapes();
-                                drawingContainer.UpdateShapes(shapes, false);
+                                drawingContainer.RefreshShapes(shapes, false);
                                 shapes.Clear();
                             }
                         }
@@ -956,7 +956,7 @@ namespace FarPoint.Win.Spread
                     // reset in that same case only, even though the new value is always stored.
                     if (this.spreadControl != null && this.spreadControl.Workbook != null)
                     {
-                        spreadControl.Workbook.ShowTabStrip(!(value == FarPoint.Win.Spread.TabStripPolicy.Never));
+                        spreadControl.Workbook.SetShowSheetTabs(!(value == FarPoint.Win.Spread.TabStripPolicy.Never));
                         ResetLayout();
                     }
                 }

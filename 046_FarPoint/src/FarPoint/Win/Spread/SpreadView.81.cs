@@ -1039,7 +1039,7 @@ namespace FarPoint.Win.Spread
             // Keeps the anchor while edit mode is permanent.
             ResetSelectionState(!EditModePermanentInternal);
             // The Protect legacy flag allows every resize kind, whatever the sheet locks say.
-            bool bProtect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+            bool bProtect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             bool bRowResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
             bool bColumnResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             // && binds tighter than ||, so bProtect alone allows this. Otherwise both EditObjects
@@ -1298,7 +1298,7 @@ namespace FarPoint.Win.Spread
             {
                 CancelShapeEditing();
             }
-            bool bProtect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+            bool bProtect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             bool bTableResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             ResetSelectionState(!EditModePermanentInternal);
 

@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
             if (sheetView == null) return;
 
             // cache properties to avoid function calls or other overhead while in mouse events
-            bool protect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+            bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
 
             if (this.hoverRowIndex != eventArgsType || this.hoverColumnIndex != this.HeaderRegionMarker)
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread
             if (sheetView == null) return;
 
             // cache properties to avoid function calls or other overhead while in mouse events
-            bool protect = (sheetView.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+            bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             FillRange dragFill = this.GetActiveDragFill();

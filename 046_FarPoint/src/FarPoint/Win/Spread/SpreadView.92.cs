@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
                         }
                         // Notes are dealt with before the zoom so they are not left laid out for
                         // the old zoom factor.
-                        zoomSheet.NotesContainer.m_v();
+                        zoomSheet.NotesContainer.CloseNoteEditor();
                         // A formula editor that cannot cut blocks zooming while it is active.
                         global::IFormulaEditor2 formulaEditor = EditingControl as global::IFormulaEditor2;
                         if (formulaEditor != null && !formulaEditor.CanCut) {

@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Resizing is allowed by the legacy protect flag, by designer behavior, or by an
 			// unlocked worksheet lock.
-			bool isProtected = (sheet.Worksheet.WorkbookImpl.p_f & LegacyBehaviors.Protect) != 0;
+			bool isProtected = (sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
 			bool canResize = isProtected || this.spreadControl.IsDesignerBehaviorEnabled || this.IsSheetUnlockedFor(sheet.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)16);
 			bool enterCell = false;
 			BandRange hitRow = this.FindRowPaneSegment(rowViewportIndex, e.Y);

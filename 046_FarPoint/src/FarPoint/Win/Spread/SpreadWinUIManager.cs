@@ -968,8 +968,8 @@ namespace FarPoint.Win.Spread
 					{
 						sheetView.CachedLinearRangeAxisManager.m_aj();
 						sheetView.RefreshDrawingContainer();
-						sheetView.DrawingContainer.m_m(row, true);
-						sheetView.DrawingContainer.m_n(false);
+						sheetView.DrawingContainer.EnsureShapeAnchors(row, true);
+						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(false);
 					}
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Cell) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 					{
@@ -1504,7 +1504,7 @@ namespace FarPoint.Win.Spread
 							sheetView.CachedLinearRangeAxisManager.m_ab(column, column2 - column + 1);
 						}
 						sheetView.UpdateAllNoteVisibility();
-						sheetView.DrawingContainer.m_n(true);
+						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(true);
 						if (spreadView != null)
 						{
 							spreadView.ResetLayout();
@@ -1518,8 +1518,8 @@ namespace FarPoint.Win.Spread
 					{
 						sheetView.CachedLinearRangeAxisManager.m_aj();
 						sheetView.RefreshDrawingContainer();
-						sheetView.DrawingContainer.m_m(row, true);
-						sheetView.DrawingContainer.m_n(false);
+						sheetView.DrawingContainer.EnsureShapeAnchors(row, true);
+						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(false);
 					}
 					bool flag = false;
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Layout) != GrapeCity.Spreadsheet.UI.ActionCategory.None)

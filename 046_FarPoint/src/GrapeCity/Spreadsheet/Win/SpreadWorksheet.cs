@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet.Win
 {
@@ -327,6 +328,124 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>The column footer area of the sheet as the model's footer interface.</summary>
         internal IColumnFooter ColumnFooterInternal => ((IWorksheet)this).ColumnFooter;
+
+        #endregion
+
+        #region the worksheet model's operations in the forms the grid calls
+
+        /// <summary>Gives each cell of a block the formula; <paramref name="notify"/> tells the UI.</summary>
+        internal void SetExpression(int row, int column, int row2, int column2, Expression expression, bool autoFormatting, bool notify)
+        {
+            if (notify)
+            {
+                SetExpression(row, column, row2, column2, expression);
+                return;
+            }
+            for (int r = row; r <= row2; r++)
+                for (int c = column; c <= column2; c++)
+                    SetExpression(r, c, expression);
+        }
+
+        /// <summary>Gives each cell of a block the formula text (a failed parse is the result's error).</summary>
+        internal ActionResult<object> SetFormula(int row, int column, int row2, int column2, string formula, bool autoFormatting, bool notify)
+        {
+            return SetFormula(row, column, row2, column2, formula);
+        }
+
+        /// <summary>Sets the value of a cell; <paramref name="notify"/> tells the UI of the change.</summary>
+        internal void SetValue(int row, int column, object value, bool notify, bool commitChanged)
+        {
+            if (notify)
+                SetValue(row, column, row, column, value);
+            else
+                SetValue(row, column, value);
+        }
+
+        /// <summary>Sets the value of a cell; the last flag makes it replace a formula there (it always does here).</summary>
+        internal void SetValue(int row, int column, object value, bool notify, bool commitChanged, bool replaceFormula)
+        {
+            SetValue(row, column, value, notify, commitChanged);
+        }
+
+        /// <summary>Sets the value of a cell and gives back the value the cell keeps.</summary>
+        internal void SetValue(int row, int column, ref object value)
+        {
+            SetValue(row, column, value);
+            value = GetValue(row, column);
+        }
+
+        /// <summary>Computes the formulas again (all of them or those changed); <paramref name="notify"/> repaints.</summary>
+        internal void Calculate(bool all, bool notify)
+        {
+            if (all && Workbook != null)
+                Workbook.Calculate();
+            else
+                CalculateAll();
+            if (notify)
+                WorkbookSet?.UIManager?.NotifyInvalidate(Workbook, GrapeCity.Spreadsheet.UI.ActionCategory.Value);
+        }
+
+        /// <summary>The formula text of a cell (with the equal sign when <paramref name="fullSyntax"/>), or null.</summary>
+        internal string GetFormula(int row, int column, bool fullSyntax)
+        {
+            string formula = GetFormula(row, column);
+            if (formula == null || fullSyntax)
+                return formula;
+            return formula.StartsWith("=", StringComparison.Ordinal) ? formula.Substring(1) : formula;
+        }
+
+        /// <summary>Clears a block as the options say; the result tells whether it could be done.</summary>
+        internal new ActionResult<object> Clear(int row, int column, int rowCount, int columnCount, ManipulationOptions options)
+        {
+            Type exceptionType;
+            string message;
+            if (WorksheetExtension.ShouldStopClipboardCutting(this, row, column, row + rowCount - 1, column + columnCount - 1, options, this, out exceptionType, out message) && (options & ManipulationOptions.ArrayMember) == 0)
+                return ActionResult<object>.Failed(null, GrapeCity.Spreadsheet.UI.ActionCategory.Value, new Reference(row, column, row + rowCount - 1, column + columnCount - 1), message, exceptionType);
+            base.Clear(row, column, rowCount, columnCount, options);
+            return ActionResult<object>.Succeeded(null);
+        }
+
+        #endregion
+
+        #region data and formulas (see WorksheetExtension)
+
+        internal WorksheetDataEnumerator CreateDataEnumerator(IncludeContents contents) => WorksheetExtension.CreateDataEnumerator(this, contents);
+
+        internal bool ContainArrayFormula() => WorksheetExtension.ContainArrayFormula(this);
+
+        internal bool ContainArrayFormula(int row, int column, int rowCount, int columnCount) => WorksheetExtension.ContainArrayFormula(this, row, column, rowCount, columnCount);
+
+        internal bool ContainMultiCellsArrayFormula(int row, int column, int rowCount, int columnCount) => WorksheetExtension.ContainMultiCellsArrayFormula(this, row, column, rowCount, columnCount);
+
+        internal RangeReference[] GetAllArrayFormulaInSheet(out int length) => WorksheetExtension.GetAllArrayFormulaInSheet(this, out length);
+
+        internal bool ClearAllArrayFormulaInRange(int row, int column, int rowCount, int columnCount, bool ignorePartial, bool notify) => WorksheetExtension.ClearAllArrayFormulaInRange(this, row, column, rowCount, columnCount, ignorePartial, notify);
+
+        internal string UnParseFormula(Expression expression, int row, int column, bool r1c1, bool ignoreError = false) => WorksheetExtension.UnParseFormula(this, expression, row, column, r1c1, ignoreError);
+
+        internal int NextNonEmptyDataRowInColumn(int column, int row, ref NextNonResult result, bool includeFormulas) => WorksheetExtension.NextNonEmptyDataRowInColumn(this, column, row, ref result, includeFormulas);
+
+        internal int PreviousNonEmptyRowInDataStorage(int row, bool includeFormulas) => WorksheetExtension.PreviousNonEmptyRowInDataStorage(this, row, includeFormulas);
+
+        internal int PreviousNonEmptyColumnInRowInDataStorage(int row, int column, bool includeFormulas = true) => WorksheetExtension.PreviousNonEmptyColumnInRowInDataStorage(this, row, column, includeFormulas);
+
+        internal int GetEndRowIndexInColumn(int column, bool contiguous) => WorksheetExtension.GetEndRowIndexInColumn(this, column, contiguous);
+
+        internal int GetEndColumnIndexInRow(int row) => WorksheetExtension.GetEndColumnIndexInRow(this, row);
+
+        internal int[] GetAutoHeights(int row, int row2, bool autoOnly = true) => WorksheetExtension.GetAutoHeights(this, row, row2, autoOnly);
+
+        internal void SetAutoHeights(int[] heights, int row) => WorksheetExtension.SetAutoHeights(this, heights, row);
+
+        internal void SetWrapText(int row, int column, bool wrap) => WorksheetExtension.SetWrapText(this, row, column, wrap);
+
+        internal void SetQuotePrefix(int row, int column, bool quotePrefix) => WorksheetExtension.SetQuotePrefix(this, row, column, quotePrefix);
+
+        internal NumberFormat GetManualFlattenCellNumberFormat(int row, int column) => WorksheetExtension.GetManualFlattenCellNumberFormat(this, row, column);
+
+        internal void SpreadWinCopyTo(Worksheet target, out int[] styleIdMap, out int[] extraMap, bool includeDrawings) => WorksheetExtension.SpreadWinCopyTo(this, target, out styleIdMap, out extraMap, includeDrawings);
+
+        internal void SpreadWinStyleCopyTo(Worksheet target, out int[] styleIdMap, out int[] parseFormatIds) => WorksheetExtension.SpreadWinStyleCopyTo(this, target, out styleIdMap, out parseFormatIds);
 
         #endregion
     }

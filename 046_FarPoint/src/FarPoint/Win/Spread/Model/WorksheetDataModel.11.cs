@@ -570,13 +570,13 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
             if (formulaOnly)
             {
                 return new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator((GrapeCity.Spreadsheet.Worksheet)model._worksheet,
-                    GrapeCity.Spreadsheet.Win.IncludeContents.Formulas, row1, column1, row2, column2);
+                    GrapeCity.Spreadsheet.Win.IncludeContents.Formula, row1, column1, row2, column2);
             }
 
             if (model.DataSource != null)
             {
                 var enumerator = new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator((GrapeCity.Spreadsheet.Worksheet)model._worksheet,
-                    GrapeCity.Spreadsheet.Win.IncludeContents.Formulas, row1, column1, row2, column2);
+                    GrapeCity.Spreadsheet.Win.IncludeContents.Formula, row1, column1, row2, column2);
                 var enumerator2 = new WorksheetDataModelEnumerator((GrapeCity.Spreadsheet.Worksheet)model._worksheet,
                     model, DefaultSheetDataModel.DataModelEnumeratorType.Values)
                 {
@@ -591,7 +591,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
             }
 
             return new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator((GrapeCity.Spreadsheet.Worksheet)model._worksheet,
-                GrapeCity.Spreadsheet.Win.IncludeContents.Expressions, row1, column1, row2, column2);
+                GrapeCity.Spreadsheet.Win.IncludeContents.Formula, row1, column1, row2, column2);
         }
 
         private bool dataMoveNext;

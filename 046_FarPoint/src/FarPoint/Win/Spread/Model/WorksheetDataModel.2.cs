@@ -703,7 +703,7 @@ namespace FarPoint.Win.Spread.Model
 
                     // When needCopyEvent is false, the source's event state is not copied.
                     if (needCopyEvent)
-                        this.CopyStateFrom(source);
+                        this.CopyHandlersFrom(source);
                 }
             }finally
             {
@@ -803,11 +803,11 @@ namespace FarPoint.Win.Spread.Model
                 this.autoCalcEnabled = false;
                 if (this._worksheet.RowCount > rowCount)
                 {
-                    this._worksheet.modelManager.DeleteRows(rowCount, this._worksheet.RowCount - rowCount);
+                    this._worksheet.Layout.DeleteRows(rowCount, this._worksheet.RowCount - rowCount);
                 }
                 if (this._worksheet.ColumnCount > columnCount)
                 {
-                    this._worksheet.modelManager.DeleteColumns(columnCount, this._worksheet.ColumnCount - columnCount);
+                    this._worksheet.Layout.DeleteColumns(columnCount, this._worksheet.ColumnCount - columnCount);
                 }
                 this.rowCount = this._worksheet.RowCount;
                 this.columnCount = this._worksheet.ColumnCount;
@@ -1009,19 +1009,19 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         internal override int ParentRowIndexInternal
         {
-            get { return (this._worksheet == null || this._worksheet._dataManager == null) ? -1 : ((DataBindingManager)this._worksheet.DataManager).ParentRowIndex; }
+            get { return (this._worksheet == null || this._worksheet.DataHost == null) ? -1 : ((DataBindingManager)this._worksheet.DataManager).ParentRowIndex; }
         }
         internal override string ParentRelationNameInternal
         {
-            get { return (this._worksheet == null || this._worksheet._dataManager == null) ? null : ((DataBindingManager)this._worksheet.DataManager).ParentRelationName; }
+            get { return (this._worksheet == null || this._worksheet.DataHost == null) ? null : ((DataBindingManager)this._worksheet.DataManager).ParentRelationName; }
         }
         internal override int ChildRelationCountInternal
         {
-            get { return (this._worksheet == null || this._worksheet._dataManager == null) ? 0 : ((DataBindingManager)this._worksheet.DataManager).ChildRelationCount; }
+            get { return (this._worksheet == null || this._worksheet.DataHost == null) ? 0 : ((DataBindingManager)this._worksheet.DataManager).ChildRelationCount; }
         }
         internal override string GetChildRelationInternal(int index)
         {
-            return (this._worksheet == null || this._worksheet._dataManager == null) ? null : ((DataBindingManager)this._worksheet.DataManager).GetChildRelation(index);
+            return (this._worksheet == null || this._worksheet.DataHost == null) ? null : ((DataBindingManager)this._worksheet.DataManager).GetChildRelation(index);
         }
     }
 }

@@ -926,7 +926,7 @@ namespace FarPoint.Win.Spread.Model
             get
             {
                 if (_worksheet != null)
-                    return _worksheet.SheetName;
+                    return _worksheet.Name;
                 else
                     return name;
             }
@@ -947,12 +947,12 @@ namespace FarPoint.Win.Spread.Model
                 {
                     throw new ArgumentException("value", ex.Message, ex);
                 }
-                if (_worksheet.SheetName != value)
+                if (_worksheet.Name != value)
                 {
-                    _worksheet.SheetName = value;
+                    _worksheet.Name = value;
                     // When the worksheet does not keep the assigned name, the name was rejected.
                     // In that case Changed is not raised and an error is thrown.
-                    if (_worksheet.SheetName != value)
+                    if (_worksheet.Name != value)
                     {
                         throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetName"));
                     }

@@ -337,7 +337,7 @@ namespace FarPoint.Win.Spread.Model
             string formula = p.Unparse(expr, 0, 0, true);
             // A null scope is passed when modelScope is true, and the worksheet itself is passed
             // otherwise.
-            _worksheet.WorkbookImpl.m_f(name, formula, comment, modelScope ? _worksheet : null);
+            _worksheet.WorkbookImpl.AddImportCustomName(name, formula, comment, modelScope ? _worksheet : null);
         }
         #endregion
     }

@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread.Model
 
         bool ICellValueQuery.HasCellGotDirectFormula(int rowIndex, int columnIndex)
         {
-            return _worksheet.HasCellGotData(rowIndex, columnIndex, IncludeContents.Expression);
+            return _worksheet.HasCellGotData(rowIndex, columnIndex, IncludeContents.Formula);
         }
 
         internal int LastNonEmptyDataRow()
@@ -932,7 +932,7 @@ namespace FarPoint.Win.Spread.Model
 
         int ICellValueQuery.GetNextNonEmptyCellFormulaIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
-            return _worksheet.NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex, IncludeContents.Expression);
+            return _worksheet.NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex, IncludeContents.Formula);
         }
 
         int ICellValueQuery.GetPreviousNonEmptyCellValueIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
@@ -942,7 +942,7 @@ namespace FarPoint.Win.Spread.Model
 
         int ICellValueQuery.GetPreviousNonEmptyCellFormulaIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
-            return _worksheet.PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex, IncludeContents.Expression);
+            return _worksheet.PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex, IncludeContents.Formula);
         }
 
         /// <summary>

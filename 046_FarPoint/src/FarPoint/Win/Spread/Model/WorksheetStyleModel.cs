@@ -3388,7 +3388,7 @@ namespace FarPoint.Win.Spread.Model
         }
         protected internal override bool SetConditionalFormat(int row, int column, ConditionalFormat cf)
         {
-            ConditionalFormattingStore cfModel = _worksheet?.ConditionalFormattingImpl;
+            ConditionalFormattingStore cfModel = _worksheet?.ConditionalFormattingStore;
             return base.SetConditionalFormat(row, column, cf);
         }
 

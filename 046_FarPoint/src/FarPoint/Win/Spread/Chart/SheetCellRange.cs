@@ -297,7 +297,7 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport
         if (!(dataModel is INameSupport)) dataModel = null;
 
         ExternalRangeExpression exp = new ExternalRangeExpression(dataModel, Row, Column, RowCount, ColumnCount);
-        Parser parser = Parser.LocalSupport;
+        FarPoint.Win.Spread.Model.Parser parser = FarPoint.Win.Spread.Model.Parser.LocalSupport;
         if (SheetView != null)
         {
             // When a view is present, "$?" placeholders are removed from the unparsed text, and

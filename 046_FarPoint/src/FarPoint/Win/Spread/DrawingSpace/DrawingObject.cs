@@ -6,7 +6,6 @@ using System.ComponentModel;
 using FarPoint.Win.Spread.Model;
 using System.Drawing.Imaging;
 using FarPoint.PDF;
-using Media = System.Windows.Shapes;
 
 namespace FarPoint.Win.Spread.DrawingSpace
 {

@@ -1432,7 +1432,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             try
             {
-                noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                 if (noteA != null)
                 {
                     // For a note that already exists, its displayed offset from the anchor is
@@ -1447,7 +1447,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // is put back at once.
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column].NoteStyle;
                     spread.ActiveSheet.Cells[row, column].NoteStyle = NoteStyle.StickyNote;
-                    noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                    noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                     x = noteA.Left;
                     spread.ActiveSheet.Cells[row, column].NoteStyle = previousStyle;
                 }
@@ -1459,13 +1459,13 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column].NoteStyle;
                     spread.ActiveSheet.Cells[row, column].NoteStyle = NoteStyle.StickyNote;
                     spread.ActiveSheet.SetNote(row, column, "Test");
-                    noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                    noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                     x = noteA.Left;
                     spread.ActiveSheet.SetNote(row, column, null);
                     spread.ActiveSheet.Cells[row, column].NoteStyle = previousStyle;
                 }
 
-                noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row, column + 1);
+                noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column + 1);
                 if (noteB != null)
                 {
                     int offsetX = noteB.Rectangle.X - noteB.AnchorPoint.X;
@@ -1475,7 +1475,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column + 1].NoteStyle;
                     spread.ActiveSheet.Cells[row, column + 1].NoteStyle = NoteStyle.StickyNote;
-                    noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row, column + 1);
+                    noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column + 1);
                     y = noteB.Left;
                     spread.ActiveSheet.Cells[row, column + 1].NoteStyle = previousStyle;
                 }
@@ -1484,7 +1484,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column + 1].NoteStyle;
                     spread.ActiveSheet.Cells[row, column + 1].NoteStyle = NoteStyle.StickyNote;
                     spread.ActiveSheet.SetNote(row, column + 1, "Test");
-                    noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row, column + 1);
+                    noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column + 1);
                     y = noteB.Left;
                     spread.ActiveSheet.SetNote(row, column + 1, null);
                     spread.ActiveSheet.Cells[row, column + 1].NoteStyle = previousStyle;
@@ -1527,7 +1527,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             try
             {
-                noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                 if (noteA != null)
                 {
                     int offsetY = noteA.Rectangle.Y - noteA.AnchorPoint.Y;
@@ -1537,7 +1537,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column].NoteStyle;
                     spread.ActiveSheet.Cells[row, column].NoteStyle = NoteStyle.StickyNote;
-                    noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                    noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                     // The measured edge of a sticky note is moved up by 10 here; the branches that
                     // read from an existing note do not subtract it.
                     x = noteA.OriginalRectangle.Y - 10;
@@ -1548,13 +1548,13 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row, column].NoteStyle;
                     spread.ActiveSheet.Cells[row, column].NoteStyle = NoteStyle.StickyNote;
                     spread.ActiveSheet.SetNote(row, column, "Test");
-                    noteA = spread.ActiveSheet.NotesContainer.FindCellNote(row, column);
+                    noteA = spread.ActiveSheet.NotesContainer.FindNoteAt(row, column);
                     x = noteA.OriginalRectangle.Y - 10;
                     spread.ActiveSheet.SetNote(row, column, null);
                     spread.ActiveSheet.Cells[row, column].NoteStyle = previousStyle;
                 }
 
-                noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row + 1, column);
+                noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row + 1, column);
                 if (noteB != null)
                 {
                     int offsetY = noteB.Rectangle.Y - noteB.AnchorPoint.Y;
@@ -1564,7 +1564,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row + 1, column].NoteStyle;
                     spread.ActiveSheet.Cells[row + 1, column].NoteStyle = NoteStyle.StickyNote;
-                    noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row + 1, column);
+                    noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row + 1, column);
                     y = noteB.Left;
                     spread.ActiveSheet.Cells[row + 1, column].NoteStyle = previousStyle;
                 }
@@ -1573,7 +1573,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     NoteStyle previousStyle = spread.ActiveSheet.Cells[row + 1, column].NoteStyle;
                     spread.ActiveSheet.Cells[row + 1, column].NoteStyle = NoteStyle.StickyNote;
                     spread.ActiveSheet.SetNote(row + 1, column, "Test");
-                    noteB = spread.ActiveSheet.NotesContainer.FindCellNote(row + 1, column);
+                    noteB = spread.ActiveSheet.NotesContainer.FindNoteAt(row + 1, column);
                     y = noteB.OriginalRectangle.Y - 10;
                     spread.ActiveSheet.SetNote(row + 1, column, null);
                     spread.ActiveSheet.Cells[row + 1, column].NoteStyle = previousStyle;
@@ -1640,7 +1640,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // other scales are measured on an unfrozen copy in the else branch.
                         if (spread.ActiveSheet.ScaleDimensionX == 1)
                         {
-                            note = spread.ActiveSheet.NotesContainer.FindCellNote(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
+                            note = spread.ActiveSheet.NotesContainer.FindNoteAt(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
                             if (note != null)
                             {
                                 int offsetX = note.Rectangle.X - note.AnchorPoint.X;
@@ -1661,7 +1661,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 {
                                     NoteStyle previousStyle = spread.ActiveSheet.Cells[spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex].NoteStyle;
                                     spread.ActiveSheet.Cells[spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex].NoteStyle = NoteStyle.StickyNote;
-                                    note = spread.ActiveSheet.NotesContainer.FindCellNote(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
+                                    note = spread.ActiveSheet.NotesContainer.FindNoteAt(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
                                     if (note == null)
                                     {
                                         // If no note can be made, the shape goes to the top left
@@ -1686,7 +1686,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 {
                                     NoteStyle previousStyle = spread.ActiveSheet.Cells[spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex].NoteStyle;
                                     spread.ActiveSheet.Cells[spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex].NoteStyle = NoteStyle.StickyNote;
-                                    note = spread.ActiveSheet.NotesContainer.FindCellNote(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
+                                    note = spread.ActiveSheet.NotesContainer.FindNoteAt(spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex);
                                     x = (int)(note.OriginalRectangle.X / spread.ActiveSheet.ScaleDimensionX) - (int)spread.ActiveSheet.ActiveCell.Column.Width - (int)(10 * spread.ActiveSheet.ScaleDimensionX) + (int)fAX;
                                     y = (int)(note.OriginalRectangle.Y / spread.ActiveSheet.ScaleDimensionX) - (int)(10 * spread.ActiveSheet.ScaleDimensionX) + (int)fAY;
                                     spread.ActiveSheet.Cells[spread.ActiveSheet.ActiveRowIndex, spread.ActiveSheet.ActiveColumnIndex].NoteStyle = previousStyle;
@@ -1714,7 +1714,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 testSpread.ActiveSheet.FrozenColumnCount = 0;
                                 testSpread.ActiveSheet.FrozenTrailingRowCount = 0;
                                 testSpread.ActiveSheet.FrozenTrailingColumnCount = 0;
-                                note = testSpread.ActiveSheet.NotesContainer.FindCellNote(testSpread.ActiveSheet.ActiveRowIndex, testSpread.ActiveSheet.ActiveColumnIndex);
+                                note = testSpread.ActiveSheet.NotesContainer.FindNoteAt(testSpread.ActiveSheet.ActiveRowIndex, testSpread.ActiveSheet.ActiveColumnIndex);
 
                                 note = new FarPoint.Win.Spread.DrawingSpace.Internal.CellNote(testSpread.ActiveSheet,
                                     testSpread.ActiveSheet.ActiveRowIndex, testSpread.ActiveSheet.ActiveColumnIndex);

@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 foreach (Control obj in owner.Controls)
                 {
                     // Only controls that have an anchor in this container are shown or hidden.
-                    if (locators.qnv(obj.Name) != null)
+                    if (locators.Find(obj.Name) != null)
                     {
                         obj.Visible = visible;
                     }
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     int iYShift = YOffset;
                     int iViewportWidth = owner.GetRootWorkbook().GetViewportWidth(columnPane, true);
                     int iViewportHeight = owner.GetRootWorkbook().GetViewportHeight(rowPane, true);
-                    CellAnchor objLocator = locators.qnv(control.Name);
+                    CellAnchor objLocator = locators.Find(control.Name);
                     // Converts the anchor's stored sheet bounds to client coordinates. It adds the
                     // container offsets and subtracts the scroll offset of the current viewport.
                     Point ptTemp = new Point(objLocator.Bounds.X + iXShift - childXOffset,
@@ -1530,7 +1530,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (child != null)
             {
-                CellAnchor objLocator = locators.qnv(child.Name);
+                CellAnchor objLocator = locators.Find(child.Name);
                 if (objLocator != null)
                 {
                     // Only the start cell is tested, so a child that begins outside the range
@@ -1844,7 +1844,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (this.selectedControl != null && this.selectedControl is IEmbeddedControlSupport)
             {
                 //Get the grabhandle...
-                if ((objLocator = locators.qnv(this.selectedControl.Name)) != null)
+                if ((objLocator = locators.Find(this.selectedControl.Name)) != null)
                 {
                     objEmbeddedControlSupport = (IEmbeddedControlSupport)this.selectedControl;
                     //Determine how the mouse was pressed
@@ -2146,7 +2146,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (this.selectedControl != null)
             {
                 CellAnchor objLocator;
-                if ((objLocator = locators.qnv(this.selectedControl.Name)) != null)
+                if ((objLocator = locators.Find(this.selectedControl.Name)) != null)
                 {
                     Rectangle r = objLocator.Bounds;
                     r.Offset(XOffset, YOffset);
@@ -2363,7 +2363,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (selectedControl != null)
             {
                 CellAnchor objLocator;
-                objLocator = locators.qnv(selectedControl.Name);
+                objLocator = locators.Find(selectedControl.Name);
                 if (objLocator != null)
                 {
                     if (!isMoving && !isResizing)
@@ -2595,7 +2595,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     //Offset the control by xOffset and yOffset so when composed composite, the control would appear in exact position it was drawn
                     //during editing.
-                    CellAnchor objLocator = locators.qnv(selectedControl != null ? selectedControl.Name : "");
+                    CellAnchor objLocator = locators.Find(selectedControl != null ? selectedControl.Name : "");
                     if (objLocator != null)
                     {
                         Rectangle tempLocation = objLocator.Bounds;
@@ -2900,7 +2900,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (sender is Control && (! isSwapping))
                 {
                     Control ctlTemp = (Control)sender;
-                    CellAnchor objLocator = locators.qnv(ctlTemp.Name);
+                    CellAnchor objLocator = locators.Find(ctlTemp.Name);
                     if (objLocator != null)
                     {
                         // The range covers StartRow to EndRow, plus one more row when RowSpanExtra
@@ -3026,7 +3026,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             else
             {
-                CellAnchor objLocator = locators.qnv(control.Name);
+                CellAnchor objLocator = locators.Find(control.Name);
                 if (objLocator != null)
                 {
                     int iRow = -1;
@@ -3634,7 +3634,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 objLocator.Bounds = r;
                 // The anchor keeps its cells together with the pixel remainder inside the start
                 // and end cells, plus the raw bounds.
-                store.ckt(objLocator);
+                store.Add(objLocator);
             }
         }
 
@@ -3655,7 +3655,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (control != null)
             {
-                store.eif(control.Name);
+                store.Remove(control.Name);
             }
         }
 
@@ -3668,7 +3668,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     // Only controls that already had an anchor are re-added. Their cells are
                     // recomputed from their current bounds.
-                    if (locators.qnv(objControl.Name) != null)
+                    if (locators.Find(objControl.Name) != null)
                     {
                         AddLocator(objLocatorMap, objControl);
                     }
@@ -3744,7 +3744,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         owner.Invalidate(rInvalid);
 
-                        CellAnchor objLocator = this.locators.qnv(name);
+                        CellAnchor objLocator = this.locators.Find(name);
                         FarPoint.Win.Spread.Model.CellRange oldRange = null;
                         if (objLocator != null)
                         {
@@ -3900,7 +3900,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // the new child.
                 ClearViewStates();
 
-                CellAnchor objLocator = locators.qnv(ctl.Name);
+                CellAnchor objLocator = locators.Find(ctl.Name);
 
                 if (objLocator != null)
                 {
@@ -3925,7 +3925,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (owner != null)
             {
                 //Return null if the control does not have a locator.
-                if (locators.qnv(name) == null)
+                if (locators.Find(name) == null)
                 {
                     return null;
                 }
@@ -3961,7 +3961,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             Control objReturnValue = null;
             bool exit = false;
             //Return null if the control does not have a locator.
-            if (startChild != null && owner != null && locators.qnv(startChild.Name) != null)
+            if (startChild != null && owner != null && locators.Find(startChild.Name) != null)
             {
                 int startChildIndex = owner.Controls.GetChildIndex(startChild, false);
                 if (-1 == startChildIndex)
@@ -3989,7 +3989,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     {
                         exit = true;
                     }
-                    if (!exit && locators.qnv(objReturnValue.Name) != null)
+                    if (!exit && locators.Find(objReturnValue.Name) != null)
                     {
                         exit = true;
                     }
@@ -4017,7 +4017,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             Control objReturnValue = null;
             bool exit = false;
             //Return null if the control does not have a locator.
-            if (startChild != null && owner != null && locators.qnv(startChild.Name) != null)
+            if (startChild != null && owner != null && locators.Find(startChild.Name) != null)
             {
                 int startChildIndex = owner.Controls.GetChildIndex(startChild, false);
                 if (-1 == startChildIndex)
@@ -4043,7 +4043,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     {
                         exit = true;
                     }
-                    if (!exit && locators.qnv(objReturnValue.Name) != null)
+                    if (!exit && locators.Find(objReturnValue.Name) != null)
                     {
                         exit = true;
                     }

@@ -783,6 +783,69 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.m_notes.ShiftColumns(column, count);
         }
 
+        /// <summary>
+        /// Moves the notes below the row up or down by the change of its height, so they stay
+        /// beside their cells.
+        /// </summary>
+        internal void UpdateTopByRowSizeChanged(int row, int oldHeight, int newHeight)
+        {
+            int delta = newHeight - oldHeight;
+            if (delta == 0)
+            {
+                return;
+            }
+            foreach (object o in this.ContainedObjects)
+            {
+                CellNote note = o as CellNote;
+                if (note != null && note.Row > row)
+                {
+                    note.Top += delta;
+                }
+            }
+        }
+
+        /// <summary>Lays the notes out again for the current rows, columns and zoom.</summary>
+        internal void UpdateLayout()
+        {
+            if (this.suppressUpdates)
+            {
+                return;
+            }
+            this.ZoomFactor = this.SheetView != null ? this.SheetView.ZoomFactor : this.ZoomFactor;
+            this.Refresh();
+        }
+
+        /// <summary>Whether updates of the notes are suspended.</summary>
+        internal bool IsLayoutSuspended()
+        {
+            return this.suppressUpdates;
+        }
+
+        /// <summary>Ends a move of notes in progress: the edited note is closed and the notes repaint.</summary>
+        internal void StopJiggling()
+        {
+            this.CloseNoteEditor();
+            this.Changing = false;
+            this.Refresh();
+        }
+
+        /// <summary>Closes the editor, disposes the notes and empties the container.</summary>
+        internal void DisposeNotes()
+        {
+            this.CloseNoteEditor();
+            object[] notes = new object[this.ContainedObjects.Count];
+            this.ContainedObjects.CopyTo(notes, 0);
+            this.ContainedObjects.Clear();
+            foreach (object o in notes)
+            {
+                IDisposable d = o as IDisposable;
+                if (d != null)
+                {
+                    d.Dispose();
+                }
+            }
+        }
+
 		internal void OnRowsChanging(int row, int count, int endRow)
 		{
 		}
@@ -1349,7 +1412,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         private void m_element_UIChanging(object sender, EventArgs e)
         {
-            this.m_ah(e);
+            this.FireUIChanging();
         }
 
         private ObjectChangedEventHandler m_evtChanged;

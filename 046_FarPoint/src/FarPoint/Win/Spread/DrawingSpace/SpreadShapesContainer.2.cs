@@ -369,13 +369,13 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     global::CellAnchor rect = so.ShapeLocator;
                     if (rect == null)
-                        rect = CreateShapeRange(so, cellAnchors.GetAnchor(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
+                        rect = CreateShapeRange(so, cellAnchors.Find(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
                     else if (so.DynamicSize == false)
                     {
                         // A fixed-size shape keeps the start of its current anchor and takes its
                         // end from a range rebuilt from the stored cell anchor. The clone leaves
                         // the current locator untouched unless it is assigned below.
-                        global::CellAnchor rectNew = CreateShapeRange(so, cellAnchors.GetAnchor(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, false, true);
+                        global::CellAnchor rectNew = CreateShapeRange(so, cellAnchors.Find(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, false, true);
                         rect = rect.Clone();
                         rect.EndColumn = rectNew.EndColumn;
                         rect.ColumnSpanExtra = rectNew.ColumnSpanExtra;
@@ -404,10 +404,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     global::CellAnchor rect = so.ShapeLocator;
 
                     if (rect == null)
-                        rect = CreateShapeRange(so, cellAnchors.GetAnchor(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
+                        rect = CreateShapeRange(so, cellAnchors.Find(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
                     else if (so.DynamicSize == false)
                     {
-                        global::CellAnchor rectNew = CreateShapeRange(so, cellAnchors.GetAnchor(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, false, true);
+                        global::CellAnchor rectNew = CreateShapeRange(so, cellAnchors.Find(so.UniqueIdentifier.ToString()), 0, 0, -1, -1, false, true);
                         rect = rect.Clone();
                         rect.EndColumn = rectNew.EndColumn;
                         rect.ColumnSpanExtra = rectNew.ColumnSpanExtra;
@@ -859,7 +859,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // anchor.
             if (rect == null)
             {
-                rect = cellAnchors.GetAnchor(so.UniqueIdentifierPriv.ToString());
+                rect = cellAnchors.Find(so.UniqueIdentifierPriv.ToString());
             }
 
             // Hidden shapes are only updated when a default is being created.
@@ -1099,7 +1099,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // stored anchor exists.
             if (so.ShapeLocator == null && so.DynamicMove)
             {
-                if ((anchor = cellAnchors.GetAnchor(so.UniqueIdentifier.ToString())) != null)
+                if ((anchor = cellAnchors.Find(so.UniqueIdentifier.ToString())) != null)
                 {
                     so.ShapeLocator = GetShapeRange(so, anchor, -1, -1, true);
                 }
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (so.ShapeLocator == null && so.DynamicMove
                    && this.SheetView != null && !this.SheetView.isLoading)
                 {
-                    global::CellAnchor rect = this.cellAnchors.GetAnchor(so.UniqueIdentifier.ToString());
+                    global::CellAnchor rect = this.cellAnchors.Find(so.UniqueIdentifier.ToString());
                     so.ShapeLocator = GetShapeRange(so, rect, -1, -1, true);
                 }
             }
@@ -1164,7 +1164,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             return base.Serialize(w);
         }
 
-        private void UpdateTrailingFrozenShapes(bool resetShapeRange)
+        internal void UpdateTrailingFrozenShapes(bool resetShapeRange)
         {
             if (isRememberRectLast || cellAnchors == null)
                 return;

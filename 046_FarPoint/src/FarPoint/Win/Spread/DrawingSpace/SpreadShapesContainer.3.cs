@@ -80,12 +80,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     continue;
                 }
                 bool visDynamic = item.DynamicMove;
-                bool sizeChanged = UsesDynamicSize(item);
+                bool sizeChanged = IsDynamicSizeShape(item);
 
                 bool wasChanging = item.Changing;
                 item.Changing = true;
 
-                CellAnchor pos = cellAnchors.GetPositionByUid(item.UniqueIdentifier.ToString());
+                CellAnchor pos = cellAnchors.Find(item.UniqueIdentifier.ToString());
                 bool itemChanged = false;
                 // Only shapes that move with cells, size with cells or both are recalculated here;
                 // fixed shapes just refresh their collection entry.
@@ -96,9 +96,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     bool shapeVisible = item.Visible;
 
                     // There are two cases when we need recalculate position. Shape.Position is null or shape have been deleted.
-                    pos = item.ShapeLocator != null ? item.ShapeLocator : this.CalculateAnchor(item, pos, a.IsRemoved ? itemSize : 0, viewIdx, b);
+                    pos = item.ShapeLocator != null ? item.ShapeLocator : this.GetShapeRange(item, pos, a.IsRemoved ? itemSize : 0, viewIdx, b);
 
-                    bool needUpdate = NeedsRepositioning(pos, viewIdx, viewIdx, b, visDynamic, sizeChanged);
+                    bool needUpdate = IsAnchorInRange(pos, viewIdx, viewIdx, b, visDynamic, sizeChanged);
                     if (needUpdate)
                     {
                         // Column Or Row Start Deleted.
@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // inserted and no anchor exists yet, or when ShouldCacheAnchor accepts it.
                         // Later passes then reuse that anchor instead of recomputing it from the
                         // stored position.
-                        if ((item.ShapeLocator == null && a.IsNew) || ShouldCacheAnchor(pos))
+                        if ((item.ShapeLocator == null && a.IsNew) || IntersectsFrozenTrailing(pos))
                         {
                             item.ShapeLocator = pos;
                         }
@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			CellAnchor pos = a.ShapeLocator;
 			if (pos == null)
 			{
-				pos = cellAnchors.GetPositionByUid(a.UniqueIdentifier.ToString());
+				pos = cellAnchors.Find(a.UniqueIdentifier.ToString());
 			}
 			return (pos == null) ? false : IsInScrollableRange(a, pos);
 		}
@@ -362,7 +362,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 		/// </summary>
 		internal bool IsInScrollableRange(PSShape a, CellAnchor b)
 		{
-			bool usesFreeSize = UsesDynamicSize(a);
+			bool usesFreeSize = IsDynamicSizeShape(a);
 			if (!a.DynamicMove || !ResolveDynamicMove(a, usesFreeSize) || b == null || 
 				(b.EndColumn == sheetView.ColumnCount && (b.ColumnSpanExtra > 0) && 
 				b.EndRow == sheetView.RowCount && (b.RowSpanExtra > 0)))
@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				return a.Rectangle;
 			}
             bool freeMove = a.DynamicMove;
-			bool sizeMove = UsesDynamicSize(a);
+			bool sizeMove = IsDynamicSizeShape(a);
 			int xp = r.X;
 			int yp = r.Y;
 			int width = r.Width;
@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			if (c != null)
 			{
 				bool freeMove = a.DynamicMove;
-				bool sizeMove = UsesDynamicSize(a);
+				bool sizeMove = IsDynamicSizeShape(a);
 
 				int xp = a.Rectangle.X;
 				int yp = a.Rectangle.Y;
@@ -804,11 +804,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 			foreach (PSShape item in ContainedObjects)
 			{
-				if (IsPositionLocked(item))
+				if (IsLockedShape(item))
 					continue;
-				CellAnchor pos = cellAnchors.GetPositionByUid(item.UniqueIdentifier.ToString());
+				CellAnchor pos = cellAnchors.Find(item.UniqueIdentifier.ToString());
 				CellAnchor backedUpPos = item.ShapeLocator;
-				backedUpPos = backedUpPos != null ? backedUpPos : CalculateAnchor(item, pos, 0, -1, a);
+				backedUpPos = backedUpPos != null ? backedUpPos : GetShapeRange(item, pos, 0, -1, a);
 				bool freeResize = IsInScrollableRange(item, backedUpPos);
 				Rectangle r = GetBoundsForRange(item, a, backedUpPos);
 				ApplyShapeBounds(item, r, freeResize, true, true);

@@ -218,7 +218,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // Shapes that move with cells and stretch on one axis only extend the range by
                     // their anchor cells, plus one more cell when the anchor spills past its end
                     // cell.
-                    if (obj.DynamicMove && ShapeStretchesVertOrHorizOnly(obj))
+                    if (obj.DynamicMove && IsAdjustSizeOnlyShape(obj))
                     {
                         if ((data.EndColumn + ((data.ColumnSpanExtra > 0) ? 1 : 0)) > lastColumn)
                         {
@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (shape != null && shape.Visible && shape.CanPrint)
                 {
                     bool isChart = shape is FarPoint.Win.Spread.Chart.ChartShape;
-                    bool isDynamic = shape.DynamicMove || ShapeStretchesVertOrHorizOnly(shape);
+                    bool isDynamic = shape.DynamicMove || IsAdjustSizeOnlyShape(shape);
                     RectangleF originalBounds = shape.Rectangle;
                     RectangleF bounds = isDynamic && (this.SheetView.PrintInfo.BestFitRows || this.SheetView.PrintInfo.BestFitCols) ? GetBestFitPrintBounds(measureGraphics, shape, anchor) : (RectangleF)shape.Rectangle;
 
@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             {
                                 bounds.Location = originalBounds.Location;
                             }
-                            if (!ShapeStretchesVertOrHorizOnly(shape))
+                            if (!IsAdjustSizeOnlyShape(shape))
                             {
                                 bounds.Size = originalBounds.Size;
                             }
@@ -785,12 +785,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // otherwise only this container's shapes are refreshed.
                 if (this.spreadView != null && this.spreadView.GetChildWorkbooks().Count > 0)
                 {
-                    this.SyncChildWorkbooks();
-                    this.RefreshChildren(false);
+                    this.RefreshCamera();
+                    this.RefreshAllShapes(false);
                 }
                 else
                 {
-                    this.RefreshShapes();
+                    this.RefreshAllShapes();
                 }
             }
         }
@@ -1178,7 +1178,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (shape != null)
             {
-                global::CellAnchor si = this.cellAnchors.GetByGUID(shape.UniqueIdentifier.ToString());
+                global::CellAnchor si = this.cellAnchors.Find(shape.UniqueIdentifier.ToString());
                 if (si != null)
                 {
                     // A shape is in view when either its start or end falls inside the range, or
@@ -1203,7 +1203,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (shape != null)
             {
-                global::CellAnchor info = this.cellAnchors.GetByGUID(shape.UniqueIdentifier.ToString());
+                global::CellAnchor info = this.cellAnchors.Find(shape.UniqueIdentifier.ToString());
                 return IsEntryWithinRange(info, topRow, leftColumn, bottomRow, rightColumn);
             }
             return false;

@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 			// Only shapes that move or size with cells follow best fit changes; others keep their
 			// design rectangle.
-			bool bDynamic = po.DynamicMove || IsSizeWithCells(po);
+			bool bDynamic = po.DynamicMove || IsDynamicSizeShape(po);
 
 			if (this.SheetView.PrintInfo.BestFitRows && bDynamic)
 			{
@@ -188,7 +188,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				// only applied when the shape sizes with cells.
 				v = printfRowHeight * ((float)pr.RowSpanExtra / frowHeight);
 				my_height += v;
-				if (IsSizeWithCells(po))
+				if (IsDynamicSizeShape(po))
 				{
 					r.Height = my_height;
 				}
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					my_width += fv;
 				}
 
-				if (IsSizeWithCells(po))
+				if (IsDynamicSizeShape(po))
 				{
 					r.Width = my_width;
 				}
@@ -357,7 +357,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					// painting.
 					po.IsGrayscale = !my_SheetView.PrintInfo.ShowColor;
 					RectangleF r = po.Rectangle;
-					bool bDynamic = po.DynamicMove || IsSizeWithCells(po);
+					bool bDynamic = po.DynamicMove || IsDynamicSizeShape(po);
 					bool bestFitMode = bDynamic && (this.SheetView.PrintInfo.BestFitRows || this.SheetView.PrintInfo.BestFitCols);
 					bool rectChanged = false;
 					RectangleF inflatedR = bestFitMode ? GetBestFitPrintBounds(g, po, shapeCellRange) : GetScaledPrintBounds(g, po, shapeCellRange);
@@ -376,7 +376,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						{
 							inflatedR.Location = r.Location;
 						}
-						if (!IsSizeWithCells(po))
+						if (!IsDynamicSizeShape(po))
 						{
 							inflatedR.Size = r.Size;
 						}
@@ -1023,9 +1023,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			}
 			if (!suppressLayoutUpdate)
 			{
-				if (this.UsesCellLayout(sh))
+				if (this.IsDynamicSizeShape(sh))
 				{
-					UpdateCellLayout(sh, range, false);
+					RefreshShapeBounds(sh, range, false);
 				}
 				else
 				{
@@ -1138,9 +1138,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						os.clickPending = false;
 						if (!suppressLayoutUpdate)
 						{
-							if (this.UsesCellLayout(os))
+							if (this.IsDynamicSizeShape(os))
 							{
-								this.UpdateCellLayout(os, null, false);
+								this.RefreshShapeBounds(os, null, false);
 							}
 							else
 							{
@@ -1153,7 +1153,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						if (!os.suppressLocatorUpdate && !this.sheetView.isLoading)
 						{
 							os.ShapeLocator = null;
-							os.ShapeLocator = this.CreateShapeLocator(os, this.cellAnchors.FindByName(os.UniqueIdentifier.ToString()), -1, -1, true);
+							os.ShapeLocator = this.GetShapeRange(os, this.cellAnchors.Find(os.UniqueIdentifier.ToString()), -1, -1, true);
 						}
 					}
 				}

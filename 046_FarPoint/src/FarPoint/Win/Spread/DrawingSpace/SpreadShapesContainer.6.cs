@@ -278,7 +278,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 bool widthOverride = true;
                 bool heightOverride = true;
-                GetSizeOverrides(arrayInfo, ref widthOverride, ref heightOverride);
+                GetAnchorVisibility(arrayInfo, ref widthOverride, ref heightOverride);
                 int row = -1;
                 int column = -1;
                 int rowOffset = 0;
@@ -612,7 +612,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
         }
 
-        private bool IsSizingIgnoredCamera(PSShape shape)
+        internal bool IsSizingIgnoredCamera(PSShape shape)
         {
             return (shape is SpreadCameraShape && ((SpreadCameraShape)shape).IgnoreSizing);
         }
@@ -659,7 +659,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             foreach (PSShape shape in ContainedObjects)
             {
                 // Excluded shapes keep their bounds and visibility.
-                if (IsExcludedShape(shape))
+                if (IsLockedShape(shape))
                     continue;
                 bool moved = false;
                 System.Drawing.Rectangle dRect = shape.Rectangle;
@@ -686,7 +686,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else if (yval < locInfo.EndRow || (yval == locInfo.EndRow && locInfo.RowSpanExtra > 0))
                     {
-                        if (IsResizable(shape))
+                        if (IsDynamicSizeShape(shape))
                             locInfo.EndRow += rowCount;
                     }
                     else if (fz && locInfo.StartRow >= nonFrozenCount && yval > nonFrozenCount - rowCount)
@@ -699,7 +699,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // without one and take the pixel path below.
                     if (fz && shape.ShapeLocator == null)
                     {
-                        locInfo = PrepareFrozenAnchor(shape, locInfo, -1, -1, true);
+                        locInfo = GetShapeRange(shape, locInfo, -1, -1, true);
                         if (locInfo.StartRow >= nonFrozenCount || locInfo.EndRow >= nonFrozenCount)
                             shape.ShapeLocator = locInfo;
                     }
@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else if (startPixel < dRect.Y + dRect.Height)
                     {
-                        if (IsResizable(shape))
+                        if (IsDynamicSizeShape(shape))
                         {
                             shape.SetBoundsSafely(dRect.X, dRect.Y, dRect.Width, dRect.Height + insertedHeight);
                         }
@@ -782,7 +782,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             System.Collections.Generic.List<PSShape> recreateShapeList = null;
             foreach (PSShape shape in ContainedObjects)
             {
-                if (IsExcludedShape(shape))
+                if (IsLockedShape(shape))
                     continue;
                 CellAnchor arrayInfo = cellAnchors.Find(shape.UniqueIdentifier.ToString()); 
                 bool canRemove = false;                
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 if (shape.DynamicSize)
                                     removeShape = true;
                             }
-                            else if (IsResizable(shape))
+                            else if (IsDynamicSizeShape(shape))
                             {
                                 // StartRow now equals pposn2, so this subtracts rowCount. For
                                 // example, EndRow 10 with rows 4 to 6 removed gives 10 + 4 - 6 - 1
@@ -837,7 +837,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 locInfo.EndRow += locInfo.StartRow - lastRemoved - 1;
                             }
                         }
-                        else if ((pposn2 <= locInfo.EndRow && IsResizable(shape)))
+                        else if ((pposn2 <= locInfo.EndRow && IsDynamicSizeShape(shape)))
                         {
                             // If the removal ends before the end row, the span shrinks by
                             // rowCount. Otherwise the end is cut back to pposn2 with no extra
@@ -884,7 +884,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             // while its start row still exists.
                             if (shape.ShapeLocator == null && locInfo.StartRow < sheetView.RowCount)
                             {
-                                shape.ShapeLocator = locInfo = PrepareFrozenAnchor(shape, locInfo, -1, -1, true);
+                                shape.ShapeLocator = locInfo = GetShapeRange(shape, locInfo, -1, -1, true);
                             }
 
                             bool inFrozenArea = locInfo.StartRow >= nonFrozenCount || !(locInfo.EndRow < nonFrozenCount);
@@ -924,7 +924,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     int height = dRect2.Height;
                     if (shape.DynamicMove && startPixel <= dRect2.Y)
                         yval = startPixel;
-                    if (IsResizable(shape))
+                    if (IsDynamicSizeShape(shape))
                     {
                         if (startPixel <= dRect2.Y)
                         {
@@ -950,14 +950,14 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         else shape.SetBoundsSafely(dRect2.X, startPixel, dRect2.Width, dRect2.Height);
                     }
-                    else if (IsResizable(shape))
+                    else if (IsDynamicSizeShape(shape))
                     {
                         shape.SetBoundsSafely(dRect2.X, dRect2.Y, dRect2.Width, 1);
                     }
                 }
                 else if (startPixel + removedHeight < dRect2.Y + dRect2.Height)
                 {
-                    if (IsResizable(shape))
+                    if (IsDynamicSizeShape(shape))
                     {
                         shape.SetBoundsSafely(dRect2.X, dRect2.Y, dRect2.Width, dRect2.Height - removedHeight);
                     }
@@ -988,7 +988,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (isUpdatingShapes) return;
             foreach (PSShape shape in ContainedObjects)
             {
-                if (IsExcludedShape(shape))
+                if (IsLockedShape(shape))
                     continue;
                 CellAnchor arrayInfo = shape.ShapeLocator;
                 if (arrayInfo != null)
@@ -1036,7 +1036,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             foreach (PSShape shape in ContainedObjects)
             {
-                if (IsExcludedShape(shape))
+                if (IsLockedShape(shape))
                     continue;
                 bool moved = false;
                 System.Drawing.Rectangle dRect = shape.Rectangle;
@@ -1058,7 +1058,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else if (pposn2 < arrayInfo.EndColumn || (pposn2 == arrayInfo.EndColumn && arrayInfo.ColumnSpanExtra > 0))
                     {
-                        if (IsResizable(shape))
+                        if (IsDynamicSizeShape(shape))
                             arrayInfo.EndColumn += columnCount;
                     }
                     else if ((fz && arrayInfo.StartColumn > nonFrozenCount) && pposn2 > nonFrozenCount - columnCount)
@@ -1069,7 +1069,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if (fz && shape.ShapeLocator == null)
                     {
-                        arrayInfo = PrepareFrozenAnchor(shape, arrayInfo, -1, -1, false);
+                        arrayInfo = GetShapeRange(shape, arrayInfo, -1, -1, false);
                         if (arrayInfo.StartColumn >= nonFrozenCount || arrayInfo.EndColumn >= nonFrozenCount)
                             shape.ShapeLocator = arrayInfo;
                     }
@@ -1099,7 +1099,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else if (startPixel < dRect.X + dRect.Width)
                     {
-                        if (IsResizable(shape))
+                        if (IsDynamicSizeShape(shape))
                         {
                             shape.SetBoundsSafely(dRect.X, dRect.Y, dRect.Width + insertedWidth, dRect.Height);
                         }

@@ -275,7 +275,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                 // The range must be read before the anchor is removed, because it is sent with the
                 // ShapeRemoved event.
-                var anchor = this.cellAnchors.qnv(obj.UniqueIdentifier.ToString());
+                var anchor = this.cellAnchors.Find(obj.UniqueIdentifier.ToString());
                 CellRange rng = null;
                 if (anchor != null)
                 {
@@ -286,7 +286,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     anchor.EndRow - anchor.StartRow + ((anchor.RowSpanExtra > 0) ? 1 : 0),
                     anchor.EndColumn - anchor.StartColumn + ((anchor.ColumnSpanExtra > 0) ? 1 : 0));
                 }
-                cellAnchors.eif(((PSObject)element).UniqueIdentifier.ToString());
+                cellAnchors.Remove(((PSObject)element).UniqueIdentifier.ToString());
                 Rectangle zoomedRect = Rectangle.Round(obj.ZoomedRectangle);
                 if (element is SpreadChart)
                 {
@@ -341,15 +341,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// Builds a new anchor store from the current shapes, in the order they are contained.
         /// Shapes with no anchor are left out.
         /// </summary>
-        private void RebuildCellAnchors()
+        internal void RebuildCellAnchors()
         {
             var anchors = new CellAnchorStore();
             foreach (PSObject obj in ContainedObjects)
             {
                 CellAnchor anchor = null;
-                if ((anchor = this.cellAnchors.qnv(obj.UniqueIdentifier.ToString())) != null)
+                if ((anchor = this.cellAnchors.Find(obj.UniqueIdentifier.ToString())) != null)
                 {
-                    anchors.ckt(anchor);
+                    anchors.Add(anchor);
                 }
             }
             this.cellAnchors = anchors;
@@ -401,7 +401,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             var spread = Parent as RalraNo;
             if (spread != null && !spread.LayoutDeferred && !spread.IsInitialized)
             {
-                m_ax(shape);
+                RestoreShapeAnchor(shape);
             }
             return index;
         }
@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             // recomputed because the joined bounds may have changed.
                             if (sheetView.FrozenTrailingColumnCount > 0 || sheetView.FrozenTrailingRowCount > 0)
                             {
-                                var range = m_p(obj1, this.cellAnchors.qnv(obj1.UniqueIdentifier.ToString()), -1, -1, true);
+                                var range = GetShapeRange(obj1, this.cellAnchors.Find(obj1.UniqueIdentifier.ToString()), -1, -1, true);
                                 obj1.ShapeLocator = range;
                             }                            
                         }
@@ -623,19 +623,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             foreach (PSShape shape in ContainedObjects)
             {
-                if (this.m_ao(shape))
+                if (this.IsLockedShape(shape))
                 {
                     continue;
                 }
                 bool canDrawAlways = shape.DynamicMove;
-                bool fromCamera = (this.m_al(shape));
+                bool fromCamera = (this.IsSizingIgnoredCamera(shape));
                 // This returns and does not continue, so the first shape matching this condition
                 // stops processing of every shape after it.
                 if (!canDrawAlways && !fromCamera || (!shape.Visible && shape.ShapeLocator == null))
                     return;
 
 
-                CellAnchor range = this.cellAnchors.qnv(shape.UniqueIdentifier.ToString());
+                CellAnchor range = this.cellAnchors.Find(shape.UniqueIdentifier.ToString());
                 // Rows at or beyond this boundary belong to the trailing frozen pane. Shapes
                 // anchored there are moved whatever the changed row was.
                 int freezeBoundary = sheetView.RowCount - sheetView.FrozenTrailingRowCount;
@@ -647,7 +647,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     Rectangle bounds = this.GetBoundsForRange(shape, true, range);
                     bool detected = this.IsInScrollableRange(shape, range);
-                    this.m_e(shape, bounds, detected, true, true);
+                    this.ApplyShapeBounds(shape, bounds, detected, true, true);
                 }
                 else
                 {

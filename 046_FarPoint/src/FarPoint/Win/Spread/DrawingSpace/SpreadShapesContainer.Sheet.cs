@@ -37,13 +37,13 @@ namespace FarPoint.Win.Spread.DrawingSpace {
             }
             List<PSShape> list = null;
             foreach (PSShape pSShape in ContainedObjects) {
-                if (m_ao(pSShape)) {
+                if (IsLockedShape(pSShape)) {
                     continue;
                 }
 
                 // The stored anchor is the fallback when the shape has no ShapeLocator of its own.
                 // It is used only when trailing frozen columns exist.
-                CellAnchor tagInfo = cellAnchors.qnv(pSShape.UniqueIdentifier.ToString());
+                CellAnchor tagInfo = cellAnchors.Find(pSShape.UniqueIdentifier.ToString());
                 bool flag13 = false;
                 CellAnchor tagInfo3 = pSShape.ShapeLocator;
                 bool flag14 = sheetView.FrozenTrailingColumnCount > 0;
@@ -80,14 +80,14 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                                 if (pSShape.DynamicSize) {
                                     item = true;
                                 }
-                            } else if (m_al(pSShape)) {
+                            } else if (IsSizingIgnoredCamera(pSShape)) {
                                 // StartColumn already equals `column`, so this subtracts how far
                                 // the span reached into the anchor. For example, anchor 2..9 with
                                 // column = 1 and count = 4 (num4 = 4): start becomes 1 and end
                                 // becomes 9 + 1 - 4 - 1 = 5.
                                 tagInfo3.EndColumn += tagInfo3.StartColumn - num4 - 1;
                             }
-                        } else if (column <= tagInfo3.EndColumn && m_al(pSShape)) {
+                        } else if (column <= tagInfo3.EndColumn && IsSizingIgnoredCamera(pSShape)) {
                             if (num4 < tagInfo3.EndColumn) {
                                 tagInfo3.EndColumn -= count;
                             } else {
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     // the pixel arithmetic below.
                     if (isGrouped) {
                         Rectangle rectangle = GetBoundsForRange(pSShape, false, tagInfo3);
-                        m_e(pSShape, rectangle, true, false, true);
+                        ApplyShapeBounds(pSShape, rectangle, true, false, true);
                         continue;
                     }
                     // With trailing frozen columns, a shape lacking a locator gets one built from
@@ -119,13 +119,13 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     // (index >= num3) are placed from their range and skip the pixel adjustment.
                     if (flag14) {
                         if (pSShape.ShapeLocator == null && tagInfo3.StartColumn < sheetView.ColumnCount) {
-                            CellAnchor obj = m_p(pSShape, tagInfo3, -1, -1, false);
+                            CellAnchor obj = GetShapeRange(pSShape, tagInfo3, -1, -1, false);
                             tagInfo3 = obj;
                             pSShape.ShapeLocator = obj;
                         }
                         if (tagInfo3.StartColumn >= num3 || tagInfo3.EndColumn >= num3) {
                             Rectangle rectangle2 = GetBoundsForRange(pSShape, false, tagInfo3);
-                            m_e(pSShape, rectangle2, true, false, true);
+                            ApplyShapeBounds(pSShape, rectangle2, true, false, true);
                             continue;
                         }
                     }
@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     if (pSShape.DynamicMove && left <= rectangle_2.X) {
                         newX = left;
                     }
-                    if (m_al(pSShape)) {
+                    if (IsSizingIgnoredCamera(pSShape)) {
                         if (left <= rectangle_2.X) {
                             // The shape starts inside the span, so only the part right of the span
                             // is kept. For example, left = 100 and width = 50 with the shape at X
@@ -175,11 +175,11 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                         } else {
                             pSShape.SetBoundsSafely(left, rectangle_2.Y, rectangle_2.Width, rectangle_2.Height);
                         }
-                    } else if (m_al(pSShape)) {
+                    } else if (IsSizingIgnoredCamera(pSShape)) {
                         // A shape that does not move keeps a width of 1, not 0.
                         pSShape.SetBoundsSafely(rectangle_2.X, rectangle_2.Y, 1, rectangle_2.Height);
                     }
-                } else if (left + width < rectangle_2.X + rectangle_2.Width && m_al(pSShape)) {
+                } else if (left + width < rectangle_2.X + rectangle_2.Width && IsSizingIgnoredCamera(pSShape)) {
                     pSShape.SetBoundsSafely(rectangle_2.X, rectangle_2.Y, rectangle_2.Width - width, rectangle_2.Height);
                 }
                 x = saveInIncreaseCountRecalc;
@@ -208,16 +208,16 @@ namespace FarPoint.Win.Spread.DrawingSpace {
             }
 
             bool dynamicMove = shape.DynamicMove;
-            bool flag2 = m_al(shape);
+            bool flag2 = IsSizingIgnoredCamera(shape);
             // Nothing happens for shapes that neither move nor pass m_al, for unchanged sizes, and
             // for hidden shapes without a locator.
             if (!dynamicMove && !flag2 || oldSize == newSize || (!shape.Visible && shape.ShapeLocator == null)) {
                 return;
             }
 
-            CellAnchor tagInfo = cellAnchors.qnv(shape.UniqueIdentifier.ToString());
+            CellAnchor tagInfo = cellAnchors.Find(shape.UniqueIdentifier.ToString());
             CellAnchor tagInfo2 = shape.ShapeLocator;
-            tagInfo2 = ((tagInfo2 != null) ? tagInfo2 : m_p(shape, tagInfo, oldSize, index, isRow));
+            tagInfo2 = ((tagInfo2 != null) ? tagInfo2 : GetShapeRange(shape, tagInfo, oldSize, index, isRow));
             // `num` is the first index of the trailing frozen area. Shapes reaching it are always
             // re-placed.
             int num = isRow ? sheetView.RowCount - sheetView.FrozenTrailingRowCount : sheetView.ColumnCount - sheetView.FrozenTrailingColumnCount;
@@ -232,14 +232,14 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 }
                 return;
             }
-            bool flag4 = m_bg(tagInfo2, index, index, isRow, dynamicMove, flag2);
+            bool flag4 = IsAnchorInRange(tagInfo2, index, index, isRow, dynamicMove, flag2);
             bool inScrollableRange = IsInScrollableRange(shape, tagInfo2);
             // A computed anchor is kept as the shape's locator only when m_bg reports true.
             if (shape.ShapeLocator == null && flag4) {
                 shape.ShapeLocator = tagInfo2;
             }
             Rectangle rectangle = GetBoundsForRange(shape, isRow, tagInfo2);
-            m_e(shape, rectangle, inScrollableRange, true, true);
+            ApplyShapeBounds(shape, rectangle, inScrollableRange, true, true);
         }
 
         /// <summary>
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
             RowPane = savedRowPane;
             LoadPaneState();
             foreach (PSShape pSShape in ContainedObjects) {
-                if (m_ao(pSShape)) {
+                if (IsLockedShape(pSShape)) {
                     continue;
                 }
 
@@ -300,7 +300,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
             RowPane = savedRowPane;
             LoadPaneState();
             foreach (PSShape pSShape in ContainedObjects) {
-                if (m_ao(pSShape)) {
+                if (IsLockedShape(pSShape)) {
                     continue;
                 }
 
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
         }
 
         internal CellAnchor GetShapeLayout(int id) {
-            return cellAnchors.qnv(id.ToString());
+            return cellAnchors.Find(id.ToString());
         }
 
         /// <summary>
@@ -973,7 +973,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     anchor.Index = num6;
                     anchor.Bounds = ((PSObject)element).Rectangle;
                 }
-                cellAnchors.ckt(anchor);
+                cellAnchors.Add(anchor);
                 // `y` stays set while OnChanged runs and is then restored to its prior value.
                 bool saveInIncreaseCountRecalc = y;
                 y = true;
@@ -983,9 +983,9 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 // collection is updated only if an end is still -1.
                 if (Parent != null && sheetView != null && (sheetView.FrozenTrailingColumnCount > 0 || sheetView.FrozenTrailingRowCount > 0)) {
                     PSShape windowlessObj = (PSShape)element;
-                    m_av(windowlessObj, true, true);
+                    RepositionShape(windowlessObj, true, true);
                     if (windowlessObj.ShapeLocator == null) {
-                        CellAnchor tag = m_p(windowlessObj, anchor, -1, -1, true);
+                        CellAnchor tag = GetShapeRange(windowlessObj, anchor, -1, -1, true);
                         windowlessObj.ShapeLocator = tag;
                     }
                     if (anchor.EndColumn == -1 || anchor.EndRow == -1) {

@@ -375,7 +375,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				}
 				else
 				{
-					CellAnchor anchor = cellAnchors.GetAnchor(shape.UniqueIdentifier.ToString());
+					CellAnchor anchor = cellAnchors.Find(shape.UniqueIdentifier.ToString());
 					if (anchor == null)
 					{
 						return;
@@ -539,7 +539,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			int end = start + count - 1;
 			foreach (PSShape containedObject in ContainedObjects)
 			{
-				CellAnchor anchor = cellAnchors.GetAnchor(containedObject.UniqueIdentifier.ToString());
+				CellAnchor anchor = cellAnchors.Find(containedObject.UniqueIdentifier.ToString());
 				CellAnchor range = containedObject.ShapeLocator;
 				// True when the anchor ends at or after the first changed row or column.
 				bool afterStart = (isRow ? anchor.EndRow : anchor.EndColumn) >= start;
@@ -808,7 +808,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				CellAnchor range = shape.ShapeLocator;
 				if (range == null)
 				{
-					CellAnchor anchor = cellAnchors.GetAnchor(shape.UniqueIdentifier.ToString());
+					CellAnchor anchor = cellAnchors.Find(shape.UniqueIdentifier.ToString());
 					range = GetShapeRange(shape, anchor, -1, -1, true);
 				}
 
@@ -833,7 +833,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				PSShape shape = (PSShape)ContainedObjects[i];
 				if (shape.DynamicMove && shape.ShapeLocator == null)
 				{
-					CellAnchor anchor = cellAnchors.GetAnchor(shape.UniqueIdentifier.ToString());
+					CellAnchor anchor = cellAnchors.Find(shape.UniqueIdentifier.ToString());
 					shape.ShapeLocator = GetShapeRange(shape, anchor, -1, -1, true);
 				}
 			}
@@ -871,7 +871,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				if (range == null)
 				{
 					created = true;
-					range = CreateShapeRange(shape, cellAnchors.GetAnchor(shape.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
+					range = CreateShapeRange(shape, cellAnchors.Find(shape.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
 				}
 
 				// Only newly built ranges are stored, and only for shapes ending at or after the
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					CellAnchor range = containedObject.ShapeLocator;
 					if (createMissing && range == null)
 					{
-						range = CreateShapeRange(containedObject, cellAnchors.GetAnchor(containedObject.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
+						range = CreateShapeRange(containedObject, cellAnchors.Find(containedObject.UniqueIdentifier.ToString()), 0, 0, -1, -1, true, true);
 					}
 
 					if (range != null)
@@ -1296,7 +1296,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 		internal CellAnchor GetCellRange(string key)
 		{
-			return cellAnchors.GetAnchor(key);
+			return cellAnchors.Find(key);
 		}
 	}
 }

@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this._marginRightSet = false;
             this._marginLeftSet = false;
             this._align = HorizontalAlignment.Left;
-            this._vAlign = VerticalAlignment.General;
+            this._vAlign = VerticalAlignment.Top;
             this._marginBottom = 0;
             this._marginTop = 0;
             this._marginRight = 0;

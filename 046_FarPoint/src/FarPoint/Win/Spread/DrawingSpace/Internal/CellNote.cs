@@ -3061,10 +3061,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
 
                 Font fntDrawing = fnt;
 
-                bool textRotated = this.AlignHorz == HorizontalAlignment.JustifyLeft
-                    || this.AlignHorz == HorizontalAlignment.JustifyRight
-                    || this.AlignVert == VerticalAlignment.JustifyBottom
-                    || this.AlignVert == VerticalAlignment.JustifyTop;
+                bool textRotated = this.TextOrientation != TextOrientation.TextHorizontal;
                 GraphicsState savedState = null;
                 Rectangle drawRect = rText;
                 if (!ToPDF)

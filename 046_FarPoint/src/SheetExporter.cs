@@ -137,7 +137,7 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
 		ignoreFormat = exporter.IsBackwardCompatible;
 		useAlternatingRows = exporter.SaveData;
 		useViewOrder = exporter.HasRowHeaders;
-		if (Context.ExportMode == SpreadExcelExporter.ExportMode2.Xlsx)
+		if (Context.ExportMode == SpreadExcelExporter.ExportMode2.Optimized)
 		{
 			MaxRows = 1048576;
 			MaxColumns = 16384;

@@ -86,7 +86,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             if (!useModelColumn && !useModelRow && expressionSupport != null)
             {
-                if (ExportMode == ExportMode2.a && flag5)
+                if (ExportMode == ExportMode2.Standard && flag5)
                 {
                     // In this export mode, table-relative formulas are rewritten against plain
                     // ranges before export.

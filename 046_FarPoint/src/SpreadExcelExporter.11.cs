@@ -180,7 +180,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         bool _hasViewIndexer = (((int)this.saveFlags & IgnoreViewMapsFlags) == IgnoreViewMapsFlags);
         bool _columnHeaderVisbile = this.IsSaveCompatibilityFlagSet();
         bool _rowHeaderVisible = this.IsSaveStylesFlagSet();
-        bool _contentOnly = (this.ExportMode == ExportMode2.ContentsOnly);
+        bool _contentOnly = (this.ExportMode == ExportMode2.Optimized);
         // Corner spans are written only when both headers are exported, since the corner sits
         // where they meet.
         if (_rowHeaderVisible && _columnHeaderVisbile && _sheet.AllowTableCorner)
@@ -235,7 +235,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         bool _hasViewIndexer = (((int)this.saveFlags & IgnoreViewMapsFlags) == IgnoreViewMapsFlags);
         bool _columnHeaderVisbile = this.IsSaveCompatibilityFlagSet();
         bool _rowHeaderVisible = this.IsSaveStylesFlagSet();
-        bool _contentOnly = (this.ExportMode == ExportMode2.ContentsOnly);
+        bool _contentOnly = (this.ExportMode == ExportMode2.Optimized);
      
         
         if (_columnHeaderVisbile && !(_contentOnly && _hasViewIndexer && sheet.Models.IsAnyColumnViewIndexSet()))
@@ -798,7 +798,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 SheetView sheet = this.GetSheetView((short)sheetIndex);
                 // When table views exist and all content is exported, table references are
                 // converted to plain ranges.
-                if (this.ExportMode == ExportMode2.All && sheet.TableViewManager.p_b > 0)
+                if (this.ExportMode == ExportMode2.Standard && sheet.TableViewManager.p_b > 0)
                 {
                     t = TableUtils.ConvertTableReferences(null, -1, -1, (Expression)t, true, null,
                         new ConvertTableToRangeEventArgs(-1, -1), true, true);

@@ -860,7 +860,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
   public bool ExcelGetFooter(short int_Sheet, StringBuilder sb)
   {
-    if (this.ExportMode == ExportMode2.a)
+    if (this.ExportMode == ExportMode2.Standard)
       sb.Insert(0, SpreadExcelExporter.ParseHeaderFooterText(this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Footer, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo, true, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Images, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Colors, (PageSetup) null, false));
     else
       sb.Insert(0, SpreadExcelExporter.ParseHeaderFooterText(this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Footer, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo, false, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Images, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Colors, (PageSetup) null, false));
@@ -869,7 +869,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
   public bool ExcelGetHeader(short int_Sheet, StringBuilder sb)
   {
-    if (this.ExportMode == ExportMode2.a)
+    if (this.ExportMode == ExportMode2.Standard)
       sb.Insert(0, SpreadExcelExporter.ParseHeaderFooterText(this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Header, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo, true, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Images, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Colors, (PageSetup) null, false));
     else
       sb.Insert(0, SpreadExcelExporter.ParseHeaderFooterText(this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Header, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo, false, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Images, this.spreadControl.Sheets[(int) int_Sheet].PrintInfo.Colors, (PageSetup) null, false));
@@ -894,7 +894,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
   {
     SheetView sheet = this.spreadControl.Sheets[(int) int_Sheet];
     short int_ColumnCount;
-    if (this.ExportMode == ExportMode2.b)
+    if (this.ExportMode == ExportMode2.Optimized)
       int_ColumnCount = (short) Math.Min(SpreadExcelExporter.Excel2007ColumnCount, sheet.ColumnCount);
     else
       int_ColumnCount = (short) Math.Min(SpreadExcelExporter.ColumnLimit, sheet.ColumnCount);

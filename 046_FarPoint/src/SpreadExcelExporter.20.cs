@@ -112,14 +112,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		bool addColumnHeaderRows = IsSaveCompatibilityFlagSet();
 		// All four edges are shifted by the header counts when the matching flags are set, so that
 		// exported headers occupy real cells ahead of the data.
-		excelNoteShape.Left_New = bounds.LeftColumn + (addRowHeaderColumns ? sheet.RowHeader.ColumnCount : 0);
-		excelNoteShape.LeftOffset = bounds.LeftOffset;
-		excelNoteShape.Top_New = bounds.TopRow + (addColumnHeaderRows ? sheet.ColumnHeader.RowCount : 0);
-		excelNoteShape.TopOffset = bounds.TopOffset;
-		excelNoteShape.Right_New = bounds.RightColumn + (addRowHeaderColumns ? sheet.RowHeader.ColumnCount : 0);
-		excelNoteShape.RightOffset = bounds.RightOffset;
-		excelNoteShape.Bottom_New = bounds.BottomRow + (addColumnHeaderRows ? sheet.ColumnHeader.RowCount : 0);
-		excelNoteShape.BottomOffset = bounds.BottomOffset;
+		excelNoteShape.Left_New = bounds.Top + (addRowHeaderColumns ? sheet.RowHeader.ColumnCount : 0);
+		excelNoteShape.LeftOffset = bounds.Height;
+		excelNoteShape.Top_New = bounds.Left + (addColumnHeaderRows ? sheet.ColumnHeader.RowCount : 0);
+		excelNoteShape.TopOffset = bounds.Width;
+		excelNoteShape.Right_New = bounds.Index + (addRowHeaderColumns ? sheet.RowHeader.ColumnCount : 0);
+		excelNoteShape.RightOffset = bounds.Y;
+		excelNoteShape.Bottom_New = bounds.Order + (addColumnHeaderRows ? sheet.ColumnHeader.RowCount : 0);
+		excelNoteShape.BottomOffset = bounds.X;
 		// Both bits of 0x88 must be set to export view indexes instead of model indexes.
 		bool useViewIndexes = ((int)saveFlags & 0x88) == 136;
 		excelNoteShape.FillColor = note.BackColor;

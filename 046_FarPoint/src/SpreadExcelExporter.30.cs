@@ -281,30 +281,35 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     private class ColumnSpan
     {
-        public short Id;
-        public short Font;
-        public short Fill;
-        public int Flags;
-        public bool Locked;
-        public byte Alignment;
-        public bool Hidden;
+        public short _colNum;
+        public short _lastCol;
+        public short _styleIndex;
+        public int _colWidth;
+        public bool _isHidden;
+        public byte _outlineLevel;
+        public bool _isCollapsed;
 
         /// <summary>
-        /// Arguments are stored by position, not by parameter name: row, col and sheet go to Id,
-        /// Font and Fill; incx to Flags; hide to Locked; st to Alignment; flag to Hidden.
+        /// One COLINFO entry: the first and last column, the style index, the width, the hidden
+        /// flag, the outline level and the collapsed flag.
         /// </summary>
-        public ColumnSpan(short row, short col, short sheet, int incx, bool hide, byte st, bool flag)
+        public ColumnSpan(short colNum, short lastCol, short styleIndex, int colWidth, bool isHidden, byte outlineLevel, bool isCollapsed)
         {
-            this.Id = row;
-            this.Font = col;
-            this.Fill = sheet;
-            this.Flags = incx;
-            this.Locked = hide;
-            this.Alignment = st;
-            this.Hidden = flag;
+            this._colNum = colNum;
+            this._lastCol = lastCol;
+            this._styleIndex = styleIndex;
+            this._colWidth = colWidth;
+            this._isHidden = isHidden;
+            this._outlineLevel = outlineLevel;
+            this._isCollapsed = isCollapsed;
         }
     }
 
+    /// <summary>
+    /// The cell anchor ComputeShapeAnchor finds for a shape: Top and Height hold the left column and
+    /// the fraction into it, Index and Y the right column and fraction, Left and Width the top row
+    /// and fraction, Order and X the bottom row and fraction.
+    /// </summary>
     private class ShapeBounds
     {
         private float width;

@@ -587,7 +587,7 @@ partial class SpreadExcelExporter :
             {
                 // Each combo cell the value enumerator reports with at least one item becomes a
                 // one-cell range.
-                enumerator = ((GrapeCity.Spreadsheet.Worksheet)view.Worksheet).CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Value);
+                enumerator = ((GrapeCity.Spreadsheet.Worksheet)view.Worksheet).CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Cell);
                 while (enumerator.MoveNext())
                 {
                     StyleFormat format = enumerator.CurrentStyleFormat;

@@ -300,7 +300,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 					}
 					// Exported picture shapes do not move with cells, and they keep their source
 					// cell and sheet index so they can be identified later.
-					excelShape.Anchor = AnchorProperties.DontMoveOrResize;
+					excelShape.Anchor = AnchorProperties.NO_MOVE_OR_SIZE_WITH_CELLS;
 					excelShape.ConvertedFromImageCellType = true;
 					excelShape.ImageCellTypeColumn = column;
 					excelShape.ImageCellTypeRow = row;
@@ -447,7 +447,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			Dictionary<Point, object[]> dictionary = new Dictionary<Point, object[]>();
 			// Cells under a column style of image type are gathered first, then cells under a row
 			// style, then cells with their own style.
-			WorksheetStyleEnumerator worksheetStyleEnumerator2 = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Columns);
+			WorksheetStyleEnumerator worksheetStyleEnumerator2 = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Column);
 			while (worksheetStyleEnumerator2.MoveNext())
 			{
 				GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator2.CurrentStyleFormat;
@@ -478,7 +478,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 					}
 				}
 			}
-			worksheetStyleEnumerator2 = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Rows);
+			worksheetStyleEnumerator2 = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
 			while (worksheetStyleEnumerator2.MoveNext())
 			{
 				GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator2.CurrentStyleFormat;
@@ -515,7 +515,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				}
 			}
 			bool hasStyledImages = dictionary.Count > 0;
-			worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.All);
+			worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Everything);
 			while (worksheetStyleEnumerator.MoveNext())
 			{
 				Image image3 = null;
@@ -641,7 +641,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 			if (!hasRowMapping)
 			{
-				worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Rows);
+				worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
 				worksheetStyleEnumerator.MoveNext();
 			}
 			ICellStyleQuery styleModel = sheetView.StyleModel as ICellStyleQuery;
@@ -713,7 +713,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			bool hasColumnMapping = sheetView.ColumnIndexes.p_f > 0;
 			if (!hasColumnMapping)
 			{
-				worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Columns);
+				worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Column);
 				worksheetStyleEnumerator.MoveNext();
 			}
 			int column = hasColumnMapping ? 0 : worksheetStyleEnumerator.ColumnIndex;

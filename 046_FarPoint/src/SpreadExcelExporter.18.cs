@@ -346,7 +346,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				itemData1.RowSpanExtra = nBottomOffset;
 				itemData = itemData1;
 
-				Rectangle bounds2 = view.DrawingContainer.m_at(itemData1, (shape is LineShape));
+				Rectangle bounds2 = view.DrawingContainer.GetAnchorRectangle(itemData1, (shape is LineShape));
 				bounds.Y = bounds2.Top;
 				bounds.X = bounds2.Left;
 				bounds.Width = bounds2.Width;
@@ -450,15 +450,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 			// Any other anchor value leaves DynamicMove and DynamicSize as the shape created them.
 			switch (eShape.Anchor) {
-				case AnchorProperties.MoveAndSizeWithCells:		// 0
+				case AnchorProperties.MOVE_AND_SIZE_WITH_CELLS:		// 1
 					shape.DynamicMove = true;
 					shape.DynamicSize = true;
 					break;
-				case AnchorProperties.MoveDontSizeWithCells:	// 2
+				case AnchorProperties.MOVE_BUT_NO_SIZE_WITH_CELLS:	// 2
 					shape.DynamicSize = false;
 					shape.DynamicMove = true;
 					break;
-				case AnchorProperties.NoMoveOrSizeOption:		// 3
+				case AnchorProperties.NO_MOVE_OR_SIZE_WITH_CELLS:		// 3
 					shape.DynamicMove = false;
 					shape.DynamicSize = false;
 					break;

@@ -27,7 +27,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
 
         bool bMerge = true;
-        sheet.DrawingContainer.m_c(shape, DefaultZoomLimit, ArrowLineCap, out p, out bMerge);
+        sheet.DrawingContainer.GetExportAnchor(shape, DefaultZoomLimit, ArrowLineCap, out p, out bMerge);
         if (p == null)
         {
             return null;
@@ -228,7 +228,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
             ShapeBounds p = null;
             CellAnchor p2 = null;
-            bool bReallyMerges = sheet.DrawingContainer.m_al(shape);
+            bool bReallyMerges = sheet.DrawingContainer.IsSizingIgnoredCamera(shape);
             bool bDynamicMove = shape != null ? shape.DynamicMove : false;
 
             // These get messed up with Rotation. Only do it with no Rotation.
@@ -311,15 +311,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // DynamicSize without DynamicMove still exports as free floating.
             if (shape.DynamicSize && shape.DynamicMove)
             {
-                es.Anchor = AnchorProperties.XlMoveAndSize;
+                es.Anchor = AnchorProperties.MOVE_AND_SIZE_WITH_CELLS;
             }
             else if (shape.DynamicMove)
             {
-                es.Anchor = AnchorProperties.XlMoveNoSize;
+                es.Anchor = AnchorProperties.MOVE_BUT_NO_SIZE_WITH_CELLS;
             }
             else
             {
-                es.Anchor = AnchorProperties.XlFreeFloating;
+                es.Anchor = AnchorProperties.NO_MOVE_OR_SIZE_WITH_CELLS;
             }
 
             es.LineColor = shape.ShapeOutlineColor;

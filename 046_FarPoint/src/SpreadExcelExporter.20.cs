@@ -52,7 +52,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			excelNoteShape.ColumnHidden = !sheet.GetColumnVisible(viewColumn);
 			excelNoteShape.Visibility = (!excelNoteShape.RowHidden && !excelNoteShape.ColumnHidden);
 		}
-		excelNoteShape.Anchor = AnchorProperties.MoveAndResizeWithCells;
+		excelNoteShape.Anchor = AnchorProperties.MOVE_AND_SIZE_WITH_CELLS;
 		float width = note.Width;
 		float height = note.Height;
 		if (noteStyle == NoteStyle.PopupNote || noteStyle == NoteStyle.Hidden)

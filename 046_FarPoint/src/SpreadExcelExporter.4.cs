@@ -620,13 +620,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             spreadControl.Sheets[MapSheetIndex(sheetIndex)].Protect = value;
             // m_e runs only when protection is being turned on.
             if (value)
-                spreadControl.Sheets[MapSheetIndex(sheetIndex)].Worksheet.m_e();
+                spreadControl.Sheets[MapSheetIndex(sheetIndex)].Worksheet.CacheProtected();
         }
         else
         {
             activeSheet.Protect = value;
             if (value)
-                activeSheet.Worksheet.m_e();
+                activeSheet.Worksheet.CacheProtected();
         }
         return true;
     }
@@ -809,7 +809,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             // Shape bounds apply only to a note that already exists at this cell. Otherwise
             // nothing happens.
-            CellNote note = view.NotesContainer.m_aa(row, col);
+            CellNote note = view.NotesContainer.FindNoteAt(row, col);
             if (note != null)
             {
                 RectangleF bound = GetShapeBounds(view, shape);
@@ -823,7 +823,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 note.Height = Convert.ToInt32(bound.Height);
                 // Only visible notes anchored to move and size with cells are shifted for hidden
                 // rows and columns.
-                if (note.Visible && shape.Anchor == AnchorProperties.MoveAndSizeWithCells)
+                if (note.Visible && shape.Anchor == AnchorProperties.MOVE_AND_SIZE_WITH_CELLS)
                 {
                     OffsetNoteForHiddenCells(note, view, row, col);
                 }

@@ -786,7 +786,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
             // This second pass walks the Rows filter. Each entry is written back with row index
             // -1, so the style lands at (-1, ColumnIndex), which is the column-level slot.
-            e = new WorksheetStyleEnumerator(wsm.worksheet, WorksheetStyleEnumerator.Filter.Rows);
+            e = new WorksheetStyleEnumerator(wsm.worksheet, WorksheetStyleEnumerator.Filter.Row);
             while (e.MoveNext())
             {
                 object _styleName = e.CurrentStyleInfo;
@@ -821,7 +821,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // This third pass walks the Columns filter and writes back with column index -1, so
             // the style lands at (RowIndex, -1), which is the row-level slot. The pairing of
             // filter and index follows the enumerator's own convention.
-            e = new WorksheetStyleEnumerator(wsm.worksheet, WorksheetStyleEnumerator.Filter.Columns);
+            e = new WorksheetStyleEnumerator(wsm.worksheet, WorksheetStyleEnumerator.Filter.Column);
             while (e.MoveNext())
             {
                 object _styleName = e.CurrentStyleInfo;
@@ -1037,7 +1037,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         bool isInSheet = WorkbookWriter.m_s(sv, shape); //Shape is in range
                         // The null check comes after m_s has already been called with the shape,
                         // so a null entry reaches that call first.
-                        if (shape != null && isInSheet && shape.Visible && !sv.DrawingContainer.m_bk(shape))
+                        if (shape != null && isInSheet && shape.Visible && !sv.DrawingContainer.IsShapeWithinViewport(shape))
                             shape.SetVisibleSilently(false);
                     }
                 }
@@ -1057,7 +1057,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     {
                         PSShape shape = camerashapes[i];
                         bool isInSheet = WorkbookWriter.m_s(activeSheet, shape); //Shape is in range
-                        if (shape != null && isInSheet && shape.Visible && !activeSheet.DrawingContainer.m_bk(shape))
+                        if (shape != null && isInSheet && shape.Visible && !activeSheet.DrawingContainer.IsShapeWithinViewport(shape))
                             shape.SetVisibleSilently(false);
                     }
                 }

@@ -8,7 +8,7 @@ using System.Linq;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A table on a <see cref="Worksheet"/>.</summary>
-    public class Table : ITable
+    public partial class Table : ITable
     {
         private Worksheet sheet;
         private object dataSource;
@@ -40,11 +40,17 @@ namespace GrapeCity.Spreadsheet
         internal void Attach(Worksheet worksheet)
         {
             sheet = worksheet;
+            SyncColumns();
             if (sheet == null || !ShowHeaders) return;
             var range = Location;
             for (int j = 0; j < range.ColumnCount; j++)
                 if (sheet.GetValue(range.Row, range.Column + j) == null)
-                    sheet.SetValue(range.Row, range.Column + j, "Column" + (j + 1).ToString(CultureInfo.InvariantCulture));
+                    sheet.SetValue(range.Row, range.Column + j, columns[j].StoredName);
+                else
+                {
+                    columns[j].StoredName = Convert.ToString(sheet.GetValue(range.Row, range.Column + j), CultureInfo.CurrentCulture);
+                    columns[j].IsAutoNamed = false;
+                }
         }
 
         private bool showTotals;
@@ -61,8 +67,8 @@ namespace GrapeCity.Spreadsheet
         {
             get
             {
-                int first = Location.Row + (ShowHeaders ? 1 : 0);
-                int rows = Math.Max(1, Location.Row2 - first + 1);
+                int first = DataRow;
+                int rows = Math.Max(1, DataRow2 - first + 1);
                 return sheet.Range(first, Location.Column, rows, Location.ColumnCount);
             }
         }
@@ -78,10 +84,7 @@ namespace GrapeCity.Spreadsheet
 
         public ITableStyle TableStyle { get; set; }
 
-        public string[] ColumnNames =>
-            Enumerable.Range(0, Location.ColumnCount)
-                      .Select(j => ShowHeaders ? Convert.ToString(sheet.GetValue(Location.Row, Location.Column + j), CultureInfo.CurrentCulture) : "Column" + (j + 1))
-                      .ToArray();
+        public string[] ColumnNames => Enumerable.Range(0, Location.ColumnCount).Select(GetColumnName).ToArray();
 
         /// <summary>
         /// Binds the table to rows of data: the header takes the source's column names (when columns are generated)
@@ -121,16 +124,18 @@ namespace GrapeCity.Spreadsheet
                     sheet.SetValue(Location.Row + headerRows + i, Location.Column + j, v is DBNull ? null : v);
                 }
             Location = new Reference(Location.Row, Location.Column, Location.Row + headerRows + Math.Max(list.Count, 1) - 1, Location.Column + columns - 1);
+            SyncColumns();
         }
 
         /// <summary>Moves the table to a new block (same header row); new columns get default header names.</summary>
         public void Resize(Reference block)
         {
             Location = block;
+            SyncColumns();
             if (ShowHeaders)
                 for (int j = 0; j < block.ColumnCount; j++)
                     if (sheet.GetValue(block.Row, block.Column + j) == null)
-                        sheet.SetValue(block.Row, block.Column + j, "Column" + (j + 1).ToString(CultureInfo.InvariantCulture));
+                        sheet.SetValue(block.Row, block.Column + j, columns[j].StoredName);
             if (AutoFilter != null) AutoFilter.Range = block;
             sheet.Workbook?.Invalidate();
         }

@@ -13,7 +13,30 @@ namespace GrapeCity.Spreadsheet
         public TableStyles()
         {
             foreach (BuiltInPivotStyles s in Enum.GetValues(typeof(BuiltInPivotStyles)))
-                items.Add(new TableStyle(s.ToString(), true, false));
+                items.Add(new TableStyle(s.ToString(), true, false) { IsBuiltIn = true, Owner = this });
+            // The built-in table styles, by Excel's names.
+            AddBuiltIn("TableStyleLight", 21);
+            AddBuiltIn("TableStyleMedium", 28);
+            AddBuiltIn("TableStyleDark", 11);
+        }
+
+        private void AddBuiltIn(string prefix, int count)
+        {
+            for (int i = 1; i <= count; i++)
+                items.Add(new TableStyle(prefix + i.ToString(System.Globalization.CultureInfo.InvariantCulture), false, true) { IsBuiltIn = true, Owner = this });
+        }
+
+        /// <summary>Adds a style made elsewhere (a duplicate); its name must be new.</summary>
+        internal void Add(TableStyle style)
+        {
+            if (this[style.Name] != null) throw new ArgumentException("A table style named '" + style.Name + "' already exists.", nameof(style));
+            style.Owner = this;
+            items.Add(style);
+        }
+
+        internal void Remove(TableStyle style)
+        {
+            if (items.Remove(style)) style.Owner = null;
         }
 
         public int Count => items.Count;
@@ -25,7 +48,7 @@ namespace GrapeCity.Spreadsheet
         public ITableStyle Add(string name)
         {
             if (this[name] != null) throw new ArgumentException("A table style named '" + name + "' already exists.", nameof(name));
-            var s = new TableStyle(name, true, true);
+            var s = new TableStyle(name, true, true) { Owner = this };
             items.Add(s);
             return s;
         }

@@ -11,5 +11,9 @@ namespace GrapeCity.Spreadsheet
         StandardDeviation = 5,
         Sum = 6,
         Variance = 7,
+        /// <summary>The number of non-empty cells (COUNTA).</summary>
+        Count = 8,
+        /// <summary>No function: the totals cell keeps what it holds.</summary>
+        Automatic = 9,
     }
 }

@@ -104,32 +104,32 @@ internal class BorderPainter
         WorksheetSubType type = ctx.subType;
         SheetView sv = ctx.sheetView;
         var info = sv.PrintInfo;
-        CellLayoutCollection srows = info.printState;
+        ItemCollection srows = info.printSession;
         if (ctx.IsPrintMode)
         {
             var sp = sv.GetFirstOwner();
             int idx = sp.Sheets.IndexOf(sv);
-            CellLayout r = srows[info.pageNumber];
-            iStartRow = r.RowIndex;
-            iEndRow = r.RowCount;
-            iStartColumn = r.ColumnIndex;
-            iEndColumn = r.ColumnCount;
+            ListItem r = srows[info.currentPageIndex];
+            iStartRow = r.StartRow;
+            iEndRow = r.EndRow;
+            iStartColumn = r.StartColumn;
+            iEndColumn = r.EndColumn;
             if (type == WorksheetSubType.SpreadSheet || type == WorksheetSubType.RowHeader || type == WorksheetSubType.BandSheets)
             {
                 int fixColumn = sv.FrozenColumnCount;
                 // On later pages, columns before the page start belong to the repeated frozen
                 // area, so their range runs from 0 to the last frozen column.
-                if (info.pageNumber > 0)
+                if (info.currentPageIndex > 0)
                 {
-                    if (col < r.ColumnIndex)
+                    if (col < r.StartColumn)
                     {
                         iStartColumn = 0;
                         iEndColumn = Math.Max((fixColumn - 1), sp.LayoutCache.ColumnFrozenLastIndex[idx]);
                     }
                     else
                     {
-                        iStartColumn = r.ColumnIndex;
-                        iEndColumn = r.ColumnCount;
+                        iStartColumn = r.StartColumn;
+                        iEndColumn = r.EndColumn;
                     }
                 }
                 else
@@ -152,19 +152,19 @@ internal class BorderPainter
             if (type == WorksheetSubType.SpreadSheet || type == WorksheetSubType.ColumnHeader)
             {
                 int fixRow = sv.FrozenRowCount;
-                if (info.pageNumber > 0)
+                if (info.currentPageIndex > 0)
                 {
-                    if (row < r.RowIndex)
+                    if (row < r.StartRow)
                     {
                         iStartRow = 0;
                         // The frozen-row end is the larger of the last frozen row and the page's
                         // RowCount value.
-                        iEndRow = Math.Max((fixRow - 1), r.RowCount);
+                        iEndRow = Math.Max((fixRow - 1), r.EndRow);
                     }
                     else
                     {
-                        iStartRow = r.RowIndex;
-                        iEndRow = r.RowCount;
+                        iStartRow = r.StartRow;
+                        iEndRow = r.EndRow;
                     }
                 }
                 else
@@ -200,12 +200,12 @@ internal class BorderPainter
 
         // On pages after the first, the first row and column of the page have no painted neighbour
         // before them, so their top and left edges are forced on.
-        if (ctx.IsPrintMode && type == WorksheetSubType.SpreadSheet && info.pageNumber > 0)
+        if (ctx.IsPrintMode && type == WorksheetSubType.SpreadSheet && info.currentPageIndex > 0)
         {
-            CellLayout svrow = srows[info.pageNumber];
-            if (!drawLeft && col == svrow.ColumnIndex)
+            ListItem svrow = srows[info.currentPageIndex];
+            if (!drawLeft && col == svrow.StartColumn)
                 drawLeft = true;
-            if (!drawTop && row == svrow.RowIndex)
+            if (!drawTop && row == svrow.StartRow)
                 drawTop = true;
         }
 

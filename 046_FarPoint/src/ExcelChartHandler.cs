@@ -372,7 +372,7 @@ JalneFenChartDesingTime
             }
             // A visible chart that the drawing container does not accept is hidden instead of
             // being drawn in a bad place.
-            if (spreadChart.Visible && !sheetView.DrawingContainer.m_bk(spreadChart))
+            if (spreadChart.Visible && !sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart))
             {
                 spreadChart.m_b(false);
             }
@@ -618,7 +618,7 @@ JalneFenChartDesingTime
                     info.Order = fromRowOffset;
                     info.ColumnSpanExtra = toColumnOffset;
                     info.RowSpanExtra = toRowOffset;
-                    var bounds = sheetView.DrawingContainer.m_bo(info);
+                    var bounds = sheetView.DrawingContainer.GetCellBounds(info);
 
                     iLeft = bounds.Left;
                     iTop = bounds.Top;
@@ -805,7 +805,7 @@ JalneFenChartDesingTime
             {
                 spreadChart.Anchor = expectedInfo;
             }
-            if (spreadChart.Visible && (!sheetView.DrawingContainer.m_bk(spreadChart)))
+            if (spreadChart.Visible && (!sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart)))
             {
                 spreadChart.m_b(false);
             }
@@ -857,7 +857,7 @@ JalneFenChartDesingTime
             {
                 spreadChart.Anchor = expectedInfo;
             }
-            if (spreadChart.Visible && (!sheetView.DrawingContainer.m_bk(spreadChart)))
+            if (spreadChart.Visible && (!sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart)))
             {
                 spreadChart.m_b(false);
             }
@@ -948,7 +948,7 @@ JalneFenChartDesingTime
         expectedInfo.ColumnSpanExtra = toColumnOffset;
         expectedInfo.RowSpanExtra = toRowOffset;
 
-        Rectangle actualBounds = sheetView.DrawingContainer.m_bo(expectedInfo);
+        Rectangle actualBounds = sheetView.DrawingContainer.GetCellBounds(expectedInfo);
         rect.Y = actualBounds.Top;
         rect.X = actualBounds.Left;
         rect.Width = actualBounds.Width;

@@ -1048,9 +1048,9 @@ internal class ExcelFileOperations
 
             // The two export modes are picked only by the UseOOXMLFormat flag.
             if ((saveFlags & ExcelSaveFlags.UseOOXMLFormat) == ExcelSaveFlags.UseOOXMLFormat)
-                excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.b;
+                excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
             else
-                excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.a;
+                excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.Standard;
 
             if (spread.Sheets.Count <= 0)
             {

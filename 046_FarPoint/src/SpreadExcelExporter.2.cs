@@ -17,7 +17,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
     public bool OpenFile(string strFileName, int sheetIndex, int startRow, ExcelOpenFlags excelOpenFlag, string password)
     {
         SpreadWorkbookImpl workbook = (spreadControl != null) ? spreadControl.Workbook :
-            (activeSheet != null) ? activeSheet.Worksheet.SpreadWorkbook : null;
+            (activeSheet != null) ? activeSheet.Worksheet.WorkbookImpl : null;
         SpreadWinUIManager customUIManager = (workbook != null) ? ((CustomWorkbookSet)workbook.WorkbookSet).WinUIManager : null;
         bool openSuccess = true;
         sheetGridFlags = new Dictionary<SheetView, bool>();

@@ -211,7 +211,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         state.ColumnSpanExtra = toColOff;
         state.RowSpanExtra = toRowOff;
 
-        Rectangle rect = sheetView.DrawingContainer.GetBounds(state, false);
+        Rectangle rect = sheetView.DrawingContainer.GetAnchorRectangle(state, false);
         colOffset = rect.Left;
         rowOffset = rect.Top;
     }

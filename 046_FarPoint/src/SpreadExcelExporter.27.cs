@@ -123,7 +123,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 bool autoSize = ((int)saveFlags & 8) == 8;
                 CellAnchor cell = null;
                 bool usePosition = true;
-                sheet.DrawingContainer.m_c(cameraShape, DefaultZoomLimit, ArrowLineCap, out cell, out usePosition);
+                sheet.DrawingContainer.GetExportAnchor(cameraShape, DefaultZoomLimit, ArrowLineCap, out cell, out usePosition);
                 // An anchor cell, when present, supplies the start position directly. Otherwise it
                 // is fitted from the pixel bounds, and a failed fit aborts the whole call with
                 // null.
@@ -146,7 +146,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                 // The end position comes from the anchor only when m_al holds for this shape.
                 // Otherwise it is fitted from the start cell plus the widened size.
-                if (cell != null && sheet.DrawingContainer.m_al(cameraShape))
+                if (cell != null && sheet.DrawingContainer.IsSizingIgnoredCamera(cameraShape))
                 {
                     row = cell.EndRow;
                     column = cell.EndColumn;

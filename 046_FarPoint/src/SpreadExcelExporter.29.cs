@@ -585,9 +585,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // names stay null.
             if (dataModel != null)
             {
-                hshDefaultName = dataModel.CalcSettingsStore.DefaultNames;
-                hshSheetName = dataModel.CalcSettingsStore.SheetNames;
-                hshLocalDataName = dataModel.CalcSettingsStore.LocalNames;
+                hshDefaultName = dataModel.CalcSettingsStore.cells;
+                hshSheetName = dataModel.CalcSettingsStore.functions;
+                hshLocalDataName = dataModel.CalcSettingsStore.CellLookup;
             }
         }
 

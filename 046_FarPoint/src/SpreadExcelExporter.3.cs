@@ -616,7 +616,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // names can still be found.
         if (null != model.Worksheet)
         {
-            model.Worksheet.NameManager.ParseDefinedNames(false);
+            model.Worksheet.WorkbookImpl.ParseDefinedNames(false);
         }
         return true;
     }

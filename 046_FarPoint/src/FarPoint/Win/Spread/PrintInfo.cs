@@ -2160,7 +2160,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         var ps = ((GrapeCity.Spreadsheet.Worksheet)sheet).PageSetup;
-                        RalraNo spread = sheet.p_f?.xf;
+                        RalraNo spread = sheet.WorkbookImpl?.spreadControl;
                         // A null margin zeroes all six page margins unless the spread uses
                         // Excel-compatible printing. In that case the sheet keeps its margins.
                         if (spread == null || !spread.Features.ExcelCompatiblePrinting)
@@ -2175,9 +2175,9 @@ namespace FarPoint.Win.Spread
                     }
 
                     // Charts are told to refresh because the printable area has changed.
-                    if (sheet.p_g.p_a != null)
+                    if (sheet.OwnerWorkbookSet.p_a != null)
                     {
-                        SpreadWinUIManager ui = sheet.p_g.p_a;
+                        SpreadWinUIManager ui = sheet.OwnerWorkbookSet.p_a;
                         ui.InvalidateChartsheet(sheet, GrapeCity.Spreadsheet.UI.ActionCategory.PrintMarginsChanged);
                     }
                 }
@@ -3221,7 +3221,7 @@ namespace FarPoint.Win.Spread
                     else if (sheet != null)
                     {
                         var ss = sheet;
-                        return ss != null ? ss.p_j.ZoomFactor : ((GrapeCity.Spreadsheet.Worksheet)sheet).View.ZoomScale / 100f;
+                        return ss != null ? ss.SheetView.ZoomFactor : ((GrapeCity.Spreadsheet.Worksheet)sheet).View.ZoomScale / 100f;
                     }
 
                 }

@@ -215,15 +215,15 @@ namespace FarPoint.Win.Spread.Chart
 
 		internal void SetDirty() {
 			if (category != null) {
-				category.m_SetDirty();
+				category.SetDirty();
             }
 			if (seriesName != null) {
-                seriesName.m_SetDirty();
+                seriesName.SetDirty();
             }
 			if (data != null) {
 				foreach (SeriesDataField item in data) {
 					if (item != null) {
-						item.m_SetDirty();
+						item.SetDirty();
 					}
 				}
 			}
@@ -297,12 +297,12 @@ namespace FarPoint.Win.Spread.Chart
             if (this.seriesName != null)
             {
                 this.seriesName.ReferenceError = false;
-                this.seriesName.m_SetDirty();
+                this.seriesName.SetDirty();
             }
             if (this.category != null)
             {
                 this.category.ReferenceError = false;
-                this.category.m_SetDirty();
+                this.category.SetDirty();
             }
             if (this.data != null)
             {
@@ -311,7 +311,7 @@ namespace FarPoint.Win.Spread.Chart
                     if (fld != null)
                     {
                         fld.ReferenceError = false;
-                        fld.m_SetDirty();
+                        fld.SetDirty();
                     }
                 }
             }
@@ -467,13 +467,13 @@ namespace FarPoint.Win.Spread.Chart
 			if (seriesName != null) {
 				seriesName.DataSetting = value;
 				if (needSetDirty) {
-					seriesName.m_SetDirty();
+					seriesName.SetDirty();
 				}
 			}
 			if (category != null) {
 				category.DataSetting = value;
 				if (needSetDirty) {
-					category.m_SetDirty();
+					category.SetDirty();
 				}
 			}
 			if (data != null) {
@@ -481,7 +481,7 @@ namespace FarPoint.Win.Spread.Chart
 					if (item != null) {
 						item.DataSetting = value;
 						if (needSetDirty) {
-							item.m_SetDirty();
+							item.SetDirty();
 						}
 					}
 				}
@@ -504,24 +504,24 @@ namespace FarPoint.Win.Spread.Chart
 		public void FireDataChanged(bool refreshData) {
 			if (seriesName!=null) {
 				if (refreshData) {
-					seriesName.m_SetDirty();
+					seriesName.SetDirty();
 				}
 				// The shared Empty args report no formula change.
-				seriesName.m_OnDataChanged(DataFieldChangedEventArgs.Empty);
+				seriesName.OnDataChanged(DataFieldChangedEventArgs.Empty);
 			}
 			if (category!=null) {
 				if (refreshData) {
-					category.m_SetDirty();
+					category.SetDirty();
 				}
-				category.m_OnDataChanged(DataFieldChangedEventArgs.Empty);
+				category.OnDataChanged(DataFieldChangedEventArgs.Empty);
 			}
 			if (data!=null) {
 				foreach (SeriesDataField item in data) {
 					if (item != null) {
 						if (refreshData) {
-							item.m_SetDirty();
+							item.SetDirty();
 						}
-						item.m_OnDataChanged(DataFieldChangedEventArgs.Empty);
+						item.OnDataChanged(DataFieldChangedEventArgs.Empty);
 					}
 				}
 			}

@@ -12,7 +12,7 @@ using System.Xml;
 [TypeConverter(typeof(SheetCellRangeConverter))]
 [Serializable()]
 [SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix", Justification="Keeping name for backward compatibility.")]
-public class SheetCellRange : CellRange, ISerializable, ISerializeSupport
+public class SheetCellRange : CellRange, ISerializable, ISerializeSupport, ISegmentData
 {
     /// <summary>
     /// The sheet name is the only link kept by binary serialization; the SheetView reference is not
@@ -341,6 +341,33 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport
         // sheet that has this name.
         SheetName = range._sheetName;
         return true;
+    }
+
+    #endregion
+
+    #region ISegmentData Members
+
+    /// <summary>The number of cells of the range.</summary>
+    int ISegmentData.Count
+    {
+        get { return Math.Max(0, RowCount) * Math.Max(0, ColumnCount); }
+    }
+
+    /// <summary>The value of the cell at the index, counting row by row; null without a sheet.</summary>
+    object ISegmentData.GetValue(int index)
+    {
+        if (_sheetView == null || ColumnCount <= 0)
+        {
+            return null;
+        }
+        return _sheetView.GetValue(Row + index / ColumnCount, Column + index % ColumnCount);
+    }
+
+    /// <summary>Cell changes reach charts through their data fields, so the range raises no event of its own.</summary>
+    event SegmentDataChangedEventHandler ISegmentData.DataChanged
+    {
+        add { }
+        remove { }
     }
 
     #endregion

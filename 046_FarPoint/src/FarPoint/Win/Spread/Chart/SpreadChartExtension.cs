@@ -589,7 +589,7 @@ namespace FarPoint.Win.Spread.Chart
 						if (seriesCount != 1 || !isPolarSeriesType)
 						{
 							var exp = swapRowColumnStatus ? new ExternalRangeExpression(sheetView.DataModel, _cellRange.Row, _cellRange.Column + tmpX, seriesDataXNameCount, 1) : new ExternalRangeExpression(sheetView.DataModel, _cellRange.Row + tmpX, _cellRange.Column, 1, seriesDataXNameCount);
-							seriesName = new SeriesDataField(spread, "DataFieldSeriesName", parser.Unparse(exp, 0, 0, useR1C1), SegmentDataType.Text, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Column : DataOrientation.Row);
+							seriesName = new SeriesDataField(spread, "DataFieldSeriesName", parser.Unparse(exp, 0, 0, useR1C1), SegmentDataType.Text, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Vertical : DataOrientation.Horizontal);
 						}
 					}
 
@@ -609,7 +609,7 @@ namespace FarPoint.Win.Spread.Chart
 								exp = new ExternalRangeExpression(sheetView.DataModel, _cellRange.Row + tmpX + xx, _cellRange.Column + seriesDataXNameCount, 1, _cellRange.ColumnCount - seriesDataXNameCount);
 							}
 							var formula = parser.Unparse(exp, 0, 0, useR1C1);
-							seriesValues.Add(new SeriesDataField(spread, "DataFieldValue" + xx, formula, SegmentDataType.Number, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Column : DataOrientation.Row));
+							seriesValues.Add(new SeriesDataField(spread, "DataFieldValue" + xx, formula, SegmentDataType.Number, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Vertical : DataOrientation.Horizontal));
 						}
 						else
 						{
@@ -634,12 +634,12 @@ namespace FarPoint.Win.Spread.Chart
 							var dataSegment = new ArraySegmentData(arr);
 							var formula = extension.GetFormula(dataSegment);
 
-							seriesValues.Add(new SeriesDataField(spread, "DataFieldValue" + xx, formula, SegmentDataType.Number, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Column : DataOrientation.Row));
+							seriesValues.Add(new SeriesDataField(spread, "DataFieldValue" + xx, formula, SegmentDataType.Number, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Vertical : DataOrientation.Horizontal));
 						}
 					}
 
 					// Set Category Data - By checking seriesDataFormula value is valid or not (Not null or not '')
-					var seriesIndex = String.IsNullOrEmpty(seriesDataXFormula) ? null : new SeriesDataField(spread, "DataFieldCategoryName", seriesDataXFormula, SegmentDataType.Text, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Column : DataOrientation.Row);
+					var seriesIndex = String.IsNullOrEmpty(seriesDataXFormula) ? null : new SeriesDataField(spread, "DataFieldCategoryName", seriesDataXFormula, SegmentDataType.Text, new ChartDataSetting(), swapRowColumnStatus ? DataOrientation.Vertical : DataOrientation.Horizontal);
 
 					// Create DataSource to assign the Data.
 					var tmpSeriesDataSource = seriesCount == 1 & isPolarSeriesType ? null : new SeriesDataSource(chart.DataSetting, seriesName, seriesIndex, seriesValues);

@@ -218,7 +218,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			// column 5 reads entry 2.
 			this._filter = tableAutoFilter[index - tableAutoFilter.Range.Column].ActiveFilter;
 			this._checkSort = tableView.ahf.Sort;
-			this.filterData = ResourceStrings3.m_b(sheetView, tableAutoFilter, index);
+			this.filterData = ResourceStrings3.GetFilterData(sheetView, tableAutoFilter, index);
 			this._blankFile = false;
 		}
 		else
@@ -247,7 +247,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			if (autoFilter != null)
 			{
 				_blankFile = autoFilter.Range.Row != -1;
-				this.filterData = ResourceStrings3.m_b(sheetView, autoFilter, index);
+				this.filterData = ResourceStrings3.GetFilterData(sheetView, autoFilter, index);
 			}
 		}
 		init();
@@ -263,7 +263,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		// If the workbook has the legacy Protect behaviour, sorting and filtering stay enabled
 		// whatever the sheet locks say. Otherwise each is enabled only when the sheet is unlocked
 		// for that operation.
-		bool isProtectedFilter = (ws.p_f.LegacyBehaviorsValue & LegacyBehaviors.Protect) != 0;
+		bool isProtectedFilter = (ws.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) != 0;
 		bool enableProtectSort = isProtectedFilter || SpreadView.IsSheetUnlockedFor(ws, WorksheetLocks.Sort);
 		bool enableProtectFilter = isProtectedFilter || SpreadView.IsSheetUnlockedFor(ws, WorksheetLocks.Filter);
 		ColorFilter filter = this._filter is ColorFilter ? (ColorFilter)this._filter : null;
@@ -553,7 +553,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		int color = 0;
 		Fill currentCellColor = Fill.NoFill;
 		int columnIndex = sheetView.HasColumnMapping ? sheetView.GetModelColumnFromViewColumn(this.index) : this.index;
-		Workbook workbook = this.sheetView.Worksheet.p_f;
+		Workbook workbook = this.sheetView.Worksheet.WorkbookImpl;
 
 		ConditionalFormattingIconSetIndex currentIcon = ConditionalFormattingIconSetIndex.NoIcon;
 		string tagPrefix = string.Empty;
@@ -749,7 +749,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								if (sortField.Key.Column == columnIndex && sortField.SortOn == SortOn.Foreground)
 								{
 									isByFont = true;
-									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.p_f).ToArgb() == c.ToArgb())
+									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
 									{
 										fontColorItem.Checked = true;
 										break;
@@ -781,7 +781,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								if (sortField.Key.Column == columnIndex && sortField.SortOn == SortOn.Foreground)
 								{
 									isByFont = true;
-									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.p_f).ToArgb() == c.ToArgb())
+									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
 									{
 										hasFilterItemOneRow = true;
 										break;
@@ -1430,7 +1430,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		bool sortLabelMenu = sortClear.Name == "ColorSort";
 
 		SpreadWorksheet2 sheet = sheetView.Worksheet;
-		Workbook workbook = sheet.p_f;
+		Workbook workbook = sheet.WorkbookImpl;
 
 		if (sortLabelMenu)
 		{
@@ -1438,7 +1438,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			// Range.Column is simply the column index.
 			if (this._sort == null)
 			{
-				this._sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.p_g.Factory).GetSort(sheet);
+				this._sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.OwnerWorkbookSet.Factory).GetSort(sheet);
 				this._sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, sheet.RowCount - 1, sheet.ColumnCount - 1);
 			}
 			if (e.ClickedItem is FillSwatchMenuItem)
@@ -1496,7 +1496,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 					for (int i = 0, loopTo = this.tableView.TableColumns.Count; i < loopTo; i++)
 					{
 						m_Names.Add(new System.Tuple<int, string>(i + vRange.Column, this.tableView.TableColumns[i].Name));
-						FilterData fd = ResourceStrings3.m_b(this.tableView.Owner, this.tableView.TableRowFilterInternal.SpreadCommonAutoFilter, this.tableView.DataRange.Column + i);
+						FilterData fd = ResourceStrings3.GetFilterData(this.tableView.Owner, this.tableView.TableRowFilterInternal.SpreadCommonAutoFilter, this.tableView.DataRange.Column + i);
 						m_Values.Add(fd);
 					}
 					// Counts the leading sort fields whose key column is not past the table's last
@@ -1548,7 +1548,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								{
 									sorterLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + (vIndex).ToString();
 								}
-								FilterData sortFilterData2 = ResourceStrings3.m_b(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, vIndex);
+								FilterData sortFilterData2 = ResourceStrings3.GetFilterData(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, vIndex);
 								m_Values.Add(sortFilterData2);
 								m_Names.Add(new System.Tuple<int, string>(colIndex, sorterLabel));
 							}
@@ -1570,7 +1570,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								strName = FilterHelpers.GetColumnHeaderText(sheetView, iNameColumn);
 							}
 							m_Names.Add(new System.Tuple<int, string>(iNameColumn, strName));
-							FilterData fd = ResourceStrings3.m_b(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, iNameColumn);
+							FilterData fd = ResourceStrings3.GetFilterData(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, iNameColumn);
 							m_Values.Add(fd);
 						}
 					}
@@ -1704,7 +1704,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				{
 					if (cellColorLabel.Name.Contains("BackColor"))
 					{
-						this._filter = new ColorFilter((IWorkbook)sheetView.Worksheet.p_f, cellColorLabel.SuppressCheckMark);
+						this._filter = new ColorFilter((IWorkbook)sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
 					}
 					else
 					{
@@ -1715,7 +1715,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				{
 					if (cellColorLabel.Name.Contains("BackColor"))
 					{
-						this._filter = new ColorFilterAdapter((IWorkbook)sheetView.Worksheet.p_f, cellColorLabel.SuppressCheckMark);
+						this._filter = new ColorFilterAdapter((IWorkbook)sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
 					}
 					else
 					{
@@ -2113,7 +2113,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		if (null == _sort)
 		{
 			SpreadWorksheet2 worksheet = sheetView.Worksheet;
-			_sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.p_g.Factory).GetSort(worksheet);
+			_sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbookSet.Factory).GetSort(worksheet);
 			_sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1);
 		}
 		// Clear drops the filter and reports it as an applied filter change, not a cancel.

@@ -941,7 +941,7 @@ internal class CustomAutoFilterDialog : Form
                     this.appliedFilter = listFilter;
                 }
                 else if (!this.useFormatter && this.cboFirstOperator.SelectedIndex == 2 &&
-                         this.cboSecondOperator.SelectedIndex < 1 && ResourceStrings3.m_g(value1.ToString()))
+                         this.cboSecondOperator.SelectedIndex < 1 && ResourceStrings3.IsBlankText(value1.ToString()))
                 {
                     if (this.isNativeFilter)
                         this.appliedFilter = new CustomFilter(

@@ -297,7 +297,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 			{
 				frozenBottomRows.Add(j);
 			}
-			unfilteredRows = ArrayHelper2.Concat(unfilteredRows, frozenBottomRows.ToArray());			
+			unfilteredRows = ArrayHelper2.Union(unfilteredRows, frozenBottomRows.ToArray());			
 		}
 
 		// The skip list has to hold model rows, because the loops walk model rows. Sorted sheets

@@ -229,7 +229,7 @@ internal static class FilterHelpers
                 CfIcon cfIcon = icons[i];
                 // Only the first NoIcon is moved into b; a second NoIcon is added to the list like
                 // any other icon.
-                if (!b && cfIcon == CfIcon.NoIcon)
+                if (!b && cfIcon.IsNoIcon())
                 {
                     b = true;
                 }
@@ -311,14 +311,14 @@ internal static class FilterHelpers
             switch (a.Kind)
             {
                 case FilterCondition.ValueKind.Error:
-                    return new CustomFilterCriteria(@operator, a.ErrorValue.Error);
+                    return new CustomFilterCriteria(@operator, a.ErrorValue.ToString());
                 case FilterCondition.ValueKind.Text:
                     return new CustomFilterCriteria(@operator, a.TextValue.ToString());
                 case FilterCondition.ValueKind.Empty:
                     return new CustomFilterCriteria(@operator, (string)null);
                 case FilterCondition.ValueKind.Number:
                     return new CustomFilterCriteria(@operator, a.NumericValue);
-                case FilterCondition.ValueKind.Boolean:
+                case FilterCondition.ValueKind.Bool:
                     return SpreadFilterUtils.CreateBoolTypeFilterCriteria(@operator, a.BoolValue);
                 case FilterCondition.ValueKind.Date:
                     return new CustomFilterCriteria(@operator, a.DateValue);
@@ -330,7 +330,7 @@ internal static class FilterHelpers
         {
             if (c is CalcError)
             {
-                return new CustomFilterCriteria(@operator, ((CalcError)c).Error);
+                return new CustomFilterCriteria(@operator, ((CalcError)c).ToString());
             }
             if (c is string)
             {
@@ -403,15 +403,30 @@ internal static class FilterHelpers
         return null;
     }
 
+    /// <summary>
+    /// The worksheet grouping of the grid's grouping units (flags): the finest unit set, e.g.
+    /// Year | Month | Day groups by day.
+    /// </summary>
     public static DateTimeGrouping ToDateTimeGrouping(this DateTimeGroupingType a)
     {
-        // Cast by number: this assumes both grouping enums share the same underlying values.
-        return (DateTimeGrouping)(int)a;
+        if ((a & DateTimeGroupingType.Second) != 0) return DateTimeGrouping.Second;
+        if ((a & DateTimeGroupingType.Minute) != 0) return DateTimeGrouping.Minute;
+        if ((a & DateTimeGroupingType.Hour) != 0) return DateTimeGrouping.Hour;
+        if ((a & DateTimeGroupingType.Day) != 0) return DateTimeGrouping.Day;
+        if ((a & DateTimeGroupingType.Month) != 0) return DateTimeGrouping.Month;
+        return DateTimeGrouping.Year;
     }
 
+    /// <summary>The grid's grouping units of a worksheet grouping: every unit down to it.</summary>
     public static DateTimeGroupingType ToDateTimeGroupingType(this DateTimeGrouping a)
     {
-        return (DateTimeGroupingType)(int)a;
+        DateTimeGroupingType type = DateTimeGroupingType.Year;
+        if (a >= DateTimeGrouping.Month) type |= DateTimeGroupingType.Month;
+        if (a >= DateTimeGrouping.Day) type |= DateTimeGroupingType.Day;
+        if (a >= DateTimeGrouping.Hour) type |= DateTimeGroupingType.Hour;
+        if (a >= DateTimeGrouping.Minute) type |= DateTimeGroupingType.Minute;
+        if (a >= DateTimeGrouping.Second) type |= DateTimeGroupingType.Second;
+        return type;
     }
 
     public static GcDynamicFilterType ToGrapeCityDynamicFilterType(this DynamicFilterType a)

@@ -291,7 +291,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
         string designator, hourSuffix;
         bool is24Hour;
 
-        ResourceStrings3.m_an(this.filterData, out dtfi, out designator, out hourSuffix, out is24Hour);
+        ResourceStrings3.GetDateTimeFormat(this.filterData, out dtfi, out designator, out hourSuffix, out is24Hour);
 
         if (dtfi != null)
         {

@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
                     {
                         extras.Add(i);
                     }
-                    originalRows = ArrayHelper2.Merge(originalRows, extras.ToArray());
+                    originalRows = ArrayHelper2.Union(originalRows, extras.ToArray());
                 }
 
                 filterRows = new int[originalRows.Length];

@@ -460,7 +460,7 @@ namespace FarPoint.Win.Spread
                         array.Add(r);
                     }
 
-                    uRows = ArrayHelper2.Concat(uRows, array.ToArray());
+                    uRows = ArrayHelper2.Union(uRows, array.ToArray());
                 }
 
                 unfilteredRows2 = new int[uRows.Length];

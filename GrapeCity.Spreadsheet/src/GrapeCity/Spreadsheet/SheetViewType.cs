@@ -4,5 +4,7 @@ namespace GrapeCity.Spreadsheet
     public enum SheetViewType
     {
         Normal = 0,
+        PageBreakPreview = 1,
+        PageLayout = 2,
     }
 }

@@ -332,7 +332,8 @@ namespace GrapeCity.Spreadsheet
         {
             var blocks = areas ?? new[] { Block };
             for (int i = 0; i < blocks.Length; i++)
-                sheet.View.AddSelection(blocks[i].Row, blocks[i].Column, blocks[i].RowCount, blocks[i].ColumnCount, i == 0, i == 0);
+                sheet.View.AddSelection(blocks[i].Row, blocks[i].Column, blocks[i].Row2, blocks[i].Column2, i == blocks.Length - 1, i == 0);
+            sheet.View.SetActiveCell(blocks[0].Row, blocks[0].Column, false, false);
         }
 
         public void Activate() => sheet.View.SetActiveCell(Row, Column);

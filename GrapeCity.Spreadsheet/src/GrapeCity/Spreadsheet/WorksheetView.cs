@@ -4,9 +4,10 @@ using System.Collections.Generic;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>How a sheet shows: its selection and active cell, zoom, gridlines, headings, formulas, frozen and split panes.</summary>
-    public class WorksheetView : IWorksheetView
+    public partial class WorksheetView : IWorksheetView
     {
         private readonly List<Reference> selections = new List<Reference> { new Reference(0, 0) };
+        private int activeSelection;
 
         public WorksheetView(Worksheet worksheet)
         {
@@ -64,14 +65,25 @@ namespace GrapeCity.Spreadsheet
 
         public Reference GetSelection(int index) => selections[index];
 
-        /// <summary>Adds a selected block; <paramref name="replace"/> drops the others first, <paramref name="activate"/> makes its first cell active.</summary>
-        public void AddSelection(int row, int column, int rowCount, int columnCount, bool replace, bool activate)
+        /// <summary>
+        /// Adds the block (row, column)-(row2, column2) to the selection (-1 for the row or column: whole columns or rows);
+        /// <paramref name="clearOldSelections"/> drops the others first. The block added last is the active one;
+        /// <paramref name="end"/> marks the last block of a batch (the selection change is told then).
+        /// </summary>
+        public void AddSelection(int row, int column, int row2, int column2, bool end, bool clearOldSelections)
         {
-            if (replace) selections.Clear();
-            var r = new Reference(row, column, row + Math.Max(1, rowCount) - 1, column + Math.Max(1, columnCount) - 1);
-            selections.Add(r);
-            if (activate) { ActiveRow = row; ActiveColumn = column; }
-            Notify();
+            if (clearOldSelections) selections.Clear();
+            selections.Add(Block(row, column, row2, column2));
+            activeSelection = selections.Count - 1;
+            if (end) Notify();
+        }
+
+        /// <summary>A block with -1 rows or columns made whole columns or rows.</summary>
+        private Reference Block(int row, int column, int row2, int column2)
+        {
+            if (row < 0) { row = 0; row2 = Worksheet.RowCount - 1; }
+            if (column < 0) { column = 0; column2 = Worksheet.ColumnCount - 1; }
+            return new Reference(row, column, Math.Max(row, row2), Math.Max(column, column2));
         }
 
         public void RemoveAt(int index)
@@ -79,14 +91,20 @@ namespace GrapeCity.Spreadsheet
             if (index < 0 || index >= selections.Count) return;
             selections.RemoveAt(index);
             if (selections.Count == 0) selections.Add(new Reference(ActiveRow, ActiveColumn));
+            if (activeSelection >= selections.Count) activeSelection = selections.Count - 1;
             Notify();
         }
 
         /// <summary>Leaves only the active cell selected.</summary>
-        public void ClearSelections()
+        public void ClearSelections() => ClearSelections(false);
+
+        /// <summary>Leaves only the active cell selected; <paramref name="clearActiveCell"/> puts the active cell back at A1 too.</summary>
+        public void ClearSelections(bool clearActiveCell)
         {
+            if (clearActiveCell) { ActiveRow = 0; ActiveColumn = 0; }
             selections.Clear();
             selections.Add(new Reference(ActiveRow, ActiveColumn));
+            activeSelection = 0;
             Notify();
         }
 
@@ -101,6 +119,7 @@ namespace GrapeCity.Spreadsheet
             {
                 selections.Clear();
                 selections.Add(new Reference(ActiveRow, ActiveColumn));
+                activeSelection = 0;
             }
             Worksheet.WorkbookSet?.UIManager?.NotifyActiveCellChanged(Worksheet, ActiveRow, ActiveColumn);
         }
@@ -109,6 +128,7 @@ namespace GrapeCity.Spreadsheet
         {
             other.selections.Clear();
             other.selections.AddRange(selections);
+            other.activeSelection = activeSelection;
             other.ActiveRow = ActiveRow;
             other.ActiveColumn = ActiveColumn;
         }

@@ -50,15 +50,15 @@ internal class AxisModelInjector : IDeserializeInjector
                 switch (_pos)
                 {
                     case Side.Side0:
-                        size = _sv.FirstPane.RowCount;
+                        size = _sv.ColumnHeader.RowCount;
                         break;
 
                     case Side.Side2:
-                        size = _sv.ThirdPane.ColumnCount;
+                        size = _sv.RowHeader.ColumnCount;
                         break;
 
                     default:
-                        size = _sv.SecondPane.RowCount;
+                        size = _sv.ColumnFooter.RowCount;
                         break;
                 }
 

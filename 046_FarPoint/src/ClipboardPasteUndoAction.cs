@@ -252,7 +252,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
             var pasteRangeCommand = (ClipboardPasteCommand) m_a(view);
             // After undoing a cut-paste, the cut source is marked again as the copy selection
             // (state 2), so it can be pasted again.
-            if (pasteRangeCommand.ClearSource && pasteRangeCommand.Worksheet is SpreadWorksheet2 _x && _x.p_j is {} sheetView)
+            if (pasteRangeCommand.ClearSource && pasteRangeCommand.Worksheet is SpreadWorksheet2 _x && _x.SheetView is {} sheetView)
             {
                 RalraNo ralraNo = sheetView.RalraNo;
                 ralraNo.ActiveView.IsUICopySelecting = 0;

@@ -183,12 +183,12 @@ class CellCalc
 
     public void SetCellState(bool state)
     {
-        this._model.SetCellRangeState(_row, _column, 1, 1, state);
+        this._model.NotifyCellsInRange(_row, _column, 1, 1, state);
     }
 
     public void SetCellFlag(bool flag)
     {
-        this._model.SetCellRangeFlag(_row, _column, 1, 1, flag);
+        this._model.ResetCellsInRange(_row, _column, 1, 1, flag);
     }
 
     /// <summary>
@@ -356,17 +356,17 @@ class CellCalc
 
     public void RegisterCalc()
     {
-        _model.CalcController.RegisterCalc(this);
+        _model.CalcController.AddPendingCell(this);
     }
 
     public void UnregisterCalc()
     {
-        _model.CalcController.UnregisterCalc(this);
+        _model.CalcController.MarkDirtyCell(this);
     }
 
     /// <summary>
-    /// Re-registers dependent cells and columns with the calc controller. Dependent rows are only
-    /// marked dirty, and linked formulas are taken out of the settings store's dirty set.
+    /// Queues dependent cells, rows, columns and linked formulas in the calc controller, so their
+    /// references are fixed up after rows or columns are inserted or removed.
     /// </summary>
     public void RegisterDependents()
     {
@@ -414,7 +414,7 @@ class CellCalc
                 // not return is skipped rather than failing.
                 if ((info == null) || (info.ModelName != cell2.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, cell2.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, cell2.SheetModel.Name, true);
                 }
                 if (info != null)
                 {
@@ -428,7 +428,7 @@ class CellCalc
             {
                 if ((info == null) || (info.ModelName != calc3.Sheet.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, calc3.Sheet.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, calc3.Sheet.Name, true);
                 }
                 if (info != null)
                 {
@@ -442,7 +442,7 @@ class CellCalc
             {
                 if ((info == null) || (info.ModelName != calc4.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, calc4.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, calc4.SheetModel.Name, true);
                 }
                 if (info != null)
                 {
@@ -456,11 +456,11 @@ class CellCalc
             {
                 if ((info == null) || (info.ModelName != link.Sheet.Model.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, link.Sheet.Model.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, link.Sheet.Model.Name, true);
                 }
                 if (info != null)
                 {
-                    info.AddObject(link.Sheet.CalcObject, link.Index);
+                    info.AddObject(link.Sheet.Consumer, link.Index);
                 }
             }
         }
@@ -901,12 +901,12 @@ class ColumnCalc
 
     public void SetColumnState(bool state)
     {
-        _model.SetColumnRangeState(_column, 1, state);
+        _model.NotifyColumns(_column, 1, state);
     }
 
     public void SetColumnFlag(bool flag)
     {
-        _model.SetColumnRangeFlag(_column, 1, flag);
+        _model.ResetColumns(_column, 1, flag);
     }
 
     public void AddDirtyLink(CalcLink link, bool dirty)
@@ -1014,12 +1014,12 @@ class ColumnCalc
 
     public void RegisterCalc()
     {
-        _model.CalcController.RegisterCalc(this);
+        _model.CalcController.AddPendingColumn(this);
     }
 
     public void UnregisterCalc()
     {
-        _model.CalcController.UnregisterCalc(this);
+        _model.CalcController.MarkDirtyColumn(this);
     }
 
     public void ResizeColumnAt(int row, int rowCount)
@@ -1079,7 +1079,7 @@ class ColumnCalc
             {
                 if ((info == null) || (info.ModelName != calc2.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, calc2.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, calc2.SheetModel.Name, true);
                 }
                 if (info != null)
                 {
@@ -1093,7 +1093,7 @@ class ColumnCalc
             {
                 if ((info == null) || (info.ModelName != calc3.Sheet.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, calc3.Sheet.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, calc3.Sheet.Name, true);
                 }
                 if (info != null)
                 {
@@ -1107,7 +1107,7 @@ class ColumnCalc
             {
                 if ((info == null) || (info.ModelName != calc4.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, calc4.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, calc4.SheetModel.Name, true);
                 }
                 if (info != null)
                 {
@@ -1121,11 +1121,11 @@ class ColumnCalc
             {
                 if ((info == null) || (info.ModelName != link.Sheet.Model.Name))
                 {
-                    info = FormulaDependentInfos.EnsureDependentInfos(dependents, link.Sheet.Model.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(dependents, link.Sheet.Model.Name, true);
                 }
                 if (info != null)
                 {
-                    info.AddObject(link.Sheet.CalcObject, link.Index);
+                    info.AddObject(link.Sheet.Consumer, link.Index);
                 }
             }
         }
@@ -1528,7 +1528,7 @@ class CalcLink
 
     public void UnregisterCalc()
     {
-        Sheet.Model.CalcController.UnregisterCalc(this);
+        Sheet.Model.CalcController.AddRef(this);
     }
 
     public CalcLink Next
@@ -1544,11 +1544,11 @@ class CalcLink
     }
 
     /// <summary>
-    /// Takes this link out of the calc settings store of its sheet's model.
+    /// Queues this link in the calc settings store of its sheet's model for a reference update.
     /// </summary>
     internal void RemoveFromDirty()
     {
-        Sheet.Model.CalcSettingsStore.RemoveLink(this);
+        Sheet.Model.CalcSettingsStore.AddRange(this);
     }
 
     #endregion

@@ -261,7 +261,7 @@ internal class FormulaDependencyTracker
                 foreach (CellCalc cell in list)
                 {
                     if (infos == null || infos.ModelName != cell.SheetModel.Name)
-                        infos = FormulaDependentInfos.m_a(dependents, cell.SheetModel.Name, true);
+                        infos = FormulaDependentInfos.GetOrCreate(dependents, cell.SheetModel.Name, true);
 
                     infos.AddCell(cell.Row, cell.Column);
                 }
@@ -275,7 +275,7 @@ internal class FormulaDependencyTracker
                 foreach (RowCalc rowCalc in list2)
                 {
                     if (infos == null || infos.ModelName != rowCalc.Sheet.Name)
-                        infos = FormulaDependentInfos.m_a(dependents, rowCalc.Sheet.Name, true);
+                        infos = FormulaDependentInfos.GetOrCreate(dependents, rowCalc.Sheet.Name, true);
 
                     infos.AddRow(rowCalc.RowIndex);
                 }
@@ -290,7 +290,7 @@ internal class FormulaDependencyTracker
                 foreach (ColumnCalc columnCalc in list3)
                 {
                     if (infos == null || infos.ModelName != columnCalc.SheetModel.Name)
-                        infos = FormulaDependentInfos.m_a(dependents, columnCalc.SheetModel.Name, true);
+                        infos = FormulaDependentInfos.GetOrCreate(dependents, columnCalc.SheetModel.Name, true);
 
                     infos.AddColumn(columnCalc.Column);
                 }
@@ -303,12 +303,12 @@ internal class FormulaDependencyTracker
             {
                 foreach (CalcLink link in list4)
                 {
-                    if (infos == null || infos.ModelName != link.Sheet._b.Name)
-                        infos = FormulaDependentInfos.m_a(dependents, link.Sheet._b.Name, true);
+                    if (infos == null || infos.ModelName != link.Sheet.Model.Name)
+                        infos = FormulaDependentInfos.GetOrCreate(dependents, link.Sheet.Model.Name, true);
 
                     // Objects are keyed by their sheet's p_a plus the link index, not by row and
                     // column.
-                    infos.AddObject(link.Sheet.p_a, link.Index);
+                    infos.AddObject(link.Sheet.Consumer, link.Index);
                 }
             }
         }

@@ -32,12 +32,12 @@ internal partial class FormulaParser
         //Marshal test to verify data before cast to short
         if (reference.Column + reference.ColumnCount > 256)
         {
-            AddWarning(ExcelWarningCode.ReferenceColumnsMax, "Reference columns are greater than the Excel maximum of 256: Column=" + reference.Column.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Column Count=" + reference.ColumnCount.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            AddWarning(ExcelWarningCode.FormulaWarning, "Reference columns are greater than the Excel maximum of 256: Column=" + reference.Column.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Column Count=" + reference.ColumnCount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             error = true;
         }
         if (reference.Row + reference.RowCount > 65536)
         {
-            AddWarning(ExcelWarningCode.ReferenceColumnsMax, "Reference rows are greater than the Excel maximum of 65536: Row=" + reference.Row.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Row Count=" + reference.RowCount.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            AddWarning(ExcelWarningCode.FormulaWarning, "Reference rows are greater than the Excel maximum of 65536: Row=" + reference.Row.ToString(System.Globalization.CultureInfo.InvariantCulture) + " Row Count=" + reference.RowCount.ToString(System.Globalization.CultureInfo.InvariantCulture));
             error = true;
         }
         // An absolute row of -1 means the reference covers whole columns. The start row is left at
@@ -450,7 +450,7 @@ internal partial class FormulaParser
         }
         else if (columnCount > 256)
         {
-            AddWarning(ExcelWarningCode.ReferenceColumnsMax, "Array column count: " + columnCount.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", Excel max is 256");
+            AddWarning(ExcelWarningCode.FormulaWarning, "Array column count: " + columnCount.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", Excel max is 256");
             columnCount--;
         }
         else
@@ -460,7 +460,7 @@ internal partial class FormulaParser
         Writer.Write((byte)columnCount);
         if (rowCount > 65536)
         {
-            AddWarning(ExcelWarningCode.ReferenceColumnsMax, "Array row count: " + rowCount.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", Excel max is 65536");
+            AddWarning(ExcelWarningCode.FormulaWarning, "Array row count: " + rowCount.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", Excel max is 65536");
         }
         Writer.Write((short)rowCount - 1);
         Writer.Close();

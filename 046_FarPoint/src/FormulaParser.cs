@@ -393,36 +393,36 @@ internal partial class FormulaParser
                 }
 
                 b = reader.ReadByte();
-                CommandCode code = (CommandCode)b;
+                Ptg code = (Ptg)b;
                 switch (code)
                 {
-                    case CommandCode.Code30:
+                    case Ptg.Int:
                         num2 = reader.ReadUInt16();
                         // Integer and double constants use the invariant culture, so the decimal
                         // separator does not depend on the thread culture.
                         arrayList.Add(num2.ToString(CultureInfo.InvariantCulture));
                         break;
-                    case CommandCode.Code31:
+                    case Ptg.Num:
                         {
                             num = reader.ReadDouble();
                             arrayList.Add(num.ToString(CultureInfo.InvariantCulture));
                             break;
                         }
 
-                    case CommandCode.Code29:
+                    case Ptg.Bool:
                         {
                             bool flag3 = reader.ReadBoolean();
                             arrayList.Add(flag3.ToString(CultureInfo.InvariantCulture));
                             break;
                         }
 
-                    case CommandCode.Code22:
+                    case Ptg.MissArg:
                         arrayList.Add(",");
                         break;
-                    case CommandCode.Code23:
+                    case Ptg.Str:
                         arrayList.Add(m_y(reader, 1));
                         break;
-                    case CommandCode.Code28:
+                    case Ptg.Err:
                         // An error code byte not listed here pushes nothing.
                         switch (reader.ReadByte())
                         {
@@ -450,95 +450,95 @@ internal partial class FormulaParser
                         }
 
                         break;
-                    case CommandCode.Code3:
+                    case Ptg.Add:
                         JoinLastTwo(arrayList, "+");
                         break;
-                    case CommandCode.Code4:
+                    case Ptg.Sub:
                         JoinLastTwo(arrayList, "-");
                         break;
-                    case CommandCode.Code5:
+                    case Ptg.Mul:
                         JoinLastTwo(arrayList, "*");
                         break;
-                    case CommandCode.Code6:
+                    case Ptg.Div:
                         JoinLastTwo(arrayList, "/");
                         break;
-                    case CommandCode.Code7:
+                    case Ptg.Power:
                         JoinLastTwo(arrayList, "^");
                         break;
-                    case CommandCode.Code21:
+                    case Ptg.Paren:
                         WriteFunctionCall(arrayList, "()", 1);
                         break;
-                    case CommandCode.Code20:
+                    case Ptg.Percent:
                         WriteFunctionCall(arrayList, "%", 1);
                         break;
-                    case CommandCode.Code17:
+                    case Ptg.Range:
                         JoinLastTwo(arrayList, ":");
                         break;
-                    case CommandCode.Code18:
+                    case Ptg.Uplus:
                         WriteFunctionCall(arrayList, "+", 1);
                         break;
-                    case CommandCode.Code19:
+                    case Ptg.Uminus:
                         WriteFunctionCall(arrayList, "-", 1);
                         break;
                     // Intersection cannot be converted. The parse stops, and the warning carries
                     // either the sheet name or the cell position, depending on which is known.
-                    case CommandCode.Code15:
+                    case Ptg.Isect:
                         if (sheetName != null)
                         {
-                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.RangeIntersect, "\"Intersect\" not supported", sheetName);
+                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.FormulaParsingWarning, "\"Intersect\" not supported", sheetName);
                         }
                         else
                         {
-                            ceErrCode = AddWarningAt(ExcelWarningCode.RangeIntersect, "\"Intersect\" not supported", currentIndex, originRow, columnOrigin);
+                            ceErrCode = AddWarningAt(ExcelWarningCode.FormulaParsingWarning, "\"Intersect\" not supported", currentIndex, originRow, columnOrigin);
                         }
 
                         flag2 = true;
                         break;
-                    case CommandCode.Code16:
+                    case Ptg.Union:
                         JoinLastTwo(arrayList, ",");
                         break;
-                    case CommandCode.Code8:
+                    case Ptg.Concat:
                         JoinLastTwo(arrayList, "&");
                         break;
-                    case CommandCode.Code9:
+                    case Ptg.LT:
                         JoinLastTwo(arrayList, "<");
                         break;
-                    case CommandCode.Code10:
+                    case Ptg.LE:
                         JoinLastTwo(arrayList, "<=");
                         break;
-                    case CommandCode.Code11:
+                    case Ptg.EQ:
                         JoinLastTwo(arrayList, "=");
                         break;
-                    case CommandCode.Code14:
+                    case Ptg.NE:
                         JoinLastTwo(arrayList, "<>");
                         break;
-                    case CommandCode.Code12:
+                    case Ptg.GE:
                         JoinLastTwo(arrayList, ">=");
                         break;
-                    case CommandCode.Code13:
+                    case Ptg.GT:
                         JoinLastTwo(arrayList, ">");
                         break;
                     // A false return from either function handler ends the parse; the handler is
                     // expected to have set the error.
-                    case CommandCode.Code65:
-                    case CommandCode.Code97:
+                    case Ptg.FuncV:
+                    case Ptg.FuncA:
                         if (!m_aa(arrayList, ref ceErrCode))
                         {
                             flag2 = true;
                         }
 
                         break;
-                    case CommandCode.Code34:
-                    case CommandCode.Code66:
-                    case CommandCode.Code98:
+                    case Ptg.FuncVar:
+                    case Ptg.FuncVarV:
+                    case Ptg.FuncVarA:
                         if (!m_ab(arrayList, lstSheetNames, lstExcelNames, ref ceErrCode))
                         {
                             flag2 = true;
                         }
 
                         break;
-                    case CommandCode.Code41:
-                    case CommandCode.Code73:
+                    case Ptg.MemFunc:
+                    case Ptg.MemFuncV:
                         {
                             // The nested bytes are length-prefixed and parsed on their own,
                             // without the array-constant reader. The caller's array-context flag
@@ -566,12 +566,12 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code36:
-                    case CommandCode.Code44:
-                    case CommandCode.Code68:
-                    case CommandCode.Code76:
-                    case CommandCode.Code100:
-                    case CommandCode.Code108:
+                    case Ptg.Ref:
+                    case Ptg.RefN:
+                    case Ptg.RefV:
+                    case Ptg.RefNV:
+                    case Ptg.RefA:
+                    case Ptg.RefNA:
                         {
                             short num4 = reader.ReadInt16();
                             short num5 = reader.ReadInt16();
@@ -628,9 +628,9 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code58:
-                    case CommandCode.Code90:
-                    case CommandCode.Code122:
+                    case Ptg.Ref3d:
+                    case Ptg.Ref3dV:
+                    case Ptg.Ref3dA:
                         {
                             int iWhere = reader.ReadInt16();
                             short row = reader.ReadInt16();
@@ -680,24 +680,24 @@ internal partial class FormulaParser
                     // These tokens carry operands that cannot be turned into text. Their bytes are
                     // still read so that the next token starts at the right position, and #REF!
                     // stands in for the operand.
-                    case CommandCode.Code39:
-                    case CommandCode.Code71:
-                    case CommandCode.Code103:
+                    case Ptg.MemErr:
+                    case Ptg.MemErrV:
+                    case Ptg.MemErrA:
                         num2 = reader.ReadUInt32();
                         num2 = reader.ReadUInt16();
                         arrayList.Add("#REF!");
                         break;
-                    case CommandCode.Code43:
-                    case CommandCode.Code75:
-                    case CommandCode.Code107:
+                    case Ptg.AreaErr:
+                    case Ptg.AreaErrV:
+                    case Ptg.AreaErrA:
                         num = reader.ReadDouble();
                         arrayList.Add("#REF!");
                         break;
                     // The operand bytes are consumed to keep the stream aligned. Nothing is pushed
                     // onto the stack for this token.
-                    case CommandCode.Code61:
-                    case CommandCode.Code93:
-                    case CommandCode.Code125:
+                    case Ptg.AreaErr3d:
+                    case Ptg.AreaErr3dV:
+                    case Ptg.AreaErr3dA:
                         {
                             int num8 = reader.ReadInt16();
                             short num9 = reader.ReadInt16();
@@ -707,17 +707,17 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code42:
-                    case CommandCode.Code74:
-                    case CommandCode.Code106:
+                    case Ptg.RefErr:
+                    case Ptg.RefErrV:
+                    case Ptg.RefErrA:
                         {
                             byte[] array = reader.ReadBytes(4);
                             arrayList.Add("#REF!");
                             break;
                         }
 
-                    case CommandCode.Code60:
-                    case CommandCode.Code92:
+                    case Ptg.RefErr3d:
+                    case Ptg.RefErr3dV:
                         {
                             int num15 = reader.ReadInt16();
                             short num16 = reader.ReadInt16();
@@ -726,7 +726,7 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code25:
+                    case Ptg.Attr:
                         {
                             byte num18 = reader.ReadByte();
                             bool flag9 = (num18 & 2) == 2;
@@ -779,11 +779,11 @@ internal partial class FormulaParser
                                     {
                                         if (sheetName != null)
                                         {
-                                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.UnknownParseDataError, "Internal error: Invalid AttrChoose offsets", sheetName);
+                                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.ParserInternalError, "Internal error: Invalid AttrChoose offsets", sheetName);
                                         }
                                         else
                                         {
-                                            ceErrCode = AddWarningAt(ExcelWarningCode.UnknownParseDataError, "Internal error: Invalid AttrChoose offsets", currentIndex, originRow, columnOrigin);
+                                            ceErrCode = AddWarningAt(ExcelWarningCode.ParserInternalError, "Internal error: Invalid AttrChoose offsets", currentIndex, originRow, columnOrigin);
                                         }
 
                                         flag2 = true;
@@ -827,11 +827,11 @@ internal partial class FormulaParser
                                     {
                                         if (sheetName != null)
                                         {
-                                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.UnknownParseDataError, "Internal error: Unrecognized AttrChoose", sheetName);
+                                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.ParserInternalError, "Internal error: Unrecognized AttrChoose", sheetName);
                                         }
                                         else
                                         {
-                                            ceErrCode = AddWarningAt(ExcelWarningCode.UnknownParseDataError, "Internal error: Unrecognized AttrChoose", currentIndex, originRow, columnOrigin);
+                                            ceErrCode = AddWarningAt(ExcelWarningCode.ParserInternalError, "Internal error: Unrecognized AttrChoose", currentIndex, originRow, columnOrigin);
                                         }
 
                                         flag2 = true;
@@ -842,12 +842,12 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code37:
-                    case CommandCode.Code45:
-                    case CommandCode.Code69:
-                    case CommandCode.Code77:
-                    case CommandCode.Code101:
-                    case CommandCode.Code109:
+                    case Ptg.Area:
+                    case Ptg.AreaN:
+                    case Ptg.AreaV:
+                    case Ptg.AreaNV:
+                    case Ptg.AreaA:
+                    case Ptg.AreaNA:
                         {
                             int num21 = reader.ReadInt16();
                             int num22 = reader.ReadInt16();
@@ -934,8 +934,8 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code59:
-                    case CommandCode.Code123:
+                    case Ptg.Area3d:
+                    case Ptg.Area3dA:
                         {
                             int num27 = reader.ReadInt16();
                             int num28 = reader.ReadUInt16();
@@ -1049,7 +1049,7 @@ internal partial class FormulaParser
                     // The token names the cell that holds the shared formula body. The body is
                     // fetched through the context and parsed with this cell's origin, so relative
                     // parts resolve for the current cell.
-                    case CommandCode.Code1:
+                    case Ptg.Exp:
                         {
                             short expRow = reader.ReadInt16();
                             short expCol = reader.ReadInt16();
@@ -1086,9 +1086,9 @@ internal partial class FormulaParser
                             break;
                         }
 
-                    case CommandCode.Code35:
-                    case CommandCode.Code67:
-                    case CommandCode.Code99:
+                    case Ptg.Name:
+                    case Ptg.NameV:
+                    case Ptg.NameA:
                         customNameIndex = reader.ReadUInt16();
                         reader.ReadBytes(2);
                         // The name index is 1-based, so entry n is at position n - 1. An index of
@@ -1101,13 +1101,13 @@ internal partial class FormulaParser
                         }
                         else
                         {
-                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.UnknownParseDataError, "Custom or External name not found - index: " + (customNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
+                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.ParserParseWarning, "Custom or External name not found - index: " + (customNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
                             return CalcError.Name.ToString();
                         }
 
                         break;
-                    case CommandCode.Code57:
-                    case CommandCode.Code121:
+                    case Ptg.NameX:
+                    case Ptg.NameXA:
                         externalBookIndex = reader.ReadUInt16();
                         definedNameIndex = reader.ReadUInt16();
                         reader.ReadBytes(2);
@@ -1120,13 +1120,13 @@ internal partial class FormulaParser
                         }
                         else
                         {
-                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.UnknownParseDataError, "Custom or External name not found - index: " + (definedNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
+                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.ParserParseWarning, "Custom or External name not found - index: " + (definedNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
                             return CalcError.Name.ToString();
                         }
 
                         break;
-                    case CommandCode.Code64:
-                    case CommandCode.Code96:
+                    case Ptg.ArrayV:
+                    case Ptg.ArrayA:
                         {
                             // The token's own payload bytes are skipped. The constant values come
                             // from the separate array-constant reader, in the same order as these
@@ -1196,11 +1196,11 @@ internal partial class FormulaParser
                         arrayList.Add(CalcError.Name);
                         if (sheetName != null)
                         {
-                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.UnknownParseDataError, "Unsupported ptg found: " + ((CommandCode)b).ToString(), sheetName);
+                            ceErrCode = AddWarningWithDetail(ExcelWarningCode.ParserUnknownPtg, "Unsupported ptg found: " + ((Ptg)b).ToString(), sheetName);
                         }
                         else
                         {
-                            ceErrCode = AddWarningAt(ExcelWarningCode.UnknownParseDataError, "Unsupported ptg found: " + ((CommandCode)b).ToString(), currentIndex, originRow, columnOrigin);
+                            ceErrCode = AddWarningAt(ExcelWarningCode.ParserUnknownPtg, "Unsupported ptg found: " + ((Ptg)b).ToString(), currentIndex, originRow, columnOrigin);
                         }
 
                         flag2 = true;

@@ -185,8 +185,8 @@ internal class MultiRangeEvaluator
 			DefaultSheetDataModel dataModel = model as DefaultSheetDataModel;
 			if (dataModel != null)
 			{
-				// The function is evaluated at the current cell. Only a CalcReference or CalcArray
-				// result yields a reference, with relative flags off since its position is
+				// The function is evaluated at the current cell. Only a CalcReference or a block of
+				// sheet cells yields a reference, with relative flags off since its position is
 				// absolute. Any other result leaves references null.
 				object result = dataModel.EvaluateExpression2(expression, row, column, ((FunctionExpression)expression).Function.AcceptsReference(0), scoped, false, link, linkRow, linkColumn);
 				if (result is CalcReference)
@@ -202,10 +202,10 @@ internal class MultiRangeEvaluator
 						references.Add(new RangeExpression(calcReference.Row, calcReference.Column, calcReference.RowCount, calcReference.ColumnCount, false, false));
 					}
 				}
-				else if (result is CalcArray)
+				else if (result is DefaultSheetDataModel.ConcreteCalcArray)
 				{
 					references = new List<Expression>();
-					CalcArray array = (CalcArray)result;
+					DefaultSheetDataModel.ConcreteCalcArray array = (DefaultSheetDataModel.ConcreteCalcArray)result;
 					if ((array.RowCount == 1) && (array.ColumnCount == 1))
 					{
 						references.Add(new CellExpression(array.Row, array.Column, false, false));
@@ -235,11 +235,11 @@ internal class MultiRangeEvaluator
 				ExternalReferenceExpression tableRange;
 				if (options != null)
 				{
-					tableRange = TableUtils.GetTableReference(row, column, tableReference.FirstColumnIndex, tableReference.LastColumnIndex, tableReference.Keyword, tableData.DataSource, options.Range, options.IsHeader, options.IgnoreValues, out supported, out errorType, !TableCaseSensitive);
+					tableRange = TableUtils.ResolveExternalReference(row, column, tableReference.FirstColumnIndex, tableReference.LastColumnIndex, tableReference.Keyword, tableData.DataSource, options.Range, options.IsHeader, options.IgnoreValues, out supported, out errorType, !TableCaseSensitive);
 				}
 				else
 				{
-					tableRange = TableUtils.GetTableReference(row, column, tableReference.FirstColumnIndex, tableReference.LastColumnIndex, tableReference.Keyword, tableData.DataSource, tableData.DataRange, tableData.HeaderRowIndex != -1, tableData.TotalRowIndex != -1, out supported, out errorType, !TableCaseSensitive);
+					tableRange = TableUtils.ResolveExternalReference(row, column, tableReference.FirstColumnIndex, tableReference.LastColumnIndex, tableReference.Keyword, tableData.DataSource, tableData.DataRange, tableData.HeaderRowIndex != -1, tableData.TotalRowIndex != -1, out supported, out errorType, !TableCaseSensitive);
 				}
 				// With no range and an error, the table's error becomes the result. Otherwise the
 				// returned range is resolved against the original source.

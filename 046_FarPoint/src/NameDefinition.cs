@@ -1244,7 +1244,7 @@ class NameDefinition
         {
             foreach (CalcLink link in customDependents)
             {
-                link.Sheet.SetLinkState(link.Index, false);
+                link.Sheet.RegisterFormula(link.Index, false);
             }
         }
     }
@@ -1292,7 +1292,7 @@ class NameDefinition
         {
             foreach (CalcLink link in customDependents)
             {
-                link.Sheet.SetLinkFlag(link.Index, false);
+                link.Sheet.ReleaseFormula(link.Index, false);
             }
         }
     }

@@ -139,12 +139,12 @@ class RowCalc
 
     public void SetLocked(bool value)
     {
-        sheet.m_cy(rowIndex, 1, value);
+        sheet.NotifyRows(rowIndex, 1, value);
     }
 
     public void SetHidden(bool value)
     {
-        sheet.m_db(rowIndex, 1, value);
+        sheet.ResetRows(rowIndex, 1, value);
     }
 
     /// <summary>
@@ -324,12 +324,12 @@ class RowCalc
 
     public void MarkDirty()
     {
-        sheet.CalcController.m_ad(this);
+        sheet.CalcController.AddPendingRow(this);
     }
 
     public void Recalculate()
     {
-        sheet.CalcController.m_u(this);
+        sheet.CalcController.MarkDirtyRow(this);
     }
 
     public void ResetRowRange(int column, int columnCount)
@@ -394,7 +394,7 @@ class RowCalc
                 // matches.
                 if ((info == null) || (info.ModelName != cell.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.m_a(infos, cell.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(infos, cell.SheetModel.Name, true);
                 }
 
                 // m_a may return null, in which case that dependent is left out.
@@ -410,7 +410,7 @@ class RowCalc
             {
                 if ((info == null) || (info.ModelName != row.Sheet.Name))
                 {
-                    info = FormulaDependentInfos.m_a(infos, row.Sheet.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(infos, row.Sheet.Name, true);
                 }
 
                 if (info != null)
@@ -425,7 +425,7 @@ class RowCalc
             {
                 if ((info == null) || (info.ModelName != column.SheetModel.Name))
                 {
-                    info = FormulaDependentInfos.m_a(infos, column.SheetModel.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(infos, column.SheetModel.Name, true);
                 }
 
                 if (info != null)
@@ -439,14 +439,14 @@ class RowCalc
         {
             foreach (CalcLink link in objectDependents)
             {
-                if ((info == null) || (info.ModelName != link.Sheet._b.Name))
+                if ((info == null) || (info.ModelName != link.Sheet.Model.Name))
                 {
-                    info = FormulaDependentInfos.m_a(infos, link.Sheet._b.Name, true);
+                    info = FormulaDependentInfos.GetOrCreate(infos, link.Sheet.Model.Name, true);
                 }
 
                 if (info != null)
                 {
-                    info.AddObject(link.Sheet.p_a, link.Index);
+                    info.AddObject(link.Sheet.Consumer, link.Index);
                 }
             }
         }

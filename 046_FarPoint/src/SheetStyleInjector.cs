@@ -31,7 +31,7 @@ internal class SheetStyleInjector : IDeserializeInjector
   {
     System.Type type = obj.GetType();
     bool flag = false;
-    SheetView sheet = this.worksheet.p_j;
+    SheetView sheet = this.worksheet.SheetView;
     // The flag is true only for an exact DefaultSheetStyleModel, not for WorksheetStyleModel or
     // other subclasses.
     if (obj is WorksheetStyleModel || (flag = type == typeof (DefaultSheetStyleModel)))

@@ -116,7 +116,7 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     }
     internal override bool IsApplicableInView(FarPoint.Win.Spread.SpreadView view) {
         SpreadWorksheet2 worksheet = this.sheet.Worksheet;
-        if ((worksheet.OwnerWorkbook.LegacyFlags & FarPoint.Win.Spread.LegacyBehaviors.Protect) == 0) {
+        if ((worksheet.WorkbookImpl.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Protect) == 0) {
             // This check runs only when the workbook lacks the legacy Protect flag. The sort is
             // refused if the sheet lock for this action is set or if the sortable body is locked.
             if (!FarPoint.Win.Spread.SpreadView.IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)2048)) {

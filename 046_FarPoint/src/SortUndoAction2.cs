@@ -50,7 +50,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 	{
 		if (Enabled) {
 			var ws = this.sheetView.Worksheet;
-			if ((ws.p_f.LegacyBehaviorsValue & LegacyBehaviors.Protect) == LegacyBehaviors.None) {
+			if ((ws.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == LegacyBehaviors.None) {
 				if (!SpreadView.IsSheetUnlockedFor(ws, GrapeCity.Spreadsheet.WorksheetLocks.Data)) {
 					return false;
 				}
@@ -248,7 +248,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				this.Undo(sender);
 			} else if (updateRowHeight && this.sheetView.AutoSortEnhancedMode != SortingMode.None && this.rowOrder != null) {
 				// Auto row heights are reordered to follow the moved rows.
-				this.sheetView.Worksheet.m_x(0, this.sortRange.Column, this.sortRange.Column2, this.rowOrder);
+				this.sheetView.Worksheet.ApplySortedRowHeights(0, this.sortRange.Column, this.sortRange.Column2, this.rowOrder);
 			}
 			// The legacy single-column sort indicator is cleared because the sort conditions now
 			// drive the headers.

@@ -152,7 +152,7 @@ internal sealed class StyledSpreadCell : Cell
         // Calling this sets _groupStyle and _isGroupTarget as a side effect, so it must run before
         // either flag is read below.
         WorksheetStyleModel model = SafeGetWorksheetStyleModel();
-        bool flattened = sheetView.Worksheet.xdl.Styles.IsFlattenStyles;
+        bool flattened = sheetView.Worksheet.WorkbookImpl.Styles.IsFlattenStyles;
 
         // _formated is cleared first, so if the anchor cell is invalid the group-style getters
         // defer to the base cell instead of reading a stale format.
@@ -167,7 +167,7 @@ internal sealed class StyledSpreadCell : Cell
                 // position is translated before lookup.
                 if (_isGroupTarget)
                 {
-                    sheetView.Worksheet.MapFromGroupToView(ref row2, ref column2, (xmodel as GroupStyleModel));
+                    sheetView.Worksheet.MapGroupIndex(ref row2, ref column2, (xmodel as GroupStyleModel));
                 }
 
                 _format = (GrapeCity.Spreadsheet.StyleFormat)model.GetStyleFormat(row2, column2);
@@ -290,7 +290,7 @@ internal sealed class StyledSpreadCell : Cell
                             int column2 = col;
                             if (_isGroupTarget)
                             {
-                                sheetView.Worksheet.MapFromGroupToView(ref row2, ref column2, (xmodel as GroupStyleModel));
+                                sheetView.Worksheet.MapGroupIndex(ref row2, ref column2, (xmodel as GroupStyleModel));
                             }
                             // The direct format of the cell is used, without inheritance, so only
                             // explicitly set properties count as shared.
@@ -300,7 +300,7 @@ internal sealed class StyledSpreadCell : Cell
                                 // Background colors are compared after resolving through the
                                 // workbook, so two formats that give the same effective color
                                 // count as equal.
-                                if (!CellPainter.BackColor(ref format, sheetView.Worksheet.xdl, true).Equals(CellPainter.BackColor(ref _format, sheetView.Worksheet.xdl, true)))
+                                if (!CellPainter.BackColor(ref format, sheetView.Worksheet.WorkbookImpl, true).Equals(CellPainter.BackColor(ref _format, sheetView.Worksheet.WorkbookImpl, true)))
                                 {
                                     CellPainter.SetBackColor(ref _format, Color.Empty);
                                 }
@@ -329,7 +329,7 @@ internal sealed class StyledSpreadCell : Cell
                                 var fontcolor = font2.Color;
                                 if (!fontcolor.Equals(this._format.Font.Color))
                                 {
-                                    CellPainter.ResetFontColor(sheetView.Worksheet.xdl, ref _format);
+                                    CellPainter.ResetFontColor(sheetView.Worksheet.WorkbookImpl, ref _format);
                                 }
 
                                 if (!CellPainter.GetHorizontalAlignment(ref format).Equals(CellPainter.GetHorizontalAlignment(ref this._format)))
@@ -858,7 +858,7 @@ DefaultValue( "" )
                     int column = columnField;
                     if (_isGroupTarget)
                     {
-                        OwningSheetView.Worksheet.MapFromGroupToView(ref row, ref column, (OwningSheetView.StyleModel as GroupStyleModel));
+                        OwningSheetView.Worksheet.MapGroupIndex(ref row, ref column, (OwningSheetView.StyleModel as GroupStyleModel));
                     }
                     // The format is read at the anchor cell only; it is not merged across the
                     // block as in UpdateView.
@@ -962,7 +962,7 @@ DefaultValue( typeof( string ), "" )
         {
             if (this._groupStyle)
             {
-                return this._formated ? CellPainter.BackColor(ref this._format, OwningSheetView.Worksheet.xdl, true) : base.BackColorValue;
+                return this._formated ? CellPainter.BackColor(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, true) : base.BackColorValue;
             }
             else if (this._info != null)
             {
@@ -1235,7 +1235,7 @@ DefaultValue( typeof( string ), "" )
         {
             if (this._groupStyle)
             {
-                return this._formated ? CellPainter.Border(ref this._format, OwningSheetView.Worksheet.xdl, false) : base.BorderInternal;
+                return this._formated ? CellPainter.Border(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, false) : base.BorderInternal;
             }
             if (this._info != null)
             {
@@ -1524,7 +1524,7 @@ DefaultValue( typeof( string ), "" )
                     // Theme fonts are resolved to concrete render fonts through the workbook theme
                     // before they are turned into a GDI font. Otherwise the GDI font would reflect
                     // the unresolved theme reference.
-                    var book = OwningSheetView.Worksheet.xdl;
+                    var book = OwningSheetView.Worksheet.WorkbookImpl;
                     var gdiFont = this._format.Font;
 
                     if (gdiFont.ThemeFont != ThemeFont.None)
@@ -1591,7 +1591,7 @@ DefaultValue( typeof( string ), "" )
         {
             if (this._groupStyle)
             {
-                return this._formated ? CellPainter.GetForeColor(ref this._format, OwningSheetView.Worksheet.xdl) : base.ForeColorValue;
+                return this._formated ? CellPainter.GetForeColor(ref this._format, OwningSheetView.Worksheet.WorkbookImpl) : base.ForeColorValue;
             }
             if (this._info != null)
             {
@@ -1629,7 +1629,7 @@ DefaultValue( typeof( string ), "" )
         {
             // Font color is reset through the workbook, the same way UpdateView clears a differing
             // color.
-            CellPainter.ResetFontColor(OwningSheetView.Worksheet.xdl, ref this._format);
+            CellPainter.ResetFontColor(OwningSheetView.Worksheet.WorkbookImpl, ref this._format);
         }
         else if (this._info != null)
         {

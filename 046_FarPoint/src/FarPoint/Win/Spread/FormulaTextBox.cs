@@ -647,7 +647,7 @@ namespace FarPoint.Win.Spread
                     if (Array.IndexOf<char>(formulaStartChars, text[0]) >= 0)
                     {
                         global::SpreadWorksheet2 spreadWorksheet = (global::SpreadWorksheet2)(object)worksheet;
-                        SpreadView activeSpreadView = spreadWorksheet.p_j.RalraNo.ActiveView;
+                        SpreadView activeSpreadView = spreadWorksheet.SheetView.RalraNo.ActiveView;
                         if (strict)
                         {
                             if (text.Length != 1)
@@ -4059,7 +4059,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     worksheet = ralraNo.ActiveSheet.Worksheet;
                                 }
-                                GrapeCity.Spreadsheet.IName definedName = worksheet.p_f.Names.Get(name);
+                                GrapeCity.Spreadsheet.IName definedName = worksheet.WorkbookImpl.Names.Get(name);
                                 if (definedName != null)
                                 {
                                     GrapeCity.Spreadsheet.IRange range = definedName.RefersToRange(best.Row, best.Column);
@@ -4132,7 +4132,7 @@ namespace FarPoint.Win.Spread
                                         SheetView sheetView;
                                         if (sourceSheet != null)
                                         {
-                                            sheetView = sourceSheet._g;
+                                            sheetView = sourceSheet.SheetView;
                                         }
                                         else
                                         {
@@ -4317,7 +4317,7 @@ namespace FarPoint.Win.Spread
                 global::SpreadWorksheet2 worksheet = reference.Source as global::SpreadWorksheet2;
                 if (worksheet != null)
                 {
-                    activeSheet = worksheet._g;
+                    activeSheet = worksheet.SheetView;
                 }
                 else
                 {
@@ -6373,7 +6373,7 @@ namespace FarPoint.Win.Spread
                         if (entry.IsSpilledCell)
                         {
                             global::SpreadWorksheet2 worksheet = (entry.FirstSource == null) ? this.Spread.ActiveSheet.Worksheet : ((global::SpreadWorksheet2)entry.FirstSource);
-                            RalraNo ownerSpread = worksheet.p_j.m_bv();
+                            RalraNo ownerSpread = worksheet.SheetView.m_bv();
                             SheetView sheetView = ownerSpread.GetRootWorkbook().CurrentWorkingSheetView;
                             if (sheetView == null)
                             {

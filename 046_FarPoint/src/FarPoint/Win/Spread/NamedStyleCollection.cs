@@ -1216,7 +1216,7 @@ namespace FarPoint.Win.Spread
             if (workbook != null && workbook.WorkbookSet != null) {
                 SpreadWorksheet2 sheet = ((GcWorkbook)workbook).ActiveSheet as SpreadWorksheet2;
                 if (sheet != null)
-                    sheet.SpreadsheetImpl?.InvalidateRange(-1, -1, -1, -1, 0, 0);
+                    sheet.SheetView?.InvalidateRange(-1, -1, -1, -1, 0, 0);
             }
         }
         #endregion OnChanged Uncommented

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.Spreadsheet.Calculation;
 
 namespace FarPoint.Win.Spread.Model
 {

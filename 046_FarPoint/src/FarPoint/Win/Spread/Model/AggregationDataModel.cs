@@ -84,7 +84,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             // A name already used by another sheet in the workbook throws. Setting
                             // the name it already has does nothing.
-                            bool isExistingExtender = footerSheet.SpreadWorkbook.Sheets[value] != null;
+                            bool isExistingExtender = footerSheet.WorkbookImpl.Sheets[value] != null;
                             if (!isExistingExtender)
                             {
                                 footerSheet.Name = value;
@@ -811,7 +811,7 @@ namespace FarPoint.Win.Spread.Model
         {
             if (footerSheet != null)
             {
-                footerSheet.Close(true);
+                footerSheet.DeleteSheet(true);
                 footerSheet = null;
             }
         }
@@ -1487,11 +1487,11 @@ namespace FarPoint.Win.Spread.Model
             }
 
             SpreadWorksheet2 oldExtender = footerSheet;
-            if (worksheet.SpreadWorkbook.Sheets[wk] is SpreadWorksheet2)
+            if (worksheet.WorkbookImpl.Sheets[wk] is SpreadWorksheet2)
             {
                 if (nameUnset)
                 {
-                    SetExtenderName(ref wk, worksheet.SpreadWorkbook);
+                    SetExtenderName(ref wk, worksheet.WorkbookImpl);
                 }
                 else
                 {
@@ -1501,13 +1501,13 @@ namespace FarPoint.Win.Spread.Model
 
             // UI processing is suspended while the hidden sheet is added, then resumed.
             SpreadWinUIManager uiManager = null;
-            uiManager = worksheet.SpreadWorkbook != null ? ((CustomWorkbookSet)worksheet.SpreadWorkbook.WorkbookSet).WinUIManager : null;
+            uiManager = worksheet.WorkbookImpl != null ? ((CustomWorkbookSet)worksheet.WorkbookImpl.WorkbookSet).WinUIManager : null;
             if (uiManager != null)
                 uiManager.SuspendProcessUIManager();
             // When the existing model is kept, the sheet is sized to its row count. Otherwise it
             // gets a single row. Its width always follows the target's column count, or 1 when
             // there is no target.
-            footerSheet = worksheet.SpreadWorkbook.AddHiddenSheet(_colAggModel != null && withoutUpdateExpression ? _colAggModel.RowCount : 1, _targetModel != null ? _targetModel.ColumnCount : 1, wk);
+            footerSheet = worksheet.WorkbookImpl.AddHiddenSheet(_colAggModel != null && withoutUpdateExpression ? _colAggModel.RowCount : 1, _targetModel != null ? _targetModel.ColumnCount : 1, wk);
 
             footerSheet.Holder = _holder;
 
@@ -1522,12 +1522,12 @@ namespace FarPoint.Win.Spread.Model
                     WorksheetDataModel worksheetModel = _colAggModel as WorksheetDataModel;
                     // When the model's sheet belongs to another workbook, references are
                     // redirected to this workbook before the model switches sheets.
-                    if (worksheetModel._worksheet != null && worksheetModel._worksheet.SpreadWorkbook != null
-                        && worksheetModel._worksheet.SpreadWorkbook != worksheet.SpreadWorkbook)
+                    if (worksheetModel._worksheet != null && worksheetModel._worksheet.WorkbookImpl != null
+                        && worksheetModel._worksheet.WorkbookImpl != worksheet.WorkbookImpl)
                     {
                         int[] columnMap, rowMap;
                         worksheetModel._worksheet.CreateColumnMaps(footerSheet, out columnMap, out rowMap);
-                        footerSheet.RetargetReferenceSource((Worksheet)worksheetModel._worksheet.SpreadWorkbook.Sheets[worksheet.Name], worksheet);
+                        footerSheet.RetargetReferenceSource((Worksheet)worksheetModel._worksheet.WorkbookImpl.Sheets[worksheet.Name], worksheet);
                         worksheetModel.ChangeWorksheet(footerSheet);
                     }
                     else
@@ -1562,7 +1562,7 @@ namespace FarPoint.Win.Spread.Model
             }
 
             if (oldExtender != null)
-                oldExtender.Close(true);
+                oldExtender.DeleteSheet(true);
 
             // Formulas are rebuilt only when existing content was kept. A fresh model gets its
             // formulas later through SetSourceModel or RefreshAggregates.
@@ -1619,10 +1619,10 @@ namespace FarPoint.Win.Spread.Model
                                     // afterwards.
                                     if (defaultModel != null)
                                     {
-                                        hadPendingChanges = defaultModel.CalcSettingsStore.HasPendingChanges;
+                                        hadPendingChanges = defaultModel.CalcSettingsStore.AutoCalculate;
                                         oldSuspendFire = defaultModel.SuspendFireChanged;
-                                        oldSuspended = defaultModel.CalcSettingsStore.IsSuspended;
-                                        defaultModel.CalcSettingsStore.IsSuspended = defaultModel.SuspendFireChanged = true;
+                                        oldSuspended = defaultModel.CalcSettingsStore.IsDirty;
+                                        defaultModel.CalcSettingsStore.IsDirty = defaultModel.SuspendFireChanged = true;
                                     }
                                     else
                                     {
@@ -1641,13 +1641,13 @@ namespace FarPoint.Win.Spread.Model
 
                                     // Restores the saved suspension state rather than forcing it
                                     // off, so a caller that had suspended it stays suspended.
-                                    // Changes that were pending before are fired once here.
+                                    // With automatic calculation on, one recalculation runs here.
                                     if (defaultModel != null)
                                     {
-                                        defaultModel.CalcSettingsStore.IsSuspended = oldSuspended;
+                                        defaultModel.CalcSettingsStore.IsDirty = oldSuspended;
                                         defaultModel.SuspendFireChanged = oldSuspendFire;
                                         if (hadPendingChanges)
-                                            defaultModel.CalcSettingsStore.FireSuspendedChanges();
+                                            defaultModel.CalcSettingsStore.Recalculate2();
                                     }
                                 }
                             }

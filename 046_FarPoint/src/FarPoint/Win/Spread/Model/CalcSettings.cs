@@ -540,7 +540,7 @@ namespace FarPoint.Win.Spread.Model
 			internal Expression ConvertTableToRange(ISheetDataModel sheet, int row, int column, Expression expression, ITableRange table, ConvertTableToRangeEventArgs args, bool option, bool option2)
 			{
 				// The false argument is passed on to the shared table conversion helper.
-				return TableUtils.ConvertTableReference(sheet, row, column, expression, false, table, args, option, option2);
+				return TableUtils.ConvertTableReferences(sheet, row, column, expression, false, table, args, option, option2);
 			}
 			/// <summary>
 			/// Handles count columns deleted from a table, starting at column on the sheet. This is
@@ -713,7 +713,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression adjusted = AdjustExpression2(null, -1, -1, name.Expression, sheet, column, count);
 					if(adjusted != name.Expression)
 					{
-						UpdateNameExpression(name, adjusted);
+						ReplaceNameFormula(name, adjusted);
 					}
 				}
 				foreach(NameDefinition named in AllNamedFormulas) 
@@ -721,7 +721,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression namedAdjusted = AdjustExpression2(null, -1, -1, named.Expression, sheet, column, count);
 					if(namedAdjusted != named.Expression)
 					{
-						UpdateNameExpression(named, namedAdjusted);
+						ReplaceNameFormula(named, namedAdjusted);
 					}
 				}
 				// Each pending queue is drained by removing its head. The loop ends only because

@@ -615,7 +615,7 @@ namespace FarPoint.Win.Spread.Model
             Transpose();
             if (retList != null)
             {
-                global::CellRangeConverter2.m_j( retList );
+                global::CellRangeConverter2.NormalizeRanges( retList );
             }
             if ( retCommonCellRange != null )
                 retCommonCellRange.Transpose() ;

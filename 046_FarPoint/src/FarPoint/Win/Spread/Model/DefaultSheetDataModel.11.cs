@@ -709,7 +709,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal void SetFormulaFull(int row, int column, CalcLink link, Expression expression, bool parse, List<CellRange> lstReferringCells, List<ExternalReferenceExpression> lstExternalReferences, object userValue, int newRow, int newCol, bool hasOwnExpression)
         {
-            this.SetFormulaCore(row, column, link, expression, parse, lstReferringCells, lstExternalReferences, userValue, newRow, newCol, hasOwnExpression, false, false);
+            this.MarkExpressionDependents(row, column, link, expression, parse, lstReferringCells, lstExternalReferences, userValue, newRow, newCol, hasOwnExpression, false, false);
         }
     }
 }

@@ -714,13 +714,13 @@ namespace FarPoint.Win.Spread.Model
 			            bool nonExistentRow = false;
 			            if (hasLink)
 			            {
-			                CellRange bounds = global::CellRangeConverter2.GetBoundingRange(ranges);
+			                CellRange bounds = global::CellRangeConverter2.UnionRanges(ranges);
 			                targetRow = bounds.Row;
 			                targetColumn = bounds.Column;
 			            }
 			            bool columnConsumer = link != null && link.Sheet != null && link.Sheet.Consumer is TableColumnExpressionConsumer;
 			            global::FarPoint.CalcEngine.CalcError error;
-			            var resolved = TableUtils.ResolveTableReference(
+			            var resolved = TableUtils.ResolveExternalReference(
 			                targetRow, targetColumn, tableReference.FirstColumnIndex, tableReference.LastColumnIndex, tableReference.Keyword, table.DataSource, table.DataRange, 
 			                !(table.HeaderRowIndex == -1), 
 			                !(table.TotalRowIndex == -1),

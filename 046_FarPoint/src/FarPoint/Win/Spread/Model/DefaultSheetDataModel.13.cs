@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 
 			string fm = aggformula;
-			if (aggType != FarPoint.Win.Spread.Model.AggregationType.Value && (fm == null || fm.Length <= 0))
+			if (aggType != FarPoint.Win.Spread.Model.AggregationType.Custom && (fm == null || fm.Length <= 0))
 			{
 				StringBuilder builder = new StringBuilder();
 				builder.Append(string.Format("SUBTOTAL({0},", (int)aggType));
@@ -778,7 +778,7 @@ namespace FarPoint.Win.Spread.Model
 			if (!this.formulaParsingSuspended)
 			{
 				Parser parser = new Parser();
-				value = parser.m_at(value, this);
+				value = parser.ExternalizeExpression(value, this);
 			}
 			// A placeholder left in the model name table by an earlier removal is reused. Formulas
 			// that already refer to the name then bind to the same definition.

@@ -218,6 +218,19 @@ namespace FarPoint.Win.Spread.Model
 
             #endregion
 
+            /// <summary>
+            /// The top-left cell of the block on its sheet.
+            /// </summary>
+            public int Row
+            {
+                get { return this.row; }
+            }
+
+            public int Column
+            {
+                get { return this.column; }
+            }
+
             #region Overrides
 
             public override int RowCount
@@ -310,7 +323,7 @@ namespace FarPoint.Win.Spread.Model
             public override bool IsSubtotal(int row, int column)
             {
                 if (this.worksheetBase == null)
-                    return this.model.IsSubtotalCell(row, column);
+                    return this.model.ContainsSubtotalAt(row, column);
                 return GrapeCity.Spreadsheet.Win.ExpressionUtils.IsSubtotal(this.worksheetBase.GetExpression(row, column));
             }
 
@@ -710,7 +723,7 @@ namespace FarPoint.Win.Spread.Model
             }
             else if (create)
             {
-                consumer = new TableColumnExpressionConsumer(column.DataFormula, this, TableUtils.GetDataCellReference(column.DataCellRange), table, true);
+                consumer = new TableColumnExpressionConsumer(column.DataFormula, this, TableUtils.TopLeftCell(column.DataCellRange), table, true);
                 this.dataFormulaConsumers.Add(column, consumer);
             }
             column.DataFormulaProvider = consumer;
@@ -734,7 +747,7 @@ namespace FarPoint.Win.Spread.Model
             }
             else if (create)
             {
-                consumer = new TableColumnExpressionConsumer(column.TotalFormula, this, TableUtils.GetTotalCellReference(column.DataCellRange), table, false);
+                consumer = new TableColumnExpressionConsumer(column.TotalFormula, this, TableUtils.CellBelowRange(column.DataCellRange), table, false);
                 this.totalFormulaConsumers.Add(column, consumer);
             }
             column.TotalFormulaProvider = consumer;

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Spread.Model
                     foreach (DictionaryEntry entry in this.cells)
                     {
                         global::NameDefinition name = (global::NameDefinition) entry.Value;
-                        FarPoint.CalcEngine.Expression expression = this.ReplaceSheetReferences(null, name.Expression, sheet);
+                        FarPoint.CalcEngine.Expression expression = this.ResolveExternalExpression(null, name.Expression, sheet);
                         if (expression != name.Expression)
                         {
                             // The stored text is unparsed from the current, unreplaced expression.
@@ -64,7 +64,7 @@ namespace FarPoint.Win.Spread.Model
                         foreach (DictionaryEntry entry2 in model2.modelScopeNames)
                         {
                             global::NameDefinition name2 = (global::NameDefinition) entry2.Value;
-                            FarPoint.CalcEngine.Expression expression3 = this.ReplaceSheetReferences(model2, name2.Expression, sheet);
+                            FarPoint.CalcEngine.Expression expression3 = this.ResolveExternalExpression(model2, name2.Expression, sheet);
                             if (expression3 != name2.Expression)
                             {
                                 hashtable3.Add(name2.Name, parser.Unparse(name2.Expression, 0, 0, true));
@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread.Model
                     // Unlike ShiftReferences, they are not re-added here.
                     foreach (global::CalcLink link4 in list)
                     {
-                        link4.Sheet.RemoveNameListener(link4.Index, true);
+                        link4.Sheet.ReleaseFormula(link4.Index, true);
                     }
                     list.Clear();
                 }
@@ -98,10 +98,10 @@ namespace FarPoint.Win.Spread.Model
                     foreach (DictionaryEntry entry3 in this.cells)
                     {
                         global::NameDefinition name3 = (global::NameDefinition) entry3.Value;
-                        FarPoint.CalcEngine.Expression expression2 = this.ReplaceSheetReferences(null, name3.Expression, sheet);
+                        FarPoint.CalcEngine.Expression expression2 = this.ResolveExternalExpression(null, name3.Expression, sheet);
                         if (expression2 != name3.Expression)
                         {
-                            this.ChangeNameExpression(name3, expression2);
+                            this.ReplaceNameFormula(name3, expression2);
                         }
                     }
                     foreach (DefaultSheetDataModel model3 in this.sheets)
@@ -109,10 +109,10 @@ namespace FarPoint.Win.Spread.Model
                         foreach (DictionaryEntry entry4 in model3.modelScopeNames)
                         {
                             global::NameDefinition name4 = (global::NameDefinition) entry4.Value;
-                            FarPoint.CalcEngine.Expression expression4 = this.ReplaceSheetReferences(model3, name4.Expression, sheet);
+                            FarPoint.CalcEngine.Expression expression4 = this.ResolveExternalExpression(model3, name4.Expression, sheet);
                             if (expression4 != name4.Expression)
                             {
-                                this.ChangeNameExpression(name4, expression4);
+                                this.ReplaceNameFormula(name4, expression4);
                             }
                             // When the changed sheet owns this model-scope name, formulas on other
                             // sheets that use it are queued. Those formulas then go through the
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         else
                         {
-                            cellSheet.ApplyCellExpression(cellRow, cellColumn, this.ReplaceSheetReferences(cellSheet, expression5, sheet));
+                            cellSheet.ApplyCellExpression(cellRow, cellColumn, this.ResolveExternalExpression(cellSheet, expression5, sheet));
                         }
                     }
                     this.RemovePendingCell(this.cellFixups);
@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         else
                         {
-                            rowSheet.SetRowExpression(rowIndex, this.ReplaceSheetReferences(rowSheet, expression6, sheet));
+                            rowSheet.SetRowExpression(rowIndex, this.ResolveExternalExpression(rowSheet, expression6, sheet));
                         }
                     }
                     this.RemovePendingRow(this.dirtyRows);
@@ -247,7 +247,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         else
                         {
-                            columnSheet.SetColumnExpression(columnIndex, this.ReplaceSheetReferences(columnSheet, expression7, sheet));
+                            columnSheet.SetColumnExpression(columnIndex, this.ResolveExternalExpression(columnSheet, expression7, sheet));
                         }
                     }
                     this.RemovePendingColumn(this.columnFixups);
@@ -653,7 +653,7 @@ namespace FarPoint.Win.Spread.Model
                                 this.MarkDirtyColumn(columnCalc);
                             }
                         }
-                        this.ChangeNameExpression(name, expression);
+                        this.ReplaceNameFormula(name, expression);
                     }
                     // Assigned even when unchanged. In that case it writes back the same instance.
                     name.Expression = expression;
@@ -699,12 +699,12 @@ namespace FarPoint.Win.Spread.Model
                     // cycled.
                     foreach (global::CalcLink link2 in list)
                     {
-                        link2.Sheet.RemoveNameListener(link2.Index, true);
+                        link2.Sheet.ReleaseFormula(link2.Index, true);
                     }
                     name2.Expression = expression2;
                     foreach (global::CalcLink link3 in list)
                     {
-                        link3.Sheet.AddNameListener(link3.Index, true);
+                        link3.Sheet.RegisterFormula(link3.Index, true);
                     }
                     list.Clear();
                 }

@@ -572,10 +572,10 @@ namespace FarPoint.Win.Spread.Model
 				if (tableRange != null && tableData == tableRange)
 				{
 					global::CellRangeOptions rangeOptions = this.CalcSettingsStore.GetTableState(tableRange);
-					ExternalReferenceExpression externalReferenceExpression = TableUtils.m_f(row, column, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, rangeOptions.Range, rangeOptions.IsHeader, rangeOptions.IgnoreValues);
+					ExternalReferenceExpression externalReferenceExpression = TableUtils.CreateExternalReference(row, column, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, rangeOptions.Range, rangeOptions.IsHeader, rangeOptions.IgnoreValues);
 					if (externalReferenceExpression != null)
 					{
-						this.m_cs(row, column, externalReferenceExpression, false);
+						this.MarkExpression(row, column, externalReferenceExpression, false);
 					}
 				}
 			}

@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread.Model
             while (index >= 0)
             {
                 ColumnInfo count = (ColumnInfo)ColumnBindings[index];
-                count.ColumnIndex = GetColumnIndex(count.HeaderText);
+                count.Index = GetColumnIndex(count.Name);
                 ColumnBindings[index] = count;
                 ColumnBindings.NextNonNullIndex(ref index);
             }
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread.Model
                                 if (ColumnBindings[i] is ColumnInfo)
                                 {
                                     ColumnInfo col = (ColumnInfo)ColumnBindings[i];
-                                    if ((pd.Name != null) && (col.HeaderText != null) && (pd.Name.Equals(col.HeaderText)))
+                                    if ((pd.Name != null) && (col.Name != null) && (pd.Name.Equals(col.Name)))
                                     {
                                         found = true;
                                         break;
@@ -509,7 +509,7 @@ namespace FarPoint.Win.Spread.Model
                             if (ColumnBindings[j] is ColumnInfo)
                             {
                                 ColumnInfo col = (ColumnInfo)ColumnBindings[j];
-                                if ((pd.Name != null) && (col.HeaderText != null) && (pd.Name.Equals(col.HeaderText)))
+                                if ((pd.Name != null) && (col.Name != null) && (pd.Name.Equals(col.Name)))
                                 {
                                     found = true;
                                     break;
@@ -1078,7 +1078,7 @@ namespace FarPoint.Win.Spread.Model
                     }
                 }
                 if (ColumnBindings.Length > column && ColumnBindings[column] is ColumnInfo)
-                    return ((ColumnInfo)ColumnBindings[column]).DataType;
+                    return ((ColumnInfo)ColumnBindings[column]).ValueType;
             }
             return null;
         }
@@ -1120,7 +1120,7 @@ namespace FarPoint.Win.Spread.Model
                         return col[ncolumn].Name;
                 }
                 if (ColumnBindings.Length > column && ColumnBindings[column] is ColumnInfo)
-                    return ((ColumnInfo)ColumnBindings[column]).HeaderText;
+                    return ((ColumnInfo)ColumnBindings[column]).Name;
             }
             return null;
         }
@@ -1162,7 +1162,7 @@ namespace FarPoint.Win.Spread.Model
                         return col[ncolumn].DisplayName;
                 }
                 if (ColumnBindings.Length > column && ColumnBindings[column] is ColumnInfo)
-                    return ((ColumnInfo)ColumnBindings[column]).HeaderText;
+                    return ((ColumnInfo)ColumnBindings[column]).Name;
             }
             return null;
         }

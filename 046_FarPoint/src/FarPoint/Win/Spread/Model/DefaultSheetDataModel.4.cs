@@ -49,8 +49,8 @@ namespace FarPoint.Win.Spread.Model
 					if (value < oldRowCount)
 					{
 						int newVal = value;
-						ClearTextLayoutNeeded(newVal, 0, rowCount2 - newVal, this.ColumnCount, true);
-						ClearAltText(newVal, rowCount2 - newVal, true);
+						ResetCellsInRange(newVal, 0, rowCount2 - newVal, this.ColumnCount, true);
+						ResetRows(newVal, rowCount2 - newVal, true);
 						UpdateExpressionStates(newVal, 0, rowCount2 - newVal, this.ColumnCount, true);
 						RefreshRange2(newVal, -1, rowCount2 - newVal, -1);
 					}
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread.Model
 						InvalidateExpressions(rowIndex, 0, rowCount, columnCount2);
 
 						// References into the removed rows are dropped before RowsRemoved fires.
-						CalcSettingsStore.RemoveRowReferences(this, rowIndex, rowCount);
+						CalcSettingsStore.UpdateRowReferences(this, rowIndex, rowCount);
 
 						FireChanged(this.rowCount2, -1, oldRowCount - this.rowCount2, -1, SheetDataModelEventType.RowsRemoved);
 					}
@@ -213,8 +213,8 @@ namespace FarPoint.Win.Spread.Model
 					{
 						column = value;
 						columnCount = oldColumnCount - value;
-						ClearTextLayoutNeeded(0, column, this.RowCount, this.columnCount2 - column, true);
-						ClearColumnAltText(column, this.columnCount2 - column, true);
+						ResetCellsInRange(0, column, this.RowCount, this.columnCount2 - column, true);
+						ResetColumns(column, this.columnCount2 - column, true);
 						UpdateExpressionStates(0, column, this.RowCount, this.columnCount2 - column, true);
 						RefreshRange2(-1, column, -1, this.columnCount2 - column);
 					}
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread.Model
 						InvalidateExpressions(0, column, this.rowCount2, this.columnCount2 - column);
 
 						// References to the removed columns are cleared, counted from the new end.
-						CalcSettingsStore.RemoveColumnReferences(this, column, columnCount);
+						CalcSettingsStore.UpdateColumnReferences(this, column, columnCount);
 
 						if (!this.isAutoCreatingColumns)
 						{
@@ -786,7 +786,7 @@ namespace FarPoint.Win.Spread.Model
 						// An edit to a visible table header row refreshes the table header.
 						if (tableView != null && tableRange.HeaderRowVisible && row == tableRange.HeaderRowIndex)
 						{
-							tableView.UpdateHeaderRow(true, true, false, true);
+							tableView.SyncColumnNames(true, true, false, true);
 						}
 						this.FireChanged(row, column);
 						if (this.CalcSettingsStore.AutoCalculate && recalculate)
@@ -1432,7 +1432,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else
 			{
-				p.UseLocalSupport = true;
+				p.UseLocalCulture = true;
 			}
 			p.Source = this;
 			// The parser is given the table at this cell as its base, so table-relative references
@@ -1492,7 +1492,7 @@ namespace FarPoint.Win.Spread.Model
 
 		internal virtual object EvaluateExpressionInternal(int row, int column, FarPoint.CalcEngine.Expression expression)
 		{
-			return this.EvaluateExpression(expression, row, column, false, false, null);
+			return this.EvaluateFormula(expression, row, column, false, false, null);
 		}
 		#endregion
 

@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread.Model
                             Parser.LocalSupport.baseTable = ((ITableModelSupport)this).TableRangeManager != null ? ((ITableModelSupport)this).TableRangeManager.Find(row, column) : null;
                             // parse
                             FarPoint.CalcEngine.Expression exp = Parser.LocalSupport.Parse(value, (0 <= row ? row : 0), (0 <= column ? column : 0), shouldTranslate1,
-                                (Hashtable)this.CalcController.functions, (Hashtable)this.CalcController.cells, (Hashtable)this.CalcController.sheets,
+                                (Hashtable)this.CalcController.functions, (Hashtable)this.CalcController.cells, this.CalcController.sheets,
                                 this.CalcController.CellLookup);
 
                             SetExpression(row, column, exp);
@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         private void StoreCellExpression(int row, int column, FarPoint.CalcEngine.Expression value, global::CellCalc data)
         {
-            RemoveFormulaWithTag(row, column, null, (FarPoint.CalcEngine.Expression)this.CellExpressions[row, column], true, null, data);
+            MarkExpressionWithState(row, column, null, (FarPoint.CalcEngine.Expression)this.CellExpressions[row, column], true, null, data);
             this.CellExpressions[row, column] = value;
             SetFormulaWithTag(row, column, null, value, true, null, null, data);
             CalcSettingsStore.MarkDirtyCell(data);
@@ -380,7 +380,7 @@ namespace FarPoint.Win.Spread.Model
             global::RowCalc data = GetRowState(rowIndex, true);
             if (data != null)
             {
-                RemoveFormulaWithTag(rowIndex, -1, null, (FarPoint.CalcEngine.Expression)this.rowFormulas2[rowIndex], true, null, data);
+                MarkExpressionWithState(rowIndex, -1, null, (FarPoint.CalcEngine.Expression)this.rowFormulas2[rowIndex], true, null, data);
                 this.rowFormulas2[rowIndex] = value;
                 SetFormulaWithTag(rowIndex, -1, null, value, true, null, null, data);
                 CalcSettingsStore.MarkDirtyRow(data);
@@ -401,7 +401,7 @@ namespace FarPoint.Win.Spread.Model
             global::ColumnCalc data = GetColumnState(columnIndex, true);
             if (data != null)
             {
-                RemoveFormulaWithTag(-1, columnIndex, null, (FarPoint.CalcEngine.Expression)this.columnFormulas2[columnIndex], true, null, data);
+                MarkExpressionWithState(-1, columnIndex, null, (FarPoint.CalcEngine.Expression)this.columnFormulas2[columnIndex], true, null, data);
                 this.columnFormulas2[columnIndex] = value;
                 SetFormulaWithTag(-1, columnIndex, null, value, true, null, null, data);
                 CalcSettingsStore.MarkDirtyColumn(data);
@@ -684,17 +684,17 @@ namespace FarPoint.Win.Spread.Model
             {
                 for (int index = 0; index < set.Consumer.FormulaCount; index++)
                 {
-                    expression = set.GetFormulaExpression(index);
+                    expression = set.GetExpression(index);
                     if ((object)expression != null)
                     {
-                        updated = parser.ReplaceModelReferences(expression, oldModel, newModel);
+                        updated = parser.RebindExternalExpression(expression, oldModel, newModel);
                         // A new expression instance means references changed; the formula is
                         // released, replaced and re-registered in that order so dependencies never
                         // track both.
                         if (!ReferenceEquals(updated, expression))
                         {
                             set.ReleaseFormula(index, true);
-                            set.SetFormulaExpression(index, updated);
+                            set.SetExpression(index, updated);
                             set.RegisterFormula(index, true);
                             set.Consumer.NotifyChanged(index, FormulaChangedType.Formula | FormulaChangedType.Data);
                         }
@@ -1074,8 +1074,8 @@ namespace FarPoint.Win.Spread.Model
                 this.isInitialized = true;
                 // Dependencies right of the insert point are released before the stores shift, so
                 // they can be rebuilt at new positions.
-                this.ReleaseCellDependencies(0, columnIndex, this.rowCount2, this.columnCount2 - columnIndex, true);
-                this.ReleaseColumnDependencies(columnIndex, this.columnCount2 - columnIndex, true);
+                this.ResetCellsInRange(0, columnIndex, this.rowCount2, this.columnCount2 - columnIndex, true);
+                this.ResetColumns(columnIndex, this.columnCount2 - columnIndex, true);
                 this.UpdateExpressionStates(0, columnIndex, this.rowCount2, this.columnCount2 - columnIndex, true);
                 this.RefreshRange2(-1, columnIndex, -1, this.columnCount2 - columnIndex);
                 this.cellValues.InsertColumns(columnIndex, columnCount);

@@ -264,8 +264,8 @@ namespace FarPoint.Win.Spread.Model
                 // Formulas and expression states at and below the insert point are detached while
                 // cells are still at their old positions. After the shift below they would be
                 // looked up at the wrong cells.
-                DetachFormulas(row, 0, rowCount2 - row, ColumnCount, true);
-                DetachRowFormulas(row, rowCount2 - row, true);
+                ResetCellsInRange(row, 0, rowCount2 - row, ColumnCount, true);
+                ResetRows(row, rowCount2 - row, true);
                 UpdateExpressionStates(row, 0, rowCount2 - row, ColumnCount, true);
                 RefreshRange2(row, -1, rowCount2 - row, -1);
 
@@ -452,8 +452,8 @@ namespace FarPoint.Win.Spread.Model
 
                     // Formulas from the first removed row to the end are detached before the
                     // stores are shifted, while their positions are still valid.
-                    DetachFormulas(row, 0, rowCount2 - row, ColumnCount, true);
-                    DetachRowFormulas(row, rowCount2 - row, true);
+                    ResetCellsInRange(row, 0, rowCount2 - row, ColumnCount, true);
+                    ResetRows(row, rowCount2 - row, true);
                     UpdateExpressionStates(row, 0, rowCount2 - row, ColumnCount, true);
                     RefreshRange2(row, -1, rowCount2 - row, -1);
 
@@ -480,7 +480,7 @@ namespace FarPoint.Win.Spread.Model
                     {
                         // Formula references are updated for the removed rows. insertingColumns is
                         // raised during this and restored afterwards.
-                        CalcSettingsStore.UpdateRowsRemoved(this, row, count);
+                        CalcSettingsStore.UpdateRowReferences(this, row, count);
                     }
                     finally { insertingColumns = oldTemp; }
 
@@ -536,8 +536,8 @@ namespace FarPoint.Win.Spread.Model
 
                 // Formulas from the first removed column to the last column are detached before
                 // the shift, so they are not matched to cells that move left.
-                DetachFormulas(0, column, RowCount, columnCount2 - column, true);
-                DetachColumnFormulas(column, columnCount2 - column, true);
+                ResetCellsInRange(0, column, RowCount, columnCount2 - column, true);
+                ResetColumns(column, columnCount2 - column, true);
                 UpdateExpressionStates(0, column, RowCount, columnCount2 - column, true);
                 RefreshRange2(-1, column, -1, columnCount2 - column);
 
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.Model
                 insertingColumns = true;
                 try
                 {
-                    CalcSettingsStore.UpdateColumnsRemoved(this, column, count);
+                    CalcSettingsStore.UpdateColumnReferences(this, column, count);
                 }
                 finally { insertingColumns = oldTemp; }
 
@@ -616,7 +616,7 @@ namespace FarPoint.Win.Spread.Model
                 // Ranges are reset and formulas detached before the stores are cleared, so
                 // dependencies are dropped for the cells being emptied.
                 ResetRange(row, column, rowCount, columnCount);
-                DetachFormulas(row, column, rowCount, columnCount, true);
+                ResetCellsInRange(row, column, rowCount, columnCount, true);
 
                 // Zero-size ranges skip ClearRange. ClearRange takes inclusive end indexes, so row
                 // + rowCount - 1 would fall below row.
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread.Model
                         columnCount = columnCount2 - column;
                 }
                 ResetRange(row, column, rowCount, columnCount);
-                DetachFormulas(row, column, rowCount, columnCount, true);
+                ResetCellsInRange(row, column, rowCount, columnCount, true);
 
                 if (rowCount > 0 && columnCount > 0)
                 {
@@ -955,9 +955,9 @@ namespace FarPoint.Win.Spread.Model
                 rowCount = rowCount2;
                 // Destination column formulas are detached before being overwritten and attached
                 // again afterwards, so no dependency points at the replaced formulas.
-                DetachColumnFormulas(toColumn, columnCount, true);
+                ResetColumns(toColumn, columnCount, true);
                 SparseArray2.CopyRange(columnFormulas2, fromColumn, columnFormulas2, toColumn, columnCount, false);
-                AttachColumnFormulas(toColumn, columnCount, true);
+                NotifyColumns(toColumn, columnCount, true);
                 CollectColumns(toColumn, columnCount);
                 ResetColumns(toColumn, columnCount);
                 rowHeadCopy = true;
@@ -967,10 +967,10 @@ namespace FarPoint.Win.Spread.Model
                 fromColumn = 0;
                 toColumn = 0;
                 columnCount = columnCount2;
-                DetachRowFormulas(toRow, rowCount, true);
+                ResetRows(toRow, rowCount, true);
                 SparseArray2.CopyRange(rowFormulas2, fromRow, rowFormulas2, toRow, rowCount, false);
                 SparseArray2.CopyRange(rowErrorTexts, fromRow, rowErrorTexts, toRow, rowCount, false);
-                AttachRowFormulas(toRow, rowCount, true);
+                NotifyRows(toRow, rowCount, true);
                 CollectRows(toRow, rowCount);
                 ResetRows(toRow, rowCount);
 
@@ -1032,14 +1032,14 @@ namespace FarPoint.Win.Spread.Model
 
             // Destination formulas are detached before the source expressions are written over
             // them. AttachFormulas then registers the copies.
-            DetachFormulas(toRow, toColumn, rowCount, columnCount, true);
+            ResetCellsInRange(toRow, toColumn, rowCount, columnCount, true);
             CellExpressions.MoveRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn, true);
             cellNotes.MoveRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn, true);
             cellTags.MoveRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn, true);
             cellErrorTexts.MoveRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn, true);
 
 
-            AttachFormulas(toRow, toColumn, rowCount, columnCount, true);
+            NotifyCellsInRange(toRow, toColumn, rowCount, columnCount, true);
             CollectRangeCells(toRow, toColumn, rowCount, columnCount);
             ResetRange(toRow, toColumn, rowCount, columnCount);
 
@@ -1105,8 +1105,8 @@ namespace FarPoint.Win.Spread.Model
                     // In a whole-column move, both column ranges are detached and refreshed before
                     // columnFormulas2 is moved, so dependencies are rebuilt from the new
                     // positions.
-                    DetachColumnFormulas(fromColumn, columnCount, true);
-                    DetachColumnFormulas(toColumn, columnCount, true);
+                    ResetColumns(fromColumn, columnCount, true);
+                    ResetColumns(toColumn, columnCount, true);
                     UpdateExpressionStates(0, fromColumn, RowCount, columnCount, true);
                     UpdateExpressionStates(0, toColumn, RowCount, columnCount, true);
                     RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
@@ -1122,8 +1122,8 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (fromColumn == -1)
                 {
-                    DetachRowFormulas(fromRow, rowCount, true);
-                    DetachRowFormulas(toRow, rowCount, true);
+                    ResetRows(fromRow, rowCount, true);
+                    ResetRows(toRow, rowCount, true);
                     UpdateExpressionStates(fromRow, 0, rowCount, ColumnCount, true);
                     UpdateExpressionStates(toRow, 0, rowCount, ColumnCount, true);
                     RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
@@ -1183,8 +1183,8 @@ namespace FarPoint.Win.Spread.Model
 
                 // Both ranges are detached and reset before expressions, notes, error texts and
                 // tags are copied. Formulas are not attached again in this method.
-                DetachFormulas(fromRow, fromColumn, rowCount, columnCount, true);
-                DetachFormulas(toRow, toColumn, rowCount, columnCount, true);
+                ResetCellsInRange(fromRow, fromColumn, rowCount, columnCount, true);
+                ResetCellsInRange(toRow, toColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(fromRow, fromColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(toRow, toColumn, rowCount, columnCount, true);
                 RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
@@ -1309,8 +1309,8 @@ namespace FarPoint.Win.Spread.Model
                 if (fromRow == -1)
                 {
 
-                    DetachColumnFormulas(fromColumn, columnCount, true);
-                    DetachColumnFormulas(toColumn, columnCount, true);
+                    ResetColumns(fromColumn, columnCount, true);
+                    ResetColumns(toColumn, columnCount, true);
                     UpdateExpressionStates(0, fromColumn, RowCount, columnCount, true);
                     UpdateExpressionStates(0, toColumn, RowCount, columnCount, true);
                     RefreshRange2(-1, fromColumn, -1, columnCount);
@@ -1326,8 +1326,8 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (fromColumn == -1)
                 {
-                    DetachRowFormulas(fromRow, rowCount, true);
-                    DetachRowFormulas(toRow, rowCount, true);
+                    ResetRows(fromRow, rowCount, true);
+                    ResetRows(toRow, rowCount, true);
                     UpdateExpressionStates(fromRow, 0, rowCount, ColumnCount, true);
                     UpdateExpressionStates(toRow, 0, rowCount, ColumnCount, true);
                     RefreshRange2(fromRow, -1, rowCount, -1);
@@ -1387,8 +1387,8 @@ namespace FarPoint.Win.Spread.Model
 
                 SyncTableRanges(fromRow, fromColumn, rowCount, columnCount);
                 SyncTableRanges(toRow, toColumn, rowCount, columnCount);
-                DetachFormulas(fromRow, fromColumn, rowCount, columnCount, true);
-                DetachFormulas(toRow, toColumn, rowCount, columnCount, true);
+                ResetCellsInRange(fromRow, fromColumn, rowCount, columnCount, true);
+                ResetCellsInRange(toRow, toColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(fromRow, fromColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(toRow, toColumn, rowCount, columnCount, true);
                 RefreshRange2(fromRow, fromColumn, rowCount, columnCount);

@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread.Model
 				// Serialize the DataSource.
 				if (serializeRelations && DataSource != null)
 				{
-					FarPoint.Win.Serialization.Serializer.SerializeObject(DataSource, "DataSource", r);
+					FarPoint.Win.Serializer.SerializeObject(DataSource, "DataSource", r);
 				}
 				// Serialize the DataMember.
 				if (DataMember != null && DataMember.Length > 0)
@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread.Model
 					r.WriteElementString("ItemType", ItemType.Assembly.FullName + ":" + ItemType.FullName);
 				}
 				// Serialize the reference style.
-				FarPoint.Win.Serialization.Serializer.SerializeEnum(rs, "ReferenceStyle", r);
+				FarPoint.Win.Serializer.SerializeEnum(rs, "ReferenceStyle", r);
 				// Serialize Iteration 
 				r.WriteElementString("Iteration", Iteration.ToString(CultureInfo.InvariantCulture));
 				// Serialize MaximumIterations
@@ -373,13 +373,13 @@ namespace FarPoint.Win.Spread.Model
 							{
 								global::ColumnInfo columnInfo = (global::ColumnInfo)value;
 								r.WriteStartElement("ColumnInfo");
-								if (columnInfo.modelName != null && columnInfo.modelName.Length > 0)
+								if (columnInfo.Name != null && columnInfo.Name.Length > 0)
 								{
-									Serializer.SerializeString(columnInfo.modelName, "ColumnName", r);
+									Serializer.SerializeString(columnInfo.Name, "ColumnName", r);
 								}
-								if (columnInfo.modelType != null)
+								if (columnInfo.ValueType != null)
 								{
-									r.WriteElementString("DataType", columnInfo.modelType.Assembly.FullName + ":" + columnInfo.modelType.FullName);
+									r.WriteElementString("DataType", columnInfo.ValueType.Assembly.FullName + ":" + columnInfo.ValueType.FullName);
 								}
 								r.WriteEndElement();
 							}
@@ -640,9 +640,9 @@ namespace FarPoint.Win.Spread.Model
 		/// Handler fields are assigned directly, so both models share the same delegate instances
 		/// after the copy.
 		/// </summary>
-		internal override void CopyStateFrom( DefaultSheetDataModel rhsModel )
+		internal override void CopyHandlersFrom( DefaultSheetDataModel rhsModel )
 		{
-			base.CopyStateFrom(rhsModel);
+			base.CopyHandlersFrom(rhsModel);
 			this.cellErrorTextHandler = rhsModel.cellErrorTextHandler;
 			this.aggregateHandler = rhsModel.aggregateHandler;
 			this.customNameChangedHandler = rhsModel.customNameChangedHandler;

@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread.Model
                     if (this.ColumnBindings[index] is ColumnInfo)
                     {
                         ColumnInfo modelData = (ColumnInfo)this.ColumnBindings[index];
-                        SetModelDataColumn(index, modelData.DataColumnName);
+                        SetModelDataColumn(index, modelData.Name);
                     }
                 }
                 ResumeFormulaParsing();
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 return -1;
             }
-            return ((ColumnInfo)this.ColumnBindings[column]).DataColumnIndex;
+            return ((ColumnInfo)this.ColumnBindings[column]).Index;
         }
 
         public int GetModelColumnFromDataColumn(int datacolumn)
@@ -839,7 +839,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     if (this.ColumnBindings[index] != null)
                     {
-                        if (((ColumnInfo)this.ColumnBindings[index]).DataColumnName == columnName)
+                        if (((ColumnInfo)this.ColumnBindings[index]).Name == columnName)
                             return index;
                     }
                 }
@@ -865,7 +865,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     return false;
                 }
-                string name = ((ColumnInfo)this.ColumnBindings[column]).DataColumnName;
+                string name = ((ColumnInfo)this.ColumnBindings[column]).Name;
                 DataColumn dc = dt.Columns[name];
                 return (dc != null);
             }
@@ -882,7 +882,7 @@ namespace FarPoint.Win.Spread.Model
                             return false;
                         }
                         PropertyDescriptorCollection propertyColl = GetItemProperties2(currentType, false);
-                        string name = ((ColumnInfo)this.ColumnBindings[column]).DataColumnName;
+                        string name = ((ColumnInfo)this.ColumnBindings[column]).Name;
                         PropertyDescriptor pd = propertyColl[name];
                         return (pd != null);
                     }
@@ -918,9 +918,9 @@ namespace FarPoint.Win.Spread.Model
                 if (dc != null)
                 {
                     ColumnInfo cmd = new ColumnInfo();
-                    cmd.DataColumnName = dc.ColumnName;
-                    cmd.DataType = dc.DataType;
-                    cmd.DataColumnIndex = dt.Columns.IndexOf(dc.ColumnName);
+                    cmd.Name = dc.ColumnName;
+                    cmd.ValueType = dc.DataType;
+                    cmd.Index = dt.Columns.IndexOf(dc.ColumnName);
                     this.ColumnBindings[column] = cmd;
                     if (name != dc.ColumnName)
                     {
@@ -930,9 +930,9 @@ namespace FarPoint.Win.Spread.Model
                 else
                 {
                     ColumnInfo cmd = new ColumnInfo();
-                    cmd.DataColumnName = columnName;
-                    cmd.DataType = null;
-                    cmd.DataColumnIndex = -1;
+                    cmd.Name = columnName;
+                    cmd.ValueType = null;
+                    cmd.Index = -1;
                     this.ColumnBindings[column] = cmd;
                     if (name != null)
                     {
@@ -954,9 +954,9 @@ namespace FarPoint.Win.Spread.Model
                         if (propDesc != null)
                         {
                             ColumnInfo cmd = new ColumnInfo();
-                            cmd.DataColumnName = propDesc.Name;
-                            cmd.DataType = propDesc.PropertyType;
-                            cmd.DataColumnIndex = propertyColl.IndexOf(propDesc);
+                            cmd.Name = propDesc.Name;
+                            cmd.ValueType = propDesc.PropertyType;
+                            cmd.Index = propertyColl.IndexOf(propDesc);
                             this.ColumnBindings[column] = cmd;
                             if (name != propDesc.Name)
                             {
@@ -966,9 +966,9 @@ namespace FarPoint.Win.Spread.Model
                         else
                         {
                             ColumnInfo cmd = new ColumnInfo();
-                            cmd.DataColumnName = columnName;
-                            cmd.DataType = null;
-                            cmd.DataColumnIndex = -1;
+                            cmd.Name = columnName;
+                            cmd.ValueType = null;
+                            cmd.Index = -1;
                             this.ColumnBindings[column] = cmd;
                             if (name != null)
                             {
@@ -980,9 +980,9 @@ namespace FarPoint.Win.Spread.Model
                 else
                 {
                     ColumnInfo cmd = new ColumnInfo();
-                    cmd.DataColumnName = columnName;
-                    cmd.DataType = null;
-                    cmd.DataColumnIndex = -1;
+                    cmd.Name = columnName;
+                    cmd.ValueType = null;
+                    cmd.Index = -1;
                     if (this.ColumnBindings == null)
                     {
                         this.ColumnBindings = new SparseArray2(this.columnCount2);

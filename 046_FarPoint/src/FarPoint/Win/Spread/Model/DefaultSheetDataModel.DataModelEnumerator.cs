@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         // Reached when no bound value was found. Values stored in the sheet itself
                         // can still make the row used.
-                        if (((0 <= row) && (row < rowCount)) && (this.model.cellValues.CountInRow(row) > 0))
+                        if (((0 <= row) && (row < rowCount)) && (this.model.cellValues.GetRowCount(row) > 0))
                         {
                             return true;
                         }
@@ -100,11 +100,11 @@ namespace FarPoint.Win.Spread.Model
                     case DefaultSheetDataModel.DataModelEnumeratorType.Formulas:
                         // A column formula applies to every row, so while any exists, every row
                         // counts as used whatever its index.
-                        if (this.model.columnFormulas2.UsedCount > 0)
+                        if (this.model.columnFormulas2.Count > 0)
                         {
                             return true;
                         }
-                        if (((0 <= row) && (row < rowCount)) && (this.model.CellExpressions.CountInRow(row) > 0))
+                        if (((0 <= row) && (row < rowCount)) && (this.model.CellExpressions.GetRowCount(row) > 0))
                         {
                             return true;
                         }
@@ -118,14 +118,14 @@ namespace FarPoint.Win.Spread.Model
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Notes:
-                        if (((0 <= row) && (row < rowCount)) && (this.model.cellNotes.CountInRow(row) > 0))
+                        if (((0 <= row) && (row < rowCount)) && (this.model.cellNotes.GetRowCount(row) > 0))
                         {
                             return true;
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.ErrorTexts:
-                        if (((0 <= row) && (row < rowCount)) && (this.model.cellErrorTexts.CountInRow(row) > 0))
+                        if (((0 <= row) && (row < rowCount)) && (this.model.cellErrorTexts.GetRowCount(row) > 0))
                         {
                             return true;
                         }
@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread.Model
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Tags:
-                        if (((0 <= row) && (row < rowCount)) && (this.model.cellTags.CountInRow(row) > 0))
+                        if (((0 <= row) && (row < rowCount)) && (this.model.cellTags.GetRowCount(row) > 0))
                         {
                             return true;
                         }
@@ -190,7 +190,7 @@ namespace FarPoint.Win.Spread.Model
                         // value at row 4 return 4.
                         if ((-1 <= row) && (row < rowCount))
                         {
-                            int valueRow = this.model.cellValues.NextRow(row);
+                            int valueRow = this.model.cellValues.GetNextRow(row);
                             if (valueRow != -1)
                             {
                                 if (nextRow == -1)
@@ -208,42 +208,42 @@ namespace FarPoint.Win.Spread.Model
                     case DefaultSheetDataModel.DataModelEnumeratorType.Formulas:
                         if (this.model.CellExpressions != null)
                         {
-                            nextRow = this.model.CellExpressions.NextRow(row);
+                            nextRow = this.model.CellExpressions.GetNextRow(row);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.RowFormulas:
                         if (this.model.rowFormulas2 != null)
                         {
-                            nextRow = this.model.rowFormulas2.NextIndex(row);
+                            nextRow = this.model.rowFormulas2.NextNonNullIndexOf(row);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Notes:
                         if (this.model.cellNotes != null)
                         {
-                            nextRow = this.model.cellNotes.NextRow(row);
+                            nextRow = this.model.cellNotes.GetNextRow(row);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Tags:
                         if (this.model.cellTags != null)
                         {
-                            nextRow = this.model.cellTags.NextRow(row);
+                            nextRow = this.model.cellTags.GetNextRow(row);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.ErrorTexts:
                         if (this.model.cellErrorTexts != null)
                         {
-                            nextRow = this.model.cellErrorTexts.NextRow(row);
+                            nextRow = this.model.cellErrorTexts.GetNextRow(row);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.RowErrorTexts:
                         if (this.model.rowErrorTexts != null)
                         {
-                            nextRow = this.model.rowErrorTexts.NextIndex(row);
+                            nextRow = this.model.rowErrorTexts.NextNonNullIndexOf(row);
                         }
                         break;
 
@@ -254,12 +254,12 @@ namespace FarPoint.Win.Spread.Model
                     {
                         if (this.model.cellNotes != null)
                         {
-                            nextRow = this.model.cellNotes.NextRow(row);
+                            nextRow = this.model.cellNotes.GetNextRow(row);
                         }
                         int candidate = -1;
                         if (this.model.cellTags != null)
                         {
-                            candidate = this.model.cellTags.NextRow(row);
+                            candidate = this.model.cellTags.GetNextRow(row);
                             if (nextRow == -1)
                             {
                                 nextRow = candidate;
@@ -271,7 +271,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (this.model.cellErrorTexts != null)
                         {
-                            candidate = this.model.cellErrorTexts.NextRow(row);
+                            candidate = this.model.cellErrorTexts.GetNextRow(row);
                             if (nextRow == -1)
                             {
                                 nextRow = candidate;
@@ -283,7 +283,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (this.model.rowErrorTexts != null)
                         {
-                            candidate = this.model.rowErrorTexts.NextIndex(row);
+                            candidate = this.model.rowErrorTexts.NextNonNullIndexOf(row);
                             if (nextRow == -1)
                             {
                                 nextRow = candidate;
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread.Model
                         // and -1 from either is ignored.
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            int valueColumn = this.model.cellValues.NextColumnInRow(row, column);
+                            int valueColumn = this.model.cellValues.GetNextColumnAtOrAfter(row, column);
                             if (valueColumn != -1)
                             {
                                 if (nextColumn == -1)
@@ -390,32 +390,32 @@ namespace FarPoint.Win.Spread.Model
                         // A row of -1 addresses the column formulas instead of a sheet row.
                         if (row == -1)
                         {
-                            nextColumn = this.model.columnFormulas2.NextIndex(nextColumn);
+                            nextColumn = this.model.columnFormulas2.NextNonNullIndexOf(nextColumn);
                         }
                         else if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            nextColumn = this.model.CellExpressions.NextColumnInRow(row, column);
+                            nextColumn = this.model.CellExpressions.GetNextColumnAtOrAfter(row, column);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Notes:
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            nextColumn = this.model.cellNotes.NextColumnInRow(row, column);
+                            nextColumn = this.model.cellNotes.GetNextColumnAtOrAfter(row, column);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.ErrorTexts:
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            nextColumn = this.model.cellErrorTexts.NextColumnInRow(row, column);
+                            nextColumn = this.model.cellErrorTexts.GetNextColumnAtOrAfter(row, column);
                         }
                         break;
 
                     case DefaultSheetDataModel.DataModelEnumeratorType.Tags:
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            nextColumn = this.model.cellTags.NextColumnInRow(row, column);
+                            nextColumn = this.model.cellTags.GetNextColumnAtOrAfter(row, column);
                         }
                         break;
 
@@ -435,11 +435,11 @@ namespace FarPoint.Win.Spread.Model
                         int candidate;
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            nextColumn = this.model.cellNotes.NextColumnInRow(row, column);
+                            nextColumn = this.model.cellNotes.GetNextColumnAtOrAfter(row, column);
                         }
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            candidate = this.model.cellErrorTexts.NextColumnInRow(row, column);
+                            candidate = this.model.cellErrorTexts.GetNextColumnAtOrAfter(row, column);
                             if (nextColumn == -1)
                             {
                                 nextColumn = candidate;
@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {
-                            candidate = this.model.cellTags.NextColumnInRow(row, column);
+                            candidate = this.model.cellTags.GetNextColumnAtOrAfter(row, column);
                             if (nextColumn == -1)
                             {
                                 nextColumn = candidate;

@@ -1041,12 +1041,12 @@ namespace FarPoint.Win.Spread.Model
                     // Names have no anchor cell, so null and -1 are passed and only absolute row
                     // references in them move.
                     Expression exp2 = AdjustExpression(null, -1, -1, name.Expression, model, index, count);
-                    if (exp2 != name.Expression) UpdateNameExpression(name, exp2);
+                    if (exp2 != name.Expression) ReplaceNameFormula(name, exp2);
                 }
                 foreach (NameDefinition item in this.AllNamedFormulas)
                 {
                     Expression exp2 = AdjustExpression(null, -1, -1, item.Expression, model, index, count);
-                    if (exp2 != item.Expression) this.UpdateNameExpression(item, exp2);
+                    if (exp2 != item.Expression) this.ReplaceNameFormula(item, exp2);
                 }
 
                 // A pending cell with no own expression but with a row or column formula over it

@@ -537,7 +537,7 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// Clears each consumer's cached results, rewrites the pending table formulas, and then
+        /// Parses each consumer's waiting formulas, rewrites the pending table formulas, and then
         /// drops the changed-table list, so each assignment to changedTablesList is applied only
         /// once.
         /// </summary>
@@ -547,7 +547,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 foreach (global::DependentFormulaSet r in expressionConsumers.Values)
                 {
-                    r.ClearCache();
+                    r.ParsePendingFormulas();
                 }
             }
             AdjustTableFormulas();

@@ -396,12 +396,12 @@ namespace FarPoint.Win.Spread.Model {
 					}
 				}
 				foreach (CalcLink link in links) {
-					link.Sheet.m_r(link.Index, true);
+					link.Sheet.ReleaseFormula(link.Index, true);
 
 				}
 				name.SetExpression(expression);
 				foreach (CalcLink link in links) {
-					link.Sheet.m_p(link.Index, true);
+					link.Sheet.RegisterFormula(link.Index, true);
 				}
 			}
 

@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression adjusted = this.AdjustExpression2(null, -1, -1, name.Expression, shift);
 					if (adjusted != name.Expression)
 					{
-						this.ReplaceNameExpression(name, adjusted);
+						this.ReplaceNameFormula(name, adjusted);
 					}
 				}
 				foreach (NameDefinition name in this.AllNamedFormulas)
@@ -554,7 +554,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression adjusted = this.AdjustExpression2(null, -1, -1, name.Expression, shift);
 					if (adjusted != name.Expression)
 					{
-						this.ReplaceNameExpression(name, adjusted);
+						this.ReplaceNameFormula(name, adjusted);
 					}
 				}
 				// Each loop removes the head entry it has just handled. It only ends because the

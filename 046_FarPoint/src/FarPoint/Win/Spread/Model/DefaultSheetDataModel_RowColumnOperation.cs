@@ -48,7 +48,7 @@ namespace FarPoint.Win.Spread.Model
 			/// </summary>
 			public int NextColumnInRow(int row, int column)
 			{
-				this.currentColumn = this.sheet.columnFormulas2.NextIndex(column);
+				this.currentColumn = this.sheet.columnFormulas2.NextNonNullIndexOf(column);
 				return this.currentColumn;
 			}
 

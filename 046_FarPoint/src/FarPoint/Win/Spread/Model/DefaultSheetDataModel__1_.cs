@@ -58,7 +58,7 @@ namespace FarPoint.Win.Spread.Model
 					// must be removed there.
 					if (IsLargeRange(flag ? -1 : num, flag2 ? -1 : num2, flag ? -1 : num3, flag2 ? -1 : num4))
 					{
-						GetSpanTracker(true).RemoveRangeDependent(num, num2, num3, num4, dependent);
+						GetSpanTracker(true).RemoveCellDependency(num, num2, num3, num4, dependent);
 					}
 					else if (!flag && !flag2)
 					{
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread.Model
 						global::CellCalc dependent2 = hasLink ? null : GetCellState(row, column, true);
 						if (IsLargeRange(flag7 ? -1 : num18, flag8 ? -1 : num19, flag7 ? -1 : num20, flag8 ? -1 : num21))
 						{
-							sourceModel.GetSpanTracker(true).RemoveRangeDependent(num18, num19, num20, num21, dependent2);
+							sourceModel.GetSpanTracker(true).RemoveCellDependency(num18, num19, num20, num21, dependent2);
 						}
 						else if (!flag7 && !flag8)
 						{
@@ -799,15 +799,15 @@ namespace FarPoint.Win.Spread.Model
 						// table reference is taken from the link's ranges.
 						if (hasLink)
 						{
-							CellRange cellRange = global::CellRangeConverter2.ToRange(ranges);
+							CellRange cellRange = global::CellRangeConverter2.UnionRanges(ranges);
 							num6 = cellRange.Row;
 							num7 = cellRange.Column;
 						}
 						global::CellRangeOptions rangeOptions = CalcSettingsStore.GetTableState(tableRange);
 						// Links owned by a table column consumer resolve the reference
 						// differently, so the resolver is told about them.
-						bool flag4 = link != null && link.Sheet != null && link.Sheet.Owner is TableColumnExpressionConsumer;
-						ExternalReferenceExpression externalReferenceExpression = TableUtils.ResolveTableReference(num6, num7, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, rangeOptions.Range, rangeOptions.IsHeader, rangeOptions.IgnoreValues, out flag3, out CalcError calcError, flag4);
+						bool flag4 = link != null && link.Sheet != null && link.Sheet.Consumer is TableColumnExpressionConsumer;
+						ExternalReferenceExpression externalReferenceExpression = TableUtils.ResolveExternalReference(num6, num7, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, rangeOptions.Range, rangeOptions.IsHeader, rangeOptions.IgnoreValues, out flag3, out CalcError calcError, flag4);
 						// The reference points at a table row that does not exist; only its
 						// placeholder listener is removed, and nothing else is resolved.
 						if (flag3)

@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread.Model
 				c = this.ConditionalFormatCellInfo.GetNextColumnAtOrAfter(r, c);
 				while (c != -1)
 				{
-					((ConditionalFormatCollection)this.ConditionalFormatCellInfo[r, c]).m_a(r, c);
+					((ConditionalFormatCollection)this.ConditionalFormatCellInfo[r, c]).PrepareSerialize(r, c);
 
 					c = this.ConditionalFormatCellInfo.GetNextColumnAtOrAfter(r, c);
 				}
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread.Model
 			{
 				if (ConditionalFormatRowInfo[r] != null)
 				{
-					((ConditionalFormatCollection)ConditionalFormatRowInfo[r]).m_a(r, -1);
+					((ConditionalFormatCollection)ConditionalFormatRowInfo[r]).PrepareSerialize(r, -1);
 				}
 				r = r + 1;
 			}
@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread.Model
 			{
 				if (ConditionalFormatColumnInfo[c] != null)
 				{
-					((ConditionalFormatCollection)ConditionalFormatColumnInfo[c]).m_a(-1, c);
+					((ConditionalFormatCollection)ConditionalFormatColumnInfo[c]).PrepareSerialize(-1, c);
 				}
 				c = c + 1;
 			}
@@ -2719,8 +2719,8 @@ namespace FarPoint.Win.Spread.Model
 				bool ret = false;
 				int count = cfs.Count;
 				NamedStyle newStyle = null;
-				defDataModel.CalcController._ab++;
-				ReferenceStyle oldStyle = defDataModel.CalcController.p_c;
+				defDataModel.CalcController.suspendDepth++;
+				ReferenceStyle oldStyle = defDataModel.CalcController.ReferenceNotation;
 
 				try
 				{
@@ -2739,7 +2739,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								if (conditionalFormat.FirstConditionDeserializedFromExpression)
 								{
-									defDataModel.CalcController.p_c = ReferenceStyle.R1C1;
+									defDataModel.CalcController.ReferenceNotation = ReferenceStyle.R1C1;
 								}
 								try
 								{
@@ -2774,7 +2774,7 @@ namespace FarPoint.Win.Spread.Model
 								}
 								if (conditionalFormat.FirstConditionDeserializedFromExpression)
 								{
-									defDataModel.CalcController.p_c = oldStyle;
+									defDataModel.CalcController.ReferenceNotation = oldStyle;
 								}
 							}
 							if (conditionalFormat.LastConditionExpression != null)
@@ -2785,7 +2785,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								if (conditionalFormat.LastConditionDeserializedFromExpression)
 								{
-									defDataModel.CalcController.p_c = ReferenceStyle.R1C1;
+									defDataModel.CalcController.ReferenceNotation = ReferenceStyle.R1C1;
 								}
 								try
 								{
@@ -2821,7 +2821,7 @@ namespace FarPoint.Win.Spread.Model
 								}
 								if (conditionalFormat.LastConditionDeserializedFromExpression)
 								{
-									defDataModel.CalcController.p_c = oldStyle;
+									defDataModel.CalcController.ReferenceNotation = oldStyle;
 								}
 							}
 
@@ -2890,13 +2890,13 @@ namespace FarPoint.Win.Spread.Model
 						}
 						catch
 						{
-							defDataModel.CalcController.p_c = oldStyle;
+							defDataModel.CalcController.ReferenceNotation = oldStyle;
 						}
 					}
 				}
 				finally
 				{
-					defDataModel.CalcController._ab--;
+					defDataModel.CalcController.suspendDepth--;
 				}
 				return newStyle;
 

@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread {
                             //CRUD table with header.
                             if (flag3)
                             {
-                                headerSheet = worksheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+                                headerSheet = worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet;
                                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardPasting(
                                     headerSheet,
                                     0, activeColumn,
@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread {
                             //CRUD table with footer
                             if (flag4)
                             {
-                                headerSheet = worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet;
+                                headerSheet = worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
                                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardPasting(
                                     headerSheet,
                                     0, activeColumn,
@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread {
                             //CRUD table with RowHeader.
                             if (flag)
                             {
-                                headerSheet = worksheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet;
+                                headerSheet = worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet;
                                 if (GrapeCity.Spreadsheet.Win.WorksheetExtension.ShouldStopClipboardPasting(
                                     headerSheet,
                                     activeRow, 0,
@@ -1217,7 +1217,7 @@ namespace FarPoint.Win.Spread {
                     // reset back dataRangeAndClone table names
                     if (dataRangeAndClone != null)
                     {
-                        bool _isCopiedTable = worksheet.SpreadBook.BackupIsCopiedTable();
+                        bool _isCopiedTable = worksheet.WorkbookImpl.BackupIsCopiedTable();
                         foreach (KeyValuePair<ITableRange, ITableRange> keyValue in dataRangeAndClone)
                         {
                             TableView original = (TableView)keyValue.Key, clone = (TableView)keyValue.Value;
@@ -1236,7 +1236,7 @@ namespace FarPoint.Win.Spread {
                                 }
                             }
                         }
-                        worksheet.SpreadBook.RestoreIsCopiedTable(_isCopiedTable);
+                        worksheet.WorkbookImpl.RestoreIsCopiedTable(_isCopiedTable);
                     }
 
                 }

@@ -63,7 +63,7 @@ namespace FarPoint.Win.Spread.Model
             // error text, note, error text and tag changes from the inner model are forwarded.
             // Cell value changes are raised by this class itself through FireChanged, so
             // forwarding them as well would report them twice.
-            if (this._worksheet is SpreadWorksheet2 sheet && sheet.p_j != null && sheet.p_j.RalraNo != null && sheet.p_j.RalraNo._ap)
+            if (this._worksheet is SpreadWorksheet2 sheet && sheet.SheetView != null && sheet.SheetView.RalraNo != null && sheet.SheetView.RalraNo._ap)
             {
                 var type = e.Type;
                 if (!(type == SheetDataModelEventType.RowErrorTextUpdated || type == SheetDataModelEventType.CellNotesUpdated ||
@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread.Model
                     return;
                 }
             }
-            GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = sourceModel._subWorksheet.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.Values | GrapeCity.Spreadsheet.Win.IncludeContents.Formulas);
+            GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = sourceModel._subWorksheet.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.Value | GrapeCity.Spreadsheet.Win.IncludeContents.Formula);
             while (enumerator.MoveNext())
             {
                 GrapeCity.CalcEngine.Expression ex = enumerator.CurrentExpression;
@@ -1244,7 +1244,7 @@ namespace FarPoint.Win.Spread.Model
                 object o;
 
                 GrapeCity.Spreadsheet.Worksheet worksheet = _subWorksheet;
-                GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = worksheet.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.Values);
+                GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator = worksheet.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.Value);
                 while (true)
                 {
                     // The end of the enumeration is detected by a -1 index, not by the return
@@ -1402,7 +1402,7 @@ namespace FarPoint.Win.Spread.Model
             GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator enumerator;
             if (getValueOnly)
             {
-                enumerator = xw.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.All);
+                enumerator = xw.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.AllCellContents);
 
                 while (enumerator.MoveNext())
                 {
@@ -1413,7 +1413,7 @@ namespace FarPoint.Win.Spread.Model
                 return;
             }
 
-            enumerator = xw.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.All);
+            enumerator = xw.CreateDataEnumerator(GrapeCity.Spreadsheet.Win.IncludeContents.AllCellContents);
             if (model.cellFormulaTexts == null)
                 model.cellFormulaTexts = new SparseMatrix(xw.RowCount, xw.ColumnCount);
 
@@ -1649,7 +1649,7 @@ namespace FarPoint.Win.Spread.Model
         #region ICellValueQuery
         bool ICellValueQuery.HasCellGotValue(int rowIndex, int columnIndex)
         {
-            return _subWorksheet.HasCellGotData(rowIndex, columnIndex, GrapeCity.Spreadsheet.Win.IncludeContents.Values);
+            return _subWorksheet.HasCellGotData(rowIndex, columnIndex, GrapeCity.Spreadsheet.Win.IncludeContents.Value);
         }
 
         bool ICellValueQuery.HasAnyCellInColumnGotValue(int columnIndex)
@@ -1669,7 +1669,7 @@ namespace FarPoint.Win.Spread.Model
 
         bool ICellValueQuery.HasCellGotDirectFormula(int rowIndex, int columnIndex)
         {
-            return _subWorksheet.HasCellGotData(rowIndex, columnIndex, GrapeCity.Spreadsheet.Win.IncludeContents.Formulas);
+            return _subWorksheet.HasCellGotData(rowIndex, columnIndex, GrapeCity.Spreadsheet.Win.IncludeContents.Formula);
         }
         internal int LastNonEmptyDataRow()
         {
@@ -1710,25 +1710,25 @@ namespace FarPoint.Win.Spread.Model
         int ICellValueQuery.GetNextNonEmptyCellValueIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
             return this._subWorksheet.NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex,
-                        GrapeCity.Spreadsheet.Win.IncludeContents.Values);
+                        GrapeCity.Spreadsheet.Win.IncludeContents.Value);
         }
 
         int ICellValueQuery.GetNextNonEmptyCellFormulaIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
             return _subWorksheet.NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex,
-                        GrapeCity.Spreadsheet.Win.IncludeContents.Formulas);
+                        GrapeCity.Spreadsheet.Win.IncludeContents.Formula);
         }
 
         int ICellValueQuery.GetPreviousNonEmptyCellValueIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
             return this._subWorksheet.PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex,
-                        GrapeCity.Spreadsheet.Win.IncludeContents.Values);
+                        GrapeCity.Spreadsheet.Win.IncludeContents.Value);
         }
 
         int ICellValueQuery.GetPreviousNonEmptyCellFormulaIndexInRowFromSortedListIndex(int row, List<int> listIndex, ref int currentListIndex)
         {
             return this._subWorksheet.PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(row, listIndex, ref currentListIndex,
-                        GrapeCity.Spreadsheet.Win.IncludeContents.Formulas);
+                        GrapeCity.Spreadsheet.Win.IncludeContents.Formula);
         }
         #endregion ICellValueQuery
         public bool IsEditable(int row, int column)

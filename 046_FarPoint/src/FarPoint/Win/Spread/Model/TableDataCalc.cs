@@ -165,7 +165,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (info != null)
                         {
-                            info.AddObject(obj.Sheet.Target, obj.Index);
+                            info.AddObject(obj.Sheet.Consumer, obj.Index);
                         }
                     }
                 }

@@ -44,8 +44,8 @@ namespace FarPoint.Win.Spread.Model
                     // binding's values carry over.
                     ColumnInfo info = default(ColumnInfo);
                     info.Name = col.ColumnName;
-                    info.Type = col.DataType;
-                    info.ColIndex = fieldIndex;
+                    info.ValueType = col.DataType;
+                    info.Index = fieldIndex;
                     ColumnBindings[column] = info;
                 }
             }
@@ -72,8 +72,8 @@ namespace FarPoint.Win.Spread.Model
                         {
                             ColumnInfo info = default(ColumnInfo);
                             info.Name = prop.Name;
-                            info.Type = prop.PropertyType;
-                            info.ColIndex = fieldIndex;
+                            info.ValueType = prop.PropertyType;
+                            info.Index = fieldIndex;
                             ColumnBindings[column] = info;
                         }
                     }
@@ -96,13 +96,13 @@ namespace FarPoint.Win.Spread.Model
                 TableColumnExpressionConsumer bindingConsumer;
                 foreach (DependentFormulaSet n in expressionConsumers.Values)
                 {
-                    if (CellRangeConverter2.InRange(n.GetRange(), modifiedRange))
+                    if (CellRangeConverter2.AnyRangeIntersects(n.GetRange(), modifiedRange))
                     {
                         n.RecalcFormula();
                     }
                     else if ((bindingConsumer = n.Consumer as TableColumnExpressionConsumer) != null)
                     {
-                        if (CellRangeConverter2.InRange(n.GetRange(), modifiedRangeExt))
+                        if (CellRangeConverter2.AnyRangeIntersects(n.GetRange(), modifiedRangeExt))
                         {
                             n.RecalcFormula();
                         }
@@ -119,8 +119,8 @@ namespace FarPoint.Win.Spread.Model
         }
         internal void UpdateExpressionStates(int row, int column, int rowCount, int columnCount, bool recalc)
         {
-            // Same range selection as InvalidateExpressions, except the recalc flag is passed
-            // through to each consumer instead of using the default recalculation.
+            // Same range selection as InvalidateExpressions, but each consumer releases the
+            // references its formulas registered instead of being queued for recalculation.
             if (row != 0 || column != 0 || rowCount != rowCount2 || columnCount != columnCount2)
             {
                 CellRange modifiedRange = new CellRange(row, column, rowCount, columnCount);
@@ -128,15 +128,15 @@ namespace FarPoint.Win.Spread.Model
                 TableColumnExpressionConsumer bindingConsumer;
                 foreach (DependentFormulaSet n in expressionConsumers.Values)
                 {
-                    if (CellRangeConverter2.InRange(n.GetRange(), modifiedRange))
+                    if (CellRangeConverter2.AnyRangeIntersects(n.GetRange(), modifiedRange))
                     {
-                        n.RecalcFormula(recalc);
+                        n.Unbind(recalc);
                     }
                     else if ((bindingConsumer = n.Consumer as TableColumnExpressionConsumer) != null)
                     {
-                        if (CellRangeConverter2.InRange(n.GetRange(), modifiedRangeExt))
+                        if (CellRangeConverter2.AnyRangeIntersects(n.GetRange(), modifiedRangeExt))
                         {
-                            n.RecalcFormula(recalc);
+                            n.Unbind(recalc);
                         }
                     }
                 }
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 foreach (DependentFormulaSet n in expressionConsumers.Values)
                 {
-                    n.RecalcFormula(recalc);
+                    n.Unbind(recalc);
                 }
             }
         }
@@ -783,7 +783,7 @@ namespace FarPoint.Win.Spread.Model
             string output;
             // Negative positions are clamped to 0 before unparsing. If unparsing fails, the text
             // of the reference error is returned instead of throwing.
-            if (!parser.TryUnparse(expression, (0 <= row) ? row : 0, (0 <= column) ? column : 0, CalcSettingsStore.ReferenceNotation == ReferenceStyle.R1C1, out output))
+            if (!parser.TryFormatExpression(expression, (0 <= row) ? row : 0, (0 <= column) ? column : 0, CalcSettingsStore.ReferenceNotation == ReferenceStyle.R1C1, out output))
             {
                 output = CalcError.Reference.ToString();
             }
@@ -799,9 +799,9 @@ namespace FarPoint.Win.Spread.Model
                 {
                     return false;
                 }
-                // The entry is recalculated before the consumer is unhooked and removed from the
-                // map.
-                ecn.RecalcFormula(true);
+                // The references of the entry's formulas are released before the consumer is
+                // unhooked and removed from the map.
+                ecn.Unbind(true);
                 expressionConsumer.ObjectExpressionProvider = null;
                 expressionConsumers.Remove(expressionConsumer);
                 return true;
@@ -843,7 +843,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             return null;
                         }
-                        return GetValue(formula, row, column, false, true, true, context);
+                        return EvaluateFormulaCore(formula, row, column, false, true, true, context);
                     }
                     if (ecn == null)
                     {

@@ -149,9 +149,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                 }
                 else
                 {
-                    CellAnchor storedAnchor = sheetView.DrawingContainer.GetStoredAnchor(shape.UniqueIdentifier.ToString());
+                    CellAnchor storedAnchor = sheetView.DrawingContainer.GetCellRange(shape.UniqueIdentifier.ToString());
                     CellAnchor anchor = shape.ShapeLocator;
-                    anchor = (anchor != null) ? anchor : sheetView.DrawingContainer.ComputeAnchor(shape, storedAnchor, 0, -1, false);
+                    anchor = (anchor != null) ? anchor : sheetView.DrawingContainer.GetShapeRange(shape, storedAnchor, 0, -1, false);
                     if ((this.row == -1) && (this.column == -1))
                     {
                         continue;
@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 undone = _cellMoveOnlyCommand.Undo(true).Success;
                 //undo the change on the floating objects
                 if (this._sourceDrawingsInfo.Count != 0)
-                    sheetView.DrawingContainer.RestoreShapeAnchors(this._sourceDrawingsInfo);
+                    sheetView.DrawingContainer.ApplyShapeLayoutEntries(this._sourceDrawingsInfo);
                 if (!undone)
                 {
                     return false;
@@ -876,9 +876,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                             oldW.AutoFilter?.Delete();
                             oldW.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
                             ((SpreadAutoFilterBase)_oldAutoFilter).CopyToInternal(oldW.AutoFilter);
-                            sheetView.Worksheet.RowManager.MarkRowRangeDirty(range.Row, range.Row2);
+                            sheetView.Worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
                             //trigger recalc of auto filter
-                            sheetView.Worksheet.RowManager.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
+                            sheetView.Worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
 
                             this._oldAutoFilter = null;
                         }
@@ -886,7 +886,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     }
                     //move FloatingObjects
                     if (this._sourceDrawingsInfo.Count != 0)
-                        sheetView.DrawingContainer.RestoreShapeAnchors(this._sourceDrawingsInfo);
+                        sheetView.DrawingContainer.ApplyShapeLayoutEntries(this._sourceDrawingsInfo);
                 }
             }
 

@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 // the row has no custom size. Undo puts these saved heights back, and redo refits
                 // the row.
                 _autoRowHeight = (sheetView.GetFirstOwnerSpread().LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0
-                    && !sheetView.Worksheet.SheetModel.RowAxis.HasCustomSize(row);
+                    && !sheetView.Worksheet.Layout.RowAxis.HasCustomSize(row);
                 if (_autoRowHeight)
                 {
                     _autoRowHeights = sheetView.Worksheet.GetAutoHeights(row, row, false);
@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     var m = sheetView.DataModel as WorksheetDataModel;
                     if (m != null)
                     {
-                        if (sheetView.Worksheet.SpreadWorkbook.IsFlattenStyleMode())
+                        if (sheetView.Worksheet.WorkbookImpl.IsFlattenStyleMode())
                         {
                             _manualFlattenFormat = sheetView.Worksheet.GetManualFlattenCellNumberFormat(row, column);
                         }
@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         // the value, the groups and the row order.
                         return true;
                     }
-                    else if ((wb.SpreadWorkbook.WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.DynamicArray) != 0
+                    else if ((wb.WorkbookImpl.WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.DynamicArray) != 0
                         && wb.IsSpilledCell(row, column))
                     {
                         oldValue = null;
@@ -690,7 +690,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         var m = sheetView.DataModel as WorksheetDataModel;
                         if (m != null)
                         {
-                            if (sheetView.Worksheet.SpreadWorkbook.IsFlattenStyleMode())
+                            if (sheetView.Worksheet.WorkbookImpl.IsFlattenStyleMode())
                             {
                                 // A BuiltInID below zero together with an empty format code means
                                 // the cell had no manual format before the edit, so the style is

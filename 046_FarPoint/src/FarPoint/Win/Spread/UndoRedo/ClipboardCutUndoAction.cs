@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 		/// </summary>
 		internal override bool IsApplicableInView(SpreadView spreadView) {
 			global::SpreadWorksheet2 worksheet = spreadView.GetSheetView().Worksheet;
-			if ((worksheet.Settings.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || worksheet.ProtectionMode == ProtectionMode.Strict || worksheet.View.SelectionCount <= 0) {
+			if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || worksheet.ProtectionMode == ProtectionMode.Strict || worksheet.View.SelectionCount <= 0) {
 				return true;
 			}
 			Reference reference = worksheet.View.GetSelection(0);
@@ -724,8 +724,8 @@ namespace FarPoint.Win.Spread.UndoRedo {
 				savedAutoFilter.CopyToInternal(sheetView.Worksheet.AutoFilter);
 
 				// Update ranges
-				sheetView.Worksheet.Changes.MarkRowRangeDirty(range.Row, range.Row2);
-				sheetView.Worksheet.Changes.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
+				sheetView.Worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
+				sheetView.Worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
 
 				savedAutoFilter = null;
 				sheetView.RefreshSpreadViews();

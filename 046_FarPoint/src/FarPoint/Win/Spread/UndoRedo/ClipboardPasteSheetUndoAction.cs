@@ -110,7 +110,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         this.sheet.SheetName = str2;
 
                         var ws = this.sheet.Worksheet;
-                        ws.m_s();
+                        ws.OnSheetRenamed();
                         // Tables are renamed against the active sheet before the sheet is
                         // inserted.
                         ws.ClipboardPaste_RenameTables(((Workbook)spreadView.Owner.p_b).ActiveSheet);
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     {
                                         if (field != null)
                                         {
-                                            field.m_d(this.originalSheetName, this.sheet);
+                                            field.ReplaceSheet(this.originalSheetName, this.sheet);
                                         }
                                     }
                                 }
@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         }
                         else
                         {
-                            this.sheet.DrawingContainer.m_n(false);
+                            this.sheet.DrawingContainer.UpdateTrailingFrozenShapes(false);
                         }
                         // Tab selection is cleared on every sheet and then set on the pasted sheet
                         // only.

@@ -107,9 +107,9 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (shape.DynamicMove)
                 {
-                    CellAnchor ext = sheetView.DrawingContainer.GetShapeAnchor(shape.UniqueIdentifier.ToString());// move to final cell
+                    CellAnchor ext = sheetView.DrawingContainer.GetCellRange(shape.UniqueIdentifier.ToString());// move to final cell
                     CellAnchor oldext = shape.ShapeLocator;
-                    oldext = (oldext == null) ? sheetView.DrawingContainer.CalculateShapeAnchor(shape, ext, 0, -1, false) : oldext;
+                    oldext = (oldext == null) ? sheetView.DrawingContainer.GetShapeRange(shape, ext, 0, -1, false) : oldext;
                     // A shape is kept when its columns overlap the source or destination range, or
                     // when it touches the column just past the last column.
                     if ((oldext.EndColumn >= this.column || oldext.EndColumn >= this.movedToColumn)
@@ -403,7 +403,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         sheetView.DrawingContainer.SuspendShapeMove = old;
                     }
                     if (this.lstPs.Count != 0)
-                        sheetView.DrawingContainer.RestoreShapeAnchors(this.lstPs, false);
+                        sheetView.DrawingContainer.ReapplyShapeBounds(this.lstPs, false);
                     // restore autofilter
                     if (this.afa != null)
                     {
@@ -415,8 +415,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                         GrapeCity.Spreadsheet.Reference r = afa.Range;
                         worksheet.Cells[r.Row, r.Column, r.Row2, r.Column2].AutoFilter(false, true);
                         afa.CopyToInternal(worksheet.AutoFilter);
-                        sheetView.Worksheet.p_i.MarkRowRangeDirty(r.Row, r.Row2);
-                        sheetView.Worksheet.p_i.NotifyRowVisibilityChangedInternal(r.Row, r.Row2, true);
+                        sheetView.Worksheet.Layout.MarkRowRangeDirty(r.Row, r.Row2);
+                        sheetView.Worksheet.Layout.NotifyRowVisibilityChangedInternal(r.Row, r.Row2, true);
                         afa = null;
                         sheetView.RefreshSpreadViews();
                     }

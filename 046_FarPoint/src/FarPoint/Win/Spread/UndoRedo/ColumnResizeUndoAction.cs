@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     spread.Owner.ResumeLayout(true);
                 if (changed && rowHeader && sheetView.DrawingContainer != null)
                 {
-                    sheetView.DrawingContainer.Reanchor();
+                    sheetView.DrawingContainer.RestoreAllShapeAnchors();
                 }
             }
             return changed;
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     spread.Owner.ResumeLayout(true);
                 if (changed && rowHeader && sheetView.DrawingContainer != null)
                 {
-                    sheetView.DrawingContainer.Reanchor();
+                    sheetView.DrawingContainer.RestoreAllShapeAnchors();
                 }
             }
             return changed;

@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         // out again after those rows change.
                         if (sheetView.DrawingContainer != null)
                         {
-                            sheetView.DrawingContainer.UpdateShapeLayout();
+                            sheetView.DrawingContainer.RefreshAllShapes();
                         }
                     }
                 }
@@ -487,10 +487,10 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 // cleared and is then hidden again, instead of receiving a height.
                                 if (((bool[])hiddenRows[grp])[j - range.FirstRow])
                                 {
-                                    GrapeCity.Spreadsheet.Win.SpreadWorksheetAxisStorage rowAxis = sheetView.Worksheet.p_i.RowAxis;
+                                    GrapeCity.Spreadsheet.Win.SpreadWorksheetAxisStorage rowAxis = sheetView.Worksheet.Layout.RowAxis;
                                     if (rowAxis.IsSizeSet(j))
                                     {
-                                        sheetView.Worksheet.p_i.ResetAxisProperty(j, GrapeCity.Spreadsheet.AxisProperty.Size);
+                                        sheetView.Worksheet.Layout.ResetAxisProperty(j, GrapeCity.Spreadsheet.AxisProperty.Size);
                                     }
                                     Worksheet sws = sheetView.Worksheet;
                                     sws.Rows[j].Hidden = true;
@@ -540,7 +540,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     {
                         if (sheetView.DrawingContainer != null)
                         {
-                            sheetView.DrawingContainer.UpdateShapeLayout();
+                            sheetView.DrawingContainer.RefreshAllShapes();
                         }
                     }
                 }

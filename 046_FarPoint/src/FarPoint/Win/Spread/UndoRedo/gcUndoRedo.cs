@@ -90,11 +90,11 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (shape.DynamicMove)
                 {
-                    CellAnchor oldRangeCopy = sheetView.DrawingContainer.GetRangeInfo(shape.UniqueIdentifier.ToString());
+                    CellAnchor oldRangeCopy = sheetView.DrawingContainer.GetCellRange(shape.UniqueIdentifier.ToString());
                     // An explicit ShapeLocator takes precedence. Otherwise the anchor is
                     // recomputed from the stored range info. The result is cloned so that later
                     // moves do not alter the snapshot.
-                    CellAnchor currentRange = shape.ShapeLocator ?? sheetView.DrawingContainer.CalculateRange(shape, oldRangeCopy, 0, -1, true);
+                    CellAnchor currentRange = shape.ShapeLocator ?? sheetView.DrawingContainer.GetShapeRange(shape, oldRangeCopy, 0, -1, true);
                     // A drawing is kept when its row range overlaps the span between source and
                     // destination, or when it is anchored at RowCount + 1. Undo later re-anchors
                     // its connecting lines from these saved ranges.
@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     // ranges captured when the action was created.
                     if (this._shapes.Count != 0)
                     {
-                        sheetView.DrawingContainer.MoveDrawingLinesBetweenAnchors(this._shapes, true);                      
+                        sheetView.DrawingContainer.ReapplyShapeBounds(this._shapes, true);                      
                     }                   
                     return true;
 				}
@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     else
                         this.sheetView.CachedLinearRangeAxisManager.RemoveWidth(group.Start, group.End - group.Start + 1);
 
-                    this.sheetView.DrawingContainer.ContainerRangeGroupChange(group.Start, group.End - group.Start + 1, action, isRowGroup, null);
+                    this.sheetView.DrawingContainer.UpdateShapesForRangeGroup(group.Start, group.End - group.Start + 1, action, isRowGroup, null);
 
                     if (isRowGroup)
                         this.sheetView.UpdateChartOnLayoutChanged(group.Start, group.End - group.Start + 1, -1, -1);
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
 						// bExpanded holds the direction of the last index changed and is used for
 						// every section.
-						this.sheetView.DrawingContainer.ContainerRangeGroupChange(start, sectionCount, bExpanded, isRowGroup, null);
+						this.sheetView.DrawingContainer.UpdateShapesForRangeGroup(start, sectionCount, bExpanded, isRowGroup, null);
 						oneBasedAdjustmentList.RemoveRange(0, sectionCount + 1); // remove the section and the -1 separator
 
                         if (this.isRowGroup)

@@ -26,7 +26,7 @@ internal sealed partial class SpreadWorksheet2
     /// <summary>Makes sure the conditional formats of the sheet are there.</summary>
     internal void InitFormatConditions()
     {
-        ConditionalFormattingStore.ToString();
+        conditionalFormattingStore = ConditionalFormattingStore;
     }
 
     /// <summary>Tells the UI that the filter hid or showed the rows <paramref name="row"/> to <paramref name="row2"/>.</summary>
@@ -65,8 +65,6 @@ internal sealed partial class SpreadWorksheet2
         if (ranges != null)
             foreach (RangeReference range in ranges)
             {
-                if (range == null)
-                    continue;
                 int row2 = Math.Min(range.Row2 < 0 ? RowCount - 1 : range.Row2, RowCount - 1);
                 int column2 = Math.Min(range.Column2 < 0 ? ColumnCount - 1 : range.Column2, ColumnCount - 1);
                 var cells = new WorksheetDataEnumerator(this, IncludeContents.None, Math.Max(0, range.Row), Math.Max(0, range.Column), row2, column2);
@@ -142,7 +140,10 @@ internal sealed partial class SpreadWorksheet2
         Reference block;
         var table = range as Table;
         if (table != null)
-            block = table.Range;
+        {
+            IRange tableRange = table.Range;
+            block = new Reference(tableRange.Row, tableRange.Column, tableRange.Row2, tableRange.Column2);
+        }
         else if (range is Reference)
             block = (Reference)range;
         else if (range is CellRange)

@@ -76,7 +76,7 @@ internal sealed partial class SpreadWorksheet2
     internal int WorksheetIndex => Index;
 
     /// <summary>The number of alternating row styles the sheet's style model has.</summary>
-    internal int AlternatingRowCount => StyleModel == null ? 0 : StyleModel.AlternatingRows.Count;
+    internal int AlternatingRowCount => StyleModel == null ? 0 : StyleModel.AltRowCount;
 
     /// <summary>The print settings of the sheet view showing the sheet.</summary>
     internal PrintInfo PrintInfo => SheetView?.PrintInfo;
@@ -213,7 +213,7 @@ internal sealed partial class SpreadWorksheet2
     /// <summary>The text of a formula for the cell (row, column), in the workbook set's reference style.</summary>
     internal string UnParseScExpression(Expression expression, int row, int column)
     {
-        bool r1c1 = WorkbookSet != null && WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.R1C1;
+        bool r1c1 = WorkbookSet != null && WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
         return UnParseFormula(expression, Math.Max(0, row), Math.Max(0, column), r1c1);
     }
 
@@ -605,7 +605,7 @@ internal sealed partial class SpreadWorksheet2
     /// <summary>The height of a row of the Normal style's font.</summary>
     internal int GetPreferredNormalFontHeight(bool includeMargins)
     {
-        Font font = Workbook != null ? Workbook.Styles.NormalStyle.Font : GrapeCity.Spreadsheet.Font.Empty;
+        GrapeCity.Spreadsheet.Font font = Workbook != null ? Workbook.Styles.NormalStyle.Font : GrapeCity.Spreadsheet.Font.Empty;
         double points = font.Size > 0 ? font.Size : 11;
         int pixels = (int)Math.Ceiling(points * 96 / 72 * 1.25);
         return includeMargins ? pixels + 4 : pixels;

@@ -256,7 +256,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
             {
                 data.Add(j);
             }
-            m = ArrayHelper2.m_c(m, data.ToArray());
+            m = ArrayHelper2.Union(m, data.ToArray());
         }
 
         // The skip list is turned into model rows and sorted, because the loops below walk model

@@ -819,12 +819,12 @@ namespace FarPoint.Win.Spread
                 if ((behaviorVal & FilterListBehavior.Blank) == FilterListBehavior.Blank)
                 {
                     if (HasBlankCells(modelColumn))
-                        list.Add(autoFilter.BlankText);
+                        list.Add(autoFilter.BlanksText);
                 }
                 if ((behaviorVal & FilterListBehavior.NonBlank) == FilterListBehavior.NonBlank)
                 {
                     if (HasNonBlankCells(modelColumn))
-                        list.Add(autoFilter.NonBlankText);
+                        list.Add(autoFilter.NonBlanksText);
                 }
             }
 

@@ -1,0 +1,115 @@
+using System;
+using FarPoint.Excel;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
+namespace GrapeCity.Spreadsheet.Win
+{
+    /// <summary>
+    /// The context an Excel file is read into a grid workbook with: the workbook made for it, the
+    /// grid's open options, the resolver of what the worksheet model does not read itself, and the
+    /// hooks the grid's import overrides (what to load, styles, fonts, page setup).
+    /// </summary>
+    public class SpreadBaseImportContext : ImportContext
+    {
+        private readonly Func<string> nameGetter;
+
+        public SpreadBaseImportContext(UnitConverter converter, SpreadBaseImportResolver resolver, Func<string> nameGetter)
+            : base(converter)
+        {
+            Resolver = resolver;
+            this.nameGetter = nameGetter;
+        }
+
+        /// <summary>What the grid reads beyond the worksheet model.</summary>
+        public SpreadBaseImportResolver Resolver { get; }
+
+        /// <summary>The grid's open options.</summary>
+        public new ExcelOpenFlags Options { get; set; }
+
+        /// <summary>The workbook the file is read into.</summary>
+        public Workbook Workbook { get; protected set; }
+
+        /// <summary>The name the imported workbook gets (null when none is asked for).</summary>
+        protected string RequestedName => nameGetter?.Invoke();
+
+        /// <summary>The features the imported workbook is made compatible with.</summary>
+        protected virtual CompatibleFeatures CompatibleFeatures => Workbook?.CompatibleFeatures;
+
+        /// <summary>Makes the workbook the file is read into, in the set <paramref name="workbookSet"/>.</summary>
+        protected virtual Workbook CreateImportingWorkbook(WorkbookSet workbookSet, string name, bool flattenStyle)
+        {
+            Workbook workbook = workbookSet.Workbooks.Add();
+            if (!string.IsNullOrEmpty(name))
+                workbook.Name = name;
+            workbook.Styles.IsFlattenStyles = flattenStyle;
+            return workbook;
+        }
+
+        /// <summary>Starts reading into <paramref name="workbook"/>.</summary>
+        internal virtual void StartImporting(Workbook workbook)
+        {
+            Workbook = workbook;
+        }
+
+        /// <summary>Ends the reading (the workbook is complete).</summary>
+        protected virtual void FinalizeImporting()
+        {
+            Workbook?.Invalidate();
+        }
+
+        /// <summary>Takes the named styles of the file into the grid workbook's style store.</summary>
+        protected void ImportNamedStyles()
+        {
+            var book = Workbook as SpreadWorkbook;
+            if (book == null)
+                return;
+            foreach (IStyle style in Workbook.Styles)
+                if (book.FindStyleId(style.Name) == SpreadWorkbook.NoStyle)
+                    book.AddStyleFormat(Workbook.Styles.GetStyleFormat(style), style.Name);
+        }
+
+        internal virtual bool IsFlattenStyle() => false;
+
+        internal virtual bool IsLoadDataOnly() => false;
+
+        internal virtual bool IsLoadDatAndFormulaOnly() => false;
+
+        internal virtual bool IsLoadDataAsCombo() => false;
+
+        internal virtual bool IsDocumentCaching() => false;
+
+        internal virtual bool IsPreferDateTime() => false;
+
+        /// <summary>The grid formatter a number format of the file stands for (none in the base).</summary>
+        internal virtual ISpreadWinNumberFormatExtendData CreateNumberFormatExtendData(int result, string format, out object editor, bool isIgnoreGeneralNumberFormat = false)
+        {
+            editor = null;
+            return null;
+        }
+
+        /// <summary>Lets the grid change a formatter for the alignment of the cell; false when nothing changed.</summary>
+        internal virtual bool CorrectAlignment(ref ISpreadWinNumberFormatExtendData compatibleExtendData, SpreadWinExtendData extendData, Alignment alignment, out ISpreadWinNumberFormatExtendData newExtendData, bool clearNumberFormat)
+        {
+            newExtendData = compatibleExtendData;
+            return false;
+        }
+
+        /// <summary>Lets the grid take the workbook's font as its own.</summary>
+        internal virtual void CorrectSpreadFont(Font workbookFont)
+        {
+        }
+
+        /// <summary>Adds a named style read from the file to the grid workbook.</summary>
+        internal virtual void AddNamedStyle(BaseStyleInfo styleInfo, string name)
+        {
+            var book = Workbook as SpreadWorkbook;
+            if (book != null && styleInfo != null && book.FindStyleId(name) == SpreadWorkbook.NoStyle)
+                book.AddStyleFormat(book.ToStyleFormat(styleInfo), name);
+        }
+
+        /// <summary>Takes the page setup of the sheet into the grid's print settings.</summary>
+        internal virtual void LoadPageSetupInfo(SpreadWorksheet worksheet)
+        {
+        }
+    }
+}

@@ -238,7 +238,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         /// <param name="conditionalObject">The conditional object to check.</param>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public override bool IsMatched(ConditionalObject conditionalObject)
+        public override bool IsMatched(GrapeCity.Spreadsheet.DataValidation conditionalObject)
         {
             // Built_In keeps only BuiltInDataValidation, SpreadNative keeps everything else, and
             // All (the default) matches every object.

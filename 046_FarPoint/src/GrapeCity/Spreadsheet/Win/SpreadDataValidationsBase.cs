@@ -18,33 +18,12 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>
         /// Removes the cells from row to row2 and column to column2 from the ranges of every data
-        /// validation; ranges lying wholly inside go, ranges crossing it keep their parts outside.
+        /// validation; ranges lying wholly inside go, ranges crossing it keep their parts outside,
+        /// and a validation left with no cells goes.
         /// </summary>
         internal void Clear(int row, int column, int row2, int column2)
         {
-            Reference area = new Reference(row, column, row2, column2);
-            for (int i = 0; i < Count; i++)
-            {
-                IList<Reference> ranges = this[i].Ranges;
-                for (int j = ranges.Count - 1; j >= 0; j--)
-                {
-                    Reference range = ranges[j];
-                    if (!range.Intersects(area))
-                        continue;
-                    ranges.RemoveAt(j);
-                    // The parts of the range above, below, left and right of the area stay.
-                    if (range.Row < area.Row)
-                        ranges.Add(new Reference(range.Row, range.Column, area.Row - 1, range.Column2));
-                    if (range.Row2 > area.Row2)
-                        ranges.Add(new Reference(area.Row2 + 1, range.Column, range.Row2, range.Column2));
-                    int top = Math.Max(range.Row, area.Row);
-                    int bottom = Math.Min(range.Row2, area.Row2);
-                    if (range.Column < area.Column)
-                        ranges.Add(new Reference(top, range.Column, bottom, area.Column - 1));
-                    if (range.Column2 > area.Column2)
-                        ranges.Add(new Reference(top, area.Column2 + 1, bottom, range.Column2));
-                }
-            }
+            DumpConditions(row, column, row2, column2);
         }
 
         /// <summary>

@@ -58,5 +58,33 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(1.0, worksheet.Cells["F4"].Value);
             Assert.Equal(5.0, worksheet.Cells["F6"].Value);
         }
+    
+        [Fact]
+        public void HiddenItemsDescendingOrderAndCellRoles()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,] { { "City", "Qty" }, { "A", 1 }, { "B", 2 }, { "C", 4 } });
+            var pivot = workbook.PivotCaches.Create(worksheet.Tables.Add(0, 0, 4, 2)).CreatePivotTable(worksheet.Cells["E1"]);
+            pivot.AddDataField(pivot.PivotFields["Qty"], "Total", ConsolidationFunction.Sum);
+            var city = pivot.PivotFields["City"];
+            city.Orientation = PivotFieldOrientation.Row;
+            city.PivotItems["B"].Visible = false;
+            city.AutoSort(FieldSortType.Descending, null);
+
+            // E1: label row; E2: C, E3: A; E4: grand total without B.
+            Assert.Equal("C", worksheet.Cells["E2"].Value);
+            Assert.Equal("A", worksheet.Cells["E3"].Value);
+            Assert.Equal(5.0, worksheet.Cells["F4"].Value);
+            Assert.Equal(1, city.HiddenItems.Count);
+            Assert.Equal(0, city.Index);
+            Assert.Same(city, pivot.RowFields[0]);
+            var cell = worksheet.Cells["F2"].PivotCell;
+            Assert.Equal(GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.Value, cell.PivotCellType);
+            Assert.Equal("C", cell.RowItems[0].Name);
+            Assert.Equal("C", worksheet.Cells["E2"].PivotItem.Name);
+            pivot.ColumnGrand = false;
+            Assert.Null(worksheet.Cells["F4"].Value);
+        }
     }
 }

@@ -119,6 +119,15 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The pivot table holding the first cell, or null.</summary>
         PivotTables.IPivotTable PivotTable { get; }
 
+        /// <summary>What the first cell is in its pivot table, or null outside pivot tables.</summary>
+        API.PivotTables.IPivotCell PivotCell { get; }
+
+        /// <summary>The pivot field the first cell shows (a field label or an item of it), or null.</summary>
+        PivotTables.IPivotField PivotField { get; }
+
+        /// <summary>The pivot item the first cell shows, or null.</summary>
+        PivotTables.IPivotItem PivotItem { get; }
+
         /// <summary>The sparkline groups of the range's cells.</summary>
         SparklineGroups SparklineGroups { get; }
 

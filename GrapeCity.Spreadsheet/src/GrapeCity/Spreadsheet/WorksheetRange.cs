@@ -296,6 +296,12 @@ namespace GrapeCity.Spreadsheet
 
         public ITable Table => sheet.Tables.Find(Row, Column);
 
+        public API.PivotTables.IPivotCell PivotCell => (PivotTable as PivotTable)?.GetPivotCell(Row, Column);
+
+        public IPivotField PivotField => PivotCell?.PivotField;
+
+        public IPivotItem PivotItem => (PivotCell as PivotTable.PivotCell)?.PivotItem;
+
         public IPivotTable PivotTable
         {
             get

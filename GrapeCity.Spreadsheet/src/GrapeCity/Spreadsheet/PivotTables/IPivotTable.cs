@@ -1,6 +1,7 @@
+using GrapeCity.Spreadsheet.Printing;
+
 namespace GrapeCity.Spreadsheet.PivotTables
 {
-    /// <summary>A pivot table: fields placed as page filters, row and column labels, and summarised data.</summary>
     public interface IPivotTable
     {
         string Name { get; set; }
@@ -13,15 +14,45 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         ITableStyle TableStyle { get; set; }
 
-        /// <summary>The cells the pivot table fills, page fields included.</summary>
         IRange TableRange { get; }
 
         string GrandTotalName { get; set; }
 
-        /// <summary>Adds a data field summarising <paramref name="field"/> under <paramref name="caption"/>.</summary>
         IPivotField AddDataField(IPivotField field, string caption, ConsolidationFunction function);
 
-        /// <summary>Reads the cache again and rewrites the cells.</summary>
         void Refresh();
+
+        IPivotFields RowFields { get; }
+
+        IPivotFields ColumnFields { get; }
+
+        IPivotFields PageFields { get; }
+
+        /// <summary>The "Values" field standing for the data fields on the rows or columns, or null with fewer than two data fields.</summary>
+        IPivotField DataPivotField { get; }
+
+        /// <summary>The table without its page fields.</summary>
+        IRange TableRange1 { get; }
+
+        /// <summary>The table with its page fields.</summary>
+        IRange TableRange2 { get; }
+
+        /// <summary>The cell the table starts at (its top-left cell, page fields left out).</summary>
+        IRange Location { get; }
+
+        /// <summary>Whether the table shows the grand total row below its rows.</summary>
+        bool ColumnGrand { get; set; }
+
+        /// <summary>Whether the table shows the grand total column right of its columns.</summary>
+        bool RowGrand { get; set; }
+
+        /// <summary>Whether several data fields go down the rows (not across the columns).</summary>
+        bool DataOnRows { get; set; }
+
+        bool FieldListSortAscending { get; set; }
+
+        Order PageFieldOrder { get; set; }
+
+        IPivotFormulas PivotFormulas { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.Spreadsheet.API.PivotTables;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
     /// one label column per row field; a "Grand Total" column when there are column fields and a "Grand Total" row
     /// when there are row fields.
     /// </summary>
-    public sealed class PivotTable : IPivotTable
+    public sealed partial class PivotTable : IPivotTable
     {
         private readonly PivotCache cache;
         private readonly Worksheet sheet;
@@ -21,6 +22,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
         private readonly List<PivotField> fields = new List<PivotField>();
         private readonly List<PivotField> dataFields = new List<PivotField>();
         private Reference? written;
+        private int bodyTop;
+        private readonly Dictionary<long, CellRole> cells = new Dictionary<long, CellRole>();
+        private readonly PivotField dataPivotField;
         private int order;
         private bool refreshing;
 
@@ -38,6 +42,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             GrandTotalName = "Grand Total";
             for (int i = 0; i < cache.FieldNames.Length; i++)
                 fields.Add(new PivotField(this, i, cache.FieldNames[i]));
+            dataPivotField = new PivotField(this, PivotField.DataPivotFieldIndex, "Values");
+            dataPivotField.Place(PivotFieldOrientation.Column);
         }
 
         public string Name { get; set; }
@@ -61,6 +67,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         internal int PositionOf(PivotField f)
         {
             if (f.Orientation == PivotFieldOrientation.Data) return dataFields.IndexOf(f) + 1;
+            if (f == dataPivotField) return Placed(f.Orientation).Count + 1;
             return Placed(f.Orientation).IndexOf(f) + 1;
         }
 
@@ -77,7 +84,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         public IPivotField AddDataField(IPivotField field, string caption, ConsolidationFunction function)
         {
             var source = field as PivotField ?? throw new ArgumentException("Not a field of this pivot table.", nameof(field));
-            var data = new PivotField(this, source.SourceIndex, source.SourceName);
+            var data = new PivotField(this, source.SourceIndex, source.SourceName) { IsDataField = true };
             data.Name = caption ?? function + " of " + source.SourceName;
             data.Function = function;
             dataFields.Add(data);
@@ -109,6 +116,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         private Reference Write()
         {
+            cells.Clear();
             var pages = Placed(PivotFieldOrientation.Page);
             var rowFields = Placed(PivotFieldOrientation.Row);
             var colFields = Placed(PivotFieldOrientation.Column);
@@ -119,79 +127,115 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 lastRow = Math.Max(lastRow, r);
                 lastCol = Math.Max(lastCol, c);
             }
+            void Role(int r, int c, PivotCellType type, PivotField field, PivotField data, object[] rowKey, object[] colKey)
+                => cells[((long)r << 20) | (uint)c] = new CellRole(type, field, data, rowKey, colKey);
 
             int row = top;
             foreach (var p in pages)
             {
                 Put(row, left, p.Name);
-                Put(row, left + 1, p.CurrentPage ?? "(All)");
+                Role(row, left, PivotCellType.PivotField, p, null, null, null);
+                Put(row, left + 1, p.CurrentPage ?? (p.HiddenItems.Count > 0 ? "(Multiple Items)" : "(All)"));
+                Role(row, left + 1, PivotCellType.PivotItem, p, null, null, null);
                 row++;
             }
             if (pages.Count > 0) row++;
+            bodyTop = row;
 
-            var records = cache.Records.Where(r => pages.All(p => p.CurrentPage == null || KeyComparer.Instance.Equals(r[p.SourceIndex], p.CurrentPage))).ToList();
+            var placed = pages.Concat(rowFields).Concat(colFields).ToList();
+            var records = cache.Records.Where(r => pages.All(p => p.CurrentPage == null || KeyComparer.Instance.Equals(r[p.SourceIndex], p.CurrentPage))
+                                                   && placed.All(f => !f.Hides(r[f.SourceIndex]))).ToList();
             var rowKeys = Keys(records, rowFields);
             var colKeys = Keys(records, colFields);
-            int labelCols = Math.Max(1, rowFields.Count);
-            int dataCount = Math.Max(1, dataFields.Count);
+            bool dataRows = DataOnRows && dataFields.Count > 1;
+            int labelCols = Math.Max(1, rowFields.Count + (dataRows ? 1 : 0));
+            int dataCount = dataRows ? 1 : Math.Max(1, dataFields.Count);
             bool columnHeader = colFields.Count > 0;
+            bool grandColumn = columnHeader && RowGrand;
 
             if (columnHeader)
             {
-                if (dataFields.Count == 1) Put(row, left, dataFields[0].Name);
+                if (dataFields.Count == 1) { Put(row, left, dataFields[0].Name); Role(row, left, PivotCellType.DataField, null, dataFields[0], null, null); }
                 Put(row, left + labelCols, "Column Labels");
+                Role(row, left + labelCols, PivotCellType.ColumnLabel, colFields[0], null, null, null);
                 row++;
                 for (int level = 0; level < colFields.Count - 1; level++, row++)
                     for (int k = 0; k < colKeys.Count; k++)
+                    {
                         Put(row, left + labelCols + k * dataCount, colKeys[k][level]);
+                        Role(row, left + labelCols + k * dataCount, PivotCellType.PivotItem, colFields[level], null, null, colKeys[k]);
+                    }
             }
             // The label row: row field names, then the last level of column items (or the data captions).
-            for (int i = 0; i < rowFields.Count; i++) Put(row, left + i, rowFields[i].Name);
+            for (int i = 0; i < rowFields.Count; i++) { Put(row, left + i, rowFields[i].Name); Role(row, left + i, PivotCellType.PivotField, rowFields[i], null, null, null); }
+            if (dataRows) { Put(row, left + rowFields.Count, dataPivotField.Name); Role(row, left + rowFields.Count, PivotCellType.DataPivotField, dataPivotField, null, null, null); }
             if (rowFields.Count == 0 && !columnHeader && dataFields.Count == 0) Put(row, left, "Values");
             for (int k = 0; k < colKeys.Count; k++)
                 for (int d = 0; d < dataCount; d++)
                 {
-                    object head = columnHeader ? colKeys[k][colFields.Count - 1] : (dataFields.Count > 0 ? dataFields[d].Name : null);
-                    if (columnHeader && dataFields.Count > 1) head = Convert.ToString(head, CultureInfo.CurrentCulture) + " - " + dataFields[d].Name;
-                    if (head != null) Put(row, left + labelCols + k * dataCount + d, head);
+                    object head = columnHeader ? colKeys[k][colFields.Count - 1] : (dataFields.Count > 0 && !dataRows ? dataFields[d].Name : null);
+                    if (columnHeader && dataFields.Count > 1 && !dataRows) head = Convert.ToString(head, CultureInfo.CurrentCulture) + " - " + dataFields[d].Name;
+                    if (head == null) continue;
+                    Put(row, left + labelCols + k * dataCount + d, head);
+                    if (columnHeader) Role(row, left + labelCols + k * dataCount + d, PivotCellType.PivotItem, colFields[colFields.Count - 1], dataFields.Count > 1 && !dataRows ? dataFields[d] : null, null, colKeys[k]);
+                    else Role(row, left + labelCols + k * dataCount + d, PivotCellType.DataField, null, dataFields[d], null, null);
                 }
-            if (columnHeader)
+            if (grandColumn)
                 for (int d = 0; d < dataCount; d++)
-                    Put(row, left + labelCols + colKeys.Count * dataCount + d, dataFields.Count > 1 ? "Total " + dataFields[d].Name : GrandTotalName);
+                {
+                    Put(row, left + labelCols + colKeys.Count * dataCount + d, dataFields.Count > 1 && !dataRows ? "Total " + dataFields[d].Name : GrandTotalName);
+                    Role(row, left + labelCols + colKeys.Count * dataCount + d, PivotCellType.GrandTotal, null, null, null, null);
+                }
             row++;
 
             if (dataFields.Count == 0 && rowFields.Count == 0)
                 return new Reference(top, left, lastRow, lastCol);
 
+            var dataSets = dataRows ? dataFields.Select(f => new List<PivotField> { f }).ToList() : new List<List<PivotField>> { dataFields };
             foreach (var rk in rowKeys)
             {
-                for (int i = 0; i < rowFields.Count; i++) Put(row, left + i, rk[i]);
-                WriteValues(row, labelCols, dataCount, columnHeader, records.Where(r => Match(r, rowFields, rk)).ToList(), colFields, colKeys, Put);
-                row++;
+                var matching = records.Where(r => Match(r, rowFields, rk)).ToList();
+                for (int s = 0; s < dataSets.Count; s++)
+                {
+                    if (s == 0)
+                        for (int i = 0; i < rowFields.Count; i++) { Put(row, left + i, rk[i]); Role(row, left + i, PivotCellType.PivotItem, rowFields[i], null, rk, null); }
+                    if (dataRows) { Put(row, left + rowFields.Count, dataSets[s][0].Name); Role(row, left + rowFields.Count, PivotCellType.DataField, dataPivotField, dataSets[s][0], rk, null); }
+                    WriteValues(row, labelCols, dataSets[s], grandColumn, matching, colFields, colKeys, rk, Put, Role);
+                    row++;
+                }
             }
-            if (rowFields.Count > 0)
+            if (rowFields.Count > 0 && ColumnGrand)
             {
-                Put(row, left, GrandTotalName);
-                WriteValues(row, labelCols, dataCount, columnHeader, records, colFields, colKeys, Put);
+                for (int s = 0; s < dataSets.Count; s++)
+                {
+                    Put(row, left, dataRows ? "Total " + dataSets[s][0].Name : GrandTotalName);
+                    Role(row, left, PivotCellType.GrandTotal, null, dataRows ? dataSets[s][0] : null, null, null);
+                    WriteValues(row, labelCols, dataSets[s], grandColumn, records, colFields, colKeys, null, Put, Role);
+                    row++;
+                }
             }
             return new Reference(top, left, lastRow, lastCol);
         }
 
-        private void WriteValues(int row, int labelCols, int dataCount, bool columnHeader, List<object[]> rows, List<PivotField> colFields,
-                                 List<object[]> colKeys, Action<int, int, object> put)
+        private void WriteValues(int row, int labelCols, List<PivotField> data, bool grandColumn, List<object[]> rows, List<PivotField> colFields,
+                                 List<object[]> colKeys, object[] rowKey, Action<int, int, object> put,
+                                 Action<int, int, PivotCellType, PivotField, PivotField, object[], object[]> role)
         {
-            for (int d = 0; d < dataFields.Count; d++)
+            int dataCount = Math.Max(1, data.Count);
+            for (int d = 0; d < data.Count; d++)
             {
                 for (int k = 0; k < colKeys.Count; k++)
                 {
                     var cell = rows.Where(r => Match(r, colFields, colKeys[k])).ToList();
-                    object v = Aggregate(cell, dataFields[d]);
+                    object v = Aggregate(cell, data[d]);
                     if (v != null) put(row, left + labelCols + k * dataCount + d, v);
+                    role(row, left + labelCols + k * dataCount + d, PivotCellType.Value, null, data[d], rowKey, colKeys[k]);
                 }
-                if (columnHeader)
+                if (grandColumn)
                 {
-                    object total = Aggregate(rows, dataFields[d]);
+                    object total = Aggregate(rows, data[d]);
                     if (total != null) put(row, left + labelCols + colKeys.Count * dataCount + d, total);
+                    role(row, left + labelCols + colKeys.Count * dataCount + d, PivotCellType.Value, null, data[d], rowKey, null);
                 }
             }
         }
@@ -212,6 +256,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 for (int i = 0; i < a.Length; i++)
                 {
                     int c = KeyComparer.Instance.Compare(a[i], b[i]);
+                    if (keyFields[i].AutoSortOrder == FieldSortType.Descending) c = -c;
                     if (c != 0) return c;
                 }
                 return 0;

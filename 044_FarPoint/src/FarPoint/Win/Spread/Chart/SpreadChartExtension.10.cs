@@ -1,6 +1,5 @@
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Tools;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -327,12 +326,12 @@ namespace FarPoint.Win.Spread.Chart
                     {
                         foreach (var item in ((ICompositeSeries)series).Series)
                         {
-                            result |= instance.m_w(item, preferSpread, replace);
+                            result |= instance.BindSeriesToSpread(item, preferSpread, replace);
                         }
                     }
                     else
                     {
-                        result |= instance.m_w(series, preferSpread, replace);
+                        result |= instance.BindSeriesToSpread(series, preferSpread, replace);
                     }
                 }
             }

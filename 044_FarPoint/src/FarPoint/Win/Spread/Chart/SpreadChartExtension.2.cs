@@ -64,7 +64,7 @@ namespace FarPoint.Win.Spread.Chart
 			bool labelContainsCloseValue= false;
 
 			float clusteredOverlap      = 0f;
-			Marker pointMarker          = null;
+			FarPoint.Win.Chart.Marker pointMarker          = null;
 			MarkerCollection pointMarkers = null;
 			bool closeContour           = false;
 			// These keep their starting values for any source other than a bubble series, so a

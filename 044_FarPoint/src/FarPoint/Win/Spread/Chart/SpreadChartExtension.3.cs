@@ -8,11 +8,9 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Printing;
-using FarPoint.Win.Spread.Chart.Design;
 using FarPoint.Win.Chart;
-using FarPoint.Win.Chart.Configuration;
 using FarPoint.Excel;
+using Series = FarPoint.Win.Chart.Series;
 using FarPoint.CalcEngine;
 
 namespace FarPoint.Win.Spread.Chart

@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread.Chart
             }
         }
 
-        public IEnumerable<Series> GetAllSeries(ChartModel model)
+        public IEnumerable<Series> GetTopLevelSeries(ChartModel model)
         {
             foreach (PlotArea plotArea in model.PlotAreas)
             {

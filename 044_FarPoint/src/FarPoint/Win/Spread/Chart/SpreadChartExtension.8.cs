@@ -1,4 +1,3 @@
-using FarPoint.Win.Spread.Drawing;
 using FarPoint.Win.Chart;
 using System;
 using System.Collections.Generic;

@@ -24,6 +24,14 @@ namespace FarPoint.Win.Spread.Chart
             public static readonly SpreadChartExtension SharedInstance = new SpreadChartExtension();
         }
 
+        /// <summary>
+        /// Gets the shared instance.
+        /// </summary>
+        public static SpreadChartExtension Instance
+        {
+            get { return InstanceHolder.SharedInstance; }
+        }
+
         #endregion
 
         #region Methods

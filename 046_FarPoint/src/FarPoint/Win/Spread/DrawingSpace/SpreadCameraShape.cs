@@ -453,21 +453,21 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 newDrawOrder[3] = (rightAngle + 2) % gd;
 
                 // The horizontal edge must be the longer one; compare them by cross products.
-                global::_zv vert = new global::_zv(r.Width, 0f);
-                vert = vert.p_d;
+                global::Vector2D vert = new global::Vector2D(r.Width, 0f);
+                vert = vert.Normalized;
 
                 PointF ctmpp0 = p[newDrawOrder[0]];
                 PointF ctmpp3 = p[newDrawOrder[3]];
-                global::_zv cv = new global::_zv(ctmpp3, ctmpp0);
-                cv = cv.p_d;
+                global::Vector2D cv = new global::Vector2D(ctmpp3, ctmpp0);
+                cv = cv.Normalized;
 
-                float l1 = global::_zv.m_b(cv, vert);
+                float l1 = global::Vector2D.Dot(cv, vert);
 
                 PointF ctmp1 = p[newDrawOrder[1]];
-                cv = new global::_zv(ctmpp0, ctmp1);
-                cv = cv.p_d;
+                cv = new global::Vector2D(ctmpp0, ctmp1);
+                cv = cv.Normalized;
 
-                float l2 = global::_zv.m_b(vert, cv);
+                float l2 = global::Vector2D.Dot(vert, cv);
                 // The order is rotated one step so that corner 0 starts the edge chosen above.
                 if (l2 < l1)
                 {
@@ -536,11 +536,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // The path is expected to hold at least four points, as built by SetInitialShape.
             PointF[] p = thePath.PathPoints;
             PointF gr = new PointF((p[1].X + p[0].X) / 2, (p[1].Y + p[0].Y) / 2);
-            global::_zv angleV = new global::_zv(p[3], p[0]);
-            global::_zv normalV = angleV.p_d;
+            global::Vector2D angleV = new global::Vector2D(p[3], p[0]);
+            global::Vector2D normalV = angleV.Normalized;
             float zoomFactor = this.ZoomFactor;
-            normalV.m_c((RotateHandleDistance * extraScaleFactor) / zoomFactor + (RotateHandleSize * extraScaleFactor) / 2 / zoomFactor);
-            PointF tmppp = normalV.m_a(gr);
+            normalV.Scale((RotateHandleDistance * extraScaleFactor) / zoomFactor + (RotateHandleSize * extraScaleFactor) / 2 / zoomFactor);
+            PointF tmppp = normalV.Translate(gr);
             return new PointF(tmppp.X, tmppp.Y);
         }
 
@@ -594,16 +594,16 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         newRC.Width = newRC.Height = (newRC.Height / zoomFactor);
                         newRC.X = newRC.X / zoomFactor;
                     }
-                    global::_zv angleV = new global::_zv(p[3], p[0]);
-                    global::_zv normalV = angleV.p_d;
-                    normalV.m_c((RotateHandleDistance * dpiEffect) / zoomFactor);
-                    PointF tmppp = normalV.m_a(gr);
+                    global::Vector2D angleV = new global::Vector2D(p[3], p[0]);
+                    global::Vector2D normalV = angleV.Normalized;
+                    normalV.Scale((RotateHandleDistance * dpiEffect) / zoomFactor);
+                    PointF tmppp = normalV.Translate(gr);
                     PointF lineToPoint = gr;
                     if (this.Parent is ITouchStatusProvider && (this.Parent as ITouchStatusProvider).IsTouchStatus)
                     {
-                        global::_zv v = angleV.p_d;
-                        v.m_c((5 * dpiEffect) / zoomFactor);
-                        lineToPoint = v.m_a(gr);
+                        global::Vector2D v = angleV.Normalized;
+                        v.Scale((5 * dpiEffect) / zoomFactor);
+                        lineToPoint = v.Translate(gr);
                     }
                     bool zoomChanged = zoomFactor != 1;
                     g.FillEllipse(Brushes.Lime, newRC);
@@ -1027,9 +1027,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             GraphicsPath gp = this.theShape as GraphicsPath;
             PointF[] p = gp.PathPoints;
-            global::_zv vl = new global::_zv(p[0], p[1]);
-            global::_zv vs = new global::_zv(p[0], p[3]);
-            return new SizeF(vl.p_c, vs.p_c);
+            global::Vector2D vl = new global::Vector2D(p[0], p[1]);
+            global::Vector2D vs = new global::Vector2D(p[0], p[3]);
+            return new SizeF(vl.Length, vs.Length);
         }
 
         /// <summary>
@@ -1174,24 +1174,24 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// only the part of the pointer motion along one edge. A negative ratio flips the axis and
         /// is recomputed.
         /// </summary>
-        private PointF ProjectOntoAxis(PointF r, global::_zv cv, PointF relativePoint, global::_zv v)
+        private PointF ProjectOntoAxis(PointF r, global::Vector2D cv, PointF relativePoint, global::Vector2D v)
         {
-            float lv = cv.p_c;
-            float l = v.p_c;
-            float mul = global::_zv.m_b(cv, v);
+            float lv = cv.Length;
+            float l = v.Length;
+            float mul = global::Vector2D.Dot(cv, v);
 
             float rate = mul / (lv * l);
             if (rate < 0)
             {
-                cv.m_c(-1);
-                mul = global::_zv.m_b(cv, v);
+                cv.Scale(-1);
+                mul = global::Vector2D.Dot(cv, v);
                 rate = mul / (lv * l);
             }
 
             float newLen = l * rate;
-            global::_zv tmst = cv.p_d;
-            tmst.m_c(newLen);
-            PointF resultP = tmst.m_a(r);
+            global::Vector2D tmst = cv.Normalized;
+            tmst.Scale(newLen);
+            PointF resultP = tmst.Translate(r);
 
             // Values within 0.03 of zero are snapped to zero so rounding noise at the sheet origin
             // does not make ValidateObject reject the shape.
@@ -1237,87 +1237,87 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             PrepareForMovingResizing();
 
-            global::_zv vTmp;
+            global::Vector2D vTmp;
             PointF newPoint;
-            global::_zv nv;
+            global::Vector2D nv;
             switch (resizeHandle)
             {
                 case 0:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[3]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[3]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[3] = newPoint;
 
                     pPoints[0] = tmpP;
 
-                    vTmp = new global::_zv(m_lastPoint, pPoints[1]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[1]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[1] = newPoint;
                     break;
                 case 1:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[0]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[0], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[0]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[0], newPoint);
 
                     pPoints[0] = newPoint;
-                    pPoints[1] = nv.m_a(pPoints[1]);
+                    pPoints[1] = nv.Translate(pPoints[1]);
                     break;
                 case 2:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[0]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[0], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[0]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[0], newPoint);
 
                     pPoints[0] = newPoint;
                     pPoints[1] = tmpP;
 
-                    vTmp = new global::_zv(m_lastPoint, pPoints[2]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[2]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[2] = newPoint;
                     break;
                 case 3:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[0]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[0], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[0]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[0], newPoint);
 
                     pPoints[0] = newPoint;
-                    pPoints[3] = nv.m_a(pPoints[3]);
+                    pPoints[3] = nv.Translate(pPoints[3]);
                     break;
                 case 4:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[1]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[1], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[1]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[1], newPoint);
 
                     pPoints[1] = newPoint;
-                    pPoints[2] = nv.m_a(pPoints[2]);
+                    pPoints[2] = nv.Translate(pPoints[2]);
                     break;
                 case 5:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[1]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[1], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[1]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[1], newPoint);
 
                     pPoints[1] = newPoint;
                     pPoints[2] = tmpP;
 
-                    vTmp = new global::_zv(m_lastPoint, pPoints[3]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[3]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[3] = newPoint;
                     break;
                 case 6:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[3]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
-                    nv = new global::_zv(pPoints[3], newPoint);
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[3]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
+                    nv = new global::Vector2D(pPoints[3], newPoint);
 
                     pPoints[3] = newPoint;
-                    pPoints[2] = nv.m_a(pPoints[2]);
+                    pPoints[2] = nv.Translate(pPoints[2]);
                     break;
                 case 7:
-                    vTmp = new global::_zv(m_lastPoint, pPoints[2]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[2]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[2] = newPoint;
 
                     pPoints[3] = tmpP;
 
-                    vTmp = new global::_zv(m_lastPoint, pPoints[0]);
-                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::_zv(m_lastPoint, tmpP));
+                    vTmp = new global::Vector2D(m_lastPoint, pPoints[0]);
+                    newPoint = ProjectOntoAxis(m_lastPoint, vTmp, tmpP, new global::Vector2D(m_lastPoint, tmpP));
                     pPoints[0] = newPoint;
                     break;
             }
@@ -1552,15 +1552,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         PointF ps1 = pPoints[((cursorIndex - 1) < 0 ? 3 : (cursorIndex - 1))];
                         PointF ps2 = pPoints[((cursorIndex + 1) > 3 ? 0 : (cursorIndex + 1))];
 
-                        global::_zv cv = global::_zv.m_g(ps1, ps);
-                        global::_zv cv1 = global::_zv.m_g(ps2, ps);
+                        global::Vector2D cv = global::Vector2D.FromPointsFlippedY(ps1, ps);
+                        global::Vector2D cv1 = global::Vector2D.FromPointsFlippedY(ps2, ps);
 
-                        cv = cv.p_d;
-                        cv1 = cv1.p_d;
+                        cv = cv.Normalized;
+                        cv1 = cv1.Normalized;
 
-                        global::_zv cv2 = cv + cv1;
-                        cv2 = cv2.p_d;
-                        double rV = cv2.m_d();
+                        global::Vector2D cv2 = cv + cv1;
+                        cv2 = cv2.Normalized;
+                        double rV = cv2.Angle();
                         newCursor = GetResizeCursor(rV);
                     }
                     else
@@ -1571,11 +1571,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         PointF ps = pPoints[cursorIndex1];
                         PointF ps1 = pPoints[cursorIndex2];
 
-                        global::_zv cv = global::_zv.m_g(ps, ps1);
-                        global::_zv cv1 = cv.p_e;
-                        cv1 = cv1.p_d;
+                        global::Vector2D cv = global::Vector2D.FromPointsFlippedY(ps, ps1);
+                        global::Vector2D cv1 = cv.Perpendicular;
+                        cv1 = cv1.Normalized;
 
-                        double rV = cv1.m_d();
+                        double rV = cv1.Angle();
                         newCursor = GetResizeCursor(rV);
                     }
 
@@ -3628,33 +3628,33 @@ namespace FarPoint.Win.Spread.DrawingSpace
             float newHeight, bool isRelativeChange, float relativeWidthScale, float relativeHeightScale)
         {
             PointF[] p = gp.PathPoints;
-            global::_zv v1 = new global::_zv(p[drawOrder[0]], p[drawOrder[1]]);
+            global::Vector2D v1 = new global::Vector2D(p[drawOrder[0]], p[drawOrder[1]]);
             if (isRelativeChange)
             {
-                newWidth = v1.p_c + newWidth;
+                newWidth = v1.Length + newWidth;
             }
             else if (relativeWidthScale > 0)
             {
-                newWidth = v1.p_c * relativeWidthScale;
+                newWidth = v1.Length * relativeWidthScale;
             }
-            v1 = v1.p_d;
-            v1.m_c(newWidth > MinimumPathLength ? newWidth : MinimumPathLength);
-            p[drawOrder[1]] = v1.m_a(p[drawOrder[0]]);
+            v1 = v1.Normalized;
+            v1.Scale(newWidth > MinimumPathLength ? newWidth : MinimumPathLength);
+            p[drawOrder[1]] = v1.Translate(p[drawOrder[0]]);
 
-            v1 = new global::_zv(p[drawOrder[0]], p[drawOrder[3]]);
+            v1 = new global::Vector2D(p[drawOrder[0]], p[drawOrder[3]]);
             if (isRelativeChange)
             {
-                newHeight = v1.p_c + newHeight;
+                newHeight = v1.Length + newHeight;
             }
             else if (relativeHeightScale > 0)
             {
-                newHeight = v1.p_c * relativeHeightScale;
+                newHeight = v1.Length * relativeHeightScale;
             }
-            v1 = v1.p_d;
-            v1.m_c(newHeight > MinimumPathLength ? newHeight : MinimumPathLength);
-            p[drawOrder[3]] = v1.m_a(p[drawOrder[0]]);
+            v1 = v1.Normalized;
+            v1.Scale(newHeight > MinimumPathLength ? newHeight : MinimumPathLength);
+            p[drawOrder[3]] = v1.Translate(p[drawOrder[0]]);
             // Corner 2 is corner 1 plus the height edge, so the outline stays a parallelogram.
-            p[drawOrder[2]] = v1.m_a(p[drawOrder[1]]);
+            p[drawOrder[2]] = v1.Translate(p[drawOrder[1]]);
             return new GraphicsPath(p, gp.PathTypes, gp.FillMode);
         }
 

@@ -7,6 +7,8 @@ using System.Drawing;
 using System.Linq;
 using System.Xml.Serialization;
 using CT_NumFmt = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_NumFmt;
+using CT_Color = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_Color;
+using ItemsChoiceType = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.ItemsChoiceType;
 
 namespace FarPoint.Excel
 {

@@ -2,38 +2,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A preset dash pattern of a line.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_PresetLineDashProperties
     {
-        private object valField;
-        private bool valSpecifiedField;
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        public ST_PresetLineDashVal val;
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object val
-        {
-            get
-            {
-                return this.valField;
-            }
-            set
-            {
-                this.valField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool valSpecified
-        {
-            get
-            {
-                return this.valSpecifiedField;
-            }
-            set
-            {
-                this.valSpecifiedField = value;
-            }
-        }
+        public bool valSpecified;
     }
 }

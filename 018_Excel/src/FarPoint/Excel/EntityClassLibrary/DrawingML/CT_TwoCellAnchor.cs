@@ -2,10 +2,30 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A drawing object placed between a start cell and an end cell, with offsets inside each.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing")]
     public class CT_TwoCellAnchor
     {
+        [System.Xml.Serialization.XmlElementAttribute("from")]
+        public CT_Marker2 from;
+
+        [System.Xml.Serialization.XmlElementAttribute("to")]
+        public CT_Marker2 to;
+
+        [System.Xml.Serialization.XmlElementAttribute("sp", typeof(CT_Shape2))]
+        [System.Xml.Serialization.XmlElementAttribute("grpSp", typeof(CT_GroupShape1))]
+        [System.Xml.Serialization.XmlElementAttribute("graphicFrame", typeof(CT_GraphicalObjectFrame))]
+        [System.Xml.Serialization.XmlElementAttribute("cxnSp", typeof(CT_Connector1))]
+        [System.Xml.Serialization.XmlElementAttribute("pic", typeof(CT_Picture1))]
+        public object Item;
+
+        [System.Xml.Serialization.XmlElementAttribute("clientData")]
+        public CT_AnchorClientData clientData;
+
+        [System.ComponentModel.DefaultValueAttribute(ST_EditAs.twoCell)]
+        [System.Xml.Serialization.XmlAttributeAttribute("editAs")]
+        public ST_EditAs editAs = ST_EditAs.twoCell;
     }
 }

@@ -1,12 +1,14 @@
 namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
+
+    /// <summary>Single, double, thick-thin, thin-thick or triple lines.</summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_CompoundLine
     {
-        dbl,
         sng,
+        dbl,
         thickThin,
         thinThick,
         tri,

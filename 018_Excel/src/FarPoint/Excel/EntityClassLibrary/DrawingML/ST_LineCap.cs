@@ -1,12 +1,14 @@
 namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
+
+    /// <summary>The cap of a line end.</summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_LineCap
     {
-        flat,
         rnd,
         sq,
+        flat,
     }
 }

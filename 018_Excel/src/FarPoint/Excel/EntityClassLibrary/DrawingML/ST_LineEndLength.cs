@@ -1,12 +1,14 @@
 namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
+
+    /// <summary>The length of a line end decoration.</summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_LineEndLength
     {
-        lg,
-        med,
         sm,
+        med,
+        lg,
     }
 }

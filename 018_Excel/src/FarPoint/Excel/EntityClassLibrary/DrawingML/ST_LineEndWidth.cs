@@ -1,12 +1,14 @@
 namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
+
+    /// <summary>The width of a line end decoration.</summary>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_LineEndWidth
     {
-        lg,
-        med,
         sm,
+        med,
+        lg,
     }
 }

@@ -7,6 +7,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_PathShadeType
     {
+        shape,
         circle,
+        rect,
     }
 }

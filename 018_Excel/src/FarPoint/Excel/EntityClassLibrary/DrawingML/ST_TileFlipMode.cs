@@ -8,5 +8,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     public enum ST_TileFlipMode
     {
         none,
+        x,
+        y,
+        xy,
     }
 }

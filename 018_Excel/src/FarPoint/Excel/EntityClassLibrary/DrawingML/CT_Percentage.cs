@@ -1,0 +1,14 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    /// <summary>A percentage in thousandths of a percent (for example 65000), or with a percent sign.</summary>
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public class CT_Percentage
+    {
+        [System.Xml.Serialization.XmlAttributeAttribute("val")]
+        public string val;
+    }
+}

@@ -1,0 +1,17 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+
+    /// <summary>The non-visual properties of a worksheet shape.</summary>
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing")]
+    public class CT_ShapeNonVisual1
+    {
+        [System.Xml.Serialization.XmlElementAttribute("cNvPr")]
+        public CT_NonVisualDrawingProps cNvPr;
+
+        [System.Xml.Serialization.XmlElementAttribute("cNvSpPr")]
+        public CT_NonVisualDrawingShapeProps cNvSpPr;
+    }
+}

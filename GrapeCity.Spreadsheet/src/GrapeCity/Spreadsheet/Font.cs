@@ -80,6 +80,13 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        /// <summary>
+        /// A GDI font for painting: the workbook's theme font resolved, at <paramref name="zoom"/>, made by
+        /// <paramref name="creator"/> when given (else a System.Drawing.Font).
+        /// </summary>
+        public IDisposable ToGdiFont(Workbook workbook, Func<Font, Workbook, float, IDisposable, int, IDisposable> creator, float zoom, int rotation)
+            => Extensions.Gdi.GdiExtensions.ToGdiFont(this, workbook, creator, zoom, rotation);
+
         public bool Bold
         {
             get => (style & FontStyle.Bold) != 0;

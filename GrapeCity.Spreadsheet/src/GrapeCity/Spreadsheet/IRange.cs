@@ -119,6 +119,14 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The pivot table holding the first cell, or null.</summary>
         PivotTables.IPivotTable PivotTable { get; }
 
+        /// <summary>
+        /// Splits the texts of the range's first column into columns from (destinationRow, destinationColumn) (-1: the
+        /// range's own first cell), as Excel's Text to Columns does.
+        /// </summary>
+        void TextToColumns(int destinationRow, int destinationColumn, TextParsingType parsingType, TextQualifier textQualifier,
+                           bool consecutiveDelimiter, bool tab, bool semicolon, bool comma, bool space, bool other, char otherChar,
+                           System.Tuple<int, ColumnDataType>[] fieldInfo, char decimalSeparator, char thousandsSeparator, bool trailingMinusNumbers);
+
         /// <summary>What the first cell is in its pivot table, or null outside pivot tables.</summary>
         API.PivotTables.IPivotCell PivotCell { get; }
 

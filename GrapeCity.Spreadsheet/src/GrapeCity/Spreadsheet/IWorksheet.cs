@@ -46,6 +46,9 @@ namespace GrapeCity.Spreadsheet
 
         IWorksheetView View { get; }
 
+        /// <summary>The styles the sheet keeps for itself (alternating row styles).</summary>
+        IWorksheetStyles Styles { get; }
+
         ITables Tables { get; }
 
         INames Names { get; }

@@ -37,6 +37,13 @@ namespace GrapeCity.Spreadsheet
 
         public Workbook Workbook { get; }
 
+        private WorksheetStyles styles;
+
+        /// <summary>The styles the sheet keeps for itself (alternating row styles).</summary>
+        public WorksheetStyles Styles => styles ?? (styles = new WorksheetStyles(this));
+
+        IWorksheetStyles IWorksheet.Styles => Styles;
+
         public WorkbookSet WorkbookSet => Workbook?.WorkbookSet;
 
         public override string Name
@@ -242,6 +249,7 @@ namespace GrapeCity.Spreadsheet
             if (!composite) return f;
             if (rowStyles.TryGetValue(row, out var rs)) f.Merge(rs, false);
             if (columnStyles.TryGetValue(column, out var cs)) f.Merge(cs, false);
+            styles?.ComposeRow(row, ref f);
             Workbook.Styles.ComposeLayers(this, row, column, ref f);
             f.Merge(Workbook.Styles.NormalStyle, false);
             return f;

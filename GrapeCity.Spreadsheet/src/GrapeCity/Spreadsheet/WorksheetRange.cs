@@ -296,6 +296,12 @@ namespace GrapeCity.Spreadsheet
 
         public ITable Table => sheet.Tables.Find(Row, Column);
 
+        public void TextToColumns(int destinationRow, int destinationColumn, TextParsingType parsingType, TextQualifier textQualifier,
+                                  bool consecutiveDelimiter, bool tab, bool semicolon, bool comma, bool space, bool other, char otherChar,
+                                  Tuple<int, ColumnDataType>[] fieldInfo, char decimalSeparator, char thousandsSeparator, bool trailingMinusNumbers)
+            => sheet.TextToColumns(Row, Column, RowCount, destinationRow, destinationColumn, parsingType, textQualifier, consecutiveDelimiter,
+                                   tab, semicolon, comma, space, other, otherChar, fieldInfo, decimalSeparator, thousandsSeparator, trailingMinusNumbers);
+
         public API.PivotTables.IPivotCell PivotCell => (PivotTable as PivotTable)?.GetPivotCell(Row, Column);
 
         public IPivotField PivotField => PivotCell?.PivotField;

@@ -203,7 +203,7 @@ internal class ChartEmptyCellDialog : Form
             m_Owner.UpdateChartLayout(-1,-1,-1,-1,true);
 
             // Update the chart
-            m_Owner.m_UpdateChart();
+            m_Owner.UpdateChartData();
         }
     }
 
@@ -222,7 +222,7 @@ internal class ChartEmptyCellDialog : Form
         m_Owner.UpdateChartLayout(-1,-1,-1,-1,true);
 
         // Update the chart
-        m_Owner.m_UpdateChart();
+        m_Owner.UpdateChartData();
     }
 
     /// <summary>
@@ -235,7 +235,7 @@ internal class ChartEmptyCellDialog : Form
         // CheckedChanged also fires on the radio being unchecked; the last handler to run wins,
         // which is the newly checked one when it runs after the old one.
         m_Owner.DataSetting.EmptyValueStyle = EmptyValueStyle.Gaps;
-        m_Owner.m_UpdateChart();
+        m_Owner.UpdateChartData();
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ internal class ChartEmptyCellDialog : Form
     private void ZeroRadio_CheckedChanged(object sender, System.EventArgs e)
     {
         m_Owner.DataSetting.EmptyValueStyle = EmptyValueStyle.Zero;
-        m_Owner.m_UpdateChart();
+        m_Owner.UpdateChartData();
     }
 
     /// <summary>
@@ -257,7 +257,7 @@ internal class ChartEmptyCellDialog : Form
     private void ConnectRadio_CheckedChanged(object sender, System.EventArgs e)
     {
         m_Owner.DataSetting.EmptyValueStyle = EmptyValueStyle.Connect;
-        m_Owner.m_UpdateChart();
+        m_Owner.UpdateChartData();
     }
 
 

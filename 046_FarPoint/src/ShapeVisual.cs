@@ -1152,7 +1152,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
             var chart = ((GraphicFrame)SourceShape).GraphicObject as ChartObject;
             if (chart.AssociatedObject is FarPoint.Win.Spread.Chart.SpreadChart sc)
             {
-                sc.m_z(false);
+                sc.InvalidateChart(false);
             }
         }
     }

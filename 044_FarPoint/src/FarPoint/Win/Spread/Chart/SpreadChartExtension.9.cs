@@ -675,7 +675,7 @@ namespace FarPoint.Win.Spread.Chart
 							// template series and an append-on-exist choice.
 							if (addSeries)
 							{
-								chart.OnSeriesExpanded(e2);
+								chart.RaiseSeriesExpanded(e2);
 							}
 							currentSeries = CreateAndAddSeries(chart, e2.Series, e2.AppendOnExist, addSeries);
 						}

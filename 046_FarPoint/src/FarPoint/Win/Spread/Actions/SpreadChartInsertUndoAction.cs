@@ -162,7 +162,7 @@ namespace FarPoint.Win.Spread.Actions
 				{
 					if (this._sheetView.RalraNo.Features.EnhancedShapeEngine)
 					{
-						((IDrawingObject)spreadChart.c).Name = _chartName;
+						((IDrawingObject)spreadChart._WrappedChart).Name = _chartName;
 					}
 					spreadChart.Name = _chartName;
 				}
@@ -312,7 +312,7 @@ namespace FarPoint.Win.Spread.Actions
 			if(spreadChart != null)
 			{
                 this._sheetView.Charts.Remove(spreadChart);
-                spreadChart.m_q();
+                spreadChart.DetachFromSheet();
                 _redoList = spreadChart.UndoManager.redoList;
 				_cachedChartModel = spreadChart.Model;
 				_cachedSpreadChart = spreadChart;

@@ -2327,7 +2327,7 @@ namespace FarPoint.Win.Spread.Chart
 		/// Releases the resources used by this <see cref="WindowlessObject"/> class.
 		/// </summary>
 		/// <param name="disposing"></param>
-		protected override void Dispose(bool disposing)
+		public override void Dispose(bool disposing)
 		{
 			base.Dispose(disposing);
 

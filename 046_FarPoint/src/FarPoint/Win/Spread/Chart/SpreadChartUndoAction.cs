@@ -515,8 +515,8 @@ namespace FarPoint.Win.Spread.Chart
 
                     case ActionType.ChartModel:
                         {
-                            bool flag = chart.a2;
-                            chart.a2 = true;
+                            bool flag = chart.suppressModelEvents;
+                            chart.suppressModelEvents = true;
                             // Updates are suspended while the model and data setting are replaced,
                             // then refreshed once.
                             bool l = chart.isUpdateSuspended;
@@ -524,8 +524,8 @@ namespace FarPoint.Win.Spread.Chart
                             chart.Model = this.oldModel;
                             chart.DataSetting = this.oldDataSetting;
                             chart.isUpdateSuspended = l;
-                            chart.a2 = flag;
-                            chart.m_aa();
+                            chart.suppressModelEvents = flag;
+                            chart.RefreshChart();
                             break;
                         }
                     case ActionType.ChartDesigner:
@@ -552,7 +552,7 @@ namespace FarPoint.Win.Spread.Chart
                             break;
                         }
                 }
-                chart.m_bd();
+                chart.InvalidateChartView();
                 RalraNo parent = (RalraNo)chart.Parent;
                 if (parent is not null)
                 {
@@ -1050,8 +1050,8 @@ namespace FarPoint.Win.Spread.Chart
             if (undo)
             {
                 bool state = chart.isUpdateSuspended;
-                bool flag2 = chart.a2;
-                chart.a2 = true;
+                bool flag2 = chart.suppressModelEvents;
+                chart.suppressModelEvents = true;
                 chart.isUpdateSuspended = true;
                 chart.Model = this.oldModel;
                 this.RestoreSelection(chart);
@@ -1060,8 +1060,8 @@ namespace FarPoint.Win.Spread.Chart
                 // type is restored.
                 SpreadChartExtension.Instance.CorrectCategoryNamesDataSource(chart);
                 chart.ViewType = this.oldViewType;
-                chart.a2 = flag2;
-                chart.m_aa();
+                chart.suppressModelEvents = flag2;
+                chart.RefreshChart();
                 chart.SetLastModifiedSeries(this.lastModifiedSeries);
                 // The saved model is dropped after undo; the next redo calls SaveUndoState again
                 // and saves it afresh.
@@ -1070,13 +1070,13 @@ namespace FarPoint.Win.Spread.Chart
             else
             {
                 this.SaveSelection(chart);
-                bool flag2 = chart.a2;
-                chart.a2 = true;
+                bool flag2 = chart.suppressModelEvents;
+                chart.suppressModelEvents = true;
                 chart.ChangeChartTypeInternal(this.newModel, false);
                 this.RestoreSelection(chart);
                 chart.ViewType = this.newViewType;
-                chart.a2 = flag2;
-                chart.m_aa();
+                chart.suppressModelEvents = flag2;
+                chart.RefreshChart();
             }
         }
 

@@ -645,8 +645,8 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 RalraNo spread = (RalraNo)Parent;
                 if (spread.windowlessElement is SpreadChart) {
                     SpreadChart spreadChart = (SpreadChart)spread.windowlessElement;
-                    if (spreadChart._hp != null) {
-                        pSObject = spreadChart._hp;
+                    if (spreadChart.activeInnerObject != null) {
+                        pSObject = spreadChart.activeInnerObject;
                     }
                 }
             }

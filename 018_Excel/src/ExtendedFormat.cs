@@ -179,6 +179,7 @@ class ExtendedFormat : ExcelXFormat
 
         // The top 6 bits hold the fill pattern, which drives the background handling below.
         byte diagonalCellLine = (byte)((dword1 & 0xFC000000) >> 26);
+        FillPattern = (FillPattern)diagonalCellLine;
 
         SetBorderStyle(lineBorderColor);
 

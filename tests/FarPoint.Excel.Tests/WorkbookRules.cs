@@ -1,10 +1,12 @@
 using System.Collections;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace FarPoint.Excel.Tests
 {
-    /// <summary>Rules the jobs rest on: format detection, sheet lists, and password protection.</summary>
+    /// <summary>Rules the jobs rest on: format detection, sheet lists, password protection, cell fills.</summary>
     public class WorkbookRules
     {
         private static MemoryStream Save(ExcelSaveFlags flags, string password)
@@ -60,6 +62,25 @@ namespace FarPoint.Excel.Tests
             ExcelException wrong = Assert.Throws<ExcelException>(() =>
                 new ExcelFileHandler(new WorkbookHost()).Open(null, Save(flags, "pa55word"), null, -1, ExcelOpenFlags.NoFlagsSet, "guess"));
             Assert.Equal(ExcelExceptionCode.IncorrectPassword, wrong.Code);
+        }
+        [Fact]
+        public void AXlsFormatWithABackColourReadsAsSolidFillAndOneWithoutAsNoFill()
+        {
+            WorkbookHost host = new WorkbookHost();
+            host.Formats.Add(new ExcelXFormat { Font = new Font("Arial", 10f), IsBackSet = true, BackForeColor = Color.Red });
+            WorkbookHost.Sheet sheet = host.AddSheet("Fills");
+            sheet[0, 0].Value = "plain";
+            sheet[1, 0].Value = "red";
+            sheet[1, 0].Style = 0;
+            MemoryStream file = new MemoryStream();
+            Assert.True(new ExcelFileHandler(host).Save(file, ExcelSaveFlags.NoFlagsSet));
+            file.Position = 0;
+
+            WorkbookHost read = new WorkbookHost();
+            Assert.True(new ExcelFileHandler(read).Open(null, file, null, -1, ExcelOpenFlags.NoFlagsSet, null));
+            WorkbookHost.Sheet fills = read.Sheets.Single();
+            Assert.Equal(FillPattern.None, ((ExcelXFormat)read.ReadXFs[fills.Find(0, 0).Style]).FillPattern);
+            Assert.Equal(FillPattern.Solid, ((ExcelXFormat)read.ReadXFs[fills.Find(1, 0).Style]).FillPattern);
         }
     }
 }

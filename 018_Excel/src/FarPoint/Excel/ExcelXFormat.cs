@@ -74,6 +74,9 @@ namespace FarPoint.Excel
 
         public FormatType CellType { get; set; }
 
+        /// <summary>The fill pattern of the cell; a format read from a file without a fill has None.</summary>
+        public FillPattern FillPattern { get; set; }
+
         /// <summary>The BIFF8 line styles of the left, top, right, bottom and diagonal borders.</summary>
         public int[] GetBorderStyle()
         {

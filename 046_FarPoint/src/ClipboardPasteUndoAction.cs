@@ -90,7 +90,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
         }
         else
         {
-            pasteCommand = m_a(view) as ClipboardPasteCommand;
+            pasteCommand = GetCommand(view) as ClipboardPasteCommand;
             CellRange? cld = null;
             if (pasteCommand != null)
             {
@@ -190,7 +190,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
         return operatorType;
     }
 
-    private protected override Command? GetPasteCommand(SpreadView view)
+    private protected override Command? CreateCommand(SpreadView view)
     {
         SheetView sheetView = view.GetSheetView();
         Worksheet worksheet = sheetView.Worksheet;
@@ -249,7 +249,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
         if (base.Undo(sender))
         {
             SpreadView view = (SpreadView)sender;
-            var pasteRangeCommand = (ClipboardPasteCommand) m_a(view);
+            var pasteRangeCommand = (ClipboardPasteCommand) GetCommand(view);
             // After undoing a cut-paste, the cut source is marked again as the copy selection
             // (state 2), so it can be pasted again.
             if (pasteRangeCommand.ClearSource && pasteRangeCommand.Worksheet is SpreadWorksheet2 _x && _x.SheetView is {} sheetView)
@@ -278,7 +278,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
     {
         // Only cut-pastes (ClearSource) can be performed in a view. When there is no paste
         // command, the result is false.
-        var pasteCommand = (ClipboardPasteCommand?)m_a(view);
+        var pasteCommand = (ClipboardPasteCommand?)GetCommand(view);
         return pasteCommand != null && pasteCommand.ClearSource;
     }
 }

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using FarPoint.Win.DPISupporting;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 
 /// <summary>
 /// Picker that previews fourteen border line styles in two columns of seven; list position i maps

@@ -169,54 +169,54 @@ internal class SheetNamedStyle : FarPoint.Win.Spread.NamedStyle, System.Runtime.
         // A colour is written only if it differs from the sheet's default for that role. Styles
         // that are not one of the three special styles are compared with the header colour. With
         // no sheet or bq, any non-empty colour is written.
-        if (this.sheet != null && this.sheet.bq != null)
+        if (this.sheet != null && this.sheet.activeSkin != null)
         {
             if (this == this.sheet.DefaultStyle)
             {
-                return !this.sheet.bq.CellBackColor.Equals(BackColor);
+                return !this.sheet.activeSkin.CellBackColor.Equals(BackColor);
             }
             else if (this == this.sheet.FilterBarHeaderStyle)
             {
-                return !this.sheet.bq.FilterBarHeaderBackColor.Equals(BackColor);
+                return !this.sheet.activeSkin.FilterBarHeaderBackColor.Equals(BackColor);
             }
             else if (this == this.sheet.FilterBar.DefaultStyle)
             {
-                return !this.sheet.bq.FilterBarBackColor.Equals(BackColor);
+                return !this.sheet.activeSkin.FilterBarBackColor.Equals(BackColor);
             }
-            return !this.sheet.bq.HeaderBackColor.Equals(BackColor);
+            return !this.sheet.activeSkin.HeaderBackColor.Equals(BackColor);
         }
         return !BackColor.Equals(Color.Empty);
     }
 
     private bool ShouldSerializeForeColor ()
     {
-        if (this.sheet != null && this.sheet.bq != null)
+        if (this.sheet != null && this.sheet.activeSkin != null)
         {
             if (this == this.sheet.DefaultStyle)
             {
-                return !this.sheet.bq.CellForeColor.Equals(ForeColor);
+                return !this.sheet.activeSkin.CellForeColor.Equals(ForeColor);
             }
             else if (this == this.sheet.FilterBarHeaderStyle)
             {
-                return !this.sheet.bq.FilterBarHeaderForeColor.Equals(ForeColor);
+                return !this.sheet.activeSkin.FilterBarHeaderForeColor.Equals(ForeColor);
             }
             else if (this == this.sheet.FilterBar.DefaultStyle)
             {
-                return !this.sheet.bq.FilterBarForeColor.Equals(ForeColor);
+                return !this.sheet.activeSkin.FilterBarForeColor.Equals(ForeColor);
             }
-            return !this.sheet.bq.HeaderForeColor.Equals(ForeColor);
+            return !this.sheet.activeSkin.HeaderForeColor.Equals(ForeColor);
         }
         return !ForeColor.Equals(Color.Empty);
     }
 
     private bool ShouldSerializeFont()
     {
-        if (this.sheet != null && this.sheet.bq != null)
+        if (this.sheet != null && this.sheet.activeSkin != null)
         {
             // With bold header fonts on, a header or footer font is written only if it differs
             // from a bold version of Control.DefaultFont that keeps the existing style flags. This
             // assumes Font is not null for these styles.
-            if (this.sheet.bq.HeaderFontBold &&
+            if (this.sheet.activeSkin.HeaderFontBold &&
                 (this == this.sheet.ColumnHeaderDefault || this == this.sheet.RowHeaderDefault || this == this.sheet.ColumnFooterDefault))
             {
                 Font oldfont = Font;

@@ -59,7 +59,7 @@ internal sealed class UndoCommandManager : CommandManager
                         var firstUndoAction = undoAction as CommandAction;
                         if (firstUndoAction != null)
                         {
-                            var undoCommand = firstUndoAction.p_a as ClipboardCutShapeCommand;
+                            var undoCommand = firstUndoAction.Command as ClipboardCutShapeCommand;
                             if (undoCommand != null)
                             {
                                 return undoCommand.GetLookupObjects();

@@ -75,6 +75,22 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
+        /// Removes the format at the index.
+        /// </summary>
+        public void RemoveAt(int index)
+        {
+            items.RemoveAt(index);
+        }
+
+        /// <summary>
+        /// Enumerates the formats in the order they are tried.
+        /// </summary>
+        public IEnumerator GetEnumerator()
+        {
+            return items.GetEnumerator();
+        }
+
+        /// <summary>
         /// Returns the formats as an array of objects.
         /// </summary>
         public object[] ToArray()

@@ -149,9 +149,9 @@ namespace FarPoint.Win.Spread
             return FarPoint.Win.Serializer.CanSerializeObject(value);
         }
 
-        public static void SerializeObject(object value, string name, XmlTextWriter w)
+        public static bool SerializeObject(object value, string name, XmlTextWriter w)
         {
-            FarPoint.Win.Serializer.SerializeObject(value, name, w, SpreadAssembly);
+            return SerializeObject(value, name, w, SpreadAssembly);
         }
 
         /// <summary>

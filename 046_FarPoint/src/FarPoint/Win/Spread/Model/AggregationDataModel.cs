@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread.Model
             if (cellAggType[row, col] != null)
                 return (AggregationType)cellAggType[row, col];
             else
-                return FarPoint.Win.Spread.AggregationType.None;
+                return FarPoint.Win.Spread.Model.AggregationType.None;
         }
 
         public string GetCellAggregationFormat(int row, int col)
@@ -1433,7 +1433,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (flag5)
                 {
-                    FarPoint.Win.Spread.AggregationType obj3 = (FarPoint.Win.Spread.AggregationType)Serializer.DeserializeEnumValue(r.Value, typeof(FarPoint.Win.Spread.AggregationType));
+                    FarPoint.Win.Spread.Model.AggregationType obj3 = (FarPoint.Win.Spread.Model.AggregationType)Serializer.DeserializeEnumValue(r.Value, typeof(FarPoint.Win.Spread.Model.AggregationType));
                     if (cellAggType != null)
                     {
                         cellAggType[index, column] = obj3;
@@ -1595,7 +1595,7 @@ namespace FarPoint.Win.Spread.Model
                     cellColumn = cellAggType.GetNextColumnAtOrAfter(cellRow, cellColumn);
                     while (cellColumn != -1 && cellColumn < columnOfRange + startColumn)
                     {
-                        AggregationType aggType = FarPoint.Win.Spread.AggregationType.None;
+                        AggregationType aggType = FarPoint.Win.Spread.Model.AggregationType.None;
                         if (cellAggType[cellRow, cellColumn] != null)
                             aggType = (AggregationType)cellAggType[cellRow, cellColumn];
                         if (aggType != AggregationType.None)
@@ -1668,7 +1668,7 @@ namespace FarPoint.Win.Spread.Model
                                     FarPoint.CalcEngine.DoubleExpression typeArgument = new FarPoint.CalcEngine.DoubleExpression((double)(int)aggType);
                                     list.Add(typeArgument);
                                     MapAggregationCellExpressions(_targetGroup, cellRow, list);
-                                    FarPoint.CalcEngine.Expression expression = new FarPoint.CalcEngine.FunctionExpression(new AggregateFunctionInfo(), (FarPoint.CalcEngine.Expression[])list.ToArray(typeof(FarPoint.CalcEngine.Expression)));
+                                    FarPoint.CalcEngine.Expression expression = new FarPoint.CalcEngine.FunctionExpression(new global::UnboundedSubtotalFunction(), (FarPoint.CalcEngine.Expression[])list.ToArray(typeof(FarPoint.CalcEngine.Expression)));
                                     (_colAggModel as IExpressionSupport).SetExpression(cellRow, cellColumn, expression);
                                 }
                             }

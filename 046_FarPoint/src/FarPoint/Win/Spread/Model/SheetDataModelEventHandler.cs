@@ -42,6 +42,22 @@ namespace FarPoint.Win.Spread.Model
         /// <summary>
         /// Aggregation output is updated.
         /// </summary>
-        AggregationUpdate
+        AggregationUpdate,
+        /// <summary>
+        /// Cell notes are updated.
+        /// </summary>
+        CellNotesUpdated,
+        /// <summary>
+        /// Cell error texts are updated.
+        /// </summary>
+        CellErrorTextUpdated,
+        /// <summary>
+        /// Row error texts are updated.
+        /// </summary>
+        RowErrorTextUpdated,
+        /// <summary>
+        /// Cell tags are updated.
+        /// </summary>
+        CellTagUpdated
     }
 }

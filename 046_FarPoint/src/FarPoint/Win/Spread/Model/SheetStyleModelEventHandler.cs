@@ -35,6 +35,11 @@ namespace FarPoint.Win.Spread.Model
         /// <summary>
         /// The sheet style model is updated.
         /// </summary>
-        ModelUpdated
+        ModelUpdated,
+        /// <summary>
+        /// A style of cells is modified in place; reported to listeners as CellsUpdated with no
+        /// changed style property flags.
+        /// </summary>
+        InfoModified
     }
 }

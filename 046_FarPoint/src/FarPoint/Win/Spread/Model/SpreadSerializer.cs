@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread.Model
         /// <param name="flags">Options that control how the text is loaded.</param>
         public static void LoadTextFile(SheetView sheetView, string fileName, IncludeHeaders includeHeaders, string rowDelimiter, string columnDelimiter, string cellDelimiter, TextFileFlags flags)
         {
-            LoadTextFile(sheetView, fileName, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (flags & TextFileFlags.LoadFormulas) > 0);
+            LoadTextFile(sheetView, fileName, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (flags & TextFileFlags.SaveFormulas) > 0);
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread.Model
         /// <param name="flags">Options that control how the text is loaded.</param>
         public static void LoadTextFile(SheetView sheetView, Stream stream, IncludeHeaders includeHeaders, string rowDelimiter, string columnDelimiter, string cellDelimiter, Encoding encoding, TextFileFlags flags)
         {
-            LoadTextFile(sheetView, stream, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (flags & TextFileFlags.LoadFormulas) > 0);
+            LoadTextFile(sheetView, stream, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (flags & TextFileFlags.SaveFormulas) > 0);
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace FarPoint.Win.Spread.Model
         /// <param name="flags">Options that control how the text is loaded.</param>
         public static void LoadTextFile(SheetView sheetView, IncludeHeaders includeHeaders, string rowDelimiter, string columnDelimiter, string cellDelimiter, string data, TextFileFlags flags)
         {
-            LoadTextFile(sheetView, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, data, (flags & TextFileFlags.LoadFormulas) > 0);
+            LoadTextFile(sheetView, (flags & TextFileFlags.Unformatted) > 0, includeHeaders, (flags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, data, (flags & TextFileFlags.SaveFormulas) > 0);
         }
 
         /// <summary>

@@ -313,6 +313,33 @@ namespace FarPoint.Web.Spread
         }
 
         /// <summary>
+        /// Gets or sets the name of the data column this column is bound to, when the sheet's
+        /// model is bound to a data source; otherwise it is empty and setting it does nothing.
+        /// </summary>
+        [DefaultValue("")]
+        public string DataField
+        {
+            get
+            {
+                IDataSourceSupport model = GetDataModel() as IDataSourceSupport;
+                if (model != null && !rowheader && !sheetCorner && !columnFooter && IsValid(viewcolumn))
+                    return model.GetDataColumnName(column) ?? String.Empty;
+                return String.Empty;
+            }
+            set
+            {
+                IDataSourceSupport model = GetDataModel() as IDataSourceSupport;
+                if (model == null || rowheader || sheetCorner || columnFooter)
+                    return;
+                for (int i = viewcolumn; i <= viewcolumn2; i++)
+                {
+                    if (IsValid(i))
+                        model.SetModelDataColumn(column, value);
+                }
+            }
+        }
+
+        /// <summary>
         /// Returns the Columns collection of the area this column belongs to: row header, column header,
         /// sheet corner, column footer, or the sheet itself.
         /// </summary>

@@ -124,6 +124,14 @@ namespace FarPoint.Web.Spread
             namedStyles.Changed += new NamedStyleCollectionEventHandler(OnNamedStylesChanged);
         }
 
+        /// <summary>
+        /// A control with the given number of empty sheets, as the designer makes its working copies.
+        /// </summary>
+        public RalraNo(int sheetCount) : this()
+        {
+            Sheets.Count = sheetCount;
+        }
+
         #region Post data
 
         /// <summary>

@@ -308,7 +308,7 @@ namespace FarPoint.Web.Spread.Design4
 
 			// Copy the named styles so ParentStyleName values set on alternating rows resolve in
 			// the preview spread.
-			_previewSpread.NamedStyles.AddRange(_orignalSpread.NamedStyles); //named styles
+			_previewSpread.NamedStyles.AddRange(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<NamedStyle>(_orignalSpread.NamedStyles))); //named styles
 			// Clear the selection colour so a selected cell does not tint the preview; only the
 			// alternating row colours show.
 			_previewSpread.ActiveSheetView.SelectionBackColor = Color.Empty;
@@ -342,7 +342,7 @@ namespace FarPoint.Web.Spread.Design4
 				}
 			}
 			ppGridAltRow.Site = webBasedDesigner1;
-			IComponentChangeService componentChangeService = webBasedDesigner1.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+			IComponentChangeService componentChangeService = ((IServiceProvider)webBasedDesigner1).GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 			if(componentChangeService != null)
 			{
 				// Remove, then add, so the handler is attached only once even if OnLoad runs

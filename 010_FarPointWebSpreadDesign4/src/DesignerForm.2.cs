@@ -6,11 +6,8 @@ using System.ComponentModel;
 using System.Web.UI.Design;
 using System.Xml.XPath;
 
-using FarPoint.Web.Spread.Design4.ScriptDom;
 using FarPoint.Web.Spread.Design4.Editor;
 
-using RalraNo = FarPoint.Web.Spread.Design4.ScriptDom.RalraNo;
-using Range = FarPoint.Web.Spread.Design4.ScriptDom.Range;
 
 namespace FarPoint.Web.Spread.Design4
 {

@@ -533,7 +533,7 @@ namespace FarPoint.Web.Spread.Design4
         private void _formulaTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             // The Return key applies the value, the same as the Apply button.
-            if (e.KeyCode == Keys.Return)
+            if (e.KeyCode == System.Windows.Forms.Keys.Return)
             {
                 applyValueButton_Click(null, null);
             }

@@ -7,12 +7,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Windows.Forms;
-using FarPoint.Web.Spread.Design.Editor;
-using FarPoint.Web.Spread.Design.Internal;
 using FarPoint.Web.Spread;
 using FarPoint.Web.Spread.Model;
 using FarPoint.Web.Spread.Design;
-using FarPoint.Web.Spread.Design.ComponentModel;
 
 namespace FarPoint.Web.Spread.Design4
 {
@@ -302,7 +299,7 @@ namespace FarPoint.Web.Spread.Design4
         }
         void aboutToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            using (var dlg = new AboutDialog(null, "FarPoint Spread for ASP.NET 4.0,\r\nSpread Designer", "", "http://www.updates-portal.example/SupportSite/Modules/Download/updates.aspx"))
+            using (var dlg = new FarPoint.Win.AboutDialog(null, "FarPoint Spread for ASP.NET 4.0,\r\nSpread Designer", "", "http://www.updates-portal.example/SupportSite/Modules/Download/updates.aspx"))
             {
                 // Owned by the main form so the dialog stays on top of it; the owner is cleared
                 // after closing before disposal.

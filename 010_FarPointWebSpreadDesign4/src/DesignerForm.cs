@@ -1,7 +1,6 @@
 namespace FarPoint.Web.Spread.Design4
 {
 	using FarPoint.CalcEngine;
-    using FarPoint.Web.Spread.Design4.Commands;
     using FarPoint.Web.Spread.Design4.Editor;
     using FarPoint.Web.Spread;
     using FarPoint.Web.Spread.Design;

@@ -1,4 +1,3 @@
-using FarPoint.Web.Spread.Design.Forms;
 
 namespace FarPoint.Web.Spread.Design4 
 {

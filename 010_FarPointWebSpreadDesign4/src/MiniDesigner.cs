@@ -2,9 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Text;
 using System.Collections.Generic;
-using FarPoint.Web.Spread.Design.Forms;
-using FarPoint.Web.Spread.Design.Forms.Controls;
-using FarPoint.Web.Spread.Design.PropertyWidget;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -184,7 +181,7 @@ namespace FarPoint.Web.Spread.Design4
             _spread = new RalraNo();
             _spread.CommandBar.Visible = false;
             _spread.Pager.Position = PagerPosition.Bottom;
-            _spread.Pager.Mode = PagerMode.ButtonNumeric;
+            _spread.Pager.Mode = PagerMode.Number;
             _spread.Pager.BackColor = SystemColors.Control;
             _spread.Pager.ForeColor = SystemColors.ControlText;
             // The edited sheet is the caller's own SheetView, hosted in a private preview control.

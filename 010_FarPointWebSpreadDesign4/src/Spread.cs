@@ -293,7 +293,7 @@ namespace FarPoint.Web.Spread.Design4
 			if (parameter.Length >= 1)
 			{
 				UpdateFlag flags = (UpdateFlag)parameter[0];
-				if (flags != UpdateFlag.Default)
+				if (flags != UpdateFlag.NotSet)
 				{
 					ajax = !TestFlag(flags, UpdateFlag.NotAjax);
 					notifyChange = !TestFlag(flags, UpdateFlag.NotNotifyChange);

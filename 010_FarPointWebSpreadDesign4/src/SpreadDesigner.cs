@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using mshtml;
 using System.Resources;
 using System.Reflection;
 
@@ -609,7 +608,7 @@ namespace FarPoint.Web.Spread.Design4
             {
             }
 
-            IDesigner System.ComponentModel.Design.IDesignerHost.GetDesigner(System.ComponentModel.IComponent component)
+            System.ComponentModel.Design.IDesigner System.ComponentModel.Design.IDesignerHost.GetDesigner(System.ComponentModel.IComponent component)
             {
                 return null;
             }

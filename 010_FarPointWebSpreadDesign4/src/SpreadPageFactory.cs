@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using FarPoint.Web.Spread;
 using FarPoint.Web.Spread.Design;
-using FarPoint.Web.Spread.Design.Internal;
 
 namespace FarPoint.Web.Spread.Design4
 {

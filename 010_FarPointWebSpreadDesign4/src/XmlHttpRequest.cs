@@ -15,7 +15,7 @@ namespace FarPoint.Web.Spread.Design4
         private readonly System.Net.WebHeaderCollection _requestHeaders = new System.Net.WebHeaderCollection();
 
         private readonly Node _root;
-        private readonly WebBrowser _browser;
+        private readonly FpWebBrowser _browser;
         private Uri _url;
         private string _verb;
         private byte[] _body;

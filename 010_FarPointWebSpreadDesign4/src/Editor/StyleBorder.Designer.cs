@@ -37,7 +37,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(StyleBorder));
-            this.fpWebBrowser1 = new FarPoint.Web.Spread.Design4.Editor.FpWebBrowser();
+            this.fpWebBrowser1 = new FarPoint.Web.Spread.Design4.FpWebBrowser();
             this.panel1 = new System.Windows.Forms.Panel();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.labelInside = new System.Windows.Forms.Label();
@@ -51,7 +51,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
             this.unitEditor1 = new FarPoint.Web.Spread.Design4.Editor.UnitEditor();
             this.label7 = new System.Windows.Forms.Label();
             this.panel2 = new System.Windows.Forms.Panel();
-            this.fpWebBrowser2 = new FarPoint.Web.Spread.Design4.Editor.FpWebBrowser();
+            this.fpWebBrowser2 = new FarPoint.Web.Spread.Design4.FpWebBrowser();
             this.colorPicker11 = new FarPoint.Web.Spread.Design4.Editor.ColorPicker1();
             this.label2 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();

@@ -9,7 +9,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
 	/// Style editor page for background color and background images.
 	/// </summary>
 	[StyleEditor("Fill",4)]
-	internal class StyleFill : FarPoint.Web.Spread.Design4.Editor.StyleEditorControl
+	internal class StyleFill : FarPoint.Web.Spread.Design4.StyleEditorControl
 	{
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.Label labelSelBgUrl;
@@ -28,7 +28,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
 		private FarPoint.Web.Spread.Design4.Editor.ColorPicker1 colorPicker;
 		private System.Windows.Forms.GroupBox groupBox3;
 		private System.Windows.Forms.Panel panel1;
-		private FarPoint.Web.Spread.Design4.Editor.FpWebBrowser fpWebBrowser1;
+		private FarPoint.Web.Spread.Design4.FpWebBrowser fpWebBrowser1;
 
 		/// <summary>
 		/// True until OnCompareStyle sees its first style. The nullable fields below hold the value
@@ -292,7 +292,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
             this.colorPicker = new FarPoint.Web.Spread.Design4.Editor.ColorPicker1();
             this.groupBox3 = new System.Windows.Forms.GroupBox();
             this.panel1 = new System.Windows.Forms.Panel();
-            this.fpWebBrowser1 = new FarPoint.Web.Spread.Design4.Editor.FpWebBrowser();
+            this.fpWebBrowser1 = new FarPoint.Web.Spread.Design4.FpWebBrowser();
             this.groupBox1.SuspendLayout();
             this.groupBox2.SuspendLayout();
             this.groupBox3.SuspendLayout();

@@ -139,7 +139,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
         /// style that differs sets that field to null, which later shows as a conflict. Returning
         /// false asks for the next style.
         /// </summary>
-        protected override bool OnCompareStyle(Web.UI.WebControls.StyleWrapper style) {
+        protected override bool OnCompareStyle(StyleWrapper style) {
             if (_first) {
                 _first = false;
                 _fontName = style.Font.Name;
@@ -576,7 +576,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
             // 
             // checkBoxItalic
             // 
-            this.checkBoxItalic.Appearance = Appearance.Button;
+            this.checkBoxItalic.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBoxItalic.Image = ((Image)(resources.GetObject("checkBoxItalic.Image")));
             this.checkBoxItalic.Location = new Point(60, 19);
             this.checkBoxItalic.Name = "checkBoxItalic";
@@ -586,7 +586,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
             // 
             // checkBoxBold
             // 
-            this.checkBoxBold.Appearance = Appearance.Button;
+            this.checkBoxBold.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBoxBold.Image = ((Image)(resources.GetObject("checkBoxBold.Image")));
             this.checkBoxBold.Location = new Point(31, 19);
             this.checkBoxBold.Name = "checkBoxBold";
@@ -596,7 +596,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
             // 
             // checkBoxStrikeout
             // 
-            this.checkBoxStrikeout.Appearance = Appearance.Button;
+            this.checkBoxStrikeout.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBoxStrikeout.Image = ((Image)(resources.GetObject("checkBoxStrikeout.Image")));
             this.checkBoxStrikeout.Location = new Point(147, 19);
             this.checkBoxStrikeout.Name = "checkBoxStrikeout";
@@ -606,7 +606,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
             // 
             // checkBoxOverline
             // 
-            this.checkBoxOverline.Appearance = Appearance.Button;
+            this.checkBoxOverline.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBoxOverline.Image = ((Image)(resources.GetObject("checkBoxOverline.Image")));
             this.checkBoxOverline.Location = new Point(118, 19);
             this.checkBoxOverline.Name = "checkBoxOverline";
@@ -616,7 +616,7 @@ namespace FarPoint.Web.Spread.Design4.Editor {
             // 
             // checkBoxUnderline
             // 
-            this.checkBoxUnderline.Appearance = Appearance.Button;
+            this.checkBoxUnderline.Appearance = System.Windows.Forms.Appearance.Button;
             this.checkBoxUnderline.Image = ((Image)(resources.GetObject("checkBoxUnderline.Image")));
             this.checkBoxUnderline.Location = new Point(89, 19);
             this.checkBoxUnderline.Name = "checkBoxUnderline";

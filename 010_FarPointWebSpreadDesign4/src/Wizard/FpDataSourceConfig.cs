@@ -298,7 +298,7 @@ namespace FarPoint.Web.Spread.Design4.Wizard
             if (currentDataSource != null)
             {
                 SheetView sheet = Spread.ActiveSheetView;
-                IEnumerable en = sheet.DataModel;
+                IEnumerable en = sheet.DataModel as IEnumerable;
 
                 dataSource = currentDataSource.Site.Name;
                 this.cbbDataSource.Text = dataSource;

@@ -142,6 +142,37 @@ internal static class CfValueConverter
 
     #endregion
 
+    #region icon sets
+
+    /// <summary>
+    /// The worksheet icon set of a grid style (the two lists are in the same order); a custom
+    /// style gives the arrows set of its number of icons (3, 4 or 5), no icons otherwise.
+    /// </summary>
+    public static IconSetType ToIconSetType(ConditionalFormattingIconSetStyle style, int customIconCount = 0)
+    {
+        if (style == ConditionalFormattingIconSetStyle.Custom)
+        {
+            switch (customIconCount)
+            {
+                case 3: return IconSetType.ThreeArrows;
+                case 4: return IconSetType.FourArrows;
+                case 5: return IconSetType.FiveArrows;
+                default: return IconSetType.NoIcons;
+            }
+        }
+        return (IconSetType)(int)style;
+    }
+
+    /// <summary>The grid style of a worksheet icon set (no icons: custom).</summary>
+    public static ConditionalFormattingIconSetStyle ToIconSetStyle(IconSetType iconSet)
+    {
+        if (iconSet == IconSetType.NoIcons)
+            return ConditionalFormattingIconSetStyle.Custom;
+        return (ConditionalFormattingIconSetStyle)(int)iconSet;
+    }
+
+    #endregion
+
     #region threshold values
 
     /// <summary>
@@ -273,10 +304,10 @@ internal static class CfValueConverter
         UnderlineFontStyle underline = font.IsSet(FontAttributes.Underline) ? (font.Underline != UnderlineStyle.None ? UnderlineFontStyle.Underline : UnderlineFontStyle.None) : UnderlineFontStyle.NotSet;
         if (regularBoldItalic != RegularBoldItalicFontStyle.NotSet || strikeout != StrikeoutFontStyle.NotSet || underline != UnderlineFontStyle.NotSet)
             style.FontStyle = new SpreadFontStyle(regularBoldItalic, strikeout, underline);
-        Color foreColor = format.GetForegroundColor(workbook);
+        System.Drawing.Color foreColor = format.GetForegroundColor(workbook);
         if (!foreColor.IsEmpty)
             style.ForeColor = foreColor;
-        Color backColor = format.GetBackgroundColor(workbook);
+        System.Drawing.Color backColor = format.GetBackgroundColor(workbook);
         if (!backColor.IsEmpty)
             style.BackColor = backColor;
         return style;

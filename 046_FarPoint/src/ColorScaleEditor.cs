@@ -346,14 +346,14 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                 // These parsed values are used only for the ordering checks and to decide whether
                 // a Formula entry needs a leading "=". The stored values come from
                 // CreateConditionalValue.
-                object objMinPercent = ConditionalFormattingUtils.ParseValue(this.MinTextBox.Text);
-                object objMaxPercent = ConditionalFormattingUtils.ParseValue(this.txtMaxValue.Text);
+                object objMinPercent = ConditionalFormattingUtils.ParseNumberOrString(this.MinTextBox.Text);
+                object objMaxPercent = ConditionalFormattingUtils.ParseNumberOrString(this.txtMaxValue.Text);
 
                 ConditionalFormattingValueType minPropertyType;
                 if (conditionalFormattingRule is ThreeColorScaleConditionalFormattingRule)
                 {
                     // Mid value
-                    object objMidPercent = ConditionalFormattingUtils.ParseValue(this.txtMidValue.Text);
+                    object objMidPercent = ConditionalFormattingUtils.ParseNumberOrString(this.txtMidValue.Text);
                     // For three-colour rules the order must be min ≤ mid ≤ max. Each pair is
                     // checked separately, and a failure throws before anything is assigned.
                     if (!ValidateFormulaRanceValue(objMinPercent, objMidPercent, (ConditionalFormattingValueType)this.cmbTypeMin.SelectedItem, (ConditionalFormattingValueType)this.cmbTypeMid.SelectedItem))
@@ -462,7 +462,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                         {
                             // The text is parsed again here because this branch also runs when the
                             // earlier mid checks were skipped for a two-colour rule object.
-                            object dMidPercent = ConditionalFormattingUtils.ParseValue(sMidValue);
+                            object dMidPercent = ConditionalFormattingUtils.ParseNumberOrString(sMidValue);
                             if (!CalcConvert.IsNumber(dMidPercent))
                             {
                                 threeColorScaleCFRule.MidValue = CreateConditionalValue(conditionalFormattingRule, linePatternTemp, sMidValue, minPropertyType);

@@ -631,7 +631,7 @@ internal class ConditionalFormatEditForm : ModelessFormBase
 					Expression expression = this.ParseExpression(textBox.Text.Trim('='), out externalSheet, cellRanges, false, true);
 					bool rowAbsolute = false;
 					bool columnAbsolute = false;
-					CellRange oldRange = ConditionalFormattingUtils.m_j(expression, out rowAbsolute, out columnAbsolute);
+					CellRange oldRange = ConditionalFormattingUtils.GetCellRangeFromExpression(expression, out rowAbsolute, out columnAbsolute);
 					if (oldRange != null)
 					{
 						string formula = this.GetFormula(new CellRange[] { oldRange }, true, rowAbsolute, columnAbsolute, this.startSheet, externalSheet);

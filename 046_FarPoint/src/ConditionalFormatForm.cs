@@ -503,11 +503,11 @@ internal class ConditionalFormatForm : ModelessFormBase
                     {
                         if (this.activeSheet.ReferenceStyle == ReferenceStyle.R1C1)
                         {
-                            expression = this.parser.Parse(texts[i], 0, 0, true, model.CalcController._j, model.CalcController._k, dm);
+                            expression = this.parser.Parse(texts[i], 0, 0, true, model.CalcController.functions, model.CalcController.cells, dm);
                         }
                         else
                         {
-                            expression = this.parser.Parse(texts[i], 0, 0, false, model.CalcController._j, model.CalcController._k, dm);
+                            expression = this.parser.Parse(texts[i], 0, 0, false, model.CalcController.functions, model.CalcController.cells, dm);
                         }
                         Count = -1;
                         break;
@@ -973,7 +973,7 @@ internal class ConditionalFormatForm : ModelessFormBase
                 Expression exp = this.ParseExpression(formula.Trim('='), out sheetView, ranges, false, true);
                 bool rowRelative = false;
                 bool colRelative = false;
-                CellRange range = FarPoint.Win.Spread.ConditionalFormattingUtils.m_j(exp, out rowRelative, out colRelative);
+                CellRange range = FarPoint.Win.Spread.ConditionalFormattingUtils.GetCellRangeFromExpression(exp, out rowRelative, out colRelative);
                 if (range != null)
                 {
                     string r = GetFormula(new CellRange[] { range }, true, rowRelative, colRelative, startSheet, sheetView);

@@ -323,7 +323,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
                 // on unchanged.
                 if ((newType == ConditionalFormattingValueType.Formula) && (text != null) && !text.StartsWith("="))
                 {
-                    object value = ConditionalFormattingUtils.m_aa(text);
+                    object value = ConditionalFormattingUtils.ParseNumberOrString(text);
                     if (!CalcConvert.IsNumber(value))
                     {
                         item.Minimum = this.CreateValue(rule, newType, text);
@@ -356,7 +356,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             {
                 if ((newType == ConditionalFormattingValueType.Formula) && (text != null) && !text.StartsWith("="))
                 {
-                    object value = ConditionalFormattingUtils.m_aa(text);
+                    object value = ConditionalFormattingUtils.ParseNumberOrString(text);
                     if (!CalcConvert.IsNumber(value))
                     {
                         item.Maximum = this.CreateValue(rule, newType, text);

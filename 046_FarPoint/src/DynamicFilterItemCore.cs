@@ -732,7 +732,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 						dataCellRenderer = styleModel.GetCompositeInfo(rowIndex, modelColumn, rowIndex % compositeStyleModelRow, _tempCII).Renderer;
 					}
 					//if not double then use renderer to convert it to double
-					if (!ConditionalFormattingUtils.ConvertToOADate(ref valueObj, dataCellRenderer) && !CalcConvert.IsNumber(valueObj))
+					if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref valueObj, dataCellRenderer) && !CalcConvert.IsNumber(valueObj))
 					{
 						continue;
 					}
@@ -999,7 +999,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		dataFormatter = _tempCII.Formatter;
 		
 		// The return value reports whether the renderer turned the value into an OADate number.
-		bool isConverted = ConditionalFormattingUtils.ConvertToOADate(ref value, _tempCII.Renderer);			
+		bool isConverted = ConditionalFormattingUtils.TryMaskPasswordValue(ref value, _tempCII.Renderer);			
 
 		//check conditional formatting
 		//this part is slow

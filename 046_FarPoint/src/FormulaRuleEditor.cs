@@ -88,7 +88,7 @@ internal class FormulaRuleEditor : RuleEditorBase
 				this._hw.m_m(txtFormula);
 				// Numbers are stored as typed, e.g. 5 gives "=5". Otherwise m_ab may supply a
 				// fully qualified form, and failing that the text becomes a string literal.
-				object tryValue = ConditionalFormattingUtils.m_aa(txtFormula.Text);
+				object tryValue = ConditionalFormattingUtils.ParseNumberOrString(txtFormula.Text);
 
 				if (CalcConvert.IsNumber(tryValue))
 				{

@@ -609,7 +609,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 
 				if (conditionalFormattingModelEmpty)
 				{
-					ConditionalFormattingUtils.NormalizeValue(ref value, ownStyle.Renderer);
+					ConditionalFormattingUtils.TryMaskPasswordValue(ref value, ownStyle.Renderer);
 				}
 
 				Color cellColor = isByFontColor ? ownStyle.ForeColor : ownStyle.BackColor;
@@ -743,8 +743,8 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 				}
 				value = cfDataModel.GetValue(modelRow, modelColumn);
 				// normalize value for NumericRenderer, DateTimeRenderer
-				ConditionalFormattingUtils.NormalizeValue(ref value, ownStyle.Renderer);
-				ConditionalFormattingUtils.CategorizeCandidates(true, changeIconSet, candidates, out prePaintIcfRules, out prePaintTextIcfRules);
+				ConditionalFormattingUtils.TryMaskPasswordValue(ref value, ownStyle.Renderer);
+				ConditionalFormattingUtils.SplitPrePaintRules(true, changeIconSet, candidates, out prePaintIcfRules, out prePaintTextIcfRules);
 				PrePaintConditionalFormattingRule prePaintIcfedRule = new PrePaintConditionalFormattingRule(prePaintIcfRules);
 				PrePaintTextConditionalFormattingRule prePaintIcfedTextRule = new PrePaintTextConditionalFormattingRule(prePaintTextIcfRules);
 

@@ -325,7 +325,7 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
 
         // Applies the cell renderer's formatting so raw-value conditions compare what the cell
         // type produces.
-        ConditionalFormattingUtils.ApplyRendererFormat(ref obj1, cellRenderer);
+        ConditionalFormattingUtils.TryMaskPasswordValue(ref obj1, cellRenderer);
       }
 
       if (bRenderText)

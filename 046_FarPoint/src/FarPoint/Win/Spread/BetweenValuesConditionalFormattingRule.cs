@@ -253,9 +253,9 @@ namespace FarPoint.Win.Spread
 					{
 						int row, column;
 						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
-						worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateCfValue(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
+						worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromFormula(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
 					}
-					else worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateCfValueFromString(newValue, CfValueType.Formula));
+					else worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(newValue, CfValueType.Formula));
 					OnPropertyChanged("FirstFormula");
 				}
 			}
@@ -298,9 +298,9 @@ namespace FarPoint.Win.Spread
 					{
 						int row, column;
 						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
-						worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateCfValue(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
+						worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateValueFromFormula(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
 					}
-					else worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateCfValueFromString(newValue, CfValueType.Formula));
+					else worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateFormulaValue(newValue, CfValueType.Formula));
 					OnPropertyChanged("SecondFormula");
 				}
 			}
@@ -327,7 +327,7 @@ namespace FarPoint.Win.Spread
 						CheckValue(value);
 					}
 					oldValue = value;
-					worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateCfValue(oldValue));
+					worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromObject(oldValue));
 					OnPropertyChanged("FirstValue");
 				}
 			}
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
 						CheckValue(value);
 					}
 					oldValue = value;
-					worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateCfValue(oldValue));
+					worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateValueFromObject(oldValue));
 					OnPropertyChanged("SecondValue");
 				}
 			}

@@ -184,14 +184,14 @@ namespace FarPoint.Win.Spread
             // 提取formula
             string sFormula = string.Empty;
             object val = null;
-            FarPoint.Win.Spread.ConditionalFormattingUtils.TryGetFormula(spread, startSheet, this.cr, text, out sFormula, out val, this.firstCT);
+            FarPoint.Win.Spread.ConditionalFormattingUtils.ResolveFormulaAndValue(spread, startSheet, this.cr, text, out sFormula, out val, this.firstCT);
             object objValue = null;
             string sText = val != null ? val.ToString() : string.Empty;
             // The text was resolved to a formula. A formula that is only a number or date literal
             // is stored as a plain value, and only a real formula keeps formula form.
             if (!string.IsNullOrEmpty(sFormula))
             {
-                if (ConditionalFormattingUtils.GetNumberOrDateTimeFromString(sFormula, out objValue))
+                if (ConditionalFormattingUtils.TryParseValueLiteral(sFormula, out objValue))
                 {
                     value = objValue;
                     isFormula = false;
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
                 if (!CalcConvert.IsNumber(val))
                 {
                     // value可能是日期
-                    if (ConditionalFormattingUtils.GetNumberOrDateTimeFromString(sText, out objValue))
+                    if (ConditionalFormattingUtils.TryParseValueLiteral(sText, out objValue))
                     {
                         value = objValue;
                         isFormula = false;
@@ -377,7 +377,7 @@ namespace FarPoint.Win.Spread
                 {
                     return "";
                 }
-                bool sfirstCT = ConditionalFormattingUtils.GetCellType(this.startSheet, this.targetRanges, out this.firstCT);
+                bool sfirstCT = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.firstCT);
                 // The default lower bound is a quarter of the way from min to max. For min 0 and
                 // max 100 it is 25; with no usable cell type it is shown through "#0", so 25.4
                 // shows as "25".
@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread
                 // minimum to the maximum date, by ticks. Each tick count is divided before adding,
                 // so the sum cannot overflow a long.
                 long d1 = (this.maxDate.Ticks / 4) + (3 * minDate.Ticks / 4);
-                bool sfirstCT = ConditionalFormattingUtils.GetCellType(this.startSheet, this.targetRanges, out this.firstCT);
+                bool sfirstCT = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.firstCT);
                 DateTime d_1 = new DateTime(d1);
                 if (sfirstCT && firstCT != null)
                     return this.firstCT.Format(d_1.ToString());
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread
                 {
                     return "";
                 }
-                bool ssecondCT = ConditionalFormattingUtils.GetCellType(this.startSheet, this.targetRanges, out this.secondCT);
+                bool ssecondCT = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.secondCT);
                 // The default upper bound is three quarters of the way from min to max. For min 0
                 // and max 100 it is 75, mirroring the quarter-point lower bound.
                 double d2 = 3 * maxValue / 4 + minValue / 4;
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
             // The date upper bound is three quarters of the way by ticks. Here 3 * maxDate.Ticks
             // is formed before the division, so this product is larger than the lower-bound terms.
             long d3 = 3 * this.maxDate.Ticks / 4 + minDate.Ticks / 4;
-            bool ssecondCT2 = ConditionalFormattingUtils.GetCellType(this.startSheet, this.targetRanges, out this.secondCT);
+            bool ssecondCT2 = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.secondCT);
             DateTime d_3 = new DateTime(d3);
             if (ssecondCT2 && secondCT != null)
                 return this.secondCT.Format(d_3.ToString());
@@ -535,19 +535,19 @@ namespace FarPoint.Win.Spread
                 // box.
                 if (!string.IsNullOrEmpty(this.beginTextBox.Text) && this.beginTextBox.Text.StartsWith("="))
                 {
-                    FarPoint.Win.Spread.ConditionalFormattingUtils.GetValidationAlertOrFormualErrorType(this.spread, this.startSheet, this.cr, this.beginTextBox.Text, ConditionalFormattingValueType.Formula, out t, out level);
+                    FarPoint.Win.Spread.ConditionalFormattingUtils.ParseRuleFormula(this.spread, this.startSheet, this.cr, this.beginTextBox.Text, ConditionalFormattingValueType.Formula, out t, out level);
                 }
                 else
                 {
-                    FarPoint.Win.Spread.ConditionalFormattingUtils.GetValidationAlertOrFormualErrorType(this.spread, this.startSheet, this.cr, this.beginTextBox.Text, ConditionalFormattingValueType.Number, out t, out level);
+                    FarPoint.Win.Spread.ConditionalFormattingUtils.ParseRuleFormula(this.spread, this.startSheet, this.cr, this.beginTextBox.Text, ConditionalFormattingValueType.Number, out t, out level);
                 }
                 if (!string.IsNullOrEmpty(this.endTextBox.Text) && this.endTextBox.Text.StartsWith("="))
                 {
-                    FarPoint.Win.Spread.ConditionalFormattingUtils.GetValidationAlertOrFormualErrorType(this.spread, this.startSheet, this.cr, this.endTextBox.Text, ConditionalFormattingValueType.Formula, out t, out level);
+                    FarPoint.Win.Spread.ConditionalFormattingUtils.ParseRuleFormula(this.spread, this.startSheet, this.cr, this.endTextBox.Text, ConditionalFormattingValueType.Formula, out t, out level);
                 }
                 else
                 {
-                    FarPoint.Win.Spread.ConditionalFormattingUtils.GetValidationAlertOrFormualErrorType(this.spread, this.startSheet, this.cr, this.endTextBox.Text, ConditionalFormattingValueType.Number, out t, out level);
+                    FarPoint.Win.Spread.ConditionalFormattingUtils.ParseRuleFormula(this.spread, this.startSheet, this.cr, this.endTextBox.Text, ConditionalFormattingValueType.Number, out t, out level);
                 }
             }
             catch (Exception ex)

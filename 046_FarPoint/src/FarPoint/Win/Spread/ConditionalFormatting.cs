@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread
                     if (!itemToAdd.SetValue(valueCounter, cfValue))
                     {
                         fe.ExitContext();
-                        ConditionalFormattingUtils.ReportFormulaParseError(this.Worksheet, cfValue, itemToAdd);
+                        ConditionalFormattingUtils.ValidateCfValue(this.Worksheet, cfValue, itemToAdd);
                         return false;
                     }
                 }
@@ -347,14 +347,14 @@ namespace FarPoint.Win.Spread
                 var tSheet = this.SheetView.Worksheet;
                 // The item is registered with the worksheet only when it has no live slot yet; an
                 // item already registered is not added twice.
-                if (this.CfIndex == -1 || tSheet.ConditionalFormat.IsDeleteCfIndex(this.CfIndex))
+                if (this.CfIndex == -1 || tSheet.ConditionalFormattingStore.IsDeleteCfIndex(this.CfIndex))
                 {
                     GrapeCity.Spreadsheet.Reference[] targetProps = this.RangeReferences;
                     this.SheetView.NormalizeReferences(ref targetProps);
                     // If normalization leaves no references, nothing is registered and the item
                     // stays detached.
                     if (targetProps.Length > 0)
-                        tSheet.ConditionalFormat.Add(targetProps, this, false);
+                        tSheet.ConditionalFormattingStore.Add(targetProps, this, false);
                 }
             }
             this.UpdateRules(notNeedToUpdateExcelCondFormatObj, keepPriority);
@@ -365,7 +365,7 @@ namespace FarPoint.Win.Spread
             if (this.SheetView != null)
             {
                 var tSheet = this.SheetView.Worksheet;
-                if (this.CfIndex == -1 || tSheet.ConditionalFormat.IsDeleteCfIndex(this.CfIndex))
+                if (this.CfIndex == -1 || tSheet.ConditionalFormattingStore.IsDeleteCfIndex(this.CfIndex))
                 {
                     GrapeCity.Spreadsheet.Reference[] targetProps = this.RangeReferences;
                     // Here the references are stretched to the right and down rather than
@@ -373,7 +373,7 @@ namespace FarPoint.Win.Spread
                     // same.
                     tSheet.CoverToRightDown(ref targetProps);
                     if (targetProps.Length > 0)
-                        tSheet.ConditionalFormat.Add(targetProps, this, false);
+                        tSheet.ConditionalFormattingStore.Add(targetProps, this, false);
                 }
             }
             if (this.IsAttachtoWorksheet)
@@ -497,7 +497,7 @@ namespace FarPoint.Win.Spread
                 shouldModifyVisualPriority = (vw != null);
                 if (shouldModifyVisualPriority)
                 {
-                    priority = ConditionalFormattingUtils.GetMaxVisualPriority(this.SheetView.ConditionalFormatting) + 1;
+                    priority = ConditionalFormattingUtils.GetMaxRulePriority(this.SheetView.ConditionalFormatting) + 1;
                 }
             }
 
@@ -602,7 +602,7 @@ namespace FarPoint.Win.Spread
                 {
                     // runningPriority starts at the current maximum and is pre-incremented for
                     // each rule, so with a maximum of 4 three new rules get priorities 5, 6 and 7.
-                    runningPriority = ConditionalFormattingUtils.GetMaxVisualPriority(this.SheetView.ConditionalFormatting);
+                    runningPriority = ConditionalFormattingUtils.GetMaxRulePriority(this.SheetView.ConditionalFormatting);
                 }
             }
             try
@@ -1122,7 +1122,7 @@ namespace FarPoint.Win.Spread
             {
                 if (this.SheetView != null)
                 {
-                    return this.SheetView.Worksheet.ConditionalFormat.GetCfAverageValue(CfIndex);
+                    return this.SheetView.Worksheet.ConditionalFormattingStore.GetCfAverageValue(CfIndex);
                 }
                 // Without a sheet there is nothing to compute from, so this throws
                 // ArgumentNullException even though no argument is involved.
@@ -1140,7 +1140,7 @@ namespace FarPoint.Win.Spread
             {
                 if (this.SheetView != null)
                 {
-                    return this.SheetView.Worksheet.ConditionalFormat.GetCfStdevValue(CfIndex);
+                    return this.SheetView.Worksheet.ConditionalFormattingStore.GetCfStdevValue(CfIndex);
                 }
                 throw new ArgumentNullException();
             }
@@ -1421,7 +1421,7 @@ namespace FarPoint.Win.Spread
 
         internal override void AdjustRuleData(GrapeCity.Spreadsheet.CfRule targetItem)
         {
-            ConditionalFormattingUtils.AdjustRuleData(targetItem, this);
+            ConditionalFormattingUtils.EvaluateRuleInContext(targetItem, this);
         }
 
         internal void ReparseRuleFormulas()

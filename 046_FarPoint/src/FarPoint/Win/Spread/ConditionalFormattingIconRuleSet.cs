@@ -71,7 +71,7 @@ namespace FarPoint.Win.Spread
                         iconRule.GetIcon(iconRule.IsReversedInternal ? index : iconRule.ValueLength - index - 1));
 
                     CfValue cfValue = iconRule.GetValue(iconRule.ValueLength - index - 1);
-                    var iconvalue = cfValue.ToFarPoint(iconRule.GetWorksheet(), 0, 0);
+                    var iconvalue = CfValueConverter.ToConditionalFormattingValue(cfValue, iconRule.GetWorksheet(), 0, 0);
                     // A new wrapper is built on every read, so changing the returned object does
                     // not write back to the rule.
                     ConditionalFormattingIconValue c = new ConditionalFormattingIconValue(
@@ -109,9 +109,9 @@ namespace FarPoint.Win.Spread
                         var iconRule_Worksheet = iconRule.GetWorksheet();
                         // SetValue returns false when the rule rejects the value.
                         // ValidateValueAndChange then handles that value against the worksheet.
-                        if (!iconRule.SetValue(iconRule.ValueLength - index - 1, cfValue = value.ToSC(iconRule.GetWorksheet(), 0, 0)))
+                        if (!iconRule.SetValue(iconRule.ValueLength - index - 1, cfValue = CfValueConverter.ToValue(value, iconRule.GetWorksheet(), 0, 0)))
                         {
-                            ConditionalFormattingUtils.ValidateValueAndChange(iconRule_Worksheet, cfValue, iconRule);
+                            ConditionalFormattingUtils.ValidateCfValue(iconRule_Worksheet, cfValue, iconRule);
                         }
 
                         OnListChanged(new ListChangedEventArgs(ListChangedType.ItemChanged, index, 1));
@@ -181,7 +181,7 @@ namespace FarPoint.Win.Spread
                 CfIcon[] icons = new CfIcon[count + 1];
                 CfValue[] sourceValues = iconRule.GetValues();
                 CfIcon[] sourceIcons = iconRule.GetIcons();
-                CfValue cfValue = item.ToSC(iconRule.GetWorksheet(), 0, 0);
+                CfValue cfValue = CfValueConverter.ToValue(item, iconRule.GetWorksheet(), 0, 0);
 
                 try
                 {
@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
                 {
                     iconRule.SetValues(sourceValues);
                     iconRule.SetIcons(sourceIcons);
-                    ConditionalFormattingUtils.ValidateValueAndChange(iconRule.GetWorksheet(), cfValue, iconRule);
+                    ConditionalFormattingUtils.ValidateCfValue(iconRule.GetWorksheet(), cfValue, iconRule);
                 }
             }
             else
@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread
                 var iconsTmp = new List<CfIcon>();
                 foreach (ConditionalFormattingIconValue item in list)
                 {
-                    valuesTmp.Add(item.ToSC(iconRule.GetWorksheet(), 0, 0));
+                    valuesTmp.Add(CfValueConverter.ToValue(item, iconRule.GetWorksheet(), 0, 0));
                     iconsTmp.Add(item.IconSetIndex.ToCfIcon());
                 }
 
@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
                         iconRule.SetValues(sourceValues);
                         if (addFailuredIndex != -1)
                         {
-                            ConditionalFormattingUtils.ValidateValueAndChange(iconRule.GetWorksheet(), values[addFailuredIndex], iconRule);
+                            ConditionalFormattingUtils.ValidateCfValue(iconRule.GetWorksheet(), values[addFailuredIndex], iconRule);
                         }
                         else
                         {
@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
                 // -1 is returned even when a later entry matches both.
                 for (int i = 0; i < icons.Length; i++)
                 {
-                    if (icon == icons[i])
+                    if (icon.Equals(icons[i]))
                     {
                         index = i;
                         break;
@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread
 
                 if (index != -1)
                 {
-                    if(item.ToSC(iconRule.GetWorksheet(), 0, 0).Equals(values[index]))
+                    if(CfValueConverter.ToValue(item, iconRule.GetWorksheet(), 0, 0).Equals(values[index]))
                     {
                         // Converts the rule index back to a list index.
                         return CountCore() - index - 1;
@@ -460,11 +460,11 @@ namespace FarPoint.Win.Spread
 
                 // A null item is matched as a blank slot, with no icon and an undefined value.
                 CfIcon icon = item == null ? CfIcon.NoIcon : item.IconSetIndex.ToCfIcon();
-                CfValue value = item == null ? CfValue.Undefined : item.ToSC(iconRule.GetWorksheet(), 0, 0);
+                CfValue value = item == null ? CfValue.Undefined : CfValueConverter.ToValue(item, iconRule.GetWorksheet(), 0, 0);
 
                 for (int i = 0; i < icons.Length; i++)
                 {
-                    if (icons[i] == icon)
+                    if (icons[i].Equals(icon))
                     {
                         index = i;
 
@@ -532,7 +532,7 @@ namespace FarPoint.Win.Spread
                 ConditionalFormattingIconValue[] array = new ConditionalFormattingIconValue[icons.Length];
                 for (int i = 0; i < icons.Length; i++)
                 {
-                    var iconvalue = values[i].ToFarPoint(iconRule.GetWorksheet(), 0, 0);
+                    var iconvalue = CfValueConverter.ToConditionalFormattingValue(values[i], iconRule.GetWorksheet(), 0, 0);
                     array[i] = new ConditionalFormattingIconValue(
                         iconvalue.Value, iconvalue.Type,
                         values[i].GreaterThanOrEquals, new ConditionalFormattingIconSetIndex(icons[i]));
@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread
             {
                 if (IsConditionalFormattingRuleAttachedToWorkbook)
                 {
-                    return (((CfRuleAdapter2)_rule.worksheetRule).IconSet).ToFarPoint();
+                    return CfValueConverter.ToIconSetStyle(((CfRuleAdapter2)_rule.worksheetRule).IconSet);
                 }
                 else
                 {
@@ -627,7 +627,7 @@ namespace FarPoint.Win.Spread
         {
             if (IsConditionalFormattingRuleAttachedToWorkbook)
             {
-                ((CfRuleAdapter2)_rule.worksheetRule).IconSet = style.ToSC(0);
+                ((CfRuleAdapter2)_rule.worksheetRule).IconSet = CfValueConverter.ToIconSetType(style, 0);
             }
             else
             {

@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                this._iconSetStyle = iconSetIndex.IconSet.ToModel();
+                this._iconSetStyle = CfValueConverter.ToIconSetStyle(iconSetIndex.IconSet);
                 this._index = iconSetIndex.IconId;
                 this._name = iconSetIndex.GetName();
             }
@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread
                 return GrapeCity.Spreadsheet.CfIcon.NoIcon;
             }
 
-            GrapeCity.Spreadsheet.CfIcon modelObj = new GrapeCity.Spreadsheet.CfIcon(this._iconSetStyle.ToModel(), this._index);
+            GrapeCity.Spreadsheet.CfIcon modelObj = new GrapeCity.Spreadsheet.CfIcon(CfValueConverter.ToIconSetType(this._iconSetStyle), this._index);
 
             // The name is carried over only when present, so a predefined or numbered icon
             // converts without one.

@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread
         {
             int num;
             conditionalFormatting.SheetView = this.sheetView;
-            num = usePriority ? -1 : ConditionalFormattingUtils.m_q(this);
+            num = usePriority ? -1 : ConditionalFormattingUtils.GetMaxRulePriority(this);
             this.formattings.Add(conditionalFormatting);
             this.IndexFormatting(conditionalFormatting);
             if (!usePriority)
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread
                 value.SheetView = this.sheetView;
                 this.formattings[index] = value;
                 DetachFormatting(conditionalFormatting, true);
-                var p = ConditionalFormattingUtils.m_q(this);
+                var p = ConditionalFormattingUtils.GetMaxRulePriority(this);
                 this.OnChanged(new ConditionalFormattingModelEventArgs(conditionalFormatting, ConditionalFormattingModelEventType.ItemRemoved));
                 //add the new conditional formatting
                 IndexFormatting(value);
@@ -1030,7 +1030,7 @@ namespace FarPoint.Win.Spread
                     list.Add(rule);
                 }
             }
-            list = ConditionalFormattingUtils.m_p(list);
+            list = ConditionalFormattingUtils.SortRulesByPriority(list);
             List<int> list2 = new List<int>(list.Count);
             foreach (IConditionalFormattingRule rule2 in list)
             {

@@ -920,7 +920,7 @@ namespace FarPoint.Win.Spread
             if (CalcConvert.IsNumber(value))
             {
                 double val = CalcConvert.ToDouble(value);
-                if (ConditionalFormattingUtils.IsValidDouble(val))
+                if (ConditionalFormattingUtils.IsFiniteNumber(val))
                 {
                     double value2 = val;
                     double paintOpPercentMin = this.MinCompareValue;
@@ -939,7 +939,7 @@ namespace FarPoint.Win.Spread
                     }
                     // NaN or infinite bounds make the rule fail instead of painting, so the cell
                     // falls back to its normal painting.
-                    if (!ConditionalFormattingUtils.IsValidDouble(paintOpPercentMin) || !ConditionalFormattingUtils.IsValidDouble(paintOpPercentMax))
+                    if (!ConditionalFormattingUtils.IsFiniteNumber(paintOpPercentMin) || !ConditionalFormattingUtils.IsFiniteNumber(paintOpPercentMax))
                     {
                         result.Success = false;
                         return result;

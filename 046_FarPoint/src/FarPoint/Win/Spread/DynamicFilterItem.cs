@@ -560,7 +560,7 @@ namespace FarPoint.Win.Spread
                     {
                         renderer = styleModel.GetCompositeInfo(row, columnModelIndex, row % rowAlt, m_dataColumnStyleInfo).Renderer;
                     }
-                    if (!ConditionalFormattingUtils.ConvertValueForConditionalFormatting(ref val, renderer))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref val, renderer))
                     {
                         if (!CalcConvert.IsNumber(val))
                         {

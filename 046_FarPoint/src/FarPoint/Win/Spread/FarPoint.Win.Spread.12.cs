@@ -1089,31 +1089,6 @@ namespace FarPoint.Win.Spread {
 	public delegate void ColumnWidthChangedEventHandler(object sender, ColumnWidthChangedEventArgs e);
 	public delegate void ColumnWidthChangingEventHandler(object sender, ColumnWidthChangingEventArgs e);
 	/// <summary>
-	/// Specifies the operator of a CompareStringValidator.
-	/// </summary>
-	public enum CompareStringValidatorOperator {
-		/// <summary>
-		/// The left value equals to the right value.
-		/// </summary>
-		Equals,
-		/// <summary>
-		/// The left value does not equal to the right value.
-		/// </summary>
-		NotEquals,
-		/// <summary>
-		/// The left value contains the right value.
-		/// </summary>
-		Contains,
-		/// <summary>
-		/// The left value starts with the right value.
-		/// </summary>
-		StartsWith,
-		/// <summary>
-		/// The left value ends with the right value.
-		/// </summary>
-		EndsWith
-	}
-	/// <summary>
 	/// The first member is 0, so an unset operator reads as IsTrue.
 	/// </summary>
 	public enum ComparisonOperator {
@@ -1163,150 +1138,6 @@ namespace FarPoint.Win.Spread {
 		IsEmpty,
 	}
 	public delegate void ConditionalFormattingChangedEventHandler(object sender, ConditionalFormattingChangedEventArgs e);
-	/// <summary>
-	/// Implicit values 0..2. The trailing comma adds no member.
-	/// </summary>
-	public enum ConditionalFormattingChangedEventType
-	{
-		RuleCollectionChanged,
-		RuleChanged,
-		EffectChanged,
-	}
-	/// <summary>
-	/// None sits after all the icons, so default(ConditionalFormattingIcon) is BlackCircle, not
-	/// None.
-	/// </summary>
-	public enum ConditionalFormattingIcon
-	{
-		BlackCircle,
-		BlackCircleWithBorder,
-		CircleWithOneWhiteQuarter,
-		CircleWithThreeWhiteQuarters,
-		CircleWithTwoWhiteQuarters,
-		FourFilledBoxes,
-		GoldStar,
-		GrayCircle,
-		GrayDownArrow,
-		GrayDownInclineArrow,
-		GraySideArrow,
-		GrayUpArrow,
-		GrayUpInclineArrow,
-		GreenCheck,
-		GreenCheckSymbol,
-		GreenCircle,
-		GreenFlag,
-		GreenTrafficLight,
-		GreenUpArrow,
-		GreenUpTriangle,
-		HalfGoldStar,
-		OneFilledBox,
-		PinkCircle,
-		RedCircle,
-		RedCircleWithBorder,
-		RedCross,
-		RedCrossSymbol,
-		RedDiamond,
-		RedDownArrow,
-		RedDownTriangle,
-		RedFlag,
-		RedTrafficLight,
-		SignalMeterWithFourFilledBars,
-		SignalMeterWithNoFilledBars,
-		SignalMeterWithOneFilledBar,
-		SignalMeterWithThreeFilledBars,
-		SignalMeterWithTwoFilledBars,
-		SilverStar,
-		ThreeFilledBoxes,
-		TwoFilledBoxes,
-		WhiteCircle,
-		YellowCircle,
-		YellowDash,
-		YellowDownInclineArrow,
-		YellowExclamation,
-		YellowExclamationSymbol,
-		YellowFlag,
-		YellowSideArrow,
-		YellowTrafficLight,
-		YellowTriangle,
-		YellowUpInclineArrow,
-		ZeroFilledBoxes,
-		None,
-		/// <summary>
-		/// Custom is pinned to -1 so it stays apart from the implicitly numbered icons (None is
-		/// 52). Appending icons before None moves None but never Custom.
-		/// </summary>
-		Custom = -1
-	}
-	public enum ConditionalFormattingIconSetStyle
-	{
-		ThreeColoredArrows,
-		ThreeGrayArrows,
-		ThreeFlags,
-		ThreeUnrimmedTrafficLights,
-		ThreeRimmedTrafficLights,
-		ThreeSigns,
-		ThreeCircledSymbols,
-		ThreeUnCircledSymbols,
-		FourColoredArrows,
-		FourGrayArrows,
-		RedToBlack,
-		FourRatings,
-		FourTrafficLights,
-		FiveColoredArrows,
-		FiveGrayArrows,
-		FiveRatings,
-		FiveQuarters,
-		ThreeStars,
-		ThreeTriangles,
-		FiveBoxes,
-		/// <summary>
-		/// Custom is -1, outside the 0..19 range of the built-in styles, so range checks on the
-		/// built-in styles exclude it.
-		/// </summary>
-		Custom = -1
-	}
-	/// <summary>
-	/// The values are implicit and positional, so reordering renumbers every member that follows.
-	/// </summary>
-	public enum ConditionalFormattingModelEventType
-	{
-		ItemAdded,
-		ItemRemoved,
-		ItemChanged,
-		ColumnsAdded,
-		ColumnsRemoved,
-		RowsAdded,
-		RowsRemoved,
-		Cleared,
-		Swaped,
-		Moved,
-		Copied,
-		EffectChanged
-	}
-	/// <summary>
-	/// The converter shows each member through its FpDescription key, so a new member needs a
-	/// matching key or it has no friendly text.
-	/// </summary>
-	[TypeConverter(typeof(EnumFriendlyConverter))]
-	public enum ConditionalFormattingValueType
-	{
-		[FpDescription("ConditionalFormattingValueType.Number")]
-		Number,
-		[FpDescription("ConditionalFormattingValueType.Percent")]
-		Percent,
-		[FpDescription("ConditionalFormattingValueType.Max")]
-		Max,
-		[FpDescription("ConditionalFormattingValueType.Min")]
-		Min,
-		[FpDescription("ConditionalFormattingValueType.Formula")]
-		Formula,
-		[FpDescription("ConditionalFormattingValueType.Percentile")]
-		Percentile,
-		[FpDescription("ConditionalFormattingValueType.AutoMin")]
-		AutoMin,
-		[FpDescription("ConditionalFormattingValueType.AutoMax")]
-		AutoMax
-	}
 	/// <summary>
 	/// Each operator's ParameterCountAttribute gives how many operands it reads: 0 for the null,
 	/// empty and boolean tests, 2 for Between and NotBetween, 1 for the rest. DisplayTextAttribute
@@ -1490,34 +1321,6 @@ namespace FarPoint.Win.Spread {
 		RichValueInsert,
 		RichValueDetails
 	}
-	public enum CustomFilterOperatorType
-	{
-		// Summary:
-		//     The selected column is equal to the value entered in the text box.
-		Equal,
-		//
-		// Summary:
-		//     The selected column is greater than the value entered in the text box.
-		GreaterThan,
-		//
-		// Summary:
-		//     The selected column is greater than or equal to the value entered in the
-		//     text box.
-		GreaterThanOrEqual,
-		//
-		// Summary:
-		//     The selected column is less than the value entered in the text box.
-		LessThan,
-		//
-		// Summary:
-		//     The selected column is less than or equal to the value entered in the text
-		//     box.
-		LessThanOrEqual,
-		//
-		// Summary:
-		//     The selected column is not equal to the value entered in the text box.
-		NotEqual
-	}
 	public enum CustomNameChangeAction
 	{
 		Add = 1,
@@ -1534,47 +1337,7 @@ namespace FarPoint.Win.Spread {
 		Remove = 4
 	}
 	public delegate void CustomNameEventHandle(object sender, CustomNameChangedEventArgs e);
-	public enum DataBarAxisPosition
-	{
-		//
-		// 摘要:
-		//     Represents the axis position is automatic.
-		Automatic = 0,
-		//
-		// 摘要:
-		//     Represents the axis position is at the middle of the cell.
-		Middle = 1,
-		//
-		// 摘要:
-		//     Represents the axis position is at the bar.
-		None = 2
-	}
 	public delegate void DataColumnConfigureEventHandler(object sender, DataColumnConfigureEventArgs e);
-	[FlagsAttribute]
-	public enum DateTimeGroupingType 
-	{
-		/// <summary>
-		/// Each grouping unit holds its own bit, so units can be OR-ed together. A new unit needs
-		/// the next free bit (0x40), and All would then need widening to keep covering every unit.
-		/// </summary>
-		Day = 0x0004,
-		Hour = 0x0008,
-		Minute = 0x0010,
-		Month = 0x0002,
-		Second = 0x0020,
-		Year = 0x0001,
-		/// <summary>
-		/// All is 0x3F, the union of the six single-unit bits (Year 1, Month 2, Day 4, Hour 8,
-		/// Minute 16, Second 32). Members are declared out of bit order, so read the values rather
-		/// than the layout when adding a unit.
-		/// </summary>
-		All = 0x003F,
-		/// <summary>
-		/// Date is 0x7, which is Year | Month | Day. A test such as (value &amp; Date) == Date is
-		/// true only when all three date bits are set, not when just one is.
-		/// </summary>
-		Date = 0x0007
-	}
 	/// <summary>
 	/// This enum is hidden from the editor browser. Its members are single bits from 0x01 to 0x10
 	/// that may be combined.

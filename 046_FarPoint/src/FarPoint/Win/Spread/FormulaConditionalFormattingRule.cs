@@ -229,14 +229,14 @@ namespace FarPoint.Win.Spread
                         // The formula is parsed against the top-left cell using the sheet's
                         // reference style, so in R1C1 style it is read in R1C1 notation and in any
                         // other style in A1 notation.
-                        var cfVal = ConditionalFormattingUtils.ToCfValue(formula, x, y, ConditionalFormatting.SheetView.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), null);
+                        var cfVal = ConditionalFormattingUtils.CreateValueFromFormula(formula, x, y, ConditionalFormatting.SheetView.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), null);
                         worksheetRule.SetValue(0, cfVal);
                     }
                     else
                     {
                         // A detached rule has no sheet or anchor cell to parse against, so the
                         // text is stored unparsed as a Formula-type value.
-                        worksheetRule.SetValue(0, ConditionalFormattingUtils.ToCfValueWithoutParsing(formula, CfValueType.Formula));
+                        worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(formula, CfValueType.Formula));
                     }
 
                     // This is raised on every pass through the branch, including re-assigning the

@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread
                 // Commit the text box edit first so the parse and reference checks below read the
                 // final text.
                 EditForm.CommitTextBoxEdit(formulaTextBox);
-                object parsedValue = ConditionalFormattingUtils.ParseValue(formulaTextBox.Text);
+                object parsedValue = ConditionalFormattingUtils.ParseNumberOrString(formulaTextBox.Text);
                 // A numeric entry is kept as is behind an equals sign, so 5 becomes =5 rather than
                 // the text "5".
                 if (CalcConvert.IsNumber(parsedValue))

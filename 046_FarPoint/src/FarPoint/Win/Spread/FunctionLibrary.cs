@@ -698,7 +698,7 @@ namespace FarPoint.Win.Spread
                         throw new ArgumentNullException();
                     }
                     text = value;
-                    Rule.SetValue(0, ConditionalFormattingUtils.CreateTextValue(text));
+                    Rule.SetValue(0, ConditionalFormattingUtils.CreateValueFromObject(text));
 
                     OnPropertyChanged("Text");
                 }
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        Rule.SetValue(0, ConditionalFormattingUtils.CreateValue(formula, CfValueType.Expression));
+                        Rule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(formula, CfValueType.Expression));
                     }
                     OnPropertyChanged("Formula");
                 }

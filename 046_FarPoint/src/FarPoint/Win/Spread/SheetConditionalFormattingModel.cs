@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
                 {
                     // 使用计算引擎的条件格式时？
 
-                    GrapeCity.Spreadsheet.ConditionalFormatting[] xCfList = this.OwnerWorksheet.p_l.ConditionalFormattings;
+                    GrapeCity.Spreadsheet.ConditionalFormatting[] xCfList = this.OwnerWorksheet.ConditionalFormattingStore.ConditionalFormattings;
                     // The shared static empty list is returned, so callers must never add to the
                     // result when the engine is in use.
                     if (xCfList.Length == 0)
@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread
 
                         // The engine keeps indexes it has marked as deleted, so those entries are
                         // skipped and never show up in the list.
-                        if (fpCf != null && !this.OwnerWorksheet.p_l.IsDeleteCfIndex(fpCf.CfIndex))
+                        if (fpCf != null && !this.OwnerWorksheet.ConditionalFormattingStore.IsDeleteCfIndex(fpCf.CfIndex))
                         {
                             conditionalFormattings.Add(fpCf);
                         }
@@ -94,7 +94,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.sheetView != null)
             {
-                this.sheetView.Worksheet.p_l.Clear(0, 0, this.OwnerWorksheet.RowCount - 1, this.OwnerWorksheet.ColumnCount - 1);
+                this.sheetView.Worksheet.ConditionalFormattingStore.Clear(0, 0, this.OwnerWorksheet.RowCount - 1, this.OwnerWorksheet.ColumnCount - 1);
             }
 
             foreach (ConditionalFormatting item in source)
@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread
 
             // The end bounds are inclusive. For example, row 3 with a row count of 2 clears rows 3
             // to 4.
-            this.OwnerWorksheet.p_l.Clear(row, column, row + rowCount - 1, column + columnCount - 1);
+            this.OwnerWorksheet.ConditionalFormattingStore.Clear(row, column, row + rowCount - 1, column + columnCount - 1);
 
             if (xx1 != null && xx1.Length > 0)
             {
@@ -355,12 +355,12 @@ namespace FarPoint.Win.Spread
 
             bool flag = false;
             ConditionalFormatting cf = null;
-            this.OwnerWorksheet.m_g(ref array2);
+            this.OwnerWorksheet.CorrectRange(ref array2);
             if (array2.Length != 0)
             {
                 for (int k = 0; k < rules.Length; k++)
                 {
-                    this.OwnerWorksheet.p_l.Add(array2, (rules[k] as ConditionalFormattingRule).worksheetRule, false);        // 用引擎的范围
+                    this.OwnerWorksheet.ConditionalFormattingStore.Add(array2, (rules[k] as ConditionalFormattingRule).worksheetRule, false);        // 用引擎的范围
                     cf = rules[k].ConditionalFormatting;
                     // A Count of 1 is taken as the first rule of a new formatting, so the
                     // ItemAdded event is raised only then, and only for the last such formatting.
@@ -395,7 +395,7 @@ namespace FarPoint.Win.Spread
             List<Model.CellRange> ranges = new List<Model.CellRange>();
             // The list of formattings is copied before the engine is cleared, since after Clear
             // the Formattings property would read back empty.
-            if (this.OwnerWorksheet.p_l.ObjLength > 0)
+            if (this.OwnerWorksheet.ConditionalFormattingStore.ObjLength > 0)
             {
                 List<ConditionalFormatting> presentCf = this.Formattings;
 
@@ -407,7 +407,7 @@ namespace FarPoint.Win.Spread
                     cf.attachedSheetView = null;
                     cf.Changed -= new ConditionalFormattingChangedEventHandler(this.HandleFormattingChanged);
                 }
-                this.OwnerWorksheet.p_l.Clear();
+                this.OwnerWorksheet.ConditionalFormattingStore.Clear();
 
                 // clear theCF left
                 foreach (ConditionalFormatting cf in presentCf)
@@ -436,7 +436,7 @@ namespace FarPoint.Win.Spread
                 // With an engine, the count comes from the engine and may include indexes that
                 // Formattings leaves out as deleted.
                 if (UsesCalcEngine)
-                    return this.OwnerWorksheet.p_l.GetCount();
+                    return this.OwnerWorksheet.ConditionalFormattingStore.GetCount();
                 else
                     return this.Formattings == null ? 0 : this.Formattings.Count;
             }
@@ -471,7 +471,7 @@ namespace FarPoint.Win.Spread
         {
             if (UsesCalcEngine)
             {
-                var xCf = this.OwnerWorksheet.p_l.GetConditionalFormattingByIndex(index);
+                var xCf = this.OwnerWorksheet.ConditionalFormattingStore.GetConditionalFormattingByIndex(index);
 
                 if (xCf != null)
                   return xCf as ConditionalFormatting;
@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread
                 // CurrentIndex marks which engine slot is being replaced while the new formatting
                 // attaches to the sheet. It is reset to -1 afterwards.
                 if (UsesCalcEngine)
-                    this.OwnerWorksheet.p_l.CurrentIndex = index;   // 实际上是修改了FC里面的一个ConditionalFormatting然后重算
+                    this.OwnerWorksheet.ConditionalFormattingStore.CurrentIndex = index;   // 实际上是修改了FC里面的一个ConditionalFormatting然后重算
                 else
                     this.Formattings[index] = formatting;
 
@@ -502,7 +502,7 @@ namespace FarPoint.Win.Spread
                 formatting.SheetView = sheetView;
 
                 if (UsesCalcEngine)
-                    this.OwnerWorksheet.p_l.CurrentIndex = -1;
+                    this.OwnerWorksheet.ConditionalFormattingStore.CurrentIndex = -1;
 
                 base.OnChanged(new ConditionalFormattingModelEventArgs(conditionalFormatting, ConditionalFormattingModelEventType.ItemRemoved));
                 formatting.Changed += new ConditionalFormattingChangedEventHandler(this.HandleFormattingChanged);
@@ -529,7 +529,7 @@ namespace FarPoint.Win.Spread
                 column = sheetView.GetModelColumnFromViewColumn(column);
             }
 
-            var condValues = this.OwnerWorksheet.p_l.DumpConditions(row, column, row, column);
+            var condValues = this.OwnerWorksheet.ConditionalFormattingStore.DumpConditions(row, column, row, column);
 
             if (condValues.Length == 0)
             {
@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
             }
 
             List<ConditionalFormatting> list = new List<ConditionalFormatting>();
-            var fc = this.OwnerWorksheet.p_l;
+            var fc = this.OwnerWorksheet.ConditionalFormattingStore;
             // The -1 tests here can never be true, since row and column were already changed from
             // -1 above.
             var cfIndexes = fc.GetConditionalFormattingIndexes(row, column, row == -1 ? -1
@@ -611,15 +611,15 @@ namespace FarPoint.Win.Spread
             bool xOldSyntax = false;
             ReferenceStyle xOldReferenceStyle = ReferenceStyle.XlA1;
             SpreadWorksheet2 xWorksheet = this.OwnerWorksheet;
-            var xxFormulaEngine = xWorksheet?.p_f.FormulaEngine;
+            var xxFormulaEngine = xWorksheet?.WorkbookImpl.FormulaEngine;
 
             if (xWorksheet != null)
             {
-                xOldReferenceStyle = xWorksheet.p_g.CalculationEngine.ReferenceStyle;
+                xOldReferenceStyle = xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle;
                 // Formulas are written in R1C1 with full syntax and the invariant culture so the
                 // saved text does not depend on the current settings. The finally block puts the
                 // old state back.
-                xWorksheet.p_g.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;    // 这里没有其他选择的余地
+                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;    // 这里没有其他选择的余地
 
                 // 为了序列化
                 if (xxFormulaEngine != null)
@@ -643,7 +643,7 @@ namespace FarPoint.Win.Spread
             {
                 if (xWorksheet != null)
                 {
-                    xWorksheet.p_g.CalculationEngine.ReferenceStyle = xOldReferenceStyle;
+                    xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = xOldReferenceStyle;
                     if (xxFormulaEngine != null)
                     {
                         xxFormulaEngine.SetIsRequiredFullSyntax(xOldSyntax);
@@ -670,12 +670,12 @@ namespace FarPoint.Win.Spread
             SpreadWorksheet2 xWorksheet = this.OwnerWorksheet;
             ReferenceStyle xOldReferenceStyle = 0;
             bool xOldSyntax = false;
-            var xxFormulaEngine = xWorksheet?.p_f.FormulaEngine;
+            var xxFormulaEngine = xWorksheet?.WorkbookImpl.FormulaEngine;
 
             if (xWorksheet != null)
             {
-                xOldReferenceStyle = xWorksheet.p_g.CalculationEngine.ReferenceStyle;
-                xWorksheet.p_g.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;
+                xOldReferenceStyle = xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle;
+                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;
 
                 // 为了序列化
                 if (xxFormulaEngine != null)
@@ -708,7 +708,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.ResetEachFormatting();
                     }
-                    xWorksheet.p_g.CalculationEngine.ReferenceStyle = xOldReferenceStyle;
+                    xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = xOldReferenceStyle;
 
                     if (xxFormulaEngine != null)
                     {
@@ -892,7 +892,7 @@ namespace FarPoint.Win.Spread
             Model.CellRange checkRange1 = new Model.CellRange(fromRow, fromColumn, rowCount, columnCount);
             Model.CellRange checkRange2 = new Model.CellRange(toRow, toColumn, rowCount, columnCount);
             bool intersect = checkRange1.Intersects(checkRange2);
-            int maxPriority = ConditionalFormattingUtils.m_q(this);
+            int maxPriority = ConditionalFormattingUtils.GetMaxRulePriority(this);
             List<ConditionalFormatting> list3 = new List<ConditionalFormatting>();
             // This walks from the last formatting to the first. Formattings wholly inside both the
             // source and the target area are left alone, because moving keeps them whole.

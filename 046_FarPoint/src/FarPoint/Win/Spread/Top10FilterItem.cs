@@ -603,7 +603,7 @@ namespace FarPoint.Win.Spread
                     }
                     // When formatting does not apply, the value must still be numeric for the row
                     // to count.
-                    if (!ConditionalFormattingUtils.ApplyFormatting(ref currentValue, ir))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref currentValue, ir))
                     {
                         if (!FarPoint.CalcEngine.CalcConvert.IsNumber(currentValue))
                             continue;
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread
                     {
                         ir = styleModel.GetCompositeInfo(r, columnIndex, r % rk, currentStyle).Renderer;
                     }
-                    if (!ConditionalFormattingUtils.ApplyFormatting(ref currentValue, ir))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref currentValue, ir))
                     {
                         if (!FarPoint.CalcEngine.CalcConvert.IsNumber(currentValue))
                             continue;
@@ -867,7 +867,7 @@ namespace FarPoint.Win.Spread
                     {
                         ir = styleModel.GetCompositeInfo(r, columnIndex, r % rk, currentStyle).Renderer;
                     }
-                    if (!ConditionalFormattingUtils.ApplyFormatting(ref currentValue, ir))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref currentValue, ir))
                     {
                         if (!FarPoint.CalcEngine.CalcConvert.IsNumber(currentValue))
                             continue;
@@ -920,7 +920,7 @@ namespace FarPoint.Win.Spread
                         ir = styleModel.GetCompositeInfo(r, columnIndex, r % rk, currentStyle).Renderer;
                     }
 
-                    if (!ConditionalFormattingUtils.ApplyFormatting(ref currentValue, ir))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref currentValue, ir))
                     {
                         if (!FarPoint.CalcEngine.CalcConvert.IsNumber(currentValue))
                             continue;
@@ -1020,7 +1020,7 @@ namespace FarPoint.Win.Spread
                 object currentValue = dataModel.GetValue(r, columnIndex);
                 // The return value is ignored here. Only the later numeric conversion decides
                 // whether the row counts.
-                ConditionalFormattingUtils.ApplyFormatting(ref currentValue, ir);
+                ConditionalFormattingUtils.TryMaskPasswordValue(ref currentValue, ir);
                 if (FarPoint.CalcEngine.CalcConvert.TryConvert(currentValue, ref cur))
                 {
                     dobs.Add(cur);

@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
                     }
                     // Value and Formula share slot 0. Setting a literal replaces any formula
                     // stored there.
-                    ClassicRule.SetValue(0, ConditionalFormattingUtils.ToCfValue(value));
+                    ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromObject(value));
                     OnPropertyChanged("Value");
                 }
             }
@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateValue(normalized, GrapeCity.Spreadsheet.CfValueType.Formula));
+                ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(normalized, GrapeCity.Spreadsheet.CfValueType.Formula));
             }
             OnPropertyChanged("Formula");
         }

@@ -93,12 +93,12 @@ internal class ChartContextMenu : System.Windows.Forms.ContextMenuStrip
 
         protected override void OnItemClicked(ToolStripItemClickedEventArgs e)
         {
-            if (shape._hp != null)
+            if (shape.activeInnerObject != null)
             {
                 // The rectangle is captured before any state changes, so Copy and the repaint
                 // still use the original bounds.
-                System.Drawing.Rectangle pos = shape._hp.Rectangle;
-                shape.w = false;
+                System.Drawing.Rectangle pos = shape.activeInnerObject.Rectangle;
+                shape.IsDragging = false;
                 switch (e.ClickedItem.Name)
                 {
                     case "Move":
@@ -107,8 +107,8 @@ internal class ChartContextMenu : System.Windows.Forms.ContextMenuStrip
                             // shape is running.
                             shape.DoMouseUp(this, new MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0));
 
-                            shape.s = shape.t = shape.v = shape.u = false;
-                            shape.ResizeHandle = -1;
+                            shape._isMoving = shape._isMovingStarted = shape.resizingStarted = shape._isResizingSet = false;
+                            shape.resizeHandle = -1;
                             ((FarPoint.Win.Spread.RalraNo)shape.Parent).MouseProcessingSkipped = true;
                             break;
                         }
@@ -162,7 +162,7 @@ internal class ChartContextMenu : System.Windows.Forms.ContextMenuStrip
             Refresh();
             // The stored rectangle is offset by the shape's a3 and a4 values before invalidating,
             // so the parent repaints the chart's old area.
-            pos.Offset(shape.a3, shape.a4);
+            pos.Offset(shape.paintOffsetX, shape.paintOffsetY);
             shape.Parent.Invalidate(pos);
             // Update forces the repaint to happen now instead of waiting for the next paint
             // message.

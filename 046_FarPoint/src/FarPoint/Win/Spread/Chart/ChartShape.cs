@@ -486,6 +486,86 @@ namespace FarPoint.Win.Spread.Chart
 
         #endregion
 
+        /// <summary>The colors the ranges of the series are marked with on the sheet, taken in turn.</summary>
+        internal static readonly Color[] SeriesColors = new Color[]
+        {
+            Color.FromArgb(0, 128, 0), Color.FromArgb(128, 0, 128), Color.FromArgb(0, 0, 255),
+            Color.FromArgb(255, 0, 0), Color.FromArgb(0, 128, 128), Color.FromArgb(255, 128, 0)
+        };
+
+        /// <summary>Offset of the last painted area of the chart from its bounds (scrolling while dragged).</summary>
+        internal int paintOffsetX;
+        internal int paintOffsetY;
+        private bool mouseEntered;
+
+        /// <summary>Whether the mouse is over the chart.</summary>
+        internal bool IsMouseEntered()
+        {
+            return this.mouseEntered;
+        }
+
+        public override void DoMouseEnter(object sender, MouseEventArgs e)
+        {
+            this.mouseEntered = true;
+            base.DoMouseEnter(sender, e);
+        }
+
+        public override void DoMouseLeave(object sender, MouseEventArgs e)
+        {
+            this.mouseEntered = false;
+            base.DoMouseLeave(sender, e);
+        }
+
+        /// <summary>Ends the selection of the data range of the chart on the sheet.</summary>
+        internal void EndDataRangeSelection()
+        {
+            this.EndCapture(true);
+        }
+
+        /// <summary>Makes the viewport of the given pane current for the shapes container, before a chart in it is edited.</summary>
+        internal static void ActivateContainer(SpreadShapesContainer container, SpreadView view, int rowViewportIndex, int columnViewportIndex)
+        {
+            if (container != null)
+            {
+                container.UpdateViewport(view, rowViewportIndex, columnViewportIndex, false, true);
+            }
+        }
+
+        /// <summary>Ends the mouse capture of the charts of the container.</summary>
+        internal static void EndActiveChartEdit(SpreadShapesContainer container, SpreadView view, int rowViewportIndex, int columnViewportIndex)
+        {
+            if (container == null)
+            {
+                return;
+            }
+            foreach (object o in container.ContainedObjects)
+            {
+                ChartShape chart = o as ChartShape;
+                if (chart != null && chart.ChartCaptured)
+                {
+                    chart.EndCapture(true);
+                }
+            }
+        }
+
+        /// <summary>Deselects the charts of the container and hides their grab handles.</summary>
+        internal static void DeactivateCharts(SpreadShapesContainer container, SpreadView view, int rowViewportIndex, int columnViewportIndex)
+        {
+            if (container == null)
+            {
+                return;
+            }
+            foreach (object o in container.ContainedObjects)
+            {
+                ChartShape chart = o as ChartShape;
+                if (chart != null)
+                {
+                    chart.deleteGripsIfVisible();
+                    chart.SelectedObject = null;
+                }
+            }
+        }
+
         #region Clipboard
 
         /// <summary>Gets or sets whether the chart is being copied or pasted.</summary>

@@ -230,8 +230,8 @@ namespace FarPoint.Win.Spread.Chart
 			// A nonzero outline is never thinner than one device pixel after zoom. Example:
 			// thickness 0.4 at zoom 1 rounds to 0 and becomes 1; thickness 2 at zoom 1.5 becomes
 			// 3.
-			var thickness = (base.shapeThickness == 0f) ? 0 : Math.Max(1,
-				(int)Math.Round(base.shapeThickness * GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(dc), MidpointRounding.AwayFromZero));
+			var thickness = (base.ShapeOutlineThickness == 0f) ? 0 : Math.Max(1,
+				(int)Math.Round(base.ShapeOutlineThickness * GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(dc), MidpointRounding.AwayFromZero));
 			if (thickness > 0)
 			{
 				var color = base.ShapeOutlineColor;
@@ -1007,7 +1007,7 @@ namespace FarPoint.Win.Spread.Chart
 		{
 			// The outline is centred on the edge, so half of it lies outside the bounds. Example:
 			// thickness 3 widens each side by 1.5.
-			float thickness = (base.shapeThickness == 0f) ? 0f : Math.Max(1f, base.shapeThickness);
+			float thickness = (base.ShapeOutlineThickness == 0f) ? 0f : Math.Max(1f, base.ShapeOutlineThickness);
 			if (thickness > 0)
 			{
 				rect.Inflate(thickness / 2, thickness / 2);

@@ -303,23 +303,23 @@ namespace FarPoint.Win.Spread.Chart
                     this.SaveSelection(chart);
                     // The a2 flag is forced on while swapping models and then restored to its
                     // previous value.
-                    bool a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    bool a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     this.TargetChart.Model = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
                     // Selection is saved by index and reapplied so it points into the cloned model
                     // instead of the saved one.
                     this.RestoreSelection(chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     return true;
 
                 case ActionType.ChartType:
                     this.oldModel = this.TargetChart.Model;
                     this.SaveSelection(chart);
-                    a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     this.TargetChart.Model = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
                     this.RestoreSelection(chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     this.SaveLastModifiedSeries(chart.LastModifiedSeries);
                     this.oldViewType = chart.ViewType;
                     return true;
@@ -327,11 +327,11 @@ namespace FarPoint.Win.Spread.Chart
                 case ActionType.SeriesChartType:
                     this.oldModel = this.TargetChart.Model;
                     this.SaveSelection(chart);
-                    a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     this.TargetChart.Model = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
                     this.RestoreSelection(chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     this.SaveLastModifiedSeries(chart.LastModifiedSeries);
                     this.oldViewType = chart.ViewType;
                     return true;
@@ -351,11 +351,11 @@ namespace FarPoint.Win.Spread.Chart
                     }
                     this.oldModel = this.TargetChart.Model;
                     this.SaveSelection(chart);
-                    a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     this.TargetChart.Model = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
                     this.RestoreSelection(chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     this.SaveLastModifiedSeries(chart.LastModifiedSeries);
                     // Falls through to the final return true.
                     break;
@@ -376,12 +376,12 @@ namespace FarPoint.Win.Spread.Chart
                     return true;
 
                 case ActionType.ChartDesigner:
-                    a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     // Only a clone is saved here and the live model stays on the chart, because
                     // the designer edits the live model.
                     this.oldModel = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     this.oldViewType = this.TargetChart.ViewType;
                     return true;
 
@@ -389,11 +389,11 @@ namespace FarPoint.Win.Spread.Chart
                     this.oldViewType = this.TargetChart.ViewType;
                     this.oldModel = this.TargetChart.Model;
                     this.SaveSelection(chart);
-                    a2 = this.TargetChart.a2;
-                    this.TargetChart.a2 = true;
+                    a2 = this.TargetChart.suppressModelEvents;
+                    this.TargetChart.suppressModelEvents = true;
                     this.TargetChart.Model = SpreadChartExtension.Instance.CloneDeeplyChartModel(this.TargetChart.Model, chart);
                     this.RestoreSelection(chart);
-                    this.TargetChart.a2 = a2;
+                    this.TargetChart.suppressModelEvents = a2;
                     // The data setting is saved because redo of a paste may replace it.
                     this.oldDataSetting = chart.DataSetting;
                     return true;
@@ -503,7 +503,7 @@ namespace FarPoint.Win.Spread.Chart
                             // border is also redrawn.
                             System.Drawing.Rectangle z = this.oldBounds;
                             z.Inflate(1, 1);
-                            ((ChartShape)chart).tmwm(z);
+                            ((ChartShape)chart).InvalidateRectangle(z);
                             break;
                         }
                     case ActionType.CopyMoveResize:
@@ -534,8 +534,8 @@ namespace FarPoint.Win.Spread.Chart
 
                     case ActionType.PasteChartToChart:
                         {
-                            bool a2 = this.TargetChart.a2;
-                            this.TargetChart.a2 = true;
+                            bool a2 = this.TargetChart.suppressModelEvents;
+                            this.TargetChart.suppressModelEvents = true;
                             // The pasted model is kept so its series can be detached after the old
                             // model is restored.
                             FarPoint.Win.Chart.ChartModel model = this.TargetChart.Model;
@@ -547,8 +547,8 @@ namespace FarPoint.Win.Spread.Chart
                             SpreadChartExtension.Instance.DetachSeriesFromChartModel(model);
                             chart.DataSetting = this.oldDataSetting;
                             this.RefreshChartIndicator();
-                            this.TargetChart.a2 = a2;
-                            this.TargetChart.m_aa();
+                            this.TargetChart.suppressModelEvents = a2;
+                            this.TargetChart.RefreshChart();
                             break;
                         }
                 }
@@ -565,7 +565,7 @@ namespace FarPoint.Win.Spread.Chart
                     }
                     else
                     {
-                        ((ChartShape)chart).m_h();
+                        ((ChartShape)chart).InvalidateChartView();
                     }
                 }
                 // The cache is cleared again so the next access finds the chart afresh.
@@ -636,8 +636,8 @@ namespace FarPoint.Win.Spread.Chart
                     }
                 }
                 chart = (SpreadChart)this.TargetChart;
-                bool modifiedFlag = this.TargetChart.a2;
-                this.TargetChart.a2 = true;
+                bool modifiedFlag = this.TargetChart.suppressModelEvents;
+                this.TargetChart.suppressModelEvents = true;
                 switch (this.actionType)
                 {
                     case ActionType.DataIndicator:
@@ -661,7 +661,7 @@ namespace FarPoint.Win.Spread.Chart
                         break;
 
                     case ActionType.SelectData:
-                        this.TargetChart.m_ai();
+                        this.TargetChart.InvalidateChartView();
                         break;
 
                     case ActionType.MoveChart:
@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread.Chart
                             this.ApplyBounds(this.newBounds, this.savedState);
                             System.Drawing.Rectangle z = this.newBounds;
                             z.Inflate(1, 1);
-                            this.TargetChart.tmwm(z);
+                            this.TargetChart.InvalidateRectangle(z);
                             break;
                         }
                     case ActionType.CopyMoveResize:
@@ -759,10 +759,10 @@ namespace FarPoint.Win.Spread.Chart
                 }
                 // a2 is cleared during the m_aa call and then set back to the value saved before
                 // the switch.
-                this.TargetChart.a2 = false;
-                this.TargetChart.m_aa();
-                this.TargetChart.a2 = modifiedFlag;
-                this.TargetChart.m_bd();
+                this.TargetChart.suppressModelEvents = false;
+                this.TargetChart.RefreshChart();
+                this.TargetChart.suppressModelEvents = modifiedFlag;
+                this.TargetChart.InvalidateChartView();
                 RalraNo parent = (RalraNo)this.TargetChart.Parent;
                 if (parent != null)
                 {
@@ -775,7 +775,7 @@ namespace FarPoint.Win.Spread.Chart
                     // the selection check above.
                     if (parent.windowlessElement != this.TargetChart)
                     {
-                        this.TargetChart.m_h();
+                        this.TargetChart.InvalidateChartView();
                     }
                 }
                 if (this.actionType == ActionType.ChartType)
@@ -1041,7 +1041,7 @@ namespace FarPoint.Win.Spread.Chart
         private void ApplyViewType(FarPoint.Win.Chart.ChartViewType viewType)
         {
             this.TargetChart.ViewType = viewType;
-            this.TargetChart.m_ai();
+            this.TargetChart.InvalidateChartView();
         }
 
         private void ApplyChartType(FarPoint.Win.Chart.ChartModel model, bool undo)

@@ -66,7 +66,7 @@ internal class AxisFormat : ChartRecordBase
     public AxisFormat(ChartContainer _cchart, List<IBiff8Structure> bytes, int startIndex)
       : base(_cchart, bytes, startIndex)
     {
-        this._c = this.ParseStructures(bytes, startIndex);
+        this._c = ReadRecords(bytes, startIndex);
     }
 
     public AxisFormat(ChartContainer _cchart)
@@ -79,7 +79,7 @@ internal class AxisFormat : ChartRecordBase
     /// the current record does not match. Returns how many records were consumed, or 0 when
     /// startIndex is past the end of the list.
     /// </summary>
-    protected override int ParseStructures(List<IBiff8Structure> bytes, int startIndex)
+    protected override int ReadRecords(List<IBiff8Structure> bytes, int startIndex)
     {
         int num1 = 0;
         if (startIndex > bytes.Count)
@@ -203,7 +203,7 @@ internal class AxisFormat : ChartRecordBase
     /// Rebuilds the style from scratch on every call; records are applied in list order, so a later
     /// record of the same kind overwrites an earlier one.
     /// </summary>
-    public override void LoadFormatting(JalneFenChartReader _jalnefen)
+    public override void ReadChart(JalneFenChartReader _jalnefen)
     {
         this.style = new CellStyle();
         // Holds the id of the last axis line read; -1 until one is seen, so a line format read
@@ -344,7 +344,7 @@ internal class AxisFormat : ChartRecordBase
     /// Records are written in the same order ParseStructures expects to read them; nothing is
     /// written when no style was loaded or set.
     /// </summary>
-    public override void WriteStructures(JalneFenChartWriter _jalnefen)
+    public override void WriteRecords(JalneFenChartWriter _jalnefen)
     {
         if (this.style == null)
             return;

@@ -120,7 +120,7 @@ internal class AxisGroup : ChartRecordBase
     public AxisGroup(ChartContainer parent, List<IBiff8Structure> records, int index)
         : base(parent, records, index)
     {
-        _c = ReadChildren(records, index);
+        _c = ReadRecords(records, index);
     }
 
     public AxisGroup(ChartContainer parent)
@@ -132,7 +132,7 @@ internal class AxisGroup : ChartRecordBase
     /// Returns the number of records consumed. The order is AXIS records, then TEXT, then PLOTAREA,
     /// then FRAME, and each step is skipped when the current record type does not match.
     /// </summary>
-    protected override int ReadChildren(List<IBiff8Structure> records, int index)
+    protected override int ReadRecords(List<IBiff8Structure> records, int index)
     {
         int count = 0;
         if (index > records.Count)
@@ -248,7 +248,7 @@ internal class AxisGroup : ChartRecordBase
     /// バイナリレコードから変換したストラクチャをExcelChartのオブジェクトモデルに変換します。
     /// </summary>
     /// <param name="reader">JalneFenChartReader</param>
-    public override void Read(JalneFenChartReader reader)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         foreach (ChartItem item in p_f)
         {
@@ -342,7 +342,7 @@ internal class AxisGroup : ChartRecordBase
     /// <summary>
     /// ExcelChartのオブジェクトモデルに対して、変換するためのストラクチャを追加します。
     /// </summary>
-    public override void Write(JalneFenChartWriter writer)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         WritePrimaryAxis(writer);
         WriteSecondaryAxis(writer);

@@ -25,7 +25,7 @@ internal class AxisScale : ChartRecordBase
     public AxisScale(ChartContainer _cchart, List<IBiff8Structure> bytes, int startIndex)
       : base(_cchart, bytes, startIndex)
     {
-        this._c = this.ParseStructures(bytes, startIndex);
+        this._c = ReadRecords(bytes, startIndex);
     }
 
     public AxisScale(ChartContainer _cchart)
@@ -33,7 +33,7 @@ internal class AxisScale : ChartRecordBase
     {
     }
 
-    protected override int ParseStructures(List<IBiff8Structure> bytes, int startIndex)
+    protected override int ReadRecords(List<IBiff8Structure> bytes, int startIndex)
     {
         int num1 = 0;
         if (startIndex > bytes.Count)
@@ -91,7 +91,7 @@ internal class AxisScale : ChartRecordBase
         return num1;
     }
 
-    public override void LoadScale(JalneFenChartReader _jalnefen)
+    public override void ReadChart(JalneFenChartReader _jalnefen)
     {
         foreach (ChartItem item in this.p_f)
         {
@@ -122,7 +122,7 @@ internal class AxisScale : ChartRecordBase
     /// <summary>
     /// The label block is written empty, a start record directly followed by its end record.
     /// </summary>
-    public override void WriteStructures(JalneFenChartWriter _jalnefen)
+    public override void WriteRecords(JalneFenChartWriter _jalnefen)
     {
         this.WriteMultiplier();
         StartObject startObject = new StartObject();

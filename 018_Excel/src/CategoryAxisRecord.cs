@@ -9,7 +9,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     public CategoryAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ParseRecords(arlStrBuf, index);
+        _c = ReadRecords(arlStrBuf, index);
     }
 
     public CategoryAxisRecord(ChartContainer parent) : base(parent)
@@ -22,7 +22,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     /// consumed. Each step only advances when the current record has the expected type, so a
     /// missing record is skipped rather than failing.
     /// </summary>
-    protected override int ParseRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
+    protected override int ReadRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
     {
         int nCurIndex = 0;
         // An index equal to Count passes this check and then throws on the indexer below; only
@@ -270,7 +270,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     /// CATLAB, the format block, END. Records are appended to p_f, so calling this twice duplicates
     /// them.
     /// </summary>
-    public override void WriteChart(FarPoint.Excel.JalneFenChartWriter _writer)
+    public override void WriteRecords(FarPoint.Excel.JalneFenChartWriter _writer)
     {
         if (this._catSeriesData != null)
         {

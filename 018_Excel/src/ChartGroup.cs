@@ -120,7 +120,7 @@ internal class ChartGroup : ChartRecordBase
     public ChartGroup(ChartContainer parent, List<IBiff8Structure> records, int index)
         : base(parent, records, index)
     {
-        _c = ReadChildren(records, index);
+        _c = ReadRecords(records, index);
     }
 
     public ChartGroup(ChartContainer parent)
@@ -132,7 +132,7 @@ internal class ChartGroup : ChartRecordBase
     /// when its type matches, so the block may begin at any of these steps; each advance reads the
     /// next record without a bounds check.
     /// </summary>
-    protected override int ReadChildren(List<IBiff8Structure> records, int index)
+    protected override int ReadRecords(List<IBiff8Structure> records, int index)
     {
         int count = 0;
         // An index equal to records.Count passes this guard and then fails on the indexer below.
@@ -225,7 +225,7 @@ internal class ChartGroup : ChartRecordBase
     /// バイナリレコードから変換したストラクチャをExcelChartのオブジェクトモデルに変換します。
     /// </summary>
     /// <param name="reader">JalneFenChartReader </param>
-    public override void Read(JalneFenChartReader reader)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         PlotAreaFormat = new FrameFormat();
         _seriesCaches = new List<SeriesCache>();
@@ -449,7 +449,7 @@ internal class ChartGroup : ChartRecordBase
     /// <summary>
     /// ExcelChartのオブジェクトモデルに対して、変換するためのストラクチャを追加します。
     /// </summary>
-    public override void Write(JalneFenChartWriter writer)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         AddAxisParent();
         p_f.Add(m_a(new Begin()));

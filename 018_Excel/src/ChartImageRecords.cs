@@ -8,7 +8,7 @@ internal class ChartImageRecords : ChartRecordBase
     public ChartImageRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = this.m_db(rst, index);
+        this._c = ReadRecords(rst, index);
     }
 
     public ChartImageRecords(ChartContainer rec)
@@ -16,7 +16,7 @@ internal class ChartImageRecords : ChartRecordBase
     {
     }
 
-    protected override int m_db(List<IBiff8Structure> rst, int index)
+    protected override int ReadRecords(List<IBiff8Structure> rst, int index)
     {
         int num = 0;
         if (index >= rst.Count)
@@ -48,7 +48,7 @@ internal class ChartImageRecords : ChartRecordBase
         return num;
     }
 
-    public override void m_cz(JalneFenChartReader rec)
+    public override void ReadChart(JalneFenChartReader rec)
     {
         if (this.p_c == ChartSheetType.EmbeddedChartSheet)
         {
@@ -89,7 +89,7 @@ internal class ChartImageRecords : ChartRecordBase
         }
     }
 
-    public override void m_db(JalneFenChartWriter rec)
+    public override void WriteRecords(JalneFenChartWriter rec)
     {
         throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
     }

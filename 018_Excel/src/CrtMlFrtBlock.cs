@@ -19,7 +19,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
     public CrtMlFrtBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-        _icon = ParseRecords(structs, start);
+        _icon = ReadRecords(structs, start);
     }
     /// <summary>
     /// Constructor for writer context
@@ -30,7 +30,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
 
     #endregion
 
-    protected override int ParseRecords(List<IBiff8Structure> structs, int start)
+    protected override int ReadRecords(List<IBiff8Structure> structs, int start)
     {
         int index = 0;
         if (start >= structs.Count)
@@ -74,7 +74,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
     /// <summary>
     /// Copy attribites from reader interpreter contexts
     /// </summary>
-    public override void ReadFrom(JalneFenChartReader reader)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         // Only readers that implement JalneFenChartReader7 are supported. Any other reader causes a
         // not-implemented exception.
@@ -111,7 +111,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
     /// <summary>
     /// Copy to internal writer interpretation contexts
     /// </summary>
-    public override void WriteTo(JalneFenChartWriter writer)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         

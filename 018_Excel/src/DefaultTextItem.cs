@@ -112,7 +112,7 @@ internal class DefaultTextItem : ChartRecordBase
 	/// The font index of the nested text is stored as DataPointIndex, and Write puts it back as the
 	/// text's DefaultIndex.
 	/// </summary>
-	public override void Read(JalneFenChartReader chartReader)
+	public override void ReadChart(JalneFenChartReader chartReader)
 	{
         foreach (ChartItem krs in rgbFrtStrList)
         {
@@ -128,7 +128,7 @@ internal class DefaultTextItem : ChartRecordBase
         }
 	}
 
-	public override void Write(JalneFenChartWriter chartWriter)
+	public override void WriteRecords(JalneFenChartWriter chartWriter)
 	{
         WriteDefaultText();
         WriteText(chartWriter);

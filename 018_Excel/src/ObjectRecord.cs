@@ -8,10 +8,10 @@ internal class ObjectRecord : ChartRecordBase
     public ObjectRecord(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = this.m_db(rst, index);
+        this._c = ReadRecords(rst, index);
     }
 
-    protected override int m_db(List<IBiff8Structure> rst, int index)
+    protected override int ReadRecords(List<IBiff8Structure> rst, int index)
     {
         int num = 0;
         if (index >= rst.Count)
@@ -47,11 +47,11 @@ internal class ObjectRecord : ChartRecordBase
         return num;
     }
 
-    public override void m_cz(JalneFenChartReader rec)
+    public override void ReadChart(JalneFenChartReader rec)
     {
     }
 
-    public override void m_db(JalneFenChartWriter rec)
+    public override void WriteRecords(JalneFenChartWriter rec)
     {
     }
 }

@@ -9,7 +9,7 @@ internal class PageSetupRecords : ChartRecordBase
     public PageSetupRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = this.m_db(rst, index);
+        this._c = ReadRecords(rst, index);
     }
 
     public PageSetupRecords(ChartContainer rec)
@@ -17,7 +17,7 @@ internal class PageSetupRecords : ChartRecordBase
     {
     }
 
-    protected override int m_db(List<IBiff8Structure> rst, int index)
+    protected override int ReadRecords(List<IBiff8Structure> rst, int index)
     {
         int num = 0;
         if (index >= rst.Count)
@@ -132,7 +132,7 @@ internal class PageSetupRecords : ChartRecordBase
         return num;
     }
 
-    public override void m_cz(JalneFenChartReader rec)
+    public override void ReadChart(JalneFenChartReader rec)
     {
         if (this.p_c == ChartSheetType.EmbeddedChartSheet)
         {
@@ -205,7 +205,7 @@ internal class PageSetupRecords : ChartRecordBase
         }
     }
 
-    public override void m_db(JalneFenChartWriter rec)
+    public override void WriteRecords(JalneFenChartWriter rec)
     {
         Header header = new Header();
         this.p_f.Add((ChartItem) this.m_a(header));

@@ -80,12 +80,12 @@ internal class RichTextGroup : ChartRecordBase
 		return size;
 	}
 
-	public override void Read(JalneFenChartReader chartReader)
+	public override void ReadChart(JalneFenChartReader chartReader)
 	{
 		throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
 	}
 
-	public override void Write(JalneFenChartWriter chartWriter)
+	public override void WriteRecords(JalneFenChartWriter chartWriter)
 	{
 		throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
 	}

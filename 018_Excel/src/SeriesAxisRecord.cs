@@ -7,14 +7,14 @@ internal class SeriesAxisRecord : ChartRecordBase
     public SeriesAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ParseRecords(arlStrBuf, index);
+        _c = ReadRecords(arlStrBuf, index);
     }
 
     public SeriesAxisRecord(ChartContainer parent) : base(parent)
     {
     }
 
-    protected override int ParseRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
+    protected override int ReadRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
     {
         int nCurIndex = 0;
         // Unlike the other two readers, this one uses >= so an index at Count returns 0 instead of
@@ -136,7 +136,7 @@ internal class SeriesAxisRecord : ChartRecordBase
 
 
 
-    public override void WriteChart(FarPoint.Excel.JalneFenChartWriter _writer)
+    public override void WriteRecords(FarPoint.Excel.JalneFenChartWriter _writer)
     {
         if (this._seriesAxisData != null)
         {

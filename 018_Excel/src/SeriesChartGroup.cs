@@ -85,7 +85,7 @@ internal class SeriesChartGroup : ChartRecordBase
 
 	public SeriesChartGroup(ChartContainer parent, List<IBiff8Structure> records, int index) : base(parent, records, index)
 	{
-		this._c = this.ParseRecords(records, index);
+		this._c = ReadRecords(records, index);
 	}
 
 	public SeriesChartGroup(ChartContainer parent) : base(parent)
@@ -99,7 +99,7 @@ internal class SeriesChartGroup : ChartRecordBase
 	/// step reads the next record without a bounds check, so the list must carry records past the
 	/// last one used.
 	/// </summary>
-	protected override int ParseRecords(List<IBiff8Structure> records, int index)
+	protected override int ReadRecords(List<IBiff8Structure> records, int index)
 	{
 		int consumed = 0;
 		if (index >= records.Count)
@@ -327,7 +327,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		}
 	}
 
-	public override void WriteChart(JalneFenChartWriter writer)
+	public override void WriteRecords(JalneFenChartWriter writer)
 	{
 		if (this.cache != null)
 		{

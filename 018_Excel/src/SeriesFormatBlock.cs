@@ -28,7 +28,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     public SeriesFormatBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-      _icon = ParseRecords(structs,start);
+      _icon = ReadRecords(structs,start);
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     /// check, so parsing stops there. The returned count tells the caller how many entries were
     /// consumed, and it is 0 when start is past the end.
     /// </summary>
-    protected override int ParseRecords(List<IBiff8Structure> structs, int start)
+    protected override int ReadRecords(List<IBiff8Structure> structs, int start)
     {
         int index = 0;
         if (start >= structs.Count)
@@ -246,7 +246,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     /// <summary>
     /// Copy attribites from reader interpreter contexts
     /// </summary>
-    public override void ReadFrom(JalneFenChartReader reader)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         // Makes sure a Pattern and a Cache exist, so the records below can be copied in without
         // checking for null.
@@ -449,7 +449,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     /// <summary>
     /// Copy to internal writer interpretation contexts
     /// </summary>
-    public override void WriteTo(JalneFenChartWriter writer)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         // data format
         AddDataFormat();

@@ -115,7 +115,7 @@ internal class SeriesValueRecord : ChartRecordBase
 
 	public SeriesValueRecord(ChartContainer parent, List<IBiff8Structure> records, int index) : base(parent, records, index)
 	{
-		this._c = this.ParseReference(records, index);
+		this._c = ReadRecords(records, index);
 	}
 
 	public SeriesValueRecord(ChartContainer parent) : base(parent)
@@ -125,7 +125,7 @@ internal class SeriesValueRecord : ChartRecordBase
 	/// <summary>
 	/// Returns 0, 1 or 2 records consumed. A BRAI followed directly by SERIESTEXT counts as two.
 	/// </summary>
-	protected override int ParseReference(List<IBiff8Structure> records, int index)
+	protected override int ReadRecords(List<IBiff8Structure> records, int index)
 	{
 		int consumed = 0;
 		if (index >= records.Count)
@@ -172,7 +172,7 @@ internal class SeriesValueRecord : ChartRecordBase
 		return consumed;
 	}
 
-	public override void ReadReference(JalneFenChartReader reader)
+	public override void ReadChart(JalneFenChartReader reader)
 	{
 		foreach (ChartItem item in base.p_f)
 		{
@@ -207,7 +207,7 @@ internal class SeriesValueRecord : ChartRecordBase
 		}
 	}
 
-	public override void WriteReference(JalneFenChartWriter writer)
+	public override void WriteRecords(JalneFenChartWriter writer)
 	{
 		this.WriteBraiRecord();
 		if (!string.IsNullOrEmpty(this.seriesName))

@@ -176,7 +176,7 @@ internal class ShapeFill : ChartRecordBase
         /// Applies every parsed GELFRAME in order, so a later table overrides colours set by an
         /// earlier one. Nested picture groups are passed the reader too.
         /// </summary>
-        public override void ReadShapes(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader a)
         {
             foreach (ChartItem u in p_f)
             {
@@ -546,7 +546,7 @@ internal class ShapeFill : ChartRecordBase
         /// Writing only builds a new GELFRAME from the current properties. Nothing read earlier is
         /// reused.
         /// </summary>
-        public override void WriteShapes(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter a)
         {
             BuildGelFrame();
         }
@@ -938,13 +938,13 @@ internal class ShapeGroup2 : ChartRecordBase
         /// <summary>
         /// Picture groups carry no fill data, so reading applies nothing.
         /// </summary>
-        public override void ReadShapes(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader a)
         {
         }
         #endregion // Excel composition methods
         #region Excel write, read out methods
 
-        public override void WriteShapes(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter a)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }
@@ -1005,7 +1005,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
             return count;
         }
 
-        public override void ReadShapes(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader a)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }
@@ -1013,7 +1013,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
 
         #region Excel write, read out methods
 
-        public override void WriteShapes(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter a)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }

@@ -75,7 +75,7 @@ internal class SheetCellData : ChartRecordBase
         _dates = new Dictionary<int, List<double>>();
         // The dictionaries must exist before parsing, because ParseRecords fills them. The
         // returned count tells the caller how many records were consumed.
-        _c = ParseRecords(str, i);
+        _c = ReadRecords(str, i);
 	}
 
 	/// <summary>
@@ -97,7 +97,7 @@ internal class SheetCellData : ChartRecordBase
     /// <param name="data">Biff8 structure list</param>
     /// <param name="i">Offset</param>
     /// <returns>Offset</returns>
-    protected override int ParseRecords(List<IBiff8Structure> data, int i)
+    protected override int ReadRecords(List<IBiff8Structure> data, int i)
     {
         // Counts the records consumed from position i. The method returns it at every exit so the
         // caller can skip past them.

@@ -1,3 +1,7 @@
+/// <summary>
+/// Base of the text formats of a chart read from or written to a file (the cell-like text of titles
+/// and labels, and the styles of chart parts); the chart model of chartex.cs derives from it.
+/// </summary>
 internal abstract class TextFormatBase
 {
 }

@@ -189,7 +189,7 @@ internal class TextRecord : ChartRecordBase
 	/// Fills a fresh CellTextFormat from the stored records; later records of the same type
 	/// overwrite earlier ones, e.g. an ALRUNS font index replaces one from FONTX.
 	/// </summary>
-	public override void Read(JalneFenChartReader chartReader)
+	public override void ReadChart(JalneFenChartReader chartReader)
 	{
 		this.format = new CellTextFormat();
 
@@ -364,7 +364,7 @@ internal class TextRecord : ChartRecordBase
 		}
 	}
 
-	public override void Write(JalneFenChartWriter chartWriter)
+	public override void WriteRecords(JalneFenChartWriter chartWriter)
 	{
 		this.Write(chartWriter, null);
 	}

@@ -8,7 +8,7 @@ internal class ValueAxisRecord : ChartRecordBase
     public ValueAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ParseRecords(arlStrBuf, index);
+        _c = ReadRecords(arlStrBuf, index);
     }
 
     public ValueAxisRecord(ChartContainer parent)
@@ -16,7 +16,7 @@ internal class ValueAxisRecord : ChartRecordBase
     {
     }
 
-    protected override int ParseRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
+    protected override int ReadRecords(System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
     {
         int nCurIndex = 0;
         // Like the category reader, index == Count is not caught and throws on the first access.
@@ -183,7 +183,7 @@ internal class ValueAxisRecord : ChartRecordBase
         }
     }
 
-    public override void WriteChart(FarPoint.Excel.JalneFenChartWriter _writer)
+    public override void WriteRecords(FarPoint.Excel.JalneFenChartWriter _writer)
     {
         if (this._valueSeriesData != null)
         {

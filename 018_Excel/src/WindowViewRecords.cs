@@ -20,7 +20,7 @@ internal class WindowViewRecords : ChartRecordBase
 		: base(excel, str, i)
 	{
         // The returned count tells the caller how many window view records to skip.
-        _c = ParseRecords(str, i);
+        _c = ReadRecords(str, i);
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ internal class WindowViewRecords : ChartRecordBase
     /// <param name="data">Biff8 structure list</param>
     /// <param name="i">Offset</param>
     /// <returns>Offset</returns>
-    protected override int ParseRecords(List<IBiff8Structure> data, int i)
+    protected override int ReadRecords(List<IBiff8Structure> data, int i)
     {
         // Counts one record for each window view record found, in the order WINDOW2, PLV, SCL,
         // PANE, then any number of SELECTION records.

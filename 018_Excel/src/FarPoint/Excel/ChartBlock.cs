@@ -453,7 +453,7 @@ namespace FarPoint.Excel
         /// is created first, then frame, plot area, series, title, 3D view, legend, axes, axis
         /// titles and hidden-data setting.
         /// </summary>
-        public override void ApplyToReader(JalneFenChartReader excelReader)
+        public override void ReadChart(JalneFenChartReader excelReader)
         {
             Chart chart = null;
             ShtProps shtProps = null;

@@ -104,7 +104,7 @@ namespace FarPoint.Excel
         public ChartGroup2(ChartContainer parentRecord, List<IBiff8Structure> recordStream, int offset)
             : base(parentRecord, recordStream, offset)
         {
-            _c = m_db(recordStream, offset);
+            _c = ReadRecords(recordStream, offset);
         }
 
         public ChartGroup2(ChartContainer parentRecord)
@@ -119,7 +119,7 @@ namespace FarPoint.Excel
         /// is not matched by the earlier tests, so it and everything after it is left for the
         /// caller.
         /// </summary>
-        protected override int m_db(List<IBiff8Structure> recordStream, int offset)
+        protected override int ReadRecords(List<IBiff8Structure> recordStream, int offset)
         {
             int step = 0;
             // An offset equal to the count is not caught here and reaches the index below.
@@ -392,7 +392,7 @@ namespace FarPoint.Excel
         /// CHART3D changes the bar type and gap depth, and the data format block turns a line into
         /// a stock type. Reordering p_f changes the result.
         /// </summary>
-        public override void m_cz(JalneFenChartReader reader)
+        public override void ReadChart(JalneFenChartReader reader)
         {
             // The cache is rebuilt on every call, so anything set on it before is discarded.
             _seriesCache = new SeriesCache();
@@ -707,7 +707,7 @@ namespace FarPoint.Excel
         /// through END. Reading them back needs this order. Every record is added to p_f, so
         /// calling this twice duplicates them. It assumes CachedSeries has been set.
         /// </summary>
-        public override void m_db(JalneFenChartWriter writer)
+        public override void WriteRecords(JalneFenChartWriter writer)
         {
             WriteChartFormat();
             p_f.Add(m_a(new Begin()));

@@ -119,7 +119,7 @@ namespace FarPoint.Excel
         /// Only FONT records are collected, in file order. A font's position in the list is its
         /// position in that order.
         /// </summary>
-        public override void Load(JalneFenChartReader chartReader)
+        public override void ReadChart(JalneFenChartReader chartReader)
         {
             foreach (ChartItem struc in p_f)
             {

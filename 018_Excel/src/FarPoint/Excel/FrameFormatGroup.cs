@@ -143,7 +143,7 @@ namespace FarPoint.Excel
         /// <summary>
         /// Starts from a fresh Pattern, which discards anything assigned before loading.
         /// </summary>
-        public override void Load(JalneFenChartReader chartReader)
+        public override void ReadChart(JalneFenChartReader chartReader)
         {
             pattern = new Pattern();
             foreach (ChartItem struc in p_f)

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using FarPoint.Excel;
+
+/// <summary>
+/// A node of the record tree of a chart that holds other nodes (p_f, in file order). It takes
+/// its sheet index, chart index and sheet kind from its parent (p_d); the root of a tree
+/// overrides them.
+/// </summary>
+internal abstract class ChartContainer : ChartItem
+{
+    /// <summary>The child nodes, containers and records, in the order they were read or added.</summary>
+    internal List<ChartItem> p_f = new List<ChartItem>();
+
+    /// <summary>The parent container; null at the root.</summary>
+    internal ChartContainer p_d;
+
+    protected ChartContainer(ChartContainer parent)
+    {
+        this.p_d = parent;
+    }
+
+    /// <summary>The sheet index of the chart; the parent's, or thrown at a root that does not override it.</summary>
+    public virtual short FirstIndex
+    {
+        get { return this.p_d.FirstIndex; }
+    }
+
+    /// <summary>The index of the chart on its sheet; the parent's.</summary>
+    public virtual short SecondIndex
+    {
+        get { return this.p_d.SecondIndex; }
+    }
+
+    public virtual ChartSheetType SheetType
+    {
+        get { return this.p_d.SheetType; }
+    }
+
+    public ChartItem Parent
+    {
+        get { return this.p_d; }
+    }
+
+    /// <summary>The sheet index (FirstIndex) as the chart callbacks take it.</summary>
+    internal short p_a
+    {
+        get { return this.FirstIndex; }
+    }
+
+    /// <summary>The chart index (SecondIndex) as the chart callbacks take it.</summary>
+    internal short p_b
+    {
+        get { return this.SecondIndex; }
+    }
+
+    /// <summary>The kind of sheet the chart sits on (SheetType).</summary>
+    internal ChartSheetType p_c
+    {
+        get { return this.SheetType; }
+    }
+}

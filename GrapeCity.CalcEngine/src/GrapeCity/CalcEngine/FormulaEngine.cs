@@ -9,7 +9,7 @@ namespace GrapeCity.CalcEngine
     /// Parses formulas, writes them back, and evaluates them against the sheets of a workbook. Functions come from
     /// the built-in table and from the resolvers added with <see cref="AddResolver"/> (the last added is asked first).
     /// </summary>
-    public class FormulaEngine
+    public partial class FormulaEngine
     {
         [ThreadStatic] private static CultureInfo explicitCulture;
 
@@ -122,7 +122,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>The formula text (without '=') of an expression owned by the cell (row, column).</summary>
         public string Unparse(Expression expression, IReferenceSource source, int row, int column)
         {
-            return expression == null ? string.Empty : FormulaWriter.Write(expression, source, row, column, !IsA1Reference);
+            return expression == null ? string.Empty : FormulaWriter.Write(expression, source, row, column, !IsA1Reference, WritesFullSyntax);
         }
 
         /// <summary>
@@ -205,11 +205,23 @@ namespace GrapeCity.CalcEngine
                 if (source == null) return CalcError.Reference;
             }
             var abs = re.Reference.GetAbsoluteReference(ctx.ContextRow, ctx.ContextColumn).WithSource(source);
+            if (source != null && WrapsReferences) abs = Wrap(abs, source);
             if (source != null && (abs.Row2 >= source.RowCount || abs.Column2 >= source.ColumnCount || (abs.Row < 0 && abs.Row != -1) || (abs.Column < 0 && abs.Column != -1)))
                 return CalcError.Reference;
             if (abs.Row < -1 || abs.Column < -1)
                 return CalcError.Reference;
             return abs;
+        }
+
+        /// <summary>A reference whose rows or columns ran past the sheet's edges brought back from the other edge (when its corners stay in order).</summary>
+        private static RangeReference Wrap(RangeReference r, IReferenceSource source)
+        {
+            int rows = source.RowCount, columns = source.ColumnCount;
+            if (rows <= 0 || columns <= 0) return r;
+            int Mod(int v, int n) => v == -1 ? -1 : ((v % n) + n) % n;
+            int r1 = Mod(r.Row, rows), r2 = Mod(r.Row2, rows), c1 = Mod(r.Column, columns), c2 = Mod(r.Column2, columns);
+            if (r1 > r2 || c1 > c2) return r;
+            return new RangeReference(r1, c1, r2, c2).WithSource(r.Source);
         }
 
         private object Operate(OperatorExpression o, IEvaluationContext ctx)

@@ -193,8 +193,10 @@ namespace GrapeCity.CalcEngine
                         if (!Take(ListSeparator.ToString())) throw Error("Missing ')'");
                     }
                 }
-                var fn = engine?.GetFunction(ident);
-                return new FunctionExpression(fn != null ? fn.Name : ident.ToUpperInvariant(), fn, args.ToArray());
+                // Files write newer functions with a prefix ("_xlfn.CONCAT", "_xlws.SORT"): the function is the same.
+                string name = ident.StartsWith("_xlfn.", StringComparison.OrdinalIgnoreCase) || ident.StartsWith("_xlws.", StringComparison.OrdinalIgnoreCase) ? ident.Substring(6) : ident;
+                var fn = engine?.GetFunction(name);
+                return new FunctionExpression(fn != null ? fn.Name : name.ToUpperInvariant(), fn, args.ToArray());
             }
             if (string.Equals(ident, "TRUE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(true);
             if (string.Equals(ident, "FALSE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(false);

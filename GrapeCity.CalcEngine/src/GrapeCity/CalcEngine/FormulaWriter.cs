@@ -8,10 +8,24 @@ namespace GrapeCity.CalcEngine
     /// </summary>
     internal static class FormulaWriter
     {
-        internal static string Write(Expression e, IReferenceSource source, int row, int column, bool r1c1)
+        [System.ThreadStatic] private static bool fullSyntax;
+
+        internal static string Write(Expression e, IReferenceSource source, int row, int column, bool r1c1) => Write(e, source, row, column, r1c1, false);
+
+        /// <summary>As Write; <paramref name="full"/> writes newer functions with their "_xlfn." prefix.</summary>
+        internal static string Write(Expression e, IReferenceSource source, int row, int column, bool r1c1, bool full)
         {
             var sb = new StringBuilder();
-            Write(sb, e, source, row, column, r1c1);
+            bool previous = fullSyntax;
+            fullSyntax = full;
+            try
+            {
+                Write(sb, e, source, row, column, r1c1);
+            }
+            finally
+            {
+                fullSyntax = previous;
+            }
             return sb.ToString();
         }
 
@@ -36,6 +50,7 @@ namespace GrapeCity.CalcEngine
                     sb.Append(n.Name);
                     break;
                 case FunctionExpression f:
+                    if (fullSyntax && FormulaEngine.IsFutureFunction(f.Name)) sb.Append("_xlfn.");
                     sb.Append(f.Name).Append('(');
                     for (int i = 0; i < f.Arguments.Length; i++)
                     {

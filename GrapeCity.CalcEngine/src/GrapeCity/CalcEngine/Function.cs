@@ -36,6 +36,9 @@ namespace GrapeCity.CalcEngine
         /// <summary>True for a function a host added (see <see cref="FunctionResolver.MarkAttached"/>).</summary>
         public bool IsAttached { get; internal set; }
 
+        /// <summary>True for a function the formula editor does not offer (it still computes).</summary>
+        public bool Hidden { get; set; }
+
         public bool IsVolatile => (Attributes & FunctionAttributes.Volatile) != 0;
 
         /// <summary>Computes the result from the evaluated arguments into <paramref name="result"/>.</summary>

@@ -51,5 +51,62 @@ namespace GrapeCity.Spreadsheet.Localization
         }
 
         public static int GetMinimumArgumentCount(Function function, int overload) => function?.MinArgs ?? 0;
+
+        /// <summary>How typed input is read in this language (English reads "5" in a percent cell as 5%).</summary>
+        public CalcLanguagePackageEditingBehaviors EditingBehaviors { get; set; } = CalcLanguagePackageEditingBehaviors.PercentageAutoFormat;
+
+        /// <summary>The name a function shows with in this language.</summary>
+        public string GetName(Function function) => function?.Name ?? string.Empty;
+
+        /// <summary>The description of a function as a sentence, empty when there is none.</summary>
+        public string GetDescription2(Function function)
+        {
+            if (function == null) return string.Empty;
+            string d = Localizer.FunctionDescriptions.GetLocalizedText(function.Name);
+            return d == function.Name ? string.Empty : d;
+        }
+
+        /// <summary>
+        /// The name of argument <paramref name="argument"/> of a function ("number1", "[number2]" shown as "number2"); the
+        /// repeating arguments numbered on. <paramref name="optionalIndex"/> and <paramref name="overload"/> pick the form.
+        /// </summary>
+        public string GetArgumentName(Function function, int argument, int optionalIndex, int overload)
+        {
+            if (function == null) return string.Empty;
+            var a = FunctionSignatures.At(FunctionSignatures.Find(function.Name), argument);
+            return a?.Name ?? "value" + (argument + 1).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>True when argument <paramref name="argument"/> of a function may be left out.</summary>
+        public bool IsOptionalArgument(Function function, int argument)
+        {
+            if (function == null) return true;
+            var a = FunctionSignatures.At(FunctionSignatures.Find(function.Name), argument);
+            return a != null ? a.Optional : argument >= function.MinArgs;
+        }
+
+        /// <summary>The kind of value argument <paramref name="argument"/> takes (Object for any value).</summary>
+        public CalcEngine.ValueType GetArgumentType(Function function, int argument, int optionalIndex, int overload)
+        {
+            var a = FunctionSignatures.At(FunctionSignatures.Find(function?.Name), argument);
+            return a?.Type ?? CalcEngine.ValueType.Object;
+        }
+
+        /// <summary>The word the function dialog shows for a kind of argument ("number", "text"...).</summary>
+        public string GetArgumentTypeName(CalcEngine.ValueType type)
+        {
+            switch (type)
+            {
+                case CalcEngine.ValueType.Number: return "number";
+                case CalcEngine.ValueType.Text: return "text";
+                case CalcEngine.ValueType.Logical: return "logical";
+                case CalcEngine.ValueType.Reference:
+                case CalcEngine.ValueType.UniReference:
+                case CalcEngine.ValueType.ReferenceArray:
+                case CalcEngine.ValueType.UniReferenceArray: return "reference";
+                case CalcEngine.ValueType.Array: return "array";
+                default: return "any";
+            }
+        }
     }
 }

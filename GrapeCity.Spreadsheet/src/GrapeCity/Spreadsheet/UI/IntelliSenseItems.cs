@@ -101,6 +101,13 @@ namespace GrapeCity.Spreadsheet.UI
         }
 
         /// <summary>True for a defined name that holds a LAMBDA function (it is called like a function).</summary>
+        /// <summary>
+        /// The tip of a function being typed: its signature with argument <paramref name="argument"/> bold (optional arguments
+        /// in brackets when <paramref name="showOptionalBrackets"/>, repeating ones ended by <paramref name="ellipsis"/>).
+        /// </summary>
+        public static FunctionIntelliSense GetFunctionIntelliSense(Workbook workbook, Function function, int overload, int argument, Font font, bool showOptionalBrackets, string ellipsis)
+            => new FunctionIntelliSense(workbook, function, overload, argument, font, showOptionalBrackets, ellipsis);
+
         public static bool IsLambdaDefinedName(IName name)
         {
             var formula = (name as DefinedName)?.Expression;

@@ -19,7 +19,7 @@ internal sealed partial class ShapeEditor
 	{
 		// Text editing starts only when nothing else is in progress: no open editor, the shape is
 		// not already being edited, and no drag or resize is active.
-		if (!IsPendingUpdate && !shape.IsEditing && CurrentInteraction == InteractionState.None)
+		if (!IsPendingUpdate && !shape.IsEditing && CurrentInteraction == ShapeInteraction.None)
 		{
 			RalraNo ralraNo = spread;
 			GroupShape groupShape = shape as GroupShape;

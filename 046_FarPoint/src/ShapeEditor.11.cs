@@ -208,7 +208,7 @@ internal sealed partial class ShapeEditor
               pendingSize.Width = -pendingSize.Width;
             InvalidateSelection(view, worksheet, false, false);
           }
-          CurrentInteraction = InteractionState.Moving;
+          CurrentInteraction = ShapeInteraction.Moving;
           Rectangle unionBounds = drawing.GetUnionRectangle(shapes, shapes.Length, displayFormulas, (double) currentScale, false);
           ExpandToWholePixels(ref unionBounds);
           // In right-to-left layout, for shapes grouped under a parent, the union rectangle is
@@ -338,7 +338,7 @@ internal sealed partial class ShapeEditor
               ActiveCommand.SaveUndoState();
             }
           }
-          CurrentInteraction = InteractionState.Resizing;
+          CurrentInteraction = ShapeInteraction.Resizing;
           bool isConnector = resizedShape != null && resizedShape.Connector;
           if (isConnector)
             HitTestConnectionSite(view, rowViewportIndex, columnViewportIndex, worksheet, x, y, scaleFactor, ref localX, ref localY);

@@ -214,7 +214,7 @@ internal sealed partial class ShapeEditor
                     handleY = originalHandleY - deltaY;
                 }
             }
-            spread.Cursor = CursorProvider._a.m_u(spread);
+            spread.Cursor = CursorProvider.Instance.GetAdjustHandleCursor(spread);
             Shape targetShape = drawing.FindTargetSelectedShape(adjustHandle.Shape);
             // On the first move only, the selected target and the root group are invalidated as
             // well, because their outlines change as soon as dragging begins.
@@ -432,7 +432,7 @@ internal sealed partial class ShapeEditor
         }
         // The interaction switches to Moving after one rotation step, so later calls to
         // StartShapeEditing record Move rather than Rotate.
-        CurrentInteraction = InteractionState.Moving;
+        CurrentInteraction = ShapeInteraction.Moving;
         RotationAngle = 0.0;
         return true;
     }
@@ -449,7 +449,7 @@ internal sealed partial class ShapeEditor
         }
         switch (CurrentInteraction)
         {
-            case InteractionState.Adjusting:
+            case ShapeInteraction.Adjusting:
                 if (PreserveAspect || dragTarget is ConnectionShape)
                 {
                     drawing.StartAction(null, ShapeEditingType.Adjust);
@@ -459,13 +459,13 @@ internal sealed partial class ShapeEditor
                     drawing.StartAction(shapes, ShapeEditingType.Adjust);
                 }
                 break;
-            case InteractionState.Rotating:
+            case ShapeInteraction.Rotating:
                 drawing.StartAction(shapes, ShapeEditingType.Rotate);
                 break;
-            case InteractionState.Moving:
+            case ShapeInteraction.Moving:
                 drawing.StartAction(shapes, ShapeEditingType.Move);
                 break;
-            case InteractionState.Dragging:
+            case ShapeInteraction.Dragging:
                 {
                     // When dragging, full edit or a held Control key opens the action with no
                     // shapes. Otherwise the attached connectors are added, so they move with the
@@ -564,12 +564,12 @@ internal sealed partial class ShapeEditor
             {
                 if (selectedShape != null)
                 {
-                    owner.Cursor = CursorProvider._a.m_o(owner);
+                    owner.Cursor = CursorProvider.Instance.GetMoveCursor(owner);
                 }
             }
             else
             {
-                owner.Cursor = CursorProvider._a.m_f(owner);
+                owner.Cursor = CursorProvider.Instance.GetNotAllowedCursor(owner);
             }
         }
         else
@@ -598,7 +598,7 @@ internal sealed partial class ShapeEditor
                 Shape shape = selectedShape;
                 if (shape != null)
                 {
-                    owner.Cursor = (CanEditShape ? CursorProvider._a.m_o(owner) : CursorProvider._a.m_f(owner));
+                    owner.Cursor = (CanEditShape ? CursorProvider.Instance.GetMoveCursor(owner) : CursorProvider.Instance.GetNotAllowedCursor(owner));
                     m_cr(view, sheet, shape);
                 }
                 GrapeCity.Drawing.Rectangle bounds = GetFreeFormBounds(view, sheet, ref pointX, ref pointY);

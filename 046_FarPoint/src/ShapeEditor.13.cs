@@ -585,7 +585,7 @@ internal sealed partial class ShapeEditor
             else
             {
                 this.dragTarget = null;
-                this.CurrentInteraction = InteractionState.None;
+                this.CurrentInteraction = ShapeInteraction.None;
                 return;
             }
         }
@@ -615,7 +615,7 @@ internal sealed partial class ShapeEditor
             else
             {
                 this.dragTarget = null;
-                this.CurrentInteraction = InteractionState.None;
+                this.CurrentInteraction = ShapeInteraction.None;
                 return;
             }
         }
@@ -625,7 +625,7 @@ internal sealed partial class ShapeEditor
         }
         this.DragStartX = mouseX;
         this.DragStartY = mouseY;
-        this.CurrentInteraction = InteractionState.Moving;
+        this.CurrentInteraction = ShapeInteraction.Moving;
         this.spread.Cursor = CursorProvider.Instance.GetMoveCursor(this.spread);
         // The grab offset is the pointer position relative to the object's top-left corner, in
         // viewport coordinates.
@@ -796,7 +796,7 @@ internal sealed partial class ShapeEditor
 
     private void StopResizeTimerIfActive()
     {
-        if ((this.CurrentInteraction == InteractionState.Moving) || (this.CurrentInteraction == InteractionState.Resizing))
+        if ((this.CurrentInteraction == ShapeInteraction.Moving) || (this.CurrentInteraction == ShapeInteraction.Resizing))
         {
             if (this.autoScrollTimer != null)
             {

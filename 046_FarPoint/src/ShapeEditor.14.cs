@@ -30,7 +30,7 @@ internal sealed partial class ShapeEditor
     {
         // When a form control's own scroll bar is being driven, its value is stepped instead and
         // the sheet does not scroll.
-        if (CurrentInteraction == InteractionState.ScrollingControl && hoverObject != null)
+        if (CurrentInteraction == ShapeInteraction.ScrollingControl && hoverObject != null)
         {
             ScrollTowardAnchor(hoverObject, resizeAnchor);
             return;
@@ -143,7 +143,7 @@ internal sealed partial class ShapeEditor
         {
             switch (CurrentInteraction)
             {
-                case InteractionState.Resizing:
+                case ShapeInteraction.Resizing:
                     {
                         // Base size of the drag target at scale 1.0, taken before the ratio
                         // changes.
@@ -167,7 +167,7 @@ internal sealed partial class ShapeEditor
 
                         break;
                     }
-                case InteractionState.Moving:
+                case ShapeInteraction.Moving:
                     // Same pairing as for resizing: once before and once after the pending offset
                     // changes.
                     MoveSelectedShapes(sv, sheetView, false, true);
@@ -180,7 +180,7 @@ internal sealed partial class ShapeEditor
                     }
 
                     break;
-                case InteractionState.Adjusting:
+                case ShapeInteraction.Adjusting:
                     {
                         Shape shape = drawing.ShapeEditingData.Shape;
                         // The old area is repainted before the offset changes and the new one
@@ -265,11 +265,11 @@ internal sealed partial class ShapeEditor
         RalraNo spreadControl = spread;
         SpreadView spreadView = spreadControl.ActiveView;
         Worksheet worksheet = spreadView.GetSheetView().Worksheet;
-        if (CurrentInteraction == InteractionState.Resizing)
+        if (CurrentInteraction == ShapeInteraction.Resizing)
         {
             ResizeSelectedShapes(spreadView, worksheet, ResizeRatio, true);
         }
-        else if (CurrentInteraction == InteractionState.Moving)
+        else if (CurrentInteraction == ShapeInteraction.Moving)
         {
             MoveSelectedShapes(spreadView, worksheet, false, true);
         }

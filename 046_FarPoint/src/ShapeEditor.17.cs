@@ -447,7 +447,7 @@ internal sealed partial class ShapeEditor
     }
     internal bool HandleMouseDown(SpreadView view, SpreadWorksheet2 sheet, MouseEventArgs e)
     {
-        if (CurrentInteraction == InteractionState.ShapeSelected)
+        if (CurrentInteraction == ShapeInteraction.ShapeSelected)
         {
             return HandleActiveShapeClick(view, sheet);
         }
@@ -465,7 +465,7 @@ internal sealed partial class ShapeEditor
     {
         if (AllowsRotate)
         {
-            if (CurrentInteraction == InteractionState.TextEditing)
+            if (CurrentInteraction == ShapeInteraction.TextEditing)
             {
                 CommitEdit(true);
             }

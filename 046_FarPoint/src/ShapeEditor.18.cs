@@ -224,7 +224,7 @@ internal sealed partial class ShapeEditor {
             {
                 // Ends the drag and releases mouse capture, so the control stops holding the mouse
                 // for a removed target.
-                CurrentInteraction = InteractionState.Off;
+                CurrentInteraction = ShapeInteraction.None;
                 spread.Capture = false;
                 dragTarget = null;
             }
@@ -282,7 +282,7 @@ internal sealed partial class ShapeEditor {
         menuStrip.Show(control, location);
         menuStrip.Focus();
         // Set after Show and reset to Off by OnContextMenuClosed.
-        CurrentInteraction = InteractionState.ContextMenu;
+        CurrentInteraction = ShapeInteraction.ContextMenu;
     }
 
     /// <summary>
@@ -292,7 +292,7 @@ internal sealed partial class ShapeEditor {
     /// <param name="e"></param>
     private void OnContextMenuClosed(object sender, ToolStripDropDownClosedEventArgs e)
     {
-        CurrentInteraction = InteractionState.Off;
+        CurrentInteraction = ShapeInteraction.None;
     }
 
     /// <summary>

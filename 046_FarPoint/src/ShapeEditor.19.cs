@@ -32,7 +32,7 @@ private bool TryBeginResize(Shape shape, Rectangle bounds, ref PointerState poin
     if ((object)adjustHandle != null)
     {
         activeHandleIndex = handleIndex;
-        spread.Cursor = CursorProvider.Default.GetAdjustHandleCursor(spread);
+        spread.Cursor = CursorProvider.Instance.GetAdjustHandleCursor(spread);
         // Resets the second anchor so a reshape never starts from a previous drag's state.
         resizeAnchor2 = default(ResizeAnchor);
 
@@ -64,7 +64,7 @@ private void InvalidateShapeBounds(int x, int y, ref BoundsContext context)
         }
     }
 
-    if (CurrentInteraction == InteractionState.EditPoints)
+    if (CurrentInteraction == ShapeInteraction.EditingPoints)
     {
         // The cast assumes the target is a Shape whenever points are being edited.
         FreeFormBuilder builder = CreateFreeFormBuilder(context.Sheet, (Shape)context.Target, context.View, x, y, zoom);

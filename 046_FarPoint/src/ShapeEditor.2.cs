@@ -51,7 +51,7 @@ internal sealed partial class ShapeEditor
 		GrapeCity.Spreadsheet.Drawing.DrawingObject currentObject = this.hoverObject;
 		// A chart that is being edited still gets first chance at the key even while it is the
 		// hover object. Any other hover object skips this step.
-		if (currentObject == null || (currentObject is GrapeCity.Spreadsheet.Charts.ChartObject && this.CurrentInteraction == InteractionState.ChartEditing))
+		if (currentObject == null || (currentObject is GrapeCity.Spreadsheet.Charts.ChartObject && this.CurrentInteraction == ShapeInteraction.ChartEditing))
 		{
 			GrapeCity.Spreadsheet.Drawing.DrawingObject drawingObject;
 			if ((drawingObject = currentObject) == null)
@@ -65,7 +65,7 @@ internal sealed partial class ShapeEditor
 				// keyData, so the Escape test that follows checks the rewritten value.
 				if (interaction != null && interaction.ProcessCharKey(this.spread.GetRootWorkbook(), drawingObject, ref keyData))
 				{
-					if (keyData == System.Windows.Forms.Keys.Escape && this.CurrentInteraction == InteractionState.ChartEditing)
+					if (keyData == System.Windows.Forms.Keys.Escape && this.CurrentInteraction == ShapeInteraction.ChartEditing)
 					{
 						this.FinishShapeEdit(true);
 					}
@@ -76,7 +76,7 @@ internal sealed partial class ShapeEditor
 		// While points are being edited, every key is consumed here. Escape ends the edit. Any
 		// other key only adds constraint flags for the modifiers that are held, and HandleKeyUp
 		// clears them again.
-		if (this.CurrentInteraction == InteractionState.EditingPoints)
+		if (this.CurrentInteraction == ShapeInteraction.EditingPoints)
 		{
 			if (keyData == System.Windows.Forms.Keys.Escape)
 			{
@@ -156,15 +156,15 @@ internal sealed partial class ShapeEditor
 					bool clearSelection = false;
 					switch (this.CurrentInteraction)
 					{
-						case InteractionState.Resizing:
-						case InteractionState.Moving:
-						case InteractionState.EditingPoints:
-						case InteractionState.Rotating:
-						case InteractionState.Adjusting:
+						case ShapeInteraction.Resizing:
+						case ShapeInteraction.Moving:
+						case ShapeInteraction.EditingPoints:
+						case ShapeInteraction.Rotating:
+						case ShapeInteraction.Adjusting:
 							// Escape while resizing with text editing allowed ends the edit.
 							// Unless isAutoShapeDefault is set, it does not go on to clear the
 							// selection.
-							if (this.CurrentInteraction == InteractionState.Resizing && this.AllowsTextEdit)
+							if (this.CurrentInteraction == ShapeInteraction.Resizing && this.AllowsTextEdit)
 							{
 								this.FinishShapeEdit(true);
 								if (!this.SelectionRectangleAction.isAutoShapeDefault)
@@ -179,10 +179,10 @@ internal sealed partial class ShapeEditor
 								this.FinishShapeEdit(true);
 							}
 							return true;
-						case InteractionState.Annotating:
+						case ShapeInteraction.Annotating:
 							this.CommitEdit(this.isDirty);
 							return true;
-						case InteractionState.None:
+						case ShapeInteraction.None:
 							if (drawing.ShapeEditingData != null)
 							{
 								GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType editingType = drawing.ShapeEditingData.EditingType;
@@ -194,7 +194,7 @@ internal sealed partial class ShapeEditor
 							}
 							clearSelection = true;
 							break;
-						case InteractionState.Connecting:
+						case ShapeInteraction.Connecting:
 							this.FinishShapeEdit(true);
 							return true;
 					}
@@ -262,7 +262,7 @@ internal sealed partial class ShapeEditor
 			case System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Enter:
 			case System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Enter:
 			case System.Windows.Forms.Keys.Alt | System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Shift | System.Windows.Forms.Keys.Enter:
-				if (this.CurrentInteraction == InteractionState.Annotating)
+				if (this.CurrentInteraction == ShapeInteraction.Annotating)
 				{
 					this.CommitEdit(this.isDirty);
 					return true;
@@ -326,7 +326,7 @@ internal sealed partial class ShapeEditor
 		bool flag4 = (keyData & System.Windows.Forms.Keys.Shift) == System.Windows.Forms.Keys.Shift;
 		switch (this.CurrentInteraction)
 		{
-			case InteractionState.Annotating:
+			case ShapeInteraction.Annotating:
 				if (flag4)
 				{
 					if (this.annotationMode == FarPoint.Win.Spread.AnnotationMode.Freeform && System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.None)
@@ -335,7 +335,7 @@ internal sealed partial class ShapeEditor
 					}
 				}
 				break;
-			case InteractionState.Resizing:
+			case ShapeInteraction.Resizing:
 				{
 					// Shift or Alt while resizing replays a mouse move at the cursor, so the new
 					// constraint shows at once without moving the mouse.
@@ -372,7 +372,7 @@ internal sealed partial class ShapeEditor
 					}
 					return true;
 				}
-			case InteractionState.Moving:
+			case ShapeInteraction.Moving:
 				if (flag3)
 				{
 					if (this.resizeAnchor == GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None)
@@ -386,7 +386,7 @@ internal sealed partial class ShapeEditor
 					return true;
 				}
 				break;
-			case InteractionState.None:
+			case ShapeInteraction.None:
 				if (flag3)
 				{
 					if (System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.None)
@@ -409,7 +409,7 @@ internal sealed partial class ShapeEditor
 		}
 		// Outside of annotating, a key that reaches this point is reported as not handled, so the
 		// control still processes it.
-		return this.CurrentInteraction == InteractionState.Annotating;
+		return this.CurrentInteraction == ShapeInteraction.Annotating;
 	}
 
 	/// <summary>
@@ -463,7 +463,7 @@ internal sealed partial class ShapeEditor
 			this.hasPendingDrag = false;
 			switch (this.CurrentInteraction)
 			{
-				case InteractionState.Resizing:
+				case ShapeInteraction.Resizing:
 					this.RestoreSizeOnCancel(false);
 					this.PreserveAspect = false;
 					GrapeCity.Spreadsheet.Worksheet activeSheet = ((GrapeCity.Spreadsheet.Workbook)this.spread.Workbook).ActiveSheet;
@@ -480,12 +480,12 @@ internal sealed partial class ShapeEditor
 						return true;
 					}
 					break;
-				case InteractionState.Moving:
+				case ShapeInteraction.Moving:
 					this.RestoreSizeOnCancel(true);
 					this.hasPendingDrag = false;
 					this.RestoreSizeOnCancel(false);
 					return true;
-				case InteractionState.None:
+				case ShapeInteraction.None:
 					// A right button that is still down keeps isDirty set.
 					if (this.isDirty && (System.Windows.Forms.Control.MouseButtons & System.Windows.Forms.MouseButtons.Right) == 0)
 					{
@@ -496,19 +496,19 @@ internal sealed partial class ShapeEditor
 		}
 		if ((keys & System.Windows.Forms.Keys.ShiftKey) == System.Windows.Forms.Keys.ShiftKey)
 		{
-			if (this.CurrentInteraction == InteractionState.Resizing)
+			if (this.CurrentInteraction == ShapeInteraction.Resizing)
 			{
 				FarPoint.Win.Spread.RalraNo ralraNo = this.spread;
 				FarPoint.Win.Spread.SpreadView spreadView = ralraNo.ActiveView;
 				System.Drawing.Point point = ralraNo.PointToClient(System.Windows.Forms.Cursor.Position);
 				this.ProcessMouseMove(spreadView, spreadView.GetActiveRowPaneIndex(), spreadView.GetActiveColumnPaneIndex(), this.spread.ActiveSheet.Worksheet, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.Control.MouseButtons, 1, point.X, point.Y, 0));
 			}
-			else if (this.CurrentInteraction == InteractionState.Annotating && this.annotationMode == FarPoint.Win.Spread.AnnotationMode.Freeform && System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.None)
+			else if (this.CurrentInteraction == ShapeInteraction.Annotating && this.annotationMode == FarPoint.Win.Spread.AnnotationMode.Freeform && System.Windows.Forms.Control.MouseButtons == System.Windows.Forms.MouseButtons.None)
 			{
 				this.RedrawAtCursor();
 			}
 		}
-		if (this.CurrentInteraction == InteractionState.EditingPoints && ((this.AdjustModifiers & GrapeCity.Spreadsheet.Commands.AdjustEditingShapeTypes.CornerShapeByEndpoint) != 0 || (this.AdjustModifiers & GrapeCity.Spreadsheet.Commands.AdjustEditingShapeTypes.AdjustShapeEditingPoints) != 0))
+		if (this.CurrentInteraction == ShapeInteraction.EditingPoints && ((this.AdjustModifiers & GrapeCity.Spreadsheet.Commands.AdjustEditingShapeTypes.CornerShapeByEndpoint) != 0 || (this.AdjustModifiers & GrapeCity.Spreadsheet.Commands.AdjustEditingShapeTypes.AdjustShapeEditingPoints) != 0))
 		{
 			FarPoint.Win.Spread.SpreadView spreadView2 = this.spread.ActiveView;
 			GrapeCity.Spreadsheet.Worksheet activeSheet2 = ((GrapeCity.Spreadsheet.Workbook)this.spread.Workbook).ActiveSheet;
@@ -529,7 +529,7 @@ internal sealed partial class ShapeEditor
 			this.InvalidateShape(spreadView2, activeSheet2, drawing2.ShapeEditingData.Shape);
 		}
 		// Any ongoing interaction keeps the key-up marked as handled.
-		return this.CurrentInteraction != InteractionState.None;
+		return this.CurrentInteraction != ShapeInteraction.None;
 	}
 
 	/// <summary>
@@ -546,7 +546,7 @@ internal sealed partial class ShapeEditor
 		GrapeCity.Drawing.Rectangle rectangle = this.CropStart;
 		GrapeCity.Drawing.Rectangle rectangle2 = this.CropEnd;
 		bool flag2 = this.spread.GetRootWorkbook().IsRightToLeftLayout() && ((GrapeCity.Spreadsheet.ISheet)activeSheet).Type != GrapeCity.Spreadsheet.WorksheetType.Chart;
-		if (this.CurrentInteraction == InteractionState.Resizing)
+		if (this.CurrentInteraction == ShapeInteraction.Resizing)
 		{
 			// Undo the flip before resizing so the anchor and ratio work in unflipped coordinates.
 			// The same call after the resize flips the result back again.
@@ -570,7 +570,7 @@ internal sealed partial class ShapeEditor
 			}
 			this.MirrorRectangle(((GrapeCity.Spreadsheet.Drawing.Shape)picture).HorizontalFlip, ((GrapeCity.Spreadsheet.Drawing.Shape)picture).VerticalFlip, ref rectangle, ref rectangle2);
 		}
-		else if (this.CurrentInteraction == InteractionState.Moving)
+		else if (this.CurrentInteraction == ShapeInteraction.Moving)
 		{
 			GrapeCity.Drawing.Size size2 = this.MeasureMoveOffset(drawing, picture, this.pendingSize, zoomFactor, false);
 			double num = size2.Width;

@@ -62,16 +62,16 @@ internal sealed partial class ShapeEditor {
 		// only the idle state falls through to cursor selection.
 		if (drawingObject == null)
 			switch (this.CurrentInteraction) {
-			case InteractionState.Moving:
-			case InteractionState.Copying:
+			case ShapeInteraction.Moving:
+			case ShapeInteraction.Copying:
 				return this.ProcessMouseMove(f.View, f.Row, f.Column, f.Sheet, e);
-			case InteractionState.Adjusting:
+			case ShapeInteraction.Adjusting:
 				return this.MoveAdjustHandle(f.View, f.Row, f.Column, f.Sheet, e);
-			case InteractionState.Rotating:
+			case ShapeInteraction.Rotating:
 				return this.RotateSelectedShapes(f.View, f.Row, f.Column, f.Sheet, e);
-			case InteractionState.Resizing:
+			case ShapeInteraction.Resizing:
 				return this.HandleMouseMove(f.View, f.Row, f.Column, f.Sheet, e);
-			case InteractionState.Drawing:
+			case ShapeInteraction.Drawing:
 				return this.UpdateFreeFormDrawing(f.View, f.Row, f.Column, f.Sheet, e);
 			default:
 				// Node editing takes priority: a node under the pointer beats a segment, and both
@@ -226,7 +226,7 @@ internal sealed partial class ShapeEditor {
 			// While text editing, the hit result is kept only if it lands on the hovered object
 			// itself; otherwise a target-less result is passed. Outside text editing a transparent
 			// result is used.
-			if (this.CurrentInteraction == InteractionState.TextEditing) {
+			if (this.CurrentInteraction == ShapeInteraction.TextEditing) {
 				pOrigContext = this.HitTestObjects(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
 				pOrigContext = ((drawingObject != pOrigContext.Target) ? new HitTestInfo(-1, (DrawingObject)null, -1, (FreeFormNode?)null) : new HitTestInfo(-1, drawingObject, pOrigContext.Value, (FreeFormNode?)null));
 			} else

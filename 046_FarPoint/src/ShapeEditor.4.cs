@@ -77,7 +77,7 @@ internal sealed partial class ShapeEditor
 			hitTestInfo_Drawing = new HitTestInfo();
 		}
 		// In rotate mode every press is swallowed except annotation presses.
-		if (AllowsRotate && this.CurrentInteraction != InteractionState.Annotating)
+		if (AllowsRotate && this.CurrentInteraction != ShapeInteraction.Annotating)
 		{
 			return true;
 		}
@@ -106,7 +106,7 @@ internal sealed partial class ShapeEditor
 			// a stale target.
 			ConnectionSite = -1;
 		}
-		if (this.CurrentInteraction == InteractionState.Annotating)
+		if (this.CurrentInteraction == ShapeInteraction.Annotating)
 		{
 			return HandleMouseDown(view, rowViewportIndex, columnViewportIndex, sheet, e);
 		}
@@ -121,7 +121,7 @@ internal sealed partial class ShapeEditor
 		}
 		else
 		{
-			this.isFullEdit = this.CurrentInteraction == InteractionState.None && !isCropping && (e.Button & MouseButtons.Right) != 0 && (Control.MouseButtons & MouseButtons.Left) == 0;
+			this.isFullEdit = this.CurrentInteraction == ShapeInteraction.None && !isCropping && (e.Button & MouseButtons.Right) != 0 && (Control.MouseButtons & MouseButtons.Left) == 0;
 		}
 		Keys modifierKeys = Control.ModifierKeys;
 		bool extendSelection = (modifierKeys & (Keys.Shift | Keys.Control)) != 0;
@@ -169,7 +169,7 @@ internal sealed partial class ShapeEditor
 					// instead falls through to dragging.
 					if ((modifierKeys & Keys.Control) != 0 && !approachingPointRTN.HasValue && !lineStartingPointRTN.HasValue)
 					{
-						this.spread.Cursor = CursorProvider.Factory.GetDeletePointCursor(this.spread);
+						this.spread.Cursor = CursorProvider.Instance.GetDeletePointCursor(this.spread);
 						InvalidateShape(view, sheet, editingShape);
 						pointRemoved = UIHelper.IsShapePointsRemovable(editingShape, freeFormNode.Value);
 						if (pointRemoved)
@@ -204,8 +204,8 @@ internal sealed partial class ShapeEditor
 					}
 					if (!pointRemoved)
 					{
-						this.spread.Cursor = CursorProvider.Factory.GetPointCursor(this.spread);
-						this.CurrentInteraction = InteractionState.EditingPoints;
+						this.spread.Cursor = CursorProvider.Instance.GetPointCursor(this.spread);
+						this.CurrentInteraction = ShapeInteraction.EditingPoints;
 						// The hit node starts a point drag. Path and node indexes are kept in
 						// NodeRowIndex and NodeColumnIndex for the mouse-move handler.
 						freeFormBuilder.GetIndexes(freeFormNode.Value, out var hitPathIndex, out var hitNodeIndex);
@@ -280,7 +280,7 @@ internal sealed partial class ShapeEditor
 					{
 						// After a deletion every point-drag field and the node selection are
 						// reset, so no drag follows the removed node.
-						this.CurrentInteraction = InteractionState.None;
+						this.CurrentInteraction = ShapeInteraction.None;
 						this.NodeRowIndex = -1;
 						this.NodeColumnIndex = -1;
 						this.freeFormPrevIndex = -1;
@@ -328,7 +328,7 @@ internal sealed partial class ShapeEditor
 					FreeFormNode startNode = freeFormBuilder.GetNode(pathIndex, nodeIndex);
 					FreeFormNode endNode = freeFormBuilder.GetNode(pathIndex, nodeIndex2);
 					FreeFormNode addingNode = freeFormBuilder.CreateAddingNode(pointD.Value.X, pointD.Value.Y, startNode, endNode, !addImmediately);
-					this.spread.Cursor = CursorProvider.Factory.GetPointCursor(this.spread);
+					this.spread.Cursor = CursorProvider.Instance.GetPointCursor(this.spread);
 					this.NodeRowIndex = pathIndex;
 					this.NodeColumnIndex = -1;
 					// The neighbours of the new node are the segment endpoints. NodeColumnIndex -1
@@ -355,7 +355,7 @@ internal sealed partial class ShapeEditor
 					else
 					{
 						this.SelectedNode = addingNode;
-						this.CurrentInteraction = InteractionState.EditingPoints;
+						this.CurrentInteraction = ShapeInteraction.EditingPoints;
 						this.AdjustModifiers = AdjustEditingShapeTypes.Vertex | AdjustEditingShapeTypes.AddVertex;
 						this.dragTarget = editingShape;
 						this.DragStartX = e.X;
@@ -375,7 +375,7 @@ internal sealed partial class ShapeEditor
 		if (this.adjustHandle != null)
 		{
 			this.spread.Capture = true;
-			this.CurrentInteraction = InteractionState.Adjusting;
+			this.CurrentInteraction = ShapeInteraction.Adjusting;
 			this.DragStartX = e.X;
 			this.DragStartY = e.Y;
 			this.dragTarget = this.adjustHandle.Shape;
@@ -423,7 +423,7 @@ internal sealed partial class ShapeEditor
 			view.GetViewportVirtualOffsets(rowViewportIndex, columnViewportIndex, out var virtualOffsetX, out var virtualOffsetY);
 			this.spread.Capture = true;
 			this.spread.Cursor = Cursors.Cross;
-			this.CurrentInteraction = InteractionState.Resizing;
+			this.CurrentInteraction = ShapeInteraction.Resizing;
 			this.hasMoved = false;
 			this.DragStartX = e.X;
 			this.DragStartY = e.Y;
@@ -602,10 +602,10 @@ internal sealed partial class ShapeEditor
 				this.isDragging = false;
 			}
 			this.spread.Capture = true;
-			this.spread.Cursor = CursorProvider.Factory.GetRotateCursor(this.spread);
+			this.spread.Cursor = CursorProvider.Instance.GetRotateCursor(this.spread);
 			this.DragStartX = e.X;
 			this.DragStartY = e.Y;
-			this.CurrentInteraction = InteractionState.Rotating;
+			this.CurrentInteraction = ShapeInteraction.Rotating;
 			this.RotationAngle = 0.0;
 			this.initialRotation = ((IShapeBase)(IShape)this.dragTarget).Rotation;
 			if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.IsEditingShapeNodes)
@@ -700,14 +700,14 @@ internal sealed partial class ShapeEditor
 					{
 						this.isDragging = false;
 					}
-					if (this.CurrentInteraction == InteractionState.Blocked || (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) && target.Locked && (targetShape == null || targetShape.LockedText)))
+					if (this.CurrentInteraction == ShapeInteraction.Disabled || (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) && target.Locked && (targetShape == null || targetShape.LockedText)))
 					{
 						return true;
 					}
 					if (target.Enabled)
 					{
 						ActivateDrawingObject(target);
-						this.CurrentInteraction = InteractionState.Interacting;
+						this.CurrentInteraction = ShapeInteraction.Interacting;
 						if (drawing.ContainsSelectedDrawingObjects)
 						{
 							this.spread.ActiveWindowlessObject = null;

@@ -144,7 +144,7 @@ internal sealed partial class ShapeEditor
 		// Ignores the release while the view is pinned, another interaction is pending, a modeless
 		// form is open, another sheet view is being worked on, the context menu is showing, or
 		// interaction is disabled.
-		if ((!spreadView.IsNotPinned()) || (spreadView.HasPendingInteraction(false)) || spreadView.IsModelessFormShowing || ((null != spreadView.CurrentWorkingSheetView) && (spreadView.CurrentWorkingSheetView != spreadView.GetSheetView())) || (null != contextMenu && contextMenu.Visible) || (InteractionState.Disabled == CurrentInteraction)) {
+		if ((!spreadView.IsNotPinned()) || (spreadView.HasPendingInteraction(false)) || spreadView.IsModelessFormShowing || ((null != spreadView.CurrentWorkingSheetView) && (spreadView.CurrentWorkingSheetView != spreadView.GetSheetView())) || (null != contextMenu && contextMenu.Visible) || (ShapeInteraction.Disabled == CurrentInteraction)) {
 			return false;
 		}
 
@@ -153,7 +153,7 @@ internal sealed partial class ShapeEditor
 		// commit based on the state at press time.
 		bool b0 = isFullEdit;
 		bool b1 = isDirty;
-		if (InteractionState.Creating != CurrentInteraction) {
+		if (ShapeInteraction.Creating != CurrentInteraction) {
 			// A left or middle release clears the full edit flag. A right release clears the dirty
 			// flag instead. Shape creation keeps both.
 			if (0 == (e0.Button & System.Windows.Forms.MouseButtons.Right)) {
@@ -170,7 +170,7 @@ internal sealed partial class ShapeEditor
 			resizeAnchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
 			ResetCursor();
 		}
-		if (InteractionState.Creating == CurrentInteraction) {
+		if (ShapeInteraction.Creating == CurrentInteraction) {
 			// A shape being created is finished by its own handler, so none of the logic below
 			// applies.
 			return HandleMouseUp(spreadView, viewportIndex, columnViewportIndex, sheet, e0);
@@ -196,13 +196,13 @@ internal sealed partial class ShapeEditor
 			// With Ctrl or Shift held, a click that never moved cancels the drag. It deselects the
 			// dragged shape instead of committing a move, rotation or adjustment.
 			if (Keys.None != (key1 & (Keys.Control | Keys.Shift))) {
-				if (InteractionState.Adjusting == CurrentInteraction || isAdjusting || InteractionState.Rotating == CurrentInteraction || InteractionState.Moving == CurrentInteraction) {
+				if (ShapeInteraction.Adjusting == CurrentInteraction || isAdjusting || ShapeInteraction.Rotating == CurrentInteraction || ShapeInteraction.Moving == CurrentInteraction) {
 					if (!hasMoved && isDragging) {
 						if (null != shp0) {
 							wd0.Deselect(shp0, false, true, true);
 						}
 						resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
-						CurrentInteraction = InteractionState.None;
+						CurrentInteraction = ShapeInteraction.None;
 						dragTarget = null;
 						spread0.Capture = false;
 						hasMoved = false;
@@ -215,7 +215,7 @@ internal sealed partial class ShapeEditor
 				}
 			}
 			switch (CurrentInteraction) {
-				case InteractionState.Rotating:
+				case ShapeInteraction.Rotating:
 					// A right click without movement on the rotate handle opens the menu and
 					// applies no rotation.
 					if (!hasMoved && null != shp0 && 0 != (e0.Button & System.Windows.Forms.MouseButtons.Right)) {
@@ -247,7 +247,7 @@ internal sealed partial class ShapeEditor
 							}
 							RefreshSelection(spreadView, sheet, true, true);
 						}
-						CurrentInteraction = InteractionState.None;
+						CurrentInteraction = ShapeInteraction.None;
 						dragTarget = null;
 						spread0.Capture = false;
 						hasMoved = false;
@@ -260,7 +260,7 @@ internal sealed partial class ShapeEditor
 					}
 					wd0.StopMouseAction();
 					return true;
-				case InteractionState.Adjusting:
+				case ShapeInteraction.Adjusting:
 					if (!hasMoved && 0 != (e0.Button & System.Windows.Forms.MouseButtons.Right)) {
 						ShowShapeContextMenu(shp0, e0);
 					}
@@ -274,7 +274,7 @@ internal sealed partial class ShapeEditor
 						adjustHandle.SetSecondValue(adjustSecondValue);
 						spreadView.UndoManager.Execute(new GrapeCity.Spreadsheet.Commands.ShapeActionsCommand((GrapeCity.Spreadsheet.Drawing.Shape)dragTarget, activeHandleIndex, dbl3, pd0));
 						spread0.Capture = false;
-						CurrentInteraction = InteractionState.None;
+						CurrentInteraction = ShapeInteraction.None;
 						adjustHandle = null;
 						hasMoved = false;
 						dragTarget = null;
@@ -290,7 +290,7 @@ internal sealed partial class ShapeEditor
 					}
 					wd0.StopMouseAction();
 					return true;
-				case InteractionState.EditingPoints:
+				case ShapeInteraction.EditingPoints:
 					GrapeCity.Spreadsheet.Drawing.Shape shp2 = wd0.ShapeEditingData.Shape;
 					bool b2 = ws0.View.DisplayFormulas;
 					GrapeCity.Spreadsheet.Commands.Command cmd1 = null;
@@ -361,7 +361,7 @@ internal sealed partial class ShapeEditor
 					}
 					// All node indexes are reset to -1 and the offset to zero before the command
 					// runs, so the next press starts clean.
-					CurrentInteraction = InteractionState.None;
+					CurrentInteraction = ShapeInteraction.None;
 					NodeRowIndex = -1;
 					NodeColumnIndex = -1;
 					SelectedNode = null;
@@ -373,7 +373,7 @@ internal sealed partial class ShapeEditor
 						spreadView.UndoManager.Execute(cmd1);
 					}
 					return true;
-				case InteractionState.Cropping:
+				case ShapeInteraction.Cropping:
 					// A right release while cropping is swallowed so that it does not end the
 					// crop.
 					if (0 != (e0.Button & System.Windows.Forms.MouseButtons.Right)) {
@@ -411,7 +411,7 @@ internal sealed partial class ShapeEditor
 				rc1.Y += dbl8;
 				GrapeCity.Spreadsheet.Drawing.HitTestInfo hti1 = new GrapeCity.Spreadsheet.Drawing.HitTestInfo(hti0.HitTest, dio0, hti0.Value, default(System.Nullable<GrapeCity.Spreadsheet.API.Drawing.FreeFormNode>));
 				vib0.HandleMouseUp(spreadView, dio0, rc1, ref hti1, ne0);
-				CurrentInteraction = InteractionState.None;
+				CurrentInteraction = ShapeInteraction.None;
 			}
 			ReleaseMouse();
 			isResizing = false;
@@ -440,7 +440,7 @@ internal sealed partial class ShapeEditor
 					dio0 = dio1;
 				}
 			}
-			if (System.Windows.Forms.MouseButtons.Right == e0.Button && (InteractionState.None == CurrentInteraction || !hasMoved)) {
+			if (System.Windows.Forms.MouseButtons.Right == e0.Button && (ShapeInteraction.None == CurrentInteraction || !hasMoved)) {
 				GrapeCity.Spreadsheet.Drawing.Shape shp3 = dio0 as GrapeCity.Spreadsheet.Drawing.Shape;
 				if (null == shp3) {
 					shp3 = shp0;
@@ -462,7 +462,7 @@ internal sealed partial class ShapeEditor
 					}
 				}
 			}
-			b5 = b5 || (InteractionState.Resizing == CurrentInteraction || InteractionState.Moving == CurrentInteraction);
+			b5 = b5 || (ShapeInteraction.Resizing == CurrentInteraction || ShapeInteraction.Moving == CurrentInteraction);
 			if (null != dio0) {
 				bool b6 = false;
 				bool b7 = spread0.isProcessingShapeMouse;
@@ -562,7 +562,7 @@ internal sealed partial class ShapeEditor
 						if (vib1.HandleMouseUp(spreadView, dio0, rc2, ref hti0, ne0)) {
 							if (!b5) {
 								isResizing = false;
-								CurrentInteraction = InteractionState.None;
+								CurrentInteraction = ShapeInteraction.None;
 								return true;
 							}
 						}
@@ -580,7 +580,7 @@ internal sealed partial class ShapeEditor
 		}
 		if (b5) {
 			if (!hasMoved) {
-				CurrentInteraction = InteractionState.None;
+				CurrentInteraction = ShapeInteraction.None;
 				dragTarget = null;
 				resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
 				adjustHandle = null;
@@ -690,7 +690,7 @@ internal sealed partial class ShapeEditor
 					if (null != dragTarget && dragTarget != dragTarget.Root) {
 						InvalidateDrawing(spreadView, viewportIndex, columnViewportIndex, sheet, dragTarget.Root, false, false);
 					}
-					CurrentInteraction = InteractionState.None;
+					CurrentInteraction = ShapeInteraction.None;
 					hasMoved = false;
 					dragTarget = null;
 					isAdjusting = false;

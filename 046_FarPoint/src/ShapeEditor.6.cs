@@ -288,7 +288,7 @@ internal sealed partial class ShapeEditor
         {
             SelectShape(view, vIndex, hIndex, sheet, this.dragTarget.Root, false, false);
         }
-        this.CurrentInteraction = InteractionState.EmptyArgs;
+        this.CurrentInteraction = ShapeInteraction.None;
         this.hasMoved = false;
         this.dragTarget = null;
         this.isAdjusting = false;
@@ -436,7 +436,7 @@ internal sealed partial class ShapeEditor
                 if (a.Root.Selected)
                 {
                     this.resizeAnchor2 = ResizeAnchor.None;
-                    this.CurrentInteraction = InteractionState.EmptyArgs;
+                    this.CurrentInteraction = ShapeInteraction.None;
                     this.hasMoved = false;
                     this.dragTarget = null;
                     this.isAdjusting = false;

@@ -38,7 +38,7 @@ internal sealed partial class ShapeEditor
     private GrapeCity.Drawing.Point dragCurrentPoint;
     private System.Windows.Forms.Timer autoScrollTimer;
     private GrapeCity.Spreadsheet.Drawing.ResizeAnchor resizeAnchor;
-    internal InteractionState CurrentInteraction;
+    internal ShapeInteraction CurrentInteraction;
     private GrapeCity.Spreadsheet.Drawing.DrawingObject dragTarget;
     private GrapeCity.Spreadsheet.Drawing.DrawingObject hoverObject;
     private double GrabOffsetX;
@@ -106,7 +106,7 @@ internal sealed partial class ShapeEditor
     {
         get
         {
-            return this.CurrentInteraction == InteractionState.Annotating && this.hasMoved;
+            return this.CurrentInteraction == ShapeInteraction.Annotating && this.hasMoved;
         }
     }
 
@@ -129,7 +129,7 @@ internal sealed partial class ShapeEditor
         if (this.annotationMode == FarPoint.Win.Spread.AnnotationMode.Auto)
         {
             this.annotationMode = mode;
-            this.CurrentInteraction = InteractionState.Annotating;
+            this.CurrentInteraction = ShapeInteraction.Annotating;
             this.spread.Cursor = this.GetEditCursor();
         }
 
@@ -166,7 +166,7 @@ internal sealed partial class ShapeEditor
         {
             // Outside annotation the shape being drawn is not exposed, even when the field still
             // holds a value.
-            if (this.CurrentInteraction != InteractionState.Annotating)
+            if (this.CurrentInteraction != ShapeInteraction.Annotating)
                 return (GrapeCity.Spreadsheet.Drawing.Shape)null;
             else
                 return this.selectedShape;
@@ -177,7 +177,7 @@ internal sealed partial class ShapeEditor
     {
         get
         {
-            return (GrapeCity.Spreadsheet.Drawing.DrawingObject)this.dragTarget != null || this.CurrentInteraction == InteractionState.Annotating || this.CurrentInteraction == InteractionState.Cropping;
+            return (GrapeCity.Spreadsheet.Drawing.DrawingObject)this.dragTarget != null || this.CurrentInteraction == ShapeInteraction.Annotating || this.CurrentInteraction == ShapeInteraction.Cropping;
         }
     }
 
@@ -418,7 +418,7 @@ internal sealed partial class ShapeEditor
         FarPoint.Win.Spread.RalraNo ralraNo = this.spread;
         GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = ((GrapeCity.Spreadsheet.Workbook)ralraNo.Workbook).ActiveSheet.Drawing;
         drawing.StopCropping(cancel);
-        this.CurrentInteraction = InteractionState.None;
+        this.CurrentInteraction = ShapeInteraction.None;
         // The UI state is refreshed only after a committed crop that leaves nothing selected, and
         // only when a UI manager exists.
         if (cancel || drawing.ContainsSelectedDrawingObjects || !ralraNo.HasUIManager())
@@ -443,7 +443,7 @@ internal sealed partial class ShapeEditor
             this.UndoLastCommand();
         switch (this.CurrentInteraction)
         {
-        case InteractionState.Resizing:
+        case ShapeInteraction.Resizing:
             if (this.resizeAnchor2 != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection)
             {
                 GrapeCity.Spreadsheet.Drawing.IShape connector = (object)this.dragTarget as GrapeCity.Spreadsheet.Drawing.IShape;
@@ -488,9 +488,9 @@ internal sealed partial class ShapeEditor
                 this.resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection;
             }
             break;
-        case InteractionState.Cropping:
+        case ShapeInteraction.Cropping:
             break;
-        case InteractionState.Rotating:
+        case ShapeInteraction.Rotating:
             GrapeCity.Spreadsheet.Drawing.Shape rotated = (GrapeCity.Spreadsheet.Drawing.Shape)(object)this.dragTarget;
             // Rotation is undone on every selected object by the delta of the dragged shape.
             // Objects that cannot rotate are skipped.
@@ -506,24 +506,24 @@ internal sealed partial class ShapeEditor
 
             this.RotationAngle = 0.0;
             break;
-        case InteractionState.MovingConnector:
+        case ShapeInteraction.MovingConnector:
             this.EndConnectorMove(view, worksheet, false, true);
             worksheet.Drawing.DeselectConnector();
             this.pendingSize = GrapeCity.Drawing.Size.Empty;
             break;
-        case InteractionState.Adjusting:
+        case ShapeInteraction.Adjusting:
             this.InvalidateShape(view, rowPane, columnPane, worksheet, this.adjustHandle.Shape, false, false);
             // The adjust handle returns to the values saved when the adjustment started.
             this.adjustHandle.SetFirstValue(this.adjustFirstValue);
             this.adjustHandle.SetSecondValue(this.adjustSecondValue);
             this.adjustHandle = (GrapeCity.Spreadsheet.Drawing.ShapeAdjustHandle)null;
             break;
-        case InteractionState.EditingPoints:
+        case ShapeInteraction.EditingPoints:
             this.CommitPointEditing(view, worksheet, worksheet.Drawing.ShapeEditingData.Shape);
             this.NodeColumnIndex = -1;
             this.pendingSize = new GrapeCity.Drawing.Size();
             break;
-        case InteractionState.Annotating:
+        case ShapeInteraction.Annotating:
             if ((GrapeCity.Spreadsheet.Drawing.DrawingObject)this.selectedShape != null)
             {
                 ((GrapeCity.Spreadsheet.Drawing.IShapeBase)this.selectedShape).Delete();
@@ -555,7 +555,7 @@ internal sealed partial class ShapeEditor
         // timer is null, this throws.
         if (this.resizeAnchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection && this.autoScrollTimer.Enabled)
             this.StopAutoScroll();
-        this.CurrentInteraction = InteractionState.None;
+        this.CurrentInteraction = ShapeInteraction.None;
         this.hasMoved = false;
         this.dragTarget = (GrapeCity.Spreadsheet.Drawing.DrawingObject)null;
         this.beginConnectTarget = (GrapeCity.Spreadsheet.Drawing.IShape)null;
@@ -574,7 +574,7 @@ internal sealed partial class ShapeEditor
         FarPoint.Win.Spread.RalraNo ralraNo = this.spread;
         FarPoint.Win.Spread.SpreadView view = ralraNo.ActiveView;
         GrapeCity.Spreadsheet.Worksheet worksheet = ((GrapeCity.Spreadsheet.Workbook)ralraNo.Workbook).ActiveSheet;
-        if (this.CurrentInteraction == InteractionState.MovingConnector)
+        if (this.CurrentInteraction == ShapeInteraction.MovingConnector)
         {
             if (!cancel)
                 this.EndConnectorMove(view, worksheet, false, true);
@@ -585,7 +585,7 @@ internal sealed partial class ShapeEditor
         // A connector move and a resize are separate states, so at most one of the two
         // EndConnectorMove or EndResize paths runs. On cancel, the resize gets an empty size,
         // which restores the original size.
-        if (this.CurrentInteraction != InteractionState.Resizing)
+        if (this.CurrentInteraction != ShapeInteraction.Resizing)
             return;
         if (!cancel)
             this.EndResize(view, worksheet, this.PendingOffset, true);

@@ -572,7 +572,7 @@ internal class CustomAutoFilterDialog : Form
                 {
                     // The text items are converted back into the dialog's wildcard text form
                     // before being shown as Equals values.
-                    values[index] = WildcardMatcher.m_d(filter.GetTextItem(length));
+                    values[index] = WildcardMatcher.Escape(filter.GetTextItem(length));
 
                     index++;
                 }
@@ -906,8 +906,8 @@ internal class CustomAutoFilterDialog : Form
                 var value1 = GetComboValue(this.cboFirstValue, firstIsText);
                 var value2 = GetComboValue(this.cboSecondValue, secondIsText);
 
-                bool wildcardFirst = firstIsText && (WildcardMatcher.m_b(value1.ToString()) || (this.cboFirstOperator.SelectedIndex > 6 && this.cboFirstOperator.SelectedIndex < 13));
-                bool wildcardSecond = secondIsText && (WildcardMatcher.m_b(value2.ToString()) || (cboSecondOperator.SelectedIndex > 6 && cboSecondOperator.SelectedIndex < 13));
+                bool wildcardFirst = firstIsText && (WildcardMatcher.IsPattern(value1.ToString()) || (this.cboFirstOperator.SelectedIndex > 6 && this.cboFirstOperator.SelectedIndex < 13));
+                bool wildcardSecond = secondIsText && (WildcardMatcher.IsPattern(value2.ToString()) || (cboSecondOperator.SelectedIndex > 6 && cboSecondOperator.SelectedIndex < 13));
 
                 // Plain Equals without wildcards, either alone or ORed with another plain Equals,
                 // becomes a value-list filter rather than a custom one.
@@ -925,14 +925,14 @@ internal class CustomAutoFilterDialog : Form
                     }
                     // An empty or space-only value becomes the blank entry instead of an
                     // empty-string item.
-                    string blankValue = WildcardMatcher.m_g(value1.ToString().Trim(' '));
+                    string blankValue = WildcardMatcher.Unescape(value1.ToString().Trim(' '));
                     if (string.IsNullOrEmpty(blankValue))
                         listFilter.FilterByBlank = true;
                     else
                         listFilter.Add(blankValue);
                     if (secondIsText)
                     {
-                        blankValue = WildcardMatcher.m_g(value2.ToString().Trim(' '));
+                        blankValue = WildcardMatcher.Unescape(value2.ToString().Trim(' '));
                         if (string.IsNullOrEmpty(blankValue))
                             listFilter.FilterByBlank = true;
                         else

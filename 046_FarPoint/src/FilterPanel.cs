@@ -339,7 +339,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
         {
             // Wildcard input and a lone "~" are kept as typed; any other input becomes a
             // case-insensitive contains pattern. Example: "ab" gives "*ab*".
-            findText = WildcardMatcher.m_b(this.searchBox.Text) || this.searchBox.Text == "~" ? this.searchBox.Text : "*" + this.searchBox.Text.ToLowerInvariant() + "*";
+            findText = WildcardMatcher.IsPattern(this.searchBox.Text) || this.searchBox.Text == "~" ? this.searchBox.Text : "*" + this.searchBox.Text.ToLowerInvariant() + "*";
 
             switch (this.searchBox.SearchMode)
             {
@@ -457,7 +457,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                 {
                     // Dates are matched against the text formatted for the current search mode,
                     // such as month name or ":mm", not against the displayed node text.
-                    flag = WildcardMatcher.m_a(WildcardMatcher.m_c(findText), ((GrapeCity.Spreadsheet.FilterData.DateTimeItem)val).Value.ToString(filterText, dtfi).ToLowerInvariant());
+                    flag = WildcardMatcher.IsMatch(WildcardMatcher.ToFilters(findText), ((GrapeCity.Spreadsheet.FilterData.DateTimeItem)val).Value.ToString(filterText, dtfi).ToLowerInvariant());
                 }
                 if (flag)
                 {
@@ -573,7 +573,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                     {
                         // Texts and blanks only match in the All and Year search modes, because
                         // only those modes set doSearchThis.
-                        flag = doSearchThis ? WildcardMatcher.m_a(WildcardMatcher.m_c(findText), text.ToLowerInvariant()) : false;
+                        flag = doSearchThis ? WildcardMatcher.IsMatch(WildcardMatcher.ToFilters(findText), text.ToLowerInvariant()) : false;
                     }
                     if (flag)
                     {
@@ -661,7 +661,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
             string text = ResourceStrings3.GetString("ContextMenu.Blanks");
             if (this.isSearching)
             {
-                flag = doSearchThis ? WildcardMatcher.m_a(WildcardMatcher.m_c(findText), text.ToLowerInvariant()) : false;
+                flag = doSearchThis ? WildcardMatcher.IsMatch(WildcardMatcher.ToFilters(findText), text.ToLowerInvariant()) : false;
             }
             if (flag)
             {

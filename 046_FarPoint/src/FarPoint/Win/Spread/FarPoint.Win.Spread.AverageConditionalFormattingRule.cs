@@ -379,8 +379,8 @@ internal class WildcardFilterCondition : FarPoint.Win.Spread.FilterCondition
 				RawValue = value;
 				str = str.ToLower();
 				bool flag = (str.IndexOfAny(new char[] { '?', '*' }) >= 0);
-				UseDisplayText = WildcardMatcher.IsEscaped(str);
-				DisplayTextItems = WildcardMatcher.Parse(str);
+				UseDisplayText = WildcardMatcher.IsPattern(str);
+				DisplayTextItems = WildcardMatcher.ToFilters(str);
 				if (flag && !UseDisplayText)
 				{
 					if (Operator == FarPoint.Win.Spread.CustomFilterOperatorType.Equal || Operator == FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual)

@@ -241,7 +241,7 @@ namespace FarPoint.Win.Spread
                         // Wildcard filters are built only when UseDisplayText is already set. The
                         // internal constructor sets that flag before it assigns Value; if the flag
                         // changed later, this list would be out of date.
-                        this.DisplayTextItems = UseDisplayText ? WildcardMatcher.CreateFilters(TextValue) : null;
+                        this.DisplayTextItems = UseDisplayText ? WildcardMatcher.ToFilters(TextValue) : null;
                         // Only text and error values push their value into the shared criteria.
                         // Number, bool and date values change only the local fields.
                         if (this.filterItem != null && this.filterItem.IsUseSpreadCommonData)
@@ -934,7 +934,7 @@ namespace FarPoint.Win.Spread
         {
             // The cell text is lowercased with the invariant culture before it is matched against
             // the wildcard filters built from TextValue.
-            return WildcardMatcher.IsMatched(this.DisplayTextItems, value.ToString().ToLowerInvariant());
+            return WildcardMatcher.IsMatch(this.DisplayTextItems, value.ToString().ToLowerInvariant());
         }
 
         /// <summary>
@@ -944,7 +944,7 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         internal virtual bool IsDisplayTextNotEqual(object value)
         {
-            return !WildcardMatcher.IsMatched(this.DisplayTextItems, value.ToString().ToLowerInvariant());
+            return !WildcardMatcher.IsMatch(this.DisplayTextItems, value.ToString().ToLowerInvariant());
         }
 
         /// <summary>
@@ -956,7 +956,7 @@ namespace FarPoint.Win.Spread
         {
             // In wildcard mode GreaterThan gives the same result as NotEqual, so it is true when
             // the pattern does not match.
-            return !WildcardMatcher.IsMatched(this.DisplayTextItems, value.ToString().ToLowerInvariant());
+            return !WildcardMatcher.IsMatch(this.DisplayTextItems, value.ToString().ToLowerInvariant());
         }
 
         /// <summary>
@@ -989,7 +989,7 @@ namespace FarPoint.Win.Spread
         internal virtual bool IsDisplayTextLessOrEqual(object value)
         {
             // In wildcard mode LessThanOrEqual gives the same result as Equal.
-            return WildcardMatcher.IsMatched(this.DisplayTextItems, value.ToString().ToLowerInvariant());
+            return WildcardMatcher.IsMatch(this.DisplayTextItems, value.ToString().ToLowerInvariant());
         }
 
         #endregion // #region Criteria Judgment for ignoring string case

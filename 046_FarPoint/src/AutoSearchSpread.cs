@@ -559,7 +559,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
             {
                 // The skin is copied from the parent sheet, and the saved VisualStyles are put
                 // back afterwards, because setting Skin can change them.
-                this.Skin = ((RalraNo)this.EditorControl.Parent).Skin?.m_g(true) as SpreadSkin;
+                this.Skin = ((RalraNo)this.EditorControl.Parent).Skin?.CloneWithRenderers(true) as SpreadSkin;
             }
             finally
             {
@@ -636,7 +636,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         if ((this.dropDownRows < this.Sheets[0].RowCount && this.VerticalScrollBarPolicy == ScrollBarPolicy.AsNeeded) ||
             this.VerticalScrollBarPolicy == ScrollBarPolicy.Always)
         {
-            columnWidth += this.VerticalScrollBarWidth == -1 ? (int)(this.ActiveSkin.pso(SystemInformation.VerticalScrollBarWidth, this.EffectiveZoomFactor) * this.ZoomFactor) : (int)(this.VerticalScrollBarWidth * this.ZoomFactor);
+            columnWidth += this.VerticalScrollBarWidth == -1 ? (int)(this.ActiveSkin.ScaleScrollBarWidth(SystemInformation.VerticalScrollBarWidth, this.EffectiveZoomFactor) * this.ZoomFactor) : (int)(this.VerticalScrollBarWidth * this.ZoomFactor);
         }
 
         columnWidth++; // for borderline
@@ -654,7 +654,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         if (size.Width < columnWidth && this.HorizontalScrollBarPolicy == ScrollBarPolicy.AsNeeded ||
             this.HorizontalScrollBarPolicy == ScrollBarPolicy.Always)
         {
-            size.Height += this.HorizontalScrollBarHeight == -1 ? (int)(this.ActiveSkin.pqi(SystemInformation.HorizontalScrollBarHeight, this.EffectiveZoomFactor, false) * this.ZoomFactor) : (int)(this.HorizontalScrollBarHeight * this.ZoomFactor);
+            size.Height += this.HorizontalScrollBarHeight == -1 ? (int)(this.ActiveSkin.ScaleScrollBarHeight(SystemInformation.HorizontalScrollBarHeight, this.EffectiveZoomFactor, false) * this.ZoomFactor) : (int)(this.HorizontalScrollBarHeight * this.ZoomFactor);
         }
         return size;
     }

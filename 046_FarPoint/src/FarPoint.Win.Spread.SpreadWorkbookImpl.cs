@@ -1821,7 +1821,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                                             otherRanges[i - 1] = activeSheet.SelectionModel[i];
                                         }
 
-                                        extension.AddChartsFromCellRanges(chart, activeSheet, firstRange, otherRanges, 0);
+                                        extension.UpdateChartFromCellRanges(chart, activeSheet, firstRange, otherRanges, 0);
                                     }
                                 }
                                 else
@@ -3153,7 +3153,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             if (view.HasCopyingWorkbook())
                 view.ClearCopyingSelection();
             if (worksheet != null && mode != 0)
-                ((SpreadWorksheet2)worksheet).SheetView.m_e(mode == CutCopyMode.Cut, null);
+                ((SpreadWorksheet2)worksheet).SheetView.MarkCopySelection(mode == CutCopyMode.Cut, null);
         }
     }
 

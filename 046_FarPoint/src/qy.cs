@@ -401,7 +401,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
                         // The renderer may turn the value into another form. A value that is not
                         // converted but is still numeric is kept; one that is no longer numeric is
                         // dropped.
-                        if (!ConditionalFormattingUtils.m_u(ref obj2, renderer))
+                        if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref obj2, renderer))
                         {
                             if (!CalcConvert.IsNumber(obj2))
                             {
@@ -468,7 +468,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
                     {
                         renderer = styleModel.GetCompositeInfo(num13, col, num13 % num7, styleInfo).Renderer;
                     }
-                    if (ConditionalFormattingUtils.m_u(ref obj2, renderer) || CalcConvert.IsNumber(obj2))
+                    if (ConditionalFormattingUtils.TryMaskPasswordValue(ref obj2, renderer) || CalcConvert.IsNumber(obj2))
                     {
                         if (this.IsPercent)
                         {
@@ -632,7 +632,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
                     {
                         renderer = styleModel.GetCompositeInfo(num5, col, (num5 % num), styleInfo).Renderer;
                     }
-                    if (!ConditionalFormattingUtils.m_u(ref obj2, renderer))
+                    if (!ConditionalFormattingUtils.TryMaskPasswordValue(ref obj2, renderer))
                     {
                         if (!CalcConvert.IsNumber(obj2))
                         {
@@ -683,7 +683,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
                     {
                         renderer = styleModel.GetCompositeInfo(i, col, (i % num), styleInfo).Renderer;
                     }
-                    if (ConditionalFormattingUtils.m_u(ref obj3, renderer) ||
+                    if (ConditionalFormattingUtils.TryMaskPasswordValue(ref obj3, renderer) ||
                         CalcConvert.IsNumber(obj3))
                     {
 
@@ -772,7 +772,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
                 renderer = styleModel.GetCompositeInfo(num5, col, (num5 % num), styleInfo).Renderer;
             }
             object obj2 = dataModel.GetValue(num5, col);
-            ConditionalFormattingUtils.m_u(ref obj2, renderer);
+            ConditionalFormattingUtils.TryMaskPasswordValue(ref obj2, renderer);
             if (CalcConvert.TryConvert(obj2, ref num3))
             {
                 list.Add(num3);

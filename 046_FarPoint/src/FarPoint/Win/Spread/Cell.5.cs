@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread
     using System.ComponentModel;
     using System.Drawing;
     using Color = System.Drawing.Color;
+    using ICellType = FarPoint.Win.Spread.CellType.ICellType;
     using Font = System.Drawing.Font;
 
     public partial class Cell

@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
         {
             CellInfoRange cellInfoRange = null;
             List<SpreadChart> charts = null;
-			DataObject clip = sheetView.m_n(false, cellRange, ClipboardCopyOptions.All, ref charts, true);
+			DataObject clip = sheetView.CreateClipboardDataObject(false, cellRange, ClipboardCopyOptions.All, ref charts, true);
             if (clip != null)
             {
                 cellInfoRange = (CellInfoRange)clip.GetData(typeof(CellInfoRange));

@@ -400,9 +400,9 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private bool ShouldSerializeVisible()
         {
-            if ( owner._sheetReport != null )
+            if ( owner.parentSheet != null )
             {
-                return (Visible != owner._sheetReport.ShowColumnHeader);
+                return (Visible != owner.parentSheet.ShowColumnHeader);
             }
             else
             {

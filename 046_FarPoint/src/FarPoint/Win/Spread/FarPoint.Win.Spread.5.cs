@@ -380,7 +380,7 @@ namespace FarPoint.Win.Spread
                             SizeF charSize = graphics.MeasureString("1", font);
                             float dpiX = graphics.DpiX;
                             graphics.Dispose();
-                            switch (this.sizeUnit)
+                            switch (this.saveVersion)
                             {
                                 case 1:
                                     if (width == -1d)
@@ -518,7 +518,7 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         short fontIndex = binaryReader.ReadInt16();
-                        if (this.fontTable == null || fontIndex < 0 || fontIndex >= this.fontTable.Length)
+                        if (this.cachedFonts == null || fontIndex < 0 || fontIndex >= this.cachedFonts.Length)
                         {
                             return true;
                         }
@@ -533,10 +533,10 @@ namespace FarPoint.Win.Spread
                         if (column < this.FrozenRowCount2 && column != -1)
                         {
                             this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
-                            style.Font = this.fontTable[fontIndex];
-                            if (this.fontUseCounts != null && fontIndex < this.fontUseCounts.Length)
+                            style.Font = this.cachedFonts[fontIndex];
+                            if (this.cachedFontHeights != null && fontIndex < this.cachedFontHeights.Length)
                             {
-                                this.fontUseCounts[fontIndex]++;
+                                this.cachedFontHeights[fontIndex]++;
                             }
                             this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style));
                             return true;
@@ -544,10 +544,10 @@ namespace FarPoint.Win.Spread
                         if (row < this.FrozenColumnCount2 && row != -1)
                         {
                             this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
-                            style.Font = this.fontTable[fontIndex];
-                            if (this.fontUseCounts != null && fontIndex < this.fontUseCounts.Length)
+                            style.Font = this.cachedFonts[fontIndex];
+                            if (this.cachedFontHeights != null && fontIndex < this.cachedFontHeights.Length)
                             {
-                                this.fontUseCounts[fontIndex]++;
+                                this.cachedFontHeights[fontIndex]++;
                             }
                             this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style));
                             return true;
@@ -562,11 +562,11 @@ namespace FarPoint.Win.Spread
                         }
                         if (row >= 0 && column >= 0)
                         {
-                            this.Cells[row, column].Font = this.fontTable[fontIndex];
+                            this.Cells[row, column].Font = this.cachedFonts[fontIndex];
                             return true;
                         }
                         this.StyleModel.GetDirectInfo(row, column, style);
-                        style.Font = this.fontTable[fontIndex];
+                        style.Font = this.cachedFonts[fontIndex];
                         this.StyleModel.SetDirectInfo(row, column, this.GetOrAddNamedStyle(style));
                         return true;
                     }
@@ -867,7 +867,7 @@ namespace FarPoint.Win.Spread
                         graphics.Dispose();
                         if (height > 0d)
                         {
-                            switch (this.sizeUnit)
+                            switch (this.saveVersion)
                             {
                                 case 0:
                                 case 1:
@@ -914,35 +914,35 @@ namespace FarPoint.Win.Spread
                         }
                         if (parts[3] == 0)
                         {
-                            this.headerBackColor = Color.FromArgb(parts[0], parts[1], parts[2]);
+                            this.horizontalGridLineColor = Color.FromArgb(parts[0], parts[1], parts[2]);
                         }
                         if (parts[7] == 0)
                         {
-                            this.headerForeColor = Color.FromArgb(parts[4], parts[5], parts[6]);
+                            this.verticalGridLineColor = Color.FromArgb(parts[4], parts[5], parts[6]);
                         }
                         if (parts[11] == 0)
                         {
-                            this.shadowColor = Color.FromArgb(parts[8], parts[9], parts[10]);
+                            this.headerHorizontalGridLineColor = Color.FromArgb(parts[8], parts[9], parts[10]);
                         }
                         if (parts[12] == 20)
                         {
-                            this.highlightColor = SystemColors.ControlLightLight;
+                            this.headerVerticalGridLineColor = SystemColors.ControlLightLight;
                         }
                         else
                         {
-                            this.highlightColor = Color.FromArgb(parts[12], parts[13], parts[14]);
+                            this.headerVerticalGridLineColor = Color.FromArgb(parts[12], parts[13], parts[14]);
                         }
                         if (parts[3] == 0)
                         {
-                            this.SheetCornerStyle.BackColor = this.headerBackColor;
-                            this.ColumnHeader.DefaultStyle.BackColor = this.headerBackColor;
-                            this.RowHeader.DefaultStyle.BackColor = this.headerBackColor;
+                            this.SheetCornerStyle.BackColor = this.horizontalGridLineColor;
+                            this.ColumnHeader.DefaultStyle.BackColor = this.horizontalGridLineColor;
+                            this.RowHeader.DefaultStyle.BackColor = this.horizontalGridLineColor;
                         }
                         if (parts[7] == 0)
                         {
-                            this.ColumnHeader.DefaultStyle.ForeColor = this.headerForeColor;
-                            this.RowHeader.DefaultStyle.ForeColor = this.headerForeColor;
-                            this.SheetCornerStyle.ForeColor = this.headerForeColor;
+                            this.ColumnHeader.DefaultStyle.ForeColor = this.verticalGridLineColor;
+                            this.RowHeader.DefaultStyle.ForeColor = this.verticalGridLineColor;
+                            this.SheetCornerStyle.ForeColor = this.verticalGridLineColor;
                         }
                         return true;
                     }
@@ -2359,11 +2359,11 @@ namespace FarPoint.Win.Spread
                         }
                         if ((flags & 128) != 0)
                         {
-                            style.Border = new BevelBorder(BevelBorderType.Lowered, this.highlightColor, this.shadowColor, 1, true, true, true, true);
+                            style.Border = new BevelBorder(BevelBorderType.Lowered, this.headerVerticalGridLineColor, this.headerHorizontalGridLineColor, 1, true, true, true, true);
                         }
                         if ((flags & 512) != 0)
                         {
-                            style.Border = new BevelBorder(BevelBorderType.Raised, this.highlightColor, this.shadowColor, 1, true, true, true, true);
+                            style.Border = new BevelBorder(BevelBorderType.Raised, this.headerVerticalGridLineColor, this.headerHorizontalGridLineColor, 1, true, true, true, true);
                         }
                         if ((flags & 16) != 0)
                         {
@@ -2617,7 +2617,7 @@ namespace FarPoint.Win.Spread
                     }
                 case 50:
                     {
-                        this.sizeUnit = binaryReader.ReadInt16();
+                        this.saveVersion = binaryReader.ReadInt16();
                         return true;
                     }
                 case 51:
@@ -2991,8 +2991,8 @@ namespace FarPoint.Win.Spread
                         {
                             count = 0;
                         }
-                        this.fontTable = new Font[count];
-                        this.fontUseCounts = new int[count];
+                        this.cachedFonts = new Font[count];
+                        this.cachedFontHeights = new int[count];
                         for (int i = 0; i < count; i++)
                         {
                             int height = binaryReader.ReadInt32();
@@ -3016,7 +3016,7 @@ namespace FarPoint.Win.Spread
                             float size = Math.Abs(height / 100);
                             if (size > 0d)
                             {
-                                this.fontTable[i] = new Font(faceName, size, fontStyle);
+                                this.cachedFonts[i] = new Font(faceName, size, fontStyle);
                             }
                         }
                         return true;

@@ -18,7 +18,7 @@ namespace FarPoint.Win.Spread
       }
 
       System.Collections.Generic.IList<IConditionalFormattingRule> foundRules = this.conditionalFormattingModel.FindRules(row, column);
-      ConditionalFormattingUtils.m_x(firstFlag, secondFlag, foundRules, out rules, out textRules);
+      ConditionalFormattingUtils.SplitPrePaintRules(firstFlag, secondFlag, foundRules, out rules, out textRules);
     }
     
     /// <summary>
@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread
     {
       // isLoading is passed to three flags, so all of them are on while loading and all off
       // otherwise.
-      ConditionalFormattingUtils.m_v(this.conditionalFormattingModel, cellRanges, isCombinable, this.isLoading, this.isLoading, this.isLoading, rules);
+      ConditionalFormattingUtils.AddRulesToModel(this.conditionalFormattingModel, cellRanges, isCombinable, this.isLoading, this.isLoading, this.isLoading, rules);
     }
     
     /// <summary>

@@ -527,7 +527,7 @@ public partial class SheetView : System.ComponentModel.Component,
 
         #region StyleModel
         /// <summary>
-        /// Only ModelUpdated and StyleUpdated events from the main style model cause repaints.
+        /// Only ModelUpdated and CellsUpdated events from the main style model cause repaints.
         /// Header, footer, group and corner models react only to whole-model updates, marked by row
         /// and column both -1.
         /// </summary>
@@ -544,7 +544,7 @@ public partial class SheetView : System.ComponentModel.Component,
                     if (this.AutoUpdateNotes2)
                         this.UpdateNotes(-1, -1);
                 }
-                else if (e.Type == SheetStyleModelEventType.StyleUpdated)
+                else if (e.Type == SheetStyleModelEventType.CellsUpdated)
                 {
                     // A row and column of -1 means the sheet default style changed. The cached
                     // sheet style is cleared before the default is bound again, so the rebind does
@@ -594,23 +594,23 @@ public partial class SheetView : System.ComponentModel.Component,
                     }
                 }
             }
-            else if (sender == rowHeaderStyleModel && e.Type == SheetStyleModelEventType.StyleUpdated && e.Row == -1 && e.Column == -1)
+            else if (sender == rowHeaderStyleModel && e.Type == SheetStyleModelEventType.CellsUpdated && e.Row == -1 && e.Column == -1)
             {
                 this.BindRowHeaderStyle();
             }
-            else if (sender == columnHeaderStyleModel && e.Type == SheetStyleModelEventType.StyleUpdated && e.Row == -1 && e.Column == -1)
+            else if (sender == columnHeaderStyleModel && e.Type == SheetStyleModelEventType.CellsUpdated && e.Row == -1 && e.Column == -1)
             {
                 this.BindColumnHeaderStyle();
             }
-            else if (sender == columnFooterStyleModel && e.Type == SheetStyleModelEventType.StyleUpdated && e.Row == -1 && e.Column == -1)
+            else if (sender == columnFooterStyleModel && e.Type == SheetStyleModelEventType.CellsUpdated && e.Row == -1 && e.Column == -1)
             {
                 this.BindColumnFooterStyle();
             }
-            else if (sender == GroupInfos2 && e.Type == SheetStyleModelEventType.StyleUpdated && e.Row == -1 && e.Column == -1)
+            else if (sender == GroupInfos2 && e.Type == SheetStyleModelEventType.CellsUpdated && e.Row == -1 && e.Column == -1)
             {
                 this.NotifyCellChanged(-1, -1);
             }
-            else if (sender == styleModel2 && e.Type == SheetStyleModelEventType.StyleUpdated && e.Row == -1 && e.Column == -1)
+            else if (sender == styleModel2 && e.Type == SheetStyleModelEventType.CellsUpdated && e.Row == -1 && e.Column == -1)
             {
                 this.BindCornerStyle();
             }

@@ -559,7 +559,7 @@ namespace FarPoint.Win.Spread {
             // is a square twice the skin's scaled handle width, sitting at the bottom corner on
             // the trailing side.
             if (!table.Owner.Protect & isLastRow && result.IsLastColumn) {
-                areaHeight = areaWidth = 2 * (int)(spreadControl.ActiveSkin.ResizeHandleWidth * ScaleDimensionX);
+                areaHeight = areaWidth = 2 * (int)(spreadControl.ActiveSkin.CornerMarkSize * ScaleDimensionX);
                 horizontalArea = new Rectangle(x, y + height - areaHeight, width, areaHeight);
                 if (spreadControl.RightToLeft != RightToLeft.Yes) {
                     verticalArea = new Rectangle((x + width) - areaWidth, y, areaWidth, height);

@@ -885,8 +885,8 @@ namespace FarPoint.Win.Spread
 						// use counts, so font indexes in later records point into the same table.
 						ActiveSheetIndex = (int)num61;
 						sheetIndex = (int)num61;
-						Sheets[(int)num61].FontTable = Sheets[0].FontTable;
-						Sheets[(int)num61].FontUseCounts = Sheets[0].FontUseCounts;
+						Sheets[(int)num61].cachedFonts = Sheets[0].cachedFonts;
+						Sheets[(int)num61].cachedFontHeights = Sheets[0].cachedFontHeights;
 						break;
 					}
 				case 101:
@@ -954,13 +954,13 @@ namespace FarPoint.Win.Spread
 						// count.
 						if (num66 != -1)
 						{
-							if (num66 < 0 || (int)num66 >= ((System.Collections.ICollection)ActiveSheet.FontTable).Count || (int)num66 >= ((System.Collections.ICollection)ActiveSheet.FontUseCounts).Count)
+							if (num66 < 0 || (int)num66 >= ((System.Collections.ICollection)ActiveSheet.cachedFonts).Count || (int)num66 >= ((System.Collections.ICollection)ActiveSheet.cachedFontHeights).Count)
 							{
 								flag = true;
 								break;
 							}
-							TabStrip.DefaultSheetTab.Font = ActiveSheet.FontTable[(int)num66];
-							ActiveSheet.FontUseCounts[(int)num66]++;
+							TabStrip.DefaultSheetTab.Font = ActiveSheet.cachedFonts[(int)num66];
+							ActiveSheet.cachedFontHeights[(int)num66]++;
 						}
 						break;
 					}

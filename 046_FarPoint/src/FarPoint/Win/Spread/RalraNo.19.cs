@@ -184,12 +184,12 @@ namespace FarPoint.Win.Spread
                 for (int n = this.Sheets.Count - 1; n >= 0; n--)
                 {
                     SheetView sheet = this.Sheets[n];
-                    if (n == 0 && sheet.legacyLoadFlags != null && sheet.legacyLoadFlags[n] == 0)
+                    if (n == 0 && sheet.cachedFontHeights != null && sheet.cachedFontHeights[n] == 0)
                     {
-                        sheet.legacyLoadResources[n].Dispose();
+                        sheet.cachedFonts[n].Dispose();
                     }
-                    sheet.legacyLoadResources = null;
-                    sheet.legacyLoadFlags = null;
+                    sheet.cachedFonts = null;
+                    sheet.cachedFontHeights = null;
                 }
             }
             System.Windows.Forms.Cursor.Current = oldCursor;

@@ -679,7 +679,7 @@ namespace FarPoint.Win.Spread
             {
                 var chart = (FarPoint.Win.Spread.Chart.SpreadChart)windowlessObj;
                 chart.DisableTooltip();
-                chart.m_ad();
+                chart.deleteGripsIfVisible();
                 spv.HideChartIndicator();
                 if (chart.ContextMenuStrip != null)
                 {
@@ -697,7 +697,7 @@ namespace FarPoint.Win.Spread
             {
                 var chart = (FarPoint.Win.Spread.Chart.SpreadChart)windowlessObj;
                 chart.EnableTooltip();
-                chart.m_af();
+                chart.drawGripsIfNotVisible();
                 spv.ShowChartIndicator(chart);
             }
         }
@@ -752,20 +752,20 @@ namespace FarPoint.Win.Spread
             if (windowlessObj != null && windowlessObj is FarPoint.Win.Spread.Chart.SpreadChart)
             {
                 var chart = (FarPoint.Win.Spread.Chart.SpreadChart)windowlessObj;
-                if (!chart.w)
+                if (!chart.IsDragging)
                 {
-                    if (chart._hp != null)
+                    if (chart.activeInnerObject != null)
                     {
                         chart.ChangingCancel();
-                        ((FarPoint.Win.Spread.Chart.ChartShape)chart).m_h();
+                        ((FarPoint.Win.Spread.Chart.ChartShape)chart).InvalidateChartView();
                     }
                     else
                     {
-                        chart.s = chart.v = chart.t = chart.u = false;
+                        chart._isMoving = chart.resizingStarted = chart._isMovingStarted = chart._isResizingSet = false;
                         if (chart.ChartCaptured)
                         {
                             chart.ChartCaptured = false;
-                            chart.m_ae(true);
+                            chart.EndCapture(true);
                         }
                     }
                 }
@@ -778,7 +778,7 @@ namespace FarPoint.Win.Spread
             if (windowlessObj != null && windowlessObj is FarPoint.Win.Spread.Chart.SpreadChart)
             {
                 var wObj = (FarPoint.Win.Spread.Chart.SpreadChart)windowlessObj;
-                wObj.m_au(e);
+                wObj.OnForwardedMouse(e);
             }
         }
 
@@ -790,7 +790,7 @@ namespace FarPoint.Win.Spread
             if (windowlessObj != null && windowlessObj is FarPoint.Win.Spread.Chart.SpreadChart)
             {
                 var chart = (FarPoint.Win.Spread.Chart.SpreadChart)windowlessObj;
-                return chart.t || chart.u || chart.s || chart.v || chart.ChartCaptured;
+                return chart._isMovingStarted || chart._isResizingSet || chart._isMoving || chart.resizingStarted || chart.ChartCaptured;
             }
             return false;
         }

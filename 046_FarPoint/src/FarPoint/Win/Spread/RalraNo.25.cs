@@ -556,7 +556,7 @@ namespace FarPoint.Win.Spread
                                     // with.
                                     if (reader.MoveToAttribute("saveVersion"))
                                     {
-                                        oSheetView.InternalSheetSerializationVersion = XmlConvert.ToInt32(reader.Value);
+                                        oSheetView.serializedVersion = XmlConvert.ToInt32(reader.Value);
                                     }
                                     ((ISerializeSettings)oSheetView).Deserialize(Serializer.ExtractNode(reader));
                                     oSheetView.Worksheet.WorkbookSet.EndUpdate();

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
 										continue;
 									ISerializeStyles ss = Sheets[index];
 									if (reader.MoveToAttribute("saveVersion"))
-									    ((SheetView)ss).gb = XmlConvert.ToInt32(reader.Value);
+									    ((SheetView)ss).serializedVersion = XmlConvert.ToInt32(reader.Value);
 									ss.Deserialize(Serializer.ExtractNode(reader));	
 									b = false;
 								}
@@ -178,7 +178,7 @@ namespace FarPoint.Win.Spread
 										if (!crossSheetReference)
 											((SheetView)s).ClearCustomNames();
 										if (reader.MoveToAttribute("saveVersion"))
-										    ((SheetView)s).gb = XmlConvert.ToInt32(reader.Value);
+										    ((SheetView)s).serializedVersion = XmlConvert.ToInt32(reader.Value);
 										s.Deserialize(Serializer.ExtractNode(reader));	
 										((SheetView)s).isDeserializingSection = false;
 										b = false;
@@ -392,7 +392,7 @@ namespace FarPoint.Win.Spread
 										continue;
 									ISerializeDrawing ss = Sheets[index];
 									if (reader.MoveToAttribute("saveVersion"))
-									    ((SheetView)ss).gb = XmlConvert.ToInt32(reader.Value);
+									    ((SheetView)ss).serializedVersion = XmlConvert.ToInt32(reader.Value);
 									XmlNodeReader rr = Serializer.ExtractNode(reader);
 									rr.Read();
 									ss.Deserialize(rr);
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread
 			int len = Sheets.Count;
             SkinOverride = null;
             if (spreadView.skin != null)
-                spreadView.skin.m_d(spreadView);
+                spreadView.skin.RemoveView(spreadView);
             spreadView.skin = null;			SheetView currentSheet;
 			SpreadViewportInfo viewportInfo;
 			XmlNodeReader r;
@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
 										continue;
 									currentSheet = Sheets[index];
 									if (reader.MoveToAttribute("saveVersion"))
-									    currentSheet.gb = XmlConvert.ToInt32(reader.Value);
+									    currentSheet.serializedVersion = XmlConvert.ToInt32(reader.Value);
 									r = Serializer.ExtractNode(reader);
 									r.Read();
 									// ViewportInfo is recognized only as the first child of Sheet.
@@ -770,10 +770,10 @@ namespace FarPoint.Win.Spread
 
                 // pushing formulas directly from designer will update graphs but does not set isupdatingformula on that sheetview
                 // so the drawing (ie graph) will reset its formula
-                bool temp = sheetView.fu;
+                bool temp = sheetView.IsLoading;
                 // The previous value and the reference style are put back in the finally block, so
                 // a failing formula reload does not leave the sheet altered.
-                sheetView.fu = true;
+                sheetView.IsLoading = true;
                 var rr = sheetView.ReferenceStyle;
                 try
                 {
@@ -785,7 +785,7 @@ namespace FarPoint.Win.Spread
                 }
                 finally
                 {
-                    sheetView.fu = temp;
+                    sheetView.IsLoading = temp;
                     sheetView.ReferenceStyle = rr;
                 }
 			}

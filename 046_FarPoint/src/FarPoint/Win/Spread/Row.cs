@@ -9,6 +9,7 @@ using FarPoint.Win.Spread.Model;
 using System.Globalization;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using MergePolicy = FarPoint.Win.Spread.Model.MergePolicy;
 
 namespace FarPoint.Win.Spread
 {

@@ -360,8 +360,8 @@ namespace FarPoint.Win.Spread
             // When the sheet follows a parent pattern, visibility is saved only if it differs from
             // that pattern's ShowRowHeader; otherwise only a hidden header is saved, since visible
             // is the default.
-            if (this.OwnerSheet.parentPattern != null)
-                return (Visible != this.OwnerSheet.parentPattern.ShowRowHeader);
+            if (this.OwnerSheet.parentSheet != null)
+                return (Visible != this.OwnerSheet.parentSheet.ShowRowHeader);
             else
                 return !Visible;
         }

@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread
             // The flag is saved so that nested calls (made while an outer update is already
             // running) do not clear it early. Each branch restores false only if it was false on
             // entry.
-            bool saveUpdatingAxisInfo = this.isUpdatingAxisInfo;
+            bool saveUpdatingAxisInfo = this.isUpdatingAxes;
             bool change = false;
             // Events raised while deserializing are ignored; the state is rebuilt once loading is
             // complete.
@@ -774,7 +774,7 @@ namespace FarPoint.Win.Spread
                     break;
                 case SheetDataModelEventType.ColumnsAdded:
 
-                    this.isUpdatingAxisInfo = true;
+                    this.isUpdatingAxes = true;
                     if (sender == this.dataModel)
                     {
                         // Optimized axis models skip the active-cell check here, presumably to
@@ -813,10 +813,10 @@ namespace FarPoint.Win.Spread
                         InsertColumns2(e.Column, e.ColumnCount);
 
                     if (!saveUpdatingAxisInfo)
-                        this.isUpdatingAxisInfo = false;
+                        this.isUpdatingAxes = false;
                     break;
                 case SheetDataModelEventType.RowsAdded:
-                    this.isUpdatingAxisInfo = true;
+                    this.isUpdatingAxes = true;
                     if (sender == this.dataModel)
                     {
                         if (!(this.columnAxisModel is IOptimizedSheetAxisModelSupport))
@@ -847,10 +847,10 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.ColumnFooterDataModel2)
                         OnAddColumnFooterRows(e.Row, e.RowCount);
                     if (!saveUpdatingAxisInfo)
-                        this.isUpdatingAxisInfo = false;
+                        this.isUpdatingAxes = false;
                     break;
                 case SheetDataModelEventType.ColumnsRemoved:
-                    this.isUpdatingAxisInfo = true;
+                    this.isUpdatingAxes = true;
                     if (sender == this.dataModel)
                     {
                         if (!(this.columnAxisModel is IOptimizedSheetAxisModelSupport))
@@ -880,10 +880,10 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.SheetCornerDataModel2)
                         RemoveColumnsInternal(e.Column, e.ColumnCount);
                     if (!saveUpdatingAxisInfo)
-                        this.isUpdatingAxisInfo = false;
+                        this.isUpdatingAxes = false;
                     break;
                 case SheetDataModelEventType.RowsRemoved:
-                    this.isUpdatingAxisInfo = true;
+                    this.isUpdatingAxes = true;
                     if (sender == this.dataModel)
                     {
                         if (!(this.columnAxisModel is IOptimizedSheetAxisModelSupport))
@@ -917,7 +917,7 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.ColumnFooterDataModel2)
                         OnRemoveColumnFooterRows(e.Row, e.RowCount);
                     if (!saveUpdatingAxisInfo)
-                        this.isUpdatingAxisInfo = false;
+                        this.isUpdatingAxes = false;
                     break;
                 case SheetDataModelEventType.ModelUpdated:
                     if (sender == this.dataModel)
@@ -938,7 +938,7 @@ namespace FarPoint.Win.Spread
                         rowCount = this.dataModel.RowCount;
                         columnCount = this.dataModel.ColumnCount;
 
-                        this.isUpdatingAxisInfo = true;
+                        this.isUpdatingAxes = true;
 
                         // update attached views
                         int viewRowCount = RowCount;
@@ -1047,7 +1047,7 @@ namespace FarPoint.Win.Spread
                             this.notesSuspended = false;
                         }
                         if (!saveUpdatingAxisInfo)
-                            this.isUpdatingAxisInfo = false;
+                            this.isUpdatingAxes = false;
                         this.columnsReady = false;
 
                         // Column layout is skipped while a worksheet data model is in the middle

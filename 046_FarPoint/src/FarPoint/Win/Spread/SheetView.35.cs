@@ -197,7 +197,7 @@ namespace FarPoint.Win.Spread {
                     StyleDirectStyle = new SheetNamedStyle (this, null, styleInfo.Parent, styleInfo);
                 }
             } else {
-                StyleDirectStyle = new SheetNamedStyle(this, null, SheetView.DefaultStyleTag);
+                StyleDirectStyle = new SheetNamedStyle(this, null, SheetView.DataAreaDefaultName);
             }
             if (raiseEvent) {
                 StyleDirectStyle.Changed += OnStyleModelChanged2;
@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread {
             StyleInfo si = new StyleInfo(DefaultStyle);
             string parent = si.Parent;
             si.Parent = null;
-            return (!si.IsEmpty || (!string.IsNullOrEmpty(parent) && !parent.Equals(SheetView.DefaultStyleTag)));
+            return (!si.IsEmpty || (!string.IsNullOrEmpty(parent) && !parent.Equals(SheetView.DataAreaDefaultName)));
         }
 
         internal void ApplyColumnHeaderStyle (StyleInfo value, bool force) {

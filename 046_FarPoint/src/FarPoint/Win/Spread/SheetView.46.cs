@@ -1038,7 +1038,7 @@ namespace FarPoint.Win.Spread {
         {
             if ((this.BackgroundImage != null) && (this.backgroundImageCache == null) && (this.BackgroundLayout == ImageLayout.Tile))
             {
-                this.backgroundImageCache = SpreadExcelExporter.GetBackgroundImage(this, out this.backgroundImageFormat, flag);
+                this.backgroundImageCache = SpreadExcelExporter.GetBackgroundImage(this, out this.imageFormat, flag);
             }
             return this.backgroundImageCache;
         }
@@ -1049,7 +1049,7 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         internal void OnModelDataChanged(SheetDataModelEventArgs e)
         {
-            if (this.dataModel is IGroupSupport || this.rangeEventsSuspended)
+            if (this.dataModel is IGroupSupport || this.isCachedImageValid)
                 return;
             int row = this.GetViewRowFromModelRow(e.Row);
             int column = this.GetViewColumnFromModelColumn(e.Column);
@@ -1101,12 +1101,12 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         internal void SuspendRangeEvents()
         {
-            this.rangeEventsSuspended = true;
+            this.isCachedImageValid = true;
         }
 
         internal void ResumeRangeEvents()
         {
-            this.rangeEventsSuspended = false;
+            this.isCachedImageValid = false;
         }
 
         internal void GetPrePaintRules(int row, int column, out IPrePaintConditionalFormattingRule prePaintRule, out IPrePaintTextConditionalFormattingRule prePaintTextRule)

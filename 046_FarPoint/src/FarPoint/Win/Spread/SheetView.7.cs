@@ -879,7 +879,7 @@ namespace FarPoint.Win.Spread
                                          showLegend);
             if (cellRanges.Length > 1)
             {
-                ext.AddChartsFromCellRanges(chart, this, cellRanges[0], cellRanges, 1);
+                ext.UpdateChartFromCellRanges(chart, this, cellRanges[0], cellRanges, 1);
             }
             return chart;
         }

@@ -27,17 +27,17 @@ namespace FarPoint.Win.Spread
             // A model that is already worksheet-backed only needs its worksheet reference renewed.
             // A plain DefaultSheetDataModel is copied into a new WorksheetDataModel. The exact
             // type check keeps subclasses of DefaultSheetDataModel out of that copy branch.
-            if (this.deserializedDataModel is WorksheetDataModel dataAttachment)
+            if (this.savedDataModel is WorksheetDataModel dataAttachment)
             {
                 dataAttachment.AttachWorksheet(worksheet);
-                this.dataModel = this.deserializedDataModel;
+                this.dataModel = this.savedDataModel;
             }
-            else if (this.deserializedDataModel.GetType() == typeof(DefaultSheetDataModel))
+            else if (this.savedDataModel.GetType() == typeof(DefaultSheetDataModel))
             {
                 this.dataModel = new WorksheetDataModel(worksheet);
-                ((WorksheetDataModel)this.dataModel).AttachModel(this.deserializedDataModel, null, true);
+                ((WorksheetDataModel)this.dataModel).AttachModel(this.savedDataModel, null, true);
             }
-            else if (this.deserializedDataModel is GroupDataModel gm)
+            else if (this.savedDataModel is GroupDataModel gm)
             {
                 // For a grouped model, only the inner target is attached or replaced. The
                 // GroupDataModel wrapper itself is kept as the sheet's data model.
@@ -53,15 +53,15 @@ namespace FarPoint.Win.Spread
                 }
                 else
                     canAttach = false;
-                this.dataModel = this.deserializedDataModel;
+                this.dataModel = this.savedDataModel;
             }
             else
             {
-                this.dataModel = this.deserializedDataModel;
+                this.dataModel = this.savedDataModel;
                 canAttach = false;
             }
             // The temporary field is cleared so only dataModel holds the model from here on.
-            this.deserializedDataModel = null;
+            this.savedDataModel = null;
 
             if (this.rowHeaderDataModel is SubDefaultSheetDataModel cf)
             {
@@ -99,11 +99,11 @@ namespace FarPoint.Win.Spread
                 targetModel = (this.dataModel as IGroupSupport).TargetModel;
             }
 
-            if (this.deserializedName != null && this.dataModel is INameSupport)
+            if (this.savedSheetName != null && this.dataModel is INameSupport)
             {
-                ((INameSupport)this.dataModel).Name = this.deserializedName;
+                ((INameSupport)this.dataModel).Name = this.savedSheetName;
             }
-            this.deserializedName = null;
+            this.savedSheetName = null;
 
             if (this.groupFooters == null)
             {
@@ -138,15 +138,15 @@ namespace FarPoint.Win.Spread
                 // Same pattern as the data model. A worksheet axis model is rebound, and an exact
                 // DefaultSheetAxisModel is copied into a new worksheet axis model. Any other type
                 // is kept as restored.
-                if (this.deserializedRowAxisModel is WorksheetAxisModel rowAxisAttachment)
+                if (this.savedRowAxisModel is WorksheetAxisModel rowAxisAttachment)
                 {
                     this.rowAxisModel = deserializedRowAxisModel;
                     rowAxisAttachment.ChangeWorksheet(worksheet, true);
                 }
-                else if (this.deserializedRowAxisModel.GetType() == typeof(DefaultSheetAxisModel))
+                else if (this.savedRowAxisModel.GetType() == typeof(DefaultSheetAxisModel))
                 {
                     this.rowAxisModel = new WorksheetAxisModel(SheetAxisOrientation.Vertical, new SheetView.RowAxisModel2(), (GrapeCity.Spreadsheet.Worksheet)worksheet);
-                    ((WorksheetAxisModel)this.rowAxisModel).AttachModel(this.deserializedRowAxisModel, true);
+                    ((WorksheetAxisModel)this.rowAxisModel).AttachModel(this.savedRowAxisModel, true);
                 }
                 else
                 {
@@ -156,15 +156,15 @@ namespace FarPoint.Win.Spread
             }
             if (deserializedColumnAxisModel != null)
             {
-                if (this.deserializedColumnAxisModel is WorksheetAxisModel columnAxisAttachment)
+                if (this.savedColumnAxisModel is WorksheetAxisModel columnAxisAttachment)
                 {
                     this.columnAxisModel = deserializedColumnAxisModel;
                     columnAxisAttachment.ChangeWorksheet(worksheet, true);
                 }
-                else if (this.deserializedColumnAxisModel.GetType() == typeof(DefaultSheetAxisModel))
+                else if (this.savedColumnAxisModel.GetType() == typeof(DefaultSheetAxisModel))
                 {
                     this.columnAxisModel = new WorksheetAxisModel(SheetAxisOrientation.Horizontal, new SheetView.ColumnAxisModel2(), (GrapeCity.Spreadsheet.Worksheet)worksheet);
-                    ((WorksheetAxisModel)this.columnAxisModel).AttachModel(this.deserializedColumnAxisModel, true);
+                    ((WorksheetAxisModel)this.columnAxisModel).AttachModel(this.savedColumnAxisModel, true);
                 }
                 else
                 {
@@ -192,13 +192,13 @@ namespace FarPoint.Win.Spread
             // A restored SheetConditionalFormattingModel is kept as is. An exact
             // ConditionalFormattingModel is converted only when the data model could be attached.
             // A worksheet data model with nothing restored gets a new, empty sheet model.
-            if (this.deserializedConditionalFormatting != null)
+            if (this.savedConditionalFormattingModel != null)
             {
-                if (this.deserializedConditionalFormatting is SheetConditionalFormattingModel)
+                if (this.savedConditionalFormattingModel is SheetConditionalFormattingModel)
                 {
-                    conditionalFormattingModel = this.deserializedConditionalFormatting;
+                    conditionalFormattingModel = this.savedConditionalFormattingModel;
                 }
-                else if (canAttach && this.deserializedConditionalFormatting.GetType() == typeof(ConditionalFormattingModel))
+                else if (canAttach && this.savedConditionalFormattingModel.GetType() == typeof(ConditionalFormattingModel))
                 {
                     // ReplaceFrom runs under R1C1 references. The finally block restores the
                     // caller's reference style even if the conversion throws.
@@ -225,25 +225,25 @@ namespace FarPoint.Win.Spread
             }
             deserializedConditionalFormatting = null;
 
-            if (this.deserializedStyleModel != null)
+            if (this.savedStyleModel != null)
             {
-                if (this.deserializedStyleModel is WorksheetStyleModel styleAttachment)
+                if (this.savedStyleModel is WorksheetStyleModel styleAttachment)
                 {
                     this.styleModel = deserializedStyleModel;
                     styleAttachment.AttachWorkSheet(worksheet, namedStyles);
                 }
-                else if (canAttach && this.deserializedStyleModel.GetType() == typeof(DefaultSheetStyleModel))
+                else if (canAttach && this.savedStyleModel.GetType() == typeof(DefaultSheetStyleModel))
                 {
-                    DefaultSheetStyleModel im = this.deserializedStyleModel as DefaultSheetStyleModel;
+                    DefaultSheetStyleModel im = this.savedStyleModel as DefaultSheetStyleModel;
                     // The sheet's named styles are passed on only when the restored model used
                     // none or used the same collection. A foreign collection is dropped rather
                     // than mixed in.
                     this.styleModel = new WorksheetStyleModel(worksheet, im.Parent, (im.NamedStyles == null || im.NamedStyles == namedStyles) ? namedStyles : null);
                     ((WorksheetStyleModel)this.styleModel).AttachModel(im);
                 }
-                else if (canAttach && this.deserializedStyleModel is GroupStyleModel)
+                else if (canAttach && this.savedStyleModel is GroupStyleModel)
                 {
-                    GroupStyleModel io = this.deserializedStyleModel as GroupStyleModel;
+                    GroupStyleModel io = this.savedStyleModel as GroupStyleModel;
                     if (io.Target is WorksheetStyleModel)
                         (io.Target as WorksheetStyleModel).AttachWorkSheet(worksheet, namedStyles);
                     else if (canAttach && io.Target is DefaultSheetStyleModel)
@@ -262,24 +262,24 @@ namespace FarPoint.Win.Spread
                 }
                 deserializedStyleModel = null;
             }
-            if (this.deserializedRangeGroupModel != null)
+            if (this.savedRangeGroupModel != null)
             {
-                if (this.deserializedRangeGroupModel is WorkSheetRangeGroupModel model)
+                if (this.savedRangeGroupModel is WorkSheetRangeGroupModel model)
                 {
-                    this.rangeGroupModel = this.deserializedRangeGroupModel;
+                    this.rangeGroupModel = this.savedRangeGroupModel;
                     model.ChangeWorksheet(worksheet, false);
                 }
-                else if (canAttach && this.deserializedRangeGroupModel.GetType() == typeof(DefaultRangeGroupModel))
+                else if (canAttach && this.savedRangeGroupModel.GetType() == typeof(DefaultRangeGroupModel))
                 {
                     WorkSheetRangeGroupModel model2 = new WorkSheetRangeGroupModel(this.worksheet);
-                    model2.AttachModel(this.deserializedRangeGroupModel);
+                    model2.AttachModel(this.savedRangeGroupModel);
                     this.rangeGroupModel = model2;
                 }
                 else
                 {
-                    this.rangeGroupModel = this.deserializedRangeGroupModel;
+                    this.rangeGroupModel = this.savedRangeGroupModel;
                 }
-                this.deserializedRangeGroupModel = null;
+                this.savedRangeGroupModel = null;
             }
 
             // Span models bind to the worksheet only when the data model did. Header spans bind to
@@ -447,11 +447,11 @@ namespace FarPoint.Win.Spread
                 {
                     ((ISuspendFormulaParsing)this.dataModel).SuspendFormulaParsing();
                 }
-                for (int i = 0, count = this.deserializedTables.Length; i < count; i++)
+                for (int i = 0, count = this.savedTables.Length; i < count; i++)
                 {
                     // The as-cast gives null for an element that is not a TableView, and the next
                     // line would then throw.
-                    var table = this.deserializedTables[i] as TableView;
+                    var table = this.savedTables[i] as TableView;
                     // Flags mark each table as loading and silence its events while its range is
                     // refreshed and registered. Both are cleared before the next table.
                     table.isDeserializing = true;
@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread
                 {
                     ((ISuspendFormulaParsing)this.dataModel).ResumeFormulaParsing();
                 }
-                this.deserializedTables = null;
+                this.savedTables = null;
             }
 
             if (conditionalFormattingModel != null)
@@ -675,14 +675,14 @@ namespace FarPoint.Win.Spread
             LocalSupport.ignoreLocalSupport = oldIgnoreLocalSupport;
             // Validators are re-added only after local culture handling is restored and the models
             // are attached. Each key is an array of ranges that share one validator list.
-            if (this.deserializedValidators != null)
+            if (this.savedValidators != null)
             {
-                foreach (CellRange[] key in this.deserializedValidators.Keys)
+                foreach (CellRange[] key in this.savedValidators.Keys)
                 {
-                    this.AddValidators(key, this.deserializedValidators[key]);
+                    this.AddValidators(key, this.savedValidators[key]);
                 }
 
-                this.deserializedValidators = null;
+                this.savedValidators = null;
             }
 
             if (this.ChartList is FarPoint.Win.Spread.Chart.SpreadChartCollection scl)

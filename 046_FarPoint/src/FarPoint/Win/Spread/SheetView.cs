@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread
         private IConditionalFormattingModel savedConditionalFormattingModel;
         private IRangeGroupModel savedRangeGroupModel;
         private string savedSheetName;
-        internal int savedModelVersion;
+        internal int serializedVersion;
         private bool hasSavedModels;
         private bool isValidating;
         private bool expressionEcfPending;

@@ -723,7 +723,7 @@ namespace FarPoint.Win.Spread
                                 (lbs & LegacyBehaviors.PropertyDefaults) != 0,
                                 (lbs & LegacyBehaviors.Style) == 0,
                                 (lbs & LegacyBehaviors.Protect) != 0,
-                                view.PropertyCodeDomSetInt);
+                                view.codeDomSetInt);
                         }
                     }
 

@@ -1026,7 +1026,7 @@ namespace FarPoint.Win.Spread
                 }
                 GetGroupIndentOffsets(ref left, ref width, interactive, groupSupport, column, groupColumn, row, isGroup, sheet);
                 // The focus frame is drawn only when the active skin does not set ywv.
-                if (this.spreadControl.ActiveSkin.ywv == null)
+                if (this.spreadControl.ActiveSkin.FocusIndicatorRenderer == null)
                 {
                     PaintFocusIndicator(graphics, left, top, width, height, rightToLeft, row, column, interactive, hoverRow, hoverColumn, span, columnSegment, rowBand, focusLeft, focusRight, focusTop, focusBottom);
                 }

@@ -62,10 +62,10 @@ namespace FarPoint.Win.Spread
             }
             // The space for the scroll bars is reserved first. Headers, frozen areas and panes are
             // then clipped to what remains, and each step keeps the remaining size at 0 or above.
-            layout.RowHeaderWidth = showVerticalScrollBar ? this.spreadControl.ActiveSkin.pso(scrollBarWidth, this.OwnerScaleDimension) : 0;
-            layout.RowHeaderHeight = showHorizontalScrollBar ? this.spreadControl.ActiveSkin.pqi(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar) : 0;
+            layout.RowHeaderWidth = showVerticalScrollBar ? this.spreadControl.ActiveSkin.ScaleScrollBarWidth(scrollBarWidth, this.OwnerScaleDimension) : 0;
+            layout.RowHeaderHeight = showHorizontalScrollBar ? this.spreadControl.ActiveSkin.ScaleScrollBarHeight(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar) : 0;
             layout.BodyWidth = clipBounds.Width;
-            layout.BodyHeight = showTabStrip ? this.spreadControl.ActiveSkin.pqi(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar) : 0;
+            layout.BodyHeight = showTabStrip ? this.spreadControl.ActiveSkin.ScaleScrollBarHeight(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar) : 0;
             layout.AnchorRow = showHorizontalScrollBar ? this.GetHorizontalScrollBarHeight() : 0;
             layout.AnchorColumn = showVerticalScrollBar ? this.GetVerticalScrollBarWidth() : 0;
             availableHeight = Math.Max(availableHeight - layout.RowHeaderHeight, 0);
@@ -356,7 +356,7 @@ namespace FarPoint.Win.Spread
                         if (availableWidth > 0 && availableHeight < contentHeight + tabHeight && !showVerticalScrollBar && this.VerticalScrollBarPolicyInternal == ScrollBarPolicy.AsNeeded)
                         {
                             showVerticalScrollBar = true;
-                            layout.RowHeaderWidth = this.spreadControl.ActiveSkin.pso(scrollBarWidth, this.OwnerScaleDimension);
+                            layout.RowHeaderWidth = this.spreadControl.ActiveSkin.ScaleScrollBarWidth(scrollBarWidth, this.OwnerScaleDimension);
                             layout.AnchorColumn = this.GetVerticalScrollBarWidth();
                             verticalAdded = true;
                             availableWidth -= layout.RowHeaderWidth;
@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread
                         if (availableHeight > 0 && availableWidth < contentWidth && !showHorizontalScrollBar && this.HorizontalScrollBarPolicyInternal == ScrollBarPolicy.AsNeeded)
                         {
                             showHorizontalScrollBar = true;
-                            layout.RowHeaderHeight = this.spreadControl.ActiveSkin.pqi(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar);
+                            layout.RowHeaderHeight = this.spreadControl.ActiveSkin.ScaleScrollBarHeight(scrollBarHeight, this.OwnerScaleDimension, tabsWithScrollBar);
                             layout.AnchorRow = this.GetHorizontalScrollBarHeight();
                             horizontalAdded = true;
                             availableHeight -= layout.RowHeaderHeight;
@@ -379,7 +379,7 @@ namespace FarPoint.Win.Spread
                         if (availableWidth > 0 && availableHeight < contentHeight && !showVerticalScrollBar && this.VerticalScrollBarPolicyInternal == ScrollBarPolicy.AsNeeded)
                         {
                             showVerticalScrollBar = true;
-                            layout.RowHeaderWidth = this.spreadControl.ActiveSkin.pso(scrollBarWidth, this.OwnerScaleDimension);
+                            layout.RowHeaderWidth = this.spreadControl.ActiveSkin.ScaleScrollBarWidth(scrollBarWidth, this.OwnerScaleDimension);
                             layout.AnchorColumn = this.GetVerticalScrollBarWidth();
                             verticalAdded = true;
                         }
@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (tabsWithScrollBar)
                     {
-                        int tabGap = this.spreadControl.ActiveSkin.ykn;
+                        int tabGap = this.spreadControl.ActiveSkin.TabStripExtraWidth;
                         GrapeCity.Spreadsheet.Workbook workbook = (GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook;
                         // The tab strip takes SheetTabRatio of the first bar's length after the
                         // padding. For example, a length of 406 with padding 6 and a ratio of 0.5
@@ -686,7 +686,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (tabsWithScrollBar)
                     {
-                        int tabGap = this.spreadControl.ActiveSkin.ykn;
+                        int tabGap = this.spreadControl.ActiveSkin.TabStripExtraWidth;
                         int right = layout.GetColumnMinimum(0) + layout.GetColumnMaximum(0);
                         GrapeCity.Spreadsheet.Workbook workbook = (GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook;
                         layout.BodyWidth = (int)Math.Round(workbook.SheetTabRatio * (float)Math.Max(0, layout.GetColumnMaximum(0) - tabPadding));
@@ -747,7 +747,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.horizontalScrollBarHeightSetting == -1)
             {
-                int skinHeight = (this.spreadControl != null) ? this.spreadControl.ActiveSkin.bxh(this.OwnerScaleDimension) : -1;
+                int skinHeight = (this.spreadControl != null) ? this.spreadControl.ActiveSkin.GetHorizontalScrollBarHeight(this.OwnerScaleDimension) : -1;
                 if (skinHeight != -1)
                 {
                     return skinHeight;
@@ -764,7 +764,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.verticalScrollBarWidthSetting == -1)
             {
-                int skinWidth = (this.spreadControl != null) ? this.spreadControl.ActiveSkin.tjh(this.OwnerScaleDimension) : -1;
+                int skinWidth = (this.spreadControl != null) ? this.spreadControl.ActiveSkin.GetVerticalScrollBarWidth(this.OwnerScaleDimension) : -1;
                 if (skinWidth != -1)
                 {
                     return skinWidth;
@@ -800,7 +800,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private int GetScaledGutterWidth()
         {
-            int skinGutter = this.spreadControl != null ? this.spreadControl.ActiveSkin.gws : -1;
+            int skinGutter = this.spreadControl != null ? this.spreadControl.ActiveSkin.GutterWidth : -1;
             return (int)(((skinGutter == -1) ? 6 : skinGutter) * OwnerScaleDimension);
         }
         

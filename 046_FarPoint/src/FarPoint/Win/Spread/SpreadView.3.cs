@@ -335,7 +335,7 @@ using FarPoint.Win.Spread.Chart;
 
         internal void ClearSelection2() {
             if (AutoClipboardInternal) {
-                Sheets[ActiveSheetIndex].ClipboardClear();
+                Sheets[ActiveSheetIndex].DeleteSelectionContents();
             }
             Owner.RefreshVolatileCells();
         }
@@ -345,7 +345,7 @@ using FarPoint.Win.Spread.Chart;
         /// not refresh volatile cells.
         /// </summary>
         internal void UpdateSelectionRanges(bool suspend, CellRange[] ranges) {
-            Sheets[ActiveSheetIndex].ClipboardPasteCustom(suspend, ranges);
+            Sheets[ActiveSheetIndex].MarkCopySelection(suspend, ranges);
         }
 
         private void CopyToClipboard() {

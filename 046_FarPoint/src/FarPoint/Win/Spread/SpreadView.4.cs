@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 // Falls back to the view's own renderer when the active skin gives none.
-                return this.Owner.ActiveSkin.cej ?? this.defaultNoteRenderer;
+                return this.Owner.ActiveSkin.NoteIndicatorRenderer ?? this.defaultNoteRenderer;
             }
         }
 

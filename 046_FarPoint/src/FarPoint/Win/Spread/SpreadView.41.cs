@@ -321,11 +321,11 @@ namespace FarPoint.Win.Spread
                         if (!this.spreadControl.UsesEnhancedBorders())
                         {
                             if (cs.BackColor.IsEmpty)
-                                cs.BackColor = localSkin.GetCellBackColor();
+                                cs.BackColor = localSkin.GetBackColor();
                         }
 
                         if (cs.ForeColor.IsEmpty)
-                            cs.ForeColor = localSkin.GetCellForeColor();
+                            cs.ForeColor = localSkin.GetForeColor();
 
                         // In footers, General alignment resolves to centered on both axes, not to
                         // the usual alignment by value type.

@@ -638,7 +638,7 @@ namespace FarPoint.Win.Spread
             global::ColumnSegmentList selectionViewColumns = GetColumnPane(visualColumn, true);
             global::CellLayout spans = GetSpanCache(visualRow, visualColumn, true);
             // The border width is at least 2 pixels after scaling.
-            int numBorderWidth = Math.Max(2, (int)(spreadControl.ActiveSkin.aww * ScaleDimensionX));
+            int numBorderWidth = Math.Max(2, (int)(spreadControl.ActiveSkin.CornerMarkSize * ScaleDimensionX));
             // Table and AutoFilter buttons are drawn only when the pane has both rows and columns.
             // The visible origin range bounds the table query.
             if (selectionViewRows.Count > 0 && selectionViewColumns.Count > 0)

@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread
                     Region clip = g.Clip;
                     g.IntersectClip(viewRect);
 
-                    IFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.bnb ?? dashedFocusPen;
+                    IFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.RangeFocusIndicatorRenderer ?? dashedFocusPen;
 
                     bool northView;
                     bool southView;
@@ -573,7 +573,7 @@ namespace FarPoint.Win.Spread
                 bool westView;
                 var layout = sheet.Worksheet.Layout;
                 global::FormulaReference overlapRenderer = null;
-                IFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.bnb ?? dashedFocusPen;
+                IFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.RangeFocusIndicatorRenderer ?? dashedFocusPen;
 
                 for (int i = 0, j = PendingFormulaRanges.Length; i < j; i++)
                 {
@@ -613,7 +613,7 @@ namespace FarPoint.Win.Spread
                                     drawRect.Inflate(2, 2);     // expand for prevent nil repaint
                                     if (!measRect.IsEmpty && fRect.IntersectsWith(drawRect))
                                     {
-                                        global::HighlightFocusIndicatorRenderer border = this.spreadControl.ActiveSkin.hoh ?? this.defaultRangeBorderStyle;
+                                        global::HighlightFocusIndicatorRenderer border = this.spreadControl.ActiveSkin.FormulaRangeRenderer ?? this.defaultRangeBorderStyle;
                                         if (overlapRenderer == null)
                                         {
                                             // Only one renderer can be deferred, and only while
@@ -1142,7 +1142,7 @@ namespace FarPoint.Win.Spread
                         {
                             // A skin-supplied overlay is used when there is one. Otherwise a
                             // 2-pixel marquee renderer is created, which this view owns.
-                            this.clipboardOverlay = this.spreadControl.ActiveSkin.ggn ?? new global::MarqueeFocusRenderer() { Thickness = 2 };
+                            this.clipboardOverlay = this.spreadControl.ActiveSkin.UICopyRenderer ?? new global::MarqueeFocusRenderer() { Thickness = 2 };
                         }
 
                         StartPaintTimer();
@@ -1159,7 +1159,7 @@ namespace FarPoint.Win.Spread
                         {
                             // Only an overlay this view created is disposed. The skin's overlay is
                             // left to the skin.
-                            if (this.spreadControl.ActiveSkin.ggn != this.clipboardOverlay)
+                            if (this.spreadControl.ActiveSkin.UICopyRenderer != this.clipboardOverlay)
                             {
                                 this.clipboardOverlay.Dispose();
                             }

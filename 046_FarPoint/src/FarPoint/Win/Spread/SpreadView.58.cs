@@ -100,10 +100,10 @@ namespace FarPoint.Win.Spread
 			// The old skin is detached from this view before the parent's skin is cloned and
 			// assigned. Otherwise the view would stay registered with both skins.
 			if (Skin != null)
-				Skin.m_d(this);
+				Skin.RemoveView(this);
 
 			if (Parent.Skin != null)
-				Skin = Parent.Skin.m_g(true) as SpreadSkin;
+				Skin = Parent.Skin.CloneWithRenderers(true) as SpreadSkin;
 			else
 				Skin = null;
 			ks = Parent.ks;

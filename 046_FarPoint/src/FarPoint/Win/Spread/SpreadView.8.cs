@@ -505,14 +505,14 @@ namespace FarPoint.Win.Spread
                     {
                         // disconnect from old skin
                         skin.Changed -= new System.EventHandler(OnSkinChanged);
-                        skin.Unregister(this);
+                        skin.RemoveView(this);
                     }
 
                     skin = value;
 
                     // A default skin, or null, is not applied. Instead the controls are reset to
                     // their plain state.
-                    if (skin != null && !skin.IsDefault)
+                    if (skin != null && !skin.IsDefaultSpreadSkin)
                     {
                         skin.Apply(this);
                     }
@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (tempView.Skin != null)
                             {
-                                tempView.Skin.Unregister(tempView);
+                                tempView.Skin.RemoveView(tempView);
                             }
                             tempView.Skin = value;
                         }

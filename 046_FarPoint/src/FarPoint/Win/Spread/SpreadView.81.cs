@@ -968,7 +968,7 @@ namespace FarPoint.Win.Spread
                 {
                     return 3;
                 }
-                return spreadControl.ActiveSkin.iey;
+                return spreadControl.ActiveSkin.ResizeHeight;
             }
         }
 
@@ -980,7 +980,7 @@ namespace FarPoint.Win.Spread
                 {
                     return 3;
                 }
-                return spreadControl.ActiveSkin.hto;
+                return spreadControl.ActiveSkin.ResizeWidth;
             }
         }
         /// <summary>

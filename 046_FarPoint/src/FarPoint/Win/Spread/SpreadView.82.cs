@@ -1018,7 +1018,7 @@ namespace FarPoint.Win.Spread
                                     sheetView.AutoSortColumn(col);
                                     // The direct path refreshes the sort state itself; the undo
                                     // actions are left to refresh it.
-                                    sheetView.RefreshSortState();
+                                    sheetView.RefreshDataModel();
                                 }
                             }
                             else

@@ -1145,7 +1145,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
 
-                            HighlightFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.hoh ?? defaultRangeBorderStyle;
+                            HighlightFocusIndicatorRenderer renderer = spreadControl.ActiveSkin.FormulaRangeRenderer ?? defaultRangeBorderStyle;
                             int handleSize = renderer.HandleSize;
                             // The handle size is scaled by the owner's DPI factor. For example, a
                             // handle of 7 at scale 1.5 gives 10 after truncation, so the repaint

@@ -1121,7 +1121,7 @@ namespace FarPoint.Win.Spread
                 // false.
                 if (this.skin != null)
 				{
-                    this.skin.m_d(this);
+                    this.skin.RemoveView(this);
                     this.skin.Changed -= new EventHandler(OnSkinChanged);
                 }
                 lock (SelectedDrawingObject)

@@ -363,7 +363,7 @@ namespace FarPoint.Win.Spread
 						if (!cancel)
 						{
 							this.Owner.SuspendLayout();
-							sheet.m_ss(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
+							sheet.FillRangeCore(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
 							this.Owner.ResumeLayout();
 							if (OperationMode == OperationMode.Normal)
 							{
@@ -389,7 +389,7 @@ namespace FarPoint.Win.Spread
 						if (!cancel)
 						{
 							this.Owner.SuspendLayout();
-							sheet.m_ss(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
+							sheet.FillRangeCore(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
 							this.Owner.ResumeLayout();
 							if (OperationMode == OperationMode.Normal)
 							{
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread
 						if (!cancel)
 						{
 							this.Owner.SuspendLayout();
-							sheet.m_ss(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
+							sheet.FillRangeCore(this.selectionStartRow, this.selectionStartColumn, horizontalZoom, selectionColumnCount, fillCount, direction, reverse, fillFlag, fillSeries, this.CustomFillSeriesList, this.dragFillKind, modifiers, false);
 							this.Owner.ResumeLayout();
 							if (OperationMode == OperationMode.Normal)
 							{
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread
 					CommandAction action = new CommandAction(command);
 					// The command is added to the undo stack first; the active fill range and the
 					// completed event are set only when the undo manager reports success.
-					action.p_b = true;
+					action.SuspendLayout = true;
 					if (UndoManager.Perform(action))
 					{
 						activeDragFill = new global::FillRange(sheet, GetActiveRowPaneIndex(), GetActiveColumnPaneIndex(), row, column, rowCount, columnCount, fillCount, direction, false);

@@ -1308,7 +1308,7 @@ namespace FarPoint.Win.Spread
 					{
 						bool flag = true;
 						GrapeCity.Spreadsheet.Drawing.IShape shape2 = e.Shape;
-						ICompositeShape compositeShape = spreadChart.c as ICompositeShape;
+						ICompositeShape compositeShape = spreadChart._WrappedChart as ICompositeShape;
 						if (compositeShape != null && shape2 != null && !shape2.Selected)
 						{
 							for (int i = 0, childCount = compositeShape.Count; i < childCount; i++)
@@ -1883,13 +1883,13 @@ namespace FarPoint.Win.Spread
 				dataValidationManager.cellReferences = invalidCells;
 				dataValidationManager.cellReferenceCount = ((invalidCells == null) ? 0 : invalidCells.Length);
 				CellRange[] ranges;
-				CellRange cellRange = sheetView.m_b(invalidCells3, out ranges);
+				CellRange cellRange = sheetView.GetBoundingRange(invalidCells3, out ranges);
 				if (flag || cellRange != null)
 				{
 					sheetView.RalraNo.ActiveView2.UndoManager.m_b();
 					if (flag)
 					{
-						CellRange cellRange2 = sheetView.m_b(invalidCells2, out ranges);
+						CellRange cellRange2 = sheetView.GetBoundingRange(invalidCells2, out ranges);
 						if (cellRange != null && cellRange2 != null)
 						{
 							cellRange.Union(cellRange2);

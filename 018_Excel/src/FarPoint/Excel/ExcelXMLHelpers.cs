@@ -101,15 +101,24 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// The colors of the theme in color scheme order: dark 1, light 1, dark 2, light 2, accents
-        /// 1 to 6, hyperlink and followed hyperlink. The theme entities hold no color scheme yet,
-        /// so the colors of the default Office theme are given.
+        /// 1 to 6, hyperlink and followed hyperlink. Without a theme, or for a slot the theme leaves
+        /// out, the colors of the default Office theme are given.
         /// </summary>
         public static ArrayList GetColorListFromTheme(CT_OfficeStyleSheet themes)
         {
             ArrayList colors = new ArrayList();
             int[] scheme = { 0x000000, 0xFFFFFF, 0x1F497D, 0xEEECE1, 0x4F81BD, 0xC0504D, 0x9BBB59, 0x8064A2, 0x4BACC6, 0xF79646, 0x0000FF, 0x800080 };
-            foreach (int rgb in scheme)
-                colors.Add(Color.FromArgb(255, (rgb >> 16) & 0xFF, (rgb >> 8) & 0xFF, rgb & 0xFF));
+            CT_ColorScheme clrScheme = themes != null && themes.themeElements != null ? themes.themeElements.clrScheme : null;
+            EntityClassLibrary.DrawingML.CT_Color[] slots = clrScheme == null ? null : new EntityClassLibrary.DrawingML.CT_Color[]
+            {
+                clrScheme.dk1, clrScheme.lt1, clrScheme.dk2, clrScheme.lt2, clrScheme.accent1, clrScheme.accent2,
+                clrScheme.accent3, clrScheme.accent4, clrScheme.accent5, clrScheme.accent6, clrScheme.hlink, clrScheme.folHlink
+            };
+            for (int i = 0; i < scheme.Length; i++)
+            {
+                Color? color = slots == null ? null : GetColorByDrawingColor(slots[i], null);
+                colors.Add(color ?? Color.FromArgb(255, (scheme[i] >> 16) & 0xFF, (scheme[i] >> 8) & 0xFF, scheme[i] & 0xFF));
+            }
             return colors;
         }
 
@@ -242,5 +251,281 @@ namespace FarPoint.Excel
             }
             return Color.FromArgb(density, color.R, color.G, color.B);
         }
+        #region DrawingML colours
+
+        /// <summary>The number of rows of an Open XML worksheet.</summary>
+        public const int EXCEL12_ROW_COUNT = 1048576;
+
+        /// <summary>The number of columns of an Open XML worksheet.</summary>
+        public const int EXCEL12_COLUMN_COUNT = 16384;
+
+        /// <summary>An RGB colour element for a colour; its alpha, when below 255, as an alpha transform.</summary>
+        public static CT_SRgbColor GetDrawingColorByColor(Color color)
+        {
+            CT_SRgbColor result = new CT_SRgbColor();
+            result.val = new byte[] { color.R, color.G, color.B };
+            if (color.A < 255)
+            {
+                CT_PositiveFixedPercentage alpha = new CT_PositiveFixedPercentage();
+                alpha.val = (color.A * 100000 / 255).ToString(System.Globalization.CultureInfo.InvariantCulture);
+                result.alpha = new CT_PositiveFixedPercentage[] { alpha };
+            }
+            return result;
+        }
+
+        /// <summary>The colour of whichever of the six colour forms a colour element holds; null for none.</summary>
+        public static Color? GetColorByDrawingColor(EntityClassLibrary.DrawingML.CT_Color color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return null;
+            if (color.srgbClr != null)
+                return GetColorByDrawingColor(color.srgbClr, theme);
+            if (color.schemeClr != null)
+                return GetColorByDrawingColor(color.schemeClr, theme);
+            if (color.sysClr != null)
+                return GetColorByDrawingColor(color.sysClr, theme);
+            if (color.scrgbClr != null)
+                return GetColorByDrawingColor(color.scrgbClr, theme);
+            if (color.hslClr != null)
+                return GetColorByDrawingColor(color.hslClr, theme);
+            if (color.prstClr != null)
+                return GetColorByDrawingColor(color.prstClr, theme);
+            return null;
+        }
+
+        public static Color? GetColorByDrawingColor(CT_SRgbColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null || color.val == null || color.val.Length < 3)
+                return null;
+            Color rgb = Color.FromArgb(color.val[0], color.val[1], color.val[2]);
+            return ApplyTransforms(rgb, null, null, color.alpha, color.lumMod, color.lumOff);
+        }
+
+        /// <summary>
+        /// A theme colour: bg1/bg2 and tx1/tx2 are the light and dark slots of the scheme; phClr (the
+        /// colour of the shape that uses the style) has no colour of its own and gives null.
+        /// </summary>
+        public static Color? GetColorByDrawingColor(CT_SchemeColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return null;
+            int slot;
+            switch (color.val)
+            {
+                case ST_SchemeColorVal.dk1: case ST_SchemeColorVal.tx1: slot = 0; break;
+                case ST_SchemeColorVal.lt1: case ST_SchemeColorVal.bg1: slot = 1; break;
+                case ST_SchemeColorVal.dk2: case ST_SchemeColorVal.tx2: slot = 2; break;
+                case ST_SchemeColorVal.lt2: case ST_SchemeColorVal.bg2: slot = 3; break;
+                case ST_SchemeColorVal.accent1: slot = 4; break;
+                case ST_SchemeColorVal.accent2: slot = 5; break;
+                case ST_SchemeColorVal.accent3: slot = 6; break;
+                case ST_SchemeColorVal.accent4: slot = 7; break;
+                case ST_SchemeColorVal.accent5: slot = 8; break;
+                case ST_SchemeColorVal.accent6: slot = 9; break;
+                case ST_SchemeColorVal.hlink: slot = 10; break;
+                case ST_SchemeColorVal.folHlink: slot = 11; break;
+                default: return null;
+            }
+            Color baseColor = (Color)GetColorListFromTheme(theme)[slot];
+            return ApplyTransforms(baseColor, color.tint, color.shade, color.alpha, color.lumMod, color.lumOff);
+        }
+
+        /// <summary>A colour by its linear red, green and blue percentages, gamma-corrected to sRGB.</summary>
+        public static Color? GetColorByDrawingColor(CT_ScRgbColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return null;
+            Color rgb = Color.FromArgb(LinearToByte(ParsePercentage(color.r)), LinearToByte(ParsePercentage(color.g)), LinearToByte(ParsePercentage(color.b)));
+            return ApplyTransforms(rgb, null, null, color.alpha, null, null);
+        }
+
+        /// <summary>A colour by hue (60000ths of a degree), saturation and luminance.</summary>
+        public static Color? GetColorByDrawingColor(CT_HslColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return null;
+            Color rgb = FromHsl(color.hue / 60000.0, ParsePercentage(color.sat), ParsePercentage(color.lum));
+            return ApplyTransforms(rgb, null, null, color.alpha, null, null);
+        }
+
+        /// <summary>A system colour: the colour last computed for it when the file gives one, else the colour of this system.</summary>
+        public static Color? GetColorByDrawingColor(CT_SystemColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return null;
+            Color rgb;
+            if (color.lastClr != null && color.lastClr.Length >= 3)
+            {
+                rgb = Color.FromArgb(color.lastClr[0], color.lastClr[1], color.lastClr[2]);
+            }
+            else
+            {
+                switch (color.val)
+                {
+                    case ST_SystemColorVal.window: rgb = SystemColors.Window; break;
+                    case ST_SystemColorVal.windowText: rgb = SystemColors.WindowText; break;
+                    case ST_SystemColorVal.windowFrame: rgb = SystemColors.WindowFrame; break;
+                    case ST_SystemColorVal.btnFace: rgb = SystemColors.Control; break;
+                    case ST_SystemColorVal.btnText: rgb = SystemColors.ControlText; break;
+                    case ST_SystemColorVal.btnShadow: rgb = SystemColors.ControlDark; break;
+                    case ST_SystemColorVal.btnHighlight: rgb = SystemColors.ControlLightLight; break;
+                    case ST_SystemColorVal.highlight: rgb = SystemColors.Highlight; break;
+                    case ST_SystemColorVal.highlightText: rgb = SystemColors.HighlightText; break;
+                    case ST_SystemColorVal.grayText: rgb = SystemColors.GrayText; break;
+                    case ST_SystemColorVal.infoBk: rgb = SystemColors.Info; break;
+                    case ST_SystemColorVal.infoText: rgb = SystemColors.InfoText; break;
+                    case ST_SystemColorVal.menu: rgb = SystemColors.Menu; break;
+                    case ST_SystemColorVal.menuText: rgb = SystemColors.MenuText; break;
+                    default: rgb = SystemColors.WindowText; break;
+                }
+                rgb = Color.FromArgb(rgb.R, rgb.G, rgb.B);
+            }
+            return ApplyTransforms(rgb, null, null, color.alpha, null, null);
+        }
+
+        /// <summary>A preset colour by its name (dk, lt and med stand for Dark, Light and Medium); null when unnamed.</summary>
+        public static Color? GetColorByDrawingColor(CT_PresetColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null || !color.valSpecified)
+                return null;
+            string name = color.val.ToString();
+            if (name.StartsWith("dk", StringComparison.Ordinal))
+                name = "Dark" + name.Substring(2);
+            else if (name.StartsWith("lt", StringComparison.Ordinal))
+                name = "Light" + name.Substring(2);
+            else if (name.StartsWith("med", StringComparison.Ordinal))
+                name = "Medium" + name.Substring(3);
+            Color known = Color.FromName(name);
+            if (!known.IsKnownColor)
+                return null;
+            return ApplyTransforms(Color.FromArgb(known.R, known.G, known.B), null, null, color.alpha, null, null);
+        }
+
+        /// <summary>
+        /// Applies the colour transforms in file order of kind: tint lightens toward white, shade
+        /// darkens toward black, lumMod and lumOff scale and offset the luminance, alpha sets the
+        /// opacity. Percentages are in thousandths of a percent (100000 is 100%).
+        /// </summary>
+        private static Color ApplyTransforms(Color color, CT_PositiveFixedPercentage[] tint, CT_PositiveFixedPercentage[] shade,
+            CT_PositiveFixedPercentage[] alpha, CT_Percentage[] lumMod, CT_Percentage[] lumOff)
+        {
+            double h = color.GetHue(), s = color.GetSaturation(), l = color.GetBrightness();
+            bool changed = false;
+            if (tint != null && tint.Length > 0)
+            {
+                double t = ParsePercentage(tint[0].val);
+                l = l * t + (1 - t);
+                changed = true;
+            }
+            if (shade != null && shade.Length > 0)
+            {
+                l = l * ParsePercentage(shade[0].val);
+                changed = true;
+            }
+            if (lumMod != null && lumMod.Length > 0)
+            {
+                l = l * ParsePercentage(lumMod[0].val);
+                changed = true;
+            }
+            if (lumOff != null && lumOff.Length > 0)
+            {
+                l = l + ParsePercentage(lumOff[0].val);
+                changed = true;
+            }
+            Color result = changed ? FromHsl(h, s, Math.Max(0, Math.Min(1, l))) : color;
+            if (alpha != null && alpha.Length > 0)
+            {
+                int a = (int)Math.Round(255 * ParsePercentage(alpha[0].val));
+                result = Color.FromArgb(Math.Max(0, Math.Min(255, a)), result);
+            }
+            return result;
+        }
+
+        /// <summary>A percentage as a fraction: "65000" (thousandths of a percent) or "65%" give 0.65; 0 when empty.</summary>
+        private static double ParsePercentage(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return 0;
+            double number;
+            if (value.EndsWith("%", StringComparison.Ordinal))
+            {
+                return double.TryParse(value.Substring(0, value.Length - 1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? number / 100 : 0;
+            }
+            return double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out number) ? number / 100000 : 0;
+        }
+
+        private static int LinearToByte(double linear)
+        {
+            linear = Math.Max(0, Math.Min(1, linear));
+            double srgb = linear <= 0.0031308 ? linear * 12.92 : 1.055 * Math.Pow(linear, 1 / 2.4) - 0.055;
+            return (int)Math.Round(srgb * 255);
+        }
+
+        private static Color FromHsl(double hue, double saturation, double luminance)
+        {
+            if (saturation <= 0)
+            {
+                int grey = (int)Math.Round(luminance * 255);
+                return Color.FromArgb(grey, grey, grey);
+            }
+            double q = luminance < 0.5 ? luminance * (1 + saturation) : luminance + saturation - luminance * saturation;
+            double p = 2 * luminance - q;
+            double hk = (hue % 360) / 360.0;
+            return Color.FromArgb(HueToByte(p, q, hk + 1 / 3.0), HueToByte(p, q, hk), HueToByte(p, q, hk - 1 / 3.0));
+        }
+
+        private static int HueToByte(double p, double q, double t)
+        {
+            if (t < 0) t += 1;
+            if (t > 1) t -= 1;
+            double c;
+            if (t < 1 / 6.0) c = p + (q - p) * 6 * t;
+            else if (t < 0.5) c = q;
+            else if (t < 2 / 3.0) c = p + (q - p) * (2 / 3.0 - t) * 6;
+            else c = p;
+            return (int)Math.Round(Math.Max(0, Math.Min(1, c)) * 255);
+        }
+
+        #endregion
+
+        #region Cell ranges
+
+        /// <summary>The A1 reference of a 0-based range; a single cell gives one cell reference.</summary>
+        public static string GetCellRange(int startRow, int startColumn, int endRow, int endColumn)
+        {
+            string start = WorkbookSynchronizer.CellReference(startRow, startColumn);
+            if (startRow == endRow && startColumn == endColumn)
+                return start;
+            return start + ":" + WorkbookSynchronizer.CellReference(endRow, endColumn);
+        }
+
+        /// <summary>
+        /// The 0-based corners of an A1 range ("A1:B2", or "A1" for one cell); false, with the corners
+        /// left as they were, when the text is not a reference.
+        /// </summary>
+        public static bool GetCellRange(string range, ref int startRow, ref int startColumn, ref int endRow, ref int endColumn)
+        {
+            if (string.IsNullOrEmpty(range))
+                return false;
+            string[] parts = range.Split(':');
+            int row1, column1, row2, column2;
+            WorkbookSynchronizer.ParseReference(parts[0], out row1, out column1);
+            if (parts.Length > 1)
+                WorkbookSynchronizer.ParseReference(parts[1], out row2, out column2);
+            else
+            {
+                row2 = row1;
+                column2 = column1;
+            }
+            if (row1 < 0 || column1 < 0 || row2 < 0 || column2 < 0)
+                return false;
+            startRow = row1;
+            startColumn = column1;
+            endRow = row2;
+            endColumn = column2;
+            return true;
+        }
+
+        #endregion
     }
 }

@@ -8,6 +8,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using CT_NumFmt = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_NumFmt;
 using CT_Color = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_Color;
+using CT_FontScheme = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_FontScheme;
 using ItemsChoiceType = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.ItemsChoiceType;
 
 namespace FarPoint.Excel

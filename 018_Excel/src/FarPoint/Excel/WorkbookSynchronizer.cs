@@ -596,8 +596,10 @@ namespace FarPoint.Excel
             {
                 XFile stylesFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_STYLES_TYPE);
                 CT_Stylesheet stylesheet = stylesFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(stylesFile.FileName), typeof(CT_Stylesheet)) as CT_Stylesheet;
+                XFile themeFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_THEME_TYPE);
+                EntityClassLibrary.DrawingML.CT_OfficeStyleSheet theme = themeFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(themeFile.FileName), typeof(EntityClassLibrary.DrawingML.CT_OfficeStyleSheet)) as EntityClassLibrary.DrawingML.CT_OfficeStyleSheet;
                 if (stylesheet != null)
-                    StyleSynchronizer.ToSpread(reader, stylesheet, null);
+                    StyleSynchronizer.ToSpread(reader, stylesheet, theme);
             }
 
             XFile stringsFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_SHAREDSTRINGS_TYPE);

@@ -1,5 +1,4 @@
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.UI;
 
 /// <summary>
 /// Works out the appearance that applies in the given context.

@@ -245,7 +245,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         var cmdA = action as CommandAction;
                         if (cmdA != null)
                         {
-                            var cmd = cmdA.m_a(this.spreadView);
+                            var cmd = cmdA.GetCommand(this.spreadView);
                             // A command that does not support undo would make the existing history
                             // inconsistent, so the history is cleared.
                             if ((cmd != null) && (cmd.UndoSupport == GrapeCity.Spreadsheet.Commands.UndoSupport.None))

@@ -244,6 +244,14 @@ namespace FarPoint.Win.Spread.Chart
             set { this.ShapeLocator = value; }
         }
 
+        /// <summary>Gets or sets the bounds of the chart (setting them is the same as SetBounds).</summary>
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public new virtual Rectangle Rectangle
+        {
+            get { return base.Rectangle; }
+            set { this.SetBounds(value); }
+        }
+
         /// <summary>Gets the chart object of the worksheet drawing as a composite shape, or null.</summary>
         internal object CompositeShape
         {

@@ -75,12 +75,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
             set { this.isUndoRedoInProgress = value; }
         }
 
-        /// <summary>Gets the number of objects in the container.</summary>
-        internal int Count
-        {
-            get { return this.ContainedObjects.Count; }
-        }
-
         /// <summary>Set to true to forget the saved viewports of the panes, so the next viewport update starts afresh.</summary>
         internal bool ResetViewport
         {

@@ -6,7 +6,10 @@ namespace GrapeCity.Drawing
     public interface IDrawingContext : System.IDisposable
     {
         /// <summary>The device the context paints on, or null.</summary>
-        WindowsGraphics Graphics { get; }
+        WindowsGraphics NativeGraphics { get; }
+
+        /// <summary>The zoom the context paints at (1 = actual size).</summary>
+        double ZoomScale { get; }
 
         bool IsPrinting { get; }
 
@@ -19,9 +22,8 @@ namespace GrapeCity.Drawing
         bool Cacheable { get; set; }
 
         /// <summary>True when shadows, glows and other effects are not painted.</summary>
-        bool Effectless { get; }
+        bool Effectless { get; set; }
 
-        bool IgnoreApplyEffect { get; }
 
         /// <summary>Narrows the clip to <paramref name="bounds"/>; gives the clip to restore.</summary>
         object IntersectClip(Rectangle bounds);
@@ -34,5 +36,8 @@ namespace GrapeCity.Drawing
 
         /// <summary>A number as text that fits <paramref name="width"/> in <paramref name="format"/> (fewer decimals, or #'s).</summary>
         string GetAutoNumberFormatText(object value, double width, TextFormat format);
+
+        /// <summary>True when the context can paint (or measure) the shape.</summary>
+        bool IsCompatible(IVisualShape shape, bool forDrawing);
     }
 }

@@ -29,8 +29,8 @@ internal class FreehandTool : ShapeTool
 	{
 		// A 1 by 1 starting bound keeps the initial stroke non-empty.
 		_stroke = new(e.X, e.Y, e.X + 1, e.Y + 1);
-		((Figure)_stroke).p_b = ((FarPoint.Win.Spread.RalraNo)surface.Owner).ActiveSheet.ScaleDimensionX;
-		((Figure)_stroke).p_a = surface.ForeColor;
+		((Figure)_stroke).PenWidth = ((FarPoint.Win.Spread.RalraNo)surface.Owner).ActiveSheet.ScaleDimensionX;
+		((Figure)_stroke).LineColor = surface.ForeColor;
 		StartShape(surface, _stroke);
 		_lastX = e.X;
 		_lastY = e.Y;
@@ -55,19 +55,19 @@ internal class FreehandTool : ShapeTool
 		int num = (e.X - _lastX) * (e.X - _lastX) + (e.Y - _lastY) * (e.Y - _lastY);
 		if(num < MinDistanceSquared)
 		{
-			// A short move is applied to the point at xxy instead of adding one, which keeps small
+			// A short move is applied to the last point instead of adding one, which keeps small
 			// jitters from growing the point list.
-			_stroke.fwp(point, _stroke.xxy);
+			_stroke.MovePoint(point, _stroke.LastPointIndex);
 		}
 		else
 		{
-			_stroke.m_a(point);
+			_stroke.AddPoint(point);
 			_lastX = e.X;
 			_lastY = e.Y;
 		}
 
 		// Inflating by 2 pixels also repaints the stroke's edges that lie just outside its bounds.
-		surface.Invalidate(Rectangle.Inflate(_stroke.poc(), 2, 2));
+		surface.Invalidate(Rectangle.Inflate(_stroke.GetBounds(), 2, 2));
 	}
 
 	public override void MouseUp(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, MouseEventArgs e)
@@ -77,7 +77,7 @@ internal class FreehandTool : ShapeTool
 		{
 			// When CloseFigures is set, the first point is appended again so the stroke ends where
 			// it began.
-			_stroke.m_a(_stroke.uxp(0));
+			_stroke.AddPoint(_stroke.GetPoint(0));
 		}
 
 		_stroke = null;

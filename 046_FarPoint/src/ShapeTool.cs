@@ -23,9 +23,9 @@ internal abstract class ShapeTool : MouseTool
 	/// </summary>
 	public override void MouseUp(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, MouseEventArgs e)
 	{
-		if(surface.p_b.p_a > 0)
+		if(surface.Figures.Count > 0)
 		{
-			surface.p_b[0].gyd();
+			surface.Figures[0].EndEdit();
 		}
 
 		surface.Capture = false;
@@ -38,9 +38,9 @@ internal abstract class ShapeTool : MouseTool
 	/// </summary>
 	protected void StartShape(global::FarPoint.Win.Spread.DrawingSpace.DrawingSurface surface, Figure figure)
 	{
-		surface.p_b.m_f();
-		figure.aoe = true;
-		surface.p_b.m_d(figure);
+		surface.Figures.Clear();
+		figure.ShowHandles = true;
+		surface.Figures.Add(figure);
 		surface.Capture = true;
 		surface.Refresh();
 	}

@@ -111,9 +111,9 @@ namespace FarPoint.Win.Spread.Design
             // For SpreadChart in SpreadView.Charts, the event will be added when call RalraNoObject.Implicit_ObjectVectorized() after edit the chart collection dialog open.
             foreach (object obj in sheetView.DrawingContainer.ContainedObjects)
             {
-                if (obj is FarPoint.Win.Spread.ElementWindowless)
+                if (obj is FarPoint.Win.ElementWindowless)
                 {
-                    ((FarPoint.Win.Spread.ElementWindowless)obj).NameChanging += new FarPoint.Win.Spread.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+                    ((FarPoint.Win.ElementWindowless)obj).NameChanging += new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
                 }
             }
         }
@@ -123,9 +123,9 @@ namespace FarPoint.Win.Spread.Design
             // Detach event when form closing. The reason please refer to AttachElementWindowlessNameChanging method.
             foreach (object obj in sheetView.DrawingContainer.ContainedObjects)
             {
-                if (obj is FarPoint.Win.Spread.ElementWindowless)
+                if (obj is FarPoint.Win.ElementWindowless)
                 {
-                    ((FarPoint.Win.Spread.ElementWindowless)obj).NameChanging -= new FarPoint.Win.Spread.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+                    ((FarPoint.Win.ElementWindowless)obj).NameChanging -= new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
                 }
             }
 
@@ -135,13 +135,13 @@ namespace FarPoint.Win.Spread.Design
             {
                 foreach (FarPoint.Win.Spread.Chart.SpreadChart chart in originalInstances)
                 {
-                    chart.NameChanging -= new FarPoint.Win.Spread.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+                    chart.NameChanging -= new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
                 }
             }
 
             foreach (FarPoint.Win.Spread.Chart.SpreadChart chart in sheetView.Charts)
             {
-                chart.NameChanging -= new FarPoint.Win.Spread.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+                chart.NameChanging -= new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
             }
         }
 
@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread.Design
         /// Throws ArgumentException to veto a rename. Context is cast without a null check, so it
         /// must be set before any name can change.
         /// </summary>
-        private void SpreadChartCollectionEditor_NameChanging(object sender, FarPoint.Win.Spread.NameChangingEventArgs e)
+        private void SpreadChartCollectionEditor_NameChanging(object sender, FarPoint.Win.NameChangingEventArgs e)
         {
             SheetView sheetView = null;
             if (this.Context is RallaTecCollectionTypeDescriptorContext)
@@ -613,7 +613,7 @@ namespace FarPoint.Win.Spread.Design
             }
 
             // Checks every later rename of this chart against the sheet while the form is open.
-            chart.NameChanging += new FarPoint.Win.Spread.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+            chart.NameChanging += new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
             return chart;
         }
 

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
+using Appearance = FarPoint.Win.Spread.Appearance;
 
 internal partial class CompositeCellType : ICellType, IEditor, IRenderer, IFormatter, IComparable, IMultilineSupport
 {

@@ -115,7 +115,7 @@ internal class MenuItemRenderer : ToolStripProfessionalRenderer
         {
             // A disabled item's image is assumed to be a Bitmap, and the cast throws for any other
             // Image type.
-            using (Image disabledImage = ImageRenderHelper.m_c((Bitmap)e.Image))
+            using (Image disabledImage = ImageRenderHelper.CreateDisabledImage((Bitmap)e.Image))
             {
                 e.Graphics.DrawImageUnscaled(disabledImage, e.ImageRectangle);
             }

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using FarPoint.Win.Spread.CellType.BarCode.PDF417;
+using PDF417Type = FarPoint.Win.Spread.CellType.BarCode.PDF417.PDF417Type;
 using FarPoint.Win.Spread.CellType.BarCode;
 
 #region PDF417 encoder

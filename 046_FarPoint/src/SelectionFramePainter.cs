@@ -160,7 +160,7 @@ internal class SelectionFramePainter : HandlePainterBase
 		Graphics targetGraphics = paintInfo.Canvas;
 		// The returned matrix is the previous transform, put back after painting; flag marks a
 		// rotated shape and turns on antialiasing.
-		System.Drawing.Drawing2D.Matrix matrix = this.m_m(targetGraphics, obj, ref rect, out bool flag);
+		System.Drawing.Drawing2D.Matrix matrix = this.ApplyRotation(targetGraphics, obj, ref rect, out bool flag);
 		float x = (float)rect.X;
 		float y = (float)rect.Y;
 		float right = (float)rect.Right;

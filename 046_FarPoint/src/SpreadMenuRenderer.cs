@@ -90,7 +90,7 @@ internal sealed class SpreadMenuRenderer : ToolStripProfessionalRenderer
         Rectangle r = new Rectangle(e.Item is ToolStripControlHost ? new Point(imageLeft, rectangle2.Y) : new Point(imageLeft, (bounds.Top + bounds.Height - imageSize.Height) / 2), imageSize);
         // Only disabled items get grayscale attributes; null means the image is drawn unchanged.
         ImageAttributes attr = e.Item.Enabled ? null : CreateGrayscaleAttributes();
-        ImageRenderHelper.m_a(e, attr, r);
+        ImageRenderHelper.DrawImage(e, attr, r);
         attr?.Dispose();
     }
 

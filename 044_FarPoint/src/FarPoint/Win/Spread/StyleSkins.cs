@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread
             {
                 RalraNo spread = scrollBar.Parent as RalraNo;
                 if (spread != null)
-                    return new System.Drawing.Size(spread.ActiveSkin.GetScrollBarTrackWidth(spread.ScaleFactor), spread.ActiveSkin.GetScrollBarTrackHeight(spread.ScaleFactor));
+                    return new System.Drawing.Size(spread.ActiveSkin.GetVerticalScrollBarWidth(spread.ScaleFactor), spread.ActiveSkin.GetHorizontalScrollBarHeight(spread.ScaleFactor));
             }
 
 			return new System.Drawing.Size(SystemInformation.HorizontalScrollBarArrowWidth, SystemInformation.VerticalScrollBarArrowHeight);

@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread
             get { return (ToolStripRenderer)SpreadMenuRenderer.DefaultInstance; }
         }
 
-        internal override ToolStripRenderer LegacyContextMenuRenderer
+        internal override ToolStripRenderer MenuRenderer
         {
             get { return (ToolStripRenderer)SpreadMenuRenderer.AlternateInstance; }
         }
@@ -164,32 +164,32 @@ namespace FarPoint.Win.Spread
         /// The sheet, row-header and footer colors all forward to the column-header colors, so
         /// overriding GetHeaderBackColor or GetHeaderForeColor changes all of them together.
         /// </summary>
-        internal override Color GetSheetHeaderBackColor()
+        internal override Color GetCornerBackColor()
         {
             return GetHeaderBackColor();
         }
 
-        internal override Color GetSheetHeaderForeColor()
+        internal override Color GetCornerForeColor()
         {
             return GetHeaderForeColor();
         }
 
-        internal override Color GetRowHeaderBackColor()
+        internal override Color GetFooterCornerBackColor()
         {
             return GetHeaderBackColor();
         }
 
-        internal override Color GetRowHeaderForeColor()
+        internal override Color GetFooterCornerForeColor()
         {
             return GetHeaderForeColor();
         }
 
-        internal override Color GetFooterBackColor()
+        internal override Color GetColumnFooterBackColor()
         {
             return GetHeaderBackColor();
         }
 
-        internal override Color GetFooterForeColor()
+        internal override Color GetColumnFooterForeColor()
         {
             return GetHeaderForeColor();
         }
@@ -199,7 +199,7 @@ namespace FarPoint.Win.Spread
         /// floor. With c true and b at 1.25, 27 * 1.25 = 33.75 rounds up to 34, so a of 30 gives 34
         /// and a of 40 gives 40.
         /// </summary>
-        internal override int ComputeColumnHeaderHeight(int a, float b, bool c = false)
+        internal override int ScaleScrollBarHeight(int a, float b, bool c = false)
         {
             // Math.Ceiling rounds up, so a fractional scaled height always grows by a whole pixel
             // and never loses one.
@@ -210,7 +210,7 @@ namespace FarPoint.Win.Spread
         /// The same floor rule holds here: at b of 1.5 the floor is 21 * 1.5 = 31.5, rounded up to
         /// 32, and any larger a is returned as is.
         /// </summary>
-        internal override int ComputeRowHeight(int a, float b)
+        internal override int ScaleScrollBarWidth(int a, float b)
         {
             return Math.Max(a, (int)Math.Ceiling(RowHeightBase * b));
         }
@@ -218,7 +218,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// This simply doubles the given extent and has no floor or scaling.
         /// </summary>
-        internal override int ComputeDoubleExtent(int a)
+        internal override int ScaleButtonWidth(int a)
         {
             return a * 2;
         }
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
         /// Units become twips by multiplying by 15 and rounding up, so 2.1 units gives 31.5, which
         /// becomes 32 twips; a negative input rounds toward zero.
         /// </summary>
-        internal override int ToTwipsWidth(float a)
+        internal override int GetHorizontalScrollBarHeight(float a)
         {
             return (int)Math.Ceiling(a * TwipsPerUnit);
         }
@@ -251,12 +251,12 @@ namespace FarPoint.Win.Spread
         /// Height uses its own constant so it can be tuned apart from width, though both are now
         /// 15.
         /// </summary>
-        internal override int ToTwipsHeight(float a)
+        internal override int GetVerticalScrollBarWidth(float a)
         {
             return (int)Math.Ceiling(a * TwipsPerUnitHeight);
         }
 
-        internal override int CellPadding
+        internal override int GutterWidth
         {
             get
             {
@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override int LineThickness
+        internal override int CornerMarkSize
         {
             get
             {
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override int ShadowOffset
+        internal override int ResizeHeight
         {
             get
             {
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override int GridLineWidth
+        internal override int ResizeWidth
         {
             get
             {
@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override Brush AccentBrush
+        internal override Brush CornerMarkBrush
         {
             get
             {
@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override int ButtonPadding
+        internal override int TabStripExtraWidth
         {
             get
             {
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal override int ExtraIndent
+        internal override int ButtonBorderSize
         {
             get
             {
@@ -316,17 +316,17 @@ namespace FarPoint.Win.Spread
         /// Each call returns new hit areas, so callers may keep or change them without affecting
         /// other callers; only the Previous and Next buttons are in the list.
         /// </summary>
-        internal override TabButtonHitArea[] GetTabNavigationButtons()
+        internal override TabButtonHitArea[] GetTabStripButtons()
         {
             return new TabButtonHitArea[] { new TabButtonHitArea(TabStripButton.Previous), new TabButtonHitArea(TabStripButton.Next) };
         }
 
-        internal override TabButtonHitArea GetPreviousHiddenSheetButton()
+        internal override TabButtonHitArea GetLeadingEllipsisButton()
         {
             return new TabButtonHitArea(TabStripButton.PrevHiddenSheet);
         }
 
-        internal override TabButtonHitArea GetNextHiddenSheetButton()
+        internal override TabButtonHitArea GetTrailingEllipsisButton()
         {
             return new TabButtonHitArea(TabStripButton.NextHiddenSheet);
         }
@@ -350,24 +350,24 @@ namespace FarPoint.Win.Spread
 
         internal override IContentPainter PlainSheetInterfaceRenderer => plainSheetInterfaceRenderer;
 
-        internal override MarqueeFocusRenderer DashedBorderPen => dashedBorderPen;
+        internal override MarqueeFocusRenderer UICopyRenderer => dashedBorderPen;
 
-        internal override IFocusIndicatorRenderer FocusIndicator
+        internal override IFocusIndicatorRenderer FocusIndicatorRenderer
         {
             get { return focusIndicator; }
         }
 
-        internal override HighlightFocusIndicatorRenderer PrimarySparklineRenderer => primarySparklineRenderer;
+        internal override HighlightFocusIndicatorRenderer FormulaRangeRenderer => primarySparklineRenderer;
 
-        internal override HighlightFocusIndicatorRenderer SecondarySparklineRenderer => secondarySparklineRenderer;
+        internal override HighlightFocusIndicatorRenderer ChartIndicatorRenderer => secondarySparklineRenderer;
 
-        internal override IFocusIndicatorRenderer AltFocusIndicatorRenderer => altFocusIndicatorRenderer;
+        internal override IFocusIndicatorRenderer RangeFocusIndicatorRenderer => altFocusIndicatorRenderer;
 
-        internal override INoteIndicatorRenderer DefaultNoteIndicatorRenderer => defaultNoteIndicatorRenderer;
+        internal override INoteIndicatorRenderer NoteIndicatorRenderer => defaultNoteIndicatorRenderer;
 
-        internal override INoteIndicatorRenderer CompactNoteIndicatorRenderer => compactNoteIndicatorRenderer;
+        internal override INoteIndicatorRenderer ActiveCommentIndicatorRenderer => compactNoteIndicatorRenderer;
 
-        internal override INoteIndicatorRenderer LargeNoteIndicatorRenderer => largeNoteIndicatorRenderer;
+        internal override INoteIndicatorRenderer ThreadedCommentIndicatorRenderer => largeNoteIndicatorRenderer;
 
         private void ApplyHeaderColors(BaseHeaderFlatStyleRenderer a)
         {

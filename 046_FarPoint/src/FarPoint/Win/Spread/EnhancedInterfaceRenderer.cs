@@ -948,7 +948,7 @@ namespace FarPoint.Win.Spread
                 // Bottom and WithScrollBar tabs hang from the top edge, with the wide side at y.
                 // In left-to-right layout the slant is on the right and a 3 pixel bevel cuts the
                 // lower-left corner; right-to-left layout mirrors this.
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     if (isLeftToRight)
                     {
@@ -1104,7 +1104,7 @@ namespace FarPoint.Win.Spread
                 // so a bottom-placed tab 80 wide is 80 pixels across at the top and about 62 at
                 // the bottom.
                 int inset = height / 2;
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     outlinePoints = new Point[]{
 										new Point(x, y),
@@ -1163,7 +1163,7 @@ namespace FarPoint.Win.Spread
                 }
                 // On bottom and WithScrollBar strips the lower corners are rounded and the top
                 // edge stays square. On a top strip this is reversed.
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     outlinePoints = new Point[]{
 										new Point(tabX, y),
@@ -1254,7 +1254,7 @@ namespace FarPoint.Win.Spread
             g.DrawPath(Pens.White, highlightPath);
             // Only the focused tab on a WithScrollBar strip gets a white line across its top edge,
             // drawn over the border.
-            if (focused && placement == TabStripPlacement.WithScrollBar)
+            if (focused && placement == TabStripPlacement.WithHorizontalScrollBar)
             {
                 g.DrawLine(Pens.White, new Point(x + 1, y), new Point(x + width - 2, y));
             }
@@ -1272,7 +1272,7 @@ namespace FarPoint.Win.Spread
             // repeats these numbers, and the two must stay equal.
             if (tabShape == SheetTabShape.Trapezoid)
             {
-                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithScrollBar)
+                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithHorizontalScrollBar)
                 {
                     if (isLeftToRight)
                     {
@@ -1347,7 +1347,7 @@ namespace FarPoint.Win.Spread
             format.Trimming = StringTrimming.EllipsisCharacter;
             if (tabShape == SheetTabShape.Trapezoid)
             {
-                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithScrollBar)
+                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithHorizontalScrollBar)
                 {
                     if (isLeftToRight)
                     {
@@ -1520,7 +1520,7 @@ namespace FarPoint.Win.Spread
             if (tabShape == SheetTabShape.Trapezoid)
             {
                 int slant = height;
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     if (isLeftToRight)
                     {
@@ -1659,7 +1659,7 @@ namespace FarPoint.Win.Spread
             else if (tabShape == SheetTabShape.IsoscelesTrapezoid)
             {
                 int inset = height / 2;
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     outlinePoints = new Point[]{
 											new Point(x, y),
@@ -1713,7 +1713,7 @@ namespace FarPoint.Win.Spread
                 {
                     tabX += 8;
                 }
-                if (placement == TabStripPlacement.WithScrollBar || placement == TabStripPlacement.Bottom)
+                if (placement == TabStripPlacement.WithHorizontalScrollBar || placement == TabStripPlacement.Bottom)
                 {
                     outlinePoints = new Point[]{
 											new Point(tabX, y),
@@ -1802,7 +1802,7 @@ namespace FarPoint.Win.Spread
             // centre the image.
             if (tabShape == SheetTabShape.Trapezoid)
             {
-                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithScrollBar)
+                if (placement == TabStripPlacement.Bottom || placement == TabStripPlacement.WithHorizontalScrollBar)
                 {
                     if (isLeftToRight)
                     {

@@ -50,7 +50,7 @@ namespace FarPoint.Win.Spread
         /// Static, so every skin shares one tab strip renderer and one context menu renderer, each
         /// created on first use by TabStripRenderer and ContextMenuRenderer.
         /// </summary>
-        static ToolStripRenderer tabStripRenderer, contextMenuRenderer;
+        static ToolStripRenderer menuRenderer, contextMenuRenderer;
 
         EventHandler onChanged;
 
@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread
         /// The base skin supplies no override and returns null; subclasses may return one. The
         /// other override and fallback members below follow the same rule.
         /// </summary>
-        internal virtual IContentPainter ScrollIndicatorOverride
+        internal virtual IContentPainter PlainSheetInterfaceRenderer
         {
             get
             {
@@ -685,7 +685,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual MarqueeFocusRenderer SheetCornerOverride
+        internal virtual MarqueeFocusRenderer UICopyRenderer
         {
             get
             {
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual IFocusIndicatorRenderer FocusIndicatorOverride
+        internal virtual IFocusIndicatorRenderer FocusIndicatorRenderer
         {
             get
             {
@@ -801,7 +801,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual HighlightFocusIndicatorRenderer TabOverride
+        internal virtual HighlightFocusIndicatorRenderer FormulaRangeRenderer
         {
             get
             {
@@ -809,7 +809,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual HighlightFocusIndicatorRenderer TabStripOverride
+        internal virtual HighlightFocusIndicatorRenderer ChartIndicatorRenderer
         {
             get
             {
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual IFocusIndicatorRenderer FocusIndicatorFallback
+        internal virtual IFocusIndicatorRenderer RangeFocusIndicatorRenderer
         {
             get
             {
@@ -825,7 +825,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual INoteIndicatorRenderer NoteIndicatorOverride
+        internal virtual INoteIndicatorRenderer NoteIndicatorRenderer
         {
             get
             {
@@ -833,7 +833,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual INoteIndicatorRenderer NoteIndicatorFallback
+        internal virtual INoteIndicatorRenderer ActiveCommentIndicatorRenderer
         {
             get
             {
@@ -841,7 +841,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual INoteIndicatorRenderer NoteIndicatorDefault
+        internal virtual INoteIndicatorRenderer ThreadedCommentIndicatorRenderer
         {
             get
             {
@@ -1072,7 +1072,7 @@ namespace FarPoint.Win.Spread
         }
 
         // Checks whether this instance is one of the default skins
-        private bool IsDefaultSpreadSkin
+        internal bool IsDefaultSpreadSkin
         {
             // GetHashCode returns the object's own hash, so this matches instances of the built-in
             // skins rather than using Equals, which would match any skin with the same members.
@@ -1080,7 +1080,7 @@ namespace FarPoint.Win.Spread
             // instances.
             get
             {
-                for (int i = 0; i < DefaultSpreadSkins.Skins.Count; ++i)
+                for (int i = 0; i < DefaultSpreadSkins.Skins.Length; ++i)
                 {
                     if (DefaultSpreadSkins.Skins[i].GetHashCode() == this.GetHashCode())
                     {
@@ -2154,12 +2154,12 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// The base skin does no scaling and returns value unchanged; subclasses may override it.
         /// </summary>
-        internal virtual int ScaleValueWithOption(int value, float scale, bool option = false)
+        internal virtual int ScaleScrollBarHeight(int value, float scale, bool option = false)
         {
             return value;
         }
 
-        internal virtual int ScaleValue(int value, float scale)
+        internal virtual int ScaleScrollBarWidth(int value, float scale)
         {
             return value;
         }
@@ -2214,7 +2214,7 @@ namespace FarPoint.Win.Spread
             return SystemInformation.VerticalScrollBarWidth;
         }
 
-        internal virtual int ColumnHeaderPadding
+        internal virtual int GutterWidth
         {
             get
             {
@@ -2222,7 +2222,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int BorderWidth
+        internal virtual int CornerMarkSize
         {
             get
             {
@@ -2230,7 +2230,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int RowHeaderPadding
+        internal virtual int ResizeHeight
         {
             get
             {
@@ -2238,7 +2238,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int ColumnFooterPadding
+        internal virtual int ResizeWidth
         {
             get
             {
@@ -2246,7 +2246,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual Brush BackgroundBrush
+        internal virtual Brush CornerMarkBrush
         {
             get
             {
@@ -2254,7 +2254,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int CellPadding
+        internal virtual int TabStripExtraWidth
         {
             get
             {
@@ -2262,7 +2262,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int GridLinePadding
+        internal virtual int ButtonBorderSize
         {
             get
             {
@@ -2270,7 +2270,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal virtual int ApplyOffset(int num)
+        internal virtual int ScaleButtonWidth(int num)
         {
             return num;
         }
@@ -2289,23 +2289,23 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Null means the first tab button is not replaced; subclasses may return one.
         /// </summary>
-        internal virtual TabButtonHitArea GetFirstTabButtonOverride()
+        internal virtual TabButtonHitArea GetLeadingEllipsisButton()
         {
             return null;
         }
 
-        internal virtual TabButtonHitArea GetLastTabButtonOverride()
+        internal virtual TabButtonHitArea GetTrailingEllipsisButton()
         {
             return null;
         }
         #endregion
 
-        internal virtual ToolStripRenderer TabStripRenderer
+        internal virtual ToolStripRenderer MenuRenderer
         {
             get
             {
                 // Created on first use, then shared by all skins through the static field.
-                return SpreadSkin.tabStripRenderer ?? (SpreadSkin.tabStripRenderer = new MenuItemRenderer());
+                return SpreadSkin.menuRenderer ?? (SpreadSkin.menuRenderer = new MenuItemRenderer());
             }
         }
         /// <summary>

@@ -555,7 +555,7 @@ namespace FarPoint.Win.Spread
             {
                 // The deep clone means edits in the property grid never touch the target's live
                 // skin until Apply is used.
-                this.customSkin = currentSkin.CloneSkin(true) as SpreadSkin;
+                this.customSkin = currentSkin.CloneWithRenderers(true) as SpreadSkin;
                 this.customSkin.Apply(this.previewSpread);
 
                 bool found = false;
@@ -613,7 +613,7 @@ namespace FarPoint.Win.Spread
                 // skins that already exist.
                 string name = GetUniqueCustomSkinName();
 
-                this.customSkin = DefaultSpreadSkins.Default.CloneSkin(true) as SpreadSkin;
+                this.customSkin = DefaultSpreadSkins.Default.CloneWithRenderers(true) as SpreadSkin;
                 this.customSkin.Name = name;
             }
             if (this.target is RalraNo)

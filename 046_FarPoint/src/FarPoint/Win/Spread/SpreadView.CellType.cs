@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            if (spreadControl.ActiveSkin.ywv != null)
+            if (spreadControl.ActiveSkin.FocusIndicatorRenderer != null)
             {
                 // During drag-drop, clipboard activity or a locked cell edit, a focus indicator is
                 // painted for every cell in the pane; this only happens when the active skin

@@ -1361,7 +1361,7 @@ namespace FarPoint.Win.Spread.CellType {
             }
             //Draw cell value
             object v2 = o;
-            ConditionalFormattingUtils.ResolveDisplayValue(ref v2, this);
+            ConditionalFormattingUtils.TryMaskPasswordValue(ref v2, this);
 
             if (picture != null && picture.Image != null)
             {

@@ -82,7 +82,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// The Text Align.
         /// </summary>
-        private ButtonTextAlign textAlign = ButtonTextAlign.TopLeft;
+        private ButtonTextAlign textAlign = ButtonTextAlign.TextBottomPictTop;
 
         /// <summary>
         /// The Text Orientation.
@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets the style of background color and fill for the control.
         /// </summary>
-        private BackStyle backgroundStyle = BackStyle.Solid;
+        private BackStyle backgroundStyle = BackStyle.Default;
 
         /// <summary>
         /// to paint button using visual style back color or not
@@ -1196,7 +1196,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets where the text is displayed on the FpButton.
         /// </summary>
-        [DefaultValue(ButtonTextAlign.TopLeft), FpDescriptionAttribute("ButtonCellType.TextAlign")]
+        [DefaultValue(ButtonTextAlign.TextBottomPictTop), FpDescriptionAttribute("ButtonCellType.TextAlign")]
         public ButtonTextAlign TextAlign
         {
             get { return this.textAlign; }
@@ -1269,7 +1269,7 @@ namespace FarPoint.Win.Spread.CellType
         /// Gets or sets the style of background color and fill for the control.
         /// <para>When using this cell type, also see <see cref="FarPoint.Win.Spread.Appearance.DrawPrimaryButton"/>.</para>
         /// </summary>
-        [DefaultValue(BackStyle.Solid), FpDescriptionAttribute("ButtonCellType.BackgroundStyle")]
+        [DefaultValue(BackStyle.Default), FpDescriptionAttribute("ButtonCellType.BackgroundStyle")]
         public BackStyle BackgroundStyle
         {
             get { return this.backgroundStyle; }

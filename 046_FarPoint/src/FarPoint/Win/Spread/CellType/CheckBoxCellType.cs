@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread.CellType
         HotkeyPrefix mprefix;
         FocusRectangle mfocus;
         const int CURRENT_VERSION = 3;
-        private ButtonTextAlign mtextAlign = ButtonTextAlign.Right;
+        private ButtonTextAlign mtextAlign = ButtonTextAlign.TextRightPictLeft;
         bool mPictureZoomEffect;
 
         /// <summary>
@@ -705,7 +705,7 @@ ref floatRect);
         /// <summary>
         /// Gets or sets the focused style of the cell.
         /// </summary>
-        [DefaultValue(FocusRectangle.WhenFocused)]
+        [DefaultValue(FocusRectangle.Inherit)]
         [FpDescription("CheckBoxCellType.FocusRectangle")]
         public virtual FocusRectangle FocusRectangle
         {
@@ -814,7 +814,7 @@ ref floatRect);
         /// <summary>
         /// Gets or sets the alignment of the caption.
         /// </summary>
-        [DefaultValue(ButtonTextAlign.Right)]
+        [DefaultValue(ButtonTextAlign.TextRightPictLeft)]
         [FpDescription("CheckBoxCellType.TextAlign")]
         public ButtonTextAlign TextAlign
         {

@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread.CellType
 
         /// <summary>
         /// Paints the face of the header: the themed header item when visual styles are used,
-        /// otherwise the back colour with a raised (or, when pressed, sunken) edge.
+        /// otherwise the back colour (the raised edge is painted by PaintHeader).
         /// </summary>
         protected virtual void PaintBackground(Graphics g, ref bool useXpStyles, bool toscreen, bool pressed, bool focus, Rectangle r, int dpx, int dpy, VisualStyles style, bool rightToLeft, Color backColor)
         {
@@ -134,13 +134,12 @@ namespace FarPoint.Win.Spread.CellType
                 backColor = SystemColors.Control;
             using (SolidBrush brush = new SolidBrush(backColor))
                 g.FillRectangle(brush, RectangleClamp.ClampRectangle(r));
-            if (r.Width > 1 && r.Height > 1)
-                ControlPaint.DrawBorder3D(g, r, pressed ? Border3DStyle.SunkenOuter : Border3DStyle.RaisedInner);
         }
 
         /// <summary>
         /// Paints a header cell: the face, the caption (the value of the cell) and the sort and
-        /// filter marks of the column.
+        /// filter marks of the column. The face and the caption are painted by <see cref="PaintHeader(Graphics, Rectangle, Rectangle, Color, Color, Font, HorizontalAlignment, VerticalAlignment, bool, bool, string, string, ButtonTextAlign, TextOrientation, bool, int, Color, Color, Image, Image, bool, System.Drawing.Text.HotkeyPrefix, VisualStyles, bool, bool, Appearance, double, float)"/>,
+        /// which the header renderers override.
         /// </summary>
         public override void PaintCell(Graphics g, Rectangle r, Appearance appearance, object value, bool isSelected, bool isLocked, float zoomFactor)
         {
@@ -167,60 +166,259 @@ namespace FarPoint.Win.Spread.CellType
                     if (!appearance.SelectionForeColor.IsEmpty)
                         foreColor = appearance.SelectionForeColor;
                 }
+                Color darkColor = DarkColor;
+                Color lightColor = LightColor;
                 if (isLocked)
                 {
                     backColor = SystemColors.Control;
                     foreColor = SystemColors.ControlDark;
+                    darkColor = SystemColors.ControlDark;
+                    lightColor = SystemColors.ControlLight;
                 }
-                if (appearance.IsGrayscale)
-                {
-                    backColor = ElementWindowless.ToGrayscale(backColor);
-                    foreColor = ElementWindowless.ToGrayscale(foreColor);
-                }
+                if (foreColor.IsEmpty)
+                    foreColor = SystemColors.ControlText;
 
-                bool useXpStyles = false;
-                bool toScreen = g.VisibleClipBounds.Width > 0 && g.DpiX > 0;
-                PaintBackground(g, ref useXpStyles, toScreen, false, appearance.ShowActive && !isLocked, r, (int)g.DpiX, (int)g.DpiY, appearance.VisualStyles, appearance.RightToLeft, backColor);
-
+                // The marks take squares at the right of the cell; the caption keeps the rest.
                 int markSize = GetFilterSortButtonSize(appearance.ScaleDimensionX);
                 Rectangle textRect = r;
                 if (appearance.FilterState != FilterState.None)
                     textRect.Width -= markSize;
                 if (appearance.SortState != SortState.None)
                     textRect.Width -= markSize;
-                if (!appearance.CellPadding.IsEmpty)
-                    textRect = GetInnerRectangle(appearance.CellPadding, textRect, zoomFactor);
+                if (appearance.RightToLeft)
+                    textRect.X = r.Right - textRect.Width;
 
-                string text = value != null ? value.ToString() : string.Empty;
-                if (textRect.Width > 0 && textRect.Height > 0 && text.Length > 0)
+                ButtonTextAlign textAlign = TextAlign;
+                if (appearance.RightToLeft)
                 {
-                    if (foreColor.IsEmpty)
-                        foreColor = SystemColors.ControlText;
-                    DrawTextArgs args = new DrawTextArgs(g, text, font, foreColor, textRect);
-                    args.HorizontalAlignment = appearance.HorizontalAlignment == CellHorizontalAlignment.General ? HorizontalAlignment.Center : ToHorizontalAlignment(appearance.HorizontalAlignment);
-                    args.VerticalAlignment = appearance.VerticalAlignment == CellVerticalAlignment.General ? VerticalAlignment.Center : ToVerticalAlignment(appearance.VerticalAlignment);
-                    args.TextOrientation = TextOrientation;
-                    args.WordWrap = WordWrap;
-                    args.HotkeyPrefix = HotkeyPrefix;
-                    args.RightToLeft = appearance.RightToLeft;
-                    TextHelper.Draw(args);
+                    if (textAlign == ButtonTextAlign.TextLeftPictRight)
+                        textAlign = ButtonTextAlign.TextRightPictLeft;
+                    else if (textAlign == ButtonTextAlign.TextRightPictLeft)
+                        textAlign = ButtonTextAlign.TextLeftPictRight;
                 }
+                HorizontalAlignment halign = appearance.HorizontalAlignment == CellHorizontalAlignment.General ? HorizontalAlignment.Center : ToHorizontalAlignment(appearance.HorizontalAlignment);
+                VerticalAlignment valign = appearance.VerticalAlignment == CellVerticalAlignment.General ? VerticalAlignment.Center : ToVerticalAlignment(appearance.VerticalAlignment);
+                string text = value != null ? value.ToString() : string.Empty;
+                PaintHeader(g, r, textRect, backColor, foreColor, font, halign, valign, false, appearance.ShowActive && !isLocked,
+                    text, null, textAlign, TextOrientation, WordWrap, ShadowSize, darkColor, lightColor, Picture, PictureDown, isLocked,
+                    HotkeyPrefix, appearance.VisualStyles, appearance.MouseOver, appearance.RightToLeft, appearance, TextRotationAngle, zoomFactor);
 
                 int markY = r.Y + Math.Max(0, (r.Height - markSize) / 2);
                 Rectangle rest = r;
                 if (appearance.FilterState != FilterState.None)
                 {
-                    PaintFilterIndicator(g, new Rectangle(rest.X + rest.Width - markSize, markY, markSize, markSize), appearance, zoomFactor);
+                    PaintFilterIndicator(g, new Rectangle(appearance.RightToLeft ? rest.X : rest.X + rest.Width - markSize, markY, markSize, markSize), appearance, zoomFactor);
                     rest.Width -= markSize;
+                    if (appearance.RightToLeft)
+                        rest.X += markSize;
                 }
                 if (appearance.SortState != SortState.None)
-                    PaintSortIndicator(g, new Rectangle(rest.X + rest.Width - markSize, markY, markSize, markSize), appearance, zoomFactor);
+                    PaintSortIndicator(g, new Rectangle(appearance.RightToLeft ? rest.X : rest.X + rest.Width - markSize, markY, markSize, markSize), appearance, zoomFactor);
             }
             finally
             {
                 g.Restore(state);
                 if (disposeFont)
                     font.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Paints the header button at zoom 1: see the overload with the zoom factor.
+        /// </summary>
+        public virtual void PaintHeader(Graphics g, Rectangle r, Rectangle rectTextIn, Color backColor, Color foreColor, Font font,
+            HorizontalAlignment halign, VerticalAlignment valign, bool pressed, bool focus, string text, string textDown,
+            ButtonTextAlign nAlign, TextOrientation textOrientation, bool wordWrap, int shadowSize, Color darkColor, Color lightColor,
+            Image pictUp, Image pictDown, bool bLocked, System.Drawing.Text.HotkeyPrefix prefix, VisualStyles style,
+            bool mouseOver, bool rightToLeft, Appearance appearance, double textRotationAngle)
+        {
+            PaintHeader(g, r, rectTextIn, backColor, foreColor, font, halign, valign, pressed, focus, text, textDown, nAlign,
+                textOrientation, wordWrap, shadowSize, darkColor, lightColor, pictUp, pictDown, bLocked, prefix, style, mouseOver,
+                rightToLeft, appearance, textRotationAngle, 1f);
+        }
+
+        /// <summary>
+        /// Paints the header button: the face (<see cref="PaintBackground"/>), the picture and the
+        /// caption laid out by <paramref name="nAlign"/> inside <paramref name="rectTextIn"/>, and, on a
+        /// face that is not themed, the raised (or, when pressed, sunken) edge of
+        /// <paramref name="shadowSize"/> pixels in the light and dark colours.
+        /// </summary>
+        /// <param name="g">Graphics to paint on.</param>
+        /// <param name="r">Bounds of the header button.</param>
+        /// <param name="rectTextIn">Bounds of the caption and the picture.</param>
+        /// <param name="backColor">Colour of the face.</param>
+        /// <param name="foreColor">Colour of the caption.</param>
+        /// <param name="font">Font of the caption.</param>
+        /// <param name="halign">Horizontal alignment of the caption and the picture.</param>
+        /// <param name="valign">Vertical alignment of the caption and the picture.</param>
+        /// <param name="pressed">Whether the button is drawn pressed (the caption moves one pixel).</param>
+        /// <param name="focus">Whether the header is the active one (hot face, or a dotted focus frame).</param>
+        /// <param name="text">Caption.</param>
+        /// <param name="textDown">Caption of the pressed button (null: the caption).</param>
+        /// <param name="nAlign">Where the caption stands against the picture.</param>
+        /// <param name="textOrientation">Orientation of the caption.</param>
+        /// <param name="wordWrap">Whether the caption wraps.</param>
+        /// <param name="shadowSize">Width of the raised edge.</param>
+        /// <param name="darkColor">Dark colour of the edge.</param>
+        /// <param name="lightColor">Light colour of the edge.</param>
+        /// <param name="pictUp">Picture of the button.</param>
+        /// <param name="pictDown">Picture of the pressed button.</param>
+        /// <param name="bLocked">Whether the header is locked (the caption is engraved).</param>
+        /// <param name="prefix">How the ampersand of the caption is shown.</param>
+        /// <param name="style">Whether visual styles are used.</param>
+        /// <param name="mouseOver">Whether the pointer is over the header.</param>
+        /// <param name="rightToLeft">Right-to-left layout.</param>
+        /// <param name="appearance">Appearance of the cell.</param>
+        /// <param name="textRotationAngle">Angle of the caption, in degrees.</param>
+        /// <param name="zoomFactor">Zoom of the sheet.</param>
+        public virtual void PaintHeader(Graphics g, Rectangle r, Rectangle rectTextIn, Color backColor, Color foreColor, Font font,
+            HorizontalAlignment halign, VerticalAlignment valign, bool pressed, bool focus, string text, string textDown,
+            ButtonTextAlign nAlign, TextOrientation textOrientation, bool wordWrap, int shadowSize, Color darkColor, Color lightColor,
+            Image pictUp, Image pictDown, bool bLocked, System.Drawing.Text.HotkeyPrefix prefix, VisualStyles style,
+            bool mouseOver, bool rightToLeft, Appearance appearance, double textRotationAngle, float zoomFactor)
+        {
+            if (appearance == null)
+                appearance = new Appearance();
+            if (this.appearance == null)
+                this.appearance = appearance;
+            if (font == null)
+                font = Control.DefaultFont;
+            bool grayscale = appearance.IsGrayscale;
+            if (grayscale)
+            {
+                backColor = ElementWindowless.ToGrayscale(backColor);
+                foreColor = ElementWindowless.ToGrayscale(foreColor);
+                darkColor = ElementWindowless.ToGrayscale(darkColor);
+                lightColor = ElementWindowless.ToGrayscale(lightColor);
+            }
+
+            bool useXpStyles = false;
+            bool toScreen = g.VisibleClipBounds.Width > 0 && g.DpiX > 0;
+            PaintBackground(g, ref useXpStyles, toScreen, pressed, focus || mouseOver, r, (int)g.DpiX, (int)g.DpiY, style, rightToLeft, backColor);
+
+            Rectangle area = rectTextIn;
+            if (!appearance.CellPadding.IsEmpty)
+                area = GetInnerRectangle(appearance.CellPadding, area, zoomFactor);
+            if (!useXpStyles && shadowSize > 0)
+                area.Inflate(-shadowSize, -shadowSize);
+
+            string textShow = pressed && textDown != null ? textDown : text;
+            Image picture = pressed && pictDown != null ? pictDown : pictUp;
+            Size pictSize = picture != null ? new Size((int)(picture.Width * (zoomFactor > 0f ? zoomFactor : 1f)), (int)(picture.Height * (zoomFactor > 0f ? zoomFactor : 1f))) : Size.Empty;
+            int gap = picture != null ? 2 : 0;
+            bool sideBySide = nAlign == ButtonTextAlign.TextLeftPictRight || nAlign == ButtonTextAlign.TextRightPictLeft;
+
+            // The caption gets the area less the picture (beside or above/below it).
+            Rectangle textArea = area;
+            if (picture != null)
+            {
+                if (sideBySide)
+                    textArea.Width = Math.Max(0, textArea.Width - pictSize.Width - gap);
+                else
+                    textArea.Height = Math.Max(0, textArea.Height - pictSize.Height - gap);
+            }
+            Size textSize = Size.Empty;
+            DrawTextArgs args = new DrawTextArgs(g, textShow ?? string.Empty, font, foreColor, textArea);
+            args.HorizontalAlignment = halign;
+            args.VerticalAlignment = valign;
+            args.TextOrientation = textOrientation;
+            args.RotationAngle = textRotationAngle;
+            args.WordWrap = wordWrap;
+            args.HotkeyPrefix = prefix;
+            args.RightToLeft = rightToLeft;
+            bool hasText = !string.IsNullOrEmpty(textShow) && textArea.Width > 0 && textArea.Height > 0;
+            if (hasText && picture != null)
+                textSize = Size.Ceiling(TextHelper.Measure(args));
+
+            if (picture != null && area.Width > 0 && area.Height > 0)
+            {
+                // The picture and the caption form one block aligned in the area.
+                int blockWidth = sideBySide ? pictSize.Width + gap + Math.Min(textSize.Width, textArea.Width) : Math.Max(pictSize.Width, Math.Min(textSize.Width, textArea.Width));
+                int blockHeight = sideBySide ? Math.Max(pictSize.Height, Math.Min(textSize.Height, textArea.Height)) : pictSize.Height + gap + Math.Min(textSize.Height, textArea.Height);
+                int x = halign == HorizontalAlignment.Left ? area.X : halign == HorizontalAlignment.Right ? area.Right - blockWidth : area.X + (area.Width - blockWidth) / 2;
+                int y = valign == VerticalAlignment.Top ? area.Y : valign == VerticalAlignment.Bottom ? area.Bottom - blockHeight : area.Y + (area.Height - blockHeight) / 2;
+                Rectangle pictRect;
+                switch (nAlign)
+                {
+                    case ButtonTextAlign.TextLeftPictRight:
+                        pictRect = new Rectangle(x + blockWidth - pictSize.Width, y + (blockHeight - pictSize.Height) / 2, pictSize.Width, pictSize.Height);
+                        textArea = new Rectangle(x, y, blockWidth - pictSize.Width - gap, blockHeight);
+                        break;
+                    case ButtonTextAlign.TextRightPictLeft:
+                        pictRect = new Rectangle(x, y + (blockHeight - pictSize.Height) / 2, pictSize.Width, pictSize.Height);
+                        textArea = new Rectangle(x + pictSize.Width + gap, y, blockWidth - pictSize.Width - gap, blockHeight);
+                        break;
+                    case ButtonTextAlign.TextTopPictBottom:
+                        pictRect = new Rectangle(x + (blockWidth - pictSize.Width) / 2, y + blockHeight - pictSize.Height, pictSize.Width, pictSize.Height);
+                        textArea = new Rectangle(x, y, blockWidth, blockHeight - pictSize.Height - gap);
+                        break;
+                    default:
+                        pictRect = new Rectangle(x + (blockWidth - pictSize.Width) / 2, y, pictSize.Width, pictSize.Height);
+                        textArea = new Rectangle(x, y + pictSize.Height + gap, blockWidth, blockHeight - pictSize.Height - gap);
+                        break;
+                }
+                lock (picture)
+                {
+                    if (grayscale)
+                    {
+                        using (Image gray = ElementWindowless.ToGrayscale(picture))
+                            g.DrawImage(gray, pictRect);
+                    }
+                    else
+                        g.DrawImage(picture, pictRect);
+                }
+                args.Rectangle = textArea;
+            }
+
+            if (hasText)
+            {
+                if (pressed)
+                {
+                    RectangleF moved = args.Rectangle;
+                    moved.Offset(1, 1);
+                    args.Rectangle = moved;
+                }
+                if (bLocked)
+                {
+                    // Engraved: a light copy one pixel down and right under the caption.
+                    DrawTextArgs engraved = args;
+                    RectangleF moved = args.Rectangle;
+                    moved.Offset(1, 1);
+                    engraved.Rectangle = moved;
+                    engraved.ForeColor = grayscale ? ElementWindowless.ToGrayscale(SystemColors.ControlLightLight) : SystemColors.ControlLightLight;
+                    TextHelper.Draw(engraved);
+                }
+                TextHelper.Draw(args);
+                if (focus && !bLocked && !useXpStyles)
+                {
+                    using (Pen pen = new Pen(Color.Black))
+                    {
+                        pen.DashStyle = DashStyle.Dot;
+                        Rectangle frame = Rectangle.Round(args.Rectangle);
+                        frame.Width--;
+                        frame.Height--;
+                        if (frame.Width > 0 && frame.Height > 0)
+                            g.DrawRectangle(pen, frame);
+                    }
+                }
+            }
+
+            if (!useXpStyles && shadowSize > 0)
+            {
+                Rectangle face = r;
+                using (Pen lightPen = new Pen(lightColor.IsEmpty ? SystemColors.ControlLightLight : lightColor))
+                using (Pen darkPen = new Pen(darkColor.IsEmpty ? SystemColors.ControlDark : darkColor))
+                {
+                    for (int i = 1; i <= shadowSize; i++)
+                    {
+                        Pen topLeft = pressed ? darkPen : lightPen;
+                        Pen bottomRight = pressed ? lightPen : darkPen;
+                        g.DrawLine(topLeft, face.X + i - 1, face.Y + i - 1, face.Right - i, face.Y + i - 1);
+                        g.DrawLine(topLeft, face.X + i - 1, face.Y + i - 1, face.X + i - 1, face.Bottom - i);
+                        g.DrawLine(bottomRight, face.X + i - 1, face.Bottom - i, face.Right - i, face.Bottom - i);
+                        g.DrawLine(bottomRight, face.Right - i, face.Y + i - 1, face.Right - i, face.Bottom - i);
+                    }
+                }
             }
         }
 

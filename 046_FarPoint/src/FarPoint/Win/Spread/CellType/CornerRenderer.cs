@@ -477,9 +477,9 @@ namespace FarPoint.Win.Spread.CellType
 		/// instead of the left. With the default {0,0,1,1}, (0,0,60,20) becomes (0,0,59,19), or
 		/// (1,0,59,19) right-to-left.
 		/// </summary>
-		internal virtual Rectangle ApplyGridLineInsets(Rectangle rect, bool rightToLeft)
+		internal virtual Rectangle AdjustCellBounds(Rectangle rect, bool rightToLeft)
 		{
-			int[] num = this.GridLineInsets;
+			int[] num = this.CellMargins;
 			Rectangle rectangle = rect;
 			if (num != null)
 			{
@@ -494,7 +494,7 @@ namespace FarPoint.Win.Spread.CellType
 			return rectangle;
 		}
 
-		internal virtual int[] GridLineInsets
+		internal virtual int[] CellMargins
 		{
 			get
 			{

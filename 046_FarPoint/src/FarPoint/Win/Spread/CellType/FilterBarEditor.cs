@@ -1475,7 +1475,7 @@ namespace FarPoint.Win.Spread.CellType
 					// Reset.
 					if (!this.filterDataLoaded)
 					{
-						this.filterData = ResourceStrings3.BuildFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
+						this.filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
 						this.filterDataLoaded = true;
 					}
 					Point location = Point.Empty;
@@ -1795,7 +1795,7 @@ namespace FarPoint.Win.Spread.CellType
 				CustomAutoFilterDialog filterDialog;
 				if (!this.filterDataLoaded)
 				{
-					this.filterData = ResourceStrings3.BuildFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
+					this.filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
 					this.filterDataLoaded = true;
 				}
 				// Clicking an already checked Between, or Custom Filter, opens the dialog preset

@@ -74,7 +74,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             // margins holds left, top, right, bottom in that order; index 2 sizes the vertical
             // side line and index 3 the top line.
-            int[] margin = margins;
+            int[] margin = CellMargins;
             int hori = margin[2];
             int verti = margin[3];
             Brush brush = null;
@@ -248,10 +248,10 @@ namespace FarPoint.Win.Spread.CellType
             return "FlatCornerFooterRenderer";
         }
 
-        internal override Rectangle GetContentRectangle(Rectangle r, bool rightToLeft)
+        internal override Rectangle AdjustCellBounds(Rectangle r, bool rightToLeft)
         {
             // A null margins array leaves the rectangle unchanged.
-            int[] mrgs = margins;
+            int[] mrgs = CellMargins;
             Rectangle rect = r;
 
             if (mrgs != null)

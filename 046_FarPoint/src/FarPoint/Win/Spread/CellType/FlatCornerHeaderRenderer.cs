@@ -376,7 +376,7 @@ namespace FarPoint.Win.Spread.CellType
         public virtual void PaintCellGridLine(Graphics g, int x, int y, int width, int height, Appearance appearance)
         {
             // The margins array must be non-null with four entries, as in the footer renderer.
-            int[] margins = super_defaultCellMargins;
+            int[] margins = CellMargins;
             int right = margins[2];
             int bottom = margins[3];
 

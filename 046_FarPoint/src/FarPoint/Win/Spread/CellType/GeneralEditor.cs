@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <para>When formulas are allowed, text beginning with '=' is always accepted.</para>
         /// </remarks>
         [EditorBrowsable(EditorBrowsableState.Advanced)]
-        protected override bool AllowNewText(string text)
+        protected internal override bool AllowNewText(string text)
         {
             // Text beginning with '=' skips the base check when formulas are allowed.
             if (this.AllowFormulas

@@ -23,9 +23,9 @@ namespace FarPoint.Win.Spread.CellType
         private Color mfillTextColor = SystemColors.HighlightText;
         private bool mshowText = true;
         private Picture backgroundPict;
-        private ProgressStyle mstyle = ProgressStyle.System;
+        private ProgressStyle mstyle = ProgressStyle.Default;
         private string textStr;
-        private ProgressTextStyle textStyle = ProgressTextStyle.Fraction;
+        private ProgressTextStyle textStyle = ProgressTextStyle.Percent;
         private Color mfillColor2 = SystemColors.Highlight;
         private LinearGradientMode mmode;  // default mode is linear-left-to-right
         private FarPoint.Win.Picture picture;
@@ -822,7 +822,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// get or set the text style
         /// </summary>
-        [DefaultValue(ProgressTextStyle.Fraction), FpDescription("ProgressCellType.TextStyle")]
+        [DefaultValue(ProgressTextStyle.Percent), FpDescription("ProgressCellType.TextStyle")]
         public ProgressTextStyle TextStyle
         {
             get
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// get or set the drawing style of this progress bar, it contains XP, gradient and system sytle, default is system style
         /// </summary>
-        [DefaultValue(ProgressStyle.System), FpDescription("ProgressCellType.Style")]
+        [DefaultValue(ProgressStyle.Default), FpDescription("ProgressCellType.Style")]
         public ProgressStyle Style
         {
             get

@@ -121,6 +121,63 @@ namespace GrapeCity.Spreadsheet
 
         #endregion
 
+        #region saving
+
+        /// <summary>What the layout holds (sizes, hidden and pinned rows and columns, outlines, defaults), to put back with <see cref="RestoreState"/>.</summary>
+        internal object SaveState() => new State
+        {
+            RowHeights = new Dictionary<int, int>(rowHeights),
+            ColumnWidths = new Dictionary<int, int>(columnWidths),
+            HiddenRows = hiddenRows.Clone(),
+            HiddenColumns = hiddenColumns.Clone(),
+            AutoHeightRows = autoHeightRows.Clone(),
+            PinnedRows = new HashSet<int>(pinnedRows),
+            PinnedColumns = new HashSet<int>(pinnedColumns),
+            RowLevels = RowOutline.SaveLevels(),
+            ColumnLevels = ColumnOutline.SaveLevels(),
+            DefaultRowHeight = DefaultRowHeight,
+            DefaultColumnWidth = DefaultColumnWidth,
+        };
+
+        internal void RestoreState(object saved)
+        {
+            if (!(saved is State s)) return;
+            Replace(rowHeights, s.RowHeights);
+            Replace(columnWidths, s.ColumnWidths);
+            Copy(hiddenRows, s.HiddenRows);
+            Copy(hiddenColumns, s.HiddenColumns);
+            Copy(autoHeightRows, s.AutoHeightRows);
+            pinnedRows.Clear(); pinnedRows.UnionWith(s.PinnedRows);
+            pinnedColumns.Clear(); pinnedColumns.UnionWith(s.PinnedColumns);
+            RowOutline.RestoreLevels(s.RowLevels);
+            ColumnOutline.RestoreLevels(s.ColumnLevels);
+            DefaultRowHeight = s.DefaultRowHeight;
+            DefaultColumnWidth = s.DefaultColumnWidth;
+            Changed();
+        }
+
+        private static void Replace(Dictionary<int, int> target, Dictionary<int, int> source)
+        {
+            target.Clear();
+            foreach (var kv in source) target[kv.Key] = kv.Value;
+        }
+
+        private static void Copy(IndexBitmap target, IndexBitmap source)
+        {
+            target.Clear();
+            for (int i = source.Next(0); i >= 0; i = source.Next(i + 1)) target.Set(i);
+        }
+
+        private sealed class State
+        {
+            public Dictionary<int, int> RowHeights, ColumnWidths, RowLevels, ColumnLevels;
+            public IndexBitmap HiddenRows, HiddenColumns, AutoHeightRows;
+            public HashSet<int> PinnedRows, PinnedColumns;
+            public int DefaultRowHeight, DefaultColumnWidth;
+        }
+
+        #endregion
+
         #region visibility
 
         public bool IsRowVisible(int row) => !hiddenRows.Get(row);

@@ -51,6 +51,53 @@ namespace GrapeCity.Spreadsheet
 
         public void Clear() => levels.Clear();
 
+        internal Dictionary<int, int> SaveLevels() => new Dictionary<int, int>(levels);
+
+        internal void RestoreLevels(Dictionary<int, int> saved)
+        {
+            levels.Clear();
+            foreach (var kv in saved) levels[kv.Key] = kv.Value;
+        }
+
+        /// <summary>The first and last index of the group at <paramref name="level"/> holding <paramref name="index"/>, false when none.</summary>
+        public bool GetGroup(int index, int level, out int start, out int end)
+        {
+            start = end = index;
+            if (level <= 0 || GetLevel(index) < level) return false;
+            while (start > 0 && GetLevel(start - 1) >= level) start--;
+            while (GetLevel(end + 1) >= level && end + 1 < int.MaxValue) end++;
+            return true;
+        }
+
+        /// <summary>
+        /// Hides (collapse) or shows (expand) the innermost group holding [start, end] (or the group whose summary row
+        /// or column it is); showing keeps deeper collapsed groups hidden. False when there is no group there.
+        /// </summary>
+        public bool SetDetailVisible(int start, int end, bool visible)
+        {
+            int level = 0;
+            for (int i = start; i <= end; i++) level = System.Math.Max(level, GetLevel(i));
+            int probe = start;
+            if (level == 0)
+            {
+                // The summary row/column: the group just before (after) it.
+                probe = SummaryAfter ? start - 1 : end + 1;
+                level = GetLevel(probe);
+                if (level == 0) return false;
+            }
+            if (!GetGroup(probe, level, out int first, out int last)) return false;
+            for (int i = first; i <= last; i++)
+            {
+                bool show = visible && GetLevel(i) <= level;
+                if (!visible || show)
+                {
+                    if (rows) layout.SetRowVisible(i, visible);
+                    else layout.SetColumnVisible(i, visible);
+                }
+            }
+            return true;
+        }
+
         /// <summary>Shows the groups down to <paramref name="level"/> and hides those deeper (when <paramref name="hide"/>).</summary>
         public void ShowLevels(int level, bool hide)
         {

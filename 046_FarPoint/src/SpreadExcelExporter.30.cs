@@ -77,13 +77,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         SheetView sheetView = GetSheetView(sheet);
 
         ExcelDataHelper excelData = sheetView.ExcelData;
-        if (excelData._c != null && excelData._l != null)
+        if (excelData.FormulaModel != null && excelData.FormulaStore != null)
         {
             // Both fields are cleared after the handoff, so a repeated call fails the guard above
             // and does nothing.
-            excelData._c.SetInnerFormulaStore(excelData._l);
-            excelData._l = null;
-            excelData._c = null;
+            excelData.FormulaModel.SetInnerFormulaStore(excelData.FormulaStore);
+            excelData.FormulaStore = null;
+            excelData.FormulaModel = null;
         }
     }
 
@@ -97,8 +97,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // throws.
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
-        excelData._k.SetRowCount(dataRowCount);
-        excelData._l.SetRowCount(formulaRowCount);
+        excelData.StyleStore.SetRowCount(dataRowCount);
+        excelData.FormulaStore.SetRowCount(formulaRowCount);
     }
 
     void IOptimizedExcel2.ExcelSetPackedRowCount(object o, int totalRowCount, int dataRowCount, int formatRowCount)
@@ -109,11 +109,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // is.
         if (dataRowCount > 0)
         {
-            excelData._k.ExcelSetPackedRowCount(dataRowCount);
+            excelData.StyleStore.ExcelSetPackedRowCount(dataRowCount);
         }
         if (formatRowCount > 0)
         {
-            excelData._l.ExcelSetPackedRowCount(formatRowCount);
+            excelData.FormulaStore.ExcelSetPackedRowCount(formatRowCount);
         }
     }
 
@@ -127,14 +127,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
-        excelData._k.ExcelSetPackedRows(elements, elementsCount);
+        excelData.StyleStore.ExcelSetPackedRows(elements, elementsCount);
     }
 
     void IOptimizedExcel2.ExcelSetPackedFormulaRows(object o, RowElement[] elements, int elementsCount)
     {
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
-        excelData._l.ExcelSetPackedRows(elements, elementsCount);
+        excelData.FormulaStore.ExcelSetPackedRows(elements, elementsCount);
     }
 
     void IOptimizedExcel2.CreateComposeSheetInfo(object o)
@@ -153,7 +153,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
-        return excelData._l.GetElement(row);
+        return excelData.FormulaStore.GetElement(row);
     }
 
     void IOptimizedExcel2.SetRowValue(object o, int row, object[] values)
@@ -168,7 +168,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         ExcelDataHelper excelData = sheetView.ExcelData;
         // The first element must be a boxed int, and one more than it is passed as the length. For
         // example, format[0] = 3 passes 4. A null array or a non-int first element throws.
-        excelData._k.SetRowElement(row, format, (int)format[0] + 1);
+        excelData.StyleStore.SetRowElement(row, format, (int)format[0] + 1);
     }
 
     void IOptimizedExcel2.SetRowFormula(object o, int row, object[] formula)
@@ -176,7 +176,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
         // Same rule as the format rows: (int)formula[0] + 1 is passed as the length.
-        excelData._l.SetRowElement(row, formula, (int)formula[0] + 1);
+        excelData.FormulaStore.SetRowElement(row, formula, (int)formula[0] + 1);
     }
 
     void IOptimizedExcel2.FinishImportDataTable(object o, int fileRelease, int sheetRefCount)
@@ -190,7 +190,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
         // The count passed on is one more than the one received, so 2 becomes 3.
-        excelData._k.SetSheetRefCount(fileRelease, sheetRefCount + 1);
+        excelData.StyleStore.SetSheetRefCount(fileRelease, sheetRefCount + 1);
     }
 
     void IOptimizedExcel2.FinishImportFormulaTable(object o, int fileRelease, int sheetRefCount)
@@ -198,7 +198,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
         // One is added here as well, matching the style table.
-        excelData._l.SetSheetRefCount(fileRelease, sheetRefCount + 1);
+        excelData.FormulaStore.SetSheetRefCount(fileRelease, sheetRefCount + 1);
     }
 
     void IOptimizedExcel3.ExcelSetErrorValue(TriCoord key)

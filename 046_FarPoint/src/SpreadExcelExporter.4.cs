@@ -668,10 +668,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (sheetIndex != -1 && SharedFormulas != null)
             SharedFormulas.m_e();
         SheetView sheet = GetSheetView(sheetIndex);
-        // ExcelData is created once per sheet and reused. _a is set to 3 on every call.
+        // ExcelData is created once per sheet and reused; its active pane is reset to 3 on every call.
         if (sheet.ExcelData == null)
             sheet.ExcelData = new ExcelDataHelper(sheet);
-        sheet.ExcelData._a = 3;
+        sheet.ExcelData.ActivePane = 3;
         return true;
     }
 
@@ -740,7 +740,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         ((NamedStyle)outNamedStyle).Border = new FarPoint.Win.ComplexBorder(new FarPoint.Win.ComplexBorderSide(0));
                         sheet.NamedStyles.Add(((NamedStyle)outNamedStyle));
                     }
-                    excelInfo._k.m_m(row, column, outNamedStyle.Name);
+                    excelInfo.StyleStore.m_m(row, column, outNamedStyle.Name);
                     formatObj = outNamedStyle;
                 }
             }
@@ -757,14 +757,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     return true;
 
                 int tempIndex;
-                // When the row has an entry in _i, the column map _h is not consulted. A cell
+                // When the row has a default style index, the column one is not consulted. A cell
                 // whose row or column default already equals pos gets no style of its own.
-                if (excelInfo._i != null && excelInfo._i.TryGetValue(row, out tempIndex))
+                if (excelInfo.RowStyleIndexes != null && excelInfo.RowStyleIndexes.TryGetValue(row, out tempIndex))
                 {
                     if (tempIndex == pos)
                         bCreateStyle = false;
                 }
-                else if (excelInfo._h != null && excelInfo._h.TryGetValue(column, out tempIndex) && tempIndex == pos)
+                else if (excelInfo.ColumnStyleIndexes != null && excelInfo.ColumnStyleIndexes.TryGetValue(column, out tempIndex) && tempIndex == pos)
                     bCreateStyle = false;
 
                 if (bCreateStyle)
@@ -778,7 +778,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         style = activeSheet.NamedStyles.Find(userName);
                     }
                     // The name is recorded even when Find returns null.
-                    excelInfo._k.m_m(row, column, userName);
+                    excelInfo.StyleStore.m_m(row, column, userName);
                     formatObj = style;
                 }
             }
@@ -972,9 +972,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 SheetView view = spreadControl.Sheets[MapSheetIndex(sheetIndex)];
                 if (!bSave && view.ExcelData != null)
                 {
-                    if (view.ExcelData._b || view.ExcelData._c != null)
+                    if (view.ExcelData.IsOptimizing || view.ExcelData.FormulaModel != null)
                     {
-                        // For sheets whose ExcelData has _b set or a non-null _c, the sticky style
+                        // For sheets whose ExcelData is optimizing or importing formulas, the sticky style
                         // is not applied now. Instead it is queued per sheet in namedRanges, keyed
                         // by the short sheet index.
                         List<CellNoteInfo> delayList = namedRanges[sheetIndex] as List<CellNoteInfo>;
@@ -998,7 +998,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             {
                 if (!bSave && activeSheet.ExcelData != null)
                 {
-                    if (activeSheet.ExcelData._b || activeSheet.ExcelData._c != null)
+                    if (activeSheet.ExcelData.IsOptimizing || activeSheet.ExcelData.FormulaModel != null)
                     {
                         // The key must stay a boxed short. A lookup with int 0 would not match an
                         // entry stored as (short)0.

@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (obj is SpreadCameraShape)
                 {
                     SpreadCameraShape camera = (SpreadCameraShape)obj;
-                    this.cameraBinder.m_an(camera);
+                    this.cameraBinder.Unregister(camera);
                     camera.PropertyChanging -= new FarPoint.Win.Spread.Model
                         .PropertyChangingEventHandler(OnCameraPropertyChanging);
                     ((SpreadCameraShape)obj).SheetView = null;
@@ -441,10 +441,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // call. The earlier value of c is restored afterwards.
                     if (!this.SheetView.Charts.Contains(chart))
                     {
-                        var oldValue = this.SheetView.Charts.c;
-                        this.SheetView.Charts.c = true;
+                        var oldValue = this.SheetView.Charts.suppressContainerSync;
+                        this.SheetView.Charts.suppressContainerSync = true;
                         this.SheetView.Charts.Add(chart);
-                        this.SheetView.Charts.c = oldValue;
+                        this.SheetView.Charts.suppressContainerSync = oldValue;
                     }
                 }
 

@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
         }
         internal void SetCameraEnabled(bool andOptimize) {
             if (cameraBinder != null) {
-                cameraBinder.m_e(andOptimize);
+                cameraBinder.SetEnabled(andOptimize);
             }
         }
         private void AssignCameraSheet(object shapeObj) {
@@ -930,7 +930,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 PSObject pSObject = (PSObject)element;
                 if (pSObject is SpreadCameraShape && cameraBinder != null) {
                     SpreadCameraShape cameraShape = (SpreadCameraShape)pSObject;
-                    cameraBinder.m_am(cameraShape);
+                    cameraBinder.Register(cameraShape);
                     cameraShape.PropertyChanging += OnCameraPropertyChanging;
                 }
                 pSObject.UIChanging += OnUIChanging;
@@ -1008,7 +1008,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 if (element is SpreadChart) {
                     SpreadChart spreadChart = (SpreadChart)element;
                     if (SheetView != null) {
-                        SheetView.Charts.m_b(spreadChart);
+                        SheetView.Charts.AddInternal(spreadChart);
                         if (Parent is RalraNo) {
                             spreadChart.FindSheetViewForFormula((RalraNo)Parent);
                         }

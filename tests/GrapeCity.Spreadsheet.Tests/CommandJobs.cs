@@ -37,5 +37,47 @@ namespace GrapeCity.Spreadsheet.Tests
             hide.Undo();
             Assert.True(sheet.LayoutManager.IsColumnVisible(2));
         }
+    
+        [Fact]
+        public void PasteSpecialAddsAndCutPasteMovesAndUndoPutsBack()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, 1.0);
+            sheet.SetValue(1, 0, 2.0);
+            sheet.SetValue(0, 2, 10.0);
+            sheet.SetValue(1, 2, 20.0);
+            var set = sheet.WorkbookSet;
+            set.StartClipboardUI(new[] { new WorksheetReference(sheet, new Reference(0, 0, 1, 0)) }, false);
+            sheet.View.SetActiveCell(0, 2, false, true);
+            var add = ClipboardPasteCommand.PasteSpecial(sheet, PasteType.Values, PasteSpecialOperation.Add, false, false);
+            Assert.True(add.Execute().Success);
+            Assert.Equal(11.0, sheet.GetValue(0, 2));
+            Assert.Equal(22.0, sheet.GetValue(1, 2));
+            add.Undo();
+            Assert.Equal(10.0, sheet.GetValue(0, 2));
+
+            set.StartClipboardUI(new[] { new WorksheetReference(sheet, new Reference(0, 0, 1, 0)) }, true);
+            sheet.View.SetActiveCell(5, 5, false, true);
+            var cut = ClipboardPasteCommand.Paste(sheet, ManipulationOptions.All);
+            Assert.True(cut.ClearSource);
+            Assert.True(cut.Execute().Success);
+            Assert.Equal(2.0, sheet.GetValue(6, 5));
+            Assert.Null(sheet.GetValue(1, 0));
+            cut.Undo();
+            Assert.Equal(2.0, sheet.GetValue(1, 0));
+            Assert.Null(sheet.GetValue(6, 5));
+        }
+
+        [Fact]
+        public void RemovingDuplicateRowsKeepsTheFirstOfEach()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, new object[,] { { "K", "V" }, { "a", 1.0 }, { "b", 2.0 }, { "A", 3.0 }, { "c", 4.0 } });
+            var command = new RangeActionsCommand(sheet, new Reference(0, 0, 4, 1), new[] { 0 }, YesNoGuess.Yes);
+            Assert.True(command.Execute().Success);
+            Assert.Equal(new object[] { "a", "b", "c", null }, new[] { sheet.GetValue(1, 0), sheet.GetValue(2, 0), sheet.GetValue(3, 0), sheet.GetValue(4, 0) });
+            command.Undo();
+            Assert.Equal("A", sheet.GetValue(3, 0));
+        }
     }
 }

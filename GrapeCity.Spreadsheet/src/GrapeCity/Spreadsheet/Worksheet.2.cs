@@ -389,13 +389,16 @@ namespace GrapeCity.Spreadsheet
         public void Clear(int row, int column, int rowCount, int columnCount, ManipulationOptions options)
         {
             bool all = options == ManipulationOptions.All || options == ManipulationOptions.None;
-            bool data = all || (options & (ManipulationOptions.Values | ManipulationOptions.Value | ManipulationOptions.Formula | ManipulationOptions.Formulas | ManipulationOptions.Data | ManipulationOptions.Contents)) != 0;
-            bool styles = all || (options & (ManipulationOptions.Style | ManipulationOptions.Format | ManipulationOptions.Formatting | ManipulationOptions.ClearStyles)) != 0;
+            bool values = ManipulationParts.Values(options), formulas = ManipulationParts.Formulas(options);
+            bool data = values || formulas;
+            bool styles = ManipulationParts.Styles(options);
             if (data)
                 foreach (var kv in cells.ToList())
                 {
                     int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
                     if (r < row || r >= row + rowCount || c < column || c >= column + columnCount) continue;
+                    bool isFormula = kv.Value.Formula != null || kv.Value.InArray;
+                    if (isFormula ? !formulas : !values) continue;
                     kv.Value.Value = null;
                     kv.Value.Formula = null;
                     kv.Value.Array = default(Reference);
@@ -403,7 +406,7 @@ namespace GrapeCity.Spreadsheet
                     Trim(r, c, kv.Value);
                 }
             if (styles) ClearStyle(row, column, rowCount, columnCount);
-            if (all || (options & ManipulationOptions.Comments) != 0)
+            if (ManipulationParts.Comments(options))
                 foreach (var cm in comments?.Items().ToList() ?? new List<KeyValuePair<Reference, CommentBase>>())
                     if (cm.Key.Row >= row && cm.Key.Row < row + rowCount && cm.Key.Column >= column && cm.Key.Column < column + columnCount)
                         comments[cm.Key.Row, cm.Key.Column] = null;
@@ -422,8 +425,8 @@ namespace GrapeCity.Spreadsheet
             target = target ?? this;
             if (toRow < 0 || toColumn < 0 || toRow + rowCount > target.RowCount || toColumn + columnCount > target.ColumnCount)
                 return ActionResult<object>.Failed(null, ActionCategory.Value, new Reference(toRow, toColumn, toRow + rowCount - 1, toColumn + columnCount - 1), "The copy would run past the end of the sheet.", typeof(ArgumentOutOfRangeException));
-            bool values = options == ManipulationOptions.None || options == ManipulationOptions.All || (options & (ManipulationOptions.Values | ManipulationOptions.Formulas | ManipulationOptions.Data | ManipulationOptions.Contents | ManipulationOptions.Value | ManipulationOptions.Formula)) != 0;
-            bool styles = options == ManipulationOptions.None || options == ManipulationOptions.All || (options & (ManipulationOptions.Style | ManipulationOptions.Format | ManipulationOptions.Formatting | ManipulationOptions.CellFormat)) != 0;
+            bool values = ManipulationParts.Values(options) || ManipulationParts.Formulas(options);
+            bool styles = ManipulationParts.Styles(options);
             // Only stored cells are visited (a block may be the whole sheet): the source cells are taken first, the
             // target block is emptied of what is copied, then the source cells are written at their new places.
             var block = new List<(int r, int c, object value, Expression formula, StyleFormat style, bool hasStyle)>();

@@ -42,6 +42,19 @@ namespace GrapeCity.Spreadsheet
             (hyperlinks ?? (hyperlinks = new Dictionary<long, Hyperlink>()))[Key(row, column)] = hyperlink;
         }
 
+        /// <summary>The hyperlinks of the cells of a block.</summary>
+        internal List<KeyValuePair<Reference, Hyperlink>> HyperlinksIn(Reference block)
+        {
+            var list = new List<KeyValuePair<Reference, Hyperlink>>();
+            if (hyperlinks == null) return list;
+            foreach (var kv in hyperlinks)
+            {
+                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
+                if (block.Contains(r, c)) list.Add(new KeyValuePair<Reference, Hyperlink>(new Reference(r, c), kv.Value));
+            }
+            return list;
+        }
+
         /// <summary>Raised when a hyperlink of the sheet is to be followed; set Handled to stop the sheet following a place in the workbook.</summary>
         public event EventHandler<HyperlinkFollowingEventArgs> HyperlinkFollowing;
 

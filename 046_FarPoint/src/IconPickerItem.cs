@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
-using GemControl = GrapeCity.Spreadsheet.Control;
 
 /// <summary>
 /// Combo-style item whose drop-down hosts an IconPicker; the picker's Mode decides whether the item
@@ -51,7 +50,7 @@ internal class IconPickerItem : AlignmentHelper2
     {
         get
         {
-            if (Picker.Mode == IconPicker.PickerKind.Icon)
+            if (Picker.Mode == IconPicker.PickerKind.Icons)
             {
                 return SpreadResources.ResourceStrings2.GetString("IconPicker.NoCellIcon");
             }
@@ -79,7 +78,7 @@ internal class IconPickerItem : AlignmentHelper2
         int value2 = (int)(4f * n);
         // Text replaces the swatch only for the empty choice of the current mode: no icon, no
         // fill, or automatic pattern colour.
-        bool showText = Picker.Mode == IconPicker.PickerKind.Icon && Picker.SelectedIcon.IsNoIcon
+        bool showText = Picker.Mode == IconPicker.PickerKind.Icons && Picker.SelectedIcon.IsNoIcon
             || Picker.Mode == IconPicker.PickerKind.Pattern && Picker.SelectedFill.IsNoFill()
             || Picker.Mode == IconPicker.PickerKind.Color && Picker.SelectedFill.PatternColor.IsAutoColor();
         if (showText)
@@ -88,7 +87,7 @@ internal class IconPickerItem : AlignmentHelper2
             var stringFormat = new StringFormat(StringFormatFlags.NoWrap);
             stringFormat.Alignment = StringAlignment.Center;
             stringFormat.LineAlignment = StringAlignment.Center;
-            if (Picker.Mode == IconPicker.PickerKind.Icon)
+            if (Picker.Mode == IconPicker.PickerKind.Icons)
             {
                 a.DrawString(SpreadResources.ResourceStrings2.GetString("IconPicker.NoCellIcon"), Font, solidBrush, b, stringFormat);
             }
@@ -107,7 +106,7 @@ internal class IconPickerItem : AlignmentHelper2
         }
 
         var rectangle = b;
-        if (Picker.Mode == IconPicker.PickerKind.Icon)
+        if (Picker.Mode == IconPicker.PickerKind.Icons)
         {
             rectangle.X += (rectangle.Width - value) / 2;
             rectangle.Y += (rectangle.Height - value) / 2;
@@ -147,10 +146,10 @@ internal class IconPickerItem : AlignmentHelper2
     private void OnPickerIconChanged(object a, EventArgs b)
     {
         // Closes the drop-down once a choice is made, then unhooks itself before raising the
-        // change through ubn.
+        // change through OnValueChanged.
         base.p_a.Hide();
         Picker.IconChanged -= OnPickerIconChanged;
-        ubn(b);
+        OnValueChanged(b);
     }
 
     protected override void Dispose(bool a)

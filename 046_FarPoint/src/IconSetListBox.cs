@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
-using GemControl = GrapeCity.Spreadsheet.Control;
 
 /// <summary>
 /// Owner-drawn list of the built-in icon sets; tracks the item under the mouse for highlighting and

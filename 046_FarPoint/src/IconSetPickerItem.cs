@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
-using GemControl = GrapeCity.Spreadsheet.Control;
 
 /// <summary>
 /// Drop-down item for choosing a whole icon set; the closed item paints the chosen set's icons in a
@@ -47,7 +46,7 @@ internal class IconSetPickerItem : AlignmentHelper2
         set
         {
             StyleList.SelectedStyle = value;
-            ubn(EventArgs.Empty);
+            OnValueChanged(EventArgs.Empty);
         }
     }
 
@@ -108,7 +107,7 @@ internal class IconSetPickerItem : AlignmentHelper2
     {
         base.p_a.Hide();
         StyleList.SelectedIndexChanged -= OnStyleSelected;
-        ubn(b);
+        OnValueChanged(b);
     }
 
     protected override void Dispose(bool a)

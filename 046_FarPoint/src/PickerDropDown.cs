@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
-using GemControl = GrapeCity.Spreadsheet.Control;
 
 /// <summary>
 /// Drop-down host that lets F4 close it, as it does for a combo box.

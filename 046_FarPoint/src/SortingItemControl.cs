@@ -113,7 +113,7 @@ internal class SortingItemControl : UserControl
         }
         else if (source._cbSortOn.SelectedIndex == 1 || source._cbSortOn.SelectedIndex == 2)
         {
-            _cbOrderBy1.Picker.SetFills(source._cbOrderBy1.Picker.Fills, source._cbSortOn.SelectedIndex == 2, source._sheetView.Worksheet.p_f);
+            _cbOrderBy1.Picker.SetFills(source._cbOrderBy1.Picker.Fills, source._cbSortOn.SelectedIndex == 2, source._sheetView.Worksheet.WorkbookImpl);
             _cbOrderBy1.Picker.SelectedFill = source._cbOrderBy1.Picker.SelectedFill;
         }
         // Copied last because changing the sort-on index rebuilds the order items.
@@ -149,7 +149,7 @@ internal class SortingItemControl : UserControl
         int selInd = _cbSortBy.SelectedIndex;
         bool gotSel = selInd >= 0;
         FilterData data = default(FilterData);
-        SpreadWorkbookImpl workBook = _sheetView.Worksheet.p_f;
+        SpreadWorkbookImpl workBook = _sheetView.Worksheet.WorkbookImpl;
         if (gotSel)
         {
             data = _filterData[selInd];
@@ -248,7 +248,7 @@ internal class SortingItemControl : UserControl
         }
         bool gotSel = _cbSortBy.SelectedIndex >= 0;
         FilterData data = default(FilterData);
-        SpreadWorkbookImpl workBook = _sheetView.Worksheet.p_f;
+        SpreadWorkbookImpl workBook = _sheetView.Worksheet.WorkbookImpl;
         if (gotSel)
         {
             data = _filterData[_cbSortBy.SelectedIndex];
@@ -599,7 +599,7 @@ internal class SortingItemControl : UserControl
         this._lbSortBy = new System.Windows.Forms.Label();
         this._cbSortBy = new NameStyleComboBox();
         this._cbSortOn = new NameStyleComboBox();
-        this._cbOrderBy1 = new IconPickerItem(this._sheetView == null ? null : this._sheetView.Worksheet.p_f);
+        this._cbOrderBy1 = new IconPickerItem(this._sheetView == null ? null : this._sheetView.Worksheet.WorkbookImpl);
         this._cbOrderBy2 = new NameStyleComboBox();
         this._tableMain = new System.Windows.Forms.TableLayoutPanel();
         this._tableSortBy = new System.Windows.Forms.TableLayoutPanel();
@@ -659,7 +659,7 @@ internal class SortingItemControl : UserControl
         this._cbOrderBy1.Name = "cbOrderBy1";
         this._cbOrderBy1.Size = new System.Drawing.Size(185, 21);
         this._cbOrderBy1.TabIndex = 3;
-        this._cbOrderBy1.e_a += new System.EventHandler(this._cbOrderBy_DropDown);
+        this._cbOrderBy1.DropDownOpening += new System.EventHandler(this._cbOrderBy_DropDown);
         this._cbOrderBy1.Dock = System.Windows.Forms.DockStyle.Fill;
         this._cbOrderBy1.Margin = new System.Windows.Forms.Padding(3, 2, 3, 2);
         // 

@@ -87,5 +87,45 @@ namespace FarPoint.Win.Spread
                     return CellVerticalAlignment.Bottom;
             }
         }
+
+        /// <summary>
+        /// The vertical part of a content alignment (TopLeft gives Top, MiddleRight gives Center).
+        /// </summary>
+        internal static FarPoint.Win.VerticalAlignment GetVerticalAlignment(System.Drawing.ContentAlignment alignment)
+        {
+            switch (alignment)
+            {
+                case System.Drawing.ContentAlignment.TopLeft:
+                case System.Drawing.ContentAlignment.TopCenter:
+                case System.Drawing.ContentAlignment.TopRight:
+                    return FarPoint.Win.VerticalAlignment.Top;
+                case System.Drawing.ContentAlignment.BottomLeft:
+                case System.Drawing.ContentAlignment.BottomCenter:
+                case System.Drawing.ContentAlignment.BottomRight:
+                    return FarPoint.Win.VerticalAlignment.Bottom;
+                default:
+                    return FarPoint.Win.VerticalAlignment.Center;
+            }
+        }
+
+        /// <summary>
+        /// The horizontal part of a content alignment (TopLeft gives Left, BottomCenter gives Center).
+        /// </summary>
+        internal static FarPoint.Win.HorizontalAlignment GetHorizontalAlignment(System.Drawing.ContentAlignment alignment)
+        {
+            switch (alignment)
+            {
+                case System.Drawing.ContentAlignment.TopLeft:
+                case System.Drawing.ContentAlignment.MiddleLeft:
+                case System.Drawing.ContentAlignment.BottomLeft:
+                    return FarPoint.Win.HorizontalAlignment.Left;
+                case System.Drawing.ContentAlignment.TopRight:
+                case System.Drawing.ContentAlignment.MiddleRight:
+                case System.Drawing.ContentAlignment.BottomRight:
+                    return FarPoint.Win.HorizontalAlignment.Right;
+                default:
+                    return FarPoint.Win.HorizontalAlignment.Center;
+            }
+        }
     }
 }

@@ -986,7 +986,7 @@ namespace FarPoint.Win.Spread
                             // A new preview dialog is created when none exists, when the existing
                             // Spread dialog reports that it needs fresh print info, or when a
                             // plain dialog exists but the page setup button is needed.
-                            if (this.printPreviewDialog == null || myPreview != null && myPreview.NeedsPrintInfoRefresh(sheetIndex, mainSheetInfo) || myPreview == null && buildPageSetupButton)
+                            if (this.printPreviewDialog == null || myPreview != null && myPreview.IsPrintInfoChange(sheetIndex, mainSheetInfo) || myPreview == null && buildPageSetupButton)
                             {
                                 this.printPreviewDialog = buildPageSetupButton ? new SpreadPrintPreviewDialog(this) : new PrintPreviewDialog();
                                 printPreviewDialog.Text = Localizer.Instance.GetLocalizedText(this.printPreviewDialog, "Caption", SpreadResources.ResourceStrings2.GetString("PrintPreviewDialog"));

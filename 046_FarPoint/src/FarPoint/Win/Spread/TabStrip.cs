@@ -1258,8 +1258,8 @@ internal class TabLayoutBounds
 		{
 			return RectangleF.Empty;
 		}
-		FarPoint.Win.VerticalAlignment verticalAlignment = AlignmentHelper2.GetVerticalAlignment(alignment);
-		FarPoint.Win.HorizontalAlignment horizontalAlignment = AlignmentHelper2.GetHorizontalAlignment(alignment);
+		FarPoint.Win.VerticalAlignment verticalAlignment = AlignmentHelper.GetVerticalAlignment(alignment);
+		FarPoint.Win.HorizontalAlignment horizontalAlignment = AlignmentHelper.GetHorizontalAlignment(alignment);
 		float width = Math.Min(bounds.Width, (float)num);
 		float height = Math.Min(bounds.Height, (float)num);
 		float x = 0f;

@@ -86,5 +86,31 @@ namespace GrapeCity.Spreadsheet.Tests
             pivot.ColumnGrand = false;
             Assert.Null(worksheet.Cells["F4"].Value);
         }
+    
+        [Fact]
+        public void PivotCommandsPlaceSortFilterAndUndo()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,] { { "City", "Qty" }, { "A", 1 }, { "B", 5 }, { "C", 3 }, { "A", 1 } });
+            var pivot = workbook.PivotCaches.Create(worksheet.Tables.Add(0, 0, 5, 2)).CreatePivotTable(worksheet.Cells["E1"]);
+            var add = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.AddField(pivot, 0, PivotFieldOrientation.Row, 0);
+            Assert.True(add.Execute().Success);
+            GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.AddField(pivot, 1, PivotFieldOrientation.Data, 0).Execute();
+            Assert.Equal("Sum of Qty", pivot.DataFields[0].Name);
+            Assert.Equal("A", worksheet.Cells["E2"].Value);
+            var sort = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.SortField(pivot, 0, FieldSortType.Descending, 1, SortType.Value);
+            sort.Execute();
+            Assert.Equal("B", worksheet.Cells["E2"].Value);
+            Assert.Equal("C", worksheet.Cells["E3"].Value);
+            var top = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.Filter(pivot, 0, PivotFilterType.TopCount, 1.0, null, 1, false);
+            top.Execute();
+            Assert.Equal("B", worksheet.Cells["E2"].Value);
+            Assert.Equal("Grand Total", worksheet.Cells["E3"].Value);
+            top.Undo();
+            Assert.Equal("C", worksheet.Cells["E3"].Value);
+            sort.Undo();
+            Assert.Equal("A", worksheet.Cells["E2"].Value);
+        }
     }
 }

@@ -12,5 +12,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         /// <summary>Reads the source cells again.</summary>
         void Refresh();
+
+        /// <summary>Whether the cache reads its source again when the file is opened.</summary>
+        bool RefreshOnFileOpen { get; set; }
     }
 }

@@ -22,6 +22,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         internal IList<PivotTable> PivotTables => pivotTables;
 
+        public bool RefreshOnFileOpen { get; set; }
+
         public IRange SourceRange => table != null ? table.Range : range;
 
         internal string[] FieldNames { get; private set; }

@@ -188,6 +188,76 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         public IPivotFilters PivotFilters => new PivotFilters();
 
+        /// <summary>The field's settings, to put back with <see cref="RestoreState"/>.</summary>
+        internal object[] SaveState() => new object[]
+        {
+            orientation, Order, currentPage, name, function, subtotals, autoSortOrder, autoSortField, calculation, numberFormat,
+            new List<object>(hidden), BaseField, BaseItem, ShowAllItems, RepeatLabels, LayoutCompactRow, LayoutBlankLine, LayoutForm,
+            LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems,
+        };
+
+        internal void RestoreState(object[] s)
+        {
+            orientation = (PivotFieldOrientation)s[0];
+            Order = (int)s[1];
+            currentPage = s[2];
+            name = (string)s[3];
+            function = (ConsolidationFunction)s[4];
+            subtotals = (ConsolidationFunction)s[5];
+            autoSortOrder = (FieldSortType)s[6];
+            autoSortField = (string)s[7];
+            calculation = (PivotFieldCalculation)s[8];
+            numberFormat = (string)s[9];
+            hidden.Clear();
+            foreach (var v in (List<object>)s[10]) hidden.Add(v);
+            BaseField = (IPivotField)s[11];
+            BaseItem = (IPivotItem)s[12];
+            ShowAllItems = (bool)s[13];
+            RepeatLabels = (bool)s[14];
+            LayoutCompactRow = (bool)s[15];
+            LayoutBlankLine = (bool)s[16];
+            LayoutForm = (LayoutFormType)s[17];
+            LayoutSubtotalLocation = (SubtotalLocationType)s[18];
+            IncludeNewItemsInFilter = (bool)s[19];
+            EnableMultiplePageItems = (bool)s[20];
+        }
+
+        /// <summary>Hides exactly the items whose indexes (in <see cref="Values"/>) are set in <paramref name="hiddenItems"/>.</summary>
+        internal void SetHiddenItems(IndexBitmap hiddenItems)
+        {
+            hidden.Clear();
+            var values = Values();
+            for (int i = 0; i < values.Count; i++)
+                if (hiddenItems != null && hiddenItems.Get(i)) hidden.Add(values[i]);
+            owner.Refresh();
+        }
+
+        internal void SetHiddenValues(IEnumerable<object> values)
+        {
+            hidden.Clear();
+            foreach (var v in values) hidden.Add(v);
+            owner.Refresh();
+        }
+
+        /// <summary>Sets the name without computing the table again.</summary>
+        internal void SetNameQuiet(string value) => name = value;
+
+        internal void SetSubtotalsQuiet(ConsolidationFunction value) => subtotals = value;
+
+        internal void SetNumberFormatQuiet(string value) => numberFormat = value;
+
+        internal void SetFunctionQuiet(ConsolidationFunction value) => function = value;
+
+        internal void SetCalculationQuiet(PivotFieldCalculation value) => calculation = value;
+
+        internal void SetOrientationQuiet(PivotFieldOrientation value, int order)
+        {
+            orientation = value;
+            Order = order;
+        }
+
+        internal void SetCurrentPageQuiet(object value) => currentPage = value;
+
         /// <summary>True when the table leaves out records whose value of this field is <paramref name="value"/>.</summary>
         internal bool Hides(object value) => hidden.Count > 0 && hidden.Contains(value);
 

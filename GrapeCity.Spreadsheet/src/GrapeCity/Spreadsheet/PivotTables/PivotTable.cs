@@ -147,6 +147,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
                                                    && placed.All(f => !f.Hides(r[f.SourceIndex]))).ToList();
             var rowKeys = Keys(records, rowFields);
             var colKeys = Keys(records, colFields);
+            SortByValues(rowKeys, rowFields, records);
+            SortByValues(colKeys, colFields, records);
             bool dataRows = DataOnRows && dataFields.Count > 1;
             int labelCols = Math.Max(1, rowFields.Count + (dataRows ? 1 : 0));
             int dataCount = dataRows ? 1 : Math.Max(1, dataFields.Count);
@@ -240,6 +242,37 @@ namespace GrapeCity.Spreadsheet.PivotTables
             }
         }
 
+        /// <summary>Orders keys by the totals of the data field a key field sorts by (when it names one), field by field.</summary>
+        private void SortByValues(List<object[]> keys, List<PivotField> keyFields, List<object[]> records)
+        {
+            var byValue = new Dictionary<int, Dictionary<object, double>>();
+            for (int i = 0; i < keyFields.Count; i++)
+            {
+                var f = keyFields[i];
+                if (f.AutoSortOrder != FieldSortType.Ascending && f.AutoSortOrder != FieldSortType.Descending) continue;
+                var data = dataFields.Find(d => string.Equals(d.Name, f.AutoSortField, StringComparison.OrdinalIgnoreCase));
+                if (data != null) byValue[i] = TotalsBy(f, data, records);
+            }
+            if (byValue.Count == 0) return;
+            keys.Sort((a, b) =>
+            {
+                for (int i = 0; i < a.Length; i++)
+                {
+                    int c;
+                    if (byValue.TryGetValue(i, out var totals))
+                    {
+                        totals.TryGetValue(a[i] ?? string.Empty, out double x);
+                        totals.TryGetValue(b[i] ?? string.Empty, out double y);
+                        c = x.CompareTo(y);
+                    }
+                    else c = KeyComparer.Instance.Compare(a[i], b[i]);
+                    if (keyFields[i].AutoSortOrder == FieldSortType.Descending) c = -c;
+                    if (c != 0) return c;
+                }
+                return 0;
+            });
+        }
+
         private static bool Match(object[] record, List<PivotField> keyFields, object[] key)
         {
             for (int i = 0; i < keyFields.Count; i++)
@@ -264,7 +297,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             return keys;
         }
 
-        private static object Aggregate(List<object[]> rows, PivotField field)
+        internal static object Aggregate(List<object[]> rows, PivotField field)
         {
             var values = rows.Select(r => r[field.SourceIndex]).Where(v => v != null).ToList();
             var numbers = values.Select(v => GrapeCity.CalcEngine.CellValue.Normalize(v)).OfType<double>().ToList();

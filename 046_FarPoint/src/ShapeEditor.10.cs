@@ -83,7 +83,7 @@ internal sealed partial class ShapeEditor
 				// where the shape's anchors lie.
 				if ((rowViewportIndex == 0 && presenter.ActiveRow > 0) || (rowViewportIndex > 0 && rowViewportIndex < presenter.RowCount) || (rowViewportIndex == presenter.RowCount && presenter.FocusRow > 0) || rowViewportIndex == -1)
 				{
-					num4 = GetRowViewportY(spreadView, rowViewportIndex);
+					num4 = GetViewportTop(spreadView, rowViewportIndex);
 				}
 				else if (min.Row < activeSheet.FrozenRowCount)
 				{
@@ -95,15 +95,15 @@ internal sealed partial class ShapeEditor
 				}
 				else if (rowViewportIndex == 0)
 				{
-					num4 = GetRowViewportY(spreadView, 0);
+					num4 = GetViewportTop(spreadView, 0);
 				}
 				else
 				{
-					num4 = GetRowViewportY(spreadView, presenter.RowCount - 1);
+					num4 = GetViewportTop(spreadView, presenter.RowCount - 1);
 				}
 				if ((rowViewportIndex == -1 && presenter.ActiveRow > 0) || (rowViewportIndex == presenter.RowCount - 1 && presenter.FocusRow > 0) || (rowViewportIndex > 0 && rowViewportIndex < presenter.RowCount - 1) || rowViewportIndex == presenter.RowCount)
 				{
-					num3 = GetRowViewportY(spreadView, rowViewportIndex) + GetRowViewportHeight(spreadView, rowViewportIndex);
+					num3 = GetViewportTop(spreadView, rowViewportIndex) + GetViewportHeight(spreadView, rowViewportIndex);
 				}
 				else if (max.Row < activeSheet.FrozenRowCount)
 				{
@@ -115,15 +115,15 @@ internal sealed partial class ShapeEditor
 				}
 				else if (rowViewportIndex == 0)
 				{
-					num3 = GetRowViewportY(spreadView, 0) + GetRowViewportHeight(spreadView, 0);
+					num3 = GetViewportTop(spreadView, 0) + GetViewportHeight(spreadView, 0);
 				}
 				else
 				{
-					num3 = GetRowViewportY(spreadView, presenter.RowCount) + GetRowViewportHeight(spreadView, presenter.RowCount);
+					num3 = GetViewportTop(spreadView, presenter.RowCount) + GetViewportHeight(spreadView, presenter.RowCount);
 				}
 				if ((columnViewportIndex == 0 && presenter.IsSelectionActive > 0) || (columnViewportIndex > 0 && columnViewportIndex < presenter.ColumnCount) || (columnViewportIndex == presenter.ColumnCount && presenter.FocusColumn > 0) || columnViewportIndex == -1)
 				{
-					num5 = GetColumnViewportX(spreadView, columnViewportIndex);
+					num5 = GetViewportLeft(spreadView, columnViewportIndex);
 				}
 				else if (min.Column < activeSheet.FrozenColumnCount)
 				{
@@ -135,15 +135,15 @@ internal sealed partial class ShapeEditor
 				}
 				else if (columnViewportIndex == 0)
 				{
-					num5 = GetColumnViewportX(spreadView, 0);
+					num5 = GetViewportLeft(spreadView, 0);
 				}
 				else
 				{
-					num5 = GetColumnViewportX(spreadView, presenter.ColumnCount - 1);
+					num5 = GetViewportLeft(spreadView, presenter.ColumnCount - 1);
 				}
 				if ((columnViewportIndex == -1 && presenter.IsSelectionActive > 0) || (columnViewportIndex == presenter.ColumnCount - 1 && presenter.FocusColumn > 0) || (columnViewportIndex > 0 && columnViewportIndex < presenter.ColumnCount - 1) || columnViewportIndex == presenter.ColumnCount)
 				{
-					num2 = GetColumnViewportX(spreadView, columnViewportIndex) + GetColumnViewportWidth(spreadView, columnViewportIndex);
+					num2 = GetViewportLeft(spreadView, columnViewportIndex) + GetViewportWidth(spreadView, columnViewportIndex);
 				}
 				else if (max.Column < activeSheet.FrozenColumnCount)
 				{
@@ -155,11 +155,11 @@ internal sealed partial class ShapeEditor
 				}
 				else if (columnViewportIndex == 0)
 				{
-					num2 = GetColumnViewportX(spreadView, 0) + GetColumnViewportWidth(spreadView, 0);
+					num2 = GetViewportLeft(spreadView, 0) + GetViewportWidth(spreadView, 0);
 				}
 				else
 				{
-					num2 = GetColumnViewportX(spreadView, presenter.ColumnCount) + GetColumnViewportWidth(spreadView, presenter.ColumnCount);
+					num2 = GetViewportLeft(spreadView, presenter.ColumnCount) + GetViewportWidth(spreadView, presenter.ColumnCount);
 				}
 			}
 			GrapeCity.Drawing.Rectangle rectangle = GrapeCity.Drawing.Rectangle.Empty;
@@ -167,7 +167,7 @@ internal sealed partial class ShapeEditor
 			{
 				// Shape bounds are relative to the viewport; shift them to spread coordinates
 				// before clipping.
-				original.Offset(GetColumnViewportX(spreadView, columnViewportIndex), GetRowViewportY(spreadView, rowViewportIndex));
+				original.Offset(GetViewportLeft(spreadView, columnViewportIndex), GetViewportTop(spreadView, rowViewportIndex));
 				rectangle = GrapeCity.Drawing.Rectangle.Intersect(original, new GrapeCity.Drawing.Rectangle(num5, num4, num2, num3));
 			}
 			// A shape entirely outside the visible clip area gets no editor.

@@ -24,7 +24,7 @@ internal sealed partial class ShapeEditor
       if (((ISheet) worksheet).Type == WorksheetType.Chart && dragTarget is Shape chartSheetShape && chartSheetShape.Type == ShapeType.ChartObject)
         return true;
       bool displayFormulas = worksheet.View.DisplayFormulas;
-      float scaleFactor = GetZoomFactor(worksheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
+      float scaleFactor = GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
       int viewportLeft = GetViewportLeft(view, columnViewportIndex);
       int viewportTop = GetViewportTop(view, rowViewportIndex);
       int x = e.X;
@@ -87,8 +87,8 @@ internal sealed partial class ShapeEditor
             int lastColumn = worksheet.ColumnCount - 1;
             if (isChartSheet)
             {
-              AnchorX = GetViewportDisplayWidth(view, columnViewportIndex);
-              AnchorY = GetViewportDisplayHeight(view, rowViewportIndex);
+              AnchorX = GetViewportWidth(view, columnViewportIndex);
+              AnchorY = GetViewportHeight(view, rowViewportIndex);
             }
             else
             {
@@ -173,8 +173,8 @@ internal sealed partial class ShapeEditor
             return true;
           }
           spread.Cursor = CursorProvider.Instance.GetMoveCursor(spread);
-          float currentScale = GetZoomFactor(worksheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
-          Rectangle objectBounds = GetObjectBounds(dragTarget, drawing, view, rowViewportIndex, columnViewportIndex, currentScale);
+          float currentScale = GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
+          Rectangle objectBounds = GetShapeBounds(dragTarget, drawing, view, rowViewportIndex, columnViewportIndex, currentScale);
           // GrabOffset keeps the point where the object was grabbed under the pointer, so the
           // object does not jump to the pointer.
           double newX = (double) localX - GrabOffsetX;
@@ -200,13 +200,13 @@ internal sealed partial class ShapeEditor
           // both the old and the new preview positions.
           if (newX - objectBounds.X != 0.0 || newY - objectBounds.Y != 0.0)
           {
-            InvalidateSelection(view, worksheet, false, false);
+            RefreshOverlay(view, worksheet, false, false);
             pendingSize = new Size(newX - objectBounds.X, newY - objectBounds.Y);
             // In right-to-left layout on a worksheet, screen x runs opposite to sheet x, so the
             // horizontal offset is negated.
             if (view.IsRightToLeftLayout() && !isChartSheet)
               pendingSize.Width = -pendingSize.Width;
-            InvalidateSelection(view, worksheet, false, false);
+            RefreshOverlay(view, worksheet, false, false);
           }
           CurrentInteraction = ShapeInteraction.Moving;
           Rectangle unionBounds = drawing.GetUnionRectangle(shapes, shapes.Length, displayFormulas, (double) currentScale, false);

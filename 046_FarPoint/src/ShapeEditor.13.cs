@@ -62,7 +62,7 @@ internal sealed partial class ShapeEditor
                     // On a normal sheet with a chart container, only a press inside the first
                     // selected object's bounds ties the sketch to the chart; the mouse point is
                     // converted to viewport-relative coordinates first.
-                    if (this.GetObjectBounds(worksheetDrawing.SelectedDrawingObjects[0], worksheetDrawing, view, rowViewport, columnViewport, viewportWidth).Contains((double)(e.X - this.GetViewportLeft(view, columnViewport)), (double)(e.Y - this.GetViewportTop(view, rowViewport))))
+                    if (this.GetShapeBounds(worksheetDrawing.SelectedDrawingObjects[0], worksheetDrawing, view, rowViewport, columnViewport, viewportWidth).Contains((double)(e.X - this.GetViewportLeft(view, columnViewport)), (double)(e.Y - this.GetViewportTop(view, rowViewport))))
                     {
                         this.suppressClick = true;
                     }
@@ -135,7 +135,7 @@ internal sealed partial class ShapeEditor
                 float ownerScaleDimension = this.GetZoomScale(worksheet, view, viewportWidth, viewportHeight);
 
                 bool displayFormulas = worksheet.View.DisplayFormulas;
-                Rectangle rectangle = this.GetShapeBounds(view, viewportWidth, viewportHeight, null, target, worksheet, displayFormulas, true, ownerScaleDimension);
+                Rectangle rectangle = this.GetObjectRectangle(view, viewportWidth, viewportHeight, null, target, worksheet, displayFormulas, true, ownerScaleDimension);
                 rectangle = worksheet.Drawing.GetDisplayRectangle(target, rectangle, false, false);
                 double left = docX - rectangle.Left;
                 double top = docY - rectangle.Top;
@@ -388,7 +388,7 @@ internal sealed partial class ShapeEditor
         AnchorPoint anchor;
         if (shape2 != null)
         {
-            Rectangle boundaryRect = this.GetShapeBounds(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, shape2, worksheet, worksheet.View.DisplayFormulas, true, this.GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
+            Rectangle boundaryRect = this.GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, shape2, worksheet, worksheet.View.DisplayFormulas, true, this.GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
             if (view.IsRightToLeftLayout() && (worksheet.Type != WorksheetType.Chart))
             {
                 boundaryRect.X = this.GetViewportRight(view, columnViewport) - boundaryRect.Right;
@@ -574,7 +574,7 @@ internal sealed partial class ShapeEditor
         int x = mouseX - this.GetViewportLeft(view, columnViewport);
         int y = mouseY - this.GetViewportTop(view, rowViewport);
         float ownerScaleDimension = this.GetZoomScale((GrapeCity.Spreadsheet.Worksheet)worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
-        Rectangle rectangle = this.GetObjectBounds(drawingObject, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
+        Rectangle rectangle = this.GetShapeBounds(drawingObject, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
         GrapeCity.Spreadsheet.Drawing.Shape shape2 = drawingObject as GrapeCity.Spreadsheet.Drawing.Shape;
         if ((shape2 != null) && shape2.Selected)
         {
@@ -601,14 +601,14 @@ internal sealed partial class ShapeEditor
                     GrapeCity.Spreadsheet.Drawing.Shape item2 = drawing.FindTargetSelectedShape((GrapeCity.Spreadsheet.Drawing.Shape)drawingObject);
                     if (item2.Selected)
                     {
-                        rectangle = this.GetObjectBounds(item2, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
+                        rectangle = this.GetShapeBounds(item2, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
                         this.dragTarget = item2;
                         targetFound = true;
                     }
                 }
                 if (!targetFound)
                 {
-                    rectangle = this.GetObjectBounds(drawingObject.Root, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
+                    rectangle = this.GetShapeBounds(drawingObject.Root, drawing, view, rowViewport, columnViewport, ownerScaleDimension);
                     this.dragTarget = drawingObject.Root;
                 }
             }
@@ -663,7 +663,7 @@ internal sealed partial class ShapeEditor
             for (int i = 0; i < objArray.Length; i++)
             {
                 DrawingObject target = objArray[i];
-                Rectangle boundaryRect = this.GetObjectBounds(target, drawing, view, rowViewport, columnViewport, viewportWidth);
+                Rectangle boundaryRect = this.GetShapeBounds(target, drawing, view, rowViewport, columnViewport, viewportWidth);
                 DrawingObject obj3 = this.HitTestNested(target, boundaryRect, x, y, adjustHandles, ownerScaleDimension, viewportWidth);
                 if (obj3 != null)
                 {

@@ -352,7 +352,7 @@ internal sealed partial class ShapeEditor
             var di = vv.GetActiveColumnPaneIndex();
             // The zoom factor is worked out from the active pane's viewport. The one-unit nudges
             // below are then measured into sheet units against the first shape.
-            double k = GetZoomFactor(wsheet, spread.ActiveView,
+            double k = GetZoomScale(wsheet, spread.ActiveView,
                 vv.GetViewportWidth(di), vv.GetViewportHeight(ri));
             GrapeCity.Drawing.Size offset = new GrapeCity.Drawing.Size();
             bool move = true;

@@ -48,9 +48,9 @@ private bool TryBeginResize(Shape shape, Rectangle bounds, ref PointerState poin
 private void InvalidateShapeBounds(int x, int y, ref BoundsContext context)
 {
     // The row is passed for the viewport width and the column for the height.
-    float zoom = GetEffectiveZoom(context.Sheet, context.View, context.View.GetViewportWidth(context.Row, true), context.View.GetViewportHeight(context.Column, true));
+    float zoom = GetZoomScale(context.Sheet, context.View, context.View.GetViewportWidth(context.Row, true), context.View.GetViewportHeight(context.Column, true));
     bool rightToLeft = context.View.IsRightToLeftLayout();
-    Rectangle area = GetObjectBounds(context.View, x, y, context.Target, zoom, rightToLeft);
+    Rectangle area = GetShapeBounds(context.View, x, y, context.Target, zoom, rightToLeft);
 
     if (context.IncludeConnectors)
     {
@@ -60,7 +60,7 @@ private void InvalidateShapeBounds(int x, int y, ref BoundsContext context)
             IReadonlyArray<ConnectionShape> connectors = shape.Connectors;
             // Each connector's bounds are unioned in so attached lines are redrawn with the shape.
             for (int count = connectors.Length, index = 0; index != count; index++)
-                area.Union(GetObjectBounds(context.View, x, y, connectors[index], zoom, rightToLeft));
+                area.Union(GetShapeBounds(context.View, x, y, connectors[index], zoom, rightToLeft));
         }
     }
 

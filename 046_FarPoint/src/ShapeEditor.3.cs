@@ -37,12 +37,12 @@ internal sealed partial class ShapeEditor {
 			return false;
 		// Zoom is computed once per move and reused for every rectangle below, so all hit tests
 		// share the same scale.
-		f.Zoom = this.GetZoomFactor(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true));
+		f.Zoom = this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true));
 		bool flag = f.Sheet.View.DisplayFormulas;
 		WorksheetDrawing drawing = f.Sheet.Drawing;
 		DrawingObject drawingObject = this.hoverObject;
-		f.CurrentX = this.GetPaneLeft(f.View, f.Column);
-		f.CurrentY = this.GetPaneTop(f.View, f.Row);
+		f.CurrentX = this.GetViewportLeft(f.View, f.Column);
+		f.CurrentY = this.GetViewportTop(f.View, f.Row);
 		f.StartX = e.X;
 		f.StartY = e.Y;
 		// Pointer position relative to the pane origin. For example a mouse X of 350 over a pane
@@ -54,7 +54,7 @@ internal sealed partial class ShapeEditor {
 		// width 400 and offset 50 gives 350. Datasheet editor sheets keep left-to-right
 		// coordinates.
 		if (f.View.IsRightToLeftLayout() && !flag2) {
-			int num3 = this.GetPaneWidth(f.View, f.Column);
+			int num3 = this.GetViewportWidth(f.View, f.Column);
 			num = num3 - num;
 		}
 		ShapeEditingData shapeEditingData = drawing.ShapeEditingData;
@@ -227,7 +227,7 @@ internal sealed partial class ShapeEditor {
 			// itself; otherwise a target-less result is passed. Outside text editing a transparent
 			// result is used.
 			if (this.CurrentInteraction == ShapeInteraction.TextEditing) {
-				pOrigContext = this.HitTestObjects(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
+				pOrigContext = this.HitTestAt(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
 				pOrigContext = ((drawingObject != pOrigContext.Target) ? new HitTestInfo(-1, (DrawingObject)null, -1, (FreeFormNode?)null) : new HitTestInfo(-1, drawingObject, pOrigContext.Value, (FreeFormNode?)null));
 			} else
 				pOrigContext = HitTestInfo.Transparent;
@@ -246,7 +246,7 @@ internal sealed partial class ShapeEditor {
 			this.ClearActiveObject(f.View, f.Sheet, f.Row, f.Column);
 			drawingObject8 = null;
 		}
-		HitTestInfo hitTestInfo = this.HitTestObjects(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
+		HitTestInfo hitTestInfo = this.HitTestAt(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
 		drawingObject = hitTestInfo.Target;
 		if (drawingObject != null) {
 			Shape shape4 = this.FindParentShape(drawingObject);
@@ -396,7 +396,7 @@ internal sealed partial class ShapeEditor {
 				if (string.IsNullOrEmpty(text2))
 					f.View.HideToolTip(null, 200);
 				else {
-					int num17 = this.GetPaneHeight(f.View, f.Row);
+					int num17 = this.GetViewportHeight(f.View, f.Row);
 					if (builtInIcons.HasValue) {
 						System.Drawing.Rectangle slicerIconRectangle = RalraNoTreeHelper.GetSlicerIconRectangle(this.spread, f.Row, f.Column, (Slicer)drawingObject, builtInIcons.Value);
 						Rectangle rectangle7 = new Rectangle((double)slicerIconRectangle.Left, (double)slicerIconRectangle.Top, (double)(slicerIconRectangle.Left + slicerIconRectangle.Width), (double)(slicerIconRectangle.Top + slicerIconRectangle.Height));
@@ -407,7 +407,7 @@ internal sealed partial class ShapeEditor {
 						toolTipLocation.Y = (int)rectangle7.Bottom + f.CurrentY + 6;
 						f.View.ShowToolTip(f.Row, f.Column, -1, -1, null, text2, toolTipLocation, -1, null);
 					} else {
-						Rectangle rectangle8 = this.GetObjectRectangle(drawingObject, drawing, f.View, f.Row, f.Column, this.GetZoomFactor(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true)));
+						Rectangle rectangle8 = this.GetObjectRectangle(drawingObject, drawing, f.View, f.Row, f.Column, this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true)));
 						// Other tooltips sit 6 pixels under the object, with the bottom clamped to
 						// the pane height so the tip stays in the visible pane. Charts place the
 						// tooltip at the pointer.
@@ -452,7 +452,7 @@ internal sealed partial class ShapeEditor {
 			b = drawingObject.WorksheetDrawing.Worksheet;
 			bool displayFormulas = b.View.DisplayFormulas;
 			WorksheetDrawing drawing = b.Drawing;
-			float viewportWidth = this.GetZoomFactor(b, a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true));
+			float viewportWidth = this.GetZoomScale(b, a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true));
 			if (((ISheet)b).Type == WorksheetType.DatasheetEditor) {
 				r = this.GetDatasheetChartRectangle(a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true), null, drawingObject, b, false, true, viewportWidth);
 			} else {
@@ -471,11 +471,11 @@ internal sealed partial class ShapeEditor {
 			// frame, in pane coordinates. Other sheets count any hit on a cell rectangle as inside
 			// the drawing.
 			GraphicFrame chart = (GraphicFrame)((IShapes)drawing)[0];
-			int num = this.GetPaneLeft(a, c);
-			int num2 = this.GetPaneTop(a, b);
-			int num3 = this.GetPaneWidth(a, c);
-			int num4 = this.GetPaneHeight(a, b);
-			float num5 = this.GetZoomFactor(sheetView, a, num3, num4);
+			int num = this.GetViewportLeft(a, c);
+			int num2 = this.GetViewportTop(a, b);
+			int num3 = this.GetViewportWidth(a, c);
+			int num4 = this.GetViewportHeight(a, b);
+			float num5 = this.GetZoomScale(sheetView, a, num3, num4);
 			Rectangle rectangle = this.GetDatasheetChartRectangle(a, num3, num4, null, chart, sheetView, false, true, num5);
 			a.GetViewportVirtualOffsets(b, c, out var left, out var top);
 			return rectangle.Contains((double)d + (double)left - num, e + top - num2);

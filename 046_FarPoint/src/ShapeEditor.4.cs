@@ -36,7 +36,7 @@ internal sealed partial class ShapeEditor
 		int viewportHeight_IncludeDpi = view.GetViewportHeight(rowViewportIndex, true);
 		// Zoom and viewport sizes include DPI scaling, so every shape bound computed below is in
 		// the same device units as e.X and e.Y.
-		float zoom_IncludeDpi = GetZoomFactor(sheet, view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi);
+		float zoom_IncludeDpi = GetZoomScale(sheet, view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi);
 		bool displayFormulas = sheet.View.DisplayFormulas;
 		// The pending close state is read and reset in one step. Any non-right press clears it and
 		// is consumed, so it cannot leak into the next press.
@@ -52,7 +52,7 @@ internal sealed partial class ShapeEditor
 		bool wasEditing = IsPendingUpdate || IsFormulaEditing;
 		if (wasEditing)
 		{
-			hitTestInfo_Drawing = HitTestDrawing(view, rowViewportIndex, columnViewportIndex, sheet, e.X, e.Y);
+			hitTestInfo_Drawing = HitTestAt(view, rowViewportIndex, columnViewportIndex, sheet, e.X, e.Y);
 			if (IsPendingUpdate)
 			{
 				EndTextEdit(view, false);
@@ -444,7 +444,7 @@ internal sealed partial class ShapeEditor
 				Shape chartContainer = drawing.GetChartContainer();
 				if (((ISheet)sheet).Type == WorksheetType.Chart2)
 				{
-					Rectangle rectangle_ActualSize = GetShapeBounds(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, chartContainer, sheet, false, true, zoom_IncludeDpi);
+					Rectangle rectangle_ActualSize = GetObjectRectangle(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, chartContainer, sheet, false, true, zoom_IncludeDpi);
 					// On chart sheets the press point is converted into unzoomed coordinates
 					// relative to the chart container before it becomes the anchor.
 					Rectangle point_MouseDown = new Rectangle(offsetX, offsetY, offsetX, offsetY);
@@ -470,7 +470,7 @@ internal sealed partial class ShapeEditor
 						newShape.StartAnchorPoint = (newShape.EndAnchorPoint = AnchorPoint.Origin);
 						break;
 					}
-					if (chartContainer != null && GetDrawingObjectBounds(chartContainer, drawing, view, rowViewportIndex, columnViewportIndex, zoom_IncludeDpi).Contains(e.X - viewportLeft, e.Y - viewportTop))
+					if (chartContainer != null && GetShapeBounds(chartContainer, drawing, view, rowViewportIndex, columnViewportIndex, zoom_IncludeDpi).Contains(e.X - viewportLeft, e.Y - viewportTop))
 					{
 						this.SelectionRectangleAction.IsInChartContainer = true;
 					}
@@ -488,13 +488,13 @@ internal sealed partial class ShapeEditor
 			{
 				this.dragTarget = this.ActiveDrawingObject;
 			}
-			Rectangle rectangle_ActualSize2 = GetShapeBounds(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, this.dragTarget, sheet, displayFormulas, true, zoom_IncludeDpi);
+			Rectangle rectangle_ActualSize2 = GetObjectRectangle(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, this.dragTarget, sheet, displayFormulas, true, zoom_IncludeDpi);
 			ConnectionShape connectionShape = this.dragTarget as ConnectionShape;
 			if (connectionShape != null)
 			{
 				// Connector endpoints are taken from unzoomed bounds. Chart sheets use the
 				// drawing's own rectangle instead.
-				Rectangle rectangle_ActualSize3 = GetShapeBounds(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, this.dragTarget, sheet, displayFormulas, true, 1.0);
+				Rectangle rectangle_ActualSize3 = GetObjectRectangle(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, this.dragTarget, sheet, displayFormulas, true, 1.0);
 				if (((ISheet)sheet).Type == WorksheetType.Chart2)
 				{
 					rectangle_ActualSize3 = drawing.GetRectangle((IDrawingContext)null, connectionShape, 1.0, 1.0, true);
@@ -655,7 +655,7 @@ internal sealed partial class ShapeEditor
 			AnchorPoint anchorPoint_MouseUp = view.GetChartAnchor(e.X, e.Y, 1.0, 1.0, false);
 			if (anchorPoint_MouseUp.Row >= 0 && anchorPoint_MouseUp.Column >= 0)
 			{
-				hitTestInfo_Drawing = HitTestDrawing(view, rowViewportIndex, columnViewportIndex, sheet, e.X, e.Y);
+				hitTestInfo_Drawing = HitTestAt(view, rowViewportIndex, columnViewportIndex, sheet, e.X, e.Y);
 			}
 		}
 		if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.IsEditingShapeNodes)
@@ -681,11 +681,11 @@ internal sealed partial class ShapeEditor
 					ChartShape.EndActiveChartEdit(((SpreadWorksheet2)sheet).SheetView.DrawingContainer, view, rowViewportIndex, columnViewportIndex);
 				}
 				view.GetViewportVirtualOffsets(rowViewportIndex, columnViewportIndex, out var targetOffsetX, out var targetOffsetY);
-				float zoomFactorInOut = GetZoomFactor(sheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
+				float zoomFactorInOut = GetZoomScale(sheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
 				// The arguments are moved into virtual sheet coordinates with the same offsets as
 				// targetBounds, so the object's handler can compare them directly.
 				MouseEventArgs targetArgs = new MouseEventArgs(e.Button, e.Clicks, (int)(e.X - viewportLeft + targetOffsetX), (int)(e.Y - viewportTop + targetOffsetY), e.Delta);
-				Rectangle targetBounds = GetDrawingObjectBounds(target, drawing, view, rowViewportIndex, columnViewportIndex, zoomFactorInOut);
+				Rectangle targetBounds = GetShapeBounds(target, drawing, view, rowViewportIndex, columnViewportIndex, zoomFactorInOut);
 				targetBounds.X += targetOffsetX;
 				targetBounds.Y += targetOffsetY;
 				bool wasSelected = targetShape.Selected;

@@ -190,7 +190,7 @@ internal sealed partial class ShapeEditor
 			int x0 = GetViewportRight(spreadView, columnViewportIndex);
 			dbl0 = x0 - dbl0;
 		}
-		float m0 = GetZoomFactor(sheet, spreadView, spreadView.GetViewportWidth(columnViewportIndex, true), spreadView.GetViewportHeight(viewportIndex, true));
+		float m0 = GetZoomScale(sheet, spreadView, spreadView.GetViewportWidth(columnViewportIndex, true), spreadView.GetViewportHeight(viewportIndex, true));
 		if (null == dio0) {
 			Keys key1 = Control.ModifierKeys;
 			// With Ctrl or Shift held, a click that never moved cancels the drag. It deselects the
@@ -245,7 +245,7 @@ internal sealed partial class ShapeEditor
 								}
 								cmd0 = new GrapeCity.Spreadsheet.Commands.ShapeActionsCommand(shps0, dbl2, spreadView.IsRightToLeftLayout());
 							}
-							RefreshSelection(spreadView, sheet, true, true);
+							RefreshOverlay(spreadView, sheet, true, true);
 						}
 						CurrentInteraction = ShapeInteraction.None;
 						dragTarget = null;
@@ -395,7 +395,7 @@ internal sealed partial class ShapeEditor
 			hti0 = new GrapeCity.Spreadsheet.Drawing.HitTestInfo(GrapeCity.Spreadsheet.Drawing.HitTestType.Text, ActiveDrawingObject);
 		}
 		else {
-			hti0 = HitTestDrawing(spreadView, viewportIndex, columnViewportIndex, sheet, e0.X, e0.Y);
+			hti0 = HitTestAt(spreadView, viewportIndex, columnViewportIndex, sheet, e0.X, e0.Y);
 		}
 		// Objects that carry an enabled toggle setting handle the release themselves with bounds
 		// in the same coordinates as the shifted event.
@@ -403,7 +403,7 @@ internal sealed partial class ShapeEditor
 			IToggleSetting ts0 = dio0.Data as IToggleSetting;
 			if (null != ts0 && ts0.IsEnabled) {
 				ViewInteractionBase vib0 = ResolveTargetKind(dio0);
-				GrapeCity.Drawing.Rectangle rc1 = GetDrawingObjectBounds(dio0, wd0, spreadView, viewportIndex, columnViewportIndex, m0);
+				GrapeCity.Drawing.Rectangle rc1 = GetShapeBounds(dio0, wd0, spreadView, viewportIndex, columnViewportIndex, m0);
 				if (spreadView.IsRightToLeftLayout()) {
 					rc1.X = GetViewportRight(spreadView, columnViewportIndex) - rc1.Right;
 				}
@@ -474,7 +474,7 @@ internal sealed partial class ShapeEditor
 					// action.
 					if (!hasMoved && isDragging) {
 						spread0.isProcessingShapeMouse = true;
-						RefreshSelection(spreadView, sheet, true, false);
+						RefreshOverlay(spreadView, sheet, true, false);
 						GrapeCity.Spreadsheet.Drawing.Shape shp5 = dio0 as GrapeCity.Spreadsheet.Drawing.Shape;
 						if (null != shp5) {
 							GrapeCity.Spreadsheet.Drawing.Shape shp6 = wd0.FindTargetSelectedShape(shp5);
@@ -551,7 +551,7 @@ internal sealed partial class ShapeEditor
 						dragTarget = null;
 					}
 					isDragging = false;
-					rc2 = GetDrawingObjectBounds(dio0, wd0, spreadView, viewportIndex, columnViewportIndex, m0);
+					rc2 = GetShapeBounds(dio0, wd0, spreadView, viewportIndex, columnViewportIndex, m0);
 					rc2.X += dbl7;
 					rc2.Y += dbl8;
 					vib1 = ResolveTargetKind(dio0);
@@ -686,9 +686,9 @@ internal sealed partial class ShapeEditor
 					ConnectionTarget = null;
 					ResizeRatio = GrapeCity.Drawing.Size.Empty;
 					resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
-					RefreshSelection(spreadView, sheet, true, true);
+					RefreshOverlay(spreadView, sheet, true, true);
 					if (null != dragTarget && dragTarget != dragTarget.Root) {
-						InvalidateDrawing(spreadView, viewportIndex, columnViewportIndex, sheet, dragTarget.Root, false, false);
+						InvalidateShape(spreadView, viewportIndex, columnViewportIndex, sheet, dragTarget.Root, false, false);
 					}
 					CurrentInteraction = ShapeInteraction.None;
 					hasMoved = false;

@@ -183,7 +183,7 @@ internal sealed partial class ShapeEditor
         // is built, but the drag state is still cleared below.
         if (!duplicate || array[0].CanDuplicate())
         {
-            var scaleDimensionX = GetScaleDimension(sheet, view, view.GetViewportWidth(hIndex, true), view.GetViewportHeight(vIndex, true));
+            var scaleDimensionX = GetZoomScale(sheet, view, view.GetViewportWidth(hIndex, true), view.GetViewportHeight(vIndex, true));
             var drawingOffset = this.pendingSize;
             if (this.hasPendingDrag)
                 this.hasPendingDrag = false;

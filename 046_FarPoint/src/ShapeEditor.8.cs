@@ -164,7 +164,7 @@ internal sealed partial class ShapeEditor
 		}
 		Shape shape = shapes[0];
 		Tuple<FreeFormNode, FreeFormNode?, FreeFormNode?> tag = (Tuple<FreeFormNode, FreeFormNode?, FreeFormNode?>)menu.Tag;
-		double zoom = this.GetZoomFactor(drawing.Worksheet, view, view.GetViewportWidth(this.ActiveColumn, true), view.GetViewportHeight(this.ActiveRow, true));
+		double zoom = this.GetZoomScale(drawing.Worksheet, view, view.GetViewportWidth(this.ActiveColumn, true), view.GetViewportHeight(this.ActiveRow, true));
 		FreeFormBuilder builder = this.CreateFreeFormBuilder(drawing.Worksheet, shape, view, this.ActiveRow, this.ActiveColumn, zoom);
 		// The fresh builder is stored on the editing data before the commands run; the clone is
 		// used only for size previews.

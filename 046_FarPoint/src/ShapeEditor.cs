@@ -297,7 +297,7 @@ internal sealed partial class ShapeEditor
                 // the resize below.
                 int viewportWidth = view.GetViewportWidth(this.ActiveColumn, true);
                 int viewportHeight = view.GetViewportHeight(this.ActiveRow, true);
-                double zoomFactor = this.GetZoomFactor(worksheet, view, viewportWidth, viewportHeight);
+                double zoomFactor = this.GetZoomScale(worksheet, view, viewportWidth, viewportHeight);
                 GrapeCity.Drawing.Rectangle bounds;
                 double width = this.PendingOffset.Width;
                 double height = this.PendingOffset.Height;
@@ -399,7 +399,7 @@ internal sealed partial class ShapeEditor
         }
 
         this.ResetEditState(view, worksheet);
-        this.RefreshSelection(view, worksheet);
+        this.RefreshOverlay(view, worksheet);
         // The completed event is raised before the action is cleared, so handlers still receive
         // the shape and the cancel flag.
         this.SelectionRectangleAction.RaiseCompleted(ralraNo.ActiveSheet, shape, cancel);
@@ -566,7 +566,7 @@ internal sealed partial class ShapeEditor
         this.isDirty = false;
         // Resetting to Auto lets the next BeginAnnotation call take a new mode.
         this.annotationMode = FarPoint.Win.Spread.AnnotationMode.Auto;
-        this.RefreshDrawing(view, worksheet, true, true);
+        this.RefreshOverlay(view, worksheet, true, true);
     }
 
     private void RestoreSizeOnCancel(bool cancel = false)

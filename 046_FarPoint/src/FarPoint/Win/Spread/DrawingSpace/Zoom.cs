@@ -251,8 +251,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // Chart sheets take their fit factor from the chart viewport, not from a cell
                 // range, so the out indexes stay -1.
                 double zoom = CellSizeCalculator.GetZoomFitZoomFactor((Worksheet)ws, 
-                                                              spread.AnnotationHandler.GetChartViewportWidth(rootWorkbook, 0), 
-                                                              spread.AnnotationHandler.GetChartViewportHeight(rootWorkbook, 0));
+                                                              spread.AnnotationHandler.GetViewportWidth(rootWorkbook, 0), 
+                                                              spread.AnnotationHandler.GetViewportHeight(rootWorkbook, 0));
                 // The factor is turned into a whole percentage, with halves rounded away from
                 // zero.
                 return (int)Math.Round(zoom * 100, MidpointRounding.AwayFromZero);

@@ -1831,7 +1831,7 @@ namespace FarPoint.Win.Spread.Model
                 try
                 {
                     sheetView.isLoading = true;
-                    success = ((ISerializeSupport)sheetView).Deserialize(new XmlNodeReader(root));
+                    success = ((ISerializeSupport)sheetView).Deserialize(new RalraNoXmlNodeReader(root));
                 }
                 catch (Exception e)
                 {
@@ -1894,7 +1894,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     // If no root element is found, the method returns false without changing the
                     // spread.
-                    success = ((ISerializeSupport)spread).Deserialize(new XmlNodeReader(root));
+                    success = ((ISerializeSupport)spread).Deserialize(new RalraNoXmlNodeReader(root));
                 }
                 else
                     success = false;
@@ -1947,7 +1947,7 @@ namespace FarPoint.Win.Spread.Model
                 success = false;
                 try
                 {
-                    success = ((ISerializeSupport)spread).Deserialize(new XmlNodeReader(root));
+                    success = ((ISerializeSupport)spread).Deserialize(new RalraNoXmlNodeReader(root));
 
                 }
                 catch (Exception e)

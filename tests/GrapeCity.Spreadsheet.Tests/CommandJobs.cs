@@ -79,5 +79,32 @@ namespace GrapeCity.Spreadsheet.Tests
             command.Undo();
             Assert.Equal("A", sheet.GetValue(3, 0));
         }
+    
+        [Fact]
+        public void TableAndSheetCommandsUndo()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, new object[,] { { "A", "B" }, { 1.0, 2.0 }, { 3.0, 4.0 } });
+            var create = TableActionsCommand.Create(sheet, new Reference(0, 0, 2, 1), YesNoGuess.Yes, "TableStyleMedium2", false);
+            Assert.True(create.Execute().Success);
+            var table = sheet.Tables[0];
+            Assert.Equal("TableStyleMedium2", table.TableStyle.Name);
+            var totals = new TableActionsCommand(table, TableActions.TotalRowVisibility, true);
+            totals.Execute();
+            Assert.Equal(6.0, sheet.GetValue(3, 1));
+            totals.Undo();
+            Assert.False(table.ShowTotals);
+            Assert.Null(sheet.GetValue(3, 1));
+            create.Undo();
+            Assert.Equal(0, sheet.Tables.Count);
+
+            var book = sheet.Workbook;
+            var insert = SheetActionsCommand.InsertSheet(book, WorksheetType.Worksheet);
+            insert.Execute();
+            Assert.Equal(2, book.Worksheets.Count);
+            Assert.Same(book.Worksheets[0], book.ActiveSheet);
+            insert.Undo();
+            Assert.Equal(1, book.Worksheets.Count);
+        }
     }
 }

@@ -411,6 +411,29 @@ namespace GrapeCity.Spreadsheet
 
         private void Invalidate() => sheet?.Workbook?.Invalidate();
 
+        /// <summary>The table's own settings and columns, to put back with <see cref="RestoreState"/>.</summary>
+        internal object SaveState() => new object[]
+        {
+            Location, ShowHeaders, showTotals, TableStyleSetting, TableStyle, ShowAutoFilter, ShowAutoFilterDropDown, Name, new List<TableColumn>(columns),
+        };
+
+        internal void RestoreState(object saved)
+        {
+            if (!(saved is object[] s)) return;
+            Location = (Reference)s[0];
+            ShowHeaders = (bool)s[1];
+            showTotals = (bool)s[2];
+            TableStyleSetting = (TableStyleSettings)s[3];
+            TableStyle = (ITableStyle)s[4];
+            ShowAutoFilter = (bool)s[5];
+            ShowAutoFilterDropDown = (bool)s[6];
+            Name = (string)s[7];
+            columns.Clear();
+            columns.AddRange((List<TableColumn>)s[8]);
+            if (AutoFilter != null) AutoFilter.Range = new Reference(Location.Row, Location.Column, DataRow2, Location.Column2);
+            Invalidate();
+        }
+
         #endregion
 
         #region inserting, removing and moving rows and columns

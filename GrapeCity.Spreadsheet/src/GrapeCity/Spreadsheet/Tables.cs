@@ -68,6 +68,12 @@ namespace GrapeCity.Spreadsheet
 
         internal void Remove(Table table) => items.Remove(table);
 
+        /// <summary>Puts a removed table back (undo).</summary>
+        internal void Restore(Table table)
+        {
+            if (!items.Contains(table)) items.Add(table);
+        }
+
         internal void Shift(bool rows, int index, int count, bool delete)
         {
             foreach (var t in items.ToArray())

@@ -601,6 +601,9 @@ namespace GrapeCity.Spreadsheet
             WorkbookSet?.NotifyState(CellStateEventArgs.FullUpdateEventArgs);
         }
 
+        /// <summary>True when <paramref name="password"/> would remove the protection.</summary>
+        public bool CanUnprotect(string password) => string.IsNullOrEmpty(protectionPassword) || protectionPassword == password;
+
         /// <summary>Removes the protection when the password matches; true when unprotected.</summary>
         public bool Unprotect(string password)
         {

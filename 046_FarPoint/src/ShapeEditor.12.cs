@@ -21,7 +21,7 @@ internal sealed partial class ShapeEditor
         {
             if (ConnectionTarget != null)
             {
-                m_ct(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
+                InvalidateShape(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
                 ConnectionTarget = null;
                 ConnectionSite = -1;
             }
@@ -32,7 +32,7 @@ internal sealed partial class ShapeEditor
         {
             if (ConnectionTarget != null)
             {
-                m_ct(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
+                InvalidateShape(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
                 ConnectionTarget = null;
                 ConnectionSite = -1;
             }
@@ -54,7 +54,7 @@ internal sealed partial class ShapeEditor
         {
             if (ConnectionTarget != null)
             {
-                m_ct(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
+                InvalidateShape(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
                 ConnectionTarget = null;
                 ConnectionSite = -1;
             }
@@ -67,10 +67,10 @@ internal sealed partial class ShapeEditor
         {
             if (ConnectionTarget != null)
             {
-                m_ct(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
+                InvalidateShape(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
             }
             ConnectionTarget = shape;
-            m_ct(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
+            InvalidateShape(view, rowViewport, columnViewport, sheet, ConnectionTarget.Root, false, false);
         }
         // The site index is reset on every call, so it stays -1 unless the point lies within a
         // site's box on this pass.
@@ -123,8 +123,8 @@ internal sealed partial class ShapeEditor
         int left = m_dp(view, columnViewport);
         int top = m_dq(view, rowViewport);
         GrapeCity.Spreadsheet.Drawing.ResizeAnchor anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
-        int right = left + m_dr(view, columnViewport);
-        int bottom = top + m_ds(view, rowViewport);
+        int right = left + GetViewportWidth(view, columnViewport);
+        int bottom = top + GetViewportHeight(view, rowViewport);
         int mouseX = e.X;
         int mouseY = e.Y;
         // The index bounds check keeps negative indexes and the header or extra viewport out of
@@ -178,14 +178,14 @@ internal sealed partial class ShapeEditor
         int y = e.Y;
         double deltaX = x - DragStartX;
         double deltaY = y - DragStartY;
-        float zoom = m_el(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
+        float zoom = GetZoomScale(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
         WorksheetDrawing drawing = sheet.Drawing;
         // The editing action has to begin before any value changes, so undo can capture the
         // shape's prior state; StartShapeEditing returns early if an action is already open.
         StartShapeEditing(drawing, new Shape[1] { adjustHandle.Shape });
         if (adjustHandle.Shape is IShapeBase shapeBase)
         {
-            GrapeCity.Drawing.Rectangle shapeBounds = m_em(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, adjustHandle.Shape, sheet, displayFormulas, true, zoom);
+            GrapeCity.Drawing.Rectangle shapeBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, adjustHandle.Shape, sheet, displayFormulas, true, zoom);
             GrapeCity.Drawing.Point center = new GrapeCity.Drawing.Point(shapeBounds.X + shapeBounds.Width / 2.0, shapeBounds.Y + shapeBounds.Height / 2.0);
             GrapeCity.Drawing.Point start = new GrapeCity.Drawing.Point(DragStartX, DragStartY);
             // Both the start and current points are rotated by the negative shape rotation about
@@ -222,14 +222,14 @@ internal sealed partial class ShapeEditor
             {
                 if (targetShape != adjustHandle.Shape)
                 {
-                    m_cr(view, sheet, targetShape);
+                    InvalidateShape(view, sheet, targetShape);
                 }
                 if (targetShape != adjustHandle.Shape.Root)
                 {
-                    m_cr(view, sheet, adjustHandle.Shape.Root);
+                    InvalidateShape(view, sheet, adjustHandle.Shape.Root);
                 }
             }
-            m_cr(view, sheet, adjustHandle.Shape);
+            InvalidateShape(view, sheet, adjustHandle.Shape);
             adjustHandle.GetFirstRange(out double firstMin, out double firstMax);
             adjustHandle.GetSecondRange(out double secondMin, out double secondMax);
             // For a vertex handle, each axis maps linearly from the rounded start..end span onto
@@ -273,7 +273,7 @@ internal sealed partial class ShapeEditor
                 double angleMax = secondMax;
                 double radiusMin = firstMin;
                 double radiusMax = firstMax;
-                GrapeCity.Drawing.Rectangle bounds = m_em(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, adjustHandle.Shape, sheet, displayFormulas, true, zoom);
+                GrapeCity.Drawing.Rectangle bounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, adjustHandle.Shape, sheet, displayFormulas, true, zoom);
                 view.GetViewportVirtualOffsets(rowViewport, columnViewport, out double offsetX, out double offsetY);
                 // The bounds are shifted back by the viewport's virtual offsets and scaled by
                 // 1/zoom, so the half sizes give the shape center in the same space as the drag
@@ -336,7 +336,7 @@ internal sealed partial class ShapeEditor
                 adjustHandle.SetSecondValue(angle);
             }
             UpdateResizeAnchor(view, rowViewport, columnViewport, e);
-            m_cr(view, sheet, targetShape);
+            InvalidateShape(view, sheet, targetShape);
             hasMoved = true;
             return true;
         }
@@ -365,7 +365,7 @@ internal sealed partial class ShapeEditor
         {
             rowViewport = ActiveRow;
         }
-        GrapeCity.Drawing.Rectangle rectangle = m_dk(dragTarget, drawing, view, rowViewport, columnViewport, m_el(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
+        GrapeCity.Drawing.Rectangle rectangle = m_dk(dragTarget, drawing, view, rowViewport, columnViewport, GetZoomScale(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
         double centerX = rectangle.X + rectangle.Width / 2.0;
         double centerY = rectangle.Y + rectangle.Height / 2.0;
         int left = m_dp(view, columnViewport);
@@ -386,7 +386,7 @@ internal sealed partial class ShapeEditor
         Shape[] shapes = GetSelectedShapes(sheet.Drawing.SelectedDrawingObjects, true);
         foreach (Shape shape in shapes)
         {
-            m_cr(view, sheet, shape);
+            InvalidateShape(view, sheet, shape);
         }
         if (!hasMoved)
         {
@@ -395,7 +395,7 @@ internal sealed partial class ShapeEditor
                 Shape targetShape = drawing.FindTargetSelectedShape(shape);
                 if (targetShape != shape)
                 {
-                    m_cr(view, sheet, targetShape);
+                    InvalidateShape(view, sheet, targetShape);
                 }
             }
             hasMoved = true;
@@ -428,7 +428,7 @@ internal sealed partial class ShapeEditor
         }
         for (int l = 0; l < shapes.Length; l++)
         {
-            m_cr(view, sheet, shapes[l]);
+            InvalidateShape(view, sheet, shapes[l]);
         }
         // The interaction switches to Moving after one rotation step, so later calls to
         // StartShapeEditing record Move rather than Rotate.
@@ -533,9 +533,9 @@ internal sealed partial class ShapeEditor
         Shape freeFormShape = selectedShape;
         if (freeFormShape != null)
         {
-            float zoom = m_el(sheet, view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true));
+            float zoom = GetZoomScale(sheet, view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true));
             bool displayFormulas = sheet.View.DisplayFormulas;
-            result = m_em(view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true), null, freeFormShape, sheet, displayFormulas, true, zoom);
+            result = GetObjectRectangle(view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true), null, freeFormShape, sheet, displayFormulas, true, zoom);
             x -= result.X;
             y -= result.Y;
         }
@@ -543,9 +543,9 @@ internal sealed partial class ShapeEditor
         {
             if (((ISheet)sheet).Type == WorksheetType.ChartSheet)
             {
-                float chartZoom = m_el(sheet, view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true));
+                float chartZoom = GetZoomScale(sheet, view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true));
                 bool chartDisplayFormulas = sheet.View.DisplayFormulas;
-                GrapeCity.Drawing.Rectangle rectangle = m_em(view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true), null, sheet.Drawing.GetShape(0), sheet, chartDisplayFormulas, true, chartZoom);
+                GrapeCity.Drawing.Rectangle rectangle = GetObjectRectangle(view, view.GetViewportWidth(ActiveColumn, true), view.GetViewportHeight(ActiveRow, true), null, sheet.Drawing.GetShape(0), sheet, chartDisplayFormulas, true, chartZoom);
                 x -= rectangle.X;
                 y -= rectangle.Y;
             }
@@ -593,13 +593,13 @@ internal sealed partial class ShapeEditor
             }
             else if (!double.IsNaN(pointX) && !double.IsNaN(pointY))
             {
-                float zoom = m_el(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
+                float zoom = GetZoomScale(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
                 bool displayFormulas = sheet.View.DisplayFormulas;
                 Shape shape = selectedShape;
                 if (shape != null)
                 {
                     owner.Cursor = (CanEditShape ? CursorProvider.Instance.GetMoveCursor(owner) : CursorProvider.Instance.GetNotAllowedCursor(owner));
-                    m_cr(view, sheet, shape);
+                    InvalidateShape(view, sheet, shape);
                 }
                 GrapeCity.Drawing.Rectangle bounds = GetFreeFormBounds(view, sheet, ref pointX, ref pointY);
                 int pathIndex = builder.PathCount - 1;
@@ -792,7 +792,7 @@ internal sealed partial class ShapeEditor
                 shape = builder.ConvertToShape(shape, displayFormulas, true, true);
                 if (shape != null)
                 {
-                    m_cr(view, sheet, shape);
+                    InvalidateShape(view, sheet, shape);
                 }
                 if (rightToLeft && shape != null && !isChartSheet)
                 {
@@ -814,7 +814,7 @@ internal sealed partial class ShapeEditor
                 {
                     if (geometryBounds.IsEmpty)
                     {
-                        geometryBounds = m_em(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, shape, sheet, displayFormulas, true, zoom);
+                        geometryBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, shape, sheet, displayFormulas, true, zoom);
                     }
                     // When the shape's origin has moved, the builder is rebuilt from the shape so
                     // later node coordinates stay relative to the new bounds.

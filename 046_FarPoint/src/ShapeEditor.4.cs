@@ -160,7 +160,7 @@ internal sealed partial class ShapeEditor
 					// highlight does not linger.
 					if (drawing.ShapeEditingData.SelectedNodeIndex >= 0)
 					{
-						InvalidateNode(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, null);
+						InvalidateFreeFormArea(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, null);
 					}
 					bool pointRemoved = false;
 					int selectedPathIndex = drawing.ShapeEditingData.SelectedPathIndex;
@@ -177,7 +177,7 @@ internal sealed partial class ShapeEditor
 							if (selectedNodeIndex >= 0)
 							{
 								FreeFormNode selectedNode = freeFormBuilder.GetNode(selectedPathIndex, selectedNodeIndex);
-								InvalidateNode(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, selectedNode);
+								InvalidateFreeFormArea(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, selectedNode);
 							}
 							FreeFormNode removingNode = freeFormNode.Value;
 							Size size_WorkingContent = default(Size);
@@ -216,7 +216,7 @@ internal sealed partial class ShapeEditor
 							if (drawing.ShapeEditingData.SelectedNodeIndex >= 0)
 							{
 								FreeFormNode node = freeFormBuilder.GetNode(drawing.ShapeEditingData.SelectedPathIndex, drawing.ShapeEditingData.SelectedNodeIndex);
-								InvalidateNode(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, node);
+								InvalidateFreeFormArea(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, node);
 							}
 						}
 						if (hitPathIndex >= 0)
@@ -315,7 +315,7 @@ internal sealed partial class ShapeEditor
 				// A press off any node clears the node selection before the segment test.
 				if (drawing.ShapeEditingData.SelectedNodeIndex >= 0)
 				{
-					InvalidateNode(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, null);
+					InvalidateFreeFormArea(view, rowViewportIndex, columnViewportIndex, sheet, editingShape, null);
 					drawing.ShapeEditingData.SelectedPathIndex = -1;
 					drawing.ShapeEditingData.SelectedNodeIndex = -1;
 				}

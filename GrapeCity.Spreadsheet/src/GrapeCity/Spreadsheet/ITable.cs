@@ -28,5 +28,21 @@ namespace GrapeCity.Spreadsheet
         string[] ColumnNames { get; }
 
         void Delete();
+
+        /// <summary>The columns of the table.</summary>
+        System.Collections.Generic.IList<TableColumn> TableColumns { get; }
+
+        /// <summary>The table's auto filter, or null.</summary>
+        AutoFilter AutoFilter { get; }
+
+        bool ShowTotals { get; set; }
+
+        bool ShowTableStyleRowStripes { get; set; }
+
+        bool ShowTableStyleColumnStripes { get; set; }
+
+        bool ShowTableStyleFirstColumn { get; set; }
+
+        bool ShowTableStyleLastColumn { get; set; }
     }
 }

@@ -121,7 +121,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
         case FarPoint.Win.TextOrientation.TextTopDown:
           angle = -90.0;
           break;
-        case FarPoint.Win.TextOrientation.TextBottomUp:
+        case FarPoint.Win.TextOrientation.TextVertical:
           angle = 90.0;
           break;
         default:
@@ -282,14 +282,14 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
   private void ApplyAlignment(GrapeCity.Spreadsheet.Alignment alignment)
   {
     int rotation = alignment.TextRotation;
-    int index1 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.Horizontal) ? this.ToHorizontalIndex(alignment.HAlignment) : -1;
-    int index2 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.Vertical) ? this.ToVerticalIndex(alignment.VAlignment) : -1;
+    int index1 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.HAlignment) ? this.ToHorizontalIndex(alignment.HAlignment) : -1;
+    int index2 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.VAlignment) ? this.ToVerticalIndex(alignment.VAlignment) : -1;
     bool flag = rotation == (int) byte.MaxValue;
     this.FillVerticalItems(this.textRotationControl.Selected = flag);
     this.FillHorizontalItems(!flag);
     this.cmbHorizontal.SelectedIndex = index1;
     this.cmbVertical.SelectedIndex = index2;
-    if (alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.Rotation))
+    if (alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.TextRotation))
       this.textRotationControl.Degrees = rotation == (int) byte.MaxValue ? 0 : rotation;
     else
       this.textRotationControl.Horizontal = true;

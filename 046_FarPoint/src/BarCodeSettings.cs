@@ -18,6 +18,7 @@ using Serializer = FarPoint.Win.Serializer;
 using UserErrorCode = FarPoint.Win.SuperEdit.UserErrorCode;
 using UserErrorEventArgs = FarPoint.Win.SuperEdit.UserErrorEventArgs;
 using UserErrorEventHandler = FarPoint.Win.SuperEdit.UserErrorEventHandler;
+using PostnetBarcode = FarPoint.Win.Spread.CellType.PostnetBarcode;
 
 [Serializable]
 internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
@@ -2204,7 +2205,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
                     if (!string.IsNullOrEmpty(this.m_BarCode.Value))
                     {
                         string errorMessage = SpreadResources.ResourceStrings2.GetString("BarCodeCellType.ValueErrorMsg");
-                        UserErrorEventArgs errorArgs = new UserErrorEventArgs(UserErrorCode.Parse, errorMessage);
+                        UserErrorEventArgs errorArgs = new UserErrorEventArgs(UserErrorCode.DataNotAllowed, errorMessage);
                         OnUserError(errorArgs);
                     }
                     result = false;

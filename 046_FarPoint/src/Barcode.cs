@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using System.ComponentModel.Design;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.CellType.BarCode;
+using BarCode = FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Paints a two-digit add-on symbol placed to the right of a full-size symbol: a start guard, then

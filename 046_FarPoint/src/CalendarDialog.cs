@@ -320,7 +320,7 @@ internal class CalendarDialog : Form, ISubEditor
 		IElement elementUnderMouse = calendar.GetElementUnderMouse();
 		// Only a double-click on an active day commits the value. Double-clicks on headers or on
 		// inactive days are ignored. This path does not set DialogResult.
-		if (elementUnderMouse is FarPoint.PluginCalendar.WinForms.DayElement && elementUnderMouse.State == ElementState.Active)
+		if (elementUnderMouse is FarPoint.PluginCalendar.WinForms.DayElement && elementUnderMouse.State != ElementState.Inactive)
 		{
 			if (ValueChanged != null)
 			{

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.CellType.BarCode;
+using BarCode = FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Draws a Codabar symbol: each character is seven elements, four bars and three gaps, separated by

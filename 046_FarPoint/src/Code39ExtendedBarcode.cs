@@ -1,5 +1,6 @@
 using System;
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.CellType.BarCode;
 
 internal class Code39ExtendedBarcode : Code39Barcode
 {

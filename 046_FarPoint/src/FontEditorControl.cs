@@ -625,7 +625,7 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 			flags);
 
 		GrapeCity.Native.WindowsFont windowsFont = graphics.GetWindowsFont(paintingData.Font, 0, true);
-		ref GrapeCity.Native.OUTLINETEXTMETRIC outlineTextMetric = ref windowsFont.GetOutlineTextMetric();
+		GrapeCity.Native.OUTLINETEXTMETRIC outlineTextMetric = windowsFont.GetOutlineTextMetric();
 		int emAscent = outlineTextMetric.otmAscent;
 		int emDescent = outlineTextMetric.otmDescent;
 

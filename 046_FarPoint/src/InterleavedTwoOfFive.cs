@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.CellType.BarCode;
+using BarCode = FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
 /// Draws an interleaved two-of-five symbol: digits are painted in pairs, the first of each pair as

@@ -23,7 +23,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
             {
 
                 Rectangle rc = new Rectangle(Point.Empty, container.Size);
-                using (Pen pen = new Pen(ThemeColors2._d, 1))
+                using (Pen pen = new Pen(TouchStripColors.BorderColor, 1))
                 {
                     // Width and height are reduced by one because DrawRectangle covers one pixel
                     // past its size; without this the right and bottom edges fall outside the
@@ -47,7 +47,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
             // explicitly on the strip is kept.
             if (e.ToolStrip.BackColor == Control.DefaultBackColor)
             {
-                backColor = ThemeColors2._c;
+                backColor = TouchStripColors.BackColor;
             }
             else
             {
@@ -122,7 +122,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
                 bounds.Y += 3;
                 bounds.Height = Math.Max(0, bounds.Height - 6);
                 int middle = bounds.Left + (bounds.Width / 2);
-                using (Pen p = new Pen(ThemeColors2._e, 1))
+                using (Pen p = new Pen(TouchStripColors.SeparatorColor, 1))
                 {
                     e.Graphics.DrawLine(p, middle, bounds.Top, middle, bounds.Bottom);
                 }
@@ -132,7 +132,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
                 bounds.X += 3;
                 bounds.Width = Math.Max(0, bounds.Width - 6);
                 int middle = bounds.Top + (bounds.Height / 2);
-                using (Pen p = new Pen(ThemeColors2._e, 1))
+                using (Pen p = new Pen(TouchStripColors.SeparatorColor, 1))
                 {
                     e.Graphics.DrawLine(p, bounds.Left, middle, bounds.Right, middle);
                 }
@@ -173,7 +173,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
                 // pixels.
                 e.ArrowRectangle = new Rectangle(e.ArrowRectangle.X, e.ArrowRectangle.Y - (e.ArrowRectangle.Height / 6), e.ArrowRectangle.Width, e.ArrowRectangle.Height);
             }
-            e.ArrowColor = ThemeColors2._f;
+            e.ArrowColor = TouchStripColors.ArrowColor;
         }
 
         base.OnRenderArrow(e);
@@ -184,7 +184,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
         // Skips empty bounds so nothing is filled for zero-sized items.
         if (bounds.Width != 0 && bounds.Height != 0)
         {
-            using (Brush b = new SolidBrush(ThemeColors2._a))
+            using (Brush b = new SolidBrush(TouchStripColors.PressedBackColor))
             {
                 g.FillRectangle(b, bounds);
             }
@@ -195,7 +195,7 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
     {
         if (bounds.Width != 0 && bounds.Height != 0)
         {
-            using (Brush b = new SolidBrush(ThemeColors2._b))
+            using (Brush b = new SolidBrush(TouchStripColors.SelectedBackColor))
             {
                 g.FillRectangle(b, bounds);
             }

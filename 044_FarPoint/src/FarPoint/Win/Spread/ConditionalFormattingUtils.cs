@@ -13,6 +13,8 @@ using GrapeCity.CalcEngine;
 using System.Globalization;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
 using FarPoint.Win.Spread;
+using Color = System.Drawing.Color;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 namespace FarPoint.Win.Spread
 {
 	/// <summary>

@@ -829,9 +829,9 @@ namespace FarPoint.Win.Spread
                   // to be parsed later. The raw string is still stored for now.
                   if (this.sheetView.isLoading)
                   {
-                    if (this.sheetView.pendingTextRanges == null)
-                      this.sheetView.pendingTextRanges = new System.Collections.ArrayList();
-                    this.sheetView.pendingTextRanges.Add((object) new Model.CellRange(this.viewrow, this.viewcolumn, 1, 1));
+                    if (this.sheetView.parseFormatRanges == null)
+                      this.sheetView.parseFormatRanges = new System.Collections.ArrayList();
+                    this.sheetView.parseFormatRanges.Add((object) new Model.CellRange(this.viewrow, this.viewcolumn, 1, 1));
                   }
                   else
                   {

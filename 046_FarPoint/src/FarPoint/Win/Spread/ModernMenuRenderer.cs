@@ -23,6 +23,9 @@ namespace FarPoint.Win.Spread
         private Color gripGradientBegin = Color.White;
         private Color gripGradientEnd = Color.FromArgb(225, 234, 240);
         private Color gripLineColor = Color.FromArgb(221, 231, 238);
+        // The border of the check box and the width (at 96 DPI) of the first stroke of its tick.
+        private Color checkBorderColor = Color.FromArgb(50, 51, 118);
+        private float penWidth = 1.5f;
 
         protected override void OnRenderToolStripBorder(ToolStripRenderEventArgs e)
         {

@@ -52,12 +52,12 @@ namespace FarPoint.Win.Spread
 		private const int _saveVersion = 2;
 		private string _columnFooterSheetCornerParent;
 		//Defaults are the theme parent style name.
-		private Color _filterBarBackColor = DefaultStyleCollection.FirstParentFilterResultStyle.BackColor;
-		private Color _filterBarForeColor = DefaultStyleCollection.FirstParentFilterResultStyle.ForeColor;
-		private Color _filterBarHeaderBackColor = DefaultStyleCollection.FirstParentFilterResultHeaderStyle.BackColor;
-		private Color _filterBarHeaderForeColor = DefaultStyleCollection.FirstParentFilterResultHeaderStyle.ForeColor;
-		private string _filterBarHeaderParent = DefaultStyleCollection.FirstParentFilterResultHeaderStyle.Name;
-		private string _filterBarParentName = DefaultStyleCollection.FirstParentFilterResultStyle.Name;
+		private Color _filterBarBackColor = DefaultStyleCollection.SkinFilterBarStyle.BackColor;
+		private Color _filterBarForeColor = DefaultStyleCollection.SkinFilterBarStyle.ForeColor;
+		private Color _filterBarHeaderBackColor = DefaultStyleCollection.SkinFilterBarHeaderStyle.BackColor;
+		private Color _filterBarHeaderForeColor = DefaultStyleCollection.SkinFilterBarHeaderStyle.ForeColor;
+		private string _filterBarHeaderParent = DefaultStyleCollection.SkinFilterBarHeaderStyle.Name;
+		private string _filterBarParentName = DefaultStyleCollection.SkinFilterBarStyle.Name;
 		/// <summary>
 		/// This constructor sets only the field initializers. Everything else stays at its type
 		/// default: null names, Color.Empty, false and the first enum values.
@@ -334,7 +334,7 @@ namespace FarPoint.Win.Spread
 				headerForeColor, footerForeColor, selectionBackColor, selectionForeColor, evenRowBackColor, oddRowBackColor, flatColumnHeader,
 				flatColumnFooter, flatRowHeader, headerFontBold, footerFontBold, showColumnHeader, showColumnFooter, showRowHeader,
 				columnHeaderParent, columnFooterParent, rowHeaderParent, dataAreaParent, cornerParent,
-                DefaultStyleCollection.FirstParentFilterResultStyle.Name, DefaultStyleCollection.FirstParentFilterResultHeaderStyle.Name, Color.Empty, Color.Empty, Color.Empty, Color.Empty,
+                DefaultStyleCollection.SkinFilterBarStyle.Name, DefaultStyleCollection.SkinFilterBarHeaderStyle.Name, Color.Empty, Color.Empty, Color.Empty, Color.Empty,
 				AutoFilterMode.FilterGadget);
 		}
 
@@ -463,11 +463,11 @@ namespace FarPoint.Win.Spread
 			_gridLineColor = sheetView.HorizontalGridLine.Color;
 
 			// A null font leaves the bold flag at its default of false.
-			if(sheetView.ColumnHeader.DefaultStyleInternal.Font != null)
-				_headerFontBold = sheetView.ColumnHeader.DefaultStyleInternal.Font.Bold;
+			if(sheetView.ColumnHeader.DefaultStyleRaw.Font != null)
+				_headerFontBold = sheetView.ColumnHeader.DefaultStyleRaw.Font.Bold;
 			
-			if(sheetView.ColumnFooter.DefaultStyleInternal.Font != null)
-				_footerFontBold = sheetView.ColumnFooter.DefaultStyleInternal.Font.Bold;
+			if(sheetView.ColumnFooter.DefaultStyleRaw.Font != null)
+				_footerFontBold = sheetView.ColumnFooter.DefaultStyleRaw.Font.Bold;
 
 			// The flat flags are read back from the corner borders. The column-footer corner's
 			// border sets FlatColumnFooter.
@@ -498,10 +498,10 @@ namespace FarPoint.Win.Spread
 					_flatRowHeader = true;
 			}
 		
-			_headerBackColor = sheetView.ColumnHeader.DefaultStyleInternal.BackColor;
-			_headerForeColor = sheetView.ColumnHeader.DefaultStyleInternal.ForeColor;
-			_footerBackColor = sheetView.ColumnFooter.DefaultStyleInternal.BackColor;
-			_footerForeColor = sheetView.ColumnFooter.DefaultStyleInternal.ForeColor;
+			_headerBackColor = sheetView.ColumnHeader.DefaultStyleRaw.BackColor;
+			_headerForeColor = sheetView.ColumnHeader.DefaultStyleRaw.ForeColor;
+			_footerBackColor = sheetView.ColumnFooter.DefaultStyleRaw.BackColor;
+			_footerForeColor = sheetView.ColumnFooter.DefaultStyleRaw.ForeColor;
 			_columnFooterVisible = sheetView.ColumnFooterVisible;
 
 			_selectionBackColor = sheetView.SelectionBackColor;
@@ -951,11 +951,11 @@ namespace FarPoint.Win.Spread
 			// In flatten-style mode the header, footer and data-area looks are written into the
 			// column and row defaults or the worksheet style format. Outside that mode they
 			// replace the sheet's DefaultStyleInternal objects.
-			bool bLegReadMode = sheet.Worksheet.Workbook.IsFlattenStyleMode();
+			bool bLegReadMode = sheet.Worksheet.WorkbookImpl.IsFlattenStyleMode();
 			// When the workbook has the Protect legacy behavior, each style built here copies the
 			// Locked value of the style it replaces. This only happens when the new style has not
 			// set Locked itself, so the protection state survives a skin change.
-			bool bLockPortableStyles = (sheet.Worksheet.Workbook.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
+			bool bLockPortableStyles = (sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
 			// One StyleInfo is reused in turn for each region. Each region re-creates it from that
 			// region's parent style name before setting colours, so no value leaks from one region
 			// to the next.
@@ -995,12 +995,12 @@ namespace FarPoint.Win.Spread
                     // The font is composed through the named styles to get the effective inherited
                     // font, not only the locally set one. The bold variant then keeps the family
                     // and size the header would otherwise show.
-                    var composedColumnHeaderStyle = sheet.NamedStyles.Compose(sheet.ColumnHeader.DefaultStyleInternal, null);
+                    var composedColumnHeaderStyle = sheet.NamedStyles.Compose(sheet.ColumnHeader.DefaultStyleRaw, null);
                     font = composedColumnHeaderStyle.Font;
 				}
 				else
 				{
-					font = sheet.ColumnHeader.DefaultStyleInternal.Font;
+					font = sheet.ColumnHeader.DefaultStyleRaw.Font;
 				}
                 // SSExc -> Spread.NET backward compatibility workaround
                 if (font == null)
@@ -1063,13 +1063,13 @@ namespace FarPoint.Win.Spread
 			{
 				// The Locked value is copied only when the new style leaves it unset and the old
 				// one had it set. A skin that sets Locked itself always wins.
-				if (bLockPortableStyles && !si.IsLockedSet() && sheet.ColumnHeader.DefaultStyleInternal.IsLockedSet())
-					si.Locked = sheet.ColumnHeader.DefaultStyleInternal.Locked;
+				if (bLockPortableStyles && !si.IsLockedSet() && sheet.ColumnHeader.DefaultStyleRaw.IsLockedSet())
+					si.Locked = sheet.ColumnHeader.DefaultStyleRaw.Locked;
 
                 // Replacing the whole default style drops any header settings the skin does not
                 // carry. Only the parent name, colours, font, visual styles and possibly Locked
                 // remain.
-                sheet.ColumnHeader.DefaultStyleInternal = si;
+                sheet.ColumnHeader.DefaultStyleRaw = si;
 			}
 			#endregion
 
@@ -1082,12 +1082,12 @@ namespace FarPoint.Win.Spread
 				System.Drawing.Font font;
 				if (sheet.NamedStyles != null)
 				{
-                    var composedColumnFooterStyle = sheet.NamedStyles.Compose(sheet.ColumnFooter.DefaultStyleInternal, null);
+                    var composedColumnFooterStyle = sheet.NamedStyles.Compose(sheet.ColumnFooter.DefaultStyleRaw, null);
                     font = composedColumnFooterStyle.Font;
 				}
 				else
 				{
-					font = sheet.ColumnFooter.DefaultStyleInternal.Font;
+					font = sheet.ColumnFooter.DefaultStyleRaw.Font;
 				}
                 // SSExc -> Spread.NET backward compatibility workaround
                 if (font == null)
@@ -1115,10 +1115,10 @@ namespace FarPoint.Win.Spread
 			}
 			else
 			{
-				if (bLockPortableStyles && !si.IsLockedSet() && sheet.ColumnFooter.DefaultStyleInternal.IsLockedSet())
-					si.Locked = sheet.ColumnFooter.DefaultStyleInternal.Locked;
+				if (bLockPortableStyles && !si.IsLockedSet() && sheet.ColumnFooter.DefaultStyleRaw.IsLockedSet())
+					si.Locked = sheet.ColumnFooter.DefaultStyleRaw.Locked;
 
-                sheet.ColumnFooter.DefaultStyleInternal = si;
+                sheet.ColumnFooter.DefaultStyleRaw = si;
 			}
 			#endregion
 			// The row header shares the header colours and the HeaderFontBold flag with the column

@@ -1516,7 +1516,7 @@ namespace FarPoint.Win.Spread
             }
             // Membership in the shared DefaultStyleCollection decides; such styles are never
             // copied into a sheet's NamedStyles.
-            return DefaultStyleCollection.Styles.Contains(style);
+            return Array.IndexOf(DefaultStyleCollection.Styles, style) >= 0;
         }
         #region Save and Load Support
 
@@ -1541,7 +1541,7 @@ namespace FarPoint.Win.Spread
                     // plus ".skn"; a skin named "Ocean" is written there as Ocean.skn.
                     fileName = Path.Combine(Environment.CurrentDirectory, skin.Name + ".skn");
                 }
-                bool retValue = Serializer.SaveObject(skin, typeof(ISerializeSupport), fileName, "SpreadSkin");
+                Serializer.SaveObject(skin, typeof(ISerializeSupport), fileName, "SpreadSkin");
             }
             catch
             {

@@ -809,7 +809,7 @@ namespace FarPoint.Win.Spread
         {
             // While columns can be dragged, the last tab is the extra widget, and it is sized by a
             // separate path.
-            if (this.activeWindowless != null && this.allowColumnDrag && index == this.activeWindowless.p_b - 1)
+            if (this.activeWindowless != null && this.allowColumnDrag && index == this.activeWindowless.CountOfBars - 1)
             {
                 return this.ComputeLastRowHeaderWidth();
             }

@@ -138,9 +138,9 @@ namespace FarPoint.Win.Spread
 
                 if (builtInDataValidation != null && builtInDataValidation.Type == GrapeCity.Spreadsheet.DataValidationType.List)
                 {
-                    if (this.spreadControl.AnnotationHandler.p_l)
+                    if (this.spreadControl.AnnotationHandler.IsEditing)
                     {
-                        this.spreadControl.AnnotationHandler.m_be(this, false);
+                        this.spreadControl.AnnotationHandler.EndTextEdit(this, false);
                     }
 
                     GrapeCity.Spreadsheet.DataValidationSuggestionList suggestionList = builtInDataValidation.GetSuggestionList(activeRowIndex, activeColumnIndex);

@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
 			ActiveSheetIndex = 0;
 			AllowCellOverflow = Parent.AllowCellOverflow;
 			AllowDragDrop = Parent.AllowDragDrop;
-			AllowDragFill = Parent.dc;
+			AllowDragFill = Parent.AllowDragFill;
 			EnableDragFillMenu = Parent.EnableDragFillMenu;
 			AllowEditOverflow = Parent.AllowEditOverflow;
 			AutoAdvance = Parent.AutoAdvance;
@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
 			AutoFitRowOptions = Parent.AutoFitRowOptions;
 			RangeDragFillMode = Parent.RangeDragFillMode;
 			DragFillDataOnly = Parent.DragFillDataOnly;
-			this.dragFillKind = Parent.rc;
+			this.dragFillKind = Parent.dragFillKind;
 			SpreadScaleMode = Parent.SpreadScaleMode;
 			AllowUserFormulas = Parent.AllowUserFormulas;
 			AutoClipboard = Parent.AutoClipboard;
@@ -68,33 +68,33 @@ namespace FarPoint.Win.Spread
 			this.VisualStyles = Parent.VisualStyles;
 			this.TextTipPolicy = Parent.TextTipPolicy;
 			TextTipDelay = Parent.TextTipDelay;
-			this.tipAppearance.Font = Parent.gq.Font;
-			this.tipAppearance.BackColor = Parent.gq.BackColor;
-			this.tipAppearance.ForeColor = Parent.gq.ForeColor;
-			f4 = Parent.f4;
-			horizontalSplitCursor = Parent.f6;
-			ResizeCursor = Parent.f5;
-			nq = Parent.nq;
-			EnhancedResizeCursor = Parent.np;
-			f7 = Parent.f7;
-			f8 = Parent.f8;
-			g9 = Parent.g9;
-			defaultCursor3 = Parent.mu;
-			mv = Parent.mv;
-			f9 = Parent.f9;
-			dragOverrideCursor = Parent.ga;
-			gb = Parent.gb;
-			defaultCursor = Parent.gc;
-			NormalCursor = Parent.gd;
-			FillCursor = Parent.jn;
-			this.ge = Parent.ge;
-			gf = Parent.gf;
-			this.gg = Parent.gg;
-			gh = Parent.gh;
-			gi = Parent.gi;
-			gj = Parent.gj;
+			this.tipAppearance.Font = Parent.TextTipAppearance.Font;
+			this.tipAppearance.BackColor = Parent.TextTipAppearance.BackColor;
+			this.tipAppearance.ForeColor = Parent.TextTipAppearance.ForeColor;
+			spreadCursor = Parent.spreadCursor;
+			horizontalSplitCursor = Parent.horizontalSplitCursor;
+			ResizeCursor = Parent.ResizeCursor;
+			rowOutResizeCursor = Parent.rowOutResizeCursor;
+			EnhancedResizeCursor = Parent.EnhancedResizeCursor;
+			lockedCellCursor = Parent.lockedCellCursor;
+			colHeaderCursor = Parent.colHeaderCursor;
+			colFooterCursor = Parent.colFooterCursor;
+			defaultCursor3 = Parent.defaultCursor3;
+			defaultCursor2 = Parent.defaultCursor2;
+			rowHeaderCursor = Parent.rowHeaderCursor;
+			dragOverrideCursor = Parent.dragOverrideCursor;
+			cornerCursor = Parent.cornerCursor;
+			defaultCursor = Parent.defaultCursor;
+			NormalCursor = Parent.NormalCursor;
+			FillCursor = Parent.FillCursor;
+			this.rowhSplitBarCursor = Parent.rowhSplitBarCursor;
+			rowSplitBarCursor = Parent.rowSplitBarCursor;
+			this.columnSplitBarCursor = Parent.columnSplitBarCursor;
+			rowSplitBoxCursor = Parent.rowSplitBoxCursor;
+			columnSplitBoxCursor = Parent.columnSplitBoxCursor;
+			tabSplitBoxCursor = Parent.tabSplitBoxCursor;
 			AutoImeMode = Parent.AutoImeMode;
-			j6 = Parent.j6;
+			rangeGroupCursor = Parent.rangeGroupCursor;
 
 
 			// The old skin is detached from this view before the parent's skin is cloned and
@@ -106,13 +106,13 @@ namespace FarPoint.Win.Spread
 				Skin = Parent.Skin.CloneWithRenderers(true) as SpreadSkin;
 			else
 				Skin = null;
-			ks = Parent.ks;
+			titleBarCursor = Parent.titleBarCursor;
 
-			DefaultCellCursor = Parent.k4;
+			DefaultCellCursor = Parent.DefaultCellCursor;
 			// The fill renderer is reset here, because the drag-fill settings above may have
 			// changed.
 			fillRenderer.m_b();
-			bitmapsByScale = Parent.qh;
+			bitmapsByScale = Parent.bitmapsByScale;
 
 			AllowCellContentFloat = Parent.AllowCellContentFloat;
 			CellSpanSelectionPolicy = Parent.CellSpanSelectionPolicy;
@@ -274,9 +274,9 @@ namespace FarPoint.Win.Spread
 			if (spreadControl == null)
 				return;
 
-			TabButtonHitArea invRect = GetDrawingLayer().m_d(noSheetTabButton);
+			TabButtonHitArea invRect = GetDrawingLayer().FindButtonRingOfTheSameButton(noSheetTabButton);
 			if (invRect != null)
-				spreadControl.Invalidate(new Rectangle(invRect.p_b, invRect.p_c, invRect.p_d, invRect.p_e));
+				spreadControl.Invalidate(new Rectangle(invRect.RectX, invRect.RectY, invRect.RectWidth, invRect.RectHeight));
 		}
 
 		private void PaintTabButtonArrow(Graphics g, int x, int y, int width, int height,
@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread
 				var tabHitter = GetDrawingLayer();
 				if (tabHitter != null)
 				{
-					var hitVal = tabHitter.m_g(p.X, p.Y);
+					var hitVal = tabHitter.FindButtonRing(p.X, p.Y);
 					if (hitVal != null)
 						isHot = hitVal.p_a == buttonLoc;
 				}

@@ -158,8 +158,8 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private void UpdateTabButtonHover(int x, int y)
         {
-            TabButtonHitArea hit = GetDrawingLayer().m_g(x, y);
-            if (hit != null && hit.p_a == pressedButton)
+            TabButtonHitArea hit = GetDrawingLayer().FindButtonRing(x, y);
+            if (hit != null && hit.FarPointButton == pressedButton)
             {
                 if (buttonArmed == false)
                 {
@@ -189,11 +189,11 @@ namespace FarPoint.Win.Spread
             if (buttonArmed)
             {
                 Point cursor = spreadControl.PointToClient(Cursor.Position);
-                TabButtonHitArea hit = GetDrawingLayer().m_g(cursor.X, cursor.Y);
+                TabButtonHitArea hit = GetDrawingLayer().FindButtonRing(cursor.X, cursor.Y);
 
                 // Ends the press once the pointer is over a hit area whose p_f is false. This runs
                 // EndTabButtonPress, which stops the timer.
-                if (hit != null && !hit.p_f)
+                if (hit != null && !hit.MouseOver)
                 {
                     EndTabButtonPress();
                     return;
@@ -332,13 +332,13 @@ namespace FarPoint.Win.Spread
             TabLayoutMap layout = GetDrawingLayer();
             // Counts how many of the two hidden-sheet buttons the layout has (0, 1 or 2). That
             // count is added to the new LeftTab.
-            int nHiddenButtonCount = (layout.m_d(TabStripButton.PrevHiddenSheet) != null ? 1 : 0) +
-                                     (layout.m_d(TabStripButton.NextHiddenSheet) != null ? 1 : 0);
+            int nHiddenButtonCount = (layout.FindButtonRingOfTheSameButton(TabStripButton.PrevHiddenSheet) != null ? 1 : 0) +
+                                     (layout.FindButtonRingOfTheSameButton(TabStripButton.NextHiddenSheet) != null ? 1 : 0);
             if (LeftTab > ActiveSheetIndex)
             {
                 LeftTab = ActiveSheetIndex;
             }
-            else if (ActiveSheetIndex - LeftTab >= layout.p_b)
+            else if (ActiveSheetIndex - LeftTab >= layout.CountOfBars)
             {
                 int nVisibleCount = 0;
                 // Walks left from the active sheet, counting only shown sheets, until p_b of them
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
                         nVisibleCount++;
                     }
 
-                    if (nVisibleCount == layout.p_b)
+                    if (nVisibleCount == layout.CountOfBars)
                     {
                         LeftTab = i + 1 + nHiddenButtonCount;
                         break;
@@ -379,10 +379,10 @@ namespace FarPoint.Win.Spread
         {
             int nLeftIndex = 0;
             TabLayoutMap layout = GetDrawingLayer();
-            int nIndex = allowColumnDrag ? layout.p_b - 2 : layout.p_b - 1;
+            int nIndex = allowColumnDrag ? layout.CountOfBars - 2 : layout.CountOfBars - 1;
             if (nIndex >= 0)
             {
-                nLeftIndex = layout.m_f(nIndex).p_a;
+                nLeftIndex = layout.GetBarRing(nIndex).p_a;
             }
             else if (ActiveSheetIndex < sheetViews.Count - 1)
             {

@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 // This runs after every sort or filter path.
-                sheet.m_c();
+                sheet.UpdateSpreadViews();
             }
         }
         internal void RefreshRanges(FormulaReference[] references)

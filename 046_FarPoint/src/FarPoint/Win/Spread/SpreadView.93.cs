@@ -1130,10 +1130,10 @@ namespace FarPoint.Win.Spread
                     // they are used by all instances.
                     if (instanceCount == 0)
 					{
-						if (this.cursorProvider != null)
+						if (this.spreadCursorDefault != null)
 						{
-                            this.cursorProvider.Dispose();
-                            this.cursorProvider = null;
+                            this.spreadCursorDefault.Dispose();
+                            this.spreadCursorDefault = null;
 						}
 						if (this.dragCursorProvider != null)
 						{
@@ -1150,15 +1150,15 @@ namespace FarPoint.Win.Spread
                             this.DragFillCursorHolder.Dispose();
                             this.DragFillCursorHolder = null;
 						}
-						if (this.sharedComponent1 != null)
+						if (this.nativeDefaultCursor != null)
 						{
-                            this.sharedComponent1.Dispose();
-                            this.sharedComponent1 = null;
+                            this.nativeDefaultCursor.Dispose();
+                            this.nativeDefaultCursor = null;
 						}
-						if (this.sharedComponent2 != null)
+						if (this.nativeIBeamCursor != null)
 						{
-                            this.sharedComponent2.Dispose();
-                            this.sharedComponent2 = null;
+                            this.nativeIBeamCursor.Dispose();
+                            this.nativeIBeamCursor = null;
 						}
 						if (this.copyCellMenuItem != null)
 						{

@@ -649,7 +649,7 @@ namespace FarPoint.Win.Spread.CellType
             verticalAlignment = VerticalAlignment.Top;
             break;
         }
-        ElementWindowless.DrawRotatedText(g, text, font, foreColor, (RectangleF)r, horizontalAlignment, verticalAlignment,  TextOrientation.Horizontal, false, false, System.Drawing.Text.HotkeyPrefix.None, StringTrimming.None, r.Height, true, 0, appearance.TextIndent, appearance.RightToLeft);
+        ElementWindowless.DrawRotatedText(g, text, font, foreColor, (RectangleF)r, horizontalAlignment, verticalAlignment,  TextOrientation.TextHorizontal, false, false, System.Drawing.Text.HotkeyPrefix.None, StringTrimming.None, r.Height, true, 0, appearance.TextIndent, appearance.RightToLeft);
         if (zoomFactor != 1.0f)
         {
           font.Dispose();

@@ -1557,7 +1557,7 @@ namespace FarPoint.Win.Spread.CellType {
             switch (alignment)
             {
                 case CellVerticalAlignment.Top: return VerticalAlignment.Top;
-                case CellVerticalAlignment.Center: return VerticalAlignment.Middle;
+                case CellVerticalAlignment.Center: return VerticalAlignment.Center;
                 case CellVerticalAlignment.Bottom: return VerticalAlignment.Bottom;
                 case CellVerticalAlignment.Justify: return VerticalAlignment.Justify;
                 case CellVerticalAlignment.Distributed: return VerticalAlignment.Distributed;
@@ -1608,8 +1608,8 @@ namespace FarPoint.Win.Spread.CellType {
                 return (p.Image != null
                     || p.Style != RenderStyle.Normal
                     || p.TransparencyColor != Color.Empty
-                    || p.AlignHorz != AlignHorz.Left
-                    || p.AlignVert != AlignVert.Top
+                    || p.AlignHorz != FarPoint.Win.HorizontalAlignment.Left
+                    || p.AlignVert != FarPoint.Win.VerticalAlignment.Top
                     || p.TransparencyTolerance != 0);
             }
             return false;

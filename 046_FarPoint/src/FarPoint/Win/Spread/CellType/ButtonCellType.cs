@@ -371,32 +371,32 @@ namespace FarPoint.Win.Spread.CellType
         {
             // All typed Format overloads box the value and go through the object Format so the
             // result is the same as in the legacy path.
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(TimeSpan value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(double value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(string value, FormatOptions options)
         {
-            return FormatResult.Create(Format(value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(bool value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(object value, FormatOptions options)
         {
-            return FormatResult.Create(Format(value), DisplayValueStyle.General, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         object GrapeCity.Spreadsheet.IFormatter.ParseText(string s)

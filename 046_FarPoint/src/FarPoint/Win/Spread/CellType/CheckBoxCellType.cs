@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread.CellType
                 case CellVerticalAlignment.Top:
                     return VerticalAlignment.Top;
                 case CellVerticalAlignment.Center:
-                    return VerticalAlignment.Middle;
+                    return VerticalAlignment.Center;
                 case CellVerticalAlignment.Bottom:
                     return VerticalAlignment.Bottom;
                 case CellVerticalAlignment.Justify:
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread.CellType
                 // Only integers in the CheckValue range, Unchecked through Indeterminate, are
                 // stored as numbers; any other text, such as "5", is stored as the original
                 // string.
-                if (intVal >= (int)CheckValue.Unchecked && intVal <= (int)CheckValue.Indeterminate)
+                if (intVal >= (int)CheckValue.False && intVal <= (int)CheckValue.Indeterminate)
                     return intVal;
             }
             // keep unchanged value otherwise.
@@ -317,10 +317,10 @@ namespace FarPoint.Win.Spread.CellType
             // cells get bools. Indeterminate always gives 2, whatever the mode.
             switch (EditorControl.Value)
             {
-                case CheckValue.Unchecked:
+                case CheckValue.False:
                     if (mthreeState) return 0;
                     else return false;
-                case CheckValue.Checked:
+                case CheckValue.True:
                     if (mthreeState) return 1;
                     else return true;
                 case CheckValue.Indeterminate:
@@ -381,16 +381,16 @@ namespace FarPoint.Win.Spread.CellType
                 switch (val)
                 {
                     case 0:
-                        EditorControl.Value = CheckValue.Unchecked;
+                        EditorControl.Value = CheckValue.False;
                         break;
                     case 1:
-                        EditorControl.Value = CheckValue.Checked;
+                        EditorControl.Value = CheckValue.True;
                         break;
                     default:
                         if (ThreeState)
                             EditorControl.Value = CheckValue.Indeterminate;
                         else
-                            EditorControl.Value = CheckValue.Unchecked;
+                            EditorControl.Value = CheckValue.False;
                         break;
                 }
                 return;
@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread.CellType
         public override void PaintCell(Graphics g, Rectangle r, Appearance appearance,
             object value, bool isSelected, bool isLocked, float zoomFactor)
         {
-            CheckValue cval = CheckValue.Unchecked;
+            CheckValue cval = CheckValue.False;
             // String values are turned into bools first so they fall into the bool branch below;
             // any string other than exact "True" paints unchecked.
             if (value is string)
@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             else if (value is bool)
             {
-                cval = ((bool)value) ? CheckValue.Checked : CheckValue.Unchecked;
+                cval = ((bool)value) ? CheckValue.True : CheckValue.False;
             }
             else if (Calculator.IsNumeric(value))
             { // if numeric
@@ -521,11 +521,11 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 if (val == 0)
                 {
-                    cval = CheckValue.Unchecked;
+                    cval = CheckValue.False;
                 }
                 else if (val == 1)
                 {
-                    cval = CheckValue.Checked;
+                    cval = CheckValue.True;
                 }
                 else if (mthreeState)
                 {
@@ -533,7 +533,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 else
                 {
-                    cval = CheckValue.Checked;
+                    cval = CheckValue.True;
                 }
             }
             Color bcolor = appearance.BackColor;

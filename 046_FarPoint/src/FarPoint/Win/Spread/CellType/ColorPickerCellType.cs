@@ -866,7 +866,7 @@ namespace FarPoint.Win.Spread.CellType
                     float size1 = (f.Size * zoomFactor);
                     f = new Font(f.FontFamily, size1, f.Style);
                 }
-                SizeF textOut = ElementWindowless.GetRotatedTextSize(g, labelText, f, new RectangleF(0,0,size.Width,size.Height), TextOrientation.Auto, false, HotkeyPrefix.None, StringTrimming.None, 0);
+                SizeF textOut = ElementWindowless.GetRotatedTextSize(g, labelText, f, new RectangleF(0,0,size.Width,size.Height), TextOrientation.TextHorizontal, false, HotkeyPrefix.None, StringTrimming.None, 0);
                 // Measured sizes are rounded up so the text is never clipped, e.g. 37.2 becomes
                 // 38.
                 pref.Width += (int)Math.Ceiling(textOut.Width);

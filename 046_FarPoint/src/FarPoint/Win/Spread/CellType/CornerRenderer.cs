@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread.CellType
 			// so the field must be set before that call. Calling PaintCorner directly uses
 			// whatever appearance was stored last.
 			this.appearance = appearance;
-			TextOrientation textOrientation = TextOrientation.Auto;
+			TextOrientation textOrientation = TextOrientation.TextHorizontal;
 			bool wordWrap = true;
 			HotkeyPrefix prefix = HotkeyPrefix.None;
 

@@ -1478,7 +1478,7 @@ namespace FarPoint.Win.Spread.CellType
 
         public virtual Control GetEditorControl(Control parent, Appearance appearance, float zoomFactor)
         {
-            return this.GetReusableEditorControl(this, parent, appearance, zoomFactor);
+            return BaseCellType.GetReusableEditorControl(this, parent, appearance, zoomFactor);
         }
 
         /// <summary>

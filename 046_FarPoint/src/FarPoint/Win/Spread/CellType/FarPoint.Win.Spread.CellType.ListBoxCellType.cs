@@ -58,7 +58,7 @@ namespace FarPoint.Win.Spread.CellType
     /// </example>
     [Serializable]
     [FpDescription("ListBoxCellType")]
-    public class ListBoxCellType : BaseCellType, ISerializeSupport, ISerializable, IDeserializationCallback, IReuseEditorControl2, GrapeCity.Spreadsheet.ICellRenderer
+    public class ListBoxCellType : BaseCellType, ISerializeSupport, ISerializable, IDeserializationCallback, IReuseEditorControl2, IReuseEditorControl, GrapeCity.Spreadsheet.ICellRenderer
     {
         internal FpList editorControl;
         private string[] list = new string[0];

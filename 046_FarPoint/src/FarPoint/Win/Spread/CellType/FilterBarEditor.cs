@@ -1007,7 +1007,7 @@ namespace FarPoint.Win.Spread.CellType
 				this.contextMenu.ScaleItemHeight = this.IsStylusDevice;
 				// Items are rebuilt on each open because OnDropDownClosed clears them. Each menu
 				// type then checks the entry that matches the current item.
-				if (this.contextMenuType == FilterBarContextMenuType.Default)
+				if (this.contextMenuType == FilterBarContextMenuType.Color)
 				{
 					this.contextMenu.Items.Add(this.CreateMenuItem("NoFilter", ResourceStrings3.GetString("FilterBarContextMenu.NoFilter")));
 					this.contextMenu.Items.Add(this.CreateMenuItem("ByCell", ResourceStrings3.GetString("FilterBarContextMenu.ByCell")));
@@ -1017,7 +1017,7 @@ namespace FarPoint.Win.Spread.CellType
 					{
 						((ToolStripMenuItem)this.contextMenu.Items["NoFilter"]).Checked = true;
 					}
-					else if (this.contextMenuType == FilterBarContextMenuType.Default)
+					else if (this.contextMenuType == FilterBarContextMenuType.Color)
 					{
 						if (this.filterItem is ColorFilterItem)
 						{

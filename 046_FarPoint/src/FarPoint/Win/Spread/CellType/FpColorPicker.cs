@@ -649,7 +649,7 @@ namespace FarPoint.Win.Spread.CellType
 			switch (style)
 			{
 				#region FillRectangle
-				case ColorPickerStyle.FillRectangle:
+				case ColorPickerStyle.Fill:
 				case ColorPickerStyle.FillWithText:
 					{
 						// An empty color is painted as white so the cell never shows an undefined
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread.CellType
 				#endregion
 				#region BoxedXXXTextXXX
 				case ColorPickerStyle.BoxedWithText:
-				case ColorPickerStyle.BoxedWithoutText:
+				case ColorPickerStyle.Boxed:
 					{
 						Brush b = new SolidBrush(c1.IsEmpty ? Color.White : c1);
 						Rectangle box;

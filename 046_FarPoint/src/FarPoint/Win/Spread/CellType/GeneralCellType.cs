@@ -271,7 +271,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             var r = obj as IRichValue;
             if (r != null)
-                obj = GrapeCity.CalcEngine.Extensions.GetValue((IReadonlyPrimitiveValue) r, null, false);
+                obj = ((IReadonlyPrimitiveValue)r).GetObject(null, false);
             if (innerFormatter != null)
             {
                 lock (innerFormatter)

@@ -490,7 +490,7 @@ namespace FarPoint.Win.Spread.CellType
                 RectangleF layoutRect;
                 // The && binds tighter than ||, so Right alignment takes this branch even with no
                 // picture (w is 0 then), and Left only takes it when there is a picture.
-                if (w > 0 && nAlign == ButtonTextAlign.Left || nAlign == ButtonTextAlign.Right)
+                if (w > 0 && nAlign == ButtonTextAlign.TextRightPictLeft || nAlign == ButtonTextAlign.TextLeftPictRight)
                 {
                     // Side-by-side layouts narrow the measuring box by the picture width, a gap on
                     // each side and the shadow on both edges. For example, a 100-wide text area
@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             switch (nAlign)
             {
-                case ButtonTextAlign.Left:
+                case ButtonTextAlign.TextRightPictLeft:
                     picX = r.X + xOffSet;
                     textX = picX + w + xOffSet;
                     // The bar is the union of picture and text. Each is centred vertically inside
@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread.CellType
                     textY = r.Y + (barHeight - textHeight) / 2;
                     barWidth = textWidth + w + xOffSet;
                     break;
-                case ButtonTextAlign.Right:
+                case ButtonTextAlign.TextLeftPictRight:
                     textX = r.X;
                     picX = textX + textWidth + xOffSet;
                     // Right alignment puts the text at the left edge of the content box and the
@@ -569,7 +569,7 @@ namespace FarPoint.Win.Spread.CellType
                     break;
                 // Above places the text first with no leading gap, while Below starts the picture
                 // after one gap. The bar height is the same in both cases.
-                case ButtonTextAlign.Above:
+                case ButtonTextAlign.TextTopPictBottom:
                     textY = r.Y;
                     picY = textY + textHeight + xOffSet;
                     barWidth = Math.Max(w, textWidth);
@@ -577,7 +577,7 @@ namespace FarPoint.Win.Spread.CellType
                     textX = r.X + (barWidth - textWidth) / 2;
                     barHeight = h + textHeight + xOffSet;
                     break;
-                case ButtonTextAlign.Below:
+                case ButtonTextAlign.TextBottomPictTop:
                     picY = r.Y + xOffSet;
                     textY = picY + h + xOffSet;
                     barWidth = Math.Max(w, textWidth);

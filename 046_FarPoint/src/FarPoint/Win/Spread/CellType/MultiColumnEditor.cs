@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread.CellType
 
         internal bool CurrentValue
         {
-            get { return this.ControlType == ControlType.ComboBox; }
+            get { return this.ControlType == ControlType.ButtonEdit; }
         }
         #endregion
 
@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread.CellType
                                 // Alt with an arrow key is left to the base class, which toggles
                                 // the list, so only plain arrow and page keys move the list row
                                 // here.
-                                if (this.CurrentValue && this.AcceptsArrowKeys != SuperEdit.AcceptsArrowKeys.Never &&
+                                if (this.CurrentValue && this.AcceptsArrowKeys != SuperEdit.AcceptsArrowKeys.None &&
                                     (System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Alt) != System.Windows.Forms.Keys.Alt)
                                 {
                                     this.navigatingList = true;

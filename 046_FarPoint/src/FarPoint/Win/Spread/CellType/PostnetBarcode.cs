@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread.CellType
             // accepts at most 11 input digits.
             if (dataBytes.Length > MaxLength - (ShowMessage == false ? 0 : 1))
             {
-                throw new FarPoint.Win.Spread.BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
+                throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
             }
 
             encodedBytes = new byte[MaxLength];
@@ -69,7 +69,7 @@ namespace FarPoint.Win.Spread.CellType
 
                 if (temp < 48 || temp > 57)
                 {
-                    throw new FarPoint.Win.Spread.BarCodeException(BarCodeException.EnumErrorCode.BadValue);
+                    throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
                 }
 
                 // Digits are right-aligned: the last input digit lands just before the check slot

@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread.CellType
                 // Rich values are reduced to their primitive value before matching so the pattern
                 // sees plain text.
                 if(obj is IRichValue ir)
-                    obj = ((IReadonlyPrimitiveValue)ir).GetValue(null, false);
+                    obj = ((IReadonlyPrimitiveValue)ir).GetObject(null, false);
                 if (obj is CalcError)
                 {
                     CalcError err = (CalcError)obj;
@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <param name="zoomFactor">The scaling factor.</param>
         public virtual Control GetEditorControl(Control parent, Appearance appearance, float zoomFactor)
         {
-            return (this.GetReusableEditorControl(this, parent, appearance, zoomFactor));
+            return (BaseCellType.GetReusableEditorControl(this, parent, appearance, zoomFactor));
         }
 
         #endregion

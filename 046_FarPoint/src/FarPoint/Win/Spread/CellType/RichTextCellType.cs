@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread.CellType
     /// </summary>
     [Serializable]
     [FpDescription("RichTextCellType")]
-    public class RichTextCellType : BaseCellType, ISerializeSupport, ISerializable, IFormulaEditor, IEditFormula, IReadOnlySupport, IStaticSupport, IMultilineSupport, IWordWrapSupport, IFormatValueFlag, IFormulaEditingSupport, IReuseEditorControl2, GrapeCity.Spreadsheet.ICellType, GrapeCity.Spreadsheet.IFormatter
+    public class RichTextCellType : BaseCellType, ISerializeSupport, ISerializable, IFormulaEditor, IEditFormula, IReadOnlySupport, IStaticSupport, IMultilineSupport, IWordWrapSupport, IFormatValueFlag, IFormulaEditingSupport, IReuseEditorControl2, IReuseEditorControl, GrapeCity.Spreadsheet.ICellType, GrapeCity.Spreadsheet.IFormatter
     {
         #region ctors
         /// <summary>
@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 // With an auto-complete sub-editor that is open, it is closed here. With any other
                 // sub-editor that is still open, cancelling is refused.
-                if (editorControl.SubEditorType == SubEditorType.AutoComplete)
+                if (editorControl.SubEditorType == RichTextEditor.SubEditorKind.AutoComplete)
                 {
                     if (editorControl.SubEditor == null)
                     {
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (editorControl != null)
             {
-                if (editorControl.SubEditorType == SubEditorType.AutoComplete)
+                if (editorControl.SubEditorType == RichTextEditor.SubEditorKind.AutoComplete)
                 {
                     if (editorControl.SubEditor == null)
                     {
@@ -1003,7 +1003,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         // Without word wrap the render width is the larger of the text width and
                         // the cell width. Right-aligned text keeps the measured width only.
-                        if (SharedEditor.SelectionAlignment != HorizontalAlignment.Right)
+                        if (SharedEditor.SelectionAlignment != System.Windows.Forms.HorizontalAlignment.Right)
                             calculatedSize.Width = Math.Max(calculatedSize.Width, cellEditorWidthZoom);
                         SharedEditor.SetRenderDimensions(calculatedSize.Width, maxHeight);
                     }
@@ -1041,15 +1041,15 @@ namespace FarPoint.Win.Spread.CellType
                         if (appearance.HorizontalAlignment == CellHorizontalAlignment.Left || appearance.HorizontalAlignment == CellHorizontalAlignment.Distributed ||
                             appearance.HorizontalAlignment == CellHorizontalAlignment.Justify || appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Right;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Right;
                         }
                         else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Center)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Center;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Center;
                         }
                         else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Right)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Left;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Left;
                         }
 
                     }
@@ -1058,15 +1058,15 @@ namespace FarPoint.Win.Spread.CellType
                         if (appearance.HorizontalAlignment == CellHorizontalAlignment.Left || appearance.HorizontalAlignment == CellHorizontalAlignment.Distributed ||
                             appearance.HorizontalAlignment == CellHorizontalAlignment.Justify || appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Left;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Left;
                         }
                         else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Center)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Center;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Center;
                         }
                         else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Right)
                         {
-                            SharedEditor.SelectionAlignment = HorizontalAlignment.Right;
+                            SharedEditor.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Right;
                         }
                     }
 
@@ -1272,7 +1272,7 @@ namespace FarPoint.Win.Spread.CellType
                     int oldSelectionLength = editorControl.SelectionLength;
                     editorControl.SelectionStart = 0;
                     editorControl.SelectionLength = 0;
-                    HorizontalAlignment oldSelectionAlignment = editorControl.SelectionAlignment;
+                    System.Windows.Forms.HorizontalAlignment oldSelectionAlignment = editorControl.SelectionAlignment;
                     editorControl.Value = value;
                     editorControl.SelectionLength = editorControl.Text.Length;
                     editorControl.SelectionAlignment = oldSelectionAlignment;
@@ -1389,8 +1389,7 @@ namespace FarPoint.Win.Spread.CellType
             bool needConversion = true;
             if (rtfText == null)
             {
-                GrapeCity.CalcEngine.CalcError _calcError = value as GrapeCity.CalcEngine.CalcError;
-                if (_calcError != null)
+                if (value is GrapeCity.CalcEngine.CalcError _calcError)
                     rtfText = GrapeCity.CalcEngine.FormulaEngine.UnparseError(_calcError);
                 else
                     rtfText = value.ToString();
@@ -1537,7 +1536,7 @@ namespace FarPoint.Win.Spread.CellType
             if (appearance != null)
             {
                 size = BaseCellType.GetPaddedRectangle(appearance.CellPadding, new Rectangle(Point.Empty, size), zoomFactor, false).Size;
-                if (appearance.AutoSizeDirection == FarPoint.Win.Text.PreferredSizeDirection.Vertical)
+                if (appearance.AutoSizeDirection == FarPoint.Win.Text.PreferredSizeDirection.Column)
                     size.Height = int.MaxValue;
 
                 indent = appearance.TextIndent > 0 ? appearance.TextIndent : 0;
@@ -1846,15 +1845,15 @@ namespace FarPoint.Win.Spread.CellType
             else
                 if (appearance.HorizontalAlignment == CellHorizontalAlignment.Left || appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                 {
-                    c.SelectionAlignment = HorizontalAlignment.Left;
+                    c.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Left;
                 }
                 else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Center)
                 {
-                    c.SelectionAlignment = HorizontalAlignment.Center;
+                    c.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Center;
                 }
                 else if (appearance.HorizontalAlignment == CellHorizontalAlignment.Right)
                 {
-                    c.SelectionAlignment = HorizontalAlignment.Right;
+                    c.SelectionAlignment = System.Windows.Forms.HorizontalAlignment.Right;
                 }
 
             if (oldSelectionStart >= 0)
@@ -1947,32 +1946,32 @@ namespace FarPoint.Win.Spread.CellType
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(DateTime dateTimeValue, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(dateTimeValue), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(dateTimeValue), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(TimeSpan tsValue, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(tsValue), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(tsValue), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(double value, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(value), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(string strValue, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(strValue), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(strValue), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(bool boolValue, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(boolValue), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(boolValue), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         GrapeCity.Spreadsheet.FormatResult GrapeCity.Spreadsheet.IFormatter.Format(object value, GrapeCity.Spreadsheet.FormatOptions options)
         {
-            return GrapeCity.Spreadsheet.FormatResult.Create(Format(value), DisplayValueStyle.Standard, FormatColorEnum.None);
+            return GrapeCity.Spreadsheet.FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         int GrapeCity.Spreadsheet.IFormatter.GetDecimalPartLength(int section)

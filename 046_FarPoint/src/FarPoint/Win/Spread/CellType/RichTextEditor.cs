@@ -1581,11 +1581,11 @@ namespace FarPoint.Win.Spread.CellType
                 if (c == 13 && Multiline) // carriage return
                 {
                     if (base.Text.Length + Environment.NewLine.Length - SelectionLength > MaxLength)
-                        OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidCellData, resourceManager.GetString("UserError.InvalidCellData")));
+                        OnUserError(new UserErrorEventArgs(UserErrorCode.ExceedLimit, resourceManager.GetString("UserError.InvalidCellData")));
                 }
                 else if (c != 8 && SelectionLength == 0 && base.Text.Length == MaxLength)
                 {
-                    OnUserError(new UserErrorEventArgs(UserErrorCode.InvalidCellData, resourceManager.GetString("UserError.InvalidCellData")));
+                    OnUserError(new UserErrorEventArgs(UserErrorCode.ExceedLimit, resourceManager.GetString("UserError.InvalidCellData")));
                 }
             }
             return base.ProcessKeyMessage(ref m);
@@ -1651,7 +1651,10 @@ namespace FarPoint.Win.Spread.CellType
             None,
             LoadFile,
             Color,
-            Font
+            Font,
+            // An auto-complete list; the rich text editor opens none, the cell type checks for it
+            // as it does for the other editors.
+            AutoComplete
         }
 
     }

@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread.CellType
 				{
 					textDrawArea = new RectangleF(0, 0, r.Width - 2 * shadowSize, r.Height - 2 * shadowSize);
 				}
-				Text.DrawTextArgs args = new Text.DrawTextArgs(g, textShow, font, Color.Empty, textDrawArea)
+				FarPoint.Win.Text.DrawTextArgs args = new FarPoint.Win.Text.DrawTextArgs(g, textShow, font, Color.Empty, textDrawArea)
 				{
 					HorizontalAlignment = halign,
 					VerticalAlignment = valign,
@@ -328,7 +328,7 @@ namespace FarPoint.Win.Spread.CellType
 					HotkeyPrefix = prefix,
 					RightToLeft = rightToLeft
 				};
-				var textMeasure = Size.Ceiling(Text.TextHelper.Measure(args));
+				var textMeasure = Size.Ceiling(FarPoint.Win.Text.TextHelper.Measure(args));
 				textWidth = textMeasure.Width;
 				textHeight = textMeasure.Height;
 			}
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread.CellType
 					textShow += "\n";
 				}
 
-				Text.DrawTextArgs args = new Text.DrawTextArgs(g, textShow, font, Color.Empty, RectangleF.Empty)
+				FarPoint.Win.Text.DrawTextArgs args = new FarPoint.Win.Text.DrawTextArgs(g, textShow, font, Color.Empty, RectangleF.Empty)
 				{
 					HorizontalAlignment = halign,
 					TextOrientation = textOrientation,
@@ -498,12 +498,12 @@ namespace FarPoint.Win.Spread.CellType
 				{
 					args.ForeColor = appearance.IsGrayscale ? ElementWindowless.ToGrayscale(SystemColors.ControlLightLight) : SystemColors.ControlLightLight;
 					args.Rectangle = new RectangleF(textRect.Left + 1, textRect.Top + 1, textRect.Width, textRect.Height);
-					Text.TextHelper.Draw(args);
+					FarPoint.Win.Text.TextHelper.Draw(args);
 				}
 				args.ForeColor = foreColor;
 				args.Rectangle = textRect;
 				args.VerticalAlignment = valign;
-				Text.TextHelper.Draw(args);
+				FarPoint.Win.Text.TextHelper.Draw(args);
 				// The dotted focus rectangle is drawn only on plain, unlocked buttons. Themed
 				// buttons show focus through the Hot state instead.
 				if (focus && !bLocked && !bVisualStything)

@@ -503,10 +503,10 @@ namespace FarPoint.Win.Spread.Controls
         {
             int num = 12;
             ThemeColors[] colorsArray = new ThemeColors[12];
-            colorsArray[0] = ThemeColors.Dark1;
-            colorsArray[1] = ThemeColors.Light1;
-            colorsArray[2] = ThemeColors.Dark2;
-            colorsArray[3] = ThemeColors.Light2;
+            colorsArray[0] = ThemeColors.Text1;
+            colorsArray[1] = ThemeColors.Background1;
+            colorsArray[2] = ThemeColors.Text2;
+            colorsArray[3] = ThemeColors.Background2;
             for (int i = 4; i < num; i++)
             {
                 colorsArray[i] = (ThemeColors)i;
@@ -594,7 +594,7 @@ namespace FarPoint.Win.Spread.Controls
                 switch (colors)
                 {
                     // Light1 only gets darker: -0.05, -0.15, -0.25, -0.35, then -0.5.
-                    case ThemeColors.Light1:
+                    case ThemeColors.Background1:
                         for (int num = 0; num < 5; num++)
                         {
                             cs[i + (length * num)] = Color.FromThemeColor(colors, (num == 4) ? -0.5 : ((num * -0.1) - 0.05));
@@ -602,7 +602,7 @@ namespace FarPoint.Win.Spread.Controls
                         break;
 
                     // Light2 gets darker in larger steps: -0.1, -0.25, -0.5, -0.75, then -0.9.
-                    case ThemeColors.Light2:
+                    case ThemeColors.Background2:
                         for (int j = 0; j < 5; j++)
                         {
                             Color[] colors4 = cs;
@@ -626,7 +626,7 @@ namespace FarPoint.Win.Spread.Controls
                         break;
 
                     // Dark1 only gets lighter: 0.5, 0.35, 0.25, 0.15, then 0.05.
-                    case ThemeColors.Dark1:
+                    case ThemeColors.Text1:
                         for (int k = 0; k < 5; k++)
                         {
                             cs[i + (length * k)] = Color.FromThemeColor(colors, (k == 0) ? 0.5 : (((4 - k) * 0.1) + 0.05));

@@ -354,7 +354,7 @@ namespace FarPoint.Win.Spread {
                                 TableViewManager.ClearTableFromRange(tStartRow, tStartColumn, tRowCount, tColumnCount);
                             }
                             worksheet.ClearAllArrayFormulaInRange(tStartRow, tStartColumn, tRowCount, tColumnCount, false, false);
-                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[tStartRow, tStartColumn, tStartRow + tRowCount - 1, tStartColumn + tColumnCount - 1].Clear(clipboardClearOptions);
+                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[tStartRow, tStartColumn, tStartRow + tRowCount - 1, tStartColumn + tColumnCount - 1].Clear(CellManipulationOptions);
                         }
                     }
 
@@ -443,15 +443,15 @@ namespace FarPoint.Win.Spread {
                                     {
                                         autoSortRange = new CellRange(((GrapeCity.Spreadsheet.Worksheet)worksheet).AutoFilter.Sort.Range);
                                     }
-                                    CellRange copiedRaw = aci != null ? aci.SortState.Range : null;
+                                    CellRange copiedRaw = aci != null ? aci.SortState.SortRange : null;
 
                                     bool needClearAutoSort = false;
                                     if ((behavioir & ClipboardBehavior.Undo) != ClipboardBehavior.Undo)
                                     {
                                         if (copiedRaw != null && !needClearAutoSort)
                                         {
-                                            int maxLength = aci.SortState.Range.ColumnCount;
-                                            if (range.Column + maxLength + aci.SortState.Range.Column - aci.CopiedRange.Column > ColumnCount)
+                                            int maxLength = aci.SortState.SortRange.ColumnCount;
+                                            if (range.Column + maxLength + aci.SortState.SortRange.Column - aci.CopiedRange.Column > ColumnCount)
                                             {
                                                 needClearAutoSort = true;
                                             }
@@ -711,7 +711,7 @@ namespace FarPoint.Win.Spread {
                                                 break;
                                             default:
                                                 opt = (GrapeCity.Spreadsheet.ManipulationOptions)(GrapeCity.Spreadsheet.ManipulationOptions.CellValueFormula
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnInfo | GrapeCity.Spreadsheet.ManipulationOptions.RowInfo | (GrapeCity.Spreadsheet.ManipulationOptions)clipboardClearOptions);
+                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnInfo | GrapeCity.Spreadsheet.ManipulationOptions.RowInfo | (GrapeCity.Spreadsheet.ManipulationOptions)CellManipulationOptions);
                                                 break;
                                         }
                                     }
@@ -1186,7 +1186,7 @@ namespace FarPoint.Win.Spread {
                         {
                             (((GrapeCity.Spreadsheet.Worksheet)worksheet).Tables as GrapeCity.Spreadsheet.Win.SpreadTables).RegenerateColumnNamesForTablesInRange((GrapeCity.Spreadsheet.Worksheet)worksheet, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1);
                         }
-                        UpdateRtlMode();
+                        RefreshSpreadViews();
 
 
                         if (_spread != null)

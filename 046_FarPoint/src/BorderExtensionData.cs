@@ -450,7 +450,7 @@ internal class BorderExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinBorderEx
 			if (style2 != (ComplexBorderSideStyle)(-1) && thickness != -1)
 			{
 				color = color2.ToColorData();
-				style = AlignmentHelper.ToBorderLineStyle(style2);
+				style = style2.ToBorderLineStyle();
 				return;
 			}
 		}

@@ -11,6 +11,7 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 internal class ConditionalFormatEditForm : ModelessFormBase
 {

@@ -11,6 +11,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 internal class ConditionalFormatPreview : Label
 {
@@ -38,7 +39,7 @@ internal class ConditionalFormatPreview : Label
 		{
 			StyleFormat format = this.RuleSource.Style;
 			GradientFillEffect gradientFillEffect = this.RuleSource.Gradient;
-			SpreadWorkbookImpl workbook = this.RuleSource.SheetView.Worksheet.SpreadWorkbook;
+			SpreadWorkbookImpl workbook = this.RuleSource.SheetView.Worksheet.WorkbookImpl;
 			string result = string.Empty;
 			NumberFormat numberFormat = format.NumberFormat;
 			GrapeCity.Spreadsheet.Font font = format.Font;
@@ -266,17 +267,17 @@ internal class ConditionalFormatPreview : Label
 						// the plain background colour.
 						if (fill.PatternType == PatternType.None || fill.PatternType == PatternType.Solid || (int)fill.PatternType == -4105)
 						{
-							Color drawingColor = fill.BackgroundColor.ToDrawingColor(this.RuleSource.SheetView.Worksheet.SpreadWorkbook);
+							Color drawingColor = fill.BackgroundColor.ToDrawingColor(this.RuleSource.SheetView.Worksheet.WorkbookImpl);
 							brush = new SolidBrush(drawingColor);
 						}
 						else
 						{
-							brush = fill.GetPatternBrush(this.RuleSource.SheetView.Worksheet.SpreadWorkbook);
+							brush = fill.GetPatternBrush(this.RuleSource.SheetView.Worksheet.WorkbookImpl);
 						}
 					}
 					else
 					{
-						brush = gradientFillEffect.GetGradientBrush(this.RuleSource.SheetView.Worksheet.SpreadWorkbook, ref rect6, out dispose);
+						brush = gradientFillEffect.GetGradientBrush(this.RuleSource.SheetView.Worksheet.WorkbookImpl, ref rect6, out dispose);
 					}
 					e.Graphics.DrawRectangle(pen3, rectangle);
 					HatchBrush hatchBrush = brush as HatchBrush;
@@ -327,9 +328,9 @@ internal class ConditionalFormatPreview : Label
 					cfExecutedResult.Format.Alignment = empty;
 					// The preview text is formatted a second time with the rule's number format
 					// before it is painted, centred both ways.
-					FormatResult formatResult = cfExecutedResult.Format.GetFormatter(this.RuleSource.SheetView.Worksheet.SpreadWorkbook, this.RuleSource.SheetView.Worksheet.SpreadWorkbook.WorkbookSet.Culture).Format(formattedResult, default(FormatOptions));
+					FormatResult formatResult = cfExecutedResult.Format.GetFormatter(this.RuleSource.SheetView.Worksheet.WorkbookImpl, this.RuleSource.SheetView.Worksheet.WorkbookImpl.WorkbookSet.Culture).Format(formattedResult, default(FormatOptions));
 					this.resultTypeCheck.PaintContent(paintingContext, rect6, formatResult.Text, ref cfExecutedResult);
-					FarPoint.Win.IBorder border2 = CellPainter.GetBorder(ref cfExecutedResult.Format, this.RuleSource.SheetView.Worksheet.SpreadWorkbook, false);
+					FarPoint.Win.IBorder border2 = CellPainter.GetBorder(ref cfExecutedResult.Format, this.RuleSource.SheetView.Worksheet.WorkbookImpl, false);
 					if (border2 != null)
 					{
 						border2.Paint(e.Graphics, rect6.X, rect6.Y, rect6.Width, rect6.Height);

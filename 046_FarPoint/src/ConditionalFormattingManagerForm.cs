@@ -17,6 +17,7 @@ using CfRule = GrapeCity.Spreadsheet.CfRule;
 using DifferentialFormat = GrapeCity.Spreadsheet.DifferentialFormat;
 using ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle;
 using WorkbookBase = GrapeCity.Spreadsheet.WorkbookBase;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 /// <summary>
 /// Dialog that lists conditional formatting rules by group: index 0 is the current selection, index
@@ -1683,7 +1684,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			if (model != null)
 			{
 				SheetView sheetView = model.SheetView;
-				SpreadWorkbookImpl workbook = sheetView.Worksheet.p_f;
+				SpreadWorkbookImpl workbook = sheetView.Worksheet.WorkbookImpl;
 				foreach (ConditionalFormatting formatting in (IEnumerable<ConditionalFormatting>)model)
 				{
 					int ruleCount = formatting.GetRuleLength();

@@ -3,6 +3,7 @@ using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
 using System.Collections.Generic;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 /// <summary>
 /// Undo action over a batch of ConditionalFormattingState entries. The states field is non-null

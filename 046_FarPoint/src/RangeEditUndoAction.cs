@@ -9,6 +9,7 @@ using System.IO;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.UndoRedo;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 /// <summary>
 /// Undoable edit that puts one typed value or one formula into every cell of an inclusive range and
@@ -109,7 +110,7 @@ internal class RangeEditUndoAction : UndoAction
             int endColumn = column + columns - 1;
             if (owner != null && (owner.LegacyBehaviors & LegacyBehaviors.Style) == 0)
             {
-                var clipCopyCommand = new LegacyClipboardCopyCommand(sheet, row, column, endRow, endColumn, SheetView.cf | ManipulationOptions.IncludeUndoManager, false, false);
+                var clipCopyCommand = new LegacyClipboardCopyCommand(sheet, row, column, endRow, endColumn, SheetView.CellManipulationOptions | ManipulationOptions.IncludeUndoManager, false, false);
                 SpreadWorkbookImpl workbook = this.sheetView.GetFirstOwnerSpread().Workbook;
                 CommandResult result = clipCopyCommand.Execute(workbook);
                 this.styleBackup = result.CustomData as MemoryStream;
@@ -256,7 +257,7 @@ internal class RangeEditUndoAction : UndoAction
                             // values.
                             if (this.undoValue.Type == CellValueType.Empty)
                             {
-                                sheet.Cells[this.startRow, this.startColumn, this.endRow, this.endColumn].Clear(SheetView.cf);
+                                sheet.Cells[this.startRow, this.startColumn, this.endRow, this.endColumn].Clear(SheetView.CellManipulationOptions);
                             }
 
                         }
@@ -336,7 +337,7 @@ internal class RangeEditUndoAction : UndoAction
                 // its previous state.
                 this.sheetView.Protect = false;
                 ReadableWorkbook wb = CommandExtension.ProcessStream(sheet, this.backupRange.Row, this.backupRange.Column, this.backupRange.Row2, this.backupRange.Column2,
-                SheetView.cf | ManipulationOptions.IncludeUndoManager, this.styleBackup, null, false, false).Workbook;
+                SheetView.CellManipulationOptions | ManipulationOptions.IncludeUndoManager, this.styleBackup, null, false, false).Workbook;
                 wb.Close(false, null, true);
                 this.sheetView.Protect = protct;
             }

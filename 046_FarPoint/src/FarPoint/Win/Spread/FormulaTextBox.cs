@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
                 }
                 // The annotation-mode flag on the handler disables colouring, as it disables
                 // several other features below.
-                if ((this.Spread == null) || this.Spread.AnnotationHandler.p_l || (!this.Focused && !this.Spread.ActiveView2.EditMode))
+                if ((this.Spread == null) || this.Spread.AnnotationHandler.IsEditing || (!this.Focused && !this.Spread.ActiveView2.EditMode))
                 {
                     return false;
                 }
@@ -509,7 +509,7 @@ namespace FarPoint.Win.Spread
             {
                 if (_spread != null)
                 {
-                    if (_spread.EditingControl == null && !_spread.AnnotationHandler.p_l)
+                    if (_spread.EditingControl == null && !_spread.AnnotationHandler.IsEditing)
                     {
                         return false;
                     }
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 RalraNo spread = this.Spread;
-                if (!this.IsInModelessForm && spread != null && !spread.AnnotationHandler.p_l)
+                if (!this.IsInModelessForm && spread != null && !spread.AnnotationHandler.IsEditing)
                 {
                     SheetView activeSheet = spread.ActiveSheet;
                     if (activeSheet != null)
@@ -1620,7 +1620,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (char.IsLetterOrDigit(c) || c.Equals('_') || c.Equals('.') || c.Equals('['))
                 {
-                    if (!this.Spread.AnnotationHandler.p_l && GrapeCity.Spreadsheet.UI.UIHelper.IsShownInCardView(value))
+                    if (!this.Spread.AnnotationHandler.IsEditing && GrapeCity.Spreadsheet.UI.UIHelper.IsShownInCardView(value))
                     {
                         this.ShowRichValueIntelliSense(value, fieldPrefix, reposition);
                         return;
@@ -1649,7 +1649,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            bool hasCardView = !this.Spread.AnnotationHandler.p_l && GrapeCity.Spreadsheet.UI.UIHelper.IsShownInCardView(value);
+            bool hasCardView = !this.Spread.AnnotationHandler.IsEditing && GrapeCity.Spreadsheet.UI.UIHelper.IsShownInCardView(value);
             if (char.IsLetterOrDigit(c) || c.Equals('_') || c.Equals('.'))
             {
                 string word = this.GetWordBeforeCaret(text, num);
@@ -2993,7 +2993,7 @@ namespace FarPoint.Win.Spread
                     global::FormulaReference moved = rootView.BuildReferenceItem(ref rangeReference, GrapeCity.CalcEngine.CellRelation.RowRelative | GrapeCity.CalcEngine.CellRelation.ColumnRelative, source, false);
                     if (moved == null)
                     {
-                        moved = rootView.CreateMovedReference(rootView.GetSheetView(), ref rangeReference, current, !this.Spread.AnnotationHandler.p_l && this.IsSpreadAttached);
+                        moved = rootView.CreateMovedReference(rootView.GetSheetView(), ref rangeReference, current, !this.Spread.AnnotationHandler.IsEditing && this.IsSpreadAttached);
                     }
                     moved.SheetName = current.SheetName;
                     moved.Label = current.Label;
@@ -3660,9 +3660,9 @@ namespace FarPoint.Win.Spread
                             if (ralraNo != null && ralraNo.EditMode2)
                             {
                                 ralraNo.ResetActiveView();
-                                if (ralraNo.AnnotationHandler.p_l)
+                                if (ralraNo.AnnotationHandler.IsEditing)
                                 {
-                                    ralraNo.AnnotationHandler.m_be(ralraNo.ActiveView, true);
+                                    ralraNo.AnnotationHandler.EndTextEdit(ralraNo.ActiveView, true);
                                 }
                                 else
                                 {
@@ -3721,7 +3721,7 @@ namespace FarPoint.Win.Spread
                             ralraNo.ResetActiveView();
                             this.HideIntelliSense(false);
                             this.HideArgumentTip();
-                            if (!ralraNo.AnnotationHandler.p_l)
+                            if (!ralraNo.AnnotationHandler.IsEditing)
                             {
                                 Control editingControl2 = ralraNo.EditingControl;
                                 if (ralraNo.EditMode)
@@ -3759,9 +3759,9 @@ namespace FarPoint.Win.Spread
                                     ralraNo.Focus();
                                 }
                             }
-                            if (ralraNo.AnnotationHandler.p_l)
+                            if (ralraNo.AnnotationHandler.IsEditing)
                             {
-                                ralraNo.AnnotationHandler.m_be(ralraNo.ActiveView, false);
+                                ralraNo.AnnotationHandler.EndTextEdit(ralraNo.ActiveView, false);
                             }
                             this.isCommitKeyPressed = false;
                             this.isCommitting = false;
@@ -6373,7 +6373,7 @@ namespace FarPoint.Win.Spread
                         if (entry.IsSpilledCell)
                         {
                             global::SpreadWorksheet2 worksheet = (entry.FirstSource == null) ? this.Spread.ActiveSheet.Worksheet : ((global::SpreadWorksheet2)entry.FirstSource);
-                            RalraNo ownerSpread = worksheet.SheetView.m_bv();
+                            RalraNo ownerSpread = worksheet.SheetView.GetFirstOwnerSpread();
                             SheetView sheetView = ownerSpread.GetRootWorkbook().CurrentWorkingSheetView;
                             if (sheetView == null)
                             {
@@ -6412,7 +6412,7 @@ namespace FarPoint.Win.Spread
                     suffix = "";
                 }
                 // In annotation mode, references get colour 0, so they are not coloured.
-                global::FormulaReference item = new global::FormulaReference(charIndex, (charLength == 0) ? "" : highlight.Formula.Substring(charIndex, charLength), this.Spread.AnnotationHandler.p_l ? 0 : entry.ArgbColor, range.IsEmpty() ? GrapeCity.CalcEngine.RangeReference.Empty : range, entry.FirstSource, entry.LastSource, prefix, suffix);
+                global::FormulaReference item = new global::FormulaReference(charIndex, (charLength == 0) ? "" : highlight.Formula.Substring(charIndex, charLength), this.Spread.AnnotationHandler.IsEditing ? 0 : entry.ArgbColor, range.IsEmpty() ? GrapeCity.CalcEngine.RangeReference.Empty : range, entry.FirstSource, entry.LastSource, prefix, suffix);
                 item.Marked = entry.IsSpilledCell;
                 item.IsError = entry.IsDefinedName;
                 item.IsCircular = entry.IsStructureReference;

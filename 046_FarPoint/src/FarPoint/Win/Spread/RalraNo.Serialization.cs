@@ -490,9 +490,9 @@ namespace FarPoint.Win.Spread
             writer.WriteElementString("NoSkin", string.Empty);
             // This is a reference comparison, so only a skin instance other than the shared
             // default object is saved.
-            if (!ReferenceEquals(DefaultSpreadSkins.Default, spreadView.spreadSkin))
+            if (!ReferenceEquals(DefaultSpreadSkins.Default, spreadView.skin))
             {
-                Serializer.SerializeObject(spreadView.spreadSkin, "SpreadSkin", writer);
+                Serializer.SerializeObject(spreadView.skin, "SpreadSkin", writer);
             }
             // Only the name of the default skin is written. The built-in DefaultSpreadSkin type is
             // never written.

@@ -220,7 +220,7 @@ namespace FarPoint.Win.Spread
 			VerticalGridLine2 = (FarPoint.Win.Spread.GridLine)info.GetValue("verticalGridLine", typeof(FarPoint.Win.Spread.GridLine));
 			
 
-			this.protect = info.GetBoolean("protect");
+			this.savedProtect = info.GetBoolean("protect");
 
             // The diagonal line flag exists only after version 12.
             if (serializedVersion > 12)
@@ -308,7 +308,7 @@ namespace FarPoint.Win.Spread
 					this.FilterBarHeaderStyle2 = new global::SheetNamedStyle(this, tempStyle.Name, tempStyle.Parent, (StyleInfo)tempStyle);
 				}
 
-                this.cfModel = (IConditionalFormattingModel)info.GetValue("cfModel", typeof(IConditionalFormattingModel));
+                this.savedConditionalFormattingModel = (IConditionalFormattingModel)info.GetValue("cfModel", typeof(IConditionalFormattingModel));
 			}
 
             if (serializedVersion > 10)
@@ -361,9 +361,9 @@ namespace FarPoint.Win.Spread
             // 15.
             if (serializedVersion >= 14)
             {
-                m_autoSortEnhancedContextMenu = info.GetBoolean("AutoSortEnhancedContextMenu");
+                allowEnhancedSort = info.GetBoolean("AutoSortEnhancedContextMenu");
                 EnhancedSortInfo = (global::EnhancedSortSettings)info.GetValue("SortInfo", typeof(global::EnhancedSortSettings));
-                m_autoSortEnhancedMode = (SortingMode)info.GetValue("AutoSortEnhancedMode", typeof(SortingMode));
+                sortingMode = (SortingMode)info.GetValue("AutoSortEnhancedMode", typeof(SortingMode));
             }
 
             if (serializedVersion >= 15)
@@ -531,7 +531,7 @@ namespace FarPoint.Win.Spread
 			// The main style model is read after the named styles are set up above.
 			styleModel = (FarPoint.Win.Spread.Model.ISheetStyleModel)info.GetValue("styleModel", typeof(FarPoint.Win.Spread.Model.ISheetStyleModel));
 
-            m_RangeGroupModel = (IRangeGroupModel)info.GetValue("RangeGroupModel", typeof(IRangeGroupModel));
+            savedRangeGroupModel = (IRangeGroupModel)info.GetValue("RangeGroupModel", typeof(IRangeGroupModel));
             GridBackColor = (System.Drawing.Color)info.GetValue("RangeGroupBackgroundColor", typeof(System.Drawing.Color));
             GroupButtonLook = (RangeGroupButtonStyle)info.GetValue("RangeGroupButtonStyle", typeof(RangeGroupButtonStyle));
 
@@ -625,7 +625,7 @@ namespace FarPoint.Win.Spread
                 bool containTables = info.GetBoolean("IsContainTables");
                 if (containTables == true)
                 {
-                    _tableViews = info.GetValue("TableViews", typeof(FarPoint.Win.Spread.Model.ITableRange[])) as FarPoint.Win.Spread.Model.ITableRange[];
+                    savedTables = info.GetValue("TableViews", typeof(FarPoint.Win.Spread.Model.ITableRange[])) as FarPoint.Win.Spread.Model.ITableRange[];
                 }
             }
 
@@ -725,14 +725,14 @@ namespace FarPoint.Win.Spread
 
                         // Cell validators are keyed by array reference. Every loaded key is
                         // therefore a distinct entry, even when two keys hold the same ranges.
-                        this._cellValidators = new System.Collections.Generic.Dictionary<FarPoint.Win.Spread.Model.CellRange[], BaseDataValidator[]>();
+                        this.savedValidators = new System.Collections.Generic.Dictionary<FarPoint.Win.Spread.Model.CellRange[], BaseDataValidator[]>();
                         {
                             int _cellValidators_count = (int)info.GetValue("cellValidators_count", typeof(int));
                             for (int i = 0; i < _cellValidators_count; i++)
                             {
                                 FarPoint.Win.Spread.Model.CellRange[] key = (FarPoint.Win.Spread.Model.CellRange[])info.GetValue("cellValidators[" + i.ToString() + "].Key", typeof(FarPoint.Win.Spread.Model.CellRange[]));
                                 BaseDataValidator[] value = (BaseDataValidator[])info.GetValue("cellValidators[" + i.ToString() + "].Value", typeof(BaseDataValidator[]));
-                                _cellValidators[key] = value;
+                                savedValidators[key] = value;
                             }
                         }
                     }

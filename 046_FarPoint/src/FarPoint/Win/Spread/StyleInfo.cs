@@ -3917,7 +3917,7 @@ namespace FarPoint.Win.Spread
 
         internal override GrapeCity.Spreadsheet.Border GetSCBorder()
         {
-            return AlignmentHelper.m_q(border);
+            return DifferentialFormatExtensions.ToBorder(border);
         }
 
         internal override GrapeCity.Spreadsheet.HorizontalAlignment GetHorizontalAlignment()

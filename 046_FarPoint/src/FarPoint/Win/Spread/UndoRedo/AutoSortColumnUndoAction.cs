@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							}
 						}
 					}
-					this.sheetView.OnAutoSortChanged();
+					this.sheetView.UpdateSpreadViews();
 					result = true;
 				}
 				else

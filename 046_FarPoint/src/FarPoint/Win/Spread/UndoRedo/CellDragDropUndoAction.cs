@@ -1098,10 +1098,10 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 }
                                 else
                                 {
-                                    var mova = sheetView.IsMovingRange;
+                                    var mova = sheetView.isMovingRange;
                                     // IsMovingRange is held true for the move and restored in
                                     // finally.
-                                    sheetView.IsMovingRange = true;
+                                    sheetView.isMovingRange = true;
                                     try
                                     {
                                         if (!checkSourceContent)
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     }
                                     finally
                                     {
-                                        sheetView.IsMovingRange = mova;
+                                        sheetView.isMovingRange = mova;
                                     }
                                 }
 

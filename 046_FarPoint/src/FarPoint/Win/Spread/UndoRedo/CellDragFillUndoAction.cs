@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             spread.Owner.SuspendLayout();
                             if (!dataOnly)
                                 SheetView.CaptureDataValidations(sheetView, ref dataSnapshot, new List<FarPoint.Win.Spread.Model.CellRange>() { fillRange });
-                            sheetView.PerformFillRange(row, column, rowCount, columnCount, fillCount, fillDirection, dataOnly,
+                            sheetView.FillRange(row, column, rowCount, columnCount, fillCount, fillDirection, dataOnly,
                                 fillDataOnly, fillSeries, spread.CustomFillSeriesList, spread.dragFillKind, fillFlags, !dataOnly);
                             RalraNo s = sheetView.GetFirstOwnerSpread();
                             if (s != null
@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 // If something happened clean up and return        
                                 Undo(sender);
-                                spread.Owner.RaiseErrorWithDefaults(spread, false, EditError.Unknown, fillRange.Row, fillRange.Column, "Cell drag fill failed", ex, false);
+                                spread.Owner.RaiseErrorWithDefaults(spread, false, default(EditError), fillRange.Row, fillRange.Column, "Cell drag fill failed", ex, false);
                                 return false;
                             }
                         }

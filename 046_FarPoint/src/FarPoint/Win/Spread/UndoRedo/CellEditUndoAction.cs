@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             oldDivColumn,
                             oldDivRow2,
                             oldDivColumn2,
-                            SheetView.ClipboardOptions | ManipulationOptions.Style,
+                            SheetView.CellManipulationOptions | ManipulationOptions.Style,
                             false,
                             false,
                             null);
@@ -541,7 +541,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     // old value stays behind.
                                     if (_value.Type == CellValueType.Empty)
                                     {
-                                        sheetView.Worksheet.Cells[row, column, row, column].Clear(SheetView.ClipboardOptions);
+                                        sheetView.Worksheet.Cells[row, column, row, column].Clear(SheetView.CellManipulationOptions);
                                     }
                                 }
                                 else
@@ -871,7 +871,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             _cutRange.Column,
                             _cutRange.Row2,
                             _cutRange.Column2,
-                            SheetView.ClipboardOptions | ManipulationOptions.Style,
+                            SheetView.CellManipulationOptions | ManipulationOptions.Style,
                             _memoryStream,
                             null,
                             false,

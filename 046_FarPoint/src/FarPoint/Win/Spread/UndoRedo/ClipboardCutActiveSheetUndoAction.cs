@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         }
                         catch (Exception exception)
                         {
-                            this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false);
+                            this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                             flag = false;
                         }
                         finally
@@ -112,7 +112,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (this.spreadView != null)
                 {
-                    this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception2.Message, exception2, false);
+                    this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception2.Message, exception2, false);
                 }
                 return false;
             }

@@ -15,6 +15,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 	using GrapeCity.Spreadsheet;
 	using GrapeCity.Spreadsheet.Drawing;
 	using PsSpreadView = FarPoint.Win.Spread.SpreadView;
+	using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 	using PsDrawingSpreadChart = FarPoint.Win.Spread.Chart.SpreadChart;
 
 	#endregion
@@ -122,8 +123,8 @@ namespace FarPoint.Win.Spread.UndoRedo {
 				// whole-row or whole-column options are added only when the range starts at -1.
 				ManipulationOptions mOptions = (ManipulationOptions)0x7FF;
 				if (cellRange.Row == -1 || cellRange.Column == -1)
-					mOptions |= SheetView.WholeRowColumnOptions;
-				mOptions |= SheetView.ClipboardCutOptions;
+					mOptions |= SheetView.RowColumnManipulationOptions;
+				mOptions |= SheetView.BaseManipulationOptions;
 
 				Reference[] srcRefs = new Reference[]
 				{
@@ -188,7 +189,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 
 		private void CutWithCharts(SpreadView spread, ClipboardCopyOptions copyOptions) {
 			cutCharts = new List<PsDrawingSpreadChart> ();
-			sheetView.ClipboardCutInternal(copyOptions, ref cutCharts);
+			sheetView.CutRange(copyOptions, ref cutCharts);
 		}
 		
 		private void AddCutChart(ElementWindowless child) {
@@ -345,7 +346,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 								int adjCol = cellRange.Column;
 								int adjRowCount = cellRange.RowCount;
 								int adjColCount = cellRange.ColumnCount;
-								sheetView.AdjustSelectionSize(adjRow, adjCol, ref adjRowCount, ref adjColCount);
+								sheetView.ResolveSpanAnchor(adjRow, adjCol, ref adjRowCount, ref adjColCount);
 								cellRange = new CellRange(adjRow, adjCol, adjRowCount, adjColCount);
 							} else {
 								// With no selection, the cut is limited to the active cell.
@@ -400,7 +401,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 								// data.
 								System.Windows.Forms.Clipboard.Clear();
 								List<PsDrawingSpreadChart> list = null;
-								sheetView.ClipboardCutInternal(copyOptions, ref list);
+								sheetView.CutRange(copyOptions, ref list);
 							}
 						} catch (global::SpreadException e) {
 							// A SpreadException marks the cut as invalid, so the restore runs in
@@ -467,7 +468,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							if (!succeeded) {
 								RestoreCutState(sender, invalidOperation);
 								if (spread != null) {
-									spread.Owner.RaiseErrorWithDefaults(spread, false, EditError.DataException, cellRange.Row, cellRange.Column, 
+									spread.Owner.RaiseErrorWithDefaults(spread, false, default(EditError), cellRange.Row, cellRange.Column, 
 										"Clipboard cut failed.", exception, false);
 								}
 							}
@@ -498,7 +499,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							CutWithCharts(spread, copyOptions);
 						} else {
 							List<PsDrawingSpreadChart> list = null;
-							sheetView.ClipboardCutInternal(copyOptions, ref list);
+							sheetView.CutRange(copyOptions, ref list);
 						}
 					} catch(System.Exception e) {
 						succeeded = false;
@@ -538,7 +539,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					if (!succeeded) {
 						Undo(sender);
                         if (spread != null) {
-                            spread.Owner.RaiseErrorWithDefaults(spread, false, EditError.DataException, cellRange.Row, cellRange.Column, "Clipboard cut failed.", exception, false);
+                            spread.Owner.RaiseErrorWithDefaults(spread, false, default(EditError), cellRange.Row, cellRange.Column, "Clipboard cut failed.", exception, false);
                         }
                     }
 					return succeeded;

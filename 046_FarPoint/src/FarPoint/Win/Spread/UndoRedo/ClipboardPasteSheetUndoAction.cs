@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         if (this.contentStream != null)
                         {
                             CommandExtension.ProcessStream((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
-                                (ManipulationOptions.ClearARH | ManipulationOptions.ClearControlCellReferences | SheetView.SupportedManipulationOptions | SheetView.ig),
+                                (ManipulationOptions.ClearARH | ManipulationOptions.ClearControlCellReferences | SheetView.SupportedManipulationOptions | SheetView.CopyManipulationOptions),
                                 this.contentStream, (GrapeCity.Spreadsheet.Worksheet)null, true, true).Workbook.Close(false, (string)null, true);
                         }
 
@@ -197,8 +197,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 
                         // The flag is forced on while formulas reload and is restored even if the
                         // reload throws.
-                        bool oldVal = this.sheet.fu;
-                        this.sheet.fu = true;
+                        bool oldVal = this.sheet.IsLoading;
+                        this.sheet.IsLoading = true;
                         try
                         {
                             this.sheet.ReloadFormulas();
@@ -206,7 +206,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         }
                         finally
                         {
-                            this.sheet.fu = oldVal;
+                            this.sheet.IsLoading = oldVal;
                         }
 
                         // Chart data references that named the original sheet are pointed at the
@@ -214,8 +214,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                         // during this and then restored.
                         foreach (SpreadChart chart2 in this.sheet.Charts)
                         {
-                            bool a2 = chart2.a2;
-                            chart2.a2 = true;
+                            bool a2 = chart2.suppressModelEvents;
+                            chart2.suppressModelEvents = true;
                             var cex = SpreadChartExtension.Instance;
                             cex.FindSheetViewForSheetCellRanges(chart2, this.spreadView.Owner);
                             foreach (FarPoint.Win.Chart.Series series in chart2.SeriesContainsData)
@@ -240,8 +240,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     }
                                 }
                             }
-                            chart2.a2 = a2;
-                            chart2.m_aa();
+                            chart2.suppressModelEvents = a2;
+                            chart2.RefreshChart();
                         }
 
                         this.sheet.LoadFormulas(false);
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (this.spreadView != null)
                 {
-                    this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false);
+                    this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                 }
                 return false;
             }

@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 
 						if (clipText != null)
 						{
-							sheetView.MeasureClipText(this.pasteOption, clipText, ref rCount, ref colCount);
+							sheetView.PrepareClipboardText(this.pasteOption, clipText, ref rCount, ref colCount);
 
 							bool hasFullyPaste = !pasteToFill || rCount > 1 || colCount > 1;
 							if (hasFullyPaste) {
@@ -510,7 +510,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 								this.text = (string)dataObj2.GetData(DataFormats.Text);
 							// Re-measures against the saved target text; rCount and colCount are
 							// not used after this.
-							sheetView.MeasureClipText(this.pasteOption, this.text, ref rCount, ref colCount);
+							sheetView.PrepareClipboardText(this.pasteOption, this.text, ref rCount, ref colCount);
 
 						}
 					}
@@ -851,7 +851,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					if (!goodPaste) {
 						RevertPaste(sender, outOfSpace);
 						if (spreadViewb != null) {
-							spreadViewb.Owner.RaiseErrorWithDefaults(spreadViewb, false, EditError.OutOfSpace, tempCellRange.Row, tempCellRange.Column, "Clipboard paste failed.", pasteex, false);
+							spreadViewb.Owner.RaiseErrorWithDefaults(spreadViewb, false, default(EditError), tempCellRange.Row, tempCellRange.Column, "Clipboard paste failed.", pasteex, false);
 						}
 					}
 					return goodPaste;
@@ -1004,8 +1004,8 @@ namespace FarPoint.Win.Spread.UndoRedo {
 				GrapeCity.Spreadsheet.ManipulationOptions options = pasteOption == ClipboardPasteOptions.Formatting ? FormattingManipulationOptions : AllManipulationOptions;
 				// A -1 row or column marks whole columns or rows, which need the whole-range
 				// options.
-				if (cellRange.Row == -1 || cellRange.Column == -1) { options |= SheetView.WholeRangeManipulationOptions; }
-				options |= SheetView.PasteManipulationOptions;
+				if (cellRange.Row == -1 || cellRange.Column == -1) { options |= SheetView.RowColumnManipulationOptions; }
+				options |= SheetView.BaseManipulationOptions;
 				legacyClipboardPasteCommand =
 					new LegacyClipboardPasteCommand((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet, cellRange.Row, cellRange.Column, cellRange.Row2, cellRange.Column2, options, cellStylePreset);
 			}

@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             if (sheetView.MoveColumnsWithSpans(column, movedToColumn, count, moveContent, true, true, Enabled))
                             {
                                 actualMovedColumnCount = count;
-                                sheetView.UpdateAfterColumnMove();
+                                sheetView.UpdateSpreadViews();
                             }
                             else
                             {

@@ -311,7 +311,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             if (this.spreadView != null)
                             {
-                                this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false);
+                                this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                             }
                         }
                         finally
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     flag = false;
                     if (this.spreadView != null)
                     {
-                        this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false);
+                        this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                     }
                 }
                 finally
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     flag = false;
                     if (this.spreadView != null)
                     {
-                        this.spreadView.Owner.m_kx(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false);
+                        this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                     }
                 }
                 finally

@@ -59,7 +59,7 @@
 			}
 			// NoBorder yields null, so the table side leaves the border unset instead of giving an
 			// empty TableBorder.
-			if (style.Border != Border.NoBorder)
+			if (!style.Border.Equals(Border.NoBorder))
 			{
 				return style.Border.ToTableBorderFromBorder(book);
 			}
@@ -103,7 +103,7 @@
 			}
 			if (!tableStyle.BackColor.IsEmpty)
 			{
-				style.Fill = tableStyle.BackColor.GetFillFromBackColor();
+				style.Fill = SCStyleExtensions.GetFillFromBackColor(tableStyle.BackColor);
 			}
 			// The border is copied only when at least one side exists, so an empty TableBorder
 			// does not overwrite an existing border.
@@ -111,11 +111,11 @@
 			{
 				style.Border = tableBorder.ToBorderFromTable();
 			}
-			var font = new Font(FontFamily.Default, (string)null, 0.0, FontStyle.Regular, GrapeCity.Spreadsheet.Color.Empty, UnderlineStyle.undef, VerticalTextAlignment.undef, ThemeFont.undef);
+			var font = new Font(FontFamily.NotApplicable, (string)null, 0.0, FontStyle.Regular, GrapeCity.Spreadsheet.Color.Empty, UnderlineStyle.Inherit, VerticalTextAlignment.Inherit, ThemeFont.Inherit);
 			// Style attributes are reset so that only the switches below mark bold, italic,
 			// strikeout and underline as set. NotSet values leave them unset, and the font is
 			// assigned only if something ended up set.
-			font.Reset(FontAttributes.StyleAll);
+			font.Reset(FontAttributes.Style);
 			font.Color = tableStyle.ForeColor.ToColorData();
 			switch (tableStyle.FontStyle)
 			{
@@ -133,7 +133,7 @@
 					font.Bold = false;
 					break;
 				case RegularBoldItalicFontStyle.BoldItalic:
-					font.Style = FontStyle.BoldItalic;
+					font.Style = FontStyle.Bold | FontStyle.Italic;
 					break;
 			}
 			switch (tableStyle.StrikeOut)
@@ -224,49 +224,26 @@
 			return spreadFontStyle;
 		}
 
+		// The worksheet's alignments are numbered otherwise than the grid's (the worksheet has
+		// General first and no general vertical alignment), so they convert value by value.
 		public static CellHorizontalAlignment ToCellHorizontalAlignment(this HorizontalAlignment alignment)
 		{
-			if (alignment == HorizontalAlignment.CenteredSelection)
-			{
-				return CellHorizontalAlignment.Center;
-			}
-			if (alignment == HorizontalAlignment.undef)
-			{
-				return CellHorizontalAlignment.General;
-			}
-			// Other values convert by a plain cast, so this relies on both enums sharing numeric
-			// values. CenteredSelection and undef are handled first because they have no
-			// same-numbered grid member.
-			return (CellHorizontalAlignment)alignment;
+			return AlignmentHelper.ToCellHorizontalAlignment(alignment);
 		}
 
 		public static CellVerticalAlignment ToCellVerticalAlignment(this VerticalAlignment alignment)
 		{
-			// The value 255 is the spreadsheet's unset vertical alignment, and it maps to the
-			// grid's General. Without this check, 255 + 1 would wrap to 0 in the byte cast.
-			if ((int)alignment == 255)
-			{
-				return CellVerticalAlignment.General;
-			}
-			// Shifts by one: a spreadsheet value n maps to grid value n+1, so 0 becomes 1 and 2
-			// becomes 3. The grid's General slot sits just below the shifted range.
-			return (CellVerticalAlignment)(byte)((int)alignment + 1);
+			return AlignmentHelper.ToCellVerticalAlignment(alignment);
 		}
 
 		public static VerticalAlignment ToVerticalAlignment(this CellVerticalAlignment alignment)
 		{
-			if (alignment == CellVerticalAlignment.General)
-			{
-				return VerticalAlignment.undef;
-			}
-			// This is the inverse of ToCellVerticalAlignment: grid value n maps back to
-			// spreadsheet value n-1, and General maps to undef.
-			return (VerticalAlignment)(byte)((int)alignment - 1);
+			return AlignmentHelper.ToSCVerticalAlignment(alignment);
 		}
 
 		public static HorizontalAlignment ToHorizontalAlignment(this CellHorizontalAlignment alignment)
 		{
-			return (HorizontalAlignment)alignment;
+			return AlignmentHelper.ToSCHorizontalAlignment(alignment);
 		}
 
 		internal static BorderLineStyle ToBorderLineStyle(this ComplexBorderSideStyle style)
@@ -283,7 +260,7 @@
 					return BorderLineStyle.Dotted;
 				case ComplexBorderSideStyle.DoubleLine:
 					return BorderLineStyle.Double;
-				case ComplexBorderSideStyle.Hair:
+				case ComplexBorderSideStyle.HairLine:
 					return BorderLineStyle.Hair;
 				case ComplexBorderSideStyle.MediumDashDot:
 					return BorderLineStyle.MediumDashDot;
@@ -296,7 +273,7 @@
 				case ComplexBorderSideStyle.None:
 					return BorderLineStyle.None;
 				case ComplexBorderSideStyle.SlantedDashDot:
-					return BorderLineStyle.SlantDashDot;
+					return BorderLineStyle.SlantedDashDot;
 				case ComplexBorderSideStyle.ThickLine:
 					return BorderLineStyle.Thick;
 				case ComplexBorderSideStyle.ThinLine:
@@ -321,7 +298,7 @@
 				case BorderLineStyle.Double:
 					return ComplexBorderSideStyle.DoubleLine;
 				case BorderLineStyle.Hair:
-					return ComplexBorderSideStyle.Hair;
+					return ComplexBorderSideStyle.HairLine;
 				case BorderLineStyle.MediumDashDot:
 					return ComplexBorderSideStyle.MediumDashDot;
 				case BorderLineStyle.MediumDashDotDot:
@@ -332,7 +309,7 @@
 					return ComplexBorderSideStyle.MediumLine;
 				case BorderLineStyle.None:
 					return ComplexBorderSideStyle.None;
-				case BorderLineStyle.SlantDashDot:
+				case BorderLineStyle.SlantedDashDot:
 					return ComplexBorderSideStyle.SlantedDashDot;
 				case BorderLineStyle.Thick:
 					return ComplexBorderSideStyle.ThickLine;
@@ -355,7 +332,7 @@
 			{
 				return BorderLine.Empty;
 			}
-			SpreadExcelBridge.TryGetBorderStyle(sp, out var style, out var color);
+			SpreadExcelExporter.TryGetExcelBorderStyle(sp, out var style, out var color);
 			// The style byte is cast directly, which assumes the bridge's style values match
 			// BorderLineStyle numerically. Any result of TryGetBorderStyle is used even if it
 			// reports failure.
@@ -368,7 +345,7 @@
 			{
 				// Sides with no set color default to black when resolved against the workbook.
 				// Unset lines return null so that the table side stays unset.
-				return new ComplexBorderSide(line.Style.ToComplexBorderSideStyle(), line.Color.ToDrawingColor(Color.Black, book));
+				return new ComplexBorderSide(line.Style.ToComplexBorderSideStyle(), (line.Color.IsEmpty() ? Color.Black : line.Color.ToDrawingColor(book)));
 			}
 			return null;
 		}
@@ -387,10 +364,10 @@
 				}
 				else
 				{
-					SortOrder2 kind = SortOrder2.Ascending;
+					ToggleState kind = ToggleState.Off;
 					if (border is Win.RoundedLineBorder)
 					{
-						kind = SortOrder2.Descending;
+						kind = ToggleState.On;
 					}
 					// Thicknesses 0 to 2 are cast straight to a line style. Thickness 3 and above
 					// becomes Thick, and the exact value is then kept in extension data.
@@ -403,9 +380,9 @@
 						lineStyle = BorderLineStyle.Thick;
 					}
 					// Extension data is saved only for rounded borders or thick lines, since a
-					// plain line style cannot carry these details. Kind Descending marks rounded
+					// plain line style cannot carry these details. Kind On marks rounded
 					// here.
-					if (kind != SortOrder2.Ascending || line.Thickness >= 3)
+					if (kind != ToggleState.Off || line.Thickness >= 3)
 					{
 						slb = new BorderExtensionData(kind, line.Thickness);
 						StyleUtils.SetBorderExtendData(ref result, slb);
@@ -612,7 +589,7 @@
 			// Any saved extension data wins over the sides built above. This gives back the
 			// original table border on a round trip.
 			object storeData = StyleUtils.GetBorderExtendData(ref border);
-			TableBorder tableBorder2 = (storeData as BorderExtensionData)?.Data as TableBorder;
+			TableBorder tableBorder2 = (storeData as BorderExtensionData)?.Payload as TableBorder;
 			if (tableBorder2 != null)
 			{
 				tableBorder = tableBorder2.Clone() as TableBorder;

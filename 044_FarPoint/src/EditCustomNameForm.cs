@@ -99,7 +99,7 @@ internal class EditCustomNameForm : ModelessFormBase
         // The selections are captured before ClearSelectionInSheets wipes them, because OnNewForm
         // builds the default reference from them.
         this.initialSelections = spread.ActiveSheet.GetSelections();
-        ModelessFormBase.ClearSelectionInSheets(spread);
+        ClearSelectionInSheets(spread);
         // The scope box stays visible while other controls are disabled, so the chosen scope
         // remains readable.
         this.visibleWhenDisableControlList.Add(this.cbScope);
@@ -258,7 +258,7 @@ internal class EditCustomNameForm : ModelessFormBase
             return;
         if (this._previousFormVisibility.HasValue)
             this.spread.GetRootWorkbook().IsModelessFormShowing = this._previousFormVisibility.Value;
-        ModelessFormBase.ClearSelectionInSheets(this.spread);
+        ClearSelectionInSheets(this.spread);
         if (this._startActiveSheet != null && this.spread.ActiveSheet != this._startActiveSheet)
             this.spread.ActiveSheet = this._startActiveSheet;
         this.spread.Invalidate();
@@ -319,7 +319,7 @@ internal class EditCustomNameForm : ModelessFormBase
                     SheetView sheetView = this.spread.Sheets[(string)this.cbScope.SelectedItem];
                     // The new name must be unique within the chosen sheet among both sheet-scoped
                     // names and tables.
-                    if (Parser.HasScopeName(sheetView.DataModel, text) || sheetView.FindTable(text) != null)
+                    if (Parser.HasScopeName(sheetView.DataModel, text) || sheetView.GetTableRange(text) != null)
                     {
                         MessageBox.Show(resourceManager.GetString("Message.InvalidName"), resourceManager.GetString("MessageCaption"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.txtName.Focus();
@@ -331,14 +331,14 @@ internal class EditCustomNameForm : ModelessFormBase
                     // Workbook-scoped ones use the hash of the name alone.
                     string docKey = (text + "!" + sheetView.SheetName).GetHashCode().ToString();
                     if (this.CustomNameChangedEvent != null)
-                        this.CustomNameChangedEvent((object)this, new CustomNameChangedEventArgs2(docKey));
+                        this.CustomNameChangedEvent((object)this, new TextEventArgs(docKey));
                 }
                 else
                 {
                     SheetView activeSheet = this.spread.ActiveSheet;
                     // A workbook-scoped name must not clash with an existing workbook name or a
                     // table.
-                    if (Parser.HasCommonName(this.spread.ActiveSheet.DataModel, text) || activeSheet.FindTable(text) != null)
+                    if (Parser.HasCommonName(this.spread.ActiveSheet.DataModel, text) || activeSheet.GetTableRange(text) != null)
                     {
                         MessageBox.Show(resourceManager.GetString("Message.InvalidName"), resourceManager.GetString("MessageCaption"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.txtName.Focus();
@@ -348,7 +348,7 @@ internal class EditCustomNameForm : ModelessFormBase
                     string docKey = text.GetHashCode().ToString();
                     this.spread.ActiveSheet.AddCustomName(text, formula, this._row, this._column, false, this.txtComment.Text.Trim());
                     if (this.CustomNameChangedEvent != null)
-                        this.CustomNameChangedEvent((object)this, new CustomNameChangedEventArgs2(docKey));
+                        this.CustomNameChangedEvent((object)this, new TextEventArgs(docKey));
                 }
             }
             else if (this.cbScope.SelectedIndex > 0)
@@ -360,7 +360,7 @@ internal class EditCustomNameForm : ModelessFormBase
                     // uniqueness check and the rename.
                     if (string.Compare(this._previousName, this.txtName.Text.Trim(), true) != 0)
                     {
-                        if (Parser.HasScopeName(sheetView.DataModel, this.txtName.Text.Trim().ToLower()) || sheetView.FindTable(this.txtName.Text.Trim().ToLower()) != null)
+                        if (Parser.HasScopeName(sheetView.DataModel, this.txtName.Text.Trim().ToLower()) || sheetView.GetTableRange(this.txtName.Text.Trim().ToLower()) != null)
                         {
                             MessageBox.Show(resourceManager.GetString("Message.NameExist"), resourceManager.GetString("MessageCaption"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                             this.txtName.Focus();
@@ -375,7 +375,7 @@ internal class EditCustomNameForm : ModelessFormBase
                     if (this.CustomNameChangedEvent != null)
                     {
                         string docKey = (text + "!" + sheetView.SheetName).GetHashCode().ToString();
-                        this.CustomNameChangedEvent((object)this, new CustomNameChangedEventArgs2(docKey));
+                        this.CustomNameChangedEvent((object)this, new TextEventArgs(docKey));
                     }
                 }
             }
@@ -387,7 +387,7 @@ internal class EditCustomNameForm : ModelessFormBase
                 ITableModelSupport tableModelSupport = this._isTable ? this.spread.ActiveSheet.DataModel as ITableModelSupport : (ITableModelSupport)null;
                 if (string.Compare(this._previousName, text, true) != 0)
                 {
-                    if (Parser.HasCommonName(this.spread.ActiveSheet.DataModel, text) || activeSheet.FindTable(text) != null)
+                    if (Parser.HasCommonName(this.spread.ActiveSheet.DataModel, text) || activeSheet.GetTableRange(text) != null)
                     {
                         MessageBox.Show(resourceManager.GetString("Message.NameExist"), resourceManager.GetString("MessageCaption"), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.txtName.Focus();
@@ -446,7 +446,7 @@ internal class EditCustomNameForm : ModelessFormBase
                 if (this.CustomNameChangedEvent != null)
                 {
                     string docKey = text.GetHashCode().ToString();
-                    this.CustomNameChangedEvent((object)this, new CustomNameChangedEventArgs2(docKey));
+                    this.CustomNameChangedEvent((object)this, new TextEventArgs(docKey));
                 }
             }
             // The dialog closes only after every branch succeeded. Each validation failure returns
@@ -672,5 +672,5 @@ internal class EditCustomNameForm : ModelessFormBase
         this.ResumeLayout(false);
     }
 
-    public delegate void CustomNameChangedHandler(object sender, CustomNameChangedEventArgs2 e);
+    public delegate void CustomNameChangedHandler(object sender, TextEventArgs e);
 }

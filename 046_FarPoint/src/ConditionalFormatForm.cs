@@ -1022,7 +1022,7 @@ internal class ConditionalFormatForm : ModelessFormBase
                 break;
 
             case 6:
-                stylelight.Border = AlignmentHelper.m_q(new LineBorder(Color.Red));
+                stylelight.Border = DifferentialFormatExtensions.ToBorder(new LineBorder(Color.Red));
                 break;
         }
         return stylelight;

@@ -68,7 +68,7 @@ internal class PageSetupHeaderFooterForm : UserControl
     {
         get
         {
-            return ((SpreadWorksheet2)(object)this.sheet).SpreadImpl.RalraNo;
+            return ((SpreadWorksheet2)(object)this.sheet).SheetView.RalraNo;
         }
     }
 
@@ -130,7 +130,7 @@ internal class PageSetupHeaderFooterForm : UserControl
 
         // The stored code string is split into the three editors as formatted rich text. Pictures
         // are handled separately below.
-        string code = ((PageSetup)this.pageSetup).GetHeaderFooter(this.isHeader, false);
+        string code = ((GrapeCity.Spreadsheet.Printing.PageSetup)this.pageSetup).GetHeaderFooter(this.isHeader, false);
         SectionLayoutParser codeParser = new SectionLayoutParser(sheet.Workbook, this.txtLeft, this.txtCenter, this.txtRight, code, false);
         codeParser.ParseSection(HeaderFooterParser.Section.All);
 
@@ -426,7 +426,7 @@ internal class PageSetupHeaderFooterForm : UserControl
     /// </summary>
     private void InsertFilePath(object sender, EventArgs e)
     {
-        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.NameAndPath);
+        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.FilePath);
         this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.FileName);
         this.SetFocus(this.currentEditor);
         Dirty(this.currentEditor);
@@ -434,21 +434,21 @@ internal class PageSetupHeaderFooterForm : UserControl
 
     private void InsertTime(object sender, EventArgs e)
     {
-        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.Time);
+        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.CurrentTime);
         this.SetFocus(this.currentEditor);
         Dirty(this.currentEditor);
     }
 
     private void InsertDate(object sender, EventArgs e)
     {
-        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.Date);
+        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.CurrentDate);
         this.SetFocus(this.currentEditor);
         Dirty(this.currentEditor);
     }
 
     private void InsertPageNumber(object sender, EventArgs e)
     {
-        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.Page);
+        this.currentEditor.SelectedText = FormatCode(this.sheet.Workbook, HeaderFooterParser.Codes.PageNumber);
         this.SetFocus(this.currentEditor);
         Dirty(this.currentEditor);
     }

@@ -277,7 +277,7 @@ internal class CheckItem : ICloneable<CheckItem>, IComparable<CheckItem>
     internal int BaseField;
     internal int Position;
     private CheckItem() { }
-    public bool VisibleMean
+    public bool HasFieldValueFilter
     {
         get
         {
@@ -288,7 +288,7 @@ internal class CheckItem : ICloneable<CheckItem>, IComparable<CheckItem>
             this.LabelArea = value;
         }
     }
-    public bool SortAscendingEnabled
+    public bool Checked
     {
         get
         {
@@ -314,7 +314,7 @@ internal class CheckItem : ICloneable<CheckItem>, IComparable<CheckItem>
         this.NumFormat = fld.NumberFormat;
         this.Calculation = fld.Calculation;
 
-        if (this.Orientation == PivotFieldOrientation.DataField)
+        if (this.Orientation == PivotFieldOrientation.Data)
         {
             // Base field and base item are read only for value fields; a missing one is stored as
             // 0.

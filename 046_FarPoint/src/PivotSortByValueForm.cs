@@ -411,7 +411,7 @@ internal class PivotSortByValueForm : Form
 									// The "sort for" text is used only when the cell's own field
 									// is a value field. All other cases fall through to the
 									// top/bottom text.
-									if (rowPivotField.Orientation == PivotFieldOrientation.Value)
+									if (rowPivotField.Orientation == PivotFieldOrientation.Data)
 									{
 										string sRowName = rowItems[0].Caption;
 										for (int i = 1; i < iCount; i++)

@@ -1074,7 +1074,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
 
         var items = cms.Items;
         bool isVisible = false;
-        var fieldOrientation = field != null ? field.Orientation : PivotFieldOrientation.None;
+        var fieldOrientation = field != null ? field.Orientation : PivotFieldOrientation.Hidden;
         PivotCellType cellType = cell.PivotCellType;
         bool isDataItem = (cellType == PivotCellType.DataPivotField);
         bool isSubtotal = (cellType == PivotCellType.Subtotal || cellType == PivotCellType.CustomSubtotal);

@@ -44,7 +44,7 @@ internal class PivotTableFieldsControl : UserControl
 	private bool _isUpdating = false;
 	private IPivotTable _pivotTable;
 	private RalraNo _spread;
-	private PivotFieldOrientation _addedPivotOrientation = PivotFieldOrientation.RowField;
+	private PivotFieldOrientation _addedPivotOrientation = PivotFieldOrientation.Row;
 	private string _searchText;
 	private List<CheckItem> _fields;
 
@@ -64,10 +64,10 @@ internal class PivotTableFieldsControl : UserControl
 		}
 		this._spread = spread;
 		this.ptfCheckListBox.SetSpreadControl(spread);
-		this.ptfListBoxColumns.SetSpreadControl(spread);
-		this.ptfListBoxRows.SetSpreadControl(spread);
-		this.ptfListBoxFilters.SetSpreadControl(spread);
-		this.ptfListBoxValues.SetSpreadControl(spread);
+		this.ptfListBoxColumns.InitializeTheme(spread);
+		this.ptfListBoxRows.InitializeTheme(spread);
+		this.ptfListBoxFilters.InitializeTheme(spread);
+		this.ptfListBoxValues.InitializeTheme(spread);
 		this._spread.Workbook.WorkbookSet.UIManager.StateChanged += OnStateChanged;
 	}
 
@@ -92,7 +92,7 @@ internal class PivotTableFieldsControl : UserControl
 		SetFieldSource(moveField, destinationOrientation);
 		if (!this.chkDeleteLayoutUpdate.Checked)
 		{
-			Command cmd = PivotTableCommand.MoveField(this._pivotTable, sourceIndex, sourceOrientation, moveField.Source, index);
+			Command cmd = PivotTableCommand.MoveField(this._pivotTable, sourceIndex, sourceOrientation, moveField.Orientation, index);
 			if (!this._spread.UndoManager.Execute(cmd).Success)
 			{
 				return false;
@@ -177,7 +177,7 @@ internal class PivotTableFieldsControl : UserControl
 
 		if (!this.chkDeleteLayoutUpdate.Checked)
 		{
-			Command cmd = PivotTableCommand.ChangeField(this._pivotTable, sourceIndex, field.Source, index);
+			Command cmd = PivotTableCommand.ChangeField(this._pivotTable, sourceIndex, field.Orientation, index);
 			// The result of the command is not checked, so the list has already been reordered
 			// even if the command fails.
 			this._spread.UndoManager.Execute(cmd);
@@ -290,14 +290,14 @@ internal class PivotTableFieldsControl : UserControl
 		bool isGroupField = UIHelper.IsGroupField(sf, out groupFieldType, out groupOption);
 		if (isGroupField)
 		{
-			if (toOrientation == PivotFieldOrientation.DataField && hasPivotFormula)
+			if (toOrientation == PivotFieldOrientation.Data && hasPivotFormula)
 			{
 				errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedGroupToData";
 			}
 		}
 		else if (isCalculatedField)
 		{
-			if (toOrientation == PivotFieldOrientation.DataField)
+			if (toOrientation == PivotFieldOrientation.Data)
 			{
 				// In deferred mode the duplicate check on data fields is left to btnUpdate_Click,
 				// which scans the Values box.
@@ -322,33 +322,33 @@ internal class PivotTableFieldsControl : UserControl
 		{
 			switch (toOrientation)
 			{
-				case PivotFieldOrientation.RowField:
-				case PivotFieldOrientation.ColumnField:
-					if (!this.chkDeleteLayoutUpdate.Checked && HasFieldInOrientation(fieldIndex, PivotFieldOrientation.DataField))
+				case PivotFieldOrientation.Row:
+				case PivotFieldOrientation.Column:
+					if (!this.chkDeleteLayoutUpdate.Checked && HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Data))
 					{
 						errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToData";
 					}
 					break;
-				case PivotFieldOrientation.PageField:
+				case PivotFieldOrientation.Page:
 					if (isCalculatedItems)
 					{
 						errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToPage";
 					}
-					else if (!this.chkDeleteLayoutUpdate.Checked && HasFieldInOrientation(fieldIndex, PivotFieldOrientation.DataField))
+					else if (!this.chkDeleteLayoutUpdate.Checked && HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Data))
 					{
 						errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToData";
 					}
 					break;
-				case PivotFieldOrientation.DataField:
+				case PivotFieldOrientation.Data:
 					if (!this.chkDeleteLayoutUpdate.Checked)
 					{
-						if (HasFieldInOrientation(fieldIndex, PivotFieldOrientation.DataField))
+						if (HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Data))
 						{
 							errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToDataMultipleDataField";
 						}
-						else if (HasFieldInOrientation(fieldIndex, PivotFieldOrientation.ColumnField) ||
-								 HasFieldInOrientation(fieldIndex, PivotFieldOrientation.RowField) ||
-								 HasFieldInOrientation(fieldIndex, PivotFieldOrientation.PageField))
+						else if (HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Column) ||
+								 HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Row) ||
+								 HasFieldInOrientation(fieldIndex, PivotFieldOrientation.Page))
 						{
 							errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToData";
 						}
@@ -372,7 +372,7 @@ internal class PivotTableFieldsControl : UserControl
 		string errMsgKey = null;
 		if (fieldIndex == -2)
 		{
-			if (toOrientation == PivotFieldOrientation.PageField || toOrientation == PivotFieldOrientation.DataField)
+			if (toOrientation == PivotFieldOrientation.Page || toOrientation == PivotFieldOrientation.Data)
 			{
 				errMsgKey = "PivotTable.ErrorMovePivotField";
 			}
@@ -388,19 +388,19 @@ internal class PivotTableFieldsControl : UserControl
 			bool isCalculatedItems = ((IPivotItems)sf.CalculatedItems).Count > 0;
 			if (isGroupField)
 			{
-				if (toOrientation == PivotFieldOrientation.DataField && hasPivotFormula)
+				if (toOrientation == PivotFieldOrientation.Data && hasPivotFormula)
 				{
 					errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedGroupToData";
 				}
 			}
 			else if (isCalculatedField)
 			{
-				if (toOrientation != PivotFieldOrientation.DataField)
+				if (toOrientation != PivotFieldOrientation.Data)
 				{
 					errMsgKey = "PivotTable.ErrorMovePivotField";
 				}
 			}
-			else if (!this.chkDeleteLayoutUpdate.Checked && isCalculatedItems && toOrientation == PivotFieldOrientation.PageField)
+			else if (!this.chkDeleteLayoutUpdate.Checked && isCalculatedItems && toOrientation == PivotFieldOrientation.Page)
 			{
 				errMsgKey = "PivotTable.ErrorMovePivotFieldCalculatedToPage";
 			}
@@ -430,19 +430,19 @@ internal class PivotTableFieldsControl : UserControl
 		{
 			switch (this._addedPivotOrientation)
 			{
-				case PivotFieldOrientation.RowField:
+				case PivotFieldOrientation.Row:
 					IEnumerable<CheckItem> summationsRows = this.ptfListBoxRows.Items.Cast<CheckItem>().Where(p => p.Index == -2);
 					if (summationsRows.Count() <= 0)
 					{
-						CheckItem dummyField = new CheckItem(-2, PivotFieldOrientation.RowField, GetSummaryValuesText());
+						CheckItem dummyField = new CheckItem(-2, PivotFieldOrientation.Row, GetSummaryValuesText());
 						this.ptfListBoxRows.Items.Add(dummyField);
 					}
 					break;
-				case PivotFieldOrientation.ColumnField:
+				case PivotFieldOrientation.Column:
 					IEnumerable<CheckItem> summationsColumns = this.ptfListBoxColumns.Items.Cast<CheckItem>().Where(p => p.Index == -2);
 					if (summationsColumns.Count() <= 0)
 					{
-						CheckItem dummyField = new CheckItem(-2, PivotFieldOrientation.ColumnField, GetSummaryValuesText());
+						CheckItem dummyField = new CheckItem(-2, PivotFieldOrientation.Column, GetSummaryValuesText());
 						this.ptfListBoxColumns.Items.Add(dummyField);
 					}
 					break;
@@ -454,7 +454,7 @@ internal class PivotTableFieldsControl : UserControl
 		{
 			switch (this._addedPivotOrientation)
 			{
-				case PivotFieldOrientation.RowField:
+				case PivotFieldOrientation.Row:
 					IEnumerable<CheckItem> summationsRows = this.ptfListBoxRows.Items.Cast<CheckItem>().Where(p => p.Index == -2);
 					if (summationsRows.Count() > 0)
 					{
@@ -464,7 +464,7 @@ internal class PivotTableFieldsControl : UserControl
 					}
 					break;
 
-				case PivotFieldOrientation.ColumnField:
+				case PivotFieldOrientation.Column:
 					IEnumerable<CheckItem> summationsColumns = this.ptfListBoxColumns.Items.Cast<CheckItem>().Where(p => p.Index == -2);
 					if (summationsColumns.Count() > 0)
 					{
@@ -532,7 +532,7 @@ internal class PivotTableFieldsControl : UserControl
 	/// </summary>
 	private bool RemoveField(ListBox listBox, CheckItem field, int originalSourceIndex)
 	{
-		PivotFieldOrientation sourceOrientation = field.Source;
+		PivotFieldOrientation sourceOrientation = field.Orientation;
 
 		RemoveListBoxField(listBox, field);
 		if (field.Index == -2)
@@ -549,7 +549,7 @@ internal class PivotTableFieldsControl : UserControl
 
 			// Removing a data field can change captions and the summation item, so the lists are
 			// reloaded from the table.
-			if (sourceOrientation == PivotFieldOrientation.DataField)
+			if (sourceOrientation == PivotFieldOrientation.Data)
 			{
 				UpdatePivotTable_Helper();
 			}
@@ -633,7 +633,7 @@ internal class PivotTableFieldsControl : UserControl
 			for (int i = 0, len = _fields.Count; i < len; i++)
 			{
 				CheckItem field = this._fields[i];
-				if (WildcardMatcher.IsMatch(filters, field.Text))
+				if (WildcardMatcher.IsMatch(filters, field.Name))
 				{
 					filteredItems.Add(field);
 				}
@@ -783,7 +783,7 @@ internal class PivotTableFieldsControl : UserControl
 				this.ptfListBoxColumns.Items.Add(new CheckItem(columnField));
 				if (columnField.Index < 0)
 				{
-					this._addedPivotOrientation = PivotFieldOrientation.ColumnField;
+					this._addedPivotOrientation = PivotFieldOrientation.Column;
 				}
 			}
 			for (int i = 0, len = this._pivotTable.RowFields.Count; i < len; i++)
@@ -792,7 +792,7 @@ internal class PivotTableFieldsControl : UserControl
 				this.ptfListBoxRows.Items.Add(new CheckItem(rowField));
 				if (rowField.Index < 0)
 				{
-					this._addedPivotOrientation = PivotFieldOrientation.RowField;
+					this._addedPivotOrientation = PivotFieldOrientation.Row;
 				}
 			}
 			for (int i = 0, len = this._pivotTable.DataFields.Count; i < len; i++)
@@ -926,14 +926,14 @@ internal class PivotTableFieldsControl : UserControl
 	{
 		ContextMenuStrip menu = (ContextMenuStrip)sender;
 		AreaListBox sourceBox = (AreaListBox)menu.SourceControl;
-		int nIndex = sourceBox.PressedIndex;
+		int nIndex = sourceBox.ItemToRemove;
 		CheckItem field = (CheckItem)sourceBox.Items[nIndex];
 		ContextMenuStrip contextMenu = sourceBox.FieldMenu;
 		int count = sourceBox.Items.Count;
 		((ToolStripMenuItem)contextMenu.Items["MoveToBeginning"]).Enabled =
-		((ToolStripMenuItem)contextMenu.Items["MoveUp"]).Enabled = count > 1 && sourceBox.PressedIndex > 0;
+		((ToolStripMenuItem)contextMenu.Items["MoveUp"]).Enabled = count > 1 && sourceBox.ItemToRemove > 0;
 		((ToolStripMenuItem)contextMenu.Items["MoveToEnd"]).Enabled =
-			((ToolStripMenuItem)contextMenu.Items["MoveDown"]).Enabled = count > 1 && sourceBox.PressedIndex < (count - 1);
+			((ToolStripMenuItem)contextMenu.Items["MoveDown"]).Enabled = count > 1 && sourceBox.ItemToRemove < (count - 1);
 		((ToolStripMenuItem)contextMenu.Items["MoveToReportFilter"]).Enabled = sourceBox != this.ptfListBoxFilters && field.Index != -2;
 		((ToolStripMenuItem)contextMenu.Items["MoveToRowLabels"]).Enabled = sourceBox != this.ptfListBoxRows;
 		((ToolStripMenuItem)contextMenu.Items["MoveToColumnLabels"]).Enabled = sourceBox != this.ptfListBoxColumns;
@@ -958,7 +958,7 @@ internal class PivotTableFieldsControl : UserControl
 			return;
 		}
 		AreaListBox sourceBox = (AreaListBox)((ContextMenuStrip)e.ClickedItem.Owner).SourceControl;
-		int sourceListBoxIndex = sourceBox.PressedIndex;
+		int sourceListBoxIndex = sourceBox.ItemToRemove;
 		CheckItem selectedField = (CheckItem)sourceBox.Items[sourceListBoxIndex];
 		this._isUpdating = true;
 		switch (e.ClickedItem.Name)
@@ -991,7 +991,7 @@ internal class PivotTableFieldsControl : UserControl
 				}
 				if (selectedField.Index == -2)
 				{
-					this._addedPivotOrientation = PivotFieldOrientation.RowField;
+					this._addedPivotOrientation = PivotFieldOrientation.Row;
 				}
 				MoveField(sourceBox, this.ptfListBoxRows, selectedField);
 				break;
@@ -1002,7 +1002,7 @@ internal class PivotTableFieldsControl : UserControl
 				}
 				if (selectedField.Index == -2)
 				{
-					this._addedPivotOrientation = PivotFieldOrientation.ColumnField;
+					this._addedPivotOrientation = PivotFieldOrientation.Column;
 				}
 				MoveField(sourceBox, this.ptfListBoxColumns, selectedField);
 				break;
@@ -1031,15 +1031,15 @@ internal class PivotTableFieldsControl : UserControl
 					else
 					{
 						IPivotField field = null;
-						switch (selectedField.Source)
+						switch (selectedField.Orientation)
 						{
-							case PivotFieldOrientation.ColumnField:
+							case PivotFieldOrientation.Column:
 								field = this._pivotTable.ColumnFields[sourceListBoxIndex];
 								break;
-							case PivotFieldOrientation.RowField:
+							case PivotFieldOrientation.Row:
 								field = this._pivotTable.RowFields[sourceListBoxIndex];
 								break;
-							case PivotFieldOrientation.PageField:
+							case PivotFieldOrientation.Page:
 								field = this._pivotTable.PageFields[sourceListBoxIndex];
 								break;
 						}
@@ -1197,8 +1197,8 @@ internal class PivotTableFieldsControl : UserControl
 			// UpdateShowSummationItem keeps the item there later.
 			if (selectedField.Index == -2 && destinationOrientation != PivotFieldOrientation.Hidden)
 			{
-				if (destinationOrientation == PivotFieldOrientation.RowField ||
-					destinationOrientation == PivotFieldOrientation.ColumnField)
+				if (destinationOrientation == PivotFieldOrientation.Row ||
+					destinationOrientation == PivotFieldOrientation.Column)
 				{
 					this._addedPivotOrientation = destinationOrientation;
 				}
@@ -1353,19 +1353,19 @@ internal class PivotTableFieldsControl : UserControl
 	{
 		if (listBox == this.ptfListBoxRows)
 		{
-			return PivotFieldOrientation.RowField;
+			return PivotFieldOrientation.Row;
 		}
 		if (listBox == this.ptfListBoxColumns)
 		{
-			return PivotFieldOrientation.ColumnField;
+			return PivotFieldOrientation.Column;
 		}
 		if (listBox == this.ptfListBoxFilters)
 		{
-			return PivotFieldOrientation.PageField;
+			return PivotFieldOrientation.Page;
 		}
 		if (listBox == this.ptfListBoxValues)
 		{
-			return PivotFieldOrientation.DataField;
+			return PivotFieldOrientation.Data;
 		}
 		return PivotFieldOrientation.Hidden;
 	}
@@ -1384,7 +1384,7 @@ internal class PivotTableFieldsControl : UserControl
 	// returns the item of the list box with the given text
 	private CheckItem FindPivotFieldFromLb(ListBox listBox, string text)
 	{
-		IEnumerable<CheckItem> pf = listBox.Items.Cast<CheckItem>().Where(p => p.Text == text);
+		IEnumerable<CheckItem> pf = listBox.Items.Cast<CheckItem>().Where(p => p.Name == text);
 		if (pf.Count() > 0)
 		{
 			return pf.First();
@@ -1403,25 +1403,25 @@ internal class PivotTableFieldsControl : UserControl
 	/// </summary>
 	private void SetFieldSource(CheckItem field, PivotFieldOrientation orientation)
 	{
-		field.Source = orientation;
-		if (orientation == PivotFieldOrientation.RowField ||
-			orientation == PivotFieldOrientation.ColumnField ||
-			orientation == PivotFieldOrientation.PageField)
+		field.Orientation = orientation;
+		if (orientation == PivotFieldOrientation.Row ||
+			orientation == PivotFieldOrientation.Column ||
+			orientation == PivotFieldOrientation.Page)
 		{
 			if (field.Index != -2)
 			{
 				IPivotField sourceField = this._pivotTable.PivotFields[field.Index];
-				field.Text = sourceField.Name;
+				field.Name = sourceField.Name;
 			}
 		}
-		else if (orientation == PivotFieldOrientation.DataField)
+		else if (orientation == PivotFieldOrientation.Data)
 		{
 			IPivotField sourceField = this._pivotTable.PivotFields[field.Index];
 			ConsolidationFunction function = sourceField.IsCalculated ? ConsolidationFunction.Sum : ConsolidationFunction.Automatic;
 			field.Function = function == ConsolidationFunction.Automatic ? PivotTableHelper.GetAutoConsolidationFunction(sourceField) : function;
-			field.Text = GetSummarizeByNumber(this._pivotTable, field.Index, field.Function);
-			field.NumberFormat = PivotTableHelper.GetDefaultNumberFormat((Workbook)this._spread.Workbook, sourceField, field.Function);
-			field.BaseFieldIndex = -1;
+			field.Name = GetSummarizeByNumber(this._pivotTable, field.Index, field.Function);
+			field.NumFormat = PivotTableHelper.GetDefaultNumberFormat((Workbook)this._spread.Workbook, sourceField, field.Function);
+			field.BaseField = -1;
 		}
 	}
 
@@ -1433,7 +1433,7 @@ internal class PivotTableFieldsControl : UserControl
 	{
 		int index = 1;
 		string caption = text;
-		while (this.ptfListBoxValues.Items.Cast<CheckItem>().Where(p => p.Text == caption).Count() > 0)
+		while (this.ptfListBoxValues.Items.Cast<CheckItem>().Where(p => p.Name == caption).Count() > 0)
 		{
 			index++;
 			caption = text + index;
@@ -1482,16 +1482,16 @@ internal class PivotTableFieldsControl : UserControl
 		IPivotFields pivotFields;
 		switch (orientation)
 		{
-			case PivotFieldOrientation.ColumnField:
+			case PivotFieldOrientation.Column:
 				pivotFields = this._pivotTable.ColumnFields;
 				break;
-			case PivotFieldOrientation.DataField:
+			case PivotFieldOrientation.Data:
 				pivotFields = this._pivotTable.DataFields;
 				break;
-			case PivotFieldOrientation.PageField:
+			case PivotFieldOrientation.Page:
 				pivotFields = this._pivotTable.PageFields;
 				break;
-			case PivotFieldOrientation.RowField:
+			case PivotFieldOrientation.Row:
 				pivotFields = this._pivotTable.RowFields;
 				break;
 			default:
@@ -1530,7 +1530,7 @@ internal class PivotTableFieldsControl : UserControl
 	{
 		if (listBox == this.ptfListBoxValues)
 		{
-			CheckItem valueField = FindPivotFieldFromLb(listBox, field.Text);
+			CheckItem valueField = FindPivotFieldFromLb(listBox, field.Name);
 			if (valueField != null)
 			{
 				this.ptfListBoxValues.Items.Remove(valueField);
@@ -1632,7 +1632,7 @@ internal class PivotTableFieldsControl : UserControl
 		this.txtSearch.InnerTextBox.ResetText();
 		this._pivotTable = pivotTable;
 		// LoadFields overrides this when the table already holds the pseudo field.
-		this._addedPivotOrientation = (this._pivotTable.DataOnRows ? PivotFieldOrientation.RowField : PivotFieldOrientation.ColumnField);
+		this._addedPivotOrientation = (this._pivotTable.DataOnRows ? PivotFieldOrientation.Row : PivotFieldOrientation.Column);
 		this.AttachSpread(ralraNo);
 		LoadFields(false);
 		RegisterEvents();
@@ -1703,26 +1703,26 @@ internal class PivotTableFieldsControl : UserControl
 		{
 			CheckItem field = (CheckItem)this.ptfListBoxRows.Items[i];
 
-			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.RowField));
+			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.Row));
 		}
 		for (int i = 0, len = this.ptfListBoxColumns.Items.Count; i < len; i++)
 		{
 			CheckItem field = (CheckItem)this.ptfListBoxColumns.Items[i];
 
-			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.ColumnField));
+			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.Column));
 		}
 		for (int i = 0, len = this.ptfListBoxFilters.Items.Count; i < len; i++)
 		{
 			CheckItem field = (CheckItem)this.ptfListBoxFilters.Items[i];
 
-			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.PageField));
+			fields.Add(new Tuple<int, PivotFieldOrientation>(field.Index, PivotFieldOrientation.Page));
 		}
 		List<Tuple<PivotDataField, string>> dataFields = new List<Tuple<PivotDataField, string>>();
 		for (int i = 0, len = this.ptfListBoxValues.Items.Count; i < len; i++)
 		{
 			CheckItem dataField = (CheckItem)this.ptfListBoxValues.Items[i];
 
-			dataFields.Add(new Tuple<PivotDataField, string>(dataField.ToDataField(), dataField.NumberFormat));
+			dataFields.Add(new Tuple<PivotDataField, string>(dataField.GetPivotDataField(), dataField.NumFormat));
 		}
 		Command cmd = PivotTableCommand.UpdateFields(this._pivotTable, fields.ToArray(), dataFields.ToArray());
 
@@ -1898,7 +1898,7 @@ internal class PivotTableFieldsControl : UserControl
 		//
 		// lblPivotTableFields 
 		//
-		this.lblPivotTableFields.Font = new Font("Microsoft Sans Serif", 8F, FontStyle.Bold);
+		this.lblPivotTableFields.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F, System.Drawing.FontStyle.Bold);
 		this.lblPivotTableFields.Name = "lblPivotTableFields";
 		this.lblPivotTableFields.Padding = new Padding(0, 3, 3, 3);
 		this.lblPivotTableFields.Margin = new Padding(0, 3, 3, 3);

@@ -418,7 +418,7 @@ internal class TableStyleEditorForm : Form
         // are refreshed.
         new_style.Name = this.nameTextBox.Text;
         if (new_style.isBound)
-            (((Workbook)new_style.styleOwner).ActiveSheet as SpreadWorksheet2).p_j.RefreshSpreadViews();
+            (((Workbook)new_style.styleOwner).ActiveSheet as SpreadWorksheet2).SheetView.RefreshSpreadViews();
     }
 
     TableElementStyle GetElementStyle(int list_index)
@@ -767,7 +767,7 @@ internal class TableStyleEditorForm : Form
 
         Border border_value = sf.Border;
         if (!border_value.IsEmpty())
-            border = AlignmentHelper.m_t(sf.Border, wb);
+            border = DifferentialFormatExtensions.ToTableBorderFromBorder(sf.Border, wb);
 
         Color fore_color = sf.Font.Color.ToDrawingColor(wb);
 

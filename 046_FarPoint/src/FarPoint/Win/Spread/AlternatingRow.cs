@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (IsLeaf)
                     {
-                        GrapeCity.Spreadsheet.Border converted = AlignmentHelper.ToBorder(value);
+                        GrapeCity.Spreadsheet.Border converted = DifferentialFormatExtensions.ToBorder(value);
                         _sheet.AsWorksheet().Styles.AlternatingRows[_index].Borders.ApplyBorder(converted);
 
                         Cell.FireStyleChanged(GetStyleModel(), false, 32, -1, -1, -1, -1, false);

@@ -494,7 +494,7 @@ namespace FarPoint.Win.Spread
 					ISheetStyleModel optimizeModel = GetStyleModel();
 					// The border is converted once before the loops and the same converted value
 					// is applied to each cell.
-					var v = AlignmentHelper.ToSCBorder(value);
+					var v = DifferentialFormatExtensions.ToBorder(value);
 					if (IsMultiCell)
 					{
 						for (int i = viewrow; i <= viewrow2; i++)

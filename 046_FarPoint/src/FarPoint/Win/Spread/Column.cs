@@ -2840,7 +2840,7 @@ namespace FarPoint.Win.Spread
                     ISheetStyleModel sm = GetStyleModel();
                     // The border is converted once, outside the loop, and the same converted
                     // object is applied to each column.
-                    GrapeCity.Spreadsheet.Border border = AlignmentHelper.m_q(value);
+                    GrapeCity.Spreadsheet.Border border = DifferentialFormatExtensions.ToBorder(value);
 
                     if (UseLegacyStyle)
                     {

@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (hcfr.m_cachedStyle.IsBorderSet())
                 {
-                    ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Border = AlignmentHelper.ToBorder(hcfr.m_cachedStyle.Border);
+                    ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Border = DifferentialFormatExtensions.ToBorder(hcfr.m_cachedStyle.Border);
                 }
                 if (hcfr.m_cachedStyle.IsFormatterSet())
                 {

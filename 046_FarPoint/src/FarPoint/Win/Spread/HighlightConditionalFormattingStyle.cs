@@ -555,7 +555,7 @@ namespace FarPoint.Win.Spread
             diffFormat.Font = CreateGrapeCityFont();
 
             if (IsBorderSet())
-                diffFormat.Border = AlignmentHelper.ToBorder(border);
+                diffFormat.Border = DifferentialFormatExtensions.ToBorder(border);
 
             if (IsFormatterSet())
             {

@@ -23,7 +23,7 @@ namespace FarPoint.Win.Spread
 			this.spread.GetRootWorkbook().IsModelessFormShowing = true;
 			this.useStartSheetReferenceStyle = true;
 			this.listViewSorter.SortColumn = 0;
-			this.listViewSorter.Order = SortOrder.Ascending;
+			this.listViewSorter.Order = System.Windows.Forms.SortOrder.Ascending;
 			this.nameListView.ListViewItemSorter = this.listViewSorter;
 			this.filterButton.ItemClicked += this.OnFilterItemClicked;
 			this.BuildFilterMenu();
@@ -675,13 +675,13 @@ namespace FarPoint.Win.Spread
 
 		private void OnColumnClick(object sender, ColumnClickEventArgs e)
 		{
-			if (this.listViewSorter.Order == SortOrder.Ascending)
+			if (this.listViewSorter.Order == System.Windows.Forms.SortOrder.Ascending)
 			{
-				this.listViewSorter.Order = SortOrder.Descending;
+				this.listViewSorter.Order = System.Windows.Forms.SortOrder.Descending;
 			}
 			else
 			{
-				this.listViewSorter.Order = SortOrder.Ascending;
+				this.listViewSorter.Order = System.Windows.Forms.SortOrder.Ascending;
 			}
 			this.listViewSorter.SortColumn = e.Column;
 			this.nameListView.Sort();
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread
 				EditCustomNameForm editForm = new EditCustomNameForm(this.spread, this.activeRow, this.activeColumn);
 				editForm.FormClosed += this.OnEditFormClosed;
 				editForm.Show(this.spread.TopLevelControl);
-				editForm.NameChanged += this.OnNameChanged;
+				editForm.CustomNameChanged += this.OnNameChanged;
 				base.Hide();
 			}
 		}
@@ -1210,7 +1210,7 @@ namespace FarPoint.Win.Spread
 		{
 			EditCustomNameForm editForm = (EditCustomNameForm)sender;
 			editForm.FormClosed -= this.OnEditFormClosed;
-			editForm.NameChanged -= this.OnNameChanged;
+			editForm.CustomNameChanged -= this.OnNameChanged;
 			if (editForm.DialogResult == DialogResult.OK)
 			{
 				this.ReloadNames();
@@ -1238,8 +1238,8 @@ namespace FarPoint.Win.Spread
 				string scope = listViewItem.SubItems[3].Text;
 				string comment = listViewItem.SubItems[4].Text;
 				bool isTable = listViewItem.ImageIndex == 1;
-				editForm.ShowEdit(text, text2, scope, comment, isTable);
-				editForm.NameChanged += this.OnNameChanged;
+				editForm.ShowForEdit(text, text2, scope, comment, isTable);
+				editForm.CustomNameChanged += this.OnNameChanged;
 				base.Hide();
 			}
 		}
@@ -1261,7 +1261,7 @@ namespace FarPoint.Win.Spread
 				string comment = listViewItem.SubItems[4].Text;
 				SheetView sheetView = listViewItem.SubItems[0].Tag as SheetView;
 				string nameA = listViewItem.SubItems[0].Text;
-				Parser parser = new Parser();
+				FarPoint.Win.Spread.Model.Parser parser = new FarPoint.Win.Spread.Model.Parser();
 				// Text that does not start with "=" after correction is stored as a quoted string
 				// constant. For example, abc becomes "abc". Formula text is auto-corrected and
 				// loses its leading "=" before it is stored.
@@ -1518,7 +1518,7 @@ namespace FarPoint.Win.Spread
 					{
 						ITableRange tableRange = (ITableRange)obj;
 						TableReferenceExpression tableReferenceExpression = new TableReferenceExpression(tableRange);
-						ExternalReferenceExpression fromRange = TableUtils.GetFromRange(this.activeRow, this.activeColumn, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, tableRange.DataRange, tableRange.HeaderRowIndex > -1, tableRange.TotalRowIndex > -1);
+						ExternalReferenceExpression fromRange = TableUtils.CreateExternalReference(this.activeRow, this.activeColumn, tableReferenceExpression.FirstColumnIndex, tableReferenceExpression.LastColumnIndex, tableReferenceExpression.Keyword, tableRange.DataSource, tableRange.DataRange, tableRange.HeaderRowIndex > -1, tableRange.TotalRowIndex > -1);
 						object calcObj = expressionSupport.EvaluateExpression(row, col, fromRange);
 						bool flag;
 						calcObj = this.FormatValue(calcObj, out flag);
@@ -1601,7 +1601,7 @@ namespace FarPoint.Win.Spread
 							{
 								NameExpression nameExpression = expression as NameExpression;
 								ISheetDataModel dataModel = this.spread.ActiveSheet.DataModel;
-								flag3 = (Parser.HasCommonName(dataModel, nameExpression.Name) || Parser.HasScopeName(dataModel, nameExpression.Name));
+								flag3 = (FarPoint.Win.Spread.Model.Parser.HasCommonName(dataModel, nameExpression.Name) || FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel, nameExpression.Name));
 							}
 							else
 							{
@@ -1609,7 +1609,7 @@ namespace FarPoint.Win.Spread
 								IEnhancedCustomNameSupport enhancedCustomNameSupport = externalNameExpression.Source as IEnhancedCustomNameSupport;
 								if (enhancedCustomNameSupport != null)
 								{
-									flag3 = Parser.HasScopeName(enhancedCustomNameSupport, externalNameExpression.Name);
+									flag3 = FarPoint.Win.Spread.Model.Parser.HasScopeName(enhancedCustomNameSupport, externalNameExpression.Name);
 								}
 							}
 							if (flag3)
@@ -1632,10 +1632,10 @@ namespace FarPoint.Win.Spread
 								ISheetDataModel dataModel2 = this.spread.ActiveSheet.DataModel;
 								if (dataModel2 != null)
 								{
-									flag4 = (Parser.HasCommonName(dataModel2, nameA) || Parser.HasScopeName(dataModel2, nameA));
+									flag4 = (FarPoint.Win.Spread.Model.Parser.HasCommonName(dataModel2, nameA) || FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel2, nameA));
 									if (!flag4)
 									{
-										flag4 = Parser.HasScopeName(dataModel2, nameA);
+										flag4 = FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel2, nameA);
 									}
 								}
 								if (flag4)
@@ -1724,7 +1724,7 @@ namespace FarPoint.Win.Spread
 								{
 									NameExpression nameExpression2 = expression2 as NameExpression;
 									ISheetDataModel dataModel3 = this.spread.ActiveSheet.DataModel;
-									flag6 = (Parser.HasCommonName(dataModel3, nameExpression2.Name) || Parser.HasScopeName(dataModel3, nameExpression2.Name));
+									flag6 = (FarPoint.Win.Spread.Model.Parser.HasCommonName(dataModel3, nameExpression2.Name) || FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel3, nameExpression2.Name));
 								}
 								else
 								{
@@ -1732,7 +1732,7 @@ namespace FarPoint.Win.Spread
 									IEnhancedCustomNameSupport enhancedCustomNameSupport2 = externalNameExpression2.Source as IEnhancedCustomNameSupport;
 									if (enhancedCustomNameSupport2 != null)
 									{
-										flag6 = Parser.HasScopeName(enhancedCustomNameSupport2, externalNameExpression2.Name);
+										flag6 = FarPoint.Win.Spread.Model.Parser.HasScopeName(enhancedCustomNameSupport2, externalNameExpression2.Name);
 									}
 								}
 								if (flag6)
@@ -1755,10 +1755,10 @@ namespace FarPoint.Win.Spread
 									ISheetDataModel dataModel4 = this.spread.ActiveSheet.DataModel;
 									if (dataModel4 != null)
 									{
-										flag7 = (Parser.HasCommonName(dataModel4, nameA2) || Parser.HasScopeName(dataModel4, nameA2));
+										flag7 = (FarPoint.Win.Spread.Model.Parser.HasCommonName(dataModel4, nameA2) || FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel4, nameA2));
 										if (!flag7)
 										{
-											flag7 = Parser.HasScopeName(dataModel4, nameA2);
+											flag7 = FarPoint.Win.Spread.Model.Parser.HasScopeName(dataModel4, nameA2);
 										}
 									}
 									if (flag7)

@@ -4314,7 +4314,7 @@ namespace FarPoint.Win.Spread
 						if (!SuspendedByScopeId(modelrow))
 						{
 							var style = GetStyleModel();
-							GrapeCity.Spreadsheet.Border border = AlignmentHelper.ToBorder(value);
+							GrapeCity.Spreadsheet.Border border = DifferentialFormatExtensions.ToBorder(value);
 							if(legacyStyle)
 							{
 								for(int i = viewrow; i <= viewrow2; i++)

@@ -47,7 +47,7 @@ namespace FarPoint.Win.Spread
             {
                 // Copies this instance's local values into the workbook element's formatting
                 // before the fields below are reset.
-                owner[element].Formatting.CopyProperties(this);
+                owner[element].Formatting.ApplyTableElementStyle(this);
             }
             _sheet = sheet;
 			_owner = owner;
@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
             {
                 // The snapshot is read through _sheet, so it has to be taken before _sheet and
                 // _owner are cleared below.
-                TableElementStyle clone = dfx._newTableElementStyle(_sheet);
+                TableElementStyle clone = dfx.ToTableElementStyle(_sheet);
                 _backColor = clone._backColor;
                 _foreColor = clone._foreColor;
                 _fontStyle = clone._fontStyle;
@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread
                     }
                     // The font can carry no explicit style, and that maps to NotSet rather than
                     // Regular.
-                    var fontStyle = dfx.Font.GetFontStyle();
+                    var fontStyle = dfx.Font.ToSpreadFontStyle();
                     if (fontStyle == null)
                     {
                         return RegularBoldItalicFontStyle.NotSet;
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
                     {
                         return StrikeoutFontStyle.NotSet;
                     }
-                    var fontStyle = dfx.Font.GetFontStyle();
+                    var fontStyle = dfx.Font.ToSpreadFontStyle();
                     if (fontStyle == null)
                     {
                         return StrikeoutFontStyle.NotSet;
@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread
                     {
                         return UnderlineFontStyle.NotSet;
                     }
-                    var fontStyle = dfx.Font.GetFontStyle();
+                    var fontStyle = dfx.Font.ToSpreadFontStyle();
                     if (fontStyle == null)
                     {
                         return UnderlineFontStyle.NotSet;

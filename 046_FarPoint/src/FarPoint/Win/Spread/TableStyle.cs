@@ -10,7 +10,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.Styles;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.IO;
@@ -538,9 +537,9 @@ namespace FarPoint.Win.Spread
                 // define gives null, not an empty style.
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.ReportFilterLabels))
+                    if (nativeStyle.IsDefined(TableStyleElementType.ReportFilterLabels))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.ReportFilterLabels].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.ReportFilterLabels].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -560,7 +559,7 @@ namespace FarPoint.Win.Spread
                         // Setting null clears the native formatting instead of storing null.
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.ReportFilterLabels].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.ReportFilterLabels].Formatting, value);
                         }
                         else
                         {
@@ -595,9 +594,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.ReportFilterValues))
+                    if (nativeStyle.IsDefined(TableStyleElementType.ReportFilterValues))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.ReportFilterValues].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.ReportFilterValues].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -611,7 +610,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.ReportFilterValues].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.ReportFilterValues].Formatting, value);
                         }
                         else
                         {
@@ -642,9 +641,9 @@ namespace FarPoint.Win.Spread
              {
                  if (isBound)
                  {
-                     if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Column1Subtotal))
+                     if (nativeStyle.IsDefined(TableStyleElementType.Column1Subtotal))
                      {
-                         return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Column1Subtotal].Formatting, styleOwner);
+                         return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Column1Subtotal].Formatting, styleOwner);
                      }
                      return null;
                  }
@@ -658,7 +657,7 @@ namespace FarPoint.Win.Spread
                      {
                          if (value != null)
                          {
-                             AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Column1Subtotal].Formatting, value);
+                             DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Column1Subtotal].Formatting, value);
                          }
                          else
                          {
@@ -688,9 +687,9 @@ namespace FarPoint.Win.Spread
              {
                  if (isBound)
                  {
-                     if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Column2Subtotal))
+                     if (nativeStyle.IsDefined(TableStyleElementType.Column2Subtotal))
                      {
-                         return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Column2Subtotal].Formatting, styleOwner);
+                         return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Column2Subtotal].Formatting, styleOwner);
                      }
                      return null;
                  }
@@ -704,7 +703,7 @@ namespace FarPoint.Win.Spread
                      {
                          if (value != null)
                          {
-                             AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Column2Subtotal].Formatting, value);
+                             DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Column2Subtotal].Formatting, value);
                          }
                          else
                          {
@@ -734,9 +733,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Column3Subtotal))
+                    if (nativeStyle.IsDefined(TableStyleElementType.Column3Subtotal))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Column3Subtotal].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Column3Subtotal].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -750,7 +749,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Column3Subtotal].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Column3Subtotal].Formatting, value);
                         }
                         else
                         {
@@ -781,9 +780,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.BlankRow))
+                    if (nativeStyle.IsDefined(TableStyleElementType.BlankRow))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.BlankRow].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.BlankRow].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -797,7 +796,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.BlankRow].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.BlankRow].Formatting, value);
                         }
                         else
                         {
@@ -828,9 +827,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Row1Subtotal))
+                    if (nativeStyle.IsDefined(TableStyleElementType.Row1Subtotal))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Row1Subtotal].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Row1Subtotal].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -844,7 +843,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Row1Subtotal].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Row1Subtotal].Formatting, value);
                         }
                         else
                         {
@@ -875,9 +874,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Row2Subtotal))
+                    if (nativeStyle.IsDefined(TableStyleElementType.Row2Subtotal))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Row2Subtotal].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Row2Subtotal].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -891,7 +890,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Row2Subtotal].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Row2Subtotal].Formatting, value);
                         }
                         else
                         {
@@ -922,9 +921,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.Row3Subtotal))
+                    if (nativeStyle.IsDefined(TableStyleElementType.Row3Subtotal))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.Row3Subtotal].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.Row3Subtotal].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -938,7 +937,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.Row3Subtotal].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.Row3Subtotal].Formatting, value);
                         }
                         else
                         {
@@ -969,9 +968,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.ColumnSubheading1))
+                    if (nativeStyle.IsDefined(TableStyleElementType.ColumnSubheading1))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.ColumnSubheading1].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading1].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -985,7 +984,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.ColumnSubheading1].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading1].Formatting, value);
                         }
                         else
                         {
@@ -1016,9 +1015,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.ColumnSubheading2))
+                    if (nativeStyle.IsDefined(TableStyleElementType.ColumnSubheading2))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.ColumnSubheading2].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading2].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1032,7 +1031,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.ColumnSubheading2].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading2].Formatting, value);
                         }
                         else
                         {
@@ -1063,9 +1062,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.ColumnSubheading3))
+                    if (nativeStyle.IsDefined(TableStyleElementType.ColumnSubheading3))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.ColumnSubheading3].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading3].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1079,7 +1078,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.ColumnSubheading3].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.ColumnSubheading3].Formatting, value);
                         }
                         else
                         {
@@ -1110,9 +1109,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.RowSubheading1))
+                    if (nativeStyle.IsDefined(TableStyleElementType.RowSubheading1))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.RowSubheading1].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading1].Formatting, styleOwner);
                     }
                     return null;  
                 }
@@ -1126,7 +1125,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.RowSubheading1].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading1].Formatting, value);
                         }
                         else
                         {
@@ -1157,9 +1156,9 @@ namespace FarPoint.Win.Spread
             { 
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.RowSubheading2))
+                    if (nativeStyle.IsDefined(TableStyleElementType.RowSubheading2))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.RowSubheading2].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading2].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1173,7 +1172,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.RowSubheading2].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading2].Formatting, value);
                         }
                         else
                         {
@@ -1204,9 +1203,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.RowSubheading3))
+                    if (nativeStyle.IsDefined(TableStyleElementType.RowSubheading3))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.RowSubheading3].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading3].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1220,7 +1219,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.RowSubheading3].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.RowSubheading3].Formatting, value);
                         }
                         else
                         {
@@ -1625,7 +1624,7 @@ namespace FarPoint.Win.Spread
                 // DefaultStripeSize, which is 1. It does not report the stored field.
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumnStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstColumnStripe))
                     {
                         return nativeStyle[TableStyleElementType.FirstColumnStripe].StripeSize;
                     }
@@ -1676,7 +1675,7 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondColumnStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.SecondColumnStripe))
                     {
                         return nativeStyle[TableStyleElementType.SecondColumnStripe].StripeSize;
                     }
@@ -1721,7 +1720,7 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstRowStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstRowStripe))
                     {
                         return nativeStyle[TableStyleElementType.FirstRowStripe].StripeSize;
                     }
@@ -1765,7 +1764,7 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondRowStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.SecondRowStripe))
                     {
                         return nativeStyle[TableStyleElementType.SecondRowStripe].StripeSize;
                     }
@@ -1854,9 +1853,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.WholeTable))
+                    if (nativeStyle.IsDefined(TableStyleElementType.WholeTable))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.WholeTable].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.WholeTable].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1870,7 +1869,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.WholeTable].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.WholeTable].Formatting, value);
                         }
                         else
                         {
@@ -1900,9 +1899,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.HeaderRow))
+                    if (nativeStyle.IsDefined(TableStyleElementType.HeaderRow))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.HeaderRow].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.HeaderRow].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1916,7 +1915,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.HeaderRow].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.HeaderRow].Formatting, value);
                         }
                         else
                         {
@@ -1946,9 +1945,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.TotalRow))
+                    if (nativeStyle.IsDefined(TableStyleElementType.TotalRow))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.TotalRow].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.TotalRow].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -1962,7 +1961,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.TotalRow].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.TotalRow].Formatting, value);
                         }
                         else
                         {
@@ -1993,9 +1992,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumn))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstColumn))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.FirstColumn].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.FirstColumn].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2009,7 +2008,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.FirstColumn].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.FirstColumn].Formatting, value);
                         }
                         else
                         {
@@ -2040,9 +2039,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastColumn))
+                    if (nativeStyle.IsDefined(TableStyleElementType.LastColumn))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.LastColumn].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.LastColumn].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2056,7 +2055,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.LastColumn].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.LastColumn].Formatting, value);
                         }
                         else
                         {
@@ -2086,9 +2085,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstRowStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstRowStripe))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.FirstRowStripe].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.FirstRowStripe].Formatting, styleOwner);
                      }
                     return null;
                 }
@@ -2102,7 +2101,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.FirstRowStripe].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.FirstRowStripe].Formatting, value);
                         }
                         else
                         {
@@ -2132,9 +2131,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondRowStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.SecondRowStripe))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.SecondRowStripe].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.SecondRowStripe].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2148,7 +2147,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.SecondRowStripe].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.SecondRowStripe].Formatting, value);
                         }
                         else
                         {
@@ -2178,9 +2177,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumnStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstColumnStripe))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.FirstColumnStripe].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.FirstColumnStripe].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2194,7 +2193,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.FirstColumnStripe].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.FirstColumnStripe].Formatting, value);
                         }
                         else
                         {
@@ -2224,9 +2223,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondColumnStripe))
+                    if (nativeStyle.IsDefined(TableStyleElementType.SecondColumnStripe))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.SecondColumnStripe].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.SecondColumnStripe].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2240,7 +2239,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.SecondColumnStripe].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.SecondColumnStripe].Formatting, value);
                         }
                         else
                         {
@@ -2273,9 +2272,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstHeaderCell))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstHeaderCell))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.FirstHeaderCell].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.FirstHeaderCell].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2289,7 +2288,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.FirstHeaderCell].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.FirstHeaderCell].Formatting, value);
                         }
                         else
                         {
@@ -2322,9 +2321,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastHeaderCell))
+                    if (nativeStyle.IsDefined(TableStyleElementType.LastHeaderCell))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.LastHeaderCell].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.LastHeaderCell].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2338,7 +2337,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.LastHeaderCell].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.LastHeaderCell].Formatting, value);
                         }
                         else
                         {
@@ -2371,9 +2370,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstTotalCell))
+                    if (nativeStyle.IsDefined(TableStyleElementType.FirstTotalCell))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.FirstTotalCell].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.FirstTotalCell].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2387,7 +2386,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.FirstTotalCell].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.FirstTotalCell].Formatting, value);
                         }
                         else
                         {
@@ -2420,9 +2419,9 @@ namespace FarPoint.Win.Spread
             {
                 if (isBound)
                 {
-                    if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastTotalCell))
+                    if (nativeStyle.IsDefined(TableStyleElementType.LastTotalCell))
                     {
-                        return AlignmentHelper.m_a(nativeStyle[TableStyleElementType.LastTotalCell].Formatting, styleOwner);
+                        return DifferentialFormatExtensions.ToTableElementStyle(nativeStyle[TableStyleElementType.LastTotalCell].Formatting, styleOwner);
                     }
                     return null;
                 }
@@ -2436,7 +2435,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (value != null)
                         {
-                            AlignmentHelper.m_e(nativeStyle[TableStyleElementType.LastTotalCell].Formatting, value);
+                            DifferentialFormatExtensions.ApplyTableElementStyle(nativeStyle[TableStyleElementType.LastTotalCell].Formatting, value);
                         }
                         else
                         {
@@ -2978,7 +2977,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastTotalCell);
+                return nativeStyle.IsDefined(TableStyleElementType.LastTotalCell);
             }
             return _lastTotalCell != null;
         }
@@ -2986,7 +2985,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstTotalCell);
+                return nativeStyle.IsDefined(TableStyleElementType.FirstTotalCell);
             }
             return _firstTotalCell != null;
         }
@@ -2994,7 +2993,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.TotalRow);
+                return nativeStyle.IsDefined(TableStyleElementType.TotalRow);
             }
             return _totalRow != null;
         }
@@ -3002,7 +3001,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastHeaderCell);
+                return nativeStyle.IsDefined(TableStyleElementType.LastHeaderCell);
             }
             return _lastHeaderCell != null;
         }
@@ -3010,7 +3009,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstHeaderCell);
+                return nativeStyle.IsDefined(TableStyleElementType.FirstHeaderCell);
             }
             return _firstHeaderCell != null;
         }
@@ -3018,7 +3017,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.HeaderRow);
+                return nativeStyle.IsDefined(TableStyleElementType.HeaderRow);
             }
             return _headerRow != null;
         }
@@ -3026,7 +3025,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumn);
+                return nativeStyle.IsDefined(TableStyleElementType.FirstColumn);
             }
             return _firstColumn != null;
         }
@@ -3034,7 +3033,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.LastColumn);
+                return nativeStyle.IsDefined(TableStyleElementType.LastColumn);
             }
             return _lastColumn != null;
         }
@@ -3042,7 +3041,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstRowStripe);
+                return nativeStyle.IsDefined(TableStyleElementType.FirstRowStripe);
             }
             return _firstRowStripeStyle != null;
         }
@@ -3054,7 +3053,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstRowStripe))
+                if (nativeStyle.IsDefined(TableStyleElementType.FirstRowStripe))
                 {
                     return (nativeStyle[TableStyleElementType.FirstRowStripe].StripeSize != 1);
                 }
@@ -3066,7 +3065,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondRowStripe);
+                return nativeStyle.IsDefined(TableStyleElementType.SecondRowStripe);
             }
             return _secondRowStripeStyle != null;
         }
@@ -3074,7 +3073,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondRowStripe))
+                if (nativeStyle.IsDefined(TableStyleElementType.SecondRowStripe))
                 {
                     return (nativeStyle[TableStyleElementType.SecondRowStripe].StripeSize != 1);
                 }
@@ -3086,7 +3085,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumnStripe);
+                return nativeStyle.IsDefined(TableStyleElementType.FirstColumnStripe);
             }
             return _firstColumnStripeStyle != null;
         }
@@ -3094,7 +3093,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.FirstColumnStripe))
+                if (nativeStyle.IsDefined(TableStyleElementType.FirstColumnStripe))
                 {
                     return (nativeStyle[TableStyleElementType.FirstColumnStripe].StripeSize != 1);
                 }
@@ -3106,7 +3105,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondColumnStripe);
+                return nativeStyle.IsDefined(TableStyleElementType.SecondColumnStripe);
             }
             return _secondColumnStripeStyle != null;
         }
@@ -3114,7 +3113,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                if (TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.SecondColumnStripe))
+                if (nativeStyle.IsDefined(TableStyleElementType.SecondColumnStripe))
                 {
                     return (nativeStyle[TableStyleElementType.SecondColumnStripe].StripeSize != 1);
                 }
@@ -3126,7 +3125,7 @@ namespace FarPoint.Win.Spread
         {
             if (isBound)
             {
-                return TableCommonExtensions.IsDefined(nativeStyle, TableStyleElementType.WholeTable);
+                return nativeStyle.IsDefined(TableStyleElementType.WholeTable);
             }
             return _wholeTable != null;
         }

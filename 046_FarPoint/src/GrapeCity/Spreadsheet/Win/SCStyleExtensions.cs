@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>
         /// The worksheet color of a grid color; Color.Empty gives an empty color.
         /// </summary>
-        internal static Color ToColorData(DrawingColor color)
+        internal static Color ToColorData(this DrawingColor color)
         {
             if (color.IsEmpty)
                 return Color.Empty;
@@ -47,6 +47,15 @@ namespace GrapeCity.Spreadsheet.Win
             StyleFormat format = StyleFormat.Empty;
             format.Font = ToSCFont(font, workbook.Styles.NormalStyle.Font.Color);
             workbook.Styles.Modify(BuiltInStyle.Normal, format, false);
+        }
+
+        /// <summary>
+        /// Whether the font sets bold or italic (on or off), so that a plain style of it means
+        /// "regular" and not "not set".
+        /// </summary>
+        internal static bool IsSetBoldItalicFontStyle(ref Font font)
+        {
+            return font.IsSet(FontAttributes.Bold) || font.IsSet(FontAttributes.Italic);
         }
 
         /// <summary>

@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 var orientation = pivotField?.Orientation ?? PivotFieldOrientation.Hidden;
                 // Only cells on row, column or data fields can be sorted. A field with no
                 // orientation is treated as Hidden and is skipped.
-                if (orientation == PivotFieldOrientation.RowField || orientation == PivotFieldOrientation.ColumnField || orientation == PivotFieldOrientation.DataField)
+                if (orientation == PivotFieldOrientation.Row || orientation == PivotFieldOrientation.Column || orientation == PivotFieldOrientation.Data)
                 {
                     // This test relies on the enum order. Every PivotCellType value up to
                     // ColumnField qualifies, along with DataField and WhitespaceStubCell.
@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
             if (sort == null)
             {
-                sort = ((GrapeCity.Spreadsheet.Win.Factory)gcSheet.p_g.Factory).GetSort(gcSheet);
+                sort = ((GrapeCity.Spreadsheet.Win.Factory)gcSheet.OwnerWorkbookSet.Factory).GetSort(gcSheet);
                 sort.SetRange(reference);
             }
             // An empty range, such as on a sheet with no rows or columns, leaves nothing to sort,
@@ -276,7 +276,7 @@ namespace FarPoint.Win.Spread.Dialogs
         {
             var shape = (GrapeCity.Spreadsheet.Drawing.CellNote)comment.Shape;
             var sheet = (SpreadWorksheet2)shape.WorksheetDrawing.Worksheet;
-            return new FormatCells(sheet, shape, readOnly, tab ?? sheet.p_f.spreadControl.LastFormatCellsTab);
+            return new FormatCells(sheet, shape, readOnly, tab ?? sheet.WorkbookImpl.spreadControl.LastFormatCellsTab);
         }
 
         /// <summary>

@@ -11,9 +11,12 @@ using GrapeCity.Spreadsheet.Drawing;
 using Brush = GrapeCity.Drawing.Brush;
 using Color = GrapeCity.Spreadsheet.Color;
 using Rectangle = System.Drawing.Rectangle;
+using PatternType = GrapeCity.Drawing.PatternType;
 
 namespace FarPoint.Win.Spread.Dialogs
 {
+  using ColorPicker = FarPoint.Win.Spread.Controls.ColorPicker;
+
   internal class FillEffectForm : Form
   {
     private const int m_cpMinAlpha = -1;
@@ -1405,7 +1408,7 @@ namespace FarPoint.Win.Spread.Dialogs
     }
 
     private RalraNo OwnerSpread =>
-      ((global::SpreadWorksheet2)((Workbook)(global::SpreadWorkbookImpl)this.m_wb).ActiveSheet).p_j.RalraNo;
+      ((global::SpreadWorksheet2)((Workbook)(global::SpreadWorkbookImpl)this.m_wb).ActiveSheet).SheetView.RalraNo;
 
     /// <summary>
     /// A colour picked for the gradient is also offered in the matching pattern picker's recent

@@ -181,15 +181,15 @@ namespace FarPoint.Win.Spread.Model
             if (sourceModel.model.rowErrorTexts != null && sourceModel.model.rowErrorTexts.PopulatedEnd > 0)
                 SparseArray2.Copy(sourceModel.model.rowErrorTexts, model.rowErrorTexts, sourceModel.model.rowErrorTexts.PopulatedEnd, true);
             if (sourceModel.model.cellErrorTexts != null)
-                MatrixHelper.m_a(sourceModel.model.cellErrorTexts, model.cellErrorTexts);
+                MatrixHelper.Copy(sourceModel.model.cellErrorTexts, model.cellErrorTexts);
             if (sourceModel.model.cellTags != null)
-                MatrixHelper.m_a(sourceModel.model.cellTags, model.cellTags);
+                MatrixHelper.Copy(sourceModel.model.cellTags, model.cellTags);
             if (sourceModel.model.cellNotes != null)
-                MatrixHelper.m_a(sourceModel.model.cellNotes, model.cellNotes);
+                MatrixHelper.Copy(sourceModel.model.cellNotes, model.cellNotes);
             if (sourceModel.model.cellFormulaTexts != null)
             {
                 model.cellFormulaTexts = new SparseMatrix(sourceModel.model.cellFormulaTexts.RowCount, sourceModel.model.cellFormulaTexts.ColumnCount);
-                MatrixHelper.m_a(sourceModel.model.cellFormulaTexts, model.cellFormulaTexts);
+                MatrixHelper.Copy(sourceModel.model.cellFormulaTexts, model.cellFormulaTexts);
             }
             if (sourceModel.model.RowFormulas2 != null)
             {
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread.Model
         {
             // Row error texts are only cleared when whole rows are cleared, meaning column is -1.
             // Row -1 clears all of them. A partial range that runs past the end leaves them alone.
-            if ((0 != ((int)options & (int)GrapeCity.Spreadsheet.ManipulationOptions.Values)) && _subWorksheet.RowCount > 0 && _subWorksheet.ColumnCount > 0
+            if (((options & GrapeCity.Spreadsheet.ManipulationOptions.Values) != 0) && _subWorksheet.RowCount > 0 && _subWorksheet.ColumnCount > 0
                && column == -1)
             {
                 if (row == -1)
@@ -673,7 +673,7 @@ namespace FarPoint.Win.Spread.Model
 
             }
             _subWorksheet.Clear(row, column, rowCount, columnCount, options);
-            if (0 != ((int)options & (int)GrapeCity.Spreadsheet.ManipulationOptions.Values))
+            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.Values) != 0)
             {
                 // Values also drop the notes, tags and error texts held by the inner model for
                 // that range.
@@ -892,7 +892,7 @@ namespace FarPoint.Win.Spread.Model
                 // Formulas in the XML are written in full syntax with the invariant culture, so
                 // the engine is switched to match while reading.
                 engine.SetIsRequiredFullSyntax(true);
-                engine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 var oldRowReferenceStyle = _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle;
                 _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.A1;
                 model.cellFormulaTexts = new SparseMatrix(RowCount, ColumnCount);
@@ -1207,7 +1207,7 @@ namespace FarPoint.Win.Spread.Model
                 if (engine != null)
                 {
                     engine.SetIsRequiredFullSyntax(oldIsRequiredFullSyntax);
-                    engine.RestoreDefaultCulture();
+                    GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                 }
                 Parser.LocalSupport.ignoreLocalSupport = ignoreLocalSupport;
             }

@@ -453,7 +453,7 @@ namespace FarPoint.Win.Spread.Model
 			//
 			// Cell Styles
 			//
-			var theEnumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.CellStyles);
+			var theEnumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Cell);
 			while (theEnumerator.MoveNext())
             {
                 id = theEnumerator.Current;
@@ -660,17 +660,17 @@ namespace FarPoint.Win.Spread.Model
 			loadedRowInfo = new SparseArray2(_subWorksheet.RowCount); // rows
 			loadedColumnInfo = new SparseArray2(_subWorksheet.ColumnCount); // cols
 			loadedCellInfo = new SparseMatrix(rows, cols);
-			var enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.RowStyles);
+			var enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
 			while (enumerator.MoveNext())
 			{
 				loadedRowInfo[enumerator.RowIndex] = enumerator.CurrentStyleInfo;
 			}
-			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.ColumnStyles);
+			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Column);
 			while (enumerator.MoveNext())
 			{
 				loadedColumnInfo[enumerator.ColumnIndex] = enumerator.CurrentStyleInfo;
 			}
-			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.CellStyles);
+			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Cell);
 			while (enumerator.MoveNext())
 			{
 				loadedCellInfo[enumerator.RowIndex, enumerator.ColumnIndex] = enumerator.CurrentStyleInfo;
@@ -715,21 +715,21 @@ namespace FarPoint.Win.Spread.Model
 		{
 			Worksheet theWorksheet = _subWorksheet;
 			ISheetStyleModel ssm = (ISheetStyleModel)this;
-			var enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.RowStyles);
+			var enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
 			while (enumerator.MoveNext())
 			{
 				var si = enumerator.CurrentStyleInfo as StyleInfo;
 				si.Renderer = renderer;
 				ssm.SetDirectInfo(enumerator.RowIndex, -1, si);
 			}
-			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.ColumnStyles);
+			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Column);
 			while (enumerator.MoveNext())
 			{
 				var si = enumerator.CurrentStyleInfo as StyleInfo;
 				si.Renderer = renderer;
 				ssm.SetDirectInfo(-1, enumerator.ColumnIndex, si);
 			}
-			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.CellStyles);
+			enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Cell);
 			while (enumerator.MoveNext())
 			{
 				var si = enumerator.CurrentStyleInfo as StyleInfo;

@@ -73,7 +73,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 GrapeCity.Spreadsheet.Commands.Command command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCutCommand((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
                                     GrapeCity.Spreadsheet.ManipulationOptions.ClearControlCellReferences | 
                                     GrapeCity.Spreadsheet.ManipulationOptions.ClearARH);
-                                var wb = this.spreadView.Owner.p_b;
+                                var wb = this.spreadView.Owner.Workbook;
                                 var result = wb.WorkbookSet.CommandManager.Execute(command, wb, true);
                                 // The command's custom data is stored under the MemoryStream type
                                 // name. If it is not a MemoryStream, a null value is stored, and
@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         }
                         catch (Exception exception)
                         {
-                            this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
+                            this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                             flag = false;
                         }
                         finally
@@ -112,7 +112,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (this.spreadView != null)
                 {
-                    this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception2.Message, exception2, false);
+                    this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception2.Message, exception2, false);
                 }
                 return false;
             }

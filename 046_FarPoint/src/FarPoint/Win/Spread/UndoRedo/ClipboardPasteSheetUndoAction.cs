@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         ws.OnSheetRenamed();
                         // Tables are renamed against the active sheet before the sheet is
                         // inserted.
-                        ws.ClipboardPaste_RenameTables(((Workbook)spreadView.Owner.p_b).ActiveSheet);
+                        ws.ClipboardPaste_RenameTables(((Workbook)spreadView.Owner.Workbook).ActiveSheet);
 
                         this.spreadView.Sheets.Insert(this.sheetIndex, this.sheet);
 
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 if (this.spreadView != null)
                 {
-                    this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
+                    this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                 }
                 return false;
             }

@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 						// The paste runs with the sheet marked as loading, and the previous flag
 						// is put back in the finally block even if the paste throws.
 						this.sheetView.IsLoading = true;
-						this.sheetView.m_v(ClipboardPasteOptions.All, dataObject, this.dataRange, true);
+						this.sheetView.PasteInternal(ClipboardPasteOptions.All, dataObject, this.dataRange, true);
 						if (flag && this.sheetView.RowFilter is FarPoint.Win.Spread.DefaultRowFilter) {
 							this.sheetView.RaiseRowFilterChanged(true);
 						}

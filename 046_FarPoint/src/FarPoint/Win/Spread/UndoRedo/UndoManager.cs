@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             // or it does not apply to the view.
             if (!this.actionPending && (action != null))
             {
-                IWorkbookSet set = this.spreadView.Owner.p_b.WorkbookSet;
+                IWorkbookSet set = this.spreadView.Owner.Workbook.WorkbookSet;
                 // Each branch calls TerminateBatching, so every InitializeBatching is matched.
                 set.InitializeBatching();
 
@@ -311,7 +311,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             if (this.spreadView != null)
                             {
-                                this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
+                                this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                             }
                         }
                         finally
@@ -412,7 +412,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
             if (!this.actionPending && (action != null))
             {
-                IWorkbookSet set = this.spreadView.Owner.p_b.WorkbookSet;
+                IWorkbookSet set = this.spreadView.Owner.Workbook.WorkbookSet;
                 set.InitializeBatching();
 
                 try
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     flag = false;
                     if (this.spreadView != null)
                     {
-                        this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
+                        this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                     }
                 }
                 finally
@@ -526,7 +526,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
             if (!this.actionPending && (action != null))
             {
-                IWorkbookSet set = this.spreadView.Owner.p_b.WorkbookSet;
+                IWorkbookSet set = this.spreadView.Owner.Workbook.WorkbookSet;
                 set.InitializeBatching();
                 try
                 {
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     flag = false;
                     if (this.spreadView != null)
                     {
-                        this.spreadView.Owner.m_kx(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
+                        this.spreadView.Owner.RaiseErrorWithDefaults(this.spreadView, false, default(EditError), -1, -1, exception.Message, exception, false);
                     }
                 }
                 finally

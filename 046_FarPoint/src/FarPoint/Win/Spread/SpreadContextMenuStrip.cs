@@ -415,7 +415,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		private Table ActiveTable
+		private GrapeCity.Spreadsheet.Table ActiveTable
 		{
 			get
 			{
@@ -1079,7 +1079,7 @@ namespace FarPoint.Win.Spread
 			Worksheet worksheet = (Worksheet)sheet;
 			int count = worksheet.View.SelectionCount;
 
-			Table t = ActiveTable;
+			GrapeCity.Spreadsheet.Table t = ActiveTable;
 			bool hasTable = t != null;
 			if (!hasTable)
 				return false;
@@ -1128,7 +1128,7 @@ namespace FarPoint.Win.Spread
 					for (int i = 0; i < count; i++)
 					{
 						Reference select = worksheet.View.GetSelection( i );
-						Table[] tables = worksheet.Tables.Query( select.Row, select.Column, select.Row2, select.Column2, true );
+						GrapeCity.Spreadsheet.Table[] tables = worksheet.Tables.Query( select.Row, select.Column, select.Row2, select.Column2, true );
 						bool sameTable = tables != null && tables.Length == 1 && tables[0] == ActiveTable;
 
 						if (!sameTable)
@@ -1227,13 +1227,13 @@ namespace FarPoint.Win.Spread
 		{
 			allRowsEnabled = true;
 			oneTableEnabled = true;
-			Table table = null;
+			GrapeCity.Spreadsheet.Table table = null;
 
 			if (sheet.View.SelectionCount == 1)
 			{
 				Reference selection = sheet.View.GetSelection( 0 );
 				sheet.RefineAccessibleRangeReference( ref selection );
-				Table[] tables = sheet.Tables.Query( selection.Row, selection.Column, selection.Row2, selection.Column2, true );
+				GrapeCity.Spreadsheet.Table[] tables = sheet.Tables.Query( selection.Row, selection.Column, selection.Row2, selection.Column2, true );
 
 				if (tables != null && tables.Length > 0)
 				{
@@ -1266,7 +1266,7 @@ namespace FarPoint.Win.Spread
 				for (int i = 0; i < count; i++)
 				{
 					Reference selection = sheet.View.GetSelection( i );
-					Table[] tables = sheet.Tables.Query( selection.Row, selection.Column, selection.Row2, selection.Column2, true );
+					GrapeCity.Spreadsheet.Table[] tables = sheet.Tables.Query( selection.Row, selection.Column, selection.Row2, selection.Column2, true );
 					if (tables != null && tables.Length > 0)
 					{
 						// With several selections, column deletion is never offered once a table
@@ -1450,7 +1450,7 @@ namespace FarPoint.Win.Spread
 			ToolStripItem clearFilter = item.DropDownItems[0];
 			ToolStripItem reapplyFilter = item.DropDownItems[1];
 
-			Table t = ActiveTable;
+			GrapeCity.Spreadsheet.Table t = ActiveTable;
 			AutoFilter af = t != null ? t.AutoFilter : ActiveWorkbookSheet.AutoFilter;
 
 			if (af != null && af.FilterMode)
@@ -1616,10 +1616,10 @@ namespace FarPoint.Win.Spread
 				if (count > 0)
 				{
 					Reference[] selections = sheet.View.GetSelections( true );
-					Table table = null;
+					GrapeCity.Spreadsheet.Table table = null;
 					for (int i = 0; i < count; i++)
 					{
-						Table[] tables = sheet.Tables.Query( selections[i].Row, selections[i].Column, selections[i].Row2, selections[i].Column2, true );
+						GrapeCity.Spreadsheet.Table[] tables = sheet.Tables.Query( selections[i].Row, selections[i].Column, selections[i].Row2, selections[i].Column2, true );
 						if (tables == null || tables.Length == 0)
 						{
 							// Mixing a table selection with a non-table one disables both.
@@ -1664,7 +1664,7 @@ namespace FarPoint.Win.Spread
 
 				int row, col;
 				sheet.View.GetActiveCell( out row, out col );
-				Table activeTable = sheet.Tables.Find( row, col );
+				GrapeCity.Spreadsheet.Table activeTable = sheet.Tables.Find( row, col );
 				if (activeTable != null)
 					autoFilter = activeTable.AutoFilter;
 			}
@@ -1948,7 +1948,7 @@ namespace FarPoint.Win.Spread
 			bool hasCells = CanUseCells;
 			int row, col;
 			ws.View.GetActiveCell( out row, out col );
-			Table activeTable = ws.Tables.Find( row, col );
+			GrapeCity.Spreadsheet.Table activeTable = ws.Tables.Find( row, col );
 			int selectionCount = ws.View.SelectionCount;
 			bool hasTableInSelection;
 			// Only multiple selections are checked for tables here; a single selection is handled
@@ -3417,7 +3417,7 @@ namespace FarPoint.Win.Spread
 				return;
 
 			sheet.View.GetActiveCell( out int activeRow, out int activeColumn );
-			Table activeTable = sheet.Tables.Find( activeRow, activeColumn );
+			GrapeCity.Spreadsheet.Table activeTable = sheet.Tables.Find( activeRow, activeColumn );
 			AutoFilter autoFilter = activeTable != null ? activeTable.AutoFilter : sheet.AutoFilter;
 			if (colOffset == -1)
 			{
@@ -3462,7 +3462,7 @@ namespace FarPoint.Win.Spread
 				return false;
 
 			sheet.View.GetActiveCell( out int activeRow, out int activeColumn );
-			Table activeTable = sheet.Tables.Find( activeRow, activeColumn );
+			GrapeCity.Spreadsheet.Table activeTable = sheet.Tables.Find( activeRow, activeColumn );
 			AutoFilter autoFilter = activeTable != null ? activeTable.AutoFilter : sheet.AutoFilter;
 
 			// With no filter and a single cell, the filter range grows to the surrounding
@@ -3578,7 +3578,7 @@ namespace FarPoint.Win.Spread
 
 		private bool PerformTableHeaderAction( string name, object arg )
 		{
-			Table t = ActiveTable;
+			GrapeCity.Spreadsheet.Table t = ActiveTable;
 			if (t == null) return false;
 
 			TableActions action;
@@ -3648,7 +3648,7 @@ namespace FarPoint.Win.Spread
 		private bool PerformTableRowColumnAction( string name, object arg )
 		{
 			Worksheet sheet = ActiveWorkbookSheet;
-			Table t = ActiveTable;
+			GrapeCity.Spreadsheet.Table t = ActiveTable;
 			int[] changedTableColumnOrRowIndexes;
 			int[] changedTableColumnOrRowCounts;
 			bool isRow;
@@ -3745,7 +3745,7 @@ namespace FarPoint.Win.Spread
 			Worksheet sheet = ActiveWorkbookSheet;
 			WorksheetView wsView = sheet.View;
 			int count = wsView.SelectionCount;
-			Table activeTable = (Table)sheet.ActiveCell.Table;
+			GrapeCity.Spreadsheet.Table activeTable = (GrapeCity.Spreadsheet.Table)sheet.ActiveCell.Table;
 			Reference tableDataRange = activeTable.Range;
 			int tableHeaderRow = activeTable.DataRow;
 			List<Reference> targets = new List<Reference>();

@@ -30,10 +30,10 @@ internal abstract class ViewInteractionBase
             for (int j = frozenColCount > 0 ? -1 : 0, colPaneCount = vport.ColumnPaneCount; j <= colPaneCount; j++)
             {
                 ShapeEditor pane = view.Owner.ShapeEditor;
-                double left = pane.GetPaneLeft(view, j);
-                double top = pane.GetPaneTop(view, i);
-                double paneWidth = pane.GetPaneWidth(view, j);
-                double paneHeight = pane.GetPaneHeight(view, i);
+                double left = pane.GetViewportLeft(view, j);
+                double top = pane.GetViewportTop(view, i);
+                double paneWidth = pane.GetViewportWidth(view, j);
+                double paneHeight = pane.GetViewportHeight(view, i);
 
                 double viewportLeft, viewportTop;
                 view.GetViewportVirtualOffsets(i, j, out viewportLeft, out viewportTop);

@@ -645,7 +645,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             // and the number format data at once.
             if (styleData != null && styleData.Editor is FarPoint.Win.Spread.CellType.ICellType && (object)styleData.Editor == (object)styleData.Renderer
                 && base.TryGetNumberFormatExtendData(styleIndex, out numberFormatData)
-                && (object)((NumberFormatExtendData)numberFormatData).p_b == (object)styleData.Editor)
+                && (object)((NumberFormatExtendData)numberFormatData).Formatter == (object)styleData.Editor)
             {
                 return styleData.Editor as FarPoint.Win.Spread.CellType.ICellType;
             }
@@ -1602,8 +1602,8 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         if (numberFormat != null)
         {
             short formatIndex = -1;
-            var cellType = numberFormat.p_b as FarPoint.Win.Spread.CellType.ICellType;
-            SpreadExcelExporter.GetExcelFormat(ref formatString, ref formatIndex, numberFormat.p_b, cellType, false);
+            var cellType = numberFormat.Formatter as FarPoint.Win.Spread.CellType.ICellType;
+            SpreadExcelExporter.GetExcelFormat(ref formatString, ref formatIndex, numberFormat.Formatter, cellType, false);
             index = formatIndex;
         }
     }
@@ -1635,7 +1635,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     internal WinBorder ToGdiBorder(GrapeCity.Spreadsheet.IBorder source)
     {
         var border = base.GetBorder(source);
-        return CellPainter.m_d(ref border, this, false, true);
+        return CellPainter.ToComplexBorder(ref border, this, false, true);
     }
 
     internal WinFont ToGdiFont(GrapeCity.Spreadsheet.IFont source)
@@ -1656,7 +1656,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         {
             var source = base.GetBorder(borderIndex);
             SpreadWinBorderExtendData extendData = StyleUtils.GetBorderExtendData(ref source);
-            border = CellPainter.m_d(ref source, this, false, true);
+            border = CellPainter.ToComplexBorder(ref source, this, false, true);
             if (border != null && extendData == null)
             {
                 var converted = StyleUtils.GetBorderExtendData(ref source) as BorderExtensionData;

@@ -43,9 +43,9 @@ internal class NoteAwareCommentCommand : CommentCommand
 	{
 		RalraNo ralraNo = ((SpreadWorksheet2)(object)Worksheet).p_j.GetFirstOwnerSpread();
 		// Runs m_bh first when p_j is set on the annotation handler, before the base undo runs.
-		if (ralraNo.AnnotationHandler.p_j)
+		if (ralraNo.AnnotationHandler.IsTracking)
 		{
-			ralraNo.AnnotationHandler.m_bh();
+			ralraNo.AnnotationHandler.FinishShapeEdit();
 		}
 
 		return base.Undo(notify);

@@ -985,7 +985,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 var impex = sheet.ExcelData;
                 // The previous importing state is saved in ExcelData so RestoreViewAttribute can
                 // put it back.
-                impex._oldImport = imp.Importing;
+                impex.WasImporting = imp.Importing;
                 imp.Importing = true;
             }
 
@@ -1042,7 +1042,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 if (importdetector != null)
                 {
                     var info = sheet.ExcelData;
-                    importdetector.Importing = info._oldImport;
+                    importdetector.Importing = info.WasImporting;
                 }
 
                 sheet.CachedLinearRangeAxisManager.Invalidate();

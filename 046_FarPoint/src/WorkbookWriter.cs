@@ -58,7 +58,7 @@ internal class WorkbookWriter
     /// </summary>
     internal bool ApplyPaneLayout(int columnSplitPos, int rowSplitPos, int topVisableRow, int leftVisableColumn, int activePane, bool frozen, SheetView sheetView)
     {
-        sheetView.ExcelData._a = activePane;
+        sheetView.ExcelData.ActivePane = activePane;
 
         if (sheetView.SpreadViews.Count == 0)
             return true;
@@ -225,7 +225,7 @@ internal class WorkbookWriter
     {
         int count = firstRows.Count;
 
-        if (pane == sheetView.ExcelData._a)
+        if (pane == sheetView.ExcelData.ActivePane)
         {
             for (int i = 0; i < count; i++)
             {
@@ -564,7 +564,7 @@ internal class WorkbookWriter
                   int endRow = sheetView2.Worksheet.GetEndRowIndexInColumn(firstColumn, true);
                   lastRow = Math.Min(endRow, lastRow);
                   for (int j = firstRow; j <= lastRow; j++)
-                     arrayList2.Add(sheetView2.ExcelData.m_a(j, firstColumn));
+                     arrayList2.Add(sheetView2.ExcelData.GetValue(j, firstColumn));
                }
                else
                {
@@ -573,7 +573,7 @@ internal class WorkbookWriter
                   for (int k = firstColumn; k <= lastColumn; k++)
                   {
                      if (k < sheetView2.DataModel.ColumnCount && firstRow < sheetView2.DataModel.RowCount)
-                        arrayList2.Add(sheetView2.ExcelData.m_a(firstRow, k));
+                        arrayList2.Add(sheetView2.ExcelData.GetValue(firstRow, k));
                   }
                }
             }
@@ -703,10 +703,10 @@ internal class WorkbookWriter
                int noColChanged = styleEnum.ColumnIndex;
 
                StyleFormat formatCurrent =  styleEnum.CurrentStyleFormat;
-               ICellType styleFormat_celltype = CellPainter.m_av(ref formatCurrent);
+               ICellType styleFormat_celltype = CellPainter.GetCellType(ref formatCurrent);
                if (styleFormat_celltype != null && styleFormat_celltype != comboBox)
                {
-                  CellPainter.m_r(ref formatCurrent, comboBox);
+                  CellPainter.SetCellType(ref formatCurrent, comboBox);
                   worksheetStyleModel.SetDirectStyleformat(rowNoChanged, noColChanged, formatCurrent, false, false, -1);
                }             
             }
@@ -720,7 +720,7 @@ internal class WorkbookWriter
                while (styleEnum.MoveNext())
                {
                   StyleFormat formatCurrent = styleEnum.CurrentStyleFormat;
-                  ICellType currentCellType = CellPainter.m_av(ref formatCurrent);
+                  ICellType currentCellType = CellPainter.GetCellType(ref formatCurrent);
                   if (currentCellType != null && currentCellType != comboBox)
                   {
                      int currentColumn = column1;
@@ -731,8 +731,8 @@ internal class WorkbookWriter
 
                         if(extendData == null || extendData.Editor == null)
                         {
-                           CellPainter.m_r(ref formatCurrent, comboBox);
-                           CellPainter.m_r(ref formatCurrent2, comboBox);
+                           CellPainter.SetCellType(ref formatCurrent, comboBox);
+                           CellPainter.SetCellType(ref formatCurrent2, comboBox);
                            worksheetStyleModel.SetDirectStyleformat(rowNoChanged, currentColumn, formatCurrent2, false, false, -1);
                         }                     
 
@@ -898,12 +898,12 @@ internal class WorkbookWriter
    }
 
    /// <summary>
-   /// When ExcelData._b is set, merged ranges are only collected in PendingRanges for later border
+   /// When ExcelData.IsOptimizing is set, merged ranges are only collected in PendingRanges for later border
    /// work. Otherwise the borders are applied at once, with the span taken as already present.
    /// </summary>
    internal bool RecordCellBorders(short sheetIndex, int row1, int row2, int column1, int column2, SheetView sheetView, RalraNo spread, bool trackExtent)
    {
-      if (sheetView.ExcelData != null && sheetView.ExcelData._b)
+      if (sheetView.ExcelData != null && sheetView.ExcelData.IsOptimizing)
       {
          List<ST.CellRange> arrayList;
 
@@ -982,8 +982,8 @@ internal class WorkbookWriter
          StyleFormat styleTopLeft = sheetView.GetStyleFormat(row1, column1, false);  // Get upper left cell
          StyleFormat styleBottomRight = sheetView.GetStyleFormat(row2, column2, false);  // Get lower right cell
 
-         IBorder topLeftBorder = StyleUtils.IsBorderSet(ref styleTopLeft) ? CellPainter.m_x(ref styleTopLeft, sheetView.Worksheet.p_f, false) : null;
-         IBorder bottomRightBorder = StyleUtils.IsBorderSet(ref styleBottomRight) ? CellPainter.m_x(ref styleBottomRight, sheetView.Worksheet.p_f, false) : null;
+         IBorder topLeftBorder = StyleUtils.IsBorderSet(ref styleTopLeft) ? CellPainter.GetBorder(ref styleTopLeft, sheetView.Worksheet.p_f, false) : null;
+         IBorder bottomRightBorder = StyleUtils.IsBorderSet(ref styleBottomRight) ? CellPainter.GetBorder(ref styleBottomRight, sheetView.Worksheet.p_f, false) : null;
 
          // Don't bother checking if neither cells do not have a border 
          if (topLeftBorder != null || bottomRightBorder != null)
@@ -1075,7 +1075,7 @@ internal class WorkbookWriter
                var sheet = sheetView.Worksheet;
                sheet.m_o(row1, column1, 
                   styleId
-                  , sheet.p_f.SetBorder(styleId, AlignmentHelper.m_q(cb), false)
+                  , sheet.p_f.SetBorder(styleId, DifferentialFormatExtensions.ToBorder(cb), false)
                   , model, false, 32, false, false, true);
             }
             else

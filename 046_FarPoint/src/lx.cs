@@ -638,7 +638,7 @@ internal class AutoFilterPopup : IDisposable
             sheet.AutoFilterColumn(col, pick, pickIndex);
 
             // update sheet
-            sheet._updateAdvanceScrolling();
+            sheet.UpdateSpreadViews();
         }
         finally
         {

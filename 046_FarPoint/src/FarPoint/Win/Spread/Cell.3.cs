@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (sheetView.RalraNo != null && sheetView.RalraNo.ActiveSheet == sheetView)
 			{
-				sheetView.RalraNo.GetRootWorkbook().RaiseSheetInternalNotification(row, col, rowCount, colCount);
+				sheetView.RalraNo.GetRootWorkbook().InvalidateCells(row, col, rowCount, colCount);
 			}
 		}
 

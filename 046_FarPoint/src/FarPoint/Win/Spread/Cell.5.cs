@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread
                                     if (this.IsValid(num4, num5))
                                     {
                                         sheet.ApplyStyleExtend(this.rowField, this.columnField, this.rowField, this.columnField, modifier);
-                                        this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 128, this.rowField, this.columnField, 1, 1, false);
+                                        FireStyleChanged(sheetStyleModel, this.isGroupStyle, 128, this.rowField, this.columnField, 1, 1, false);
                                     }
                                 }
                             }
@@ -134,7 +134,7 @@ namespace FarPoint.Win.Spread
                         sheet.ApplyStyleExtend(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier);
                         // The size is inclusive on both ends. For example, rows 2 to 4 and columns
                         // 0 to 0 give a size of 3 rows by 1 column.
-                        this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 128, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                        FireStyleChanged(sheetStyleModel, this.isGroupStyle, 128, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                         return;
                     }
                 }
@@ -175,7 +175,7 @@ namespace FarPoint.Win.Spread
                             NumberFormatExtendData ep = extendData as NumberFormatExtendData;
                             if (ep != null)
                             {
-                                return ep.p_b;
+                                return ep.Formatter;
                             }
                         }
                     }
@@ -323,7 +323,7 @@ namespace FarPoint.Win.Spread
                                     // indexes, view positions may not match a contiguous model
                                     // block.
                                     this.GetCellRange(this.rowField, this.columnField, this.rowField, this.columnField).Locked = value;
-                                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 512, this.rowField, this.columnField, 1, 1, false);
+                                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 512, this.rowField, this.columnField, 1, 1, false);
                                 }
                             }
                         }
@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         this.GetCellRange(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2).Locked = value;
-                        this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 512, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                        FireStyleChanged(sheetStyleModel, this.isGroupStyle, 512, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                     }
                 }
             }
@@ -427,14 +427,14 @@ namespace FarPoint.Win.Spread
                                 if (this.IsValid(num, num3))
                                 {
                                     sheet.ApplyStyleExtend(this.rowField, this.columnField, this.rowField, this.columnField, modifier);
-                                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 8388608, this.rowField, this.columnField, 1, 1, false);
+                                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 8388608, this.rowField, this.columnField, 1, 1, false);
                                 }
                             }
                         }
                         return;
                     }
                     this.GetTargetWorksheet().ApplyStyleExtend(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier);
-                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 8388608, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 8388608, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                 }
                 else
                 {
@@ -540,14 +540,14 @@ namespace FarPoint.Win.Spread
                                 if (this.IsValid(num, num3))
                                 {
                                     sheet.ApplyStyleExtend(this.rowField, this.columnField, this.rowField, this.columnField, modifier);
-                                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x1000000, this.rowField, this.columnField, 1, 1, false);
+                                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x1000000, this.rowField, this.columnField, 1, 1, false);
                                 }
                             }
                         }
                         return;
                     }
                     this.GetTargetWorksheet().ApplyStyleExtend(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier);
-                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x1000000, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x1000000, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                 }
                 else
                 {
@@ -656,14 +656,14 @@ namespace FarPoint.Win.Spread
                                 if (this.IsValid(num, num3))
                                 {
                                     sheet.ApplyStyleExtend(this.rowField, this.columnField, this.rowField, this.columnField, modifier);
-                                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x2000000, this.rowField, this.columnField, 1, 1, false);
+                                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x2000000, this.rowField, this.columnField, 1, 1, false);
                                 }
                             }
                         }
                         return;
                     }
                     this.GetTargetWorksheet().ApplyStyleExtend(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier);
-                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x2000000, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x2000000, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                 }
                 else
                 {
@@ -695,7 +695,7 @@ namespace FarPoint.Win.Spread
                 // the formatter slot of the number-format data. If any of the three was later
                 // replaced on its own (for example, the Formatter property was given a different
                 // formatter), the cell counts as having no cell type and this returns null.
-                if ((((ey != null) && (ey.Editor is ICellType)) && ((object)ey.Editor == (object)ey.Renderer)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && ((object)((NumberFormatExtendData)data2).p_b == (object)ey.Editor)))
+                if ((((ey != null) && (ey.Editor is ICellType)) && ((object)ey.Editor == (object)ey.Renderer)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && ((object)((NumberFormatExtendData)data2).Formatter == (object)ey.Editor)))
                 {
                     return (ey.Editor as ICellType);
                 }
@@ -713,7 +713,7 @@ namespace FarPoint.Win.Spread
                 ep = extendData as NumberFormatExtendData;
                 if (ep != null)
                 {
-                    current = ep.p_b;
+                    current = ep.Formatter;
                 }
             }
             // This is a reference comparison. Setting the formatter object already stored writes
@@ -732,7 +732,7 @@ namespace FarPoint.Win.Spread
                 {
                     ep = new NumberFormatExtendData();
                 }
-                ep.p_b = formatter;
+                ep.Formatter = formatter;
                 // SetFormatter returns the style id that now holds the new record, and m_o gets
                 // both the old id and the new one.
                 this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, styleId, this.ExtendDataStore.SetFormatter(styleId, ep, false), this.GetStyleModel(), this.isGroupStyle, 0x100, false, false, true);
@@ -847,7 +847,7 @@ namespace FarPoint.Win.Spread
                                     // One style-changed notice is raised per cell, under the
                                     // formatter flag 0x100. It covers both the extend change and
                                     // the formatter change.
-                                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x100, this.rowField, this.columnField, 1, 1, false);
+                                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x100, this.rowField, this.columnField, 1, 1, false);
                                 }
                             }
                         }
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread
                     }
                     sheet.ApplyStyleExtend(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier);
                     sheet.ApplyStyleFormatter(this.viewrow, this.viewcolumn, this.viewrow2, this.viewcolumn2, modifier2);
-                    this.FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x100, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
+                    FireStyleChanged(sheetStyleModel, this.isGroupStyle, 0x100, this.viewrow, this.viewcolumn, this.viewrow2 - this.viewrow + 1, this.viewcolumn2 - this.viewcolumn + 1, false);
                 }
                 else
                 {

@@ -257,9 +257,9 @@ namespace FarPoint.Win.Spread
         resultFormatter = result.Formatter;
         if (resultFormatter != formatter)
         {
-          result = result.Clone();
+          result = result.CreateCopy();
           result.Formatter = formatter;
-          if (result.IsEmpty)
+          if (result.IsDefault)
             result = (global::NumberFormatExtendData) null;
           return true;
         }

@@ -433,7 +433,7 @@ namespace FarPoint.Win.Spread
                 newNumberFormatData = oldNumberFormatData as NumberFormatExtendData;
                 if (newNumberFormatData != null)
                 {
-                    oldFormatter = newNumberFormatData.p_b;
+                    oldFormatter = newNumberFormatData.Formatter;
                 }
             }
 
@@ -449,7 +449,7 @@ namespace FarPoint.Win.Spread
                 {
                     newNumberFormatData = new NumberFormatExtendData();
                 }
-                newNumberFormatData.p_b = value;
+                newNumberFormatData.Formatter = value;
                 // The trailing call switches this column from its old style id to the id returned
                 // by SetFormatter and raises the change for FormatterFlag.
                 this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, c, WorksheetCore.SetFormatter(c, newNumberFormatData, false), GetStyleModel(), IsPreserved, FormatterFlag, false, false, true);
@@ -3957,7 +3957,7 @@ namespace FarPoint.Win.Spread
                             NumberFormatExtendData ed = extData as NumberFormatExtendData;
                             if (ed != null)
                             {
-                                return ed.p_b;
+                                return ed.Formatter;
                             }
                         }
                     }
@@ -4598,7 +4598,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     GrapeCity.Spreadsheet.Win.ISpreadWinNumberFormatExtendData formatterExtendData;
                                     if (WorksheetCore.TryGetNumberFormatExtendData(styleId, out formatterExtendData) 
-                                        && (object)((NumberFormatExtendData)formatterExtendData).p_b == (object)ed.Editor)
+                                        && (object)((NumberFormatExtendData)formatterExtendData).Formatter == (object)ed.Editor)
                                     {
                                         return ed.Editor as FarPoint.Win.Spread.CellType.ICellType;
                                     }

@@ -690,7 +690,7 @@ internal class PivotSelectionHelper
                         GrapeCity.Spreadsheet.PivotTables.IPivotField dataPivotField = pivotTable.DataPivotField;
                         // A grand total row with the data field among the row fields, but not in
                         // the last position, sorts on the last row field instead of the data.
-                        if (dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField && dataPivotField.Position < rowFieldCount - 1)
+                        if (dataPivotField != null && dataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row && dataPivotField.Position < rowFieldCount - 1)
                             fieldIndex = rowFieldCount - 1;
                     }
                     return true;
@@ -714,7 +714,7 @@ internal class PivotSelectionHelper
                 GrapeCity.Spreadsheet.PivotTables.IPivotField columnDataPivotField = pivotTable.DataPivotField;
                 GrapeCity.Spreadsheet.API.PivotTables.IPivotCell rowTailCell = sheet.Cells[cell.Range.Row, pivotTable.TableRange1.Column2].PivotCell;
                 isGrandTotal = rowTailCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.GrandTotal;
-                if (isGrandTotal && columnDataPivotField != null && columnDataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField && columnDataPivotField.Position < columnFieldCount - 1)
+                if (isGrandTotal && columnDataPivotField != null && columnDataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row && columnDataPivotField.Position < columnFieldCount - 1)
                     fieldIndex = columnFieldCount - 1;
                 else
                     fieldIndex = -2;
@@ -730,7 +730,7 @@ internal class PivotSelectionHelper
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.DataField:
                 // A data field shown as a row or column field sorts that field; otherwise the sort
                 // falls back to labels of the data as a whole.
-                if (field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.ColumnField))
+                if (field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column))
                 {
                     fieldIndex = field.Index;
                     return true;
@@ -765,7 +765,7 @@ internal class PivotSelectionHelper
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.PivotField:
             case GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.CustomSubtotal:
                 GrapeCity.Spreadsheet.PivotTables.IPivotField field = cell.PivotField;
-                return field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.ColumnField || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.RowField);
+                return field != null && (field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column || field.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row);
             default:
                 return false;
         }

@@ -520,7 +520,7 @@ namespace FarPoint.Win.Spread
 
               if (repaint)
               {
-                view.m_mk(range.Row, range.Column, range.RowCount, range.ColumnCount, false, false);
+                view.InvalidateCellRange(range.Row, range.Column, range.RowCount, range.ColumnCount, false, false);
               }
             }
           }

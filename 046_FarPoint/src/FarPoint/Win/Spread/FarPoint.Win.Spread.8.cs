@@ -202,11 +202,11 @@ namespace FarPoint.Win.Spread
                         indicatorRectangle = new Rectangle(x + indicatorOffsetAdjust[0], y + indicatorOffsetAdjust[1], width, height);
                     }
                     // mouse over the note indicator
-                    if (m_axh(indicatorRectangle, indicatorPosition, new Point(e.X, e.Y)))
+                    if (IsNoteIndicatorHit(indicatorRectangle, indicatorPosition, new Point(e.X, e.Y)))
                     {
                         if (!toolTip.Visible)
                         {
-                            TextTipFetchEventArgs args = new TextTipFetchEventArgs(this, s, row, col, false, this.F9KeyCode, true, false, false, true, true);
+                            TextTipFetchEventArgs args = new TextTipFetchEventArgs(this, s, row, col, false, F9KeyCode, true, false, false, true, true);
                             this.spreadControl.RequestTextTip(args);
 
                             if (args.ShowTip && args.TipText != null && args.TipText.Length > 0)

@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
 
 		internal static InputMap GetShapeBaseInputMap()
 		{
-			return CreateShapeKeyMap();
+			return CreateShapeInputMap();
 		}
 
 		/// <summary>
@@ -425,7 +425,7 @@ namespace FarPoint.Win.Spread
 		}
 		internal void ApplyShapeFocusMap()
 		{
-			InputMap shapeInputMap = CreateShapeKeyMap();
+			InputMap shapeInputMap = CreateShapeInputMap();
 			inputMap = CreateShapeInputMap(false);
 			if (InputMapPersistence.AreInputMapsEqual(shapeInputMap, inputMap.Parent))
 				inputMap.Parent = shapeInputMap;

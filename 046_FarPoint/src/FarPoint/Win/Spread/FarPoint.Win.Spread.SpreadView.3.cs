@@ -465,11 +465,11 @@ namespace FarPoint.Win.Spread
                 {
                     if (!_showingCommentCell.IsEmpty)
                     {
-                        InvalidateCommentCell(commentOffsetX, commentOffsetY, _showingCommentCell.Range);
+                        InvalidateReferenceInPane(commentOffsetX, commentOffsetY, _showingCommentCell.Range);
                     }
                     _showingCommentCell = _commentingCell;
                 }
-                InvalidateCommentCell(commentOffsetX, commentOffsetY, _commentingCell.Range);
+                InvalidateReferenceInPane(commentOffsetX, commentOffsetY, _commentingCell.Range);
             }
             if (removeCommandCellViewModel)
             {

@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         private void ShowTotalsFunctionMenu(SheetView sheet, TableView table, Rectangle screenBounds)
         {
-            if (sheet != null && ActiveButton.Area2 != Rectangle.Empty && !totalsMenuOpen) {
+            if (sheet != null && ActiveButton.Area2 != Rectangle.Empty && !dropDownClosing) {
                 if (ActiveButton.Enabled2) {
                     return;
                 }
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread {
                 dropDown.Closed += new ToolStripDropDownClosedEventHandler(OnTotalsMenuClosed);
                 // The flag is set before showing, so OnTotalsMenuClosed and the next toggle see
                 // the list as open.
-                totalsMenuOpen = true;
+                dropDownClosing = true;
                 Point location = Point.Empty;
                 int offset = 0;
                 Rectangle spreadScreenBounds = spreadControl.RectangleToScreen(spreadControl.ClientRectangle);
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Spread {
             if (spreadControl.toolStripDropDown != null && spreadControl.toolStripDropDown.Visible) {
                 spreadControl.toolStripDropDown.Hide();
             }
-            totalsMenuOpen = false;
+            dropDownClosing = false;
         }
         private void OnTotalsListKeyDown(object sender, KeyEventArgs e)
         {
@@ -508,8 +508,8 @@ namespace FarPoint.Win.Spread {
             // Keep the open flag only when the close came from a click on the totals button
             // itself. That click then reaches ShowTotalsFunctionMenu with the flag set, which
             // hides the list instead of reopening it.
-            if (e.CloseReason != ToolStripDropDownCloseReason.AppClicked || !totalsMenuOpen || spreadControl == null || !IsPointInTotalsButton(spreadControl.PointToClient(Cursor.Position))) {
-                totalsMenuOpen = false;
+            if (e.CloseReason != ToolStripDropDownCloseReason.AppClicked || !dropDownClosing || spreadControl == null || !IsPointInTotalsButton(spreadControl.PointToClient(Cursor.Position))) {
+                dropDownClosing = false;
             }
             // Clear the shared drop-down slot so later hide calls do not touch this closed one.
             spreadControl.toolStripDropDown = null;
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread {
         }
         private void OnSuggestionMenuClosed(object sender, ToolStripDropDownClosedEventArgs e)
         {
-            suggestionMenuOpen = false;
+            DropDownCommitPending = false;
         }
         private void OnSuggestionListMouseMove(object sender, MouseEventArgs e)
         {

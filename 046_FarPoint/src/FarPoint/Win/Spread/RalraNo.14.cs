@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread
 				if (printInfo.PdfFileName == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
 				{
 					System.ArgumentException ex = new System.ArgumentNullException("PdfFileName");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, FarPoint.Win.Spread.EditError.None, -1, -1, ex.Message, ex, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex.Message, ex, valThrow: false))
 					{
 						throw ex;
 					}
@@ -781,7 +781,7 @@ namespace FarPoint.Win.Spread
 				if (printInfo.PdfFileName != null && printInfo.PdfFileName.Length == 0 && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
 				{
 					System.ArgumentException ex2 = new System.ArgumentException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "PdfFileName");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, FarPoint.Win.Spread.EditError.None, -1, -1, ex2.Message, ex2, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex2.Message, ex2, valThrow: false))
 					{
 						throw ex2;
 					}
@@ -791,7 +791,7 @@ namespace FarPoint.Win.Spread
 				if (printInfo.PdfStream == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
 				{
 					System.ArgumentException ex3 = new System.ArgumentNullException("PdfStream");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, FarPoint.Win.Spread.EditError.None, -1, -1, ex3.Message, ex3, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex3.Message, ex3, valThrow: false))
 					{
 						throw ex3;
 					}

@@ -554,7 +554,7 @@ namespace FarPoint.Win.Spread
                 // suspend count stays one higher after a whole-workbook load.
                 SuspendLayout();
 
-                ((WorkbookBase)Workbook).FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                 EnableCrossSheetReference = true;
 
                 int ano = ActiveSheetIndex;
@@ -588,7 +588,7 @@ namespace FarPoint.Win.Spread
                 if (stream != null)
                     stream.Close();
 
-                ((WorkbookBase)Workbook).FormulaEngine.RestoreDefaultCulture();
+                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
             }
             // An exception skips this ResumeLayout, so layout stays suspended after a failed load.
             ResumeLayout();

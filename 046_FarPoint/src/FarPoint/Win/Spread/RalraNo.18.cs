@@ -1004,7 +1004,7 @@ namespace FarPoint.Win.Spread
 				{
 					// Unknown types go to the current sheet's record reader. A false result ends
 					// the loop after this record.
-					bool num71 = Sheets[sheetIndex].ReadSheetRecord(binaryReader, num, num2, stringFormat, Sheets);
+					bool num71 = Sheets[sheetIndex].ReadRecord(binaryReader, num, num2, stringFormat, Sheets);
 					if (!num71)
 					{
 						flag = true;

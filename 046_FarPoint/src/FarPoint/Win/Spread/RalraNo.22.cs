@@ -356,7 +356,7 @@ namespace FarPoint.Win.Spread
 		{
 			// The drawing surface call runs before handlers are invoked, and it is skipped when no
 			// drawing surface is found. The event itself is raised either way.
-			FindDrawingSurface()?.m_i(false);
+			FindDrawingSurface()?.RefreshLayout(false);
 			RowViewportHeightChangedEventArgs e = new RowViewportHeightChangedEventArgs(view, index, size);
 			OnRowViewportHeightChanged(e);
 		}
@@ -487,7 +487,7 @@ namespace FarPoint.Win.Spread
 		{
 			// Same ordering as the row viewport case. The drawing surface call comes first, then
 			// the event is raised even when no surface is found.
-			FindDrawingSurface()?.m_i(false);
+			FindDrawingSurface()?.RefreshLayout(false);
 			ColumnViewportWidthChangedEventArgs e = new ColumnViewportWidthChangedEventArgs(view, index, size);
 			OnColumnViewportWidthChanged(e);
 		}

@@ -324,7 +324,7 @@ namespace FarPoint.Win.Spread
 				foreach (SheetView sheet in this.Sheets)
 					if (!sheet.IsChartsheet) sheet.LoadFormulasCore(false, false);
 
-				this.GetRootWorkbook().m_acy(false);
+				this.GetRootWorkbook().ResetAllLayouts(false);
 			}
 
 		}
@@ -793,7 +793,7 @@ namespace FarPoint.Win.Spread
 		    // Formulas from designer code are parsed with the invariant culture, so decimal and
 		    // list separators do not depend on the machine's culture. The engine's default culture
 		    // is restored even if loading throws.
-		    engine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+		    GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
 		    try
 		    {
                 if (((GrapeCity.Spreadsheet.Workbook)workbook).Name != Name)
@@ -812,7 +812,7 @@ namespace FarPoint.Win.Spread
 		    }
             finally
             {
-                engine.RestoreDefaultCulture();
+                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
             }
 
 
@@ -926,7 +926,7 @@ namespace FarPoint.Win.Spread
 			OnSorted(arg);
 			// updating correct cell keeps formula textbox from being generally unusable after sort
 			if (this.ActiveSheet == a && !this.spreadView.IsFormulaHolding && this.spreadView.FormulaTextBox != null)
-				this.spreadView.m_add(a.GetModelRowFromViewRow(a.ActiveRowIndex), a.GetModelColumnFromViewColumn(a.ActiveColumnIndex), true);
+				this.spreadView.SyncFormulaTextBox(a.GetModelRowFromViewRow(a.ActiveRowIndex), a.GetModelColumnFromViewColumn(a.ActiveColumnIndex), true);
 
 		}
 

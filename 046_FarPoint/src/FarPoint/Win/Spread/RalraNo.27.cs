@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
 			// entry is kept.
 			if (ActiveSheet == sheet && !spreadView.IsFormulaHolding && spreadView.FormulaTextBox != null)
 			{
-				spreadView.m_add(sheet.GetModelRowFromViewRow(sheet.ActiveRowIndex), sheet.GetModelColumnFromViewColumn(column), true);
+				spreadView.SyncFormulaTextBox(sheet.GetModelRowFromViewRow(sheet.ActiveRowIndex), sheet.GetModelColumnFromViewColumn(column), true);
 			}
 		}
 

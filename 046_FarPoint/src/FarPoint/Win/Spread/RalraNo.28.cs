@@ -574,13 +574,13 @@ namespace FarPoint.Win.Spread
             {
                 this.IsEditFormulaActive = true;
             }
-            this.spreadView.m_axo(e);
+            this.spreadView.OnManipulationStarting(e);
         }
 
         void IManipulationEvents.OnManipulationStarted(ManipulationStartedEventArgs e)
         {
             this.IsEditFormulaActive = true;
-            this.spreadView.m_axp(e);
+            this.spreadView.OnManipulationStarted(e);
         }
 
         void IManipulationEvents.OnManipulationDelta(ManipulationDeltaEventArgs e)
@@ -888,7 +888,7 @@ namespace FarPoint.Win.Spread
             {
                 // Structure counts as protected only when the workbook exists, protection is on
                 // and the Structure lock flag is set.
-                return ((this.Workbook != null) && (this.Workbook.Protection != ProtectionMode.None) && (0 != (this.Workbook.Locks & WorkbookLocks.Structure)));
+                return ((this.Workbook != null) && (this.Workbook.Protection != ProtectionMode.None) && (0 != (this.Workbook.Locks & WorkbookLocks.LockStructure)));
             }
         }
 
@@ -935,7 +935,7 @@ namespace FarPoint.Win.Spread
             // alone.
             if (protect)
             {
-                return this.Workbook.Protect(WorkbookLocks.Structure, password);
+                return this.Workbook.Protect(WorkbookLocks.LockStructure, password);
             }
             return this.Workbook.Unprotect(password);
         }

@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
 					{
 						this.spreadView.InvalidateFocusCellRange(this.CellFocusMode);
 						this.spreadView.RefreshLayout(true, false);
-						this.spreadView.m_axi(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
+						this.spreadView.InvalidateSparklineRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
 					}
 				}
 

@@ -682,7 +682,7 @@ namespace FarPoint.Win.Spread
 			{
 				return true;
 			}
-			return spreadView.ProcessDialogCharInternal(charCode) || base.ProcessDialogChar(charCode);
+			return spreadView.ProcessCharKey(charCode) || base.ProcessDialogChar(charCode);
 		}
 		[FpDescription("RalraNo.DialogKey")]
 		[Category("Key")]

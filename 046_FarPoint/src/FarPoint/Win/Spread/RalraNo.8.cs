@@ -50,7 +50,7 @@ namespace FarPoint.Win.Spread
                 // drawing continues.
                 if (this.RaiseAnnotationModeEnding(c, AnnotationMode.Legacy))
                 {
-                    GraphicsPath path = ((DrawingSurface)c).m_j();
+                    GraphicsPath path = ((DrawingSurface)c).Path;
                     // An empty path still removes the surface below, so ending a stroke that drew
                     // nothing simply leaves annotation mode.
                     if (path.PointCount > 0)

@@ -76,7 +76,7 @@ namespace FarPoint.Win.Spread
             {
                 if ((base.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
                 {
-                    this.spreadView.m_wh();
+                    this.spreadView.CreateCellTypes();
                 }
 
                 // When no printer is installed and the output is not a PDF, an error event is
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread
                                 // changes inside it. Without a document, the caller's
                                 // defaultBounds and the orientation chosen for this sheet are
                                 // used.
-                                RectangleF pBounds = searchingForPrinter ? this.GetPrintableArea(doc.DefaultPageSettings) : defaultBounds;
+                                RectangleF pBounds = searchingForPrinter ? GetPrintableArea(doc.DefaultPageSettings) : defaultBounds;
                                 bool landscape = searchingForPrinter ? doc.DefaultPageSettings.Landscape : isLandscap;
                                 Rectangle pagebounds = searchingForPrinter ? doc.DefaultPageSettings.Bounds : defaultBounds;
                                 // The loop only ends when a zoom fits or falls below EndFactor.
@@ -1230,7 +1230,7 @@ namespace FarPoint.Win.Spread
                 // calls therefore leave the outer printing flag intact.
                 if ((base.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
                 {
-                    this.spreadView.m_wi();
+                    this.spreadView.ReleaseCellTypes();
                 }
                 // Editing is re-enabled here only when no preview still owns the control.
                 // IsLayoutSuspended2 or _ea being set means a dialog is open or pending, and that

@@ -960,7 +960,7 @@ namespace FarPoint.Win.Spread
                 // The formula text box is given model coordinates, so view indexes are mapped
                 // first. This happens before host handlers run, so they see the box already
                 // updated.
-                e.View.m_add(sheet.GetModelRowFromViewRow(e.Row), sheet.GetModelColumnFromViewColumn(e.Column), true);
+                e.View.SyncFormulaTextBox(sheet.GetModelRowFromViewRow(e.Row), sheet.GetModelColumnFromViewColumn(e.Column), true);
                 break;
             }
 

@@ -606,7 +606,7 @@ namespace FarPoint.Win.Spread
                     for(var r = range.Row; r < range.Row + range.RowCount; r++)
                     {
                         for(var c = range.Column; c < range.Column + range.ColumnCount; c++)
-                            v.AddInvalidatedRangeSizeChanged(GetViewRowFromModelRow(r), GetViewColumnFromModelColumn(c), true);
+                            v.InvalidateSparklineRange(GetViewRowFromModelRow(r), GetViewColumnFromModelColumn(c), true);
                     }
                 }
                 if (range.Row == -1 && range.Column == -1)

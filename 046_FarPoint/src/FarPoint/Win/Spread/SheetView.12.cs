@@ -241,8 +241,8 @@ namespace FarPoint.Win.Spread
                     // Lock-free subscribe: the combined delegate is published only if no other
                     // thread changed the field since it was read; otherwise the loop rereads and
                     // retries, so no concurrent add or remove is lost.
-                    current = this.sheetViewResetHandler; combined = (EventHandler)Delegate.Combine(current, value);
-                } while ((object)Interlocked.CompareExchange(ref this.sheetViewResetHandler, combined, current) != (object)current);
+                    current = this.deserializationCompleteHandler; combined = (EventHandler)Delegate.Combine(current, value);
+                } while ((object)Interlocked.CompareExchange(ref this.deserializationCompleteHandler, combined, current) != (object)current);
             }
             remove
             {
@@ -251,8 +251,8 @@ namespace FarPoint.Win.Spread
                 {
                     // Same compare-and-swap retry as the add accessor, using Delegate.Remove.
                     // Removing a handler that is not in the list leaves the list unchanged.
-                    current = this.sheetViewResetHandler; combined = (EventHandler)Delegate.Remove(current, value);
-                } while ((object)Interlocked.CompareExchange(ref this.sheetViewResetHandler, combined, current) != (object)current);
+                    current = this.deserializationCompleteHandler; combined = (EventHandler)Delegate.Remove(current, value);
+                } while ((object)Interlocked.CompareExchange(ref this.deserializationCompleteHandler, combined, current) != (object)current);
             }
         }
 
@@ -337,9 +337,9 @@ namespace FarPoint.Win.Spread
             ClearCustomNames(true);
             // Listeners are told of the reset before views, tables, formats and the worksheet are
             // cleared.
-            if (null != this.sheetViewResetHandler)
+            if (null != this.deserializationCompleteHandler)
             {
-                sheetViewResetHandler(this, EventArgs.Empty);
+                deserializationCompleteHandler(this, EventArgs.Empty);
             }
             // Chart data-source updates are held off while views and models are reset, and the
             // saved state is restored afterwards.

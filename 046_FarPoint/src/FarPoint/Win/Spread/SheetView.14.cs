@@ -896,9 +896,9 @@ namespace FarPoint.Win.Spread
                 // sheet.
                 fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 Reset();
-                worksheet.WorkbookImpl.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 result = LoadWorkbookStream(fileStream);
-                worksheet.WorkbookImpl.FormulaEngine.RestoreDefaultCulture();
+                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                 fileStream.Close();
             }
             catch

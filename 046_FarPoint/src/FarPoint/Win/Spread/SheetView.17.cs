@@ -317,7 +317,7 @@ namespace FarPoint.Win.Spread
 		{
 			get
 			{
-				return WorksheetProtectionExtensions.GetLegacyPassword(worksheet);
+				return GrapeCity.Spreadsheet.Win.WorksheetProtectionExtensions.GetLegacyPassword(worksheet);
 			}
 		}
 

@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread;
                         {
                             foreach (SpreadView viewport in sheetViews)
                             {
-                                viewport.Owner.RaiseErrorWithDefaults(viewport, false, EditError.Cancel, row, -1, addNewRowErrorText, ex, false);
+                                viewport.Owner.RaiseErrorWithDefaults(viewport, false, default(EditError), row, -1, addNewRowErrorText, ex, false);
                             }
                         }
                         return;
@@ -811,11 +811,11 @@ namespace FarPoint.Win.Spread;
 
             if (RowIndexes != null)
             {
-                RowIndexes.Reset();
+                RowIndexes.Clear();
             }
             if (RowViewIndexes != null)
             {
-                RowViewIndexes.Reset();
+                RowViewIndexes.Clear();
             }
             var groupDataModel = (GroupDataModel)sender;
             if (ColumnViewIndexes != null)

@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread
 					{
 						style.CopySetProperties(invalidCellStyle);
 					}
-					renderer = global::CellPainter.CreateRenderer(ref cfResult.Format);
+					renderer = global::CellPainter.GetRenderer(ref cfResult.Format);
 					if (((renderer is IWordWrapSupport && ((IWordWrapSupport)renderer).WordWrap) && excludeWordWrap))
 					{
 						continue;

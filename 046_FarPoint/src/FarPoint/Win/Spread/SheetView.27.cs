@@ -724,7 +724,7 @@ namespace FarPoint.Win.Spread
             }
             if (legacyStyle)
             {
-                CellPainter.m_ay(ref cfExecutedResult.Format, workbook, ref appearance, true);
+                CellPainter.ApplyAppearance(ref cfExecutedResult.Format, workbook, ref appearance, true);
             }
             else
             {

@@ -43,7 +43,7 @@ namespace FarPoint.Win.Spread
         int topInset = horizontalLine.GetTopInset();
         int bottomInset = horizontalLine.GetBottomInset();
         GrapeCity.Spreadsheet.Workbook workbook = this.worksheet.WorkbookImpl;
-        CellPainter.ApplyFormat(ref result.Format, workbook, ref appearance, true);
+        CellPainter.ApplyAppearance(ref result.Format, workbook, ref appearance, true);
         appearance.RightToLeft = flag;
         appearance.DisplayZero = this.DisplayZero;
         ISheetAxisModel rowAxis = this.RowAxisModel;
@@ -289,7 +289,7 @@ namespace FarPoint.Win.Spread
           return false;
         if (this.RowIndexes.PopulatedEnd > 0)
           return false;
-        if (this.rowFilter is HideRowFilter && this.HasFilteredOutRows())
+        if (this.rowFilter is HideRowFilter && this.HasActiveFilter())
           return false;
         if (this.rangeGroupModel.GetGroupLevels(true) > 0)
           return false;

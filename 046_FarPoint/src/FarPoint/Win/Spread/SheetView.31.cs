@@ -344,7 +344,7 @@ namespace FarPoint.Win.Spread
 						{
 							foreach (SpreadView view in spreadViews)
 							{
-								view.Owner.RaiseErrorWithDefaults(view, false, EditError.Unknown, row, -1, exceptionMsg, new DataAddNewException(exceptionMsg), false);
+								view.Owner.RaiseErrorWithDefaults(view, false, default(EditError), row, -1, exceptionMsg, new DataAddNewException(exceptionMsg), false);
 							}
 						}
 					}
@@ -368,7 +368,7 @@ namespace FarPoint.Win.Spread
 							{
 								foreach (SpreadView view in spreadViews)
 								{
-									view.Owner.RaiseErrorWithDefaults(view, false, EditError.Unknown, row, -1, exceptionMsg, new DataAddNewException(exceptionMsg), false);
+									view.Owner.RaiseErrorWithDefaults(view, false, default(EditError), row, -1, exceptionMsg, new DataAddNewException(exceptionMsg), false);
 								}
 							}
 						}

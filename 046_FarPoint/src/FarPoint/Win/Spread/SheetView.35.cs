@@ -508,7 +508,7 @@ namespace FarPoint.Win.Spread {
 
                 // In ScaleForInch mode the sheet zoom is combined with the spread's zoom. For
                 // example, 1.5 times 1.25 gives 1.875. In other modes only the sheet zoom is used.
-                if (spread != null && spread.SpreadScaleMode == SpreadScaleMode.ScaleForInch) {
+                if (spread != null && spread.SpreadScaleMode == ScaleMode.ZoomDpiSupport) {
                     return zoomFactor * spread.EffectiveZoomFactor;
                 }
                 return zoomFactor;

@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
                 // Formulas are parsed in the invariant culture so that separators and decimal
                 // points do not depend on the user's locale. For example, 1.5 is read the same way
                 // on every machine.
-                formulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 var ee = this.Worksheet.ConditionalFormattingStore;
                 // Only the sheet-level conditional formatting model knows how to reset each
                 // format. Other model types are skipped, but the flag is still cleared.
@@ -220,7 +220,7 @@ namespace FarPoint.Win.Spread
                 // The default culture is restored before the flag is cleared. If
                 // ResetEachFormatting throws, this line is skipped, and the explicit culture stays
                 // set on the formula engine.
-                formulaEngine.RestoreDefaultCulture();
+                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                 expressionEcfPending = false;
             }
             finally

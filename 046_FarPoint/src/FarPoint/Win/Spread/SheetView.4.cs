@@ -1409,7 +1409,7 @@ namespace FarPoint.Win.Spread
                                 WorksheetDataModel worksheetModel = this.dataModel as WorksheetDataModel;
                                 if (worksheetModel != null)
                                 {
-                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+                                    GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                                     // Values and formula text are produced under the invariant
                                     // culture while enumerating, so the copied text does not
                                     // follow the user's locale. This must stay paired with
@@ -1513,7 +1513,7 @@ namespace FarPoint.Win.Spread
                                     // when the data model is a WorksheetDataModel. Otherwise the
                                     // per-cell loop still does this work.
                                     valuesCopied = true;
-                                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine.RestoreDefaultCulture();
+                                    GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                                 }
                             }
                             if (copyOptions == ClipboardCopyOptions.All || copyOptions == ClipboardCopyOptions.Formatting)
@@ -1574,7 +1574,7 @@ namespace FarPoint.Win.Spread
                                 // repeating that work.
                                 if (copyOptions == ClipboardCopyOptions.All)
                                 {
-                                    manipulationOptions |= (GrapeCity.Spreadsheet.ManipulationOptions)2047 | ExtraManipulationOptions | BaseManipulationOptions;
+                                    manipulationOptions |= (GrapeCity.Spreadsheet.ManipulationOptions)2047 | CopyManipulationOptions | BaseManipulationOptions;
                                     sparklinesCopiedByCommand = formattingCopiedByCommand = dataValidationsCopiedByCommand = true;
                                 }
                                 else if (copyOptions == ClipboardCopyOptions.Formatting)

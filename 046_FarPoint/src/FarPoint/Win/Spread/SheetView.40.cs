@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
         // such as "," and "." then parse the same on every machine locale. Both settings are
         // restored once loading finishes.
         fe.SetIsRequiredFullSyntax(true);
-        fe.SetExplicitCulture(CultureInfo.InvariantCulture);
+        GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         LoadFormulas(false);
         LoadValidationsAfterImport();
         if (conditionalFormattingModel is global::SheetConditionalFormattingModel sheetConditionalFormattingModel)
@@ -970,7 +970,7 @@ namespace FarPoint.Win.Spread
         }
 
         fe.SetIsRequiredFullSyntax(isRequireFullSyntax);
-        fe.RestoreDefaultCulture();
+        GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
         fileStream.Close();
       }
 

@@ -2293,7 +2293,7 @@ namespace FarPoint.Win.Spread
                         worksheet.ClearAllArrayFormulaInRange(row, column, rowCount, columnCount, false, false);
                     }
 
-                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                    GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                     ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).FormulaEngine.StrictR1C1Boundary();
                     // This marks that the invariant culture and strict R1C1 bounds were switched
                     // on, so the finally block knows to undo them. The flag stays false if the
@@ -2990,7 +2990,7 @@ namespace FarPoint.Win.Spread
                 if (formulaContextSet)
                 {
                     ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).FormulaEngine.UnstrictR1C1Boundary();
-                    ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).FormulaEngine.RestoreDefaultCulture();
+                    GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                 }
                 // Range events are resumed in finally, so an exception during the paste does not
                 // leave events suspended.
@@ -3320,7 +3320,7 @@ namespace FarPoint.Win.Spread
             {
                 // The formula editor is resynced to the active cell, since its content may have
                 // been replaced.
-                spread.ActiveView.SyncFormulaEditor(GetModelRowFromViewRow(ActiveRowIndex), GetModelColumnFromViewColumn(ActiveColumnIndex), true);
+                spread.ActiveView.SyncFormulaTextBox(GetModelRowFromViewRow(ActiveRowIndex), GetModelColumnFromViewColumn(ActiveColumnIndex), true);
             }
         }
     }

@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread {
 							throw new Exception(message, ex);
 						}
 						foreach (SpreadView view in spreadViews) {
-							if (!view.Owner.RaiseErrorWithDefaults(view, false, EditError.Text, column, -1, message, ex, false)) {
+							if (!view.Owner.RaiseErrorWithDefaults(view, false, default(EditError), column, -1, message, ex, false)) {
 								throw new Exception(message, ex);
 							}
 						}
@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread {
 			bool allRows = range.Row == -1;
 			int rowCount = 0;
 			int columnCount = 0;
-			text = PrepareClipText(ClipboardPasteOptions.AsString, text, ref rowCount, ref columnCount);
+			text = PrepareClipboardText(ClipboardPasteOptions.AsString, text, ref rowCount, ref columnCount);
 			// With whole columns, the count covers the data rows, the header rows and the footer
 			// rows only while the footer is visible. The count is reduced below as header and
 			// footer lines are used up.
@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,
 								false,
-								EditError.Text,
+								default(EditError),
 								-1,
 								-1,
 								error.Message,
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,
 								false,
-								EditError.Text,
+								default(EditError),
 								-1,
 								-1,
 								error.Message,
@@ -835,7 +835,7 @@ namespace FarPoint.Win.Spread {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,
 								false,
-								EditError.Text,
+								default(EditError),
 								-1,
 								-1,
 								cx.Message,
@@ -941,7 +941,7 @@ namespace FarPoint.Win.Spread {
 					foreach (SpreadView e in spreadViews) {
 						if (!e.Owner.RaiseErrorWithDefaults(e,
 								false,
-								EditError.Text,
+								default(EditError),
 								-1,
 								-1,
 								cx.Message,

@@ -538,7 +538,7 @@ namespace FarPoint.Win.Spread {
                 if (tbl != null) {
                     // When a stylish conditional rule has already supplied a number format, the
                     // table cell type is left alone.
-                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exdata != null && exdata.NumberFormat != null;
+                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exdata != null && exdata.Formatter != null;
                     bool stylish = false;
                     if (!matched) {
                         // A table header row always gets the table cell type. A total row gets it
@@ -558,17 +558,17 @@ namespace FarPoint.Win.Spread {
                 if (0 <= rrow && rrow < p_CountRows && 0 <= rcol && rcol < p_CountCols && exdata != null) {
                     if (info.CellType is IParseFormatSupport || info.Renderer is IParseFormatSupport || info.Formatter is IParseFormatSupport || info.Editor is IParseFormatSupport) {
                         if (info.CellType is IParseFormatSupport) {
-                            ((IParseFormatSupport)info.CellType).SetParseFormat(rrow, rcol, exdata.ParseFormat, exdata.ParseCulture);
+                            ((IParseFormatSupport)info.CellType).SetParseFormat(rrow, rcol, exdata.FormatString, exdata.FormatProvider);
                         }
                         else {
                             if (info.Renderer is IParseFormatSupport) {
-                                ((IParseFormatSupport)info.Renderer).SetParseFormat(rrow, rcol, exdata.ParseFormat, exdata.ParseCulture);
+                                ((IParseFormatSupport)info.Renderer).SetParseFormat(rrow, rcol, exdata.FormatString, exdata.FormatProvider);
                             }
                             if (info.Editor is IParseFormatSupport) {
-                                ((IParseFormatSupport)info.Editor).SetParseFormat(rrow, rcol, exdata.ParseFormat, exdata.ParseCulture);
+                                ((IParseFormatSupport)info.Editor).SetParseFormat(rrow, rcol, exdata.FormatString, exdata.FormatProvider);
                             }
                             if (info.Formatter is IParseFormatSupport) {
-                                ((IParseFormatSupport)info.Formatter).SetParseFormat(rrow, rcol, exdata.ParseFormat, exdata.ParseCulture);
+                                ((IParseFormatSupport)info.Formatter).SetParseFormat(rrow, rcol, exdata.FormatString, exdata.FormatProvider);
                             }
                         }
                     }
@@ -775,7 +775,7 @@ namespace FarPoint.Win.Spread {
                 // The table lookup is skipped when the sheet has no tables or the cell has no cell
                 // type.
                 if (ct != null && TableModel.Count > 0) {
-                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exd11508_3 != null && exd11508_3.NumberFormat != null;
+                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exd11508_3 != null && exd11508_3.Formatter != null;
                     if (!matched) {
                         var tbl = this.GetTable(viewRow, viewColumn);
                         if (tbl != null) {
@@ -796,13 +796,13 @@ namespace FarPoint.Win.Spread {
                     // precedence over the renderer and editor.
                     if (ct is IParseFormatSupport || exdata.Renderer is IParseFormatSupport || exdata.Editor is IParseFormatSupport) {
                         if (ct is IParseFormatSupport) {
-                            ((IParseFormatSupport)ct).SetParseFormat(modelRow, modelColumn, exd11508_3.ParseFormat, exd11508_3.ParseCulture);
+                            ((IParseFormatSupport)ct).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
                         } else {
                             if (exdata.Renderer is IParseFormatSupport) {
-                                ((IParseFormatSupport)exdata.Renderer).SetParseFormat(modelRow, modelColumn, exd11508_3.ParseFormat, exd11508_3.ParseCulture);
+                                ((IParseFormatSupport)exdata.Renderer).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
                             }
                             if (exdata.Editor is IParseFormatSupport) {
-                                ((IParseFormatSupport)exdata.Editor).SetParseFormat(modelRow, modelColumn, exd11508_3.ParseFormat, exd11508_3.ParseCulture);
+                                ((IParseFormatSupport)exdata.Editor).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
                             }
                         }
                     }

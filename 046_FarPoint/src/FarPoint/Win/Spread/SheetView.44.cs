@@ -72,9 +72,9 @@ namespace FarPoint.Win.Spread
             // Table header and total rows have their cell type swapped for the table-styled form.
             // A total row is treated this way only while its cell holds no formula, so a formula
             // total keeps its normal cell type.
-            if (CellPainter.m_s(ref format))
+            if (CellPainter.IsCellTypeLinked(ref format))
             {
-                FarPoint.Win.Spread.CellType.ICellType cellType = CellPainter.m_av(ref format);
+                FarPoint.Win.Spread.CellType.ICellType cellType = CellPainter.GetCellType(ref format);
                 if (TableModel.p_b > 0)
                 {
                     TableView table = GetTable(row, column);
@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
                         useTableStyle = isHeaderOrTotal;
                         if (isHeaderOrTotal)
                         {
-                            CellPainter.m_r(ref format, Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle));
+                            CellPainter.SetCellType(ref format, Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle));
                         }
                     }
                 }
@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread
             if (value != null)
             {
                 GrapeCity.Spreadsheet.StyleFormat format = GetStyleFormat(row, column);
-                FarPoint.Win.Spread.CellType.IFormatter formatter = CellPainter.m_aq(ref format);
+                FarPoint.Win.Spread.CellType.IFormatter formatter = CellPainter.GetFormatter(ref format);
                 if (formatter == null)
                 {
                     return value.ToString();

@@ -157,14 +157,14 @@ namespace FarPoint.Win.Spread {
                 // conditional formats are restored, so formula text is read in a
                 // culture-independent way; the default culture is restored straight after.
                 GrapeCity.CalcEngine.FormulaEngine formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)Worksheet.WorkbookImpl).FormulaEngine;
-                formulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 this.LoadValidationsAfterImport();
                 SheetConditionalFormattingModel cfModel = this.conditionalFormattingModel as SheetConditionalFormattingModel;
                 // Reattach the conditional formatting model only when it is bound to a different
                 // sheet view.
                 if (cfModel != null && cfModel.ModelSheetView != this)
                     cfModel.AttachView(this, true, false);
-                formulaEngine.RestoreDefaultCulture();
+                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
             }
 
             // Cross-sheet references are refreshed only on a design surface, and only once the
@@ -830,11 +830,11 @@ namespace FarPoint.Win.Spread {
                         }
 
                         GrapeCity.Spreadsheet.StyleFormat styleFormat = model2.GetCompositeStyleFormat(rowIndex, columnIndex, -1, false, false);
-                        if (CellPainter.m_ak(ref styleFormat, isFlattenStyles))
+                        if (CellPainter.IsLocked(ref styleFormat, isFlattenStyles))
                         {
                             return true;
                         }
-                        cellType = CellPainter.m_av(ref styleFormat);
+                        cellType = CellPainter.GetCellType(ref styleFormat);
                     }
                     else
                     {
@@ -1023,10 +1023,10 @@ namespace FarPoint.Win.Spread {
 
         internal void DisposeBackgroundImage()
         {
-            if (this.backgroundImageCache != null)
+            if (this.cachedImage != null)
             {
-                this.backgroundImageCache.Dispose();
-                this.backgroundImageCache =null;
+                this.cachedImage.Dispose();
+                this.cachedImage =null;
             }
         }
 
@@ -1036,11 +1036,11 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         internal Image GetBackgroundImage(bool flag)
         {
-            if ((this.BackgroundImage != null) && (this.backgroundImageCache == null) && (this.BackgroundLayout == ImageLayout.Tile))
+            if ((this.BackgroundImage != null) && (this.cachedImage == null) && (this.BackgroundLayout == ImageLayout.Tile))
             {
-                this.backgroundImageCache = SpreadExcelExporter.GetBackgroundImage(this, out this.imageFormat, flag);
+                this.cachedImage = SpreadExcelExporter.GetBackgroundImage(this, out this.imageFormat, flag);
             }
-            return this.backgroundImageCache;
+            return this.cachedImage;
         }
 
         /// <summary>

@@ -65,10 +65,10 @@ namespace FarPoint.Win.Spread
 					array2[i] = list;
 				}
 			}
-			ReferenceStyle referenceStyle = ReferenceStyle;
+			FarPoint.Win.Spread.Model.ReferenceStyle referenceStyle = ReferenceStyle;
 			// The sheet's reference style is switched to R1C1 only while the formats are re-added;
 			// the finally block restores it even if AddFormatting throws.
-			ReferenceStyle = ReferenceStyle.R1C1;
+			ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
 			try
 			{
 				for (int j = 0; j < count; j++)
@@ -142,11 +142,11 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						rangeRefs = CellRangeConverter2.ToReferenceArray(list2);
-						ArrayHelper.FindTopLeft(rangeRefs, out topRow, out leftColumn);
+						GrapeCity.Spreadsheet.ArrayHelper.FindTopLeft(rangeRefs, out topRow, out leftColumn);
 					}
 					else
 					{
-						ArrayHelper.FindTopLeft(rangeRefs, out topRow, out leftColumn);
+						GrapeCity.Spreadsheet.ArrayHelper.FindTopLeft(rangeRefs, out topRow, out leftColumn);
 					}
 					// Both formulas are made relative to the top-left cell of the rule's ranges,
 					// clipped when cutting.
@@ -238,7 +238,7 @@ namespace FarPoint.Win.Spread
 			while (worksheetStyleEnumerator.MoveNext())
 			{
 				worksheetStyleEnumerator.GetCurrentExtendData(out var styleExtendData, out var numberFormatExtendData);
-				CellPainter.m_aw(styleExtendData, numberFormatExtendData, out var formatter);
+				CellPainter.GetCellType(styleExtendData, numberFormatExtendData, out var formatter);
 				// Only plain values are cleared. Password cells that hold a formula keep it.
 				if (IsPasswordFormatter(formatter) && ((WorksheetBase)sheet).GetExpression(worksheetStyleEnumerator.RowIndex, worksheetStyleEnumerator.ColumnIndex) == null)
 				{

@@ -885,7 +885,7 @@ using IList = System.Collections.IList;
             // Names take the form base + " " + n with n starting at 1, for example "Table 1" and
             // then "Table 2". The loop skips names already used by a style or a built-in style.
             // This requires an owner spread, because a null spread would throw.
-            string s = (String.IsNullOrEmpty(chs) ? (sync ? defaultTableStyleName : defaultTableName) : chs) + " ";
+            string s = (String.IsNullOrEmpty(chs) ? (sync ? defaultTableStyleName : defaultPivotTableStyleName) : chs) + " ";
             int i = 0;
             string name;
             RalraNo spread = this.GetFirstOwnerSpread();

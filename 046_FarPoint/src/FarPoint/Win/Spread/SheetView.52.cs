@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread
 			return TableModel.FindTable(tableName);
 		}
 		
-		internal TableStyleCollection TableStyleCollection { get => m_tableStyles; set => m_tableStyles = value; }
+		internal TableStyleCollection TableStyleCollection { get => tableStyles; set => tableStyles = value; }
 		
 		internal TableManager TableViewManager
 		{
@@ -54,13 +54,13 @@ namespace FarPoint.Win.Spread
         [FpDescription("SheetView.SortingMode")]
 		public SortingMode AutoSortEnhancedMode
 		{
-			get { return m_autoSortMode; }
+			get { return sortingMode; }
 
 			set 
 			{
-				if (m_autoSortMode != value)
+				if (sortingMode != value)
 				{
-					m_autoSortMode = value;
+					sortingMode = value;
 					UpdatePropArray("AutoSortEnhancedMode", AutoSortEnhancedMode);
 				}
 			}
@@ -74,12 +74,12 @@ namespace FarPoint.Win.Spread
         [System.ComponentModel.DefaultValue(false)]
         public bool AutoSortEnhancedContextMenu
         {
-            get { return m_autoSortEnhancedContextMenu; }
+            get { return allowEnhancedSort; }
             set
             {
-                if (m_autoSortEnhancedContextMenu != value)
+                if (allowEnhancedSort != value)
                 {
-                    m_autoSortEnhancedContextMenu = value;
+                    allowEnhancedSort = value;
                     UpdatePropArray("AutoSortEnhancedContextMenu", AutoSortEnhancedContextMenu);
                     FirePropertyChanged("AutoSortEnhancedContextMenu");
                     foreach (SpreadView view in SpreadViews)
@@ -88,7 +88,7 @@ namespace FarPoint.Win.Spread
                     }
                     // Turning the enhanced menu off drops any enhanced sort state so that it does
                     // not linger unseen.
-                    if (!m_autoSortEnhancedContextMenu)
+                    if (!allowEnhancedSort)
                     {
                         if (HasAutoFilterSort())
                         {
@@ -470,8 +470,8 @@ namespace FarPoint.Win.Spread
         }
         internal bool SuspendParseFormula
         {
-            get { return _suspendParseFormula; }
-            set { _suspendParseFormula = value; }
+            get { return suspendParseFormula; }
+            set { suspendParseFormula = value; }
         }
 		[System.ComponentModel.Browsable(false), System.ComponentModel.EditorBrowsableAttribute(EditorBrowsableState.Never)] 
 		public SS.StyleFormat GetCompositedStyleProperties(int viewRowIndex, int viewColumnIndex, out ICellType cellType, out IFormatter formatter, out IRenderer renderer, out IBorder border, out CellPadding cellPadding, out SS.Workbook workbook)
@@ -481,7 +481,7 @@ namespace FarPoint.Win.Spread
             NumberFormatExtendData nf = StyleUtils.GetNumberFormatExtendData(ref styleFormat) as NumberFormatExtendData;
             StyleExtendData extend = StyleUtils.GetExtendData(ref styleFormat) as StyleExtendData;
 			cellType = null;
-            formatter = nf?.Format;
+            formatter = nf?.Formatter;
 			renderer = extend?.Renderer;
 			if (extend != null && nf != null)
 			{
@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread
 			}
 			border = CellPainter.GetBorder(ref styleFormat, workbook, false);
 
-            cellPadding = CellPainter.GetPadding(ref styleFormat);
+            cellPadding = CellPainter.GetCellPadding(ref styleFormat);
 			return styleFormat;
         }
         internal void EnsureDataValidationNote()
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
 					renderer = new GeneralCellType();
 
 				Appearance appearance = new Appearance();
-				CellPainter.GetAppearance(ref nf, worksheet.WorkbookImpl, ref appearance, true);
+				CellPainter.ApplyAppearance(ref nf, worksheet.WorkbookImpl, ref appearance, true);
 				if (appearance.Font == null)
 					appearance.Font = ralraNo.Font;
 

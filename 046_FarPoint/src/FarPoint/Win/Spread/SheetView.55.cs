@@ -265,7 +265,7 @@ namespace FarPoint.Win.Spread
                                 sparklineDone = true;
                             }
                             if (!isWorksheetModel)
-                                CopyRangeExtras(-1, col0, -1, col1, -1, colCount);
+                                CopyStickyNoteBlock(-1, col0, -1, col1, -1, colCount);
                         }
                         isMovingRange = wasMovingRange;
                         // Notes in the destination columns are refreshed for every row. This only
@@ -882,7 +882,7 @@ namespace FarPoint.Win.Spread
                                 sparklineDone = true;
                             }
                             if (!isWorksheetModel)
-                                CopyRangeExtras(row0, -1, row1, -1, rowCount, -1);
+                                CopyStickyNoteBlock(row0, -1, row1, -1, rowCount, -1);
                         }
                         if ((options & ModifierFlags.Alt) == ModifierFlags.Alt)
                         {
@@ -1325,7 +1325,7 @@ namespace FarPoint.Win.Spread
                             spanDone = true;
                         }
                         if (!isWorksheetModel && (options & ModifierFlags.Control) == ModifierFlags.Control)
-                            CopyRangeExtras(row0, col0, row1, col1, rowCount, colCount);
+                            CopyStickyNoteBlock(row0, col0, row1, col1, rowCount, colCount);
                         isMovingRange = wasMovingRange;
                         if (!isWorksheetModel && (options & ModifierFlags.Control) == ModifierFlags.Control && !isMovingRange && AutoUpdateNotes)
                         {

@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
         private static readonly GcExcel.ManipulationOptions undoPasteOption = (GcExcel.ManipulationOptions)0x40000000;
         private static readonly GcExcel.ManipulationOptions fullAxisPasteOption = (GcExcel.ManipulationOptions)0x2000000;
         private static readonly GcExcel.ManipulationOptions additionalPasteOption = (GcExcel.ManipulationOptions)0x10000000;
-        private static readonly string addNewItemErrorMessage = "Exception adding new item to data source";
+        internal static readonly string addNewItemErrorMessage = "Exception adding new item to data source";
         private static readonly string defaultPivotTableStyleName = SpreadResources.ResourceStrings2.GetString("DefaultPivotTableStyleName");
         private static readonly string defaultTableStyleName = SpreadResources.ResourceStrings2.GetString("DefaultTableStyleName");
         private static readonly GcExcel.ManipulationOptions pasteAllOptions = (GcExcel.ManipulationOptions)2047;

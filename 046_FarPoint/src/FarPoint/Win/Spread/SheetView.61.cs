@@ -80,7 +80,7 @@ namespace FarPoint.Win.Spread
 					// Conditional formats are only copied when whole rows are filled, because the
 					// copies below pass -1 as the row.
 					bool copyConditional = !dataOnly && rangeSupport != null && allRows;
-					bool visibleRowsOnly = IsFillFilteredRowsOnly();
+					bool visibleRowsOnly = HasActiveFilter();
 					if (copyConditional)
 					{
 						// When only visible rows are filled, conditional formats are left alone,
@@ -953,7 +953,7 @@ namespace FarPoint.Win.Spread
 						// visibility is only refreshed when no outer move is running.
 						bool wasMovingRange = isMovingRange;
 						isMovingRange = true;
-						CopyNotes(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
+						CopyStickyNoteBlock(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
 						isMovingRange = wasMovingRange;
 						if (!isMovingRange && AutoUpdateNotes)
 						{

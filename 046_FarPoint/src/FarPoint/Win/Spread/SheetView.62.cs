@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread
                         FarPoint.Win.Spread.RalraNo owner = view.Owner;
                         if (view != null && owner != null && owner.Visible)
                         {
-                            view.m_ml(row, column, rowCount, columnCount, true, true, rowExtra, columnExtra);
+                            view.InvalidateCellRange(row, column, rowCount, columnCount, true, true, rowExtra, columnExtra);
                         }
                     }
                 }

@@ -495,7 +495,7 @@ namespace FarPoint.Win.Spread
 
         internal void RaiseRemovedFromSpread(ObjectEventArgs e)
         {
-            if (removedFromSpread != null) removedFromSpread(this, e);
+            if (removedFromSpreadHandler != null) removedFromSpreadHandler(this, e);
         }
 
         /// <summary>
@@ -575,13 +575,13 @@ namespace FarPoint.Win.Spread
             {
                 RalraNo spread = GetFirstOwnerSpread();
                 SpreadView workbook = spread?.GetRootWorkbook();
-                ReferenceStyle style = ReferenceStyle;
+                FarPoint.Win.Spread.Model.ReferenceStyle style = ReferenceStyle;
                 // When changeStyle is set, cloning runs under A1 reference style, and the caller's
                 // style is restored afterwards. The restore is not in a finally block, so an
                 // exception while cloning leaves A1 in place.
                 if (changeStyle)
                 {
-                    ReferenceStyle = ReferenceStyle.A1;
+                    ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;
                 }
                 var group = sparkline.Group;
                 var data = sparkline.Data;

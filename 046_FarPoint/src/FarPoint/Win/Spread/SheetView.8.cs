@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
             if (spread != null && spread.Features.EnhancedShapeEngine)
             {
                 var collection = this.Charts;
-                collection.m_c();
+                collection.ClearInternal();
                 var chartObjects = this.worksheet.Drawing;
                 var chartCount = chartObjects == null ? 0 : chartObjects.Count;
                 if (chartCount > 0)
@@ -277,7 +277,7 @@ namespace FarPoint.Win.Spread
                         var spreadChart = (Chart.SpreadChart)((GrapeCity.Spreadsheet.Charts.ChartObject)chartObjects[i]).AssociatedObject;
                         if (spreadChart != null)
                         {
-                            collection.m_b(spreadChart);
+                            collection.AddInternal(spreadChart);
                         }
                     }
                 }

@@ -133,14 +133,14 @@ namespace FarPoint.Win.Spread
                 de.AttachWorksheet(worksheet);
             }
 
-            if (deserializedRowAxisModel != null)
+            if (savedRowAxisModel != null)
             {
                 // Same pattern as the data model. A worksheet axis model is rebound, and an exact
                 // DefaultSheetAxisModel is copied into a new worksheet axis model. Any other type
                 // is kept as restored.
                 if (this.savedRowAxisModel is WorksheetAxisModel rowAxisAttachment)
                 {
-                    this.rowAxisModel = deserializedRowAxisModel;
+                    this.rowAxisModel = savedRowAxisModel;
                     rowAxisAttachment.ChangeWorksheet(worksheet, true);
                 }
                 else if (this.savedRowAxisModel.GetType() == typeof(DefaultSheetAxisModel))
@@ -150,15 +150,15 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    this.rowAxisModel = deserializedRowAxisModel;
+                    this.rowAxisModel = savedRowAxisModel;
                 }
-                deserializedRowAxisModel = null;
+                savedRowAxisModel = null;
             }
-            if (deserializedColumnAxisModel != null)
+            if (savedColumnAxisModel != null)
             {
                 if (this.savedColumnAxisModel is WorksheetAxisModel columnAxisAttachment)
                 {
-                    this.columnAxisModel = deserializedColumnAxisModel;
+                    this.columnAxisModel = savedColumnAxisModel;
                     columnAxisAttachment.ChangeWorksheet(worksheet, true);
                 }
                 else if (this.savedColumnAxisModel.GetType() == typeof(DefaultSheetAxisModel))
@@ -168,9 +168,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    this.columnAxisModel = deserializedColumnAxisModel;
+                    this.columnAxisModel = savedColumnAxisModel;
                 }
-                deserializedColumnAxisModel = null;
+                savedColumnAxisModel = null;
             }
 
             if (this.rowHeaderAxisModel is SubWorksheetAxisModel ia)
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
                         this.conditionalFormattingModel = new SheetConditionalFormattingModel(this);
-                        ((SheetConditionalFormattingModel)conditionalFormattingModel).ReplaceFrom(deserializedConditionalFormatting, true);
+                        ((SheetConditionalFormattingModel)conditionalFormattingModel).ReplaceFrom(savedConditionalFormattingModel, true);
                     }
                     finally
                     {
@@ -216,20 +216,20 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    conditionalFormattingModel = deserializedConditionalFormatting;
+                    conditionalFormattingModel = savedConditionalFormattingModel;
                 }
             }
             else if (this.dataModel is WorksheetDataModel)
             {
                 this.conditionalFormattingModel = new SheetConditionalFormattingModel(this);
             }
-            deserializedConditionalFormatting = null;
+            savedConditionalFormattingModel = null;
 
             if (this.savedStyleModel != null)
             {
                 if (this.savedStyleModel is WorksheetStyleModel styleAttachment)
                 {
-                    this.styleModel = deserializedStyleModel;
+                    this.styleModel = savedStyleModel;
                     styleAttachment.AttachWorkSheet(worksheet, namedStyles);
                 }
                 else if (canAttach && this.savedStyleModel.GetType() == typeof(DefaultSheetStyleModel))
@@ -258,9 +258,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    this.styleModel = deserializedStyleModel;
+                    this.styleModel = savedStyleModel;
                 }
-                deserializedStyleModel = null;
+                savedStyleModel = null;
             }
             if (this.savedRangeGroupModel != null)
             {
@@ -320,7 +320,7 @@ namespace FarPoint.Win.Spread
             // Tables restored later are registered with this manager, so it must be initialized
             // first.
             this.TableViewManager.Initialize();
-            this.ApplyWorksheetProtection(worksheet, deserializedProtect, false);
+            this.ApplyWorksheetProtection(worksheet, savedProtect, false);
             // Loading flags are cleared before handlers are wired, so events raised from here on
             // are handled as normal changes.
             this.isLoading = false;
@@ -439,7 +439,7 @@ namespace FarPoint.Win.Spread
             RefreshSelectionModel();
             this.ReferenceStyle = oldReferenceStyle;
 
-            if (deserializedTables != null && deserializedTables.Length != 0)
+            if (savedTables != null && savedTables.Length != 0)
             {
                 // Formula parsing stays suspended while tables are re-added, then resumes once all
                 // of them are registered.
@@ -520,10 +520,10 @@ namespace FarPoint.Win.Spread
                 ((DefaultRowFilter)rowFilter).SheetView = this;
                 (rowFilter as DefaultRowFilter).ApplyAutoFilter();
             }
-            if (this.deserializedSortInfo != null)
+            if (this.savedSortInfo != null)
             {
-                EnhancedSortInfo = this.deserializedSortInfo;
-                this.deserializedSortInfo = null;
+                EnhancedSortInfo = this.savedSortInfo;
+                this.savedSortInfo = null;
             }
 
             if (notesContainer == null)
@@ -655,11 +655,11 @@ namespace FarPoint.Win.Spread
             var formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine;
             var oldFormulasRequireFullSyntax = GrapeCity.Spreadsheet.Win.FormulaEngineExtension.GetIsRequiredFullSyntax(formulaEngine);
             GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, true);
-            formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+            GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
             if (!SuspendParseFormula)
                 LoadFormulasCore(false, false);
             GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, oldFormulasRequireFullSyntax);
-            formulaEngine.RestoreDefaultCulture();
+            GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
 
             if (rowFilter != null)
                 rowFilter.SheetView = this;

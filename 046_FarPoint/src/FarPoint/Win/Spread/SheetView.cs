@@ -16,11 +16,11 @@ namespace FarPoint.Win.Spread
     [ToolboxBitmap(typeof(SheetView), "SheetView.bmp"), DesignerSerializer("GrapeCity.Win.Spread.Design.Surface.Core.SheetViewCodeDomSerializer, GrapeCity.Win.Spread.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a"), Serializable, Designer("GrapeCity.Win.Spread.Design.Surface.Core.SheetViewDesigner, GrapeCity.Win.Spread.Design.Surface.Core, version=19.1.20264.0, Culture=neutral, PublicKeyToken=327c3516b1b18457"), ToolboxItem(false)]
     public partial class SheetView : Component, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation2, ISerializePresentation, ISerializable, IDeserializationCallback, ISupportInitialize, IFilterSupport, ISerializeDrawing, ICloneable, IRangeGroupSupport, IDisposable, ISerializeSupport3, ISerializeStyles2, global::IImportState, ICustomTypeDescriptor
     {
-        internal static GrapeCity.Spreadsheet.ManipulationOptions CellManipulationOptions;
-        internal static GrapeCity.Spreadsheet.ManipulationOptions CopyManipulationOptions;
-        internal static GrapeCity.Spreadsheet.ManipulationOptions SupportedManipulationOptions;
-        internal static GrapeCity.Spreadsheet.ManipulationOptions RowColumnManipulationOptions;
-        internal static GrapeCity.Spreadsheet.ManipulationOptions BaseManipulationOptions;
+        internal static GrapeCity.Spreadsheet.ManipulationOptions CellManipulationOptions = (GrapeCity.Spreadsheet.ManipulationOptions)8;
+        internal static GrapeCity.Spreadsheet.ManipulationOptions CopyManipulationOptions = (GrapeCity.Spreadsheet.ManipulationOptions)256;
+        internal static GrapeCity.Spreadsheet.ManipulationOptions SupportedManipulationOptions = (GrapeCity.Spreadsheet.ManipulationOptions)0x40000000;
+        internal static GrapeCity.Spreadsheet.ManipulationOptions RowColumnManipulationOptions = (GrapeCity.Spreadsheet.ManipulationOptions)0x2000000;
+        internal static GrapeCity.Spreadsheet.ManipulationOptions BaseManipulationOptions = (GrapeCity.Spreadsheet.ManipulationOptions)0x10000000;
         [NonSerialized]
         internal bool IsLoading;
         private const int RowFlag = 1;
@@ -168,7 +168,6 @@ namespace FarPoint.Win.Spread
         private IRangeGroupModel savedRangeGroupModel;
         private string savedSheetName;
         internal int serializedVersion;
-        private bool hasSavedModels;
         private bool isValidating;
         private bool expressionEcfPending;
         private GrapeCity.Spreadsheet.ReferenceStyle referenceStyle;

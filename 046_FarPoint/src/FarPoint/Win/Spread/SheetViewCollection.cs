@@ -1482,8 +1482,8 @@ namespace FarPoint.Win.Spread
                         // Formulas are reloaded with the sheet marked as initializing. The sheet's
                         // earlier state is restored in the finally block, even if reloading
                         // throws.
-                        bool onInitializing = sheet.SheetinInitializing;
-                        sheet.SheetinInitializing = true;
+                        bool onInitializing = sheet.isLoading;
+                        sheet.isLoading = true;
                         try
                         {
                             sheet.ReloadFormulas();
@@ -1491,7 +1491,7 @@ namespace FarPoint.Win.Spread
                         }
                         finally
                         {
-                            sheet.SheetinInitializing = onInitializing;
+                            sheet.isLoading = onInitializing;
                         }
                     }
                 }

@@ -669,7 +669,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
     {
         if (LayoutSuspended)
         {
-            needUpdateLayout = true;
+            pendingLayout = true;
             return;
         }
         if (row != -1 && column != -1 && rowCount == 1 && columnCount == 1)

@@ -336,11 +336,11 @@ namespace FarPoint.Win.Spread
                     // or beyond ControlSeries.
                     if (this.dragFillMode >= DragFillMode.ControlSeries && (Control.ModifierKeys & Keys.Control) != 0)
                     {
-                        this.spreadControl.Cursor = FillCursor != null ? FillCursor : this.DragFillCursorHolder.Cursor;
+                        this.spreadControl.Cursor = FillCursor != null ? FillCursor : DragFillCursorHolder.Cursor;
                     }
                     else
                     {
-                        this.spreadControl.Cursor = NormalCursor != null ? NormalCursor : this.DefaultCursorHolder.Cursor;
+                        this.spreadControl.Cursor = NormalCursor != null ? NormalCursor : DefaultCursorHolder.Cursor;
                     }
                     if (this.toolTip.Visible)
                     {
@@ -375,7 +375,7 @@ namespace FarPoint.Win.Spread
                     sheetView.OperationModeInternal != OperationMode.ReadOnly &&
                     IsSelectionEdgeHit(e.X, e.Y, row, column, cellX, cellY, cellWidth, cellHeight))
                 {
-                    this.spreadControl.Cursor = dragOverrideCursor != null ? dragOverrideCursor : this.dragCursorProvider.Cursor;
+                    this.spreadControl.Cursor = dragOverrideCursor != null ? dragOverrideCursor : dragCursorProvider.Cursor;
                     if (this.toolTip.Visible)
                     {
                         HideTextTip();
@@ -402,19 +402,19 @@ namespace FarPoint.Win.Spread
                     {
                         if (hitResult.SelectsTable)
                         {
-                            this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? this.tableSelectRtlCursorHolder.Cursor : this.tableSelectCursorHolder?.Cursor;
+                            this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? spreadCursorSelectAllRTL.Cursor : spreadCursorSelectAll?.Cursor;
                         }
                         else if (hitResult.SelectsRow)
                         {
-                            this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? this.rowSelectRtlCursorHolder.Cursor : this.rowSelectCursorHolder.Cursor;
+                            this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? spreadCursorRowRTL.Cursor : spreadCursorRow.Cursor;
                         }
                         else if (hitResult.SelectsColumn)
                         {
-                            this.spreadControl.Cursor = this.columnSelectCursorHolder?.Cursor;
+                            this.spreadControl.Cursor = spreadCursorColumn?.Cursor;
                         }
                         else
                         {
-                            this.spreadControl.Cursor = this.baseCursorHolder.Cursor;
+                            this.spreadControl.Cursor = spreadCursorDefault.Cursor;
                         }
                     }
                 }
@@ -502,7 +502,7 @@ namespace FarPoint.Win.Spread
                         {
                             indicatorRect = new Rectangle(areaX + indicatorOffset[0], areaY + indicatorOffset[1], indicatorWidth, indicatorHeight);
                         }
-                        if (IsPointInNoteIndicator(indicatorRect, indicatorPosition, new Point(e.X, e.Y)))
+                        if (IsNoteIndicatorHit(indicatorRect, indicatorPosition, new Point(e.X, e.Y)))
                         {
                             noteHit = true;
                             this.spreadControl.Cursor = Cursors.Arrow;
@@ -512,7 +512,7 @@ namespace FarPoint.Win.Spread
                                 if (!toolTip.Visible)
                                 {
                                     TextTipFetchEventArgs errorTipArgs = new TextTipFetchEventArgs(this,
-                                        cellText, row, column, false, this.F9KeyCode, true, false, false, false, true);
+                                        cellText, row, column, false, F9KeyCode, true, false, false, false, true);
                                     spreadControl.RaiseTextTipFetch(errorTipArgs);
                                     if (errorTipArgs.ShowTip && errorTipArgs.TipText != null && errorTipArgs.TipText.Length > 0)
                                     {
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread
                             else if (!toolTip.Visible)
                             {
                                 TextTipFetchEventArgs noteArgs = new TextTipFetchEventArgs(this,
-                                noteText, row, column, false, this.F9KeyCode, true, false, false, false, true);
+                                noteText, row, column, false, F9KeyCode, true, false, false, false, true);
                                 spreadControl.RaiseTextTipFetch(noteArgs);
                                 if (noteArgs.ShowTip && noteArgs.TipText != null && noteArgs.TipText.Length > 0)
                                 {
@@ -643,7 +643,7 @@ namespace FarPoint.Win.Spread
                             if (!IsTipLocked && errorIconBounds.Contains(new Point(e.X, e.Y)))
                             {
                                 TextTipFetchEventArgs errorArgs = new TextTipFetchEventArgs(this,
-                                    cellText, row, column, false, this.F9KeyCode, true, false, false, false, true);
+                                    cellText, row, column, false, F9KeyCode, true, false, false, false, true);
                                 spreadControl.RaiseTextTipFetch(errorArgs);
                                 if (errorArgs.ShowTip && !string.IsNullOrEmpty(errorArgs.TipText))
                                 {
@@ -861,7 +861,7 @@ namespace FarPoint.Win.Spread
                             if (sheetView.Protect &&
                                 (isLocked && !isPivotCell || isPivotCell && (((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Locks & GrapeCity.Spreadsheet.WorksheetLocks.PivotTableZoom) != 0))
                             {
-                                this.spreadControl.Cursor = lockedCellCursor != null ? lockedCellCursor : this.baseCursorHolder.Cursor;
+                                this.spreadControl.Cursor = lockedCellCursor != null ? lockedCellCursor : spreadCursorDefault.Cursor;
                             }
                             else
                             {
@@ -912,7 +912,7 @@ namespace FarPoint.Win.Spread
                                     // so the chart keeps its own cursor.
                                     if (!chartShapeHit)
                                     {
-                                        this.spreadControl.Cursor = cellAreaCursor != null ? cellAreaCursor : this.baseCursorHolder.Cursor;
+                                        this.spreadControl.Cursor = spreadCursor != null ? spreadCursor : spreadCursorDefault.Cursor;
                                     }
                                 }
                             }
@@ -942,11 +942,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (formulaEditor.SelectionUnit == SelectionUnit.Row)
                         {
-                            this.spreadControl.Cursor = rowSelectCursorHolder.Cursor;
+                            this.spreadControl.Cursor = spreadCursorRow.Cursor;
                         }
                         else if (formulaEditor.SelectionUnit == SelectionUnit.Column)
                         {
-                            this.spreadControl.Cursor = columnSelectCursorHolder.Cursor;
+                            this.spreadControl.Cursor = spreadCursorColumn.Cursor;
                         }
                         // The highlight is cleared from the nearest parent view that still holds
                         // one. Only one is cleared.
@@ -1027,7 +1027,7 @@ namespace FarPoint.Win.Spread
                                                                 this.isHandledByWorksheet = true;
                                                                 break;
                                                             default:
-                                                                this.spreadControl.Cursor = cellAreaCursor != null ? cellAreaCursor : this.baseCursorHolder.Cursor;
+                                                                this.spreadControl.Cursor = spreadCursor != null ? spreadCursor : spreadCursorDefault.Cursor;
                                                                 this.isHandledByWorksheet = false;
                                                                 break;
                                                         }
@@ -1056,16 +1056,16 @@ namespace FarPoint.Win.Spread
                         !IsChartCaptured(this.chart))
                     {
                         ChartDataIndicatorHoveringType hoverType = ChartDataIndicatorHoveringType.None;
-                        if (this.chartHoverTypes == null)
+                        if (this.overlayData == null)
                         {
                             // The enum values are cached on the first use.
-                            this.chartHoverTypes = Enum.GetValues(typeof(ChartDataIndicatorHoveringType));
+                            this.overlayData = Enum.GetValues(typeof(ChartDataIndicatorHoveringType));
                         }
                         var stopped = false;
                         var rangeIndex = 0;
                         // Indicator types are scanned in enum order. The first range hit wins, and
                         // rangeIndex is its position within that type.
-                        foreach (ChartDataIndicatorHoveringType candidate in chartHoverTypes)
+                        foreach (ChartDataIndicatorHoveringType candidate in overlayData)
                         {
                             if (candidate != ChartDataIndicatorHoveringType.None)
                             {
@@ -1073,14 +1073,14 @@ namespace FarPoint.Win.Spread
                                 rangeIndex = 0;
                                 foreach (FarPoint.Win.Spread.Chart.SheetCellRange dataRange in dataRanges)
                                 {
-                                    this.chartHoverHit = CreateHitInfo(sheetView, rowPane, columnPane,
+                                    this.hoverChartHit = CreateHitInfo(sheetView, rowPane, columnPane,
                                    rowBand, columnSegment, dataRange, e.Location);
-                                    if (this.chartHoverHit != ChartHitKind.Header)
+                                    if (this.hoverChartHit != ChartHitKind.Header)
                                     {
                                         if (overNote)
                                         {
                                             hoverType = ChartDataIndicatorHoveringType.None;
-                                            this.chartHoverHit = ChartHitKind.Header;
+                                            this.hoverChartHit = ChartHitKind.Header;
                                             stopped = true;
                                             break;
                                         }
@@ -1091,7 +1091,7 @@ namespace FarPoint.Win.Spread
                                         if (drawingObject != null)
                                         {
                                             hoverType = ChartDataIndicatorHoveringType.None;
-                                            this.chartHoverHit = ChartHitKind.Header;
+                                            this.hoverChartHit = ChartHitKind.Header;
                                             stopped = true;
                                             break;
                                         }
@@ -1103,11 +1103,11 @@ namespace FarPoint.Win.Spread
                                         if (hostedControl != null)
                                         {
                                             hoverType = ChartDataIndicatorHoveringType.None;
-                                            this.chartHoverHit = ChartHitKind.Header;
+                                            this.hoverChartHit = ChartHitKind.Header;
                                             stopped = true;
                                             break;
                                         }
-                                        switch (this.chartHoverHit)
+                                        switch (this.hoverChartHit)
                                         {
                                             case ChartHitKind.Body:
                                             case ChartHitKind.Border:
@@ -1128,7 +1128,7 @@ namespace FarPoint.Win.Spread
                                                 break;
                                         }
                                     }
-                                    if (this.chartHoverHit != ChartHitKind.Header || stopped)
+                                    if (this.hoverChartHit != ChartHitKind.Header || stopped)
                                     {
                                         break;
                                     }
@@ -1187,7 +1187,7 @@ namespace FarPoint.Win.Spread
                                             // The validation input tip is locked, so unlocked-tip
                                             // hiding leaves it up until the pointer leaves the
                                             // cell.
-                                            ShowTextTip(validationTipLocation, true, toolTip.Text, true, this.F9KeyCode, true, true);
+                                            ShowTextTip(validationTipLocation, true, toolTip.Text, true, F9KeyCode, true, true);
                                             this.validationTipShown = true;
                                             this.IsTipLocked = true;
                                         }
@@ -1205,7 +1205,7 @@ namespace FarPoint.Win.Spread
                 // workbook gray-area cursor, the cell area cursor, then the base cursor.
                 this.spreadControl.Cursor = DefaultCellCursor != null ? DefaultCellCursor :
                     this.spreadControl.GetRootWorkbook().GetCursor(CursorType.GrayArea) != null ? this.spreadControl.GetRootWorkbook().GetCursor(CursorType.GrayArea) :
-                    cellAreaCursor != null ? cellAreaCursor : this.baseCursorHolder.Cursor;
+                    spreadCursor != null ? spreadCursor : spreadCursorDefault.Cursor;
                 HideTextTip2();
                 this.IsTipShown = false;
                 // The chart indicator hover is kept while a chart is updating or being dragged, so

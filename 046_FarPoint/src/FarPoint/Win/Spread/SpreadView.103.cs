@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
 				if (!hadSelectedDrawings && enhancedShapeEngine && ((GrapeCity.Spreadsheet.Worksheet)activeSheetView.Worksheet).Drawing.ContainsSelectedDrawingObjects)
 				{
 					RefreshLayout(true, false);
-					InvalidateActiveCell(activeSheetView.ActiveRowIndex, activeSheetView.ActiveColumnIndex, false);
+					InvalidateSparklineRange(activeSheetView.ActiveRowIndex, activeSheetView.ActiveColumnIndex, false);
 					InvalidateFocusCellRange(owner.FocusCellMode);
 					UpdateFormulaTextBox(false);
 					if (IsTouchStatus || PaintSelectionBorder)
@@ -349,7 +349,7 @@ namespace FarPoint.Win.Spread
 					activeSheetView.Worksheet.WorkbookImpl.ConvertToStyleInfo(ref currentStyleFormat, styleInfo);
 					if (styleInfo.Editor == null)
 					{
-						ICellType defaultCellType = global::CellPainter.GetDefaultCellType(ref currentStyleFormat);
+						ICellType defaultCellType = global::CellPainter.GetCellType(ref currentStyleFormat);
 						if (defaultCellType == null)
 							defaultCellType = UniversalCellType.Instance;
 						styleInfo.CellType = defaultCellType;
@@ -929,17 +929,17 @@ namespace FarPoint.Win.Spread
 					if (ChartDataIndicatorType != ChartDataIndicatorHoveringType.None)
 					{
 						IEnumerable<Chart.SheetCellRange> chartRanges = EnumerateChartDataRanges(ChartDataIndicatorType);
-						chartIndicatorHit = ChartHitKind.Header;
+						pressedChartHit = ChartHitKind.Header;
 						foreach (Chart.SheetCellRange chartRange in chartRanges)
 						{
 							Rectangle chartBounds = GetRangeRectangle(rowPane, columnPane, chartRange);
-							chartIndicatorHit = GetSheetDragZone(e.X, e.Y, rowPane, columnPane, rowInfoRow, columnInfoColumn, chartBounds.Left, chartBounds.Top, chartBounds.Width, chartBounds.Height, true, true, true, true);
-							if (chartIndicatorHit != ChartHitKind.Header)
+							pressedChartHit = GetSheetDragZone(e.X, e.Y, rowPane, columnPane, rowInfoRow, columnInfoColumn, chartBounds.Left, chartBounds.Top, chartBounds.Width, chartBounds.Height, true, true, true, true);
+							if (pressedChartHit != ChartHitKind.Header)
 							{
 								break;
 							}
 						}
-						if (chartIndicatorHit != ChartHitKind.Header)
+						if (pressedChartHit != ChartHitKind.Header)
 						{
 							chartHit = true;
 						}
@@ -1325,7 +1325,7 @@ namespace FarPoint.Win.Spread
 							}
 							if (chartHit)
 							{
-								ChartHitKind hitKind = chartIndicatorHit;
+								ChartHitKind hitKind = pressedChartHit;
 								if (hitKind == ChartHitKind.Scrollbar)
 								{
 									BeginChartDrag(rowPane, columnPane, rowInfoRow, columnInfoColumn, e.X, e.Y);

@@ -344,14 +344,14 @@ namespace FarPoint.Win.Spread
                     // The trailing insert tab is not a sheet, so it is left out of the count when
                     // it is shown. Otherwise a drop at the end would resolve to the insert tab's
                     // slot.
-                    int tabCount = this.TabStripInsertTab ? rectArray.p_b - 1 : rectArray.p_b;
+                    int tabCount = this.TabStripInsertTab ? rectArray.CountOfBars - 1 : rectArray.CountOfBars;
                     bool copy = (System.Windows.Forms.Control.ModifierKeys == System.Windows.Forms.Keys.Control);
 
                     // A drop slot past the last real tab maps to one after the last tab's index,
                     // which appends the tab. Any other slot maps to the index of the tab at that
                     // slot.
                     int targetIndex = this.dropTabIndex < tabCount ?
-                         rectArray.m_f(this.dropTabIndex).p_a : rectArray.m_f(tabCount - 1).p_a + 1;
+                         rectArray.GetBarRing(this.dropTabIndex).SheetIndex : rectArray.GetBarRing(tabCount - 1).SheetIndex + 1;
 
                     // When a tab is moved rather than copied, taking the source tab out shifts
                     // every later tab down by one, so a target to the right of the source is
@@ -769,7 +769,7 @@ namespace FarPoint.Win.Spread
                 }
                 else if (this.isDragging)
                 {
-                    this.m_app();
+                    this.EndSplitDrag();
                 }
                 else if (this.isResizingRow)
                 {
@@ -790,7 +790,7 @@ namespace FarPoint.Win.Spread
                     // Without the Protect behaviour bit, the sort lock on the sheet must be
                     // unlocked for the column drag to count.
                     if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                        !this.IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SortCells))
+                        !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SortCells))
                     {
                         moveSucceeded = false;
                     }
@@ -1191,7 +1191,7 @@ namespace FarPoint.Win.Spread
                     // Without the Protect bit, lock 32768 must be unlocked for the row move to
                     // proceed.
                     if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                        !this.IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768))
+                        !IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768))
                     {
                         moveSucceeded = false;
                     }
@@ -1397,7 +1397,7 @@ namespace FarPoint.Win.Spread
                                     // Without undo, the rows are moved, then the active cell and
                                     // row selection are set to the moved block.
                                     sheetView_My.MoveRow(anchorRow, rowViewportInfo.Origin, columnViewportCount, g7);
-                                    sheetView_My.m_c();
+                                    sheetView_My.UpdateSpreadViews();
                                     int activeRow;
                                     if (anchorRow < rowViewportInfo.Origin)
                                     {

@@ -321,12 +321,12 @@ namespace FarPoint.Win.Spread
         {
             var owner = sheetView.RalraNo.ActiveView;
             owner.CopyStateTo(this);
-            tr = row;
-            ts = column;
+            lastTopRowIndex = row;
+            lastLeftColumnIndex = column;
             lastRowIndex = row2;
             currentColumnIndex = column2;
             worksheetSubType = paintingIncludedAreas;
-            tv = 1.0f;
+            lastZoomFactor = 1.0f;
 
             clipBounds = new Rectangle(0, 0, MaxBitmapDimension, MaxBitmapDimension);            
             dragFillArmed = false;
@@ -349,21 +349,21 @@ namespace FarPoint.Win.Spread
             tpt.customGroupBarText = customGroupBarText;
             tpt.interfaceRenderer = interfaceRenderer;
             tpt.suppressNoteText = suppressNoteText;
-            tpt.m4 = m4;
+            tpt.selectionRenderer = selectionRenderer;
             tpt.horizontalScrollBars = horizontalScrollBars;
             tpt.verticalScrollBars = verticalScrollBars;
             tpt.verticalScrollMode = verticalScrollMode;
             tpt.horizontalScrollMode = horizontalScrollMode;
             tpt.focusIndicatorRenderer = defaultFocusIndicatorRenderer;
             tpt.focusIndicatorRenderer2 = focusIndicatorRenderer2;
-            tpt.ca = ca;
+            tpt.focusIndicatorRenderer3 = focusIndicatorRenderer3;
 
             tpt.sharedState = new Hashtable();
             tpt.horizontalScrollBarPolicy = horizontalScrollBarPolicy;
             tpt.scrollBarPolicy = scrollBarPolicy;
             tpt.trackPolicy = trackPolicy;
             tpt.scrollTip = scrollTip;
-            tpt.cm = cm;
+            tpt.scrollBarMaxAlign = scrollBarMaxAlign;
             tpt.clampToColumnCount = clampToColumnCount;
             tpt.anchorCell = anchorCell;
             tpt.tabPlacement = tabPlacement;
@@ -376,16 +376,16 @@ namespace FarPoint.Win.Spread
             tpt.InitializeInputMaps(true);
 
             tpt.actionMap = actionMap;
-            SetCellOverflow(c9);
+            SetCellOverflow(allowCellOverflow);
             tpt.isVirtualRowMode = isVirtualRowMode;
-            tpt.da = da;
+            tpt.allowEditOverflow = allowEditOverflow;
             tpt.dragFillMode = dragFillMode; ;
             tpt.cellSpanPolicy = cellSpanPolicy;
             tpt.customFillSeries = new CustomFillSeriesList(tpt);
 
             tpt.dragFillIsReverse = dragFillIsReverse;
-            tpt.db = db;
-            tpt.dc = dc;
+            tpt.allowDragDrop = allowDragDrop;
+            tpt.allowDragFill = allowDragFill;
 
             tpt.dragFillArmed = dragFillArmed;
             tpt.activeDragFill = activeDragFill;
@@ -402,7 +402,7 @@ namespace FarPoint.Win.Spread
             tpt.allowColumnResize = allowColumnResize;
             tpt.blockOptions = blockOptions;
             tpt.defaultVisualStyles = defaultVisualStyles;
-            tpt.ds = ds;
+            tpt.autoImeEnabled = autoImeEnabled;
             tpt.allowColumnDrag = allowColumnDrag;
             tpt.clipboardPasteToFill = clipboardPasteToFill;
 
@@ -429,13 +429,13 @@ namespace FarPoint.Win.Spread
             tpt.verticalScrollBarWidthSetting = verticalScrollBarWidthSetting;
             tpt.verticalScrollSteps = verticalScrollSteps;
             tpt.horizontalScrollSteps = horizontalScrollSteps;
-            tpt.jz = jz;
+            tpt.allowUserZoom = allowUserZoom;
 
             // other primatives
             tpt.activeSheetIndex = activeSheetIndex;
-            tpt.gt = gt;
+            tpt.allowColumnMove = allowColumnMove;
             tpt.columnGroupBar = columnGroupBar;
-            tpt.gu = gu;
+            tpt.allowRowMove = allowRowMove;
             tpt.columnIndicatorActive = columnIndicatorActive;
             tpt.drawMoveMarkers = drawMoveMarkers;
             tpt.clickedViewColumn = clickedViewColumn;
@@ -522,12 +522,12 @@ namespace FarPoint.Win.Spread
         private void OnTabStripMouseDown(TabButtonHitArea hitArea, MouseEventArgs e)
         {
             var owner = spreadControl;
-            TabStripButton button = hitArea.p_a;
+            TabStripButton button = hitArea.FarPointButton;
             if (owner.ActiveSkin == owner.DefaultSkin)
             {
                 if (button == TabStripButton.Previous || button == TabStripButton.Next)
                 {
-                    int y = hitArea.p_c + hitArea.p_e;
+                    int y = hitArea.RectY + hitArea.RectHeight;
                     RichText c = GetTabStripTooltip(button);
 
                     ShowToolTip(0, 0, -1, -1, null, null, new Point(e.X, y),
@@ -616,7 +616,7 @@ namespace FarPoint.Win.Spread
                         return ContextMenuType.None;
                     }
                     
-                    if (!this.IsSheetUnlockedFor(ws, WorksheetLocks.Objects) && spreadControl.FeatureSet.EnhancedShapeEngine)
+                    if (!IsSheetUnlockedFor(ws, WorksheetLocks.Objects) && spreadControl.FeatureSet.EnhancedShapeEngine)
                     {
                         var hr = spreadControl.AnnotationHandler.m_dh(this, FindRowViewportAt(column), FindColumnViewportAt(row), ws, row, column);
                         if (hr.Target != null)
@@ -629,7 +629,7 @@ namespace FarPoint.Win.Spread
             if (this.IsRowResizing) return ContextMenuType.RowHeader;
             if (this.isInitialized) return ContextMenuType.ColumnHeader;
             if (this.invalidateVertical) return ContextMenuType.ColumnFooter;
-            if (this.eq) return ContextMenuType.Corner;
+            if (this.isCornerHovered) return ContextMenuType.Corner;
             return ContextMenuType.General;
         }
 		#endregion

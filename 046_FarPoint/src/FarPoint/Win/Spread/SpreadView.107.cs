@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread
             // This computes the border widths, the inner content rectangle
             // (cellLeft/Top/Width/Height), whether the cell is selected, and editOverlap.
             // Everything that follows uses these adjusted values instead of left/top/width/height.
-            m_abs(spread, interactive, ref cellSelected, ref leftBorderWidth, ref rightBorderWidth, global::CellPainter.m_x(ref result.Format, Owner.Workbook, false), rightToLeft, ref topBorderWidth, ref bottomBorderWidth, left, top, width, height, gridLeft, gridTop, gridRight, gridBottom, borderLeft, borderRight, borderTop, ref cellLeft, ref cellTop, ref cellWidth, ref cellHeight, ref editOverlap, sheet, columnSegment, rowBand, span, selectionModel, operationMode, row, column, activeRow, activeColumn, appearance, hoverRow, hoverColumn, paneRow, paneColumn, printing, isPreview);
+            ApplySelectionAppearance(spread, interactive, ref cellSelected, ref leftBorderWidth, ref rightBorderWidth, global::CellPainter.GetBorder(ref result.Format, Owner.Workbook, false), rightToLeft, ref topBorderWidth, ref bottomBorderWidth, left, top, width, height, gridLeft, gridTop, gridRight, gridBottom, borderLeft, borderRight, borderTop, ref cellLeft, ref cellTop, ref cellWidth, ref cellHeight, ref editOverlap, sheet, columnSegment, rowBand, span, selectionModel, operationMode, row, column, activeRow, activeColumn, appearance, hoverRow, hoverColumn, paneRow, paneColumn, printing, isPreview);
             bool isGroup = false;
             FarPoint.Win.Spread.Model.IGroupSupport groupSupport = null;
             FarPoint.Win.Spread.Model.IGroupFooterSupport groupFooterSupport2 = null;
@@ -82,13 +82,13 @@ namespace FarPoint.Win.Spread
             // If the format names no renderer, the active skin's renderer is used. A universal
             // cell type is painted through the shared painter and PaintCell2. Any other renderer
             // goes through m_ba.
-            FarPoint.Win.Spread.CellType.IRenderer renderer = CellPainter.m_at(ref result.Format) ?? spread.ActiveSkin.Renderer;
+            FarPoint.Win.Spread.CellType.IRenderer renderer = CellPainter.GetRenderer(ref result.Format) ?? spread.ActiveSkin.Renderer;
             FarPoint.Win.Spread.CellType.IUniversalCellType universalCellType = renderer as FarPoint.Win.Spread.CellType.IUniversalCellType;
             bool isUniversal = universalCellType != null;
             if (EvaluateEditingOverlap(interactive, editOverlap, row, column, columnSegment, rowBand, span, cellWidth, cellHeight))
             {
                 Region region = null;
-                FarPoint.Win.Spread.CellType.ICellType cellType = CellPainter.m_av(ref result.Format);
+                FarPoint.Win.Spread.CellType.ICellType cellType = CellPainter.GetCellType(ref result.Format);
                 Image image = null;
                 bool disposeImage = false;
                 if (isGroup)
@@ -254,13 +254,13 @@ namespace FarPoint.Win.Spread
                         }
                     }
                     CellPadding cellPadding = appearance.CellPadding;
-                    CellPadding styleCellPadding = CellPainter.m_an(ref result.Format);
+                    CellPadding styleCellPadding = CellPainter.GetCellPadding(ref result.Format);
                     // If the format has no padding, a new padding object is attached so that later
                     // CopyFrom calls have a target.
                     if (styleCellPadding == null)
                     {
                         styleCellPadding = new CellPadding();
-                        CellPainter.m_ao(ref result.Format, styleCellPadding);
+                        CellPainter.SetCellPadding(ref result.Format, styleCellPadding);
                     }
                     // In right-to-left layout, the left and right padding are swapped so that the
                     // logical padding follows the text direction.
@@ -394,7 +394,7 @@ namespace FarPoint.Win.Spread
                                             bool displayFormulas2 = displayFormulas && value != null && universalCellType.SupportDisplayFormulas;
                                             displayFormulas2 = TryGetFormulaDisplay(sheet, modelRow, modelColumn, displayFormulas2, ref result.Format, ref value);
                                             painter.IsSelected = false;
-                                            painter.IsLocked = (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.m_ak(ref result.Format, modernStyle));
+                                            painter.IsLocked = (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.IsLocked(ref result.Format, modernStyle));
                                             painter.RendererSettings = rendererSettings;
                                             painter.CellAppearance = appearance;
                                             // The painter's zoom is set for this call only and
@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread
                                                     graphics.IntersectClip(this.spreadControl.PageState.PrintArea);
                                                 }
                                             }
-                                            global::CellPainter.m_ba(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, false, (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.m_ak(ref result.Format, modernStyle)), zoomFactor, rendererSettings);
+                                            global::CellPainter.PaintCell(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, false, (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.IsLocked(ref result.Format, modernStyle)), zoomFactor, rendererSettings);
                                             if (clipToSpan || !enhancedBorders)
                                             {
                                                 if (region != null)
@@ -587,7 +587,7 @@ namespace FarPoint.Win.Spread
                                         displayFormulas3 = TryGetFormulaDisplay(sheet, modelRow, modelColumn, displayFormulas3, ref result.Format, ref value);
                                         painter.IsHidden = displayFormulas3;
                                         painter.IsSelected = (paintSelected && cellSelected && !suppressSelection);
-                                        painter.IsLocked = (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.m_ak(ref result.Format, modernStyle));
+                                        painter.IsLocked = (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.IsLocked(ref result.Format, modernStyle));
                                         float zoomFactorIncludeDpi2 = painter.ZoomFactorIncludeDpi;
                                         painter.ZoomFactorIncludeDpi = zoomFactor;
                                         painter.RendererSettings = rendererSettings;
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread
                                                 workbook.Styles.GetRenderStyle(worksheet, row, column, (GrapeCity.Spreadsheet.CellRenderOptions)1, out rendererSettings.executedResult);
                                             }
                                         }
-                                        global::CellPainter.m_ba(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, (paintSelected && cellSelected && !suppressSelection), (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.m_ak(ref result.Format, modernStyle)), zoomFactor, rendererSettings);
+                                        global::CellPainter.PaintCell(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, (paintSelected && cellSelected && !suppressSelection), (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.IsLocked(ref result.Format, modernStyle)), zoomFactor, rendererSettings);
                                         if (clipToSpan2 || !enhancedBorders)
                                         {
                                             if (region != null)
@@ -1015,14 +1015,14 @@ namespace FarPoint.Win.Spread
                 {
                     noteBounds.Intersect(clipBounds);
                 }
-                PaintNoteIndicator(graphics, noteBounds.X, noteBounds.Y, noteBounds.Width, noteBounds.Height, row, column, cellLeft, cellTop, cellWidth, cellHeight, sheet, CellPainter.m_u(ref result.Format), CellPainter.m_w(ref result.Format), CellPainter.m_v(ref result.Format), span, columnSegment, rowBand, errorText, leftBorderWidth, rightBorderWidth, topBorderWidth, borderLeft, borderRight, borderTop, gridLeft, gridTop, gridRight, rightToLeft, zoomFactor, rowOrigin, columnOrigin, interactive, hoverRow, hoverColumn);
+                PaintNoteIndicator(graphics, noteBounds.X, noteBounds.Y, noteBounds.Width, noteBounds.Height, row, column, cellLeft, cellTop, cellWidth, cellHeight, sheet, CellPainter.GetNoteIndicatorColor(ref result.Format), CellPainter.GetNoteIndicatorPosition(ref result.Format), CellPainter.GetNoteIndicatorSize(ref result.Format), span, columnSegment, rowBand, errorText, leftBorderWidth, rightBorderWidth, topBorderWidth, borderLeft, borderRight, borderTop, gridLeft, gridTop, gridRight, rightToLeft, zoomFactor, rowOrigin, columnOrigin, interactive, hoverRow, hoverColumn);
             }
             if (!paintedBySpan)
             {
                 // The filter button is painted only for a non-interactive paint of the screen.
                 if (!printing && !interactive)
                 {
-                    PaintFilterButton(graphics, left, top, width, height, row, column, hoverRow, hoverColumn, cellLeft, cellTop, cellWidth, cellHeight, sheet, sheet.Protect && global::CellPainter.m_ak(ref result.Format, modernStyle), appearance);
+                    PaintFilterButton(graphics, left, top, width, height, row, column, hoverRow, hoverColumn, cellLeft, cellTop, cellWidth, cellHeight, sheet, sheet.Protect && global::CellPainter.IsLocked(ref result.Format, modernStyle), appearance);
                 }
                 GetGroupIndentOffsets(ref left, ref width, interactive, groupSupport, column, groupColumn, row, isGroup, sheet);
                 // The focus frame is drawn only when the active skin does not set ywv.

@@ -803,7 +803,7 @@ namespace FarPoint.Win.Spread
         private Appearance CreateCellAppearance(ref GrapeCity.Spreadsheet.StyleFormat format)
         {
             Appearance appearance = new Appearance();
-            CellPainter.ApplyStyleFormat(ref format, Owner.Workbook, ref appearance, true);
+            CellPainter.ApplyAppearance(ref format, Owner.Workbook, ref appearance, true);
             if (appearance.Font == null) appearance.Font = spreadControl.Font;
             if (!IsLeftToRight())
                 appearance.RightToLeft = true;

@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
                     // selected.
                     if (!((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing.ContainsSelectedDrawingObjects)
                     {
-                        ScrollInViewRect(modelRow, modelColumn, true);
+                        SyncFormulaTextBox(modelRow, modelColumn, true);
                         if (formulaEditor != null && (sheet.OperationModeInternal != OperationMode.ReadOnly || EditingSheetViewIndex != -1))
                         {
                             // On a protected sheet the formula box is read-only exactly when the

@@ -470,7 +470,7 @@ namespace FarPoint.Win.Spread
                             // selection allowed, 3 for a selection border without touch, and 0
                             // otherwise. The wider margin clears the marks drawn outside the cell.
                             int delta = IsTouchStatus || PaintSelectionBorder ? (IsTouchSelectionAllowed() ? 17 : 3) : 0;
-                            this.InvalidateCellArea(cachedActiveRow, -1, 1, -1, true, false, delta, delta);
+                            this.InvalidateCellRange(cachedActiveRow, -1, 1, -1, true, false, delta, delta);
                             this.InvalidateRowHeaderCells(activeRow, -1, 1, -1);
                             this.InvalidateCellRange(activeRow, -1, 1, -1, true);
                         }
@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
                                                     || exception is NoNullAllowedException)
                                                 {
                                                     bindingManager.Position = pos;
-                                                    if (!this.spreadControl.RaiseErrorWithDefaults(this, true, EditError.CurrentCellDataBindingError,
+                                                    if (!this.spreadControl.RaiseErrorWithDefaults(this, true, default(EditError),
                                                         cachedActiveRow, cachedActiveColumn, exception.Message, exception, false))
                                                     {
                                                         this.spreadControl.RaiseEditError(this, EditError.InvalidCellData, cachedActiveRow, cachedActiveColumn);
@@ -607,7 +607,7 @@ namespace FarPoint.Win.Spread
                                                 else
                                                 {
                                                     this.InvalidateCells(cachedActiveRow, -1, 1, -1);
-                                                    if (!this.spreadControl.RaiseErrorWithDefaults(this, false, EditError.CurrentCellDataBindingError, cachedActiveRow, -1,
+                                                    if (!this.spreadControl.RaiseErrorWithDefaults(this, false, default(EditError), cachedActiveRow, -1,
                                                         exception.Message, exception, false))
                                                     {
                                                         throw new Exception(SpreadResources.ResourceStrings2.GetString("RalraNo.ErrorSettingPositionInBindingManager"), exception);
@@ -625,8 +625,8 @@ namespace FarPoint.Win.Spread
                                 CommitActiveRowData(sheetView);
                             }
                         }
-                        UpdateSelectionPeerOrAccessibleView(cachedActiveRow, cachedActiveColumn, false);
-                        UpdateSelectionPeerOrAccessibleView(activeRow, activeColumn, false);
+                        InvalidateSparklineRange(cachedActiveRow, cachedActiveColumn, false);
+                        InvalidateSparklineRange(activeRow, activeColumn, false);
 
                         // Any dynamic array spill range around the old cell and the new cell is
                         // repainted. This is skipped for grouped data models and for a negative

@@ -709,7 +709,7 @@ namespace FarPoint.Win.Spread
                     // the selected shape.
                     if (e.Row == sheet.ActiveRowIndex && e.Column == sheet.ActiveColumnIndex && this.formulaEditor != null && !((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing.ContainsSelectedDrawingObjects)
                     {
-                        this.UpdateFormulaTextForCell(sheet.GetModelRowFromViewRow(e.Row), sheet.GetModelColumnFromViewColumn(e.Column), true);
+                        this.SyncFormulaTextBox(sheet.GetModelRowFromViewRow(e.Row), sheet.GetModelColumnFromViewColumn(e.Column), true);
                     }
                 }
                 else if (eventType == FarPoint.Win.Spread.Model.SheetDataModelEventType.RowsAdded || eventType == FarPoint.Win.Spread.Model.SheetDataModelEventType.RowsRemoved || eventType == FarPoint.Win.Spread.Model.SheetDataModelEventType.ColumnsAdded || eventType == FarPoint.Win.Spread.Model.SheetDataModelEventType.ColumnsRemoved)
@@ -1116,7 +1116,7 @@ namespace FarPoint.Win.Spread
             this.InvalidateRowHeaderCells(e.Row, -1, e.RowCount, -1);
             if (sheet.ShowRowSelector)
             {
-                this.InvalidateRowSelector(e.Row);
+                this.InvalidateSpannedRowHeaders(e.Row);
             }
             this.InvalidateColumnHeaderCells(-1, e.Column, -1, e.ColumnCount);
             this.InvalidateFilterBar(e.Column, e.ColumnCount);

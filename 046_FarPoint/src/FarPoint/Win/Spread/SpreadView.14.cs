@@ -54,12 +54,12 @@ namespace FarPoint.Win.Spread
                         new CellRange(invalidateRange.Row, invalidateRange.Column, invalidateRange.RowCount, invalidateRange.ColumnCount)
                         );
 
-                UpdateSelectionRects(realSelectionOnView.Row, realSelectionOnView.Column, realSelectionOnView.RowCount, realSelectionOnView.ColumnCount, true, true, touchSelectionPadding + 1, touchSelectionPadding + 1);
+                InvalidateCellRange(realSelectionOnView.Row, realSelectionOnView.Column, realSelectionOnView.RowCount, realSelectionOnView.ColumnCount, true, true, touchSelectionPadding + 1, touchSelectionPadding + 1);
 
             }
             else
             {
-                UpdateSelectionRects(row, column, rowCount, columnCount, true, true);
+                InvalidateCellRange(row, column, rowCount, columnCount, true, true);
             }
 
             // The active and hover buttons can be drawn outside the cell range, so their areas are
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
                 InvalidateRowHeaderCells(-1, -1, -1, -1);
 
                 InvalidateSelectionBounds();
-                RefreshActiveCell();
+                InvalidateActiveCellArea();
                 InvalidateCorner();
 
                 if (includeChildren)
@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread
             // With no selection, only the active cell is repainted.
             if (sheetView.SelectionCount <= 0)
             {
-                UpdateSelectionRects(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, 1, 1, true, false, 1, 1);
+                InvalidateCellRange(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, 1, 1, true, false, 1, 1);
                 return;
             }
 
@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread
             {
                 cr.Union(selections[index]);
             }
-            UpdateSelectionRects(cr.Row, cr.Column, cr.RowCount, cr.ColumnCount, true, false, 1, 1);
+            InvalidateCellRange(cr.Row, cr.Column, cr.RowCount, cr.ColumnCount, true, false, 1, 1);
         }
 
         /// <summary>
@@ -537,16 +537,16 @@ namespace FarPoint.Win.Spread
             int topOffset = GetViewportTopOffset(rowPane);
             if (topOffset != 0)
             {
-                UpdatePaneSelectionRects(rowPane, -2, topRow, -1, 1, -1, true, false, 0, 0);
+                InvalidateCellRangeInPane(rowPane, -2, topRow, -1, 1, -1, true, false, 0, 0);
             }
-            UpdatePaneSelectionRects(rowPane, -2, bottomRow, -1, 1, -1, true, false, 0, 0);
+            InvalidateCellRangeInPane(rowPane, -2, bottomRow, -1, 1, -1, true, false, 0, 0);
             if (offset != 0 && oldRowVisible)
             {
-                UpdatePaneSelectionRects(rowPane, -2, oldRow, -1, 1, -1, true, false, 0, 0);
+                InvalidateCellRangeInPane(rowPane, -2, oldRow, -1, 1, -1, true, false, 0, 0);
             }
             if (newRowVisible)
             {
-                UpdatePaneSelectionRects(rowPane, -2, newRow, -1, 1, -1, true, false, 0, 0);
+                InvalidateCellRangeInPane(rowPane, -2, newRow, -1, 1, -1, true, false, 0, 0);
             }
 
             SpreadViewportInfo viewportInfo = GetCurrentViewportInfo();
@@ -565,7 +565,7 @@ namespace FarPoint.Win.Spread
                         // full, so none of its parts are left stale.
                         if (topOffset == 0 && span != null && span.Column <= topRow)
                         {
-                            UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                            InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                         }
                         if (oldRowVisible)
                         {
@@ -577,7 +577,7 @@ namespace FarPoint.Win.Spread
                                     span = item;
                                     if (span != null && !ReferenceEquals(span, CellLayout.NoSpan) && span.Column < oldRow)
                                     {
-                                        UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                                        InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                                     }
                                 }
                             }
@@ -585,14 +585,14 @@ namespace FarPoint.Win.Spread
                         span = GetSpanSegment(rowPane, columnPane, bottomRow, column);
                         if (span != null && span.Column < bottomRow)
                         {
-                            UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                            InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                         }
                         if (newRowVisible)
                         {
                             span = GetSpanSegment(rowPane, columnPane, newRow, column);
                             if (span != null && span.Column < newRow)
                             {
-                                UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                                InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                             }
                         }
                     }
@@ -626,16 +626,16 @@ namespace FarPoint.Win.Spread
             int leftOffset = GetViewportLeftOffset(columnPane);
             if (leftOffset != 0)
             {
-                UpdatePaneSelectionRects(-2, columnPane, -1, leftColumn, -1, 1, true, false, 0, 0);
+                InvalidateCellRangeInPane(-2, columnPane, -1, leftColumn, -1, 1, true, false, 0, 0);
             }
-            UpdatePaneSelectionRects(-2, columnPane, -1, rightColumn, -1, 1, true, false, 0, 0);
+            InvalidateCellRangeInPane(-2, columnPane, -1, rightColumn, -1, 1, true, false, 0, 0);
             if (oldColumnVisible && offset != 0)
             {
-                UpdatePaneSelectionRects(-2, columnPane, -1, oldColumn, -1, 1, true, false, 0, 0);
+                InvalidateCellRangeInPane(-2, columnPane, -1, oldColumn, -1, 1, true, false, 0, 0);
             }
             if (newColumnVisible)
             {
-                UpdatePaneSelectionRects(-2, columnPane, -1, newColumn, -1, 1, true, false, 0, 0);
+                InvalidateCellRangeInPane(-2, columnPane, -1, newColumn, -1, 1, true, false, 0, 0);
             }
 
             for (int rowPane = -1; rowPane <= viewportInfo.RowPaneCount; rowPane++)
@@ -650,7 +650,7 @@ namespace FarPoint.Win.Spread
                         CellSpanInfo span = GetSpanSegment(rowPane, columnPane, row, leftColumn);
                         if (leftOffset == 0 && span != null && span.Row <= leftColumn)
                         {
-                            UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                            InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                         }
                         if (oldColumnVisible && offset == 0)
                         {
@@ -661,7 +661,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     if (item != null && item.Row < oldColumn)
                                     {
-                                        UpdatePaneSelectionRects(rowPane, columnPane, item.Column, item.Row, item.ColumnCount, item.RowCount, true, false, 0, 0);
+                                        InvalidateCellRangeInPane(rowPane, columnPane, item.Column, item.Row, item.ColumnCount, item.RowCount, true, false, 0, 0);
                                     }
                                 }
                             }
@@ -671,7 +671,7 @@ namespace FarPoint.Win.Spread
                             span = GetSpanSegment(rowPane, columnPane, row, newColumn);
                             if (span != null && span.Row < newColumn)
                             {
-                                UpdatePaneSelectionRects(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
+                                InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                             }
                         }
                     }
@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
                 {
                     InvalidateRowHeaderCells(cr.Row, cr.Column, cr.RowCount, cr.ColumnCount);
                 }
-                UpdateSelectionRects(cr.Row, cr.Column, cr.RowCount, cr.ColumnCount, true, false, 1, 1);
+                InvalidateCellRange(cr.Row, cr.Column, cr.RowCount, cr.ColumnCount, true, false, 1, 1);
             }
             CellRange cellRange = GetFocusCellRange(modelessFormShowing);
             if (cellRange == null) return;
@@ -761,7 +761,7 @@ namespace FarPoint.Win.Spread
             }
 
             // The focus range gets a padding of 2 so that its thicker border is covered.
-            UpdateSelectionRects(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, true, false, 2, 2);
+            InvalidateCellRange(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, true, false, 2, 2);
         }
 
         protected void InvalidateCorner()

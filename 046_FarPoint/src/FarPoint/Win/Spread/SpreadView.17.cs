@@ -32,7 +32,7 @@ namespace FarPoint.Win.Spread
             int[] tabWidths = new int[sheetViews.Count];
             for (int i = 0; i < sheetViews.Count; i++)
             {
-                tabWidths[i] = GetSheetTabDisplayWidth(i);
+                tabWidths[i] = GetSheetTabWidth(i);
                 totalWidth += tabWidths[i];
             }
             int insertTabWidth = -1;
@@ -56,7 +56,7 @@ namespace FarPoint.Win.Spread
                 buttonWidth = 0;
                 this.spreadControl.TabStrip.SyncSheetTabs();
                 leftTab = 0;
-                map.NoButtons = true;
+                map.IsItemSizeValid = true;
             }
             bool leftToRight = IsLeftToRight();
             TabButtonHitArea[] buttons = this.spreadControl.ActiveSkin.GetTabStripButtons();
@@ -67,8 +67,8 @@ namespace FarPoint.Win.Spread
                 buttonX = layout.BodyX;
                 foreach (TabButtonHitArea button in buttons)
                 {
-                    button.SetBounds(buttonX, layout.BodyY, buttonWidth, tabHeight);
-                    map.AddButton(button);
+                    button.SetRect(buttonX, layout.BodyY, buttonWidth, tabHeight);
+                    map.AddButtonRect(button);
                     buttonX += buttonWidth;
                 }
             }
@@ -80,8 +80,8 @@ namespace FarPoint.Win.Spread
                 foreach (TabButtonHitArea button in buttons)
                 {
                     buttonX -= buttonWidth;
-                    button.SetBounds(buttonX, layout.BodyY, buttonWidth, tabHeight);
-                    map.AddButton(button);
+                    button.SetRect(buttonX, layout.BodyY, buttonWidth, tabHeight);
+                    map.AddButtonRect(button);
                 }
             }
             int tabX = buttonX;
@@ -95,8 +95,8 @@ namespace FarPoint.Win.Spread
                 {
                     if (IsSheetShown(sheetViews[i]))
                     {
-                        leadingEllipsis.SetBounds(ellipsisX, layout.BodyY, ellipsisWidth, tabHeight);
-                        map.AddButton(leadingEllipsis);
+                        leadingEllipsis.SetRect(ellipsisX, layout.BodyY, ellipsisWidth, tabHeight);
+                        map.AddButtonRect(leadingEllipsis);
                         break;
                     }
                 }
@@ -150,11 +150,11 @@ namespace FarPoint.Win.Spread
                     {
                         clipped = true;
                         width = limit - tabX;
-                        map.AddTab(i, tabX, tabTop, width, tabHeight);
+                        map.AddBarRect(i, tabX, tabTop, width, tabHeight);
                         tabX += width - overlap;
                         break;
                     }
-                    map.AddTab(i, tabX, tabTop, width, tabHeight);
+                    map.AddBarRect(i, tabX, tabTop, width, tabHeight);
                     tabX += width - overlap;
                 }
                 else
@@ -167,24 +167,24 @@ namespace FarPoint.Win.Spread
                     {
                         clipped = true;
                         width = tabX - limit;
-                        map.AddTab(i, tabX - width, tabTop, width, tabHeight);
+                        map.AddBarRect(i, tabX - width, tabTop, width, tabHeight);
                         tabX -= width - overlap;
                         break;
                     }
-                    map.AddTab(i, tabX - width, tabTop, width, tabHeight);
+                    map.AddBarRect(i, tabX - width, tabTop, width, tabHeight);
                     tabX -= width - overlap;
                 }
             }
-            int lastIndex = map.TabCount - 1;
+            int lastIndex = map.CountOfBars - 1;
             if (lastIndex >= 0)
             {
-                TabLayoutBounds lastTab = map.GetTab(lastIndex);
+                TabLayoutBounds lastTab = map.GetBarRing(lastIndex);
                 // A clipped tab counts as a hidden tail only when at least one other tab is fully
                 // shown. A single clipped tab leaves Next and End as the shown-sheet scan below
                 // decides.
-                if (clipped && map.TabCount > 1)
+                if (clipped && map.CountOfBars > 1)
                 {
-                    lastTab.IsFullyVisible = false;
+                    lastTab.Visible = false;
                     hasHiddenAfter = true;
                     nextEnabled = true;
                     endEnabled = true;
@@ -195,7 +195,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (IsSheetShown(sheetViews[i]))
                     {
-                        lastTab.IsFullyVisible = false;
+                        lastTab.Visible = false;
                         hasHiddenAfter = true;
                         nextEnabled = true;
                         endEnabled = true;
@@ -237,14 +237,14 @@ namespace FarPoint.Win.Spread
                         {
                             tabX = endX + ellipsisWidth;
                         }
-                        map.AddTab(sheetViews.Count, tabX, tabTop, insertTabWidth, tabHeight);
+                        map.AddBarRect(sheetViews.Count, tabX, tabTop, insertTabWidth, tabHeight);
                         if (hasHiddenAfter)
                         {
                             TabButtonHitArea trailingEllipsis = this.spreadControl.ActiveSkin.GetTrailingEllipsisButton();
                             if (trailingEllipsis != null)
                             {
-                                trailingEllipsis.SetBounds(endX, layout.BodyY, ellipsisWidth, tabHeight);
-                                map.AddButton(trailingEllipsis);
+                                trailingEllipsis.SetRect(endX, layout.BodyY, ellipsisWidth, tabHeight);
+                                map.AddButtonRect(trailingEllipsis);
                             }
                         }
                     }
@@ -257,15 +257,15 @@ namespace FarPoint.Win.Spread
                     tabX += ellipsisWidth;
                     if (this.allowColumnDrag)
                     {
-                        map.AddTab(sheetViews.Count, tabX, tabTop, insertTabWidth, tabHeight);
+                        map.AddBarRect(sheetViews.Count, tabX, tabTop, insertTabWidth, tabHeight);
                     }
                     if (hasHiddenAfter)
                     {
                         TabButtonHitArea trailingEllipsis = this.spreadControl.ActiveSkin.GetTrailingEllipsisButton();
                         if (trailingEllipsis != null)
                         {
-                            trailingEllipsis.SetBounds(ellipsisX, layout.BodyY, ellipsisWidth, tabHeight);
-                            map.AddButton(trailingEllipsis);
+                            trailingEllipsis.SetRect(ellipsisX, layout.BodyY, ellipsisWidth, tabHeight);
+                            map.AddButtonRect(trailingEllipsis);
                         }
                     }
                 }
@@ -279,13 +279,13 @@ namespace FarPoint.Win.Spread
                     {
                         // Right-to-left clipped layout anchors the trailing ellipsis and insert
                         // tab to the limit rather than to the last tab's edge.
-                        trailingEllipsis.SetBounds(limit - ellipsisWidth, layout.BodyY, ellipsisWidth, tabHeight);
-                        map.AddButton(trailingEllipsis);
+                        trailingEllipsis.SetRect(limit - ellipsisWidth, layout.BodyY, ellipsisWidth, tabHeight);
+                        map.AddButtonRect(trailingEllipsis);
                     }
                 }
                 if (this.allowColumnDrag)
                 {
-                    map.AddTab(sheetViews.Count, limit - ellipsisWidth - insertTabWidth, tabTop, insertTabWidth, tabHeight);
+                    map.AddBarRect(sheetViews.Count, limit - ellipsisWidth - insertTabWidth, tabTop, insertTabWidth, tabHeight);
                 }
             }
             else
@@ -295,19 +295,19 @@ namespace FarPoint.Win.Spread
                     TabButtonHitArea trailingEllipsis = this.spreadControl.ActiveSkin.GetTrailingEllipsisButton();
                     if (trailingEllipsis != null)
                     {
-                        trailingEllipsis.SetBounds(endX - ellipsisWidth, layout.BodyY, ellipsisWidth, tabHeight);
-                        map.AddButton(trailingEllipsis);
+                        trailingEllipsis.SetRect(endX - ellipsisWidth, layout.BodyY, ellipsisWidth, tabHeight);
+                        map.AddButtonRect(trailingEllipsis);
                     }
                 }
                 if (this.allowColumnDrag)
                 {
-                    map.AddTab(sheetViews.Count, endX - ellipsisWidth - insertTabWidth, tabTop, insertTabWidth, tabHeight);
+                    map.AddBarRect(sheetViews.Count, endX - ellipsisWidth - insertTabWidth, tabTop, insertTabWidth, tabHeight);
                 }
             }
-            TabButtonHitArea previousButton = map.FindButton(TabStripButton.Previous);
-            TabButtonHitArea nextButton = map.FindButton(TabStripButton.Next);
-            TabButtonHitArea homeButton = map.FindButton(TabStripButton.Home);
-            TabButtonHitArea endButton = map.FindButton(TabStripButton.End);
+            TabButtonHitArea previousButton = map.FindButtonRingOfTheSameButton(TabStripButton.Previous);
+            TabButtonHitArea nextButton = map.FindButtonRingOfTheSameButton(TabStripButton.Next);
+            TabButtonHitArea homeButton = map.FindButtonRingOfTheSameButton(TabStripButton.Home);
+            TabButtonHitArea endButton = map.FindButtonRingOfTheSameButton(TabStripButton.End);
             // Previous and Home are enabled only when a shown sheet lies before the first
             // displayed tab.
             for (int i = 0; i < leftTab; i++)
@@ -321,19 +321,19 @@ namespace FarPoint.Win.Spread
             }
             if (previousButton != null)
             {
-                previousButton.Enabled = previousEnabled;
+                previousButton.MouseOver = previousEnabled;
             }
             if (homeButton != null)
             {
-                homeButton.Enabled = homeEnabled;
+                homeButton.MouseOver = homeEnabled;
             }
             if (nextButton != null)
             {
-                nextButton.Enabled = nextEnabled;
+                nextButton.MouseOver = nextEnabled;
             }
             if (endButton != null)
             {
-                endButton.Enabled = endEnabled;
+                endButton.MouseOver = endEnabled;
             }
             return map;
         }
@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread
             if (width == -1)
             {
                 Image image = UsesDefaultRenderer() ? this.spreadControl.TabStrip.GetTabImage(index, index == activeSheet, false, enabled) : null;
-                int imageWidth = image != null ? TabLayoutBounds.ImageSize.Width + TabLayoutBounds.ImagePadding * 2 : 0;
+                int imageWidth = image != null ? TabLayoutBounds.IndicatorSize.Width + TabLayoutBounds.IndicatorMargin * 2 : 0;
                 FlatInterfaceRenderer flatRenderer = InterfaceRenderer as FlatInterfaceRenderer;
                 if (flatRenderer != null)
                 {

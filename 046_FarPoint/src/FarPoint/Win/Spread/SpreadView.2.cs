@@ -575,13 +575,13 @@ namespace FarPoint.Win.Spread
                 if (!StopCellEditing())
                     return;
 
-            if (spreadControl.AnnotationHandler.p_i)
+            if (spreadControl.AnnotationHandler.IsEditing)
             {
-                spreadControl.AnnotationHandler.m_bi(this, false);
+                spreadControl.AnnotationHandler.EndTextEdit(this, false);
             }
-            else if (spreadControl.AnnotationHandler.p_j)
+            else if (spreadControl.AnnotationHandler.IsTracking)
             {
-                spreadControl.AnnotationHandler.m_bh();
+                spreadControl.AnnotationHandler.FinishShapeEdit();
             }
 
             rowPane = Math.Max(0, rowPane);

@@ -1255,10 +1255,10 @@ namespace FarPoint.Win.Spread
 
             ResetColumnLayout(false);
             ResetRowLayout(false);
-            if (notesDirty)
+            if (pendingLayout)
             {
                 UpdateNotesInRange(-1, -1, -1, -1);
-                notesDirty = false;
+                pendingLayout = false;
             }
 
             this.Invalidate();

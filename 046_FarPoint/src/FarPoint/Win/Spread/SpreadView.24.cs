@@ -938,7 +938,7 @@ namespace FarPoint.Win.Spread
 				Exception ex = new ArgumentOutOfRangeException("columnViewportIndex", columnViewportIndex, SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex8") + ((viewport.ColumnPaneCount - 1)).ToString());
                 // An out-of-range index is first offered to the control's error handler. The
                 // exception is thrown only when that handler does not report the error as handled.
-                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, EditError.Common, -1, -1, ex.Message, ex, false))
+                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false))
                 {
                     throw ex;
                 }
@@ -970,7 +970,7 @@ namespace FarPoint.Win.Spread
 			else
 			{
 				Exception ex = new ArgumentOutOfRangeException("columnViewportIndex", columnViewportIndex, SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex8") + ((viewport.ColumnPaneCount - 1)).ToString());
-				if (!this.spreadControl.RaiseErrorWithDefaults(this, false, EditError.Common, -1, -1, ex.Message, ex, false))
+				if (!this.spreadControl.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false))
 				{
 					throw ex;
 				}
@@ -1072,7 +1072,7 @@ namespace FarPoint.Win.Spread
 			else
 			{
 				Exception ex = new ArgumentOutOfRangeException("rowViewportIndex", rowViewportIndex, SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex8") + ((viewport.RowPaneCount - 1)).ToString());
-                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, EditError.Common, -1, -1, ex.Message, ex, false))
+                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false))
                 {
                     throw ex;
                 }
@@ -1103,7 +1103,7 @@ namespace FarPoint.Win.Spread
 			else
 			{
 				Exception ex = new ArgumentOutOfRangeException("rowViewportIndex", rowViewportIndex, SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex8") + ((viewport.RowPaneCount - 1)).ToString());
-                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, EditError.Common, -1, -1, ex.Message, ex, false))
+                if (!this.spreadControl.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false))
                 {
                     throw ex;
                 }

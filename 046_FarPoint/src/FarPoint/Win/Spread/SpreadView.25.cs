@@ -113,10 +113,10 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
     }
     if (updateView)
     {
-      if (spreadControl.AnnotationHandler.p_i)
-        spreadControl.AnnotationHandler.m_bi(this, false);
-      else if (spreadControl.AnnotationHandler.p_j)
-        spreadControl.AnnotationHandler.m_bh();
+      if (spreadControl.AnnotationHandler.IsEditing)
+        spreadControl.AnnotationHandler.EndTextEdit(this, false);
+      else if (spreadControl.AnnotationHandler.IsTracking)
+        spreadControl.AnnotationHandler.FinishShapeEdit();
       // A filter bar that refuses to stop editing cancels the scroll, both on this view and on the
       // active view.
       if ((previousLeftColumn != newLeftColumn || viewportInfo.GetLeftOffset(columnPane) != leftOffset) && !skipFilterBarCheck)
@@ -334,7 +334,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
                   ScrollWindow(spreadControl.Handle, scrollFrom - scrollTo, 0, ref rectangle, ref rectangle);
                 }
                 InvalidateChartRanges(true, true, true);
-                m_axi(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
+                InvalidateSparklineRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
                 // With enhanced borders, the first trailing frozen column is repainted after the
                 // shift, together with its header and footer cells.
                 if (spreadControl.UsesEnhancedBorders() && sheet.FrozenTrailingColumnCount > 0)
@@ -377,7 +377,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
                   ScrollWindow(spreadControl.Handle, scrollTo - scrollFrom, 0, ref rectangle, ref rectangle);
                 }
                 InvalidateChartRanges(true, true, true);
-                m_axi(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
+                InvalidateSparklineRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
                 if (spreadControl.UsesEnhancedBorders() && sheet.FrozenTrailingColumnCount > 0)
                 {
                   int column = sheet.ColumnCount - sheet.FrozenTrailingColumnCount;
@@ -716,10 +716,10 @@ internal int FindVisibleColumn(int column, SheetView sheet, bool visibleOnly = f
   int index = column;
   int columnCount = sheet.ColumnCount;
   int[] pinnedIndexes = sheet.GetPinnedIndexesAfterFrozen(false);
-  for (; index >= 0 && (index < columnCount - 1 && (sheet.GetColumnWidth(index) == 0 || skipPinned && this.ContainsPinnedIndex(index, pinnedIndexes))); ++index)
+  for (; index >= 0 && (index < columnCount - 1 && (sheet.GetColumnWidth(index) == 0 || skipPinned && ContainsPinnedIndex(index, pinnedIndexes))); ++index)
     ;
   if (visibleOnly)
-    return index >= 0 && index < columnCount && sheet.GetColumnVisible(index) && (!skipPinned || !this.ContainsPinnedIndex(index, pinnedIndexes)) ? index : -1;
+    return index >= 0 && index < columnCount && sheet.GetColumnVisible(index) && (!skipPinned || !ContainsPinnedIndex(index, pinnedIndexes)) ? index : -1;
   if (!sheet.GetColumnVisible(index))
     index = column;
   return index;
@@ -736,10 +736,10 @@ internal int FindPreviousVisibleColumn(int column, bool visibleOnly = false, boo
   int index = column;
   int columnCount = sheetView.ColumnCount;
   int[] pinnedIndexes = sheetView.GetPinnedIndexesAfterFrozen(false);
-  for (; index > 0 && (index < columnCount && (sheetView.GetColumnWidth(index) == 0 || skipPinned && this.ContainsPinnedIndex(index, pinnedIndexes))); --index)
+  for (; index > 0 && (index < columnCount && (sheetView.GetColumnWidth(index) == 0 || skipPinned && ContainsPinnedIndex(index, pinnedIndexes))); --index)
     ;
   if (visibleOnly)
-    return index >= 0 && index < columnCount && sheetView.GetColumnVisible(index) && (!skipPinned || !this.ContainsPinnedIndex(index, pinnedIndexes)) ? index : -1;
+    return index >= 0 && index < columnCount && sheetView.GetColumnVisible(index) && (!skipPinned || !ContainsPinnedIndex(index, pinnedIndexes)) ? index : -1;
   return index;
 }
 
@@ -761,9 +761,9 @@ internal int FindVisibleRow(int row, bool skipPinned = false)
   int index = row;
   int rowCount = sheetView.RowCount;
   int[] pinnedIndexes = sheetView.GetPinnedIndexesAfterFrozen(true);
-  for (; index >= 0 && (index < rowCount - 1 && (sheetView.GetRowHeight(index) == 0 || skipPinned && this.ContainsPinnedIndex(index, pinnedIndexes))); ++index)
+  for (; index >= 0 && (index < rowCount - 1 && (sheetView.GetRowHeight(index) == 0 || skipPinned && ContainsPinnedIndex(index, pinnedIndexes))); ++index)
     ;
-  if (skipPinned && this.ContainsPinnedIndex(index, pinnedIndexes))
+  if (skipPinned && ContainsPinnedIndex(index, pinnedIndexes))
     return -1;
   if (!sheetView.GetRowVisible(index))
     index = row;
@@ -783,7 +783,7 @@ internal int FindPreviousVisibleRow(int row, bool skipPinned = false)
   int index = row;
   int rowCount = sheetView.RowCount;
   int[] pinnedIndexes = sheetView.GetPinnedIndexesAfterFrozen(true);
-  for (; index > 0 && (index < rowCount && (sheetView.GetRowHeight(index) == 0 || skipPinned && this.ContainsPinnedIndex(index, pinnedIndexes))); --index)
+  for (; index > 0 && (index < rowCount && (sheetView.GetRowHeight(index) == 0 || skipPinned && ContainsPinnedIndex(index, pinnedIndexes))); --index)
     ;
   return index;
 }

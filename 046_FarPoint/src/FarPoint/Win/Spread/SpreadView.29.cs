@@ -287,10 +287,10 @@ namespace FarPoint.Win.Spread
             {
                 Point point = Point.Empty;
                 Rectangle containingRectangle = Rectangle.Empty;
-                this.GetImageRectangle(printSheet, itemEntries, viewColumnEntries, printingZoomFactor, printingZoomFactor, rightFrozen, out containingRectangle, out point, rowLevel, columnLevel);
+                GetImageRectangle(printSheet, itemEntries, viewColumnEntries, printingZoomFactor, printingZoomFactor, rightFrozen, out containingRectangle, out point, rowLevel, columnLevel);
                 if (pdfGraphics == null)
                 {
-                    this.PaintImageLayout(graphicsA, printSheet.BackgroundImage, printSheet.BackgroundImageLayout, printSheet.DefaultStyle.BackColor, dataViewRect, dataViewRect, point, rightFrozen, printSheet.PrintInfo.ShowColor);
+                    PaintImageLayout(graphicsA, printSheet.BackgroundImage, printSheet.BackgroundImageLayout, printSheet.DefaultStyle.BackColor, dataViewRect, dataViewRect, point, rightFrozen, printSheet.PrintInfo.ShowColor);
                 }
                 else
                 {
@@ -323,7 +323,7 @@ namespace FarPoint.Win.Spread
                             imageGraphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
                         }
                         Rectangle bounds = new Rectangle(0, 0, dataViewRect.Width, dataViewRect.Height);
-                        this.PaintImageLayout(imageGraphics, printSheet.BackgroundImage, printSheet.BackgroundImageLayout, printSheet.DefaultStyle.BackColor, bounds, bounds, point, rightFrozen, printSheet.PrintInfo.ShowColor);
+                        PaintImageLayout(imageGraphics, printSheet.BackgroundImage, printSheet.BackgroundImageLayout, printSheet.DefaultStyle.BackColor, bounds, bounds, point, rightFrozen, printSheet.PrintInfo.ShowColor);
                     }
                     if (hashtable == null)
                     {
@@ -372,7 +372,7 @@ namespace FarPoint.Win.Spread
                 // the opposite flag after cell painting.
                 if (itemEntries.Count > 0 && viewColumnEntries.Count > 0)
                 {
-                    m_wp(info, true);
+                    DrawBorder(info, true);
                 }
             }
 
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread
                         {
                             // GDI output paints the whole row of columns, from 0 to count, in one
                             // call.
-                            this.m_abg(
+                            this.PaintRowCells(
                                 info, 0, count, viewColumnEntries, 
                                 frozenColumnEntries, viewEntries, false, ref jumpSpanCell, ref sC, ref sD, printRect, itemEntry.Origin, itemEntry, LevelKind.Unspecified, 
                                 startNoneRepeatingColumnaWidth, splitWidth, splitHeight, -2, -2, 
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Spread
 
                 // m_wp runs again with the flag reversed from enhanced borders, complementing the
                 // earlier call made with true.
-                m_wp(info, !spreadControl.UsesEnhancedBorders());
+                DrawBorder(info, !spreadControl.UsesEnhancedBorders());
 
                 spreadControl.PageState.PrintArea = RectangleF.Empty;
             }

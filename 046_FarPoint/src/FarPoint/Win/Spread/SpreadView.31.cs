@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread
             int num4 = 0;
             if (rects == null)
             {
-                rects = this.m_wr(paintView);
+                rects = this.GetPromotionalPrintRectangle(paintView);
             }
             ColumnSegmentList vzs = paintArgs.ColumnLayout = this.GetColumnPrintLayout(paintArgs, graphics2, paintView, index);
             RowSegmentList wns = paintArgs.RowLayout = this.GetRowPrintLayout(paintArgs, paintView, num4);
@@ -612,13 +612,13 @@ namespace FarPoint.Win.Spread
                             // otherwise.
                             if (!this.IsLeftToRight())
                             {
-                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.RowsOnPage - paintView.PrintInfo.HeaderOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.X - paintView.PrintInfo.HeaderOffset);
+                                x = (index == -1) ? RoundToInt(paintView.PrintInfo.RowsOnPage - paintView.PrintInfo.HeaderOffset) : RoundToInt(paintView.PrintInfo.PrintableBounds.X - paintView.PrintInfo.HeaderOffset);
                             }
                             else
                             {
-                                x = (index == -1) ? this.RoundToInt(paintView.PrintInfo.RowsOnPage + paintView.PrintInfo.HeaderOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.X + paintView.PrintInfo.HeaderOffset);
+                                x = (index == -1) ? RoundToInt(paintView.PrintInfo.RowsOnPage + paintView.PrintInfo.HeaderOffset) : RoundToInt(paintView.PrintInfo.PrintableBounds.X + paintView.PrintInfo.HeaderOffset);
                             }
-                            int width = (index == -1) ? paintView.PrintInfo.CurrentRow : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Width);
+                            int width = (index == -1) ? paintView.PrintInfo.CurrentRow : RoundToInt(paintView.PrintInfo.PrintableBounds.Width);
                             int height;
                             // The vertical origin depends on the header mode. Excel layout and the
                             // default mode use the same fields. The different-first-page header
@@ -627,23 +627,23 @@ namespace FarPoint.Win.Spread
                             // pages.
                             if (this.spreadControl.IsExcelLayout)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
-                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
+                                y = (num4 == -1) ? RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
                             }
                             else if (paintView.Worksheet.PageSetup.DifferentFirstPageHeaderFooter && paintView.PrintInfo.currentPageIndex == 0)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.TotalColumns + paintView.PrintInfo.ContentWidth) : this.RoundToInt(paintView.PrintInfo.PageBodyBounds.Y + paintView.PrintInfo.ContentWidth);
-                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PageBodyBounds.Height);
+                                y = (num4 == -1) ? RoundToInt(paintView.PrintInfo.TotalColumns + paintView.PrintInfo.ContentWidth) : RoundToInt(paintView.PrintInfo.PageBodyBounds.Y + paintView.PrintInfo.ContentWidth);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : RoundToInt(paintView.PrintInfo.PageBodyBounds.Height);
                             }
                             else if (paintView.Worksheet.PageSetup.OddAndEvenPagesHeaderFooter && paintView.PrintInfo.currentPageIndex % 2 == 1)
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.TotalRows + paintView.PrintInfo.ContentHeight) : this.RoundToInt(paintView.PrintInfo.PageMarginBounds.Y + paintView.PrintInfo.ContentHeight);
-                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PageMarginBounds.Height);
+                                y = (num4 == -1) ? RoundToInt(paintView.PrintInfo.TotalRows + paintView.PrintInfo.ContentHeight) : RoundToInt(paintView.PrintInfo.PageMarginBounds.Y + paintView.PrintInfo.ContentHeight);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : RoundToInt(paintView.PrintInfo.PageMarginBounds.Height);
                             }
                             else
                             {
-                                y = (num4 == -1) ? this.RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
-                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : this.RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
+                                y = (num4 == -1) ? RoundToInt(paintView.PrintInfo.ColumnsOnPage + paintView.PrintInfo.FooterOffset) : RoundToInt(paintView.PrintInfo.PrintableBounds.Y + paintView.PrintInfo.FooterOffset);
+                                height = (num4 == -1) ? paintView.PrintInfo.CurrentColumn : RoundToInt(paintView.PrintInfo.PrintableBounds.Height);
                             }
 
                             System.Drawing.Rectangle rectangle3 = new System.Drawing.Rectangle(x, y, width, height);

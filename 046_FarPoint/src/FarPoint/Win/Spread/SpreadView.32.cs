@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         if (renderer != null)
                                         {
-                                            CellPainter.Paint(renderer, sheetView, CellType.PaintingLocation.RowHeader, viewRow, viewColumn, cell, paintRectangle, appearance, value, false, sheetView.Protect && styleInfo.Locked, sheetView.PrintInfo.PrintingZoomFactor, null);
+                                            CellPainter.PaintCell(renderer, sheetView, CellType.PaintingLocation.RowHeader, viewRow, viewColumn, cell, paintRectangle, appearance, value, false, sheetView.Protect && styleInfo.Locked, sheetView.PrintInfo.PrintingZoomFactor, null);
                                         }
                                         if (showColumnHeaderBackground && firstColumnCountSentinel >= 0 && renderer is IRenderCellGridLine)
                                         {

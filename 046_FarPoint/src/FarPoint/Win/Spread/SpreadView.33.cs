@@ -393,7 +393,7 @@ namespace FarPoint.Win.Spread
 										{
 											if (renderer != null)
 											{
-												global::CellPainter.m_ba(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.ColumnHeader, cellRow, cellColumn, graphics3, values6, appear, value, false, sheet.Protect && style.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
+												global::CellPainter.PaintCell(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.ColumnHeader, cellRow, cellColumn, graphics3, values6, appear, value, false, sheet.Protect && style.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
 											}
 											if (paintLeadingVerticalLine && leadingColumn >= 0 && renderer is IRenderCellGridLine)
 											{
@@ -752,7 +752,7 @@ namespace FarPoint.Win.Spread
 									{
 										if (renderer != null)
 										{
-											global::CellPainter.m_ba(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, cornerRow, cornerColumn, graphics, values4, appear, value, false, sheet.Protect && style.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
+											global::CellPainter.PaintCell(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, cornerRow, cornerColumn, graphics, values4, appear, value, false, sheet.Protect && style.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
 										}
 										if (noBorder && leadingColumn >= 0 && renderer is IRenderCellGridLine)
 										{
@@ -841,40 +841,40 @@ namespace FarPoint.Win.Spread
 						{
 							for (int i = cellRange.Column + 1; i <= firstColumn; i++)
 							{
-								x += this.RoundToInt((float)sheet.GetColumnSizeOrDefault2(i, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x += RoundToInt((float)sheet.GetColumnSizeOrDefault2(i, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 							for (int j = firstColumn + 1; j <= cellRange.Column; j++)
 							{
-								x -= this.RoundToInt((float)sheet.GetColumnSizeOrDefault2(j, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x -= RoundToInt((float)sheet.GetColumnSizeOrDefault2(j, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 						}
 						else
 						{
 							for (int k = cellRange.Column; k < firstColumn; k++)
 							{
-								x -= this.RoundToInt((float)sheet.GetColumnSizeOrDefault2(k, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x -= RoundToInt((float)sheet.GetColumnSizeOrDefault2(k, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 							for (int l = firstColumn; l < cellRange.Column; l++)
 							{
-								x += this.RoundToInt((float)sheet.GetColumnSizeOrDefault2(l, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x += RoundToInt((float)sheet.GetColumnSizeOrDefault2(l, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 						}
 						// A span starting above the first visible row moves y up by the skipped
 						// row heights; one starting below moves it down.
 						for (int m = cellRange.Row; m < firstRow; m++)
 						{
-							y -= this.RoundToInt((float)sheet.GetColumnSizeOrDefault(m, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							y -= RoundToInt((float)sheet.GetColumnSizeOrDefault(m, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						for (int n = firstRow; n < cellRange.Row; n++)
 						{
-							y += this.RoundToInt((float)sheet.GetColumnSizeOrDefault(n, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							y += RoundToInt((float)sheet.GetColumnSizeOrDefault(n, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						// Width and height are summed only over columns and rows that exist, so a
 						// span reaching past the end is cut short. For example, at zoom 1.5 two
 						// 40-unit columns give 60 + 60 = 120.
 						for (int column = cellRange.Column; column < cellRange.Column + cellRange.ColumnCount && column < sheet.RowHeader.ColumnCount; column++)
 						{
-							int columnWidth = this.RoundToInt((float)sheet.GetColumnSizeOrDefault2(column, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+							int columnWidth = RoundToInt((float)sheet.GetColumnSizeOrDefault2(column, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							// In right-to-left layout x shifts left by every column after the
 							// first, so x ends at the span's leftmost edge.
 							if (!this.IsLeftToRight() && column != cellRange.Column)
@@ -885,7 +885,7 @@ namespace FarPoint.Win.Spread
 						}
 						for (int row = cellRange.Row; row < cellRange.Row + cellRange.RowCount && row < sheet.RowCount; row++)
 						{
-							spanHeight += this.RoundToInt((float)sheet.GetColumnSizeOrDefault(row, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							spanHeight += RoundToInt((float)sheet.GetColumnSizeOrDefault(row, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						group.m_a(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, x, y, spanWidth, spanHeight));
 					}

@@ -347,7 +347,7 @@ namespace FarPoint.Win.Spread
                                             FarPoint.Win.Spread.CellType.IRenderer renderer = styleInfo.Renderer;
                                             if (renderer != null)
                                             {
-                                                global::CellPainter.Paint(renderer, sheetView, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, num8, num9, graphics, rect, appearance, obj, (flag4 && flag6), (this.spreadControl != null && !this.spreadControl.Enabled) || (sheetView.Protect && styleInfo.Locked), this.ScaleDimensionX, null);
+                                                global::CellPainter.PaintCell(renderer, sheetView, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, num8, num9, graphics, rect, appearance, obj, (flag4 && flag6), (this.spreadControl != null && !this.spreadControl.Enabled) || (sheetView.Protect && styleInfo.Locked), this.ScaleDimensionX, null);
                                             }
                                         }
                                     }
@@ -356,7 +356,7 @@ namespace FarPoint.Win.Spread
                                         FarPoint.Win.Spread.CellType.IRenderer renderer = styleInfo.Renderer;
                                         if (renderer != null)
                                         {
-                                            global::CellPainter.Paint(renderer, sheetView, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, num8, num9, graphics, rect, appearance, obj, (flag4 && flag6), (this.spreadControl != null && !this.spreadControl.Enabled) || (sheetView.Protect && styleInfo.Locked), this.ScaleDimensionX, null);
+                                            global::CellPainter.PaintCell(renderer, sheetView, FarPoint.Win.Spread.CellType.PaintingLocation.Corner, num8, num9, graphics, rect, appearance, obj, (flag4 && flag6), (this.spreadControl != null && !this.spreadControl.Enabled) || (sheetView.Protect && styleInfo.Locked), this.ScaleDimensionX, null);
                                         }
                                     }
                                     if (flag7)

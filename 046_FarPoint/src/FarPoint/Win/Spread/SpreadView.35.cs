@@ -274,7 +274,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
                 else
                 {
                   if (renderer != null)
-                    CellPainter.PaintRenderer(renderer, sheet, PaintingLocation.ColumnFooter, row, column, g, rect, als, val, false, sheet.Protect && info.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
+                    CellPainter.PaintCell(renderer, sheet, PaintingLocation.ColumnFooter, row, column, g, rect, als, val, false, sheet.Protect && info.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
                   if (printRowHeader && rowFakeLeftEdgeIndex >= 0 && renderer is IRenderCellGridLine rcgl)
                   {
                     int vWidth = verticalLine.GetRightInset();
@@ -577,7 +577,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
         else
         {
           if (renderer2 != null)
-            CellPainter.PaintRenderer(renderer2, sheet, PaintingLocation.Viewport, 0, 0, g, bounds, appearance, value, false, sheet.Protect && info2.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
+            CellPainter.PaintCell(renderer2, sheet, PaintingLocation.Viewport, 0, 0, g, bounds, appearance, value, false, sheet.Protect && info2.Locked, sheet.PrintInfo.PrintingZoomFactor, null);
 
           if (renderer2 is IRenderCellGridLine && printRH)
           {

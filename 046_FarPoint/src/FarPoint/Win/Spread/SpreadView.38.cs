@@ -152,11 +152,11 @@ namespace FarPoint.Win.Spread
 					if ((IsTouchStatus))
 					{
 						touchSelectionGripperShouldBePainted = false;
-						GetActiveWorkbook().m_aec();
+						GetActiveWorkbook().RefreshSelectionPaint();
 					}
 					else if (PaintSelectionBorder == true)
 					{
-						GetActiveWorkbook().m_aec();
+						GetActiveWorkbook().RefreshSelectionPaint();
 					}
 					int rowPane = GetActiveRowPaneIndex();
 					this.SetActiveViewportInternal(rowPane, columnPane, true);

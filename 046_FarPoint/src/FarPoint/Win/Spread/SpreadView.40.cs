@@ -138,7 +138,7 @@ namespace FarPoint.Win.Spread
             Image picture = null;
             bool modernStyles = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
             bool suppressHeaderChrome = spreadControl.m_nb();
-            IContentPainter contentPainter = spreadControl.p_af;
+            IContentPainter contentPainter = spreadControl.ActiveSkinPalette;
             bool legacyProtect = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             outerState = graphics.Save();
             // With header painting disabled the pane clip is skipped, so drawing is limited only
@@ -769,11 +769,11 @@ namespace FarPoint.Win.Spread
                             // is painted as not selected, so the highlight is not applied twice.
                             if (paintSelection && isColumnSelected && (sheetView.SelectionStyle == SelectionStyles.SelectionRenderer || sheetView.SelectionStyle == 0) && styleInfo.Renderer != null)
                             {
-                                CellPainter.m_ba(styleInfo.Renderer, sheetView, PaintingLocation.ColumnHeader, headerRow, viewColumn, graphics, cellBounds, appearance, value, false, paintDisabled, ScaleDimensionX, null);
+                                CellPainter.PaintCell(styleInfo.Renderer, sheetView, PaintingLocation.ColumnHeader, headerRow, viewColumn, graphics, cellBounds, appearance, value, false, paintDisabled, ScaleDimensionX, null);
                             }
                             else if (styleInfo.Renderer != null)
                             {
-                                CellPainter.m_ba(styleInfo.Renderer, sheetView, PaintingLocation.ColumnHeader, headerRow, viewColumn, graphics, cellBounds, appearance, value, paintSelection && isColumnSelected, paintDisabled, ScaleDimensionX, null);
+                                CellPainter.PaintCell(styleInfo.Renderer, sheetView, PaintingLocation.ColumnHeader, headerRow, viewColumn, graphics, cellBounds, appearance, value, paintSelection && isColumnSelected, paintDisabled, ScaleDimensionX, null);
                             }
 
                             if (styleInfo.Renderer is IRangeSelectionRenderer && appearance.ContainsSelection && appearance.IsReadOnly && !suppressHeaderChrome && contentPainter != null)
@@ -812,7 +812,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     GrapeCity.Spreadsheet.StyleFormat styleFormat = sheetView.GetStyleFormat(tableView.DataRange.Row, viewColumn, false);
                                     bool sortFilterLocked = legacyProtect || IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.AutoFilter) || IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Sort);
-                                    lockCascadeButtons = CellPainter.m_ak(ref styleFormat, modernStyles) && !sortFilterLocked;
+                                    lockCascadeButtons = CellPainter.IsLocked(ref styleFormat, modernStyles) && !sortFilterLocked;
                                 }
 
                                 // Table filter buttons are clipped so they avoid the renderer's

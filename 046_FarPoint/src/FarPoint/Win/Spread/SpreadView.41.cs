@@ -545,17 +545,17 @@ namespace FarPoint.Win.Spread
                                     // painter for the selected look.
                                     if (sheet.SelectionStyle == SelectionStyles.SelectionRenderer || sheet.SelectionStyle == SelectionStyles.None)
                                     {
-                                        CellPainter.Paint(renderer, sheet, PaintingLocation.ColumnFooter, mRow,
+                                        CellPainter.PaintCell(renderer, sheet, PaintingLocation.ColumnFooter, mRow,
                                             mColumn, g, clRect, cs, valueForRenderer, false, disabled, ScaleDimensionX, extrasForFlattenStyles);
                                     }
                                     else
                                     {
-                                        CellPainter.Paint(renderer, sheet, PaintingLocation.ColumnFooter, mRow, mColumn, g, clRect, cs, valueForRenderer, true, disabled, ScaleDimensionX, extrasForFlattenStyles);
+                                        CellPainter.PaintCell(renderer, sheet, PaintingLocation.ColumnFooter, mRow, mColumn, g, clRect, cs, valueForRenderer, true, disabled, ScaleDimensionX, extrasForFlattenStyles);
                                     }
                                 }
                                 else
                                 {
-                                    CellPainter.Paint(renderer, sheet, PaintingLocation.ColumnFooter, mRow, mColumn, g, clRect, cs, valueForRenderer, hasProtectionOptionAndIsLocked && includedInSelection, disabled, ScaleDimensionX, extrasForFlattenStyles);
+                                    CellPainter.PaintCell(renderer, sheet, PaintingLocation.ColumnFooter, mRow, mColumn, g, clRect, cs, valueForRenderer, hasProtectionOptionAndIsLocked && includedInSelection, disabled, ScaleDimensionX, extrasForFlattenStyles);
                                 }
 
                                 if (renderer is IRangeSelectionRenderer && cs.ContainsSelection && cs.IsLocked && !canvasMode && selectionPainter != null)

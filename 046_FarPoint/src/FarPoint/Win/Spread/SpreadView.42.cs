@@ -696,12 +696,12 @@ namespace FarPoint.Win.Spread
                                 if (!spreadControl.UsesEnhancedBorders())
                                 {
                                     StyleFormat style = sheetView.GetStyleFormat(row, column);
-                                    border = global::CellPainter.m_x(ref style, spreadControl.Workbook, false);
+                                    border = global::CellPainter.GetBorder(ref style, spreadControl.Workbook, false);
                                 }
                                 else
                                 {
                                     GrapeCity.Spreadsheet.Border border0 = book.Styles.GetFlatRenderBorder((Worksheet)worksheet, row, column, out leadingSides, out trailingSides, true);
-                                    border = global::CellPainter.m_d(ref border0, book, false, false);
+                                    border = global::CellPainter.ToComplexBorder(ref border0, book, false, false);
                                 }
                                 cellRectangle = GetCellRectangle2(sheetView, border, sheetView.VerticalGridLine, sheetView.HorizontalGridLine, left, top, width, height);
                                 // The corner button needs strict protection and a non-empty cell
@@ -744,12 +744,12 @@ namespace FarPoint.Win.Spread
                                     if (!spreadControl.UsesEnhancedBorders())
                                     {
                                         StyleFormat style2 = sheetView.GetStyleFormat(row, column);
-                                        border = global::CellPainter.m_x(ref style2, spreadControl.Workbook, false);
+                                        border = global::CellPainter.GetBorder(ref style2, spreadControl.Workbook, false);
                                     }
                                     else
                                     {
                                         GrapeCity.Spreadsheet.Border border2 = book.Styles.GetFlatRenderBorder((Worksheet)worksheet, row, column, out trailingSides, out leadingSides, true);
-                                        border = global::CellPainter.m_d(ref border2, book, false, false);
+                                        border = global::CellPainter.ToComplexBorder(ref border2, book, false, false);
                                     }
                                     cellRectangle = GetCellRectangle2(sheetView, border, sheetView.VerticalGridLine, sheetView.HorizontalGridLine, left, top, width, height);
                                     book.Styles.GetRenderStyle((Worksheet)worksheet, row, column, CellRenderOptions.None, out result);
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                                     // Otherwise the button is locked unless formatting columns or
                                     // rows is allowed.
                                     flag = prot ? !sheetView.Protect : IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatColumns) || IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatRows);
-                                    DrawFilterSortButton(g, visualRow, visualColumn, FilterState.None, SortState.None, table.p_a, cellRectangle, row, column, !flag && global::CellPainter.m_ak(ref result.Format, noStyle));
+                                    DrawFilterSortButton(g, visualRow, visualColumn, FilterState.None, SortState.None, table.p_a, cellRectangle, row, column, !flag && global::CellPainter.IsLocked(ref result.Format, noStyle));
                                 }
                             }
                         }
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread
                         int width = vy.Width;
                         int height = wm.Count;
                         StyleFormat style = sheetView.GetStyleFormat(nSheetViewRow, nSheetViewColumn);
-                        IBorder border = global::CellPainter.m_x(ref style, spreadControl.Workbook, false);
+                        IBorder border = global::CellPainter.GetBorder(ref style, spreadControl.Workbook, false);
                         Rectangle cellRectangle = GetCellRectangle2(sheetView, border, sheetView.VerticalGridLine, sheetView.HorizontalGridLine, left, top, width, height);
                         CfExecutedResult result;
                         book.Styles.GetRenderStyle((Worksheet)worksheet, nSheetViewRow, nSheetViewColumn, CellRenderOptions.None, out result);
@@ -835,7 +835,7 @@ namespace FarPoint.Win.Spread
                         }
 
                         bool flag = prot ? !sheetView.Protect : IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatColumns) || IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatRows);
-                        var wordwrap = !flag && global::CellPainter.m_ak(ref result.Format, noStyle);
+                        var wordwrap = !flag && global::CellPainter.IsLocked(ref result.Format, noStyle);
 
                         DrawFilterSortButton(g, visualRow, visualColumn, filterState, order, null, cellRectangle, nSheetViewRow, nSheetViewColumn, wordwrap);
                     }

@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread
 						Rectangle pageBounds = Rectangle.Empty;
 						bool showBorder = viewInfo.PrintInfo.ShowBorder;
 						int height;
-						pageBounds = Rectangle.Truncate(GetPageBorderBounds(renderState, showBorder, out height));
+						pageBounds = Rectangle.Truncate(GetPrintRegion(renderState, showBorder, out height));
 						bool padeCustomized = this.spreadControl.IsPadeCustomized;
 						switch (subType)
 						{
@@ -921,18 +921,18 @@ namespace FarPoint.Win.Spread
 		{
 			// The cache is indexed from row+1 and column+1, so -1 means header panes. A row below
 			// -1 drops the whole cache.
-			if (this.visible == null)
+			if (this.conditionalFormatCaches == null)
 				return;
 			if (row < -1)
 			{
-				visible = null;
+				conditionalFormatCaches = null;
 				return;
 			}
-			if (visible[row + 1] != null)
+			if (conditionalFormatCaches[row + 1] != null)
 			{
-				if (this.visible[row + 1][column + 1] != null)
+				if (this.conditionalFormatCaches[row + 1][column + 1] != null)
 				{
-					this.visible[row + 1][column + 1] = null;
+					this.conditionalFormatCaches[row + 1][column + 1] = null;
 				}
 			}
 		}
@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
 		/// <param name="columnCount">The count of columns.</param>
 		internal void InvalidateRange(int firstRow, int firstColumn, int rowCount, int columnCount)
 		{
-			if (this.visible == null)
+			if (this.conditionalFormatCaches == null)
 				return;
 
 			CellRange cellRange = new CellRange(firstRow, firstColumn, rowCount, columnCount);
@@ -970,9 +970,9 @@ namespace FarPoint.Win.Spread
 					int viewportRightColumn = GetViewportRightColumn(j);
 					if (firstColumn <= viewportRightColumn && viewportLeftColumn < firstColumn + columnCount
 						&& firstRow <= viewportBottomRow && viewportTopRow < firstRow + rowCount
-						&& this.visible[i + 1] != null)
+						&& this.conditionalFormatCaches[i + 1] != null)
 					{
-						this.visible[i + 1][j + 1] = null;
+						this.conditionalFormatCaches[i + 1][j + 1] = null;
 					}
 				}
 			}

@@ -67,11 +67,11 @@ namespace FarPoint.Win.Spread
 
             // A style without padding gets a zero padding object stored back into the format, so
             // later reads of this format find the same instance.
-            CellPadding cp = CellPainter.m_an(ref cfResult.Format);
+            CellPadding cp = CellPainter.GetCellPadding(ref cfResult.Format);
             if (cp == null)
             {
                 cp = new CellPadding();
-                CellPainter.m_ao(ref cfResult.Format, cp);
+                CellPainter.SetCellPadding(ref cfResult.Format, cp);
             }
 
             // In right-to-left layout the logical left and right padding trade places with the
@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
                     // toward: the right side for left or general alignment (left in RTL), both
                     // sides when centered, and the left side for right alignment (right in RTL).
                     if (wbs.Renderer.CanOverflow() && Owner.AllowCellOverflow) {
-                        CellHorizontalAlignment alignment = CellPainter.m_g(ref cfResult.Format);
+                        CellHorizontalAlignment alignment = CellPainter.GetHorizontalAlignment(ref cfResult.Format);
                         if (alignment == CellHorizontalAlignment.Left || alignment == CellHorizontalAlignment.General) {
                             if (rightToLeft) {
                                 cp.Left = 0;
@@ -108,7 +108,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            CellPainter.m_ay(ref cfResult.Format, Owner.Workbook, ref appearance, false);
+            CellPainter.ApplyAppearance(ref cfResult.Format, Owner.Workbook, ref appearance, false);
 
             if (appearance.Font == null)
             {
@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
             }
 
             // Border taken from the resolved format; group footers below may replace it.
-            border = CellPainter.m_x(ref cfResult.Format, Owner.Workbook, false);
+            border = CellPainter.GetBorder(ref cfResult.Format, Owner.Workbook, false);
 
             bool useFooterStyle = false;
             IGroupSupport gsm = activeSheet.Models.Data as IGroupSupport;
@@ -376,7 +376,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    IRenderer cellType = CellPainter.m_at(ref cfResult.Format);
+                    IRenderer cellType = CellPainter.GetRenderer(ref cfResult.Format);
 
                     functionVisualizer = cfResult.FunctionVisualizer;
                     // A CellImage value with no visualizer of its own is shown with the
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (cellType != null)
                         {
-                            bool inputPane = CellPainter.m_ak(ref cfResult.Format, renderOldStyle);
+                            bool inputPane = CellPainter.IsLocked(ref cfResult.Format, renderOldStyle);
 
                             if (pdfContext != null && cellType is IPdfSupport)
                             {
@@ -542,7 +542,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         if (cellType != null)
                                         {
-                                            CellPainter.m_ba(cellType, activeSheet, PaintingLocation.Viewport, row, vcol, g2, new Rectangle((int)xAdjust, (int)yAdjust, (int)(clipWidth - (xAdjust * 2)), (int)(clipHeight - (yAdjust * 2))), appearance, val, false, activeSheet.Protect && inputPane, scaleFactor, null);
+                                            CellPainter.PaintCell(cellType, activeSheet, PaintingLocation.Viewport, row, vcol, g2, new Rectangle((int)xAdjust, (int)yAdjust, (int)(clipWidth - (xAdjust * 2)), (int)(clipHeight - (yAdjust * 2))), appearance, val, false, activeSheet.Protect && inputPane, scaleFactor, null);
                                         }
                                     }
                                 }
@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread
                             }
                             else if (cellType != null)
                             {
-                                CellPainter.m_ba(cellType, activeSheet, PaintingLocation.Viewport, row, vcol, g, new Rectangle(modifyX, modifyY, clipWidth, clipHeight), appearance, val, false, activeSheet.Protect && inputPane, scaleFactor, extraRendererSettings);
+                                CellPainter.PaintCell(cellType, activeSheet, PaintingLocation.Viewport, row, vcol, g, new Rectangle(modifyX, modifyY, clipWidth, clipHeight), appearance, val, false, activeSheet.Protect && inputPane, scaleFactor, extraRendererSettings);
                             }
                             // The image taken from the value is disposed only when
                             // TryGetImageFromValue reports that it made a new one.
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
                 bool drawTopBorder = (w + borderLeft + borderRight > 0) && (topWidth > 0);
                 bool drawRightBorder = (rightWidth > 0) && (h + borderTop > 0);
                 bool drawBottomBorder = (w + borderLeft + borderRight > 0) && (bottomWidth > 0);
-                Color moveColor = CellPainter.m_aa(ref cfResult.Format, Owner.Workbook, false);
+                Color moveColor = CellPainter.GetBackColor(ref cfResult.Format, Owner.Workbook, false);
 
 
                 // On screen a non-empty color from the format first fills the border strips.
@@ -729,7 +729,7 @@ namespace FarPoint.Win.Spread
                     bool renderImageGray = false;
                     if (appearance.IsGrayscale)
                     {
-                        renderImageGray = this.GetBorderGrayscale(border, appearance.IsGrayscale);
+                        renderImageGray = GetBorderGrayscale(border, appearance.IsGrayscale);
                     }
                     // Without enhanced borders, PDF borders are clipped to the print area trimmed
                     // to the visible band and span. The clip is pushed outward by the border width
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Spread
                     gBitmap.SetClip(new Rectangle(0, 0, imageWidth, area.Count));
 					gBitmap.Clear(System.Drawing.Color.White);
 					gBitmap.TranslateTransform((float)-originX, (float)-area.Start);
-					this.m_abg(paintingContext, oddColIndex, oddRowIndex + 1, activeRowHeader, activeColumnHeader, printRenderer, false, ref imageSpanCreated, ref oddColIndex, ref oddRowIndex, new Rectangle(0, 0, imageWidth, area.Count), area.Origin, area, LevelKind.Unspecified, startRow, startColumn, rows, -2, -2, selectOnlyRow, selectOnlyCol, activeSheet, this.spreadControl, false, visualStyles, -1, -1, hasAlternateGroupFooterStyle, alwaysShowGroupFooter, alwaysDoDefaultFooterBottomStyleDisplay, diagonalLinesX, diagonalLinesY, scaleFactor, verticalGridLine, horizontalGridLine, null, false, SelectionStyles.None, null, activeSheet.Protect, OperationMode.Normal, rightToLeft, rowOffset, colOffset, pixelVisibleCols, pixelVisibleRows, printWidth, -1, -1, -1, -1, false, false, true, isSelectionDisplayOnlyWhenFocused, true, imageSpanTable, null, spanList, spanCells);
+					this.PaintRowCells(paintingContext, oddColIndex, oddRowIndex + 1, activeRowHeader, activeColumnHeader, printRenderer, false, ref imageSpanCreated, ref oddColIndex, ref oddRowIndex, new Rectangle(0, 0, imageWidth, area.Count), area.Origin, area, LevelKind.Unspecified, startRow, startColumn, rows, -2, -2, selectOnlyRow, selectOnlyCol, activeSheet, this.spreadControl, false, visualStyles, -1, -1, hasAlternateGroupFooterStyle, alwaysShowGroupFooter, alwaysDoDefaultFooterBottomStyleDisplay, diagonalLinesX, diagonalLinesY, scaleFactor, verticalGridLine, horizontalGridLine, null, false, SelectionStyles.None, null, activeSheet.Protect, OperationMode.Normal, rightToLeft, rowOffset, colOffset, pixelVisibleCols, pixelVisibleRows, printWidth, -1, -1, -1, -1, false, false, true, isSelectionDisplayOnlyWhenFocused, true, imageSpanTable, null, spanList, spanCells);
 					gBitmap.Dispose();
                     windowsGraphics.Dispose();
 					// The image is copied out before the old object is selected back and the

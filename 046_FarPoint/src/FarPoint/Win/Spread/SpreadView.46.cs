@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
 				// 60 at the other, give X 100 and width 260.
 				Rectangle rect = new Rectangle(columns[rightToLeft ? (endIndex - 1) : startIndex].Start, rowBand.Start, columns[rightToLeft ? startIndex : (endIndex - 1)].Start + columns[rightToLeft ? startIndex : (endIndex - 1)].Width - columns[rightToLeft ? (endIndex - 1) : startIndex].Start, rowBand.Count);
 				StyleFormat rowFormat = sheet.GetStyleFormat(row, -1, false);
-				Color color = CellPainter.m_aa(ref rowFormat, Owner.Workbook, false);
+				Color color = CellPainter.GetBackColor(ref rowFormat, Owner.Workbook, false);
 				if (!color.IsEmpty)
 				{
 					// When printing without opacity, the row tint takes PrintInfo.Opacity as
@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
 						{
 							result.Format.GradientFillEffect = cellStyle.Format.GradientFillEffect;
 							result.Format.Fill = cellStyle.Format.Fill;
-							appearance.BackColor = CellPainter.m_aa(ref cellStyle.Format, spreadControl.Workbook, true);
+							appearance.BackColor = CellPainter.GetBackColor(ref cellStyle.Format, spreadControl.Workbook, true);
 							Color backColor = appearance.BackColor;
 							if (backColor.IsEmpty && sheet.BackgroundImage == null)
 							{
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
 							}
 						}
 					}
-					IRenderer renderer = CellPainter.m_at(ref result.Format);
+					IRenderer renderer = CellPainter.GetRenderer(ref result.Format);
 					if (renderer == null)
 					{
 						renderer = Owner.ActiveSkin.Renderer;
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
 								if (standalone)
 								{
 									Rectangle paintRect = spanContext.IsHidden ? Rectangle.Intersect(spanContext.ClipBounds, viewportRect) : spanContext.ClipBounds;
-									PaintCellBackground(painter, value, renderer, CellPainter.m_ak(ref result.Format, modernStyle), paintSelection, isLocked, selectionStyle, appearance, spread, hasFocus, zoom, 0, 0, 0, 0, paintRect, null, ref result);
+									PaintCellBackground(painter, value, renderer, CellPainter.IsLocked(ref result.Format, modernStyle), paintSelection, isLocked, selectionStyle, appearance, spread, hasFocus, zoom, 0, 0, 0, 0, paintRect, null, ref result);
 								}
 							}
 						}
@@ -531,7 +531,7 @@ namespace FarPoint.Win.Spread
 							if (standalone)
 							{
 								Rectangle paintRect = cellContext.IsHidden ? Rectangle.Intersect(cellContext.ClipBounds, viewportRect) : cellContext.ClipBounds;
-								PaintCellBackground(painter, value, renderer, CellPainter.m_ak(ref result.Format, modernStyle), paintSelection, isLocked, selectionStyle, appearance, spread, hasFocus, zoom, 0, 0, 0, 0, paintRect, null, ref result);
+								PaintCellBackground(painter, value, renderer, CellPainter.IsLocked(ref result.Format, modernStyle), paintSelection, isLocked, selectionStyle, appearance, spread, hasFocus, zoom, 0, 0, 0, 0, paintRect, null, ref result);
 							}
 						}
 					}
@@ -674,14 +674,14 @@ namespace FarPoint.Win.Spread
 						context.IsClipped = isClipped;
 						context.CellBounds = new Rectangle(cellX, cellY, cellWidth, cellHeight);
 						context.ContentBounds = new Rectangle(contentX, contentY, contentWidth, contentHeight);
-						IRenderer cellRenderer = CellPainter.m_as(ref cellResult.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
+						IRenderer cellRenderer = CellPainter.ResolveRenderer(ref cellResult.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
 						context.Renderer = cellRenderer;
 						context.ConditionalResult = cellResult;
-						context.IsReadOnly = CellPainter.m_ak(ref cellResult.Format, modernStyle);
-						context.CellType = CellPainter.m_av(ref cellResult.Format);
-						context.BackColor = CellPainter.m_u(ref cellResult.Format);
-						context.NotePosition = CellPainter.m_w(ref cellResult.Format);
-						context.CellSize = CellPainter.m_v(ref cellResult.Format);
+						context.IsReadOnly = CellPainter.IsLocked(ref cellResult.Format, modernStyle);
+						context.CellType = CellPainter.GetCellType(ref cellResult.Format);
+						context.BackColor = CellPainter.GetNoteIndicatorColor(ref cellResult.Format);
+						context.NotePosition = CellPainter.GetNoteIndicatorPosition(ref cellResult.Format);
+						context.CellSize = CellPainter.GetNoteIndicatorSize(ref cellResult.Format);
 						context.CellAppearance = cellAppearance;
 						// IsDirty and IsWrapped are both true only for a cell under an active
 						// span.
@@ -813,13 +813,13 @@ namespace FarPoint.Win.Spread
 								context.ContentBounds = new Rectangle(contentX, contentY, contentWidth, contentHeight);
 								context.ClipBounds = context.CellBounds;
 								context.ConditionalResult = cellResult;
-								IRenderer cellRenderer = CellPainter.m_as(ref cellResult.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
+								IRenderer cellRenderer = CellPainter.ResolveRenderer(ref cellResult.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
 								context.Renderer = cellRenderer;
-								context.IsReadOnly = CellPainter.m_ak(ref cellResult.Format, modernStyle);
-								context.CellType = CellPainter.m_av(ref cellResult.Format);
-								context.BackColor = CellPainter.m_u(ref cellResult.Format);
-								context.NotePosition = CellPainter.m_w(ref cellResult.Format);
-								context.CellSize = CellPainter.m_v(ref cellResult.Format);
+								context.IsReadOnly = CellPainter.IsLocked(ref cellResult.Format, modernStyle);
+								context.CellType = CellPainter.GetCellType(ref cellResult.Format);
+								context.BackColor = CellPainter.GetNoteIndicatorColor(ref cellResult.Format);
+								context.NotePosition = CellPainter.GetNoteIndicatorPosition(ref cellResult.Format);
+								context.CellSize = CellPainter.GetNoteIndicatorSize(ref cellResult.Format);
 								context.CellAppearance = cellAppearance;
 								if (context.Renderer is IParseFormatSupport)
 								{

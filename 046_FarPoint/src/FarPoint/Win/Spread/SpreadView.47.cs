@@ -136,14 +136,14 @@ namespace FarPoint.Win.Spread
                 state.IsPressed = isPressed;
             }
             state.Context = value;
-            IRenderer renderer = CellPainter.m_as(ref result.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, true);
+            IRenderer renderer = CellPainter.ResolveRenderer(ref result.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, true);
             state.Renderer = renderer;
             state.ConditionalResult = result;
-            state.IsReadOnly = CellPainter.m_ak(ref result.Format, ignoreLegacyStyle);
-            state.CellType = CellPainter.m_av(ref result.Format);
-            state.BackColor = CellPainter.m_u(ref result.Format);
-            state.NotePosition = CellPainter.m_w(ref result.Format);
-            state.CellSize = CellPainter.m_v(ref result.Format);
+            state.IsReadOnly = CellPainter.IsLocked(ref result.Format, ignoreLegacyStyle);
+            state.CellType = CellPainter.GetCellType(ref result.Format);
+            state.BackColor = CellPainter.GetNoteIndicatorColor(ref result.Format);
+            state.NotePosition = CellPainter.GetNoteIndicatorPosition(ref result.Format);
+            state.CellSize = CellPainter.GetNoteIndicatorSize(ref result.Format);
             state.IsMerged = containsSelection;
             state.IsLocked = isLocked;
             state.CellAppearance = appearance;
@@ -317,7 +317,7 @@ namespace FarPoint.Win.Spread
                 value = null;
             }
             extraSettings = CfValueConverter.GetRendererSettings(result, sheet, modelRow, modelColumn, ref extraSettings);
-            CellPainter.m_ay(ref result.Format, Owner.Workbook, ref appearance, true);
+            CellPainter.ApplyAppearance(ref result.Format, Owner.Workbook, ref appearance, true);
             // The skin colour fills an empty back colour only when the sheet has no background
             // image, so the image stays visible.
             if (appearance.BackColor.IsEmpty && sheet.BackgroundImage == null)
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
-            IRenderer renderer = CellPainter.m_as(ref result.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
+            IRenderer renderer = CellPainter.ResolveRenderer(ref result.Format, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false);
             if (renderer != null)
             {
                 bool customRotation = false;
@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread
                     {
                         TextOrientation textOrientation = TextOrientation.TextHorizontal;
                         double textRotationAngle = 0;
-                        CellPainter.m_ar(result.Format.Alignment.TextRotation, ref textOrientation, ref textRotationAngle);
+                        CellPainter.ConvertTextRotation(result.Format.Alignment.TextRotation, ref textOrientation, ref textRotationAngle);
                         // A custom rotation counts only when the angle is nonzero.
                         customRotation = (textOrientation == TextOrientation.TextRotateCustom && textRotationAngle != 0.0);
                     }
@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread
                 // from the format, taking custom rotation into account.
                 if (!spreadControl.UsesEnhancedBorders())
                 {
-                    border = CellPainter.m_x(ref result.Format, Owner.Workbook, customRotation);
+                    border = CellPainter.GetBorder(ref result.Format, Owner.Workbook, customRotation);
                 }
             }
         }
@@ -638,18 +638,18 @@ namespace FarPoint.Win.Spread
         private void PrepareCellRenderArgs(bool isActive, SpreadCellPainter painter, int rowPane, int columnPane, GridLayout2 layout, BandRange rowBand, ColumnSegment column, CellSpanInfo span, SheetView sheet, bool rightToLeft, RalraNo spread, bool focusVisible, int activeRowPane, int activeColumnPane, ColumnSegmentList frozenColumns, int firstColumn, VisualStyles visualStyles, float zoom, ColumnSegmentList columns, bool centerAcrossSpan, int activeColumn, int activeRow, Appearance appearance, ref GrapeCity.Spreadsheet.StyleFormat style, bool processMerge, int row, int columnIndex, ref int cellX, ref int cellY, ref int cellWidth, ref int cellHeight, OperationMode mode, ISheetSelectionModel selectionModel, int value1, int value2, int value3, int value4, int value5, int value6, int value7, ref int contentX, ref int contentY, ref int contentWidth, ref int contentHeight, ref bool containsSelection, IBorder border, ref bool isActiveCell, ref int rowOrigin, ref int columnOrigin, ref string displayText, ref Rectangle textBounds, ref int borderTop, ref int borderBottom, ref int borderLeft, ref int borderRight, ref bool isVisible, bool printing, bool skipOpacity)
         {
             containsSelection = false;
-            ApplySelectionAppearance(spread, isActive, ref containsSelection, ref borderTop, ref borderBottom, CellPainter.m_x(ref style, Owner.Workbook, false), rightToLeft, ref borderLeft, ref borderRight, cellX, cellY, cellWidth, cellHeight, value1, value2, value3, value4, value5, value6, value7, ref contentX, ref contentY, ref contentWidth, ref contentHeight, ref isActiveCell, sheet, column, rowBand, span, selectionModel, mode, row, columnIndex, activeRow, activeColumn, appearance, rowPane, columnPane, activeRowPane, activeColumnPane, printing, skipOpacity);
+            ApplySelectionAppearance(spread, isActive, ref containsSelection, ref borderTop, ref borderBottom, CellPainter.GetBorder(ref style, Owner.Workbook, false), rightToLeft, ref borderLeft, ref borderRight, cellX, cellY, cellWidth, cellHeight, value1, value2, value3, value4, value5, value6, value7, ref contentX, ref contentY, ref contentWidth, ref contentHeight, ref isActiveCell, sheet, column, rowBand, span, selectionModel, mode, row, columnIndex, activeRow, activeColumn, appearance, rowPane, columnPane, activeRowPane, activeColumnPane, printing, skipOpacity);
             displayText = null;
             textBounds = Rectangle.Empty;
             // A style without padding gets a new padding object stored on it, so later steps
             // always have one to update.
-            CellPadding cellPadding = CellPainter.m_an(ref style);
+            CellPadding cellPadding = CellPainter.GetCellPadding(ref style);
             if (cellPadding == null)
             {
                 cellPadding = new CellPadding();
-                CellPainter.m_ao(ref style, cellPadding);
+                CellPainter.SetCellPadding(ref style, cellPadding);
             }
-            PaintGroupIndents(painter, ref rowOrigin, ref columnOrigin, ref isVisible, column, rowBand, span, spread, rightToLeft, zoom, firstColumn, isActive, isActiveCell, row, columnIndex, ref contentX, contentY, ref contentWidth, contentHeight, sheet.DataModel as IGroupSupport, sheet, ref cellPadding, CellPainter.m_as(ref style, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false), CellPainter.m_g(ref style), appearance, cellX, cellY, cellWidth, cellHeight);
+            PaintGroupIndents(painter, ref rowOrigin, ref columnOrigin, ref isVisible, column, rowBand, span, spread, rightToLeft, zoom, firstColumn, isActive, isActiveCell, row, columnIndex, ref contentX, contentY, ref contentWidth, contentHeight, sheet.DataModel as IGroupSupport, sheet, ref cellPadding, CellPainter.ResolveRenderer(ref style, spreadControl.LegacyBehaviors, spreadControl.ActiveSkin.Renderer, DefaultCellType, printing, false), CellPainter.GetHorizontalAlignment(ref style), appearance, cellX, cellY, cellWidth, cellHeight);
         }
 
         private void PaintCellBackground(SpreadCellPainter painter, object value, IRenderer renderer, bool showMouseOver, bool active, bool isTextRenderer, SelectionStyles selectionStyles, Appearance appearance, RalraNo spread, bool highlightHover, float zoom, int topLeftOffset, int topRightOffset, int bottomLeftOffset, int bottomRightOffset, Rectangle paintClip, ExtraRendererSettings extraSettings, ref GrapeCity.Spreadsheet.CfExecutedResult result)

@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread
                 ((IBorderRotationSupport)border).Paint(g, topLeft, bottomLeft, bottomRight, topRight, paintLeft, paintTop && topLeft.X <= topRight.X, paintRight, paintBottom, isStart, isEnd, rectLeft, startOffset, rectWidth, endOffset);
             }
             if (grayscale)
-                this.GetBorderGrayscale(border, previousGrayscale);
+                GetBorderGrayscale(border, previousGrayscale);
         }
 
         internal static void PaintImageLayout(System.Drawing.Graphics g, System.Drawing.Image image, SheetView.ImageLayout layout, Color backColor, Rectangle bounds, Rectangle clipBounds, Point origin, bool rightToLeft, bool option)

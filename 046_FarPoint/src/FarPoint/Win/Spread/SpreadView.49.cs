@@ -745,7 +745,7 @@ namespace FarPoint.Win.Spread
             bool forceReload = false
     )
         {
-            if (formulaEditor == null || spreadControl._ad || spreadControl.LayoutDeferred || spreadControl.AnnotationHandler.p_l)
+            if (formulaEditor == null || spreadControl._ad || spreadControl.LayoutDeferred || spreadControl.AnnotationHandler.IsEditing)
             {
                 return;
             }
@@ -821,7 +821,7 @@ namespace FarPoint.Win.Spread
                 return;
             }
             ((System.Windows.Forms.TextBoxBase)formulaEditor).ReadOnly = IsActiveCellLocked(od) || !IsActiveCellEditable(od);
-            m_add(od.GetModelRowFromViewRow(od.ActiveRowIndex),
+            SyncFormulaTextBox(od.GetModelRowFromViewRow(od.ActiveRowIndex),
                 od.GetModelColumnFromViewColumn(od.ActiveColumnIndex), true);
         }
 
@@ -939,7 +939,7 @@ namespace FarPoint.Win.Spread
         void ShowFormulaAt(int row, int column)
         {
             // The same call in UpdateFormulaTextBox passes true here.
-            m_add(row, column, false);
+            SyncFormulaTextBox(row, column, false);
         }
 
         #endregion

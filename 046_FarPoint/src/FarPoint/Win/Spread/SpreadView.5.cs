@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread
             ancestorFocusedMultiSelectInputMap = CreateItemNavigationKeyMap();
             focusedExtendedSelectInputMap = CreateUndoClipboardKeyMap();
             ancestorFocusedExtendedSelectInputMap = CreateNavigationInputMap();
-            defaultInputMap3 = CreateShapeKeyMap();
+            defaultInputMap3 = CreateShapeInputMap();
             childFocusBaseMap = CreateChildInputMap();
             defaultActionMap = CreateDefaultActionMap(true);
             clipboardInputMap = CreateHyperlinkInputMap();
@@ -251,7 +251,7 @@ namespace FarPoint.Win.Spread
                 instanceCount++;
                 if (instanceCount == 1)
                 {
-                    this.LoadCursors();
+                    LoadCursors();
                 }
             }
 

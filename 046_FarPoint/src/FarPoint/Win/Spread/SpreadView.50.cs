@@ -1017,7 +1017,7 @@ namespace FarPoint.Win.Spread
 
         internal System.Windows.Forms.Cursor GetSharedCursor()
         {
-            return age.Cursor;
+            return spreadCursorDefault.Cursor;
         }
 
         internal bool IsInsertingFunction

@@ -667,11 +667,11 @@ namespace FarPoint.Win.Spread
                                     {
                                         if (j == -1)
                                         {
-                                            flag4 = (reference.Column < activeSheetInternal.FrozenColumnCount || this.RangeIntersectsPinned(reference.Column, reference.Column2, columns));
+                                            flag4 = (reference.Column < activeSheetInternal.FrozenColumnCount || RangeIntersectsPinned(reference.Column, reference.Column2, columns));
                                         }
                                         else
                                         {
-                                            flag4 = (reference.Column2 >= activeSheetInternal.FrozenColumnCount && !this.IsPinnedPair(reference.Column, reference.Column2, columns) && firstColumn <= reference.Column2 && !(lastColumn < reference.Column));
+                                            flag4 = (reference.Column2 >= activeSheetInternal.FrozenColumnCount && !IsPinnedPair(reference.Column, reference.Column2, columns) && firstColumn <= reference.Column2 && !(lastColumn < reference.Column));
                                         }
                                     }
                                     else

@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread
 					SheetView sheet = GetSheetView();
 					return (sheet == null) ? 1.0f : sheet.ZoomFactor;
 				}
-				return zoomFactor;
+				return lastZoomFactor;
 			}
 
 			set
@@ -161,9 +161,9 @@ namespace FarPoint.Win.Spread
 					if (sheet != null)
 						sheet.ZoomFactor = value;
 				}
-				else if (zoomFactor != value)
+				else if (lastZoomFactor != value)
 				{
-					zoomFactor = value;
+					lastZoomFactor = value;
 					ResetAllLayouts(false);
 				}
 			}
@@ -321,7 +321,7 @@ namespace FarPoint.Win.Spread
 				{
 					var hitVal = tabHitter.FindButtonRing(p.X, p.Y);
 					if (hitVal != null)
-						isHot = hitVal.p_a == buttonLoc;
+						isHot = hitVal.FarPointButton == buttonLoc;
 				}
 				IntPtr ptrDevContext;
 				bool isScreen;
@@ -734,7 +734,7 @@ namespace FarPoint.Win.Spread
 
 			// The control may handle painting this tab itself. In that case drawing stops here
 			// without restoring the saved state.
-			if (spreadControl.m_kd(this, g, sheetViews.Count, new Rectangle(x, y, width, height), mouseLoc))
+			if (spreadControl.RaisePaintTabStripTab(this, g, sheetViews.Count, new Rectangle(x, y, width, height), mouseLoc))
 				return;
 			IntPtr ptrDevContext = g.GetHdc();
 			bool isScreen = (VisualStyle.GetDeviceCaps(ptrDevContext, 2) == 1);

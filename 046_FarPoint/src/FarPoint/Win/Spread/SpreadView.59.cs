@@ -298,12 +298,12 @@ namespace FarPoint.Win.Spread
 					// A per-tab image alignment wins over the default tab's alignment when that
 					// tab entry exists.
 					System.Drawing.ContentAlignment align = (this.spreadControl.TabStrip[sheetIndex] != null) ? this.spreadControl.TabStrip[sheetIndex].ImageAlign : this.spreadControl.TabStrip.DefaultSheetTab.ImageAlign;
-					Padding padding = TabLayoutBounds.GetPadding(align);
+					Padding padding = TabLayoutBounds.GetIndicatorPadding(align);
 					// The text is measured with the normal font even when the active font is used
 					// for drawing, so image placement follows the normal font size.
 					SizeF size = g.MeasureString(name, normalFont, new SizeF(width, height), format);
 
-					RectangleF imageRectangle = TabLayoutBounds.GetImageBounds(align, GetCenteredTextBounds(size, padding, x, y, width, height));
+					RectangleF imageRectangle = TabLayoutBounds.GetIndicatorBounds(align, GetCenteredTextBounds(size, padding, x, y, width, height));
 					if (imageRectangle.Width > 0 && imageRectangle.Height > 0)
 					{
 						g.DrawImage(image, imageRectangle);
@@ -336,10 +336,10 @@ namespace FarPoint.Win.Spread
 					// This branch always uses the default tab's image alignment, not a per-tab
 					// one.
 					System.Drawing.ContentAlignment align = this.spreadControl.TabStrip.DefaultSheetTab.ImageAlign;
-					Padding padding = TabLayoutBounds.GetPadding(align);
+					Padding padding = TabLayoutBounds.GetIndicatorPadding(align);
 					SizeF size = g.MeasureString(name, normalFont, new SizeF(width, height), format);
 
-					RectangleF imageRectangle = TabLayoutBounds.GetImageBounds(align, GetCenteredTextBounds(size, padding, x, y, width, height));
+					RectangleF imageRectangle = TabLayoutBounds.GetIndicatorBounds(align, GetCenteredTextBounds(size, padding, x, y, width, height));
 					if (imageRectangle.Width > 0 && imageRectangle.Height > 0)
 					{					
 						g.DrawImage(image, imageRectangle);
@@ -602,13 +602,13 @@ namespace FarPoint.Win.Spread
                     // for the image, and reset to empty afterwards so later tabs without images
                     // are not padded.
                     var r = (ITabStripLayout)this.InterfaceRenderer;
-                    r.TabPadding = TabLayoutBounds.GetPadding(align);
+                    r.TabPadding = TabLayoutBounds.GetIndicatorPadding(align);
 
 					RectangleF rect = r.MeasureTabText(g, sheetIndex, sheetName, x, y, width, height, isEnabled, isProtected, location, bottomTabEnabled, isNowSelectedTab, tabFont, activeTabFont);
 					InterfaceRenderer.PaintSheetTab(g, sheetIndex, sheetName, x, y, width, height, isEnabled, isProtected, location, bottomTabEnabled, isNowSelectedTab, tabFont, activeTabFont);
 
 
-					RectangleF imageRect = TabLayoutBounds.GetImageBounds(align, rect);
+					RectangleF imageRect = TabLayoutBounds.GetIndicatorBounds(align, rect);
 
 					if (imageRect.Width > 0 && imageRect.Height > 0)
 					{

@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread
 
             this.focusIndicatorRenderer = defaultFocusIndicatorRenderer;
             this.focusIndicatorRenderer2 = new DefaultFocusIndicatorRenderer(2);
-            this.secondaryFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
+            this.focusIndicatorRenderer3 = new DefaultFocusIndicatorRenderer(2);
 
             sharedState = new Hashtable();
             horizontalScrollBarPolicy = ScrollBarPolicy.Always;
@@ -443,7 +443,7 @@ namespace FarPoint.Win.Spread
             horizontalScrollBarHeightSetting = verticalScrollBarWidthSetting = -1;
             verticalScrollSteps = 1;
             horizontalScrollSteps = 1;
-            isLayoutRequired = true;
+            isLayoutDirty = true;
             ResetLayoutSuspension();
 
             this.allowColumnMove = this.columnGroupBar = false;
@@ -850,7 +850,7 @@ namespace FarPoint.Win.Spread
             }
             else if (isDragging)
             {
-                EndCellRangeMove();
+                EndSplitDrag();
             }
             else if (isResizingRow)
             {

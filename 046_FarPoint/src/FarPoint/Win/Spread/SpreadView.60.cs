@@ -46,9 +46,9 @@ namespace FarPoint.Win.Spread
                 // The mouse position is read here, not taken from an event, so hover state is
                 // right even when the repaint is not caused by a mouse move.
                 point = spreadControl.PointToClient(System.Windows.Forms.Control.MousePosition);
-                infoTabHit = standardTabStripRect.HitTest(point.X, point.Y);
+                infoTabHit = standardTabStripRect.FindBarRing(point.X, point.Y);
                 // A value of -1 means the mouse is over no tab, so no tab is drawn as hot.
-                int infoTabHitIndex = infoTabHit != null ? infoTabHit.Index : -1;
+                int infoTabHitIndex = infoTabHit != null ? infoTabHit.SheetIndex : -1;
                 // The state saved here is restored after the drop marker, which undoes both the
                 // clip below and any transform change left over.
                 GraphicsState state = g.Save();
@@ -117,15 +117,15 @@ namespace FarPoint.Win.Spread
                 // count, which is one past the last real sheet.
                 if (allowColumnDrag)
                 {
-                    shadowTabRect = standardTabStripRect.GetShadowTabAt(standardTabStripRect.ShadowTabCount - 1);
-                    if ((shadowTabRect.IntersectsWith(tabStripBounds)) && shadowTabRect.Index == sheetViews.Count)
+                    shadowTabRect = standardTabStripRect.GetBarRing(standardTabStripRect.CountOfBars - 1);
+                    if ((shadowTabRect.IsIntersect(tabStripBounds)) && shadowTabRect.SheetIndex == sheetViews.Count)
                     {
                         if (InterfaceRenderer != null)
                         {
                             int hitIndex = -1;
                             if (infoTabHit != null)
                             {
-                                hitIndex = infoTabHit.Index;
+                                hitIndex = infoTabHit.SheetIndex;
                             }
                             bool hitIndexExcludeDS = false;
                             // The "new sheet" tab shows as hot only while the mouse is over it and
@@ -150,10 +150,10 @@ namespace FarPoint.Win.Spread
                             // the result is the same as with "&&". The per-tab colors replace the
                             // renderer's colors only when the tab strip has an entry for this
                             // index.
-                            if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.Index] != null)
+                            if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.SheetIndex] != null)
                             {
-                                lowerForeColor = tabStrip.GetTabBackColor(shadowTabRect.Index, false, enabled, hitIndexExcludeDS);
-                                upperForeColor = tabStrip.GetTabForeColor(shadowTabRect.Index, false, enabled, hitIndexExcludeDS);
+                                lowerForeColor = tabStrip.GetTabBackColor(shadowTabRect.SheetIndex, false, enabled, hitIndexExcludeDS);
+                                upperForeColor = tabStrip.GetTabForeColor(shadowTabRect.SheetIndex, false, enabled, hitIndexExcludeDS);
                                 bool hasCustomColors = lowerForeColor != Color.Empty || upperForeColor != Color.Empty;
                                 customizeColor = hasCustomColors;
                                 if (hasCustomColors)
@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            int hitIndex = infoTabHit != null ? infoTabHit.Index : -1;
+                            int hitIndex = infoTabHit != null ? infoTabHit.SheetIndex : -1;
                             bool selected = !EditMode && hitIndex == sheetViews.Count && !isResizingRow && !isDragging && !isDraggingViewport && !FilterBarEditMode && !this.spreadControl.AnnotationHandler.IsTracking && !this.spreadControl.AnnotationHandler.IsEditing;
 
                             PaintTabItem(g, shadowTabRect.X, shadowTabRect.Y,
@@ -214,36 +214,36 @@ namespace FarPoint.Win.Spread
 
                 // The tabs are walked from last to first so each tab paints over the one to its
                 // right, and the first visible tab ends up on top.
-                for (int index = standardTabStripRect.ShadowTabCount - 1; index >= 0; index--)
+                for (int index = standardTabStripRect.CountOfBars - 1; index >= 0; index--)
                 {
                     // When dragging is allowed, the last shadow tab was already painted as the
                     // "new sheet" tab above, so it is skipped here.
-                    if (!allowColumnDrag || index != standardTabStripRect.ShadowTabCount - 1)
+                    if (!allowColumnDrag || index != standardTabStripRect.CountOfBars - 1)
                     {
-                        shadowTabRect = standardTabStripRect.GetShadowTabAt(index);
-                        if (shadowTabRect.IntersectsWith(tabStripBounds))
+                        shadowTabRect = standardTabStripRect.GetBarRing(index);
+                        if (shadowTabRect.IsIntersect(tabStripBounds))
                         {
                             if (InterfaceRenderer != null)
                             {
                                 int hitIndex = -1;
                                 if (infoTabHit != null)
                                 {
-                                    hitIndex = infoTabHit.Index;
+                                    hitIndex = infoTabHit.SheetIndex;
                                 }
-                                string tagText = sheetViews[shadowTabRect.Index].SheetName;
+                                string tagText = sheetViews[shadowTabRect.SheetIndex].SheetName;
                                 if (tagText == null || tagText.Length == 0)
                                 {
                                     // An empty sheet name is shown as a one-based default, so
                                     // index 0 becomes "Sheet1".
-                                    tagText = "Sheet" + (shadowTabRect.Index + 1).ToString(CultureInfo.InvariantCulture);
+                                    tagText = "Sheet" + (shadowTabRect.SheetIndex + 1).ToString(CultureInfo.InvariantCulture);
                                 }
-                                bool enabled = hitIndex == shadowTabRect.Index && !isResizingRow && !isDragging && !isDraggingViewport;
-                                bool columnHeadersEnabled = ((Worksheet)sheetViews[shadowTabRect.Index].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
-                                System.Drawing.Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.Index, enabled, columnHeadersEnabled, out fontUnderline);
-                                System.Drawing.Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.Index, enabled, columnHeadersEnabled, out fontStrikeout);
+                                bool enabled = hitIndex == shadowTabRect.SheetIndex && !isResizingRow && !isDragging && !isDraggingViewport;
+                                bool columnHeadersEnabled = ((Worksheet)sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
+                                System.Drawing.Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontUnderline);
+                                System.Drawing.Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontStrikeout);
                                 // The active tab is skipped in this loop and painted last so that
                                 // it stays above its neighbors.
-                                if (shadowTabRect.Index != ActiveSheetIndex)
+                                if (shadowTabRect.SheetIndex != ActiveSheetIndex)
                                 {
                                     Color activeLowerColor = Color.Empty;
                                     Color normalLowerColor = Color.Empty;
@@ -254,11 +254,11 @@ namespace FarPoint.Win.Spread
                                     bool customizeColor = false;
                                     // Sheets that are selected but not active are painted as
                                     // selected and use the active-tab colors below.
-                                    bool selected = ((Worksheet)sheetViews[shadowTabRect.Index].Worksheet).View.TabSelected;
-                                    if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.Index] != null)
+                                    bool selected = ((Worksheet)sheetViews[shadowTabRect.SheetIndex].Worksheet).View.TabSelected;
+                                    if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.SheetIndex] != null)
                                     {
-                                        lowerForeColor = tabStrip.GetTabBackColor(shadowTabRect.Index, false, enabled, columnHeadersEnabled);
-                                        upperForeColor = tabStrip.GetTabForeColor(shadowTabRect.Index, false, enabled, columnHeadersEnabled);
+                                        lowerForeColor = tabStrip.GetTabBackColor(shadowTabRect.SheetIndex, false, enabled, columnHeadersEnabled);
+                                        upperForeColor = tabStrip.GetTabForeColor(shadowTabRect.SheetIndex, false, enabled, columnHeadersEnabled);
                                         if (selected && hasActiveTabColor)
                                         {
                                             activeTabColorRenderer.ActiveForeColor = upperForeColor == Color.Empty ? customizeColorRender.ForeColor : upperForeColor;
@@ -290,7 +290,7 @@ namespace FarPoint.Win.Spread
                                         }
                                     }
 
-                                    PaintSheetTabItem(g, shadowTabRect.Index, tagText, shadowTabRect.X, shadowTabRect.Y,
+                                    PaintSheetTabItem(g, shadowTabRect.SheetIndex, tagText, shadowTabRect.X, shadowTabRect.Y,
                                     shadowTabRect.Width, shadowTabRect.Height, enabled, columnHeadersEnabled, selected, tabPlacement,
                                      IsLeftToRight(), spreadControl.Enabled, enabledFont, activeFont, fontUnderline, fontStrikeout);
 
@@ -305,35 +305,35 @@ namespace FarPoint.Win.Spread
 
                                 // This uses the hot state of the tab before the current one, for
                                 // the partial tab drawn below.
-                                enabled = hitIndex == shadowTabRect.Index - 1 && !isResizingRow && !isDragging && !isDraggingViewport;
+                                enabled = hitIndex == shadowTabRect.SheetIndex - 1 && !isResizingRow && !isDragging && !isDraggingViewport;
                                 // When the first visible tab is not sheet 0, a sliver of the
                                 // earlier, scrolled-off sheet is drawn at the same position. Its
                                 // default name uses Index rather than Index + 1, because it
                                 // belongs to the sheet one place earlier.
-                                if (index == 0 && shadowTabRect.Index > 0)
+                                if (index == 0 && shadowTabRect.SheetIndex > 0)
                                 {
-                                    tagText = sheetViews[shadowTabRect.Index - 1].SheetName;
+                                    tagText = sheetViews[shadowTabRect.SheetIndex - 1].SheetName;
                                     if (tagText == null || tagText.Length == 0)
                                     {
-                                        tagText = "Sheet" + (shadowTabRect.Index).ToString(CultureInfo.InvariantCulture);
+                                        tagText = "Sheet" + (shadowTabRect.SheetIndex).ToString(CultureInfo.InvariantCulture);
                                     }
-                                    InterfaceRenderer.PaintSheetTabPartial(g, shadowTabRect.Index - 1, tagText, shadowTabRect.X, shadowTabRect.Y,
-                                        shadowTabRect.Width, shadowTabRect.Height, enabled, shadowTabRect.Index - 1 == ActiveSheetIndex, tabPlacement, IsLeftToRight(), spreadControl.Enabled,
+                                    InterfaceRenderer.PaintSheetTabPartial(g, shadowTabRect.SheetIndex - 1, tagText, shadowTabRect.X, shadowTabRect.Y,
+                                        shadowTabRect.Width, shadowTabRect.Height, enabled, shadowTabRect.SheetIndex - 1 == ActiveSheetIndex, tabPlacement, IsLeftToRight(), spreadControl.Enabled,
                                         enabledFont, activeFont);
                                 }
                             }
                             else
                             {
-                                if (shadowTabRect.Index != ActiveSheetIndex)
+                                if (shadowTabRect.SheetIndex != ActiveSheetIndex)
                                 {
                                     DrawSheetTab(g, shadowTabRect.X, shadowTabRect.Y,
-                                    shadowTabRect.Width, shadowTabRect.Height, shadowTabRect.Index, infoTabHitIndex);
+                                    shadowTabRect.Width, shadowTabRect.Height, shadowTabRect.SheetIndex, infoTabHitIndex);
                                 }
 
-                                if (index == 0 && shadowTabRect.Index > 0)
+                                if (index == 0 && shadowTabRect.SheetIndex > 0)
                                 {
                                     DrawSheetTabBackground(g, shadowTabRect.X, shadowTabRect.Y,
-                                        shadowTabRect.Width, shadowTabRect.Height, shadowTabRect.Index - 1, infoTabHitIndex);
+                                        shadowTabRect.Width, shadowTabRect.Height, shadowTabRect.SheetIndex - 1, infoTabHitIndex);
                                 }
                             }
                         }
@@ -352,8 +352,8 @@ namespace FarPoint.Win.Spread
                     customizeColorRender.ForeColor = savedForeColor;
                 }
 
-                shadowTabRect = standardTabStripRect.FindShadowTab(ActiveSheetIndex);
-                if (shadowTabRect != null && (shadowTabRect.IntersectsWith(tabStripBounds)))
+                shadowTabRect = standardTabStripRect.FindBarRing(ActiveSheetIndex);
+                if (shadowTabRect != null && (shadowTabRect.IsIntersect(tabStripBounds)))
                 {
                     int tabWidth = -1;
                     int tabX = shadowTabRect.X;
@@ -383,20 +383,20 @@ namespace FarPoint.Win.Spread
                         int hitIndex = -1;
                         if (infoTabHit != null)
                         {
-                            hitIndex = infoTabHit.Index;
+                            hitIndex = infoTabHit.SheetIndex;
                         }
                         // The active tab's colors come from the Resolve methods, which take the
                         // active state into account, rather than from the Get methods used for
                         // inactive tabs.
-                        String tagText = sheetViews[shadowTabRect.Index].SheetName;
-                        bool enabled = hitIndex == shadowTabRect.Index && !isResizingRow && !isDragging && !isDraggingViewport;
-                        bool columnHeadersEnabled = ((Worksheet)this.sheetViews[shadowTabRect.Index].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
-                        Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.Index, enabled, columnHeadersEnabled, out fontUnderline);
-                        Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.Index, enabled, columnHeadersEnabled, out fontStrikeout);
+                        String tagText = sheetViews[shadowTabRect.SheetIndex].SheetName;
+                        bool enabled = hitIndex == shadowTabRect.SheetIndex && !isResizingRow && !isDragging && !isDraggingViewport;
+                        bool columnHeadersEnabled = ((Worksheet)this.sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
+                        Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontUnderline);
+                        Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontStrikeout);
 
                         if (tagText == null || tagText.Length == 0)
                         {
-                            tagText = "Sheet" + (shadowTabRect.Index + 1).ToString(CultureInfo.InvariantCulture);
+                            tagText = "Sheet" + (shadowTabRect.SheetIndex + 1).ToString(CultureInfo.InvariantCulture);
                         }
                         Color activeLowerColor = Color.Empty;
                         Color normalLowerColor = Color.Empty;
@@ -404,10 +404,10 @@ namespace FarPoint.Win.Spread
                         Color lowerForeColor = Color.Empty;
                         Color upperForeColor = Color.Empty;
                         bool customizeColor = false;
-                        if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.Index] != null)
+                        if (InterfaceRenderer != null & hasCustomColor && tabStrip[shadowTabRect.SheetIndex] != null)
                         { 
-                            lowerForeColor = tabStrip.ResolveTabBackColor(shadowTabRect.Index, enabled, columnHeadersEnabled);
-                            upperForeColor = tabStrip.ResolveTabForeColor(shadowTabRect.Index, false, enabled, columnHeadersEnabled);
+                            lowerForeColor = tabStrip.ResolveTabBackColor(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled);
+                            upperForeColor = tabStrip.ResolveTabForeColor(shadowTabRect.SheetIndex, false, enabled, columnHeadersEnabled);
                             bool hasCustomColors = lowerForeColor != Color.Empty || upperForeColor != Color.Empty;
                             customizeColor = hasCustomColors;
                             if (hasCustomColors)
@@ -443,8 +443,8 @@ namespace FarPoint.Win.Spread
                             }
                         }
 
-                        PaintSheetTabItem(g, shadowTabRect.Index, tagText, tabX, shadowTabRect.Y,
-                    tabWidth, shadowTabRect.Height, enabled, columnHeadersEnabled, shadowTabRect.Index == ActiveSheetIndex, tabPlacement, IsLeftToRight(), spreadControl.Enabled,
+                        PaintSheetTabItem(g, shadowTabRect.SheetIndex, tagText, tabX, shadowTabRect.Y,
+                    tabWidth, shadowTabRect.Height, enabled, columnHeadersEnabled, shadowTabRect.SheetIndex == ActiveSheetIndex, tabPlacement, IsLeftToRight(), spreadControl.Enabled,
                         enabledFont, activeFont, fontUnderline, fontStrikeout);
 
                         if (customizeColor)
@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         DrawSheetTab(g, tabX, shadowTabRect.Y,
-                    tabWidth, shadowTabRect.Height, shadowTabRect.Index, infoTabHitIndex);
+                    tabWidth, shadowTabRect.Height, shadowTabRect.SheetIndex, infoTabHitIndex);
                     }
                 }
 
@@ -480,21 +480,21 @@ namespace FarPoint.Win.Spread
                 {
                     if (standardTabStripRect != null)
                     {
-                        foreach (TabButtonHitArea t in standardTabStripRect.GetButtons())
+                        foreach (TabButtonHitArea t in standardTabStripRect.GetButtonRectList())
                         {
-                            if (t.IntersectsWith(tabStripBounds))
+                            if (t.IsIntersect(tabStripBounds))
                             {
                                 // The point used here is the mouse position taken before the
                                 // transform, which matches the untranslated button coordinates.
-                                bool tabButtonHit = t.Hit(point.X, point.Y);
-                                bool tabButtonPressed = buttonPressed && this.buttonArmed && t.Button == this.pressedButton;
+                                bool tabButtonHit = t.IsInside(point.X, point.Y);
+                                bool tabButtonPressed = buttonPressed && this.buttonArmed && t.FarPointButton == this.pressedButton;
                                 if (InterfaceRenderer != null)
                                 {
-                                    InterfaceRenderer.PaintButton(g, t.X, t.Y, t.Width, t.Height, t.Button, tabButtonHit, tabButtonPressed, IsLeftToRight(), t.IsEnabled);
+                                    InterfaceRenderer.PaintButton(g, t.RectX, t.RectY, t.RectWidth, t.RectHeight, t.FarPointButton, tabButtonHit, tabButtonPressed, IsLeftToRight(), t.MouseOver);
                                 }
-                                else if (!this.spreadControl.RaisePaintTabStripButton(this, g, new Rectangle(t.X, t.Y, t.Width, t.Height), t.Button, buttonPressed && pressedButton == t.Button))
+                                else if (!this.spreadControl.RaisePaintTabStripButton(this, g, new Rectangle(t.RectX, t.RectY, t.RectWidth, t.RectHeight), t.FarPointButton, buttonPressed && pressedButton == t.FarPointButton))
                                 {
-                                    PaintTabButtonArrow(g, t.X, t.Y, t.Width, t.Height, t.Button);
+                                    PaintTabButtonArrow(g, t.RectX, t.RectY, t.RectWidth, t.RectHeight, t.FarPointButton);
                                 }
                             }
                         }
@@ -506,13 +506,13 @@ namespace FarPoint.Win.Spread
                 if (IsMouseTracking && this.spreadControl.Cursor == CurrentCursor)
                 {
                     TabLayoutBounds stab = null;
-                    if (this.dropTabIndex < standardTabStripRect.ShadowTabCount)
+                    if (this.dropTabIndex < standardTabStripRect.CountOfBars)
                     {
-                        stab = standardTabStripRect.GetShadowTabAt(this.dropTabIndex);
+                        stab = standardTabStripRect.GetBarRing(this.dropTabIndex);
                     }
                     // When a "new sheet" tab is present it is not a drop target, so the drop index
                     // is held below it.
-                    int maxPos = TabStripInsertTab ? standardTabStripRect.ShadowTabCount - 1 : standardTabStripRect.ShadowTabCount;
+                    int maxPos = TabStripInsertTab ? standardTabStripRect.CountOfBars - 1 : standardTabStripRect.CountOfBars;
                     if (this.dropTabIndex >= maxPos)
                     {
                         this.dropTabIndex = maxPos;
@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread
                     bool lastTab = this.dropTabIndex == maxPos;
                     if (lastTab)
                     {
-                        stab = standardTabStripRect.GetShadowTabAt(this.dropTabIndex - 1);
+                        stab = standardTabStripRect.GetBarRing(this.dropTabIndex - 1);
                     }
                     // The marker is a small downward triangle, 4 pixels wide and 4 deep, outlined
                     // in red and then edged in black so it can be seen on any tab color.
@@ -542,7 +542,7 @@ namespace FarPoint.Win.Spread
                         {
                             // A drop index with no shadow tab falls back to the right end of the
                             // last tab. The four-point version closes the triangle explicitly.
-                            stab = standardTabStripRect.GetShadowTabAt(standardTabStripRect.ShadowTabCount - 1);
+                            stab = standardTabStripRect.GetBarRing(standardTabStripRect.CountOfBars - 1);
                             pts = new Point[] { new Point(stab.X + stab.Width - 4, stab.Y), new Point(stab.X + stab.Width, stab.Y), new Point(stab.X + stab.Width - 2, stab.Y + 4), new Point(stab.X + stab.Width - 4, stab.Y) };
                         }
                     }
@@ -559,7 +559,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            stab = standardTabStripRect.GetShadowTabAt(standardTabStripRect.ShadowTabCount - 1);
+                            stab = standardTabStripRect.GetBarRing(standardTabStripRect.CountOfBars - 1);
                             pts = new Point[] { new Point(stab.X - 2, stab.Y), new Point(stab.X + 2, stab.Y), new Point(stab.X, stab.Y + 4), new Point(stab.X - 2, stab.Y) };
                         }
                     }

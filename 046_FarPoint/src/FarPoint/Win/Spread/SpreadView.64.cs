@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
         {
             GridLayout2 sheetViewInfo = this.GetViewportLayout(true);
             TabLayoutMap tabInfo = this.GetDrawingLayer();
-            TabLayoutBounds item = tabInfo.GetTabBounds(sheetIndex);
+            TabLayoutBounds item = tabInfo.FindBarRing(sheetIndex);
             // Returns Empty when the tab has no bounds or its top-left corner lies outside the
             // control's client area. Otherwise the result is clipped to that area.
             if (item != null)

@@ -393,27 +393,27 @@ namespace FarPoint.Win.Spread
                         {
                             // A handler returning true from FireEditError suppresses the built-in
                             // error display. The edit is aborted either way.
-                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnAndRowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false)))
+                            if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.ColumnAndRowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnAndRowRestricted"), null, false)))
                             {
-                                spreadControl.ShowEditError(this, EditError.ColumnAndRowRestricted, modelRow, modelColumn);
+                                spreadControl.RaiseEditError(this, EditError.ColumnAndRowRestricted, modelRow, modelColumn);
                             }
 
                             return;
                         }
                         else if (sheet.RestrictRowsInternal && rowCount < modelRow)
                         {
-                            if (!(spreadControl.FireEditError(this, true, EditError.RowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.RowRestricted"), null, false)))
+                            if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.RowRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.RowRestricted"), null, false)))
                             {
-                                spreadControl.ShowEditError(this, EditError.RowRestricted, modelRow, modelColumn);
+                                spreadControl.RaiseEditError(this, EditError.RowRestricted, modelRow, modelColumn);
                             }
 
                             return;
                         }
                         else if (sheet.RestrictColumnsInternal && columnCount < modelColumn)
                         {
-                            if (!(spreadControl.FireEditError(this, true, EditError.ColumnRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false)))
+                            if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.ColumnRestricted, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.ColumnRestricted"), null, false)))
                             {
-                                spreadControl.ShowEditError(this, EditError.ColumnRestricted, modelRow, modelColumn);
+                                spreadControl.RaiseEditError(this, EditError.ColumnRestricted, modelRow, modelColumn);
                             }
 
                             return;
@@ -429,9 +429,9 @@ namespace FarPoint.Win.Spread
 
                     if (!editable)
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
-                            spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
+                            spreadControl.RaiseEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
 
                         return;
@@ -445,9 +445,9 @@ namespace FarPoint.Win.Spread
 
                     if (sheet.Protect && CellPainter.IsLocked(ref style, v3))
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
-                            spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
+                            spreadControl.RaiseEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
 
                         return;
@@ -455,25 +455,25 @@ namespace FarPoint.Win.Spread
 
                     // With legacy style behavior and no editor on the style, activeEditor stays
                     // null and no editor is opened further down.
-                    activeEditor = CellPainter.GetEditorType(ref style);
+                    activeEditor = CellPainter.GetEditor(ref style);
                     if (activeEditor == null && v3)
                         activeEditor = UniversalCellType.Instance;
 
                     if (activeEditor is IStaticSupport ss && ss.Static)
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
+                        if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, modelRow, modelColumn, SpreadResources.ResourceStrings2.GetString("EditError.CellIsLocked"), null, false)))
                         {
-                            spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
+                            spreadControl.RaiseEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
 
                         return;
                     }
 
-                    if (CellPainter.GetRendererType(ref style) is ProgressCellType)
+                    if (CellPainter.GetRenderer(ref style) is ProgressCellType)
                     {
-                        if (!(spreadControl.FireEditError(this, true, EditError.CellIsLocked, modelRow, modelColumn, "Progress cell has no editor", null, false)))
+                        if (!(spreadControl.RaiseErrorWithDefaults(this, true, EditError.CellIsLocked, modelRow, modelColumn, "Progress cell has no editor", null, false)))
                         {
-                            spreadControl.ShowEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
+                            spreadControl.RaiseEditError(this, EditError.CellIsLocked, modelRow, modelColumn);
                         }
 
                         return;
@@ -624,7 +624,7 @@ namespace FarPoint.Win.Spread
                     // visual style when the cell's is Auto.
                     if (!isUniversalCellType)
                     {
-                        CellPainter.FillAppearance(ref style, workbook, ref appearance, false);
+                        CellPainter.ApplyAppearance(ref style, workbook, ref appearance, false);
 
                         if (appearance.Font == null)
                             appearance.Font = spreadControl.Font;
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread
                                 if (editorControl is ITouchEditor)
                                     ((ITouchEditor)editorControl).ShowGrippers = ShowGrippersInEditingStatus;
 
-                                imeMode = spreadControl.GetImeMode();
+                                imeMode = spreadControl.GetEffectiveImeMode();
 
                                 bool enableImeDefaultMode = true;
                                 System.Windows.Forms.ImeMode validateImeMode = System.Windows.Forms.ImeMode.Inherit;
@@ -920,7 +920,7 @@ namespace FarPoint.Win.Spread
                             var border = CellPainter.GetBorder(ref style, sheet.Worksheet.WorkbookImpl, false);
                             Rectangle editorRect;
 
-                            if (spreadControl.UseEnhancedBorders())
+                            if (spreadControl.UsesEnhancedBorders())
                             {
                                 var borderEnhancedSupport = activeEditor as IEditorBorderEnhancedSupport;
                                 if (borderEnhancedSupport != null)
@@ -1287,7 +1287,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                UpdateActiveCellState(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
+                InvalidateSparklineRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
             }
             finally
             {

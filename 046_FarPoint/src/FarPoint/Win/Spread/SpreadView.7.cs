@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
             }
             this.leftTab = 0;
             this.interfaceRenderer = null;
-            this.b6 = null;
+            this.selectionRenderer = null;
             this.HorizontalScrollBar = new SpreadHScrollBar();
             this.VerticalScrollBar = new SpreadVScrollBar();
             this.VerticalScrollbarMode = VerticalScrollMode.None;
@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread
             this.errorIconRenderer = new DefaultErrorIconRenderer();
             this.StopPaintTimer();
             this.focusIndicatorRenderer2 = new DefaultFocusIndicatorRenderer(2);
-            this.ca = new DefaultFocusIndicatorRenderer(2);
+            this.focusIndicatorRenderer3 = new DefaultFocusIndicatorRenderer(2);
             this.horizontalScrollBarPolicy = ScrollBarPolicy.Always;
             this.scrollBarPolicy = ScrollBarPolicy.Always;
             this.trackPolicy = FarPoint.Win.Spread.ScrollBarTrackPolicy.Off;
@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread
             this.parentView = null;
             bool noRichClipboard = (this.spreadControl == null) || !this.spreadControl.Features.RichClipboard;
             bool useExcelShortcuts = (this.spreadControl != null) && this.spreadControl.UsesExcelKeyboardShortcuts;
-            this.actionMap = this.CreateDefaultActionMap(useExcelShortcuts, noRichClipboard);
+            this.actionMap = CreateDefaultActionMap(useExcelShortcuts, noRichClipboard);
             this.dragFillMode = DragFillMode.ControlCopy;
             this.customFillSeries.Reset();
             this.dragFillIsReverse = false;
@@ -170,8 +170,8 @@ namespace FarPoint.Win.Spread
                 this.splitBoxAlignment = SplitBoxAlignment.Leading;
                 this.SetCellOverflow(false);
                 this.scaleMode = ScaleMode.None;
-                this.gt = this.columnGroupBar = false;
-                this.gu = this.columnIndicatorActive = false;
+                this.allowColumnMove = this.columnGroupBar = false;
+                this.allowRowMove = this.columnIndicatorActive = false;
                 this.drawMoveMarkers = true;
                 this.columnSpanSelectionEnabled = this.isExtendingSelection = false;
                 allowUndo = true;
@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
             this.autoFitRowOptions = PreferredSizeRowOptions.ExcludeSpans;
             this.defaultVisualStyles = VisualStyles.Auto;
             this.clickedViewColumn = this.anchorRow = -1;
-            this.focusIndicatorRenderer = this.defaultFocusIndicatorRenderer;
+            this.focusIndicatorRenderer = defaultFocusIndicatorRenderer;
             // Each cached bitmap manager is disposed before the map is cleared; clearing alone
             // would drop the references without disposing them.
             foreach (KeyValuePair<int, MultiScalingBitmapManager> pair in this.bitmapsByScale)
@@ -225,7 +225,7 @@ namespace FarPoint.Win.Spread
             this.tipAppearance.Font = Control.DefaultFont;
             this.tipAppearance.BackColor = SystemColors.Info;
             this.tipAppearance.ForeColor = SystemColors.InfoText;
-            this.jz = true;
+            this.allowUserZoom = true;
             this.horizontalScrollBarHeightSetting = this.verticalScrollBarWidthSetting = -1;
             this.verticalScrollSteps = 1;
             this.horizontalScrollSteps = 1;
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread
                 // assigning null leaves it empty.
                 if (sheetView != null && this.formulaEditor != null)
                 {
-                    m_add(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, true);
+                    SyncFormulaTextBox(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, true);
                 }
             }
         }
@@ -702,30 +702,30 @@ namespace FarPoint.Win.Spread
                 SheetViewCollection sheets = this.sheetViews;
                 int count = sheets.Count;
                 global::TabLayoutMap tabLayout = this.GetDrawingLayer();
-                if (tabLayout.p_b != 0)
+                if (tabLayout.CountOfBars != 0)
                 {
-                    int lastTab = tabLayout.p_b - 1;
-                    global::TabLayoutBounds lastBounds = tabLayout.m_f(lastTab);
+                    int lastTab = tabLayout.CountOfBars - 1;
+                    global::TabLayoutBounds lastBounds = tabLayout.GetBarRing(lastTab);
                     if (lastBounds != null)
                     {
-                        int halfSpacing = lastBounds.p_e / 2;
+                        int halfSpacing = lastBounds.Height / 2;
                         int availableWidth;
                         // When the last laid-out slot is the one past the final sheet, that slot
                         // is not a sheet tab. The width is measured between the first and that
                         // slot, and the last real tab comes before it.
-                        if (lastBounds.p_a == count)
+                        if (lastBounds.SheetIndex == count)
                         {
                             lastTab--;
-                            global::TabLayoutBounds firstBounds = tabLayout.m_f(0);
+                            global::TabLayoutBounds firstBounds = tabLayout.GetBarRing(0);
                             // Right-to-left layout measures from the right edges, since tabs run
                             // the other way.
-                            availableWidth = this.IsRightToLeftLayout() ? ((firstBounds.p_b + firstBounds.p_d) - (lastBounds.p_b + lastBounds.p_d)) : (lastBounds.p_b - firstBounds.p_b);
-                            lastBounds = (lastTab >= 0) ? tabLayout.m_f(lastTab) : null;
+                            availableWidth = this.IsRightToLeftLayout() ? ((firstBounds.X + firstBounds.Width) - (lastBounds.X + lastBounds.Width)) : (lastBounds.X - firstBounds.X);
+                            lastBounds = (lastTab >= 0) ? tabLayout.GetBarRing(lastTab) : null;
                         }
                         else
                         {
-                            global::TabLayoutBounds firstBounds = tabLayout.m_f(0);
-                            availableWidth = this.IsRightToLeftLayout() ? (((firstBounds.p_b + firstBounds.p_d) - 1) - lastBounds.p_b) : (((lastBounds.p_b + lastBounds.p_d) - 1) - firstBounds.p_b);
+                            global::TabLayoutBounds firstBounds = tabLayout.GetBarRing(0);
+                            availableWidth = this.IsRightToLeftLayout() ? (((firstBounds.X + firstBounds.Width) - 1) - lastBounds.X) : (((lastBounds.X + lastBounds.Width) - 1) - firstBounds.X);
                         }
                         // A strip with no width cannot fit anything, so the target simply becomes
                         // the first tab.
@@ -733,17 +733,17 @@ namespace FarPoint.Win.Spread
                         {
                             this.LeftTab = index;
                         }
-                        else if ((lastBounds != null) && (lastBounds.p_a <= index))
+                        else if ((lastBounds != null) && (lastBounds.SheetIndex <= index))
                         {
                             bool needsScroll = true;
-                            bool isLastTab = lastBounds.p_a == index;
+                            bool isLastTab = lastBounds.SheetIndex == index;
                             if (isLastTab)
                             {
                                 // Target width is the measured tab plus spacing on both sides plus
                                 // 6 pixels. If that fits within the slot the target already has,
                                 // no scrolling is needed.
                                 int requiredWidth = this.MeasureSheetTabWidth(index) + (2 * halfSpacing) + 6;
-                                if ((requiredWidth - lastBounds.p_d) <= 0)
+                                if ((requiredWidth - lastBounds.Width) <= 0)
                                 {
                                     needsScroll = false;
                                 }
@@ -752,7 +752,7 @@ namespace FarPoint.Win.Spread
                                     availableWidth -= requiredWidth;
                                 }
                             }
-                            if (lastBounds.p_a < index)
+                            if (lastBounds.SheetIndex < index)
                             {
                                 availableWidth -= halfSpacing;
                             }
@@ -772,8 +772,8 @@ namespace FarPoint.Win.Spread
                                     }
                                     else
                                     {
-                                        global::TabLayoutBounds tabBounds = tabLayout.m_f(i);
-                                        tabWidth = (tabBounds == null) ? 0 : (tabBounds.p_d - halfSpacing);
+                                        global::TabLayoutBounds tabBounds = tabLayout.GetBarRing(i);
+                                        tabWidth = (tabBounds == null) ? 0 : (tabBounds.Width - halfSpacing);
                                     }
                                     if (availableWidth >= (tabWidth + halfSpacing))
                                     {
@@ -1306,26 +1306,26 @@ namespace FarPoint.Win.Spread
             {
                 // The engine is created lazily for the current sheet, and stays null while no
                 // sheet view exists. Setting a new value detaches the old engine first.
-                if (this.pp == null)
+                if (this.columnLayoutEngine == null)
                 {
                     SheetView view;
                     if ((view = this.GetSheetView()) != null)
                     {
-                        this.pp = new SpreadView.LayoutEngine(SpreadView.AxisOrientation.On, true);
-                        this.pp.Attach(view);
+                        this.columnLayoutEngine = new SpreadView.LayoutEngine(SpreadView.AxisOrientation.On, true);
+                        this.columnLayoutEngine.Attach(view);
                     }
                 }
-                return this.pp;
+                return this.columnLayoutEngine;
             }
             set
             {
-                if (this.pp != value)
+                if (this.columnLayoutEngine != value)
                 {
-                    if (this.pp != null)
+                    if (this.columnLayoutEngine != null)
                     {
-                        this.pp.Detach();
+                        this.columnLayoutEngine.Detach();
                     }
-                    this.pp = value;
+                    this.columnLayoutEngine = value;
                 }
             }
         }

@@ -518,7 +518,7 @@ namespace FarPoint.Win.Spread
                         {
                             sheet.GetRenderStyleForCell(row, column, out par);
                         }
-                        CellPainter.ApplyFormat(ref par.Format, Owner.Workbook, ref cll, true);
+                        CellPainter.ApplyAppearance(ref par.Format, Owner.Workbook, ref cll, true);
 
                         // Cell padding is scaled by the sheet scale and rounded, so icons and bars
                         // stay inside the padded area; for example left padding 2 at scale 1.5

@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread
                                     // multi spreadview for sheetView, getactiverowIndex will be changed
                                     modelRow = sheetView.GetModelRowFromViewRow(sheetView.ActiveRowIndex);
                                     modelColumn = sheetView.GetModelColumnFromViewColumn(sheetView.ActiveColumnIndex);
-                                    m_add(modelRow, modelColumn, true);
+                                    SyncFormulaTextBox(modelRow, modelColumn, true);
                                     if (!EditMode) formulaEditor.HideArgumentTip();
                                 }
                                 // With column filters or hidden rows the committed value can
@@ -716,7 +716,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 if (formulaEditor != null)
                                 {
-                                    m_add(modelRow, modelColumn, true);
+                                    SyncFormulaTextBox(modelRow, modelColumn, true);
                                     if (!EditMode) formulaEditor.HideArgumentTip();
                                 }
                             }
@@ -816,7 +816,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 IsUICopySelecting = 0;
-                this.m_axi(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, false);
+                this.InvalidateSparklineRange(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, false);
                 // True means editing ended and focus may move on. False keeps the cell or formula
                 // bar focused.
                 return !keepFocus;
@@ -1111,7 +1111,7 @@ namespace FarPoint.Win.Spread
                     if (this.formulaEditor != null)
                     {
                         this.formulaEditor.ChoosingRanges = null;
-                        this.m_add(oView.GetModelRowFromViewRow(this.editRow), oView.GetModelColumnFromViewColumn(this.editColumn), true);
+                        this.SyncFormulaTextBox(oView.GetModelRowFromViewRow(this.editRow), oView.GetModelColumnFromViewColumn(this.editColumn), true);
                     }
                 }
             }
@@ -1153,7 +1153,7 @@ namespace FarPoint.Win.Spread
             IsUICopySelecting = 0;
             if (oView != null)
             {
-                this.m_axi(oView.ActiveRowIndex, oView.ActiveColumnIndex, false);
+                this.InvalidateSparklineRange(oView.ActiveRowIndex, oView.ActiveColumnIndex, false);
                 this.UpdateEditorOverlay(oView, false, false);
             }
         }

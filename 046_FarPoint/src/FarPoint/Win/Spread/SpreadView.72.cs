@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // Pinned columns are drawn in a fixed band, so they take no scroll
                                 // space and are skipped without spending width.
-                                if (!pinnedColumns || !this.ContainsPinnedIndex(column - 1, layout.RowBands))
+                                if (!pinnedColumns || !ContainsPinnedIndex(column - 1, layout.RowBands))
                                 {
                                     viewWidth -= DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column - 1) * scale * this.ScaleDimensionX);
                                     if (viewWidth < 0)
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread
                             int viewWidth = this.GetViewportWidth(columnViewportIndex, false) - DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column) * scale * this.ScaleDimensionX);
                             while (column > 0)
                             {
-                                if (!pinnedColumns || !this.ContainsPinnedIndex(column - 1, layout.RowBands))
+                                if (!pinnedColumns || !ContainsPinnedIndex(column - 1, layout.RowBands))
                                 {
                                     viewWidth -= DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column - 1) * scale * this.ScaleDimensionX);
                                     if (viewWidth < 0)
@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread
                             int viewWidth = this.GetViewportWidth(columnViewportIndex, false) - DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column) * scale * this.ScaleDimensionX) + viewLeftOffset;
                             while (viewportLeftColumn < column)
                             {
-                                if (!pinnedColumns || !this.ContainsPinnedIndex(column - 1, layout.RowBands))
+                                if (!pinnedColumns || !ContainsPinnedIndex(column - 1, layout.RowBands))
                                 {
                                     viewWidth -= DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column - 1) * scale * this.ScaleDimensionX);
                                     if (viewWidth < 0)
@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread
                             int viewHeight = DoubleMath.CeilingRounded((this.GetViewportHeight(rowViewportIndex, true) - DoubleMath.CeilingRounded(sheetView.GetRowHeightWithPreview(row) * this.ScaleDimensionX)) / 2);
                             while (row > 0)
                             {
-                                if (!pinnedRows || !this.ContainsPinnedIndex(row - 1, layout.ColumnBands))
+                                if (!pinnedRows || !ContainsPinnedIndex(row - 1, layout.ColumnBands))
                                 {
                                     viewHeight -= DoubleMath.CeilingRounded(sheetView.GetRowHeightWithPreview(row - 1) * this.ScaleDimensionX);
                                     if (viewHeight < 0)
@@ -222,7 +222,7 @@ namespace FarPoint.Win.Spread
                             int viewHeight = this.GetViewportHeight(rowViewportIndex, false) - DoubleMath.CeilingRounded(sheetView.GetRowHeight(row) * this.ScaleDimensionX);
                             while (row > 0)
                             {
-                                if (!pinnedRows || !this.ContainsPinnedIndex(row - 1, layout.ColumnBands))
+                                if (!pinnedRows || !ContainsPinnedIndex(row - 1, layout.ColumnBands))
                                 {
                                     viewHeight -= DoubleMath.CeilingRounded(sheetView.GetRowHeightWithPreview(row - 1) * this.ScaleDimensionX);
                                     if (viewHeight < 0)
@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread
                             int viewHeight = this.GetViewportHeight(rowViewportIndex, false) - DoubleMath.CeilingRounded(sheetView.GetRowHeight(row) * this.ScaleDimensionX) + viewTopOffset;
                             while (viewportTopRow < row)
                             {
-                                if (!pinnedRows || !this.ContainsPinnedIndex(row - 1, layout.ColumnBands))
+                                if (!pinnedRows || !ContainsPinnedIndex(row - 1, layout.ColumnBands))
                                 {
                                     viewHeight -= DoubleMath.CeilingRounded(sheetView.GetRowHeightWithPreview(row - 1) * this.ScaleDimensionX);
                                     // An expanded parent row also shows its visible child sheets
@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (!checkColumnWidth || (useOriginalColumn ? (sheet.GetColumnWidth(originalColumn) != 0) : (sheet.GetColumnWidth(column) != 0)))
                     {
-                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.m_ak(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : null) != null) || extendData.Editor != null)))
+                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.IsLocked(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : null) != null) || extendData.Editor != null)))
                         {
                             return extendData == null || ((!checkEditable || extendData.TabStop) && extendData.CanFocus);
                         }

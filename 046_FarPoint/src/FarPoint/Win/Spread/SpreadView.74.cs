@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // Even if the drawing object is not selected initially, user may select the object by pressing TAB keys.
                                 RefreshLayout(true, false);
-                                SetActiveCellCore(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
+                                InvalidateSparklineRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);
                                 if (IsTouchStatus || PaintSelectionBorder)
                                     RefreshSelectionPaint();
                             }
@@ -654,7 +654,7 @@ namespace FarPoint.Win.Spread
                                     this.ResizeTracker.SetTop(top);
                                     Rectangle rc = new Rectangle(this.ResizeTracker.Left, this.ResizeTracker.Top, this.ResizeTracker.Width, this.ResizeTracker.Height);
                                     spreadControl.Invalidate(rc);
-                                    InvalidateDrawingArea(sv, rc);
+                                    InvalidateChartShapes(sv, rc);
 
                                     // Row headers are repainted explicitly only when the OS major
                                     // version is 6 or above.
@@ -682,7 +682,7 @@ namespace FarPoint.Win.Spread
                             this.ResizeTracker.SetTop(top);
                             Rectangle rc = new Rectangle(this.ResizeTracker.Left, this.ResizeTracker.Top, this.ResizeTracker.Width, this.ResizeTracker.Height);
                             spreadControl.Invalidate(rc);
-                            InvalidateDrawingArea(sv, rc);
+                            InvalidateChartShapes(sv, rc);
 
                             if (osMajor >= 6)
                                 InvalidateRowHeaderCells(this.ResizeRowIndex, -1, 2, -1);

@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
 						isProcessingSelection = true;
 						// m_id returning true cancels the change. isProcessingSelection is still
 						// reset afterwards.
-						if (!Owner.m_id(this, new CellRange(row, -1, 1, -1), row, -1))
+						if (!Owner.RaiseSelectionChanging(this, new CellRange(row, -1, 1, -1), row, -1))
 						{
 							if (selectionModel is INotifySelectionChanged)
 							{
@@ -305,7 +305,7 @@ namespace FarPoint.Win.Spread
 			case OperationMode.RowMode:
 				// When the row is not yet selected, m_id can veto the click. Clicking a row that
 				// is already selected skips the veto.
-				if (!selectionModel.IsSelected(row, -1) && Owner.m_id(this, new CellRange(row, -1, 1, -1), row, -1))
+				if (!selectionModel.IsSelected(row, -1) && Owner.RaiseSelectionChanging(this, new CellRange(row, -1, 1, -1), row, -1))
 				{
 					return;
 				}
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
 				}
 				break;
 			case OperationMode.SingleSelect:
-				if (!selectionModel.IsSelected(row, -1) && Owner.m_id(this, new CellRange(row, -1, 1, -1), row, -1))
+				if (!selectionModel.IsSelected(row, -1) && Owner.RaiseSelectionChanging(this, new CellRange(row, -1, 1, -1), row, -1))
 				{
 					return;
 				}
@@ -366,7 +366,7 @@ namespace FarPoint.Win.Spread
 				// piece.
 				if (selectionModel.IsSelected(row, -1))
 				{
-					if (!Owner.m_id(this, new CellRange(row, -1, 1, -1), row, -1))
+					if (!Owner.RaiseSelectionChanging(this, new CellRange(row, -1, 1, -1), row, -1))
 					{
 						bool onlyThisRow = false;
 						if (selectionModel.Count == 1)
@@ -398,7 +398,7 @@ namespace FarPoint.Win.Spread
 						selectionModel.SetAnchor(row, 0);
 					}
 				}
-				else if (!Owner.m_id(this, new CellRange(row, -1, 1, -1), row, -1))
+				else if (!Owner.RaiseSelectionChanging(this, new CellRange(row, -1, 1, -1), row, -1))
 				{
 					if (selectionModel is INotifySelectionChanged)
 					{
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
 							sheet.SetActiveCell(range.Row, column, false);
 						}
 					}
-					if (!Owner.m_id(this, range, row, -1))
+					if (!Owner.RaiseSelectionChanging(this, range, row, -1))
 					{
 						// Shift-clicking a selected row removes its span and re-anchors at the
 						// span's top row. Otherwise the span is added.
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread
 					model = modelessSelections;
 				}
 				selectionModel = model;
-				m_any(sheet, selectionModel);
+				RemoveTransientSelections(sheet, selectionModel);
 				if (selectionModel.Count > 0)
 				{
 					lastRange = selectionModel[selectionModel.Count - 1];
@@ -655,7 +655,7 @@ namespace FarPoint.Win.Spread
 						// Any range that cannot be selected, or that is vetoed, cancels the whole
 						// update. The selection is left as it was, but lastSelectionRow has
 						// already been updated.
-						if (!CanSelectRange(sheet, item.Row, item.Column, item.Row2, item.Column2) || Owner.m_id(this, item, row, activeColumn))
+						if (!CanSelectRange(sheet, item.Row, item.Column, item.Row2, item.Column2) || Owner.RaiseSelectionChanging(this, item, row, activeColumn))
 						{
 							return;
 						}
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread
 				}
 				else if (range != null && !range.Equals(lastRange))
 				{
-					if (!CanSelectRange(sheet, range.Row, range.Column, range.Row2, range.Column2) || Owner.m_id(this, range, row, activeColumn))
+					if (!CanSelectRange(sheet, range.Row, range.Column, range.Row2, range.Column2) || Owner.RaiseSelectionChanging(this, range, row, activeColumn))
 					{
 						return;
 					}
@@ -815,7 +815,7 @@ namespace FarPoint.Win.Spread
 							// When m_jl accepts, the pivot cell recorded at mouse-down wins.
 							// Otherwise the row and column it wrote back are used, and m_jm is
 							// then notified of the active cell.
-							accepted = spreadControl.m_jl(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
+							accepted = spreadControl.RaiseLeaveCell(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
 							if (accepted)
 							{
 								newRow = pivotRow;
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread
 							}
 							break;
 						case OperationMode.SingleSelect:
-							accepted = spreadControl.m_jl(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
+							accepted = spreadControl.RaiseLeaveCell(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
 							if (accepted)
 							{
 								newRow = pivotRow;
@@ -842,7 +842,7 @@ namespace FarPoint.Win.Spread
 							}
 							break;
 						case OperationMode.MultiSelect:
-							accepted = spreadControl.m_jl(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
+							accepted = spreadControl.RaiseLeaveCell(this, pivotRow, pivotColumn, ref newRow, ref newColumn);
 							if (accepted)
 							{
 								newRow = pivotRow;
@@ -858,7 +858,7 @@ namespace FarPoint.Win.Spread
 				}
 				if (!accepted)
 				{
-					spreadControl.m_jm(this, sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
+					spreadControl.RaiseEnterCell(this, sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
 				}
 			}
 			// Nothing is published unless a selection step reported a change.
@@ -913,7 +913,7 @@ namespace FarPoint.Win.Spread
 					{
 						range = selectionModel[selectionModel.Count - 1];
 					}
-					Owner.m_ic(this, range);
+					Owner.RaiseSelectionChanged(this, range);
 					InvalidateRowHeaderCells(range.Row, -1, 1, -1);
 				}
 			}
@@ -1018,7 +1018,7 @@ namespace FarPoint.Win.Spread
 							// skipped.
 							if (columnResizeGuide.Tag != x)
 							{
-								if (!spreadControl.m_hr(this, extents, newWidth, activeBlockRow == -2))
+								if (!spreadControl.RaiseColumnWidthChanging(this, extents, newWidth, activeBlockRow == -2))
 								{
 									if (columnResizeGuide != null)
 									{
@@ -1026,7 +1026,7 @@ namespace FarPoint.Win.Spread
 										columnResizeGuide.SetLeft(x);
 										Rectangle bounds = new Rectangle(columnResizeGuide.Left, columnResizeGuide.Top, columnResizeGuide.Width, columnResizeGuide.Height);
 										spreadControl.Invalidate(bounds);
-										m_mh(sheet, bounds);
+										InvalidateChartShapes(sheet, bounds);
 										if (osMajorVersion >= 6)
 										{
 											InvalidateColumnFooterCells(-1, firstColumn, -1, columnCount);
@@ -1049,7 +1049,7 @@ namespace FarPoint.Win.Spread
 					int singleWidth = (int)Math.Ceiling((IsLeftToRight() ? columnResizeGuide.Left - columnResizeGuide.MinLeft : columnResizeGuide.MaxLeft - columnResizeGuide.Left) / ScaleDimensionX);
 					if (columnResizeGuide.Tag != x)
 					{
-						if (!spreadControl.m_hr(this, extents, singleWidth, activeBlockRow == -2))
+						if (!spreadControl.RaiseColumnWidthChanging(this, extents, singleWidth, activeBlockRow == -2))
 						{
 							if (columnResizeGuide != null)
 							{
@@ -1057,7 +1057,7 @@ namespace FarPoint.Win.Spread
 								columnResizeGuide.SetLeft(x);
 								Rectangle guideBounds = new Rectangle(columnResizeGuide.Left, columnResizeGuide.Top, columnResizeGuide.Width, columnResizeGuide.Height);
 								spreadControl.Invalidate(guideBounds);
-								m_mh(sheet, guideBounds);
+								InvalidateChartShapes(sheet, guideBounds);
 								if (osMajorVersion >= 6)
 								{
 									// Two columns are repainted: the one being resized and the

@@ -743,7 +743,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         lead = selection[selection.Count - 1];
                                     }
-                                    this.ApplySelection(this, view, lead, selection, blockList);
+                                    ApplySelection(this, view, lead, selection, blockList);
                                     this.selectionChanged = true;
                                 }
                             }
@@ -887,7 +887,7 @@ namespace FarPoint.Win.Spread
                 {
                     extend = section.Depth;
                 }
-                else if ((x < column.Start) && !(flag3 && this.ContainsPinnedIndex(column.Index, Axis.RowBands)))
+                else if ((x < column.Start) && !(flag3 && ContainsPinnedIndex(column.Index, Axis.RowBands)))
                 {
                     extend = Math.Min(column.Index, this.GetViewportLeftColumn(this.columnSelectionStart));
                 }
@@ -901,7 +901,7 @@ namespace FarPoint.Win.Spread
                     return;
                 }
                 this.cachedWidth = extend;
-                this.CaptureSelectionState(view, selection);
+                this.RemoveTransientSelections(view, selection);
                 CellRange lead = null;
                 if (selection.Count > 0)
                 {
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread
                             if (list != null)
                             {
                                 this.cachedHeight = selection.Count;
-                                rangeAtLead = this.ApplySelection(this, view, lead, selection, list);
+                                rangeAtLead = ApplySelection(this, view, lead, selection, list);
                                 this.selectionChanged = true;
                             }
                             else if ((rangeAtLead == null) || (this.cellSpanPolicy == CellSpanSelectionPolicy.IgnoreSpan) || ((this.cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan) && ((rangeAtLead != null) && !rangeAtLead.Equals(lead))))

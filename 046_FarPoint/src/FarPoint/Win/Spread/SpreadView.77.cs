@@ -70,13 +70,13 @@ namespace FarPoint.Win.Spread
 			// range passes this check.
 			if ((sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0)
 			{
-				if (!this.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectUnlockedCells))
+				if (!IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectUnlockedCells))
 				{
 					return false;
 				}
 				// Locked cells block a range only if selecting locked cells is itself locked. Both
 				// checks use the inclusive end row and end column.
-				if (!this.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectLockedCells) && sheet.HasLockedCells(row, column, row2, column2))
+				if (!IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.SelectLockedCells) && sheet.HasLockedCells(row, column, row2, column2))
 				{
 					return false;
 				}
@@ -313,7 +313,7 @@ namespace FarPoint.Win.Spread
 								{
 									lastRange = iSheetSelectionModel[iSheetSelectionModel.Count - 1];
 								}
-								this.ApplySelection(this, activeSheetViewInternal, lastRange, iSheetSelectionModel, pinnedRanges);
+								ApplySelection(this, activeSheetViewInternal, lastRange, iSheetSelectionModel, pinnedRanges);
 							}
 						}
 						if (modifierKeys != Keys.Shift)
@@ -582,13 +582,13 @@ namespace FarPoint.Win.Spread
 					// A pointer left of the hit column's start, outside a span and outside pinned
 					// columns, means the drag has left the viewport. The column is then clamped to
 					// the viewport's first column so it cannot run past the visible edge.
-					if (spanHit == null && x < columnHit.Start && (!isPinnedColumnAvailable || !this.ContainsPinnedIndex(targetColumn, layout.RowBands)))
+					if (spanHit == null && x < columnHit.Start && (!isPinnedColumnAvailable || !ContainsPinnedIndex(targetColumn, layout.RowBands)))
 					{
 						targetColumn = Math.Min(targetColumn, this.GetViewportLeftColumn(this.columnSelectionStart));
 					}
 					// The same clamp applies to rows when the pointer is above the hit row's
 					// start.
-					if (spanHit == null && y < rowHit.Start && (!isPinnedRowAvailable || !this.ContainsPinnedIndex(targetRow, layout.ColumnBands)))
+					if (spanHit == null && y < rowHit.Start && (!isPinnedRowAvailable || !ContainsPinnedIndex(targetRow, layout.ColumnBands)))
 					{
 						targetRow = Math.Min(targetRow, this.GetViewportTopRow(this.rowSelectionStart));
 					}
@@ -753,7 +753,7 @@ namespace FarPoint.Win.Spread
 								// removes from that index onward, so both cover the ranges this
 								// drag added.
 								this.cachedHeight = iSheetSelectionModel1.Count;
-								extendedRange = this.ApplySelection(this, activeSheetViewInternal, lastRange, iSheetSelectionModel1, pinnedRanges);
+								extendedRange = ApplySelection(this, activeSheetViewInternal, lastRange, iSheetSelectionModel1, pinnedRanges);
 							}
 						}
 						break;

@@ -124,7 +124,7 @@ namespace FarPoint.Win.Spread
                     state = EdgeFocusIndicatorRenderer.FocusStyle.Vertical;
                 handleSize = ske.GetArrowSize(state);
             }
-            DrawDragRectangle(cRow, cCol, cRowSpan, cColSpan, DefaultEnabled, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
+            InvalidateCellRange(cRow, cCol, cRowSpan, cColSpan, DefaultEnabled, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
         }
 
         public CustomFillSeriesList CustomFillSeriesList => customFillSeries;
@@ -137,7 +137,7 @@ namespace FarPoint.Win.Spread
             EdgeFocusIndicatorRenderer ske = spreadControl.ActiveSkin.FocusIndicatorRenderer as EdgeFocusIndicatorRenderer;
             if (ske != null)
                 handleSize = ske.GetArrowSize(EdgeFocusIndicatorRenderer.FocusStyle.Box);
-            DrawDragRectangle(cRow, cCol, cRowSpan, cColSpan, AutoScrollDragDefault, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
+            InvalidateCellRange(cRow, cCol, cRowSpan, cColSpan, AutoScrollDragDefault, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
         }
 
         void DrawDefaultDragFeedback(Int32 rowPane, Int32 columnPane, Int32 cRow, Int32 cCol, Int32 cRowSpan, Int32 cColSpan)
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread
             EdgeFocusIndicatorRenderer ske = spreadControl.ActiveSkin.FocusIndicatorRenderer as EdgeFocusIndicatorRenderer;
             if (ske != null)
                 handleSize = ske.GetArrowSize(EdgeFocusIndicatorRenderer.FocusStyle.Box);
-            DrawDragRectangle(cRow, cCol, cRowSpan, cColSpan, AutoScrollDragDefault, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
+            InvalidateCellRange(cRow, cCol, cRowSpan, cColSpan, AutoScrollDragDefault, AllowCopyDragDefault, handleSize.Width, handleSize.Height);
         }
 
         protected void StartDragDropping(Int32 rowPane, Int32 columnPane, Int32 row, Int32 column)

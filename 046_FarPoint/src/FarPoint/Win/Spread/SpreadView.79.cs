@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
                 // An anchor of (-1, -1) is treated as whole-column selection: the reference spans
                 // column -1, rows 0 to RowCount - 1, and no hit-testing is done.
                 if (AnchorCell.X == -1 && AnchorCell.Y == -1) {
-	                bool isSR1C1_2 = this.spreadControl.AnnotationHandler.p_l;
+	                bool isSR1C1_2 = this.spreadControl.AnnotationHandler.IsEditing;
 	                // When the editor has a selection the reference is row-relative, otherwise
 	                // absolute; in the p_l mode it is always absolute.
 	                var newRef = new RangeReference(
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
                         selectedColumnsCnt = tmp;
                     }
                     
-                    bool isSR1C1 = this.spreadControl.AnnotationHandler.p_l;
+                    bool isSR1C1 = this.spreadControl.AnnotationHandler.IsEditing;
                     
                     RangeReference newRef;
                     // A column of -1 means a whole-row hit (row header), so the reference drops
@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
                     FormulaReference tmp = null;
                     // Spill and table references are tried only in multi-line editing outside the
                     // p_l mode; otherwise a plain range reference is always built.
-                    if (FData.IsMultiLine && !this.spreadControl.AnnotationHandler.p_l) {
+                    if (FData.IsMultiLine && !this.spreadControl.AnnotationHandler.IsEditing) {
                         tmp = BuildReferenceItem(ref r, CellRelation.Relative,
                             (sv == (FData.IsAutoComplete ? CurrentWorkingSheetView : null) ? null : sv.Worksheet), false
                         );
@@ -339,7 +339,7 @@ namespace FarPoint.Win.Spread
                     if (tmp == null) {
                         SheetView editingSheetView;
 
-                        if (this.spreadControl.AnnotationHandler.p_l)
+                        if (this.spreadControl.AnnotationHandler.IsEditing)
                         {
                             editingSheetView = this.spreadControl.AnnotationHandler.m_bb();
                         }

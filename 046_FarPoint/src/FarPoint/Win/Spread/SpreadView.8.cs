@@ -568,7 +568,7 @@ namespace FarPoint.Win.Spread
                 }
                 this.FocusRenderer = null;
                 interfaceRenderer = null;
-                hsVScrollMode = null;
+                selectionRenderer = null;
                 if (spreadControl != null && spreadControl.StatusBar2 != null)
                 {
                     spreadControl.StatusBar2.Skin = spreadControl.ActiveSkin.StatusBarSkin;
@@ -1146,7 +1146,7 @@ namespace FarPoint.Win.Spread
                 case CursorType.ColumnHeader:
                     // If no header cursor has been set, the cursor of the column header cell type
                     // is used.
-                    return colHeaderCursor ?? this.spreadColumnHeaderCellType.Cursor;
+                    return colHeaderCursor ?? spreadCursorColumn.Cursor;
 
                 // The filter bar and filter bar header share one cursor field, so setting either
                 // one changes both.
@@ -1157,14 +1157,14 @@ namespace FarPoint.Win.Spread
                     return defaultCursor3;
 
                 case CursorType.ColumnFooter:
-                    return colFooterCursor ?? this.spreadColumnFooterCellType.Cursor;
+                    return colFooterCursor ?? spreadCursorColumnFooter.Cursor;
 
                 case CursorType.FooterCorner:
                     return defaultCursor2;
 
 
                 case CursorType.RowHeader:
-                    return rowHeaderCursor ?? this.spreadRowHeaderCellType.Cursor;
+                    return rowHeaderCursor ?? spreadCursorRow.Cursor;
 
                 case CursorType.DragDropArea: return dragOverrideCursor;
 

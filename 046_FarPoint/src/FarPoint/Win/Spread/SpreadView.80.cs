@@ -130,7 +130,7 @@ namespace FarPoint.Win.Spread
             columnSelectionColumnSpan = selectionColumnCount = columnCount;
             
             DrawCopyDragFeedback(dragFillAnchorRow, dragFillAnchorColumn, columnSelectionRow, columnSelectionColumn, columnSelectionRowSpan, columnSelectionColumnSpan);
-            Owner.NotifyDragFillStep(Step2.Stage4);
+            Owner.UpdateEditState(Step2.Stage4);
         }
         
         /// <summary>

@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
                                     // left of LeftTab. The index then reaches Sheets[-1], so this
                                     // branch assumes one exists.
                                     int nVisibleIndex = FindPreviousVisibleSheet();
-                                    var sheet = ((GrapeCity.Spreadsheet.Workbook)spreadControl.p_b).Sheets[nVisibleIndex];
+                                    var sheet = ((GrapeCity.Spreadsheet.Workbook)spreadControl.Workbook).Sheets[nVisibleIndex];
                                     // The sheet is scrolled to and activated only if
                                     // CanActivateSheet allows it. Otherwise the press changes
                                     // nothing but the button state.
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
                                     // FindNextVisibleSheet returns sheetViews.Count when no shown
                                     // sheet follows LeftTab.
                                     int nVisibleIndex = FindNextVisibleSheet();
-                                    var sheet = ((GrapeCity.Spreadsheet.Workbook)spreadControl.p_b).Sheets[nVisibleIndex];
+                                    var sheet = ((GrapeCity.Spreadsheet.Workbook)spreadControl.Workbook).Sheets[nVisibleIndex];
                                     if (CanActivateSheet(sheet))
                                     {
                                         ScrollToNextSheet();
@@ -382,7 +382,7 @@ namespace FarPoint.Win.Spread
             int nIndex = allowColumnDrag ? layout.CountOfBars - 2 : layout.CountOfBars - 1;
             if (nIndex >= 0)
             {
-                nLeftIndex = layout.GetBarRing(nIndex).p_a;
+                nLeftIndex = layout.GetBarRing(nIndex).SheetIndex;
             }
             else if (ActiveSheetIndex < sheetViews.Count - 1)
             {
@@ -787,7 +787,7 @@ namespace FarPoint.Win.Spread
                             int nTopRowInView = FindPreviousVisibleRow(Math.Max(viewportTopRow - num1, 0), false);
                             // m_ik can cancel the scroll. Returning true stops auto-scroll for the
                             // rest of this drag.
-                            if (spreadControl.m_ik(viewportTopRow, -1, nTopRowInView, -1, nViewportIndex, -2))
+                            if (spreadControl.RaiseSheetAutoScrolling(viewportTopRow, -1, nTopRowInView, -1, nViewportIndex, -2))
                             {
                                 StopScrollTimer();
                                 return;
@@ -798,7 +798,7 @@ namespace FarPoint.Win.Spread
                         {
                             num1 = 1 << Math.Min(8, (mousePos.Y - (viewportY + viewportHeight)) / max);
                             int nTopRowInView = FindVisibleRow(Math.Min(viewportTopRow + num1, sheetView.RowCount - 1), false);
-                            if (spreadControl.m_ik(viewportTopRow, -1, nTopRowInView, -1, nViewportIndex, -2))
+                            if (spreadControl.RaiseSheetAutoScrolling(viewportTopRow, -1, nTopRowInView, -1, nViewportIndex, -2))
                             {
                                 StopScrollTimer();
                                 return;
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread
                             int newLeftColumn = rightOrDown ?
                                 Math.Min(GetVisibleColumn(num4, false, false), sheetView.ColumnCount - 1) :
                                 Math.Max(0, FindPreviousVisibleColumn(num3, false, false));
-                            if (spreadControl.m_ik(-1, nLeftColumnInView, -1, newLeftColumn, -2, nViewportIndex))
+                            if (spreadControl.RaiseSheetAutoScrolling(-1, nLeftColumnInView, -1, newLeftColumn, -2, nViewportIndex))
                             {
                                 StopScrollTimer();
                                 return;
@@ -870,7 +870,7 @@ namespace FarPoint.Win.Spread
                             int newLeftColumn = rightOrDown ?
                                 Math.Max(0, FindPreviousVisibleColumn(num3, false, false)) :
                                 Math.Min(GetVisibleColumn(num4, false, false), sheetView.ColumnCount - 1);
-                            if (spreadControl.m_ik(-1, nLeftColumnInView, -1, newLeftColumn, -2, nViewportIndex))
+                            if (spreadControl.RaiseSheetAutoScrolling(-1, nLeftColumnInView, -1, newLeftColumn, -2, nViewportIndex))
                             {
                                 StopScrollTimer();
                                 return;
@@ -1109,13 +1109,13 @@ namespace FarPoint.Win.Spread
                     // event was handled, and default handling stops.
                     if (e.Clicks > 1)
                     {
-                        bRet = spreadControl.m_jh(this, nTableCornerRow, nTableCornerColumn,
+                        bRet = spreadControl.RaiseCellDoubleClick(this, nTableCornerRow, nTableCornerColumn,
                             e.X, e.Y, e.Button,
                             true, true, false, nTableCornerRow, nTableCornerColumn);
                     }
                     else if (e.Clicks == 1)
                     {
-                        bRet = spreadControl.m_jg(this, nTableCornerRow, nTableCornerColumn,
+                        bRet = spreadControl.RaiseCellClick(this, nTableCornerRow, nTableCornerColumn,
                             e.X, e.Y, e.Button,
                             true, true, false, nTableCornerRow, nTableCornerColumn);
                     }
@@ -1124,11 +1124,11 @@ namespace FarPoint.Win.Spread
                 {
                     if (e.Clicks > 1)
                     {
-                        bRet = spreadControl.m_jh(this, 0, 0, e.X, e.Y, e.Button, true, true, false, 0, 0);
+                        bRet = spreadControl.RaiseCellDoubleClick(this, 0, 0, e.X, e.Y, e.Button, true, true, false, 0, 0);
                     }
                     else if (e.Clicks == 1)
                     {
-                        bRet = spreadControl.m_jg(this, 0, 0, e.X, e.Y, e.Button, true, true, false, 0, 0);
+                        bRet = spreadControl.RaiseCellClick(this, 0, 0, e.X, e.Y, e.Button, true, true, false, 0, 0);
                     }
                 }
                 if (bRet || e.Button != System.Windows.Forms.MouseButtons.Left)
@@ -1174,7 +1174,7 @@ namespace FarPoint.Win.Spread
                                         // m_jl can cancel the move (true) or redirect it through
                                         // toRow and toColumn. A redirect starts cell selection at
                                         // that target instead.
-                                        bRet = spreadControl.m_jl(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, ref toRow, ref toColumn);
+                                        bRet = spreadControl.RaiseLeaveCell(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, ref toRow, ref toColumn);
                                         if (bRet)
                                         {
                                             return;
@@ -1182,7 +1182,7 @@ namespace FarPoint.Win.Spread
                                         else if (toColumn != nC || toRow != nR)
                                         {
                                             StartCellSelecting(GetActiveRowPaneIndex(), GetActiveColumnPaneIndex(), toRow, toColumn);
-                                            spreadControl.m_jm(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
+                                            spreadControl.RaiseEnterCell(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
                                             return;
                                         }
                                     }
@@ -1235,7 +1235,7 @@ namespace FarPoint.Win.Spread
                                         // reported.
                                         if (bAddNew)
                                         {
-                                            Owner.m_ic(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
+                                            Owner.RaiseSelectionChanged(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
                                         }
                                     }
                                     sheetView.SetActiveCell(nR, nC, false);
@@ -1256,7 +1256,7 @@ namespace FarPoint.Win.Spread
                                         }
                                         if (bNewSet)
                                         {
-                                            Owner.m_ic(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
+                                            Owner.RaiseSelectionChanged(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
                                         }
                                     }
                                     sheetView.SetActiveCell(nR, nC, false);
@@ -1270,7 +1270,7 @@ namespace FarPoint.Win.Spread
                 // visibility is brought about after the selection.
                 if (bCheckVisible)
                 {
-                    spreadControl.m_jm(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
+                    spreadControl.RaiseEnterCell(this, sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
                 }
             }
 
@@ -1354,11 +1354,11 @@ namespace FarPoint.Win.Spread
                 {
                     // These header calls pass false, true, true for the three flags, where the
                     // corner passes true, true, false.
-                    bret = spreadControl.m_jh(this, 0, 0, e.X, e.Y, e.Button, false, true, true, 0, 0);
+                    bret = spreadControl.RaiseCellDoubleClick(this, 0, 0, e.X, e.Y, e.Button, false, true, true, 0, 0);
                 }
                 else if (e.Clicks == 1)
                 {
-                    bret = spreadControl.m_jg(this, 0, 0, e.X, e.Y, e.Button, false, true, true, 0, 0);
+                    bret = spreadControl.RaiseCellClick(this, 0, 0, e.X, e.Y, e.Button, false, true, true, 0, 0);
                 }
                 if (bret || e.Button != System.Windows.Forms.MouseButtons.Left)
                 {

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Spread
             bool legacyProtect = (sheetView.Worksheet.Workbook.ProtectionKinds & LegacyBehaviors.Protect) != 0;
             // Resizing and auto-fit are allowed when the legacy flag is set, the control reports
             // the sheet protected, or the sheet is unlocked for column formatting.
-            bool userCanChange = legacyProtect || this.spreadControl.IsSheetProtected || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool userCanChange = legacyProtect || this.spreadControl.IsSheetProtected || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             BandRange rowProperty = this.FindRowPane(me.Y);
             ColumnSegment columnProperty = this.FindColumnPaneSegment(viewportIndex, me.X);
@@ -402,7 +402,7 @@ namespace FarPoint.Win.Spread
                             // After grouping, the last selection range is reported as changed.
                             if (started && Owner != null && sheetView != null && sheetView.SelectionModel != null && sheetView.SelectionModel.Count > 0)
                         {
-                            Owner.NotifySelectionChanged(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
+                            Owner.RaiseSelectionChanged(this, sheetView.SelectionModel[sheetView.SelectionModel.Count - 1]);
                             }
                         }
                     }

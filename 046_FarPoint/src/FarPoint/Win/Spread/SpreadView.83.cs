@@ -1151,7 +1151,7 @@ namespace FarPoint.Win.Spread
                             // handle of 7 at scale 1.5 gives 10 after truncation, so the repaint
                             // area takes in the range border handles.
                             int scaledHandleSize = (int)(handleSize * OwnerScaleDimension);
-                            m_ml(row, column, rowCount, columnCount, true, false, scaledHandleSize, scaledHandleSize);
+                            InvalidateCellRange(row, column, rowCount, columnCount, true, false, scaledHandleSize, scaledHandleSize);
                         }
                     }
                 }

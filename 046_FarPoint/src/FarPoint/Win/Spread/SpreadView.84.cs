@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
 				if (!StopFilterBarEditing())
 					return;
 				TabLayoutMap layout = GetDrawingLayer();
-				TabLayoutBounds tab = layout.FindTabAt(point.X, point.Y);
+				TabLayoutBounds tab = layout.FindBarRing(point.X, point.Y);
 				if (tab != null)
 				{
 					// A handled tab double-click event suppresses renaming. Only the active
@@ -487,7 +487,7 @@ namespace FarPoint.Win.Spread
 				if (IsSheetShown(sheet))
 				{
 					TabLayoutMap layout = GetDrawingLayer();
-					TabLayoutBounds tab = layout.GetTabForSheet(Sheets.IndexOf(sheet));
+					TabLayoutBounds tab = layout.FindBarRing(Sheets.IndexOf(sheet));
 					if (tab != null)
 					{ ShowSheetNameEditor(tab, false); }
 				}
@@ -556,7 +556,7 @@ namespace FarPoint.Win.Spread
 					try
 					{ Owner.Sheets[activeSheet].SheetName = FocusTarget.Text; }
 					catch (Exception ex)
-					{ Owner.RaiseErrorWithDefaults(this, false, EditError.InvalidSheetName, -1, -1, ex.Message, ex, false); }
+					{ Owner.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false); }
 				}
 			}
 
@@ -586,7 +586,7 @@ namespace FarPoint.Win.Spread
 						try
 						{ Owner.Sheets[activeSheet].SheetName = FocusTarget.Text; }
 						catch (Exception ex)
-						{ Owner.RaiseErrorWithDefaults(this, false, EditError.InvalidSheetName, -1, -1, ex.Message, ex, false); }
+						{ Owner.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false); }
 					}
 				}
 				FocusTarget.PreviewKeyDown -= new PreviewKeyDownEventHandler(OnSheetNameKeyDown);
@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread
 		internal void OnTabStripMouseDown(MouseEventArgs e)
 		{
 			TabLayoutMap layout = GetDrawingLayer();
-			TabLayoutBounds tab = layout.FindTabAt(e.X, e.Y);
+			TabLayoutBounds tab = layout.FindBarRing(e.X, e.Y);
 			if (tab != null)
 			{
 				RalraNo spread = spreadControl;

@@ -66,11 +66,11 @@ namespace FarPoint.Win.Spread
                     // first.
                     if (this.Owner == null || !this.StopCellEditing() || !this.StopFilterBarEditing())
                         return;
-                    TabLayoutBounds tabBounds = this.GetDrawingLayer().m_i(activeIndex);
+                    TabLayoutBounds tabBounds = this.GetDrawingLayer().FindBarRing(activeIndex);
                     TabLayoutBounds renameBounds = tabBounds;
                     // Give up if the tab has no layout, if a handler of the double-click event
                     // handled it, or if the active sheet changed meanwhile.
-                    if (tabBounds == null || this.Owner.RaiseSheetTabDoubleClick(renameBounds.p_a) || (this.ActiveSheetIndex != renameBounds.p_a))
+                    if (tabBounds == null || this.Owner.RaiseSheetTabDoubleClick(renameBounds.SheetIndex) || (this.ActiveSheetIndex != renameBounds.SheetIndex))
                         return;
                     this.ShowSheetNameEditor(renameBounds, true);
                     return;
@@ -149,13 +149,13 @@ namespace FarPoint.Win.Spread
         {
             if (this.spreadControl != null)
             {
-                if (this.spreadControl.AnnotationHandler.p_i)
-                    this.spreadControl.AnnotationHandler.m_bi(this, false);
-                else if (this.spreadControl.AnnotationHandler.p_l)
-                    this.spreadControl.AnnotationHandler.m_be(this, false);
-                else if (this.spreadControl.AnnotationHandler.p_j)
+                if (this.spreadControl.AnnotationHandler.IsEditing)
+                    this.spreadControl.AnnotationHandler.EndTextEdit(this, false);
+                else if (this.spreadControl.AnnotationHandler.IsEditing)
+                    this.spreadControl.AnnotationHandler.EndTextEdit(this, false);
+                else if (this.spreadControl.AnnotationHandler.IsTracking)
                 {
-                    this.spreadControl.AnnotationHandler.m_bh();
+                    this.spreadControl.AnnotationHandler.FinishShapeEdit();
                 }
             }
         }
@@ -250,19 +250,19 @@ namespace FarPoint.Win.Spread
 
             bool pressed = e.Button == MouseButtons.Left;
             TabButtonHitArea button;
-            TabLayoutBounds tab = GetDrawingLayer().m_h(e.X, e.Y);
+            TabLayoutBounds tab = GetDrawingLayer().FindBarRing(e.X, e.Y);
             if (pressed)
             {
                 this.HideToolTip(null, 0);
-                button = this.GetDrawingLayer().m_g(e.X, e.Y);
+                button = this.GetDrawingLayer().FindButtonRing(e.X, e.Y);
                 if (button != null)
                 {
-                    if (button.p_f)
+                    if (button.MouseOver)
                     {
-                        this.HandleTabStripButton(button.p_a);
+                        this.HandleTabStripButton(button.FarPointButton);
                     }
                 }
-                else if (tab != null && tab.p_a == this.sheetViews.Count)
+                else if (tab != null && tab.SheetIndex == this.sheetViews.Count)
                 {
                     if (!this.EditMode && !this.FilterBarEditMode && !this.Owner.IsProtectedStructure)
                     {
@@ -273,23 +273,23 @@ namespace FarPoint.Win.Spread
                 else if (tab != null)
                 {
                     canAddSheet = false;
-                    bool isOtherSheet = this.activeSheet != tab.p_a;
+                    bool isOtherSheet = this.activeSheet != tab.SheetIndex;
                     bool hasModifier = (((int)(Control.ModifierKeys & Keys.Control)) == (int)Keys.Control)
                         || (((int)(Control.ModifierKeys & Keys.Shift)) == (int)Keys.Shift);
                     // Modifier selection is skipped while a cell is being edited.
                     if (!EditMode)
                     {
                         if (hasModifier)
-                            SelectSheetWithModifiers(Control.ModifierKeys, tab.p_a, isOtherSheet);
+                            SelectSheetWithModifiers(Control.ModifierKeys, tab.SheetIndex, isOtherSheet);
                     }
                     if (e.Clicks > 1)
                     {
-                        if (!this.spreadControl.AnnotationHandler.p_l && !EditMode)
+                        if (!this.spreadControl.AnnotationHandler.IsEditing && !EditMode)
                             this.BeginSheetTabEditAt(new System.Drawing.Point(e.X, e.Y));
                     }
                     else
                     {
-                        this.Owner.RaiseSheetTabClick(tab.p_a);
+                        this.Owner.RaiseSheetTabClick(tab.SheetIndex);
                     }
 
                     if (isOtherSheet)
@@ -300,11 +300,11 @@ namespace FarPoint.Win.Spread
                             // collapses the group to that one sheet.
                             if (this.spreadControl.Workbook.AllSheetsVisibleOrSelected)
                             {
-                                ((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[new int[] { tab.p_a }].Select(true);
+                                ((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[new int[] { tab.SheetIndex }].Select(true);
                             }
-                            else if (this.CanActivateSheet(((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[tab.p_a]))
+                            else if (this.CanActivateSheet(((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[tab.SheetIndex]))
                             {
-                                this.ActiveSheetIndex = tab.p_a;
+                                this.ActiveSheetIndex = tab.SheetIndex;
                             }
 
                             ScrollTabsToIndex(this.ActiveSheetIndex);
@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
                     activeWindowless = null;
                     // Recording the source tab and the press point lets a later move be treated as
                     // a tab drag.
-                    dragSourceTab = tab.p_a;
+                    dragSourceTab = tab.SheetIndex;
                     dragStartX = e.X;
                     dragStartY = e.Y;
 
@@ -350,16 +350,16 @@ namespace FarPoint.Win.Spread
                 }
                // Tab editing is armed only for a press on the current active tab, and only when
                // the workbook structure is not protected.
-               this.isEditingTab = !this.spreadControl.IsProtectedStructure && !addTabClicked && tab != null && tab.p_a == this.ActiveSheetIndex;
+               this.isEditingTab = !this.spreadControl.IsProtectedStructure && !addTabClicked && tab != null && tab.SheetIndex == this.ActiveSheetIndex;
             }
             else
             {
                 // For a non-left button, the Next and Last scroll buttons open the sheet list
                 // instead of scrolling.
-                button = GetDrawingLayer().m_g(e.X, e.Y);
+                button = GetDrawingLayer().FindButtonRing(e.X, e.Y);
                 if (button != null)
                 {
-                    TabStripButton clickedButton = button.p_a;
+                    TabStripButton clickedButton = button.FarPointButton;
                     switch (clickedButton)
                     {
                         case TabStripButton.Next:
@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
                 }
                 if (tab != null)
                 {
-                    if (tab.p_a < this.sheetViews.Count)
+                    if (tab.SheetIndex < this.sheetViews.Count)
                     {
                         bool hasModifier = ((int)(Control.ModifierKeys & Keys.Control)) == (int)Keys.Control ||
                             ((int)(Control.ModifierKeys & Keys.Shift)) == (int)Keys.Shift;
@@ -385,16 +385,16 @@ namespace FarPoint.Win.Spread
                             SpreadWorkbookImpl workbook = this.spreadControl.Workbook;
                             if (workbook.AllSheetsVisibleOrSelected)
                             {
-                                this.ActiveSheetIndex = tab.p_a;
+                                this.ActiveSheetIndex = tab.SheetIndex;
                             }
                             else
                             {
-                                if (CanActivateSheet(((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[tab.p_a]))
-                                    ((GrapeCity.Spreadsheet.ISheet)Sheets[tab.p_a].Worksheet).Activate();
+                                if (CanActivateSheet(((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).Sheets[tab.SheetIndex]))
+                                    ((GrapeCity.Spreadsheet.ISheet)Sheets[tab.SheetIndex].Worksheet).Activate();
                             }
                         }
                     } 
-                    this.Owner.RaiseSheetTabClick(tab.p_a);
+                    this.Owner.RaiseSheetTabClick(tab.SheetIndex);
                 }
             }
             if (addTabClicked)
@@ -404,8 +404,8 @@ namespace FarPoint.Win.Spread
                 // After the add-sheet tab is clicked, the strip keeps scrolling until no sheet tab
                 // sits at the far edge, so the new tab shows. The edge side depends on
                 // right-to-left layout.
-                tab = drawingLayer.m_h(bodyLayout.BodyX + (this.IsRightToLeftLayout() ? PageDownKeyCode : bodyLayout.BodyWidth - PageDownKeyCode), bodyLayout.BodyY);
-                while (tab != null && (tab.p_a > -1 && tab.p_a < this.sheetViews.Count))
+                tab = drawingLayer.FindBarRing(bodyLayout.BodyX + (this.IsRightToLeftLayout() ? PageDownKeyCode : bodyLayout.BodyWidth - PageDownKeyCode), bodyLayout.BodyY);
+                while (tab != null && (tab.SheetIndex > -1 && tab.SheetIndex < this.sheetViews.Count))
                 {
                     int previousLeftTab = leftTab;
                     LeftTab++;
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
                     {
                         break;
                     }
-                    tab = drawingLayer.m_h(bodyLayout.BodyX + (this.IsRightToLeftLayout() ? PageDownKeyCode : bodyLayout.BodyWidth - PageDownKeyCode), bodyLayout.BodyY);
+                    tab = drawingLayer.FindBarRing(bodyLayout.BodyX + (this.IsRightToLeftLayout() ? PageDownKeyCode : bodyLayout.BodyWidth - PageDownKeyCode), bodyLayout.BodyY);
                 }
             }
             if (IsModelessFormShowing)

@@ -299,15 +299,15 @@ namespace FarPoint.Win.Spread {
                     if (verticalFreezeInfoDS.ContainsBodyCell(x, y)) {
                         info.HitType = HitTestType.TabStrip;
                         info.TabStripHitInfo = new TabStripHitTestInformation();
-                        TabLayoutBounds tabDS = GetDrawingLayer().m_h(x, y);
-                        TabButtonHitArea tabStripButtonDS = GetDrawingLayer().m_g(x, y);
+                        TabLayoutBounds tabDS = GetDrawingLayer().FindBarRing(x, y);
+                        TabButtonHitArea tabStripButtonDS = GetDrawingLayer().FindButtonRing(x, y);
                         if (tabStripButtonDS != null) {
-                            info.TabStripHitInfo.TabButton = tabStripButtonDS.p_a;
+                            info.TabStripHitInfo.TabButton = tabStripButtonDS.FarPointButton;
                             info.TabStripHitInfo.SheetIndex = -1;
                         }
                         else if (tabDS != null) {
                             info.TabStripHitInfo.TabButton = FarPoint.Win.Spread.TabStripButton.None;
-                            info.TabStripHitInfo.SheetIndex = tabDS.p_a;
+                            info.TabStripHitInfo.SheetIndex = tabDS.SheetIndex;
                         }
                         return info;
                     }

@@ -382,12 +382,12 @@ namespace FarPoint.Win.Spread
                         {
                             previousSheet.SelectionModel.ClearSelection();
                         }
-                        rootView.activeSpreadView.RepaintCells(previousSheet.ActiveRowIndex, previousSheet.ActiveColumnIndex, 1, 1, true);
+                        rootView.activeSpreadView.InvalidateCellRange(previousSheet.ActiveRowIndex, previousSheet.ActiveColumnIndex, 1, 1, true);
                         rootView.activeSpreadView.CommitActiveRowData(previousSheet);
                         // Repaints a block of up to 3x3 cells around the old active cell, starting
                         // no lower than row 0 and column 0, so its highlight is cleared. For the
                         // active cell (5,7) this is rows 4 to 6 and columns 6 to 8.
-                        rootView.activeSpreadView.RepaintCells(Math.Max(previousSheet.ActiveRowIndex - 1, 0), Math.Max(previousSheet.ActiveColumnIndex - 1, 0), Math.Min(3, previousSheet.RowCount), Math.Min(3, previousSheet.ColumnCount), false);
+                        rootView.activeSpreadView.InvalidateCellRange(Math.Max(previousSheet.ActiveRowIndex - 1, 0), Math.Max(previousSheet.ActiveColumnIndex - 1, 0), Math.Min(3, previousSheet.RowCount), Math.Min(3, previousSheet.ColumnCount), false);
                     }
                 }
                 if (targetView.spreadControl != null)
@@ -425,10 +425,10 @@ namespace FarPoint.Win.Spread
             {
                 if (layout.ContainsBodyCell(e.X, e.Y))
                 {
-                    TabLayoutBounds tab = GetDrawingLayer().HitTest(e.X, e.Y);
+                    TabLayoutBounds tab = GetDrawingLayer().FindBarRing(e.X, e.Y);
                     // A hit on the tab one past the last sheet is the "insert sheet" tab. It is
                     // ignored while any kind of edit is active.
-                    if (tab != null && tab.TabIndex == Sheets.Count)
+                    if (tab != null && tab.SheetIndex == Sheets.Count)
                     {
                         if (EditMode || FilterBarEditMode || shapeEditor.IsFormulaEditing)
                             return;

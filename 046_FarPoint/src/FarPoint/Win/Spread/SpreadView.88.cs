@@ -23,7 +23,7 @@ namespace FarPoint.Win.Spread
             // A tip left over from some other header area is hidden, so only one area's tip is on
             // screen at a time. The pair (HeaderRegionMarker, HeaderRegionMarker) is what this
             // method records as the corner's own hover key.
-            if (this.hoverRowIndex != this.HeaderRegionMarker || this.hoverColumnIndex != this.HeaderRegionMarker)
+            if (this.hoverRowIndex != HeaderRegionMarker || this.hoverColumnIndex != HeaderRegionMarker)
             {
                 if (toolTip.Visible) HideTextTip();
             }
@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                this.spreadControl.Cursor = this.gb != null ? this.gb : Cursors.Arrow;
+                this.spreadControl.Cursor = this.cornerCursor != null ? this.cornerCursor : Cursors.Arrow;
             }
 
             this.InvalidateCorner();
@@ -184,21 +184,21 @@ namespace FarPoint.Win.Spread
                     {
                         noteIndicatorBounds = new Rectangle(width + xyAdjustment[0], height + xyAdjustment[1], nw, nh);
                     }
-                    if (m_axh(noteIndicatorBounds, noteIndicatorPosition, new Point(mouseArgs.X, mouseArgs.Y)))
+                    if (IsNoteIndicatorHit(noteIndicatorBounds, noteIndicatorPosition, new Point(mouseArgs.X, mouseArgs.Y)))
                     {
                         // The fetch event is raised only while no tip is visible. A handler that
                         // clears ShowTip or empties the text stops the tip from showing.
                         if (!toolTip.Visible)
                         {
                             TextTipFetchEventArgs e = new TextTipFetchEventArgs(this, note, top, left, false, F9KeyCode, true, true, false, false, true);
-                            this.spreadControl.m_iw(e);
+                            this.spreadControl.RequestTextTip(e);
                             if (e.ShowTip && e.TipText != null && e.TipText.Length > 0)
                             {
                                 // The hover key and the last-tip cell are recorded here, so the
                                 // next move keeps this tip open while the pointer stays on the
                                 // same corner cell.
-                                this.hoverRowIndex = this.HeaderRegionMarker;
-                                this.hoverColumnIndex = this.HeaderRegionMarker;
+                                this.hoverRowIndex = HeaderRegionMarker;
+                                this.hoverColumnIndex = HeaderRegionMarker;
                                 this.LastTipRow = top;
                                 this.LastTipColumn = left;
                                 // The tip is placed past the cell's far edge and 10 pixels down,
@@ -244,9 +244,9 @@ namespace FarPoint.Win.Spread
                 }
                 // A custom corner cursor, when set, takes over from any resize cursor chosen
                 // earlier for this pointer position.
-                if (this.gb != null)
+                if (this.cornerCursor != null)
                 {
-                    this.spreadControl.Cursor = this.gb;
+                    this.spreadControl.Cursor = this.cornerCursor;
                 }
             }
             // An open active-cell note is closed on any corner move. Every sibling view except the
@@ -278,9 +278,9 @@ namespace FarPoint.Win.Spread
 
             // cache properties to avoid function calls or other overhead while in mouse events
             bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
+            bool isProtected = protect || this.spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
 
-            if (this.hoverRowIndex != eventArgsType || this.hoverColumnIndex != this.HeaderRegionMarker)
+            if (this.hoverRowIndex != eventArgsType || this.hoverColumnIndex != HeaderRegionMarker)
             {
                 // A locked tip, such as an error-icon tip, survives a change of hover target. Only
                 // unlocked tips are hidden here.
@@ -307,7 +307,7 @@ namespace FarPoint.Win.Spread
                     // indicator is chosen.
                     if (row1.Count == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources.CursorLoader.RowResizeZeroCursor;
+                        this.spreadControl.Cursor = this.rowOutResizeCursor != null ? this.rowOutResizeCursor : SpreadResources.CursorLoader.RowResizeZeroCursor;
                     }
                     else
                     {
@@ -339,7 +339,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (row2.Count == 0 && ResizeZeroIndicator == FarPoint.Win.Spread.ResizeZeroIndicator.Enhanced)
                     {
-                        this.spreadControl.Cursor = this.nq != null ? this.nq : SpreadResources.CursorLoader.RowResizeZeroCursor;
+                        this.spreadControl.Cursor = this.rowOutResizeCursor != null ? this.rowOutResizeCursor : SpreadResources.CursorLoader.RowResizeZeroCursor;
                     }
                     else
                     {
@@ -453,11 +453,11 @@ namespace FarPoint.Win.Spread
                             if (over)
                             {
                                 TextTipFetchEventArgs e = new TextTipFetchEventArgs(this, note, viewRow, left, false, F9KeyCode, true, true, false, false, true);
-                                this.spreadControl.m_iw(e);
+                                this.spreadControl.RequestTextTip(e);
                                 if (e.ShowTip && e.TipText != null && e.TipText.Length > 0)
                                 {
                                     this.hoverRowIndex = eventArgsType;
-                                    this.hoverColumnIndex = this.HeaderRegionMarker;
+                                    this.hoverColumnIndex = HeaderRegionMarker;
                                     toolTip.Text = e.TipText;
                                     Point p = new Point(cellBounds.Right, cellBounds.Top + cellBounds.Height / 2);
                                     p = this.spreadControl.PointToScreen(p);
@@ -530,16 +530,16 @@ namespace FarPoint.Win.Spread
                     {
                         noteIndicatorBounds = new Rectangle(width + xyAdjustment[0], height + xyAdjustment[1], nw, nh);
                     }
-                    if (m_axh(noteIndicatorBounds, noteIndicatorPosition, new Point(MouseEventArgs.X, MouseEventArgs.Y)))
+                    if (IsNoteIndicatorHit(noteIndicatorBounds, noteIndicatorPosition, new Point(MouseEventArgs.X, MouseEventArgs.Y)))
                     {
                         if (!toolTip.Visible)
                         {
                             TextTipFetchEventArgs e = new TextTipFetchEventArgs(this, rNotes, viewRow, left, false, F9KeyCode, true, true, false, false, true);
-                            this.spreadControl.m_iw(e);
+                            this.spreadControl.RequestTextTip(e);
                             if (e.ShowTip && e.TipText != null && e.TipText.Length > 0)
                             {
                                 this.hoverRowIndex = eventArgsType;
-                                this.hoverColumnIndex = this.HeaderRegionMarker;
+                                this.hoverColumnIndex = HeaderRegionMarker;
                                 Point p = new Point(right + width + RowSelectorImageDisabled + xyAdjustment[0], height + 10 + xyAdjustment[1]);
                                 if (!IsLeftToRight())
                                 {
@@ -600,7 +600,7 @@ namespace FarPoint.Win.Spread
                     this.spreadControl.Cursor = this.DefaultCellCursor != null ? this.DefaultCellCursor : Cursors.Default;
                 } else
                 {
-                    this.spreadControl.Cursor = this.f9 != null ? this.f9 : Cursors.Arrow;
+                    this.spreadControl.Cursor = this.rowHeaderCursor != null ? this.rowHeaderCursor : Cursors.Arrow;
                 }
 
                 this.InvalidateRowHeaderCells(this.hoverRowHeaderRow, -1, 1, -1);
@@ -640,7 +640,7 @@ namespace FarPoint.Win.Spread
 
             // cache properties to avoid function calls or other overhead while in mouse events
             bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool isProtected = protect || this.spreadControl.p_av || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool isProtected = protect || this.spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             FillRange dragFill = this.GetActiveDragFill();
             // A drag fill handled here skips every tip, cursor and hover update for this move.
@@ -648,7 +648,7 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            if (this.hoverRowIndex != this.HeaderRegionMarker || this.hoverColumnIndex != eventArgsType)
+            if (this.hoverRowIndex != HeaderRegionMarker || this.hoverColumnIndex != eventArgsType)
             {
                 if (toolTip.Visible)
                 {
@@ -848,17 +848,17 @@ namespace FarPoint.Win.Spread
                         {
                             noteIndicatorBounds = new Rectangle(width + xyAdjustment[0], height + xyAdjustment[1], nw, nh);
                         }
-                        if (m_axh(noteIndicatorBounds, noteIndicatorPosition, new Point(MouseEventArgs.X, MouseEventArgs.Y)))
+                        if (IsNoteIndicatorHit(noteIndicatorBounds, noteIndicatorPosition, new Point(MouseEventArgs.X, MouseEventArgs.Y)))
                         {
                             if (!toolTip.Visible)
                             {
                                 // The flags passed differ from those in the row and corner
                                 // handlers in the eighth and ninth positions.
                                 TextTipFetchEventArgs e = new TextTipFetchEventArgs(this, note, top, left, false, F9KeyCode, true, false, true, false, true);
-                                this.spreadControl.m_iw(e);
+                                this.spreadControl.RequestTextTip(e);
                                 if (e.ShowTip && e.TipText != null && e.TipText.Length > 0)
                                 {
-                                    this.hoverRowIndex = this.HeaderRegionMarker;
+                                    this.hoverRowIndex = HeaderRegionMarker;
                                     this.hoverColumnIndex = eventArgsType;
                                     Point p = new Point(width + right + RowSelectorImageDisabled + xyAdjustment[0], height + 10 + xyAdjustment[1]);
                                     if (!IsLeftToRight())
@@ -914,8 +914,8 @@ namespace FarPoint.Win.Spread
                         bool flag1 = false;
                         // The filter and sort buttons count only when the column allows them and
                         // filtering or sorting is permitted under the current protection.
-                        bool flag2 = sheetView.GetColumnAllowFilter(left) && (protect || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplyFilters));
-                        bool flag3 = sheetView.GetColumnAllowAutoSort(left) && (protect || this.IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplySorting));
+                        bool flag2 = sheetView.GetColumnAllowFilter(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplyFilters));
+                        bool flag3 = sheetView.GetColumnAllowAutoSort(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplySorting));
                         if (flag2 | flag3)
                         {
                             StyleInfo brasatec = sheetView.ColumnHeaderStyleModel.GetCompositeInfo(top, modelIndex, top % sheetView.ColumnHeaderStyleModel.AltRowCount, null);

@@ -43,7 +43,7 @@ namespace FarPoint.Win.Spread
                                 if (!isChartLocked && !IsMouseSimulating)
                                 {
                                     TabLayoutMap tab = GetDrawingLayer();
-                                    TabLayoutBounds lay = tab.GetTabForSheet(dragSourceTab);
+                                    TabLayoutBounds lay = tab.FindBarRing(dragSourceTab);
                                     if (lay != null)
                                     {
                                         UpdateTabCursor(ctrlPressed);
@@ -69,8 +69,8 @@ namespace FarPoint.Win.Spread
                 if (IsMouseTracking)
                 {
                     TabLayoutMap tab = GetDrawingLayer();
-                    TabLayoutBounds button = tab.GetTab(0);
-                    int num = tab.TabCount;
+                    TabLayoutBounds button = tab.GetBarRing(0);
+                    int num = tab.CountOfBars;
                     // The insert tab is not a sheet, so it is left out of the count of drop slots.
                     if (TabStripInsertTab)
                     {
@@ -88,10 +88,10 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        TabLayoutBounds button3 = tab.GetTab(num - 1);
+                        TabLayoutBounds button3 = tab.GetBarRing(num - 1);
                         if (IsLeftToRight())
                         {
-                            if (e.X < button.Left)
+                            if (e.X < button.X)
                             {
 
                                 // The strip scrolls back to the nearest earlier sheet that is
@@ -110,22 +110,22 @@ namespace FarPoint.Win.Spread
                                     InvalidateSheetLayout();
                                     InvalidateAndEnsureTabVisible();
                                     tab = GetDrawingLayer();
-                                    num = TabStripInsertTab ? tab.TabCount - 1 : tab.TabCount;
+                                    num = TabStripInsertTab ? tab.CountOfBars - 1 : tab.CountOfBars;
                                 }
                                 num2 = 0;
                             }
-                            else if (e.X > button3.Left + button3.Width)
+                            else if (e.X > button3.X + button3.Width)
                             {
                                 // The strip scrolls forward only while the last tab is not clipped
                                 // and leftTab is not already the last sheet.
-                                if (!button3.IsClipped && leftTab < this.Sheets.Count - 1)
+                                if (button3.Visible && leftTab < this.Sheets.Count - 1)
                                 {
                                     leftTab++;
                                     InvalidateSheetLayout();
                                     InvalidateAndEnsureTabVisible();
 
                                     tab = GetDrawingLayer();
-                                    num = TabStripInsertTab ? tab.TabCount - 1 : tab.TabCount;
+                                    num = TabStripInsertTab ? tab.CountOfBars - 1 : tab.CountOfBars;
                                 }
                                 // A slot index equal to the count means dropping after the last
                                 // visible tab.
@@ -138,8 +138,8 @@ namespace FarPoint.Win.Spread
                                 // equal to num, which is treated as dropping after the last tab.
                                 while (num2 < num)
                                 {
-                                    button = tab.GetTab(num2);
-                                    if (button.Left <= e.X && e.X < button.Left + button.Width)
+                                    button = tab.GetBarRing(num2);
+                                    if (button.X <= e.X && e.X < button.X + button.Width)
                                     {
                                         break;
                                     }
@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        else if (e.X > button.Left + button.Width)
+                        else if (e.X > button.X + button.Width)
                         {
                             if (leftTab > 0)
                             {
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                                 InvalidateSheetLayout();
                                 InvalidateAndEnsureTabVisible();
                                 tab = GetDrawingLayer();
-                                num = TabStripInsertTab ? tab.TabCount - 1 : tab.TabCount;
+                                num = TabStripInsertTab ? tab.CountOfBars - 1 : tab.CountOfBars;
                             }
                             num2 = 0;
                         }
@@ -163,13 +163,13 @@ namespace FarPoint.Win.Spread
                         {
                             // In this branch num2 is not reassigned, so the previous drop slot is
                             // kept.
-                            if (!button3.IsClipped && leftTab < this.Sheets.Count - 1)
+                            if (button3.Visible && leftTab < this.Sheets.Count - 1)
                             {
                                 leftTab++;
                                 InvalidateSheetLayout();
                                 InvalidateAndEnsureTabVisible();
                                 tab = GetDrawingLayer();
-                                num = TabStripInsertTab ? tab.TabCount - 1 : tab.TabCount;
+                                num = TabStripInsertTab ? tab.CountOfBars - 1 : tab.CountOfBars;
                             }
                         }
                         else
@@ -177,8 +177,8 @@ namespace FarPoint.Win.Spread
                             num2 = 0;
                             while (num2 < num)
                             {
-                                button = tab.GetTab(num2);
-                                if (button.Left <= e.X && e.X < button.Left + button.Width)
+                                button = tab.GetBarRing(num2);
+                                if (button.X <= e.X && e.X < button.X + button.Width)
                                 {
                                     break;
                                 }
@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread
                         // This is the sheet index the dragged sheet would be inserted before. Past
                         // the last tab it is one beyond that tab's sheet; for example, a last tab
                         // showing sheet 4 gives 5.
-                        int num4 = (num2 < num) ? (tab.GetTab(num2).SheetIndex) : (tab.GetTab(num - 1).SheetIndex + 1);
+                        int num4 = (num2 < num) ? (tab.GetBarRing(num2).SheetIndex) : (tab.GetBarRing(num - 1).SheetIndex + 1);
 
                         // The event is raised only when the target sheet changes. A change of slot
                         // alone reuses the cached blocked state.
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread
 
             if (TextTipPolicy != TextTipPolicy.Off)
             {
-                TabLayoutBounds info = GetDrawingLayer().HitTest(e.X, e.Y);
+                TabLayoutBounds info = GetDrawingLayer().FindBarRing(e.X, e.Y);
                 if (info != null)
                 {
                     // The tip is hidden only when the pointer moves to a different sheet's tab.

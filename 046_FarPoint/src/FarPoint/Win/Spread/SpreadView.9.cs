@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
                 if (this.LastTipFooterIndex != -1)
                 {
                     Point tabPoint = this.spreadControl.PointToClient(Control.MousePosition);
-                    TabLayoutBounds tab = this.GetDrawingLayer().GetTabAt(tabPoint.X, tabPoint.Y);
+                    TabLayoutBounds tab = this.GetDrawingLayer().FindBarRing(tabPoint.X, tabPoint.Y);
                     // The tab under the mouse can go stale after sheets are removed, so an index
                     // past the sheet count hides the tip.
                     if (tab == null || tab.SheetIndex >= this.spreadControl.Sheets.Count)
@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
                             flatRenderer.ActiveFontStyle = tabFont.Style;
                         }
                     }
-                    RectangleF textBounds = tabLayout.MeasureTabText(tabGraphics, sheetIndex, sheetName, tab.Left, tab.Top, tab.Width, tab.Height, true,
+                    RectangleF textBounds = tabLayout.MeasureTabText(tabGraphics, sheetIndex, sheetName, tab.X, tab.Y, tab.Width, tab.Height, true,
                         sheetIndex == this.ActiveSheetIndex, this.tabPlacement, leftToRight, this.spreadControl.Enabled, tabFont, activeTabFont);
                     if (flatRenderer != null)
                     {

@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread
 					return;
 				}
 			}
-			global::SpreadWorkbookImpl spreadWorkbook = this.spreadControl.SpreadWorkbook;
+			global::SpreadWorkbookImpl spreadWorkbook = this.spreadControl.Workbook;
 			((GrapeCity.Spreadsheet.Workbook)spreadWorkbook).HoverComment = null;
 			// While a modeless form is showing and may not take focus, pending clicks on both this
 			// view and the active workbook are dropped, so no delayed block selection runs when
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread
 						Point point = new Point(e.X + rectangle.Width / 2, e.Y + rectangle.Height);
 						point = this.spreadControl.PointToScreen(point);
 						this.toolTip.Text = this.ConditionKind;
-						this.ShowTextTip(point, true, this.toolTip.Text, true, this.F9KeyCode, true, true);
+						this.ShowTextTip(point, true, this.toolTip.Text, true, F9KeyCode, true, true);
 						this.dragFillTipShown = true;
 					}
 					return;
@@ -258,11 +258,11 @@ namespace FarPoint.Win.Spread
 					// invalidates column 3.
 					if (rightToLeft ^ this.dropTargetColumn > this.clickedViewColumn)
 					{
-						this.InvalidateDropIndicator(-1, this.dropTargetColumn + (rightToLeft ? 1 : -1), -1, 1, true, false, 0, 0);
+						this.InvalidateCellRange(-1, this.dropTargetColumn + (rightToLeft ? 1 : -1), -1, 1, true, false, 0, 0);
 					}
 					else
 					{
-						this.InvalidateDropIndicator(-1, this.dropTargetColumn, -1, 1, true, false, 0, 0);
+						this.InvalidateCellRange(-1, this.dropTargetColumn, -1, 1, true, false, 0, 0);
 					}
 				}
 				// Over the group bar, the drop is a grouping action instead of a column move.
@@ -370,11 +370,11 @@ namespace FarPoint.Win.Spread
 					bool rightToLeftLayout = this.IsRightToLeftLayout();
 					if (rightToLeftLayout ^ this.dropTargetColumn > this.clickedViewColumn)
 					{
-						this.InvalidateDropIndicator(-1, this.dropTargetColumn + (rightToLeftLayout ? 1 : -1), -1, 1, true, false, 0, 0);
+						this.InvalidateCellRange(-1, this.dropTargetColumn + (rightToLeftLayout ? 1 : -1), -1, 1, true, false, 0, 0);
 					}
 					else
 					{
-						this.InvalidateDropIndicator(-1, this.dropTargetColumn, -1, 1, true, false, 0, 0);
+						this.InvalidateCellRange(-1, this.dropTargetColumn, -1, 1, true, false, 0, 0);
 					}
 				}
 				else
@@ -410,11 +410,11 @@ namespace FarPoint.Win.Spread
 					// changes. Dropping below the anchor marks the row above the target.
 					if (this.columnSelectionIndex > this.anchorRow)
 					{
-						this.InvalidateDropIndicator(this.columnSelectionIndex - 1, -1, 1, -1, true, false, 0, 0);
+						this.InvalidateCellRange(this.columnSelectionIndex - 1, -1, 1, -1, true, false, 0, 0);
 					}
 					else
 					{
-						this.InvalidateDropIndicator(this.columnSelectionIndex, -1, 1, -1, true, false, 0, 0);
+						this.InvalidateCellRange(this.columnSelectionIndex, -1, 1, -1, true, false, 0, 0);
 					}
 				}
 				int rowViewport = this.FindRowViewportAt(e.Y);
@@ -492,11 +492,11 @@ namespace FarPoint.Win.Spread
 				{
 					if (this.columnSelectionIndex > this.anchorRow)
 					{
-						this.InvalidateDropIndicator(this.columnSelectionIndex - 1, -1, 1, -1, true, false, 0, 0);
+						this.InvalidateCellRange(this.columnSelectionIndex - 1, -1, 1, -1, true, false, 0, 0);
 					}
 					else
 					{
-						this.InvalidateDropIndicator(this.columnSelectionIndex, -1, 1, -1, true, false, 0, 0);
+						this.InvalidateCellRange(this.columnSelectionIndex, -1, 1, -1, true, false, 0, 0);
 					}
 				}
 				else
@@ -769,7 +769,7 @@ namespace FarPoint.Win.Spread
 			}
 			else if (this.IsChartDragging)
 			{
-				this.ContinueChartMoving(e.X, e.Y);
+				this.MoveChartIndicator(e.X, e.Y);
 			}
 			else if (this.IsResizing)
 			{
@@ -987,20 +987,20 @@ namespace FarPoint.Win.Spread
 									if (!this.isOverSplitter)
 									{
 										TabButtonHitArea buttonHit;
-										TabLayoutBounds tabBounds = this.GetDrawingLayer().HitTestTab(e.X, e.Y);
+										TabLayoutBounds tabBounds = this.GetDrawingLayer().FindBarRing(e.X, e.Y);
 										TabStripButton tabStripButton = TabStripButton.None;
 										int tabIndex = -1;
 										// A scroll button takes priority over a tab under the same
 										// point. tabIndex stays -1 for buttons.
-										if ((buttonHit = this.GetDrawingLayer().HitTestButton(e.X, e.Y)) != null)
+										if ((buttonHit = this.GetDrawingLayer().FindButtonRing(e.X, e.Y)) != null)
 										{
-											tabStripButton = buttonHit.Button;
+											tabStripButton = buttonHit.FarPointButton;
 											tabIndex = -1;
 										}
 										else if (tabBounds != null)
 										{
 											tabStripButton = TabStripButton.None;
-											tabIndex = tabBounds.TabIndex;
+											tabIndex = tabBounds.SheetIndex;
 										}
 										bool wasOnTabStrip = this.defaultCursorType == CursorType.TabStrip;
 										// ScrollStepCount holds the hovered tab index here. The
@@ -1043,7 +1043,7 @@ namespace FarPoint.Win.Spread
 									int columnSpan = layout.FindColumnSpan(e.X, e.Y);
 									if (columnSpan != -2)
 									{
-										this.spreadControl.Cursor = ((this.rowColumnSplitCursor != null) ? this.rowColumnSplitCursor : Cursors.SizeAll);
+										this.spreadControl.Cursor = ((this.rowhSplitBarCursor != null) ? this.rowhSplitBarCursor : Cursors.SizeAll);
 										if (this.defaultCursorType != CursorType.RowSplitBar)
 										{
 											invalidateRowHeader = (this.defaultCursorType == CursorType.RowHeader);
@@ -1138,7 +1138,7 @@ namespace FarPoint.Win.Spread
 								}
 								else if (layout.ContainsFrozenCell(e.X, e.Y))
 								{
-									this.spreadControl.Cursor = ((this.tabStripSplitBoxCursor != null) ? this.tabStripSplitBoxCursor : Cursors.VSplit);
+									this.spreadControl.Cursor = ((this.tabSplitBoxCursor != null) ? this.tabSplitBoxCursor : Cursors.VSplit);
 									if (this.defaultCursorType != CursorType.TabStripSplitBox)
 									{
 										invalidateRowHeader = (this.defaultCursorType == CursorType.RowHeader);
@@ -1156,7 +1156,7 @@ namespace FarPoint.Win.Spread
 								{
 									// The fallback cursor is the owner's cursor when no drag-drop
 									// cursor is set.
-									this.spreadControl.Cursor = ((this.dragDropAreaCursor != null) ? this.dragDropAreaCursor : this.defaultCursorOwner.Cursor);
+									this.spreadControl.Cursor = ((this.dragOverrideCursor != null) ? this.dragOverrideCursor : spreadCursorDefault.Cursor);
 									this.defaultCursorType = CursorType.DragDropArea;
 								}
 							}

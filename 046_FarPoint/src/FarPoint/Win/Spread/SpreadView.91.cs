@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread
         if (!flag && (touchStripShowingArea == TouchStripShowingArea.None || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
         {
           this.StopActiveSelections();
-          StyleInfo styleInfo = this.GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
+          StyleInfo styleInfo = GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
           if (!styleInfo.CanFocus || (styleInfo.Locked && sheetView.Protect && this.EditModePermanentInternal) || (styleInfo.Editor == null && this.EditModePermanentInternal))
           {
             return;
@@ -585,7 +585,7 @@ namespace FarPoint.Win.Spread
             if (!flag2 && (touchStripShowingArea == TouchStripShowingArea.None || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
             {
               this.StopActiveSelections();
-              StyleInfo styleInfo = this.GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
+              StyleInfo styleInfo = GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
               if (!styleInfo.CanFocus || (styleInfo.Locked && sheetView.Protect && this.EditModePermanentInternal) || (styleInfo.Editor == null && this.EditModePermanentInternal))
               {
                 return;

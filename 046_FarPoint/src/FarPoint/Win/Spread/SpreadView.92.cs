@@ -68,7 +68,7 @@ namespace FarPoint.Win.Spread
                             }
                             previousView.InvalidateSelections(selections);
                             rootView.activeSpreadView.RefreshSelection(false);
-                            rootView.activeSpreadView.m_mj(previousSheet.ActiveRowIndex, previousSheet.ActiveColumnIndex, 1, 1, true);
+                            rootView.activeSpreadView.InvalidateCellRange(previousSheet.ActiveRowIndex, previousSheet.ActiveColumnIndex, 1, 1, true);
                         }
                     }
                     if (rootView.activeSpreadView.EditMode && !rootView.activeSpreadView.StopCellEditing()) {
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
                             continue;
                         }
                         // With Control alone the wheel zooms, but only when jz is set.
-                        if (!jz) {
+                        if (!allowUserZoom) {
                             break;
                         }
                         SheetView zoomSheet = target.GetSheetView();

@@ -1059,10 +1059,10 @@ namespace FarPoint.Win.Spread
 					{
 						this.dragFillNormalImage.Dispose();
 					}
-                    m_axn();
+                    ResetManipulation();
 					if (this.touchTargetView != null)
 					{
-						this.touchTargetView.m_axn();
+						this.touchTargetView.ResetManipulation();
 					}
                     StopPaintTimer();
 					this.visualStyleTheme.Dispose();
@@ -1130,35 +1130,35 @@ namespace FarPoint.Win.Spread
                     // they are used by all instances.
                     if (instanceCount == 0)
 					{
-						if (this.spreadCursorDefault != null)
+						if (spreadCursorDefault != null)
 						{
-                            this.spreadCursorDefault.Dispose();
-                            this.spreadCursorDefault = null;
+                            spreadCursorDefault.Dispose();
+                            spreadCursorDefault = null;
 						}
-						if (this.dragCursorProvider != null)
+						if (dragCursorProvider != null)
 						{
-                            this.dragCursorProvider.Dispose();
-                            this.dragCursorProvider = null;
+                            dragCursorProvider.Dispose();
+                            dragCursorProvider = null;
 						}
-						if (this.DefaultCursorHolder != null)
+						if (DefaultCursorHolder != null)
 						{
-                            this.DefaultCursorHolder.Dispose();
-                            this.DefaultCursorHolder = null;
+                            DefaultCursorHolder.Dispose();
+                            DefaultCursorHolder = null;
 						}
-						if (this.DragFillCursorHolder != null)
+						if (DragFillCursorHolder != null)
 						{
-                            this.DragFillCursorHolder.Dispose();
-                            this.DragFillCursorHolder = null;
+                            DragFillCursorHolder.Dispose();
+                            DragFillCursorHolder = null;
 						}
-						if (this.nativeDefaultCursor != null)
+						if (nativeDefaultCursor != null)
 						{
-                            this.nativeDefaultCursor.Dispose();
-                            this.nativeDefaultCursor = null;
+                            nativeDefaultCursor.Dispose();
+                            nativeDefaultCursor = null;
 						}
-						if (this.nativeIBeamCursor != null)
+						if (nativeIBeamCursor != null)
 						{
-                            this.nativeIBeamCursor.Dispose();
-                            this.nativeIBeamCursor = null;
+                            nativeIBeamCursor.Dispose();
+                            nativeIBeamCursor = null;
 						}
 						if (this.copyCellMenuItem != null)
 						{

@@ -1120,7 +1120,7 @@ namespace FarPoint.Win.Spread
             if (autoImeEnabled && ActiveSheet != null)
             {
                 var style = ActiveSheet.GetStyleFormat(ActiveSheet.ActiveRowIndex, ActiveSheet.ActiveColumnIndex, true);
-                ImeSentenceMode imeSentenceMode = CellPainter.m_a(ref style);
+                ImeSentenceMode imeSentenceMode = CellPainter.GetImeSentenceMode(ref style);
                 if (imeSentenceMode != ImeSentenceMode.None)
                 {
                     newSentence = imeSentenceMode;
@@ -1134,10 +1134,10 @@ namespace FarPoint.Win.Spread
                     if (dataValidation != null && dataValidation.IMEMode != GrapeCity.Spreadsheet.ImeMode.NoControl)
                         im = (ImeMode)dataValidation.IMEMode;
                     else
-                        im = CellPainter.m_b(ref style);
+                        im = CellPainter.GetImeMode(ref style);
                 }
                 else
-                    im = CellPainter.m_b(ref style);
+                    im = CellPainter.GetImeMode(ref style);
 
                 if (im != ImeMode.Inherit)
                 {

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
                         // When the layout reports p_a, the tabs do not scroll. The whole travel is
                         // shown as a damped overscroll through ComputeOffset. The sign is split
                         // off first so the damping always gets a non-negative distance.
-                        if (layout.p_a)
+                        if (layout.IsItemSizeValid)
                         {
                             if (timerStep < 0)
                             {
@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
                                         // the width that was just brought back into view. Once the
                                         // total crosses zero, the rest is a partial-tab offset
                                         // that is painted without damping.
-                                        timerStep -= layout.m_f(0).p_b + layout.m_f(0).p_d - layout.m_f(1).p_b - layout.m_f(1).p_d;
+                                        timerStep -= layout.GetBarRing(0).X + layout.GetBarRing(0).Width - layout.GetBarRing(1).X - layout.GetBarRing(1).Width;
                                         if (timerStep <= 0)
                                         {
                                             paintTimerTicks = timerStep;
@@ -94,7 +94,7 @@ namespace FarPoint.Win.Spread
                             // p_b of one or fewer entries, or a second entry whose index equals
                             // the sheet count, means no further tab can scroll in. This is the far
                             // end of the strip, so the offset is damped.
-                            if (layout.p_b <= 1 || layout.m_f(1).p_a == sheetViews.Count)
+                            if (layout.CountOfBars <= 1 || layout.GetBarRing(1).SheetIndex == sheetViews.Count)
                             {
                                 paintTimerTicks = -(int)InterpolationMath.ComputeOffset(-timerStep, 100d);
                                 InvalidateAndEnsureTabVisible();
@@ -103,13 +103,13 @@ namespace FarPoint.Win.Spread
                             // Whole tab widths are consumed one at a time so a fast swipe can move
                             // past several tabs in one delta. Each pass rebuilds the layout,
                             // because the next tab's width can differ.
-                            while (timerStep < layout.m_f(1).p_b + layout.m_f(1).p_d - layout.m_f(0).p_b - layout.m_f(0).p_d)
+                            while (timerStep < layout.GetBarRing(1).X + layout.GetBarRing(1).Width - layout.GetBarRing(0).X - layout.GetBarRing(0).Width)
                             {
-                                timerStep -= layout.m_f(1).p_b + layout.m_f(1).p_d - layout.m_f(0).p_b - layout.m_f(0).p_d;
-                                leftTab = layout.m_f(1).p_a;
+                                timerStep -= layout.GetBarRing(1).X + layout.GetBarRing(1).Width - layout.GetBarRing(0).X - layout.GetBarRing(0).Width;
+                                leftTab = layout.GetBarRing(1).SheetIndex;
                                 InvalidateSheetLayout();
                                 layout = GetDrawingLayer();
-                                if (layout.p_b <= 1 || layout.m_f(1).p_a == sheetViews.Count)
+                                if (layout.CountOfBars <= 1 || layout.GetBarRing(1).SheetIndex == sheetViews.Count)
                                 {
                                     paintTimerTicks = -(int)InterpolationMath.ComputeOffset(-timerStep, 100d);
                                     InvalidateAndEnsureTabVisible();
@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread
                                     // In left-to-right layout, the gap between the starts of the
                                     // first two tabs is the width of the tab that has just come
                                     // back into view. Adding it moves the total back toward zero.
-                                    timerStep += layout.m_f(1).p_b - layout.m_f(0).p_b;
+                                    timerStep += layout.GetBarRing(1).X - layout.GetBarRing(0).X;
                                     if (timerStep > 0)
                                     {
                                         paintTimerTicks = timerStep;
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread
                             InvalidateAndEnsureTabVisible();
                             return;
                         }
-                        if (layout.p_b <= 1 || layout.m_f(1).p_a == sheetViews.Count)
+                        if (layout.CountOfBars <= 1 || layout.GetBarRing(1).SheetIndex == sheetViews.Count)
                         {
                             paintTimerTicks = (int)InterpolationMath.ComputeOffset(timerStep, 100d);
                             InvalidateAndEnsureTabVisible();
@@ -157,13 +157,13 @@ namespace FarPoint.Win.Spread
                         // This is the left-to-right version of the loop above. For example, with a
                         // total of 130 and 60-pixel tabs, two tabs are consumed, leftTab moves
                         // twice and 10 is left as the paint offset.
-                        while (timerStep > layout.m_f(1).p_b - layout.m_f(0).p_b)
+                        while (timerStep > layout.GetBarRing(1).X - layout.GetBarRing(0).X)
                         {
-                            timerStep -= layout.m_f(1).p_b - layout.m_f(0).p_b;
-                            leftTab = layout.m_f(1).p_a;
+                            timerStep -= layout.GetBarRing(1).X - layout.GetBarRing(0).X;
+                            leftTab = layout.GetBarRing(1).SheetIndex;
                             InvalidateSheetLayout();
                             layout = GetDrawingLayer();
-                            if (layout.p_b <= 1 || layout.m_f(1).p_a == sheetViews.Count)
+                            if (layout.CountOfBars <= 1 || layout.GetBarRing(1).SheetIndex == sheetViews.Count)
                             {
                                 paintTimerTicks = (int)InterpolationMath.ComputeOffset(timerStep, 100d);
                                 InvalidateAndEnsureTabVisible();
@@ -230,7 +230,7 @@ namespace FarPoint.Win.Spread
                             for (int i = 0; i < childViews.Count; i++)
                             {
                                 SpreadView spreadView = GetParentViewAt(i);
-                                spreadView.CancelTouchManipulation();
+                                spreadView.ResetManipulation();
                             }
                             return;
                         }
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread
                             for (int i = 0; i < childViews.Count; i++)
                             {
                                 SpreadView spreadView2 = GetParentViewAt(i);
-                                spreadView2.CancelTouchManipulation();
+                                spreadView2.ResetManipulation();
                             }
                             return;
                         }
@@ -371,10 +371,10 @@ namespace FarPoint.Win.Spread
                         autoScrollTimer.Start();
                         return;
                     }
-                    FinishTouchManipulation();
+                    FinishManipulation();
                     if (touchTargetView != null)
                     {
-                        touchTargetView.FinishTouchManipulation();
+                        touchTargetView.FinishManipulation();
                         return;
                     }
                     return;
@@ -403,10 +403,10 @@ namespace FarPoint.Win.Spread
                 timerStep = 0;
                 InvalidateSheetLayout();
                 overflowMode = Alignment2.Start;
-                FinishTouchManipulation();
+                FinishManipulation();
                 if (touchTargetView != null)
                 {
-                    touchTargetView.FinishTouchManipulation();
+                    touchTargetView.FinishManipulation();
                     return;
                 }
                 return;
@@ -476,10 +476,10 @@ namespace FarPoint.Win.Spread
             {
                 case Alignment2.Start:
                     {
-                        FinishTouchManipulation();
+                        FinishManipulation();
                         if (touchTargetView != null)
                         {
-                            touchTargetView.FinishTouchManipulation();
+                            touchTargetView.FinishManipulation();
                         }
                         break;
                     }

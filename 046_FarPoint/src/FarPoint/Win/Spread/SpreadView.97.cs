@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread {
                         ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Cells[modelRow, modelColumn].ApplyNumberFormat(numberFormat);
                     }
                 } else {
-                    sheet.Cells[row, column].CellType = ChartUtility.m_a(numberFormatId).CellType;
+                    sheet.Cells[row, column].CellType = ChartUtility.GetCellType(numberFormatId);
                 }
             } else if (suggestion.NumberFormatID == int.MinValue && activeEditor == null && worksheet.Workbook.Styles.IsFlattenStyles) {
                 textModelRow = sheet.GetModelRowFromViewRow(row);

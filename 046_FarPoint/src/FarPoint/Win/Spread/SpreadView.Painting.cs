@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread
                 System.Drawing.Rectangle[,] aez;
                 if (jv)
                 {
-                    System.Drawing.RectangleF agp = GetPrintBorderBounds(ju, b.PrintInfo.ShowBorder, out int aki);
+                    System.Drawing.RectangleF agp = GetPrintRegion(ju, b.PrintInfo.ShowBorder, out int aki);
                     if (b.PrintInfo.ShowBorder)
                     {
                         if (this.spreadControl.IsInitializing)
@@ -354,7 +354,7 @@ namespace FarPoint.Win.Spread
                             // empty pane has nothing to flush.
                             if (ju.RowLayout.Count > 0 && ju.ColumnLayout.Count > 0)
                             {
-                                FlushBorders(ju, true);
+                                DrawBorder(ju, true);
                             }
                         }
                     }

@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
             save = graphics.Save();
 
             bool visualStylesWorkaround = spreadControl.UseVisualStylesWorkaround();
-            IContentPainter selectionPainter = spreadControl.RowHeaderSelectionPainter;
+            IContentPainter selectionPainter = spreadControl.ActiveSkinPalette;
 
             // The painter context is filled before the loop so that the selection painter below
             // sees this viewport's layout.
@@ -686,7 +686,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     IRenderer r = style.Renderer;
                                     if( r != null )
-                                        global::CellPainter.PaintRenderer( r, sheetView, PaintingLocation.RowHeader, spanRow, spanColumn,
+                                        global::CellPainter.PaintCell( r, sheetView, PaintingLocation.RowHeader, spanRow, spanColumn,
                                                           graphics, paintBounds, appearance, value,
                                                           false, spreadControl != null && !spreadControl.Enabled || (sheetView.Protect && style.Locked), ScaleDimensionX, null );
                                 }
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     IRenderer r = style.Renderer;
                                     if( r != null )
-                                        global::CellPainter.PaintRenderer( r, sheetView, PaintingLocation.RowHeader, spanRow, spanColumn,
+                                        global::CellPainter.PaintCell( r, sheetView, PaintingLocation.RowHeader, spanRow, spanColumn,
                                                           graphics, paintBounds, appearance, value,
                                                           paintHeader && selected, spreadControl != null && !spreadControl.Enabled || (sheetView.Protect && style.Locked), ScaleDimensionX, null );
                                 }

@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread
 			// Resizing is allowed by the legacy protect flag, by designer behavior, or by an
 			// unlocked worksheet lock.
 			bool isProtected = (sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-			bool canResize = isProtected || this.spreadControl.IsDesignerBehaviorEnabled || this.IsSheetUnlockedFor(sheet.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)16);
+			bool canResize = isProtected || this.spreadControl.IsDesignerBehaviorEnabled || IsSheetUnlockedFor(sheet.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)16);
 			bool enterCell = false;
 			BandRange hitRow = this.FindRowPaneSegment(rowViewportIndex, e.Y);
 			ColumnSegment hitColumn = this.FindColumnPane(e.X);
@@ -469,7 +469,7 @@ namespace FarPoint.Win.Spread
 					{
 						this.ToggleRowExpanded(row, activeColumn);
 						selectionHandled |= onExpandButton;
-					} else if (this.HasHorizontalOverflow && sheet.OperationModeInternal != OperationMode.ReadOnly && !this.IsModelessFormShowing && !this.spreadControl.AnnotationHandler.p_l)
+					} else if (this.HasHorizontalOverflow && sheet.OperationModeInternal != OperationMode.ReadOnly && !this.IsModelessFormShowing && !this.spreadControl.AnnotationHandler.IsEditing)
 					{
 						// The selection state is captured before it changes, so a MultiSelect
 						// click that toggles a row off can be detected.

@@ -1149,10 +1149,10 @@ namespace FarPoint.Win.Spread
 								{
 									double left = shapeEditor.m_dp(spreadView, columnPane);
 									double top = shapeEditor.m_dq(spreadView, rowPane);
-									double width = shapeEditor.m_dr(spreadView, columnPane);
-									double height = shapeEditor.m_ds(spreadView, rowPane);
-									float zoom = shapeEditor.m_el(worksheet, spreadView, (int)width, (int)height);
-									GrapeCity.Drawing.Rectangle rectangle = shapeEditor.m_em(spreadView, (int)width, (int)height, null, drawingObject, worksheet, displayFormulas, true, zoom);
+									double width = shapeEditor.GetViewportWidth(spreadView, columnPane);
+									double height = shapeEditor.GetViewportHeight(spreadView, rowPane);
+									float zoom = shapeEditor.GetZoomScale(worksheet, spreadView, (int)width, (int)height);
+									GrapeCity.Drawing.Rectangle rectangle = shapeEditor.GetObjectRectangle(spreadView, (int)width, (int)height, null, drawingObject, worksheet, displayFormulas, true, zoom);
 									GrapeCity.Drawing.Rectangle displayRectangle = drawing.GetDisplayRectangle(drawingObject, rectangle, true, false);
 									GrapeCity.Spreadsheet.Drawing.Shape sheetShape = drawingObject as GrapeCity.Spreadsheet.Drawing.Shape;
 									// A selected shape also repaints its selection decorations, so
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread
 										{
 											foreach (GrapeCity.Spreadsheet.Drawing.Shape sheetShape2 in selectedChilds)
 											{
-												GrapeCity.Drawing.Rectangle rectangle3 = shapeEditor.m_em(spreadView, (int)width, (int)height, null, sheetShape2, worksheet, displayFormulas, true, zoom);
+												GrapeCity.Drawing.Rectangle rectangle3 = shapeEditor.GetObjectRectangle(spreadView, (int)width, (int)height, null, sheetShape2, worksheet, displayFormulas, true, zoom);
 												GrapeCity.Drawing.Rectangle rectangle4 = rectangle3;
 												shapeEditor.History.p_a.cqb(sheetShape2, ref rectangle4, rectangle, rightToLeft2, ralraNo.EffectiveZoomFactor);
 												displayRectangle.Union(rectangle4);
@@ -1941,7 +1941,7 @@ namespace FarPoint.Win.Spread
 					SpreadView rootWorkbook = ralraNo.GetRootWorkbook();
 					int activeColumnViewportIndex = rootWorkbook.GetActiveColumnViewportIndex();
 					int activeRowViewportIndex = rootWorkbook.GetActiveRowViewportIndex();
-					double zoom = ralraNo.AnnotationHandler.m_el(worksheet, rootWorkbook, rootWorkbook.GetViewportWidth(activeColumnViewportIndex, true), rootWorkbook.GetViewportHeight(activeRowViewportIndex, true));
+					double zoom = ralraNo.AnnotationHandler.GetZoomScale(worksheet, rootWorkbook, rootWorkbook.GetViewportWidth(activeColumnViewportIndex, true), rootWorkbook.GetViewportHeight(activeRowViewportIndex, true));
 					// Displaying formulas doubles the horizontal scale.
 					double x = worksheet.View.DisplayFormulas ? (2.0 * zoom) : zoom;
 					result = new GrapeCity.Drawing.Size(x, zoom);

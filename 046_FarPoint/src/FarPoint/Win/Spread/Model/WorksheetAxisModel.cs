@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread.Model
 	using GrapeCity.Spreadsheet;
 	using GrapeCity.Spreadsheet.Win;
 	using GrapeCity.Spreadsheet.IO.OpenXml;
+	using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 	[Serializable()]
 	internal class WorksheetAxisModel : DefaultSheetAxisModel, IMovable, IOptimizedSheetAxisModelSupport3, IOptimizedSheetAxisModelSupport2, IOptimizedSheetAxisModelSupport, IOptimizedSheetAxisModelSupport4, IDeserializationCallback

@@ -21,8 +21,6 @@ namespace FarPoint.Win.Spread.Model
     ,IObjectExpressionSupport, IOptimizedEnumerationSupport7, IDeserializationCallback, ISpreadDataSerializer, IRangeFormulaSetter, IModelChangeNotifier
     {
         #region field
-        [NonSerialized]
-        private GrapeCity.CalcEngine.SparseArray<expr> rowFormulas;
 
         private const GrapeCity.Spreadsheet.ManipulationOptions FormulaOptions = (GrapeCity.Spreadsheet.ManipulationOptions)2;
         private const GrapeCity.Spreadsheet.ManipulationOptions SwapCellInfoOptions = (GrapeCity.Spreadsheet.ManipulationOptions)3;

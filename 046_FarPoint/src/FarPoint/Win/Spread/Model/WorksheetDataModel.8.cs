@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread.Model
                 fe = _worksheet.WorkbookImpl.FormulaEngine;
                 preserveNAInFormula = fe.GetIsRequiredFullSyntax();
                 fe.SetIsRequiredFullSyntax(true);
-                fe.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                 oldReferenceStyle = ReferenceStyleSC;
                 this.ReferenceStyleSC = GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
 
@@ -691,7 +691,7 @@ namespace FarPoint.Win.Spread.Model
                 if (fe != null)
                 {
                     fe.SetIsRequiredFullSyntax(preserveNAInFormula);
-                    fe.RestoreDefaultCulture();
+                    GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                 }
                 Parser.LocalSupport.ignoreLocalSupport = disableLocalSupport;
             }

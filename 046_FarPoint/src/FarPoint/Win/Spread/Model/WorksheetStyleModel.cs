@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread.Model
             NamedStyleCollection stylesToSave = namedStyles;
             if (null != _worksheet && null != _worksheet.SheetView)
             {
-                if (namedStyles == _worksheet.SheetView.SheetNamedStyles ||
+                if (namedStyles == _worksheet.SheetView.namedStyles ||
                     (null != _worksheet.SheetView.RalraNo && namedStyles == _worksheet.SheetView.RalraNo.NamedStyles))
                     stylesToSave = null;
             }
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread.Model
                 NamedStyleCollection ownStyles = namedStyles;
                 if (null != _worksheet && null != _worksheet.SheetView)
                 {
-                    if (namedStyles == _worksheet.SheetView.SheetNamedStyles ||
+                    if (namedStyles == _worksheet.SheetView.namedStyles ||
                         (null != _worksheet.SheetView.RalraNo && namedStyles == _worksheet.SheetView.RalraNo.NamedStyles))
                         ownStyles = null;
                 }
@@ -1614,7 +1614,7 @@ namespace FarPoint.Win.Spread.Model
                 if (namedStyles != null)
                 {
                     if ((null != _worksheet.SheetView) &&
-                        (namedStyles == _worksheet.SheetView.SheetNamedStyles ||
+                        (namedStyles == _worksheet.SheetView.namedStyles ||
                         (null != _worksheet.SheetView.RalraNo && namedStyles == _worksheet.SheetView.RalraNo.NamedStyles)))
                         namedStyles = null;
                     else

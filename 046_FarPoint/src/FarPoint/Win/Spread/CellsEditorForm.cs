@@ -7,7 +7,6 @@ using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using FarPoint.Win.Spread.DesignerBehaviors.Default;
 using System.Linq;
 using GrapeCity.Spreadsheet.Win;
 using FarPoint.Win.DPISupporting;
@@ -253,8 +252,8 @@ namespace FarPoint.Win.Spread
                                 // dirty so their visibility is recomputed.
                                 newSheet.Worksheet.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
                                 sa.CopyToInternal(newSheet.Worksheet.AutoFilter);
-                                newSheet.Worksheet.FilterState.MarkRowRangeDirty(range.Row, range.Row2);
-                                newSheet.Worksheet.FilterState.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, false);
+                                newSheet.Worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
+                                newSheet.Worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, false);
                             }
                         }
 
@@ -779,7 +778,7 @@ namespace FarPoint.Win.Spread
         {
             // Only the incomplete-new-row error on a sheet that allows adding rows is handled
             // here. It is shown as a warning and cancelled, and all other errors are left alone.
-            if (spreadEditor.ActiveSheet.DataAllowAddNew && e.ErrorMessage != null && e.ErrorMessage.Equals(SheetView.IncompleteRowError))
+            if (spreadEditor.ActiveSheet.DataAllowAddNew && e.ErrorMessage != null && e.ErrorMessage.Equals(SheetView.addNewItemErrorMessage))
             {
                 MessageBox.Show(e.Exception.Message, "FarPoint", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 e.Cancel = true;
@@ -849,7 +848,7 @@ namespace FarPoint.Win.Spread
             var leb = spread == null ? LegacyBehaviors.All : spread.LegacyBehaviors;
             spreadEditor = new CellsEditorSpread(this, leb);
             this.labelProperties = new Label();
-            this.propertyGrid = new CellsPropertyGrid();
+            this.propertyGrid = new FilteredPropertyGrid();
             this.buttonHelp = new Button();
             buttonCancel = new Button();
             buttonOK = new Button();
@@ -1219,7 +1218,7 @@ namespace FarPoint.Win.Spread
                 target.NotesContainer.DetachFromSheet();
                 target.NotesContainer.Dispose(true);
                 target.NotesContainer = null;
-                target.DrawingContainer.ResetObjects();
+                target.DrawingContainer.DisposeShapes();
 
                 // Drawing updates stay suspended during the model swap. The previous flag is
                 // restored in finally, even if deserialization throws.
@@ -1242,7 +1241,7 @@ namespace FarPoint.Win.Spread
 
                     // The reference style is re-applied from the workbook's calculation engine, so
                     // the swapped-in formulas follow the target workbook's setting.
-                    target.SetReferenceStyle(true, ((GrapeCity.Spreadsheet.WorkbookBase)target.Worksheet.OwnerWorkbook).WorkbookSet.CalculationEngine.ReferenceStyle);
+                    target.SetReferenceStyle(true, ((GrapeCity.Spreadsheet.WorkbookBase)target.Worksheet.WorkbookImpl).WorkbookSet.CalculationEngine.ReferenceStyle);
                     target.LoadExpressionECF();
                     stream.Close();
                 }
@@ -1284,30 +1283,30 @@ namespace FarPoint.Win.Spread
                 target.ViewportInfo = topLeftPosition;
                 // Row order is reset and then replayed from the edited copy. NextIndex walks the
                 // mapped entries and yields -1 when there are none left.
-                target.RowIndexes.Reset();
-                target.RowViewIndexes.Reset();
-                if (source.RowIndexes != null && source.RowIndexes.EntryCount > 0)
+                target.RowIndexes.Clear();
+                target.RowViewIndexes.Clear();
+                if (source.RowIndexes != null && source.RowIndexes.Count > 0)
                 {
                     int rowIndex = -1;
-                    source.RowIndexes.NextIndex(ref rowIndex);
+                    source.RowIndexes.NextNonNullIndex(ref rowIndex);
                     while (rowIndex > -1)
                     {
                         target.ExchangeModelRow(rowIndex, (int)source.RowIndexes[rowIndex]);
-                        source.RowIndexes.NextIndex(ref rowIndex);
+                        source.RowIndexes.NextNonNullIndex(ref rowIndex);
                     }
                 }
 
                 // Column order is rebuilt the same way as row order.
-                target.ColumnIndexes.Reset();
-                target.ColumnViewIndexes.Reset();
-                if (source.ColumnIndexes != null && source.ColumnIndexes.EntryCount > 0)
+                target.ColumnIndexes.Clear();
+                target.ColumnViewIndexes.Clear();
+                if (source.ColumnIndexes != null && source.ColumnIndexes.Count > 0)
                 {
                     int columnIndex = -1;
-                    source.ColumnIndexes.NextIndex(ref columnIndex);
+                    source.ColumnIndexes.NextNonNullIndex(ref columnIndex);
                     while (columnIndex > -1)
                     {
                         target.ExchangeModelColumn(columnIndex, (int)source.ColumnIndexes[columnIndex]);
-                        source.ColumnIndexes.NextIndex(ref columnIndex);
+                        source.ColumnIndexes.NextNonNullIndex(ref columnIndex);
                     }
                 }
 
@@ -1330,8 +1329,8 @@ namespace FarPoint.Win.Spread
                         }
                         target.Worksheet.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
                         af.CopyToInternal(target.Worksheet.AutoFilter);
-                        target.Worksheet.FilterState.MarkRowRangeDirty(range.Row, range.Row2);
-                        target.Worksheet.FilterState.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, false);
+                        target.Worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
+                        target.Worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, false);
                         autoFilterCopied = true;
                     }
                 }
@@ -1419,7 +1418,7 @@ namespace FarPoint.Win.Spread
                 this.ApplyRangeGroups(target, true);
                 this.ApplyRangeGroups(target, false);
                 target.CachedLinearRangeAxisManager.Rebuild();
-                target.DrawingContainer.UpdateLayout(false);
+                target.DrawingContainer.RefreshAllShapes(false);
                 // The source sheet's original named style collection is put back, because loading
                 // the models may have carried different styles.
                 this.RestoreNamedStyles();
@@ -1475,7 +1474,7 @@ namespace FarPoint.Win.Spread
                         {
                             sheet.CachedLinearRangeAxisManager.AddColumnGroup(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1);
                         }
-                        sheet.DrawingContainer.UpdateGroupedObjects(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1,
+                        sheet.DrawingContainer.UpdateShapesForRangeGroup(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1,
                             rangeGroupInfo2.State == GroupState.Expanded, shift, null);
                     }
                 }
@@ -1650,7 +1649,7 @@ namespace FarPoint.Win.Spread
         private void OnSelectionChanged(object sender, SheetSelectionModelEventArgs e)
         {
             SheetView SpSheet = GetEditedSheet(spreadEditor.ActiveSheet);
-            Model.CellRange cr = spreadEditor.NormalizeRange(SpSheet.GetSelection(0), false);
+            Model.CellRange cr = spreadEditor.GetSpanAdjustedRange(SpSheet.GetSelection(0), false);
 
             // Nothing changes for a missing range or one that is invalid on the edited sheet.
             if (cr == null || !cr.IsValidRange(SpSheet))
@@ -1818,7 +1817,7 @@ namespace FarPoint.Win.Spread
         void IElementNotify.ElementNotify(object realsender, object notifyinfo)
         {
             // Newly added elements are hooked, so later property changes also enable Apply.
-            FarPoint.Win.Spread.ElementWindowless el = (FarPoint.Win.Spread.ElementWindowless)notifyinfo;
+            FarPoint.Win.ElementWindowless el = (FarPoint.Win.ElementWindowless)notifyinfo;
             if (el != null)
             {
                 el.PropertyChanged += new PropertyChangedEventHandler(OnElementPropertyChanged);
@@ -1830,7 +1829,7 @@ namespace FarPoint.Win.Spread
         {
             // The property handler is removed again when an element is deleted, and the deletion
             // itself enables Apply.
-            FarPoint.Win.Spread.ElementWindowless el = (FarPoint.Win.Spread.ElementWindowless)notifyinfo;
+            FarPoint.Win.ElementWindowless el = (FarPoint.Win.ElementWindowless)notifyinfo;
             if (el != null)
             {
                 el.PropertyChanged -= new PropertyChangedEventHandler(OnElementPropertyChanged);

@@ -442,11 +442,11 @@ namespace FarPoint.Win.Spread
 
                                 if (IsLeftToRight())
                                 {
-                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + groupX, groupY, acuWidth, acuHeight));
+                                    cells.Add(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + groupX, groupY, acuWidth, acuHeight));
                                 }
                                 else
                                 {
-                                    cells.m_a(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + pcInfo[0].Width - groupX - acuWidth, groupY, acuWidth, acuHeight));
+                                    cells.Add(new CellSpanInfo(pr[i].Origin, 0, 1, view.ColumnCount, pcInfo[0].Start + pcInfo[0].Width - groupX - acuWidth, groupY, acuWidth, acuHeight));
                                 }
                             }
                         }
@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // The 2 tags the entry as a merged range, and the view indices
                                 // carry over so remapped axes still line up.
-                                cells.m_a(new CellSpanInfo(merged.Row, merged.Column, target6, merged.ColumnCount, displayx, y_2, width, height, merged.ViewColumn, merged.ViewRow, 2, -1, -1, -1, -1, merged.ViewColumnCount, merged.ViewRowCount));
+                                cells.Add(new CellSpanInfo(merged.Row, merged.Column, target6, merged.ColumnCount, displayx, y_2, width, height, merged.ViewColumn, merged.ViewRow, 2, -1, -1, -1, -1, merged.ViewColumnCount, merged.ViewRowCount));
                             }
                         }
                     }

@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
 
             if (vv != null)
             {
-                CellSpanInfo vs = vv.m_c(row, column);
+                CellSpanInfo vs = vv.GetSpan(row, column);
                 if (vs != null)
                 {
                     row = vs.Level;

@@ -575,7 +575,7 @@ namespace FarPoint.Win.Spread
                                 foreach (CellSpanInfo item in spans)
                                 {
                                     span = item;
-                                    if (span != null && !ReferenceEquals(span, CellLayout.NoSpan) && span.Column < oldRow)
+                                    if (span != null && !ReferenceEquals(span, CellLayout.EmptySpan) && span.Column < oldRow)
                                     {
                                         InvalidateCellRangeInPane(rowPane, columnPane, span.Column, span.Row, span.ColumnCount, span.RowCount, true, false, 0, 0);
                                     }

@@ -353,7 +353,7 @@ namespace FarPoint.Win.Spread
 				// Also redraws the spanned header cells cached for this pane. On CellSpanInfo,
 				// Column and Row hold the header row and column indexes here, matching the
 				// comparison against row and column.
-				for (int l = 0; l < frozenCells.p_b; l++)
+				for (int l = 0; l < frozenCells.Count; l++)
 				{
 					CellSpanInfo frozenCell = frozenCells[l];
 					if (row <= frozenCell.Column && frozenCell.Column < row + rowCount && column <= frozenCell.Row && frozenCell.Row < column + columnCount)
@@ -562,7 +562,7 @@ namespace FarPoint.Win.Spread
 						}
 					}
 				}
-				for (int l = 0; l < frozenCells.p_b; l++)
+				for (int l = 0; l < frozenCells.Count; l++)
 				{
 					CellSpanInfo frozenCell = frozenCells[l];
 					if (row <= frozenCell.Column && frozenCell.Column < row + rowCount && column <= frozenCell.Row && frozenCell.Row < column + columnCount)
@@ -994,7 +994,7 @@ namespace FarPoint.Win.Spread
 							CellLayout cells = this.GetSpanCache(y, x, false);
 							if (cells != null)
 							{
-								for (int m = 0; m < cells.p_b; m++)
+								for (int m = 0; m < cells.Count; m++)
 								{
 									CellSpanInfo cell = cells[m];
 									bool intersect = false;

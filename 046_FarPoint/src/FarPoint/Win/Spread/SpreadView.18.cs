@@ -148,14 +148,14 @@ namespace FarPoint.Win.Spread
 						// width of 200 and a span at offset 20 and width 50 gives x = 230.
 						if (IsLeftToRight())
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
 								rowHeaderSegs[0].Start + xOffset,
 								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
 								rowHeaderSegs[0].Start + rowHeaderSegs[0].Width - xOffset - width,
 								columnSegs[0].Start + yOffset,
 								width, height));
@@ -251,14 +251,14 @@ namespace FarPoint.Win.Spread
 
 						if (IsLeftToRight())
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
 								rowSegs[0].Start + xOffset,
 								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
 								rowSegs[0].Start + rowSegs[0].Width - xOffset - width, 
 								columnSegs[0].Start + yOffset, 
 								width, height));
@@ -352,14 +352,14 @@ namespace FarPoint.Win.Spread
 
 						if (IsLeftToRight())
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount,
 								rowSegs[0].Start + xOffset,
 								columnSegs[0].Start + yOffset,
 								width, height));
 						}
 						else
 						{
-							bounds.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
+							bounds.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, 
 								rowSegs[0].Start + rowSegs[0].Width - xOffset - width, 
 								columnSegs[0].Start + yOffset, 
 								width, height));

@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread
 
         private CellSpanInfo GetRowSpanSegment(int rowViewportIndex, int row, int column)
         {
-            return GetRowSpanCache(rowViewportIndex).GetSpanSegment(row, column);
+            return GetRowSpanCache(rowViewportIndex).GetSpan(row, column);
         }
 
         private CellSpanInfo GetRowSpanRange(int rowViewportIndex, int row, int column)
@@ -768,12 +768,12 @@ namespace FarPoint.Win.Spread
 
         private CellSpanInfo GetColumnSpanSegmentForRow(int columnViewportIndex, int row, int column)
         {
-            return GetColumnSpanCacheForRow(columnViewportIndex).GetSpanSegment(row, column);
+            return GetColumnSpanCacheForRow(columnViewportIndex).GetSpan(row, column);
         }
 
         private CellSpanInfo GetColumnSpanSegment(int columnViewportIndex, int row, int column)
         {
-            return GetColumnSpanCache(columnViewportIndex).GetSpanSegment(row, column);
+            return GetColumnSpanCache(columnViewportIndex).GetSpan(row, column);
         }
 
         private CellSpanInfo GetColumnSpanRangeForRow(int columnViewportIndex, int row, int column)
@@ -788,7 +788,7 @@ namespace FarPoint.Win.Spread
 
         private CellSpanInfo GetSpanSegment(int rowViewportIndex, int columnViewportIndex, int row, int column)
         {
-            return GetSpanCache(rowViewportIndex, columnViewportIndex, true).GetSpanSegment(row, column);
+            return GetSpanCache(rowViewportIndex, columnViewportIndex, true).GetSpan(row, column);
         }
 
         private CellSpanInfo GetSpanRange(int rowViewportIndex, int columnViewportIndex, int row, int column)

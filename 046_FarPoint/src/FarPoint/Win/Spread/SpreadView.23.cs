@@ -1211,7 +1211,7 @@ namespace FarPoint.Win.Spread
                     for (int j = 0; j < num2; j++)
                     {
                         CellLayout cell = spanCacheGrid[i, j];
-                        if (cell != null && cell.SpanCount != 0)
+                        if (cell != null && cell.Count != 0)
                         {
                             ClearViewportInfoCache();
                             found = true;

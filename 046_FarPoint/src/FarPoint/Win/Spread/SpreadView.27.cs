@@ -162,7 +162,7 @@ namespace FarPoint.Win.Spread
             // drawing.
             if (showVert || showHoriz)
             {
-                for (int rowIndex = 0; rowIndex < mergeGroups.p_b; rowIndex++)
+                for (int rowIndex = 0; rowIndex < mergeGroups.Count; rowIndex++)
                 {
                     global::CellSpanInfo mergeGroup = mergeGroups[rowIndex];
                     int mergeHeight = 0;
@@ -920,7 +920,7 @@ namespace FarPoint.Win.Spread
                             height += sheetView.GetRowVisible(i) ? System.Convert.ToInt32(sheetView.PrintInfo.BestFitRows ? sheetView.GetPreferredPrintRowHeight(_graphics, i) * printingZoomFactor : sheetView.GetRowHeight(i) * printingZoomFactor) : 0;
                         }
                         if (patternToMerge)
-                            merges.m_a(new global::CellSpanInfo(span.Row, span.Column, rounCount, span.ColumnCount, startX, startY, width, height));
+                            merges.Add(new global::CellSpanInfo(span.Row, span.Column, rounCount, span.ColumnCount, startX, startY, width, height));
                     }
                 }
             }
@@ -1051,8 +1051,8 @@ namespace FarPoint.Win.Spread
                         }
                         // Because the axes are swapped, startY is passed as the x position and
                         // startX as the y position.
-                        merges.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, startY, startX, width, height));
-                        merges.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, startY, startX, width, height));
+                        merges.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, startY, startX, width, height));
+                        merges.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, startY, startX, width, height));
                     }
                 }
             }

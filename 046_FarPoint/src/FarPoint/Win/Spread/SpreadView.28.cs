@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
                         }
                         // One entry per intersecting span: start cell, counts as stored in the
                         // model, then x, y, width and height in printed units.
-                        printCoordList.m_a(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, num6, num7, num8, num11));
+                        printCoordList.Add(new CellSpanInfo(range.Row, range.Column, range.RowCount, range.ColumnCount, num6, num7, num8, num11));
                     }
                 }
             }
@@ -575,7 +575,7 @@ namespace FarPoint.Win.Spread
                         }
                         // Tag 0 marks entries from this method. The two -1 arguments at the end
                         // are fixed.
-                        printCoordList.m_a(new CellSpanInfo(range2.Row, range2.Column, num47, range2.ColumnCount, num23, num24, num25, num28, range2.Row, range2.Column, 0, minColumn, maxColumn, minRow, maxRow, -1, -1));
+                        printCoordList.Add(new CellSpanInfo(range2.Row, range2.Column, num47, range2.ColumnCount, num23, num24, num25, num28, range2.Row, range2.Column, 0, minColumn, maxColumn, minRow, maxRow, -1, -1));
                     }
                 }
             }
@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
                             maxRow = minColumn = minRow = maxColumn = -1;
                         }
                         // Tag 1 marks entries from this method.
-                        printCoordList.m_a(new CellSpanInfo(range2.Row, range2.Column, num43, range2.ColumnCount, num18, num19, num20, num21, range2.Row, range2.Column, 1, minColumn, maxColumn, minRow, maxRow, -1, -1));
+                        printCoordList.Add(new CellSpanInfo(range2.Row, range2.Column, num43, range2.ColumnCount, num18, num19, num20, num21, range2.Row, range2.Column, 1, minColumn, maxColumn, minRow, maxRow, -1, -1));
                     }
                 }
             }

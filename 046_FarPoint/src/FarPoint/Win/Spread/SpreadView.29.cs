@@ -516,7 +516,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     int columnIndex = columnEntry.Index;
                                     int rowIndex = itemEntry.Origin;
-                                    rowEntry = viewEntries.m_c(rowIndex, columnIndex);
+                                    rowEntry = viewEntries.GetSpan(rowIndex, columnIndex);
                                     bool noFormulaSparkline = true;
                                     bool noSparkline = true;
                                     if (hasSparklines)

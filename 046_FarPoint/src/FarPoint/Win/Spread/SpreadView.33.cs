@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread
 								columnBand = columnBands[j];
 								if (columnBand.Intersects(values))
 								{
-									columnHeaderSpanCell = spanLayout.m_c(rowBand.Origin, columnBand.Index);
+									columnHeaderSpanCell = spanLayout.GetSpan(rowBand.Origin, columnBand.Index);
 									IRenderer renderer;
 									VisualStyles visualStyles;
 									if (columnHeaderSpanCell != null)
@@ -600,7 +600,7 @@ namespace FarPoint.Win.Spread
 							columnBand = columnBands[j];
 							if (columnBand.Intersects(values2))
 							{
-								spanCell = spanLayout.m_c(rowBand.Origin, columnBand.Index);
+								spanCell = spanLayout.GetSpan(rowBand.Origin, columnBand.Index);
 								// When table corners are not allowed the whole corner is treated
 								// as a single span covering every band, so it paints as one cell.
 								if (!sheet.AllowTableCorner)
@@ -887,7 +887,7 @@ namespace FarPoint.Win.Spread
 						{
 							spanHeight += RoundToInt((float)sheet.GetColumnSizeOrDefault(row, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
-						group.m_a(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, x, y, spanWidth, spanHeight));
+						group.Add(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, x, y, spanWidth, spanHeight));
 					}
 				}
 			}

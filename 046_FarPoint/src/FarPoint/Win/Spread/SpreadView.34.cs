@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
                             if (columnSegment.Intersects(rectDuplicated))
                             {
                                 num12++;
-                                span = cornerCells.FindSpan(rowBand.Origin, columnSegment.Index);
+                                span = cornerCells.GetSpan(rowBand.Origin, columnSegment.Index);
                                 // When table corners are off, the whole corner is treated as one
                                 // span covering every row and column item at the corner rectangle.
                                 if (!sheetView.AllowTableCorner)

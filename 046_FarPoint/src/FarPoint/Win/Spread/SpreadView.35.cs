@@ -122,7 +122,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
               // Reset for every cell, so after the check below it is always v on this path and
               // never -2.
               int rowFakeLeftEdgeIndex = -1;
-              spanInfo = spanModel.Find(rowBand.Origin, columnSegment.Index);
+              spanInfo = spanModel.GetSpan(rowBand.Origin, columnSegment.Index);
               IRenderer renderer;
               int leftPadding;
               int rightPadding;

@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread
                             continue;
                         }
 
-                        CellSpanInfo spanInfo = physicalCellRange.m_c(rowBand.Origin, columnSegment.Index);
+                        CellSpanInfo spanInfo = physicalCellRange.GetSpan(rowBand.Origin, columnSegment.Index);
                         int headerRow;
                         int viewColumn;
                         int cellX;

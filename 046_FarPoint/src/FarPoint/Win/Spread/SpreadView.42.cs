@@ -676,7 +676,7 @@ namespace FarPoint.Win.Spread
                         // in this pane and the table is not wholly hidden on both axes.
                         if (lastVisibleRow >= Math.Max(tableRange.Row, firstRow) && lastVisibleRow <= lastRow && lastVisibleColumn >= Math.Max(tableRange.Column, firstColumn) && lastVisibleColumn <= lastColumn)
                         {
-                            cell = spans.m_c(row2, column2);
+                            cell = spans.GetSpan(row2, column2);
                             GrapeCity.Spreadsheet.LayoutManager lay = worksheet.Layout;
                             if (!lay.GetRowAxisVisibility().IsFilled(tableRange.Row, row2) && !lay.GetColumnAxisVisibility().IsFilled(tableRange.Column, column2))
                             {
@@ -723,7 +723,7 @@ namespace FarPoint.Win.Spread
                                 int endCol = Math.Min(lastColumn, tableRange.Column2);
                                 for (int col = startCol; col <= endCol; col++)
                                 {
-                                    cell = spans.m_c(headerRow, col);
+                                    cell = spans.GetSpan(headerRow, col);
                                     CfExecutedResult result;
                                     bool flag;
                                     if (cell != null)

@@ -110,7 +110,7 @@ namespace FarPoint.Win.Spread
 			for (int index = startIndex; index < endIndex; index++)
 			{
 				segment = columns[index];
-				span = cellLayout.m_c(rowBand.Origin, segment.Index);
+				span = cellLayout.GetSpan(rowBand.Origin, segment.Index);
 				if (inViewport)
 				{
 					if (!paintStarted)
@@ -146,14 +146,14 @@ namespace FarPoint.Win.Spread
 				int leftRow = row;
 				Image image = null;
 				bool disposeImage = false;
-				spans = cellLayout.m_d(rowBand.Origin, segment.Index);
+				spans = cellLayout.GetSpans(rowBand.Origin, segment.Index);
 				CellPaintContext firstContext = null;
 				bool painted = false;
 				for (int spanIndex = 0; spanIndex < spans.Count; spanIndex++)
 				{
 					CellSpanInfo candidate = spans[spanIndex];
 					// An entry that is the same object as CellLayout._a counts as no span.
-					span = ReferenceEquals(candidate, CellLayout._a) ? null : candidate;
+					span = ReferenceEquals(candidate, CellLayout.EmptySpan) ? null : candidate;
 					if (span != null)
 					{
 						// A span already painted in an earlier band is not painted again. The cell
@@ -591,7 +591,7 @@ namespace FarPoint.Win.Spread
 						int indent = 0;
 						int paddingLeft = 0;
 						int paddingTop = 0;
-						span = cellLayout.m_c(rowBand.Origin, segment.Index);
+						span = cellLayout.GetSpan(rowBand.Origin, segment.Index);
 						ClearCrossingSpan(hasSpanBands, ref span, spanEntries, row);
 						UpdateEditingVisibility(inViewport, rowBand, segment, span, ref active);
 						GetCellBorderOffsets(graphics, segment, rowBand, span, active, insetLeft, insetTop, insetRight, ref left, ref right, ref cellX, ref cellY, ref cellWidth, ref cellHeight, ref indent, ref paddingLeft, ref paddingTop);

@@ -156,7 +156,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     if (cells != null)
-                        childViewCell = cells.m_c(nActiveRow, nActiveCol);
+                        childViewCell = cells.GetSpan(nActiveRow, nActiveCol);
                     isViewCell = true;
                     // A span cell with Mode 1 or 2 is not used for layout. It falls through to the
                     // plain row and column sizes.
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Spread
             for (int i = 0; i < columns.Count; i++)
             {
                 col = columns[i];
-                childViewCell = cells.m_c(nActiveRow, col.Index);
+                childViewCell = cells.GetSpan(nActiveRow, col.Index);
                 // Only the columns at activeColumn and at the last visible column get a vertical
                 // side. The sides are swapped in right-to-left layout.
                 if (IsLeftToRight())

@@ -1044,7 +1044,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
                 }
-                CellSpanInfo span = cellLayout.m_c(row, column);
+                CellSpanInfo span = cellLayout.GetSpan(row, column);
                 int x;
                 int y;
                 int width;

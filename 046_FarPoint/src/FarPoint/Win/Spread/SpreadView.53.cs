@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                global::CellSpanInfo span = layout.GetSpanInfo(activeRow, activeColumn);
+                                global::CellSpanInfo span = layout.GetSpan(activeRow, activeColumn);
                                 int x, y, width, height;
                                 if (span != null)
                                 {
@@ -297,7 +297,7 @@ namespace FarPoint.Win.Spread
                     }
                     global::GridLayout2 viewportLayout = GetViewportLayout(true);
                     System.Drawing.Rectangle cellRect = Rectangle.Empty;
-                    global::CellSpanInfo span = layout != null ? layout.GetSpanInfo(row, column) : null;
+                    global::CellSpanInfo span = layout != null ? layout.GetSpan(row, column) : null;
                     int x, y, width, height;
                     if (span != null)
                     {

@@ -438,7 +438,7 @@ namespace FarPoint.Win.Spread
 				}
 			}
 
-			CellSpanInfo cell = GetSpanCache(curRowIndex, curColumnIndex, true).FindCell(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
+			CellSpanInfo cell = GetSpanCache(curRowIndex, curColumnIndex, true).GetSpan(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex);
 			Rectangle activeCellRect;
             // A spanned cell wins over the plain row and column segment, so a merged active cell
             // reports its whole spanned area.
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Spread
                     int left = colModel.Start;
 
                     // check overlapping region
-                    CellSpanInfo segcell = segment.FindCell(rowModel.Origin, colModel.Index);
+                    CellSpanInfo segcell = segment.GetSpan(rowModel.Origin, colModel.Index);
                     // A span covering this cell replaces the single cell bounds with the spanned
                     // area.
                     if (segcell != null) {

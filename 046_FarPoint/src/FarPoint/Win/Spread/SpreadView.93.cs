@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
                     CellLayout viewPortInfo = GetSpanCache(i, j, true);
                     if (viewPortInfo != null)
                     {
-                        for (int k = viewPortInfo.p_b, count = 0; count < k; count++)
+                        for (int k = viewPortInfo.Count, count = 0; count < k; count++)
                         {
                             CellSpanInfo viewCellInfo = viewPortInfo[count];
                             if (viewCellInfo.Mode == 2)
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
                     CellLayout viewPortInfo = GetSpanCache(i, j, true);
                     if (viewPortInfo != null)
                     {
-                        for (int k = viewPortInfo.p_b, count = 0; count < k; count++)
+                        for (int k = viewPortInfo.Count, count = 0; count < k; count++)
                         {
                             CellSpanInfo viewCellInfo = viewPortInfo[count];
                             if (viewCellInfo.Mode == 1)
@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread
         {
             BandRange rowInfo4 = GetRowItems().GetSegment(rowViewportIndex);
             ColumnSegment columnInfo3 = GetColumnItems().GetSegment(columnViewportIndex);
-            CellSpanInfo viewCellInfo11 = GetCachedCornerCells().m_c(rowViewportIndex, columnViewportIndex);
+            CellSpanInfo viewCellInfo11 = GetCachedCornerCells().GetSpan(rowViewportIndex, columnViewportIndex);
             // A cached span for the corner takes precedence over the plain row and column bands.
             // The bands are used only when no span is found.
             if (viewCellInfo11 != null)

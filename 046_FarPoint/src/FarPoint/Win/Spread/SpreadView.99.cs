@@ -1515,7 +1515,7 @@ namespace FarPoint.Win.Spread
 			{
 				return false;
 			}
-			CellSpanInfo found = refreshList.FindSpan(x, y);
+			CellSpanInfo found = refreshList.GetSpanRange(x, y);
 			if (found != null)
 			{
                 // ReferenceRange takes column and row order and inclusive end indexes. E.g. a span

@@ -24,7 +24,7 @@ namespace FarPoint.Win.Spread
             List<CellSpanInfo> result = new List<CellSpanInfo>();
             if (layout != null)
             {
-                for (int count = layout.p_b, index = 0; index < count; index++)
+                for (int count = layout.Count, index = 0; index < count; index++)
                 {
                     CellSpanInfo span = layout[index];
                     if (span.Mode == 1 || span.Mode == 0)
@@ -426,7 +426,7 @@ namespace FarPoint.Win.Spread
                         bool touchSelection = ShouldPaintTouchSelection() && !EditMode;
                         if (!touchSelection)
                         {
-                            PaintFocusRect(graphics, sheet, rows, columns, spans, HasActiveSelectionFocus(), HasFocusedSelectionMode(), GetViewportRectangle(rowPane, columnPane, true), rowPane, columnPane);
+                            PaintActiveCellFocus(graphics, sheet, rows, columns, spans, HasActiveSelectionFocus(), HasFocusedSelectionMode(), GetViewportRectangle(rowPane, columnPane, true), rowPane, columnPane);
                         }
                     }
                 }
@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
                             for (int columnIndex = 0; columnIndex < columnCount; columnIndex++)
                             {
                                 columnSegment = columns[columnIndex];
-                                CellSpanInfo span = spans.m_c(rowBand.Origin, columnSegment.Index);
+                                CellSpanInfo span = spans.GetSpan(rowBand.Origin, columnSegment.Index);
                                 Rectangle cellRect = GetCellRectangle(rowPane, columnPane, rowBand.Origin, columnSegment.Index);
                                 PaintFocusIndicator(graphics, cellRect.X, cellRect.Y, cellRect.Width, cellRect.Height, rightToLeft, rowBand.Origin, columnSegment.Index, paintDecorations, rowPane, columnPane, span, columnSegment, rowBand, top, left, bottom, right);
                             }

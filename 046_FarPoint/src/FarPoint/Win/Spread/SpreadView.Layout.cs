@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
                         // repainted whole, with the same grid line widths added.
                         CellLayout collectionCell = GetSpanCache(rowLayout, columnLayout, false);
                         if (collectionCell == null) continue;
-                        for (i = 0; i < collectionCell.p_b; i++)
+                        for (i = 0; i < collectionCell.Count; i++)
                         {
                             CellSpanInfo areaInfo = collectionCell[i];
                             // Here Column is checked against the row range and Row against the

@@ -173,7 +173,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
                 // In SingleCharacterGreater mode, the first row that sorts after the text also
                 // counts as a match.
                 if (comp == 0 ||
-                    comp < 0 && this.autoSearch == AutoSearch.SingleCharacterGreater)
+                    comp < 0 && this.autoSearch == AutoSearch.SingleGreaterThan)
                 {
                     result = rowIndex;
                     break;
@@ -192,7 +192,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         {
             int result = -1;
             int rowStart = 0;
-            int pos = this.ResolveSearchColumnIndex();
+            int pos = this.GetValueDataIndex();
             this.FindMatchingRow(strText, rowStart, pos, this.ActiveSheet.RowCount, ref result);
             if (result != -1)
             {
@@ -214,9 +214,9 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     /// </summary>
     internal void ApplyTypedKey(KeyPressEventArgs e, bool isReadOnly, bool IsVisible)
     {
-        int textIndex = this.ResolveSearchColumnIndex();
+        int textIndex = this.GetValueDataIndex();
         string text;
-        if (this.autoSearch != AutoSearch.None && textIndex < this.ActiveSheet.ColumnCount)
+        if (this.autoSearch != AutoSearch.Off && textIndex < this.ActiveSheet.ColumnCount)
         {
             int result = -1;
             int rowStart;
@@ -332,7 +332,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
 
             // Single character modes keep no typed prefix between keys; MultipleCharacter keeps
             // adding to it.
-            if (this.autoSearch == AutoSearch.SingleCharacter || this.autoSearch == AutoSearch.SingleCharacterGreater)
+            if (this.autoSearch == AutoSearch.SingleCharacter || this.autoSearch == AutoSearch.SingleGreaterThan)
             {
                 this.searchText = string.Empty;
             }
@@ -383,28 +383,28 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     /// <value>
     /// The display style.
     /// </value>
-    public ListResizeColumns IsRendering
+    public ListResizeColumns ResizeColumns
     {
         get { return this.resizeColumns; }
         set { this.resizeColumns = value; }
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="DisplayAutoSearch"]/*'/>
-    public AutoSearch Workbook
+    public AutoSearch DisplayAutoSearch
     {
         get { return this.autoSearch; }
         set { this.autoSearch = value; }
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="DisplayLeft"]/*'/>
-    public int IsInitialized
+    public int DisplayLeft
     {
         get { return this.displayLeft; }
         set { this.displayLeft = value; }
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="DisplayListAlign"]/*'/>
-    public ListAlignment ActiveView
+    public ListAlignment DisplayListAlign
     {
         get { return this.listAlignment; }
         set { this.listAlignment = value; }
@@ -418,14 +418,14 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="DropDownRows"]/*'/>
-    public int ContextState
+    public int DropDownRows
     {
         get { return this.dropDownRows; }
         set { this.dropDownRows = value; }
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="DropDownWidth"]/*'/>
-    public int IsInitializing
+    public int DropDownWidth
     {
         get { return this.dropDownWidth; }
         set { this.dropDownWidth = value; }
@@ -433,7 +433,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="ItemData"]/*'/>
     /// <exclude/>
-    public int SearchColumnIndex
+    public int ValueDataIndex
     {
         get { return this.valueColumnIndex; }
         set
@@ -442,14 +442,14 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
             // keeps its priority and the index is left unchanged.
             if (value >= 0)
             {
-                if (this.valueBinding == null || this.valueBinding.Length == 0 || this.CustomData != null)
+                if (this.valueBinding == null || this.valueBinding.Length == 0 || this.DataSourceList != null)
                     this.valueColumnIndex = value;
             }
         }
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="TextBinding"]/*'/>
-    public string IsInitializing2
+    public string TextBinding
     {
         get { return this.textBinding; }
         set
@@ -460,7 +460,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     }
 
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="ValueBinding"]/*'/>
-    public string StatusBar2
+    public string ValueBinding
     {
         get { return this.valueBinding; }
         set
@@ -470,7 +470,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         }
     }
     /// <exclude/>
-    public int SyncCompatibleFeatures()
+    public int GetTextDataIndex()
     {
         if (this.textBinding != null && this.textBinding.Length > 0)
         {
@@ -482,7 +482,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     }
 
     /// <exclude/>
-    public int ResolveSearchColumnIndex()
+    public int GetValueDataIndex()
     {
         if (this.valueBinding != null && this.valueBinding.Length > 0)
         {
@@ -491,7 +491,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         return this.valueColumnIndex;
     }
     /// <include file='CodeDoc/VisualListBoxSheet.xml' path='doc/prop[@name="TextDataIndex"]/*'/>
-    public int ActiveView2
+    public int TextDataIndex
     {
         get { return this.textColumnIndex; }
         set
@@ -500,7 +500,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
             {
                 // The test here is CustomData == null, the opposite of the SearchColumnIndex
                 // setter.
-                if (this.textBinding == null || this.textBinding.Length == 0 || this.CustomData == null)
+                if (this.textBinding == null || this.textBinding.Length == 0 || this.DataSourceList == null)
                     this.textColumnIndex = value;
             }
         }
@@ -523,7 +523,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
 
     internal object GetRawValue()
     {
-        int column = this.SyncCompatibleFeatures();
+        int column = this.GetTextDataIndex();
         // Returns null when no row is selected or the column is out of range.
         if (column < this.ActiveSheet.ColumnCount && this.currentRow != -1 && column >= 0)
         {
@@ -537,7 +537,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     public Object GetValue()
     {
 
-        int column = this.ResolveSearchColumnIndex();
+        int column = this.GetValueDataIndex();
         if (column < this.ActiveSheet.ColumnCount && this.currentRow != -1 && column >= 0)
         {
             return this.ActiveSheet.Cells[this.currentRow, column].Text;
@@ -549,8 +549,8 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
     public void SetValue(Object value)
     {
         int original = this.currentRow;
-        int columnIndex = this.SyncCompatibleFeatures();
-        int columnDisplayIndex = this.ResolveSearchColumnIndex();
+        int columnIndex = this.GetTextDataIndex();
+        int columnDisplayIndex = this.GetValueDataIndex();
 
         if (this.EditorControl != null && this.EditorControl.Parent is RalraNo)
         {
@@ -681,7 +681,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         return lowerright;
     }
 
-    public Object CustomData
+    public Object DataSourceList
     {
         get { return base.DataSource; }
         set
@@ -697,7 +697,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         }
     }
 
-    public string ActiveState
+    public string DataMemberList
     {
         get { return base.DataMember; }
         set
@@ -713,9 +713,9 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
 
     private void SyncTextColumnIndex()
     {
-        if (this.CustomData != null)
+        if (this.DataSourceList != null)
         {
-            this.textColumnIndex = this.SyncCompatibleFeatures();
+            this.textColumnIndex = this.GetTextDataIndex();
             // If the bound text column is not found, column 0 is used and the binding is dropped.
             if (this.textColumnIndex == -1)
             {
@@ -727,9 +727,9 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
 
     private void SyncValueColumnIndex()
     {
-        if (this.CustomData != null)
+        if (this.DataSourceList != null)
         {
-            this.valueColumnIndex = this.ResolveSearchColumnIndex();
+            this.valueColumnIndex = this.GetValueDataIndex();
             if (this.valueColumnIndex == -1)
             {
                 // If the bound value column is not found, column 0 is used and the binding is

@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread
             // The back color is worked out from the cached cell format and the workbook;
             // cellFormat is passed by reference, so the call may fill or update it, and CellFormat
             // then returns that updated value.
-            return CellPainter.m_aa(ref cellFormat, workbook, true);
+            return CellPainter.GetBackColor(ref cellFormat, workbook, true);
         }
 
         public override Color GetForeColor()

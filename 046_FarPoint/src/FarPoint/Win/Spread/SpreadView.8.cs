@@ -27,8 +27,8 @@ namespace FarPoint.Win.Spread
             // as they are.
             if (HasVerticalChildRelations() == false)
             {
-                if (this.VerticalScrollbarMode == VerticalScrollMode.Viewport ||
-                    this.VerticalScrollbarMode == VerticalScrollMode.ViewportExtended)
+                if (this.VerticalScrollbarMode == VerticalScrollMode.Pixel ||
+                    this.VerticalScrollbarMode == VerticalScrollMode.PixelEnhanced)
                 {
                     // Without a vertical layout group there is no scale factor to compare against,
                     // so nothing is rescaled.
@@ -136,7 +136,7 @@ namespace FarPoint.Win.Spread
         ///	scroll bar(s) scroll the viewports.
         /// </summary>
         /// <value>The mode of vertical scrollbar.</value>
-        [System.ComponentModel.DefaultValue(VerticalScrollMode.Default)]
+        [System.ComponentModel.DefaultValue(VerticalScrollMode.Row)]
         internal VerticalScrollMode VerticalScrollbarMode
         {
             get
@@ -158,8 +158,8 @@ namespace FarPoint.Win.Spread
 
                     this.verticalScrollMode = value;
 
-                    if (value == VerticalScrollMode.Viewport ||
-                        value == VerticalScrollMode.ViewportExtended)
+                    if (value == VerticalScrollMode.Pixel ||
+                        value == VerticalScrollMode.PixelEnhanced)
                     {
                         DrawingSpace.SpreadShapesContainer drawingContainer = null;
                         List<DrawingSpace.PSShape> shapes = null;
@@ -186,8 +186,8 @@ namespace FarPoint.Win.Spread
 
                     // Leaving a viewport mode scrolls each viewport back to its own top row, so
                     // the offset used within that row is dropped.
-                    if (oldMode == VerticalScrollMode.Viewport ||
-                        oldMode == VerticalScrollMode.ViewportExtended)
+                    if (oldMode == VerticalScrollMode.Pixel ||
+                        oldMode == VerticalScrollMode.PixelEnhanced)
                     {
                         for (int i = 0; i < verticalScrollBars.Length; i++)
                         {

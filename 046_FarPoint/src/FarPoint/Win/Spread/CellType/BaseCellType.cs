@@ -1019,7 +1019,7 @@ namespace FarPoint.Win.Spread.CellType {
             Rectangle cellRect = new Rectangle(0, 0, width, height);
 
             var appearance = new Appearance();
-            CellPainter.ApplyFormat(ref result.Format, (GrapeCity.Spreadsheet.Workbook)context.Workbook, ref appearance, true);
+            CellPainter.ApplyAppearance(ref result.Format, (GrapeCity.Spreadsheet.Workbook)context.Workbook, ref appearance, true);
             if (appearance.BackColor.IsEmpty)
             {
                 GrapeCity.Spreadsheet.Fill fill = result.Format.Fill;

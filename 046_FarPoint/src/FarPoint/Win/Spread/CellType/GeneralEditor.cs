@@ -1142,7 +1142,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (subeditorControl is AutoSearchSpread)
                 {
                     RalraNo searchSpread = (RalraNo) subeditorControl;
-                    searchSpread.GetRootWorkbook().cc = new AutoFilterPopup(searchSpread.GetRootWorkbook());
+                    searchSpread.GetRootWorkbook().InputState = new AutoFilterPopup(searchSpread.GetRootWorkbook());
                 }
 
                 subeditorControl.Size = subEditor.GetPreferredSize();
@@ -1781,7 +1781,7 @@ namespace FarPoint.Win.Spread.CellType
                     RalraNo sheet = (RalraNo)subEditorControl;
                     // A spread sub-editor stays open while its filter popup is filtering, so
                     // losing focus to that popup does not close it.
-                    if (sheet.GetRootWorkbook().cc.IsFiltering == true)
+                    if (sheet.GetRootWorkbook().InputState.IsFiltering == true)
                         return;
 
                     ShowSubEditor(false);
@@ -1813,7 +1813,7 @@ namespace FarPoint.Win.Spread.CellType
                 else if (subEditorControl is RalraNo)
                 {
                     RalraNo sheet = (RalraNo)subEditorControl;
-                    if (sheet.GetRootWorkbook().cc.IsFiltering == true)
+                    if (sheet.GetRootWorkbook().InputState.IsFiltering == true)
                         return;
 
                     ShowSubEditor(false);

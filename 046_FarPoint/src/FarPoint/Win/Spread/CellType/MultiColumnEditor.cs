@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread.CellType
 				AutoSearchSpread e = base.SubEditor.GetSubEditorControl() as AutoSearchSpread;
 				if (e != null)
 				{
-					if (e.ResolveSearchColumnIndex() == e.SyncCompatibleFeatures())
+					if (e.GetValueDataIndex() == e.GetTextDataIndex())
 					{
 						object o = e.GetValue();
 						if (o == null)

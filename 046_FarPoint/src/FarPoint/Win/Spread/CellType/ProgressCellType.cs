@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread.CellType
             if (showText)
             {
                 Appearance appearance = new Appearance();
-                CellPainter.ApplyFormatToAppearance(ref result.Format, (GrapeCity.Spreadsheet.Workbook)printContext.Workbook, ref appearance, true);
+                CellPainter.ApplyAppearance(ref result.Format, (GrapeCity.Spreadsheet.Workbook)printContext.Workbook, ref appearance, true);
                 bool isValid = GetValue(value, out int currValue);
                 if (isValid)
                 {

@@ -298,6 +298,6 @@ internal class DetachedPasteUndoAction : CommandAction
 
     public override UndoAction Clone()
     {
-        return new DetachedPasteUndoAction(_an?.Clone());
+        return new DetachedPasteUndoAction(Command?.Clone());
     }
 }

@@ -166,7 +166,7 @@ internal class QuickPatternStyle : DropDownControl
         Graphics g = e.Graphics;
         // Pattern number 0 or below paints no fill, leaving only the white background and the
         // focus frame.
-        if (patternStyleControl.txtPatternNo > 0 )
+        if (patternStyleControl.SelectedIndex > 0 )
         {
             var currentPattern = patternStyleControl.SelectedFill();
             var clientRectangle = _panel.ClientRectangle;
@@ -209,11 +209,11 @@ internal class QuickPatternStyle : DropDownControl
     /// </summary>
     public int PatternIndex
     {
-        get { return patternStyleControl.txtPatternNo; }
+        get { return patternStyleControl.SelectedIndex; }
         set
         {
             // PatternChanged is raised on every set, even when the index is unchanged.
-            patternStyleControl.txtPatternNo = value;
+            patternStyleControl.SelectedIndex = value;
             RaiseChanged();
         }
     }

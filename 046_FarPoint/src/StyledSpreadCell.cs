@@ -300,7 +300,7 @@ internal sealed class StyledSpreadCell : Cell
                                 // Background colors are compared after resolving through the
                                 // workbook, so two formats that give the same effective color
                                 // count as equal.
-                                if (!CellPainter.BackColor(ref format, sheetView.Worksheet.WorkbookImpl, true).Equals(CellPainter.BackColor(ref _format, sheetView.Worksheet.WorkbookImpl, true)))
+                                if (!CellPainter.GetBackColor(ref format, sheetView.Worksheet.WorkbookImpl, true).Equals(CellPainter.GetBackColor(ref _format, sheetView.Worksheet.WorkbookImpl, true)))
                                 {
                                     CellPainter.SetBackColor(ref _format, Color.Empty);
                                 }
@@ -344,7 +344,7 @@ internal sealed class StyledSpreadCell : Cell
 
                                 // Locked is read with the workbook's flatten-styles setting, so
                                 // both sides resolve protection the same way.
-                                if (!CellPainter.GetLocked(ref format, flattened).Equals(CellPainter.GetLocked(ref this._format, flattened)))
+                                if (!CellPainter.IsLocked(ref format, flattened).Equals(CellPainter.IsLocked(ref this._format, flattened)))
                                 {
                                     CellPainter.ResetLocked(ref _format);
                                 }
@@ -962,7 +962,7 @@ DefaultValue( typeof( string ), "" )
         {
             if (this._groupStyle)
             {
-                return this._formated ? CellPainter.BackColor(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, true) : base.BackColorValue;
+                return this._formated ? CellPainter.GetBackColor(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, true) : base.BackColorValue;
             }
             else if (this._info != null)
             {
@@ -1235,7 +1235,7 @@ DefaultValue( typeof( string ), "" )
         {
             if (this._groupStyle)
             {
-                return this._formated ? CellPainter.Border(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, false) : base.BorderInternal;
+                return this._formated ? CellPainter.GetBorder(ref this._format, OwningSheetView.Worksheet.WorkbookImpl, false) : base.BorderInternal;
             }
             if (this._info != null)
             {

@@ -29,7 +29,7 @@ internal sealed class UndoCommandManager : CommandManager
                 var spd = wrapper.spreadControl;
                 if (spd != null)
                 {
-                    spd.UndoManager.m_b();
+                    spd.UndoManager.ClearHistory();
                 }
             }
         }

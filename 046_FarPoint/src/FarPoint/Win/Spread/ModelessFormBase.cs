@@ -1331,9 +1331,9 @@ namespace FarPoint.Win.Spread
                     var syntaxHighlight = fe.Highlight(value, false);
                     fe.ExitContext();
                     var preview = this.spread.FormulaEditor2;
-                    preview.Clear();
+                    preview.Reset();
                     syntaxHighlight?.Accept(preview, row, column);
-                    var items = preview.GetResult();
+                    var items = preview.GetReferences();
                     if (items != null && items.Length != 0)
                     {
                         var r1C1 = activeSheet.ReferenceStyle == ReferenceStyle.R1C1;

@@ -3953,7 +3953,7 @@ namespace FarPoint.Win.Spread
             if(formatter!=null && !(formatter is UniversalCellType))
             {
                 NumberFormatExtendData numberFormatData = new NumberFormatExtendData();
-                numberFormatData.p_b = this.formatter;
+                numberFormatData.Formatter = this.formatter;
                 return numberFormatData;
             }
             return null;
@@ -3992,7 +3992,7 @@ namespace FarPoint.Win.Spread
             IBorder converted;    
             // The border is replaced only when the conversion yields a result. A null conversion
             // leaves the current border.
-            if ((converted = CellPainter.m_d(ref scBorder, workbook, false, false)) != null)
+            if ((converted = CellPainter.ToComplexBorder(ref scBorder, workbook, false, false)) != null)
                 this.Border = converted;
         }
 

@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread.Model
 
         private void ApplyGroupingPolicy(GroupingPolicy value)
         {
-            if (value == GroupingPolicy.Custom)
+            if (value == GroupingPolicy.NotSet)
                 return;
 
             if (!policyChanged)

@@ -1268,7 +1268,7 @@ namespace FarPoint.Win.Spread {
             }
             if (_spread != null && _spread.HasUIManager())
             {
-                _spread.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Paste);
+                _spread.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Cell);
             }
         }
     }

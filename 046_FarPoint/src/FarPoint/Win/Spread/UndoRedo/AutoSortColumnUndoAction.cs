@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 		{
 			if (this.sheetView != null)
 			{
-				this.viewRowIndexes = this.sheetView.Models.GetViewRowIndexes();
+				this.viewRowIndexes = this.sheetView.Models.GetRowViewOrder();
 				this.prevColumn = this.sheetView.autoSortedColumn;
 				this.prevAscending = this.sheetView.autoSortAscending;
 				var groupingSortInfo = this.sheetView.EnhancedSortInfo;
@@ -186,8 +186,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 				}
 				else
 				{
-					object[] indexes = this.sheetView.Models.GetViewRowIndexes();
-					this.sheetView.Models.SetViewRowIndexes(this.viewRowIndexes);
+					object[] indexes = this.sheetView.Models.GetRowViewOrder();
+					this.sheetView.Models.SetRowViewOrder(this.viewRowIndexes);
 					this.sheetView.autoSortedColumn = -1;
 					this.sheetView.SetColumnSortIndicator(this.column, FarPoint.Win.Spread.Model.SortIndicator.None);
 					// The loop only compares orders and changes no state.

@@ -726,7 +726,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                         view.Owner.RaiseUserFormulaEntered(view, row, column);
                                     }
                                 }
-                                sheetView.RalraNo.RefreshState(StateType.All);
+                                sheetView.RalraNo.RefreshState(StateType.Cell);
                             }
                             catch (FarPoint.Win.Spread.Model.ParseException exception)
                             {
@@ -886,7 +886,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     {
                         sheetView.Worksheet.Cells[row, column].ApplyNumberFormat(_style);
                     }
-                    sheetView.RalraNo.RefreshState(StateType.All);
+                    sheetView.RalraNo.RefreshState(StateType.Cell);
                 }
                 else if (row == -1 && 0 <= column && column <= sheetView.ColumnCount)
                 {

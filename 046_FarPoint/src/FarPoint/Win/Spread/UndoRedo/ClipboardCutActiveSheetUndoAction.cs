@@ -102,7 +102,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 ((DefaultSheetDataModel)this.spreadView.Sheets[this.sheetIndex].DataModel).NotRecalculateDependentFormulas = true;
                             }
-                            this.spreadView.Sheets.m_e(this.sheetIndex, true, false, true);
+                            this.spreadView.Sheets.RemoveSheetCore(this.sheetIndex, true, false, true);
                         }
                     }
                 }

@@ -136,7 +136,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     string key = enumerator.Current as string;
                                     FarPoint.CalcEngine.Expression expression = this.sheet.GetCustomName(key, true);
 
-                                    expression = parser.m_av(expression, this.sheet.DataModel, view.DataModel);
+                                    expression = parser.RebindExternalExpression(expression, this.sheet.DataModel, view.DataModel);
                                     this.sheet.AddCustomName(key, expression, true, view.GetCustomNameComment(key, true));
                                 }
 
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                         while (enumerator2.MoveNext())
                                         {
                                             string str4 = enumerator2.Current as string;
-                                            FarPoint.CalcEngine.Expression expression2 = parser.m_as(str4, this.sheet, view);
+                                            FarPoint.CalcEngine.Expression expression2 = parser.ResolveSheetCustomName(str4, this.sheet, view);
                                             if (expression2 != null)
                                             {
                                                 this.sheet.AddCustomName(str4, expression2, true, view.GetCustomNameComment(str4, false));
@@ -225,11 +225,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 {
                                     if (source.Category != null)
                                     {
-                                        source.Category.m_d(this.originalSheetName, this.sheet);
+                                        source.Category.ReplaceSheet(this.originalSheetName, this.sheet);
                                     }
                                     if (source.SeriesName != null)
                                     {
-                                        source.SeriesName.m_d(this.originalSheetName, this.sheet);
+                                        source.SeriesName.ReplaceSheet(this.originalSheetName, this.sheet);
                                     }
                                     foreach (SeriesDataField field in source.Data)
                                     {

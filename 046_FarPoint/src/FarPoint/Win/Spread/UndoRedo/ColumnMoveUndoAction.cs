@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 sheetView.Models.ColumnFooterSpan.Clear();
                             }
                         }
-                        if (retValue) sheetView.RalraNo?.RefreshState(StateType.Dirty);
+                        if (retValue) sheetView.RalraNo?.RefreshState(StateType.Cell);
                         return retValue;
                     }
                 }

@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 						if (actionSucceed)
 						{
 							// The state is refreshed only after a fully successful move.
-							sheetView.RalraNo?.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Data);
+							sheetView.RalraNo?.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Cell);
 						}
 						return actionSucceed;
 					}
@@ -576,9 +576,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                     // The cached sizes over the whole group span are dropped so they are
                     // recalculated. For example, Start 3 and End 7 remove 5 entries.
                     if (isRowGroup)
-                        this.sheetView.CachedLinearRangeAxisManager.RemoveHeight(group.Start, group.End - group.Start + 1);
+                        this.sheetView.CachedLinearRangeAxisManager.RemoveRowSizes(group.Start, group.End - group.Start + 1);
                     else
-                        this.sheetView.CachedLinearRangeAxisManager.RemoveWidth(group.Start, group.End - group.Start + 1);
+                        this.sheetView.CachedLinearRangeAxisManager.RemoveColumnSizes(group.Start, group.End - group.Start + 1);
 
                     this.sheetView.DrawingContainer.UpdateShapesForRangeGroup(group.Start, group.End - group.Start + 1, action, isRowGroup, null);
 
@@ -823,9 +823,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 						int start = (int) oneBasedAdjustmentList[0];
 						int sectionCount = oneBasedAdjustmentList.IndexOf(-1); // count till the -1 separator
 						if (this.isRowGroup)
-							this.sheetView.CachedLinearRangeAxisManager.RemoveHeight(start, sectionCount);
+							this.sheetView.CachedLinearRangeAxisManager.RemoveRowSizes(start, sectionCount);
 						else
-							this.sheetView.CachedLinearRangeAxisManager.RemoveWidth(start, sectionCount);
+							this.sheetView.CachedLinearRangeAxisManager.RemoveColumnSizes(start, sectionCount);
 
 						// bExpanded holds the direction of the last index changed and is used for
 						// every section.

@@ -27,9 +27,9 @@ internal class PivotSortDialog : System.Windows.Forms.Form
     private RalraNo _ralraNo;
     IPivotField iPivotField;
     private IPivotTable iPivotTable = null;
-    private SortSectionPanel groupSortOption;
-    private SortSectionPanel traceSummary;
-    private SortSectionPanel traceOKCancel;
+    private UnderlinedLabel groupSortOption;
+    private UnderlinedLabel traceSummary;
+    private UnderlinedLabel traceOKCancel;
     private System.Windows.Forms.ComboBox cboDescending;
     private System.Windows.Forms.ComboBox cboAscending;
     private System.Windows.Forms.RadioButton rdDescending;
@@ -276,7 +276,7 @@ internal class PivotSortDialog : System.Windows.Forms.Form
             autoSortField = -1;
         }
         var cmd = PivotTableCommand.SortField(this.iPivotTable, this.iPivotField.Index, fieldSortType, autoSortField, SortType.Value);
-        _ralraNo.p_b.WorkbookSet.CommandManager.Execute(cmd, _ralraNo.p_b, true);
+        _ralraNo.Workbook.WorkbookSet.CommandManager.Execute(cmd, _ralraNo.Workbook, true);
         // buttonOk already has DialogResult OK in the designer; setting it here as well closes the
         // dialog after the command has run.
         DialogResult = DialogResult.OK;
@@ -328,8 +328,8 @@ internal class PivotSortDialog : System.Windows.Forms.Form
         this._msgManager = new FarPoint.MultilingualResourcesManager(typeof(PivotSortDialog));
 
         this.Text = String.Format(this._msgManager.GetString("Title.Text"), this.iPivotField.Name);
-        this.buttonCancel.Text = CommonResources.m_ae(("Button.Cancel"));
-        this.buttonOk.Text = CommonResources.m_ae(("Button.OK"));
+        this.buttonCancel.Text = SpreadResources.ResourceStrings2.GetString("Button.Cancel");
+        this.buttonOk.Text = SpreadResources.ResourceStrings2.GetString("Button.OK");
         this.rdDescending.Text = this._msgManager.GetString("radioDescending.Text");
         this.rdAscending.Text = this._msgManager.GetString("radioAscending.Text");
         this.rdManual.Text = this._msgManager.GetString("radioManual.Text");
@@ -364,9 +364,9 @@ internal class PivotSortDialog : System.Windows.Forms.Form
     {
         this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
         this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();
-        this.groupSortOption = new SortSectionPanel();
-        this.traceSummary = new SortSectionPanel();
-        this.traceOKCancel = new SortSectionPanel();
+        this.groupSortOption = new UnderlinedLabel();
+        this.traceSummary = new UnderlinedLabel();
+        this.traceOKCancel = new UnderlinedLabel();
         this.cboDescending = new System.Windows.Forms.ComboBox();
         this.cboAscending = new System.Windows.Forms.ComboBox();
         this.rdDescending = new System.Windows.Forms.RadioButton();

@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
 				return;
 			
 			SpreadView view = owner.GetRootWorkbook();
-			var zoomVal = CellSizeCalculator.m_s(sheet, owner.AnnotationHandler.m_dr(view, 0), owner.AnnotationHandler.m_ds(view, 0));
+			var zoomVal = CellSizeCalculator.m_s(sheet, owner.AnnotationHandler.GetViewportWidth(view, 0), owner.AnnotationHandler.GetViewportHeight(view, 0));
 			// The fit factor becomes a whole percent, with halves rounded away from zero. Example:
 			// 0.4567 gives 45.67 and then 46.
 			var zoomPercent = (float)Math.Round((double)(zoomVal * 100), MidpointRounding.AwayFromZero);
@@ -349,7 +349,7 @@ namespace FarPoint.Win.Spread
 					var ele = elements[i] as ZoomSliderStatusBarElement;
 					// The slider gets the fraction val / 100, so 150 becomes 1.5, and the text
 					// element shows "150%".
-					ele.m_a(ele.m_b(val / 100f));
+					ele.SetPosition(ele.ZoomToPosition(val / 100f));
 				}
 				else if (elements[i] is ZoomStatusBarElement)
 				{
@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread
 			{
 				selRanges.Add(sheetView.SelectionModel[i]) ;
             }
-            selRanges = CellRangeConverter2.m_i(selRanges, sheetView.RowCount, sheetView.ColumnCount);
+            selRanges = CellRangeConverter2.GetUncoveredRanges(selRanges, sheetView.RowCount, sheetView.ColumnCount);
 			// If the converted list is null, nothing is accumulated for this pass.
 			if(selRanges == null)
 				return;

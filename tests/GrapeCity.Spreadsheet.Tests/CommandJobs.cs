@@ -106,5 +106,25 @@ namespace GrapeCity.Spreadsheet.Tests
             insert.Undo();
             Assert.Equal(1, book.Worksheets.Count);
         }
+
+        [Fact]
+        public void SparklineGroupFromDataAndLocationReadsItsRowsAndUndoRemovesIt()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, 3.0);
+            sheet.SetValue(0, 1, "x");
+            sheet.SetValue(0, 2, -1.0);
+            sheet.SetValue(1, 0, 5.0);
+            var add = SparklineCommand.AddSparklineGroup(sheet, SparkType.Line, "A1:C2", "E1:E2");
+            Assert.True(add.Execute().Success);
+            var first = sheet.Sparklines[0, 4];
+            Assert.Equal("A1:C1", first.DataRange.GetRefersTo(0, 4));
+            Assert.Equal(new[] { 3.0, double.NaN, -1.0 }, first.DataRange.Values);
+            Assert.Equal(-1.0, first.DataRange.MinValue);
+            Assert.Same(first.Group, sheet.Sparklines[1, 4].Group);
+            Assert.False(SparklineCommand.AddSparklineGroup(sheet, SparkType.Line, "A1:C2", "E1:F2").Execute().Success);
+            add.Undo();
+            Assert.Null(sheet.Sparklines[0, 4]);
+        }
     }
 }

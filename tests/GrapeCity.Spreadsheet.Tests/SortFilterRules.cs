@@ -58,5 +58,36 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.True(sheet.FormatConditions.IsDeleteCfIndex(0));
             Assert.Null(rule.GetFormatConditions());
         }
+
+        private sealed class Approval
+        {
+            public bool Ok;
+        }
+
+        private sealed class ContextValidator : DataValidator
+        {
+            public override bool IsValid(Worksheet sheet, int row, int column, object value) => false;
+
+            internal override bool IsMatchedInternal(ref Conditional.MatchData matchData) => true;
+
+            protected internal override bool Apply(ref Conditional.MatchData matchData, ref DataValidationExecutedResult result)
+            {
+                result.IsValid &= GetContextData(matchData) is Approval a && a.Ok;
+                return true;
+            }
+        }
+
+        [Fact]
+        public void ValidatorsJudgeThroughTheCallersContextAfterTheRulesOwnCheck()
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            var rule = sheet.DataValidations.Add(new[] { new Reference(0, 0, 3, 0) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");
+            rule.AddItem(new ContextValidator());
+            sheet.SetValue(1, 0, 5.0);
+            Assert.True(sheet.DataValidations.Execute(1, 0, new Approval { Ok = true }).IsValid);
+            Assert.False(sheet.DataValidations.Execute(1, 0, new Approval { Ok = false }).IsValid);
+            sheet.SetValue(2, 0, 50.0);
+            Assert.False(sheet.DataValidations.Execute(2, 0, new Approval { Ok = true }).IsValid);
+        }
     }
 }

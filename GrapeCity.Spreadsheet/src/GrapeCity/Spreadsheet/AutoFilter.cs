@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet
         public void ApplyFilter() => ApplyFilter(true);
 
         /// <summary>Hides the data rows that fail a column's filter and shows the others the filter hid.</summary>
-        public void ApplyFilter(bool notify)
+        public virtual void ApplyFilter(bool notify)
         {
             foreach (var c in columns.Values) c.ResetPass();
             Worksheet.GetUsedBounds(out int lastRow, out _);
@@ -94,11 +94,11 @@ namespace GrapeCity.Spreadsheet
                     if (!c.IsMatch(r)) { show = false; break; }
                 if (show)
                 {
-                    if (hiddenByFilter.Remove(r)) layout.SetRowVisible(r, true);
+                    if (hiddenByFilter.Remove(r)) layout.SetRowFilteredOut(r, false);
                 }
                 else if (layout.IsRowVisible(r))
                 {
-                    layout.SetRowVisible(r, false);
+                    layout.SetRowFilteredOut(r, true);
                     hiddenByFilter.Add(r);
                 }
             }
@@ -112,7 +112,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Shows the rows the filter hid (dropping the filters too when <paramref name="clearFilters"/>).</summary>
         public void ShowAllData(bool clearFilters)
         {
-            foreach (int r in hiddenByFilter) Worksheet.LayoutManager.SetRowVisible(r, true);
+            foreach (int r in hiddenByFilter) Worksheet.LayoutManager.SetRowFilteredOut(r, false);
             hiddenByFilter.Clear();
             if (clearFilters) foreach (var c in columns.Values) c.Clear();
             Worksheet.WorkbookSet?.NotifyState(new WorksheetStateEventArgs { Filter = true });

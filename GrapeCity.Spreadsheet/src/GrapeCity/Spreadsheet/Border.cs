@@ -32,6 +32,9 @@ namespace GrapeCity.Spreadsheet
 
         public BorderLine Vertical { get; set; }
 
+        /// <summary>What a host keeps with the border (its own line data), compared and merged with the lines.</summary>
+        public object Extended { get; set; }
+
         /// <summary>The line of one edge, as a range's Borders[index] names it.</summary>
         public BorderLine this[BordersIndex index]
         {
@@ -68,6 +71,14 @@ namespace GrapeCity.Spreadsheet
         public bool IsEmpty() => !Left.HasSetting() && !Top.HasSetting() && !Right.HasSetting() && !Bottom.HasSetting()
             && !Diagonal.HasSetting() && !Horizontal.HasSetting() && !Vertical.HasSetting();
 
+        /// <summary>True when some line of the border draws (is set to a style other than none).</summary>
+        public bool IsDisplayable()
+        {
+            foreach (var l in new[] { Left, Top, Right, Bottom, Diagonal, Horizontal, Vertical })
+                if (l.HasSetting() && l.Style != BorderLineStyle.None) return true;
+            return false;
+        }
+
         /// <summary>Takes the lines <paramref name="other"/> sets: all when <paramref name="overwrite"/>, else only those unset here.</summary>
         public void Merge(Border other, bool overwrite)
         {
@@ -78,11 +89,16 @@ namespace GrapeCity.Spreadsheet
             if (other.Diagonal.HasSetting() && (overwrite || !Diagonal.HasSetting())) { Diagonal = other.Diagonal; DiagonalUp = other.DiagonalUp; DiagonalDown = other.DiagonalDown; }
             if (other.Horizontal.HasSetting() && (overwrite || !Horizontal.HasSetting())) Horizontal = other.Horizontal;
             if (other.Vertical.HasSetting() && (overwrite || !Vertical.HasSetting())) Vertical = other.Vertical;
+            if (other.Extended != null && (overwrite || Extended == null)) Extended = other.Extended;
         }
 
         public bool Equals(Border other) => Left == other.Left && Top == other.Top && Right == other.Right && Bottom == other.Bottom
             && Diagonal == other.Diagonal && DiagonalUp == other.DiagonalUp && DiagonalDown == other.DiagonalDown
-            && Horizontal == other.Horizontal && Vertical == other.Vertical;
+            && Horizontal == other.Horizontal && Vertical == other.Vertical && Equals(Extended, other.Extended);
+
+        public static bool operator ==(Border a, Border b) => a.Equals(b);
+
+        public static bool operator !=(Border a, Border b) => !a.Equals(b);
 
         public override bool Equals(object obj) => obj is Border b && Equals(b);
 

@@ -79,10 +79,10 @@ namespace GrapeCity.Spreadsheet
             return new DataValidationSuggestionList(items);
         }
 
-        public override bool IsValid(Worksheet sheet, int row, int column, object value)
+        protected override bool CheckValue(Worksheet sheet, int row, int column, object value)
         {
             value = CellValue.Normalize(value);
-            if (value == null || (value is string s0 && s0.Length == 0)) return IgnoreBlank && base.IsValid(sheet, row, column, value);
+            if (value == null || (value is string s0 && s0.Length == 0)) return IgnoreBlank;
             bool ok;
             switch (Type)
             {
@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet
                     ok = Compare(n, sheet, row, column);
                     break;
             }
-            return ok && base.IsValid(sheet, row, column, value);
+            return ok;
         }
 
         private bool Compare(double n, Worksheet sheet, int row, int column)

@@ -48,12 +48,34 @@ namespace GrapeCity.Spreadsheet
         public void AddItem(DataValidator validator) => AddItemCore(validator);
 
         /// <summary>True when the value passes the rule for the cell (row, column).</summary>
-        public virtual bool IsValid(Worksheet sheet, int row, int column, object value)
+        public bool IsValid(Worksheet sheet, int row, int column, object value)
         {
-            foreach (var v in GetItems())
-                if (!v.IsValid(sheet, row, column, value)) return false;
-            return true;
+            var match = new MatchData(sheet, row, column) { Value = value };
+            return Execute(ref match).IsValid;
         }
+
+        /// <summary>
+        /// Judges the value of a match: the rule's own check, then each validator (a validator that does not match
+        /// fails the value; a matching one may fold its answer into the result).
+        /// </summary>
+        internal DataValidationExecutedResult Execute(ref MatchData match)
+        {
+            var result = new DataValidationExecutedResult(this, CheckValue(match.Worksheet, match.Row, match.Column, match.Value));
+            if (!result.IsValid) return result;
+            foreach (var v in GetItems())
+            {
+                if (!v.IsMatchedInternal(ref match))
+                {
+                    result.IsValid = false;
+                    break;
+                }
+                v.Apply(ref match, ref result);
+            }
+            return result;
+        }
+
+        /// <summary>The rule's own check of a value, before its validators (any value passes here).</summary>
+        protected virtual bool CheckValue(Worksheet sheet, int row, int column, object value) => true;
 
         /// <summary>The values a dropdown of the cell offers, or null.</summary>
         public virtual DataValidationSuggestionList GetSuggestionList(int row, int column) => null;

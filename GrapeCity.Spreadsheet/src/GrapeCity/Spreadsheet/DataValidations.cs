@@ -48,8 +48,9 @@ namespace GrapeCity.Spreadsheet
         {
             var v = this[row, column];
             if (v == null) return new DataValidationExecutedResult(null, true);
-            object value = context is string || (context != null && context.GetType().IsPrimitive) || context is System.DateTime ? context : Worksheet.GetValue(row, column);
-            return new DataValidationExecutedResult(v, v.IsValid(Worksheet, row, column, value));
+            bool isValue = context is string || (context != null && context.GetType().IsPrimitive) || context is System.DateTime;
+            var match = new MatchData(Worksheet, row, column) { Value = isValue ? context : Worksheet.GetValue(row, column), ContextData = isValue ? null : context };
+            return v.Execute(ref match);
         }
     }
 }

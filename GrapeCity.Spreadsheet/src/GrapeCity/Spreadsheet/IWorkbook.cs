@@ -34,6 +34,14 @@ namespace GrapeCity.Spreadsheet
 
         bool Date1904 { get; set; }
 
+        /// <summary>The file the workbook was opened from or saved to, or null.</summary>
+        string FullName { get; }
+
+        /// <summary>The folder of <see cref="FullName"/>.</summary>
+        string Path { get; }
+
+        WorkbookFeatures Features { get; }
+
         bool ProtectStructure { get; }
 
         DocumentProperties BuiltinDocumentProperties { get; }

@@ -75,6 +75,8 @@ namespace GrapeCity.Spreadsheet
 
         int[] GetPinnedColumns();
 
+        void RefineAccessibleRangeReference(ref Reference reference);
+
         object GetValue(int row, int column);
 
         /// <summary>Sets one value, or a block of values from the cell (row, column) when given object[,].</summary>

@@ -37,6 +37,14 @@ namespace GrapeCity.Spreadsheet
 
         public int IconCount => icons.Length;
 
+        /// <summary>A copy with its own icons (the thresholds are copied by the base).</summary>
+        public override CfRule Clone()
+        {
+            var copy = (IconSetCfRule)base.Clone();
+            copy.icons = (CfIcon[])icons.Clone();
+            return copy;
+        }
+
         public CfIcon GetIcon(int index) => icons[index];
 
         public void SetIcon(int index, CfIcon icon) => icons[index] = icon;

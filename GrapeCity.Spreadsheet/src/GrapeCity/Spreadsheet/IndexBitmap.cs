@@ -46,6 +46,31 @@ namespace GrapeCity.Spreadsheet
             return -1;
         }
 
+        /// <summary>True when no index from <paramref name="start"/> to <paramref name="end"/> is in the set.</summary>
+        public bool IsEmpty(int start, int end)
+        {
+            int n = Next(start);
+            return n < 0 || n > end;
+        }
+
+        /// <summary>True when every index from <paramref name="start"/> to <paramref name="end"/> is in the set.</summary>
+        public bool IsFilled(int start, int end)
+        {
+            for (int i = System.Math.Max(0, start); i <= end; i++)
+                if (!Get(i)) return false;
+            return true;
+        }
+
+        /// <summary>True when some index from <paramref name="start"/> to <paramref name="end"/> is not in the set.</summary>
+        public bool ContainsUnset(int start, int end) => start <= end && !IsFilled(start, end);
+
+        /// <summary>Adds the indexes of <paramref name="other"/> from <paramref name="start"/> to <paramref name="end"/>.</summary>
+        public void Or(IndexBitmap other, int start, int end)
+        {
+            for (int i = other.Next(start); i >= 0 && i <= end; i = other.Next(i + 1))
+                Set(i);
+        }
+
         public IndexBitmap Clone()
         {
             var b = new IndexBitmap { bits = (BitArray)bits.Clone(), count = count };

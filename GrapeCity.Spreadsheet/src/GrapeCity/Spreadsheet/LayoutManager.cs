@@ -196,6 +196,12 @@ namespace GrapeCity.Spreadsheet
             Changed();
         }
 
+        /// <summary>
+        /// Hides (true) or shows a row an auto filter filters out or lets through; a layout that keeps the filtered rows
+        /// apart from the rows hidden by hand overrides it.
+        /// </summary>
+        public virtual void SetRowFilteredOut(int row, bool filteredOut) => SetRowVisible(row, !filteredOut);
+
         /// <summary>Hides (true) or shows a row.</summary>
         public void SetRowHidden(int row, bool hidden) => SetRowVisible(row, !hidden);
 

@@ -21,7 +21,7 @@ namespace GrapeCity.Spreadsheet
 
         public SparklineDataSource DataRange { get; private set; }
 
-        Reference ISparkline.DataRange => DataRange.GetReference().Range;
+        Reference ISparkline.DataRange => DataRange.Reference.Range;
 
         public SparklineSetting Setting => Group?.Setting;
 

@@ -1,45 +1,79 @@
 using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.Data;
 
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>The cells a sparkline (or its group's date axis) reads, given as a reference formula ("Sheet1!A1:E1").</summary>
-    public class SparklineDataSource
+    public class SparklineDataSource : CellRangeDataSource<double>
     {
         public SparklineDataSource(Worksheet worksheet, string formula)
+            : base(worksheet, formula)
         {
-            Worksheet = worksheet;
-            Formula = formula;
         }
 
-        public Worksheet Worksheet { get; }
+        /// <summary>A cell without a number reads as NaN (a gap of the sparkline).</summary>
+        protected override double ConvertValue(object value) => value is double d ? d : double.NaN;
 
-        public string Formula { get; set; }
-
-        /// <summary>The sheet and block the formula names, or empty when it names none.</summary>
-        public WorksheetReference GetReference()
+        /// <summary>The formula's value: the reference, or #REF! when the formula names no cells (empty for no formula).</summary>
+        public CellValue Value
         {
-            if (string.IsNullOrEmpty(Formula) || Worksheet == null) return WorksheetReference.Empty;
-            string text = Formula.StartsWith("=") ? Formula : "=" + Formula;
-            if (!Worksheet.Workbook.FormulaEngine.TryParse(text, Worksheet, 0, 0, out var e) || !(e is ReferenceExpression re)) return WorksheetReference.Empty;
-            var sheet = re.SheetName != null ? Worksheet.Workbook.FindSheet(re.SheetName) : Worksheet;
-            if (sheet == null) return WorksheetReference.Empty;
-            var r = re.Reference.GetAbsoluteReference(0, 0);
-            return new WorksheetReference(sheet, r.Row, r.Column, r.Row2, r.Column2);
+            get
+            {
+                if (string.IsNullOrEmpty(Formula)) return new CellValue(null);
+                var wr = Reference;
+                if (wr.IsEmpty) return new CellValue(CalcError.Reference);
+                return new CellValue(new RangeReference(wr.Range.Row, wr.Range.Column, wr.Range.Row2, wr.Range.Column2));
+            }
         }
 
-        /// <summary>The numbers of the cells, in order (null for cells without a number).</summary>
-        public double?[] GetValues()
+        /// <summary>The least number of the cells, or NaN when they hold none.</summary>
+        public double MinValue => Extreme(false);
+
+        /// <summary>The greatest number of the cells, or NaN when they hold none.</summary>
+        public double MaxValue => Extreme(true);
+
+        private double Extreme(bool max)
         {
-            var wr = GetReference();
-            if (wr.IsEmpty) return new double?[0];
-            var s = (Worksheet)wr.Worksheet;
-            var list = new System.Collections.Generic.List<double?>();
-            for (int r = wr.Range.Row; r <= wr.Range.Row2; r++)
-                for (int c = wr.Range.Column; c <= wr.Range.Column2; c++)
-                    list.Add(CellValue.Normalize(s.GetValue(r, c)) is double d ? d : (double?)null);
-            return list.ToArray();
+            double result = double.NaN;
+            var values = Values;
+            if (values == null) return result;
+            foreach (var v in values)
+                if (!double.IsNaN(v) && (double.IsNaN(result) || (max ? v > result : v < result))) result = v;
+            return result;
         }
 
-        public override string ToString() => Formula;
+        /// <summary>The formula in A1 style as read from the cell (row, column) (A1 text names the same cells from anywhere).</summary>
+        public string GetRefersTo(int row, int column)
+        {
+            var re = Parse(Formula, 0, 0, false);
+            return re == null ? Formula : Worksheet.UnparseFormula(re, 0, 0, false);
+        }
+
+        /// <summary>The formula in R1C1 style, its cells given by row and column numbers.</summary>
+        public string RefersToR1C1
+        {
+            get
+            {
+                var re = Parse(Formula, 0, 0, false);
+                if (re == null) return Formula;
+                var abs = new ReferenceExpression(re.Reference.GetAbsoluteReference(0, 0), re.SheetName);
+                return Worksheet.UnparseFormula(abs, 0, 0, true);
+            }
+        }
+
+        /// <summary>Sets the formula from text written for the cell (row, column) in the workbook's reference style.</summary>
+        public void SetRefersTo(int row, int column, string formula)
+        {
+            var re = Parse(formula, row, column, null);
+            if (re == null)
+            {
+                Formula = formula;
+                return;
+            }
+            var abs = re.Reference.GetAbsoluteReference(row, column);
+            var r = re.Reference;
+            var moved = new RangeReference(abs.Row, abs.Column, r.Relation, abs.Row2, abs.Column2, r.Relation2);
+            Formula = Worksheet.UnparseFormula(new ReferenceExpression(moved, re.SheetName), 0, 0, false);
+        }
     }
 }

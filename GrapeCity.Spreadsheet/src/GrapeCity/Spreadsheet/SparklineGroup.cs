@@ -40,6 +40,9 @@ namespace GrapeCity.Spreadsheet
 
         internal void Remove(Sparkline s) => items.Remove(s);
 
+        /// <summary>Drops every sparkline of the group (the storage's cells are left to the caller).</summary>
+        internal void RemoveAll() => items.Clear();
+
         public void ModifyDateRange(string formula) => DateRange = new SparklineDataSource(Worksheet, formula);
 
         public Color SeriesColor { get => Setting.SeriesColor; set => Setting.SeriesColor = value; }

@@ -1,7 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+using GrapeCity.IO.Packaging;
+using GrapeCity.Spreadsheet.IO.Exchangeable;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+
 namespace GrapeCity.Spreadsheet
 {
-    public partial class Workbook
+    public partial class Workbook : IExtensibleObject<Workbook>
     {
+        private readonly List<IExtension<Workbook>> extensions = new List<IExtension<Workbook>>();
+
+        ICollection<IExtension<Workbook>> IExtensibleObject<Workbook>.Extensions => extensions;
+
+        /// <summary>
+        /// Reads the extension data of <paramref name="key"/> through the attached extension of that key (other than
+        /// <paramref name="obj"/> itself); data no extension takes is passed over.
+        /// </summary>
+        protected virtual void ImportExtensionData(XmlReader reader, PackagePart part, ImportContext context, IExtensibleObject<Workbook> obj, Guid key)
+        {
+            foreach (var e in extensions)
+                if (e.Key == key && !ReferenceEquals(e, obj))
+                {
+                    e.ImportExtensionData(reader, part, context, obj, key);
+                    return;
+                }
+            OpenXmlHelper.IgnoreReadingElement(reader);
+        }
+
+        /// <summary>Writes the extension data of <paramref name="key"/> through the attached extension of that key (other than <paramref name="obj"/>).</summary>
+        protected virtual void ExportExtensionData(XmlWriter writer, ExportContext context, IExtensibleObject<Workbook> obj, Guid key)
+        {
+            foreach (var e in extensions)
+                if (e.Key == key && !ReferenceEquals(e, obj))
+                {
+                    e.ExportExtensionData(writer, context, obj, key);
+                    return;
+                }
+        }
+
         internal void RaiseWorksheetCreated(Worksheet worksheet, bool initializeStyles, bool createChartData)
             => OnWorksheetCreated(worksheet, initializeStyles, createChartData);
 

@@ -62,6 +62,9 @@ namespace GrapeCity.Spreadsheet
 
         public CompatibleFeatures CompatibleFeatures { get; }
 
+        /// <summary>How the workbook behaves when the user edits and pastes.</summary>
+        public WorkbookFeatures Features { get; } = new WorkbookFeatures();
+
         public DocumentProperties BuiltinDocumentProperties { get; set; }
 
         public IDocumentProperties CustomDocumentProperties { get; }

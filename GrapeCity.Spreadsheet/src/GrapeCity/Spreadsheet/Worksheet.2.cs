@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>Clips a block to the sheet (a whole row or column given as -1 becomes all of it).</summary>
-        public void RefineAccessibleRangeReference(ref Reference reference)
+        public override void RefineAccessibleRangeReference(ref Reference reference)
         {
             int r1 = Math.Max(0, reference.Row), c1 = Math.Max(0, reference.Column);
             int r2 = reference.Row2 < 0 ? RowCount - 1 : Math.Min(RowCount - 1, reference.Row2);

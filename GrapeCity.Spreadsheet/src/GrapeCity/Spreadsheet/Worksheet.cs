@@ -120,7 +120,7 @@ namespace GrapeCity.Spreadsheet
         #region values and formulas
 
         /// <summary>The value of a cell: the value set, or the computed result of its formula; null when empty.</summary>
-        public object GetValue(int row, int column)
+        public override object GetValue(int row, int column)
         {
             var c = Find(row, column);
             if (c == null) return null;
@@ -188,7 +188,9 @@ namespace GrapeCity.Spreadsheet
             SetExpression(row, column, expr);
         }
 
-        public Expression GetExpression(int row, int column) => Find(row, column)?.Formula;
+        public override Expression GetExpression(int row, int column) => Find(row, column)?.Formula;
+
+        public override object GetUnspilledValue(int row, int column) => IsSpilledCell(row, column) ? null : GetValue(row, column);
 
         public void SetExpression(int row, int column, Expression expression)
         {

@@ -23,6 +23,7 @@ namespace GrapeCity.Spreadsheet.Commands
             for (int i = 0; i < ranges.Length; i++) refs[i] = new WorksheetReference(Worksheet, ranges[i]);
             Worksheet.WorkbookSet?.StartClipboardUI(refs, Cut);
             result.CopyingRanges = refs;
+            result.CommandAction = Cut ? CommandActions.Cut : CommandActions.Copy;
         }
     }
 }

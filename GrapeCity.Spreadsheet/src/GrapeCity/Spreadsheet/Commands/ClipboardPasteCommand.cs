@@ -216,8 +216,14 @@ namespace GrapeCity.Spreadsheet.Commands
             var target = transpose ? TargetBlock(src.ColumnCount, src.RowCount) : TargetBlock(src.RowCount, src.ColumnCount);
             if (target.RowCount < (transpose ? src.ColumnCount : src.RowCount) || target.ColumnCount < (transpose ? src.RowCount : src.ColumnCount))
             {
-                result.Success = false;
-                return;
+                // Past the end of the sheet: nothing is pasted, or what fits when the workbook says so.
+                if (sheet.Workbook.Features.PastingExceededValues == PastingExceededValues.Cancel)
+                {
+                    result.Success = false;
+                    return;
+                }
+                int rows = transpose ? target.ColumnCount : target.RowCount, columns = transpose ? target.RowCount : target.ColumnCount;
+                src = new Reference(src.Row, src.Column, src.Row + rows - 1, src.Column + columns - 1);
             }
             // The copied cells are taken first, so a target overlapping the source reads the old cells.
             var scratch = new Worksheet(source.Workbook, "~paste") { RowCount = source.RowCount, ColumnCount = source.ColumnCount };
@@ -245,6 +251,8 @@ namespace GrapeCity.Spreadsheet.Commands
         {
             result.Worksheet = Worksheet;
             result.ActiveCell = new CellReference(target.Row, target.Column);
+            result.SetSelection(target);
+            result.CommandAction = CommandActions.SelectCell;
             Worksheet.View.AddSelection(target.Row, target.Column, target.Row2, target.Column2, true, true);
             Worksheet.MarkChanged();
             Worksheet.WorkbookSet?.UIManager?.NotifyDataChanged(Worksheet, target.Row, target.Column, target.Row2, target.Column2, UI.ActionCategory.Value);

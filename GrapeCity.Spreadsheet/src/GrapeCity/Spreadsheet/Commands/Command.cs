@@ -8,6 +8,8 @@ namespace GrapeCity.Spreadsheet.Commands
     /// </summary>
     public abstract class Command
     {
+        private bool undoStateKept;
+
         protected Command()
         {
         }
@@ -36,7 +38,8 @@ namespace GrapeCity.Spreadsheet.Commands
         {
             var check = BeforeExecute(false);
             if (!check.Success) return check;
-            if (UndoSupport != UndoSupport.None) SaveUndoState();
+            if (UndoSupport != UndoSupport.None && !undoStateKept) SaveUndoState();
+            undoStateKept = false;
             var result = CommandResult.Succeed;
             result.Worksheet = Worksheet;
             var ui = workbook?.WorkbookSet?.UIManager;
@@ -52,6 +55,21 @@ namespace GrapeCity.Spreadsheet.Commands
             if (result.Success && StopClipboardCopying && workbook?.WorkbookSet?.CopyingWorkbook != null && !(this is ClipboardCopyCommand))
                 workbook.WorkbookSet.StopClipboardUI();
             return result;
+        }
+
+        /// <summary>
+        /// Checks the command can run and keeps what it will change now (before the caller edits anything itself), so
+        /// that <see cref="Undo"/> puts back the state of this moment.
+        /// </summary>
+        public CommandResult BeforeExecute()
+        {
+            var check = BeforeExecute(false);
+            if (check.Success && UndoSupport != UndoSupport.None)
+            {
+                SaveUndoState();
+                undoStateKept = true;
+            }
+            return check;
         }
 
         /// <summary>Checks the command can run; <paramref name="preCheck"/> asks only, without telling the user.</summary>

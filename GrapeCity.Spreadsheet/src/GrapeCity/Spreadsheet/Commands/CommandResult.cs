@@ -25,7 +25,8 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <summary>The shape or other object to make active after the command, or null.</summary>
         public object ActiveObject { get; set; }
 
-        public ThreadedCommandAction CommandAction { get; set; }
+        /// <summary>What the UI is to do after the command.</summary>
+        public CommandActions CommandAction { get; set; }
 
         public WorksheetReference[] CopyingRanges { get; set; }
 

@@ -15,5 +15,11 @@ namespace GrapeCity.Spreadsheet.Conditional
         public int Row { get; }
 
         public int Column { get; }
+
+        /// <summary>What the caller of the condition attached to the match (a host's own context), or null.</summary>
+        public object ContextData { get; set; }
+
+        /// <summary>The value judged for the cell (the cell's own value or the value being entered).</summary>
+        internal object Value { get; set; }
     }
 }

@@ -855,17 +855,17 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             graphicsCanvas.DrawImage(source, (float)offsetX + radius, (float)offsetY + radius);
         }
 
-        var shadow = BitmapEffects.MaskWithColor(canvas, color);
+        var shadow = FarPoint.Win.Spread.BitmapEffects.MaskWithColor(canvas, color);
         var copy = (Bitmap)source.Clone();
         if (shape.IsTextChild())
         {
             radius = (int)(radius * shape.FontSizeValue / 50);
         }
 
-        shadow = BitmapEffects.AddGlow(shadow, color, radius, 0, 1);
+        shadow = FarPoint.Win.Spread.BitmapEffects.AddGlow(shadow, color, radius, 0, 1);
         // The glowing mask is laid over a copy of the source at -radius, which undoes the margin
         // added to the canvas.
-        shadow = BitmapEffects.OverlayImage(copy, -radius, -radius, shadow);
+        shadow = FarPoint.Win.Spread.BitmapEffects.OverlayImage(copy, -radius, -radius, shadow);
         return shadow;
     }
 

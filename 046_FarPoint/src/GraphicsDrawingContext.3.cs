@@ -146,7 +146,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         // half the smaller bitmap side.
         int t = Math.Min(ctx.MaxRunLength / 4, (Math.Min(ctx.Columns, ctx.Rows) - 1) / 2);
         if (t > 0)
-            BitmapEffects.BoxBlur(bm, t, BlurLibPasses, BlurLibPasses);
+            FarPoint.Win.Spread.BitmapEffects.BoxBlur(bm, t, BlurLibPasses, BlurLibPasses);
 
         // The source is redrawn over the blurred glow so the shape stays sharp. With noDraw the
         // caller gets only the glow.
@@ -182,7 +182,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         int x = (int)Math.Round(radius * 0.5, MidpointRounding.AwayFromZero);
         int y = radius;
 
-        Bitmap shadow = BitmapEffects.AddGlow(img, clr, x, y, 1f);
+        Bitmap shadow = FarPoint.Win.Spread.BitmapEffects.AddGlow(img, clr, x, y, 1f);
         // AddGlow returning its input means no shadow bitmap was made, so the image is returned
         // unchanged.
         if (shadow == img)
@@ -388,7 +388,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             if (pse.PresetShadow == PresetShadow.PerspectiveUpperLeft || pse.PresetShadow == PresetShadow.PerspectiveLowerLeft || pse.PresetShadow == PresetShadow.PerspectiveLowerRight)
             {
                 System.Drawing.Color clr1 = System.Drawing.Color.FromArgb(clr.A, Math.Min(clr.R + 102, 255), Math.Min(clr.G + 102, 255), Math.Min(clr.B + 102, 255));
-                Bitmap sh = BitmapEffects.AddGlow(img, clr1, 0, 0, 1f);
+                Bitmap sh = FarPoint.Win.Spread.BitmapEffects.AddGlow(img, clr1, 0, 0, 1f);
                 PointF pl11 = pl1;
                 PointF pr1 = pr;
                 PointF pl21 = pl2;
@@ -606,7 +606,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
                         ApplyAlphaGradient(bm, startAlpha, startAlphaPos, endAlpha, endAlphaPos);
                         if (radius != 0)
                         {
-                            Bitmap blur = BitmapEffects.AddGlow(bm, System.Drawing.Color.Empty, radius, radius, 1f);
+                            Bitmap blur = FarPoint.Win.Spread.BitmapEffects.AddGlow(bm, System.Drawing.Color.Empty, radius, radius, 1f);
                             bm.Dispose();
                             bm = blur;
                         }
@@ -629,7 +629,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             // The non-text path blurs before flipping and again after the fade when the radius is
             // nonzero.
             if (radius != 0)
-                reflection = BitmapEffects.AddGlow(img, System.Drawing.Color.Empty, radius, radius, 1f);
+                reflection = FarPoint.Win.Spread.BitmapEffects.AddGlow(img, System.Drawing.Color.Empty, radius, radius, 1f);
             else
                 reflection = new Bitmap(img);
 
@@ -643,7 +643,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             ApplyAlphaGradient(reflection, startAlpha, startAlphaPos, endAlpha, endAlphaPos);
             if (radius != 0)
             {
-                Bitmap r = BitmapEffects.AddGlow(reflection, System.Drawing.Color.Empty, radius, radius, 1f);
+                Bitmap r = FarPoint.Win.Spread.BitmapEffects.AddGlow(reflection, System.Drawing.Color.Empty, radius, radius, 1f);
                 reflection.Dispose();
                 reflection = r;
             }

@@ -260,7 +260,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
         // and skips the blur.
         int blurRadius = Math.Min(state.MaxRun, (Math.Min(state.Columns, state.Rows) - 1) / 2);
         if (blurRadius > 0)
-            BitmapEffects.BoxBlur(bitmap, blurRadius, 3, 3);
+            FarPoint.Win.Spread.BitmapEffects.BoxBlur(bitmap, blurRadius, 3, 3);
     }
 
     private void SetSmoothingMode(System.Drawing.Graphics graphics, bool antiAlias)

@@ -159,7 +159,7 @@ internal sealed partial class ShapeEditor
               }
             }
           }
-          bool inViewport = IsInsideViewport(view, rowViewportIndex, columnViewportIndex, x, y);
+          bool inViewport = IsPointInCell(view, rowViewportIndex, columnViewportIndex, x, y);
           // Outside the viewport the pointer shows "not allowed", any hover anchor is cleared, and
           // the drop position is left unchanged.
           if (!inViewport)
@@ -168,7 +168,7 @@ internal sealed partial class ShapeEditor
             if (resizeAnchor != ResizeAnchor.None)
             {
               resizeAnchor = ResizeAnchor.None;
-              OnResizeAnchorChanged();
+              EndResize();
             }
             return true;
           }
@@ -343,9 +343,9 @@ internal sealed partial class ShapeEditor
           if (isConnector)
             HitTestConnectionSite(view, rowViewportIndex, columnViewportIndex, worksheet, x, y, scaleFactor, ref localX, ref localY);
           if (isConnector)
-            InvalidateConnector(dragTarget, view, worksheet, PendingOffset);
+            InvalidateAllViewports(dragTarget, view, worksheet, PendingOffset);
           if (moved)
-            InvalidateResizePreview(view, worksheet, ResizeRatio, true);
+            ResizeSelectedShapes(view, worksheet, ResizeRatio, true);
           Keys modifierKeys = System.Windows.Forms.Control.ModifierKeys;
           bool keepProportion = modifierKeys.HasFlag(Keys.Shift);
           // Shift keeps proportions. A chart object without Shift uses its SizeProportional
@@ -518,7 +518,7 @@ internal sealed partial class ShapeEditor
               }
               connectionShape.AutoLayout(beginLocation, endLocation, false, displayFormulas, (GrapeCity.Spreadsheet.IWorksheet) worksheet);
             }
-            InvalidateConnector(dragTarget, view, worksheet, PendingOffset);
+            InvalidateAllViewports(dragTarget, view, worksheet, PendingOffset);
           }
           // An unrotated shape inside a chart is kept within the chart while it is resized. Ctrl
           // is passed on to the fitting.
@@ -528,16 +528,16 @@ internal sealed partial class ShapeEditor
             drawing.FitShapeInsideChart(parentChart, resizedShape, resizedShape, controlPressed, anchor, ref ResizeRatio);
           }
           if (shapes != null)
-            ResizeShapes(view, rowViewportIndex, columnViewportIndex, worksheet, shapes, dragTarget, resizeAnchor2, ResizeRatio, PreserveAspect);
+            AutoLayoutConnectors(view, rowViewportIndex, columnViewportIndex, worksheet, shapes, dragTarget, resizeAnchor2, ResizeRatio, PreserveAspect);
           if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
             ApplyResizePreview(modifierKeys.HasFlag(Keys.Control), scaleFactor);
           if (moved)
-            InvalidateResizePreview(view, worksheet, ResizeRatio, true);
+            ResizeSelectedShapes(view, worksheet, ResizeRatio, true);
           else if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
           {
             bool adjustDone = drawing.ShapeEditingData.ProcessingState == 2;
             Shape source = adjustDone ? drawing.ShapeEditingData.SourceImage : drawing.ShapeEditingData.Shape;
-            InvalidateShapeBounds(view, worksheet, source);
+            InvalidateObject(view, worksheet, source);
           }
         }
         UpdateResizeAnchor(view, rowViewportIndex, columnViewportIndex, e);
@@ -554,7 +554,7 @@ internal sealed partial class ShapeEditor
           else if (shapes[0].Parent != null)
           {
             Shape targetShape = drawing.FindTargetSelectedShape(shapes[0]);
-            InvalidateShapeBounds(view, worksheet, targetShape);
+            InvalidateObject(view, worksheet, targetShape);
             if (targetShape.Root != targetShape)
               InvalidateShape(view, rowViewportIndex, columnViewportIndex, worksheet, targetShape.Root, false, false);
           }

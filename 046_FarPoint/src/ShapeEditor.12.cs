@@ -5,7 +5,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.API.Drawing;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
-using GrapeCity.Spreadsheet.Drawing.ShapeEditingData;
+using ShapeEditingType = GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType;
 
 internal sealed partial class ShapeEditor
 {
@@ -15,7 +15,7 @@ internal sealed partial class ShapeEditor
         // Resets the snapped site index and drops the previous target's highlight whenever the
         // point is over no shape, over a connector, or over a selected shape while text editing is
         // off; connectors never act as connection targets.
-        HitTestInfo hitTestInfo = m_dh(view, rowViewport, columnViewport, sheet, pointX, pointY);
+        HitTestInfo hitTestInfo = HitTestAt(view, rowViewport, columnViewport, sheet, pointX, pointY);
         Shape shape = FindParentShape(hitTestInfo.Target);
         if (shape == null || shape is ConnectionShape || shape.Selected && !AllowsTextEdit)
         {
@@ -60,7 +60,7 @@ internal sealed partial class ShapeEditor
             }
             return;
         }
-        GrapeCity.Drawing.Rectangle shapeRect = m_dk(shape, sheet.Drawing, view, rowViewport, columnViewport, zoom);
+        GrapeCity.Drawing.Rectangle shapeRect = GetShapeBounds(shape, sheet.Drawing, view, rowViewport, columnViewport, zoom);
         // The old target's highlight is cleared before the new one is drawn, so only one target is
         // highlighted at a time.
         if (shape != ConnectionTarget)
@@ -120,8 +120,8 @@ internal sealed partial class ShapeEditor
     /// </summary>
     private void UpdateResizeAnchor(SpreadView view, int rowViewport, int columnViewport, MouseEventArgs e)
     {
-        int left = m_dp(view, columnViewport);
-        int top = m_dq(view, rowViewport);
+        int left = GetViewportLeft(view, columnViewport);
+        int top = GetViewportTop(view, rowViewport);
         GrapeCity.Spreadsheet.Drawing.ResizeAnchor anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
         int right = left + GetViewportWidth(view, columnViewport);
         int bottom = top + GetViewportHeight(view, rowViewport);
@@ -135,26 +135,26 @@ internal sealed partial class ShapeEditor
             {
                 // In right-to-left layout the leading screen edge is the logical right side, so
                 // the anchor is mirrored.
-                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.MiddleRight : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.MiddleLeft);
+                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.RightMiddle : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.LeftMiddle);
             }
             else if (mouseX >= right - 10 && mouseX < right)
             {
-                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.MiddleLeft : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.MiddleRight);
+                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.LeftMiddle : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.RightMiddle);
             }
         }
         if (anchor == GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None && rowViewport >= 0 && rowViewport < view.GetRowViewportCount())
         {
             if (mouseY >= top && mouseY < top + 10)
             {
-                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.TopCenter;
+                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.UpperMiddle;
             }
             else if (mouseY >= bottom - 10 && mouseY < bottom)
             {
-                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.BottomCenter;
+                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.BottomMiddle;
             }
         }
         // The active pane is stored along with the anchor so later resize steps act on the pane
-        // that was hit. If nothing is hit, an existing anchor is cleared through m_cl.
+        // that was hit. If nothing is hit, an existing anchor is cleared through EndResize.
         if (anchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None)
         {
             ActiveRow = rowViewport;
@@ -163,7 +163,7 @@ internal sealed partial class ShapeEditor
         }
         else if (resizeAnchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None)
         {
-            m_cl();
+            EndResize();
         }
     }
 
@@ -191,9 +191,9 @@ internal sealed partial class ShapeEditor
             // Both the start and current points are rotated by the negative shape rotation about
             // its center, giving the delta in the shape's own unrotated axes. Dividing by zoom
             // turns that delta into unzoomed units.
-            m_dl(0.0 - shapeBase.Rotation, ref start, ref center);
+            RotatePoint(0.0 - shapeBase.Rotation, ref start, ref center);
             GrapeCity.Drawing.Point current = new GrapeCity.Drawing.Point(x, y);
-            m_dl(0.0 - shapeBase.Rotation, ref current, ref center);
+            RotatePoint(0.0 - shapeBase.Rotation, ref current, ref center);
             deltaX = (current.X - start.X) / zoom;
             deltaY = (current.Y - start.Y) / zoom;
         }
@@ -365,11 +365,11 @@ internal sealed partial class ShapeEditor
         {
             rowViewport = ActiveRow;
         }
-        GrapeCity.Drawing.Rectangle rectangle = m_dk(dragTarget, drawing, view, rowViewport, columnViewport, GetZoomScale(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
+        GrapeCity.Drawing.Rectangle rectangle = GetShapeBounds(dragTarget, drawing, view, rowViewport, columnViewport, GetZoomScale(sheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
         double centerX = rectangle.X + rectangle.Width / 2.0;
         double centerY = rectangle.Y + rectangle.Height / 2.0;
-        int left = m_dp(view, columnViewport);
-        int top = m_dq(view, rowViewport);
+        int left = GetViewportLeft(view, columnViewport);
+        int top = GetViewportTop(view, rowViewport);
         double currentX = e.X - left - centerX;
         double currentY = e.Y - top - centerY;
         double startX = DragStartX - left - centerX;
@@ -576,7 +576,7 @@ internal sealed partial class ShapeEditor
         {
             FreeFormBuilder builder = freeFormBuilder;
             bool starting = builder == null;
-            m_dc(view, ActiveRow, ActiveColumn, sheet, e.X, e.Y, starting, out double pointX, out double pointY);
+            ConvertToSheetOffset(view, ActiveRow, ActiveColumn, sheet, e.X, e.Y, starting, out double pointX, out double pointY);
             if (builder == null)
             {
                 // A NaN point before building starts means the position lies outside the drawable

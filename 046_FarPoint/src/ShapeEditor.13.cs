@@ -19,7 +19,7 @@ internal sealed partial class ShapeEditor
     {
         RalraNo spread = this.spread;
         double docX = 0, docY = 0;
-        this.GetDocumentPosition(view, rowViewport, columnViewport, worksheet, e.X, e.Y, true, out docX, out docY);
+        this.ConvertToSheetOffset(view, rowViewport, columnViewport, worksheet, e.X, e.Y, true, out docX, out docY);
         if (this.annotationMode == AnnotationMode.ColorPicker)
         {
             // In colour-picker mode a click outside the sheet cancels the pick; any click inside
@@ -129,7 +129,7 @@ internal sealed partial class ShapeEditor
             {
                 double docX;
                 double docY;
-                this.GetDocumentPosition(view, rowViewport, columnViewport, worksheet, x, y, true, out docX, out docY);
+                this.ConvertToSheetOffset(view, rowViewport, columnViewport, worksheet, x, y, true, out docX, out docY);
                 int viewportWidth = view.GetViewportWidth(columnViewport, true);
                 int viewportHeight = view.GetViewportHeight(rowViewport, true);
                 float ownerScaleDimension = this.GetZoomScale(worksheet, view, viewportWidth, viewportHeight);
@@ -800,7 +800,7 @@ internal sealed partial class ShapeEditor
         {
             if (this.autoScrollTimer != null)
             {
-                this.StopAutoScrollTimer();
+                this.EndResize();
             }
         }
     }
@@ -815,7 +815,7 @@ internal sealed partial class ShapeEditor
             {
                 Interval = 150
             };
-            timer.Tick += new EventHandler(this.OnAutoScrollTimerTick);
+            timer.Tick += new EventHandler(this.OnAutoScrollTick);
             this.autoScrollTimer = timer;
             this.resizeAnchor = anchor;
             timer.Start();

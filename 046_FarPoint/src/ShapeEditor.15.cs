@@ -789,10 +789,10 @@ internal sealed partial class ShapeEditor
 	}
 
 	/// <summary>
-	/// Returns the shape-local point only when the hit tester finds a point on the path, otherwise
-	/// null.
+	/// Returns the shape-local point only when the hit tester finds a segment of the path under it,
+	/// otherwise null. The segment is reported as its path and its two end nodes.
 	/// </summary>
-	private Point? FindFreeFormPoint(SpreadView view, WorksheetDrawing drawingCore, int row, int column, Shape shapeObj, bool displayFormulas, float scale, double argX, double argY, out int pointX, out int pointY, out int nodeIndex)
+	private Point? FindFreeFormPoint(SpreadView view, WorksheetDrawing drawingCore, int row, int column, Shape shapeObj, bool displayFormulas, float scale, double argX, double argY, out int pathIndex, out int startNodeIndex, out int endNodeIndex)
 	{
 		double viewportLeft;
 		double viewportTop;
@@ -819,7 +819,7 @@ internal sealed partial class ShapeEditor
 
 		FreeFormBuilder freeFormBuilder = CreateFreeFormBuilder(drawingCore.Worksheet, shapeObj, view, row, column, scale);
 
-		if(anchorManager.FreeFormHitTester.HitTestPoint(relativePosition.X, relativePosition.Y, (ShapeEditingContext)drawingCore.ShapeEditingData, freeFormBuilder, true, out pointX, out pointY, out nodeIndex))
+		if(anchorManager.FreeFormHitTester.HitTestPoint(relativePosition.X, relativePosition.Y, (ShapeEditingContext)drawingCore.ShapeEditingData, freeFormBuilder, true, out pathIndex, out startNodeIndex, out endNodeIndex))
 		{
 			return new Point(relativePosition.X, relativePosition.Y);
 		}

@@ -645,7 +645,7 @@ internal sealed partial class ShapeEditor
         {
             // The cursor is only updated for a direct hit. For a child hit, the recursive call
             // updates it.
-            UpdateResizeCursor(anchor, false);
+            UpdateCursor(anchor, false);
         }
 
         return anchor;

@@ -71,7 +71,7 @@ private void InvalidateShapeBounds(int x, int y, ref BoundsContext context)
         // A non-negative column index selects a node by row and column; otherwise the selected
         // node is used.
         FreeFormNode node = NodeColumnIndex >= 0 ? builder.GetNode(NodeRowIndex, NodeColumnIndex) : SelectedNode.Value;
-        InvalidateFreeFormNode(context.View, x, y, context.Sheet, context.Target, node);
+        InvalidateFreeFormArea(context.View, x, y, context.Sheet, context.Target, node);
     }
 
     spread.InvalidateRectangle(area, false);

@@ -353,7 +353,7 @@ internal sealed partial class ShapeEditor
 							if (shapeEditingData2 == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop)
 							{
 								FarPoint.Win.Spread.SpreadView rootSpreadView = ralraNo.GetRootWorkbook();
-								this.ApplyResizePreview(this.PreserveAspect, this.GetZoomScale(drawing.Worksheet, rootSpreadView, this.GetColumnPosition(rootSpreadView, this.ActiveColumn), this.GetRowPosition(rootSpreadView, this.ActiveRow)));
+								this.ApplyResizePreview(this.PreserveAspect, this.GetZoomScale(drawing.Worksheet, rootSpreadView, this.GetViewportWidth(rootSpreadView, this.ActiveColumn), this.GetViewportHeight(rootSpreadView, this.ActiveRow)));
 							}
 						}
 						// With Ctrl alone and no resize anchor, the size is restored for both
@@ -471,7 +471,7 @@ internal sealed partial class ShapeEditor
 					if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop)
 					{
 						FarPoint.Win.Spread.SpreadView rootSpreadView = this.spread.GetRootWorkbook();
-						this.ApplyResizePreview(this.PreserveAspect, this.GetZoomScale(activeSheet, rootSpreadView, this.GetColumnPosition(rootSpreadView, this.ActiveColumn), this.GetRowPosition(rootSpreadView, this.ActiveRow)));
+						this.ApplyResizePreview(this.PreserveAspect, this.GetZoomScale(activeSheet, rootSpreadView, this.GetViewportWidth(rootSpreadView, this.ActiveColumn), this.GetViewportHeight(rootSpreadView, this.ActiveRow)));
 					}
 					if (this.hasPendingDrag)
 					{

@@ -29,7 +29,7 @@ internal sealed partial class ShapeEditor {
 		// Edit state is resynchronised only while text editing is not allowed, so it reflects the
 		// current view and sheet before any hit testing.
 		if (!this.AllowsTextEdit)
-			this.SyncEditState(f.View, f.Sheet);
+			this.ValidateReferences(f.View, f.Sheet);
 		// Ignore the move while the view is not pinned, another interaction is pending, a modeless
 		// form is open, or a different sheet view is the working one; returning false leaves the
 		// event to the grid.
@@ -89,7 +89,7 @@ internal sealed partial class ShapeEditor {
 						}
 						int num5 = 0;
 						int num6 = 0;
-						if (this.HitTestFreeFormSegment(f.View, drawing, f.Row, f.Column, shape, flag, f.Zoom, num, num2, out num5, out num6, out int num7) != null) {
+						if (this.FindFreeFormPoint(f.View, drawing, f.Row, f.Column, shape, flag, f.Zoom, num, num2, out num5, out num6, out int num7) != null) {
 							f.View.HideToolTip(null, 200);
 							this.spread.Cursor = CursorProvider.Instance.GetSegmentCursor(this.spread);
 							return true;
@@ -107,7 +107,7 @@ internal sealed partial class ShapeEditor {
 						// Adjust handles are tried for each selected shape in order; the first one
 						// that starts a resize wins.
 						if (shape2 != null && drawing.IsDisplayAdjustHandles()) {
-							Rectangle rectangle = this.GetObjectRectangle(drawingObject2, drawing, f.View, f.Row, f.Column, f.Zoom);
+							Rectangle rectangle = this.GetShapeBounds(drawingObject2, drawing, f.View, f.Row, f.Column, f.Zoom);
 							if (this.TryBeginResize(shape2, rectangle, ref f, ref @struct))
 								return true;
 						}
@@ -120,7 +120,7 @@ internal sealed partial class ShapeEditor {
 					// follows the visual edge.
 					if (editingType == ShapeEditingData.ShapeEditingType.Move) {
 						DrawingObject shape3 = drawing.ShapeEditingData.Shape;
-						Rectangle rectangle2 = this.GetObjectRectangle(shape3, drawing, f.View, f.Row, f.Column, f.Zoom);
+						Rectangle rectangle2 = this.GetShapeBounds(shape3, drawing, f.View, f.Row, f.Column, f.Zoom);
 						int num8 = f.StartX - f.CurrentX;
 						SelectionFramePainter painter = this.anchorManager.SelectionPainter;
 						this.resizeAnchor2 = painter.HitTestAnchor(shape3, rectangle2, num8, num2, f.View.OwnerScaleDimension);
@@ -158,7 +158,7 @@ internal sealed partial class ShapeEditor {
 							// handles are tried, using that image's drawing rather than the sheet
 							// drawing.
 							shape3 = drawing.ShapeEditingData.SourceImage;
-							rectangle2 = this.GetObjectRectangle(shape3, shape3.WorksheetDrawing, f.View, f.Row, f.Column, f.Zoom);
+							rectangle2 = this.GetShapeBounds(shape3, shape3.WorksheetDrawing, f.View, f.Row, f.Column, f.Zoom);
 							DrawingObject drawingObject3;
 							ResizeAnchor resizeAnchor = this.FindResizeAnchor(shape3, rectangle2, shape3.WorksheetDrawing, num8, num2, f.View.OwnerScaleDimension, f.Zoom, out drawingObject3);
 							if (resizeAnchor != ResizeAnchor.None) {
@@ -182,7 +182,7 @@ internal sealed partial class ShapeEditor {
 					int num9 = f.StartX - f.CurrentX;
 					for (int j = 0; j < array.Length; j++) {
 						DrawingObject drawingObject4 = array[j];
-						Rectangle rectangle3 = this.GetObjectRectangle(drawingObject4, drawing, f.View, f.Row, f.Column, f.Zoom);
+						Rectangle rectangle3 = this.GetShapeBounds(drawingObject4, drawing, f.View, f.Row, f.Column, f.Zoom);
 						DrawingObject drawingObject5;
 						ResizeAnchor resizeAnchor;
 						if ((resizeAnchor = this.FindResizeAnchor(drawingObject4, rectangle3, drawing, num9, num2, f.View.OwnerScaleDimension, f.Zoom, out drawingObject5)) != ResizeAnchor.None) {
@@ -195,7 +195,7 @@ internal sealed partial class ShapeEditor {
 					if (this.resizeAnchor2 != ResizeAnchor.None) {
 						if (this.ActiveDrawingObject != null)
 							this.ClearActiveObject(f.View, f.Sheet, f.Row, f.Column);
-						this.SetResizeAnchor(ResizeAnchor.None, false);
+						this.UpdateCursor(ResizeAnchor.None, false);
 					}
 				}
 				DrawingObject drawingObject6;
@@ -219,7 +219,7 @@ internal sealed partial class ShapeEditor {
 		ViewInteractionBase interaction;
 		if (drawingObject != null) {
 			interaction = this.ResolveTargetKind(drawingObject);
-			Rectangle rectangle4 = this.GetObjectRectangle(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
+			Rectangle rectangle4 = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
 			rectangle4.X += left;
 			rectangle4.Y += top;
 			HitTestInfo pOrigContext;
@@ -357,7 +357,7 @@ internal sealed partial class ShapeEditor {
 			}
 			if (!skipHandler) {
 				interaction = this.ResolveTargetKind(drawingObject);
-				Rectangle r = this.GetObjectRectangle(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
+				Rectangle r = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
 				r.X += left;
 				r.Y += top;
 				if (interaction != null) {
@@ -407,7 +407,7 @@ internal sealed partial class ShapeEditor {
 						toolTipLocation.Y = (int)rectangle7.Bottom + f.CurrentY + 6;
 						f.View.ShowToolTip(f.Row, f.Column, -1, -1, null, text2, toolTipLocation, -1, null);
 					} else {
-						Rectangle rectangle8 = this.GetObjectRectangle(drawingObject, drawing, f.View, f.Row, f.Column, this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true)));
+						Rectangle rectangle8 = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true)));
 						// Other tooltips sit 6 pixels under the object, with the bottom clamped to
 						// the pane height so the tip stays in the visible pane. Charts place the
 						// tooltip at the pointer.
@@ -454,7 +454,7 @@ internal sealed partial class ShapeEditor {
 			WorksheetDrawing drawing = b.Drawing;
 			float viewportWidth = this.GetZoomScale(b, a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true));
 			if (((ISheet)b).Type == WorksheetType.DatasheetEditor) {
-				r = this.GetDatasheetChartRectangle(a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true), null, drawingObject, b, false, true, viewportWidth);
+				r = this.GetObjectRectangle(a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true), null, drawingObject, b, false, true, viewportWidth);
 			} else {
 				r = drawing.GetRectangleFromAnchorPoints((IDrawingContext)null, drawingObject, displayFormulas, true, (double)viewportWidth);
 			}
@@ -476,7 +476,7 @@ internal sealed partial class ShapeEditor {
 			int num3 = this.GetViewportWidth(a, c);
 			int num4 = this.GetViewportHeight(a, b);
 			float num5 = this.GetZoomScale(sheetView, a, num3, num4);
-			Rectangle rectangle = this.GetDatasheetChartRectangle(a, num3, num4, null, chart, sheetView, false, true, num5);
+			Rectangle rectangle = this.GetObjectRectangle(a, num3, num4, null, chart, sheetView, false, true, num5);
 			a.GetViewportVirtualOffsets(b, c, out var left, out var top);
 			return rectangle.Contains((double)d + (double)left - num, e + top - num2);
 		}

@@ -81,7 +81,7 @@ internal sealed partial class ShapeEditor
 		{
 			return true;
 		}
-		EnsureSheetDrawing(view, sheet);
+		ValidateReferences(view, sheet);
 		WorksheetDrawing drawing = sheet.Drawing;
 		this.ActiveRow = rowViewportIndex;
 		this.ActiveColumn = columnViewportIndex;
@@ -321,7 +321,7 @@ internal sealed partial class ShapeEditor
 				}
 				// A hit on a segment inserts a node there. With Ctrl it is added at once through
 				// undo. Without Ctrl a provisional node is dragged and committed on release.
-				Point? pointD = HitTestFreeFormSegment(view, drawing, rowViewportIndex, columnViewportIndex, editingShape, displayFormulas, zoom_IncludeDpi, offsetX, offsetY, out var pathIndex, out var nodeIndex, out var nodeIndex2);
+				Point? pointD = FindFreeFormPoint(view, drawing, rowViewportIndex, columnViewportIndex, editingShape, displayFormulas, zoom_IncludeDpi, offsetX, offsetY, out var pathIndex, out var nodeIndex, out var nodeIndex2);
 				if (pointD.HasValue)
 				{
 					bool addImmediately = (modifierKeys & Keys.Control) != 0;
@@ -554,7 +554,7 @@ internal sealed partial class ShapeEditor
 				this.isDragging = false;
 			}
 			this.startAnchor = view.GetChartAnchor(e.X, e.Y, 1.0, 1.0, preciseMove);
-			this.anchorPoint = GetResizeAnchorPoint(rectangle_ActualSize2, this.resizeAnchor2);
+			this.anchorPoint = GetAnchorLocation(rectangle_ActualSize2, this.resizeAnchor2);
 			// The fixed resize corner is rotated with the shape about its centre, so resizing a
 			// rotated shape keeps the opposite corner in place.
 			if (this.dragTarget is IShape rotatedShape && this.dragTarget.ShowRotation)
@@ -706,7 +706,7 @@ internal sealed partial class ShapeEditor
 					}
 					if (target.Enabled)
 					{
-						ActivateDrawingObject(target);
+						BeginEditing(target);
 						this.CurrentInteraction = ShapeInteraction.Interacting;
 						if (drawing.ContainsSelectedDrawingObjects)
 						{

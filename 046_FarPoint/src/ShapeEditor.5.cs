@@ -164,11 +164,11 @@ internal sealed partial class ShapeEditor
 			}
 		}
 		if (false == AllowsTextEdit) {
-			SyncEditingState(spreadView, sheet);
+			ValidateReferences(spreadView, sheet);
 		}
 		if (GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None != resizeAnchor) {
 			resizeAnchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
-			ResetCursor();
+			EndResize();
 		}
 		if (ShapeInteraction.Creating == CurrentInteraction) {
 			// A shape being created is finished by its own handler, so none of the logic below
@@ -285,7 +285,7 @@ internal sealed partial class ShapeEditor
 						isResizing = false;
 						if (GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None != resizeAnchor) {
 							resizeAnchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
-							ResetCursor();
+							EndResize();
 						}
 					}
 					wd0.StopMouseAction();
@@ -413,7 +413,7 @@ internal sealed partial class ShapeEditor
 				vib0.HandleMouseUp(spreadView, dio0, rc1, ref hti1, ne0);
 				CurrentInteraction = ShapeInteraction.None;
 			}
-			ReleaseMouse();
+			EndEditing();
 			isResizing = false;
 			return true;
 		}
@@ -585,7 +585,7 @@ internal sealed partial class ShapeEditor
 				resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
 				adjustHandle = null;
 				spread0.Capture = false;
-				UpdateResizeCursor(GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None, true);
+				UpdateCursor(GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None, true);
 				if (isResizing) {
 					isResizing = false;
 					// A resize click without movement on a single, or text-unlocked, object starts
@@ -610,7 +610,7 @@ internal sealed partial class ShapeEditor
 					UndoLastCommand();
 					spread0.Capture = false;
 					spread0.Cursor = null;
-					ApplyResizeRatio(spreadView, sheet, ResizeRatio, true);
+					ResizeSelectedShapes(spreadView, sheet, ResizeRatio, true);
 					GrapeCity.Spreadsheet.Drawing.Shape[] shps1 = GetSelectedShapes(wd0.SelectedDrawingObjects, true);
 					GrapeCity.Spreadsheet.Drawing.IShape irk0 = dragTarget as GrapeCity.Spreadsheet.Drawing.IShape;
 					if (null != irk0 && ((GrapeCity.Spreadsheet.Drawing.IShapeBase)irk0).Connector) {
@@ -631,11 +631,11 @@ internal sealed partial class ShapeEditor
 					Keys key0 = Control.ModifierKeys;
 					if (0 != (key0 & Keys.Shift)) {
 						// Shift on an edge anchor makes the ratio keep the aspect.
-						if (GrapeCity.Spreadsheet.Drawing.ResizeAnchor.N == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.E == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.S == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.W == resizeAnchor2) {
+						if (GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Top == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Right == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Bottom == resizeAnchor2 || GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Left == resizeAnchor2) {
 							ResizeRatio = wd0.GetReSizeRatio(dragTarget, resizeAnchor2, ref ResizeRatio, true);
 						}
 					}
-					GrapeCity.Drawing.Rectangle pd1 = GetTargetBounds(spreadView, spreadView.GetViewportWidth(columnViewportIndex, true), spreadView.GetViewportHeight(viewportIndex, true), null, dragTarget, sheet, ws0.View.DisplayFormulas, true, 1);
+					GrapeCity.Drawing.Rectangle pd1 = GetObjectRectangle(spreadView, spreadView.GetViewportWidth(columnViewportIndex, true), spreadView.GetViewportHeight(viewportIndex, true), null, dragTarget, sheet, ws0.View.DisplayFormulas, true, 1);
 					// A zero extent falls back to one device pixel in sheet units. At zoom 2 that
 					// is 0.5.
 					double dbl9 = (pd1.Width == 0) ? 1f / m0 : pd1.Width;

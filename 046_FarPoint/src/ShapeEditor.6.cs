@@ -169,7 +169,7 @@ internal sealed partial class ShapeEditor
     private void CommitShapeAction(SpreadView view, int vIndex, int hIndex, GrapeCity.Spreadsheet.Worksheet sheet, bool duplicate)
     {
         UndoLastCommand();
-        BeginShapeUpdate(view, sheet, false, true);
+        MoveSelectedShapes(view, sheet, false, true);
         var drawing = sheet.Drawing;
         drawing.DeselectConnector();
         var array = GetSelectedShapes(drawing.SelectedDrawingObjects, true);
@@ -283,10 +283,10 @@ internal sealed partial class ShapeEditor
         // The drag state is cleared before the command runs, so executing the command sees no
         // active interaction.
         this.pendingSize = GrapeCity.Drawing.Size.Empty;
-        EndShapeUpdate(view, sheet, true, true);
+        PaintShapesInViewports(view, sheet, true, true);
         if (this.hasMoved && this.dragTarget != this.dragTarget.Root)
         {
-            SelectShape(view, vIndex, hIndex, sheet, this.dragTarget.Root, false, false);
+            PaintObjectInViewports(view, vIndex, hIndex, sheet, this.dragTarget.Root, false, false);
         }
         this.CurrentInteraction = ShapeInteraction.None;
         this.hasMoved = false;
@@ -299,7 +299,7 @@ internal sealed partial class ShapeEditor
         }
         var deleteAction = this.resizeAnchor != ResizeAnchor.None;
         if (deleteAction)
-            ResetResizeAnchor();
+            EndResize();
         // Cropping is restarted after the command so the crop handles match the cropped picture.
         if (setCropArg)
             StartCropping((Picture)targetPicture, isRightToLeft);

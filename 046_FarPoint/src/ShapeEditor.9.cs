@@ -175,7 +175,7 @@ internal sealed partial class ShapeEditor
                         if (SpreadChartContextMenuStrip.DispatchMenuClick(chartContextMenu, graphicObject.AssociatedObject as SpreadChart, e)
                             && shape.WorksheetDrawing != null)
                         {
-                            CommonSheetOperationAfterShapeMenuClosed(spread.ActiveView, shape.WorksheetDrawing.Worksheet, shape.Root);
+                            InvalidateObject(spread.ActiveView, shape.WorksheetDrawing.Worksheet, shape.Root);
                         }
                     }
                 }

@@ -207,7 +207,7 @@ internal sealed partial class ShapeEditor
             // creating a timer.
             if (timer == null)
             {
-                lock (FarPoint.Win.Spread.SpreadView.syncLock)
+                lock (FarPoint.Win.Spread.SpreadView.SelectedDrawingObject)
                 {
                     if (ShapeEditor.sharedTimer == null)
                     {
@@ -444,12 +444,12 @@ internal sealed partial class ShapeEditor
         switch (this.CurrentInteraction)
         {
         case ShapeInteraction.Resizing:
-            if (this.resizeAnchor2 != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection)
+            if (this.resizeAnchor2 != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None)
             {
                 GrapeCity.Spreadsheet.Drawing.IShape connector = (object)this.dragTarget as GrapeCity.Spreadsheet.Drawing.IShape;
                 if ((GrapeCity.Spreadsheet.Drawing.IShape)connector != null && ((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).Connector)
                 {
-                    this.UpdateConnector(this.dragTarget, view, worksheet, this.PendingOffset);
+                    this.InvalidateAllViewports(this.dragTarget, view, worksheet, this.PendingOffset);
                     // The point that moved depends on which end of the connector was dragged. The
                     // begin and end points are swapped for the end direction.
                     GrapeCity.Drawing.Point beginPoint = this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.BeginConnector ? this.StartPoint : this.EndPoint;
@@ -482,10 +482,10 @@ internal sealed partial class ShapeEditor
                 }
 
                 worksheet.Drawing.ClearCachePaintingLayout(this.dragTarget, false, true, false);
-                this.EndResize(view, worksheet, this.ResizeRatio, true);
+                this.ResizeSelectedShapes(view, worksheet, this.ResizeRatio, true);
                 this.ResizeRatio = GrapeCity.Drawing.Size.Empty;
                 this.PendingOffset = GrapeCity.Drawing.Size.Empty;
-                this.resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection;
+                this.resizeAnchor2 = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
             }
             break;
         case ShapeInteraction.Cropping:
@@ -519,7 +519,7 @@ internal sealed partial class ShapeEditor
             this.adjustHandle = (GrapeCity.Spreadsheet.Drawing.ShapeAdjustHandle)null;
             break;
         case ShapeInteraction.EditingPoints:
-            this.CommitPointEditing(view, worksheet, worksheet.Drawing.ShapeEditingData.Shape);
+            this.InvalidateObject(view, worksheet, worksheet.Drawing.ShapeEditingData.Shape);
             this.NodeColumnIndex = -1;
             this.pendingSize = new GrapeCity.Drawing.Size();
             break;
@@ -553,8 +553,8 @@ internal sealed partial class ShapeEditor
     {
         // autoScrollTimer is read only when a resize anchor is set. If the anchor is set and the
         // timer is null, this throws.
-        if (this.resizeAnchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.NoDirection && this.autoScrollTimer.Enabled)
-            this.StopAutoScroll();
+        if (this.resizeAnchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None && this.autoScrollTimer.Enabled)
+            this.EndResize();
         this.CurrentInteraction = ShapeInteraction.None;
         this.hasMoved = false;
         this.dragTarget = (GrapeCity.Spreadsheet.Drawing.DrawingObject)null;
@@ -583,14 +583,14 @@ internal sealed partial class ShapeEditor
         }
 
         // A connector move and a resize are separate states, so at most one of the two
-        // EndConnectorMove or EndResize paths runs. On cancel, the resize gets an empty size,
+        // EndConnectorMove or ResizeSelectedShapes paths runs. On cancel, the resize gets an empty size,
         // which restores the original size.
         if (this.CurrentInteraction != ShapeInteraction.Resizing)
             return;
         if (!cancel)
-            this.EndResize(view, worksheet, this.PendingOffset, true);
+            this.ResizeSelectedShapes(view, worksheet, this.PendingOffset, true);
         else
-            this.EndResize(view, worksheet, GrapeCity.Drawing.Size.Empty, true);
+            this.ResizeSelectedShapes(view, worksheet, GrapeCity.Drawing.Size.Empty, true);
     }
 
     public bool ProcessKeyCommand(System.Windows.Forms.Keys keyData)

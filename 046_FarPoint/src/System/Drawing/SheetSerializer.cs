@@ -29,7 +29,7 @@ static class SheetSerializer
         // Formulas are written in full syntax with the invariant culture, so the text does not
         // depend on the user's locale.
         formulaEngine.SetIsRequiredFullSyntax(true);
-        formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+        GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         DataBindingManager dataManager = serializer.GetSpreadWinDataManager();
         DefaultSheetDataModel model = serializer.GetExtendModel() as DefaultSheetDataModel;
         try
@@ -314,7 +314,7 @@ static class SheetSerializer
                 dataManager.ResumDataFromDataSource();
             }
             formulaEngine.SetIsRequiredFullSyntax(oldRequiredFullSyntax);
-            formulaEngine.RestoreDefaultCulture();
+            GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
             LocalSupport.ignoreLocalSupport = oldIgnoreLocalSupport;
         }
 
@@ -333,7 +333,7 @@ static class SheetSerializer
         GrapeCity.CalcEngine.FormulaEngine formulaEngine = worksheet.Workbook.FormulaEngine;
         var oldRequiredFullSyntax = formulaEngine.GetIsRequiredFullSyntax();
         formulaEngine.SetIsRequiredFullSyntax(true);
-        formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+        GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         try
         {
             DefaultSheetDataModel model = serializer.GetExtendModel() as
@@ -433,7 +433,7 @@ static class SheetSerializer
         finally
         {
             formulaEngine.SetIsRequiredFullSyntax(oldRequiredFullSyntax);
-            formulaEngine.RestoreDefaultCulture();
+            GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
             LocalSupport.ignoreLocalSupport = oldIgnoreLocalSupport;
         }
     }

@@ -327,7 +327,7 @@ namespace FarPoint.Win.Spread.Chart
         RalraNo ralraNo = (RalraNo)attachedChart.Parent;
         if (ralraNo.Features.EnhancedShapeEngine)
         {
-          ralraNo.AnnotationHandler.DeleteChartObject(attachedChart, e);
+          ralraNo.AnnotationHandler.HandleContextMenuClick(attachedChart, e);
         }
         else
         {
@@ -883,9 +883,13 @@ namespace FarPoint.Win.Spread.Chart
       if (info.Series is WaterfallSeries)
       {
         WaterfallSeries sr = info.Series as WaterfallSeries;
-        // Compares the item's text to the "Set Total Point" string: matching text sets the point
-        // as total, any other text clears it.
-        sr.SetTotal(info.PointIndex, e.ClickedItem.Text.Equals(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.SetTotalPoint")));
+        // UpdateChartMenuItems checks the item while the point is a total, so a click on a checked
+        // item clears the total. An unchecked item compares its text to the "Set Total Point"
+        // string: matching text sets the point as total, any other text clears it.
+        bool isTotal = e.ClickedItem is ToolStripMenuItem item && item.Checked
+          ? false
+          : e.ClickedItem.Text.Equals(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartContextMenu.SetTotalPoint"));
+        sr.SetTotal(info.PointIndex, isTotal);
       }
     }
 

@@ -1404,7 +1404,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
 
         /// <summary>
-        /// In right-to-left sheets the handles use the path returned by m_m instead of theShape, so
+        /// In right-to-left sheets the handles use the path returned by RTLFlipPath instead of theShape, so
         /// they sit where the mirrored shape is shown.
         /// </summary>
         private GraphicsPath GetRotateHandlePath()
@@ -1414,7 +1414,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 return thePath;
             }
-            return m_m(thePath);
+            return RTLFlipPath(thePath);
         }
 
         internal override void GetTouchHandleRectangles(RectangleF rc, ref RectangleF[] handleRectangles)
@@ -2156,11 +2156,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             if (rightToLeft)
                             {
                                 // Mirrors the x position within the layout for right-to-left.
-                                result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height));
+                                result.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height));
                             }
                             else
                             {
-                                result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, x, y, width, height));
+                                result.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, x, y, width, height));
                             }
                         }
                     }
@@ -2206,11 +2206,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         if (rightToLeft)
                         {
-                            result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
+                            result.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
                         }
                         else
                         {
-                            result.m_a(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, x, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
+                            result.Add(new global::CellSpanInfo(span.Row, span.Column, span.RowCount, span.ColumnCount, x, y, width, height, span.Row, span.Column, 1, -1, -1, -1, -1, -1, -1));
                         }
                     }
                 }
@@ -2271,11 +2271,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         if (rightToLeft)
                         {
-                            result.m_a(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
+                            result.Add(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, 2 * columnLayouts[0].Start + columnLayouts[0].Width - x - width, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
                         }
                         else
                         {
-                            result.m_a(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, x, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
+                            result.Add(new global::CellSpanInfo(region.Row, region.Column, region.RowCount, region.ColumnCount, x, y, width, height, region.ViewColumn, region.ViewRow, 2, -1, -1, -1, -1, -1, -1));
                         }
                     }
                 }
@@ -2557,7 +2557,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     // Overflow already recorded in the pane layout is copied, so it is not
                     // measured again.
-                    for (int count = layout.p_b, index = 0; index < count; index++)
+                    for (int count = layout.Count, index = 0; index < count; index++)
                     {
                         global::CellSpanInfo info = layout[index];
                         if (info.Mode == 2 && info.Column >= topRow && info.Column <= bottomRow)
@@ -2630,7 +2630,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         int columnWidth = view.GetColumnWidth(column);
                         if (view.Columns[column].Visible && columnWidth != 0 && view.Models.Span.Find(row, column) == null)
                         {
-                            if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneLayouts[rowPane, columnPane].m_c(row, column) != null)
+                            if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneLayouts[rowPane, columnPane].GetSpan(row, column) != null)
                             {
                                 break;
                             }
@@ -2717,7 +2717,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         int columnWidth = view.GetColumnWidth(column);
                         if (view.Columns[column].Visible && columnWidth != 0 && view.Models.Span.Find(row, column) == null)
                         {
-                            if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneLayouts[rowPane, columnPane].m_c(row, column) != null)
+                            if (paneLayouts != null && paneLayouts[rowPane, columnPane] != null && paneLayouts[rowPane, columnPane].GetSpan(row, column) != null)
                             {
                                 break;
                             }
@@ -2771,12 +2771,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 return;
             }
-            IRenderer renderer = global::CellPainter.m_at(ref style);
+            IRenderer renderer = global::CellPainter.GetRenderer(ref style);
             if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
             {
                 renderer = UniversalCellType.p_a;
             }
-            ICellType styleCellType = global::CellPainter.m_av(ref style);
+            ICellType styleCellType = global::CellPainter.GetCellType(ref style);
             if (renderer == null || !renderer.CanOverflow() || styleCellType is IShrinkToFitSupport && ((IShrinkToFitSupport)styleCellType).ShrinkToFit)
             {
                 return;
@@ -2792,14 +2792,14 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 trimProperty.SetValue(renderer, StringTrimming.None);
             }
             Appearance appearance = new Appearance();
-            global::CellPainter.m_ay(ref style, view.Worksheet.WorkbookImpl, ref appearance, true);
+            global::CellPainter.ApplyAppearance(ref style, view.Worksheet.WorkbookImpl, ref appearance, true);
             if (appearance.Font == null)
             {
                 appearance.Font = viewFont;
             }
             appearance.DrawSecondaryButton = true;
             CellPadding padding = appearance.CellPadding;
-            CellHorizontalAlignment alignment = global::CellPainter.m_g(ref style);
+            CellHorizontalAlignment alignment = global::CellPainter.GetHorizontalAlignment(ref style);
             // Padding is removed on the side the text overflows to, so only the inner padding
             // counts.
             if (alignment == CellHorizontalAlignment.Left || alignment == CellHorizontalAlignment.General)
@@ -2911,12 +2911,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             break;
                         }
                         GrapeCity.Spreadsheet.StyleFormat nextStyle = view.GetStyleFormat(row, currentColumn + 1);
-                        string nextText = view.GetFormattedText(row, currentColumn + 1, global::CellPainter.m_aq(ref style));
+                        string nextText = view.GetFormattedText(row, currentColumn + 1, global::CellPainter.GetFormatter(ref style));
                         if (nextText != null && nextText.Length > 0)
                         {
                             break;
                         }
-                        renderer = global::CellPainter.m_at(ref nextStyle);
+                        renderer = global::CellPainter.GetRenderer(ref nextStyle);
                         if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
                         {
                             renderer = UniversalCellType.p_a;
@@ -2957,12 +2957,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             break;
                         }
                         GrapeCity.Spreadsheet.StyleFormat previousStyle = view.GetStyleFormat(row, currentColumn - 1);
-                        string previousText = view.GetFormattedText(row, currentColumn - 1, global::CellPainter.m_aq(ref style));
+                        string previousText = view.GetFormattedText(row, currentColumn - 1, global::CellPainter.GetFormatter(ref style));
                         if (previousText != null && previousText.Length > 0)
                         {
                             break;
                         }
-                        renderer = global::CellPainter.m_at(ref previousStyle);
+                        renderer = global::CellPainter.GetRenderer(ref previousStyle);
                         if (renderer == null || !renderer.CanBeOverflown())
                         {
                             break;
@@ -3001,12 +3001,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             break;
                         }
                         GrapeCity.Spreadsheet.StyleFormat nextStyle = view.GetStyleFormat(row, currentColumn + 1);
-                        string nextText = view.GetFormattedText(row, currentColumn + 1, global::CellPainter.m_aq(ref style));
+                        string nextText = view.GetFormattedText(row, currentColumn + 1, global::CellPainter.GetFormatter(ref style));
                         if (nextText != null && nextText.Length > 0)
                         {
                             break;
                         }
-                        renderer = global::CellPainter.m_at(ref nextStyle);
+                        renderer = global::CellPainter.GetRenderer(ref nextStyle);
                         if (renderer == null || !renderer.CanBeOverflown())
                         {
                             break;
@@ -3037,12 +3037,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             break;
                         }
                         GrapeCity.Spreadsheet.StyleFormat previousStyle = view.GetStyleFormat(row, leftmostColumn - 1);
-                        string previousText = view.GetFormattedText(row, leftmostColumn - 1, global::CellPainter.m_aq(ref style));
+                        string previousText = view.GetFormattedText(row, leftmostColumn - 1, global::CellPainter.GetFormatter(ref style));
                         if (previousText != null && previousText.Length > 0)
                         {
                             break;
                         }
-                        renderer = global::CellPainter.m_at(ref previousStyle);
+                        renderer = global::CellPainter.GetRenderer(ref previousStyle);
                         if (renderer == null || !renderer.CanBeOverflown())
                         {
                             break;

@@ -746,8 +746,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						// With scroll-to-max alignment, rows are summed backwards from the last
 						// scrollable row to find how much of the trailing area is exposed at the
 						// bottom of the scroll range.
-						if (sp.Owner.ScrollBarMaxAlign && sp.VerticalScrollbarMode != VerticalScrollMode.None &&
-							sp.VerticalScrollbarMode != VerticalScrollMode.Disabled)
+						if (sp.Owner.ScrollBarMaxAlign && sp.VerticalScrollbarMode != VerticalScrollMode.Row &&
+							sp.VerticalScrollbarMode != VerticalScrollMode.PixelAndRow)
 						{
 							for (actViewStartTrailingRow = actNormalTill - 1; actViewStartTrailingRow >= sv.FrozenRowCount; actViewStartTrailingRow--)
 							{
@@ -767,8 +767,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 							if (!sp.Owner.ScrollBarMaxAlign)
 							{
 								int indx = ResolveRowStart(actNormalTill - 1, sv);
-								if (indx < sv.FrozenRowCount || sp.VerticalScrollbarMode == VerticalScrollMode.None ||
-									sp.VerticalScrollbarMode == VerticalScrollMode.Disabled)
+								if (indx < sv.FrozenRowCount || sp.VerticalScrollbarMode == VerticalScrollMode.Row ||
+									sp.VerticalScrollbarMode == VerticalScrollMode.PixelAndRow)
 								{
 									viewSum = 0;
 								}

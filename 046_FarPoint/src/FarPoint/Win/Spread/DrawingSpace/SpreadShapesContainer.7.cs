@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         private void OnUIChanging(object sender, System.EventArgs e)
         {
-            m_ah(e);
+            FireUIChanging();
         }
 
         /// <summary>

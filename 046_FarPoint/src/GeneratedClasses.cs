@@ -71,21 +71,21 @@ internal class FormulaReference
 		{
 			int ccount = reference.Row2 - reference.Row + 1;
 			int rcount = reference.Column2 - reference.Column + 1;
-			bool row2rel = (relation & CellRelation.RelativeRow) > CellRelation.None;
-			bool row2rel2 = (relation2 & CellRelation.RelativeRow) > CellRelation.None;
-			bool col2rel = (relation & CellRelation.RelativeColumn) > CellRelation.None;
-			bool col2rel2 = (relation2 & CellRelation.RelativeColumn) > CellRelation.None;
+			bool row2rel = (relation & CellRelation.RowRelative) > CellRelation.Absolute;
+			bool row2rel2 = (relation2 & CellRelation.RowRelative) > CellRelation.Absolute;
+			bool col2rel = (relation & CellRelation.ColumnRelative) > CellRelation.Absolute;
+			bool col2rel2 = (relation2 & CellRelation.ColumnRelative) > CellRelation.Absolute;
 			// Whole-column references carry -1 for rows, and only the column relation bits are
 			// kept.
 			if (reference.IsWholeColumn)
 			{
-				reference = new RangeReference(-1, col2rel ? (reference.Column - col) : reference.Column, col2rel ? CellRelation.RelativeColumn : CellRelation.None, -1, col2rel2 ? (reference.Column2 - col) : reference.Column2, col2rel2 ? CellRelation.RelativeColumn : CellRelation.None);
+				reference = new RangeReference(-1, col2rel ? (reference.Column - col) : reference.Column, col2rel ? CellRelation.ColumnRelative : CellRelation.Absolute, -1, col2rel2 ? (reference.Column2 - col) : reference.Column2, col2rel2 ? CellRelation.ColumnRelative : CellRelation.Absolute);
 			}
 			else if (reference.IsWholeRow)
 			{
 				// Whole-row references carry -1 for columns, and only the row relation bits are
 				// kept.
-				reference = new RangeReference(row2rel ? (reference.Row - row) : reference.Row, -1, row2rel ? CellRelation.RelativeRow : CellRelation.None, row2rel2 ? (reference.Row2 - row) : reference.Row2, -1, row2rel2 ? CellRelation.RelativeRow : CellRelation.None);
+				reference = new RangeReference(row2rel ? (reference.Row - row) : reference.Row, -1, row2rel ? CellRelation.RowRelative : CellRelation.Absolute, row2rel2 ? (reference.Row2 - row) : reference.Row2, -1, row2rel2 ? CellRelation.RowRelative : CellRelation.Absolute);
 			}
 			else if (rcount > 1 || ccount > 1)
 			{

@@ -283,7 +283,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                             result = HorizontalAlignment.Right;
                                             break;
                                         }
-                                    case DisplayValueStyle.Boolean:
+                                    case DisplayValueStyle.Logical:
                                         {
                                             result = HorizontalAlignment.Center;
                                             break;
@@ -299,7 +299,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                             result = HorizontalAlignment.Left;
                                             break;
                                         }
-                                    case DisplayValueStyle.Boolean:
+                                    case DisplayValueStyle.Logical:
                                         {
                                             result = HorizontalAlignment.Center;
                                             break;
@@ -313,7 +313,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                     {
                                         case DisplayValueStyle.Number:
 
-                                        case DisplayValueStyle.Boolean:
+                                        case DisplayValueStyle.Logical:
                                             {
                                                 result = HorizontalAlignment.Center;
                                                 break;
@@ -348,7 +348,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                         break;
                                     }
 
-                                case DisplayValueStyle.Boolean:
+                                case DisplayValueStyle.Logical:
                                     {
                                         result = HorizontalAlignment.Center;
                                         break;
@@ -391,7 +391,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                             case DisplayValueStyle.Number:
                                                 result = HorizontalAlignment.Right;
                                                 break;
-                                            case DisplayValueStyle.Boolean:
+                                            case DisplayValueStyle.Logical:
                                                 result = HorizontalAlignment.Center;
                                                 break;
                                         }
@@ -402,7 +402,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                             case DisplayValueStyle.Number:
                                                 result = HorizontalAlignment.Left;
                                                 break;
-                                            case DisplayValueStyle.Boolean:
+                                            case DisplayValueStyle.Logical:
                                                 result = HorizontalAlignment.Center;
                                                 break;
                                         }
@@ -412,7 +412,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                         switch (text.DisplayStyle)
                                         {
                                             case DisplayValueStyle.Number:
-                                            case DisplayValueStyle.Boolean:
+                                            case DisplayValueStyle.Logical:
                                                 result = HorizontalAlignment.Center;
                                                 break;
                                         }
@@ -430,7 +430,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                         case DisplayValueStyle.Number:
                                             result = HorizontalAlignment.Right;
                                             break;
-                                        case DisplayValueStyle.Boolean:
+                                        case DisplayValueStyle.Logical:
                                             result = HorizontalAlignment.Center;
                                             break;
                                     }
@@ -459,7 +459,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                             result = HorizontalAlignment.Right;
                                             break;
                                         }
-                                    case DisplayValueStyle.Boolean:
+                                    case DisplayValueStyle.Logical:
                                         {
                                             result = HorizontalAlignment.Center;
                                             break;

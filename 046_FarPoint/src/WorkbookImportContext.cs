@@ -481,7 +481,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                                         GrapeCity.Spreadsheet.Fill cell_fill = ((GrapeCity.Spreadsheet.ClassicCfRule)crule).Formatting.Fill;
                                         fpstyle.BackColor = cell_fill.BackgroundColor.ToDrawingColor(workbook);
 
-                                        if (excelFont.IsSet(GrapeCity.Spreadsheet.FontAttributes.ForeColor))
+                                        if (excelFont.IsSet(GrapeCity.Spreadsheet.FontAttributes.Color))
                                         {
                                             fpstyle.ForeColor = excelFont.Color.ToDrawingColor(workbook);
                                         }

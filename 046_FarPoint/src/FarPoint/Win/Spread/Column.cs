@@ -6193,7 +6193,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.HorizontalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.HAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }
@@ -6223,7 +6223,7 @@ namespace FarPoint.Win.Spread
                     if ((this.IsSheetLevel || IsModelColumnValid(c)))
                     {
                         int styleId = GetStyleId();
-                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.VerticalAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
+                        this.Sheet.Worksheet.ApplyStyleId(-1, this.modelcolumn, styleId, WorksheetCore.ResetAlignment(styleId, GrapeCity.Spreadsheet.AlignmentAttributes.VAlignment, false), GetStyleModel(), IsPreserved, AllFlags, false, false, true);
                     }
                 }
             }

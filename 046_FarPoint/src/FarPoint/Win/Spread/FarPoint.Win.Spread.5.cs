@@ -1046,19 +1046,19 @@ namespace FarPoint.Win.Spread
                         buttonType.ShadowSize = shadowSize;
                         if ((flags & 2) != 0)
                         {
-                            buttonType.TextAlign = ButtonTextAlign.TextTopPictureBottom;
+                            buttonType.TextAlign = ButtonTextAlign.TextTopPictBottom;
                         }
                         if ((flags & 4) != 0)
                         {
-                            buttonType.TextAlign = ButtonTextAlign.TextBottomPictureTop;
+                            buttonType.TextAlign = ButtonTextAlign.TextBottomPictTop;
                         }
                         if ((flags & 8) != 0)
                         {
-                            buttonType.TextAlign = ButtonTextAlign.TextLeftPictureRight;
+                            buttonType.TextAlign = ButtonTextAlign.TextLeftPictRight;
                         }
                         if ((flags & 16) != 0)
                         {
-                            buttonType.TextAlign = ButtonTextAlign.TextRightPictureLeft;
+                            buttonType.TextAlign = ButtonTextAlign.TextRightPictLeft;
                         }
                         buttonType.TwoState = twoState == 1;
                         if (upPicture != null)
@@ -1227,7 +1227,7 @@ namespace FarPoint.Win.Spread
                         }
                         if ((flags & 32) == 32)
                         {
-                            checkType.TextAlign = ButtonTextAlign.TextLeftPictureRight;
+                            checkType.TextAlign = ButtonTextAlign.TextLeftPictRight;
                         }
                         if ((flags & 768) == 768)
                         {

@@ -687,7 +687,7 @@ public partial class SheetView : System.ComponentModel.Component,
                         je.Font = FontScaler.ScaleFont(je.Font, zoomFactor);
                     }
                     FarPoint.Win.Spread.CellType.ColumnHeaderRenderer chcBase = (FarPoint.Win.Spread.CellType.ColumnHeaderRenderer)cellType;
-                    s = FpButton.GetPreferredSize(g, maxMeasure, je.Font, GetRowLabel(RowViewIndex, row), null, FarPoint.Win.ButtonTextAlign.TextLeftPictureRight, chcBase.WordWrap, 0, img2, img);
+                    s = FpButton.GetPreferredSize(g, maxMeasure, je.Font, GetRowLabel(RowViewIndex, row), null, FarPoint.Win.ButtonTextAlign.TextLeftPictRight, chcBase.WordWrap, 0, img2, img);
                     // The size is converted from device pixels to unscaled units by dividing by
                     // ScaleDimensionX, and rounded up.
                     s.Width = DoubleMath.CeilingRounded(s.Width / je.ScaleDimensionX);

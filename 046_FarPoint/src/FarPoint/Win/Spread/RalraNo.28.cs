@@ -220,18 +220,18 @@ namespace FarPoint.Win.Spread
                     // saved while the IME was off, then clears the saved value.
                     if (base.Focused && (previousMode == System.Windows.Forms.ImeMode.Disable))
                     {
-                        if ((this.imeSentenceSaved != ImeSentenceMode.None) && (this.imeSentenceSaved != ImeSentenceMode.PlainText))
+                        if ((this.imeSentenceSaved != ImeSentenceMode.Inherit) && (this.imeSentenceSaved != ImeSentenceMode.NoControl))
                         {
-                            if ((this.CurrentImeSentenceMode == ImeSentenceMode.PlainText) || (this.CurrentImeSentenceMode == ImeSentenceMode.None))
+                            if ((this.CurrentImeSentenceMode == ImeSentenceMode.NoControl) || (this.CurrentImeSentenceMode == ImeSentenceMode.Inherit))
                             {
-                                if ((this.imeSentenceMode != ImeSentenceMode.PlainText) && (this.imeSentenceMode != ImeSentenceMode.None))
+                                if ((this.imeSentenceMode != ImeSentenceMode.NoControl) && (this.imeSentenceMode != ImeSentenceMode.Inherit))
                                 {
                                     this.CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(base.Handle);
                                 }
                             }
                             spreadImeHelper.SetImeSentenceMode(base.Handle, this.imeSentenceSaved);
                         }
-                        this.imeSentenceSaved = ImeSentenceMode.None;
+                        this.imeSentenceSaved = ImeSentenceMode.Inherit;
                     }
                     // While unfocused, the new mode is kept as an override that
                     // GetEffectiveImeMode reports in place of the base mode.
@@ -279,12 +279,12 @@ namespace FarPoint.Win.Spread
                     {
                         return spreadImeHelper.GetImeSentenceMode(base.Handle);
                     }
-                    if (this.imeSentenceSaved != ImeSentenceMode.None)
+                    if (this.imeSentenceSaved != ImeSentenceMode.Inherit)
                     {
                         return this.imeSentenceSaved;
                     }
                 }
-                return ImeSentenceMode.PlainText;
+                return ImeSentenceMode.NoControl;
             }
             set
             {
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread
                     {
                         // PlainText and None are never pushed to the IME here, so clearing the
                         // mode while focused does not change the IME.
-                        if ((value != ImeSentenceMode.PlainText) && (value != ImeSentenceMode.None))
+                        if ((value != ImeSentenceMode.NoControl) && (value != ImeSentenceMode.Inherit))
                         {
                             spreadImeHelper.SetImeSentenceMode(base.Handle, value);
                         }
@@ -313,16 +313,16 @@ namespace FarPoint.Win.Spread
             // and an enabled IME. In every other case the mode is stored for later use.
             if ((base.Focused && "jpn".Equals(InputLanguage.CurrentInputLanguage.Culture.ThreeLetterISOLanguageName)) && (this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable))
             {
-                if ((mode != ImeSentenceMode.PlainText) && (mode != spreadImeHelper.GetImeSentenceMode(base.Handle)))
+                if ((mode != ImeSentenceMode.NoControl) && (mode != spreadImeHelper.GetImeSentenceMode(base.Handle)))
                 {
                     spreadImeHelper.SetImeSentenceMode(base.Handle, mode);
                 }
             }
-            else if (mode != ImeSentenceMode.PlainText)
+            else if (mode != ImeSentenceMode.NoControl)
             {
                 this.imeSentenceSaved = mode;
             }
-            else if ((this.imeSentenceSaved != ImeSentenceMode.None) && (this.imeSentenceSaved != ImeSentenceMode.PlainText))
+            else if ((this.imeSentenceSaved != ImeSentenceMode.Inherit) && (this.imeSentenceSaved != ImeSentenceMode.NoControl))
             {
                 this.imeSentenceSaved = mode;
             }
@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Gets or sets the sentence mode.
         /// </summary>
-        [FpDescription("RalraNo.ImeSentenceMode"), DefaultValue(ImeSentenceMode.PlainText), Category("Behavior")]
+        [FpDescription("RalraNo.ImeSentenceMode"), DefaultValue(ImeSentenceMode.NoControl), Category("Behavior")]
         public ImeSentenceMode ImeSentenceMode
         {
             get
@@ -343,47 +343,47 @@ namespace FarPoint.Win.Spread
                 // Real sentence modes are applied right away when focus is inside. Otherwise they
                 // are saved to be applied later. PlainText or None instead snapshots the current
                 // mode into the saved slot.
-                if ((value != ImeSentenceMode.PlainText) && (value != ImeSentenceMode.None))
+                if ((value != ImeSentenceMode.NoControl) && (value != ImeSentenceMode.Inherit))
                 {
                     if (base.ContainsFocus)
                     {
-                        if (((this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable) && (value != ImeSentenceMode.PlainText)) && (value != ImeSentenceMode.None))
+                        if (((this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable) && (value != ImeSentenceMode.NoControl)) && (value != ImeSentenceMode.Inherit))
                         {
                             // Before leaving PlainText or None, the user's current IME sentence
                             // mode is captured so it can be restored later.
-                            if ((this.imeSentenceMode == ImeSentenceMode.PlainText) || (this.imeSentenceMode == ImeSentenceMode.None))
+                            if ((this.imeSentenceMode == ImeSentenceMode.NoControl) || (this.imeSentenceMode == ImeSentenceMode.Inherit))
                             {
-                                if ((this.ActiveImeSentenceMode != ImeSentenceMode.None) && (this.ActiveImeSentenceMode != ImeSentenceMode.PlainText))
+                                if ((this.ActiveImeSentenceMode != ImeSentenceMode.Inherit) && (this.ActiveImeSentenceMode != ImeSentenceMode.NoControl))
                                 {
                                     this.CurrentImeSentenceMode = this.ActiveImeSentenceMode;
                                 }
                                 else
                                 {
                                     ImeSentenceMode currentMode = this.CurrentSentenceMode;
-                                    if (currentMode != ImeSentenceMode.PlainText)
+                                    if (currentMode != ImeSentenceMode.NoControl)
                                     {
                                         this.CurrentImeSentenceMode = currentMode;
                                     }
                                 }
                             }
                         }
-                        this.imeSentenceSaved = ImeSentenceMode.None;
+                        this.imeSentenceSaved = ImeSentenceMode.Inherit;
                         this.CurrentSentenceMode = value;
                     }
                     else
                     {
                         this.imeSentenceSaved = value;
                     }
-                    if (this.ActiveImeSentenceMode != ImeSentenceMode.None)
+                    if (this.ActiveImeSentenceMode != ImeSentenceMode.Inherit)
                     {
                         this.ActiveImeSentenceMode = value;
                     }
                 }
-                else if (this.imeSentenceSaved != ImeSentenceMode.None)
+                else if (this.imeSentenceSaved != ImeSentenceMode.Inherit)
                 {
-                    if (this.CurrentImeSentenceMode == ImeSentenceMode.None)
+                    if (this.CurrentImeSentenceMode == ImeSentenceMode.Inherit)
                     {
-                        this.imeSentenceSaved = ImeSentenceMode.PlainText;
+                        this.imeSentenceSaved = ImeSentenceMode.NoControl;
                     }
                     else
                     {
@@ -392,9 +392,9 @@ namespace FarPoint.Win.Spread
                 }
                 // Returning to PlainText or None while focused puts the IME back to the captured
                 // CurrentImeSentenceMode.
-                if (((base.IsHandleCreated && base.ContainsFocus) && (this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable)) && ((value == ImeSentenceMode.PlainText) || (value == ImeSentenceMode.None)))
+                if (((base.IsHandleCreated && base.ContainsFocus) && (this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable)) && ((value == ImeSentenceMode.NoControl) || (value == ImeSentenceMode.Inherit)))
                 {
-                    if ((this.ActiveImeSentenceMode == ImeSentenceMode.None) || (this.ActiveImeSentenceMode == ImeSentenceMode.PlainText))
+                    if ((this.ActiveImeSentenceMode == ImeSentenceMode.Inherit) || (this.ActiveImeSentenceMode == ImeSentenceMode.NoControl))
                     {
                         spreadImeHelper.SetImeSentenceMode(base.Handle, this.CurrentImeSentenceMode);
                     }
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
                 // The mode before the change is read first, because the base mode is replaced
                 // below.
                 System.Windows.Forms.ImeMode imeMode = this.GetEffectiveImeMode();
-                if (((this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable) && (mode == System.Windows.Forms.ImeMode.Disable)) && ((this.CurrentImeSentenceMode != ImeSentenceMode.None) && (this.CurrentImeSentenceMode != ImeSentenceMode.PlainText)))
+                if (((this.GetEffectiveImeMode() != System.Windows.Forms.ImeMode.Disable) && (mode == System.Windows.Forms.ImeMode.Disable)) && ((this.CurrentImeSentenceMode != ImeSentenceMode.Inherit) && (this.CurrentImeSentenceMode != ImeSentenceMode.NoControl)))
                 {
                     spreadImeHelper.SetImeSentenceMode(base.Handle, this.CurrentImeSentenceMode);
                 }
@@ -444,15 +444,15 @@ namespace FarPoint.Win.Spread
                 }
                 if ((mode != System.Windows.Forms.ImeMode.Disable) && (imeMode == System.Windows.Forms.ImeMode.Disable))
                 {
-                    if (((this.CurrentImeSentenceMode == ImeSentenceMode.None) && ((this.imeSentenceMode != ImeSentenceMode.None) && (this.imeSentenceMode != ImeSentenceMode.PlainText))) || ((this.ActiveImeSentenceMode != ImeSentenceMode.None) && (this.imeSentenceSaved != ImeSentenceMode.None)))
+                    if (((this.CurrentImeSentenceMode == ImeSentenceMode.Inherit) && ((this.imeSentenceMode != ImeSentenceMode.Inherit) && (this.imeSentenceMode != ImeSentenceMode.NoControl))) || ((this.ActiveImeSentenceMode != ImeSentenceMode.Inherit) && (this.imeSentenceSaved != ImeSentenceMode.Inherit)))
                     {
                         this.CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(base.Handle);
                     }
-                    if ((this.imeSentenceSaved != ImeSentenceMode.None) && (this.imeSentenceSaved != ImeSentenceMode.PlainText))
+                    if ((this.imeSentenceSaved != ImeSentenceMode.Inherit) && (this.imeSentenceSaved != ImeSentenceMode.NoControl))
                     {
                         spreadImeHelper.SetImeSentenceMode(base.Handle, this.imeSentenceSaved);
                     }
-                    if ((this.activeImeSentenceMode != ImeSentenceMode.None) && (this.activeImeSentenceMode != ImeSentenceMode.PlainText) && ((this.imeSentenceMode == ImeSentenceMode.PlainText) || (this.imeSentenceMode == ImeSentenceMode.None)))
+                    if ((this.activeImeSentenceMode != ImeSentenceMode.Inherit) && (this.activeImeSentenceMode != ImeSentenceMode.NoControl) && ((this.imeSentenceMode == ImeSentenceMode.NoControl) || (this.imeSentenceMode == ImeSentenceMode.Inherit)))
                     {
                         this.activeImeSentenceMode = spreadImeHelper.GetImeSentenceMode(base.Handle);
                     }

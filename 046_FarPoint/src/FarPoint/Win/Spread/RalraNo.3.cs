@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread
 		bool allowResizing = true;
 		bool allowMoving = true;
 		int headerAdjustValue = DefaultRowHeaderWidth;
-		private ImeSentenceMode imeSentenceMode = ImeSentenceMode.Auto;
+		private ImeSentenceMode imeSentenceMode = ImeSentenceMode.NoControl;
 		float scaleFactor = DefaultScaleFactor;
 		private Timer clickTimer = new Timer();
 		[NonSerialized]
@@ -721,8 +721,8 @@ namespace FarPoint.Win.Spread
 				// the stored mode is reset.
 				if (Focused)
 					spreadImeHelper.SetImeSentenceMode(Handle, this.CurrentImeSentenceMode);
-				this.activeImeSentenceMode = ImeSentenceMode.None;
-				ImeSentenceMode = ImeSentenceMode.Auto;
+				this.activeImeSentenceMode = ImeSentenceMode.Inherit;
+				ImeSentenceMode = ImeSentenceMode.NoControl;
 				this.focusedImeOverride = new Nullable<ImeMode>();
 				this.clearCustomNamesOnLoad = true;
 

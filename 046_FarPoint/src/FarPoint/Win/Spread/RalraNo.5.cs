@@ -1086,7 +1086,7 @@ public partial class RalraNo : Control, ISerializeSupport, ISerializeSettings, I
     /// </summary>
     [FpDescription("RalraNo.VerticalScrollMode")]
     [Category("Behavior")]
-    [DefaultValue(VerticalScrollMode.None)]
+    [DefaultValue(VerticalScrollMode.Row)]
     public VerticalScrollMode VerticalScrollBarMode
     {
         get { return spreadView.VerticalScrollbarMode; }

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 		[Category("Behavior")]
-		[DefaultValue(HorizontalScrollMode.Normal)]
+		[DefaultValue(HorizontalScrollMode.Column)]
 		[FpDescription("RalraNo.HorizontalScrollbarMode")]
 		public HorizontalScrollMode HorizontalScrollBarMode
 		{

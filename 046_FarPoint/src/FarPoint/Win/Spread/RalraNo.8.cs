@@ -636,20 +636,20 @@ namespace FarPoint.Win.Spread
 
             // Record the sentence mode.
             if (GetEffectiveImeMode() != ImeMode.Disable
-                && CurrentImeSentenceMode == ImeSentenceMode.Undefined)
+                && CurrentImeSentenceMode == ImeSentenceMode.Inherit)
             {
-                if (imeSentenceMode != ImeSentenceMode.Undefined && imeSentenceMode != ImeSentenceMode.Dialog
-                    || ActiveImeSentenceMode != ImeSentenceMode.Undefined && imeSentenceSaved != ImeSentenceMode.Undefined && ContainsFocus)
+                if (imeSentenceMode != ImeSentenceMode.Inherit && imeSentenceMode != ImeSentenceMode.NoControl
+                    || ActiveImeSentenceMode != ImeSentenceMode.Inherit && imeSentenceSaved != ImeSentenceMode.Inherit && ContainsFocus)
                 {
                     CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(this.Handle);
                 }
             }
             // A saved sentence mode is restored only under a Japanese input language with IME
             // enabled, and is cleared only once it has been applied.
-            if (imeSentenceSaved != ImeSentenceMode.Undefined)
+            if (imeSentenceSaved != ImeSentenceMode.Inherit)
             {
                 // A saved Dialog mode is replaced by the mode just recorded.
-                if (this.imeSentenceSaved == ImeSentenceMode.Dialog)
+                if (this.imeSentenceSaved == ImeSentenceMode.NoControl)
                 {
                     this.imeSentenceSaved = this.CurrentImeSentenceMode;
                 }
@@ -658,7 +658,7 @@ namespace FarPoint.Win.Spread
                     && GetEffectiveImeMode() != ImeMode.Disable)
                 {
                     spreadImeHelper.SetImeSentenceMode(Handle, imeSentenceSaved);
-                    imeSentenceSaved = ImeSentenceMode.Undefined;
+                    imeSentenceSaved = ImeSentenceMode.Inherit;
                 }
             }
 
@@ -756,36 +756,36 @@ namespace FarPoint.Win.Spread
                 }
                 // On leaving, the IME sentence mode is saved so OnGotFocus can restore it; the
                 // configured mode takes priority over the active one.
-                if (imeSentenceMode != ImeSentenceMode.Dialog && imeSentenceMode != ImeSentenceMode.Undefined)
+                if (imeSentenceMode != ImeSentenceMode.NoControl && imeSentenceMode != ImeSentenceMode.Inherit)
                 {
-                    if (imeSentenceSaved == ImeSentenceMode.Undefined
+                    if (imeSentenceSaved == ImeSentenceMode.Inherit
                         && GetEffectiveImeMode() != ImeMode.Disable)
                     {
                         this.imeSentenceSaved = spreadImeHelper.GetImeSentenceMode(Handle);
                     }
-                    if (CurrentImeSentenceMode != ImeSentenceMode.Undefined
-                        && CurrentImeSentenceMode != ImeSentenceMode.Dialog)
+                    if (CurrentImeSentenceMode != ImeSentenceMode.Inherit
+                        && CurrentImeSentenceMode != ImeSentenceMode.NoControl)
                     {
                         spreadImeHelper.SetImeSentenceMode(Handle, CurrentImeSentenceMode);
                     }
                 }
-                else if (activeImeSentenceMode != ImeSentenceMode.Undefined)
+                else if (activeImeSentenceMode != ImeSentenceMode.Inherit)
                 {
                     if (GetEffectiveImeMode() != ImeMode.Disable)
                     {
                         imeSentenceSaved = spreadImeHelper.GetImeSentenceMode(Handle);
                     }
-                    if (activeImeSentenceMode != ImeSentenceMode.Dialog)
+                    if (activeImeSentenceMode != ImeSentenceMode.NoControl)
                     {
                         spreadImeHelper.SetImeSentenceMode(Handle, activeImeSentenceMode);
                     }
                 }
-                else if (imeSentenceMode == ImeSentenceMode.Dialog || imeSentenceMode == ImeSentenceMode.Undefined)
+                else if (imeSentenceMode == ImeSentenceMode.NoControl || imeSentenceMode == ImeSentenceMode.Inherit)
                 {
-                    this.imeSentenceSaved = ImeSentenceMode.Undefined;
+                    this.imeSentenceSaved = ImeSentenceMode.Inherit;
                 }
                 // Cleared so the next focus gain records the sentence mode afresh.
-                CurrentImeSentenceMode = ImeSentenceMode.Undefined;
+                CurrentImeSentenceMode = ImeSentenceMode.Inherit;
             }
 
             // Active operations are left running while grouping is in progress.

@@ -892,13 +892,13 @@ namespace FarPoint.Win.Spread
                 // The pending mode is always updated. The active mode changes only when the new
                 // value is not Off and the condition below holds.
                 pendingImeSentenceMode = value;
-                if (value != ImeSentenceMode.Off)
+                if (value != ImeSentenceMode.Inherit)
                 {
                     // Reconverting as the active mode is always replaced. A non-Off active mode is
                     // replaced only when imeSentenceMode is Off or Reconverting.
-                    if (activeImeSentenceMode == ImeSentenceMode.Reconverting ||
-                        (activeImeSentenceMode != ImeSentenceMode.Off && (imeSentenceMode == ImeSentenceMode.Off ||
-                        imeSentenceMode == ImeSentenceMode.Reconverting)))
+                    if (activeImeSentenceMode == ImeSentenceMode.NoControl ||
+                        (activeImeSentenceMode != ImeSentenceMode.Inherit && (imeSentenceMode == ImeSentenceMode.Inherit ||
+                        imeSentenceMode == ImeSentenceMode.NoControl)))
                     {
                         // The getter returns pendingImeSentenceMode, so this copies the value just
                         // set.

@@ -1557,7 +1557,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.HAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.HAlignment, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}
@@ -1587,7 +1587,7 @@ namespace FarPoint.Win.Spread
 					if (isDefaultRow || TryMapToModelRow(i))
 					{
 						int idx = GetModelStyle();
-						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.VAlign, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
+						m_parent.Worksheet.ApplyStyleId(modelrow, -1, idx, SheetStyle.ResetAlignment(idx, AlignmentAttributes.VAlignment, false), GetStyleModel(), inGroupModel, StyleFlags.All, false, false, true);
 					}
 				}
 			}

@@ -1056,7 +1056,7 @@ namespace FarPoint.Win.Spread
                                         size = FpButton.GetPreferredSize(g, size, appearance.Font,
                                             GetRowLabel(i, column),
                                             null,
-                                            ButtonTextAlign.TextLeftPict, colHeaderRenderer.WordWrap, 0, offImage, onImage);
+                                            ButtonTextAlign.TextLeftPictRight, colHeaderRenderer.WordWrap, 0, offImage, onImage);
                                         appearance.RestoreFonts();
 
                                         if (zoomFactor != 1f)

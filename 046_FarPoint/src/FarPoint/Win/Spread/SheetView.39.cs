@@ -589,7 +589,7 @@ namespace FarPoint.Win.Spread
                 // Each flag is tested with a bitwise mask, so several TextFileFlags can be
                 // combined. Flags other than IgnoreStyles, IncludeFooters and IgnoreFormula are
                 // not consulted when loading.
-                SpreadSerializer.LoadTextFile(this, fileName, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.IgnoreFormula) > 0);
+                SpreadSerializer.LoadTextFile(this, fileName, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.SaveFormulas) > 0);
             }
             catch (Exception)
             {
@@ -612,7 +612,7 @@ namespace FarPoint.Win.Spread
         {
             try
             {
-                SpreadSerializer.LoadTextFile(this, fileName, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (textFileFlags & TextFileFlags.IgnoreFormula) > 0);
+                SpreadSerializer.LoadTextFile(this, fileName, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (textFileFlags & TextFileFlags.SaveFormulas) > 0);
             }
             catch (Exception)
             {
@@ -632,7 +632,7 @@ namespace FarPoint.Win.Spread
         {
             try
             {
-                SpreadSerializer.LoadTextFile(this, stream, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.IgnoreFormula) > 0);
+                SpreadSerializer.LoadTextFile(this, stream, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.SaveFormulas) > 0);
             }
             catch (Exception)
             {
@@ -653,7 +653,7 @@ namespace FarPoint.Win.Spread
         {
             try
             {
-                SpreadSerializer.LoadTextFile(this, stream, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (textFileFlags & TextFileFlags.IgnoreFormula) > 0);
+                SpreadSerializer.LoadTextFile(this, stream, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, encoding, (textFileFlags & TextFileFlags.SaveFormulas) > 0);
             }
             catch (Exception)
             {
@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread
             else
             {
                 // Despite its name, this tests the IncludeFooters flag.
-                bool includeHeader = ((textfileFlags & TextFileFlags.IncludeFooters) > 0);
+                bool includeHeader = ((textfileFlags & TextFileFlags.IncludeFooter) > 0);
                 if (includeHeader)
                 {
                     throw new Exception(SpreadResources.ResourceStrings2.GetString("RalraNo.IsNotSupportLoadFooter"));
@@ -778,7 +778,7 @@ namespace FarPoint.Win.Spread
                 string input = sr.ReadToEnd();
                 // The range is validated only after the file has been read, so a bad range is
                 // reported after a successful read.
-                SpreadSerializer.PasteTextIntoSheet(this, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, ih, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, input, (textFileFlags & TextFileFlags.IgnoreFormula) > 0, ValidateCellRange(cellRange, textFileFlags));
+                SpreadSerializer.PasteTextIntoSheet(this, (textFileFlags & TextFileFlags.Unformatted) > 0, ih, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, input, (textFileFlags & TextFileFlags.SaveFormulas) > 0, ValidateCellRange(cellRange, textFileFlags));
             }
             catch (Exception)
             {
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread
                 // This reader is not disposed, so the caller's stream is left open.
                 var sr = new StreamReader(stream, encoding);
                 string input = sr.ReadToEnd();
-                SpreadSerializer.PasteTextIntoSheet(this, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, ih, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, input, (textFileFlags & TextFileFlags.IgnoreFormula) > 0, ValidateCellRange(cellRange, textFileFlags));
+                SpreadSerializer.PasteTextIntoSheet(this, (textFileFlags & TextFileFlags.Unformatted) > 0, ih, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, input, (textFileFlags & TextFileFlags.SaveFormulas) > 0, ValidateCellRange(cellRange, textFileFlags));
             }
             catch (Exception)
             {
@@ -870,7 +870,7 @@ namespace FarPoint.Win.Spread
             {
                 // Besides the loading flags, saving also honours UseQuoteStrings and SaveAll. The
                 // encoding here is always the system default, code page 0.
-                ret = SpreadSerializer.SaveTextFile(this, row, column, rowCount, columnCount, fileName, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.UseQuoteStrings) > 0, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.IgnoreFormula) > 0, (textFileFlags & TextFileFlags.SaveAll) > 0);
+                ret = SpreadSerializer.SaveTextFile(this, row, column, rowCount, columnCount, fileName, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.ForceCellDelimiter) > 0, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.SaveFormulas) > 0, (textFileFlags & TextFileFlags.FilterRows) > 0);
             }
             catch (Exception)
             {
@@ -884,7 +884,7 @@ namespace FarPoint.Win.Spread
             bool ret = false;
             try
             {
-                ret = SpreadSerializer.SaveTextFile(this, row, column, rowCount, columnCount, fileName, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.UseQuoteStrings) > 0, encoding, (textFileFlags & TextFileFlags.IgnoreFormula) > 0, (textFileFlags & TextFileFlags.SaveAll) > 0);
+                ret = SpreadSerializer.SaveTextFile(this, row, column, rowCount, columnCount, fileName, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.ForceCellDelimiter) > 0, encoding, (textFileFlags & TextFileFlags.SaveFormulas) > 0, (textFileFlags & TextFileFlags.FilterRows) > 0);
             }
             catch (Exception)
             {
@@ -914,7 +914,7 @@ namespace FarPoint.Win.Spread
             {
                 // This is the stream counterpart of the file save. It goes through SaveTextStream
                 // with the same flag mapping.
-                ret = SpreadSerializer.SaveTextStream(this, row, column, rowCount, columnCount, stream, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.UseQuoteStrings) > 0, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.IgnoreFormula) > 0, (textFileFlags & TextFileFlags.SaveAll) > 0);
+                ret = SpreadSerializer.SaveTextStream(this, row, column, rowCount, columnCount, stream, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.ForceCellDelimiter) > 0, Encoding.GetEncoding(0), (textFileFlags & TextFileFlags.SaveFormulas) > 0, (textFileFlags & TextFileFlags.FilterRows) > 0);
             }
             catch (Exception)
             {
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Spread
             bool ret = false;
             try
             {
-                ret = SpreadSerializer.SaveTextStream(this, row, column, rowCount, columnCount, stream, (textFileFlags & TextFileFlags.IgnoreStyles) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooters) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.UseQuoteStrings) > 0, encoding, (textFileFlags & TextFileFlags.IgnoreFormula) > 0, (textFileFlags & TextFileFlags.SaveAll) > 0);
+                ret = SpreadSerializer.SaveTextStream(this, row, column, rowCount, columnCount, stream, (textFileFlags & TextFileFlags.Unformatted) > 0, includeHeaders, (textFileFlags & TextFileFlags.IncludeFooter) > 0, rowDelimiter, columnDelimiter, cellDelimiter, (textFileFlags & TextFileFlags.ForceCellDelimiter) > 0, encoding, (textFileFlags & TextFileFlags.SaveFormulas) > 0, (textFileFlags & TextFileFlags.FilterRows) > 0);
             }
             catch (Exception)
             {

@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread
                         {
                             appearance.Font = ((SpreadView)rootSheet.spreadViews[0]).Owner.Font;
                         }
-                        size = FpButton.GetPreferredSize(graphics, size, appearance.Font, GetRowLabel(sheetRowCount - 1, index), null, ButtonTextAlign.TextLeftPictureRight, false, 0, plusImage, minusImage);
+                        size = FpButton.GetPreferredSize(graphics, size, appearance.Font, GetRowLabel(sheetRowCount - 1, index), null, ButtonTextAlign.TextLeftPictRight, false, 0, plusImage, minusImage);
                         // 6 pixels of padding are added to the measured width. For example, a
                         // measured width of 40 sets the row header to 46.
                         RowHeaderColumnAxisModel.SetSize(index, size.Width + 6);

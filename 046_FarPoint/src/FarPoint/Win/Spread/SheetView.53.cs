@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
             RalraNo spread = GetFirstOwnerSpread();
             // Sparklines are only removed when the option is Everything. With any other option, or
             // with no container, they count as already done from the start.
-            bool sparklinesDone = this.sparklineContainer == null || copyOptions != ClipboardCopyOptions.Everything;
+            bool sparklinesDone = this.sparklineContainer == null || copyOptions != ClipboardCopyOptions.All;
             // An index below -1 or past the model's extent makes the whole call do nothing. An
             // index of -1 is allowed because it stands for the whole axis.
             if (-1 <= row && row < this.dataModel.RowCount && -1 <= column && column < this.dataModel.ColumnCount)
@@ -103,12 +103,12 @@ namespace FarPoint.Win.Spread
                     // The dataOnly path with Everything clears values and formulas but not
                     // formatting. ClearExistingFormulas also drops formulas that are already in
                     // the cells.
-                    if (dataOnly && copyOptions == ClipboardCopyOptions.Everything)
+                    if (dataOnly && copyOptions == ClipboardCopyOptions.All)
                     {
                         options = GrapeCity.Spreadsheet.ManipulationOptions.Value | GrapeCity.Spreadsheet.ManipulationOptions.Formula | GrapeCity.Spreadsheet.ManipulationOptions.ClearExistingFormulas;
                         useManipulation = true;
                     }
-                    else if (copyOptions == ClipboardCopyOptions.Everything)
+                    else if (copyOptions == ClipboardCopyOptions.All)
                     {
                         options = GrapeCity.Spreadsheet.ManipulationOptions.Everything;
                         // On a GroupDataModel, Everything is cut down to formatting only. The data
@@ -144,14 +144,14 @@ namespace FarPoint.Win.Spread
                     FarPoint.Win.Spread.Model.WorksheetDataModel worksheetModel = this.dataModel as FarPoint.Win.Spread.Model.WorksheetDataModel;
                     bool isWorksheetModel = worksheetModel != null;
                     // Formatting is cleared for Everything (unless dataOnly) and for Formatting.
-                    bool clearFormatting = (!dataOnly && copyOptions == ClipboardCopyOptions.Everything) || copyOptions == ClipboardCopyOptions.Formatting;
+                    bool clearFormatting = (!dataOnly && copyOptions == ClipboardCopyOptions.All) || copyOptions == ClipboardCopyOptions.Formatting;
                     bool isValues = (copyOptions == ClipboardCopyOptions.Values) || (copyOptions == ClipboardCopyOptions.AsString);
                     // Whole-column clear.
                     if (row == -1)
                     {
                         if (!dataOnly)
                         {
-                            if ((copyOptions == ClipboardCopyOptions.Everything) || (copyOptions == ClipboardCopyOptions.Formatting))
+                            if ((copyOptions == ClipboardCopyOptions.All) || (copyOptions == ClipboardCopyOptions.Formatting))
                             {
                                 FarPoint.Win.Spread.Model.CellRange range = new FarPoint.Win.Spread.Model.CellRange(row, column, rowCount, columnCount);
                                 // If the cleared columns contain the auto-filter sort range, the
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
                                 columnFooterSubModel.Clear(row, column, rowCount, columnCount, options);
                                 columnFooterCleared = true;
                             }
-                            if ((copyOptions == ClipboardCopyOptions.Everything) && (this.columnHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if ((copyOptions == ClipboardCopyOptions.All) && (this.columnHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 if (!columnHeaderCleared)
                                 {
@@ -231,7 +231,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 columnHeaderDone = true;
                             }
-                            if ((copyOptions == ClipboardCopyOptions.Everything) && (this.ColumnFooterDataModel2 is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if ((copyOptions == ClipboardCopyOptions.All) && (this.ColumnFooterDataModel2 is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 if (!columnFooterCleared)
                                 {
@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread
                             // ClearRangeInternal, never through these model interfaces.
                             if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                             {
-                                if ((copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                                if ((copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                                 {
                                     ((FarPoint.Win.Spread.Model.IRangeSupport)this.dataModel).Clear(-1, column, -1, columnCount);
                                     dataCleared = true;
@@ -393,7 +393,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        if (!columnHeaderDone && (copyOptions == ClipboardCopyOptions.Everything) && (this.columnHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                        if (!columnHeaderDone && (copyOptions == ClipboardCopyOptions.All) && (this.columnHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                         {
                             if (column == -1 && columnCount == -1)
                             {
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread
                             }
                             columnHeaderDone = true;
                         }
-                        if (!columnFooterDone && (copyOptions == ClipboardCopyOptions.Everything) && (this.ColumnFooterDataModel2 is FarPoint.Win.Spread.Model.IRangeSupport))
+                        if (!columnFooterDone && (copyOptions == ClipboardCopyOptions.All) && (this.ColumnFooterDataModel2 is FarPoint.Win.Spread.Model.IRangeSupport))
                         {
                             if (column == -1 && columnCount == -1)
                             {
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                         {
-                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 if (column == -1 && columnCount == -1)
                                 {
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
                         // interfaces: every cell is cleared one by one.
                         if (!columnHeaderDone)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewColumn = startColumn; viewColumn < endColumn; viewColumn++)
                                 {
@@ -773,7 +773,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!columnFooterDone)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewColumn = startColumn; viewColumn < endColumn; viewColumn++)
                                 {
@@ -838,7 +838,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!dataCleared)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewColumn = startColumn; viewColumn < endColumn; viewColumn++)
                                 {
@@ -1105,7 +1105,7 @@ namespace FarPoint.Win.Spread
                                     rowHeaderCleared = true;
                                 }
                             }
-                            if ((copyOptions == ClipboardCopyOptions.Everything) && (this.rowHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if ((copyOptions == ClipboardCopyOptions.All) && (this.rowHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 if (!rowHeaderCleared)
                                 {
@@ -1131,7 +1131,7 @@ namespace FarPoint.Win.Spread
                             }
                             if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                             {
-                                if ((copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                                if ((copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                                 {
                                     ((FarPoint.Win.Spread.Model.IRangeSupport)this.dataModel).Clear(row, -1, rowCount, -1);
                                     dataCleared = true;
@@ -1237,7 +1237,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        if (!rowHeaderDone && (copyOptions == ClipboardCopyOptions.Everything) && (this.rowHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                        if (!rowHeaderDone && (copyOptions == ClipboardCopyOptions.All) && (this.rowHeaderDataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                         {
                             if (row == -1)
                             {
@@ -1287,7 +1287,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                         {
-                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {
@@ -1387,7 +1387,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!rowHeaderDone)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {
@@ -1452,7 +1452,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!dataCleared)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {
@@ -1666,7 +1666,7 @@ namespace FarPoint.Win.Spread
                             this.styleModel.SetDirectAltRowInfo(0, null);
                             this.styleModel.SetDirectAltRowInfo(1, null);
                         }
-                        if (copyOptions == ClipboardCopyOptions.Everything)
+                        if (copyOptions == ClipboardCopyOptions.All)
                         {
                             if (this.SheetCornerDataModel2 is FarPoint.Win.Spread.Model.IRangeSupport)
                             {
@@ -1801,7 +1801,7 @@ namespace FarPoint.Win.Spread
                                     dataCleared = true;
                                 }
                             }
-                            if ((copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if ((copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                                 {
@@ -1873,7 +1873,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!(this.dataModel is FarPoint.Win.Spread.Model.WorksheetDataModel))
                         {
-                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.Everything) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
+                            if (!dataCleared && (copyOptions == ClipboardCopyOptions.All) && (this.dataModel is FarPoint.Win.Spread.Model.IRangeSupport))
                             {
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {
@@ -1967,7 +1967,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (!dataCleared)
                         {
-                            if (copyOptions == ClipboardCopyOptions.Everything)
+                            if (copyOptions == ClipboardCopyOptions.All)
                             {
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {

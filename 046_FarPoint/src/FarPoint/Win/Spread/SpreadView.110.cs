@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
             font.Italic = !styleFormat1.Font.Italic;
             styleFormat2.Font = font;
             break;
-          case FontAttributes.FontUnderline:
+          case FontAttributes.Underline:
             font.Underline = styleFormat1.Font.Underline == UnderlineStyle.None ? UnderlineStyle.Single : UnderlineStyle.None;
             styleFormat2.Font = font;
             break;
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread
         // that is set.
         CellStateEventArgs cellStateEventArgs = new CellStateEventArgs();
         if (increase.HasValue)
-          cellStateEventArgs.Font = FontAttributes.FontSize;
+          cellStateEventArgs.Font = FontAttributes.Size;
         else if (!styleFormat.IsEmpty())
         {
           GrapeCity.Spreadsheet.Font font1 = styleFormat.Font;
@@ -438,14 +438,14 @@ namespace FarPoint.Win.Spread
           {
             if (font1.IsSet(FontAttributes.Name))
               cellStateEventArgs.Font |= FontAttributes.Name;
-            if (font1.IsSet(FontAttributes.FontSize))
-              cellStateEventArgs.Font |= FontAttributes.FontSize;
+            if (font1.IsSet(FontAttributes.Size))
+              cellStateEventArgs.Font |= FontAttributes.Size;
             if (font1.IsSet(FontAttributes.Bold))
               cellStateEventArgs.Font |= FontAttributes.Bold;
             if (font1.IsSet(FontAttributes.Italic))
               cellStateEventArgs.Font |= FontAttributes.Italic;
-            if (font1.IsSet(FontAttributes.FontUnderline))
-              cellStateEventArgs.Font |= FontAttributes.FontUnderline;
+            if (font1.IsSet(FontAttributes.Underline))
+              cellStateEventArgs.Font |= FontAttributes.Underline;
           }
           else
           {

@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
 						f = new Font(font.Name, (float)f.Size);
 					}
 					font = style.Font;
-					if (font.IsSet(FontAttributes.SizeInPoints))
+					if (font.IsSet(FontAttributes.Size))
 					{
 						// When increaseSize is given, the style's size is stepped by one point
 						// instead of being applied. For example, 11 becomes 12 going up and 10
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread
 				if (!style.Alignment.IsEmpty())
 				{
 					var alignment = style.Alignment;
-					if (alignment.IsSet(AlignmentAttributes.Horizontal))
+					if (alignment.IsSet(AlignmentAttributes.HAlignment))
 					{
 						// The horizontal value is cast directly, so the two enums must share
 						// numbering.
@@ -395,7 +395,7 @@ namespace FarPoint.Win.Spread
 							return;
 						}
 					}
-					else if (alignment.IsSet(AlignmentAttributes.Vertical))
+					else if (alignment.IsSet(AlignmentAttributes.VAlignment))
 					{
 						// The vertical value is shifted by one, so the CellVerticalAlignment
 						// numbering is one ahead of VAlignment's.

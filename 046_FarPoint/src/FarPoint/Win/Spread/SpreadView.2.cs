@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
                 SetViewportPosition(rowPane, columnPane, row, leftColumn);
                 return;
             }
-            if (verticalScrollMode != VerticalScrollMode.Cell && GetViewportTopOffset(rowPane) != 0)
+            if (verticalScrollMode != VerticalScrollMode.Row && GetViewportTopOffset(rowPane) != 0)
                 SetViewportTopRow(rowPane, FindVisibleRow(topRow, false), false);
         }
 
@@ -666,7 +666,7 @@ namespace FarPoint.Win.Spread
             }
             // At the first column with a partial horizontal offset, outside cell-scroll mode, the
             // offset is cleared instead.
-            if (horizontalScrollMode != HorizontalScrollMode.Cell && GetViewportLeftOffset(columnPane) != 0)
+            if (horizontalScrollMode != HorizontalScrollMode.Column && GetViewportLeftOffset(columnPane) != 0)
                 SetViewportLeftColumn(columnPane, GetVisibleColumn(leftColumn, false, false), false);
         }
 

@@ -62,7 +62,7 @@ namespace FarPoint.Win.Spread
                     e.NewValue = contentHorizonLayoutEngine.GetItemBounds(GetViewportLeftColumn(index)).Left + GetViewportLeftOffset(index);
                     break;
                 case ScrollEventType.LargeDecrement:
-                    if (horizontalScrollMode != HorizontalScrollMode.Pixel && horizontalScrollMode != HorizontalScrollMode.ItemBoundsPixel)
+                    if (horizontalScrollMode != HorizontalScrollMode.Pixel && horizontalScrollMode != HorizontalScrollMode.PixelEnhanced)
                     {
                         // Item mode pages by whole columns: back by the count that fits from the
                         // right, snapped to a visible column.
@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread
                         viewPortLeftColumn = Math.Max(viewPortLeftColumn, 0);
                         int viewPortLeft = contentHorizonLayoutEngine.FindIndexWithSize(viewPortLeftColumn, out left);
                         viewportLeftColumn = viewPortLeft;
-                        if (!(horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.ItemBoundsPixel))
+                        if (!(horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.PixelEnhanced))
                         {
                             left = 0;
                         }
@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread
                     e.NewValue = ClampScrollValue(ileft, scrollbar.Maximum, scrollbar.Minimum);
                     break;
                 case ScrollEventType.LargeIncrement:
-                    if (horizontalScrollMode != HorizontalScrollMode.Pixel && horizontalScrollMode != HorizontalScrollMode.ItemBoundsPixel)
+                    if (horizontalScrollMode != HorizontalScrollMode.Pixel && horizontalScrollMode != HorizontalScrollMode.PixelEnhanced)
                     {
                         int newLeftCol = CountVisibleColumns(index, viewportLeftColumn);
                         SetViewportLeftColumn(index, GetVisibleColumn(viewportLeftColumn + newLeftCol, false, false), false);
@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread
                     e.NewValue = ClampScrollValue(left, scrollbar.Maximum, scrollbar.Minimum);
                     break;
                 case ScrollEventType.SmallDecrement:
-                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.ItemBoundsPixel)
+                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.PixelEnhanced)
                     {
                         int viewPortLeftColumn = contentHorizonLayoutEngine.GetItemBounds(viewportLeftColumn).Left + viewportLeftOffsetInViewport;
                         // Pixel mode steps by horizontalScrollSteps pixels, not columns, floored
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
 
                     break;
                 case ScrollEventType.SmallIncrement:
-                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.ItemBoundsPixel)
+                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.PixelEnhanced)
                     {
                         int viewPortLeftColumn = contentHorizonLayoutEngine.GetItemBounds(viewportLeftColumn).Left + viewportLeftOffsetInViewport;
                         int newViewPortLeftColumn = viewPortLeftColumn + horizontalScrollSteps;
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread
 
                     break;
                 case ScrollEventType.ThumbPosition:
-                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.ItemBoundsPixel)
+                    if (horizontalScrollMode == HorizontalScrollMode.Pixel || horizontalScrollMode == HorizontalScrollMode.PixelEnhanced)
                     {
                         int newViewPortLeftColumn = e.NewValue;
 
@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
                             ScrollViewportRaw(index, newLeft, localPos, false, true, false);
                         }
                     }
-                    else if (horizontalScrollMode == HorizontalScrollMode.ItemBounds)
+                    else if (horizontalScrollMode == HorizontalScrollMode.PixelAndColumn)
                     {
                         int newViewPortLeftColumn = e.NewValue;
                         int newLeft = contentHorizonLayoutEngine.FindIndexWithSize(newViewPortLeftColumn, out localPos);
@@ -767,7 +767,7 @@ namespace FarPoint.Win.Spread
                     e.NewValue = ClampScrollValue(top, scrollbar.Maximum, scrollbar.Minimum);
                     break;
                 case ScrollEventType.LargeDecrement:
-                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.ItemBoundsPixel)
+                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.PixelEnhanced)
                     {
                         // Item mode pages up by the rows that fit counting back from the bottom,
                         // landing on a visible row with no pixel offset.
@@ -791,7 +791,7 @@ namespace FarPoint.Win.Spread
                     e.NewValue = ClampScrollValue(top, scrollbar.Maximum, scrollbar.Minimum);
                     break;
                 case ScrollEventType.LargeIncrement:
-                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.ItemBoundsPixel)
+                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.PixelEnhanced)
                     {
                         viewportTopRow = FindVisibleRow(viewportTopRow + CountVisibleRows(index, viewportTopRow), false);
                         ScrollViewportRows(index, viewportTopRow, 0, true);
@@ -805,7 +805,7 @@ namespace FarPoint.Win.Spread
                         viewPortTopRow += GetViewportHeight(index, true);
                         int r = contentVerticalLayoutEngine.FindIndexWithSize(viewPortTopRow, out localPos);
                         viewportTopRow = r;
-                        if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.ItemBoundsPixel)
+                        if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.PixelEnhanced)
                         {
                             localPos = 0;
                         }
@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
 
                     break;
                 case ScrollEventType.SmallDecrement:
-                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.ItemBoundsPixel)
+                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.PixelEnhanced)
                     {
                         int newViewPortTopRow = viewportTopRow;
                         // Steps up verticalScrollSteps visible rows.
@@ -856,7 +856,7 @@ namespace FarPoint.Win.Spread
 
                     break;
                 case ScrollEventType.SmallIncrement:
-                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.ItemBoundsPixel)
+                    if (verticalScrollMode != VerticalScrollMode.Pixel && verticalScrollMode != VerticalScrollMode.PixelEnhanced)
                     {
                         sheetView = GetSheetView();
                         int newViewPortTopRow = viewportTopRow;
@@ -891,7 +891,7 @@ namespace FarPoint.Win.Spread
 
                     break;
                 case ScrollEventType.ThumbPosition:
-                    if(verticalScrollMode == VerticalScrollMode.Pixel || verticalScrollMode == VerticalScrollMode.ItemBoundsPixel)
+                    if(verticalScrollMode == VerticalScrollMode.Pixel || verticalScrollMode == VerticalScrollMode.PixelEnhanced)
                     {
                         int newViewPortTopRow = e.NewValue;
 
@@ -905,7 +905,7 @@ namespace FarPoint.Win.Spread
                             ScrollViewportRows(index, index3, localPos, true);
                         }
                     }
-                    else if (verticalScrollMode == VerticalScrollMode.ItemBounds)
+                    else if (verticalScrollMode == VerticalScrollMode.PixelAndRow)
                     {
                         int newViewPortTopRow = e.NewValue;
                         int index3 = contentVerticalLayoutEngine.FindIndexWithSize(newViewPortTopRow, out localPos);

@@ -773,7 +773,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private bool HasVerticalChildRelations()
         {
-            if (this.verticalScrollMode != VerticalScrollMode.Normal)
+            if (this.verticalScrollMode != VerticalScrollMode.Row)
             {
                 SheetView sheetView = this.GetSheetView();
                 if (sheetView != null)
@@ -787,7 +787,7 @@ namespace FarPoint.Win.Spread
 
         private bool HasHorizontalChildRelations()
         {
-            if (this.horizontalScrollMode != HorizontalScrollMode.Normal)
+            if (this.horizontalScrollMode != HorizontalScrollMode.Column)
             {
                 SheetView sheetView = this.GetSheetView();
                 if (sheetView != null)
@@ -877,7 +877,7 @@ namespace FarPoint.Win.Spread
                 {
                     int rowOffset = 0;
                     int row = this.contentVerticalLayoutEngine.FindIndexWithSize(minimum, out rowOffset);
-                    if (VerticalScrollMode.VirtualMode == this.verticalScrollMode)
+                    if (VerticalScrollMode.Row == this.verticalScrollMode)
                     {
                         rowOffset = 0;
                     }
@@ -896,7 +896,7 @@ namespace FarPoint.Win.Spread
                     {
                         int lastOffset;
                         int lastRow = this.contentVerticalLayoutEngine.FindIndexWithSize(maxValue, out lastOffset);
-                        if (VerticalScrollMode.VirtualMode == this.verticalScrollMode)
+                        if (VerticalScrollMode.Row == this.verticalScrollMode)
                         {
                             lastOffset = 0;
                         }

@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread
 
             int col = 0;
 
-            if(noTouch && (horizontalScrollMode == HorizontalScrollMode.Normal || horizontalScrollMode == HorizontalScrollMode.SmartMode))
+            if(noTouch && (horizontalScrollMode == HorizontalScrollMode.Column || horizontalScrollMode == HorizontalScrollMode.PixelAndColumn))
             { 
                 if (ScrollBarShowMax || forceMax)
                 {
@@ -660,7 +660,7 @@ namespace FarPoint.Win.Spread
             bool isTouch = HasVerticalChildRelations();
             int rcount = 0;
 
-            if(verticalScrollMode == VerticalScrollMode.Normal || verticalScrollMode == VerticalScrollMode.SmartMode)
+            if(verticalScrollMode == VerticalScrollMode.Row || verticalScrollMode == VerticalScrollMode.PixelAndRow)
             {
                 if (!isTouch)
                 {

@@ -422,7 +422,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
         int currentLeftColumn = GetViewportLeftColumn(columnPane);
         // Any virtual or adaptive scroll mode, or the middle overflow mode, needs the selection
         // outline repainted after the columns move.
-        if (VerticalScrollbarMode == VerticalScrollMode.virtual_0 || VerticalScrollbarMode == VerticalScrollMode.autovirtual || (VerticalScrollbarMode == VerticalScrollMode.adaptive || HorizontalScrollbarMode == HorizontalScrollMode.virtual_0) || (HorizontalScrollbarMode == HorizontalScrollMode.autovirtual || HorizontalScrollbarMode == HorizontalScrollMode.adaptive || overflowMode == Alignment2.Middle))
+        if (VerticalScrollbarMode == VerticalScrollMode.Pixel || VerticalScrollbarMode == VerticalScrollMode.PixelEnhanced || (VerticalScrollbarMode == VerticalScrollMode.PixelAndRow || HorizontalScrollbarMode == HorizontalScrollMode.Pixel) || (HorizontalScrollbarMode == HorizontalScrollMode.PixelEnhanced || HorizontalScrollbarMode == HorizontalScrollMode.PixelAndColumn || overflowMode == Alignment2.Middle))
           InvalidateSelectionBounds();
         if (isVirtualRowMode)
           InvalidateColumnRange(columnPane, oldLeftColumn, lastSegmentIndex, previousOffset);

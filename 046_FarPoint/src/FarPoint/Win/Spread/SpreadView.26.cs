@@ -490,8 +490,8 @@ namespace FarPoint.Win.Spread
                     }
                     // Pixel and smooth scrolling leave the selection outline at positions that do
                     // not match row edges, so its bounds are repainted.
-                    if (VerticalScrollbarMode == VerticalScrollMode.SmoothPixel || VerticalScrollbarMode == VerticalScrollMode.Pixel || VerticalScrollbarMode == VerticalScrollMode.Smooth
-                        || HorizontalScrollbarMode == HorizontalScrollMode.SmoothPixel || HorizontalScrollbarMode == HorizontalScrollMode.Pixel || HorizontalScrollbarMode == HorizontalScrollMode.Smooth
+                    if (VerticalScrollbarMode == VerticalScrollMode.PixelEnhanced || VerticalScrollbarMode == VerticalScrollMode.Pixel || VerticalScrollbarMode == VerticalScrollMode.PixelAndRow
+                        || HorizontalScrollbarMode == HorizontalScrollMode.PixelEnhanced || HorizontalScrollbarMode == HorizontalScrollMode.Pixel || HorizontalScrollbarMode == HorizontalScrollMode.PixelAndColumn
                         || overflowMode == SpreadView.Alignment2.Middle)
                     {
                         InvalidateSelectionBounds();

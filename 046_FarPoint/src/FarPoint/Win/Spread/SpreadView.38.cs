@@ -531,14 +531,14 @@ namespace FarPoint.Win.Spread
 				imeMode = style.ImeMode;
 			}
 
-			if ((style.ImeSentenceMode != ImeSentenceMode.None) && (style.ImeSentenceMode != ImeSentenceMode.NoControl))
+			if ((style.ImeSentenceMode != ImeSentenceMode.Inherit) && (style.ImeSentenceMode != ImeSentenceMode.NoControl))
 			{
 				requestedMode = style.ImeSentenceMode;
 			}
 			else
 			{
 				StyleExtendData extendData = activeSheet.GetCellStyle(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex);
-				if ((extendData != null) && (extendData.ImeSentenceMode != ImeSentenceMode.None) && (extendData.ImeSentenceMode != ImeSentenceMode.NoControl))
+				if ((extendData != null) && (extendData.ImeSentenceMode != ImeSentenceMode.Inherit) && (extendData.ImeSentenceMode != ImeSentenceMode.NoControl))
 				{
 					requestedMode = extendData.ImeSentenceMode;
 				}
@@ -566,51 +566,51 @@ namespace FarPoint.Win.Spread
 			// This branch covers the case where the control has its own sentence mode and the cell
 			// requests none.
 			if (((this.spreadControl.ImeSentenceMode != ImeSentenceMode.NoControl) 
-							&& (this.spreadControl.ImeSentenceMode != ImeSentenceMode.None)) 
+							&& (this.spreadControl.ImeSentenceMode != ImeSentenceMode.Inherit)) 
 							&& (requested == ImeSentenceMode.NoControl))
 			{
-				if ((this.spreadControl.CurrentImeSentenceMode != ImeSentenceMode.None))
+				if ((this.spreadControl.CurrentImeSentenceMode != ImeSentenceMode.Inherit))
 				{
 					mode = this.spreadControl.CurrentImeSentenceMode;
-					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.None;
+					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.Inherit;
 
-					if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.None))
+					if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.Inherit))
 					{
 						this.spreadControl.ActiveImeSentenceMode = this.spreadControl.CurrentSentenceMode;
 					}
 				}
 				else
 				{
-					if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.None))
+					if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.Inherit))
 					{
 						this.spreadControl.ActiveImeSentenceMode = this.spreadControl.CurrentSentenceMode;
 					}
 
-					this.spreadControl.CurrentSentenceMode = ImeSentenceMode.None;
+					this.spreadControl.CurrentSentenceMode = ImeSentenceMode.Inherit;
 					// The early return skips ApplySentenceMode, because there is no saved mode to
 					// restore.
 					return;
 				}
 			}
-			else if (((requested != ImeSentenceMode.None) && (requested != ImeSentenceMode.NoControl)))
+			else if (((requested != ImeSentenceMode.Inherit) && (requested != ImeSentenceMode.NoControl)))
 			{
 				// The control's current mode is saved the first time a cell asks for its own mode
 				// while the control is focused, so that it can be restored later.
-				if ((this.spreadControl.CurrentImeSentenceMode == ImeSentenceMode.None) && (this.spreadControl.Focused))
+				if ((this.spreadControl.CurrentImeSentenceMode == ImeSentenceMode.Inherit) && (this.spreadControl.Focused))
 				{
 					this.spreadControl.CurrentImeSentenceMode = this.spreadControl.CurrentSentenceMode;
 				}
 
 				mode = requested;
 
-				if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.None))
+				if ((this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.Inherit))
 				{
 					this.spreadControl.ActiveImeSentenceMode = this.spreadControl.CurrentSentenceMode;
 				}
 			}
-			else if ((this.spreadControl.ActiveImeSentenceMode != ImeSentenceMode.None))
+			else if ((this.spreadControl.ActiveImeSentenceMode != ImeSentenceMode.Inherit))
 			{
-				if (this.spreadControl.Focused || this.spreadControl.ImeSentenceMode != ImeSentenceMode.NoControl && this.spreadControl.ImeSentenceMode != ImeSentenceMode.None)
+				if (this.spreadControl.Focused || this.spreadControl.ImeSentenceMode != ImeSentenceMode.NoControl && this.spreadControl.ImeSentenceMode != ImeSentenceMode.Inherit)
 				{
 					mode = this.spreadControl.ActiveImeSentenceMode;
 				}
@@ -618,25 +618,25 @@ namespace FarPoint.Win.Spread
 				{
 					mode = ImeSentenceMode.NoControl;
 				}
-				this.spreadControl.ActiveImeSentenceMode = ImeSentenceMode.None;
+				this.spreadControl.ActiveImeSentenceMode = ImeSentenceMode.Inherit;
 
-				if (this.spreadControl.Focused && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.None))
+				if (this.spreadControl.Focused && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.Inherit))
 				{
-					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.None;
+					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.Inherit;
 				}
 			}
 			else
 			{
-				if (((this.spreadControl.CurrentImeSentenceMode != ImeSentenceMode.None) && (this.spreadControl.Focused)
-					&& (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.None)))
+				if (((this.spreadControl.CurrentImeSentenceMode != ImeSentenceMode.Inherit) && (this.spreadControl.Focused)
+					&& (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.Inherit)))
 				{
 					mode = this.spreadControl.CurrentImeSentenceMode;
-					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.None;
+					this.spreadControl.CurrentImeSentenceMode = ImeSentenceMode.Inherit;
 				}
 				else
 				{
-					if ((this.spreadControl.ImeSentenceMode != ImeSentenceMode.NoControl) && (this.spreadControl.ImeSentenceMode != ImeSentenceMode.None)
-						 && (this.spreadControl.CurrentImeSentenceMode == ImeSentenceMode.None) && (this.spreadControl.Focused))
+					if ((this.spreadControl.ImeSentenceMode != ImeSentenceMode.NoControl) && (this.spreadControl.ImeSentenceMode != ImeSentenceMode.Inherit)
+						 && (this.spreadControl.CurrentImeSentenceMode == ImeSentenceMode.Inherit) && (this.spreadControl.Focused))
 					{
 						this.spreadControl.CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(this.spreadControl.Handle);
 					}

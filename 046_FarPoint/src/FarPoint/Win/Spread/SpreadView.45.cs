@@ -283,7 +283,7 @@ namespace FarPoint.Win.Spread
                     ButtonTextAlign textAlign = this.columnHeaderRenderer.TextAlign;
                     try
                     {
-                        this.columnHeaderRenderer.TextAlign = ButtonTextAlign.TextRightPictureLeft;
+                        this.columnHeaderRenderer.TextAlign = ButtonTextAlign.TextRightPictLeft;
 
                         if (pdfContext != null)
                         {

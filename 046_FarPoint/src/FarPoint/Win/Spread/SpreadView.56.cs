@@ -1069,11 +1069,11 @@ namespace FarPoint.Win.Spread
                 // alignment.
                 if (appearance.HorizontalAlignment != CellHorizontalAlignment.Right)
                 {
-                    columnHeaderRenderer.TextAlign = ButtonTextAlign.TextRightPictureLeft;
+                    columnHeaderRenderer.TextAlign = ButtonTextAlign.TextRightPictLeft;
                 }
                 else
                 {
-                    columnHeaderRenderer.TextAlign = ButtonTextAlign.TextLeftPictureRight;
+                    columnHeaderRenderer.TextAlign = ButtonTextAlign.TextLeftPictRight;
                 }
                 if (appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                 {

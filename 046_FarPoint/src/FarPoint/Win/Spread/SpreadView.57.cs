@@ -564,11 +564,11 @@ namespace FarPoint.Win.Spread
             {
                 if (appearance.HorizontalAlignment != CellHorizontalAlignment.Right)
                 {
-                    renderer.TextAlign = ButtonTextAlign.TextRightPictureLeft;
+                    renderer.TextAlign = ButtonTextAlign.TextRightPictLeft;
                 }
                 else
                 {
-                    renderer.TextAlign = ButtonTextAlign.TextLeftPictureRight;
+                    renderer.TextAlign = ButtonTextAlign.TextLeftPictRight;
                 }
                 if (appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                 {
@@ -579,11 +579,11 @@ namespace FarPoint.Win.Spread
             {
                 if (appearance.HorizontalAlignment != CellHorizontalAlignment.Right)
                 {
-                    renderer.TextAlign = ButtonTextAlign.TextLeftPictureRight;
+                    renderer.TextAlign = ButtonTextAlign.TextLeftPictRight;
                 }
                 else
                 {
-                    renderer.TextAlign = ButtonTextAlign.TextRightPictureLeft;
+                    renderer.TextAlign = ButtonTextAlign.TextRightPictLeft;
                 }
                 // Right-to-left mirrors the alignment: Left and General become Right, and Right
                 // becomes Left.

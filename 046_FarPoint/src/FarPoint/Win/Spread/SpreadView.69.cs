@@ -177,7 +177,7 @@ namespace FarPoint.Win.Spread
                         // A string CellValue uses its text as is. Other types are converted with
                         // GetText(null).
                         if (value is CellValue cvn)
-                            s = cvn.Type2 == GrapeCity.CalcEngine.ValueType.String ? cvn.Text : cvn.GetText(null);
+                            s = cvn.Type2 == GrapeCity.CalcEngine.ValueType.Text ? cvn.Text : cvn.GetText(null);
                         else
                             s = value.ToString();
                     }
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread
                                 CellValue cv = (CellValue)value;
                                 // Auto formatting is requested only for string values containing a
                                 // line break.
-                                bool autofmt = cv.Type2 == GrapeCity.CalcEngine.ValueType.String && cv.Text.IndexOf('\n') >= 0;
+                                bool autofmt = cv.Type2 == GrapeCity.CalcEngine.ValueType.Text && cv.Text.IndexOf('\n') >= 0;
                                 act = new RangeEditUndoAction(sheet, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1,
                                     ref cv, isEditing, GrapeCity.Spreadsheet.NumberFormat.General, autofmt);
                                 temp = spreadControl.ApplyResolveAction(act, ActionType.EditMultipleCells);
@@ -480,7 +480,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     switch (cellValue.Type2)
                                     {
-                                        case GrapeCity.CalcEngine.ValueType.String:
+                                        case GrapeCity.CalcEngine.ValueType.Text:
                                             if (string.IsNullOrEmpty(cellValue.Text))
                                             {
                                                 possibleHyperLink = false;

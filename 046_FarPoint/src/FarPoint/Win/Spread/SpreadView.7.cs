@@ -123,8 +123,8 @@ namespace FarPoint.Win.Spread
             this.selectionRenderer = null;
             this.HorizontalScrollBar = new SpreadHScrollBar();
             this.VerticalScrollBar = new SpreadVScrollBar();
-            this.VerticalScrollbarMode = VerticalScrollMode.None;
-            this.HorizontalScrollbarMode = HorizontalScrollMode.None;
+            this.VerticalScrollbarMode = VerticalScrollMode.Row;
+            this.HorizontalScrollbarMode = HorizontalScrollMode.Column;
             this.HorizontalScrollBar.VisualStyles = (this.Owner == null) ? VisualStyles.Auto : this.Owner.VisualStyles;
             this.VerticalScrollBar.VisualStyles = (this.Owner == null) ? VisualStyles.Auto : this.Owner.VisualStyles;
             this.specialTabImage = null;

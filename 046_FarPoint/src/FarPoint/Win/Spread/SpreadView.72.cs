@@ -283,7 +283,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Pixel-level scrolling is only used in normal scroll modes with no child
                     // relations; other modes snap to whole rows.
-                    if ((this.verticalScrollMode == VerticalScrollMode.Normal || this.verticalScrollMode == VerticalScrollMode.NormalAutoSelectCells) && !HasVerticalChildRelations())
+                    if ((this.verticalScrollMode == VerticalScrollMode.Row || this.verticalScrollMode == VerticalScrollMode.PixelAndRow) && !HasVerticalChildRelations())
                     {
                         int bordersWidthOffset = this.contentVerticalLayoutEngine.GetItemBounds(row).Top;
 
@@ -312,7 +312,7 @@ namespace FarPoint.Win.Spread
             {
                 if (sheetView.FrozenTrailingColumnCount <= 0 || column < (sheetView.ColumnCount - sheetView.FrozenTrailingColumnCount))
                 {
-                    if ((this.horizontalScrollMode == HorizontalScrollMode.Normal || this.horizontalScrollMode == HorizontalScrollMode.NormalAutoSelectCells) && !HasHorizontalChildRelations())
+                    if ((this.horizontalScrollMode == HorizontalScrollMode.Column || this.horizontalScrollMode == HorizontalScrollMode.PixelAndColumn) && !HasHorizontalChildRelations())
                     {
                         int bordersWidthOffset = this.contentHorizonLayoutEngine.GetItemBounds(column).Left;
 

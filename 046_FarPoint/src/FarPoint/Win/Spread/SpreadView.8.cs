@@ -65,8 +65,8 @@ namespace FarPoint.Win.Spread
             // horizontal group, scroll bars and left offsets.
             if (HasHorizontalChildRelations() == false)
             {
-                if (this.HorizontalScrollbarMode == HorizontalScrollMode.Viewport ||
-                    this.HorizontalScrollbarMode == HorizontalScrollMode.ViewportExtended)
+                if (this.HorizontalScrollbarMode == HorizontalScrollMode.Pixel ||
+                    this.HorizontalScrollbarMode == HorizontalScrollMode.PixelEnhanced)
                 {
                     if (HGroup != null)
                     {
@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread
         ///	scroll bar(s) scroll the viewports.
         /// </summary>
         /// <value>The mode of horizontal scrollbar.</value>
-        [System.ComponentModel.DefaultValue(HorizontalScrollMode.Default)]
+        [System.ComponentModel.DefaultValue(HorizontalScrollMode.Column)]
         internal HorizontalScrollMode HorizontalScrollbarMode
         {
             get
@@ -244,8 +244,8 @@ namespace FarPoint.Win.Spread
                     // setter does it in the opposite order, before storing the mode.
                     this.contentHorizonLayoutEngine = null;
 
-                    if (value == HorizontalScrollMode.Viewport ||
-                        value == HorizontalScrollMode.ViewportExtended)
+                    if (value == HorizontalScrollMode.Pixel ||
+                        value == HorizontalScrollMode.PixelEnhanced)
                     {
                         DrawingSpace.SpreadShapesContainer drawingContainer = null;
                         List<DrawingSpace.PSShape> shapes = null;
@@ -267,8 +267,8 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    if (oldMode == HorizontalScrollMode.Viewport ||
-                        oldMode == HorizontalScrollMode.ViewportExtended)
+                    if (oldMode == HorizontalScrollMode.Pixel ||
+                        oldMode == HorizontalScrollMode.PixelEnhanced)
                     {
                         for (int i = 0; i < this.horizontalScrollBars.Length; i++)
                         {

@@ -678,7 +678,7 @@ namespace FarPoint.Win.Spread
                             // For example, a second click (selected) on a table with data starting
                             // at row 5 for 10 rows, column 3, gives the relative reference from
                             // row 5 to row 14 in column 3.
-                            var reference = new GrapeCity.CalcEngine.RangeReference(startRow, col, GrapeCity.CalcEngine.CellRelation.RelativeRowRelativeColumn, startRow + rowCount - 1, col, GrapeCity.CalcEngine.CellRelation.RelativeRowRelativeColumn);
+                            var reference = new GrapeCity.CalcEngine.RangeReference(startRow, col, GrapeCity.CalcEngine.CellRelation.Relative, startRow + rowCount - 1, col, GrapeCity.CalcEngine.CellRelation.Relative);
                             this.IsSelectionStarted = true;
                             this.BeginFormulaReference(this.GetActiveRowPaneIndexForSheet(sheetView), viewportIndex, reference, false);
                         }

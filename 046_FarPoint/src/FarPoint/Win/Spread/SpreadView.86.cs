@@ -497,10 +497,10 @@ namespace FarPoint.Win.Spread {
                                 ButtonTextAlign textAlign = renderer.TextAlign;
                                 // In right-to-left layout the text and picture sides swap so the
                                 // box matches the mirrored drawing.
-                                if (IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextLeftPictureRight) {
-                                    textAlign = ButtonTextAlign.TextRightPictureLeft;
-                                } else if (IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextRightPictureLeft) {
-                                    textAlign = ButtonTextAlign.TextLeftPictureRight;
+                                if (IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextLeftPictRight) {
+                                    textAlign = ButtonTextAlign.TextRightPictLeft;
+                                } else if (IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextRightPictLeft) {
+                                    textAlign = ButtonTextAlign.TextLeftPictRight;
                                 }
                                 Rectangle rectangle10 = renderer.GetImageBox(graphics6, new Rectangle(headerCellXByBorder, headerCellYByBorder, headerCellWidthByBorder, headerCellHeightByBorder), font7, ToHorizontalAlignment(info1.HorizontalAlignment), ToVerticalAlignment(info1.VerticalAlignment), hotspotTestTipText, textAlign, backgroundImage2, info1.TextIndent);
                                 if (spreadControl.ZoomFactor != 1.0f) {

@@ -130,7 +130,7 @@ namespace FarPoint.Win.Spread
                             int previousLeftOffset = target.GetViewportLeftOffset(columnViewport);
                             switch (horizontalScrollMode) {
                             case HorizontalScrollMode.Pixel:
-                            case HorizontalScrollMode.Step: {
+                            case HorizontalScrollMode.PixelEnhanced: {
                                 Rectangle leftBounds = target.contentHorizonLayoutEngine.GetItemBounds(leftColumn);
                                 // Pixel mode moves by columnLines pixels and Step mode by
                                 // columnLines * horizontalScrollSteps pixels. Both are measured
@@ -140,8 +140,8 @@ namespace FarPoint.Win.Spread
                                 target.ScrollLayoutCellIntoView(rowViewport, columnViewport, Math.Max(pixelOffset, 0), false, true);
                                 break;
                             }
-                            case HorizontalScrollMode.Normal:
-                            case HorizontalScrollMode.Smooth: {
+                            case HorizontalScrollMode.Column:
+                            case HorizontalScrollMode.PixelAndColumn: {
                                 SheetView sheet = GetSheetView();
                                 int newLeftColumn = leftColumn;
                                 int lastColumn = sheet.ColumnCount - 1;
@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
                                 // Smooth mode scrolls to the new column's pixel edge, so movement
                                 // can be animated. Normal mode snaps the viewport straight to the
                                 // column.
-                                if (horizontalScrollMode == HorizontalScrollMode.Smooth) {
+                                if (horizontalScrollMode == HorizontalScrollMode.PixelAndColumn) {
                                     Rectangle columnBounds = contentHorizonLayoutEngine.GetItemBounds(newLeftColumn);
                                     target.ScrollLayoutCellIntoView(rowViewport, columnViewport, columnBounds.Left, false, false);
                                 } else {
@@ -300,11 +300,11 @@ namespace FarPoint.Win.Spread
                             Rectangle topBounds = target.contentVerticalLayoutEngine.GetItemBounds(viewTopRow);
                             int pixelTop = topBounds.Top + target.GetViewportTopOffset(paneRow) + rowLines;
                             target.ScrollLayoutCellIntoView(paneRow, paneColumn, Math.Max(pixelTop, 0), true, true);
-                        } else if (verticalScrollMode == VerticalScrollMode.Step) {
+                        } else if (verticalScrollMode == VerticalScrollMode.PixelEnhanced) {
                             Rectangle topBounds = target.contentVerticalLayoutEngine.GetItemBounds(viewTopRow);
                             int stepTop = topBounds.Top + target.GetViewportTopOffset(paneRow) + rowLines * verticalScrollSteps;
                             target.ScrollLayoutCellIntoView(paneRow, paneColumn, Math.Max(stepTop, 0), true, true);
-                        } else if (verticalScrollMode == VerticalScrollMode.Smooth) {
+                        } else if (verticalScrollMode == VerticalScrollMode.PixelAndRow) {
                             int newTopRow = 0;
                             if (rowLines > 0) {
                                 newTopRow = FindVisibleRow(viewTopRow + rowLines, true);

@@ -1114,14 +1114,14 @@ namespace FarPoint.Win.Spread
             SheetView ActiveSheet = GetActiveWorkbook().GetSheetView();
             System.Windows.Forms.ImeMode? newValue = null;
             System.Windows.Forms.ImeMode ime = ImeMode.Inherit;
-            ImeSentenceMode newSentence = ImeSentenceMode.None;
-            ImeSentenceMode ime2 = ImeSentenceMode.None;
+            ImeSentenceMode newSentence = ImeSentenceMode.Inherit;
+            ImeSentenceMode ime2 = ImeSentenceMode.Inherit;
 
             if (autoImeEnabled && ActiveSheet != null)
             {
                 var style = ActiveSheet.GetStyleFormat(ActiveSheet.ActiveRowIndex, ActiveSheet.ActiveColumnIndex, true);
                 ImeSentenceMode imeSentenceMode = CellPainter.GetImeSentenceMode(ref style);
-                if (imeSentenceMode != ImeSentenceMode.None)
+                if (imeSentenceMode != ImeSentenceMode.Inherit)
                 {
                     newSentence = imeSentenceMode;
                 }
@@ -1181,7 +1181,7 @@ namespace FarPoint.Win.Spread
             {
                 // The sentence mode is read back from the native IME only while focused, and only
                 // when it is still unknown or the status is Off and recognizing or none.
-                if (this.spreadControl.Focused && (this.spreadControl.CurrentImeSentenceMode == 0 || (this.spreadControl.ActiveImeSentenceMode == spreadImeHelper.ImeModeStatus.Off && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.Recognizing || this.spreadControl.ImeSentenceMode == ImeSentenceMode.None))))
+                if (this.spreadControl.Focused && (this.spreadControl.CurrentImeSentenceMode == 0 || (this.spreadControl.ActiveImeSentenceMode == spreadImeHelper.ImeModeStatus.Off && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.Inherit))))
                     this.spreadControl.CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(this.spreadControl.Handle);
                 ResolveImeSentenceMode(newSentence, ref ime2);
             }

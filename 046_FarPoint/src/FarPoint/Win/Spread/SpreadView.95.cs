@@ -329,9 +329,9 @@ namespace FarPoint.Win.Spread {
             // start instead of the current one, so the last columns can come fully into view.
             int column = this.columnLayout.GetPositionAt(num4, false, out oj_c, out oj_f);
             if ((((this.HorizontalScrollbarMode
-                       == HorizontalScrollMode.NormalSmart)
+                       == HorizontalScrollMode.Column)
                   || (this.HorizontalScrollbarMode
-                      == HorizontalScrollMode.NoSmart)))) {
+                      == HorizontalScrollMode.PixelAndColumn)))) {
                 if ((((contentHorizonLayoutEngine.GetItemBounds(column).Left
                            + num4)
                       >= this.GetColumnScrollMaximum(GetActiveColumnViewportIndex())))) {
@@ -346,9 +346,9 @@ namespace FarPoint.Win.Spread {
             // maximum.
             int num7 = this.rowLayout.GetPositionAt(num5, false, out oi_c, out oi_f);
             if ((((VerticalScrollbarMode
-                       == VerticalScrollMode.NormalSmart)
+                       == VerticalScrollMode.Row)
                   || (VerticalScrollbarMode
-                      == VerticalScrollMode.NoSmart)))) {
+                      == VerticalScrollMode.PixelAndRow)))) {
                 if ((((contentVerticalLayoutEngine.GetItemBounds(num7).Top
                            + num5)
                       >= GetRowScrollMaximum(GetActiveRowViewportIndex())))) {

@@ -126,12 +126,12 @@ namespace FarPoint.Win.Spread
 					ButtonTextAlign textAlign = renderer.TextAlign;
 					// In right-to-left layout the text and picture sides are swapped, so the
 					// measured box lands where the mirrored painting puts the image.
-					if (this.IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextLeftPictureRight)
+					if (this.IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextLeftPictRight)
 					{
-						textAlign = ButtonTextAlign.TextRightPictureLeft;
-					} else if (this.IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextRightPictureLeft)
+						textAlign = ButtonTextAlign.TextRightPictLeft;
+					} else if (this.IsRightToLeftLayout() && textAlign == ButtonTextAlign.TextRightPictLeft)
 					{
-						textAlign = ButtonTextAlign.TextLeftPictureRight;
+						textAlign = ButtonTextAlign.TextLeftPictRight;
 					}
 					Rectangle imageBox = renderer.GetImageBox(graphics, new Rectangle(left, top, width, height), font, this.ToHorizontalAlignment(style.HorizontalAlignment), this.ToVerticalAlignment(style.VerticalAlignment), text, textAlign, image, style.TextIndent);
 					if (this.spreadControl.ZoomFactor != 1.0f)

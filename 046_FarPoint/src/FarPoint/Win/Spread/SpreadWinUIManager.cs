@@ -1886,7 +1886,7 @@ namespace FarPoint.Win.Spread
 				CellRange cellRange = sheetView.GetBoundingRange(invalidCells3, out ranges);
 				if (flag || cellRange != null)
 				{
-					sheetView.RalraNo.ActiveView2.UndoManager.m_b();
+					sheetView.RalraNo.ActiveView2.UndoManager.ClearHistory();
 					if (flag)
 					{
 						CellRange cellRange2 = sheetView.GetBoundingRange(invalidCells2, out ranges);

@@ -257,7 +257,7 @@ namespace FarPoint.Win.Spread.Model
 
             // A non-empty aggformula is used as it is, even for the built-in aggregation types.
             // For AggregationType.Formula with no text, the result starts as null.
-            if (aggType != AggregationType.Formula)
+            if (aggType != AggregationType.Custom)
             {
                 if (formula == null || formula.Length <= 0)
                 {

@@ -2,56 +2,48 @@ using System;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>ManipulationOptions values as the callers name them.</summary>
+    /// <summary>
+    /// What a block operation (clear, copy, move, paste, fill) takes of the cells: the parts of a cell in the low bits
+    /// (<see cref="All"/> is every part), and how the operation runs in the high bits.
+    /// </summary>
     [Flags]
-    public enum ManipulationOptions : long
+    public enum ManipulationOptions
     {
         None = 0,
-        All = -1,
-        AllData = 2,
-        AllOptions = 4,
-        ArrayMember = 8,
-        CellFormat = 16,
-        CellValueFormula = 32,
-        ClearARH = 64,
-        ClearControlCellReferences = 128,
-        ClearExistingFormulas = 256,
-        ClearStyles = 512,
-        ClearValues = 1024,
-        ColumnFormat = 2048,
-        ColumnInfo = 4096,
-        Comments = 8192,
-        ConditionalFormatting = 16384,
-        ConditionalStyle = 32768,
-        Contents = 65536,
-        Coverage = 131072,
-        Data = 262144,
-        Default = 524288,
-        DefaultStyle = 1048576,
-        Delete = 2097152,
-        DeleteAll = 4194304,
-        DeleteCell = 8388608,
-        DontNotifyOperationProcessed = 16777216,
-        EntireData = 33554432,
-        EntireStyle = 67108864,
-        Everything = 134217728,
-        ExcludeFormula = 268435456,
-        Format = 536870912,
-        Formatting = 1073741824,
-        Formula = 2147483648,
-        FormulaCell = 4294967296,
-        Formulas = 8589934592,
-        IncludeUndoManager = 17179869184,
-        Insert = 34359738368,
-        InsertCell = 68719476736,
-        NoCalculation = 137438953472,
-        RemoveData = 274877906944,
-        RowFormat = 549755813888,
-        RowInfo = 1099511627776,
-        Shift = 2199023255552,
-        Style = 4398046511104,
-        Validation = 8796093022208,
-        Value = 17592186044416,
-        Values = 35184372088832,
+        Values = 1,
+        Formulas = 2,
+        /// <summary>Values and formulas.</summary>
+        Data = Values | Formulas,
+        /// <summary>Notes and threaded comments.</summary>
+        Comments = 4,
+        Hyperlinks = 8,
+        /// <summary>The cell styles (fonts, fills, borders, alignment, protection).</summary>
+        Styles = 16,
+        NumberFormats = 32,
+        ConditionalFormats = 64,
+        DataValidations = 128,
+        /// <summary>Styles, number formats, conditional formats and validations.</summary>
+        Formatting = Styles | NumberFormats | ConditionalFormats | DataValidations,
+        Sparklines = 256,
+        Tables = 512,
+        MergedCells = 1024,
+        /// <summary>Every part of the cells.</summary>
+        All = 2047,
+        /// <summary>Cells of an array formula are taken one by one (the rest of the array is left).</summary>
+        ArrayMember = 0x800,
+        /// <summary>Form controls linked to the cells lose their links.</summary>
+        ClearControlCellReferences = 0x1000,
+        /// <summary>Rows whose height followed their contents get the default height back.</summary>
+        ClearARH = 0x2000,
+        /// <summary>Formulas are not computed again after the operation.</summary>
+        NoCalculation = 0x4000,
+        /// <summary>The UI is not told the operation ran.</summary>
+        DontNotifyOperationProcessed = 0x8000,
+        /// <summary>Row heights, column widths and hidden rows and columns go with whole rows or columns.</summary>
+        RowColumnInfo = 0x2000000,
+        /// <summary>Shapes, pictures and charts over the cells go with them.</summary>
+        Shapes = 0x10000000,
+        /// <summary>The operation is kept for undo.</summary>
+        IncludeUndoManager = 0x40000000,
     }
 }

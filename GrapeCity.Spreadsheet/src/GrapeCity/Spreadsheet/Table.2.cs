@@ -180,7 +180,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 else
                 {
-                    sheet.Clear(Location.Row2, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Value | ManipulationOptions.Formula);
+                    sheet.Clear(Location.Row2, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Data);
                     Location = new Reference(Location.Row, Location.Column, Location.Row2 - 1, Location.Column2);
                     showTotals = false;
                 }
@@ -198,7 +198,7 @@ namespace GrapeCity.Spreadsheet
             if (ShowHeaders)
             {
                 for (int j = 0; j < columns.Count; j++) columns[j].StoredName = GetColumnName(j);
-                sheet?.Clear(Location.Row, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Value | ManipulationOptions.Formula);
+                sheet?.Clear(Location.Row, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Data);
                 ShowHeaders = false;
                 ShowAutoFilter = false;
                 if (Location.Row < Location.Row2) Location = new Reference(Location.Row + 1, Location.Column, Location.Row2, Location.Column2);

@@ -388,7 +388,6 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Clears a block: values, formulas, styles, comments as <paramref name="options"/> names.</summary>
         public void Clear(int row, int column, int rowCount, int columnCount, ManipulationOptions options)
         {
-            bool all = options == ManipulationOptions.All || options == ManipulationOptions.None;
             bool values = ManipulationParts.Values(options), formulas = ManipulationParts.Formulas(options);
             bool data = values || formulas;
             bool styles = ManipulationParts.Styles(options);

@@ -202,7 +202,7 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 bool inside = block.Row >= row && block.Row2 <= row2 && block.Column >= column && block.Column2 <= column2;
                 if (inside || ignorePartial)
-                    sheet.Clear(block.Row, block.Column, block.Row2 - block.Row + 1, block.Column2 - block.Column + 1, ManipulationOptions.FormulaCell | ManipulationOptions.ArrayMember);
+                    sheet.Clear(block.Row, block.Column, block.Row2 - block.Row + 1, block.Column2 - block.Column + 1, ManipulationOptions.Formulas | ManipulationOptions.ArrayMember);
             }
             return true;
         }

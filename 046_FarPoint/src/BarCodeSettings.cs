@@ -2588,7 +2588,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             {
                 // Code generation recreates the type through its parameterless constructor. Types
                 // without one fall back to the base conversion.
-                ConstructorInfo ci = value.GetType().GetConstructor(Type.EmptyTypes);
+                ConstructorInfo ci = value.GetType().GetConstructor(System.Type.EmptyTypes);
                 if (ci != null)
                 {
                     return new InstanceDescriptor(ci, null, false);

@@ -61,7 +61,7 @@ namespace FarPoint.Win.Spread
 
             Rectangle rectItem = e.Bounds;
             int topY = rectItem.Y + rectItem.Height / 2;
-            GrapeCity.Drawing.Pen pen = new GrapeCity.Drawing.Pen(SchemeColor.CreateRgbColor(0), 3);
+            GrapeCity.Drawing.Pen pen = new GrapeCity.Drawing.Pen(new GrapeCity.Drawing.SolidColorBrush(SchemeColor.CreateRgbColor(0)), 3);
 
             DrawItemBackground(e);
 

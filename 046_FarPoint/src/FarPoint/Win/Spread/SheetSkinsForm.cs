@@ -633,7 +633,7 @@ namespace FarPoint.Win.Spread
             // The preview follows the right-to-left setting of the first view that shows the
             // target sheet.
             if (m_target != null && m_target.SpreadViews.Count > 0)
-                this.ralraNo1.RightToLeft = m_target.SpreadViews[0].Owner.RightToLeft;
+                this.ralraNo1.RightToLeft = ((SpreadView)m_target.SpreadViews[0]).Owner.RightToLeft;
 
             propertyGrid1.SelectedObject = m_SkinSettings;
 
@@ -657,7 +657,7 @@ namespace FarPoint.Win.Spread
             if (m_target != null)
             {
                 if (m_target.SpreadViews.Count > 0)
-                    this.ralraNo1.VisualStyles = m_target.SpreadViews[0].Owner.VisualStyles;
+                    this.ralraNo1.VisualStyles = ((SpreadView)m_target.SpreadViews[0]).Owner.VisualStyles;
                 this.ralraNo1.ActiveSheet.VisualStyles = m_target.VisualStyles;
             }
 

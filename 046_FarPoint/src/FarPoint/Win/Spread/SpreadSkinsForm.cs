@@ -389,14 +389,14 @@ namespace FarPoint.Win.Spread
             {
                 this.previewSpread.TabStripRatio = .8;
             }
-            if (this.target is RalraNo && ((RalraNo)this.target).SpreadScaleMode == ScaleMode.DpiAware)
+            if (this.target is RalraNo && ((RalraNo)this.target).SpreadScaleMode == ScaleMode.ZoomDpiSupport)
             {
                 this.previewSpread.SpreadScaleMode = ScaleMode.ZoomDpiSupport;
             }
             else if (this.target is SheetView)
             {
                 SheetView s = this.target as SheetView;
-                if ((s.RalraNo != null) && s.RalraNo.SpreadScaleMode == ScaleMode.DpiAware)
+                if ((s.RalraNo != null) && s.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport)
                 {
                     this.previewSpread.SpreadScaleMode = ScaleMode.ZoomDpiSupport;
                 }

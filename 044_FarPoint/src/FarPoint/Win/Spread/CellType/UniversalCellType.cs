@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread.CellType {
 	/// Class for UniversalCellType.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
-	public class UniversalCellType : ICellType, IEditor, IRenderer, IFormatter, IEditFormula, INotifyEditorValueChanged, IPdfSupport, IFormulaEditingSupport, ITextOrientationSupport2, ITextOrientationSupport, IEnhancedRenderer, global::ICellEditVeto, IReservedMouseSupport, IUniversalCellType, IEditorBorderEnhancedSupport, global::IPreferredSizeProvider
+	public class UniversalCellType : ICellType, IEditor, IRenderer, IFormatter, IEditFormula, INotifyEditorValueChanged, IPdfSupport, IFormulaEditingSupport, ITextOrientationSupport2, ITextOrientationSupport, IEnhancedRenderer, global::GcCellEditor, IReservedMouseSupport, IUniversalCellType, IEditorBorderEnhancedSupport, global::IPreferredSizeProvider
 	{
 		private const double _FontSizeConvertParameter = 1.0 / 72.0;
 		private const GrapeCity.Spreadsheet.HyperlinkType _AllHyperlinkTypes = (GrapeCity.Spreadsheet.HyperlinkType) 0xff;
@@ -190,13 +190,19 @@ namespace FarPoint.Win.Spread.CellType {
 			}
 
 			if (useDropDownEditor)
-				editor = new global::DropDownFormulaTextBox(zoomFactor);
+			{
+				var textBox = new global::CellEditorTextBox(zoomFactor);
+				textBox.AlignVert = ConvertAlignment(formatParam.Alignment.VAlignment);
+				textBox.AlignHorz = ConvertAlignment(formatParam.Alignment.HAlignment);
+				editor = textBox;
+			}
 			else
-				editor = new global::FormattedCellEditor(zoomFactor);
-
-			var cellEditor = (global::ICellEditor)editor;
-			cellEditor.AlignVert = ConvertAlignment(formatParam.Alignment.VAlignment);
-			cellEditor.AlignHorz = ConvertAlignment(formatParam.Alignment.HAlignment);
+			{
+				var cellEditor = new global::CellEditor(zoomFactor);
+				cellEditor.AlignVert = ConvertAlignment(formatParam.Alignment.VAlignment);
+				cellEditor.AlignHorz = ConvertAlignment(formatParam.Alignment.HAlignment);
+				editor = cellEditor;
+			}
 			
 			return editor;
 		}
@@ -616,7 +622,7 @@ namespace FarPoint.Win.Spread.CellType {
 			return FormatOptions.CalculatedColor | book.FormatOptions;
         }
 
-		internal virtual GrapeCity.Spreadsheet.FormatResult PrepareTextFormat(global::CellPaintingContext paintingContext, GrapeCity.Spreadsheet.Worksheet worksheet, int row, int column, object value, ref CfExecutedResult cfResult, bool rightToLeft, bool editing, ref WindowsGraphics.TextPaintingData paintingData, out TextFormatFlags textFormatFlags, FormatOptions formatOptions)
+		internal virtual GrapeCity.Spreadsheet.FormatResult PrepareTextFormat(global::SpreadCellPainter paintingContext, GrapeCity.Spreadsheet.Worksheet worksheet, int row, int column, object value, ref CfExecutedResult cfResult, bool rightToLeft, bool editing, ref WindowsGraphics.TextPaintingData paintingData, out TextFormatFlags textFormatFlags, FormatOptions formatOptions)
 		{
 			WindowsGraphics graphics = paintingContext.nativeGraphics;
 			textFormatFlags = 0;
@@ -981,13 +987,13 @@ namespace FarPoint.Win.Spread.CellType {
 
 		Size IUniversalCellType.GetPreferredSize(IPaintingContext paintingContext, Size size, object value, ref CfExecutedResult cfResult)
 		{
-			var paintingContext2 = (global::CellPaintingContext)paintingContext;
+			var paintingContext2 = (global::SpreadCellPainter)paintingContext;
 			GrapeCity.Spreadsheet.HorizontalAlignment textAlign;
 			Size PreferredSize = GetPreferredSize(paintingContext2, size, ref cfResult, value, out textAlign);
 			return PreferredSize;
 		}
 
-		internal virtual Size GetPreferredSize(global::CellPaintingContext paintingContext, Size size, ref CfExecutedResult cfResult, object value, out GrapeCity.Spreadsheet.HorizontalAlignment horzAlign)
+		internal virtual Size GetPreferredSize(global::SpreadCellPainter paintingContext, Size size, ref CfExecutedResult cfResult, object value, out GrapeCity.Spreadsheet.HorizontalAlignment horzAlign)
 		{
 			Size fsImageSize = Size.Empty;
 
@@ -1513,10 +1519,10 @@ namespace FarPoint.Win.Spread.CellType {
 		/// </summary>
 		public void PaintContent(IPaintingContext context, Rectangle r, object value, ref CfExecutedResult cfResult)
 		{
-			PaintContent((global::CellPaintingContext)context, ref r, value, ref cfResult);
+			PaintContent((global::SpreadCellPainter)context, ref r, value, ref cfResult);
 		}
 
-		internal virtual Rectangle PaintContent(global::CellPaintingContext paintingContext, ref Rectangle bounds, object value, ref CfExecutedResult cfResult)
+		internal virtual Rectangle PaintContent(global::SpreadCellPainter paintingContext, ref Rectangle bounds, object value, ref CfExecutedResult cfResult)
 		{
 			float zoomFactor = paintingContext.ZoomFactorIncludeDpi;
 			ExtraRendererSettings extra = paintingContext.extraRenderer;
@@ -1730,7 +1736,7 @@ namespace FarPoint.Win.Spread.CellType {
 			return bounds;
 		}
 
-		internal virtual bool ShouldSkipDecoration(global::CellPaintingContext paintingContext, int row, int column, ref CfExecutedResult cfResult)
+		internal virtual bool ShouldSkipDecoration(global::SpreadCellPainter paintingContext, int row, int column, ref CfExecutedResult cfResult)
 		{
 			return false;
 		}
@@ -2222,7 +2228,7 @@ namespace FarPoint.Win.Spread.CellType {
 				var spreadView = ((global::SpreadWorksheetAdapter)sourceWorksheet).View;
 				var zoomFactor = spreadView.ZoomFactor;
 
-				var ca = new global::CellPaintingContext(WindowsGraphics.GetMeasuringGraphics(workbook), null, spreadView, ralraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false);
+				var ca = new global::SpreadCellPainter(WindowsGraphics.GetMeasuringGraphics(workbook), null, spreadView, ralraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false);
 
 				var sz = GetPreferredSize(ca, new Size(-1, -1), ref cfResult, key.Item3, out var textAlign);
 
@@ -2306,7 +2312,7 @@ namespace FarPoint.Win.Spread.CellType {
 			return 0;
 		}
 
-		internal static GrapeCity.CalcEngine.CellValue CreateCellValue(GrapeCity.Spreadsheet.Worksheet sheet, int row, int column, global::ICellEditor container, out GrapeCity.Spreadsheet.NumberFormat effectiveFormat, out bool isTextEntered)
+		internal static GrapeCity.CalcEngine.CellValue CreateCellValue(GrapeCity.Spreadsheet.Worksheet sheet, int row, int column, global::IEditorHost container, out GrapeCity.Spreadsheet.NumberFormat effectiveFormat, out bool isTextEntered)
 		{
 			GrapeCity.CalcEngine.CellValue cvFromCalcEngine = new GrapeCity.CalcEngine.CellValue();
 			effectiveFormat = GrapeCity.Spreadsheet.NumberFormat.General;
@@ -2474,7 +2480,7 @@ namespace FarPoint.Win.Spread.CellType {
 			return cvFromCalcEngine;
 		}
 
-		internal static void UpdateCellValue(GrapeCity.Spreadsheet.Worksheet sheet, int row, int column, global::ICellEditor entered, out GrapeCity.CalcEngine.CellValue newValue, out GrapeCity.Spreadsheet.NumberFormat effectiveFormat, out bool isTextEntered)
+		internal static void UpdateCellValue(GrapeCity.Spreadsheet.Worksheet sheet, int row, int column, global::IEditorHost entered, out GrapeCity.CalcEngine.CellValue newValue, out GrapeCity.Spreadsheet.NumberFormat effectiveFormat, out bool isTextEntered)
 		{
 			var text = entered.Text;
 			var oldValue = ((GrapeCity.Spreadsheet.WorksheetBase)sheet).GetUnspilledValue(row, column);

@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread.CellType
           {
             Type t = typeof(BarCodeType);
             Type[] implementedInterfaceTypes = { typeof(ISerializable) };
-            Type = (BarCodeType)Serializer.CreateObjectInstanceAndDeserialize(r, t, implementedInterfaceTypes);
+            Type = (BarCodeType)Serializer.CreateObjectInstanceAndDeserialize(r, t);
           }
         }
       }

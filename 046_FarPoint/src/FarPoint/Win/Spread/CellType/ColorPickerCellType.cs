@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread.CellType
             // rectangle, so the padding shows the cell background.
             using (SolidBrush paddingBackBrush = new SolidBrush(renderBackColor))
             {
-                g.FillRectangle(paddingBackBrush, r.ToSD());
+                g.FillRectangle(paddingBackBrush, r);
             }
             r = BaseCellType.GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
 

@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread.Design
                     Type type = parentGridEntry.GetType();
                     PropertyInfo property = type.GetProperty("OwnerGrid", BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty);
                     PropertyGrid _ownerGrid = (PropertyGrid)property.GetValue(parentGridEntry, null);
-                    MethodInfo method = typeof(PropertyGrid).GetMethod("OnPropertyValueSet", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DoNotWrapExceptions);
+                    MethodInfo method = typeof(PropertyGrid).GetMethod("OnPropertyValueSet", BindingFlags.Instance | BindingFlags.NonPublic);
                     method.Invoke(_ownerGrid, new object[] { parentGridEntry, null });
                 }
 

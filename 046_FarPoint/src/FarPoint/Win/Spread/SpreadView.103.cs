@@ -444,7 +444,7 @@ namespace FarPoint.Win.Spread
 							int moveRows = toRange.RowCount - originalRange.RowCount;
 							DragFillMode dragFillMode = GetRootWorkbook().RangeDragFillMode;
 							bool useUndo = (owner.LegacyBehaviors & LegacyBehaviors.Style) == 0;
-							if (dragFillMode != DragFillMode.None)
+							if (dragFillMode != DragFillMode.Copy)
 							{
 								int from1 = originalRange.Row + originalRange.RowCount;
 								int to1 = from1 + moveRows;
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Spread
 								to1 = to1 < 0 ? 0 : to1;
 								to2 = to2 < 0 ? 0 : to2;
 
-								if (dragFillMode != DragFillMode.None)
+								if (dragFillMode != DragFillMode.Copy)
 								{
 									string text = "";
 									FillRange(new GeneralFormatter(), activeSheetView, new FarPoint.Win.Spread.Model.CellRange(originalRange), from2, to2, from1, to1, useUndo, true, dragFillIsReverse, false, FillDirection.Down, moveRows, ref fillSeriesAllowed, ref text, true);

@@ -69,7 +69,7 @@ namespace FarPoint.Win.Spread {
 			}
 			SpanIndex<ColumnSpanLayout> columnSpans = null;
 			if (context != null)
-				columnSpans = context.ColumnSpans;
+				columnSpans = context.SpanLayouts;
 			GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
 			IndexBitmap hiddenRows = worksheet.LayoutManager.GetRowAxisVisibility();
 			IndexBitmap hiddenColumns = worksheet.LayoutManager.GetColumnAxisVisibility();

@@ -222,7 +222,7 @@ namespace FarPoint.Win.Spread
             {
                 this.StopFilterBarEditing();
             }
-            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceChanged || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
+            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceItemsUpdated || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
             {
                 this.ResetLayout();
                 this.RefreshDrawingContainer();
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Spread
             {
                 this.StopFilterBarEditing();
             }
-            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceChanged || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
+            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceItemsUpdated || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
             {
                 this.ResetLayout();
                 this.RefreshDrawingContainer();
@@ -436,7 +436,7 @@ namespace FarPoint.Win.Spread
             {
                 this.StopFilterBarEditing();
             }
-            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceChanged || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
+            if (e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceItemsUpdated || e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.ModelUpdated)
             {
                 this.ResetLayout();
                 this.RefreshDrawingContainer();
@@ -866,7 +866,7 @@ namespace FarPoint.Win.Spread
             }
             // An axis event whose args are AxisChangeArgs is skipped here, so only plain
             // appearance changes reset the touch tab state.
-            if (this.IsTouchStatus && e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceChanged && !(e is AxisChangeArgs))
+            if (this.IsTouchStatus && e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceItemsUpdated && !(e is AxisChangeArgs))
             {
                 UpdateLeftTabState(this.GetSheetView(), -1, this.anchorIndex);
             }
@@ -906,7 +906,7 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            if (this.IsTouchStatus && e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceChanged && !(e is AxisChangeArgs))
+            if (this.IsTouchStatus && e.Type == FarPoint.Win.Spread.Model.SheetAxisModelEventType.AppearanceItemsUpdated && !(e is AxisChangeArgs))
             {
                 ClearSelectionAnchor(-1);
             }

@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
                         {
                             // Inherit on the sheet means the view's default style is used, and the
                             // same applies when there is no sheet.
-                            if (sheetView.VisualStyles == VisualStyles.Inherit)
+                            if (sheetView.VisualStyles == VisualStyles.Auto)
                             {
                                 this.horizontalScrollBars[i].VisualStyles = this.defaultVisualStyles;
                             }

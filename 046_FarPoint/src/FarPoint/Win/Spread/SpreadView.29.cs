@@ -490,8 +490,8 @@ namespace FarPoint.Win.Spread
                         // index inclusive. For example, columns 5 to 9 give (9 - 5) + 1 = 5. Both
                         // lists stay null when there are no columns or no sparkline context, and
                         // the has flags below follow that.
-                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_c.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
-                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.p_b.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SpanLayouts.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SegmentLayouts.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
 
                         bool hasSparklines = overLappingSparkLine != null;
                         bool hasFormulaSparklines = overLappingFormulaSparkLine != null;
@@ -523,7 +523,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         foreach (ColumnSpanEntry<ColumnSpanLayout> overlpping in overLappingSparkLine)
                                         {
-                                            if ((overlpping.p_c <= columnIndex) && (columnIndex <= overlpping.p_d))
+                                            if ((overlpping.FirstColumn <= columnIndex) && (columnIndex <= overlpping.LastColumn))
                                             {
                                                 if (startX < 0)
                                                 {
@@ -549,8 +549,8 @@ namespace FarPoint.Win.Spread
                                     {
                                         foreach (ColumnSpanEntry<ColumnSegmentLayout> overlpping2 in overLappingFormulaSparkLine)
                                         {
-                                            ColumnSegmentLayout item2 = overlpping2.p_e;
-                                            if (item2.p_e == columnIndex)
+                                            ColumnSegmentLayout item2 = overlpping2.Layout;
+                                            if (item2.Index == columnIndex)
                                             {
                                                 if (startX < 0)
                                                 {

@@ -39,7 +39,7 @@ namespace FarPoint.Win.Spread
             Appearance appearance = new Appearance();
             // A sheet-level VisualStyles value other than Default overrides the control-wide
             // default.
-            if (sheetView != null && sheetView.VisualStyles != VisualStyles.Default)
+            if (sheetView != null && sheetView.VisualStyles != VisualStyles.Auto)
             {
                 visualStyles = sheetView.VisualStyles;
             }
@@ -68,9 +68,9 @@ namespace FarPoint.Win.Spread
                     // AltRowCount must not be zero here or the modulo throws.
                     sheetView.SheetCornerStyleModel.GetCompositeInfo(rowItems[0].Origin, columnItems[0].Index, rowItems[0].Origin % sheetView.SheetCornerStyleModel.AltRowCount, styleInfo);
                     styleInfo.GetAppearance(appearance);
-                    visualStyles2 = ((appearance.VisualStyles == VisualStyles.Default) ? visualStyles : appearance.VisualStyles);
+                    visualStyles2 = ((appearance.VisualStyles == VisualStyles.Auto) ? visualStyles : appearance.VisualStyles);
                 }
-                if (visualStyles2 != VisualStyles.Custom)
+                if (visualStyles2 != VisualStyles.Off)
                 {
                     gridLine = new GridLine(GridLineType.None);
                     gridLine2 = new GridLine(GridLineType.None);
@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 appearance.DrawPrimaryButton = true;
                                 appearance.DrawSecondaryButton = true;
-                                appearance.VisualStyles = ((appearance.VisualStyles == VisualStyles.Default) ? visualStyles : appearance.VisualStyles);
+                                appearance.VisualStyles = ((appearance.VisualStyles == VisualStyles.Auto) ? visualStyles : appearance.VisualStyles);
                                 if (!this.IsLeftToRight())
                                 {
                                     appearance.RightToLeft = true;

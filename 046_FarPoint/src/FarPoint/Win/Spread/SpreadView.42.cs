@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
             // A button is drawn when no draw mode is set or its Always flag is set. Otherwise it
             // is drawn only when the cell matches an enabled CurrentCell, CurrentColumn or
             // CurrentRow mode against the active row and column.
-            if (drawModes != ButtonDrawModes.None && (drawModes & ButtonDrawModes.AlwaysPrimaryButton) == 0)
+            if (drawModes != ButtonDrawModes.Always && (drawModes & ButtonDrawModes.AlwaysPrimaryButton) == 0)
             {
                 if ((drawModes & ButtonDrawModes.CurrentCell) == 0 || nVisualRow != view.ActiveRowIndex || nVisualColumn != view.ActiveColumnIndex)
                 {
@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread
                 return result;
 
             // Same rule as the primary button, keyed on AlwaysSecondaryButton.
-            if (drawModes != ButtonDrawModes.None && (drawModes & ButtonDrawModes.AlwaysSecondaryButton) == 0)
+            if (drawModes != ButtonDrawModes.Always && (drawModes & ButtonDrawModes.AlwaysSecondaryButton) == 0)
             {
                 if ((drawModes & ButtonDrawModes.CurrentCell) == 0 || nVisualRow != view.ActiveRowIndex || nVisualColumn != view.ActiveColumnIndex)
                 {
@@ -329,7 +329,7 @@ namespace FarPoint.Win.Spread
                 return result;
 
             // Same rule as the primary button, keyed on AlwaysEditButtons.
-            if (drawModes != ButtonDrawModes.None && (drawModes & ButtonDrawModes.AlwaysEditButtons) == 0)
+            if (drawModes != ButtonDrawModes.Always && (drawModes & ButtonDrawModes.AlwaysEditButtons) == 0)
             {
                 if ((drawModes & ButtonDrawModes.CurrentCell) == 0 || nVisualRow != view.ActiveRowIndex || nVisualColumn != view.ActiveColumnIndex)
                 {

@@ -180,8 +180,8 @@ namespace FarPoint.Win.Spread
 						}
 						// The entry lookup covers the column index range from the first to the
 						// last painted column, inclusive; e.g. indices 3..7 give a count of 5.
-						List<ColumnSpanEntry<ColumnSpanLayout>> spanEntries = columnCount > 0 && renderContext != null ? renderContext.SpanLayouts.GetEntries(band.Origin, columns[firstColumn].Index, columns[endColumn - 1].Index - columns[firstColumn].Index + 1) : null;
-						List<ColumnSpanEntry<ColumnSegmentLayout>> segmentEntries = columnCount > 0 && renderContext != null ? renderContext.SegmentLayouts.GetEntries(band.Origin, columns[firstColumn].Index, columns[endColumn - 1].Index - columns[firstColumn].Index + 1) : null;
+						List<ColumnSpanEntry<ColumnSpanLayout>> spanEntries = columnCount > 0 && renderContext != null ? renderContext.SpanLayouts.GetOverlappingCells(band.Origin, columns[firstColumn].Index, columns[endColumn - 1].Index - columns[firstColumn].Index + 1) : null;
+						List<ColumnSpanEntry<ColumnSegmentLayout>> segmentEntries = columnCount > 0 && renderContext != null ? renderContext.SegmentLayouts.GetOverlappingCells(band.Origin, columns[firstColumn].Index, columns[endColumn - 1].Index - columns[firstColumn].Index + 1) : null;
 						bool hasSpanEntries = spanEntries != null;
 						bool hasSegmentEntries = segmentEntries != null;
 						PaintRowCells(painter, firstColumn, endColumn, columns, overflowColumns, cellLayout, isScreen, ref overflowActive, ref firstOverflowColumn, ref lastOverflowColumn, paintRect, rowIndex, band, technology, rightExtra, leftExtra, bottomExtra, offsetX, offsetY, rowPane, columnPane, sheet, spread, showSelection, visualStyles, activeColumn, activeRow, hasConditionalFormats, hasSpanEntries, hasSegmentEntries, spanEntries, segmentEntries, zoomX, verticalGridLine, horizontalGridLine, layout, drawBorders, selectionStyle, selectionModel, isProtected, operationMode, useViewport, gridOffset, leftInset, gridSize, topInset, level, selectionLeft, selectionTop, selectionRight, selectionBottom, true, true, false, true, false, null, bitmapCache, rows, spans);

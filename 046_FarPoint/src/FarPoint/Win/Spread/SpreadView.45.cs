@@ -928,13 +928,13 @@ namespace FarPoint.Win.Spread
 			{
 				foreach (ColumnSpanEntry<ColumnSpanLayout> entry in diagonalLinesX)
 				{
-					ColumnSpanLayout diagonalLine = entry.p_e;
-					if ((entry.p_c <= spanCell.Depth) && (spanCell.Depth <= entry.p_d))
+					ColumnSpanLayout diagonalLine = entry.Layout;
+					if ((entry.FirstColumn <= spanCell.Depth) && (spanCell.Depth <= entry.LastColumn))
 					{
 						// BinarySearch expects p_a to be sorted. A negative index means the row is
 						// not one of the line's points.
-						int index = Array.BinarySearch<int>(diagonalLine.p_a, spanCell.Depth);
-						if ((index >= 0) && (index < (diagonalLine.p_f - 1)))
+						int index = Array.BinarySearch<int>(diagonalLine.Starts, spanCell.Depth);
+						if ((index >= 0) && (index < (diagonalLine.Count - 1)))
 						{
 							spanCell = null;
 							return;

@@ -182,20 +182,20 @@ namespace FarPoint.Win.Spread
 						for (entryIndex = 0; entryIndex < spanEntries.Count; entryIndex++)
 						{
 							ColumnSpanEntry<ColumnSpanLayout> spanEntry = spanEntries[entryIndex];
-							spanLayout = spanEntry.p_e;
-							if (spanEntry.p_c <= modelColumn && modelColumn <= spanEntry.p_d)
+							spanLayout = spanEntry.Layout;
+							if (spanEntry.FirstColumn <= modelColumn && modelColumn <= spanEntry.LastColumn)
 							{
-								isBandEnd = (modelColumn == spanEntry.p_d);
+								isBandEnd = (modelColumn == spanEntry.LastColumn);
 								outsideBands = false;
-								leadingEdge = (leadingEdge && (rightToLeft ? (modelColumn == spanEntry.p_c) : (modelColumn == spanEntry.p_d)));
-								trailingEdge = (trailingEdge && (rightToLeft ? (modelColumn == spanEntry.p_d) : (modelColumn == spanEntry.p_c)));
+								leadingEdge = (leadingEdge && (rightToLeft ? (modelColumn == spanEntry.FirstColumn) : (modelColumn == spanEntry.LastColumn)));
+								trailingEdge = (trailingEdge && (rightToLeft ? (modelColumn == spanEntry.LastColumn) : (modelColumn == spanEntry.FirstColumn)));
 								// Array.BinarySearch needs spanLayout.p_a sorted ascending. A hit
 								// on any part but the last defers the column as that part's start
 								// and consumes the span, so it is not painted again as a span. It
 								// was checked against paintedSpans above, so Add does not meet a
 								// key already there.
-								int position = Array.BinarySearch(spanLayout.p_a, modelColumn);
-								if (position >= 0 && position < spanLayout.p_f - 1)
+								int position = Array.BinarySearch(spanLayout.Starts, modelColumn);
+								if (position >= 0 && position < spanLayout.Count - 1)
 								{
 									deferredColumns.Add(index);
 									spanEntryIndexes.Add(entryIndex);
@@ -237,8 +237,8 @@ namespace FarPoint.Win.Spread
 					{
 						for (entryIndex = 0; entryIndex < segmentEntries.Count; entryIndex++)
 						{
-							ColumnSegmentLayout segmentLayout = segmentEntries[entryIndex].p_e;
-							if (segmentLayout.p_e == modelColumn)
+							ColumnSegmentLayout segmentLayout = segmentEntries[entryIndex].Layout;
+							if (segmentLayout.Index == modelColumn)
 							{
 								standalone = false;
 								if (span != null && spanActive)
@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread
 								{
 									break;
 								}
-								isBandEnd = (segmentLayout.p_a == 0);
+								isBandEnd = (segmentLayout.TrailingWidth == 0);
 								deferredColumns.Add(index);
 								spanEntryIndexes.Add(-1);
 								spanSegmentIndexes.Add(-1);
@@ -559,12 +559,12 @@ namespace FarPoint.Win.Spread
 				foreach (ColumnSpanEntry<ColumnSegmentLayout> entry in segmentEntries)
 				{
 					int left = row;
-					segmentLayout = entry.p_e;
-					int bandColumn = segmentLayout.p_e;
+					segmentLayout = entry.Layout;
+					int bandColumn = segmentLayout.Index;
 					int right = bandColumn;
 					segment = ComputeColumnBand(entry, columns, sheet, zoom, startColumn, endColumn, bandColumn, rightToLeft);
-					int firstOffset = rightToLeft ? segmentLayout.p_g : segmentLayout.p_f;
-					int secondOffset = rightToLeft ? segmentLayout.p_f : segmentLayout.p_g;
+					int firstOffset = rightToLeft ? segmentLayout.Shift : segmentLayout.Padding;
+					int secondOffset = rightToLeft ? segmentLayout.Padding : segmentLayout.Shift;
 					// A segment-band column handled in the main loop reuses its context. A dirty
 					// one gets its text and clip bounds recomputed for the band segment.
 					CellPaintContext context = (CellPaintContext)contexts[bandColumn];
@@ -580,8 +580,8 @@ namespace FarPoint.Win.Spread
 							ComputeTextBounds(ref cellX, ref cellY, ref cellWidth, ref cellHeight, segment, rowBand, context.LineCount, context.FirstLine, marginLeft, marginTop, insetLeft, insetTop);
 							context.ClipBounds = new Rectangle(cellX, cellY, cellWidth, cellHeight);
 						}
-						context.OffsetX = (rightToLeft ? segmentLayout.p_d : segmentLayout.p_c);
-						context.OffsetY = (rightToLeft ? segmentLayout.p_c : segmentLayout.p_d);
+						context.OffsetX = (rightToLeft ? segmentLayout.TrailingOffset : segmentLayout.LeadingOffset);
+						context.OffsetY = (rightToLeft ? segmentLayout.LeadingOffset : segmentLayout.TrailingOffset);
 						Rectangle paintRect = context.IsHidden ? Rectangle.Intersect(context.ClipBounds, viewportRect) : context.ClipBounds;
 						PaintCellBackground(painter, context.Context, context.Renderer, context.IsReadOnly, paintSelection, context.IsLocked, selectionStyle, context.CellAppearance, spread, hasFocus, zoom, firstOffset, secondOffset, firstOffset, secondOffset, paintRect, null, ref context.ConditionalResult);
 					}
@@ -641,8 +641,8 @@ namespace FarPoint.Win.Spread
 						context.TextIndent = indent;
 						context.PaddingLeft = paddingLeft;
 						context.PaddingTop = paddingTop;
-						context.OffsetX = rightToLeft ? segmentLayout.p_d : segmentLayout.p_c;
-						context.OffsetY = rightToLeft ? segmentLayout.p_c : segmentLayout.p_d;
+						context.OffsetX = rightToLeft ? segmentLayout.TrailingOffset : segmentLayout.LeadingOffset;
+						context.OffsetY = rightToLeft ? segmentLayout.LeadingOffset : segmentLayout.TrailingOffset;
 						context.Alignment = left;
 						context.VerticalAlignment = right;
 						context.RowSpan = outerX;
@@ -715,14 +715,14 @@ namespace FarPoint.Win.Spread
 			{
 				foreach (ColumnSpanEntry<ColumnSpanLayout> entry in spanEntries)
 				{
-					spanLayout = entry.p_e;
-					for (int part = 0; part < spanLayout.p_f - 1; part++)
+					spanLayout = entry.Layout;
+					for (int part = 0; part < spanLayout.Count - 1; part++)
 					{
 						int left = row;
-						int partStart = spanLayout.p_a[part];
-						int partEnd = spanLayout.p_a[part + 1];
-						int firstBound = spanLayout.p_b[part];
-						int secondBound = spanLayout.p_b[part + 1];
+						int partStart = spanLayout.Starts[part];
+						int partEnd = spanLayout.Starts[part + 1];
+						int firstBound = spanLayout.Ends[part];
+						int secondBound = spanLayout.Ends[part + 1];
 						// A span-band part is painted when its start or end lies in the range, or
 						// when it begins outside the range but one of its bounds reaches into it.
 						if ((startColumn <= partStart && partStart <= endColumn) || (startColumn <= partEnd && partEnd <= endColumn) || (partStart < startColumn && (firstBound >= startColumn || secondBound >= startColumn)) || (partStart > endColumn && (firstBound <= endColumn || secondBound <= endColumn)))
@@ -730,8 +730,8 @@ namespace FarPoint.Win.Spread
 							int bandColumn = startColumn;
 							segment = ComputeSpanBand(spanLayout, part, columns, firstBound, secondBound, partStart, sheet, zoom, startColumn, endColumn, ref bandColumn, rightToLeft);
 							int right = bandColumn;
-							int firstOffset = rightToLeft ? spanLayout.p_d[part + 1] : spanLayout.p_d[part];
-							int secondOffset = rightToLeft ? spanLayout.p_d[part] : spanLayout.p_d[part + 1];
+							int firstOffset = rightToLeft ? spanLayout.Offsets[part + 1] : spanLayout.Offsets[part];
+							int secondOffset = rightToLeft ? spanLayout.Offsets[part] : spanLayout.Offsets[part + 1];
 							CellPaintContext context = (CellPaintContext)contexts[bandColumn];
 							if (context != null)
 							{
@@ -856,9 +856,9 @@ namespace FarPoint.Win.Spread
 					int secondOffset = 0;
 					if (spanEntryIndexes[deferred] > -1)
 					{
-						spanLayout = spanEntries[spanEntryIndexes[deferred]].p_e;
-						firstOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred] + 1] : spanLayout.p_d[spanSegmentIndexes[deferred]]);
-						secondOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred]] : spanLayout.p_d[spanSegmentIndexes[deferred] + 1]);
+						spanLayout = spanEntries[spanEntryIndexes[deferred]].Layout;
+						firstOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred] + 1] : spanLayout.Offsets[spanSegmentIndexes[deferred]]);
+						secondOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred]] : spanLayout.Offsets[spanSegmentIndexes[deferred] + 1]);
 					}
 					ITextOrientationSupport2 orientationSupport = context.Renderer as ITextOrientationSupport2;
 					if (orientationSupport != null)
@@ -887,28 +887,28 @@ namespace FarPoint.Win.Spread
 					// Span entries are scanned in order until one with p_a at or past startColumn.
 					// Only parts that start left of the range but reach into it have their content
 					// drawn here, before the in-range cells.
-					if (entry.p_a >= startColumn)
+					if (entry.SpanStart >= startColumn)
 					{
 						break;
 					}
-					if (entry.p_d >= startColumn)
+					if (entry.LastColumn >= startColumn)
 					{
 						bool stop = false;
-						spanLayout = entry.p_e;
-						for (int part = 0; part < spanLayout.p_f - 1; part++)
+						spanLayout = entry.Layout;
+						for (int part = 0; part < spanLayout.Count - 1; part++)
 						{
-							int partStart = spanLayout.p_a[part];
+							int partStart = spanLayout.Starts[part];
 							if (partStart < startColumn)
 							{
-								int firstBound = spanLayout.p_b[part];
-								int secondBound = spanLayout.p_b[part + 1];
-								int partEnd = spanLayout.p_a[part + 1];
+								int firstBound = spanLayout.Ends[part];
+								int secondBound = spanLayout.Ends[part + 1];
+								int partEnd = spanLayout.Starts[part + 1];
 								if (firstBound >= startColumn || secondBound >= startColumn || partEnd >= startColumn)
 								{
 									int bandColumn = startColumn;
 									segment = ComputeSpanBand(spanLayout, part, columns, firstBound, secondBound, partStart, sheet, zoom, startColumn, endColumn, ref bandColumn, rightToLeft);
-									int firstOffset = rightToLeft ? spanLayout.p_d[part + 1] : spanLayout.p_d[part];
-									int secondOffset = rightToLeft ? spanLayout.p_d[part] : spanLayout.p_d[part + 1];
+									int firstOffset = rightToLeft ? spanLayout.Offsets[part + 1] : spanLayout.Offsets[part];
+									int secondOffset = rightToLeft ? spanLayout.Offsets[part] : spanLayout.Offsets[part + 1];
 									CellPaintContext context = (CellPaintContext)contexts[bandColumn];
 									if (context != null)
 									{
@@ -949,9 +949,9 @@ namespace FarPoint.Win.Spread
 					int secondOffset = 0;
 					if (spanEntryIndexes[deferred] > -1)
 					{
-						spanLayout = spanEntries[spanEntryIndexes[deferred]].p_e;
-						firstOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred] + 1] : spanLayout.p_d[spanSegmentIndexes[deferred]]);
-						secondOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred]] : spanLayout.p_d[spanSegmentIndexes[deferred] + 1]);
+						spanLayout = spanEntries[spanEntryIndexes[deferred]].Layout;
+						firstOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred] + 1] : spanLayout.Offsets[spanSegmentIndexes[deferred]]);
+						secondOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred]] : spanLayout.Offsets[spanSegmentIndexes[deferred] + 1]);
 					}
 					Rectangle contentRect = context.IsHidden ? Rectangle.Intersect(context.ContentBounds, viewportRect) : context.ContentBounds;
 					IRenderer contextRenderer = context.Renderer;
@@ -999,22 +999,22 @@ namespace FarPoint.Win.Spread
 				for (; entryIndex < spanEntries.Count; entryIndex++)
 				{
 					ColumnSpanEntry<ColumnSpanLayout> entry = spanEntries[entryIndex];
-					if (entry.p_b > endColumn && entry.p_c <= endColumn)
+					if (entry.SpanEnd > endColumn && entry.FirstColumn <= endColumn)
 					{
-						spanLayout = entry.p_e;
-						for (int part = 0; part < spanLayout.p_f - 1; part++)
+						spanLayout = entry.Layout;
+						for (int part = 0; part < spanLayout.Count - 1; part++)
 						{
-							int partStart = spanLayout.p_a[part];
+							int partStart = spanLayout.Starts[part];
 							if (partStart > endColumn)
 							{
-								int firstBound = spanLayout.p_b[part];
-								int secondBound = spanLayout.p_b[part + 1];
+								int firstBound = spanLayout.Ends[part];
+								int secondBound = spanLayout.Ends[part + 1];
 								if (firstBound <= endColumn || secondBound <= endColumn)
 								{
 									int bandColumn = startColumn;
 									segment = ComputeSpanBand(spanLayout, part, columns, firstBound, secondBound, partStart, sheet, zoom, startColumn, endColumn, ref bandColumn, rightToLeft);
-									int firstOffset = rightToLeft ? spanLayout.p_d[part + 1] : spanLayout.p_d[part];
-									int secondOffset = rightToLeft ? spanLayout.p_d[part] : spanLayout.p_d[part + 1];
+									int firstOffset = rightToLeft ? spanLayout.Offsets[part + 1] : spanLayout.Offsets[part];
+									int secondOffset = rightToLeft ? spanLayout.Offsets[part] : spanLayout.Offsets[part + 1];
 									CellPaintContext context = (CellPaintContext)contexts[bandColumn];
 									if (context != null)
 									{
@@ -1035,8 +1035,8 @@ namespace FarPoint.Win.Spread
 			if (hasSegmentBands)
 			{
 				ColumnSpanEntry<ColumnSegmentLayout> firstEntry = segmentEntries[0];
-				ColumnSegmentLayout firstLayout = firstEntry.p_e;
-				int firstBandColumn = firstLayout.p_e;
+				ColumnSegmentLayout firstLayout = firstEntry.Layout;
+				int firstBandColumn = firstLayout.Index;
 				if (firstBandColumn < startColumn)
 				{
 					CellPaintContext context = (CellPaintContext)contexts[firstBandColumn];
@@ -1053,27 +1053,27 @@ namespace FarPoint.Win.Spread
 				for (entryIndex = 0; entryIndex < spanEntries.Count; entryIndex++)
 				{
 					ColumnSpanEntry<ColumnSpanLayout> entry = spanEntries[entryIndex];
-					if (entry.p_a >= startColumn)
+					if (entry.SpanStart >= startColumn)
 					{
 						break;
 					}
-					if (entry.p_d >= startColumn)
+					if (entry.LastColumn >= startColumn)
 					{
 						bool stop = false;
-						spanLayout = entry.p_e;
-						for (int part = 0; part < spanLayout.p_f - 1; part++)
+						spanLayout = entry.Layout;
+						for (int part = 0; part < spanLayout.Count - 1; part++)
 						{
-							int partStart = spanLayout.p_a[part];
+							int partStart = spanLayout.Starts[part];
 							if (partStart < startColumn)
 							{
-								int firstBound = spanLayout.p_b[part];
-								int secondBound = spanLayout.p_b[part + 1];
+								int firstBound = spanLayout.Ends[part];
+								int secondBound = spanLayout.Ends[part + 1];
 								if (firstBound >= startColumn || secondBound >= startColumn)
 								{
 									int bandColumn = startColumn;
 									segment = ComputeSpanBand(spanLayout, part, columns, firstBound, secondBound, partStart, sheet, zoom, startColumn, endColumn, ref bandColumn, rightToLeft);
-									int firstOffset = rightToLeft ? spanLayout.p_d[part + 1] : spanLayout.p_d[part];
-									int secondOffset = rightToLeft ? spanLayout.p_d[part] : spanLayout.p_d[part + 1];
+									int firstOffset = rightToLeft ? spanLayout.Offsets[part + 1] : spanLayout.Offsets[part];
+									int secondOffset = rightToLeft ? spanLayout.Offsets[part] : spanLayout.Offsets[part + 1];
 									CellPaintContext context = (CellPaintContext)contexts[bandColumn];
 									if (context != null)
 									{
@@ -1120,9 +1120,9 @@ namespace FarPoint.Win.Spread
 					bool inBand = spanEntryIndexes[deferred] > -1;
 					if (inBand)
 					{
-						spanLayout = spanEntries[spanEntryIndexes[deferred]].p_e;
-						firstOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred] + 1] : spanLayout.p_d[spanSegmentIndexes[deferred]]);
-						secondOffset = (rightToLeft ? spanLayout.p_d[spanSegmentIndexes[deferred]] : spanLayout.p_d[spanSegmentIndexes[deferred] + 1]);
+						spanLayout = spanEntries[spanEntryIndexes[deferred]].Layout;
+						firstOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred] + 1] : spanLayout.Offsets[spanSegmentIndexes[deferred]]);
+						secondOffset = (rightToLeft ? spanLayout.Offsets[spanSegmentIndexes[deferred]] : spanLayout.Offsets[spanSegmentIndexes[deferred] + 1]);
 					}
 					GridLine cellGridLine = new GridLine(GridLineType.None);
 					// A deferred cell outside span bands uses its context offsets, and it gets the
@@ -1207,22 +1207,22 @@ namespace FarPoint.Win.Spread
 				for (; entryIndex < spanEntries.Count; entryIndex++)
 				{
 					ColumnSpanEntry<ColumnSpanLayout> entry = spanEntries[entryIndex];
-					if (entry.p_b > endColumn && entry.p_c <= endColumn)
+					if (entry.SpanEnd > endColumn && entry.FirstColumn <= endColumn)
 					{
-						spanLayout = entry.p_e;
-						for (int part = 0; part < spanLayout.p_f - 1; part++)
+						spanLayout = entry.Layout;
+						for (int part = 0; part < spanLayout.Count - 1; part++)
 						{
-							int partStart = spanLayout.p_a[part];
+							int partStart = spanLayout.Starts[part];
 							if (partStart > endColumn)
 							{
-								int firstBound = spanLayout.p_b[part];
-								int secondBound = spanLayout.p_b[part + 1];
+								int firstBound = spanLayout.Ends[part];
+								int secondBound = spanLayout.Ends[part + 1];
 								if (firstBound <= endColumn || secondBound <= endColumn)
 								{
 									int bandColumn = startColumn;
 									segment = ComputeSpanBand(spanLayout, part, columns, firstBound, secondBound, partStart, sheet, zoom, startColumn, endColumn, ref bandColumn, rightToLeft);
-									int firstOffset = rightToLeft ? spanLayout.p_d[part + 1] : spanLayout.p_d[part];
-									int secondOffset = rightToLeft ? spanLayout.p_d[part] : spanLayout.p_d[part + 1];
+									int firstOffset = rightToLeft ? spanLayout.Offsets[part + 1] : spanLayout.Offsets[part];
+									int secondOffset = rightToLeft ? spanLayout.Offsets[part] : spanLayout.Offsets[part + 1];
 									CellPaintContext context = (CellPaintContext)contexts[bandColumn];
 									if (context != null)
 									{
@@ -1249,8 +1249,8 @@ namespace FarPoint.Win.Spread
 			if (hasSegmentBands)
 			{
 				ColumnSpanEntry<ColumnSegmentLayout> lastEntry = segmentEntries[segmentEntries.Count - 1];
-				ColumnSegmentLayout lastLayout = lastEntry.p_e;
-				int lastBandColumn = lastLayout.p_e;
+				ColumnSegmentLayout lastLayout = lastEntry.Layout;
+				int lastBandColumn = lastLayout.Index;
 				// A segment-band column right of the range gets its border last among the band
 				// borders.
 				if (lastBandColumn > endColumn)

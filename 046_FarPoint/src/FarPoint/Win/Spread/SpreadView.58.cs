@@ -305,7 +305,7 @@ namespace FarPoint.Win.Spread
 
 			// check visual style
 			VisualStyles actualVisualStyles = defaultVisualStyles;
-			if (sheet != null && (sheet.VisualStyles != VisualStyles.Inherit))
+			if (sheet != null && (sheet.VisualStyles != VisualStyles.Auto))
 				actualVisualStyles = sheet.VisualStyles;
 
 			if (width > 0 && height > 0)
@@ -726,7 +726,7 @@ namespace FarPoint.Win.Spread
 
 			// check visual style
 			VisualStyles actualVisualStyles = defaultVisualStyles;
-			if (sheet != null && (sheet.VisualStyles != VisualStyles.Inherit))
+			if (sheet != null && (sheet.VisualStyles != VisualStyles.Auto))
 				actualVisualStyles = sheet.VisualStyles;
 
 			GraphicsPath mouseLoc = new GraphicsPath();

@@ -94,7 +94,7 @@ namespace FarPoint.Win.Spread
 			bool useVisualStyle = false;  
 
 			VisualStyles vsStyles = this.defaultVisualStyles;
-			if(sv != null && sv.VisualStyles != VisualStyles.Inherit)
+			if(sv != null && sv.VisualStyles != VisualStyles.Auto)
 				vsStyles = sv.VisualStyles;
 
 			GraphicsPath gp = new GraphicsPath();
@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread
 					useVisualStyle = false;
 				}
 			}
-			else if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version >= new Version( "5.1.2600.0" ) && ( vsStyles != VisualStyles.Never ) ) 
+			else if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version >= new Version( "5.1.2600.0" ) && ( vsStyles != VisualStyles.Off ) ) 
 			{
 				// XP theme
 				const int TabItemPart = 1;
@@ -443,7 +443,7 @@ namespace FarPoint.Win.Spread
 
 				VisualStyles vsStyles = this.defaultVisualStyles;
 				SheetView sv = GetSheetView();
-				if(sv != null && sv.VisualStyles != VisualStyles.Inherit)
+				if(sv != null && sv.VisualStyles != VisualStyles.Auto)
 					vsStyles = sv.VisualStyles;
 
 				GraphicsPath gp = new GraphicsPath();
@@ -516,7 +516,7 @@ namespace FarPoint.Win.Spread
 
 				VisualStyles vsStyles = this.defaultVisualStyles;
 				SheetView sv = GetSheetView();
-				if(sv != null && sv.VisualStyles != VisualStyles.Inherit)
+				if(sv != null && sv.VisualStyles != VisualStyles.Auto)
 					vsStyles = sv.VisualStyles;
 
 				GraphicsPath gp = new GraphicsPath();

@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread
                                             }
                                             modelValueToOvewrite = cellValue.Text;
                                             break;
-                                        case GrapeCity.CalcEngine.ValueType.Blank:
+                                        case GrapeCity.CalcEngine.ValueType.Empty:
                                             possibleHyperLink = false;
                                             break;
                                         default:
@@ -719,7 +719,7 @@ namespace FarPoint.Win.Spread
                                     // when the value is blank and no bound, non-expandable table
                                     // is affected. Everything else goes through edit commands so
                                     // table expansion and calculated columns apply.
-                                    if (hardCommit || (tables == null && cellValue.Type2 == GrapeCity.CalcEngine.ValueType.Blank))
+                                    if (hardCommit || (tables == null && cellValue.Type2 == GrapeCity.CalcEngine.ValueType.Empty))
                                     {
                                         act.Enabled = true;
                                         if (act is UndoAction undoAct)

@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
         {
             if (allowDragFillInternal)
             {
-                if (dragFillMode >= DragFillMode.UsingCopySpecial && (Control.ModifierKeys & Keys.Control) != 0)
+                if (dragFillMode >= DragFillMode.ControlCopy && (Control.ModifierKeys & Keys.Control) != 0)
                 {
                     if (this.spreadControl.Cursor == (NormalCursor ?? DefaultCursorHolder.Cursor))
                         this.spreadControl.Cursor = (FillCursor ?? DragFillCursorHolder.Cursor);

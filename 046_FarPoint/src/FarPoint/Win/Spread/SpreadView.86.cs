@@ -254,7 +254,7 @@ namespace FarPoint.Win.Spread {
 
                         string cornerDataModelNote = sheetView.SheetCornerDataModel.GetNote(info.HeaderInfo.Row, info.HeaderInfo.Column);
                         if (CellNoteIndicatorVisible && cornerDataModelNote != null
-                            && cornerDataModelNote.Length > 0 && sheetView.SheetCorner.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.NoIndicator) {
+                            && cornerDataModelNote.Length > 0 && sheetView.SheetCorner.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.Hidden) {
                             Cell cornerValue = sheetView.SheetCorner.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column];
                             Size noteIndicatorSize = Size.Empty;
                             if (cornerValue != null) {
@@ -393,7 +393,7 @@ namespace FarPoint.Win.Spread {
                             info.HeaderInfo.Column);
 
                         if (CellNoteIndicatorVisible && rowHeaderDataModelNote != null
-                            && rowHeaderDataModelNote.Length > 0 && sheetView.RowHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.NoIndicator) {
+                            && rowHeaderDataModelNote.Length > 0 && sheetView.RowHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.Hidden) {
                             Cell rowHeaderCell = sheetView.RowHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column];
                             Size noteIndicatorSize = Size.Empty;
                             if (rowHeaderCell != null) {
@@ -585,7 +585,7 @@ namespace FarPoint.Win.Spread {
                             sheetView.GetModelColumnFromViewColumn(info.HeaderInfo.Column));
 
                         if (CellNoteIndicatorVisible && columnHeaderDataModelNote != null
-                            && columnHeaderDataModelNote.Length > 0 && sheetView.ColumnHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.NoIndicator) {
+                            && columnHeaderDataModelNote.Length > 0 && sheetView.ColumnHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.Hidden) {
                             Cell colHeaderCell = sheetView.ColumnHeader.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column];
                             Size noteIndicatorSize = Size.Empty;
                             if (colHeaderCell != null) {
@@ -858,7 +858,7 @@ namespace FarPoint.Win.Spread {
                             sheetView.GetModelColumnFromViewColumn(info.HeaderInfo.Column));
 
                         if (CellNoteIndicatorVisible && columnFooterDataModelNote != null
-                            && columnFooterDataModelNote.Length > 0 && sheetView.ColumnFooter.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.NoIndicator) {
+                            && columnFooterDataModelNote.Length > 0 && sheetView.ColumnFooter.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column].NoteStyle != NoteStyle.Hidden) {
                             Cell footerCell = sheetView.ColumnFooter.Cells[info.HeaderInfo.Row, info.HeaderInfo.Column];
                             Size noteIndicatorSize = Size.Empty;
                             if (footerCell != null) {

@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread
       if (e.Button == MouseButtons.Left)
       {
         bool flag = this.RaiseTouchStripOpening(e.Location, touchStripShowingArea);
-        if (!flag && (touchStripShowingArea == TouchStripShowingArea.None || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
+        if (!flag && (touchStripShowingArea == TouchStripShowingArea.Cell || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
         {
           this.StopActiveSelections();
           StyleInfo styleInfo = GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread
         {
           {
             bool flag2 = this.RaiseTouchStripOpening(e.Location, touchStripShowingArea);
-            if (!flag2 && (touchStripShowingArea == TouchStripShowingArea.None || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
+            if (!flag2 && (touchStripShowingArea == TouchStripShowingArea.Cell || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row))
             {
               this.StopActiveSelections();
               StyleInfo styleInfo = GetSheetCellStyle(sheetView, rowViewIndex, columnViewIndex);
@@ -607,7 +607,7 @@ namespace FarPoint.Win.Spread
             }
           }
         }
-        else if (touchStripShowingArea == TouchStripShowingArea.None || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row)
+        else if (touchStripShowingArea == TouchStripShowingArea.Cell || touchStripShowingArea == TouchStripShowingArea.Column || touchStripShowingArea == TouchStripShowingArea.Row)
         {
           this.StopActiveSelections();
           if (!this.cellSelecting)

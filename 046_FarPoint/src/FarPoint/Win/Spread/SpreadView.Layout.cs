@@ -233,7 +233,7 @@ namespace FarPoint.Win.Spread
             int groupCount = 0;
             if (column == 0 && columncount == sheetView.ColumnCount || !(sheetView.EnableDiagonalLine && !(sheetView.DataModel is IGroupSupport)) || sheetView.isUpdatingAxes || rowGroups == null || (groupCount = rowGroups.Count) == 0 || this.diagonalLines == null) return;
             CellRenderContext diagonal = this.GetDiagonalLine(layoutRow);
-            if (diagonal.p_a)
+            if (diagonal.HasLayout)
             {
                 int group = rowGroups[0].Origin;
                 int groupEnd = rowGroups[groupCount - 1].Origin;
@@ -246,7 +246,7 @@ namespace FarPoint.Win.Spread
                     end = System.Math.Min(end, groupEnd);
                     for (int i = start; i <= end; i++)
                     {
-                        if (diagonal.p_c.m_k(i, column, columncount) != null || diagonal.p_b.m_k(i, column, columncount) != null)
+                        if (diagonal.SpanLayouts.m_k(i, column, columncount) != null || diagonal.SegmentLayouts.m_k(i, column, columncount) != null)
                         {
                             column = 0;
                             columncount = sheetView.ColumnCount;

@@ -112,7 +112,7 @@ internal class SpanIndex<T>
 		for (int i = 0; i < entryCount; i++)
 		{
 			ColumnSpanEntry<T> entry = entries[i];
-			if (start <= entry.p_b && entry.p_a <= last)
+			if (start <= entry.SpanEnd && entry.SpanStart <= last)
 			{
 				list.Add(entry);
 			}
@@ -133,7 +133,7 @@ internal class SpanIndex<T>
 		for (int i = 0; i < entryCount; i++)
 		{
 			ColumnSpanEntry<T> entry = entries[i];
-			if (start <= entry.p_b && entry.p_a <= last)
+			if (start <= entry.SpanEnd && entry.SpanStart <= last)
 			{
 				return true;
 			}
@@ -178,7 +178,7 @@ internal class SpanIndex<T>
 		{
 			ColumnSpanEntry<T> entry = entries[i];
 			// Same overlap test, but against the entry's cell range instead of its span range.
-			if (start <= entry.p_d && entry.p_c <= last)
+			if (start <= entry.LastColumn && entry.FirstColumn <= last)
 			{
 				list.Add(entry);
 			}

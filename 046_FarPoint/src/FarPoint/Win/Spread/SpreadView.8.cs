@@ -32,9 +32,9 @@ namespace FarPoint.Win.Spread
                 {
                     // Without a vertical layout group there is no scale factor to compare against,
                     // so nothing is rescaled.
-                    if (VGroup != null)
+                    if (rowLayoutEngine != null)
                     {
-                        float dpi2 = VGroup.RangeHandle.ScaleFactor;
+                        float dpi2 = rowLayoutEngine.RangeHandle.ScaleFactor;
                         // If the group already uses the requested scale, skip the loop. Rescaling
                         // again would multiply by a ratio of 1, which does nothing but round.
                         if (dpi2 != dpi)
@@ -68,9 +68,9 @@ namespace FarPoint.Win.Spread
                 if (this.HorizontalScrollbarMode == HorizontalScrollMode.Pixel ||
                     this.HorizontalScrollbarMode == HorizontalScrollMode.PixelEnhanced)
                 {
-                    if (HGroup != null)
+                    if (columnLayoutEngine != null)
                     {
-                        float dpi2 = HGroup.RangeHandle.ScaleFactor;
+                        float dpi2 = columnLayoutEngine.RangeHandle.ScaleFactor;
                         if (dpi2 != dpi)
                         {
                             for (int i = 0; i < this.horizontalScrollBars.Length; i++)
@@ -100,16 +100,16 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                if (VGroup == null)
+                if (rowLayoutEngine == null)
                 {
                     SheetView sheetView = this.GetSheetView();
                     if (sheetView != null)
                     {
-                        VGroup = new LayoutEngine(AxisOrientation.Off, true);
-                        VGroup.Attach(sheetView);
+                        rowLayoutEngine = new LayoutEngine(AxisOrientation.Off, true);
+                        rowLayoutEngine.Attach(sheetView);
                     }
                 }
-                return VGroup;
+                return rowLayoutEngine;
             }
 
             // The old engine is detached before it is replaced, so it stops tracking its sheet.
@@ -117,14 +117,14 @@ namespace FarPoint.Win.Spread
             // sheet.
             set
             {
-                if (VGroup != value)
+                if (rowLayoutEngine != value)
                 {
-                    if (VGroup != null)
+                    if (rowLayoutEngine != null)
                     {
-                        VGroup.Detach();
+                        rowLayoutEngine.Detach();
                     }
 
-                    VGroup = value;
+                    rowLayoutEngine = value;
                 }
             }
         }

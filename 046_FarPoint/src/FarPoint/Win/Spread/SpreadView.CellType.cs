@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread
                                 shapeHeight = firstState.Layer;
                                 if (shapeWidth > 0 && shapeHeight > 0)
                                 {
-                                    shapeEditor.History.m_h(painter, ref firstState);
+                                    shapeEditor.History.PaintShapes(painter, ref firstState);
                                 }
                                 if (editStates != null)
                                 {
@@ -613,7 +613,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         ShapeEditState editState = editStates[stateIndex];
                                         editState.ClipRectangle = Rectangle.Truncate(graphics.ClipBounds);
-                                        shapeEditor.History.m_h(painter, ref editState);
+                                        shapeEditor.History.PaintShapes(painter, ref editState);
                                     }
                                 }
                                 paneX = firstState.Width;

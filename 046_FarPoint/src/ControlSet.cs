@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 /// <summary>The controls a formula binding depends on, each once, in the order they were added.</summary>
-internal class ControlSet : IEnumerable<Control>
+internal class ControlSet : IEnumerable<Control>, ICollection
 {
     private readonly List<Control> controls = new List<Control>();
 
@@ -24,6 +24,22 @@ internal class ControlSet : IEnumerable<Control>
     public bool Contains(Control control)
     {
         return this.controls.Contains(control);
+    }
+
+    /// <summary>Copies the controls, in order, into the array from the index on.</summary>
+    public void CopyTo(System.Array array, int index)
+    {
+        ((ICollection)this.controls).CopyTo(array, index);
+    }
+
+    bool ICollection.IsSynchronized
+    {
+        get { return false; }
+    }
+
+    object ICollection.SyncRoot
+    {
+        get { return ((ICollection)this.controls).SyncRoot; }
     }
 
     public IEnumerator<Control> GetEnumerator()

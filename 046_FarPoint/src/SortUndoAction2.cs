@@ -75,7 +75,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 			if (this.range.Row != -1) {
 				GrapeCity.Spreadsheet.Reference reference = new GrapeCity.Spreadsheet.Reference(this.sortRange.Row, this.sortRange.Column, this.sortRange.Row2, this.sortRange.Column2);
 				var r = new GrapeCity.Spreadsheet.Reference[] { reference };
-				rangeCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand(this.sheetView.Worksheet, r, GrapeCity.Spreadsheet.ManipulationOptions.AllData);
+				rangeCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand(this.sheetView.Worksheet, r, GrapeCity.Spreadsheet.ManipulationOptions.All);
 				rangeCommand.SaveUndoState();
 			}
 			if (this.sheetView.Worksheet.AutoFilter.Sort.Count != 0) {
@@ -115,11 +115,11 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				} else {
 					// Reorders the range back by passing the row order saved from the forward
 					// sort.
-					this.sheetView.SortRange2(this.sortRange.Row, this.sortRange.Column, this.sortRange.RowCount, this.sortRange.ColumnCount, true, (this.sortConditions != null) ? SortApplier.m_d(sort) : null, this.rowOrder, false, sort, null);
+					this.sheetView.SortRange2(this.sortRange.Row, this.sortRange.Column, this.sortRange.RowCount, this.sortRange.ColumnCount, true, (this.sortConditions != null) ? SortApplier.GetSortInfos(sort) : null, this.rowOrder, false, sort, null);
 				}
 			} else {
 				int[] newOrder;
-				this.sheetView.SortRowsCore(this.sortRange.Row, this.sortRange.RowCount, (this.sortConditions != null) ? SortApplier.m_d(sort) : null, true, true, this.rowOrder, out newOrder, this.sheetView.AutoSortFrozenRows, this.sheetView.AutoSortTrailingFrozenRows, false, sort, null, true);
+				this.sheetView.SortRowsCore(this.sortRange.Row, this.sortRange.RowCount, (this.sortConditions != null) ? SortApplier.GetSortInfos(sort) : null, true, true, this.rowOrder, out newOrder, this.sheetView.AutoSortFrozenRows, this.sheetView.AutoSortTrailingFrozenRows, false, sort, null, true);
 			}
 			this.sheetView.autoSortedColumn = this.sortedColumn;
 			this.sheetView.autoSortAscending = this.sortAscending;
@@ -213,7 +213,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 					// An empty sort clears the conditions and resets row order, and this counts as
 					// success.
 					if (this.newSort.Count != 0) {
-						SortApplier.m_b(autoFilter.Sort, this.newSort, true);
+						SortApplier.CopySort(autoFilter.Sort, this.newSort, true);
 						var sortResult = autoFilter.Sort.Apply(true, this.sheetView.AutoSortFrozenRows, null);
 						sorted = sortResult.Success;
 						// The permutation is kept so undo can reverse the sort and row heights can
@@ -225,7 +225,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 						sorted = true;
 					}
 				} else {
-					var sortInfos = SortApplier.m_d(this.newSort);
+					var sortInfos = SortApplier.GetSortInfos(this.newSort);
 					if (sortInfos != null && sortInfos.Length != 0) {
 						sorted = (this.rowOrder = this.sheetView.SortRange2(startRow, this.range.Column, rowCount, this.range.ColumnCount, true, sortInfos, null, true, this.newSort, autoFilter)) != null;
 					} else {
@@ -234,7 +234,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 					}
 				}
 			} else {
-				var sortData = SortApplier.m_d(this.newSort);
+				var sortData = SortApplier.GetSortInfos(this.newSort);
 				if (sortData != null && sortData.Length != 0) {
 					sorted = this.sheetView.SortRowsCore(startRow, rowCount, sortData, true, false, null, out this.rowOrder, this.sheetView.AutoSortFrozenRows, this.sheetView.AutoSortTrailingFrozenRows, true, this.newSort, autoFilter, true);
 				} else {
@@ -246,7 +246,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 			if (!sorted) {
 				// A failed sort is rolled back at once from the state just saved.
 				this.Undo(sender);
-			} else if (updateRowHeight && this.sheetView.AutoSortEnhancedMode != SortingMode.None && this.rowOrder != null) {
+			} else if (updateRowHeight && this.sheetView.AutoSortEnhancedMode != SortingMode.ViewIndex && this.rowOrder != null) {
 				// Auto row heights are reordered to follow the moved rows.
 				this.sheetView.Worksheet.ApplySortedRowHeights(0, this.sortRange.Column, this.sortRange.Column2, this.rowOrder);
 			}

@@ -24,6 +24,7 @@ using StyleFormat = GrapeCity.Spreadsheet.StyleFormat;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using FarPoint.Win.Spread.Model;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 /// <summary>
 /// Edits one cell or a block of cells (row header, column header, corner, footer or body) as if it
@@ -316,7 +317,7 @@ internal sealed class StyledSpreadCell : Cell
                                 // merged one does, or if this cell's font differs from the merged
                                 // one.
                                 if ((!font.IsEmpty() && fontDirect.IsEmpty()) ||
-                                   (!fontDirect.IsEmpty() && !fontDirect.Equals(ref font)))
+                                   (!fontDirect.IsEmpty() && !fontDirect.Equals(font)))
                                 {
                                     CellPainter.ResetFont(ref _format);
                                 }

@@ -27,23 +27,28 @@ namespace FarPoint.Win.Spread
         internal ComplexSortInfo(GrapeCity.Spreadsheet.Sort sort, GrapeCity.Spreadsheet.ISortField sortField)
         {
             GrapeCity.Spreadsheet.Worksheet worksheet = sort.GetWorksheet();
-            SheetView sheet = ((SpreadWorksheetAdapter)worksheet).ActiveView;
-            Index = sheet.HasMappedColumn ? 
-                sheet.GetViewColumnFromModelColumn(sortField.Key.Column) : sortField.Key.Column;
+            global::SpreadWorksheet2 spreadSheet = worksheet as global::SpreadWorksheet2;
+            SheetView sheet = spreadSheet != null ? spreadSheet.SheetView : null;
+            // The field keeps its key as an offset in the sorted range; the entry keeps the sheet's
+            // column (or row), as a view index when the sheet maps its columns.
+            int key = global::SortApplier.GetKeyIndex(sort, sortField);
+            Index = (sheet != null && sheet.HasColumnMapping) ? sheet.GetViewColumnFromModelColumn(key) : key;
             Ascending = sortField.Order == GrapeCity.Spreadsheet.SortOrder.Ascending;
-            if(sortField.SortOn == GrapeCity.Spreadsheet.SortOn.CellColor || sortField.SortOn==GrapeCity.Spreadsheet.SortOn.FontColor)
+            if (sortField.SortOn == GrapeCity.Spreadsheet.SortOn.Background || sortField.SortOn == GrapeCity.Spreadsheet.SortOn.Foreground)
             {
-                // Font-colour sorts store the colour value directly; cell-colour sorts use the
-                // pattern colour of the fill.
-                Color = sortField.SortOn==GrapeCity.Spreadsheet.SortOn.FontColor?
-                    ((GrapeCity.Spreadsheet.Color)sortField.SortOnValue).ToDrawingColor(sort.GetWorksheet().Workbook) :
-                    ((GrapeCity.Spreadsheet.IInterior)sortField.SortOnValue).ToFill().PatternColor.ToDrawingColor(sort.GetWorksheet().Workbook);
+                // A font-colour field holds the colour; a cell-colour field holds a fill, whose
+                // pattern colour is the colour sorted on.
+                object value = sortField.SortOnValue;
+                GrapeCity.Spreadsheet.Color color = value is GrapeCity.Spreadsheet.Fill
+                    ? ((GrapeCity.Spreadsheet.Fill)value).PatternColor
+                    : (value is GrapeCity.Spreadsheet.Color ? (GrapeCity.Spreadsheet.Color)value : default(GrapeCity.Spreadsheet.Color));
+                Color = color.ToDrawingColor(worksheet.Workbook);
             }
-            if(sortField.SortOn==GrapeCity.Spreadsheet.SortOn.CellIcon)
+            if (sortField.SortOn == GrapeCity.Spreadsheet.SortOn.Icon && sortField.SortOnValue is GrapeCity.Spreadsheet.CfIcon)
             {
                 IconSetIndex = new ConditionalFormattingIconSetIndex((GrapeCity.Spreadsheet.CfIcon)sortField.SortOnValue);
             }
-            // Relies on SortOn and SortBy sharing numeric values.
+            // SortOn and SortBy share their numeric values (value, cell colour, font colour, icon).
             this.SortBy = (SortBy)sortField.SortOn;
         }
 
@@ -97,7 +102,7 @@ namespace FarPoint.Win.Spread
             : base(index, ascending)
         {
             this._color = color;
-            this._sortBy = isForeColor ? FarPoint.Win.Spread.SortBy.ForeColor : FarPoint.Win.Spread.SortBy.BackColor;
+            this._sortBy = isForeColor ? FarPoint.Win.Spread.SortBy.FontColor : FarPoint.Win.Spread.SortBy.CellColor;
         }
 
         ConditionalFormattingIconSetIndex _iconSetIndex;
@@ -224,9 +229,9 @@ namespace FarPoint.Win.Spread
         {
             writer.WriteElementString("Index", this.Index.ToString(System.Globalization.CultureInfo.InvariantCulture));
             writer.WriteElementString("Ascending", this.Ascending.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            // A None sort writes only index and direction; icon sorts write the icon set, others
+            // A value sort writes only index and direction; icon sorts write the icon set, others
             // write the colour as ARGB.
-            if(this._sortBy!=FarPoint.Win.Spread.SortBy.None)
+            if(this._sortBy!=FarPoint.Win.Spread.SortBy.Values)
             {
                 Serializer.SerializeEnum(this._sortBy, "SortBy", writer);
                 if(this._sortBy==FarPoint.Win.Spread.SortBy.CellIcon)

@@ -2454,7 +2454,7 @@ namespace FarPoint.Win.Spread
                 for (int i = 0; i < name.Length; i++)
                 {
                     char c = name[i];
-                    if (FarPoint.Win.Spread.Model.Parser._a.m_e(c, false))
+                    if (FarPoint.Win.Spread.Model.Parser.TableReferenceFormatter.IsSpecialChar(c, false))
                     {
                         stringBuilder.Append("'");
                     }

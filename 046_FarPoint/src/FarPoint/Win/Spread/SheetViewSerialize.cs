@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread
 
                 try
                 {
-                    BackgroundLayout = (System.Windows.Forms.ImageLayout)info.GetValue("backgroundImageLayout", typeof(System.Windows.Forms.ImageLayout));
+                    BackgroundLayout = (SheetView.ImageLayout)info.GetValue("backgroundImageLayout", typeof(SheetView.ImageLayout));
                 }
                 catch (System.Runtime.Serialization.SerializationException)
                 {
@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread
             }
             if ((object)ColumnFooterSheetCornerStyle2 == null)
             {
-                ColumnFooterSheetCornerStyle2 = new global::SheetNamedStyle(this, null, DefaultStyleCollection.FooterCornerStyle.Name);
+                ColumnFooterSheetCornerStyle2 = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinCornerFooterStyle.Name);
             }
 
 			// Zoom is applied directly to the worksheet.
@@ -520,10 +520,10 @@ namespace FarPoint.Win.Spread
             }
             // Direct styles are always rebuilt against this sheet rather than deserialized. The
             // footer one is only created if it is still null.
-            RowHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.DataStyle.Name);
-			ColumnHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.HeaderStyle.Name);
+            RowHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinRowHeaderStyle.Name);
+			ColumnHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinColumnHeaderStyle.Name);
 			if((object)ColumnFooterDirectStyle == null)
-				ColumnFooterDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.FooterStyle.Name);
+				ColumnFooterDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinColumnFooterStyle.Name);
 			StyleDirectStyle = new global::SheetNamedStyle(this, null, filterButtonStyleID);
 
 

@@ -3675,7 +3675,7 @@ namespace FarPoint.Win.Spread
             int compareTextProperties;
             // Only the exact format strings "C" and "P", in any case, pick the currency or percent
             // fields. A null or any other format compares the plain number fields.
-            string upper = format != null ? format.ToUpper(Parser._u) : "";
+            string upper = format != null ? format.ToUpper(Parser.InvariantCulture) : "";
             if (upper == "C")
             {
                 compareTextProperties = first.CurrencyDecimalDigits - second.CurrencyDecimalDigits;

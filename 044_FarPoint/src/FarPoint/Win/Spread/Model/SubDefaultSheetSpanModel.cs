@@ -12,14 +12,14 @@ namespace FarPoint.Win.Spread.Model
 	[Serializable]
 	internal sealed class SubDefaultSheetSpanModel : DefaultSheetSpanModel
 	{
-		private SelectionMode2 _modelType;
+		private Side _modelType;
 		private Worksheet _subWorksheet;
 
 		public SubDefaultSheetSpanModel()
 		{
 		}
 
-		public SubDefaultSheetSpanModel(SelectionMode2 subModelType, Worksheet worksheet) : base(worksheet)
+		public SubDefaultSheetSpanModel(Side subModelType, Worksheet worksheet) : base(worksheet)
 		{
 			this._subWorksheet = worksheet;
 			this._modelType = subModelType;
@@ -45,12 +45,12 @@ namespace FarPoint.Win.Spread.Model
 		public override System.Collections.IEnumerator GetEnumerator()
 		{
 			// Passing -1 for every bound asks the enumerator for spans across the whole sheet.
-			return new DefaultSheetSpanModel.SpanEnumerator(this, -1, -1, -1, -1);
+			return new DefaultSheetSpanModel.CellRangeEnumerator(this, -1, -1, -1, -1);
 		}
 
 		public override System.Collections.IEnumerator GetEnumerator(int row, int column, int rowCount, int columnCount)
 		{
-			return new DefaultSheetSpanModel.SpanEnumerator(this, row, column, rowCount, columnCount);
+			return new DefaultSheetSpanModel.CellRangeEnumerator(this, row, column, rowCount, columnCount);
 		}
 
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -63,7 +63,7 @@ namespace FarPoint.Win.Spread.Model
 
 		internal SubDefaultSheetSpanModel(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
-			this._modelType = (SelectionMode2)info.GetValue("_modelType", typeof(SelectionMode2));
+			this._modelType = (Side)info.GetValue("_modelType", typeof(Side));
 		}
 	}
 }

@@ -13,19 +13,19 @@ namespace FarPoint.Win.Spread.Model
 	[Serializable]
 	internal sealed class SubWorksheetAxisModel : WorksheetAxisModel
 	{
-        SelectionMode2 _modelType = SelectionMode2.None;
+        Side _modelType = Side.Side0;
 
         public SubWorksheetAxisModel()
 		{
 		}
 
-        public SubWorksheetAxisModel(int count, ISheetAxisModel parentModel, SpreadWorksheetAdapter worksheet, SelectionMode2 subModelType)
+        public SubWorksheetAxisModel(int count, ISheetAxisModel parentModel, global::SpreadWorksheet2 worksheet, Side subModelType)
             : 
-            base((subModelType == SelectionMode2.Multiple ? SheetAxisOrientation.Horizontal : SheetAxisOrientation.Vertical),
-            parentModel, (subModelType == SelectionMode2.Single ? 
-              (worksheet.ColumnFooterSheet as GrapeCity.Spreadsheet.Worksheet) :
-              (subModelType == SelectionMode2.None ? (worksheet.ColumnHeaderSheet as GrapeCity.Spreadsheet.Worksheet) :
-              (worksheet.RowHeaderSheet as GrapeCity.Spreadsheet.Worksheet)
+            base((subModelType == Side.Side2 ? SheetAxisOrientation.Horizontal : SheetAxisOrientation.Vertical),
+            parentModel, (subModelType == Side.Side1 ? 
+              (worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet) :
+              (subModelType == Side.Side0 ? (worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet) :
+              (worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet)
                )))
         {
             _modelType = subModelType;
@@ -58,13 +58,13 @@ namespace FarPoint.Win.Spread.Model
             GrapeCity.Spreadsheet.ISpreadsheet sub = null;
             switch (_modelType)
             {
-                case SelectionMode2.None:
+                case Side.Side0:
                     sub = sheetContainer.ColumnHeader ;
                     break;
-                case SelectionMode2.Single:
+                case Side.Side1:
                     sub = sheetContainer.ColumnFooter;
                     break;
-                case SelectionMode2.Multiple:
+                case Side.Side2:
                     sub = sheetContainer.RowHeader;
                     break;
             }
@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread.Model
         internal SubWorksheetAxisModel(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            _modelType = (SelectionMode2)info.GetValue("_modelType", typeof(SelectionMode2));
+            _modelType = (Side)info.GetValue("_modelType", typeof(Side));
         }
 
         /// <summary>
@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread.Model
                 return worksheetAxisStorage.GetResizable(-1);
             }
 
-            return parentModel != null ? parentModel.GetResizable(index) : false;
+            return parent != null ? parent.GetResizable(index) : false;
         }
     }
 }

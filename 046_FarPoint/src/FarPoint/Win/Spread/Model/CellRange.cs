@@ -903,7 +903,7 @@ namespace FarPoint.Win.Spread.Model
                 // after the prefix does not have exactly four numeric items, the code falls
                 // through to A1-style parsing, which normally fails.
                 s = s.Replace("CellRange: ", "");
-                string[] items = s.Split(',', System.StringSplitOptions.None);
+                string[] items = s.Split(new char[] { ',' }, System.StringSplitOptions.None);
                 if((items != null) && (items.Length == 4))
                 {
                     try

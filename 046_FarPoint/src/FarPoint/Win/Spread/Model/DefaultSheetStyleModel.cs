@@ -2271,7 +2271,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else if (newCellType is ComboBoxCellType)
 			{
-				newCharSet = ((ComboBoxCellType)newCellType).CharacterSet;
+				newCharSet = ToCharacterSet(((ComboBoxCellType)newCellType).CharacterSet);
 			}
 			if (oldCellType is FarPoint.Win.Spread.CellType.TextCellType)
 			{
@@ -2279,9 +2279,28 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else if (oldCellType is FarPoint.Win.Spread.CellType.ComboBoxCellType)
 			{
-				oldCharSet = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)oldCellType).CharacterSet;
+				oldCharSet = ToCharacterSet(((FarPoint.Win.Spread.CellType.ComboBoxCellType)oldCellType).CharacterSet);
 			}
 			return oldCharSet != newCharSet;
+		}
+
+		/// <summary>
+		/// The character set of a combo box editor as the text cell type names it (the two enums
+		/// list the same sets in another order).
+		/// </summary>
+		private static FarPoint.Win.Spread.CellType.CharacterSet ToCharacterSet(FarPoint.Win.ComboCharacterSet characterSet)
+		{
+			switch (characterSet)
+			{
+				case FarPoint.Win.ComboCharacterSet.AlphaNumeric:
+					return FarPoint.Win.Spread.CellType.CharacterSet.AlphaNumeric;
+				case FarPoint.Win.ComboCharacterSet.Alpha:
+					return FarPoint.Win.Spread.CellType.CharacterSet.Alpha;
+				case FarPoint.Win.ComboCharacterSet.Numeric:
+					return FarPoint.Win.Spread.CellType.CharacterSet.Numeric;
+				default:
+					return FarPoint.Win.Spread.CellType.CharacterSet.Ascii;
+			}
 		}
 
 		internal void RaiseImeChangeIfNeeded(object oldObject, StyleInfo newObject, int row, int column, int rowCount, int columnCount, SheetStyleModelEventType type)

@@ -1831,7 +1831,7 @@ namespace FarPoint.Win.Spread.Model
                         target.SetCellAggregationFormat(row, col, format);
 
                         AggregationType type = model.GetCelAggregationType(row, col);
-                        if (type == AggregationType.Formula)
+                        if (type == AggregationType.Custom)
                         {
                             string formula = model.GetFormula(row, col);
                             target.SetFormula(row, col, formula);

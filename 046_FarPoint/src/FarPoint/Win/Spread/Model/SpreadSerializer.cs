@@ -1285,7 +1285,7 @@ namespace FarPoint.Win.Spread.Model
                                 if (universalCellType != null)
                                 {
                                     int builtInFormatIndex;
-                                    value = universalCellType.ParseValue(text, sheetView.Worksheet, out builtInFormatIndex);
+                                    value = universalCellType.ParseEditText(text, sheetView.Worksheet, out builtInFormatIndex);
                                     // An index of 0 means no built-in number format was found. Any
                                     // other index is applied to the cell.
                                     if (builtInFormatIndex != 0)

@@ -310,7 +310,7 @@ namespace FarPoint.Win.Spread.Model
 		void IRangeSupport.Clear(int row, int column, int rowCount, int columnCount)
 		{
 			// Values are cleared along with styles in the area.
-			_subWorksheet.Clear(row, column, rowCount, columnCount, (ManipulationOptions.ClearValues | ManipulationOptions.ClearStyles));
+			_subWorksheet.Clear(row, column, rowCount, columnCount, (ManipulationOptions.Values | ManipulationOptions.Styles));
 			FireChanged(row, column, rowCount, columnCount, SheetStyleModelEventType.CellsUpdated);
 		}
 

@@ -9,6 +9,9 @@ using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.CalcEngine;
 using ValueType = GrapeCity.CalcEngine.ValueType;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
 using FarPoint.Win.Spread;
 
 internal partial class FunctionArgumentsForm : ModelessFormBase {
@@ -252,15 +255,15 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 		// Only non-empty text for a String-typed argument that is not a defined name is
 		// considered. The input is wrapped in quotes only when it does not evaluate as entered and
 		// the quoted form comes back unchanged from validation.
-		if (!string.IsNullOrEmpty(tbText) && worksheet.WorkbookSet.LanguagePackage.GetArgumentType(func, arg_index, argCount, 0) == ValueType.String) {
+		if (!string.IsNullOrEmpty(tbText) && worksheet.WorkbookSet.LanguagePackage.GetArgumentType(func, arg_index, argCount, 0) == ValueType.Text) {
 			var wb = worksheet.Workbook;
 			if (wb.Names.Get(tbText) == null) {
 				string str;
 				CalcError error;
-				this.ValidateNamedRangesOnExecute(tbText, worksheet, ValueType.String, out str, out error, arg_index, argCount);
+				this.ValidateNamedRangesOnExecute(tbText, worksheet, ValueType.Text, out str, out error, arg_index, argCount);
 				if (string.IsNullOrEmpty(str)) {
 					string tbText1 = "\"" + tbText + "\"";
-					this.ValidateNamedRangesOnExecute(tbText1, worksheet, ValueType.String, out str, out error, arg_index, argCount);
+					this.ValidateNamedRangesOnExecute(tbText1, worksheet, ValueType.Text, out str, out error, arg_index, argCount);
 					if (tbText1 == str) {
 						args[arg_index] = tbText1;
 						Update(false, true, true);
@@ -987,13 +990,13 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 				return ValueType.Logical;
 
 			case Tuple<int, string, string> t:
-				return ValueType.Range;
+				return ValueType.Reference;
 
 			case Tuple<string, string, string> t:
-				return ValueType.String;
+				return ValueType.Text;
 
 			case string t:
-				return ValueType.String;
+				return ValueType.Text;
 
 			case Tuple<CalcError, string, string> t:
 				return ValueType.Error;

@@ -30,7 +30,7 @@ internal class LinkDocumentControl : UserControl
         get {
             // Follows the workbook engine's current reference style, so the default is "A1" or
             // "R1C1".
-            bool isA1Style = _source.ShapeAnchor.p_f.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+            bool isA1Style = _source.ShapeAnchor.WorkbookImpl.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
             if (isA1Style) {
                 return "A1";
             } else {
@@ -150,7 +150,7 @@ internal class LinkDocumentControl : UserControl
     private bool IsA1Style
     {
         get {
-            return _source.ShapeAnchor.p_f.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+            return _source.ShapeAnchor.WorkbookImpl.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
         }
     }
 
@@ -191,7 +191,7 @@ internal class LinkDocumentControl : UserControl
 
             if (value != null && ((DefinedName)defName).ContainsErrors() == false && defName.Visible)
             {
-                if (value.ValueType == GrapeCity.CalcEngine.ValueType.CellReference || value.ValueType == GrapeCity.CalcEngine.ValueType.RangeReference || value.ValueType == GrapeCity.CalcEngine.ValueType.MultipleReferences)
+                if (value.ValueType == GrapeCity.CalcEngine.ValueType.UniReference || value.ValueType == GrapeCity.CalcEngine.ValueType.Reference || value.ValueType == GrapeCity.CalcEngine.ValueType.ReferenceArray)
                 {
                     // Sheet-scoped names are shown as "Sheet!Name". Workbook-scoped names are
                     // shown bare.
@@ -239,12 +239,12 @@ internal class LinkDocumentControl : UserControl
             IReferenceSource refSource = null;
             if (value != null)
             {
-                if (value.ValueType == GrapeCity.CalcEngine.ValueType.CellReference || value.ValueType == GrapeCity.CalcEngine.ValueType.RangeReference)
+                if (value.ValueType == GrapeCity.CalcEngine.ValueType.UniReference || value.ValueType == GrapeCity.CalcEngine.ValueType.Reference)
                 {
                     refSource = value.GetReferenceSource(ctx);
                     rangeRef = value.GetReference(ctx, 0);
                     // The evaluated range is switched to AbsoluteOld before it is used.
-                    rangeRef.SwitchReferenceType(CellRelation.AbsoluteOld);                    
+                    rangeRef.SwitchReferenceType(CellRelation.Absolute);                    
                 }
                 else if(value.ValueType == GrapeCity.CalcEngine.ValueType.Number)
                 {
@@ -259,7 +259,7 @@ internal class LinkDocumentControl : UserControl
                 // When the link text is a defined name, the matching name node is selected.
                 // Otherwise the sheet that owns the evaluated reference is selected, and the cell
                 // part goes into the textbox.
-                IName definedName = _source.ShapeAnchor.p_f.Names[link, null];
+                IName definedName = _source.ShapeAnchor.WorkbookImpl.Names[link, null];
                 if (definedName != null)
                 {
                     foreach (TreeNode n in tvPlaces.Nodes[1].Nodes)
@@ -386,17 +386,17 @@ internal class LinkDocumentControl : UserControl
     private string GetNameReferenceText(IName name)
     {
         // The name is resolved relative to the anchor sheet's active cell.
-        IEvaluationContext ctx = _source.ShapeAnchor.p_f.WorkbookSet.CalculationEngine.EvaluationContext;
+        IEvaluationContext ctx = _source.ShapeAnchor.WorkbookImpl.WorkbookSet.CalculationEngine.EvaluationContext;
 
         int row, col;
         (_source.ShapeAnchor as Worksheet).View.GetActiveCell(out row, out col);
 
         string nameText = name.Worksheet == null ? string.Empty : name.Worksheet.Name + "!";
         string refText = nameText + name.Name;
-        IValue value = _source.ShapeAnchor.p_f.WorkbookSet.CalculationEngine.Evaluate(refText, _source.ShapeAnchor, new CellReference(0, 0));
+        IValue value = _source.ShapeAnchor.WorkbookImpl.WorkbookSet.CalculationEngine.Evaluate(refText, _source.ShapeAnchor, new CellReference(0, 0));
         if (value != null)
         {
-            if (value.ValueType == GrapeCity.CalcEngine.ValueType.RangeReference || value.ValueType == GrapeCity.CalcEngine.ValueType.CellReference)
+            if (value.ValueType == GrapeCity.CalcEngine.ValueType.Reference || value.ValueType == GrapeCity.CalcEngine.ValueType.UniReference)
             {
                 WorksheetReference wrf = UIHelper.GetWorksheetPlace(refText, _source.ShapeAnchor as IWorksheet, row, col, true, IsA1Style);
                 // The sheet qualifier is emitted only when the name belongs to a sheet other than
@@ -404,7 +404,7 @@ internal class LinkDocumentControl : UserControl
                 // come out unqualified.
                 return OutputText((RangeReference)wrf.Range, name.Worksheet != _source.ShapeAnchor ? name.Worksheet as Worksheet : null);
             }
-            else if (value.ValueType == GrapeCity.CalcEngine.ValueType.MultipleReferences)
+            else if (value.ValueType == GrapeCity.CalcEngine.ValueType.ReferenceArray)
             {
                 // Multiple areas are joined with commas, for example "A1,C3:D4". A name that
                 // resolves to nothing, or to a non-reference value, yields an empty string.
@@ -436,7 +436,7 @@ internal class LinkDocumentControl : UserControl
         {
             // In A1 style the range is switched to AbsoluteOld before unparsing. A single-cell
             // range is written as one cell, for example "B2" rather than "B2:B2".
-            wrf.SwitchReferenceType(CellRelation.AbsoluteOld);
+            wrf.SwitchReferenceType(CellRelation.Absolute);
             if (wrf.IsOneCell())
             {
                 FormulaEngine.UnparseA1Reference(wrf.TopLeft, sbr2, refSource, null);
@@ -553,8 +553,8 @@ internal class LinkDocumentControl : UserControl
             {
                 switch (value.ValueType)
                 {
-                    case GrapeCity.CalcEngine.ValueType.CellReference:
-                    case GrapeCity.CalcEngine.ValueType.RangeReference:
+                    case GrapeCity.CalcEngine.ValueType.UniReference:
+                    case GrapeCity.CalcEngine.ValueType.Reference:
                             {
                                 Worksheet s = value.GetReferenceSource(null) as Worksheet;
 
@@ -637,11 +637,11 @@ internal class LinkDocumentControl : UserControl
         // The textbox is evaluated against the selected sheet (or the anchor sheet) at the active
         // cell. Only a single cell or range counts as valid. Multiple references, values and
         // unresolved text return false.
-        IValue value = _source.ShapeAnchor.p_f.WorkbookSet.CalculationEngine.Evaluate(tbCellRef.Text, worksheet, new CellReference(num, num2));
+        IValue value = _source.ShapeAnchor.WorkbookImpl.WorkbookSet.CalculationEngine.Evaluate(tbCellRef.Text, worksheet, new CellReference(num, num2));
 
         if (value != null)
         {
-            if (value.ValueType == GrapeCity.CalcEngine.ValueType.RangeReference || value.ValueType == GrapeCity.CalcEngine.ValueType.CellReference)
+            if (value.ValueType == GrapeCity.CalcEngine.ValueType.Reference || value.ValueType == GrapeCity.CalcEngine.ValueType.UniReference)
             {
                 flag = true;
             }

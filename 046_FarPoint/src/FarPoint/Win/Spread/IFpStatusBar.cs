@@ -26,5 +26,8 @@ namespace FarPoint.Win.Spread
         void Invalidate(Rectangle rectangle);
 
         Point PointToClient(Point point);
+
+        /// <summary>Tells the bar that an element is about to be shown or hidden from its menu.</summary>
+        void FireElementVisibleChanged();
     }
 }

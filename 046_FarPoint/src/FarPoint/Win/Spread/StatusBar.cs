@@ -56,7 +56,7 @@ internal class StatusBarMenuStrip:PaddedContextMenu
 	}
 }
 
-internal class StatusBarElementMenuItem : SpreadMenuItemBase
+internal class StatusBarElementMenuItem : FarPoint.Win.Spread.SpreadMenuItemBase
 {
     private FarPoint.Win.Spread.IFpStatusBarElement _element;
     

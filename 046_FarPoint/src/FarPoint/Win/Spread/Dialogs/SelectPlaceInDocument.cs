@@ -89,12 +89,12 @@ namespace FarPoint.Win.Spread.Dialogs
 
                 // Defined names are tried before reference parsing, so a name that could also
                 // parse as a reference selects the name node and leaves the box empty.
-                if (_hostSheet.p_f.Names[value, null] != null)
+                if (_hostSheet.WorkbookImpl.Names[value, null] != null)
                 {
                     foreach (TreeNode node in _linkControl.PlacesTree.Nodes[1].Nodes)
                     {
                         var refName = node.Tag as IName;
-                        if (refName != null && refName == _hostSheet.p_f.Names[value, null])
+                        if (refName != null && refName == _hostSheet.WorkbookImpl.Names[value, null])
                         {
                             _linkControl.PlacesTree.SelectedNode = node;
                             _linkControl.CellReferenceBox.Text = String.Empty;
@@ -104,20 +104,20 @@ namespace FarPoint.Win.Spread.Dialogs
                 }
                 else
                 {
-                    var evaluationContext = _hostSheet.p_f.WorkbookSet.CalculationEngine.EvaluationContext;
+                    var evaluationContext = _hostSheet.WorkbookImpl.WorkbookSet.CalculationEngine.EvaluationContext;
                     // The text is evaluated relative to cell (0,0) of the host sheet; only results
                     // of type Reference or RangeReference fill the box, and anything else leaves
                     // the dialog's initial state.
-                    IValue valReference = _hostSheet.p_f.WorkbookSet.CalculationEngine.Evaluate(value, _hostSheet, new CellReference(0, 0));
+                    IValue valReference = _hostSheet.WorkbookImpl.WorkbookSet.CalculationEngine.Evaluate(value, _hostSheet, new CellReference(0, 0));
 
-                    if (valReference != null && (valReference.ValueType == GrapeCity.CalcEngine.ValueType.Reference || valReference.ValueType == GrapeCity.CalcEngine.ValueType.RangeReference))
+                    if (valReference != null && (valReference.ValueType == GrapeCity.CalcEngine.ValueType.UniReference || valReference.ValueType == GrapeCity.CalcEngine.ValueType.Reference))
                     {
                         var refSource = valReference.GetReferenceSource(evaluationContext);
                         var r = valReference.GetReference(evaluationContext, 0);
-                        bool isA1Style = _hostSheet.p_f.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+                        bool isA1Style = _hostSheet.WorkbookImpl.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
                         // In A1 style the reference is made fully absolute before unparsing; in
                         // R1C1 style it is left as it is.
-                        r.SwitchReferenceType(isA1Style ? CellRelation.NoRow | CellRelation.NoColumn : CellRelation.Nothing);
+                        r.SwitchReferenceType(isA1Style ? CellRelation.Absolute | CellRelation.Absolute : CellRelation.Relative);
                         // A single-cell range is shown as one cell, e.g. "A1" rather than "A1:A1".
                         if (r.IsOneCell())
                         {
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 DialogResult = DialogResult.None;
                 url = null;                
                 MessageBox.Show(_resources.GetString("HyperLinkForm_LinkDocumentControl_WarningReferenceNotValid"),
-                                _hostSheet.p_f.xf.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                                _hostSheet.WorkbookImpl.spreadControl.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
         }
 

@@ -148,13 +148,13 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 		// Any name not matched above is treated as a plugin type whenever pendingChanges exists,
 		// even when nothing in it matches. General is the fallback only when pendingChanges is
 		// null.
-		if (this.pendingChanges != null) {
-			for (int i = 0; i < this.pendingChanges.Count; i++)
+		if (this.items != null) {
+			for (int i = 0; i < this.items.Count; i++)
 			{
 				// Every pending change is cast to IPluginCellTypeSetting, so any other element
 				// throws. The last setting whose display name matches the combo text wins; with no
 				// match PluginSetting keeps its earlier value.
-				IPluginCellTypeSetting pluginCellTypeSetting = (IPluginCellTypeSetting)this.pendingChanges[i];					
+				IPluginCellTypeSetting pluginCellTypeSetting = (IPluginCellTypeSetting)this.items[i];					
 				if (pluginCellTypeSetting.GetProperty("DisplayName").ToString().Equals(ItemAlignCombo.Text))
 				{
 					this.PluginSetting = pluginCellTypeSetting;

@@ -59,8 +59,8 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				separatorChar = Convert.ToChar(((CurrencyCellType)ct).OverflowCharacter);
 			}
 			secondaryAutoCompleteSource = ((EditBaseCellType)ct).AutoCompleteSource;
-			autoCompleteModeSecond = ((EditBaseCellType)ct).AutoCompleteMode;
-			autoCompleteItems = ((EditBaseCellType)ct).AutoCompleteCustomSource;
+			secondAutoCompleteMode = ((EditBaseCellType)ct).AutoCompleteMode;
+			secondAutoCompleteCustomSource = ((EditBaseCellType)ct).AutoCompleteCustomSource;
 			defaultVisible = Convert.ToBoolean(((EditBaseCellType)ct).AutoFillAutoCompleteCustomSource);
 
 			// The orientation is set to horizontal and back, so the custom-rotation setter runs
@@ -72,7 +72,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 			}
 
 			defaultEnabled = Convert.ToBoolean(((EditBaseCellType)ct).EnableSubEditor);
-			focusCursorPosition = ((EditBaseCellType)ct).FocusPosition;
+			focusPosition = ((EditBaseCellType)ct).FocusPosition;
 		}
 		if (ct is ButtonCellType)
 		{
@@ -276,9 +276,9 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 			int iHeight = 0;
 			// An active row or column index at or beyond the count yields a size of 0, which
 			// avoids an index error.
-			if (this.messageSpread.ActiveSheet.ActiveRowIndex < this.messageSpread.ActiveSheet.RowCount)
+			if (this.spread.ActiveSheet.ActiveRowIndex < this.spread.ActiveSheet.RowCount)
 			{
-				iHeight = Convert.ToInt32(this.messageSpread.ActiveSheet.Rows[this.messageSpread.ActiveSheet.ActiveRowIndex].Height);
+				iHeight = Convert.ToInt32(this.spread.ActiveSheet.Rows[this.spread.ActiveSheet.ActiveRowIndex].Height);
 			}
 			else
 			{
@@ -286,9 +286,9 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 			}
 
 			int iWidth = 0;
-			if (this.messageSpread.ActiveSheet.ActiveColumnIndex < this.messageSpread.ActiveSheet.ColumnCount)
+			if (this.spread.ActiveSheet.ActiveColumnIndex < this.spread.ActiveSheet.ColumnCount)
 			{
-				iWidth = Convert.ToInt32(this.messageSpread.ActiveSheet.Columns[this.messageSpread.ActiveSheet.ActiveColumnIndex].Width);
+				iWidth = Convert.ToInt32(this.spread.ActiveSheet.Columns[this.spread.ActiveSheet.ActiveColumnIndex].Width);
 			}
 			else
 			{
@@ -890,7 +890,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				this.SortAscRadio.Checked = true;
 			}
 
-			if (cellType4.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.Text)
+			if (cellType4.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.String)
 			{
 				this.SortTextRadio.Checked = true;
 			}
@@ -1347,7 +1347,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				this.FilterRangeInnerSixthUpDown.Value = cellType10.ItemHeight;
 				FilterRangeEleventhTextBox.Lines = cellType10.Items;
 				FilterRangeTenthTextBox.Lines = cellType10.ItemData;
-				if (cellType10.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.Text)
+				if (cellType10.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.String)
 				{
 					this.FilterRangeSixthRadio.Checked = true;
 				}
@@ -1464,7 +1464,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				this.MultiTruePicture.Image = cellType13.Picture.True;
 				this.MultiTruePressedPicture.Image = cellType13.Picture.TruePressed;
 
-				if (cellType13.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.Text)
+				if (cellType13.EditorValue == FarPoint.Win.Spread.CellType.EditorValue.String)
 				{
 					this.SortDeepThirdRadio.Checked = true;
 				}
@@ -1643,19 +1643,19 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				else { this.LowerFirstLabel.Text = null; }
 				LowerFirstLabel.BackColor = cellType16.FillTextColor;
 				LowerFirstLabel.Tag = cellType16.FillTextColor;
-				if (cellType16.Orientation == ProgressOrientation.Right)
+				if (cellType16.Orientation == ProgressOrientation.LeftToRight)
 				{
 					this.LowerFirstRadio.Checked = true;
 				}
-				else if (cellType16.Orientation == ProgressOrientation.Left)
+				else if (cellType16.Orientation == ProgressOrientation.RightToLeft)
 				{
 					this.LowerFourthRadio.Checked = true;
 				}
-				else if (cellType16.Orientation == ProgressOrientation.Down)
+				else if (cellType16.Orientation == ProgressOrientation.TopToBottom)
 				{
 					this.LowerThirdRadio.Checked = true;
 				}
-				else if (cellType16.Orientation == ProgressOrientation.Up)
+				else if (cellType16.Orientation == ProgressOrientation.BottomToTop)
 				{
 					this.LowerSecondRadio.Checked = true;
 				}
@@ -1672,7 +1672,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 					if (Convert.ToDecimal(obj) > Int32.MaxValue)
 					{
 						string message = string.Format(Resources.GetString("CellTypeDialog_OutOfRangeErrorMsg"), obj.ToString());
-						DialogResult result = MessageBox.Show(this, message, messageSpread.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+						DialogResult result = MessageBox.Show(this, message, spread.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
 						if (result == DialogResult.Yes)
 						{
 							LowerMinUpDown.Value = Int32.MaxValue;
@@ -1783,15 +1783,15 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 				this.FilterFifthUpDown.Maximum = Int32.MaxValue;
 				this.FilterFifthUpDown.Minimum = Int32.MinValue;
 				this.FilterFifthUpDown.Value = cellType19.Minimum;
-				if (cellType19.Orientation == FarPoint.Win.SliderOrientation.Bottom)
+				if (cellType19.Orientation == FarPoint.Win.SliderOrientation.HorizontalRightToLeft)
 				{
 					this.FilterSecondRadio.Checked = true;
 				}
-				else if (cellType19.Orientation == SliderOrientation.Top)
+				else if (cellType19.Orientation == SliderOrientation.VerticalBottomToTop)
 				{
 					this.FilterFourthRadio.Checked = true;
 				}
-				else if (cellType19.Orientation == SliderOrientation.Right)
+				else if (cellType19.Orientation == SliderOrientation.Vertical)
 				{
 					this.FilterThirdRadio.Checked = true;
 				}
@@ -1835,7 +1835,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 					if (Convert.ToDecimal(obj) > Int32.MaxValue)
 					{
 						string message = string.Format(Resources.GetString("CellTypeDialog_OutOfRangeErrorMsg"), obj.ToString());
-						DialogResult result = MessageBox.Show(this, message, messageSpread.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
+						DialogResult result = MessageBox.Show(this, message, spread.MessageBoxCaption, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
 						if (result == DialogResult.Yes)
 						{
 							FilterFourthUpDown.Value = Int32.MaxValue;

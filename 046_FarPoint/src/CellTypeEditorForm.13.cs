@@ -222,7 +222,7 @@ internal partial class CellTypeEditorForm : Form
             // before being read.
             if (StartDateRange != null)
             {
-                if (!StartDateRange.IsInitialized)
+                if (!StartDateRange.DialogAccepted)
                 {
                     CopySettings(StartDateRange, EndDateRange);
                 }
@@ -230,31 +230,31 @@ internal partial class CellTypeEditorForm : Form
                 // options skip this block entirely.
                 if (barCode.Type is Code39 code39)
                 {
-                    code39.FullAscii = StartDateRange.FullAsciiCheckBox.Checked;
+                    code39.FullAscii = StartDateRange.fullAsciiCheckBox.Checked;
                 }
                 else if (barCode.Type is Code49 code49)
                 {
-                    code49.Grouping = StartDateRange.GroupingCheckBox.Checked;
-                    code49.GroupNo = (int)StartDateRange.GroupNumberUpDown.Value;
+                    code49.Grouping = StartDateRange.groupingCheckBox.Checked;
+                    code49.GroupNo = (int)StartDateRange.groupNoUpDown.Value;
                 }
                 else if (barCode.Type is ITF itf)
                 {
-                    itf.BearerBar = StartDateRange.BearerBarCheckBox.Checked;
+                    itf.BearerBar = StartDateRange.bearerBarCheckBox.Checked;
                 }
                 else if (barCode.Type is PDF417 pdf417)
                 {
                     // Rows are applied only within 3..90 and columns only within 1..30. Values
                     // outside these ranges, including -1, leave the PDF417 defaults in place.
-                    if (StartDateRange.RowUpDown.Value != decimal.MinusOne && StartDateRange.RowUpDown.Value >= 3m && StartDateRange.RowUpDown.Value <= 90m)
+                    if (StartDateRange.rowUpDown.Value != decimal.MinusOne && StartDateRange.rowUpDown.Value >= 3m && StartDateRange.rowUpDown.Value <= 90m)
                     {
-                        pdf417.Row = (int)StartDateRange.RowUpDown.Value;
+                        pdf417.Row = (int)StartDateRange.rowUpDown.Value;
                     }
-                    if (StartDateRange.ColumnUpDown.Value >= decimal.One && StartDateRange.ColumnUpDown.Value <= 30m)
+                    if (StartDateRange.columnUpDown.Value >= decimal.One && StartDateRange.columnUpDown.Value <= 30m)
                     {
-                        pdf417.Column = (int)StartDateRange.ColumnUpDown.Value;
+                        pdf417.Column = (int)StartDateRange.columnUpDown.Value;
                     }
-                    pdf417.ErrorLevel = (int)StartDateRange.ErrorLevelUpDown.Value;
-                    if (StartDateRange.NormalTypeRadio.Checked)
+                    pdf417.ErrorLevel = (int)StartDateRange.errorLevelUpDown.Value;
+                    if (StartDateRange.pdfNormalRadio.Checked)
                     {
                         pdf417.Type = PDF417.PDF417Type.Normal;
                     }
@@ -265,85 +265,85 @@ internal partial class CellTypeEditorForm : Form
                 }
                 else if (barCode.Type is QRCode qrCode)
                 {
-                    qrCode.Version = (int)StartDateRange.VersionUpDown.Value;
-                    qrCode.Connection = StartDateRange.ConnectionCheckBox.Checked;
-                    qrCode.ConnectionNumber = (int)StartDateRange.ConnectionNumberUpDown.Value;
-                    if (StartDateRange.Model1Radio.Checked)
+                    qrCode.Version = (int)StartDateRange.versionUpDown.Value;
+                    qrCode.Connection = StartDateRange.connectionCheckBox.Checked;
+                    qrCode.ConnectionNumber = (int)StartDateRange.connectionNoUpDown.Value;
+                    if (StartDateRange.model1Radio.Checked)
                     {
                         qrCode.Model = QRCode.QRCodeModel.Model1;
                     }
-                    else if (StartDateRange.Model2Radio.Checked)
+                    else if (StartDateRange.model2Radio.Checked)
                     {
                         qrCode.Model = QRCode.QRCodeModel.Model2;
                     }
-                    if (StartDateRange.ErrorLevelHRadio.Checked)
+                    if (StartDateRange.errorHighRadio.Checked)
                     {
                         qrCode.ErrorLevel = QRCode.QRCodeErrorLevel.H;
                     }
-                    else if (StartDateRange.ErrorLevelLRadio.Checked)
+                    else if (StartDateRange.errorLowRadio.Checked)
                     {
                         qrCode.ErrorLevel = QRCode.QRCodeErrorLevel.L;
                     }
-                    else if (StartDateRange.ErrorLevelMRadio.Checked)
+                    else if (StartDateRange.errorMediumRadio.Checked)
                     {
                         qrCode.ErrorLevel = QRCode.QRCodeErrorLevel.M;
                     }
-                    else if (StartDateRange.ErrorLevelQRadio.Checked)
+                    else if (StartDateRange.errorQualityRadio.Checked)
                     {
                         qrCode.ErrorLevel = QRCode.QRCodeErrorLevel.Q;
                     }
-                    if (StartDateRange.MaskAutoRadio.Checked)
+                    if (StartDateRange.maskAutoRadio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Auto;
                     }
-                    else if (StartDateRange.Mask000Radio.Checked)
+                    else if (StartDateRange.mask000Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask000;
                     }
-                    else if (StartDateRange.Mask001Radio.Checked)
+                    else if (StartDateRange.mask001Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask001;
                     }
-                    else if (StartDateRange.Mask010Radio.Checked)
+                    else if (StartDateRange.mask010Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask010;
                     }
-                    else if (StartDateRange.Mask011Radio.Checked)
+                    else if (StartDateRange.mask011Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask011;
                     }
-                    else if (StartDateRange.Mask100Radio.Checked)
+                    else if (StartDateRange.mask100Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask100;
                     }
-                    else if (StartDateRange.Mask101Radio.Checked)
+                    else if (StartDateRange.mask101Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask101;
                     }
-                    else if (StartDateRange.Mask110Radio.Checked)
+                    else if (StartDateRange.mask110Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask110;
                     }
-                    else if (StartDateRange.Mask111Radio.Checked)
+                    else if (StartDateRange.mask111Radio.Checked)
                     {
                         qrCode.Mask = QRCode.QRCodeMask.Mask111;
                     }
                 }
                 else if (barCode.Type is UPC upc)
                 {
-                    if (StartDateRange.UpcARadio.Checked)
+                    if (StartDateRange.upcARadio.Checked)
                     {
                         upc.Type = UPC.UPCType.UPC_A;
                     }
-                    else if (StartDateRange.UpcAdd2Radio.Checked)
+                    else if (StartDateRange.upcAdd2Radio.Checked)
                     {
                         upc.Type = UPC.UPCType.UPC_Add2;
                     }
-                    else if (StartDateRange.UpcAdd5Radio.Checked)
+                    else if (StartDateRange.upcAdd5Radio.Checked)
                     {
                         upc.Type = UPC.UPCType.UPC_Add5;
                     }
-                    else if (StartDateRange.UpcERadio.Checked)
+                    else if (StartDateRange.upcERadio.Checked)
                     {
                         upc.Type = UPC.UPCType.UPC_E;
                     }
@@ -351,7 +351,7 @@ internal partial class CellTypeEditorForm : Form
                     // AddValue keeps its previous value.
                     try
                     {
-                        upc.AddValue = Convert.ToInt32(StartDateRange.AddValueTextBox.Text);
+                        upc.AddValue = Convert.ToInt32(StartDateRange.addValueTextBox.Text);
                     }
                     catch (Exception)
                     {
@@ -579,7 +579,7 @@ internal partial class CellTypeEditorForm : Form
             // method returns false before MaximumValue or MinimumValue is changed.
             if (ListExtraFifthUpDown.Value < ListExtraFourthUpDown.Value)
             {
-                MessageBox.Show(Resources.GetString("GenericMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("GenericMinMaxError"), spread.MessageBoxCaption);
                 ListExtraFifthUpDown.Focus();
                 return false;
             }
@@ -614,14 +614,14 @@ internal partial class CellTypeEditorForm : Form
             currency.BackgroundImage = picture;
             currency.NullDisplay = cachedText;
             currency.OverflowCharacter = separatorChar;
-            currency.AutoCompleteMode = autoCompleteModeSecond;
-            currency.AutoCompleteCustomSource = autoCompleteItems;
+            currency.AutoCompleteMode = secondAutoCompleteMode;
+            currency.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             currency.AutoCompleteSource = secondaryAutoCompleteSource;
             currency.AutoFillAutoCompleteCustomSource = defaultVisible;
             currency.TextRotationAngle = bodyStyle.Angle;
             currency.NullDisplay = CurrencyNullText.Text;
             currency.EnableSubEditor = defaultEnabled;
-            currency.FocusPosition = focusCursorPosition;
+            currency.FocusPosition = focusPosition;
             ApplyCellType(currency, false);
         }
         else if (CellType == SlotIndex.Slot04)
@@ -679,7 +679,7 @@ internal partial class CellTypeEditorForm : Form
             DateTime minimum = new DateTime(dateTime.MinimumDate.Year, dateTime.MinimumDate.Month, dateTime.MinimumDate.Day, dateTime.MinimumTime.Hours, dateTime.MinimumTime.Minutes, dateTime.MinimumTime.Seconds, dateTime.MinimumTime.Milliseconds);
             if (maximum < minimum)
             {
-                MessageBox.Show(Resources.GetString("GenericMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("GenericMinMaxError"), spread.MessageBoxCaption);
                 FilterSecondSpreadView.Focus();
                 return false;
             }
@@ -740,14 +740,14 @@ internal partial class CellTypeEditorForm : Form
             dateTime.CalendarYearFont = fontPickerUnderline.IsDirty() ? fontPickerUnderline.SelectedFont : fontPickerUnderline.OriginalFont;
 
             dateTime.NullDisplay = cachedText;
-            dateTime.AutoCompleteMode = autoCompleteModeSecond;
-            dateTime.AutoCompleteCustomSource = autoCompleteItems;
+            dateTime.AutoCompleteMode = secondAutoCompleteMode;
+            dateTime.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             dateTime.AutoCompleteSource = secondaryAutoCompleteSource;
             dateTime.AutoFillAutoCompleteCustomSource = defaultVisible;
             dateTime.TextRotationAngle = headerStyle.Angle;
             dateTime.NullDisplay = DateTimeNullText.Text;
             dateTime.EnableSubEditor = defaultEnabled;
-            dateTime.FocusPosition = focusCursorPosition;
+            dateTime.FocusPosition = focusPosition;
             ApplyCellType(dateTime, false);
         }
         else if (CellType == SlotIndex.Slot05)
@@ -772,14 +772,14 @@ internal partial class CellTypeEditorForm : Form
             isLoaded = ListLastSeventhCheckBox.Checked;
             general.BackgroundImage = picture;
             general.NullDisplay = cachedText;
-            general.AutoCompleteMode = autoCompleteModeSecond;
-            general.AutoCompleteCustomSource = autoCompleteItems;
+            general.AutoCompleteMode = secondAutoCompleteMode;
+            general.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             general.AutoCompleteSource = secondaryAutoCompleteSource;
             general.AutoFillAutoCompleteCustomSource = defaultVisible;
             general.TextRotationAngle = activeStyle.Angle;
             general.NullDisplay = DeepRangeSecondTextBox.Text;
             general.EnableSubEditor = defaultEnabled;
-            general.FocusPosition = focusCursorPosition;
+            general.FocusPosition = focusPosition;
             ApplyCellType(general, false);
         }
         else if (CellType == SlotIndex.Slot06)
@@ -813,7 +813,7 @@ internal partial class CellTypeEditorForm : Form
                     // pass, but (3,3) fails because 3 + 3 = 6 > 5.
                     if (area.Length < 0 || area.Start < 0 || (area.Length > 0 && linkText.Length == 0) || area.Start > linkText.Length || area.Start + area.Length > linkText.Length)
                     {
-                        MessageBox.Show(Resources.GetString("LinkAreaError"), messageSpread.MessageBoxCaption);
+                        MessageBox.Show(Resources.GetString("LinkAreaError"), spread.MessageBoxCaption);
                         // The first control named "pgHyper1" under the tab gets focus. Indexing
                         // [0] throws if no control of that name exists there.
                         HyperLinkTab.Controls.Find("pgHyper1", true)[0].Focus();
@@ -885,7 +885,7 @@ internal partial class CellTypeEditorForm : Form
             staticText.BackgroundImage = picture;
             staticText.NullDisplay = DeepRangeSeventhTextBox.Text;
             staticText.EnableSubEditor = defaultEnabled;
-            staticText.FocusPosition = focusCursorPosition;
+            staticText.FocusPosition = focusPosition;
             ApplyCellType(staticText, true);
             SetSelectedValue(ImageTooltipTextBox.Text);
         }
@@ -947,14 +947,14 @@ internal partial class CellTypeEditorForm : Form
             }
             mask.BackgroundImage = picture;
             mask.NullDisplay = cachedText;
-            mask.AutoCompleteMode = autoCompleteModeSecond;
-            mask.AutoCompleteCustomSource = autoCompleteItems;
+            mask.AutoCompleteMode = secondAutoCompleteMode;
+            mask.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             mask.AutoCompleteSource = secondaryAutoCompleteSource;
             mask.AutoFillAutoCompleteCustomSource = defaultVisible;
             mask.TextRotationAngle = fifthDependentPanel.Angle;
             mask.NullDisplay = DeepRangeEighthTextBox.Text;
             mask.EnableSubEditor = defaultEnabled;
-            mask.FocusPosition = focusCursorPosition;
+            mask.FocusPosition = focusPosition;
             ApplyCellType(mask, false);
         }
         else if (CellType == SlotIndex.Slot20)
@@ -1052,7 +1052,7 @@ internal partial class CellTypeEditorForm : Form
             // maximum box.
             if (ListThirdUpDown.Value < ListSecondUpDown.Value)
             {
-                MessageBox.Show(Resources.GetString("GenericMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("GenericMinMaxError"), spread.MessageBoxCaption);
                 ListThirdUpDown.Focus();
                 return false;
             }
@@ -1082,8 +1082,8 @@ internal partial class CellTypeEditorForm : Form
             number.BackgroundImage = picture;
             number.NullDisplay = cachedText;
             number.OverflowCharacter = separatorChar;
-            number.AutoCompleteMode = autoCompleteModeSecond;
-            number.AutoCompleteCustomSource = autoCompleteItems;
+            number.AutoCompleteMode = secondAutoCompleteMode;
+            number.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             number.AutoCompleteSource = secondaryAutoCompleteSource;
             number.AutoFillAutoCompleteCustomSource = defaultVisible;
             number.TextRotationAngle = borderStyle.Angle;
@@ -1095,7 +1095,7 @@ internal partial class CellTypeEditorForm : Form
             number.FractionDenominatorPrecision = (FractionDenominatorPrecision)FilterRangeInnerSixthCombo.SelectedIndex;
             number.NullDisplay = DeepRangeFifthTextBox.Text;
             number.EnableSubEditor = defaultEnabled;
-            number.FocusPosition = focusCursorPosition;
+            number.FocusPosition = focusPosition;
             ApplyCellType(number, false);
         }
         else if (CellType == SlotIndex.Slot12)
@@ -1118,7 +1118,7 @@ internal partial class CellTypeEditorForm : Form
             // pass.
             if (DeepSecondUpDown.Value < DeepThirdUpDown.Value)
             {
-                MessageBox.Show(Resources.GetString("GenericMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("GenericMinMaxError"), spread.MessageBoxCaption);
                 DeepSecondUpDown.Focus();
                 return false;
             }
@@ -1146,14 +1146,14 @@ internal partial class CellTypeEditorForm : Form
             isLoaded = DeepExtraCheckBox.Checked;
             percent.BackgroundImage = picture;
             percent.NullDisplay = cachedText;
-            percent.AutoCompleteMode = autoCompleteModeSecond;
-            percent.AutoCompleteCustomSource = autoCompleteItems;
+            percent.AutoCompleteMode = secondAutoCompleteMode;
+            percent.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             percent.AutoCompleteSource = secondaryAutoCompleteSource;
             percent.AutoFillAutoCompleteCustomSource = defaultVisible;
             percent.TextRotationAngle = selectedStyle.Angle;
             percent.NullDisplay = DeepRangeNinthTextBox.Text;
             percent.EnableSubEditor = defaultEnabled;
-            percent.FocusPosition = focusCursorPosition;
+            percent.FocusPosition = focusPosition;
             ApplyCellType(percent, false);
         }
         else if (CellType == SlotIndex.Slot13)
@@ -1169,7 +1169,7 @@ internal partial class CellTypeEditorForm : Form
             // a value of 120 or -5 fails, while 0, 50 or 100 pass.
             if (LowerStepUpDown.Value < LowerMaxUpDown.Value || LowerMinUpDown.Value > LowerStepUpDown.Value || LowerMinUpDown.Value < LowerMaxUpDown.Value)
             {
-                MessageBox.Show(Resources.GetString("ProgressMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("ProgressMinMaxError"), spread.MessageBoxCaption);
                 // Focus goes to the maximum box when the range itself is inverted. Otherwise the
                 // range is sound and the initial value lies outside it, so focus goes to the value
                 // box.
@@ -1190,19 +1190,19 @@ internal partial class CellTypeEditorForm : Form
             progress.FillTextColor = ReadSwatchColor(LowerFirstLabel);
             if (LowerFirstRadio.Checked)
             {
-                progress.Orientation = FarPoint.Win.ProgressOrientation.Down;
+                progress.Orientation = FarPoint.Win.ProgressOrientation.TopToBottom;
             }
             else if (LowerFourthRadio.Checked)
             {
-                progress.Orientation = FarPoint.Win.ProgressOrientation.Right;
+                progress.Orientation = FarPoint.Win.ProgressOrientation.LeftToRight;
             }
             else if (LowerThirdRadio.Checked)
             {
-                progress.Orientation = FarPoint.Win.ProgressOrientation.Left;
+                progress.Orientation = FarPoint.Win.ProgressOrientation.RightToLeft;
             }
             else if (LowerSecondRadio.Checked)
             {
-                progress.Orientation = FarPoint.Win.ProgressOrientation.Up;
+                progress.Orientation = FarPoint.Win.ProgressOrientation.BottomToTop;
             }
             progress.ShowText = LowerEnabledCheckBox.Checked;
             progress.Style = (FarPoint.Win.ProgressStyle)LowerModeCombo.SelectedIndex;
@@ -1228,14 +1228,14 @@ internal partial class CellTypeEditorForm : Form
             isLoaded = ExtraFourthCheckBox.Checked;
             regex.BackgroundImage = picture;
             regex.NullDisplay = cachedText;
-            regex.AutoCompleteMode = autoCompleteModeSecond;
-            regex.AutoCompleteCustomSource = autoCompleteItems;
+            regex.AutoCompleteMode = secondAutoCompleteMode;
+            regex.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             regex.AutoCompleteSource = secondaryAutoCompleteSource;
             regex.AutoFillAutoCompleteCustomSource = defaultVisible;
             regex.TextRotationAngle = disabledStyle.Angle;
             regex.NullDisplay = DeepRangeSixthTextBox.Text;
             regex.EnableSubEditor = defaultEnabled;
-            regex.FocusPosition = focusCursorPosition;
+            regex.FocusPosition = focusPosition;
             ApplyCellType(regex, false);
         }
         else if (CellType == SlotIndex.Slot15)
@@ -1279,7 +1279,7 @@ internal partial class CellTypeEditorForm : Form
             // inverted.
             if (FilterSixthUpDown.Value < FilterFifthUpDown.Value || FilterFourthUpDown.Value > FilterSixthUpDown.Value || FilterFourthUpDown.Value < FilterFifthUpDown.Value)
             {
-                MessageBox.Show(Resources.GetString("SliderMinMaxError"), messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("SliderMinMaxError"), spread.MessageBoxCaption);
                 // As with the progress check, an inverted range puts focus on the maximum box, and
                 // an out-of-range value puts focus on the value box.
                 if (FilterSixthUpDown.Value < FilterFifthUpDown.Value)
@@ -1311,19 +1311,19 @@ internal partial class CellTypeEditorForm : Form
             slider.Minimum = (int)FilterFifthUpDown.Value;
             if (FilterSecondRadio.Checked)
             {
-                slider.Orientation = FarPoint.Win.SliderOrientation.Left;
+                slider.Orientation = FarPoint.Win.SliderOrientation.HorizontalRightToLeft;
             }
             else if (FilterThirdRadio.Checked)
             {
-                slider.Orientation = FarPoint.Win.SliderOrientation.Up;
+                slider.Orientation = FarPoint.Win.SliderOrientation.Vertical;
             }
             else if (FilterFourthRadio.Checked)
             {
-                slider.Orientation = FarPoint.Win.SliderOrientation.Down;
+                slider.Orientation = FarPoint.Win.SliderOrientation.VerticalBottomToTop;
             }
             else
             {
-                slider.Orientation = FarPoint.Win.SliderOrientation.Right;
+                slider.Orientation = FarPoint.Win.SliderOrientation.Horizontal;
             }
             slider.TickSpacing = Math.Min(Convert.ToInt32(FilterSeventhUpDown.Value), 255);
             slider.TickLength = Math.Min(Convert.ToInt32(FilterEighthUpDown.Value), 255);
@@ -1361,15 +1361,15 @@ internal partial class CellTypeEditorForm : Form
             text.DropDownButton = SortInnerThirdCheckBox.Checked;
             text.ButtonAlign = (FarPoint.Win.ButtonAlign)SortInnerSixthCombo.SelectedIndex;
             text.NullDisplay = cachedText;
-            text.AutoCompleteMode = autoCompleteModeSecond;
-            text.AutoCompleteCustomSource = autoCompleteItems;
+            text.AutoCompleteMode = secondAutoCompleteMode;
+            text.AutoCompleteCustomSource = secondAutoCompleteCustomSource;
             text.AutoCompleteSource = secondaryAutoCompleteSource;
             text.AutoFillAutoCompleteCustomSource = defaultVisible;
             text.TextRotationAngle = footerStyle.Angle;
             text.BackgroundImage = picture;
             text.NullDisplay = DeepRangeThirdTextBox.Text;
             text.EnableSubEditor = defaultEnabled;
-            text.FocusPosition = focusCursorPosition;
+            text.FocusPosition = focusPosition;
             ApplyCellType(text, false);
         }
         else if (CellType == SlotIndex.Slot21)

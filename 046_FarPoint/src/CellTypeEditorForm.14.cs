@@ -24,7 +24,7 @@ internal partial class CellTypeEditorForm : Form
         {
             // Any exception from applying is shown to the user instead of escaping the event
             // handler, and the dialog stays open.
-            MessageBox.Show(ex.Message, this.messageSpread.MessageBoxCaption);
+            MessageBox.Show(ex.Message, this.spread.MessageBoxCaption);
         }
     }
 
@@ -43,7 +43,7 @@ internal partial class CellTypeEditorForm : Form
         }
         catch (Exception ex)
         {
-            MessageBox.Show(ex.Message, this.messageSpread.MessageBoxCaption);
+            MessageBox.Show(ex.Message, this.spread.MessageBoxCaption);
         }
     }
 
@@ -332,7 +332,7 @@ internal partial class CellTypeEditorForm : Form
     /// </summary>
     private void PaintPreview(object sender, PaintEventArgs e)
     {
-        this.PaintDividerLine(sender, e);
+        PaintDividerLine(sender, e);
     }
 
     /// <summary>
@@ -363,7 +363,7 @@ internal partial class CellTypeEditorForm : Form
                 }
                 else if (((Button)sender).Name == "ct_chk_PictureFalseSelect")
                 {
-                    this._add.Image = Image.FromFile(this.ImageOpenDialog.FileName);
+                    this.CheckFalsePicture.Image = Image.FromFile(this.ImageOpenDialog.FileName);
                 }
                 else if (((Button)sender).Name == "ct_chk_PictureTrueDisabledSelect")
                 {
@@ -436,7 +436,7 @@ internal partial class CellTypeEditorForm : Form
             }
             catch
             {
-                MessageBox.Show(Resources.GetString("ImageLoadError"), this.messageSpread.MessageBoxCaption);
+                MessageBox.Show(Resources.GetString("ImageLoadError"), this.spread.MessageBoxCaption);
                 return;
             }
         }
@@ -595,6 +595,6 @@ internal partial class CellTypeEditorForm : Form
     public void ApplyCellType(FarPoint.Win.Spread.CellType.ICellType cellType, bool apply)
     {
         this.LoadCellType(cellType);
-        this.ApplyCellType(this.messageSpread, cellType, apply, this.PreviewTextBox.Text);
+        CellTypeEditorForm.ApplyCellType(this.spread, cellType, apply, this.PreviewTextBox.Text);
     }
 }

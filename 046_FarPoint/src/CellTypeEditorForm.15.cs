@@ -202,20 +202,20 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         CellRange selectedRange = null;
         int nSelCount = 0;
         int j = 0;
-        nSelCount = Convert.ToInt32(this.messageSpread.ActiveSheet.SelectionCount);
+        nSelCount = Convert.ToInt32(this.spread.ActiveSheet.SelectionCount);
         if (nSelCount > 0)
         {
-            var worksheet = this.messageSpread.ActiveSheet.AsWorksheet() as GrapeCity.Spreadsheet.Worksheet;
+            var worksheet = this.spread.ActiveSheet.AsWorksheet() as GrapeCity.Spreadsheet.Worksheet;
             // An empty sheet has no cells to edit, so the selection loop is skipped and nothing is
             // written.
             if (worksheet.RowCount > 0 && worksheet.ColumnCount > 0)
             {
                 for (j = 0; j <= nSelCount - 1; j++)
                 {
-                    selectedRange = this.messageSpread.ActiveSheet.GetSelection(j);
-                    if (this.messageSpread != null)
+                    selectedRange = this.spread.ActiveSheet.GetSelection(j);
+                    if (this.spread != null)
                     {
-                        selectedRange = GetNormalizedRange(this.messageSpread, selectedRange, false, false);
+                        selectedRange = GetNormalizedRange(this.spread, selectedRange, false, false);
                     }
 
                     // The end row and column are inclusive. For example, a range starting at row 2
@@ -226,7 +226,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
                         selectedRange.Row + selectedRange.RowCount - 1,
                         selectedRange.Column + selectedRange.ColumnCount - 1,
                         varIns, false, 0, null, null);
-                    this.messageSpread.UndoManager.Execute(command);
+                    this.spread.UndoManager.Execute(command);
                 }
             }
         }
@@ -234,10 +234,10 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         {
             // With no selection, only the active cell receives the value, through a direct write
             // that records no undo step.
-            this.messageSpread.ActiveSheet.SetValue(this.messageSpread.ActiveSheet.ActiveRowIndex,
-                this.messageSpread.ActiveSheet.ActiveColumnIndex, varIns);
+            this.spread.ActiveSheet.SetValue(this.spread.ActiveSheet.ActiveRowIndex,
+                this.spread.ActiveSheet.ActiveColumnIndex, varIns);
         }
-        var workbookSet = ((GrapeCity.Spreadsheet.Workbook)this.messageSpread.AsWorkbook()).WorkbookSet;
+        var workbookSet = ((GrapeCity.Spreadsheet.Workbook)this.spread.AsWorkbook()).WorkbookSet;
         if (workbookSet != null)
         {
             var uiManager = (SpreadWinUIManager)workbookSet.UIManager;
@@ -260,15 +260,15 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         CellRange selectedRange = null;
         int nSelCount = 0;
         int j = 0;
-        nSelCount = Convert.ToInt32(this.messageSpread.ActiveSheet.SelectionCount);
+        nSelCount = Convert.ToInt32(this.spread.ActiveSheet.SelectionCount);
         if (nSelCount > 0)
         {
             for (j = 0; j <= nSelCount - 1; j++)
             {
-                selectedRange = this.messageSpread.ActiveSheet.GetSelection(j);
-                if (this.messageSpread != null)
+                selectedRange = this.spread.ActiveSheet.GetSelection(j);
+                if (this.spread != null)
                 {
-                    selectedRange = GetNormalizedRange(this.messageSpread, selectedRange, false, false);
+                    selectedRange = GetNormalizedRange(this.spread, selectedRange, false, false);
                 }
                 if (selectedRange.Column == -1 && selectedRange.Row == -1)
                 {

@@ -13,16 +13,16 @@ partial class CellTypeEditorForm : Form
 	{
 		get
 		{
-			return this.pendingChanges;
+			return this.items;
 		}
 		set
 		{
-			this.pendingChanges = value;
-			if (this.pendingChanges != null)
+			this.items = value;
+			if (this.items != null)
 			{
-				for (int i = 0; i <= this.pendingChanges.Count - 1; i++)
+				for (int i = 0; i <= this.items.Count - 1; i++)
 				{
-					FarPoint.Win.Spread.CellType.IPluginCellTypeSetting pluginCellTypeSetting = (FarPoint.Win.Spread.CellType.IPluginCellTypeSetting)this.pendingChanges[i];
+					FarPoint.Win.Spread.CellType.IPluginCellTypeSetting pluginCellTypeSetting = (FarPoint.Win.Spread.CellType.IPluginCellTypeSetting)this.items[i];
 					this.ItemAlignCombo.Items.Add(pluginCellTypeSetting.GetProperty("DisplayName"));
 				}
 			}
@@ -48,125 +48,125 @@ partial class CellTypeEditorForm : Form
     {
         get
         {
-            return this.cellEditorOptions;
+            return this.slotIndex;
         }
         set
         {
-            this.cellEditorOptions = value;
+            this.slotIndex = value;
             this.Font = new System.Drawing.Font("Meiryo UI", 9f);
-            if (this.cellEditorOptions == SlotIndex.Slot22)
+            if (this.slotIndex == SlotIndex.Slot22)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesBarcode");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot23)
+            if (this.slotIndex == SlotIndex.Slot23)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesColorPicker");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot00)
+            if (this.slotIndex == SlotIndex.Slot00)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesButton");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot01)
+            if (this.slotIndex == SlotIndex.Slot01)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesCheckbox");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot02)
+            if (this.slotIndex == SlotIndex.Slot02)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesComboBox");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot03)
+            if (this.slotIndex == SlotIndex.Slot03)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesCurrency");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot04)
+            if (this.slotIndex == SlotIndex.Slot04)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesDateTime");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot05)
+            if (this.slotIndex == SlotIndex.Slot05)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesGeneral");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot07)
+            if (this.slotIndex == SlotIndex.Slot07)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesImage");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot08)
+            if (this.slotIndex == SlotIndex.Slot08)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesLabel");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot06)
+            if (this.slotIndex == SlotIndex.Slot06)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesHyperLink");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot19)
+            if (this.slotIndex == SlotIndex.Slot19)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesListBox");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot20)
+            if (this.slotIndex == SlotIndex.Slot20)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesMultiColumnComboBox");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot09)
+            if (this.slotIndex == SlotIndex.Slot09)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesMask");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot10)
+            if (this.slotIndex == SlotIndex.Slot10)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesMultiOption");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot11)
+            if (this.slotIndex == SlotIndex.Slot11)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesNumber");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot12)
+            if (this.slotIndex == SlotIndex.Slot12)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesPercent");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot13)
+            if (this.slotIndex == SlotIndex.Slot13)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesProgress");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot14)
+            if (this.slotIndex == SlotIndex.Slot14)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesRegEx");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot15)
+            if (this.slotIndex == SlotIndex.Slot15)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesRichText");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot16)
+            if (this.slotIndex == SlotIndex.Slot16)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesSlider");
                 return;
             }
-            if (this.cellEditorOptions == SlotIndex.Slot17)
+            if (this.slotIndex == SlotIndex.Slot17)
             {
                 this.ItemAlignCombo.Text = Resources.GetString("ct_CellTypesText");
                 return;
             }
             // For a plugin type the name comes from PluginSetting, so PluginSetting must be set
             // before CellType, or this line throws on null.
-            if (this.cellEditorOptions == SlotIndex.Slot21)
+            if (this.slotIndex == SlotIndex.Slot21)
             {
                 this.ItemAlignCombo.Text = this.PluginSetting.GetProperty("DisplayName").ToString();
             }

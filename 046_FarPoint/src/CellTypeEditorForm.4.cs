@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 internal partial class CellTypeEditorForm : Form
 {
-    private void InitializeBarcodeTab()
+    private void PrepareControls()
     {
         AppearanceTabPage = new TabPage();
         AppearanceTabControl = new TabControl();

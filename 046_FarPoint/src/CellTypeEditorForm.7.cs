@@ -52,7 +52,7 @@ internal partial class CellTypeEditorForm : Form
     {
         // Stored before anything else so that resource loading and later steps already have the
         // spread the dialog was opened for.
-        messageSpread = spread;
+        spread = spread;
 
         // Must call LoadResources at least once before using resources.
         if (Resources == null)

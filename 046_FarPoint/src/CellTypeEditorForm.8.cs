@@ -40,9 +40,9 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         FarPoint.Win.Spread.CellType.ICellType selectedType = GetSelectedCellType();
         // The plugin settings list is loaded once, then reused on later calls. If the load returns
         // null, the plugin search below is skipped and the setting stays null.
-        if (pendingChanges == null)
+        if (items == null)
         {
-            pendingChanges = RalraNo.LoadInputManPluginCellType();
+            items = RalraNo.LoadInputManPluginCellType();
         }
 
         // With no cell type given, the dialog opens on the same kind that GetCellTypeKind uses for
@@ -55,17 +55,17 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         // Only the plugin kind needs a plugin setting. Every other kind leaves PluginSetting null.
         if (cellTypeKind == SlotIndex.Slot21)
         {
-            if (pendingChanges != null)
+            if (items != null)
             {
                 // This is a substring test against each setting's DisplayName, and the first match
                 // wins. The order of the list therefore decides between display names that contain
                 // one another.
-                for (int i = 0; i <= pendingChanges.Count - 1; i++)
+                for (int i = 0; i <= items.Count - 1; i++)
                 {
-                    string sDisplayName = Convert.ToString(((IPluginCellTypeSetting)pendingChanges[i]).GetProperty("DisplayName"));
+                    string sDisplayName = Convert.ToString(((IPluginCellTypeSetting)items[i]).GetProperty("DisplayName"));
                     if (celltype.ToString().IndexOf(sDisplayName) >= 0)
                     {
-                        setting = (IPluginCellTypeSetting)pendingChanges[i];
+                        setting = (IPluginCellTypeSetting)items[i];
                         break;
                     }
                 }
@@ -91,14 +91,14 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         }
         // The list, the setting and the kind are assigned before InitializeCellType runs, so the
         // pages it fills can read them.
-        ItemList = pendingChanges;
+        ItemList = items;
         PluginSetting = setting;
         CellType = cellTypeKind;
         // The active cell's value is passed along so the pages can show it. With no active cell,
         // null is passed.
-        if (messageSpread.ActiveSheet.ActiveCell != null)
+        if (spread.ActiveSheet.ActiveCell != null)
         {
-            InitializeCellType(selectedType, messageSpread.ActiveSheet.ActiveCell.Value);
+            InitializeCellType(selectedType, spread.ActiveSheet.ActiveCell.Value);
         }
         else
         {
@@ -202,7 +202,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
     /// </summary>
     public FarPoint.Win.Spread.CellType.ICellType GetSelectedCellType()
     {
-        RalraNo owner = this.messageSpread;
+        RalraNo owner = this.spread;
 
         FarPoint.Win.Spread.CellType.ICellType result = null;
         CellRange cr = null;
@@ -215,7 +215,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
         FarPoint.Win.Spread.CellType.ICellType t_cell_type = null;
 
         // With no selection ranges, the active cell's own type is used instead.
-        iSelectionCount = Convert.ToInt32(this.messageSpread.ActiveSheet.SelectionCount);
+        iSelectionCount = Convert.ToInt32(this.spread.ActiveSheet.SelectionCount);
         if (iSelectionCount > 0)
         {
             for (r = 0; r <= iSelectionCount - 1; r++)
@@ -321,16 +321,16 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
     /// </summary>
     private IPluginCellTypeSetting FindPluginSetting(object celltype)
     {
-        if (pendingChanges != null)
+        if (items != null)
         {
             int i = 0;
-            for (i = 0; i <= pendingChanges.Count - 1; i++)
+            for (i = 0; i <= items.Count - 1; i++)
             {
-                var p = ((IPluginCellTypeSetting)pendingChanges[i]).CellType;
+                var p = ((IPluginCellTypeSetting)items[i]).CellType;
                 Type t = p.GetType();
                 if (t.FullName.Equals(celltype.GetType().FullName))
                 {
-                    return (IPluginCellTypeSetting)pendingChanges[i];
+                    return (IPluginCellTypeSetting)items[i];
                 }
             }
         }

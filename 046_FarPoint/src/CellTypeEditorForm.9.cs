@@ -37,7 +37,7 @@ internal partial class CellTypeEditorForm : Form
         if (style != CellType)
         {
             CellType = style;
-            ApplyCellType((ICellType)null, null);
+            ApplyCellType((ICellType)null, (object)null);
         }
         else
         {
@@ -227,7 +227,7 @@ internal partial class CellTypeEditorForm : Form
 
     private void SyncAutoEnabled(object sender, EventArgs e)
     {
-        AutoOptionBox.Enabled = !_abs.Checked;
+        AutoOptionBox.Enabled = !DateTimeWordWrapCheckBox.Checked;
     }
 
     private void SyncScrollEnabled(object sender, EventArgs e)

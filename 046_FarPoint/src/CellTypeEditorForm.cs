@@ -163,14 +163,14 @@ internal partial class CellTypeEditorForm : Form
     /// These eight fields are separate references of the same type. Each is null until assigned,
     /// and a loop over them would have to list them by hand.
     /// </summary>
-    private TextRotationControl2 firstRotationControl;
-    private TextRotationControl2 secondRotationControl;
-    private TextRotationControl2 thirdRotationControl;
-    private TextRotationControl2 fourthRotationControl;
-    private TextRotationControl2 fifthRotationControl;
-    private TextRotationControl2 sixthRotationControl;
-    private TextRotationControl2 seventhRotationControl;
-    private TextRotationControl2 eighthRotationControl;
+    private TextRotationControl firstRotationControl;
+    private TextRotationControl secondRotationControl;
+    private TextRotationControl thirdRotationControl;
+    private TextRotationControl fourthRotationControl;
+    private TextRotationControl fifthRotationControl;
+    private TextRotationControl sixthRotationControl;
+    private TextRotationControl seventhRotationControl;
+    private TextRotationControl eighthRotationControl;
     private TabPage barcodeTabPage;
     private TabControl barcodeTabControl;
     private TabPage barcodeTypeTabPage;

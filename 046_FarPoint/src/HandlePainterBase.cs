@@ -32,9 +32,12 @@ internal abstract class HandlePainterBase
 
 	/// <summary>
 	/// Paints the frame and the handles of <paramref name="obj"/> whose bounds on the screen are
-	/// <paramref name="rect"/>.
+	/// <paramref name="rect"/>: with <paramref name="renderNodes"/> the adjust handles of the
+	/// geometry too, with <paramref name="renderRotation"/> the rotation handle; the adjust handles
+	/// are placed at <paramref name="zoomFactor"/>; <paramref name="inverted"/> is the right-to-left
+	/// layout of the sheet.
 	/// </summary>
-	public abstract void PaintFrame(GraphicsDrawingContext paintInfo, DrawingObject obj, GrapeCity.Drawing.Rectangle rect, bool printFlag, double zoomFactor, bool withoutAdorners, bool allowSelect);
+	public abstract void PaintFrame(GraphicsDrawingContext paintInfo, DrawingObject obj, GrapeCity.Drawing.Rectangle rect, bool renderNodes, double zoomFactor, bool renderRotation, bool inverted);
 
 	/// <summary>
 	/// Gets the handle under the point (<paramref name="hitX"/>, <paramref name="hitY"/>), or
@@ -58,19 +61,19 @@ internal abstract class HandlePainterBase
 		int middleX = (leftTop.X + rightTop.X) / 2;
 		int middleY = (leftTop.Y + leftBottom.Y) / 2;
 		// Corners first: where handles overlap, a corner wins over a middle.
-		if (OnHandle(leftTop, hitX, hitY, size)) return ResizeAnchor.LeftTop;
-		if (OnHandle(rightTop, hitX, hitY, size)) return ResizeAnchor.RightTop;
-		if (OnHandle(rightBottom, hitX, hitY, size)) return ResizeAnchor.RightBottom;
-		if (OnHandle(leftBottom, hitX, hitY, size)) return ResizeAnchor.LeftBottom;
+		if (OnHandle(leftTop, hitX, hitY, size)) return ResizeAnchor.TopLeft;
+		if (OnHandle(rightTop, hitX, hitY, size)) return ResizeAnchor.TopRight;
+		if (OnHandle(rightBottom, hitX, hitY, size)) return ResizeAnchor.BottomRight;
+		if (OnHandle(leftBottom, hitX, hitY, size)) return ResizeAnchor.BottomLeft;
 		if (!widthRestricted)
 		{
-			if (OnHandle(new System.Drawing.Point(middleX, leftTop.Y), hitX, hitY, size)) return ResizeAnchor.TopMiddle;
-			if (OnHandle(new System.Drawing.Point(middleX, leftBottom.Y), hitX, hitY, size)) return ResizeAnchor.BottomMiddle;
+			if (OnHandle(new System.Drawing.Point(middleX, leftTop.Y), hitX, hitY, size)) return ResizeAnchor.Top;
+			if (OnHandle(new System.Drawing.Point(middleX, leftBottom.Y), hitX, hitY, size)) return ResizeAnchor.Bottom;
 		}
 		if (!heightRestricted)
 		{
-			if (OnHandle(new System.Drawing.Point(leftTop.X, middleY), hitX, hitY, size)) return ResizeAnchor.LeftMiddle;
-			if (OnHandle(new System.Drawing.Point(rightTop.X, middleY), hitX, hitY, size)) return ResizeAnchor.RightMiddle;
+			if (OnHandle(new System.Drawing.Point(leftTop.X, middleY), hitX, hitY, size)) return ResizeAnchor.Left;
+			if (OnHandle(new System.Drawing.Point(rightTop.X, middleY), hitX, hitY, size)) return ResizeAnchor.Right;
 		}
 		return ResizeAnchor.None;
 	}

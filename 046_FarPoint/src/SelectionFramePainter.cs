@@ -220,28 +220,28 @@ internal class SelectionFramePainter : HandlePainterBase
 				switch (index)
 				{
 					case 0:
-						resizeAnchor = ResizeAnchor.LeftTop;
+						resizeAnchor = ResizeAnchor.TopLeft;
 						break;
 					case 1:
-						resizeAnchor = ResizeAnchor.TopMiddle;
+						resizeAnchor = ResizeAnchor.Top;
 						break;
 					case 2:
-						resizeAnchor = ResizeAnchor.RightTop;
+						resizeAnchor = ResizeAnchor.TopRight;
 						break;
 					case 3:
-						resizeAnchor = ResizeAnchor.RightMiddle;
+						resizeAnchor = ResizeAnchor.Right;
 						break;
 					case 4:
-						resizeAnchor = ResizeAnchor.RightBottom;
+						resizeAnchor = ResizeAnchor.BottomRight;
 						break;
 					case 5:
-						resizeAnchor = ResizeAnchor.BottomMiddle;
+						resizeAnchor = ResizeAnchor.Bottom;
 						break;
 					case 6:
-						resizeAnchor = ResizeAnchor.LeftBottom;
+						resizeAnchor = ResizeAnchor.BottomLeft;
 						break;
 					case 7:
-						resizeAnchor = ResizeAnchor.LeftMiddle;
+						resizeAnchor = ResizeAnchor.Left;
 						break;
 				}
 			}

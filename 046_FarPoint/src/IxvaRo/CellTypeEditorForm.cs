@@ -16,8 +16,7 @@ using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet;
 
-namespace IxvaRo
-{
+
     #region AlterCellType
     internal partial class CellTypeEditorForm : Form
     {
@@ -31,19 +30,19 @@ namespace IxvaRo
         {
             if (ct is FarPoint.Win.Spread.CellType.IStaticSupport)
             {
-                _i = Convert.ToBoolean(((FarPoint.Win.Spread.CellType.IStaticSupport)ct).Static);
+                staticSetting = Convert.ToBoolean(((FarPoint.Win.Spread.CellType.IStaticSupport)ct).Static);
             }
             if (ct is FarPoint.Win.Spread.CellType.IReadOnlySupport)
             {
-                _j = Convert.ToBoolean(((FarPoint.Win.Spread.CellType.IReadOnlySupport)ct).ReadOnly);
+                readOnlySetting = Convert.ToBoolean(((FarPoint.Win.Spread.CellType.IReadOnlySupport)ct).ReadOnly);
             }
             // Only combo-box cell types supply the three auto-completion fields; for other types
             // they keep what they held.
             if (ct is FarPoint.Win.Spread.CellType.ComboBoxCellType)
             {
-                _t = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteMode;
-                _u = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteSource;
-                _v = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteCustomSource;
+                autoCompleteMode = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteMode;
+                comboAutoCompleteSource = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteSource;
+                autoCompleteCustomSource = ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteCustomSource;
             }
 
         }
@@ -57,22 +56,21 @@ namespace IxvaRo
         {
             if (ct is FarPoint.Win.Spread.CellType.IStaticSupport)
             {
-                ((FarPoint.Win.Spread.CellType.IStaticSupport)ct).Static = _i;
+                ((FarPoint.Win.Spread.CellType.IStaticSupport)ct).Static = staticSetting;
             }
 
             if (ct is FarPoint.Win.Spread.CellType.IReadOnlySupport)
             {
-                ((FarPoint.Win.Spread.CellType.IReadOnlySupport)ct).ReadOnly = _j;
+                ((FarPoint.Win.Spread.CellType.IReadOnlySupport)ct).ReadOnly = readOnlySetting;
             }
 
             if (ct is FarPoint.Win.Spread.CellType.ComboBoxCellType)
             {
-                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteMode = _t;
-                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteSource = _u;
-                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteCustomSource = _v;
+                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteMode = autoCompleteMode;
+                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteSource = comboAutoCompleteSource;
+                ((FarPoint.Win.Spread.CellType.ComboBoxCellType)ct).AutoCompleteCustomSource = autoCompleteCustomSource;
             }
         }
         #endregion
     }
     #endregion
-}

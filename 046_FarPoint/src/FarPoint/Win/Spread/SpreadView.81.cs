@@ -1044,7 +1044,7 @@ namespace FarPoint.Win.Spread
             bool bColumnResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             // && binds tighter than ||, so bProtect alone allows this. Otherwise both EditObjects
             // and SelectUnlockedCells must be unlocked.
-            bool bTableResize = bProtect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.EditObjects)
+            bool bTableResize = bProtect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Objects)
                 && IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectUnlockedCells);
 
             if ((Parent != null) && (e.Button == System.Windows.Forms.MouseButtons.Left))

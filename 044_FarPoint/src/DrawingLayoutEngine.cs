@@ -17,7 +17,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 {
 	public DrawingLayoutEngine(Worksheet worksheet) : base(worksheet)
 	{
-		this.worksheet = (SpreadWorksheetAdapter)worksheet;
+		this.worksheet = (SpreadWorksheet2)worksheet;
 	}
 
 	public override Shape Select(Shape drawingObject, bool isSelected, bool clear, bool showGripper = false, bool isKeyboardAction = true, bool checkSheetDrawingManager = true)
@@ -25,7 +25,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		Shape shape = base.Select(drawingObject, isSelected, clear, showGripper, isKeyboardAction, checkSheetDrawingManager);
 		if (shape != null)
 		{
-			RalraNo ralraNo = this.worksheet.View.RalraNo;
+			RalraNo ralraNo = this.worksheet.SheetView.RalraNo;
 			if (ralraNo != null)
 			{
 				ralraNo.ActiveWindowlessObject = null;
@@ -36,7 +36,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 				{
 					ChartObject chartObject = ((GraphicFrame)chartShape).GraphicObject as ChartObject;
 					chartObject.AssociatedObject?.Deselect(true);
-					ralraNo.ActiveView.GetSpreadChartForWorksheet(this.worksheet);
+					ralraNo.ActiveView.ShowChartIndicator(this.worksheet);
 				}
 				else
 				{
@@ -49,8 +49,8 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	public override Rectangle GetDisplayRectangle(DrawingObject drawingObject, Rectangle anchorPoints, bool applyZoom = true, bool applyGeoTransform = false)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		SpreadDrawingContext measuringContext = new SpreadDrawingContext(GrapeCity.Native.WindowsGraphics.GetMeasuringGraphics(workbook), workbook, 0.0, true);
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		GraphicsDrawingContext measuringContext = new GraphicsDrawingContext(GrapeCity.Native.WindowsGraphics.GetMeasuringGraphics(workbook), workbook, 0.0, true);
 		measuringContext.IsMeasuring = true;
 		measuringContext.Cacheable = false;
 		double scale = this.worksheet.ActiveView.ScaleDimensionX;
@@ -123,7 +123,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		Shape shape = drawingObject as Shape;
 		// The centre is taken from the unrotated bounds and passed by reference to RotateBounds.
 		Point centerPoint = new Point(bounds.X + bounds.Width / 2.0, bounds.Y + bounds.Height / 2.0);
-		IVisualShape visualShape = shape.DrawShape(this.worksheet.SpreadBook, context, bounds.Size);
+		IVisualShape visualShape = shape.DrawShape(this.worksheet.WorkbookImpl, context, bounds.Size);
 		if (visualShape.Bounds.IsEmpty)
 		{
 			// An empty visual bound would measure as nothing, so the layout size anchored at the
@@ -149,8 +149,8 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		// already mirrored.
 		if (drawingObject.Parent == null && mirrorRightToLeft)
 		{
-			SpreadView spreadView = ((SpreadWorksheetAdapter)base.Worksheet).View.RalraNo.ActiveView2;
-			if (spreadView.IsRightToLeft())
+			SpreadView spreadView = ((SpreadWorksheet2)base.Worksheet).SheetView.RalraNo.ActiveView2;
+			if (spreadView.IsRightToLeftLayout())
 			{
 				// The right edge is reflected about the centre of the bounds, for example bounds X
 				// 100, width 50 and right 160 give middle 125 and X 90.
@@ -315,14 +315,14 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	protected override void OnStartEditingText(Shape drawingObject)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
 		if (spread != null)
 		{
-			SheetDrawingController drawingController = spread._shapeRenderer;
+			ShapeEditor drawingController = spread.AnnotationHandler;
 			// Text editing starts only when the controller is not already in an edit, and only
 			// when this shape is the one and only selection.
-			if (!drawingController.IsDirty)
+			if (!drawingController.IsEditing)
 			{
 				this.Select(drawingObject, true, true, false, true, true);
 				if (base.ContainsSelectedDrawingObjects && base.SelectedDrawingObjectCount == 1 && base.SelectedDrawingObjects[0] == drawingObject)
@@ -335,15 +335,15 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	protected override void OnStopEditingText(Shape drawingObject)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
 		if (spread == null)
 		{
 			return;
 		}
-		SheetDrawingController drawingController = spread._shapeRenderer;
+		ShapeEditor drawingController = spread.AnnotationHandler;
 		// There is nothing to end unless the controller reports an edit in progress.
-		if (!drawingController.IsDirty)
+		if (!drawingController.IsEditing)
 		{
 			return;
 		}
@@ -355,11 +355,11 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	protected override RectAlignment GetCommentIndicatorPosition(int row, int column)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
 		if (spread != null)
 		{
-			SheetView sheetView = ((SpreadWorksheetAdapter)base.Worksheet).ActiveView;
+			SheetView sheetView = ((SpreadWorksheet2)base.Worksheet).SheetView;
 			NoteIndicatorPosition noteIndicatorPosition = sheetView.Cells[row, column].NoteIndicatorPosition;
 			// Cell positions with no matching alignment fall back to the base placement.
 			switch (noteIndicatorPosition)
@@ -379,9 +379,9 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	public override Point GetCommentIndicatorLocation(IDrawingContext context, CellNote cellNote, double zoomFactor = -1.0, bool applyDisplayFormulas = true)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
-		SpreadDrawingContext drawingContext = context as SpreadDrawingContext;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
+		GraphicsDrawingContext drawingContext = context as GraphicsDrawingContext;
 		int row = cellNote.Comment.Row;
 		int column = cellNote.Comment.Column;
 		// The value -1 means that the context's zoom, including DPI, is used.
@@ -428,14 +428,14 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	protected override Rectangle GetPaintRectangle(Shape drawingObject, IDrawingContext context)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
 		// For printing, the rectangle is rebuilt from page geometry. Row and column sizes come
 		// from the best-fit cache or from preferred print sizes when best fit is on, and from
 		// zoomed sizes when it is off.
 		if (spread != null && context.IsPrinting)
 		{
-			SheetView sheetView = ((SpreadWorksheetAdapter)base.Worksheet).ActiveView;
+			SheetView sheetView = ((SpreadWorksheet2)base.Worksheet).SheetView;
 			System.Drawing.RectangleF printArea = sheetView.PrintInfo.ae;
 			printArea.Offset(sheetView.PrintInfo.bg, sheetView.PrintInfo.bh);
 			int left = SpreadView.ToPixels(printArea.X);
@@ -444,7 +444,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			float zoom = (float)Utils.ZoomScaleIncludeDpi(context);
 			float columnZoom = base.Worksheet.View.DisplayFormulas ? (2f * zoom) : zoom;
 			float printScale = sheetView.PrintInfo.p_i;
-			SpreadWindowGraphics windowGraphics = ((SpreadDrawingContext)context).NativeGraphics as SpreadWindowGraphics;
+			SpreadWindowGraphics windowGraphics = ((GraphicsDrawingContext)context).NativeGraphics as SpreadWindowGraphics;
 			System.Drawing.Graphics graphics = windowGraphics.DeviceContext as System.Drawing.Graphics;
 			bool bestFitRows = sheetView.PrintInfo.BestFitRows;
 			bool bestFitColumns = sheetView.PrintInfo.aw || sheetView.PrintInfo.BestFitCols;
@@ -699,19 +699,19 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	public override Rectangle GetPaintRect(DrawingObject drawingObject, out double zoomFactor)
 	{
-		Workbook workbook = this.worksheet.SpreadBook;
-		RalraNo spread = workbook.ts;
+		SpreadWorkbookImpl workbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = workbook.spreadControl;
 		SpreadView rootView = spread.GetRootWorkbook();
 		// The viewport height is also taken from AnchorColumn.
-		return this.GetPaintRect(drawingObject, rootView.GetViewportWidth(spread._shapeRenderer.AnchorColumn, true), rootView.GetViewportHeight(spread._shapeRenderer.AnchorColumn, true), out zoomFactor);
+		return this.GetPaintRect(drawingObject, rootView.GetViewportWidth(spread.AnnotationHandler.ActiveColumn, true), rootView.GetViewportHeight(spread.AnnotationHandler.ActiveColumn, true), out zoomFactor);
 	}
 
 	internal Rectangle GetPaintRect(DrawingObject drawingObject, int viewportWidth, int viewportHeight, out double zoomFactor)
 	{
-		Workbook ownerWorkbook = this.worksheet.SpreadBook;
-		RalraNo spread = ownerWorkbook.ts;
-		zoomFactor = spread._shapeRenderer.GetDisplayWidth(this.worksheet, spread.GetRootWorkbook(), viewportWidth, viewportHeight);
-		return spread._shapeRenderer.GetDrawingRectangle(spread.GetRootWorkbook(), viewportWidth, viewportHeight, null, drawingObject, this.worksheet, ((Worksheet)this.worksheet).View.DisplayFormulas, true, zoomFactor);
+		SpreadWorkbookImpl ownerWorkbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = ownerWorkbook.spreadControl;
+		zoomFactor = spread.AnnotationHandler.GetZoomScale(this.worksheet, spread.GetRootWorkbook(), viewportWidth, viewportHeight);
+		return spread.AnnotationHandler.GetObjectRectangle(spread.GetRootWorkbook(), viewportWidth, viewportHeight, null, drawingObject, this.worksheet, ((Worksheet)this.worksheet).View.DisplayFormulas, true, zoomFactor);
 	}
 
 	private void GetFrozenOffset(SheetView sheetView, System.Drawing.Graphics graphics, AnchorPoint anchor, double columnZoom, double rowZoom, float printScale, out double offsetX, out double offsetY)
@@ -817,11 +817,11 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 
 	protected override bool IsSelectingDrawingObjectRectangle()
 	{
-		Workbook ownerWorkbook = this.worksheet.SpreadBook;
-		RalraNo spread = ownerWorkbook.ts;
-		SheetDrawingController drawingController = spread._shapeRenderer;
+		SpreadWorkbookImpl ownerWorkbook = this.worksheet.WorkbookImpl;
+		RalraNo spread = ownerWorkbook.spreadControl;
+		ShapeEditor drawingController = spread.AnnotationHandler;
 		return drawingController.CanHitTest;
 	}
 
-	private SpreadWorksheetAdapter worksheet;
+	private SpreadWorksheet2 worksheet;
 }

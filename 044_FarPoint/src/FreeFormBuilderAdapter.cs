@@ -22,11 +22,11 @@ internal class FreeFormBuilderAdapter : GrapeCity.Spreadsheet.API.Drawing.FreeFo
 		{
 			return this._scaleDimensions;
 		}
-		SpreadWorksheetAdapter adapter = sheet as SpreadWorksheetAdapter;
-		SheetView sheetView = adapter.ActiveView;
+		SpreadWorksheet2 adapter = sheet as SpreadWorksheet2;
+		SheetView sheetView = adapter.SheetView;
 		RalraNo ralraNo = sheetView.RalraNo;
 		SpreadView spreadView = ralraNo.ActiveView;
-		float zoom = ralraNo._shapeRenderer.GetDisplayWidth(sheet, spreadView, spreadView.GetViewportWidth(this.ColumnViewportIndex, true), spreadView.GetViewportHeight(this.RowViewportIndex, true));
+		float zoom = ralraNo.AnnotationHandler.GetZoomScale(sheet, spreadView, spreadView.GetViewportWidth(this.ColumnViewportIndex, true), spreadView.GetViewportHeight(this.RowViewportIndex, true));
 		// With formulas displayed the horizontal scale is doubled, for example zoom 1.25 gives a
 		// size of 2.5 by 1.25.
 		double width = (double)(sheet.View.DisplayFormulas ? (2f * zoom) : zoom);

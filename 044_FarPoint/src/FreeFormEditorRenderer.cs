@@ -39,7 +39,7 @@ internal class FreeFormEditorRenderer
         Brush black = Brushes.Black;
         if (editingData.CachedPath == null)
         {
-            editingData.CachedPath = DrawingLayoutEngine.m_c(builder);
+            editingData.CachedPath = DrawingLayoutEngine.CreateGeometryPath(builder);
         }
         // Holds the path cached for the builder's own bounds, so a rebuilt path can be swapped in
         // for this paint and the cached one restored afterwards.
@@ -49,7 +49,7 @@ internal class FreeFormEditorRenderer
             // This builder is local to the draw. The editing data keeps its own builder.
             builder = FreeFormBuilder.FromShape(shape, bounds, false, false);
             // The path made here is not disposed once the cached one is restored.
-            editingData.CachedPath = DrawingLayoutEngine.m_c(builder);
+            editingData.CachedPath = DrawingLayoutEngine.CreateGeometryPath(builder);
         }
         graphics.DrawPath(Pens.Red, editingData.CachedPath);
         if (editingData.SelectedPathIndex >= 0)

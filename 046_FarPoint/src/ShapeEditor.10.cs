@@ -69,7 +69,7 @@ internal sealed partial class ShapeEditor
 			int num3;
 			int num2;
 			// Chart sheets have no frozen panes, so the viewport's own extent is the clip area.
-			if (worksheet.Type == WorksheetType.Chart)
+			if (worksheet.Type == WorksheetType.ChartSheet)
 			{
 				num5 = presenter.GetColumnStart(columnViewportIndex);
 				num4 = presenter.GetRowStart(rowViewportIndex);

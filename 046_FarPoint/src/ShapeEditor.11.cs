@@ -21,7 +21,7 @@ internal sealed partial class ShapeEditor
     {
       // A chart object on a chart sheet fills the sheet and is not dragged here; the event is
       // swallowed without any change.
-      if (((ISheet) worksheet).Type == WorksheetType.Chart && dragTarget is Shape chartSheetShape && chartSheetShape.Type == ShapeType.ChartObject)
+      if (((ISheet) worksheet).Type == WorksheetType.ChartSheet && dragTarget is Shape chartSheetShape && chartSheetShape.Type == ShapeType.ChartObject)
         return true;
       bool displayFormulas = worksheet.View.DisplayFormulas;
       float scaleFactor = GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true));
@@ -53,7 +53,7 @@ internal sealed partial class ShapeEditor
       }
       bool moved = hasMoved;
       bool rightToLeft = view.IsRightToLeftLayout();
-      bool isChartSheet = ((ISheet) worksheet).Type == WorksheetType.Chart;
+      bool isChartSheet = ((ISheet) worksheet).Type == WorksheetType.ChartSheet;
       // Nothing happens until the pointer has travelled DefaultTolerance pixels on either axis.
       // Once hasMoved is set at the end of this block, later moves skip the threshold so the drag
       // continues smoothly.
@@ -430,7 +430,7 @@ internal sealed partial class ShapeEditor
               connectionShape.BeginDisconnect();
             else if (connectorDirection == ConnectorDirection.End && connectionShape.IsEndConnected())
               connectionShape.EndDisconnect();
-            bool connectorOnChartSheet = ((ISheet) worksheet).Type == WorksheetType.Chart;
+            bool connectorOnChartSheet = ((ISheet) worksheet).Type == WorksheetType.ChartSheet;
             if (ConnectionSite >= 0 && ConnectionTarget != null)
             {
               // In right-to-left layout on a worksheet, the site is read from the target flipped

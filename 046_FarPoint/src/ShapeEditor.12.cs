@@ -135,22 +135,22 @@ internal sealed partial class ShapeEditor
             {
                 // In right-to-left layout the leading screen edge is the logical right side, so
                 // the anchor is mirrored.
-                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.RightMiddle : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.LeftMiddle);
+                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Right : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Left);
             }
             else if (mouseX >= right - 10 && mouseX < right)
             {
-                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.LeftMiddle : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.RightMiddle);
+                anchor = (view.IsRightToLeftLayout() ? GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Left : GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Right);
             }
         }
         if (anchor == GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None && rowViewport >= 0 && rowViewport < view.GetRowViewportCount())
         {
             if (mouseY >= top && mouseY < top + 10)
             {
-                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.UpperMiddle;
+                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Top;
             }
             else if (mouseY >= bottom - 10 && mouseY < bottom)
             {
-                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.BottomMiddle;
+                anchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.Bottom;
             }
         }
         // The active pane is stored along with the anchor so later resize steps act on the pane

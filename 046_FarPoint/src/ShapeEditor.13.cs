@@ -44,7 +44,7 @@ internal sealed partial class ShapeEditor
                 bool flag = chartContainer != null;
                 // On a chart sheet the position is made relative to the first shape's bounds, so
                 // freeform nodes are stored in that shape's own coordinate space.
-                if (worksheet.Type == WorksheetType.Chart)
+                if (worksheet.Type == WorksheetType.ChartSheet)
                 {
                     float ownerScaleDimension = this.GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
 
@@ -346,7 +346,7 @@ internal sealed partial class ShapeEditor
                 Shape chartContainer = worksheet.Drawing.GetChartContainer();
                 ChartObject graphicObject = (ChartObject)((GraphicFrame)chartContainer).GraphicObject;
 
-                if (spreadView.IsRightToLeftLayout() && worksheet.Type != WorksheetType.Chart)
+                if (spreadView.IsRightToLeftLayout() && worksheet.Type != WorksheetType.ChartSheet)
                 {
                     bool displayFormulas = worksheet.View.DisplayFormulas;
                     Rectangle rectangleFromAnchorPoints = worksheet.Drawing.GetRectangleFromAnchorPoints(null, chartContainer.Root, displayFormulas, true, 1.0);
@@ -389,7 +389,7 @@ internal sealed partial class ShapeEditor
         if (shape2 != null)
         {
             Rectangle boundaryRect = this.GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, shape2, worksheet, worksheet.View.DisplayFormulas, true, this.GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true)));
-            if (view.IsRightToLeftLayout() && (worksheet.Type != WorksheetType.Chart))
+            if (view.IsRightToLeftLayout() && (worksheet.Type != WorksheetType.ChartSheet))
             {
                 boundaryRect.X = this.GetViewportRight(view, columnViewport) - boundaryRect.Right;
             }
@@ -418,7 +418,7 @@ internal sealed partial class ShapeEditor
             {
                 y = (int)boundaryRect.Bottom;
             }
-            if (worksheet.Type == WorksheetType.Chart)
+            if (worksheet.Type == WorksheetType.ChartSheet)
             {
                 // A chart sheet has no cell grid, so the anchor is row and column 0, with the
                 // clamped pixel position plus the viewport scroll offset as the offsets.
@@ -470,7 +470,7 @@ internal sealed partial class ShapeEditor
             drawing.GetDistance(ref point, ref anchor, out offsetX, out offsetY, viewportWidth, ownerScaleDimension);
             offsetX += this.endAnchor.ColumnOffset - this.startAnchor.ColumnOffset;
             offsetY += this.endAnchor.RowOffset - this.startAnchor.RowOffset;
-            if (view.IsRightToLeftLayout() && (worksheet.Type != WorksheetType.Chart))
+            if (view.IsRightToLeftLayout() && (worksheet.Type != WorksheetType.ChartSheet))
             {
                 offsetX = -offsetX;
             }
@@ -559,7 +559,7 @@ internal sealed partial class ShapeEditor
     private void BeginShapeDrag(SpreadView view, WorksheetDrawing drawing, int rowViewport, int columnViewport, GrapeCity.Spreadsheet.Drawing.DrawingObject drawingObject, int mouseX, int mouseY)
     {
         GrapeCity.Spreadsheet.IWorksheet worksheet = drawing.Worksheet;
-        if (worksheet.Type == WorksheetType.Chart)
+        if (worksheet.Type == WorksheetType.ChartSheet)
         {
             GrapeCity.Spreadsheet.Drawing.Shape item = drawingObject as GrapeCity.Spreadsheet.Drawing.Shape;
             // The active series on a chart sheet cannot be dragged.
@@ -643,7 +643,12 @@ internal sealed partial class ShapeEditor
         }
     }
 
-    private GrapeCity.Spreadsheet.Drawing.DrawingObject HitTestDrawingObject(GrapeCity.Spreadsheet.Worksheet worksheet, SpreadView view, int rowViewport, int columnViewport, int x, int y, bool adjustHandles = false)
+    /// <summary>
+    /// The selected object (or selected child) whose rotation handle lies under the point, or with
+    /// <paramref name="moveHandle"/> whose move handle (below a small shape) does; null when none
+    /// does or a selected object can be neither moved, sized nor rotated.
+    /// </summary>
+    private GrapeCity.Spreadsheet.Drawing.DrawingObject HitTestDrawingObject(GrapeCity.Spreadsheet.Worksheet worksheet, SpreadView view, int rowViewport, int columnViewport, int x, int y, bool moveHandle = false)
     {
         WorksheetDrawing drawing = worksheet.Drawing;
         DrawingObject[] selectedDrawingObjects = drawing.SelectedDrawingObjects;
@@ -664,7 +669,7 @@ internal sealed partial class ShapeEditor
             {
                 DrawingObject target = objArray[i];
                 Rectangle boundaryRect = this.GetShapeBounds(target, drawing, view, rowViewport, columnViewport, viewportWidth);
-                DrawingObject obj3 = this.HitTestNested(target, boundaryRect, x, y, adjustHandles, ownerScaleDimension, viewportWidth);
+                DrawingObject obj3 = this.HitTestNested(target, boundaryRect, x, y, moveHandle, ownerScaleDimension, viewportWidth);
                 if (obj3 != null)
                 {
                     return obj3;
@@ -678,10 +683,10 @@ internal sealed partial class ShapeEditor
     /// The object's own handles are tested first, then selected children recursively, each in the
     /// rectangle its parent calculates.
     /// </summary>
-    private DrawingObject HitTestNested(DrawingObject drawingObject, Rectangle bounds, int x, int y, bool adjustHandles, float ownerScale, float zoom)
+    private DrawingObject HitTestNested(DrawingObject drawingObject, Rectangle bounds, int x, int y, bool moveHandle, float ownerScale, float zoom)
     {
         ShapeResolver resolver = this.anchorManager;
-        if ((adjustHandles && resolver.HitTester.HitTestAdjustHandles(drawingObject, bounds, x, y, ownerScale)) || (!adjustHandles && resolver.HitTester.HitTestSelectionHandles(drawingObject, bounds, x, y, ownerScale)))
+        if ((moveHandle && resolver.FramePainter.IsNearMoveHandle(drawingObject, bounds, x, y, ownerScale)) || (!moveHandle && resolver.FramePainter.HitTestRotationHandle(drawingObject, bounds, x, y, ownerScale)))
         {
             return drawingObject;
         }
@@ -694,7 +699,7 @@ internal sealed partial class ShapeEditor
                 GrapeCity.Spreadsheet.Drawing.Shape shape2 = shape[i] as GrapeCity.Spreadsheet.Drawing.Shape;
                 if (shape2.Selected)
                 {
-                    DrawingObject obj3 = this.HitTestNested(shape2, shape.CalculateRect(null, shape2, bounds, (double)zoom), x, y, adjustHandles, ownerScale, zoom);
+                    DrawingObject obj3 = this.HitTestNested(shape2, shape.CalculateRect(null, shape2, bounds, (double)zoom), x, y, moveHandle, ownerScale, zoom);
                     if (obj3 != null)
                     {
                         return obj3;
@@ -737,7 +742,7 @@ internal sealed partial class ShapeEditor
             }
             if (drawingObject is GrapeCity.Spreadsheet.FormControls.CheckBox)
             {
-                return CheckBoxTarget.Instance;
+                return CheckBoxInteraction.Instance;
             }
             if (drawingObject is GrapeCity.Spreadsheet.FormControls.ListBox)
             {

@@ -30,7 +30,7 @@ internal sealed partial class ShapeEditor
     {
         // When a form control's own scroll bar is being driven, its value is stepped instead and
         // the sheet does not scroll.
-        if (CurrentInteraction == ShapeInteraction.ScrollingControl && hoverObject != null)
+        if (CurrentInteraction == ShapeInteraction.Interacting && hoverObject != null)
         {
             ScrollTowardAnchor(hoverObject, resizeAnchor);
             return;
@@ -49,9 +49,9 @@ internal sealed partial class ShapeEditor
         bool scrollDown = false;
         switch (anchor)
         {
-            case ResizeAnchor.UpperLeft:
+            case ResizeAnchor.TopLeft:
             case ResizeAnchor.BottomLeft:
-            case ResizeAnchor.LeftMiddle:
+            case ResizeAnchor.Left:
                 {
                     int v4 = sv.GetViewportLeftColumn(columnViewport);
                     if (v4 > 0)
@@ -71,15 +71,15 @@ internal sealed partial class ShapeEditor
 
                     // Corner handles also scroll vertically. Middle handles scroll on one axis
                     // only.
-                    scrollUp = anchor == ResizeAnchor.UpperLeft;
+                    scrollUp = anchor == ResizeAnchor.TopLeft;
                     scrollDown = anchor == ResizeAnchor.BottomLeft;
                     break;
                 }
-            case ResizeAnchor.UpperMiddle:
+            case ResizeAnchor.Top:
                 scrollUp = true;
                 break;
-            case ResizeAnchor.UpperRight:
-            case ResizeAnchor.RightMiddle:
+            case ResizeAnchor.TopRight:
+            case ResizeAnchor.Right:
             case ResizeAnchor.BottomRight:
                 {
                     int v2 = sv.GetViewportRightColumn(columnViewport);
@@ -93,11 +93,11 @@ internal sealed partial class ShapeEditor
                         end.ColumnOffset = 0.0;
                     }
 
-                    scrollUp = anchor == ResizeAnchor.UpperRight;
+                    scrollUp = anchor == ResizeAnchor.TopRight;
                     scrollDown = anchor == ResizeAnchor.BottomRight;
                     break;
                 }
-            case ResizeAnchor.BottomMiddle:
+            case ResizeAnchor.Bottom:
                 scrollDown = true;
                 break;
             default:
@@ -138,7 +138,7 @@ internal sealed partial class ShapeEditor
         float num3 = GetZoomScale(sheetView, sv, sv.GetViewportWidth(columnViewport, true), sv.GetViewportHeight(rowViewport, true));
         // Converts the scroll between start and end into sheet distances at the current zoom. The
         // first offset is added to widths and the second to heights below.
-        ShapeResolver.CalculateScrollOffset(drawing, ref start, ref end, out var offset, out var offset2, num3, displayFormulas);
+        ShapeResolver.GetAnchorDistance(drawing, in start, in end, out var offset, out var offset2, num3, displayFormulas);
         if (!(offset == 0.0 && offset2 == 0.0))
         {
             switch (CurrentInteraction)
@@ -235,14 +235,14 @@ internal sealed partial class ShapeEditor
         FormControls.ScrollBar scrollBar = scrollableControl.GetScrollBar(true);
         switch (anchor)
         {
-            case ResizeAnchor.UpperMiddle:
+            case ResizeAnchor.Top:
                 if (scrollBar != null && ((FormControls.Control)scrollableControl).Value > ((FormControls.IScrollBar)scrollBar).Min)
                 {
                     scrollableControl.Decrement();
                 }
 
                 break;
-            case ResizeAnchor.BottomMiddle:
+            case ResizeAnchor.Bottom:
                 if (scrollBar != null && ((FormControls.Control)scrollableControl).Value < scrollBar.TopMax)
                 {
                     scrollableControl.Increment();
@@ -324,7 +324,7 @@ internal sealed partial class ShapeEditor
                 case ResizeAnchor.None:
                     spread.Cursor = null;
                     return;
-                case ResizeAnchor.UpperLeft:
+                case ResizeAnchor.TopLeft:
                 case ResizeAnchor.BottomRight:
                     if (num <= 22.5 || num > 337.5 || (num > 157.5 && num <= 202.5))
                     {
@@ -344,8 +344,8 @@ internal sealed partial class ShapeEditor
                     }
 
                     break;
-                case ResizeAnchor.UpperMiddle:
-                case ResizeAnchor.BottomMiddle:
+                case ResizeAnchor.Top:
+                case ResizeAnchor.Bottom:
                     if (num <= 22.5 || num > 337.5 || (num > 157.5 && num <= 202.5))
                     {
                         spread.Cursor = Cursors.SizeNS;
@@ -364,7 +364,7 @@ internal sealed partial class ShapeEditor
                     }
 
                     break;
-                case ResizeAnchor.UpperRight:
+                case ResizeAnchor.TopRight:
                 case ResizeAnchor.BottomLeft:
                     if (num <= 22.5 || num > 337.5 || (num > 157.5 && num <= 202.5))
                     {
@@ -384,8 +384,8 @@ internal sealed partial class ShapeEditor
                     }
 
                     break;
-                case ResizeAnchor.RightMiddle:
-                case ResizeAnchor.LeftMiddle:
+                case ResizeAnchor.Right:
+                case ResizeAnchor.Left:
                     if (num <= 22.5 || num > 337.5 || (num > 157.5 && num <= 202.5))
                     {
                         spread.Cursor = Cursors.SizeWE;
@@ -421,66 +421,66 @@ internal sealed partial class ShapeEditor
             case 1:
                 switch (anchor)
                 {
-                    case ResizeAnchor.UpperLeft:
-                        return ResizeAnchor.UpperRight;
-                    case ResizeAnchor.UpperRight:
+                    case ResizeAnchor.TopLeft:
+                        return ResizeAnchor.TopRight;
+                    case ResizeAnchor.TopRight:
                         return ResizeAnchor.BottomRight;
                     case ResizeAnchor.BottomRight:
                         return ResizeAnchor.BottomLeft;
                     case ResizeAnchor.BottomLeft:
-                        return ResizeAnchor.UpperLeft;
-                    case ResizeAnchor.UpperMiddle:
-                        return ResizeAnchor.RightMiddle;
-                    case ResizeAnchor.RightMiddle:
-                        return ResizeAnchor.BottomMiddle;
-                    case ResizeAnchor.BottomMiddle:
-                        return ResizeAnchor.LeftMiddle;
-                    case ResizeAnchor.LeftMiddle:
-                        return ResizeAnchor.UpperMiddle;
+                        return ResizeAnchor.TopLeft;
+                    case ResizeAnchor.Top:
+                        return ResizeAnchor.Right;
+                    case ResizeAnchor.Right:
+                        return ResizeAnchor.Bottom;
+                    case ResizeAnchor.Bottom:
+                        return ResizeAnchor.Left;
+                    case ResizeAnchor.Left:
+                        return ResizeAnchor.Top;
                     default:
                         return anchor;
                 }
             case 2:
                 switch (anchor)
                 {
-                    case ResizeAnchor.UpperLeft:
+                    case ResizeAnchor.TopLeft:
                         return ResizeAnchor.BottomRight;
-                    case ResizeAnchor.UpperRight:
+                    case ResizeAnchor.TopRight:
                         return ResizeAnchor.BottomLeft;
                     case ResizeAnchor.BottomRight:
-                        return ResizeAnchor.UpperLeft;
+                        return ResizeAnchor.TopLeft;
                     case ResizeAnchor.BottomLeft:
-                        return ResizeAnchor.UpperRight;
-                    case ResizeAnchor.UpperMiddle:
-                        return ResizeAnchor.BottomMiddle;
-                    case ResizeAnchor.RightMiddle:
-                        return ResizeAnchor.LeftMiddle;
-                    case ResizeAnchor.BottomMiddle:
-                        return ResizeAnchor.UpperMiddle;
-                    case ResizeAnchor.LeftMiddle:
-                        return ResizeAnchor.RightMiddle;
+                        return ResizeAnchor.TopRight;
+                    case ResizeAnchor.Top:
+                        return ResizeAnchor.Bottom;
+                    case ResizeAnchor.Right:
+                        return ResizeAnchor.Left;
+                    case ResizeAnchor.Bottom:
+                        return ResizeAnchor.Top;
+                    case ResizeAnchor.Left:
+                        return ResizeAnchor.Right;
                     default:
                         return anchor;
                 }
             case 3:
                 switch (anchor)
                 {
-                    case ResizeAnchor.UpperLeft:
+                    case ResizeAnchor.TopLeft:
                         return ResizeAnchor.BottomLeft;
-                    case ResizeAnchor.UpperRight:
-                        return ResizeAnchor.UpperLeft;
+                    case ResizeAnchor.TopRight:
+                        return ResizeAnchor.TopLeft;
                     case ResizeAnchor.BottomRight:
-                        return ResizeAnchor.UpperRight;
+                        return ResizeAnchor.TopRight;
                     case ResizeAnchor.BottomLeft:
                         return ResizeAnchor.BottomRight;
-                    case ResizeAnchor.UpperMiddle:
-                        return ResizeAnchor.LeftMiddle;
-                    case ResizeAnchor.RightMiddle:
-                        return ResizeAnchor.UpperMiddle;
-                    case ResizeAnchor.BottomMiddle:
-                        return ResizeAnchor.RightMiddle;
-                    case ResizeAnchor.LeftMiddle:
-                        return ResizeAnchor.BottomMiddle;
+                    case ResizeAnchor.Top:
+                        return ResizeAnchor.Left;
+                    case ResizeAnchor.Right:
+                        return ResizeAnchor.Top;
+                    case ResizeAnchor.Bottom:
+                        return ResizeAnchor.Right;
+                    case ResizeAnchor.Left:
+                        return ResizeAnchor.Bottom;
                     default:
                         return anchor;
                 }
@@ -499,11 +499,11 @@ internal sealed partial class ShapeEditor
     {
         switch (anchor)
         {
-            case ResizeAnchor.UpperLeft:
-            case ResizeAnchor.UpperMiddle:
+            case ResizeAnchor.TopLeft:
+            case ResizeAnchor.Top:
                 return drawingObject.StartAnchorPoint;
-            case ResizeAnchor.UpperRight:
-            case ResizeAnchor.RightMiddle:
+            case ResizeAnchor.TopRight:
+            case ResizeAnchor.Right:
                 {
                     AnchorPoint startAnchorPoint = drawingObject.StartAnchorPoint;
                     AnchorPoint endAnchorPoint2 = drawingObject.EndAnchorPoint;
@@ -512,7 +512,7 @@ internal sealed partial class ShapeEditor
                     return startAnchorPoint;
                 }
             case ResizeAnchor.BottomLeft:
-            case ResizeAnchor.LeftMiddle:
+            case ResizeAnchor.Left:
                 {
                     AnchorPoint startAnchorPoint = drawingObject.StartAnchorPoint;
                     AnchorPoint endAnchorPoint = drawingObject.EndAnchorPoint;
@@ -535,21 +535,21 @@ internal sealed partial class ShapeEditor
         double value2 = rect.Y + rect.Height / 2.0;
         switch (anchor)
         {
-            case ResizeAnchor.UpperLeft:
+            case ResizeAnchor.TopLeft:
                 return rect.Location;
-            case ResizeAnchor.UpperMiddle:
+            case ResizeAnchor.Top:
                 return new Point(value, rect.Y);
-            case ResizeAnchor.UpperRight:
+            case ResizeAnchor.TopRight:
                 return new Point(rect.Right, rect.Y);
-            case ResizeAnchor.RightMiddle:
+            case ResizeAnchor.Right:
                 return new Point(rect.Right, value2);
             case ResizeAnchor.BottomRight:
                 return new Point(rect.Right, rect.Bottom);
-            case ResizeAnchor.BottomMiddle:
+            case ResizeAnchor.Bottom:
                 return new Point(value, rect.Bottom);
             case ResizeAnchor.BottomLeft:
                 return new Point(rect.X, rect.Bottom);
-            case ResizeAnchor.LeftMiddle:
+            case ResizeAnchor.Left:
                 return new Point(rect.X, value2);
             default:
                 return default(Point);
@@ -559,7 +559,7 @@ internal sealed partial class ShapeEditor
     private void InvalidateObject(SpreadView view, Worksheet worksheet, DrawingObject drawingObject)
     {
         // A chart sheet repaints the whole view instead of per-viewport bounds.
-        if (((ISheet)worksheet).Type == WorksheetType.Chart)
+        if (((ISheet)worksheet).Type == WorksheetType.ChartSheet)
         {
             view.Invalidate();
             return;
@@ -710,11 +710,11 @@ internal sealed partial class ShapeEditor
         if (node.HasValue && AdjustModifiers > 0)
         {
             Size size = pendingSize;
-            graphicsPath = anchorManager.PathBuilder.CreateAdjustPath(node, NodeRowIndex, NodeColumnIndex, freeFormPrevIndex, bendIndex, size, AdjustModifiers, ffb);
+            graphicsPath = anchorManager.FreeFormEditor.BuildSegmentPath(node, NodeRowIndex, NodeColumnIndex, freeFormPrevIndex, bendIndex, size, AdjustModifiers, ffb);
         }
         else
         {
-            graphicsPath = DrawingCore.CreatePath(ffb);
+            graphicsPath = DrawingLayoutEngine.CreateGeometryPath(ffb);
         }
 
         Matrix matrix = new Matrix();

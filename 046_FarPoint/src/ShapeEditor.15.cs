@@ -75,11 +75,11 @@ internal sealed partial class ShapeEditor
 				drawingCore.ShapeEditingData.Shape == shape)
 			{
 				// The shape under drawing edit gets picture handles, others shape handles.
-				anchorManager.PictureHandles.AddHandleBounds(shape, ref rect, orgRect, false, view.OwnerScaleDimension);
+				anchorManager.CropPainter.InflateBounds(shape, ref rect, orgRect, false, view.OwnerScaleDimension);
 			}
 			else
 			{
-				anchorManager.ShapeHandles.AddHandleBounds(shape, ref rect, orgRect, false, view.OwnerScaleDimension);
+				anchorManager.FramePainter.InflateBounds(shape, ref rect, orgRect, false, view.OwnerScaleDimension);
 			}
 			workRect.Union(rect);
 		}
@@ -293,7 +293,7 @@ internal sealed partial class ShapeEditor
 							if(!AllowsTextEdit)
 							{
 								Rectangle orgRect = GetShapeBounds(p.Root, drawingCore, view, j, i, shapeScaleFactor);
-								shapeMarker.ShapeHandles.AddHandleBounds(p, ref currentRect, orgRect, false, view.OwnerScaleDimension);
+								shapeMarker.FramePainter.InflateBounds(p, ref currentRect, orgRect, false, view.OwnerScaleDimension);
 								rect.Union(currentRect);
 							}
 
@@ -694,7 +694,7 @@ internal sealed partial class ShapeEditor
 				rect.Location = new Point();
 
 				int num = -1;
-				ShapeAdjustHandle shapeAdjustHandle = anchorManager.ShapeHandles.HitTestAdjustHandle((Shape)shape, ref rect, (int)d5, (int)d6, ref num, scale, view.OwnerScaleDimension);
+				ShapeAdjustHandle shapeAdjustHandle = anchorManager.FramePainter.HitTestAdjustHandle((Shape)shape, ref rect, (int)d5, (int)d6, ref num, scale, view.OwnerScaleDimension);
 				if(shapeAdjustHandle != null)
 				{
 					return new HitTestInfo(3, shape, num, default(FreeFormNode?));
@@ -756,7 +756,7 @@ internal sealed partial class ShapeEditor
 		UnflipPoint(ref relativePosition, shapeObj, vpRect);
 
 		FreeFormBuilder freeFormBuilder = CreateFreeFormBuilder(drawingCore.Worksheet, shapeObj, view, row, column, scale);
-		FreeFormNode? firstFreeFormNode_v2 = anchorManager.FreeFormHitTester.HitTestNode(relativePosition.X, relativePosition.Y, (ShapeEditingContext)drawingCore.ShapeEditingData, freeFormBuilder, view.OwnerScaleDimension, out p, out n, out nodeIndex);
+		FreeFormNode? firstFreeFormNode_v2 = anchorManager.FreeFormEditor.HitTestNode(relativePosition.X, relativePosition.Y, (FreeFormEditingData)drawingCore.ShapeEditingData, freeFormBuilder, view.OwnerScaleDimension, out p, out n, out nodeIndex);
 
 		return firstFreeFormNode_v2;
 	}
@@ -819,7 +819,7 @@ internal sealed partial class ShapeEditor
 
 		FreeFormBuilder freeFormBuilder = CreateFreeFormBuilder(drawingCore.Worksheet, shapeObj, view, row, column, scale);
 
-		if(anchorManager.FreeFormHitTester.HitTestPoint(relativePosition.X, relativePosition.Y, (ShapeEditingContext)drawingCore.ShapeEditingData, freeFormBuilder, true, out pathIndex, out startNodeIndex, out endNodeIndex))
+		if(anchorManager.FreeFormEditor.HitTestPath(relativePosition.X, relativePosition.Y, (FreeFormEditingData)drawingCore.ShapeEditingData, freeFormBuilder, true, out pathIndex, out startNodeIndex, out endNodeIndex))
 		{
 			return new Point(relativePosition.X, relativePosition.Y);
 		}

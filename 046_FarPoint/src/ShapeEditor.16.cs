@@ -34,7 +34,7 @@ internal sealed partial class ShapeEditor
         var hitY = Math.Max(originalWorksheetY, 0);
         var drawing = sheet.Drawing;
         var shapeEditingData = drawing.ShapeEditingData;
-        if (sheet.Type == WorksheetType.Chart)
+        if (sheet.Type == WorksheetType.ChartSheet)
         {
             // A chart sheet is read through Shapes[0] with no count check, so its chart must be
             // the first shape.
@@ -165,7 +165,7 @@ internal sealed partial class ShapeEditor
                 // or if it is not the connector itself, is not legacy, and is either unselected or
                 // text editing is allowed. The connector being dragged therefore never catches the
                 // hit unless it is composite.
-                if (CurrentInteraction == ShapeInteraction.DragResizing && dragTarget is ConnectionShape &&
+                if (CurrentInteraction == ShapeInteraction.Resizing && dragTarget is ConnectionShape &&
                     !(!ReferenceEquals(drawingObject, dragTarget) && (shape is not { Selected: true } || AllowsTextEdit) && !drawingObject.IsLegacy) &&
                     drawingObject is not ICompositeShape)
                 {
@@ -326,7 +326,7 @@ internal sealed partial class ShapeEditor
         Rectangle rect;
         var sheet = drawing.Worksheet;
         var displayFormula = sheet.View.DisplayFormulas;
-        if (sheetState.IsFreeForm && (sheet.Type != WorksheetType.Chart))
+        if (sheetState.IsFreeForm && (sheet.Type != WorksheetType.ChartSheet))
         {
             #region [-----Flip Case-----]
 
@@ -882,7 +882,7 @@ internal sealed partial class ShapeEditor
             Layer = bounds.Height,
             StartAnchor = startAnchor,
             EndAnchor = endAnchor,
-            ResizeAnchor = hasMoved && CurrentInteraction == ShapeInteraction.DragResizing ? resizeAnchor2 : ResizeAnchor.None,
+            ResizeAnchor = hasMoved && CurrentInteraction == ShapeInteraction.Resizing ? resizeAnchor2 : ResizeAnchor.None,
             Drawing = ConnectionTarget,
             ScaleX = scale,
             ScaleY = sender.OwnerScaleDimension,
@@ -912,7 +912,7 @@ internal sealed partial class ShapeEditor
         // While dragging a zoom-to-fit chart, sizes shown in a viewport other than the active one
         // are rescaled by scale / activeScale. For example, width 200 at scale 0.5 with
         // activeScale 1.0 becomes 100.
-        if (CurrentInteraction != ShapeInteraction.None && hasMoved && sheet.Type == WorksheetType.Chart && sheet.View.ZoomToFit)
+        if (CurrentInteraction != ShapeInteraction.None && hasMoved && sheet.Type == WorksheetType.ChartSheet && sheet.View.ZoomToFit)
         {
             if (ActiveRow != viewportRow || ActiveColumn != viewportColumn)
             {
@@ -929,7 +929,7 @@ internal sealed partial class ShapeEditor
         if (!hasMoved)
         {
             var interaction = CurrentInteraction;
-            if (interaction == ShapeInteraction.DragResizing || interaction == ShapeInteraction.Moving || interaction == ShapeInteraction.Rotating ||
+            if (interaction == ShapeInteraction.Resizing || interaction == ShapeInteraction.Moving || interaction == ShapeInteraction.Rotating ||
                 interaction == ShapeInteraction.Adjusting || interaction == ShapeInteraction.Connecting)
             {
                 returnv.Geometry = ShapeInteraction.None;

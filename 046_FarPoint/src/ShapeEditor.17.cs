@@ -85,7 +85,7 @@ internal sealed partial class ShapeEditor
         bool slicerOnly = false;
         // A chart sheet holding one selected slicer with no selected child blocks the move,
         // resize, delete, duplicate and cut keys. Copy and paste are still allowed for it.
-        bool slicer = wsheet.Type == WorksheetType.Chart && drawing.SelectedDrawingObjectCount == 1;
+        bool slicer = wsheet.Type == WorksheetType.ChartSheet && drawing.SelectedDrawingObjectCount == 1;
         if (slicer)
         {
             var shap = drawing.SelectedDrawingObjects[0];

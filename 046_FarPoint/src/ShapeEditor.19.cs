@@ -27,7 +27,7 @@ private bool TryBeginResize(Shape shape, Rectangle bounds, ref PointerState poin
     // top-left, so the bounds are moved to the origin before testing.
     bounds.Location = new Point();
 
-    adjustHandle = context.Resolver.HitTester.FindAdjustHandle(shape, ref bounds, (int)offsetX, (int)offsetY, ref handleIndex, pointer.Zoom, pointer.View.OwnerScaleDimension);
+    adjustHandle = context.Resolver.FramePainter.HitTestAdjustHandle(shape, ref bounds, (int)offsetX, (int)offsetY, ref handleIndex, pointer.Zoom, pointer.View.OwnerScaleDimension);
 
     if ((object)adjustHandle != null)
     {

@@ -545,7 +545,7 @@ internal sealed partial class ShapeEditor
 		bool flag = drawing.ShapeEditingData.ProcessingState == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.EditingProcessingState.EditingMouseDown;
 		GrapeCity.Drawing.Rectangle rectangle = this.CropStart;
 		GrapeCity.Drawing.Rectangle rectangle2 = this.CropEnd;
-		bool flag2 = this.spread.GetRootWorkbook().IsRightToLeftLayout() && ((GrapeCity.Spreadsheet.ISheet)activeSheet).Type != GrapeCity.Spreadsheet.WorksheetType.Chart;
+		bool flag2 = this.spread.GetRootWorkbook().IsRightToLeftLayout() && ((GrapeCity.Spreadsheet.ISheet)activeSheet).Type != GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 		if (this.CurrentInteraction == ShapeInteraction.Resizing)
 		{
 			// Undo the flip before resizing so the anchor and ratio work in unflipped coordinates.

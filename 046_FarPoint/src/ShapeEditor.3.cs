@@ -122,7 +122,7 @@ internal sealed partial class ShapeEditor {
 						DrawingObject shape3 = drawing.ShapeEditingData.Shape;
 						Rectangle rectangle2 = this.GetShapeBounds(shape3, drawing, f.View, f.Row, f.Column, f.Zoom);
 						int num8 = f.StartX - f.CurrentX;
-						SelectionFramePainter painter = this.anchorManager.SelectionPainter;
+						SelectionFramePainter painter = this.anchorManager.CropPainter;
 						this.resizeAnchor2 = painter.HitTestAnchor(shape3, rectangle2, num8, num2, f.View.OwnerScaleDimension);
 						if (this.resizeAnchor2 != ResizeAnchor.None) {
 							switch (RotateAnchor(this.resizeAnchor2, ((Shape)shape3).Rotation)) {

@@ -700,7 +700,7 @@ internal sealed partial class ShapeEditor
 					{
 						this.isDragging = false;
 					}
-					if (this.CurrentInteraction == ShapeInteraction.Disabled || (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) && target.Locked && (targetShape == null || targetShape.LockedText)))
+					if (this.CurrentInteraction == ShapeInteraction.Disabled || (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.Objects) && target.Locked && (targetShape == null || targetShape.LockedText)))
 					{
 						return true;
 					}
@@ -716,7 +716,7 @@ internal sealed partial class ShapeEditor
 					return true;
 				}
 				// A locked object on a protected sheet is consumed without selection or drag.
-				if (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) && target.Locked && (targetShape == null || targetShape.LockedText))
+				if (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.Objects) && target.Locked && (targetShape == null || targetShape.LockedText))
 				{
 					return true;
 				}
@@ -841,7 +841,7 @@ internal sealed partial class ShapeEditor
 										}
 									}
 								}
-								else if (!selectedTarget.Selected && (SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) || !selectedTarget.Locked))
+								else if (!selectedTarget.Selected && (SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.Objects) || !selectedTarget.Locked))
 								{
 									Shape chartShape = targetShape.FindChartShape(true);
 									if (chartShape != null)
@@ -912,11 +912,11 @@ internal sealed partial class ShapeEditor
 						{
 							return true;
 						}
-						if (!this.isResizing && (SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) || !targetShape.LockedText) && e.Clicks == 2)
+						if (!this.isResizing && (SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.Objects) || !targetShape.LockedText) && e.Clicks == 2)
 						{
 							this.isResizing = true;
 						}
-						if (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.EditObjects) && targetShape.Locked)
+						if (!SpreadView.IsSheetUnlockedFor(sheet, WorksheetLocks.Objects) && targetShape.Locked)
 						{
 							return true;
 						}

@@ -18,6 +18,12 @@ internal sealed partial class ShapeEditor
         get { return (GrapeCity.Spreadsheet.Drawing.DrawingObject)this.dragTarget != null; }
     }
 
+    /// <summary>Gets whether a form control took the mouse press (a list dragged past its edge scrolls).</summary>
+    internal bool IsControlPressed
+    {
+        get { return this.CurrentInteraction == ShapeInteraction.Interacting; }
+    }
+
     /// <summary>Gets whether the text of a shape is being edited.</summary>
     internal bool IsEditing
     {

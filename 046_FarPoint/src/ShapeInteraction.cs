@@ -7,7 +7,10 @@ internal enum ShapeInteraction
     None,
     /// <summary>Interaction with shapes is not allowed (the sheet or the object is locked).</summary>
     Disabled,
-    /// <summary>The pointer went down on an object; what follows is not decided yet.</summary>
+    /// <summary>
+    /// The pointer went down on an enabled form control (button, list, scroll bar...), which takes
+    /// the mouse; dragging it past the control's edge scrolls the control.
+    /// </summary>
     Interacting,
     /// <summary>A shape is selected and waits for the next gesture.</summary>
     ShapeSelected,
@@ -17,8 +20,6 @@ internal enum ShapeInteraction
     Dragging,
     /// <summary>A shape is resized by a grab handle.</summary>
     Resizing,
-    /// <summary>A shape is resized while it is dragged out.</summary>
-    DragResizing,
     /// <summary>A shape is rotated by its rotate handle.</summary>
     Rotating,
     /// <summary>An adjustment handle of a shape is dragged.</summary>
@@ -43,8 +44,6 @@ internal enum ShapeInteraction
     ChartEditing,
     /// <summary>Ink annotations are drawn over the sheet.</summary>
     Annotating,
-    /// <summary>A scrolling form control (scroll bar, list) takes the mouse.</summary>
-    ScrollingControl,
     /// <summary>The context menu of a shape is open.</summary>
     ContextMenu
 }

@@ -1890,7 +1890,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // grouped data or while axes are updating.
             if (this.m_sheet == sheetView && sheetView != null && sheetView.EnableDiagonalLine && !(sheetView.DataModel is FarPoint.Win.Spread.Model.IGroupSupport) && !sheetView.isUpdatingAxes && diagonalLineDrawModel != null)
             {
-                global::CellRenderContext.m_a(diagonalLineDrawModel, sheetView, rowLayouts, rowIndex, rowCount, columnIndex, columnCount, zoomFactorDpiEffect, null, IsSheetRightToLeft());
+                global::CellRenderContext.DrawDiagonalLines(diagonalLineDrawModel, sheetView, rowLayouts, rowIndex, rowCount, columnIndex, columnCount, zoomFactorDpiEffect, null, IsSheetRightToLeft());
             }
         }
 
@@ -1992,7 +1992,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (sheetView.EnableDiagonalLine && !(sheetView.DataModel is FarPoint.Win.Spread.Model.IGroupSupport))
             {
-                return global::CellRenderContext.m_b(sheetView, null, null, rowLayouts, null, zoomFactor, IsSheetRightToLeft());
+                return global::CellRenderContext.CreateDiagonalLineMap(sheetView, null, null, rowLayouts, null, zoomFactor, IsSheetRightToLeft());
             }
             return null;
         }
@@ -2598,7 +2598,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             global::SpanIndex<global::ColumnSpanLayout> columnSpans = null;
             if (renderContext != null)
             {
-                columnSpans = renderContext.p_c;
+                columnSpans = renderContext.SpanLayouts;
             }
             // Rows after the last row with data or style cannot overflow and are skipped.
             int lastNonEmptyRow = Math.Min(lastRow, view.GetLastNonEmptyRow(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style));

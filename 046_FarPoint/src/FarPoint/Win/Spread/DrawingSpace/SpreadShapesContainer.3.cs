@@ -886,8 +886,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						viewSum = 0;
 
 						// Align by max
-						if (sp.Owner.ScrollBarMaxAlign && sp.HorizontalScrollbarMode != HorizontalScrollMode.None &&
-							sp.HorizontalScrollbarMode != HorizontalScrollMode.Disabled)
+						if (sp.Owner.ScrollBarMaxAlign && sp.HorizontalScrollbarMode != HorizontalScrollMode.Column &&
+							sp.HorizontalScrollbarMode != HorizontalScrollMode.PixelAndColumn)
 						{
 							for (actViewStartTrailingColumn = actMajorDivider - 1; actViewStartTrailingColumn >= sv.FrozenColumnCount; actViewStartTrailingColumn--)
 							{
@@ -907,8 +907,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 							if (!sp.Owner.ScrollBarMaxAlign)
 							{
 								int indx = ResolveColumnStart(actMajorDivider - 1, sv);
-								if (indx < sv.FrozenColumnCount || sp.HorizontalScrollbarMode == HorizontalScrollMode.None ||
-									sp.HorizontalScrollbarMode == HorizontalScrollMode.Disabled)
+								if (indx < sv.FrozenColumnCount || sp.HorizontalScrollbarMode == HorizontalScrollMode.Column ||
+									sp.HorizontalScrollbarMode == HorizontalScrollMode.PixelAndColumn)
 								{
 									viewSum = 0;
 								}

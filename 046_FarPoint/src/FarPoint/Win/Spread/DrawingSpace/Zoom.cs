@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // [3P]-45207: If zoom to fit has been set, display the zoom dlg with 
             // its option enabled.
             SheetView sheetView = spread.ActiveSheet as SheetView;
-            if (sheetView != null && sheetView.Worksheet.Type == WorksheetType.Chart)
+            if (sheetView != null && sheetView.Worksheet.Type == WorksheetType.ChartSheet)
             {
                 // A chart already in zoom-to-fit opens with Custom checked, showing the fitted
                 // percentage instead of a preset.
@@ -246,7 +246,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             argStartRowIndex = -1;
             argStartColumnIndex = -1;
 
-            if (ws.Type == WorksheetType.Chart)
+            if (ws.Type == WorksheetType.ChartSheet)
             {
                 // Chart sheets take their fit factor from the chart viewport, not from a cell
                 // range, so the out indexes stay -1.
@@ -399,7 +399,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             else if (this.radioButtonZoomFitSelection.Checked)
             {
-                if (_ralraNo.ActiveSheet.Worksheet.Type == WorksheetType.Chart)
+                if (_ralraNo.ActiveSheet.Worksheet.Type == WorksheetType.ChartSheet)
                 {
                     // On a chart sheet, zoom 0 is passed to the command for fit-to-selection, and
                     // the method returns before the range checks.
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 convert = Double.TryParse(this.textBoxZoomCustom.Text, out newValue);
                 if (convert)
                 {
-                    if (_ralraNo.ActiveSheet.Worksheet.Type == WorksheetType.Chart
+                    if (_ralraNo.ActiveSheet.Worksheet.Type == WorksheetType.ChartSheet
                         && ws.View.ZoomToFit && _current == newValue)
                     {
                         return;

@@ -1,6 +1,6 @@
 namespace GrapeCity.Drawing
 {
-    /// <summary>PatternType values as the callers name them.</summary>
+    /// <summary>The preset pattern of a shape fill (two colours in one of the drawing presets).</summary>
     public enum PatternType
     {
         Cross = 0,
@@ -15,14 +15,12 @@ namespace GrapeCity.Drawing
         DiagonalBrick = 9,
         DiagonalCross = 10,
         Divot = 11,
-        DotGrid = 12,
         DottedDiamond = 13,
         DottedGrid = 14,
         DownwardDiagonal = 15,
         Horizontal = 16,
         HorizontalBrick = 17,
         LargeCheck = 18,
-        LargeCheckerBoard = 19,
         LargeConfetti = 20,
         LargeGrid = 21,
         LightDownwardDiagonal = 22,
@@ -33,7 +31,6 @@ namespace GrapeCity.Drawing
         NarrowHorizontal = 27,
         NarrowVertical = 28,
         OpenDiamond = 29,
-        OutlinedDiamond = 30,
         Percent10 = 31,
         Percent20 = 32,
         Percent25 = 33,
@@ -49,7 +46,6 @@ namespace GrapeCity.Drawing
         Plaid = 43,
         Shingle = 44,
         SmallCheck = 45,
-        SmallCheckerBoard = 46,
         SmallConfetti = 47,
         SmallGrid = 48,
         SolidDiamond = 49,

@@ -260,7 +260,7 @@ namespace GrapeCity.Spreadsheet
         public ActionResult<Worksheet> Merge(int row, int column, int row2, int column2, bool across, bool joinOverlapped, bool checkContents, bool keepTopLeftOnly, bool notify, bool ignoreProtection)
         {
             var block = new Reference(row, column, row2, column2);
-            if (!ignoreProtection && Worksheet.IsProtected && !Worksheet.Locks.HasFlag(WorksheetLocks.FormatCells))
+            if (!ignoreProtection && Worksheet.IsProtected && Worksheet.Locks.HasFlag(WorksheetLocks.FormatCells))
                 return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "The sheet is protected.");
             if (!joinOverlapped && MergedCells.ContainsMergedCell(block.Row, block.Column, block.Row2, block.Column2))
                 return ActionResult<Worksheet>.Failed(Worksheet, UI.ActionCategory.Layout, block, "The block overlaps merged cells.");

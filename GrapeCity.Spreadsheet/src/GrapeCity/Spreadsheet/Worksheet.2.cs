@@ -591,10 +591,10 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsProtected => ProtectionMode != ProtectionMode.None;
 
-        /// <summary>Protects the sheet: locked cells can't change and only what <paramref name="allowed"/> names stays possible.</summary>
-        public void Protect(WorksheetLocks allowed, string password)
+        /// <summary>Protects the sheet: locked cells can't change, nor can what <paramref name="locks"/> names.</summary>
+        public void Protect(WorksheetLocks locks, string password)
         {
-            Locks = allowed;
+            Locks = locks;
             protectionPassword = password;
             ProtectionMode = ProtectionMode.Sheet;
             WorkbookSet?.NotifyState(CellStateEventArgs.FullUpdateEventArgs);

@@ -1,23 +1,14 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>WorksheetSubType values as the callers name them.</summary>
+    /// <summary>Which area of a sheet a (sub) worksheet is: the sheet itself or one of its header and footer areas.</summary>
     public enum WorksheetSubType
     {
+        /// <summary>The sheet's own cells.</summary>
         None = 0,
-        Cells = 1,
-        CellsArea = 2,
-        Column = 3,
-        ColumnFooter = 4,
-        ColumnHeader = 5,
-        Corner = 6,
-        CornerFooter = 7,
-        CornerHeader = 8,
-        DataArea = 9,
-        Footer = 10,
-        MainPlane = 11,
-        Row = 12,
-        RowFooter = 13,
-        RowHeader = 14,
-        Worksheet = 15,
+        ColumnHeader = 1,
+        RowHeader = 2,
+        ColumnFooter = 3,
+        CornerHeader = 4,
+        CornerFooter = 5,
     }
 }

@@ -1,30 +1,15 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>WorksheetType values as the callers name them.</summary>
+    /// <summary>The kind of a sheet (the numbers are the ones the grid casts: 4 a chart sheet, 5 a host's own sheet).</summary>
     public enum WorksheetType
     {
-        Default = 0,
-        Chart = 1,
-        Chart2 = 2,
-        ChartSheet = 3,
-        Chartsheet = 4,
+        Worksheet = 0,
+        /// <summary>An Excel 4 macro sheet.</summary>
+        Macro = 1,
+        /// <summary>An Excel 4 international macro sheet.</summary>
+        Excel4IntlMacroSheet = 2,
+        ChartSheet = 4,
+        /// <summary>A sheet a host keeps for itself (hidden, after the others).</summary>
         Custom = 5,
-        DatasheetEditor = 6,
-        Excel2013 = 7,
-        Excel4IntlMacroSheet = 8,
-        ExternalSheet = 9,
-        Macro = 10,
-        Normal = 11,
-        OLEPictureSheet = 12,
-        PDFSheet = 13,
-        PrintDocument = 14,
-        PrintSheet = 15,
-        Root = 16,
-        Sheet = 17,
-        Spread = 18,
-        SpreadsheetCore = 19,
-        Table = 20,
-        VBAModule = 21,
-        Worksheet = 22,
     }
 }

@@ -1,23 +1,22 @@
 namespace GrapeCity.Spreadsheet.API.PivotTables
 {
-    /// <summary>PivotCellType values as the callers name them.</summary>
+    /// <summary>What a cell of a pivot table is.</summary>
     public enum PivotCellType
     {
-        BlankCell = 0,
-        ColumnField = 1,
-        ColumnLabel = 2,
-        CustomSubtotal = 3,
-        Data = 4,
-        DataField = 5,
-        DataPivotField = 6,
-        Field = 7,
-        GrandTotal = 8,
-        GrandTotalRow = 9,
-        PivotField = 10,
-        PivotItem = 11,
-        RowLabel = 12,
-        Subtotal = 13,
-        Value = 14,
-        WhitespaceStubCell = 15,
+        /// <summary>A value of the data area.</summary>
+        Value = 0,
+        PivotItem = 1,
+        Subtotal = 2,
+        GrandTotal = 3,
+        DataField = 4,
+        PivotField = 5,
+        CustomSubtotal = 6,
+        /// <summary>The "Values" field (two data fields or more).</summary>
+        DataPivotField = 7,
+        BlankCell = 8,
+        /// <summary>The "Column Labels" caption over the column fields.</summary>
+        ColumnLabel = 9,
+        /// <summary>The "Row Labels" caption over the row fields.</summary>
+        RowLabel = 10,
     }
 }

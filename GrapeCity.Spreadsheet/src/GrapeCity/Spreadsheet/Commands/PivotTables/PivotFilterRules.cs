@@ -12,8 +12,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
         public static HashSet<object> Keep(PivotFilterType type, List<object> items, Dictionary<object, double> totals, object value1, object value2, bool wholeDays)
         {
             var keep = new HashSet<object>(KeyComparer.Instance);
-            string name = type.ToString();
-            if (name.StartsWith("Caption", StringComparison.Ordinal))
+            if (type >= PivotFilterType.CaptionEqual && type <= PivotFilterType.CaptionDoesNotBetween)
             {
                 foreach (var v in items) if (Caption(type, Text(v), Text(value1), Text(value2))) keep.Add(v);
                 return keep;
@@ -40,9 +39,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 }
                 return keep;
             }
-            if (name.StartsWith("Value", StringComparison.Ordinal) || name.StartsWith("Manual", StringComparison.Ordinal)
-                || type == PivotFilterType.GreaterThan || type == PivotFilterType.GreaterThanOrEqualTo || type == PivotFilterType.LessThan
-                || type == PivotFilterType.LessThanOrEqualTo || type == PivotFilterType.Between || type == PivotFilterType.NotBetween || type == PivotFilterType.NotEquals)
+            if (type >= PivotFilterType.ManualEqual && type <= PivotFilterType.ManualDoesNotBetween)
             {
                 double a = Number(value1), b = Number(value2);
                 foreach (var v in items) if (Compare(type, Total(totals, v), a, b)) keep.Add(v);
@@ -76,17 +73,13 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 case PivotFilterType.CaptionDoesNotEndWith: return !s.EndsWith(a, cmp);
                 case PivotFilterType.CaptionContains: return s.IndexOf(a, cmp) >= 0;
                 case PivotFilterType.CaptionDoesNotContain: return s.IndexOf(a, cmp) < 0;
-                case PivotFilterType.CaptionEqual:
-                case PivotFilterType.CaptionEqualsTo: return c == 0;
-                case PivotFilterType.CaptionNotEqual:
-                case PivotFilterType.CaptionNotEquals: return c != 0;
+                case PivotFilterType.CaptionEqual: return c == 0;
+                case PivotFilterType.CaptionNotEqual: return c != 0;
                 case PivotFilterType.CaptionGreaterThan: return c > 0;
                 case PivotFilterType.CaptionGreaterThanOrEqual: return c >= 0;
                 case PivotFilterType.CaptionLessThan: return c < 0;
                 case PivotFilterType.CaptionLessThanOrEqual: return c <= 0;
-                case PivotFilterType.CaptionIsBetween:
-                case PivotFilterType.CaptionbBetween: return c >= 0 && string.Compare(s, b, cmp) <= 0;
-                case PivotFilterType.CaptionIsNotBetween:
+                case PivotFilterType.CaptionIsBetween: return c >= 0 && string.Compare(s, b, cmp) <= 0;
                 case PivotFilterType.CaptionDoesNotBetween: return c < 0 || string.Compare(s, b, cmp) > 0;
                 default: return true;
             }
@@ -96,14 +89,14 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
         {
             switch (type)
             {
-                case PivotFilterType.ValueEqual: case PivotFilterType.ManualEqual: return x == a;
-                case PivotFilterType.ValueNotEqual: case PivotFilterType.ManualNotEqual: case PivotFilterType.NotEquals: return x != a;
-                case PivotFilterType.ValueGreaterThan: case PivotFilterType.ManualGreaterThan: case PivotFilterType.GreaterThan: return x > a;
-                case PivotFilterType.ValueGreaterThanOrEqual: case PivotFilterType.ManualGreaterThanOrEqual: case PivotFilterType.GreaterThanOrEqualTo: return x >= a;
-                case PivotFilterType.ValueLessThan: case PivotFilterType.ManualLessThan: case PivotFilterType.LessThan: return x < a;
-                case PivotFilterType.ValueLessThanOrEqual: case PivotFilterType.ManualLessThanOrEqual: case PivotFilterType.LessThanOrEqualTo: return x <= a;
-                case PivotFilterType.ValueBetween: case PivotFilterType.ManualBetween: case PivotFilterType.Between: return x >= Math.Min(a, b) && x <= Math.Max(a, b);
-                case PivotFilterType.ManualDoesNotBetween: case PivotFilterType.NotBetween: return x < Math.Min(a, b) || x > Math.Max(a, b);
+                case PivotFilterType.ManualEqual: return x == a;
+                case PivotFilterType.ManualNotEqual: return x != a;
+                case PivotFilterType.ManualGreaterThan: return x > a;
+                case PivotFilterType.ManualGreaterThanOrEqual: return x >= a;
+                case PivotFilterType.ManualLessThan: return x < a;
+                case PivotFilterType.ManualLessThanOrEqual: return x <= a;
+                case PivotFilterType.ManualBetween: return x >= Math.Min(a, b) && x <= Math.Max(a, b);
+                case PivotFilterType.ManualDoesNotBetween: return x < Math.Min(a, b) || x > Math.Max(a, b);
                 default: return true;
             }
         }
@@ -137,14 +130,14 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 case PivotFilterType.Q2: return Quarter(d) == 1;
                 case PivotFilterType.Q3: return Quarter(d) == 2;
                 case PivotFilterType.Q4: return Quarter(d) == 3;
-                case PivotFilterType.InEqualTo: return d == a;
-                case PivotFilterType.InNotEqualTo: return d != a;
-                case PivotFilterType.InBefore: return d < a;
-                case PivotFilterType.InBeforeOrEqualTo: return d <= a;
-                case PivotFilterType.InAfter:
-                case PivotFilterType.DateAfter: return d > a;
-                case PivotFilterType.AfterOrEqualTo: return d >= a;
-                case PivotFilterType.InBetween: return d >= a && d <= b;
+                case PivotFilterType.ValueEqual: return d == a;
+                case PivotFilterType.ValueNotEqual: return d != a;
+                case PivotFilterType.ValueLessThan: return d < a;
+                case PivotFilterType.ValueLessThanOrEqual: return d <= a;
+                case PivotFilterType.ValueGreaterThan: return d > a;
+                case PivotFilterType.ValueGreaterThanOrEqual: return d >= a;
+                case PivotFilterType.ValueBetween: return d >= a && d <= b;
+                case PivotFilterType.ValueNotBetween: return d < a || d > b;
                 default:
                     string name = type.ToString();
                     if (name.Length >= 2 && name[0] == 'M' && int.TryParse(name.Substring(1), out int month)) return d.Month == month;

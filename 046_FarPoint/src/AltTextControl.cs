@@ -5,6 +5,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.Drawing;
+using Color = System.Drawing.Color;
 
 internal class AltTextControl : UserControl, IDataAcceptor
 {
@@ -35,7 +36,7 @@ internal class AltTextControl : UserControl, IDataAcceptor
 
 	private void LocalizeTexts()
 	{
-		Control _local1 = base.FindForm();
+		System.Windows.Forms.Control _local1 = base.FindForm();
 		FarPoint.MultilingualResourcesManager _local2 = new FarPoint.MultilingualResourcesManager(typeof(AltTextControl));
 
 		this.Text = FarPoint.Win.Localizer.Instance.GetLocalizedText(_local1, "PictureFormat.Tab.AltText.Text", _local2.GetString("txtAltText"));

@@ -7,6 +7,7 @@ using GrapeCity.Core;
 using FarPoint;
 using FarPoint.Win.Spread;
 using System.Drawing;
+using ColumnHeader = System.Windows.Forms.ColumnHeader;
 
 internal partial class CustomDocumentPropertiesTab : UserControl
 {

@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
 
 /// <summary>
 /// Grid of fill swatches or icon-set icons laid out in 8 columns, with an optional "none" header

@@ -262,13 +262,13 @@ internal class FormControlAlignmentTab : UserControl, IDataAcceptor
             switch (textRotation)
             {
                 case 90:
-                    return TextOrientation.RotateDown90;
+                    return TextOrientation.Downward;
                 case -90:
-                    return TextOrientation.RotateUp90;
+                    return TextOrientation.Upward;
                 case 255:
                     return TextOrientation.Vertical;
                 default:
-                    return TextOrientation.LeftToRight;
+                    return TextOrientation.Horizontal;
             }
         }
         set
@@ -278,10 +278,10 @@ internal class FormControlAlignmentTab : UserControl, IDataAcceptor
                 case TextOrientation.Vertical:
                     SelectCell(3, 1);
                     break;
-                case TextOrientation.RotateDown90:
+                case TextOrientation.Downward:
                     SelectCell(3, 3);
                     break;
-                case TextOrientation.RotateUp90:
+                case TextOrientation.Upward:
                     SelectCell(3, 5);
                     break;
                 default:
@@ -312,9 +312,9 @@ internal class FormControlAlignmentTab : UserControl, IDataAcceptor
         {
             case TextOrientation.Vertical:
                 return Worksheet.Cells[3, 1].Locked;
-            case TextOrientation.RotateDown90:
+            case TextOrientation.Downward:
                 return Worksheet.Cells[3, 3].Locked;
-            case TextOrientation.RotateUp90:
+            case TextOrientation.Upward:
                 return Worksheet.Cells[3, 5].Locked;
             default:
                 return Worksheet.Cells[1, 1].Locked;
@@ -330,16 +330,16 @@ internal class FormControlAlignmentTab : UserControl, IDataAcceptor
         switch (orientation)
         {
             case TextOrientation.Vertical:
-                orientation = (mode) ? TextOrientation.RotateDown90 : TextOrientation.LeftToRight;
+                orientation = (mode) ? TextOrientation.Downward : TextOrientation.Horizontal;
                 break;
-            case TextOrientation.RotateDown90:
-                orientation = (mode) ? TextOrientation.RotateUp90 : TextOrientation.Vertical;
+            case TextOrientation.Downward:
+                orientation = (mode) ? TextOrientation.Upward : TextOrientation.Vertical;
                 break;
-            case TextOrientation.RotateUp90:
-                orientation = (mode) ? TextOrientation.LeftToRight : TextOrientation.RotateDown90;
+            case TextOrientation.Upward:
+                orientation = (mode) ? TextOrientation.Horizontal : TextOrientation.Downward;
                 break;
             default:
-                orientation = (mode) ? TextOrientation.Vertical : TextOrientation.RotateUp90;
+                orientation = (mode) ? TextOrientation.Vertical : TextOrientation.Upward;
                 break;
         }
         return orientation;

@@ -162,8 +162,8 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         // Lists every consolidation function except Average and Undefined in enum order. Localized
         // names are taken from items in that same order, so the resource string must have one
         // '#'-separated name per listed function.
-        foreach (GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction function in System.Enum.GetValues<GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction>()) {
-            if (function != GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction.Average && function != GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction.Undefined) {
+        foreach (GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction function in (GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction[])System.Enum.GetValues(typeof(GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction))) {
+            if (function != GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction.Average && function != GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction.None) {
                 ret.Add(new System.Tuple<GrapeCity.Spreadsheet.PivotTables.ConsolidationFunction, string>(function, items[i++]));
             }
         }

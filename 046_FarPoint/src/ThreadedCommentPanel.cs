@@ -4,6 +4,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
 
 /// <summary>
 /// Popup panel for one cell's threaded comment. The header view sits docked at the top and the
@@ -430,7 +433,7 @@ internal class ThreadedCommentPanel : UserControl
                         if (Popup is not null)
                         {
                             Popup.HidePopup();
-                            Popup.View.m_bdm();
+                            Popup.View.ActivateCommentingSheet();
                         }
                     }
                     else if (comment is not null)
@@ -439,7 +442,7 @@ internal class ThreadedCommentPanel : UserControl
                         ClearSelection();
                         if (Popup is not null)
                         {
-                            Popup.View.m_bdk(false, false, true);
+                            Popup.View.ResetCommentState(false, false, true);
                         }
                     }
                     else
@@ -447,7 +450,7 @@ internal class ThreadedCommentPanel : UserControl
                         if (Popup is not null)
                         {
                             Popup.HidePopup();
-                            Popup.View.m_bdk(true, true, true);
+                            Popup.View.ResetCommentState(true, true, true);
                         }
                     }
 
@@ -593,7 +596,7 @@ internal class ThreadedCommentPanel : UserControl
                     if (Popup is not null)
                     {
                         Popup.HasShown = false;
-                        Popup.View.m_bdk(false, false, true);
+                        Popup.View.ResetCommentState(false, false, true);
                     }
                     // editingView is scrolled into view before it is cleared, so the user stays at
                     // the comment that was just edited.
@@ -1232,7 +1235,7 @@ internal class ThreadedCommentPanel : UserControl
                     if (Popup is not null)
                     {
                         Popup.HidePopup();
-                        Popup.View.m_bdk(true, true, true);
+                        Popup.View.ResetCommentState(true, true, true);
                     }
                 }
                 else

@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread.Dialogs
 				return false;
 			}
 			Worksheet worksheet = (Worksheet)this.startSheet.AsWorksheet();
-			bool flag = worksheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+			bool flag = worksheet.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
 			Expression expression = worksheet.ParseFormula(source, 0, 0, new bool?(flag), false);
 			bool flag2 = expression != null;
 			if (flag2)
@@ -233,8 +233,8 @@ namespace FarPoint.Win.Spread.Dialogs
 				SpreadView rootWorkbook = this.spread.GetRootWorkbook();
 				GoalSeekCommand command = new GoalSeekCommand(formulaSheet, formulaRow, formulaColumn, targetValue, refSheet, this.changingRow, this.changingColumn);
 				CommandResult commandResult = rootWorkbook.RunAction(new CommandAction(command));
-				bool flag = activeSheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
-				CellReference reference = new CellReference(formulaRow, formulaColumn, CellRelation.AbsoluteAll);
+				bool flag = activeSheet.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
+				CellReference reference = new CellReference(formulaRow, formulaColumn, CellRelation.Absolute);
 				string text2 = flag ? FormulaEngine.UnparseA1Reference(reference) : FormulaEngine.UnparseR1C1Reference(reference);
 				object customData = commandResult.CustomData;
 				// The command reports success as a boxed true in CustomData. Any other value,
@@ -271,7 +271,7 @@ namespace FarPoint.Win.Spread.Dialogs
 			this.spread.ActiveView.IsModelessFormShowing = true;
 			base.ActiveControl = this.setCellTextBox;
 			Worksheet worksheet = (Worksheet)this.startSheet.AsWorksheet();
-			bool isA = worksheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
+			bool isA = worksheet.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
 			CellRange[] ranges = new CellRange[]
 			{
 				new CellRange(this.spread.ActiveSheet.ActiveRowIndex, this.spread.ActiveSheet.ActiveColumnIndex, 1, 1)

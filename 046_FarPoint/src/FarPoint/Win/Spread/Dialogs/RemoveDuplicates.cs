@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using FarPoint.Win.DPISupporting;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread.Dialogs
 {
@@ -295,7 +296,7 @@ namespace FarPoint.Win.Spread.Dialogs
 				row--;
 			}
 			RangeActionsCommand command = new RangeActionsCommand(worksheet, new Reference(row, column, row2, column2), array, chkMyDataHeader.Checked ? YesNoGuess.Yes : YesNoGuess.No);
-			((SpreadWorksheet2)worksheet).ownerSheet.GetFirstOwnerSpread().UndoManager.Execute(command);
+			((SpreadWorksheet2)worksheet).SheetView.GetFirstOwnerSpread().UndoManager.Execute(command);
 			base.DialogResult = DialogResult.OK;
 		}
 

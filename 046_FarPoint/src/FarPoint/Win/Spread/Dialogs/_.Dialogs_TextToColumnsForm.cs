@@ -231,8 +231,8 @@ namespace FarPoint.Win.Spread.Dialogs
                         m_RebuildFinishPanel = m_FinishPanelDirty = false;
 
                         Worksheet sheet = (Worksheet)startSheet.AsWorksheet();
-                        bool isA1Reference = sheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1;
-                        var curCell = new GrapeCity.CalcEngine.CellReference(m_Wizard_Source.Row, m_Wizard_Source.Column, GrapeCity.CalcEngine.CellRelation.RelativeBoth);
+                        bool isA1Reference = sheet.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1;
+                        var curCell = new GrapeCity.CalcEngine.CellReference(m_Wizard_Source.Row, m_Wizard_Source.Column, GrapeCity.CalcEngine.CellRelation.Relative);
                         // The source cell is written in the engine's current reference style, A1
                         // or R1C1, and becomes the default destination text.
                         string sourceFormula = isA1Reference ? GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(curCell) : GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(curCell);

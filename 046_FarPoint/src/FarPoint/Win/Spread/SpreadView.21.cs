@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
             activeScrollBarIndex = -1;
 
             SheetView sheetView = GetSheetView();
-            bool showForm = sheetView != null && ((ISheet)sheetView.Worksheet).Type == WorksheetType.Chart;
+            bool showForm = sheetView != null && ((ISheet)sheetView.Worksheet).Type == WorksheetType.ChartSheet;
             bool isSpreadSheet = this.HasHorizontalChildRelations();
 
             for (int index = 0; index < (horizontalScrollBars.Length); index++)

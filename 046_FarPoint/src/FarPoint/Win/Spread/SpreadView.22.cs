@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread
         private void HandleVerticalScroll(object sender, ScrollEventArgs e)
         {
             SheetView sheet = this.GetSheetView();
-            bool isChartSheet = sheet != null && sheet.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+            bool isChartSheet = sheet != null && sheet.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
             bool showMax = this.HasVerticalChildRelations();
 
             // Cleared before any pane is matched, so a pane index from an earlier scroll does not
@@ -610,7 +610,7 @@ namespace FarPoint.Win.Spread
                 global::GridLayout2 bounds = this.GetViewportLayout(true);
                 int barHeight = bounds.AnchorRow;
                 int barOffset = (bounds.RowHeaderHeight - barHeight) / 2;
-                if (sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart)
+                if (sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
                 {
                     if (this.horizontalScrollBars == null) return;
                     int rowCount = bounds.RowCount;

@@ -43,7 +43,7 @@ namespace FarPoint.Win.Spread
             UpdateEditorOverlay(activeSheet, false, false);
             EndCellEdit();
             SpreadViewportInfo viewport = GetCurrentViewportInfo();
-            bool isChartsheet = activeSheet.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chartsheet;
+            bool isChartsheet = activeSheet.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
             if (rowPane >= viewport.RowPaneCount)
             {
                 return;

@@ -788,49 +788,49 @@ namespace FarPoint.Win.Spread
 
 		internal BorderPainter EnhancedGridlineRenderer
 		{
-			get { return ClippedBorderPainter.Instance(); }
+			get { return InnerBorderPainter.GetInstance(); }
 		}
 		/// <summary>
 		/// Gets external instance of basic BorderRenderer for Enhanced Printing mode.
 		/// </summary>
 		internal BorderPainter EnhancedBorderRenderer
 		{
-			get { return BorderPainter.Instance(); }
+			get { return BorderPainter.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceOutlineRowHeaderRenderer
 		{
-			get { return OutlineRowHeaderRenderer.Instance(); }
+			get { return BorderLineCalculator.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceGridlineRowHeaderRenderer
 		{
-			get { return ClippedSideBorderPainter.Instance(); }
+			get { return SideBorderPainter.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceBorderRowHeaderRenderer
 		{
-			get { return SideBorderPainter.Instance(); }
+			get { return GradientSideBorderPainter.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceGridlineColumnHeaderRenderer
 		{
-			get { return ClippedCapBorderPainter.Ascending(); }
+			get { return ReversibleBorderPainter.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceBorderColumnHeaderRenderer
 		{
-			get { return CapBorderPainter.Ascending(); }
+			get { return DirectionalGradientBorderPainter.GetInstance(); }
 		}
 
 		internal BorderPainter EnhanceGridlineColumnFooterRenderer
 		{
-			get { return ClippedCapBorderPainter.Descending(); }
+			get { return ReversibleBorderPainter.GetTrailingInstance(); }
 		}
 
 		internal BorderPainter EnhanceBorderColumnFooterRenderer
 		{
-			get { return CapBorderPainter.Descending(); }
+			get { return DirectionalGradientBorderPainter.GetTrailingInstance(); }
 		}
 		
 		/// <summary>

@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread
 
             // A chart-only worksheet has no cells, so the anchor is at cell 0,0 and the raw
             // position is corrected by the viewport's virtual offset.
-            if (((GrapeCity.Spreadsheet.ISheet)sheet.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart)
+            if (((GrapeCity.Spreadsheet.ISheet)sheet.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
             {
                 double dX;
                 double dY;

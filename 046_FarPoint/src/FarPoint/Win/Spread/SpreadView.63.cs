@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread
                     return;
                 // Chart sheets take a separate path: only titles and the chart are painted, with
                 // no headers, cells or frozen lines.
-                flag = ((ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+                flag = ((ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
             }
             // Cached regions fully inside the current clip are dropped so they are rebuilt from
             // this paint. This only happens for the top-level view (no parentView2) and when the

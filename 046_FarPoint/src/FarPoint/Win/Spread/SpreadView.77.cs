@@ -62,7 +62,7 @@ namespace FarPoint.Win.Spread
 
 		internal bool CanSelectRange(SheetView sheet, int row, int column, int row2, int column2)
 		{
-			if (((ISheet)sheet.Worksheet).Type == WorksheetType.Chart)
+			if (((ISheet)sheet.Worksheet).Type == WorksheetType.ChartSheet)
 			{
 				return false;
 			}

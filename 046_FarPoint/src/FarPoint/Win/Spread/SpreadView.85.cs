@@ -444,7 +444,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal bool CanActivateSheet(GrapeCity.Spreadsheet.ISheet sheet)
         {
-            if (sheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart)
+            if (sheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
             {
                 IFormulaEditor2 editor = this.FormulaEditor;
                 if (editor != null && editor.CanCopy)

@@ -184,7 +184,7 @@ namespace FarPoint.Win.Spread
 		{
 			SheetView activeSheetView = GetSheetView();
             // Chart sheets and a missing view have no column grid, so the result is an empty list.
-            if (activeSheetView == null || ((GrapeCity.Spreadsheet.ISheet)activeSheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart)
+            if (activeSheetView == null || ((GrapeCity.Spreadsheet.ISheet)activeSheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
 			{
 				return new ColumnSegmentList();
 			}

@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread
 		private int ChartAnchorRow;
 		private int ChartAnchorColumn;
 		private object chartHost;
-		private IChartIndicatorSource chartContext;
+		private IIndicatorProvider chartContext;
 		internal FarPoint.Win.Spread.Chart.IIndicator ActiveIndicator;
 		private SpreadView.SeriesHolder indicatorSource;
 		private string customGroupBarText;

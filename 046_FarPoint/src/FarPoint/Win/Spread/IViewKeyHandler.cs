@@ -1,0 +1,13 @@
+using System.Windows.Forms;
+
+namespace FarPoint.Win.Spread
+{
+    /// <summary>
+    /// Handles a key the view passes on; the handler that claims editing on a view
+    /// (SpreadView.TryClaimEditOwner) keeps it until it releases it.
+    /// </summary>
+    internal interface IViewKeyHandler
+    {
+        void HandleKey(SpreadView view, KeyEventArgs e);
+    }
+}

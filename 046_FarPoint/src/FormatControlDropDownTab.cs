@@ -58,7 +58,7 @@ internal sealed class FormatControlDropDownTab : UserControl, IDataAcceptor
 
     private RalraNo Spread
     {
-        get { return ((SpreadWorksheet2)(object)_sheet).Host.RalraNo; }
+        get { return ((SpreadWorksheet2)(object)_sheet).SheetView.RalraNo; }
     }
 
     /// <summary>

@@ -81,13 +81,13 @@ internal sealed class FormatControlListBoxTab : UserControl, IDataAcceptor
         // A mode outside the three cases leaves every radio button as it was.
         switch (format.MultiSelect)
         {
-            case GrapeCity.Spreadsheet.Drawing.SelectionMode.Single:
+            case GrapeCity.Spreadsheet.Drawing.SelectionMode.One:
                 rdSingle.Checked = true;
                 break;
-            case GrapeCity.Spreadsheet.Drawing.SelectionMode.Multi:
+            case GrapeCity.Spreadsheet.Drawing.SelectionMode.MultiSimple:
                 rdMulti.Checked = true;
                 break;
-            case GrapeCity.Spreadsheet.Drawing.SelectionMode.Extend:
+            case GrapeCity.Spreadsheet.Drawing.SelectionMode.MultiExtended:
                 rdExtend.Checked = true;
                 break;
         }
@@ -122,15 +122,15 @@ internal sealed class FormatControlListBoxTab : UserControl, IDataAcceptor
         {
             if (rdSingle.Checked)
             {
-                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.Single;
+                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.One;
             }
             else if (rdMulti.Checked)
             {
-                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.Multi;
+                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.MultiSimple;
             }
             else if (rdExtend.Checked)
             {
-                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.Extend;
+                command.MultiSelect = GrapeCity.Spreadsheet.Drawing.SelectionMode.MultiExtended;
             }
         }
 

@@ -159,7 +159,7 @@ internal class FormatControlSpinnerTab : UserControl, IDataAcceptor
 
     private RalraNo SpreadControl
     {
-        get { return ((SpreadWorksheet2)(object)worksheet).ActiveView2.RalraNo; }
+        get { return ((SpreadWorksheet2)(object)worksheet).SheetView.RalraNo; }
     }
 
     /// <summary>

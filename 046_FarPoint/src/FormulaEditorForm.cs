@@ -2453,7 +2453,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
             // This refreshes the formula text box for the active cell. The view indexes are
             // converted to model indexes first.
             if (spreadView.FormulaTextBox != null)
-                spreadView.m_add(m_spread.GetModelRowFromViewRow(m_spread.ActiveRowIndex), m_spread.GetModelColumnFromViewColumn(m_spread.ActiveColumnIndex), true);
+                spreadView.SyncFormulaTextBox(m_spread.GetModelRowFromViewRow(m_spread.ActiveRowIndex), m_spread.GetModelColumnFromViewColumn(m_spread.ActiveColumnIndex), true);
 
             // This searches the owner form's control tree for a PropertyGrid and refreshes it so
             // it shows the new cell contents. When no owner is set, nothing is refreshed.

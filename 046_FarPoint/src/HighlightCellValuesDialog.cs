@@ -209,21 +209,21 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 object v;
                 // RetrieveValue yields either a formula string in value1 or a literal in v; value1
                 // takes precedence when both are set.
-                ConditionalFormattingUtils.RetrieveValue(spread, startSheet, cfEditor, tbFormula.Text, out value1, out v, ctb);
+                ConditionalFormattingUtils.ResolveFormulaAndValue(spread, startSheet, cfEditor, tbFormula.Text, out value1, out v, ctb);
                 object val = null;
                 string val2 = (v != null) ? v.ToString() : string.Empty;
                 if (!string.IsNullOrEmpty(value1))
                 {
                     // A text that parses as a number is stored as a Value so that it is compared
                     // numerically instead of being evaluated as a formula.
-                    if (ConditionalFormattingUtils.TryParseNumber(value1, out val))
+                    if (ConditionalFormattingUtils.TryParseValueLiteral(value1, out val))
                         rule.Value = val;
                     else
                         rule.Formula = ToDisplayFormula(value1);
                 }
                 else if (v != null)
                 {
-                    if (ConditionalFormattingUtils.TryParseNumber(val2, out val))
+                    if (ConditionalFormattingUtils.TryParseValueLiteral(val2, out val))
                         rule.Value = val;
                     else if (ConditionalFormattingUtils.IsFormula(val2))
                     {
@@ -291,7 +291,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
 
                 string val1;
                 object v;
-                ConditionalFormattingUtils.RetrieveValueAsText(spread, startSheet, cfEditor, tbFormula.Text, out val1, out v);
+                ConditionalFormattingUtils.GetFormulaAndValue(spread, startSheet, cfEditor, tbFormula.Text, out val1, out v);
 
 
                 if (!string.IsNullOrEmpty(val1))
@@ -657,7 +657,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 {
                     GrapeCity.CalcEngine.Expression expr;
                     Features2 valueType;
-                    ConditionalFormattingUtils.GetExpression(ss, startSheet, cfEditor, activeCell.Text, ConditionalFormattingValueType.Number, true, out expr, out valueType);
+                    ConditionalFormattingUtils.ParseRuleFormulaCore(ss, startSheet, cfEditor, activeCell.Text, ConditionalFormattingValueType.Number, true, out expr, out valueType);
 
                     // When the text reads as a literal, a bool, or an operator expression, the box
                     // is left empty rather than filled with it.
@@ -790,7 +790,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             {
                 return "";
             }
-            bool rs = ConditionalFormattingUtils.GetCellTypeByViewPoint(startSheet, this.targetRanges, out ctb);
+            bool rs = ConditionalFormattingUtils.TryGetUniformCellType(startSheet, this.targetRanges, out ctb);
 
             // The proposed value is the midpoint of the range, e.g. min 10 and max 30 give 20.
             double val = (minValue + maxValue) / 2;
@@ -821,7 +821,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             // The date midpoint is taken on ticks, e.g. the first and third of a month give the
             // second; summing two ticks values stays well within the range of long.
             long num = (maxDate.Ticks + minDate.Ticks) / 2;
-            bool rs = ConditionalFormattingUtils.GetCellTypeByViewPoint(startSheet, targetRanges, out ctb);
+            bool rs = ConditionalFormattingUtils.TryGetUniformCellType(startSheet, targetRanges, out ctb);
             DateTime val = new DateTime(num);
             if (rs && ctb != null)
             {
@@ -954,11 +954,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             {
                 if (!string.IsNullOrEmpty(tbFormula.Text) && tbFormula.Text.StartsWith("="))
                 {
-                    ConditionalFormattingUtils.GetExpression(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Formula, out expr, out valueType);
+                    ConditionalFormattingUtils.ParseRuleFormulaCore(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Formula, out expr, out valueType);
                 }
                 else
                 {
-                    ConditionalFormattingUtils.GetExpression(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Number, out expr, out valueType);
+                    ConditionalFormattingUtils.ParseRuleFormulaCore(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Number, out expr, out valueType);
                 }
             }
 

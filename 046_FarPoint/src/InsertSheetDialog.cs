@@ -28,7 +28,7 @@ internal class InsertSheetDialog : Form {
   item.Tag = WorksheetType.Worksheet;
   buttonList.Items.Add(item);
   item = new ListViewItem(res.GetString("InsertSheetDialog.ButtonCreateChartsheet.Text"), 1);
-  item.Tag = WorksheetType.Chartsheet;
+  item.Tag = WorksheetType.ChartSheet;
   buttonList.Items.Add(item);
   this.btnOk.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.OK");
   this.btnCancel.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");

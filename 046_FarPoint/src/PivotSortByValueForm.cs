@@ -57,7 +57,7 @@ internal class PivotSortByValueForm : Form
 		this.selectedCell = selectedCell;
 		// The default is Row whenever the table has any row fields, otherwise Column.
 		// OnDirectionChanged updates it after the user chooses.
-		sortOrientation = pivotTable.RowFields.Count > 0 ? SortOrientation.Row : SortOrientation.Column;
+		sortOrientation = pivotTable.RowFields.Count > 0 ? SortOrientation.Rows : SortOrientation.Columns;
 		InitializeComponent();
 		// At this point no handler is attached yet, so this only sets the initial check and does
 		// not refresh the summary.
@@ -76,12 +76,12 @@ internal class PivotSortByValueForm : Form
 		// Testing both sender and Checked makes each user change act only once.
 		if (sender == rdLeftToRight && rdLeftToRight.Checked)
 		{
-			sortOrientation = SortOrientation.Column;
+			sortOrientation = SortOrientation.Columns;
 			RefreshSummary();
 		}
 		else if (sender == rdTopToBottom && rdTopToBottom.Checked)
 		{
-			sortOrientation = SortOrientation.Row;
+			sortOrientation = SortOrientation.Rows;
 			RefreshSummary();
 		}
 	}
@@ -108,7 +108,7 @@ internal class PivotSortByValueForm : Form
 		IPivotCell selectedCell = this.selectedCell;
 		IPivotTable pivotTable = this.pivotTable;
 
-		var mySortOrientation = SortOrientation.Row;
+		var mySortOrientation = SortOrientation.Rows;
 		FieldSortType myType = FieldSortType.None;
 
 
@@ -121,7 +121,7 @@ internal class PivotSortByValueForm : Form
 				// direction. Both direction radios are disabled so it cannot be changed.
 				if ((pivotTable.RowFields.Count == 0) || (pivotTable.ColumnFields.Count == 0))
 				{
-					mySortOrientation = SortOrientation.Row;
+					mySortOrientation = SortOrientation.Rows;
 
 					rdLeftToRight.Enabled = false;
 					rdTopToBottom.Enabled = false;
@@ -184,7 +184,7 @@ internal class PivotSortByValueForm : Form
 			rdSmallToLargest.Checked = true;
 			rdLargestToSmallest.Checked = false;
 		}
-		if (mySortOrientation == SortOrientation.Row)
+		if (mySortOrientation == SortOrientation.Rows)
 		{
 			rdTopToBottom.Checked = true;
 			rdLeftToRight.Checked = false;
@@ -235,7 +235,7 @@ internal class PivotSortByValueForm : Form
 		// indexed with fieldIndex only in the else branch below.
 		if (fieldIndex == -2)
 		{
-			if (sortOrientation == SortOrientation.Row)
+			if (sortOrientation == SortOrientation.Rows)
 			{
 				// SelectedValueFieldIndex of -1 means no data field was resolved. A generic
 				// summary is shown, and DataFields is never indexed with -1.
@@ -346,7 +346,7 @@ internal class PivotSortByValueForm : Form
 			string sColumnTitle = pivotTable.PivotFields[fieldIndex].Caption;
 			string oSummaryText;
 			// Look at hierarchy on current column
-			if (sortOrientation == SortOrientation.Row)
+			if (sortOrientation == SortOrientation.Rows)
 			{
 				IPivotItems oColItems = selectedCell.ColumnItems;
 				if (oColItems != null)

@@ -1285,7 +1285,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         {
                             bool isDesignMode = spread != null && spread.IsDesignBehaviorEnabled;
                             bool hasLockedCell = isWorksheetProtected && worksheet.ContainsLockedCell();
-                            bool hasCells = worksheet != null && ((ISheet)worksheet).Type != WorksheetType.Chart &&
+                            bool hasCells = worksheet != null && ((ISheet)worksheet).Type != WorksheetType.ChartSheet &&
                                             worksheet.RowCount > 0 && worksheet.ColumnCount > 0;
                             // Format Cells needs a sheet with cells; when locked cells are
                             // protected it also needs design mode or the FormatCells lock open.
@@ -1465,7 +1465,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                     bool tmp;
                     // Sort orientation is Row when any row fields exist, otherwise Column.
                     if (!PivotSelectionHelper.TryGetSortTarget(pivotTable, activeCellCell, 
-                        pivotTable.RowFields.Count > 0 ? GrapeCity.Spreadsheet.SortOrientation.Row : GrapeCity.Spreadsheet.SortOrientation.Column,
+                        pivotTable.RowFields.Count > 0 ? GrapeCity.Spreadsheet.SortOrientation.Rows : GrapeCity.Spreadsheet.SortOrientation.Columns,
                         out index, out fieldIndex, out sortType, out tmp))
                     {
                         break;
@@ -1815,7 +1815,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
     /// </summary>
     internal static Command CreateSortCommand(IPivotTable pivotTable, bool newIsAsc, IPivotCell cell, out int index, out int fieldIndex, out GrapeCity.Spreadsheet.SortType sortType)
     {
-        if (PivotSelectionHelper.TryGetSortTarget(pivotTable, cell,  pivotTable.RowFields.Count > 0 ? GrapeCity.Spreadsheet.SortOrientation.Row : GrapeCity.Spreadsheet.SortOrientation.Column, out index, out fieldIndex, out sortType, out bool manualDragDrop))
+        if (PivotSelectionHelper.TryGetSortTarget(pivotTable, cell,  pivotTable.RowFields.Count > 0 ? GrapeCity.Spreadsheet.SortOrientation.Rows : GrapeCity.Spreadsheet.SortOrientation.Columns, out index, out fieldIndex, out sortType, out bool manualDragDrop))
         {
             return PivotTableCommand.SortField(pivotTable, index, newIsAsc ? FieldSortType.Ascending : FieldSortType.Descending, fieldIndex, sortType);
         }

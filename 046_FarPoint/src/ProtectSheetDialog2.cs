@@ -84,7 +84,7 @@ internal class ProtectSheetDialog2 : InputTextDialog
 		SpreadWinUIManager spreadWinUIManager = spread.AsWorkbook().WorkbookSet.UIManager as SpreadWinUIManager;
 		// A full cell update is raised after either change so the UI reflects the new protection
 		// state.
-		spreadWinUIManager?.RaiseStateChanged(StateEventArgs.GetFullUpdateEventArgs(StateType.Cells));
+		spreadWinUIManager?.RaiseStateChanged(StateEventArgs.GetFullUpdateEventArgs(StateType.Cell));
 		base.DialogResult = DialogResult.OK;
 	}
 

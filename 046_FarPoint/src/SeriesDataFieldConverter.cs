@@ -35,7 +35,7 @@ class SeriesDataFieldConverter : ExpandableObjectConverter {
 						typeof(ChartDataSetting),
 						typeof(DataOrientation)
 					}),
-				new object[] { fld.Spread, fld.FieldName, fld.m_GetFormulaOrValue(), fld.DataType, fld.DataSetting, fld.DataOrientation }, true);
+				new object[] { fld.Spread, fld.FieldName, fld.GetFormulaOrValue(), fld.DataType, fld.DataSetting, fld.DataOrientation }, true);
 		}
 
 		return base.ConvertTo(context, culture, value, destinationType);

@@ -207,15 +207,15 @@ internal class SortingItemControl : UserControl
         switch (_cbSortOn.SelectedIndex)
         {
             case 0:
-                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.CellValues,
+                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Value,
                     _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending);
                 return true;
             case 1:
-                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.CellColor, 
+                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Background, 
                     _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending).SortOnValue = _cbOrderBy1.Picker.SelectedFill;
                 return true;
             case 2:
-                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.FontColor,
+                (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Foreground,
                     _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending).SortOnValue = _cbOrderBy1.Picker.SelectedFill.PatternColor;
                 return true;
             case 3:
@@ -257,10 +257,10 @@ internal class SortingItemControl : UserControl
         {
             switch (sortField.SortOn)
             {
-                case SortOn.CellValues:
+                case SortOn.Value:
                     _cbSortOn.SelectedIndex = 0;
                     break;
-                case SortOn.CellColor:
+                case SortOn.Background:
                     // Fills are loaded before the index change, and the selected fill is set after
                     // it. That way the refresh triggered by the index change cannot replace the
                     // stored choice.
@@ -271,7 +271,7 @@ internal class SortingItemControl : UserControl
                     _cbOrderBy1.Picker.SelectedFill = ((IInterior)sortField.SortOnValue).ToFill();
                     _cbOrderBy1.Picker.Mode = IconPicker.PickerKind.Pattern;
                     break;
-                case SortOn.FontColor:
+                case SortOn.Foreground:
                     bool hasCF2;
                     Fill[] fillList2 = FilterHelpers.GetFontColorFills(data, out hasCF2, false);
                     _cbOrderBy1.Picker.SetFills(fillList2, true, workBook);

@@ -581,7 +581,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
             PrintInfo info = sheet.PrintInfo;
             if (info.printSession != null)
             {
-                pageIndex -= info.printSession.TotalPageNumberDown;
+                pageIndex -= info.printSession.Count;
             }
 
             if (info.PrintNotes == PrintNotes.AtEnd && info.currentRow > 0)
@@ -1047,7 +1047,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
         SheetView sheet = this.mySpread.Sheets[index];
         PrintInfo info = sheet.PrintInfo;
         GrapeCity.Spreadsheet.ISheet worksheet = sheet.Worksheet;
-        bool isChartSheet = worksheet != null && worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+        bool isChartSheet = worksheet != null && worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
         // Chart sheets follow their stored orientation only. Auto is not resolved through the page
         // state for them, so Auto shows as landscape.
         if (isChartSheet)
@@ -1061,7 +1061,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
                 pbOreintation.ListPanel.SelectedIndex = 1;
             }
         }
-        else if (info.Orientation == PrintOrientation.Landscape || (info.Orientation == PrintOrientation.Auto && this.mySpread.PageState.AutoLandscape))
+        else if (info.Orientation == PrintOrientation.Landscape || (info.Orientation == PrintOrientation.Auto && this.mySpread.PageState.IsCustomPaper))
         {
             pbOreintation.ListPanel.SelectedIndex = 1;
         }
@@ -1364,8 +1364,8 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
         if ((pageEnd != -1 && pageStart > pageEnd) || (this.LblOf.Tag != null && (int)this.LblOf.Tag < pageStart))
         {
             MessageBox.Show(this.rsm.GetString("NothingToPrint"));
-            state.PageEnd = -1;
-            state.PageStart = -1;
+            state.CurrentSheetIndex = -1;
+            state.CurrentPageIndex = -1;
             return;
         }
 
@@ -1383,8 +1383,8 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
 
         // End is set before start. A value of -1 for either one means that side of the range is
         // open.
-        state.PageEnd = pageEnd;
-        state.PageStart = pageStart;
+        state.CurrentSheetIndex = pageEnd;
+        state.CurrentPageIndex = pageStart;
         this.pnPrintPreview.Document.Print();
     }
 

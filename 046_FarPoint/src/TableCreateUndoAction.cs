@@ -174,7 +174,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                             this.sheet.IsLoading = true;
                             // IsLoading suppresses the usual paste side effects while the saved
                             // cells are written back. The previous value is always restored.
-                            this.sheet.PasteFromDataObject(FarPoint.Win.Spread.ClipboardPasteOptions.All, dataObject, this.savedRange, true);
+                            this.sheet.PasteInternal(FarPoint.Win.Spread.ClipboardPasteOptions.All, dataObject, this.savedRange, true);
                         } finally {
                             // The active cell is kept where it was, so the paste does not move it.
                             this.sheet.SetActiveCell(activeRow, activeColumn);
@@ -191,7 +191,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     bool wasLoadingBefore = this.sheet.IsLoading;
                     try {
                         this.sheet.IsLoading = true;
-                        this.sheet.PasteFromDataObject(FarPoint.Win.Spread.ClipboardPasteOptions.All, selectionData, this.savedRange, true);
+                        this.sheet.PasteInternal(FarPoint.Win.Spread.ClipboardPasteOptions.All, selectionData, this.savedRange, true);
                     } finally {
                         savedCells = null;
                         this.sheet.IsLoading = wasLoadingBefore;
@@ -226,7 +226,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 // autofit reaches the last row.
                 this.rowCount = this.sheet.RowCount;
             }
-            this.sheet.Worksheet.OwnerWorkbook.RestoreIsCopiedTable(false);
+            this.sheet.Worksheet.WorkbookImpl.RestoreIsCopiedTable(false);
             bool attached;
             if (!this.fromSelection && !this.table.DataRange.Equals((object)this.range)) {
                 // When the table's data range differs from the requested range, the third flag is

@@ -101,7 +101,7 @@ class TableMoveUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction
 				if (updateRowHeight) {
 					// Row heights move with the block, from dataRange.Row+from to its final start,
 					// which matches the undo arithmetic.
-					this.sheetView.Worksheet.m_z(new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + this.fromIndex, dataRange.Column, this.count, dataRange.ColumnCount), new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + ((this.fromIndex > this.toIndex) ? this.toIndex : (this.toIndex - this.count + 1)), dataRange.Column, this.count, dataRange.ColumnCount), false);
+					this.sheetView.Worksheet.CopyAutoRowHeights(new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + this.fromIndex, dataRange.Column, this.count, dataRange.ColumnCount), new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + ((this.fromIndex > this.toIndex) ? this.toIndex : (this.toIndex - this.count + 1)), dataRange.Column, this.count, dataRange.ColumnCount), false);
 				}
 				this.SelectMovedRange(tableView.Owner, dataRange, this.fromIndex, this.toIndex, this.count, this.moveRows);
 				return true;

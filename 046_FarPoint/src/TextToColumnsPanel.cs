@@ -100,7 +100,7 @@ internal class TextToColumnsPanel : UserControl
         // in the grid.
         var charSize = MeasureCharacterSize(spread, newStyleFont);
         spread.HorizontalScrollBarPolicy = ScrollBarPolicy.Always;
-        spread.HorizontalScrollBarMode = HorizontalScrollMode.ChangeDisplayPosition;
+        spread.HorizontalScrollBarMode = HorizontalScrollMode.Pixel;
         // One horizontal scroll step equals the width of one measured character, so the monospaced
         // preview scrolls by whole character positions.
         spread.HorizontalScrollBarSmallChange = charSize.Width;

@@ -329,7 +329,7 @@ namespace FarPoint.Win.Spread
 				return;
 			var sheet = ((GrapeCity.Spreadsheet.Workbook)owner.AsWorkbook()).ActiveSheet;
 			// Zoom-to-fit applies only when the active sheet is a chart sheet with ZoomToFit set.
-			if (sheet == null || ((GrapeCity.Spreadsheet.ISheet)sheet).Type != GrapeCity.Spreadsheet.WorksheetType.Chart || !sheet.View.ZoomToFit)
+			if (sheet == null || ((GrapeCity.Spreadsheet.ISheet)sheet).Type != GrapeCity.Spreadsheet.WorksheetType.ChartSheet || !sheet.View.ZoomToFit)
 				return;
 			
 			SpreadView view = owner.GetRootWorkbook();

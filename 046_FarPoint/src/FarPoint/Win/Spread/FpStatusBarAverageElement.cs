@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread
 			{
 				list.Add(sheet.SelectionModel[h]);
 			}
-			list = CellRangeConverter2.NormalizeRanges(list, sheet.RowCount, sheet.ColumnCount);
+			list = CellRangeConverter2.GetUncoveredRanges(list, sheet.RowCount, sheet.ColumnCount);
 			if (list == null)
 				return;
 			for(int itr = 0;itr < list.Count;itr++)

@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
 				{
 					list.Add(sheet.SelectionModel[j]);
 				}
-				list = CellRangeConverter2.NormalizeRanges(list, sheet.RowCount, sheet.ColumnCount);
+				list = CellRangeConverter2.GetUncoveredRanges(list, sheet.RowCount, sheet.ColumnCount);
 				if (list == null)
 					return;
 

@@ -144,7 +144,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Overlapping selections are merged first, so each cell adds to cellCount once. A
                 // null result aborts the update with no change event.
-                list = CellRangeConverter2.MergeUnionList_Step2(list, activeSheet.RowCount, activeSheet.ColumnCount);
+                list = CellRangeConverter2.GetUncoveredRanges(list, activeSheet.RowCount, activeSheet.ColumnCount);
                 if (list == null)
                 {
                     return;

@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Merging keeps overlapping selections from visiting a cell twice. It cannot
                 // change the minimum, but it keeps cellCount exact.
-                list = CellRangeConverter2.MergeUnionList_Step2(list, activeSheet.RowCount, activeSheet.ColumnCount);
+                list = CellRangeConverter2.GetUncoveredRanges(list, activeSheet.RowCount, activeSheet.ColumnCount);
                 if (list == null)
                 {
                     return;

@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Overlapping selections are merged first so a cell selected twice is counted
                 // once. A null result leaves the previous value and raises no change event.
-                list = CellRangeConverter2.MergeUnionList_Step2(list, activeSheet.RowCount, activeSheet.ColumnCount);
+                list = CellRangeConverter2.GetUncoveredRanges(list, activeSheet.RowCount, activeSheet.ColumnCount);
                 if (list == null)
                 {
                     return;

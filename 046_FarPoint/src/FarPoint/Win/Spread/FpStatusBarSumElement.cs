@@ -174,7 +174,7 @@ namespace FarPoint.Win.Spread
 			{
 				list.Add(sheet.SelectionModel[h]);
 			}
-			list = CellRangeConverter2.NormalizeRanges(list, sheet.RowCount, sheet.ColumnCount);
+			list = CellRangeConverter2.GetUncoveredRanges(list, sheet.RowCount, sheet.ColumnCount);
 			if (list == null)
 				return;
 

@@ -439,7 +439,7 @@ namespace FarPoint.Win.Spread
             }
             // Normalizing against the sheet size turns whole-row or whole-column selections into
             // bounded ranges; a null result clears the value.
-            list = CellRangeConverter2.NormalizeRanges(list, activeSheet.RowCount, activeSheet.ColumnCount);
+            list = CellRangeConverter2.GetUncoveredRanges(list, activeSheet.RowCount, activeSheet.ColumnCount);
             if (list == null)
             {
                 value = null;

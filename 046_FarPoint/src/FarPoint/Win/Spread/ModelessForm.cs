@@ -430,19 +430,19 @@ namespace FarPoint.Win.Spread
             // This repaints only the border strips of the range: the top row, then the bottom row,
             // then the left and right columns between them. For example, Row 2 with RowCount 4
             // covers the top row 2, the bottom row 5, and side rows 3-4.
-            spreadView.XInvalidateSelection(cellRange.Row, cellRange.Column, 1, cellRange.ColumnCount, true, true);
+            spreadView.InvalidateCellRange(cellRange.Row, cellRange.Column, 1, cellRange.ColumnCount, true, true);
 
             if (cellRange.RowCount > 1)
             {
-                spreadView.XInvalidateSelection(cellRange.Row + cellRange.RowCount - 1, cellRange.Column, 1, cellRange.ColumnCount, true, true);
+                spreadView.InvalidateCellRange(cellRange.Row + cellRange.RowCount - 1, cellRange.Column, 1, cellRange.ColumnCount, true, true);
             }
             if (cellRange.RowCount > 2)
             {
-                spreadView.XInvalidateSelection(cellRange.Row + 1, cellRange.Column, cellRange.RowCount - 2, 1, true, true);
+                spreadView.InvalidateCellRange(cellRange.Row + 1, cellRange.Column, cellRange.RowCount - 2, 1, true, true);
 
                 if (cellRange.ColumnCount > 1)
                 {
-                    spreadView.XInvalidateSelection(cellRange.Row + 1, cellRange.Column + cellRange.ColumnCount - 1, cellRange.RowCount - 2, 1, true, true);
+                    spreadView.InvalidateCellRange(cellRange.Row + 1, cellRange.Column + cellRange.ColumnCount - 1, cellRange.RowCount - 2, 1, true, true);
                 }
             }
 

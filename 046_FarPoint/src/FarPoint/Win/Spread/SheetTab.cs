@@ -147,7 +147,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
         }
     }
@@ -201,7 +201,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
         }
     }
@@ -288,7 +288,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
         }
     }
@@ -354,7 +354,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
 
         } 
@@ -419,7 +419,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
         }
     }
@@ -523,7 +523,7 @@ public class SheetTab : ISerializeSupport
             RalraNo owner = m_owner as RalraNo;
             if (owner != null)
             {
-                owner.GetRootWorkbook().m_ahf();
+                owner.GetRootWorkbook().InvalidateAndEnsureTabVisible();
             }
         }
     }

@@ -1539,7 +1539,7 @@ namespace FarPoint.Win.Spread
 			get
 			{
 				Worksheet sheet = ActiveWorkbookSheet;
-				return sheet != null && ( (ISheet)sheet ).Type != WorksheetType.Chart && sheet.RowCount > 0 && sheet.ColumnCount > 0;
+				return sheet != null && ( (ISheet)sheet ).Type != WorksheetType.ChartSheet && sheet.RowCount > 0 && sheet.ColumnCount > 0;
 			}
 		}
 
@@ -2339,7 +2339,7 @@ namespace FarPoint.Win.Spread
 			Worksheet sheet = ((Workbook)spread.AsWorkbook()).ActiveSheet;
 			if (name == PivotTableContextMenu.MenuNames.Copy)
 			{
-				bool hasActiveCell = sheet != null && ( (ISheet)sheet ).Type != WorksheetType.Chart && sheet.RowCount > 0 && sheet.ColumnCount > 0;
+				bool hasActiveCell = sheet != null && ( (ISheet)sheet ).Type != WorksheetType.ChartSheet && sheet.RowCount > 0 && sheet.ColumnCount > 0;
 				return hasActiveCell || !spread.Features.RichClipboard;
 			}
 			return false;
@@ -3871,10 +3871,10 @@ namespace FarPoint.Win.Spread
 					filter_Evaluate( GrapeCity.Spreadsheet.SortOrder.Descending );
 					break;
 				case "Sort.Color":
-					filter_Evaluate( SortOn.CellColor );
+					filter_Evaluate( SortOn.Background );
 					break;
 				case "Sort.FontColor":
-					filter_Evaluate( SortOn.FontColor );
+					filter_Evaluate( SortOn.Foreground );
 					break;
 				case "Sort.Icon":
 					filter_Evaluate( SortOn.Icon );

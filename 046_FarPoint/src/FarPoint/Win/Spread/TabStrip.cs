@@ -630,7 +630,7 @@ namespace FarPoint.Win.Spread
                         // empty. Other worksheet types get no colour.
                         if (color.IsNoDefinedColor())
                         {
-                            if (((GrapeCity.Spreadsheet.ISheet)_sheet).Type == GrapeCity.Spreadsheet.WorksheetType.Normal)
+                            if (((GrapeCity.Spreadsheet.ISheet)_sheet).Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet)
                             {
                                 theBackColor = this._owner.Sheets[index].DefaultStyle.BackColor;
                                 if (theBackColor.IsEmpty)

@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread.Dialogs
                             // The sort target is resolved along rows when row fields exist,
                             // otherwise along columns. A negative column index selects the data
                             // pivot field.
-                            if (PivotSelectionHelper.TryGetSortTarget(pivotTable, pivotCell, pivotTable.RowFields.Count > 0 ? SortOrientation.Row : SortOrientation.Column, out var colIdx, out var rowIdx, out var sortType, out var isLabelRange))
+                            if (PivotSelectionHelper.TryGetSortTarget(pivotTable, pivotCell, pivotTable.RowFields.Count > 0 ? SortOrientation.Rows : SortOrientation.Columns, out var colIdx, out var rowIdx, out var sortType, out var isLabelRange))
                             {
                                 PivotFieldMenu.ShowSortDialog(spread, pivotTable, colIdx < 0 ? pivotTable.DataPivotField : pivotTable.PivotFields[colIdx], true);
                             }

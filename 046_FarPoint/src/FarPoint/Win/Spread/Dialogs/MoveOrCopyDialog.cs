@@ -151,11 +151,11 @@ namespace FarPoint.Win.Spread.Dialogs
             if (_ckbCreateCopy.Checked)
             {
               var worksheet = sheet as SpreadWorksheet2;
-              if (worksheet != null && (worksheet.SpreadWorkbook.spreadControl.LegacyBehaviors & Win.Spread.LegacyBehaviors.Style) != 0)
+              if (worksheet != null && (worksheet.WorkbookImpl.spreadControl.LegacyBehaviors & Win.Spread.LegacyBehaviors.Style) != 0)
               {
                 SheetView newSheet = worksheet.SheetView.Clone();
                 newSheet.SheetName = ((Worksheet)worksheet).DuplicateName();
-                worksheet.SpreadWorkbook.spreadControl.Sheets.Insert(_start, newSheet);
+                worksheet.WorkbookImpl.spreadControl.Sheets.Insert(_start, newSheet);
               }
 
               // Each copy moves the insert point forward so copies keep their order.

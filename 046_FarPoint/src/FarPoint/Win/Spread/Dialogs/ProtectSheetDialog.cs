@@ -53,7 +53,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
 				if (!this.m_legacyProtect)
 				{
-					if (this.m_sheet.Type != WorksheetType.Chart)
+					if (this.m_sheet.Type != WorksheetType.ChartSheet)
 					{
 						this.lblOptions.Text = _m.GetString("lblOptions");
 						var _nItems = new List<Tuple<WorksheetLocks, string>>()
@@ -71,9 +71,9 @@ namespace FarPoint.Win.Spread.Dialogs
 							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteColumns, _m.GetString("option_DeleteColumns")),
 							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteRows, _m.GetString("option_DeleteRows")),
 							new Tuple<WorksheetLocks, string>(WorksheetLocks.Sort, _m.GetString("option_Sort")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.UserAutoFilter, _m.GetString("option_UserAutoFilter")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.UserPivotTableAndPivotChart, _m.GetString("option_UserPivotTableAndPivotChart")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.EditObjects, _m.GetString("option_EditObjects"))
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.AutoFilter, _m.GetString("option_UserAutoFilter")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.PivotTables, _m.GetString("option_UserPivotTableAndPivotChart")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.Objects, _m.GetString("option_EditObjects"))
 						};
 						var _o = this.lstOptions.Items;
 
@@ -85,8 +85,8 @@ namespace FarPoint.Win.Spread.Dialogs
                            var sheet = (Worksheet)this.m_sheet;
                            WorksheetLocks locks = sheet.Locks;
 
-                           var flag = ((int)locks & (int)WorksheetLocks.EditObjects) != 0;
-                           var flag2 = ((int)locks & (int)WorksheetLocks.UserAutoFilter) != 0;
+                           var flag = ((int)locks & (int)WorksheetLocks.Objects) != 0;
+                           var flag2 = ((int)locks & (int)WorksheetLocks.AutoFilter) != 0;
                            var flag3 = ((int)locks & (int)WorksheetLocks.FormatCells) != 0;
                            var flag4 = ((int)locks & (int)WorksheetLocks.FormatColumns) != 0;
                            var flag5 = ((int)locks & (int)WorksheetLocks.FormatRows) != 0;
@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread.Dialogs
                            var flag12 = ((int)locks & (int)WorksheetLocks.DeleteRows) != 0;
                            var flag13 = ((int)locks & (int)WorksheetLocks.SelectLockedCells) != 0;
                            var flag14 = ((int)locks & (int)WorksheetLocks.Sort) != 0;
-                           var flag15 = ((int)locks & (int)WorksheetLocks.UserPivotTableAndPivotChart) != 0;
+                           var flag15 = ((int)locks & (int)WorksheetLocks.PivotTables) != 0;
                            var flag16 = ((int)locks & (int)WorksheetLocks.SelectUnlockedCells) != 0;
 
 
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread.Dialogs
 			base.OnShown (e);
 			Control focusControl;
 			// Unprotect, legacy and chart layouts put focus straight into the password box.
-			if (this.m_protected || this.m_legacyProtect || this.m_sheet.Type == WorksheetType.Chart)
+			if (this.m_protected || this.m_legacyProtect || this.m_sheet.Type == WorksheetType.ChartSheet)
 			{
 				focusControl = this.TextInputInputBox;
 			}
@@ -359,9 +359,9 @@ namespace FarPoint.Win.Spread.Dialogs
 
 		private void ProtectSheet(string password)
 		{
-			RalraNo ralraNo = ((SpreadWorksheet2)this.m_sheet).m_SheetSlot.RalraNo;
+			RalraNo ralraNo = ((SpreadWorksheet2)this.m_sheet).SheetView.RalraNo;
 			GrapeCity.Spreadsheet.Commands.Command command = null;
-			if (this.m_sheet.Type == WorksheetType.Chart)
+			if (this.m_sheet.Type == WorksheetType.ChartSheet)
 			{
 				// Chart sheets always lock everything in ChartLocks.All. The objects checkbox only
 				// adds the Objects lock.
@@ -408,7 +408,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
 		protected override void OnAccept()
 		{
-			RalraNo winRalraNo = ((SpreadWorksheet2)this.m_sheet).m_SheetSlot.RalraNo;
+			RalraNo winRalraNo = ((SpreadWorksheet2)this.m_sheet).SheetView.RalraNo;
 			if (!this.m_protected)
 			{
 				// A non-empty password must be confirmed before protecting. An empty password

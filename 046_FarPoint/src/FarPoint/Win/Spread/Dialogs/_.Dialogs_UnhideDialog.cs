@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread.Dialogs
                     
                     var sheet = (SpreadWorksheet2)workbook.Sheets[(string)this.lbSheets.SelectedItem];
 
-                    var root = sheet.ViewImp.RalraNo.GetRootWorkbook();
+                    var root = sheet.SheetView.RalraNo.GetRootWorkbook();
                     // The root workbook may refuse the activation, and then nothing changes.
                     if (root.CanActivateSheet(sheet))
                     {

@@ -140,7 +140,7 @@ namespace FarPoint.Win.Spread.Table
 			if (worksheet != null)
 			{
 				var domain = (SpreadWorksheet2) domainOwner;
-				this.sheetView = domain.Sheet;
+				this.sheetView = domain.Layout;
 				var cellRange = new CellRange(sort.Range);
 				for (int i = 0; i < cellRange.ColumnCount; i++)
 				{
@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread.Table
 		{
 			SpreadWorksheet2 worksheet = this.sheetView.Worksheet;
 			this.sheetView.GetFirstOwnerSpread().GetRootWorkbook();
-			GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbook.Factory).GetSort(worksheet);
+			GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.WorkbookImpl.Factory).GetSort(worksheet);
 			// The scratch sort covers the whole worksheet, 0..RowCount-1 by 0..ColumnCount-1; only
 			// its fields are used, and the range is not copied back by the code here.
 			sort.Range = new Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1);
@@ -637,9 +637,9 @@ namespace FarPoint.Win.Spread.Table
 					{
 						if (sortField1.SortOn != SortOn.Value)
 						{
-							if (sortField1.SortOn != SortOn.CellColor || !GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToFill((IInterior)sortField1.SortOnValue).Equals(GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToFill((IInterior)sortField2.SortOnValue)))
+							if (sortField1.SortOn != SortOn.Background || !GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToFill((IInterior)sortField1.SortOnValue).Equals(GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToFill((IInterior)sortField2.SortOnValue)))
 							{
-								if (sortField1.SortOn != SortOn.FontColor || !((GrapeCity.Spreadsheet.Color) sortField1.SortOnValue).Equals((GrapeCity.Spreadsheet.Color) sortField2.SortOnValue))
+								if (sortField1.SortOn != SortOn.Foreground || !((GrapeCity.Spreadsheet.Color) sortField1.SortOnValue).Equals((GrapeCity.Spreadsheet.Color) sortField2.SortOnValue))
 								{
 									if (sortField1.SortOn != SortOn.Icon)
 										continue;
@@ -670,7 +670,7 @@ namespace FarPoint.Win.Spread.Table
 			// applied at once; otherwise the caller reads Sort after an OK result and applies it.
 			if (!this.deferApply && this.sort != null)
 			{
-				SortApplier.SetValues(this.sort, sort, true);
+				SortApplier.CopySort(this.sort, sort, true);
 				((ISort)this.sort).Apply();
 			}
 			// Sort is replaced by the scratch object in both modes, so after OK it holds the

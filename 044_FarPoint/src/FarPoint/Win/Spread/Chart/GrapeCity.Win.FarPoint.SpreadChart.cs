@@ -173,7 +173,7 @@ internal class DateTimeFormatEditor2 : System.Windows.Forms.UserControl {
     }
 
     private void LoadResources() {
-        System.Resources.ResourceManager riva = SpreadResources.ResourceManager;
+        System.Resources.ResourceManager riva = SpreadResources.ResourceStrings2;
         this.lblCalendarType.Text = riva.GetString("LabelDateTimeFormat.lblCalendarType.Text");
         this.lblLocale.Text = riva.GetString("LabelDateTimeFormat.lblLocale.Text");
         this.lblType.Text = riva.GetString("LabelDateTimeFormat.lblType.Text");
@@ -659,7 +659,7 @@ internal class DateTimeFormatterPlugin : FarPoint.Win.Chart.Design.ILabelFormatt
     #region Interface Define Method
     public string FormatterName {
         get {
-            return SpreadResources.ResourceManager.GetString("LabelDateTimeFormatPlugin.DateFormatterName");
+            return SpreadResources.ResourceStrings2.GetString("LabelDateTimeFormatPlugin.DateFormatterName");
         }
     }
 

@@ -2130,8 +2130,8 @@ namespace FarPoint.Win.Spread.Chart
 		static SpreadChart()
 		{
 			// Label formatters are registered once per process for all chart models.
-			FarPoint.Win.Chart.ChartModel.AddLabelNumberFormatPlugin(new LabelFormatterPlugin());
-			FarPoint.Win.Chart.ChartModel.AddLabelNumberFormatPlugin(new GeneralLabelFormatterPlugin());
+			FarPoint.Win.Chart.ChartModel.AddLabelNumberFormatPlugin(new DateTimeFormatterPlugin());
+			FarPoint.Win.Chart.ChartModel.AddLabelNumberFormatPlugin(new GeneralFormatterPlugin());
 		}
 		/// <summary>
 		/// Initializes a new instance of the <see cref="T:SpreadChart"/> class.

@@ -51,7 +51,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 		if (Enabled) {
 			var ws = this.sheetView.Worksheet;
 			if ((ws.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == LegacyBehaviors.None) {
-				if (!SpreadView.IsSheetUnlockedFor(ws, GrapeCity.Spreadsheet.WorksheetLocks.Data)) {
+				if (!SpreadView.IsSheetUnlockedFor(ws, GrapeCity.Spreadsheet.WorksheetLocks.Sort)) {
 					return false;
 				}
 				if (ws.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.NoEditing) {

@@ -700,18 +700,14 @@ namespace FarPoint.Win.Spread {
                                         switch (options)
                                         {
                                             case ClipboardPasteOptions.Formatting:
-                                                opt = (GrapeCity.Spreadsheet.ManipulationOptions)(GrapeCity.Spreadsheet.ManipulationOptions.CellFormat | GrapeCity.Spreadsheet.ManipulationOptions.ColumnFormat | GrapeCity.Spreadsheet.ManipulationOptions.RowFormat
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnInfo | GrapeCity.Spreadsheet.ManipulationOptions.RowInfo);
+                                                opt = GrapeCity.Spreadsheet.ManipulationOptions.Styles | GrapeCity.Spreadsheet.ManipulationOptions.NumberFormats | GrapeCity.Spreadsheet.ManipulationOptions.RowColumnInfo;
                                                 break;
                                             case ClipboardPasteOptions.All:
-                                                opt = (GrapeCity.Spreadsheet.ManipulationOptions)(GrapeCity.Spreadsheet.ManipulationOptions.CellValueFormula | GrapeCity.Spreadsheet.ManipulationOptions.CellFormat
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnFormat | GrapeCity.Spreadsheet.ManipulationOptions.RowFormat
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnInfo | GrapeCity.Spreadsheet.ManipulationOptions.RowInfo
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ConditionalFormatting);
+                                                opt = GrapeCity.Spreadsheet.ManipulationOptions.Data | GrapeCity.Spreadsheet.ManipulationOptions.Styles | GrapeCity.Spreadsheet.ManipulationOptions.NumberFormats | GrapeCity.Spreadsheet.ManipulationOptions.RowColumnInfo
+                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ConditionalFormats;
                                                 break;
                                             default:
-                                                opt = (GrapeCity.Spreadsheet.ManipulationOptions)(GrapeCity.Spreadsheet.ManipulationOptions.CellValueFormula
-                                                     | GrapeCity.Spreadsheet.ManipulationOptions.ColumnInfo | GrapeCity.Spreadsheet.ManipulationOptions.RowInfo | (GrapeCity.Spreadsheet.ManipulationOptions)CellManipulationOptions);
+                                                opt = GrapeCity.Spreadsheet.ManipulationOptions.Data | GrapeCity.Spreadsheet.ManipulationOptions.RowColumnInfo | (GrapeCity.Spreadsheet.ManipulationOptions)CellManipulationOptions;
                                                 break;
                                         }
                                     }
@@ -867,7 +863,7 @@ namespace FarPoint.Win.Spread {
                                 else
                                 {
                                     bool isUndo =
-                                        (legacyPasteFormat && (command as GrapeCity.Spreadsheet.Commands.LegacyClipboardPasteCommand) is GrapeCity.Spreadsheet.Commands.LegacyClipboardPasteCommand clipboardPastCmd && (clipboardPastCmd.ManipulationOptions & GrapeCity.Spreadsheet.ManipulationOptions.CellFormat) != 0)
+                                        (legacyPasteFormat && (command as GrapeCity.Spreadsheet.Commands.LegacyClipboardPasteCommand) is GrapeCity.Spreadsheet.Commands.LegacyClipboardPasteCommand clipboardPastCmd && (clipboardPastCmd.ManipulationOptions & GrapeCity.Spreadsheet.ManipulationOptions.Styles) != 0)
                                         || command is GrapeCity.Spreadsheet.Commands.AutoFillCommand;
                                     PasteCellInfoRange((flag3 ? -1 : activeRow), (flag ? -1 : activeColumn), ci.RowCount, ci.ColumnCount, ci, options, flag, flag3, false, false, flag5, excludedList, oldClipboardState, isCut, isUndo, false, isRedoUndo, false);
 

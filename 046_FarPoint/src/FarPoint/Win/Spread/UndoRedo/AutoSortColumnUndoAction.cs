@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			if (this.Enabled)
 			{
 				global::SpreadWorksheet2 worksheet = view.GetSheetView().Worksheet;
-				if ((worksheet.Workbook.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.ChangeSorting))
+				if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.Sort))
 				{
 					return false;
 				}

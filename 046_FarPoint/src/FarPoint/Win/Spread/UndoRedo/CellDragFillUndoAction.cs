@@ -194,7 +194,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         if ((spread.LegacyBehaviors & LegacyBehaviors.Style) == 0)
                         {
                             GrapeCity.Spreadsheet.Reference[] references = new GrapeCity.Spreadsheet.Reference[] { new GrapeCity.Spreadsheet.Reference(targetRange.Row, targetRange.Column, targetRange.Row2, targetRange.Column2) };
-                            restoreCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand(sheetView.Worksheet, references, GrapeCity.Spreadsheet.ManipulationOptions.Default);
+                            restoreCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand(sheetView.Worksheet, references, GrapeCity.Spreadsheet.ManipulationOptions.All);
                             restoreCommand.SaveUndoState();
                         }
                         if ((spread.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0)
@@ -256,7 +256,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 // by the fill are removed.
                 if (this.tableClipboardInfo != null)
                 {
-                    var option = dataOnly ? GrapeCity.Spreadsheet.ManipulationOptions.Coverage : GrapeCity.Spreadsheet.ManipulationOptions.Default;
+                    var option = dataOnly ? GrapeCity.Spreadsheet.ManipulationOptions.Data : GrapeCity.Spreadsheet.ManipulationOptions.All;
                     sheetView.Worksheet.Clear(targetRange.Row, targetRange.Column, targetRange.RowCount, targetRange.ColumnCount, option);
                     dataObject.SetData(typeof(TableViewClipboardInfo).FullName, this.tableClipboardInfo);
                 }

@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             oldDivColumn,
                             oldDivRow2,
                             oldDivColumn2,
-                            SheetView.CellManipulationOptions | ManipulationOptions.Style,
+                            SheetView.CellManipulationOptions | ManipulationOptions.Styles,
                             false,
                             false,
                             null);
@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 }
                                 else
                                 {
-                                    sheetView.Worksheet.Cells[row, column].Clear(ManipulationOptions.Style);
+                                    sheetView.Worksheet.Cells[row, column].Clear(ManipulationOptions.Styles);
                                 }
                             }
                         }
@@ -871,7 +871,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             _cutRange.Column,
                             _cutRange.Row2,
                             _cutRange.Column2,
-                            SheetView.CellManipulationOptions | ManipulationOptions.Style,
+                            SheetView.CellManipulationOptions | ManipulationOptions.Styles,
                             _memoryStream,
                             null,
                             false,

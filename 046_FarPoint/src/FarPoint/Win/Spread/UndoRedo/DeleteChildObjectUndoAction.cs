@@ -136,7 +136,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 				SheetView sheet = view.GetSheetView();
 				// Under legacy protection behaviour the step is always offered; otherwise the
 				// sheet must leave objects unlocked.
-				return (sheet.Worksheet.Workbook.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.Objects);
+				return (sheet.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheet.Worksheet, WorksheetLocks.Objects);
 			}
 			return true;
 		}
@@ -569,7 +569,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			SheetView sheetView = view.GetSheetView();
 			// A view with no sheet is always allowed; otherwise the same protection rule as the
 			// delete step applies.
-			return sheetView == null || ((sheetView.Worksheet.Workbook.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.Objects));
+			return sheetView == null || ((sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || SpreadView.IsSheetUnlockedFor(sheetView.Worksheet, WorksheetLocks.Objects));
 		}
 		return true;
 	}

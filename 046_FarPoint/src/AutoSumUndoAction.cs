@@ -16,7 +16,7 @@ internal sealed class AutoSumUndoAction : CommandAction
     {
         _view = view;
         RalraNo spread = _view.Owner;
-        return AutoSumCommand.Create(spread.ActiveSheet.Worksheet, GrapeCity.CalcEngine.BuiltinFunction.Sum, true);
+        return AutoSumCommand.Create(spread.ActiveSheet.Worksheet, GrapeCity.CalcEngine.BuiltinFunction.SUM, true);
     }
 
     /// <summary>

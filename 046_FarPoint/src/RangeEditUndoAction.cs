@@ -147,7 +147,7 @@ internal class RangeEditUndoAction : UndoAction
                     }
                     else
                     {
-                        var expression = sheet.ParseFormula(edittedText, this.formulaRow, this.formulaColumn);
+                        var expression = sheet.ParseFormula(edittedText, this.formulaRow, this.formulaColumn, null, false);
                         if (expression == null)
                             return false;
                         // endRow and endColumn here are the fields, since no locals of that name
@@ -219,7 +219,7 @@ internal class RangeEditUndoAction : UndoAction
                                     {
                                         if (isRowVal)
                                         {
-                                            if (numberFormat.BuiltInID != NumberFormatBuiltInIdentifier.None)
+                                            if (numberFormat.BuiltInID >= 0)
                                             {
                                                 var wsstylemodel = this.sheetView.StyleModel as WorksheetStyleModel;
                                                 if (wsstylemodel != null)
@@ -311,7 +311,7 @@ internal class RangeEditUndoAction : UndoAction
                     }
                     // Auto row heights are refit only after at least one cell changed.
                     if ((this.sheetView.GetFirstOwnerSpread().LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0)
-                        this.sheetView.Worksheet.AutoFitRow(this.startRow, this.startColumn, this.endRow, this.endColumn);
+                        this.sheetView.Worksheet.AutoFitRow(this.startRow, this.startColumn, this.endRow, this.endColumn, false);
                 }
             }
         }

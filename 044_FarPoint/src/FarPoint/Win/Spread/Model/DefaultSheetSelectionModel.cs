@@ -21,14 +21,14 @@ namespace FarPoint.Win.Spread.Model
         private int leadColumn;
         private SelectionPolicy selectionPolicy = SelectionPolicy.Range;
         private SelectionUnit selectionUnit;
-        internal SpreadWorksheetAdapter sheet;
+        internal global::SpreadWorksheet2 sheet;
 
         public DefaultSheetSelectionModel()
         {
             items = new ArrayList();
         }
 
-        internal DefaultSheetSelectionModel(SpreadWorksheetAdapter sheet):this()
+        internal DefaultSheetSelectionModel(global::SpreadWorksheet2 sheet):this()
         {
             AttachSheet(sheet);
         }
@@ -37,7 +37,7 @@ namespace FarPoint.Win.Spread.Model
         /// Moves any ranges collected while detached into the sheet's view, then empties the local
         /// list so that Count and the indexer read only from the view from then on.
         /// </summary>
-        internal void AttachSheet(SpreadWorksheetAdapter sheet)
+        internal void AttachSheet(global::SpreadWorksheet2 sheet)
         {
             this.sheet = sheet;
             ApplySelections(items);
@@ -261,34 +261,20 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// The view's policy takes precedence over the stored value, so the setter on
-        /// SelectionPolicy has no effect while a view is present.
+        /// The policy the selections follow: the one this model keeps (the worksheet view of the
+        /// engine has no selection policy of its own).
         /// </summary>
         internal SelectionPolicy EffectivePolicy
         {
-            get
-            {
-                if (sheet != null && sheet.View != null)
-                {
-                    return sheet.View.p_z;
-                }
-                return selectionPolicy;
-            }
+            get { return selectionPolicy; }
         }
 
         /// <summary>
-        /// The view's unit takes precedence over the stored value in the same way as the policy.
+        /// The unit the selections follow, kept by this model like the policy.
         /// </summary>
         internal SelectionUnit EffectiveUnit
         {
-            get
-            {
-                if (sheet != null && sheet.View != null)
-                {
-                    return sheet.View.p_aa;
-                }
-                return selectionUnit;
-            }
+            get { return selectionUnit; }
         }
 
         /// <summary>
@@ -549,7 +535,7 @@ namespace FarPoint.Win.Spread.Model
                     }
                     else
                     {
-                        result.Union(selection.Row, selection.Column, selection.Row2, selection.Column2);
+                        result.Union(selection);
                     }
                 }
             }
@@ -744,7 +730,7 @@ namespace FarPoint.Win.Spread.Model
 
         private void FireRangeChanged(int row, int column, int rowCount, int columnCount, CellRange range)
         {
-            var args = new RangeSelectionEventArgs(row, column, rowCount, columnCount, range);
+            var args = new SelectionRangeEventArgs(row, column, rowCount, columnCount, range);
             OnChanged(args);
         }
 

@@ -762,7 +762,7 @@ namespace FarPoint.Win.Spread
                     var rightAdjust = collapse && !rightToLeft ? rightLine == 0 ? 1 : rightLine : 0;
                     var leftAdjust = collapse & rightToLeft ? leftLine == 0 ? 1 : leftLine : 0;
                     var bottomAdjust = collapse ? bottomLine == 0 ? 1 : bottomLine : 0;
-                    var border = CellPainter.GetBorder(ref styleFormat, Owner.WorkbookImpl, false);
+                    var border = CellPainter.GetBorder(ref styleFormat, Owner.Workbook, false);
                     var borderLeft = GetBorderLeftInset(border, IsRightToLeftLayout());
                     var borderRight = GetBorderRightInset(border, IsRightToLeftLayout());
                     var borderTop = GetBorderTopInset(border);
@@ -1142,7 +1142,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                var validationMap = sheetView.ValidationsInternal?.RuleMap;
+                var validationMap = sheetView.ValidationsInternal?.validationGrid;
                 if (validationMap != null && validationMap.ElementCount > 0)
                 {
                     // Validation icons are positioned using the whole span for mode-0 spans, and

@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
 			// press is what first selected a drawing object.
 			bool hadSelectedDrawings = enhancedShapeEngine && ((GrapeCity.Spreadsheet.Worksheet)activeSheetView.Worksheet).Drawing.ContainsSelectedDrawingObjects;
 
-			if (!done && !dropDownButtonHit && owner.AnnotationHandler.ProcessMouseDown(this, rowPane, columnPane, activeSheetView.Worksheet, e))
+			if (!done && !dropDownButtonHit && owner.AnnotationHandler.HandleMouseAction(this, rowPane, columnPane, activeSheetView.Worksheet, e))
 			{
 				StopCellEditing();
 				RestoreFocusToSpread();

@@ -201,7 +201,7 @@ namespace FarPoint.Win.Spread {
 								return;
 							if (horizontal == GrapeCity.Spreadsheet.HorizontalAlignment.General) {
 								value = ((IReadonlyPrimitiveValue)richValue).GetObject((IEvaluationContext)null, true);
-								if (value == null || CalcHelper.IsNumericValue(value))
+								if (value == null || FarPoint.CalcEngine.CalcConvert.IsNumber(value))
 									return;
 							}
 						}

@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
 
     private class CellReferenceUndoAction : CommandAction
     {
-      private CellReference pendingCell = CellReference.Empty;
+      private GrapeCity.CalcEngine.CellReference pendingCell = GrapeCity.CalcEngine.CellReference.Empty;
 
       internal override bool IsApplicableInView(SpreadView a)
       {
@@ -752,7 +752,7 @@ namespace FarPoint.Win.Spread
           if (worksheet == null || ((ISheet) worksheet).Type != WorksheetType.Worksheet || ((worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) == LegacyBehaviors.None && !SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.SelectUnlockedCells) || !a.StopCellEditing()))
             return false;
           bool allowWrapping = Enabled;
-          UIHelper.GetNextActiveCellPosition((IWorksheet) worksheet, true, out this._an, Direction.Right, allowWrapping);
+          UIHelper.GetNextActiveCellPosition((IWorksheet) worksheet, true, out this.command, Direction.Right, allowWrapping);
         }
         return true;
       }
@@ -767,16 +767,16 @@ namespace FarPoint.Win.Spread
         get
         {
           // This cannot be undone until a target position has been computed.
-          if (this._an == null)
+          if (this.command == null)
             return false;
-          return this._an.UndoSupport == UndoSupport.Supported;
+          return this.command.UndoSupport == UndoSupport.Supported;
         }
       }
 
       public override FarPoint.Win.Spread.UndoRedo.UndoAction Clone()
       {
         SpreadView.CellReferenceUndoAction p = new SpreadView.CellReferenceUndoAction();
-        p._an = this._an;
+        p.command = this.command;
         return (FarPoint.Win.Spread.UndoRedo.UndoAction) p;
       }
 
@@ -788,7 +788,7 @@ namespace FarPoint.Win.Spread
       internal override CommandResult ExecuteUndo(object a, bool b, bool c)
       {
         SpreadView spreadView = (SpreadView) a;
-        return spreadView.MoveColumnRightCommand(spreadView.Owner.Features.ExcelCompatibleKeyboardShortcuts, this._an, Enabled);
+        return spreadView.MoveColumnRightCommand(spreadView.Owner.Features.ExcelCompatibleKeyboardShortcuts, this.command, Enabled);
       }
 
       internal override bool CanPerformInView(SpreadView a)
@@ -801,7 +801,7 @@ namespace FarPoint.Win.Spread
       public override void PerformAction(object a)
       {
         SpreadView spreadView = (SpreadView) a;
-        spreadView.MoveColumnRightCommand(spreadView.Owner.Features.ExcelCompatibleKeyboardShortcuts, this._an, Enabled);
+        spreadView.MoveColumnRightCommand(spreadView.Owner.Features.ExcelCompatibleKeyboardShortcuts, this.command, Enabled);
       }
     }
 

@@ -1389,7 +1389,7 @@ namespace FarPoint.Win.Spread
 						// The command covers the entire sheet, from row 0, column 0 to the last
 						// row and column, not just the selection, with every manipulation option.
 						var command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCopyCommand(worksheet, 0, 0, w.RowCount - 1, w.ColumnCount - 1, GrapeCity.Spreadsheet.ManipulationOptions.AllOptions | SheetView.SupportedManipulationOptions, false, true, null);
-						var result = command.Execute(v.Owner.WorkbookCore);
+						var result = command.Execute(v.Owner.Workbook);
 						var m = result.CustomData as System.IO.MemoryStream;
 						d.SetData(typeof(MemoryStream).FullName, m);
 						// The flag is set only while the data is placed on the clipboard and is

@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread
                 int popupWidth = (int)(192f * this.Owner12.spreadControl.p_am);
                 int innerWidth = popupWidth - this.Padding;
 
-                Table table = this.Owner12.ActiveEditorOverlay._f;
+                Table table = this.Owner12.ActiveEditorOverlay.Table;
 
                 FlowLayoutPanel fp = new FlowLayoutPanel();
                 fp.BorderStyle = BorderStyle.FixedSingle;
@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread
                 titleLabel.TextAlign = ContentAlignment.MiddleLeft;
                 // With no table on the active editor overlay the title falls back to the localized
                 // insert caption; otherwise it shows the name of the table entry at index _g.
-                titleLabel.Text = table == null ? SpreadResources.ResourceStrings2.GetString("RichValue.InsertCaption") : table[this.Owner12.ActiveEditorOverlay._g].Name;
+                titleLabel.Text = table == null ? SpreadResources.ResourceStrings2.GetString("RichValue.InsertCaption") : table[this.Owner12.ActiveEditorOverlay.FieldIndex].Name;
                 titleLabel.Anchor = AnchorStyles.Top;
                 titleLabel.Dock = DockStyle.Top;
                 // The title grows by Padding above and below, so its height includes both gaps.

@@ -1004,7 +1004,7 @@ namespace FarPoint.Win.Spread
             if (rangeArgs != null)
             {
                 hasRangeArgs = true;
-                FarPoint.Win.Spread.Model.CellRange range = rangeArgs.Range;
+                FarPoint.Win.Spread.Model.CellRange range = rangeArgs.SelectedRange;
                 // Range args are turned into plain args. A -1 row or column keeps its counts at -1
                 // so that the whole-row or whole-column meaning is preserved.
                 e = new FarPoint.Win.Spread.Model.SheetSelectionModelEventArgs(range.Row, range.Column, range.Row == -1 ? -1 : range.RowCount, range.Column == -1 ? -1 : range.ColumnCount);
@@ -1063,9 +1063,9 @@ namespace FarPoint.Win.Spread
                 int borderSize = this.IsTouchSelectionAllowed() ? 16 : 1;
                 FarPoint.Win.Spread.Model.CellRange selection = new FarPoint.Win.Spread.Model.CellRange(e.Row, e.Column, e.RowCount, e.ColumnCount);
                 SelectionRangeEventArgs rangeArgs = e as SelectionRangeEventArgs;
-                if (rangeArgs != null && rangeArgs.Range != null)
+                if (rangeArgs != null && rangeArgs.SelectedRange != null)
                 {
-                    selection = rangeArgs.Range;
+                    selection = rangeArgs.SelectedRange;
                 }
                 // The invalidated area is widened to cover every span the selection touches. A
                 // partly covered span would otherwise leave stale border pixels.

@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread
             InvalidateRowHeaderCells(row, -1, rowCount, -1);
             if (activeSheetView.ShowRowSelector)
             {
-                UpdateRowHeader(row);
+                InvalidateSpannedRowHeaders(row);
             }
 
             InvalidateColumnHeaderCells(-1, column, -1, columnCount);

@@ -1448,13 +1448,13 @@ namespace FarPoint.Win.Spread
             }
 
             SheetView s = sheetViews[sheetIndex];
-            var _sheetLayout = GetViewportLayoutFor(s);
+            var _sheetLayout = CalculateLayout(s);
             return _sheetLayout.GetColumnSize(columnViewportIndex);
         }
 
         private int GetSheetViewportWidth(SheetView s, int viewportIndex)
         {
-            var _sheetLayout = GetViewportLayoutFor(s);
+            var _sheetLayout = CalculateLayout(s);
             return _sheetLayout.GetColumnSize(viewportIndex);
         }
 
@@ -1496,13 +1496,13 @@ namespace FarPoint.Win.Spread
             }
 
             SheetView s = sheetViews[sheetIndex];
-            var k = GetViewportLayoutFor(s);
+            var k = CalculateLayout(s);
             return k.GetRowSize(rowViewportIndex);
         }
 
         private int GetSheetViewportHeight(SheetView s, int viewportIndex)
         {
-            var k = GetViewportLayoutFor(s);
+            var k = CalculateLayout(s);
             return k.GetRowSize(viewportIndex);
         }
 

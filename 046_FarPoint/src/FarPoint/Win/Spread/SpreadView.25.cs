@@ -143,7 +143,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
       SpreadShapesContainer drawingContainer = sheet.DrawingContainer;
       if (drawingContainer != null && Math.Abs(leftColumn - previousLeftColumn) > 1)
         drawingContainer.ClearPaneStates();
-      if (sheet.dataValidationNote != null && sheet.dataValidationNote.k != null && (Math.Abs(leftColumn - (sheet.ActiveRowIndex - previousLeftColumn)) > -1 || sheet.ValidationsInternal != null && sheet.ValidationsInternal.p_a))
+      if (sheet.dataValidationNote != null && sheet.dataValidationNote.k != null && (Math.Abs(leftColumn - (sheet.ActiveRowIndex - previousLeftColumn)) > -1 || sheet.ValidationsInternal != null && sheet.ValidationsInternal.IsScrolled))
       {
         CellRange cellRange = sheet.dataValidationNote.m_d(sheet.dataValidationNote.Rectangle, true);
         if (cellRange != null)
@@ -417,7 +417,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
       {
         RefreshSheetLayout();
         if (sheet.ValidationsInternal != null)
-          sheet.ValidationsInternal.m_p();
+          sheet.ValidationsInternal.InvalidateRange();
         InvalidateShapesInView(columnPane, -2, true);
         int currentLeftColumn = GetViewportLeftColumn(columnPane);
         // Any virtual or adaptive scroll mode, or the middle overflow mode, needs the selection

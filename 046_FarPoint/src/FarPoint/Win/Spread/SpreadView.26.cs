@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
                 }
                 if ((object)activeSheet.dataValidationNote != null && (object)activeSheet.dataValidationNote.NoteControl != null)
                 {
-                    if (Math.Abs(topRow - (activeSheet.ActiveRowIndex - oldTopRow)) > -1 || (object)activeSheet.ValidationsInternal != null && activeSheet.ValidationsInternal.IsHighlighting)
+                    if (Math.Abs(topRow - (activeSheet.ActiveRowIndex - oldTopRow)) > -1 || (object)activeSheet.ValidationsInternal != null && activeSheet.ValidationsInternal.IsScrolled)
                     {
                         CellRange noteRange = activeSheet.dataValidationNote.GetCellRange(activeSheet.dataValidationNote.Rectangle, true);
                         if (noteRange != null)
@@ -507,7 +507,7 @@ namespace FarPoint.Win.Spread
                     UpdateEditorOverlay(activeSheet, true, true);
                     if ((object)activeSheet.ValidationsInternal != null)
                     {
-                        activeSheet.ValidationsInternal.RefreshHighlights();
+                        activeSheet.ValidationsInternal.InvalidateRange();
                     }
                     int currentTopRow = GetViewportTopRow(rowPane);
                     if (previousTopRow != currentTopRow)

@@ -515,7 +515,7 @@ namespace FarPoint.Win.Spread
                 // receives the same layouts and pane rectangles.
                 if ((((GrapeCity.Spreadsheet.Drawing.IShapes)paintView.Worksheet.Drawing).Count > 0) || paintView.Worksheet.IsCommentStorageAvailable())
                 {
-                    this.spreadControl.AnnotationHandler.m_es(paintArgs, pdfgfx, this, wns, vzs, paintView, rects);
+                    this.spreadControl.AnnotationHandler.PrintSheetPages(paintArgs, pdfgfx, this, wns, vzs, paintView, rects);
                 }
 
                 SpreadChildControlContainer controlContainer = paintView.ControlContainer;

@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread
 					Rectangle imageRect = Rectangle.Empty;
 					Rectangle tileRect = Rectangle.Empty;
 					tileRect = GetImageRectangle(sheet, rows, columns, zoomX, zoomY, useViewport, out imageRect, out imageOrigin, rowPane, columnPane);
-					PaintBackgroundImage(graphics, sheet.BackgroundImage, sheet.BackgroundImageLayout, Color.Empty, imageRect, viewportRect, imageOrigin, useViewport, tileRect, true);
+					PaintImageLayoutCore(graphics, sheet.BackgroundImage, sheet.BackgroundImageLayout, Color.Empty, imageRect, viewportRect, imageOrigin, useViewport, tileRect, true);
 				}
 				if (spreadControl.UsesEnhancedBorders())
 				{

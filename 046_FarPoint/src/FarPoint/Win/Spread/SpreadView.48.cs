@@ -680,6 +680,102 @@ namespace FarPoint.Win.Spread
             PaintImageLayoutCore(g, image, layout, backColor, bounds, clipBounds, origin, rightToLeft, bounds, option);
         }
 
+        /// <summary>
+        /// Paints a background image into bounds (tiled across tileBounds for the Tile layout),
+        /// clipped to clipBounds and offset by origin; without colour (option false) it is drawn
+        /// in grey. WinForms' own background painter is used when the framework has it, otherwise
+        /// the layouts are drawn here.
+        /// </summary>
+        internal static void PaintImageLayoutCore(System.Drawing.Graphics g, System.Drawing.Image image, SheetView.ImageLayout layout, Color backColor, Rectangle bounds, Rectangle clipBounds, Point origin, bool rightToLeft, Rectangle tileBounds, bool option)
+        {
+            if (g == null || image == null)
+                return;
+            string layoutName = layout.ToString();
+            System.Drawing.Image source = option ? image : ToGrayImage(image);
+            try
+            {
+                Rectangle area = layoutName == "Tile" && !tileBounds.IsEmpty ? tileBounds : bounds;
+                ImageLayout formsLayout;
+                if (drawBackgroundImageMethod != null && Enum.IsDefined(typeof(ImageLayout), layoutName))
+                {
+                    formsLayout = (ImageLayout)Enum.Parse(typeof(ImageLayout), layoutName);
+                    drawBackgroundImageMethod.Invoke(null, new object[] { g, source, backColor, formsLayout, area, clipBounds, origin, rightToLeft ? RightToLeft.Yes : RightToLeft.No });
+                    return;
+                }
+                System.Drawing.Drawing2D.GraphicsState state = g.Save();
+                g.IntersectClip(clipBounds);
+                if (backColor.A > 0)
+                {
+                    using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(backColor))
+                        g.FillRectangle(brush, area);
+                }
+                Size size = source.Size;
+                switch (layoutName)
+                {
+                    case "Tile":
+                        g.IntersectClip(area);
+                        if (size.Width > 0 && size.Height > 0)
+                        {
+                            // Tiles start at the origin, stepped back to the first one that reaches the area.
+                            int startX = area.X + origin.X;
+                            if (startX > area.X)
+                                startX -= ((startX - area.X) / size.Width + 1) * size.Width;
+                            int startY = area.Y + origin.Y;
+                            if (startY > area.Y)
+                                startY -= ((startY - area.Y) / size.Height + 1) * size.Height;
+                            for (int y = startY; y < area.Bottom; y += size.Height)
+                                for (int x = startX; x < area.Right; x += size.Width)
+                                    g.DrawImage(source, x, y, size.Width, size.Height);
+                        }
+                        break;
+                    case "Center":
+                        g.DrawImage(source, area.X + origin.X + (area.Width - size.Width) / 2, area.Y + origin.Y + (area.Height - size.Height) / 2, size.Width, size.Height);
+                        break;
+                    case "Stretch":
+                        g.DrawImage(source, area);
+                        break;
+                    case "Zoom":
+                        if (size.Width > 0 && size.Height > 0)
+                        {
+                            float scale = Math.Min((float)area.Width / size.Width, (float)area.Height / size.Height);
+                            int width = (int)(size.Width * scale);
+                            int height = (int)(size.Height * scale);
+                            g.DrawImage(source, area.X + (area.Width - width) / 2, area.Y + (area.Height - height) / 2, width, height);
+                        }
+                        break;
+                    default:
+                        g.DrawImage(source, rightToLeft ? area.Right - origin.X - size.Width : area.X + origin.X, area.Y + origin.Y, size.Width, size.Height);
+                        break;
+                }
+                g.Restore(state);
+            }
+            finally
+            {
+                if (!ReferenceEquals(source, image))
+                    source.Dispose();
+            }
+        }
+
+        /// <summary>A grey copy of an image, for printing without colour.</summary>
+        private static System.Drawing.Image ToGrayImage(System.Drawing.Image image)
+        {
+            System.Drawing.Bitmap gray = new System.Drawing.Bitmap(image.Width, image.Height);
+            using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(gray))
+            using (System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes())
+            {
+                attributes.SetColorMatrix(new System.Drawing.Imaging.ColorMatrix(new float[][]
+                {
+                    new float[] { 0.299f, 0.299f, 0.299f, 0, 0 },
+                    new float[] { 0.587f, 0.587f, 0.587f, 0, 0 },
+                    new float[] { 0.114f, 0.114f, 0.114f, 0, 0 },
+                    new float[] { 0, 0, 0, 1, 0 },
+                    new float[] { 0, 0, 0, 0, 1 }
+                }));
+                g.DrawImage(image, new Rectangle(0, 0, image.Width, image.Height), 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel, attributes);
+            }
+            return gray;
+        }
+
         internal static Rectangle GetImageRectangle(SheetView sheet, RowSegmentList rows, ColumnSegmentList columns, float scale, float zoom, bool rightToLeft, out Rectangle bounds, out Point origin, int rowIndex, int columnIndex)
         {
             origin = Point.Empty;

@@ -1002,7 +1002,7 @@ namespace FarPoint.Win.Spread
                             GrapeCity.Spreadsheet.Drawing.Shape shape = worksheet.Drawing.SelectedDrawingObjects[0];
                             // Single selected children of group shapes are followed down to the
                             // shape that is actually selected.
-                            while ((shape is GroupShape) && this.Owner.AnnotationHandler.m_da((GroupShape)shape) && (((GroupShape)shape).GetSelectedChilds().Length == 1))
+                            while ((shape is GroupShape) && this.Owner.AnnotationHandler.HasSelectedGroupItem((GroupShape)shape) && (((GroupShape)shape).GetSelectedChilds().Length == 1))
                             {
                                 shape = ((GroupShape)shape).GetSelectedChilds()[0];
                             }

@@ -199,12 +199,12 @@ namespace FarPoint.Win.Spread
                 DialogResult result;
                 var viewRow = sheet.GetModelRowFromViewRow(editRow);
                 var viewColumn = sheet.GetModelColumnFromViewColumn(editColumn);
-                var old = sheet.ValidationsInternal.CellActions != null ? sheet.ValidationsInternal.CellActions[editRow, editColumn] : null;
+                var old = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[editRow, editColumn] : null;
                 // Execution compares the stored model value with the converted editor value;
                 // CellActions is read before and after so any change in the cell's actions marks
                 // the result as changed.
-                bool b = sheet.ValidationsInternal.ExecuteFor(viewRow, viewColumn, true, ValidateReasons.CellValidating, sheet.GetValue(editRow, editColumn), ConvertEditValue(GetEditorCellValue(activeEditor, editorControl, editRow, editColumn)), out context, target);
-                var current = sheet.ValidationsInternal.CellActions != null ? sheet.ValidationsInternal.CellActions[editRow, editColumn] : null;
+                bool b = sheet.ValidationsInternal.ValidateCell(viewRow, viewColumn, true, ValidateReasons.CellValidating, sheet.GetValue(editRow, editColumn), ConvertEditValue(GetEditorCellValue(activeEditor, editorControl, editRow, editColumn)), out context, target);
+                var current = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[editRow, editColumn] : null;
                 if (old != current)
                 {
                     changed = true;
@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
                     // keepEditing is held true only while the validation dialog is open, so focus
                     // moving to the dialog does not end the edit.
                     keepEditing = true;
-                    sheet.ValidationsInternal.ShowValidationResults(context.pendingActions, Owner, new Point(rect.Right - rect.Width / 2, rect.Bottom), out errorAction, out result);
+                    sheet.ValidationsInternal.ShowNotificationsCore(context.pendingActions, Owner, new Point(rect.Right - rect.Width / 2, rect.Bottom), out errorAction, out result);
                     // A result counts as changed only when no error action came back from the
                     // dialog.
                     changed = errorAction == null;
@@ -281,7 +281,7 @@ namespace FarPoint.Win.Spread
                     StyleInfo styleInfo = sheet.GetStyleInfo(editRow, editColumn);
                     object editValue = GetEditorCellValue(activeEditor, editorControl, editRow, editColumn);
                     AppearanceStyleInfo invalidStyle = null;
-                    SparseMatrix matrix = sheet.ValidationsInternal?.CellActions;
+                    SparseMatrix matrix = sheet.ValidationsInternal?.validationGrid;
                     bool hasStyle = false;
                     bool hasIcon = false;
                     bool hasDataBar = false;
@@ -503,7 +503,7 @@ namespace FarPoint.Win.Spread
                         height = segcell.ViewRowCount;
                     }
                 
-                    SparseMatrix list = sheet.ValidationsInternal?.CellActions;
+                    SparseMatrix list = sheet.ValidationsInternal?.validationGrid;
                     if (list != null && list.ElementCount > 0) {
                         Appearance cll = new Appearance();
                         GrapeCity.Spreadsheet.CfExecutedResult par;

@@ -438,10 +438,10 @@ namespace FarPoint.Win.Spread
                                             // before and after validation. A different object
                                             // means validation changed the cache, which later
                                             // clears undo history.
-                                            object oldTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
-                                            needRecalculateValidations = sheetView.ValidationsInternal.m_a(modelRow, modelColumn, true, ValidateReasons.EndEdit,
+                                            object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
+                                            needRecalculateValidations = sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.EndEdit,
                                                 tmpValue, ConvertEditValue(ut != null ? (object)value : editValue), out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.AfterCellLeave);
-                                            object newTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
+                                            object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                             if (oldTempValue != newTempValue)
                                             {
                                                 ongoingEditDataChanged = true;
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Spread
                                             {
                                                 ongoingEditDataChanged = true;
                                                 ErrorStyledValidateAction action; DialogResult dr;
-                                                sheetView.ValidationsInternal.m_e(info.pendingActions, Owner, middleBottom, out action, out dr);
+                                                sheetView.ValidationsInternal.ShowNotificationsCore(info.pendingActions, Owner, middleBottom, out action, out dr);
                                             }
 
                                             keepFocus = info.KeepFocus;
@@ -648,7 +648,7 @@ namespace FarPoint.Win.Spread
                             }
                             // Validation asked for a recalculation. If that changes the cell's
                             // cached state, undo history is cleared below.
-                            if (needRecalculateValidations && sheetView.ValidationsInternal != null && sheetView.ValidationsInternal.m_f(modelRow, modelColumn))
+                            if (needRecalculateValidations && sheetView.ValidationsInternal != null && sheetView.ValidationsInternal.RemoveCell(modelRow, modelColumn))
                             {
                                 ongoingEditDataChanged = true;
                             }
@@ -670,10 +670,10 @@ namespace FarPoint.Win.Spread
                                     if (!(v[0].Container is GrapeCity.Spreadsheet.BuiltInDataValidation))
                                     {
                                         ValidateActionContext info;
-                                        object oldTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
-                                        needRecalculateValidations = sheetView.ValidationsInternal.m_a(modelRow, modelColumn, isFocusable, ValidateReasons.CancelEdit,
+                                        object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
+                                        needRecalculateValidations = sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, isFocusable, ValidateReasons.CancelEdit,
                                             tmpValue, tmpValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.AfterCellLeave);
-                                        object newTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
+                                        object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                         if (oldTempValue != newTempValue)
                                         {
                                             ongoingEditDataChanged = true;
@@ -683,7 +683,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             ongoingEditDataChanged = true;
                                             ErrorStyledValidateAction action; DialogResult dr;
-                                            sheetView.ValidationsInternal.m_e(info.pendingActions, Owner, middleBottom, out action, out dr);
+                                            sheetView.ValidationsInternal.ShowNotificationsCore(info.pendingActions, Owner, middleBottom, out action, out dr);
                                         }
 
                                         keepFocus = info.KeepFocus;
@@ -720,7 +720,7 @@ namespace FarPoint.Win.Spread
                                     if (!EditMode) formulaEditor.HideArgumentTip();
                                 }
                             }
-                            if (needRecalculateValidations && sheetView.ValidationsInternal != null && sheetView.ValidationsInternal.m_f(modelRow, modelColumn))
+                            if (needRecalculateValidations && sheetView.ValidationsInternal != null && sheetView.ValidationsInternal.RemoveCell(modelRow, modelColumn))
                             {
                                 ongoingEditDataChanged = true;
                             }
@@ -736,10 +736,10 @@ namespace FarPoint.Win.Spread
                                 // if validations attached to a cell we will apply them.
 
                                 ValidateActionContext info;
-                                object oldTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
-                                sheetView.ValidationsInternal.m_a(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
+                                object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
+                                sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
                                     null, null, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.CancelCellEdit);
-                                object newTempValue = (sheetView.ValidationsInternal._a != null) ? sheetView.ValidationsInternal._a[modelRow, modelColumn] : null;
+                                object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                 if (oldTempValue != newTempValue)
                                 {
                                     ongoingEditDataChanged = true;
@@ -747,7 +747,7 @@ namespace FarPoint.Win.Spread
                                 keepFocus = info.KeepFocus;
                                 if (info.pendingActions != null && info.pendingActions.Count > 0)
                                 {
-                                    sheetView.ValidationsInternal.m_d(info.pendingActions, Owner, middleBottom);
+                                    sheetView.ValidationsInternal.ShowNotifications(info.pendingActions, Owner, middleBottom);
                                 }
                             }
                         }
@@ -1076,10 +1076,10 @@ namespace FarPoint.Win.Spread
                         {
                             ValidateActionContext info;
                             object dataValue = oView.GetValue(oView.ActiveRowIndex, oView.ActiveColumnIndex);
-                            object oldTempValue = (oView.ValidationsInternal._a != null) ? oView.ValidationsInternal._a[modelRow, modelColumn] : null;
-                            oView.ValidationsInternal.m_a(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
+                            object oldTempValue = (oView.ValidationsInternal.validationGrid != null) ? oView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
+                            oView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
                                 dataValue, dataValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.CancelCellEdit);
-                            object newTempValue = (oView.ValidationsInternal._a != null) ? oView.ValidationsInternal._a[modelRow, modelColumn] : null;
+                            object newTempValue = (oView.ValidationsInternal.validationGrid != null) ? oView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                             if (oldTempValue != newTempValue)
                             {
                                 doValidation = true;
@@ -1091,7 +1091,7 @@ namespace FarPoint.Win.Spread
                                 Rectangle bnd1 = this.GetCellRectangle(this.GetActiveRowViewportIndex(), this.GetActiveColumnViewportIndex(), this.editRow, this.editColumn);
                                 Point pos = new Point(bnd1.Right - bnd1.Width / 2, bnd1.Bottom); // in case of "..." 
 
-                                oView.ValidationsInternal.m_d(info.pendingActions, Owner, pos);
+                                oView.ValidationsInternal.ShowNotifications(info.pendingActions, Owner, pos);
                             }
                         }
                     }

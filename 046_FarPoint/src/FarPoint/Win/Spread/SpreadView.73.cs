@@ -628,7 +628,7 @@ namespace FarPoint.Win.Spread
 				return;
 
 			// An active annotation interaction takes the key before anything else.
-			if (spreadControl.Features.EnhancedShapeEngine && spreadControl.AnnotationHandler.CurrentInteraction != AutomationState.Off && spreadControl.AnnotationHandler.HandleKeyDown(e.KeyData))
+			if (spreadControl.Features.EnhancedShapeEngine && spreadControl.AnnotationHandler.CurrentInteraction != ShapeInteraction.None && spreadControl.AnnotationHandler.HandleKeyDown(e.KeyData))
 			{
 				e.Handled = true;
 				return;

@@ -947,9 +947,9 @@ namespace FarPoint.Win.Spread
 				{
 					return;
 				}
-				if (spreadControl != null && spreadControl._bv != null)
+				if (spreadControl != null && spreadControl.AnnotationHandler != null)
 				{
-					ShapeEditor shapeEditor = spreadControl._bv;
+					ShapeEditor shapeEditor = spreadControl.AnnotationHandler;
 					if (shapeEditor.IsPendingUpdate)
 					{
 						shapeEditor.EndTextEdit(spreadControl.p_d, false);
@@ -965,9 +965,9 @@ namespace FarPoint.Win.Spread
 				}
 				// SkipFooterInvalidation stays set for the whole drag.
 				SkipFooterInvalidation = true;
-				if (ActiveEditorOverlay != null && ActiveEditorOverlay.p_b)
+				if (ActiveEditorOverlay != null && ActiveEditorOverlay.HasFields)
 				{
-					Invalidate(ActiveEditorOverlay._d);
+					Invalidate(ActiveEditorOverlay.Bounds2);
 				}
 				activeBlockRow = columnPane;
 				resizingColumn = column;

@@ -740,7 +740,7 @@ namespace FarPoint.Win.Spread
                             // OnFormulaTextBoxValidating can show the prompt afterwards. If the
                             // validator throws, the exception is swallowed and the previous state
                             // is kept.
-                            validationCompleted = sheet.ValidationsInternal.m_a(modelRow, modelColumn, true,
+                            validationCompleted = sheet.ValidationsInternal.ValidateCell(modelRow, modelColumn, true,
                                 ValidateReasons.CellValidating,
                                 sheet.GetValue(editRow, editColumn), (AllowUserFormulasInternal == false)
                                 ? GetEditorCellValue(activeEditor, editorControl, editRow, editColumn) : ConvertEditValue(textBox.Text), out validationContext,
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Spread
                                 DialogResult result;
                                 // The prompt is anchored below the centre of the cell. For
                                 // example, a cell with Right 200 and Width 80 puts it at x 160.
-                                sheet.ValidationsInternal.m_e(validationContext.pendingActions, Owner, new Point(cellRect.Right - cellWidth / 2, cellRect.Bottom), out errorAction, out result);
+                                sheet.ValidationsInternal.ShowNotificationsCore(validationContext.pendingActions, Owner, new Point(cellRect.Right - cellWidth / 2, cellRect.Bottom), out errorAction, out result);
                                 if (FormulaTextBox != null && errorAction != null)
                                 {
                                     GrapeCity.Spreadsheet.DataValidationErrorStyle style = errorAction.errorStyle;

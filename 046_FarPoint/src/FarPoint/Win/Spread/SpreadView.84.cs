@@ -426,7 +426,7 @@ namespace FarPoint.Win.Spread
 					if (sheet != null)
 					{
 						sheet.SelectionModel.ClearSelection();
-						root.activeSpreadView.SetSelection(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1, true);
+						root.activeSpreadView.InvalidateCellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1, true);
 					}
 				}
 				root.activeSpreadView = view;

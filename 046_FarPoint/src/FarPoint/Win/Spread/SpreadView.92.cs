@@ -8,7 +8,7 @@ namespace FarPoint.Win.Spread
     public partial class SpreadView
     {
         internal void HandleMouseWheel(MouseEventArgs e) {
-            if (this.ActiveEditorOverlay != null && this.ActiveEditorOverlay.p_b) {
+            if (this.ActiveEditorOverlay != null && this.ActiveEditorOverlay.HasFields) {
                 Point location = e.Location;
                 int overlayRowViewport = FindRowViewportAt(location.Y);
                 int overlayColumnViewport = FindColumnViewportAt(location.X);

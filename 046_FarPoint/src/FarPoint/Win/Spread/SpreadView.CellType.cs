@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
                             // viewport's own values are used instead.
                             if (IsNotPinned())
                             {
-                                ShapeEditState[] editStates = shapeEditor.m_du(this, rowPane, columnPane, sheet);
+                                ShapeEditState[] editStates = shapeEditor.GetShapeAnchors(this, rowPane, columnPane, sheet);
                                 ShapeEditState firstState = editStates[0];
                                 firstState.ClipRectangle = Rectangle.Truncate(graphics.ClipBounds);
                                 shapeWidth = firstState.Height;

@@ -45,7 +45,7 @@ namespace FarPoint.Win.Spread
                 if (by)
                 {
                     PaintHeaderAndFooter(ju, b, c, d);
-                    this.spreadControl.AnnotationHandler.Paint(ju, d, b);
+                    this.spreadControl.AnnotationHandler.PrintSheetDrawings(ju, d, b);
                     return;
                 }
 

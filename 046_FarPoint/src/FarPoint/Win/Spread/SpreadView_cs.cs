@@ -645,6 +645,28 @@ namespace FarPoint.Win.Spread
 				ResizeTracker.SetTop(y - gutter / 2);
 			}
 		}
+		/// <summary>
+		/// Repaints the column headers before a column resize guide moves, so the touch resize
+		/// gripper drawn there follows the guide.
+		/// </summary>
+		private void InvalidateHorizontalGripper()
+		{
+			if (IsTouchStatus)
+			{
+				InvalidateColumnHeaderCells(-1, -1, -1, -1);
+			}
+		}
+		/// <summary>
+		/// Repaints the row headers before a row resize guide moves, so the touch resize gripper
+		/// drawn there follows the guide.
+		/// </summary>
+		private void InvalidateVerticalGripper()
+		{
+			if (IsTouchStatus)
+			{
+				InvalidateRowHeaderCells(-1, -1, -1, -1);
+			}
+		}
 		private void EndResizeDrag()
 		{
 			if (columnResizeGuide != null)

@@ -2826,7 +2826,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("allowScrollChaining", "1");
             }
 
-            if (spread.FocusCellMode != FarPoint.Win.Spread.FocusCellMode.CellFocus)
+            if (spread.FocusCellMode != FarPoint.Win.Spread.FocusCellMode.None)
             {
                 xmlWriter.WriteAttributeString("focusCellMode", ((int)spread.FocusCellMode).ToString(culture));
             }

@@ -39,11 +39,11 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 				bool rangeSelected = false;
 				// Extended mode acts like Multi with Control held, selects a range from the stored
 				// anchor with Shift, and otherwise acts like Single.
-				if (multiSelect == ListSelectionMode.Extended)
+				if (multiSelect == ListSelectionMode.MultiExtended)
 				{
 					if (System.Windows.Forms.Control.ModifierKeys == Keys.Control)
 					{
-						multiSelect = ListSelectionMode.Multi;
+						multiSelect = ListSelectionMode.MultiSimple;
 					}
 					else if (System.Windows.Forms.Control.ModifierKeys == Keys.Shift)
 					{
@@ -52,10 +52,10 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 					}
 					else
 					{
-						multiSelect = ListSelectionMode.Single;
+						multiSelect = ListSelectionMode.One;
 					}
 				}
-				else if (multiSelect == ListSelectionMode.Multi)
+				else if (multiSelect == ListSelectionMode.MultiSimple)
 				{
 					this.initialSelection = ((FormControls.IListBox)listbox).SelectedItems;
 				}
@@ -80,7 +80,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 		ListSelectionMode multiSelect = ((FormControls.IListBox)listbox).MultiSelect;
 		// Control-clicking an unselected Extended list box is never blocked, so Control can add
 		// items before the control is selected.
-		if (!listbox.Selected && (System.Windows.Forms.Control.ModifierKeys & Keys.Control) != Keys.None && multiSelect == ListSelectionMode.Extended)
+		if (!listbox.Selected && (System.Windows.Forms.Control.ModifierKeys & Keys.Control) != Keys.None && multiSelect == ListSelectionMode.MultiExtended)
 			return false;
 		return base.IsPressBlocked(view, listbox, rect, ref hi, e);
 	}
@@ -89,16 +89,16 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 	{
 		if (hi.HitTest == -1)
 		{
-			if (view.Owner._bv.p_f)
+			if (view.Owner.AnnotationHandler.IsControlPressed)
 			{
 				// While the pointer is outside the list vertically, a scroll toward that side is
 				// asked for instead of changing the selection.
 				if (e.Y > rect.Bottom || e.Y < rect.Y)
 				{
-					view.Owner._bv.m_ci(e.Y > rect.Bottom ? ResizeAnchor.BottomMiddle : ResizeAnchor.TopMiddle);
+					view.Owner.AnnotationHandler.SetResizeAnchor(e.Y > rect.Bottom ? ResizeAnchor.Bottom : ResizeAnchor.Top);
 					return true;
 				}
-				view.Owner._bv.m_cl();
+				view.Owner.AnnotationHandler.EndResize();
 				if (this.UpdateDragSelection(listbox, ref hi, e))
 				{
 					ViewInteractionBase.InvalidateObjectPanes(view, rect, false, false);
@@ -125,10 +125,10 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 		{
 			switch (((FormControls.IListBox)listbox).MultiSelect)
 			{
-				case ListSelectionMode.Single:
-					listbox.SelectItem(hi.Value, ListSelectionMode.Single);
+				case ListSelectionMode.One:
+					listbox.SelectItem(hi.Value, ListSelectionMode.One);
 					break;
-				case ListSelectionMode.Multi:
+				case ListSelectionMode.MultiSimple:
 					FormControls.IListBox listInterface = listbox;
 					listbox.ClearSelection();
 					int num = this.initialSelection != null ? this.initialSelection.Length : 0;
@@ -142,7 +142,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 					bool selected = Array.IndexOf<int>(this.initialSelection, hi.Value) >= 0;
 					listInterface.SetSelected(hi.Value, !selected);
 					break;
-				case ListSelectionMode.Extended:
+				case ListSelectionMode.MultiExtended:
 					listbox.SelectRange(this.anchorIndex, hi.Value);
 					break;
 			}
@@ -155,7 +155,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 	{
 		if (!listbox.Selected && listbox.Enabled)
 		{
-			view.Owner._bv.m_cl();
+			view.Owner.AnnotationHandler.EndResize();
 			this.dragging = false;
 			InteractionState hostInfo = this.GetInteractionState(listbox);
 			// The released item becomes the anchor for the next Shift-click range.

@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
                             e.Type == GrapeCity.Spreadsheet.Drawing.ShapeChangeType.SelectionChanged)
                             RefreshFromActiveSelection();
                         break;
-                    case GrapeCity.Spreadsheet.WorksheetType.Chartsheet:
+                    case GrapeCity.Spreadsheet.WorksheetType.ChartSheet:
                         SetTextSilently(string.Empty);
                         break;
                 }
@@ -1739,7 +1739,7 @@ namespace FarPoint.Win.Spread
             {
                 GrapeCity.Spreadsheet.Worksheet ws = _spread.ActiveSheet.Worksheet;
                 GrapeCity.Spreadsheet.ISheet iSheet = ws;
-                if (iSheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chartsheet)
+                if (iSheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
                 {
                     var selection = ws.Drawing.SelectedDrawingObjects;
                     if (selection == null)

@@ -263,7 +263,7 @@ ISheetSpanModel model = new DefaultSheetSpanModel();
 
 global::CellIterator overflowCells = new global::CellIterator();
 
-if ((((ISheet) sheet.AsWorksheet()).Type != WorksheetType.Chartsheet) && this.IsSheetDisplayed(sheet))
+if ((((ISheet) sheet.AsWorksheet()).Type != WorksheetType.ChartSheet) && this.IsSheetDisplayed(sheet))
 {
 SpreadView.MergeRowSpans(sheet, model, rangeStartRow, rangeStartColumn, rangeEndRow, colEnd);
 
@@ -411,7 +411,7 @@ int maxColumnLimit;
 
 int maxRowLimit;
 
-bool isChartsheet = ((ISheet) sheet.Worksheet).Type == WorksheetType.Chartsheet;
+bool isChartsheet = ((ISheet) sheet.Worksheet).Type == WorksheetType.ChartSheet;
 
 if (!isChartsheet && (sheet.DataModel is INonEmptyCells))
 {
@@ -722,7 +722,7 @@ viewSingle.PrintInfo.pageCount = 0;
 
 viewSingle.PrintInfo.printSession = new global::ItemCollection();
 
-bool isChartsheet = ((ISheet) viewSingle.Worksheet).Type == WorksheetType.Chartsheet;
+bool isChartsheet = ((ISheet) viewSingle.Worksheet).Type == WorksheetType.ChartSheet;
 
 // A chartsheet always prints as one page covering the whole page area and the whole sheet.
 if (isChartsheet)

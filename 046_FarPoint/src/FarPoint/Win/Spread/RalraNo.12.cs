@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
 			float totalPageHeight = 0;
 
 			bool pageBreakProvided = false;
-			bool ignorePageBreaks = (((ISheet)wkSheet).Type == WorksheetType.Chart);
+			bool ignorePageBreaks = (((ISheet)wkSheet).Type == WorksheetType.ChartSheet);
 
 			if (ignorePageBreaks)
 			{
@@ -594,7 +594,7 @@ namespace FarPoint.Win.Spread
 			float totalPageWidth = 0;
 
 			bool pageBreakProvided = false;
-			bool ignorePageBreaks = ((ISheet)sv.Worksheet).Type == WorksheetType.Chart;
+			bool ignorePageBreaks = ((ISheet)sv.Worksheet).Type == WorksheetType.ChartSheet;
 			if (ignorePageBreaks)
 			{
 				totalPageWidth = sv.PrintInfo.PrintableBounds.Width;

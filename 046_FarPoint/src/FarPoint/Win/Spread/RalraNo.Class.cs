@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         isLandscap = mainSheetInfo.Orientation == PrintOrientation.Landscape || ( mainSheetInfo.Orientation == PrintOrientation.Auto 
-                            && (defLandscape || ((GrapeCity.Spreadsheet.ISheet)sheetView1.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart));
+                            && (defLandscape || ((GrapeCity.Spreadsheet.ISheet)sheetView1.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet));
                     }
                     this.PageState.SheetVisibility[i] = isLandscap;
                     if (searchingForPrinter)
@@ -418,7 +418,7 @@ namespace FarPoint.Win.Spread
                     workbook.EnableDiagonalLine = sheetView1.EnableDiagonalLine;
                     float zoomFactor = sheetView1.PrintInfo.ZoomFactor;
                     sheetView1.PrintInfo.PrintingZoomFactor = zoomFactor;
-                    bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView1.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+                    bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView1.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
                     // Chart sheets always draw at zoom 1. For other sheets a zoom factor of 0
                     // leaves the painter's current zoom unchanged.
                     if (isChart)

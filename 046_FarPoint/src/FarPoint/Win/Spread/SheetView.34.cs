@@ -600,7 +600,7 @@ namespace FarPoint.Win.Spread
                 {
                     applied = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)worksheet);
                     applied.Range = new GrapeCity.Spreadsheet.Reference(row, 0, row + count - 1, ((GrapeCity.Spreadsheet.WorksheetBase)worksheet).ColumnCount - 1);
-                    SortApplier.AddSortKeys(applied, sortInfo);
+                    SortApplier.ApplySortInfos(applied, sortInfo);
                 }
                 // Header is forced to No, so the first row of the range is sorted as data.
                 applied.Header = GrapeCity.Spreadsheet.YesNoGuess.No;
@@ -775,7 +775,7 @@ namespace FarPoint.Win.Spread
                 sort.Range = new GrapeCity.Spreadsheet.Reference(0, column, ((GrapeCity.Spreadsheet.WorksheetBase)worksheet).RowCount - 1, column + columnCount - 1);
                 sort.Header = GrapeCity.Spreadsheet.YesNoGuess.No;
                 sort.Orientation = GrapeCity.Spreadsheet.SortOrientation.Columns;
-                SortApplier.AddSortKeys(sort, sortInfo);
+                SortApplier.ApplySortInfos(sort, sortInfo);
                 if (sort.Count != 0)
                     newOrder = (int[])sort.Apply(false, true, null);
 

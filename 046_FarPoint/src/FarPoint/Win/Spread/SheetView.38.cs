@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread
 					// and ColumnFooterVisible are restored to what they were before the skin was
 					// set.
 					if (((System.Xml.XmlReader)reader).Name.Equals("ActiveSkin")) {
-						obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(SheetSkin));
+						obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(SheetSkin));
 						if (obj != null) {
 							FarPoint.Win.Spread.VisualStyles visualStyles = VisualStyles;
 							bool footerVisible = this.ColumnFooterVisible;
@@ -135,111 +135,111 @@ namespace FarPoint.Win.Spread
 					// is treated as an ordinary sibling element.
 					if (inGridLines) {
 						if (((System.Xml.XmlReader)reader).Name.Equals("CornerHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								SheetCornerHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("CornerVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.SheetCornerVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FooterCornerHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnFooterSheetCornerHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FooterCornerVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnFooterSheetCornerVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("ColumnHeaderHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnHeaderHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("ColumnHeaderVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnHeaderVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FilterBarVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.FilterBarVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FilterBarHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.FilterBarHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FilterBarHeaderVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.FilterBarHeaderVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("FilterBarHeaderHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.FilterBarHeaderHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("ColumnFooterHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnFooterHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("ColumnFooterVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.ColumnFooterVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("RowHeaderHorizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.RowHeaderHorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("RowHeaderVertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.RowHeaderVerticalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 							continue;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("Horizontal")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.HorizontalGridLine = (GridLine)obj;
 							}
 							readNext = false;
 						} else if (((System.Xml.XmlReader)reader).Name.Equals("Vertical")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(GridLine));
 							if (obj != null) {
 								this.VerticalGridLine = (GridLine)obj;
 							}
@@ -265,22 +265,22 @@ namespace FarPoint.Win.Spread
 							// The result of the "as" cast is assigned even when it is null, so an
 							// unreadable element clears the existing index array. The same applies
 							// to the three arrays that follow.
-							this.RowIndexes = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
+							this.RowIndexes = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
 							readNext = false;
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("svColumnIndexes")) {
-							this.ColumnIndexes = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
+							this.ColumnIndexes = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
 							readNext = false;
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("svRowViewIndexes")) {
-							this.RowViewIndexes = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
+							this.RowViewIndexes = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
 							readNext = false;
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("svColumnViewIndexes")) {
-							this.ColumnViewIndexes = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
+							this.ColumnViewIndexes = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(global::SparseArray2)) as global::SparseArray2;
 							readNext = false;
 							continue;
 						}
@@ -297,7 +297,7 @@ namespace FarPoint.Win.Spread
 						// Axis elements are matched only inside AxisModels. The names Row and
 						// Column can appear elsewhere with a different meaning.
 						if (inAxisModels && ((System.Xml.XmlReader)reader).Name.Equals("Row")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -312,7 +312,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (inAxisModels && ((System.Xml.XmlReader)reader).Name.Equals("Column")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
 							// is used for the row header, Side0 for the column header and Side1
 							// for the column footer, and the span, style and default-model code
 							// all use the same mapping.
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (inAxisModels && ((System.Xml.XmlReader)reader).Name.Equals("ColumnHeaderRow")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -364,7 +364,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (inAxisModels && ((System.Xml.XmlReader)reader).Name.Equals("ColumnFooterRow")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread
 						// set decides which kind of model is read.
 						if (((System.Xml.XmlReader)reader).Name.Equals("RowHeader")) {
 							if (inSpanModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 									typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
 									typeof(FarPoint.Win.Spread.ISerializeSupport),
 									System.Reflection.Assembly.GetExecutingAssembly(),
@@ -395,7 +395,7 @@ namespace FarPoint.Win.Spread
 								readNext = false;
 								continue;
 							} else if (inStyleModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("ColumnHeader")) {
 							if (inSpanModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -427,7 +427,7 @@ namespace FarPoint.Win.Spread
 								readNext = false;
 								continue;
 							} else if (inStyleModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -445,7 +445,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("ColumnFooter")) {
 							if (inSpanModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
 								readNext = false;
 								continue;
 							} else if (inStyleModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -477,7 +477,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("SheetCorner")) {
 							if (inSpanModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 									typeof(FarPoint.Win.Spread.Model.ISheetSpanModel));
 								if (obj != null) {
 									SheetCornerSpanModel = (FarPoint.Win.Spread.Model.ISheetSpanModel)obj;
@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread
 								readNext = false;
 								continue;
 							} else if (inStyleModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 									typeof(FarPoint.Win.Spread.Model.ISheetStyleModel));
 								if (obj != null) {
 									// Assigning SheetCornerStyleModel can replace the parent of
@@ -510,7 +510,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("DataArea")) {
 							if (inSpanModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 									reader,
 									typeof(FarPoint.Win.Spread.Model.ISheetSpanModel));
 								if (obj != null) {
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread
 								readNext = false;
 								continue;
 							} else if (inStyleModels) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread
 							}
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("SheetCornerStyle")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 								typeof(FarPoint.Win.Spread.StyleInfo));
 							if (obj != null) {
 								this.SheetCornerStyle = (FarPoint.Win.Spread.StyleInfo)obj;
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("ColumnFooterSheetCornerStyle")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 								typeof(FarPoint.Win.Spread.StyleInfo));
 							if (obj != null) {
 								this.ColumnFooterSheetCornerStyle = (FarPoint.Win.Spread.StyleInfo)obj;
@@ -554,7 +554,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("GroupInfos")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 								typeof(FarPoint.Win.Spread.GroupInfoCollection));
 							if (obj != null) {
 								GroupInfos2 = obj as FarPoint.Win.Spread.GroupInfoCollection;
@@ -572,7 +572,7 @@ namespace FarPoint.Win.Spread
 							continue;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("FilterBar")) {
-							obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.FilterBar));
+							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.FilterBar));
 							if (obj != null) {
 								this.FilterBar = (FarPoint.Win.Spread.FilterBar)obj;
 							}
@@ -585,7 +585,7 @@ namespace FarPoint.Win.Spread
 							// default attribute reads nothing, and the reader is not moved.
 							if (!(((System.Xml.XmlReader)reader).IsEmptyElement) || ((System.Xml.XmlReader)reader).AttributeCount > 0 && !((System.Xml.XmlReader)reader).MoveToAttribute("default"))
 							{
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.StyleInfo));
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.StyleInfo));
 								if (obj != null) {
 									FilterBarHeaderStyle = (FarPoint.Win.Spread.StyleInfo)obj;
 									hasFilterBarHeaderStyle = true;
@@ -606,7 +606,7 @@ namespace FarPoint.Win.Spread
 							readNext = false;
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("EnhancedConditionalFormatting")) {
-							conditionalFormattingModel = (ConditionalFormattingModel)FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(ConditionalFormattingModel),
+							conditionalFormattingModel = (ConditionalFormattingModel)FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(ConditionalFormattingModel),
 								typeof(FarPoint.Win.Spread.ISerializeSupport),System.Reflection.Assembly.GetExecutingAssembly(), null, null);
 							// The conditional formats are kept in R1C1 references, so the
 							// reference style is changed to R1C1 after the model is read.
@@ -620,7 +620,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (inTableViews) {
 							if (((System.Xml.XmlReader)reader).Name.Equals("TableView")) {
-								obj = FarPoint.Win.Spread.XmlSerializing.Serializer.CreateObjectInstanceAndDeserialize(reader,
+								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 									typeof(FarPoint.Win.Spread.Model.ITableRange),
 									typeof(FarPoint.Win.Spread.ISerializePresentation)) as FarPoint.Win.Spread.Model.ITableRange;
 								// A TableView that cannot be read as an ITableRange stops the

@@ -106,7 +106,7 @@ namespace FarPoint.Win.Spread
 				ComplexSortInfo[] complexSortInfos = null;
 				if (HasAutoFilterSort())
 				{
-					complexSortInfos = SortApplier.GetComplexSortInfo(Worksheet.AutoFilter.Sort);
+					complexSortInfos = SortApplier.GetSortInfos(Worksheet.AutoFilter.Sort);
 				}
 				// Returns null when there is no auto-filter sort, or when it cannot be turned into
 				// complex sort information.
@@ -133,7 +133,7 @@ namespace FarPoint.Win.Spread
 					// Set sort
 					var sort = Worksheet.AutoFilter.Sort;
 					var sortInfos = value.SortInfos;
-					SortApplier.SetComplexSortInfo(sort, sortInfos);
+					SortApplier.ApplySortInfos(sort, sortInfos);
 				}
 			}
 
@@ -148,7 +148,7 @@ namespace FarPoint.Win.Spread
 			// Assumes an auto-filter already exists; with none, Worksheet.AutoFilter is null here.
 			var sort = Worksheet.AutoFilter.Sort;
 			var sortInfos = complexSortInfos;
-			SortApplier.SetComplexSortInfo(sort, sortInfos);
+			SortApplier.ApplySortInfos(sort, sortInfos);
 		}
 
 		public TableView GetTable(int row, int column)

@@ -138,7 +138,7 @@ namespace FarPoint.Win.Spread
               if (!actionResult.Success)
               {
                 string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
               }
             }
             // Notes that will be overwritten at the target are captured before the notes move. If
@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
               if (!actionResult.Success)
               {
                 string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
               }
             }
             if (this.columnHeaderDataModel is IRangeSupport && !columnHeaderDataMoved)
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Spread
               if (!actionResult.Success)
               {
                 string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
               }
             }
 
@@ -940,7 +940,7 @@ namespace FarPoint.Win.Spread
               if (!actionResult.Success)
               {
                 string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
               }
             }
             if (this.rowHeaderDataModel is IRangeSupport && !rowHeaderDataMoved)
@@ -1272,7 +1272,7 @@ namespace FarPoint.Win.Spread
               if (!actionResult.Success)
               {
                 string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
               }
             }
 
@@ -1391,7 +1391,7 @@ namespace FarPoint.Win.Spread
                 if (!actionResult.Success)
                 {
                   string text = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                  ActionExceptions.ThrowFailure(text, actionResult.GetExceptionType());
+                  ActionExceptions.ThrowException(text, actionResult.GetExceptionType());
                 }
               }
 

@@ -181,7 +181,7 @@ namespace FarPoint.Win.Spread
                         // AssertSuccess receives the result of the step that failed. It is
                         // expected to raise the error, so the later steps do not run on a
                         // half-swapped sheet.
-                        ActionExceptions.AssertSuccess(ref result);
+                        ActionExceptions.ThrowIfFailed(ref result);
                     }
 
                     //swap axis using model event
@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
 
                             if (!success)
                             {
-                                ActionExceptions.AssertSuccess(ref result);
+                                ActionExceptions.ThrowIfFailed(ref result);
                             }
 
                             // These per-pair IRangeSupport swaps run again even when the bulk step
@@ -939,7 +939,7 @@ namespace FarPoint.Win.Spread
 
                         if (!success)
                         {
-                            ActionExceptions.AssertSuccess(ref result);
+                            ActionExceptions.ThrowIfFailed(ref result);
                         }
 
                         //swap axis using model event
@@ -1057,7 +1057,7 @@ namespace FarPoint.Win.Spread
 
                             if (!success)
                             {
-                                ActionExceptions.AssertSuccess(ref result);
+                                ActionExceptions.ThrowIfFailed(ref result);
                             }
 
                             if (rowHeaderDataModel is IRangeSupport)
@@ -1443,7 +1443,7 @@ namespace FarPoint.Win.Spread
 
                         if (!success)
                         {
-                            ActionExceptions.AssertSuccess(ref result);
+                            ActionExceptions.ThrowIfFailed(ref result);
                         }
 
                         if (dataModel is IRangeSupport)
@@ -1554,7 +1554,7 @@ namespace FarPoint.Win.Spread
 
                                 if (!success)
                                 {
-                                    ActionExceptions.AssertSuccess(ref result);
+                                    ActionExceptions.ThrowIfFailed(ref result);
                                 }
 
                                 if (dataModel is IRangeSupport && !callsermodelswap)

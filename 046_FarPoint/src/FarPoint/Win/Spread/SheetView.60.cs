@@ -901,7 +901,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                     {
-                        ActionExceptions.Throw(errorMessage, errorType);
+                        ActionExceptions.ThrowException(errorMessage, errorType);
                     }
 
                     // Whole-column fills also check the column header and column footer sheets,
@@ -910,11 +910,11 @@ namespace FarPoint.Win.Spread
                     {
                         if ((worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                         if ((worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column - columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                     }
                     break;
@@ -932,18 +932,18 @@ namespace FarPoint.Win.Spread
                     }
                     if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                     {
-                        ActionExceptions.Throw(errorMessage, errorType);
+                        ActionExceptions.ThrowException(errorMessage, errorType);
                     }
 
                     if (isWholeRowOrColumn)
                     {
                         if ((worksheet.ColumnHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                         if ((worksheet.ColumnFooter as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row, column + columnCount, rowCount, fillCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                     }
                     break;
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ShouldStopFillRange(row, column, row - rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                     {
-                        ActionExceptions.Throw(errorMessage, errorType);
+                        ActionExceptions.ThrowException(errorMessage, errorType);
                     }
 
                     // Whole-row fills also check the row header sheet.
@@ -970,7 +970,7 @@ namespace FarPoint.Win.Spread
                     {
                         if ((worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row - rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                     }
                     break;
@@ -988,13 +988,13 @@ namespace FarPoint.Win.Spread
                     }
                     if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ShouldStopFillRange(row, column, row + rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                     {
-                        ActionExceptions.Throw(errorMessage, errorType);
+                        ActionExceptions.ThrowException(errorMessage, errorType);
                     }
                     if (isWholeRowOrColumn)
                     {
                         if ((worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).ShouldStopFillRange(row, column, row + rowCount, column, fillCount, columnCount, options, out errorType, out errorMessage))
                         {
-                            ActionExceptions.Throw(errorMessage, errorType);
+                            ActionExceptions.ThrowException(errorMessage, errorType);
                         }
                     }
                     break;

@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread
         }
 		internal bool IsChartsheet 
         {
-            get { return ((GrapeCity.Spreadsheet.ISheet)worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chartsheet; }
+            get { return ((GrapeCity.Spreadsheet.ISheet)worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet; }
         }
 
         /// <summary>

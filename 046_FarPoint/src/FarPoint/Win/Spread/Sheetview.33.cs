@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread
                         s.Range = new GrapeCity.Spreadsheet.Reference(row, column, row + rowCount - 1, column + columnCount - 1);
                     }
                     s.Header = GrapeCity.Spreadsheet.YesNoGuess.No;
-                    SortApplier.SetSortInfo(s, sortInfo);
+                    SortApplier.ApplySortInfos(s, sortInfo);
                 }
 
                 // Apply can return fewer entries than the block has rows, for example when frozen

@@ -545,7 +545,7 @@ namespace FarPoint.Win.Spread
 								AutoTextSettings subSheet = changedSheet as AutoTextSettings;
 								if (subSheet != null)
 								{
-									dictionary2[changedSheet.Name] = (sheetDataModel = subSheet._a);
+									dictionary2[changedSheet.Name] = (sheetDataModel = subSheet.SheetDataModel);
 								}
 							}
 						}
@@ -575,14 +575,14 @@ namespace FarPoint.Win.Spread
 								AutoTextSettings subSheet2 = changedSheet as AutoTextSettings;
 								if (subSheet2 != null)
 								{
-									sheetDataModel = subSheet2._a;
+									sheetDataModel = subSheet2.SheetDataModel;
 								}
 							}
 						}
 						AutoTextSettings subSheet3 = changedSheet as AutoTextSettings;
-						if (subSheet3 != null && subSheet3.p_a != null)
+						if (subSheet3 != null && subSheet3.View != null)
 						{
-							sheet = subSheet3.p_a.Worksheet;
+							sheet = subSheet3.View.Worksheet;
 						}
 						else
 						{
@@ -718,7 +718,7 @@ namespace FarPoint.Win.Spread
 				}
 				else if (worksheet is AutoTextSettings)
 				{
-					dictionary2[worksheet.Name] = (model = ((AutoTextSettings)worksheet)._a);
+					dictionary2[worksheet.Name] = (model = ((AutoTextSettings)worksheet).SheetDataModel);
 				}
 			}
 			else if (fireCellChange)
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread
 							{
 								continue;
 							}
-							model = ((AutoTextSettings)changedSheet)._a;
+							model = ((AutoTextSettings)changedSheet).SheetDataModel;
 						}
 						changeRangeInfo = model as IChangeRangeInfo;
 						flag = (changeRangeInfo != null && changeRangeInfo.UnionedChangeCellRange);
@@ -771,7 +771,7 @@ namespace FarPoint.Win.Spread
 								}
 								else if (changedSheet is AutoTextSettings)
 								{
-									dictionary2[changedSheet.Name] = (model = ((AutoTextSettings)changedSheet)._a);
+									dictionary2[changedSheet.Name] = (model = ((AutoTextSettings)changedSheet).SheetDataModel);
 								}
 							}
 						}
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Spread
 							}
 							else if (changedSheet is AutoTextSettings)
 							{
-								model = ((AutoTextSettings)changedSheet)._a;
+								model = ((AutoTextSettings)changedSheet).SheetDataModel;
 								this.NotifyModelCellsChanged(model, cellRange4, false);
 							}
 						}
@@ -844,7 +844,7 @@ namespace FarPoint.Win.Spread
 					AutoTextSettings subSheet = worksheet as AutoTextSettings;
 					if (subSheet != null)
 					{
-						this.NotifyUnboundCellsChanged(subSheet, true, subSheet._a, row, column, row, column);
+						this.NotifyUnboundCellsChanged(subSheet, true, subSheet.SheetDataModel, row, column, row, column);
 						return;
 					}
 				}
@@ -913,7 +913,7 @@ namespace FarPoint.Win.Spread
 					AutoTextSettings subSheet = worksheet as AutoTextSettings;
 					if (subSheet != null)
 					{
-						this.NotifyUnboundCellsChanged(subSheet, true, subSheet._a, row, column, row2, column2);
+						this.NotifyUnboundCellsChanged(subSheet, true, subSheet.SheetDataModel, row, column, row2, column2);
 						return;
 					}
 				}
@@ -1162,7 +1162,7 @@ namespace FarPoint.Win.Spread
 									if (flag)
 									{
 										GrapeCity.Drawing.Rectangle rectangle2 = rectangle;
-										shapeEditor.History.p_a.cqb(drawingObject, ref rectangle2, rectangle, rightToLeft2, ralraNo.EffectiveZoomFactor);
+										shapeEditor.History.FramePainter.InflateBounds(drawingObject, ref rectangle2, rectangle, rightToLeft2, ralraNo.EffectiveZoomFactor);
 										displayRectangle.Union(rectangle2);
 									}
 									ICompositeShape compositeShape = drawingObject as ICompositeShape;
@@ -1175,7 +1175,7 @@ namespace FarPoint.Win.Spread
 											{
 												GrapeCity.Drawing.Rectangle rectangle3 = shapeEditor.GetObjectRectangle(spreadView, (int)width, (int)height, null, sheetShape2, worksheet, displayFormulas, true, zoom);
 												GrapeCity.Drawing.Rectangle rectangle4 = rectangle3;
-												shapeEditor.History.p_a.cqb(sheetShape2, ref rectangle4, rectangle, rightToLeft2, ralraNo.EffectiveZoomFactor);
+												shapeEditor.History.FramePainter.InflateBounds(sheetShape2, ref rectangle4, rectangle, rightToLeft2, ralraNo.EffectiveZoomFactor);
 												displayRectangle.Union(rectangle4);
 											}
 										}
@@ -1203,7 +1203,7 @@ namespace FarPoint.Win.Spread
 									displayRectangle.Offset(-offsetX, -offsetY);
 									// In right-to-left layout the rectangle is mirrored inside the
 									// pane width. Chart sheets are not mirrored.
-									if (rightToLeft && worksheet.Type != WorksheetType.Chart)
+									if (rightToLeft && worksheet.Type != WorksheetType.ChartSheet)
 									{
 										displayRectangle.X = width - displayRectangle.Right;
 									}
@@ -1435,7 +1435,7 @@ namespace FarPoint.Win.Spread
 				{
 					return sheetShape;
 				}
-				if (includeChartsheet && worksheet.Type == WorksheetType.Chart)
+				if (includeChartsheet && worksheet.Type == WorksheetType.ChartSheet)
 				{
 					return worksheet.Drawing.GetShape(0);
 				}
@@ -1684,7 +1684,7 @@ namespace FarPoint.Win.Spread
 					{
 						// Header and footer sub sheets. Dimension changes clear bounds caches;
 						// other changes repaint header cells.
-						SheetView ownerView = subSheet.p_a;
+						SheetView ownerView = subSheet.View;
 						if (ownerView != null && ownerView.RalraNo != null)
 						{
 							if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.View) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
@@ -1765,7 +1765,7 @@ namespace FarPoint.Win.Spread
 				}
 				else if ((subSheet = (worksheet as AutoTextSettings)) != null)
 				{
-					sheetView = subSheet.p_a;
+					sheetView = subSheet.View;
 				}
 				if (sheetView != null)
 				{
@@ -1805,7 +1805,7 @@ namespace FarPoint.Win.Spread
 				}
 				else if ((subSheet = (worksheet as AutoTextSettings)) != null)
 				{
-					sheetView = subSheet.p_a;
+					sheetView = subSheet.View;
 				}
 				if (sheetView != null)
 				{
@@ -1823,7 +1823,7 @@ namespace FarPoint.Win.Spread
 		{
 			SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;
 			AutoTextSettings subSheet;
-			SheetView sheetView = (sheet != null) ? sheet.SheetView : ((subSheet = (worksheet as AutoTextSettings)) != null) ? subSheet.p_a : null;
+			SheetView sheetView = (sheet != null) ? sheet.SheetView : ((subSheet = (worksheet as AutoTextSettings)) != null) ? subSheet.View : null;
 			if (sheetView != null)
 			{
 				RalraNo ralraNo = sheetView.GetFirstOwnerSpread();

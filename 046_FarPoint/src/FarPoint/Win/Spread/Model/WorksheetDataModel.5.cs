@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread.Model
                     // The worksheet's own failure text is preferred over the resource message. The
                     // exception type comes from the result.
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotAddColumns");
-                    ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
                 }
             }
             finally
@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.Model
                 else
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotAddRows");
-                    ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
                 }
             }
             finally
@@ -483,7 +483,7 @@ namespace FarPoint.Win.Spread.Model
                 if (!result.Success)
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotRemoveRows");
-                    ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
                 }
             }
             finally
@@ -525,7 +525,7 @@ namespace FarPoint.Win.Spread.Model
                 if (!result.Success)
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotRemoveColumns");
-                    ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
                 }
             }
             finally
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (!string.IsNullOrEmpty(success.Details))
                         {
-                            ActionExceptions.Throw(success.Details, ActionDataExtensions.GetExceptionType(success));
+                            ActionExceptions.ThrowException(success.Details, ActionDataExtensions.GetExceptionType(success));
                             return false;
                         }
 
@@ -1010,7 +1010,7 @@ namespace FarPoint.Win.Spread.Model
 
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.CopyAction");
-                    ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
                 }
                 return;
             }
@@ -1111,7 +1111,7 @@ namespace FarPoint.Win.Spread.Model
 
             {
                 string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.CopyAction");
-                ActionExceptions.Throw(message, ActionDataExtensions.GetExceptionType(result));
+                ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
             }
         }
     }

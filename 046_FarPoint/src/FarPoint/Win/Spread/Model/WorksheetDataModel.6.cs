@@ -360,7 +360,7 @@ namespace FarPoint.Win.Spread.Model
                         // The result's Details text is preferred. The resource string is used only
                         // when Details is null.
                         string exceptionMsg = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
-                        ActionExceptions.ThrowActionException(exceptionMsg, actionResult.GetExceptionType());
+                        ActionExceptions.ThrowException(exceptionMsg, actionResult.GetExceptionType());
                     }
                     else
                     {
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread.Model
                 if (!(bool)operationResult)
                 {
                     string exceptionMsg = operationResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.SwapAction");
-                    ActionExceptions.ThrowActionException(exceptionMsg, operationResult.GetExceptionType());
+                    ActionExceptions.ThrowException(exceptionMsg, operationResult.GetExceptionType());
                 }
 
                 // This is set only after the worksheet swap succeeds. Every early return leaves it

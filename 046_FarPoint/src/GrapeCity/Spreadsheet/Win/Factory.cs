@@ -1,0 +1,81 @@
+using System;
+using System.Globalization;
+using FarPoint.Win.Spread;
+using GrapeCity.CalcEngine;
+using GrapeCity.Spreadsheet.Data;
+
+namespace GrapeCity.Spreadsheet.Win
+{
+    /// <summary>
+    /// The factory of the grid's workbook sets: the worksheet model makes its workbooks, sheets,
+    /// header and footer areas, layouts, data bindings, filters and sorts through it, and gets the
+    /// grid's classes (SpreadWorkbookImpl, SpreadWorksheet2, AutoTextSettings,
+    /// SpreadWinLayoutManager, DataBindingManager, AutoFilterAdapter).
+    /// </summary>
+    public sealed class Factory : SpreadsheetFactoryBridge
+    {
+        /// <summary>
+        /// A new workbook set of the grid. A null culture is the current culture; the culture is
+        /// attached to the set's formulas unless the calculation engine legacy behaviour is on.
+        /// </summary>
+        public static IWorkbookSet CreateWorkbookSet(CultureInfo culture = null, FarPoint.Win.Spread.LegacyBehaviors legacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors.All)
+        {
+            return new CustomWorkbookSet(culture ?? CultureInfo.CurrentCulture, (legacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.CalculationEngine) == 0);
+        }
+
+        /// <summary>Sets made through the factory itself apply no legacy behaviour.</summary>
+        protected override WorkbookSet GetWorkbookSet(CultureInfo culture)
+        {
+            return (WorkbookSet)CreateWorkbookSet(culture, FarPoint.Win.Spread.LegacyBehaviors.None);
+        }
+
+        protected override Workbook GetWorkbook(WorkbookSet workbookSet, bool legacyMode)
+        {
+            return new SpreadWorkbookImpl((CustomWorkbookSet)workbookSet, legacyMode);
+        }
+
+        protected override Worksheet GetWorksheet(string worksheetName, WorksheetType sheetType = WorksheetType.Worksheet, Workbook workbook = null)
+        {
+            return new SpreadWorksheet2(this, worksheetName, sheetType, workbook as SpreadWorkbookImpl);
+        }
+
+        /// <summary>The header and footer areas of a grid sheet are grid worksheets that know their sheet model.</summary>
+        protected internal override Worksheet GetSubWorksheet(Worksheet worksheet, WorksheetSubType type)
+        {
+            return new AutoTextSettings(worksheet, type);
+        }
+
+        internal override LayoutManager CreateLayoutManager(Worksheet worksheet)
+        {
+            return new SpreadWinLayoutManager(worksheet);
+        }
+
+        internal override DataManager GetDataManager(Worksheet worksheet)
+        {
+            return new DataBindingManager(worksheet);
+        }
+
+        internal override GrapeCity.Spreadsheet.AutoFilter GetAutoFilterInternal(Worksheet worksheet, RangeReference range, IndexBitmap hiddenRows)
+        {
+            return new AutoFilterAdapter(worksheet, range, hiddenRows);
+        }
+
+        internal override GrapeCity.Spreadsheet.AutoFilter GetAutoFilterInternal(Table table, RangeReference range, IndexBitmap hiddenRows)
+        {
+            return new AutoFilterAdapter(table, range, hiddenRows);
+        }
+
+        /// <summary>A sort of a sheet (or of a table or filter that owns one).</summary>
+        internal Sort GetSort(Worksheet worksheet)
+        {
+            return new Sort(worksheet);
+        }
+
+        /// <summary>A sort owned by a table or a filter, on the owner's sheet.</summary>
+        internal Sort GetSort(ISortOwner owner)
+        {
+            Worksheet sheet = owner is Table table ? (Worksheet)table.Worksheet : owner is GrapeCity.Spreadsheet.AutoFilter filter ? filter.Worksheet : null;
+            return new Sort(sheet, owner);
+        }
+    }
+}

@@ -107,6 +107,60 @@ namespace FarPoint.Win
 		/// Builds a UserDefined side from explicit values. Null dash pattern or compound array
 		/// mean none.
 		/// </summary>
+		/// <summary>
+		/// Initializes a new instance with a solid line one pixel wide in <paramref name="color"/>.
+		/// </summary>
+		public ComplexBorderSide(Color color) : this(true, color, 1, DashStyle.Solid, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance with a solid line <paramref name="width"/> pixels wide in
+		/// <paramref name="color"/> (a width of 0 draws no line).
+		/// </summary>
+		public ComplexBorderSide(Color color, int width) : this(width > 0, color, width, DashStyle.Solid, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance with a line <paramref name="width"/> pixels wide in
+		/// <paramref name="color"/>, dashed as <paramref name="dashStyle"/> says (a width of 0 draws
+		/// no line).
+		/// </summary>
+		public ComplexBorderSide(Color color, int width, DashStyle dashStyle) : this(width > 0, color, width, dashStyle, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance that draws (or not) a black solid line one pixel wide.
+		/// </summary>
+		public ComplexBorderSide(bool draw) : this(draw, Color.Black, 1, DashStyle.Solid, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance that draws (or not) a solid line of the colour and width given.
+		/// </summary>
+		public ComplexBorderSide(bool draw, Color color, int width) : this(draw, color, width, DashStyle.Solid, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance that draws (or not) a line of the colour, width and dash style
+		/// given.
+		/// </summary>
+		public ComplexBorderSide(bool draw, Color color, int width, DashStyle dashStyle) : this(draw, color, width, dashStyle, null, null)
+		{
+		}
+
+		/// <summary>
+		/// Initializes a new instance that draws (or not) a line of the colour, width and dash style
+		/// given, with the dash pattern of a custom dash style.
+		/// </summary>
+		public ComplexBorderSide(bool draw, Color color, int width, DashStyle dashStyle, float[] dashPattern) : this(draw, color, width, dashStyle, dashPattern, null)
+		{
+		}
+
 		public ComplexBorderSide(bool draw, Color color, int width, DashStyle dashStyle, float[] dashPattern, float[] compoundArray)
 		{
 			this.style = ComplexBorderSideStyle.UserDefined;

@@ -868,7 +868,7 @@ namespace FarPoint.Win.Spread
 			// only after this comparison; storing it first would make the colour test always pass.
 			if (this.LeftStyle == this.selectedLineStyle && this.ColorTop.Equals(this.previewBox.BackColor))
 			{
-				this.LeftStyle = global::Priority.Priority0;
+				this.LeftStyle = ComplexBorderSideStyle.None;
 			}
 			else
 			{
@@ -889,7 +889,7 @@ namespace FarPoint.Win.Spread
 			// turn the line off.
 			if (StyleBottom == this.selectedLineStyle && this.ColorBottom.Equals(this.previewBox.BackColor))
 			{
-				StyleBottom = global::Priority.Priority0;
+				StyleBottom = ComplexBorderSideStyle.None;
 			}
 			else
 			{
@@ -910,7 +910,7 @@ namespace FarPoint.Win.Spread
 			// it is overwritten.
 			if (this.RightStyle == this.selectedLineStyle && this.ColorLeft.Equals(this.previewBox.BackColor))
 			{
-				this.RightStyle = global::Priority.Priority0;
+				this.RightStyle = ComplexBorderSideStyle.None;
 			}
 			else
 			{
@@ -929,7 +929,7 @@ namespace FarPoint.Win.Spread
 			// before it is overwritten.
 			if (this.BottomStyle == this.selectedLineStyle && BottomColor.Equals(this.previewBox.BackColor))
 			{
-				this.BottomStyle = global::Priority.Priority0;
+				this.BottomStyle = ComplexBorderSideStyle.None;
 			}
 			else
 			{

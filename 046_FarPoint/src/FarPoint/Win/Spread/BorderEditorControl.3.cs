@@ -10,11 +10,11 @@ namespace FarPoint.Win.Spread
 			// Any click on this button turns IsDiagonalEnabled off first, so only this state is
 			// left active when the borders are reapplied.
 			this.IsDiagonalEnabled = false;
-			// Acts as a toggle. The flag turns on only when a style other than Priority.Priority0
+			// Acts as a toggle. The flag turns on only when a style other than ComplexBorderSideStyle.None
 			// is selected and something differs from the last stored state: the style, the colour,
 			// or the flag itself being off. For example, if the flag is on and the same style and
 			// colour are clicked again, all three tests fail and the flag turns off.
-			this.IsHorizontalSplit = (this.selectedLineStyle != Priority.Priority0 && (this.ActiveDiagonalStyle != this.selectedLineStyle || !this.ColorDiagonalDown.Equals(this.previewBox.BackColor) || !this.IsHorizontalSplit));
+			this.IsHorizontalSplit = (this.selectedLineStyle != ComplexBorderSideStyle.None && (this.ActiveDiagonalStyle != this.selectedLineStyle || !this.ColorDiagonalDown.Equals(this.previewBox.BackColor) || !this.IsHorizontalSplit));
 			// The style and colour are stored only when the flag turns on. The next click then
 			// compares against what was last applied, not against a value that was cleared.
 			if (this.IsHorizontalSplit)
@@ -35,7 +35,7 @@ namespace FarPoint.Win.Spread
 			// Works the same way as the top toggle, but for IsVerticalSplit. It shares
 			// ActiveDiagonalStyle and ColorDiagonalDown with that toggle, so a click here can
 			// change what the next top click compares against.
-			this.IsVerticalSplit = (this.selectedLineStyle != Priority.Priority0 && (this.ActiveDiagonalStyle != this.selectedLineStyle || !this.ColorDiagonalDown.Equals(this.previewBox.BackColor) || !this.IsVerticalSplit));
+			this.IsVerticalSplit = (this.selectedLineStyle != ComplexBorderSideStyle.None && (this.ActiveDiagonalStyle != this.selectedLineStyle || !this.ColorDiagonalDown.Equals(this.previewBox.BackColor) || !this.IsVerticalSplit));
 			if (this.IsVerticalSplit)
 			{
 				this.ActiveDiagonalStyle = this.selectedLineStyle;
@@ -52,7 +52,7 @@ namespace FarPoint.Win.Spread
 			// (Priority0). Any other combination sets it to the selected style.
 			if (this.InsideStyle == this.selectedLineStyle && this.ColorDiagonalUp.Equals(this.previewBox.BackColor))
 			{
-				this.InsideStyle = Priority.Priority0;
+				this.InsideStyle = ComplexBorderSideStyle.None;
 			}
 			else
 			{
@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
 			// ColorDefault.
 			if (this.DiagonalStyle == this.selectedLineStyle && this.ColorDefault.Equals(this.previewBox.BackColor))
 			{
-				this.DiagonalStyle = Priority.Priority0;
+				this.DiagonalStyle = ComplexBorderSideStyle.None;
 			}
 			else
 			{

@@ -95,17 +95,17 @@ namespace FarPoint.Win.Spread.Model
                 case Side.Side0:
                     _worksheet.ColumnHeader.SetRowCount(rowCount);
                     _subWorksheet = _worksheet.ColumnHeader;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
                 case Side.Side1:
                     _worksheet.ColumnFooter.SetRowCount(rowCount);
                     _subWorksheet = _worksheet.ColumnFooter;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
                 case Side.Side2:
                     _worksheet.RowHeader.SetColumnCount(columnCount);
                     _subWorksheet = _worksheet.RowHeader;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
             }
 
@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread.Model
             // The back-reference from the previously attached band is cleared first, so the old
             // worksheet no longer points at this model.
             if (_subWorksheet != null)
-                ((AutoTextSettings)_subWorksheet)._a = null;
+                ((AutoTextSettings)_subWorksheet).SheetDataModel = null;
             _worksheet = worksheet;
             switch (_modelType)
             {
@@ -128,17 +128,17 @@ namespace FarPoint.Win.Spread.Model
                     // loaded, not from the worksheet's current size. The value replay below relies
                     // on those cells being in range.
                     _worksheet.ColumnHeader.RowCount = this.loadedRowCount;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
                 case Side.Side1:
                     _worksheet.ColumnFooter.RowCount = this.loadedRowCount;
                     _subWorksheet = _worksheet.ColumnFooter;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
                 case Side.Side2:
                     _worksheet.RowHeader.ColumnCount = this.loadedColumnCount;
                     _subWorksheet = _worksheet.RowHeader;
-                    ((AutoTextSettings)_subWorksheet)._a = this;
+                    ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
                     break;
 
             }
@@ -166,10 +166,10 @@ namespace FarPoint.Win.Spread.Model
         }
         internal void CopyFrom(SubDefaultSheetDataModel sourceModel)
         {
-            ((AutoTextSettings)_subWorksheet)._a = this;
+            ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
             // The target's contents are cleared first, so cells that are missing in the source do
             // not survive the copy.
-            _subWorksheet.Clear(0, 0, _subWorksheet.RowCount, _subWorksheet.ColumnCount, GrapeCity.Spreadsheet.ManipulationOptions.Contents);
+            _subWorksheet.Clear(0, 0, _subWorksheet.RowCount, _subWorksheet.ColumnCount, GrapeCity.Spreadsheet.ManipulationOptions.Data);
 
             SetRowCount(sourceModel.RowCount, false);
             SetColumnCount(sourceModel.ColumnCount, false);
@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread.Model
         internal void ChangeWorksheet(GrapeCity.Spreadsheet.Worksheet worksheet)
         {
             if (_subWorksheet != null)
-                ((AutoTextSettings)_subWorksheet)._a = null;
+                ((AutoTextSettings)_subWorksheet).SheetDataModel = null;
             _worksheet = worksheet;
             switch (_modelType)
             {
@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread.Model
                     break;
 
             }
-            ((AutoTextSettings)_subWorksheet)._a = this;
+            ((AutoTextSettings)_subWorksheet).SheetDataModel = this;
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace FarPoint.Win.Spread.Model
 
         public void ClearData(int row, int column, int rowCount, int columnCount)
         {
-            _subWorksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.Contents);
+            _subWorksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.Data);
             FireChanged(row, column, rowCount, columnCount);
         }
         public void ClearFormulas(int row, int column, int rowCount, int columnCount)

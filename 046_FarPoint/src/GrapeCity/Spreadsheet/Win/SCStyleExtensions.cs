@@ -59,6 +59,28 @@ namespace GrapeCity.Spreadsheet.Win
         }
 
         /// <summary>
+        /// The grid color of a worksheet color, or the given color when the worksheet color is empty.
+        /// </summary>
+        internal static DrawingColor ToDrawingColor(this Color color, DrawingColor emptyColor, Workbook workbook)
+        {
+            return color.IsEmpty() ? emptyColor : ToDrawingColor(color, workbook);
+        }
+
+        /// <summary>
+        /// The back color a fill shows: the background color of a solid fill (the inverse of
+        /// GetFillFromBackColor); Color.Empty for no fill. A patterned fill gives its background
+        /// color too, unless solidOnly asks for solid fills only.
+        /// </summary>
+        internal static DrawingColor GetBackColorFromFill(ref Fill fill, Workbook workbook, bool solidOnly)
+        {
+            if (fill.IsEmpty() || fill.IsNoFill())
+                return DrawingColor.Empty;
+            if (solidOnly && fill.PatternType != PatternType.Solid)
+                return DrawingColor.Empty;
+            return ToDrawingColor(fill.BackgroundColor, workbook);
+        }
+
+        /// <summary>
         /// A solid fill of the back color.
         /// </summary>
         internal static Fill GetFillFromBackColor(DrawingColor backColor)

@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread.Html
                 // stream cannot be used after this call.
                 StreamWriter streamWriter = new StreamWriter(stream, System.Text.Encoding.UTF8);
                 HtmlTextWriter htmlTextWriter = new HtmlTextWriter(streamWriter);
-                Table table = CreateTable(sheetView, row, column, rowCount, columnCount, rowHeaders, columnHeaders, columnFooter);
+                System.Web.UI.WebControls.Table table = CreateTable(sheetView, row, column, rowCount, columnCount, rowHeaders, columnHeaders, columnFooter);
                 htmlTextWriter.BeginRender();
                 htmlTextWriter.RenderBeginTag(HtmlTextWriterTag.Html);
                 table.RenderControl(htmlTextWriter);
@@ -899,17 +899,17 @@ namespace FarPoint.Win.Spread.Html
          
             cell1.BackColor = info1.BackColor;
             cell1.ForeColor = info1.ForeColor;
-            if ((info1.HorizontalAlignment == CellHorizontalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.HorizontalAlignment == CellHorizontalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.HorizontalAlignment = ((IRenderAlignment)info1.Renderer).GetHorizontalAlignment(text1);
             }
-            if ((info1.VerticalAlignment == CellVerticalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.VerticalAlignment == CellVerticalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.VerticalAlignment = ((IRenderAlignment)info1.Renderer).GetVerticalAlignment(text1);
             }
             switch (info1.HorizontalAlignment)
             {
-                case CellHorizontalAlignment.Default:
+                case CellHorizontalAlignment.General:
                 case CellHorizontalAlignment.Left:
                     cell1.HorizontalAlign = HorizontalAlign.Left;
                     break;
@@ -924,7 +924,7 @@ namespace FarPoint.Win.Spread.Html
             }
             switch (info1.VerticalAlignment)
             {
-                case CellVerticalAlignment.Default:
+                case CellVerticalAlignment.General:
                 case CellVerticalAlignment.Top:
                     cell1.VerticalAlign = VerticalAlign.Top;
                     break;
@@ -1047,17 +1047,17 @@ namespace FarPoint.Win.Spread.Html
          
             cell1.BackColor = info1.BackColor;
             cell1.ForeColor = info1.ForeColor;
-            if ((info1.HorizontalAlignment == CellHorizontalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.HorizontalAlignment == CellHorizontalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.HorizontalAlignment = ((IRenderAlignment)info1.Renderer).GetHorizontalAlignment(text1);
             }
-            if ((info1.VerticalAlignment == CellVerticalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.VerticalAlignment == CellVerticalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.VerticalAlignment = ((IRenderAlignment)info1.Renderer).GetVerticalAlignment(text1);
             }
             switch (info1.HorizontalAlignment)
             {
-                case CellHorizontalAlignment.Default:
+                case CellHorizontalAlignment.General:
                 case CellHorizontalAlignment.Left:
                     cell1.HorizontalAlign = HorizontalAlign.Left;
                     break;
@@ -1072,7 +1072,7 @@ namespace FarPoint.Win.Spread.Html
             }
             switch (info1.VerticalAlignment)
             {
-                case CellVerticalAlignment.Default:
+                case CellVerticalAlignment.General:
                 case CellVerticalAlignment.Top:
                     cell1.VerticalAlign = VerticalAlign.Top;
                     break;
@@ -1133,17 +1133,17 @@ namespace FarPoint.Win.Spread.Html
             cell1.ForeColor = info1.ForeColor;
             cell1.Height = sheetView.TitleInfo.Height;
             cell1 = CreateCellBorder(cell1, info1.Border);
-            if ((info1.HorizontalAlignment == CellHorizontalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.HorizontalAlignment == CellHorizontalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.HorizontalAlignment = ((IRenderAlignment)info1.Renderer).GetHorizontalAlignment(text1);
             }
-            if ((info1.VerticalAlignment == CellVerticalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((info1.VerticalAlignment == CellVerticalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 info1.VerticalAlignment = ((IRenderAlignment)info1.Renderer).GetVerticalAlignment(text1);
             }
             switch (info1.HorizontalAlignment)
             {
-                case CellHorizontalAlignment.Default:
+                case CellHorizontalAlignment.General:
                 case CellHorizontalAlignment.Left:
                     cell1.HorizontalAlign = HorizontalAlign.Left;
                     break;
@@ -1158,7 +1158,7 @@ namespace FarPoint.Win.Spread.Html
             }
             switch (info1.VerticalAlignment)
             {
-                case CellVerticalAlignment.Default:
+                case CellVerticalAlignment.General:
                 case CellVerticalAlignment.Top:
                     cell1.VerticalAlign = VerticalAlign.Top;
                     break;
@@ -1219,8 +1219,8 @@ namespace FarPoint.Win.Spread.Html
             ICellType cellCellType;
             FarPoint.Win.IBorder cellBorder;
             CellPadding cellPadding;
-            CellHorizontalAlignment cellAlignment = CellHorizontalAlignment.Default;
-            CellVerticalAlignment cellVAlign = CellVerticalAlignment.Default;
+            CellHorizontalAlignment cellAlignment = CellHorizontalAlignment.General;
+            CellVerticalAlignment cellVAlign = CellVerticalAlignment.General;
             GC.Font cellFont;
             IFormatter cellFormatter;
             IRenderer cellRenderer;
@@ -1242,7 +1242,7 @@ namespace FarPoint.Win.Spread.Html
                     }
                     else if (horizontalAlignment == GC.HorizontalAlignment.CenterContinuous)
                     {
-                        cellAlignment = CellHorizontalAlignment.Default;
+                        cellAlignment = CellHorizontalAlignment.General;
                     }
                     else
                     {
@@ -1259,7 +1259,7 @@ namespace FarPoint.Win.Spread.Html
                     // CellVerticalAlignment, whose first member is Default.
                     if ((int)verticalAlignment == 255)
                     {
-                        cellVAlign = CellVerticalAlignment.Default;
+                        cellVAlign = CellVerticalAlignment.General;
                     }
                     else
                     {
@@ -1399,17 +1399,17 @@ namespace FarPoint.Win.Spread.Html
                     cell1.Attributes.CssStyle.Add("padding-left", cellPadding.Left.ToString() + "px");
                 }
             }
-            if ((cellAlignment == CellHorizontalAlignment.Default) && (cellRenderer is IRenderAlignment))
+            if ((cellAlignment == CellHorizontalAlignment.General) && (cellRenderer is IRenderAlignment))
             {
                 cellAlignment = ((IRenderAlignment)cellRenderer).GetHorizontalAlignment(text1);
             }
-            if ((cellVAlign == CellVerticalAlignment.Default) && (cellRenderer is IRenderAlignment))
+            if ((cellVAlign == CellVerticalAlignment.General) && (cellRenderer is IRenderAlignment))
             {
                 cellVAlign = ((IRenderAlignment)cellRenderer).GetVerticalAlignment(text1);
             }
             switch (cellAlignment)
             {
-                case CellHorizontalAlignment.Default:
+                case CellHorizontalAlignment.General:
                 case CellHorizontalAlignment.Left:
                     cell1.HorizontalAlign = HorizontalAlign.Left;
                     break;
@@ -1424,7 +1424,7 @@ namespace FarPoint.Win.Spread.Html
             }
             switch (cellVAlign)
             {
-                case CellVerticalAlignment.Default:
+                case CellVerticalAlignment.General:
                 case CellVerticalAlignment.Top:
                     cell1.VerticalAlign = VerticalAlign.Top;
                     break;
@@ -1548,10 +1548,10 @@ namespace FarPoint.Win.Spread.Html
             // Rows past the last row holding data or formatting are dropped, so an export of a
             // large empty sheet stays short; the +1 turns an index into a count, and an empty
             // sheet gives -1 + 1 = 0 rows.
-            int last1 = Math.Min(helper6.Count, sheetView.GetLastNonEmptyRow(NonEmptyItemFlag.DataAndFormat) + 1);
+            int last1 = Math.Min(helper6.Count, sheetView.GetLastNonEmptyRow(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style) + 1);
             // The same cut-off applies to columns; the column header and data loops stop at this
             // count, but the footer loop walks every band in helper1.
-            int num15 = Math.Min(helper1.Count, sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.DataAndFormat) + 1);
+            int num15 = Math.Min(helper1.Count, sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style) + 1);
             if (sheetView.TitleInfo.Visible)
             {
                 cntrTableRow = new TableRow();
@@ -1719,15 +1719,15 @@ namespace FarPoint.Win.Spread.Html
             // and styles are not carried over.
             if ((horizontalGridLine.Type != GridLineType.None) && (verticalGridLine.Type != GridLineType.None))
             {
-                table1.GridLines = GridLines.Both;
+                table1.GridLines = System.Web.UI.WebControls.GridLines.Both;
             }
             else if (horizontalGridLine.Type != GridLineType.None)
             {
-                table1.GridLines = GridLines.Horizontal;
+                table1.GridLines = System.Web.UI.WebControls.GridLines.Horizontal;
             }
             else if (verticalGridLine.Type != GridLineType.None)
             {
-                table1.GridLines = GridLines.Vertical;
+                table1.GridLines = System.Web.UI.WebControls.GridLines.Vertical;
             }
             return table1;
         }
@@ -2056,7 +2056,7 @@ namespace FarPoint.Win.Spread.Html
                 }
                 // Rows after the last one with data or formatting cannot hold text that overflows,
                 // so the scan stops there.
-                int num5 = Math.Min(num3, sheetView.GetLastNonEmptyRow(NonEmptyItemFlag.DataAndFormat));
+                int num5 = Math.Min(num3, sheetView.GetLastNonEmptyRow(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style));
 
 
                 for (num1 = launchNum; num1 <= num5; num1++)
@@ -2076,7 +2076,7 @@ namespace FarPoint.Win.Spread.Html
                             }
                             else
                             {
-                                num8 = Math.Min(startColumn, sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.DataAndFormat));
+                                num8 = Math.Min(startColumn, sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style));
                             }
                             // The scan goes leftwards from the range start to find text that
                             // begins outside the range and flows into it; it stops at the first
@@ -2127,7 +2127,7 @@ namespace FarPoint.Win.Spread.Html
                         {
                             // The right limit comes from the last column with formatting, capped
                             // at endColumn.
-                            num7 = Math.Min(sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Format), endColumn);
+                            num7 = Math.Min(sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Style), endColumn);
                         }
                         int launchNum2;
                         for (launchNum2 = startColumn; launchNum2 <= num7; launchNum2++)
@@ -2164,7 +2164,7 @@ namespace FarPoint.Win.Spread.Html
                             }
                             else
                             {
-                                num7 = sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.DataAndFormat);
+                                num7 = sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style);
                             }
 
                             // A trailing pass looks to the right of endColumn for right-aligned or
@@ -2250,7 +2250,7 @@ namespace FarPoint.Win.Spread.Html
             CellPadding padding1 = appearance1.CellPadding;
             // Padding on the side the text flows towards is zeroed so the measured width matches
             // what spreads into the neighbouring cells.
-            if ((info1.HorizontalAlignment == CellHorizontalAlignment.Left) || (info1.HorizontalAlignment == CellHorizontalAlignment.Default))
+            if ((info1.HorizontalAlignment == CellHorizontalAlignment.Left) || (info1.HorizontalAlignment == CellHorizontalAlignment.General))
             {
                 padding1.Right = 0;
             }
@@ -2287,12 +2287,12 @@ namespace FarPoint.Win.Spread.Html
             int iColumn = column;
             int launchNum = sheetView.GetColumnWidth(iColumn);
             CellHorizontalAlignment alignment1 = info1.HorizontalAlignment;
-            if ((alignment1 == CellHorizontalAlignment.Default) && (info1.Renderer is IRenderAlignment))
+            if ((alignment1 == CellHorizontalAlignment.General) && (info1.Renderer is IRenderAlignment))
             {
                 object obj1 = sheetView.GetValue(row, column);
                 alignment1 = ((IRenderAlignment)info1.Renderer).GetHorizontalAlignment(obj1);
             }
-            if ((alignment1 == CellHorizontalAlignment.Left) || (alignment1 == CellHorizontalAlignment.Default))
+            if ((alignment1 == CellHorizontalAlignment.Left) || (alignment1 == CellHorizontalAlignment.General))
             {
                 // The anchor's own width is used up first; each empty, unspanned neighbour that
                 // can be overflown then takes off its width until the text fits. For example, text
@@ -2471,7 +2471,7 @@ namespace FarPoint.Win.Spread.Html
 
         private static string resourceName = "ExceptionStrings";
 
-        internal class SheetTable : Table
+        internal class SheetTable : System.Web.UI.WebControls.Table
         {
             private SheetView sheetView;
             private int startRow;
@@ -2529,7 +2529,7 @@ namespace FarPoint.Win.Spread.Html
                     int lastVisibleColumn = 0;
                     firstColumn = startColumn;
                     endColumn = startColumn + columnCount;
-                    int lastNonEmptyColumn = sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.DataAndFormat);
+                    int lastNonEmptyColumn = sheetView.GetLastNonEmptyColumn(NonEmptyItemFlag.Data | NonEmptyItemFlag.Style);
                     step = 1;
                     // Leading hidden columns are skipped; the loop stops at endColumn, so a range
                     // of only hidden columns writes no col tags.

@@ -657,7 +657,7 @@ namespace FarPoint.Web.Spread.Design4
             // formulaToolStrip
             // 
             this.formulaToolStrip.Name = "formulaToolStrip";
-            this.formulaToolStrip.Dock = DockStyle.None;
+            this.formulaToolStrip.Dock = DockStyle.Top;
             this.formulaToolStrip.Items.AddRange(new ToolStripItem[] { this.cellRefButton, this.toolStripSeparator12, this.cancelValueButton, this.applyValueButton, this.formulaButton });
             this.cancelValueButton.Name = "cancelValueButton";
             this.cancelValueButton.Text = "Cancel";
@@ -866,11 +866,11 @@ namespace FarPoint.Web.Spread.Design4
             this.toolStripContainer1.Name = "toolStripContainer1";
             this.toolStripContainer1.Dock = DockStyle.Fill;
             this.toolStripContainer1.ContentPanel.Controls.Add(this.splitContainer1);
-            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.formulaToolStrip);
-            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.styleToolStrip);
-            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.cellTypeToolStrip);
-            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.generalToolStrip);
+            this.toolStripContainer1.ContentPanel.Controls.Add(this.formulaToolStrip);
             this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.menuStrip1);
+            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.generalToolStrip);
+            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.cellTypeToolStrip);
+            this.toolStripContainer1.TopToolStripPanel.Controls.Add(this.styleToolStrip);
             this.toolStripContainer1.BottomToolStripPanel.Controls.Add(this.statusStrip1);
             // 
             // DesignerForm

@@ -1,13 +1,13 @@
 namespace FarPoint.Web.Spread.Design4
 {
     using System;
-    using System.IO;
     using System.Runtime.InteropServices;
 
     /// <summary>
     /// The browser's COM declarations the designer uses: the URL moniker session where the
     /// "fpdesign" namespace is registered, the class factory and protocol interfaces of that
-    /// namespace, and the browser command ids. The session is the one of the browser stand-in.
+    /// namespace (the browser starts a protocol object on a URL and reads it until S_FALSE), and
+    /// the browser command ids. The session is the one of the browser stand-in.
     /// </summary>
     internal static class NativeMethods
     {
@@ -69,40 +69,14 @@ namespace FarPoint.Web.Spread.Design4
         }
 
         /// <summary>
-        /// Hands a registered namespace to the browser's session: each URL of it is read through a
-        /// protocol object made by the namespace's class factory.
+        /// Hands a registered namespace with its class factory to the browser's session.
         /// </summary>
         private sealed class BrowserSession : IInternetSession
         {
             public int RegisterNameSpace(IClassFactory classFactory, ref Guid rclsid, string pwzProtocol, int cPatterns, string[] ppwzPatterns, int dwReserved)
             {
-                InternetExplorer.InternetSession.RegisterNameSpace(pwzProtocol, url => Read(classFactory, url));
+                InternetExplorer.InternetSession.RegisterNameSpace(pwzProtocol, classFactory);
                 return 0;
-            }
-
-            private static Stream Read(IClassFactory classFactory, string url)
-            {
-                Guid iid = typeof(IInternetProtocol).GUID;
-                object obj;
-                if (classFactory.CreateInstance(null, ref iid, out obj) != 0)
-                {
-                    return null;
-                }
-                IInternetProtocol protocol = (IInternetProtocol)obj;
-                if (protocol.Start(url, null, null, 0, IntPtr.Zero) != 0)
-                {
-                    return null;
-                }
-                MemoryStream content = new MemoryStream();
-                byte[] buffer = new byte[8192];
-                int read;
-                while (protocol.Read(buffer, buffer.Length, out read) == 0)
-                {
-                    content.Write(buffer, 0, read);
-                }
-                protocol.Terminate(0);
-                content.Position = 0;
-                return content;
             }
         }
     }

@@ -304,10 +304,11 @@ namespace FarPoint.Web.Spread.Design4
 			}
 			HtmlDocument doc = Util.GetDocument(Root);
 			RalraNo spread = Util.GetSpread(Root);
-			HtmlElement clientSpread = doc.GetElementById(spread.ClientID);
+			HtmlElement clientSpread = doc == null ? null : doc.GetElementById(spread.ClientID);
 
-			// If the spread element is missing from the page, an in-place update is impossible, so
-			// the page is reloaded and flags like NotNotifyChange are ignored.
+			// If the spread element is missing from the page (or no page has loaded), an in-place
+			// update is impossible, so the page is reloaded and flags like NotNotifyChange are
+			// ignored.
 			if (clientSpread == null)
 			{
 				Navigate();

@@ -1,16 +1,15 @@
 // Stand-in for the Internet Explorer browser control (the WebBrowser ActiveX as
 // System.Windows.Forms.WebBrowser wraps it; its engine does not run under Mono): only the members
-// the designer's browser uses. A page of a namespace registered with InternetSession is read
-// through it and shown as text - tags dropped, line and cell breaks kept, entities decoded - in a
-// read-only box; other URLs show their address. There is no document object model: Document stays
-// null and DocumentCompleted is never raised.
+// the designer's browser uses. It loads no pages: a navigation shows the address it went to, and
+// DocumentText shows the HTML it is given as text - tags dropped, line and cell breaks kept,
+// entities decoded - in a read-only box. There is no document object model: Document stays null
+// and DocumentCompleted is never raised.
 namespace InternetExplorer
 {
     using System;
     using System.ComponentModel;
     using System.Drawing;
     using System.Drawing.Printing;
-    using System.IO;
     using System.Net;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
@@ -111,18 +110,7 @@ namespace InternetExplorer
                 }
             }
             Url = url;
-            using (Stream stream = InternetSession.Open(urlString))
-            {
-                if (stream == null)
-                {
-                    _text.Text = urlString;
-                    return;
-                }
-                using (StreamReader reader = new StreamReader(stream))
-                {
-                    _text.Text = ToText(reader.ReadToEnd());
-                }
-            }
+            _text.Text = urlString;
         }
 
         /// <summary>

@@ -1,43 +1,26 @@
 // Stand-in for the URL moniker session of the Internet Explorer browser (urlmon's
-// CoInternetGetSession / IInternetSession.RegisterNameSpace): a namespace registered for a scheme
-// serves the pages the browser stand-in opens under that scheme.
+// CoInternetGetSession / IInternetSession.RegisterNameSpace): it keeps the namespaces registered for
+// URL schemes with the class factory of each. The browser stand-in loads no pages, so none is asked
+// for a page.
 namespace InternetExplorer
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
 
     public static class InternetSession
     {
-        private static readonly Dictionary<string, Func<string, Stream>> s_namespaces =
-            new Dictionary<string, Func<string, Stream>>(StringComparer.OrdinalIgnoreCase);
+        private static readonly Dictionary<string, object> s_namespaces =
+            new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>
-        /// Registers the handler that opens the URLs of a scheme; a later one replaces it.
+        /// Registers the class factory of a scheme's namespace; a later one replaces it.
         /// </summary>
-        public static void RegisterNameSpace(string scheme, Func<string, Stream> open)
+        public static void RegisterNameSpace(string scheme, object classFactory)
         {
             lock (s_namespaces)
             {
-                s_namespaces[scheme] = open;
+                s_namespaces[scheme] = classFactory;
             }
-        }
-
-        /// <summary>
-        /// The content of a URL of a registered scheme, or null for any other URL.
-        /// </summary>
-        public static Stream Open(string url)
-        {
-            int colon = url.IndexOf(':');
-            Func<string, Stream> open = null;
-            lock (s_namespaces)
-            {
-                if (colon > 0)
-                {
-                    s_namespaces.TryGetValue(url.Substring(0, colon), out open);
-                }
-            }
-            return open == null ? null : open(url);
         }
     }
 }

@@ -651,7 +651,7 @@ namespace FarPoint.Win.Spread
             {
                 if (!tooltip.IsHandleCreated)
                 {
-                    tooltip.m_b();
+                    tooltip.EnsureHandle();
                 }
                 this.NeedsHandleRecreate = false;
             }
@@ -665,8 +665,8 @@ namespace FarPoint.Win.Spread
                 // The previous text and multi-line flag are captured before they are overwritten.
                 // The height check further down compares against these old values.
                 string text1 = tooltip.Text;
-                bool flag1 = tooltip.p_b;
-                tooltip.p_b = multipleLines;
+                bool flag1 = tooltip.MultipleLines;
+                tooltip.MultipleLines = multipleLines;
 
                 if (tooltip.BackColor != this.tipAppearance.BackColor)
                 {
@@ -683,9 +683,9 @@ namespace FarPoint.Win.Spread
 
                 // Note tips default to near alignment and caller-chosen wrapping; a matching note
                 // cell overrides these below.
-                tooltip.p_d = wordWrap;
-                tooltip.p_e = StringAlignment.Near;
-                tooltip.p_f = StringAlignment.Near;
+                tooltip.WordWrap = wordWrap;
+                tooltip.HorizontalAlignment = StringAlignment.Near;
+                tooltip.VerticalAlignment = StringAlignment.Near;
 
                 SheetView sheetView = GetSheetView();
 
@@ -718,42 +718,42 @@ namespace FarPoint.Win.Spread
                             tooltip.Font = note.Font;
                         }
 
-                        tooltip.p_d = note.TextWrap;
-                        tooltip.p_b = false;
-                        tooltip.p_a = note.Width;
+                        tooltip.WordWrap = note.TextWrap;
+                        tooltip.MultipleLines = false;
+                        tooltip.TipWidth = note.Width;
 
                         switch (note.AlignHorz)
                         {
                             case FarPoint.Win.HorizontalAlignment.Left:
-                                tooltip.p_e = StringAlignment.Near;
+                                tooltip.HorizontalAlignment = StringAlignment.Near;
                                 break;
 
                             case FarPoint.Win.HorizontalAlignment.Center:
-                                tooltip.p_e = StringAlignment.Center;
+                                tooltip.HorizontalAlignment = StringAlignment.Center;
                                 break;
                             case FarPoint.Win.HorizontalAlignment.Right:
-                                tooltip.p_e = StringAlignment.Far;
+                                tooltip.HorizontalAlignment = StringAlignment.Far;
                                 break;
                         }
                         switch (note.AlignVert)
                         {
                             case FarPoint.Win.VerticalAlignment.Top:
-                                tooltip.p_f = StringAlignment.Near;
+                                tooltip.VerticalAlignment = StringAlignment.Near;
                                 break;
                             case FarPoint.Win.VerticalAlignment.Center:
-                                tooltip.p_f = StringAlignment.Center;
+                                tooltip.VerticalAlignment = StringAlignment.Center;
                                 break;
                             case FarPoint.Win.VerticalAlignment.Bottom:
-                                tooltip.p_f = StringAlignment.Far;
+                                tooltip.VerticalAlignment = StringAlignment.Far;
                                 break;
                         }
                     }
                 }
                 // there is zooming with toolTip, so changing w.r.t zoom factor.
-                tooltip.p_a = (int)(tipWidth * sheetView.ScaleDimensionX);
+                tooltip.TipWidth = (int)(tipWidth * sheetView.ScaleDimensionX);
                 // The zoom factor is stored so the tip can scale its drawing; the width is scaled
                 // by the same factor.
-                tooltip.p_c = sheetView.ScaleDimensionX;
+                tooltip.ScaleFactor = sheetView.ScaleDimensionX;
 
                 tooltip.Text = text;
                 p0 = location;
@@ -762,7 +762,7 @@ namespace FarPoint.Win.Spread
                 // are raised to 75; otherwise the measured height is used as is.
                 if (!multipleLines && (flag1 || text1 != text))
                 {
-                    SizeF size1 = tooltip.m_d();
+                    SizeF size1 = tooltip.MeasureText();
                     if (size1.Height < 75f & autoResize)
                     {
                         tooltip.Height = 75;
@@ -785,9 +785,9 @@ namespace FarPoint.Win.Spread
                 // current width.
                 if (tooltip.BackgroundImage == null)
                 {
-                    tooltip.p_a = 80;
+                    tooltip.TipWidth = 80;
                 }
-                tooltip.p_b = true;
+                tooltip.MultipleLines = true;
 
                 if (tooltip.BackColor != SystemColors.Info)
                 {
@@ -802,13 +802,13 @@ namespace FarPoint.Win.Spread
                     tooltip.Font = this.tipAppearance.Font;
                 }
 
-                tooltip.p_d = false;
-                tooltip.p_e = StringAlignment.Center;
-                tooltip.p_f = StringAlignment.Center;
+                tooltip.WordWrap = false;
+                tooltip.HorizontalAlignment = StringAlignment.Center;
+                tooltip.VerticalAlignment = StringAlignment.Center;
 
                 SheetView sheetView = GetSheetView();
 
-                tooltip.p_c = sheetView.ScaleDimensionX;
+                tooltip.ScaleFactor = sheetView.ScaleDimensionX;
 
 				if (tooltip.BackgroundImage == null)
 				{
@@ -823,7 +823,7 @@ namespace FarPoint.Win.Spread
                         // plus 10. Above means the tip's bottom sits 10 pixels over the location,
                         // 20 pixels to the right.
                         p0.Y = location.Y + 20;
-                        p0.X = location.X - tooltip.p_a - 10;
+                        p0.X = location.X - tooltip.TipWidth - 10;
                     }
                     else
                     {
@@ -843,9 +843,9 @@ namespace FarPoint.Win.Spread
                         // For right-to-left above, location.X is moved right by width + 20, and
                         // p0.X then moves back by the same amount. The tip therefore starts at the
                         // original x.
-                        location.X = location.X + tooltip.p_a + 20;
+                        location.X = location.X + tooltip.TipWidth + 20;
                         p0.Y = location.Y - tooltip.Height - 10;
-                        p0.X = location.X - tooltip.p_a - 20;
+                        p0.X = location.X - tooltip.TipWidth - 20;
                     }
                     tooltip.RightToLeft = RightToLeft.Yes;
                 }
@@ -859,19 +859,19 @@ namespace FarPoint.Win.Spread
             // basically what we are doing here is setting the required test tip
             // location depending on the text we received from the fetch event.
             int i = rect.Width / 200;
-            if (p0.X + tooltip.p_a > rect.Left + rect.Width - i)
+            if (p0.X + tooltip.TipWidth > rect.Left + rect.Width - i)
             {
-                p0.X = rect.Left + rect.Width - tooltip.p_a - i;
+                p0.X = rect.Left + rect.Width - tooltip.TipWidth - i;
             }
             if (p0.X < rect.Left + i)
             {
                 p0.X = rect.Left + i;
             }
-            if (p0.X + tooltip.p_a + i > rect.Width + rect.Left)
+            if (p0.X + tooltip.TipWidth + i > rect.Width + rect.Left)
             {
                 // The width shrinks only after the position has been clamped. A tip that still
                 // overruns the right margin is cut to the remaining space rather than moved again.
-                tooltip.p_a = rect.Width + rect.Left - i - p0.X;
+                tooltip.TipWidth = rect.Width + rect.Left - i - p0.X;
             }
 
             // The same 1/200 margin applies vertically. The bottom is clamped before the top, so
@@ -905,7 +905,7 @@ namespace FarPoint.Win.Spread
                 tooltip.TopMost = flag;
             }
 
-            tooltip.m_a();
+            tooltip.ShowTip();
 
             if (isNoteTip)
             {

@@ -563,7 +563,7 @@ namespace FarPoint.Win.Spread
                 // offsets are summed from stored widths, which would not match measured widths.
                 if (!view.PrintInfo.BestFitCols && !view.PrintInfo.useBestFitCols)
                 {
-                    System.Collections.IEnumerator en = cellIterator.m_c(startRow, startColumn, endRow - startRow + 1, endColumn - startColumn + 1);
+                    System.Collections.IEnumerator en = cellIterator.GetEnumerator(startRow, startColumn, endRow - startRow + 1, endColumn - startColumn + 1);
                     while (en.MoveNext())
                     {
                         ExtendedCellRange merged = (ExtendedCellRange)en.Current;

@@ -6,6 +6,7 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 namespace FarPoint.Win.Spread {
 	/// <summary>

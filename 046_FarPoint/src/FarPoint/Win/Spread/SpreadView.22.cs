@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread
                                         }
                                         if (sheetView != null)
                                         {
-                                            this.toolTip.p_c = sheetView.ScaleDimensionX;
+                                            this.toolTip.ScaleFactor = sheetView.ScaleDimensionX;
                                         }
                                         this.toolTip.Text = args.TipText;
                                         // Removing StartingRowNumber gives the zero-based row
@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
                                         this.toolTip.BackgroundImage = this.fillRenderer.m_a(viewTopRow - sheetView.StartingRowNumber);
                                         if (this.toolTip.BackgroundImage != null)
                                         {
-                                            this.toolTip.p_a = this.toolTip.BackgroundImage.Width;
+                                            this.toolTip.TipWidth = this.toolTip.BackgroundImage.Width;
                                             this.toolTip.Height = this.toolTip.BackgroundImage.Height;
                                         }
                                         // Without an image, no tip is shown when row numbers are

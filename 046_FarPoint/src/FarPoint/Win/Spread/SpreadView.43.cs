@@ -20,6 +20,7 @@ using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Native;
 using GrapeCity.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace FarPoint.Win.Spread
 {

@@ -15,6 +15,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Win;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 namespace FarPoint.Win.Spread
 {

@@ -14,6 +14,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 namespace FarPoint.Win.Spread
 {
@@ -924,7 +925,7 @@ namespace FarPoint.Win.Spread
                                     ShowTextTip(this.spreadControl.PointToScreen(pt), true, toolTipStr, true, F9KeyCode, false, false);
                                 else
                                 {
-                                    toolTip.IsNotManagedByLifetimeService = false;
+                                    toolTip.MultipleLines = false;
                                     toolTip.Location = this.spreadControl.PointToScreen(pt);
                                     toolTip.Invalidate();
                                     toolTip.Update();

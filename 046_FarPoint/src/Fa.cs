@@ -6,6 +6,7 @@ using System.Drawing.Text;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using Rectangle = System.Drawing.Rectangle;
 
 internal static class DrawingHelpers
 {

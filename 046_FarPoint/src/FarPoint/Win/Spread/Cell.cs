@@ -7,6 +7,8 @@ namespace FarPoint.Win.Spread
   using GrapeCity.Spreadsheet.Win;
   using System;
   using System.ComponentModel;
+  using ICellType = FarPoint.Win.Spread.CellType.ICellType;
+  using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
   public partial class Cell
   {

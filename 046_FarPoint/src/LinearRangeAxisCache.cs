@@ -606,6 +606,28 @@ internal class LinearRangeAxisCache {
     }
 
     /// <summary>
+    /// Rows inserted at row shift every size after it, so the cached sizes from row on are
+    /// dropped and computed again on demand. Children are always told.
+    /// </summary>
+    public void InsertRows(int row, int count) {
+        if (row < this.rowSizes.p_b) {
+            this.rowSizes.m_i(row, this.rowSizes.p_b - row);
+        }
+        foreach (var item in this.children) {
+            item.InsertRows(row, count);
+        }
+    }
+
+    public void InsertColumns(int column, int count) {
+        if (column < this.columnSizes.p_b) {
+            this.columnSizes.m_i(column, this.columnSizes.p_b - column);
+        }
+        foreach (var item in this.children) {
+            item.InsertColumns(column, count);
+        }
+    }
+
+    /// <summary>
     /// Drops only the cached part of the range. Children are always told.
     /// </summary>
     public void RemoveRowSizes(int row, int count) {

@@ -435,7 +435,7 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         private void ResetFilterBarStyle() {
             FilterBar.DefaultStyle = new global::SheetNamedStyle(this, (string)null, DefaultStyleCollection.FilterBarDefault.Name);
-            ApplyDefaultStyle(null, DefaultStyleCollection.FilterBarHeaderDefault.Name, null);
+            ApplyDefaultStyle(null, DefaultStyleCollection.SkinFilterBarHeaderStyle.Name, null);
         }
     }
 }

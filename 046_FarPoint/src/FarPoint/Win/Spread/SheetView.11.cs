@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
 
             if (axisManager != null)
             {
-                axisManager.Clear();
+                axisManager.InvalidateCaches();
                 axisManager.Invalidate();
             }
 
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
 
             // From here TemplateSheet is always dereferenced, so this part of the method cannot
             // run with a null template sheet.
-            bool isWorkSheet = TemplateSheet.Type == GrapeCity.Spreadsheet.WorksheetType.Default;
+            bool isWorkSheet = TemplateSheet.Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet;
             if (isWorkSheet)
             {
                 // Header and footer counts are read once after the switch. The sub models for each

@@ -33,27 +33,27 @@ namespace FarPoint.Win.Spread
             }
             if ((object)StyleDirectStyle != null)
             {
-                StyleDirectStyle.DetachParent();
+                StyleDirectStyle.DetachSource();
                 StyleDirectStyle.Changed -= OnStyleModelChanged2;
             }
             if ((object)ColumnHeaderDirectStyle != null)
             {
-                ColumnHeaderDirectStyle.DetachParent();
+                ColumnHeaderDirectStyle.DetachSource();
                 ColumnHeaderDirectStyle.Changed -= OnColumnHeaderStyleChanged;
             }
             if ((object)FilterBarHeaderStyle2 != null)
             {
-                FilterBarHeaderStyle2.DetachParent();
+                FilterBarHeaderStyle2.DetachSource();
                 FilterBarHeaderStyle2.Changed -= OnFilterBarStyleChanged;
             }
             if ((object)RowHeaderDirectStyle != null)
             {
-                RowHeaderDirectStyle.DetachParent();
+                RowHeaderDirectStyle.DetachSource();
                 RowHeaderDirectStyle.Changed -= OnRowHeaderStyleChanged;
             }
             if ((object)SheetCornerStyle2 != null)
             {
-                SheetCornerStyle2.DetachParent();
+                SheetCornerStyle2.DetachSource();
                 SheetCornerStyle2.Changed -= OnSheetCornerStyleChanged;
             }
             if (GroupInfos2 != null)
@@ -62,7 +62,7 @@ namespace FarPoint.Win.Spread
             }
             if ((object)ColumnFooterSheetCornerStyle2 != null)
             {
-                ColumnFooterSheetCornerStyle2.DetachParent();
+                ColumnFooterSheetCornerStyle2.DetachSource();
                 ColumnFooterSheetCornerStyle2.Changed -= OnColumnFooterStyleChanged;
             }
             if (dataModel != null)

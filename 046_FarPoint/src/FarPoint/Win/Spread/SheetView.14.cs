@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.FilterBarInnerStyleModel.NamedStyles = value;
                     }
-                    this.FilterBar.SetFilterBarDataModelCellProperty();
+                    this.FilterBar.ApplyNamedStyle();
                 }
 
                 if (this.columnFooterStyleModel is INamedStyleSupport)

@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread
 			get
 			{
 				// Any protection mode other than Unprotected counts as protected.
-				return worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Unprotected;
+				return worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None;
 			}
 			set
 			{
@@ -278,14 +278,14 @@ namespace FarPoint.Win.Spread
 			{
 				// A sheet that is already protected with default locks is left as it is. Otherwise
 				// protection is applied with all locks and no password.
-				if (sheet.Locks == GrapeCity.Spreadsheet.WorksheetLocks.Default && sheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Unprotected)
+				if (sheet.Locks == GrapeCity.Spreadsheet.WorksheetLocks.All && sheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None)
 					return;
 				sheet.Protect(GrapeCity.Spreadsheet.WorksheetLocks.All, (string)null);
 			}
 			else
 			{
 				// Unprotecting is skipped when the sheet already has no locks and is unprotected.
-				if (sheet.Locks == GrapeCity.Spreadsheet.WorksheetLocks.None && sheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.Unprotected)
+				if (sheet.Locks == GrapeCity.Spreadsheet.WorksheetLocks.None && sheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.None)
 					return;
 				sheet.UnprotectDirect();
 			}
@@ -556,7 +556,7 @@ namespace FarPoint.Win.Spread
 						name = ((NamedStyle)value).Name;
 				}
 				else
-					parent = DefaultStyleCollection.ColumnFooterSheetCorner.Name;
+					parent = DefaultStyleCollection.SkinCornerFooterStyle.Name;
 
 				// This public setter passes false as the last flag, while the internal setter
 				// below passes true. Both raise the same change notification.
@@ -583,7 +583,7 @@ namespace FarPoint.Win.Spread
 						name = ((NamedStyle)value).Name;
 				}
 				else
-					parent = DefaultStyleCollection.ColumnFooterSheetCorner.Name;
+					parent = DefaultStyleCollection.SkinCornerFooterStyle.Name;
 
 				this.ApplySheetStyle(name, parent, value, true);
 				this.FirePropertyChanged("ColumnFooterSheetCornerStyle");
@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread
 			// attributes. The style is serialized if it sets anything or its parent is not the
 			// default.
 			sci.Parent = null;
-			return (!sci.IsEmpty || !parent.Equals(DefaultStyleCollection.ColumnFooterSheetCorner.Name));
+			return (!sci.IsEmpty || !parent.Equals(DefaultStyleCollection.SkinCornerFooterStyle.Name));
 		}       
 
 		/// <summary>
@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread
 						name = ((NamedStyle)value).Name;
 				}
 				else
-					parent = DefaultStyleCollection.SheetCorner.Name;
+					parent = DefaultStyleCollection.SkinCornerStyle.Name;
 
 				this.ApplyCellStyle(name, parent, false, value);
 				// The document model copy is refreshed after every assignment so both always hold
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread
 						name = ((NamedStyle)value).Name;
 				}
 				else
-					parent = DefaultStyleCollection.SheetCorner.Name;
+					parent = DefaultStyleCollection.SkinCornerStyle.Name;
 
 				this.ApplyCellStyle(name, parent, true, value);
 				this.documentModels.SheetCornerStyle3 = this.SheetCornerStyle2;
@@ -710,7 +710,7 @@ namespace FarPoint.Win.Spread
 			var parent = sci.Parent;
 			sci.Parent = null;
 			
-			return (!sci.IsEmpty || !parent.Equals(DefaultStyleCollection.SheetCorner.Name));
+			return (!sci.IsEmpty || !parent.Equals(DefaultStyleCollection.SkinCornerStyle.Name));
 		}        
 
 		// Named styles

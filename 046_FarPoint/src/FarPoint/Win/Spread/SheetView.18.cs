@@ -922,7 +922,7 @@ namespace FarPoint.Win.Spread
                 case SheetDataModelEventType.ModelUpdated:
                     if (sender == this.dataModel)
                     {
-                        this.CachedLinearRangeAxisManager.Clear();
+                        this.CachedLinearRangeAxisManager.InvalidateCaches();
                         this.AutoAddNewRowIndex = -1;
                         // A child sheet whose parent row has been deleted detaches itself and
                         // stops here. None of the steps below run for it.

@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread
 		private void HandleRowAxisModelChanging(object sender, SheetAxisModelChangingEventArgs e)
 		{
 			SheetAxisModelEventType type = e.Type;
-			if (type == SheetAxisModelEventType.ItemsRemoving)
+			if (type == SheetAxisModelEventType.ItemsRemoved)
 			{
 				if (e.Index == -1)
 				{
@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
 							{
 								if (args.Index == -1)
 								{
-									CachedLinearRangeAxisManager.Reset(true, false);
+									CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.RefreshAllShapes(true);
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									CachedLinearRangeAxisManager.InvalidateRows(viewRow, 1);
+									CachedLinearRangeAxisManager.ResetRowSizes(viewRow, 1);
 									// When the row axis is a worksheet axis model, shapes are not
 									// updated here for a visibility change.
 									if (!this.IsInitializing && !(this.rowAxisModel is WorksheetAxisModel))
@@ -221,7 +221,7 @@ namespace FarPoint.Win.Spread
 							{
 								if (args.Index == -1)
 								{
-									CachedLinearRangeAxisManager.Reset(true, false);
+									CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.RefreshAllShapes(true);
@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									CachedLinearRangeAxisManager.InvalidateRows(viewRow, 1);
+									CachedLinearRangeAxisManager.ResetRowSizes(viewRow, 1);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.ShiftShapesForRowChange(viewRow, args.OldSize, args.NewSize);
@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread
 						}
 						else if (e.Index == -1)
 						{
-							CachedLinearRangeAxisManager.Reset(true, false);
+							CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
 						}
 						else
 						{
@@ -248,7 +248,7 @@ namespace FarPoint.Win.Spread
 							// them. This means count lookups and count invalidations.
 							for (int j = 0; j < e.Count; j++)
 							{
-								CachedLinearRangeAxisManager.InvalidateRows(GetViewRowFromModelRow(e.Index + j), 1);
+								CachedLinearRangeAxisManager.ResetRowSizes(GetViewRowFromModelRow(e.Index + j), 1);
 							}
 						}
 						UpdateChartOnLayoutChanged(viewRow, e.Count, -1, -1);
@@ -262,7 +262,7 @@ namespace FarPoint.Win.Spread
 				default:
 					if (e.Type == SheetAxisModelEventType.ModelUpdated)
 					{
-						CachedLinearRangeAxisManager.Reset(true, false);
+						CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
 					}
 					break;
 			}
@@ -271,7 +271,7 @@ namespace FarPoint.Win.Spread
 		private void HandleColumnAxisModelChanging(object sender, SheetAxisModelChangingEventArgs e)
 		{
 			SheetAxisModelEventType type = e.Type;
-			if (type == SheetAxisModelEventType.ItemsRemoving)
+			if (type == SheetAxisModelEventType.ItemsRemoved)
 			{
 				if (e.Index == -1)
 				{
@@ -303,7 +303,7 @@ namespace FarPoint.Win.Spread
 							{
 								if (args.Index == -1)
 								{
-									CachedLinearRangeAxisManager.Reset(false, true);
+									CachedLinearRangeAxisManager.InvalidateCachesFor(false, true);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.RefreshAllShapes(false);
@@ -311,7 +311,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									CachedLinearRangeAxisManager.InvalidateColumns(viewColumn, 1);
+									CachedLinearRangeAxisManager.ResetColumnSizes(viewColumn, 1);
 									// This tests the row axis model, not the column axis model,
 									// when it decides whether to update shapes for a column.
 									if (!this.IsInitializing && !(this.rowAxisModel is WorksheetAxisModel))
@@ -324,7 +324,7 @@ namespace FarPoint.Win.Spread
 							{
 								if (args.Index == -1)
 								{
-									CachedLinearRangeAxisManager.Reset(false, true);
+									CachedLinearRangeAxisManager.InvalidateCachesFor(false, true);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.RefreshAllShapes(false);
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
 								}
 								else
 								{
-									CachedLinearRangeAxisManager.InvalidateColumns(viewColumn, 1);
+									CachedLinearRangeAxisManager.ResetColumnSizes(viewColumn, 1);
 									if (!this.IsInitializing)
 									{
 										DrawingContainer.ShiftShapesForColumnChange(viewColumn, args.OldSize, args.NewSize);
@@ -342,13 +342,13 @@ namespace FarPoint.Win.Spread
 						}
 						else if (e.Index == -1)
 						{
-							CachedLinearRangeAxisManager.Reset(false, true);
+							CachedLinearRangeAxisManager.InvalidateCachesFor(false, true);
 						}
 						else
 						{
 							for (int j = 0; j < e.Count; j++)
 							{
-								CachedLinearRangeAxisManager.InvalidateColumns(GetViewColumnFromModelColumn(e.Index + j), 1);
+								CachedLinearRangeAxisManager.ResetColumnSizes(GetViewColumnFromModelColumn(e.Index + j), 1);
 							}
 						}
 						UpdateChartOnLayoutChanged(-1, -1, viewColumn, e.Count);

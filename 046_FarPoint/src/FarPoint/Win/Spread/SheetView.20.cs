@@ -183,7 +183,7 @@ namespace FarPoint.Win.Spread
                     ((IRangeSupport)this.columnHeaderStyleModel).RemoveColumns(column, count);
                 }
                 if (this.filterBar != null)
-                    this.filterBar.RemoveColumns(column, count);
+                    this.filterBar.DeleteColumns(column, count);
                 if (this.columnHeaderSpanModel is IRangeSupport)
                 {
                     // While isRemovingColumns is set, spans that start inside the removed range

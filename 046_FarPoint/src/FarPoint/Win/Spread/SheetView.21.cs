@@ -411,7 +411,7 @@ namespace FarPoint.Win.Spread;
                     // a worksheet model over a different worksheet. The assigningDataModel flag
                     // stops this path from running again while an assignment is already underway.
                     if ((newDataModel == null && !(value is IGroupSupport) && value.GetType() == typeof(DefaultSheetDataModel))
-                        || (newDataModel != null && !WorksheetFactory.AreSame(newDataModel._worksheet, oldDataModel._worksheet)))
+                        || (newDataModel != null && !WorksheetFactory.AreSameSheet(newDataModel._worksheet, oldDataModel._worksheet)))
                     {
                         if (!assigningDataModel)
                         {
@@ -679,7 +679,7 @@ namespace FarPoint.Win.Spread;
                             // rows. They are cleared over the old row count and the anchors are
                             // rebuilt.
                             Movable.Clear(0, oldRowCount);
-                            CachedLinearRangeAxisManager.Reset(true, false);
+                            CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                             DrawingContainer.RefreshAllShapes(true);
                         }
                     }
@@ -726,7 +726,7 @@ namespace FarPoint.Win.Spread;
 
                 if (!deserializing && oldDataModel3 is IMapper)
                 {
-                    CachedLinearRangeAxisManager.Reset(true, false);
+                    CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                     DrawingContainer.RefreshAllShapes(true);
                 }
                 this.columnsReady = false;
@@ -822,13 +822,13 @@ namespace FarPoint.Win.Spread;
             {
                 int key = -1;
 
-                ColumnViewIndexes.NextKey(ref key);
+                ColumnViewIndexes.NextNonNullIndex(ref key);
                 while (key > -1)
                 {
                     // The group model's column map is kept in step with the sheet's column view
                     // order, key by key.
                     groupDataModel.columnMap[key] = (int)ColumnViewIndexes[key];
-                    ColumnViewIndexes.NextKey(ref key);
+                    ColumnViewIndexes.NextNonNullIndex(ref key);
                 }
             }
         }

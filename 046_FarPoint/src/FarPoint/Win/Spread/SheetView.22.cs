@@ -305,7 +305,7 @@ namespace FarPoint.Win.Spread
 
 				// The footer sheet is attached only when it is not already this worksheet, which
 				// avoids re-attaching on every assignment.
-				if (model != null && !WorksheetFactory.IsSameWorksheet(model.footerSheet, worksheet))
+				if (model != null && !WorksheetFactory.AreSameSheet(model.footerSheet, worksheet))
 				{
 					model.AttachFooterSheet(worksheet, Enablement.Enabled, true);
 				}

@@ -31,17 +31,17 @@ namespace FarPoint.Win.Spread
                     // A model that is unattached, or already attached to this worksheet, is reused
                     // after the view's selections are cleared. A model owned by another worksheet
                     // is copied so that worksheet keeps its own.
-                    if (((DefaultSheetSelectionModel)value).m_worksheet == null || ((DefaultSheetSelectionModel)value).m_worksheet == this.worksheet)
+                    if (((DefaultSheetSelectionModel)value).sheet == null || ((DefaultSheetSelectionModel)value).sheet == this.worksheet)
                     {
                         //Restore the existed selections of the new default sheet selection model.
                         this.worksheet.View.ClearSelections(false);
-                        ((DefaultSheetSelectionModel)value).Attach(this.worksheet);
+                        ((DefaultSheetSelectionModel)value).AttachSheet(this.worksheet);
                         selectionModel = documentModels.SelectionModel2 = value;
                     }
                     else
                     {
                         DefaultSheetSelectionModel m_val = new DefaultSheetSelectionModel(this.worksheet);
-                        m_val.CopySelectionModelState((DefaultSheetSelectionModel)value);
+                        m_val.CopySelectionsFrom((DefaultSheetSelectionModel)value);
                         selectionModel = documentModels.SelectionModel2 = m_val;
                     }
                     ((DefaultSheetSelectionModel)value).Changed += new SheetSelectionModelEventHandler(OnSelectionModelChanged);
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
                     // is always tested even if it is empty.
                     while (true)
                     {
-                        result |= GetColumnMerge(i) != MergePolicy.Never;
+                        result |= GetColumnMerge(i) != MergePolicy.None;
                         i = osam.NextNonEmptyIndex(i);
                         if (result || i == -1)
                         {
@@ -255,7 +255,7 @@ namespace FarPoint.Win.Spread
                     // loop stops at the first merge policy other than Never.
                     while (!result && i < columnCount)
                     {
-                        result |= GetColumnMerge(column + i) != MergePolicy.Never;
+                        result |= GetColumnMerge(column + i) != MergePolicy.None;
                         ++i;
                     }
                 }
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread
                         var osam = Models.RowAxis as IOptimizedSheetAxisModelSupport4;
                         while (true)
                         {
-                            result |= GetRowMerge(i) != MergePolicy.Never;
+                            result |= GetRowMerge(i) != MergePolicy.None;
                             i = osam.NextNonEmptyIndex(i);
                             if (result || i == -1)
                             {
@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread
                     {
                         while (!result && i < rowCount)
                         {
-                            result |= GetRowMerge(row + i) != MergePolicy.Never;
+                            result |= GetRowMerge(row + i) != MergePolicy.None;
                             ++i;
                         }
                     }

@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread
 			bool rightToLeft = (spread != null) ? spread.RightToLeft == System.Windows.Forms.RightToLeft.Yes : false;
 			Appearance appearance = new Appearance();
 			appearance.SpreadWorkbook = worksheet.WorkbookImpl;
-			appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Horizontal;
+			appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Column;
 			bool scaled = false;
 			bool cellScaled = false;
 			IRenderer renderer;

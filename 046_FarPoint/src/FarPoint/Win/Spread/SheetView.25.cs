@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
 
             var appearance = new Appearance();
             appearance.IsInitialized = printInfo.PrintToPdf;
-            appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.VerticalHorizontal;
+            appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.NotSet;
 
             bool printColumnHeader = PrintInfo.GetColumnHeaderVisible(ColumnHeaderVisible);
             bool printColumnFooter = PrintInfo.GetColumnFooterVisible(ColumnFooterVisible);

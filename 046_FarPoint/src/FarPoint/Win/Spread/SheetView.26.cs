@@ -419,7 +419,7 @@ namespace FarPoint.Win.Spread
             bool rtl = owner != null && owner.RightToLeft == RightToLeft.Yes;
             Appearance appr = new Appearance();
             // Renderers measure height for a fixed width instead of growing the width.
-            appr.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Vertical;
+            appr.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Row;
             bool isZoom = false;
             FarPoint.Win.Spread.CellType.IRenderer cellTypRend;
             ExtraRendererSettings extraSettings = null;

@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread
             bool legacyStyle = ralraNo != null && (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0;
             Appearance appearance = new Appearance();
             appearance.IsInitialized = printInfo.PrintToPdf;
-            appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Horizontal;
+            appearance.AutoSizeDirection = FarPoint.Win.Text.PreferredSizeDirection.Column;
             IRenderer renderer;
             ExtraRendererSettings extraRendererSettings = null;
             int rowHeaderAutoTextIndex = RowHeaderAutoTextIndex;

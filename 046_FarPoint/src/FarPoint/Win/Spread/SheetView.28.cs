@@ -1142,10 +1142,10 @@ namespace FarPoint.Win.Spread
       if(scaledAxisManager == null)
       {
 	      scaledAxisManager = new LinearRangeAxisCache(this, true, ScaleDimensionX);
-	      CachedLinearRangeAxisManager.AttachScaledCache(scaledAxisManager);
+	      CachedLinearRangeAxisManager.AddChild(scaledAxisManager);
       }
       else
-	      scaledAxisManager.ScaleFactor = ScaleDimensionX;
+	      scaledAxisManager.ZoomFactor = ScaleDimensionX;
 
       int viewColumn = 0, dontCare1 = 0, viewRow = 0, dontCare2 = 0;
       SpreadShapesContainer.ComputeColumnPosition(RalraNo, this, scaledAxisManager, ScaleDimensionX, x, ref viewColumn, ref dontCare1, false);

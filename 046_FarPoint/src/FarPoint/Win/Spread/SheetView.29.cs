@@ -1226,7 +1226,7 @@ namespace FarPoint.Win.Spread
                 case GrapeCity.CalcEngine.ValueType.Number:
                     this.dataModel.SetValue(mr, mc, value.Number);
                     return;
-                case GrapeCity.CalcEngine.ValueType.Boolean:
+                case GrapeCity.CalcEngine.ValueType.Logical:
                     this.dataModel.SetValue(mr, mc, value.Logical);
                     return;
                 case GrapeCity.CalcEngine.ValueType.Error:

@@ -255,7 +255,7 @@ namespace FarPoint.Win.Spread {
             } else {
                 // A null value falls back to an unnamed style based on the built-in column header
                 // default.
-                ColumnHeaderDirectStyle = new SheetNamedStyle(this, null, DefaultStyleCollection.ColumnHeaderDefault.Name);
+                ColumnHeaderDirectStyle = new SheetNamedStyle(this, null, DefaultStyleCollection.SkinColumnHeaderStyle.Name);
             }
             if (raiseEvent) {
                 ColumnHeaderDirectStyle.Changed += OnColumnHeaderStyleChanged;
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread {
                     ColumnFooterDirectStyle = new SheetNamedStyle (this, null, value.Parent, value);
                 }
             } else {
-                ColumnFooterDirectStyle = new SheetNamedStyle (this, null, DefaultStyleCollection.ColumnFooterDefault.Name);
+                ColumnFooterDirectStyle = new SheetNamedStyle (this, null, DefaultStyleCollection.SkinColumnFooterStyle.Name);
             }
             if (raiseEvent) {
                 ColumnFooterDirectStyle.Changed += OnColumnFooterStyleChanged2;

@@ -139,13 +139,13 @@ namespace FarPoint.Win.Spread
                 // left, it holds no own settings and is not written. The Changed handler is
                 // unhooked first so the brief parent swap raises no change notice, and the parent
                 // is put back before the handler is hooked again.
-                if (sheetCornerStyle.Parent.Equals(DefaultStyleCollection.DefaultSheetCornerStyle.Name))
+                if (sheetCornerStyle.Parent.Equals(DefaultStyleCollection.SkinCornerStyle.Name))
                 {
                     this.SheetCornerStyle2.Changed -= OnSheetCornerStyleChanged;
                     sheetCornerStyle.Parent = String.Empty;
                     if (sheetCornerStyle.IsEmpty)
                         shouldSerializeSCS = false;
-                    sheetCornerStyle.Parent = DefaultStyleCollection.DefaultSheetCornerStyle.Name;
+                    sheetCornerStyle.Parent = DefaultStyleCollection.SkinCornerStyle.Name;
                     this.SheetCornerStyle2.Changed += OnSheetCornerStyleChanged;
                 }
             }
@@ -153,26 +153,26 @@ namespace FarPoint.Win.Spread
             // header style.
             if (shouldSerializeFilterBarHeaderStyle)
             {
-                if (this.FilterBarHeaderStyle2.Parent.Equals(DefaultStyleCollection.DefaultFilterBarHeaderStyle.Name))
+                if (this.FilterBarHeaderStyle2.Parent.Equals(DefaultStyleCollection.SkinFilterBarHeaderStyle.Name))
                 {
                     this.FilterBarHeaderStyle2.Changed -= OnFilterBarStyleChanged;
                     this.FilterBarHeaderStyle2.Parent = String.Empty;
                     if (this.FilterBarHeaderStyle2.IsEmpty)
                         shouldSerializeFilterBarHeaderStyle = false;
-                    this.FilterBarHeaderStyle2.Parent = DefaultStyleCollection.DefaultFilterBarHeaderStyle.Name;
+                    this.FilterBarHeaderStyle2.Parent = DefaultStyleCollection.SkinFilterBarHeaderStyle.Name;
                     this.FilterBarHeaderStyle2.Changed += OnFilterBarStyleChanged;
                 }
             }
             // The same default-parent test again, applied to the column footer sheet corner style.
             if (shouldSerializeCFSCS)
             {
-                if (columnFooterSheetCornerStyle.Parent.Equals(DefaultStyleCollection.DefaultColumnFooterSheetCornerStyle.Name))
+                if (columnFooterSheetCornerStyle.Parent.Equals(DefaultStyleCollection.SkinCornerFooterStyle.Name))
                 {
                     this.ColumnFooterSheetCornerStyle2.Changed -= OnColumnFooterStyleChanged;
                     columnFooterSheetCornerStyle.Parent = String.Empty;
                     if (columnFooterSheetCornerStyle.IsEmpty)
                         shouldSerializeCFSCS = false;
-                    columnFooterSheetCornerStyle.Parent = DefaultStyleCollection.DefaultColumnFooterSheetCornerStyle.Name;
+                    columnFooterSheetCornerStyle.Parent = DefaultStyleCollection.SkinCornerFooterStyle.Name;
                     this.ColumnFooterSheetCornerStyle2.Changed += OnColumnFooterStyleChanged;
                 }
             }

@@ -6,7 +6,7 @@ using FarPoint.Win.Spread.Model;
 namespace FarPoint.Win.Spread
 {
 	public partial class SheetView : System.ComponentModel.Component, 
-		FarPoint.Win.Spread.ISerializeSupport, 
+		FarPoint.Win.ISerializeSupport, 
 		FarPoint.Win.Spread.ISerializeSettings, 
 		FarPoint.Win.Spread.ISerializeStyles, 
 		FarPoint.Win.Spread.ISerializeData, 
@@ -20,7 +20,7 @@ namespace FarPoint.Win.Spread
 		System.ICloneable, 
 		FarPoint.Win.Spread.IRangeGroupSupport, 
 		System.IDisposable, 
-		FarPoint.Win.Spread.ISerializeSupport3, 
+		FarPoint.Win.ISerializeSupport3, 
 		FarPoint.Win.Spread.ISerializeStyles2, 
 		global::IImportState,
 		System.ComponentModel.ICustomTypeDescriptor
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread
 					if (((System.Xml.XmlReader)reader).Name.Equals("ActiveSkin")) {
 						obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(SheetSkin));
 						if (obj != null) {
-							FarPoint.Win.Spread.VisualStyles visualStyles = VisualStyles;
+							FarPoint.Win.VisualStyles visualStyles = VisualStyles;
 							bool footerVisible = this.ColumnFooterVisible;
 							activeSkin = (SheetSkin)obj;
 							foreach (string key in PropertyValues.Keys) {
@@ -300,7 +300,7 @@ namespace FarPoint.Win.Spread
 							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::AxisModelInjector(worksheet));
@@ -315,7 +315,7 @@ namespace FarPoint.Win.Spread
 							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::AxisModelInjector(worksheet));
@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
 							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::AxisModelInjector(worksheet, global::Side.Side2));
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
 							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::AxisModelInjector(worksheet, global::Side.Side0));
@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread
 							obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetAxisModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::AxisModelInjector(worksheet, global::Side.Side1));
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
 							if (inSpanModels) {
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader,
 									typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
-									typeof(FarPoint.Win.Spread.ISerializeSupport),
+									typeof(FarPoint.Win.ISerializeSupport),
 									System.Reflection.Assembly.GetExecutingAssembly(),
 									null,
 									new global::SpanModelDeserializeInjector(worksheet, global::Side.Side2));
@@ -398,7 +398,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SheetStyleInjector(worksheet, global::Side.Side2));
@@ -416,7 +416,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SpanModelDeserializeInjector(worksheet, global::Side.Side0));
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SheetStyleInjector(worksheet, global::Side.Side0));
@@ -448,7 +448,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetSpanModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SpanModelDeserializeInjector(worksheet, global::Side.Side1));
@@ -462,7 +462,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SheetStyleInjector(worksheet, global::Side.Side1));
@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread
 								obj = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(
 								reader,
 								typeof(FarPoint.Win.Spread.Model.ISheetStyleModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),
+								typeof(FarPoint.Win.ISerializeSupport),
 								System.Reflection.Assembly.GetExecutingAssembly(),
 								null,
 								new global::SheetStyleInjector(worksheet));
@@ -607,7 +607,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (((System.Xml.XmlReader)reader).Name.Equals("EnhancedConditionalFormatting")) {
 							conditionalFormattingModel = (ConditionalFormattingModel)FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(ConditionalFormattingModel),
-								typeof(FarPoint.Win.Spread.ISerializeSupport),System.Reflection.Assembly.GetExecutingAssembly(), null, null);
+								typeof(FarPoint.Win.ISerializeSupport),System.Reflection.Assembly.GetExecutingAssembly(), null, null);
 							// The conditional formats are kept in R1C1 references, so the
 							// reference style is changed to R1C1 after the model is read.
 							this.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.R1C1);

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 
 namespace FarPoint.Win.Spread
 {

@@ -1400,7 +1400,7 @@ namespace FarPoint.Win.Spread
                         // slots match view offsets only while neither axis has a mapped index.
                         // With any mapping, every cell goes through the per-cell loop further down
                         // instead.
-                        var hasIndexMapping = RowIndexes.MappedCount != 0 || this.ColumnIndexes.MappedCount != 0;
+                        var hasIndexMapping = RowIndexes.Count != 0 || this.ColumnIndexes.Count != 0;
                         if (hasIndexMapping == false)
                         {
                             if ((copyOptions == ClipboardCopyOptions.All) || (copyOptions == ClipboardCopyOptions.Values) ||

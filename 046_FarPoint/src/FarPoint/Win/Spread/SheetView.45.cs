@@ -961,7 +961,7 @@ namespace FarPoint.Win.Spread
         {
             // Formula parsing is suspended, and the design-time data binding and named styles are
             // captured, only for a root worksheet.
-            bool filterParsingSuspended = ((GrapeCity.Spreadsheet.ISheet)Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Root;
+            bool filterParsingSuspended = ((GrapeCity.Spreadsheet.ISheet)Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet;
             // BeginInit can nest. Only the outermost call does the setup; inner calls only raise
             // initNestCount and return before the rest runs.
             if (!this.isLoading)

@@ -49,7 +49,7 @@ namespace FarPoint.Win.Spread {
             // Most of the setup below (styles, data binding, parse formats, formulas, frozen
             // panes, filters) applies only to worksheets of SpreadsheetCore type; other sheet
             // types get only the view, container and chart steps.
-            bool isSpreadsheetCore = ((GrapeCity.Spreadsheet.ISheet)this.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.SpreadsheetCore;
+            bool isSpreadsheetCore = ((GrapeCity.Spreadsheet.ISheet)this.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet;
             if (isSpreadsheetCore)
             {
                 if (this.spreadViews.Count > 0)
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread {
 
                 // Run after styles, binding and parse formats are in place so the cached axis data
                 // reflects the final layout.
-                this.CachedLinearRangeAxisManager.m_aj();
+                this.CachedLinearRangeAxisManager.InvalidateCaches();
             }
 
             // Each view's handlers are removed before being added back, so repeated EndInit calls
@@ -431,7 +431,7 @@ namespace FarPoint.Win.Spread {
                     // With no name, the stale name is cleared before direct info is read; with a
                     // name, it is put back after the read, since reading may overwrite it.
                     if (str.Length == 0)
-                        this.SheetCornerStyle2.ResetName();
+                        this.SheetCornerStyle2.Name = null;
                     this.styleModel2.GetDirectInfo(-1, -1, this.SheetCornerStyle2);
                     if (str.Length > 0)
                         this.SheetCornerStyle2.Name = str;
@@ -473,7 +473,7 @@ namespace FarPoint.Win.Spread {
                 else if (!this.isLoading) //PATCH: reset only deserialization happened. otherwise you'll loose last edit
                 {
                     if (defaultStyleName.Length == 0)
-                        this.StyleDirectStyle.ResetName();
+                        this.StyleDirectStyle.Name = null;
                     this.styleModel.GetDirectInfo(-1, -1, this.StyleDirectStyle);
                     if (defaultStyleName.Length > 0)
                         this.StyleDirectStyle.Name = defaultStyleName;
@@ -527,7 +527,7 @@ namespace FarPoint.Win.Spread {
                 else if (!this.isLoading) //PATCH: reset only deserialization happened. otherwise you'll loose last edit
                 {
                     if (name.Length == 0)
-                        this.ColumnHeaderDirectStyle.ResetName();
+                        this.ColumnHeaderDirectStyle.Name = null;
                     this.columnHeaderStyleModel.GetDirectInfo(-1, -1, this.ColumnHeaderDirectStyle);
                     if (name.Length > 0)
                         this.ColumnHeaderDirectStyle.Name = name;
@@ -595,7 +595,7 @@ namespace FarPoint.Win.Spread {
                 else if (!this.isLoading) //PATCH: reset only deserialization happened. otherwise you'll loose last edit
                 {
                     if (defaultStyleName.Length == 0)
-                        this.ColumnFooterDirectStyle.ResetName();
+                        this.ColumnFooterDirectStyle.Name = null;
                     this.columnFooterStyleModel.GetDirectInfo(-1, -1, this.ColumnFooterDirectStyle);
                     if (defaultStyleName.Length > 0)
                         this.ColumnFooterDirectStyle.Name = defaultStyleName;
@@ -644,7 +644,7 @@ namespace FarPoint.Win.Spread {
                 else if (!this.isLoading) //PATCH: reset only deserialization happened. otherwise you'll loose last edit
                 {
                     if (name.Length == 0)
-                        this.RowHeaderDirectStyle.ResetName();
+                        this.RowHeaderDirectStyle.Name = null;
                     this.rowHeaderStyleModel.GetDirectInfo(-1, -1, this.RowHeaderDirectStyle);
                     if (name.Length > 0)
                         this.RowHeaderDirectStyle.Name = name;

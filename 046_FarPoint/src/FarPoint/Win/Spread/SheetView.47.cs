@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread
             }
 
             // The row cache is reset before the hidden-row storage is read and styles are written.
-            this.CachedLinearRangeAxisManager.CacheRowInvalidate(true, false);
+            this.CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
 
             if (dataChanged)
             {

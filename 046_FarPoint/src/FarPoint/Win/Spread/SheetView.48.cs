@@ -221,7 +221,7 @@ namespace FarPoint.Win.Spread
                 }
                 if ((defaultFilter != null) && (defaultFilter == this.RowFilter))
                 {
-                    this.FilterBar.UpdateColumn(null, column);
+                    this.FilterBar.SetFilterItem(null, column);
                 }
                 foreach (SpreadView sheetView in this.spreadViews)
                 {
@@ -564,7 +564,7 @@ namespace FarPoint.Win.Spread
         {
             // Only IsEmpty, IsEqual and IsFalse are accepted here, because this overload has no
             // value to compare against.
-            if ((((op != ComparisonOperator.IsEmpty) && (op != ComparisonOperator.IsEqual)) && (op != ComparisonOperator.IsFalse)) || !(this.StyleModel is IConditionalFormatSupport))
+            if ((((op != ComparisonOperator.IsEmpty) && (op != ComparisonOperator.IsTrue)) && (op != ComparisonOperator.IsFalse)) || !(this.StyleModel is IConditionalFormatSupport))
             {
                 return false;
             }
@@ -660,7 +660,7 @@ namespace FarPoint.Win.Spread
         public bool SetConditionalFormat(int row, int column, int rowCount, int columnCount, NamedStyle style, ComparisonOperator op)
         {
             bool flag = true;
-            if ((((op != ComparisonOperator.IsEmpty) && (op != ComparisonOperator.IsEqual)) && (op != ComparisonOperator.IsFalse)))
+            if ((((op != ComparisonOperator.IsEmpty) && (op != ComparisonOperator.IsTrue)) && (op != ComparisonOperator.IsFalse)))
             {
                 return false;
             }

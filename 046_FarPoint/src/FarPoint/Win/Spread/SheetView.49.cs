@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        this.CachedLinearRangeAxisManager.InvalidateRange(Math.Min(fromIndex, toIndex), Math.Abs((int)(fromIndex - toIndex)) + 1);
+                        this.CachedLinearRangeAxisManager.ResetColumnSizes(Math.Min(fromIndex, toIndex), Math.Abs((int)(fromIndex - toIndex)) + 1);
                     }
                     // The in-progress flag and the chart update flag are reset before the change
                     // notifications below, so that handlers see normal state.

@@ -8,6 +8,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Win;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 namespace FarPoint.Win.Spread
 {
@@ -217,7 +218,7 @@ namespace FarPoint.Win.Spread
 
 		internal void ClearPasswordCells(Worksheet sheet, Reference reference)
 		{
-			WorksheetStyleEnumerator worksheetStyleEnumerator = new WorksheetStyleEnumerator(sheet, WorksheetStyleEnumerator.Filter.None);
+			WorksheetStyleEnumerator worksheetStyleEnumerator = new WorksheetStyleEnumerator(sheet, WorksheetStyleEnumerator.Filter.Everything);
 			int row = reference.Row;
 			int row2 = reference.Row2;
 			int column = reference.Column;
@@ -242,7 +243,7 @@ namespace FarPoint.Win.Spread
 				// Only plain values are cleared. Password cells that hold a formula keep it.
 				if (IsPasswordFormatter(formatter) && ((WorksheetBase)sheet).GetExpression(worksheetStyleEnumerator.RowIndex, worksheetStyleEnumerator.ColumnIndex) == null)
 				{
-					sheet.Clear(worksheetStyleEnumerator.RowIndex, worksheetStyleEnumerator.ColumnIndex, 1, 1, ManipulationOptions.FormulaCell | ManipulationOptions.ArrayMember);
+					sheet.Clear(worksheetStyleEnumerator.RowIndex, worksheetStyleEnumerator.ColumnIndex, 1, 1, ManipulationOptions.Formulas | ManipulationOptions.ArrayMember);
 				}
 			}
 		}
@@ -322,7 +323,7 @@ namespace FarPoint.Win.Spread
 				{
 					if (pasteOption == ClipboardPasteOptions.All || pasteOption == ClipboardPasteOptions.Formatting)
 					{
-						ManipulationOptions manipulationOptions = ((pasteOption == ClipboardPasteOptions.Formatting) ? (ManipulationOptions.InsertCell | ManipulationOptions.DeleteCell | ManipulationOptions.Shift | ManipulationOptions.Insert | ManipulationOptions.Delete) : (ManipulationOptions.Shift | ManipulationOptions.Insert | ManipulationOptions.Delete));
+						ManipulationOptions manipulationOptions = ((pasteOption == ClipboardPasteOptions.Formatting) ? ManipulationOptions.Formatting : ManipulationOptions.All);
 						if (cellRange.Row == -1 || cellRange.Column == -1)
 						{
 							manipulationOptions |= RowColumnManipulationOptions;

@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread
                         this.ReloadFormulas();
                         // Clears cached axis data for the span of rows that changed, which is
                         // min(from, to) through max(from, to).
-                        this.CachedLinearRangeAxisManager.m_z(Math.Min(fromIndex, toIndex), Math.Abs(fromIndex - toIndex) + 1);
+                        this.CachedLinearRangeAxisManager.ResetRowSizes(Math.Min(fromIndex, toIndex), Math.Abs(fromIndex - toIndex) + 1);
                     }
                     this.isMoveInProgress = false;
                     this.chartDataSourceUpdateStopped = updateStopped;
@@ -735,7 +735,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                style.CopyFrom(DefaultStyleCollection.p_g);
+                style.CopyFrom(DefaultStyleCollection.SkinFilterBarHeaderStyle);
             }
             if (this.namedStyles != null)
             {
@@ -765,7 +765,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    str2 = DefaultStyleCollection.p_g.Name;
+                    str2 = DefaultStyleCollection.SkinFilterBarHeaderStyle.Name;
                 }
                 this.ApplyDefaultStyle(str, str2, value);
                 this.FirePropertyChanged("FilterBarHeaderStyle");
@@ -802,7 +802,7 @@ namespace FarPoint.Win.Spread
                 StyleInfo info = new StyleInfo(this.FilterBarHeaderStyle);
                 string name = info.Parent;
                 info.Parent = null;
-                return (!info.IsEmpty || !name.Equals(DefaultStyleCollection.p_g.Name));
+                return (!info.IsEmpty || !name.Equals(DefaultStyleCollection.SkinFilterBarHeaderStyle.Name));
             }
         }
 

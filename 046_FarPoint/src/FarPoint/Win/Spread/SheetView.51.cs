@@ -9,6 +9,7 @@ using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.DrawingSpace.Internal;
 using FarPoint.Win.Spread.Model;
 using IList = System.Collections.IList;
+using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArgs;
 
     public partial class SheetView
         : System.ComponentModel.Component, ISerializeSupport, ISerializeSettings, ISerializeStyles,
@@ -265,11 +266,11 @@ using IList = System.Collections.IList;
         private bool ShouldSerializeAutoFilterMode()
         {
             RalraNo spread = this.RalraNo;
-            // The serialization default depends on legacy property defaults. It is None under
+            // The serialization default depends on legacy property defaults. It is FilterGadget under
             // legacy defaults and EnhancedContextMenu otherwise.
             if (spread == null || (spread.LegacyBehaviors & LegacyBehaviors.PropertyDefaults) != 0)
             {
-                return AutoFilterState != AutoFilterMode.None;
+                return AutoFilterState != AutoFilterMode.FilterGadget;
             }
 
             return AutoFilterState != AutoFilterMode.EnhancedContextMenu;

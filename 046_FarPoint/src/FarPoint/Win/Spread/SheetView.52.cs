@@ -10,6 +10,8 @@ using FarPoint.Win.Spread.Model;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 using SS = GrapeCity.Spreadsheet;
 
 namespace FarPoint.Win.Spread
@@ -538,7 +540,7 @@ namespace FarPoint.Win.Spread
 		internal void ApplyLegacyBehaviors(LegacyBehaviors legacyBehaviors, bool updateAutoSortFilter = true)
 		{
 			// Only ordinary worksheets take legacy behaviour settings.
-			if (((ISheet)Worksheet).Type != WorksheetType.Default)
+			if (((ISheet)Worksheet).Type != WorksheetType.Worksheet)
 				return;
 
 			var rowModel = this.RowAxisModel as WorksheetAxisModel;
@@ -654,7 +656,7 @@ namespace FarPoint.Win.Spread
 
 		internal void UpdateAutoRowHeight()
 		{
-			if (((ISheet)Worksheet).Type != WorksheetType.Default)
+			if (((ISheet)Worksheet).Type != WorksheetType.Worksheet)
 				return;
 
 			var spread = GetRootSheet().RalraNo;
@@ -847,7 +849,7 @@ namespace FarPoint.Win.Spread
 			}
 			// Drawings, notes and controls below the row are shifted by the change in height, even
 			// when the height itself is unchanged.
-			this.CachedLinearRangeAxisManager.ClearAxisCache(viewRowIndex, 1);
+			this.CachedLinearRangeAxisManager.ResetRowSizes(viewRowIndex, 1);
 			this.DrawingContainer.ShiftShapesForRowChange(viewRowIndex, oldHeight, height);
 			this.NotesContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);
 			this.ControlContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);

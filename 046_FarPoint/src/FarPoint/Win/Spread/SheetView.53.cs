@@ -99,18 +99,17 @@ namespace FarPoint.Win.Spread
                         groupSupport.SuspendGrouping = true;
                     }
                     bool useManipulation = false;
-                    GrapeCity.Spreadsheet.ManipulationOptions options = GrapeCity.Spreadsheet.ManipulationOptions.Everything;
-                    // The dataOnly path with Everything clears values and formulas but not
-                    // formatting. ClearExistingFormulas also drops formulas that are already in
-                    // the cells.
+                    GrapeCity.Spreadsheet.ManipulationOptions options = GrapeCity.Spreadsheet.ManipulationOptions.All;
+                    // The dataOnly path with All clears values and formulas but not
+                    // formatting.
                     if (dataOnly && copyOptions == ClipboardCopyOptions.All)
                     {
-                        options = GrapeCity.Spreadsheet.ManipulationOptions.Value | GrapeCity.Spreadsheet.ManipulationOptions.Formula | GrapeCity.Spreadsheet.ManipulationOptions.ClearExistingFormulas;
+                        options = GrapeCity.Spreadsheet.ManipulationOptions.Values | GrapeCity.Spreadsheet.ManipulationOptions.Formulas;
                         useManipulation = true;
                     }
                     else if (copyOptions == ClipboardCopyOptions.All)
                     {
-                        options = GrapeCity.Spreadsheet.ManipulationOptions.Everything;
+                        options = GrapeCity.Spreadsheet.ManipulationOptions.All;
                         // On a GroupDataModel, Everything is cut down to formatting only. The data
                         // itself is then cleared by the model-specific paths further down.
                         if (this.dataModel is FarPoint.Win.Spread.Model.GroupDataModel)
@@ -126,12 +125,12 @@ namespace FarPoint.Win.Spread
                     }
                     else if ((copyOptions == ClipboardCopyOptions.Values) || (copyOptions == ClipboardCopyOptions.AsString))
                     {
-                        options = GrapeCity.Spreadsheet.ManipulationOptions.Value | GrapeCity.Spreadsheet.ManipulationOptions.Formula;
+                        options = GrapeCity.Spreadsheet.ManipulationOptions.Values | GrapeCity.Spreadsheet.ManipulationOptions.Formulas;
                         useManipulation = true;
                     }
                     else if (copyOptions == ClipboardCopyOptions.Formulas)
                     {
-                        options = GrapeCity.Spreadsheet.ManipulationOptions.Formula;
+                        options = GrapeCity.Spreadsheet.ManipulationOptions.Formulas;
                         useManipulation = true;
                     }
                     if (dontNotify)
@@ -140,7 +139,7 @@ namespace FarPoint.Win.Spread
                     }
                     // clearsContent is true when the options include values or formulas.
                     // ClearRangeInternal is told whether cell content is affected.
-                    bool clearsContent = ((options & GrapeCity.Spreadsheet.ManipulationOptions.Value) == GrapeCity.Spreadsheet.ManipulationOptions.Value) || ((options & GrapeCity.Spreadsheet.ManipulationOptions.Formula) == GrapeCity.Spreadsheet.ManipulationOptions.Formula);
+                    bool clearsContent = ((options & GrapeCity.Spreadsheet.ManipulationOptions.Values) == GrapeCity.Spreadsheet.ManipulationOptions.Values) || ((options & GrapeCity.Spreadsheet.ManipulationOptions.Formulas) == GrapeCity.Spreadsheet.ManipulationOptions.Formulas);
                     FarPoint.Win.Spread.Model.WorksheetDataModel worksheetModel = this.dataModel as FarPoint.Win.Spread.Model.WorksheetDataModel;
                     bool isWorksheetModel = worksheetModel != null;
                     // Formatting is cleared for Everything (unless dataOnly) and for Formatting.
@@ -173,7 +172,7 @@ namespace FarPoint.Win.Spread
                         // The bulk range calls are only used when ColumnIndexes.p_f is 0.
                         // Otherwise each view column is mapped to its model column one at a time
                         // further down.
-                        if (this.ColumnIndexes.p_f == 0)
+                        if (this.ColumnIndexes.Count == 0)
                         {
                             if (useManipulation)
                             {
@@ -265,7 +264,7 @@ namespace FarPoint.Win.Spread
                                     }
                                     columnHeaderStyleDone = true;
                                 }
-                                this.FilterBar.m_d(column, columnCount);
+                                this.FilterBar.ClearRange(column, columnCount);
                                 filterBarDone = true;
                                 if (this.columnFooterStyleModel is FarPoint.Win.Spread.Model.IRangeSupport)
                                 {
@@ -562,14 +561,14 @@ namespace FarPoint.Win.Spread
                             {
                                 if (column == -1 && columnCount == -1)
                                 {
-                                    this.FilterBar.m_d(-1, -1);
+                                    this.FilterBar.ClearRange(-1, -1);
                                 }
                                 else
                                 {
                                     for (viewColumn = column; viewColumn < (column + columnCount); viewColumn++)
                                     {
                                         modelColumn = GetModelColumnFromViewColumn(viewColumn);
-                                        this.FilterBar.m_d(modelColumn, 1);
+                                        this.FilterBar.ClearRange(modelColumn, 1);
                                     }
                                 }
                                 filterBarDone = true;
@@ -1081,7 +1080,7 @@ namespace FarPoint.Win.Spread
                     // swapped.
                     if (column == -1)
                     {
-                        if (this.RowIndexes.p_f == 0)
+                        if (this.RowIndexes.Count == 0)
                         {
                             if (!rangeCleared & useManipulation)
                             {
@@ -1787,7 +1786,7 @@ namespace FarPoint.Win.Spread
                     // Cell-block clear, where both the row and the column are given.
                     if (row != -1 && column != -1)
                     {
-                        if (this.RowIndexes.p_f == 0 && this.ColumnIndexes.p_f == 0)
+                        if (this.RowIndexes.Count == 0 && this.ColumnIndexes.Count == 0)
                         {
                             if (useManipulation)
                             {

@@ -81,7 +81,7 @@ namespace FarPoint.Win.Spread
                 ManipulationOptions opt = ManipulationOptions.All;
                 if(copyValueAndFormatOnly)
                 {
-                    opt = ManipulationOptions.Value;
+                    opt = ManipulationOptions.Values;
                 }
                 // Shift on its own, or Shift with Mask, limits the engine copy to values and
                 // formulas. This does not happen when copyValueAndFormatOnly already chose Value |
@@ -89,15 +89,15 @@ namespace FarPoint.Win.Spread
                 if(options == ModifierFlags.Shift || options == (ModifierFlags.Shift | ModifierFlags.Mask))
                 {
                     if(!copyValueAndFormatOnly)
-                        opt = ManipulationOptions.Value | ManipulationOptions.Formula;
+                        opt = ManipulationOptions.Values | ManipulationOptions.Formulas;
                 }
                 else if(options == (ModifierFlags.Control | ModifierFlags.Alt))
                 {
-                    opt |= ManipulationOptions.Format;
+                    opt |= ManipulationOptions.Formatting;
                 }
                 else if(copyValueAndFormatOnly)
                 {
-                    opt |= ManipulationOptions.Format;
+                    opt |= ManipulationOptions.Formatting;
                 }
                 else
                 {
@@ -110,13 +110,13 @@ namespace FarPoint.Win.Spread
                 }
                 if(copyForClipboard)
                 {
-                    opt |= ClipboardCopyOptions;
+                    opt |= CopyManipulationOptions;
                 }
                 // A grouped data model only takes formats from the engine copy. Its data is
                 // written later, cell by cell.
                 if(!copyValueAndFormatOnly && (dataModel is FarPoint.Win.Spread.Model.GroupDataModel))
                 {
-                    opt = ManipulationOptions.Format;
+                    opt = ManipulationOptions.Formatting;
                 }
                 FarPoint.Win.Spread.Model.WorksheetDataModel worksheetModel = dataModel as FarPoint.Win.Spread.Model.WorksheetDataModel;
                 GrapeCity.Spreadsheet.ActionResult<object> result = default(GrapeCity.Spreadsheet.ActionResult<object>);
@@ -128,7 +128,7 @@ namespace FarPoint.Win.Spread
                     // The bulk copy assumes that view columns equal model columns. When columns
                     // are remapped, the bulk block is skipped and the per-column fallback below
                     // does the work, mapping each index through GetModelColumnFromViewColumn.
-                    if (ColumnIndexes.MappedCount == 0)
+                    if (ColumnIndexes.Count == 0)
                     {
                         if (isWorksheetModel)
                         {
@@ -144,7 +144,7 @@ namespace FarPoint.Win.Spread
                                     TableModel.RefreshRange(-1, col1, -1, colCount);
                             }
                             if (!copied && !copyValueAndFormatOnly)
-                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(-1, col0, -1, col1, -1, colCount, ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
+                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(-1, col0, -1, col1, -1, colCount, ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
                             // With a worksheet model, data counts as done even without Shift, so
                             // the fallback never copies worksheet data again.
                             dataDone = true;
@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread
                             // The filter bar is counted as handled for worksheet models even
                             // though nothing is copied for them here.
                             if (!isWorksheetModel)
-                                FilterBar.CopyColumns(col0, col1, colCount);
+                                FilterBar.CopyRange(col0, col1, colCount);
                             filterBarDone = true;
                             if (columnFooterStyleModel is FarPoint.Win.Spread.Model.IRangeSupport)
                             {
@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread
                                     worksheetModel.CopyInternal(-1, i_0, -1, i_1, -1, 1, opt, copyValueAndFormatOnly, out copied);
                                 }
                                 if (!copied && !copyValueAndFormatOnly)
-                                    copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(-1, i_0, -1, i_1, -1, 1, ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null);
+                                    copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(-1, i_0, -1, i_1, -1, 1, ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null);
                             }
                             else
                             {
@@ -427,7 +427,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         int i_0 = GetModelColumnFromViewColumn(n0);
                                         int i_1 = GetModelColumnFromViewColumn(n1);
-                                        FilterBar.CopyColumns(i_0, i_1, 1);
+                                        FilterBar.CopyRange(i_0, i_1, 1);
                                     }
                                 }
                                 filterBarDone = true;
@@ -812,7 +812,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The bulk row copy assumes that view rows equal model rows. Remapped rows go
                     // through the per-row fallback.
-                    if (RowIndexes.MappedCount == 0)
+                    if (RowIndexes.Count == 0)
                     {
                         if (isWorksheetModel)
                         {
@@ -823,7 +823,7 @@ namespace FarPoint.Win.Spread
                                     TableModel.RefreshRange(row1, -1, rowCount, -1);
                             }
                             if (!copied && !copyValueAndFormatOnly)
-                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(row0, -1, row1, -1, rowCount, -1, ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
+                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(row0, -1, row1, -1, rowCount, -1, ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
                             dataDone = true;
                         }
                         else
@@ -947,7 +947,7 @@ namespace FarPoint.Win.Spread
                                     worksheetModel.CopyInternal(i_0, -1, i_1, -1, 1, -1, opt, copyValueAndFormatOnly, out copied);
                                 }
                                 if (!copied && !copyValueAndFormatOnly)
-                                    copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(i_0, -1, i_1, -1, 1, -1, ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
+                                    copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(i_0, -1, i_1, -1, 1, -1, ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
                             }
                             else
                             {
@@ -1249,7 +1249,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The bulk block copy needs both rows and columns to be unmapped. Otherwise
                     // the copy goes cell by cell.
-                    if (RowIndexes.MappedCount == 0 && ColumnIndexes.MappedCount == 0)
+                    if (RowIndexes.Count == 0 && ColumnIndexes.Count == 0)
                     {
                         if (isWorksheetModel)
                         {
@@ -1267,13 +1267,13 @@ namespace FarPoint.Win.Spread
                             }
                             if (!copied && !copyValueAndFormatOnly)
                             {
-                                ManipulationOptions opt2 = ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions));
+                                ManipulationOptions opt2 = ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions));
                                 // Data validation is copied only when options is exactly this full
                                 // set of flags. Any other combination leaves validation rules
                                 // behind.
                                 if ((options & ModifierFlags.Extra) != 0 && options == (ModifierFlags.Control | ModifierFlags.Alt | ModifierFlags.Meta | ModifierFlags.Super | ModifierFlags.Hyper | ModifierFlags.Extra | ModifierFlags.Mask))
                                 {
-                                    opt2 |= ManipulationOptions.Validation;
+                                    opt2 |= ManipulationOptions.DataValidations;
                                 }
                                 copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(row0, col0, row1, col1, rowCount, colCount, opt2, (GrapeCity.Spreadsheet.Worksheet)null));
                             }
@@ -1387,7 +1387,7 @@ namespace FarPoint.Win.Spread
                                         worksheetModel.CopyInternal(i_0, i_2, i_1, i_3, 1, 1, opt, copyValueAndFormatOnly, out copied);
                                     }
                                     if (!copied && !copyValueAndFormatOnly)
-                                        copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(i_0, i_2, i_1, i_3, 1, 1, ManipulationOptions.Format | (copyForClipboard ? ClipboardCopyOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
+                                        copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).Copy(i_0, i_2, i_1, i_3, 1, 1, ManipulationOptions.Formatting | (copyForClipboard ? CopyManipulationOptions : default(ManipulationOptions)), (GrapeCity.Spreadsheet.Worksheet)null));
                                 }
                                 else
                                 {

@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
           // Whole-model moves are used only when no view-to-model index mapping is referenced.
           // With sorted or filtered indexes, view columns are not contiguous in the model, so the
           // cell-by-cell path has to be used instead.
-          if (this.ColumnIndexes.ReferenceCount == 0)
+          if (this.ColumnIndexes.Count == 0)
           {
             // A true result from ValidateMoveRange cancels the move. Range groups have already
             // moved at this point.
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
               // either way, because a workbook-backed sheet needs no filter bar move.
               if (!isWsv)
               {
-                this.FilterBar.MoveColumns(fromColumn, toColumn, columnCount, -1);
+                this.FilterBar.MoveRange(fromColumn, toColumn, columnCount, -1);
               }
               filterBarMoved = true;
               if (this.columnFooterStyleModel is IRangeSupport)
@@ -344,7 +344,7 @@ namespace FarPoint.Win.Spread
               if (this.columnHeaderStyleModel is IRangeSupport && !columnHeaderStyleMoved)
                 ((IRangeSupport) this.columnHeaderStyleModel).Move(-1, modelColumn, -1, modelTargetColumn, -1, 1);
               if (!isWsv && !filterBarMoved)
-                this.FilterBar.MoveColumns(modelColumn, modelTargetColumn, 1, -1);
+                this.FilterBar.MoveRange(modelColumn, modelTargetColumn, 1, -1);
               if (this.columnFooterStyleModel is IRangeSupport && !columnFooterStyleMoved)
                 ((IRangeSupport) this.columnFooterStyleModel).Move(-1, modelColumn, -1, modelTargetColumn, -1, 1);
               if (this.columnHeaderSpanModel is IRangeSupport && !columnHeaderSpanMoved)
@@ -799,7 +799,7 @@ namespace FarPoint.Win.Spread
           {
             RangeGroupModel.Move(fromRow, toRow, rowCount, true);
           }
-          if (this.RowIndexes.ReferenceCount == 0)
+          if (this.RowIndexes.Count == 0)
           {
             if (this.ValidateMoveRange(fromRow, -1, toRow, -1, rowCount, -1, true))
               return;
@@ -1258,7 +1258,7 @@ namespace FarPoint.Win.Spread
         else
         {
           // A block move uses whole models only when neither axis has a referenced index mapping.
-          if (this.RowIndexes.ReferenceCount == 0 && this.ColumnIndexes.ReferenceCount == 0)
+          if (this.RowIndexes.Count == 0 && this.ColumnIndexes.Count == 0)
           {
             if (this.ValidateMoveRange(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true))
               return;

@@ -185,7 +185,7 @@ namespace FarPoint.Win.Spread
                     }
 
                     //swap axis using model event
-                    if (ColumnIndexes.Integrate == 0)
+                    if (ColumnIndexes.Count == 0)
                     {
                         if (columnHeaderDataModel is IRangeSupport)
                         {
@@ -214,7 +214,7 @@ namespace FarPoint.Win.Spread
                                 // When the sheet uses a WorksheetDataModel, the filter bar is not
                                 // swapped here, but the flag is still set so that no later stage
                                 // swaps it again.
-                                FilterBar.SwapCells(fromColumn, toColumn, columnCount);
+                                FilterBar.SwapRange(fromColumn, toColumn, columnCount);
                             }
                             filterbarfinished = true;
 
@@ -389,7 +389,7 @@ namespace FarPoint.Win.Spread
 
                                 if (!callsermodelswap)
                                 {
-                                    FilterBar.SwapCells(vi, mi, 1);
+                                    FilterBar.SwapRange(vi, mi, 1);
                                 }
 
                                 if (columnFooterStyleModel is IRangeSupport)
@@ -915,7 +915,7 @@ namespace FarPoint.Win.Spread
                 else if (fromColumn == -1)
                 {
                     //rows       
-                    if (RowIndexes.Integrate == 0)
+                    if (RowIndexes.Count == 0)
                     {
                         if (callsermodelswap)
                         {
@@ -1426,7 +1426,7 @@ namespace FarPoint.Win.Spread
                 {
                     // A block swap is tried in bulk only when neither axis has a nonzero
                     // Integrate.
-                    if (RowIndexes.Integrate == 0 && ColumnIndexes.Integrate == 0)
+                    if (RowIndexes.Count == 0 && ColumnIndexes.Count == 0)
                     {
                         if (callsermodelswap)
                         {
@@ -1751,11 +1751,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (fromRow == -1) //columns swap
                         {
-                            CachedLinearRangeAxisManager.SwapColumnsAxis(fromColumn, toColumn, columnCount);
+                            CachedLinearRangeAxisManager.MoveColumns(fromColumn, toColumn, columnCount);
                         }
                         else if (fromColumn == -1)
                         {
-                            CachedLinearRangeAxisManager.SwapRowsAxis(fromRow, toRow, rowCount);
+                            CachedLinearRangeAxisManager.MoveRows(fromRow, toRow, rowCount);
                         }
                     }
                     DrawingContainer.SwapShapes(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true);

@@ -877,11 +877,11 @@ namespace FarPoint.Win.Spread
 				toColumn = -1;
 			}
 
-			worksheetDataModel.CopyNonScData(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, (DefaultSheetDataModel)target.DataModel, true, (options & ManipulationOptions.ExcludeFormula) != 0, true);
+			worksheetDataModel.CopyNonScData(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, (DefaultSheetDataModel)target.DataModel, true, (options & ManipulationOptions.Comments) != 0, true);
 			if (target == this)
 			{
 				ValidationsInternal?.validationGrid?.NotifyUpdate();
-				if ((options & (ManipulationOptions.Style | ManipulationOptions.DefaultStyle)) != 0)
+				if ((options & ManipulationOptions.Styles) != 0)
 				{
 					if (Models.StyleModel2 is WorksheetStyleModel)
 					{
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread
 					}
 				}
 
-				if ((options & ManipulationOptions.ConditionalStyle) != 0)
+				if ((options & ManipulationOptions.ConditionalFormats) != 0)
 				{
 					((IRangeSupport)ConditionalFormatting).Copy(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
 				}
@@ -1052,7 +1052,7 @@ namespace FarPoint.Win.Spread
 				}
 			}
 
-			if ((options & (ManipulationOptions.Style | ManipulationOptions.DefaultStyle)) != 0)
+			if ((options & ManipulationOptions.Styles) != 0)
 			{
 				// Line buffers are shifted before the style model moves, and only when styles are
 				// part of the move.
@@ -1110,7 +1110,7 @@ namespace FarPoint.Win.Spread
 				defaultRowFilter?.TrimAutoFilterRange();
 			}
 
-			if ((options & ManipulationOptions.ConditionalStyle) != 0)
+			if ((options & ManipulationOptions.ConditionalFormats) != 0)
 			{
 				((IRangeSupport)ConditionalFormatting).Move(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount);
 			}

@@ -97,12 +97,12 @@ namespace FarPoint.Win.Spread
 
             // Cell data moves only when the EntireData flag is set. Styles, sparklines and
             // conditional formats are gated by their own flags below.
-            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.EntireData) != 0)
+            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.Data) != 0)
             {
                 worksheetDataModel.ProcessSwap(row, column, toRow, toColumn, rowCount, columnCount, options);
             }
 
-            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.EntireStyle) != 0)
+            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.Formatting) != 0)
             {
                 if (this.Models.StyleModel2 is FarPoint.Win.Spread.Model.WorksheetStyleModel)
                 {
@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread
                 // items.
                 if (row == -1)
                 {
-                    this.FilterBar.m_g(column, toColumn, columnCount);
+                    this.FilterBar.SwapRange(column, toColumn, columnCount);
 
                     if (this.columnAxisModel is FarPoint.Win.Spread.Model.WorksheetAxisModel)
                     {
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread
 
             // Conditional formats move only when their own flag is set, independent of the data
             // and style flags.
-            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.ConditionalFormatting) != 0)
+            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.ConditionalFormats) != 0)
             {
                 (ConditionalFormatting as FarPoint.Win.Spread.Model.IRangeSupport).Swap(row, column, toRow, toColumn, rowCount, columnCount);
             }
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread
                 return;
             }
 
-            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.EntireData) != 0)
+            if ((options & GrapeCity.Spreadsheet.ManipulationOptions.Data) != 0)
             {
                 FarPoint.Win.Spread.Model.WorksheetDataModel worksheetDataModel = GetWorksheetDataModel();
 
@@ -382,7 +382,7 @@ namespace FarPoint.Win.Spread
                         Tuple<int, int> entry = (Tuple<int, int>)sizeCache[row + i];
                         int viewRow = entry.Item1;
                         int size = entry.Item2;
-                        CachedLinearRangeAxisManager.m_af(viewRow, 1);
+                        CachedLinearRangeAxisManager.RemoveRowSizes(viewRow, 1);
 
                         // While columns are being moved, shape and control positions are handled
                         // by the move itself, so they are not adjusted here.
@@ -399,7 +399,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Without mapping, the range is contiguous in the view, so it is removed in
                     // one call using the accumulated height.
-                    CachedLinearRangeAxisManager.m_af(row, count);
+                    CachedLinearRangeAxisManager.RemoveRowSizes(row, count);
 
                     if (!isMovingColumns)
                     {
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Spread
                         Tuple<int, int> entry = (Tuple<int, int>)sizeCache[column + i];
                         int viewColumn = entry.Item1;
                         int size = entry.Item2;
-                        CachedLinearRangeAxisManager.m_ag(viewColumn, 1);
+                        CachedLinearRangeAxisManager.RemoveColumnSizes(viewColumn, 1);
 
                         if (!isMovingColumns)
                         {
@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    CachedLinearRangeAxisManager.m_ag(column, count);
+                    CachedLinearRangeAxisManager.RemoveColumnSizes(column, count);
 
                     if (!isMovingColumns)
                     {
@@ -635,20 +635,20 @@ namespace FarPoint.Win.Spread
                         int movedEndIndex = Math.Min(Math.Max(moveArgs.StartIndex, moveArgs.TargetIndex) + moveArgs.Count - 1, moveArgs.IsRowGroup ? RowCount - 1 : ColumnCount - 1);
 
                         if (moveArgs.IsRowGroup)
-                            CachedLinearRangeAxisManager.m_z(movedStartIndex, movedEndIndex - movedStartIndex + 1);
+                            CachedLinearRangeAxisManager.ResetRowSizes(movedStartIndex, movedEndIndex - movedStartIndex + 1);
                         else
-                            CachedLinearRangeAxisManager.m_ab(movedStartIndex, movedEndIndex - movedStartIndex + 1);
+                            CachedLinearRangeAxisManager.ResetColumnSizes(movedStartIndex, movedEndIndex - movedStartIndex + 1);
                     }
                     else
                     {
                         // When the move details or the extended model are unavailable, all cached
                         // sizes on the group's axis are reset instead.
-                        CachedLinearRangeAxisManager.m_ak(e.IsRowGroup, !e.IsRowGroup);
+                        CachedLinearRangeAxisManager.InvalidateCachesFor(e.IsRowGroup, !e.IsRowGroup);
                     }
                     RefreshSpreadViews();
                     break;
                 case RangeGroupModelEventType.Pasted:
-                    CachedLinearRangeAxisManager.m_ak(e.IsRowGroup, !e.IsRowGroup);
+                    CachedLinearRangeAxisManager.InvalidateCachesFor(e.IsRowGroup, !e.IsRowGroup);
                     RefreshSpreadViews();
                     break;
             }
@@ -711,7 +711,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (groups[i].End >= startIndex && startIndex + count >= groups[i].Start)
                                 {
-                                    CachedLinearRangeAxisManager.m_z(groups[i].Start, groups[i].Length);
+                                    CachedLinearRangeAxisManager.ResetRowSizes(groups[i].Start, groups[i].Length);
                                 }
                             }
                         }
@@ -720,7 +720,7 @@ namespace FarPoint.Win.Spread
                     {
                         // Without the extended model, the overlapping groups cannot be found, so
                         // the whole row axis cache is reset.
-                        CachedLinearRangeAxisManager.m_ak(true, false);
+                        CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                     }
                 }
                 else
@@ -736,14 +736,14 @@ namespace FarPoint.Win.Spread
                             {
                                 if (groups[i].End >= startIndex && startIndex + count >= groups[i].Start)
                                 {
-                                    CachedLinearRangeAxisManager.m_ab(groups[i].Start, groups[i].Length);
+                                    CachedLinearRangeAxisManager.ResetColumnSizes(groups[i].Start, groups[i].Length);
                                 }
                             }
                         }
                     }
                     else
                     {
-                        CachedLinearRangeAxisManager.m_ak(false, true);
+                        CachedLinearRangeAxisManager.InvalidateCachesFor(false, true);
                     }
                 }
             }
@@ -771,7 +771,7 @@ namespace FarPoint.Win.Spread
                 // each group's span is reset.
                 if (groups == null || groups.Length == 0)
                 {
-                    CachedLinearRangeAxisManager.m_ak(isRowGroup, !isRowGroup);
+                    CachedLinearRangeAxisManager.InvalidateCachesFor(isRowGroup, !isRowGroup);
                 }
                 else
                 {
@@ -779,11 +779,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (isRowGroup)
                         {
-                            CachedLinearRangeAxisManager.m_z(groupState.Start, groupState.Length);
+                            CachedLinearRangeAxisManager.ResetRowSizes(groupState.Start, groupState.Length);
                         }
                         else
                         {
-                            CachedLinearRangeAxisManager.m_ab(groupState.Start, groupState.Length);
+                            CachedLinearRangeAxisManager.ResetColumnSizes(groupState.Start, groupState.Length);
                         }
                     }
                 }
@@ -917,7 +917,7 @@ namespace FarPoint.Win.Spread
                         int separatorIndex = CollapsedIndexes.IndexOf(-1);
                         int groupStart = CollapsedIndexes[0];
                         int groupLength = separatorIndex;
-                        CachedLinearRangeAxisManager.m_z(groupStart, groupLength);
+                        CachedLinearRangeAxisManager.ResetRowSizes(groupStart, groupLength);
                         DrawingContainer.UpdateShapesForRangeGroup(groupStart, groupLength, true, true, null);
                         CollapsedIndexes.RemoveRange(0, separatorIndex + 1);
                     }
@@ -934,7 +934,7 @@ namespace FarPoint.Win.Spread
                         int separatorIndex = CollapsedIndexes.IndexOf(-1);
                         int groupStart = CollapsedIndexes[0];
                         int groupLength = separatorIndex;
-                        CachedLinearRangeAxisManager.m_ab(groupStart, groupLength);
+                        CachedLinearRangeAxisManager.ResetColumnSizes(groupStart, groupLength);
                         DrawingContainer.UpdateShapesForRangeGroup(groupStart, groupLength, true, false, null);
                         CollapsedIndexes.RemoveRange(0, separatorIndex + 1);
                     }
@@ -967,7 +967,7 @@ namespace FarPoint.Win.Spread
 
         void ClearGroups(bool isRowGroup)
         {
-            CachedLinearRangeAxisManager.m_ak(isRowGroup, !isRowGroup);
+            CachedLinearRangeAxisManager.InvalidateCachesFor(isRowGroup, !isRowGroup);
             UpdateChartOnLayoutChanged(-1, -1, -1, -1);
             DrawingContainer.UpdateShapePositions(isRowGroup);
             RefreshSpreadViews();

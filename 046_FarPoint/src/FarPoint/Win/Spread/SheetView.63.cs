@@ -339,7 +339,7 @@ namespace FarPoint.Win.Spread
                 // One fresh worksheet is shared by every worksheet-backed model restored here.
                 // Because they all attach to the same instance, they stay consistent with one
                 // another.
-                SpreadWorksheet2 worksheet = WorksheetFactory.m_c(null);
+                SpreadWorksheet2 worksheet = WorksheetFactory.CreateWorksheet(null);
 
                 this.DataModel2 = (ISheetDataModel)info.GetValue("dataModel", typeof(ISheetDataModel));
                 WorksheetDataModel worksheetModel = this.DataModel2 as WorksheetDataModel;
@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The default filter bar gets one entry per data-model column.
                     this.filterBarField = new FilterBar(this.owner, this.DataModel2.ColumnCount);
-                    this.FilterBarHeaderStyle3 = new SheetNamedStyle(this.owner, null, DefaultStyleCollection.p_g.Name);
+                    this.FilterBarHeaderStyle3 = new SheetNamedStyle(this.owner, null, DefaultStyleCollection.SkinFilterBarHeaderStyle.Name);
                 }
 
                 this.RowAxisModel2 = (ISheetAxisModel)info.GetValue("rowAxisModel", typeof(ISheetAxisModel));
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     this.ColumnFooterSpanModel2 = new DefaultSheetSpanModel();
-                    this.ColumnFooterSheetCornerStyle3 = new SheetNamedStyle(this.owner, null, DefaultStyleCollection.p_e.Name);
+                    this.ColumnFooterSheetCornerStyle3 = new SheetNamedStyle(this.owner, null, DefaultStyleCollection.SkinCornerFooterStyle.Name);
                 }
 
                 this.SheetCornerStyle3 = (StyleInfo)info.GetValue("sheetCornerStyle", typeof(StyleInfo));
@@ -562,7 +562,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (worksheet == null)
                         {
-                            worksheet = WorksheetFactory.m_c(null);
+                            worksheet = WorksheetFactory.CreateWorksheet(null);
                         }
                         ((WorkSheetRangeGroupModel)this.RangeGroupModelPart).ChangeWorksheet(worksheet, false);
                     }

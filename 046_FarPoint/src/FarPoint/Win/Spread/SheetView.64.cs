@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread
                 // a DefaultParent, so Compose can run without a null check. Setting Parent to null
                 // still works, since the base then allocates a new style.
                 userStyle = base.GetCompositeInfo(rowIndex, columnIndex, rowCount, userStyle);
-                userStyle.Compose(DefaultStyleCollection.Default);
+                userStyle.Compose(DefaultStyleCollection.DataAreaDefault);
                 return userStyle;
             }
         }
@@ -203,7 +203,7 @@ namespace FarPoint.Win.Spread
             {
                 userStyle = base.GetCompositeInfo(rowIndex, columnIndex, rowCount, userStyle);
                 // Column headers compose ColumnOrRowDefault over the unlocked base.
-                userStyle.Compose(DefaultStyleCollection.ColumnOrRowDefault);
+                userStyle.Compose(DefaultStyleCollection.SkinColumnHeaderStyle);
                 return userStyle;
             }
         }
@@ -237,7 +237,7 @@ namespace FarPoint.Win.Spread
             {
                 userStyle = base.GetCompositeInfo(rowIndex, columnIndex, rowCount, userStyle);
                 // The row header composes ColumnHeaderDefault over the unlocked base.
-                userStyle.Compose(DefaultStyleCollection.ColumnHeaderDefault);
+                userStyle.Compose(DefaultStyleCollection.SkinRowHeaderStyle);
                 return userStyle;
             }
         }

@@ -14,6 +14,7 @@ using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
+using Rectangle = System.Drawing.Rectangle;
 using Color = System.Drawing.Color;
 using DaSet = System.Data.DataSet;
 using DaDataTable = System.Data.DataTable;
@@ -621,7 +622,7 @@ namespace FarPoint.Win.Spread
                 return;
             var row = GetModelRowFromViewRow(rowIndex);
             var column = GetModelColumnFromViewColumn(columnIndex);
-            ReferenceStyle style = ReferenceStyle;
+            FarPoint.Win.Spread.Model.ReferenceStyle style = ReferenceStyle;
             try
             {
                 // Formula parsing is suspended while sparklines are removed and re-added, and it

@@ -92,7 +92,7 @@ namespace FarPoint.Win.Spread
             if (sheet == null)
             {
                 if (worksheet==null)
-                    sheet = WorksheetFactory.m_c(sheetName);
+                    sheet = WorksheetFactory.CreateWorksheet(sheetName);
                 else
                 if (replaceInPlace)
                 {
@@ -101,12 +101,12 @@ namespace FarPoint.Win.Spread
                     // still in its workbook so the new sheet can be moved into the same slot.
                     int idx=worksheet.WorksheetIndex;
                     worksheet.DeleteSheet(false);
-                    sheet = WorksheetFactory.m_d(w, sheetName);
+                    sheet = WorksheetFactory.CreateWorksheetInBook(w, sheetName);
                     sheet.Move(idx, true);
                 }
                 else
                 {
-                    sheet = WorksheetFactory.m_c(sheetName);
+                    sheet = WorksheetFactory.CreateWorksheet(sheetName);
                     worksheet.DeleteSheet(false);
                 }
             }
@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread
             if (!keepStyleIds && ColumnFooterDataModel2 is Model.AggregationDataModel) (ColumnFooterDataModel2 as Model.AggregationDataModel).AttachToWorksheet(sheet);
             // Exact type comparison: subclasses of DefaultSheetSelectionModel are not rebound
             // here.
-            if (selectionModel != null && selectionModel.GetType() == typeof(Model.DefaultSheetSelectionModel)) (selectionModel as Model.DefaultSheetSelectionModel).m_a(sheet);
+            if (selectionModel != null && selectionModel.GetType() == typeof(Model.DefaultSheetSelectionModel)) (selectionModel as Model.DefaultSheetSelectionModel).AttachSheet(sheet);
 		
 		    if (columnHeaderDataModel is Model.SubDefaultSheetDataModel ) (columnHeaderDataModel as Model.SubDefaultSheetDataModel).ChangeWorksheet(sheet);
             if (ColumnFooterDataModel2 is Model.SubDefaultSheetDataModel ) (ColumnFooterDataModel2 as Model.SubDefaultSheetDataModel).ChangeWorksheet(sheet);
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread
 
             // Cached range axis data refers to the old sheet and is refreshed last, after all
             // models have moved.
-            CachedLinearRangeAxisManager.m_ak(true, true);
+            CachedLinearRangeAxisManager.InvalidateCachesFor(true, true);
         }
 
 		/// <summary>

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Runtime.Serialization;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 using FarPoint.Win.Spread.DrawingSpace;
 
 namespace FarPoint.Win.Spread
@@ -312,7 +312,7 @@ namespace FarPoint.Win.Spread
             }
 
             if (canAttach && this.selectionModel.GetType() == typeof(DefaultSheetSelectionModel))
-                ((DefaultSheetSelectionModel)this.selectionModel).AttachWorksheet(this.worksheet);
+                ((DefaultSheetSelectionModel)this.selectionModel).AttachSheet(this.worksheet);
             // Built here because the conditional formatting step below assigns into
             // documentModels.
             this.documentModels = new DocumentModels(this);

@@ -324,7 +324,7 @@ namespace FarPoint.Win.Spread
         {
             if (shape == null)
                 return false;
-            return SpreadView.IsSheetUnlockedFor((GrapeCity.Spreadsheet.Worksheet)worksheet, GrapeCity.Spreadsheet.WorksheetLocks.EditObjects) || !shape.Locked;
+            return SpreadView.IsSheetUnlockedFor((GrapeCity.Spreadsheet.Worksheet)worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Objects) || !shape.Locked;
         }
 
         /// <summary>The context menu of an object is shown when the object can be edited.</summary>

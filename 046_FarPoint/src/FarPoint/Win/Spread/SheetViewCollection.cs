@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            var isWorkSheet = sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Sheet;
+            var isWorkSheet = sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet;
             if (isWorkSheet)
             {
                 if (sheetView.NamedStyles == null
@@ -362,7 +362,7 @@ namespace FarPoint.Win.Spread
                     sheetView.TableStyleCollection = m_owner.TableStyleCollection;
                 }
 
-                sheetView.CachedLinearRangeAxisManager.OnSheetAdded();
+                sheetView.CachedLinearRangeAxisManager.InvalidateCaches();
             }
 
             OnChanged(CollectionChangeAction.Add, sheetView);

@@ -107,7 +107,7 @@ internal class BorderPainter
         ItemCollection srows = info.printSession;
         if (ctx.IsPrintMode)
         {
-            var sp = sv.GetFirstOwner();
+            var sp = sv.GetFirstOwnerSpread();
             int idx = sp.Sheets.IndexOf(sv);
             ListItem r = srows[info.currentPageIndex];
             iStartRow = r.StartRow;
@@ -278,7 +278,7 @@ internal class BorderPainter
                     // one, so a hidden trailing column does not leave the right edge undrawn.
                     // Example: a span starting at 2 with 4 columns ends at 5; if 5 is hidden,
                     // spanEnd becomes 4 and column 4 still paints its right edge.
-                    int spanEnd = (subType == WorksheetSubType.SpreadSheet) ? view.FindVisibleColumnBackward(span.StartColumn + span.ColumnCount - 1, false, false) : (span.StartColumn + span.ColumnCount - 1);
+                    int spanEnd = (subType == WorksheetSubType.SpreadSheet) ? view.FindPreviousVisibleColumn(span.StartColumn + span.ColumnCount - 1, false, false) : (span.StartColumn + span.ColumnCount - 1);
                     if (span.StartColumn <= column && column < spanEnd)
                     {
                         return;
@@ -288,7 +288,7 @@ internal class BorderPainter
                 {
                     // The span's first visible column is used on the main sheet, so only the
                     // leftmost shown column of the span paints a left edge.
-                    int spanStart = (subType == WorksheetSubType.SpreadSheet) ? view.GetVisibleColumnIndex(span.StartColumn, false, false) : span.StartColumn;
+                    int spanStart = (subType == WorksheetSubType.SpreadSheet) ? view.GetVisibleColumn(span.StartColumn, false, false) : span.StartColumn;
                     if (spanStart < column && column <= span.StartColumn + span.ColumnCount - 1)
                     {
                         return;
@@ -306,7 +306,7 @@ internal class BorderPainter
                 {
                     if (index == BordersIndex.EdgeRight && bl.Style == BorderLineStyle.BLS_None)
                     {
-                        if (!ctx.SpreadViewHost.IsPinnedColumnAvailable() || !SpreadView.IsIndexPinned(column, ctx.sheetView.GetPinnedAxisIndexes(false)))
+                        if (!ctx.SpreadViewHost.IsPinnedColumnAvailable() || !SpreadView.ContainsPinnedIndex(column, ctx.sheetView.GetPinnedAxisIndexes(false)))
                         {
                             return;
                         }
@@ -321,7 +321,7 @@ internal class BorderPainter
                 {
                     if (index == BordersIndex.EdgeBottom && bl.Style == BorderLineStyle.BLS_None)
                     {
-                        if (!ctx.SpreadViewHost.IsPinnedRowAvailable() || !SpreadView.IsIndexPinned(row, ctx.sheetView.GetPinnedAxisIndexes(true)))
+                        if (!ctx.SpreadViewHost.IsPinnedRowAvailable() || !SpreadView.ContainsPinnedIndex(row, ctx.sheetView.GetPinnedAxisIndexes(true)))
                         {
                             return;
                         }

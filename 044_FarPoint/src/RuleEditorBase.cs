@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
+using Font = System.Drawing.Font;
 
 /// <summary>
 /// Base for rule editor panels; every virtual hook is a no-op or returns an empty value, so derived

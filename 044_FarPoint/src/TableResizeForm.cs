@@ -369,7 +369,7 @@ internal partial class TableResizeForm : ModelessFormBase
                             return;
                         }
                     }
-                    if (sv != null && sv.UndoEnabled)
+                    if (sv != null && sv.AllowUndoInternal)
                     {
                         int n;
                         // Only when the total row is visible and the new range has fewer rows is

@@ -86,11 +86,11 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 this.savedAutoFilter.CopyToInternal(table.InnerTable.AutoFilter);
                 // Rows are marked dirty before the visibility notice so that hidden rows get
                 // re-evaluated against the restored filter.
-                worksheet.RowAxis.MarkRowRangeDirty(range.Row, range.Row2);
+                worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
                 // The snapshot is used once, and a second Undo without a new Perform would
                 // dereference null.
                 this.savedAutoFilter = null;
-                worksheet.RowAxis.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
+                worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
                 // Invalidation runs to int.MaxValue rows, because rows below the filter may shift
                 // visibility.
                 worksheet.InvalidateCells(range.Row, range.Column, int.MaxValue, range.Column2);
@@ -109,9 +109,9 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         GrapeCity.Spreadsheet.Reference range = ((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter).Range;
         ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(range.Row == -1, false);
         this.savedAutoFilter.CopyToInternal(((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).AutoFilter);
-        worksheet.RowAxis.MarkRowRangeDirty(range.Row, range.Row2);
+        worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
         this.savedAutoFilter = null;
-        worksheet.RowAxis.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
+        worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
         worksheet.InvalidateCells(range.Row, range.Column, int.MaxValue, range.Column2);
         this.sheet.RefreshSpreadViews();
         FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;

@@ -8,6 +8,7 @@ using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.UI;
+using RichTextBoxEx = FarPoint.Win.Spread.Controls.RichTextBoxEx;
 
 // セル編集用のTextBox
 internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEditor, IEditorHost
@@ -405,7 +406,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
 
     private void ApplySuggestionItem(int index, GrapeCity.Spreadsheet.Direction direction) {
         DataValidationSuggestionItem item = ((DataValidationSuggestionItem[])this.suggestionPopup.ItemSource)[index];
-        var spread = ((SpreadWorksheet2)this.worksheet).sheetView.RalraNo.ActiveView2;
+        var spread = ((SpreadWorksheet2)this.worksheet).SheetView.RalraNo.ActiveView2;
         // Editing is cancelled first and the suggestion is applied only if the grid really left
         // edit mode; if cancelling failed nothing is written.
         spread.CancelCellEditing();

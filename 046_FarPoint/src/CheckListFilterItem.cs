@@ -143,7 +143,7 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 		}
 		FarPoint.Win.Spread.IOptimizedFilterStyleModel filterStyleModel = sheetView.StyleModel as FarPoint.Win.Spread.IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;
-		bool sortResult = sheetView.SortFilterResult;
+		bool sortResult = sheetView.HasHorizontalGridLines;
 		bool hideZero = !sheetView.DisplayZero;
 		// Three ways to walk rows: NextNonEmptyRow jumps over empty rows, IsRowUsed steps past
 		// unused ones, otherwise every row is visited.

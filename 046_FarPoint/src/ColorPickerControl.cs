@@ -672,12 +672,22 @@ internal class ColorPickerControl : Control
         {
             frm = FindForm();
         }
-        // Inside a drop-down host, the dialog is parented to the host control's form instead, so
+        // Inside a drop-down (a DropDownControl shows its list in a ToolStripDropDown, which has
+        // no form), the dialog is parented to the form of the control that opened the drop-down, so
         // it is not owned by the transient drop-down.
-        FarPoint.Win.Spread.DropDownControl.DropDownHost dropDownHost = frm as FarPoint.Win.Spread.DropDownControl.DropDownHost;
-        if (dropDownHost != null)
+        if (frm == null)
         {
-            frm = dropDownHost.HostControl.FindForm();
+            for (Control c = ownerControl ?? this; c != null; c = c.Parent)
+            {
+                ToolStripDropDown dropDown = c as ToolStripDropDown;
+                if (dropDown != null)
+                {
+                    ContextMenuStrip menu = dropDown as ContextMenuStrip;
+                    Control opener = dropDown.OwnerItem != null ? dropDown.OwnerItem.Owner : (menu != null ? menu.SourceControl : null);
+                    frm = opener != null ? opener.FindForm() : Form.ActiveForm;
+                    break;
+                }
+            }
         }
         // With no form to own it, the dialog is not shown and false is returned.
         if (frm != null)

@@ -166,7 +166,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 					// controller's lists. A second failure is not caught.
 					expressFormula = _ah.Parse(this.tbFormula.Text.Substring(1),
 						0, 0, true,
-						model.CalcController._j, model.CalcController._k, sheetModelList);
+						model.CalcController.functions, model.CalcController.cells, sheetModelList);
 				}
 				isFormula = true;
 			}

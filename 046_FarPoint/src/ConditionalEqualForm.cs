@@ -148,7 +148,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
                 }
                 catch (ParseException)
                 {
-                    expression = parser.Parse(tbFormula.Text.Substring(1), 0, 0, true, dm.CalcController.CustomFunctions, dm.CalcController.CustomNames, al);
+                    expression = parser.Parse(tbFormula.Text.Substring(1), 0, 0, true, dm.CalcController.functions, dm.CalcController.cells, al);
                 }
                 bFormula = true;
             }

@@ -11,6 +11,8 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
 using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 internal class ConditionalFormatEditForm : ModelessFormBase

@@ -183,7 +183,7 @@ internal class ConditionalIconFilterItem : FarPoint.Win.Spread.BaseFilterItem, I
 		}
 		if (rows.Count > 0) {
 			int[] result = rows.ToArray();
-			if (sheetView.SortFilterResult) {
+			if (sheetView.HasHorizontalGridLines) {
 				System.Array.Sort<int>(result);
 			}
 			return result;

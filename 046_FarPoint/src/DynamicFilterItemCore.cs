@@ -304,7 +304,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		// need a conversion from view rows; unsorted sheets can copy the list as it is.
 		int[] rowFilterRows = new int[unfilteredRows.Length];
 		//convert to model row when model is sorted
-		if (sheetView.IsSorted)
+		if (sheetView.HasHorizontalGridLines)
 		{
 			for (int i = 0; i < rowFilterRows.Length; i++)
 			{
@@ -652,7 +652,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 
 				// When the sheet is sorted, mapping model rows to view rows can break their
 				// ascending order, so the result is sorted again.
-				if (sheetView.IsSorted)
+				if (sheetView.HasHorizontalGridLines)
 					Array.Sort<int>(result);
 
 				return result;
@@ -804,7 +804,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 				int [] resultList = new int[newCount];
 				columnRange.CopyTo(0, resultList, 0, newCount);
 
-				if (sheetView.IsSorted)
+				if (sheetView.HasHorizontalGridLines)
 					Array.Sort<int>(resultList);
 
 				return resultList;
@@ -1008,7 +1008,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		{
 			IPrePaintTextConditionalFormattingRule rule1;
 			IPrePaintConditionalFormattingRule rule2;
-			this.sheetView.RetrieveConditionalFormattingRules(
+			this.sheetView.GetPrePaintRulesInternal(
 				row, viewColumn, out rule2, out rule1, true, false);
 			if (rule2 !=null)
 			{					

@@ -187,7 +187,7 @@ JalneFenChartDesingTime
         spreadChart.SetDataSettingInternal(this.chartDataSetting, false);
         if(isEnhanced)
         {
-            sheetView.Charts.m_b(spreadChart);
+            sheetView.Charts.AddInternal(spreadChart);
         }
         else
         {
@@ -374,7 +374,7 @@ JalneFenChartDesingTime
             // being drawn in a bad place.
             if (spreadChart.Visible && !sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart))
             {
-                spreadChart.m_b(false);
+                spreadChart.SetVisibleSilently(false);
             }
             // Saved after the anchor is applied, so the cache holds this chart's final rectangle
             // for later relative-size anchors.
@@ -807,7 +807,7 @@ JalneFenChartDesingTime
             }
             if (spreadChart.Visible && (!sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart)))
             {
-                spreadChart.m_b(false);
+                spreadChart.SetVisibleSilently(false);
             }
         }
         // Always returns true, even when no sheet view is found.
@@ -859,7 +859,7 @@ JalneFenChartDesingTime
             }
             if (spreadChart.Visible && (!sheetView.DrawingContainer.IsShapeWithinViewport(spreadChart)))
             {
-                spreadChart.m_b(false);
+                spreadChart.SetVisibleSilently(false);
             }
         }
         return true;

@@ -535,12 +535,12 @@ internal class ExcelFileOperations
                 if (spread != null)
                 {
                     spread.LayoutDeferred = false;
-                    spread.ActiveView.m_acy(false);
+                    spread.ActiveView.ResetAllLayouts(false);
                 }
                 else if (sheetView != null && sheetView.RalraNo != null)
                 {
                     sheetView.RalraNo.LayoutDeferred = false;
-                    sheetView.RalraNo.ActiveView.m_acy(false);
+                    sheetView.RalraNo.ActiveView.ResetAllLayouts(false);
                 }
             }
             // Raised after every successful-path open so that cached named-style data can tell the
@@ -578,7 +578,7 @@ internal class ExcelFileOperations
     private void CompleteLoading(RalraNo spread)
     {
         spread.LayoutDeferred = false;
-        spread.ActiveView.m_acy(false);
+        spread.ActiveView.ResetAllLayouts(false);
         if (spread.StatusBarVisible)
             spread.StatusBar2.Invalidate();
         spread.ActiveView.m_jp();
@@ -813,7 +813,7 @@ internal class ExcelFileOperations
                         if (sheet.ChartList != null && sheet.ChartList.Count > 0)
                         {
                             foreach (SpreadChart chart in sheet.ChartList)
-                                chart.m_r();
+                                chart.UpdateChartData();
                         }
                     }
                 }

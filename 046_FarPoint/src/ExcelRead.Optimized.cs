@@ -130,7 +130,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         SheetView sheet = GetSheetView(sheetIndex);
         Image img = sheet.GetBackgroundImage(SaveFlags.HasFlag(ExcelSaveFlags.EnablePreTransformExport));
-        format = sheet.BackgroundImageFormat;
+        format = sheet.imageFormat;
         return img;
     }
 
@@ -935,7 +935,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             if (sheet.CanSaveAsExcel(saveFlags))
                             {
                                 formulaEngine = ((WorkbookBase)sheet.Worksheet.Workbook).FormulaEngine;
-                                formulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
+                                GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                             }
                             WorksheetDataModel dataModel = sheet.DataModel as WorksheetDataModel;
                             if (dataModel != null)
@@ -951,7 +951,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 expModel.Importing = old;
                             if (sheet.CanSaveAsExcel(saveFlags) && formulaEngine != null)
                             {
-                                formulaEngine.RestoreDefaultCulture();
+                                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                             }
                         }
                     }

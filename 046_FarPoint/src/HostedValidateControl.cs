@@ -106,7 +106,7 @@ class DropDownListBox : ListBox
                     && spread.toolStripDropDown.Visible)
                 {
                     spread.toolStripDropDown.Hide();
-                    spread.ActiveView2.IsDropDownOpen = false;
+                    spread.ActiveView2.dropDownCancelPending = false;
                     // Returning true marks the key as handled, so the list box does not also
                     // process it.
                     return true;

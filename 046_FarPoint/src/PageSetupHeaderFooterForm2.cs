@@ -55,7 +55,7 @@ partial class PageSetupHeaderFooterForm2 : Form
 	{
 		get
 		{
-			return ((SpreadWorksheet2)_worksheet).p_j.RalraNo;
+			return ((SpreadWorksheet2)_worksheet).SheetView.RalraNo;
 		}
 	}
 

@@ -38,7 +38,7 @@ internal class ScrollBarAdapter : SpreadScrollBar
     {
         SheetView view = ((RalraNo)owner.Parent)?.ActiveSheet;
         // Chart sheets always allow overscroll. Other sheets use the base rule.
-        if (view != null && view.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart)
+        if (view != null && view.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
         {
             return true;
         }

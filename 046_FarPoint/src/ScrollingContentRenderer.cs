@@ -148,7 +148,7 @@ internal class ScrollingContentRenderer
 
                         cellType = CellPainter.GetRenderer(ref fmt);
 
-                        bProtect = CellPainter.IsCellLocked(ref fmt, flattenStyles);
+                        bProtect = CellPainter.IsLocked(ref fmt, flattenStyles);
                         // When no renderer comes from the style, the fallback is
                         // UniversalCellType, or GeneralCellType when the legacy Style behavior is
                         // on.

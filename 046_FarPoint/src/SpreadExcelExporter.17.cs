@@ -451,7 +451,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			while (worksheetStyleEnumerator2.MoveNext())
 			{
 				GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator2.CurrentStyleFormat;
-				ImageCellType imageCellType = CellPainter.m_at(ref currentStyleFormat) as ImageCellType;
+				ImageCellType imageCellType = CellPainter.GetRenderer(ref currentStyleFormat) as ImageCellType;
 				if (imageCellType != null)
 				{
 					for (int i = 0; i < rowCount; i++)
@@ -482,7 +482,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			while (worksheetStyleEnumerator2.MoveNext())
 			{
 				GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator2.CurrentStyleFormat;
-				ImageCellType imageCellType2 = CellPainter.m_at(ref currentStyleFormat) as ImageCellType;
+				ImageCellType imageCellType2 = CellPainter.GetRenderer(ref currentStyleFormat) as ImageCellType;
 				if (imageCellType2 != null)
 				{
 					for (int j = 0; j < columnCount; j++)
@@ -521,7 +521,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				Image image3 = null;
 				GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator.CurrentStyleFormat;
 
-				ImageCellType imageCellType2 = CellPainter.m_at(ref currentStyleFormat) as ImageCellType;
+				ImageCellType imageCellType2 = CellPainter.GetRenderer(ref currentStyleFormat) as ImageCellType;
 				Point key2 = new Point(worksheetStyleEnumerator.RowIndex, worksheetStyleEnumerator.ColumnIndex);
 				object[] array = null;
 				// Clearing the row- or column-style entry first lets a cell-level style override
@@ -654,7 +654,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				{
 					rowIndex = worksheetStyleEnumerator.RowIndex;
 					GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator.CurrentStyleFormat;
-					imageCellType4 = CellPainter.m_at(ref currentStyleFormat) as ImageCellType;
+					imageCellType4 = CellPainter.GetRenderer(ref currentStyleFormat) as ImageCellType;
 				}
 				else
 				{
@@ -725,7 +725,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				{
 					column = worksheetStyleEnumerator.ColumnIndex;
 					GrapeCity.Spreadsheet.StyleFormat currentStyleFormat = worksheetStyleEnumerator.CurrentStyleFormat;
-					imageCellType4 = CellPainter.m_at(ref currentStyleFormat) as ImageCellType;
+					imageCellType4 = CellPainter.GetRenderer(ref currentStyleFormat) as ImageCellType;
 				}
 				else
 				{

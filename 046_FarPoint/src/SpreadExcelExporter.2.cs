@@ -141,8 +141,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                 (spreadControl != null && sheetIndex != -1) ? spreadControl.Sheets[sheetIndex] : null;
             if (targetSheet != null)
             {
-                bool orgIgnoreMarkerInvalidating = targetSheet.ignoreMarkerInvalidating;
-                targetSheet.ignoreMarkerInvalidating = true;
+                bool orgIgnoreMarkerInvalidating = targetSheet.isCloning;
+                targetSheet.isCloning = true;
                 try
                 {
                     targetSheet.ReloadFormulas();
@@ -150,7 +150,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                 }
                 finally
                 {
-                    targetSheet.ignoreMarkerInvalidating = orgIgnoreMarkerInvalidating;
+                    targetSheet.isCloning = orgIgnoreMarkerInvalidating;
                 }
             }
 
@@ -171,8 +171,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                     sheet.deserializing = false;
                     if (sheetIndex != -1 && startRow != -1)
                     {
-                        bool orgIgnoreMarkerInvalidating = sheet.ignoreMarkerInvalidating;
-                        sheet.ignoreMarkerInvalidating = true;
+                        bool orgIgnoreMarkerInvalidating = sheet.isCloning;
+                        sheet.isCloning = true;
                         try
                         {
                             sheet.ReloadFormulas();
@@ -180,7 +180,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                         }
                         finally
                         {
-                            sheet.ignoreMarkerInvalidating = orgIgnoreMarkerInvalidating;
+                            sheet.isCloning = orgIgnoreMarkerInvalidating;
                         }
                     }
 
@@ -485,8 +485,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                 (spreadControl != null && sheetIndex != -1) ? spreadControl.Sheets[sheetIndex] : null;
             if (targetSheet != null)
             {
-                bool orgIgnoreMarkerInvalidating = targetSheet.ignoreMarkerInvalidating;
-                targetSheet.ignoreMarkerInvalidating = true;
+                bool orgIgnoreMarkerInvalidating = targetSheet.isCloning;
+                targetSheet.isCloning = true;
                 try
                 {
                     targetSheet.ReloadFormulas();
@@ -494,7 +494,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                 }
                 finally
                 {
-                    targetSheet.ignoreMarkerInvalidating = orgIgnoreMarkerInvalidating;
+                    targetSheet.isCloning = orgIgnoreMarkerInvalidating;
                 }
             }
 
@@ -539,8 +539,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                     foreach (SheetView sheet in spreadControl.Sheets)
                     {
                         sheet.deserializing = false;
-                        bool orgIgnoreMarkerInvalidating = sheet.ignoreMarkerInvalidating;
-                        sheet.ignoreMarkerInvalidating = true;
+                        bool orgIgnoreMarkerInvalidating = sheet.isCloning;
+                        sheet.isCloning = true;
                         try
                         {
                             sheet.ReloadFormulas();
@@ -548,7 +548,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                         }
                         finally
                         {
-                            sheet.ignoreMarkerInvalidating = orgIgnoreMarkerInvalidating;
+                            sheet.isCloning = orgIgnoreMarkerInvalidating;
                         }
                     }
 
@@ -567,8 +567,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                         sheet.deserializing = false;
                         if ((openFlags & ExcelOpenFlags.DoNotRecalculateAfterLoad) != ExcelOpenFlags.DoNotRecalculateAfterLoad)
                         {
-                            bool orgIgnoreMarkerInvalidating = sheet.ignoreMarkerInvalidating;
-                            sheet.ignoreMarkerInvalidating = true;
+                            bool orgIgnoreMarkerInvalidating = sheet.isCloning;
+                            sheet.isCloning = true;
                             try
                             {
                                 sheet.ReloadFormulas();
@@ -576,7 +576,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                             }
                             finally
                             {
-                                sheet.ignoreMarkerInvalidating = orgIgnoreMarkerInvalidating;
+                                sheet.isCloning = orgIgnoreMarkerInvalidating;
                             }
                         }
                     }
@@ -857,7 +857,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
         }
         // The rule is added whether or not its formulas were replaced, so ranges and formatting
         // from the file are kept.
-        ConditionalFormattingUtils.AddConditionalFormattingRule(view.conditionalFormattingModel, cellRanges, true, true, true, false, new IConditionalFormattingRule[] { cfRule });
+        ConditionalFormattingUtils.AddRulesToModel(view.conditionalFormattingModel, cellRanges, true, true, true, false, new IConditionalFormattingRule[] { cfRule });
     }
 
     #region Helper functions

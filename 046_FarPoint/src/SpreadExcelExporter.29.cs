@@ -381,7 +381,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // A formatting block with no usable rules registers no range at all.
             if (validRules.Count > 0)
             {
-                ConditionalFormattingUtils.SetRange(currentSheetView.ConditionalFormatting, ranges, true, true, true, false, validRules.ToArray());
+                ConditionalFormattingUtils.AddRulesToModel(currentSheetView.ConditionalFormatting, ranges, true, true, true, false, validRules.ToArray());
             }
         }
         // Always returns true, even when every rule was skipped.
@@ -865,7 +865,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// </summary>
     private void AddChartAnchor(short sheetIndex, FarPoint.Win.Spread.Chart.SpreadChart chart, ref int chartIndex, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AbsoluteAnchor> absoluteAnchors, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor> twoCellAnchors, List<FarPoint.Excel.BlipChart> blipCharts)
     {
-        var chartObject = chart.designName as GrapeCity.Spreadsheet.Charts.ChartObject;
+        var chartObject = chart._WrappedChart as GrapeCity.Spreadsheet.Charts.ChartObject;
         if (chartObject != null)
         {
             if (chartObject.Anchor == GrapeCity.Spreadsheet.Drawing.Placement.Absolute)

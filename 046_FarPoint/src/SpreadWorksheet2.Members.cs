@@ -15,6 +15,9 @@ using GrapeCity.Spreadsheet.Win;
 /// </summary>
 internal sealed partial class SpreadWorksheet2
 {
+    /// <summary>The data binding of the sheet (the grid's factory makes a DataBindingManager for its sheets).</summary>
+    internal new DataBindingManager DataManager => base.DataManager as DataBindingManager;
+
     private readonly Dictionary<long, Hyperlink> hyperlinks = new Dictionary<long, Hyperlink>();
     private readonly HashSet<long> visitedHyperlinks = new HashSet<long>();
     private readonly Dictionary<long, Tuple<string, IFormatProvider>> parseFormats = new Dictionary<long, Tuple<string, IFormatProvider>>();
@@ -161,7 +164,7 @@ internal sealed partial class SpreadWorksheet2
     {
         if (row < 0) { row = 0; rowCount = RowCount; }
         if (column < 0) { column = 0; columnCount = ColumnCount; }
-        var options = ManipulationOptions.ClearValues | (clearFormulas ? ManipulationOptions.ClearExistingFormulas | ManipulationOptions.ArrayMember : ManipulationOptions.None);
+        var options = ManipulationOptions.Values | (clearFormulas ? ManipulationOptions.Formulas | ManipulationOptions.ArrayMember : ManipulationOptions.None);
         base.Clear(row, column, rowCount, columnCount, options);
         NotifyDataChanged(row, column, row + rowCount - 1, column + columnCount - 1, notify);
     }
@@ -479,8 +482,9 @@ internal sealed partial class SpreadWorksheet2
         formatCells = (locks & WorksheetLocks.FormatCells) != 0;
         formatRows = (locks & WorksheetLocks.FormatRows) != 0;
         formatColumns = (locks & WorksheetLocks.FormatColumns) != 0;
-        sheet = (locks & WorksheetLocks.Sheet) != 0;
-        content = (locks & WorksheetLocks.Content) != 0;
+        // The sheet and its contents are protected together by the worksheet's protection.
+        sheet = IsProtected;
+        content = IsProtected;
         objects = (locks & WorksheetLocks.Objects) != 0;
         scenarios = (locks & WorksheetLocks.Scenarios) != 0;
     }

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using FarPoint;
 
 using GrapeCity.Spreadsheet;
+using FontStyle = System.Drawing.FontStyle;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 

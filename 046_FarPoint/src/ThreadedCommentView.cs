@@ -10,6 +10,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
+using FontStyle = System.Drawing.FontStyle;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 

@@ -229,7 +229,7 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
         return null;
     }
 
-    bool bMonto = sheetView.RowTransformSupport;
+    bool bMonto = sheetView.HasHorizontalGridLines;
     bool bZero = !sheetView.DisplayZero;
     int iViewCol = sheetView.GetViewColumnFromModelColumn(index);
 
@@ -333,7 +333,7 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
         // Display text is looked up by view row, so the model row is mapped first when rows are
         // transformed.
         iRowCopy = bMonto ? sheetView.GetViewRowFromModelRow(startRow) : startRow;
-        sCompText = sheetView.GetCellDisplayText(iRowCopy, iViewCol);
+        sCompText = sheetView.GetText(iRowCopy, iViewCol);
 
         // Null display text is compared as empty.
         sCompText = sCompText == null ? string.Empty : sCompText;
@@ -372,7 +372,7 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
     {
       int[] iList = list.ToArray();
       // Mapping to view rows can break ascending order, so the result is sorted.
-      if (sheetView.RowTransformSupport)
+      if (sheetView.HasHorizontalGridLines)
         System.Array.Sort(iList);
 
       return iList;

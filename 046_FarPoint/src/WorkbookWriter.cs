@@ -17,6 +17,10 @@ using System.Windows.Forms;
 using ST = FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using Color = System.Drawing.Color;
+using Font = System.Drawing.Font;
+using FontStyle = System.Drawing.FontStyle;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 
 

@@ -1119,7 +1119,7 @@ namespace FarPoint.Win.Spread
                 // These are static handlers attached once per catalog style at type
                 // initialization. They stay attached for the life of the process. Nothing in this
                 // class ever detaches them.
-                v.e_a += new NamedStyle.b(styleResolveEvent);
+                v.Resolve += new NamedStyle.StyleChangedHandler(styleResolveEvent);
                 // Every change to any catalog style advances the shared counter read through
                 // ChangeCount.
                 v.Changed += new EventHandler(styleChanged);
@@ -1206,11 +1206,11 @@ namespace FarPoint.Win.Spread
 
         // style resolve event handler - this ensures that the _tick changes before a style change 
         // event would propagate to any UI components that  might be monitoring the style
-		static void styleResolveEvent(object sender, NamedStyle._a e)
+		static void styleResolveEvent(object sender, NamedStyle.StyleChangedArgs e)
 		{
 			// This flag is set on every resolve event raised by any catalog style, whatever the
 			// sender.
-			e.p_c = true;		
+			e.Handled = true;		
 		}
 
 		// named style change event handler
@@ -1332,13 +1332,13 @@ namespace FarPoint.Win.Spread
 		{
 			if (array == null)
 			{
-				throw new System.ArgumentNullException(SpreadResources.Strings.GetString("RalraNo.NullOrEmptyArrayArgument"));
+				throw new System.ArgumentNullException(SpreadResources.ResourceStrings2.GetString("RalraNo.NullOrEmptyArrayArgument"));
 			}
 			// Only one-dimensional arrays are accepted, because the copy fills a single run of
 			// slots.
 			if (array.Rank != 1)
 			{
-				throw new System.ArgumentException(string.Format(SpreadResources.Strings.GetString("RalraNo.InvalidArrayRank"), array.Rank.ToString()));
+				throw new System.ArgumentException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidArrayRank"), array.Rank.ToString()));
 			}
 			// This check needs room for the whole catalog from index onward. For example, with an
 			// array of length 10 and an index of 3 there are 7 free slots, so the call fails if
@@ -1346,11 +1346,11 @@ namespace FarPoint.Win.Spread
 			// that includes any index into an empty array.
 			if ((index >= array.Length) || (Styles.Length > array.Length - index))
 			{
-				throw new System.ArgumentException(string.Format(SpreadResources.Strings.GetString("RalraNo.InsufficientArrayLength"), array.Length.ToString(), (Styles.Length + index).ToString()));
+				throw new System.ArgumentException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InsufficientArrayLength"), array.Length.ToString(), (Styles.Length + index).ToString()));
 			}
 			if (index < 0)
 			{
-				throw new System.IndexOutOfRangeException(string.Format(SpreadResources.Strings.GetString("RalraNo.InvalidIndex4"), index.ToString()));
+				throw new System.IndexOutOfRangeException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex4"), index.ToString()));
 			}
 
 			if (Styles == null)
@@ -1410,7 +1410,7 @@ namespace FarPoint.Win.Spread
 			{
                 // Assignment through the non-generic interface is refused, just like the typed
                 // setter.
-                throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered")); 
+                throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered")); 
 			}
 		}
 
@@ -1424,31 +1424,31 @@ namespace FarPoint.Win.Spread
                 {
                     return Styles[index];
                 }
-                throw new System.IndexOutOfRangeException(SpreadResources.Strings.GetString("RalraNo.InvalidIndex5") + index.ToString());
+                throw new System.IndexOutOfRangeException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex5") + index.ToString());
 			}
 			set
 			{
                 // Styles cannot be replaced by position.
-                throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered")); 
+                throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered")); 
 			}
 		}
 
 		int  System.Collections.IList.Add(object value)
 		{
 			// This throws, as every other mutator on the collection does.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		public void Add(NamedStyle value)
 		{
 			// The typed Add throws too, even for a style that is not already in the catalog.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		void System.Collections.IList.Clear()
 		{
 			// Clear is refused, so the catalog contents never change.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		bool System.Collections.IList.Contains(object value)
@@ -1499,31 +1499,31 @@ namespace FarPoint.Win.Spread
 		void System.Collections.IList.Insert(int index, object value)
 		{
 			// Inserting is refused whatever the index or value.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		void System.Collections.IList.Remove(object value)
 		{
 			// Removing is refused even for a value that is not in the catalog.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		void System.Collections.IList.RemoveAt(int index)
 		{
 			// Removing by position is refused even for an index that is out of range.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 		
 		public void Insert(int index, NamedStyle style)
 		{
 			// The typed Insert throws as well.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		public void Remove(NamedStyle style)
 		{
 			// The typed Remove throws as well.
-			throw new System.InvalidOperationException(SpreadResources.Strings.GetString("RalraNo.ReadOnlyCollectionEncountered"));
+			throw new System.InvalidOperationException(SpreadResources.ResourceStrings2.GetString("RalraNo.ReadOnlyCollectionEncountered"));
 		}
 
 		#endregion

@@ -826,7 +826,7 @@ namespace FarPoint.Win.Spread
             {
                 // Protection needs a workbook, protection turned on and the Structure lock bit all
                 // present.
-                return Workbook != null && Workbook.Protection != ProtectionMode.Disabled && (Workbook.Locks & WorkbookLocks.Structure) != 0; 
+                return Workbook != null && Workbook.Protection != ProtectionMode.Disabled && (Workbook.Locks & WorkbookLocks.LockStructure) != 0; 
             }
         }
 
@@ -860,7 +860,7 @@ namespace FarPoint.Win.Spread
         {
             if (protect)
             {
-                return Workbook.Protect(WorkbookLocks.Structure, password);
+                return Workbook.Protect(WorkbookLocks.LockStructure, password);
             }
             return Workbook.Unprotect(password);
         }

@@ -477,7 +477,7 @@ namespace FarPoint.Win.Spread
                     }
                     g.FillRectangle(brush, x, y, width, height);
                     Color foreColor = Color.Black;
-                    if (style.Font.IsSet(FontAttributes.ForeColor))
+                    if (style.Font.IsSet(FontAttributes.Color))
                     {
                         foreColor = StyleBridge.GetFontColor(ref style, book);
                     }

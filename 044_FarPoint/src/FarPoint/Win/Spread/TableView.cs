@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (owner == null)
 					return null;
-				return owner.Worksheet.SpreadBook;
+				return owner.Worksheet.WorkbookImpl;
 			}
 		}
 
@@ -181,21 +181,21 @@ namespace FarPoint.Win.Spread
 					this.state.ColumnStyles[i] = colStyleInfo;
 
 					if (dataRowStyle2 is NamedStyle)
-						colStyleInfo.b = ((NamedStyle)dataRowStyle2).Name;
+						colStyleInfo.DataStyle = ((NamedStyle)dataRowStyle2).Name;
 					else
-						colStyleInfo.b = dataRowStyle2;
+						colStyleInfo.DataStyle = dataRowStyle2;
 
 					headerRowStyle2 = ComposeHeaderRowStyle(i, wb);
 					if (headerRowStyle2 is NamedStyle)
-						colStyleInfo.a = ((NamedStyle)headerRowStyle2).Name;
+						colStyleInfo.HeaderStyle = ((NamedStyle)headerRowStyle2).Name;
 					else
-						colStyleInfo.a = headerRowStyle2;
+						colStyleInfo.HeaderStyle = headerRowStyle2;
 
 					totalRowStyle2 = ComposeTotalRowStyle(i, wb);
 					if (totalRowStyle2 is NamedStyle)
-						colStyleInfo.c = ((NamedStyle)totalRowStyle2).Name;
+						colStyleInfo.TotalStyle = ((NamedStyle)totalRowStyle2).Name;
 					else
-						colStyleInfo.c = totalRowStyle2;
+						colStyleInfo.TotalStyle = totalRowStyle2;
 
 				}
 				this.state.StyleName2 = GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetTableStyleName(this.BoundTable);
@@ -438,7 +438,7 @@ namespace FarPoint.Win.Spread
 			BoundTable = table;
 
 			// A default totals row is not generated while the sheet is initializing or freezing.
-			if (this.TotalRowVisible && hasTotalsRowBeenShown == false && owner.isInitializing == false && owner.isFreezing == false)
+			if (this.TotalRowVisible && hasTotalsRowBeenShown == false && owner.isLoading == false && owner.deserializing == false)
 				CreateTotalsRow();
 			if (hasTotalsRowBeenShown == true)
 				GrapeCity.Spreadsheet.Win.TableCommonExtensions.SetTotalRowShown(table, true);
@@ -446,7 +446,7 @@ namespace FarPoint.Win.Spread
 
 			// Per-column cell styles are not pushed into sheet cells during refresh, data-dirty,
 			// freeze or initialization passes.
-			if (IsRefreshing == false && owner.isDataDirty == false && owner.isFreezing == false && owner.isInitializing == false)
+			if (IsRefreshing == false && owner.isFiltering == false && owner.deserializing == false && owner.isLoading == false)
 				ApplyColumnStyles();
 
 			if (BoundTable.ShowHeaders)
@@ -1047,7 +1047,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[column] as ColumnStyleSet;
 			if (data != null)
 			{
-				return ResolveStyle(data.b as StyleInfo, data.b as string);
+				return ResolveStyle(data.DataStyle as StyleInfo, data.DataStyle as string);
 			}
 			return null;
 		}
@@ -1061,7 +1061,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[column] as ColumnStyleSet;
 			if (data != null)
 			{
-				return data.b as string;
+				return data.DataStyle as string;
 			}
 			return null;
 		}
@@ -1106,7 +1106,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[column] as ColumnStyleSet;
 			if (data != null)
 			{
-				return ResolveStyle(data.a as StyleInfo, data.a as string);
+				return ResolveStyle(data.HeaderStyle as StyleInfo, data.HeaderStyle as string);
 			}
 			return null;
 		}
@@ -1120,7 +1120,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[colIndex] as ColumnStyleSet;
 			if (data != null)
 			{
-				return data.a as string;
+				return data.HeaderStyle as string;
 			}
 			return null;
 		}
@@ -1165,7 +1165,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[column] as ColumnStyleSet;
 			if (data != null)
 			{
-				return ResolveStyle(data.c as StyleInfo, data.c as string);
+				return ResolveStyle(data.TotalStyle as StyleInfo, data.TotalStyle as string);
 			}
 			return null;
 		}
@@ -1179,7 +1179,7 @@ namespace FarPoint.Win.Spread
 			var data = state.ColumnStyles[column] as ColumnStyleSet;
 			if (data != null)
 			{
-				return data.c as string;
+				return data.TotalStyle as string;
 			}
 			return null;
 		}
@@ -1232,9 +1232,9 @@ namespace FarPoint.Win.Spread
 				if (data != null)
 				{
 					if (css is NamedStyle)
-						data.a = ((NamedStyle)css).Name;
+						data.HeaderStyle = ((NamedStyle)css).Name;
 					else
-						data.a = css;
+						data.HeaderStyle = css;
 					ApplyHeaderCellStyle(column, css);
 				}
 			}
@@ -1262,7 +1262,7 @@ namespace FarPoint.Win.Spread
 
 				if (data != null)
 				{
-					data.a = styleName;
+					data.HeaderStyle = styleName;
 					ApplyHeaderCellStyle(column, (StyleInfo)ResolveStyle(null, styleName));
 				}
 			}
@@ -1276,7 +1276,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (owner == null)
 				return;
-			if (owner.isInitializing)
+			if (owner.isLoading)
 				return;
 			if (this.HeaderRowVisible)
 				this.ApplyStyleToRange(new FarPoint.Win.Spread.Model.CellRange(this.HeaderRowIndex, this.FirstColumnIndex + column, 1, 1), style, false);
@@ -1362,9 +1362,9 @@ namespace FarPoint.Win.Spread
 				if (data != null)
 				{
 					if (css is NamedStyle)
-						data.b = ((NamedStyle)css).Name;
+						data.DataStyle = ((NamedStyle)css).Name;
 					else
-						data.b = css;
+						data.DataStyle = css;
 					ApplyDataColumnStyle(column, css);
 				}
 			}
@@ -1387,7 +1387,7 @@ namespace FarPoint.Win.Spread
 				var data = this.GetColumnStyleSet(column, !string.IsNullOrEmpty(styleName));
 				if (data != null)
 				{
-					data.b = styleName;
+					data.DataStyle = styleName;
 					ApplyDataColumnStyle(column, (StyleInfo)ResolveStyle(null, styleName));
 				}
 			}
@@ -1403,7 +1403,7 @@ namespace FarPoint.Win.Spread
 				return;
 			if (owner == null)
 				return;
-			if (owner.isInitializing)
+			if (owner.isLoading)
 				return;
 			var range = this.GetDataRowRange(column);
 			ApplyStyleToRange(range, style, false);
@@ -1457,9 +1457,9 @@ namespace FarPoint.Win.Spread
 				if (data != null)
 				{
 					if (css is NamedStyle)
-						data.c = ((NamedStyle)css).Name;
+						data.TotalStyle = ((NamedStyle)css).Name;
 					else
-						data.c = css;
+						data.TotalStyle = css;
 					ApplyTotalCellStyle(column, css);
 				}
 			}
@@ -1483,7 +1483,7 @@ namespace FarPoint.Win.Spread
 
 				if (data != null)
 				{
-					data.c = styleName;
+					data.TotalStyle = styleName;
 					ApplyTotalCellStyle(column, (StyleInfo)ResolveStyle(null, styleName));
 				}
 			}
@@ -1497,7 +1497,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (owner == null)
 				return;
-			if (owner.isInitializing)
+			if (owner.isLoading)
 				return;
 			if (TotalRowVisible)
 				this.ApplyStyleToRange(new FarPoint.Win.Spread.Model.CellRange(TotalRowIndex, FirstColumnIndex + column, 1, 1), style, true);
@@ -2120,8 +2120,8 @@ namespace FarPoint.Win.Spread
 				var cs = SortExtensions.GetSortInfos(this.BoundTable.Sort);
 				// isSavingState is forced on for the duration and restored in finally, so an
 				// exception cannot leave it set.
-				var modePhase2 = owner.isSavingState;
-				owner.isSavingState = true;
+				var modePhase2 = owner.SuppressTableRangeCheck;
+				owner.SuppressTableRangeCheck = true;
 				try
 				{
 					if (indices != null)
@@ -2134,7 +2134,7 @@ namespace FarPoint.Win.Spread
 				}
 				finally
 				{
-					owner.isSavingState = modePhase2;
+					owner.SuppressTableRangeCheck = modePhase2;
 				}
 
 				if (this.HeaderRowVisible)
@@ -3663,8 +3663,8 @@ namespace FarPoint.Win.Spread
 				var sortingDirty = false;
 				if (worksheet != null)
 				{
-					sortingDirty = worksheet.isSortingDirty;
-					worksheet.isSortingDirty = true;
+					sortingDirty = worksheet.isApplyingSkin;
+					worksheet.isApplyingSkin = true;
 				}
 				try
 				{
@@ -3702,7 +3702,7 @@ namespace FarPoint.Win.Spread
 				{
 					if (worksheet != null)
 					{
-						worksheet.isSortingDirty = sortingDirty;
+						worksheet.isApplyingSkin = sortingDirty;
 					}
 				}
 				return ret;
@@ -3710,8 +3710,8 @@ namespace FarPoint.Win.Spread
 			bool hm2 = false;
 			if (worksheet != null)
 			{
-				hm2 = worksheet.isSortingDirty;
-				worksheet.isSortingDirty = true;
+				hm2 = worksheet.isApplyingSkin;
+				worksheet.isApplyingSkin = true;
 			}
 			try
 			{
@@ -3861,7 +3861,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (worksheet != null)
 				{
-					worksheet.isSortingDirty = hm2;
+					worksheet.isApplyingSkin = hm2;
 				}
 			}
 			return ret;
@@ -4385,10 +4385,10 @@ namespace FarPoint.Win.Spread
 				for(int i=0;i<count;i++)
 				{
 					var ret = new ColumnStyleSet();
-					ret.b = ComposeDataRowStyle(i, wb);
-					ret.a = ComposeHeaderRowStyle(i, wb);
-					ret.c = ComposeTotalRowStyle(i, wb);
-					if(ret.b != null || ret.a != null || ret.c != null)
+					ret.DataStyle = ComposeDataRowStyle(i, wb);
+					ret.HeaderStyle = ComposeHeaderRowStyle(i, wb);
+					ret.TotalStyle = ComposeTotalRowStyle(i, wb);
+					if(ret.DataStyle != null || ret.HeaderStyle != null || ret.TotalStyle != null)
 						ht[i] = ret;
 				}
 			}
@@ -4745,21 +4745,21 @@ namespace FarPoint.Win.Spread
 					data.ColumnStyles[i] = colStyleInfo;
 
 					if (dataRowStyle2 is NamedStyle)
-						colStyleInfo.b = ((NamedStyle)dataRowStyle2).Name;
+						colStyleInfo.DataStyle = ((NamedStyle)dataRowStyle2).Name;
 					else
-						colStyleInfo.b = dataRowStyle2;
+						colStyleInfo.DataStyle = dataRowStyle2;
 
 					headerRowStyle2 = this.GetHeaderRowStyleInfo(i);
 					if (headerRowStyle2 is NamedStyle)
-						colStyleInfo.a = ((NamedStyle)headerRowStyle2).Name;
+						colStyleInfo.HeaderStyle = ((NamedStyle)headerRowStyle2).Name;
 					else
-						colStyleInfo.a = headerRowStyle2;
+						colStyleInfo.HeaderStyle = headerRowStyle2;
 
 					totalRowStyle2 = GetTotalRowStyleInfo(i);
 					if (totalRowStyle2 is NamedStyle)
-						colStyleInfo.c = ((NamedStyle)totalRowStyle2).Name;
+						colStyleInfo.TotalStyle = ((NamedStyle)totalRowStyle2).Name;
 					else
-						colStyleInfo.c = totalRowStyle2;
+						colStyleInfo.TotalStyle = totalRowStyle2;
 
 				}
 			}

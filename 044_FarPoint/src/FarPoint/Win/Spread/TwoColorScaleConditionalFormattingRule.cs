@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread
 	using GrapeCity.Spreadsheet.Win;
 	using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
 	using GrapeCity.Spreadsheet.Extensions.Gdi;
+	using Color = System.Drawing.Color;
 
 	/// <summary>
 	/// Two-color scale conditional formatting rule.

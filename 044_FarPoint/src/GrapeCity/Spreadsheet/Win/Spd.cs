@@ -143,7 +143,7 @@ class SpreadExportContext : SpreadWinBaseExportContext
             foreach (SheetView sv in spread.Sheets)
             {
                 if (sv.DrawingContainer != null)
-                    sv.DrawingContainer.m_ch();
+                    sv.DrawingContainer.RefreshCamera();
             }
         }
     }

@@ -9,6 +9,7 @@ namespace FarPoint.Win.Spread
     using System;
     using System.ComponentModel;
     using System.Drawing;
+    using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
     using Color = System.Drawing.Color;
     using ICellType = FarPoint.Win.Spread.CellType.ICellType;
     using Font = System.Drawing.Font;

@@ -13,6 +13,7 @@ using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
+using FontStyle = System.Drawing.FontStyle;
 namespace FarPoint.Win.Spread
 {
     class ConditionalBetweenDialog : ConditionalFormatForm

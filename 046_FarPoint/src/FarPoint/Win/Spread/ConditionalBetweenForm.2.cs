@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread
                         // with the calc controller's _j and _k in place of the model's custom
                         // functions and names. A ParseException from this second attempt is not
                         // caught here.
-                        leftExpression = _ah.Parse(beginTextBox.Text.Substring(1), 0, 0, true, model.CalcController._j, model.CalcController._k, sheets);
+                        leftExpression = _ah.Parse(beginTextBox.Text.Substring(1), 0, 0, true, model.CalcController.functions, model.CalcController.cells, sheets);
                     }
                 }
                 else
@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread
                     }
                     catch (Model.ParseException)
                     {
-                        rightExpression = _ah.Parse(endTextBox.Text.Substring(1), 0, 0, true, model.CalcController._j, model.CalcController._k, sheets);
+                        rightExpression = _ah.Parse(endTextBox.Text.Substring(1), 0, 0, true, model.CalcController.functions, model.CalcController.cells, sheets);
                     }
                 }
                 else

@@ -136,7 +136,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
                 }
                 catch (Model.ParseException)
                 {
-                    expression2 = parser.Parse(BeginTextBox.Text.Substring(1), 0, 0, true, dataModel.CalcController.CustomFunctions, dataModel.CalcController.CustomNames, dataModelList);
+                    expression2 = parser.Parse(BeginTextBox.Text.Substring(1), 0, 0, true, dataModel.CalcController.functions, dataModel.CalcController.cells, dataModelList);
                 }
             }
             else
@@ -155,7 +155,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
                 }
                 catch (Model.ParseException)
                 {
-                    expression3 = parser.Parse(EndTextBox.Text.Substring(1), 0, 0, true, dataModel.CalcController.CustomFunctions, dataModel.CalcController.CustomNames, dataModelList);
+                    expression3 = parser.Parse(EndTextBox.Text.Substring(1), 0, 0, true, dataModel.CalcController.functions, dataModel.CalcController.cells, dataModelList);
                 }
             }
             else

@@ -249,7 +249,7 @@ namespace FarPoint.Win.Spread
                 if (hcfr.m_cachedStyle.IsFormatterSet())
                 {
                     var fmtExt = new NumberFormatExtendData();
-                    fmtExt.NumberFormat = hcfr.m_cachedStyle.Formatter;
+                    fmtExt.Formatter = hcfr.m_cachedStyle.Formatter;
                     ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.SetFormatExtendData(fmtExt);
                 }
                 // Clearing the cached style marks the rule as transferred; RefreshRule rebuilds it

@@ -691,7 +691,7 @@ namespace FarPoint.Win.Spread
             if (refresh || FilteredInRange)
             {
                 this.AttachedSheetView.ApplyAutoFilterChanges(SpreadCommonAutoFilter, true, true, -1);
-                this.AttachedSheetView.DrawingContainer.RefreshLayout(true);
+                this.AttachedSheetView.DrawingContainer.RefreshAllShapes(true);
             }
             FilteredInRange = false;
         }

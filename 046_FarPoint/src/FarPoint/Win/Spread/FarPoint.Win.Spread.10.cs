@@ -17,6 +17,7 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using FontStyle = System.Drawing.FontStyle;
 using Font = System.Drawing.Font;
 
 internal class RendererTypeConverter : System.ComponentModel.TypeConverter {

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 using Color = GrapeCity.Spreadsheet.Color;
 using Font = GrapeCity.Spreadsheet.Font;
 

@@ -801,7 +801,7 @@ namespace FarPoint.Win.Spread
       if (formulaEngine != null)
       {
         indexesWrappingEnabled = formulaEngine.GetIndexesWrappingEnabled();
-        formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+        GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         formulaEngine.SetIndexesWrappingEnabled(true);
       }
       ExportContext exportContext = new ExportContext((UnitConverter) null, (Func<string>) null);
@@ -852,7 +852,7 @@ namespace FarPoint.Win.Spread
       {
         if (formulaEngine != null)
         {
-          formulaEngine.RestoreDefaultCulture();
+          GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
           formulaEngine.SetIndexesWrappingEnabled(indexesWrappingEnabled);
         }
       }

@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Xml;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread
 {

@@ -524,7 +524,7 @@ namespace FarPoint.Win.Spread
                 // Only parts that are set explicitly are written. NotSet parts are left untouched
                 // on the empty font so that they stay undefined in the differential format.
                 if (IsRegular())
-                    font.Set(GrapeCity.Spreadsheet.FontAttributes.Regular);
+                    font.Set(GrapeCity.Spreadsheet.FontAttributes.Style);
                 if (IsItalic())
                     font.Italic = true;
                 if (IsBold())

@@ -59,7 +59,7 @@ this.lblPortrait.BackgroundImageLayout=ImageLayout.Stretch;
 lblLandscape.BackgroundImage=DPIUtils.GetIcon(typeof(global::FarPoint.Win.Spread.PageSetup).Assembly,"FarPoint.Win.Spread.SpreadResources.Dialogs.PageLayout.PageSetup.Orientation.Landscape.ico",iconSize).ToBitmap();
 lblLandscape.BackgroundImageLayout=ImageLayout.Stretch;
 SheetView view=spread.Sheets[printSheet];
-bool isChartSheet=view.Worksheet.Type==global::GrapeCity.Spreadsheet.WorksheetType.Chart;
+bool isChartSheet=view.Worksheet.Type==global::GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 // Chart sheets always print at a fixed 100% with no fit-to-pages or centering, so those controls
 // are hidden or disabled.
 if(isChartSheet){
@@ -172,7 +172,7 @@ doc=null;
 }
 #endregion
 global::SpreadWorksheet2 worksheet=spread.Sheets[printSheet].Worksheet;
-var isSheetChart=worksheet.Type==WorksheetType.Chart;
+var isSheetChart=worksheet.Type==WorksheetType.ChartSheet;
 if(isSheetChart){
 // On a chart sheet, every orientation except Portrait, including Auto, is shown as landscape.
 this.rdoLandscape.Checked=spread.Sheets[printSheet].PrintInfo.Orientation!=(PrintOrientation.Portrait);
@@ -932,7 +932,7 @@ this.txtSheetPrintTitlesColumns=new ModelessTextBox();
 this.pbMarginsPreview=new global::HeaderFooterPreview();
 this.pageOrderImage=new global::HeaderFooterPreview();
 SheetView view=spread.Sheets[printSheet];
-bool isChartSheet=view.Worksheet.Type==global::GrapeCity.Spreadsheet.WorksheetType.Chart;
+bool isChartSheet=view.Worksheet.Type==global::GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 this.pageOrderImage.SuspendLayout();
 this.SuspendLayout();
 this.tabControl1.SuspendLayout();

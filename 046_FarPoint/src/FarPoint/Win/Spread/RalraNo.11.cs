@@ -315,7 +315,7 @@ rowLimit = Math.Max(mergedRange.Row + mergedRange.RowCount, rowLimit);
 }
 }
 
-IEnumerator overflowEnumerator = overflowCells.EnumerateRanges(0, 0, rowLimit, columnLimit);
+IEnumerator overflowEnumerator = overflowCells.GetEnumerator(0, 0, rowLimit, columnLimit);
 
 while (overflowEnumerator.MoveNext())
 {
@@ -552,7 +552,7 @@ maxRowLimit = Math.Max(mergedRange.Row + mergedRange.RowCount, maxRowLimit);
 if (!sheet.PrintInfo.BestFitCols && !sheet.PrintInfo.useBestFitCols)
 {
 
-IEnumerator overflowEnumerator = maxOverflowCells.EnumerateRanges(0, 0, maxRowLimit, maxColumnLimit);
+IEnumerator overflowEnumerator = maxOverflowCells.GetEnumerator(0, 0, maxRowLimit, maxColumnLimit);
 
 while (overflowEnumerator.MoveNext())
 {

@@ -626,7 +626,7 @@ namespace FarPoint.Win.Spread
                 {
                     xOldSyntax = xxFormulaEngine.GetIsRequiredFullSyntax();
                     xxFormulaEngine.SetIsRequiredFullSyntax(true);
-                    xxFormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+                    GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                 }
             }
 
@@ -647,7 +647,7 @@ namespace FarPoint.Win.Spread
                     if (xxFormulaEngine != null)
                     {
                         xxFormulaEngine.SetIsRequiredFullSyntax(xOldSyntax);
-                        xxFormulaEngine.RestoreDefaultCulture();
+                        GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                     }
                 }
             }
@@ -682,7 +682,7 @@ namespace FarPoint.Win.Spread
                 {
                     xOldSyntax = xxFormulaEngine.GetIsRequiredFullSyntax();
                     xxFormulaEngine.SetIsRequiredFullSyntax(true);
-                    xxFormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
+                    GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                 }
             }
 
@@ -713,7 +713,7 @@ namespace FarPoint.Win.Spread
                     if (xxFormulaEngine != null)
                     {
                         xxFormulaEngine.SetIsRequiredFullSyntax(xOldSyntax);
-                        xxFormulaEngine.RestoreDefaultCulture();
+                        GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
                     }
                 }
             }

@@ -142,7 +142,8 @@ namespace FarPoint.Win.Spread
                     }
 
                     TemplateSheet.View.Type = GrapeCity.Spreadsheet.SheetViewType.Normal;
-                    TemplateSheet.View.TopLeftCell = new GrapeCity.Spreadsheet.CellReference(0, 0);
+                    TemplateSheet.View.ScrollRow = 0;
+                    TemplateSheet.View.ScrollColumn = 0;
                 }
                 else
                 {

@@ -1135,7 +1135,7 @@ namespace FarPoint.Win.Spread
     /// <summary>
     /// Gets the cell reference for a given physical coordinate in the sheet.
     /// </summary>
-    public GrapeCity.Spreadsheet.CellReference GetCellReference(int x, int y)
+    public GrapeCity.CalcEngine.CellReference GetCellReference(int x, int y)
     {
       // The scaled cache is created once and attached to the unscaled cache. Later calls only
       // refresh its factor, because ScaleDimensionX can change between calls.
@@ -1151,7 +1151,7 @@ namespace FarPoint.Win.Spread
       SpreadShapesContainer.ComputeColumnPosition(RalraNo, this, scaledAxisManager, ScaleDimensionX, x, ref viewColumn, ref dontCare1, false);
       SpreadShapesContainer.ComputeRowPosition(RalraNo, this, scaledAxisManager, ScaleDimensionX, y, ref viewRow, ref dontCare2, false);
 
-      return new GrapeCity.Spreadsheet.CellReference(viewRow, viewColumn);
+      return new GrapeCity.CalcEngine.CellReference(viewRow, viewColumn);
     }
       #endregion
    	}

@@ -702,7 +702,7 @@ namespace FarPoint.Win.Spread
             {
                 CellRange[] validationRanges;
                 CellRange bounds = GetBoundingRange(ValidationsInternal.cellReferences, out validationRanges);
-                ValidationsInternal.cellReferences = new GrapeCity.Spreadsheet.CellReference[0];
+                ValidationsInternal.cellReferences = new GrapeCity.CalcEngine.CellReference[0];
                 ValidationsInternal.cellReferenceCount = 0;
                 if (bounds != null)
                 {
@@ -725,7 +725,7 @@ namespace FarPoint.Win.Spread
         /// It returns null and leaves ranges null for a null or empty array. For references (2,3)
         /// and (5,1) the bounds grow to cover rows 2 to 5 and columns 1 to 3.
         /// </summary>
-        internal CellRange GetBoundingRange(GrapeCity.Spreadsheet.CellReference[] references, out CellRange[] ranges)
+        internal CellRange GetBoundingRange(GrapeCity.CalcEngine.CellReference[] references, out CellRange[] ranges)
         {
             CellRange bounds = null;
             ranges = null;

@@ -45,12 +45,12 @@ namespace FarPoint.Win.Spread
 			{
 				if (Storage != null)
 				{
-					return ((SpreadWorksheet2)Storage.Worksheet)._g;
+					return ((SpreadWorksheet2)Storage.Worksheet).SheetView;
 				}
 				ExcelSparklineGroup excelSparklineGroup = Group as ExcelSparklineGroup;
 				if (excelSparklineGroup != null)
 				{
-					return ((SpreadWorksheet2)excelSparklineGroup.Storage.Worksheet)._g;
+					return ((SpreadWorksheet2)excelSparklineGroup.Storage.Worksheet).SheetView;
 				}
 				return null;
 			}
@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
 						_group = new ExcelSparklineGroup(Storage, Storage[Row, Column].Group);
 						// A new wrapper is subscribed to the sheet's container so its changes
 						// raise Changed like groups added through Add.
-						if (((SpreadWorksheet2)Storage.Worksheet).p_j.SparklineContainer is DefaultSparklineContainer defaultSparklineContainer)
+						if (((SpreadWorksheet2)Storage.Worksheet).SheetView.SparklineContainer is DefaultSparklineContainer defaultSparklineContainer)
 						{
 							defaultSparklineContainer.SubscribeGroup(_group);
 						}

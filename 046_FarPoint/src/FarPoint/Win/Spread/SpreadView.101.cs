@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread
                     ((worksheet.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) == 0 ||
                         IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.InsertRows)) &&
                     !IsWorking &&
-                    hitResult.IsResizeGrip &&
+                    hitResult.InResizeHandle &&
                     !this.EditModePermanentInternal &&
                     sheetView.OperationModeInternal != OperationMode.ReadOnly)
                 {
@@ -400,15 +400,15 @@ namespace FarPoint.Win.Spread
                     // cursor is left unchanged.
                     if (CanSelectRange(sheetView, row, column, row, column))
                     {
-                        if (hitResult.SelectsTable)
+                        if (hitResult.InTableSelectArea)
                         {
                             this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? spreadCursorSelectAllRTL.Cursor : spreadCursorSelectAll?.Cursor;
                         }
-                        else if (hitResult.SelectsRow)
+                        else if (hitResult.InRowSelectArea)
                         {
                             this.spreadControl.Cursor = this.spreadControl.RightToLeft == RightToLeft.Yes ? spreadCursorRowRTL.Cursor : spreadCursorRow.Cursor;
                         }
-                        else if (hitResult.SelectsColumn)
+                        else if (hitResult.InColumnSelectArea)
                         {
                             this.spreadControl.Cursor = spreadCursorColumn?.Cursor;
                         }

@@ -487,7 +487,7 @@ namespace FarPoint.Win.Spread
 					}
 					isDone = true;
 				}
-				else if (hasActiveForm && resizingInfo != null && resizingInfo.IsResizeHandle && !EditModePermanentInternal && (activeSheetView.OperationModeInternal != OperationMode.ReadOnly))
+				else if (hasActiveForm && resizingInfo != null && resizingInfo.InResizeHandle && !EditModePermanentInternal && (activeSheetView.OperationModeInternal != OperationMode.ReadOnly))
 				{
 					// Table resizing needs either the Protect legacy flag or a sheet unlocked for
 					// formatting.
@@ -595,7 +595,7 @@ namespace FarPoint.Win.Spread
 					// again, when the last reference or selection already equals the body, widens
 					// it to the full DataRange. While a formula is being typed this inserts an
 					// absolute reference instead of selecting.
-					if (!IsTouchStatus && resizingInfo != null && resizingInfo.IsTableSelect)
+					if (!IsTouchStatus && resizingInfo != null && resizingInfo.InTableSelectArea)
 					{
 						if (!EditModePermanentInternal && (formulaEditor != null && formulaEditor.CanCopy))
 						{
@@ -638,7 +638,7 @@ namespace FarPoint.Win.Spread
 					// The row glyph of a table covers the pressed row across the table's data
 					// columns. A column count of -1 in SetSelectionRange is not used here; the row
 					// count is -1.
-					if (!IsTouchStatus && resizingInfo != null && resizingInfo.IsRowSelect)
+					if (!IsTouchStatus && resizingInfo != null && resizingInfo.InRowSelectArea)
 					{
 						if (!EditModePermanentInternal && (formulaEditor != null && formulaEditor.CanCopy))
 						{
@@ -659,7 +659,7 @@ namespace FarPoint.Win.Spread
 					// The table column glyph works like the table glyph. The first press takes the
 					// data rows of the column; if that exact range is already selected or
 					// referenced, it widens to DataRange rows.
-					if (!IsTouchStatus && resizingInfo != null && resizingInfo.IsColumnSelect)
+					if (!IsTouchStatus && resizingInfo != null && resizingInfo.InColumnSelectArea)
 					{
 						if (!EditModePermanentInternal && (formulaEditor != null && formulaEditor.CanCopy))
 						{

@@ -1293,6 +1293,28 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
+		/// <summary>
+		/// Cut or copy of the selected cells as a plain action (no undo entry): the binding used
+		/// when the default cut, copy and paste set is not wanted.
+		/// </summary>
+		private class ClipboardCutCopyAction : Action
+		{
+			private readonly bool cut;
+			public ClipboardCutCopyAction(bool cut)
+				: base(false)
+			{
+				this.cut = cut;
+			}
+			public override void PerformAction(object target)
+			{
+				SpreadView view = (SpreadView)target;
+				if (this.cut)
+					view.CutSelection();
+				else
+					view.CopyToClipboard();
+			}
+		}
+
 		private class ClipboardCopyAsStringAction : Action
 		{
 			public ClipboardCopyAsStringAction()

@@ -564,11 +564,11 @@ namespace FarPoint.Win.Spread
                 LinearRange rowRange;
                 SegmentedTable<List<IConditionalFormattingRule>[][]> columnTable;
                 List<IConditionalFormattingRule>? rules = null;
-                if (Blocks.m_a(row, out rowRange, out columnTable))
+                if (Blocks.TryGetValue(row, out rowRange, out columnTable))
                 {
                     LinearRange columnRange;
                     List<IConditionalFormattingRule>[][] block;
-                    if (columnTable.m_a(column, out columnRange, out block))
+                    if (columnTable.TryGetValue(column, out columnRange, out block))
                     {
                         int rowOffset = row - rowRange.Start;
                         int columnOffset = column - columnRange.Start;

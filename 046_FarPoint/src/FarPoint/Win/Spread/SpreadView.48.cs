@@ -328,7 +328,7 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
-                if (hit.IsFilterButton)
+                if (hit.IsHeaderRow)
                 {
                     //draw ListBoxButton
                     if (tv.FilterButtonVisible)
@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
                         DrawFilterSortButton(g, rowViewportIndex, columnViewportIndex, FilterState.None, SortState.None, tv, rect, row, column, sheet.Protect && !isTableSheetEditable && enabled);
                     }
                 }
-                else if (hit.IsCornerButton)
+                else if (hit.InResizeHandle)
                 {
                     Rectangle rect = new Rectangle(buttonX, buttonY, buttonWidth, buttonHeight);
                     PaintCornerButton(rect, g, row, column, rowViewportIndex, columnViewportIndex);

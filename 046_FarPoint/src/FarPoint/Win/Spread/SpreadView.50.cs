@@ -380,7 +380,7 @@ namespace FarPoint.Win.Spread
                             // The anchor point sits 10 pixels inside the top-left corner of the
                             // cell, or one pixel less than the size when the cell is smaller. For
                             // example, a 6-pixel-wide cell uses an offset of 5.
-                            hitTestState.p_a = new System.Drawing.Point(measRect.X + hOffset + (measRect.Width > 10 ? 10 : measRect.Width - 1), measRect.Y + vOffset + (measRect.Height > 10 ? 10 : measRect.Height - 1));
+                            hitTestState.End = new System.Drawing.Point(measRect.X + hOffset + (measRect.Width > 10 ? 10 : measRect.Width - 1), measRect.Y + vOffset + (measRect.Height > 10 ? 10 : measRect.Height - 1));
                             foreach (Point point in pointList)
                             {
                                 // The two split flags are passed to the out parameters in the
@@ -389,7 +389,7 @@ namespace FarPoint.Win.Spread
                                 Rectangle vpRect = CalculateRangeRectangle(c1, c2, new Reference(point.X, point.Y), true, out hOffset, out vOffset, out hasSplit, out hsplit, false);
                                 if (vpRect != System.Drawing.Rectangle.Empty)
                                 {
-                                    this.hitTestState.p_b = new System.Drawing.Point(vpRect.X + hOffset + (vpRect.Width > 10 ? 10 : vpRect.Width - 1), vpRect.Y + vOffset + (vpRect.Height > 10 ? 10 : vpRect.Height - 1));
+                                    this.hitTestState.Start = new System.Drawing.Point(vpRect.X + hOffset + (vpRect.Width > 10 ? 10 : vpRect.Width - 1), vpRect.Y + vOffset + (vpRect.Height > 10 ? 10 : vpRect.Height - 1));
                                     // Painting is skipped for zero-sized rectangles, but p_b has
                                     // already been updated at that point.
                                     if (vpRect.Height > 0 && vpRect.Width > 0)
@@ -450,7 +450,7 @@ namespace FarPoint.Win.Spread
                         Rectangle measRect = CalculateRangeRectangle(rowPaneIndex, colPaneIndex, new Reference(selectionPointers.Location.Y, selectionPointers.Location.X), true, out hOffset, out vOffset, out hSplit, out hasSplit, false);
                         if (measRect != Rectangle.Empty)
                         {
-                            hitTestState.p_b = new System.Drawing.Point(measRect.X + hOffset + (measRect.Width > 10 ? 10 : measRect.Width - 1), measRect.Y + vOffset + (measRect.Height > 10 ? 10 : measRect.Height - 1));
+                            hitTestState.Start = new System.Drawing.Point(measRect.X + hOffset + (measRect.Width > 10 ? 10 : measRect.Width - 1), measRect.Y + vOffset + (measRect.Height > 10 ? 10 : measRect.Height - 1));
                             if (measRect != Rectangle.Empty)
                             {
                                 foreach (Point point in (System.Collections.Generic.IEnumerable<Point>)pointList)
@@ -458,7 +458,7 @@ namespace FarPoint.Win.Spread
                                     System.Drawing.Rectangle viewportRectangle = CalculateRangeRectangle(rowPaneIndex, colPaneIndex, new Reference(point.X, point.Y), true, out hOffset, out vOffset, out hasSplit, out hSplit, false);
                                     if (viewportRectangle != System.Drawing.Rectangle.Empty)
                                     {
-                                        this.hitTestState.p_a = new System.Drawing.Point(viewportRectangle.X + hOffset + (viewportRectangle.Width > 10 ? 10 : viewportRectangle.Width - 1), viewportRectangle.Y + vOffset + (viewportRectangle.Height > 10 ? 10 : viewportRectangle.Height - 1));
+                                        this.hitTestState.End = new System.Drawing.Point(viewportRectangle.X + hOffset + (viewportRectangle.Width > 10 ? 10 : viewportRectangle.Width - 1), viewportRectangle.Y + vOffset + (viewportRectangle.Height > 10 ? 10 : viewportRectangle.Height - 1));
                                         if (viewportRectangle.Height > 0 && viewportRectangle.Width > 0)
                                             this.hitTestState.Paint(g, 0, 0, 0, 0, true, true, true, true);
                                     }

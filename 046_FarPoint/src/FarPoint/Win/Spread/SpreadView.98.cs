@@ -370,7 +370,7 @@ namespace FarPoint.Win.Spread
             map.Put(SpreadActions.Undo, new UndoAction2());
             map.Put(SpreadActions.Redo, new RedoAction());
 
-            map.Put(SpreadActions.ClearSelectedCellsData, new ClearSelectedCellsDataAction());
+            map.Put(SpreadActions.ClearSelectedCellsData, new global::ClearCellsUndoAction());
 
             map.Put(SpreadActions.MoveToPreviousRowWithData, new MoveToPreviousRowWithDataAction());
             map.Put(SpreadActions.MoveToNextRowWithData, new MoveToNextRowWithDataAction());

@@ -90,43 +90,43 @@ namespace FarPoint.Win.Spread
         private void DetachStyles()
         {
             if (inStyle != null)
-                inStyle.m_k();
+                inStyle.EnsureComposition();
             if (outStyle != null)
-                outStyle.m_k();
+                outStyle.EnsureComposition();
         }
 
         private void AttachStyles(SheetView sheetView)
         {
             // Both styles are registered with the workbook of the sheet's worksheet, each under
             // the index that SetStyleInfo returns.
-            SpreadWorkbookImpl wsPtr = sheetView.Worksheet.p_f;
+            SpreadWorkbookImpl wsPtr = sheetView.Worksheet.WorkbookImpl;
             int index;
             string parent;
             string name;
             if (inStyle != null)
             {
-                inStyle.m_k();
+                inStyle.EnsureComposition();
                 // The workbook receives the style's settings before Reset clears them; only the
                 // name and parent are copied back, so the local object then holds just these two
-                // values and the m_j link to the workbook index.
+                // values and the AddRefNamedStyle link to the workbook index.
                 index = wsPtr.SetStyleInfo((GrapeCity.Spreadsheet.Win.BaseStyleInfo)inStyle, 1);
                 parent = inStyle.Parent;
                 name = inStyle.Name;
                 inStyle.Reset();
                 inStyle.Name = name;
                 inStyle.Parent = parent;
-                inStyle.m_j(wsPtr, index, false);
+                inStyle.AddRefNamedStyle(wsPtr, index, false);
             }
             if (outStyle != null)
             {
-                outStyle.m_k();
+                outStyle.EnsureComposition();
                 index = wsPtr.SetStyleInfo((GrapeCity.Spreadsheet.Win.BaseStyleInfo)outStyle, 1);
                 parent = outStyle.Parent;
                 name = outStyle.Name;
                 outStyle.Reset();
                 outStyle.Name = name;
                 outStyle.Parent = parent;
-                outStyle.m_j(wsPtr, index, false);
+                outStyle.AddRefNamedStyle(wsPtr, index, false);
             }
         }
 

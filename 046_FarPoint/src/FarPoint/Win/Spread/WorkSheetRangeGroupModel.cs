@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread
 				worksheet = value;
 				if (worksheet != null)
 				{
-					layoutManager = worksheet.Layouts;
+					layoutManager = worksheet.Layout;
 				}
 				else
 				{
@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
 			this.Worksheet = worksheet;
 			// Repeats what the Worksheet setter already did, so a null worksheet throws here
 			// rather than being accepted.
-			layoutManager = worksheet.Layouts;
+			layoutManager = worksheet.Layout;
 		}
 
 		/*
@@ -307,10 +307,10 @@ namespace FarPoint.Win.Spread
 		{
 			// CalcModel is dereferenced here before the null check below, so a null CalcModel
 			// throws at this line.
-			if (worksheet.CalcModel.HasViewIndexInRange(startIndex, startIndex + count - 1, isRowGroup))
+			if (worksheet.SheetView.HasViewIndexInRange(startIndex, startIndex + count - 1, isRowGroup))
 				return;
-			if (worksheet.CalcModel != null)
-				if (worksheet.CalcModel.DataModel is IGroupSupport)
+			if (worksheet.SheetView != null)
+				if (worksheet.SheetView.DataModel is IGroupSupport)
 					throw new NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.NotSupportBecauseOfGroup"));
 
 			if (isRowGroup)
@@ -458,7 +458,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (!isUndo)
 			{
-				if (worksheet.CalcModel.HasViewIndexInRange(group.Start, group.End, isRowGroup))
+				if (worksheet.SheetView.HasViewIndexInRange(group.Start, group.End, isRowGroup))
 					return;
 			}
 
@@ -543,7 +543,7 @@ namespace FarPoint.Win.Spread
 
 		internal override void AddIndexesInternal(int startIndex, int addCount, bool isRowGroup)
 		{
-			if (worksheet.CalcModel.HasViewIndexInRange(startIndex, startIndex + addCount - 1, isRowGroup))
+			if (worksheet.SheetView.HasViewIndexInRange(startIndex, startIndex + addCount - 1, isRowGroup))
 				return;
 			if (layoutManager.InsertRangeOutline(startIndex, addCount, isRowGroup))
 			{
@@ -842,8 +842,8 @@ namespace FarPoint.Win.Spread
 		#region private
 		private void MoveData()
 		{
-			worksheet.Layouts.SummaryRow = ((_outlineOption & SUMMARY_BELOW) != 0) ? SummaryRow.Below : SummaryRow.Above;
-			worksheet.Layouts.SummaryColumn = ((_outlineOption & SUMMARY_RIGHT) != 0) ? SummaryColumn.Right : SummaryColumn.Left;
+			worksheet.Layout.SummaryRow = ((_outlineOption & SUMMARY_BELOW) != 0) ? SummaryRow.Below : SummaryRow.Above;
+			worksheet.Layout.SummaryColumn = ((_outlineOption & SUMMARY_RIGHT) != 0) ? SummaryColumn.Right : SummaryColumn.Left;
 
 			if (_elementCountRow > 0)
 			{

@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using GrapeCity.Drawing;
 using GrapeCity.Native;
 using GrapeCity.Spreadsheet.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.Spreadsheet.Win
 {

@@ -21,7 +21,6 @@ namespace GrapeCity.Spreadsheet.Win
     /// </summary>
     public abstract partial class SpreadWorkbook : Workbook
     {
-        private WorkbookSet movedToSet;
         private bool showHorizontalScroll = true;
         private bool showVerticalScroll = true;
         private bool showSheetTabs = true;
@@ -36,26 +35,6 @@ namespace GrapeCity.Spreadsheet.Win
 
         #region sheets
 
-        /// <summary>
-        /// The index of the active sheet. The grid's workbook overrides it to give the first sheet when
-        /// hidden sheets are shown and none is active.
-        /// </summary>
-        public new virtual int ActiveSheetIndex
-        {
-            get { return base.ActiveSheetIndex; }
-            set { base.ActiveSheetIndex = value; }
-        }
-
-        /// <summary>
-        /// The set the workbook belongs to. Setting it (the grid does when a control takes the workbook
-        /// into another set) makes the workbook answer for that set from then on.
-        /// </summary>
-        public new virtual WorkbookSet WorkbookSet
-        {
-            get { return movedToSet ?? base.WorkbookSet; }
-            protected set { movedToSet = value; }
-        }
-
         /// <summary>The active sheet as the worksheet model keeps it, without the grid's stand-ins.</summary>
         internal Worksheet GetActiveSheet()
         {
@@ -64,16 +43,13 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>
         /// Makes a sheet at <paramref name="index"/> (the end when out of range) through the set's
-        /// factory, of the given type, and tells <see cref="OnWorksheetCreated"/>.
+        /// factory, of the given type; the workbook's OnWorksheetCreated hook runs for it.
         /// </summary>
         internal Worksheet CreateWorksheet(string name, WorksheetType type, int index)
         {
             if (index < 0 || index > Worksheets.Count)
                 index = Worksheets.Count;
-            Worksheet sheet = Worksheets.Insert(index, name);
-            sheet.Type = type;
-            OnWorksheetCreated(sheet, true, type != WorksheetType.ChartSheet);
-            return sheet;
+            return Worksheets.Insert(index, name, type, true, type != WorksheetType.ChartSheet);
         }
 
         /// <summary>A chart sheet with no chart on it yet.</summary>
@@ -81,50 +57,23 @@ namespace GrapeCity.Spreadsheet.Win
         {
             if (index < 0 || index > Worksheets.Count)
                 index = Worksheets.Count;
-            Worksheet sheet = Worksheets.Insert(index, name);
-            sheet.Type = WorksheetType.ChartSheet;
-            OnWorksheetCreated(sheet, true, false);
-            return sheet;
+            return Worksheets.Insert(index, name, WorksheetType.ChartSheet, true, false);
         }
 
-        /// <summary>Called after a sheet was made in this workbook.</summary>
-        protected virtual void OnWorksheetCreated(Worksheet worksheet, bool initializeStyles = true, bool createChartData = true)
-        {
-        }
-
-        /// <summary>Called after a sheet left this workbook.</summary>
-        internal virtual void OnWorksheetRemoved(Worksheet worksheet)
-        {
-            Invalidate();
-        }
-
-        /// <summary>Called after a sheet moved in the tab order.</summary>
-        protected virtual void OnWorksheetMoved(Worksheet worksheet, int oldIndex)
-        {
-        }
-
-        /// <summary>Called after a sheet was copied to <paramref name="index"/>.</summary>
-        internal virtual void OnWorksheetCopied(Worksheet worksheet, int index)
-        {
-        }
-
-        /// <summary>Takes a sheet out of the workbook and tells <see cref="OnWorksheetRemoved"/>.</summary>
+        /// <summary>Takes a sheet out of the workbook; the OnWorksheetRemoved hook runs for it.</summary>
         internal void RemoveWorksheet(Worksheet worksheet)
         {
             if (worksheet == null || Worksheets.IndexOf(worksheet) < 0)
                 return;
             Worksheets.Remove(worksheet);
-            OnWorksheetRemoved(worksheet);
         }
 
-        /// <summary>Moves a sheet in the tab order and tells <see cref="OnWorksheetMoved"/>.</summary>
+        /// <summary>Moves a sheet in the tab order; the OnWorksheetMoved hook runs when it moved.</summary>
         internal void MoveWorksheet(Worksheet worksheet, int index)
         {
-            int oldIndex = Worksheets.IndexOf(worksheet);
-            if (oldIndex < 0 || oldIndex == index)
+            if (Worksheets.IndexOf(worksheet) < 0)
                 return;
             Worksheets.Move(worksheet, index);
-            OnWorksheetMoved(worksheet, oldIndex);
         }
 
         /// <summary>The color of a sheet's tab.</summary>

@@ -24,6 +24,13 @@ namespace GrapeCity.Spreadsheet.Win
             Type = type;
         }
 
+        /// <summary>A header or footer area of <paramref name="owner"/> (made by the grid's factory).</summary>
+        protected SpreadWorksheet(Worksheet owner, WorksheetSubType subType)
+            : base(owner, subType)
+        {
+            Type = WorksheetType.Worksheet;
+        }
+
         /// <summary>The grid workbook the sheet belongs to (null for a sheet of another workbook).</summary>
         internal SpreadWorkbook SpreadBook => Workbook as SpreadWorkbook;
 

@@ -94,11 +94,11 @@ namespace FarPoint.Win.Spread.Chart
             // text raises TextChanged, which checks the new-sheet radio button; the branch below
             // then sets the final choice.
             var generateNewSheetName = GrapeCity.Spreadsheet.UI.UIHelper.GenerateNewSheetName(_spread.Workbook,
-                GrapeCity.Spreadsheet.WorksheetType.Chart);
+                GrapeCity.Spreadsheet.WorksheetType.ChartSheet);
             textBoxNewSheet.Text = generateNewSheetName;
             textBoxNewSheet.SelectionLength = 0;
             
-            bool hostChartSheet = _chart.SheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+            bool hostChartSheet = _chart.SheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
             bool nothingToObject = comboBoxObjectIn.Items.Count == 0;
             // A chart that already sits on a chart sheet, or a workbook with no other sheet,
             // defaults to a new sheet. The object option is disabled only when there is no target
@@ -197,7 +197,7 @@ namespace FarPoint.Win.Spread.Chart
             // backing shape; otherwise the move is recorded as a SpreadChartUndoAction, which is
             // what makes it undoable.
             bool enhancedShapeEngine = spread.Features.EnhancedShapeEngine
-                && chart._shape != null;
+                && chart._WrappedChart != null;
 
             if (enhancedShapeEngine)
             {
@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread.Chart
                     bool knownSheetType = true;
                     switch (targetSheet.Type)
                     {
-                        case GrapeCity.Spreadsheet.WorksheetType.Chart:
+                        case GrapeCity.Spreadsheet.WorksheetType.ChartSheet:
                             movingToChartSheet = true;
                             break;
                         case GrapeCity.Spreadsheet.WorksheetType.Worksheet:
@@ -225,7 +225,7 @@ namespace FarPoint.Win.Spread.Chart
                     // the two known types.
                     if (knownSheetType)
                     {
-                        if (!SpreadView.IsEditAllowed((GrapeCity.Spreadsheet.Worksheet)targetSheet, GrapeCity.Spreadsheet.WorksheetLocks.EditObjects))
+                        if (!SpreadView.IsSheetUnlockedFor((GrapeCity.Spreadsheet.Worksheet)targetSheet, GrapeCity.Spreadsheet.WorksheetLocks.Objects))
                         {
                             MessageBox.Show(resources.GetString("ProtectedSheet.ExecuteDisallowCommand"), spread.MessageBoxCaption,
                                 MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread.Chart
                     }
                 }
 
-                spread.ActiveView.ExecuteCommand(new ChartActionsCommand(chart.SheetView.Worksheet, chart._shape,
+                spread.ActiveView.ExecuteCommand(new ChartActionsCommand(chart.SheetView.Worksheet, chart._WrappedChart,
                     targetSheetName, useNewSheet));
             }
             else

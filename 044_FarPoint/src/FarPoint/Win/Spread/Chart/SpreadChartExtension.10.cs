@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread.Chart
         {
             // Returns early while a range change or initialization is in progress, so that a burst
             // of changes does not refresh the chart halfway through.
-            if (sheetView.isRangeChanging || chart.Model == null || sheetView.isInitializing)
+            if (sheetView.chartDataSourceUpdateStopped || chart.Model == null || sheetView.isLoading)
             {
                 return;
             }
@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread.Chart
             // refresh was asked for.
             if (refreshData && changed)
             {
-                chart.m_aa();
+                chart.RefreshChart();
             }
         }
 

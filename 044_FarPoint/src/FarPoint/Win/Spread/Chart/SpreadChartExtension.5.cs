@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread.Chart
                 if (!containsCategoryData) { seriesRowCount--; }
             }
 
-            RalraNo spreadHost = (chart.Parent is RalraNo) ? (RalraNo)chart.Parent : sheetView.GetFirstOwner();
+            RalraNo spreadHost = (chart.Parent is RalraNo) ? (RalraNo)chart.Parent : sheetView.GetFirstOwnerSpread();
 
             Parser parser = new Parser();
             bool isR1C1 = sheetView.ReferenceStyle == ReferenceStyle.R1C1;

@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread.Chart
             Boolean suspended = chart.IsUpdateSuspended;
             chart.IsUpdateSuspended = true;
             
-            RalraNo spread = chart.Parent is RalraNo ? (RalraNo)chart.Parent : sheetView.GetFirstOwner();
+            RalraNo spread = chart.Parent is RalraNo ? (RalraNo)chart.Parent : sheetView.GetFirstOwnerSpread();
             // The selection indicator is hidden while the areas are rebuilt and shown again
             // afterwards, but only when the chart is selected and no modeless form is open.
             bool shouldReshowIndicator = spread != null && chart.IsChartObjectSelected() && !spread.ActiveView.IsModelessFormShowing;            
@@ -680,7 +680,7 @@ namespace FarPoint.Win.Spread.Chart
             // destroyed before they are used.
             adp.DestoryIndicator();
 
-            RalraNo spread = chart.SheetView.GetFirstOwner();
+            RalraNo spread = chart.SheetView.GetFirstOwnerSpread();
             SpreadView view = spread.ActiveView;
             if (spread.ActiveWindowlessObject == chart)
             {

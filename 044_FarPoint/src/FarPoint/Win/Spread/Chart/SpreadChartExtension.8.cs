@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread.Chart
                 }
                 if (chart.SheetView != null)
                 {
-                    RalraNo owner = chart.SheetView.GetFirstOwner();
+                    RalraNo owner = chart.SheetView.GetFirstOwnerSpread();
                     // Selection and the chart indicator are touched only when this chart is the
                     // owner's active windowless element.
                     if (owner != null && owner.windowlessElement == chart)

@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread.Chart
 
 			RalraNo spread = null;
 			if (chart.SheetView != null)
-				spread = chart.Parent is RalraNo ? (RalraNo)chart.Parent : sheet.GetFirstOwner();
+				spread = chart.Parent is RalraNo ? (RalraNo)chart.Parent : sheet.GetFirstOwnerSpread();
 			//ralraNo13c-141524
 			//spread can be null if chart is not in RalraNo
 

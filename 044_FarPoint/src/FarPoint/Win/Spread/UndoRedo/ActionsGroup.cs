@@ -105,18 +105,18 @@ namespace FarPoint.Win.Spread.UndoRedo
 						int n = this.prevSortInfo.Length;
 						if (n == 1)
 						{
-							if(sheetView.columnLayout != null && sheetView.columnLayout.Count > 0)
+							if(sheetView.ColumnIndexes != null && sheetView.ColumnIndexes.Count > 0)
 							{
 								groupedRowHeaderAOColumns = new System.Collections.Hashtable();
 								int oldColumn = -1;
 								// GetColumnIndex moves the ref index on to the next recorded
 								// entry. A value of -1 or less ends the walk, which is why it
 								// starts at -1.
-								sheetView.columnLayout.GetColumnIndex(ref oldColumn);
+								sheetView.ColumnIndexes.GetColumnIndex(ref oldColumn);
 								while(oldColumn > -1)
 								{
-									groupedRowHeaderAOColumns.Add(oldColumn, sheetView.columnLayout[oldColumn]);
-									sheetView.columnLayout.GetColumnIndex(ref oldColumn);
+									groupedRowHeaderAOColumns.Add(oldColumn, sheetView.ColumnIndexes[oldColumn]);
+									sheetView.ColumnIndexes.GetColumnIndex(ref oldColumn);
 								}
 							}
 						}
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									// The model-to-view column mapping is restored after the new
 									// group model is installed, because installing the model comes
 									// before this.
-									sheetView.SetModelColumnInternal(col, (int)(this.groupedRowHeaderAOColumns[col]));
+									sheetView.ExchangeModelColumn(col, (int)(this.groupedRowHeaderAOColumns[col]));
 								}
 							}
 						}
@@ -479,7 +479,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									// target model back as the sheet data.
 									sheetView.Models.Data = (FarPoint.Win.Spread.Model.ISheetDataModel)((FarPoint.Win.Spread.Model.GroupDataModel)data).TargetModel;
 									if(((FarPoint.Win.Spread.Model.GroupDataModel)data).TargetModel is FarPoint.Win.Spread.Model.IRangeSupport
-										&& sheetView.columnLayout != null && sheetView.columnLayout.Count > 0)
+										&& sheetView.ColumnIndexes != null && sheetView.ColumnIndexes.Count > 0)
 									{
 										FarPoint.Win.Spread.Model.IRangeSupport model = (FarPoint.Win.Spread.Model.IRangeSupport)((FarPoint.Win.Spread.Model.GroupDataModel)data).TargetModel;
 										// Columns are physically rearranged only for models that
@@ -490,26 +490,26 @@ namespace FarPoint.Win.Spread.UndoRedo
 											System.Collections.Hashtable curGroupedAOColumns = new System.Collections.Hashtable();
 											int oldColumn3 = -1, oldColumn4 = -1;
 											int index = -1;
-											sheetView.columnLayout.GetColumnIndex(ref index);
+											sheetView.ColumnIndexes.GetColumnIndex(ref index);
 											while(index > -1)
 											{
 												if(oldColumn3 == -1)
 												{
 													oldColumn3 = index;
-													oldColumn4 = (int)sheetView.columnLayout[index];
+													oldColumn4 = (int)sheetView.ColumnIndexes[index];
 												}
 												// The map is stored reversed (value -> index)
 												// compared with the one SaveUndoState records. The
 												// move chain below therefore undoes that layout.
-												curGroupedAOColumns.Add(sheetView.columnLayout[index], index);
-												sheetView.columnLayout.GetColumnIndex(ref index);
+												curGroupedAOColumns.Add(sheetView.ColumnIndexes[index], index);
+												sheetView.ColumnIndexes.GetColumnIndex(ref index);
 											}
 
 											// The layout state is cleared before the columns are
 											// moved. Afterwards the physical order matches the
 											// former logical order without a mapping.
-											sheetView.columnLayout.Clear();
-											sheetView.columnAxisState.Clear();
+											sheetView.ColumnIndexes.Clear();
+											sheetView.ColumnViewIndexes.Clear();
 
 											if(oldColumn3 > -1)
 											{
@@ -569,7 +569,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									{
 										// Notes are refreshed across the whole sheet because the
 										// rows and columns under them have changed.
-										spreadView.RefreshNotesInRange(0, 0, sheetView.RowCount, sheetView.ColumnCount);
+										spreadView.UpdateNotesInRange(0, 0, sheetView.RowCount, sheetView.ColumnCount);
 									}
 									spreadView.Owner.OnUngrouped();
 								}

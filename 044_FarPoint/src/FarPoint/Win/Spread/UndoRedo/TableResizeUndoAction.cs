@@ -218,7 +218,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         this._dependencies = DependencyNameHelper.m_b(this._spread, dictionary, set2, set3);
                         this._dependentRange = ToCellRange(set);
                     }
-                    RalraNo ralraNo = this._sheetView.GetFirstOwner();
+                    RalraNo ralraNo = this._sheetView.GetFirstOwnerSpread();
                     if (this._newColumnCount > 0 && this._newRowCount > 0)
                     {
                         bool specialTableResizeMethod = ralraNo != null && (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0;
@@ -425,7 +425,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     {
                         try
                         {
-                            RalraNo ralraNo = this._sheetView.GetFirstOwner();
+                            RalraNo ralraNo = this._sheetView.GetFirstOwnerSpread();
                             bool specialTableResizeMethod = ralraNo != null && (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0;
                             // The active cell and the selections are captured before restoring,
                             // because pasting and resizing move them; they are put back
@@ -448,7 +448,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     if (_clipboardInfo != null)
                                         dataObject.SetData(typeof(TableViewClipboardInfo).FullName, _clipboardInfo);	
                                     bool flag;
-                                    this._sheetView.PasteFromClipboard(ClipboardPasteOptions.All, dataObject, this._backupRange, this._backupRange.Row, this._backupRange.Column, true, null, this._backupStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
+                                    this._sheetView.PasteClipboardData(ClipboardPasteOptions.All, dataObject, this._backupRange, this._backupRange.Row, this._backupRange.Column, true, null, this._backupStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
                                     _backupInfo.ClipboardBehavior = _backupInfo.ClipboardBehavior & (ClipboardBehavior)(0x7FFFFFFF);
                                 }
                             }
@@ -511,7 +511,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 										_rightInfo.ClipboardBehavior = _rightInfo.ClipboardBehavior | ClipboardBehavior.Undo;
 										dataObject.SetData(_rightInfo);
 										bool flag;
-										this._sheetView.PasteFromClipboard(ClipboardPasteOptions.All, dataObject, this._rightRange, this._rightRange.Row, this._rightRange.Column, true, null, this._rightStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
+										this._sheetView.PasteClipboardData(ClipboardPasteOptions.All, dataObject, this._rightRange, this._rightRange.Row, this._rightRange.Column, true, null, this._rightStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
 										_rightInfo.ClipboardBehavior = _rightInfo.ClipboardBehavior & (ClipboardBehavior)(0x7FFFFFFF);
 									}
 									if (_leftRange != null && _leftInfo != null)
@@ -520,7 +520,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 										_leftInfo.ClipboardBehavior = _leftInfo.ClipboardBehavior | ClipboardBehavior.Undo;
 										dataObject.SetData(_leftInfo);
 										bool flag;
-										this._sheetView.PasteFromClipboard(ClipboardPasteOptions.All, dataObject, this._leftRange, this._leftRange.Row, this._leftRange.Column, true, null, this._leftStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
+										this._sheetView.PasteClipboardData(ClipboardPasteOptions.All, dataObject, this._leftRange, this._leftRange.Row, this._leftRange.Column, true, null, this._leftStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)48);
 										_leftInfo.ClipboardBehavior = _leftInfo.ClipboardBehavior & (ClipboardBehavior)(0x7FFFFFFF);
 									}
 								}
@@ -534,7 +534,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									bool flag;
 									// Row data is pasted with manipulation options 0, while the
 									// column strips use 48.
-									this._sheetView.PasteFromClipboard(ClipboardPasteOptions.All, dataObject, this._rowsRange, this._rowsRange.Row, this._rowsRange.Column, true, null, this._rowsStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)0);
+									this._sheetView.PasteClipboardData(ClipboardPasteOptions.All, dataObject, this._rowsRange, this._rowsRange.Row, this._rowsRange.Column, true, null, this._rowsStream, out flag, false, false, (GrapeCity.Spreadsheet.ManipulationOptions)0);
 									_rowsInfo.ClipboardBehavior = _rowsInfo.ClipboardBehavior & (ClipboardBehavior)(0x7FFFFFFF);
 								}
                             }
@@ -570,7 +570,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 {
                                     ((Worksheet)_sheetView.Worksheet).SetAutoHeights(_autoHeights, Math.Min(_rowsRange.Row, dataRange.Row2));
                                 }
-                                _sheetView.RefreshOwningViews();
+                                _sheetView.RefreshSpreadViews();
                             }
                             // ralraNo is dereferenced without a null check here.
                             ralraNo.m_nx();
@@ -706,11 +706,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                         // The dependent range is invalidated once and then cleared.
                         if (_dependentRange!=null)
                         {
-                            this._sheetView.InvalidateViewRegion(this._dependentRange.Row, this._dependentRange.Column, this._dependentRange.RowCount, this._dependentRange.ColumnCount, 0, 0);
+                            this._sheetView.InvalidateRange(this._dependentRange.Row, this._dependentRange.Column, this._dependentRange.RowCount, this._dependentRange.ColumnCount, 0, 0);
                             this._dependentRange = null;
                         }
 
-                        SV.RefreshFormulaTextBox(true);
+                        SV.UpdateFormulaTextBox(true);
                         ralraNo.m_nx();
                         return true;
                     }

@@ -7,6 +7,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using GrapeCity.Spreadsheet.Drawing;
 using FarPoint.Win.Spread.CellType;
+using Color = System.Drawing.Color;
 
 namespace FarPoint.Win.Spread.Visualization
 {

@@ -2215,7 +2215,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                 }
 
-                IEnumerator overflowEnumerator = overflowCells.m_c(topRow, leftColumn, bottomRow - topRow + 1, rightColumn - leftColumn + 1);
+                IEnumerator overflowEnumerator = overflowCells.GetEnumerator(topRow, leftColumn, bottomRow - topRow + 1, rightColumn - leftColumn + 1);
                 while (overflowEnumerator.MoveNext())
                 {
                     global::ExtendedCellRange region = (global::ExtendedCellRange)overflowEnumerator.Current;
@@ -2562,7 +2562,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         global::CellSpanInfo info = layout[index];
                         if (info.Mode == 2 && info.Column >= topRow && info.Column <= bottomRow)
                         {
-                            overflowCells.m_e(info.Column, info.Row, info.ColumnCount, info.RowCount, info.Level, info.Depth, -1, -1);
+                            overflowCells.AddOverflowRange(info.Column, info.Row, info.ColumnCount, info.RowCount, info.Level, info.Depth, -1, -1);
                         }
                     }
                 }
@@ -2933,7 +2933,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // recorded.
                 if (currentColumn > column && (columnSpans == null || !columnSpans.HasOverlappingSpans(row, column, currentColumn - column + 1)))
                 {
-                    overflowCells.m_d(row, column, 1, currentColumn - column + 1);
+                    overflowCells.AddOverflow(row, column, 1, currentColumn - column + 1);
                 }
             }
             else if (alignment == CellHorizontalAlignment.Right)
@@ -2973,7 +2973,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 if (currentColumn < column && (columnSpans == null || !columnSpans.HasOverlappingSpans(row, currentColumn, column - currentColumn + 1)))
                 {
-                    overflowCells.m_e(row, currentColumn, 1, column - currentColumn + 1, row, column, -1, -1);
+                    overflowCells.AddOverflowRange(row, currentColumn, 1, column - currentColumn + 1, row, column, -1, -1);
                 }
             }
             else if (alignment == CellHorizontalAlignment.Center)
@@ -3055,7 +3055,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     if (columnSpans == null || !columnSpans.HasOverlappingSpans(row, leftmostColumn, currentColumn - leftmostColumn + 1))
                     {
-                        overflowCells.m_e(row, leftmostColumn, 1, currentColumn - leftmostColumn + 1, row, column, -1, -1);
+                        overflowCells.AddOverflowRange(row, leftmostColumn, 1, currentColumn - leftmostColumn + 1, row, column, -1, -1);
                     }
                 }
             }

@@ -13,6 +13,9 @@ using System.Collections.Generic;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using Color = System.Drawing.Color;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 using _B = GrapeCity.Spreadsheet.Win.ConditionalFormatting;
 
 #pragma warning disable 0618

@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 
 			if (sheetView != null) {
 				RalraNo spread = sheetView.GetFirstOwnerSpread();
-				bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+				bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 
 				if (spread != null && (spread.ActiveWindowlessObject==null) && !isChart)
 				{
@@ -314,7 +314,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 
 			IDataObject obj = Clipboard.GetDataObject();
 
-			bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Chart;
+			bool isChart = ((GrapeCity.Spreadsheet.ISheet)sheetView.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 			bool cellInfoError = false;
 
 			try {

@@ -15,7 +15,7 @@ internal class BorderLineCalculator : GradientSideBorderPainter
 		return BorderLineCalculator.instance;
 	}
 
-	protected override bool GetBorderData(CellPaintingContext context, GrapeCity.Spreadsheet.Worksheet worksheet, int row, int column, BorderLayoutEngine layoutEngine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int viewRow, int viewColumn, int rowCount, int columnCount, BordersIndex bordersIndex, int startRow, int startColumn, int endRow, int endColumn, float offsetX, float offsetY, out GrapeCity.Spreadsheet.BorderLine borderLine, out object brushData, out double[] splitX, out double[] splitY, out double[] dashX, out double[] dashY, out double[] dashPattern)
+	protected override bool GetBorderData(SpreadCellPainter context, GrapeCity.Spreadsheet.Worksheet worksheet, int row, int column, BorderLayoutEngine layoutEngine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int viewRow, int viewColumn, int rowCount, int columnCount, BordersIndex bordersIndex, int startRow, int startColumn, int endRow, int endColumn, float offsetX, float offsetY, out GrapeCity.Spreadsheet.BorderLine borderLine, out object brushData, out double[] splitX, out double[] splitY, out double[] dashX, out double[] dashY, out double[] dashPattern)
 	{
 		if (bordersIndex == BordersIndex.EdgeLeft || bordersIndex == BordersIndex.EdgeRight)
 		{

@@ -10,6 +10,7 @@ using Brush = System.Drawing.Brush;
 using GrapeCity.Spreadsheet;
 using FarPoint.PDF;
 using GrapeCity.Spreadsheet.Win;
+using IBorder = FarPoint.Win.IBorder;
 
 internal class BorderPainter
 {
@@ -28,23 +29,23 @@ internal class BorderPainter
     /// </summary>
     private IBorder createBorder(GrapeCity.Spreadsheet.Border sBorder, BorderExtensionData exdata, GrapeCity.Spreadsheet.Workbook wb)
     {
-        if (exdata.CachedBorder != null)
-            return exdata.CachedBorder;
+        if (exdata.Border != null)
+            return exdata.Border;
 
-        if (exdata.Data is TableBorder tb)
+        if (exdata.Payload is TableBorder tb)
         {
             ComplexBorder complex = new ComplexBorder(tb.Left, tb.Top, tb.Right, tb.Bottom);
-            exdata.CachedBorder = complex;
+            exdata.Border = complex;
             return complex;
         }
-        else if (exdata.Data != null)
-            return exdata.Data as IBorder;
+        else if (exdata.Payload != null)
+            return exdata.Payload as IBorder;
 
-        bool isL = SCStyleExtensions.HasSetting(sBorder.Left);
-        bool isR = SCStyleExtensions.HasSetting(sBorder.Right);
-        bool isT = SCStyleExtensions.HasSetting(sBorder.Top);
-        bool isB = SCStyleExtensions.HasSetting(sBorder.Bottom);
-        bool isD = SCStyleExtensions.HasSetting(sBorder.Diagonal);
+        bool isL = sBorder.Left.HasSetting();
+        bool isR = sBorder.Right.HasSetting();
+        bool isT = sBorder.Top.HasSetting();
+        bool isB = sBorder.Bottom.HasSetting();
+        bool isD = sBorder.Diagonal.HasSetting();
         // A single colour is used for every side: the first side that has a setting, checked in
         // the order left, right, top, bottom. Diagonal settings are read but never passed on.
         Color gcolor = isL ? sBorder.Left.Color : (isR ? sBorder.Right.Color : (isT ? sBorder.Top.Color : sBorder.Bottom.Color));
@@ -53,12 +54,12 @@ internal class BorderPainter
         IBorder b;
 
         // LineType 0 selects a straight LineBorder; any other value selects the rounded variant.
-        if (exdata.LineType == 0)
+        if (exdata.LineStyle == 0)
             b = new LineBorder(SCStyleExtensions.ToDrawingColor(gcolor, defaultColor, wb), exdata.Thickness, isL, isT, isR, isB);
         else
             b = new RoundedLineBorder(SCStyleExtensions.ToDrawingColor(gcolor, defaultColor, wb), exdata.Thickness, isL, isT, isR, isB);
 
-        exdata.CachedBorder = b;
+        exdata.Border = b;
         return b;
     }
 
@@ -81,11 +82,11 @@ internal class BorderPainter
     /// Works out the row and column range the edge layout is measured against: the printed page
     /// area plus frozen or pinned bands when printing, or the whole sheet on screen.
     /// </summary>
-    public void PaintBorders(_ahi ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, int startRow, int startColumn, int endRow, int endColumn, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int leftExtent, int topExtent, int rightExtent, CellSpan span, bool isLockSpillCell, bool drawTop, bool drawLeft, bool drawDiagonals, bool backClip)
+    public void PaintBorders(SpreadCellPainter ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, int startRow, int startColumn, int endRow, int endColumn, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int leftExtent, int topExtent, int rightExtent, CellSpanInfo span, bool isLockSpillCell, bool drawTop, bool drawLeft, bool drawDiagonals, bool backClip)
     {
-        BorderLayoutEngine sEngine = ctx.BorderLayout;
-        System.Drawing.Graphics g = ((SpreadWindowGraphics)ctx.nativeGraphics).DeviceContext as System.Drawing.Graphics;
-        PdfGraphics gr = ctx.PdfTarget;
+        BorderLayoutEngine sEngine = ctx.BorderEngine;
+        System.Drawing.Graphics g = ((SpreadWindowGraphics)ctx.WindowGraphics).DeviceContext as System.Drawing.Graphics;
+        PdfGraphics gr = ctx.PdfGraphics;
         float dpix, dpiy;
         // PDF output is laid out at a fixed DPI, not the device DPI.
         if (gr != null)
@@ -101,11 +102,11 @@ internal class BorderPainter
         int iEndRow = 0;
         int iStartColumn = 0;
         int iEndColumn = 0;
-        WorksheetSubType type = ctx.subType;
-        SheetView sv = ctx.sheetView;
+        WorksheetSubType type = ctx.SheetSubType;
+        SheetView sv = ctx.SourceSheetView;
         var info = sv.PrintInfo;
         ItemCollection srows = info.printSession;
-        if (ctx.IsPrintMode)
+        if (ctx.IsPrinting)
         {
             var sp = sv.GetFirstOwnerSpread();
             int idx = sp.Sheets.IndexOf(sv);
@@ -114,7 +115,7 @@ internal class BorderPainter
             iEndRow = r.EndRow;
             iStartColumn = r.StartColumn;
             iEndColumn = r.EndColumn;
-            if (type == WorksheetSubType.SpreadSheet || type == WorksheetSubType.RowHeader || type == WorksheetSubType.BandSheets)
+            if (type == WorksheetSubType.None || type == WorksheetSubType.RowHeader || type == WorksheetSubType.None)
             {
                 int fixColumn = sv.FrozenColumnCount;
                 // On later pages, columns before the page start belong to the repeated frozen
@@ -124,7 +125,7 @@ internal class BorderPainter
                     if (col < r.StartColumn)
                     {
                         iStartColumn = 0;
-                        iEndColumn = Math.Max((fixColumn - 1), sp.LayoutCache.ColumnFrozenLastIndex[idx]);
+                        iEndColumn = Math.Max((fixColumn - 1), sp.PageState.ColumnBreaks[idx]);
                     }
                     else
                     {
@@ -138,18 +139,18 @@ internal class BorderPainter
                     // earlier still when a pinned start comes before it.
                     if (fixColumn > 0)
                         iStartColumn = 0;
-                    else if (sp.LayoutCache.ColumnPinStart[idx] != -1 && sp.LayoutCache.ColumnFrozenLastIndex[idx] != -1)
-                        iStartColumn = Math.Min(sp.LayoutCache.ColumnPinStart[idx], iStartColumn);
+                    else if (sp.PageState.RowBreaks[idx] != -1 && sp.PageState.ColumnBreaks[idx] != -1)
+                        iStartColumn = Math.Min(sp.PageState.RowBreaks[idx], iStartColumn);
                 }
 
-                if (type == WorksheetSubType.RowHeader || type == WorksheetSubType.BandSheets)
+                if (type == WorksheetSubType.RowHeader || type == WorksheetSubType.None)
                 {
                     iStartRow = 0;
                     iEndRow = ((WorksheetBase)sheet).RowCount - 1;
                 }
             }
 
-            if (type == WorksheetSubType.SpreadSheet || type == WorksheetSubType.ColumnHeader)
+            if (type == WorksheetSubType.None || type == WorksheetSubType.ColumnHeader)
             {
                 int fixRow = sv.FrozenRowCount;
                 if (info.currentPageIndex > 0)
@@ -171,8 +172,8 @@ internal class BorderPainter
                 {
                     if (fixRow > 0)
                         iStartRow = 0;
-                    else if (sp.LayoutCache.RowPinStart[idx] != -1 && sp.LayoutCache.RowFrozenLastIndex[idx] != -1)
-                        iStartRow = Math.Min(sp.LayoutCache.RowPinStart[idx], iStartRow);
+                    else if (sp.PageState.RowStarts[idx] != -1 && sp.PageState.ColumnStarts[idx] != -1)
+                        iStartRow = Math.Min(sp.PageState.RowStarts[idx], iStartRow);
                 }
 
                 if (type == WorksheetSubType.ColumnHeader)
@@ -186,7 +187,7 @@ internal class BorderPainter
         {
             iStartRow = 0;
             iStartColumn = 0;
-            if (type == WorksheetSubType.SpreadSheet)
+            if (type == WorksheetSubType.None)
             {
                 iEndRow = sv.RowCount - 1;
                 iEndColumn = sv.ColumnCount - 1;
@@ -200,7 +201,7 @@ internal class BorderPainter
 
         // On pages after the first, the first row and column of the page have no painted neighbour
         // before them, so their top and left edges are forced on.
-        if (ctx.IsPrintMode && type == WorksheetSubType.SpreadSheet && info.currentPageIndex > 0)
+        if (ctx.IsPrinting && type == WorksheetSubType.None && info.currentPageIndex > 0)
         {
             ListItem svrow = srows[info.currentPageIndex];
             if (!drawLeft && col == svrow.StartColumn)
@@ -231,26 +232,26 @@ internal class BorderPainter
         }
     }
 
-    internal void PaintBorder(_ahi ctx, GrapeCity.Spreadsheet.Worksheet worksheet, BordersIndex index, int row, int column, int startRow, int endRow, int startColumn, int endColumn, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int leftExtent, int topExtent, int rightExtent, CellSpan span, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, bool isLockSpillCell, bool backClip)
+    internal void PaintBorder(SpreadCellPainter ctx, GrapeCity.Spreadsheet.Worksheet worksheet, BordersIndex index, int row, int column, int startRow, int endRow, int startColumn, int endColumn, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int leftExtent, int topExtent, int rightExtent, CellSpanInfo span, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, bool isLockSpillCell, bool backClip)
     {
-        BorderLayoutEngine sEngine = ctx.BorderLayout;
+        BorderLayoutEngine sEngine = ctx.BorderEngine;
         double[] xData;
         double[] yData;
         double[] dashOffsets;
         double[] clipOffsetX;
         double[] clipOffsetY;
         BorderLine bl;
-        SpreadWindowGraphics windowGraphics = (SpreadWindowGraphics)ctx.nativeGraphics;
+        SpreadWindowGraphics windowGraphics = (SpreadWindowGraphics)ctx.WindowGraphics;
         System.Drawing.Graphics g = windowGraphics.DeviceContext as System.Drawing.Graphics;
-        PdfGraphics pg = ctx.PdfTarget;
+        PdfGraphics pg = ctx.PdfGraphics;
         System.Drawing.Drawing2D.GraphicsState state = null;
         object pdfState = null;
 
         object extend;
-        WorksheetSubType subType = ctx.subType;
+        WorksheetSubType subType = ctx.SheetSubType;
         // Diagonal edges skip the merged-span checks below, so their line is always resolved and
         // painted across a span.
-        SpreadView view = ctx.SpreadViewHost;
+        SpreadView view = ctx.ActiveView;
 
         bool isDefault = false;
         if (index == BordersIndex.DiagonalDown || index == BordersIndex.DiagonalUp)
@@ -261,7 +262,7 @@ internal class BorderPainter
         {
             // Inside a span of type 2, left and right edges between the span's own columns are
             // skipped so the span reads as one cell; only its outer edges are painted.
-            if (span != null && span.Type == 2)
+            if (span != null && span.Mode == 2)
             {
                 // With backClip set, a type 2 span paints no vertical edges at all, whatever the
                 // column.
@@ -278,8 +279,8 @@ internal class BorderPainter
                     // one, so a hidden trailing column does not leave the right edge undrawn.
                     // Example: a span starting at 2 with 4 columns ends at 5; if 5 is hidden,
                     // spanEnd becomes 4 and column 4 still paints its right edge.
-                    int spanEnd = (subType == WorksheetSubType.SpreadSheet) ? view.FindPreviousVisibleColumn(span.StartColumn + span.ColumnCount - 1, false, false) : (span.StartColumn + span.ColumnCount - 1);
-                    if (span.StartColumn <= column && column < spanEnd)
+                    int spanEnd = (subType == WorksheetSubType.None) ? view.FindPreviousVisibleColumn(span.Row + span.RowCount - 1, false, false) : (span.Row + span.RowCount - 1);
+                    if (span.Row <= column && column < spanEnd)
                     {
                         return;
                     }
@@ -288,8 +289,8 @@ internal class BorderPainter
                 {
                     // The span's first visible column is used on the main sheet, so only the
                     // leftmost shown column of the span paints a left edge.
-                    int spanStart = (subType == WorksheetSubType.SpreadSheet) ? view.GetVisibleColumn(span.StartColumn, false, false) : span.StartColumn;
-                    if (spanStart < column && column <= span.StartColumn + span.ColumnCount - 1)
+                    int spanStart = (subType == WorksheetSubType.None) ? view.GetVisibleColumn(span.Row, false, false) : span.Row;
+                    if (spanStart < column && column <= span.Row + span.RowCount - 1)
                     {
                         return;
                     }
@@ -300,13 +301,13 @@ internal class BorderPainter
 
             // On screen, the last column of a row header or band sheet has no trailing frozen area
             // after it, so an unset right edge there is skipped unless that column is pinned.
-            if (!ctx.IsPrintMode && column == ((WorksheetBase)worksheet).ColumnCount - 1 && ctx.sheetView.FrozenTrailingColumnCount == 0)
+            if (!ctx.IsPrinting && column == ((WorksheetBase)worksheet).ColumnCount - 1 && ctx.SourceSheetView.FrozenTrailingColumnCount == 0)
             {
-                if (subType == WorksheetSubType.BandSheets || subType == WorksheetSubType.RowHeader)
+                if (subType == WorksheetSubType.None || subType == WorksheetSubType.RowHeader)
                 {
-                    if (index == BordersIndex.EdgeRight && bl.Style == BorderLineStyle.BLS_None)
+                    if (index == BordersIndex.EdgeRight && bl.Style == BorderLineStyle.None)
                     {
-                        if (!ctx.SpreadViewHost.IsPinnedColumnAvailable() || !SpreadView.ContainsPinnedIndex(column, ctx.sheetView.GetPinnedAxisIndexes(false)))
+                        if (!ctx.ActiveView.IsPinnedColumnAvailable() || !SpreadView.ContainsPinnedIndex(column, ctx.SourceSheetView.GetPinnedIndexesAfterFrozen(false)))
                         {
                             return;
                         }
@@ -315,13 +316,13 @@ internal class BorderPainter
             }
             // Same rule for the bottom edge of the last row in a column header: an unset edge is
             // skipped unless the row is pinned.
-            if (!ctx.IsPrintMode && row == ((WorksheetBase)worksheet).RowCount - 1 && ctx.sheetView.FrozenTrailingRowCount == 0)
+            if (!ctx.IsPrinting && row == ((WorksheetBase)worksheet).RowCount - 1 && ctx.SourceSheetView.FrozenTrailingRowCount == 0)
             {
                 if (subType == WorksheetSubType.ColumnHeader)
                 {
-                    if (index == BordersIndex.EdgeBottom && bl.Style == BorderLineStyle.BLS_None)
+                    if (index == BordersIndex.EdgeBottom && bl.Style == BorderLineStyle.None)
                     {
-                        if (!ctx.SpreadViewHost.IsPinnedRowAvailable() || !SpreadView.ContainsPinnedIndex(row, ctx.sheetView.GetPinnedAxisIndexes(true)))
+                        if (!ctx.ActiveView.IsPinnedRowAvailable() || !SpreadView.ContainsPinnedIndex(row, ctx.SourceSheetView.GetPinnedIndexesAfterFrozen(true)))
                         {
                             return;
                         }
@@ -444,7 +445,7 @@ internal class BorderPainter
         }
     }
 
-    internal virtual void PaintBorderLine(_ahi ctx, BorderLine bl, GrapeCity.Drawing.Rect cellRectangle, double[] xData, double[] yData, double[] dashOffsets, double[] clipOffsetX, double[] clipOffsetY, Color color, BordersIndex index, bool isLockSpillCell)
+    internal virtual void PaintBorderLine(SpreadCellPainter ctx, BorderLine bl, GrapeCity.Drawing.Rect cellRectangle, double[] xData, double[] yData, double[] dashOffsets, double[] clipOffsetX, double[] clipOffsetY, Color color, BordersIndex index, bool isLockSpillCell)
     {
         DrawBorderLine(ctx, bl, xData, yData, dashOffsets, clipOffsetX, clipOffsetY, color, index, null);
     }
@@ -453,7 +454,7 @@ internal class BorderPainter
     /// Gridline brushes are built once per paint pass and cached per direction until
     /// ReleaseBrushes. An empty colour for the gridline type falls back to defaultBrush.
     /// </summary>
-    private Brush getGridlineBrush(_ahi ctx, FarPoint.Win.Spread.GridLine gl, bool isVertical, Brush defaultBrush)
+    private Brush getGridlineBrush(SpreadCellPainter ctx, FarPoint.Win.Spread.GridLine gl, bool isVertical, Brush defaultBrush)
     {
         Brush b = isVertical ? verticalGridBrush : horizontalGridBrush;
         if (b == null)
@@ -488,17 +489,17 @@ internal class BorderPainter
         return b;
     }
 
-    internal void DrawBorderLine(_ahi ctx, BorderLine border, double[] x, double[] y, double[] dashOffsets, double[] clipOffsetX, double[] clipOffsetY, Color color, BordersIndex index, Brush custBrush = null)
+    internal void DrawBorderLine(SpreadCellPainter ctx, BorderLine border, double[] x, double[] y, double[] dashOffsets, double[] clipOffsetX, double[] clipOffsetY, Color color, BordersIndex index, Brush custBrush = null)
     {
         if (x == null || y == null)
             return;
 
         bool isDiagonal = index == BordersIndex.DiagonalDown || index == BordersIndex.DiagonalUp;
-        System.Drawing.Graphics g = ((SpreadWindowGraphics)ctx.nativeGraphics).DeviceContext as System.Drawing.Graphics;
-        PdfGraphics pg = ctx.PdfTarget;
+        System.Drawing.Graphics g = ((SpreadWindowGraphics)ctx.WindowGraphics).DeviceContext as System.Drawing.Graphics;
+        PdfGraphics pg = ctx.PdfGraphics;
         BorderLineData bld = BorderLayoutEngine.GetBorderLineData(border);
         GrapeCity.Spreadsheet.Workbook wb = (GrapeCity.Spreadsheet.Workbook)((ISheet)ctx.Worksheet).Workbook;
-        SheetView sv = ctx.sheetView;
+        SheetView sv = ctx.SourceSheetView;
         Brush brush;
         bool needdis = false;
         var style = border.Style;
@@ -508,9 +509,9 @@ internal class BorderPainter
         if (BorderLayoutEngine.IsEmptyOrNoLine(style))
         {
             //no border drawn, then go to check grid line setting
-            if (ctx.subType == WorksheetSubType.SpreadSheet)
+            if (ctx.SheetSubType == WorksheetSubType.None)
             {
-                if (ctx.IsPrintMode && !ctx.sheetView.PrintInfo.ShowGrid)//do not print gridline
+                if (ctx.IsPrinting && !ctx.SourceSheetView.PrintInfo.ShowGrid)//do not print gridline
                     return;
 
                 //do not show gridline
@@ -524,12 +525,12 @@ internal class BorderPainter
             if (sv.ActiveSkin != null)
             {
                 if (ctx.IsGrayscale)
-                    brush = new System.Drawing.SolidBrush(SpreadDrawingContext.ToGrayscaleColor(sv.ActiveSkin.GridLineColor));
+                    brush = new System.Drawing.SolidBrush(GraphicsDrawingContext.ToGrayscaleColor(sv.ActiveSkin.GridLineColor));
                 else
                     brush = new System.Drawing.SolidBrush(sv.ActiveSkin.GridLineColor);
                 needdis = true;
             }
-            else if (ctx.subType == WorksheetSubType.SpreadSheet)
+            else if (ctx.SheetSubType == WorksheetSubType.None)
             {
                 if (index == BordersIndex.EdgeBottom || index == BordersIndex.EdgeTop)
                 {
@@ -550,7 +551,7 @@ internal class BorderPainter
             {
                 // Header areas use a darker fixed grey when printed, and otherwise a caller brush
                 // or the header grey.
-                if (ctx.IsPrintMode)
+                if (ctx.IsPrinting)
                 {
                     brush = printLineBrush;
                 }
@@ -572,7 +573,7 @@ internal class BorderPainter
         // Double lines use points 0-1 and 4-5 of the layout arrays for their two strokes. A
         // diagonal double line is instead one 3px pen with a compound array: two thin strokes with
         // a gap.
-        if (border.Style == BorderLineStyle.BLS_Double)
+        if (border.Style == BorderLineStyle.Double)
         {
             double x1 = x[0];
             double x2 = x[1];
@@ -603,23 +604,23 @@ internal class BorderPainter
                 float maxY = (float)Math.Max(clipY1, clipY2);
                 // The diagonal is clipped to the box spanned by the clip offsets, whichever order
                 // they come in; a null offset array counts as 0.
-                ctx.IntersectClip(minX, minY, maxX, maxY);
-                ctx.DrawSegment(pen, (float)x1, (float)y1, (float)x2, (float)y2);
+                ctx.ClipRegion(minX, minY, maxX, maxY);
+                ctx.DrawLine(pen, (float)x1, (float)y1, (float)x2, (float)y2);
             }
             else
             {
                 System.Drawing.Pen pen = new System.Drawing.Pen(brush, 1);
-                ctx.DrawSegment(pen, (float)x1, (float)y1, (float)x2, (float)y2);
+                ctx.DrawLine(pen, (float)x1, (float)y1, (float)x2, (float)y2);
 
                 System.Drawing.Pen pen1 = new System.Drawing.Pen(brush, 1);
                 x1 = x[4];
                 x2 = x[5];
                 y1 = y[4];
                 y2 = y[5];
-                ctx.DrawSegment(pen1, (float)x1, (float)y1, (float)x2, (float)y2);
+                ctx.DrawLine(pen1, (float)x1, (float)y1, (float)x2, (float)y2);
             }
         }
-        else if (border.Style == BorderLineStyle.BLS_SlantDashDot)
+        else if (border.Style == BorderLineStyle.SlantedDashDot)
         {
             double x1 = x[0];
             double x2 = x[1];
@@ -646,7 +647,7 @@ internal class BorderPainter
                 float minY = (float)Math.Min(clipY1, clipY2);
                 float maxX = (float)Math.Max(clipX1, clipX2);
                 float maxY = (float)Math.Max(clipY1, clipY2);
-                ctx.IntersectClip(minX, minY, maxX, maxY);
+                ctx.ClipRegion(minX, minY, maxX, maxY);
             }
 
             PointF leftPoint = new PointF((float)x1, (float)y1);
@@ -660,7 +661,7 @@ internal class BorderPainter
                 pen.DashPattern = ToFloatArray(bld.FarDash);
                 pen.DashOffset = (float)dashOffsets[0];
             }
-            ctx.DrawSegment(pen, (float)x1, (float)y1, (float)x2, (float)y2);
+            ctx.DrawLine(pen, (float)x1, (float)y1, (float)x2, (float)y2);
 
             System.Drawing.Pen pen1 = new System.Drawing.Pen(brush, 1);
             x1 = x[2];
@@ -678,7 +679,7 @@ internal class BorderPainter
                 pen1.DashOffset = (float)dashOffsets[1];
             }
 
-            ctx.DrawSegment(pen1, (float)x1, (float)y1, (float)x2, (float)y2);
+            ctx.DrawLine(pen1, (float)x1, (float)y1, (float)x2, (float)y2);
         }
         else
         {
@@ -709,7 +710,7 @@ internal class BorderPainter
                 float minY = (float)Math.Min(clipY1, clipY2);
                 float maxX = (float)Math.Max(clipX1, clipX2);
                 float maxY = (float)Math.Max(clipY1, clipY2);
-                ctx.IntersectClip(minX, minY, maxX, maxY);
+                ctx.ClipRegion(minX, minY, maxX, maxY);
             }
 
             // Other styles use one pen at the layout's drawing thickness, dashed when MiddleDash
@@ -722,7 +723,7 @@ internal class BorderPainter
                 pen.DashPattern = ToFloatArray(bld.MiddleDash);
                 pen.DashOffset = (float)dashOffsets[0];
             }
-            ctx.DrawSegment(pen, (float)x1, (float)y1, (float)x2, (float)y2);
+            ctx.DrawLine(pen, (float)x1, (float)y1, (float)x2, (float)y2);
         }
         // Only brushes created inside this call are disposed; shared and cached brushes are left
         // alone.
@@ -766,16 +767,16 @@ internal class BorderPainter
     /// A BLS_None line clears xData so nothing is painted. Returns true when the edge fell back to
     /// the default gridline.
     /// </summary>
-    protected virtual bool GetBorderData(_ahi ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, BorderLayoutEngine engine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int startRow, int startColumn, int endRow, int endColumn, BordersIndex index, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, out BorderLine bl, out object extend, out double[] xData, out double[] yData, out double[] clipOffsetX, out double[] clipOffsetY, out double[] dashOffsets)
+    protected virtual bool GetBorderData(SpreadCellPainter ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, BorderLayoutEngine engine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int startRow, int startColumn, int endRow, int endColumn, BordersIndex index, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, out BorderLine bl, out object extend, out double[] xData, out double[] yData, out double[] clipOffsetX, out double[] clipOffsetY, out double[] dashOffsets)
     {
         bool isEmpty = ResolveBorderData(ctx, sheet, row, col, engine, cellRect, clipRect, startRow, startColumn, endRow, endColumn, index, rangeStartRow, rangeStartColumn, rangeEndRow, rangeEndColumn, dpix, dpiy, out bl, out extend, out xData, out yData, out clipOffsetX, out clipOffsetY, out dashOffsets);
-        if (bl.Style == BorderLineStyle.BLS_None)
+        if (bl.Style == BorderLineStyle.None)
             xData = null;
 
         return isEmpty;
     }
 
-    internal bool ResolveBorderData(_ahi ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, BorderLayoutEngine engine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int startRow, int startColumn, int endRow, int endColumn, BordersIndex index, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, out BorderLine bl, out object extend, out double[] xData, out double[] yData, out double[] clipOffsetX, out double[] clipOffsetY, out double[] dashOffsets)
+    internal bool ResolveBorderData(SpreadCellPainter ctx, GrapeCity.Spreadsheet.Worksheet sheet, int row, int col, BorderLayoutEngine engine, GrapeCity.Drawing.Rect cellRect, GrapeCity.Drawing.Rect clipRect, int startRow, int startColumn, int endRow, int endColumn, BordersIndex index, int rangeStartRow, int rangeStartColumn, int rangeEndRow, int rangeEndColumn, float dpix, float dpiy, out BorderLine bl, out object extend, out double[] xData, out double[] yData, out double[] clipOffsetX, out double[] clipOffsetY, out double[] dashOffsets)
     {
         CellBorderData borderData = null;
         bool bEmpty = false;

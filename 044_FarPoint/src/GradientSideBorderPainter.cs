@@ -11,7 +11,7 @@ using Rect = GrapeCity.Drawing.Rect;
 internal class GradientSideBorderPainter : BorderPainter {
     internal new static BorderPainter GetInstance() { return instance; }
 
-	internal override void PaintBorderLine(CellPaintingContext context, BorderLine border, Rect rect,
+	internal override void PaintBorderLine(SpreadCellPainter context, BorderLine border, Rect rect,
 	                                   double[] x1, double[] y1,
 	                                   double[] x2, double[] y2,
 			           				   double[] x3,
@@ -29,12 +29,12 @@ internal class GradientSideBorderPainter : BorderPainter {
 					// does not fall exactly on the gradient's start colour.
 					extraBrush = new LinearGradientBrush(new Point(rect.X - 1, rect.Y),
 									new Point(rect.X + rect.Width, rect.Y),
-									DefaultBorderColor, ColorBlender.m_a(DefaultBorderColor, 80));
+									DefaultBorderColor, FarPoint.Win.Spread.ColorHelper.BlendWithWhite(DefaultBorderColor, 80));
 				}
 				else {
 					extraBrush = new LinearGradientBrush(new Point(rect.X - 1, rect.Y),
 									new Point(rect.X + rect.Width, rect.Y),
-									ColorBlender.m_a(DefaultBorderColor, 80), DefaultBorderColor);
+									FarPoint.Win.Spread.ColorHelper.BlendWithWhite(DefaultBorderColor, 80), DefaultBorderColor);
 				}
 			}
 		}

@@ -9,7 +9,7 @@ using Rect = GrapeCity.Drawing.Rect;
 internal class SideBorderPainter : GradientSideBorderPainter {
     internal new static BorderPainter GetInstance() { return instance; }
 
-    protected override bool GetBorderData(CellPaintingContext context, 
+    protected override bool GetBorderData(SpreadCellPainter context, 
 	                                       Worksheet ws, int row, int col, 
 	                                       BorderLayoutEngine layout, Rect cellRect, Rect scanRect , 
 	                                       int scanRow, int scanCol, int topRow, int leftCol, BordersIndex borderType, 
@@ -52,7 +52,7 @@ internal class ReversibleBorderPainter : DirectionalGradientBorderPainter {
     internal new static BorderPainter GetInstance() { return insetInstance; }
     internal new static BorderPainter GetTrailingInstance() { return outsetInstance; }
 
-    protected override bool GetBorderData(CellPaintingContext context, 
+    protected override bool GetBorderData(SpreadCellPainter context, 
 	                                       Worksheet ws, int row, int col, 
 	                                       BorderLayoutEngine layout, Rect cellRect, Rect scanRect , 
 	                                       int scanRow, int scanCol, int topRow, int leftCol, BordersIndex borderType, 

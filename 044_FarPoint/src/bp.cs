@@ -12,7 +12,7 @@ using Rect = GrapeCity.Drawing.Rect;
 internal class InnerBorderPainter : BorderPainter {
     internal new static BorderPainter GetInstance() { return instance; }
 
-    protected override bool GetBorderData(CellPaintingContext context,
+    protected override bool GetBorderData(SpreadCellPainter context,
                                            Worksheet ws, int row, int col, 
                                            BorderLayoutEngine layout, Rect cellRect, Rect scanRect , 
                                            int scanRow, int scanCol, int topRow, int leftCol, BordersIndex borderType, 
@@ -51,7 +51,7 @@ internal class DirectionalGradientBorderPainter : BorderPainter {
     internal new static BorderPainter GetInstance() { return insetInstance; }
     internal static BorderPainter GetTrailingInstance() { return outsetInstance; }
 
-	internal override void PaintBorderLine(CellPaintingContext context, BorderLine border, Rect rect,
+	internal override void PaintBorderLine(SpreadCellPainter context, BorderLine border, Rect rect,
 	                                   double[] x1, double[] y1,
 	                                   double[] x2, double[] y2,
 	                                   double[] x3,
@@ -68,12 +68,12 @@ internal class DirectionalGradientBorderPainter : BorderPainter {
 					// the gradient range.
 					extraBrush = new LinearGradientBrush(new Point(rect.X, rect.Y - 1),
 														 new Point(rect.X, rect.Y + rect.Height),
-														 ColorBlender.m_a(DefaultBorderColor, 80), DefaultBorderColor);
+														 FarPoint.Win.Spread.ColorHelper.BlendWithWhite(DefaultBorderColor, 80), DefaultBorderColor);
 				}
 				else {
 					extraBrush = new LinearGradientBrush(new Point(rect.X, rect.Y - 1),
 														 new Point(rect.X, rect.Y + rect.Height),
-														 DefaultBorderColor, ColorBlender.m_a(DefaultBorderColor, 80));
+														 DefaultBorderColor, FarPoint.Win.Spread.ColorHelper.BlendWithWhite(DefaultBorderColor, 80));
 				}
 			}
 		}

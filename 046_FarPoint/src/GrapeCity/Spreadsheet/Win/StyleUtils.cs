@@ -14,6 +14,14 @@ namespace GrapeCity.Spreadsheet.Win
             return format.Extended as SpreadWinExtendData;
         }
 
+        /// <summary>
+        /// The grid's extend data of a border (custom and table borders); null when it has none.
+        /// </summary>
+        internal static SpreadWinBorderExtendData GetBorderExtendData(ref Border border)
+        {
+            return border.Extended as SpreadWinBorderExtendData;
+        }
+
         internal static void SetExtendData(ref StyleFormat format, SpreadWinExtendData data)
         {
             format.Extended = data;

@@ -624,7 +624,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 		internal virtual GrapeCity.Spreadsheet.FormatResult PrepareTextFormat(global::SpreadCellPainter paintingContext, GrapeCity.Spreadsheet.Worksheet worksheet, int row, int column, object value, ref CfExecutedResult cfResult, bool rightToLeft, bool editing, ref WindowsGraphics.TextPaintingData paintingData, out TextFormatFlags textFormatFlags, FormatOptions formatOptions)
 		{
-			WindowsGraphics graphics = paintingContext.nativeGraphics;
+			WindowsGraphics graphics = paintingContext.WindowGraphics;
 			textFormatFlags = 0;
 
 			var book = worksheet.Workbook;
@@ -1033,9 +1033,9 @@ namespace FarPoint.Win.Spread.CellType {
 				}
 			}
 
-			var g = paintingContext.nativeGraphics;
+			var g = paintingContext.WindowGraphics;
 
-			var worksheet = paintingContext.subType == WorksheetSubType.Normal ? (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet : (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet.Owner;
+			var worksheet = paintingContext.SheetSubType == WorksheetSubType.None ? (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet : (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet.Owner;
 
 			var paintingData = WindowsGraphics.TextPaintingData.Empty;
 			paintingData.ZoomFactor = paintingContext.ZoomFactorIncludeDpi;
@@ -1084,7 +1084,7 @@ namespace FarPoint.Win.Spread.CellType {
 			}
 
 			bool hasNoIssueIndicator;
-			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcEngineFeatures.IssueResolver) != 0 && worksheet.ProtectionMode == ProtectionMode.Permissive)
+			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcEngineFeatures.IssueResolver) != 0 && worksheet.ProtectionMode == ProtectionMode.None)
 			{
 				if (cfResult.Format.Alignment.TextRotation == 0)
 				{
@@ -1134,7 +1134,7 @@ namespace FarPoint.Win.Spread.CellType {
 				numberFormatIndicatorWidth = 0;
 			}
 
-			bool isStartMeasuring = paintingContext.IsPrintMode;
+			bool isStartMeasuring = paintingContext.IsPrinting;
 			if (isStartMeasuring)
 			{
 				g.StartGdiPrinting();
@@ -1303,7 +1303,7 @@ namespace FarPoint.Win.Spread.CellType {
 			{
 				// hasIssueResolver lets callers skip the permissive-protection check. Rotated text
 				// never shows the image icon.
-				if (hasIssueResolver || worksheet.ProtectionMode == ProtectionMode.Permissive)
+				if (hasIssueResolver || worksheet.ProtectionMode == ProtectionMode.None)
 				{
 					if (style.Alignment.TextRotation == 0)
 					{
@@ -1525,7 +1525,7 @@ namespace FarPoint.Win.Spread.CellType {
 		internal virtual Rectangle PaintContent(global::SpreadCellPainter paintingContext, ref Rectangle bounds, object value, ref CfExecutedResult cfResult)
 		{
 			float zoomFactor = paintingContext.ZoomFactorIncludeDpi;
-			ExtraRendererSettings extra = paintingContext.extraRenderer;
+			ExtraRendererSettings extra = paintingContext.RendererSettings;
 			if (extra != null && extra.PrePaintTextDecorator != null)
 			{
 				Graphics graphics = paintingContext.Graphics;
@@ -1534,11 +1534,11 @@ namespace FarPoint.Win.Spread.CellType {
 				var conditionalRenderer = decorator as global::IConditionalRenderer;
 				if (conditionalRenderer != null)
 				{
-					result = conditionalRenderer.PaintCell(graphics, bounds, paintingContext.appearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor, extra.p_b);
+					result = conditionalRenderer.PaintCell(graphics, bounds, paintingContext.CellAppearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor, extra.p_b);
 				}
 				else
 				{
-					result = decorator.PaintCell(graphics, bounds, paintingContext.appearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor);
+					result = decorator.PaintCell(graphics, bounds, paintingContext.CellAppearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor);
 				}
 				if (result.StopPainting)
 				{
@@ -1547,9 +1547,9 @@ namespace FarPoint.Win.Spread.CellType {
 				bounds = result.Bounds;
 			}
 
-			if (paintingContext.appearance != null && paintingContext.appearance.ScaleDimensionX != 1f)
+			if (paintingContext.CellAppearance != null && paintingContext.CellAppearance.ScaleDimensionX != 1f)
 			{
-				zoomFactor /= paintingContext.appearance.ScaleDimensionX;
+				zoomFactor /= paintingContext.CellAppearance.ScaleDimensionX;
 			}
 
 			if (value != null)
@@ -1578,7 +1578,7 @@ namespace FarPoint.Win.Spread.CellType {
 					}
 					// Images are drawn only when IsPainting is false. The text pass below instead
 					// adds the calc-only flag when IsPainting is true.
-					if (!paintingContext.IsPainting)
+					if (!paintingContext.IsClipped)
 					{
 						DrawImage(paintingContext, image, imageBounds, imageDisposable);
 					}
@@ -1596,7 +1596,7 @@ namespace FarPoint.Win.Spread.CellType {
 					return bounds;
 				}
 
-				WindowsGraphics nativeGraphics = paintingContext.nativeGraphics;
+				WindowsGraphics nativeGraphics = paintingContext.WindowGraphics;
 				var worksheet = (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet;
 				var book = worksheet.Workbook;
 				var paintingData = WindowsGraphics.TextPaintingData.Empty;
@@ -1614,9 +1614,9 @@ namespace FarPoint.Win.Spread.CellType {
 				var formatResult = PrepareTextFormat(paintingContext, worksheet, paintingContext.Row, paintingContext.Column, value, ref cfResult, paintingContext.RightToLeft, true, ref paintingData, out textFormatFlags, GetFormatOptions(book));
 				if (ShouldSkipDecoration(paintingContext, paintingContext.Row, paintingContext.Column, ref cfResult))
 				{
-					if (paintingContext.mergeState != null)
+					if (paintingContext.MergeLayout != null)
 					{
-						global::CellSpan span = paintingContext.mergeState.m_c(row, column);
+						global::CellSpan span = paintingContext.MergeLayout.m_c(row, column);
 						// In a merged span whose p_e is 2, centre and right alignment are removed
 						// before decoration is skipped.
 						if (span != null && span.p_e == 2)
@@ -1666,7 +1666,7 @@ namespace FarPoint.Win.Spread.CellType {
 						paintingData.OverrideFont.Color = GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToColorData(paintingContext.LockForeColor);
 					}
 					paintingData.IsGrayscale = paintingContext.IsGrayscale;
-					if (!paintingData.IsGrayscale && paintingContext.isCalcMode && !paintingContext.IsPrintMode)
+					if (!paintingData.IsGrayscale && paintingContext.IsHidden && !paintingContext.IsPrinting)
 					{
 						int activeRow, activeColumn;
 						worksheet.View.GetActiveCell(out activeRow, out activeColumn);
@@ -1694,7 +1694,7 @@ namespace FarPoint.Win.Spread.CellType {
 					}
 					bounds.X += paintingData.PaddingLeft;
 					bounds.Width -= paintingData.PaddingLeft;
-					if (!paintingContext.IsPainting)
+					if (!paintingContext.IsClipped)
 					{
 						GrapeCity.Spreadsheet.Font iconFont = paintingContext.SelectionFont != null ? paintingData.OverrideFont : paintingData.Font;
 						if (zoomFactor != 1f)
@@ -1704,7 +1704,7 @@ namespace FarPoint.Win.Spread.CellType {
 							iconFont.Size = WindowsGraphics.ZoomFontSize(iconFont.Size, (double)zoomFactor);
 						}
 						var windowsFont = nativeGraphics.GetWindowsFont(iconFont, 0, true);
-						DrawDetailsIcon(paintingContext.Graphics, (IRichValue)value, paintingContext.IsGrayscale, !paintingContext.IsPrintMode, ref bounds, windowsFont.GetLineHeight(), alignment.VAlignment);
+						DrawDetailsIcon(paintingContext.Graphics, (IRichValue)value, paintingContext.IsGrayscale, !paintingContext.IsPrinting, ref bounds, windowsFont.GetLineHeight(), alignment.VAlignment);
 						nativeGraphics.Delete(windowsFont);
 					}
 				}
@@ -1712,7 +1712,7 @@ namespace FarPoint.Win.Spread.CellType {
 				if (drawText)
 				{
 					var rect = new GrapeCity.Drawing.Rect(bounds.Left, bounds.Top, bounds.Right, bounds.Bottom);
-					if (paintingContext.IsPrintMode)
+					if (paintingContext.IsPrinting)
 					{
 						// Printing wraps the GDI text call in Start/StopGdiPrinting. Measuring
 						// does the same in GetPreferredSize, so printed text and measured text
@@ -1723,7 +1723,7 @@ namespace FarPoint.Win.Spread.CellType {
 					}
 					else
 					{
-						nativeGraphics.DrawText(book, ref formatResult, ref rect, ref paintingData, paintingContext.IsPainting ? textFormatFlags | _CalcOnlyFlag : textFormatFlags);
+						nativeGraphics.DrawText(book, ref formatResult, ref rect, ref paintingData, paintingContext.IsClipped ? textFormatFlags | _CalcOnlyFlag : textFormatFlags);
 					}
 					// When text padding was present, the rectangle as adjusted by DrawText is
 					// returned instead of the original bounds.
@@ -2419,7 +2419,7 @@ namespace FarPoint.Win.Spread.CellType {
 								}
 								break;
 
-							case PrimitiveValueType.Duration:
+							case PrimitiveValueType.Time:
 								if (formatHint == 0)
 								{
 									cvFromCalcEngine.TimeSpan = primitive.GetTime(null, true);

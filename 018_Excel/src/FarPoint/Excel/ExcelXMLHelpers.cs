@@ -402,6 +402,25 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
+        /// A theme colour of a chart style part (its own copy of the DrawingML scheme colour): the
+        /// same slot and transforms as GetColorByDrawingColor; empty for none or phClr.
+        /// </summary>
+        public static Color ChartEx_GetColorByDrawingColor(EntityClassLibrary.DrawingEx.CT_SchemeColor color, CT_OfficeStyleSheet theme)
+        {
+            if (color == null)
+                return Color.Empty;
+            CT_SchemeColor drawingColor = new CT_SchemeColor();
+            drawingColor.val = (ST_SchemeColorVal)Enum.Parse(typeof(ST_SchemeColorVal), color.val.ToString());
+            if (color.tint != null)
+                drawingColor.tint = Array.ConvertAll(color.tint, t => new CT_PositiveFixedPercentage { val = t.val });
+            if (color.lumMod != null)
+                drawingColor.lumMod = Array.ConvertAll(color.lumMod, t => new CT_Percentage { val = t.val });
+            if (color.lumOff != null)
+                drawingColor.lumOff = Array.ConvertAll(color.lumOff, t => new CT_Percentage { val = t.val });
+            return GetColorByDrawingColor(drawingColor, theme) ?? Color.Empty;
+        }
+
+        /// <summary>
         /// Applies the colour transforms in file order of kind: tint lightens toward white, shade
         /// darkens toward black, lumMod and lumOff scale and offset the luminance, alpha sets the
         /// opacity. Percentages are in thousandths of a percent (100000 is 100%).

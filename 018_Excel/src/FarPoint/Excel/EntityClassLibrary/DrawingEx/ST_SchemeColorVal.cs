@@ -6,9 +6,21 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     public enum ST_SchemeColorVal
     {
         bg1,
+        tx1,
+        bg2,
+        tx2,
+        accent1,
+        accent2,
+        accent3,
+        accent4,
+        accent5,
+        accent6,
+        hlink,
+        folHlink,
+        phClr,
         dk1,
         lt1,
-        phClr,
-        tx1,
+        dk2,
+        lt2,
     }
 }

@@ -662,7 +662,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             // The shared exporter never does auto row height, whatever the save flags say. It is
             // reset after each save.
             this.exporter.SaveFlags &= ~ExcelSaveFlags.AutoRowHeight;
-            this.exporter.ExportMode = SpreadExcelExporter.ExportMode2.b;
+            this.exporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
         }
 
         return this.exporter;
@@ -2816,7 +2816,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("scrollTipPolicy", ((int)spread.ScrollTipPolicy).ToString(culture));
             }
 
-            if (spread.LastHyperLinkTab != HyperLinkTab.InternalBrowser)
+            if (spread.LastHyperLinkTab != HyperLinkTab.FileOrWebPage)
             {
                 xmlWriter.WriteAttributeString("lastHyperLinkTab", ((int)spread.LastHyperLinkTab).ToString(culture));
             }
@@ -3687,7 +3687,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         {
             var workbook = this.sheetView.Worksheet.WorkbookImpl;
             var excelExporter = new SpreadExcelExporter(context._i);
-            excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.b;
+            excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
 
             excelExporter.SaveFlags = context.p_a;
             excelExporter.IsInitialized = true;

@@ -53,7 +53,7 @@ internal class ImportRequest
         windowSettings = new ViewportBounds();
         workbookProperties = new WorkbookProperties();
         // A writer in import mode for xlsx, holding workbook-level info read during import.
-        workbookInfo = new WorkbookWriter(SpreadExcelExporter.ExportMode2.Import, ExcelWorkbookType.Xlsx);
+        workbookInfo = new WorkbookWriter(SpreadExcelExporter.ExportMode2.Optimized, ExcelWorkbookType.OOXML);
         warnings = warningList;
     }
 

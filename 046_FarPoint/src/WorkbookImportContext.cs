@@ -39,8 +39,8 @@ internal class WorkbookImportContext : SpreadBaseImportContext
             {
                 presentSheetViewSynchronizer = new SpreadExcelExporter(Request.Spread, Request.warnings);
                 presentSheetViewSynchronizer.OpenFlags = Request.OpenFlags;
-                presentSheetViewSynchronizer.ExcelLayoutHelper.Mode = SpreadExcelExporter.ExportMode2.Import;
-                presentSheetViewSynchronizer.ExcelLayoutHelper.WorkbookType = ExcelWorkbookType.Excel2007;
+                presentSheetViewSynchronizer.ExcelLayoutHelper.Units = SpreadExcelExporter.ExportMode2.Optimized;
+                presentSheetViewSynchronizer.ExcelLayoutHelper.WorkbookFormat = ExcelWorkbookType.OOXML;
             }
             return presentSheetViewSynchronizer;
         }
@@ -382,8 +382,8 @@ internal class WorkbookImportContext : SpreadBaseImportContext
 
             if (presentSheetViewSynchronizer != null)
             {
-                this.excelOpenSetting.workbookInfo.SheetShapes = presentSheetViewSynchronizer.SheetShapes;
-                this.excelOpenSetting.workbookInfo.Context = presentSheetViewSynchronizer.chartHost;
+                this.excelOpenSetting.workbookInfo.ShapesBySheet = presentSheetViewSynchronizer.SheetShapes;
+                this.excelOpenSetting.workbookInfo.FrozenPanes = presentSheetViewSynchronizer.chartHost;
             }
             bool renderCFInDesigner = (this.excelOpenSetting.OpenFlags & ExcelOpenFlags.RenderCFInDesigner) == ExcelOpenFlags.RenderCFInDesigner;
 
@@ -497,7 +497,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                                             fpstyle.Border = CellPainter.ToComplexBorder(ref border, workbook, false, false);
                                         }
 
-                                        this.excelOpenSetting.workbookInfo.AddConditionalFormat(sv, rangeAreaListOfUpperRow, rangeAreaListOfLowerRow, rangeAreaListOfUpperCol, rangeAreaListOfLowerCol, crType, fpstyle, isSetFont, fpstyle.Font == null ? System.Drawing.FontStyle.Regular : fpstyle.Font.Style, (int)fontSizeInPoint, cfRuleFormula1, cfRuleFormula2, rowHeaders, columnHeaders);
+                                        this.excelOpenSetting.workbookInfo.ApplyConditionalFormats(sv, rangeAreaListOfUpperRow, rangeAreaListOfLowerRow, rangeAreaListOfUpperCol, rangeAreaListOfLowerCol, crType, fpstyle, isSetFont, fpstyle.Font == null ? System.Drawing.FontStyle.Regular : fpstyle.Font.Style, (int)fontSizeInPoint, cfRuleFormula1, cfRuleFormula2, rowHeaders, columnHeaders);
 
                                         // Each converted rule is removed from the grid's
                                         // conditional formats so it is not applied twice.
@@ -993,8 +993,8 @@ internal class WorkbookImportContext : SpreadBaseImportContext
             if (isUseCuStomStyle)
             {
                 // -1 entries are added as per-sheet placeholders in the custom style lists.
-                excelOpenSetting.workbookInfo.customStyleRanges.Add(-1);
-                excelOpenSetting.workbookInfo.customStyles.Add(-1);
+                excelOpenSetting.workbookInfo.MaxRowsBySheet.Add(-1);
+                excelOpenSetting.workbookInfo.MaxColumnsBySheet.Add(-1);
             }
         }
     }
@@ -1166,7 +1166,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                     bool columnHeaders = (setting.OpenFlags & ExcelOpenFlags.ColumnHeaders) == ExcelOpenFlags.ColumnHeaders;
                     if (rowHeaders || columnHeaders)
                     {
-                        customInfo.Context = Reader.ExportContext;
+                        customInfo.FrozenPanes = Reader.ExportContext;
                         if (currentSheetIndex == -1)
                         {
                             for (short excelsheetIndex = 0, count = (short)bookviews.Count; excelsheetIndex < count; excelsheetIndex++)
@@ -1219,7 +1219,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
             }
 
             this.MemberSetBookViewAttribute(setting.Spread, (SpreadWorkbookImpl)Workbook);
-            customInfo.SetBookViewAttribute(spread);
+            customInfo.Reset(spread);
             bookviews = this.excelOpenSetting.Spread.Sheets;
 
             if (presentSheetViewSynchronizer != null && presentSheetViewSynchronizer.cameraShapesBySheet != null && setting.legacyDrawingUris.Count > 0)
@@ -1285,14 +1285,14 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         var sv = bookviews[i];
                         if (sv.IsChartsheet)
                             continue;
-                        customInfo.SetSheetReadOnly(sv, i);
+                        customInfo.TrimSheetToData(sv, i);
                     }
                 }
                 else
                 {
                     if (!bookviews[currentSheetIndex].IsChartsheet)
                     {
-                        customInfo.SetSheetReadOnly(bookviews[currentSheetIndex], currentSheetIndex);
+                        customInfo.TrimSheetToData(bookviews[currentSheetIndex], currentSheetIndex);
                     }
                 }
             }
@@ -1330,7 +1330,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
             var mergedRanges = layout.FindMergedCell(0, 0, sheetview.RowCount - 1, sheetview.ColumnCount - 1);
             foreach (var range in mergedRanges)
             {
-                excelOpenSetting.workbookInfo.SetMergedCell((short)excelsheetIndex, range.Row, range.Row2, range.Column, range.Column2,
+                excelOpenSetting.workbookInfo.RecordCellBorders((short)excelsheetIndex, range.Row, range.Row2, range.Column, range.Column2,
                     sheetview, spread, UseMemberCharts);
             }
         }
@@ -1380,11 +1380,11 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         int bookviewsCountOnExcel;
         workbook.GetBookViewsTabData(out bookviewsCountOnExcel);
         _success = true;
-        WorkbookWriter.SetOptionalView(null, bookviewsCountOnExcel, respectiveSheetIndex, -1, ralraNo);
+        WorkbookWriter.ApplyTabStrip(null, bookviewsCountOnExcel, respectiveSheetIndex, -1, ralraNo);
 
         if (_success)
         {
-            WorkbookWriter.SetOptionalView(null, bookviewsCountOnExcel, respectiveSheetIndex, -1, ralraNo);
+            WorkbookWriter.ApplyTabStrip(null, bookviewsCountOnExcel, respectiveSheetIndex, -1, ralraNo);
         }
     }
 
@@ -1435,7 +1435,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         bool isZoomInView;
         int zoomFactor;
         sheet.GetZoomScale(out isZoomInView, out zoomFactor);
-        WorkbookWriter.SetSheetViewWindowZoom(sheetView, isZoomInView, zoomFactor);
+        WorkbookWriter.ApplyZoom(sheetView, isZoomInView, zoomFactor);
     }
 
     void ApplyShowElements(SpreadWorksheet2 sheet, SheetView sheetView)
@@ -1451,7 +1451,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         else
             columnHeaders = null;
 
-        WorkbookWriter.SetShowItems(showRowHeader, columnHeaders, null, showGridLines, sheetView);
+        WorkbookWriter.ApplyGridLinesAndHeaders(showRowHeader, columnHeaders, null, showGridLines, sheetView);
     }
 
     void GetChildBookPartInfo(SpreadExcelExporter synchronizer, SpreadWorksheet2 worksheet, short sheetIndex, out double marginHeader, out double marginFooter)
@@ -1475,7 +1475,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         int activeRow, activeColumn, selectionIndex;
         ArrayList openItems, selections, rowArray, colArray;
         sheet.GetActiveCellAndSelections(sheetView.ExcelData.SelectionReference, out activePane, out activeRow, out activeColumn, out selectionIndex, out openItems, out selections, out rowArray, out colArray);
-        WorkbookWriter.SetSelections(activePane, activeRow, activeColumn, selectionIndex, openItems, selections, rowArray, colArray, sheetView);
+        WorkbookWriter.RestoreSelectionState(activePane, activeRow, activeColumn, selectionIndex, openItems, selections, rowArray, colArray, sheetView);
     }
 
     void SetPanes(SpreadWorksheet2 sheet, SheetView sheetView)
@@ -1484,7 +1484,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         bool rightToLeft;
 
         sheet.GetPaneData(out rowSplit, out colSplit, out horizontalPosition, out verticalPosition, out topRowInBottomPane, out rightToLeft);
-        excelOpenSetting.workbookInfo.SetPaneParameters(rowSplit, colSplit, horizontalPosition, verticalPosition, topRowInBottomPane, rightToLeft, sheetView);
+        excelOpenSetting.workbookInfo.ApplyPaneLayout(rowSplit, colSplit, horizontalPosition, verticalPosition, topRowInBottomPane, rightToLeft, sheetView);
     }
 
     void RemoveUnImportedSheets(GrapeCity.Spreadsheet.Workbook excelBook)

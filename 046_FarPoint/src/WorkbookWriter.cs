@@ -9,6 +9,7 @@ using FarPoint.Excel;
 using F = FarPoint;
 using FarPoint.Win;
 using FarPoint.CalcEngine;
+using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
@@ -47,7 +48,7 @@ internal class WorkbookWriter
    private static System.Resources.ResourceManager resources = FarPoint.Excel.ExcelFileHandler.GetResources();
 
    internal SpreadExcelExporter.ExportMode2 Units = SpreadExcelExporter.ExportMode2.Optimized;
-   internal ExcelWorkbookType WorkbookFormat = ExcelWorkbookType.sxls;
+   internal ExcelWorkbookType WorkbookFormat = ExcelWorkbookType.BIFF;
 
    internal WorkbookWriter(SpreadExcelExporter.ExportMode2 excelUnit, ExcelWorkbookType excelWorkbookType)
    {
@@ -323,7 +324,7 @@ internal class WorkbookWriter
          if (tabRatio >= 0)
             spread.TabStripRatio = ((double)tabRatio) / 1000;
 
-         spread.ContextState._a = tabIndex;
+         spread.ContextState.ActiveTabIndex = tabIndex;
 
          return true;
       }
@@ -531,7 +532,7 @@ internal class WorkbookWriter
       if (worksheetStyleModel == null)
          return;
 
-      bool flag = (WorkbookFormat == ExcelWorkbookType.sxls);
+      bool flag = (WorkbookFormat == ExcelWorkbookType.BIFF);
 
       if (!flag && optimizedExcel != null)
          optimizedExcel.Stop((short)sheetIndex);

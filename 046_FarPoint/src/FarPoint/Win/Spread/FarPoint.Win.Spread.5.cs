@@ -194,19 +194,19 @@ namespace FarPoint.Win.Spread
                         ComplexBorderSide bottom = null;
                         if (sideVisible[0])
                         {
-                            left = new ComplexBorderSide(sideColors[0], sideWidths[0], dashStyles[0], dashPatterns[0], (float[])null);
+                            left = new ComplexBorderSide(true, sideColors[0], sideWidths[0], dashStyles[0], dashPatterns[0], (float[])null);
                         }
                         if (sideVisible[1])
                         {
-                            top = new ComplexBorderSide(sideColors[1], sideWidths[1], dashStyles[1], dashPatterns[1], (float[])null);
+                            top = new ComplexBorderSide(true, sideColors[1], sideWidths[1], dashStyles[1], dashPatterns[1], (float[])null);
                         }
                         if (sideVisible[2])
                         {
-                            right = new ComplexBorderSide(sideColors[2], sideWidths[2], dashStyles[2], dashPatterns[2], (float[])null);
+                            right = new ComplexBorderSide(true, sideColors[2], sideWidths[2], dashStyles[2], dashPatterns[2], (float[])null);
                         }
                         if (sideVisible[3])
                         {
-                            bottom = new ComplexBorderSide(sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
+                            bottom = new ComplexBorderSide(true, sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
                         }
                         ComplexBorder border = new ComplexBorder(left, top, right, bottom);
                         if ((column < this.FrozenRowCount2) && (column != -1) && (row < this.FrozenColumnCount2) && (row != -1))
@@ -3187,19 +3187,19 @@ namespace FarPoint.Win.Spread
                         ComplexBorderSide bottom = null;
                         if (sideVisible[0])
                         {
-                            left = new ComplexBorderSide(sideColors[0], sideWidths[0], dashStyles[0], dashPatterns[0], (float[])null);
+                            left = new ComplexBorderSide(true, sideColors[0], sideWidths[0], dashStyles[0], dashPatterns[0], (float[])null);
                         }
                         if (sideVisible[1])
                         {
-                            top = new ComplexBorderSide(sideColors[1], sideWidths[1], dashStyles[1], dashPatterns[1], (float[])null);
+                            top = new ComplexBorderSide(true, sideColors[1], sideWidths[1], dashStyles[1], dashPatterns[1], (float[])null);
                         }
                         if (sideVisible[2])
                         {
-                            right = new ComplexBorderSide(sideColors[2], sideWidths[2], dashStyles[2], dashPatterns[2], (float[])null);
+                            right = new ComplexBorderSide(true, sideColors[2], sideWidths[2], dashStyles[2], dashPatterns[2], (float[])null);
                         }
                         if (sideVisible[3])
                         {
-                            bottom = new ComplexBorderSide(sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
+                            bottom = new ComplexBorderSide(true, sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
                         }
                         ComplexBorder border = new ComplexBorder(left, top, right, bottom);
                         if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)

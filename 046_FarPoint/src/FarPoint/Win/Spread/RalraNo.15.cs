@@ -178,13 +178,13 @@ namespace FarPoint.Win.Spread
                       else if (pdfMergeFilename == null)
                       {
                         ArgumentNullException ex1 = new ArgumentNullException("PdfFileName");
-                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, ex1.Message, (Exception)ex1, false))
+                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex1.Message, (Exception)ex1, false))
                           throw ex1;
                       }
                       else if (pdfMergeFilename.Length == 0)
                       {
                         ArgumentException ex2 = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "PdfFileName");
-                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, ex2.Message, (Exception)ex2, false))
+                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex2.Message, (Exception)ex2, false))
                           throw ex2;
                       }
                     }
@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
                         else
                         {
                           ArgumentNullException ex = new ArgumentNullException("PdfStream");
-                          if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, ex.Message, (Exception)ex, false))
+                          if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex.Message, (Exception)ex, false))
                             throw ex;
                         }
                       }

@@ -265,7 +265,7 @@ namespace FarPoint.Win.Spread
                 return setup.ShowDialog();
             }          
             Exception value = new ArgumentOutOfRangeException("sheet", a, "Invalid sheet specified (must be between 0 and " + (this.SheetCount - 1).ToString() + ").");
-            if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, value.Message, value, false))
+            if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
             {
                 throw value;
             }
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
             if (a < -1 || a > this.SheetCount - 1)
             {
                 Exception value = new ArgumentOutOfRangeException("sheet", a, string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (this.SheetCount - 1).ToString()));
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, value.Message, value, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
                 {
                     throw value;
                 }
@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
             if (a == -1 && this.SheetCount == 0)
             {
                 Exception value = new ArgumentOutOfRangeException("sheet", a, SpreadResources.ResourceStrings2.GetString("RalraNo.PrintEmptySpread"));
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, value.Message, value, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
                 {
                     throw value;
                 }
@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread
                             if ((path == null) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
                             {
                                 Exception value = new ArgumentNullException("fileName");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, value.Message, value, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
                                 {
                                     throw value;
                                 }
@@ -414,7 +414,7 @@ namespace FarPoint.Win.Spread
                             if ((path != null) && (path.Length == 0) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
                             {
                                 Exception value = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, value.Message, value, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
                                 {
                                     throw value;
                                 }
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
                             catch (Exception exc)
                             {
                                 this.pdfOpenFailed = true;
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, exc.Message, exc, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exc.Message, exc, false))
                                 {
                                     throw exc;
                                 }
@@ -453,7 +453,7 @@ namespace FarPoint.Win.Spread
                             if ((pdfStream == null) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
                             {
                                 Exception exc = new ArgumentNullException("PdfStream");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, exc.Message, exc, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exc.Message, exc, false))
                                 {
                                     throw exc;
                                 }

@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread
                         string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (SheetCount - 1).ToString())
                     );
 
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;
@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
                         SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidPageIndex")
                     );
 
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
                 // the native file format over the whole workbook (-1).
                 if (excelFileHandler.IsExcelFile(fileName))
                 {
-                    if (excelFileHandler.OpeningWorkbookType == ExcelWorkbookType.New) return this.OpenWithExcelHandler(fileName,excelFileHandler);
+                    if (excelFileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML) return this.OpenWithExcelHandler(fileName,excelFileHandler);
                     return this.OpenExcel(fileName);
                 }
                 return this.OpenSpreadFile(fileName, -1);
@@ -470,7 +470,7 @@ namespace FarPoint.Win.Spread
             if (stream == null)
             {
                 Exception exception = new ArgumentNullException("stream");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;

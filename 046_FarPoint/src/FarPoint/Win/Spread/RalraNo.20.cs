@@ -308,14 +308,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -336,14 +336,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -363,14 +363,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -389,14 +389,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -738,7 +738,7 @@ namespace FarPoint.Win.Spread
             }
 
             if (HasUIManager())
-                RefreshState(SC.UI.StateType.Normal);
+                RefreshState(SC.UI.StateType.Worksheet);
         }
 
         /// <summary>

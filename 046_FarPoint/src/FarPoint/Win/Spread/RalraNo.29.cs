@@ -449,7 +449,7 @@ public partial class RalraNo : Control
 	{
 		if (HasUIManager())
 		{
-			RefreshState(StateType.All);
+			RefreshState(StateType.Worksheet);
 		}
 	}
 
@@ -637,12 +637,5 @@ public partial class RalraNo : Control
 			statusBar.RecalculateElements();
 		}
 		spreadView.ResetAllLayouts(false);
-	}
-
-	internal partial class ButtonDrawModeEditor : UITypeEditor
-	{
-		private IWindowsFormsEditorService editorService;
-
-		private CheckedListBox checkedList;
 	}
 }

@@ -84,7 +84,7 @@ namespace FarPoint.Win.Spread
                 if (!this.IsWritingPdf && PrinterSettings.InstalledPrinters != null && PrinterSettings.InstalledPrinters.Count == 0)
                 {
                     string Message = SpreadResources.ResourceStrings2.GetString("RalraNo.NoPrinterInstalled");
-                    this.RaiseErrorWithDefaults(this.spreadView, false, EditError.None, -1, -1, Message, new Exception(Message), false);
+                    this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, Message, new Exception(Message), false);
                     return 0;
                 }
 
@@ -1085,7 +1085,7 @@ namespace FarPoint.Win.Spread
                                         else
                                             exceptionToPass = new OutOfMemoryException(SpreadResources.ResourceStrings2.GetString("RalraNo.InsufficientMemory"));
 
-                                        RaiseErrorWithDefaults(spreadView, false, EditError.None, -1, -1, exceptionToPass.Message, exceptionToPass, false);
+                                        RaiseErrorWithDefaults(spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exceptionToPass.Message, exceptionToPass, false);
                                         KeepPrintDocument = false;
                                         allowEditing = true;
                                         IsLayoutSuspended2 = false;

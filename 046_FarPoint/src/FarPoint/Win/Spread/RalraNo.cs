@@ -12,7 +12,7 @@ using System.Drawing.Printing;
 using System.Threading;
 using System.Runtime.Serialization;
 using System.Reflection;
-using FarPoint.Win.Serializer;
+using static FarPoint.Win.Serializer;
 using System.Xml.Serialization;
 using System.Security;
 using System.Linq;
@@ -25,11 +25,8 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.CalcEngine;
 using GrapeCity.Core;
 using GrapeCity.Spreadsheet.UI;
-using ScrollBarArrowStyle = FarPoint.Win.Spread.RalraNo.ScrollBarArrowStyle;
 using GrapeCity.Common.SA3;
 
-using CoreSheetView = GrapeCity.Engine.SpreadModel.SheetView;
-using global::GrapeCity.Spreadsheet.PersistenceSettings;
 using System.Diagnostics.Contracts;
 
 namespace FarPoint.Win.Spread

@@ -161,7 +161,7 @@ internal class BlankOrErrorRuleEditor : CellsRuleEditor
 		return conditionalFormattingRule;
 	}
 
-	public override IConditionalFormattingRule CreateNewRule()
+	public override IConditionalFormattingRule CreateDefaultRule()
 	{
 		IConditionalFormattingRule conditionalFormattingRule = null;
 		conditionalFormattingRule = ((!isBlankRule) ? ((IConditionalFormattingRule)new ErrorConditionalFormattingRule(matchValue)) : ((IConditionalFormattingRule)new BlankConditionalFormattingRule(matchValue)));

@@ -194,7 +194,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                 // is shown with "=" added, whether or not it parses. For example, "A1" is shown as
                 // "=A1".
                 bool bStartsWithFormula = !string.IsNullOrEmpty(s) && s.Length > 1 && s.StartsWith("=");
-                bool bFomular = duValue.Value == null ? false : ConditionalFormattingUtils.IsParseableFormlaString(ownerForm.ActiveInnerTextBox, sheetView, ownerForm.OwnerSpread, bStartsWithFormula ? s : "=" + s, duValue.Type);
+                bool bFomular = duValue.Value == null ? false : ConditionalFormattingUtils.TryParseRuleValue(EditForm.ActiveInnerTextBox, EditForm.StartSheet2, EditForm.OwnerSpread, bStartsWithFormula ? s : "=" + s, duValue.Type);
 
                 if (bFomular)
                 {
@@ -216,13 +216,13 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// Set default value to UI control.
     /// </summary>
     /// <param name="conditionalFormattingRule">Selected conditional formatting rule.</param>
-    protected override void LoadRule(IConditionalFormattingRule conditionalFormattingRule)
+    public override void LoadRule(IConditionalFormattingRule conditionalFormattingRule)
     {
         base.LoadRule(conditionalFormattingRule);
 
         if (conditionalFormattingRule != null)
         {
-            var workbook = (Excel.Workbook)this.ownerForm.ActiveInnerTextBox.AsWorkbook();
+            var workbook = (Excel.Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook();
 
             if (conditionalFormattingRule is TwoColorScaleConditionalFormattingRule)
             {
@@ -291,7 +291,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     {
         // Text starting with "=" is always parsed as Formula, whatever type is selected. The
         // returned value still records the selected valueType, not Formula.
-        object objValue = ConditionalFormattingUtils.ParseFormula(ownerForm.ActiveInnerTextBox, sheetView, cfRule, strValue, strValue.StartsWith("=") ? ConditionalFormattingValueType.Formula : valueType);
+        object objValue = ConditionalFormattingUtils.ResolveValueForRule(EditForm.ActiveInnerTextBox, EditForm.StartSheet2, cfRule, strValue, strValue.StartsWith("=") ? ConditionalFormattingValueType.Formula : valueType);
         return new ConditionalFormattingColorValue(color, objValue, valueType);
     }
 
@@ -316,13 +316,13 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// <summary>
     /// Fills a conditional format from the condition editor
     /// </summary>
-    protected override void SaveRule(IConditionalFormattingRule conditionalFormattingRule)
+    public override void SaveRule(IConditionalFormattingRule conditionalFormattingRule)
     {
         base.SaveRule(conditionalFormattingRule);
 
         if (conditionalFormattingRule != null)
         {
-            var workbook = (Excel.Workbook)this.ownerForm.ActiveInnerTextBox.AsWorkbook();
+            var workbook = (Excel.Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook();
 
             if (conditionalFormattingRule is TwoColorScaleConditionalFormattingRule)
             {
@@ -340,8 +340,8 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                 System.Drawing.Color colorMin = this.MinColorPicker.Color.ToDrawingColor(workbook);
 
                 //Min value
-                ownerForm.ModifyTargetRangeAndWhiteSpaceAhead(this.MinTextBox);
-                ownerForm.ModifyTargetRangeAndWhiteSpaceAhead(this.txtMaxValue);
+                EditForm.UpdateFormulaReference(this.MinTextBox);
+                EditForm.UpdateFormulaReference(this.txtMaxValue);
                 string sMinValue = this.MinTextBox.Text;
                 // These parsed values are used only for the ordering checks and to decide whether
                 // a Formula entry needs a leading "=". The stored values come from
@@ -358,12 +358,12 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                     // checked separately, and a failure throws before anything is assigned.
                     if (!ValidateFormulaRanceValue(objMinPercent, objMidPercent, (ConditionalFormattingValueType)this.cmbTypeMin.SelectedItem, (ConditionalFormattingValueType)this.cmbTypeMid.SelectedItem))
                     {
-                        throw new ArgumentException(ResourceManagers.PrimaryResources.GetString("ConditionalFormattingValue.ColorScaleDataBar.MidPointSmallerThanMinimum"));
+                        throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.ColorScaleDataBar.MidPointSmallerThanMinimum"));
                     }
 
                     if (!ValidateFormulaRanceValue(objMidPercent, objMaxPercent, (ConditionalFormattingValueType)this.cmbTypeMid.SelectedItem, (ConditionalFormattingValueType)this.cmbTypeMax.SelectedItem))
                     {
-                        throw new ArgumentException(ResourceManagers.PrimaryResources.GetString("ConditionalFormattingValue.ColorScaleDataBar.MaximumnSmallerThanMidPoint"));
+                        throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.ColorScaleDataBar.MaximumnSmallerThanMidPoint"));
                     }
 
                     // This combination is refused when the midpoint text does not parse as a
@@ -373,14 +373,14 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                         && (ConditionalFormattingValueType)this.cmbTypeMid.SelectedItem == ConditionalFormattingValueType.Percentile
                         && !CalcConvert.IsNumber(objMidPercent))
                     {
-                        throw new ArgumentException(ResourceManagers.PrimaryResources.GetString("ConditionalFormattingValue.ColorScaleDataBar.CannotAddConditionalFormatting."));
+                        throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.ColorScaleDataBar.CannotAddConditionalFormatting."));
                     }
                 }
                 // Min ≤ max is checked for both two- and three-colour rules, even when the
                 // midpoint checks above have passed.
                 if (!ValidateFormulaRanceValue(objMinPercent, objMaxPercent, (ConditionalFormattingValueType)this.cmbTypeMin.SelectedItem, (ConditionalFormattingValueType)this.cmbTypeMax.SelectedItem))
                 {
-                    throw new ArgumentException(ResourceManagers.PrimaryResources.GetString("ConditionalFormattingValue.ColorScaleDataBar.MaximumnSmallerThanMinimum"));
+                    throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.ColorScaleDataBar.MaximumnSmallerThanMinimum"));
                 }
 
                 minPropertyType = (ConditionalFormattingValueType)this.cmbTypeMin.SelectedItem;
@@ -454,7 +454,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
                     var linePatternTemp = this.cmbColorMid.Color.ToDrawingColor(workbook);
                     // The midpoint reference is adjusted before its text is read. This mirrors the
                     // min and max handling above.
-                    ownerForm.ModifyTargetRangeAndWhiteSpaceAhead(this.txtMidValue);
+                    EditForm.UpdateFormulaReference(this.txtMidValue);
                     string sMidValue = this.txtMidValue.Text;
                     try
                     {
@@ -490,7 +490,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// Gets the conditional formatting rule from the editor
     /// </summary>
     /// <returns></returns>
-    public override IConditionalFormattingRule CreateRule()
+    public override IConditionalFormattingRule GetRule()
     {
         IConditionalFormattingRule cFRule;
         if (this.FormatStyleCombo.SelectedItem == (object)AllCellsRuleEditor.TwoColorScaleText)
@@ -944,7 +944,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
 
         // Recent colours are copied back to the owner text box so later pickers can offer the same
         // list.
-        this.ownerForm.ActiveInnerTextBox.RecentColors = colorPicker.RecentColors;
+        this.EditForm.ActiveInnerTextBox.ColorPalette = colorPicker.RecentColors;
     }
 
     /// <summary>
@@ -954,7 +954,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// <param name="e">Event arguments</param>
     private void OnFocused(object sender, EventArgs e)
     {
-        this.ownerForm.SetFormulaRangeEditing((ModelessTextBox)sender);
+        this.EditForm.OnTextBoxEnter((ModelessTextBox)sender);
     }
 
     /// <summary>
@@ -964,7 +964,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// <param name="e">Event arguments</param>
     private void OnRangeRefBoxLeaveFocus(object sender, EventArgs e)
     {
-        this.ownerForm.CancelFormulaRangeEditing((ModelessTextBox)sender);
+        this.EditForm.OnTextBoxSelectionDone((ModelessTextBox)sender);
     }
 
     private void OnPaintPreviewPanel(object sender, PaintEventArgs e)
@@ -976,7 +976,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         float[] arrFloat = null;
         ColorBlend cbGradient = new ColorBlend();
 
-        Excel.Workbook workbook = (Excel.Workbook)this.ownerForm.ActiveInnerTextBox.AsWorkbook();
+        Excel.Workbook workbook = (Excel.Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook();
         Color gradientPoint1 = this.MinColorPicker.Color.ToDrawingColor(workbook);
         Color gradientPoint2 = this.cmbColorMax.Color.ToDrawingColor(workbook);
         Color gradientMid = this.cmbColorMid.Color.ToDrawingColor(workbook);
@@ -1043,9 +1043,9 @@ internal class ColorScaleEditor : AllCellsRuleEditor
 
     private void InitMidValue(bool enableThreeColorScale)
     {
-        if (this.ownerForm.OwnerSpread is ThreeColorScaleConditionalFormattingRule)
+        if (this.EditForm.OwnerSpread is ThreeColorScaleConditionalFormattingRule)
         {
-            var colorScaleCFRule = this.ownerForm.OwnerSpread as ThreeColorScaleConditionalFormattingRule;
+            var colorScaleCFRule = this.EditForm.OwnerSpread as ThreeColorScaleConditionalFormattingRule;
 
             this.cmbTypeMid.SelectedItem = colorScaleCFRule.MidValue.Type;
             this.cmbColorMid.Color = colorScaleCFRule.MidValue.Color.ToColorData();

@@ -14,6 +14,10 @@ using GrapeCity.Spreadsheet;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
 using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
+using Parser = FarPoint.Win.Spread.Model.Parser;
+using FontFamily = System.Drawing.FontFamily;
+using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
+using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting;
 
 internal class ConditionalFormatEditForm : ModelessFormBase
 {

@@ -2,6 +2,7 @@ using FarPoint.CalcEngine;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Controls;
+using ColorPicker = FarPoint.Win.Spread.Controls.ColorPicker;
 using GrapeCity.Spreadsheet.DataVisualization;
 using GrapeCity.Spreadsheet.Win;
 using SPColors = GrapeCity.Spreadsheet.Color;
@@ -85,7 +86,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         this.negativeValueButton.Text = negativeValueText;
         this.barDirectionLabel.Text = barDirectionText;
         this.previewLabel.Text = previewText;
-        this._hw = dialog;
+        this.EditForm = dialog;
 
         this.minTypeCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.minTypeCombo.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
@@ -207,7 +208,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             }
             else
             {
-                bool style = (value.Value != null) ? ConditionalFormattingUtils.m_ag(this._hw.ActiveInnerTextBox, this._hx, this._hw.OwnerSpread, "=" + value.Value.ToString(), value.Type) : false;
+                bool style = (value.Value != null) ? ConditionalFormattingUtils.TryParseRuleValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, this.EditForm.OwnerSpread, "=" + value.Value.ToString(), value.Type) : false;
                 if (style)
                 {
                     result = "=" + value.Value.ToString();
@@ -221,7 +222,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         return result;
     }
 
-    protected override void LoadRule(IConditionalFormattingRule rule)
+    public override void LoadRule(IConditionalFormattingRule rule)
     {
         base.LoadRule(rule);
 
@@ -291,12 +292,12 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
     {
         // Text starting with "=" is always converted as a Formula, whatever type is selected. The
         // returned value still carries the selected type.
-        object value = ConditionalFormattingUtils.m_ad(this._hw.ActiveInnerTextBox, this._hx, rule, newValue, newValue.StartsWith("=") ? ConditionalFormattingValueType.Formula : newType);
+        object value = ConditionalFormattingUtils.ResolveValueForRule(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, newValue, newValue.StartsWith("=") ? ConditionalFormattingValueType.Formula : newType);
         var result = new ConditionalFormattingValue(value, newType);
         return result;
     }
 
-    protected override void SaveRule(IConditionalFormattingRule rule)
+    public override void SaveRule(IConditionalFormattingRule rule)
     {
         base.SaveRule(rule);
         if (rule != null && rule is DatabarConditionalFormattingRule)
@@ -313,9 +314,9 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             item.ShowConditionalFormatOnly = this.showBarOnlyCheckBox.Checked;
 
             ConditionalFormattingValueType newType = (ConditionalFormattingValueType)this.minTypeCombo.SelectedItem;
-            this._hw.m_m(MinValueBox);
+            this.EditForm.UpdateFormulaReference(MinValueBox);
             string text = this.MinValueBox.Text;
-            Workbook wwindow=(Workbook)this._hw.ActiveInnerTextBox.AsWorkbook();
+            Workbook wwindow=(Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook();
             try
             {
                 // With Formula selected and no leading "=", numeric text gets "=" added so it is
@@ -349,7 +350,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             }
 
             newType = (ConditionalFormattingValueType)this.maxTypeCombo.SelectedItem;
-            this._hw.m_m(this.maxValueBox);
+            this.EditForm.UpdateFormulaReference(this.maxValueBox);
             text = this.maxValueBox.Text;
 
             try
@@ -488,12 +489,12 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
 
     private void OnValueBoxEnter(object sender, EventArgs e)
     {
-        this._hw.m_n((ModelessTextBox)sender);
+        this.EditForm.OnTextBoxEnter((ModelessTextBox)sender);
     }
 
     private void OnValueBoxLeave(object sender, EventArgs e)
     {
-        this._hw.m_o((ModelessTextBox)sender);
+        this.EditForm.OnTextBoxSelectionDone((ModelessTextBox)sender);
     }
 
     /// <summary>
@@ -518,7 +519,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         // This runs after the shift, so the shift uses the full inner width.
         bounds.Width = (bounds.Width * 3) / 4;
         Brush brush = null;
-        Workbook wwindow = (Workbook)this._hw.ActiveInnerTextBox.AsWorkbook();
+        Workbook wwindow = (Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook();
         System.Drawing.Color fillColor = this.FillColorPicker.Color.ToDrawingColor(wwindow);
 
 
@@ -582,7 +583,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         // it reads the picker's colour at paint time.
         ColorPicker picker = (ColorPicker)sender;
         picker.AddRecentSelectedColor((GrapeCity.Spreadsheet.Color)args.Result);
-        this._hw.ActiveInnerTextBox.zt = picker.RecentColors;
+        this.EditForm.ActiveInnerTextBox.ColorPalette = picker.RecentColors;
         this.previewPanel.Invalidate();
     }
 
@@ -627,13 +628,13 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
             this.negativeSettingsRule.AxisColor = Color.Black;
         }
 
-        NegativeValueAxisSettingsForm dialog = new NegativeValueAxisSettingsForm((Workbook)this._hw.ActiveInnerTextBox.AsWorkbook(), this.negativeSettingsRule, flag);
+        NegativeValueAxisSettingsForm dialog = new NegativeValueAxisSettingsForm((Workbook)this.EditForm.ActiveInnerTextBox.AsWorkbook(), this.negativeSettingsRule, flag);
 
         // The owner dialog is hidden while the modal sub-dialog is open and shown again after it
         // closes. A form shown with ShowDialog is not disposed on close, so it is disposed here.
-        this._hw.Hide();
-        dialog.ShowDialog(this._hw);
-        this._hw.Show();
+        this.EditForm.Hide();
+        dialog.ShowDialog(this.EditForm);
+        this.EditForm.Show();
         dialog.Dispose();
     }
 

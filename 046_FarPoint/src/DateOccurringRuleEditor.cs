@@ -193,7 +193,7 @@ internal class DateOccurringRuleEditor : CellsRuleEditor
 		return conditionalFormattingRule;
 	}
 
-	public override IConditionalFormattingRule CreateNewRule()
+	public override IConditionalFormattingRule CreateDefaultRule()
 	{
 		IConditionalFormattingRule conditionalFormattingRule = null;
 		conditionalFormattingRule = new TimePeriodConditionalFormattingRule(timePeriod);

@@ -58,10 +58,10 @@ internal class FormatCellsRuleEditor : RuleEditorBase
         // The Style legacy flag decides which dialog opens: the modern format-cells dialog working
         // on styleFormat and gradientFill, or the legacy dialog working on the separate legacy
         // fields.
-        if ((EditForm.RalraNo.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0)
+        if ((EditForm.ActiveInnerTextBox.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0)
         {
-            var sheet = EditForm.Worksheet;
-            FarPoint.Win.Spread.Model.CellRange[] cellRanges = EditForm.GetSelections();
+            var sheet = EditForm.StartSheet2.Worksheet;
+            FarPoint.Win.Spread.Model.CellRange[] cellRanges = EditForm.StartSheet2.GetSelections();
             object value = null;
             // The first selected range supplies the sample value shown in the dialog; with no
             // selection the active cell's value is used, and with neither the value stays null.
@@ -72,7 +72,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             }
             else
             {
-                var activeCell = EditForm.ActiveCell;
+                var activeCell = EditForm.StartSheet2.ActiveCell;
                 if (activeCell != null)
                     value = activeCell.Value;
             }
@@ -130,7 +130,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
         if (rule == null)
             return;
 
-        if (rule is HighlightConditionalFormattingRule && (EditForm.RalraNo.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) != 0)
+        if (rule is HighlightConditionalFormattingRule && (EditForm.ActiveInnerTextBox.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) != 0)
         {
             HighlightConditionalFormattingRule highlightConditionalFormattingRule = (HighlightConditionalFormattingRule)rule;
             SetLegacyFormat(highlightConditionalFormattingRule.Formatter, highlightConditionalFormattingRule.FontStyle, highlightConditionalFormattingRule.ForeColor, highlightConditionalFormattingRule.Border, highlightConditionalFormattingRule.BackColor);
@@ -236,7 +236,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
     {
         // Without the legacy Style behaviour the preview uses the modern style and gradient;
         // otherwise it falls through to the legacy colours, font, border and formatter below.
-        if ((EditForm.RalraNo.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0)
+        if ((EditForm.ActiveInnerTextBox.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0)
         {
             var g = e.Graphics;
             var oldClip = g.Clip;
@@ -246,7 +246,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             // intersected, not replaced, so painting never leaves the invalidated region.
             rectangle.Inflate(-5, -5);
             g.SetClip(rectangle, System.Drawing.Drawing2D.CombineMode.Intersect);
-            var workbook = EditForm.Worksheet.Workbook;
+            var workbook = EditForm.StartSheet2.Worksheet.Workbook;
             bool needDisposeBrush = true;
             System.Drawing.Brush brush;
             // A non-empty gradient takes priority over the style's pattern fill; the pattern fill
@@ -343,7 +343,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             var windowGraphics = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(e.Graphics);
             // A throwaway spread with one sheet gives the cell painter a sheet context to draw
             // against; its scale mode decides whether zoom/DPI scaling is applied.
-            var spread = new RalraNo(EditForm.RalraNo.LegacyBehaviors);
+            var spread = new RalraNo(EditForm.ActiveInnerTextBox.LegacyBehaviors);
 
             spread.AddNewSheetView(-1, null, -1, -1, true, false);
 

@@ -171,12 +171,12 @@ internal class TextConditionRuleEditor : CellsRuleEditor
 // when get the focus, check the sheet to change reference mode and set range for range reference. 
 	private void OnValueTextBoxEnter(object sender, System.EventArgs e)
 	{ 
-		this._hw.m_n((ModelessTextBox)sender);
+		this.EditForm.OnTextBoxEnter((ModelessTextBox)sender);
 	} 
 // when lose the focus and that is caused by open other dialog, avoid the change of reference mode. 
 	private void OnValueTextBoxLeave(object sender, System.EventArgs e)
 	{ 
-		this._hw.m_o((ModelessTextBox)sender);
+		this.EditForm.OnTextBoxSelectionDone((ModelessTextBox)sender);
 	} 
 	/// <summary>
 	/// Override for set the ObjFormatingRule.
@@ -225,7 +225,7 @@ internal class TextConditionRuleEditor : CellsRuleEditor
 				object value;
 				// m_ab is called only to detect a formula. When none is found, the raw box text is
 				// stored rather than the parsed value.
-				ConditionalFormattingUtils.m_ab(this._hw.ActiveInnerTextBox, this._hx, rule, valueTextBox.Text, out formula, out value);
+				ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, valueTextBox.Text, out formula, out value);
 				if (!string.IsNullOrEmpty(formula))
 				{ 
 					textRule.Formula = formula;

@@ -136,7 +136,7 @@ internal class TopBottomRuleEditor : FormatCellsRuleEditor
 		return conditionalFormattingRule;
 	}
 
-	public override IConditionalFormattingRule CreateNewRule()
+	public override IConditionalFormattingRule CreateDefaultRule()
 	{
 		IConditionalFormattingRule conditionalFormattingRule = new TopRankedValuesConditionalFormattingRule();
 		SaveRule(conditionalFormattingRule);

@@ -391,11 +391,11 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 	} 
 	private void OnValueTextBoxEnter(object sender, System.EventArgs e)
 	{ 
-		this._hw.m_n((ModelessTextBox)sender);
+		this.EditForm.OnTextBoxEnter((ModelessTextBox)sender);
 	} 
 	private void OnValueTextBoxLeave(object sender, System.EventArgs e)
 	{ 
-		this._hw.m_o((ModelessTextBox)sender);
+		this.EditForm.OnTextBoxSelectionDone((ModelessTextBox)sender);
 	} 
 	// Override for set the ObjFormatingRule. 
 	protected override void LoadRuleLegacy(IConditionalFormattingRule rule)
@@ -445,8 +445,8 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 // display the text comparison for editor. 
 				comparisonCombo.Items.Clear();
 				comparisonCombo.Items.AddRange(new object[] {ContainsText, NotContainsText, BeginsWithText, EndsWithText});
-				TextConditionOperator textOperator = ((TextConditionalFormattingRule)this._hw.OwnerSpread).Operator;
-				firstValueTextBox.Text = ((TextConditionalFormattingRule)this._hw.OwnerSpread).Text;
+				TextConditionOperator textOperator = ((TextConditionalFormattingRule)this.EditForm.OwnerSpread).Operator;
+				firstValueTextBox.Text = ((TextConditionalFormattingRule)this.EditForm.OwnerSpread).Text;
 				CheckTypeCombo.SelectedIndex = 1;
 				SelectTextOperator(textOperator);
 			} 
@@ -500,15 +500,15 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 			{ 
 				if (rule is BetweenValuesConditionalFormattingRule)
 				{ 
-					this._hw.m_m(this.firstValueTextBox);
-					this._hw.m_m(this.secondValueTextBox);
+					this.EditForm.UpdateFormulaReference(this.firstValueTextBox);
+					this.EditForm.UpdateFormulaReference(this.secondValueTextBox);
 					BetweenValuesConditionalFormattingRule betweenRule = (BetweenValuesConditionalFormattingRule)rule;
 					betweenRule.IsNotBetween = isNotBetween;
 					string formula = string.Empty;
 					object value;
 					// m_ab splits the typed text into either a formula or a plain value. A
 					// non-empty formula wins, and only one of the two is set on the rule.
-					ConditionalFormattingUtils.m_ab(this._hw.ActiveInnerTextBox, this._hx, rule, firstValueTextBox.Text, out formula, out value);
+					ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, firstValueTextBox.Text, out formula, out value);
 					if (!string.IsNullOrEmpty(formula))
 					{ 
 						betweenRule.FirstFormula = formula;
@@ -517,7 +517,7 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 					{ 
 						betweenRule.FirstValue = value;
 					} 
-					ConditionalFormattingUtils.m_ab(this._hw.ActiveInnerTextBox, this._hx, rule, secondValueTextBox.Text, out formula, out value);
+					ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, secondValueTextBox.Text, out formula, out value);
 					if (!string.IsNullOrEmpty(formula))
 					{ 
 						betweenRule.SecondFormula = formula;
@@ -532,12 +532,12 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 			{ 
 				if (rule is UnaryComparisonConditionalFormattingRule)
 				{ 
-					this._hw.m_m(this.firstValueTextBox);
+					this.EditForm.UpdateFormulaReference(this.firstValueTextBox);
 					UnaryComparisonConditionalFormattingRule unaryRule = (UnaryComparisonConditionalFormattingRule)rule;
 					unaryRule.Operator = unaryOperator;
 					string formula = string.Empty;
 					object value;
-					ConditionalFormattingUtils.m_ab(this._hw.ActiveInnerTextBox, this._hx, rule, firstValueTextBox.Text, out formula, out value);
+					ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, firstValueTextBox.Text, out formula, out value);
 					if (!string.IsNullOrEmpty(formula))
 					{ 
 						unaryRule.Formula = formula;
@@ -570,9 +570,9 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 		} 
 		// StopIfTrue is copied from the edit form's rule. The cast of the new rule assumes both
 		// rule types implement that interface.
-		if (_hw.OwnerSpread is IStopablePrePaintConditionalFormattingRule)
+		if (EditForm.OwnerSpread is IStopablePrePaintConditionalFormattingRule)
 		{ 
-			((IStopablePrePaintConditionalFormattingRule)rule).StopIfTrue = ((IStopablePrePaintConditionalFormattingRule)_hw.OwnerSpread).StopIfTrue;
+			((IStopablePrePaintConditionalFormattingRule)rule).StopIfTrue = ((IStopablePrePaintConditionalFormattingRule)EditForm.OwnerSpread).StopIfTrue;
 		} 
 		ApplyRule(rule);
 		return rule;

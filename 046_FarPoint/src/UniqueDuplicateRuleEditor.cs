@@ -124,7 +124,7 @@ internal class UniqueDuplicateRuleEditor : FormatCellsRuleEditor
 		return conditionalFormattingRule;
 	}
 
-	public override IConditionalFormattingRule CreateNewRule()
+	public override IConditionalFormattingRule CreateDefaultRule()
 	{
 		// A new rule always starts as unique (true), whatever the combo shows; the current choice
 		// is taken into account only by GetRule and ApplyRule.

@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
         }
         private void OnFormulaTextBoxLeave(object sender, EventArgs e)
         {
-            EditForm.OnTextBoxLeave((ModelessTextBox)sender);
+            EditForm.OnTextBoxSelectionDone((ModelessTextBox)sender);
         }
         #endregion
         #region private method
@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread
                 object obj = null;
                 // Commit the text box edit first so the parse and reference checks below read the
                 // final text.
-                EditForm.CommitTextBoxEdit(formulaTextBox);
+                EditForm.UpdateFormulaReference(formulaTextBox);
                 object parsedValue = ConditionalFormattingUtils.ParseNumberOrString(formulaTextBox.Text);
                 // A numeric entry is kept as is behind an equals sign, so 5 becomes =5 rather than
                 // the text "5".
@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread
                 }
                 // When the entry resolves to a range, that resolved text is stored instead of the
                 // raw entry.
-                ConditionalFormattingUtils.ResolveReference(EditForm.ActiveInnerTextBox, TargetCells, rule, formulaTextBox.Text, out referencedRange, out obj);
+                ConditionalFormattingUtils.GetFormulaAndValue(EditForm.ActiveInnerTextBox, EditForm.StartSheet2, rule, formulaTextBox.Text, out referencedRange, out obj);
                 if (!string.IsNullOrEmpty(referencedRange))
                 {
                     value.Formula = "=" + referencedRange;
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread
             // entry.
             if (string.IsNullOrEmpty(this.formulaTextBox.Text))
             {
-                throw new ArgumentNullException(string.Empty, ResourceManagers.PrimaryResources.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
+                throw new ArgumentNullException(string.Empty, SpreadResources.ResourceStrings2.GetString("ConditionalFormattingValue.EnterFormulaInvalid"));
             }
             // Starts from a placeholder formula of =0 that ApplyRule replaces with the entered
             // text.

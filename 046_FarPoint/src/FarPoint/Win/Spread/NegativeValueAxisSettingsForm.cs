@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
             picker.AddRecentSelectedColor((GrapeCity.Spreadsheet.Color)e.Result);
 
             var sheet = (SpreadWorksheet2)(object)workbook.ActiveSheet;
-            sheet.SheetView.RalraNo.zt = picker.RecentColors;
+            sheet.SheetView.RalraNo.ColorPalette = picker.RecentColors;
         }
 
         private void LoadResourceStrings()

@@ -422,7 +422,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
       // All four pickers share one recent-colour list with the owning spread. The colour handlers
       // write it back after each pick.
-      quickCl1.RecentColors = quickCl2.RecentColors = quickClBack.RecentColors = quickClFore.RecentColors = OwnerSpread.zt;
+      quickCl1.RecentColors = quickCl2.RecentColors = quickClBack.RecentColors = quickClFore.RecentColors = OwnerSpread.ColorPalette;
 
       // -1 means there is no incoming transparency to reapply on OK; OnOkClick checks for >= 0.
       if (gradientfore == null)
@@ -1419,7 +1419,7 @@ namespace FarPoint.Win.Spread.Dialogs
     {
       var cp = (ColorPicker) sender;
       cp.AddRecentSelectedColor((Color)e.Result);
-      OwnerSpread.zt = cp.RecentColors;
+      OwnerSpread.ColorPalette = cp.RecentColors;
 
       if (sender == quickCl1)
       {
@@ -1447,7 +1447,7 @@ namespace FarPoint.Win.Spread.Dialogs
       var cp = (ColorPicker) sender;
 
       cp.AddRecentSelectedColor((Color)e.Result);
-      OwnerSpread.zt = cp.RecentColors;
+      OwnerSpread.ColorPalette = cp.RecentColors;
 
       if (sender == quickClFore)
       {

@@ -14,7 +14,7 @@ internal class CachedAxisScope : IDisposable
 		if (sheet != null)
 		{
 			LinearRangeAxisCache axis = new LinearRangeAxis(sheet, sheet.ScaleDimensionX, false);
-			sheet.CachedLinearRangeAxisManager.m_a(axis);
+			sheet.CachedLinearRangeAxisManager.AddChild(axis);
 			this.linearAxis = axis;
 			this.sheetView = sheet;
 			((LinearRangeAxis)axis).m_a();
@@ -27,7 +27,7 @@ internal class CachedAxisScope : IDisposable
 		// Rectangle.Empty.
 		if (this.sheetView != null && this.linearAxis != null)
 		{
-			this.sheetView.CachedLinearRangeAxisManager.m_b(this.linearAxis);
+			this.sheetView.CachedLinearRangeAxisManager.RemoveChild(this.linearAxis);
 			this.sheetView = null;
 			this.linearAxis = null;
 		}
@@ -47,7 +47,7 @@ internal class CachedAxisScope : IDisposable
 			return -1;
 		}
 		int column;
-		this.linearAxis.m_n(position, false, out column, out offset);
+		this.linearAxis.FindColumnExtent(position, false, out column, out offset);
 		// A position past the last column is clamped to the last column instead of returning an
 		// out-of-range index.
 		if (column >= this.sheetView.ColumnCount)
@@ -67,7 +67,7 @@ internal class CachedAxisScope : IDisposable
 		int size = 0;
 		if (this.sheetView.ColumnCount > 0)
 		{
-			this.linearAxis.m_j(column, out start, out size);
+			this.linearAxis.GetColumnBounds(column, out start, out size);
 		}
 		// Only the horizontal extent is meaningful. Y and Height are -1.
 		return new Rectangle(start, -1, size, -1);
@@ -85,7 +85,7 @@ internal class CachedAxisScope : IDisposable
 		{
 			// The bounds of the last column give the total width as start plus size. With no
 			// columns, the width is 0.
-			this.linearAxis.m_j(this.sheetView.ColumnCount - 1, out start, out size);
+			this.linearAxis.GetColumnBounds(this.sheetView.ColumnCount - 1, out start, out size);
 		}
 		return new Rectangle(Point.Empty, new Size(start + size, 0));
 	}

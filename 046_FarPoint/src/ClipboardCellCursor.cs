@@ -51,9 +51,9 @@ internal class ClipboardCellCursor
         {
             this._helpers = new List<ICursorPosition>();
             // Empty stores get no enumerator at all; AddCursors drops the nulls.
-            DefaultSheetDataModel.DefaultSheetDataModelEnumerator notes = (model.cellNotes.Count == 0) ? null : model.EnumNotes;
-            DefaultSheetDataModel.DefaultSheetDataModelEnumerator tags = (model.cellTags.Count == 0) ? null : model.EnumTags;
-            DefaultSheetDataModel.DefaultSheetDataModelEnumerator errorTexts = (model.cellErrorTexts.Count == 0) ? null : model.EnumErrorText;
+            DefaultSheetDataModel.DefaultSheetDataModelEnumerator notes = (model.cellNotes.ElementCount == 0) ? null : model.EnumNotes;
+            DefaultSheetDataModel.DefaultSheetDataModelEnumerator tags = (model.cellTags.ElementCount == 0) ? null : model.EnumTags;
+            DefaultSheetDataModel.DefaultSheetDataModelEnumerator errorTexts = (model.cellErrorTexts.ElementCount == 0) ? null : model.EnumErrorText;
             DefaultSheetDataModel.DefaultSheetDataModelEnumerator values = model.EnumValues;
             DefaultSheetSpanModel.SpanCursor spans = spanModel.CreateCursor(startRow, startColumn, rowCount, columnCount);
             DefaultSparklineContainer.SparklineCellWalker sparklines = (sparklineContainer.IsEmpty) ? null : new DefaultSparklineContainer.SparklineCellWalker(sparklineContainer);

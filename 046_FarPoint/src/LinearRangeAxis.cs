@@ -28,8 +28,8 @@ internal class LinearRangeAxis : LinearRangeAxisCache {
             if (ralraNo != null) {
                 SpreadView view;
                 if ((view = ralraNo.GetRootWorkbook()) != null) {
-                    if (view.IsPinnedColumnAvailable()) this.columnSizes.m_j();
-                    if (view.IsPinnedRowAvailable()) this.rowSizes.m_j();
+                    if (view.IsPinnedColumnAvailable()) this.columnSizes.Clear();
+                    if (view.IsPinnedRowAvailable()) this.rowSizes.Clear();
                 }
             }
         }
@@ -37,11 +37,11 @@ internal class LinearRangeAxis : LinearRangeAxisCache {
         int startRow = 0, start = 0, previewSize = 0;
 
         if (this.zoomFactor != 1) {
-            for (int i = 0; i < this.rowSizes._a.Count; i++) {
-                SizeSegment item = this.rowSizes._a[i];
-                // Integer division. With a previous p_d of 100, p_d of 160 and p_b of 3, the
+            for (int i = 0; i < this.rowSizes.Runs.Count; i++) {
+                SizeSegment item = this.rowSizes.Runs[i];
+                // Integer division. With a previous EndOffset of 100, EndOffset of 160 and Count of 3, the
                 // result is 20. At zoom 1.5 that becomes 30, and start grows by 90.
-                int segmentSize = (item.p_d - startRow) / item.p_b;
+                int segmentSize = (item.EndOffset - startRow) / item.Count;
                 if ((segmentSize > 0) && this.sheetView.PreviewRowInfo.Visible) {
                     int dataHeight = segmentSize - this.sheetView.PreviewRowInfo.Height;
                     // The data and preview parts are rounded up separately, to match
@@ -52,21 +52,21 @@ internal class LinearRangeAxis : LinearRangeAxisCache {
                 else {
                     previewSize = (int)Math.Ceiling((double)(this.zoomFactor * segmentSize));
                 }
-                start += previewSize * item.p_b;
-                startRow = item.p_d;
-                this.rowSizes._a[i] = new SizeSegment(item.p_a, item.p_b, start);
+                start += previewSize * item.Count;
+                startRow = item.EndOffset;
+                this.rowSizes.Runs[i] = new SizeSegment(item.StartIndex, item.Count, start);
             }
             startRow = 0;
             start = 0;
             previewSize = 0;
-            for (int i = 0; i < this.columnSizes._a.Count; i++) {
-                SizeSegment item = this.columnSizes._a[i];
+            for (int i = 0; i < this.columnSizes.Runs.Count; i++) {
+                SizeSegment item = this.columnSizes.Runs[i];
                 // Columns have no preview part, so the whole per-item size is scaled and rounded
                 // up once.
-                previewSize = (int)Math.Ceiling((double)(((item.p_d - startRow) / item.p_b) * this.zoomFactor));
-                start += previewSize * item.p_b;
-                startRow = item.p_d;
-                this.columnSizes._a[i] = new SizeSegment(item.p_a, item.p_b, start);
+                previewSize = (int)Math.Ceiling((double)(((item.EndOffset - startRow) / item.Count) * this.zoomFactor));
+                start += previewSize * item.Count;
+                startRow = item.EndOffset;
+                this.columnSizes.Runs[i] = new SizeSegment(item.StartIndex, item.Count, start);
             }
         }
     }

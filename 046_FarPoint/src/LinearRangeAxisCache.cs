@@ -108,17 +108,17 @@ internal class LinearRangeAxisCache {
     /// </summary>
     public int GetColumnOffset(int column) {
         this.EnsureColumnsCached(column);
-        return this.columnSizes.m_p(column);
+        return this.columnSizes.GetOffset(column);
     }
 
     public int GetRowOffset(int row) {
         this.EnsureRowsCached(row);
-        return this.rowSizes.m_p(row);
+        return this.rowSizes.GetOffset(row);
     }
 
     public int GetZoomedColumnSize(int column) {
         this.EnsureColumnsCached(column);
-        return this.columnSizes.m_k(column);
+        return this.columnSizes.GetSize(column);
     }
 
     /// <summary>
@@ -127,48 +127,48 @@ internal class LinearRangeAxisCache {
     /// </summary>
     public int GetZoomedColumnSpan(int column, int count) {
         this.EnsureColumnsCached((column + count) - 1);
-        return this.columnSizes.m_m(column, count);
+        return this.columnSizes.GetSpan(column, count);
     }
 
     public int GetZoomedRowSize(int row) {
         this.EnsureRowsCached(row);
-        return this.rowSizes.m_k(row);
+        return this.rowSizes.GetSize(row);
     }
 
     public int GetZoomedRowSpan(int row, int count) {
         this.EnsureRowsCached((row + count) - 1);
-        return this.rowSizes.m_m(row, count);
+        return this.rowSizes.GetSpan(row, count);
     }
 
     public void GetColumnBounds(int column, out int offset, out int size) {
         this.EnsureColumnsCached(column);
-        this.columnSizes.m_q(column, out offset, out size);
+        this.columnSizes.GetBounds(column, out offset, out size);
     }
 
     public void GetColumnSpanBounds(int column, int count, out int offset, out int size) {
         this.EnsureColumnsCached((column + count) - 1);
-        this.columnSizes.m_r(column, count, out offset, out size);
+        this.columnSizes.GetSpanBounds(column, count, out offset, out size);
     }
 
     public void GetRowBounds(int row, out int offset, out int size) {
         this.EnsureRowsCached(row);
-        this.rowSizes.m_q(row, out offset, out size);
+        this.rowSizes.GetBounds(row, out offset, out size);
     }
 
     public void GetRowSpanBounds(int row, int count, out int offset, out int size) {
         this.EnsureRowsCached((row + count) - 1);
-        this.rowSizes.m_r(row, count, out offset, out size);
+        this.rowSizes.GetSpanBounds(row, count, out offset, out size);
     }
 
     /// <summary>
     /// Maps a pixel position to a column and the remaining offset inside it. If the cached lookup
-    /// stops at columnSizes.p_b, the walk goes on from there, computing widths and appending them
+    /// stops at columnSizes.CachedCount, the walk goes on from there, computing widths and appending them
     /// as runs until the position is reached. If it runs past the last column, column equals
     /// ColumnCount.
     /// </summary>
     public void FindColumnExtent(int position, bool allowBoundary, out int column, out int remainder) {
-        this.columnSizes.m_s(position, allowBoundary, out column, out remainder);
-        if (column == this.columnSizes.p_b) {
+        this.columnSizes.Find(position, allowBoundary, out column, out remainder);
+        if (column == this.columnSizes.CachedCount) {
             int runCount = 0;
             int runSize = 0;
             while (column < this.sheetView.ColumnCount) {
@@ -177,7 +177,7 @@ internal class LinearRangeAxisCache {
                     runSize = width;
                     runCount++;
                 } else {
-                    this.columnSizes.m_c(runCount, runSize);
+                    this.columnSizes.Append(runCount, runSize);
                     runSize = width;
                     runCount = 1;
                 }
@@ -193,7 +193,7 @@ internal class LinearRangeAxisCache {
             }
             // The last pending run is still open when the loop ends, so it must be flushed here.
             if (runCount > 0) {
-                this.columnSizes.m_c(runCount, runSize);
+                this.columnSizes.Append(runCount, runSize);
             }
         }
     }
@@ -202,8 +202,8 @@ internal class LinearRangeAxisCache {
     /// Row version of FindColumnExtent, with the same edge and boundary rules.
     /// </summary>
     public void FindRowExtent(int position, bool allowBoundary, out int row, out int remainder) {
-        this.rowSizes.m_s(position, allowBoundary, out row, out remainder);
-        if (row == this.rowSizes.p_b) {
+        this.rowSizes.Find(position, allowBoundary, out row, out remainder);
+        if (row == this.rowSizes.CachedCount) {
             int runCount = 0;
             int runSize = 0;
             while (row < this.sheetView.RowCount) {
@@ -214,7 +214,7 @@ internal class LinearRangeAxisCache {
                     runCount++;
                 }
                 else {
-                    this.rowSizes.m_c(runCount, runSize);
+                    this.rowSizes.Append(runCount, runSize);
                     runSize = height;
                     runCount = 1;
                 }
@@ -226,37 +226,37 @@ internal class LinearRangeAxisCache {
                 row++;
             }
             if (runCount > 0) {
-                this.rowSizes.m_c(runCount, runSize);
+                this.rowSizes.Append(runCount, runSize);
             }
         }
     }
     /// <summary>
     /// The range check applies even when the index is already cached. Only indexes from
-    /// columnSizes.p_b up to column are computed.
+    /// columnSizes.CachedCount up to column are computed.
     /// </summary>
     private void EnsureColumnsCached(int column) {
         if ((column < 0) || (column >= this.sheetView.ColumnCount)) {
             throw new IndexOutOfRangeException();
         }
-        if (column >= this.columnSizes.p_b) {
+        if (column >= this.columnSizes.CachedCount) {
             int runCount = 0;
             int runSize = 0;
             // Consecutive equal widths are merged into one count and size pair. Widths 20, 20, 0,
             // 20 are appended as (2,20), (1,0), (1,20), in index order.
-            for (int i = this.columnSizes.p_b; i <= column; i++) {
+            for (int i = this.columnSizes.CachedCount; i <= column; i++) {
                 int width = this.ComputeColumnWidth(i);
                 if ((runCount == 0) || (runSize == width)) {
                     runSize = width;
                     runCount++;
                 }
                 else {
-                    this.columnSizes.m_c(runCount, runSize);
+                    this.columnSizes.Append(runCount, runSize);
                     runSize = width;
                     runCount = 1;
                 }
             }
             if (runCount > 0) {
-                this.columnSizes.m_c(runCount, runSize);
+                this.columnSizes.Append(runCount, runSize);
             }
         }
     }
@@ -264,23 +264,23 @@ internal class LinearRangeAxisCache {
         if ((row < 0) || (row >= this.sheetView.RowCount)) {
             throw new IndexOutOfRangeException();
         }
-        if (row >= this.rowSizes.p_b) {
+        if (row >= this.rowSizes.CachedCount) {
             int runCount = 0;
             int runSize = 0;
-            for (int i = this.rowSizes.p_b; i <= row; i++) {
+            for (int i = this.rowSizes.CachedCount; i <= row; i++) {
                 int height = this.ComputeRowHeight(i);
                 if ((runCount == 0) || (runSize == height)) {
                     runSize = height;
                     runCount++;
                 }
                 else {
-                    this.rowSizes.m_c(runCount, runSize);
+                    this.rowSizes.Append(runCount, runSize);
                     runSize = height;
                     runCount = 1;
                 }
             }
             if (runCount > 0) {
-                this.rowSizes.m_c(runCount, runSize);
+                this.rowSizes.Append(runCount, runSize);
             }
         }
     }
@@ -305,12 +305,12 @@ internal class LinearRangeAxisCache {
     #region Public Method
     public int FindVisibleColumnFrom(int column, bool strict) {
         this.EnsureColumnsCached(column);
-        return this.columnSizes.m_t(column, strict);
+        return this.columnSizes.FindVisibleBackward(column, strict);
     }
 
     public int FindVisibleRowFrom(int row, bool strict) {
         this.EnsureRowsCached(row);
-        return this.rowSizes.m_t(row, strict);
+        return this.rowSizes.FindVisibleBackward(row, strict);
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ internal class LinearRangeAxisCache {
         }
         // -1 from the cached search means the rest of the range is not cached yet and has to be
         // walked.
-        int found = this.columnSizes.m_u(column, strict);
+        int found = this.columnSizes.FindVisibleForward(column, strict);
         if (found != -1) {
             if (found < end) {
                 return found;
@@ -342,14 +342,14 @@ internal class LinearRangeAxisCache {
         int runCount = 0;
         int runSize = 0;
         // The walk stops at the first positive width, so the cache grows only up to that column.
-        for (int i = this.columnSizes.p_b; i < end; i++) {
+        for (int i = this.columnSizes.CachedCount; i < end; i++) {
             int width = this.ComputeColumnWidth(i);
             if ((runCount == 0) || (runSize == width)) {
                 runSize = width;
                 runCount++;
             }
             else {
-                this.columnSizes.m_c(runCount, runSize);
+                this.columnSizes.Append(runCount, runSize);
                 runSize = width;
                 runCount = 1;
             }
@@ -359,7 +359,7 @@ internal class LinearRangeAxisCache {
             }
         }
         if (runCount > 0) {
-            this.columnSizes.m_c(runCount, runSize);
+            this.columnSizes.Append(runCount, runSize);
         }
         return found;
     }
@@ -374,7 +374,7 @@ internal class LinearRangeAxisCache {
         if ((count <= 0) || (end > this.sheetView.RowCount)) {
             throw new IndexOutOfRangeException();
         }
-        int found = this.rowSizes.m_u(row, strict);
+        int found = this.rowSizes.FindVisibleForward(row, strict);
         if (found != -1) {
             if (found < end) {
                 return found;
@@ -383,14 +383,14 @@ internal class LinearRangeAxisCache {
         }
         int runCount = 0;
         int runSize = 0;
-        for (int i = this.rowSizes.p_b; i < end; i++) {
+        for (int i = this.rowSizes.CachedCount; i < end; i++) {
             int height = this.ComputeRowHeight(i);
             if ((runCount == 0) || (runSize == height)) {
                 runSize = height;
                 runCount++;
             }
             else {
-                this.rowSizes.m_c(runCount, runSize);
+                this.rowSizes.Append(runCount, runSize);
                 runSize = height;
                 runCount = 1;
             }
@@ -400,7 +400,7 @@ internal class LinearRangeAxisCache {
             }
         }
         if (runCount > 0) {
-            this.rowSizes.m_c(runCount, runSize);
+            this.rowSizes.Append(runCount, runSize);
         }
         return found;
     }
@@ -412,20 +412,20 @@ internal class LinearRangeAxisCache {
             throw new IndexOutOfRangeException();
         }
         // Always searches with strict set to true.
-        int found = this.columnSizes.m_u(column, true);
+        int found = this.columnSizes.FindVisibleForward(column, true);
         if (found != -1) {
             return (found < end);
         }
         int runCount = 0;
         int runSize = 0;
-        for (int i = this.columnSizes.p_b; i < end; i++) {
+        for (int i = this.columnSizes.CachedCount; i < end; i++) {
             int width = this.ComputeColumnWidth(i);
             if ((runCount == 0 ) || (runSize == width)) {
                 runSize = width;
                 runCount++;
             }
             else {
-                this.columnSizes.m_c(runCount, runSize);
+                this.columnSizes.Append(runCount, runSize);
                 runSize = width;
                 runCount = 1;
             }
@@ -435,7 +435,7 @@ internal class LinearRangeAxisCache {
             }
         }
         if (runCount > 0) {
-            this.columnSizes.m_c(runCount, runSize);
+            this.columnSizes.Append(runCount, runSize);
         }
         return (found != -1);
     }
@@ -446,20 +446,20 @@ internal class LinearRangeAxisCache {
         if ((count <= 0) || (end > this.sheetView.RowCount)) {
             throw new IndexOutOfRangeException();
         }
-        int found = this.rowSizes.m_u(row, true);
+        int found = this.rowSizes.FindVisibleForward(row, true);
         if (found != -1) {
             return (found < end);
         }
         int runCount = 0;
         int runSize = 0;
-        for (int i = this.rowSizes.p_b; i < end; i++) {
+        for (int i = this.rowSizes.CachedCount; i < end; i++) {
             int height = this.ComputeRowHeight(i);
             if ((runCount == 0 ) || (runSize == height)) {
                 runSize = height;
                 runCount++;
             }
             else {
-                this.rowSizes.m_c(runCount, runSize);
+                this.rowSizes.Append(runCount, runSize);
                 runSize = height;
                 runCount = 1;
             }
@@ -469,7 +469,7 @@ internal class LinearRangeAxisCache {
             }
         }
         if (runCount > 0) {
-            this.rowSizes.m_c(runCount, runSize);
+            this.rowSizes.Append(runCount, runSize);
         }
         return (found != -1);
     }
@@ -479,11 +479,11 @@ internal class LinearRangeAxisCache {
     }
 
     /// <summary>
-    /// Recomputes only indexes below rowSizes.p_b. Rows not yet cached are computed later on demand
+    /// Recomputes only indexes below rowSizes.CachedCount. Rows not yet cached are computed later on demand
     /// anyway.
     /// </summary>
     private void ResetRowSizesCore(int row, int count, bool propagate) {
-        int end = Math.Min(this.rowSizes.p_b, row + count);
+        int end = Math.Min(this.rowSizes.CachedCount, row + count);
         int start = row;
         int runCount = 0;
         int runSize = 0;
@@ -494,14 +494,14 @@ internal class LinearRangeAxisCache {
                 runCount++;
             }
             else {
-                this.rowSizes.m_o(start, runCount, runSize);
+                this.rowSizes.SetSizes(start, runCount, runSize);
                 start = i;
                 runSize = height;
                 runCount = 1;
             }
         }
         if (runCount > 0) {
-            this.rowSizes.m_o(start, runCount, runSize);
+            this.rowSizes.SetSizes(start, runCount, runSize);
         }
         // MoveRows passes false because it forwards the move to each child itself. Each child then
         // resets once rather than twice.
@@ -517,7 +517,7 @@ internal class LinearRangeAxisCache {
     }
 
     private void ResetColumnSizesCore(int column, int count, bool propagate) {
-        int end = Math.Min(this.columnSizes.p_b, column + count);
+        int end = Math.Min(this.columnSizes.CachedCount, column + count);
         int start = column;
         int runCount = 0;
         int runSize = 0;
@@ -528,14 +528,14 @@ internal class LinearRangeAxisCache {
                 runCount++;
             }
             else {
-                this.columnSizes.m_o(start, runCount, runSize);
+                this.columnSizes.SetSizes(start, runCount, runSize);
                 start = i;
                 runSize = width;
                 runCount = 1;
             }
         }
         if (runCount > 0) {
-            this.columnSizes.m_o(start, runCount, runSize);
+            this.columnSizes.SetSizes(start, runCount, runSize);
         }
         if (propagate) {
             foreach (var item in this.children) {
@@ -545,11 +545,11 @@ internal class LinearRangeAxisCache {
     }
 
     /// <summary>
-    /// Recomputes the whole range from row, with no clamp at rowSizes.p_b, but only when row is
+    /// Recomputes the whole range from row, with no clamp at rowSizes.CachedCount, but only when row is
     /// below it.
     /// </summary>
     public void UpdateRowSizes(int row, int count) {
-        if (row < this.rowSizes.p_b) {
+        if (row < this.rowSizes.CachedCount) {
             int end = row + count;
             int start = row;
             int runCount = 0;
@@ -561,14 +561,14 @@ internal class LinearRangeAxisCache {
                     runCount++;
                 }
                 else {
-                    this.rowSizes.m_g(start, runCount, runSize);
+                    this.rowSizes.SetSizes(start, runCount, runSize);
                     start = i;
                     runSize = height;
                     runCount = 1;
                 }
             }
             if (runCount > 0) {
-                this.rowSizes.m_g(start, runCount, runSize);
+                this.rowSizes.SetSizes(start, runCount, runSize);
             }
         }
         // Children are always told, since a child's cache may cover rows this one has not reached.
@@ -578,7 +578,7 @@ internal class LinearRangeAxisCache {
     }
 
     public void UpdateColumnSizes(int column, int count) {
-        if (column < this.columnSizes.p_b) {
+        if (column < this.columnSizes.CachedCount) {
             int end = column + count;
             int start = column;
             int runCount = 0;
@@ -590,14 +590,14 @@ internal class LinearRangeAxisCache {
                     runCount++;
                 }
                 else {
-                    this.columnSizes.m_g(start, runCount, runSize);
+                    this.columnSizes.SetSizes(start, runCount, runSize);
                     start = i;
                     runSize = width;
                     runCount = 1;
                 }
             }
             if (runCount > 0) {
-                this.columnSizes.m_g(start, runCount, runSize);
+                this.columnSizes.SetSizes(start, runCount, runSize);
             }
         }
         foreach (var item in this.children) {
@@ -610,8 +610,8 @@ internal class LinearRangeAxisCache {
     /// dropped and computed again on demand. Children are always told.
     /// </summary>
     public void InsertRows(int row, int count) {
-        if (row < this.rowSizes.p_b) {
-            this.rowSizes.m_i(row, this.rowSizes.p_b - row);
+        if (row < this.rowSizes.CachedCount) {
+            this.rowSizes.RemoveRange(row, this.rowSizes.CachedCount - row);
         }
         foreach (var item in this.children) {
             item.InsertRows(row, count);
@@ -619,8 +619,8 @@ internal class LinearRangeAxisCache {
     }
 
     public void InsertColumns(int column, int count) {
-        if (column < this.columnSizes.p_b) {
-            this.columnSizes.m_i(column, this.columnSizes.p_b - column);
+        if (column < this.columnSizes.CachedCount) {
+            this.columnSizes.RemoveRange(column, this.columnSizes.CachedCount - column);
         }
         foreach (var item in this.children) {
             item.InsertColumns(column, count);
@@ -631,9 +631,9 @@ internal class LinearRangeAxisCache {
     /// Drops only the cached part of the range. Children are always told.
     /// </summary>
     public void RemoveRowSizes(int row, int count) {
-        if (row < this.rowSizes.p_b) {
-            int end = Math.Min(this.rowSizes.p_b, row + count);
-            this.rowSizes.m_i(row, end - row);
+        if (row < this.rowSizes.CachedCount) {
+            int end = Math.Min(this.rowSizes.CachedCount, row + count);
+            this.rowSizes.RemoveRange(row, end - row);
         }
         foreach (var item in this.children) {
             item.RemoveRowSizes(row, count);
@@ -641,9 +641,9 @@ internal class LinearRangeAxisCache {
     }
 
     public void RemoveColumnSizes(int column, int count) {
-        if (column < this.columnSizes.p_b) {
-            int end = Math.Min(this.columnSizes.p_b, column + count);
-            this.columnSizes.m_i(column, end - column);
+        if (column < this.columnSizes.CachedCount) {
+            int end = Math.Min(this.columnSizes.CachedCount, column + count);
+            this.columnSizes.RemoveRange(column, end - column);
         }
         foreach (var group in this.children) {
             group.RemoveColumnSizes(column, count);
@@ -664,7 +664,7 @@ internal class LinearRangeAxisCache {
         {
             throw new IndexOutOfRangeException();
         }
-        int cached = this.rowSizes.p_b;
+        int cached = this.rowSizes.CachedCount;
         int lower = Math.Min(from, to);
         int upper = Math.Max(from, to);
         if (lower < cached) {
@@ -686,7 +686,7 @@ internal class LinearRangeAxisCache {
         {
             throw new IndexOutOfRangeException();
         }
-        int cached = this.columnSizes.p_b;
+        int cached = this.columnSizes.CachedCount;
         int lower = Math.Min(from, to);
         int upper = Math.Max(from, to);
         if (lower < cached) {
@@ -721,10 +721,10 @@ internal class LinearRangeAxisCache {
     /// </summary>
     public void InvalidateCachesFor(bool rows, bool columns) {
         if (rows) {
-            this.rowSizes.m_j();
+            this.rowSizes.Clear();
         }
         if (columns) {
-            this.columnSizes.m_j();
+            this.columnSizes.Clear();
         }
         foreach (var item in this.children) {
             item.InvalidateCachesFor(rows, columns);

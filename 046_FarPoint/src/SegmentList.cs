@@ -1,271 +1,290 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 
-// Taken from 044_FarPoint/src/Definition.cs (which holds more types that 046 has in files of its own).
 /// <summary>
-/// The lookups here scan the list in order. Span and GetNearestSegment assume the items are in
-/// ascending Origin order.
+/// Sizes of the items of one axis (row heights or column widths) for the indexes 0 .. CachedCount - 1,
+/// kept as runs of equal size in index order (see <see cref="SizeSegment"/>). LinearRangeAxisCache
+/// appends runs as it computes sizes and asks here for offsets, sizes and the item at a pixel.
 /// </summary>
-class SegmentList : List<SheetSegment>
+internal class SegmentList
 {
-	#region Basic properties
-	public int Span
+	private readonly List<SizeSegment> runs;
+
+	public SegmentList()
+	{
+		this.runs = new List<SizeSegment>();
+	}
+
+	public SegmentList(SegmentList source)
+	{
+		this.runs = new List<SizeSegment>(source.runs);
+	}
+
+	/// <summary>
+	/// The runs themselves; a zoomed axis rescales their offsets in place.
+	/// </summary>
+	internal List<SizeSegment> Runs
+	{
+		get { return this.runs; }
+	}
+
+	/// <summary>
+	/// Number of leading indexes whose size is known; the next size to compute is at this index.
+	/// </summary>
+	public int CachedCount
 	{
 		get
 		{
-			if (this.Count > 0)
+			if (this.runs.Count == 0)
 			{
-				SheetSegment start = GetFirst();
-				if (start != null)
-				{
-					SheetSegment end = GetLast();
-					// Measured from the first origin to the end of the last body. The tail of the
-					// last segment is not counted. For origins 0 and 40 with a last size of 20 the
-					// span is 60.
-					return end.Origin - start.Origin + end.Size;
-				}
+				return 0;
 			}
+			SizeSegment last = this.runs[this.runs.Count - 1];
+			return last.StartIndex + last.Count;
+		}
+	}
+
+	public void Clear()
+	{
+		this.runs.Clear();
+	}
+
+	/// <summary>
+	/// Adds count items of the given size after the cached ones; joins the last run when it has the
+	/// same size.
+	/// </summary>
+	public void Append(int count, int size)
+	{
+		if (count <= 0)
+		{
+			return;
+		}
+		int last = this.runs.Count - 1;
+		if (last >= 0 && this.GetRunSize(last) == size)
+		{
+			SizeSegment run = this.runs[last];
+			this.runs[last] = new SizeSegment(run.StartIndex, run.Count + count, run.EndOffset + count * size);
+			return;
+		}
+		this.runs.Add(new SizeSegment(this.CachedCount, count, this.GetRunStartOffset(this.runs.Count) + count * size));
+	}
+
+	public int GetOffset(int index)
+	{
+		int run = this.FindRun(index);
+		return this.GetRunStartOffset(run) + (index - this.runs[run].StartIndex) * this.GetRunSize(run);
+	}
+
+	public int GetSize(int index)
+	{
+		return this.GetRunSize(this.FindRun(index));
+	}
+
+	/// <summary>
+	/// Total size of the count items from index on; 0 for a count of 0 or less.
+	/// </summary>
+	public int GetSpan(int index, int count)
+	{
+		if (count <= 0)
+		{
 			return 0;
 		}
-	}
-	#endregion Basic properties
-
-	public SheetSegment FindSegment(int position)
-	{
-		int index;
-		return FindSegmentIndex(position, out index);
+		int last = index + count - 1;
+		return this.GetOffset(last) + this.GetSize(last) - this.GetOffset(index);
 	}
 
-	// return the index
-	internal SheetSegment FindSegmentIndex(int position, out int i)
+	public void GetBounds(int index, out int offset, out int size)
 	{
-		// Returns null and leaves i at -1 when no item has that Index. On duplicates the first
-		// match wins.
-		i = -1;
-		for (int j = 0, count = this.Count; j < count; j++)
+		int run = this.FindRun(index);
+		size = this.GetRunSize(run);
+		offset = this.GetRunStartOffset(run) + (index - this.runs[run].StartIndex) * size;
+	}
+
+	public void GetSpanBounds(int index, int count, out int offset, out int size)
+	{
+		offset = this.GetOffset(index);
+		size = this.GetSpan(index, count);
+	}
+
+	/// <summary>
+	/// Maps a pixel position to the cached item holding it and the offset inside that item. A
+	/// position on an item's far edge belongs to the next item; zero-size items are passed over
+	/// unless allowBoundary is set and the position falls on their edge. Past the cached items, index
+	/// is CachedCount and remainder what is left of the position after them.
+	/// </summary>
+	public void Find(int position, bool allowBoundary, out int index, out int remainder)
+	{
+		remainder = position;
+		for (int run = 0; run < this.runs.Count; run++)
 		{
-			SheetSegment item = this[j];
-			if (item.Index == position)
+			SizeSegment segment = this.runs[run];
+			int size = this.GetRunSize(run);
+			if (size > 0)
 			{
-				i = j;
-				return item;
-			}
-		}
-		return null;
-	}
-
-	internal SheetSegment FindPreviousVisible(int position)
-	{
-		int index;
-		return FindPreviousVisibleSegment(position, out index);
-	}
-
-	// Return the previous item that is visible
-	// O(N)
-	internal SheetSegment FindPreviousVisibleSegment(int position, out int i)
-	{
-		SheetSegment ret = FindSegmentIndex(position, out i);
-		if (i == -1)
-		{
-			return null;
-		}
-		else if (ret.Size > 0)
-		{
-			return ret;
-		}
-		else if (i - 1 > 0)
-		{
-			for (int j = i - 1; j >= 0; j--)
-			{
-				ret = this[j];
-				if (ret.Size > 0)
+				if (remainder < 0)
 				{
-					i = j;
-					return ret;
+					index = segment.StartIndex;
+					return;
 				}
-			}
-		}
-		return null;
-	}
-
-	internal SheetSegment FindNextVisible(int position)
-	{
-		int i;
-		return FindNextVisibleSegment(position, out i);
-	}
-
-	// Return the next item that is visible
-	// O(N)
-	internal SheetSegment FindNextVisibleSegment(int position, out int i)
-	{
-		SheetSegment ret = FindSegmentIndex(position, out i);
-		if (i == -1)
-		{
-			return null;
-		}
-		if (ret.Size > 0)
-		{
-			return ret;
-		}
-		int count = this.Count;
-		if (i + 1 < count)
-		{
-			for (int j = i + 1; j < count; j++)
-			{
-				ret = this[j];
-				if (ret.Size > 0)
+				int step = remainder / size;
+				if (step < segment.Count)
 				{
-					i = j;
-					return ret;
+					index = segment.StartIndex + step;
+					remainder -= step * size;
+					return;
 				}
+				remainder -= segment.Count * size;
+			}
+			else if (remainder < 0 || (remainder == 0 && allowBoundary))
+			{
+				index = segment.StartIndex;
+				return;
 			}
 		}
-		return null;
+		index = this.CachedCount;
 	}
 
-	// Find item at pixel, only one candidate is returned 
-	// O(N)
-	public SheetSegment GetSegmentAt(int pixel)
+	/// <summary>
+	/// First cached index from index on with a size above zero, -1 when the cached items hold none
+	/// (the caller then goes on past CachedCount). Not strict: index itself, hidden or not.
+	/// </summary>
+	public int FindVisibleForward(int index, bool strict)
 	{
-		for (int i = 0, count = this.Count; i < count; i++)
+		if (!strict)
 		{
-			SheetSegment item = this[i];
-			if (item != null && item.ContainsIndex(pixel))
+			return index < this.CachedCount ? index : -1;
+		}
+		for (int run = index < this.CachedCount ? this.FindRun(index) : this.runs.Count; run < this.runs.Count; run++)
+		{
+			if (this.GetRunSize(run) > 0)
 			{
-				return item;
+				return Math.Max(index, this.runs[run].StartIndex);
 			}
 		}
-		return null;
+		return -1;
 	}
 
-	public SheetSegment GetNearest(int pixel)
+	/// <summary>
+	/// Last index at or before index with a size above zero, -1 when there is none. Not strict:
+	/// index itself, hidden or not.
+	/// </summary>
+	public int FindVisibleBackward(int index, bool strict)
 	{
-		return GetNearestSegment(pixel, false);
+		if (!strict)
+		{
+			return index;
+		}
+		for (int run = this.FindRun(index); run >= 0; run--)
+		{
+			if (this.GetRunSize(run) > 0)
+			{
+				SizeSegment segment = this.runs[run];
+				return Math.Min(index, segment.StartIndex + segment.Count - 1);
+			}
+		}
+		return -1;
 	}
 
-	internal SheetSegment GetNearestSegment(int pixel, bool next)
+	/// <summary>
+	/// Gives the count items from start on the given size; items past CachedCount join the cache.
+	/// </summary>
+	public void SetSizes(int start, int count, int size)
 	{
-		int count = this.Count;
-		for (int i = 0; i < count; i++)
+		if (count <= 0)
 		{
-			SheetSegment item = this[i];
-			// First pass: any item whose body or tail covers the pixel. Hidden items with a tail
-			// still match here.
-			if (item.Origin <= pixel && item.TotalEnd > pixel)
-			{
-				return item;
-			}
+			return;
 		}
-		if (0 < count)
-		{
-
-			// get the first
-			if (pixel < this[0].Origin)
-			{
-				// Before the first item. With next set, zero-size leading items are skipped, and
-				// the result is null when every item is hidden.
-				if (next)
-				{
-					int startIndex = 0;
-					while (startIndex < count && this[startIndex].Size == 0)
-					{
-						startIndex++;
-					}
-					if (startIndex == count)
-					{
-						return null;
-					}
-					return this[startIndex];
-				}
-				return this[0];
-			}
-			// get the last
-			else if (this[count - 1].Origin + this[count - 1].Size <= pixel)
-			{
-				if (next)
-				{
-					int endIndex = count - 1;
-					while (endIndex > -1 && this[endIndex].Size == 0)
-					{
-						endIndex--;
-					}
-					if (endIndex == -1)
-					{
-						return null;
-					}
-					return this[endIndex];
-				}
-				return this[count - 1];
-			}
-			return null;
-		}
-		return null;
+		this.Rebuild(start, count, size);
 	}
 
-	// return null if no such appropriate item
-	internal SheetSegment GetFirst()
+	/// <summary>
+	/// Takes the count items from start on out of the cache; the later ones move down by count.
+	/// </summary>
+	public void RemoveRange(int start, int count)
 	{
-		for (int i = 0, count = this.Count; i < count; i++)
+		if (count <= 0)
 		{
-			if (this[i] != null)
-			{
-				return this[i];
-			}
+			return;
 		}
-		return null;
+		this.Rebuild(start, count, -1);
 	}
 
-	internal SheetSegment GetLast()
+	/// <summary>
+	/// Lays the runs out again with the items [start, start + count) replaced by items of newSize, or
+	/// removed when newSize is negative. Runs of equal size that come to touch are joined.
+	/// </summary>
+	private void Rebuild(int start, int count, int newSize)
 	{
-		for (int i = this.Count - 1; i >= 0; i--)
+		int end = start + count;
+		List<int> counts = new List<int>();
+		List<int> sizes = new List<int>();
+		for (int run = 0; run < this.runs.Count; run++)
 		{
-			if (this[i] != null)
+			SizeSegment segment = this.runs[run];
+			int before = Math.Min(segment.Count, start - segment.StartIndex);
+			if (before > 0)
 			{
-				return this[i];
+				counts.Add(before);
+				sizes.Add(this.GetRunSize(run));
 			}
 		}
-		return null;
+		if (newSize >= 0)
+		{
+			counts.Add(count);
+			sizes.Add(newSize);
+		}
+		for (int run = 0; run < this.runs.Count; run++)
+		{
+			SizeSegment segment = this.runs[run];
+			int after = Math.Min(segment.Count, segment.StartIndex + segment.Count - end);
+			if (after > 0)
+			{
+				counts.Add(after);
+				sizes.Add(this.GetRunSize(run));
+			}
+		}
+		this.runs.Clear();
+		for (int i = 0; i < counts.Count; i++)
+		{
+			this.Append(counts[i], sizes[i]);
+		}
 	}
 
-	// return the starting item
-	public SheetSegment GetFirstByOrigin(bool leadingFirst = true)
+	/// <summary>
+	/// Run holding index (binary search on the start indexes). An index outside the cached items
+	/// throws IndexOutOfRangeException.
+	/// </summary>
+	private int FindRun(int index)
 	{
-		int index = -1;
-		for (int i = 0, count = this.Count; i < count; i++)
+		if (index < 0 || index >= this.CachedCount)
 		{
-			// The lowest Origin wins. On a tie, leadingFirst keeps the earliest item in the list,
-			// while false picks the highest Index.
-			if (-1 == index
-				 || this[i].Origin < this[index].Origin
-				 || (!leadingFirst && this[i].Origin == this[index].Origin && this[i].Index > this[index].Index))
+			throw new IndexOutOfRangeException();
+		}
+		int low = 0;
+		int high = this.runs.Count - 1;
+		while (low < high)
+		{
+			int middle = (low + high + 1) / 2;
+			if (this.runs[middle].StartIndex <= index)
 			{
-				index = i;
+				low = middle;
+			}
+			else
+			{
+				high = middle - 1;
 			}
 		}
-		if (index == -1)
-		{
-			return null;
-		}
-		return this[index];
+		return low;
 	}
 
-	public SheetSegment GetLastByOrigin(bool leadingFirst = true)
+	private int GetRunStartOffset(int run)
 	{
-		int index = -1;
-		for (int i = 0, count = this.Count; i < count; i++)
-		{
-			if (-1 == index
-				 || this[i].Origin > this[index].Origin
-				 || (leadingFirst && this[i].Origin == this[index].Origin && this[i].Index > this[index].Index))
-			{
-				index = i;
-			}
-		}
-		if (-1 == index)
-		{
-			return null;
-		}
-		return this[index];
+		return run == 0 ? 0 : this.runs[run - 1].EndOffset;
+	}
+
+	private int GetRunSize(int run)
+	{
+		SizeSegment segment = this.runs[run];
+		return (segment.EndOffset - this.GetRunStartOffset(run)) / segment.Count;
 	}
 }

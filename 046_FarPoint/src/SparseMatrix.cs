@@ -357,6 +357,16 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
         DataRowLimit = Math.Max(0, this.rows.PopulatedEnd - 1);
     }
 
+    /// <summary>
+    /// Called after the cells held here were changed from outside (moved, copied or cleared with
+    /// the sheet): the data bounds are measured again and Changed is raised.
+    /// </summary>
+    internal void NotifyUpdate()
+    {
+        UpdateDataBounds();
+        OnChanged(EventArgs.Empty);
+    }
+
     internal int GetRowDataLength(int row)
     {
         SparseArray2 node = rows[row + 1] as SparseArray2;

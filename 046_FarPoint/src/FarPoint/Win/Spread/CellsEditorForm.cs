@@ -1417,7 +1417,7 @@ namespace FarPoint.Win.Spread
                 // them before the drawing layout is updated.
                 this.ApplyRangeGroups(target, true);
                 this.ApplyRangeGroups(target, false);
-                target.CachedLinearRangeAxisManager.Rebuild();
+                target.CachedLinearRangeAxisManager.InvalidateCaches();
                 target.DrawingContainer.RefreshAllShapes(false);
                 // The source sheet's original named style collection is put back, because loading
                 // the models may have carried different styles.
@@ -1468,11 +1468,11 @@ namespace FarPoint.Win.Spread
                         RangeGroupInfo rangeGroupInfo2 = array[j];
                         if (shift)
                         {
-                            sheet.CachedLinearRangeAxisManager.AddRowGroup(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1);
+                            sheet.CachedLinearRangeAxisManager.ResetRowSizes(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1);
                         }
                         else
                         {
-                            sheet.CachedLinearRangeAxisManager.AddColumnGroup(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1);
+                            sheet.CachedLinearRangeAxisManager.ResetColumnSizes(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1);
                         }
                         sheet.DrawingContainer.UpdateShapesForRangeGroup(rangeGroupInfo2.Start, rangeGroupInfo2.End - rangeGroupInfo2.Start + 1,
                             rangeGroupInfo2.State == GroupState.Expanded, shift, null);

@@ -385,16 +385,16 @@ namespace FarPoint.Win.Spread
                     radv = rowFilter;
                     different = true;
                 }
-                if ((radv is StyleRowFilter) && (styleModel is IFilteredRowSupport2) && different)
+                if ((radv is StyleRowFilter) && (styleModel is FarPoint.Win.Spread.Model.IFilteredRowSupport2) && different)
                 {
-                    IFilteredRowSupport2 frs = (IFilteredRowSupport2)styleModel;
+                    FarPoint.Win.Spread.Model.IFilteredRowSupport2 frs = (FarPoint.Win.Spread.Model.IFilteredRowSupport2)styleModel;
                     // clear all the filtered row styles
                     for (int i = startViewRow; i <= endViewRow; i++)
                         frs.RemoveFilterRowFormats(i);
                 }
-                else if ((radv is StyleRowFilter) && (styleModel is IFilteredRowSupport))
+                else if ((radv is StyleRowFilter) && (styleModel is FarPoint.Win.Spread.Model.IFilteredRowSupport))
                 {
-                    IFilteredRowSupport frs = (IFilteredRowSupport)styleModel;
+                    FarPoint.Win.Spread.Model.IFilteredRowSupport frs = (FarPoint.Win.Spread.Model.IFilteredRowSupport)styleModel;
                     // clear all the filtered row styles
                     frs.ClearFilterRowFormats();
                 }
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    if (radv is StyleRowFilter && styleModel is IFilteredRowSupport)
+                    if (radv is StyleRowFilter && styleModel is FarPoint.Win.Spread.Model.IFilteredRowSupport)
                     {
                         StyleRowFilter srf = (StyleRowFilter)radv;
                         // int.MinValue marks a style that is not set; rows whose style is unset

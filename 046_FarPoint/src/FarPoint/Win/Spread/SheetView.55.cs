@@ -158,9 +158,9 @@ namespace FarPoint.Win.Spread
                         // result.
                         if (copied)
                         {
-                            copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Copy(-1, col0, -1, col1, -1, colCount, opt, (GrapeCity.Spreadsheet.IWorksheet)null));
+                            copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Copy(-1, col0, -1, col1, -1, colCount, opt, (GrapeCity.Spreadsheet.Worksheet)null));
                             if (copied)
-                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Copy(-1, col0, -1, col1, -1, colCount, opt, (GrapeCity.Spreadsheet.IWorksheet)null));
+                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Copy(-1, col0, -1, col1, -1, colCount, opt, (GrapeCity.Spreadsheet.Worksheet)null));
                         }
                         // If an engine step failed, ThrowIfFailed raises its error using the
                         // stored result. This happens before any of the model-level copies below.
@@ -354,9 +354,9 @@ namespace FarPoint.Win.Spread
                             }
                             if (copied)
                             {
-                                copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Copy(-1, i_0, -1, i_1, -1, 1, opt, (GrapeCity.Spreadsheet.IWorksheet)null);
+                                copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnHeader.Copy(-1, i_0, -1, i_1, -1, 1, opt, (GrapeCity.Spreadsheet.Worksheet)null);
                                 if (copied)
-                                    copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Copy(-1, i_0, -1, i_1, -1, 1, opt, (GrapeCity.Spreadsheet.IWorksheet)null);
+                                    copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Copy(-1, i_0, -1, i_1, -1, 1, opt, (GrapeCity.Spreadsheet.Worksheet)null);
                             }
                             // The range-capable data, style and axis models are copied only on the
                             // first column of the loop and then marked done. Later columns do not
@@ -832,7 +832,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (copied)
                         {
-                            copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Copy(row0, -1, row1, -1, rowCount, -1, opt, (GrapeCity.Spreadsheet.IWorksheet)null));
+                            copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Copy(row0, -1, row1, -1, rowCount, -1, opt, (GrapeCity.Spreadsheet.Worksheet)null));
                         }
                         if (!copied)
                             ActionExceptions.ThrowIfFailed<object>(ref result);
@@ -955,7 +955,7 @@ namespace FarPoint.Win.Spread
                             }
                             if (copied)
                             {
-                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Copy(i_0, -1, i_1, -1, 1, -1, opt, (GrapeCity.Spreadsheet.IWorksheet)null));
+                                copied = (bool)(result = (GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.RowHeader.Copy(i_0, -1, i_1, -1, 1, -1, opt, (GrapeCity.Spreadsheet.Worksheet)null));
                             }
                             // Unlike the column fallback, each per-row engine copy checks its
                             // result and throws right away on failure.

@@ -127,10 +127,10 @@ namespace FarPoint.Win.Spread
               if (actionResult.Success)
               {
                 actionResult = Worksheet.ColumnHeader.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
-                  (GrapeCity.Spreadsheet.IWorksheet) null);
+                  (GrapeCity.Spreadsheet.Worksheet) null);
                 if (actionResult.Success)
                   actionResult = Worksheet.ColumnFooter.Move(-1, fromColumn, -1, toColumn, -1, columnCount, manipulationOptions,
-                    (GrapeCity.Spreadsheet.IWorksheet) null);
+                    (GrapeCity.Spreadsheet.Worksheet) null);
               }
 
               // The first failed result is turned into an exception, so nothing below runs on
@@ -306,11 +306,11 @@ namespace FarPoint.Win.Spread
               {
                 actionResult = Worksheet.ColumnHeader.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
                   manipulationOptions,
-                  (GrapeCity.Spreadsheet.IWorksheet) null);
+                  (GrapeCity.Spreadsheet.Worksheet) null);
                 if (actionResult.Success)
                   actionResult = Worksheet.ColumnFooter.Move(-1, modelColumn, -1, modelTargetColumn, -1, 1,
                     manipulationOptions,
-                    (GrapeCity.Spreadsheet.IWorksheet) null);
+                    (GrapeCity.Spreadsheet.Worksheet) null);
               }
 
               if (!actionResult.Success)
@@ -812,7 +812,7 @@ namespace FarPoint.Win.Spread
               // sheet on this axis.
               if (actionResult.Success)
                 actionResult = Worksheet.RowHeader.Move(fromRow, -1, toRow, -1, rowCount, -1, manipulationOptions,
-                  (GrapeCity.Spreadsheet.IWorksheet)null);
+                  (GrapeCity.Spreadsheet.Worksheet)null);
 
               if (!actionResult.Success)
               {
@@ -935,7 +935,7 @@ namespace FarPoint.Win.Spread
 
               if (actionResult.Success)
                 actionResult = Worksheet.RowHeader.Move(modelRow, -1, modelTargetRow, -1, 1, -1, manipulationOptions,
-                  (GrapeCity.Spreadsheet.IWorksheet)null);
+                  (GrapeCity.Spreadsheet.Worksheet)null);
 
               if (!actionResult.Success)
               {

@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread
             {
                 if (ValidationsInternal.validationGrid != null)
                 {
-                    ValidationsInternal.validationGrid.m_o();
+                    ValidationsInternal.validationGrid.NotifyUpdate();
                 }
             }
 
@@ -161,6 +161,30 @@ namespace FarPoint.Win.Spread
             {
                 (ConditionalFormatting as FarPoint.Win.Spread.Model.IRangeSupport).Swap(row, column, toRow, toColumn, rowCount, columnCount);
             }
+        }
+
+        /// <summary>
+        /// Clears a block through the worksheet data model (the worksheet clears values, formulas,
+        /// styles and shapes as the options name them); false when the worksheet refused the clear.
+        /// Without a worksheet data model the sheet's own models are cleared. When cell content was
+        /// cleared, the validation grid is told.
+        /// </summary>
+        internal bool ClearRangeInternal(FarPoint.Win.Spread.Model.WorksheetDataModel worksheetDataModel, int row, int column, int rowCount, int columnCount, GrapeCity.Spreadsheet.ManipulationOptions options, bool clearsContent)
+        {
+            if (worksheetDataModel == null)
+            {
+                ClearRangeInternal(row, column, rowCount, columnCount, options);
+                return true;
+            }
+            if (!worksheetDataModel.ClearInternal(row, column, rowCount, columnCount, options))
+            {
+                return false;
+            }
+            if (clearsContent)
+            {
+                ValidationsInternal?.validationGrid?.NotifyUpdate();
+            }
+            return true;
         }
 
         internal void ClearRangeInternal(int row, int column, int rowCount, int columnCount, GrapeCity.Spreadsheet.ManipulationOptions options)
@@ -195,7 +219,7 @@ namespace FarPoint.Win.Spread
             {
                 if (ValidationsInternal.validationGrid != null)
                 {
-                    ValidationsInternal.validationGrid.m_o();
+                    ValidationsInternal.validationGrid.NotifyUpdate();
                 }
             }
 

@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread
                     // Both orientations pass the horizontal scale to the new axis.
                     global::LinearRangeAxisCache axis =
                         new LinearRangeAxis(sheet, sheet.ScaleDimensionX, includeEnd);
-                    sheet.CachedLinearRangeAxisManager.m_a(axis);
+                    sheet.CachedLinearRangeAxisManager.AddChild(axis);
                     RangeHandle = axis;
                     Sheet = sheet;
                     ((LinearRangeAxis)axis).m_a();
@@ -175,7 +175,7 @@ namespace FarPoint.Win.Spread
             {
                 if (Sheet != null && RangeHandle != null)
                 {
-                    Sheet.CachedLinearRangeAxisManager.m_b(RangeHandle);
+                    Sheet.CachedLinearRangeAxisManager.RemoveChild(RangeHandle);
                 }
             }
             public int FindIndex(int position)
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
                 // is the column axis and uses ColumnCount.
                 if (orientation == AxisOrientation.Off)
                 {
-                    RangeHandle.m_o(position, snapToStart, out index, out offset);
+                    RangeHandle.FindRowExtent(position, snapToStart, out index, out offset);
                     // A position past the last item is clamped to that item with the offset at its
                     // far edge, so callers always get a valid index when the sheet has items.
                     if (index >= Sheet.RowCount)
@@ -220,7 +220,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    RangeHandle.m_n(position, snapToStart, out index, out offset);
+                    RangeHandle.FindColumnExtent(position, snapToStart, out index, out offset);
                     if (index >= Sheet.ColumnCount)
                     {
                         index = Sheet.ColumnCount - 1;
@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (index < Sheet.RowCount)
                         {
-                            RangeHandle.m_l(index, out topPaneSize, out viewSize);
+                            RangeHandle.GetRowBounds(index, out topPaneSize, out viewSize);
                         }
                         else if (index == Sheet.RowCount)
                         {
@@ -260,7 +260,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (index < Sheet.ColumnCount)
                         {
-                            RangeHandle.m_j(index, out topPaneSize, out viewSize);
+                            RangeHandle.GetColumnBounds(index, out topPaneSize, out viewSize);
                         }
                         // This condition is added to make sure that
                         // header resize bar is showing up when a column is removed. 
@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread
                     // Content size is the start plus the size of the last item; an empty sheet
                     // gives zero.
                     if (Sheet.RowCount > 0)
-                        RangeHandle.m_l(Sheet.RowCount - 1, out topPaneSize, out viewSize);
+                        RangeHandle.GetRowBounds(Sheet.RowCount - 1, out topPaneSize, out viewSize);
                     return new Rectangle(
                         Point.Empty,
                         new Size(0, topPaneSize + viewSize));
@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     if (Sheet.ColumnCount > 0)
-                        RangeHandle.m_j(Sheet.ColumnCount - 1, out topPaneSize, out viewSize);
+                        RangeHandle.GetColumnBounds(Sheet.ColumnCount - 1, out topPaneSize, out viewSize);
                     return new Rectangle(
                         Point.Empty,
                         new System.Drawing.Size(topPaneSize + viewSize, 0));

@@ -76,6 +76,12 @@ namespace FarPoint.Win.Spread.CellType
         }
 
         /// <summary>
+        /// Gets or sets the word wrap the sheet measures header text with when it fits rows and
+        /// columns to their contents; null (not set) measures the text wrapped.
+        /// </summary>
+        internal bool? WordWrap2 { get; set; }
+
+        /// <summary>
         /// Gets the rectangle of the face of the header inside the cell bounds: the cell less the
         /// strips of <see cref="CellMargins"/> (the left and right strips swap sides in right-to-left
         /// layout).

@@ -777,7 +777,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					}
 				case DataModelEnumeratorType.Notes:
 					{
-						if (0 <= row && row < nrows && _model.cellNotes.m_f(row) > 0)
+						if (0 <= row && row < nrows && _model.cellNotes.GetRowCount(row) > 0)
 						{
 							return true;
 						}
@@ -785,7 +785,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					}
 				case DataModelEnumeratorType.ErrorTexts:
 					{
-						if (0 <= row && row < nrows && _model.cellErrorTexts.m_f(row) > 0)
+						if (0 <= row && row < nrows && _model.cellErrorTexts.GetRowCount(row) > 0)
 						{
 							return true;
 						}
@@ -801,7 +801,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					}
 				case DataModelEnumeratorType.Tags:
 					{
-						if (0 <= row && row < nrows && _model.cellTags.m_f(row) > 0)
+						if (0 <= row && row < nrows && _model.cellTags.GetRowCount(row) > 0)
 						{
 							return true;
 						}
@@ -868,7 +868,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					{
 						if (_model.cellNotes != null)
 						{
-							nextRow = _model.cellNotes.m_af(row);
+							nextRow = _model.cellNotes.GetNextRow(row);
 						}
 						break;
 					}
@@ -876,7 +876,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					{
 						if (_model.cellTags != null)
 						{
-							nextRow = _model.cellTags.m_af(row);
+							nextRow = _model.cellTags.GetNextRow(row);
 						}
 						break;
 					}
@@ -884,7 +884,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					{
 						if (_model.cellErrorTexts != null)
 						{
-							nextRow = _model.cellErrorTexts.m_af(row);
+							nextRow = _model.cellErrorTexts.GetNextRow(row);
 						}
 						break;
 					}
@@ -996,7 +996,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
                     {
                         if (0 <= row && row < nrows && -1 <= column && column < ncols)
 						{
-							nextColumn = _model.cellNotes.m_ai(row, column);
+							nextColumn = _model.cellNotes.GetNextColumnAtOrAfter(row, column);
 						}
 						break;
 					}
@@ -1004,7 +1004,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					{
 						if (0 <= row && row < nrows && -1 <= column && column < ncols)
 						{
-							nextColumn = _model.cellErrorTexts.m_ai(row, column);
+							nextColumn = _model.cellErrorTexts.GetNextColumnAtOrAfter(row, column);
 						}
 						break;
 					}
@@ -1012,7 +1012,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 					{
 						if (0 <= row && row < nrows && -1 <= column && column < ncols)
 						{
-							nextColumn = _model.cellTags.m_ai(row, column);
+							nextColumn = _model.cellTags.GetNextColumnAtOrAfter(row, column);
 						}
 						break;
 					}

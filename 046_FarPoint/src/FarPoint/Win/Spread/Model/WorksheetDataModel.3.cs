@@ -344,9 +344,9 @@ namespace FarPoint.Win.Spread.Model
             // registered functions, and AutoGenerateColumns still true.
             bool flag = DataSource == null;
             flag &= GrapeCity.Spreadsheet.Win.WorksheetExtension.IsDataEmpty(_worksheet);
-            flag &= this.cellNotes == null || this.cellNotes != null && this.cellNotes.NonEmptyRowCount == 0;
-            flag &= this.cellTags == null || this.cellTags != null && this.cellTags.NonEmptyRowCount == 0;
-            flag &= this.cellErrorTexts == null || this.cellErrorTexts != null && this.cellErrorTexts.NonEmptyRowCount == 0;
+            flag &= this.cellNotes == null || this.cellNotes != null && this.cellNotes.DataRows == 0;
+            flag &= this.cellTags == null || this.cellTags != null && this.cellTags.DataRows == 0;
+            flag &= this.cellErrorTexts == null || this.cellErrorTexts != null && this.cellErrorTexts.DataRows == 0;
             flag &= this.rowErrorTexts == null || this.rowErrorTexts != null && this.rowErrorTexts.Count == 0;
             // Names in the workbook and in all of its worksheets are counted, not only those of
             // this sheet.
@@ -1068,7 +1068,7 @@ namespace FarPoint.Win.Spread.Model
         /// <returns>The number of rows in the model that contain any value.</returns>
         public override int GetNonEmptyNotesRowCount()
         {
-            return cellNotes.NonEmptyRowCount;
+            return cellNotes.DataRows;
         }
         /// <summary>
         /// Returns the number of non-empty notes columns in a model.
@@ -1076,7 +1076,7 @@ namespace FarPoint.Win.Spread.Model
         /// <returns>The number of columns in the model that contain any value.</returns>
         public override int GetNonEmptyNotesColumnCount()
         {
-            return cellNotes.NonEmptyColumnCount;
+            return cellNotes.DataColumns;
         }
 
         /// <summary>
@@ -1085,7 +1085,7 @@ namespace FarPoint.Win.Spread.Model
         /// <returns>The total number of rows containing error texts.</returns>
         public override int GetNonEmptyErrorTextsRowCount()
         {
-            return cellErrorTexts.NonEmptyRowCount;
+            return cellErrorTexts.DataRows;
         }
 
         /// <summary>
@@ -1094,7 +1094,7 @@ namespace FarPoint.Win.Spread.Model
         /// <returns>The number of columns containing error texts.</returns>
         public override int GetNonEmptyErrorTextsColumnCount()
         {
-            return cellErrorTexts.NonEmptyColumnCount;
+            return cellErrorTexts.DataColumns;
         }
 
         internal override string GetCellErrorTextInternal( int row, int column )

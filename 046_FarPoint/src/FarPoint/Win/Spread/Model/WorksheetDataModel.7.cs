@@ -145,12 +145,12 @@ namespace FarPoint.Win.Spread.Model
                         retVals[0] = columnFormulaIndex;
                     }
 
-                    retVals[1] = (this.ignoreTag ? -1 : (getColumnFormulaIndex ? cellTags.m_ao(column) : cellTags.m_ai(row, column)));
-                    retVals[2] = (this.ignoreNote ? -1 : (getColumnFormulaIndex ? cellNotes.m_ao(column) : cellNotes.m_ai(row, column)));
+                    retVals[1] = (this.ignoreTag ? -1 : (getColumnFormulaIndex ? cellTags.GetNextOccupiedColumn(column) : cellTags.GetNextColumnAtOrAfter(row, column)));
+                    retVals[2] = (this.ignoreNote ? -1 : (getColumnFormulaIndex ? cellNotes.GetNextOccupiedColumn(column) : cellNotes.GetNextColumnAtOrAfter(row, column)));
                     // When formulas are included this repeats slot 0, so the formula hit competes
                     // in the minimum on its own as well.
                     retVals[3] = this.ignoreFormula ? -1 : columnFormulaIndex;
-                    retVals[4] = (this.ignoreErrorText ? -1 : (getColumnFormulaIndex ? cellErrorTexts.m_ao(column) : cellErrorTexts.m_ai(row, column)));
+                    retVals[4] = (this.ignoreErrorText ? -1 : (getColumnFormulaIndex ? cellErrorTexts.GetNextOccupiedColumn(column) : cellErrorTexts.GetNextColumnAtOrAfter(row, column)));
 
                     // Computes minimum value
                     for (int i = 0; i < retVals.Length; i++)
@@ -267,8 +267,8 @@ namespace FarPoint.Win.Spread.Model
                         retVals[0] = tempIndex;
                     }
 
-                    retVals[1] = this.ignoreTag ? -1 : cellTags.m_am(row, column);
-                    retVals[2] = this.ignoreNote ? -1 : cellNotes.m_am(row, column);
+                    retVals[1] = this.ignoreTag ? -1 : cellTags.GetPreviousColumnOrLast(row, column);
+                    retVals[2] = this.ignoreNote ? -1 : cellNotes.GetPreviousColumnOrLast(row, column);
 
                     if (this.ignoreFormula)
                         retVals[3] = -1;
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                     }
 
-                    retVals[4] = this.ignoreErrorText ? -1 : cellErrorTexts.m_am(row, column);
+                    retVals[4] = this.ignoreErrorText ? -1 : cellErrorTexts.GetPreviousColumnOrLast(row, column);
 
                     for (int i = 0; i < retVals.Length; i++)
                     {

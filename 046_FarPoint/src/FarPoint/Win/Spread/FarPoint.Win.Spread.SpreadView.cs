@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread {
             if (DropDown != null) {
                 // Unhook the handlers from the old menu before disposing it, so a disposed menu
                 // can never call OnFilterMenuChanged or OnTouchStripDropDownClosed.
-                DropDown.FilterChanged -= new AutoFilterMenu.FilterChangedHandler(OnFilterMenuChanged);
+                DropDown.FilterChanged -= new AutoFilterMenu.FilterChangedHandler(OnAutoFilterMenuFilterChanged);
                 DropDown.Closed -= new ToolStripDropDownClosedEventHandler(OnTouchStripDropDownClosed);
                 DropDown.Dispose();
             }
@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread {
             // the segment index.
             int columnIndex = span == null ? columnSegment.Index : span.Depth;
             DropDown = new AutoFilterMenu(sheet, columnIndex, table, (GrapeCity.Spreadsheet.PivotTables.IPivotField)null);
-            DropDown.FilterChanged += new AutoFilterMenu.FilterChangedHandler(OnFilterMenuChanged);
+            DropDown.FilterChanged += new AutoFilterMenu.FilterChangedHandler(OnAutoFilterMenuFilterChanged);
             DropDown.Closed += new ToolStripDropDownClosedEventHandler(OnTouchStripDropDownClosed);
             DropDown.RightToLeft = RightToLeft.No;
             var location = Point.Empty;
@@ -71,7 +71,7 @@ namespace FarPoint.Win.Spread {
             // The button is at most 17 px, scaled by the zoom factor in display-factor mode, and
             // fits inside the cell less the skin border. Example: zoom 1.5 gives a cap of 25. A
             // 20x30 cell with inset 2 gives min(18, 28, 25) = 18.
-            int size = Math.Min(Math.Min(bounds.Width - inset, bounds.Height - inset), (int)(17f * (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleModes.ByDisplayFactor ? spreadControl.EffectiveZoomFactor : 1f)));
+            int size = Math.Min(Math.Min(bounds.Width - inset, bounds.Height - inset), (int)(17f * (spreadControl != null && spreadControl.SpreadScaleMode == ScaleMode.None ? spreadControl.EffectiveZoomFactor : 1f)));
             // With 2 px or less nothing is drawn and no bounds are stored, so hit tests find no
             // button for this cell.
             if (size > 2) {
@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread {
             // Column, row and table select areas apply only in normal or read-only mode with
             // cell-unit cell selection.
             if (table.Owner.OperationModeInternal == OperationMode.Normal || table.Owner.OperationModeInternal == OperationMode.ReadOnly) {
-                if ((SelectionBlockOptionsInternal & SelectionBlockOptions.Cells) == SelectionBlockOptions.Cells && table.Owner.SelectionUnitInternal == SelectionUnitKind.Cell) {
+                if ((SelectionBlockOptionsInternal & SelectionBlockOptions.Cells) == SelectionBlockOptions.Cells && table.Owner.SelectionUnitInternal == Model.SelectionUnit.Cell) {
                     result.InColumnSelectArea = isFirstRow & inHorizontalArea;
                     result.InRowSelectArea = result.IsFirstColumn & inVerticalArea;
                     result.InTableSelectArea = result.InColumnSelectArea && result.InRowSelectArea;

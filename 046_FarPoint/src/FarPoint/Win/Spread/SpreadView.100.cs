@@ -18,9 +18,9 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal RowSegmentList GetRowPrintLayout(SpreadCellPainter printContext, SheetView view, int loc)
         {
-            // VBA module sheets have no cell grid, so an empty list is returned and nothing is
+            // Chart sheets have no cell grid, so an empty list is returned and nothing is
             // measured for them.
-            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.VBAModule) return new RowSegmentList();
+            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet) return new RowSegmentList();
             Graphics g = printContext.Graphics;
             bool spanBestfit = !view.PrintInfo.BestFitWithSpan;
             bool excelLayout = spreadControl.IsExcelLayout;
@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private CellLayout BuildSpanPrintList(SpreadCellPainter printContext, SheetView view, int rowLoc, int colLoc, RowSegmentList pr, ColumnSegmentList pcInfo, CellRenderContext printFont, GeneralCellType defaultCellType)
         {
-            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.VBAModule) return new CellLayout();
+            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet) return new CellLayout();
             bool axisSecondaryMode = view.Models.IsAnyColumnViewIndexSet() || view.Models.IsAnyRowViewIndexSet();
             FarPoint.Win.Spread.Model.ISheetSpanModel spanModel = view.SpanModel;
             FarPoint.Win.Spread.Model.ISheetSpanModel displayModel = new FarPoint.Win.Spread.Model.DefaultSheetSpanModel();
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal ColumnSegmentList GetColumnPrintLayout(SpreadCellPainter printContext, Graphics g, SheetView view, int loc)
         {
-            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.VBAModule) return new ColumnSegmentList();
+            if (((GrapeCity.Spreadsheet.ISheet)view.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet) return new ColumnSegmentList();
             Dictionary<int, float> adjustedColumnWidthCache = view.GetCachedColumnWidths();
             bool spanBestfit = !view.PrintInfo.BestFitWithSpan;
             ColumnSegmentList cols = new ColumnSegmentList();

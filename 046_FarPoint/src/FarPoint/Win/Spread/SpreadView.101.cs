@@ -859,7 +859,7 @@ namespace FarPoint.Win.Spread
                             // On a protected sheet, locked cells show the locked cursor. Pivot
                             // cells follow the PivotTableZoom lock instead of the cell lock.
                             if (sheetView.Protect &&
-                                (isLocked && !isPivotCell || isPivotCell && (((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Locks & GrapeCity.Spreadsheet.WorksheetLocks.PivotTableZoom) != 0))
+                                (isLocked && !isPivotCell || isPivotCell && (((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Locks & GrapeCity.Spreadsheet.WorksheetLocks.PivotTables) != 0))
                             {
                                 this.spreadControl.Cursor = lockedCellCursor != null ? lockedCellCursor : spreadCursorDefault.Cursor;
                             }

@@ -1154,7 +1154,7 @@ namespace FarPoint.Win.Spread
 											InvalidateRowHeaderCells(previousActiveRow, -1, 1, -1);
 											InvalidateColumnHeaderCells(-1, previousActiveColumn, -1, 1);
 											InvalidateColumnFooterCells(-1, previousActiveColumn, -1, 1);
-											InvalidateCells(previousActiveRow, previousActiveColumn, 1, 1, false, false, 2, 2);
+											InvalidateCellRange(previousActiveRow, previousActiveColumn, 1, 1, false, false, 2, 2);
 										}
 										InvalidateRowHeaderCells(rowInfoRow, -1, 1, -1);
 										InvalidateColumnHeaderCells(-1, columnInfoColumn, -1, 1);
@@ -1242,7 +1242,7 @@ namespace FarPoint.Win.Spread
 										if (editorControl is FpCombo && activeEditor is ComboBoxCellType)
 										{
 											ComboBoxCellType comboCellType = (ComboBoxCellType)activeEditor;
-											if (comboCellType.DropDownOptions != DropDownOptions.DoubleClick || !comboCellType.DoubleClickTextToDropDown || comboCellType.Editable)
+											if (comboCellType.DropDownOptions != DropDownOptions.Text || !comboCellType.DoubleClickTextToDropDown || comboCellType.Editable)
 											{
 												((FpCombo)editorControl).DropDownOptions = comboCellType.DropDownOptions;
 											}

@@ -790,7 +790,7 @@ namespace FarPoint.Win.Spread
                     // Without the Protect behaviour bit, the sort lock on the sheet must be
                     // unlocked for the column drag to count.
                     if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                        !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SortCells))
+                        !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Sort))
                     {
                         moveSucceeded = false;
                     }
@@ -800,7 +800,7 @@ namespace FarPoint.Win.Spread
                         // applies and any cell in the sheet is locked.
                         if ((
                             (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
+                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
                             !this.CanStartCellEdit
                             ) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1))
@@ -953,7 +953,7 @@ namespace FarPoint.Win.Spread
                         {
                             if ((
                                 (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                                ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
+                                ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
                                 !this.CanStartCellEdit) && sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                                 )
                             {
@@ -1044,7 +1044,7 @@ namespace FarPoint.Win.Spread
                                 // the dragged columns or the destination column block the move.
                                 if ((
                                     (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
+                                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
                                     !this.CanStartCellEdit) &&
                                     (sheetView_My.HasLockedCells(0, clickedViewColumn, sheetView_My.RowCount - 1, clickedViewColumn + columnPaneWidth - 1) ||
                                     sheetView_My.HasLockedCells(0, columnViewportInfo.Index, sheetView_My.RowCount - 1, columnViewportInfo.Index))
@@ -1366,7 +1366,7 @@ namespace FarPoint.Win.Spread
                             // either the dragged rows or the destination row block the move.
                             if ((
                                 (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                                ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
+                                ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
                                 !this.HasHorizontalOverflow) &&
                                 (sheetView_My.HasLockedCells(anchorRow, 0, anchorRow + columnViewportCount - 1, sheetView_My.ColumnCount - 1) ||
                                 sheetView_My.HasLockedCells(rowViewportInfo.Origin, 0, rowViewportInfo.Origin, sheetView_My.ColumnCount - 1)))
@@ -1476,7 +1476,7 @@ namespace FarPoint.Win.Spread
                         bool canGroup = true;
                         if ((
                             (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Enhanced &&
+                            ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
                             !this.HasHorizontalOverflow) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                             )

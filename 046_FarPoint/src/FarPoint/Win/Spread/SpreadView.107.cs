@@ -795,7 +795,7 @@ namespace FarPoint.Win.Spread
                                     Brush brush2 = (painter.IsGrayscale ? GdiExtensions.ToGdiGrayscaleBrush(result.Format.Fill, workbook, ref paintRect, out disposeBrush) : GdiExtensions.ToGdiBrush(result.Format.Fill, workbook, ref paintRect, out disposeBrush));
                                     if (brush2 != null)
                                     {
-                                        FarPoint.Win.Spread.CellType.UniversalCellType.m_g(graphics, paintRect, brush2);
+                                        FarPoint.Win.Spread.CellType.UniversalCellType.FillBrushRect(graphics, paintRect, brush2);
                                         if (disposeBrush)
                                         {
                                             brush2.Dispose();

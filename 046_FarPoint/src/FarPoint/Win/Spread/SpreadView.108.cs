@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
                         int column = painter.Column;
                         // Text that overflows from the start of the range keeps its right edge and
                         // is stretched left to the range start.
-                        if (((FarPoint.Win.Spread.CellType.UniversalCellType)cellType).IsOverflowFromStart(painter, row, column, ref result))
+                        if (((FarPoint.Win.Spread.CellType.UniversalCellType)cellType).ShouldSkipDecoration(painter, row, column, ref result))
                         {
                             int right = contentRect.Right;
                             contentRect.X = cellBounds.X;
@@ -659,7 +659,7 @@ namespace FarPoint.Win.Spread
                         ag = new GrapeCity.Spreadsheet.UI.BorderLayoutEngine(sheetView.Worksheet, 1, false, sheetView.RalraNo.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced);
                         ag.StartPainting();
                         ag.PaintGridlines = false;
-                        view.SetRenderContext(vp, GrapeCity.Spreadsheet.WorksheetSubType.DataArea, 0, 0, ag);
+                        view.SetRenderContext(vp, GrapeCity.Spreadsheet.WorksheetSubType.None, 0, 0, ag);
                         view.PaintHeaderRenderer(vp, false, paintSelection, false);
                         view.PaintSheet(vp, true, 0, 0, 0, 0, viewScale);
                     }
@@ -828,7 +828,7 @@ namespace FarPoint.Win.Spread
             {
                 default:
                     return;
-                case GrapeCity.Spreadsheet.WorksheetSubType.DataArea:
+                case GrapeCity.Spreadsheet.WorksheetSubType.None:
                     {
                         if (isPrinting)
                         {
@@ -897,7 +897,7 @@ namespace FarPoint.Win.Spread
                         }
                         return;
                     }
-                case GrapeCity.Spreadsheet.WorksheetSubType.RowFooter:
+                case GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter:
                     {
                         return;
                     }

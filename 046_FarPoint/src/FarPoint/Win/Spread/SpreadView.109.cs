@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread {
 						IRichValue richValue = value as IRichValue;
 						// Plain values that are centred or right-aligned, or numeric under General
 						// alignment, do not overflow.
-						if (richValue != null && UniversalCellType.IsPlainValue(richValue)) {
+						if (richValue != null && UniversalCellType.HasImageData(richValue)) {
 							GrapeCity.Spreadsheet.HorizontalAlignment horizontal = result.Format.Alignment.HAlignment;
 							if (horizontal == GrapeCity.Spreadsheet.HorizontalAlignment.Center || horizontal == GrapeCity.Spreadsheet.HorizontalAlignment.Right)
 								return;
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread {
 						GrapeCity.Spreadsheet.HorizontalAlignment actualAlignment;
 						preferredSize = universalCellType.GetPreferredSize(painter, available, ref result, sheet.GetValue(row, column), out actualAlignment);
 						alignment = AlignmentHelper.ToCellHorizontalAlignment(actualAlignment);
-						if (universalCellType.AlignsOverflowToStart(painter, row, column, ref result)) {
+						if (universalCellType.ShouldSkipDecoration(painter, row, column, ref result)) {
 							if (alignment == CellHorizontalAlignment.Center) {
 								alignment = CellHorizontalAlignment.Left;
 							} else if (alignment == CellHorizontalAlignment.Right) {

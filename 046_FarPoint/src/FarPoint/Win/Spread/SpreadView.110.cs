@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread
     		// active edit, no windowless object, a single selected worksheet and a model without
     		// group support.
     		bool flag = (a.Worksheet.WorkbookImpl.LegacyBehaviors&LegacyBehaviors.Protect) != LegacyBehaviors.None;
-    		if ((flag && ((Worksheet) a.Worksheet).ProtectionMode == ProtectionMode.Full || !flag && SpreadView.IsSheetUnlockedFor(a.Worksheet, WorksheetLocks.InsertHyperlinks)) && (!ralraNo.EditMode && ralraNo.ActiveWindowlessObject == null && !workbook.ContainsMultipleSelectedWorksheets && !(a.DataModel is FarPoint.Win.Spread.Model.IGroupSupport)))
+    		if ((flag && ((Worksheet) a.Worksheet).ProtectionMode == ProtectionMode.Sheet || !flag && SpreadView.IsSheetUnlockedFor(a.Worksheet, WorksheetLocks.InsertHyperlinks)) && (!ralraNo.EditMode && ralraNo.ActiveWindowlessObject == null && !workbook.ContainsMultipleSelectedWorksheets && !(a.DataModel is FarPoint.Win.Spread.Model.IGroupSupport)))
     			return true;
     		return false;
     	}

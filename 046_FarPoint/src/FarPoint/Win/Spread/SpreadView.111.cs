@@ -1410,7 +1410,7 @@ namespace FarPoint.Win.Spread
 						var worksheet = w.Worksheet;
 						// The command covers the entire sheet, from row 0, column 0 to the last
 						// row and column, not just the selection, with every manipulation option.
-						var command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCopyCommand(worksheet, 0, 0, w.RowCount - 1, w.ColumnCount - 1, GrapeCity.Spreadsheet.ManipulationOptions.AllOptions | SheetView.SupportedManipulationOptions, false, true, null);
+						var command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCopyCommand(worksheet, 0, 0, w.RowCount - 1, w.ColumnCount - 1, GrapeCity.Spreadsheet.ManipulationOptions.All | SheetView.SupportedManipulationOptions, false, true, null);
 						var result = command.Execute(v.Owner.Workbook);
 						var m = result.CustomData as System.IO.MemoryStream;
 						d.SetData(typeof(MemoryStream).FullName, m);

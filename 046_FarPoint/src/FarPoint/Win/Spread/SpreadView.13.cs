@@ -981,7 +981,7 @@ namespace FarPoint.Win.Spread
             }
             // A default event gathers span ranges step by step. Any other event throws away the
             // pending list and rebuilds it in full.
-            if (e.Type == FarPoint.Win.Spread.Model.SheetSpanModelEventType.DefaultEvent)
+            if (e.Type == FarPoint.Win.Spread.Model.SheetSpanModelEventType.SpanAdded)
             {
                 this.CollectSpanRanges(e);
             }
@@ -1070,11 +1070,11 @@ namespace FarPoint.Win.Spread
                 // The invalidated area is widened to cover every span the selection touches. A
                 // partly covered span would otherwise leave stale border pixels.
                 FarPoint.Win.Spread.Model.CellRange spanAwareRange = sheet.GetSpanAwareRange(new FarPoint.Win.Spread.Model.CellRange(selection.Row, selection.Column, selection.RowCount, selection.ColumnCount));
-                this.InvalidateSelectionBounds(spanAwareRange.Row, spanAwareRange.Column, spanAwareRange.RowCount, spanAwareRange.ColumnCount, true, true, borderSize + 1, borderSize + 1);
+                this.InvalidateCellRange(spanAwareRange.Row, spanAwareRange.Column, spanAwareRange.RowCount, spanAwareRange.ColumnCount, true, true, borderSize + 1, borderSize + 1);
             }
             else
             {
-                this.InvalidateSelectionRange(e.Row, e.Column, e.RowCount, e.ColumnCount, true, true);
+                this.InvalidateCellRange(e.Row, e.Column, e.RowCount, e.ColumnCount, true, true);
             }
             TableView table = null;
             TableView activeTable = sheet.GetTable(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread
                 {
                     int totalRowBorderSize = this.IsTouchSelectionAllowed() ? 16 : 1;
                     FarPoint.Win.Spread.Model.CellRange activeRange = new FarPoint.Win.Spread.Model.CellRange(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, 1, 1);
-                    this.InvalidateSelectionBounds(activeRange.Row, activeRange.Column, activeRange.RowCount, activeRange.ColumnCount, true, true, 18, 18);
+                    this.InvalidateCellRange(activeRange.Row, activeRange.Column, activeRange.RowCount, activeRange.ColumnCount, true, true, 18, 18);
                 }
             }
             if (!this.ActiveButton.Area2.IsEmpty)

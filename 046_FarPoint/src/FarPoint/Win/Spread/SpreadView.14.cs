@@ -400,7 +400,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                InvalidateRange(cachedActiveRow, cachedActiveColumn, 1, 1, true);
+                InvalidateCellRange(cachedActiveRow, cachedActiveColumn, 1, 1, true);
             }
             // The workbook selection paint is refreshed for a touch edit that shows grippers. It
             // is also refreshed for a painted selection border while no mouse-down is being

@@ -15,8 +15,8 @@ namespace FarPoint.Win.Spread
             // when their subtype flags ask for them.
             bool isRootView = this.IsSheetViewMissing();
             bool isWorksheet = sheet == null || ((GrapeCity.Spreadsheet.ISheet)sheet.Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.Worksheet;
-            bool showColumnHeader = (isRootView && isWorksheet) || (this.worksheetSubType & GrapeCity.Spreadsheet.WorksheetSubType.Column) != 0;
-            bool showRowHeader = (isRootView && isWorksheet) || (this.worksheetSubType & GrapeCity.Spreadsheet.WorksheetSubType.Row) != 0;
+            bool showColumnHeader = (isRootView && isWorksheet) || (this.worksheetSubType & GrapeCity.Spreadsheet.WorksheetSubType.ColumnHeader) != 0;
+            bool showRowHeader = (isRootView && isWorksheet) || (this.worksheetSubType & GrapeCity.Spreadsheet.WorksheetSubType.RowHeader) != 0;
             bool showColumnFooter = (isRootView && isWorksheet) || (this.worksheetSubType & GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter) != 0;
             float scale = this.ScaleDimensionX;
             int tabPadding = this.GetScaledBasePadding();
@@ -723,7 +723,7 @@ namespace FarPoint.Win.Spread
             {
                 int paneWidth = layout.GetColumnSize(0);
                 int paneHeight = layout.GetRowSize(0);
-                GrapeCity.Drawing.Size fitSize = CellSizeCalculator.m_af(sheet.Worksheet, paneWidth, paneHeight);
+                GrapeCity.Drawing.Size fitSize = CellSizeCalculator.MeasureFittedContent(sheet.Worksheet, paneWidth, paneHeight);
                 if (fitSize.Width <= paneWidth)
                 {
                     viewportInfo.LeftOffset[0] = 0;

@@ -368,7 +368,7 @@ namespace FarPoint.Win.Spread
             int tabHeight = GetViewportLayout(true).BodyHeight;
             TabStrip tabStrip = this.spreadControl.TabStrip;
             bool isHot = false;
-            bool enabled = ((GrapeCity.Spreadsheet.Worksheet)sheetViews[index].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.ProtectedView;
+            bool enabled = ((GrapeCity.Spreadsheet.Worksheet)sheetViews[index].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None;
             int width = tabStrip.GetTabSize(index);
             if (index == activeSheet && tabStrip.ActiveSheetTab != null)
             {

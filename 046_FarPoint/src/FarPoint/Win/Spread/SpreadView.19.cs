@@ -590,7 +590,7 @@ namespace FarPoint.Win.Spread
 				}
 				int num = row;
 				object value = sheetView.GetValue(row, i);
-				if (value == null || !(value is GrapeCity.CalcEngine.IRichValue richValue) || !UniversalCellType.IsDisplayableRichValue(richValue)) {
+				if (value == null || !(value is GrapeCity.CalcEngine.IRichValue richValue) || !UniversalCellType.HasImageData(richValue)) {
 					string text = sheetView.GetText(row, i);
 					if (text != null && text.Length > 0) {
 						// The first row moves up while the row above holds the same text. A run
@@ -618,7 +618,7 @@ namespace FarPoint.Win.Spread
 						continue;
 					}
 					object value2 = sheetView.GetValue(num, i);
-					if (value2 != null && value2 is GrapeCity.CalcEngine.IRichValue richValue2 && UniversalCellType.IsDisplayableRichValue(richValue2)) {
+					if (value2 != null && value2 is GrapeCity.CalcEngine.IRichValue richValue2 && UniversalCellType.HasImageData(richValue2)) {
 						num2 = 0;
 						continue;
 					}
@@ -641,7 +641,7 @@ namespace FarPoint.Win.Spread
 					num2 = 0;
 					while (num + num2 + 1 < sheetView.RowCount) {
 						object value3 = sheetView.GetValue(num + num2 + 1, i);
-						if (value3 != null && value3 is GrapeCity.CalcEngine.IRichValue richValue3 && UniversalCellType.IsDisplayableRichValue(richValue3)) {
+						if (value3 != null && value3 is GrapeCity.CalcEngine.IRichValue richValue3 && UniversalCellType.HasImageData(richValue3)) {
 							break;
 						}
 						string text4 = sheetView.GetText(num + num2 + 1, i);

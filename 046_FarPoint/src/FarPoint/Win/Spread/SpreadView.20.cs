@@ -45,7 +45,7 @@ namespace FarPoint.Win.Spread
                     if (val0 != null)
                     {
                         rv = val0 as IRichValue;
-                        if (rv != null && UniversalCellType.HaveCellTypeValue(rv))
+                        if (rv != null && UniversalCellType.HasImageData(rv))
                         {
                             hasCellTypeValue = true;
                         }
@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread
                         if (val0 != null)
                         {
                             rv = val0 as IRichValue;
-                            if (rv != null && UniversalCellType.HaveCellTypeValue(rv))
+                            if (rv != null && UniversalCellType.HasImageData(rv))
                             {
                                 spanCellColumnCount = 0;
                                 continue;
@@ -144,7 +144,7 @@ namespace FarPoint.Win.Spread
                             if (val0 != null)
                             {
                                 rv = val0 as IRichValue;
-                                if (rv != null && UniversalCellType.HaveCellTypeValue(rv))
+                                if (rv != null && UniversalCellType.HasImageData(rv))
                                 {
                                     break;
                                 }

@@ -622,7 +622,7 @@ namespace FarPoint.Win.Spread
                         {
                             maxHeight = Math.Max(maxHeight, bounds.GetRowSize(l));
                         }
-                        GrapeCity.Drawing.Size size = global::CellSizeCalculator.m_af(sheetView.Worksheet, width, maxHeight);
+                        GrapeCity.Drawing.Size size = global::CellSizeCalculator.MeasureFittedContent(sheetView.Worksheet, width, maxHeight);
                         int contentWidth = (int)size.Width;
                         // On a chart sheet the bar range is the pixel width of the chart content
                         // fitted to the pane's width and tallest row. An offset beyond that width

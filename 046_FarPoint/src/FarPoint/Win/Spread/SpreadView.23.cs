@@ -196,8 +196,8 @@ namespace FarPoint.Win.Spread
                 // 16 gives left = 12.
                 int width = sheetLayout.AnchorColumn;
                 int left = (sheetLayout.RowHeaderWidth - width) / 2;
-                // Table sheets scroll in pixels over the measured preset rows, not by row index.
-                if (sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Table)
+                // Chart sheets scroll in pixels over the measured preset rows, not by row index.
+                if (sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet)
                 {
                     if (verticalScrollBars == null)
                     {
@@ -231,7 +231,7 @@ namespace FarPoint.Win.Spread
                         }
 
                         float zoomFactor = sheetView.RalraNo.EffectiveZoomFactor;
-                        var presetRowBounds = CellSizeCalculator.MeasurePresetRows(sheetView.Worksheet, maxColumnWidth, presetRowIndex);
+                        var presetRowBounds = CellSizeCalculator.MeasureFittedContent(sheetView.Worksheet, maxColumnWidth, presetRowIndex);
                         var presetHeight = (int)presetRowBounds.Height;
 
                         // A stored offset past the measured content height is reset to the
@@ -1390,7 +1390,7 @@ namespace FarPoint.Win.Spread
         {
             var sheetLayout = GetViewportLayout(true);
             var view = GetSheetView();
-            bool sheetTable = view != null && view.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Table;
+            bool sheetTable = view != null && view.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
 
             if (!includeGrayArea && !sheetTable)
             {
@@ -1466,7 +1466,7 @@ namespace FarPoint.Win.Spread
         {
             var _sheetLayout = GetViewportLayout(true);
             SheetView sheetView = GetSheetView();
-            bool isTableSheet = sheetView != null && sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.Table;
+            bool isTableSheet = sheetView != null && sheetView.Worksheet.Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
             if (!includeGrayArea && !isTableSheet)
             {
                 SpreadViewportInfo viewportInfo = GetViewportInfo(sheetView);

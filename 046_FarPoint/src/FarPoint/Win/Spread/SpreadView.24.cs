@@ -658,7 +658,7 @@ namespace FarPoint.Win.Spread
                         this.GetViewportTopRow(rowViewportIndex),
                         this.GetViewportTopOffset(rowViewportIndex), 0, 0);
 
-                    CellSizeCalculator.GetDistance(workSheet.Drawing, ref GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, ref leftTopPoint, out width, out scaleY, scaleX, true);
+                    ShapeResolver.GetAnchorDistance(workSheet.Drawing, in GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, in leftTopPoint, out width, out scaleY, scaleX, true);
                     if ((origin - y) > scaleY)
                     {
                         y = origin - (int)Math.Round(scaleY, MidpointRounding.AwayFromZero);
@@ -730,7 +730,7 @@ namespace FarPoint.Win.Spread
                             0,
                             0, this.GetViewportLeftColumn(columnViewportIndex),
                             this.GetViewportLeftOffset(columnViewportIndex));
-                        CellSizeCalculator.GetDistance(workSheet.Drawing, ref GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, ref rightTopPoint, out width, out scaleY, scaleX, true);
+                        ShapeResolver.GetAnchorDistance(workSheet.Drawing, in GrapeCity.Spreadsheet.Drawing.AnchorPoint.Origin, in rightTopPoint, out width, out scaleY, scaleX, true);
                         if ((origin - x) > width)
                         {
                             x = origin - (int)Math.Round(width, MidpointRounding.AwayFromZero);

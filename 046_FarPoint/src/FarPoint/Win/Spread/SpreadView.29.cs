@@ -394,8 +394,8 @@ namespace FarPoint.Win.Spread
                 }
                 if (printSheet.PrintInfo.ShowGrid)
                 {
-                    bool hideRowHeader = !printSheet.PrintInfo.ShowBorder && ((printSheet.PrintInfo.ShowRowHeader == PrintHeader.Hide) || ((printSheet.PrintInfo.ShowRowHeader == PrintHeader.Default) && !printSheet.RowHeader.Visible));
-                    bool hideColumnHeader = !printSheet.PrintInfo.ShowBorder && ((printSheet.PrintInfo.ShowColumnHeader == PrintHeader.Hide) || ((printSheet.PrintInfo.ShowColumnHeader == PrintHeader.Default) && !printSheet.ColumnHeader.Visible));
+                    bool hideRowHeader = !printSheet.PrintInfo.ShowBorder && ((printSheet.PrintInfo.ShowRowHeader == PrintHeader.Hide) || ((printSheet.PrintInfo.ShowRowHeader == PrintHeader.Inherit) && !printSheet.RowHeader.Visible));
+                    bool hideColumnHeader = !printSheet.PrintInfo.ShowBorder && ((printSheet.PrintInfo.ShowColumnHeader == PrintHeader.Hide) || ((printSheet.PrintInfo.ShowColumnHeader == PrintHeader.Inherit) && !printSheet.ColumnHeader.Visible));
                     // When a header is hidden, the border is drawn in one direction only. The
                     // other direction gets a None line.
                     GridLine cropLine = (hideColumnHeader || hideRowHeader) ? new GridLine(GridLineType.None) : null;

@@ -140,7 +140,7 @@ namespace FarPoint.Win.Spread
                 bool topLeftBorderEmpty = sheetView.PrintInfo.ShapeBounds.IsEmpty;
                 bool showColumnHeaderBackground = !sheetView.PrintInfo.ShowBorder;
                 bool showRowHeaderBackground = false;
-                if (sheetView.PrintInfo.ShowBorder == false && (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Hide || (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Default && sheetView.ColumnHeader.Visible == false)))
+                if (sheetView.PrintInfo.ShowBorder == false && (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Hide || (sheetView.PrintInfo.ShowColumnHeader == PrintHeader.Inherit && sheetView.ColumnHeader.Visible == false)))
                 {
                     showRowHeaderBackground = topLeftBorderEmpty;
                 }
@@ -310,11 +310,11 @@ namespace FarPoint.Win.Spread
                                 {
                                     appearance.ForeColor = activeSkin.GetHeaderForeColor();
                                 }
-                                if (appearance.HorizontalAlignment == CellHorizontalAlignment.Default)
+                                if (appearance.HorizontalAlignment == CellHorizontalAlignment.General)
                                 {
                                     appearance.HorizontalAlignment = CellHorizontalAlignment.Center;
                                 }
-                                if (appearance.VerticalAlignment == CellVerticalAlignment.Default)
+                                if (appearance.VerticalAlignment == CellVerticalAlignment.General)
                                 {
                                     appearance.VerticalAlignment = CellVerticalAlignment.Center;
                                 }

@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
 				bool noBorder = !sheet.PrintInfo.ShowBorder;
 				GridLine gridLine3 = noBorder ? new GridLine(GridLineType.None) : null;
 				int leadingRow = -1;
-				painter.SheetSubType = GrapeCity.Spreadsheet.WorksheetSubType.Corner;
+				painter.SheetSubType = GrapeCity.Spreadsheet.WorksheetSubType.CornerHeader;
 				global::BorderPainter bp = this.EnhancedBorderRenderer;
 				for (int i = 0; i < rowBands.Count; i++)
 				{
@@ -692,7 +692,7 @@ namespace FarPoint.Win.Spread
 										// With enhanced borders the right and bottom corner edges
 										// are drawn half a unit inside the cell, so a one-unit
 										// line stays within the corner rectangle.
-										bp.m_g(painter, GrapeCity.Spreadsheet.BorderLine.NoLine, new double[]
+										bp.DrawBorderLine(painter, GrapeCity.Spreadsheet.BorderLine.NoLine, new double[]
 										{
 											(double)cornerLeft + (double)cornerWidth - 0.5,
 											(double)cornerLeft + (double)cornerWidth - 0.5
@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread
 											(double)cornerTop,
 											(double)cornerTop + (double)cornerHeight
 										}, null, null, null, GrapeCity.Spreadsheet.Color.Empty, GrapeCity.Spreadsheet.BordersIndex.EdgeRight, null);
-										bp.m_g(painter, GrapeCity.Spreadsheet.BorderLine.NoLine, new double[]
+										bp.DrawBorderLine(painter, GrapeCity.Spreadsheet.BorderLine.NoLine, new double[]
 										{
 											(double)cornerLeft,
 											(double)cornerLeft + (double)cornerWidth

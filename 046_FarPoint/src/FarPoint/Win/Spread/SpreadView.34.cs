@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
                                         // With SelectionRenderer or Default selection styles, the
                                         // cell is not painted as selected; the selection renderer
                                         // pass below draws it instead.
-                                        if (sheetView.SelectionStyle == SelectionStyles.SelectionRenderer || sheetView.SelectionStyle == SelectionStyles.Default)
+                                        if (sheetView.SelectionStyle == SelectionStyles.SelectionRenderer || sheetView.SelectionStyle == SelectionStyles.Both)
                                         {
                                             flag6 = false;
                                         }

@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread
 					// For the SelectionRenderer and Default styles, the cell is not painted as
 					// selected, because the highlight comes from the selection renderer pass
 					// further down.
-					if (flag3 && (view.SelectionStyle == SelectionStyles.SelectionRenderer || view.SelectionStyle == SelectionStyles.Default))
+					if (flag3 && (view.SelectionStyle == SelectionStyles.SelectionRenderer || view.SelectionStyle == SelectionStyles.Both))
 					{
 						flag3 = false;
 					}

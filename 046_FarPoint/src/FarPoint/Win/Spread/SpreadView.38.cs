@@ -495,7 +495,7 @@ namespace FarPoint.Win.Spread
 
 			InputScopeNameValue inputScope = this.spreadControl.InputScope;
 
-			if (style.InputScope != InputScopeNameValue.NotSet)
+			if (style.InputScope != InputScopeNameValue.Inherit)
 			{
 				inputScope = style.InputScope;
 			}

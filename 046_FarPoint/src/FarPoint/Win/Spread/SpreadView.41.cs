@@ -419,7 +419,7 @@ namespace FarPoint.Win.Spread
                                                    (sheet.SelectionModel.IsAnyCellInColumnSelected(mColumn) || sheet.ActiveColumnIndex == mColumn);
                             }
 
-                            if (PaintSelectionBorder && this.spreadControl.PaintSelectionHeader && cellSpanPolicy != CellSpanSelectionPolicy.Free)
+                            if (PaintSelectionBorder && this.spreadControl.PaintSelectionHeader && cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan)
                             {
                                 includedInSelection = sheet.SelectionModel.IsSelected(-1, column.Index);
                                 isLastColumnWithContentPainted = sheet.SelectionModel.IsAnyCellInColumnSelected(column.Index) || sheet.ActiveColumnIndex == column.Index;
@@ -458,12 +458,12 @@ namespace FarPoint.Win.Spread
 
                             // Hover counts only when the cursor is in this same column viewport.
                             cs.MouseOver = mouseOver && invalidateVertical && FindColumnViewportAt(location.X) == startIndex;
-                            if (styleInfo.Renderer is IRangeSelectionRenderer && this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Free)
+                            if (styleInfo.Renderer is IRangeSelectionRenderer && this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
                             {
                                 cs.MouseOver &= hitInfo.Type == HitTestType.ColumnFooter && hitInfo.HeaderInfo.Row == mRow;
                             }
                             cs.ShowActive = cs.MouseOver;
-                            if (this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Free)
+                            if (this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
                             {
                                 cs.ShowActive &= hitInfo.Type == HitTestType.ColumnFooter && hitInfo.HeaderInfo.Row == mRow;
                             }

@@ -616,7 +616,7 @@ namespace FarPoint.Win.Spread
                 snappedColumns = GetColumnPane(-1, true);
             }
             int leftColumn = GetCachedLeftColumn();
-            paintEvent.SheetSubType = WorksheetSubType.CellsArea;
+            paintEvent.SheetSubType = WorksheetSubType.None;
             paintEvent.BaseRow = visualRow;
             paintEvent.BaseColumn = visualColumn;
             paintEvent.EnableDiagonalLine = sheetView.EnableDiagonalLine;
@@ -706,7 +706,7 @@ namespace FarPoint.Win.Spread
                                 cellRectangle = GetCellRectangle2(sheetView, border, sheetView.VerticalGridLine, sheetView.HorizontalGridLine, left, top, width, height);
                                 // The corner button needs strict protection and a non-empty cell
                                 // rectangle.
-                                if (((Worksheet)worksheet).ProtectionMode == ProtectionMode.Strict && cellRectangle.Width != 0 && cellRectangle.Height != 0)
+                                if (((Worksheet)worksheet).ProtectionMode == ProtectionMode.None && cellRectangle.Width != 0 && cellRectangle.Height != 0)
                                 {
                                     PaintCornerButton(cellRectangle, g, row2, column2, visualRow, visualColumn);
                                 }
@@ -861,7 +861,7 @@ namespace FarPoint.Win.Spread
             // Row headers, column headers and cells have their own renderers. Any other subtype
             // uses the column footer renderers.
             var type = paintEvent.SheetSubType;
-            if (type == WorksheetSubType.CellsArea)
+            if (type == WorksheetSubType.None)
             {
                 visualStyle = paintGridlines ? EnhancedGridlineRenderer : EnhancedBorderRenderer;
             }

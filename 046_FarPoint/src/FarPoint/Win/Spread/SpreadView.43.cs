@@ -82,7 +82,7 @@ namespace FarPoint.Win.Spread
 						bool padeCustomized = this.spreadControl.IsPadeCustomized;
 						switch (subType)
 						{
-							case WorksheetSubType.Cells:
+							case WorksheetSubType.None:
 								// Printing Cell
 								int printOutX;
 								int printOutWidth;
@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread
 					{
 						switch (subType)
 						{
-							case WorksheetSubType.Cells:
+							case WorksheetSubType.None:
 								rect = GetViewportRectangle(topRow, leftCol, false);
 								break;
 							case WorksheetSubType.ColumnHeader:
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
 
 					// When printing cells with the border hidden, the widened clip set above is
 					// kept; in every other case the clip is widened by the line insets.
-					bool flag3 = subType != WorksheetSubType.Cells || !forPrinting || viewInfo.PrintInfo.ShowBorder;
+					bool flag3 = subType != WorksheetSubType.None || !forPrinting || viewInfo.PrintInfo.ShowBorder;
 
 					if (flag3)
 					{
@@ -289,7 +289,7 @@ namespace FarPoint.Win.Spread
 
                     // Buffered borders are flushed before the graphics state is restored, so they
                     // are drawn under the same clip.
-                    rowOrColumn.Flush();
+                    rowOrColumn.ReleaseBrushes();
 
 					if (graphics2 != null)
 						graphics2.Restore(saveGraphicsState);
@@ -474,7 +474,7 @@ namespace FarPoint.Win.Spread
 				// Outside the cell area, zero-height rows are skipped unless the enhanced
 				// resize-zero indicator is on; the skip is remembered so the next row draws its
 				// top line.
-				if (!useResizeZero && subType != WorksheetSubType.Cells && rc.Count == 0)
+				if (!useResizeZero && subType != WorksheetSubType.None && rc.Count == 0)
 				{
 					bEndLine_Row = true;
 					continue;
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread
 				for (int nn = columnNum; nn < countColumns; ++nn)
 				{
 					cn = columns[nn];
-					if (!useResizeZero && subType != WorksheetSubType.Cells && cn.Width == 0)
+					if (!useResizeZero && subType != WorksheetSubType.None && cn.Width == 0)
 					{
 						bEndLine_Col = true;
 						continue;
@@ -710,7 +710,7 @@ namespace FarPoint.Win.Spread
 									{
 										if ((active = (rowNum == 0)) && flag1)
 										{
-											active = (cellSpanPolicy == CellSpanSelectionPolicy.CanChange && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
+											active = (cellSpanPolicy == CellSpanSelectionPolicy.IgnoreSpan && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
 												|| (!viewInfo.SelectionModel.IsAnyCellInColumnSelected(nx) && viewInfo.ActiveColumnIndex != nx);
 											if (active)
 												active = !IsColumnSpanSelected(cn, nx);
@@ -720,7 +720,7 @@ namespace FarPoint.Win.Spread
 									{
 										if ((active = rowNum == totalRows - 1) && flag1)
 										{
-											active = (cellSpanPolicy == CellSpanSelectionPolicy.CanChange && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
+											active = (cellSpanPolicy == CellSpanSelectionPolicy.IgnoreSpan && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
 												|| (!viewInfo.SelectionModel.IsAnyCellInColumnSelected(nx) && viewInfo.ActiveColumnIndex != nx);
 											if (active)
 												active = !IsColumnSpanSelected(cn, nx);
@@ -730,7 +730,7 @@ namespace FarPoint.Win.Spread
 									{
 										if ((active = nn == 0) && flag1)
 										{
-											active = (cellSpanPolicy == CellSpanSelectionPolicy.CanChange && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
+											active = (cellSpanPolicy == CellSpanSelectionPolicy.IgnoreSpan && this.EditingSheetViewIndex != -1 && this.EditingSheetViewIndex != this.ActiveSheetIndex)
 												|| (!viewInfo.SelectionModel.IsAnyCellInRowSelected(nowRow) && viewInfo.ActiveRowIndex != nowRow);
 											if (active)
 												active = !IsRowSpanSelected(rc, nowRow);
@@ -755,11 +755,11 @@ namespace FarPoint.Win.Spread
 								// a left edge; dummy columns are handled in the same way in the
 								// next branch.
 								if (nowRow < minVisibleRowNo || nowRow > maxVisibleRowNo)
-									rowOrColumnRenderer.PaintCell(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, (nowRow == rowCol[totalRows - 1].Origin), true, spanPaintInCell, joinToNextSpan);
+									rowOrColumnRenderer.PaintBorders(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, (nowRow == rowCol[totalRows - 1].Origin), true, spanPaintInCell, joinToNextSpan);
 								else if (nx < minVisibleColNo || nx > maxVisibleColNo)
-									rowOrColumnRenderer.PaintCell(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, true, (nx == columns[totalColumns - 1].Index), spanPaintInCell, joinToNextSpan);
+									rowOrColumnRenderer.PaintBorders(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, true, (nx == columns[totalColumns - 1].Index), spanPaintInCell, joinToNextSpan);
 								else
-									rowOrColumnRenderer.PaintCell(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, (bEndLine_Row || (nowRow == minVisibleRowNo)), (bEndLine_Col || (nx == minVisibleColNo)), spanPaintInCell, joinToNextSpan);
+									rowOrColumnRenderer.PaintBorders(renderState, activeWorksheet, nowRow, nx, spanTop, spanLeft, spanBottom, spanRight, gridLineRect, paintRect, rightInset, bottomInset, leftInset, span, active, (bEndLine_Row || (nowRow == minVisibleRowNo)), (bEndLine_Col || (nx == minVisibleColNo)), spanPaintInCell, joinToNextSpan);
 							}
 						}
 					}
@@ -852,7 +852,7 @@ namespace FarPoint.Win.Spread
 						CellRange cellRange = (CellRange)arrayList[i];
 						if (!IntersectsPinnedArea(cellRange))
 						{
-							if (this.CellSpanSelectionPolicy == CellSpanSelectionPolicy.CanChange)
+							if (this.CellSpanSelectionPolicy == CellSpanSelectionPolicy.IgnoreSpan)
 							{
 								if (cellRange.Column > column || column >= cellRange.Column + cellRange.ColumnCount)
 								{
@@ -891,7 +891,7 @@ namespace FarPoint.Win.Spread
 							if (viewInfo.PreviewRowInfo.Visible)
 								cellRange.RowCount = 1;
 
-							if (this.CellSpanSelectionPolicy == CellSpanSelectionPolicy.CanChange || (this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan && (viewInfo.OperationModeInternal == OperationMode.RowMode || viewInfo.OperationModeInternal == OperationMode.SingleSelect
+							if (this.CellSpanSelectionPolicy == CellSpanSelectionPolicy.IgnoreSpan || (this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan && (viewInfo.OperationModeInternal == OperationMode.RowMode || viewInfo.OperationModeInternal == OperationMode.SingleSelect
 								|| viewInfo.OperationModeInternal == OperationMode.MultiSelect)))
 							{
 								if (cellRange.Row > row || row >= cellRange.Row + cellRange.RowCount)

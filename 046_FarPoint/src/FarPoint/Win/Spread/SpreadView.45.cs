@@ -414,7 +414,7 @@ namespace FarPoint.Win.Spread
                                         Brush brush = visualizerContext.IsGrayscale ? GdiExtensions.ToGdiGrayscaleBrush(cfResult.Format.Fill, (GrapeCity.Spreadsheet.IWorkbook)activeSheet.RalraNo.Workbook, ref visualizerClip, out fDirty) : GdiExtensions.ToGdiBrush(cfResult.Format.Fill, (GrapeCity.Spreadsheet.IWorkbook)activeSheet.RalraNo.Workbook, ref visualizerClip, out fDirty);
                                         if (brush != null)
                                         {
-                                            UniversalCellType.m_g(visualizerGraphic, visualizerClip, brush);
+                                            UniversalCellType.FillBrushRect(visualizerGraphic, visualizerClip, brush);
                                             if (fDirty) brush.Dispose();
                                         }
                                     }
@@ -443,7 +443,7 @@ namespace FarPoint.Win.Spread
                                     Brush brush = visualizerContext.IsGrayscale ? GdiExtensions.ToGdiGrayscaleBrush(cfResult.Format.Fill, (GrapeCity.Spreadsheet.IWorkbook)activeSheet.RalraNo.Workbook, ref rectClipView, out fDirty) : GdiExtensions.ToGdiBrush(cfResult.Format.Fill, (GrapeCity.Spreadsheet.IWorkbook)activeSheet.RalraNo.Workbook, ref rectClipView, out fDirty);
                                     if (brush != null)
                                     {
-                                        UniversalCellType.m_g(g, rectClipView, brush);
+                                        UniversalCellType.FillBrushRect(g, rectClipView, brush);
                                         if (fDirty) brush.Dispose();
                                     }
                                 }

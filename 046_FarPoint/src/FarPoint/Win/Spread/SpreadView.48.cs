@@ -795,7 +795,7 @@ namespace FarPoint.Win.Spread
             // mode the top-left corner comes from the first column segment, and in right-to-left
             // mode the right edge of the first segment is taken as the far corner.
             topLeft.Y = band.Start;
-            if (!rightToLeft || sheet.BackgroundImageLayout == SheetView.ImageLayout.Stretch)
+            if (!rightToLeft || sheet.BackgroundImageLayout == SheetView.ImageLayout.Tile)
             {
                 var leadingWidth = 0;
                 if (sheet.IsOptimizedAxisEnabled(sheet.ColumnAxisModel))
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Spread
                     // so origin.X becomes -192 before the segment's Left is added.
                     origin.X -= leadingWidth;
                 }
-                else if (sheet.BackgroundImageLayout == SheetView.ImageLayout.Stretch)
+                else if (sheet.BackgroundImageLayout == SheetView.ImageLayout.Tile)
                 {
                     // In right-to-left Stretch mode the same leading width is added instead,
                     // because the sheet grows toward the left.

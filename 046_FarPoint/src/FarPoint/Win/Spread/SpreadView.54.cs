@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread
             SheetView sheetView = GetSheetView();
             // The indicator is skipped when selections are locked by protection, unless the legacy
             // protect behavior is on.
-            if ((((sheetView == null) || !IsSelectionPaintable()) || HasSheetView()) || ((sheetView.RalraNo.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Selections)))
+            if ((((sheetView == null) || !IsSelectionPaintable()) || HasSheetView()) || ((sheetView.RalraNo.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectLockedCells)))
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread
 
 			TabStrip tabStrip = this.Owner.TabStrip;
 
-			bool isProtected = (sheetViews[sheetIndex].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Allowed;
+			bool isProtected = (sheetViews[sheetIndex].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None;
 
 			bool sheetSelected;
 
@@ -410,7 +410,7 @@ namespace FarPoint.Win.Spread
 			bool isClicked = clickedTab != -1 && sheet == clickedTab && !this.isResizingRow && !this.isDragging && !this.isDraggingViewport;
 
 
-			bool isProtected = (sheetViews[sheet].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.Allowed;
+			bool isProtected = (sheetViews[sheet].Worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None;
 			Color backColor = ( isEnabled ? Owner.TabStrip.GetTabBackColor(sheet, true, isClicked, isProtected) : SystemColors.Control);
 			Color activeBackColor = Owner.TabStrip.ResolveTabBackColor(sheet, isClicked, isProtected);
 

@@ -238,7 +238,7 @@ namespace FarPoint.Win.Spread
                                     tagText = "Sheet" + (shadowTabRect.SheetIndex + 1).ToString(CultureInfo.InvariantCulture);
                                 }
                                 bool enabled = hitIndex == shadowTabRect.SheetIndex && !isResizingRow && !isDragging && !isDraggingViewport;
-                                bool columnHeadersEnabled = ((Worksheet)sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
+                                bool columnHeadersEnabled = ((Worksheet)sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.None;
                                 System.Drawing.Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontUnderline);
                                 System.Drawing.Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontStrikeout);
                                 // The active tab is skipped in this loop and painted last so that
@@ -390,7 +390,7 @@ namespace FarPoint.Win.Spread
                         // inactive tabs.
                         String tagText = sheetViews[shadowTabRect.SheetIndex].SheetName;
                         bool enabled = hitIndex == shadowTabRect.SheetIndex && !isResizingRow && !isDragging && !isDraggingViewport;
-                        bool columnHeadersEnabled = ((Worksheet)this.sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.NoSelect;
+                        bool columnHeadersEnabled = ((Worksheet)this.sheetViews[shadowTabRect.SheetIndex].Worksheet).ProtectionMode != ProtectionMode.None;
                         Font enabledFont = Owner.TabStrip.GetTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontUnderline);
                         Font activeFont = Owner.TabStrip.ResolveTabFont(shadowTabRect.SheetIndex, enabled, columnHeadersEnabled, out fontStrikeout);
 

@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread
 		{
 			// No range group header area exists when the outline for this orientation is switched
 			// off or there is no sheet.
-			if (b == null || ((this.ShowOutline & (a ? RowCol.Row : RowCol.Column)) == 0))
+			if (b == null || ((this.ShowOutline & (a ? RowCol.Rows : RowCol.Columns)) == 0))
 			{
 				return false;
 			}
@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread
             // overshooting step, giving the top row that keeps b in view.
             while ((e <= viewportHeight) && (0 <= d))
             {
-                e += (int)((float)c.CachedLinearRangeAxisManager.GetRowHeight(d) * f);
+                e += (int)((float)c.CachedLinearRangeAxisManager.GetZoomedRowSize(d) * f);
                 d -= 1;
             }
             d++;
@@ -153,7 +153,7 @@ namespace FarPoint.Win.Spread
             // Same backward walk as the row version, over scaled column widths.
             while((d <= viewportWidth) && (0 <= e))
             {
-                d += (int)((float)c.CachedLinearRangeAxisManager.GetColumnWidth(e) * f);
+                d += (int)((float)c.CachedLinearRangeAxisManager.GetZoomedColumnSize(e) * f);
                 e -= 1;
             }
             e++;

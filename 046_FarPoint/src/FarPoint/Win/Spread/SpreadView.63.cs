@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread
                                     columnHeaderEngine.PaintGridlines = false;
                                     this.SetRenderContext(painter, WorksheetSubType.ColumnHeader, 0, gripCell, columnHeaderEngine);
                                     this.PaintHeaderRenderer(painter, false, true, false);
-                                    this.PaintColumnSelection(painter, gripCell);
+                                    this.PaintSelectionHeader2(painter, gripCell);
                                     columnHeaderEngine.StopPainting();
                                 }
                             }

@@ -715,7 +715,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else if (renderer2 is UniversalCellType ut)
                                 {
-                                    appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(ut.ResolveAlignment(ref style, cellValue, spreadControl.RenderContext));
+                                    appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(ut.GetGeneralAlignment(ref style, cellValue, spreadControl.RenderContext));
                                 }
                             }
 
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Spread
 
                                 // The scale passed is the view scale divided by the DPI scale. At
                                 // 1.5 view scale and 1.5 DPI the editor gets 1.0.
-                                editorControl = renderer.CreateEditor(ref style, cellValue, ScaleDimensionX / spreadControl.DpiScale, richTextEditing);
+                                editorControl = renderer.CreateEditorControl(ref style, cellValue, ScaleDimensionX / spreadControl.DpiScale, richTextEditing);
                             }
                             else if (activeEditor is IReuseEditorControl)
                             {
@@ -1174,7 +1174,7 @@ namespace FarPoint.Win.Spread
 
                                     if (editorControl is FpCombo)
                                     {
-                                        ((FpCombo)editorControl).DropDownOptions = DropDownOptions.NotSet;
+                                        ((FpCombo)editorControl).DropDownOptions = DropDownOptions.Inherit;
                                     }
                                 }
                                 else

@@ -178,7 +178,7 @@ namespace FarPoint.Win.Spread
             bool flag = false;
             if (!e.Cancel && editorControl != null && activeEditor != null && sheet.ValidationsInternal != null && sheet.ValidationsInternal.Count != 0) {
                 ValidateActionContext context;
-                ValidateEditorCell(sheet, GrapeCity.Spreadsheet.Win.DataValidationEnum.GotFocus, e, ref flag, out context);
+                ValidateEditorCell(sheet, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet, e, ref flag, out context);
                 if (flag) {
                     // A change in the cell's validation actions clears undo history, so undo
                     // cannot restore a state that no longer matches them.
@@ -275,7 +275,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                if (context.KeepFocus && target != GrapeCity.Spreadsheet.Win.DataValidationEnum.None)
+                if (context.KeepFocus && target != GrapeCity.Spreadsheet.Win.DataValidationEnum.All)
                 {
                     Appearance appearance = new Appearance();
                     StyleInfo styleInfo = sheet.GetStyleInfo(editRow, editColumn);
@@ -375,7 +375,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                if (b && target == GrapeCity.Spreadsheet.Win.DataValidationEnum.None && sheet.ValidationsInternal.IsCellChanged(editRow, editColumn))
+                if (b && target == GrapeCity.Spreadsheet.Win.DataValidationEnum.All && sheet.ValidationsInternal.IsCellChanged(editRow, editColumn))
                 {
                     changed = true;
                 }
@@ -608,7 +608,7 @@ namespace FarPoint.Win.Spread
             var drawing = ((GrapeCity.Spreadsheet.Worksheet)spreadControl.ActiveSheet.Worksheet).Drawing;
             // Only shape text editing started from cell editing is stopped here, and it is stopped
             // without keeping the text.
-            if (drawing.ShapeEditingData?.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.CellEditing)
+            if (drawing.ShapeEditingData?.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.ShapeText)
             {
                 spreadControl.AnnotationHandler.StopTextEditing(false);
             }

@@ -440,7 +440,7 @@ namespace FarPoint.Win.Spread
                                             // clears undo history.
                                             object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                             needRecalculateValidations = sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.EndEdit,
-                                                tmpValue, ConvertEditValue(ut != null ? (object)value : editValue), out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.AfterCellLeave);
+                                                tmpValue, ConvertEditValue(ut != null ? (object)value : editValue), out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet);
                                             object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                             if (oldTempValue != newTempValue)
                                             {
@@ -479,7 +479,7 @@ namespace FarPoint.Win.Spread
                                         if (!keepFocus && v.Length != 0)
                                         {
                                             ValidateActionContext context;
-                                            ValidateEditorCell(sheetView, GrapeCity.Spreadsheet.Win.DataValidationEnum.BeforeCellEdit, null, ref ongoingEditDataChanged, out context);
+                                            ValidateEditorCell(sheetView, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet, null, ref ongoingEditDataChanged, out context);
                                             if (context != null)
                                             {
                                                 keepFocus = context.KeepFocus;
@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread
                                         ValidateActionContext info;
                                         object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                         needRecalculateValidations = sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, isFocusable, ValidateReasons.CancelEdit,
-                                            tmpValue, tmpValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.AfterCellLeave);
+                                            tmpValue, tmpValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet);
                                         object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                         if (oldTempValue != newTempValue)
                                         {
@@ -692,7 +692,7 @@ namespace FarPoint.Win.Spread
                                 if (!keepFocus && v.Length != 0)
                                 {
                                     ValidateActionContext info;
-                                    ValidateEditorCell(sheetView, GrapeCity.Spreadsheet.Win.DataValidationEnum.BeforeCellEdit, null, ref ongoingEditDataChanged, out info);
+                                    ValidateEditorCell(sheetView, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet, null, ref ongoingEditDataChanged, out info);
                                     if (info != null)
                                     {
                                         keepFocus = info.KeepFocus;
@@ -738,7 +738,7 @@ namespace FarPoint.Win.Spread
                                 ValidateActionContext info;
                                 object oldTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                 sheetView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
-                                    null, null, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.CancelCellEdit);
+                                    null, null, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet);
                                 object newTempValue = (sheetView.ValidationsInternal.validationGrid != null) ? sheetView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                                 if (oldTempValue != newTempValue)
                                 {
@@ -1078,7 +1078,7 @@ namespace FarPoint.Win.Spread
                             object dataValue = oView.GetValue(oView.ActiveRowIndex, oView.ActiveColumnIndex);
                             object oldTempValue = (oView.ValidationsInternal.validationGrid != null) ? oView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                             oView.ValidationsInternal.ValidateCell(modelRow, modelColumn, true, ValidateReasons.CancelEdit,
-                                dataValue, dataValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.CancelCellEdit);
+                                dataValue, dataValue, out info, GrapeCity.Spreadsheet.Win.DataValidationEnum.Worksheet);
                             object newTempValue = (oView.ValidationsInternal.validationGrid != null) ? oView.ValidationsInternal.validationGrid[modelRow, modelColumn] : null;
                             if (oldTempValue != newTempValue)
                             {

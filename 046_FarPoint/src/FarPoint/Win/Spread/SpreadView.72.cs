@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
                 return false;
             }
 
-            if (!IsSheetUnlockedFor(shape.WorksheetDrawing.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Contents) && shape.LockedText)
+            if (!IsSheetUnlockedFor(shape.WorksheetDrawing.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatCells) && shape.LockedText)
             {
                 return false;
             }
@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (!checkColumnWidth || (useOriginalColumn ? (sheet.GetColumnWidth(originalColumn) != 0) : (sheet.GetColumnWidth(column) != 0)))
                     {
-                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.IsLocked(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : null) != null) || extendData.Editor != null)))
+                        if (!this.EditModePermanentInternal || !sheet.Protect || (!CellPainter.IsLocked(ref style, ((Workbook)this.spreadControl.Workbook).Styles.IsFlattenStyles) && ((extendData == null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.Instance : null) != null) || extendData.Editor != null)))
                         {
                             return extendData == null || ((!checkEditable || extendData.TabStop) && extendData.CanFocus);
                         }

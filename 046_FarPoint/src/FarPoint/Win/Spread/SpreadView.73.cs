@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
                             // workbook lacks the legacy Protect flag and selection is locked by
                             // sheet protection.
                             if (worksheet == null || (worksheet.Workbook.Flags & LegacyBehaviors.Protect) == 0
-                                && !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Selection))
+                                && !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectLockedCells))
                             {
                                 return GrapeCity.Spreadsheet.Commands.CommandResult.Failed;
                             }

@@ -418,7 +418,7 @@ namespace FarPoint.Win.Spread
 				spanEndRow = row;
 				// Under the SelectionUnit policy the active cell moves right away. The other
 				// policies move it later to the top row of the painted span.
-				if (CellSpanSelectionPolicy == CellSpanSelectionPolicy.SelectionUnit)
+				if (CellSpanSelectionPolicy == CellSpanSelectionPolicy.IgnoreSpan)
 				{
 					if (IsModelessFormShowing)
 					{
@@ -433,7 +433,7 @@ namespace FarPoint.Win.Spread
 				if ((modifiers & Keys.Control) == Keys.Control)
 				{
 					range = new CellRange(row, -1, 1, -1);
-					if (CellSpanSelectionPolicy != CellSpanSelectionPolicy.SelectionUnit)
+					if (CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
 					{
 						range = GetPaintedRowRange(sheet, row, spanColumn, spanRow);
 						if (IsModelessFormShowing)
@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread
 				{
 					range = new CellRange(row, -1, 1, -1);
 					startRow = row;
-					if (CellSpanSelectionPolicy != CellSpanSelectionPolicy.SelectionUnit)
+					if (CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
 					{
 						range = GetPaintedRowRange(sheet, row, spanColumn, spanRow);
 						startRow = range.Row;
@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread
 					{
 						if (overColumn || !IsTouchStatus)
 						{
-							if (PaintSelectionBorder && CellSpanSelectionPolicy != CellSpanSelectionPolicy.SelectionUnit)
+							if (PaintSelectionBorder && CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
 							{
 								range = GetPaintedRowRange(sheet, row, anchorIndex, rowBand.Origin);
 								// The target row is pushed to the end of the painted span, so a
@@ -637,7 +637,7 @@ namespace FarPoint.Win.Spread
 					{
 						if (overColumn || !IsTouchStatus)
 						{
-							if (PaintSelectionBorder && CellSpanSelectionPolicy != CellSpanSelectionPolicy.SelectionUnit)
+							if (PaintSelectionBorder && CellSpanSelectionPolicy != CellSpanSelectionPolicy.IgnoreSpan)
 							{
 								range = GetPaintedRowRange(sheet, row, anchorIndex, rowBand.Origin);
 								row = GetRangeEndRow(range, sheet);
@@ -685,7 +685,7 @@ namespace FarPoint.Win.Spread
 							range = ApplySelection(this, sheet, lastRange, selectionModel, ranges);
 							selectionChanged = true;
 						}
-						else if (range == null || cellSpanPolicy == CellSpanSelectionPolicy.SelectionUnit || (cellSpanPolicy != CellSpanSelectionPolicy.SelectionUnit && range != null && !lastRange.Equals(range)))
+						else if (range == null || cellSpanPolicy == CellSpanSelectionPolicy.IgnoreSpan || (cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan && range != null && !lastRange.Equals(range)))
 						{
 							if (selectionModel is INotifySelectionChanged)
 							{

@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
                     // so nothing is rescaled.
                     if (rowLayoutEngine != null)
                     {
-                        float dpi2 = rowLayoutEngine.RangeHandle.ScaleFactor;
+                        float dpi2 = rowLayoutEngine.RangeHandle.ZoomFactor;
                         // If the group already uses the requested scale, skip the loop. Rescaling
                         // again would multiply by a ratio of 1, which does nothing but round.
                         if (dpi2 != dpi)
@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (columnLayoutEngine != null)
                     {
-                        float dpi2 = columnLayoutEngine.RangeHandle.ScaleFactor;
+                        float dpi2 = columnLayoutEngine.RangeHandle.ZoomFactor;
                         if (dpi2 != dpi)
                         {
                             for (int i = 0; i < this.horizontalScrollBars.Length; i++)
@@ -792,10 +792,10 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    // Editing can start only when Protect is set, and in addition either the
-                    // legacy protect behavior is on or the sheet is unlocked for that worksheet
-                    // lock flag.
-                    return Protect &&
+                    // Columns can be moved only when AllowColumnMove is set, and in addition
+                    // either the legacy protect behavior is on or the sheet is unlocked for
+                    // moving columns.
+                    return AllowColumnMove &&
                       ((spreadControl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
                       IsSheetUnlockedFor(aSheetView.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)65536));
                 }
@@ -814,8 +814,8 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     // This follows the same rule as CanStartCellEdit, but it is gated on
-                    // ForceContentChange and a different lock flag.
-                    return ForceContentChange &&
+                    // AllowRowMove and the lock flag of moving rows.
+                    return AllowRowMove &&
                       ((spreadControl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
                       IsSheetUnlockedFor(aSheetView.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768));
                 }

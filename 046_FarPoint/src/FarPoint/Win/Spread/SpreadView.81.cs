@@ -900,7 +900,7 @@ namespace FarPoint.Win.Spread
                 }
                 else if (IsChartDragging)
                 {
-                    m_age(mousePos.X, mousePos.Y);
+                    MoveChartIndicator(mousePos.X, mousePos.Y);
                 }
                 else if (isMouseRangeSelecting)
                 {

@@ -717,7 +717,7 @@ namespace FarPoint.Win.Spread
 
                                 autoFilterOpened = true;
 
-                                if (sheetView.AutoFilterMode == FarPoint.Win.Spread.AutoFilterMode.RowHeader)
+                                if (sheetView.AutoFilterMode == FarPoint.Win.Spread.AutoFilterMode.FilterGadget)
                                 {
                                     // Pressing the button of the column whose list is already open
                                     // closes the list.
@@ -836,7 +836,7 @@ namespace FarPoint.Win.Spread
                                             // The sort range spans the whole worksheet, from row
                                             // 0, column 0 to the last row and column.
                                             sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, ((GrapeCity.Spreadsheet.WorksheetBase)sheet).RowCount - 1, ((GrapeCity.Spreadsheet.WorksheetBase)sheet).ColumnCount - 1);
-                                            ((GrapeCity.Spreadsheet.ISort)sort).SortFields.Add(col, GrapeCity.Spreadsheet.SortOn.CellValue, res ? GrapeCity.Spreadsheet.SortOrder.Ascending : GrapeCity.Spreadsheet.SortOrder.Descending, GrapeCity.Spreadsheet.SortDataOption.Normal);
+                                            ((GrapeCity.Spreadsheet.ISort)sort).SortFields.Add(col, GrapeCity.Spreadsheet.SortOn.Value, res ? GrapeCity.Spreadsheet.SortOrder.Ascending : GrapeCity.Spreadsheet.SortOrder.Descending, GrapeCity.Spreadsheet.SortDataOption.Normal);
                                             var action = new SortUndoAction2(sheetView, oldRange, sort);
                                             // This branch only runs when undo is on, so this check
                                             // always passes.
@@ -993,7 +993,7 @@ namespace FarPoint.Win.Spread
                                             SpreadWorksheet2 sheet = sheetView.Worksheet;
                                             GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.WorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)sheet);
                                             sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, ((GrapeCity.Spreadsheet.WorksheetBase)sheet).RowCount - 1, ((GrapeCity.Spreadsheet.WorksheetBase)sheet).ColumnCount - 1);
-                                            ((GrapeCity.Spreadsheet.ISort)sort).SortFields.Add(col, GrapeCity.Spreadsheet.SortOn.CellValue, res ? GrapeCity.Spreadsheet.SortOrder.Ascending : GrapeCity.Spreadsheet.SortOrder.Descending, GrapeCity.Spreadsheet.SortDataOption.Normal);
+                                            ((GrapeCity.Spreadsheet.ISort)sort).SortFields.Add(col, GrapeCity.Spreadsheet.SortOn.Value, res ? GrapeCity.Spreadsheet.SortOrder.Ascending : GrapeCity.Spreadsheet.SortOrder.Descending, GrapeCity.Spreadsheet.SortDataOption.Normal);
                                             // The undo range here names the clicked column over
                                             // all rows, (-1, col, -1, 1), not the old auto-filter
                                             // range.

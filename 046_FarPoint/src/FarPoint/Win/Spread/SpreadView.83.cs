@@ -744,7 +744,7 @@ namespace FarPoint.Win.Spread
                                 ValidateReasons.CellValidating,
                                 sheet.GetValue(editRow, editColumn), (AllowUserFormulasInternal == false)
                                 ? GetEditorCellValue(activeEditor, editorControl, editRow, editColumn) : ConvertEditValue(textBox.Text), out validationContext,
-                                GrapeCity.Spreadsheet.Win.DataValidationEnum.Spread);
+                                GrapeCity.Spreadsheet.Win.DataValidationEnum.SpreadNative);
 
                         }
                         catch

@@ -301,7 +301,7 @@ namespace FarPoint.Win.Spread
 			{ return false; }
 
 			// An empty indicator rectangle means no fill handle is shown, so nothing is hit.
-			Rectangle indicator = RalraNoTreeHelper.GetDragFillIndicatorRectangle(this, left, top);
+			Rectangle indicator = GetDragIndicatorBounds(left, top);
 			return !indicator.IsEmpty && indicator.Contains(x, y);
 		}
 		/// <summary>
@@ -642,7 +642,7 @@ namespace FarPoint.Win.Spread
 						if (spread.AnnotationHandler.IsActive)
 						{ spread.AnnotationHandler.Update(true); }
 
-						spread.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Normal);
+						spread.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Worksheet);
 					}
 				}
 				else if (e.Button == MouseButtons.Right && !IsModelessFormShowing && (tab.SheetIndex < sheetViews.Count))
@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
 			ContextMenuStrip menu = BuiltInDialogs.GetContextMenuStrip(spreadControl, ContextMenuType.General);
 			GrapeCity.Spreadsheet.Workbook workbook = spreadControl.Workbook;
 			// Any workbook protection other than Advanced disables the editing items.
-			bool isRestricted = (workbook.Protection != GrapeCity.Spreadsheet.ProtectionMode.Advanced);
+			bool isRestricted = (workbook.Protection != GrapeCity.Spreadsheet.ProtectionMode.None);
 
 			float scale = DPIUtils.ScaleFactor;
 			int iconSize = (int)(16f * scale);
@@ -739,7 +739,7 @@ namespace FarPoint.Win.Spread
 				iconSize).ToBitmap();
 			// The item name stays ProtectSheet in both cases. Only the caption shows protect or
 			// unprotect. The item is disabled while several sheets are selected.
-			if (workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.Advanced)
+			if (workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.None)
 			{ protectItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.ProtectSheet"), icon, null, "ProtectSheet"); }
 			else
 			{ protectItem = new ToolStripMenuItem(SpreadResources.ResourceStrings2.GetString("RalraNo.TabStripContextMenu.UnprotectSheet"), icon, null, "ProtectSheet"); }

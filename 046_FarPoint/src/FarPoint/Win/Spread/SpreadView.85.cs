@@ -363,7 +363,7 @@ namespace FarPoint.Win.Spread
                     switch (clickedButton)
                     {
                         case TabStripButton.Next:
-                        case TabStripButton.Last:
+                        case TabStripButton.End:
                             Action action = GetActionMap().Get(SpreadActions.ShowActivateSheetDialog);
                             if (action != null)
                             {

@@ -616,7 +616,7 @@ namespace FarPoint.Win.Spread
                     if (IsModelessFormShowing ||
                         ((drawing.ContainsSelectedDrawingObjects == true) &&
                         ((spreadControl.AnnotationHandler.IsFormulaEditing) || ((FormulaEditor != null) && FormulaEditor.CanCopy))) ||
-                        ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Formula))
+                        ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeText))
                     {
                         deselect = false;
                     }
@@ -657,7 +657,7 @@ namespace FarPoint.Win.Spread
                     if (IsModelessFormShowing ||
                         ((drawing.ContainsSelectedDrawingObjects == true) &&
                         ((spreadControl.AnnotationHandler.IsFormulaEditing) || ((FormulaEditor != null) && FormulaEditor.CanCopy))) ||
-                        ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Formula))
+                        ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeText))
                     {
                         deselect = false;
                     }
@@ -718,7 +718,7 @@ namespace FarPoint.Win.Spread
                             if (IsModelessFormShowing ||
                                 ((drawing.ContainsSelectedDrawingObjects == true) &&
                                 ((spreadControl.AnnotationHandler.IsFormulaEditing) || ((FormulaEditor != null) && FormulaEditor.CanCopy))) ||
-                                ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Formula))
+                                ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeText))
                             {
                                 deselect = false;
                             }
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread
                             if (IsModelessFormShowing ||
                                 ((drawing.ContainsSelectedDrawingObjects == true) &&
                                 ((spreadControl.AnnotationHandler.IsFormulaEditing) || ((FormulaEditor != null) && FormulaEditor.CanCopy))) ||
-                                ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Formula))
+                                ((drawing.ShapeEditingData != null) && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeText))
                             {
                                 deselect = false;
                             }

@@ -393,7 +393,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Under cell span selection, moving to another header column in the same row still
                 // repaints that row, because dragStartRow keeps the last column seen here.
-                if (top != this.hoverRowHeaderRow || (CellSpanSelectionPolicy == CellSpanSelectionPolicy.Cell && left != this.dragStartRow))
+                if (top != this.hoverRowHeaderRow || (CellSpanSelectionPolicy == CellSpanSelectionPolicy.IgnoreSpan && left != this.dragStartRow))
                 {
                     this.InvalidateRowHeaderCells(top, -1, 1, -1);
                 }
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Buttons take priority over the header cell itself. Over a button the hand cursor
                 // is shown and the hover highlight is cleared.
-                if (flag && this.publicStateByCellKey[new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.Index)].p_a.Contains(MouseEventArgs.Location))
+                if (flag && this.publicStateByCellKey[new CellBounds(0, eventArgsType, tableView.DataRange.Row, column.Index)].Area2.Contains(MouseEventArgs.Location))
                 {
                     this.spreadControl.Cursor = Cursors.Hand;
                     if (ActiveHeaderIndex != -1)
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread
                         ActiveHeaderIndex = -1;
                     }
                 }
-                else if (column != null && !IsWorking && this.stateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, -1, column.Index)) && this.stateByCellKey[new CellBounds(0, eventArgsType, -1, column.Index)].p_a.Contains(MouseEventArgs.Location))
+                else if (column != null && !IsWorking && this.stateByCellKey.ContainsKey(new CellBounds(0, eventArgsType, -1, column.Index)) && this.stateByCellKey[new CellBounds(0, eventArgsType, -1, column.Index)].Area2.Contains(MouseEventArgs.Location))
                 {
                     this.spreadControl.Cursor = Cursors.Hand;
                     if (ActiveHeaderIndex != -1)
@@ -797,7 +797,7 @@ namespace FarPoint.Win.Spread
                     {
                         InvalidateColumnHeaderCells(-1, left, -1, span.RowCount);
                     }
-                    else if (left != ActiveHeaderIndex || (CellSpanSelectionPolicy == CellSpanSelectionPolicy.Cell && top != anchorRow2))
+                    else if (left != ActiveHeaderIndex || (CellSpanSelectionPolicy == CellSpanSelectionPolicy.IgnoreSpan && top != anchorRow2))
                     {
                         InvalidateColumnHeaderCells(-1, left, -1, 1);
                     }
@@ -914,8 +914,8 @@ namespace FarPoint.Win.Spread
                         bool flag1 = false;
                         // The filter and sort buttons count only when the column allows them and
                         // filtering or sorting is permitted under the current protection.
-                        bool flag2 = sheetView.GetColumnAllowFilter(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplyFilters));
-                        bool flag3 = sheetView.GetColumnAllowAutoSort(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.ApplySorting));
+                        bool flag2 = sheetView.GetColumnAllowFilter(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.AutoFilter));
+                        bool flag3 = sheetView.GetColumnAllowAutoSort(left) && (protect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Sort));
                         if (flag2 | flag3)
                         {
                             StyleInfo brasatec = sheetView.ColumnHeaderStyleModel.GetCompositeInfo(top, modelIndex, top % sheetView.ColumnHeaderStyleModel.AltRowCount, null);

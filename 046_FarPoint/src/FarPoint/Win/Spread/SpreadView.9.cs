@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread
                                 if (universalType == null)
                                 {
                                     IRenderer formatRenderer = CellPainter.GetRendererForFormat(ref renderResult.Format);
-                                    universalType = formatRenderer == null ? UniversalCellType.Default : formatRenderer as UniversalCellType;
+                                    universalType = formatRenderer == null ? UniversalCellType.Instance : formatRenderer as UniversalCellType;
                                 }
                             }
                             if (universalType != null)

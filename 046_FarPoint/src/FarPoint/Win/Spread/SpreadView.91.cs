@@ -197,7 +197,7 @@ namespace FarPoint.Win.Spread
 
       if (column != -1 && columnSpanSelectionEnabled)
       {
-        bool v1 = cellSpanPolicy != CellSpanSelectionPolicy.ExactMatch;
+        bool v1 = cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan;
         Model.CellRange cellRangeSpanHeader = null;
         // A header span can only cover several columns when there is more than one header row, so
         // the lookup is skipped otherwise.
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread
       ISheetSelectionModel sheetSelectionModel = (!this.IsModelessFormShowing) ? sheetView.SelectionModel : this.ModelessFormSelections;
       if (row != -1 && this.isExtendingSelection)
       {
-        bool flag2 = this.cellSpanPolicy != CellSpanSelectionPolicy.ExactMatch;
+        bool flag2 = this.cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan;
         CellRange range = null;
         if (flag2 && sheetView.RowHeader.ColumnCount > 1)
         {
@@ -363,7 +363,7 @@ namespace FarPoint.Win.Spread
           }
           // Rows move the active cell under every span policy but ExactMatch, while columns do so
           // only under Intersected.
-          if (this.cellSpanPolicy != CellSpanSelectionPolicy.ExactMatch)
+          if (this.cellSpanPolicy != CellSpanSelectionPolicy.IgnoreSpan)
           {
             if (this.IsModelessFormShowing)
             {

@@ -231,7 +231,7 @@ namespace FarPoint.Win.Spread
                         // A worksheet of type 4 with ZoomToFit has no stored zoom factor in use,
                         // so the current zoom is computed from the active viewport size.
                         if (((GrapeCity.Spreadsheet.ISheet)worksheet).Type == (GrapeCity.Spreadsheet.WorksheetType)4 && worksheet.View.ZoomToFit) {
-                            currentZoom = (float)global::CellSizeCalculator.m_s(worksheet, GetViewportWidth(GetActiveColumnPaneIndex(), true), GetViewportHeight(GetActiveRowPaneIndex(), true));
+                            currentZoom = (float)ShapeResolver.PaperZoomFactor(worksheet, GetViewportWidth(GetActiveColumnPaneIndex(), true), GetViewportHeight(GetActiveRowPaneIndex(), true));
                         } else {
                             currentZoom = zoomSheet.ZoomFactor;
                         }

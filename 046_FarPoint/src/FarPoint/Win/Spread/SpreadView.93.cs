@@ -574,7 +574,7 @@ namespace FarPoint.Win.Spread
 			// behavior is set. In that case a cell without an editor cannot edit formulas.
 			if (editor == null && (this.spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
 			{
-				editor = UniversalCellType.UniversalCellEditor;
+				editor = UniversalCellType.Instance;
 			}
 			// All of these must hold: user formulas are allowed, the editor supports formula
 			// editing, and the cell already holds a non-empty formula.
@@ -1069,7 +1069,7 @@ namespace FarPoint.Win.Spread
 					this.InputState.Dispose();
 					if (this.DropDown != null)
 					{
-						this.DropDown.FilterChanged -= new AutoFilterMenu.FilterChangedHandler(this.m_arr);
+						this.DropDown.FilterChanged -= new AutoFilterMenu.FilterChangedHandler(this.OnAutoFilterMenuFilterChanged);
 						this.DropDown.Dispose();
 					}
                     tabTheme.Dispose();

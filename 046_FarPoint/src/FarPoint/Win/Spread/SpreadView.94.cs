@@ -853,7 +853,7 @@ namespace FarPoint.Win.Spread
                         }
                     case System.Windows.Forms.ImeMode.Off:
                     case System.Windows.Forms.ImeMode.Disable:
-                        if (scope != InputScopeNameValue.NumberFullWidth && scope != InputScopeNameValue.Hiragana && scope != InputScopeNameValue.KatakanaFullWidth && scope != InputScopeNameValue.KatakanaHalfWidth && scope != InputScopeNameValue.AlphanumericFullWidth && scope != InputScopeNameValue.HangulFullWidth && scope != InputScopeNameValue.HangulHalfWidth && scope != InputScopeNameValue.Hanja)
+                        if (scope != InputScopeNameValue.NumberFullWidth && scope != InputScopeNameValue.Hiragana && scope != InputScopeNameValue.KatakanaFullWidth && scope != InputScopeNameValue.KatakanaHalfWidth && scope != InputScopeNameValue.AlphanumericFullWidth && scope != InputScopeNameValue.HanjaFullWidth && scope != InputScopeNameValue.HanjaHalfWidth && scope != InputScopeNameValue.Hanja)
                         {
                             result = scope;
                         }
@@ -926,11 +926,11 @@ namespace FarPoint.Win.Spread
                     scope = InputScopeNameValue.Default;
                     break;
                 case InputScopeNameValue.Hanja:
-                case InputScopeNameValue.HangulHalfWidth:
+                case InputScopeNameValue.HanjaHalfWidth:
                     mode = System.Windows.Forms.ImeMode.Hangul;
                     scope = InputScopeNameValue.Default;
                     break;
-                case InputScopeNameValue.HangulFullWidth:
+                case InputScopeNameValue.HanjaFullWidth:
                     mode = System.Windows.Forms.ImeMode.HangulFull;
                     scope = InputScopeNameValue.Default;
                     break;

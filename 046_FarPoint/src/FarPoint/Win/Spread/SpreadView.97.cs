@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread {
                 bool isFormula = false;
                 if (formattedAsText) {
                     value = suggestion.Text;
-                } else if (AllowUserFormulasInternal && suggestion.ValueType == GrapeCity.CalcEngine.PrimitiveValueType.String) {
+                } else if (AllowUserFormulasInternal && suggestion.ValueType == GrapeCity.CalcEngine.PrimitiveValueType.Text) {
                     string formula = (string)value;
                     // A string needs more than one character and a leading '=' to count as a
                     // formula, so a lone "=" is stored as plain text. Every leading '=' is

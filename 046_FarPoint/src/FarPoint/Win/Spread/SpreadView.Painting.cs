@@ -18,7 +18,7 @@ namespace FarPoint.Win.Spread
         internal void PaintSheetPage(System.Drawing.Graphics a, SheetView b, System.Drawing.Graphics c, FarPoint.PDF.PdfGraphics d = null)
         {
             GrapeCity.Spreadsheet.Worksheet az = b.Worksheet;
-            bool by = ((GrapeCity.Spreadsheet.ISheet)az).Type == WorksheetType.ExternalSheet;
+            bool by = ((GrapeCity.Spreadsheet.ISheet)az).Type == WorksheetType.ChartSheet;
             PrintInfo js = b.PrintInfo;
             GrapeCity.Native.WindowsGraphics jt = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(a, 96);
 
@@ -40,7 +40,7 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
-                // An external sheet has no cells, so only the header, footer and annotations are
+                // A chart sheet has no cells, so only the header, footer and annotations are
                 // painted.
                 if (by)
                 {
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
                 if (jv)
                 {
                     acs.PaintGridlines = true;
-                    ju.SheetSubType = WorksheetSubType.MainPlane;
+                    ju.SheetSubType = WorksheetSubType.None;
                     ju.BorderEngine = acs;
                 }
 
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Spread
                     {
                         for (int aqw = -1; aqw < 1; aqw++)
                         {
-                            SetRenderContext(ju, WorksheetSubType.MainPlane, aqw, aqv, acs);
+                            SetRenderContext(ju, WorksheetSubType.None, aqw, aqv, acs);
                             PaintHeaderRenderer(ju, true, false, false);
                             // Borders are flushed only when the pane has both rows and columns. An
                             // empty pane has nothing to flush.
@@ -463,7 +463,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal void ComputeCollapsedBorders(bool a, int b, int c, int d, out int e, out int f, out int g)
         {
-            bool az = (borderCollapseMode == BorderCollapse.Collapsed || borderCollapseMode == BorderCollapse.Enhanced);
+            bool az = (borderCollapseMode == BorderCollapse.Collapse || borderCollapseMode == BorderCollapse.Enhanced);
             // Left to right: the collapsed share falls on the left (e) and comes from the right
             // inset c. Right to left: it moves to f.
             e = az && !a ? c == 0 ? 1 : c : 0;
@@ -543,7 +543,7 @@ namespace FarPoint.Win.Spread
             GrapeCity.Spreadsheet.IWorkbook az = c.Workbook;
             GrapeCity.Spreadsheet.FormatResult by = b.GetFormatter(az, az.WorkbookSet.Culture).Format(a, az.Date1904 ? GrapeCity.Spreadsheet.FormatOptions.Date1904 : GrapeCity.Spreadsheet.FormatOptions.None);
             string js = by.Success ? by.UnformattedText is string jt && !string.IsNullOrWhiteSpace(jt) ? jt : null : null;
-            if (FarPoint.Win.Spread.CellType.UniversalCellType.HasRichValue(a, ref b, c, true))
+            if (FarPoint.Win.Spread.CellType.UniversalCellType.HasRichImage(a, ref b, c, true))
             {
                 return CreateRichValueWrapper((GrapeCity.CalcEngine.IRichValue)a, js);
             }

@@ -127,9 +127,9 @@ namespace FarPoint.Win.Spread
 			}
 
             var spread = sheetView.Worksheet;
-            if (spread.Type == WorksheetType.Excel2013)
+            if (spread.Type == WorksheetType.ChartSheet)
             {
-                // The pixel offsets are copied only for Excel2013 worksheets; other types keep the
+                // The pixel offsets are copied only for chart sheets; other types keep the
                 // default offset 0.
                 TopOffset[0] = sheetView.RalraNo.p_ba;
                 LeftOffset[0] = sheetView.RalraNo.p_az;

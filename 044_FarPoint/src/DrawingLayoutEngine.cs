@@ -438,9 +438,9 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			SheetView sheetView = ((SpreadWorksheet2)base.Worksheet).SheetView;
 			System.Drawing.RectangleF printArea = sheetView.PrintInfo.ae;
 			printArea.Offset(sheetView.PrintInfo.bg, sheetView.PrintInfo.bh);
-			int left = SpreadView.ToPixels(printArea.X);
-			int top = SpreadView.ToPixels(printArea.Y);
-			int right = SpreadView.ToPixels(printArea.Right);
+			int left = SpreadView.RoundToInt(printArea.X);
+			int top = SpreadView.RoundToInt(printArea.Y);
+			int right = SpreadView.RoundToInt(printArea.Right);
 			float zoom = (float)Utils.ZoomScaleIncludeDpi(context);
 			float columnZoom = base.Worksheet.View.DisplayFormulas ? (2f * zoom) : zoom;
 			float printScale = sheetView.PrintInfo.p_i;
@@ -474,7 +474,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 					}
 					else
 					{
-						scaledHeight = (float)SpreadView.ToPixels((float)rowHeight * zoom);
+						scaledHeight = (float)SpreadView.RoundToInt((float)rowHeight * zoom);
 					}
 					rowShift += scaledHeight - (float)rowHeight;
 				}
@@ -492,7 +492,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 						}
 						else
 						{
-							scaledHeight = (float)SpreadView.ToPixels((float)anchorRowHeight * zoom);
+							scaledHeight = (float)SpreadView.RoundToInt((float)anchorRowHeight * zoom);
 						}
 						// The offset inside the anchor row is scaled by that row's scaled height
 						// divided by its raw height; a row of height zero gets no scaling, so the
@@ -517,7 +517,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 						else
 						{
 							int innerRowHeight = sheetView.GetRowHeight(j);
-							scaledHeight = (float)SpreadView.ToPixels((float)innerRowHeight * zoom);
+							scaledHeight = (float)SpreadView.RoundToInt((float)innerRowHeight * zoom);
 						}
 						height += scaledHeight;
 					}
@@ -530,7 +530,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 						}
 						else
 						{
-							scaledHeight = (float)SpreadView.ToPixels((float)anchorRowHeight * zoom);
+							scaledHeight = (float)SpreadView.RoundToInt((float)anchorRowHeight * zoom);
 						}
 						scaledOffset = (float)((double)scaledHeight * endAnchor.RowOffset / (double)anchorRowHeight);
 					}
@@ -550,7 +550,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 					}
 					else
 					{
-						scaledHeight = (float)SpreadView.ToPixels((float)anchorRowHeight * zoom);
+						scaledHeight = (float)SpreadView.RoundToInt((float)anchorRowHeight * zoom);
 					}
 					float scaledOffset = (float)((double)scaledHeight * startAnchor.RowOffset / (double)anchorRowHeight);
 					rectangle.Offset(0.0, (double)rowShift + (scaledOffset - startAnchor.RowOffset));
@@ -585,7 +585,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 					}
 					else
 					{
-						scaledWidth = (float)SpreadView.ToPixels((float)columnWidth * columnZoom);
+						scaledWidth = (float)SpreadView.RoundToInt((float)columnWidth * columnZoom);
 					}
 					columnShift += scaledWidth - (float)columnWidth;
 				}
@@ -602,7 +602,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 						}
 						else
 						{
-							scaledWidth = (float)SpreadView.ToPixels((float)anchorColumnWidth * columnZoom);
+							scaledWidth = (float)SpreadView.RoundToInt((float)anchorColumnWidth * columnZoom);
 						}
 						float scaledColumnOffset = (float)((double)scaledWidth * startAnchor.ColumnOffset / (double)anchorColumnWidth);
 						rectangle.Offset((double)columnShift + (scaledColumnOffset - startAnchor.ColumnOffset), 0.0);
@@ -624,7 +624,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 							else
 							{
 								int innerColumnWidth = sheetView.GetColumnWidth(l);
-								scaledWidth = (float)SpreadView.ToPixels((float)innerColumnWidth * columnZoom);
+								scaledWidth = (float)SpreadView.RoundToInt((float)innerColumnWidth * columnZoom);
 							}
 							width += scaledWidth;
 						}
@@ -638,7 +638,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 							}
 							else
 							{
-								scaledWidth = (float)SpreadView.ToPixels((float)anchorColumnWidth * columnZoom);
+								scaledWidth = (float)SpreadView.RoundToInt((float)anchorColumnWidth * columnZoom);
 							}
 							scaledColumnOffset = (float)((double)scaledWidth * endAnchor.ColumnOffset / (double)anchorColumnWidth);
 						}
@@ -658,7 +658,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 					}
 					else
 					{
-						scaledWidth = (float)SpreadView.ToPixels((float)anchorColumnWidth * columnZoom);
+						scaledWidth = (float)SpreadView.RoundToInt((float)anchorColumnWidth * columnZoom);
 					}
 					float scaledColumnOffset = (float)((double)scaledWidth * startAnchor.ColumnOffset / (double)anchorColumnWidth);
 					rectangle.Offset((double)columnShift + (scaledColumnOffset - startAnchor.ColumnOffset), 0.0);

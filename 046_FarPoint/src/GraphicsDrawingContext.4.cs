@@ -707,7 +707,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
         if (pen is null)
             return;
         System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF(Math.Min(x1, x2), Math.Min(y1, y2), Math.Abs(x2 - x1), Math.Abs(y2 - y1));
-        System.Drawing.Pen _pen = this.CreatePen(this.workbook, pen, rectangle, null, GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(this), this.ShowColor, System.Drawing.Color.Black, null, true);
+        System.Drawing.Pen _pen = CreatePen(this.workbook, pen, rectangle, null, GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(this), this.ShowColor, System.Drawing.Color.Black, null, true);
         if (_pen is null)
             return;
         if (this.AntiAlias)
@@ -734,7 +734,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
         if (fill != null)
         {
             System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
-            System.Drawing.Brush brush = this.CreateBrush(this.workbook, fill, rectangle, null, this.ShowColor, System.Drawing.Color.White, null);
+            System.Drawing.Brush brush = CreateBrush(this.workbook, fill, rectangle, null, this.ShowColor, System.Drawing.Color.White, null);
             if (brush != null)
             {
                 target.FillRectangle(brush, (float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
@@ -744,7 +744,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
         if (stroke != null)
         {
             System.Drawing.RectangleF rectangle = new System.Drawing.RectangleF((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height);
-            System.Drawing.Pen pen = this.CreatePen(this.workbook, stroke, rectangle, null, 1.0, this.ShowColor, System.Drawing.Color.Black, null, true);
+            System.Drawing.Pen pen = CreatePen(this.workbook, stroke, rectangle, null, 1.0, this.ShowColor, System.Drawing.Color.Black, null, true);
             if (pen != null)
             {
                 // An outset pen is drawn on a rectangle grown by half the pen width so the stroke

@@ -9,6 +9,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Extensions.Gdi;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Spreadsheet.Drawing;
+using PatternType = GrapeCity.Drawing.PatternType;
 
 internal sealed partial class GraphicsDrawingContext : IDrawingContext
 {

@@ -433,7 +433,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         textFormat |= GrapeCity.Drawing.DrawingTextFormat.VerticalText;
         rightToLeft = new bool?(false);
         break;
-      case GrapeCity.Spreadsheet.Drawing.TextOrientation.TextVertical:
+      case GrapeCity.Spreadsheet.Drawing.TextOrientation.Vertical:
         textFormat |= GrapeCity.Drawing.DrawingTextFormat.PathEllipsis;
         break;
     }
@@ -647,7 +647,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     // Any alignment other than Center draws the icon at 16 by 16 in the top-left corner and
     // ignores bounds.
     bounds = alignment == GrapeCity.Drawing.RectAlignment.Center ? bounds : new GrapeCity.Drawing.Rectangle(0.0, 0.0, 16.0, 16.0);
-    this.graphics.DrawImage((Image) icon, this.ToRectangleF(bounds));
+    this.graphics.DrawImage((Image) icon, ToRectangleF(bounds));
     ((Image) icon).Dispose();
   }
 
@@ -673,7 +673,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         Bitmap grayBitmap = this.CreateBitmap(((Image) image).Width, ((Image) image).Height, PixelFormat.Format32bppArgb);
         using (Graphics target = Graphics.FromImage((Image) grayBitmap))
         {
-          System.Drawing.Imaging.ImageAttributes imageAttributes = this.CreateGrayscaleAttributes();
+          System.Drawing.Imaging.ImageAttributes imageAttributes = CreateGrayscaleAttributes();
           target.DrawImage((Image) image, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
           imageAttributes.Dispose();
         }
@@ -770,10 +770,10 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     string resourceName = "FarPoint.Win.Spread.SpreadResources.";
     switch (builtInIcon)
     {
-      case GrapeCity.Spreadsheet.Drawing.BuiltInIcons.MultiSelect:
+      case GrapeCity.Spreadsheet.Drawing.BuiltInIcons.MultiSelectButton:
         resourceName += "MultiSelect.ico";
         break;
-      case GrapeCity.Spreadsheet.Drawing.BuiltInIcons.ClearFilter:
+      case GrapeCity.Spreadsheet.Drawing.BuiltInIcons.ClearFilterButton:
         resourceName += "ClearFilter.ico";
         break;
     }

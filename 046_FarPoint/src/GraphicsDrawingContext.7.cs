@@ -482,7 +482,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
               scrollX,
               scrollY,
               false,
-              GrapeCity.Spreadsheet.WorksheetSubType.Worksheet,
+              GrapeCity.Spreadsheet.WorksheetSubType.None,
               true);
             if (bmp != null)
             {
@@ -617,7 +617,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
       var r = new Rectangle((int)bounds.X, (int)bounds.Y, (int)bounds.Width, (int)bounds.Height);
       ControlPaint.DrawCheckBox(Canvas, r, gdiState);
       // for indeterminate state, DrawCheckBox() does not fill the rectangle - do it manually
-      if (checkState == GrapeCity.Spreadsheet.FormControls.CheckState.Determinate)
+      if (checkState == GrapeCity.Spreadsheet.FormControls.CheckState.Indeterminate)
       {
         // The border and inner margin grow with zoom. At zoom 3 the border is 3, the fill moves in
         // by 1+1 and is inset by 6 more. Above zoom 2 a coarser checker pattern is used.

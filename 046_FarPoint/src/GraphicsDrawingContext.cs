@@ -420,7 +420,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 
 		switch (colorType)
 		{
-			case PictureColorType.LightenLess:
+			case PictureColorType.Automatic:
 				// Maps saturateness from 0..1 to -1..1 and then squares (1+s). For example, 0.5
 				// gives 1 (unchanged) and 1 gives 4.
 				saturateness = (saturateness * 2 - 1);

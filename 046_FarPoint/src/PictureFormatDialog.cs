@@ -12,6 +12,8 @@ using GrapeCity.Spreadsheet;
 using Brush = GrapeCity.Drawing.Brush;
 using Color = GrapeCity.Spreadsheet.Color;
 using Pen = System.Drawing.Pen;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 
 using System.Drawing.Printing;
 

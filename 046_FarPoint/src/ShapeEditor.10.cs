@@ -42,7 +42,7 @@ internal sealed partial class ShapeEditor
 			bool? canEditText = shape.CanEditText;
 			if (!canEditText.HasValue)
 			{
-				if (!SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.DrawingObjects) && ((DrawingObject)shape).LockedText)
+				if (!SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.Objects) && ((DrawingObject)shape).LockedText)
 				{
 					return;
 				}

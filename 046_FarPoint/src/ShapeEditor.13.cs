@@ -181,17 +181,17 @@ internal sealed partial class ShapeEditor
         FreeFormBuilder builder = (FreeFormBuilder)worksheet.Drawing.BuildFreeform(true, false, true);
         if (this.annotationMode == AnnotationMode.Freeform)
         {
-            builder.AddNodes(SegmentType.Line, EditingType.Sharp, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
-            builder.AddNodes(SegmentType.Line, EditingType.Sharp, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
         }
         else if (this.annotationMode == AnnotationMode.Curve)
         {
-            builder.AddNodes(SegmentType.Curve, EditingType.Symmetric, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
-            builder.AddNodes(SegmentType.Curve, EditingType.Symmetric, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Curve, EditingType.Smooth, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Curve, EditingType.Smooth, doc_x, doc_y, double.NaN, double.NaN, double.NaN, double.NaN);
         }
         else
         {
-            builder.AddNodes(SegmentType.Curve, EditingType.Sharp, doc_x, doc_y, doc_x, doc_y, doc_x, doc_y);
+            builder.AddNodes(SegmentType.Curve, EditingType.Corner, doc_x, doc_y, doc_x, doc_y, doc_x, doc_y);
         }
         // freeFormPoints[0] holds the start point and freeFormIndex 1 marks a pending, not yet
         // fixed, point.
@@ -258,11 +258,11 @@ internal sealed partial class ShapeEditor
                         // start the next segment; Scribble never reaches this branch.
                         if (this.annotationMode == AnnotationMode.Freeform)
                         {
-                            builder.AddNodes(SegmentType.Line, EditingType.Sharp, point.X, point.Y, double.NaN, double.NaN, double.NaN, double.NaN);
+                            builder.AddNodes(SegmentType.Line, EditingType.Corner, point.X, point.Y, double.NaN, double.NaN, double.NaN, double.NaN);
                         }
                         else if (this.annotationMode == AnnotationMode.Curve)
                         {
-                            builder.AddNodes(SegmentType.Curve, EditingType.Symmetric, point.X, point.Y, double.NaN, double.NaN, double.NaN, double.NaN);
+                            builder.AddNodes(SegmentType.Curve, EditingType.Smooth, point.X, point.Y, double.NaN, double.NaN, double.NaN, double.NaN);
                         }
                         this.beginSiteIndex = count;
                         this.freeFormIndex = 0;

@@ -17,7 +17,7 @@ internal sealed partial class ShapeEditor
 	internal Rectangle GetShapeBounds(SpreadView view, int upper_left_viewport_row, int upper_left_viewport_column, DrawingObject shape, float scaleFactor, bool isRightToLeft)
 	{
 		Worksheet sheet = view.GetSheetView().Worksheet;
-		DrawingCore drawingCore = sheet.Drawing as DrawingCore;
+		WorksheetDrawing drawingCore = sheet.Drawing;
 
 		double cur_row_viewport_upper_y_coordinate;
 		double cur_column_viewport_left_x_coordinate;
@@ -31,7 +31,7 @@ internal sealed partial class ShapeEditor
 
 		Rectangle rect;
 
-		bool isPDFSheet = ((ISheet)sheet).Type == WorksheetType.PDFSheet;
+		bool isPDFSheet = ((ISheet)sheet).Type == WorksheetType.ChartSheet;
 		if(isPDFSheet)
 		{
 			double freeRectHeight;
@@ -377,7 +377,7 @@ internal sealed partial class ShapeEditor
 
 						var workRectangle = GetShapeBounds(view, i, j, item, scaleFactor, cVPInfo.IsFreeForm);
 
-						if(cVPInfo.IsFreeForm && ((ISheet)sheet).Type != WorksheetType.PDFSheet)
+						if(cVPInfo.IsFreeForm && ((ISheet)sheet).Type != WorksheetType.ChartSheet)
 						{
 							// On non-PDF sheets with IsFreeForm set, the horizontal offset is
 							// negated.
@@ -609,7 +609,7 @@ internal sealed partial class ShapeEditor
 		view.GetViewportVirtualOffsets(row, column, out x0, out y0);
 		// In right-to-left layout X is mirrored within the visible width. x0 is folded in here and
 		// zeroed so it is not added twice: width 400, tx 30, x0 1000 gives 1370.
-		if(view.IsRightToLeftLayout() && ((ISheet)sheet).Type != WorksheetType.PDFSheet)
+		if(view.IsRightToLeftLayout() && ((ISheet)sheet).Type != WorksheetType.ChartSheet)
 		{
 			int rightCumulative = GetVisibleWidth(view, column);
 			tx = rightCumulative - tx + x0;
@@ -733,7 +733,7 @@ internal sealed partial class ShapeEditor
 
 		var vpRect = GetObjectRectangle(view, view.GetViewportWidth(column, true), view.GetViewportHeight(row, true), null, shapeObj, drawingCore.Worksheet, displayFormulas, true, scale);
 		var relativePosition = new Point(argX - (vpRect.X - x2), argY - (vpRect.Y - y2));
-		if(view.IsRightToLeftLayout() && ((ISheet)drawingCore.Worksheet).Type != WorksheetType.PDFSheet)
+		if(view.IsRightToLeftLayout() && ((ISheet)drawingCore.Worksheet).Type != WorksheetType.ChartSheet)
 		{
 			// A child is mirrored within its root's width. Its offset inside the root is added,
 			// the point is mirrored, and the offset is removed: root width 200, offset 50, local

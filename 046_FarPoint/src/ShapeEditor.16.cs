@@ -13,6 +13,7 @@ using Point = GrapeCity.Drawing.Point;
 using Rectangle = GrapeCity.Drawing.Rectangle;
 using PointF = System.Drawing.PointF;
 using AnchorPoint = GrapeCity.Spreadsheet.Drawing.AnchorPoint;
+using Action = System.Action;
 
 internal sealed partial class ShapeEditor
 {

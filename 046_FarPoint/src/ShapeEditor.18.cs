@@ -66,7 +66,7 @@ internal sealed partial class ShapeEditor {
                 {
                     var rect = drawing.GetRectangleFromAnchorPoints(null, beginShape.Root, displayFormulas);
                     // On page sheets only the size is kept; the position is reset to the origin.
-                    if (sheet.Type == GcSpread.WorksheetType.Page) rect.Location = new GcDrawing.Point(0, 0);
+                    if (sheet.Type == GcSpread.WorksheetType.ChartSheet) rect.Location = new GcDrawing.Point(0, 0);
 
                     var calcRect = beginShape.Root.CalculateRect(null, beginShape, rect, 1);
                     beginRect = calcRect;
@@ -106,7 +106,7 @@ internal sealed partial class ShapeEditor {
                 if (endShape != null)
                 {
                     var rect = drawing.GetRectangleFromAnchorPoints(null, endShape.Root, displayFormulas);
-                    if (sheet.Type == GcSpread.WorksheetType.Page) rect.Location = new GcDrawing.Point(0, 0);
+                    if (sheet.Type == GcSpread.WorksheetType.ChartSheet) rect.Location = new GcDrawing.Point(0, 0);
 
                     var calcRect = endShape.Root.CalculateRect(null, endShape, rect, 1);
                     endRect = calcRect;
@@ -160,7 +160,7 @@ internal sealed partial class ShapeEditor {
     internal float GetZoomScale(GcSpread.Worksheet worksheet, SpreadView spreadView, int ri, int ci)
     {
         float factor;
-        if (worksheet.Type == GcSpread.WorksheetType.Page && worksheet.View.ZoomToFit)
+        if (worksheet.Type == GcSpread.WorksheetType.ChartSheet && worksheet.View.ZoomToFit)
         {
             factor = ((float)ShapeResolver.PaperZoomFactor(worksheet, ri, ci) * spreadView.Owner.EffectiveZoomFactor);
         }
@@ -173,7 +173,7 @@ internal sealed partial class ShapeEditor {
     /// <summary>Gets the rectangle of a drawing object; on page sheets it is measured on the paper.</summary>
     internal GcDrawing.Rectangle GetObjectRectangle(SpreadView spreadView, int ri, int ci, GcDrawing.IDrawingContext context, GcSpreadDrawing.DrawingObject drawingObject, GcSpread.Worksheet sheet, bool displayFormulas, bool normalize = true, double zoomFactor = 1)
     {
-        if (sheet.Type == GcSpread.WorksheetType.Page)
+        if (sheet.Type == GcSpread.WorksheetType.ChartSheet)
         {
             var drawing = sheet.Drawing;
             // On page sheets the first drawing object is taken as the paper; the cast throws if it

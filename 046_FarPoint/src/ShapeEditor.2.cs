@@ -230,7 +230,7 @@ internal sealed partial class ShapeEditor
 							else
 							{
 								bool deselectAll = true;
-								GrapeCity.Spreadsheet.Drawing.Shape[] shapes = this.GetSelectedShapes(drawing.SelectedDrawingObjects, true);
+								GrapeCity.Spreadsheet.Drawing.Shape[] shapes = GetSelectedShapes(drawing.SelectedDrawingObjects, true);
 								// With the enhanced chart engine, Escape first deselects an inner
 								// chart element. The whole drawing is deselected only when no
 								// element was deselected.

@@ -49,7 +49,7 @@ internal sealed partial class ShapeEditor {
 		// starting at 300 gives 50.
 		int num = f.StartX - f.CurrentX;
 		int num2 = f.StartY - f.CurrentY;
-		bool flag2 = ((ISheet)f.Sheet).Type == WorksheetType.DatasheetEditor;
+		bool flag2 = ((ISheet)f.Sheet).Type == WorksheetType.ChartSheet;
 		// In right-to-left layout the horizontal offset is mirrored against the pane width, e.g.
 		// width 400 and offset 50 gives 350. Datasheet editor sheets keep left-to-right
 		// coordinates.
@@ -97,7 +97,7 @@ internal sealed partial class ShapeEditor {
 					}
 				}
 				Shape[] array = drawing.SelectedDrawingObjects;
-				DrawingObject[] array2 = this.GetSelectedShapes(array, true);
+				DrawingObject[] array2 = GetSelectedShapes(array, true);
 				if (array2 != null) {
 					ShapeEditor.ResizeContext @struct = default(ShapeEditor.ResizeContext);
 					@struct.Resolver = this.anchorManager;
@@ -453,7 +453,7 @@ internal sealed partial class ShapeEditor {
 			bool displayFormulas = b.View.DisplayFormulas;
 			WorksheetDrawing drawing = b.Drawing;
 			float viewportWidth = this.GetZoomScale(b, a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true));
-			if (((ISheet)b).Type == WorksheetType.DatasheetEditor) {
+			if (((ISheet)b).Type == WorksheetType.ChartSheet) {
 				r = this.GetObjectRectangle(a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true), null, drawingObject, b, false, true, viewportWidth);
 			} else {
 				r = drawing.GetRectangleFromAnchorPoints((IDrawingContext)null, drawingObject, displayFormulas, true, (double)viewportWidth);
@@ -465,7 +465,7 @@ internal sealed partial class ShapeEditor {
 	}
 	private bool IsPointInSheetDrawing(SpreadView a, int b, int c, int d, int e) {
 		Worksheet sheetView = a.GetSheetView().Worksheet;
-		if (((ISheet)sheetView).Type == WorksheetType.DatasheetEditor) {
+		if (((ISheet)sheetView).Type == WorksheetType.ChartSheet) {
 			WorksheetDrawing drawing = sheetView.Drawing;
 			// Datasheet editor sheets are tested against their first shape, read as the chart
 			// frame, in pane coordinates. Other sheets count any hit on a cell rectangle as inside

@@ -57,7 +57,7 @@ internal sealed partial class ShapeEditor
 			{
 				EndTextEdit(view, false);
 			}
-			else if (!view.FormulaTextBox.IsSelectingReference || (hitTestInfo_Drawing.Target != null && (view.CurrentWorkingSheetView == null || view.CurrentWorkingSheetView.Worksheet == sheet)))
+			else if (!view.FormulaTextBox.IsCaretInFormulaReference || (hitTestInfo_Drawing.Target != null && (view.CurrentWorkingSheetView == null || view.CurrentWorkingSheetView.Worksheet == sheet)))
 			{
 				EndFormulaEdit(view, false);
 			}
@@ -93,7 +93,7 @@ internal sealed partial class ShapeEditor
 		bool inSheetDrawing = AllowsTextEdit && IsPointInSheetDrawing(view, rowViewportIndex, columnViewportIndex, e.X, e.Y);
 		if (inSheetDrawing)
 		{
-			this.SelectionRectangleAction.IsInChartContainer = false;
+			this.SelectionRectangleAction.addToChart = false;
 		}
 		if (!inSheetDrawing)
 		{
@@ -131,7 +131,7 @@ internal sealed partial class ShapeEditor
 		// example a 600-wide viewport turns offset 100 into 500. Chart sheets are never mirrored.
 		double offsetX = e.X - viewportLeft;
 		double offsetY = e.Y - viewportTop;
-		bool isChartSheet = ((ISheet)sheet).Type == WorksheetType.Chart2;
+		bool isChartSheet = ((ISheet)sheet).Type == WorksheetType.ChartSheet;
 		if (view.IsRightToLeftLayout() && !isChartSheet)
 		{
 			offsetX = viewportWidth_IncludeDpi - offsetX;
@@ -301,7 +301,7 @@ internal sealed partial class ShapeEditor
 					view.NormalizeRangeBounds(ref column, ref this.DragStartX, ref row, ref this.DragStartY);
 					// Chart sheets have no cell grid, so the anchor is built from raw virtual
 					// offsets with row and column set to 0.
-					if (((ISheet)sheet).Type == WorksheetType.Chart2)
+					if (((ISheet)sheet).Type == WorksheetType.ChartSheet)
 					{
 						view.GetViewportVirtualOffsets(rowViewportIndex, columnViewportIndex, out var nodeOffsetX, out var nodeOffsetY);
 						this.startAnchor = new AnchorPoint(0, this.DragStartY + nodeOffsetY, 0, this.DragStartX + nodeOffsetX);
@@ -434,15 +434,15 @@ internal sealed partial class ShapeEditor
 			double columnZoomFactor = (sheet.View.DisplayFormulas ? (2.0 * zoomFactor) : zoomFactor);
 			if (inSheetDrawing)
 			{
-				Shape newShape = this.SelectionRectangleAction.NewShape;
+				Shape newShape = this.SelectionRectangleAction.shape;
 				this.dragTarget = newShape;
 				// A new shape grows from its bottom-right corner, which follows the pointer from
 				// the press point.
 				this.resizeAnchor2 = ResizeAnchor.BottomRight;
-				this.SelectionRectangleAction.IsActive = true;
+				this.SelectionRectangleAction.isActive = true;
 				this.hasMoved = true;
 				Shape chartContainer = drawing.GetChartContainer();
-				if (((ISheet)sheet).Type == WorksheetType.Chart2)
+				if (((ISheet)sheet).Type == WorksheetType.ChartSheet)
 				{
 					Rectangle rectangle_ActualSize = GetObjectRectangle(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, chartContainer, sheet, false, true, zoom_IncludeDpi);
 					// On chart sheets the press point is converted into unzoomed coordinates
@@ -451,7 +451,7 @@ internal sealed partial class ShapeEditor
 					point_MouseDown.Offset(virtualOffsetX - rectangle_ActualSize.X, virtualOffsetY - rectangle_ActualSize.Y);
 					point_MouseDown.Scale(1f / zoom_IncludeDpi, 1f / zoom_IncludeDpi);
 					drawing.UpdateDrawingObjectAnchorPoints(newShape, ref point_MouseDown);
-					this.SelectionRectangleAction.IsInChartContainer = chartContainer != null;
+					this.SelectionRectangleAction.addToChart = chartContainer != null;
 				}
 				else
 				{
@@ -472,7 +472,7 @@ internal sealed partial class ShapeEditor
 					}
 					if (chartContainer != null && GetShapeBounds(chartContainer, drawing, view, rowViewportIndex, columnViewportIndex, zoom_IncludeDpi).Contains(e.X - viewportLeft, e.Y - viewportTop))
 					{
-						this.SelectionRectangleAction.IsInChartContainer = true;
+						this.SelectionRectangleAction.addToChart = true;
 					}
 				}
 				// A connector started on a hovered connection site is attached at its start now.
@@ -495,7 +495,7 @@ internal sealed partial class ShapeEditor
 				// Connector endpoints are taken from unzoomed bounds. Chart sheets use the
 				// drawing's own rectangle instead.
 				Rectangle rectangle_ActualSize3 = GetObjectRectangle(view, viewportWidth_IncludeDpi, viewportHeight_IncludeDpi, null, this.dragTarget, sheet, displayFormulas, true, 1.0);
-				if (((ISheet)sheet).Type == WorksheetType.Chart2)
+				if (((ISheet)sheet).Type == WorksheetType.ChartSheet)
 				{
 					rectangle_ActualSize3 = drawing.GetRectangle((IDrawingContext)null, connectionShape, 1.0, 1.0, true);
 				}

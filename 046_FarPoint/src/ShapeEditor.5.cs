@@ -104,7 +104,7 @@ internal sealed partial class ShapeEditor
 	internal void DeselectAllDrawings(FarPoint.Win.Spread.RalraNo owner, GrapeCity.Spreadsheet.Drawing.WorksheetDrawing wd0) {
 		wd0.Deselect(null, false, true, true);
 		if (owner.HasUIManager()) {
-			owner.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Default);
+			owner.RefreshState(GrapeCity.Spreadsheet.UI.StateType.Worksheet);
 		}
 	}//method
 
@@ -421,7 +421,7 @@ internal sealed partial class ShapeEditor
 		bool b4 = (null != dio0) && !dio0.LockedText;
 		// This marks a release that may finish a resize. It applies on sheets in the
 		// strict-except-format protection mode, or when the hit object's text is not locked.
-		bool b5 = ((isResizing) && (GrapeCity.Spreadsheet.ProtectionMode.StrictExceptFormat == ws0.ProtectionMode || (b4)));
+		bool b5 = ((isResizing) && (GrapeCity.Spreadsheet.ProtectionMode.None == ws0.ProtectionMode || (b4)));
 		if (null == shp0 && b5) {
 			if (!b4 || !isResizing) {
 				isResizing = false;
@@ -647,7 +647,7 @@ internal sealed partial class ShapeEditor
 					GrapeCity.Spreadsheet.Commands.Command cmd2 = null;
 					bool b11 = false;
 					GrapeCity.Spreadsheet.Drawing.Picture pc0 = null;
-					bool b12 = (spreadView.IsRightToLeftLayout()) && (GrapeCity.Spreadsheet.WorksheetType.PrintSheet != ((GrapeCity.Spreadsheet.ISheet)ws0).Type);
+					bool b12 = (spreadView.IsRightToLeftLayout()) && (GrapeCity.Spreadsheet.WorksheetType.ChartSheet != ((GrapeCity.Spreadsheet.ISheet)ws0).Type);
 					// A single dragged selection gets a connect, crop or resize command. Several
 					// selected shapes are resized together.
 					if (null != shps1 && 1 == shps1.Length && shp0 == shps1[0]) {

@@ -11,6 +11,7 @@ using FarPoint.Win;
 using FarPoint.Excel;
 using FarPoint.Win.DPISupporting;
 using PScaleType = FarPoint.Win.ScaleType;
+using ShapeType = GrapeCity.Spreadsheet.Drawing.ShapeType;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Charts;
@@ -176,7 +177,7 @@ internal sealed partial class ShapeEditor
         var command = (Command)null;
         var setCropArg = false;
         IPicture targetPicture = null;
-        var isOLEPictureSheet = ((ISheet)sheet).Type == WorksheetType.OLEPictureSheet;
+        var isOLEPictureSheet = ((ISheet)sheet).Type == WorksheetType.ChartSheet;
         var isRightToLeft = view.IsRightToLeftLayout() && !isOLEPictureSheet;
         Shape chart = null;
         // A copy proceeds only if the first selected shape can be duplicated. Otherwise no command
@@ -328,7 +329,7 @@ internal sealed partial class ShapeEditor
     /// </summary>
     private GrapeCity.Drawing.Size MeasureMoveOffset(WorksheetDrawing drawing, DrawingObject shape, GrapeCity.Drawing.Size ds, double scaleRatio, bool rotatedOutput = false)
     {
-        if (((ISheet)drawing.Worksheet).Type == WorksheetType.OLEPictureSheet)
+        if (((ISheet)drawing.Worksheet).Type == WorksheetType.ChartSheet)
             return new GrapeCity.Drawing.Size(ds.Width / scaleRatio, ds.Height / scaleRatio);
 
         var isDisplayFormulas = drawing.Worksheet.View.DisplayFormulas;

@@ -348,7 +348,7 @@ internal sealed partial class ShapeEditor
         Workbook workbook = (Workbook)this.spread.Workbook;
         Worksheet activeSheet = workbook.ActiveSheet;
         WorksheetDrawing drawing = activeSheet.Drawing;
-        Shape[] shapes = this.GetSelectedShapes(drawing.SelectedDrawingObjects, true);
+        Shape[] shapes = GetSelectedShapes(drawing.SelectedDrawingObjects, true);
         bool flag7 = false;
         int num3 = shapes.Length;
         Shape[] array = shapes;

@@ -104,10 +104,10 @@ internal sealed partial class ShapeEditor
 		{
 			// With no next node, neither segment item is checked; Straight stays enabled and
 			// Curved is disabled.
-			straightSegment.CheckState = (nextNode.HasValue && nextNode.GetValueOrDefault().SegmentType == SegmentType.Straight) ? CheckState.Checked : CheckState.Unchecked;
-			straightSegment.Enabled = (!nextNode.HasValue || nextNode.GetValueOrDefault().SegmentType != SegmentType.Straight);
+			straightSegment.CheckState = (nextNode.HasValue && nextNode.GetValueOrDefault().SegmentType == SegmentType.Line) ? CheckState.Checked : CheckState.Unchecked;
+			straightSegment.Enabled = (!nextNode.HasValue || nextNode.GetValueOrDefault().SegmentType != SegmentType.Line);
 			curvedSegment.CheckState = (nextNode.HasValue && nextNode.GetValueOrDefault().SegmentType == SegmentType.Curve) ? CheckState.Checked : CheckState.Unchecked;
-			curvedSegment.Enabled = (nextNode.HasValue && nextNode.GetValueOrDefault().SegmentType == SegmentType.Straight);
+			curvedSegment.Enabled = (nextNode.HasValue && nextNode.GetValueOrDefault().SegmentType == SegmentType.Line);
 		}
 		else
 		{
@@ -157,7 +157,7 @@ internal sealed partial class ShapeEditor
 		SpreadView view = this.spread.ActiveView;
 		UndoManager manager = this.spread.UndoManager;
 		FarPoint.Win.Spread.Action action = null;
-		Shape[] shapes = this.GetSelectedShapes(worksheet.Drawing.SelectedDrawingObjects, true);
+		Shape[] shapes = GetSelectedShapes(worksheet.Drawing.SelectedDrawingObjects, true);
 		if (shapes == null)
 		{
 			return;
@@ -329,7 +329,7 @@ internal sealed partial class ShapeEditor
 				shapeSize = this.ComputeFreeFormSize(shape, drawing, clonedBuilder, displayFormula);
 			}
 			// Deleting a segment uses the ChangSegment adjust type with SegmentType.Straight.
-			action = new CommandAction(new ShapeActionsCommand(shapes[0], tag4, subPath2, item2, AdjustEditingShapeTypes.ChangSegment, SegmentType.Straight, shapeSize));
+			action = new CommandAction(new ShapeActionsCommand(shapes[0], tag4, subPath2, item2, AdjustEditingShapeTypes.ChangSegment, SegmentType.Line, shapeSize));
 			break;
 		}
 		case "CurvedSegment":
@@ -350,10 +350,10 @@ internal sealed partial class ShapeEditor
 			builder.GetIndexes(tag.Item2.Value, tag.Item3.Value, out subPath2, out item2);
 			if (view.IsRightToLeftLayout())
 			{
-				clonedBuilder.ChangeSegment(ref shape, tag6, subPath2, item2, SegmentType.Straight, false, false);
+				clonedBuilder.ChangeSegment(ref shape, tag6, subPath2, item2, SegmentType.Line, false, false);
 				shapeSize = this.ComputeFreeFormSize(shape, drawing, clonedBuilder, displayFormula);
 			}
-			action = new CommandAction(new ShapeActionsCommand(shapes[0], tag6, subPath2, item2, AdjustEditingShapeTypes.SegmentType, SegmentType.Straight, shapeSize));
+			action = new CommandAction(new ShapeActionsCommand(shapes[0], tag6, subPath2, item2, AdjustEditingShapeTypes.SegmentType, SegmentType.Line, shapeSize));
 			break;
 		}
 		case "ExitEditPoint":

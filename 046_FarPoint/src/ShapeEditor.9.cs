@@ -13,6 +13,7 @@ using GrapeCity.Spreadsheet.UI;
 using GrapeCity.Spreadsheet.Win;
 using System.Collections.Generic;
 using System.Windows.Forms;
+using Control = System.Windows.Forms.Control;
 
 internal sealed partial class ShapeEditor
 {

@@ -308,7 +308,7 @@ internal sealed partial class ShapeEditor
                     GrapeCity.Spreadsheet.Drawing.Shape container = drawing.GetShape(0);
                     double sheetWidth;
                     double sheetHeight;
-                    ((DrawingCore)(object)drawing).GetSheetSize(1.0F, out sheetWidth, out sheetHeight);
+                    ((DrawingLayoutEngine)(object)drawing).GetChartSheetBounds(1.0F, out sheetWidth, out sheetHeight);
                     GrapeCity.Drawing.Rectangle sheetBounds = new GrapeCity.Drawing.Rectangle(0.0, 0.0, sheetWidth, sheetHeight);
                     bounds = ((GrapeCity.Spreadsheet.Drawing.DrawingObject)container).CalculateRect((GrapeCity.Drawing.IDrawingContext)null, (GrapeCity.Spreadsheet.Drawing.DrawingObject)shape, sheetBounds, 1.0);
                 }
@@ -355,7 +355,7 @@ internal sealed partial class ShapeEditor
                     GrapeCity.Spreadsheet.Drawing.Shape firstShape = drawing.GetShape(0);
                     double limitWidth;
                     double limitHeight;
-                    ((DrawingCore)(object)drawing).GetSheetSize(1.0F, out limitWidth, out limitHeight);
+                    ((DrawingLayoutEngine)(object)drawing).GetChartSheetBounds(1.0F, out limitWidth, out limitHeight);
                     GrapeCity.Drawing.Rectangle limits = new GrapeCity.Drawing.Rectangle(0.0, 0.0, limitWidth, limitHeight);
                     // The rectangle is clamped to the sheet. If it is wider than the sheet it is
                     // cut to exactly the sheet width. Otherwise it is moved back inside: with a
@@ -452,18 +452,18 @@ internal sealed partial class ShapeEditor
                     this.InvalidateAllViewports(this.dragTarget, view, worksheet, this.PendingOffset);
                     // The point that moved depends on which end of the connector was dragged. The
                     // begin and end points are swapped for the end direction.
-                    GrapeCity.Drawing.Point beginPoint = this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.BeginConnector ? this.StartPoint : this.EndPoint;
-                    GrapeCity.Drawing.Point endPoint = this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.EndConnector ? this.StartPoint : this.EndPoint;
+                    GrapeCity.Drawing.Point beginPoint = this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.Begin ? this.StartPoint : this.EndPoint;
+                    GrapeCity.Drawing.Point endPoint = this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.End ? this.StartPoint : this.EndPoint;
                     // An end is attached when a target was found. It is detached only when it was
                     // connected before and was the end being dragged, so the fixed end keeps its
                     // link.
                     if ((GrapeCity.Spreadsheet.Drawing.IShape)this.beginConnectTarget != null)
                         ((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.BeginConnect(this.beginConnectTarget, this.beginSiteIndex);
-                    else if (((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.BeginConnected && this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.BeginConnector)
+                    else if (((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.BeginConnected && this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.Begin)
                         ((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.BeginDisconnect();
                     if ((GrapeCity.Spreadsheet.Drawing.IShape)this.endConnectTarget != null)
                         ((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.EndConnect(this.endConnectTarget, this.endSiteIndex);
-                    else if (((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.EndConnected && this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.EndConnector)
+                    else if (((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.EndConnected && this.connectorDirection == GrapeCity.Spreadsheet.Drawing.ConnectorDirection.End)
                         ((GrapeCity.Spreadsheet.Drawing.IShapeBase)connector).ConnectorFormat.EndDisconnect();
                     if ((GrapeCity.Spreadsheet.Drawing.DrawingObject)this.ConnectionTarget != null)
                     {
@@ -495,7 +495,7 @@ internal sealed partial class ShapeEditor
             // Rotation is undone on every selected object by the delta of the dragged shape.
             // Objects that cannot rotate are skipped.
             double rotationDelta = rotated.Rotation - this.initialRotation;
-            GrapeCity.Spreadsheet.Drawing.DrawingObject[] selectedObjects = this.GetSelectedShapes(worksheet.Drawing.SelectedDrawingObjects, true);
+            GrapeCity.Spreadsheet.Drawing.DrawingObject[] selectedObjects = GetSelectedShapes(worksheet.Drawing.SelectedDrawingObjects, true);
             int count = selectedObjects.Length;
             for (int index = 0; index < count; ++index)
             {

@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread.Chart
             // A composite source is rejected because its data cannot be read as one data source. A
             // composite target is accepted, and its first inner series receives the data.
             if (sourceSeries is ICompositeSeries)
-                throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.DataSourceNotSupportedByCompositeSeries"), "sourceSeries");
+                throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.DataSourceNotSupportedByCompositeSeries"), "sourceSeries");
 
             if (targetSeries is ICompositeSeries)
             {
@@ -412,7 +412,7 @@ namespace FarPoint.Win.Spread.Chart
                 // An empty composite has no inner series to receive the data, so it is rejected
                 // instead of failing on the index below.
                 if (composite.Series.Count == 0)
-                    throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.CompositeSeries.InnerSeriesRequired"), "targetSeries");
+                    throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.CompositeSeries.InnerSeriesRequired"), "targetSeries");
                 targetSeries = composite.Series[0];
             }
 

@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread.Chart
                 {
                     // The message comes from the resource table, so its text is localised. Callers
                     // should catch ArgumentException and not match on the wording.
-                    throw new System.ArgumentException(global::SpreadResources.Strings.GetString("RalraNo.Series.DataFieldCountMismatch"));
+                    throw new System.ArgumentException(global::FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.Series.DataFieldCountMismatch"));
                 }
             }
 

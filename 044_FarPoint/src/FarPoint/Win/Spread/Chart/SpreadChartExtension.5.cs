@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread.Chart
             // taken from it.
             if (string.IsNullOrEmpty(sheetView.SheetName) && sheetView.Parent != null)
             {
-                throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.ChartFromChildView"));
+                throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.ChartFromChildView"));
             }
             else
             {
@@ -344,11 +344,11 @@ namespace FarPoint.Win.Spread.Chart
                 // or past the sheet's size is rejected.
                 if (row >= rowCount || column >= columnCount)
                 {
-                    throw new ArgumentOutOfRangeException(SpreadResources.Strings.GetString("RalraNo.InvalidRowColIndex1"));
+                    throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidRowColIndex1"));
                 }
                 else if (row < -1 || column < -1)
                 {
-                    throw new ArgumentOutOfRangeException(SpreadResources.Strings.GetString("RalraNo.InvalidRowColIndex2"));
+                    throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidRowColIndex2"));
                 }
 
                 if (row == -1)
@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread.Chart
 
             // Only types deriving from Series are created, through their parameterless
             // constructors.
-            throw new ArgumentException("seriesType", SpreadResources.Strings.GetString("RalraNo.InvalidSeriesType"));
+            throw new ArgumentException("seriesType", FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.InvalidSeriesType"));
         }
 
         #endregion

@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread.Chart
         {
             if (cellRanges == null || cellRanges.Length == 0)
             {
-                throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.SpreadChart.NullOrEmptyCellRanges"), "cellRanges");
+                throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.NullOrEmptyCellRanges"), "cellRanges");
             }
 
             SpreadChartExtension extension = SpreadChartExtension.Instance;
@@ -457,7 +457,7 @@ namespace FarPoint.Win.Spread.Chart
             {
                 if (cr == null)
                 {
-                    throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.CellRange.NullElement"));
+                    throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.CellRange.NullElement"));
                 }
 
                 int row = cr.Row;

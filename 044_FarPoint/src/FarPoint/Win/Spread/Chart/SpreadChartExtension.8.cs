@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread.Chart
             // anything is changed, so the model is left untouched.
             if (needCheck && sce.ContainsNonSeriesDataSource(sourceSeries))
             {
-                throw new NotSupportedException(SpreadResources.Strings.GetString("RalraNo.SpreadChart.Series.CannotChangeChartType"));
+                throw new NotSupportedException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.Series.CannotChangeChartType"));
             }
             bool flag = sce.ContainsSeries(chart, sourceSeries);
             if (flag)
@@ -45,7 +45,7 @@ namespace FarPoint.Win.Spread.Chart
                     // below reads Series[0], so this is rejected up front.
                     if (compositeSeries.Series.Count == 0)
                     {
-                        throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.SpreadChart.CannotChangeCompositeSeries"), "sourceSeries");
+                        throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.CannotChangeCompositeSeries"), "sourceSeries");
                     }
                     if (targetSeries is FarPoint.Win.Chart.ICompositeSeries)
                     {
@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread.Chart
                 chart.SetLastModifiedSeries(targetSeries);
                 return;
             }
-            throw new ArgumentException(SpreadResources.Strings.GetString("RalraNo.SpreadChart.InvalidSeries"), "sourceSeries");
+            throw new ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.InvalidSeries"), "sourceSeries");
         }
 
         /// <summary>

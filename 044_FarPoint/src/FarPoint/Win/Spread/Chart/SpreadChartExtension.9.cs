@@ -65,7 +65,7 @@ namespace FarPoint.Win.Spread.Chart
 					bool seriesNameByRow = data.Row != seriesName.Row;
 					if (categoryName != null && byRow != seriesNameByRow)
 					{
-						throw new System.Exception(SpreadResources.Strings.GetString("RalraNo.SpreadChart.InvalidCategoryAndSeriesNameRef"));
+						throw new System.Exception(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.InvalidCategoryAndSeriesNameRef"));
 					}
 					byRow = seriesNameByRow;
 				}
@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread.Chart
 			// dimension passes this check.
 			if (data.ColumnCount <= 0 && data.RowCount <= 0)
 			{
-				throw new System.ArgumentException(SpreadResources.Strings.GetString("RalraNo.SpreadChart.EmptyDataRef"), "data");
+				throw new System.ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.EmptyDataRef"), "data");
 			}
 
 			//Check ranges
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread.Chart
 				if (catRangeByRow.Column != data.Column || catRangeByRow.ColumnCount != data.ColumnCount
 					|| catRangeByRow.Row + catRangeByRow.RowCount > data.Row)
 				{
-					throw new System.Exception(SpreadResources.Strings.GetString("RalraNo.SpreadChart.InvalidCategoryAndDataRef"));
+					throw new System.Exception(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.InvalidCategoryAndDataRef"));
 				}
 			}
 			if (serRangeByRow != null)
@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread.Chart
 				if (serRangeByRow.Row != data.Row || serRangeByRow.RowCount != data.RowCount
 					|| serRangeByRow.Column + serRangeByRow.ColumnCount > data.Column)
 				{
-					throw new System.Exception(SpreadResources.Strings.GetString("RalraNo.SpreadChart.InvalidSeriesNameAndDataRef"));
+					throw new System.Exception(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.InvalidSeriesNameAndDataRef"));
 				}
 			}
 

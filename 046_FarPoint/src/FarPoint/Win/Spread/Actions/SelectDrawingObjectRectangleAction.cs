@@ -166,7 +166,7 @@ namespace FarPoint.Win.Spread.Actions
 			RalraNo spread = view.Owner;
 			if (spread.Features.EnhancedShapeEngine)
 			{
-				spread.AnnotationHandler.m_d(this);
+				spread.AnnotationHandler.BeginRectangleSelection(this);
 			}
 		}
 

@@ -9,6 +9,7 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
+using UndoAction = FarPoint.Win.Spread.UndoRedo.UndoAction;
 
 namespace FarPoint.Win.Spread.Actions
 {

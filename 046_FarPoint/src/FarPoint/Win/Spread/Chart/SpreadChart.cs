@@ -16,6 +16,7 @@ using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 using ChartObject = GrapeCity.Spreadsheet.Charts.ChartObject;
 using IGraphicAssociatedObject = GrapeCity.Spreadsheet.Charts.IGraphicAssociatedObject;
+using ExportOptions = GrapeCity.Spreadsheet.IO.OpenXml.ExportOptions;
 
 namespace FarPoint.Win.Spread.Chart
 {

@@ -2774,7 +2774,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             IRenderer renderer = global::CellPainter.GetRenderer(ref style);
             if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
             {
-                renderer = UniversalCellType.p_a;
+                renderer = UniversalCellType.Instance;
             }
             ICellType styleCellType = global::CellPainter.GetCellType(ref style);
             if (renderer == null || !renderer.CanOverflow() || styleCellType is IShrinkToFitSupport && ((IShrinkToFitSupport)styleCellType).ShrinkToFit)
@@ -2919,7 +2919,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         renderer = global::CellPainter.GetRenderer(ref nextStyle);
                         if (renderer == null && view.Worksheet.WorkbookImpl.IsFlattenStyleMode())
                         {
-                            renderer = UniversalCellType.p_a;
+                            renderer = UniversalCellType.Instance;
                         }
                         if (renderer == null || !renderer.CanBeOverflown())
                         {

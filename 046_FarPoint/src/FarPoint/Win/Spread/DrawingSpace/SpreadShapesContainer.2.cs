@@ -900,7 +900,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // The count is lastCol - col + 1, except when lastCol equals ColumnCount; one less
                 // is then passed so the range stops at the last column. For example, col 2 and
                 // lastCol 5 give 4.
-                if (sheetView.CachedLinearRangeAxisManager.AreColumnsHidden(col, lastCol == sheetView.ColumnCount ? lastCol - col : lastCol - col + 1))
+                if (!sheetView.CachedLinearRangeAxisManager.HasVisibleColumnInRange(col, lastCol == sheetView.ColumnCount ? lastCol - col : lastCol - col + 1))
                 {
                     cx = true;
                 }
@@ -909,7 +909,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // when both axes are.
             if (cx == true && row <= lastRow)
             {
-                if (sheetView.CachedLinearRangeAxisManager.AreRowsHidden(row, lastRow == sheetView.RowCount ? lastRow - row : lastRow - row + 1))
+                if (!sheetView.CachedLinearRangeAxisManager.HasVisibleRowInRange(row, lastRow == sheetView.RowCount ? lastRow - row : lastRow - row + 1))
                 {
                     cy = true;
                 }

@@ -299,7 +299,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				else
 				{
 					if (startCalculatedColumn <= endCalculatedColumn &&
-						sheetView.CachedLinearRangeAxisManager.HasVisibleColumns(startCalculatedColumn, endCalculatedColumn - startCalculatedColumn + 1))
+						sheetView.CachedLinearRangeAxisManager.HasVisibleColumnInRange(startCalculatedColumn, endCalculatedColumn - startCalculatedColumn + 1))
 					{
 						skip = true;
 					}
@@ -336,7 +336,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					else
 					{
 						if (startCalculatedColumn <= endCalculatedColumn &&
-							sheetView.CachedLinearRangeAxisManager.HasVisibleRows(startCalculatedColumn, endCalculatedColumn - startCalculatedColumn + 1))
+							sheetView.CachedLinearRangeAxisManager.HasVisibleRowInRange(startCalculatedColumn, endCalculatedColumn - startCalculatedColumn + 1))
 						{
 							skip = true;
 						}
@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				// The range is clamped to the last real column so the visibility query never reads
 				// past ColumnCount - 1.
 				if (startRealColumn <= endRealColumn && startRealColumn < sheetView.ColumnCount &&
-					sheetView.CachedLinearRangeAxisManager.HasVisibleColumns(startRealColumn, Math.Min(endRealColumn, sheetView.ColumnCount - 1) - startRealColumn + 1))
+					sheetView.CachedLinearRangeAxisManager.HasVisibleColumnInRange(startRealColumn, Math.Min(endRealColumn, sheetView.ColumnCount - 1) - startRealColumn + 1))
 				{
 					skip = true;
 				}
@@ -436,7 +436,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					endRealColumn = endRealColumn < startRealColumn ?
 						startRealColumn : endRealColumn;
 					if (startRealColumn <= endRealColumn && startRealColumn < sheetView.RowCount &&
-						sheetView.CachedLinearRangeAxisManager.HasVisibleRows(startRealColumn, Math.Min(endRealColumn, sheetView.RowCount - 1) - startRealColumn + 1))
+						sheetView.CachedLinearRangeAxisManager.HasVisibleRowInRange(startRealColumn, Math.Min(endRealColumn, sheetView.RowCount - 1) - startRealColumn + 1))
 					{
 						skipLocal = true;
 					}
@@ -634,7 +634,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			{
 				if (start < sheetView.RowCount && start <= end)
 				{
-					int extraEnd = sheetView.CachedLinearRangeAxisManager.GetRowSize(start);
+					int extraEnd = sheetView.CachedLinearRangeAxisManager.GetZoomedRowSize(start);
 					if (a.StartRow == a.EndRow)
 					{
 						if (extraEnd == 0)
@@ -656,7 +656,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						}
 						if (a.EndRow < sheetView.RowCount)
 						{
-							extraEnd = sheetView.CachedLinearRangeAxisManager.GetRowSize(a.EndRow);
+							extraEnd = sheetView.CachedLinearRangeAxisManager.GetZoomedRowSize(a.EndRow);
 							height += Math.Min(a.RowSpanExtra, extraEnd);
 							end--;
 						}
@@ -667,7 +667,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 						if (start <= end)
 						{
-							var extra = axisSizeCache.SumRowSizes(start, end - start + 1);
+							var extra = axisSizeCache.GetZoomedRowSpan(start, end - start + 1);
 							height += (int)Math.Round(extra / scaleFactor, MidpointRounding.AwayFromZero);
 						}
 					}
@@ -1030,7 +1030,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             if (start < sheetView.ColumnCount && start <= end)
             {
-                int extraEnd = sheetView.CachedLinearRangeAxisManager.GetColumnSize(start);
+                int extraEnd = sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSize(start);
                 if (a.StartColumn == a.EndColumn)
                 {
                     if (extraEnd == 0)
@@ -1049,7 +1049,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     if (a.EndColumn < sheetView.ColumnCount)
                     {
-                        extraEnd = sheetView.CachedLinearRangeAxisManager.GetColumnSize(a.EndColumn);
+                        extraEnd = sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSize(a.EndColumn);
                         width += Math.Min(ofsEnd, extraEnd);
                         end--;
                     }
@@ -1060,7 +1060,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if (start <= end)
                     {
-                        var extra = axisSizeCache.SumColumnSizes(start, end - start + 1);
+                        var extra = axisSizeCache.GetZoomedColumnSpan(start, end - start + 1);
                         width += (int)Math.Round(extra / scaleFactor, MidpointRounding.AwayFromZero);
                     }
                 }
@@ -1125,7 +1125,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				int extraEndStart = 0;
 				if (offsetStart > 0 && sheetView.RowCount > 0)
 				{
-                    axisSizeCache.GetRowEdge(Math.Min(offsetStart, sheetView.RowCount) - 1, out extraEndStart, out extraHeight);
+                    axisSizeCache.GetRowBounds(Math.Min(offsetStart, sheetView.RowCount) - 1, out extraEndStart, out extraHeight);
                     height += extraEndStart + extraHeight;
 					if (extraHeightStart == -1 && actTrailingRowCount >= 1 && actTrailingRowCount <= Math.Min(offsetStart, sheetView.RowCount))
 					{
@@ -1180,7 +1180,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			int extraEndStart = 0;
 			if (columnStart > 0 && sheetView.ColumnCount > 0)
 			{
-                axisSizeCache.GetColumnEdge(Math.Min(columnStart, sheetView.ColumnCount) - 1, out extraEndStart, out extraWidth);
+                axisSizeCache.GetColumnBounds(Math.Min(columnStart, sheetView.ColumnCount) - 1, out extraEndStart, out extraWidth);
 				width += extraEndStart + extraWidth;
 				if (extraWidthStart == -1 && actTrailingColCount >= 1 && actTrailingColCount <= Math.Min(columnStart, sheetView.ColumnCount))
 				{

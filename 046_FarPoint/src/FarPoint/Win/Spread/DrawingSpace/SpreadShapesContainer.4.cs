@@ -656,7 +656,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (SheetView != null)
                 {
                     this.axisSizeCache = new global::LinearRangeAxisCache(this.SheetView, true, zoom);
-                    this.SheetView.CachedLinearRangeAxisManager.Register(this.axisSizeCache);
+                    this.SheetView.CachedLinearRangeAxisManager.AddChild(this.axisSizeCache);
                 }
             }
             else
@@ -730,7 +730,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                         {
                                             if (LeftColumn > 0)
                                             {
-                                                this.horizontalRemainder += axisSizeCache.GetPixelAtColumnBoundary(0, LeftColumn);
+                                                this.horizontalRemainder += axisSizeCache.GetZoomedColumnSpan(0, LeftColumn);
                                             }
                                             columnOffsets[j + 1] = this.horizontalRemainder;
                                         }
@@ -742,7 +742,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                         {
                                             if (TopRow > 0)
                                             {
-                                                this.printVerticalOffset += axisSizeCache.GetPixelAtRowBoundary(0, TopRow);
+                                                this.printVerticalOffset += axisSizeCache.GetZoomedRowSpan(0, TopRow);
                                             }
                                             rowOffsets[i + 1] = this.printVerticalOffset;
                                             // With child relations, the heights of expanded child

@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			// reaching the viewport.
 			if (anchor.ColumnSpanExtra == 0 && endColumn < this.cachedLeftColumn && endColumn < this.sheetView.ColumnCount)
 			{
-				int nextColumn = this.sheetView.CachedLinearRangeAxisManager.FindNextVisibleColumn(endColumn, Math.Min(this.sheetView.ColumnCount, this.cachedLeftColumn) - endColumn, true);
+				int nextColumn = this.sheetView.CachedLinearRangeAxisManager.FindVisibleColumnInRange(endColumn, Math.Min(this.sheetView.ColumnCount, this.cachedLeftColumn) - endColumn, true);
 				endColumn = (nextColumn == -1) ? this.cachedLeftColumn : nextColumn;
 			}
 			anchor.EndColumn = endColumn;
@@ -50,7 +50,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			// becomes the next visible row, or the first cached row when the search returns -1.
 			if (anchor.RowSpanExtra == 0 && endRow < this.cachedTopRow && endRow < this.sheetView.RowCount)
 			{
-				int nextRow = this.sheetView.CachedLinearRangeAxisManager.FindNextVisibleRow(endRow, Math.Min(this.sheetView.RowCount, this.cachedTopRow) - endRow, true);
+				int nextRow = this.sheetView.CachedLinearRangeAxisManager.FindVisibleRowInRange(endRow, Math.Min(this.sheetView.RowCount, this.cachedTopRow) - endRow, true);
 				endRow = (nextRow == -1) ? this.cachedTopRow : nextRow;
 			}
 			anchor.EndRow = endRow;
@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			{
 				if (shift > 0 && shift < psv.RowCount)
 				{
-					shift = psv.CachedLinearRangeAxisManager.FindPreviousVisibleRow(shift, true);
+					shift = psv.CachedLinearRangeAxisManager.FindVisibleRowFrom(shift, true);
 					if (shift == -1)
 					{
 						shift = 0;
@@ -526,7 +526,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			{
 				if (shift > 0 && shift < psv.ColumnCount)
 				{
-					shift = psv.CachedLinearRangeAxisManager.FindPreviousVisibleColumn(shift, true);
+					shift = psv.CachedLinearRangeAxisManager.FindVisibleColumnFrom(shift, true);
 					if (shift == -1)
 					{
 						shift = 0;

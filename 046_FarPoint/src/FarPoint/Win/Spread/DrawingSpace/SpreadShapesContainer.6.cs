@@ -41,22 +41,22 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (TopRow > sheetView.RowCount)
                     {
                         int remainingRows = sheetView.RowCount - value1;
-                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(value1, remainingRows);
+                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(value1, remainingRows);
                         int temp = sheetView.RowCount;
                         int extraHeight = sheetView.GetRowHeightWithPreview(temp);
                         extraHeight *= (TopRow - sheetView.RowCount);
                         cachedTopPixels += extraHeight;
                         if (hasFractionalZoom)
                         {
-                            printVerticalOffset += axisSizeCache.GetRowRangeSize(value1, remainingRows);
+                            printVerticalOffset += axisSizeCache.GetZoomedRowSpan(value1, remainingRows);
                             printVerticalOffset += extraHeight;
                         }
                     }
                     else
                     {
-                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(value1, TopRow - value1);
+                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(value1, TopRow - value1);
                         if (hasFractionalZoom)
-                            printVerticalOffset += axisSizeCache.GetRowRangeSize(value1, TopRow - value1);
+                            printVerticalOffset += axisSizeCache.GetZoomedRowSpan(value1, TopRow - value1);
                     }
 
                     // Expanded child views add their height below each parent row, so it is added
@@ -85,8 +85,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if (TopRow > 0)
                     {
-                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(0, TopRow);
-                        printVerticalOffset += axisSizeCache.GetRowRangeSize(0, TopRow);
+                        cachedTopPixels += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(0, TopRow);
+                        printVerticalOffset += axisSizeCache.GetZoomedRowSpan(0, TopRow);
                     }
 
                     if (hasChildRelations && Parent != null)
@@ -103,9 +103,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 else if (value1 > TopRow)
                 {
-                    cachedTopPixels -= sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(TopRow, value1 - TopRow);
+                    cachedTopPixels -= sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(TopRow, value1 - TopRow);
                     if (hasFractionalZoom)
-                        printVerticalOffset -= axisSizeCache.GetRowRangeSize(TopRow, value1 - TopRow);
+                        printVerticalOffset -= axisSizeCache.GetZoomedRowSpan(TopRow, value1 - TopRow);
                 }
             }
 
@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         int remainingColumns = sheetView.ColumnCount - value2;
                         // No range remains when value2 equals ColumnCount, so the range size is
                         // not requested.
-                        int rangeWidth = remainingColumns == 0 ? 0 : sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(value2, remainingColumns);
+                        int rangeWidth = remainingColumns == 0 ? 0 : sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(value2, remainingColumns);
                         cachedLeftPixels += rangeWidth;
                         int temp = sheetView.ColumnCount;
                         int extraWidth = sheetView.GetColumnWidth(temp);
@@ -134,9 +134,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else
                     {
-                        cachedLeftPixels += sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(value2, LeftColumn - value2);
+                        cachedLeftPixels += sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(value2, LeftColumn - value2);
                         if (hasFractionalZoom)
-                            horizontalRemainder += axisSizeCache.GetColumnRangeSize(value2, LeftColumn - value2);
+                            horizontalRemainder += axisSizeCache.GetZoomedColumnSpan(value2, LeftColumn - value2);
                     }
                 }
                 else if (LeftColumn <= 0)
@@ -151,16 +151,16 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if (LeftColumn > 0)
                     {
-                        cachedLeftPixels += sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(0, LeftColumn);
+                        cachedLeftPixels += sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(0, LeftColumn);
                         if (hasFractionalZoom)
-                            horizontalRemainder += axisSizeCache.GetColumnRangeSize(0, LeftColumn);
+                            horizontalRemainder += axisSizeCache.GetZoomedColumnSpan(0, LeftColumn);
                     }
                 }
                 else if (LeftColumn < value2)
                 {
-                    cachedLeftPixels -= sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(LeftColumn, value2 - LeftColumn);
+                    cachedLeftPixels -= sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(LeftColumn, value2 - LeftColumn);
                     if (hasFractionalZoom)
-                        horizontalRemainder -= axisSizeCache.GetColumnRangeSize(LeftColumn, value2 - LeftColumn);
+                        horizontalRemainder -= axisSizeCache.GetZoomedColumnSpan(LeftColumn, value2 - LeftColumn);
                 }
             }
         }
@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 else if (sview.FrozenTrailingRowCount > 0)
                 {
                     // frozenStart is the pixel top of the first frozen trailing row.
-                    int frozenStart = sview.CachedLinearRangeAxisManager.GetRowStart(nonFrozenCount);
+                    int frozenStart = sview.CachedLinearRangeAxisManager.GetRowOffset(nonFrozenCount);
                     if (vertOffset >= frozenStart)
                     {
                         if (sview.RowCount > 0 && nonFrozenCount > 0)
@@ -443,19 +443,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 offset = vertOffset - frozenStart;
                                 return;
                             }
-                            else offset = vertOffset - frozenStart + sview.CachedLinearRangeAxisManager.GetRowSize(row);
+                            else offset = vertOffset - frozenStart + sview.CachedLinearRangeAxisManager.GetZoomedRowSize(row);
                         }
                         else
                         {
                             // A point past the band is looked up with the band's height taken
                             // away, and it never lands before the first frozen row.
-                            sview.CachedLinearRangeAxisManager.FindRow(vertOffset - frozenSize, isEnd, out row, out offset);
+                            sview.CachedLinearRangeAxisManager.FindRowExtent(vertOffset - frozenSize, isEnd, out row, out offset);
                             row = Math.Max(nonFrozenCount, row);
                         }
                     }
                     else
                     {
-                        sview.CachedLinearRangeAxisManager.FindRow(vertOffset, isEnd, out row, out offset);
+                        sview.CachedLinearRangeAxisManager.FindRowExtent(vertOffset, isEnd, out row, out offset);
                         // A point before the band whose lookup lands in the frozen rows is pulled
                         // back to the last non-frozen row, with that row's height added to its
                         // offset.
@@ -467,7 +467,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 offset = vertOffset - frozenStart;
                                 return;
                             }
-                            offset = offset + sview.CachedLinearRangeAxisManager.GetRowSize(row);
+                            offset = offset + sview.CachedLinearRangeAxisManager.GetZoomedRowSize(row);
                         }
                     }
                     return;
@@ -476,7 +476,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // cache's units and the offset is scaled back. For example, at zoom 1.5, 100 px is
                 // looked up as 150, and an offset of 15 comes back as 10.
                 vertOffset = (int)Math.Round(vertOffset * zoomFactor, MidpointRounding.AwayFromZero);
-                axisCache.FindRow(vertOffset, isEnd, out row, out offset);
+                axisCache.FindRowExtent(vertOffset, isEnd, out row, out offset);
                 offset = (int)Math.Round(offset / zoomFactor, MidpointRounding.AwayFromZero);
                 return;
             }
@@ -564,7 +564,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 if (sview.FrozenTrailingColumnCount > 0)
                 {
-                    int frozenStart = sview.CachedLinearRangeAxisManager.GetColumnStart(nonFrozenCount);
+                    int frozenStart = sview.CachedLinearRangeAxisManager.GetColumnOffset(nonFrozenCount);
                     if (horzOffset >= frozenStart)
                     {
                         if (sview.ColumnCount > 0 && nonFrozenCount != 0)
@@ -579,17 +579,17 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 offset = horzOffset - frozenStart;
                                 return;
                             }
-                            else offset = horzOffset - frozenStart + sview.CachedLinearRangeAxisManager.GetColumnSize(column);
+                            else offset = horzOffset - frozenStart + sview.CachedLinearRangeAxisManager.GetZoomedColumnSize(column);
                         }
                         else
                         {
-                            sview.CachedLinearRangeAxisManager.FindColumn(horzOffset - frozenSize, isEnd, out column, out offset);
+                            sview.CachedLinearRangeAxisManager.FindColumnExtent(horzOffset - frozenSize, isEnd, out column, out offset);
                             column = Math.Max(nonFrozenCount, column);
                         }
                     }
                     else
                     {
-                        sview.CachedLinearRangeAxisManager.FindColumn(horzOffset, isEnd, out column, out offset);
+                        sview.CachedLinearRangeAxisManager.FindColumnExtent(horzOffset, isEnd, out column, out offset);
                         if (column >= nonFrozenCount)
                         {
                             column = nonFrozenCount - 1;
@@ -598,7 +598,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 offset = horzOffset - frozenStart;
                                 return;
                             }
-                            offset = offset + sview.CachedLinearRangeAxisManager.GetColumnSize(column);
+                            offset = offset + sview.CachedLinearRangeAxisManager.GetZoomedColumnSize(column);
                         }
                     }
                     return;
@@ -606,7 +606,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // As for rows, the position is scaled by zoom for the lookup and the offset is
                 // scaled back.
                 horzOffset = (int)Math.Round(horzOffset * zoomFactor, MidpointRounding.AwayFromZero);
-                axisCache.FindColumn(horzOffset, isEnd, out column, out offset);
+                axisCache.FindColumnExtent(horzOffset, isEnd, out column, out offset);
                 offset = (int)Math.Round(offset / zoomFactor, MidpointRounding.AwayFromZero);
                 return;
             }
@@ -649,12 +649,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 index = Math.Max(TopRow, 0);
             }
             if (index < yval)
-                startPixel += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(index, yval - index);
+                startPixel += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(index, yval - index);
             int insertedHeight = 0;
             // Row sizes are read after the insert, so rows yval to yval + rowCount - 1 are the new
             // rows.
             if (rowCount > 0)
-                insertedHeight += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(yval, rowCount);
+                insertedHeight += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(yval, rowCount);
 
             foreach (PSShape shape in ContainedObjects)
             {
@@ -776,7 +776,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 index = Math.Max(TopRow, 0);
             }
             if (index < pposn2)
-                startPixel += sheetView.CachedLinearRangeAxisManager.GetRowRangeSize(index, pposn2 - index);
+                startPixel += sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(index, pposn2 - index);
             // Shapes to delete are gathered here and removed only after the loop, because removing
             // them during the foreach would change ContainedObjects while it is being enumerated.
             System.Collections.Generic.List<PSShape> recreateShapeList = null;
@@ -1028,11 +1028,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 index = Math.Max(LeftColumn, 0);
             }
             if (index < pposn2)
-                startPixel += sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(index, pposn2 - index);
+                startPixel += sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(index, pposn2 - index);
 
             int insertedWidth = 0;
             if (columnCount > 0)
-                insertedWidth += sheetView.CachedLinearRangeAxisManager.GetColumnRangeSize(pposn2, columnCount);
+                insertedWidth += sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(pposn2, columnCount);
 
             foreach (PSShape shape in ContainedObjects)
             {

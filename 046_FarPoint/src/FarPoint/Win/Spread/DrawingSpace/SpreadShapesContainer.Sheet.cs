@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 firstColumn = Math.Max(LeftColumn, 0);
             }
             if (firstColumn < column) {
-                left += sheetView.CachedLinearRangeAxisManager.m_g(firstColumn, column - firstColumn);
+                left += sheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(firstColumn, column - firstColumn);
             }
             List<PSShape> list = null;
             foreach (PSShape pSShape in ContainedObjects) {
@@ -624,7 +624,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 // The final X mirrors across the viewport width.
                 int i = 0;
                 if (LeftColumn > 0) {
-                    i += SheetView.CachedLinearRangeAxisManager.m_g(0, LeftColumn);
+                    i += SheetView.CachedLinearRangeAxisManager.GetZoomedColumnSpan(0, LeftColumn);
                 }
                 value.X = spreadView.GetViewportWidth(columnPane, true) + 2 * LeftOffset - value.X - 1f + 2f * ZoomFactor * i + 2 * num2;
             }

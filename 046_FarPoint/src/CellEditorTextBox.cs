@@ -324,14 +324,14 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
     private int EditingRow {
         get {
             var ws = (SpreadWorksheet2)this.worksheet;
-            return ws.Owner.Spread.ActiveView2.EditingRowModelIndex;
+            return ws.SheetView.RalraNo.ActiveView2.EditingRowModelIndex;
         }
     }
 
     private int EditingColumn {
         get {
             var ws = (SpreadWorksheet2)this.worksheet;
-            return ws.Owner.Spread.ActiveView2.EditingColumnModelIndex;
+            return ws.SheetView.RalraNo.ActiveView2.EditingColumnModelIndex;
         }
     }
 
@@ -359,7 +359,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
             this.cellValue.Object = current;
         }
         else {
-            this.cellValue = UniversalCellType.ResolveEditorValue(this.worksheet, row, col, this, out this.numberFormat, out needUpdate);
+            this.cellValue = UniversalCellType.CreateCellValue(this.worksheet, row, col, this, out this.numberFormat, out needUpdate);
         }
 
         this.needsUpdate = needUpdate;
@@ -511,7 +511,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
             list.Tag = null;
         }
         list.SetItems(null, filteredList, null);
-        list.AnchorLocation = new System.Drawing.Point(0, base.Height + 3);
+        ((AnchoredFloatingForm)list).AnchorLocation = new System.Drawing.Point(0, base.Height + 3);
         list.ShowAnchored(null);
     }
 
@@ -698,7 +698,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
 
     private void EnsureCellValue() {
         if (this.cellValueResolved == false) {
-            UniversalCellType.ReadEditorValue(this.worksheet, this.EditingRow, this.EditingColumn, this, out this.cellValue, out this.numberFormat, out this.needsUpdate);
+            UniversalCellType.UpdateCellValue(this.worksheet, this.EditingRow, this.EditingColumn, this, out this.cellValue, out this.numberFormat, out this.needsUpdate);
             this.cellValueResolved = true;
         }
     }

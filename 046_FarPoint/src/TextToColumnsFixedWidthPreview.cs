@@ -455,7 +455,7 @@ internal class TextToColumnsFixedWidthPreview : UserControl
 		SheetView sheetView = spread.ActiveSheet;
 		sheetView.Columns[1].CellType = new UniversalCellType
 		{
-			IsEnableTextOverflowIndicators = false
+			MeasureTextPadding = false
 		};
 		sheetView.RowHeaderVisible = false;
 		IWorksheet worksheet = sheetView.AsWorksheet();

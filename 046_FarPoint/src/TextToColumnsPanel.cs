@@ -23,7 +23,7 @@ internal class TextToColumnsPanel : UserControl
         // The row header numbers rows from startRow + 1. For example, startRow 0 shows rows as 1,
         // 2, 3.
         sheet.StartingRowNumber = startRow + 1;
-        sheet.Columns[1].CellType = new UniversalCellType { p_b = false };
+        sheet.Columns[1].CellType = new UniversalCellType { MeasureTextPadding = false };
 
         var worksheet = sheet.AsWorksheet();
         for (int i = 0; i < lines.Length; i++)

@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread
             // Only when the Style legacy flag is clear does the data area use the universal
             // cell-type renderer; with the flag set it keeps the renderer of the default data-area
             // style, so this choice is fixed at construction and later flag changes are not seen.
-            DataAreaRenderer = (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.p_a : DefaultStyleCollection.DataAreaDefault.Renderer;
+            DataAreaRenderer = (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0 ? UniversalCellType.Instance : DefaultStyleCollection.DataAreaDefault.Renderer;
             columnHeaderRenderer = new FlatColumnHeaderRenderer(true, null);
             // The header and footer renderers are built and then given one shared palette through
             // ApplyHeaderColors, so a header color is changed in that single helper rather than at

@@ -710,7 +710,7 @@ namespace FarPoint.Win.Spread
                             // the universal cell type.
                             if (cellTypRend == null && (owner.LegacyBehaviors & LegacyBehaviors.Style) == 0)
                             {
-                                cellTypRend = FarPoint.Win.Spread.CellType.UniversalCellType.Active;
+                                cellTypRend = FarPoint.Win.Spread.CellType.UniversalCellType.Instance;
                             }
 
                             // When data validation is ignored, image cells are not measured.

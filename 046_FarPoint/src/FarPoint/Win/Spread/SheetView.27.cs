@@ -766,7 +766,7 @@ namespace FarPoint.Win.Spread
             renderer = strInfo.Renderer;
             if (legacyStyle && renderer == null)
             {
-                renderer = FarPoint.Win.Spread.CellType.UniversalCellType.p_a;
+                renderer = FarPoint.Win.Spread.CellType.UniversalCellType.Instance;
             }
             if (renderer != null)
             {

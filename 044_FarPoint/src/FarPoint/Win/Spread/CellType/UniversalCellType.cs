@@ -271,14 +271,14 @@ namespace FarPoint.Win.Spread.CellType {
         {
             if (editor != null)
 			{
-                var rte = editor as global::DropDownFormulaTextBox;
+                var rte = editor as global::CellEditorTextBox;
                 if (rte != null)
 				{
-                    var edit_bullet = rte.ActiveComment;
+                    var edit_bullet = rte.PendingComment;
                     var editSize = editor.Size;
                     using (var g = editor.CreateGraphics())
                     {
-                        editSize = RichTextCellType.MeasureText(g, editSize, rte.Rtf, rte.Font, rte.ZoomFactor, 1f, false, RichTextBoxScrollBars.None, Int32.MaxValue, rte.Multiline, edit_bullet, rte.RightToLeft, true, false);
+                        editSize = RichTextCellType.MeasureTextSize(g, editSize, rte.Rtf, rte.Font, rte.ZoomFactor, 1f, false, RichTextBoxScrollBars.None, Int32.MaxValue, rte.Multiline, edit_bullet, rte.RightToLeft, true, false);
                         // When the rich editor is too wide for the area, its width is clamped and
                         // it is measured again with word wrap so that the height grows instead.
                         if (!edit_bullet)
@@ -286,7 +286,7 @@ namespace FarPoint.Win.Spread.CellType {
                             if (editSize.Width > availableBounds.Width)
                             {
                                 editSize.Width = availableBounds.Width;
-                                editSize = RichTextCellType.MeasureText(g, editSize, rte.Rtf, rte.Font, rte.ZoomFactor, 1f, false, RichTextBoxScrollBars.None, Int32.MaxValue, rte.Multiline, true, rte.RightToLeft, true, false);
+                                editSize = RichTextCellType.MeasureTextSize(g, editSize, rte.Rtf, rte.Font, rte.ZoomFactor, 1f, false, RichTextBoxScrollBars.None, Int32.MaxValue, rte.Multiline, true, rte.RightToLeft, true, false);
                             }
                         }
                     }
@@ -1035,7 +1035,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 			var g = paintingContext.WindowGraphics;
 
-			var worksheet = paintingContext.SheetSubType == WorksheetSubType.None ? (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet : (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet.Owner;
+			var worksheet = paintingContext.SheetSubType == WorksheetSubType.None ? (GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet : ((GrapeCity.Spreadsheet.Worksheet)paintingContext.Worksheet).Owner;
 
 			var paintingData = WindowsGraphics.TextPaintingData.Empty;
 			paintingData.ZoomFactor = paintingContext.ZoomFactorIncludeDpi;
@@ -1158,7 +1158,7 @@ namespace FarPoint.Win.Spread.CellType {
             {
 				size = new Size(measureResult.Width, measureResult.Height);
 			}
-			var iconSetCf = cfResult.IconSetRule as global::IconSetCfRuleBridge;
+			var iconSetCf = cfResult.IconSetRule as global::CfRuleAdapter2;
 			if (iconSetCf != null)
             {
 				// Icon-set sizing needs a GDI+ Graphics. Without a device context it borrows a
@@ -1166,7 +1166,7 @@ namespace FarPoint.Win.Spread.CellType {
 				var g2d = (System.Drawing.Graphics)((GrapeCity.Spreadsheet.Win.SpreadWindowGraphics)g).DeviceContext;
 				var graphics = g2d ?? System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
 				var rule = iconSetCf.Rule as IconSetConditionalFormattingRule;
-				size = rule.GetPreferredSizeInternal(graphics, size, ref paintingData.Font, value, (float)paintingData.ZoomFactor, rule.ShowConditionalFormatOnly, ref cfResult);
+				size = rule.MeasureIconSetWithFont(graphics, size, ref paintingData.Font, value, (float)paintingData.ZoomFactor, rule.ShowConditionalFormatOnly, ref cfResult);
 				if (g2d == null) graphics.Dispose();
 			}
 			if (paintingData.ZoomFactor != 1.0)
@@ -1224,10 +1224,10 @@ namespace FarPoint.Win.Spread.CellType {
 				// match.
 				if (show.HasValue)
 				{
-					icon = FormulaTextBox.FormatCellsLabel;
+					icon = FormulaTextBox.FormatCellsText;
 					if (imageBounds.Width != icon.Width)
 					{
-						image = global::CellEditorModifiedState.LoadIconBitmap(typeof(RalraNo), "FarPoint.Win.Spread.SpreadResources.DefinedName.ico", imageBounds.Width);
+						image = FarPoint.Win.DPISupporting.DPIUtils.GetIcon(typeof(RalraNo).Assembly, "FarPoint.Win.Spread.SpreadResources.DefinedName.ico", imageBounds.Width).ToBitmap();
 					}
 				}
 				else
@@ -1249,12 +1249,12 @@ namespace FarPoint.Win.Spread.CellType {
 				{
 					if (zoomDpiSupport)
 					{
-						var attributes = global::SpreadDrawingContext.CreateGrayscaleAttributes();
+						var attributes = global::GraphicsDrawingContext.CreateGrayscaleAttributes();
 						graphics.DrawImage(image, imageBounds, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, attributes);
 					}
 					else
 					{
-						var gray_image = global::SpreadDrawingContext.CopyImage(image);
+						var gray_image = global::GraphicsDrawingContext.ToGrayscaleImage(image);
 						graphics.DrawImage(gray_image, imageBounds);
 					}
 				}
@@ -1531,10 +1531,10 @@ namespace FarPoint.Win.Spread.CellType {
 				Graphics graphics = paintingContext.Graphics;
 				IPrePaintTextConditionalFormattingRule decorator = extra.PrePaintTextDecorator;
 				PrePaintTextResult result;
-				var conditionalRenderer = decorator as global::IConditionalRenderer;
+				var conditionalRenderer = decorator as FarPoint.Win.Spread.IPrePaintConditionalRule;
 				if (conditionalRenderer != null)
 				{
-					result = conditionalRenderer.PaintCell(graphics, bounds, paintingContext.CellAppearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor, extra.p_b);
+					result = conditionalRenderer.PaintCell(graphics, bounds, paintingContext.CellAppearance, value, paintingContext.IsSelected, paintingContext.IsLocked, zoomFactor, extra.ExecutedResult);
 				}
 				else
 				{
@@ -1616,10 +1616,10 @@ namespace FarPoint.Win.Spread.CellType {
 				{
 					if (paintingContext.MergeLayout != null)
 					{
-						global::CellSpan span = paintingContext.MergeLayout.m_c(row, column);
-						// In a merged span whose p_e is 2, centre and right alignment are removed
+						global::CellSpanInfo span = paintingContext.MergeLayout.GetSpan(row, column);
+						// In a merged span whose mode is 2, centre and right alignment are removed
 						// before decoration is skipped.
-						if (span != null && span.p_e == 2)
+						if (span != null && span.Mode == 2)
 						{
 							textFormatFlags &= ~_CenterFlag;
 							textFormatFlags &= ~_RightFlag;
@@ -1905,7 +1905,7 @@ namespace FarPoint.Win.Spread.CellType {
             {
 				// For grayscale, a copy is drawn. The original is disposed if it is owned; the
 				// copy is always owned, so it is always disposed after drawing.
-				var img = global::SpreadDrawingContext.CopyImage(image);
+				var img = global::GraphicsDrawingContext.ToGrayscaleImage(image);
 				if (imageDisposable)
                 {
 					image.Dispose();
@@ -1952,7 +1952,7 @@ namespace FarPoint.Win.Spread.CellType {
 		bool ITextOrientationSupport2.PaintEnhancedConditionalFormat(Graphics g, Rectangle r, Appearance appearance, object value, bool selected, bool locked, float zoomFactor, ExtraRendererSettings extra, ref RectangleF clipRect, bool isDraw)
         {
 			var clipRectInt = Rectangle.Round(clipRect);
-			var result = BaseCellType.PaintPrePaintDecorator(g, r, appearance, value, selected, locked, zoomFactor, extra, ref clipRectInt, isDraw);
+			var result = BaseCellType.TryPaintPrePaintRule(g, r, appearance, value, selected, locked, zoomFactor, extra, ref clipRectInt, isDraw);
 			clipRect = clipRectInt;
 			return result;
         }
@@ -1963,7 +1963,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 		public object GetReservedObject(MouseEventArgs e, Keys modifiedKeys, Rectangle rc, SheetView sheetView, int row, int column, object value)
 		{
-			// Any held modifier key, edit mode, or the shape renderer's p_l flag disables
+			// Any held modifier key, edit mode, or a shape being edited disables
 			// hyperlink and icon hit-testing.
 			if (modifiedKeys != 0) return null;
 
@@ -1972,7 +1972,7 @@ namespace FarPoint.Win.Spread.CellType {
 			if (spread.EditMode)
 				return null;
 
-			if (spread._shapeRenderer.p_l)
+			if (spread.AnnotationHandler.IsEditing)
 				return null;
 
 			var pos = e.Location;
@@ -2006,7 +2006,7 @@ namespace FarPoint.Win.Spread.CellType {
 				var font = format.Font;
 				// The icon-set icon occupies the left edge, so clicks on it are ignored and the
 				// hit area starts after it.
-				var iconSize = IconSetConditionalFormattingRule.GetIconSize(null, (System.Drawing.Font)font.ToGdiFont(workbook, UniversalCellType.FontCreatorCache.FontCreator ?? (UniversalCellType.FontCreatorCache.FontCreator = GrapeCity.Spreadsheet.Win.FontExtension.FontCreator), totalZoomFactor), 1f);
+				var iconSize = IconSetConditionalFormattingRule.MeasureIcon(null, (System.Drawing.Font)font.ToGdiFont(workbook, UniversalCellType.FontCreatorCache.FontCreator ?? (UniversalCellType.FontCreatorCache.FontCreator = GrapeCity.Spreadsheet.Win.FontExtension.FontCreator), totalZoomFactor, 0), 1f);
 				if (rc.Width <= iconSize.Width)
 				{
 					return null;
@@ -2209,7 +2209,7 @@ namespace FarPoint.Win.Spread.CellType {
 			var hyperlink = key.Item2;
 			var sourceWorksheet = ((GrapeCity.Spreadsheet.Worksheet)wsRef.Worksheet);
 			var workbook = sourceWorksheet.Workbook;
-			ralraNo = ((global::RalraNoWorkbook)workbook).SpreadControl;
+			ralraNo = ((global::SpreadWorkbookImpl)workbook).spreadControl;
 
 			var alignment = cfResult.Format.Alignment;
 
@@ -2225,7 +2225,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 			if (areaRect.Contains(mousePos))
 			{
-				var spreadView = ((global::SpreadWorksheetAdapter)sourceWorksheet).View;
+				var spreadView = ((global::SpreadWorksheet2)sourceWorksheet).SheetView;
 				var zoomFactor = spreadView.ZoomFactor;
 
 				var ca = new global::SpreadCellPainter(WindowsGraphics.GetMeasuringGraphics(workbook), null, spreadView, ralraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false);
@@ -2331,9 +2331,9 @@ namespace FarPoint.Win.Spread.CellType {
 				// drop-down editor yields rich text, which is kept as it is.
 				case '\'':
 					isTextEntered = true;
-					if (container is global::DropDownFormulaTextBox ghs)
+					if (container is global::CellEditorTextBox ghs)
 					{
-						ghs.ApplyCellValue(ref cvFromCalcEngine);
+						ghs.WriteEditedValue(ref cvFromCalcEngine);
 						if (cvFromCalcEngine.Type2 == GrapeCity.CalcEngine.ValueType.RichValue && cvFromCalcEngine.Object is GrapeCity.Spreadsheet.RichText)
 						{
 							break;
@@ -2381,9 +2381,9 @@ namespace FarPoint.Win.Spread.CellType {
 								break;
 
 							case PrimitiveValueType.Text:
-								if (container is global::DropDownFormulaTextBox ge)
+								if (container is global::CellEditorTextBox ge)
 								{
-									ge.ApplyCellValue(ref cvFromCalcEngine);
+									ge.WriteEditedValue(ref cvFromCalcEngine);
 								}
 								else
 								{
@@ -2526,7 +2526,7 @@ namespace FarPoint.Win.Spread.CellType {
 
 		private static class FontCreatorCache
         {
-			public static Func<GrapeCity.Spreadsheet.Font, GrapeCity.Spreadsheet.Workbook, float, IDisposable, IDisposable> FontCreator;
+			public static Func<GrapeCity.Spreadsheet.Font, GrapeCity.Spreadsheet.Workbook, float, IDisposable, int, IDisposable> FontCreator;
 		}
 	}
 }

@@ -904,7 +904,7 @@ namespace FarPoint.Win.Spread.CellType {
                         : GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiBrush(result.Format.Fill, ws.Workbook, ref rect2, out disposeBrush);
                     if (brush != null)
                     {
-                        UniversalCellType.FillBackground(g, rect2, brush);
+                        UniversalCellType.FillBrushRect(g, rect2, brush);
 
                         // Only brushes created for this call are disposed, as reported by
                         // disposeBrush.
@@ -1032,7 +1032,7 @@ namespace FarPoint.Win.Spread.CellType {
 
             // This value goes to PaintCell as isLocked. It is true only for locked cells on a
             // sheet whose protection does not allow all cells.
-            bool blackAndWhite = (context.Page.Worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.AllowAllCells) && result.Format.Protection.Locked;
+            bool blackAndWhite = (context.Page.Worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None) && result.Format.Protection.Locked;
 
             PaintCell(graphics, cellRect, appearance, value, false, blackAndWhite, 1f);
         }

@@ -262,7 +262,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (!nf.IsEmpty() && nf.BuiltInID != 0)
                     {
                         base.PaintCell(g, r, appearance, null, isSelected, isLocked, zoomFactor);
-                        UniversalCellType.p_a.PaintContent(extraSettings.ExtraState, r, value, ref extraSettings.executedResult);
+                        UniversalCellType.Instance.PaintContent(extraSettings.ExtraState, r, value, ref extraSettings.executedResult);
                         return;
                     }
                 }
@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (!nf.IsEmpty() && nf.BuiltInID != 0)
                 {
                     GrapeCity.Spreadsheet.HorizontalAlignment ha;
-                    return UniversalCellType.p_a.GetPreferredSize(extraSettings.ExtraState, proposedSize, ref extraSettings.executedResult, value, out ha);
+                    return UniversalCellType.Instance.GetPreferredSize(extraSettings.ExtraState, proposedSize, ref extraSettings.executedResult, value, out ha);
                 }
             }
             // On the fallback path the raw value is measured, not the formatted text.

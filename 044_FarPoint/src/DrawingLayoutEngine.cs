@@ -36,7 +36,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 				{
 					ChartObject chartObject = ((GraphicFrame)chartShape).GraphicObject as ChartObject;
 					chartObject.AssociatedObject?.Deselect(true);
-					ralraNo.ActiveView.ShowChartIndicator(this.worksheet);
+					ralraNo.ActiveView.ShowChartIndicator(chartObject.AssociatedObject as FarPoint.Win.Spread.Chart.SpreadChart);
 				}
 				else
 				{
@@ -53,13 +53,13 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		GraphicsDrawingContext measuringContext = new GraphicsDrawingContext(GrapeCity.Native.WindowsGraphics.GetMeasuringGraphics(workbook), workbook, 0.0, true);
 		measuringContext.IsMeasuring = true;
 		measuringContext.Cacheable = false;
-		double scale = this.worksheet.ActiveView.ScaleDimensionX;
+		double scale = this.worksheet.SheetView.RalraNo.ActiveView.ScaleDimensionX;
 		// The measuring context keeps the 96 DPI baseline, scaled by the view's horizontal scale
 		// so that text and line sizes follow the zoom.
 		measuringContext.DpiX = measuringContext.DpiY = scale * 96.0;
 		// Mirroring applies only when zoom is applied, so unzoomed measurements always stay in
 		// left-to-right coordinates.
-		measuringContext.RightToLeft = applyZoom && this.worksheet.ActiveView.RalraNo.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
+		measuringContext.RightToLeft = applyZoom && this.worksheet.SheetView.RalraNo.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
 		return this.GetExtendedDisplayRectangle(drawingObject, anchorPoints, measuringContext, applyZoom, applyGeoTransform);
 	}
 
@@ -436,18 +436,18 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		if (spread != null && context.IsPrinting)
 		{
 			SheetView sheetView = ((SpreadWorksheet2)base.Worksheet).SheetView;
-			System.Drawing.RectangleF printArea = sheetView.PrintInfo.ae;
-			printArea.Offset(sheetView.PrintInfo.bg, sheetView.PrintInfo.bh);
+			System.Drawing.RectangleF printArea = sheetView.PrintInfo.PrintableBounds;
+			printArea.Offset(sheetView.PrintInfo.HeaderOffset, sheetView.PrintInfo.FooterOffset);
 			int left = SpreadView.RoundToInt(printArea.X);
 			int top = SpreadView.RoundToInt(printArea.Y);
 			int right = SpreadView.RoundToInt(printArea.Right);
 			float zoom = (float)Utils.ZoomScaleIncludeDpi(context);
 			float columnZoom = base.Worksheet.View.DisplayFormulas ? (2f * zoom) : zoom;
-			float printScale = sheetView.PrintInfo.p_i;
+			float printScale = sheetView.PrintInfo.PrintingZoomFactor;
 			SpreadWindowGraphics windowGraphics = ((GraphicsDrawingContext)context).NativeGraphics as SpreadWindowGraphics;
 			System.Drawing.Graphics graphics = windowGraphics.DeviceContext as System.Drawing.Graphics;
 			bool bestFitRows = sheetView.PrintInfo.BestFitRows;
-			bool bestFitColumns = sheetView.PrintInfo.aw || sheetView.PrintInfo.BestFitCols;
+			bool bestFitColumns = sheetView.PrintInfo.useBestFitCols || sheetView.PrintInfo.BestFitCols;
 			Rectangle rectangle = base.GetRectangle(context, drawingObject, false);
 			AnchorPoint startAnchor;
 			AnchorPoint endAnchor;
@@ -458,7 +458,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 				HybridDictionary rowHeights = null;
 				if (bestFitRows)
 				{
-					rowHeights = sheetView.RalraNo.LayoutCache._a[sheetIndex];
+					rowHeights = sheetView.RalraNo.PageState.ColumnDictionaries[sheetIndex];
 				}
 				float rowShift = 0f;
 				// rowShift collects how much taller or shorter each row above the anchor is than
@@ -570,7 +570,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 				HybridDictionary columnWidths = null;
 				if (bestFitColumns)
 				{
-					columnWidths = sheetView.RalraNo.LayoutCache._b[sheetIndex];
+					columnWidths = sheetView.RalraNo.PageState.RowDictionaries[sheetIndex];
 				}
 				float columnShift = 0f;
 				// Columns use the same steps as rows, with columnZoom, which is doubled when
@@ -675,7 +675,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			rectangle.Offset(0.0, (double)((double)top - sheetView.PrintInfo.an));
 			// When a page index is set, the rows and columns printed before this page are
 			// subtracted, taking repeated or frozen ranges into account.
-			if (sheetView.PrintInfo.at > 0)
+			if (sheetView.PrintInfo.currentPageIndex > 0)
 			{
 				double x;
 				double y;
@@ -718,54 +718,54 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 	{
 		offsetX = 0.0;
 		offsetY = 0.0;
-		int pageColumn = sheetView.PrintInfo._dc[sheetView.PrintInfo.at].p_b;
-		int pageRow = sheetView.PrintInfo._dc[sheetView.PrintInfo.at].p_a;
+		int pageColumn = sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartColumn;
+		int pageRow = sheetView.PrintInfo.printSession[sheetView.PrintInfo.currentPageIndex].StartRow;
 		HybridDictionary rowHeights = null;
 		bool bestFitRows = sheetView.PrintInfo.BestFitRows;
-		bool bestFitColumns = sheetView.PrintInfo.aw || sheetView.PrintInfo.BestFitCols;
-		RalraNo spread = sheetView.GetFirstOwner();
+		bool bestFitColumns = sheetView.PrintInfo.useBestFitCols || sheetView.PrintInfo.BestFitCols;
+		RalraNo spread = sheetView.GetFirstOwnerSpread();
 		int sheetIndex = spread.Sheets.IndexOf(sheetView);
 		if (bestFitRows)
 		{
-			rowHeights = sheetView.RalraNo.LayoutCache._a[sheetIndex];
+			rowHeights = sheetView.RalraNo.PageState.ColumnDictionaries[sheetIndex];
 		}
 		HybridDictionary columnWidths = null;
 		if (bestFitColumns)
 		{
-			columnWidths = sheetView.RalraNo.LayoutCache._b[sheetIndex];
+			columnWidths = sheetView.RalraNo.PageState.RowDictionaries[sheetIndex];
 		}
-		int firstRow = spread.LayoutCache._n[sheetIndex];
+		int firstRow = spread.PageState.ColumnWidths[sheetIndex];
 		// An anchor inside the cached row range is measured from the start of that range instead
 		// of from the page's first row.
-		if (spread.LayoutCache._l[sheetIndex] > 0 && anchor.Row >= spread.LayoutCache._m[sheetIndex] && anchor.Row <= spread.LayoutCache._l[sheetIndex])
+		if (spread.PageState.ColumnStarts[sheetIndex] > 0 && anchor.Row >= spread.PageState.RowStarts[sheetIndex] && anchor.Row <= spread.PageState.ColumnStarts[sheetIndex])
 		{
-			pageRow = spread.LayoutCache._m[sheetIndex];
+			pageRow = spread.PageState.RowStarts[sheetIndex];
 		}
-		else if ((spread.LayoutCache._m[sheetIndex] < pageRow && spread.LayoutCache._l[sheetIndex] > pageRow) || (spread.LayoutCache._m[sheetIndex] >= firstRow && spread.LayoutCache._l[sheetIndex] >= firstRow && spread.LayoutCache._j[sheetIndex] < pageRow))
+		else if ((spread.PageState.RowStarts[sheetIndex] < pageRow && spread.PageState.ColumnStarts[sheetIndex] > pageRow) || (spread.PageState.RowStarts[sheetIndex] >= firstRow && spread.PageState.ColumnStarts[sheetIndex] >= firstRow && spread.PageState.ColumnBreaks[sheetIndex] < pageRow))
 		{
-			if (spread.LayoutCache._l[sheetIndex] < pageRow)
+			if (spread.PageState.ColumnStarts[sheetIndex] < pageRow)
 			{
-				firstRow += spread.LayoutCache._l[sheetIndex] - spread.LayoutCache._m[sheetIndex] + 1;
+				firstRow += spread.PageState.ColumnStarts[sheetIndex] - spread.PageState.RowStarts[sheetIndex] + 1;
 			}
 			else
 			{
-				firstRow += pageRow - spread.LayoutCache._m[sheetIndex];
+				firstRow += pageRow - spread.PageState.RowStarts[sheetIndex];
 			}
 		}
 		int firstColumn = sheetView.FrozenColumnCount;
-		if (spread.LayoutCache._j[sheetIndex] > 0 && anchor.Column >= spread.LayoutCache._k[sheetIndex] && anchor.Column <= spread.LayoutCache._j[sheetIndex])
+		if (spread.PageState.ColumnBreaks[sheetIndex] > 0 && anchor.Column >= spread.PageState.RowBreaks[sheetIndex] && anchor.Column <= spread.PageState.ColumnBreaks[sheetIndex])
 		{
-			pageColumn = spread.LayoutCache._k[sheetIndex];
+			pageColumn = spread.PageState.RowBreaks[sheetIndex];
 		}
-		else if ((spread.LayoutCache._k[sheetIndex] < pageColumn && spread.LayoutCache._j[sheetIndex] > pageColumn) || (spread.LayoutCache._k[sheetIndex] >= firstColumn && spread.LayoutCache._j[sheetIndex] >= firstColumn && spread.LayoutCache._j[sheetIndex] < pageColumn))
+		else if ((spread.PageState.RowBreaks[sheetIndex] < pageColumn && spread.PageState.ColumnBreaks[sheetIndex] > pageColumn) || (spread.PageState.RowBreaks[sheetIndex] >= firstColumn && spread.PageState.ColumnBreaks[sheetIndex] >= firstColumn && spread.PageState.ColumnBreaks[sheetIndex] < pageColumn))
 		{
-			if (spread.LayoutCache._j[sheetIndex] < pageColumn)
+			if (spread.PageState.ColumnBreaks[sheetIndex] < pageColumn)
 			{
-				firstColumn += spread.LayoutCache._j[sheetIndex] - spread.LayoutCache._k[sheetIndex] + 1;
+				firstColumn += spread.PageState.ColumnBreaks[sheetIndex] - spread.PageState.RowBreaks[sheetIndex] + 1;
 			}
 			else
 			{
-				firstColumn += pageColumn - spread.LayoutCache._k[sheetIndex];
+				firstColumn += pageColumn - spread.PageState.RowBreaks[sheetIndex];
 			}
 		}
 		// offsetY adds the scaled heights of the rows from firstRow up to the page's first row.
@@ -804,9 +804,13 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 	{
 		// The shared measuring editor is reset after the conversion so that this RTF does not
 		// remain in it for later use.
-		FarPoint.Win.Spread.CellType.RichTextCellType.MeasureEditor.Rtf = rtf;
-		GrapeCity.Spreadsheet.RichText richText = FarPoint.Win.Spread.Controls.RichTextBoxEx.ToRichText(FarPoint.Win.Spread.CellType.RichTextCellType.MeasureEditor, false);
-		FarPoint.Win.Spread.CellType.RichTextCellType.MeasureEditor.ResetText();
+		if (FarPoint.Win.Spread.CellType.RichTextCellType.SharedEditor == null)
+		{
+			FarPoint.Win.Spread.CellType.RichTextCellType.SharedEditor = new FarPoint.Win.Spread.CellType.RichTextEditor(false);
+		}
+		FarPoint.Win.Spread.CellType.RichTextCellType.SharedEditor.Rtf = rtf;
+		GrapeCity.Spreadsheet.RichText richText = FarPoint.Win.Spread.Controls.RichTextBoxEx.GetRichText(FarPoint.Win.Spread.CellType.RichTextCellType.SharedEditor, false);
+		FarPoint.Win.Spread.CellType.RichTextCellType.SharedEditor.ResetText();
 		return richText;
 	}
 
@@ -820,7 +824,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		SpreadWorkbookImpl ownerWorkbook = this.worksheet.WorkbookImpl;
 		RalraNo spread = ownerWorkbook.spreadControl;
 		ShapeEditor drawingController = spread.AnnotationHandler;
-		return drawingController.CanHitTest;
+		return drawingController.AllowsTextEdit;
 	}
 
 	private SpreadWorksheet2 worksheet;

@@ -5,6 +5,9 @@ using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Excel;
+using Line = FarPoint.Win.Chart.Line;
+using Series = FarPoint.Win.Chart.Series;
+using AxisLocation = FarPoint.Win.Chart.AxisLocation;
 
 internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 {
@@ -60,7 +63,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                     if (cache.SeriesPattern.Fill == null && cache.SeriesPattern.DefaultFill != null)
                     {
-                        Fill fill = this.CreateChartFill(cache.SeriesPattern.DefaultFill);
+                        Fill fill = this.CreateFill(cache.SeriesPattern.DefaultFill);
                         // An explicit NoFill default applies to every node as is; any other
                         // default is replaced by the node's own palette fill.
                         if (fill is NoFill)
@@ -70,15 +73,15 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         else
                         {
                             FillInfo pointFill = cache.SeriesPattern.GetPointFill(count, index);
-                            fill = this.CreateChartFill(pointFill);
+                            fill = this.CreateFill(pointFill);
                             series.Fills[node.PointIndex] = fill;
                         }
                     }
                 }
                 // Series-wide Border and Fill are set after the per-node loop. They stay null when
                 // the pattern has none, so the per-node entries decide the look.
-                series.Border = this.CreateChartLine(cache.SeriesPattern.Border);
-                series.Fill = this.CreateChartFill(cache.SeriesPattern.Fill);
+                series.Border = this.CreateLine(cache.SeriesPattern.Border);
+                series.Fill = this.CreateFill(cache.SeriesPattern.Fill);
             }
             // Explicit data point patterns run last, so they override the palette fills and
             // borders set above for the same point index.
@@ -88,17 +91,17 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 {
                     if (pointPattern.Value.Fill != null)
                     {
-                        series.Fills[pointPattern.Key] = this.CreateChartFill(pointPattern.Value.Fill);
+                        series.Fills[pointPattern.Key] = this.CreateFill(pointPattern.Value.Fill);
                     }
                     if (pointPattern.Value.Border != null)
                     {
-                        series.Borders[pointPattern.Key] = this.CreateChartLine(pointPattern.Value.Border);
+                        series.Borders[pointPattern.Key] = this.CreateLine(pointPattern.Value.Border);
                     }
                 }
             }
             this.ApplySeriesLabels(series, cache.ShowValuesOnLabels, cache.ShowSeriesNameOnLabels, cache.ShowCatogryNameOnLabels, cache.LabelSeparator, cache.LabelTextDirection, cache.LabelTextRotationAngle, cache.LabelNumberFormatID, cache.LabelNumberFormat);
-            series.LabelFill = this.CreateChartFill(cache.SeriesLabelFillInfor);
-            series.LabelBorder = this.CreateChartLine(cache.SeriesLabelBorder);
+            series.LabelFill = this.CreateFill(cache.SeriesLabelFillInfor);
+            series.LabelBorder = this.CreateLine(cache.SeriesLabelBorder);
             if (cache.SeriesLabelFont != null)
             {
                 series.LabelTextFont = cache.SeriesLabelFont;
@@ -169,7 +172,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         }
                         if (cache.SeriesPattern.Fill == null && cache.SeriesPattern.DefaultFill != null)
                         {
-                            Fill fill = this.CreateChartFill(cache.SeriesPattern.DefaultFill);
+                            Fill fill = this.CreateFill(cache.SeriesPattern.DefaultFill);
                             if (fill is NoFill)
                             {
                                 series.Fills[node.PointIndex] = fill;
@@ -177,7 +180,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                             else
                             {
                                 FillInfo pointFill = cache.SeriesPattern.GetPointFill(count, colorIndex);
-                                fill = this.CreateChartFill(pointFill);
+                                fill = this.CreateFill(pointFill);
                                 // Child nodes whose fill is empty (NoFill or a fully transparent
                                 // solid color) inherit this top-level fill through ApplyNodeFill,
                                 // so a ring segment takes its parent's color.
@@ -192,8 +195,8 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         colorIndex++;
                     }
                 }
-                series.Border = this.CreateChartLine(cache.SeriesPattern.Border);
-                series.Fill = this.CreateChartFill(cache.SeriesPattern.Fill);
+                series.Border = this.CreateLine(cache.SeriesPattern.Border);
+                series.Fill = this.CreateFill(cache.SeriesPattern.Fill);
             }
             if (cache.DataPointPattern != null && cache.DataPointPattern.Count > 0)
             {
@@ -201,17 +204,17 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 {
                     if (pointPattern.Value.Fill != null)
                     {
-                        series.Fills[pointPattern.Key] = this.CreateChartFill(pointPattern.Value.Fill);
+                        series.Fills[pointPattern.Key] = this.CreateFill(pointPattern.Value.Fill);
                     }
                     if (pointPattern.Value.Border != null)
                     {
-                        series.Borders[pointPattern.Key] = this.CreateChartLine(pointPattern.Value.Border);
+                        series.Borders[pointPattern.Key] = this.CreateLine(pointPattern.Value.Border);
                     }
                 }
             }
             this.ApplySeriesLabels(series, cache.ShowValuesOnLabels, cache.ShowSeriesNameOnLabels, cache.ShowCatogryNameOnLabels, cache.LabelSeparator, cache.LabelTextDirection, cache.LabelTextRotationAngle, cache.LabelNumberFormatID, cache.LabelNumberFormat);
-            series.LabelFill = this.CreateChartFill(cache.SeriesLabelFillInfor);
-            series.LabelBorder = this.CreateChartLine(cache.SeriesLabelBorder);
+            series.LabelFill = this.CreateFill(cache.SeriesLabelFillInfor);
+            series.LabelBorder = this.CreateLine(cache.SeriesLabelBorder);
             if (cache.SeriesLabelFont != null)
             {
                 series.LabelTextFont = cache.SeriesLabelFont;
@@ -240,7 +243,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         if (series != null && pattern != null)
         {
             int pointCount = series.Count;
-            FarPoint.Win.Chart.Line line = this.CreateChartLine(pattern.Border);
+            FarPoint.Win.Chart.Line line = this.CreateLine(pattern.Border);
             if (line != null && pointIndex < pointCount)
             {
                 // Appending exactly at the end, overwriting inside the list, or padding with null
@@ -266,7 +269,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            Fill fill = this.CreateChartFill(pattern.Fill);
+            Fill fill = this.CreateFill(pattern.Fill);
             if (fill != null && pointIndex < pointCount)
             {
                 if (pointIndex == series.Fills.Count)
@@ -298,7 +301,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         if (series != null && pattern != null)
         {
             int pointCount = series.Count;
-            FarPoint.Win.Chart.Line line = this.CreateChartLine(pattern.Border);
+            FarPoint.Win.Chart.Line line = this.CreateLine(pattern.Border);
             if (line != null && pointIndex < pointCount)
             {
                 if (pointIndex == series.Borders.Count)
@@ -321,7 +324,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            Fill fill = this.CreateChartFill(pattern.Fill);
+            Fill fill = this.CreateFill(pattern.Fill);
             if (fill != null && pointIndex < pointCount)
             {
                 if (pointIndex == series.Fills.Count)
@@ -353,8 +356,8 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         }
         if (series != null)
         {
-            series.Border = this.CreateChartLine(border);
-            series.Fill = this.CreateChartFill(fillInfo);
+            series.Border = this.CreateLine(border);
+            series.Fill = this.CreateFill(fillInfo);
         }
     }
 
@@ -366,8 +369,8 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         }
         if (series != null)
         {
-            series.Border = this.CreateChartLine(border);
-            series.Fill = this.CreateChartFill(fillInfo);
+            series.Border = this.CreateLine(border);
+            series.Fill = this.CreateFill(fillInfo);
         }
     }
 
@@ -533,7 +536,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         // area exists, even if no series was created, so the caller treats the cache as handled.
         if (chart != null && chart.Model != null && chart.Model.PlotAreas != null && cache.OwnerIndex == -1)
         {
-            YPlotArea plotArea = this.GetYPlotArea(chart.Model.PlotAreas);
+            YPlotArea plotArea = this.FindYPlotArea(chart.Model.PlotAreas);
             if (plotArea != null)
             {
                 WaterfallSeries series = this.CreateWaterfallSeries(sheetIndex, sheet, flag, cache);
@@ -566,13 +569,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             {
                 if (cache.SeriesPattern.Fill != null)
                 {
-                    series.Fill = this.CreateChartFill(cache.SeriesPattern.Fill);
+                    series.Fill = this.CreateFill(cache.SeriesPattern.Fill);
                 }
                 else
                 {
                     if (cache.SeriesPattern.DefaultFill != null)
                     {
-                        Fill defaultFill = this.CreateChartFill(cache.SeriesPattern.DefaultFill);
+                        Fill defaultFill = this.CreateFill(cache.SeriesPattern.DefaultFill);
                         if (defaultFill is NoFill)
                         {
                             series.IncreaseFill = defaultFill;
@@ -583,15 +586,15 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         {
                             // A waterfall palette has three slots: 0 for increase, 1 for decrease
                             // and 2 for total. The split is the same whatever the point count.
-                            series.IncreaseFill = this.CreateChartFill(cache.SeriesPattern.GetPointFill(3, 0));
-                            series.DecreaseFill = this.CreateChartFill(cache.SeriesPattern.GetPointFill(3, 1));
-                            series.TotalFill = this.CreateChartFill(cache.SeriesPattern.GetPointFill(3, 2));
+                            series.IncreaseFill = this.CreateFill(cache.SeriesPattern.GetPointFill(3, 0));
+                            series.DecreaseFill = this.CreateFill(cache.SeriesPattern.GetPointFill(3, 1));
+                            series.TotalFill = this.CreateFill(cache.SeriesPattern.GetPointFill(3, 2));
                         }
                     }
                 }
                 if (cache.SeriesPattern.Border != null)
                 {
-                    series.Border = this.CreateChartLine(cache.SeriesPattern.Border);
+                    series.Border = this.CreateLine(cache.SeriesPattern.Border);
                 }
                 else
                 {
@@ -613,13 +616,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         }
                         else
                         {
-                            series.Border = this.CreateChartLine(defaultBorder);
+                            series.Border = this.CreateLine(defaultBorder);
                         }
                     }
                 }
             }
-            series.LabelFill = this.CreateChartFill(cache.SeriesLabelFillInfor);
-            series.LabelBorder = this.CreateChartLine(cache.SeriesLabelBorder);
+            series.LabelFill = this.CreateFill(cache.SeriesLabelFillInfor);
+            series.LabelBorder = this.CreateLine(cache.SeriesLabelBorder);
             if (cache.SeriesLabelFont != null)
             {
                 series.LabelTextFont = cache.SeriesLabelFont;
@@ -732,7 +735,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     {
         if (chart != null && chart.Model != null && chart.Model.PlotAreas != null)
         {
-            YPlotArea plotArea = this.GetYPlotArea(chart.Model.PlotAreas);
+            YPlotArea plotArea = this.FindYPlotArea(chart.Model.PlotAreas);
             if (plotArea != null)
             {
                 // A Near X axis is switched to Auto; other locations are left as they are.
@@ -771,7 +774,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     {
         if (chart != null && chart.Model != null && chart.Model.PlotAreas != null)
         {
-            YPlotArea plotArea = this.GetYPlotArea(chart.Model.PlotAreas);
+            YPlotArea plotArea = this.FindYPlotArea(chart.Model.PlotAreas);
             if (plotArea != null)
             {
                 BoxWhiskerSeries series = CreateBoxWhiskerSeries(sheetIndex, sheet, flag, cache, seriesCount);
@@ -799,13 +802,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 int seriesIndex = (cache.SeriesIndex >= 0 ? cache.SeriesIndex : 0);
                 if (cache.SeriesPattern.Fill != null)
                 {
-                    series.Fill = this.CreateChartFill(cache.SeriesPattern.Fill);
+                    series.Fill = this.CreateFill(cache.SeriesPattern.Fill);
                 }
                 else
                 {
                     if (cache.SeriesPattern.DefaultFill != null)
                     {
-                        Fill defaultFill = this.CreateChartFill(cache.SeriesPattern.DefaultFill);
+                        Fill defaultFill = this.CreateFill(cache.SeriesPattern.DefaultFill);
                         if (defaultFill is NoFill)
                         {
                             series.Fill = defaultFill;
@@ -813,7 +816,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         else
                         {
                             FillInfo pointFill = cache.SeriesPattern.GetPointFill(seriesCount, seriesIndex);
-                            series.Fill = this.CreateChartFill(pointFill);
+                            series.Fill = this.CreateFill(pointFill);
                             // A fill that resolves to null becomes NoFill, so the NoFill test
                             // below still chooses the right border color.
                             if (series.Fill == null)
@@ -825,7 +828,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 }
                 if (cache.SeriesPattern.Border != null)
                 {
-                    series.Border = this.CreateChartLine(cache.SeriesPattern.Border);
+                    series.Border = this.CreateLine(cache.SeriesPattern.Border);
                 }
                 else
                 {
@@ -853,8 +856,8 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            series.LabelFill = this.CreateChartFill(cache.SeriesLabelFillInfor);
-            series.LabelBorder = this.CreateChartLine(cache.SeriesLabelBorder);
+            series.LabelFill = this.CreateFill(cache.SeriesLabelFillInfor);
+            series.LabelBorder = this.CreateLine(cache.SeriesLabelBorder);
             if (cache.SeriesLabelFont != null)
             {
                 series.LabelTextFont = cache.SeriesLabelFont;

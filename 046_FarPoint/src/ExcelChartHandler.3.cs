@@ -44,7 +44,7 @@ using Excel = FarPoint.Excel;
 		    chart = this.ActiveSheet.Charts[chartIndex];
 		}						
 		// The title text colour is wrapped as a fill.
-		Fill fill = this.CreateColorFill(titleForeColor);		
+		Fill fill = this.CreateSolidFill(titleForeColor);		
 	
 		if (chart.Model != null && chart.Model.PlotAreas != null && chart.Model.PlotAreas.Count > 0)
 		{
@@ -103,13 +103,13 @@ using Excel = FarPoint.Excel;
 
             // An axis title is applied only where the plot area's class matches the requested plot
             // area type. Any other combination is skipped and the method still returns true.
-            if ((plotArea is YPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType.Bar))
+            if ((plotArea is YPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType.YPlotArea))
 		    {
 				YPlotArea bar = plotArea as YPlotArea;
 				bool isVertical = bar.Vertical;
 				// A bar area has a single index axis, so only index 0 matches. In a vertical bar
 				// area the X and Y offsets swap.
-				if ((axisType == Excel.AxisType.IndexAxis) && (axisIndex == 0))	
+				if ((axisType == Excel.AxisType.CategoryAxis) && (axisIndex == 0))	
 					{
 					this.SetIndexAxisTitle(bar.XAxis, title, font, fill, verticalType, angle, isVertical ? yPosDefault : xPosDefault);
 					bar.XAxis.TitleOverlay = overlay;
@@ -128,10 +128,10 @@ using Excel = FarPoint.Excel;
 				    bar.ZAxis.TitleManualLayout = manualLayout;
 				}
 			}
-		    else if ((plotArea is XYPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType.Xy))
+		    else if ((plotArea is XYPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType.XYPlotArea))
 		    {
 				XYPlotArea xy = plotArea as XYPlotArea;
-				if ((axisType == FarPoint.Excel.AxisType.IndexAxis) && (axisIndex < xy.XAxes.Count))
+				if ((axisType == FarPoint.Excel.AxisType.CategoryAxis) && (axisIndex < xy.XAxes.Count))
 					{
 					this.SetValueAxisTitle(xy.XAxes[axisIndex], title, font, fill, verticalType, angle, yPosDefault);
 				    xy.XAxes[axisIndex].TitleOverlay = overlay;
@@ -150,10 +150,10 @@ using Excel = FarPoint.Excel;
 				    xy.ZAxis.TitleManualLayout = manualLayout;
 				}				
 			}
-			else if ((plotArea is XYZPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType._3D))
+			else if ((plotArea is XYZPlotArea) && (plotAreaType == FarPoint.Excel.PlotAreaType.XYZPlotArea))
 			{
 				XYZPlotArea xyz = plotArea as XYZPlotArea;
-			    if ((axisType == FarPoint.Excel.AxisType.IndexAxis) && (axisIndex < xyz.XAxes.Count))
+			    if ((axisType == FarPoint.Excel.AxisType.CategoryAxis) && (axisIndex < xyz.XAxes.Count))
 					{
 					this.SetValueAxisTitle(xyz.XAxes[axisIndex], title, font, fill, verticalType, angle, xPosDefault);
 				    xyz.XAxes[axisIndex].TitleOverlay = overlay;
@@ -180,7 +180,7 @@ using Excel = FarPoint.Excel;
     }    
     private void SetIndexAxisTitle(IndexAxis index, string title, Font font, Fill fill)
 	{
-	    this.SetIndexAxisTitle(index, title, font, fill, Excel.TextVerticalType.Horizontal, 0);	    
+	    this.SetIndexAxisTitle(index, title, font, fill, Excel.TextVerticalType.horz, 0);	    
     }
     private void SetIndexAxisTitle(IndexAxis index, string title, Font font, Fill fill, FarPoint.Excel.TextVerticalType TextDirection,int TextRotatetAngle)
 	{
@@ -199,7 +199,7 @@ using Excel = FarPoint.Excel;
     }
     private void SetValueAxisTitle(ValueAxis value, string title, Font font, Fill fill)
 	{
-	    this.SetValueAxisTitle(value, title, font, fill, Excel.TextVerticalType.Horizontal, 0);
+	    this.SetValueAxisTitle(value, title, font, fill, Excel.TextVerticalType.horz, 0);
     }
 
     private void SetValueAxisTitle(ValueAxis value, string title, Font font, Fill fill, FarPoint.Excel.TextVerticalType TextDirection,int TextRotatetAngle)
@@ -422,7 +422,7 @@ using Excel = FarPoint.Excel;
 					    {	
 						    bar.BackWall.Border = line;
 					    }
-					    else if (bar.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (bar.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    bar.BottomWall.Border = line;
 					    }
@@ -438,7 +438,7 @@ using Excel = FarPoint.Excel;
 					    {
 						    xy.BackWall.Border = line;
 					    }
-					    else if (xy.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (xy.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    xy.BottomWall.Border = line;
 					    }
@@ -454,7 +454,7 @@ using Excel = FarPoint.Excel;
 					    {
 						    xyz.BackWall.Border = line;
 					    }
-					    else if (xyz.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (xyz.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    xyz.BottomWall.Border = line;
 					    }				
@@ -496,7 +496,7 @@ using Excel = FarPoint.Excel;
 					    {	
 						    bar.BackWall.Fill = fill;
 					    }
-					    else if (bar.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (bar.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    bar.BottomWall.Fill = fill;
 					    }
@@ -530,7 +530,7 @@ using Excel = FarPoint.Excel;
 					    {
 						    xy.BackWall.Fill = fill;
 					    }
-					    else if (xy.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (xy.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    xy.BottomWall.Fill = fill;
 					    }
@@ -546,7 +546,7 @@ using Excel = FarPoint.Excel;
 					    {
 						    xyz.BackWall.Fill = fill;
 					    }
-					    else if (xyz.BottomWall != null && wallType == Excel.WallType.BottomWall)
+					    else if (xyz.BottomWall != null && wallType == Excel.WallType.FloorWall)
 					    {
 						    xyz.BottomWall.Fill = fill;
 					    }				
@@ -607,7 +607,7 @@ using Excel = FarPoint.Excel;
 			        area.Text = titleText;
 			    }
                 area.TextFont = font;
-				area.TextFill = this.CreateColorFill(foreColor);
+				area.TextFill = this.CreateSolidFill(foreColor);
 				area.TextDirection = this.ToTextDirection(TextDirection);
 				area.TextRotationAngle = TextRotatetAngle;
                 
@@ -626,41 +626,37 @@ using Excel = FarPoint.Excel;
 			switch(TextDirection)
 			{
                 case FarPoint.Win.Chart.TextDirection.Horizontal:
-					return Excel.TextVerticalType.Horizontal;				
+					return Excel.TextVerticalType.horz;				
                 case FarPoint.Win.Chart.TextDirection.Rotate90Degree:
-					return Excel.TextVerticalType.VeticalFarEast;					
-                case FarPoint.Win.Chart.TextDirection.RotateUpward:
-					return Excel.TextVerticalType.Rotate90Degree;							
-                case FarPoint.Win.Chart.TextDirection.RotateDownward:
-                    return Excel.TextVerticalType.RotateNeg90Degree;	
-                case FarPoint.Win.Chart.TextDirection.VerticalFarEast:
-					return Excel.TextVerticalType.Rotate90FarEast;						
+					return Excel.TextVerticalType.wordArtVert;					
+                case FarPoint.Win.Chart.TextDirection.Vertical:
+					return Excel.TextVerticalType.vert;							
+                case FarPoint.Win.Chart.TextDirection.VerticalRTL:
+                    return Excel.TextVerticalType.vert270;	
+                case FarPoint.Win.Chart.TextDirection.Stacked:
+					return Excel.TextVerticalType.eaVert;						
                 case FarPoint.Win.Chart.TextDirection.Rotate270Degree:
-					return Excel.TextVerticalType.RotateNeg90FarEast;					
-                case FarPoint.Win.Chart.TextDirection.Custom:
-					return Excel.TextVerticalType.Custom;					
+					return Excel.TextVerticalType.mongolianVert;					
 				default:
-					return Excel.TextVerticalType.Horizontal;
+					return Excel.TextVerticalType.horz;
 			}
 		}
 		private TextDirection ToTextDirection(FarPoint.Excel.TextVerticalType TextDirection)
 		{
 			switch(TextDirection)
 			{
-				case Excel.TextVerticalType.Horizontal:
+				case Excel.TextVerticalType.horz:
                     return FarPoint.Win.Chart.TextDirection.Horizontal;
-				case FarPoint.Excel.TextVerticalType.VeticalFarEast:
+				case FarPoint.Excel.TextVerticalType.wordArtVert:
                     return FarPoint.Win.Chart.TextDirection.Rotate90Degree;
-				case FarPoint.Excel.TextVerticalType.Rotate90Degree:
-                    return FarPoint.Win.Chart.TextDirection.RotateUpward;
-				case FarPoint.Excel.TextVerticalType.RotateNeg90Degree:
-                    return FarPoint.Win.Chart.TextDirection.RotateDownward;
-				case FarPoint.Excel.TextVerticalType.Rotate90FarEast:
-                    return FarPoint.Win.Chart.TextDirection.VerticalFarEast;
-				case FarPoint.Excel.TextVerticalType.RotateNeg90FarEast:
+				case FarPoint.Excel.TextVerticalType.vert:
+                    return FarPoint.Win.Chart.TextDirection.Vertical;
+				case FarPoint.Excel.TextVerticalType.vert270:
+                    return FarPoint.Win.Chart.TextDirection.VerticalRTL;
+				case FarPoint.Excel.TextVerticalType.eaVert:
+                    return FarPoint.Win.Chart.TextDirection.Stacked;
+				case FarPoint.Excel.TextVerticalType.mongolianVert:
                     return FarPoint.Win.Chart.TextDirection.Rotate270Degree;
-				case FarPoint.Excel.TextVerticalType.Custom:
-                    return FarPoint.Win.Chart.TextDirection.Custom;
 				default:
                     return FarPoint.Win.Chart.TextDirection.Horizontal;					
 			}
@@ -880,7 +876,7 @@ using Excel = FarPoint.Excel;
 			{		
 			    chart = this.ActiveSheet.Charts[chartIndex];
 			}
-			Fill fill = this.CreateColorFill(foreColor);		
+			Fill fill = this.CreateSolidFill(foreColor);		
 
 			if (chart.Model != null && chart.Model.LegendAreas != null )
 			{

@@ -452,16 +452,16 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         {
             switch (type)
             {
-                case FarPoint.Excel.PlotAreaType.Y:
+                case FarPoint.Excel.PlotAreaType.YPlotArea:
                     GetYPlotAxisVisible(chart.Model.PlotAreas, axis, index, out visible);
                     break;
-                case FarPoint.Excel.PlotAreaType.XY:
+                case FarPoint.Excel.PlotAreaType.XYPlotArea:
                     GetXYPlotAxisVisible(chart.Model.PlotAreas, axis, index, out visible);
                     break;
-                case FarPoint.Excel.PlotAreaType.XYZ:
+                case FarPoint.Excel.PlotAreaType.XYZPlotArea:
                     GetXYZPlotAxisVisible(chart.Model.PlotAreas, axis, index, out visible);
                     break;
-                case FarPoint.Excel.PlotAreaType.Radar:
+                case FarPoint.Excel.PlotAreaType.RadarPlotArea:
                     GetRadarPlotAxisVisible(chart.Model.PlotAreas, axis, index, out visible);
                     break;
             }
@@ -479,7 +479,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         Chart.YPlotArea pl = this.FindYPlotArea(plotAreaCollection);
         if (pl != null)
         {
-            if (axistype == FarPoint.Excel.AxisType.X)
+            if (axistype == FarPoint.Excel.AxisType.CategoryAxis)
             {
                 if (pl.XAxis != null)
                 {
@@ -489,7 +489,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Y)
+            else if (axistype == FarPoint.Excel.AxisType.ValueAxis)
             {
                 if (pl.YAxes != null && pl.YAxes.Count > 0)
                 {
@@ -502,7 +502,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Z)
+            else if (axistype == FarPoint.Excel.AxisType.SeriesAxis)
             {
                 if (pl.ZAxis != null)
                 {
@@ -521,7 +521,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         Chart.XYPlotArea pl = this.FindXYPlotArea(plotAreaCollection);
         if (pl != null)
         {
-            if (axistype == FarPoint.Excel.AxisType.X)
+            if (axistype == FarPoint.Excel.AxisType.CategoryAxis)
             {
                 if (pl.XAxes != null && index < pl.XAxes.Count)
                 {
@@ -532,7 +532,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 					}
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Y)
+            else if (axistype == FarPoint.Excel.AxisType.ValueAxis)
             {
                 if (pl.YAxes != null && pl.YAxes.Count > 0)
                 {
@@ -543,7 +543,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 					}
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Z)
+            else if (axistype == FarPoint.Excel.AxisType.SeriesAxis)
             {
                 if (pl.ZAxis != null)
                 {
@@ -562,7 +562,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         Chart.XYZPlotArea pl = this.FindXYZPlotArea(plotAreaCollection);
         if (pl != null)
         {
-            if (axistype == FarPoint.Excel.AxisType.X)
+            if (axistype == FarPoint.Excel.AxisType.CategoryAxis)
             {
                 if (pl.XAxes != null && index < pl.XAxes.Count)
                 {
@@ -573,7 +573,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 					}
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Y)
+            else if (axistype == FarPoint.Excel.AxisType.ValueAxis)
             {
                 if (pl.YAxes != null && pl.YAxes.Count > 0)
                 {
@@ -584,7 +584,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 					}
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Z)
+            else if (axistype == FarPoint.Excel.AxisType.SeriesAxis)
             {
                 // ZAxes has no null check here, unlike XAxes.
                 if (index < pl.ZAxes.Count)
@@ -605,7 +605,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         Chart.RadarPlotArea pl = this.FindRadarPlotArea(plotAreaCollection);
         if (pl != null)
         {
-            if (axistype == FarPoint.Excel.AxisType.X)
+            if (axistype == FarPoint.Excel.AxisType.CategoryAxis)
             {
                 if (pl.XAxis != null)
                 {
@@ -614,7 +614,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     is3DChart = index != 0 ? false : pl.XAxis.LabelVisible || pl.XAxis.RulerVisible;
                 }
             }
-            else if (axistype == FarPoint.Excel.AxisType.Y)
+            else if (axistype == FarPoint.Excel.AxisType.ValueAxis)
             {
                 if (pl.YAxes != null && pl.YAxes.Count > 0)
                 {
@@ -647,66 +647,66 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             Chart.RadarPlotArea radarPlotArea;
             switch (type)
             {
-                case FarPoint.Excel.PlotAreaType.Y:
+                case FarPoint.Excel.PlotAreaType.YPlotArea:
                     yPlotArea = chart.Model.PlotAreas[this.PlotAreaIndex] as Chart.YPlotArea;
                     if (yPlotArea == null) break;
-                    if (axis == FarPoint.Excel.AxisType.X)
+                    if (axis == FarPoint.Excel.AxisType.CategoryAxis)
                     {
                         ReadAxisTickFlags(yPlotArea.XAxis, ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Y && yPlotArea.YAxes != null && yPlotArea.YAxes.Count > 0)
+                    else if (axis == FarPoint.Excel.AxisType.ValueAxis && yPlotArea.YAxes != null && yPlotArea.YAxes.Count > 0)
                     {
                         Chart.ValueAxis a = FindValueAxis(yPlotArea.YAxes, yPlotArea.Series, index);
                         ReadAxisTickFlags(a, ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Z)
+                    else if (axis == FarPoint.Excel.AxisType.SeriesAxis)
                     {
                         ReadAxisTickFlags(yPlotArea.ZAxis, ref visible, ref minor, ref labelVisible);
                     }
                     break;
-                case FarPoint.Excel.PlotAreaType.XY:
+                case FarPoint.Excel.PlotAreaType.XYPlotArea:
                     xyPlotArea = chart.Model.PlotAreas[this.PlotAreaIndex] as Chart.XYPlotArea;
                     if (xyPlotArea == null) break;
-                    if (axis == FarPoint.Excel.AxisType.X && xyPlotArea.XAxes != null && index < xyPlotArea.XAxes.Count)
+                    if (axis == FarPoint.Excel.AxisType.CategoryAxis && xyPlotArea.XAxes != null && index < xyPlotArea.XAxes.Count)
                     {
                         ReadAxisTickFlags(xyPlotArea.XAxes[index], ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Y && xyPlotArea.YAxes != null && xyPlotArea.YAxes.Count > 0)
+                    else if (axis == FarPoint.Excel.AxisType.ValueAxis && xyPlotArea.YAxes != null && xyPlotArea.YAxes.Count > 0)
                     {
                         Chart.ValueAxis a = FindValueAxis(xyPlotArea.YAxes, xyPlotArea.Series, index);
                         ReadAxisTickFlags(a, ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Z)
+                    else if (axis == FarPoint.Excel.AxisType.SeriesAxis)
                     {
                         ReadAxisTickFlags(xyPlotArea.ZAxis, ref visible, ref minor, ref labelVisible);
                     }
                     break;
-                case FarPoint.Excel.PlotAreaType.XYZ:
+                case FarPoint.Excel.PlotAreaType.XYZPlotArea:
                     xyzPlotArea = chart.Model.PlotAreas[this.PlotAreaIndex] as Chart.XYZPlotArea;
                     if (xyzPlotArea == null) break;
-                    if (axis == FarPoint.Excel.AxisType.X && xyzPlotArea.XAxes != null && index < xyzPlotArea.XAxes.Count)
+                    if (axis == FarPoint.Excel.AxisType.CategoryAxis && xyzPlotArea.XAxes != null && index < xyzPlotArea.XAxes.Count)
                     {
                         ReadAxisTickFlags(xyzPlotArea.XAxes[index], ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Y && xyzPlotArea.YAxes != null && xyzPlotArea.YAxes.Count > 0)
+                    else if (axis == FarPoint.Excel.AxisType.ValueAxis && xyzPlotArea.YAxes != null && xyzPlotArea.YAxes.Count > 0)
                     {
                         Chart.ValueAxis a = FindValueAxis(xyzPlotArea.YAxes, xyzPlotArea.Series, index);
                         ReadAxisTickFlags(a, ref visible, ref minor, ref labelVisible);
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Z && index < xyzPlotArea.ZAxes.Count)
+                    else if (axis == FarPoint.Excel.AxisType.SeriesAxis && index < xyzPlotArea.ZAxes.Count)
                     {
                         ReadAxisTickFlags(xyzPlotArea.ZAxes[index], ref visible, ref minor, ref labelVisible);
                     }
                     break;
-                case FarPoint.Excel.PlotAreaType.Radar:
+                case FarPoint.Excel.PlotAreaType.RadarPlotArea:
                     radarPlotArea = chart.Model.PlotAreas[this.PlotAreaIndex] as Chart.RadarPlotArea;
                     if (radarPlotArea != null)
                     {
-                        if (axis == FarPoint.Excel.AxisType.X)
+                        if (axis == FarPoint.Excel.AxisType.CategoryAxis)
                         {
                             ReadAxisTickFlags(radarPlotArea.XAxis, ref visible, ref minor, ref labelVisible);
                         }
-                        else if (axis == FarPoint.Excel.AxisType.Y && radarPlotArea.YAxes != null && radarPlotArea.YAxes.Count > 0)
+                        else if (axis == FarPoint.Excel.AxisType.ValueAxis && radarPlotArea.YAxes != null && radarPlotArea.YAxes.Count > 0)
                         {
                             Chart.RadarValueAxis a = FindRadarValueAxis(radarPlotArea.YAxes, radarPlotArea.Series, index);
                             ReadAxisTickFlags(a, ref visible, ref minor, ref labelVisible);
@@ -718,6 +718,30 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         return true;
     }
 
+
+    /// <summary>
+    /// Maps index 0 to the primary value axis id and any other index to the secondary id, as
+    /// FindRadarValueAxis does for radar axes. Returns null when no axis has that id.
+    /// </summary>
+    private Chart.ValueAxis FindValueAxis(Chart.ValueAxisCollection valueAxes, Chart.SeriesCollection series, int index)
+    {
+        if (valueAxes != null && valueAxes.Count > 0)
+        {
+            if (this.firstRow == -1)
+            {
+                ResolvePrimaryAxis(valueAxes, series);
+            }
+            int axisId = index == 0 ? this.firstRow : this.firstColumn;
+            foreach (Chart.ValueAxis a in valueAxes)
+            {
+                if (a.AxisId == axisId)
+                {
+                    return a;
+                }
+            }
+        }
+        return null;
+    }
 
     /// <summary>
     /// Maps index 0 to the primary radar axis id and any other index to the secondary id. The ids
@@ -803,7 +827,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     {
         font = null;
         color = Color.Empty;
-        textVerType = FarPoint.Excel.TextVerticalType.Horizontal;
+        textVerType = FarPoint.Excel.TextVerticalType.horz;
         labelRotationAngle = 0;
 
         FarPoint.Win.Spread.Chart.SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
@@ -815,137 +839,137 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 Chart.PlotArea p = chart.Model.PlotAreas[this.PlotAreaIndex];
                 switch (type)
                 {
-                    case FarPoint.Excel.PlotAreaType.Y:
+                    case FarPoint.Excel.PlotAreaType.YPlotArea:
                         if (p is Chart.YPlotArea)
                         {
                             Chart.YPlotArea yPlotArea = p as Chart.YPlotArea;
-                            if (axis == FarPoint.Excel.AxisType.X && yPlotArea.XAxis != null)
+                            if (axis == FarPoint.Excel.AxisType.CategoryAxis && yPlotArea.XAxis != null)
                             {
                                 font = yPlotArea.XAxis.LabelTextFont == null ? TitleFont : this.CloneFont(yPlotArea.XAxis.LabelTextFont);
                                 color = this.GetFillColor(yPlotArea.XAxis.LabelTextFill);
-                                textVerType = this.GetTextVerticalType(yPlotArea.XAxis.LabelTextDirection);
+                                textVerType = this.ToTextVerticalType(yPlotArea.XAxis.LabelTextDirection);
                                 // In Y plot areas the rotation is taken as is; in the other plot
                                 // areas it is kept only for horizontal text and is 0 otherwise.
                                 labelRotationAngle = yPlotArea.XAxis.LabelRotationAngle;
                                 break;
                             }
-                            else if (axis == FarPoint.Excel.AxisType.Y && yPlotArea.YAxes != null && yPlotArea.YAxes.Count > 0)
+                            else if (axis == FarPoint.Excel.AxisType.ValueAxis && yPlotArea.YAxes != null && yPlotArea.YAxes.Count > 0)
                             {
                                 Chart.ValueAxis a = FindValueAxis(yPlotArea.YAxes, yPlotArea.Series, index);
                                 if (a != null)
                                 {
                                     font = a.LabelTextFont == null ? TitleFont : this.CloneFont(a.LabelTextFont);
                                     color = this.GetFillColor(a.LabelTextFill);
-                                    textVerType = this.GetTextVerticalType(a.LabelTextDirection);
+                                    textVerType = this.ToTextVerticalType(a.LabelTextDirection);
                                     labelRotationAngle = a.LabelRotationAngle;
                                 }
                                 break;
                             }
-                            else if (axis == FarPoint.Excel.AxisType.Z && yPlotArea.ZAxis != null)
+                            else if (axis == FarPoint.Excel.AxisType.SeriesAxis && yPlotArea.ZAxis != null)
                             {
                                 font = yPlotArea.ZAxis.LabelTextFont == null ? TitleFont : this.CloneFont(yPlotArea.ZAxis.LabelTextFont);
                                 color = this.GetFillColor(yPlotArea.ZAxis.LabelTextFill);
-                                textVerType = this.GetTextVerticalType(yPlotArea.ZAxis.LabelTextDirection);
+                                textVerType = this.ToTextVerticalType(yPlotArea.ZAxis.LabelTextDirection);
                                 labelRotationAngle = yPlotArea.ZAxis.LabelRotationAngle;
                                 break;
                             }
                         }
                         break;
-                    case FarPoint.Excel.PlotAreaType.XY:
+                    case FarPoint.Excel.PlotAreaType.XYPlotArea:
                         if (p is Chart.XYPlotArea)
                         {
                             Chart.XYPlotArea xyPlotArea = p as Chart.XYPlotArea;
-                            if (axis == FarPoint.Excel.AxisType.X && xyPlotArea.XAxes != null && index < xyPlotArea.XAxes.Count)
+                            if (axis == FarPoint.Excel.AxisType.CategoryAxis && xyPlotArea.XAxes != null && index < xyPlotArea.XAxes.Count)
                             {
                                 font = xyPlotArea.XAxes[index].LabelTextFont == null ? TitleFont : this.CloneFont(xyPlotArea.XAxes[index].LabelTextFont);
                                 color = this.GetFillColor(xyPlotArea.XAxes[index].LabelTextFill);
-                                textVerType = this.GetTextVerticalType(xyPlotArea.XAxes[index].LabelTextDirection);
-                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? xyPlotArea.XAxes[index].LabelRotationAngle : 0;
+                                textVerType = this.ToTextVerticalType(xyPlotArea.XAxes[index].LabelTextDirection);
+                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? xyPlotArea.XAxes[index].LabelRotationAngle : 0;
                                 break;
                             }
-                            else if (axis == FarPoint.Excel.AxisType.Y && xyPlotArea.YAxes != null && xyPlotArea.YAxes.Count > 0)
+                            else if (axis == FarPoint.Excel.AxisType.ValueAxis && xyPlotArea.YAxes != null && xyPlotArea.YAxes.Count > 0)
                             {
                                 Chart.ValueAxis a = FindValueAxis(xyPlotArea.YAxes, xyPlotArea.Series, index);
                                 if (a != null)
                                 {
                                     font = a.LabelTextFont == null ? TitleFont : this.CloneFont(a.LabelTextFont);
                                     color = this.GetFillColor(a.LabelTextFill);
-                                    textVerType = this.GetTextVerticalType(a.LabelTextDirection);
-                                    labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? a.LabelRotationAngle : 0;
+                                    textVerType = this.ToTextVerticalType(a.LabelTextDirection);
+                                    labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? a.LabelRotationAngle : 0;
                                 }
                                 break;
                             }
-                            else if (axis == FarPoint.Excel.AxisType.Z && xyPlotArea.ZAxis != null)
+                            else if (axis == FarPoint.Excel.AxisType.SeriesAxis && xyPlotArea.ZAxis != null)
                             {
                                 font = xyPlotArea.ZAxis.LabelTextFont == null ? TitleFont : this.CloneFont(xyPlotArea.ZAxis.LabelTextFont);
                                 color = this.GetFillColor(xyPlotArea.ZAxis.LabelTextFill);
-                                textVerType = this.GetTextVerticalType(xyPlotArea.ZAxis.LabelTextDirection);
-                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? xyPlotArea.ZAxis.LabelRotationAngle : 0;
+                                textVerType = this.ToTextVerticalType(xyPlotArea.ZAxis.LabelTextDirection);
+                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? xyPlotArea.ZAxis.LabelRotationAngle : 0;
                                 break;
                             }
                         }
                         break;
-                    case FarPoint.Excel.PlotAreaType.XYZ:
+                    case FarPoint.Excel.PlotAreaType.XYZPlotArea:
                         if (p is Chart.XYZPlotArea)
                         {
                             Chart.XYZPlotArea xyzPlotArea = p as Chart.XYZPlotArea;
-                            if (axis == FarPoint.Excel.AxisType.X && xyzPlotArea.XAxes != null && index < xyzPlotArea.XAxes.Count)
+                            if (axis == FarPoint.Excel.AxisType.CategoryAxis && xyzPlotArea.XAxes != null && index < xyzPlotArea.XAxes.Count)
                             {
                                 font = xyzPlotArea.XAxes[index].LabelTextFont == null ? TitleFont : this.CloneFont(xyzPlotArea.XAxes[index].LabelTextFont);
                                 color = this.GetFillColor(xyzPlotArea.XAxes[index].LabelTextFill);
-                                textVerType = this.GetTextVerticalType(xyzPlotArea.XAxes[index].LabelTextDirection);
-                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? xyzPlotArea.XAxes[index].LabelRotationAngle : 0;
+                                textVerType = this.ToTextVerticalType(xyzPlotArea.XAxes[index].LabelTextDirection);
+                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? xyzPlotArea.XAxes[index].LabelRotationAngle : 0;
                             }
-                            else if (axis == FarPoint.Excel.AxisType.Y && xyzPlotArea.YAxes != null && xyzPlotArea.YAxes.Count > 0)
+                            else if (axis == FarPoint.Excel.AxisType.ValueAxis && xyzPlotArea.YAxes != null && xyzPlotArea.YAxes.Count > 0)
                             {
                                 Chart.ValueAxis a = FindValueAxis(xyzPlotArea.YAxes, xyzPlotArea.Series, index);
                                 if (a != null)
                                 {
                                     font = a.LabelTextFont == null ? TitleFont : this.CloneFont(a.LabelTextFont);
                                     color = this.GetFillColor(a.LabelTextFill);
-                                    textVerType = this.GetTextVerticalType(a.LabelTextDirection);
-                                    labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? a.LabelRotationAngle : 0;
+                                    textVerType = this.ToTextVerticalType(a.LabelTextDirection);
+                                    labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? a.LabelRotationAngle : 0;
                                 }
                             }
                             // This is a separate if, not an else-if, so Z is tested after the X
                             // and Y branches; only one of them can match a given axis kind.
-                            if (axis == FarPoint.Excel.AxisType.Z && xyzPlotArea.ZAxes != null && index < xyzPlotArea.ZAxes.Count)
+                            if (axis == FarPoint.Excel.AxisType.SeriesAxis && xyzPlotArea.ZAxes != null && index < xyzPlotArea.ZAxes.Count)
                             {
                                 font = xyzPlotArea.ZAxes[index].LabelTextFont == null ? TitleFont : this.CloneFont(xyzPlotArea.ZAxes[index].LabelTextFont);
                                 color = this.GetFillColor(xyzPlotArea.ZAxes[index].LabelTextFill);
-                                textVerType = this.GetTextVerticalType(xyzPlotArea.ZAxes[index].LabelTextDirection);
-                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? xyzPlotArea.ZAxes[index].LabelRotationAngle : 0;
+                                textVerType = this.ToTextVerticalType(xyzPlotArea.ZAxes[index].LabelTextDirection);
+                                labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? xyzPlotArea.ZAxes[index].LabelRotationAngle : 0;
                                 break;
                             }
                         }
                         break;
-                    case FarPoint.Excel.PlotAreaType.Radar:
+                    case FarPoint.Excel.PlotAreaType.RadarPlotArea:
                         // Radar is handled after the switch, since its Y axis goes through
                         // FindRadarValueAxis.
                         break;
                     default:
                         break;
                 }
-                if (type == FarPoint.Excel.PlotAreaType.Radar && p is Chart.RadarPlotArea)
+                if (type == FarPoint.Excel.PlotAreaType.RadarPlotArea && p is Chart.RadarPlotArea)
                 {
                     Chart.RadarPlotArea radarPlotArea = p as Chart.RadarPlotArea;
-                    if (axis == FarPoint.Excel.AxisType.X && radarPlotArea.XAxis != null)
+                    if (axis == FarPoint.Excel.AxisType.CategoryAxis && radarPlotArea.XAxis != null)
                     {
                         font = radarPlotArea.XAxis.LabelTextFont == null ? TitleFont : this.CloneFont(radarPlotArea.XAxis.LabelTextFont);
                         color = this.GetFillColor(radarPlotArea.XAxis.LabelTextFill);
-                        textVerType = this.GetTextVerticalType(radarPlotArea.XAxis.LabelTextDirection);
+                        textVerType = this.ToTextVerticalType(radarPlotArea.XAxis.LabelTextDirection);
 
-                        labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? radarPlotArea.XAxis.LabelRotationAngle : 0;
+                        labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? radarPlotArea.XAxis.LabelRotationAngle : 0;
                     }
-                    else if (axis == FarPoint.Excel.AxisType.Y && radarPlotArea.YAxes != null && radarPlotArea.YAxes.Count > 0)
+                    else if (axis == FarPoint.Excel.AxisType.ValueAxis && radarPlotArea.YAxes != null && radarPlotArea.YAxes.Count > 0)
                     {
                         Chart.RadarValueAxis valueAxis = FindRadarValueAxis(radarPlotArea.YAxes, radarPlotArea.Series, index);
                         if (valueAxis != null)
                         {
                             font = valueAxis.LabelTextFont == null ? TitleFont : this.CloneFont(valueAxis.LabelTextFont);
                             color = this.GetFillColor(valueAxis.LabelTextFill);
-                            textVerType = this.GetTextVerticalType(valueAxis.LabelTextDirection);
-                            labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.Horizontal ? valueAxis.LabelRotationAngle : 0;
+                            textVerType = this.ToTextVerticalType(valueAxis.LabelTextDirection);
+                            labelRotationAngle = textVerType == FarPoint.Excel.TextVerticalType.horz ? valueAxis.LabelRotationAngle : 0;
                         }
                     }
                 }

@@ -7,6 +7,8 @@ using FarPoint.Win.Chart;
 using FarPoint.Excel;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread;
+using PlotArea = FarPoint.Win.Chart.PlotArea;
+using Line = FarPoint.Win.Chart.Line;
 
 internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 {
@@ -29,7 +31,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             c = a.TitleTextFont == null ? DefaultFont : CloneFont(a.TitleTextFont);
             d = this.GetFillColor(a.TitleTextFill);
             e = a.TitleVisible;
-            f = this.ConvertTextDirection(a.TitleTextDirection);
+            f = this.ToTextVerticalType(a.TitleTextDirection);
             g = a.TitleRotationAngle;
         }
     }
@@ -48,7 +50,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             c = a.TitleTextFont == null ? DefaultFont : CloneFont(a.TitleTextFont);
             d = this.GetFillColor(a.TitleTextFill);
             e = a.TitleVisible;
-            f = this.ConvertTextDirection(a.TitleTextDirection);
+            f = this.ToTextVerticalType(a.TitleTextDirection);
             g = a.TitleRotationAngle;
         }
     }
@@ -431,55 +433,55 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
             switch (c.CompoundType)
             {
-                case CompoundType.Single:
-                    b.CompoundType = LineCompoundType.Single;
+                case CompoundType.Simple:
+                    b.CompoundType = LineCompoundType.sng;
                     break;
                 case CompoundType.Double:
-                    b.CompoundType = LineCompoundType.Double;
+                    b.CompoundType = LineCompoundType.dbl;
                     break;
                 case CompoundType.ThickThin:
-                    b.CompoundType = LineCompoundType.ThickThin;
+                    b.CompoundType = LineCompoundType.thickThin;
                     break;
                 case CompoundType.ThinThick:
-                    b.CompoundType = LineCompoundType.ThinThick;
+                    b.CompoundType = LineCompoundType.thinThick;
                     break;
                 case CompoundType.Triple:
-                    b.CompoundType = LineCompoundType.Triple;
+                    b.CompoundType = LineCompoundType.tri;
                     break;
             }
 
             switch (c.CapType)
             {
                 case CapType.Round:
-                    b.CapType = LineCapType.Round;
+                    b.CapType = LineCapType.rnd;
                     break;
                 case CapType.Flat:
-                    b.CapType = LineCapType.Flat;
+                    b.CapType = LineCapType.flat;
                     break;
                 case CapType.Square:
-                    b.CapType = LineCapType.Square;
+                    b.CapType = LineCapType.sq;
                     break;
             }
 
             switch (c.BeginArrowType)
             {
-                case ArrowType.None:
-                    b.StartArrowType = LineStartEndType.None;
+                case ArrowType.NoArrow:
+                    b.StartArrowType = LineStartEndType.none;
                     break;
-                case ArrowType.DoubleOpen:
-                    b.StartArrowType = LineStartEndType.OpenArrow;
+                case ArrowType.OpenArrow:
+                    b.StartArrowType = LineStartEndType.arrow;
                     break;
-                case ArrowType.DiamondShaped:
-                    b.StartArrowType = LineStartEndType.DiamondArrow;
+                case ArrowType.DiamondArrow:
+                    b.StartArrowType = LineStartEndType.diamond;
                     break;
-                case ArrowType.SingleOpen:
-                    b.StartArrowType = LineStartEndType.TriangleArrow;
+                case ArrowType.Arrow:
+                    b.StartArrowType = LineStartEndType.triangle;
                     break;
-                case ArrowType.SingleSolid:
-                    b.StartArrowType = LineStartEndType.Arrowhead;
+                case ArrowType.StealthArrow:
+                    b.StartArrowType = LineStartEndType.stealth;
                     break;
-                case ArrowType.DoubleSolid:
-                    b.StartArrowType = LineStartEndType.OvalArrow;
+                case ArrowType.OvalArrow:
+                    b.StartArrowType = LineStartEndType.oval;
                     break;
             }
 
@@ -487,23 +489,23 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
             switch (c.EndArrowType)
             {
-                case ArrowType.None:
-                    b.EndArrowType = LineStartEndType.None;
+                case ArrowType.NoArrow:
+                    b.EndArrowType = LineStartEndType.none;
                     break;
-                case ArrowType.DoubleOpen:
-                    b.EndArrowType = LineStartEndType.OpenArrow;
+                case ArrowType.OpenArrow:
+                    b.EndArrowType = LineStartEndType.arrow;
                     break;
-                case ArrowType.DiamondShaped:
-                    b.EndArrowType = LineStartEndType.DiamondArrow;
+                case ArrowType.DiamondArrow:
+                    b.EndArrowType = LineStartEndType.diamond;
                     break;
-                case ArrowType.SingleOpen:
-                    b.EndArrowType = LineStartEndType.TriangleArrow;
+                case ArrowType.Arrow:
+                    b.EndArrowType = LineStartEndType.triangle;
                     break;
-                case ArrowType.SingleSolid:
-                    b.EndArrowType = LineStartEndType.Arrowhead;
+                case ArrowType.StealthArrow:
+                    b.EndArrowType = LineStartEndType.stealth;
                     break;
-                case ArrowType.DoubleSolid:
-                    b.EndArrowType = LineStartEndType.OvalArrow;
+                case ArrowType.OvalArrow:
+                    b.EndArrowType = LineStartEndType.oval;
                     break;
             }
 
@@ -515,38 +517,38 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     b.JoinType = LineJoinType.Bevel;
                     break;
                 case JoinType.Miter:
-                    b.JoinType = LineJoinType.Mitter;
+                    b.JoinType = LineJoinType.Miter;
                     break;
                 case JoinType.Round:
-                    b.JoinType = LineJoinType.Round;
+                    b.JoinType = LineJoinType.rnd;
                     break;
             }
 
             switch (c.DashType)
             {
                 case DashType.DashDot:
-                    b.DashType = LineDashType.DashDot;
+                    b.DashType = LineDashType.dashDot;
                     break;
-                case DashType.DashDotDot:
-                    b.DashType = LineDashType.DashDotDot;
+                case DashType.LgDashDotDot:
+                    b.DashType = LineDashType.lgDashDotDot;
                     break;
                 case DashType.Dash:
-                    b.DashType = LineDashType.Dash;
+                    b.DashType = LineDashType.dash;
                     break;
-                case DashType.Dot:
-                    b.DashType = LineDashType.DashLineStyle;
+                case DashType.RoundDot:
+                    b.DashType = LineDashType.sysDot;
                     break;
-                case DashType.LongDash:
-                    b.DashType = LineDashType.LargeDash;
+                case DashType.LgDash:
+                    b.DashType = LineDashType.lgDash;
                     break;
-                case DashType.LongDashDot:
-                    b.DashType = LineDashType.LargeDashDot;
+                case DashType.LgDashDot:
+                    b.DashType = LineDashType.lgDashDot;
                     break;
                 case DashType.Solid:
-                    b.DashType = LineDashType.Solid;
+                    b.DashType = LineDashType.solid;
                     break;
-                case DashType.SquareDot:
-                    b.DashType = LineDashType.SmallDash;
+                case DashType.Dot:
+                    b.DashType = LineDashType.sysDash;
                     break;
             }
         }
@@ -600,16 +602,16 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     {
         switch (a)
         {
-            case GradientStyle.Up:
-                return ShadingStyle.Up;
-            case GradientStyle.Down:
-                return ShadingStyle.Down;
-            case GradientStyle.Left:
-                return ShadingStyle.Left;
-            case GradientStyle.Right:
-                return ShadingStyle.Right;
+            case GradientStyle.Horizontal:
+                return ShadingStyle.Horizontal;
+            case GradientStyle.Vertical:
+                return ShadingStyle.Vertical;
+            case GradientStyle.ForwardDiagonal:
+                return ShadingStyle.DiagonalDown;
+            case GradientStyle.BackwardDiagonal:
+                return ShadingStyle.DiagonalUp;
             default:
-                return ShadingStyle.Default;
+                return ShadingStyle.None;
         }
     }
     #endregion Write Legend
@@ -880,7 +882,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         b = 0;
         // Any marker that is neither NoMarker nor BuiltinMarker, including null, is reported as an
         // Image marker with size 0.
-        MarkerType c = MarkerType.Image;
+        MarkerType c = MarkerType.AutoMarker;
 
         if (a is NoMarker)
         {
@@ -892,7 +894,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             b = (int)Math.Round(e.Size);
             c = ConvertMarkerShape(e.Shape);
 
-            if (c == MarkerType.Dot)
+            if (c == MarkerType.Square_Asterisk)
             {
                 // Dot markers are given a size of at least 2.
                 b = Math.Max(b, 2);
@@ -906,23 +908,21 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         switch (a)
         {
             case MarkerShape.Circle:
-                return MarkerType.Circle;
+                return MarkerType.Circular;
             case MarkerShape.Diamond:
-                return MarkerType.Diamond;
+                return MarkerType.Diamond_shaped;
             case MarkerShape.Square:
                 return MarkerType.Square;
             case MarkerShape.Star:
-                return MarkerType.Dot;
+                return MarkerType.Square_Asterisk;
             case MarkerShape.Plus:
-                return MarkerType.Plus;
+                return MarkerType.Square_PlusSign;
             case MarkerShape.Triangle:
-                return MarkerType.Triangle;
-            case MarkerShape.Triangle1:
-                return MarkerType.X;
-            case MarkerShape.Triangle2:
-                return MarkerType.Hyphen;
-            case MarkerShape.Triangle3:
-                return MarkerType.Bar;
+                return MarkerType.Triangular;
+            case MarkerShape.X:
+                return MarkerType.Square_X;
+            case MarkerShape.Dash:
+                return MarkerType.ShortBar;
             default:
                 return MarkerType.Square;
         }

@@ -11,6 +11,7 @@ using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.CellType;
+using PlotArea = FarPoint.Win.Chart.PlotArea;
 
 internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 {
@@ -255,13 +256,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
     /// <summary>
     /// Returns false and reports East when the chart has no legend. The switch copies only these
-    /// five positions, so any other value leaves East.
+    /// four positions, so any other value leaves East.
     /// </summary>
     public bool ExcelGetLegendOverlay(short sheetIndex, int chartIndex, out bool overlay, out bool manualLayout, out int position)
     {
         overlay = false;
         manualLayout = false;
-        position = (int)LegendPos.East;
+        position = (int)LegendPos.Right;
         FarPoint.Win.Spread.Chart.SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
         int legendIndex;
         LegendArea legend = FindLegendAreaWithIndex(chart, out legendIndex);
@@ -271,20 +272,17 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             manualLayout = legend.ManualLayout;
             switch (legend.LegendPos)
             {
-                case LegendPos.North:
-                    position = (int)LegendPos.North;
+                case LegendPos.Top:
+                    position = (int)LegendPos.Top;
                     break;
-                case LegendPos.East:
-                    position = (int)LegendPos.East;
+                case LegendPos.Right:
+                    position = (int)LegendPos.Right;
                     break;
-                case LegendPos.South:
-                    position = (int)LegendPos.South;
+                case LegendPos.Bottom:
+                    position = (int)LegendPos.Bottom;
                     break;
-                case LegendPos.West:
-                    position = (int)LegendPos.West;
-                    break;
-                case LegendPos.Custom:
-                    position = (int)LegendPos.Custom;
+                case LegendPos.Left:
+                    position = (int)LegendPos.Left;
                     break;
             }
             return true;
@@ -347,7 +345,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         overlay = false;
         manualLayout = false;
         vertical = false;
-        position = (int)LegendPos.East;
+        position = (int)LegendPos.Right;
         FarPoint.Win.Spread.Chart.SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
         int legendIndex;
         LegendArea legend = FindLegendAreaWithIndex(chart, out legendIndex);
@@ -358,20 +356,17 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             vertical = legend.Vertical;
             switch (legend.LegendPos)
             {
-                case LegendPos.North:
-                    position = (int)LegendPos.North;
+                case LegendPos.Top:
+                    position = (int)LegendPos.Top;
                     break;
-                case LegendPos.East:
-                    position = (int)LegendPos.East;
+                case LegendPos.Right:
+                    position = (int)LegendPos.Right;
                     break;
-                case LegendPos.South:
-                    position = (int)LegendPos.South;
+                case LegendPos.Bottom:
+                    position = (int)LegendPos.Bottom;
                     break;
-                case LegendPos.West:
-                    position = (int)LegendPos.West;
-                    break;
-                case LegendPos.Custom:
-                    position = (int)LegendPos.Custom;
+                case LegendPos.Left:
+                    position = (int)LegendPos.Left;
                     break;
             }
         }
@@ -516,7 +511,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
               break;
             case "Border":
               BorderLine borderInfo = (BorderLine)keyValuePair.Value;
-              legend.Border = CreateBorder(borderInfo);
+              legend.Border = CreateLine(borderInfo);
               break;
             case "Fill":
               FillInfo fillinfo = (FillInfo)keyValuePair.Value;
@@ -597,18 +592,15 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         switch (lp)
         {
           case FarPoint.Excel.LegendPosition.Left:
-            legend.LegendPos = LegendPos.West;
+            legend.LegendPos = LegendPos.Left;
             break;
           case FarPoint.Excel.LegendPosition.Top:
-            legend.LegendPos = LegendPos.North;
+            legend.LegendPos = LegendPos.Top;
             legend.Vertical = false;
             break;
           case FarPoint.Excel.LegendPosition.Bottom:
-            legend.LegendPos = LegendPos.South;
+            legend.LegendPos = LegendPos.Bottom;
             legend.Vertical = false;
-            break;
-          case FarPoint.Excel.LegendPosition.Custom:
-            legend.LegendPos = LegendPos.Custom;
             break;
           default:
             break;
@@ -657,7 +649,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         break;
                     case "Border":
                         BorderLine borderInfo = (BorderLine)entry.Value;
-                        title.Border = CreateBorder(borderInfo);
+                        title.Border = CreateLine(borderInfo);
                         break;
                     case "Fill":
                         FillInfo fillinfo = (FillInfo)entry.Value;

@@ -8,6 +8,7 @@ using FarPoint.Win.Chart;
 using FarPoint.Excel;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Win.Spread.Chart;
+using PlotArea = FarPoint.Win.Chart.PlotArea;
 
 internal partial class ExcelChartHandler : JalneFenChartReader2,
 JalneFenChartReader,

@@ -73,7 +73,7 @@ namespace FarPoint.Win.Spread
 		private int saveVersion;
 		private HideRowFilter extendedRowFilter;
 
-		internal RalraNoWorkbook Workbook 
+		internal SpreadWorkbookImpl Workbook 
 		{
 			get
 			{
@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread
 				GrapeCity.Spreadsheet.TotalsCalculation func;
 				string formula = GrapeCity.Spreadsheet.Win.TableCommonExtensions.GenerateTotalsRowLabelAndFormula(this.BoundTable, out label, out func);
 				BoundTable.SetTotalsRowFormula(i, func);
-				object value = ((GrapeCity.Spreadsheet.WorksheetBase)TableWorksheetExtensions.GetTableWorksheet(this.BoundTable)).GetValue(this.BoundTable.Range.Row2, this.BoundTable.Range.Column);
+				object value = ((GrapeCity.Spreadsheet.WorksheetBase)GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet(this.BoundTable)).GetValue(this.BoundTable.Range.Row2, this.BoundTable.Range.Column);
 				if (value == null || string.IsNullOrEmpty(value.ToString()))
 				{
 					BoundTable.SetTotalsRowLabel(0, label);
@@ -2026,7 +2026,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (BoundTable != null)
 				{
-					return SortExtensions.GetSortInfos(BoundTable.Sort);
+					return SortApplier.GetSortInfos(BoundTable.Sort);
 				}
 				return pendingSortInfo;
 			}
@@ -2034,7 +2034,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (BoundTable != null)
 				{
-					SortExtensions.ApplySortInfos(BoundTable.Sort, value);
+					SortApplier.ApplySortInfos(BoundTable.Sort, value);
 				}
 				else
 				{
@@ -2098,7 +2098,7 @@ namespace FarPoint.Win.Spread
 						sortInfoLst[i] = info;
 					}
 				}
-				SortExtensions.ApplySortInfos(this.BoundTable.Sort, sortInfoLst);
+				SortApplier.ApplySortInfos(this.BoundTable.Sort, sortInfoLst);
 				this.BoundTable.Sort.Apply(true, true, null);
 			}
 		}
@@ -2116,8 +2116,8 @@ namespace FarPoint.Win.Spread
 				// gives 10 + 10 - 2 = 18.
 				int lastDataRowIndex = (this.DataRange.Row + this.DataRange.RowCount) - (TotalRowVisible ? 2 : 1);
 
-				SortExtensions.CopySortFields(this.BoundTable.Sort, sort, calcOnly);
-				var cs = SortExtensions.GetSortInfos(this.BoundTable.Sort);
+				SortApplier.CopySort(this.BoundTable.Sort, sort, calcOnly);
+				var cs = SortApplier.GetSortInfos(this.BoundTable.Sort);
 				// isSavingState is forced on for the duration and restored in finally, so an
 				// exception cannot leave it set.
 				var modePhase2 = owner.SuppressTableRangeCheck;
@@ -4961,7 +4961,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		internal GrapeCity.Spreadsheet.Table CreateTable(SpreadWorksheetAdapter worksheet)
+		internal GrapeCity.Spreadsheet.Table CreateTable(SpreadWorksheet2 worksheet)
 		{
 			var range = this.DataRange;
 			// The engine takes inclusive end indexes: Row + RowCount - 1.

@@ -105,5 +105,16 @@ namespace GrapeCity.Spreadsheet.Win
             UnderlineStyle underline = (font.Style & DrawingFontStyle.Underline) != 0 ? UnderlineStyle.Single : UnderlineStyle.None;
             return new Font(font.Name, font.SizeInPoints, style, color, underline, VerticalTextAlignment.Inherit, ThemeFont.Inherit);
         }
+
+        /// <summary>Sets a differential format to the worksheet format of a grid style (empty without a workbook).</summary>
+        internal static void CopyFrom(DifferentialFormat format, BaseStyleInfo style, SpreadWorkbook workbook)
+        {
+            format.StyleFormat = workbook != null ? workbook.ToStyleFormat(style) : StyleFormat.Empty;
+        }
+
+        internal static bool IsEmpty(DifferentialFormat format)
+        {
+            return format == null || format.IsEmpty();
+        }
     }
 }

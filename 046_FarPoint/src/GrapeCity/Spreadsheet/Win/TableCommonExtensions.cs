@@ -190,22 +190,17 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>Gives the index-th column's data cells the format of a grid style.</summary>
         public static void SetDataFormatting(Table table, int index, BaseStyleInfo style, SpreadWorkbook workbook)
         {
-            table.TableColumns[index].DataRowFormatting.StyleFormat = ToStyleFormat(style, workbook);
+            SCStyleExtensions.CopyFrom(table.TableColumns[index].DataRowFormatting, style, workbook);
         }
 
         public static void SetHeaderFormatting(Table table, int index, BaseStyleInfo style, SpreadWorkbook workbook)
         {
-            table.TableColumns[index].HeaderRowFormatting.StyleFormat = ToStyleFormat(style, workbook);
+            SCStyleExtensions.CopyFrom(table.TableColumns[index].HeaderRowFormatting, style, workbook);
         }
 
         public static void SetTotalsFormatting(Table table, int index, BaseStyleInfo style, SpreadWorkbook workbook)
         {
-            table.TableColumns[index].TotalsRowFormatting.StyleFormat = ToStyleFormat(style, workbook);
-        }
-
-        private static StyleFormat ToStyleFormat(BaseStyleInfo style, SpreadWorkbook workbook)
-        {
-            return workbook != null ? workbook.ToStyleFormat(style) : StyleFormat.Empty;
+            SCStyleExtensions.CopyFrom(table.TableColumns[index].TotalsRowFormatting, style, workbook);
         }
     }
 }

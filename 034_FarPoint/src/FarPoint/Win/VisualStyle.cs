@@ -48,5 +48,17 @@ namespace FarPoint.Win
 
 		[DllImport("uxtheme.dll")]
 		public static extern int GetThemeInt(IntPtr hTheme, int partId, int stateId, int propId, ref int value);
+
+		/// <summary>Sets the foreground mix mode of hdc; returns the previous one (the grid's focus frames draw inverted with it).</summary>
+		[DllImport("gdi32.dll")]
+		public static extern int SetROP2(IntPtr hdc, int mode);
+
+		/// <summary>Paints a rectangle with the brush selected into hdc, combined by a raster operation.</summary>
+		[DllImport("gdi32.dll")]
+		public static extern bool PatBlt(IntPtr hdc, int x, int y, int width, int height, int rop);
+
+		/// <summary>Creates a solid GDI brush of a colour (free it with NativeGdi.DeleteObject).</summary>
+		[DllImport("gdi32.dll")]
+		public static extern IntPtr CreateSolidBrush(int color);
 	}
 }

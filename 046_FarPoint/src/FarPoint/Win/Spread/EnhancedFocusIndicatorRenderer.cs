@@ -100,7 +100,7 @@ namespace FarPoint.Win.Spread
             IntPtr hdc = g.GetHdc();
             // SaveDC pairs with the RestoreDC at the end, so the clip change below does not
             // outlast this call.
-            int save = VisualStyle.SaveDC(hdc);
+            int save = NativeGdi.SaveDC(hdc);
             // Carries the Graphics clip over to the raw device context; GDI calls on the handle do
             // not see the GDI+ clip on their own.
             ClipRegion (hdc, new Rectangle ((int) clip.Left, (int) clip.Top, (int) clip.Width, (int) clip.Height), CombineMode.Intersect);
@@ -179,11 +179,11 @@ namespace FarPoint.Win.Spread
 
                 // The brush is freed before RestoreDC; PaintEmbossedFrame selects it into the
                 // device context without restoring the previous brush.
-                VisualStyle.DeleteObject(brush);
+                NativeGdi.DeleteObject(brush);
             
             // Must run before ReleaseHdc so the device context goes back to GDI+ with its saved
             // clip.
-            VisualStyle.RestoreDC(hdc, save);
+            NativeGdi.RestoreDC(hdc, save);
             g.ReleaseHdc();
 		}
        
@@ -214,7 +214,7 @@ namespace FarPoint.Win.Spread
             int dest = GetLogical(Color.Empty, 6, 6);
             int old = VisualStyle.SetROP2(hdc, dest);
             
-            IntPtr oldBrush = VisualStyle.SelectObject(hdc,brush);
+            IntPtr oldBrush = NativeGdi.SelectObject(hdc,brush);
             VisualStyle.PatBlt(hdc, r.X, r.Y, r.Width, r.Height, src);
             // Only the mix mode is put back; the brush stays selected in the device context.
             VisualStyle.SetROP2(hdc, old);
@@ -235,32 +235,32 @@ namespace FarPoint.Win.Spread
             switch (combineMode)
             {
                 case CombineMode.Exclude:
-                    VisualStyle.ExcludeClipRect(hdc, rect.Left, rect.Top, rect.Right, rect.Bottom);
+                    NativeGdi.ExcludeClipRect(hdc, rect.Left, rect.Top, rect.Right, rect.Bottom);
                     // Exclude and Intersect alter the current clip directly and create no region,
                     // so they return without reaching the cleanup below.
                     return;
                 case CombineMode.Intersect:
-                    VisualStyle.IntersectClipRect(hdc, rect.Left, rect.Top, rect.Right, rect.Bottom);
+                    NativeGdi.IntersectClipRect(hdc, rect.Left, rect.Top, rect.Right, rect.Bottom);
                     return;
                 case CombineMode.Union:
-			        hRegion = VisualStyle.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
-			        VisualStyle.ExtSelectClipRgn(hdc, hRegion, 2);
+			        hRegion = NativeGdi.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
+			        NativeGdi.ExtSelectClipRgn(hdc, hRegion, 2);
                     break;
                 case CombineMode.Xor:
-			        hRegion = VisualStyle.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
-			        VisualStyle.ExtSelectClipRgn(hdc, hRegion, 3);
+			        hRegion = NativeGdi.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
+			        NativeGdi.ExtSelectClipRgn(hdc, hRegion, 3);
                     break;
                 case CombineMode.Replace:
 				    // Rectangle.Empty with Replace passes a null region, which removes the clip
 				    // entirely.
 				    if (rect != Rectangle.Empty)
 				    {
-                        hRegion = VisualStyle.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
-					    VisualStyle.ExtSelectClipRgn(hdc, hRegion, 5);
+                        hRegion = NativeGdi.CreateRectRgn(rect.Left, rect.Top, rect.Right, rect.Bottom);
+					    NativeGdi.ExtSelectClipRgn(hdc, hRegion, 5);
 				    }
 				    else
 				    {
-					    VisualStyle.ExtSelectClipRgn(hdc, IntPtr.Zero, 5);
+					    NativeGdi.ExtSelectClipRgn(hdc, IntPtr.Zero, 5);
 				    }
 				    break;
             }
@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread
             // ExtSelectClipRgn works from a copy of the region, so the handle created above can be
             // freed at once.
             if (hRegion != IntPtr.Zero)
-                VisualStyle.DeleteObject(hRegion);
+                NativeGdi.DeleteObject(hRegion);
         }
 		#endregion
 

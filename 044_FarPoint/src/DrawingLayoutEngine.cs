@@ -308,7 +308,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		return graphicsPath;
 	}
 
-	protected override ShapeEditingData CreateShapeEditingData(ShapeEditingData.ShapeEditingType editingType = ShapeEditingData.ShapeEditingType.WholeShape)
+	protected override ShapeEditingData CreateShapeEditingData(ShapeEditingData.ShapeEditingType editingType = ShapeEditingData.ShapeEditingType.Shape)
 	{
 		return new FreeFormEditingData(editingType);
 	}

@@ -265,7 +265,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		// for that operation.
 		bool isProtectedFilter = (ws.WorkbookImpl.LegacyBehaviorsValue & LegacyBehaviors.Protect) != 0;
 		bool enableProtectSort = isProtectedFilter || SpreadView.IsSheetUnlockedFor(ws, WorksheetLocks.Sort);
-		bool enableProtectFilter = isProtectedFilter || SpreadView.IsSheetUnlockedFor(ws, WorksheetLocks.Filter);
+		bool enableProtectFilter = isProtectedFilter || SpreadView.IsSheetUnlockedFor(ws, WorksheetLocks.AutoFilter);
 		ColorFilter filter = this._filter is ColorFilter ? (ColorFilter)this._filter : null;
 		// The final argument tells FilterHelpers whether the active colour filter is by fill
 		// (cells) or by font. The out flags decide whether "No Fill", "Automatic" and "No Icon"
@@ -456,7 +456,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			if (custom.Criteria1.Operator != CustomFilterOperator.None && custom.Criteria2.Operator == CustomFilterOperator.None && custom.Criteria1.Operator == CustomFilterOperator.NotEqual)
 			{
 				IPrimitiveValue value = custom.Criteria1.Value;
-				if (value != null && value.ValueType == PrimitiveValueType.String && value.GetText(null, true).Equals(" "))
+				if (value != null && value.ValueType == PrimitiveValueType.Text && value.GetText(null, true).Equals(" "))
 				{
 					hasFilterItems = true;
 				}
@@ -1216,7 +1216,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			else if (filter.Criteria1.Operator != CustomFilterOperator.None)
 			{
 				CustomFilterCriteria criter = filter.Criteria1;
-				bool IsString = criter.Value.ValueType == PrimitiveValueType.String;
+				bool IsString = criter.Value.ValueType == PrimitiveValueType.Text;
 				switch (criter.Operator)
 				{
 					case CustomFilterOperator.Equal:

@@ -319,7 +319,7 @@ internal class ConditionalFormatPreview : Label
 					CfExecutedResult cfExecutedResult = CfExecutedResult.Empty;
 					// A font with nothing set falls back to 12-point black Arial so sample text
 					// still renders.
-					cfExecutedResult.Format.Font = (font.IsEmpty() ? new GrapeCity.Spreadsheet.Font(GrapeCity.Spreadsheet.FontFamily.Roman, "Arial", 12.0, GrapeCity.Spreadsheet.FontStyle.None, GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0.0), UnderlineStyle.None, VerticalTextAlignment.Normal, ThemeFont.None) : font);
+					cfExecutedResult.Format.Font = (font.IsEmpty() ? new GrapeCity.Spreadsheet.Font(GrapeCity.Spreadsheet.FontFamily.Roman, "Arial", 12.0, GrapeCity.Spreadsheet.FontStyle.Regular, GrapeCity.Spreadsheet.Color.FromKnownColor(GrapeCity.Core.KnownColor.Black, 0.0), UnderlineStyle.None, VerticalTextAlignment.Normal, ThemeFont.None) : font);
 					cfExecutedResult.Format.NumberFormat = numberFormat;
 					cfExecutedResult.Format.Border = border;
 					Alignment empty = Alignment.Empty;

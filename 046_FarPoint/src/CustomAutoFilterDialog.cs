@@ -824,7 +824,7 @@ internal class CustomAutoFilterDialog : Form
                 return ValueConverter.ToFarPointError(value.GetError(null));
             case GrapeCity.CalcEngine.PrimitiveValueType.Logical:
                 return value.GetLogical(null, true);
-            case GrapeCity.CalcEngine.PrimitiveValueType.Numeric:
+            case GrapeCity.CalcEngine.PrimitiveValueType.Number:
                 return value.GetNumber(null, true);
             case GrapeCity.CalcEngine.PrimitiveValueType.Text:
                 return value.GetText(null, true);

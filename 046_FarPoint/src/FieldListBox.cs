@@ -271,7 +271,7 @@ internal sealed class FieldListBox : ListBox
 				return rich.GetDate(null, true).ToString();
 			case PrimitiveValueType.Time:
 				return rich.GetTime(null, true).ToString();
-			case PrimitiveValueType.Blank:
+			case PrimitiveValueType.Empty:
 				value = GrapeCity.CalcEngine.Extensions.GetValue(rich, null, false);
 				if (value == null)
 				{

@@ -401,7 +401,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                 && custom.Criteria2.Operator == CustomFilterOperator.None
                 && custom.Criteria1.Operator == CustomFilterOperator.NotEqual
                 && (custom.Criteria1.Value == null
-                    || (custom.Criteria1.Value.ValueType == PrimitiveValueType.String
+                    || (custom.Criteria1.Value.ValueType == PrimitiveValueType.Text
                         && custom.Criteria1.Value.GetText(null, true).Equals(" ")));
             // That custom filter leaves every value visible except blank, so all value nodes start
             // checked and line 626 then unchecks the blank node.

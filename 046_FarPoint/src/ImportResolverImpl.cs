@@ -194,7 +194,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
             XmlSerializationReaderCT_Worksheet sReader = null;
             if (sheet != null)
             {
-                if (sheet.Type == WorksheetType.Default && sheet.WorkbookImpl.CompatibleFeatures.ShapeEngine)
+                if (sheet.Type == WorksheetType.Worksheet && sheet.WorkbookImpl.CompatibleFeatures.ShapeEngine)
                 {
                     sheet.SetType(WorksheetType.Worksheet);
                 }

@@ -151,7 +151,7 @@ internal class MovePivotTableForm : ModelessFormBase
                     Worksheet refSheet = (Worksheet)result.GetReferenceSource(null);//get the "sheet1" in "sheet1!A2"
                     // Only visible sheets with Restricted protection mode are accepted. Otherwise
                     // isCorrect stays false and the invalid-destination message is shown.
-                    if (refSheet != null && refSheet.Visible == SheetVisibility.Visible && refSheet.ProtectionMode == ProtectionMode.Restricted)
+                    if (refSheet != null && refSheet.Visible == SheetVisibility.Visible && refSheet.ProtectionMode == ProtectionMode.None)
                     {
                         if (result.ValueType == CalcEngine.ValueType.Reference ||
                           result.ValueType == CalcEngine.ValueType.ReferenceArray)

@@ -734,7 +734,7 @@ internal class PivotFieldMenu : AutoFilterMenu
                     checkedItem = menu.DropDownItems["LessThanOrEqual"];
                     break;
                 }
-            case GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionbBetween:
+            case GrapeCity.Spreadsheet.PivotTables.PivotFilterType.CaptionIsBetween:
             case GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualBetween:
             case GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ValueBetween:
                 {
@@ -1087,7 +1087,7 @@ internal class PivotFieldMenu : AutoFilterMenu
         menu.DropDownItems.Add(CreateMenuItem("LessThan", ResourceStrings3.GetString("ContextMenu.LessThan"), isValueFilter ? PivotFilterType.ManualLessThan : PivotFilterType.CaptionLessThan));
         menu.DropDownItems.Add(CreateMenuItem("LessThanOrEqual", ResourceStrings3.GetString("ContextMenu.LessThanOrEqualTo"), isValueFilter ? PivotFilterType.ManualLessThanOrEqual : PivotFilterType.CaptionLessThanOrEqual));
         menu.DropDownItems.Add(new NonSelectableSeparator());
-        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between"), isValueFilter ? PivotFilterType.ManualBetween : PivotFilterType.CaptionbBetween));
+        menu.DropDownItems.Add(CreateMenuItem("Between", ResourceStrings3.GetString("ContextMenu.Between"), isValueFilter ? PivotFilterType.ManualBetween : PivotFilterType.CaptionIsBetween));
         menu.DropDownItems.Add(CreateMenuItem("DoesNotBetween", ResourceStrings3.GetString("ContextMenu.NotBetween"), isValueFilter ? PivotFilterType.ManualDoesNotBetween : PivotFilterType.CaptionDoesNotBetween));
         if (isValueFilter)
         {

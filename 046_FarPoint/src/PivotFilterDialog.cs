@@ -119,14 +119,14 @@ internal partial class PivotFilterDialog : Form
             case PivotFilterType.CaptionDoesNotContain:
             case PivotFilterType.CaptionDoesNotEndWith:
             case PivotFilterType.CaptionEndsWith:
-            case PivotFilterType.CaptionEqualsTo:
+            case PivotFilterType.CaptionEqual:
             case PivotFilterType.CaptionGreaterThan:
             case PivotFilterType.CaptionGreaterThanOrEqual:
             case PivotFilterType.CaptionIsBetween:
-            case PivotFilterType.CaptionIsNotBetween:
+            case PivotFilterType.CaptionDoesNotBetween:
             case PivotFilterType.CaptionLessThan:
             case PivotFilterType.CaptionLessThanOrEqual:
-            case PivotFilterType.CaptionNotEquals:
+            case PivotFilterType.CaptionNotEqual:
                 _showsCalendar = false;
                 break;
 
@@ -154,7 +154,7 @@ internal partial class PivotFilterDialog : Form
             var contains = li.Any(a => a.Value == filterType);
             if (!contains)
             {
-                filterType = PivotFilterType.InEqualTo;
+                filterType = PivotFilterType.ValueEqual;
             }
             _cboType.DataSource = li;
 
@@ -199,7 +199,7 @@ internal partial class PivotFilterDialog : Form
             var contains = li.Any(a => a.Value == filterType);
             if (!contains)
             {
-                filterType = PivotFilterType.CaptionEqualsTo;
+                filterType = PivotFilterType.CaptionEqual;
             }
             _cboType.DataSource = li;
             _chkWholeDays.Visible = false;
@@ -266,7 +266,7 @@ internal partial class PivotFilterDialog : Form
                 }
 
                 // Only the between-style comparisons carry a second value.
-                if (filterType == PivotFilterType.CaptionIsBetween || filterType == PivotFilterType.CaptionIsNotBetween || filterType == PivotFilterType.InBetween || filterType == PivotFilterType.NotBetween)
+                if (filterType == PivotFilterType.CaptionIsBetween || filterType == PivotFilterType.CaptionDoesNotBetween || filterType == PivotFilterType.ValueBetween || filterType == PivotFilterType.ValueNotBetween)
                 {
                     var value2 = ToCellValue(exitingFilter.Value2);
                     value = value2;
@@ -363,9 +363,9 @@ internal partial class PivotFilterDialog : Form
         // with one value, the first box takes 100% and column 4 shrinks to its hidden box.
         _tlTable.ColumnStyles[1].SizeType = SizeType.Percent;
         if (selectedFilter == PivotFilterType.CaptionIsBetween ||
-                selectedFilter == PivotFilterType.CaptionIsNotBetween ||
-                selectedFilter == PivotFilterType.InBetween ||
-                selectedFilter == PivotFilterType.NotBetween)
+                selectedFilter == PivotFilterType.CaptionDoesNotBetween ||
+                selectedFilter == PivotFilterType.ValueBetween ||
+                selectedFilter == PivotFilterType.ValueNotBetween)
         {
             _tlTable.ColumnStyles[4].SizeType = SizeType.Percent;
             _tlTable.ColumnStyles[1].Width = _tlTable.ColumnStyles[4].Width = 50;
@@ -476,7 +476,7 @@ internal partial class PivotFilterDialog : Form
             }
             // Date filters are sent as numeric serials, not as text.
             value1 = ret;
-            if (filterType == PivotFilterType.InBetween || filterType == PivotFilterType.NotBetween)
+            if (filterType == PivotFilterType.ValueBetween || filterType == PivotFilterType.ValueNotBetween)
             {
                 if (!TryParseDate(strValue2, ret, out ret2))
                 {
@@ -492,7 +492,7 @@ internal partial class PivotFilterDialog : Form
                 wholeDays = true;
             }
         }
-        else if (filterType == PivotFilterType.CaptionIsBetween || filterType == PivotFilterType.CaptionIsNotBetween)
+        else if (filterType == PivotFilterType.CaptionIsBetween || filterType == PivotFilterType.CaptionDoesNotBetween)
         {
             value2 = string.IsNullOrEmpty(strValue2) ? "" : strValue2;
         }
@@ -511,14 +511,14 @@ internal partial class PivotFilterDialog : Form
 
     private List<KeyValuePair<string, PivotFilterType>> GetDateFilterItems() => new List<KeyValuePair<string, PivotFilterType>>
     {
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.InEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.InNotEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBefore"), PivotFilterType.InBefore),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBeforeOrEqualTo"), PivotFilterType.InBeforeOrEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfter"), PivotFilterType.InAfter),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfterOrEqualTo"), PivotFilterType.AfterOrEqualTo),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.InBetween),
-        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.NotBetween),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.ValueEqual),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.ValueNotEqual),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBefore"), PivotFilterType.ValueLessThan),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsBeforeOrEqualTo"), PivotFilterType.ValueLessThanOrEqual),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfter"), PivotFilterType.ValueGreaterThan),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsAfterOrEqualTo"), PivotFilterType.ValueGreaterThanOrEqual),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.ValueBetween),
+        new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.ValueNotBetween),
     };
 
     private List<KeyValuePair<string, PivotFilterType>> GetLabelFilterItems(bool isPivotItemGroup)
@@ -527,20 +527,20 @@ internal partial class PivotFilterDialog : Form
         {
             return new List<KeyValuePair<string, PivotFilterType>>
             {
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqual),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEqual),
                 new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
                 new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
                 new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
                 new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.CaptionLessThanOrEqual),
                 new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
-                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween),
+                new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionDoesNotBetween),
             };
         }
         return new List<KeyValuePair<string, PivotFilterType>>
         {
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqualsTo),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEquals),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.CaptionEqual),
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.CaptionNotEqual),
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.CaptionGreaterThan),
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.CaptionGreaterThanOrEqual),
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.CaptionLessThan),
@@ -552,7 +552,7 @@ internal partial class PivotFilterDialog : Form
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Contains"), PivotFilterType.CaptionContains),
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.DoesNotContain"), PivotFilterType.CaptionDoesNotContain),
             new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.CaptionIsBetween),
-            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionIsNotBetween)
+            new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.CaptionDoesNotBetween)
         };
     }
 

@@ -669,7 +669,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         };
                         // Drilling needs at least two fields on the axis and an unprotected sheet
                         // (DrawingOnly is the unprotected mode).
-                        newItem.Enabled = (count != 1 && activeSheet.ProtectionMode == ProtectionMode.DrawingOnly);
+                        newItem.Enabled = (count != 1 && activeSheet.ProtectionMode == ProtectionMode.None);
                         newItem.Click += OnMenuItemClick;
                         takt.Add(newItem);
                     }
@@ -1060,7 +1060,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
         }
 
         // Any protection mode other than DrawingOnly counts as protected here.
-        bool isWorksheetProtected = (worksheet.ProtectionMode != ProtectionMode.DrawingOnly);
+        bool isWorksheetProtected = (worksheet.ProtectionMode != ProtectionMode.None);
         // Pivot actions may still be allowed on a protected sheet if its PivotTables lock is open.
         bool isPivotTableAllowed = SpreadView.IsSheetUnlockedFor(worksheet, WorksheetLocks.PivotTables);
 
@@ -1319,7 +1319,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
         // Cannot modify if protected..
         var wb = spread.Workbook;
         var activeSheet = wb.ActiveSheet;
-        if (activeSheet.ProtectionMode != ProtectionMode.DrawingOnly)
+        if (activeSheet.ProtectionMode != ProtectionMode.None)
         {
             var resxx = new ResourceManager(typeof(PivotValueFieldSettingsForm));
             var message = resxx.GetString("PivotTableOptionsProtected");
@@ -1526,7 +1526,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                     PivotSelectionHelper.GetPivotFilters(focusField, out IPivotFilter pivotFilter1, out IPivotFilter pivotFilter2);
                     var type = (pivotFilter1 != null) ?
                             pivotFilter1.FilterType :
-                            isDateType ? PivotFilterType.DateAfter : PivotFilterType.Contains;
+                            isDateType ? PivotFilterType.ValueGreaterThan : PivotFilterType.CaptionContains;
                     PivotFieldMenu.ShowCustomFilterDialog(spread, pivotTable, focusField, type, true);
                     break;
 
@@ -1540,7 +1540,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                     // than or equal.
                     var valueType = (valueFilter2 != null) ?
                             valueFilter2.FilterType :
-                            PivotFilterType.OwnerGreaterThanOrEqual;
+                            PivotFilterType.ManualGreaterThanOrEqual;
                     PivotFieldMenu.ShowDateFilterDialog(spread, pivotTable, focusField, valueType, true);
                     break;
                     

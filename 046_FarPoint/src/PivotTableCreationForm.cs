@@ -502,7 +502,7 @@ internal class PivotTableCreationForm : ModelessFormBase
                 {
                     activeSheet.Evaluate(0, 0, expression, out var value, true);
                     var referenceSource = (Worksheet)value.GetReferenceSource(null);
-                    if (referenceSource != null && referenceSource.ProtectionMode != ProtectionMode.OnlyPivotTableAllowed)
+                    if (referenceSource != null && referenceSource.ProtectionMode != ProtectionMode.None)
                     {
                         message = GrapeCity.Spreadsheet.Localization.Localizer.Exceptions.GetLocalizedText("Worksheet.CellLocked", null);
                         isValid = false;

@@ -77,7 +77,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 					this.value1TextBox.Text = obj.ToString();
 				}
 				// Value2 is read only for the two range types.
-				if (matcher.filterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Between || matcher.filterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NotBetween)
+				if (matcher.filterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualBetween || matcher.filterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualDoesNotBetween)
 				{
 					obj = PivotFilterDialog.ToCellValue(value.Value2);
 					if (obj != null)
@@ -120,7 +120,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 	private void OnFilterTypeChanged(object sender, EventArgs e)
 	{
 		PivotFilterType pivotFilterType = (PivotFilterType)this.filterTypeComboBox.SelectedValue;
-		if (pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Between || pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NotBetween)
+		if (pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualBetween || pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualDoesNotBetween)
 		{
 			this.andLabel.Visible = (this.value2TextBox.Visible = true);
 			return;
@@ -153,13 +153,13 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		return new List<KeyValuePair<string, PivotFilterType>>
 		{
 			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.Equals),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.NotEquals),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.GreaterThan),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.GreaterThanOrEqualTo),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.LessThan),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.LessThanOrEqualTo),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.Between),
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.NotBetween)
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.ManualNotEqual),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.ManualGreaterThan),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.ManualGreaterThanOrEqual),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThan"), PivotFilterType.ManualLessThan),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsLessThanOrEqualTo"), PivotFilterType.ManualLessThanOrEqual),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Between"), PivotFilterType.ManualBetween),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotBetween"), PivotFilterType.ManualDoesNotBetween)
 		};
 	}
 
@@ -231,7 +231,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		obj = value2;
 		// The second value is required and parsed only for Between and NotBetween; for other types
 		// it stays null.
-		if (pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Between || pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.NotBetween)
+		if (pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualBetween || pivotFilterType == GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualDoesNotBetween)
 		{
 			string b2 = (this.value2TextBox.Text != null) ? this.value2TextBox.Text.Trim() : null;
 			double value3;

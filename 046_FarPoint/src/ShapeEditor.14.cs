@@ -160,7 +160,7 @@ internal sealed partial class ShapeEditor
                         ResizeRatio.Width = PendingOffset.Width / Math.Max(rectangleFromAnchorPoints.Width, 1.0);
                         ResizeRatio.Height = PendingOffset.Height / Math.Max(rectangleFromAnchorPoints.Height, 1.0);
                         ResizeSelectedShapes(sv, sheetView, ResizeRatio, true);
-                        if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.EditingVertex)
+                        if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.EditPoints)
                         {
                             ApplyResizePreview((System.Windows.Forms.Control.ModifierKeys & Keys.Control) != Keys.None, num3);
                         }
@@ -174,7 +174,7 @@ internal sealed partial class ShapeEditor
                     pendingSize.Width += offset;
                     pendingSize.Height += offset2;
                     MoveSelectedShapes(sv, sheetView, false, true);
-                    if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.EditingVertex)
+                    if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.EditPoints)
                     {
                         ApplyResizePreview((System.Windows.Forms.Control.ModifierKeys & Keys.Control) != Keys.None, num3);
                     }

@@ -195,7 +195,7 @@ internal sealed partial class ShapeEditor
                 {
                     if ((drawing.CanProcessShape(drawing.SelectedDrawingObjects)))
                     {
-                        sp = ShapeActionsCommand.Actions.DeleteShape;
+                        sp = ShapeActionsCommand.Actions.Delete;
                     }
                 }
 
@@ -237,7 +237,7 @@ internal sealed partial class ShapeEditor
                     // computed below.
                     if ((drawing.CanProcessShape(drawing.SelectedDrawingObjects)) && ((keyData & Keys.Control) != Keys.None) && drawing.SelectedDrawingObjects[0].IsClipboardSupport())
                     {
-                        sp = ShapeActionsCommand.Actions.DeleteShape;
+                        sp = ShapeActionsCommand.Actions.Delete;
                         slicerOnly = true;
                     }
                 }
@@ -312,7 +312,7 @@ internal sealed partial class ShapeEditor
             var shape = obj;
             if (shape.Parent != null && shape.FindChartShape(false) == null)
             {
-                if (sp == ShapeActionsCommand.Actions.DeleteShape)
+                if (sp == ShapeActionsCommand.Actions.Delete)
                 {
                     size = ComputeGroupOffset(drawing);
                 }
@@ -333,7 +333,7 @@ internal sealed partial class ShapeEditor
 
         // A picture being deleted while an update is pending is hidden at once, so it disappears
         // before the command runs.
-        if (sp == ShapeActionsCommand.Actions.DeleteShape && sends[0].Type == ShapeType.Picture && HasPendingUpdate)
+        if (sp == ShapeActionsCommand.Actions.Delete && sends[0].Type == ShapeType.Picture && HasPendingUpdate)
         {
             sends[0].Visible = false;
         }

@@ -1181,7 +1181,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
 
         var wsd = ((GrapeCity.Spreadsheet.Drawing.Shape)shape).WorksheetDrawing;
         var ed = wsd?.ShapeEditingData;
-        bool placeholder = (object)ed != null && ed.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.CropFromImage;
+        bool placeholder = (object)ed != null && ed.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop;
         if (placeholder)
         {
             // While cropping, the source image and target picture are shown without 3D rotation.

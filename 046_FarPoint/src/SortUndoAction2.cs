@@ -54,7 +54,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				if (!SpreadView.IsSheetUnlockedFor(ws, GrapeCity.Spreadsheet.WorksheetLocks.Sort)) {
 					return false;
 				}
-				if (ws.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.NoEditing) {
+				if (ws.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None) {
 					// With a protected sheet that still allows some editing, locked cells in the
 					// sort range block the action only when sorting a range.
 					if (this.sheetView.AutoSortEnhancedMode == SortingMode.RangeSorting || this.range.Row != -1) {

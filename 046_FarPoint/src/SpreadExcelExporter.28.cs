@@ -124,9 +124,9 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
             if (n) // formatColumns
                 locks |= WorksheetLocks.FormatColumns;
             if (o) // sheet
-                locks |= WorksheetLocks.Sheet;
+                locks |= WorksheetLocks.All;
             if (p) //content
-                locks |= WorksheetLocks.Content;
+                locks |= WorksheetLocks.FormatCells;
             if (q) //objects
                 locks |= WorksheetLocks.Objects;
             if (r) // scenarios

@@ -151,7 +151,7 @@ internal class TextToColumnStep2Control : UserControl
         // columns does not leave stale cells.
         if (lastCount > 1)
         {
-            worksheet.Clear(0, 2, inputCount, lastCount - 1, ManipulationOptions.RemoveData);
+            worksheet.Clear(0, 2, inputCount, lastCount - 1, ManipulationOptions.Data);
         }
 
         // Calculation

@@ -129,6 +129,11 @@ namespace GrapeCity.Spreadsheet
 
         public virtual WorksheetDrawing CreateWorksheetDrawing(Worksheet worksheet) => new WorksheetDrawing(worksheet);
 
+        /// <summary>The builder of a free-form drawn or edited on <paramref name="shapeContainer"/> (a host's own kind).</summary>
+        public virtual API.Drawing.FreeFormBuilder CreateFreeFormBuilder(IShapes shapeContainer) => new API.Drawing.FreeFormBuilder(shapeContainer);
+
+        public virtual API.Drawing.FreeFormBuilder CreateFreeFormBuilder(IShapes shapeContainer, EditingType editingType, double x, double y) => new API.Drawing.FreeFormBuilder(shapeContainer, editingType, x, y);
+
         /// <summary>The workbook a file is read into or written from (the workbook itself by default).</summary>
         protected virtual Workbook CreateIOWorkbook(Workbook workbook, WorkbookSet workbookSet = null) => workbook;
 

@@ -883,19 +883,19 @@ namespace FarPoint.Win.Spread
                     return TotalsCalculation.Count;
 
                 case ST_TotalsRowFunction.countNums:
-                    return TotalsCalculation.CountNumbers;
+                    return TotalsCalculation.CountNums;
 
                 case ST_TotalsRowFunction.max:
-                    return TotalsCalculation.Max;
+                    return TotalsCalculation.Maximum;
 
                 case ST_TotalsRowFunction.min:
-                    return TotalsCalculation.Min;
+                    return TotalsCalculation.Minimum;
 
                 case ST_TotalsRowFunction.stdDev:
-                    return TotalsCalculation.StandardDev;
+                    return TotalsCalculation.StandardDeviation;
 
                 case ST_TotalsRowFunction._var:
-                    return TotalsCalculation.Var;
+                    return TotalsCalculation.Variance;
 
                 case ST_TotalsRowFunction.sum:
                     return TotalsCalculation.Sum;
@@ -924,19 +924,19 @@ namespace FarPoint.Win.Spread
                 case TotalsCalculation.Count:
                     return ST_TotalsRowFunction.count;
 
-                case TotalsCalculation.CountNumbers:
+                case TotalsCalculation.CountNums:
                     return ST_TotalsRowFunction.countNums;
 
-                case TotalsCalculation.Max:
+                case TotalsCalculation.Maximum:
                     return ST_TotalsRowFunction.max;
 
-                case TotalsCalculation.Min:
+                case TotalsCalculation.Minimum:
                     return ST_TotalsRowFunction.min;
 
-                case TotalsCalculation.StandardDev:
+                case TotalsCalculation.StandardDeviation:
                     return ST_TotalsRowFunction.stdDev;
 
-                case TotalsCalculation.Var:
+                case TotalsCalculation.Variance:
                     return ST_TotalsRowFunction._var;
 
                 case TotalsCalculation.Sum:

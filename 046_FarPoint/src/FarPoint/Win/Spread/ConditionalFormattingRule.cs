@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread
            GrapeCity.Spreadsheet.CfValueType dm= cfValue.ValueType;
             // A null inner value counts as Unknown, so it falls through to null unless the value
             // is a formula.
-            GrapeCity.CalcEngine.PrimitiveValueType type = cfValue.Value != null ? cfValue.Value.ValueType : PrimitiveValueType.Unknown;
+            GrapeCity.CalcEngine.PrimitiveValueType type = cfValue.Value != null ? cfValue.Value.ValueType : PrimitiveValueType.Empty;
             // Formula values return null here; their text is read through ParseFormula instead.
             if (dm == GrapeCity.Spreadsheet.CfValueType.Formula)
             {

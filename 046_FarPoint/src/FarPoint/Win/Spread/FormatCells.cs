@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
                 this.tabControl.Controls.Add(this.tabPageProperties);
                 // The comment Protection tab is added only when the sheet allows object editing.
                 // Otherwise a request to open on Protection falls back to Font.
-                if (worksheet.ProtectionMode == ProtectionMode.AllowObjectsEditing)
+                if (worksheet.ProtectionMode == ProtectionMode.None)
                 {
                     this.tabPageShapeProtection = new TabPage() { Dock = DockStyle.Fill };
                     this.protectionEditorControl = new ProtectionEditorControl(note);
@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
             this.UpdateTabItemSize();
             this.selectedTab = activeTab;
             // Cell Protection is shown only when the sheet allows object editing.
-            if (cells.Worksheet.ProtectionMode != ProtectionMode.AllowObjectsEditing)
+            if (cells.Worksheet.ProtectionMode != ProtectionMode.None)
                 this.tabControl.Controls.Remove(this.tabPageProtection);
         }
 
@@ -639,7 +639,7 @@ namespace FarPoint.Win.Spread
           FormatCells.FormatCellsTab activeTab = FormatCells.FormatCellsTab.Number)
           : this(worksheet.Range(cells), activeTab)
         {
-            if (worksheet.ProtectionMode != ProtectionMode.AllowObjectsEditing &&
+            if (worksheet.ProtectionMode != ProtectionMode.None &&
                 this.tabPageProtection != null)
             {
                 this.tabControl.Controls.Remove(this.tabPageProtection);

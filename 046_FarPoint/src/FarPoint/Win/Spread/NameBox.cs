@@ -593,8 +593,8 @@ namespace FarPoint.Win.Spread
                 // locked cells to be selected or the target's top-left cell is not locked.
                 if (worksheet2.Visible == GrapeCity.Spreadsheet.SheetVisibility.Visible &&
                     ((activeSpread.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
-                     (SpreadView.IsSheetUnlockedFor(gcSheet, GrapeCity.Spreadsheet.WorksheetLocks.LockedCellsCannotBeSelected) &&
-                      (SpreadView.IsSheetUnlockedFor(gcSheet, GrapeCity.Spreadsheet.WorksheetLocks.LockedCellsCanBeSelected) ||
+                     (SpreadView.IsSheetUnlockedFor(gcSheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectLockedCells) &&
+                      (SpreadView.IsSheetUnlockedFor(gcSheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectLockedCells) ||
                        !gcSheet.ContainsLockedCell(r.Row, r.Column, r.Row, r.Column)))))
                 {
                     if (flag)

@@ -219,7 +219,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.CropPicture)
+                    if (drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop)
                     {
                         return false;
                     }

@@ -1,24 +1,69 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.Drawing;
 
 namespace GrapeCity.Spreadsheet.Commands
 {
-    /// <summary>Actions on shapes that can be undone: putting a picture on the sheet, deleting, bringing to front or sending back.</summary>
+    /// <summary>
+    /// Actions on shapes that can be undone: putting a picture on the sheet, deleting, duplicating, grouping,
+    /// bringing to front or sending back, nudging and sizing by the keyboard, moving, cropping, renaming and
+    /// setting the text of a shape. Undo puts the sheet's objects back as they were.
+    /// </summary>
     public class ShapeActionsCommand : Command
     {
+        [Flags]
         public enum Actions
         {
-            InsertPicture = 0,
-            Delete = 1,
-            BringToFront = 2,
-            SendToBack = 3,
-            FormatControl = 4,
+            Unknown = 0,
+            InsertPicture = 1 << 0,
+            Delete = 1 << 1,
+            BringToFront = 1 << 2,
+            SendToBack = 1 << 3,
+            FormatControl = 1 << 4,
+            Move = 1 << 5,
+            Resize = 1 << 6,
+            Rotate = 1 << 7,
+            DuplicateShape = 1 << 8,
+            Group = 1 << 9,
+            Ungroup = 1 << 10,
+            Regroup = 1 << 11,
+            /// <summary>The shape's look becomes the look of new shapes.</summary>
+            SetDefaultShape = 1 << 12,
+            ShapeText = 1 << 13,
+            SetNameAttribute = 1 << 14,
+            /// <summary>Nudges by one pixel (arrow keys).</summary>
+            MoveUpSmall = 1 << 15,
+            MoveDownSmall = 1 << 16,
+            MoveLeftSmall = 1 << 17,
+            MoveRightSmall = 1 << 18,
+            /// <summary>Height smaller (MoveUp) or larger (MoveDown), width smaller (ResizeLeft) or larger (ResizeRight) by a step; the *Bottom forms by one pixel.</summary>
+            MoveUp = 1 << 19,
+            MoveDown = 1 << 20,
+            ResizeLeft = 1 << 21,
+            ResizeRight = 1 << 22,
+            MoveUpBottom = 1 << 23,
+            MoveDownBottom = 1 << 24,
+            ResizeLeftBottom = 1 << 25,
+            ResizeRightBottom = 1 << 26,
+            /// <summary>Shapes moved (or copied) by an offset.</summary>
+            MoveBy = 1 << 27,
+            Crop = 1 << 28,
         }
+
+        /// <summary>The pixels a keyboard step sizes a shape by.</summary>
+        private const double SizeStep = 10;
 
         private readonly byte[] picture;
         private readonly Shape[] shapes;
-        private readonly List<Shape> done = new List<Shape>();
+        private readonly string text;
+        private readonly double dx, dy;
+        private readonly bool duplicate;
+        private readonly Rectangle cropRectangle, sourceRectangle;
+        private List<Shape> before;
+        private Dictionary<Shape, ShapeState> states;
 
         /// <summary>Puts a picture (its bytes read from <paramref name="stream"/>) at the active cell.</summary>
         public ShapeActionsCommand(Worksheet worksheet, Stream stream)
@@ -35,61 +80,303 @@ namespace GrapeCity.Spreadsheet.Commands
         public ShapeActionsCommand(Worksheet worksheet, Shape[] shapes, Actions action)
             : base(worksheet)
         {
-            this.shapes = shapes;
+            this.shapes = shapes ?? new Shape[0];
             Action = action;
         }
 
+        /// <summary>An action on shapes of one sheet (the sheet of the first shape).</summary>
+        public ShapeActionsCommand(Shape[] shapes, Actions action)
+            : this(SheetOf(shapes), shapes, action)
+        {
+        }
+
+        /// <summary>An action on shapes; <paramref name="rightToLeft"/> and <paramref name="offset"/> (the shift keeping a group's other shapes in place) come from the view.</summary>
+        public ShapeActionsCommand(Shape[] shapes, Actions action, bool rightToLeft, Size offset, object state)
+            : this(shapes, action)
+        {
+            RightToLeft = rightToLeft;
+            dx = offset.Width;
+            dy = offset.Height;
+        }
+
+        /// <summary>Renames a shape (<see cref="Actions.SetNameAttribute"/>) or sets its text (<see cref="Actions.ShapeText"/>).</summary>
+        public ShapeActionsCommand(Shape shape, string value, Actions action)
+            : this(new[] { shape }, action)
+        {
+            text = value;
+        }
+
+        /// <summary>Moves shapes by an offset (sheet pixels at zoom 1); with <paramref name="duplicate"/> moves copies instead.</summary>
+        public ShapeActionsCommand(Shape[] shapes, double offsetX, double offsetY, bool duplicate, bool rightToLeft, double scale)
+            : this(shapes, Actions.MoveBy)
+        {
+            dx = offsetX;
+            dy = offsetY;
+            this.duplicate = duplicate;
+            RightToLeft = rightToLeft;
+        }
+
+        private ShapeActionsCommand(Picture picture, Rectangle pictureRectangle, Rectangle sourceRectangle, bool duplicate)
+            : this(new Shape[] { picture }, Actions.Crop)
+        {
+            cropRectangle = pictureRectangle;
+            this.sourceRectangle = sourceRectangle;
+            this.duplicate = duplicate;
+        }
+
+        public static ShapeActionsCommand Create(Shape[] shapes, Actions action, bool rightToLeft, Size offset, object state = null)
+            => new ShapeActionsCommand(shapes, action, rightToLeft, offset, state);
+
+        /// <summary>Brings shapes to the front or sends them to the back.</summary>
+        public static ShapeActionsCommand ZOrder(Shape[] shapes, ZOrderCommand command)
+        {
+            bool front = command == ZOrderCommand.BringToFront || command == ZOrderCommand.BringForward;
+            return new ShapeActionsCommand(shapes, front ? Actions.BringToFront : Actions.SendToBack) { ZOrderCommand = command };
+        }
+
+        /// <summary>
+        /// Crops a picture: it goes to <paramref name="newPictureRectangle"/> and its whole image covers
+        /// <paramref name="newSourceRectangle"/> (zoom 1), so that what lies outside the picture is cut away.
+        /// </summary>
+        public static ShapeActionsCommand Crop(Picture picture, Rectangle oldPictureRectangle, Rectangle oldSourceRectangle, Rectangle newPictureRectangle, Rectangle newSourceRectangle, bool duplicate)
+            => new ShapeActionsCommand(picture, newPictureRectangle, newSourceRectangle, duplicate);
+
         public Actions Action { get; }
+
+        public bool RightToLeft { get; }
+
+        public ZOrderCommand ZOrderCommand { get; private set; }
+
+        private static Worksheet SheetOf(Shape[] shapes) => shapes?.FirstOrDefault(s => s != null)?.Root.WorksheetDrawing?.Worksheet;
 
         protected override void ExecuteCore(ref CommandResult result, bool preCheck)
         {
             var drawing = Worksheet.Drawing;
-            done.Clear();
+            before = drawing.Cast<IShape>().OfType<Shape>().ToList();
+            states = new Dictionary<Shape, ShapeState>();
+            foreach (var s in before.Concat(shapes).Where(s => s != null).Distinct()) states[s] = new ShapeState(s);
+            var targets = shapes.Where(s => s != null).ToArray();
             switch (Action)
             {
                 case Actions.InsertPicture:
                     {
-                        int w = 100, h = 100;
-                        try
-                        {
-                            using (var img = System.Drawing.Image.FromStream(new MemoryStream(picture)))
-                            {
-                                w = img.Width;
-                                h = img.Height;
-                            }
-                        }
-                        catch (System.ArgumentException)
-                        {
-                        }
+                        var pic = new Picture(drawing) { Picture = picture };
+                        pic.Graphic.Import(new Media(picture));
+                        int w = pic.Graphic.Width > 0 ? pic.Graphic.Width : 100, h = pic.Graphic.Height > 0 ? pic.Graphic.Height : 100;
                         var start = new AnchorPoint(Worksheet.View.ActiveRow, 0, Worksheet.View.ActiveColumn, 0);
                         var rect = drawing.GetRectangle(start, start);
-                        var shape = new Shape(drawing, ShapeType.Picture) { Picture = picture, StartAnchorPoint = start, EndAnchorPoint = drawing.GetAnchorPoint(rect.X + w, rect.Y + h) };
-                        done.Add(drawing.Add(shape));
-                        result.ActiveObject = shape;
+                        pic.StartAnchorPoint = start;
+                        pic.EndAnchorPoint = drawing.GetAnchorPoint(rect.X + w, rect.Y + h);
+                        drawing.Add(pic);
+                        result.ActiveObject = pic;
                         break;
                     }
                 case Actions.Delete:
-                    foreach (var s in shapes) { drawing.Remove(s); done.Add(s); }
+                    foreach (var s in targets) s.Delete();
                     break;
                 case Actions.BringToFront:
                 case Actions.SendToBack:
-                    foreach (var s in shapes) { drawing.ZOrder(s, Action == Actions.BringToFront); done.Add(s); }
+                    foreach (var s in targets)
+                    {
+                        if (ZOrderCommand == ZOrderCommand.BringForward || ZOrderCommand == ZOrderCommand.SendBackward)
+                            drawing.ZOrderStep((Shape)s.Root, ZOrderCommand == ZOrderCommand.BringForward);
+                        else
+                            drawing.ZOrder((Shape)s.Root, Action == Actions.BringToFront);
+                    }
+                    break;
+                case Actions.DuplicateShape:
+                    foreach (var s in targets)
+                    {
+                        var copy = s.Clone();
+                        copy.Name = null;
+                        copy.Parent = null;
+                        Offset(drawing, copy, SizeStep, SizeStep);
+                        drawing.Add(copy);
+                        result.ActiveObject = copy;
+                    }
+                    break;
+                case Actions.Group:
+                case Actions.Regroup:
+                    {
+                        var tops = targets.Select(s => (Shape)s.Root).Distinct().ToList();
+                        if (tops.Count < 2) break;
+                        var group = new GroupShape(drawing);
+                        WorksheetDrawing.UnionAnchorPoints(tops.Cast<DrawingObject>().ToList(), out var min, out var max);
+                        group.StartAnchorPoint = min;
+                        group.EndAnchorPoint = max;
+                        foreach (var s in tops) { drawing.Detach(s); group.Add(s); }
+                        drawing.Add(group);
+                        result.ActiveObject = group;
+                        break;
+                    }
+                case Actions.Ungroup:
+                    foreach (var g in targets.OfType<GroupShape>().Where(g => g.Parent == null).ToArray())
+                    {
+                        drawing.Detach(g);
+                        foreach (var s in g.Items.ToArray()) { s.Parent = null; drawing.Add(s); }
+                        g.Items.Clear();
+                    }
+                    break;
+                case Actions.SetDefaultShape:
+                    drawing.DefaultShape = targets.FirstOrDefault()?.Clone();
+                    break;
+                case Actions.ShapeText:
+                    foreach (var s in targets) s.Text = text ?? string.Empty;
+                    break;
+                case Actions.SetNameAttribute:
+                    foreach (var s in targets) s.Name = text;
+                    break;
+                case Actions.MoveUpSmall: Nudge(drawing, targets, 0, -1); break;
+                case Actions.MoveDownSmall: Nudge(drawing, targets, 0, 1); break;
+                case Actions.MoveLeftSmall: Nudge(drawing, targets, RightToLeft ? 1 : -1, 0); break;
+                case Actions.MoveRightSmall: Nudge(drawing, targets, RightToLeft ? -1 : 1, 0); break;
+                case Actions.MoveUp: SizeBy(drawing, targets, 0, -SizeStep); break;
+                case Actions.MoveDown: SizeBy(drawing, targets, 0, SizeStep); break;
+                case Actions.ResizeLeft: SizeBy(drawing, targets, -SizeStep, 0); break;
+                case Actions.ResizeRight: SizeBy(drawing, targets, SizeStep, 0); break;
+                case Actions.MoveUpBottom: SizeBy(drawing, targets, 0, -1); break;
+                case Actions.MoveDownBottom: SizeBy(drawing, targets, 0, 1); break;
+                case Actions.ResizeLeftBottom: SizeBy(drawing, targets, -1, 0); break;
+                case Actions.ResizeRightBottom: SizeBy(drawing, targets, 1, 0); break;
+                case Actions.MoveBy:
+                    foreach (var s in targets)
+                    {
+                        var moved = s;
+                        if (duplicate)
+                        {
+                            moved = s.Clone();
+                            moved.Name = null;
+                            moved.Parent = null;
+                            drawing.Add(moved);
+                        }
+                        Offset(drawing, moved, dx, dy);
+                        result.ActiveObject = moved;
+                    }
+                    break;
+                case Actions.Crop:
+                    if (targets.FirstOrDefault() is Picture pictureShape) ApplyCrop(drawing, pictureShape);
                     break;
             }
             result.ActionCategory = UI.ActionCategory.Drawing;
         }
 
+        private void ApplyCrop(WorksheetDrawing drawing, Picture target)
+        {
+            if (duplicate)
+            {
+                target = (Picture)target.Clone();
+                target.Name = null;
+                target.Parent = null;
+                drawing.Add(target);
+            }
+            var rect = cropRectangle;
+            drawing.UpdateDrawingObjectAnchorPoints(target, ref rect);
+            var g = target.Graphic;
+            if (sourceRectangle.Width > 0 && sourceRectangle.Height > 0 && g.Width > 0 && g.Height > 0)
+            {
+                double sx = g.Width / sourceRectangle.Width, sy = g.Height / sourceRectangle.Height;
+                g.CropLeft = (int)Math.Round((cropRectangle.Left - sourceRectangle.Left) * sx);
+                g.CropRight = (int)Math.Round((sourceRectangle.Right - cropRectangle.Right) * sx);
+                g.CropTop = (int)Math.Round((cropRectangle.Top - sourceRectangle.Top) * sy);
+                g.CropBottom = (int)Math.Round((sourceRectangle.Bottom - cropRectangle.Bottom) * sy);
+            }
+        }
+
+        private static void Nudge(WorksheetDrawing drawing, Shape[] targets, double x, double y)
+        {
+            foreach (var s in targets) Offset(drawing, s, x, y);
+        }
+
+        private static void Offset(WorksheetDrawing drawing, Shape s, double x, double y)
+        {
+            var start = s.StartAnchorPoint;
+            var end = s.EndAnchorPoint;
+            drawing.MoveBy(ref start, x, y, 1, false);
+            drawing.MoveBy(ref end, x, y, 1, false);
+            s.StartAnchorPoint = start;
+            s.EndAnchorPoint = end;
+            if (s is GroupShape g)
+                foreach (var c in g.Items) Offset(drawing, c, x, y);
+        }
+
+        /// <summary>Widens (or narrows) shapes from their bottom-right corner, keeping a size of one pixel at least.</summary>
+        private static void SizeBy(WorksheetDrawing drawing, Shape[] targets, double width, double height)
+        {
+            foreach (var s in targets)
+            {
+                var r = s.Bounds;
+                var rect = new Rectangle(r.Left, r.Top, r.Left + Math.Max(1, r.Width + width), r.Top + Math.Max(1, r.Height + height));
+                drawing.UpdateDrawingObjectAnchorPoints(s, ref rect);
+            }
+        }
+
         public override CommandResult Undo(bool notify = true)
         {
-            var drawing = Worksheet.Drawing;
-            switch (Action)
-            {
-                case Actions.InsertPicture: foreach (var s in done) drawing.Remove(s); break;
-                case Actions.Delete: foreach (var s in done) drawing.Add(s); break;
-                case Actions.BringToFront:
-                case Actions.SendToBack: foreach (var s in done) drawing.ZOrder(s, Action != Actions.BringToFront); break;
-            }
+            if (before == null) return CommandResult.Succeed;
+            Worksheet.Drawing.Restore(before);
+            foreach (var kv in states) kv.Value.Restore(kv.Key);
             return CommandResult.Succeed;
+        }
+
+        /// <summary>What an action may change on a shape, kept for its undo.</summary>
+        private sealed class ShapeState
+        {
+            private readonly AnchorPoint start, end;
+            private readonly string name, text;
+            private readonly DrawingObject parent;
+            private readonly List<Shape> items;
+            private readonly bool visible;
+            private readonly int cropLeft, cropTop, cropRight, cropBottom;
+
+            internal ShapeState(Shape s)
+            {
+                start = s.StartAnchorPoint;
+                end = s.EndAnchorPoint;
+                name = s.Name;
+                text = s.Text;
+                parent = s.Parent;
+                visible = s.Visible;
+                items = (s as GroupShape)?.Items.ToList();
+                if (s is Picture p)
+                {
+                    cropLeft = p.Graphic.CropLeft;
+                    cropTop = p.Graphic.CropTop;
+                    cropRight = p.Graphic.CropRight;
+                    cropBottom = p.Graphic.CropBottom;
+                }
+            }
+
+            internal void Restore(Shape s)
+            {
+                s.StartAnchorPoint = start;
+                s.EndAnchorPoint = end;
+                s.Name = name;
+                s.Text = text;
+                s.Parent = parent;
+                s.Visible = visible;
+                if (items != null && s is GroupShape g)
+                {
+                    g.Items.Clear();
+                    foreach (var c in items) g.Add(c);
+                }
+                if (s is Picture p)
+                {
+                    p.Graphic.CropLeft = cropLeft;
+                    p.Graphic.CropTop = cropTop;
+                    p.Graphic.CropRight = cropRight;
+                    p.Graphic.CropBottom = cropBottom;
+                }
+            }
+        }
+
+        /// <summary>The bytes of an inserted picture as the graphic reads them.</summary>
+        private sealed class Media : IMedia
+        {
+            internal Media(byte[] data) { Data = new MemoryStream(data ?? new byte[0]); }
+
+            public Stream Data { get; }
+
+            public string ContentType => null;
         }
     }
 }

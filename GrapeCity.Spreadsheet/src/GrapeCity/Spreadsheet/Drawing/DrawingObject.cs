@@ -78,6 +78,30 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public virtual void Delete() => WorksheetDrawing?.Remove(this);
 
+        /// <summary>
+        /// The chart frame the object is or is in (the object itself counts with <paramref name="includeSelf"/>), or null.
+        /// </summary>
+        public Shape FindChartShape(bool includeSelf)
+        {
+            for (var o = includeSelf ? this : Parent; o != null; o = o.Parent)
+                if (o is GraphicFrame g && g.GraphicObject is Charts.ChartObject) return g;
+            return null;
+        }
+
+        /// <summary>
+        /// The rectangle of <paramref name="child"/> (an object inside this one: a group's shape, a chart's shape) when
+        /// this object is laid out in <paramref name="bounds"/>: the child keeps its place and share of this object's anchors.
+        /// </summary>
+        public virtual Rectangle CalculateRect(IDrawingContext context, DrawingObject child, Rectangle bounds, double zoom)
+        {
+            if (child == null || WorksheetDrawing == null) return bounds;
+            var own = Bounds;
+            var c = WorksheetDrawing.GetRectangle(child.StartAnchorPoint, child.EndAnchorPoint);
+            double sx = own.Width > 0 ? bounds.Width / own.Width : zoom, sy = own.Height > 0 ? bounds.Height / own.Height : zoom;
+            double x = bounds.X + (c.X - own.X) * sx, y = bounds.Y + (c.Y - own.Y) * sy;
+            return new Rectangle(x, y, x + c.Width * sx, y + c.Height * sy);
+        }
+
         /// <summary>The bounds of the object on the sheet, from its anchors.</summary>
         public Rectangle Bounds => WorksheetDrawing?.GetRectangle(StartAnchorPoint, EndAnchorPoint) ?? Rectangle.Empty;
     }

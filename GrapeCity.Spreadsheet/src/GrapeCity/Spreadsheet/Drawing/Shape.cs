@@ -4,7 +4,7 @@ using GrapeCity.Drawing;
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>A shape on a sheet: its geometry kind, text, fill and outline, alternative text, and hyperlink.</summary>
-    public class Shape : DrawingObject, IShape
+    public partial class Shape : DrawingObject, IShape
     {
         public Shape(WorksheetDrawing drawing, ShapeType type)
             : base(drawing)
@@ -74,9 +74,10 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         bool IShape.Selected { get => Selected; set { if (value) Select(true); else WorksheetDrawing?.Deselect(this); } }
 
-        bool IShapeBase.Connector => this is ConnectionShape;
+        public bool Connector => this is ConnectionShape;
 
-        bool IShapeBase.Regroupable => false;
+        /// <summary>True when the shape was in a group that was ungrouped and may be grouped again.</summary>
+        public bool Regroupable => false;
 
         IConnectorFormat IShapeBase.ConnectorFormat => this as ConnectionShape;
 
@@ -91,7 +92,7 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         IPictureFormat IShapeBase.PictureFormat => null;
 
-        ITextFrame IShapeBase.TextFrame => Frame;
+        public ITextFrame TextFrame => Frame;
 
         IShapes IShapeBase.GroupItems => null;
 

@@ -8,7 +8,7 @@ using GrapeCity.Drawing;
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>The drawing layer of a sheet: its shapes, pictures, notes and charts, their z-order and the selected ones.</summary>
-    public class WorksheetDrawing : IShapes
+    public partial class WorksheetDrawing : IShapes
     {
         private readonly List<Shape> shapes = new List<Shape>();
         private readonly List<DrawingObject> selected = new List<DrawingObject>();

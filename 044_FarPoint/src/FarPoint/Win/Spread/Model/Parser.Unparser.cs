@@ -569,19 +569,19 @@ namespace FarPoint.Win.Spread.Model
                     return TotalsCalculation.CountNums;
 
                 case 104:
-                    return TotalsCalculation.Max;
+                    return TotalsCalculation.Maximum;
 
                 case 105:
-                    return TotalsCalculation.Min;
+                    return TotalsCalculation.Minimum;
 
                 case 109:
                     return TotalsCalculation.Sum;
 
                 case 107:
-                    return TotalsCalculation.StdDev;
+                    return TotalsCalculation.StandardDeviation;
 
                 case 110:
-                    return TotalsCalculation.Var;
+                    return TotalsCalculation.Variance;
             }
             return (TotalsCalculation)(-1);
         }

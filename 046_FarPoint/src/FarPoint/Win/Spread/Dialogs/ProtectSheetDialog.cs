@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread.Dialogs
 			SpreadWinUIManager uiManager = this.m_sheet.Workbook.WorkbookSet.UIManager as SpreadWinUIManager;
 			if (uiManager != null)
 			{
-				var args = StateEventArgs.GetFullUpdateEventArgs(StateType.WorkbookView);
+				var args = StateEventArgs.GetFullUpdateEventArgs(StateType.Workbook);
 				uiManager.RaiseStateChanged(args);
 			}
 

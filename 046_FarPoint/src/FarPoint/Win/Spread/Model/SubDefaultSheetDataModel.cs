@@ -342,7 +342,7 @@ namespace FarPoint.Win.Spread.Model
 
                 // Bands of sheets that are neither worksheets nor print documents report 0 rows.
                 if (worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.Worksheet
-                    && worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.PrintDocument)
+                    && worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.Worksheet)
                 {
                     return 0;
                 }
@@ -388,7 +388,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 GrapeCity.Spreadsheet.IWorksheet worksheet = _worksheet;
                 if (worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.Worksheet
-                    && worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.PrintDocument)
+                    && worksheet.Type != GrapeCity.Spreadsheet.WorksheetType.Worksheet)
                 {
                     return 0;
                 }

@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread.Model
                     try
                     {
                         inClearModelData = true;
-                        if (_worksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.Default) as ActionResult<object>)
+                        if (_worksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.All) as ActionResult<object>)
                         {
                             // Notes, tags and error texts are only cleared when the worksheet
                             // Clear succeeded. The end indices are inclusive, hence the -1.
@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread.Model
 
             // The -1 start and count reach the worksheet unchanged. The data table is only written
             // after the worksheet Clear succeeds.
-            if (_worksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.Default) as ActionResult<object>)
+            if (_worksheet.Clear(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.All) as ActionResult<object>)
             {
                 ClearDataView(row, column, rowCount, columnCount);
             }
@@ -915,7 +915,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override void CopyInternal(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
         {
-            this.CopyInternal(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.Default, false, out bool processedWorksheet);
+            this.CopyInternal(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, GrapeCity.Spreadsheet.ManipulationOptions.All, false, out bool processedWorksheet);
         }
 
         /// <summary>

@@ -192,7 +192,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override void MoveInternal(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
         {
-            Move4DataModel(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, ManipulationOptions.Data | ManipulationOptions.Formula);
+            Move4DataModel(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, ManipulationOptions.Data | ManipulationOptions.Formulas);
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread.Model
                     allRows = false ;
                 }
 
-                if ((option & ManipulationOptions.Formula) == ManipulationOptions.Formula) //update formula
+                if ((option & ManipulationOptions.Formulas) == ManipulationOptions.Formulas) //update formula
                 {
                     List<int> fromColumnIndexs = new List<int>(), fromRowIndexs = new List<int>();
                     if (columnFormulas.DataLength > 0 && !allRows)
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread.Model
         internal override void SwapInternal(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
         {
             bool moveWorkSheet;
-            SwapInternal(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, ManipulationOptions.Data | ManipulationOptions.Formula, out moveWorkSheet);
+            SwapInternal(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, ManipulationOptions.Data | ManipulationOptions.Formulas, out moveWorkSheet);
         }
 
         internal void SwapInternal(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions option, out bool moveWorkSheet)

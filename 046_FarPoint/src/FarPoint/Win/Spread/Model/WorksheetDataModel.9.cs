@@ -445,7 +445,7 @@ namespace FarPoint.Win.Spread.Model
         {
             // The whole sheet is cleared, including all content kinds, so cells missing from table
             // do not survive the copy.
-            _worksheet.Clear(0, 0, RowCount, ColumnCount, ManipulationOptions.DeleteAll);
+            _worksheet.Clear(0, 0, RowCount, ColumnCount, ManipulationOptions.All);
             CopyDatasToWorksheet(table);
         }
 

@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 		/// </summary>
 		internal override bool IsApplicableInView(SpreadView spreadView) {
 			global::SpreadWorksheet2 worksheet = spreadView.GetSheetView().Worksheet;
-			if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || worksheet.ProtectionMode == ProtectionMode.Strict || worksheet.View.SelectionCount <= 0) {
+			if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 || worksheet.ProtectionMode == ProtectionMode.None || worksheet.View.SelectionCount <= 0) {
 				return true;
 			}
 			Reference reference = worksheet.View.GetSelection(0);

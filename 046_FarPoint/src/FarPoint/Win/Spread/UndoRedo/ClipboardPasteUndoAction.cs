@@ -595,7 +595,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							if ((spreadViewb.Owner != null && spreadViewb.Owner.ActiveWindowlessObject != null) || clipCellInfo == null)
 							{
 								SpreadWorksheet2 worksheet = sheetView.Worksheet;
-								if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.ExcludeDraw && (worksheet.Locks & GrapeCity.Spreadsheet.WorksheetLocks.Objects) != 0)
+								if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None && (worksheet.Locks & GrapeCity.Spreadsheet.WorksheetLocks.Objects) != 0)
 								{
 									return false;
 								}
@@ -648,7 +648,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							}
 						}
 						SpreadWorksheet2 worksheet = sheetView.Worksheet;
-						if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.ExcludeDraw && (worksheet.Locks & GrapeCity.Spreadsheet.WorksheetLocks.Objects) != 0) {
+						if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && worksheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None && (worksheet.Locks & GrapeCity.Spreadsheet.WorksheetLocks.Objects) != 0) {
 							return false;
 						}
 						// Accessibility events are held off during the command, and the old flag
@@ -713,7 +713,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						// Charts are pasted only when drawing objects are not locked by sheet
 						// protection.
 						if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
-							worksheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.ExcludeDraw ||
+							worksheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.None ||
 							(worksheet.Locks & GrapeCity.Spreadsheet.WorksheetLocks.Objects) == 0) {
 							dataObj.SetData(SpreadChartClipboardInfo.ClipboardFormat.Name, false, this.spreadChartClipboardInfo);
 						}

@@ -1,0 +1,291 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Drawing;
+using GrapeCity.Spreadsheet.Commands;
+using GrapeCity.Spreadsheet.Drawing;
+
+namespace GrapeCity.Spreadsheet.API.Drawing
+{
+    /// <summary>
+    /// The paths of a free-form shape being drawn or edited, node by node (sheet pixels at zoom 1): lines and
+    /// Bezier curves, each node keeping its handles per its editing type. Made into a shape by
+    /// <see cref="ConvertToShape"/>; a free-form shape keeps its builder so that its points can be edited again.
+    /// </summary>
+    public class FreeFormBuilder
+    {
+        private readonly List<List<FreeFormNode>> paths = new List<List<FreeFormNode>>();
+
+        /// <summary>The scale (columns, rows) the builder's host draws at; empty = asked through <see cref="GetScaleDimension"/>.</summary>
+        protected Size _scaleDimensions;
+
+        public FreeFormBuilder(IShapes shapes)
+        {
+            Shapes = shapes;
+        }
+
+        /// <summary>A builder whose first path starts at (<paramref name="x"/>, <paramref name="y"/>).</summary>
+        public FreeFormBuilder(IShapes shapes, EditingType editingType, double x, double y)
+            : this(shapes)
+        {
+            AddNodes(SegmentType.Line, editingType, x, y, double.NaN, double.NaN, double.NaN, double.NaN);
+        }
+
+        /// <summary>The shapes the free-form goes to.</summary>
+        public IShapes Shapes { get; }
+
+        public virtual Size GetScaleDimension(Worksheet sheet) => _scaleDimensions.IsEmpty ? new Size(1, 1) : _scaleDimensions;
+
+        public int PathCount => paths.Count;
+
+        /// <summary>Starts a new path (the next node added begins it).</summary>
+        public void StartPath() => paths.Add(new List<FreeFormNode>());
+
+        /// <summary>
+        /// Adds a node to the last path: for a line (or a curve whose handles are made for it) the node is at
+        /// (<paramref name="x1"/>, <paramref name="y1"/>); for a curve with its handles given, (x1, y1) and (x2, y2) are
+        /// the handles and (x3, y3) the node.
+        /// </summary>
+        public void AddNodes(SegmentType segmentType, EditingType editingType, double x1, double y1, double x2, double y2, double x3, double y3)
+        {
+            if (paths.Count == 0) StartPath();
+            var path = paths[paths.Count - 1];
+            int p = paths.Count - 1, n = path.Count;
+            if (segmentType == SegmentType.Curve && !double.IsNaN(x3) && !double.IsNaN(y3))
+                path.Add(new FreeFormNode(p, n, new Point(x3, y3), segmentType, editingType, new Point(x1, y1), new Point(x2, y2), false));
+            else
+                path.Add(new FreeFormNode(p, n, new Point(x1, y1), segmentType, editingType, null, null, false));
+        }
+
+        /// <summary>Closes the last path back to its first node.</summary>
+        public void Close()
+        {
+            if (paths.Count == 0 || paths[paths.Count - 1].Count == 0) return;
+            var path = paths[paths.Count - 1];
+            var first = path[0];
+            path.Add(new FreeFormNode(paths.Count - 1, path.Count, first.Location, SegmentType.Line, first.EditingType, null, null, true));
+        }
+
+        public FreeFormNode GetNode(int pathIndex, int nodeIndex) => paths[pathIndex][nodeIndex];
+
+        /// <summary>The nodes of a path (without its closing node unless <paramref name="includeClosing"/>).</summary>
+        public FreeFormNode[] GetNodes(int pathIndex, out int count, bool includeClosing)
+        {
+            var nodes = paths[pathIndex].Where(n => includeClosing || !n.IsClosedNode).ToArray();
+            count = nodes.Length;
+            return nodes;
+        }
+
+        public void GetIndexes(FreeFormNode node, out int pathIndex, out int nodeIndex)
+        {
+            pathIndex = node.PathIndex;
+            nodeIndex = node.NodeIndex;
+        }
+
+        /// <summary>Removes nodes of the last path from <paramref name="nodeIndex"/> on (<paramref name="count"/> of them; -1 = all).</summary>
+        public void RemoveLastNodesFrom(int nodeIndex, int count)
+        {
+            if (paths.Count == 0) return;
+            var path = paths[paths.Count - 1];
+            if (nodeIndex < 0 || nodeIndex >= path.Count) return;
+            int n = count < 0 ? path.Count - nodeIndex : Math.Min(count, path.Count - nodeIndex);
+            path.RemoveRange(nodeIndex, n);
+            Renumber(paths.Count - 1);
+        }
+
+        /// <summary>The rectangle covering every node and handle.</summary>
+        public Rectangle ShapeBounds
+        {
+            get
+            {
+                var points = paths.SelectMany(p => p).SelectMany(n => new Point?[] { n.Location, n.Control1, n.Control2 })
+                    .Where(pt => pt.HasValue && !double.IsNaN(pt.Value.X) && !double.IsNaN(pt.Value.Y)).Select(pt => pt.Value).ToArray();
+                if (points.Length == 0) return Rectangle.Empty;
+                GeometryHelper.MinMax(points, out double minX, out double maxX, out double minY, out double maxY);
+                return new Rectangle(minX, minY, maxX, maxY);
+            }
+        }
+
+        public FreeFormBuilder Clone()
+        {
+            var copy = (FreeFormBuilder)MemberwiseClone();
+            copy.paths.Clear();
+            foreach (var p in paths) copy.paths.Add(new List<FreeFormNode>(p));
+            return copy;
+        }
+
+        /// <summary>A node to add at (x, y) between two nodes of a path (either may be missing: at an end).</summary>
+        public FreeFormNode CreateAddingNode(double x, double y, FreeFormNode? previous, FreeFormNode? next, bool curve)
+        {
+            var near = next ?? previous.GetValueOrDefault();
+            int index = next.HasValue ? next.Value.NodeIndex : previous.HasValue ? previous.Value.NodeIndex + 1 : 0;
+            var segment = curve || near.SegmentType == SegmentType.Curve ? SegmentType.Curve : SegmentType.Line;
+            return new FreeFormNode(near.PathIndex, index, new Point(x, y), segment, near.EditingType, null, null, false);
+        }
+
+        /// <summary>Inserts a node between two nodes (after <paramref name="previous"/>, or before <paramref name="next"/>) and puts the new geometry in <paramref name="shape"/>.</summary>
+        public void AddNode(ref Shape shape, FreeFormNode node, FreeFormNode? previous, FreeFormNode? next, bool keepBounds, bool notify)
+        {
+            int p = node.PathIndex;
+            while (paths.Count <= p) StartPath();
+            int index = previous.HasValue ? previous.Value.NodeIndex + 1 : next.HasValue ? next.Value.NodeIndex : paths[p].Count;
+            index = Math.Max(0, Math.Min(index, paths[p].Count));
+            paths[p].Insert(index, node);
+            Renumber(p);
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>Moves a node (or the handle <paramref name="types"/> names) by <paramref name="offset"/> and puts the new geometry in <paramref name="shape"/>.</summary>
+        public void AdjustNode(ref Shape shape, int pathIndex, int nodeIndex, Size offset, AdjustEditingShapeTypes types, bool keepBounds, bool notify)
+        {
+            var n = paths[pathIndex][nodeIndex];
+            var location = n.Location;
+            var c1 = n.Control1;
+            var c2 = n.Control2;
+            AdjustNode(n.EditingType, ref location, ref c1, ref c2, offset, types);
+            paths[pathIndex][nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, location, n.SegmentType, n.EditingType, c1, c2, n.IsClosedNode);
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>
+        /// Moves a node with its handles, or one handle (<see cref="AdjustEditingShapeTypes.Control1"/>: the first,
+        /// <see cref="AdjustEditingShapeTypes.Control"/>: the second); a smooth node turns its other handle to stay in line.
+        /// </summary>
+        public static void AdjustNode(EditingType editingType, ref Point location, ref Point? control1, ref Point? control2, Size offset, AdjustEditingShapeTypes adjustType)
+        {
+            bool first = (adjustType & AdjustEditingShapeTypes.Control1) != 0;
+            bool second = !first && (adjustType & AdjustEditingShapeTypes.Control) != 0;
+            if (!first && !second)
+            {
+                location = Move(location, offset);
+                if (control1.HasValue) control1 = Move(control1.Value, offset);
+                if (control2.HasValue) control2 = Move(control2.Value, offset);
+                return;
+            }
+            if (first && control1.HasValue)
+            {
+                control1 = Move(control1.Value, offset);
+                if (editingType == EditingType.Smooth && control2.HasValue) control2 = Mirror(location, control1.Value, control2.Value);
+            }
+            else if (second && control2.HasValue)
+            {
+                control2 = Move(control2.Value, offset);
+                if (editingType == EditingType.Smooth && control1.HasValue) control1 = Mirror(location, control2.Value, control1.Value);
+            }
+        }
+
+        private static Point Move(Point p, Size offset) => new Point(p.X + offset.Width, p.Y + offset.Height);
+
+        /// <summary>The other handle of a smooth node: opposite <paramref name="moved"/> through <paramref name="center"/>, keeping its length.</summary>
+        private static Point Mirror(Point center, Point moved, Point other)
+        {
+            double dx = moved.X - center.X, dy = moved.Y - center.Y;
+            double len = Math.Sqrt(dx * dx + dy * dy);
+            double otherLen = Math.Sqrt((other.X - center.X) * (other.X - center.X) + (other.Y - center.Y) * (other.Y - center.Y));
+            if (len == 0) return other;
+            return new Point(center.X - dx / len * otherLen, center.Y - dy / len * otherLen);
+        }
+
+        /// <summary>
+        /// The two handles a smooth curve gives <paramref name="current"/> between its neighbours: along the line from
+        /// the previous to the next node, a third of the distance to each neighbour.
+        /// </summary>
+        public static Point?[] FindSmoothCurveControlPoint(Point previous, Point current, Point? next)
+        {
+            var to = next ?? current;
+            double tx = to.X - previous.X, ty = to.Y - previous.Y;
+            double len = Math.Sqrt(tx * tx + ty * ty);
+            if (len == 0) return new Point?[] { current, current };
+            double dPrev = Math.Sqrt((current.X - previous.X) * (current.X - previous.X) + (current.Y - previous.Y) * (current.Y - previous.Y)) / 3;
+            double dNext = Math.Sqrt((to.X - current.X) * (to.X - current.X) + (to.Y - current.Y) * (to.Y - current.Y)) / 3;
+            tx /= len;
+            ty /= len;
+            return new Point?[] { new Point(current.X - tx * dPrev, current.Y - ty * dPrev), new Point(current.X + tx * dNext, current.Y + ty * dNext) };
+        }
+
+        /// <summary>
+        /// The builder of a shape's geometry placed in <paramref name="bounds"/>: a free-form's own paths (scaled to the
+        /// bounds), or the outline of the shape's rectangle.
+        /// </summary>
+        public static FreeFormBuilder FromShape(Shape shape, Rectangle bounds, bool flip, bool rightToLeft)
+        {
+            var kept = shape?.Geometry;
+            FreeFormBuilder builder;
+            if (kept != null && kept.PathCount > 0)
+            {
+                builder = kept.Clone();
+                var from = kept.ShapeBounds;
+                double sx = from.Width > 0 ? bounds.Width / from.Width : 1, sy = from.Height > 0 ? bounds.Height / from.Height : 1;
+                builder.Transform(p => new Point(bounds.X + (p.X - from.X) * sx, bounds.Y + (p.Y - from.Y) * sy));
+            }
+            else
+            {
+                builder = new FreeFormBuilder(shape?.WorksheetDrawing, EditingType.Corner, bounds.Left, bounds.Top);
+                builder.AddNodes(SegmentType.Line, EditingType.Corner, bounds.Right, bounds.Top, double.NaN, double.NaN, double.NaN, double.NaN);
+                builder.AddNodes(SegmentType.Line, EditingType.Corner, bounds.Right, bounds.Bottom, double.NaN, double.NaN, double.NaN, double.NaN);
+                builder.AddNodes(SegmentType.Line, EditingType.Corner, bounds.Left, bounds.Bottom, double.NaN, double.NaN, double.NaN, double.NaN);
+                builder.Close();
+            }
+            if (flip && shape != null)
+            {
+                double cx = bounds.X + bounds.Width / 2, cy = bounds.Y + bounds.Height / 2;
+                bool h = shape.HorizontalFlip ^ rightToLeft, v = shape.VerticalFlip;
+                builder.Transform(p => new Point(h ? 2 * cx - p.X : p.X, v ? 2 * cy - p.Y : p.Y));
+            }
+            return builder;
+        }
+
+        /// <summary>
+        /// Makes the paths a free-form shape (or gives them to <paramref name="shape"/>): anchored over the paths'
+        /// bounds, on the drawing of <see cref="Shapes"/> when it is new.
+        /// </summary>
+        public Shape ConvertToShape(Shape shape, bool displayFormulas, bool add, bool select)
+        {
+            var drawing = shape?.WorksheetDrawing ?? Shapes as WorksheetDrawing;
+            if (drawing == null) return shape;
+            var bounds = ShapeBounds;
+            if (shape == null)
+                shape = new Shape(drawing, ShapeType.FreeForm);
+            if (displayFormulas) bounds = new Rectangle(bounds.Left / 2, bounds.Top, bounds.Right / 2, bounds.Bottom);
+            var rect = bounds;
+            shape.Geometry = Clone();
+            drawing.UpdateDrawingObjectAnchorPoints(shape, ref rect);
+            if (add && !drawing.Contains(shape)) drawing.Add(shape);
+            if (select) shape.Select(false);
+            return shape;
+        }
+
+        private void Apply(ref Shape shape, bool keepBounds)
+        {
+            if (shape == null) return;
+            shape.Geometry = Clone();
+            if (!keepBounds && shape.WorksheetDrawing != null && shape.Parent == null)
+            {
+                var rect = ShapeBounds;
+                shape.WorksheetDrawing.UpdateDrawingObjectAnchorPoints(shape, ref rect);
+            }
+        }
+
+        private void Transform(Func<Point, Point> f)
+        {
+            for (int p = 0; p < paths.Count; p++)
+                for (int i = 0; i < paths[p].Count; i++)
+                {
+                    var n = paths[p][i];
+                    paths[p][i] = new FreeFormNode(n.PathIndex, n.NodeIndex, f(n.Location), n.SegmentType, n.EditingType,
+                        n.Control1.HasValue ? f(n.Control1.Value) : (Point?)null, n.Control2.HasValue ? f(n.Control2.Value) : (Point?)null, n.IsClosedNode);
+                }
+        }
+
+        private void Renumber(int p)
+        {
+            var path = paths[p];
+            for (int i = 0; i < path.Count; i++)
+            {
+                var n = path[i];
+                if (n.PathIndex != p || n.NodeIndex != i)
+                    path[i] = new FreeFormNode(p, i, n.Location, n.SegmentType, n.EditingType, n.Control1, n.Control2, n.IsClosedNode);
+            }
+        }
+    }
+}

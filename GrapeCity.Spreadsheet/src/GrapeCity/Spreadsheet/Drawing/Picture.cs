@@ -1,0 +1,31 @@
+using GrapeCity.Drawing;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>
+    /// A picture on a sheet: its image and the image's settings (size, crop from each side in pixels of the image,
+    /// brightness, contrast, colour type), kept in the same holder header and footer pictures use.
+    /// </summary>
+    public class Picture : Shape, IPicture
+    {
+        public Picture(WorksheetDrawing drawing)
+            : base(drawing, ShapeType.Picture)
+        {
+            LockAspectRatio = true;
+        }
+
+        public IGraphic Graphic { get; } = new Printing.HeaderFooterPicture();
+
+        /// <summary>The image as a brush (filling the picture's rectangle), or null without an image.</summary>
+        public ImageBrush PictureBrush => Picture == null ? null : new ImageBrush(new System.IO.MemoryStream(Picture));
+
+        /// <summary>The share of the image (0..1) cut away on each side.</summary>
+        internal double CropLeft => Graphic.Width > 0 ? Graphic.CropLeft / (double)Graphic.Width : 0;
+
+        internal double CropRight => Graphic.Width > 0 ? Graphic.CropRight / (double)Graphic.Width : 0;
+
+        internal double CropTop => Graphic.Height > 0 ? Graphic.CropTop / (double)Graphic.Height : 0;
+
+        internal double CropBottom => Graphic.Height > 0 ? Graphic.CropBottom / (double)Graphic.Height : 0;
+    }
+}

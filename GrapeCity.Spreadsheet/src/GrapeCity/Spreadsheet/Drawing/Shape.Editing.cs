@@ -1,0 +1,134 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Drawing;
+using GrapeCity.Spreadsheet.API.Drawing;
+
+namespace GrapeCity.Spreadsheet.Drawing
+{
+    /// <summary>What the shape editor asks of a shape: how it may be moved, sized, rotated, selected and edited, its fill and outline.</summary>
+    public partial class Shape
+    {
+        /// <summary>The fill the shape paints with; <see cref="Brush.Group"/> takes the fill of its group; null = none set.</summary>
+        public Brush Brush { get; set; }
+
+        /// <summary>The outline the shape paints with; <see cref="Pen.GroupPen"/> takes the outline of its group; null = none set.</summary>
+        public Pen Pen { get; set; }
+
+        /// <summary>The paths of a free-form shape (its points, relative to the sheet), or null for a preset shape.</summary>
+        public FreeFormBuilder Geometry { get; set; }
+
+        /// <summary>The fill that paints: the shape's own, or the nearest group's for a shape that takes its group's fill.</summary>
+        public Brush GetInheritedBrush()
+        {
+            var brush = Brush;
+            for (var parent = Parent as Shape; brush == Brush.Group && parent != null; parent = parent.Parent as Shape)
+                brush = parent.Brush;
+            return brush == Brush.Group ? null : brush;
+        }
+
+        /// <summary>The directions the shape may be sized in (a note box and a connector only as a whole, a form control too).</summary>
+        public virtual SizeAdjustmentDirection CanSize => SizeAdjustmentDirection.Horizontal | SizeAdjustmentDirection.Vertical;
+
+        /// <summary>How the shape may be moved (freely; a shape in a chart sheet's chart only inside the chart).</summary>
+        public virtual Moving CanMove => Moving.Free;
+
+        /// <summary>True for shapes that turn: not note boxes, charts or form controls.</summary>
+        public virtual bool CanRotate => !(this is CellNote) && !(this is GraphicFrame) && !(this is FormControls.ControlShape);
+
+        /// <summary>True when the shape may be selected with others (a note box is selected alone).</summary>
+        public bool CanMultipleSelect => !(this is CellNote);
+
+        /// <summary>True when the shape's text can be edited, false when it is locked; null when the shape has no text.</summary>
+        public bool? CanEditText => IsSupportedText() && !(this is GroupShape) ? !(LockedText && WorksheetDrawing?.Worksheet.ProtectionMode == ProtectionMode.Sheet) : (bool?)null;
+
+        /// <summary>True for shapes whose points can be edited (preset and free-form shapes, not pictures, groups, charts, notes or controls).</summary>
+        public bool CanEditPoints => !(this is Picture || this is GroupShape || this is GraphicFrame || this is CellNote || this is ConnectionShape || this is FormControls.ControlShape);
+
+        /// <summary>True when the shape can be cut or copied to the clipboard (a note box cannot).</summary>
+        public bool IsClipboardSupport() => !(this is CellNote);
+
+        /// <summary>True when a click runs something (the shape's hyperlink) instead of selecting the shape.</summary>
+        public bool IsAssignedAction() => Hyperlink != null;
+
+        /// <summary>True when the user interacts with the shape while it is selected (a form control is edited as a shape then).</summary>
+        public bool IsSelectedInteractionSupported => !(this is FormControls.ControlShape);
+
+        /// <summary>True while the shape is edited (text, points, crop...).</summary>
+        public bool IsEditing => IsEditingText || (WorksheetDrawing?.ShapeEditingData?.Shape == this);
+
+        /// <summary>Starts editing the points of the shape: its geometry goes to the editing state as a builder.</summary>
+        public void EditPoints()
+        {
+            var drawing = Root.WorksheetDrawing;
+            if (drawing == null || !CanEditPoints) return;
+            drawing.StartAction(new[] { this }, ShapeEditingData.ShapeEditingType.EditPoints);
+            drawing.ShapeEditingData.Builder = FreeFormBuilder.FromShape(this, Bounds, false, false);
+        }
+
+        /// <summary>Turns the shape to <paramref name="rotation"/> degrees (kept in [0, 360)); with <paramref name="notify"/> the sheet repaints it.</summary>
+        public void SetRotation(double rotation, bool notify, bool displayFormulas, bool rightToLeft, bool keepChildren)
+        {
+            Rotation = GeometryHelper.ToPositiveDegree(rotation);
+            if (notify) WorksheetDrawing?.Worksheet.WorkbookSet?.UIManager?.NotifyShapeChanged(WorksheetDrawing.Worksheet, new ShapeEventArgs(this, ShapeChangeType.ShapeUpdated));
+        }
+
+        /// <summary>The connectors joined to the shape at either end.</summary>
+        public IReadonlyArray<ConnectionShape> Connectors
+        {
+            get
+            {
+                var drawing = Root.WorksheetDrawing;
+                var list = drawing == null ? new List<ConnectionShape>()
+                    : drawing.OfType<ConnectionShape>().Where(c => c.BeginConnectedShape == this || c.EndConnectedShape == this).ToList();
+                return new ConnectorArray(list);
+            }
+        }
+
+        /// <summary>
+        /// Where a connection site of the shape lies in <paramref name="bounds"/>: 0 top, 1 left, 2 bottom, 3 right
+        /// (the middles of the sides), turned with the shape when <paramref name="applyRotation"/>.
+        /// </summary>
+        public Point GetConnectionSiteLocation(int site, Rectangle bounds, bool applyRotation)
+        {
+            double cx = bounds.X + bounds.Width / 2, cy = bounds.Y + bounds.Height / 2;
+            Point p;
+            switch (((site % 4) + 4) % 4)
+            {
+                case 0: p = new Point(cx, bounds.Top); break;
+                case 1: p = new Point(bounds.Left, cy); break;
+                case 2: p = new Point(cx, bounds.Bottom); break;
+                default: p = new Point(bounds.Right, cy); break;
+            }
+            if (HorizontalFlip) p = new Point(2 * cx - p.X, p.Y);
+            if (VerticalFlip) p = new Point(p.X, 2 * cy - p.Y);
+            return applyRotation && Rotation != 0 ? GeometryHelper.Rotate(new Point(cx, cy), p, GeometryHelper.ToRadians(Rotation)) : p;
+        }
+
+        /// <summary>The shapes that show a selection frame for this one: the selected shapes of a group, or the shape itself.</summary>
+        public Shape[] GetSelectionShapes()
+        {
+            if (this is GroupShape g)
+            {
+                var children = g.Items.Where(s => s.Selected).ToArray();
+                if (children.Length > 0) return children;
+            }
+            return new[] { this };
+        }
+
+        private sealed class ConnectorArray : IReadonlyArray<ConnectionShape>
+        {
+            private readonly List<ConnectionShape> items;
+
+            internal ConnectorArray(List<ConnectionShape> items) { this.items = items; }
+
+            public int Length => items.Count;
+
+            public ConnectionShape this[int index] => items[index];
+
+            public IEnumerator<ConnectionShape> GetEnumerator() => items.GetEnumerator();
+
+            IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+    }
+}

@@ -25,6 +25,10 @@ namespace FarPoint.Win.Spread.CellType
 		private int maxLen = 255;
 		private char passwordChar;
 		private bool acceptsReturn ;
+		// The combo button theme of the drop-down button, made on first paint.
+		private VisualStyleTheme theme;
+		// 046 cell types keep no extra character spacing: -1 measures and draws the text unspaced.
+		private const int TextAdjustmentSpacing = -1;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="TextCellType"/> class.
@@ -87,12 +91,9 @@ namespace FarPoint.Win.Spread.CellType
 		public TextCellType(TextCellType src)
 		{
 			this.StringTrim = src.StringTrim;
-			this.m_textAlignHorizontal = ((EditBaseCellType) src).m_textAlignHorizontal;
-			this.m_textAlignVertical = src.m_textAlignVertical; 
 			this.TextOrientation = src.TextOrientation;
-			this.wordWrap = src.wordWrap;
-			this.shrinkToFit = src.shrinkToFit;
-			this.shrinkTextIterations = src.shrinkTextIterations;
+			this.WordWrap = src.WordWrap;
+			this.ShrinkToFit = src.ShrinkToFit;
 			this.BackgroundImage = src.BackgroundImage;
 			this.AcceptsArrowKeys = src.AcceptsArrowKeys;
 			this.enumeratedType = src.enumeratedType;
@@ -101,17 +102,15 @@ namespace FarPoint.Win.Spread.CellType
 			// sub editor.
 			if (src.subEditor is ICloneable)
 			{
-				this.subEditor = (FarPoint.Win.Spread.ISubEditor) ((ICloneable) src.subEditor).Clone();
-				this.isDefaultSubEditor = false;
+				this.subEditor = (ISubEditor) ((ICloneable) src.subEditor).Clone();
+				this.ownsSubEditor = false;
 			}
 			this.TextRotationAngle = src.TextRotationAngle;
-			this.DrawAdjustButton = src.DrawAdjustButton;
-			this.textIndent = src.textIndent;
+			this.DropDownButton = src.DropDownButton;
 
 			this.ReadOnly = src.ReadOnly;
 			this.Static = src.Static;
 			this.NullDisplay = src.NullDisplay;
-			this.spaceBetweenTextAndAdjustButton = src.spaceBetweenTextAndAdjustButton;
 			this.AutoCompleteMode = src.AutoCompleteMode;
 			this.AutoCompleteSource = src.AutoCompleteSource;
 			this.AutoCompleteCustomSource = src.AutoCompleteCustomSource;
@@ -594,7 +593,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				// Loading a value into the editor is not a user edit, so the dirty flag is reset
 				// afterwards.
-				editor.SetDirty(false);
+				editor.SetDirtyState(false);
 			}
 		}
 
@@ -694,9 +693,9 @@ namespace FarPoint.Win.Spread.CellType
 		
 		protected void GetTextRectangle(System.Drawing.Graphics g, System.Drawing.Rectangle r, System.Drawing.Font f, Appearance appearance, ref System.Drawing.Rectangle rText, string paintString)
 		{
-			HorizontalAlignment halign = this.ToHorizontalAlignment(appearance.HorizontalAlignment);
-			VerticalAlignment valign = this.ToVerticalAlignment(appearance.VerticalAlignment);
-			FarPoint.Win.Text.DrawTextArgs dargs = new FarPoint.Win.Text.DrawTextArgs(g, paintString, f, System.Drawing.Color.Empty, r, appearance.skipSerialize ? -1: TextAdjustmentSpacing)
+			HorizontalAlignment halign = this.ToHorizontalAlignment2(appearance.HorizontalAlignment);
+			VerticalAlignment valign = this.ToVerticalAlignment2(appearance.VerticalAlignment);
+			FarPoint.Win.Text.DrawTextArgs dargs = new FarPoint.Win.Text.DrawTextArgs(g, paintString, f, System.Drawing.Color.Empty, r, appearance.IsInitialized ? -1: TextAdjustmentSpacing)
 				{
 					HorizontalAlignment = halign, VerticalAlignment = valign, TextOrientation = this.TextOrientation, WordWrap = WordWrap, Multiline = this.Multiline,
 					HotkeyPrefix = this.hotkeyPrefix, StringTrimming = this.StringTrim, RotationAngle = this.TextRotationAngle, TextIndent = appearance.TextIndent, RightToLeft = appearance.RightToLeft
@@ -757,13 +756,13 @@ namespace FarPoint.Win.Spread.CellType
 			{
                 value = richValue.GetValue(null, false); // no need of multilevel check. No chance IRichValue.Value will be IRichValue
 
-                GrapeCity.Spreadsheet.Workbook workbook = appearance.workbook;
+                GrapeCity.Spreadsheet.Workbook workbook = appearance.SpreadWorkbook;
                 // The details icon is drawn only when calc feature flag 0x8 is set, the sheet is
                 // file-protected, the text is not rotated and the value has image data.
                 // DrawDetailsIcon can shrink r.
                 if( workbook != null && 
 					((int)workbook.WorkbookSet.CalculationEngine.CalcFeatures & 0x00000008) != 0 && 
-					workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.File &&
+					workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.Sheet &&
 					this.TextRotationAngle==0 && 
 					UniversalCellType.HasImageData(richValue))
                 {
@@ -827,11 +826,11 @@ namespace FarPoint.Win.Spread.CellType
 
 			
 			// Default alignments are resolved from the value and written back into the appearance.
-			if (appearance.HorizontalAlignment == FarPoint.Win.Spread.CellHorizontalAlignment.Default)
+			if (appearance.HorizontalAlignment == FarPoint.Win.Spread.CellHorizontalAlignment.General)
 			{
 				appearance.HorizontalAlignment = this.GetHorizontalAlignment(value);
 			}
-			if (appearance.VerticalAlignment == FarPoint.Win.Spread.CellVerticalAlignment.Default)
+			if (appearance.VerticalAlignment == FarPoint.Win.Spread.CellVerticalAlignment.General)
 			{
 				appearance.VerticalAlignment = this.GetVerticalAlignment(value);
 			}
@@ -862,7 +861,7 @@ namespace FarPoint.Win.Spread.CellType
 				g.FillRectangle(aBrush, RectangleClamp.ClampRectangle(r));
 			}
 
-			r = BaseCellType.ApplyCellPadding(appearance.CellPadding, r, zoomFactor);
+			r = BaseCellType.GetInnerRectangle(appearance.CellPadding, r, zoomFactor);
 
 			// Padding can consume the whole cell; only the background is painted in that case.
 			if (r == System.Drawing.Rectangle.Empty)
@@ -872,14 +871,14 @@ namespace FarPoint.Win.Spread.CellType
 			}
 			textR = new System.Drawing.Rectangle(r.X, r.Y, r.Width, r.Height);
 
-			if (DrawAdjustButton)
+			if (DropDownButton)
 			{
 				System.Drawing.Rectangle adjR;
 				using(System.Drawing.Bitmap b =  new System.Drawing.Bitmap(1,1))
 					using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(b))
 						iSecondaryButtonWidth = appearance.DrawSecondaryButton ? (int)((System.Windows.Forms.SystemInformation.VerticalScrollBarWidth * zoomFactor) * 96 / graphics.DpiX) : 0;
 
-				if (m_rtlButtonAlign==FarPoint.Win.Spread.CellType.ButtonAlign.Right)
+				if (m_rtlButtonAlign==FarPoint.Win.ButtonAlign.Right)
 				{
 					adjR = new System.Drawing.Rectangle(r.Left, r.Top, r.Width - iSecondaryButtonWidth, r.Height);
 					textR = new System.Drawing.Rectangle(r.Left, r.Top, r.Width - iSecondaryButtonWidth, r.Height);
@@ -905,7 +904,7 @@ namespace FarPoint.Win.Spread.CellType
 				{
 					System.Drawing.Rectangle secButtonR;
 
-					if (m_rtlButtonAlign==FarPoint.Win.Spread.CellType.ButtonAlign.Right)
+					if (m_rtlButtonAlign==FarPoint.Win.ButtonAlign.Right)
 					{
 						secButtonR = new System.Drawing.Rectangle(r.Left + r.Width - iSecondaryButtonWidth, r.Top, iSecondaryButtonWidth, r.Height);
 					}
@@ -1053,8 +1052,8 @@ namespace FarPoint.Win.Spread.CellType
 					f = FontScaler.Scale(f, zoomFactor);
 				}
 
-                HorizontalAlignment halign = this.ToHorizontalAlignment(appearance.HorizontalAlignment);
-                VerticalAlignment valign = this.ToVerticalAlignment(appearance.VerticalAlignment);
+                HorizontalAlignment halign = this.ToHorizontalAlignment2(appearance.HorizontalAlignment);
+                VerticalAlignment valign = this.ToVerticalAlignment2(appearance.VerticalAlignment);
 
 				bool isNewF = false;
 				if(textR.Width > 0 && textR.Height > 0)  // need not continue beyond this point if width <= 0 || height <=0
@@ -1072,14 +1071,14 @@ namespace FarPoint.Win.Spread.CellType
 					// When formulas are displayed, rotation is ignored, so formula text is always
 					// drawn horizontally.
 					double angle = appearance.DisplayFormulas ? 0 : TextRotationAngle;
-					int iSpace = (int) Math.Ceiling(appearance.skipSerialize ? -1: TextAdjustmentSpacing >= 0 ? TextAdjustmentSpacing*zoomFactor: -1f);
+					int iSpace = (int) Math.Ceiling(appearance.IsInitialized ? -1: TextAdjustmentSpacing >= 0 ? TextAdjustmentSpacing*zoomFactor: -1f);
 
 					// Shrink-to-fit runs only for single-line, unwrapped, untrimmed text with no
 					// gap reserved for the adjust button, because TextFitter only handles that
 					// layout.
-					if (ShrinkToFit && !WordWrap && !multiline && spaceBetweenTextAndAdjustButton == 0 && StringTrim == System.Drawing.StringTrimming.None) 
+					if (ShrinkToFit && !WordWrap && !multiline && StringTrim == System.Drawing.StringTrimming.None) 
 					{
-							isNewF = TextFitter.FitText(g, f, paintString, textR, out fontHeight, halign, valign, TextOrientation, angle, WordWrap, appearance.TextIndent, appearance.RightToLeft, iSpace);
+							isNewF = TextFitHelper.FitText(g, f, paintString, textR, out fontHeight, halign, valign, TextOrientation, angle, WordWrap, appearance.TextIndent, appearance.RightToLeft);
 
 						    if (isNewF)
 						    {
@@ -1105,7 +1104,7 @@ namespace FarPoint.Win.Spread.CellType
 					System.Drawing.StringTrimming trim = StringTrim;
 					// Trimming is turned off for workbook-bound cells drawn with GDI text
 					// rendering; in every other case StringTrim is used as set.
-					if (appearance.isWorkbookBound && FarPoint.Win.Text.TextHelper.UseGDITextRendering)  
+					if (appearance.IsRowSelectorVisible && FarPoint.Win.Text.TextHelper.UseGDITextRendering)  
 					{
 						trim = System.Drawing.StringTrimming.None;
 					}
@@ -1165,7 +1164,7 @@ namespace FarPoint.Win.Spread.CellType
 		/// <returns>The System.Drawing.Size preferrred size of the cell.</returns>
 		public override System.Drawing.Size GetPreferredSize(System.Drawing.Graphics g, System.Drawing.Size size, Appearance appearance, object value, float zoomFactor)
 		{
-			if (DrawAdjustButton && appearance.DrawSecondaryButton)
+			if (DropDownButton && appearance.DrawSecondaryButton)
 			{
 				// The button width is removed before measuring so the text fits the remaining
 				// space, and it is added back afterwards. Math.Max keeps the width from going
@@ -1173,7 +1172,7 @@ namespace FarPoint.Win.Spread.CellType
 				size.Width = Math.Max(0, size.Width - (int) (System.Windows.Forms.SystemInformation.VerticalScrollBarWidth * zoomFactor * 96 / FarPoint.Win.DPISupporting.DPIUtils.CurrentDPI.Width));
 			}
 
-			System.Drawing.Rectangle r = BaseCellType.ApplyCellPaddingCore(appearance.CellPadding, new System.Drawing.Rectangle(System.Drawing.Point.Empty, size), zoomFactor, false);
+			System.Drawing.Rectangle r = BaseCellType.GetPaddedRectangle(appearance.CellPadding, new System.Drawing.Rectangle(System.Drawing.Point.Empty, size), zoomFactor, false);
 
 			size = r.Size;
 
@@ -1203,15 +1202,15 @@ namespace FarPoint.Win.Spread.CellType
 				f = FontScaler.Scale(f, zoomFactor);
 			}
 			
-            HorizontalAlignment halign = this.ToHorizontalAlignment(appearance.HorizontalAlignment);
-            VerticalAlignment valign = this.ToVerticalAlignment(appearance.VerticalAlignment);
+            HorizontalAlignment halign = this.ToHorizontalAlignment2(appearance.HorizontalAlignment);
+            VerticalAlignment valign = this.ToVerticalAlignment2(appearance.VerticalAlignment);
 
 			System.Drawing.SizeF sf;
-			FarPoint.Win.Text.DrawTextArgs dargs = new FarPoint.Win.Text.DrawTextArgs(g, val, f, System.Drawing.Color.Empty, new System.Drawing.RectangleF(0, 0, size.Width, size.Height), (int)Math.Ceiling(appearance.skipSerialize ? -1: TextAdjustmentSpacing >= 0 ? TextAdjustmentSpacing*zoomFactor: -1f))
+			FarPoint.Win.Text.DrawTextArgs dargs = new FarPoint.Win.Text.DrawTextArgs(g, val, f, System.Drawing.Color.Empty, new System.Drawing.RectangleF(0, 0, size.Width, size.Height), (int)Math.Ceiling(appearance.IsInitialized ? -1: TextAdjustmentSpacing >= 0 ? TextAdjustmentSpacing*zoomFactor: -1f))
 		    {
 			    HorizontalAlignment = halign, VerticalAlignment = valign, TextOrientation = this.TextOrientation, WordWrap = WordWrap, Multiline = this.multiline,
                 HotkeyPrefix = this.hotkeyPrefix, RotationAngle = this.GetCustomRotationAngle(), TextIndent = appearance.TextIndent, RightToLeft = appearance.RightToLeft,
-                GetPreferredSizeDirection = appearance.SizeDirection
+                GetPreferredSizeDirection = appearance.AutoSizeDirection
 		    };
 			sf = FarPoint.Win.Text.TextHelper.Measure(dargs);
 
@@ -1219,10 +1218,10 @@ namespace FarPoint.Win.Spread.CellType
 			
 			if (richValue !=null)
 			{
-                GrapeCity.Spreadsheet.Workbook workbook = appearance.workbook;
+                GrapeCity.Spreadsheet.Workbook workbook = appearance.SpreadWorkbook;
                 if (workbook != null && 
 					((int)workbook.WorkbookSet.CalculationEngine.CalcFeatures & 0x00000008) != 0 &&
-					workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.File &&
+					workbook.ActiveSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.Sheet &&
 					this.TextRotationAngle==0)
                 {
                     GrapeCity.Spreadsheet.IMedia media = richValue as GrapeCity.Spreadsheet.IMedia;
@@ -1238,7 +1237,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				f.Dispose();
 			}
-			if (DrawAdjustButton && appearance.DrawSecondaryButton)
+			if (DropDownButton && appearance.DrawSecondaryButton)
 			{
 				size.Width = size.Width + (int) (System.Windows.Forms.SystemInformation.VerticalScrollBarWidth * zoomFactor * 96 / FarPoint.Win.DPISupporting.DPIUtils.CurrentDPI.Width);
 				// With a button, the height is at least the scroll bar arrow height, scaled the
@@ -1246,7 +1245,7 @@ namespace FarPoint.Win.Spread.CellType
 				size.Height = (int)(Math.Max((System.Windows.Forms.SystemInformation.VerticalScrollBarArrowHeight * zoomFactor * 96) / FarPoint.Win.DPISupporting.DPIUtils.CurrentDPI.Height, size.Height));
 			}
 
-			size = BaseCellType.AddCellPaddingToSize(size, appearance.CellPadding, zoomFactor);
+			size = BaseCellType.GetSizeWithPadding(size, appearance.CellPadding, zoomFactor);
 			return size;
 		}
 

@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread.CellType
     /// here too, so that the editor is set up the same way for all of them.</para>
     /// </remarks>
     [Serializable]
-    public abstract class EditBaseCellType : BaseCellType, ISerializeSupport, ISerializable, IReadOnlySupport, IStaticSupport, IWordWrapSupport, IShrinkToFitSupport, ITextOrientationSupport
+    public abstract class EditBaseCellType : BaseCellType, ISerializeSupport, ISerializable, IReadOnlySupport, IStaticSupport, IWordWrapSupport, IShrinkToFitSupport, ITextOrientationSupport, IRenderAlignment
     {
         private static Font defaultFont;
 
@@ -536,6 +536,23 @@ namespace FarPoint.Win.Spread.CellType
             args.TextIndent = appearance.TextIndent;
             args.RightToLeft = appearance.RightToLeft;
             return args;
+        }
+
+        /// <summary>
+        /// The alignment a General cell takes from its value: numbers and dates to the right,
+        /// everything else to the left (the rule CreateTextArgs paints with).
+        /// </summary>
+        public virtual CellHorizontalAlignment GetHorizontalAlignment(object value)
+        {
+            return IsNumeric(value) || value is DateTime ? CellHorizontalAlignment.Right : CellHorizontalAlignment.Left;
+        }
+
+        /// <summary>
+        /// General vertical alignment paints at the top (ToVerticalAlignment2), whatever the value.
+        /// </summary>
+        public virtual CellVerticalAlignment GetVerticalAlignment(object value)
+        {
+            return CellVerticalAlignment.Top;
         }
 
         /// <summary>

@@ -42,4 +42,13 @@ internal sealed class AutoTextSettings : SpreadWorksheet
 
     /// <summary>The layout of the area as the grid keeps it.</summary>
     public SpreadWinLayoutManager WinLayoutManager => LayoutManager as SpreadWinLayoutManager;
+
+    /// <summary>
+    /// Gives the area the grid's default named style of its kind (the row header its own, the column
+    /// header and footer the column header's), for workbooks whose styles are kept flat.
+    /// </summary>
+    internal void InitDefaultStyle()
+    {
+        SetStyleName(-1, -1, SubType == WorksheetSubType.RowHeader ? "RowHeaderDefault" : "ColumnHeaderDefault");
+    }
 }

@@ -980,7 +980,7 @@ internal class ExcelFileOperations
                 if (spread != null)
                 {
                     var context = new ExportContextImpl(null, saveFlags, passwordExtractor, !spread.Features.EnhancedShapeEngine);
-                    context._i = spread;
+                    context.spread = spread;
                     // PreferTextOnExport is applied only when it is set and the Style behavior is
                     // not.
                     if ((spread.LegacyBehaviors & (LegacyBehaviors.Style | LegacyBehaviors.PreferTextOnExport)) == LegacyBehaviors.PreferTextOnExport)
@@ -996,8 +996,8 @@ internal class ExcelFileOperations
                 else if (sheetView != null && sheetView.RalraNo != null)
                 {
                     var context = new ExportContextImpl(null, saveFlags, passwordExtractor, !spread.Features.EnhancedShapeEngine);
-                    context._i = sheetView.RalraNo;
-                    if ((context._i.LegacyBehaviors & (LegacyBehaviors.Style | LegacyBehaviors.PreferTextOnExport)) == LegacyBehaviors.PreferTextOnExport)
+                    context.spread = sheetView.RalraNo;
+                    if ((context.spread.LegacyBehaviors & (LegacyBehaviors.Style | LegacyBehaviors.PreferTextOnExport)) == LegacyBehaviors.PreferTextOnExport)
                         context.Options |= ExportOptions.PreferTextOnExport;
 
                     if ((saveFlags & (ExcelSaveFlags.MemoryFootPrintSaving | ExcelSaveFlags.EnablePerformanceMemorySavingMode)) == (ExcelSaveFlags.MemoryFootPrintSaving | ExcelSaveFlags.EnablePerformanceMemorySavingMode))

@@ -32,7 +32,7 @@ using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 using TableStyle = GrapeCity.Spreadsheet.TableStyle;
 using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
-internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>, NamedObjectCollection<Workbook, WorkbookSet>.IItem, IWorkbook
+internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>, IWorkbook
 {
     private const int DefaultRowHeight = 20;
     private const int DefaultColumnWidth = 60;
@@ -347,21 +347,21 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         // control supplies styles unless its legacy value behavior is set.
         if (spread != null && (spread.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
         {
-            for (var count = spread.SheetCount, i = 0; i < count; ++i)
+            for (int count = spread.SheetCount, i = 0; i < count; ++i)
             {
                 CopyChildNamedStyles(spread.Sheets[i]);
             }
         }
         else if (base.Sheets.Count > 0)
         {
-            for (var count = base.Sheets.Count, k = 0; k < count; ++k)
+            for (int count = base.Sheets.Count, k = 0; k < count; ++k)
             {
                 SpreadWorksheet2 sheet = base.Sheets[k] as SpreadWorksheet2;
                 if (sheet != null && sheet.SheetView != null)
                 {
                     RalraNo owner = sheet.SheetView.RalraNo;
                     spread = owner;
-                    if (owner != null && (spread.LegacyBehaviors & LegacyBehaviors.Value) == LegacyBehaviors.None)
+                    if (owner != null && (spread.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
                     {
                         base.CopyNamedStyles(sheet.SheetView.Worksheet.WorkbookImpl);
                     }
@@ -514,7 +514,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         // view. The previous flag is restored afterwards, so nested calls keep working.
         var previous = suppressSheetEvents;
         suppressSheetEvents = true;
-        var sheet = ((IWorkbook)this).Worksheets.Add(name, index) as SpreadWorksheet2;
+        var sheet = base.CreateWorksheet(name, type, index) as SpreadWorksheet2;
         suppressSheetEvents = previous;
         if (sheet != null)
         {
@@ -522,15 +522,15 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             sheet.Protect(DefaultSheetLocks, null);
             var flatten = IsFlattenStyleMode();
             var header = sheet.RowHeader as AutoTextSettings;
-            header.p_b.Reset(20, 31, false, false, false);
+            header.WinLayoutManager.Reset(20, 31, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
             header = sheet.ColumnHeader as AutoTextSettings;
-            header.p_b.Reset(20, 60, false, false, false);
+            header.WinLayoutManager.Reset(20, 60, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
             header = sheet.ColumnFooter as AutoTextSettings;
-            header.p_b.Reset(20, 60, false, false, false);
+            header.WinLayoutManager.Reset(20, 60, false, false, false);
             if (flatten)
                 header.InitDefaultStyle();
         }
@@ -562,19 +562,19 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             sheet.SetSize(rowCount, columnCount);
             sheet.Protect(DefaultSheetLocks, null);
             var header = sheet.RowHeader as AutoTextSettings;
-            header.p_b.Reset(20, 31, false, false, true);
+            header.WinLayoutManager.Reset(20, 31, false, false, true);
             if (flatten)
                 header.InitDefaultStyle();
             if (rowHeaderColumnCount != -1)
                 header.ColumnCount = rowHeaderColumnCount;
             header = sheet.ColumnHeader as AutoTextSettings;
-            header.p_b.Reset(20, 60, false, false, true);
+            header.WinLayoutManager.Reset(20, 60, false, false, true);
             if (columnHeaderRowCount != -1)
                 header.RowCount = columnHeaderRowCount;
             if (flatten)
                 header.InitDefaultStyle();
             header = sheet.ColumnFooter as AutoTextSettings;
-            header.p_b.Reset(20, 60, false, false, true);
+            header.WinLayoutManager.Reset(20, 60, false, false, true);
             if (columnFooterRowCount != -1)
                 header.RowCount = columnFooterRowCount;
             if (flatten)
@@ -671,7 +671,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     internal SpreadWorkbookImpl(CustomWorkbookSet primaryObserver, bool isXlsxMode)
         : base(primaryObserver, isXlsxMode)
     {
-        legacyBehaviors = isXlsxMode ? LegacyBehaviors.NewSpread : LegacyBehaviors.None;
+        legacyBehaviors = isXlsxMode ? LegacyBehaviors.All : LegacyBehaviors.None;
         ((IExtensibleObject<Workbook>)this).Extensions.Add(this);
     }
 
@@ -682,37 +682,37 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
     internal override bool Export_IsDataOnly(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.DataOnly) == ExcelSaveFlags.DataOnly;
     }
 
     internal override bool Export_IsNoFormula(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.NoFormulas) == ExcelSaveFlags.NoFormulas;
     }
 
     internal override bool Export_IsSaveAsViewed(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.SaveAsViewed) == ExcelSaveFlags.SaveAsViewed;
     }
 
     internal override bool Export_IsAutoRowHeight(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.AutoRowHeight) == ExcelSaveFlags.AutoRowHeight;
     }
 
     internal override bool Export_IsCustomRowHeader(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.SaveCustomRowHeaders) == ExcelSaveFlags.SaveCustomRowHeaders;
     }
 
     internal override bool Export_IsDocumentCaching(ExportContext context)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         return (flags & ExcelSaveFlags.DocumentCaching) == ExcelSaveFlags.DocumentCaching;
     }
 
@@ -720,10 +720,10 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     {
         var parser = new FarPoint.Win.Spread.Model.Parser();
         var names = new Hashtable();
-        var spread = ((ExportContextImpl)context)._i;
+        var spread = ((ExportContextImpl)context).spread;
         var sheets = spread.Sheets;
         var count = sheets.Count;
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         var dataOnly = (flags & ExcelSaveFlags.DataOnly) == ExcelSaveFlags.DataOnly;
         for (var index = 0; index < count; ++index)
         {
@@ -807,7 +807,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 ? new ExportContextImpl(context, ExcelSaveFlags.UseOOXMLFormat, null, enhancedShapeCompatible)
                 : new ExportContextImpl(context, ExcelSaveFlags.UseOOXMLFormat, () => password, enhancedShapeCompatible);
 
-            export._i = spreadControl;
+            export.spread = spreadControl;
             context = export;
         }
 
@@ -821,14 +821,14 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     /// </summary>
     private bool SaveWithSpread(Stream stream, ExportContext context, bool flattenStyles)
     {
-        var flags = ((ExportContextImpl)context).p_a;
+        var flags = ((ExportContextImpl)context).SaveFlags;
         this.saveFlags = flags;
         var exchangeable = (flags & ExcelSaveFlags.Exchangeable) == ExcelSaveFlags.Exchangeable;
         var dataOnly = (flags & ExcelSaveFlags.DataOnly) == ExcelSaveFlags.DataOnly;
         var exportValidation = (flags & ExportValidationFlag) == ExportValidationFlag;
         var saveAsViewed = (flags & ExcelSaveFlags.SaveAsViewed) == ExcelSaveFlags.SaveAsViewed;
         var advancedExport = (flags & AdvancedExportFlag) == AdvancedExportFlag;
-        var spread = ((ExportContextImpl)context)._i;
+        var spread = ((ExportContextImpl)context).spread;
         var sheetViews = spread.Sheets;
         var count = sheetViews.Count;
         int first, end;
@@ -932,10 +932,10 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                         if (!flattenStyles && count > 0)
                         {
                             if ((context.Options & RowHeaderOption) != 0)
-                                AdjustSpanCellStyles(sheet.RowHeader as Worksheet, exchangeable, 1);
+                                AdjustSpanCellStyles(sheet.RowHeader as SpreadWorksheet, exchangeable, 1);
 
                             if ((context.Options & ColumnHeaderOption) != 0)
-                                AdjustSpanCellStyles(sheet.ColumnHeader as Worksheet, exchangeable, 1);
+                                AdjustSpanCellStyles(sheet.ColumnHeader as SpreadWorksheet, exchangeable, 1);
 
                             AdjustSpanCellStyles(sheet, exchangeable, sheet.AlternatingRowCount);
                         }
@@ -1035,7 +1035,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         return result;
     }
 
-    private void AdjustSpanCellStyles(Worksheet ws, bool convertNum, int rowIndex)
+    private void AdjustSpanCellStyles(SpreadWorksheet ws, bool convertNum, int rowIndex)
     {
         GrapeCity.Spreadsheet.Reference[] mergedCells = null;
         if (ws.LayoutManager.FindMergedCell(0, 0, ws.RowCount - 1, ws.ColumnCount - 1, ref mergedCells))
@@ -1067,7 +1067,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         // default flag.
         uint gridColorIndex = 64;
         bool defaultGridColor = true;
-        var gridColor = WorkbookWriter.m_x(view);
+        var gridColor = WorkbookWriter.GetGridLineColor(view);
         if (gridColor != System.Drawing.Color.Empty)
         {
             var colorIndex = ExcelHelper.IndexFromColor(gridColor, 64);
@@ -1186,7 +1186,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
     private bool SaveSheets(ExcelSaveFlags flags, ExportContext context, Stream stream)
     {
-        var spread = ((ExportContextImpl)context)._i;
+        var spread = ((ExportContextImpl)context).spread;
         var sheetViews = spread.Sheets;
         var count = sheetViews.Count;
         var flatten = (spread.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None;
@@ -1551,9 +1551,9 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         ExportContextImpl export = c as ExportContextImpl;
         if (export != null)
         {
-            RalraNo spread = export._i;
+            RalraNo spread = export.spread;
             DocumentCaching caching = spread.Workbook.documentCaching;
-            if ((export.p_a & ExcelSaveFlags.DocumentCaching) != 0 && caching != null)
+            if ((export.SaveFlags & ExcelSaveFlags.DocumentCaching) != 0 && caching != null)
             {
                 a.WriteRaw(caching.fileVersion);
                 a.WriteRaw(caching.fileSharing);
@@ -1566,7 +1566,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         ExportContextImpl export = c as ExportContextImpl;
         if (export != null)
         {
-            if ((export.p_a & ExcelSaveFlags.DocumentCaching) != 0 && documentCaching != null)
+            if ((export.SaveFlags & ExcelSaveFlags.DocumentCaching) != 0 && documentCaching != null)
             {
                 a.WriteRaw(documentCaching.oleSize);
                 a.WriteRaw(documentCaching.customWorkbookViews);
@@ -1584,7 +1584,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         ExportContextImpl export = c as ExportContextImpl;
         if (export != null)
         {
-            if ((export.p_a & ExcelSaveFlags.DocumentCaching) != 0 && documentCaching != null)
+            if ((export.SaveFlags & ExcelSaveFlags.DocumentCaching) != 0 && documentCaching != null)
             {
                 w.WriteRaw(documentCaching.functionGroups);
             }
@@ -1852,7 +1852,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 var header = worksheet.RowHeader as AutoTextSettings;
                 if (header != null)
                 {
-                    header.p_b.Reset(20, 31, false, false, false);
+                    header.WinLayoutManager.Reset(20, 31, false, false, false);
                     if (flatten & initializeStyles)
                         header.InitDefaultStyle();
                 }
@@ -1860,7 +1860,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 header = worksheet.ColumnHeader as AutoTextSettings;
                 if (header != null)
                 {
-                    header.p_b.Reset(20, 60, false, false, false);
+                    header.WinLayoutManager.Reset(20, 60, false, false, false);
                     if (flatten & initializeStyles)
                         header.InitDefaultStyle();
                 }
@@ -1868,7 +1868,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 header = worksheet.ColumnFooter as AutoTextSettings;
                 if (header != null)
                 {
-                    header.p_b.Reset(20, 60, false, false, false);
+                    header.WinLayoutManager.Reset(20, 60, false, false, false);
                     if (flatten & initializeStyles)
                         header.InitDefaultStyle();
                 }
@@ -1965,7 +1965,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 return;
             }
 
-            var spread = ((WorkbookImportContext)importContext).Request.p_e;
+            var spread = ((WorkbookImportContext)importContext).Request.Spread;
             var view = spread.ActiveView;
             var indexes = AttributeIndexes;
             int attributeIndex = -1;
@@ -2338,7 +2338,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                             spread.Tag = OpenXmlHelper.ReadObject(xmlReader);
                             break;
                         case "tabStrip":
-                            var tabStrip = OpenXmlHelper.ReadObject(xmlReader) as TabStrip;
+                            var tabStrip = OpenXmlHelper.ReadObject(xmlReader) as FarPoint.Win.Spread.TabStrip;
                             if (tabStrip == null)
                                 break;
 
@@ -2463,7 +2463,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
                             // The reader is moved onto the color element and then past it.
                             xmlReader.Read();
-                            SchemeColor focusColor = new SchemeColor();
+                            GrapeCity.Core.SchemeColor focusColor = new GrapeCity.Core.SchemeColor();
                             focusColor.Import(xmlReader);
                             spreadControl.DefaultSchemeColor = focusColor;
                             xmlReader.Read();
@@ -2639,12 +2639,12 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("clipboardPasteToFill", "1");
             }
 
-            if (spread.ColumnSplitBoxAlignment != SplitBoxAlignment.Proportional)
+            if (spread.ColumnSplitBoxAlignment != SplitBoxAlignment.Leading)
             {
                 xmlWriter.WriteAttributeString("columnSplitBoxAlignment", ((int)spread.ColumnSplitBoxAlignment).ToString(culture));
             }
 
-            if (spread.ColumnSplitBoxPolicy != SplitBoxPolicy.Floating)
+            if (spread.ColumnSplitBoxPolicy != SplitBoxPolicy.Always)
             {
                 xmlWriter.WriteAttributeString("columnSplitBoxPolicy", ((int)spread.ColumnSplitBoxPolicy).ToString(culture));
             }
@@ -2715,12 +2715,12 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("rangeDragFillMode", ((int)spread.RangeDragFillMode).ToString(culture));
             }
 
-            if (spread.RowSplitBoxAlignment != SplitBoxAlignment.Proportional)
+            if (spread.RowSplitBoxAlignment != SplitBoxAlignment.Leading)
             {
                 xmlWriter.WriteAttributeString("rowSplitBoxAlignment", ((int)spread.RowSplitBoxAlignment).ToString(culture));
             }
 
-            if (spread.RowSplitBoxPolicy != SplitBoxPolicy.Floating)
+            if (spread.RowSplitBoxPolicy != SplitBoxPolicy.Always)
             {
                 xmlWriter.WriteAttributeString("rowSplitBoxPolicy", ((int)spread.RowSplitBoxPolicy).ToString(culture));
             }
@@ -2796,7 +2796,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("cellNoteIndicatorVisible", "0");
             }
 
-            if (spread.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Range)
+            if (spread.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Default)
             {
                 xmlWriter.WriteAttributeString("cellSpanSelectionPolicy", ((int)spread.CellSpanSelectionPolicy).ToString(culture));
             }
@@ -2811,7 +2811,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 xmlWriter.WriteAttributeString("retainSelectionBlock", "0");
             }
 
-            if (spread.ScrollTipPolicy != ScrollTipPolicy.None)
+            if (spread.ScrollTipPolicy != ScrollTipPolicy.Off)
             {
                 xmlWriter.WriteAttributeString("scrollTipPolicy", ((int)spread.ScrollTipPolicy).ToString(culture));
             }
@@ -3105,7 +3105,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
             if (spreadControl.ShouldSerializeFont())
             {
-                OpenXmlHelper.WriteObject(xmlWriter, "Font", spread.Font, context);
+                OpenXmlHelper.WriteObject(xmlWriter, "Font", spread.Font);
             }
 
             if (spread.ShouldSerializeFocusRenderer())
@@ -3259,19 +3259,19 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             if (form != null)
             {
                 const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.InvokeMethod;
-                MethodInfo method = form.GetType().GetMethod(name, flags, new Type[] { typeof(object), typeof(EventArgs) });
+                MethodInfo method = form.GetType().GetMethod(name, flags, null, new Type[] { typeof(object), typeof(EventArgs) }, null);
                 if (method != null)
                 {
                     // Macros are looked up on the form first as handlers taking a sender and
                     // EventArgs, then as parameterless methods. The control may still resolve the
                     // name when neither is found.
-                    macro = method.IsStatic ? method.CreateDelegate<Action<object, EventArgs>>() : method.CreateDelegate<Action<object, EventArgs>>(form);
+                    macro = method.IsStatic ? method.CreateDelegate(typeof(Action<object, EventArgs>)) : method.CreateDelegate(typeof(Action<object, EventArgs>), form);
                 }
                 else
                 {
-                    method = form.GetType().GetMethod(name, flags, Type.EmptyTypes);
+                    method = form.GetType().GetMethod(name, flags, null, Type.EmptyTypes, null);
                     if (method != null)
-                        macro = method.IsStatic ? method.CreateDelegate<System.Action>() : method.CreateDelegate<System.Action>(form);
+                        macro = method.IsStatic ? method.CreateDelegate(typeof(System.Action)) : method.CreateDelegate(typeof(System.Action), form);
                 }
             }
             return spread.ResolveDelegate(name, macro);
@@ -3375,7 +3375,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
     protected override ICellRenderer CreateDefaultPrintRenderer()
     {
-        return new PrintRenderer();
+        return new VisualizerCellRenderer();
     }
 
     internal class ExportCellInfo : IExportExcelCellInfo
@@ -3686,10 +3686,10 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         internal void BuildExportData(ExportContextImpl context)
         {
             var workbook = this.sheetView.Worksheet.WorkbookImpl;
-            var excelExporter = new SpreadExcelExporter(context._i);
+            var excelExporter = new SpreadExcelExporter(context.spread);
             excelExporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
 
-            excelExporter.SaveFlags = context.p_a;
+            excelExporter.SaveFlags = context.SaveFlags;
             excelExporter.IsInitialized = true;
             this.sheetExporter = new SheetExporter(excelExporter, this.sheetView, this.exportRowHeader, this.exportColumnHeader, false, false, false, _exportSheetCornerOnly);
             this.sheetExporter.GetExportColumns();
@@ -3706,7 +3706,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 }
             }
 
-            var spread = context._i;
+            var spread = context.spread;
             var defaultStyle = (StyleInfo)DefaultStyleCollection.DataAreaDefault.Clone();
             if (defaultStyle.Font == null)
                 defaultStyle.Font = spread.Font;

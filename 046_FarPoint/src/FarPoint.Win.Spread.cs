@@ -189,7 +189,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 				side = new ComplexBorderSide(ComplexBorderSideStyle.HairLine, c);
 				break;
 			case 3:
-				side = new ComplexBorderSide(ComplexBorderSideStyle.DashedLine, c);
+				side = new ComplexBorderSide(ComplexBorderSideStyle.Dashed, c);
 				break;
 			case 8:
 				side = new ComplexBorderSide(ComplexBorderSideStyle.MediumDashed, c);
@@ -204,7 +204,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 				side = new ComplexBorderSide(ComplexBorderSideStyle.SlantedDashDot, c);
 				break;
 			case 4:
-				side = new ComplexBorderSide(ComplexBorderSideStyle.DottedLine, c);
+				side = new ComplexBorderSide(ComplexBorderSideStyle.Dotted, c);
 				break;
 			case 11:
 				side = new ComplexBorderSide(ComplexBorderSideStyle.DashDotDot, c);

@@ -657,4 +657,18 @@ internal sealed partial class SpreadWorksheet2
     }
 
     #endregion
+
+    #region used area
+
+    /// <summary>The block from the first cell to the last row and column holding a value or formula; Reference.Empty when none does.</summary>
+    internal Reference GetNonEmptyArea()
+    {
+        IRange used = UsedRange;
+        int row2 = used.Row + used.RowCount - 1, column2 = used.Column + used.ColumnCount - 1;
+        if (row2 == 0 && column2 == 0 && GetValue(0, 0) == null && GetFormula(0, 0) == null)
+            return Reference.Empty;
+        return new Reference(0, 0, row2, column2);
+    }
+
+    #endregion
 }

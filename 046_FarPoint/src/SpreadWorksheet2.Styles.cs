@@ -166,6 +166,26 @@ internal sealed partial class SpreadWorksheet2
         SetDirectStyleId(row, column, book == null || info == null ? SpreadWorkbook.NoStyle : book.SetStyleInfo(info, 1), true);
     }
 
+    /// <summary>
+    /// Gives the cells of a block the cell type read from a file (a list validation shown as a
+    /// combo box), kept in each cell's own style (the named style a cell names stays its parent).
+    /// </summary>
+    internal void Import_SetDirectCellType(object cellType, int row, int column, int row2, int column2)
+    {
+        for (int r = row; r <= row2; r++)
+        {
+            for (int c = column; c <= column2; c++)
+            {
+                object direct = GetDirectStyleInfo(r, c);
+                StyleInfo info = direct is StyleInfo ? (StyleInfo)((StyleInfo)direct).Clone() : new StyleInfo();
+                if (direct is string)
+                    info.Parent = (string)direct;
+                info.CellType = cellType as FarPoint.Win.Spread.CellType.ICellType;
+                SetStyleInfo(r, c, info);
+            }
+        }
+    }
+
     /// <summary>Lets go of the styles no place of the sheet refers to any more.</summary>
     internal void FreeStyleId()
     {

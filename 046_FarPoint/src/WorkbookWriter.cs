@@ -22,6 +22,7 @@ using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using FontStyle = System.Drawing.FontStyle;
 using ICellType = FarPoint.Win.Spread.CellType.ICellType;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 
 
@@ -394,7 +395,7 @@ internal class WorkbookWriter
          }
          catch (FarPoint.Win.Spread.Model.ParseException)
          {
-            wlist.AddWarning(resources.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.InvalidFormula, formula);
+            wlist.AddWarning(resources.GetString("errExcelFormulaEvaluationError"), ExcelWarningCode.FormulaEvaluationError, formula);
             return false;
          }
          int listSheetIndex = -1;
@@ -698,7 +699,7 @@ internal class WorkbookWriter
             int row = row1 < 0 ? -1 : row1;
             int column = column1 < 0 ? -1 : column1;
 
-            var styleEnum = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Default);
+            var styleEnum = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Everything);
             styleEnum.SetRange(row, column, num12, num13);
 
             int rowNoChanged = -1;
@@ -720,7 +721,7 @@ internal class WorkbookWriter
             // the stored format of every column from column1 up to the extent in that row.
             if (wholeColumns && !wholeRows)
             {
-               styleEnum = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.FormattingOnly);
+               styleEnum = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Cell);
                styleEnum.SetRange(row, column, num12, num13);
                while (styleEnum.MoveNext())
                {
@@ -758,7 +759,7 @@ internal class WorkbookWriter
    {
       bool hasDirectStyle;
       bool hasOtherStyle;
-      Cell.GetStyleFlags(sheetView.StyleModel, out hasDirectStyle, out hasOtherStyle);
+      F.Win.Spread.Cell.GetStyleFlags(sheetView.StyleModel, out hasDirectStyle, out hasOtherStyle);
 
       if (hasDirectStyle && !hasOtherStyle)
          sheetView.Worksheet.Import_SetDirectCellType(cellType, row1, column1, row2, column2);
@@ -987,8 +988,8 @@ internal class WorkbookWriter
          StyleFormat styleTopLeft = sheetView.GetStyleFormat(row1, column1, false);  // Get upper left cell
          StyleFormat styleBottomRight = sheetView.GetStyleFormat(row2, column2, false);  // Get lower right cell
 
-         IBorder topLeftBorder = StyleUtils.IsBorderSet(ref styleTopLeft) ? CellPainter.GetBorder(ref styleTopLeft, sheetView.Worksheet.p_f, false) : null;
-         IBorder bottomRightBorder = StyleUtils.IsBorderSet(ref styleBottomRight) ? CellPainter.GetBorder(ref styleBottomRight, sheetView.Worksheet.p_f, false) : null;
+         FarPoint.Win.IBorder topLeftBorder = StyleUtils.IsBorderSet(ref styleTopLeft) ? CellPainter.GetBorder(ref styleTopLeft, sheetView.Worksheet.WorkbookImpl, false) : null;
+         FarPoint.Win.IBorder bottomRightBorder = StyleUtils.IsBorderSet(ref styleBottomRight) ? CellPainter.GetBorder(ref styleBottomRight, sheetView.Worksheet.WorkbookImpl, false) : null;
 
          // Don't bother checking if neither cells do not have a border 
          if (topLeftBorder != null || bottomRightBorder != null)
@@ -1007,7 +1008,7 @@ internal class WorkbookWriter
                if (lineBorder != null)
                {
                   ComplexBorderSide cbs = lineBorder is DoubleLineBorder
-                     ? new ComplexBorderSide(ComplexBorderSideStyle.Double, lineBorder.Color)
+                     ? new ComplexBorderSide(ComplexBorderSideStyle.DoubleLine, lineBorder.Color)
                      : new ComplexBorderSide(lineBorder.Color, lineBorder.Thickness);
 
                   if (lineBorder.Left) borders[0] = cbs;
@@ -1018,11 +1019,11 @@ internal class WorkbookWriter
                   ComplexBorder complexBorder = topLeftBorder as ComplexBorder;
                   if (complexBorder != null)
                   {
-                     if (complexBorder.Left.Style == ComplexBorderSideStyle.CustomBorder)
+                     if (complexBorder.Left.Style == ComplexBorderSideStyle.UserDefined)
                         borders[0] = new ComplexBorderSide(complexBorder.Left.Draw, complexBorder.Left.Color, complexBorder.Left.Width, complexBorder.Left.DashStyle, complexBorder.Left.DashPattern, complexBorder.Left.CompoundArray);
                      else
                         borders[0] = new ComplexBorderSide(complexBorder.Left.Style, complexBorder.Left.Color);
-                     if (complexBorder.Top.Style == ComplexBorderSideStyle.CustomBorder)
+                     if (complexBorder.Top.Style == ComplexBorderSideStyle.UserDefined)
                         borders[1] = new ComplexBorderSide(complexBorder.Top.Draw, complexBorder.Top.Color, complexBorder.Top.Width, complexBorder.Top.DashStyle, complexBorder.Top.DashPattern, complexBorder.Top.CompoundArray);
                      else
                         borders[1] = new ComplexBorderSide(complexBorder.Top.Style, complexBorder.Top.Color);
@@ -1040,7 +1041,7 @@ internal class WorkbookWriter
                if (lineBorder != null)
                {
                   ComplexBorderSide cbs = lineBorder is DoubleLineBorder
-                     ? new ComplexBorderSide(ComplexBorderSideStyle.Double, lineBorder.Color)
+                     ? new ComplexBorderSide(ComplexBorderSideStyle.DoubleLine, lineBorder.Color)
                      : new ComplexBorderSide(lineBorder.Color, lineBorder.Thickness);
 
                   if (lineBorder.Right) borders[2] = cbs;
@@ -1052,11 +1053,11 @@ internal class WorkbookWriter
                   if (complexBorder != null)
                   {
 
-                     if (complexBorder.Right.Style == ComplexBorderSideStyle.CustomBorder)
+                     if (complexBorder.Right.Style == ComplexBorderSideStyle.UserDefined)
                         borders[2] = new ComplexBorderSide(complexBorder.Right.Draw, complexBorder.Right.Color, complexBorder.Right.Width, complexBorder.Right.DashStyle, complexBorder.Right.DashPattern, complexBorder.Right.CompoundArray);
                      else
                         borders[2] = new ComplexBorderSide(complexBorder.Right.Style, complexBorder.Right.Color);
-                     if (complexBorder.Bottom.Style == ComplexBorderSideStyle.CustomBorder)
+                     if (complexBorder.Bottom.Style == ComplexBorderSideStyle.UserDefined)
                         borders[3] = new ComplexBorderSide(complexBorder.Bottom.Draw, complexBorder.Bottom.Color, complexBorder.Bottom.Width, complexBorder.Bottom.DashStyle, complexBorder.Bottom.DashPattern, complexBorder.Bottom.CompoundArray);
                      else
                         borders[3] = new ComplexBorderSide(complexBorder.Bottom.Style, complexBorder.Bottom.Color);
@@ -1078,10 +1079,7 @@ internal class WorkbookWriter
             {
                int styleId = model.GetStyleId(row1, column1);
                var sheet = sheetView.Worksheet;
-               sheet.m_o(row1, column1, 
-                  styleId
-                  , sheet.p_f.SetBorder(styleId, DifferentialFormatExtensions.ToBorder(cb), false)
-                  , model, false, 32, false, false, true);
+               sheet.SetDirectStyleId(row1, column1, sheet.WorkbookImpl.SetBorder(styleId, DifferentialFormatExtensions.ToBorder(cb), false));
             }
             else
             {
@@ -1235,11 +1233,11 @@ internal class WorkbookWriter
             }
             sheetView.RowHeader.Columns[i].Width = sheetView.Columns[i].Width;
          }
-         // g1 is raised during the removal only when FrozenPanes is set, and the finally block
+         // suspendChartLayout is raised during the removal only when FrozenPanes is set, and the finally block
          // always clears it.
          if (FrozenPanes != null)
          {
-            sheetView.g1 = true;
+            sheetView.suspendChartLayout = true;
          }
          try
          {
@@ -1247,7 +1245,7 @@ internal class WorkbookWriter
          }
          finally
          {
-            sheetView.g1 = false;
+            sheetView.suspendChartLayout = false;
          }
       }
 
@@ -1276,7 +1274,7 @@ internal class WorkbookWriter
 
          if (FrozenPanes != null)
          {
-            sheetView.g1 = true;
+            sheetView.suspendChartLayout = true;
          }
          try
          {
@@ -1284,7 +1282,7 @@ internal class WorkbookWriter
          }
          finally
          {
-            sheetView.g1 = false;
+            sheetView.suspendChartLayout = false;
          }
       }
 
@@ -1328,7 +1326,7 @@ internal class WorkbookWriter
                bool rtn = AddShapeUniquely(sheetView, pSshape);
                if (pSshape != null && rtn)
                {
-                  if (pSshape.Visible && !sheetView.DrawingContainer.m_bk(pSshape))
+                  if (pSshape.Visible && !sheetView.DrawingContainer.IsShapeWithinViewport(pSshape))
                   {
                      pSshape.SetVisibleSilently(false);
                   }
@@ -1449,7 +1447,7 @@ internal class WorkbookWriter
    internal void TrimSheetToData(SheetView sheetView, int sheetIndex)
    {
       bool flag = sheetView.Protect;
-      sheetView.Worksheet.SetSheetViewProtect(false);
+      sheetView.Protect = false;
 
       int lastAreaRow = -1;
       int lastAreaColumn = -1;
@@ -1495,7 +1493,7 @@ internal class WorkbookWriter
        if (sheetView.ActiveColumnIndex >= sheetView.ColumnCount)
           sheetView.ActiveColumnIndex = sheetView.ColumnCount - 1;
 
-      sheetView.Worksheet.SetSheetViewProtect(flag);
+      sheetView.Protect = flag;
    }
 
    /// <summary>
@@ -1555,7 +1553,7 @@ internal class WorkbookWriter
       DefaultSheetDataModel dataModel = sheetView.DataModel as DefaultSheetDataModel;
       if (dataModel == null)
          return false;
-      Parser parser = new F.Win.Spread.Model.Parser();
+      F.Win.Spread.Model.Parser parser = new F.Win.Spread.Model.Parser();
       ArrayList arrayList = new ArrayList();
       RalraNo fP = sheetView.RalraNo;
 
@@ -1595,7 +1593,7 @@ internal class WorkbookWriter
                   && bin.Operator == BinaryOperatorInfo.EqualOperator
                   && bin.Arg1 is BooleanExpression)
                {
-                  comparisonOperator = ((BooleanExpression)bin.Arg1).Value ==
+                  comparisonOperator = ((BooleanExpression)bin.Arg1).BooleanValue ==
                      true ? ComparisonOperator.IsTrue : ComparisonOperator.IsFalse;
                }
             }
@@ -1875,7 +1873,7 @@ internal class WorkbookWriter
                      }
                   }
                }
-               else if (combobox.EditorValue == EditorValue.Value)
+               else if (combobox.EditorValue == EditorValue.String)
                {
                   // In Value mode a string that matches an item is kept. A string that parses to
                   // an int below Items.Length is replaced by that item. A value that is not a
@@ -1950,7 +1948,7 @@ internal class WorkbookWriter
                      }
                   }
                }
-               else if (lc.EditorValue == EditorValue.Value)
+               else if (lc.EditorValue == EditorValue.String)
                {
                   if (value is string)
                   {

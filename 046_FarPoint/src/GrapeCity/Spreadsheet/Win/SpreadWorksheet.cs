@@ -203,6 +203,27 @@ namespace GrapeCity.Spreadsheet.Win
                 SetDirectStyleId(item.Key.Item1 < 0 ? -1 : item.Key.Item1 - fromRow + toRow, item.Key.Item2 < 0 ? -1 : item.Key.Item2 - fromColumn + toColumn, item.Value);
         }
 
+        /// <summary>
+        /// Before a save: the cells a merged block covers take the style of its anchor cell (the
+        /// anchor's own style, else its row's), so the saved block shows the anchor's format over its
+        /// whole area as the grid paints a span (the covered rows may have other row styles, e.g.
+        /// alternating ones). <paramref name="exchangeable"/> and <paramref name="alternatingRowCount"/>
+        /// are the save's exchange flag and the sheet's number of alternating row styles; style ids are
+        /// copied the same way for all of them.
+        /// </summary>
+        internal void Export_AdjustStyleForSpanCells(int row, int column, int row2, int column2, bool exchangeable, int alternatingRowCount)
+        {
+            int styleId = GetDirectStyleId(row, column);
+            if (styleId == SpreadWorkbook.NoStyle)
+                styleId = GetDirectStyleId(row, -1);
+            if (styleId == SpreadWorkbook.NoStyle)
+                return;
+            for (int r = row; r <= row2; r++)
+                for (int c = column; c <= column2; c++)
+                    if (r != row || c != column)
+                        SetDirectStyleId(r, c, styleId);
+        }
+
         /// <summary>Moves the style ids of a block to another place; the block left behind has none.</summary>
         internal void MoveStyleData(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
         {

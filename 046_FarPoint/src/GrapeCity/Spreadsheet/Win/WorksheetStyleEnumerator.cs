@@ -50,6 +50,16 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>The grid style of the current place, or the name of its named style.</summary>
         public object CurrentStyleInfo => sheet == null ? null : sheet.GetStyleInfo(Current, false);
 
+        /// <summary>The worksheet style format of the current place's style id.</summary>
+        public StyleFormat CurrentStyleFormat
+        {
+            get
+            {
+                SpreadWorkbook book = sheet == null ? null : sheet.SpreadBook;
+                return book == null ? StyleFormat.Empty : book.GetStyleFormat(Current);
+            }
+        }
+
         /// <summary>The grid formatter of the current place's style, or null.</summary>
         public ISpreadWinNumberFormatExtendData CurrentNumberFormatExtendData
         {

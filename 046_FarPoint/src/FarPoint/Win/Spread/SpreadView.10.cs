@@ -469,7 +469,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
                     {
                         InvalidateSheetLayout();
                     }
-                    Owner.TabStrip.m_e();
+                    Owner.TabStrip.SyncSheetTabs();
                     SheetView currentSheetView = GetSheetView();
                     if (currentSheetView != null && currentSheetView == sheetView && formulaEditor != null)
                     {
@@ -558,7 +558,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
                         sharedState.Remove(e.Element);
                         if (sheetViews.Count == 0 && spreadControl.TabStrip != null)
                         {
-                            spreadControl.TabStrip.m_e();
+                            spreadControl.TabStrip.SyncSheetTabs();
                         }
                     }
                     IsTouchStatus = false;
@@ -601,7 +601,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
         {
             DetachSheetViewModels();
             AttachSheetViewModels();
-            fillRenderer.m_b();
+            fillRenderer.SetParameters();
         }
     }
 

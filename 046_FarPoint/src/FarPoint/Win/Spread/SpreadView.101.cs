@@ -1099,7 +1099,7 @@ namespace FarPoint.Win.Spread
                                         // state has been restored for this pane.
                                         SetViewportState(sheetView, rowPane, columnPane);
                                         containerPoint = sheetView.ControlContainer.AdjustPointForViewport(e.Location, false);
-                                        Control hostedControl = sheetView.ControlContainer.GetControlAt(e.Location);
+                                        Control hostedControl = sheetView.ControlContainer.GetChildAtPoint(e.Location);
                                         if (hostedControl != null)
                                         {
                                             hoverType = ChartDataIndicatorHoveringType.None;
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread
                             if (state.Kind == _ConditionModelType.Validation)
                             {
                                 IValidateActionHost host = state;
-                                Rectangle iconBounds = host.Renderer.GetIconBounds(new Rectangle(cellX, cellY, cellWidth, cellHeight), ScaleDimensionX, host.ActionContext);
+                                Rectangle iconBounds = host.Renderer.GetRenderBounds(new Rectangle(cellX, cellY, cellWidth, cellHeight), ScaleDimensionX, host.ActionContext);
                                 Point mousePoint = new Point(e.X, e.Y);
                                 if (iconBounds.Contains(mousePoint))
                                 {

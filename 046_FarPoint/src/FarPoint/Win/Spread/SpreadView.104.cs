@@ -15,8 +15,8 @@ namespace FarPoint.Win.Spread
             Control control = spreadControl.ActiveChildControl;
             if (control != null)
             {
-                // The false argument is passed through to Detach unchanged.
-                sheetView.ControlContainer.Detach(control, false);
+                // The control is deactivated in its container.
+                sheetView.ControlContainer.DeactivateChildControl(control);
             }
         }
     }

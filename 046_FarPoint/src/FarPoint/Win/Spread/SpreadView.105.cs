@@ -651,7 +651,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 // A release that belongs to an active row-filter interaction ends processing here.
-                if ((sheetView_My.RowFilter != null) && (this.InputState != null) && (this.InputState.p_c))
+                if ((sheetView_My.RowFilter != null) && (this.InputState != null) && (this.InputState.IsVisible))
                 {
                     return;
                 }

@@ -221,7 +221,7 @@ namespace FarPoint.Win.Spread
                 styleFormat1.Font = shape.TextFont;
                 break;
               case NoteShapeType:
-                styleFormat1.Font = ((GrapeCity.Spreadsheet.Drawing.CellNote) shape).Comment.RichText.GetCommonFont((IWorkbook) worksheet.Workbook);
+                styleFormat1.Font = ((GrapeCity.Spreadsheet.Drawing.CellNote) shape).Comment.RichText.GetCommonFont((GrapeCity.Spreadsheet.Workbook) worksheet.Workbook);
                 break;
               case TextCapableShapeType:
                 if (shape.IsSupportedText())

@@ -164,7 +164,7 @@ namespace FarPoint.Win.Spread
                     sheet.CachedLinearRangeAxisManager.AddChild(axis);
                     RangeHandle = axis;
                     Sheet = sheet;
-                    ((LinearRangeAxis)axis).m_a();
+                    ((LinearRangeAxis)axis).ApplyZoomToAxes();
                 }
             }
             /// <summary>
@@ -646,7 +646,7 @@ namespace FarPoint.Win.Spread
             public NoteIndicatorPosition NotePosition;
 
             public Appearance? CellAppearance = null;
-            internal CfExecutedResult? ConditionalResult = null;
+            internal CfExecutedResult ConditionalResult;
             public bool IsDirty = false;
             public CellPaintContext? Parent2 = null;
             public bool IsHidden = false;

@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread
                 RowPopupFocusHandler handler = new RowPopupFocusHandler();
                 // The 192 px base width is scaled. For example, p_am 1.5 gives 288 px, and the
                 // inner content is that minus Padding.
-                int popupWidth = (int)(192f * this.Owner12.spreadControl.p_am);
+                int popupWidth = (int)(192f * this.Owner12.spreadControl.BaseZoomFactor);
                 int innerWidth = popupWidth - this.Padding;
 
                 Table table = this.Owner12.ActiveEditorOverlay.Table;
@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread
                 int Label_TitleHeightIE9 = titleLabel.Height + this.Padding;
                 // This is the height cap for both the inner panel and the whole popup: the title
                 // height plus 30 px scaled by p_am.
-                int BorderPlusMarginsPlusLabelHeight = titleLabel.Height + (int)(30f * this.Owner12.spreadControl.p_am);
+                int BorderPlusMarginsPlusLabelHeight = titleLabel.Height + (int)(30f * this.Owner12.spreadControl.BaseZoomFactor);
                 FieldListPanel bhPanel = new FieldListPanel();
                 bhPanel.BorderStyle = BorderStyle.None;
                 bhPanel.Width = innerWidth;
@@ -243,7 +243,7 @@ namespace FarPoint.Win.Spread
                             if (childView != null)
                             {
                                 childView.DefaultStyleInternal.CopyFrom(sheet.DefaultStyleInternal);
-                                childView.ColumnHeader.DefaultStyleInformation.CopyFrom(sheet.ColumnHeader.DefaultStyleInformation);
+                                childView.ColumnHeader.DefaultStyle.CopyFrom(sheet.ColumnHeader.DefaultStyle);
                                 childView.RowHeader.DefaultStyle.CopyFrom(sheet.RowHeader.DefaultStyle);
                                 childView.SheetCornerStyle.CopyFrom(sheet.SheetCornerStyle);
                                 childView.ColumnFooterSheetCornerStyleInternal.CopyFrom(sheet.ColumnFooterSheetCornerStyleInternal);

@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread
             }
             if (this.spreadControl.AnnotationHandler.IsAnnotating)
             {
-                this.spreadControl.AnnotationHandler.StopAnnotating(this, false);
+                this.spreadControl.AnnotationHandler.EndAnnotation(this, false);
             }
             if (this.activeEditor2 != null)
             {

@@ -326,7 +326,7 @@ namespace FarPoint.Win.Spread
                                                 // Only then is the creation event raised, so
                                                 // handlers see it styled.
                                                 childView.DefaultStyleInternal.CopyFrom(sheet.DefaultStyleInternal);
-                                                childView.ColumnHeader.p_a.CopyFrom(sheet.ColumnHeader.p_a);
+                                                childView.ColumnHeader.DefaultStyle.CopyFrom(sheet.ColumnHeader.DefaultStyle);
                                                 childView.RowHeader.DefaultStyle.CopyFrom(sheet.RowHeader.DefaultStyle);
                                                 childView.SheetCornerStyle.CopyFrom(sheet.SheetCornerStyle);
                                                 childView.ColumnFooterSheetCornerStyleInternal.CopyFrom(sheet.ColumnFooterSheetCornerStyleInternal);

@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The pinned columns are expected in ascending order, since both BinarySearch
                     // and the last-element bound depend on it.
-                    int[] pinCols = GetViewportLayout(true)._bg;
+                    int[] pinCols = GetViewportLayout(true).RowBands;
                     // Only an active column at or before the last pinned column needs pin-aware
                     // counting; any column past it moves straight to column 0.
                     if (col <= pinCols[pinCols.Length - 1])
@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
 
                 if (IsPinnedColumnAvailable())
                 {
-                    int[] pinCols = GetViewportLayout(true)._bg;
+                    int[] pinCols = GetViewportLayout(true).RowBands;
                     int index = Array.BinarySearch(pinCols, col);
                     if (index >= 0)
                     {

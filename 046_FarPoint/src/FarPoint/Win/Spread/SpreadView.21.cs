@@ -1026,7 +1026,7 @@ namespace FarPoint.Win.Spread
                             toolTip.Text = sb.TipText;
                             // The row image is requested with the zero-based sheet row, so
                             // StartingRowNumber is subtracted again.
-                            toolTip.BackgroundImage = fillRenderer.GetRowImage(row - sheetView.StartingRowNumber);
+                            toolTip.BackgroundImage = fillRenderer.Generate(row - sheetView.StartingRowNumber);
                             if (toolTip.BackgroundImage != null)
                             {
                                 toolTip.TipWidth = toolTip.BackgroundImage.Width;

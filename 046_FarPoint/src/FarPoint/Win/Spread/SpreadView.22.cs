@@ -263,7 +263,7 @@ namespace FarPoint.Win.Spread
                                         this.toolTip.Text = args.TipText;
                                         // Removing StartingRowNumber gives the zero-based row
                                         // index back for fetching the tip image.
-                                        this.toolTip.BackgroundImage = this.fillRenderer.m_a(viewTopRow - sheetView.StartingRowNumber);
+                                        this.toolTip.BackgroundImage = this.fillRenderer.Generate(viewTopRow - sheetView.StartingRowNumber);
                                         if (this.toolTip.BackgroundImage != null)
                                         {
                                             this.toolTip.TipWidth = this.toolTip.BackgroundImage.Width;
@@ -627,7 +627,7 @@ namespace FarPoint.Win.Spread
                         // On a chart sheet the bar range is the pixel width of the chart content
                         // fitted to the pane's width and tallest row. An offset beyond that width
                         // is reset before it is used as the bar value.
-                        if (info.LeftOffset[i] > contentWidth) info.LeftOffset[i] = this.spreadControl.p_az;
+                        if (info.LeftOffset[i] > contentWidth) info.LeftOffset[i] = this.spreadControl.ChartsheetOffsetX;
                         this.horizontalScrollBars[i].Minimum = 0;
                         this.horizontalScrollBars[i].Maximum = contentWidth;
                         this.horizontalScrollBars[i].Value = info.LeftOffset[i];

@@ -238,7 +238,7 @@ namespace FarPoint.Win.Spread
                         // control's default top offset.
                         if (viewportInfo.TopOffset[i] > presetHeight)
                         {
-                            viewportInfo.TopOffset[i] = spreadControl.DefaultTopOffset;
+                            viewportInfo.TopOffset[i] = spreadControl.ChartsheetOffsetY;
                         }
 
                         verticalScrollBars[i].Minimum = 0;

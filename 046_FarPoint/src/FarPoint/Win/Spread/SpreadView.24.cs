@@ -908,7 +908,7 @@ namespace FarPoint.Win.Spread
 				if (sheetView.IsChartsheet && ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.ZoomToFit)
 				{
 					int rowCount = viewport.RowPaneCount;
-					int height = sheetView.RalraNo.CanvasHeight;
+					int height = sheetView.RalraNo.ChartsheetOffsetY;
 					for (int i = 0; i < rowCount; i++)
 					{
 						viewport.TopOffset[i] = height;
@@ -929,7 +929,7 @@ namespace FarPoint.Win.Spread
                 var sheetView = this.GetSheetView();
                 if (sheetView.IsChartsheet && ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.ZoomToFit)
                 {
-                    viewport.LeftOffset[columnViewportIndex] = sheetView.RalraNo.CanvasWidth;
+                    viewport.LeftOffset[columnViewportIndex] = sheetView.RalraNo.ChartsheetOffsetX;
                 }
                 this.ResetLayout();
 			}
@@ -1040,7 +1040,7 @@ namespace FarPoint.Win.Spread
                 if (sheetView.IsChartsheet && ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.ZoomToFit)
                 {
                     int columnCount = viewport.ColumnPaneCount;
-                    int width = sheetView.RalraNo.CanvasWidth;
+                    int width = sheetView.RalraNo.ChartsheetOffsetX;
                     for (int i = 0; i < columnCount; i++)
                     {
                         viewport.LeftOffset[i] = width;
@@ -1065,7 +1065,7 @@ namespace FarPoint.Win.Spread
 				SheetView sheetView = this.GetSheetView();
 				if (sheetView.IsChartsheet && ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).View.ZoomToFit)
 				{
-					viewport.TopOffset[rowViewportIndex] = sheetView.RalraNo.CanvasHeight;
+					viewport.TopOffset[rowViewportIndex] = sheetView.RalraNo.ChartsheetOffsetY;
                 }
                 this.ResetLayout();
 			}

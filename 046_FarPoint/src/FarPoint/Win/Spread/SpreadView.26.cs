@@ -53,8 +53,8 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            if (InputState != null && InputState.IsActive)
-                InputState.Cancel();
+            if (InputState != null && InputState.IsVisible)
+                InputState.HideFilterList();
             bool rowScrolling = HasVerticalChildRelations() || activeSheet.IsChartsheet;
             bool changed = force || (oldTopRow != topRow);
             if (rowPane == frozenRowPane || !rowScrolling || activeSheet.IsChartsheet)

@@ -486,12 +486,12 @@ namespace FarPoint.Win.Spread
                     itemEntry = itemEntries[rowPos];
                     if (itemEntry.OverlapsCoreBands(printRect))
                     {
-                        // The column count given to m_k spans from the first to the last column
+                        // The column count given to GetOverlappingSpans spans from the first to the last column
                         // index inclusive. For example, columns 5 to 9 give (9 - 5) + 1 = 5. Both
                         // lists stay null when there are no columns or no sparkline context, and
                         // the has flags below follow that.
-                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SpanLayouts.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
-                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SegmentLayouts.m_k(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSpanLayout>> overLappingSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SpanLayouts.GetOverlappingSpans(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
+                        List<ColumnSpanEntry<ColumnSegmentLayout>> overLappingFormulaSparkLine = ((count > 0) && (sparklineEntries != null)) ? sparklineEntries.SegmentLayouts.GetOverlappingSpans(itemEntry.Origin, viewColumnEntries[0].Index, (viewColumnEntries[count - 1].Index - viewColumnEntries[0].Index) + 1) : null;
 
                         bool hasSparklines = overLappingSparkLine != null;
                         bool hasFormulaSparklines = overLappingFormulaSparkLine != null;

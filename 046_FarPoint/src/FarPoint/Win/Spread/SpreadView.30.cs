@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread
         {
             int x, y, width, height;
 
-            Rectangle[,] rects = new Rectangle[GetViewportLayout(true).RowPaneCount + 2, GetViewportLayout(true).ColumnPaneCount + 2];
+            Rectangle[,] rects = new Rectangle[GetViewportLayout(true).RowCount + 2, GetViewportLayout(true).ColumnCount + 2];
             for (int ix = -1; ix < 1; ix++)
             {
                 for (int iy = -1; iy < 1; iy++)

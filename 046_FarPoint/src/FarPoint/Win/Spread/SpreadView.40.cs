@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread
                             // painting and restored after it, so scaling applied during painting
                             // does not persist on the appearance.
                             bool rescaleFonts = scaleDimensionX != ZoomFactor;
-                            appearance.ScaleDimensionX = spreadControl.p_al;
+                            appearance.ScaleDimensionX = spreadControl.BaseZoomFactor;
                             if (rescaleFonts)
                             {
                                 appearance.BackupFonts();

@@ -649,7 +649,7 @@ namespace FarPoint.Win.Spread
                 int lastColumn = selectionViewColumns[selectionViewColumns.Count - 1].Index;
                 GrapeCity.Spreadsheet.Table[] tables = ((Worksheet)worksheet).Tables.Query(firstRow, firstColumn, lastRow, lastColumn, true);
                 bool noStyle = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
-                bool prot = (book.p_f & LegacyBehaviors.Protect) != 0;
+                bool prot = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
                 if (tables.Length != 0)
                 {
                     global::CellSpanInfo cell;

@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
 									printOutWidth = leftCol == -1 ? printSheet.PrintInfo.CurrentRow + (viewInfo.PrintInfo.ShowBorder ? 0 : 4) : pageBounds.Right + (printSheet.PrintInfo.ShowRowHeaders ? -1 : 1) - printSheet.PrintInfo.CurrentRow - RoundToInt(printSheet.PrintInfo.SpanBounds.Width) - printOutX;
 								}
 
-								int printOutY = (topRow == -1 ? printSheet.PrintInfo.ColumnsOnPage + (int)printSheet.PrintInfo.FooterOffset : (int)this.spreadControl.GetRowPrintTop(printSheet, printSheet.PrintInfo.currentPageIndex, topRow)) - (showBorder ? 0 : 2);
+								int printOutY = (topRow == -1 ? printSheet.PrintInfo.ColumnsOnPage + (int)printSheet.PrintInfo.FooterOffset : (int)this.spreadControl.GetHeaderOffsetY(printSheet, printSheet.PrintInfo.currentPageIndex, topRow)) - (showBorder ? 0 : 2);
 								int printOutHeight;
 								// Height takes away the header and footer bands that match the
 								// page: custom pages first, then a different first page (page 0),

@@ -446,7 +446,7 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		private ColumnSegment ComputeColumnBand(ColumnSpanEntry<ColumnSegmentLayout> entry, ColumnSegmentList columns, SheetView sheet, float zoom, int firstColumn, int lastColumn, int column, bool leading)
 		{
-			ColumnSegment segment = columns.Find(column);
+			ColumnSegment segment = columns.GetSegment(column);
 			if (segment == null)
 			{
 				int start = 0;
@@ -456,7 +456,7 @@ namespace FarPoint.Win.Spread
 				if (column < firstColumn)
 				{
 					int endColumn = entry.LastColumn;
-					ColumnSegment anchor = columns.Find(endColumn);
+					ColumnSegment anchor = columns.GetSegment(endColumn);
 					int right = 0;
 					if (anchor == null)
 					{
@@ -472,7 +472,7 @@ namespace FarPoint.Win.Spread
 				else
 				{
 					int startColumn = entry.FirstColumn;
-					ColumnSegment anchor = columns.Find(startColumn);
+					ColumnSegment anchor = columns.GetSegment(startColumn);
 					int left = -spanLayout.LeadingWidth;
 					if (anchor == null)
 					{
@@ -496,13 +496,13 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		private ColumnSegment ComputeSpanBand(ColumnSpanLayout spanLayout, int spanIndex, ColumnSegmentList columns, int anchorColumn, int nextAnchorColumn, int column, SheetView sheet, float zoom, int firstColumn, int lastColumn, ref int columnIndex, bool reversed)
 		{
-			ColumnSegment segment = columns.Find(column);
+			ColumnSegment segment = columns.GetSegment(column);
 			if (segment == null)
 			{
 				int anchorIndex = anchorColumn;
 				int position = spanLayout.Positions[spanIndex];
 				int step = reversed ? 1 : 0;
-				ColumnSegment anchor = columns.Find(anchorIndex);
+				ColumnSegment anchor = columns.GetSegment(anchorIndex);
 				if (anchor == null)
 				{
 					spanIndex++;
@@ -516,7 +516,7 @@ namespace FarPoint.Win.Spread
 					}
 					anchorIndex = nextAnchorColumn;
 					position = spanLayout.Positions[spanIndex];
-					anchor = columns.Find(anchorIndex);
+					anchor = columns.GetSegment(anchorIndex);
 				}
 				int width = DoubleMath.CeilingRounded(sheet.GetColumnWidth(column) * zoom);
 				int start = 0;
@@ -526,7 +526,7 @@ namespace FarPoint.Win.Spread
 				}
 				else if (anchorIndex > lastColumn)
 				{
-					anchor = columns.Find(lastColumn);
+					anchor = columns.GetSegment(lastColumn);
 					start = anchor.Start + anchor.Width;
 					for (int index = lastColumn + 1; index < anchorIndex; index++)
 					{
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread
 				}
 				else
 				{
-					anchor = columns.Find(firstColumn);
+					anchor = columns.GetSegment(firstColumn);
 					start = anchor.Start;
 					for (int index = firstColumn - 1; index >= anchorIndex; index--)
 					{

@@ -619,7 +619,7 @@ namespace FarPoint.Win.Spread
                         if (renderer != null)
                         {
                             if (renderer is ExcelBaseSparkLineRenderer sparkLineRendererFE)
-                                sparkLineRendererFE.m_c(g2, clip, spark, scaleFactor);
+                                sparkLineRendererFE.PaintSparklineWithZoom(g2, clip, spark, scaleFactor);
                             else
                                 renderer.PaintSparkline(g2, clip, spark);
                         }
@@ -635,7 +635,7 @@ namespace FarPoint.Win.Spread
                     if (renderer != null)
                     {
                         if (renderer is ExcelBaseSparkLineRenderer sparkLineRendererFE)
-                            sparkLineRendererFE.m_c(g, new Rectangle(x, y, w, h), spark, scaleFactor);
+                            sparkLineRendererFE.PaintSparklineWithZoom(g, new Rectangle(x, y, w, h), spark, scaleFactor);
                         else
                             renderer.PaintSparkline(g, new Rectangle(x, y, w, h), spark);
                     }

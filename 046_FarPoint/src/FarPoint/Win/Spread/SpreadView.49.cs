@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread
         internal List<CellRange> GetViewCellRanges(List<CellRange> ranges, SheetView worksheet)
         {
             CellRangeList viewRanges = new CellRangeList();
-            if (worksheet.RowViewIndexes.p_f > 0 || worksheet.ColumnViewIndexes.p_f > 0)
+            if (worksheet.RowViewIndexes.Length > 0 || worksheet.ColumnViewIndexes.Length > 0)
             {
                 foreach (CellRange modelRange in ranges)
                 {
@@ -745,7 +745,7 @@ namespace FarPoint.Win.Spread
             bool forceReload = false
     )
         {
-            if (formulaEditor == null || spreadControl._ad || spreadControl.LayoutDeferred || spreadControl.AnnotationHandler.IsEditing)
+            if (formulaEditor == null || spreadControl.modelessFormShowing || spreadControl.LayoutDeferred || spreadControl.AnnotationHandler.IsEditing)
             {
                 return;
             }

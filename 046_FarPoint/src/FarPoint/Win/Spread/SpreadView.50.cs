@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
                     if (p != null && p.PasswordChar != 0)
                     {
                         FormulaTextBox.SetFormulaText(string.Empty.PadRight(cell.Text.Length, p.PasswordChar), false, true);
-                        FormulaTextBox.p_y = true;
+                        FormulaTextBox.IsTextLocked = true;
                         this.FormulaTextBox.ReadOnly = true;
                     }
                     else
@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            FormulaTextBox.p_y = false;
+                            FormulaTextBox.IsTextLocked = false;
                             // This branch only sets ReadOnly when the sheet is unprotected or the
                             // cell is unlocked. For a locked cell on a protected sheet, ReadOnly
                             // keeps whatever value it had before.
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread
 
                     // A cell counts as holding a formula when it has a plain formula, an array
                     // formula, or lies inside a dynamic array spill range.
-                    if (!FormulaTextBox.p_y)
+                    if (!FormulaTextBox.IsTextLocked)
                     {
                         Reference dataRange = ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).GetDynamicArrayRange(row, col, false, false);
 
@@ -285,14 +285,14 @@ namespace FarPoint.Win.Spread
                     }
                     else if (editingStopped)
                     {
-                        FormulaTextBox.p_y = false;
+                        FormulaTextBox.IsTextLocked = false;
                         try
                         {
                             FormulaTextBox.SetFormulaText(cell.Text, false, true);
                         }
                         finally
                         {
-                            FormulaTextBox.p_y = true;
+                            FormulaTextBox.IsTextLocked = true;
                         }
                     }
                     // The position is recorded only after a full sync. The non-forced early-out
@@ -1148,7 +1148,7 @@ namespace FarPoint.Win.Spread
                         StartPaintTimer();
 
                         this.cachedSheetView = this.spreadControl.ActiveSheet;
-                        this.spreadControl._ad = true;
+                        this.spreadControl.modelessFormShowing = true;
                     }
                     else
                     {
@@ -1166,7 +1166,7 @@ namespace FarPoint.Win.Spread
                             this.clipboardOverlay = null;
                         }
 
-                        this.spreadControl._ad = false;
+                        this.spreadControl.modelessFormShowing = false;
                         // After the last modeless form closes, the formula bar is refreshed with
                         // force.
                         this.UpdateFormulaTextBox(true);

@@ -1071,7 +1071,7 @@ namespace FarPoint.Win.Spread
                     childSheet.ResetColumnsInitialized();
                 }
                 view.Sheets.AddSheetCore(childSheet, false, false, false);
-                view.fillRenderer.Reset();
+                view.fillRenderer.SetParameters();
             }
             if (view.parentView2 != null)
             {

@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
 			DefaultCellCursor = Parent.DefaultCellCursor;
 			// The fill renderer is reset here, because the drag-fill settings above may have
 			// changed.
-			fillRenderer.m_b();
+			fillRenderer.SetParameters();
 			bitmapsByScale = Parent.bitmapsByScale;
 
 			AllowCellContentFloat = Parent.AllowCellContentFloat;
@@ -175,7 +175,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// The x scale dimension. 
 		/// </summary>
-		internal float ScaleDimensionX { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? ZoomFactor * spreadControl.p_al : ZoomFactor; } }
+		internal float ScaleDimensionX { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? ZoomFactor * spreadControl.BaseZoomFactor : ZoomFactor; } }
 		#endregion
 
 		#region OwnerScaleDimension - The scale dimensions of the parent spreadview.
@@ -183,7 +183,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// The scale dimensions of the parent spreadview.
 		/// </summary>
-		internal float OwnerScaleDimension { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? spreadControl.p_al : 1.0f; } }
+		internal float OwnerScaleDimension { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? spreadControl.BaseZoomFactor : 1.0f; } }
 		#endregion
 
 		#region ControlScaleDimension - The scale dimensions of the spreadview.
@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// The scale dimensions of the spreadview.
 		/// </summary>
-		private float ControlScaleDimension { get { return (spreadControl == null) ? 1.0f : spreadControl.p_am; } }
+		private float ControlScaleDimension { get { return (spreadControl == null) ? 1.0f : spreadControl.BaseZoomFactor; } }
 		#endregion
 
 
@@ -676,13 +676,13 @@ namespace FarPoint.Win.Spread
 			bool Enabled = Owner.Enabled;
 			bool isTop = (tabPlacement == FarPoint.Win.Spread.TabStripPlacement.Top);
 			bool boldFont;
-			Font tabFont = Owner.TabStrip.m_m((int)0, selected, pressed, out boldFont);
+			Font tabFont = Owner.TabStrip.GetTabFont((int)0, selected, pressed, out boldFont);
 
 			Color btnColor1 = Enabled ? SystemColors.Window : SystemColors.Control;
 			Color btnColor2 = Enabled ? SystemColors.WindowText : SystemColors.ControlDark;
-			Font font1 = Owner.TabStrip.m_n((int)0, selected, pressed, out boldFont);
-			Color color1 = Owner.TabStrip.m_k((int)0, selected, pressed);
-			Color color2 = Owner.TabStrip.m_l((int)0, true, selected, pressed);
+			Font font1 = Owner.TabStrip.ResolveTabFont((int)0, selected, pressed, out boldFont);
+			Color color1 = Owner.TabStrip.ResolveTabBackColor((int)0, selected, pressed);
+			Color color2 = Owner.TabStrip.ResolveTabForeColor((int)0, true, selected, pressed);
 
 			// The graphics state is saved because drawing changes it. It is restored at the end on
 			// the normal exit path.

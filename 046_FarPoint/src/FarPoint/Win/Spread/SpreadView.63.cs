@@ -533,7 +533,7 @@ namespace FarPoint.Win.Spread
                     SpreadView activeWorkbook = this.GetActiveWorkbook();
                     // The auto-fill handle is drawn only while a focus restore is pending and no
                     // drag fill is in progress.
-                    if (activeWorkbook.spreadControl.restoreFocusPending && !activeWorkbook.spreadControl.isDragFilling)
+                    if (activeWorkbook.spreadControl.restoreFocusPending && !activeWorkbook.spreadControl.autoFillIndicatorSuspended)
                     {
                         FillDirection direction;
                         int endRow;

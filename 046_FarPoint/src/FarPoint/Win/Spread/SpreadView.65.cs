@@ -748,7 +748,7 @@ namespace FarPoint.Win.Spread
                             // are restored after editing starts, or in the finally block when an
                             // early exit skips that.
                             fontsScaled = (ScaleDimensionX != ZoomFactor);
-                            appearance.ScaleDimensionX = spreadControl.DpiScale;
+                            appearance.ScaleDimensionX = spreadControl.BaseZoomFactor;
                             appearance.TouchDropDownScale = TouchDropDownScale;
 
                             if (fontsScaled)
@@ -784,7 +784,7 @@ namespace FarPoint.Win.Spread
 
                                 // The scale passed is the view scale divided by the DPI scale. At
                                 // 1.5 view scale and 1.5 DPI the editor gets 1.0.
-                                editorControl = renderer.CreateEditorControl(ref style, cellValue, ScaleDimensionX / spreadControl.DpiScale, richTextEditing);
+                                editorControl = renderer.CreateEditorControl(ref style, cellValue, ScaleDimensionX / spreadControl.BaseZoomFactor, richTextEditing);
                             }
                             else if (activeEditor is IReuseEditorControl)
                             {
@@ -1263,7 +1263,7 @@ namespace FarPoint.Win.Spread
                         formulaEditor.SetFormulaText(editorControl.Text, false, true);
                     }
                 }
-                else if (suppressFocus && (editorControl != null) && (formulaEditor != null) && ((Control)formulaEditor).Focused && !formulaEditor.IsComposing)
+                else if (suppressFocus && (editorControl != null) && (formulaEditor != null) && ((Control)formulaEditor).Focused && !formulaEditor.isComposing)
                 {
                     String sText = GetEditorDisplayText(editorControl);
                     if (!((Control)formulaEditor).Text.Equals(sText))

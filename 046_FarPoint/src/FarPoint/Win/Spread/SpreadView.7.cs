@@ -915,11 +915,11 @@ namespace FarPoint.Win.Spread
             SheetView view;
             if (this.commentPopup != null)
             {
-                this.commentPopup.m_m();
+                this.commentPopup.HidePopup();
             }
             if (this.secondaryCommentPopup != null)
             {
-                this.secondaryCommentPopup.m_m();
+                this.secondaryCommentPopup.HidePopup();
             }
             // A sheet view with no owning control is treated the same as no sheet.
             if (((view = this.GetSheetView()) != null) && (view.RalraNo == null))
@@ -1046,7 +1046,7 @@ namespace FarPoint.Win.Spread
                 this.editRowIndex = this.editColumnIndex = -1;
                 this.UpdateFormulaTextBox(false);
             }
-            this.fillRenderer.m_b();
+            this.fillRenderer.SetParameters();
             // Permanent edit mode begins editing on the new sheet before the control is
             // initialized, and only for the active workbook's view.
             if (((!this.Owner.IsInitialized && this.EditModePermanentInternal) && !this.EditMode) && (this == this.GetActiveWorkbook()))

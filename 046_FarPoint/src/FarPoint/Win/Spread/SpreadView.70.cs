@@ -541,13 +541,13 @@ namespace FarPoint.Win.Spread
                                 if (cf.Kind == Format2.Format1)
                                 {
                                     IValidateActionHost bar = cf;
-                                    bar.Renderer.Draw(gr, bar.Renderer.GetDrawBounds(new Rectangle(left, top, width, height), zoomFactor, bar.ActionContext), zoomFactor, bar.ActionContext);
+                                    bar.Renderer.Render(gr, bar.Renderer.GetRenderBounds(new Rectangle(left, top, width, height), zoomFactor, bar.ActionContext), zoomFactor, bar.ActionContext);
                                     hasDV = true;
                                 }
                                 else if (cf.Kind == Format2.Format0)
                                 {
                                     IValidateActionHost icons = cf;
-                                    icons.Renderer.Draw(gr, icons.Renderer.GetDrawBounds(new Rectangle(left, top, width, height), zoomFactor, icons.ActionContext), zoomFactor, icons.ActionContext);
+                                    icons.Renderer.Render(gr, icons.Renderer.GetRenderBounds(new Rectangle(left, top, width, height), zoomFactor, icons.ActionContext), zoomFactor, icons.ActionContext);
                                     hasIcon = true;
                                 }
                                 if (hasIcon && hasDV)

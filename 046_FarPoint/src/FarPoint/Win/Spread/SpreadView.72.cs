@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
                         DefaultSheetSelectionModel model = sheetView.SelectionModel as DefaultSheetSelectionModel;
                         if (model != null)
                         {
-                            model.m_f(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, row, column);
+                            model.SetAnchorAndLead(sheetView.ActiveRowIndex, sheetView.ActiveColumnIndex, row, column);
                         }
                         foreach (CellRange range in internalList)
                         {

@@ -330,7 +330,7 @@ namespace FarPoint.Win.Spread
                             // The command path is refused when there is no worksheet, or when the
                             // workbook lacks the legacy Protect flag and selection is locked by
                             // sheet protection.
-                            if (worksheet == null || (worksheet.Workbook.Flags & LegacyBehaviors.Protect) == 0
+                            if (worksheet == null || (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0
                                 && !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectLockedCells))
                             {
                                 return GrapeCity.Spreadsheet.Commands.CommandResult.Failed;
@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 GrapeCity.Spreadsheet.CellReference next = GrapeCity.Spreadsheet.UI.UIHelper.GetNextActiveCellPosition(worksheet,
-                                    forward, out command, forward ? GrapeCity.Spreadsheet.Direction.NextSheet : GrapeCity.Spreadsheet.Direction.PreviousSheet, skipLocked && (worksheet.Workbook.Flags & LegacyBehaviors.Protect) == 0);
+                                    forward, out command, forward ? GrapeCity.Spreadsheet.Direction.NextSheet : GrapeCity.Spreadsheet.Direction.PreviousSheet, skipLocked && (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0);
                                 if (!next.IsEmpty() && next.Row >= 0 && next.Column >= 0)
                                 {
                                     row = next.Row;

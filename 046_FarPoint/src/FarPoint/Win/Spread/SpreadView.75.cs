@@ -278,7 +278,7 @@ namespace FarPoint.Win.Spread
 									defaultModel = selectionModel as DefaultSheetSelectionModel;
 									if (defaultModel != null && !(sheet.Models.Data is IGroupSupport))
 									{
-										selectionChanged = defaultModel.m_g(addRow, -1, addCount, -1, false);
+										selectionChanged = defaultModel.AddSelectionCore(addRow, -1, addCount, -1, false);
 										added = true;
 									}
 								}

@@ -796,7 +796,7 @@ namespace FarPoint.Win.Spread
                                     }
                                     if ((model4 != null) && !(view.Models.Data is IGroupSupport))
                                     {
-                                        this.selectionChanged = model4.AddSelectionInternal(-1, column2, -1, num12, false);
+                                        this.selectionChanged = model4.AddSelectionCore(-1, column2, -1, num12, false);
                                     }
                                     else
                                     {

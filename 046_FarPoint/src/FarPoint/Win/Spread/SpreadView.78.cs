@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread
                             // rectangle is invalidated explicitly.
                             if (row == sheetView.ActiveRowIndex && column == sheetView.ActiveColumnIndex)
                                 InvalidateFocusCellRange(spreadControl.FocusCellMode);
-                            return sm.ExcludeRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
+                            return sm.DeselectRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
                         }
                     }
                 }
@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread
                 {
                     InvalidateFocusCellRange(spreadControl.FocusCellMode);
                     foreach (CellRange range in newRanges)
-                        sm.ExcludeRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
+                        sm.DeselectRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
                 }
             }
         }

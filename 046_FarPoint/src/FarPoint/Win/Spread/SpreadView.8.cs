@@ -375,7 +375,7 @@ namespace FarPoint.Win.Spread
                     {
                         if (this.fillRenderer != null)
                         {
-                            this.fillRenderer.Reset();
+                            this.fillRenderer.SetParameters();
                         }
                     }
                 }

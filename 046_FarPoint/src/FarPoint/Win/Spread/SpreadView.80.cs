@@ -997,7 +997,7 @@ namespace FarPoint.Win.Spread
             else
             {
                 // set tooltip position by cursor
-                pt = this.spreadControl.PointToClient(new System.Drawing.Point((int)(System.Windows.Forms.Cursor.Position.X + 4f * this.spreadControl.ScaleFactor), (int)(System.Windows.Forms.Cursor.Position.Y + 4f * this.spreadControl.ScaleFactor)));
+                pt = this.spreadControl.PointToClient(new System.Drawing.Point((int)(System.Windows.Forms.Cursor.Position.X + 4f * this.spreadControl.BaseZoomFactor), (int)(System.Windows.Forms.Cursor.Position.Y + 4f * this.spreadControl.BaseZoomFactor)));
 
                 GridLayout2 cpinfo = GetViewportLayout(true);
                 // The fallback point is clamped to this content rectangle, so the tooltip stays

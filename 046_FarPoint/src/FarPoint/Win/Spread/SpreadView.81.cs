@@ -35,7 +35,7 @@ namespace FarPoint.Win.Spread
             // armed state and a repaint now.
             if (CanNavigateTabButton(button, true))
             {
-                if (spreadControl.TabStrip.m_b(button) == false)
+                if (spreadControl.TabStrip.RaiseButtonClick(button) == false)
                 {
                     switch (button)
                     {
@@ -201,7 +201,7 @@ namespace FarPoint.Win.Spread
 
                 // CanNavigateTabButton with true excludes End and Home, so the End case below
                 // never runs from this call.
-                if (CanNavigateTabButton(pressedButton, true) && !spreadControl.TabStrip.m_b(pressedButton))
+                if (CanNavigateTabButton(pressedButton, true) && !spreadControl.TabStrip.RaiseButtonClick(pressedButton))
                 {
                     switch (pressedButton)
                     {
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
             // still targets it.
             TabStripButton button = this.pressedButton;
 
-            if (buttonArmed && CanNavigateTabButton(this.pressedButton, false) && !spreadControl.TabStrip.m_b(this.pressedButton))
+            if (buttonArmed && CanNavigateTabButton(this.pressedButton, false) && !spreadControl.TabStrip.RaiseButtonClick(this.pressedButton))
             {
                 switch (this.pressedButton)
                 {
@@ -1040,8 +1040,8 @@ namespace FarPoint.Win.Spread
             ResetSelectionState(!EditModePermanentInternal);
             // The Protect legacy flag allows every resize kind, whatever the sheet locks say.
             bool bProtect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool bRowResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
-            bool bColumnResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool bRowResize = bProtect || spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
+            bool bColumnResize = bProtect || spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             // && binds tighter than ||, so bProtect alone allows this. Otherwise both EditObjects
             // and SelectUnlockedCells must be unlocked.
             bool bTableResize = bProtect || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Objects)
@@ -1299,7 +1299,7 @@ namespace FarPoint.Win.Spread
                 CancelShapeEditing();
             }
             bool bProtect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool bTableResize = bProtect || spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool bTableResize = bProtect || spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
             ResetSelectionState(!EditModePermanentInternal);
 
             if ((Parent != null) && (e.Button == System.Windows.Forms.MouseButtons.Left))

@@ -26,10 +26,10 @@ namespace FarPoint.Win.Spread
 
             // With the legacy protect behavior set, every protection check here passes, whatever
             // the sheet's own locks say.
-            bool legacyProtect = (sheetView.Worksheet.Workbook.ProtectionKinds & LegacyBehaviors.Protect) != 0;
+            bool legacyProtect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             // Resizing and auto-fit are allowed when the legacy flag is set, the control reports
             // the sheet protected, or the sheet is unlocked for column formatting.
-            bool userCanChange = legacyProtect || this.spreadControl.IsSheetProtected || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool userCanChange = legacyProtect || this.spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             BandRange rowProperty = this.FindRowPane(me.Y);
             ColumnSegment columnProperty = this.FindColumnPaneSegment(viewportIndex, me.X);
@@ -58,8 +58,8 @@ namespace FarPoint.Win.Spread
             int lastFilterColumn = -1;
             // Remembers which column's drop-down is open now, so a second press on the same filter
             // button closes the list instead of reopening it.
-            if (InputState != null && InputState.IsDropDown)
-                lastFilterColumn = InputState.PreviousColumn;
+            if (InputState != null && InputState.IsVisible)
+                lastFilterColumn = InputState.FilterColumnIndex;
             SortIndicator sortIndicator = SortIndicator.None;
             int autoSortRow = sheetView.ColumnHeader.AutoSortIndex;
             // A sort index of -1 or one past the header rows falls back to the bottom header row.
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread
                 // A filter button exists only in the filter row, and never in FilterBar mode,
                 // where the filter bar handles filtering.
                 bool isFilterButton = sheetView.AutoFilterMode != FarPoint.Win.Spread.AutoFilterMode.FilterBar
-                    && InputState.AllowBlank && lastRow == autoFilterRow && (sheetView.GetColumnAllowFilter(col) || isAutoSortEnhancedContextMenu);
+                    && InputState.AllowFilter && lastRow == autoFilterRow && (sheetView.GetColumnAllowFilter(col) || isAutoSortEnhancedContextMenu);
 
                 // A zero-width column shown with the enhanced zero indicator has no visible
                 // button, so the press cannot be a filter click.
@@ -734,24 +734,24 @@ namespace FarPoint.Win.Spread
                                             items = new string[array.Count];
                                             array.CopyTo(items);
 
-                                            InputState.Items = items;
+                                            InputState.FilterItems = items;
 
                                             BeginDragFill(false, true);
                                             // The list opens just below the header cell, aligned
                                             // with its left edge and as wide as the column.
-                                            InputState.Show(col, sheetView.RowFilter.GetColumnFilterBy(index), new Point(columnProperty.Start, (rowProperty.Start + rowProperty.Count)), columnProperty.Width, true, sheetView.RowFilter.GetFilterColumnDefinition(index).ListBehavior);
+                                            InputState.ShowFilterList(col, sheetView.RowFilter.GetColumnFilterBy(index), new Point(columnProperty.Start, (rowProperty.Start + rowProperty.Count)), columnProperty.Width, true, sheetView.RowFilter.GetFilterColumnDefinition(index).ListBehavior);
                                             array = null;
                                         }
                                     }
-                                    else if (InputState.IsDropDown)
-                                        InputState.CloseDropDown();
+                                    else if (InputState.IsVisible)
+                                        InputState.HideFilterList();
                                 }
                                 else if (sheetView.AutoFilterMode == FarPoint.Win.Spread.AutoFilterMode.EnhancedContextMenu)
                                 {
                                     // The row-header style list closes first so the two kinds of
                                     // filter UI are never open together.
-                                    if (InputState.IsDropDown)
-                                        InputState.CloseDropDown();
+                                    if (InputState.IsVisible)
+                                        InputState.HideFilterList();
 
                                     if (isAutoSortEnhancedContextMenu)
                                         ShowTableContextMenu(sheetView, fbIndicatorRectangle, Screen.FromPoint(me.Location).WorkingArea, rowProperty, columnProperty, null, cellProperty);

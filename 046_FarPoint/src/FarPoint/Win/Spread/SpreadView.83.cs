@@ -282,11 +282,11 @@ namespace FarPoint.Win.Spread
                         {
                             // When undo is on, the sort runs through the undo manager so it can be
                             // reverted. Otherwise it is applied to the table directly.
-                            UndoManager.PerformUndoAction(new SortUndoAction(sheet, menu.tableView, menu.p_b as GrapeCity.Spreadsheet.Sort));
+                            UndoManager.PerformUndoAction(new SortUndoAction(sheet, menu.tableView, menu.AutoSizeItems as GrapeCity.Spreadsheet.Sort));
                         }
                         else
                         {
-                            menu.tableView.m_at(menu.p_b as GrapeCity.Spreadsheet.Sort, null, true);
+                            menu.tableView.m_at(menu.AutoSizeItems as GrapeCity.Spreadsheet.Sort, null, true);
                         }
                     }
                     else if (AllowUndoInternal)
@@ -294,17 +294,17 @@ namespace FarPoint.Win.Spread
                         AutoFilterUndoAction filterAction;
                         if (hasSheetFilter)
                         {
-                            filterAction = new AutoFilterUndoAction(sheet, autoFilter.Range.Row, menu.p_d, menu.p_b as GrapeCity.Spreadsheet.Filter);
+                            filterAction = new AutoFilterUndoAction(sheet, autoFilter.Range.Row, menu.ItemHeightScale, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter);
                         }
                         else
                         {
-                            filterAction = new AutoFilterUndoAction(sheet, menu.tableView.DataRange.Row, menu.p_d, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.p_b as GrapeCity.Spreadsheet.Filter));
+                            filterAction = new AutoFilterUndoAction(sheet, menu.tableView.DataRange.Row, menu.ItemHeightScale, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter));
                         }
                         UndoManager.PerformUndoAction(filterAction);
                     }
                     else
                     {
-                        menu.tableView.m_ax(menu.p_d, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.p_b as GrapeCity.Spreadsheet.Filter));
+                        menu.tableView.m_ax(menu.ItemHeightScale, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter));
                     }
                 }
                 else if (menu.enhancedMenuMode && menu.isSorting)
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (sortRange != (CellRange)null)
                     {
-                        SortUndoAction2 sortAction = new SortUndoAction2(sheet, sortRange, menu.p_b as GrapeCity.Spreadsheet.Sort, true);
+                        SortUndoAction2 sortAction = new SortUndoAction2(sheet, sortRange, menu.AutoSizeItems as GrapeCity.Spreadsheet.Sort, true);
 
                         if (AllowUndoInternal)
                         {
@@ -337,8 +337,8 @@ namespace FarPoint.Win.Spread
                     {
                         // The AutoFilter column index is relative to the filter range. For
                         // example, menu column 5 with the range starting at 2 gives column 2.
-                        int filterColumn = menu.p_d - filterAdapter.Range.Column;
-                        GrapeCity.Spreadsheet.Filter filter = menu.p_b as GrapeCity.Spreadsheet.Filter;
+                        int filterColumn = menu.ItemHeightScale - filterAdapter.Range.Column;
+                        GrapeCity.Spreadsheet.Filter filter = menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter;
                         // A null filter means the column's filter is cleared, but only if one is
                         // active.
                         if (filter == null)
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         // Row -1 marks that no sheet AutoFilter range exists.
-                        AutoFilterUndoAction filterAction = new AutoFilterUndoAction(sheet, -1, menu.p_d, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.p_b as GrapeCity.Spreadsheet.Filter));
+                        AutoFilterUndoAction filterAction = new AutoFilterUndoAction(sheet, -1, menu.ItemHeightScale, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter));
                         if (AllowUndoInternal)
                         {
                             UndoManager.PerformUndoAction(filterAction);

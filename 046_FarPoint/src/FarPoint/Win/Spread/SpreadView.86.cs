@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread {
                                 // A scaled font is created only when zoom is not 1, and only that
                                 // copy is disposed below, never the control's own font.
                                 if (spreadControl.ZoomFactor != 1.0f) {
-                                    font7 = FontScaler.m_a(font7, spreadControl.ZoomFactor);
+                                    font7 = FontScaler.Scale(font7, spreadControl.ZoomFactor);
                                 }
                                 ButtonTextAlign textAlign = renderer.TextAlign;
                                 // In right-to-left layout the text and picture sides swap so the
@@ -639,8 +639,8 @@ namespace FarPoint.Win.Spread {
                         if (autofilterColumnHeaderModelRowIndex == -1 || autofilterColumnHeaderModelRowIndex >= sheetView.ColumnHeaderDataModel.RowCount) {
                             autofilterColumnHeaderModelRowIndex = sheetView.ColumnHeaderDataModel.RowCount - 1;
                         }
-                        if (this.InputState != null && this.InputState.p_c) {
-                            columnHeaderFilterIndex = this.InputState.p_e;
+                        if (this.InputState != null && this.InputState.IsVisible) {
+                            columnHeaderFilterIndex = this.InputState.FilterColumnIndex;
                         }
                         int columnHeaderSortRowModelRowIndex = sheetView.Columns[info.HeaderInfo.ColumnIndex].AutoSortIndex;
                         if (columnHeaderSortRowModelRowIndex == -1 || columnHeaderSortRowModelRowIndex >= sheetView.ColumnHeaderDataModel.RowCount) {

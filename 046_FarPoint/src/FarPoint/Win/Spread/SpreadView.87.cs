@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
 
             if (Owner != null && Owner.ActiveChildControl != null)
             {
-                Owner.ActiveSheet.ControlContainer.SetControlActive(Owner.ActiveChildControl, false);
+                Owner.ActiveSheet.ControlContainer.DeactivateChildControl(Owner.ActiveChildControl);
             }
 
             // A press on the drag-fill handle is handled in full here, so nothing below runs for

@@ -278,7 +278,7 @@ namespace FarPoint.Win.Spread
 
             // cache properties to avoid function calls or other overhead while in mouse events
             bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool isProtected = protect || this.spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
+            bool isProtected = protect || this.spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatRows);
 
             if (this.hoverRowIndex != eventArgsType || this.hoverColumnIndex != HeaderRegionMarker)
             {
@@ -640,7 +640,7 @@ namespace FarPoint.Win.Spread
 
             // cache properties to avoid function calls or other overhead while in mouse events
             bool protect = (sheetView.Worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
-            bool isProtected = protect || this.spreadControl.p_av || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
+            bool isProtected = protect || this.spreadControl.IsDesignBehaviorEnabled || IsSheetUnlockedFor(sheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns);
 
             FillRange dragFill = this.GetActiveDragFill();
             // A drag fill handled here skips every tip, cursor and hover update for this move.

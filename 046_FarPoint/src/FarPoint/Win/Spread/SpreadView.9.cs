@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                     bool hasTabFont;
                     Font tabFont = this.spreadControl.TabStrip.GetTabFont(sheetIndex, true, isEditable, out hasTabFont);
                     bool hasActiveTabFont;
-                    Font activeTabFont = this.spreadControl.TabStrip.GetActiveTabFont(sheetIndex, true, isEditable, out hasActiveTabFont);
+                    Font activeTabFont = this.spreadControl.TabStrip.ResolveTabFont(sheetIndex, true, isEditable, out hasActiveTabFont);
                     FlatInterfaceRenderer flatRenderer = this.InterfaceRenderer as FlatInterfaceRenderer;
                     FontStyle savedFontStyle = FontStyle.Regular;
                     // The flat renderer measures with its active font style, so the style is

@@ -62,7 +62,7 @@ namespace FarPoint.Win.Spread
 
         if (cellSpanPolicy == CellSpanSelectionPolicy.Contained && !val1)
         {
-          CellRange cellRange = isFooter ? sheet.Models.columnFooterSpanModel.Find(row, column) : sheet.Models.columnHeaderSpanModel.Find(row, column);
+          CellRange cellRange = isFooter ? sheet.ColumnFooterSpanModel.Find(row, column) : sheet.ColumnHeaderSpanModel.Find(row, column);
           if (cellRange != null)
           {
             startColumn = cellRange.Column;
@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread
         else if (cellSpanPolicy == CellSpanSelectionPolicy.Intersected && !val1)
         {
           Model.CellRange cellRange = isFooter ? new CellRange(0, column, sheet.ColumnFooter.RowCount, 1) : new CellRange(0, column, sheet.ColumnHeader.RowCount, 1);
-          IEnumerator columnEnum = isFooter ? sheet.Models.columnFooterSpanModel.GetEnumerator(-1, -1, -1, -1) : sheet.Models.columnHeaderSpanModel.GetEnumerator(-1, -1, -1, -1);
+          IEnumerator columnEnum = isFooter ? sheet.ColumnFooterSpanModel.GetEnumerator(-1, -1, -1, -1) : sheet.ColumnHeaderSpanModel.GetEnumerator(-1, -1, -1, -1);
           List<Model.CellRange> ranges = new List<Model.CellRange>();
           while (columnEnum.MoveNext())
           {
@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread
 
         if (cellSpanPolicy == CellSpanSelectionPolicy.Contained && !val1)
         {
-          CellRange cellRange = sheet.Models.rowHeaderSpanModel.Find(row, column);
+          CellRange cellRange = sheet.RowHeaderSpanModel.Find(row, column);
           if (cellRange != null)
           {
             startRow = cellRange.Row;
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
         else if (cellSpanPolicy == CellSpanSelectionPolicy.Intersected && !val1)
         {
           Model.CellRange cellRange = new CellRange(row, 0, 1, sheet.RowHeader.ColumnCount);
-          IEnumerator rowEnum = sheet.Models.rowHeaderSpanModel.GetEnumerator(-1, -1, -1, -1);
+          IEnumerator rowEnum = sheet.RowHeaderSpanModel.GetEnumerator(-1, -1, -1, -1);
           List<Model.CellRange> ranges = new List<Model.CellRange>();
           while (rowEnum.MoveNext())
           {

@@ -62,7 +62,7 @@ namespace FarPoint.Win.Spread
                             SpreadView previousView = rootView.activeSpreadView;
                             Model.ISheetSelectionModel selections;
                             if (!IsModelessFormShowing) {
-                                selections = previousSheet.Models.m;
+                                selections = previousSheet.Models.SelectionModel2;
                             } else {
                                 selections = ModelessFormSelections;
                             }

@@ -526,7 +526,7 @@ namespace FarPoint.Win.Spread
                             // A scaled font is created only when the scales differ. The matching
                             // Dispose below runs under the same condition, so the shared owner or
                             // preview font is never disposed.
-                            font = FontScaler.m_a(font, zoom / ownerScale);
+                            font = FontScaler.Scale(font, zoom / ownerScale);
                         }
                         Rectangle rect = Rectangle.Empty;
                         if (border != null)
@@ -1148,7 +1148,7 @@ namespace FarPoint.Win.Spread
 
             // Moving into a disabled cell while the sentence mode status is Off restores the
             // current sentence mode first.
-            if (ime == ImeMode.Disable && this.spreadControl.ActiveImeSentenceMode == spreadImeHelper.ImeModeStatus.Off)
+            if (ime == ImeMode.Disable && this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.NoControl)
             {
                 this.spreadControl.ActiveImeSentenceMode = this.spreadControl.CurrentSentenceMode;
             }
@@ -1181,7 +1181,7 @@ namespace FarPoint.Win.Spread
             {
                 // The sentence mode is read back from the native IME only while focused, and only
                 // when it is still unknown or the status is Off and recognizing or none.
-                if (this.spreadControl.Focused && (this.spreadControl.CurrentImeSentenceMode == 0 || (this.spreadControl.ActiveImeSentenceMode == spreadImeHelper.ImeModeStatus.Off && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.Inherit))))
+                if (this.spreadControl.Focused && (this.spreadControl.CurrentImeSentenceMode == 0 || (this.spreadControl.ActiveImeSentenceMode == ImeSentenceMode.NoControl && (this.spreadControl.ImeSentenceMode == ImeSentenceMode.NoControl || this.spreadControl.ImeSentenceMode == ImeSentenceMode.Inherit))))
                     this.spreadControl.CurrentImeSentenceMode = spreadImeHelper.GetImeSentenceMode(this.spreadControl.Handle);
                 ResolveImeSentenceMode(newSentence, ref ime2);
             }

@@ -245,9 +245,9 @@ namespace FarPoint.Win.Spread
                         // Boundary feedback is reported only when Margins is 0 and the pan ran
                         // past an edge on at least one axis. The overshoot is truncated to whole
                         // pixels.
-                        if (((IPageLayoutMetrics)this).Margins == 0 && (!DoubleMath.IsZero(bounds.p_a) || !DoubleMath.IsZero(bounds.p_b)))
+                        if (((IPageLayoutMetrics)this).Margins == 0 && (!DoubleMath.IsZero(bounds.X) || !DoubleMath.IsZero(bounds.Y)))
                         {
-                            e.ReportBoundaryFeedback(new Point((int)bounds.p_a, (int)bounds.p_b));
+                            e.ReportBoundaryFeedback(new Point((int)bounds.X, (int)bounds.Y));
                             return;
                         }
                         break;

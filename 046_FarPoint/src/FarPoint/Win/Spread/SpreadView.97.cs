@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread {
                 for (int index = count - 1; index >= 0; index--) {
                     IValidateActionHost host = hosts[index];
                     ValidationPopup popup = new ValidationPopup();
-                    Rectangle bounds = host.Renderer.slx(this.editorControl.Bounds, sheet.ZoomFactor, host.ActionContext);
+                    Rectangle bounds = host.Renderer.GetRenderBounds(this.editorControl.Bounds, sheet.ZoomFactor, host.ActionContext);
                     popup.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
                     popup.ShowValidation(host.Renderer, host.ActionContext);
 

@@ -1444,14 +1444,14 @@ namespace FarPoint.Win.Spread
 			// row.
 			if (lastRowView < GetSheetView().RowCount)
 			{
-				var rowInfo = viewport.Find(lastRowView);
+				var rowInfo = viewport.GetSegment(lastRowView);
 				if (rowInfo != null)
 				{
 					return viewportTop;
 				}
 			}
 
-            var pos = viewport.Find(lastRowView - 1);
+            var pos = viewport.GetSegment(lastRowView - 1);
 			if (pos != null)
 			{
 				return Math.Min(pos.Start + pos.Count - GetViewportY(y), viewportTop);
@@ -1471,14 +1471,14 @@ namespace FarPoint.Win.Spread
 			int rightColumnView = GetViewportRightColumn(x);
             if (rightColumnView < GetSheetView().ColumnCount)
 			{
-				var columnInfo = viewport.Find(rightColumnView);
+				var columnInfo = viewport.GetSegment(rightColumnView);
 				if (columnInfo != null)
 				{
 					return viewportLeft;
 				}
 			}
 
-            var pos = viewport.Find(rightColumnView - 1);
+            var pos = viewport.GetSegment(rightColumnView - 1);
             if (pos != null)
 			{
 				// In right-to-left layout the extent runs from the left edge of the last column to
@@ -1486,7 +1486,7 @@ namespace FarPoint.Win.Spread
 				if (IsRightToLeftLayout())
 				{
 					int leftColumnView = GetViewportLeftColumn(x);
-                    var leftPos = viewport.Find(leftColumnView);
+                    var leftPos = viewport.GetSegment(leftColumnView);
 					return Math.Min(leftPos.Start + leftPos.Width - pos.Start, viewportLeft);
 				}
 				return Math.Min(pos.Start + pos.Width - GetViewportX(x), viewportLeft);

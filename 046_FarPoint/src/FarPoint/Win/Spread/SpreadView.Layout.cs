@@ -246,7 +246,7 @@ namespace FarPoint.Win.Spread
                     end = System.Math.Min(end, groupEnd);
                     for (int i = start; i <= end; i++)
                     {
-                        if (diagonal.SpanLayouts.m_k(i, column, columncount) != null || diagonal.SegmentLayouts.m_k(i, column, columncount) != null)
+                        if (diagonal.SpanLayouts.GetOverlappingSpans(i, column, columncount) != null || diagonal.SegmentLayouts.GetOverlappingSpans(i, column, columncount) != null)
                         {
                             column = 0;
                             columncount = sheetView.ColumnCount;

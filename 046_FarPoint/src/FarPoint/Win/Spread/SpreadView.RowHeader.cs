@@ -674,7 +674,7 @@ namespace FarPoint.Win.Spread
                                 // Fonts are scaled for this paint only when the scale differs from
                                 // the zoom, and they are restored right after painting.
                                 bChangeScaleDimension = ScaleDimensionX != ZoomFactor;
-                                appearance.ScaleDimensionX = spreadControl.CurrentScaleDimension;
+                                appearance.ScaleDimensionX = spreadControl.BaseZoomFactor;
                                 if( bChangeScaleDimension )
                                     appearance.BackupFonts();
 

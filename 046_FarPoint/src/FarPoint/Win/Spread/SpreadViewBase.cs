@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread
 					// alone.
 					if (this.spreadControl.ZoomFactor != 1.0f)
 					{
-						font = FontScaler.m_a(font, this.spreadControl.ZoomFactor);
+						font = FontScaler.Scale(font, this.spreadControl.ZoomFactor);
 					}
 					// Image 0 is used for an expanded row and image 2 for a collapsed one, so the
 					// box matches the image currently shown. The image is disposed after the test.

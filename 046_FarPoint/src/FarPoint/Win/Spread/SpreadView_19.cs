@@ -358,7 +358,7 @@ private void SyncRangeGroups(SheetView sheetView, int level, bool isRow)
 	        {
 	            SpreadWorksheet2 worksheet = GetSheetView().Worksheet;
 	            // With legacy protection, the worksheet lock check is skipped entirely.
-	            bool hasLegacyProtect = (worksheet.Options.LegacyBehaviors & LegacyBehaviors.Protect) != LegacyBehaviors.None;
+	            bool hasLegacyProtect = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != LegacyBehaviors.None;
 	            if (!hasLegacyProtect)
 	            {
 	                if (!IsSheetUnlockedFor(worksheet, (rangeGroupHit.InColumnBar || rangeGroupHit.InColumnPanel) ? GrapeCity.Spreadsheet.WorksheetLocks.FormatColumns : GrapeCity.Spreadsheet.WorksheetLocks.FormatRows))

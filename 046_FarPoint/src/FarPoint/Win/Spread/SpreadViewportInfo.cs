@@ -131,8 +131,8 @@ namespace FarPoint.Win.Spread
             {
                 // The pixel offsets are copied only for chart sheets; other types keep the
                 // default offset 0.
-                TopOffset[0] = sheetView.RalraNo.p_ba;
-                LeftOffset[0] = sheetView.RalraNo.p_az;
+                TopOffset[0] = sheetView.RalraNo.ChartsheetOffsetY;
+                LeftOffset[0] = sheetView.RalraNo.ChartsheetOffsetX;
             }
         }
 

@@ -587,7 +587,7 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             for (int index = 0, count = shape.Geometries.Count; index < count; index++)
             {
                 var geometry = shape.Geometries[index];
-                if (!ignoreStroke || geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.None)
+                if (!ignoreStroke || geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill)
                 {
                     bool transformed;
                     GdiPath path;
@@ -770,7 +770,7 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             for (int index = 0, count = shape.Geometries.Count; index < count; index++)
             {
                 var geometry = shape.Geometries[index];
-                if (geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.None || includeStroke)
+                if (geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill || includeStroke)
                 {
                     var path = geometry.Path;
                     path = (GdiPath)path.Clone();

@@ -305,7 +305,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
             return null;
 
         if (!drawFill
-            || shape.FillMode == GrapeCity.Spreadsheet.Drawing.GeometryFillMode.None)
+            || shape.FillMode == GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill)
         {
             if (!drawStroke || shape.Stroke == null)
                 return null;
@@ -544,7 +544,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
                 ApplyPathTransform(ref path, flipVertical, flipHorizontal, rotation, rotation3D, shape.Bounds, referenceBounds, direct);
             }
 
-            if (drawFill && geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.None)
+            if (drawFill && geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill)
             {
                 // Non-antialiased fills are temporarily antialiased when the stroke would not
                 // cover the edges exactly.

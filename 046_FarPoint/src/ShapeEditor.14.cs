@@ -597,7 +597,7 @@ internal sealed partial class ShapeEditor
         view.GetViewportVirtualOffsets(rowViewport, columnViewport, out var left, out var top);
         // Queries objects in the visible part of the viewport in sheet coordinates, with the left
         // and top clamped at 0.
-        DrawingObject[] array = worksheet.Drawing.QueryPaintObjects(Math.Max(0.0, left), Math.Max(0.0, top), left + GetVisibleWidth(view, columnViewport), top + GetVisibleHeight(view, rowViewport), false, QueryShapeType.Paint);
+        DrawingObject[] array = worksheet.Drawing.QueryPaintObjects(Math.Max(0.0, left), Math.Max(0.0, top), left + GetVisibleWidth(view, columnViewport), top + GetVisibleHeight(view, rowViewport), false, QueryShapeType.All);
         if (array == null)
         {
             return;
@@ -657,7 +657,7 @@ internal sealed partial class ShapeEditor
                 // results are filtered through the selection. Every object returned must then be a
                 // Shape, or the cast fails.
                 bool flag = AllowsRotate && arg.Target != arg.Target.Root;
-                DrawingObject[] array = arg.Sheet.Drawing.QueryPaintObjects(Math.Max(0.0, left), Math.Max(0.0, top), left + GetVisibleWidth(arg.View, j), top + GetVisibleHeight(arg.View, i), false, flag ? QueryShapeType.HitTest : QueryShapeType.Paint);
+                DrawingObject[] array = arg.Sheet.Drawing.QueryPaintObjects(Math.Max(0.0, left), Math.Max(0.0, top), left + GetVisibleWidth(arg.View, j), top + GetVisibleHeight(arg.View, i), false, flag ? QueryShapeType.Shape : QueryShapeType.All);
                 if (array == null)
                 {
                     continue;

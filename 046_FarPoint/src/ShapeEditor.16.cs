@@ -51,7 +51,7 @@ internal sealed partial class ShapeEditor
                 // of 150 with the chart's left edge at 100 gives chartX 50.
                 var chartX = originalWorksheetX - chartRect.Left;
                 var chartY = originalWorksheetY - chartRect.Top;
-                if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Picture)
+                if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
                 {
                     double editX, editY;
                     // HitTestRotatedShape works in viewport coordinates, so the viewport's virtual
@@ -104,7 +104,7 @@ internal sealed partial class ShapeEditor
                 // A hit on the picture being cropped is reported as the source image's border, so
                 // a drag acts on the source image.
                 if (info.HitTest != (int)HitTestNative.Transparent && shapeEditingData != null &&
-                    shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Picture && info.Target == shapeEditingData.Shape)
+                    shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop && info.Target == shapeEditingData.Shape)
                 {
                     return new HitTestInfo((int)HitTestNative.ControlBorder, shapeEditingData.SourceImage);
                 }
@@ -118,7 +118,7 @@ internal sealed partial class ShapeEditor
         //  edit shape first
         if (drawing.ContainsSelectedDrawingObjects)
         {
-            if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Picture)
+            if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
             {
                 var sourceResult = HitTestRotatedShape(shapeEditingData.TargetPicture, drawing, sender, viewportRow, viewportColumn, x, y);
                 if (sourceResult.HitTest != (int)HitTestNative.Transparent)
@@ -186,7 +186,7 @@ internal sealed partial class ShapeEditor
                 {
                     // For the shape being cropped, its border band is tried first, and any other
                     // hit inside it maps to the source image.
-                    if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Picture && hitResult.Target == shapeEditingData.Shape)
+                    if (shapeEditingData != null && shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop && hitResult.Target == shapeEditingData.Shape)
                     {
                         var boundResult = HitTestRotatedShape(shapeEditingData.Shape, drawing, sender, viewportRow, viewportColumn, x, y);
                         if (boundResult.HitTest != (int)HitTestNative.Transparent)
@@ -947,7 +947,7 @@ internal sealed partial class ShapeEditor
         // A dragged child of a group is marked hidden unless a picture is being cropped.
         if (dragTarget != null && dragTarget != dragTarget.Root)
         {
-            if (shapeEditingData == null || shapeEditingData.EditingType != ShapeEditingData.ShapeEditingType.Picture)
+            if (shapeEditingData == null || shapeEditingData.EditingType != ShapeEditingData.ShapeEditingType.Crop)
             {
                 returnv.IsHiddenShape = true;
             }

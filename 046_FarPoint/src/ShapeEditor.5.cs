@@ -69,7 +69,7 @@ internal sealed partial class ShapeEditor
 			GrapeCity.Spreadsheet.Drawing.ShapeEditingData sed0 = wd0.ShapeEditingData;
 			if (null != sed0) {
 				switch (sed0.EditingType) {
-					case GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Points:
+					case GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.EditPoints:
 						InvalidateShape(spreadView, ws0, sed0.Shape);
 						wd0.StopEditingShape();
 						break;

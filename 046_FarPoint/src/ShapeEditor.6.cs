@@ -188,7 +188,7 @@ internal sealed partial class ShapeEditor
             var drawingOffset = this.pendingSize;
             if (this.hasPendingDrag)
                 this.hasPendingDrag = false;
-            var existsCropShape = drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Cropping;
+            var existsCropShape = drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Crop;
             // For a child shape in right-to-left layout the horizontal offset is negated, because
             // the group coordinates run opposite to the screen.
             if (this.dragTarget.Root != this.dragTarget && isRightToLeft)
@@ -387,7 +387,7 @@ internal sealed partial class ShapeEditor
             var drawing = a.WorksheetDrawing ?? a.Root.WorksheetDrawing;
             var editingData = drawing.ShapeEditingData;
             // No shape menu is shown while a picture is being cropped.
-            if (editingData != null && editingData.EditingType == ShapeEditingData.ShapeEditingType.Cropping)
+            if (editingData != null && editingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
                 return false;
             else
             {

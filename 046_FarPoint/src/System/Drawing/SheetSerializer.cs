@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using System.Xml;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Win;
 using Serializer = FarPoint.Win.Serializer;

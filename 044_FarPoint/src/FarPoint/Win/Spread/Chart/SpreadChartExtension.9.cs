@@ -325,7 +325,7 @@ namespace FarPoint.Win.Spread.Chart
 
 				String catValue = formulaParser.Unparse(catRangeExp, 0, 0, r1c1ReferenceStyle);
 				categoryDataField = new SeriesDataField(spread, "DataFieldCategoryName", catValue, SegmentDataType.Text);
-				categoryDataField.DataOrientation = byRow ? DataOrientation.Column : DataOrientation.Row;
+				categoryDataField.DataOrientation = byRow ? DataOrientation.Vertical : DataOrientation.Horizontal;
 			}
 
 			SeriesDataField seriesNameDataField = null;

@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread.Chart
 					}
 
 					// Set scale factor to printer's device DPI
-					var zoom = this.rallaTec.GetPrintZoom(swg.layoutState.DpiX, swg.layoutState.DpiY, this.rallaTec.ZoomFactor);
+					var zoom = this.rallaTec.GetPrintZoom(swg.layoutState.Value.DpiX, swg.layoutState.Value.DpiY, this.rallaTec.ZoomFactor);
 					var allowInteractive = this.rallaTec.Interactive;
 					// Interactive elements are turned off while printing so selection and hover
 					// decorations do not reach the page. The old value is restored afterwards.
@@ -3817,7 +3817,7 @@ namespace FarPoint.Win.Spread.Chart
 			get
 			{
 				var adapter = new ChartIndicatorAdapter(this);
-				return adapter.IsEmbeddedIn(this.SheetView);
+				return !adapter.HasRangesOutsideSheet(this.SheetView);
 			}
 		}
 		/// <summary>

@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread.Chart
     }
 
     /// <summary>Fits the items of this strip to the attached chart's selection.</summary>
-    private void UpdateContextMenuItems()
+    internal void UpdateContextMenuItems()
     {
       UpdateChartMenuItems(attachedChart, Items);
     }

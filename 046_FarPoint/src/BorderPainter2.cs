@@ -287,7 +287,7 @@ internal sealed class BorderPainter2
 
 	private System.Drawing.Pen CreateSlantedPen(GrapeCity.Spreadsheet.Color color, IWorkbook workbook)
 	{
-		color = workbook.WorkbookSet.ColorManager.ToArgbColor(workbook, color);
+		color = workbook.WorkbookSet.ColorManager.ToArgbColor((GrapeCity.Spreadsheet.Workbook)workbook, color);
 		return new System.Drawing.Pen(System.Drawing.Color.FromArgb(color.ToArgb()), 1f)
 		{
 			DashPattern = SlantedDashPattern
@@ -340,14 +340,14 @@ internal sealed class BorderPainter2
 			case BorderLineStyle.SlantedDashDot:
 				// The slanted style skips the width and dash settings below and gets its own
 				// pattern and offset.
-				System.Drawing.Pen pen2 = new System.Drawing.Pen(System.Drawing.Color.FromArgb(workbook.WorkbookSet.ColorManager.ToArgbColor(workbook, bl.Color).ToArgb()), 1f);
+				System.Drawing.Pen pen2 = new System.Drawing.Pen(System.Drawing.Color.FromArgb(workbook.WorkbookSet.ColorManager.ToArgbColor((GrapeCity.Spreadsheet.Workbook)workbook, bl.Color).ToArgb()), 1f);
 				pen2.DashOffset = -8f;
 				pen2.DashPattern = SlantedDashPattern;
 				return pen2;
 			default:
 				return null;
 		}
-		GrapeCity.Spreadsheet.Color color1 = workbook.WorkbookSet.ColorManager.ToArgbColor(workbook, bl.Color);
+		GrapeCity.Spreadsheet.Color color1 = workbook.WorkbookSet.ColorManager.ToArgbColor((GrapeCity.Spreadsheet.Workbook)workbook, bl.Color);
 		System.Drawing.Pen pen1 = new System.Drawing.Pen(System.Drawing.Color.FromArgb(color1.ToArgb()), width);
 		if (dashStyle != System.Drawing.Drawing2D.DashStyle.Solid)
 			pen1.DashStyle = dashStyle;

@@ -2175,9 +2175,9 @@ namespace FarPoint.Win.Spread
                     }
 
                     // Charts are told to refresh because the printable area has changed.
-                    if (sheet.OwnerWorkbookSet.p_a != null)
+                    if (sheet.OwnerWorkbookSet.WinUIManager != null)
                     {
-                        SpreadWinUIManager ui = sheet.OwnerWorkbookSet.p_a;
+                        SpreadWinUIManager ui = sheet.OwnerWorkbookSet.WinUIManager;
                         ui.InvalidateChartsheet(sheet, GrapeCity.Spreadsheet.UI.ActionCategory.PrintMarginsChanged);
                     }
                 }

@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread
                         // selection, so the selection itself is never covered.
                         if ((spreadControl.FocusCellMode & FocusCellMode.Column) != 0 && activeColumn != -1 && columns.ContainsAny(activeCell.Column, activeCell.Column2))
                         {
-                            Color columnColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(spreadControl.FocusCellColor, (GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
+                            Color columnColor = spreadControl.FocusCellColor.ToGdiColor((GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
                             Brush columnBrush = new SolidBrush(columnColor);
                             int topRow = GetViewportTopRow(rowPane);
                             int bottomRow = GetViewportBottomRow(rowPane);
@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
                         // already shaded as the selection.
                         if ((spreadControl.FocusCellMode & FocusCellMode.Row) != 0 && sheet.OperationMode != OperationMode.RowMode && activeRow != -1 && rows.ContainsAny(activeCell.Row, activeCell.Row2))
                         {
-                            Color rowColor = GrapeCity.Spreadsheet.Extensions.Gdi.GdiExtensions.ToGdiColor(spreadControl.FocusCellColor, (GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
+                            Color rowColor = spreadControl.FocusCellColor.ToGdiColor((GrapeCity.Spreadsheet.IWorkbook)spreadControl.Workbook);
                             Brush rowBrush = new SolidBrush(rowColor);
                             int leftColumn = GetViewportLeftColumn(columnPane);
                             int rightColumn = GetViewportRightColumn(columnPane);

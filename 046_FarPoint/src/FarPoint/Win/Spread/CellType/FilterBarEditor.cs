@@ -1418,7 +1418,10 @@ namespace FarPoint.Win.Spread.CellType
 				ContextMenuStrip menuStrip = this.contextMenu;
 				// The menu is shown only when the spread's opening event allows it; a handler may
 				// also swap in a different menu.
-				if (this.sheetView.RalraNo.RaiseContextMenuOpening(e, ref menuStrip, this, ContextMenuType.FilterBar))
+				BeforeRightClickEventArgs opening = this.sheetView.RalraNo.RaiseBeforeRightClick(this, e, menuStrip, ContextMenuType.FilterBar);
+				if (opening != null)
+					menuStrip = opening.ContextMenuStrip;
+				if (opening == null || !opening.Cancel)
 				{
 					menuStrip.Show(point2);
 					menuStrip.Focus();
@@ -1482,7 +1485,7 @@ namespace FarPoint.Win.Spread.CellType
 					if (this.filterItem is ColorFilterItem)
 					{
 						ColorFilterItem colorFilterItem = this.filterItem as ColorFilterItem;
-						SpreadWorkbookImpl workbook = this.sheetView.Worksheet.Workbook;
+						SpreadWorkbookImpl workbook = (SpreadWorkbookImpl)this.sheetView.Worksheet.Workbook;
 						bool fontColorsFlag;
 						bool fillsFlag;
 						GrapeCity.Spreadsheet.Fill[] fills = FilterHelpers.GetFontColorFills(this.filterData, out fontColorsFlag, colorFilterItem.FilterTextColor);

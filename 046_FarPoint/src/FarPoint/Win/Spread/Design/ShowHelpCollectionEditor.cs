@@ -206,7 +206,7 @@ namespace FarPoint.Win.Spread.Design
                         data.UnshareCalculations();
                         foreach (var view in (instance as SheetView).ContainingViews)
                         {
-                            foreach (var sheet in view.Sheets)
+                            foreach (SheetView sheet in view.Sheets)
                             {
                                 if (sheet.Models.Style is Spread.Model.DefaultSheetStyleModel)
                                 {

@@ -28,7 +28,7 @@ namespace FarPoint.Win.Spread
 			// Relative references in the rule are resolved against the top-left cell of the
 			// formatting's ranges, so the engine context must be entered there before the rule is
 			// updated and left afterwards.
-			SpreadWorksheetAdapter sheet = spCf.Worksheet;
+			SpreadWorksheet2 sheet = spCf.Worksheet;
 			if (sheet != null)
 			{
 				var calcService = sheet.SpreadBook.FormulaEngine;
@@ -98,16 +98,13 @@ namespace FarPoint.Win.Spread
 			HighlightConditionalFormattingRule defaultRuleType = null;
 			switch (classicCfRuleType)
 			{
-				case ClassicCfRuleType.AboveOrBelowAverage:
+				case ClassicCfRuleType.AboveAverage:
 					defaultRuleType = new AverageConditionalFormattingRule(isGcSpreadRule);
 					break;
 				case ClassicCfRuleType.ContainsText:
-				case ClassicCfRuleType.ContainsBlanks:
-				case ClassicCfRuleType.NotContainsBlanks:
-				case ClassicCfRuleType.NotContainsText:
 					defaultRuleType = new TextConditionalFormattingRule(isGcSpreadRule);
 					break;
-				case ClassicCfRuleType.CellValue:
+				case ClassicCfRuleType.CellValueCondition:
 					switch (rule.Operator)
 					{
 						case GrapeCity.Spreadsheet.Operator.Between:
@@ -115,9 +112,7 @@ namespace FarPoint.Win.Spread
 							defaultRuleType = new BetweenValuesConditionalFormattingRule(isGcSpreadRule);
 							break;
 						case GrapeCity.Spreadsheet.Operator.BeginsWith:
-						case GrapeCity.Spreadsheet.Operator.NotBeginsWith:
 						case GrapeCity.Spreadsheet.Operator.EndsWith:
-						case GrapeCity.Spreadsheet.Operator.NotEndsWith:
 							defaultRuleType = new TextConditionalFormattingRule(isGcSpreadRule);
 							break;
 						default:
@@ -125,15 +120,15 @@ namespace FarPoint.Win.Spread
 							break;
 					}
 					break;
-				case ClassicCfRuleType.NoBlanks:
-				case ClassicCfRuleType.Blanks:
+				case ClassicCfRuleType.NotContainsBlanks:
+				case ClassicCfRuleType.ContainsBlanks:
 					defaultRuleType = new BlankConditionalFormattingRule(false, isGcSpreadRule);
 					break;
-				case ClassicCfRuleType.NoErrors:
-				case ClassicCfRuleType.Errors:
+				case ClassicCfRuleType.NotContainsErrors:
+				case ClassicCfRuleType.ContainsErrors:
 					defaultRuleType = new ErrorConditionalFormattingRule(true, isGcSpreadRule);
 					break;
-				case ClassicCfRuleType.Unique:
+				case ClassicCfRuleType.UniqueValues:
 				case ClassicCfRuleType.DuplicateValues:
 					defaultRuleType = new UniqueOrDuplicatedConditionalFormattingRule(false, isGcSpreadRule);
 					break;
@@ -143,7 +138,7 @@ namespace FarPoint.Win.Spread
 				case ClassicCfRuleType.TimePeriod:
 					defaultRuleType = new TimePeriodConditionalFormattingRule(isGcSpreadRule);
 					break;
-				case ClassicCfRuleType.TopOrBottomRanked:
+				case ClassicCfRuleType.Top10:
 					defaultRuleType = new TopRankedValuesConditionalFormattingRule(isGcSpreadRule);
 					break;
 			}
@@ -522,9 +517,9 @@ namespace FarPoint.Win.Spread
 						CopyFromDifferentialFormat(spread.Workbook, scRule.Formatting, ref styleFormat, ref gradientFillEffect);
 					}
 				}
-				ConditionalRuleState undoAction = new ConditionalRuleState(spread.ActiveSheet, cf, rule, styleFormat, gradientFillEffect);
-				undoAction.ChangeKind = Orientation2.Auto;
-				var tempUndoActions = new ConditionalRuleState[] { undoAction };
+				ConditionalFormattingState undoAction = new ConditionalFormattingState(spread.ActiveSheet, cf, rule, styleFormat, gradientFillEffect);
+				undoAction.ChangeKind = Phase.Initial;
+				var tempUndoActions = new ConditionalFormattingState[] { undoAction };
 				var result = new ConditionalFormattingUndoAction(tempUndoActions);
 				spread.UndoManager.PerformUndoAction(result);
 			}
@@ -588,64 +583,64 @@ namespace FarPoint.Win.Spread
 		public static Form ConditionalFormatDialog(RalraNo spread, string strComparisonOperator, CellRange[] cellRanges)
 		{
 			// An unknown or null comparison string falls back to the above-average dialog.
-			PageMode type = PageMode.Page18;
+			Slot type = Slot.Slot18;
 
 			if ("GreaterThan" == strComparisonOperator)
 			{
-				type = PageMode.Page6;
+				type = Slot.Slot6;
 			}
 			else if ("LessThan" == strComparisonOperator)
 			{
-				type = PageMode.Page7;
+				type = Slot.Slot7;
 			}
 			else if ("EqualTo" == strComparisonOperator)
 			{
-				type = PageMode.Page4;
+				type = Slot.Slot4;
 			}
 			else if ("Between" == strComparisonOperator)
 			{
-				type = PageMode.Page2;
+				type = Slot.Slot2;
 			}
 			else if ("TextThatContains" == strComparisonOperator)
 			{
-				type = PageMode.Page11;
+				type = Slot.Slot11;
 			}
 			else if ("ADateOccurring" == strComparisonOperator)
 			{
-				type = PageMode.Page12;
+				type = Slot.Slot12;
 			}
 			else if ("DuplicateValues" == strComparisonOperator)
 			{
-				type = PageMode.Page13;
+				type = Slot.Slot13;
 			}
 			else if ("Top10Items" == strComparisonOperator)
 			{
-				type = PageMode.Page14;
+				type = Slot.Slot14;
 			}
 			else if ("Top10Percentage" == strComparisonOperator)
 			{
-				type = PageMode.Page15;
+				type = Slot.Slot15;
 			}
 			else if ("Bottom10Items" == strComparisonOperator)
 			{
-				type = PageMode.Page16;
+				type = Slot.Slot16;
 			}
 			else if ("Bottom10Percentage" == strComparisonOperator)
 			{
-				type = PageMode.Page17;
+				type = Slot.Slot17;
 			}
 			else if ("AboveAverage" == strComparisonOperator)
 			{
-				type = PageMode.Page18;
+				type = Slot.Slot18;
 			}
 			else if ("BelowAverage" == strComparisonOperator)
 			{
-				type = PageMode.Page19;
+				type = Slot.Slot19;
 			}
 			return CreateComparisonDialog(spread, type, cellRanges);
 		}
 
-		internal static Form CreateComparisonDialog(RalraNo spread, PageMode type, CellRange[] cellRanges, bool bAddALLRanges = true)
+		internal static Form CreateComparisonDialog(RalraNo spread, Slot type, CellRange[] cellRanges, bool bAddALLRanges = true)
 		{
 			string title = "";
 			string description = "";
@@ -653,75 +648,75 @@ namespace FarPoint.Win.Spread
 
 			switch (type)
 			{
-				case PageMode.Page4:
+				case Slot.Slot4:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.EqualTo");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.EqualToDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.EqualTo, 0, false, true);
 					break;
-				case PageMode.Page6:
+				case Slot.Slot6:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.GreaterThan");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.GreaterThanDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 0, false, true);
 					break;
-				case PageMode.Page7:
+				case Slot.Slot7:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.LessThan");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.LessThanDesc");
 					rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.LessThan, 0, false, true);
 					break;
-				case PageMode.Page2:
+				case Slot.Slot2:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.Between");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.BetweenDesc");
 					rule = new BetweenValuesConditionalFormattingRule(false, 0, false, 1, false, true);
 					break;
-				case PageMode.Page11:
+				case Slot.Slot11:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.TextThatContains");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.TextThatContains");
 					rule = new TextConditionalFormattingRule(TextConditionOperator.Contains);
 					break;
-				case PageMode.Page12:
+				case Slot.Slot12:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.ADateOccurring");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.ADateOccurring");
 					rule = new TimePeriodConditionalFormattingRule(TimePeriod.Yesterday);
 					break;
-				case PageMode.Page13:
+				case Slot.Slot13:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new UniqueOrDuplicatedConditionalFormattingRule(false);
 					break;
-				case PageMode.Page14:
+				case Slot.Slot14:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = true;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = false;
 					break;
-				case PageMode.Page15:
+				case Slot.Slot15:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = true;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = true;
 					break;
-				case PageMode.Page16:
+				case Slot.Slot16:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = false;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = false;
 					break;
-				case PageMode.Page17:
+				case Slot.Slot17:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new TopRankedValuesConditionalFormattingRule();
 					((TopRankedValuesConditionalFormattingRule)rule).IsDescending = false;
 					((TopRankedValuesConditionalFormattingRule)rule).IsPercent = true;
 					break;
-				case PageMode.Page18:
+				case Slot.Slot18:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new AverageConditionalFormattingRule(true, false);
 					break;
-				case PageMode.Page19:
+				case Slot.Slot19:
 					title = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					description = SpreadResources.ResourceStrings2.GetString("RalraNo.DuplicateValues");
 					rule = new AverageConditionalFormattingRule(false, false);
@@ -735,14 +730,14 @@ namespace FarPoint.Win.Spread
 			if (rule is AverageConditionalFormattingRule || rule is TopRankedValuesConditionalFormattingRule)
 			{
 				TopBottomRuleEditorForm form = new TopBottomRuleEditorForm(spread, cf, rule);
-				form.InitializeEditor(spread, title, description, type, cellRanges);
+				form.Open(spread, title, description, type, cellRanges);
 				return form;
 			}
 
 			if (rule is BetweenValuesConditionalFormattingRule)
 			{
-				BetweenValuesConditionalFormatDialog form = new BetweenValuesConditionalFormatDialog(spread, cf, rule);
-				form.InitializeEditor(spread, title, description, type, cellRanges);
+				ConditionalBetweenDialog form = new ConditionalBetweenDialog(spread, cf, rule);
+				form.Open(spread, title, description, type, cellRanges);
 				return form;
 			}
 
@@ -750,8 +745,8 @@ namespace FarPoint.Win.Spread
 				rule is TimePeriodConditionalFormattingRule ||
 				rule is UniqueOrDuplicatedConditionalFormattingRule)
 			{
-				HighlightConditionalFormatDialog form = new HighlightConditionalFormatDialog(spread, cf, rule);
-				form.InitializeEditor(spread, title, description, type, cellRanges);
+				HighlightCellValuesDialog form = new HighlightCellValuesDialog(spread, cf, rule);
+				form.Open(spread, title, description, type, cellRanges);
 				return form;
 			}
 
@@ -1115,23 +1110,23 @@ namespace FarPoint.Win.Spread
 					throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.SetConditionalFormatting.AlreadyBelongOtherCF"));
 			}
 			Spread.ConditionalFormatting defaultCF = null;
-			if (model is ConditionalFormattingHost)
+			if (model is SheetConditionalFormattingModel)
 			{
-				ConditionalFormattingHost scModel = (ConditionalFormattingHost)model;
+				SheetConditionalFormattingModel scModel = (SheetConditionalFormattingModel)model;
 				// The owner's reference style is set before the rules are added: R1C1 for
 				// row-based input, A1 when isR1C1Style is set.
 				if (isRow)
-					scModel.m_owner.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.R1C1);
+					scModel.sheetView.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.R1C1);
 				else if (isR1C1Style)
-					scModel.m_owner.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.A1);
+					scModel.sheetView.SetReferenceStyle(true, GrapeCity.Spreadsheet.ReferenceStyle.A1);
 				if (!relative)
 				{
 					defaultCF = new Spread.ConditionalFormatting(ranges, rules);
-					scModel.AddConditionalFormatting(isR1C1Style, defaultCF, isSortedRules);
+					scModel.AddFormatting(isR1C1Style, defaultCF, isSortedRules);
 				}
 				else
 				{
-					scModel.AddRelativeRules(isR1C1Style, ranges, rules, isSortedRules);
+					scModel.AddRules(isR1C1Style, ranges, rules, isSortedRules);
 				}
 			}
 			else
@@ -1222,7 +1217,7 @@ namespace FarPoint.Win.Spread
 			// A list that is excluded or empty yields null rather than an empty array.
 			if (includeTextRule && textRuleList.Count > 0)
 			{
-				textRuleList.Sort(TextRuleComparer.TextRuleComparer2);
+				textRuleList.Sort(RuleComparer.Instance);
 				textRules = (textRuleList.Count == 0) ? null : textRuleList.ToArray();
 			}
 			else
@@ -1232,7 +1227,7 @@ namespace FarPoint.Win.Spread
 
 			if (includeOrdinaryRule && ordinaryRuleList.Count > 0)
 			{
-				ordinaryRuleList.Sort(PrePaintRuleComparer.PrePaintRuleComparer2);
+				ordinaryRuleList.Sort(RulePriorityComparer.RuleComparer);
 				ordinaryRules = ordinaryRuleList.ToArray();
 				return;
 			}
@@ -1311,7 +1306,7 @@ namespace FarPoint.Win.Spread
 		{
 			value = null;
 			GrapeCity.CalcEngine.Expression expression = null;
-			CellBorders restiction = CellBorders.None;
+			Features2 restiction = Features2.None;
 			if (IsErrorOrBooleanLiteral(inputValue))
 			{
 				// Error and boolean literals are passed through as upper-cased text with no value,
@@ -1416,7 +1411,7 @@ namespace FarPoint.Win.Spread
 			}
 
 			GrapeCity.CalcEngine.Expression expression = null;
-			CellBorders restiction = CellBorders.None;
+			Features2 restiction = Features2.None;
 			ParseRuleFormula(spread, sheet, rule, inputValue, type, out expression, out restiction);
 
 			if (expression != null)
@@ -1480,13 +1475,13 @@ namespace FarPoint.Win.Spread
 		}
 
 		internal static void ParseRuleFormula(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type,
-			out GrapeCity.CalcEngine.Expression expression, out CellBorders restiction)
+			out GrapeCity.CalcEngine.Expression expression, out Features2 restiction)
 		{
 			ParseRuleFormulaCore(spread, sheet, rule, userInput, type, false, out expression, out restiction);
 		}
 
 		internal static void ParseFormulaExpression(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type,
-			out GrapeCity.CalcEngine.Expression expression, out CellBorders restiction)
+			out GrapeCity.CalcEngine.Expression expression, out Features2 restiction)
 		{
 			ParseRuleFormulaCore(spread, sheet, rule, userInput, type, true, out expression, out restiction);
 		}
@@ -1494,23 +1489,23 @@ namespace FarPoint.Win.Spread
 		internal static bool TryParseRuleValue(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type)
 		{
 			GrapeCity.CalcEngine.Expression expression = null;
-			CellBorders restiction = CellBorders.None;
+			Features2 restiction = Features2.None;
 			return TryParseRuleFormula(spread, sheet, rule, userInput, type, false, out expression, out restiction);
 		}
 
 		internal static bool TryParseRuleValueStrict(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type)
 		{
 			GrapeCity.CalcEngine.Expression expression = null;
-			CellBorders restiction = CellBorders.None;
+			Features2 restiction = Features2.None;
 			return TryParseRuleFormula(spread, sheet, rule, userInput, type, true, out expression, out restiction);
 		}
 
 		private static bool TryParseRuleFormula(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type, bool isValue,
-			out GrapeCity.CalcEngine.Expression expression, out CellBorders restiction)
+			out GrapeCity.CalcEngine.Expression expression, out Features2 restiction)
 		{
 			bool isParsed = false;
 			expression = null;
-			restiction = CellBorders.None;
+			restiction = Features2.None;
 			try
 			{
 				// Every exception from parsing is swallowed here, so a failed parse or a
@@ -1527,9 +1522,9 @@ namespace FarPoint.Win.Spread
 		}
 
 		internal static void ParseRuleFormulaCore(RalraNo spread, SheetView sheet, IConditionalFormattingRule rule, string userInput, ConditionalFormattingValueType type, bool isValue,
-			out GrapeCity.CalcEngine.Expression expression, out CellBorders restiction)
+			out GrapeCity.CalcEngine.Expression expression, out Features2 restiction)
 		{
-			restiction = CellBorders.None;
+			restiction = Features2.None;
 			expression = null;
 
 			// An empty formula-type input gets the formula-specific message, ahead of the general
@@ -1585,7 +1580,7 @@ namespace FarPoint.Win.Spread
 
 		internal static CfExecutedResult ExecuteRuleAt(SheetView sheet, int wRow, int wCol, out Color backColor, out Color fontColor)
 		{
-			SpreadWorksheetAdapter gcSheet = sheet.Worksheet;
+			SpreadWorksheet2 gcSheet = sheet.Worksheet;
 			// The sheet's format condition set is evaluated at the given cell.
 			CfExecutedResult result = gcSheet.FormatConditionSet.Execute(wRow, wCol, null);
 

@@ -99,6 +99,19 @@ namespace GrapeCity.Spreadsheet
             return true;
         }
 
+        /// <summary>
+        /// Takes (row, column)-(row2, column2) out of every block of the selection (-1: whole rows or columns), keeping
+        /// (activeRow, activeColumn) active when it stays selected. False when nothing selected was met.
+        /// </summary>
+        public bool Deselect(int activeRow, int activeColumn, int row, int column, int row2, int column2, bool notify)
+        {
+            if (!Deselect(row, column, row2, column2, -1, false)) return false;
+            foreach (var s in selections)
+                if (s.Contains(activeRow, activeColumn)) { ActiveRow = activeRow; ActiveColumn = activeColumn; break; }
+            if (notify) Notify();
+            return true;
+        }
+
         /// <summary>Tells the UI the grid selected (row, column)-(row2, column2) (-1: whole rows or columns), as the selection's newest block.</summary>
         public void NotifyUISelection(int row, int column, int row2, int column2)
         {

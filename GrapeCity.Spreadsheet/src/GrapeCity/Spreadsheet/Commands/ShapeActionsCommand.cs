@@ -51,6 +51,10 @@ namespace GrapeCity.Spreadsheet.Commands
             /// <summary>Shapes moved (or copied) by an offset.</summary>
             MoveBy = 1 << 27,
             Crop = 1 << 28,
+            /// <summary>The points of a free-form changed (a node added, removed, moved or retyped, a path opened or closed).</summary>
+            EditPoints = 1 << 29,
+            /// <summary>An end of a connector joined to a shape.</summary>
+            Connect = 1 << 30,
         }
 
         /// <summary>The pixels a keyboard step sizes a shape by.</summary>
@@ -62,6 +66,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private readonly double dx, dy;
         private readonly bool duplicate;
         private readonly Rectangle cropRectangle, sourceRectangle;
+        private readonly Action<WorksheetDrawing, Shape> edit;
         private List<Shape> before;
         private Dictionary<Shape, ShapeState> states;
 
@@ -116,6 +121,97 @@ namespace GrapeCity.Spreadsheet.Commands
             RightToLeft = rightToLeft;
         }
 
+        /// <summary>Sets the text of a shape from rich text (<see cref="Actions.ShapeText"/>).</summary>
+        public ShapeActionsCommand(Shape shape, RichText richText, Actions action)
+            : this(shape, richText?.Text, action)
+        {
+        }
+
+        /// <summary>Turns shapes by <paramref name="angle"/> degrees.</summary>
+        public ShapeActionsCommand(Shape[] shapes, double angle, bool rightToLeft)
+            : this(shapes, Actions.Rotate)
+        {
+            RightToLeft = rightToLeft;
+            edit = (d, s) => s.SetRotation(s.Rotation + angle, false, false, rightToLeft, false);
+        }
+
+        /// <summary>
+        /// Resizes <paramref name="target"/> (and <paramref name="shapes"/>, when given, alike) from a handle by a width
+        /// and height change (pixels at <paramref name="scale"/>).
+        /// </summary>
+        public ShapeActionsCommand(Shape target, Shape[] shapes, ResizeAnchor anchor, double width, double height, bool preserveAspect, bool allowFlip, bool fromCenter, double scale)
+            : this(shapes != null && shapes.Length > 0 ? shapes : new[] { target }, Actions.Resize)
+        {
+            edit = (d, s) =>
+            {
+                var a = anchor;
+                double w = width / (scale > 0 ? scale : 1), h = height / (scale > 0 ? scale : 1);
+                var rect = d.GetResizeRectangle(s, s.Bounds, ref a, ref w, ref h, preserveAspect, allowFlip, true, fromCenter, false, 1.0, false);
+                d.UpdateDrawingObjectAnchorPoints(s, ref rect);
+            };
+        }
+
+        /// <summary>Joins an end of a connector (<see cref="ConnectorDirection.Begin"/> or End) to a site of a shape.</summary>
+        public ShapeActionsCommand(ConnectionShape connector, Shape target, int site, ConnectorDirection direction)
+            : this(new Shape[] { connector }, Actions.Connect)
+        {
+            edit = (d, s) =>
+            {
+                bool begin = direction == ConnectorDirection.Begin || direction == ConnectorDirection.MidToBegin;
+                if (target == null) { if (begin) connector.BeginDisconnect(); else connector.EndDisconnect(); }
+                else if (begin) connector.BeginConnect(target, site, true);
+                else connector.EndConnect(target, site, true);
+            };
+        }
+
+        /// <summary>Adds a node to a free-form between the nodes <paramref name="previousIndex"/> and <paramref name="nextIndex"/> (-1: none) of a path.</summary>
+        public ShapeActionsCommand(Shape shape, API.Drawing.FreeFormNode node, int pathIndex, int previousIndex, int nextIndex, Size size)
+            : this(shape, b => b.AddNode(node, previousIndex >= 0 ? b.GetNode(pathIndex, previousIndex) : (API.Drawing.FreeFormNode?)null,
+                nextIndex >= 0 ? b.GetNode(pathIndex, nextIndex) : (API.Drawing.FreeFormNode?)null))
+        {
+        }
+
+        /// <summary>Removes a node of a free-form.</summary>
+        public ShapeActionsCommand(Shape shape, int pathIndex, int nodeIndex, Size size)
+            : this(shape, b => b.RemoveNode(pathIndex, nodeIndex))
+        {
+        }
+
+        /// <summary>Opens (<see cref="AdjustEditingShapeTypes.OpenPath"/>) or closes (ClosePath) a path of a free-form at a node.</summary>
+        public ShapeActionsCommand(Shape shape, int pathIndex, int nodeIndex, AdjustEditingShapeTypes type, Size size)
+            : this(shape, b => { if ((type & AdjustEditingShapeTypes.ClosePath) != 0) b.ClosePath(pathIndex); else b.OpenPath(pathIndex, nodeIndex); })
+        {
+        }
+
+        /// <summary>Gives a node of a free-form another editing type (smooth, corner, straight).</summary>
+        public ShapeActionsCommand(Shape shape, int pathIndex, int nodeIndex, AdjustEditingShapeTypes type, EditingType editingType, Size size)
+            : this(shape, b => b.SetEditingType(pathIndex, nodeIndex, editingType))
+        {
+        }
+
+        /// <summary>Makes the segment between two nodes of a free-form a line or a curve.</summary>
+        public ShapeActionsCommand(Shape shape, int pathIndex, int nodeIndex, int nodeIndex2, AdjustEditingShapeTypes type, SegmentType segmentType, Size size)
+            : this(shape, b => b.SetSegmentType(pathIndex, Math.Abs(nodeIndex - nodeIndex2) == 1 ? Math.Max(nodeIndex, nodeIndex2) : Math.Min(nodeIndex, nodeIndex2), segmentType))
+        {
+        }
+
+        /// <summary>Moves a node (or one of its handles, per <paramref name="type"/>) of a free-form by <paramref name="offset"/>.</summary>
+        public ShapeActionsCommand(Shape shape, int pathIndex, int nodeIndex, Size offset, Size size, AdjustEditingShapeTypes type, double scale)
+            : this(shape, b => b.MoveNode(pathIndex, nodeIndex, offset, type))
+        {
+        }
+
+        private ShapeActionsCommand(Shape shape, Action<API.Drawing.FreeFormBuilder> change)
+            : this(new[] { shape }, Actions.EditPoints)
+        {
+            edit = (d, s) =>
+            {
+                var builder = API.Drawing.FreeFormBuilder.FromShape(s, s.Bounds, false, false);
+                change(builder);
+                builder.ConvertToShape(s, false, false, false);
+            };
+        }
+
         private ShapeActionsCommand(Picture picture, Rectangle pictureRectangle, Rectangle sourceRectangle, bool duplicate)
             : this(new Shape[] { picture }, Actions.Crop)
         {
@@ -156,6 +252,12 @@ namespace GrapeCity.Spreadsheet.Commands
             states = new Dictionary<Shape, ShapeState>();
             foreach (var s in before.Concat(shapes).Where(s => s != null).Distinct()) states[s] = new ShapeState(s);
             var targets = shapes.Where(s => s != null).ToArray();
+            if (edit != null)
+            {
+                foreach (var s in targets) edit(drawing, s);
+                result.ActionCategory = UI.ActionCategory.Drawing;
+                return;
+            }
             switch (Action)
             {
                 case Actions.InsertPicture:
@@ -325,7 +427,9 @@ namespace GrapeCity.Spreadsheet.Commands
             private readonly string name, text;
             private readonly DrawingObject parent;
             private readonly List<Shape> items;
-            private readonly bool visible;
+            private readonly bool visible, horizontalFlip, verticalFlip;
+            private readonly double rotation;
+            private readonly API.Drawing.FreeFormBuilder geometry;
             private readonly int cropLeft, cropTop, cropRight, cropBottom;
 
             internal ShapeState(Shape s)
@@ -336,6 +440,10 @@ namespace GrapeCity.Spreadsheet.Commands
                 text = s.Text;
                 parent = s.Parent;
                 visible = s.Visible;
+                horizontalFlip = s.HorizontalFlip;
+                verticalFlip = s.VerticalFlip;
+                rotation = s.Rotation;
+                geometry = s.Geometry;
                 items = (s as GroupShape)?.Items.ToList();
                 if (s is Picture p)
                 {
@@ -354,6 +462,10 @@ namespace GrapeCity.Spreadsheet.Commands
                 s.Text = text;
                 s.Parent = parent;
                 s.Visible = visible;
+                s.HorizontalFlip = horizontalFlip;
+                s.VerticalFlip = verticalFlip;
+                s.Rotation = rotation;
+                s.Geometry = geometry;
                 if (items != null && s is GroupShape g)
                 {
                     g.Items.Clear();

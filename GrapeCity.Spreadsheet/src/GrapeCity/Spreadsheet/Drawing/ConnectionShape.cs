@@ -36,6 +36,29 @@ namespace GrapeCity.Spreadsheet.Drawing
             EndConnectionSite = site;
         }
 
+        /// <summary>Joins the begin of the connector to a site of a shape; with <paramref name="layout"/> the begin moves to the site.</summary>
+        public void BeginConnect(Shape shape, int site, bool layout, bool notify = false)
+        {
+            BeginConnect(shape, site);
+            if (layout) MoveEnd(shape, site, true);
+        }
+
+        /// <summary>Joins the end of the connector to a site of a shape; with <paramref name="layout"/> the end moves to the site.</summary>
+        public void EndConnect(Shape shape, int site, bool layout, bool notify = false)
+        {
+            EndConnect(shape, site);
+            if (layout) MoveEnd(shape, site, false);
+        }
+
+        private void MoveEnd(Shape shape, int site, bool begin)
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing == null || shape == null) return;
+            var p = shape.GetConnectionSiteLocation(site, shape.Bounds, true);
+            var anchor = drawing.GetAnchorPoint(p.X, p.Y);
+            if (begin) StartAnchorPoint = anchor; else EndAnchorPoint = anchor;
+        }
+
         public void BeginDisconnect() => BeginConnectedShape = null;
 
         public void EndDisconnect() => EndConnectedShape = null;

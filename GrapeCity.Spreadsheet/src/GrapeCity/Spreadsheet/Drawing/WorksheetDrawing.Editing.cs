@@ -293,6 +293,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             return drawingObject;
         }
 
+        /// <summary>Deselects an object (every object when null); with <paramref name="notify"/> the sheet repaints.</summary>
+        public void Deselect(DrawingObject drawingObject, bool notify, bool deselectChildren, bool clearEditing)
+        {
+            if (clearEditing) StopEditingShape();
+            var list = drawingObject == null ? selected.ToArray() : new[] { drawingObject };
+            foreach (var o in list)
+            {
+                if (deselectChildren) DeSelectChildren(o, true, notify);
+                if (notify) Deselect(o);
+                else if (selected.Remove(o)) o.SetSelected(false);
+            }
+        }
+
         /// <summary>Selects every visible top-level object (with <paramref name="includeNotes"/> the note boxes too).</summary>
         public void SelectAll(bool includeNotes, bool clear)
         {
@@ -391,6 +404,35 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (drawingObject == null) return Rectangle.Empty;
             double sdx = displayFormulas ? zoom * 2 : zoom;
             return GetRectangle(drawingObject.StartAnchorPoint, drawingObject.EndAnchorPoint, sdx, zoom, normalize);
+        }
+
+        /// <summary>The rectangle of an object with its columns scaled by <paramref name="sdx"/> and its rows by <paramref name="sdy"/>.</summary>
+        public Rectangle GetRectangle(IDrawingContext context, DrawingObject drawingObject, double sdx, double sdy, bool normalize)
+        {
+            if (drawingObject == null) return Rectangle.Empty;
+            return GetRectangle(drawingObject.StartAnchorPoint, drawingObject.EndAnchorPoint, sdx, sdy, normalize);
+        }
+
+        /// <summary>The rectangle of an object at the zoom of <paramref name="context"/> (1 without one).</summary>
+        public Rectangle GetRectangle(IDrawingContext context, DrawingObject drawingObject, bool displayFormulas)
+        {
+            return GetRectangleFromAnchorPoints(context, drawingObject, displayFormulas, true, context?.ZoomScale ?? 1.0);
+        }
+
+        /// <summary>The anchors of a rectangle (pixels at <paramref name="zoom"/>; columns twice as wide with <paramref name="displayFormulas"/>).</summary>
+        public void GetAnchorPoint(Rectangle rectangle, out AnchorPoint start, out AnchorPoint end, bool displayFormulas, double zoom)
+        {
+            double sdx = displayFormulas ? zoom * 2 : zoom;
+            if (sdx <= 0 || zoom <= 0) { sdx = 1; zoom = 1; }
+            start = GetAnchorPoint(rectangle.Left / sdx, rectangle.Top / zoom);
+            end = GetAnchorPoint(rectangle.Right / sdx, rectangle.Bottom / zoom);
+        }
+
+        /// <summary>The anchors of an object (a child of a group keeps its own).</summary>
+        public void GetAnchorPoint(DrawingObject drawingObject, out AnchorPoint start, out AnchorPoint end)
+        {
+            start = drawingObject?.StartAnchorPoint ?? AnchorPoint.Origin;
+            end = drawingObject?.EndAnchorPoint ?? AnchorPoint.Origin;
         }
 
         /// <summary>The rectangle between two anchors with the columns scaled by <paramref name="sdx"/> and the rows by <paramref name="sdy"/>.</summary>
@@ -745,6 +787,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (ShapeEditingData != null && ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.SelectDrawingObject)
                 ShapeEditingData = null;
             if (shape != null && shape.IsAlive) Notify(shape, ShapeChangeType.ShapeUpdated);
+        }
+
+        /// <summary>A new shape of a preset geometry for a sheet (put on it with <paramref name="add"/>; else a shape for a preview).</summary>
+        public static Shape CreateNewShape(AutoShapeType type, Worksheet worksheet, bool add)
+        {
+            var drawing = worksheet.Drawing;
+            var shape = drawing.CreateShape(type);
+            if (add) drawing.Add(shape);
+            return shape;
         }
 
         /// <summary>A new shape of a preset geometry, not yet on the sheet (its anchors are set when it is drawn).</summary>

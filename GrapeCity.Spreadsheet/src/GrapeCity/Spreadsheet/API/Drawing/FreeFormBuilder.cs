@@ -82,6 +82,15 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             nodeIndex = node.NodeIndex;
         }
 
+        /// <summary>The path of the segment between two nodes and the index of the node it ends at.</summary>
+        public void GetIndexes(FreeFormNode first, FreeFormNode second, out int pathIndex, out int segmentIndex)
+        {
+            pathIndex = first.PathIndex;
+            int a = first.NodeIndex, b = second.NodeIndex;
+            // The segment from the last node back to the first (a closed path) ends at the first node.
+            segmentIndex = Math.Abs(a - b) == 1 ? Math.Max(a, b) : Math.Min(a, b);
+        }
+
         /// <summary>Removes nodes of the last path from <paramref name="nodeIndex"/> on (<paramref name="count"/> of them; -1 = all).</summary>
         public void RemoveLastNodesFrom(int nodeIndex, int count)
         {
@@ -132,6 +141,92 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             index = Math.Max(0, Math.Min(index, paths[p].Count));
             paths[p].Insert(index, node);
             Renumber(p);
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>Inserts a node between two nodes (after <paramref name="previous"/>, or before <paramref name="next"/>).</summary>
+        public void AddNode(FreeFormNode node, FreeFormNode? previous, FreeFormNode? next)
+        {
+            Shape none = null;
+            AddNode(ref none, node, previous, next, true, false);
+        }
+
+        public void RemoveNode(int pathIndex, int nodeIndex)
+        {
+            var path = paths[pathIndex];
+            path.RemoveAt(nodeIndex);
+            if (path.Count == 0 || path.All(n => n.IsClosedNode)) paths.RemoveAt(pathIndex);
+            for (int p = pathIndex; p < paths.Count; p++) Renumber(p);
+        }
+
+        /// <summary>The path two nodes are on (-1 when they are on different paths).</summary>
+        public int GetPathIndex(FreeFormNode first, FreeFormNode second) => first.PathIndex == second.PathIndex ? first.PathIndex : -1;
+
+        /// <summary>Closes a path back to its first node (nothing when it is closed).</summary>
+        public void ClosePath(int pathIndex)
+        {
+            var path = paths[pathIndex];
+            if (path.Count == 0 || path[path.Count - 1].IsClosedNode) return;
+            path.Add(new FreeFormNode(pathIndex, path.Count, path[0].Location, SegmentType.Line, path[0].EditingType, null, null, true));
+        }
+
+        /// <summary>Opens a closed path at a node: the path then starts after the node and ends at it.</summary>
+        public void OpenPath(int pathIndex, int nodeIndex)
+        {
+            var path = paths[pathIndex];
+            if (path.Count == 0 || !path[path.Count - 1].IsClosedNode) return;
+            path.RemoveAt(path.Count - 1);
+            if (nodeIndex >= 0 && nodeIndex < path.Count - 1)
+            {
+                var moved = path.Skip(nodeIndex + 1).Concat(path.Take(nodeIndex + 1)).ToList();
+                path.Clear();
+                path.AddRange(moved);
+            }
+            Renumber(pathIndex);
+        }
+
+        public void SetEditingType(int pathIndex, int nodeIndex, EditingType editingType)
+        {
+            var n = paths[pathIndex][nodeIndex];
+            paths[pathIndex][nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, n.Location, n.SegmentType, editingType, n.Control1, n.Control2, n.IsClosedNode);
+        }
+
+        /// <summary>Makes the segment ending at a node a line, or a curve (its handles at a third of the way from each end).</summary>
+        public void SetSegmentType(int pathIndex, int nodeIndex, SegmentType segmentType)
+        {
+            var path = paths[pathIndex];
+            var n = path[nodeIndex];
+            Point? c1 = null, c2 = null;
+            if (segmentType == SegmentType.Curve)
+            {
+                var from = path[nodeIndex > 0 ? nodeIndex - 1 : path.Count - 1].Location;
+                c1 = new Point(from.X + (n.Location.X - from.X) / 3, from.Y + (n.Location.Y - from.Y) / 3);
+                c2 = new Point(from.X + (n.Location.X - from.X) * 2 / 3, from.Y + (n.Location.Y - from.Y) * 2 / 3);
+            }
+            path[nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, n.Location, segmentType, n.EditingType, c1, c2, n.IsClosedNode);
+        }
+
+        /// <summary>Moves a node (or one of its handles, per <paramref name="types"/>) by <paramref name="offset"/>.</summary>
+        public void MoveNode(int pathIndex, int nodeIndex, Size offset, AdjustEditingShapeTypes types)
+        {
+            Shape none = null;
+            AdjustNode(ref none, pathIndex, nodeIndex, offset, types, true, false);
+        }
+
+        /// <summary>Removes the segment between two nodes of a path: a closed path opens there, an open one splits in two.</summary>
+        public void DeleteSegment(ref Shape shape, int pathIndex, int nodeIndex, int nodeIndex2, bool keepBounds, bool notify)
+        {
+            var path = paths[pathIndex];
+            int end = Math.Abs(nodeIndex - nodeIndex2) == 1 ? Math.Max(nodeIndex, nodeIndex2) : Math.Min(nodeIndex, nodeIndex2);
+            if (path.Count > 0 && path[path.Count - 1].IsClosedNode)
+                OpenPath(pathIndex, end > 0 ? end - 1 : path.Count - 2);
+            else if (end > 0 && end < path.Count)
+            {
+                var tail = path.Skip(end).ToList();
+                path.RemoveRange(end, path.Count - end);
+                paths.Insert(pathIndex + 1, tail);
+                for (int p = pathIndex; p < paths.Count; p++) Renumber(p);
+            }
             Apply(ref shape, keepBounds);
         }
 

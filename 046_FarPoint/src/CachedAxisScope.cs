@@ -17,7 +17,7 @@ internal class CachedAxisScope : IDisposable
 			sheet.CachedLinearRangeAxisManager.AddChild(axis);
 			this.linearAxis = axis;
 			this.sheetView = sheet;
-			((LinearRangeAxis)axis).m_a();
+			((LinearRangeAxis)axis).ApplyZoomToAxes();
 		}
 	}
 

@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                sheetView = new SheetView((GrapeCity.Spreadsheet.Worksheet)global::WorksheetFactory.m_d(Workbook, sheetName));
+                sheetView = new SheetView((GrapeCity.Spreadsheet.Worksheet)global::WorksheetFactory.CreateWorksheetInBook(Workbook, sheetName));
             }
 
             var legacy = LegacyBehaviors;

@@ -621,7 +621,7 @@ namespace FarPoint.Win.Spread
                                             // Loading a sheet can leave stale state in the root
                                             // workbook's fill renderer, so it is reset after each
                                             // sheet.
-                                            tempView.RalraNo.GetRootWorkbook().fillRenderer.Reset();
+                                            tempView.RalraNo.GetRootWorkbook().fillRenderer.SetParameters();
                                         }
                                     }
                                 }

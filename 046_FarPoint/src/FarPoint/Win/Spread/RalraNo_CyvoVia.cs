@@ -81,7 +81,7 @@ namespace FarPoint.Win.Spread {
         {
             // A fresh worksheet is created in this control's workbook, then the control's current
             // legacy behaviours are applied to it.
-            sheetView.InitializeSheet(global::WorksheetFactory.CreateWorksheet(Workbook, null), false, null, false, true);
+            sheetView.InitializeSheet(global::WorksheetFactory.CreateWorksheetInBook(Workbook, null), false, null, false, true);
             sheetView.ApplyLegacyBehaviors(this.LegacyBehaviors, true);
         }
 
@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread {
                 {
                     NameBox nameTextBox = this.ActiveView2.NameTextBox;
                     if (nameTextBox != null)
-                        nameTextBox.RefreshName();
+                        nameTextBox.RefreshNameList();
                 }
                 else if (designerBehaviors == DesignerBehaviors.ShowHiddenSheets)
                     return;

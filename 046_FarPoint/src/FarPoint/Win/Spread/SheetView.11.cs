@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
                     // The header is cut to a single row before its layout is reset, so the reset
                     // applies to the default header shape.
                     colHeader.RowCount = 1;
-                    colHeader.Layout.Reset(20, defColumnWidth, false, false, true);
+                    colHeader.WinLayoutManager.Reset(20, defColumnWidth, false, false, true);
                     if (appearance)
                         colHeader.InitDefaultStyle();
 
@@ -100,7 +100,7 @@ namespace FarPoint.Win.Spread
                     if (colFooter.ColumnCount > 0 || colFooter.ColumnCount > 0)
                         colFooter.Clear(-1, -1, -1, -1, GrapeCity.Spreadsheet.ManipulationOptions.All);
                     colFooter.RowCount = 1;
-                    colFooter.Layout.Reset(20, defColumnWidth, false, false, true);
+                    colFooter.WinLayoutManager.Reset(20, defColumnWidth, false, false, true);
                     if (appearance)
                         colFooter.InitDefaultStyle();
 
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
                     rowHeader.ColumnCount = 1;
                     // Row header rows get a height of 31 while column headers get 20. The row
                     // header's column width comes from rowHeaderWidth.
-                    rowHeader.Layout.Reset(rowHeaderWidth, 31, false, false, true);
+                    rowHeader.WinLayoutManager.Reset(rowHeaderWidth, 31, false, false, true);
                     if (appearance)
                         rowHeader.InitDefaultStyle();
 

@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread
                 spreadView.activeDragFill = null;
                 if (spreadView != null && spreadView.Sheets != null && spreadView.NameTextBox != null)
                 {
-                    spreadView.NameTextBox.RefreshName();
+                    spreadView.NameTextBox.RefreshNameList();
                 }
             }
             this.EnhancedFilterSorting = FarPoint.Win.Spread.EnhancedFilterSortingMode.Default;

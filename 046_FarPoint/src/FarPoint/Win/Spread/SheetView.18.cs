@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
                 // The getter treats a missing header object as hidden, while the setter assumes
                 // the header object exists.
                 var  ret = ((GrapeCity.Spreadsheet.Worksheet)worksheet).ColumnHeader;
-                return ret != null && ret.Visible;
+                return ret != null && ret.Visible == GrapeCity.Spreadsheet.SheetVisibility.Visible;
             }
             set
             {
@@ -300,7 +300,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 var ret = ((GrapeCity.Spreadsheet.Worksheet)worksheet).ColumnFooter;
-                return ret != null && ret.Visible;
+                return ret != null && ret.Visible == GrapeCity.Spreadsheet.SheetVisibility.Visible;
             }
             set { 
                 // Reads and writes go through different accessors (ColumnFooter and
@@ -327,7 +327,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 var ret = ((GrapeCity.Spreadsheet.Worksheet)worksheet).RowHeader;
-                return ret != null && ret.Visible;
+                return ret != null && ret.Visible == GrapeCity.Spreadsheet.SheetVisibility.Visible;
             }
             set
             {

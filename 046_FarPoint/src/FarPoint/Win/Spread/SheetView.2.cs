@@ -437,7 +437,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             var calcSheet = model.footerSheet;
                                             bool isArrayFormula;
-                                            cellType = calcSheet.GetFormula(i3, modelColumn, out isArrayFormula, true);
+                                            cellType = calcSheet.GetFormula(i3, modelColumn, out isArrayFormula, out _, true, out _);
                                             // Without column mapping, an array formula is stored
                                             // once per array range in rangeFormulas, and the cell
                                             // itself keeps no formula. With mapping, the cell

@@ -377,7 +377,7 @@ namespace FarPoint.Win.Spread
 			int measuredWidth = 0;
 			int measuredHeight = 0;
 			graphics = Graphics.FromHwnd(IntPtr.Zero);
-			global::SparseMatrix validations = ValidationsInternal?.ActionMatrix;
+			global::SparseMatrix validations = ValidationsInternal?.validationGrid;
 			bool hasValidations = validations != null && validations.ElementCount > 0;
 			SpreadSkin skin = spread?.ActiveSkin;
 			bool useDefaultStyle = spread != null && (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;

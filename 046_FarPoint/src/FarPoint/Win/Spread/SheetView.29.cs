@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
                 if (modelRow == -1)
                     return rowAxisModel.GetVisible(modelRow);
                 else
-                    return !Worksheet.Layout.GetRowVisibilityInternal(index).Get(modelRow);
+                    return !Worksheet.Layout.GetRowVisibilityInternal(index ? 1 : 0).Get(modelRow);
             }
 
             bool cellGroupVisible = this.RowAxisModel.GetVisible(modelRow);
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
             // back to the axis result already computed.
             if (!index && modelRow >= 0)
             {
-                return !Worksheet.Layout.GetRowVisibilityInternal(index).Get(modelRow);
+                return !Worksheet.Layout.GetRowVisibilityInternal(index ? 1 : 0).Get(modelRow);
             }
             return cellGroupVisible;
 

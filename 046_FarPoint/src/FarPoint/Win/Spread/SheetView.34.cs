@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread
                 // After the order changes, cached axis layout, the row filter (unless it is
                 // manual), formulas, shapes and the calculation engine's visual state are all
                 // refreshed.
-                CachedLinearRangeAxisManager.Invalidate(true, false);
+                CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                 IManualRowFilterSupport manualFilter = rowFilter as IManualRowFilterSupport;
                 if (manualFilter == null || !manualFilter.IsManual)
                     InvalidateRowFilter(true, true);
@@ -804,7 +804,7 @@ namespace FarPoint.Win.Spread
                     FirePropertyChanged("columnIndexes");
                     // The column path sets the row-order flag.
                     hasCustomRowOrder = true;
-                    CachedLinearRangeAxisManager.Invalidate(false, true);
+                    CachedLinearRangeAxisManager.InvalidateCachesFor(false, true);
                     DrawingContainer.RefreshAllShapes(false);
                     try
                     {

@@ -652,7 +652,7 @@ namespace FarPoint.Win.Spread
                                                         {
                                                             SpreadWorksheet2 footerSheet = aggregationModel.footerSheet;
                                                             bool isArrayFormula;
-                                                            formula = footerSheet.GetFormula(i, modelColumn, out isArrayFormula, true);
+                                                            formula = footerSheet.GetFormula(i, modelColumn, out isArrayFormula, out _, true, out _);
                                                             // A footer array formula is stored once per array
                                                             // range in the footer's own rangeFormulas, not on
                                                             // the cell. With column mapping, the footer sheet's

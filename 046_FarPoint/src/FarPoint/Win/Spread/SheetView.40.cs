@@ -966,7 +966,7 @@ namespace FarPoint.Win.Spread
             }
           }
 
-          GetFirstOwnerSpread().GetRootWorkbook().RefreshWorkbook(false);
+          GetFirstOwnerSpread().GetRootWorkbook().ResetAllLayouts(false);
         }
 
         fe.SetIsRequiredFullSyntax(isRequireFullSyntax);
@@ -1015,7 +1015,7 @@ namespace FarPoint.Win.Spread
         RalraNo ralraNo = RalraNo;
         if (ralraNo != null)
         {
-          ralraNo.GetRootWorkbook().RefreshWorkbook(false);
+          ralraNo.GetRootWorkbook().ResetAllLayouts(false);
         }
       }
 

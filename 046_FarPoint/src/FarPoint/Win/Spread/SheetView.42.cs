@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread {
 				if (b) {
 					foreach (SpreadView sp in spreadViews) {
 						if (sp.NameTextBox != null) {
-							sp.NameTextBox.EnterCompactMode();
+							sp.NameTextBox.RefreshNameList();
 						}
 					}
 				}
@@ -882,7 +882,7 @@ namespace FarPoint.Win.Spread {
 				if (b) {
 					foreach (SpreadView sp in spreadViews) {
 						if (sp.NameTextBox != null) {
-							sp.NameTextBox.EnterCompactMode();
+							sp.NameTextBox.RefreshNameList();
 						}
 					}
 				}

@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread {
             // A header, corner, footer or sheet style that inherits from something other than its
             // default named style counts as a change. The filter bar parent (gname) is saved and
             // restored but is not compared here.
-            if (dname != DefaultStyleCollection.SkinRowHeaderStyle.Name || cname != DefaultStyleCollection.SkinColumnHeaderStyle.Name || sname != DefaultStyleCollection.SkinCornerStyle.Name || fname != DefaultStyleCollection.SkinCornerFooterStyle.Name || hname != SheetView.DefaultStyleName) {
+            if (dname != DefaultStyleCollection.SkinRowHeaderStyle.Name || cname != DefaultStyleCollection.SkinColumnHeaderStyle.Name || sname != DefaultStyleCollection.SkinCornerStyle.Name || fname != DefaultStyleCollection.SkinCornerFooterStyle.Name || hname != DefaultStyleName) {
                 b = true;
             }
             // Handlers are detached first, because clearing the Parent names on the next lines

@@ -257,7 +257,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                     }
                     foreach (SpreadView activeView in SpreadViews)
                     {
-                        activeView.InvalidateColumnHeaderCells();
+                        activeView.InvalidateColumnHeaderCells(-1, -1, -1, -1);
                     }
                 }
             }
@@ -424,7 +424,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                     global::ScrollingContentRenderer wrappedPanel = ((SpreadView)spreadViews[index]).fillRenderer;
 
                     if (wrappedPanel != null)
-                        wrappedPanel.Refresh();
+                        wrappedPanel.SetParameters();
                 }
             }
             String s = (e == null) ? "" : "." + e.PropertyName;
@@ -481,7 +481,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
 
                     if (shouldNotifyChange)
                     {
-                        CachedLinearRangeAxisManager.Invalidate(true, false);
+                        CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                         this.DrawingContainer.EndUpdate(true);
                     }
                     OnPreviewRowInfoChanged(this, null);
@@ -499,13 +499,13 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                 {
                     if (PreviewRowData.Visible)
                     {
-                        CachedLinearRangeAxisManager.Invalidate(true, false);
+                        CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                         DrawingContainer.EndUpdate(true);
                     }
                 }
                 else
                 {
-                    CachedLinearRangeAxisManager.Invalidate(true, false);
+                    CachedLinearRangeAxisManager.InvalidateCachesFor(true, false);
                     DrawingContainer.EndUpdate(true);
                 }
             }

@@ -324,7 +324,7 @@ namespace FarPoint.Win.Spread
         internal bool isFiltering;
         private bool codeDomDeserializing;
         [NonSerialized]
-        private int codeDomSetInt;
+        internal int codeDomSetInt;
         private int accumulatedSize;
         private global::SparseArray2 sizeCache;
         internal Stack<global::Quality> moveContextStack;

@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread
                     // The existing worksheet is reused only when it belongs to this control's
                     // workbook; otherwise a new worksheet with the same sheet name is made in that
                     // workbook.
-                    worksheet = ((object)worksheet.WorkbookImpl == (object)this.spreadControl.Workbook) ? worksheet : global::WorksheetFactory.m_d(this.spreadControl.Workbook, this.sheetViews[0].SheetName);
+                    worksheet = ((object)worksheet.WorkbookImpl == (object)this.spreadControl.Workbook) ? worksheet : global::WorksheetFactory.CreateWorksheetInBook(this.spreadControl.Workbook, this.sheetViews[0].SheetName);
                     this.sheetViews[0].ReplaceWorksheet(worksheet);
                 }
                 else

@@ -46,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Win
         private Color backColor = Color.Empty;
         private Color foreColor = Color.Empty;
         private Font font;
-        private bool locked = LOCKED_INITVALUE;
+        internal bool locked = LOCKED_INITVALUE;
 
         protected BaseStyleInfo()
         {

@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread.Model
                         return false;
                     }
 
-                    AttachWorksheet(WorksheetFactory.m_e(rowCount, columnCount, null, LegacyBehaviors.All));
+                    AttachWorksheet(WorksheetFactory.CreateWorksheet(rowCount, columnCount, null, LegacyBehaviors.All));
                 }
 
                 SetColumnCount(columnCount, false);
@@ -1377,7 +1377,7 @@ namespace FarPoint.Win.Spread.Model
                 // skipped, _subWorksheet stays null until AttachWorksheet or ChangeWorksheet is
                 // called, and members that go through it would fail until then.
                 if (!ignoreCreateWorksheetWhenSerialize)
-                    AttachWorksheet(WorksheetFactory.m_e(loadedRowCount, loadedColumnCount, null, LegacyBehaviors.All));
+                    AttachWorksheet(WorksheetFactory.CreateWorksheet(loadedRowCount, loadedColumnCount, null, LegacyBehaviors.All));
 
             }
             finally

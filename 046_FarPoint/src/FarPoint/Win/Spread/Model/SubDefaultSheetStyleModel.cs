@@ -507,7 +507,7 @@ namespace FarPoint.Win.Spread.Model
 				{
 					this._modelType = (Side)XmlConvert.ToInt32(r.Value);
 				}
-				Worksheet theWorksheet = WorksheetFactory.CreateNonWorksheet(null);
+				Worksheet theWorksheet = WorksheetFactory.CreateWorksheet(null);
 				int rows = 0;
 				int columns = 0;
                 if (r.MoveToAttribute("rows"))
@@ -703,7 +703,7 @@ namespace FarPoint.Win.Spread.Model
 			this.ignoreCreateWorksheetWhenSerialize = info.GetBoolean("ignoreCreateWorksheet");
 			if (!this.ignoreCreateWorksheetWhenSerialize)
 			{
-				AttachWorksheet(WorksheetFactory.CreateNonWorksheet(null));
+				AttachWorksheet(WorksheetFactory.CreateWorksheet(null));
 			}
 		}
 		#endregion

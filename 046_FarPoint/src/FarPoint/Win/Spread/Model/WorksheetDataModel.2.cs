@@ -382,7 +382,7 @@ namespace FarPoint.Win.Spread.Model
         internal override void GetObjectDataInternal(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
             if (this._worksheet == null)
-                this.AttachWorksheet(WorksheetFactory.CreateDataModelWorksheet(this.rowCount, this.columnCount, string.IsNullOrEmpty(this.name) ? null : this.name, LegacyBehaviors.All));
+                this.AttachWorksheet(WorksheetFactory.CreateWorksheet(this.rowCount, this.columnCount, string.IsNullOrEmpty(this.name) ? null : this.name, LegacyBehaviors.All));
 
             SheetSerializer.WriteSerializationData(this, this._worksheet, info, context);
         }
@@ -924,7 +924,7 @@ namespace FarPoint.Win.Spread.Model
             else
                 lb = LegacyBehaviors.All;
 
-            this.SetWorksheet(WorksheetFactory.CreateDataModelWorksheet(0, 0, null, lb));
+            this.SetWorksheet(WorksheetFactory.CreateWorksheet(0, 0, null, lb));
 
             var dm = (DataBindingManager)this._worksheet.DataManager;
             // Storage must exist before CreateChildView, so the model starts at 0 by 0 and is

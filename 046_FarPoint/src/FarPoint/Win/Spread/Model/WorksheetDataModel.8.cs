@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread.Model
 
                 if (_worksheet == null)
                 {
-                    _worksheet = WorksheetFactory.CreateWorksheet(RowCount, ColumnCount, null, GrapeCity.Spreadsheet.LegacyBehaviors.All);
+                    _worksheet = WorksheetFactory.CreateWorksheet(RowCount, ColumnCount, null, LegacyBehaviors.All);
                 }
 
                 dm = (DataBindingManager)_worksheet.DataManager;
@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread.Model
                             else if (r.Name.Equals("ParentModel"))
                             {
                                 obj = Serializer.CreateObjectInstanceAndDeserialize(r, typeof(IChildModelSupport), typeof(ISerializeSupport)
-                             , Assembly.GetCallingAssembly(), null, new WorksheetModelInjector(WorksheetFactory.CreateWorkbookSet(null)));
+                             , Assembly.GetCallingAssembly(), null, new WorksheetModelInjector(WorksheetFactory.CreateWorksheet(null)));
                                 if (obj != null)
                                 {
                                     dm.ParentModel = (IChildModelSupport)obj;

@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread.Model
         {
             if (null == _worksheet)
             {
-                AttachWorkSheet(WorksheetFactory.ConstructNonViewedWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
+                AttachWorkSheet(WorksheetFactory.CreateWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
             }
 
             info.AddValue("WorksheetStyleModel_saveVersion", saveVersion);
@@ -1154,7 +1154,7 @@ namespace FarPoint.Win.Spread.Model
             columns = XmlConvert.ToInt32(r.Value);
 
             if (null == _worksheet && r.MoveToAttribute("ignoreCreateWorksheet") && !XmlConvert.ToBoolean(r.Value.ToLower(CultureInfo.InvariantCulture)))
-                setWorkSheet(WorksheetFactory.ConstructNonViewedWorksheet(rows, columns, null, LegacyBehaviors.All));
+                setWorkSheet(WorksheetFactory.CreateWorksheet(rows, columns, null, LegacyBehaviors.All));
 
             ConditionalFormatCellInfo.RowCount = RowCount;
             ConditionalFormatCellInfo.ColumnCount = ColumnCount;
@@ -1477,7 +1477,7 @@ namespace FarPoint.Win.Spread.Model
 
                 if (null == _worksheet)
                 {
-					AttachWorkSheet(WorksheetFactory.ConstructNonViewedWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
+					AttachWorkSheet(WorksheetFactory.CreateWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
 				}
 
 				object temp = null;
@@ -4024,7 +4024,7 @@ namespace FarPoint.Win.Spread.Model
         void IDeserializationCallback.OnDeserialization(object sender)
         {
             if (!ignoreCreateWorksheet)
-				AttachWorkSheet(WorksheetFactory.ConstructNonViewedWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
+				AttachWorkSheet(WorksheetFactory.CreateWorksheet(rowCount == 0 ? derializedRowCount : rowCount, columnCount == 0 ? derializedColumnCount : columnCount, null, LegacyBehaviors.All));
 			ignoreCreateWorksheet = false;
 		}
         #endregion IDeserializationCallback implementation

@@ -47,6 +47,8 @@ namespace FarPoint.Win.Chart
         private Fill _Fill;
         private string _Text;
         private TextRotation _TextLayout;
+        private object _TextDataSource;
+        private string _TextDataField = string.Empty;
 
         // Methods
         public LabelArea()
@@ -84,6 +86,10 @@ namespace FarPoint.Win.Chart
             // Reads through the ManualLayout property, which returns the same field, so the result
             // matches a direct field copy.
             this._ManualLayout = legendArea.ManualLayout;
+            // A copy reads its text from the same list; a host that copies the list too puts its
+            // copy in afterwards.
+            this._TextDataField = legendArea._TextDataField;
+            this.TextDataSource = legendArea._TextDataSource;
         }
 
         /// <summary>
@@ -336,6 +342,26 @@ namespace FarPoint.Win.Chart
         {
             get
             {
+                // With a data source bound, the text is its non-empty field values joined with
+                // single spaces (as an axis title bound to a list).
+                if (this._TextDataSource != null)
+                {
+                    int count = ChartHelpers.GetListCount(this._TextDataSource);
+                    string text = "";
+                    for (int i = 0; i < count; i++)
+                    {
+                        string val = ChartHelpers.GetStringFromListItem(this._TextDataSource, i, this._TextDataField);
+                        if (!string.IsNullOrEmpty(val))
+                        {
+                            if (text.Length > 0)
+                            {
+                                text += " ";
+                            }
+                            text += val;
+                        }
+                    }
+                    return text;
+                }
                 return this._Text;
             }
             set
@@ -350,6 +376,64 @@ namespace FarPoint.Win.Chart
                     this.OnChanged(EventArgs.Empty);
                 }
             }
+        }
+
+        /// <summary>
+        /// The list the text is read from (for example cells of a sheet), or null for the plain
+        /// <see cref="Text"/>. Edits of a binding list repaint the label.
+        /// </summary>
+        [Browsable(false), DefaultValue(null)]
+        public object TextDataSource
+        {
+            get
+            {
+                return this._TextDataSource;
+            }
+            set
+            {
+                if (this._TextDataSource != value)
+                {
+                    IBindingList old = ChartHelpers.AsBindingList(this._TextDataSource);
+                    if (old != null)
+                    {
+                        old.ListChanged -= this.TextDataSourceListChanged;
+                    }
+                    this._TextDataSource = value;
+                    IBindingList bl = ChartHelpers.AsBindingList(value);
+                    if (bl != null)
+                    {
+                        bl.ListChanged += this.TextDataSourceListChanged;
+                    }
+                    this.OnChanged(EventArgs.Empty);
+                }
+            }
+        }
+
+        /// <summary>The member of the <see cref="TextDataSource"/> items the text is read from ("" for the items themselves).</summary>
+        [Browsable(false), DefaultValue("")]
+        public string TextDataField
+        {
+            get
+            {
+                return this._TextDataField;
+            }
+            set
+            {
+                if (this._TextDataField != value)
+                {
+                    if (value == null)
+                    {
+                        throw new ArgumentNullException("value");
+                    }
+                    this._TextDataField = value;
+                    this.OnChanged(EventArgs.Empty);
+                }
+            }
+        }
+
+        private void TextDataSourceListChanged(object sender, ListChangedEventArgs e)
+        {
+            this.OnChanged(EventArgs.Empty);
         }
 
         [FpCategory("Category_Appearance"), DefaultValue(_DefaultTextDirection), ResourceKey("LabelArea_TextDirection")]

@@ -15,6 +15,7 @@ using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 namespace FarPoint.Win.Spread
 {
@@ -151,8 +152,8 @@ namespace FarPoint.Win.Spread
                     bool actived = false;
                     switch (tre.Keyword)
                     {
-                        case CalcEngine.StructuredTableReferenceKeywordType.AllTable:
-                        case CalcEngine.StructuredTableReferenceKeywordType.DataAll:
+                        case CalcEngine.StructuredTableReferenceKeywordType.None:
+                        case CalcEngine.StructuredTableReferenceKeywordType.Data:
                             if (tableRange.HeaderRowVisible)
                             {
                                 // The header occupies the first row of DataRange, so the range
@@ -166,14 +167,14 @@ namespace FarPoint.Win.Spread
                                 range.RowCount--;
                             }
                             break;
-                        case CalcEngine.StructuredTableReferenceKeywordType.DataData:
+                        case CalcEngine.StructuredTableReferenceKeywordType.DataAndTotals:
                             if (tableRange.HeaderRowVisible)
                             {
                                 range.Row++;
                                 range.RowCount--;
                             }
                             break;
-                        case CalcEngine.StructuredTableReferenceKeywordType.DataHeader:
+                        case CalcEngine.StructuredTableReferenceKeywordType.Headers:
                             if (tableRange.HeaderRowVisible)
                             {
                                 range.RowCount = 1;
@@ -183,7 +184,7 @@ namespace FarPoint.Win.Spread
                                 keywordError = true;
                             }
                             break;
-                        case CalcEngine.StructuredTableReferenceKeywordType.DataTotal:
+                        case CalcEngine.StructuredTableReferenceKeywordType.DataAndHeaders:
                             if (tableRange.TotalRowVisible)
                             {
                                 // Only the bottom total row is dropped here. The header row stays
@@ -191,7 +192,7 @@ namespace FarPoint.Win.Spread
                                 range.RowCount--;
                             }
                             break;
-                        case CalcEngine.StructuredTableReferenceKeywordType.ThisRecord:
+                        case CalcEngine.StructuredTableReferenceKeywordType.ThisRow:
                             // When showDataRow is true, header and total rows are not stripped
                             // before the current-row test. A formula on the header or total row
                             // then still counts as inside the table.
@@ -236,7 +237,7 @@ namespace FarPoint.Win.Spread
                                 keywordError = true;
                             }
                             break;
-                        case CalcEngine.StructuredTableReferenceKeywordType.DataTotals:
+                        case CalcEngine.StructuredTableReferenceKeywordType.Totals:
                             if (tableRange.TotalRowVisible)
                             {
                                 // Keeps only the last row. For example, Row 5 with RowCount 10
@@ -398,7 +399,7 @@ namespace FarPoint.Win.Spread
 
         public static Form TableStyleEditorForm(RalraNo ralraNo, IPivotTable pivotTable)
         {
-            TableStyleEditor editor = new TableStyleEditor(ralraNo);
+            global::TableStyleEditorForm editor = new global::TableStyleEditorForm(ralraNo);
             editor.PivotTable = pivotTable;
             editor.StartPosition = FormStartPosition.CenterParent;
             return editor;
@@ -410,7 +411,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public static TableStyle CreateNewTableStyle(Form tableStyleEditorForm, ref bool isDefaultStyle, bool executeCommand = false)
         {
-            TableStyleEditor editor = tableStyleEditorForm as TableStyleEditor;
+            global::TableStyleEditorForm editor = tableStyleEditorForm as global::TableStyleEditorForm;
             if (editor != null)
             {
                 editor.CreateNewStyle(executeCommand, editor.PivotTable != null);
@@ -429,7 +430,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public static TableStyle ModifyTableStyle(Form tableStyleEditorForm, TableStyle tbStyle, ref bool isDefaultStyle, bool executeCommand = false)
         {
-            TableStyleEditor editor = tableStyleEditorForm as TableStyleEditor;
+            global::TableStyleEditorForm editor = tableStyleEditorForm as global::TableStyleEditorForm;
             if (editor != null)
             {
                 editor.EditStyle(tbStyle, executeCommand);
@@ -479,7 +480,7 @@ namespace FarPoint.Win.Spread
                     Color foreColor = Color.Black;
                     if (style.Font.IsSet(FontAttributes.Color))
                     {
-                        foreColor = StyleBridge.GetFontColor(ref style, book);
+                        foreColor = CellPainter.GetForeColor(ref style, book);
                     }
                     if (isPreviewForm)
                     {
@@ -505,7 +506,7 @@ namespace FarPoint.Win.Spread
 
                     if (GrapeCity.Spreadsheet.Win.StyleUtils.IsBorderSet(ref style))
                     {
-                        var border = StyleBridge.GetBorderFromStyle(ref style, book, false);
+                        var border = CellPainter.GetBorder(ref style, book, false);
                         if (border != null)
                         {
                             if (border is ComplexBorder)
@@ -580,7 +581,7 @@ namespace FarPoint.Win.Spread
 
         public static TableStyle DuplicateTableStyle(Form tableStyleEditorForm, string styleName, ref bool isDefaultStyle, bool executeCommand = false)
         {
-            TableStyleEditor editor = tableStyleEditorForm as TableStyleEditor;
+            global::TableStyleEditorForm editor = tableStyleEditorForm as global::TableStyleEditorForm;
             if (editor != null)
             {
                 editor.EditNamedStyle(styleName, executeCommand);
@@ -707,14 +708,14 @@ namespace FarPoint.Win.Spread
 
             switch (keywordType)
             {
-                case CalcEngine.StructuredTableReferenceKeywordType.AllTable:
-                case CalcEngine.StructuredTableReferenceKeywordType.DataAll:
+                case CalcEngine.StructuredTableReferenceKeywordType.None:
+                case CalcEngine.StructuredTableReferenceKeywordType.Data:
                     {
                         row1 = startDataRow;
                         row2 = endDataRow;
                     }
                     break;
-                case CalcEngine.StructuredTableReferenceKeywordType.DataHeader:
+                case CalcEngine.StructuredTableReferenceKeywordType.Headers:
                     {
                         if (showData)
                         {
@@ -740,7 +741,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
                     break;
-                case CalcEngine.StructuredTableReferenceKeywordType.DataTotals:
+                case CalcEngine.StructuredTableReferenceKeywordType.Totals:
                     {
                         if (showTotal)
                         {
@@ -762,7 +763,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
                     break;
-                case CalcEngine.StructuredTableReferenceKeywordType.ThisRecord:
+                case CalcEngine.StructuredTableReferenceKeywordType.ThisRow:
                     {
                         row1 = thisRow;
                         row2 = thisRow;
@@ -771,13 +772,13 @@ namespace FarPoint.Win.Spread
                 // This case runs from the first data row through the last table row, so a visible
                 // total row is included. DataTotal below runs from the header through the last
                 // data row.
-                case CalcEngine.StructuredTableReferenceKeywordType.DataData:
+                case CalcEngine.StructuredTableReferenceKeywordType.DataAndTotals:
                     {
                         row1 = startDataRow;
                         row2 = dataRow2;
                     }
                     break;
-                case CalcEngine.StructuredTableReferenceKeywordType.DataTotal:
+                case CalcEngine.StructuredTableReferenceKeywordType.DataAndHeaders:
                     {
                         row1 = dataRow1;
                         row2 = endDataRow;
@@ -817,7 +818,7 @@ namespace FarPoint.Win.Spread
                 return null;
             }
 
-            if (keywordType == CalcEngine.StructuredTableReferenceKeywordType.ThisRecord)
+            if (keywordType == CalcEngine.StructuredTableReferenceKeywordType.ThisRow)
             {
                 // An input row of -1 means no current row, and the reference widens to every data
                 // row. Otherwise the row must be a data row, not a header or total row, or a

@@ -2,6 +2,14 @@ namespace FarPoint.Win.Spread
 {
     public partial class RalraNo
     {
+        private PopupManager popupManager;
+
+        /// <summary>The drop-downs the views open over cells and headers (rich value cards, header filter menus, filter lists).</summary>
+        internal PopupManager PopupManager
+        {
+            get { return popupManager ?? (popupManager = new PopupManager(this)); }
+        }
+
         /// <summary>Set by the view while it paints its child views (saved and restored around the painting).</summary>
         internal bool IsPaintingChildViews;
 

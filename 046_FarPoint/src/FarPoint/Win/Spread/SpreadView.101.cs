@@ -96,7 +96,7 @@ namespace FarPoint.Win.Spread
             {
                 SetViewportState(sheetView, rowPane, columnPane);
                 sheetView.ControlContainer.DoMouseMove(this.spreadControl, e);
-                if (this.spreadControl.MouseMoveHandled)
+                if (this.spreadControl.SkipMouseProcessing)
                 {
                     // The chart data indicator hover is cleared on every early exit so a stale
                     // resize highlight does not remain when another layer takes the move.
@@ -133,7 +133,7 @@ namespace FarPoint.Win.Spread
                 sheetView.NotesContainer.TopOffset = GetViewportTopOffset(rowPane);
 
                 sheetView.NotesContainer.DoMouseMove(this.spreadControl, e);
-                if (this.spreadControl.MouseMoveHandled)
+                if (this.spreadControl.SkipMouseProcessing)
                 {
                     SetChartDataIndicatorHover(ChartDataIndicatorHoveringType.None, -1);
                     // A tip left up while a windowless object holds the pointer would overlap it,
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     TextTipFetchEventArgs errorTipArgs = new TextTipFetchEventArgs(this,
                                         cellText, row, column, false, F9KeyCode, true, false, false, false, true);
-                                    spreadControl.RaiseTextTipFetch(errorTipArgs);
+                                    spreadControl.RequestTextTip(errorTipArgs);
                                     if (errorTipArgs.ShowTip && errorTipArgs.TipText != null && errorTipArgs.TipText.Length > 0)
                                     {
                                         this.hoverRowIndex = rowPane;
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread
                                     row, column,
                                     true, (int)(this.activeCellNote.Width / sheetView.ScaleDimensionX + 0.5),
                                     true, false, false, false, true);
-                                spreadControl.RaiseTextTipFetch(stickyArgs);
+                                spreadControl.RequestTextTip(stickyArgs);
                                 if (stickyArgs.ShowTip && stickyArgs.TipText != null && stickyArgs.TipText.Length > 0)
                                 {
                                     this.activeCellNote.DisplayText = stickyArgs.TipText;
@@ -583,7 +583,7 @@ namespace FarPoint.Win.Spread
                             {
                                 TextTipFetchEventArgs noteArgs = new TextTipFetchEventArgs(this,
                                 noteText, row, column, false, F9KeyCode, true, false, false, false, true);
-                                spreadControl.RaiseTextTipFetch(noteArgs);
+                                spreadControl.RequestTextTip(noteArgs);
                                 if (noteArgs.ShowTip && noteArgs.TipText != null && noteArgs.TipText.Length > 0)
                                 {
                                     this.hoverRowIndex = rowPane;
@@ -644,7 +644,7 @@ namespace FarPoint.Win.Spread
                             {
                                 TextTipFetchEventArgs errorArgs = new TextTipFetchEventArgs(this,
                                     cellText, row, column, false, F9KeyCode, true, false, false, false, true);
-                                spreadControl.RaiseTextTipFetch(errorArgs);
+                                spreadControl.RequestTextTip(errorArgs);
                                 if (errorArgs.ShowTip && !string.IsNullOrEmpty(errorArgs.TipText))
                                 {
                                     hoverRowIndex = rowPane;

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
                 // workbook's active sheet, copies its frozen counts and active cell into this
                 // view's cached fields. Later calls return the stored viewport and leave those
                 // caches alone.
-                if (Sheets != null && sheetView.Worksheet == ((GrapeCity.Spreadsheet.Workbook)sheetView.Worksheet.Owner).ActiveSheet)
+                if (Sheets != null && sheetView.Worksheet == ((GrapeCity.Spreadsheet.Workbook)sheetView.Worksheet.Workbook).ActiveSheet)
                 {
                     frozenRowCount = sheetView.FrozenRowCount;
                     frozenColumnCount = sheetView.FrozenColumnCount;
@@ -916,7 +916,7 @@ namespace FarPoint.Win.Spread
 				}
 				// The surface is refreshed only for valid indexes. An invalid index has already
 				// been reported or thrown by the internal setter.
-				this.spreadControl.FindDrawingSurface()?.Refresh(false);
+				this.spreadControl.FindDrawingSurface()?.RefreshLayout(false);
 			}
 		}
 
@@ -1046,7 +1046,7 @@ namespace FarPoint.Win.Spread
                         viewport.LeftOffset[i] = width;
                     }
                 }
-				this.spreadControl.FindDrawingSurface()?.Refresh(false);
+				this.spreadControl.FindDrawingSurface()?.RefreshLayout(false);
 			}
 		}
 

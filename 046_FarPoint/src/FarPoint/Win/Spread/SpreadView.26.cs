@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread
                                         ScrollWindow(spreadControl.Handle, 0, scrollDelta, ref scrollRect, ref scrollRect);
                                     }
                                     InvalidateChartRanges(true, true, true);
-                                    InvalidateActiveCellArea(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex, false);
+                                    InvalidateActiveCellArea();
                                     // Enhanced borders draw across the first trailing frozen row,
                                     // so that row and its header are repainted after the blit.
                                     if (spreadControl.UsesEnhancedBorders() && activeSheet.FrozenTrailingRowCount > 0)
@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
                                         ScrollWindow(spreadControl.Handle, 0, scrollDelta, ref scrollRect, ref scrollRect);
                                     }
                                     InvalidateChartRanges(true, true, true);
-                                    InvalidateActiveCellArea(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex, false);
+                                    InvalidateActiveCellArea();
                                     if (spreadControl.UsesEnhancedBorders() && activeSheet.FrozenTrailingRowCount > 0)
                                     {
                                         int trailingRow = activeSheet.RowCount - activeSheet.FrozenTrailingRowCount;
@@ -900,6 +900,93 @@ namespace FarPoint.Win.Spread
         public void RemoveViewport(int rowViewportIndex, int columnViewportIndex)
         {
             this.RemoveViewport(this.activeSheet, rowViewportIndex, columnViewportIndex);
+        }
+
+        /// <summary>
+        /// Removes a row pane and/or a column pane of a sheet; an index of -1 (or out of range)
+        /// leaves that direction as it is, and the last pane in a direction is never removed.
+        /// The counterpart of AddViewport: the panes after the index move down by one.
+        /// </summary>
+        public void RemoveViewport(int sheetIndex, int rowViewportIndex, int columnViewportIndex)
+        {
+            if ((sheetIndex < 0) || (sheetIndex >= Sheets.Count))
+            {
+                throw new ArgumentOutOfRangeException("sheetIndex", sheetIndex, SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex8") + (Sheets.Count - 1).ToString());
+            }
+            SheetView sheetView = this.GetSheetViewAt(sheetIndex);
+            SpreadViewportInfo viewport = GetViewportInfo(sheetView);
+            bool zoomToFit = sheetView.IsChartsheet && sheetView.Worksheet.View.ZoomToFit;
+            int chartLeftOffset = sheetView.RalraNo.ChartsheetOffsetX;
+            int chartTopOffset = sheetView.RalraNo.ChartsheetOffsetY;
+            if ((0 <= rowViewportIndex) && (rowViewportIndex < viewport.RowPaneCount) && (1 < viewport.RowPaneCount))
+            {
+                int[] oldPreferredHeight = viewport.PreferredHeight;
+                int[] oldTopRow = viewport.TopRow;
+                double[] oldVirtualY = viewport.VirtualY;
+                int[] oldTopOffset = viewport.TopOffset;
+                // The active pane moves down with the panes after it, but never below 0.
+                if (rowViewportIndex <= viewport.ActiveRowPane && 0 < viewport.ActiveRowPane)
+                {
+                    viewport.ActiveRowPane--;
+                }
+                viewport.RowPaneCount--;
+                viewport.PreferredHeight = new int[viewport.RowPaneCount];
+                viewport.TopRow = new int[viewport.RowPaneCount];
+                viewport.VirtualY = new double[viewport.RowPaneCount];
+                viewport.TopOffset = new int[viewport.RowPaneCount];
+                for (int i = 0; i < viewport.RowPaneCount; i++)
+                {
+                    // Entries before the index stay, entries after it shift down by one.
+                    int from = i < rowViewportIndex ? i : i + 1;
+                    viewport.PreferredHeight[i] = oldPreferredHeight[from];
+                    viewport.TopRow[i] = oldTopRow[from];
+                    viewport.VirtualY[i] = oldVirtualY[from];
+                    viewport.TopOffset[i] = zoomToFit ? chartTopOffset : oldTopOffset[from];
+                }
+            }
+            if ((0 <= columnViewportIndex) && (columnViewportIndex < viewport.ColumnPaneCount) && (1 < viewport.ColumnPaneCount))
+            {
+                int[] oldPreferredWidth = viewport.PreferredWidth;
+                int[] oldLeftColumn = viewport.LeftColumn;
+                double[] oldVirtualX = viewport.VirtualX;
+                int[] oldLeftOffset = viewport.LeftOffset;
+                if (columnViewportIndex <= viewport.ActiveColumnPane && 0 < viewport.ActiveColumnPane)
+                {
+                    viewport.ActiveColumnPane--;
+                }
+                viewport.ColumnPaneCount--;
+                viewport.PreferredWidth = new int[viewport.ColumnPaneCount];
+                viewport.LeftColumn = new int[viewport.ColumnPaneCount];
+                viewport.VirtualX = new double[viewport.ColumnPaneCount];
+                viewport.LeftOffset = new int[viewport.ColumnPaneCount];
+                for (int j = 0; j < viewport.ColumnPaneCount; j++)
+                {
+                    int from = j < columnViewportIndex ? j : j + 1;
+                    viewport.PreferredWidth[j] = oldPreferredWidth[from];
+                    viewport.LeftColumn[j] = oldLeftColumn[from];
+                    viewport.VirtualX[j] = oldVirtualX[from];
+                    viewport.LeftOffset[j] = zoomToFit ? chartLeftOffset : oldLeftOffset[from];
+                }
+            }
+            // Only the active sheet needs its child views, layout and scroll bars brought in line.
+            if (sheetIndex == ActiveSheetIndex)
+            {
+                // Child views shown in the removed pane are dropped; walking backwards keeps
+                // RemoveAt from skipping the entry after a removed one.
+                for (int i = childViews.Count - 1; i >= 0; i--)
+                {
+                    object[] entry = (object[])childViews[i];
+                    if (rowViewportIndex == (int)entry[1] && columnViewportIndex == (int)entry[2])
+                    {
+                        childViews.RemoveAt(i);
+                        ((SpreadView)entry[0]).DetachViews();
+                    }
+                }
+                ResetLayout();
+                RefreshHorizontalScrollBars();
+                RefreshVerticalScrollBars();
+                spreadControl.FindDrawingSurface()?.RefreshLayout(false);
+            }
         }
 
         /// <summary>

@@ -175,7 +175,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// The x scale dimension. 
 		/// </summary>
-		internal float ScaleDimensionX { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? ZoomFactor * spreadControl.BaseZoomFactor : ZoomFactor; } }
+		internal float ScaleDimensionX { get { return (spreadControl != null && spreadControl.SpreadScaleMode == ScaleMode.None) ? ZoomFactor * spreadControl.BaseZoomFactor : ZoomFactor; } }
 		#endregion
 
 		#region OwnerScaleDimension - The scale dimensions of the parent spreadview.
@@ -183,7 +183,7 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// The scale dimensions of the parent spreadview.
 		/// </summary>
-		internal float OwnerScaleDimension { get { return (spreadControl != null && spreadControl.SpreadScaleMode == SpreadScaleMode.None) ? spreadControl.BaseZoomFactor : 1.0f; } }
+		internal float OwnerScaleDimension { get { return (spreadControl != null && spreadControl.SpreadScaleMode == ScaleMode.None) ? spreadControl.BaseZoomFactor : 1.0f; } }
 		#endregion
 
 		#region ControlScaleDimension - The scale dimensions of the spreadview.

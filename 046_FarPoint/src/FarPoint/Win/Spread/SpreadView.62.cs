@@ -1033,7 +1033,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Editing or a running selection is ended first so the expand or collapse
                     // applies to a settled state.
-                    this.spreadControl.AnnotationHandler.EndEditing(this, false);
+                    this.spreadControl.AnnotationHandler.EndTextEdit(this, false);
                 }
                 else
                 {

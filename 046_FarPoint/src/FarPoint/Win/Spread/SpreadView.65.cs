@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
 
                 // spreadControl is dereferenced before the null check in this condition, so the
                 // null test here only guards the ActiveWindowlessObject access.
-                if (spreadControl.suspendEditing || focusLocked || spreadControl != null && spreadControl.ActiveWindowlessObject != null || spreadControl.RootView.ContainsFocusedView())
+                if (spreadControl.suspendEditing || focusLocked || spreadControl != null && spreadControl.ActiveWindowlessObject != null || spreadControl.GetRootWorkbook().ContainsFocusedView())
                     return;
 
                 if ((sheet == null) || (sheet.RowCount == 0) || (!sheet.IsRowVisibleAvailable) || (!sheet.IsColumnVisibleAvailable))
@@ -71,9 +71,9 @@ namespace FarPoint.Win.Spread
                     spreadControl.touchStripPending = false;
                 }
 
-                if (spreadControl.activePopup != null)
+                if (spreadControl.toolStripDropDown != null)
                 {
-                    spreadControl.activePopup.Close();
+                    spreadControl.toolStripDropDown.Close();
                 }
 
                 if (ShouldFireTouchStripOpening)
@@ -1100,7 +1100,7 @@ namespace FarPoint.Win.Spread
                                     PostMessage(control2.Handle, (uint)message.Msg, (int)message.WParam, (int)message.LParam);
                                 }
 
-                                spreadControl.RaiseEditModeOn();
+                                spreadControl.HandleEditModeOn();
 
                                 // An EditModeOn handler may cancel editing, in which case the
                                 // remaining setup is skipped.

@@ -952,7 +952,7 @@ namespace FarPoint.Win.Spread
 					ShapeEditor shapeEditor = spreadControl.AnnotationHandler;
 					if (shapeEditor.IsPendingUpdate)
 					{
-						shapeEditor.EndTextEdit(spreadControl.p_d, false);
+						shapeEditor.EndTextEdit(spreadControl.ActiveView, false);
 					}
 					else if (shapeEditor.IsFormulaEditing)
 					{

@@ -712,9 +712,9 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                if (GetActiveWorkbook().FormulaChangeStarted)
+                if (GetActiveWorkbook().FormulaCellChoosing)
                     return true;
-                if (GetActiveWorkbook().FormulaChangePending)
+                if (GetActiveWorkbook().FormulaCellChoosed)
                     return true;
                 return false;
             }

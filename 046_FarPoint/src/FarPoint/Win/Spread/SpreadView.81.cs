@@ -928,13 +928,13 @@ namespace FarPoint.Win.Spread
                 }
                 else if (this.isChartLocked)
                 {
-                    // _cu is saved and restored around the synthetic mouse move so this
+                    // SkipMouseProcessing is saved and restored around the synthetic mouse move so this
                     // timer-driven call does not change it.
-                    bool bFirstFoucs = spreadControl._cu;
+                    bool bFirstFoucs = spreadControl.SkipMouseProcessing;
                     int nRow = FindRowViewportAt(mousePos.Y);
                     int nColumn = FindColumnViewportAt(mousePos.X);
                     HandleMouseMove(nActiveRowPane, nActiveColumnPane, new MouseEventArgs(Control.MouseButtons, 0, mousePos.X, mousePos.Y, 0));
-                    spreadControl._cu = bFirstFoucs;
+                    spreadControl.SkipMouseProcessing = bFirstFoucs;
                 }
                 else if (buttonPressed)
                 {

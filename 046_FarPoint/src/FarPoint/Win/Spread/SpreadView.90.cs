@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread
 				return;
 			}
 			SpreadView activeWorkbook = this.GetActiveWorkbook();
-			if (this.spreadControl.cellHoverTracker.IsTracking)
+			if (this.spreadControl.AnnotationHandler.IsTracking)
 			{
 				int viewportColumn = this.FindColumnViewportAt(e.X);
 				int viewportRow = this.FindRowViewportAt(e.Y);
@@ -41,15 +41,15 @@ namespace FarPoint.Win.Spread
 				// index is a real pane and is passed through.
 				if ((viewportColumn < 0 && sheetView.FrozenColumnCount == 0) || (viewportColumn == this.GetActiveSheetColumnPaneCount() && sheetView.FrozenTrailingColumnCount == 0))
 				{
-					viewportColumn = this.spreadControl.cellHoverTracker.LastColumn;
+					viewportColumn = this.spreadControl.AnnotationHandler.LastColumn;
 				}
 				if ((viewportRow < 0 && sheetView.FrozenRowCount == 0) || (viewportRow == this.GetActiveSheetRowPaneCount() && sheetView.FrozenTrailingRowCount == 0))
 				{
-					viewportRow = this.spreadControl.cellHoverTracker.LastRow;
+					viewportRow = this.spreadControl.AnnotationHandler.LastRow;
 				}
 				// A true result means the tracker consumed the move, so nothing else, including
 				// the mouseDownLocation update at the end, happens for this event.
-				if (this.spreadControl.cellHoverTracker.TrackMouseMove(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
+				if (this.spreadControl.AnnotationHandler.TrackMouseMove(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
 				{
 					return;
 				}
@@ -1222,7 +1222,7 @@ namespace FarPoint.Win.Spread
 				{
 					this.FinishChartAction(this.spreadControl.activeChartAction);
 				}
-				this.spreadControl.cellHoverTracker.EndHover();
+				this.spreadControl.AnnotationHandler.EndHover();
 			}
 			else if (this.activeTipPopup != null && this.activeTipPopup.Visible)
 			{

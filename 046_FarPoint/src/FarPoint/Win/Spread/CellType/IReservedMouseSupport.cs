@@ -22,5 +22,17 @@ namespace FarPoint.Win.Spread.CellType
         /// does: a hyperlink to follow, a rich value to show, a command to run... or null.
         /// </summary>
         object ProcessReservedObject(object o);
+
+        /// <summary>Gets the cursor shown while the pointer is over <paramref name="o"/>, or null for the view's own.</summary>
+        Cursor GetReservedCursor(object o);
+
+        /// <summary>Gets the tip shown while the pointer rests on <paramref name="o"/>, or null for none.</summary>
+        string GetTooltip(object o);
+
+        /// <summary>
+        /// Gets whether <paramref name="o"/> acts only when the button is held (a hold of one second
+        /// runs it; a shorter click is left to the cell).
+        /// </summary>
+        bool IsHoldToSkipAction(object o);
     }
 }

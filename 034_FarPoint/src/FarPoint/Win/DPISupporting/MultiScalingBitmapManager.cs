@@ -17,11 +17,28 @@ namespace FarPoint.Win.DPISupporting
 		private readonly Assembly _assembly;
 		private readonly string _resourceName;
 		private readonly Dictionary<float, Bitmap> _bitmaps = new Dictionary<float, Bitmap>();
+		private readonly bool _givenBitmaps;
 
 		public MultiScalingBitmapManager(Assembly assembly, string resourceName)
 		{
 			_assembly = assembly;
 			_resourceName = resourceName;
+		}
+
+		/// <summary>
+		/// A manager over bitmaps given for some scales, with no resource behind them: a scale asked
+		/// for gets the bitmap of the closest given scale.
+		/// </summary>
+		public MultiScalingBitmapManager(Dictionary<float, Bitmap> bitmaps)
+		{
+			_givenBitmaps = true;
+			if (bitmaps != null)
+			{
+				foreach (KeyValuePair<float, Bitmap> entry in bitmaps)
+				{
+					_bitmaps[entry.Key] = entry.Value;
+				}
+			}
 		}
 
 		public Assembly Assembly { get { return _assembly; } }
@@ -44,6 +61,10 @@ namespace FarPoint.Win.DPISupporting
 			Bitmap bitmap;
 			lock (_bitmaps)
 			{
+				if (_givenBitmaps)
+				{
+					return GetClosestBitmap(scaleFactor);
+				}
 				if (!_bitmaps.TryGetValue(scaleFactor, out bitmap))
 				{
 					bitmap = DPIUtils.GetBitmap(_assembly, _resourceName, scaleFactor);
@@ -51,6 +72,46 @@ namespace FarPoint.Win.DPISupporting
 				}
 			}
 			return bitmap;
+		}
+
+		/// <summary>
+		/// A copy of the bitmap at the scale factor, passed through processing and then through
+		/// afterProcessing (each when given); the copy belongs to the caller. Null when there is no
+		/// bitmap.
+		/// </summary>
+		public Bitmap GetBitmap(float scaleFactor, IBitmapProcessing processing, IBitmapProcessing afterProcessing)
+		{
+			Bitmap source = GetBitmap(scaleFactor);
+			if (source == null)
+			{
+				return null;
+			}
+			Bitmap copy = new Bitmap(source);
+			if (processing != null)
+			{
+				copy = processing.Process(copy);
+			}
+			if (afterProcessing != null)
+			{
+				copy = afterProcessing.Process(copy);
+			}
+			return copy;
+		}
+
+		private Bitmap GetClosestBitmap(float scaleFactor)
+		{
+			Bitmap closest = null;
+			float distance = float.MaxValue;
+			foreach (KeyValuePair<float, Bitmap> entry in _bitmaps)
+			{
+				float d = Math.Abs(entry.Key - scaleFactor);
+				if (d < distance)
+				{
+					distance = d;
+					closest = entry.Value;
+				}
+			}
+			return closest;
 		}
 
 		/// <summary>

@@ -606,7 +606,7 @@ namespace FarPoint.Win.Spread
 				Button button = buttons[i];
 				if (button.InvokeRequired)
 				{
-					button.Invoke(new Action(() => button.ImageList = null));
+					button.Invoke(new System.Action(() => button.ImageList = null));
 				}
 				else
 				{
@@ -626,7 +626,7 @@ namespace FarPoint.Win.Spread
 			if (LineStyleList.InvokeRequired)
 			{
 				LineStyleList.Invoke(
-					new Action(
+					new System.Action(
 						delegate ()
 						{
 							LineStyleList.LargeImageList = null;

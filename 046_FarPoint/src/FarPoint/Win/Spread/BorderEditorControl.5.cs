@@ -346,5 +346,194 @@ namespace FarPoint.Win.Spread
          return (float)System.Math.Abs((((y1 - y2) * x + (x2 - x1) * y + (x1 * y2 - x2 * y1)) / System.Math.Sqrt(System.Math.Pow(x2 - x1, 2) + System.Math.Pow(y2 - y1, 2))));
       }
       #endregion
+
+      #region Building the editor
+
+      /// <summary>
+      /// The image lists of the editor, one resource set each: ImageList1 the side buttons (ten
+      /// images), ImageList2 the preset buttons (four), ImageList3 the line styles of the list (one
+      /// per style, LineStyleImageCount). Resources are named ImageListN.image&lt;index&gt;.png.
+      /// </summary>
+      private void CreateImageLists()
+      {
+         System.Reflection.Assembly assembly = typeof(BorderEditorControl).Assembly;
+         ButtonImageScaling = new FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager(System.Windows.Forms.ColorDepth.Depth32Bit, false);
+         for (int i = 0; i < 10; i++)
+            ButtonImageScaling.AddImage(assembly, ImageList1Resource + i + ImageExtension);
+         LabelImageScaling = new FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager(new System.Drawing.Size(32, 32), System.Windows.Forms.ColorDepth.Depth32Bit, false);
+         for (int i = 0; i < 4; i++)
+            LabelImageScaling.AddImage(assembly, ImageList2Resource + i + ImageExtension);
+         ListImageScaling = new FarPoint.Win.DPISupporting.MultiScalingImageListResourcesManager(new System.Drawing.Size(64, 16), System.Windows.Forms.ColorDepth.Depth32Bit, false);
+         for (int i = 0; i < LineStyleImageCount; i++)
+            ListImageScaling.AddImage(assembly, ImageList3Resource + i + ImageExtension);
+      }
+
+      /// <summary>
+      /// Gives the buttons and the style list the image lists of the current DpiScale (again after
+      /// every scale change, see ScaleControl).
+      /// </summary>
+      private void ApplyImageLists()
+      {
+         LineStyleImages = ButtonImageScaling.GetImageList(DpiScale);
+         PresetImages = LabelImageScaling.GetImageList(DpiScale);
+         ColorImages = ListImageScaling.GetImageList(DpiScale);
+         foreach (Button side in new Button[] { BorderLeftButton, ButtonTop, BorderTopButton, BorderRightButton, ButtonBottom, BorderBottomButton, BorderInsideHorizontalButton, BorderInsideVerticalButton })
+            side.ImageList = LineStyleImages;
+         foreach (Button preset in new Button[] { ButtonNone, ButtonHorizontal, ButtonVertical })
+            preset.ImageList = PresetImages;
+         LineStyleList.SmallImageList = ColorImages;
+         LineStyleList.LargeImageList = ColorImages;
+      }
+
+      /// <summary>
+      /// Fills the style list (one item per line style, None to SlantedDashDot, then the custom
+      /// border entry at LineStyleImageCount), picks the thin line in black.
+      /// </summary>
+      private void InitializeControls()
+      {
+         LineStyleList.Items.Clear();
+         for (int i = 0; i < LineStyleImageCount; i++)
+            LineStyleList.Items.Add(new ListViewItem(string.Empty, i));
+         LineStyleList.Items.Add(new ListViewItem("Custom"));
+         previewBox.BackColor = System.Drawing.Color.Black;
+         LineStyleList.Items[(int)ComplexBorderSideStyle.ThinLine].Selected = true;
+         selectedLineStyle = ComplexBorderSideStyle.ThinLine;
+      }
+
+      /// <summary>
+      /// Shows the preview layout of the selection (one cell, two rows, two columns or two by two:
+      /// the preview sheet of that index) with the borders of the selection's corner cells, and
+      /// keeps the first cell's border for the custom border dialog.
+      /// </summary>
+      private void RefreshBorderState()
+      {
+         global::Mode mode;
+         if (VisibleRowCount > 1)
+            mode = VisibleColumnCount > 1 ? global::Mode.Mode3 : global::Mode.Mode1;
+         else
+            mode = VisibleColumnCount > 1 ? global::Mode.Mode2 : global::Mode.Mode0;
+         PreviewControl.CurrentSelection = mode;
+         PreviewSpread.ActiveSheetIndex = (int)mode;
+         if (Spread == null)
+            return;
+         SheetView sheet = Spread.ActiveSheet;
+         int firstRow = System.Math.Max(SelectionRow, 0);
+         int firstColumn = System.Math.Max(SelectionColumn, 0);
+         // The second preview row and column show the last row and column of the selection.
+         int lastRow = selectionRowCount > 1 ? firstRow + selectionRowCount - 1 : firstRow;
+         int lastColumn = selectionColumnCount > 1 ? firstColumn + selectionColumnCount - 1 : firstColumn;
+         for (int r = 0; r < VisibleRowCount; r++)
+         {
+            for (int c = 0; c < VisibleColumnCount; c++)
+            {
+               IBorder border = sheet.Cells[r == 0 ? firstRow : lastRow, c == 0 ? firstColumn : lastColumn].Border;
+               PreviewSpread.ActiveSheet.Cells[2 + 2 * r, 2 + 2 * c].Border = border;
+            }
+         }
+         PreviewControl.SourceBorder = sheet.Cells[firstRow, firstColumn].Border;
+      }
+
+      #endregion
+
+      #region Handling the editor's controls
+
+      /// <summary>
+      /// Shows which lines are on: each side button looks pressed while its line has a style.
+      /// </summary>
+      private void PushStateToPreview()
+      {
+         ShowPressed(BorderTopButton, LeftStyle != ComplexBorderSideStyle.None);
+         ShowPressed(ButtonTop, StyleBottom != ComplexBorderSideStyle.None);
+         ShowPressed(BorderRightButton, RightStyle != ComplexBorderSideStyle.None);
+         ShowPressed(BorderBottomButton, BottomStyle != ComplexBorderSideStyle.None);
+         ShowPressed(BorderLeftButton, InsideStyle != ComplexBorderSideStyle.None);
+         ShowPressed(ButtonBottom, DiagonalStyle != ComplexBorderSideStyle.None);
+         ShowPressed(BorderInsideHorizontalButton, IsHorizontalSplit);
+         ShowPressed(BorderInsideVerticalButton, IsVerticalSplit);
+      }
+
+      private static void ShowPressed(Button button, bool pressed)
+      {
+         button.FlatStyle = pressed ? FlatStyle.Flat : FlatStyle.Standard;
+      }
+
+      /// <summary>
+      /// The outline preset: the outer lines of the preview take the selected style, and a custom
+      /// border goes to the outline of the selection.
+      /// </summary>
+      private void ApplyToAllBorders(object sender, System.EventArgs e)
+      {
+         PreviewControl.HasPendingClear = true;
+         PreviewControl.HasPendingSelection = false;
+         ApplyOuterBorders(sender, e);
+      }
+
+      /// <summary>
+      /// The inside preset: the inner lines of the preview take the selected style, and a custom
+      /// border goes to the inside lines of the selection.
+      /// </summary>
+      private void KeepCurrentBorder(object sender, System.EventArgs e)
+      {
+         PreviewControl.HasPendingSelection = true;
+         PreviewControl.HasPendingClear = false;
+         ApplySelectedBorders(sender, e);
+      }
+
+      /// <summary>
+      /// The none preset: the preview loses its borders and no custom border is pending.
+      /// </summary>
+      private void ClearAllBorders(object sender, System.EventArgs e)
+      {
+         PreviewControl.HasPendingClear = false;
+         PreviewControl.HasPendingSelection = false;
+         ClearBorders(sender, e);
+      }
+
+      /// <summary>
+      /// A line style from the list becomes the style the side buttons set; any style other than
+      /// the custom entry drops the border the custom dialog gave.
+      /// </summary>
+      private void OnLineStyleChanged(object sender, System.EventArgs e)
+      {
+         if (LineStyleList.SelectedIndices.Count == 0)
+            return;
+         int index = LineStyleList.SelectedIndices[0];
+         if (index < LineStyleImageCount)
+         {
+            selectedLineStyle = (ComplexBorderSideStyle)index;
+            PreviewControl.CachedBorder = null;
+         }
+      }
+
+      /// <summary>
+      /// Picks the line colour; the colour box shows it and the side buttons use it.
+      /// </summary>
+      private void OnColorButtonClick(object sender, System.EventArgs e)
+      {
+         using (ColorDialog dialog = new ColorDialog())
+         {
+            dialog.Color = previewBox.BackColor;
+            if (dialog.ShowDialog(this) == DialogResult.OK)
+               previewBox.BackColor = dialog.Color;
+         }
+      }
+
+      /// <summary>
+      /// Group captions ("Presets", "Border") are followed by an etched line to the right edge.
+      /// </summary>
+      private void OnLabelPaint(object sender, PaintEventArgs e)
+      {
+         Label label = (Label)sender;
+         System.Drawing.Size text = TextRenderer.MeasureText(e.Graphics, label.Text, label.Font);
+         int y = label.Height / 2;
+         int x = IsRightToLeft ? 0 : text.Width + PaddingSmall;
+         int right = IsRightToLeft ? label.Width - text.Width - PaddingSmall : label.Width;
+         if (right <= x)
+            return;
+         e.Graphics.DrawLine(System.Drawing.SystemPens.ControlDark, x, y, right, y);
+         e.Graphics.DrawLine(System.Drawing.SystemPens.ControlLightLight, x, y + 1, right, y + 1);
+      }
+
+      #endregion
    }
 }

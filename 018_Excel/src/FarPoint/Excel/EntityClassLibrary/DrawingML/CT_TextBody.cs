@@ -2,38 +2,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The text of a shape: its body properties and paragraphs.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextBody
     {
-        private object bodyPrField;
-        private object pField;
+        [System.Xml.Serialization.XmlElementAttribute("bodyPr")]
+        public CT_TextBodyProperties bodyPr;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object bodyPr
-        {
-            get
-            {
-                return this.bodyPrField;
-            }
-            set
-            {
-                this.bodyPrField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object p
-        {
-            get
-            {
-                return this.pField;
-            }
-            set
-            {
-                this.pField = value;
-            }
-        }
+        [System.Xml.Serialization.XmlElementAttribute("p")]
+        public CT_TextParagraph[] p;
     }
 }

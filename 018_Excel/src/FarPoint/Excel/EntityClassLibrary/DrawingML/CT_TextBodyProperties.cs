@@ -7,7 +7,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextBodyProperties
     {
-        private object anchorField;
+        private ST_TextAnchoringType anchorField;
         private bool anchorCtrField;
         private bool anchorCtrSpecifiedField;
         private bool anchorSpecifiedField;
@@ -17,20 +17,20 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         private bool lInsSpecifiedField;
         private int rInsField;
         private bool rInsSpecifiedField;
-        private object rotField;
+        private int rotField;
         private bool rotSpecifiedField;
         private bool spcFirstLastParaSpecifiedField;
         private int tInsField;
         private bool tInsSpecifiedField;
-        private object vertField;
-        private object vertOverflowField;
+        private ST_TextVerticalType vertField;
+        private ST_TextVertOverflowType vertOverflowField;
         private bool vertOverflowSpecifiedField;
         private bool vertSpecifiedField;
-        private CT_Wrap wrapField;
+        private ST_TextWrappingType wrapField;
         private bool wrapSpecifiedField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object anchor
+        [System.Xml.Serialization.XmlAttributeAttribute("anchor")]
+        public ST_TextAnchoringType anchor
         {
             get
             {
@@ -159,8 +159,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object rot
+        [System.Xml.Serialization.XmlAttributeAttribute("rot")]
+        public int rot
         {
             get
             {
@@ -224,8 +224,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object vert
+        [System.Xml.Serialization.XmlAttributeAttribute("vert")]
+        public ST_TextVerticalType vert
         {
             get
             {
@@ -237,8 +237,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object vertOverflow
+        [System.Xml.Serialization.XmlAttributeAttribute("vertOverflow")]
+        public ST_TextVertOverflowType vertOverflow
         {
             get
             {
@@ -276,8 +276,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             }
         }
 
-        [System.Xml.Serialization.XmlElementAttribute("wrap")]
-        public CT_Wrap wrap
+        [System.Xml.Serialization.XmlAttributeAttribute("wrap")]
+        public ST_TextWrappingType wrap
         {
             get
             {

@@ -2,24 +2,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A paragraph of shape text: its properties and text runs.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextParagraph
     {
-        private object pPrField;
+        [System.Xml.Serialization.XmlElementAttribute("pPr")]
+        public CT_TextParagraphProperties pPr;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object pPr
-        {
-            get
-            {
-                return this.pPrField;
-            }
-            set
-            {
-                this.pPrField = value;
-            }
-        }
+        [System.Xml.Serialization.XmlElementAttribute("r")]
+        public CT_RegularTextRun[] r;
     }
 }

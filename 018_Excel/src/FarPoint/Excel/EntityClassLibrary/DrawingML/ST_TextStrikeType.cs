@@ -2,38 +2,13 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The strike-through of a text run.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class ST_TextStrikeType
+    public enum ST_TextStrikeType
     {
-        private object NoStrikeField;
-        private object noStrikeField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object NoStrike
-        {
-            get
-            {
-                return this.NoStrikeField;
-            }
-            set
-            {
-                this.NoStrikeField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object noStrike
-        {
-            get
-            {
-                return this.noStrikeField;
-            }
-            set
-            {
-                this.noStrikeField = value;
-            }
-        }
+        noStrike,
+        sngStrike,
+        dblStrike,
     }
 }

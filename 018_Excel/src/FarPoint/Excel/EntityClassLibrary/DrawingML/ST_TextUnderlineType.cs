@@ -2,38 +2,28 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The underline of a text run.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class ST_TextUnderlineType
+    public enum ST_TextUnderlineType
     {
-        private object NoUnderlineField;
-        private object noneField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object NoUnderline
-        {
-            get
-            {
-                return this.NoUnderlineField;
-            }
-            set
-            {
-                this.NoUnderlineField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object none
-        {
-            get
-            {
-                return this.noneField;
-            }
-            set
-            {
-                this.noneField = value;
-            }
-        }
+        none,
+        words,
+        sng,
+        dbl,
+        heavy,
+        dotted,
+        dottedHeavy,
+        dash,
+        dashHeavy,
+        dashLong,
+        dashLongHeavy,
+        dotDash,
+        dotDashHeavy,
+        dotDotDash,
+        dotDotDashHeavy,
+        wavy,
+        wavyHeavy,
+        wavyDbl,
     }
 }

@@ -5,6 +5,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public enum ST_TextWrappingType
     {
+        none,
         square,
     }
 }

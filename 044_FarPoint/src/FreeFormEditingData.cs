@@ -13,7 +13,7 @@ internal sealed class FreeFormEditingData : ShapeEditingData
     /// The cached outline is disposed and dropped only while nodes are being edited. The base cache
     /// is cleared either way.
     /// </summary>
-    protected override void ClearCache(bool clearAll)
+    public override void ClearCache(bool clearAll)
     {
         if ((this.CachedPath != null) && base.IsEditingShapeNodes)
         {

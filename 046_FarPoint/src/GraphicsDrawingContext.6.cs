@@ -433,7 +433,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         textFormat |= GrapeCity.Drawing.DrawingTextFormat.VerticalText;
         rightToLeft = new bool?(false);
         break;
-      case GrapeCity.Spreadsheet.Drawing.TextOrientation.Vertical:
+      case GrapeCity.Spreadsheet.Drawing.TextOrientation.TextVertical:
         textFormat |= GrapeCity.Drawing.DrawingTextFormat.PathEllipsis;
         break;
     }

@@ -325,7 +325,7 @@ internal sealed partial class ShapeEditor
 	{
 		if (selectedShape != null)
 		{
-			selectedShape.WorksheetDrawing.Deselect(selectedShape, fErase: false, fSelectShape: false, fUpdateSheetView: true);
+			selectedShape.WorksheetDrawing.Deselect(selectedShape, false, false, true);
 			selectedShape.IsEditingText = false;
 			// While an update is pending, the shape is hidden so the open editor is not drawn over
 			// by the shape's own text.
@@ -420,7 +420,7 @@ internal sealed partial class ShapeEditor
 		{
 			// The undo is not queued for redo. If a text edit is still recorded on the drawing,
 			// the drag target is pointed at that shape again.
-			ActiveCommand.Undo(fAddToUndoQueue: false);
+			ActiveCommand.Undo(false);
 			GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = ((GrapeCity.Spreadsheet.Worksheet)ActiveCommand.Worksheet).Drawing;
 			if (dragTarget != null && drawing.ShapeEditingData != null && drawing.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.ShapeText)
 			{

@@ -10,7 +10,7 @@ using System.Security.Permissions;
 using FarPoint.Win;
 using FarPoint.Excel;
 using FarPoint.Win.DPISupporting;
-using PScaleType = FarPoint.Win.ScaleType;
+using Picture = GrapeCity.Spreadsheet.Drawing.Picture;
 using ShapeType = GrapeCity.Spreadsheet.Drawing.ShapeType;
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet;

@@ -416,7 +416,7 @@ internal sealed partial class ShapeEditor
 		{
 			Worksheet worksheet = this.spread.ActiveSheet.Worksheet;
 			System.Drawing.Point mousePos = this.spread.PointToClient(Control.MousePosition);
-			if ((object)this.HitTestShape(this.spread.ActiveView, this.ActiveRow, this.ActiveColumn, worksheet, mousePos.X, mousePos.Y).Target == (object)worksheet.Drawing.ShapeEditingData.Shape)
+			if ((object)this.HitTestAt(this.spread.ActiveView, this.ActiveRow, this.ActiveColumn, worksheet, mousePos.X, mousePos.Y).Target == (object)worksheet.Drawing.ShapeEditingData.Shape)
 			{
 				return;
 			}
@@ -435,7 +435,7 @@ internal sealed partial class ShapeEditor
 		{
 			Worksheet worksheet = this.spread.ActiveSheet.Worksheet;
 			System.Drawing.Point mousePos = this.spread.PointToClient(Control.MousePosition);
-			if ((object)this.HitTestShape(this.spread.ActiveView, this.ActiveRow, this.ActiveColumn, worksheet, mousePos.X, mousePos.Y).Target != null)
+			if ((object)this.HitTestAt(this.spread.ActiveView, this.ActiveRow, this.ActiveColumn, worksheet, mousePos.X, mousePos.Y).Target != null)
 			{
 				return;
 			}

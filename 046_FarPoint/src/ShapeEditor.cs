@@ -399,7 +399,7 @@ internal sealed partial class ShapeEditor
         }
 
         this.ResetEditState(view, worksheet);
-        this.RefreshOverlay(view, worksheet);
+        this.RefreshOverlay(view, worksheet, false);
         // The completed event is raised before the action is cleared, so handlers still receive
         // the shape and the cancel flag.
         this.SelectionRectangleAction.RaiseCompleted(ralraNo.ActiveSheet, shape, cancel);

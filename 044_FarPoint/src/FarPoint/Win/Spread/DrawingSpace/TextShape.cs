@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				if (Width != (int)rf.Width || Height != (int)rf.Height)
 				{
 					 
-					SetBoundsFloat((float)Left, (float)Top, rf.Width, rf.Height, false);
+					SetBoundsFloat((float)Left, (float)Top, rf.Width, rf.Height, false, true);
 				}
 			}
 			return true; 

@@ -287,7 +287,7 @@ namespace FarPoint.Win.Spread.Actions
             // A1.
             AnchorPoint ap = new AnchorPoint(topRow < 0 ? 0 : topRow, topOffset < 0 ? 0 : topOffset, leftColumn < 0 ? 0 : leftColumn, leftOffset < 0 ? 0 : leftOffset);
             double x, y;
-            drawingLayer.GetDistance(ref AnchorPoint.Origin, ref ap, out x, out y, 1d, 1d);
+            drawingLayer.GetDistance(AnchorPoint.Origin, ap, out x, out y, 1d, 1d);
             var location = new Point((int)x, (int)y);
             // Centering is done in unscaled units. For example, with a viewport width of 1095 at
             // scale 1, (1095 - 495) / 2 adds 300. When the viewport is smaller than the chart,

@@ -384,10 +384,17 @@ namespace FarPoint.Win.Spread.Chart
             set { this.chartCaptured = value; }
         }
 
-        /// <summary>Gets whether the chart is moved or sized by the mouse.</summary>
+        /// <summary>Gets whether the chart is moved or sized by the mouse; set to false, ends that move or size (as when a menu opens over it).</summary>
         internal bool IsDragging
         {
             get { return this._isMoving || this._isMovingStarted || this._isResizingSet || this.resizingStarted; }
+            set
+            {
+                if (!value)
+                {
+                    this._isMoving = this._isMovingStarted = this._isResizingSet = this.resizingStarted = false;
+                }
+            }
         }
 
         internal virtual bool IsMovingState
@@ -443,11 +450,8 @@ namespace FarPoint.Win.Spread.Chart
             get { return (Control.ModifierKeys & Keys.Alt) == Keys.Alt; }
         }
 
-        /// <summary>Gets whether the user is selecting the data range of the chart on the sheet.</summary>
-        internal bool IsSelectingData
-        {
-            get { return this.chartCaptured && this.IsChartObjectSelected(); }
-        }
+        /// <summary>Gets or sets whether the user is selecting the data range of the chart on the sheet (the select-data dialog is open).</summary>
+        internal bool IsSelectingData { get; set; }
 
         /// <summary>Selects the part of the chart under the mouse again (after the model changed).</summary>
         internal void UpdateSelection()

@@ -1591,7 +1591,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else if (!this.IsLockObject && CanMove != Moving.None)
                     {
-                        if (this.HitTestTransparentShape(clickPoint, true) == false)
+                        if (this.HitTestTransparentShape(clickPoint, true, null) == false)
                         {
                             if (this.Parent != null && this.Parent.Cursor != null)
                             {

@@ -541,7 +541,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             if (!flag)
             {
-                owner._cw = false;
+                owner.childControlFlag = false;
             }
 
             // While a modeless form is showing, a press on a child is consumed and nothing else
@@ -606,11 +606,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 if (flag)
                                 {
                                     showTouchStrip = true;
-                                    owner._cw = true;
+                                    owner.childControlFlag = true;
                                 }
                                 else
                                 {
-                                    owner._cw = false;
+                                    owner.childControlFlag = false;
                                 }
                                 isMouseCaptured = true;
                                 if (control != null)

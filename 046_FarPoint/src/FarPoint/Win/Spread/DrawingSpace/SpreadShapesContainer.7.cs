@@ -228,9 +228,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                 if (spreadView.HoverButton != null)
                 {
-                    if (!spreadView.HoverButton.p_a.IsEmpty)
+                    if (!spreadView.HoverButton.Area2.IsEmpty)
                     {
-                        Rectangle tmpC = spreadView.HoverButton.p_a;
+                        Rectangle tmpC = spreadView.HoverButton.Area2;
                         if (sender is PSObject)
                         {
                             tmpC = Rectangle.Round((sender as PSObject).AdjustPaintingRectangle(tmpC));

@@ -850,9 +850,9 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 SheetView sheetView = null;
                 if (spreadView == null) {
                     if (SheetView.Parent != null) {
-                        SpreadView[] spreadViews = SheetView.Parent.SpreadViews;
+                        var spreadViews = SheetView.Parent.SpreadViews;
                         foreach (SpreadView spreadView2 in spreadViews) {
-                            SheetView[] sheets = spreadView2.Sheets;
+                            var sheets = spreadView2.Sheets;
                             foreach (SheetView sheetView3 in sheets) {
                                 sheetView = FindSheetContaining(sheetView3, element);
                                 if (sheetView != null) {
@@ -865,7 +865,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                         }
                     }
                 } else {
-                    SheetView[] sheets = spreadView.Sheets;
+                    var sheets = spreadView.Sheets;
                     foreach (SheetView sheetView4 in sheets) {
                         sheetView = FindSheetContaining(sheetView4, element);
                         if (sheetView != null) {

@@ -509,7 +509,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				shape.suppressUpdates = false;
 				try
 				{
-					((FarPoint.Win.Spread.Chart.SpreadChart)shape).RefreshLayout(false);
+					((FarPoint.Win.Spread.Chart.SpreadChart)shape).InvalidateChart(false);
 				}
 				finally
 				{

@@ -211,13 +211,13 @@ internal class AutoFilterMenu : PaddedContextMenu
 		this.tableView = tableView;
 		if (tableView != null)
 		{
-			AutoFilter tableAutoFilter = tableView.ahf.AutoFilter;
+			AutoFilter tableAutoFilter = tableView.BoundTable.AutoFilter;
 
 			// The table's AutoFilter is indexed from its own first column, so the sheet column
 			// index is made relative. For example, sheet column 7 in a filter range starting at
 			// column 5 reads entry 2.
 			this._filter = tableAutoFilter[index - tableAutoFilter.Range.Column].ActiveFilter;
-			this._checkSort = tableView.ahf.Sort;
+			this._checkSort = tableView.BoundTable.Sort;
 			this.filterData = ResourceStrings3.GetFilterData(sheetView, tableAutoFilter, index);
 			this._blankFile = false;
 		}
@@ -1489,7 +1489,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				if (this.tableView != null)
 				{
 					CellRange vRange = this.tableView.DataRange;
-					Sort origSort = this.tableView.ahf.Sort;
+					Sort origSort = this.tableView.BoundTable.Sort;
 					int ix = 0;
 					// Each table column is paired with its sheet column (table start plus offset)
 					// and its filter data, for the sort dialog.
@@ -1507,7 +1507,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 							break;
 					}
 					// The sort is passed as null when it has no fields.
-					sForm = new SortingForm(m_Values, m_Names.ToArray(), this.tableView.ahf.Sort.Count == 0 ? null : this.tableView.ahf.Sort, this.tableView.HeaderRowVisible, sheetView, ix);
+					sForm = new SortingForm(m_Values, m_Names.ToArray(), this.tableView.BoundTable.Sort.Count == 0 ? null : this.tableView.BoundTable.Sort, this.tableView.HeaderRowVisible, sheetView, ix);
 				}
 				else if (this.enhancedMenuMode)
 				{

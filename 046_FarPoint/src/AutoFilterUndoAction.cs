@@ -49,8 +49,8 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             }
             FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
             if (table != null) {
-                GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase tableFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)table.InnerTable.AutoFilter;
-                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)((GrapeCity.Spreadsheet.Win.SpreadTable)(object)table.InnerTable).CreateAutoFilterInternal();
+                GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase tableFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)table.BoundTable.AutoFilter;
+                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)((GrapeCity.Spreadsheet.Win.SpreadTable)(object)table.BoundTable).CreateAutoFilterInternal();
                 tableFilter.CopyToInternal((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter);
                 return true;
             }
@@ -80,10 +80,10 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             }
             FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
             if (table != null) {
-                table.InnerTable.AutoFilter?.Delete();
+                table.BoundTable.AutoFilter?.Delete();
                 GrapeCity.Spreadsheet.Reference range = ((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter).Range;
                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
-                this.savedAutoFilter.CopyToInternal(table.InnerTable.AutoFilter);
+                this.savedAutoFilter.CopyToInternal(table.BoundTable.AutoFilter);
                 // Rows are marked dirty before the visibility notice so that hidden rows get
                 // re-evaluated against the restored filter.
                 worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);

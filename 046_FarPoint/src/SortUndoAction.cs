@@ -39,8 +39,8 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     styleCommand.SaveUndoState();
                     return true;
                 }
-                this.savedSort = ((GrapeCity.Spreadsheet.Win.Factory)(object)this.sheet.Worksheet.Workbook.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)table.InnerTable);
-                ((GrapeCity.Spreadsheet.Win.SortData.SpreadSort)(object)table.InnerTable.Sort).CopyInternal(this.savedSort);
+                this.savedSort = ((GrapeCity.Spreadsheet.Win.Factory)(object)this.sheet.Worksheet.Workbook.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)table.BoundTable);
+                ((GrapeCity.Spreadsheet.Win.SortData.SpreadSort)(object)table.BoundTable.Sort).CopyInternal(this.savedSort);
                 // In the legacy style path, the save counts as failed when the table had no prior
                 // sort keys.
                 return this.savedSort.Count != 0;
@@ -83,7 +83,7 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 FarPoint.Win.Spread.RalraNo spread = this.sheet.GetFirstOwnerSpread();
                 bool autoHeight = (object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0;
                 int[] newOrder = null;
-                GrapeCity.Spreadsheet.Table innerTable = table.InnerTable;
+                GrapeCity.Spreadsheet.Table innerTable = table.BoundTable;
                 GrapeCity.Spreadsheet.Sort sort = innerTable.Sort;
                 // The sort range excludes the header and total rows when they are shown. For
                 // example, a table over rows 2–10 with both shown sorts rows 3–9.
@@ -124,7 +124,7 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             }
             if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != (GrapeCity.Spreadsheet.ProtectionMode)2) {
                 FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.tableName);
-                GrapeCity.Spreadsheet.Table innerTable = table.InnerTable;
+                GrapeCity.Spreadsheet.Table innerTable = table.BoundTable;
                 GrapeCity.Spreadsheet.Reference range = new GrapeCity.Spreadsheet.Reference(innerTable.Range.Row + (innerTable.ShowHeaders != false ? 1 : 0), innerTable.Range.Column, innerTable.Range.Row2 - (innerTable.ShowTotals != false ? 1 : 0), innerTable.Range.Column2);
                 if (view.GetSheetView().IsBoundsLocked(range.Row, range.Column, range.Row2, range.Column2)) {
                     return false;

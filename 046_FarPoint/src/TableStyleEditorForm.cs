@@ -242,7 +242,7 @@ internal class TableStyleEditorForm : Form
             this.flatStyleFormats = CopyFromConditionalFormats((GrapeCity.Spreadsheet.TableStyle)spread.Workbook.TableStyles[style_name]);
 
         this.editingStyle = new TableStyle(spread.ActiveSheet.GenerateUniqueName(style_name, PivotTable != null),
-            spread.TableStyleCollection.m_b(style_name, spread));
+            spread.TableStyleCollection.GetTableStyle(style_name, spread));
         this.ShowBuiltInTableStyle(EditorMode.Duplicate, isModifyPivotStyle);
     }
 
@@ -1492,7 +1492,7 @@ internal class TableStyleEditorForm : Form
             {
                 var dummy_style = new TableStyle(this.editingStyle.Name, this.editingStyle);
                 dummyspread.TableStyleCollection.Add(dummy_style);
-                preview_table = sheet.AddTable(0, 0, 6, 6, dummy_style.Name).ahf;
+                preview_table = sheet.AddTable(0, 0, 6, 6, dummy_style.Name).BoundTable;
             }
             else
             {

@@ -570,15 +570,23 @@ namespace FarPoint.Win.Spread
         #region Criteria Judgment for Error
 
         /// <summary>
+        /// The order of an error kind, as ERROR.TYPE numbers them (#NULL! first, #N/A last).
+        /// </summary>
+        private static int ErrorOrder(CalcError error)
+        {
+            return Array.IndexOf(new CalcError[] { CalcError.Null, CalcError.DivideByZero, CalcError.Value, CalcError.Reference, CalcError.Name, CalcError.Number, CalcError.NotAvailable }, error);
+        }
+
+        /// <summary>
         /// Compares Error member data with the Equal operator. 
         /// </summary>
         /// <param name="value"></param>
         /// <returns></returns>
         private bool IsErrorEqual(object value)
         {
-            // Only another CalcError can be equal. Errors are compared by their Error field, not
+            // Only another CalcError can be equal. Errors are compared by their text, not
             // by reference.
-            return value is CalcError && ((CalcError)value).Error == ErrorValue.Error;
+            return value is CalcError && ((CalcError)value).ToString() == ErrorValue.ToString();
         }
 
         /// <summary>
@@ -589,7 +597,7 @@ namespace FarPoint.Win.Spread
         private bool IsErrorNotEqual(object value)
         {
             // Any value that is not an error counts as not equal.
-            return !(value is CalcError) || !(((CalcError)value).Error == ErrorValue.Error);
+            return !(value is CalcError) || !(((CalcError)value).ToString() == ErrorValue.ToString());
         }
 
         /// <summary>
@@ -599,9 +607,9 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         private bool IsErrorGreater(object value)
         {
-            // Errors are ordered by the integer value of their Error enum. Values that are not
+            // Errors are ordered by their kind (ErrorOrder). Values that are not
             // errors fail every ordering test.
-            return value is CalcError && (int)((CalcError)value).Error > (int)ErrorValue.Error;
+            return value is CalcError && ErrorOrder((CalcError)value) > ErrorOrder(ErrorValue);
         }
 
         /// <summary>
@@ -612,7 +620,7 @@ namespace FarPoint.Win.Spread
         private bool IsErrorGreaterOrEqual(object value)
         {
             // Written as "not less than", which is the same as greater than or equal for integers.
-            return value is CalcError && !((int)((CalcError)value).Error < (int)ErrorValue.Error);
+            return value is CalcError && !(ErrorOrder((CalcError)value) < ErrorOrder(ErrorValue));
         }
 
         /// <summary>
@@ -622,7 +630,7 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         private bool IsErrorLess(object value)
         {
-            return value is CalcError && (int)((CalcError)value).Error < (int)ErrorValue.Error;
+            return value is CalcError && ErrorOrder((CalcError)value) < ErrorOrder(ErrorValue);
         }
 
         /// <summary>
@@ -632,7 +640,7 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         private bool IsErrorLessOrEqual(object value)
         {
-            return value is CalcError && !((int)((CalcError)value).Error > (int)ErrorValue.Error);
+            return value is CalcError && !(ErrorOrder((CalcError)value) > ErrorOrder(ErrorValue));
         }
         #endregion // #region Criteria Judgment for Error
        

@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 					// In flatten style mode the whole step is delegated to a table command, and
 					// none of the range, clipboard or formula state below is captured.
 					if (this.spread.Workbook.IsFlattenStyleMode()) {
-						this.command = new GrapeCity.Spreadsheet.Commands.TableActionsCommand(tableView.ahf);
+						this.command = new GrapeCity.Spreadsheet.Commands.TableActionsCommand(tableView.BoundTable);
 						this.command.SaveUndoState();
 						return true;
 					}
@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 					}
 					// Collects cells and defined names whose formulas refer to this table, since
 					// converting it rewrites structured references they hold.
-					this.sheetView.Worksheet.GetDependentCellsAndDefinedNames(tableView.ahf, ref dictionary, ref hashSet, ref hashSet2);
+					this.sheetView.Worksheet.GetDependentCellsAndDefinedNames(tableView.BoundTable, ref dictionary, ref hashSet, ref hashSet2);
 					this.formulaSnapshots = FormulaSnapshot.CreateFromCells(this.spread, dictionary, hashSet, hashSet2);
 					ralraNo = this.sheetView.GetFirstOwnerSpread();
 					// Row heights are captured only when the owner does not use legacy auto row
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 					return this.command.UndoSupport != GrapeCity.Spreadsheet.Commands.CommandUndoSupport.None;
 				}
 				// A data-bound table cannot be undone.
-				return !this.sheetView.GetTable(this.tableName).ahf.IsBinding();
+				return !this.sheetView.GetTable(this.tableName).BoundTable.IsBinding();
 			}
 		}
 	}

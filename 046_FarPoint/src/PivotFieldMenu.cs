@@ -64,7 +64,7 @@ internal class PivotFieldMenu : AutoFilterMenu
             if (tableCellType != null)
             {
                 IPivotCell pivotCell = view.Worksheet.Cells[activeRowIndex, activeColumnIndex].PivotCell;
-                if (pivotCell.PivotCellType == PivotCellType.Field)
+                if (pivotCell.PivotCellType == PivotCellType.PivotField)
                 {
                     IPivotField pivotField = pivotCell.PivotField;
                     if (pivotField != null && pivotField.PivotTable == this.pivotTable)

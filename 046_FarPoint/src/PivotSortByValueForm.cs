@@ -116,7 +116,7 @@ internal class PivotSortByValueForm : Form
 		// lock the direction, and every other cell type starts ascending.
 		switch (selectedCell.PivotCellType)
 		{
-			case PivotCellType.Data:
+			case PivotCellType.Value:
 				// When the table has only row fields or only column fields, there is one possible
 				// direction. Both direction radios are disabled so it cannot be changed.
 				if ((pivotTable.RowFields.Count == 0) || (pivotTable.ColumnFields.Count == 0))
@@ -165,7 +165,7 @@ internal class PivotSortByValueForm : Form
 					rdLargestToSmallest.Checked = true;
 				}
 				break;
-			case PivotCellType.GrandTotalRow:
+			case PivotCellType.GrandTotal:
 				rdLeftToRight.Enabled = false;
 				rdTopToBottom.Enabled = false;
 				break;

@@ -10,5 +10,7 @@ namespace GrapeCity.CalcEngine
         DynamicArray = 1,
         IncludeDynamicArrayFeatures = 2,
         Metadata = 4,
+        /// <summary>Cells show the marker and menu of a formula issue (an error or an inconsistent formula) to resolve.</summary>
+        IssueResolver = 8,
     }
 }

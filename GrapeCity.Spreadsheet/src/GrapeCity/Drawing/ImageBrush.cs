@@ -55,6 +55,9 @@ namespace GrapeCity.Drawing
 
         public TileFlipMode TileFlipMode { get; set; }
 
+        /// <summary>True when the picture repeats over the area (a texture), false when it is stretched.</summary>
+        public bool Tile { get; set; }
+
         /// <summary>True when the picture tiles the shape rather than stretching over it.</summary>
         public bool TitlePictureAsTexture { get; set; }
 

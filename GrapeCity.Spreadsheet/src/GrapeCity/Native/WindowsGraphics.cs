@@ -49,6 +49,18 @@ namespace GrapeCity.Native
             public bool AutoFormatNumber { get; set; }
 
             public float ZoomFactor { get; set; }
+
+            /// <summary>The font drawn in place of <see cref="Font"/> (a selection's font), or empty. A field: callers set its colour in place.</summary>
+            public Spreadsheet.Font OverrideFont;
+
+            /// <summary>Extra space (pixels) before the text at its start side.</summary>
+            public int TextPadding;
+
+            /// <summary>The width (pixels) of a border line drawn with the text (a diagonal line of rotated text).</summary>
+            public int BorderSize;
+
+            /// <summary>The font the text is drawn with.</summary>
+            internal Spreadsheet.Font DrawingFont => OverrideFont.IsEmpty() ? Font : OverrideFont;
         }
 
         private static readonly Bitmap measuringBitmap = new Bitmap(1, 1);
@@ -133,10 +145,10 @@ namespace GrapeCity.Native
         /// <summary>The size in pixels formatted text takes (wrapped to <paramref name="limit"/>'s width when it has one).</summary>
         public Drawing.SizeInt MeasureText(Spreadsheet.Workbook workbook, ref FormatResult text, Drawing.SizeInt limit, ref TextPaintingData data, TextFormatFlags flags)
         {
-            using (var wf = GetWindowsFont(data.Font, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
+            using (var wf = GetWindowsFont(data.DrawingFont, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
             {
                 var s = limit.Width > 0 ? Surface.MeasureString(text.Text ?? string.Empty, wf.Font, limit.Width) : Surface.MeasureString(text.Text ?? string.Empty, wf.Font);
-                return new Drawing.SizeInt((int)Math.Ceiling(s.Width) + data.PaddingLeft + data.PaddingRight, (int)Math.Ceiling(s.Height) + data.PaddingTop + data.PaddingBottom);
+                return new Drawing.SizeInt((int)Math.Ceiling(s.Width) + data.PaddingLeft + data.PaddingRight + data.TextPadding, (int)Math.Ceiling(s.Height) + data.PaddingTop + data.PaddingBottom);
             }
         }
 
@@ -144,11 +156,11 @@ namespace GrapeCity.Native
         public void DrawText(Spreadsheet.Workbook workbook, ref FormatResult text, ref Drawing.Rect bounds, ref TextPaintingData data, TextFormatFlags flags)
         {
             var g = Surface;
-            var font = data.Font.Fallback();
+            var font = data.DrawingFont.Fallback();
             using (var wf = GetWindowsFont(font, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
             using (var brush = new SolidBrush(font.Color.IsEmpty() || font.Color.IsAutoColor() ? System.Drawing.Color.Black : System.Drawing.Color.FromArgb(font.Color.ToArgb(workbook?.Theme?.Colors))))
             {
-                var r = new RectangleF(bounds.Left + data.PaddingLeft, bounds.Top + data.PaddingTop, bounds.Width - data.PaddingLeft - data.PaddingRight, bounds.Height - data.PaddingTop - data.PaddingBottom);
+                var r = new RectangleF(bounds.Left + data.PaddingLeft + data.TextPadding, bounds.Top + data.PaddingTop, bounds.Width - data.PaddingLeft - data.PaddingRight - data.TextPadding, bounds.Height - data.PaddingTop - data.PaddingBottom);
                 g.DrawString(text.Text ?? string.Empty, wf.Font, brush, r);
             }
         }

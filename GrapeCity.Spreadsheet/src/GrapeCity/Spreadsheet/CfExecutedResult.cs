@@ -30,8 +30,8 @@ namespace GrapeCity.Spreadsheet
 
         public IFunctionVisualizer FunctionVisualizer { get; internal set; }
 
-        /// <summary>True when a rule's font replaces the cell's font as a whole.</summary>
-        public bool OverrideFont { get; internal set; }
+        /// <summary>The font drawn in place of the cell's font as a whole (empty: the format's font is drawn).</summary>
+        public Font OverrideFont { get; internal set; }
 
         public int RuleCount => matched?.Count ?? 0;
 

@@ -113,6 +113,12 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The block of the array formula holding the first cell, or null.</summary>
         IRange CurrentArray { get; }
 
+        /// <summary>The array formula of the first cell (with its "="), or null when the cell holds none.</summary>
+        string FormulaArray { get; }
+
+        /// <summary>True when the cell (row, column) lies in the range.</summary>
+        bool Contains(int row, int column);
+
         /// <summary>The table holding the first cell, or null.</summary>
         ITable Table { get; }
 

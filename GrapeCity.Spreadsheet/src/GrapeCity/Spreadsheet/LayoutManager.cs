@@ -180,6 +180,19 @@ namespace GrapeCity.Spreadsheet
 
         #region visibility
 
+        /// <summary>The rows an auto filter hides (apart from the rows hidden by hand); applied by <see cref="NotifyRowVisibilityChangedInternal"/>.</summary>
+        public IndexBitmap AutoFilterHiddenStorage { get; } = new IndexBitmap();
+
+        /// <summary>True when an auto filter hides the row.</summary>
+        public bool IsFilteredOutInternal(int row) => AutoFilterHiddenStorage.Get(row);
+
+        /// <summary>Shows or hides the rows [row, row2] as the auto filter's storage says, and tells the UI.</summary>
+        public void NotifyRowVisibilityChangedInternal(int row, int row2, bool fireEvent)
+        {
+            for (int i = row; i <= row2; i++) SetRowFilteredOut(i, AutoFilterHiddenStorage.Get(i));
+            Worksheet.WorkbookSet?.UIManager?.NotifyRowVisibilityChanged(Worksheet, row, row2, fireEvent);
+        }
+
         public bool IsRowVisible(int row) => !hiddenRows.Get(row);
 
         public bool IsColumnVisible(int column) => !hiddenColumns.Get(column);

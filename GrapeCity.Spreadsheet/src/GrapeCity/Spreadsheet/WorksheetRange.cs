@@ -294,6 +294,10 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        public string FormulaArray => HasArray ? Formula : null;
+
+        public bool Contains(int row, int column) => row >= Row && row <= Row2 && column >= Column && column <= Column + ColumnCount - 1;
+
         public ITable Table => sheet.Tables.Find(Row, Column);
 
         public void TextToColumns(int destinationRow, int destinationColumn, TextParsingType parsingType, TextQualifier textQualifier,

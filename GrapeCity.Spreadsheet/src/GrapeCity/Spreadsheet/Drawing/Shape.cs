@@ -10,7 +10,7 @@ namespace GrapeCity.Spreadsheet.Drawing
             : base(drawing)
         {
             Type = type;
-            FillFormat = new ShapeFill();
+            FillFormat = new ShapeFill(this);
             LineFormat = new ShapeLine();
             Frame = new ShapeTextFrame();
         }
@@ -59,7 +59,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         public virtual Shape Clone()
         {
             var s = (Shape)MemberwiseClone();
-            s.FillFormat = new ShapeFill { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
+            s.FillFormat = new ShapeFill(s) { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
             s.LineFormat = new ShapeLine { Visible = LineFormat.Visible, ForeColor = LineFormat.ForeColor, Weight = LineFormat.Weight };
             s.Frame = new ShapeTextFrame();
             s.Frame.TextRange.Text = Frame.TextRange.Text;
@@ -102,6 +102,71 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         internal sealed class ShapeFill : IFillFormat
         {
+            private readonly Shape owner;
+
+            internal ShapeFill(Shape owner) { this.owner = owner; }
+
+            public bool TextureTile
+            {
+                get => (owner.Brush as ImageBrush)?.Tile ?? false;
+                set { if (owner.Brush is ImageBrush b) b.Tile = value; }
+            }
+
+            public RectAlignment TextureAlignment
+            {
+                get => (owner.Brush as ImageBrush)?.Alignment ?? RectAlignment.TopLeft;
+                set { if (owner.Brush is ImageBrush b) b.Alignment = value; }
+            }
+
+            private static GrapeCity.Core.SchemeColor Scheme(Color c) => GrapeCity.Core.SchemeColor.CreateArgbColor(c.ToArgb());
+
+            public void Solid()
+            {
+                Visible = true;
+                owner.Brush = new SolidColorBrush(Scheme(ForeColor));
+            }
+
+            public void Patterned(GrapeCity.Drawing.PatternType pattern)
+            {
+                Visible = true;
+                owner.Brush = new PatternBrush(pattern, Scheme(ForeColor), Scheme(BackColor));
+            }
+
+            public void Gradient(GradientStyle style, int variant, System.Collections.Generic.IList<SchemeGradientStop> stops)
+            {
+                Visible = true;
+                var b = new GradientBrush { GradientStyle = (int)style, Variant = variant };
+                if (stops != null) b.GradientStops.AddRange(stops);
+                GradientStyle = style;
+                GradientVariant = variant;
+                owner.Brush = b;
+            }
+
+            public void PresetGradient(GradientStyle style, int variant, PresetGradientType presetType)
+            {
+                Gradient(style, variant, null);
+                ((GradientBrush)owner.Brush).PresetGradientType = (int)presetType;
+            }
+
+            public void UserTextured(string fileName, bool embed) => Picture(fileName, embed, true);
+
+            public void UserTextured(byte[] data) => Picture(data, null, true);
+
+            public void UserPicture(string fileName, bool embed) => Picture(fileName, embed, false);
+
+            public void UserPicture(byte[] data) => Picture(data, null, false);
+
+            private void Picture(string fileName, bool embed, bool tile)
+            {
+                Picture(embed ? System.IO.File.ReadAllBytes(fileName) : null, fileName, tile);
+            }
+
+            private void Picture(byte[] data, string link, bool tile)
+            {
+                Visible = true;
+                owner.Brush = new ImageBrush(data == null ? null : new System.IO.MemoryStream(data)) { Link = link, Tile = tile };
+            }
+
             public bool Visible { get; set; } = true;
 
             public Color BackColor { get; set; }
@@ -110,9 +175,9 @@ namespace GrapeCity.Spreadsheet.Drawing
 
             public GradientColorType GradientColorType => GradientColorType.OneColor;
 
-            public GradientStyle GradientStyle => GradientStyle.Horizontal;
+            public GradientStyle GradientStyle { get; private set; } = GradientStyle.Horizontal;
 
-            public int GradientVariant => 1;
+            public int GradientVariant { get; private set; } = 1;
 
             public System.Collections.Generic.IList<SchemeGradientStop> GradientStops { get; } = new System.Collections.Generic.List<SchemeGradientStop>();
         }
@@ -128,6 +193,25 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         internal sealed class ShapeTextFrame : ITextFrame, ITextRange
         {
+            public bool AutoSize { get; set; }
+
+            public TextOrientation Orientation { get; set; }
+
+            public HorizontalAlignment HorizontalAlignment { get; set; } = HorizontalAlignment.Left;
+
+            public VerticalAlignment VerticalAlignment { get; set; } = VerticalAlignment.Top;
+
+            public bool AutoMargins { get; set; } = true;
+
+            /// <summary>The margins (points); the default ones are 7.2 left and right, 3.6 top and bottom.</summary>
+            public double MarginLeft { get; set; } = 7.2;
+
+            public double MarginTop { get; set; } = 3.6;
+
+            public double MarginRight { get; set; } = 7.2;
+
+            public double MarginBottom { get; set; } = 3.6;
+
             public ITextRange TextRange => this;
 
             public string Text { get; set; } = string.Empty;

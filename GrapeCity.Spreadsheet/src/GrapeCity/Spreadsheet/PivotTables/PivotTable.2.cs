@@ -19,6 +19,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
         public IPivotFields PageFields => new PivotFields(Placed(PivotFieldOrientation.Page));
 
         /// <summary>The fields of one orientation, with the "Values" field last when it stands there.</summary>
+        /// <summary>The number of fields on a row, column or page area (the Values field counted where it stands).</summary>
+        internal int FieldCount(PivotFieldOrientation orientation) => WithValues(orientation).Count;
+
         private List<PivotField> WithValues(PivotFieldOrientation orientation)
         {
             var list = Placed(orientation);

@@ -1084,7 +1084,7 @@ namespace FarPoint.Win.Spread.CellType {
 			}
 
 			bool hasNoIssueIndicator;
-			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcEngineFeatures.IssueResolver) != 0 && worksheet.ProtectionMode == ProtectionMode.None)
+			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcFeatures.IssueResolver) != 0 && worksheet.ProtectionMode == ProtectionMode.None)
 			{
 				if (cfResult.Format.Alignment.TextRotation == 0)
 				{
@@ -1299,7 +1299,7 @@ namespace FarPoint.Win.Spread.CellType {
 		internal static bool HasRichImage(object value, ref GrapeCity.Spreadsheet.StyleFormat style, GrapeCity.Spreadsheet.Worksheet worksheet, bool hasIssueResolver)
 		{
 			var book = worksheet.Workbook;
-			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcEngineFeatures.IssueResolver) != 0)
+			if (book != null && (book.WorkbookSet.CalculationEngine.CalcFeatures & GrapeCity.CalcEngine.CalcFeatures.IssueResolver) != 0)
 			{
 				// hasIssueResolver lets callers skip the permissive-protection check. Rotated text
 				// never shows the image icon.
@@ -2018,7 +2018,7 @@ namespace FarPoint.Win.Spread.CellType {
 				}
 				rc.Width -= iconSize.Width;
 			}
-			if (sourceWorksheet.WorkbookSet.CalculationEngine.CalcFeatures.HasFlag(GrapeCity.CalcEngine.CalcEngineFeatures.IssueResolver))
+			if (sourceWorksheet.WorkbookSet.CalculationEngine.CalcFeatures.HasFlag(GrapeCity.CalcEngine.CalcFeatures.IssueResolver))
             {
 				if (value is IRichValue rv && HasImageData(rv))
 				{

@@ -181,6 +181,32 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 t.Refresh();
             });
 
+        /// <summary>Changes the function or the calculation (null keeps each) of a data field.</summary>
+        public static PivotTableCommand UpdateDataFieldSettings(IPivotTable pivotTable, IPivotField dataField, ConsolidationFunction? function, PivotFieldCalculation? calculation)
+            => UpdatePivotField(pivotTable, dataField, null, function, null, calculation, null, null);
+
+        /// <summary>
+        /// Moves a field in its area: to the beginning (<paramref name="toBeginning"/> true) or the end (false), or one place
+        /// up (<paramref name="up"/> true) or down (false). The item and the other arguments are not used: the menus move fields.
+        /// </summary>
+        public static PivotTableCommand MovePivotField(IPivotTable pivotTable, IPivotField field, IPivotItem item, object target, bool? toBeginning, bool? up, object orientation, object position)
+            => new PivotTableCommand(pivotTable, t =>
+            {
+                if (!(field is PivotField f)) return;
+                int count = f.Orientation == PivotFieldOrientation.Data ? t.DataFieldList.Count : t.FieldCount(f.Orientation);
+                int from = f.Position;
+                int to = toBeginning.HasValue ? (toBeginning.Value ? 1 : count) : up.HasValue ? (up.Value ? from - 1 : from + 1) : from;
+                to = Math.Max(1, Math.Min(count, to));
+                if (to == from) return;
+                if (f.Orientation == PivotFieldOrientation.Data)
+                {
+                    t.DataFieldList.Remove(f);
+                    t.DataFieldList.Insert(to - 1, f);
+                    t.Refresh();
+                }
+                else f.Position = to;
+            });
+
         #endregion
 
         #region sorting and filtering

@@ -719,6 +719,7 @@ using System.Windows.Forms;
         #endregion
 
 		#region Fields
+		private string mExcelFormat;
 		private bool mIsAutomaticChanged = false;
 		private bool mIsNotifyingOwner = false;
         private TableLayoutPanel pnlDateTime;

@@ -14,6 +14,7 @@ using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using CellReference = GrapeCity.CalcEngine.CellReference;
 using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.Spreadsheet.Win;
 using GrapeCity.Spreadsheet.IO.OpenXml;

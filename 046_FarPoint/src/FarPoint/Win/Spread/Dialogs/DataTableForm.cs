@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
+using CellReference = GrapeCity.CalcEngine.CellReference;
 
 namespace FarPoint.Win.Spread.Dialogs
 {

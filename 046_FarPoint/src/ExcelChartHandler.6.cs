@@ -444,13 +444,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         case FarPoint.Excel.LineStyle.Dash:
                             chart.ShapeOutlineStyle = System.Drawing.Drawing2D.DashStyle.Dash;
                             break;
-                        case FarPoint.Excel.LineStyle.DashDot:
+                        case FarPoint.Excel.LineStyle.Dash_dot:
                             chart.ShapeOutlineStyle = System.Drawing.Drawing2D.DashStyle.DashDot;
                             break;
-                        case FarPoint.Excel.LineStyle.DashDotDot:
+                        case FarPoint.Excel.LineStyle.Dash_dot_dot:
                             chart.ShapeOutlineStyle = System.Drawing.Drawing2D.DashStyle.DashDotDot;
                             break;
-                        case FarPoint.Excel.LineStyle.Dots:
+                        case FarPoint.Excel.LineStyle.Dot:
                             chart.ShapeOutlineStyle = System.Drawing.Drawing2D.DashStyle.Dot;
                             break;
                         case FarPoint.Excel.LineStyle.Solid:

@@ -837,19 +837,19 @@ JalneFenChartDesingTime
             spreadChart.Rectangle = this.ComputeShapeRect(sheetView, shape, out expectedInfo);
             spreadChart.CanPrint = shape.PrintObject;
             spreadChart.Locked = shape.Locked && sheetView.Protect;
-            // MoveAndResize moves and resizes with cells; DonotResize fixes the shape in place;
-            // NoSpecific moves but keeps its size.
+            // MOVE_AND_SIZE_WITH_CELLS moves and resizes with cells; NO_MOVE_OR_SIZE_WITH_CELLS fixes the shape in place;
+            // MOVE_BUT_NO_SIZE_WITH_CELLS moves but keeps its size.
             switch (shape.Anchor)
             {
-                case FarPoint.Excel.AnchorProperties.MoveAndResize:
+                case FarPoint.Excel.AnchorProperties.MOVE_AND_SIZE_WITH_CELLS:
                     spreadChart.DynamicMove = true;
                     spreadChart.DynamicSize = true;
                     break;
-                case FarPoint.Excel.AnchorProperties.DonotResize:
+                case FarPoint.Excel.AnchorProperties.NO_MOVE_OR_SIZE_WITH_CELLS:
                     spreadChart.DynamicSize = false;
                     spreadChart.DynamicMove = false;
                     break;
-                case FarPoint.Excel.AnchorProperties.NoSpecific:
+                case FarPoint.Excel.AnchorProperties.MOVE_BUT_NO_SIZE_WITH_CELLS:
                     spreadChart.DynamicSize = false;
                     spreadChart.DynamicMove = true;
                     break;

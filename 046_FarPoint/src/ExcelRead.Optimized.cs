@@ -302,19 +302,19 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (this.spreadControl != null)
             sheetIdx = sheetIndex;
         else
-            ExcelLayoutHelper.Sheet = activeSheet;
-        List<FarPoint.Win.Spread.Model.CellRange> cellrange = ExcelLayoutHelper.SpanRanges[sheetIdx] as List<FarPoint.Win.Spread.Model.CellRange>;
+            ExcelLayoutHelper.DefaultSheet = activeSheet;
+        List<FarPoint.Win.Spread.Model.CellRange> cellrange = ExcelLayoutHelper.PendingRanges[sheetIdx] as List<FarPoint.Win.Spread.Model.CellRange>;
         if (cellrange != null && cellrange.Count > 0)
         {
             foreach (FarPoint.Win.Spread.Model.CellRange crenge in cellrange)
             {
                 // Each range's end row and end column are inclusive: a range at row 2 with
                 // RowCount 3 spans rows 2 to 4.
-                ExcelLayoutHelper.ApplySpans(sheetIdx, crenge.Row, crenge.Row + crenge.RowCount - 1, crenge.Column, crenge.Column + crenge.ColumnCount - 1, spreadControl, (openFlags & ExcelOpenFlags.MultiThreaded) == ExcelOpenFlags.MultiThreaded, isOptimized);
-                this.MergeColumnData = ExcelLayoutHelper.MergeColumns;
-                this.MergeRowData = ExcelLayoutHelper.MergeRows;
+                ExcelLayoutHelper.ApplyCellBorders(sheetIdx, crenge.Row, crenge.Row + crenge.RowCount - 1, crenge.Column, crenge.Column + crenge.ColumnCount - 1, spreadControl, (openFlags & ExcelOpenFlags.MultiThreaded) == ExcelOpenFlags.MultiThreaded, isOptimized);
+                this.MergeColumnData = ExcelLayoutHelper.MaxColumnsBySheet;
+                this.MergeRowData = ExcelLayoutHelper.MaxRowsBySheet;
             }
-            ExcelLayoutHelper.SpanRanges.Remove(sheetIdx);
+            ExcelLayoutHelper.PendingRanges.Remove(sheetIdx);
         }
 
     }

@@ -79,7 +79,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             _info1.Font = this.spreadControl.Font;
         }
-        _format1 = (FarPoint.Excel.ExcelXFormat)this.ToExcelFormat(_info1, _info1, false, false, false);
+        _format1 = (FarPoint.Excel.ExcelXFormat)ToExcelFormat(_info1, _info1, false, false, false);
         return _format1;
     }
 
@@ -103,13 +103,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
         // The base style comes first, so the style at StyleList position i ends up at list
         // position i + 1.
-        _format = (FarPoint.Excel.ExcelXFormat)this.ToExcelFormat(_baseStyle, _baseStyle, false, false, false);
+        _format = (FarPoint.Excel.ExcelXFormat)ToExcelFormat(_baseStyle, _baseStyle, false, false, false);
         _list.Add(_format);
 
         int _count = this.StyleIndex.Count;
         for (int i = 0; i < _count; i++)
         {
-            _format = (FarPoint.Excel.ExcelXFormat)this.ToExcelFormat(this.StyleList[i], _baseStyle, false, false, false);
+            _format = (FarPoint.Excel.ExcelXFormat)ToExcelFormat(this.StyleList[i], _baseStyle, false, false, false);
             _list.Add(_format);
         }
         if (_list.Count > 0)

@@ -56,7 +56,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
   public Color ExcelGetRowColGridColor(short int_SheetIndex)
   {
-    return WorkbookWriter.m_x(this.spreadControl.Sheets[(int) int_SheetIndex]);
+    return WorkbookWriter.GetGridLineColor(this.spreadControl.Sheets[(int) int_SheetIndex]);
   }
 
   /// <summary>

@@ -236,7 +236,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
       if (si.CellType is CellType.EditBaseCellType)
       {
         if (fxf.Rotation == 90)
-          ((CellType.EditBaseCellType)si.CellType).TextOrientation = TextOrientation.TextBottomUp;
+          ((CellType.EditBaseCellType)si.CellType).TextOrientation = TextOrientation.TextVerticalFlipped;
         else if (fxf.Rotation == 180)
           ((CellType.EditBaseCellType)si.CellType).TextOrientation = TextOrientation.TextTopDown;
         else if (fxf.Rotation == 255)
@@ -759,7 +759,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
           }
           switch (t)
           {
-            case TextOrientation.TextBottomUp:
+            case TextOrientation.TextVerticalFlipped:
               ei.Rotation = 90;
               break;
             case TextOrientation.TextTopDown:

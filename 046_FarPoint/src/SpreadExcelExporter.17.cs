@@ -296,7 +296,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				{
 					if (imageCellType != null && imageCellType.Style == RenderStyle.Tile)
 					{
-						excelShape.FillType = MsoFillType.msoFillPicture;
+						excelShape.FillType = MsoFillType.MSO_FILL_PICTURE;
 					}
 					// Exported picture shapes do not move with cells, and they keep their source
 					// cell and sheet index so they can be identified later.

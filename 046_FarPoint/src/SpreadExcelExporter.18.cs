@@ -41,182 +41,179 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 		ShapeType shapeType = eShape.Type;
 		switch (shapeType) {
-			case ShapeType.NotPrimitive:
+			case ShapeType.MIN:
 				bCustomShape = true;
 				break;
-			case ShapeType.ShapeTypeRectangle:
-			case ShapeType.NT_oleObject:
+			case ShapeType.RECTANGLE:
+			case ShapeType.TEXT_BOX:
 				shape = new RectangleShape();
 				break;
-			case ShapeType.ShapeTypeEllipse:
-			case ShapeType.NT_ActControl:
+			case ShapeType.ELLIPSE:
+			case ShapeType.FLOW_CHART_CONNECTOR:
 				shape = new EllipseShape();
 				break;
-			case ShapeType.ShapeTypeRoundedRectangle:
-			case ShapeType.NT_VerticalScrollBar:
+			case ShapeType.ROUND_RECTANGLE:
+			case ShapeType.FLOW_CHART_ALTERNATE_PROCESS:
 				shape = new RoundedRectangleShape();
 				break;
-			case ShapeType.ShapeTypeLine:
-			case ShapeType.NT_Label:
+			case ShapeType.LINE:
+			case ShapeType.STRAIGHT_CONNECTOR1:
 				shape = new LineShape();
 				break;
-			case ShapeType.ShapeTypeArc:
+			case ShapeType.ARC:
 				shape = new ArcShape();
 				nRotation = 180;
 				break;
-			case ShapeType.ShapeTypeCallout1:
+			case ShapeType.WEDGE_RECT_CALLOUT:
 				shape = new SquareCaptionBalloonShape();
 				break;
-			case ShapeType.ShapeTypeCallout2:
+			case ShapeType.WEDGE_R_RECT_CALLOUT:
 				shape = new CaptionBalloonShape();
 				break;
-			case ShapeType.ShapeTypeDiamond:
-			case ShapeType.NT_SpinButton:
+			case ShapeType.DIAMOND:
+			case ShapeType.FLOW_CHART_DECISION:
 				shape = new DiamondShape();
 				break;
-			case ShapeType.ShapeTypeCrescentMoon:
+			case ShapeType.MOON:
 				shape = new CrescentShape();
 				break;
-			case ShapeType.ShapeTypeHeart:
+			case ShapeType.HEART:
 				shape = new HeartShape();
 				break;
-			case ShapeType.ShapeTypeLightningBolt:
+			case ShapeType.LIGHTNING_BOLT:
 				shape = new LightningBoltShape();
 				break;
-			case ShapeType.ShapeTypeHorizontalScroll:
+			case ShapeType.HORIZONTAL_SCROLL:
 				shape = new BannerShape();
 				break;
-			case ShapeType.ShapeTypeDonut:
+			case ShapeType.DONUT:
 				shape = new DonutShape();
 				break;
-			case ShapeType.ShapeTypeNoSymbol:
+			case ShapeType.NO_SMOKING:
 				shape = new UniversalNoShape();
 				break;
-			case ShapeType.ShapeTypeRightArrowCallout:
+			case ShapeType.RIGHT_ARROW_CALLOUT:
 				shape = new CalloutArrowShape();
 				break;
-			case ShapeType.ShapeTypeDownArrowCallout:
+			case ShapeType.DOWN_ARROW_CALLOUT:
 				nRotation = 90;
 				shape = new CalloutArrowShape();
 				break;
-			case ShapeType.ShapeTypeLeftArrowCallout:
+			case ShapeType.LEFT_ARROW_CALLOUT:
 				nRotation = 180;
 				shape = new CalloutArrowShape();
 				break;
-			case ShapeType.ShapeTypeUpArrowCallout:
+			case ShapeType.UP_ARROW_CALLOUT:
 				nRotation = 270;
 				shape = new CalloutArrowShape();
 				break;
-			case ShapeType.ShapeTypeRightArrow:
+			case ShapeType.ARROW:
 				shape = new ArrowShape();
 				break;
-			case ShapeType.ShapeTypeDownArrow:
+			case ShapeType.DOWN_ARROW:
 				nRotation = 90;
 				shape = new ArrowShape();
 				break;
-			case ShapeType.ShapeTypeLeftArrow:
+			case ShapeType.LEFT_ARROW:
 				nRotation = 180;
 				shape = new ArrowShape();
 				break;
-			case ShapeType.ShapeTypeUpArrow:
+			case ShapeType.UP_ARROW:
 				nRotation = 270;
 				shape = new ArrowShape();
 				break;
-			case ShapeType.ShapeTypeLeftRightArrow:
+			case ShapeType.LEFT_RIGHT_ARROW:
 				shape = new TwoWayArrowShape();
 				break;
-			case ShapeType.ShapeTypeUpDownArrow:
+			case ShapeType.UP_DOWN_ARROW:
 				nRotation = 90;
 				shape = new TwoWayArrowShape();
 				break;
-			case ShapeType.ShapeTypeUpDownLeftRightArrow:
+			case ShapeType.LEFT_RIGHT_UP_ARROW:
 				shape = new ThreeWayArrowShape();
 				break;
-			case ShapeType.ShapeTypeQuadArrow:
+			case ShapeType.QUAD_ARROW:
 				shape = new FourWayArrowShape();
 				break;
-			case ShapeType.ShapeTypeGroup:
-				bExcel = true;
-				break;
-			case ShapeType.ShapeTypeTextSimple:
-			case ShapeType.ShapeTypeTextOctagon:
-			case ShapeType.ShapeTypeTextHexagon:
-			case ShapeType.ShapeTypeTextCurve:
-			case ShapeType.ShapeTypeTextWave:
-			case ShapeType.ShapeTypeTextRing:
-			case ShapeType.ShapeTypeTextOnCurve:
-			case ShapeType.ShapeTypeTextOnRing:
-			case ShapeType.ShapeTypeTextPlainText:
-			case ShapeType.ShapeTypeTextStop:
-			case ShapeType.ShapeTypeTextTriangle:
-			case ShapeType.ShapeTypeTextTriangleInverted:
-			case ShapeType.ShapeTypeTextChevron:
-			case ShapeType.ShapeTypeTextChevronInverted:
-			case ShapeType.ShapeTypeTextRingInside:
-			case ShapeType.ShapeTypeTextRingOutside:
-			case ShapeType.ShapeTypeTextArchUpCurve:
-			case ShapeType.ShapeTypeTextArchDownCurve:
-			case ShapeType.ShapeTypeTextCircleCurve:
-			case ShapeType.ShapeTypeTextButtonCurve:
-			case ShapeType.ShapeTypeTextArchUpPour:
-			case ShapeType.ShapeTypeTextArchDownPour:
-			case ShapeType.ShapeTypeTextCirclePour:
-			case ShapeType.ShapeTypeTextButtonPour:
-			case ShapeType.ShapeTypeTextCurveUp:
-			case ShapeType.ShapeTypeTextCurveDown:
-			case ShapeType.ShapeTypeTextCascadeUp:
-			case ShapeType.ShapeTypeTextCascadeDown:
-			case ShapeType.ShapeTypeTextWave1:
-			case ShapeType.ShapeTypeTextWave2:
-			case ShapeType.ShapeTypeTextWave3:
-			case ShapeType.ShapeTypeTextWave4:
-			case ShapeType.ShapeTypeTextInflate:
-			case ShapeType.NT_ExcelUnitControl:
-			case ShapeType.NT_Network:
-			case ShapeType.NT_Label2:
-			case ShapeType.NT_GroupBox2:
-			case ShapeType.NT_Button2:
-			case ShapeType.NT_CheckBox2:
-			case ShapeType.NT_OptionButton2:
-			case ShapeType.NT_EditBox:
-			case ShapeType.NT_ListBox2:
-			case ShapeType.NT_ComboBox:
-			case ShapeType.NT_CheckBox:
-			case ShapeType.NT_OptionButton:
-			case ShapeType.NT_ListBox:
-			case ShapeType.NT_GroupBox:
-			case ShapeType.NT_Button:
+			case ShapeType.TEXT_SIMPLE:
+			case ShapeType.TEXT_OCTAGON:
+			case ShapeType.TEXT_HEXAGON:
+			case ShapeType.TEXT_CURVE:
+			case ShapeType.TEXT_WAVE:
+			case ShapeType.TEXT_RING:
+			case ShapeType.TEXT_ON_CURVE:
+			case ShapeType.TEXT_ON_RING:
+			case ShapeType.TEXT_PLAIN_TEXT:
+			case ShapeType.TEXT_STOP:
+			case ShapeType.TEXT_TRIANGLE:
+			case ShapeType.TEXT_TRIANGLE_INVERTED:
+			case ShapeType.TEXT_CHEVRON:
+			case ShapeType.TEXT_CHEVRON_INVERTED:
+			case ShapeType.TEXT_RING_INSIDE:
+			case ShapeType.TEXT_RING_OUTSIDE:
+			case ShapeType.TEXT_ARCH_UP_CURVE:
+			case ShapeType.TEXT_ARCH_DOWN_CURVE:
+			case ShapeType.TEXT_CIRCLE_CURVE:
+			case ShapeType.TEXT_BUTTON_CURVE:
+			case ShapeType.TEXT_ARCH_UP_POUR:
+			case ShapeType.TEXT_ARCH_DOWN_POUR:
+			case ShapeType.TEXT_CIRCLE_POUR:
+			case ShapeType.TEXT_BUTTON_POUR:
+			case ShapeType.TEXT_CURVE_UP:
+			case ShapeType.TEXT_CURVE_DOWN:
+			case ShapeType.TEXT_CASCADE_UP:
+			case ShapeType.TEXT_CASCADE_DOWN:
+			case ShapeType.TEXT_WAVE1:
+			case ShapeType.TEXT_WAVE2:
+			case ShapeType.TEXT_WAVE3:
+			case ShapeType.TEXT_WAVE4:
+			case ShapeType.TEXT_INFLATE:
+			case ShapeType.TEXT_DEFLATE:
+			case ShapeType.TEXT_INFLATE_BOTTOM:
+			case ShapeType.TEXT_DEFLATE_BOTTOM:
+			case ShapeType.TEXT_INFLATE_TOP:
+			case ShapeType.TEXT_DEFLATE_TOP:
+			case ShapeType.TEXT_DEFLATE_INFLATE:
+			case ShapeType.TEXT_DEFLATE_INFLATE_DEFLATE:
+			case ShapeType.TEXT_FADE_RIGHT:
+			case ShapeType.TEXT_FADE_LEFT:
+			case ShapeType.TEXT_FADE_UP:
+			case ShapeType.TEXT_FADE_DOWN:
+			case ShapeType.TEXT_SLANT_UP:
+			case ShapeType.TEXT_SLANT_DOWN:
+			case ShapeType.TEXT_CAN_UP:
+			case ShapeType.TEXT_CAN_DOWN:
 				shape = new TextShape();
 				break;
-			case ShapeType.ShapeTypeHexagon:
+			case ShapeType.HEXAGON:
 				shape = new MultiSideShape();
 				((MultiSideShape)shape).Sides = 6;
 				nRotation = 270;
 				break;
-			case ShapeType.ShapeTypeOctagon:
+			case ShapeType.OCTAGON:
 				shape = new MultiSideShape();
 				((MultiSideShape)shape).Sides = 8;
 				break;
-			case ShapeType.ShapeTypePentagon:
+			case ShapeType.PENTAGON:
 				shape = new MultiSideShape();
 				((MultiSideShape)shape).Sides = 5;
 				break;
-			case ShapeType.ShapeTypeRAt:
-			case ShapeType.ShapeTypeRightTriangle:
-			case ShapeType.NT_ScrollBar:
+			case ShapeType.ISOCELES_TRIANGLE:
+			case ShapeType.RIGHT_TRIANGLE:
+			case ShapeType.FLOW_CHART_MERGE:
 				shape = new TriangleShape();
 				// This case is shared by three types, but only the scroll bar type is turned 180.
-				if (ShapeType.NT_ScrollBar == eShape.Type)
+				if (ShapeType.FLOW_CHART_MERGE == eShape.Type)
 					nRotation = 180;
 				break;
-			case ShapeType.ShapeTypeExplosion1:
-			case ShapeType.ShapeTypeExplosion2:
+			case ShapeType.IRREGULAR_SEAL1:
+			case ShapeType.IRREGULAR_SEAL2:
 				shape = new BurstShape();
 				break;
-			case ShapeType.ShapeTypeStar:
+			case ShapeType.STAR:
 				shape = new FivePointStarShape();
 				break;
-			case ShapeType.ShapeTypeCamera:
+			case ShapeType.PICTURE_FRAME:
 				if (eShape.FormulaData != null) {
 					List<object> result = new List<object>();
 					BuildReferenceList(view, sheetIndex, eShape.FormulaData, result);
@@ -245,13 +242,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				// for these.
 				bChart = true;
 				break;
-			case ShapeType.ShapeTypeBentArrow:
+			case ShapeType.BENT_ARROW:
 				shape = new BentArrowShape();
 				break;
-			case ShapeType.NT_PictureFrame:
-				bCustomShape = true;
-				break;
-			case ShapeType.ShapeTypeChartExCl:
+			case ShapeType.HOST_CONTROL:
 				bExcel = true;
 				if (this.ExportContext != null && eShape.IsChartShape) {
 					this.ExportContext.ExcelAddChart((short)sheetIndex, this.pageCount++, eShape.Name, true);
@@ -483,7 +477,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			// When false, the two colours and their alphas swap sections.
 			bool top = true;
 			float fillAngle = RotationMath.FromFixedPoint(eShape.FillAngle);
-			if (MsoFillType.msofillShadeScale == eShape.FillType || MsoFillType.msofillShade == eShape.FillType) {
+			if (MsoFillType.MSO_FILL_SHADE_SCALE == eShape.FillType || MsoFillType.MSO_FILL_SHADE == eShape.FillType) {
 				if (0f == fillAngle) {
 					if (100 == eShape.FillFocus)
 						gradient.Style = GradientStyle.LinearTopDown;
@@ -503,7 +497,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 					if (0 == eShape.FillFocus)
 						top = false;
 				}
-			} else if (MsoFillType.msofillShadeShape == eShape.FillType || MsoFillType.msofillShadeCenter == eShape.FillType) {
+			} else if (MsoFillType.MSO_FILL_SHADE_SHAPE == eShape.FillType || MsoFillType.MSO_FILL_SHADE_CENTER == eShape.FillType) {
 				if (32768 == eShape.FillToLeft && 32768 == eShape.FillToRight && 32768 == eShape.FillToTop && 32768 == eShape.FillToBottom) {
 					if (100 == eShape.FillFocus)
 						gradient.Style = GradientStyle.RadialFromCenter;
@@ -546,9 +540,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				// Only non-camera shapes have BackgroundImage set just above, so only they get the
 				// texture or picture style.
 				if (null != shape.BackgroundImage) {
-					if (eShape.FillType == MsoFillType.msofillTexture)
+					if (eShape.FillType == MsoFillType.MSO_FILL_TEXTURE)
 						shape.BackgroundImage.Style = RenderStyle.StretchAndScale;
-					else if (eShape.FillType == MsoFillType.msofillPicture)
+					else if (eShape.FillType == MsoFillType.MSO_FILL_PICTURE)
 						shape.BackgroundImage.Style = RenderStyle.Stretch;
 				}
 			} catch { }
@@ -580,7 +574,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		}
 
 		#region Shadow
-		if (eShape.ShadowOn && eShape.ShadowType == MsoShadowType.msoShadowTypeOffset) {
+		if (eShape.ShadowOn && eShape.ShadowType == MsoShadowType.MSO_SHADOW_OFFSET) {
 			shape.ShadowColor = eShape.ShadowColor;
 			// The direction is taken from the signs before Abs drops them.
 			float offsets = (float)(eShape.ShadowOffSetX * ColumnWidthScale / 914400);

@@ -116,13 +116,13 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         bool bIsLine = false;
         bool bIsGeometric = false;
         ShapeType st = GetShapeType(shape);
-        bool bIsLineShape = st == ShapeType.msoLine;
+        bool bIsLineShape = st == ShapeType.LINE;
         // Unsupported kinds make the method return null without building a shape.
-        if (st == ShapeType.msoSpreadUnsupported)
+        if (st == ShapeType.NIL)
         {
             bIsLine = true;
         }
-        else if (st == ShapeType.msoGeometricShape)
+        else if (st == ShapeType.MIN)
         {
             bIsGeometric = true;
         }
@@ -140,11 +140,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             ExcelShape es = null;
             // GetShapeType returns XlChart only for ChartShape and msoPicture only for
             // SpreadCameraShape.
-            if (st == ShapeType.XlChart)
+            if (st == ShapeType.HOST_CONTROL)
             {
                 es = new ExcelChartShape();
             }
-            else if (st == ShapeType.msoPicture)
+            else if (st == ShapeType.PICTURE_FRAME)
             {
                 es = new ExcelPictShape();
             }
@@ -471,22 +471,22 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 // image.
                 if (shape.BackgroundImage != null && shape.BackgroundImage.Style == FarPoint.Win.RenderStyle.Tile)
                 {
-                    es.FillType = MsoFillType.msoFillTextured;
+                    es.FillType = MsoFillType.MSO_FILL_TEXTURE;
                 }
                 else
                 {
-                    es.FillType = MsoFillType.msoFillPicture;
+                    es.FillType = MsoFillType.MSO_FILL_PICTURE;
                 }
             }
             else if (bGradient)
             {
                 if (FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter == shape.Gradient.Style || FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialIntoCenter == shape.Gradient.Style)
                 {
-                    es.FillType = MsoFillType.msoFillGradientCenter;
+                    es.FillType = MsoFillType.MSO_FILL_SHADE_CENTER;
                 }
                 else
                 {
-                    es.FillType = MsoFillType.msoFillGradient;
+                    es.FillType = MsoFillType.MSO_FILL_SHADE;
                 }
             }
 
@@ -569,7 +569,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         es.GPoints = pathPts;
                         es.GraphicsSegmentInfo = pathEscapeInfo;
 
-                        es.Path = MsoShapePath.msoShapePathPolygon;
+                        es.Path = MsoShapePath.MSO_SHAPE_LINES_CLOSED;
                     }
                 }
                 else
@@ -598,102 +598,102 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// </summary>
     private ShapeType GetShapeType(PSShape shape)
     {
-        ShapeType ret = ShapeType.msoSpreadUnsupported;
+        ShapeType ret = ShapeType.NIL;
         if (shape is RectangleShape)
         {
-            ret = ShapeType.msoTextBox;
+            ret = ShapeType.TEXT_BOX;
         }
         else if (shape is SpreadCameraShape)
         {
-            ret = ShapeType.msoPicture;
+            ret = ShapeType.PICTURE_FRAME;
         }
         else if (shape is RoundedRectangleShape)
         {
-            ret = ShapeType.msoRoundedRectangle;
+            ret = ShapeType.ROUND_RECTANGLE;
         }
         else if (shape is EllipseShape)
         {
-            ret = ShapeType.msoOval;
+            ret = ShapeType.ELLIPSE;
         }
         else if (shape is LineShape)
         {
-            ret = ShapeType.msoLine;
+            ret = ShapeType.LINE;
         }
         else if (shape is ArcShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is SquareCaptionBalloonShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is ThoughtBalloonShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is DiamondShape)
         {
-            ret = ShapeType.msoDiamond;
+            ret = ShapeType.DIAMOND;
         }
         else if (shape is CrescentShape)
         {
-            ret = ShapeType.msoCrescent;
+            ret = ShapeType.MOON;
         }
         else if (shape is HeartShape)
         {
-            ret = ShapeType.msoHeart;
+            ret = ShapeType.HEART;
         }
         else if (shape is LightningBoltShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is BannerShape)
         {
-            ret = ShapeType.msoRibbon;
+            ret = ShapeType.HORIZONTAL_SCROLL;
         }
         else if (shape is DonutShape)
         {
-            ret = ShapeType.msoDonut;
+            ret = ShapeType.DONUT;
         }
 
         // Action Button
         else if (shape is UniversalNoShape)
         {
-            ret = ShapeType.msoActionButtonUndefined;
+            ret = ShapeType.NO_SMOKING;
         }
 
         // Arrows
         else if (shape is CalloutArrowShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is TwoWayArrowShape)
         {
-            ret = ShapeType.msoLeftRightArrow;
+            ret = ShapeType.LEFT_RIGHT_ARROW;
         }
         else if (shape is ThreeWayArrowShape)
         {
-            ret = ShapeType.msoLeftRightUpArrow;
+            ret = ShapeType.LEFT_RIGHT_UP_ARROW;
         }
         else if (shape is FourWayArrowShape)
         {
-            ret = ShapeType.msoQuadArrow;
+            ret = ShapeType.QUAD_ARROW;
         }
         else if (shape is BentArrowShape)
         {
-            ret = ShapeType.msoBentArrow;
+            ret = ShapeType.BENT_ARROW;
         }
         else if (shape is CurvedArrowShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is ArrowShape)
         {
-            ret = ShapeType.msoArrowheadsOnly;
+            ret = ShapeType.ARROW;
         }
         else if (shape is TextShape)
         {
-            ret = ShapeType.msoTextEffect;
+            ret = ShapeType.TEXT_PLAIN_TEXT;
         }
 
         // Polygon
@@ -702,34 +702,34 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // Only 5, 6 and 8 sides have native types. Any other count is exported as geometry.
             if (5 == ((MultiSideShape)shape).Sides)
             {
-                ret = ShapeType.msoPentagon;
+                ret = ShapeType.PENTAGON;
             }
             else if (6 == ((MultiSideShape)shape).Sides)
             {
-                ret = ShapeType.msoHexagon;
+                ret = ShapeType.HEXAGON;
             }
             else if (8 == ((MultiSideShape)shape).Sides)
             {
-                ret = ShapeType.msoOctagon;
+                ret = ShapeType.OCTAGON;
             }
             else
             {
-                ret = ShapeType.msoGeometricShape;
+                ret = ShapeType.MIN;
             }
         }
 
         // Star
         else if (shape is TriangleShape)
         {
-            ret = ShapeType.msoTriangle;
+            ret = ShapeType.ISOCELES_TRIANGLE;
         }
         else if (shape is BurstShape)
         {
-            ret = ShapeType.msoShapeTypeMixed;
+            ret = ShapeType.IRREGULAR_SEAL1;
         }
         else if (shape is FivePointStarShape)
         {
-            ret = ShapeType.msoStar5;
+            ret = ShapeType.STAR;
         }
         else if (
             shape is XShape ||
@@ -740,21 +740,21 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             shape is CustomShape ||
             shape is LineShape2)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
         else if (shape is CaptionBalloonShape)
         {
-            ret = ShapeType.msoGeometricShape;
+            ret = ShapeType.MIN;
         }
 
         // Chart Shape
         else if (shape is ChartShape)
         {
-            ret = ShapeType.XlChart;
+            ret = ShapeType.HOST_CONTROL;
         }
         else
         {
-            ret = ShapeType.msoSpreadUnsupported;
+            ret = ShapeType.NIL;
         }
 
         return ret;

@@ -285,7 +285,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
 
     private void ProcessSheet(SheetView sheet, int sheetIndex)
     {
-        ExcelLayoutHelper.ProcessOptionalCellMergedInfo(sheet, sheetIndex);
+        ExcelLayoutHelper.TrimSheetToData(sheet, sheetIndex);
     }
 
     public ArrayList ReadFileInfo(string strFileName, string password)

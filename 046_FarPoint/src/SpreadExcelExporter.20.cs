@@ -123,7 +123,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		// Both bits of 0x88 must be set to export view indexes instead of model indexes.
 		bool useViewIndexes = ((int)saveFlags & 0x88) == 136;
 		excelNoteShape.FillColor = note.BackColor;
-		excelNoteShape.Type = FarPoint.Excel.ShapeType.msoShapeTextBox;
+		excelNoteShape.Type = FarPoint.Excel.ShapeType.TEXT_BOX;
 		// The row is only converted to a view index when the data model does not support grouping.
 		// The column has no such check.
 		excelNoteShape.Row = ((!(sheet.DataModel is IGroupSupport) & useViewIndexes) ? sheet.GetViewRowFromModelRow(note.Row) : note.row) + (addColumnHeaderRows ? sheet.ColumnHeader.RowCount : 0);
@@ -169,7 +169,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		}
 		else if (note.AlignVert == VerticalAlignment.Center)
 		{
-			excelNoteShape.TextVerticalAlignment = DrawingTextVerticalAlignment.Center;
+			excelNoteShape.TextVerticalAlignment = DrawingTextVerticalAlignment.Middle;
 		}
 		else if (note.AlignVert == VerticalAlignment.Bottom)
 		{
@@ -329,11 +329,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		PointF current = PointF.Empty;
 		for (int j = 0; j < escapeInfo.Length; j++)
 		{
-			if (escapeInfo[j].pathType == MsoPathType.msoPathClose)
+			if (escapeInfo[j].pathType == MsoPathType.Close)
 			{
 				graphicsPath.CloseFigure();
 			}
-			else if (escapeInfo[j].pathType == MsoPathType.msoPathCurveTo)
+			else if (escapeInfo[j].pathType == MsoPathType.CurveTo)
 			{
 				PointF control1 = array[pointIndex];
 				pointIndex++;
@@ -344,9 +344,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				graphicsPath.AddBezier(current, control1, control2, end);
 				current = end;
 			}
-			else if (escapeInfo[j].pathType != MsoPathType.msoPathEnd)
+			else if (escapeInfo[j].pathType != MsoPathType.End)
 			{
-				if (escapeInfo[j].pathType == MsoPathType.msoPathWA || escapeInfo[j].pathType == MsoPathType.msoPathAL)
+				if (escapeInfo[j].pathType == MsoPathType.Escape || escapeInfo[j].pathType == MsoPathType.ClientEscape)
 				{
 					MsoPathEscape escape = escapeInfo[j].escape;
 					// The unsigned cast keeps only escape values 3 through 6. Smaller values wrap
@@ -379,10 +379,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 							{
 								endAngle += 360f;
 							}
-							// Tangent and perpendicular escapes sweep positively; the others sweep
+							// Clockwise arc escapes sweep positively; the others sweep
 							// negatively. For example, start 30 and end 90 give +60 in the
 							// positive case and -300 in the negative case.
-							bool positiveSweep = escapeInfo[j].escape == MsoPathEscape.msoEscapeTangent || escapeInfo[j].escape == MsoPathEscape.msoEscapePerpendicular;
+							bool positiveSweep = escapeInfo[j].escape == MsoPathEscape.ClockwiseArcTo || escapeInfo[j].escape == MsoPathEscape.ClockwiseArc;
 							if (positiveSweep)
 							{
 								if (startAngle < endAngle)
@@ -407,14 +407,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 						current = endPoint;
 					}
 				}
-				else if (escapeInfo[j].pathType == MsoPathType.msoPathLineTo)
+				else if (escapeInfo[j].pathType == MsoPathType.LineTo)
 				{
 					PointF lineEnd = array[pointIndex];
 					pointIndex++;
 					graphicsPath.AddLine(current, lineEnd);
 					current = lineEnd;
 				}
-				else if (escapeInfo[j].pathType == MsoPathType.msoPathMoveTo)
+				else if (escapeInfo[j].pathType == MsoPathType.MoveTo)
 				{
 					graphicsPath.StartFigure();
 					current = array[pointIndex];
@@ -494,7 +494,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			{
 				MsoPathEscapeInfo item = new MsoPathEscapeInfo
 				{
-					pathType = MsoPathType.msoPathMoveTo,
+					pathType = MsoPathType.MoveTo,
 					segments = 0
 				};
 				list.Add(item);
@@ -503,7 +503,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			{
 				MsoPathEscapeInfo item2 = new MsoPathEscapeInfo
 				{
-					pathType = MsoPathType.msoPathLineTo,
+					pathType = MsoPathType.LineTo,
 					segments = 1
 				};
 				list.Add(item2);
@@ -512,7 +512,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			{
 				MsoPathEscapeInfo item3 = new MsoPathEscapeInfo
 				{
-					pathType = MsoPathType.msoPathCurveTo,
+					pathType = MsoPathType.CurveTo,
 					segments = 1
 				};
 				list.Add(item3);
@@ -524,7 +524,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			{
 				MsoPathEscapeInfo item4 = new MsoPathEscapeInfo
 				{
-					pathType = MsoPathType.msoPathClose,
+					pathType = MsoPathType.Close,
 					segments = 1
 				};
 				list.Add(item4);
@@ -533,7 +533,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		// Every list ends with an End entry, which BuildGraphicsPath treats as a no-op.
 		MsoPathEscapeInfo item5 = new MsoPathEscapeInfo
 		{
-			pathType = MsoPathType.msoPathEnd,
+			pathType = MsoPathType.End,
 			segments = 0
 		};
 		list.Add(item5);
@@ -584,7 +584,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 		case DrawingTextVerticalAlignment.Top:
 			return VerticalAlignment.Top;
-		case DrawingTextVerticalAlignment.Center:
+		case DrawingTextVerticalAlignment.Middle:
 			return VerticalAlignment.Center;
 		case DrawingTextVerticalAlignment.Bottom:
 			return VerticalAlignment.Bottom;
@@ -604,7 +604,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		case VerticalAlignment.Top:
 			return DrawingTextVerticalAlignment.Top;
 		case VerticalAlignment.Center:
-			return DrawingTextVerticalAlignment.Center;
+			return DrawingTextVerticalAlignment.Middle;
 		case VerticalAlignment.Bottom:
 			return DrawingTextVerticalAlignment.Bottom;
 		case VerticalAlignment.Distributed:
@@ -612,7 +612,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		case VerticalAlignment.Justify:
 			return DrawingTextVerticalAlignment.Justified;
 		default:
-			return DrawingTextVerticalAlignment.Center;
+			return DrawingTextVerticalAlignment.Middle;
 		}
 	}
 
@@ -620,43 +620,35 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 	{
 		switch (rotation)
 		{
-		case DrawingTextRotation.Horizontal:
-			return TextOrientation.Horizontal;
+		case DrawingTextRotation.None:
+			return TextOrientation.TextHorizontal;
 		case DrawingTextRotation.RotateDownVert90:
-			return TextOrientation.VerticalUp;
+			return TextOrientation.TextVerticalFlipped;
 		case DrawingTextRotation.Rotate90Hort:
-			return TextOrientation.VerticalDown;
+			return TextOrientation.TextVertical;
 		case DrawingTextRotation.RotateUpVert270:
-			return TextOrientation.Vertical;
+			return TextOrientation.TextTopDown;
 		default:
-			return TextOrientation.Horizontal;
+			return TextOrientation.TextHorizontal;
 		}
 	}
 
 	/// <summary>
-	/// SnapToShape and PreserveExcelValue collapse to horizontal, and Realistic collapses to the
-	/// same value as VerticalUp. Converting back therefore does not restore them.
+	/// Orientations with no drawing rotation (flipped, right-to-left, custom) collapse to horizontal.
+	/// Converting back therefore does not restore them.
 	/// </summary>
 	private static DrawingTextRotation ToExcelTextRotation(TextOrientation orientation)
 	{
 		switch (orientation)
 		{
-		case TextOrientation.Horizontal:
-			return DrawingTextRotation.Horizontal;
-		case TextOrientation.SnapToShape:
-			return DrawingTextRotation.Horizontal;
-		case TextOrientation.Vertical:
+		case TextOrientation.TextTopDown:
 			return DrawingTextRotation.RotateUpVert270;
-		case TextOrientation.VerticalDown:
+		case TextOrientation.TextVertical:
 			return DrawingTextRotation.Rotate90Hort;
-		case TextOrientation.VerticalUp:
+		case TextOrientation.TextVerticalFlipped:
 			return DrawingTextRotation.RotateDownVert90;
-		case TextOrientation.Realistic:
-			return DrawingTextRotation.RotateDownVert90;
-		case TextOrientation.PreserveExcelValue:
-			return DrawingTextRotation.Horizontal;
 		default:
-			return DrawingTextRotation.Horizontal;
+			return DrawingTextRotation.None;
 		}
 	}
 

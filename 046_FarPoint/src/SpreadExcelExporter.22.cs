@@ -818,7 +818,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // 1/36 inch, which is 0.027777… × ColumnWidthScale, for example 2.67 pixels at 96.
             if (spPr.ln != null)
             {
-                System.Nullable<Color> lineColor = this.GetLineColor(spPr.ln, theme);
+                System.Nullable<Color> lineColor = GetLineColor(spPr.ln, theme);
                 if (!lineColor.HasValue 
                   && thColor.HasValue)
                 {
@@ -827,7 +827,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 else if (!lineColor.HasValue 
                   && (lnStyle != null))
                 {
-                    lineColor = this.GetLineColor(lnStyle, theme);
+                    lineColor = GetLineColor(lnStyle, theme);
                 }
                 shape.ShapeOutlineColor = lineColor.HasValue 
                   ? lineColor.GetValueOrDefault() 
@@ -856,11 +856,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     shape.ShapeOutlineThickness = (float) (
                       0.027777777777777776 * ColumnWidthScale);
                 }
-                System.Nullable<DashStyle> dStyle = this.ToDashStyle(spPr.ln.prstDash);
+                System.Nullable<DashStyle> dStyle = ToDashStyle(spPr.ln.prstDash);
                 if (!dStyle.HasValue 
                   && (lnStyle != null))
                 {
-                    dStyle = this.ToDashStyle(lnStyle.prstDash);
+                    dStyle = ToDashStyle(lnStyle.prstDash);
                 }
                 shape.ShapeOutlineStyle = dStyle.HasValue 
                   ? dStyle.GetValueOrDefault() 
@@ -869,20 +869,20 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 // NoAnchor, a plain end.
                 if (shape is LineShape)
                 {
-                    System.Nullable<LineCap> startCap = this.ToLineCap(spPr.ln.headEnd);
+                    System.Nullable<LineCap> startCap = ToLineCap(spPr.ln.headEnd);
                     if (!startCap.HasValue 
                       && (lnStyle != null))
                     {
-                        startCap = this.ToLineCap(lnStyle.headEnd);
+                        startCap = ToLineCap(lnStyle.headEnd);
                     }
                     ((LineShape) shape).StartCap = startCap.HasValue 
                       ? startCap.GetValueOrDefault() 
                       : LineCap.NoAnchor;
-                    System.Nullable<LineCap> endCap = this.ToLineCap(spPr.ln.tailEnd);
+                    System.Nullable<LineCap> endCap = ToLineCap(spPr.ln.tailEnd);
                     if (!endCap.HasValue 
                       && (lnStyle != null))
                     {
-                        endCap = this.ToLineCap(lnStyle.tailEnd);
+                        endCap = ToLineCap(lnStyle.tailEnd);
                     }
                     ((LineShape) shape).EndCap = endCap.HasValue 
                       ? endCap.GetValueOrDefault() 
@@ -904,7 +904,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 else
                 {
-                    outlineColor = this.GetLineColor(lnStyle, theme);
+                    outlineColor = GetLineColor(lnStyle, theme);
                 }
                 shape.ShapeOutlineColor = outlineColor.HasValue 
                   ? outlineColor.GetValueOrDefault() 
@@ -921,17 +921,17 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     shape.ShapeOutlineThickness = 0f;
                 }
-                System.Nullable<DashStyle> dashStyle = this.ToDashStyle(lnStyle.prstDash);
+                System.Nullable<DashStyle> dashStyle = ToDashStyle(lnStyle.prstDash);
                 shape.ShapeOutlineStyle = dashStyle.HasValue 
                   ? dashStyle.GetValueOrDefault() 
                   : DashStyle.Solid;
                 if (shape is LineShape)
                 {
-                    System.Nullable<LineCap> startCap = this.ToLineCap(lnStyle.headEnd);
+                    System.Nullable<LineCap> startCap = ToLineCap(lnStyle.headEnd);
                     ((LineShape) shape).StartCap = startCap.HasValue 
                       ? startCap.GetValueOrDefault() 
                       : LineCap.NoAnchor;
-                    System.Nullable<LineCap> endCap = this.ToLineCap(lnStyle.tailEnd);
+                    System.Nullable<LineCap> endCap = ToLineCap(lnStyle.tailEnd);
                     ((LineShape) shape).EndCap = endCap.HasValue 
                       ? endCap.GetValueOrDefault() 
                       : LineCap.NoAnchor;
@@ -950,7 +950,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 if (isPicture)
                 {
                     int alpha = 0xff;
-                    Image image = this.LoadBlipImage(blipFill, theme, blips, out alpha, imageCache);
+                    Image image = LoadBlipImage(blipFill, theme, blips, out alpha, imageCache);
                     if (shape is SpreadCameraShape)
                     {
                         if (image != null)
@@ -965,7 +965,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 else
                 {
-                    shape.BackgroundImage = this.CreatePicture(blipFill, theme, blips, imageCache);
+                    shape.BackgroundImage = CreatePicture(blipFill, theme, blips, imageCache);
                 }
             }
             // An explicit fill wins over the theme fillRef colour. With neither, BackColor is
@@ -981,7 +981,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
               : Color.Empty;
             if (spPr.gradFill != null)
             {
-                shape.Gradient = this.ConvertGradientFromXml(spPr.gradFill, theme);
+                shape.Gradient = ConvertGradientFromXml(spPr.gradFill, theme);
             }
             if ((spPr.effectLst != null) 
               && (spPr.effectLst.outerShdw 
@@ -1023,7 +1023,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     if (txBody.bodyPr.anchorSpecified)
                     {
-                        shape.AlignVert = this.ToVerticalAlignment(txBody.bodyPr.anchor);
+                        shape.AlignVert = ToVerticalAlignment(txBody.bodyPr.anchor);
                     }
                     // The horizontal alignment starts as Left and becomes Center only when
                     // anchorCtr is set and true. The first paragraph's alignment may then override
@@ -1070,7 +1070,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     if (txBody.bodyPr.vertSpecified)
                     {
-                        shape.TextOrientation = this.ToTextOrientation(txBody.bodyPr.vert);
+                        shape.TextOrientation = ToTextOrientation(txBody.bodyPr.vert);
                     }
                     else
                     {
@@ -1107,7 +1107,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 txBody.bodyPr.anchorCtrSpecified 
                                 && txBody.bodyPr.anchorCtr) 
                                 ? HorizontalAlignment.Center 
-                                : this.ToHorizontalAlignment(txBody.p[0].pPr.algn);
+                                : ToHorizontalAlignment(txBody.p[0].pPr.algn);
                         }
                         // Font style, name, size and colour come only from the first run of the
                         // first paragraph, and are applied to the whole shape text.
@@ -1252,7 +1252,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // count as imported.
             if (!(shape is SpreadCameraShape))
             {
-                isOut = WorkbookWriter.AddShapeToSheet(view, shape);
+                isOut = WorkbookWriter.AddShapeUniquely(view, shape);
             }
             else
             {

@@ -595,7 +595,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 			}
 			if (pSShape != null)
 			{
-				if (shape.ShadowOn && shape.ShadowType == MsoShadowType.OuterShadow)
+				if (shape.ShadowOn && shape.ShadowType == MsoShadowType.MSO_SHADOW_OFFSET)
 				{
 					pSShape.ShadowColor = shape.ShadowColor;
 					float num10 = (float)((double)shape.ShadowOffSetX * ColumnWidthScale / 914400.0);

@@ -239,7 +239,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 if (cameraShape.ShadowDirection != ShadowDirection.None)
                 {
                     excelShape.ShadowOn = true;
-                    excelShape.ShadowType = MsoShadowType.msoShadowOffset;
+                    excelShape.ShadowType = MsoShadowType.MSO_SHADOW_OFFSET;
                     excelShape.ShadowColor = cameraShape.ShadowColor;
                     // Alpha 0..255 is turned into a fraction first, e.g. 128 gives about 0.502.
                     excelShape.ShadowOpacity = RotationMath.ToFixedPoint(cameraShape.AlphaBlendShadowColor / 255.0f);

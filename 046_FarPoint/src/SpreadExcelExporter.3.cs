@@ -696,12 +696,12 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 sv.SheetName = sheetName;
             }
 
-            // Flag bit 8192 adds a -1 placeholder per sheet to the layout font and format lists,
-            // keeping them indexed by sheet.
+            // Flag bit 8192 adds a -1 placeholder per sheet to the layout's row and column
+            // extents of merged ranges, keeping them indexed by sheet.
             if (((int)openFlags & 8192) == 8192)
             {
-                ExcelLayoutHelper.m_fonts.Add(-1);
-                ExcelLayoutHelper.m_formats.Add(-1);
+                ExcelLayoutHelper.MaxRowsBySheet.Add(-1);
+                ExcelLayoutHelper.MaxColumnsBySheet.Add(-1);
             }
 
             sv.SkipGridLineUpdate = true;

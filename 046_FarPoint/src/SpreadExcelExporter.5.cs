@@ -341,7 +341,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 	public bool ExcelSetDisplayElements(short nSheetId, bool isDisplayFormulae, bool isDisplayHorizontalScrollbar, bool isDisplayVerticalScrollbar, bool isDisplayTabs, bool isPercentEnabled)
 	{
-		return WorkbookWriter.SetDisplayElements(isDisplayFormulae, isDisplayVerticalScrollbar, isDisplayTabs, isPercentEnabled, GetSheetView(nSheetId));
+		return WorkbookWriter.ApplyGridLinesAndHeaders(isDisplayFormulae, isDisplayVerticalScrollbar, isDisplayTabs, isPercentEnabled, GetSheetView(nSheetId));
 	}
 	public bool ExcelSetFilePass()
 	{
@@ -415,10 +415,10 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 	{
 		bool spanIsInFrozenRows = ((openFlags & ExcelOpenFlags.IgnoreFrozenRows) == ExcelOpenFlags.IgnoreFrozenRows);
 
-		if (this.ExcelLayoutHelper.MergeCell(nSheetId, RowStart, ColStart, RowEnd, ColEnd, GetSheetView(nSheetId), this.spreadControl, spanIsInFrozenRows))
+		if (this.ExcelLayoutHelper.RecordCellBorders(nSheetId, RowStart, ColStart, RowEnd, ColEnd, GetSheetView(nSheetId), this.spreadControl, spanIsInFrozenRows))
 		{
-			MergeColumnData = ExcelLayoutHelper._spanCols;
-			MergeRowData = ExcelLayoutHelper._spanRows;
+			MergeColumnData = ExcelLayoutHelper.MaxColumnsBySheet;
+			MergeRowData = ExcelLayoutHelper.MaxRowsBySheet;
 			return true;
 		}
 
@@ -432,7 +432,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 	public bool ExcelSetPane(short nSheetId, int left, int top, int leftColumn, int topRow, int activePane, bool isFrozen)
 	{
-		return ExcelLayoutHelper.SetPane(left, top, leftColumn, topRow, activePane, isFrozen, GetSheetView(nSheetId));
+		return ExcelLayoutHelper.ApplyPaneLayout(left, top, leftColumn, topRow, activePane, isFrozen, GetSheetView(nSheetId));
 	}
 	/// <summary>
 	/// Reports the split of the first viewport in the units the writer expects. Both pane sizes are
@@ -572,9 +572,9 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 	public bool ExcelSetRowColumnHeaders(short nSheetId, bool fShowRow, bool fShowColumn)
 	{
-        ExcelLayoutHelper._chartHandler = this.ExportContext;
-        ExcelLayoutHelper._shapes = this.SheetShapes;
-		return ExcelLayoutHelper.SetRowColumnHeader(nSheetId, fShowRow, fShowColumn, GetSheetView(nSheetId));
+        ExcelLayoutHelper.FrozenPanes = this.ExportContext;
+        ExcelLayoutHelper.ShapesBySheet = this.SheetShapes;
+		return ExcelLayoutHelper.ConvertFrozenToHeaders(nSheetId, fShowRow, fShowColumn, GetSheetView(nSheetId));
 	}
 
 	public bool ExcelSetRowInfo(short nSheetId, int Row, int ColMic, int ColMac, short FormatIndex, int Height, byte OutlineLevel, bool fxAttr, bool fHidden, bool fCollapsed, bool isDataCell)
@@ -674,7 +674,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
 	public bool ExcelSetSelection(short nSheetId, byte pane, int row, int col, int CellSel, ArrayList rwList, ArrayList colList, ArrayList refList, ArrayList rangeList)
 	{
-		return WorkbookWriter.SetSelection(pane, row, col, CellSel, rwList, colList, refList, rangeList, GetSheetView(nSheetId));
+		return WorkbookWriter.RestoreSelectionState(pane, row, col, CellSel, rwList, colList, refList, rangeList, GetSheetView(nSheetId));
 	}
 	public bool ExcelSetArrayFormula(int nSheetId, int Row1, int Row2, short Col1, short Col2, byte[] rgce, byte[] rgcb)
 	{
@@ -958,7 +958,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
         bool readingXLSM = ((openFlags & ExcelOpenFlags.ReadMacroCodeOnOpen) == ExcelOpenFlags.ReadMacroCodeOnOpen);
         bool ignoreHiddenRows = ((openFlags & ExcelOpenFlags.IgnoreHiddenRowsForAutofilter) == ExcelOpenFlags.IgnoreHiddenRowsForAutofilter);
 
-        return ExcelLayoutHelper.SetConditionalFormat(GetSheetView(nSheetId), arrConRule, arrDxF, arrOper1, arrOper2, conditionType, styleInfo1, fNoCfvo1But2, FontEff, FontColor, top10Formula, averageFormaula, readingXLSM, ignoreHiddenRows);
+        return ExcelLayoutHelper.ApplyConditionalFormats(GetSheetView(nSheetId), arrConRule, arrDxF, arrOper1, arrOper2, conditionType, styleInfo1, fNoCfvo1But2, FontEff, FontColor, top10Formula, averageFormaula, readingXLSM, ignoreHiddenRows);
 	}
 	#endregion
 

@@ -565,12 +565,12 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 ArrayList pivotTableNames = (ArrayList)((object[])deferredCalls[i])[2];
                 ArrayList pivotTableViewLocations = (ArrayList)((object[])deferredCalls[i])[3];
                 bool isCreatedUsingVersion12 = Convert.ToBoolean(((object[])deferredCalls[i])[4]);
-                // Each deferred entry is an object[] of start row, start column, pivot names, view
-                // locations and version flag. The first two are only compared against SheetCount,
-                // so an entry is processed only with a spread control. Entries for a bare
-                // SheetView are dropped when deferredCalls is cleared.
+                // Each deferred entry is an object[] of the validation ExcelSetValidationData kept
+                // (its two indexes, list items, editable ranges and filter flag). The first two are
+                // only compared against SheetCount, so an entry is processed only with a spread
+                // control. Entries for a bare SheetView are dropped when deferredCalls is cleared.
                 if (spreadControl != null && (startRowIndex <= spreadControl.SheetCount && startColumnIndex <= spreadControl.SheetCount))
-                    ExcelLayoutHelper.m_i(startRowIndex, startColumnIndex, pivotTableNames, null, pivotTableViewLocations, isCreatedUsingVersion12, spreadControl, activeSheet, this);
+                    ExcelLayoutHelper.ApplyComboBoxValidation(startRowIndex, startColumnIndex, pivotTableNames, null, pivotTableViewLocations, isCreatedUsingVersion12, spreadControl, activeSheet, this);
             }
             deferredCalls.Clear();
         }
@@ -1034,7 +1034,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     for (int i = 0; i < count; i++)
                     {
                         PSShape shape = camerashapes[i];
-                        bool isInSheet = WorkbookWriter.m_s(sv, shape); //Shape is in range
+                        bool isInSheet = WorkbookWriter.AddShapeUniquely(sv, shape); //Shape is in range
                         // The null check comes after m_s has already been called with the shape,
                         // so a null entry reaches that call first.
                         if (shape != null && isInSheet && shape.Visible && !sv.DrawingContainer.IsShapeWithinViewport(shape))
@@ -1056,7 +1056,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     for (int i = 0; i < count; i++)
                     {
                         PSShape shape = camerashapes[i];
-                        bool isInSheet = WorkbookWriter.m_s(activeSheet, shape); //Shape is in range
+                        bool isInSheet = WorkbookWriter.AddShapeUniquely(activeSheet, shape); //Shape is in range
                         if (shape != null && isInSheet && shape.Visible && !activeSheet.DrawingContainer.IsShapeWithinViewport(shape))
                             shape.SetVisibleSilently(false);
                     }

@@ -164,7 +164,7 @@ internal class StyleInfoComparer : IComparer<StyleInfo>
 
         // CompareFlags orders the two cell types by which options they set, so once it returns
         // zero each HasX test on typeX below also holds for typeY.
-        int r = typeX.CompareFlags(typeY);
+        int r = typeX.CompareCellFlags(typeY);
         if (r != 0) { return r; }
 
         if (typeX.HasAcceptsArrowKeys()) {
@@ -173,8 +173,8 @@ internal class StyleInfoComparer : IComparer<StyleInfo>
           }
         }
 
-        if (typeX.AllowsArrowKeysMove()) {
-          if ((r = typeX.AllowArrowKeysMoveActiveCell.CompareTo(typeY.AllowArrowKeysMoveActiveCell))
+        if (typeX.IsArrowKeysMoveFlagSet()) {
+          if ((r = ((FarPoint.Win.Spread.CellType.IAllowArrowKeysMoveActiveCell)typeX).AllowArrowKeysMoveActiveCell.CompareTo(((FarPoint.Win.Spread.CellType.IAllowArrowKeysMoveActiveCell)typeY).AllowArrowKeysMoveActiveCell))
                        != 0) {
             return r;
           }
@@ -230,13 +230,13 @@ internal class StyleInfoComparer : IComparer<StyleInfo>
           if ((r = typeX.FormatString.CompareTo(typeY.FormatString)) != 0) { return r; }
         }
 
-        if (typeX.HasIsDateFormat()) {
+        if (typeX.HasDateFormatFlag()) {
           if ((r = typeX.IsDateFormat.CompareTo(typeY.IsDateFormat)) != 0) { return r; }
         }
 
         // This test reads typeY while its neighbours read typeX; the result is the same only
         // because CompareFlags returned zero above.
-        if (typeY.HasNegativeRed()) {
+        if (typeY.IsNegativeRedSet()) {
           if ((r = typeX.NegativeRed.CompareTo(typeY.NegativeRed)) != 0) { return r; }
         }
 
@@ -265,7 +265,7 @@ internal class StyleInfoComparer : IComparer<StyleInfo>
         }
 
         // The sub-editor is ordered by reference identity and hash code, not by its settings.
-        if (typeX.IsSubEditorEnabled()) {
+        if (typeX.HasSubEditorFlag()) {
           if ((r = CompareByHash(typeX.SubEditor, typeY.SubEditor)) != 0) { return r; }
         }
 

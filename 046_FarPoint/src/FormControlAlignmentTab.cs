@@ -445,7 +445,7 @@ internal class FormControlAlignmentTab : UserControl, IDataAcceptor
     }
 
     #region Property Definations
-    IWorksheet Worksheet { get { return this.ralraNo1.Worksheet; } }
+    IWorksheet Worksheet { get { return this.ralraNo1.ActiveSheet.Worksheet; } }
 
     private WorksheetView View { get { return ((Worksheet)Worksheet).View; } }
 

@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 if (ScrollBar != null)
-                    return ScrollBar._orientation;
+                    return ScrollBar.scrollOrientation;
                 // With no owning scroll bar the result is -1 cast to the enum, which is not a
                 // named ScrollOrientation member.
                 return (ScrollOrientation)(-1);
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                     // is recomputed, but only when the value actually changes and a bar is
                     // reachable.
                     if (ScrollBar != null)
-                        ScrollBar.UpdateVertLayout();
+                        ScrollBar.ScrollBarLayout = null;
                 }
 			}
 		}
@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread
             {
                 RalraNo spread = scrollBar.Parent as RalraNo;
                 if (spread != null)
-                    return new System.Drawing.Size(spread.ActiveSkin.GetVerticalScrollBarWidth(spread.ScaleFactor), spread.ActiveSkin.GetHorizontalScrollBarHeight(spread.ScaleFactor));
+                    return new System.Drawing.Size(spread.ActiveSkin.GetVerticalScrollBarWidth(spread.EffectiveZoomFactor), spread.ActiveSkin.GetHorizontalScrollBarHeight(spread.EffectiveZoomFactor));
             }
 
 			return new System.Drawing.Size(SystemInformation.HorizontalScrollBarArrowWidth, SystemInformation.VerticalScrollBarArrowHeight);
@@ -366,7 +366,7 @@ namespace FarPoint.Win.Spread
 						_gripper = value;
 						if (_gripper != null)
 							_gripper.Parent = this;
-						ScrollBar.UpdateVertLayout();
+						ScrollBar.ScrollBarLayout = null;
 					}
 					else
 					{

@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread
             }
             if (this.tabControl.TabPages.Contains(this.tabPageAlignment))
             {
-                this.alignmentEditorControl.m_e();
+                this.alignmentEditorControl.UpdateEnabledState();
             }
             if (this.tabControl.TabPages.Contains(this.tabPageFont))
             {
@@ -949,7 +949,7 @@ namespace FarPoint.Win.Spread
             {
                 if (this.alignmentEditorControl.Parent.Parent != null)
                 {
-                    this.alignmentEditorControl.m_a(this.worksheet, locked, al, r != null);
+                    this.alignmentEditorControl.LoadAlignment(this.worksheet, locked, al, r != null);
                 }
                 if (this.protectionEditorControl.Parent.Parent != null)
                 {
@@ -1026,7 +1026,7 @@ namespace FarPoint.Win.Spread
         {
             this.tabControl.Deselecting += new TabControlCancelEventHandler(this.OnTabDeselecting);
             this.tabControl.SelectedIndexChanged += new EventHandler(this.OnSelectedTabChanged);
-            this.alignmentEditorControl.m_c();
+            this.alignmentEditorControl.AttachEvents();
             this.numberEditorControl.m_o();
             this.fontEditorControl.SubscribeEvents();
             this.borderEditorControl.AttachHandlers();
@@ -1049,7 +1049,7 @@ namespace FarPoint.Win.Spread
         {
             this.tabControl.Deselecting -= new TabControlCancelEventHandler(this.OnTabDeselecting);
             this.tabControl.SelectedIndexChanged -= new EventHandler(this.OnSelectedTabChanged);
-            this.alignmentEditorControl.m_d();
+            this.alignmentEditorControl.DetachEvents();
             this.numberEditorControl.m_q();
             this.fontEditorControl.UnsubscribeEvents();
             this.borderEditorControl.DetachHandlers();
@@ -1181,7 +1181,7 @@ namespace FarPoint.Win.Spread
             bool hasProtection = this.tabControl.TabPages.Contains(this.tabPageProtection);
             // Each tab is applied only if its page is still shown. The first tab whose apply fails
             // aborts the whole change before any command runs, and the dialog stays open.
-            if (hasNumber && !this.numberEditorControl.m_ae(this.worksheet, r, ref style, out cellType) || hasAlignment && !this.alignmentEditorControl.m_ac(sheetView, r, ref style, ref fontApply) || hasFont && !this.fontEditorControl.TryApplyFont(ref style) || hasBorder && !this.borderEditorControl.ApplyBorderFormat(this.worksheet, r, ref style) || hasFill && !this.fillColorControl.ApplyToRange(r, ref style) || hasProtection && !this.protectionEditorControl.AcceptionChanged(r, ref style))
+            if (hasNumber && !this.numberEditorControl.m_ae(this.worksheet, r, ref style, out cellType) || hasAlignment && !this.alignmentEditorControl.ApplyTo(sheetView, r, ref style, ref fontApply) || hasFont && !this.fontEditorControl.TryApplyFont(ref style) || hasBorder && !this.borderEditorControl.ApplyBorderFormat(this.worksheet, r, ref style) || hasFill && !this.fillColorControl.ApplyToRange(r, ref style) || hasProtection && !this.protectionEditorControl.AcceptionChanged(r, ref style))
                 return false;
             FormatCellsActionCommand cellsActionCommand = (FormatCellsActionCommand)null;
             // When the number editor reports a cell-type change, the command carries the cell type
@@ -1213,7 +1213,7 @@ namespace FarPoint.Win.Spread
             // callers can tell which parts changed.
             if (hasNumber && this.numberEditorControl.m_ab() || this.numberEditorControl.m_ad())
                 formatCells.FormatModification |= StyleFormatApplyment.Number;
-            if (hasAlignment && this.alignmentEditorControl.m_ab())
+            if (hasAlignment && this.alignmentEditorControl.IsModified())
                 formatCells.FormatModification |= StyleFormatApplyment.Alignment;
             if (hasFont && this.fontEditorControl.HasChanges())
                 formatCells.FormatModification |= StyleFormatApplyment.Font;

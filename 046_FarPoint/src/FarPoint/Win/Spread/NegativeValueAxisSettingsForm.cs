@@ -51,15 +51,15 @@ namespace FarPoint.Win.Spread
             LoadResourceStrings();
             workbook = owner;
             cmbFillColor.Attach(owner);
-            cmbFillColor.GenerateStandardItems(ColorPicker.StandardColorSet.FillEffects);
+            cmbFillColor.GenerateStandardItems(FarPoint.Win.Spread.Controls.ColorPicker.StandardColorSet.FillEffects);
             cmbFillColor.ColorSelected += OnColorSelected;
 
             cmbBorderColor.Attach(owner);
-            cmbBorderColor.GenerateStandardItems(ColorPicker.StandardColorSet.FillEffects);
+            cmbBorderColor.GenerateStandardItems(FarPoint.Win.Spread.Controls.ColorPicker.StandardColorSet.FillEffects);
             cmbBorderColor.ColorSelected += OnColorSelected;
 
             cmbAxisColor.Attach(owner);
-            cmbAxisColor.GenerateStandardItems(ColorPicker.StandardColorSet.FillEffects);
+            cmbAxisColor.GenerateStandardItems(FarPoint.Win.Spread.Controls.ColorPicker.StandardColorSet.FillEffects);
             cmbAxisColor.ColorSelected += OnColorSelected;
 
             // Seeds the fill picker before Load runs; with a null rule this red is the colour the
@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         void OnColorSelected(object sender, QueryValueEventArgs e)
         {
-            ColorPicker picker = (ColorPicker)sender;
+            FarPoint.Win.Spread.Controls.ColorPicker picker = (FarPoint.Win.Spread.Controls.ColorPicker)sender;
             picker.AddRecentSelectedColor((GrapeCity.Spreadsheet.Color)e.Result);
 
             var sheet = (SpreadWorksheet2)(object)workbook.ActiveSheet;
@@ -116,7 +116,7 @@ namespace FarPoint.Win.Spread
                 // Strips modifier bits so Alt+F, Alt+B and Alt+X match the bare key codes; the
                 // base handler still runs afterwards, so the mnemonic processing is not lost.
                 Keys key = (Keys)(((int)keyData) & (((int)(Keys.KeyCode)) & ((int)65535)));
-                ColorPicker picker = null;
+                FarPoint.Win.Spread.Controls.ColorPicker picker = null;
 
                 switch (key)
                 {

@@ -755,7 +755,7 @@ namespace FarPoint.Win.Spread
 			tabColorItem.DropDown = colorMenu;
 			colorMenu.ItemClicked += new ToolStripItemClickedEventHandler(OnMenuItemClicked);
 			MultilingualResourcesManager resources = new MultilingualResourcesManager(typeof(FormatCells));
-			ColorSetSelector selector = ColorPicker.AddColorSetSelector(tabColorItem.DropDownItems,
+			ColorSetSelector selector = FarPoint.Win.Spread.Controls.ColorPicker.CreateColorSetSelector(tabColorItem.DropDownItems,
 						workbook, new Font(tabColorItem.Font, FontStyle.Bold),
 						resources.GetString("ColorPickerControl.ThemeColor"),
 						resources.GetString("ColorPickerControl.StandardColor"), false);
@@ -765,8 +765,8 @@ namespace FarPoint.Win.Spread
 			noFillItem.TextAlign = this.spreadControl.RightToLeft == RightToLeft.Yes ? ContentAlignment.MiddleRight : ContentAlignment.MiddleLeft;
 			noFillItem.Name = "NoFill";
 			SpreadMenuRenderer.ApplyItemPadding(noFillItem);
-			noFillItem.Paint += ColorPicker.PaintNoFillItem;
-			ColorPicker.AddMoreColorsItem(tabColorItem.DropDownItems, true,
+			noFillItem.Paint += FarPoint.Win.Spread.Controls.ColorPicker.PaintNoFillIndicator;
+			FarPoint.Win.Spread.Controls.ColorPicker.CreateMoreFillColorItems(tabColorItem.DropDownItems, true,
 				resources.GetString("ColorPickerControl.MoreColor"), false);
 			menu.Items.Add(tabColorItem);
 			menu.Items.Add(new System.Windows.Forms.ToolStripSeparator());

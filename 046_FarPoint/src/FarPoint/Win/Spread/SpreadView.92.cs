@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
                     int rowLines = Convert.ToInt32(Math.Round(-e.Delta / 120d * SystemInformation.MouseWheelScrollLines));
                     int previousTopOffset = target.GetViewportTopOffset(paneRow);
                     if (scrollBarDriven) {
-                        ScrollViewportRows(rowPane, columnPane, VerticalScrollBar.m_e(GetViewportTopOffset(rowPane) + rowLines * VerticalScrollBar.SmallChange), true);
+                        ScrollViewportRows(rowPane, columnPane, VerticalScrollBar.ValueToPosition(GetViewportTopOffset(rowPane) + rowLines * VerticalScrollBar.SmallChange), true);
                     } else if (!hasChildRelations) {
                         // Pixel and Step modes scroll by pixel distance from the top row's edge,
                         // clamped at 0. Step multiplies the lines by verticalScrollSteps.

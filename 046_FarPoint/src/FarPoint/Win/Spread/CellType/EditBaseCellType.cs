@@ -539,6 +539,29 @@ namespace FarPoint.Win.Spread.CellType
         }
 
         /// <summary>
+        /// Whether a setting differs from the value a new cell type starts with; cell type
+        /// comparers order equal cell types by the settings they give.
+        /// </summary>
+        internal bool HasAcceptsArrowKeys() { return acceptsArrowKeys != AcceptsArrowKeys.None; }
+        internal bool HasAutoCompleteCustomSource() { return autoCompleteCustomSource != null; }
+        internal bool HasAutoCompleteMode() { return autoCompleteMode != AutoCompleteMode.None; }
+        internal bool HasAutoCompleteSource() { return autoCompleteSource != AutoCompleteSource.None; }
+        internal bool HasAutoFillAutoCompleteCustomSource() { return !autoFillAutoCompleteCustomSource; }
+        internal bool HasBackgroundImage() { return backgroundImage != null; }
+        internal bool HasButtonAlign() { return buttonAlign != ButtonAlign.Right; }
+        internal bool HasDropDownButton() { return dropDownButton; }
+        internal bool HasEnableSubEditor() { return !enableSubEditor; }
+        internal bool HasFocusPosition() { return focusPosition != EditorFocusCursorPosition.Inherit; }
+        internal bool HasNullDisplay() { return nullDisplay != null; }
+        internal bool HasReadOnly() { return readOnly; }
+        internal bool HasShrinkToFit() { return shrinkToFit; }
+        internal bool HasStatic() { return isStatic; }
+        internal bool HasStringTrim() { return stringTrim != StringTrimming.None; }
+        internal bool HasTextOrientation() { return textOrientation != FarPoint.Win.TextOrientation.TextHorizontal; }
+        internal bool HasTextRotationAngle() { return textRotationAngle != 0; }
+        internal bool HasWordWrap() { return wordWrap; }
+
+        /// <summary>
         /// The alignment a General cell takes from its value: numbers and dates to the right,
         /// everything else to the left (the rule CreateTextArgs paints with).
         /// </summary>

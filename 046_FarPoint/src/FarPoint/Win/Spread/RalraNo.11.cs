@@ -902,7 +902,7 @@ return added;
 internal IPageSetup GetPageSetupForPage(Worksheet worksheet, int pageIndex)
 {
 
-PageSetup setup;
+IPageSetup setup;
 
 // PageIndex is 0-based, so an odd index is an even-numbered page. Example: index 1 is page 2.
 if (worksheet.PageSetup.DifferentFirstPageHeaderFooter && (pageIndex == 0))

@@ -376,7 +376,7 @@ namespace FarPoint.Win.Spread
 			}
 
 			{
-				float footerHeight = m_de(sv, sv.PrintInfo.pageCount, false).Height;
+				float footerHeight = GetFooterBounds(sv, sv.PrintInfo.pageCount, false).Height;
 
 				while ((pos <= height && row <= sv.PrintInfo.row2 && !pageBreakProvided))
 				{
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread
 
 		private bool TryPrintPage(System.Drawing.Graphics graphics, SheetView sheet, bool flag)
 		{
-			return m_dv(graphics, sheet, flag, null);
+			return PrintSheetPage(graphics, sheet, flag, null);
 		}
 
 		#endregion //Events

@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread
                         num15 = modelRepItems.NextNonEmptyColumnInRow(num14, num12 - 1);
                         while (num15 >= 0 && num15 < viewReqColCount)
                         {
-                            viewRepItems[num14, num15] = modelRepItems[num14, num15].Text();
+                            viewRepItems[num14, num15] = modelRepItems[num14, num15] is GrapeCity.Spreadsheet.Comment note ? note.Text : ((GrapeCity.Spreadsheet.ICommentThreaded)modelRepItems[num14, num15]).Text();
                             num15 = modelRepItems.NextNonEmptyColumnInRow(num14, num15);
                         }
                         num14 = modelRepItems.NextNonEmptyRow(num14);

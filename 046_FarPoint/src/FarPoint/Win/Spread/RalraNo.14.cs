@@ -13,7 +13,7 @@ namespace FarPoint.Win.Spread
 
 	public partial class RalraNo : Control, ISerializeSupport, FarPoint.Win.Spread.ISerializeSettings, FarPoint.Win.Spread.ISerializeStyles, 
 		FarPoint.Win.Spread.ISerializeData, FarPoint.Win.Spread.ISerializePresentation2, FarPoint.Win.Spread.ISerializePresentation, FarPoint.Win.Spread.IInternalCommunication, 
-		ISupportInitialize, FarPoint.Win.Spread.ISerializeSupport3, FarPoint.Win.Spread.ISerializeStyles2, ISerializeDrawing, IWindowlessChildSupport, FarPoint.Win.Spread.DrawingSpace.IHostChildControls,
+		ISupportInitialize, FarPoint.Win.ISerializeSupport3, FarPoint.Win.Spread.ISerializeStyles2, ISerializeDrawing, IWindowlessChildSupport, FarPoint.Win.Spread.DrawingSpace.IHostChildControls,
 		FarPoint.Win.Touch.IManipulationEvents, FarPoint.Win.Touch.ITouchEvents, ITouchStatusProvider, ISheetViewInitializer, ICustomTypeDescriptor
 	{
 		[EditorBrowsable(EditorBrowsableState.Never)]
@@ -166,7 +166,7 @@ namespace FarPoint.Win.Spread
 			IsPrintCancelled = false;
 			if (IsLayoutSuspended2)
 			{
-				AdjustSuspendCount(valCurTypingMode: false);
+				AdjustSuspendCount(false);
 			}
 			if (!KeepPrintDocument && printDocument != null)
 			{
@@ -322,7 +322,7 @@ namespace FarPoint.Win.Spread
 		[Browsable(false)]
 		public void SafePrint(FarPoint.Win.Spread.RalraNo spread, int sheet)
 		{
-			spread.PrintSheets(sheet, valAsync: false);
+			spread.PrintSheets(sheet, false);
 		}
 
 		private void PrintSheetSafely(FarPoint.Win.Spread.RalraNo spread, int sheet)
@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
 			// A handle created only for this print on a worker thread is destroyed afterwards, so
 			// the thread does not leave a window handle behind.
 			bool isHandleCreated = ralraNo.IsHandleCreated;
-			ralraNo.PrintSheets(sheet, valAsync: false);
+			ralraNo.PrintSheets(sheet, false);
 			if (!isHandleCreated && ralraNo.IsHandleCreated)
 			{
 				try
@@ -357,7 +357,7 @@ namespace FarPoint.Win.Spread
 			FarPoint.Win.Spread.RalraNo ralraNo = (FarPoint.Win.Spread.RalraNo)args[0];
 			int sheet = (int)args[1];
 			bool isHandleCreated = ralraNo.IsHandleCreated;
-			ralraNo.PrintSheets(sheet, valAsync: false);
+			ralraNo.PrintSheets(sheet, false);
 			// The sheet is removed only after its print has finished.
 			ralraNo.Sheets.RemoveAt(sheet);
 			if (!isHandleCreated && ralraNo.IsHandleCreated)
@@ -530,9 +530,9 @@ namespace FarPoint.Win.Spread
 				hoverIndex++;
 				// When the begin-page handler or the cancel flag asks to stop, a matching end-page
 				// event is still raised before printing halts.
-				if (RaisePrintDocumentByFlag(currentPrintAction, valBeginPrint: true, hoverIndex - 1, currentPrintPass, e.Cancel || IsPrintCancelled, printSheetIndex) || IsPrintCancelled)
+				if (RaisePrintDocumentByFlag(currentPrintAction, true, hoverIndex - 1, currentPrintPass, e.Cancel || IsPrintCancelled, printSheetIndex) || IsPrintCancelled)
 				{
-					RaisePrintDocumentByFlag(currentPrintAction, valBeginPrint: false, hoverIndex - 1, currentPrintPass, valContinuePrint: true, printSheetIndex);
+					RaisePrintDocumentByFlag(currentPrintAction, false, hoverIndex - 1, currentPrintPass, true, printSheetIndex);
 					e.HasMorePages = false;
 					e.Cancel = true;
 					IsPrintCancelled = true;
@@ -612,7 +612,7 @@ namespace FarPoint.Win.Spread
 					}
 					// Per-page end offsets move the footer row so it sits at the bottom of the
 					// content printed on the current page.
-					System.Collections.Generic.List<float> listFloat = GetPageEnds(sheetView, valBottomMargin: false, valLeftMargin: false);
+					System.Collections.Generic.List<float> listFloat = GetPageEnds(sheetView, false, false);
 					if (listFloat != null)
 					{
 						if (excelLayout)
@@ -638,11 +638,11 @@ namespace FarPoint.Win.Spread
 					}
 					printZoomOverride = prvPrintingZoomFactor;
 				}
-				DrawPrintedPage(spreadWindowGraphics, sheetView, e.Graphics, landscape);
+				PrintPageWithHeaderFooter(spreadWindowGraphics, sheetView, e.Graphics, landscape);
 			}
 			else if (sheetView.PrintInfo.PrintNotes == FarPoint.Win.Spread.PrintNotes.AtEnd && HasPdfSplitPages)
 			{
-				HasPdfSplitPages = TryPrintPage(e.Graphics, sheetView, valBeginPrint: false);
+				HasPdfSplitPages = TryPrintPage(e.Graphics, sheetView, false);
 			}
 			RaisePrintAbort(ActiveView, ref IsPrintCancelled);
 			isPrinting = false;
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread
 			}
 			// The end-page event fires for every page while a session exists; a true result
 			// cancels the rest of the job.
-			if (sheetView.PrintInfo.printSession != null && (RaisePrintDocumentByFlag(currentPrintAction, valBeginPrint: false, hoverIndex - 1, currentPrintPass, e.Cancel || IsPrintCancelled, printSheetIndex) || IsPrintCancelled))
+			if (sheetView.PrintInfo.printSession != null && (RaisePrintDocumentByFlag(currentPrintAction, false, hoverIndex - 1, currentPrintPass, e.Cancel || IsPrintCancelled, printSheetIndex) || IsPrintCancelled))
 			{
 				e.HasMorePages = false;
 				e.Cancel = true;
@@ -769,29 +769,29 @@ namespace FarPoint.Win.Spread
 			case FarPoint.Win.Spread.PdfWriteTo.File:
 				// A missing target is checked only in Print write mode; when an error handler
 				// accepts the error, no exception is thrown.
-				if (printInfo.PdfFileName == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
+				if (printInfo.PdfFileName == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.New)
 				{
 					System.ArgumentException ex = new System.ArgumentNullException("PdfFileName");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex.Message, ex, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex.Message, ex, false))
 					{
 						throw ex;
 					}
 				}
 				// An empty file name is reported apart from a null one, with its own message.
-				if (printInfo.PdfFileName != null && printInfo.PdfFileName.Length == 0 && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
+				if (printInfo.PdfFileName != null && printInfo.PdfFileName.Length == 0 && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.New)
 				{
 					System.ArgumentException ex2 = new System.ArgumentException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "PdfFileName");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex2.Message, ex2, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex2.Message, ex2, false))
 					{
 						throw ex2;
 					}
 				}
 				break;
 			case FarPoint.Win.Spread.PdfWriteTo.Stream:
-				if (printInfo.PdfStream == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.Print)
+				if (printInfo.PdfStream == null && printInfo.PdfWriteMode == FarPoint.Win.Spread.PdfWriteMode.New)
 				{
 					System.ArgumentException ex3 = new System.ArgumentNullException("PdfStream");
-					if (!RaiseErrorWithDefaults(spreadView, valCanCancel: false, default(FarPoint.Win.Spread.EditError), -1, -1, ex3.Message, ex3, valThrow: false))
+					if (!RaiseErrorWithDefaults(spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex3.Message, ex3, false))
 					{
 						throw ex3;
 					}

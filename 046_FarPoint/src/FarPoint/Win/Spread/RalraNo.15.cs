@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
                 pdfWriteDoc = pdfDoc;
                 // In Unique mode a change of file name flushes what has accumulated so far to the
                 // previous file, and then begins a new accumulation for the new name.
-                if (sheetView.PrintInfo.PdfWriteMode == PdfWriteMode.Unique)
+                if (sheetView.PrintInfo.PdfWriteMode == PdfWriteMode.Append)
                 {
                   if (pdfMergeFilename != string.Empty && sheetView.PrintInfo.PdfFileName != pdfMergeFilename)
                   {
@@ -178,13 +178,13 @@ namespace FarPoint.Win.Spread
                       else if (pdfMergeFilename == null)
                       {
                         ArgumentNullException ex1 = new ArgumentNullException("PdfFileName");
-                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex1.Message, (Exception)ex1, false))
+                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex1.Message, (Exception)ex1, false))
                           throw ex1;
                       }
                       else if (pdfMergeFilename.Length == 0)
                       {
                         ArgumentException ex2 = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "PdfFileName");
-                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex2.Message, (Exception)ex2, false))
+                        if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex2.Message, (Exception)ex2, false))
                           throw ex2;
                       }
                     }
@@ -193,7 +193,7 @@ namespace FarPoint.Win.Spread
                     // WriteTo PDF stream.
                     pdfWriteDoc = pdfMergeDoc;
                     
-                      if (sheetView.PrintInfo.PdfWriteMode == PdfWriteMode.Unique)
+                      if (sheetView.PrintInfo.PdfWriteMode == PdfWriteMode.Append)
                       {
                         
                         // In Unique mode, when the target stream changes, the accumulated pages
@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
                         else
                         {
                           ArgumentNullException ex = new ArgumentNullException("PdfStream");
-                          if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, ex.Message, (Exception)ex, false))
+                          if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, ex.Message, (Exception)ex, false))
                             throw ex;
                         }
                       }
@@ -538,8 +538,8 @@ namespace FarPoint.Win.Spread
         int width4 = Math.Max(0, b.PrintInfo.Margin.Footer - (int) Math.Round(UnitConverter.InchesToPixels((double)width1 / 100.0, 96), MidpointRounding.AwayFromZero));
         this.SetHeaderFooterRects(e, b, dpi, width2, width3, width4);
       }
-      this.m_cy(painter, b);
-      bool result = this.m_cz(painter, n);
+      this.ComputePrintBounds(painter, b);
+      bool result = this.LayoutPrintPages(painter, n);
       return result;
     }
 

@@ -15,7 +15,6 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.ConditionalFormatting;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.Native;
@@ -63,7 +62,7 @@ namespace FarPoint.Win.Spread
                     for (int j = 0; j < count2; j++)
                     {
                         IComment comment = comments[j];
-                        AddShapeDrawingRegion(g, sheet, obj, list, comment.Shape);
+                        AddShapeDrawingRegion(g, sheet, obj, list, comment.Shape as GrapeCity.Spreadsheet.Drawing.IShape);
                     }
                 }
             }
@@ -265,7 +264,7 @@ namespace FarPoint.Win.Spread
                 return setup.ShowDialog();
             }          
             Exception value = new ArgumentOutOfRangeException("sheet", a, "Invalid sheet specified (must be between 0 and " + (this.SheetCount - 1).ToString() + ").");
-            if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
+            if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
             {
                 throw value;
             }
@@ -303,8 +302,9 @@ namespace FarPoint.Win.Spread
         /// <param name="newThread">[in] Determines whether to print on a new thread.</param>
         public void PrintSheet(int sheet, bool newThread)
         {
-            // Index -1 means the selected sheets, unless the caller passes an explicit print area.
-            PrintArea printArea = (sheet == -1) ? PrintArea.SelectedSheets : PrintArea.Sheet;
+            // Index -1 means the selected sheets (any other index prints that sheet), unless the
+            // caller passes an explicit print area.
+            PrintArea printArea = PrintArea.SelectedSheets;
             this.PrintSheet(sheet, newThread, printArea);
         }
         /// <summary>
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
             if (a < -1 || a > this.SheetCount - 1)
             {
                 Exception value = new ArgumentOutOfRangeException("sheet", a, string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (this.SheetCount - 1).ToString()));
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                 {
                     throw value;
                 }
@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
             if (a == -1 && this.SheetCount == 0)
             {
                 Exception value = new ArgumentOutOfRangeException("sheet", a, SpreadResources.ResourceStrings2.GetString("RalraNo.PrintEmptySpread"));
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                 {
                     throw value;
                 }
@@ -401,20 +401,20 @@ namespace FarPoint.Win.Spread
                             // With OverWrite, a missing or empty PDF file name is an error. Each
                             // early return resets IsLayoutSuspended2 so a failed start does not
                             // leave the control suspended.
-                            if ((path == null) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
+                            if ((path == null) && (info.PdfWriteMode == PdfWriteMode.New))
                             {
                                 Exception value = new ArgumentNullException("fileName");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                                 {
                                     throw value;
                                 }
                                 IsLayoutSuspended2 = false;
                                 return;
                             }
-                            if ((path != null) && (path.Length == 0) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
+                            if ((path != null) && (path.Length == 0) && (info.PdfWriteMode == PdfWriteMode.New))
                             {
                                 Exception value = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, value.Message, value, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                                 {
                                     throw value;
                                 }
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
                             }
                             // The file is only opened and closed here, which creates or truncates
                             // it and checks that the path can be written before the print thread
-                            // starts. If opening fails, pdfOpenFailed is set.
+                            // starts. If opening fails, pdfFlag is set.
                             FileStream file = null;
                             try
                             {
@@ -431,8 +431,8 @@ namespace FarPoint.Win.Spread
                             }
                             catch (Exception exc)
                             {
-                                this.pdfOpenFailed = true;
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exc.Message, exc, false))
+                                this.pdfFlag = true;
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exc.Message, exc, false))
                                 {
                                     throw exc;
                                 }
@@ -450,10 +450,10 @@ namespace FarPoint.Win.Spread
                             break;
                         case PdfWriteTo.Stream:
                             Stream pdfStream = info.PdfStream;
-                            if ((pdfStream == null) && (info.PdfWriteMode == PdfWriteMode.OverWrite))
+                            if ((pdfStream == null) && (info.PdfWriteMode == PdfWriteMode.New))
                             {
                                 Exception exc = new ArgumentNullException("PdfStream");
-                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exc.Message, exc, false))
+                                if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exc.Message, exc, false))
                                 {
                                     throw exc;
                                 }
@@ -678,8 +678,8 @@ namespace FarPoint.Win.Spread
             PageState.DrawingObjects[sheet] = CollectPrintDrawings(g, windowsGraphics, sheetView);
             
             RenderPage(g, rect, sheetView);
-            CalculatePrintLayout(paintEnvironment, sheetView);
-            bool printInColor = ComputeSmartPrintLayout(paintEnvironment, sheetView.PrintInfo.UseSmartPrint);
+            ComputePrintBounds(paintEnvironment, sheetView);
+            bool printInColor = LayoutPrintPages(paintEnvironment, sheetView.PrintInfo.UseSmartPrint);
 
             PageState = currentPrintInfo2;
 

@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
             else
             {
                 RenderPage(graphics, marginBounds, sheetView);
-                PrepareSheetPrintLayout(paintContext, sheetView);
+                ComputePrintBounds(paintContext, sheetView);
             }
             if (sheetView.PrintInfo.PrintType == PrintType.PageRange)
             {
@@ -90,7 +90,7 @@ namespace FarPoint.Win.Spread
 
             // When a flow layout is supplied its PrintInColor value stands in as the "already
             // fits" result, so a true value skips the smart-print rules entirely.
-            bool flag = flowLayoutInfo == null ? CheckPrintFits(paintContext, false) : flowLayoutInfo.PrintInColor;
+            bool flag = flowLayoutInfo == null ? LayoutPrintPages(paintContext, false) : flowLayoutInfo.PrintInColor;
 
             if (sheetView.PrintInfo.UseSmartPrint && !flag)
             {
@@ -109,8 +109,8 @@ namespace FarPoint.Win.Spread
                             // rule runs.
                             sheetView.PrintInfo.useBestFitCols = true;
                             RenderPage(graphics, marginBounds, sheetView);
-                            PrepareSheetPrintLayout(paintContext, sheetView);
-                            flag = CheckPrintFits(paintContext, true);
+                            ComputePrintBounds(paintContext, sheetView);
+                            flag = LayoutPrintPages(paintContext, true);
                             if (!flag) 
                             {
                                 // Current undoes only this rule's change, so later rules run
@@ -141,8 +141,8 @@ namespace FarPoint.Win.Spread
                         while (printZoomOverride >= ((ScaleRule)smartPrintRule).EndFactor && flag == false)
                         {
                             RenderPage(graphics, marginBounds, sheetView);
-                            PrepareSheetPrintLayout(paintContext, sheetView);
-                            flag = CheckPrintFits(paintContext, true); 
+                            ComputePrintBounds(paintContext, sheetView);
+                            flag = LayoutPrintPages(paintContext, true); 
                             if (!flag) 
                             {
                                 printZoomOverride -= ((ScaleRule)smartPrintRule).Interval;
@@ -174,8 +174,8 @@ namespace FarPoint.Win.Spread
                 {
                     sheetView.PrintInfo.useBestFitCols = false;
                     RenderPage(graphics, marginBounds, sheetView);
-                    PrepareSheetPrintLayout(paintContext, sheetView);
-                    flag = CheckPrintFits(paintContext, false);
+                    ComputePrintBounds(paintContext, sheetView);
+                    flag = LayoutPrintPages(paintContext, false);
                 }
             }
             // record ZoomFactor for printing
@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread
             // drawn at all and only the break positions are recorded.
             if (page <= sheetView.PrintInfo.printSession.Count && !printLocations)
             {
-                DrawPrintPage(g, sheetView, null, sheetView.PrintInfo.Orientation == PrintOrientation.Landscape);
+                PrintPageWithHeaderFooter(g, sheetView, null, sheetView.PrintInfo.Orientation == PrintOrientation.Landscape);
             }
             else if (printLocations)
             {
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread
                         string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (SheetCount - 1).ToString())
                     );
 
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;
@@ -296,7 +296,7 @@ namespace FarPoint.Win.Spread
                         SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidPageIndex")
                     );
 
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;
@@ -429,7 +429,7 @@ namespace FarPoint.Win.Spread
             // state on a clean workbook.
             LegacyBehaviors = LegacyBehaviors.All;
             Reset();
-            AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = GrapeCity.Spreadsheet.CalcFeatures.None;
+            AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = GrapeCity.CalcEngine.CalcFeatures.None;
             if (Site!=null)
             {
                 // Design-time site names are captured before loading replaces the sheets.
@@ -470,7 +470,7 @@ namespace FarPoint.Win.Spread
             if (stream == null)
             {
                 Exception exception = new ArgumentNullException("stream");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exception.Message, exception, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exception.Message, exception, false))
                     throw exception;
                 else
                     return false;
@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread
                 LegacyBehaviors = LegacyBehaviors.All;
 
                 Reset();
-                AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = GrapeCity.Spreadsheet.CalcFeatures.None;
+                AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = GrapeCity.CalcEngine.CalcFeatures.None;
                 // This second SuspendLayout has no matching ResumeLayout in this method, so the
                 // suspend count stays one higher after a whole-workbook load.
                 SuspendLayout();

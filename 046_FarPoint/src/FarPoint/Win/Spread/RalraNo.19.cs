@@ -524,7 +524,7 @@ namespace FarPoint.Win.Spread
                     // another thread.
                     if (InvokeRequired)
                     {
-                        this.Invoke(new Action(this.RefreshStatusBar));
+                        this.Invoke(new System.Action(this.RefreshStatusBar));
                     }
                     else
                     {
@@ -1081,7 +1081,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (nameBox.InvokeRequired)
                             {
-                                nameBox.Invoke(new Action(delegate { nameBox.RefreshNameList(); }));
+                                nameBox.Invoke(new System.Action(delegate { nameBox.RefreshNameList(); }));
                             }
                             else
                             {
@@ -1094,7 +1094,7 @@ namespace FarPoint.Win.Spread
                         // directly here.
                         if (this.InvokeRequired)
                         {
-                            this.Invoke(new Action(this.ResetSpreadView));
+                            this.Invoke(new System.Action(this.ResetSpreadView));
                         }
                         else
                         {

@@ -61,10 +61,10 @@ namespace FarPoint.Win.Spread
                     SpreadWorksheet2 foundsheet = Workbook[i];
                     // Sheets without a view are not added to Sheets, so the Sheets indexes can
                     // differ from the workbook's sheet indexes.
-                    if (null != foundsheet.View)
+                    if (null != foundsheet.SheetView)
                     {
-                        this.Sheets.AddSheetCore(foundsheet.View, true, true, true);
-                            foundsheet.View.ApplyOpenFlags(flags, this.legacyBehaviors);
+                        this.Sheets.AddSheetCore(foundsheet.SheetView, true, true, true);
+                            foundsheet.SheetView.ApplyOpenFlags(flags, this.legacyBehaviors);
                     }
                 }
 
@@ -160,7 +160,7 @@ namespace FarPoint.Win.Spread
 
 
                 //inter-exchange data
-                src.CopyTo(sheetCurrent,out int[] sheetStyle, out int[] cellTableStyle);
+                src.SpreadWinCopyTo(sheetCurrent, out int[] sheetStyle, out int[] cellTableStyle, true);
 
                 //reset name
                 src.Name = stringOldName;
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread
                     global::GrapeCity.Spreadsheet.Win.SCStyleExtensions.CopyTableStylesTo((SC.Workbook)src.WorkbookImpl, Workbook, cellTableStyle);
                 }
 
-                PrintInfo print = src.View.PrintInfo;
+                PrintInfo print = src.SheetView.PrintInfo;
                 // When the Excel page setup prints headings, both row and column headers are
                 // turned on in the source view's PrintInfo.
                 if (((SC.Worksheet)src).PageSetup.PrintHeadings)
@@ -187,8 +187,8 @@ namespace FarPoint.Win.Spread
                 // the sheet still has the placeholder name.
                 sheetCurrent.Name = stringOldName;
 
-                sheetCurrent.View.ApplyOpenFlags(flags, this.legacyBehaviors);
-                SheetView srcsheet = sheetCurrent.View;
+                sheetCurrent.SheetView.ApplyOpenFlags(flags, this.legacyBehaviors);
+                SheetView srcsheet = sheetCurrent.SheetView;
 
                 //drawing zoomfactor
                 if (null != srcsheet.DrawingContainer)
@@ -202,7 +202,7 @@ namespace FarPoint.Win.Spread
                 // references by sheet name resolve against it.
                 Workbook.ParseDefinedNames(false);
 
-                ((SC.Workbook)this.workbook).Sheets[nSelectedIndex].Select(true);
+                ((SC.Workbook)this.workbook).Select(true, Array.ConvertAll(nSelectedIndex, selIndex => ((SC.Workbook)this.workbook).Worksheets[selIndex]));
 
                 if (bactive)
                     ((SC.Worksheet)sheetCurrent).Activate();
@@ -308,14 +308,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -336,14 +336,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -363,14 +363,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
@@ -389,14 +389,14 @@ namespace FarPoint.Win.Spread
             if (fileName == null)
             {
                 ArgumentNullException argEx = new ArgumentNullException("fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }
             if (fileName.Length == 0)
             {
                 ArgumentException argEx = new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.FileNameRequired"), "fileName");
-                if (!RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.Unknown, -1, -1, argEx.Message, argEx, false))
+                if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, argEx.Message, argEx, false))
                     throw argEx;
                 return false;
             }

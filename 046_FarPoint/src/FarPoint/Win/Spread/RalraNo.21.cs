@@ -568,7 +568,7 @@ namespace FarPoint.Win.Spread
             // inline. It therefore needs the window handle to exist, and the keyboard appears only
             // after the current message finishes. The hide call below runs synchronously on the
             // caller's thread.
-            BeginInvoke(new MethodInvoker(global::NativeMessages.m_j));
+            BeginInvoke(new MethodInvoker(NativeMessages.ShowTouchKeyboard));
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public void HideTouchKeyboard()
         {
-            global::NativeMessages.m_k();
+            NativeMessages.HideTouchKeyboard();
         }
 
         /// <summary>
@@ -707,7 +707,7 @@ namespace FarPoint.Win.Spread
             // stored forms and designer files omit the value.
             if ((LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.PropertyDefaults) != 0)
             {
-                return ResizeZeroIndicator != ResizeZeroIndicator.Basic;
+                return ResizeZeroIndicator != ResizeZeroIndicator.Default;
             }
             return ResizeZeroIndicator != ResizeZeroIndicator.Enhanced;
         }

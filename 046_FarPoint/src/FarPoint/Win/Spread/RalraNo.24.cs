@@ -21,7 +21,7 @@ using System.Xml;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 using FarPoint.Win.Touch;
 using FarPoint.Win.Spread;
 using SpreadView = FarPoint.Win.Spread.SpreadView;
@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread
                 {
                     // A save that fails or throws makes the whole serialization return false,
                     // after layout is resumed.
-                    if (!SaveExcel(stream, global::FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat | global::FarPoint.Excel.ExcelSaveFlags.NoRowHeaders | global::FarPoint.Excel.ExcelSaveFlags.NoColumnHeaders))
+                    if (!SaveExcel(stream, global::FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat))
                     {
                         ResumeLayout(true);
                         return false;
@@ -661,7 +661,7 @@ namespace FarPoint.Win.Spread
                     System.IO.Stream stream = new GrapeCity.Core.ChunkedMemoryStream();
                     try
                     {
-                        if (!SaveExcel(stream, global::FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat | global::FarPoint.Excel.ExcelSaveFlags.NoRowHeaders | global::FarPoint.Excel.ExcelSaveFlags.NoColumnHeaders))
+                        if (!SaveExcel(stream, global::FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat))
                             return false;
                     }
                     catch

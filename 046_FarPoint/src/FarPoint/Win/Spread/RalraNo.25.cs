@@ -9,13 +9,13 @@ using System.Xml;
 namespace FarPoint.Win.Spread
 {
     public partial class RalraNo : System.Windows.Forms.Control,
-        FarPoint.Win.Spread.ISerializeSupport,
+        FarPoint.Win.ISerializeSupport,
         FarPoint.Win.Spread.ISerializeSettings,
         FarPoint.Win.Spread.ISerializeStyles,
         FarPoint.Win.Spread.ISerializeData,
-        FarPoint.Win.ISerializePresentation2,
-        FarPoint.Win.ISerializePresentation,
-        FarPoint.Win.IInternalCommunication
+        FarPoint.Win.Spread.ISerializePresentation2,
+        FarPoint.Win.Spread.ISerializePresentation,
+        FarPoint.Win.Spread.IInternalCommunication
     {
         #region ISerializeSettings メンバ
 
@@ -755,7 +755,7 @@ namespace FarPoint.Win.Spread
                             this.BackgroundImageLayout = (System.Windows.Forms.ImageLayout)Serializer.DeserializeEnumValue(reader.Value, typeof(System.Windows.Forms.ImageLayout));
                         }
                         else if (isBorderCollapse) {
-                            this.BorderCollapse = (FarPoint.Win.BorderCollapse)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.BorderCollapse));
+                            this.BorderCollapse = (FarPoint.Win.Spread.BorderCollapse)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.BorderCollapse));
                         }
                         else if (isScrollTipPolicy) {
                             this.spreadView.ScrollTipPolicy = (FarPoint.Win.Spread.ScrollTipPolicy)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.ScrollTipPolicy));
@@ -813,7 +813,7 @@ namespace FarPoint.Win.Spread
                             this.resizeIndicatorValue = (FarPoint.Win.Spread.ResizeZeroIndicator)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.ResizeZeroIndicator));
                         }
                         else if (isInputScope) {
-                            this.inputScope = (FarPoint.Win.Spread.InputScopeNameValue)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.InputScopeNameValue));
+                            this.inputScope = (FarPoint.Win.InputScopeNameValue)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.InputScopeNameValue));
                         }
                         else if (isPanningMode) {
                             this.panningMode = (SpreadPanningMode)Serializer.DeserializeEnumValue(reader.Value, typeof(SpreadPanningMode));
@@ -895,7 +895,7 @@ namespace FarPoint.Win.Spread
 #pragma warning restore WFO5001
                         }
                         else if (isImeSentenceMode) {
-                            this.ImeSentenceMode = (FarPoint.Win.Spread.ImeSentenceMode)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.ImeSentenceMode));
+                            this.ImeSentenceMode = (FarPoint.Win.ImeSentenceMode)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.ImeSentenceMode));
                         }
                         else if (isSpreadScaleMode) {
                             this.spreadView.SpreadScaleMode = (ScaleMode)Serializer.DeserializeEnumValue(reader.Value, typeof(ScaleMode));
@@ -950,7 +950,7 @@ namespace FarPoint.Win.Spread
                             this.SheetCount = XmlConvert.ToInt32(reader.Value);
                         }
                         else if (isVisualStyles) {
-                            this.spreadView.VisualStyles = (FarPoint.Win.Spread.VisualStyles)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.Spread.VisualStyles));
+                            this.spreadView.VisualStyles = (FarPoint.Win.VisualStyles)Serializer.DeserializeEnumValue(reader.Value, typeof(FarPoint.Win.VisualStyles));
                         }
                         else if (isAllowColumnMove) {
                             this.AllowColumnMove = XmlConvert.ToBoolean(reader.Value.ToLower(System.Globalization.CultureInfo.InvariantCulture));

@@ -61,7 +61,7 @@ namespace FarPoint.Win.Spread
 							// Assigning through the property and then using the field relies on
 							// the setter storing the new collection in tableStyles.
 							TableStyleCollection = Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(TableStyleCollection), typeof(ISerializeSupport), Assembly.GetCallingAssembly(), null, new TableStyleCollection.TableStyleInjector(Workbook)) as TableStyleCollection;
-							tableStyles.m_e(Workbook);
+							tableStyles.AttachWorkbook(Workbook);
 							b = false;
 						}
 						else if (reader.Name.Equals("NamedStyles"))
@@ -764,9 +764,9 @@ namespace FarPoint.Win.Spread
                     sheetView.FrozenRowCount = sheetView.FrozenRowCount;
 
                 if (this.ActiveSheet != null && sheetView.SheetName == this.ActiveSheet.SheetName)
-                    sheetView.ControlContainer.m_b(true);
+                    sheetView.ControlContainer.SetChildrenVisible(true);
                 else
-                    sheetView.ControlContainer.m_b(false);
+                    sheetView.ControlContainer.SetChildrenVisible(false);
 
                 // pushing formulas directly from designer will update graphs but does not set isupdatingformula on that sheetview
                 // so the drawing (ie graph) will reset its formula

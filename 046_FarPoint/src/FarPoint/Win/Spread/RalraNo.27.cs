@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
 						}
 						break;
 					default:
-						if (m.Msg == global::NativeMessages.p_a && AutoScrollWhenKeyboardShowing)
+						if (m.Msg == NativeMessages.KeyDown && AutoScrollWhenKeyboardShowing)
 						{
 							spreadView.GetActiveWorkbook().ActivateNoteUnderCursor();
 						}
@@ -583,7 +583,7 @@ namespace FarPoint.Win.Spread
 		protected override void OnClientSizeChanged(EventArgs e)
 		{
 			base.OnClientSizeChanged(e);
-			FindDrawingSurface()?.m_i(false);
+			FindDrawingSurface()?.RefreshLayout(false);
 		}
 
 		public bool StartInkNotation()
@@ -731,7 +731,7 @@ namespace FarPoint.Win.Spread
 			}
 			else if (info.PrintNotes == PrintNotes.AtEnd && this.HasPdfSplitPages)
 			{
-				this.HasPdfSplitPages = m_dv(global::GraphicsRenderer.MeasureGraphics, sheet, false, e.Graphics);
+				this.HasPdfSplitPages = PrintSheetPage(global::GraphicsRenderer.MeasureGraphics, sheet, false, e.Graphics);
 			}
 			// Runs after every page so a cancel request stops the job at the next check below.
 			RaisePrintAbort(ActiveView, ref this.IsPrintCancelled);

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
             bool excelLayout = this.IsExcelLayout;
             GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
             int pageCount = this.CountPrintPages(null);
-            GrapeCity.Spreadsheet.Printing.IPageSetup pageSetup = this.m_dd(sheet.Worksheet, sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex);
+            GrapeCity.Spreadsheet.Printing.IPageSetup pageSetup = this.GetPageSetupForPage(sheet.Worksheet, sheet.PrintInfo.totalPages + sheet.PrintInfo.currentPageIndex);
             // When a PrintHeaderFooterArea handler returns true, the built-in footer is skipped.
             // The third argument, true, marks the footer call.
             if (!this.RaisePrintHeaderFooterArea(this.ActiveView, global::GraphicsRenderer.MeasureGraphics, true, new System.Drawing.Rectangle(SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.X), SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.Y), SpreadView.RoundToInt(sheet.PrintInfo.HeaderAreaBounds.Width), sheet.PrintInfo.headerHeightValue), sheet.PrintInfo.currentPageIndex + 1, pageRange))
@@ -852,7 +852,7 @@ namespace FarPoint.Win.Spread
 
         internal TableStyle GetTableStyle(string styleName)
         {
-            return this.tableStyles.m_b(styleName, this);
+            return this.tableStyles.GetTableStyle(styleName, this);
         }
 
         [EditorBrowsable(EditorBrowsableState.Advanced)]
@@ -935,7 +935,8 @@ namespace FarPoint.Win.Spread
             // alone.
             if (protect)
             {
-                return this.Workbook.Protect(WorkbookLocks.LockStructure, password);
+                this.Workbook.Protect(WorkbookLocks.LockStructure, password);
+                return true;
             }
             return this.Workbook.Unprotect(password);
         }

@@ -54,8 +54,6 @@ namespace FarPoint.Win.Spread
 		private ImeSentenceMode imeSentenceMode = ImeSentenceMode.NoControl;
 		float scaleFactor = DefaultScaleFactor;
 		private Timer clickTimer = new Timer();
-		[NonSerialized]
-		internal SpreadResourceSet ResourceProvider = SpreadResourceSetDefaults._a;
 		#endregion
 
 		#region ContentChanged
@@ -219,7 +217,7 @@ namespace FarPoint.Win.Spread
 			mouseTapStylusTracker.DeviceTypeChanged += new EventHandler(OnTouchDeviceChanged);
 			mouseTapStylusTracker.IsMouseActiveChanged += new EventHandler(OnMouseActiveChanged);
 			// Formula-edit mode starts active only when the current input device is a stylus.
-			IsEditFormulaActive = mouseTapStylusTracker.DeviceType == MessageDeviceType.Stylus;
+			IsEditFormulaActive = mouseTapStylusTracker.DeviceType == MessageDeviceType.Pen;
 			mouseTapStylusTracker.Attach();
 
 			// A non-positive system double-click time falls back to 500 ms so the timer always
@@ -559,7 +557,7 @@ namespace FarPoint.Win.Spread
 
 				if ((ActiveChildControl != null) && (ActiveSheet != null) && ActiveSheet.ControlContainer != null)
 				{
-					ActiveSheet.ControlContainer.m_h(null);
+					ActiveSheet.ControlContainer.DeactivateChildControl(null);
 				}
 
 				this.ChildControlHost = null;
@@ -616,7 +614,7 @@ namespace FarPoint.Win.Spread
 					var sWinUIManager = uiManager as SpreadWinUIManager;
 					if (sWinUIManager != null)
 					{
-						sWinUIManager.workbookSet = wb1.WorkbookSet;
+						sWinUIManager.WorkbookSet = wb1.WorkbookSet;
 					}
 					// Registering null first detaches the UI manager from its earlier registration
 					// before it is attached to the new set.
@@ -673,7 +671,7 @@ namespace FarPoint.Win.Spread
 				this.DefaultSchemeColor = GrapeCity.Core.SchemeColor.CreateArgbColor(ChecksumSeed);
 				this.allowScrollChaining = false;
 				tableStyles.Clear();
-				tableStyles.c = Workbook;
+				tableStyles.Owner = Workbook;
 				if (Sheets.Count > 0)
 					DataSource = DataMember = null;
 

@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread
 				this.ChildControl = value;
 
                 if (ActiveSheet != null && ActiveSheet.ControlContainer != null)
-                    ActiveSheet.ControlContainer.m_q(this.ChildControl);
+                    ActiveSheet.ControlContainer.SetFocusChild(this.ChildControl);
 			}
 		}
 
@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread
 		/// Occurs when a child control is activated.
 		/// </summary>
 		[Category("Action")]
-		[FarPoint.Win.FpDescription("RalraNo.ChildControlActivated")]
+		[FarPoint.Win.Spread.FpDescription("RalraNo.ChildControlActivated")]
 		public event ChildControlEventHandler ChildControlActivated
 		{
 			add
@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread
         /// Occurs when a child control is deactivated.
         /// </summary>
         [Category("Action")]
-		[FarPoint.Win.FpDescription("RalraNo.ChildControlDeactivated")]
+		[FarPoint.Win.Spread.FpDescription("RalraNo.ChildControlDeactivated")]
 		public event ChildControlEventHandler ChildControlDeactivated
 		{
 			add
@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
 		{
 			bool cancel = OnChildControlDeactivated(new ChildControlEventArgs(control));
             if (cancel && ActiveSheet != null && ActiveSheet.ControlContainer != null)
-                ActiveSheet.ControlContainer.m_h(this.ChildControl);
+                ActiveSheet.ControlContainer.DeactivateChildControl(this.ChildControl);
 
             return cancel;
 		}

@@ -18,7 +18,7 @@ using Microsoft.Win32;
 
 namespace FarPoint.Win.Spread;
 
-public partial class RalraNo : Control, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation2, ISerializePresentation, IInternalCommunication, ISupportInitialize, ISerializeSupport3, ISerializeStyles2, ISerializeDrawing, IWindowlessChildSupport, FarPoint.Win.Spread.DrawingSpace.IHostChildControls, FarPoint.Win.Touch.IManipulationEvents, FarPoint.Win.Touch.ITouchEvents, FarPoint.Win.Touch.ITouchStatusProvider, ISheetViewInitializer, ICustomTypeDescriptor
+public partial class RalraNo : Control, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation2, ISerializePresentation, IInternalCommunication, ISupportInitialize, ISerializeSupport3, ISerializeStyles2, ISerializeDrawing, IWindowlessChildSupport, FarPoint.Win.Spread.DrawingSpace.IHostChildControls, FarPoint.Win.Touch.IManipulationEvents, FarPoint.Win.Touch.ITouchEvents, FarPoint.Win.ITouchStatusProvider, ISheetViewInitializer, ICustomTypeDescriptor
 {
     /// <summary>
     /// Gets or sets a value indicating whether the user can drag a selection range to different locations within the worksheet.

@@ -10,7 +10,7 @@ namespace FarPoint.Win.Spread
 {
 	public partial class RalraNo : Control, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation2, ISerializePresentation, IInternalCommunication, ISupportInitialize, ISerializeSupport3, ISerializeStyles2, ISerializeDrawing, IWindowlessChildSupport, DrawingSpace.IHostChildControls, Touch.IManipulationEvents, Touch.ITouchEvents, ITouchStatusProvider, ISheetViewInitializer, ICustomTypeDescriptor
 	{
-		[TypeConverter(typeof(global::ScrollBarTypeConverter))]
+		[TypeConverter(typeof(ScrollBarTypeConverter))]
 		[NotifyParentProperty(true)]
 		[RefreshProperties(RefreshProperties.All)]
 		[Category("Behavior")]
@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread
 			// Reset replaces the bar with a new default instance, not just its settings.
 			HorizontalScrollBar = new SpreadHScrollBar();
 		}
-		[TypeConverter(typeof(global::ScrollBarTypeConverter))]
+		[TypeConverter(typeof(ScrollBarTypeConverter))]
 		[FpDescription("RalraNo.SpreadVScrollBar")]
 		[NotifyParentProperty(true)]
 		[RefreshProperties(RefreshProperties.All)]
@@ -906,7 +906,7 @@ namespace FarPoint.Win.Spread
 			{
 				spreadView.RemoveViewport(rowViewportIndex, columnViewportIndex);
 			}
-			FindDrawingSurface()?.UpdateLayout(false);
+			FindDrawingSurface()?.RefreshLayout(false);
 		}
 		public void RemoveViewport(int sheetIndex, int rowViewportIndex, int columnViewportIndex)
 		{

@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
         {
             // With the enhanced shape engine, an annotation interaction in progress is committed
             // by the handler and the legacy drawing surface is never consulted.
-            if (FeatureSet.EnhancedShapeEngine && AnnotationHandler.CurrentInteraction == global::Digit.Digit7)
+            if (FeatureSet.EnhancedShapeEngine && AnnotationHandler.CurrentInteraction == ShapeInteraction.Annotating)
             {
                 AnnotationHandler.CommitEdit(false);
                 return true;
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread
         public void CancelAnnotationMode()
         {
             // Cancelling discards the shape, unlike StopAnnotationMode, which commits it.
-            if (FeatureSet.EnhancedShapeEngine && AnnotationHandler.CurrentInteraction == global::Digit.Digit7)
+            if (FeatureSet.EnhancedShapeEngine && AnnotationHandler.CurrentInteraction == ShapeInteraction.Annotating)
             {
                 AnnotationHandler.FinishShapeEdit(true);
                 return;
@@ -526,7 +526,7 @@ namespace FarPoint.Win.Spread
 
             if (this.ActiveChildControl != null && this.ActiveSheet != null && this.ActiveSheet.ControlContainer != null && !this.ActiveSheet.ControlContainer.DesignMode)
             {
-                this.ActiveSheet.ControlContainer.m_h(null);
+                this.ActiveSheet.ControlContainer.DeactivateChildControl(null);
             }
 
             if (this.ContextMenuStrip != null)
@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread
             // children.
             if (IsHandleCreated && !ContainsFocus)
             {
-                if (this.AnnotationHandler.annotationMode != AnnotationMode.None && this.AnnotationHandler.ActiveShape != null)
+                if (this.AnnotationHandler.annotationMode != AnnotationMode.Auto && this.AnnotationHandler.ActiveShape != null)
                 {
                     this.AnnotationHandler.CommitEdit(true);
                 }

@@ -10,7 +10,7 @@ namespace FarPoint.Win.Spread
     public partial class RalraNo
     {
         // Methods
-        internal void DrawHeaderFooter(FarPoint.PDF.PdfGraphics a, PageSetup b, RectangleF c, System.Drawing.Font d, int e, int f, float g, GrapeCity.Spreadsheet.Worksheet h, bool i)
+        internal void DrawHeaderFooter(FarPoint.PDF.PdfGraphics a, GrapeCity.Spreadsheet.Printing.PageSetup b, RectangleF c, System.Drawing.Font d, int e, int f, float g, GrapeCity.Spreadsheet.Worksheet h, bool i)
         {
             PagePrintInfo info = i ? PagePrintInfo.FromHeader(b) : PagePrintInfo.FromFooter(b);
             info.WorksheetName = ((GrapeCity.Spreadsheet.WorksheetBase)h).Name;
@@ -810,9 +810,9 @@ namespace FarPoint.Win.Spread
                 }
                 empty.Height += num7;
             }
-            // m_cy must run first, because it sets the column and row range (col1 to col2, row1 to row2)
+            // ComputePrintBounds must run first, because it sets the column and row range (col1 to col2, row1 to row2)
             // read by the loops below.
-            m_cy(a, b);
+            ComputePrintBounds(a, b);
             for (int i = b.PrintInfo.col1; i <= b.PrintInfo.col2; i++)
             {
                 if ((b.PrintInfo.BestFitCols || b.PrintInfo.useBestFitCols))
@@ -875,8 +875,8 @@ namespace FarPoint.Win.Spread
             bool visible = true;
             switch (showTitle)
             {
-                // With Auto, the title's own Visible setting decides whether it shows.
-                case PrintTitle.Auto:
+                // With Inherit, the title's own Visible setting decides whether it shows.
+                case PrintTitle.Inherit:
                     visible = info.Visible;
                     break;
                 case PrintTitle.Show:

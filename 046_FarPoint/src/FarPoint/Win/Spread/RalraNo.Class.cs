@@ -15,7 +15,6 @@ using FarPoint.Win;
 using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
 
-using SpreadSR = FarPoint.Win.Localization.SR;
 
 namespace FarPoint.Win.Spread
 {
@@ -74,7 +73,7 @@ namespace FarPoint.Win.Spread
 
             try
             {
-                if ((base.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
+                if ((this.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
                 {
                     this.spreadView.CreateCellTypes();
                 }
@@ -84,7 +83,7 @@ namespace FarPoint.Win.Spread
                 if (!this.IsWritingPdf && PrinterSettings.InstalledPrinters != null && PrinterSettings.InstalledPrinters.Count == 0)
                 {
                     string Message = SpreadResources.ResourceStrings2.GetString("RalraNo.NoPrinterInstalled");
-                    this.RaiseErrorWithDefaults(this.spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, Message, new Exception(Message), false);
+                    this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, Message, new Exception(Message), false);
                     return 0;
                 }
 
@@ -186,10 +185,10 @@ namespace FarPoint.Win.Spread
                     }
 
                     // The dialog is shown only when requested, not during progress layout, and not
-                    // while _ed suppresses it. For a preview it is shown only when re-entered from
+                    // while suppressPrintDialog suppresses it. For a preview it is shown only when re-entered from
                     // an existing preview that is not the enhanced one.
                     if (mainSheetInfo.ShowPrintDialog && (!mainSheetInfo.Preview || this.KeepPrintDocument) && !showProgress
-                        && (!this.KeepPrintDocument || !mainSheetInfo.EnhancePreview) && !this._ed)
+                        && (!this.KeepPrintDocument || !mainSheetInfo.EnhancePreview) && !this.suppressPrintDialog)
                     {
                         PrintDialog printDialog = new PrintDialog();
                         printDialog.Document = doc;
@@ -1060,10 +1059,10 @@ namespace FarPoint.Win.Spread
                                             ((SpreadPrintPreviewDialog)this.printPreviewDialog).PrintSettingsChanged += new EventHandler(this.OnPreviewPageSetupRequested);
                                         }
                                     }
-                                    // _ea stays true only while the preview dialog is modal. The
+                                    // previewModal stays true only while the preview dialog is modal. The
                                     // finally block below reads it so that editing is not switched
                                     // back on during the preview.
-                                    this._ea = true;
+                                    this.previewModal = true;
                                     printPreviewDialog.ShowDialog(this);
 
                                     if (flag7)
@@ -1085,7 +1084,7 @@ namespace FarPoint.Win.Spread
                                         else
                                             exceptionToPass = new OutOfMemoryException(SpreadResources.ResourceStrings2.GetString("RalraNo.InsufficientMemory"));
 
-                                        RaiseErrorWithDefaults(spreadView, false, FarPoint.Win.Spread.EditError.None, -1, -1, exceptionToPass.Message, exceptionToPass, false);
+                                        RaiseErrorWithDefaults(spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, exceptionToPass.Message, exceptionToPass, false);
                                         KeepPrintDocument = false;
                                         allowEditing = true;
                                         IsLayoutSuspended2 = false;
@@ -1100,7 +1099,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 finally
                                 {
-                                    this._ea = false;
+                                    this.previewModal = false;
                                 }
                             }
                             KeepPrintDocument = false;
@@ -1111,16 +1110,16 @@ namespace FarPoint.Win.Spread
                             {
                                 form.Closing -= new CancelEventHandler(this.OnPrintPreviewClosing);
                             }
-                            // When _be is set, the preview dialog is discarded after use instead
+                            // When discardPreviewDialog is set, the preview dialog is discarded after use instead
                             // of being kept for the next preview.
-                            if (this._be)
+                            if (this.discardPreviewDialog)
                             {
                                 if (this.printPreviewDialog != null)
                                 {
                                     this.printPreviewDialog.Dispose();
                                     this.printPreviewDialog = null;
                                 }
-                                this._be = false;
+                                this.discardPreviewDialog = false;
                             }
                         }
                         else if (!this.skipAbortMessage)
@@ -1210,7 +1209,7 @@ namespace FarPoint.Win.Spread
                     {
                         view.PrintInfo.currentPageIndex = pageNoInBand - 1;
                     }
-                    this.m_dx((GrapeCity.Spreadsheet.Win.SpreadWindowGraphics)g, view, null, view.PrintInfo.Orientation == PrintOrientation.Landscape);
+                    this.PrintPageWithHeaderFooter((GrapeCity.Spreadsheet.Win.SpreadWindowGraphics)g, view, null, view.PrintInfo.Orientation == PrintOrientation.Landscape);
                 }
                 // The wrapper and the graphics are disposed here on the normal path, including
                 // when the graphics came from the caller.
@@ -1226,16 +1225,16 @@ namespace FarPoint.Win.Spread
             {
                 // The finally block runs on every exit path, including the early returns of 0 and
                 // -1 and any exception. It undoes the m_wh call, restores each sheet's saved
-                // PrintInfo, clears _ed and puts back the IsPrinting value seen on entry. Nested
+                // PrintInfo, clears suppressPrintDialog and puts back the IsPrinting value seen on entry. Nested
                 // calls therefore leave the outer printing flag intact.
-                if ((base.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
+                if ((this.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None)
                 {
                     this.spreadView.ReleaseCellTypes();
                 }
                 // Editing is re-enabled here only when no preview still owns the control.
-                // IsLayoutSuspended2 or _ea being set means a dialog is open or pending, and that
+                // IsLayoutSuspended2 or previewModal being set means a dialog is open or pending, and that
                 // dialog re-enables editing itself.
-                if ((!IsLayoutSuspended2) && (!this._ea))
+                if ((!IsLayoutSuspended2) && (!this.previewModal))
                 {
                     this.allowEditing = true;
                 }
@@ -1244,7 +1243,7 @@ namespace FarPoint.Win.Spread
                     int num4 = sheetIndices[j];
                     this.Sheets[num4].RestorePrintInfo();
                 }
-                this._ed = false;
+                this.suppressPrintDialog = false;
                 this.IsPrinting = prevPrintLock;
             }
         }

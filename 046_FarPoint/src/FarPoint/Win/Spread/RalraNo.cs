@@ -120,6 +120,7 @@ namespace FarPoint.Win.Spread
         private EventHandler contentChanged;
         internal bool BypassProtection;
         private bool isResetting;
+        private bool _isWorkbookResetInProgress;
         private object customDataValue;
         private object customStateValue;
         private bool searchPending;
@@ -160,7 +161,12 @@ namespace FarPoint.Win.Spread
         private bool printAreaFlag;
         internal global::PrintState PageState;
         private bool skipAbortMessage;
+        private bool refreshAllSheets;
+        private bool showPrintDialogSetting;
         private bool abortMessageFlag;
+        private bool previewModal;
+        private bool discardPreviewDialog;
+        private bool suppressPrintDialog;
         private ClipboardPastingEventHandler clipboardPastingHandlers;
         private ClipboardPastedEventHandler clipboardPastedHandlers;
         private SheetTabClickEventHandler sheetTabClickHandlers;

@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread {
 
         [FpDescription("RalraNo.DefaultSkin")]
         [Category("Appearance")]
-        [TypeConverter(typeof(SpreadSkinConverter))]
+        [TypeConverter(typeof(SpreadSkinConverter2))]
         public SpreadSkin DefaultSkin
         {
             get

@@ -243,7 +243,7 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		private bool AnyCircularFormulaHandlers()
 		{
-			foreach (Workbook workbook in workbookSet.Workbooks)
+			foreach (Workbook workbook in WorkbookSet.Workbooks)
 			{
 				SpreadWorkbookImpl spreadWorkbook = workbook as SpreadWorkbookImpl;
 				if (spreadWorkbook != null && spreadWorkbook.spreadControl != null && spreadWorkbook.spreadControl.HasCircularFormulaHandlers)
@@ -257,7 +257,7 @@ namespace FarPoint.Win.Spread
 		/// <exclude/>
 		public SpreadWinUIManager(WorkbookSet workbookSet)
 		{
-			this.workbookSet = workbookSet;
+			this.WorkbookSet = workbookSet;
 		}
 
 		protected override void OnActiveCellChanged(IWorksheet worksheet, int row, int column)
@@ -966,7 +966,7 @@ namespace FarPoint.Win.Spread
 					}
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.ResetCellSpans) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 					{
-						sheetView.CachedLinearRangeAxisManager.m_aj();
+						sheetView.CachedLinearRangeAxisManager.InvalidateCaches();
 						sheetView.RefreshDrawingContainer();
 						sheetView.DrawingContainer.EnsureShapeAnchors(row, true);
 						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(false);
@@ -1493,15 +1493,15 @@ namespace FarPoint.Win.Spread
 					{
 						if (row == -1 && column == -1)
 						{
-							sheetView.CachedLinearRangeAxisManager.m_aj();
+							sheetView.CachedLinearRangeAxisManager.InvalidateCaches();
 						}
 						else if (column == -1)
 						{
-							sheetView.CachedLinearRangeAxisManager.m_z(row, row2 - row + 1);
+							sheetView.CachedLinearRangeAxisManager.ResetRowSizes(row, row2 - row + 1);
 						}
 						else if (row == -1)
 						{
-							sheetView.CachedLinearRangeAxisManager.m_ab(column, column2 - column + 1);
+							sheetView.CachedLinearRangeAxisManager.ResetColumnSizes(column, column2 - column + 1);
 						}
 						sheetView.UpdateAllNoteVisibility();
 						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(true);
@@ -1516,7 +1516,7 @@ namespace FarPoint.Win.Spread
 					}
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.ResetCellSpans) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 					{
-						sheetView.CachedLinearRangeAxisManager.m_aj();
+						sheetView.CachedLinearRangeAxisManager.InvalidateCaches();
 						sheetView.RefreshDrawingContainer();
 						sheetView.DrawingContainer.EnsureShapeAnchors(row, true);
 						sheetView.DrawingContainer.UpdateTrailingFrozenShapes(false);
@@ -1619,7 +1619,7 @@ namespace FarPoint.Win.Spread
 							{
 								foreach (SpreadView spreadView5 in sheetView.SpreadViews)
 								{
-									if (sheetView.Worksheet.Type == WorksheetType.Spread && spreadView5.GetSheetView() == sheetView)
+									if (sheetView.Worksheet.Type == WorksheetType.Worksheet && spreadView5.GetSheetView() == sheetView)
 									{
 										spreadView5.OnSelectionModelChanged(sheetView, new SheetSelectionModelEventArgs(row, column, rowCount, columnCount));
 									}
@@ -1697,7 +1697,7 @@ namespace FarPoint.Win.Spread
 							{
 								switch (subSheet.SubType)
 								{
-								case WorksheetSubType.Column:
+								case WorksheetSubType.ColumnHeader:
 									if (flag3)
 									{
 										spreadView6.ClearRowBoundsCache();
@@ -1707,7 +1707,7 @@ namespace FarPoint.Win.Spread
 										spreadView6.InvalidateColumnHeaderCells(row, column, row2 - row + 1, column2 - column + 1);
 									}
 									break;
-								case WorksheetSubType.Row:
+								case WorksheetSubType.RowHeader:
 									if (flag3)
 									{
 										spreadView6.ClearColumnBoundsCache();
@@ -1717,7 +1717,7 @@ namespace FarPoint.Win.Spread
 										spreadView6.InvalidateRowHeaderCells(row, column, row2 - row + 1, column2 - column + 1);
 									}
 									break;
-								case WorksheetSubType.Footer:
+								case WorksheetSubType.ColumnFooter:
 									if (flag3)
 									{
 										spreadView6.ClearPaneBoundsCache();
@@ -1913,7 +1913,7 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		protected override bool CanFireShapeChanged(EventArgs incomingEvent = null)
 		{
-			foreach (GrapeCity.Spreadsheet.IWorkbook workbook in this.workbookSet.Workbooks)
+			foreach (GrapeCity.Spreadsheet.IWorkbook workbook in this.WorkbookSet.Workbooks)
 			{
 				SpreadWorkbookImpl spreadWorkbook = workbook as SpreadWorkbookImpl;
 				if (spreadWorkbook != null)

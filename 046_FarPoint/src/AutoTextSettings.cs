@@ -49,6 +49,6 @@ internal sealed class AutoTextSettings : SpreadWorksheet
     /// </summary>
     internal void InitDefaultStyle()
     {
-        SetStyleName(-1, -1, SubType == WorksheetSubType.RowHeader ? "RowHeaderDefault" : "ColumnHeaderDefault");
+        SetStyleName(-1, -1, SubType == WorksheetSubType.RowHeader ? "RowHeaderDefault" : "HeaderDefault");
     }
 }

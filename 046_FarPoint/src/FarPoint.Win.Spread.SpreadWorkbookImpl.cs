@@ -671,7 +671,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     internal SpreadWorkbookImpl(CustomWorkbookSet primaryObserver, bool isXlsxMode)
         : base(primaryObserver, isXlsxMode)
     {
-        legacyBehaviors = isXlsxMode ? LegacyBehaviors.All : LegacyBehaviors.None;
+        legacyBehaviors = isXlsxMode ? LegacyBehaviors.NewFileFormat : LegacyBehaviors.None;
         ((IExtensibleObject<Workbook>)this).Extensions.Add(this);
     }
 

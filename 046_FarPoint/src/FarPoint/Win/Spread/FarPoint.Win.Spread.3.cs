@@ -13,7 +13,7 @@ using FarPoint.Win.Touch;
 using FarPoint.Excel;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
+using static FarPoint.Win.Spread.Model.Parser;
 
 namespace FarPoint.Win.Spread
 {
@@ -123,30 +123,30 @@ namespace FarPoint.Win.Spread
                         if (reader.Name.Equals("Settings"))
                         {
                             isEmptyDocument = false;
-                            ((ISerializeSettings)this).Deserialize(FarPoint.Win.Spread.Model.Parser.Serializer.ExtractNode(reader));
+                            ((ISerializeSettings)this).Deserialize(Serializer.ExtractNode(reader));
                             loopNextRead = false;
                         }
                         else if (reader.Name.Equals("Styles"))
                         {
                             isEmptyDocument = false;
-                            ((ISerializeStyles)this).Deserialize(FarPoint.Win.Spread.Model.Parser.Serializer.ExtractNode(reader));
+                            ((ISerializeStyles)this).Deserialize(Serializer.ExtractNode(reader));
                             loopNextRead = false;
                         }
                         else if (reader.Name.Equals("Data"))
                         {
-                            ((ISerializeData)this).Deserialize(FarPoint.Win.Spread.Model.Parser.Serializer.ExtractNode(reader));
+                            ((ISerializeData)this).Deserialize(Serializer.ExtractNode(reader));
                             loopNextRead = false;
                         }
                         else if (reader.Name.Equals("Presentation"))
                         {
                             isEmptyDocument = false;
-                            ((ISerializePresentation)this).Deserialize(FarPoint.Win.Spread.Model.Parser.Serializer.ExtractNode(reader));
+                            ((ISerializePresentation)this).Deserialize(Serializer.ExtractNode(reader));
                             loopNextRead = false;
                         }
                         else if (reader.Name.Equals("Drawing"))
                         {
                             isEmptyDocument = false;
-                            ((ISerializeDrawing)this).Deserialize(FarPoint.Win.Spread.Model.Parser.Serializer.ExtractNode(reader));
+                            ((ISerializeDrawing)this).Deserialize(Serializer.ExtractNode(reader));
                             loopNextRead = false;
                         }
                         else if(reader.Name.Equals("LegacyBehaviors"))
@@ -168,21 +168,21 @@ namespace FarPoint.Win.Spread
                             // The stream is only captured here; it is opened as a workbook in the
                             // finally block, after EndInit and the UI manager resume, so the
                             // XML-loaded state is settled before the workbook replaces it.
-                            workbookStream = FarPoint.Win.Spread.Model.Parser.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(System.IO.Stream), true) as System.IO.Stream;
+                            workbookStream = Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(System.IO.Stream)) as System.IO.Stream;
                             loopNextRead = false;
                         }
                     }
                 }
                 var formulaEngine = Workbook.FormulaEngine;
-                bool isRequiredFullSyntax = GrapeCity.Spreadsheet.Win.FormulaEngineExtension.GetIsRequiredFullSyntax(formulaEngine);
+                bool isRequiredFullSyntax = formulaEngine.GetIsRequiredFullSyntax();
                 // Full syntax is required only while entering the formula context, so formulas are
                 // handled with that setting during the recalculation after load; the caller's flag
                 // is restored before ExitContext.
-                GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, true);         // Change the flag temporarily.
+                formulaEngine.SetIsRequiredFullSyntax(true);         // Change the flag temporarily.
 
                 formulaEngine.EnterContext(null, 0, 0, false);
 
-                GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, isRequiredFullSyntax);   // Restore the setting
+                formulaEngine.SetIsRequiredFullSyntax(isRequiredFullSyntax);   // Restore the setting
 
                 formulaEngine.ExitContext();
 

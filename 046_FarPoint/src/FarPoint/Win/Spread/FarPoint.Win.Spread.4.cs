@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread {
             // built-in column header style. A style whose only content is that built-in parent
             // counts as default. This compares with parent.Equals, so it relies on Parent being
             // non-null here.
-            return !si.IsEmpty || !parent.Equals(FarPoint.Win.Spread.DefaultStyleCollection.ColumnHeaderStyle.Name);
+            return !si.IsEmpty || !parent.Equals(FarPoint.Win.Spread.DefaultStyleCollection.HeaderDefault.Name);
         }
         [FpDescriptionAttribute("ColumnHeader.Visible")]
         /// <summary>Specifies whether the column header is to be displayed (true) or hidden (false).

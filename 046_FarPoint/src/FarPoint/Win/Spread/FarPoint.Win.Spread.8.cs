@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread
 
                 if (CellNoteIndicatorVisible
                     && s != null &&  s.Length > 0 
-                    && sheetView.ColumnFooter.Cells[row, col].NoteStyle != NoteStyle.None
+                    && sheetView.ColumnFooter.Cells[row, col].NoteStyle != NoteStyle.Hidden
                     )
                 {
                     int x;
@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                if (!this.IsTipShown && this.TextTipPolicy != TextTipPolicy.None)
+                if (!this.IsTipShown && this.TextTipPolicy != TextTipPolicy.Off)
                 {
                     col = os != null ? os.Row : x0.Index;
                     colSpan = os != null ? os.ViewColumnCount : x0.Width;
@@ -511,13 +511,13 @@ namespace FarPoint.Win.Spread
             {
                 foreach (FarPoint.Win.Spread.Chart.SheetCellRange range in this.EnumerateChartDataRanges(ChartDataIndicatorType))
                 {
-                    this.InvalidateRangeCore(range.m_a(), false);
+                    this.InvalidateRangeCore(range.ToRangeReference(), false);
                 }
                 ChartDataIndicatorType = type;
                 this.ActiveSeriesIndex = seriesIndex;
                 foreach (FarPoint.Win.Spread.Chart.SheetCellRange range in this.EnumerateChartDataRanges(ChartDataIndicatorType))
                 {
-                    this.InvalidateRangeCore(range.m_a(), false);
+                    this.InvalidateRangeCore(range.ToRangeReference(), false);
                 }
             }
         }

@@ -48,6 +48,11 @@ namespace FarPoint.Win.Spread
         /// </summary>
         PreferTextOnExport = 64,
         /// <summary>
+        /// The workbook keeps its data in the new (Excel) file format rather than an embedded
+        /// workbook of the old format; cleared when an old-format document is read.
+        /// </summary>
+        NewFileFormat = 128,
+        /// <summary>
         /// Combination of Style, AutoRowHeight, CalculationEngine, PropertyDefaults and Protect.
         /// </summary>
         All = Style + AutoRowHeight + CalculationEngine + PropertyDefaults + Protect,

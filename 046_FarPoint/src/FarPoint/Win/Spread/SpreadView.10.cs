@@ -636,13 +636,13 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
     }
 
     /// <summary>
-    /// When a table is removed, its cached range entry is dropped. With cell overflow on, the
+    /// When a table's range changes, its cached range entry is dropped. With cell overflow on, the
     /// layout state is cleared, because overflow text may now extend into cells the table used to
     /// cover.
     /// </summary>
     internal void OnSheetTableChanged(object sender, TableChangedEventArgs e)
     {
-        if (e.Type == TableChange.Removed)
+        if (e.Type == TableChangeType.Range)
         {
             if (rangeInfoByTableRange.ContainsKey(e.Table))
             {

@@ -96,7 +96,7 @@ namespace FarPoint.Win.Spread
             {
                 SetViewportState(sheetView, rowPane, columnPane);
                 sheetView.ControlContainer.DoMouseMove(this.spreadControl, e);
-                if (this.spreadControl.SkipMouseProcessing)
+                if (this.spreadControl.MouseProcessingSkipped)
                 {
                     // The chart data indicator hover is cleared on every early exit so a stale
                     // resize highlight does not remain when another layer takes the move.
@@ -133,7 +133,7 @@ namespace FarPoint.Win.Spread
                 sheetView.NotesContainer.TopOffset = GetViewportTopOffset(rowPane);
 
                 sheetView.NotesContainer.DoMouseMove(this.spreadControl, e);
-                if (this.spreadControl.SkipMouseProcessing)
+                if (this.spreadControl.MouseProcessingSkipped)
                 {
                     SetChartDataIndicatorHover(ChartDataIndicatorHoveringType.None, -1);
                     // A tip left up while a windowless object holds the pointer would overlap it,
@@ -1170,7 +1170,7 @@ namespace FarPoint.Win.Spread
                         for (int index = count - 1 /*zorder*/; index >= 0; index--)
                         {
                             ValidateActionState state = states[index];
-                            if (state.Kind == _ConditionModelType.Validation)
+                            if (state.IsIcon)
                             {
                                 IValidateActionHost host = state;
                                 Rectangle iconBounds = host.Renderer.GetRenderBounds(new Rectangle(cellX, cellY, cellWidth, cellHeight), ScaleDimensionX, host.ActionContext);

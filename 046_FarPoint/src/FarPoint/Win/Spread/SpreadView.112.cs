@@ -717,7 +717,7 @@ namespace FarPoint.Win.Spread
             /// </summary>
             public bool PreFilterMessage(ref Message m)
             {
-                if (m.Msg == NativeMessages.p_a)
+                if (m.Msg == NativeMessages.KeyDown)
                 {
                     // call the target to handle the message
                     spread.WindowTarget.OnMessage(ref m);

@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread
                 int popupWidth = (int)(192f * this.Owner12.spreadControl.BaseZoomFactor);
                 int innerWidth = popupWidth - this.Padding;
 
-                Table table = this.Owner12.ActiveEditorOverlay.Table;
+                GrapeCity.Spreadsheet.Table table = this.Owner12.ActiveEditorOverlay.Table;
 
                 FlowLayoutPanel fp = new FlowLayoutPanel();
                 fp.BorderStyle = BorderStyle.FixedSingle;
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
             public int ColumnIndex;
             public Rectangle Bounds2;
             public GrapeCity.CalcEngine.IRichValue Value;
-            public Table Table;
+            public GrapeCity.Spreadsheet.Table Table;
             public int FieldIndex;
 
             static ButtonHitInfo()

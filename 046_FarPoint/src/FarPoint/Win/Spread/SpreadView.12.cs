@@ -11,8 +11,6 @@ using FarPoint.Win.Spread.Design;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Chart;
-using FarPoint.Win.Spread.ConditionalFormatting;
-using Root = FarPoint.Calculation.Expressions;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using System.ComponentModel;

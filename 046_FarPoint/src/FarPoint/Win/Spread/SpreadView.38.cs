@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread
 				if ((filterStyleModel != null))
 				{
 					int modelColumn = sheet.GetModelColumnFromViewColumn(filterColumn);
-					((BaseStyleModel)filterStyleModel).GetCompositeInfo(0, modelColumn, -1, style);
+					((BaseSheetStyleModel)filterStyleModel).GetCompositeInfo(0, modelColumn, -1, style);
 				}
 
 				if (!layoutOnly)
@@ -262,9 +262,9 @@ namespace FarPoint.Win.Spread
 
 					if (appearance.HorizontalAlignment == CellHorizontalAlignment.General)
 					{
-						if ((style.Renderer != null && style.Renderer is FarPoint.Win.Spread.CellType.IRenderAlignment))
+						if ((style.Renderer != null && style.Renderer is FarPoint.Win.Spread.IRenderAlignment))
 						{
-							appearance.HorizontalAlignment = ((FarPoint.Win.Spread.CellType.IRenderAlignment)style.Renderer).GetHorizontalAlignment(filterItem);
+							appearance.HorizontalAlignment = ((FarPoint.Win.Spread.IRenderAlignment)style.Renderer).GetHorizontalAlignment(filterItem);
 						}
 					}
 

@@ -698,7 +698,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.spreadControl.ActiveChildControl != null && this.spreadControl.ActiveSheet != null)
             {
-                this.spreadControl.ActiveSheet.ControlContainer.m_h(this.spreadControl.ActiveChildControl);
+                this.spreadControl.ActiveSheet.ControlContainer.DeactivateChildControl(this.spreadControl.ActiveChildControl);
                 this.spreadControl.Invalidate();
                 this.spreadControl.Update();
                 this.spreadControl.Focus();

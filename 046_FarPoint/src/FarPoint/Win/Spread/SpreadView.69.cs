@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread
                             value = activeEditor.GetEditorValue();
                         int modelRowIndex = sheet.GetModelRowFromViewRow(editRow);
                         int modelColumnIndex = sheet.GetModelColumnFromViewColumn(editColumn);
-                        Table table = sheet.Worksheet.Tables.Get(modelRowIndex, modelColumnIndex);
+                        GrapeCity.Spreadsheet.Table table = sheet.Worksheet.Tables.Get(modelRowIndex, modelColumnIndex);
                         //If we are editing a header or total cell in a table, we want to use the cell's ParseFormat
                         if (table != null && (table.ShowHeaders && modelRowIndex == table.Range.Row || table.ShowTotals && modelRowIndex == table.Range.Row2))
                         {
@@ -421,7 +421,7 @@ namespace FarPoint.Win.Spread
 
                         int modelRowIndex = sheet.GetModelRowFromViewRow(editRow);
                         int modelColumnIndex = sheet.GetModelColumnFromViewColumn(editColumn);
-                        Table t = sheet.Worksheet.Tables.Get(modelRowIndex, modelColumnIndex);
+                        GrapeCity.Spreadsheet.Table t = sheet.Worksheet.Tables.Get(modelRowIndex, modelColumnIndex);
                         //If we are editing a header or total cell in a table, we want to use the cell's ParseFormat
                         if (t != null && (t.ShowHeaders && modelRowIndex == t.Range.Row || t.ShowTotals && modelRowIndex == t.Range.Row2))
                         {
@@ -689,7 +689,7 @@ namespace FarPoint.Win.Spread
                                     // Only tables touching the target range are queried. The loop
                                     // below keeps those that are bound and cannot add rows,
                                     // compacting them to the front of the array.
-                                    Table[] tables = sheet.Worksheet.Tables.Query(range.Row, range.Column, range.Row2, range.Column2, true);
+                                    GrapeCity.Spreadsheet.Table[] tables = sheet.Worksheet.Tables.Query(range.Row, range.Column, range.Row2, range.Column2, true);
                                     // keep only bound tables which do not allow new rows
                                     if (tables != null)
                                     {

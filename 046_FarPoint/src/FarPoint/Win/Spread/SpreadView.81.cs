@@ -928,13 +928,13 @@ namespace FarPoint.Win.Spread
                 }
                 else if (this.isChartLocked)
                 {
-                    // SkipMouseProcessing is saved and restored around the synthetic mouse move so this
+                    // MouseProcessingSkipped is saved and restored around the synthetic mouse move so this
                     // timer-driven call does not change it.
-                    bool bFirstFoucs = spreadControl.SkipMouseProcessing;
+                    bool bFirstFoucs = spreadControl.MouseProcessingSkipped;
                     int nRow = FindRowViewportAt(mousePos.Y);
                     int nColumn = FindColumnViewportAt(mousePos.X);
                     HandleMouseMove(nActiveRowPane, nActiveColumnPane, new MouseEventArgs(Control.MouseButtons, 0, mousePos.X, mousePos.Y, 0));
-                    spreadControl.SkipMouseProcessing = bFirstFoucs;
+                    spreadControl.MouseProcessingSkipped = bFirstFoucs;
                 }
                 else if (buttonPressed)
                 {

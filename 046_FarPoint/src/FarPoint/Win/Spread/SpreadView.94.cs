@@ -995,7 +995,7 @@ namespace FarPoint.Win.Spread
         internal void ActivateNoteUnderCursor()
         {
             // A rectangle with Y equal to 0 is treated as no cursor position, and nothing is done.
-            Rectangle rect = NativeMessages.m_a();
+            Rectangle rect = NativeMessages.GetCursorBounds();
             if (rect.Y == 0)
             {
                 return;

@@ -8,6 +8,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_Blip
     {
+        /// <summary>The effects on the picture, in file order (an alpha modulation sets its opacity).</summary>
+        [System.Xml.Serialization.XmlElementAttribute("alphaModFix", typeof(CT_AlphaModulateFixedEffect))]
+        public object[] Items;
+
         [System.ComponentModel.DefaultValueAttribute("")]
         [System.Xml.Serialization.XmlAttributeAttribute("embed", Namespace="http://schemas.openxmlformats.org/officeDocument/2006/relationships")]
         public string embed = "";

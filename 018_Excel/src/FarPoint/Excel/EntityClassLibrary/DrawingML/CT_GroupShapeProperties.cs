@@ -34,5 +34,14 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool bwModeSpecified;
+
+        [System.Xml.Serialization.XmlElementAttribute("effectDag")]
+        public CT_EffectContainer effectDag;
+
+        [System.Xml.Serialization.XmlElementAttribute("scene3d")]
+        public CT_Scene3D scene3d;
+
+        [System.Xml.Serialization.XmlElementAttribute("extLst")]
+        public CT_OfficeArtExtensionList extLst;
     }
 }

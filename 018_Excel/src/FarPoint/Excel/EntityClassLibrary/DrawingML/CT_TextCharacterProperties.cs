@@ -8,6 +8,21 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextCharacterProperties
     {
+        [System.Xml.Serialization.XmlElementAttribute("noFill")]
+        public CT_NoFillProperties noFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("solidFill")]
+        public CT_SolidColorFillProperties solidFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("gradFill")]
+        public CT_GradientFillProperties gradFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("blipFill")]
+        public CT_BlipFillProperties blipFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("pattFill")]
+        public CT_PatternFillProperties pattFill;
+
         [System.Xml.Serialization.XmlElementAttribute("latin")]
         public CT_TextFont latin;
 

@@ -19,6 +19,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         [System.Xml.Serialization.XmlElementAttribute("graphicFrame", typeof(CT_GraphicalObjectFrame))]
         [System.Xml.Serialization.XmlElementAttribute("cxnSp", typeof(CT_Connector1))]
         [System.Xml.Serialization.XmlElementAttribute("pic", typeof(CT_Picture1))]
+        [System.Xml.Serialization.XmlElementAttribute("AlternateContent", typeof(FarPoint.Excel.EntityClassLibrary.SpreadsheetML.AlternateContent), Namespace="http://schemas.openxmlformats.org/markup-compatibility/2006")]
         public object Item;
 
         [System.Xml.Serialization.XmlElementAttribute("clientData")]

@@ -109,9 +109,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     continue;
                 }
                 var cfType = rule.type;
-                // A cellValue rule whose operator is a text operator is handled as the matching
-                // text rule type. Other operators keep the cellValue type.
-                if (cfType == EntityClassLibrary.SpreadsheetML.ST_CfType.cellValue)
+                // A cellIs (cell value) rule whose operator is a text operator is handled as the matching
+                // text rule type. Other operators keep the cellIs type.
+                if (cfType == EntityClassLibrary.SpreadsheetML.ST_CfType.cellIs)
                 {
                     if (rule.operatorSpecified)
                     {
@@ -133,14 +133,14 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     }
                     else
                     {
-                        // Casting -1 matches no case in the switch below, so a cellValue rule
+                        // Casting -1 matches no case in the switch below, so a cellIs rule
                         // without an operator stays null and is dropped later.
                         cfType = (EntityClassLibrary.SpreadsheetML.ST_CfType)(-1);
                     }
                 }
                 switch (cfType)
                 {
-                    case EntityClassLibrary.SpreadsheetML.ST_CfType.cellValue:
+                    case EntityClassLibrary.SpreadsheetML.ST_CfType.cellIs:
                         cfProgRules[j] = (rule.operatorSpecified)
                                         ?
                                         CreateCellValueRule(rule.@operator, rule)

@@ -103,7 +103,7 @@ internal class PictureFormatDialog : System.Windows.Forms.Form
         // The dialog edits a clone, so the caller's graphic is untouched until OK succeeds.
         graphic = ((GrapeCity.CalcEngine.ICloneable<IGraphic>)source).Clone();
 
-        pictureSize.m_i(graphic);
+        pictureSize.SetGraphic(graphic);
 
         pictureFormat.Initialize(graphic, spread);
 
@@ -130,7 +130,7 @@ internal class PictureFormatDialog : System.Windows.Forms.Form
         if (!pictureFormat.ValidateCrop())
             return;
 
-        bool changed  = this.pictureSize.m_j(ref copy); //Size
+        bool changed  = this.pictureSize.ApplyToGraphic(ref copy); //Size
 
         changed |= pictureFormat.ApplyChanges(ref copy);
 

@@ -1,5 +1,6 @@
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 
 /// <summary>
 /// Creates the grid worksheets that models and sheets use on their own: each Create call makes a

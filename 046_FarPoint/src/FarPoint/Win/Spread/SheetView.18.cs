@@ -1039,7 +1039,7 @@ namespace FarPoint.Win.Spread
                                 this.DrawingContainer.RepositionAllShapes(false);
                             if (rowChanged && this.FrozenTrailingRowCount2 > 0)
                                 this.DrawingContainer.RepositionAllShapes(true);
-                            this.DrawingContainer.Refresh(true);
+                            this.DrawingContainer.RefreshAllShapes(true);
                         }
 
                         if (sender is IGroupSupport)

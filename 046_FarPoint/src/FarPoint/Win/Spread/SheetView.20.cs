@@ -150,7 +150,7 @@ namespace FarPoint.Win.Spread
                     ColumnIndexes.RemoveRange(column, count);
                 }
                 if (groupFooters != null)
-                    groupFooters.OnColumnsRemoved(count);
+                    groupFooters.DeleteColumns(count);
                 if (!(columnAxisModel is WorksheetAxisModel) && columnAxisModel is IMovable)
                 {
                     ((IMovable)columnAxisModel).Remove(column, count);

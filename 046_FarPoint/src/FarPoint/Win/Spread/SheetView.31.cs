@@ -1103,7 +1103,7 @@ namespace FarPoint.Win.Spread
                                 // VerticalGridLine. Row heights are recomputed only for horizontal
                                 // lines, only when the AutoRowHeight legacy flag is clear, and
                                 // only when the default row size is not custom.
-                                if (propertyName[0] == 'H' && (spread.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0 && !this.worksheet.LayoutManager.RowAxis.HasCustomSize(-1))
+                                if (propertyName[0] == 'H' && (spread.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0 && !this.worksheet.Layout.RowAxis.HasCustomSize(-1))
                                 {
                                     this.UpdateAutoRowHeight();
                                     spread.ActiveView.ResetAllLayouts(false);

@@ -228,7 +228,7 @@ namespace FarPoint.Win.Spread
                                             spreadView.UpdateFormulaTextBox(false);
 
                                         if (dataModel is Model.BaseSheetDataModel)
-                                            ((Model.BaseSheetDataModel)dataModel).AttachChangedHandler(OnDataModelChanged);
+                                            ((Model.BaseSheetDataModel)dataModel).AddChangedHandler(OnDataModelChanged);
                                         else
                                             dataModel.Changed += OnDataModelChanged;
                                         styleModel.Changed += OnStyleModelChanged;
@@ -340,7 +340,7 @@ namespace FarPoint.Win.Spread
             // Handlers are reattached before the range notification, so that notification reaches
             // listeners.
             if (dataModel is Model.BaseSheetDataModel)
-                ((Model.BaseSheetDataModel)dataModel).AttachChangedHandler(OnDataModelChanged);
+                ((Model.BaseSheetDataModel)dataModel).AddChangedHandler(OnDataModelChanged);
             else
                 dataModel.Changed += OnDataModelChanged;
             if (errorText != null)
@@ -777,7 +777,7 @@ namespace FarPoint.Win.Spread
                 sort.Orientation = GrapeCity.Spreadsheet.SortOrientation.Columns;
                 SortApplier.ApplySortInfos(sort, sortInfo);
                 if (sort.Count != 0)
-                    newOrder = (int[])sort.Apply(false, true, null);
+                    newOrder = (int[])sort.Apply(false, true);
 
                 // Columns beyond what Apply returned are filled with model indexes counting up
                 // from sortedCount.

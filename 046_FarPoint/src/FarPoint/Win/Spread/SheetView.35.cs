@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread {
                     RaisePropertyChanged ("DefaultStyle");
                 }
             } else {
-                ((GrapeCity.Spreadsheet.Worksheet)worksheet).SetStyleInfo(-1, -1, (GrapeCity.Spreadsheet.Win.BaseStyleInfo)styleInfo);
+                worksheet.SetStyleInfo(-1, -1, (GrapeCity.Spreadsheet.Win.BaseStyleInfo)styleInfo);
             }
         }
 

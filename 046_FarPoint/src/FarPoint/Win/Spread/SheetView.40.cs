@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread
     public bool Save(string fileName, bool dataOnly)
     {
       // Data only maps to DataOnly. Otherwise the sheet is saved with data and style settings.
-      return Save(fileName, dataOnly ? SaveXMLOptions.DataOnly : SaveXMLOptions.DataAndStyleSettings);
+      return Save(fileName, dataOnly ? SaveXMLOptions.DataOnly : SaveXMLOptions.All);
     }
 
     /// <summary>

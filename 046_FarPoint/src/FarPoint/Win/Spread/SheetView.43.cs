@@ -499,25 +499,25 @@ namespace FarPoint.Win.Spread {
                     GroupFooter f = gfs.GetGroupFooter(rrow);
                     var fsi = f.StyleManager.GetColumnStyle(rcol);
                     if (fsi != null) {
-                        var fsf = Worksheet.Workbook.ConvertToStyleFormatFromStyleInfo(fsi);
+                        var fsf = worksheet.SpreadBook.ToStyleFormat(fsi);
                         // The group footer column style is composited over the group's style
                         // format.
                         GrapeCity.Spreadsheet.Styles.Composite(ref cfresult.Format, ref fsf);
                     }
                 }
-                this.worksheet.Workbook.ConvertToStyleInfo(ref cfresult.Format, info);
+                this.worksheet.SpreadBook.ConvertToStyleInfo(ref cfresult.Format, info);
             } else if (!resetRender || isIndex || !(StyleModel is WorksheetStyleModel)) {
                 info = StyleModel.GetCompositeInfo(rrow, rcol, row % StyleModel.AltRowCount, info);
                 cfresult = GrapeCity.Spreadsheet.CfExecutedResult.Empty;
-                cfresult.Format = this.worksheet.Workbook.ToStyleFormat(info);
+                cfresult.Format = this.worksheet.SpreadBook.ToStyleFormat(info);
             } else {
                 bool renderStyle = 
                     ((GrapeCity.Spreadsheet.Workbook)worksheet.Workbook).Styles.GetRenderStyle((GrapeCity.Spreadsheet.Worksheet)worksheet, rrow, rcol, GrapeCity.Spreadsheet.CellRenderOptions.None, out cfresult)
-                    && worksheet.Workbook.IsFlattenStyleMode();
+                    && worksheet.WorkbookImpl.IsFlattenStyleMode();
                 if (renderStyle) {
                     ((GrapeCity.Spreadsheet.Workbook)worksheet.Workbook).Styles.Normalize(ref cfresult);
                 }
-                worksheet.Workbook.ConvertToStyleInfo(ref cfresult.Format, info);
+                worksheet.SpreadBook.ConvertToStyleInfo(ref cfresult.Format, info);
 
                 // When the info has no font but the rendered format does, the font style is kept
                 // in the ECF fields, and the fore color is marked as set only when a font style

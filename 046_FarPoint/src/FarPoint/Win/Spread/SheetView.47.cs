@@ -730,7 +730,7 @@ namespace FarPoint.Win.Spread
             int[] unfilteredRows = rf == null ? null : rf.UnfilteredRows;
             // With the blank-row behavior set, rows above SplitRow and trailing frozen rows are
             // included; otherwise only the scrolling body rows are.
-            bool includeBlankRow = (((GrapeCity.Spreadsheet.Worksheet)autoFilter.Parent).Behaviors & Behaviors.IncludeBlankRowInRange) != 0;
+            bool includeBlankRow = (((GrapeCity.Spreadsheet.Worksheet)autoFilter.Parent).Behaviors & GrapeCity.Spreadsheet.Behaviors.IncludeBlankRowInRange) != 0;
 
             if (!onlyVisibleItems && (behaviorVal & FilterListBehavior.DefaultFilter) == FilterListBehavior.DefaultFilter)
             {

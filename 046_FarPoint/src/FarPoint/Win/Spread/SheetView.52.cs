@@ -437,7 +437,7 @@ namespace FarPoint.Win.Spread
                     if (enumerator.CurrentExpression is GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression paramWrapper)
                     {
 
-                        targetTable.SetTotalsRowExpression(enumerator.ColumnIndex - range.Column, wrapper._expr);
+                        targetTable.SetTotalsRowExpression(enumerator.ColumnIndex - range.Column, wrapper.WrapGCExpression);
                     }
                 }
             }
@@ -450,7 +450,7 @@ namespace FarPoint.Win.Spread
                 GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression cellWrapper = wdm.GetGcExpression(startRow, column) as GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression;
                 if (cellWrapper != null)
                 {
-                    targetTable.SetTotalsRowExpression(column - targetTable.Range.Column, colwrapper._expr);
+                    targetTable.SetTotalsRowExpression(column - targetTable.Range.Column, colwrapper.WrapGCExpression);
                 }
             }
         }

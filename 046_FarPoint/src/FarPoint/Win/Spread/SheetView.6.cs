@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread
         {
             tablesToPaste = new List<TableView>();
             dictTable = new Dictionary<ITableRange, ITableRange>();
-            var layout = Worksheet.LayoutManager;
+            var layout = worksheet.Layout;
             //mark the rows which wills be inserted so RalraNo will update its preferedHeight
             int deltaRow = row - clipboardinfo.BaseRow;
             int deltaCol = column - clipboardinfo.BaseColumn;

@@ -1390,7 +1390,7 @@ namespace FarPoint.Win.Spread
                         // begin earlier but reach past it are not.
                         if (range.Column >= startColumn)
                         {
-                            notifier.m_g(range.Column, range.ColumnCount, true);
+                            notifier.AddRange(range.Column, range.ColumnCount, true);
                         }
                     }
                 }
@@ -1413,7 +1413,7 @@ namespace FarPoint.Win.Spread
                         // Only spans starting at or after startRow are reported, by the same rule.
                         if (range.Row >= startRow)
                         {
-                            notifier.m_g(range.Row, range.RowCount, true);
+                            notifier.AddRange(range.Row, range.RowCount, true);
                         }
                     }
                 }

@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread
             {
                 // The id is looked up by the name held in SheetView.ak, so it goes stale if the
                 // worksheet's built-in styles change and must be refreshed through this call.
-                this.styleId = worksheet.FindBuiltInStyleIdByName(SheetView.DataAreaDefaultName);
+                this.styleId = worksheet.SpreadBook.FindStyleId(SheetView.DataAreaDefaultName);
             }
 
             int IStyleIdHolder.StyleId

@@ -16,5 +16,8 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>The formula of the current cell, or null.</summary>
         Expression CurrentExpression { get; }
+
+        /// <summary>Whether the current cell is part of an array formula.</summary>
+        bool IsArrayFormula { get; }
     }
 }

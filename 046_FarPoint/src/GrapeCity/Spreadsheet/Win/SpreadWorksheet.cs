@@ -433,6 +433,34 @@ namespace GrapeCity.Spreadsheet.Win
             return ActionResult<object>.Succeeded(null);
         }
 
+        /// <summary>Inserts columns before <paramref name="column"/>; the result tells whether it could be done.</summary>
+        internal new ActionResult<object> InsertColumns(int column, int count)
+        {
+            base.InsertColumns(column, count);
+            return ActionResult<object>.Succeeded(null);
+        }
+
+        /// <summary>Inserts rows before <paramref name="row"/>; the result tells whether it could be done.</summary>
+        internal new ActionResult<object> InsertRows(int row, int count)
+        {
+            base.InsertRows(row, count);
+            return ActionResult<object>.Succeeded(null);
+        }
+
+        /// <summary>Removes rows (or, without <paramref name="shift"/>, clears them); the result tells whether it could be done.</summary>
+        internal new ActionResult<object> RemoveRows(int row, int count, bool shift)
+        {
+            base.RemoveRows(row, count, shift);
+            return ActionResult<object>.Succeeded(null);
+        }
+
+        /// <summary>Removes columns (or, without <paramref name="shift"/>, clears them); the result tells whether it could be done.</summary>
+        internal new ActionResult<object> RemoveColumns(int column, int count, bool shift)
+        {
+            base.RemoveColumns(column, count, shift);
+            return ActionResult<object>.Succeeded(null);
+        }
+
         #endregion
 
         #region data and formulas (see WorksheetExtension)

@@ -23,6 +23,7 @@ namespace GrapeCity.Spreadsheet.Win
         private readonly Filter filter;
         private IEnumerator<KeyValuePair<Tuple<int, int>, int>> items;
         private int row = -1, column = -1, row2 = int.MaxValue, column2 = int.MaxValue;
+        private int searchColumn = -1;
 
         public WorksheetStyleEnumerator(Worksheet sheet, Filter filter)
         {
@@ -104,6 +105,42 @@ namespace GrapeCity.Spreadsheet.Win
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// The first row after row in column whose cell has a style of its own; the enumerator is
+        /// left on that place (Current, RowIndex, ColumnIndex). -1 when there is none.
+        /// </summary>
+        public int NextNonEmptyRowInColumn(int column, int row)
+        {
+            searchColumn = column;
+            return NextNonEmptyRowInColumn(row);
+        }
+
+        /// <summary>
+        /// The same in the column of the last <see cref="NextNonEmptyRowInColumn(int, int)"/>.
+        /// </summary>
+        public int NextNonEmptyRowInColumn(int row)
+        {
+            if (sheet == null)
+                return -1;
+            int found = -1, id = SpreadWorkbook.NoStyle;
+            foreach (var item in Places())
+            {
+                int r = item.Key.Item1;
+                if (item.Key.Item2 == searchColumn && r > row && (found == -1 || r < found))
+                {
+                    found = r;
+                    id = item.Value;
+                }
+            }
+            if (found != -1)
+            {
+                RowIndex = found;
+                ColumnIndex = searchColumn;
+                Current = id;
+            }
+            return found;
         }
 
         private IEnumerable<KeyValuePair<Tuple<int, int>, int>> Places()

@@ -379,7 +379,7 @@ namespace FarPoint.Win.Spread.Model
                     // without details simply returns false.
                     if (!string.IsNullOrEmpty(mergeResult.Details))
                     {
-                        ActionExceptions.ThrowException(mergeResult.Details, GrapeCity.Spreadsheet.Win.ActionDataExtensions.GetExceptionType(mergeResult));
+                        ActionExceptions.ThrowException(mergeResult.Details, mergeResult.GetExceptionType());
                     }
                     return false;
                 }

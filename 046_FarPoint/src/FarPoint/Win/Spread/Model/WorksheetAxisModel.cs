@@ -473,7 +473,7 @@ namespace FarPoint.Win.Spread.Model
 					SheetView sheetView = null;
 					if (worksheet is SpreadWorksheet2)
 					{
-						sheetView = ((SpreadWorksheet2)worksheet).View;
+						sheetView = ((SpreadWorksheet2)worksheet).SheetView;
 					}
 					else if (worksheet is AutoTextSettings)
 					{
@@ -626,11 +626,11 @@ namespace FarPoint.Win.Spread.Model
 			{
 				if (orientation == SheetAxisOrientation.Vertical)
 				{
-					return ((SpreadWorksheet2)this.worksheet).View.ColumnCount;
+					return ((SpreadWorksheet2)this.worksheet).SheetView.ColumnCount;
 				}
 				else
 				{
-					return ((SpreadWorksheet2)this.worksheet).View.RowCount;
+					return ((SpreadWorksheet2)this.worksheet).SheetView.RowCount;
 				}
 			}
 		}
@@ -719,11 +719,11 @@ namespace FarPoint.Win.Spread.Model
 		{
 			if (orientation == SheetAxisOrientation.Vertical)
 			{
-				return worksheet.LayoutManager.GetColumnMergePolicy(index);
+				return (MergePolicy)(int)worksheet.LayoutManager.GetColumnMergePolicy(index);
 			}
 			else
 			{
-				return worksheet.LayoutManager.GetRowMergePolicy(index);
+				return (MergePolicy)(int)worksheet.LayoutManager.GetRowMergePolicy(index);
 			}
 		}
 
@@ -1576,7 +1576,7 @@ namespace FarPoint.Win.Spread.Model
 					{
 						worksheetAxisStorage = GetAxisStorage();
 					}
-					worksheetAxisStorage.FillData(startIndex, endIndex, size, visible, resizable, customerSize, mp
+					worksheetAxisStorage.FillData(startIndex, endIndex, size, visible ?? true, resizable ?? true, customerSize ?? false, mp
 						, data);
 					return;
 				}

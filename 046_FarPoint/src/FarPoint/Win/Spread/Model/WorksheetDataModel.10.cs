@@ -930,7 +930,7 @@ namespace FarPoint.Win.Spread.Model
                     GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator rowIndexs = new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator((GrapeCity.Spreadsheet.Worksheet)_worksheet, GrapeCity.Spreadsheet.Win.IncludeContents.None, 0, column_index, rows_count - 1, column_index);
                     while (rowIndexs.MoveNext())
                     {
-                        saveCellFormulas[rowIndexs.rowIndex, column_index] = DefaultSheetDataModel.FormulaEntry.OverrideInstance;
+                        saveCellFormulas[rowIndexs.RowIndex, column_index] = DefaultSheetDataModel.FormulaEntry.OverrideInstance;
                     }
                     if (columns[column_index] == null)
                     {

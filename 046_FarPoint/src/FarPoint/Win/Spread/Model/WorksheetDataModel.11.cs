@@ -465,11 +465,11 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 
         public int ColumnIndex
         {
-            get { return currentEnumerator.columnIndex; }
+            get { return currentEnumerator.ColumnIndex; }
         }
         public int RowIndex
         {
-            get { return currentEnumerator.rowIndex; }
+            get { return currentEnumerator.RowIndex; }
         }
 
         public GrapeCity.CalcEngine.Expression CurrentExpression
@@ -515,17 +515,17 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
         {
             if (dataMoveNext && worksheetMoveNext)
             {
-                if (dataBindingEnumerator.columnIndex > worksheetEnumerator.columnIndex)
+                if (dataBindingEnumerator.ColumnIndex > worksheetEnumerator.ColumnIndex)
                 {
                     currentEnumerator = worksheetEnumerator;
                 }
-                else if (worksheetEnumerator.columnIndex > dataBindingEnumerator.columnIndex)
+                else if (worksheetEnumerator.ColumnIndex > dataBindingEnumerator.ColumnIndex)
                 {
                     currentEnumerator = dataBindingEnumerator;
                 }
                 else
                 {
-                    if (worksheetEnumerator.rowIndex > dataBindingEnumerator.rowIndex)
+                    if (worksheetEnumerator.RowIndex > dataBindingEnumerator.RowIndex)
                     {
                         currentEnumerator = dataBindingEnumerator;
                     }

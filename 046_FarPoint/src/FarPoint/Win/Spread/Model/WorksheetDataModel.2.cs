@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.Model
                             this.CustomNames[j] = null;
                             this.customNameValues[j] = null;
                         }
-                        catch (FarPoint.CalcEngine.InvalidExternalReferenceParseException)
+                        catch (FarPoint.Win.Spread.Model.InvalidExternalReferenceParseException)
                         {
                             this.AddCustomName(this.CustomNames[j], REF_CALC_ERROR_STRING, 0, 0);
                             if (this.customNameComments != null && this.customNameComments.Length == this.CustomNames.Length)
@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread.Model
                             this.CustomNames[j] = null;
                             this.customNameObjects[j] = null;
                         }
-                        catch (FarPoint.CalcEngine.InvalidExternalReferenceParseException)
+                        catch (FarPoint.Win.Spread.Model.InvalidExternalReferenceParseException)
                         {
                             this.AddCustomName(this.CustomNames[j], REF_CALC_ERROR_STRING, 0, 0);
                             if (this.customNameComments != null && this.CustomNames.Length == this.customNameComments.Length)
@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.Model
                 if (source != null)
                 {
 
-                    this.ReferenceStyleSC = source.ReferenceStyle;
+                    this.ReferenceStyleSC = (GrapeCity.Spreadsheet.ReferenceStyle)source.ReferenceStyle;
                     this.AutoCalculationInternal = source.AutoCalculationInternal;
                     if (!string.IsNullOrEmpty(newName))
                         this.Name = newName;

@@ -29,7 +29,7 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// The getter reads the engine's style. The setter only raises OnCustomFunctionsChanged
+        /// The getter reads the engine's style. The setter only raises RaiseReferenceStyleChanged
         /// when the new style differs from the engine's, so assigning the current style does not
         /// notify.
         /// </summary>
@@ -37,16 +37,16 @@ namespace FarPoint.Win.Spread.Model
         {
             get
             {
-                return ReferenceStyleSC;
+                return (ReferenceStyle)ReferenceStyleSC;
             }
             set
             {
-                GrapeCity.Spreadsheet.ReferenceStyle newValue = value;
+                GrapeCity.Spreadsheet.ReferenceStyle newValue = (GrapeCity.Spreadsheet.ReferenceStyle)value;
 
                 if (newValue != _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle)
                 {
                     ReferenceStyleSC = newValue;
-                    OnCustomFunctionsChanged(EventArgs.Empty);
+                    RaiseReferenceStyleChanged();
                 }
             }
         }
@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread.Model
                     // The worksheet's own failure text is preferred over the resource message. The
                     // exception type comes from the result.
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotAddColumns");
-                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, result.GetExceptionType());
                 }
             }
             finally
@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.Model
                 else
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotAddRows");
-                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, result.GetExceptionType());
                 }
             }
             finally
@@ -483,7 +483,7 @@ namespace FarPoint.Win.Spread.Model
                 if (!result.Success)
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotRemoveRows");
-                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, result.GetExceptionType());
                 }
             }
             finally
@@ -525,7 +525,7 @@ namespace FarPoint.Win.Spread.Model
                 if (!result.Success)
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("SheetView.CannotRemoveColumns");
-                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, result.GetExceptionType());
                 }
             }
             finally
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                         if (!string.IsNullOrEmpty(success.Details))
                         {
-                            ActionExceptions.ThrowException(success.Details, ActionDataExtensions.GetExceptionType(success));
+                            ActionExceptions.ThrowException(success.Details, success.GetExceptionType());
                             return false;
                         }
 
@@ -1010,7 +1010,7 @@ namespace FarPoint.Win.Spread.Model
 
                 {
                     string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.CopyAction");
-                    ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                    ActionExceptions.ThrowException(message, result.GetExceptionType());
                 }
                 return;
             }
@@ -1111,7 +1111,7 @@ namespace FarPoint.Win.Spread.Model
 
             {
                 string message = result.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.CopyAction");
-                ActionExceptions.ThrowException(message, ActionDataExtensions.GetExceptionType(result));
+                ActionExceptions.ThrowException(message, result.GetExceptionType());
             }
         }
     }

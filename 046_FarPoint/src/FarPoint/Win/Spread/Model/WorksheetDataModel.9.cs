@@ -504,7 +504,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (!result)
                 {
-                    throw new FarPoint.Win.Spread.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
+                    throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
                 }
                 else if (!ignoredFireChanged)
                 {
@@ -540,7 +540,7 @@ namespace FarPoint.Win.Spread.Model
             formulaEngine.ExitContext();
             if (n == null)
             {
-                throw new FarPoint.Win.Spread.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
+                throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
             }
             else if (!ignoredFireChanged && n != null)
             {
@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (!result)
                 {
-                    throw new FarPoint.Win.Spread.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
+                    throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
                 }
                 else if (!ignoredFireChanged)
                 {
@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread.Model
             ReferenceStyleSC = oldReferenceStyle;
             if (n == null)
             {
-                throw new FarPoint.Win.Spread.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
+                throw new FarPoint.Win.Spread.Model.ParseException(SpreadResources.ResourceStrings2.GetString("Exception.CustomName.CanNotBeCreated"));
             }
             else if (!ignoredFireChanged)
             {

@@ -506,7 +506,7 @@ namespace FarPoint.Win.Spread.Model
 
                 if (!info.GetBoolean("ignoreCreateWorksheet"))
                 {
-                    AttachWorksheet(WorksheetFactory.CreateWorksheet(this.rowCount, this.columnCount, string.IsNullOrEmpty(this.name) ? null : this.name, LegacyBehaviors.All));
+                    AttachWorksheet(WorksheetFactory.CreateWorksheet(this.rowCount, this.columnCount, string.IsNullOrEmpty(this.name) ? null : this.name, FarPoint.Win.Spread.LegacyBehaviors.All));
                 }
             }
             finally

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread.Model
             if (namedStyles != null)
                 this.namedStyles = namedStyles;
             else
-                this.namedStyles = new NamedStyleCollection(worksheet != null ? worksheet.Workbook : null);
+                this.namedStyles = new NamedStyleCollection(worksheet != null ? worksheet.SpreadBook : null);
         }
 
         internal void InitSizes(int rowCount, int columnCount)
@@ -467,7 +467,7 @@ namespace FarPoint.Win.Spread.Model
                 int id = _worksheet.GetDirectStyleId(-1, -1);
                 if (id != int.MinValue)
                 {
-                    if (_worksheet.Workbook.TryGetName(id, out name))
+                    if (_worksheet.SpreadBook.TryGetName(id, out name))
                     {
                         styleWriter.WriteStartElement("DefaultStyle");
                         styleWriter.WriteAttributeString("Name", name);
@@ -877,7 +877,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     if (!ids.ContainsKey(style))
                     {
-                        int id = _worksheet.Workbook.SetStyleInfo(style, 1);
+                        int id = _worksheet.SpreadBook.SetStyleInfo(style, 1);
                         filteredRowStyleIds[row] = id;
                         ids.Add(style, id);
                     }
@@ -1204,7 +1204,7 @@ namespace FarPoint.Win.Spread.Model
                                     if (int.TryParse(name, out number) && number > startStyleIndex)
                                     {
                                         style.SetName("");
-                                        styleIds.Add(name, _worksheet.Workbook.SetStyleInfo(style, 0));
+                                        styleIds.Add(name, _worksheet.SpreadBook.SetStyleInfo(style, 0));
                                     }
                                     else
                                         kept.Add(style);
@@ -1250,7 +1250,7 @@ namespace FarPoint.Win.Spread.Model
                                     if (id != int.MinValue)
                                     {
                                         alternatingStyleIds[row] = id;
-                                        _worksheet.Workbook.IncreaseRefCount(id);
+                                        _worksheet.SpreadBook.IncreaseRefCount(id);
                                     }
                                 }
                                 else
@@ -1629,16 +1629,16 @@ namespace FarPoint.Win.Spread.Model
                     if (value.workbook == null || value.workbook == _worksheet.Workbook)
                     {
                         namedStyles = value;
-                        namedStyles.ReplaceWorkbook(_worksheet.Workbook);
+                        namedStyles.ReplaceWorkbook(_worksheet.SpreadBook);
                     }
                     else
                     {
-                        namedStyles = new NamedStyleCollection(_worksheet.Workbook);
+                        namedStyles = new NamedStyleCollection(_worksheet.SpreadBook);
                         namedStyles.AddRange(value.ToArray());
                     }
                 }
                 else
-                    namedStyles = new NamedStyleCollection(_worksheet.Workbook);
+                    namedStyles = new NamedStyleCollection(_worksheet.SpreadBook);
 
                 _worksheet.ClearCachedSheetStyle(false);
             }
@@ -2350,7 +2350,7 @@ namespace FarPoint.Win.Spread.Model
         internal void SetDirectStyleformat(int row, int column, StyleFormat sf, bool fireCellChanged, bool fireImeChange, int flagStyleChange = -1)
         {
             ValidateIndexes(row, column);
-            _worksheet.SetStyleFormat(row, column, sf);
+            _worksheet.SetStyleFormat(row < 0 ? 0 : row, column < 0 ? 0 : column, row < 0 ? _worksheet.RowCount : 1, column < 0 ? _worksheet.ColumnCount : 1, sf);
 
             if (fireCellChanged)
                 FireChanged(row, column, 1, 1, flagStyleChange);
@@ -3501,7 +3501,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 int id = GetAlternatingRowStyleId(row);
                 string name;
-                if (_worksheet.Workbook.TryGetName(id, out name))
+                if (_worksheet.SpreadBook.TryGetName(id, out name))
                     style = name;
                 else
                     style = _worksheet.GetStyleInfo(id, false);
@@ -3545,12 +3545,12 @@ namespace FarPoint.Win.Spread.Model
                 if (isStyleInfo)
                 {
                     int oldId = alternatingStyleIds[row];
-                    alternatingStyleIds[row] = _worksheet.Workbook.SetStyleInfo(styleInfo, 1);
+                    alternatingStyleIds[row] = _worksheet.SpreadBook.SetStyleInfo(styleInfo, 1);
                     if (oldId != int.MinValue)
-                        _worksheet.Workbook.RemoveStyle(oldId);
+                        _worksheet.SpreadBook.RemoveStyle(oldId);
                 }
                 else
-                    alternatingStyleIds[row] = _worksheet.Workbook.SetWorksheetStyleName(styleName);
+                    alternatingStyleIds[row] = _worksheet.SpreadBook.FindStyleId(styleName);
             }
         }
 
@@ -3571,13 +3571,13 @@ namespace FarPoint.Win.Spread.Model
 
         internal int LastNonEmptyStyleColumn()
         {
-            int row;
+            bool row;
             return _worksheet.LastNonEmptyStyleColumn(out row);
         }
 
         internal int FirstNonEmptyStyleColumn()
         {
-            int row;
+            bool row;
             return _worksheet.FirstNonEmptyStyleColumn(out row);
         }
 
@@ -3724,7 +3724,7 @@ namespace FarPoint.Win.Spread.Model
 
             if (cloneNameStyle)
             {
-                namedStyles = new NamedStyleCollection(_worksheet.Workbook);
+                namedStyles = new NamedStyleCollection(_worksheet.SpreadBook);
                 namedStyles.AddRange(source.namedStyles.ToArray());
             }
 
@@ -3870,7 +3870,7 @@ namespace FarPoint.Win.Spread.Model
 
                 // AltRow styles might have style names set as style id. 
                 // Avoid returning such style Ids
-                if (id != int.MinValue && _worksheet.Workbook.TryGetName(id, out name))
+                if (id != int.MinValue && _worksheet.SpreadBook.TryGetName(id, out name))
                 {
                     int retId = _worksheet.FindStyleIdByName(name);
                     if (retId != int.MinValue)
@@ -3881,6 +3881,15 @@ namespace FarPoint.Win.Spread.Model
             }
 
             return int.MinValue;
+        }
+
+        /// <summary>
+        /// Raises Changed for the block as updated cells, telling which style properties changed
+        /// (-1: any of them).
+        /// </summary>
+        protected void FireChanged(int row, int column, int rowCount, int columnCount, int changedStyleInfo)
+        {
+            OnChanged(new SheetStyleModelEventArgs(row, column, rowCount, columnCount, SheetStyleModelEventType.CellsUpdated, changedStyleInfo));
         }
 
         internal void FireChangedEvent(int row, int column, bool fireCellChanged, bool fireImeChange, int flagStyleChange = -1, int rowCount = 1, int columnCount = 1)
@@ -3905,7 +3914,7 @@ namespace FarPoint.Win.Spread.Model
         internal int GetStyleId(int styleId)
         {
             string name;
-            if (styleId != int.MinValue && _worksheet.Workbook.TryGetName(styleId, out name))
+            if (styleId != int.MinValue && _worksheet.SpreadBook.TryGetName(styleId, out name))
             {
                 return _worksheet.FindStyleIdByName(name);
             }
@@ -3940,7 +3949,7 @@ namespace FarPoint.Win.Spread.Model
             if (namedStyles != null && namedStyles != spreadNamedStyles)
             {
 				_worksheet.FreeStyleId();
-                namedStyles.RemapStyleIds(_worksheet.Workbook, mapStyleIds);
+                namedStyles.RemapStyleIds(_worksheet.SpreadBook, mapStyleIds);
 				_worksheet.UpdateParentStyleId();
             }
 
@@ -3951,7 +3960,7 @@ namespace FarPoint.Win.Spread.Model
                     alternatingStyleIds[i] = mapStyleIds[alternatingStyleIds[i]];
 
                     // Force new worksheet to hold a reference to this styleId.
-                    _worksheet.Workbook.IncreaseRefCount(alternatingStyleIds[i]);
+                    _worksheet.SpreadBook.IncreaseRefCount(alternatingStyleIds[i]);
                 }
             }
 
@@ -3964,7 +3973,7 @@ namespace FarPoint.Win.Spread.Model
                     filteredRowStyleIds[temp] = oldId = mapStyleIds[oldId];
 
                     // Force new worksheet to hold a reference to this styleId.
-                    _worksheet.Workbook.IncreaseRefCount(oldId);
+                    _worksheet.SpreadBook.IncreaseRefCount(oldId);
                 }
 
                 temp = filteredRowStyleIds.NextNonNullIndexOf(temp);
@@ -3984,7 +3993,7 @@ namespace FarPoint.Win.Spread.Model
                 if (null == destInfo)
                     destInfo = new StyleInfo();
 
-                _worksheet.Workbook.ConvertToStyleInfo(ref style, destInfo);
+                _worksheet.SpreadBook.ConvertToStyleInfo(ref style, destInfo);
 
                 return destInfo;
             }
@@ -4014,7 +4023,7 @@ namespace FarPoint.Win.Spread.Model
             if (null == destInfo)
                 destInfo = new StyleInfo();
 
-            _worksheet.Workbook.ConvertToStyleInfo(ref style, destInfo);
+            _worksheet.SpreadBook.ConvertToStyleInfo(ref style, destInfo);
 
             return destInfo;
         }

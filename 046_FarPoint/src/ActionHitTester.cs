@@ -29,7 +29,7 @@ internal abstract class ViewInteractionBase
             // Likewise, -1 covers the frozen column pane only when columns are frozen.
             for (int j = frozenColCount > 0 ? -1 : 0, colPaneCount = vport.ColumnPaneCount; j <= colPaneCount; j++)
             {
-                ShapeEditor pane = view.Owner.ShapeEditor;
+                ShapeEditor pane = view.Owner.AnnotationHandler;
                 double left = pane.GetViewportLeft(view, j);
                 double top = pane.GetViewportTop(view, i);
                 double paneWidth = pane.GetViewportWidth(view, j);
@@ -58,7 +58,7 @@ internal abstract class ViewInteractionBase
                     ShapeEditingData data = drawing.ShapeEditingData;
                     // Anchor coordinates of the edited shape are refreshed per pane before the
                     // repaint, so it is drawn at its current position.
-                    view.Owner.ShapeEditor.UpdateVisibleAnchorCoordinates(view, i, j, worksheet, data.Shape);
+                    view.Owner.AnnotationHandler.UpdateVisibleAnchorCoordinates(view, i, j, worksheet, data.Shape);
                 }
                 var rect = new Rectangle(0, 0, paneWidth, paneHeight);
                 if (rect.IntersectsWith(checkRect))
@@ -66,7 +66,7 @@ internal abstract class ViewInteractionBase
                     // Moves the rectangle back from pane-local to control coordinates before the
                     // repaint calls.
                     checkRect.Offset(left, top);
-                    view.Owner.DoOnMouseMove(checkRect, false);
+                    view.Owner.Invalidate(checkRect, false);
                     view.InvalidateSelectionBorder(checkRect);
                 }
             }
@@ -210,7 +210,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
         {
             // While the sheet is in edit mode without a cell editor (such as shape text editing),
             // the press is consumed without opening the list.
-            if (view.Owner.IsEditMode && view.EditingControl == null)
+            if (view.Owner.EditMode && view.EditingControl == null)
                 return true;
 
             // A disabled drop-down clears the hit area in the base handler; the press is consumed
@@ -251,7 +251,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
             // The viewport layout is refreshed before converting the hit rectangle so pane offsets
             // match the current scroll position.
             view.GetViewportLayout(true);
-            Rectangle convertedRect = view.ToViewportRectangle(view.Owner.ShapeEditor.ActiveRow, view.Owner.ShapeEditor.ActiveColumn, hitRect);
+            Rectangle convertedRect = view.ToViewportRectangle(view.Owner.AnnotationHandler.ActiveRow, view.Owner.AnnotationHandler.ActiveColumn, hitRect);
             System.Drawing.Rectangle displayRect = Screen.GetWorkingArea(view.Owner);
             System.Drawing.Point anchor = view.Owner.PointToScreen(new System.Drawing.Point((int)Math.Round(convertedRect.Location.X), (int)Math.Round(convertedRect.Location.Y)));
             double availableHeight = displayRect.Height - anchor.Y - convertedRect.Height;

@@ -140,7 +140,7 @@ namespace FarPoint.Win.Spread.Chart
                 // A typed name that matches an existing sheet turns the new-sheet choice into a
                 // move onto that sheet, so useNewSheet stays false and the sheet is asked for by
                 // name and index.
-                if (spread.Sheets.Contains(sheetName))
+                if (spread.Sheets.Find(sheetName) != null)
                 {
                     SheetView sheet = spread.Sheets[sheetName];
                     if (chart.SheetView == sheet)
@@ -174,7 +174,7 @@ namespace FarPoint.Win.Spread.Chart
                     // rejected here with the exception's own message before anything is moved.
                     try
                     {
-                        spread.EnsureStructureEditable();
+                        spread.CheckProtectedStructure();
                     }
                     catch (System.Exception ex)
                     {
@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread.Chart
                     targetSheetName, useNewSheet));
             }
             else
-                spread.ActiveView.ExecuteUndoAction(new SpreadChartUndoAction(chart,
+                spread.UndoManager.PerformUndoAction(new SpreadChartUndoAction(chart,
                     targetSheetName, targetSheetIndex, useNewSheet));
             // The dialog closes with OK only after the command or undo action has been run; every
             // rejection above returns early and leaves it open.

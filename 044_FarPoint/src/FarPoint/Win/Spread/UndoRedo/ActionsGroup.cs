@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 					GroupingEventArgs gEventArgs = new GroupingEventArgs(values);
 					// spreadView is dereferenced without a null check here. This branch assumes
 					// the sender is a SpreadView.
-					spreadView.Owner.OnGrouping(gEventArgs);
+					spreadView.Owner.RaiseGrouping(gEventArgs);
 
 					if (!gEventArgs.Cancel)
 					{
@@ -326,7 +326,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 						{
 							sheetView.DataModel = this.prevDataModel;
 							data.Dispose();
-							spreadView.Owner.OnUngrouped();
+							spreadView.Owner.RaiseUngrouped();
 						}
 						retValue = true;
 					}
@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							GroupingEventArgs gEventArgs = new GroupingEventArgs(infos);
 							if (spreadView != null)
 							{
-								spreadView.Owner.OnGrouping(gEventArgs);
+								spreadView.Owner.RaiseGrouping(gEventArgs);
 							}
 							if (!gEventArgs.Cancel)
 							{
@@ -453,7 +453,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 								if(n > 1)
 								{
 									GroupingEventArgs gEventArgs = new GroupingEventArgs(values);
-									spreadView.Owner.OnGrouping(gEventArgs);
+									spreadView.Owner.RaiseGrouping(gEventArgs);
 									if (!gEventArgs.Cancel)
 									{
 										data.Group(values, gEventArgs.GroupComparer);
@@ -571,7 +571,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 										// rows and columns under them have changed.
 										spreadView.UpdateNotesInRange(0, 0, sheetView.RowCount, sheetView.ColumnCount);
 									}
-									spreadView.Owner.OnUngrouped();
+									spreadView.Owner.RaiseUngrouped();
 								}
 								retValue = true;
 
@@ -626,7 +626,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							SortInfo[] values = valueList.ToArray(typeof(SortInfo)) as SortInfo[];
 
 							GroupingEventArgs gEventArgs = new GroupingEventArgs(values);
-							spreadView.Owner.OnGrouping(gEventArgs);
+							spreadView.Owner.RaiseGrouping(gEventArgs);
 							if (!gEventArgs.Cancel)
 							{
 								data.Group(values, gEventArgs.GroupComparer);
@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							GroupingEventArgs gEventArgs = new GroupingEventArgs(values);
 							if (spreadView != null)
 							{
-								spreadView.Owner.OnGrouping(gEventArgs);
+								spreadView.Owner.RaiseGrouping(gEventArgs);
 							}
 							if (!gEventArgs.Cancel)
 							{
@@ -741,7 +741,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							if (spreadView != null)
 							{
 								// This message appears when GroupMaximumLevel has been reached.
-								spreadView.Owner.DisplayErrorMessage(spreadView, false, default(EditError), -1, this.column, "You can only group " + rowLevel.ToString() + " columns.", null, false);
+								spreadView.Owner.RaiseErrorWithDefaults(spreadView, false, default(EditError), -1, this.column, "You can only group " + rowLevel.ToString() + " columns.", null, false);
 							}
 						}
 					}

@@ -571,7 +571,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 					{
 						// Owner.Zoom receives the current and the wanted factor, and its result is
 						// what is stored. Without a view, the saved factor is set directly.
-						this.sheetView.ZoomFactor = view.Owner.Zoom(this.zoomFactor, this.prevZoomFactor);
+						this.sheetView.ZoomFactor = view.Owner.RaiseUserZooming(this.zoomFactor, this.prevZoomFactor);
 					}
 					else
 					{
@@ -599,7 +599,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 			{
 				if (view != null)
 				{
-					this.sheetView.ZoomFactor = view.Owner.Zoom(this.prevZoomFactor, this.zoomFactor);
+					this.sheetView.ZoomFactor = view.Owner.RaiseUserZooming(this.prevZoomFactor, this.zoomFactor);
 				}
 				else
 				{

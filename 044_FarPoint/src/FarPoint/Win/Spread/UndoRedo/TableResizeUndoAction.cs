@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             // A failure is reported through the owner and the undo returns false;
                             // the finally block still clears the saved sort, filter and
                             // dependencies.
-                            SV.Owner.m_kv(SV, false, 0, currentTable.DataRange.Row, currentTable.DataRange.Column, "table resizing failed", ex, false);
+                            SV.Owner.RaiseErrorWithDefaults(SV, false, default(EditError), currentTable.DataRange.Row, currentTable.DataRange.Column, "table resizing failed", ex, false);
                             return false;
                         }
                         finally

@@ -76,9 +76,9 @@ namespace FarPoint.Win.Spread.Design
             set
             {
                 // The change goes through the property descriptor so that the designer records it.
-                // Refresh(true) then redraws the chart in the new view.
+                // InvalidateChart(true) then reads the data again and redraws the chart in the new view.
                 ChangeProperty("ViewType", value);
-                chart.Refresh(true);
+                chart.InvalidateChart(true);
             }
         }
 

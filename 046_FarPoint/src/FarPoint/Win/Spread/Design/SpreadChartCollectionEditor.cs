@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread.Design
             cforms.EditValue = sheetView.Charts;
 
             originalInstances = new List<FarPoint.Win.Spread.Chart.SpreadChart>();
-            originalInstances.AddRange(sheetView.Charts);
+            originalInstances.AddRange(sheetView.Charts.Cast<FarPoint.Win.Spread.Chart.SpreadChart>());
 
             // Existing sheet shapes get the name check only while the form is open;
             // DetachElementWindowlessNameChanging removes it on close.

@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 // Chart sheets take their fit factor from the chart viewport, not from a cell
                 // range, so the out indexes stay -1.
-                double zoom = CellSizeCalculator.GetZoomFitZoomFactor((Worksheet)ws, 
+                double zoom = global::ShapeResolver.PaperZoomFactor((Worksheet)ws, 
                                                               spread.AnnotationHandler.GetViewportWidth(rootWorkbook, 0), 
                                                               spread.AnnotationHandler.GetViewportHeight(rootWorkbook, 0));
                 // The factor is turned into a whole percentage, with halves rounded away from

@@ -118,7 +118,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
             //default the anchorPoint to the upper-left corner.
             anchorPointField = new Point(Rectangle.X, Rectangle.Y);
             //set drawing properties
-            TextOrientation = TextOrientation.Simple;
+            TextOrientation = TextOrientation.TextHorizontal;
             AlignText = TextAlign.TopLeft;
             AlignHorz = HorizontalAlignment.Left;
             AlignVert = VerticalAlignment.Top;

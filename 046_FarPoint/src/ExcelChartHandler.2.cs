@@ -8,6 +8,7 @@ using FarPoint.Excel;
 using Line = FarPoint.Win.Chart.Line;
 using Series = FarPoint.Win.Chart.Series;
 using AxisLocation = FarPoint.Win.Chart.AxisLocation;
+using Fill = FarPoint.Win.Chart.Fill;
 
 internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using FarPoint.Win.Chart;
 using FarPoint.Excel;
 using Line = FarPoint.Win.Chart.Line;
+using Fill = FarPoint.Win.Chart.Fill;
 
 /// <summary>
 /// The imported side of the chart conversions: the fills and borders the Excel reader hands over

@@ -220,30 +220,30 @@ internal partial class FormulaParser
         functionSignatures = new Hashtable();
         functionSignatures.Add("SUMIF", new ArgumentKind[3]
         {
-            ArgumentKind.Value,
+            ArgumentKind.Default,
             ArgumentKind.Reference,
-            ArgumentKind.Value
+            ArgumentKind.Default
         });
         functionSignatures.Add("MIRR", new ArgumentKind[3]
         {
-            ArgumentKind.Value,
+            ArgumentKind.Default,
             ArgumentKind.Reference,
             ArgumentKind.Reference
         });
         functionSignatures.Add("NPV", new ArgumentKind[2]
         {
             ArgumentKind.Reference,
-            ArgumentKind.Value
+            ArgumentKind.Default
         });
         functionSignatures.Add("XNPV", new ArgumentKind[3]
         {
             ArgumentKind.Reference,
-            ArgumentKind.Value,
-            ArgumentKind.Value
+            ArgumentKind.Default,
+            ArgumentKind.Default
         });
         functionSignatures.Add("INDEX", new ArgumentKind[3]
         {
-            ArgumentKind.Value,
+            ArgumentKind.Default,
             ArgumentKind.Reference,
             ArgumentKind.Reference
         });

@@ -106,7 +106,7 @@ internal class FileLinkPickerControl : UserControl
 
         // FindForm returns null before the control is placed on a HyperlinkForm, so InitData must
         // run only once it is attached.
-        string[] fileHistory = hyperlinkForm.Spread.GetRecentItemList(RecentItemType.Files);
+        string[] fileHistory = hyperlinkForm.Spread.GetRecentItems(RecentItemType.Files);
         this._fileListView.Items.Clear();
         if (fileHistory != null)
         {
@@ -118,7 +118,7 @@ internal class FileLinkPickerControl : UserControl
 
         // The recent addresses are bound first, then the initial text is applied. Binding a data
         // source can replace the combo box text.
-        this._cmbAddress.DataSource = hyperlinkForm.Spread.GetRecentItemList(RecentItemType.Addresses);
+        this._cmbAddress.DataSource = hyperlinkForm.Spread.GetRecentItems(RecentItemType.Addresses);
         // This raises CmbAddress_TextChanged, which overwrites both stored strings with the
         // address and updates the dialog's OK button and display text.
         this._cmbAddress.Text = initAddressStr;

@@ -268,7 +268,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         // disabled; the finally block restores both settings even if an error occurs.
         workbook.WorkbookSet.CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.A1;
         var oldfeature = calc.CalcFeatures;
-        calc.CalcFeatures = oldfeature & ~GrapeCity.Spreadsheet.CalcFeatures.Metadata;
+        calc.CalcFeatures = oldfeature & ~GrapeCity.CalcEngine.CalcFeatures.Metadata;
         try
         {
             var IsDocumentCacheing = IsDocumentCaching();
@@ -373,7 +373,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         {
                             // The palette lookup subtracts 8 from the grid color index before
                             // reading the palette entry.
-                            int colorInt = ((GrapeCity.Spreadsheet.IWorkbook)worksheet.Workbook).Colors[color - 8];
+                            int colorInt = ((GrapeCity.Spreadsheet.IWorkbook)worksheet.Workbook).Colors[color - 8].ToArgb();
                             Reader.ExcelSetRowColGridColor((short)index1, System.Drawing.Color.FromArgb(colorInt));
                         }
                     }
@@ -1074,7 +1074,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         bool invoke = spread != null && spread.InvokeRequired;
         if (invoke)
         {
-            spread.Invoke(new Action(() =>
+            spread.Invoke(new System.Action(() =>
             {
                 spread.BeginUpdate2();
                 spread.SuspendLayout();
@@ -1307,7 +1307,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
             base.FinalizeImporting();
             if (invoke)
             {
-                spread.Invoke(new Action(() =>
+                spread.Invoke(new System.Action(() =>
                 {
                     spread.ResumeLayout();
                     spread.EndUpdate2();
@@ -1356,9 +1356,9 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         // book; otherwise it uses the view's own sheet. A sheet-level name takes precedence over a
         // workbook-level one.
         GrapeCity.Spreadsheet.Worksheet sheets = sheetIndex == -1 ? shsetView.Worksheet : (GrapeCity.Spreadsheet.Worksheet)workbook.Sheets[0];
-        var aname = workbook.Names["Print_Area", (GrapeCity.Spreadsheet.IWorksheet)sheets];
+        var aname = workbook.Names["Print_Area", sheets];
         if (aname == null)
-            aname = workbook.Names["Print_Area", (GrapeCity.Spreadsheet.IWorksheet)null];
+            aname = workbook.Names["Print_Area", (GrapeCity.Spreadsheet.Worksheet)null];
         var date = aname as GrapeCity.Spreadsheet.DefinedName;
 
         if (date != null && ExpressionUtils.IsPrintAreaRef(date))
@@ -1543,7 +1543,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                     throw new ExcelException("The specified Spread sheet index: "
                         + this.excelOpenSetting.SheetIndex.ToString(System.Globalization.CultureInfo.InvariantCulture)
                         + " is not between 0 and " + (sheetCount - 1).ToString(System.Globalization.CultureInfo.InvariantCulture),
-                        ExcelExceptionCode.ImportInvalidSpreadSheetIndex);
+                        ExcelExceptionCode.SpreadSheetIndexNotValid);
                 }
             }
             else if (this.excelOpenSetting.SheetName != null
@@ -1567,7 +1567,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 {
                     throw new ExcelException("The specified Spread sheet name: "
                         + this.excelOpenSetting.SheetName
-                                                            + " is not valid.", ExcelExceptionCode.ImportInvalidSpreadSheetName);
+                                                            + " is not valid.", ExcelExceptionCode.SpreadSheetNameNotValid);
                 }
             }
             if (this.excelOpenSetting.SheetIndex != -1 ||
@@ -1579,7 +1579,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 {
                     throw new ExcelException("The specified Excel sheet index: "
                         + this.excelOpenSetting.FileVersion.ToString(System.Globalization.CultureInfo.InvariantCulture)
-                        + " is invalid.", ExcelExceptionCode.ImportInvalidExcelSheetIndex);
+                        + " is invalid.", ExcelExceptionCode.ExcelSheetIndexNotValid);
                 }
                 else
                 {
@@ -1599,7 +1599,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                                 throw new ExcelException("The specified Excel sheet index: "
                                     + this.excelOpenSetting.FileVersion.ToString(System.Globalization.CultureInfo.InvariantCulture)
                                     + " is not between 0 and " + (bookviewsCountOnExcel - 1).ToString(System.Globalization.CultureInfo.InvariantCulture),
-                                    ExcelExceptionCode.ImportInvalidExcelSheetIndex);
+                                    ExcelExceptionCode.ExcelSheetIndexNotValid);
                             }
                         }
                         else if (this.excelOpenSetting.SourcePath != null && this.excelOpenSetting.SourcePath.Length > 0)
@@ -1619,7 +1619,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                             {
                                 throw new ExcelException("The specified Excel sheet name: "
                                     + this.excelOpenSetting.SourcePath
-                                    + " is not valid.", ExcelExceptionCode.ImportInvalidExcelSheetName);
+                                    + " is not valid.", ExcelExceptionCode.ExcelSheetNameNotValid);
                             }
                         }
                     }

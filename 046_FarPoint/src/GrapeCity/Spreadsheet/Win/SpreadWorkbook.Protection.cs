@@ -51,6 +51,29 @@ namespace GrapeCity.Spreadsheet.Win
             Unprotect(ProtectionPassword);
         }
 
+        /// <summary>The protection of the workbook (locks, password and hashed legacy password), to be put back with <see cref="RestoreProtection"/>.</summary>
+        internal object BackUpProtection()
+        {
+            return Tuple.Create(Locks, ProtectionPassword, legacyPassword);
+        }
+
+        /// <summary>Lifts the protection for a change it would block (the passwords are kept in the backup).</summary>
+        internal void ClearProtection()
+        {
+            Unprotect(ProtectionPassword);
+        }
+
+        /// <summary>Puts back the protection a <see cref="BackUpProtection"/> took.</summary>
+        internal void RestoreProtection(object backup)
+        {
+            var protection = backup as Tuple<WorkbookLocks, string, byte[]>;
+            if (protection == null)
+                return;
+            legacyPassword = protection.Item3;
+            if (protection.Item1 != WorkbookLocks.None)
+                Protect(protection.Item1, protection.Item2);
+        }
+
         #endregion
 
         #region tabs and window

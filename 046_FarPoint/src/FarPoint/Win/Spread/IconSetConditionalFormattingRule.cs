@@ -755,13 +755,13 @@ namespace FarPoint.Win.Spread
                 switch (iconSet.cfvo.Length)
                 {
                     case 3:
-                        iconSet.iconSet = ST_IconSetType.threeArrows;
+                        iconSet.iconSet = ST_IconSetType.Item3Arrows;
                         break;
                     case 5:
-                        iconSet.iconSet = ST_IconSetType.fiveArrows;
+                        iconSet.iconSet = ST_IconSetType.Item5Arrows;
                         break;
                     default:
-                        iconSet.iconSet = ST_IconSetType.fourArrows;
+                        iconSet.iconSet = ST_IconSetType.Item4Arrows;
                         break;
                 }
             }
@@ -774,28 +774,28 @@ namespace FarPoint.Win.Spread
         {
             switch (iconSetStyle)
             {
-                case ConditionalFormattingIconSetStyle.ThreeColoredArrows: return ST_IconSetType.threeArrows;
-                case ConditionalFormattingIconSetStyle.ThreeGrayArrows: return ST_IconSetType.threeArrowsGray;
-                case ConditionalFormattingIconSetStyle.ThreeFlags: return ST_IconSetType.threeFlags;
-                case ConditionalFormattingIconSetStyle.ThreeUnrimmedTrafficLights: return ST_IconSetType.threeTrafficLights1;
-                case ConditionalFormattingIconSetStyle.ThreeRimmedTrafficLights: return ST_IconSetType.threeTrafficLights2;
-                case ConditionalFormattingIconSetStyle.ThreeSigns: return ST_IconSetType.threeSigns;
-                case ConditionalFormattingIconSetStyle.ThreeCircledSymbols: return ST_IconSetType.threeSymbols;
-                case ConditionalFormattingIconSetStyle.ThreeUnCircledSymbols: return ST_IconSetType.threeSymbols2;
-                case ConditionalFormattingIconSetStyle.ThreeStars:return ST_IconSetType.threeStars;
-                case ConditionalFormattingIconSetStyle.ThreeTriangles: return ST_IconSetType.threeTriangles;
-                case ConditionalFormattingIconSetStyle.FourColoredArrows: return ST_IconSetType.fourArrows;
-                case ConditionalFormattingIconSetStyle.FourGrayArrows:  return ST_IconSetType.fourArrowsGray;
-                case ConditionalFormattingIconSetStyle.RedToBlack: return ST_IconSetType.fourRedToBlack;
-                case ConditionalFormattingIconSetStyle.FourRatings: return ST_IconSetType.fourRating;
-                case ConditionalFormattingIconSetStyle.FourTrafficLights: return ST_IconSetType.fourTrafficLights;
-                case ConditionalFormattingIconSetStyle.FiveColoredArrows:return ST_IconSetType.fiveArrows;
-                case ConditionalFormattingIconSetStyle.FiveGrayArrows:   return ST_IconSetType.fiveArrowsGray;
-                case ConditionalFormattingIconSetStyle.FiveRatings: return ST_IconSetType.fiveRating;
-                case ConditionalFormattingIconSetStyle.FiveQuarters:return ST_IconSetType.fiveQuarters;
-                case ConditionalFormattingIconSetStyle.FiveBoxes:return ST_IconSetType.fiveBoxes;
+                case ConditionalFormattingIconSetStyle.ThreeColoredArrows: return ST_IconSetType.Item3Arrows;
+                case ConditionalFormattingIconSetStyle.ThreeGrayArrows: return ST_IconSetType.Item3ArrowsGray;
+                case ConditionalFormattingIconSetStyle.ThreeFlags: return ST_IconSetType.Item3Flags;
+                case ConditionalFormattingIconSetStyle.ThreeUnrimmedTrafficLights: return ST_IconSetType.Item3TrafficLights1;
+                case ConditionalFormattingIconSetStyle.ThreeRimmedTrafficLights: return ST_IconSetType.Item3TrafficLights2;
+                case ConditionalFormattingIconSetStyle.ThreeSigns: return ST_IconSetType.Item3Signs;
+                case ConditionalFormattingIconSetStyle.ThreeCircledSymbols: return ST_IconSetType.Item3Symbols;
+                case ConditionalFormattingIconSetStyle.ThreeUnCircledSymbols: return ST_IconSetType.Item3Symbols2;
+                case ConditionalFormattingIconSetStyle.ThreeStars:return ST_IconSetType.Item3Stars;
+                case ConditionalFormattingIconSetStyle.ThreeTriangles: return ST_IconSetType.Item3Triangles;
+                case ConditionalFormattingIconSetStyle.FourColoredArrows: return ST_IconSetType.Item4Arrows;
+                case ConditionalFormattingIconSetStyle.FourGrayArrows:  return ST_IconSetType.Item4ArrowsGray;
+                case ConditionalFormattingIconSetStyle.RedToBlack: return ST_IconSetType.Item4RedToBlack;
+                case ConditionalFormattingIconSetStyle.FourRatings: return ST_IconSetType.Item4Rating;
+                case ConditionalFormattingIconSetStyle.FourTrafficLights: return ST_IconSetType.Item4TrafficLights;
+                case ConditionalFormattingIconSetStyle.FiveColoredArrows:return ST_IconSetType.Item5Arrows;
+                case ConditionalFormattingIconSetStyle.FiveGrayArrows:   return ST_IconSetType.Item5ArrowsGray;
+                case ConditionalFormattingIconSetStyle.FiveRatings: return ST_IconSetType.Item5Rating;
+                case ConditionalFormattingIconSetStyle.FiveQuarters:return ST_IconSetType.Item5Quarters;
+                case ConditionalFormattingIconSetStyle.FiveBoxes:return ST_IconSetType.Item5Boxes;
                 // Styles without a matching entry, including Custom, map to noIcons.
-                default: return ST_IconSetType.noIcons;
+                default: return ST_IconSetType.NoIcons;
             }
         }
         #endregion

@@ -14,7 +14,6 @@ using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.CellType;
-using Engine = FarPoint.CalcEngine.CalcEngine;
 
 namespace FarPoint.Win.Spread
 {

@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
 
             // Works on a copy, so the caller's array is never modified while the cycles are
             // followed.
-            int[] pending = GrapeCity.Spreadsheet.Win.ArrayHelperUtils.Clone<int>(order, 0, order.Length);
+            int[] pending = global::ArrayHelperUtils.Clone<int>(order, 0, order.Length);
             bool wholeColumns = false;
             bool wholeRows = false;
             // A row of -1 means whole columns, so column-level styles are swapped too and the

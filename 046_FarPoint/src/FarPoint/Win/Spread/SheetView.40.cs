@@ -949,7 +949,7 @@ namespace FarPoint.Win.Spread
         GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         LoadFormulas(false);
         LoadValidationsAfterImport();
-        if (conditionalFormattingModel is global::SheetConditionalFormattingModel sheetConditionalFormattingModel)
+        if (conditionalFormattingModel is SheetConditionalFormattingModel sheetConditionalFormattingModel)
         {
           sheetConditionalFormattingModel.AttachView(this, true, false);
         }

@@ -3074,7 +3074,7 @@ namespace FarPoint.Win.Spread
                                         // it does not take over the identity of the removed
                                         // format.
                                         newCf.IgnoreRuntimeID = true;
-                                        (conditionalFormattingModel as global::SheetConditionalFormattingModel).AddFormatting(false, newCf, true);
+                                        (conditionalFormattingModel as SheetConditionalFormattingModel).AddFormatting(false, newCf, true);
                                         newCf.IgnoreRuntimeID = false;
                                     }
                                 }
@@ -3189,7 +3189,7 @@ namespace FarPoint.Win.Spread
                                                         }
                                                     }
                                                 }
-                                                (conditionalFormattingModel as global::SheetConditionalFormattingModel).AddFormatting(false, newCf, true);
+                                                (conditionalFormattingModel as SheetConditionalFormattingModel).AddFormatting(false, newCf, true);
                                             }
                                         }
                                     }

@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
                         useTableStyle = isHeaderOrTotal;
                         if (isHeaderOrTotal)
                         {
-                            CellPainter.SetCellType(ref format, Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle));
+                            CellPainter.SetCellType(ref format, TableUtils.ConvertToTextCellType(cellType, useTableStyle));
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
                         useTableStyle = isHeaderOrTotal;
                         if (isHeaderOrTotal)
                         {
-                            info.CellType = Win.Spread.CellType.TableUtils.ConvertToTextCellType(cellType, useTableStyle);
+                            info.CellType = TableUtils.ConvertToTextCellType(cellType, useTableStyle);
                         }
                     }
                 }

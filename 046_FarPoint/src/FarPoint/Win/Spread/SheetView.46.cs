@@ -17,7 +17,6 @@ namespace FarPoint.Win.Spread {
     using System.Runtime.Serialization;
     using System.Security.Permissions;
     using FarPoint.Win.Spread.CellType;
-    using global::Spread;
     using FarPoint.CalcEngine;
     using GrapeCity.CalcEngine;
     using GrapeCity.Spreadsheet.Data;

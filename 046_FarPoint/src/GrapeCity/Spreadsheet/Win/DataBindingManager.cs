@@ -231,6 +231,18 @@ internal class DataBindingManager : DataManager
         columnInfos[column] = new ColumnInfo(columnName, type, index);
     }
 
+    /// <summary>Binds a model column to the source column at that index (an index out of the source unbinds it).</summary>
+    internal void SetModelDataColumn(int column, int sourceIndex)
+    {
+        PropertyDescriptorCollection properties = GetSourceProperties();
+        if (sourceIndex < 0 || sourceIndex >= properties.Count)
+        {
+            columnInfos.Remove(column);
+            return;
+        }
+        columnInfos[column] = new ColumnInfo(properties[sourceIndex].Name, properties[sourceIndex].PropertyType, sourceIndex);
+    }
+
     /// <summary>The next bound model column after <paramref name="column"/> (-1 when none) with its name, type and source index.</summary>
     internal int NextNonEmptyColumnInfo(int column, out string name, out Type type, out int sourceIndex)
     {

@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread.Model
         void ISpreadDataSerializer.SerializeDataSource(System.Xml.XmlTextWriter w, bool saveDataSource)
         {
             DataBindingManager dataManager = (DataBindingManager)((GrapeCity.Spreadsheet.Worksheet)_worksheet).DataManager;
-            w.WriteElementString("AutoGenerateColumns", ((GrapeCity.Spreadsheet.Data.DataManagerBase)dataManager).AutoGenerateColumns.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("AutoGenerateColumns", dataManager.AutoGenerateColumns.ToString(CultureInfo.InvariantCulture));
             if (saveDataSource && this.DataSource != null)
             {
                 Serializer.SerializeObject(this.DataSource, "DataSource", w);
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread.Model
         {
             DataBindingManager dataManager = (DataBindingManager)((GrapeCity.Spreadsheet.Worksheet)_worksheet).DataManager;
             SparseArray2 columnBindings = this.GetColumnInfosFromDataSource();
-            info.AddValue("autoGenerateColumns", ((GrapeCity.Spreadsheet.Data.DataManagerBase)dataManager).AutoGenerateColumns);
+            info.AddValue("autoGenerateColumns", dataManager.AutoGenerateColumns);
             info.AddValue("parentRowIndex", dataManager.ParentRowIndex);
             info.AddValue("parentRelationName", dataManager.ParentRelationName);
             info.AddValue("parentModel", dataManager.ParentSheetModel);

@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread.Model
             flag &= this.rowErrorTexts == null || this.rowErrorTexts != null && this.rowErrorTexts.Count == 0;
             // Names in the workbook and in all of its worksheets are counted, not only those of
             // this sheet.
-            var names = this.workbook.Names.GetNames(FilterOptions.ContainsCell, FilterScopes.WorkbookAndAllWorksheets);
+            var names = this.workbook.Names.GetNames(FilterOptions.ContainsCell, FilterScopes.WorkbookAndAllWorksheets, false);
             flag &= names == null || names.Length == 0;
             flag &= this.functionResolver.Count == 0;
             flag &= this.AutoGenerateColumns;
@@ -521,7 +521,7 @@ namespace FarPoint.Win.Spread.Model
 
             // A FarPoint CalcError is stored as its inner error value.
             if (value is FarPoint.CalcEngine.CalcError)
-                value = ((FarPoint.CalcEngine.CalcError)value).Error;
+                value = GrapeCity.CalcEngine.CalcErrors.TryParse(value.ToString(), out GrapeCity.CalcEngine.CalcError error) ? (object)error : value;
 
             if (0 <= row && row < RowCount && 0 <= column && column < ColumnCount)
             {
@@ -561,8 +561,9 @@ namespace FarPoint.Win.Spread.Model
                 {
                     if (!IsRowBound(row) || !IsColumnBound(column))
                     {
-                        if (this._worksheet.ShouldAssignCellValue(row, column, ref cellValue))
-                            this._worksheet.SetValue(row, column, ref cellValue);
+                        object boxedValue = cellValue.Box();
+                        if (this._worksheet.ShouldAssignCellValue(row, column, ref boxedValue))
+                            this._worksheet.SetValue(row, column, ref boxedValue);
                     }
                     else if ((oldvalue != null && value == null) ||
                         (oldvalue == null && value != null) ||

@@ -6,7 +6,6 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Diagnostics;
 using System.Drawing.Design;
-using ComN = FarPoint.Win.ComponentModel;
 using CalcEng = FarPoint.CalcEngine;
 using GCCalc = GrapeCity.CalcEngine;
 using GcExpression = GrapeCity.CalcEngine.Expression;

@@ -20,10 +20,10 @@ namespace FarPoint.Win.Spread.Model
             // Keys compare case-insensitively under the current culture. Two names equal under
             // that rule make Hashtable.Add throw ArgumentException.
             Hashtable result = new Hashtable(StringComparer.Create(System.Globalization.CultureInfo.CurrentCulture, true));
-            IEnumerator<string> custumNameEnumerator = GetCustomNameEnumerator();
+            IEnumerator custumNameEnumerator = GetCustomNameEnumerator();
             while (custumNameEnumerator.MoveNext())
             {
-                result.Add(custumNameEnumerator.Current, GetCustomFunction(custumNameEnumerator.Current));
+                result.Add(custumNameEnumerator.Current, GetCustomFunction((string)custumNameEnumerator.Current));
             }
             return result;
         }

@@ -759,7 +759,7 @@ namespace FarPoint.Win.Spread.Model
             // included category is empty.
             if (0 <= row && row < RowCount)
             {
-                if (!_worksheet.HasAnyCellInRowGotData(row) && (!includeFormula || rowFormulas.DataLength <= 0 || rowFormulas[row] == null) && (!includeTag || cellTags.GetRowCount(row) <= 0) && (!includeNote || cellNotes.GetRowCount(row) <= 0) && (!includeErrorText || cellErrorTexts.GetRowCount(row) <= 0))
+                if (!_worksheet.HasAnyCellInRowGotData(row, includeFormula) && (!includeFormula || rowFormulas.DataLength <= 0 || rowFormulas[row] == null) && (!includeTag || cellTags.GetRowCount(row) <= 0) && (!includeNote || cellNotes.GetRowCount(row) <= 0) && (!includeErrorText || cellErrorTexts.GetRowCount(row) <= 0))
                 {
                     return false;
                 }

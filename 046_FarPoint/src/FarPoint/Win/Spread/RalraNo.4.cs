@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread
 
 					DataValidationNote validationNote = value as DataValidationNote;
 					if (validationNote == null && sheet != null && sheet.dataValidationNote != null)
-						sheet.dataValidationNote.m_a(sheet);
+						sheet.dataValidationNote.Refresh(sheet);
 
 					bool wasShape = oldElement is PSShape && !(oldElement is CellNote) && !(oldElement is DataValidationNote);
 					if (wasShape)

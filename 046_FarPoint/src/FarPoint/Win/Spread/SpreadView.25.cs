@@ -143,9 +143,9 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
       SpreadShapesContainer drawingContainer = sheet.DrawingContainer;
       if (drawingContainer != null && Math.Abs(leftColumn - previousLeftColumn) > 1)
         drawingContainer.ClearPaneStates();
-      if (sheet.dataValidationNote != null && sheet.dataValidationNote.k != null && (Math.Abs(leftColumn - (sheet.ActiveRowIndex - previousLeftColumn)) > -1 || sheet.ValidationsInternal != null && sheet.ValidationsInternal.IsScrolled))
+      if (sheet.dataValidationNote != null && sheet.dataValidationNote.PromptText != null && (Math.Abs(leftColumn - (sheet.ActiveRowIndex - previousLeftColumn)) > -1 || sheet.ValidationsInternal != null && sheet.ValidationsInternal.IsScrolled))
       {
-        CellRange cellRange = sheet.dataValidationNote.m_d(sheet.dataValidationNote.Rectangle, true);
+        CellRange cellRange = sheet.dataValidationNote.GetCellRange(sheet.dataValidationNote.Rectangle, true);
         if (cellRange != null)
           InvalidateCells(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount);
       }

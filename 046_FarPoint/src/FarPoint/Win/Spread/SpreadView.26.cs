@@ -206,7 +206,7 @@ namespace FarPoint.Win.Spread
                 {
                     drawingContainer.ClearPaneStates();
                 }
-                if ((object)activeSheet.dataValidationNote != null && (object)activeSheet.dataValidationNote.NoteControl != null)
+                if ((object)activeSheet.dataValidationNote != null && (object)activeSheet.dataValidationNote.PromptText != null)
                 {
                     if (Math.Abs(topRow - (activeSheet.ActiveRowIndex - oldTopRow)) > -1 || (object)activeSheet.ValidationsInternal != null && activeSheet.ValidationsInternal.IsScrolled)
                     {

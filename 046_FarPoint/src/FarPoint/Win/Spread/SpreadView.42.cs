@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
+using FarPoint.Win.Spread.DrawingSpace;
 using GrapeCity.Spreadsheet;
 using WindowsGraphics = GrapeCity.Native.WindowsGraphics;
 

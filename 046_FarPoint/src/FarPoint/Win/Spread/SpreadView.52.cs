@@ -944,7 +944,7 @@ namespace FarPoint.Win.Spread
             DataValidationNote note = activeSheetInternal.dataValidationNote;
             int activeRowIndex = activeSheetInternal.ActiveRowIndex;
             int activeColumnIndex = activeSheetInternal.ActiveColumnIndex;
-            if (note != null && note.k != null && note.NeedPaintNote)
+            if (note != null && note.PromptText != null && note.NeedPaintNote)
             {
                 Rectangle rectangle = note.Rectangle;
                 if (rectangle == Rectangle.Empty)

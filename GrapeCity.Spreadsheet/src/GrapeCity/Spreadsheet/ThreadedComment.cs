@@ -47,6 +47,13 @@ namespace GrapeCity.Spreadsheet
             return r;
         }
 
+        /// <summary>Puts a removed reply back at its place (an undo).</summary>
+        internal void RestoreReply(int index, ThreadedComment reply)
+        {
+            reply.Parent = this;
+            replies.Insert(Math.Max(0, Math.Min(index, replies.Count)), reply);
+        }
+
         /// <summary>Orders comments by date.</summary>
         public int CompareTo(ICommentThreaded other) => Nullable.Compare(Date, other?.Date);
 

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    public class ClipboardAndDrawingJobs
+    public class CoreCommandJobs
     {
         private static Worksheet NewSheet() => new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
 
@@ -50,6 +50,41 @@ namespace GrapeCity.Spreadsheet.Tests
             group.Undo();
             Assert.Equal(2, drawing.Count);
             Assert.Null(a.Parent);
+        }
+            [Fact]
+        public void AutoSumOfTheNumbersAboveAndUndo()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, 1.0);
+            sheet.SetValue(1, 0, 2.0);
+            sheet.SetValue(2, 0, 4.0);
+            sheet.View.AddSelection(3, 0, 3, 0, true, true);
+            var sum = AutoSumCommand.Create(sheet, GrapeCity.CalcEngine.BuiltinFunction.SUM, true);
+            var result = sum.Execute();
+            Assert.Equal("=SUM(A1:A3)", sheet.GetFormula(3, 0));
+            Assert.Equal(7.0, sheet.GetValue(3, 0));
+            Assert.Equal(new Reference(3, 0), result.GetSelection(0));
+            sum.Undo();
+            Assert.Null(sheet.GetFormula(3, 0));
+        }
+
+        [Fact]
+        public void ThreadedCommentReplyEditResolveAndUndo()
+        {
+            var sheet = NewSheet();
+            var post = new ThreadedCommentCommand(sheet, 1, 1, "first");
+            post.Execute();
+            var reply = new ThreadedCommentCommand(sheet, 1, 1, "second");
+            reply.Execute();
+            var thread = (ICommentThreaded)sheet.GetComment(1, 1);
+            Assert.Equal(1, thread.Count);
+            var delete = new ThreadedCommentCommand(thread.Replies[0], null, ThreadedCommandAction.DeleteComment);
+            delete.Execute();
+            Assert.Equal(0, thread.Count);
+            delete.Undo();
+            Assert.Equal("second", thread.Replies[0].Text());
+            new ThreadedCommentCommand(thread.Replies[0], null, ThreadedCommandAction.ResolveThread).Execute();
+            Assert.True(thread.Resolved);
         }
     }
 }

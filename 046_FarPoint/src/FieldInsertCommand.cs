@@ -165,7 +165,7 @@ internal sealed class FieldInsertCommand : ICommand
 					{
 						worksheet.View.SetActiveCell(savedRow, savedColumn, false, false);
 						Reference tableRange = table.Range;
-						undoAction = new TableResizeUndoAction(spread, activeSheet, ((TableHandle)table).p_a, tableRange.RowCount, tableRange.ColumnCount + 1, -1);
+						undoAction = new TableResizeUndoAction(spread, activeSheet, ((TableHandle)table).TableView, tableRange.RowCount, tableRange.ColumnCount + 1, -1);
 						if (activeView.ExecuteAction(undoAction, false))
 						{
 							object fieldValue;

@@ -41,7 +41,7 @@ namespace FarPoint.Win.Spread
                 if (list == null)
                 {
                     spreadManager.GetListCircularCell();
-                    list = spreadManager.CircularEventInfos;
+                    list = spreadManager.CircularInfos;
                 }
                 return list;
             }

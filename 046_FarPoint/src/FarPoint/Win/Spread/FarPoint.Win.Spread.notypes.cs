@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Each table is written through its data interface, one TableView element per
                     // table in worksheet order.
-                    Serializer.SerializeObject((((object)(tables[index])) as global::TableHandle).p_a, typeof(FarPoint.Win.Spread.ISerializeData), "TableView", writer);
+                    Serializer.SerializeObject((((object)(tables[index])) as global::TableHandle).TableView, typeof(FarPoint.Win.Spread.ISerializeData), "TableView", writer);
                 }
                 writer.WriteEndElement();
             }
@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread
                 int count = tables.Count;
                 for (; (index < count); index = (index + 1))
                 {
-                    Serializer.SerializeObject((((object)(tables[index])) as global::TableHandle).p_a, typeof(FarPoint.Win.Spread.ISerializePresentation), "TableView", writer);
+                    Serializer.SerializeObject((((object)(tables[index])) as global::TableHandle).TableView, typeof(FarPoint.Win.Spread.ISerializePresentation), "TableView", writer);
                 }
                 writer.WriteEndElement();
             }

@@ -8,6 +8,7 @@ using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.UI;
+using CellReference = GrapeCity.CalcEngine.CellReference;
 
 namespace FarPoint.Win.Spread
 {
@@ -76,7 +77,7 @@ namespace FarPoint.Win.Spread
 				base.OnCircularChanged(detected);
 				CircularFormulaEventArgs eventArgs = new CircularFormulaEventArgs();
 				// The event args carry this manager, so handlers can reach CircularInfos.
-				eventArgs._a = this;
+				eventArgs.spreadManager = this;
 				foreach (RalraNo ralraNo in this._circularWorkbooks)
 				{
 					ralraNo.RaiseCircularFormula(eventArgs);
@@ -359,7 +360,7 @@ namespace FarPoint.Win.Spread
 			SpreadWorkbookImpl workbook = sheet.Workbook as SpreadWorkbookImpl;
 			if (workbook != null && workbook.spreadControl != null)
 			{
-				workbook.spreadControl.AnnotationHandler.m_eo(workbook.spreadControl.ActiveView, (Worksheet)sheet, false, true);
+				workbook.spreadControl.AnnotationHandler.EndChildEditing(workbook.spreadControl.ActiveView, (Worksheet)sheet, false, true);
 			}
 		}
 
@@ -898,7 +899,7 @@ namespace FarPoint.Win.Spread
 						// margin.
 						if ((row <= activeRow && activeRow <= row2 || row == -1) && (column <= activeColumn && activeColumn <= column2 || column == -1))
 						{
-							Sparkline sparkline = ((CellMatrix<Sparkline>)sheet.Sparklines)[activeRow, activeColumn];
+							GrapeCity.Spreadsheet.Sparkline sparkline = sheet.Sparklines[activeRow, activeColumn];
 							if (sparkline != null)
 							{
 								Reference unionedRange = sparkline.Group.GetUnionedRange();
@@ -1009,10 +1010,10 @@ namespace FarPoint.Win.Spread
 						}
 						if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Table) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 						{
-							FpNameTextBox nameTextBox = ralraNo.ActiveView.NameTextBox;
+							NameBox nameTextBox = ralraNo.ActiveView.NameTextBox;
 							if (nameTextBox != null)
 							{
-								nameTextBox.m_as(null, null);
+								nameTextBox.RebuildNameList(null, null);
 							}
 						}
 					}
@@ -1032,12 +1033,12 @@ namespace FarPoint.Win.Spread
 			{
 				return;
 			}
-			FpNameTextBox nameTextBox = spread.ActiveView.NameTextBox;
+			NameBox nameTextBox = spread.ActiveView.NameTextBox;
 			if (nameTextBox == null)
 			{
 				return;
 			}
-			nameTextBox.m_as(null, null);
+			nameTextBox.RebuildNameList(null, null);
 		}
 
 		/// <summary>
@@ -1147,8 +1148,8 @@ namespace FarPoint.Win.Spread
 							{
 								for (int columnPane = (frozenColumnCount > 0) ? -1 : 0; columnPane <= lastColumnPane; columnPane++)
 								{
-									double left = shapeEditor.m_dp(spreadView, columnPane);
-									double top = shapeEditor.m_dq(spreadView, rowPane);
+									double left = shapeEditor.GetViewportLeft(spreadView, columnPane);
+									double top = shapeEditor.GetViewportTop(spreadView, rowPane);
 									double width = shapeEditor.GetViewportWidth(spreadView, columnPane);
 									double height = shapeEditor.GetViewportHeight(spreadView, rowPane);
 									float zoom = shapeEditor.GetZoomScale(worksheet, spreadView, (int)width, (int)height);
@@ -1168,7 +1169,7 @@ namespace FarPoint.Win.Spread
 									ICompositeShape compositeShape = drawingObject as ICompositeShape;
 									if (compositeShape != null)
 									{
-										GrapeCity.Spreadsheet.Drawing.Shape[] selectedChilds = compositeShape.GetSelectedChilds();
+										GrapeCity.Spreadsheet.Drawing.DrawingObject[] selectedChilds = compositeShape.GetSelectedChilds();
 										if (selectedChilds != null)
 										{
 											foreach (GrapeCity.Spreadsheet.Drawing.Shape sheetShape2 in selectedChilds)
@@ -1209,7 +1210,7 @@ namespace FarPoint.Win.Spread
 									}
 									if (flag2)
 									{
-										spreadView.Owner.AnnotationHandler.m_cu(spreadView, rowPane, columnPane, worksheet, shapeEditingData.Shape, null);
+										spreadView.Owner.AnnotationHandler.InvalidateFreeFormArea(spreadView, rowPane, columnPane, worksheet, shapeEditingData.Shape, null);
 									}
 									GrapeCity.Drawing.Rectangle rectangle6 = new GrapeCity.Drawing.Rectangle(0.0, 0.0, width, height);
 									// Panes that do not show the object are skipped; the rectangle
@@ -1253,7 +1254,7 @@ namespace FarPoint.Win.Spread
 					return;
 				}
 				RalraNo ralraNo = sheetView.RalraNo;
-				if (ralraNo.AnnotationHandler.CurrentInteraction == Digit.Digit7 && e.Shape != null && e.Shape == ralraNo.AnnotationHandler.ActiveShape)
+				if (ralraNo.AnnotationHandler.CurrentInteraction == ShapeInteraction.Annotating && e.Shape != null && e.Shape == ralraNo.AnnotationHandler.ActiveShape)
 				{
 					return;
 				}
@@ -1353,10 +1354,10 @@ namespace FarPoint.Win.Spread
 				}
 				case GrapeCity.Spreadsheet.Drawing.ShapeChangeType.NameChanged:
 				{
-					FpNameTextBox nameTextBox = spreadView.NameTextBox;
+					NameBox nameTextBox = spreadView.NameTextBox;
 					if (nameTextBox != null)
 					{
-						nameTextBox.m_ar();
+						nameTextBox.RefreshSelectionText();
 					}
 					return;
 				}
@@ -1403,7 +1404,7 @@ namespace FarPoint.Win.Spread
 					if (drawing.ContainsSelectedDrawingObjects)
 					{
 						GrapeCity.Spreadsheet.Drawing.Shape uniqueSelectedShape = WorksheetDrawing.GetUniqueSelectedShape(drawing.SelectedDrawingObjects[0]);
-						if (drawing.SelectedDrawingObjectCount > 1 || uniqueSelectedShape == null || uniqueSelectedShape.Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart || ((sheet.ProtectionMode != ProtectionMode.Sheet && (sheet.Locks & ProtectionOptions.Objects) != ProtectionOptions.None) && ((DrawingObject)uniqueSelectedShape).Locked))
+						if (drawing.SelectedDrawingObjectCount > 1 || uniqueSelectedShape == null || uniqueSelectedShape.Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart || ((sheet.ProtectionMode != ProtectionMode.Sheet && (sheet.Locks & WorksheetLocks.Objects) != WorksheetLocks.None) && ((DrawingObject)uniqueSelectedShape).Locked))
 						{
 							spreadView.FormulaTextBox.ReadOnly = true;
 							return;
@@ -1446,12 +1447,12 @@ namespace FarPoint.Win.Spread
 					{
 						return null;
 					}
-					GrapeCity.Spreadsheet.Drawing.Shape[] selectedChilds = compositeShape.GetSelectedChilds();
+					GrapeCity.Spreadsheet.Drawing.DrawingObject[] selectedChilds = compositeShape.GetSelectedChilds();
 					if (selectedChilds == null || selectedChilds.Length != 1)
 					{
 						return null;
 					}
-					sheetShape = selectedChilds[0];
+					sheetShape = (GrapeCity.Spreadsheet.Drawing.Shape)selectedChilds[0];
 				}
 				while (sheetShape.Type != GrapeCity.Spreadsheet.Drawing.ShapeType.Chart);
 				return sheetShape;
@@ -1857,7 +1858,7 @@ namespace FarPoint.Win.Spread
 		/// true when the array instance changed. The repaint margins are 5 and 4 px scaled by
 		/// ScaleDimensionX, used for both axes.
 		/// </summary>
-		protected override bool CircleInvalid(IWorksheet worksheet, CellReference[] invalidCells)
+		protected override bool CircleInvalid(IWorksheet worksheet, GrapeCity.CalcEngine.CellReference[] invalidCells)
 		{
 			DataValidationManager dataValidationManager = (DataValidationManager)((Worksheet)worksheet).DataValidations;
 			CellReference[] invalidCells2 = dataValidationManager.cellReferences;

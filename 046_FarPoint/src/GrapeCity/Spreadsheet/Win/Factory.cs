@@ -65,6 +65,17 @@ namespace GrapeCity.Spreadsheet.Win
             return new AutoFilterAdapter(table, range, hiddenRows);
         }
 
+        /// <summary>A table of a grid sheet (the worksheet table with the grid's view of it).</summary>
+        internal override Table GetTable()
+        {
+            return new TableHandle();
+        }
+
+        internal override Table GetTable(string name, int row1, int column1, int row2, int column2, bool hasHeader, bool hasTotal)
+        {
+            return new TableHandle(name, row1, column1, row2, column2, hasHeader, hasTotal);
+        }
+
         /// <summary>A sort of a sheet (or of a table or filter that owns one).</summary>
         internal Sort GetSort(Worksheet worksheet)
         {

@@ -8,7 +8,7 @@ namespace FarPoint.Excel
     /// fill. The readers hand these to the host, and the host hands them back for writing.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public class ExcelXFormat : JalneFenXF
+    public class ExcelXFormat : JalneFenXF, JalneFenSupportFontStyle
     {
         private int[] borderStyle = new int[5];
         private Color[] borderColor = new Color[5];
@@ -76,6 +76,26 @@ namespace FarPoint.Excel
 
         /// <summary>The fill pattern of the cell; a format read from a file without a fill has None.</summary>
         public FillPattern FillPattern { get; set; }
+
+        /// <summary>
+        /// Set on the format of a conditional rule: the font style flags below replace the font
+        /// (a differential format carries only the styles it changes).
+        /// </summary>
+        public bool UseFontStyle { get; set; }
+
+        public bool IsRegularFontStyleSet { get; set; }
+
+        public bool IsBoldFontStyleSet { get; set; }
+
+        public bool IsItalicFontStyleSet { get; set; }
+
+        public bool IsUnderlineFontStyleSet { get; set; }
+
+        public bool IsNoUnderlineFontStyleSet { get; set; }
+
+        public bool IsStrikeoutFontStyleSet { get; set; }
+
+        public bool IsNoStrikeoutFontStyle { get; set; }
 
         /// <summary>The BIFF8 line styles of the left, top, right, bottom and diagonal borders.</summary>
         public int[] GetBorderStyle()

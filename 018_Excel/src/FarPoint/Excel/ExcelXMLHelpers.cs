@@ -402,6 +402,81 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
+        /// The cell format a differential format (the dxf of a conditional rule) stands for: its font
+        /// as style flags and colour, its fill colour (a dxf keeps a solid fill's colour in bgColor),
+        /// its border sides and its number format. Parts the dxf leaves out stay unset.
+        /// </summary>
+        public static ExcelXFormat GetExcelXFByCT_Dxf(EntityClassLibrary.SpreadsheetML.Dxf dxf, ArrayList themeColors, CT_RgbColor[] indexColors, object host)
+        {
+            ExcelXFormat format = new ExcelXFormat();
+            if (dxf == null)
+                return format;
+            EntityClassLibrary.SpreadsheetML.CT_Font font = dxf.font;
+            if (font != null && font.Items != null && font.ItemsElementName != null)
+            {
+                format.UseFontStyle = true;
+                for (int i = 0; i < font.Items.Length && i < font.ItemsElementName.Length; i++)
+                {
+                    EntityClassLibrary.SpreadsheetML.CT_BooleanProperty flag = font.Items[i] as EntityClassLibrary.SpreadsheetML.CT_BooleanProperty;
+                    switch (font.ItemsElementName[i])
+                    {
+                        case EntityClassLibrary.SpreadsheetML.ItemsChoiceType.b:
+                            if (flag != null && flag.val) format.IsBoldFontStyleSet = true; else format.IsRegularFontStyleSet = true;
+                            break;
+                        case EntityClassLibrary.SpreadsheetML.ItemsChoiceType.i:
+                            if (flag != null && flag.val) format.IsItalicFontStyleSet = true; else format.IsRegularFontStyleSet = true;
+                            break;
+                        case EntityClassLibrary.SpreadsheetML.ItemsChoiceType.strike:
+                            if (flag != null && flag.val) format.IsStrikeoutFontStyleSet = true; else format.IsNoStrikeoutFontStyle = true;
+                            break;
+                        case EntityClassLibrary.SpreadsheetML.ItemsChoiceType.u:
+                            EntityClassLibrary.SpreadsheetML.CT_UnderlineProperty underline = font.Items[i] as EntityClassLibrary.SpreadsheetML.CT_UnderlineProperty;
+                            if (underline != null && underline.val != EntityClassLibrary.SpreadsheetML.ST_UnderlineValues.none) format.IsUnderlineFontStyleSet = true; else format.IsNoUnderlineFontStyleSet = true;
+                            break;
+                        case EntityClassLibrary.SpreadsheetML.ItemsChoiceType.color:
+                            format.ForeColor = GetColorByCT_Color(font.Items[i] as CT_Color, themeColors, indexColors, host);
+                            format.IsFontSet = true;
+                            break;
+                    }
+                }
+            }
+            EntityClassLibrary.SpreadsheetML.CT_PatternFill fill = dxf.fill != null ? dxf.fill.Item as EntityClassLibrary.SpreadsheetML.CT_PatternFill : null;
+            if (fill != null && (!fill.patternTypeSpecified || fill.patternType != ST_PatternType.none))
+            {
+                CT_Color color = fill.bgColor ?? fill.fgColor;
+                if (color != null)
+                {
+                    format.BackForeColor = GetColorByCT_Color(color, themeColors, indexColors, host);
+                    format.IsBackSet = true;
+                }
+            }
+            EntityClassLibrary.SpreadsheetML.CT_Border border = dxf.border;
+            if (border != null)
+            {
+                EntityClassLibrary.SpreadsheetML.CT_BorderPr[] sides = { border.left, border.top, border.right, border.bottom, border.diagonal };
+                int[] styles = new int[5];
+                Color[] colors = new Color[5];
+                for (int i = 0; i < sides.Length; i++)
+                {
+                    if (sides[i] == null)
+                        continue;
+                    styles[i] = (int)sides[i].style;
+                    colors[i] = sides[i].color != null ? GetColorByCT_Color(sides[i].color, themeColors, indexColors, host) : Color.Empty;
+                }
+                format.SetBorderStyle(styles);
+                format.SetBorderColor(colors);
+                format.DiagonalStyle = (byte)((border.diagonalDown ? 2 : 0) | (border.diagonalUp ? 1 : 0));
+                format.BorderSet = true;
+            }
+            if (dxf.numFmt != null)
+            {
+                format.FormatID = (short)dxf.numFmt.numFmtId;
+                format.Format = dxf.numFmt.formatCode;
+            }
+            return format;
+        }
+
+        /// <summary>
         /// A theme colour of a chart style part (its own copy of the DrawingML scheme colour): the
         /// same slot and transforms as GetColorByDrawingColor; empty for none or phClr.
         /// </summary>

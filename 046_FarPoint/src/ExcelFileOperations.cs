@@ -975,7 +975,7 @@ internal class ExcelFileOperations
                 else
                     saveStream = stream;
 
-                var fileFormat = (saveFlags & ExcelSaveFlags.SaveAsStrictOpenXml) != 0 ? FileFormat.StrictOpenXml : FileFormat.XLSX;
+                var fileFormat = (saveFlags & ExcelSaveFlags.SaveAsStrictOpenXml) != 0 ? FileFormat.StrictOpenXml : FileFormat.OpenXMLWorkbook;
                 var passwordExtractor = isSavePrevent ? new Func<string>(() => password) : null;
                 if (spread != null)
                 {
@@ -1218,7 +1218,7 @@ internal class ExcelFileOperations
     {
         SupportedProduct ISupportedProduct.Product
         {
-            get { return SupportedProduct.Spread; }
+            get { return SupportedProduct.SpreadWin; }
         }
     }
 }

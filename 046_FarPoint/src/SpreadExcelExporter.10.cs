@@ -521,7 +521,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                         }
                                     }
                                 }
-                                else if (comboBoxCellType.EditorValue == EditorValue.Text)
+                                else if (comboBoxCellType.EditorValue == EditorValue.String)
                                 {
                                     // Text mode: a string that is not one of the items is read as
                                     // an index. If parsing fails or the index is out of range, the
@@ -602,7 +602,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                         }
                                     }
                                 }
-                                else if (listBoxCellType.EditorValue == EditorValue.Text)
+                                else if (listBoxCellType.EditorValue == EditorValue.String)
                                 {
                                     if (value is string)
                                     {

@@ -283,7 +283,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     #region ISupportedProduct Members
 
-    SupportedProduct ISupportedProduct.Product => SupportedProduct.SpreadML;
+    SupportedProduct ISupportedProduct.Product => SupportedProduct.SpreadWin;
 
     #endregion ISupportedProduct Members
 

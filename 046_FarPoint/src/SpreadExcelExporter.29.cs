@@ -868,7 +868,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         var chartObject = chart._WrappedChart as GrapeCity.Spreadsheet.Charts.ChartObject;
         if (chartObject != null)
         {
-            if (chartObject.Anchor == GrapeCity.Spreadsheet.Drawing.Placement.Absolute)
+            if (chartObject.Anchor == GrapeCity.Spreadsheet.Drawing.Placement.FreeFloating)
             {
                 AddAbsoluteAnchorBlip(sheetIndex, chart, ref chartIndex, ref absoluteAnchors, ref blipCharts);
                 return;

@@ -522,7 +522,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
         var er = renderer as ExcelBaseSparkLineRenderer;
         // Excel-style renderers paint through a cell painter that knows whether the sheet scales
         // with DPI.
-        if (er != null && er.IsExcelStyle)
+        if (er != null && er.SupportsDateAxis)
         {
           var sheet = ((SpreadWorksheet2)sparkline2.Worksheet).SheetView;
           var context = new SpreadCellPainter(
@@ -533,7 +533,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
             false);
           // The sparkline is painted at the origin. The x and y arguments are not used, so the
           // caller must have moved the graphics already.
-          er.PaintExcelSparkline(context, g, new Rectangle(0, 0, width, height), sl);
+          er.PaintSparklineValues(context, g, new Rectangle(0, 0, width, height), sl);
         }
         else
         {

@@ -38,9 +38,9 @@ namespace FarPoint.Win.Spread
             plotArea.XAxis.MinorGridVisible = false;
             plotArea.XAxis.MajorTickVisible = false;
             plotArea.XAxis.RulerVisible = excelSparklineSetting.DisplayXAxis;
-            plotArea.XAxis.Location = AxisLocation.CustomValue;
+            plotArea.XAxis.Location = AxisLocation.Value;
             plotArea.XAxis.LocationCustomValue = 0.0;
-            plotArea.YAxes[0].Location = AxisLocation.CustomValue;
+            plotArea.YAxes[0].Location = AxisLocation.Value;
             plotArea.YAxes[0].LocationCustomValue = 0.0;
             plotArea.YAxes[0].LabelVisible = false;
             plotArea.YAxes[0].TitleVisible = false;
@@ -52,13 +52,13 @@ namespace FarPoint.Win.Spread
             return model;
         }
 
-        internal void PaintSparklineValues(global::CellPaintingContext context, Graphics graphics, Rectangle rectangle, Sparkline source)
+        internal void PaintSparklineValues(SpreadCellPainter context, Graphics graphics, Rectangle rectangle, Sparkline source)
         {
             GrapeCity.Spreadsheet.SparklineDataSource sparklineDataSource1;
             // The sparkline model comes from the sheet storage at the cell when there is storage,
             // otherwise from the ExcelSparkline data. When neither gives one, painting falls back
             // to the source's own renderer.
-            GrapeCity.Spreadsheet.Sparkline sparkline = source.Storage != null ? source.Storage[source.Row, source.Column] : ((source.Data as ExcelSparkline) == null ? null : ((ExcelSparkline)source.Data).Model);
+            GrapeCity.Spreadsheet.Sparkline sparkline = source.Storage != null ? source.Storage[source.Row, source.Column] : ((source.Data as ExcelSparkline) == null ? null : ((ExcelSparkline)source.Data).sparkline);
             GraphicsState state;
             if (sparkline != null)
             {
@@ -222,7 +222,7 @@ namespace FarPoint.Win.Spread
             if (sparkline == null || !(sparkline.Setting is ExcelSparklineSetting))
                 throw new ArgumentException("ExcelSparkline cannot be painted because the setting is not correct.");
             var windowGraphics = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(graphics, 0);
-            var paintContext = new global::CellPaintingContext(windowGraphics, graphics, sparkline.ParentSheet, sparkline.ParentSheet.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false)
+            var paintContext = new SpreadCellPainter(windowGraphics, graphics, sparkline.SheetView, sparkline.SheetView.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false)
             {
                 // The zoom passed in replaces the context's zoom, and the DPI mode follows the
                 // spreadsheet's scale mode.

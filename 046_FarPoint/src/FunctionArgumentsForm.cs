@@ -381,7 +381,7 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 		int length = agr.Length;
 		if (length <= ca)
 			Array.Resize(ref agr, ca);
-		ArrayHelper.Fill(agr, string.Empty, 0, Math.Min(length, ca));
+		GrapeCity.CalcEngine.ArrayHelper.Fill(agr, string.Empty, 0, Math.Min(length, ca));
 	}
 
 	void LoadArgList(ref SyntaxHighlightEntry entry, string formula) {

@@ -242,7 +242,7 @@ internal class PivotTableCreationForm : ModelessFormBase
             string address;
             if (reference.IsOneCell())
             {
-                var cellReference = new GrapeCity.Spreadsheet.CellReference(reference.Row, reference.Column);
+                var cellReference = new GrapeCity.CalcEngine.CellReference(reference.Row, reference.Column);
                 address = (sheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1) ? FormulaEngine.UnparseA1Reference((GrapeCity.CalcEngine.CellReference)cellReference, sheet, null) : FormulaEngine.UnparseR1C1Reference((GrapeCity.CalcEngine.CellReference)cellReference, sheet, null);
             }
             else

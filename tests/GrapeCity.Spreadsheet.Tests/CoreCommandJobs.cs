@@ -86,5 +86,22 @@ namespace GrapeCity.Spreadsheet.Tests
             new ThreadedCommentCommand(thread.Replies[0], null, ThreadedCommandAction.ResolveThread).Execute();
             Assert.True(thread.Resolved);
         }
+            [Fact]
+        public void PivotFieldListLayoutAppliedAndUndone()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,] { { "Region", "Quantity" }, { "East", 10 }, { "West", 7 }, { "East", 1 } });
+            var pivot = workbook.PivotCaches.Create(worksheet.Tables.Add(0, 0, 4, 2)).CreatePivotTable(worksheet.Cells["E1"]);
+            var layout = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.UpdateFields(pivot,
+                new[] { System.Tuple.Create(0, GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row) },
+                new[] { System.Tuple.Create(new GrapeCity.Spreadsheet.PivotTables.PivotDataField(1) { Name = "Total" }, (string)null) });
+            layout.Execute();
+            Assert.Equal("Total", worksheet.Cells["F1"].Value);
+            Assert.Equal("East", worksheet.Cells["E2"].Value);
+            Assert.Equal(11.0, worksheet.Cells["F2"].Value);
+            layout.Undo();
+            Assert.Null(worksheet.Cells["F2"].Value);
+        }
     }
 }

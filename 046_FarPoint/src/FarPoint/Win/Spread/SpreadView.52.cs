@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Spread
             Pen pen = new Pen(color, 2.5f * scale);
             pen.DashStyle = DashStyle.Solid;
             int count = view.ValidationsInternal.cellReferenceCount;
-            GrapeCity.Spreadsheet.CellReference[] references = view.ValidationsInternal.cellReferences;
+            GrapeCity.CalcEngine.CellReference[] references = view.ValidationsInternal.cellReferences;
             for (int index = 0; index < count; index++)
             {
                 GrapeCity.CalcEngine.CellReference cellReference = (GrapeCity.CalcEngine.CellReference)references[index];

@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                GrapeCity.Spreadsheet.CellReference next = GrapeCity.Spreadsheet.UI.UIHelper.GetNextActiveCellPosition(worksheet,
+                                GrapeCity.CalcEngine.CellReference next = GrapeCity.Spreadsheet.UI.UIHelper.GetNextActiveCellPosition(worksheet,
                                     forward, out command, forward ? GrapeCity.Spreadsheet.Direction.NextSheet : GrapeCity.Spreadsheet.Direction.PreviousSheet, skipLocked && (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0);
                                 if (!next.IsEmpty() && next.Row >= 0 && next.Column >= 0)
                                 {
@@ -884,7 +884,7 @@ namespace FarPoint.Win.Spread
 							&& comp.ContainsSelectedChild()
 							&& comp.GetSelectedChilds().Length == 1)
 						{
-							shape = comp.GetSelectedChilds()[0];
+							shape = (GrapeCity.Spreadsheet.Drawing.Shape)comp.GetSelectedChilds()[0];
 						}
 
 						if (shapeCount == 1 /*single drawing object is highlighted */)

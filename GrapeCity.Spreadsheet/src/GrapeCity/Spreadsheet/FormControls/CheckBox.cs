@@ -3,7 +3,7 @@ using GrapeCity.Spreadsheet.Drawing;
 namespace GrapeCity.Spreadsheet.FormControls
 {
     /// <summary>A check box form control: its state is kept in its linked cell (TRUE, FALSE, or #N/A when mixed).</summary>
-    public class CheckBox : Control
+    public class CheckBox : Control, ICheckBox
     {
         private CheckState value = CheckState.Unchecked;
 
@@ -30,5 +30,7 @@ namespace GrapeCity.Spreadsheet.FormControls
 
         /// <summary>Clicking turns a checked box off and any other on.</summary>
         public override void PerformAction() => Value = Value == CheckState.Checked ? CheckState.Unchecked : CheckState.Checked;
+
+        CheckState ICheckBox.CheckState { get => Value; set => Value = value; }
     }
 }

@@ -3,7 +3,7 @@ using GrapeCity.Spreadsheet.Drawing;
 namespace GrapeCity.Spreadsheet.FormControls
 {
     /// <summary>An option button form control: of the option buttons sharing a linked cell, the cell holds the (1-based) number of the one chosen.</summary>
-    public class OptionButton : Control
+    public class OptionButton : Control, IOptionButton
     {
         public OptionButton(ControlShape shape)
             : base(shape, FormControl.OptionButton)
@@ -33,6 +33,9 @@ namespace GrapeCity.Spreadsheet.FormControls
             get => GetLinkedValue() is double d && (int)d == GroupIndex;
             set { if (value) SetLinkedValue((double)GroupIndex); }
         }
+
+        /// <summary>The cell the button's group writes the number of the chosen button to.</summary>
+        public string LinkedCell => Shape?.ControlFormat.LinkedCell;
 
         public override void PerformAction() => Checked = true;
     }

@@ -10,5 +10,9 @@ namespace GrapeCity.Spreadsheet.UI
         User = 4,
         Chart = 5,
         WorksheetActivation = 6,
+        /// <summary>Shapes of a sheet changed.</summary>
+        Shape = 7,
+        /// <summary>A pivot table's fields changed.</summary>
+        PivotTable = 8,
     }
 }

@@ -53,6 +53,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             result.Worksheet = table.Worksheet;
             var r = table.TableRange2;
             table.Worksheet.WorkbookSet?.UIManager?.NotifyDataChanged(table.Worksheet, r.Row, r.Column, r.Row + r.RowCount - 1, r.Column + r.ColumnCount - 1, UI.ActionCategory.Value);
+            table.Worksheet.WorkbookSet?.NotifyState(new UI.PivotTableStateEventArgs { PivotField = true });
         }
 
         public override CommandResult Undo(bool notify = true)
@@ -178,6 +179,52 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
                 if (calculation.HasValue) f.SetCalculationQuiet(calculation.Value);
                 if (numberFormat != null) f.SetNumberFormatQuiet(numberFormat);
                 if (showAllItems.HasValue) f.ShowAllItems = showAllItems.Value;
+                t.Refresh();
+            });
+
+        /// <summary>
+        /// Lays the table out anew as a field list gives it: the data fields with their settings and number formats, and
+        /// the row, column and page fields in order (the others off the table).
+        /// </summary>
+        public static PivotTableCommand UpdateFields(IPivotTable pivotTable, Tuple<int, PivotFieldOrientation>[] fields, Tuple<PivotDataField, string>[] dataFields)
+            => new PivotTableCommand(pivotTable, t =>
+            {
+                t.DataFieldList.Clear();
+                foreach (var d in dataFields ?? new Tuple<PivotDataField, string>[0])
+                {
+                    var source = t.FieldAt(d.Item1.FieldIndex);
+                    if (source == null) continue;
+                    t.Place(source, PivotFieldOrientation.Data, t.DataFieldList.Count + 1);
+                    var data = t.DataFieldList[t.DataFieldList.Count - 1];
+                    data.SetFunctionQuiet(d.Item1.Function);
+                    if (!string.IsNullOrEmpty(d.Item1.Name)) data.SetNameQuiet(d.Item1.Name);
+                    data.SetCalculationQuiet(d.Item1.Calculation);
+                    var baseField = d.Item1.BaseField >= 0 ? t.FieldAt(d.Item1.BaseField) : null;
+                    if (baseField != null)
+                    {
+                        var values = baseField.Values();
+                        IPivotItem item = d.Item1.BaseItem >= 0 && d.Item1.BaseItem < values.Count ? new PivotItem(baseField, values[d.Item1.BaseItem]) : null;
+                        data.SetBase(baseField, item);
+                    }
+                    if (!string.IsNullOrEmpty(d.Item2)) data.SetNumberFormatQuiet(d.Item2);
+                }
+                var placed = new HashSet<int>();
+                var next = new Dictionary<PivotFieldOrientation, int>();
+                foreach (var f in fields ?? new Tuple<int, PivotFieldOrientation>[0])
+                {
+                    next.TryGetValue(f.Item2, out int n);
+                    next[f.Item2] = ++n;
+                    var field = f.Item1 == PivotField.DataPivotFieldIndex ? t.DataPivotField as PivotField : t.FieldAt(f.Item1);
+                    if (field == null) continue;
+                    t.Place(field, f.Item2, n);
+                    placed.Add(f.Item1);
+                }
+                for (int i = 0; t.FieldAt(i) != null; i++)
+                {
+                    var field = t.FieldAt(i);
+                    if (!placed.Contains(i) && field.Orientation != PivotFieldOrientation.Hidden && field.Orientation != PivotFieldOrientation.Data)
+                        field.SetOrientationQuiet(PivotFieldOrientation.Hidden, 0);
+                }
                 t.Refresh();
             });
 

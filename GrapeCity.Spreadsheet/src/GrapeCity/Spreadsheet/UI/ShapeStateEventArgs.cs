@@ -1,0 +1,20 @@
+namespace GrapeCity.Spreadsheet.UI
+{
+    /// <summary>What changed of the shapes of a sheet.</summary>
+    public class ShapeStateEventArgs : StateEventArgs
+    {
+        public ShapeStateEventArgs()
+            : base(StateType.Shape)
+        {
+        }
+
+        /// <summary>True when the data a shape shows (its text, its linked cell) changed.</summary>
+        public bool DataChanged { get; set; }
+
+        protected override void CombineCore(StateEventArgs other)
+        {
+            var o = (ShapeStateEventArgs)other;
+            DataChanged |= o.DataChanged;
+        }
+    }
+}

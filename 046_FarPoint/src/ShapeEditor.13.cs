@@ -49,7 +49,7 @@ internal sealed partial class ShapeEditor
                     float ownerScaleDimension = this.GetZoomScale(worksheet, view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true));
 
                     bool displayFormulas = worksheet.View.DisplayFormulas;
-                    Rectangle shapeRectangle = this.GetShapeBounds(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, worksheet.Drawing.GetShape(0), worksheet, displayFormulas, true, ownerScaleDimension);
+                    Rectangle shapeRectangle = this.GetObjectRectangle(view, view.GetViewportWidth(columnViewport, true), view.GetViewportHeight(rowViewport, true), null, worksheet.Drawing.GetShape(0), worksheet, displayFormulas, true, ownerScaleDimension);
                     docX -= shapeRectangle.X;
                     docY -= shapeRectangle.Y;
                     // suppressClick marks the sketch as belonging to the chart, so CommitShape

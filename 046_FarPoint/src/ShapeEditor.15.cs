@@ -17,7 +17,7 @@ internal sealed partial class ShapeEditor
 	internal Rectangle GetShapeBounds(SpreadView view, int upper_left_viewport_row, int upper_left_viewport_column, DrawingObject shape, float scaleFactor, bool isRightToLeft)
 	{
 		Worksheet sheet = view.GetSheetView().Worksheet;
-		WorksheetDrawing drawingCore = sheet.Drawing;
+		DrawingLayoutEngine drawingCore = sheet.Drawing as DrawingLayoutEngine;
 
 		double cur_row_viewport_upper_y_coordinate;
 		double cur_column_viewport_left_x_coordinate;

@@ -853,7 +853,7 @@ internal sealed class AutoCompleteList<T> : DropDownHost
 	{
 		//user changed font size; 
 		_listBox.ItemHeight = (int)Math.Ceiling(_scalingFactor.Height * factor * (float)DefaultItemHeight);
-		_listBox.Font = FontScaler.m_c(_listBox.Font, _originalFontSize * factor);
+		_listBox.Font = FontScaler.WithSize(_listBox.Font, _originalFontSize * factor);
 	}
 
 	protected override void Dispose(bool disposing)

@@ -684,7 +684,7 @@ public partial class SheetView : System.ComponentModel.Component,
                     // there.
                     if (zoomFactor != 1f)
                     {
-                        je.Font = FontScaler.ScaleFont(je.Font, zoomFactor);
+                        je.Font = FontScaler.Scale(je.Font, zoomFactor);
                     }
                     FarPoint.Win.Spread.CellType.ColumnHeaderRenderer chcBase = (FarPoint.Win.Spread.CellType.ColumnHeaderRenderer)cellType;
                     s = FpButton.GetPreferredSize(g, maxMeasure, je.Font, GetRowLabel(RowViewIndex, row), null, FarPoint.Win.ButtonTextAlign.TextLeftPictRight, chcBase.WordWrap, 0, img2, img);

@@ -1050,7 +1050,7 @@ namespace FarPoint.Win.Spread
                                         // scaled font.
                                         if (zoomFactor != 1f)
                                         {
-                                            appearance.Font = FontScaler.ScaleFont(appearance.Font, zoomFactor);
+                                            appearance.Font = FontScaler.Scale(appearance.Font, zoomFactor);
                                         }
                                         appearance.BackupFonts();
                                         size = FpButton.GetPreferredSize(g, size, appearance.Font,

@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread
                                         // A zoomed copy of the font is made for measuring and
                                         // disposed at 253. The size from this path is not divided
                                         // by the zoom like the others.
-                                        appr.Font = FontScaler.ScaleFont(appr.Font, zoomFactor);
+                                        appr.Font = FontScaler.Scale(appr.Font, zoomFactor);
                                     }
 
                                     appr.BackupFonts();

@@ -19,7 +19,6 @@ using System.Xml;
 using System.Reflection;
 using System.Xml.XPath;
 using GrapeCity.Spreadsheet;
-using Underline = GrapeCity.Spreadsheet.Metadata.Underline;
 
 #endregion
 

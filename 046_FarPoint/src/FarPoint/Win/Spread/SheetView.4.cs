@@ -1483,7 +1483,7 @@ namespace FarPoint.Win.Spread
                                                     if (false == enumerator.IsArrayFormula)
                                                     {
                                                         if (enumerator.CurrentExpression != null)
-                                                            cellInfo.Formula = GrapeCity.Spreadsheet.Win.WorksheetExtension.UnParseFormula((GrapeCity.Spreadsheet.Worksheet)worksheetModel._worksheet, enumerator.CurrentExpression, enumerator.RowIndex, enumerator.ColumnIndex, false, GrapeCity.CalcEngine.RangeReference.Empty, true);
+                                                            cellInfo.Formula = GrapeCity.Spreadsheet.Win.WorksheetExtension.UnParseFormula((GrapeCity.Spreadsheet.Worksheet)worksheetModel._worksheet, enumerator.CurrentExpression, enumerator.RowIndex, enumerator.ColumnIndex, false, true);
                                                     }
                                                     else if (!HasColumnMapping && !HasHorizontalGridLines)
                                                     {

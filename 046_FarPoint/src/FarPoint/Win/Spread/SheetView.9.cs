@@ -653,12 +653,12 @@ namespace FarPoint.Win.Spread
             // number formats in stored text do not depend on the user's locale. Both settings are
             // restored afterwards.
             var formulaEngine = ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.WorkbookImpl).FormulaEngine;
-            var oldFormulasRequireFullSyntax = GrapeCity.Spreadsheet.Win.FormulaEngineExtension.GetIsRequiredFullSyntax(formulaEngine);
-            GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, true);
+            var oldFormulasRequireFullSyntax = formulaEngine.GetIsRequiredFullSyntax();
+            formulaEngine.SetIsRequiredFullSyntax(true);
             GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
             if (!SuspendParseFormula)
                 LoadFormulasCore(false, false);
-            GrapeCity.Spreadsheet.Win.FormulaEngineExtension.SetIsRequiredFullSyntax(formulaEngine, oldFormulasRequireFullSyntax);
+            formulaEngine.SetIsRequiredFullSyntax(oldFormulasRequireFullSyntax);
             GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
 
             if (rowFilter != null)

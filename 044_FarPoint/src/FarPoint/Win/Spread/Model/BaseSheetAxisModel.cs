@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread.Model
     {
       if (_changed != null)
       {
-        (_changed)(this, e);
+        _changed(this, e);
       }
     }
     /// <summary>
@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread.Model
     {
       if (_changing != null)
       {
-        (_changing)(this, e);
+        _changing(this, e);
       }
     }
     /// <summary>

@@ -901,7 +901,7 @@ namespace FarPoint.Win.Spread.Model
                             FunctionInfo function = this.ResolveFunction(tokenText, customFunctions);
                             if (function == null)
                             {
-                                if (!this.IsName(tokenText))
+                                if (!IsName(tokenText))
                                 {
                                     throw new ParseException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.UnrecognizedFunctionEncountered"), position);
                                 }

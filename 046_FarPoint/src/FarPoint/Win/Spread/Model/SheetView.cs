@@ -1245,7 +1245,7 @@ namespace FarPoint.Win.Spread {
                             string columnFilterBy = rowFilter.GetColumnFilterBy(columnIndex);
                             if (columnFilterBy != null && columnFilterBy.Length > 0)
                             {
-                                AutoFilterColumn(GetViewColumnFromModelColumn(columnIndex), columnFilterBy);
+                                AutoFilterColumn(GetViewColumnFromModelColumn(columnIndex), columnFilterBy, 0);
                             }
                         }
                     }

@@ -198,8 +198,8 @@ namespace FarPoint.Win.Spread.Model
             IEvaluationContext context = _worksheet.EvaluationContext;
             context.EnterContext(this._worksheet, row, column);
 
-            IValue value = CalcEngineExtension.CreateValue();
-            evaluatedValue = CalcEngineExtension.CreateValue();
+            IValue value = new GrapeCity.CalcEngine.CellValue();
+            evaluatedValue = new GrapeCity.CalcEngine.CellValue();
             context.Evaluate(scExpression, value);
             object result = ValueConverter.ReadValue(value, context, true, evaluatedValue);
 

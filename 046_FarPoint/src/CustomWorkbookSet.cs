@@ -6,9 +6,7 @@ using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Win;
-using Formatting = GrapeCity.Spreadsheet.Formatting;
 using System.Globalization;
-using ModelEditCommands = GrapeCity.Spreadsheet.Commands.ModelEditCommands;
 
 /// <summary>
 /// Workbook set that ties each engine workbook to its grid control, so focus, undo,
@@ -120,8 +118,17 @@ internal sealed class CustomWorkbookSet : SpreadWorkbookSet
     /// </summary>
     internal SpreadWorkbookImpl AddSpreadWorkbook(bool doNotSuspendEvent)
     {
-        var ret = GrapeCity.Spreadsheet.Win.WorkbookExtension.AddWorkbook(Workbooks, null, doNotSuspendEvent) as SpreadWorkbookImpl;
-        return ret;
+        // The UI manager is held back while the workbook is made, unless the caller wants its events.
+        var uiManager = doNotSuspendEvent ? null : UIManager;
+        uiManager?.SuspendProcessUIManager();
+        try
+        {
+            return Workbooks.Add() as SpreadWorkbookImpl;
+        }
+        finally
+        {
+            uiManager?.ResumeProcessUIManager();
+        }
     }
 
     internal override SpreadBaseImportContext CreateImportContext()

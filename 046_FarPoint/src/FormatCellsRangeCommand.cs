@@ -37,7 +37,7 @@ class FormatCellsRangeCommand : CT.FormatCellsActionCommand
 	{
 		base.ExecuteCore(ref result, preCheck);
 		if (result.Success) {
-			SheetView sheet = ((SpreadWorksheet2)Worksheet).p_j;
+			SheetView sheet = ((SpreadWorksheet2)Worksheet).SheetView;
 			// Resets the active cell at its same position so the view refreshes after the format
 			// change.
 			sheet.SetActiveCell(sheet.ActiveRowIndex, sheet.ActiveColumnIndex, false);

@@ -16,17 +16,15 @@ using GrapeCity.Spreadsheet.Win;
 /// </summary>
 internal sealed partial class SpreadWorksheet2
 {
-    private ConditionalFormattingStore conditionalFormattingStore;
-
     #region conditional formats and filters
 
-    /// <summary>The conditional formats of the sheet as the grid keeps them.</summary>
-    internal ConditionalFormattingStore ConditionalFormattingStore => conditionalFormattingStore ?? (conditionalFormattingStore = new ConditionalFormattingStore(this));
+    /// <summary>The conditional formats of the sheet (the worksheet's format conditions, which the grid keeps its rules in).</summary>
+    internal FormatConditions ConditionalFormattingStore => FormatConditions;
 
     /// <summary>Makes sure the conditional formats of the sheet are there.</summary>
     internal void InitFormatConditions()
     {
-        conditionalFormattingStore = ConditionalFormattingStore;
+        _ = FormatConditions;
     }
 
     /// <summary>Tells the UI that the filter hid or showed the rows <paramref name="row"/> to <paramref name="row2"/>.</summary>

@@ -658,6 +658,23 @@ internal sealed partial class SpreadWorksheet2
 
     #endregion
 
+    #region data
+
+    /// <summary>True when the sheet shows the rows of a data source it is bound to.</summary>
+    internal bool IsBindingData()
+    {
+        DataBindingManager manager = DataManager as DataBindingManager;
+        return manager != null && manager.DataSourceInternal != null;
+    }
+
+    /// <summary>Puts a value read from a file into a cell, as read: no events and no change of the cell's format.</summary>
+    internal void ImportValue(int row, int column, object value)
+    {
+        SetValue(row, column, value, false, false);
+    }
+
+    #endregion
+
     #region used area
 
     /// <summary>The block from the first cell to the last row and column holding a value or formula; Reference.Empty when none does.</summary>

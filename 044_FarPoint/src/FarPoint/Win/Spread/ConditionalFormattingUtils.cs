@@ -1582,7 +1582,7 @@ namespace FarPoint.Win.Spread
 		{
 			SpreadWorksheet2 gcSheet = sheet.Worksheet;
 			// The sheet's format condition set is evaluated at the given cell.
-			CfExecutedResult result = gcSheet.FormatConditionSet.Execute(wRow, wCol, null);
+			CfExecutedResult result = gcSheet.FormatConditions.Execute(wRow, wCol, null);
 
 			backColor = Color.Empty;
 			fontColor = Color.Empty;

@@ -4965,7 +4965,7 @@ namespace FarPoint.Win.Spread
 		{
 			var range = this.DataRange;
 			// The engine takes inclusive end indexes: Row + RowCount - 1.
-			return ((GrapeCity.Spreadsheet.Win.Factory)worksheet.BookSet.Factory).GetTable(this.Name, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, this.HeaderRowVisible, this.TotalRowVisible);
+			return ((GrapeCity.Spreadsheet.Win.Factory)worksheet.WorkbookSet.Factory).GetTable(this.Name, range.Row, range.Column, range.Row + range.RowCount - 1, range.Column + range.ColumnCount - 1, this.HeaderRowVisible, this.TotalRowVisible);
 		}
 
 		#region static field

@@ -723,7 +723,7 @@ namespace FarPoint.Win.Spread
     private void AddShapeDrawingRegion(System.Drawing.Graphics a, SheetView b, GraphicsDrawingContext c, RangeIndex<GrapeCity.Spreadsheet.Drawing.DrawingObject> f, GrapeCity.Spreadsheet.Drawing.IShape g)
     {
       GrapeCity.Spreadsheet.Drawing.Placement placement = g.Placement;
-      DrawingCore d = (DrawingCore)((Worksheet)b.Worksheet).Drawing;
+      GrapeCity.Spreadsheet.Drawing.WorksheetDrawing d = ((Worksheet)b.Worksheet).Drawing;
       GrapeCity.Drawing.Rectangle point1 = GrapeCity.Drawing.Rectangle.Empty;
       GrapeCity.Spreadsheet.Drawing.DrawingObject drawingObject = (GrapeCity.Spreadsheet.Drawing.DrawingObject) g;
       GrapeCity.Drawing.Rectangle displayRectangle = d.GetDisplayRectangle((GrapeCity.Drawing.IDrawingContext) c, drawingObject);

@@ -832,9 +832,9 @@ namespace FarPoint.Win.Spread
             {
                 // A collection not yet bound to a workbook is bound to this one, then shared with
                 // every sheet.
-                if ((value != null) && (value.c == null))
+                if ((value != null) && (value.Owner == null))
                 {
-                    value.m_e(this.Workbook);
+                    value.AttachWorkbook(this.Workbook);
                 }
                 this.tableStyles = value;
                 foreach (SheetView view in this.Sheets)

@@ -10,6 +10,7 @@ namespace FarPoint.Win.Spread
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Data;
     using GrapeCity.Spreadsheet.Drawing;
+    using CellNote = FarPoint.Win.Spread.DrawingSpace.Internal.CellNote;
     using GrapeCity.Spreadsheet.UI;
     using System;
     using System.Collections.Generic;

@@ -251,7 +251,7 @@ namespace GrapeCity.Spreadsheet.Win
                 {
                     // Font falls back to another family when the name is missing, so a different
                     // Name means the font is not installed.
-                    Font font = new Font(name, 11);
+                    System.Drawing.Font font = new System.Drawing.Font(name, 11);
                     var result = font.Name == name;
                     font.Dispose();
                     _isAptosDisplayExisted = result;
@@ -291,10 +291,10 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 if (string.IsNullOrEmpty(image.Filename))
                     return;
-                img = new ImageBrush(image.Filename);
+                img = new ImageBrush((Stream)null) { Link = image.Filename };
                 img.Load();
             }
-            var bmp = new Bitmap(img.Data);
+            var bmp = new Bitmap(img.OpenStream());
             PictureColorType imagetype = image.ColorType;
             // Watermark pictures are drawn through the grayscale color path.
             if (image.ColorType == PictureColorType.Watermark)

@@ -192,7 +192,7 @@ namespace FarPoint.Win.Spread.Table
 			{
 				var autoFilterOwner = (GrapeCity.Spreadsheet.AutoFilter) domainOwner;
 				var domain = ((AutoFilterAdapter) domainOwner).Domain;
-				this.sheetView = domain.Sheet;
+				this.sheetView = domain.SheetView;
 				var cellRange = new CellRange(sort.Range);
 				int rowHeader = autoFilterOwner.Range.Row;
 				for (int i = 0; i < cellRange.ColumnCount; i++)
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread.Table
 				var tableContainer = (TableHandle) domainOwner;
 				TableView tableView = tableContainer.Domain;
 				CellRange datatable = tableView.DataRange;
-				this.sheetView = ((SpreadWorksheet2) GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet((GrapeCity.Spreadsheet.Table) tableContainer)).Sheet;
+				this.sheetView = ((SpreadWorksheet2) GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet((GrapeCity.Spreadsheet.Table) tableContainer)).SheetView;
 				for (int i = 0, count = tableView.TableColumns.Count; i < count; i++)
 				{
 					// Table columns are numbered from the data range start, e.g. DataRange.Column

@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread
             }
             bool flag3 = false;
             popup.AutoHide = !pinned;
-            popup.HasShown = pinned;
+            ((CellPopupForm)popup).HasShown = pinned;
             this.keepPopupOpen = keepOpen;
             popup.keepOpen = pinned;
             // While a cell is being commented, only that exact cell reuses the primary popup. Any
@@ -283,7 +283,7 @@ namespace FarPoint.Win.Spread
                         if (column == _commentingCell.Range.Column)
                         {
                             popup.SetEditMode(false);
-                            popup.HasShown = true;
+                            ((CellPopupForm)popup).HasShown = true;
                             popup.AutoHide = false;
                             if (keepOpen)
                             {
@@ -481,7 +481,7 @@ namespace FarPoint.Win.Spread
             secondaryCommentPopup = null;
             if (commentPopup != null)
             {
-                commentPopup.HasShown = false;
+                ((CellPopupForm)commentPopup).HasShown = false;
             }
             if (resetShowingCell)
             {

@@ -8,6 +8,7 @@ namespace FarPoint.Win.Spread
     /// </summary>
     internal interface IViewKeyHandler
     {
-        void HandleKey(SpreadView view, KeyEventArgs e);
+        /// <summary>Handles the key; true when it did, so the view does nothing more with it.</summary>
+        bool HandleKey(SpreadView view, KeyEventArgs e);
     }
 }

@@ -897,7 +897,7 @@ namespace FarPoint.Win.Spread
                         }
                         return;
                     }
-                case GrapeCity.Spreadsheet.WorksheetSubType.ColumnFooter:
+                case GrapeCity.Spreadsheet.WorksheetSubType.CornerFooter:
                     {
                         return;
                     }

@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread
                         for (int j = 0; j < aryRow.Count; j++)
                         {
                             row = aryRow[j];
-                            if (row.Overlaps(headerBounds))
+                            if (row.Intersects(headerBounds))
                             {
                                 // A non-null span means this band is part of a merged cell. Its
                                 // geometry then comes from the span, not from the band.

@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread {
         }
         else
         {
-          SpreadWinLayoutManager layoutManager = sheet.Worksheet.LayoutManager;
+          SpreadWinLayoutManager layoutManager = (SpreadWinLayoutManager)sheet.Worksheet.LayoutManager;
           CellRange[] selections = sheet.GetSelections();
           // With no selection the active cell acts as a one-cell selection, so the active row
           // header is still highlighted.

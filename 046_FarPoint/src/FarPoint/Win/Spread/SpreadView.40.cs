@@ -596,7 +596,7 @@ namespace FarPoint.Win.Spread
                                 GrapeCity.Spreadsheet.AutoFilter autoFilter = baseWorksheet.AutoFilter;
                                 if (autoFilter != null && autoFilter.Range.Row == -1 && autoFilter.Sort.Count != 0)
                                 {
-                                    GrapeCity.Spreadsheet.ISortFields sort = autoFilter.Sort;
+                                    GrapeCity.Spreadsheet.ISortFields sort = ((GrapeCity.Spreadsheet.ISort)autoFilter.Sort).SortFields;
                                     bool hasColumnMapping = sheetView.HasColumnMapping;
                                     int j = 0;
                                     for (int count = sort.Count; j < count; j++)

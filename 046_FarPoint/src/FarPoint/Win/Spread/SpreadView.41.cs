@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
                         bool isEnhancedSpan = false;
                         bool outsideViewport = false;
 
-                        if (!column.Overlaps(viewportRect))
+                        if (!column.Intersects(viewportRect))
                         {
                             if (this.ResizeZeroIndicator == ResizeZeroIndicator.Default)
                                 continue;

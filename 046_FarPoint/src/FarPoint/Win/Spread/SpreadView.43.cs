@@ -505,7 +505,7 @@ namespace FarPoint.Win.Spread
 						bEndLine_Col = true;
 						continue;
 					}
-					else if (bInRow && !cn.Overlaps(clipRect))
+					else if (bInRow && !cn.Intersects(clipRect))
 					{
 						continue;
 					}
@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread
 						bool bLeaveSpace = false;
 						if (bInColOrRow)
 						{
-							if (!cn.Overlaps(clipRect))
+							if (!cn.Intersects(clipRect))
 								bLeaveSpace = true;
 							if (ShouldShowColumnGrip(cn, bLeaveSpace, totalColumns, columns, nn, ref bDrawStartLine_Row, clipRect))
 								continue;

@@ -776,11 +776,11 @@ namespace FarPoint.Win.Spread
                             oldGrayscale = GetSparklineGrayscale(rend, grayscaleSetting);
                         }
                         ExcelBaseSparkLineRenderer excelRenderer = rend as ExcelBaseSparkLineRenderer;
-                        // Renderers flagged IsExcel2010 take the painter as well; all others get
+                        // Renderers with a date axis (SupportsDateAxis) take the painter as well; all others get
                         // only the graphics and bounds.
-                        if (excelRenderer != null && excelRenderer.IsExcel2010)
+                        if (excelRenderer != null && excelRenderer.SupportsDateAxis)
                         {
-                            excelRenderer.PaintSparkline(painter, graphics, new Rectangle(x, y, width, height), thisSparkline);
+                            excelRenderer.PaintSparklineValues(painter, graphics, new Rectangle(x, y, width, height), thisSparkline);
                         }
                         else
                         {

@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread
                                 string f_text;
                                 if (sheet.DataModel is WorksheetDataModel)
                                 {
-                                    f_text = sheet.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.A1 ?
+                                    f_text = sheet.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.A1 ?
                                        ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Cells[r, c].Formula :
                                        ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Cells[r, c].FormulaR1C1;
                                 }

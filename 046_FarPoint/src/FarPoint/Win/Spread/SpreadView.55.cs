@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread
             // The viewport's visible cell span, used by each range paint to clip against.
             data.Range = new FarPoint.Win.Spread.Model.CellRange(data.Right, data.Top, data.Bottom - data.Right + 1, data.Left - data.Top + 1);
 
-            data.Layout = data.Sheet.Worksheet.PrintInfo;
+            data.Layout = data.Sheet.Worksheet.LayoutManager;
             //Get the old state
             GraphicsState gs = data.Graphics.Save();
 

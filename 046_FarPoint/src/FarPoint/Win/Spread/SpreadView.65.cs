@@ -819,7 +819,7 @@ namespace FarPoint.Win.Spread
 
                                     if (validation != null && validation.IMEMode != GrapeCity.Spreadsheet.ImeMode.Inherit)
                                     {
-                                        validateImeMode = validation.IMEMode;
+                                        validateImeMode = (System.Windows.Forms.ImeMode)Enum.Parse(typeof(System.Windows.Forms.ImeMode), validation.IMEMode.ToString());
                                     }
                                     else
                                     {

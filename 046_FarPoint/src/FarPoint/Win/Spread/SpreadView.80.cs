@@ -933,7 +933,7 @@ namespace FarPoint.Win.Spread
 
                                 // The fill cursor needs both a high enough dragFillMode and the
                                 // Ctrl key held.
-                                if (this.dragFillMode >= Action2.Action22 && (((Control.ModifierKeys & Keys.Control) != 0)))
+                                if (this.dragFillMode >= DragFillMode.ControlSeries && (((Control.ModifierKeys & Keys.Control) != 0)))
                                     this.spreadControl.Cursor = FillCursor != null ? FillCursor : DragFillCursorHolder.Cursor;
                                 else
                                     this.spreadControl.Cursor = NormalCursor != null ? NormalCursor : DefaultCursorHolder.Cursor;

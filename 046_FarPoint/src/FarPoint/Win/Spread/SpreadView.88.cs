@@ -905,7 +905,7 @@ namespace FarPoint.Win.Spread
                     }
                     // A table header in Normal or ReadOnly mode that uses cell selection keeps the
                     // header cursor and skips the filter and sort hit test.
-                    if (flag && (tableView.Owner.OperationModeInternal == OperationMode.Normal || tableView.Owner.OperationModeInternal == OperationMode.ReadOnly) && ((SelectionBlockOptionsInternal & SelectionBlockOptions.Cells) == SelectionBlockOptions.Cells && tableView.Owner.SelectionUnitInternal == SelectionUnit.Cell))
+                    if (flag && (tableView.Owner.OperationModeInternal == OperationMode.Normal || tableView.Owner.OperationModeInternal == OperationMode.ReadOnly) && ((SelectionBlockOptionsInternal & SelectionBlockOptions.Cells) == SelectionBlockOptions.Cells && tableView.Owner.SelectionUnitInternal == Model.SelectionUnit.Cell))
                     {
                         this.spreadControl.Cursor = GetCursor(CursorType.ColumnHeader);
                     }

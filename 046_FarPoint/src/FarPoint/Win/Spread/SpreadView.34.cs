@@ -49,8 +49,8 @@ namespace FarPoint.Win.Spread
             System.IntPtr hdc = graphics.GetHdc();
             // The capability value is cast straight to LevelKind and stored in appearance.Style;
             // only Level1 lets themed drawing be considered.
-            appearance.Style = (global::LevelKind)VisualStyle.GetDeviceCaps(hdc, 2);
-            bool flag2 = appearance.Style == global::LevelKind.Level1;
+            appearance.Style = (LevelKind)VisualStyle.GetDeviceCaps(hdc, 2);
+            bool flag2 = appearance.Style == LevelKind.Level1;
             graphics.ReleaseHdc(hdc);
             if (flag2)
             {

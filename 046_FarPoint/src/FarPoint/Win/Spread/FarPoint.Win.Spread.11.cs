@@ -1002,7 +1002,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 		}
 		public static UndoAction DeleteThreadedComment()
 		{
-			return new global::ThreadedCommentAction(GrapeCity.Spreadsheet.Commands.ThreadedCommandAction.DeleteThread);
+			return new global::ThreadedCommentAction(GrapeCity.Spreadsheet.Commands.ThreadedCommandAction.Delete);
 		}
 		public static UndoAction CreateOutlineAction(GrapeCity.Spreadsheet.Commands.RowColumnActionsCommand.GroupActions action)
 		{

@@ -19,6 +19,7 @@ using Color = System.Drawing.Color;
 using Font = System.Drawing.Font;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
+using Image = System.Drawing.Image;
 
 namespace FarPoint.Win.Spread.CellType
 {

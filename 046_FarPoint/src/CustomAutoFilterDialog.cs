@@ -10,6 +10,7 @@ using GrapeCity.Spreadsheet.Win.AutoFilter;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.CalcEngine;
 using System.Globalization;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 internal class CustomAutoFilterDialog : Form
 {

@@ -103,5 +103,25 @@ namespace GrapeCity.Spreadsheet.Tests
             layout.Undo();
             Assert.Null(worksheet.Cells["F2"].Value);
         }
+            [Fact]
+        public void AutoFillContinuesSeriesAndMovesFormulas()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, 1.0);
+            sheet.SetValue(1, 0, 3.0);
+            sheet.SetFormula(0, 1, "=A1*2");
+            sheet.SetFormula(1, 1, "=A2*2");
+            var fill = new AutoFillCommand(sheet, new Reference(0, 0, 1, 1), 0, 0, 3, 1, AutoFillType.AutoFill);
+            fill.Execute();
+            Assert.Equal(5.0, sheet.GetValue(2, 0));
+            Assert.Equal(7.0, sheet.GetValue(3, 0));
+            Assert.Equal("=A4*2", sheet.GetFormula(3, 1));
+            Assert.Equal(14.0, sheet.GetValue(3, 1));
+            fill.Undo();
+            Assert.Null(sheet.GetValue(2, 0));
+            sheet.SetValue(5, 0, new System.DateTime(2024, 1, 31));
+            new AutoFillCommand(sheet, new Reference(5, 0), 5, 0, 6, 0, AutoFillType.FillMonths).Execute();
+            Assert.Equal(new System.DateTime(2024, 2, 29), sheet.GetValue(6, 0));
+        }
     }
 }

@@ -29,6 +29,37 @@ namespace GrapeCity.Spreadsheet
             if (notify) item.InvalidateUI();
         }
 
+        /// <summary>A host's mark that it is loading rules (it sets it around a load and reads it back).</summary>
+        public bool suspendParser;
+
+        /// <summary>The groups of rules, in slot order.</summary>
+        public ConditionalFormatting[] ConditionalFormattings => System.Linq.Enumerable.ToArray(Groups);
+
+        /// <summary>The index-th group (removed slots not counted), or null.</summary>
+        public ConditionalFormatting GetConditionalFormattingByIndex(int index)
+        {
+            foreach (var g in Groups)
+                if (index-- == 0) return g;
+            return null;
+        }
+
+        /// <summary>The group of a slot (its <see cref="ConditionalFormatting.CfIndex"/>), or null.</summary>
+        public ConditionalFormatting GetCFByDirectIndex(int cfIndex) => GetGroup(cfIndex);
+
+        /// <summary>The slots of the groups over (part of) the block (-1: whole rows or columns), or null when none is.</summary>
+        public int[] GetConditionalFormattingIndexes(int row, int column, int row2, int column2)
+        {
+            var found = new List<int>();
+            for (int i = 0; i < ObjLength; i++)
+            {
+                var g = GetGroup(i);
+                if (g == null) continue;
+                foreach (var r in g.RangeReferences)
+                    if (r.IsIntersected(row, column, row2, column2)) { found.Add(i); break; }
+            }
+            return found.Count == 0 ? null : found.ToArray();
+        }
+
         /// <summary>True when the group of that slot was removed (or never was).</summary>
         public bool IsDeleteCfIndex(int cfIndex) => IsRemovedSlot(cfIndex);
 

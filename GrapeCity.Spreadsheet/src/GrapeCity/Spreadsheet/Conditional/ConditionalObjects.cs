@@ -48,13 +48,43 @@ namespace GrapeCity.Spreadsheet.Conditional
             return false;
         }
 
-        /// <summary>Puts a group in the next slot over the ranges given.</summary>
+        /// <summary>The number of slots (the removed ones counted).</summary>
+        public int ObjLength => groups.Count;
+
+        /// <summary>The number of groups.</summary>
+        public int GetCount()
+        {
+            int n = 0;
+            foreach (var g in groups) if (g != null) n++;
+            return n;
+        }
+
+        /// <summary>The slot the next group added replaces (its group is removed then), or -1: the next group takes a new slot.</summary>
+        public int CurrentIndex { get; set; } = -1;
+
+        /// <summary>Puts a group in the next slot (or the <see cref="CurrentIndex"/> one) over the ranges given.</summary>
         protected void AddGroup(TGroup group, Reference[] ranges)
         {
             if (ranges != null)
                 group.SetRangesReferenceInternal(ranges);
-            group.Attach(this, groups.Count);
-            groups.Add(group);
+            int slot = CurrentIndex;
+            if (slot >= 0 && slot < groups.Count)
+            {
+                var old = groups[slot];
+                if (old != null && old != group)
+                {
+                    groups[slot] = null;
+                    OnGroupRemoved(old);
+                    old.Attach(null, -1);
+                }
+                group.Attach(this, slot);
+                groups[slot] = group;
+            }
+            else
+            {
+                group.Attach(this, groups.Count);
+                groups.Add(group);
+            }
             OnGroupAdded(group);
         }
 

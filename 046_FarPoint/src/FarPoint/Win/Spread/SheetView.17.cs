@@ -287,7 +287,7 @@ namespace FarPoint.Win.Spread
 				// Unprotecting is skipped when the sheet already has no locks and is unprotected.
 				if (sheet.Locks == GrapeCity.Spreadsheet.WorksheetLocks.None && sheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.None)
 					return;
-				sheet.UnprotectDirect();
+				sheet.Unprotect((string)null);
 			}
 
 			// The early returns above skip this block, so no change notification is sent when

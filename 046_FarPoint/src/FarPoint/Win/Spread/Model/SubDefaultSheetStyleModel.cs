@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread.Model
 		/// </summary>
 		internal Worksheet _worksheet;
 		Side _modelType = 0;
-		private Worksheet _subWorksheet;
+		private SpreadWorksheet _subWorksheet;
 		private const int _saveVersion = 0;
 		internal bool ignoreCreateWorksheetWhenSerialize = false;
 		private StyleInfo loadedSheetInfo;
@@ -52,14 +52,14 @@ namespace FarPoint.Win.Spread.Model
 			switch (_modelType)
 			{
 				case Side.Side1:
-					_subWorksheet = _worksheet.ColumnFooter;
+					_subWorksheet = _worksheet.ColumnFooter as SpreadWorksheet;
 					break;
 				case Side.Side2:
-					_subWorksheet = _worksheet.RowHeader;
+					_subWorksheet = _worksheet.RowHeader as SpreadWorksheet;
 					break;
 				default:
 				case Side.Side0:
-					_subWorksheet = _worksheet.ColumnHeader;
+					_subWorksheet = _worksheet.ColumnHeader as SpreadWorksheet;
 					break;
 			}
 		}
@@ -107,14 +107,14 @@ namespace FarPoint.Win.Spread.Model
 			switch (_modelType)
 			{
 				case Side.Side1:
-					_subWorksheet = _worksheet.ColumnFooter;
+					_subWorksheet = _worksheet.ColumnFooter as SpreadWorksheet;
 					break;
 				case Side.Side2:
-					_subWorksheet = _worksheet.RowHeader;
+					_subWorksheet = _worksheet.RowHeader as SpreadWorksheet;
 					break;
 				default:
 				case Side.Side0:
-					_subWorksheet = _worksheet.ColumnHeader;
+					_subWorksheet = _worksheet.ColumnHeader as SpreadWorksheet;
 					break;
 			}
 
@@ -185,14 +185,14 @@ namespace FarPoint.Win.Spread.Model
 			switch (_modelType)
 			{
 				case Side.Side1:
-					_subWorksheet = _worksheet.ColumnFooter;
+					_subWorksheet = _worksheet.ColumnFooter as SpreadWorksheet;
 					break;
 				case Side.Side2:
-					_subWorksheet = _worksheet.RowHeader;
+					_subWorksheet = _worksheet.RowHeader as SpreadWorksheet;
 					break;
 				default:
 				case Side.Side0:
-					_subWorksheet = _worksheet.ColumnHeader;
+					_subWorksheet = _worksheet.ColumnHeader as SpreadWorksheet;
 					break;
 			}
 		}
@@ -275,7 +275,7 @@ namespace FarPoint.Win.Spread.Model
 
 		void ISheetStyleModel.SetDirectInfo(int row, int column, StyleInfo info)
 		{
-			_subWorksheet.SetStyleInfo(row, column, info);
+			_subWorksheet.SetStyleInfo(row, column, info == null ? SpreadWorkbook.NoStyle : _subWorksheet.SpreadBook.SetStyleInfo(info, 1));
 			// -1 for row or column addresses the column-level, row-level or sheet-level style, yet
 			// the event always reports a 1 by 1 range.
 			FireChanged(row, column, 1, 1, SheetStyleModelEventType.CellsUpdated);
@@ -353,7 +353,7 @@ namespace FarPoint.Win.Spread.Model
             int id;
             StyleInfo si;
             ISheetStyleModel ssm = (ISheetStyleModel)this;
-			Worksheet theWorksheet = _subWorksheet;
+			SpreadWorksheet theWorksheet = _subWorksheet;
 
 			w.WriteAttributeString("ignoreCreateWorksheet", this.ignoreCreateWorksheetWhenSerialize.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			if (!this.ignoreCreateWorksheetWhenSerialize)

@@ -544,12 +544,12 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 if (series != null)
                 {
                     plotArea.Series.Add(series);
-                    // After a waterfall is added, the X axis and every Y axis are reset to Auto
+                    // After a waterfall is added, the X axis and every Y axis are reset to the origin
                     // location.
-                    plotArea.XAxis.Location = AxisLocation.Auto;
+                    plotArea.XAxis.Location = AxisLocation.Origin;
                     foreach (ValueAxis axis in plotArea.YAxes)
                     {
-                        axis.Location = AxisLocation.Auto;
+                        axis.Location = AxisLocation.Origin;
                     }
                 }
                 return true;
@@ -739,10 +739,10 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             YPlotArea plotArea = this.FindYPlotArea(chart.Model.PlotAreas);
             if (plotArea != null)
             {
-                // A Near X axis is switched to Auto; other locations are left as they are.
+                // A Near X axis is switched to the origin; other locations are left as they are.
                 if (plotArea.XAxis.Location == AxisLocation.Near)
                 {
-                    plotArea.XAxis.Location = FarPoint.Win.Chart.AxisLocation.Auto;
+                    plotArea.XAxis.Location = FarPoint.Win.Chart.AxisLocation.Origin;
                 }
                 ClusteredBoxWhiskerSeries clustered = this.FindClusteredBoxWhiskerSeries(plotArea, cache.YAxisID);
                 if (clustered == null)

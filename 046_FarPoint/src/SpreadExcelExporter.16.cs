@@ -534,6 +534,15 @@ partial class SpreadExcelExporter :
 		}
 
         /// <summary>
+        /// The list validation of a binary file: its list is not editable in the cell.
+        /// </summary>
+        public void ExcelSetValidationData(int validationSheet, int inputSheet, System.Collections.ArrayList inputRanges,
+            string[] items, System.Collections.ArrayList validationRanges)
+        {
+            this.ExcelSetValidationData(validationSheet, inputSheet, inputRanges, items, validationRanges, false);
+        }
+
+        /// <summary>
         /// Ranges spanning more than one row are held in deferredCalls. A single row, or a row2 of
         /// -1, is applied at once.
         /// </summary>

@@ -186,6 +186,22 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
         }
     }
 
+    public bool IsProtectedWorkbookWindow
+    {
+        get
+        {
+            var isProtectedStructure = false;
+            var isProtectedWindow = false;
+
+            if (spreadControl != null)
+            {
+                spreadControl.Workbook.GetValueInternal(out isProtectedStructure, out isProtectedWindow);
+            }
+            // Without a control, the windows read as unprotected.
+            return isProtectedWindow;
+        }
+    }
+
     #endregion
 
     /// <summary>

@@ -426,6 +426,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         return true;
     }
 
+    /// <summary>The page setup of a binary file: no end notes, and its scale is not a fit-to-page one.</summary>
+    public bool ExcelSetPageSetup(short sheetIndex, short paperSize, short scale, short firstPageNumber, short fitWidth, short fitHeight, bool leftToRight,
+        bool portraitOrientation, bool usePrinterDefaults, bool blackAndWhite, bool draftQuality, bool printNotes, bool autoOrientation,
+        bool useFirstPageNumber, short vertResolutions, short horzResolutions, double header, double footer, short numberOfCopies)
+    {
+        return this.ExcelSetPageSetup(sheetIndex, paperSize, scale, firstPageNumber, fitWidth, fitHeight, leftToRight, portraitOrientation, usePrinterDefaults,
+            blackAndWhite, draftQuality, printNotes, autoOrientation, useFirstPageNumber, false, vertResolutions, horzResolutions, header, footer, numberOfCopies, false);
+    }
+
     public bool ExcelSetPageSetup(short sheetIndex, short paperSize, short scale, short firstPageNumber, short fitWidth, short fitHeight, bool leftToRight,
         bool portraitOrientation, bool usePrinterDefaults, bool blackAndWhite, bool draftQuality, byte printNotes, bool autoOrientation,
         bool useFirstPageNumber, short vertResolutions, short horzResolutions, double header, double footer, short numberOfCopies, bool bUsingScale)

@@ -7,7 +7,7 @@ namespace FarPoint.Win.Spread
 {
 	public partial class SpreadView
 	{
-        internal static int GetRendererOffset(IRenderer renderer, int origin, int available, int size)
+        internal static int GetRendererOffset(FarPoint.Win.Spread.CellType.IRenderer renderer, int origin, int available, int size)
 		{
 			if ((renderer is FarPoint.Win.Spread.CellType.EnhancedColumnHeaderRenderer) || (renderer is FarPoint.Win.Spread.CellType.EnhancedRowHeaderRenderer))
 			{

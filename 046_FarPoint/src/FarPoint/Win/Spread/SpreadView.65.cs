@@ -733,7 +733,7 @@ namespace FarPoint.Win.Spread
                             if (autoComplete != null && autoComplete.AutoFillAutoCompleteCustomSource && autoComplete.AutoCompleteSource == AutoCompleteSource.CustomSource)
                             {
                                 autoCompleteSaved = autoComplete.AutoCompleteCustomSource;
-                                autoComplete.AutoCompleteCustomSource = BuildQuickCompleteList(modelRow, modelColumn, activeEditor);
+                                autoComplete.AutoCompleteCustomSource = BuildQuickCompleteList(modelRow, modelColumn, activeEditor as FarPoint.Win.Spread.CellType.ICellType);
                                 if ((autoCompleteSaved != null) && (autoCompleteSaved.Count > 0))
                                 {
                                     for (int i = 0; i < autoCompleteSaved.Count; i++)

@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread
                     // their plain state.
                     if (skin != null && !skin.IsDefaultSpreadSkin)
                     {
-                        skin.Apply(this);
+                        skin.ApplyToView(this);
                     }
                     else
                     {
@@ -597,7 +597,7 @@ namespace FarPoint.Win.Spread
 
         private void OnSkinChanged(object sender, EventArgs e)
         {
-            ((SpreadSkin)sender).Apply(this);
+            ((SpreadSkin)sender).ApplyToView(this);
         }
 
         /// <summary>

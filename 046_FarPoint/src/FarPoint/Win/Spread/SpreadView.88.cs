@@ -935,7 +935,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     filterSortWidth = filterSortWidth + buttonSize;
                                 }
-                                int buttonY = this.GetRendererOffset(renderer, height, bottom, buttonSize);
+                                int buttonY = GetRendererOffset(renderer, height, bottom, buttonSize);
                                 // In right-to-left layout the leading strip of the cell is tested
                                 // as well as the trailing one. The vertical range comes from the
                                 // renderer offset.

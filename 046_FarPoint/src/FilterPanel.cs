@@ -1222,14 +1222,14 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                         {
                             if (node == null || node.Length == 0)
                             {
-                                multiValuesFilter.Add(new FarPoint.Win.Spread.FilterItemValue(this.filterData.DateValues[i].Value, this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.DateTime : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
+                                multiValuesFilter.Add(new FarPoint.Win.Spread.FilterItemValue(this.filterData.DateValues[i].Value, this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.All : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
                             }
                         }
                         else
                         {
                             if (node != null && node.Length != 0)
                             {
-                                multiValuesFilter.Remove(new FarPoint.Win.Spread.FilterItemValue(this.filterData.DateValues[i].Value, this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.DateTime : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
+                                multiValuesFilter.Remove(new FarPoint.Win.Spread.FilterItemValue(this.filterData.DateValues[i].Value, this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.All : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
                             }
                         }
                     }
@@ -1611,7 +1611,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                     if (obj is FilterData.DateTimeItem)
                     {
                         filterItem.FilterItems.Add(new FarPoint.Win.Spread.FilterItemValue((obj as FilterData.DateTimeItem).Value,
-                            this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.DateTime : FarPoint.Win.Spread.DateTimeGroupingType.Date));
+                            this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.All : FarPoint.Win.Spread.DateTimeGroupingType.Date));
                     }
                     else if (obj is string)
                     {
@@ -1692,7 +1692,7 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                     if (obj is FilterData.DateTimeItem)
                     {
                         multiFilter.Add(new FarPoint.Win.Spread.FilterItemValue((obj as FilterData.DateTimeItem).Value,
-                            this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.DateTime : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
+                            this.showTime ? FarPoint.Win.Spread.DateTimeGroupingType.All : FarPoint.Win.Spread.DateTimeGroupingType.Date).ToDateGroupItem());
                     }
                     else if (obj is string)
                     {

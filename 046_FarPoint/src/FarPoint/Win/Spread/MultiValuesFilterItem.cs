@@ -257,7 +257,7 @@ namespace FarPoint.Win.Spread
 		{
 			get
 			{
-				return m_ae("DisplayName.MultiValuesFilter");
+				return ResourceStrings3.GetString("DisplayName.MultiValuesFilter");
 			}
 		}
 
@@ -367,11 +367,11 @@ namespace FarPoint.Win.Spread
 				if (this.filterItems == null || this.filterItems.Count == 0)
 				{
 					if (this.FilterBlank)
-						return m_ae("MultiValuesFilter.byBlank");
+						return ResourceStrings3.GetString("MultiValuesFilter.byBlank");
 					else
-						return m_ae("MultiValuesFilter.byNotBlank");
+						return ResourceStrings3.GetString("MultiValuesFilter.byNotBlank");
 				}
-				return m_ae("MultiValuesFilter.byChecklist");
+				return ResourceStrings3.GetString("MultiValuesFilter.byChecklist");
 			}
 		}
 

@@ -91,7 +91,7 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>
         /// The worksheet font of a grid font in the color; a null font sets only the color.
         /// </summary>
-        internal static Font ToSCFont(DrawingFont font, Color color)
+        internal static Font ToSCFont(this DrawingFont font, Color color)
         {
             if (font == null)
                 return color.IsEmpty() ? Font.Empty : new Font(color);
@@ -115,6 +115,14 @@ namespace GrapeCity.Spreadsheet.Win
         internal static bool IsEmpty(DifferentialFormat format)
         {
             return format == null || format.IsEmpty();
+        }
+
+        /// <summary>The fill an interior shows: its pattern, pattern color and background color.</summary>
+        internal static Fill ToFill(this IInterior interior)
+        {
+            if (interior == null)
+                return Fill.NoFill;
+            return new Fill(interior.Pattern, interior.PatternColor, interior.Color);
         }
     }
 }

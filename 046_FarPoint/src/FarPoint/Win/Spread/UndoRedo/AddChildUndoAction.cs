@@ -144,9 +144,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 		public override string ToString()
 		{
 			if (this.child is PSShape)
-				return Localizer.ResourceStrings.GetLocalizedText("Action.Description.Add") + " " + this.child.GetType().Name + " \"" + ((PSShape)this.child).Name + "\"";
+				return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Add") + " " + this.child.GetType().Name + " \"" + ((PSShape)this.child).Name + "\"";
 			else
-				return Localizer.ResourceStrings.GetLocalizedText("Action.Description.Add") + " \"" + this.child.ToString() + "\"";
+				return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Add") + " \"" + this.child.ToString() + "\"";
 		}
 		#endregion
 

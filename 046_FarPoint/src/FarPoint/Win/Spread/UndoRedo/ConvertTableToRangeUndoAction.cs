@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 		public override string ToString()
 		{
 			if (this.command == null) {
-				return Localizer.ResourceStrings.GetLocalizedText("Action.Description.Table.ConvertToRange", null);
+				return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Table.ConvertToRange", null);
 			}
 			return this.command.ToString();
 		}

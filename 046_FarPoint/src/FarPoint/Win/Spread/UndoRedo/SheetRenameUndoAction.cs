@@ -74,7 +74,7 @@ namespace FarPoint.Win.Spread.UndoRedo
         /// </summary>
         public override string ToString()
         {
-            return Localizer.ResourceStrings.GetLocalizedText("Action.Description.SheetName");
+            return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.SheetName");
         }
         #endregion
 

@@ -114,7 +114,7 @@ namespace FarPoint.Win.Spread.UndoRedo
         {
             // Without a command the description falls back to the generic localized resize text.
             if (_command == null)
-                return Localizer.ResourceStrings.GetLocalizedText("Action.Description.Table.Resize", null);
+                return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Table.Resize", null);
             return _command.ToString();
         }
 
@@ -467,7 +467,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									currentTable.TableRowFilterInternal = this._rowFilter;
 									currentTable.EnsureRowFilter(true);
 									currentTable.BoundTable.ShowAutoFilterDropDown = filtering;
-                                    SpreadWorksheetAdapter cc = currentTable.Owner.Worksheet;
+                                    SpreadWorksheet2 cc = currentTable.Owner.Worksheet;
 									// flush out
 									if (((Worksheet)cc).AutoFilter != null)
                                     {

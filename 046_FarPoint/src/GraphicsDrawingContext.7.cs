@@ -780,7 +780,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
       var result = GrapeCity.Spreadsheet.FormatResult.Create(text);
       var paintingData = GrapeCity.Native.WindowsGraphics.TextPaintingData.Empty;
       paintingData.Font = defaultFont;
-      paintingData.ZoomFactor = ZoomScale;
+      paintingData.ZoomFactor = (float)ZoomScale;
       // WindowsGraphics.GetWindowsFont() uses an angle, which is reversed to Spread4
       paintingData.TextRotation = (rotation == 255) ? (int)rotation : (-(int)rotation);
       paintingData.IgnoreMultipleLinesIndent = ignoreMultipleLinesIndent;
@@ -828,7 +828,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
       var result = GrapeCity.Spreadsheet.FormatResult.Create(text, GrapeCity.Spreadsheet.DisplayValueStyle.Default, GrapeCity.Spreadsheet.FormatColorEnum.Black);
       var paintingData = GrapeCity.Native.WindowsGraphics.TextPaintingData.Empty;
       paintingData.Font = defaultFont;
-      paintingData.ZoomFactor = zoom;
+      paintingData.ZoomFactor = (float)zoom;
       paintingData.IgnoreMultipleLinesIndent = ignoreMultipleLinesIndent;
       // WindowsGraphics.GetWindowsFont() uses an angle, which is reversed to Spread4
       if (((long)textFormat & VerticalTextFormat) == VerticalTextFormat)

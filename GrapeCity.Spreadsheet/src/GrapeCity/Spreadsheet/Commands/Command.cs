@@ -91,6 +91,9 @@ namespace GrapeCity.Spreadsheet.Commands
         /// <summary>Runs the command again after an undo.</summary>
         public virtual CommandResult Redo() => Execute(Worksheet?.Workbook);
 
+        /// <summary>Runs the command again on <paramref name="workbook"/> (null: its sheet's workbook).</summary>
+        public CommandResult Redo(Workbook workbook) => workbook == null ? Redo() : Execute(workbook);
+
         /// <summary>True when the active cell may move after the command (the result's active cell is then used).</summary>
         public virtual bool CanChangeActiveCell(ref CommandResult result) => IsUIAction && !result.ActiveCell.IsEmpty();
 

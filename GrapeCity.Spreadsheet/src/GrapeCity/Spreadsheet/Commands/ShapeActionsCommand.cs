@@ -151,6 +151,19 @@ namespace GrapeCity.Spreadsheet.Commands
             };
         }
 
+        /// <summary>Sets the values an adjust handle (<paramref name="handleIndex"/> of the shape's handles) gives the shape's geometry.</summary>
+        public ShapeActionsCommand(Shape shape, int handleIndex, double firstValue, double secondValue)
+            : this(new[] { shape }, Actions.Resize)
+        {
+            edit = (d, s) =>
+            {
+                var handles = s.AdjustHandles;
+                if (handleIndex < 0 || handleIndex >= handles.Count) return;
+                handles[handleIndex].SetFirstValue(firstValue);
+                handles[handleIndex].SetSecondValue(secondValue);
+            };
+        }
+
         /// <summary>Joins an end of a connector (<see cref="ConnectorDirection.Begin"/> or End) to a site of a shape.</summary>
         public ShapeActionsCommand(ConnectionShape connector, Shape target, int site, ConnectorDirection direction)
             : this(new Shape[] { connector }, Actions.Connect)
@@ -430,6 +443,7 @@ namespace GrapeCity.Spreadsheet.Commands
             private readonly bool visible, horizontalFlip, verticalFlip;
             private readonly double rotation;
             private readonly API.Drawing.FreeFormBuilder geometry;
+            private readonly double[] adjust;
             private readonly int cropLeft, cropTop, cropRight, cropBottom;
 
             internal ShapeState(Shape s)
@@ -444,6 +458,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 verticalFlip = s.VerticalFlip;
                 rotation = s.Rotation;
                 geometry = s.Geometry;
+                adjust = new[] { s.GetAdjustValue(0), s.GetAdjustValue(1) };
                 items = (s as GroupShape)?.Items.ToList();
                 if (s is Picture p)
                 {
@@ -466,6 +481,8 @@ namespace GrapeCity.Spreadsheet.Commands
                 s.VerticalFlip = verticalFlip;
                 s.Rotation = rotation;
                 s.Geometry = geometry;
+                s.SetAdjustValue(0, adjust[0]);
+                s.SetAdjustValue(1, adjust[1]);
                 if (items != null && s is GroupShape g)
                 {
                     g.Items.Clear();

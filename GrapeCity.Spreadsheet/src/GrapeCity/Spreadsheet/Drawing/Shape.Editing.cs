@@ -73,6 +73,44 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (notify) WorksheetDrawing?.Worksheet.WorkbookSet?.UIManager?.NotifyShapeChanged(WorksheetDrawing.Worksheet, new ShapeEventArgs(this, ShapeChangeType.ShapeUpdated));
         }
 
+        private double[] adjustValues;
+
+        /// <summary>The value of one of the shape's geometry adjustments (a rounded rectangle's corner: a share of its shorter side).</summary>
+        public double GetAdjustValue(int index)
+        {
+            if (adjustValues != null && index < adjustValues.Length) return adjustValues[index];
+            return AutoShapeType == AutoShapeType.RoundedRectangle && index == 0 ? 1.0 / 6 : 0;
+        }
+
+        public void SetAdjustValue(int index, double value)
+        {
+            if (adjustValues == null || adjustValues.Length <= index) System.Array.Resize(ref adjustValues, index + 1);
+            adjustValues[index] = value;
+        }
+
+        /// <summary>The handles that change the shape's geometry (a rounded rectangle has one: its corner).</summary>
+        public IShapeAdjustHandles AdjustHandles
+        {
+            get
+            {
+                var list = new List<ShapeAdjustHandle>();
+                if (AutoShapeType == AutoShapeType.RoundedRectangle)
+                    list.Add(new ShapeAdjustHandle(this, ShapeAdjustHandleType.Vertex, 0, 0, 0.5, -1, 0, 0));
+                return new AdjustHandleList(list);
+            }
+        }
+
+        private sealed class AdjustHandleList : IShapeAdjustHandles
+        {
+            private readonly List<ShapeAdjustHandle> items;
+
+            internal AdjustHandleList(List<ShapeAdjustHandle> items) { this.items = items; }
+
+            public int Count => items.Count;
+
+            public ShapeAdjustHandle this[int index] => items[index];
+        }
+
         /// <summary>The connectors joined to the shape at either end.</summary>
         public IReadonlyArray<ConnectionShape> Connectors
         {

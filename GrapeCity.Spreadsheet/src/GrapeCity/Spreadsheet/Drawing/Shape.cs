@@ -59,6 +59,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         public virtual Shape Clone()
         {
             var s = (Shape)MemberwiseClone();
+            s.SetSelected(false);
             s.FillFormat = new ShapeFill(s) { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
             s.LineFormat = new ShapeLine { Visible = LineFormat.Visible, ForeColor = LineFormat.ForeColor, Weight = LineFormat.Weight };
             s.Frame = new ShapeTextFrame();

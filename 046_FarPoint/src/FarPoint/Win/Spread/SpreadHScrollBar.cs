@@ -60,8 +60,8 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// Returns true only for mouse messages (0x0200 through 0x020A) when the parent is being
-        /// designed, or when it is an RalraNo whose EditModePermission is 2 or more. A null parent
-        /// always gives false.
+        /// designed, or when it is an RalraNo whose shape interaction is under way (past None and
+        /// Disabled). A null parent always gives false.
         /// </summary>
         internal static bool IsSpreadMouseMessage(Control c, ref Message m)
         {
@@ -71,7 +71,7 @@ namespace FarPoint.Win.Spread
                 if (c.Site == null || !c.Site.DesignMode)
                 {
                     RalraNo spread = c as RalraNo;
-                    if (spread == null || (int)spread.AnnotationHandler.EditModePermission < 2)
+                    if (spread == null || (int)spread.AnnotationHandler.CurrentInteraction < 2)
                     {
                         return false;
                     }

@@ -538,7 +538,7 @@ namespace FarPoint.Win.Spread {
                 if (tbl != null) {
                     // When a stylish conditional rule has already supplied a number format, the
                     // table cell type is left alone.
-                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exdata != null && exdata.Formatter != null;
+                    bool matched = cfresult.IsMatchedStylishRule() && exdata != null && exdata.Formatter != null;
                     bool stylish = false;
                     if (!matched) {
                         // A table header row always gets the table cell type. A total row gets it
@@ -775,7 +775,7 @@ namespace FarPoint.Win.Spread {
                 // The table lookup is skipped when the sheet has no tables or the cell has no cell
                 // type.
                 if (ct != null && TableModel.Count > 0) {
-                    bool matched = GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsMatchedStylishRule(cfresult) && exd11508_3 != null && exd11508_3.Formatter != null;
+                    bool matched = cfresult.IsMatchedStylishRule() && exd11508_3 != null && exd11508_3.Formatter != null;
                     if (!matched) {
                         var tbl = this.GetTable(viewRow, viewColumn);
                         if (tbl != null) {

@@ -112,6 +112,15 @@ namespace GrapeCity.Spreadsheet.Win
             format.StyleFormat = workbook != null ? workbook.ToStyleFormat(style) : StyleFormat.Empty;
         }
 
+        /// <summary>The row height one line of the normal style's font needs (the measured line height and its margins).</summary>
+        internal static int GetPreferredNormalLineHeight(Styles styles)
+        {
+            using (GrapeCity.Native.WindowsGraphics graphics = GrapeCity.Native.WindowsGraphics.GetMeasuringGraphics(null))
+            {
+                return graphics.GetPreferredRowHeight(styles.NormalStyle.Font);
+            }
+        }
+
         internal static bool IsEmpty(DifferentialFormat format)
         {
             return format == null || format.IsEmpty();

@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread.Model
 
         internal override DataView GetDataViewInternal(bool create)
         {
-            return (_worksheet == null || _worksheet.DataHost == null) ? null : _worksheet.DataManager.GetDataView(create);
+            return (_worksheet == null || _worksheet.DataHost == null) ? null : _worksheet.DataManager.GetDataView() as DataView;
         }
 
         internal override Type GetDataColumnTypeInternal(int column)

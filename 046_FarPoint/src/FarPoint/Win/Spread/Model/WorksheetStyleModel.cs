@@ -3993,7 +3993,7 @@ namespace FarPoint.Win.Spread.Model
                 if (null == destInfo)
                     destInfo = new StyleInfo();
 
-                _worksheet.SpreadBook.ConvertToStyleInfo(ref style, destInfo);
+                if (style is StyleInfo) destInfo.CopyFrom((StyleInfo)style);
 
                 return destInfo;
             }
@@ -4023,7 +4023,7 @@ namespace FarPoint.Win.Spread.Model
             if (null == destInfo)
                 destInfo = new StyleInfo();
 
-            _worksheet.SpreadBook.ConvertToStyleInfo(ref style, destInfo);
+            if (style is StyleInfo) destInfo.CopyFrom((StyleInfo)style);
 
             return destInfo;
         }

@@ -17,6 +17,12 @@ namespace FarPoint.Win.Spread.Chart
             this.values = values == null ? new object[0] : new List<object>(values).ToArray();
         }
 
+        /// <summary>A segment of numbers (constant values a chart pads its series with).</summary>
+        public ArraySegmentData(IEnumerable<double> values)
+            : this(values == null ? null : System.Linq.Enumerable.Select(values, v => (object)v))
+        {
+        }
+
         public int Count
         {
             get { return this.values.Length; }

@@ -115,10 +115,19 @@ namespace FarPoint.Win.Spread.Chart
             }
         }
 
-        /// <summary>Gets whether the values are read as numbers or as text.</summary>
+        /// <summary>Gets or sets whether the values are read as numbers, as text or as point positions.</summary>
         public SegmentDataType DataType
         {
             get { return this.dataType; }
+            set
+            {
+                if (this.dataType != value)
+                {
+                    this.dataType = value;
+                    this.SetDirty();
+                    this.OnDataChanged(DataFieldChangedEventArgs.Empty);
+                }
+            }
         }
 
         /// <summary>Gets or sets how empty and hidden cells are read.</summary>
@@ -249,7 +258,7 @@ namespace FarPoint.Win.Spread.Chart
                 {
                     for (int i = 0; i < segment.Count; i++)
                     {
-                        values.Add(this.Convert(segment.GetValue(i)));
+                        values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(segment.GetValue(i)));
                     }
                 }
             }
@@ -279,7 +288,7 @@ namespace FarPoint.Win.Spread.Chart
                     {
                         if (showHidden || sheet.GetRowVisible(r))
                         {
-                            values.Add(this.Convert(sheet.GetValue(r, c)));
+                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
                         }
                     }
                 }
@@ -296,7 +305,7 @@ namespace FarPoint.Win.Spread.Chart
                     {
                         if (showHidden || sheet.GetColumnVisible(c))
                         {
-                            values.Add(this.Convert(sheet.GetValue(r, c)));
+                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
                         }
                     }
                 }

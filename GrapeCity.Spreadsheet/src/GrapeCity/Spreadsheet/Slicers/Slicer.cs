@@ -1,16 +1,18 @@
 namespace GrapeCity.Spreadsheet.Slicers
 {
     /// <summary>A slicer on a sheet: buttons for the items of its cache's field, in a frame.</summary>
-    public class Slicer
+    public class Slicer : Drawing.GraphicObject, ISlicer
     {
         public Slicer(SlicerCache cache, string name)
+            : base(null)
         {
             SlicerCache = cache;
             Name = name;
             cache?.Slicers.Add(this);
         }
 
-        public string Name { get; set; }
+        /// <summary>True when the slicer shows its header (its caption and clear-filter button).</summary>
+        public bool DisplayHeader { get; set; } = true;
 
         public string Caption { get; set; }
 
@@ -25,9 +27,6 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         /// <summary>Data a host keeps with the slicer (its scroll and selection state).</summary>
         public object Data { get; set; }
-
-        /// <summary>The frame the slicer is in, or null.</summary>
-        public Drawing.GraphicFrame Parent { get; set; }
 
         public Drawing.DrawingObject Root => Parent?.Root;
     }

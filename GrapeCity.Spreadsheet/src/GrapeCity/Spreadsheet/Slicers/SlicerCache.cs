@@ -22,6 +22,12 @@ namespace GrapeCity.Spreadsheet.Slicers
         /// <summary>The slicers that show this cache.</summary>
         public List<Slicer> Slicers { get; } = new List<Slicer>();
 
+        /// <summary>The order the slicers list the items in.</summary>
+        public SlicerSort SortItems { get; set; }
+
+        /// <summary>How the slicers show items with no data left by the other filters.</summary>
+        public SlicerCrossFilterType CrossFilterType { get; set; } = SlicerCrossFilterType.ShowItemsWithDateLast;
+
         /// <summary>The items the slicers show as selected (all when empty).</summary>
         public HashSet<string> SelectedItems { get; } = new HashSet<string>();
     }

@@ -231,6 +231,63 @@ internal partial class ExcelChartHandler
         return true;
     }
 
+    /// <summary>
+    /// Starts the export of a chart: its state from the chart before is cleared and the plot area
+    /// written is chosen (the only one, else the first with series). is3D tells the writer the
+    /// chart needs a 3-D view: a 3-D chart, or a 2-D chart that is one surface plot area.
+    /// </summary>
+    public bool ExcelGetChartInfo(short sheetIndex, int chartIndex, out bool is3D)
+    {
+        is3D = false;
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        if (chart != null)
+        {
+            this.plotArea = null;
+            this.seriesIndex = 0;
+            this.firstRow = -1;
+            this.firstColumn = -1;
+            this.PlotAreaIndex = -1;
+            if (chart.Model != null && chart.Model.PlotAreas != null && chart.Model.PlotAreas.Count > 0)
+            {
+                PlotAreaCollection plotAreas = chart.Model.PlotAreas;
+                is3D = chart.ViewType == ChartViewType.View3D || (plotAreas.Count == 1 && IsSurfacePlotArea(plotAreas[0]));
+                if (plotAreas.Count == 1)
+                {
+                    this.PlotAreaIndex = 0;
+                }
+                else
+                {
+                    for (int i = 0; i < plotAreas.Count && this.PlotAreaIndex == -1; i++)
+                    {
+                        if (plotAreas[i].Series.Count > 0)
+                        {
+                            this.PlotAreaIndex = i;
+                        }
+                    }
+                }
+            }
+        }
+        return true;
+    }
+
+    /// <summary>An XYZ plot area whose series are all surfaces.</summary>
+    private static bool IsSurfacePlotArea(PlotArea plotArea)
+    {
+        XYZPlotArea xyz = plotArea as XYZPlotArea;
+        if (xyz == null || xyz.Series.Count == 0)
+        {
+            return false;
+        }
+        foreach (FarPoint.Win.Chart.Series series in xyz.Series)
+        {
+            if (!(series is XYZSurfaceSeries))
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
     /// <summary>Whether the chart has a title (a first label area).</summary>
     public bool ExcelGetChartTitle(short sheetIndex, int chartIndex)
     {
@@ -349,6 +406,47 @@ internal partial class ExcelChartHandler
             return false;
         }
         return wall != null || plotArea is PiePlotArea;
+    }
+
+    /// <summary>
+    /// The fill of the wall the writer asks for in the active plot area: the back wall, else the
+    /// side wall, else the floor, each only when it is visible; an empty fill when none is.
+    /// </summary>
+    public bool ExcelGetWallArea(short sheetIndex, int chartIndex, FarPoint.Excel.WallType wallType, out FillInfo fill)
+    {
+        fill = null;
+        PlotArea plotArea = this.GetActivePlotArea(sheetIndex, chartIndex);
+        if (plotArea != null)
+        {
+            Wall wall = GetVisibleWall(plotArea, wallType);
+            fill = wall != null ? this.ConvertFill(wall.Fill) : new FillInfo();
+        }
+        return true;
+    }
+
+    /// <summary>The border of the wall ExcelGetWallArea takes; null when none is visible.</summary>
+    public bool ExcelGetWallBorder(short sheetIndex, int chartIndex, FarPoint.Excel.WallType wallType, out BorderLine border)
+    {
+        border = null;
+        Wall wall = GetVisibleWall(this.GetActivePlotArea(sheetIndex, chartIndex), wallType);
+        if (wall != null)
+        {
+            border = this.ConvertLine(wall.Border);
+        }
+        return true;
+    }
+
+    private static Wall GetVisibleWall(PlotArea plotArea, FarPoint.Excel.WallType wallType)
+    {
+        Wall side = null, bottom = null;
+        Wall back = GetBackWall(plotArea);
+        if (plotArea is YPlotArea) { side = ((YPlotArea)plotArea).SideWall; bottom = ((YPlotArea)plotArea).BottomWall; }
+        else if (plotArea is XYPlotArea) { side = ((XYPlotArea)plotArea).SideWall; bottom = ((XYPlotArea)plotArea).BottomWall; }
+        else if (plotArea is XYZPlotArea) { side = ((XYZPlotArea)plotArea).SideWall; bottom = ((XYZPlotArea)plotArea).BottomWall; }
+        if ((wallType & FarPoint.Excel.WallType.BackWall) != 0 && back != null && back.Visible) return back;
+        if ((wallType & FarPoint.Excel.WallType.SideWall) != 0 && side != null && side.Visible) return side;
+        if (wallType == FarPoint.Excel.WallType.FloorWall && bottom != null && bottom.Visible) return bottom;
+        return null;
     }
 
     public bool ExcelGetPlotAreaTypes(short sheetIndex, int chartIndex, out List<FarPoint.Excel.PlotAreaType> types)

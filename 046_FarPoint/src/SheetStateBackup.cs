@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
-using SpreadImportExport = GrapeCity.Spreadsheet.Win.SpreadImportExport;
-using CFRule = GrapeCity.Spreadsheet.Win.CFRule;
-using IOpenXmlExportContextSupport = GrapeCity.Spreadsheet.IO.IOpenXmlExportContextSupport;
-using OpenXmlExportContext = GrapeCity.Spreadsheet.Win.OpenXmlExportContext;
-using AccessUtil = GrapeCity.Spreadsheet.Win.AccessUtil;
 using GrapeCity.Spreadsheet.Win;
 using ExcelSaveFlags = FarPoint.Excel.ExcelSaveFlags;
-using NamedStyle = GrapeCity.Spreadsheet.Styles.NamedStyle;
 using RalraNoWinUIManager = FarPoint.Win.Spread.SpreadWinUIManager;
+using ConditionalFormatting = GrapeCity.Spreadsheet.ConditionalFormatting;
+using TableColumn = GrapeCity.Spreadsheet.TableColumn;
 
 /// <summary>
 /// Saves sheet state before an Excel export driven by saveFlags and puts it back afterwards.
@@ -82,8 +78,8 @@ internal class SheetStateBackup
                 // Slots 0 to 2 hold the sheet itself and its two sub-sheets (p_d, then p_b);
                 // restore reads them in the same order.
                 styleBackups[i, 0] = wrapperSheet.Export_BackupStyleStorage();
-                styleBackups[i, 1] = (wrapperSheet.RowHeader as Worksheet).Export_BackupStyleStorage();
-                styleBackups[i, 2] = (wrapperSheet.ColumnHeader as Worksheet).Export_BackupStyleStorage();
+                styleBackups[i, 1] = (wrapperSheet.RowHeader as SpreadWorksheet).Export_BackupStyleStorage();
+                styleBackups[i, 2] = (wrapperSheet.ColumnHeader as SpreadWorksheet).Export_BackupStyleStorage();
                 var aggDataModel = sheetView.Models.AggregationData as AggregationDataModel;
                 if (aggDataModel != null)
                 {
@@ -110,7 +106,7 @@ internal class SheetStateBackup
                 // and conditional formats are saved.
                 wrapperSheet.OffsetTableRanges(saveFlags);
                 viewBackups[i] = wrapperSheet.Export_BackupView();
-                conditionalFormattings[i] = CfValueConverter.m_u(wrapperSheet);
+                conditionalFormattings[i] = wrapperSheet.Export_BackupConditionalFormats();
 
                 if (isNoValidation)
                 {
@@ -183,11 +179,11 @@ internal class SheetStateBackup
 
                 wrapperSheet.ClearDefaultNamedStyles(true);
                 wrapperSheet.Export_RestoreStyleStorage(styleBackups[i, 0]);
-                (wrapperSheet.RowHeader as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 1]);
-                (wrapperSheet.ColumnHeader as Worksheet).Export_RestoreStyleStorage(styleBackups[i, 2]);
+                (wrapperSheet.RowHeader as SpreadWorksheet).Export_RestoreStyleStorage(styleBackups[i, 1]);
+                (wrapperSheet.ColumnHeader as SpreadWorksheet).Export_RestoreStyleStorage(styleBackups[i, 2]);
                 if ((cfList = conditionalFormattings[i]) != null)
                 {
-                    CfValueConverter.m_w(wrapperSheet, cfList);
+                    wrapperSheet.Export_RestoreConditionalFormats(cfList);
                 }
 
                 if (aggregationStyleBackups != null && aggregationStyleBackups[i] != null)
@@ -233,7 +229,7 @@ internal class SheetStateBackup
                         var tableCount = tables.Count;
                         for (int t = 0; t < tableCount; t++)
                         {
-                            var table = (SpreadTable)tables[t];
+                            var table = (TableHandle)tables[t];
                             AutoFilter autoFilter;
                             if (autoFilterBackups.TryGetValue(((Table)table).Name, out autoFilter))
                             {

@@ -478,24 +478,24 @@ internal sealed partial class SpreadWorksheet2
     {
     }
 
-    /// <summary>The style ids of the sheet.</summary>
-    internal object Export_BackupStyleStorage()
+    /// <summary>
+    /// The conditional format groups of the sheet as copies with their ranges, for
+    /// <see cref="Export_RestoreConditionalFormats"/> after an export changed them.
+    /// </summary>
+    internal List<GrapeCity.Spreadsheet.ConditionalFormatting> Export_BackupConditionalFormats()
     {
-        var ids = new List<KeyValuePair<Tuple<int, int>, int>>();
-        ids.Add(new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(-1, -1), GetDirectStyleId(-1, -1)));
-        foreach (WorksheetStyleEnumerator.Filter filter in new[] { WorksheetStyleEnumerator.Filter.Column, WorksheetStyleEnumerator.Filter.Row, WorksheetStyleEnumerator.Filter.Cell })
-            ids.AddRange(GetStyleIds(filter));
-        return ids;
+        var groups = new List<GrapeCity.Spreadsheet.ConditionalFormatting>();
+        foreach (GrapeCity.Spreadsheet.ConditionalFormatting group in FormatConditions.Groups)
+            groups.Add((GrapeCity.Spreadsheet.ConditionalFormatting)group.CloneGroup(false));
+        return groups;
     }
 
-    internal void Export_RestoreStyleStorage(object backup)
+    /// <summary>Puts back the conditional format groups a backup took (the sheet's own are dropped).</summary>
+    internal void Export_RestoreConditionalFormats(List<GrapeCity.Spreadsheet.ConditionalFormatting> groups)
     {
-        var ids = backup as List<KeyValuePair<Tuple<int, int>, int>>;
-        if (ids == null)
-            return;
-        ClearStyleData(-1, -1, -1, -1);
-        foreach (var item in ids)
-            SetDirectStyleId(item.Key.Item1, item.Key.Item2, item.Value);
+        FormatConditions.Clear();
+        foreach (GrapeCity.Spreadsheet.ConditionalFormatting group in groups)
+            FormatConditions.Add(group.RangeReferences, group, false);
     }
 
     /// <summary>The outline (row and column groups) of the sheet.</summary>

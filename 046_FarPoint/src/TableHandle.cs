@@ -35,6 +35,12 @@ internal sealed class TableHandle : GrapeCity.Spreadsheet.Table
         set { tableView = value; }
     }
 
+    /// <summary>Puts back the filter the table had before an export replaced it.</summary>
+    internal void Export_RestoreAutoFilter(GrapeCity.Spreadsheet.AutoFilter filter)
+    {
+        AutoFilter = filter;
+    }
+
     /// <summary>The table as a range of the grid's table model.</summary>
     internal ITableRange TableRange
     {

@@ -224,6 +224,26 @@ namespace GrapeCity.Spreadsheet.Win
                         SetDirectStyleId(r, c, styleId);
         }
 
+        /// <summary>The style ids of the sheet (its own, its columns', rows' and cells'), for Export_RestoreStyleStorage.</summary>
+        internal object Export_BackupStyleStorage()
+        {
+            var ids = new List<KeyValuePair<Tuple<int, int>, int>>();
+            ids.Add(new KeyValuePair<Tuple<int, int>, int>(Tuple.Create(-1, -1), GetDirectStyleId(-1, -1)));
+            foreach (WorksheetStyleEnumerator.Filter filter in new[] { WorksheetStyleEnumerator.Filter.Column, WorksheetStyleEnumerator.Filter.Row, WorksheetStyleEnumerator.Filter.Cell })
+                ids.AddRange(GetStyleIds(filter));
+            return ids;
+        }
+
+        internal void Export_RestoreStyleStorage(object backup)
+        {
+            var ids = backup as List<KeyValuePair<Tuple<int, int>, int>>;
+            if (ids == null)
+                return;
+            ClearStyleData(-1, -1, -1, -1);
+            foreach (var item in ids)
+                SetDirectStyleId(item.Key.Item1, item.Key.Item2, item.Value);
+        }
+
         /// <summary>Moves the style ids of a block to another place; the block left behind has none.</summary>
         internal void MoveStyleData(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount)
         {

@@ -135,5 +135,30 @@ namespace FarPoint.Win.Spread.Chart
             field.Spread = spread;
             return true;
         }
+
+        /// <summary>
+        /// Whether a plot area of the chart holds a series of the newer chart kinds (box and
+        /// whisker, funnel, histogram, Pareto, sunburst, treemap, waterfall), whose data come from
+        /// one block of cells.
+        /// </summary>
+        internal static bool HasChartExSeries(SpreadChart chart)
+        {
+            if (chart == null || chart.Model == null)
+            {
+                return false;
+            }
+            foreach (PlotArea plotArea in chart.Model.PlotAreas)
+            {
+                foreach (Series series in plotArea.Series)
+                {
+                    if (series is BoxWhiskerSeries || series is ClusteredBoxWhiskerSeries || series is FunnelSeries || series is HistogramSeries
+                        || series is ParetoSeries || series is SunburstSeries || series is TreemapSeries || series is WaterfallSeries)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
     }
 }

@@ -66,7 +66,7 @@ internal abstract class ViewInteractionBase
                     // Moves the rectangle back from pane-local to control coordinates before the
                     // repaint calls.
                     checkRect.Offset(left, top);
-                    view.Owner.Invalidate(checkRect, false);
+                    view.Owner.InvalidateRectangle(checkRect, false);
                     view.InvalidateSelectionBorder(checkRect);
                 }
             }

@@ -744,7 +744,7 @@ namespace FarPoint.Win.Spread
 				{
 					if (isCopy)
 					{
-						if (canPaste && ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<CfRule, ConditionalFormatting, CfExecutedResult>)sheet.FormatConditions).IsAvailable(false))
+						if (canPaste && ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<CfRule, GrapeCity.Spreadsheet.ConditionalFormatting, CfExecutedResult>)sheet.FormatConditions).IsAvailable(false))
 							flags |= MergeConditionalFormattingFlag;
 
 						// A single-cell source gives nothing to transpose; several ranges or any

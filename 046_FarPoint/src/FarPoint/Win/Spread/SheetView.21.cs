@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread;
                         {
                             foreach (SpreadView viewport in sheetViews)
                             {
-                                viewport.Owner.RaiseErrorWithDefaults(viewport, false, default(EditError), row, -1, ex.Message, ex, false);
+                                viewport.Owner.RaiseErrorWithDefaults(viewport, false, default(EditError), row, -1, addNewItemErrorMessage, ex, false);
                             }
                         }
                         return;

@@ -3391,7 +3391,7 @@ namespace FarPoint.Win.Spread.Model
         }
         protected internal override bool SetConditionalFormat(int row, int column, ConditionalFormat cf)
         {
-            ConditionalFormattingStore cfModel = _worksheet?.ConditionalFormattingStore;
+            var cfModel = _worksheet?.ConditionalFormattingStore;
             return base.SetConditionalFormat(row, column, cf);
         }
 

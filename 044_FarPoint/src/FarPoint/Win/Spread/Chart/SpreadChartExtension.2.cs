@@ -76,7 +76,7 @@ namespace FarPoint.Win.Spread.Chart
 
 			// --- histogram series are copied through their inner bar series ---
 			if (target is HistogramSeries hsB && source is HistogramSeries histogramA)
-				hsB.BinOption.m_a(histogramA.BinOption.BinType);
+				hsB.BinOption.SetBinType(histogramA.BinOption.BinType);
 			// The bin type has to be copied before this point. After this, both variables refer to
 			// the inner bar series, and the HistogramSeries itself is no longer reachable through
 			// them.

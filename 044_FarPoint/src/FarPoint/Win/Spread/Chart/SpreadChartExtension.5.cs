@@ -1020,7 +1020,7 @@ namespace FarPoint.Win.Spread.Chart
 
         public string GetFormula(ISegmentData segment)
         {
-            if (segment is CellRangeSegmentData)
+            if (segment is SheetCellRange)
             {
                 return this.GetFormula((SheetCellRange)segment);
             }

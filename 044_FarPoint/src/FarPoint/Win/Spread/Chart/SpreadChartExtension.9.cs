@@ -747,12 +747,12 @@ namespace FarPoint.Win.Spread.Chart
 							paretoSeries.IgnorePrepairData = true;
 							BinOption binOption = paretoSeries.binOptionInternal;
 
-							if (!binOption.manualBinRange.IsValid)
+							if (!binOption.CustomBinFlag)
 							{
 								if (paretoSeries.CategoryNames.DataSource == null)
-									binOption.binType = BinOption.HistogramBinType.ByCategoryCount;
+									binOption.BinKind = BinOption.HistogramBinType.ByCategory;
 								else
-									binOption.binType = BinOption.HistogramBinType.Automatic;
+									binOption.BinKind = BinOption.HistogramBinType.Automatic;
 							}
 
 							//ralraNo15c-166443

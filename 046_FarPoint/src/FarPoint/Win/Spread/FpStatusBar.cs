@@ -1040,9 +1040,9 @@ namespace FarPoint.Win.Spread
                         sheetView.RowFilterChanged += new EventHandler(OnSheetModified);
                         sheetView.RangeGroupModelChanged += new RangeGroupModelEventHandler(OnRangeGroupModelChanged);
                         // The selection Changed handler is attached unless the model is exactly
-                        // DefaultSheetSelectionModel with a non-null i. The same test is repeated
+                        // DefaultSheetSelectionModel with a non-null sheet. The same test is repeated
                         // when the selection model is replaced.
-                        if (selectionModel.GetType() != typeof(DefaultSheetSelectionModel) || ((DefaultSheetSelectionModel)(object)selectionModel).i == null)
+                        if (selectionModel.GetType() != typeof(DefaultSheetSelectionModel) || ((DefaultSheetSelectionModel)(object)selectionModel).sheet == null)
                         {
                             selectionModel.Changed += new SheetSelectionModelEventHandler(RefreshElements);
                         }
@@ -1356,7 +1356,7 @@ namespace FarPoint.Win.Spread
 				{
 					selectionModel.Changed -= new FarPoint.Win.Spread.Model.SheetSelectionModelEventHandler(RefreshElements);
 					selectionModel = sheetView.SelectionModel;
-					if (selectionModel.GetType() != typeof(DefaultSheetSelectionModel) || ((DefaultSheetSelectionModel)(object)selectionModel).i == null)
+					if (selectionModel.GetType() != typeof(DefaultSheetSelectionModel) || ((DefaultSheetSelectionModel)(object)selectionModel).sheet == null)
 					{
 						selectionModel.Changed += new FarPoint.Win.Spread.Model.SheetSelectionModelEventHandler(RefreshElements);
 					}

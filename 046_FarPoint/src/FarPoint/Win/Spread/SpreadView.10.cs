@@ -115,7 +115,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             // kept in mind when either one changes.
             if (dataModel is FarPoint.Win.Spread.Model.BaseSheetDataModel)
             {
-                ((FarPoint.Win.Spread.Model.BaseSheetDataModel)dataModel).m_a(OnDataModelHeaderChanged);
+                ((FarPoint.Win.Spread.Model.BaseSheetDataModel)dataModel).AddChangedHandler(OnDataModelHeaderChanged);
             }
             else
             {
@@ -127,7 +127,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             rowSpanModel.Changed += OnSpanModelChangedLayout;
             if (columnFooterDataModel is FarPoint.Win.Spread.Model.BaseSheetDataModel)
             {
-                ((FarPoint.Win.Spread.Model.BaseSheetDataModel)columnFooterDataModel).m_a(OnColumnFooterDataChanged);
+                ((FarPoint.Win.Spread.Model.BaseSheetDataModel)columnFooterDataModel).AddChangedHandler(OnColumnFooterDataChanged);
             }
             else
             {

@@ -98,7 +98,7 @@ using StyleInfo = FarPoint.Win.Spread.StyleInfo;
             leadRow = selectionModel.LeadRow;
             leadCol = selectionModel.LeadColumn;
 
-            RalraNo spread = _sheet.GetFirstOwner();
+            RalraNo spread = _sheet.GetFirstOwnerSpread();
             // Row heights are captured only when the AutoRowHeight legacy flag is off. A missing
             // owner counts as legacy, which leaves _autoHeights null.
             bool changeHeight = spread != null && (spread.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0;
@@ -163,7 +163,7 @@ using StyleInfo = FarPoint.Win.Spread.StyleInfo;
             SpreadView view = context as SpreadView;
             SpreadView workbook = view != null ? view.GetActiveWorkbook() : null;
 
-            if (workbook != null && _sheet != null && _sheet.EffectiveOperationMode != OperationMode.ReadOnly)
+            if (workbook != null && _sheet != null && _sheet.OperationModeInternal != OperationMode.ReadOnly)
             {
                 if (_command != null)
                 {
@@ -258,7 +258,7 @@ using StyleInfo = FarPoint.Win.Spread.StyleInfo;
                         }
                         if (changeSize)
                         {
-                            _sheet.RefreshOwningViews();
+                            _sheet.RefreshSpreadViews();
                         }
 
                         workbook.Owner.RefreshSelection();
@@ -285,7 +285,7 @@ using StyleInfo = FarPoint.Win.Spread.StyleInfo;
                 {
                     _sheet = workbook.GetSheetView();
                 }
-                if (_sheet != null && _sheet.EffectiveOperationMode != OperationMode.ReadOnly)
+                if (_sheet != null && _sheet.OperationModeInternal != OperationMode.ReadOnly)
                 {
                     SpreadWorksheetAdapter worksheet = _sheet.Worksheet;
                     int row, column;
@@ -590,7 +590,7 @@ using StyleInfo = FarPoint.Win.Spread.StyleInfo;
             }
             else
             {
-                _sheet.SetValueInternal( dataViewRow, dataViewCol, value, true, false );
+                _sheet.SetValueCore( dataViewRow, dataViewCol, value, true, false );
             }
         }
 

@@ -740,7 +740,7 @@ using Excel = FarPoint.Excel;
                 Bitmap bitmap = new Bitmap(1, 1);
                 Graphics g = Graphics.FromImage(bitmap);
                 RectangleF rect;
-                if (chart.ViewType == ChartViewType.Chart2D)
+                if (chart.ViewType == ChartViewType.View2D)
                 {
                     Chart2DRenderer renderer = new Chart2DRenderer();
                     rect = renderer.GetLabelAreaRectangle(g, viewRect, chart.Model, index);
@@ -898,6 +898,6 @@ using Excel = FarPoint.Excel;
 		public bool ExcelSetLegendPosition(short sheetIndex, int chartIndex, PointF position, SizeF size, FarPoint.Excel.LegendPosition legendPosition, bool visible, bool manualLayout)
 		{
 			// The alignment is always Default through these overloads.
-			return this.ExcelSetLegendPosition(sheetIndex, chartIndex, position, size, legendPosition, FarPoint.Excel.LegendPositionAlign.Default, visible, manualLayout);
+			return this.ExcelSetLegendPosition(sheetIndex, chartIndex, position, size, legendPosition, FarPoint.Excel.LegendPositionAlign.Center, visible, manualLayout);
 		}
     }

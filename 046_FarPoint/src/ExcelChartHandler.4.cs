@@ -981,7 +981,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             {
                 if (this.warnings != null)
                 {
-                    this.warnings.AddWarning("The size of font is too large in Axis Label", ExcelWarningCode.FontSizeTooLarge);
+                    this.warnings.AddWarning("The size of font is too large in Axis Label", ExcelWarningCode.InvalidData);
                 }
             }
         }

@@ -88,7 +88,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             // export.
             if (c != null && c.Size > 4000 && this.warnings != null)
             {
-                this.warnings.AddWarning("The Size of Font is too large in Legend", ExcelWarningCode.ChartFontTooLarge);
+                this.warnings.AddWarning("The Size of Font is too large in Legend", ExcelWarningCode.InvalidData);
             }
 
             d = this.GetFillColor(f.TextFill);
@@ -193,7 +193,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             Bitmap f = new Bitmap(1, 1);
             Graphics g = Graphics.FromImage(f);
 
-            if (a.ViewType == ChartViewType.ChartView2D)
+            if (a.ViewType == ChartViewType.View2D)
             {
                 Chart2DRenderer h = new Chart2DRenderer();
                 RectangleF i = h.GetLegendAreaRectangle(g, e, a.Model, b);
@@ -984,12 +984,12 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
                 if (!f)
                 {
-                    this.AddWarning(b, ExcelWarningCode.ExtraSeriesData, c, d, e);
+                    this.AddWarning(b, ExcelWarningCode.InvalidData, c, d, e);
                 }
             }
             else
             {
-                this.AddWarning(b, ExcelWarningCode.ExtraSeriesData, c, d, e);
+                this.AddWarning(b, ExcelWarningCode.InvalidData, c, d, e);
             }
         }
     }
@@ -1007,7 +1007,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 b = string.Format("Chart {0}", d);
             }
             string e = a ? Resources.GetString("ImportNotSupportCombineChartType") : Resources.GetString("SpreadNotSupportChartType");
-            this.AddWarning(e, ExcelWarningCode.ExcelNotSupport, b, c, d);
+            this.AddWarning(e, ExcelWarningCode.General, b, c, d);
         }
     }
 

@@ -74,7 +74,7 @@ JalneFenChartDesingTime
     private Rectangle cachedBounds;
     private int shapeCounter;
     private const string ChartPartPrefix = "_xlchart.v2.";
-    private SeriesType seriesType = SeriesType.Unknown;
+    private SeriesType seriesType = SeriesType.None;
     private double dpiX = -1d;
     private double dpiY = -1d;
     private List<int> axisIds = new List<int>();
@@ -248,7 +248,7 @@ JalneFenChartDesingTime
         if (isCreateNewName)
         {
             string strMessage = Resources.GetString("DuplicateChartName");
-            AddWarning(strMessage, ExcelWarningCode.DuplicateChartName, chartName, sheetIndex, chartIndex);
+            AddWarning(strMessage, ExcelWarningCode.General, chartName, sheetIndex, chartIndex);
         }
         return chartObjName;
     }
@@ -262,13 +262,10 @@ JalneFenChartDesingTime
         switch (plotType)
         {
             case SeriesType.Pie:
-            case SeriesType.Pie3d:
             case SeriesType.ExplodedPie:
-            case SeriesType.ExplodedPie3d:
             case SeriesType.PieOfPie:
             case SeriesType.BarOfPie:
             case SeriesType.Doughnut:
-            case SeriesType.ExplodedDoughnut:
                 return true;
         }
         return false;
@@ -293,7 +290,7 @@ JalneFenChartDesingTime
         this.emptyValueStyle = (EmptyValueStyle)emptyValueStyle;
         this.showHiddenData = showHidden;
         // Spline and area series always show empty values as zero, whatever the file asked for.
-        if (seriesType == SeriesType.Spline || seriesType == SeriesType.Area)
+        if (seriesType == SeriesType.ScatterSmoothLine || seriesType == SeriesType.Area)
         {
             if(this.emptyValueStyle!= EmptyValueStyle.Zero)
             {

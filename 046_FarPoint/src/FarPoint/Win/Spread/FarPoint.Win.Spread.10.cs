@@ -896,7 +896,7 @@ namespace FarPoint.Win.Spread {
       
       internal Model.TableColumn DataColumn {
          get {
-            return this.table.GetTableColumn(this.column);
+            return this.table.GetColumn(this.column);
          }
       }
       
@@ -926,7 +926,7 @@ namespace FarPoint.Win.Spread {
          set {
             // While loading, names are stored as given; otherwise the name is made unique among
             // the table's columns first.
-            if (this.table.loadingContext == null) {
+            if (!this.table.IgnoreCheckColumnName) {
                value = this.table.GetUniqueColumnName(value, this.column);
             }
             
@@ -956,56 +956,56 @@ namespace FarPoint.Win.Spread {
       
       public StyleInfo HeaderCellStyle {
          get {
-            return this.table.GetHeaderCellStyle(this.column);
+            return this.table.GetHeaderRowStyleInfo(this.column);
          }
          set {
             // The third argument is passed as null on every style setter here.
-            this.table.SetHeaderCellStyle(this.column, value, null);
+            this.table.SetHeaderRowStyle(this.column, value, null);
          }
       }
       
       public StyleInfo DataCellStyle {
          get {
-            return this.table.GetDataCellStyle(this.column);
+            return this.table.GetDataRowStyleInfo(this.column);
          }
          set {
-            this.table.SetDataCellStyle(this.column, value, null);
+            this.table.SetDataRowStyle(this.column, value, null);
          }
       }
       
       public StyleInfo TotalCellStyle {
          get {
-            return this.table.GetTotalCellStyle(this.column);
+            return this.table.GetTotalRowStyleInfo(this.column);
          }
          set {
-            this.table.SetTotalCellStyle(this.column, value, null);
+            this.table.SetTotalRowStyle(this.column, value, null);
          }
       }
       
       public string HeaderCellStyleName {
          get {
-            return this.table.GetHeaderCellStyleName(this.column);
+            return this.table.GetHeaderRowStyleName(this.column);
          }
          set {
-            this.table.SetHeaderCellStyleName(this.column, value);
+            this.table.SetHeaderRowStyleName(this.column, value);
          }
       }
       
       public string DataCellStyleName {
          get {
-            return this.table.GetDataCellStyleName(this.column);
+            return this.table.GetDataRowStyleName(this.column);
          }
          set {
-            this.table.SetDataCellStyleName(this.column, value);
+            this.table.SetDataRowStyleName(this.column, value);
          }
       }
       
       public string TotalCellStyleName {
          get {
-            return this.table.GetTotalCellStyleName(this.column);
+            return this.table.GetTotalRowStyleName(this.column);
          }
          set {
-            this.table.SetTotalCellStyleName(this.column, value);
+            this.table.SetTotalRowStyleName(this.column, value);
          }
       }
    }

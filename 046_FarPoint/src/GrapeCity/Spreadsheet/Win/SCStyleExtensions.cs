@@ -133,5 +133,29 @@ namespace GrapeCity.Spreadsheet.Win
                 return Fill.NoFill;
             return new Fill(interior.Pattern, interior.PatternColor, interior.Color);
         }
+
+        /// <summary>
+        /// Gives <paramref name="target"/> the custom table styles of <paramref name="source"/> it does not
+        /// have (by name) with all their parts, after a sheet was copied from one workbook to the other.
+        /// <paramref name="formatIdMap"/> is the formatter id map of the copied sheet; table styles are
+        /// matched by name, so it is not needed for them.
+        /// </summary>
+        internal static void CopyTableStylesTo(Workbook source, Workbook target, int[] formatIdMap)
+        {
+            foreach (ITableStyle item in source.TableStyles)
+            {
+                var from = item as GrapeCity.Spreadsheet.TableStyle;
+                if (from == null || from.IsBuiltIn || target.TableStyles[from.Name] != null)
+                    continue;
+                var to = (GrapeCity.Spreadsheet.TableStyle)target.TableStyles.Add(from.Name);
+                foreach (TableStyleElementType type in System.Enum.GetValues(typeof(TableStyleElementType)))
+                {
+                    if (!from.IsDefined(type))
+                        continue;
+                    to[type].Formatting.StyleFormat = from[type].Formatting.StyleFormat;
+                    to[type].StripeSize = from[type].StripeSize;
+                }
+            }
+        }
     }
 }

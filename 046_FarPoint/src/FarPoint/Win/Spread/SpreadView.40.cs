@@ -137,7 +137,7 @@ namespace FarPoint.Win.Spread
             bool paintSelection = CanPaintSelectionBlock() & selectionAllowed;
             Image picture = null;
             bool modernStyles = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
-            bool suppressHeaderChrome = spreadControl.m_nb();
+            bool suppressHeaderChrome = spreadControl.IsPrinting;
             IContentPainter contentPainter = spreadControl.ActiveSkinPalette;
             bool legacyProtect = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             outerState = graphics.Save();
@@ -375,9 +375,9 @@ namespace FarPoint.Win.Spread
                             styleInfo.CellPadding.All = 0;
                         }
 
-                        // Borders are dropped entirely whenever m_nb() is true. The same check
+                        // Borders are dropped entirely while the control prints. The same check
                         // also suppresses grid lines and sets IsFocused below.
-                        IBorder border = (spreadControl.m_nb() ? null : styleInfo.Border);
+                        IBorder border = (spreadControl.IsPrinting ? null : styleInfo.Border);
                         int insetLeft = GetBorderLeftInset(border, rightToLeftLayout);
                         int insetRight = GetBorderRightInset(border, rightToLeftLayout);
                         int insetTop = GetBorderTopInset(border);
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
                         styleInfo.GetAppearance(appearance);
                         appearance.ShowActive = false;
                         appearance.NeedsRefresh = wordWrap;
-                        appearance.IsFocused = spreadControl.m_nb();
+                        appearance.IsFocused = spreadControl.IsPrinting;
                         appearance.IsMerged = isLastHeaderRow && ContainsPinnedIndex(viewColumn, pinnedIndexes);
                         SpreadSkin spreadSkin = Owner.Skin ?? Owner.ActiveSkin;
                         // The skin's header back color is applied only when header chrome is
@@ -849,7 +849,7 @@ namespace FarPoint.Win.Spread
                             }
                         }
 
-                        if (!spreadControl.m_nb() && !(styleInfo.Renderer is IRenderCellGridLine))
+                        if (!spreadControl.IsPrinting && !(styleInfo.Renderer is IRenderCellGridLine))
                         {
                             DrawGridLines(graphics, cellX, cellY, cellWidth, cellHeight, horizontalGridLine, verticalGridLine, appearance.BackColor, IsRightToLeftLayout(), appearance.IsGrayscale);
                         }

@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread
                             // it is wrapped as "{=...}", the usual array-formula display.
                             if (Sheets[activeSheet].Worksheet.ContainArrayFormula())
                             {
-                                string arrayFormula = Sheets[activeSheet].Worksheet.GetFormula(row, col, out isArrayFormula, false);
+                                string arrayFormula = Sheets[activeSheet].Worksheet.GetFormula(row, col, out isArrayFormula, out _, false, out _);
                                 if (!spreadControl.Enabled)
                                     IsFormulaLocked = true;
                                 if (isArrayFormula)

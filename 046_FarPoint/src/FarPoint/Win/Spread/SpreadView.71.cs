@@ -210,7 +210,7 @@ namespace FarPoint.Win.Spread
                         bool isValueChanged = false;
                         object tmpValue = sheetView.DataModel.GetValue(modelRow, modelColumn);
                         bool isFormula = false;
-                        string formula = sheetView.Worksheet.GetFormula(modelRow, modelColumn, out isFormula, true);
+                        string formula = sheetView.Worksheet.GetFormula(modelRow, modelColumn, out isFormula, out _, true, out _);
                         object editValue = null;
 
                         // The editor value is read only when it may differ from the stored one: on

@@ -144,7 +144,7 @@ namespace FarPoint.Win.Spread
 
             save = graphics.Save();
 
-            bool visualStylesWorkaround = spreadControl.UseVisualStylesWorkaround();
+            bool visualStylesWorkaround = spreadControl.IsPrinting;
             IContentPainter selectionPainter = spreadControl.ActiveSkinPalette;
 
             // The painter context is filled before the loop so that the selection painter below
@@ -310,7 +310,7 @@ namespace FarPoint.Win.Spread
 
                             // Custom borders are ignored under the visual-styles workaround, so
                             // the border insets are then computed from null.
-                            IBorder cellBorder = spreadControl.UseVisualStylesWorkaround() ? null : style.Border;
+                            IBorder cellBorder = spreadControl.IsPrinting ? null : style.Border;
 
                             int borderLeft = GetBorderLeftInset( cellBorder, IsRightToLeftLayout() );
                             int borderRight = GetBorderRightInset( cellBorder, IsRightToLeftLayout() );
@@ -319,7 +319,7 @@ namespace FarPoint.Win.Spread
 
                             style.GetAppearance( appearance );
                             appearance.NeedsRefresh = merge;
-                            appearance.IsFocused = spreadControl.UseVisualStylesWorkaround();
+                            appearance.IsFocused = spreadControl.IsPrinting;
                             SpreadSkin currentSkin = Owner.Skin ?? Owner.ActiveSkin;
 
                             // With the workaround on, an empty back color is left empty so the
@@ -745,7 +745,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
 
-                            if( !spreadControl.UseVisualStylesWorkaround() && !( style.Renderer is IRenderCellGridLine ) )
+                            if( !spreadControl.IsPrinting && !( style.Renderer is IRenderCellGridLine ) )
                             {
                                 DrawGridLines( graphics, left0, top0, width0, height0, hGrLine, vGrLine, appearance.BackColor, IsRightToLeftLayout(), appearance.IsGrayscale );
                             }

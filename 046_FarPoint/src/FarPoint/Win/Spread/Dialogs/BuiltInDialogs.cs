@@ -10,6 +10,7 @@ using FarPoint.Excel;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.UndoRedo;
+using UndoAction = FarPoint.Win.Spread.UndoRedo.UndoAction;
 using FarPoint.Win.Spread.Chart;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Controls;
@@ -20,7 +21,7 @@ using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.FormControls;
 using GrapeCity.Spreadsheet.API.PivotTables;
 using GrapeCity.Spreadsheet.UI;
-using GrapeCity.Spreadsheet.UI.IntelliSenseItems;
+using static GrapeCity.Spreadsheet.UI.IntelliSenseItems;
 using GrapeCity.Spreadsheet.Localization;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Data;
@@ -130,12 +131,12 @@ namespace FarPoint.Win.Spread.Dialogs
                 {
                     // This test relies on the enum order. Every PivotCellType value up to
                     // ColumnField qualifies, along with DataField and WhitespaceStubCell.
-                    if (pivotCellType <= PivotCellType.ColumnField || pivotCellType == PivotCellType.DataField || pivotCellType == PivotCellType.WhitespaceStubCell)
+                    if (pivotCellType <= PivotCellType.PivotField || pivotCellType == PivotCellType.DataField || pivotCellType == PivotCellType.BlankCell)
                     {
-                        if (pivotCellType == PivotCellType.Data || pivotCellType == PivotCellType.WhitespaceStubCell)
+                        if (pivotCellType == PivotCellType.Value || pivotCellType == PivotCellType.BlankCell)
                         {
                             // Grand total shouldn't be sorted.
-                            if (pivotCellType == PivotCellType.Data)
+                            if (pivotCellType == PivotCellType.Value)
                             {
                                 // With a single data field and grand totals shown, the
                                 // bottom-right cell of TableRange2 is the grand total. Clicking it
@@ -337,7 +338,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
             if (textBoxEx != null)
             {
-                formatCells.FontEditor.p_a = true;
+                formatCells.FontEditor.ShowVerticalEffects = true;
             }
             formatCells.StartPosition = FormStartPosition.CenterParent;
 
@@ -841,7 +842,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
                 // Editing must end, and the formula lock must be taken, before any dialog opens.
                 // Every later early return must release the lock through TryEndEdit.
-                if (!spreadView.StopCellEditing() || !spread.TryBeginEdit(Step2.FormulaLock))
+                if (!spreadView.StopCellEditing() || !spread.TryBeginEdit(Step2.Stage1))
                     return null;
 
                 FormulaTextBox editor = spreadView.FormulaTextBox;
@@ -859,7 +860,7 @@ namespace FarPoint.Win.Spread.Dialogs
                         // function, so it is treated like a cancel.
                         if (insertFunctionForm.DialogResult == DialogResult.Cancel || insertFunctionForm.SelectedEntry.Type == ItemType.DefinedName)
                         {
-                            spread.TryEndEdit(Step2.FormulaLock);
+                            spread.TryEndEdit(Step2.Stage1);
                             return null;
                         }
 
@@ -899,7 +900,7 @@ namespace FarPoint.Win.Spread.Dialogs
                         entry = highlight.GetFunctionEntry(formula.Length, activeRow, activeColumn, false);
                         if (entry.Function == null)
                         {
-                            spread.TryEndEdit(Step2.FormulaLock);
+                            spread.TryEndEdit(Step2.Stage1);
                             return null;
                         }
                     }
@@ -916,7 +917,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
                         if (selectArgumentsDlg.ShowDialog(spread.FindForm()) != DialogResult.OK)
                         {
-                            spread.TryEndEdit(Step2.FormulaLock);
+                            spread.TryEndEdit(Step2.Stage1);
                             return null;
                         }
 
@@ -930,7 +931,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 return argumentsForm;
             }
 
-            spread.TryEndEdit(Step2.FormulaLock);
+            spread.TryEndEdit(Step2.Stage1);
             return null;
         }
 
@@ -958,10 +959,10 @@ namespace FarPoint.Win.Spread.Dialogs
                 IName[] names = UIHelper.GetPastingNameList(workbook.ActiveSheet, FilterOptions.DefinedNameOnly | FilterOptions.Workbook, true);
                 if (names != null)
                 {
-                    spread.TryBeginEdit(Step2.NameLock);
+                    spread.TryBeginEdit(Step2.Stage2);
                     PasteDefinedNameDialog form = new PasteDefinedNameDialog(spread, names);
                     form.ShowDialog(spread.FindForm());
-                    spread.TryEndEdit(Step2.NameLock);
+                    spread.TryEndEdit(Step2.Stage2);
                 }
             }
         }
@@ -1098,7 +1099,7 @@ namespace FarPoint.Win.Spread.Dialogs
         }
 
         /// <summary>
-        /// Opens the <see cref="RowColumnSizeForm"/> dialog box for the row height.
+        /// Opens the <see cref="RowHeightDialog"/> dialog box for the row height.
         /// </summary>
         /// <param name="spread"></param>
         public static void RowHeight(RalraNo spread)
@@ -1119,7 +1120,7 @@ namespace FarPoint.Win.Spread.Dialogs
         }
 
         /// <summary>
-        /// Opens the <see cref="RowColumnSizeForm"/> dialog box for the column width.
+        /// Opens the <see cref="RowHeightDialog"/> dialog box for the column width.
         /// </summary>
         /// <param name="spread"></param>
         public static void ColumnWidth(RalraNo spread)
@@ -1147,7 +1148,7 @@ namespace FarPoint.Win.Spread.Dialogs
         /// </summary>
         private static int ShowSizeDialog(RalraNo spread, bool rows, out int[] storage, out int[] storage2, out int count)
         {
-            FarPoint.MultilingualResourcesManager resManager = new FarPoint.MultilingualResourcesManager(typeof(RowColumnSizeForm));
+            FarPoint.MultilingualResourcesManager resManager = new FarPoint.MultilingualResourcesManager(typeof(RowHeightDialog));
             var sheet = spread.ActiveSheet.Worksheet;
             Reference[] selections = sheet.View.GetSelections(false);
             // GetDistinctRange merges the selections into distinct runs along one axis.
@@ -1170,13 +1171,13 @@ namespace FarPoint.Win.Spread.Dialogs
             // A negative measured size means the targets have no common size, so the prompt starts
             // blank rather than showing a misleading number.
             int measuredSize = spread.ActiveView.GetCommonRowOrColumnSize(sheet, rows, storage, storage2, count);
-            RowColumnSizeForm dialog;
+            RowHeightDialog dialog;
             if (rows)
-                dialog = new RowColumnSizeForm(spread, resManager.GetString("RowHeight.Title"), resManager.GetString("RowHeight.PromptText"), measuredSize >= 0 ? measuredSize.ToString() : string.Empty);
+                dialog = new RowHeightDialog(spread, resManager.GetString("RowHeight.Title"), resManager.GetString("RowHeight.PromptText"), measuredSize >= 0 ? measuredSize.ToString() : string.Empty);
             else
-                dialog = new RowColumnSizeForm(spread, resManager.GetString("ColumnWidth.Title"), resManager.GetString("ColumnWidth.PromptText"), measuredSize >= 0 ? measuredSize.ToString() : string.Empty);
+                dialog = new RowHeightDialog(spread, resManager.GetString("ColumnWidth.Title"), resManager.GetString("ColumnWidth.PromptText"), measuredSize >= 0 ? measuredSize.ToString() : string.Empty);
             if (dialog.ShowDialog(spread.TopLevelControl) == DialogResult.OK)
-                return dialog.p_a;
+                return dialog.RowHeight;
             else
                 return -1;
         }
@@ -1187,13 +1188,13 @@ namespace FarPoint.Win.Spread.Dialogs
         /// <param name="spread"></param>
         public static void DefaultColumnWidth(RalraNo spread)
         {
-            FarPoint.MultilingualResourcesManager resManager = new FarPoint.MultilingualResourcesManager(typeof(RowColumnSizeForm));
+            FarPoint.MultilingualResourcesManager resManager = new FarPoint.MultilingualResourcesManager(typeof(RowHeightDialog));
             var sheet = spread.ActiveSheet.Worksheet;
             int oldDefaultColumnWidth = sheet.LayoutManager.DefaultColumnWidth;
-            RowColumnSizeForm dialog = new RowColumnSizeForm(spread, resManager.GetString("DefaultWidth.Title"), resManager.GetString("DefaultWidth.PromptText"), oldDefaultColumnWidth.ToString());
+            RowHeightDialog dialog = new RowHeightDialog(spread, resManager.GetString("DefaultWidth.Title"), resManager.GetString("DefaultWidth.PromptText"), oldDefaultColumnWidth.ToString());
             // An unchanged width, or a cancel, issues no command, so nothing is recorded for undo.
-            if (dialog.ShowDialog(spread.TopLevelControl) == DialogResult.OK && oldDefaultColumnWidth != dialog.p_a)
-                spread.ActiveView.ExecuteCommand(RowColumnActionsCommand.ChangeDefaultColumnWidth(sheet, dialog.p_a));
+            if (dialog.ShowDialog(spread.TopLevelControl) == DialogResult.OK && oldDefaultColumnWidth != dialog.RowHeight)
+                spread.ActiveView.ExecuteCommand(RowColumnActionsCommand.ChangeDefaultColumnWidth(sheet, dialog.RowHeight));
         }
 
         /// <summary>
@@ -1346,7 +1347,7 @@ namespace FarPoint.Win.Spread.Dialogs
         {
             switch (type)
             {
-                case ContextMenuType.Spread:
+                case ContextMenuType.General:
                     {
                         ContextMenuStripEx strip = new ContextMenuStripEx();
                         if (spread != null)

@@ -1247,13 +1247,13 @@ namespace FarPoint.Win.Spread.Chart
 			}
 
 			// --- propagate error bars and composites ---
-			if (source.sib != null && target.sib != null)
+			if (source.ActiveErrorBars != null && target.ActiveErrorBars != null)
 			{
 				int i;
 				// The error-bar copy only runs when both series have the collection.
-				int numBSrc = source.sib.Length, numB = target.sib.Length;
+				int numBSrc = source.ActiveErrorBars.Length, numB = target.ActiveErrorBars.Length;
 				for (int j = 0; j < numB; j++)
-					target.sib.RemoveAt(j);
+					target.ActiveErrorBars[j] = null;
 				i = numB - 1;
 				// The break ends the loop after the first non-null source entry, so at most one
 				// error bar is copied. It is stored at index numB - 1. Nothing is copied when the
@@ -1261,14 +1261,14 @@ namespace FarPoint.Win.Spread.Chart
 				int k = 0;
 				for (; k < numBSrc && i >= 0; k++)
 				{
-					ErrorBars eb = source.sib[k];
+					ErrorBars eb = source.ActiveErrorBars[k];
 					if (eb != null)
 					{
-						ErrorBars copy = eb.m_a(target);
+						ErrorBars copy = eb.CopyFor(target);
 						// The copied error bar is always set to ErrorBarDirection.Y, whatever the
 						// source direction was.
-						copy._b = ErrorBarDirection.Y;
-						target.sib[i--] = copy;
+						copy.barDirection = ErrorBarDirection.Y;
+						target.ActiveErrorBars[i--] = copy;
 						break;
 					}
 				}

@@ -778,7 +778,7 @@ namespace FarPoint.Win.Spread.Chart
             if (series is BoxWhiskerSeries)
             {
                 BoxWhiskerSeries boxWhiskerSeries = (BoxWhiskerSeries)series;
-                return boxWhiskerSeries.m_j(index, elementIndex);
+                return boxWhiskerSeries.GetCalculatedValue(index, elementIndex);
             }
 
             return null;

@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread.Chart
 			// it gets the default setup.
 			if (sourcePlotArea != null)
 			{
-				plotArea.m_a(sourcePlotArea.Location, sourcePlotArea.Size);
+				plotArea.SetLayout(sourcePlotArea.Location, sourcePlotArea.Size);
 				plotArea.ManualLayout = sourcePlotArea.ManualLayout;
 				plotArea.VaryColorMultiSeries = sourcePlotArea.VaryColorMultiSeries;
 			}
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread.Chart
 		{
 			// The default location, size, 3D rotation (-21) and elevation (15) are applied before
 			// the default light is created.
-			preferredPlotArea.m_a(PlotArea.e, PlotArea.f);
+			preferredPlotArea.SetLayout(PlotArea.defaultLocation, PlotArea.defaultSize);
 			preferredPlotArea.Rotation = -21f;
 			preferredPlotArea.Elevation = 15f;
 			CreateDefaultLight(preferredPlotArea);

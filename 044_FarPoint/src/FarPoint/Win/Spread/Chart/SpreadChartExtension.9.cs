@@ -868,7 +868,7 @@ namespace FarPoint.Win.Spread.Chart
 				chart.Model.PlotAreas.Add(thisTimePlotArea);
 				if (temp != null)
 				{
-					thisTimePlotArea.SetBounds(temp.Location, temp.Size);
+					thisTimePlotArea.SetLayout(temp.Location, temp.Size);
 					thisTimePlotArea.ManualLayout = temp.ManualLayout;
 					thisTimePlotArea.VaryColorMultiSeries = temp.VaryColorMultiSeries;
 				}

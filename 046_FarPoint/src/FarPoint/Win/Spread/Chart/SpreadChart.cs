@@ -1778,7 +1778,7 @@ namespace FarPoint.Win.Spread.Chart
 					{
 						return (index + 1).ToString();
 					}
-					return "\"" + (String.IsNullOrEmpty(box.SeriesData.CategoryValues[index]) ? (index + 1).ToString() : box.SeriesData.CategoryValues[index]) + "\"";
+					return "\"" + (String.IsNullOrEmpty(box.SeriesData.CategoryNames[index]) ? (index + 1).ToString() : box.SeriesData.CategoryNames[index]) + "\"";
 				}
 				else
 				{

@@ -853,7 +853,7 @@ using Excel = FarPoint.Excel;
 			{
 				// The true argument is passed to FindLegendArea; with no area found, nothing
 				// changes.
-				LegendArea area = this.FindLegendArea(chart.Model.LegendAreas, true);
+				LegendArea area = this.GetOrCreateLegendArea(sheetIndex, chartIndex);
 				if (area != null)
 				{
 					area.Overlay = overlay;
@@ -880,7 +880,7 @@ using Excel = FarPoint.Excel;
 
 			if (chart.Model != null && chart.Model.LegendAreas != null )
 			{
-				LegendArea area = this.FindLegendArea(chart.Model.LegendAreas, true);
+				LegendArea area = this.GetOrCreateLegendArea(sheetIndex, chartIndex);
 				if (area != null)
 				{
 					area.TextFont = font;

@@ -110,7 +110,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         // ExportMode is 0; otherwise both stay zero and the method still returns true.
         if (g != null && (g.ManualLayout || (h != null && (int)h.ExportMode == 0)))
         {
-            d = MeasureLegendRelativeSize(e, f);
+            d = GetLegendSize(e, f);
             // Widen the measured legend by 20 percent; the height is kept as measured.
             d = new SizeF(d.Width * 1.2f, d.Height);
 

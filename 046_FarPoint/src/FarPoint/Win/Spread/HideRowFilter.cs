@@ -48,7 +48,7 @@ namespace FarPoint.Win.Spread
         /// Constructs a new instance of the class for the supplied table handle.
         /// </summary>
         internal HideRowFilter(TableHandle wsPtr, bool bMaxXLRows) :
-            base(wsPtr.p_a, true)
+            base(wsPtr.TableView, true)
         {
             InitializeFilters(false, false);
         }

@@ -256,7 +256,7 @@ namespace FarPoint.Win.Spread {
                         for (int i = 0; i < count; i++)
                         {
                             TableHandle table = (object)tableCollection[i] as TableHandle;
-                            this.ApplyFilteredRowStyles(table.p_a.TableRowFilterInternal, newStyle, outStyle);
+                            this.ApplyFilteredRowStyles(table.TableView.TableRowFilterInternal, newStyle, outStyle);
                         }
                     }
                 }

@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread
                                     // Otherwise the button is locked unless formatting columns or
                                     // rows is allowed.
                                     flag = prot ? !sheetView.Protect : IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatColumns) || IsSheetUnlockedFor(worksheet, WorksheetLocks.FormatRows);
-                                    DrawFilterSortButton(g, visualRow, visualColumn, FilterState.None, SortState.None, table.p_a, cellRectangle, row, column, !flag && global::CellPainter.IsLocked(ref result.Format, noStyle));
+                                    DrawFilterSortButton(g, visualRow, visualColumn, FilterState.None, SortState.None, table.TableView, cellRectangle, row, column, !flag && global::CellPainter.IsLocked(ref result.Format, noStyle));
                                 }
                             }
                         }

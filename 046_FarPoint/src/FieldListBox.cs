@@ -353,7 +353,7 @@ internal sealed class FieldListBox : ListBox
 				FormattedCellValue formattedCellValue = value as FormattedCellValue;
 				if (formattedCellValue != null)
 				{
-					FormatResult formatResult = formattedCellValue.Formatter.Format(formattedCellValue.BasicValue, FormatOptions.Default);
+					FormatResult formatResult = formattedCellValue.Formatter.Format(formattedCellValue.BasicValue, FormatOptions.None);
 					if (formatResult.Success)
 					{
 						return formatResult.Text;

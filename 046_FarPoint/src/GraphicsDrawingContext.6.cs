@@ -559,7 +559,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     TextFormatFlags flags = nativeFlags | TextFormatFlags.PreserveGraphicsClipping | TextFormatFlags.PreserveGraphicsTranslateTransform;
     bounds.Round();
     GrapeCity.Drawing.Rect rect = bounds.ToRect();
-    GrapeCity.Spreadsheet.FormatResult formatResult = GrapeCity.Spreadsheet.FormatResult.Create(text, GrapeCity.Spreadsheet.DisplayValueStyle.Preview, GrapeCity.Spreadsheet.FormatColorEnum.Normal);
+    GrapeCity.Spreadsheet.FormatResult formatResult = GrapeCity.Spreadsheet.FormatResult.Create(text, GrapeCity.Spreadsheet.DisplayValueStyle.Preview, GrapeCity.Spreadsheet.FormatColorEnum.None);
     WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, (IDrawingContext) this, ref font);
     // A rotation of 255 is the marker for stacked vertical text. The overflow flags below test for
     // it.

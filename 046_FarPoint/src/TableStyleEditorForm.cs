@@ -778,22 +778,22 @@ internal class TableStyleEditorForm : Form
         Font font = sf.Font;
         switch (font.Style)
         {
-            case FontStyle.BoldItalic:
-            case FontStyle.BoldItalicStrikethrough:
+            case FontStyle.Bold | FontStyle.Italic:
+            case FontStyle.Bold | FontStyle.Italic | FontStyle.Strikethrough:
                 regularbolditalic |= RegularBoldItalicFontStyle.BoldItalic;
                 font = sf.Font;
                 if ((font.Style & FontStyle.Strikethrough) != 0)
                     strikeout = StrikeoutFontStyle.Strikeout;
                 break;
             case FontStyle.Bold:
-            case FontStyle.BoldStrikethrough:
+            case FontStyle.Bold | FontStyle.Strikethrough:
                 regularbolditalic |= RegularBoldItalicFontStyle.Bold;
                 font = sf.Font;
                 if ((font.Style & FontStyle.Strikethrough) != 0)
                     strikeout = StrikeoutFontStyle.Strikeout;
                 break;
             case FontStyle.Italic:
-            case FontStyle.ItalicStrikethrough:
+            case FontStyle.Italic | FontStyle.Strikethrough:
                 regularbolditalic |= RegularBoldItalicFontStyle.Italic;
                 font = sf.Font;
                 if ((font.Style & FontStyle.Strikethrough) != 0)

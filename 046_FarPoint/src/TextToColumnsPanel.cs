@@ -138,7 +138,7 @@ internal class TextToColumnsPanel : UserControl
 
         // A single character is measured. This gives the width of every character only because the
         // font is monospaced.
-        var formatResult = GrapeCity.Spreadsheet.FormatResult.Create("a", GrapeCity.Spreadsheet.DisplayValueStyle.UseCurrentUICulture, GrapeCity.Spreadsheet.FormatColorEnum.Default);
+        var formatResult = GrapeCity.Spreadsheet.FormatResult.Create("a", GrapeCity.Spreadsheet.DisplayValueStyle.UseCurrentUICulture, GrapeCity.Spreadsheet.FormatColorEnum.None);
         var size = windowsGraphics.MeasureText(workbook, ref formatResult, GrapeCity.Drawing.SizeInt.Empty, ref paintingData, flags);
 
         // Both the Graphics object and its wrapper are created here and released here. The size is

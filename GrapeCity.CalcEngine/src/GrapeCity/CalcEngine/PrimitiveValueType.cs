@@ -12,5 +12,9 @@ namespace GrapeCity.CalcEngine
         Text = 4,
         Logical = 5,
         Error = 6,
+        /// <summary>A value of another kind (a picture, a rich value) held as an object.</summary>
+        Object = 7,
+        /// <summary>A reference to cells.</summary>
+        Reference = 8,
     }
 }

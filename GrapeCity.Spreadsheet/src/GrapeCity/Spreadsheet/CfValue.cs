@@ -71,6 +71,14 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The constant of the threshold (number or text), or its formula.</summary>
         public object GetValue() => (object)formula ?? formulaText ?? value;
 
+        /// <summary>The value's formula as text (with "="), or null when it has none.</summary>
+        public string GetFormula(FormulaEngine engine)
+        {
+            if (formula != null && engine != null) return "=" + engine.Unparse(formula, null, 0, 0);
+            if (formulaText != null) return formulaText.StartsWith("=") ? formulaText : "=" + formulaText;
+            return null;
+        }
+
         /// <summary>The number the threshold stands for over a range whose numbers run from <paramref name="min"/> to <paramref name="max"/>.</summary>
         internal double Resolve(Worksheet sheet, int row, int column, double min, double max, double[] sorted)
         {

@@ -50,6 +50,18 @@ namespace GrapeCity.Spreadsheet
         public bool IsEmpty() => (numberFormat == null || numberFormat.IsEmpty()) && Font.IsEmpty() && Fill.IsEmpty() && Alignment.IsEmpty()
             && Border.IsEmpty() && Protection.IsEmpty() && !QuotePrefix && Extended == null;
 
+        /// <summary>True when the format has no fill and an automatic font colour (cells of the Normal style look so).</summary>
+        public bool IsNormalStyle() => Fill.IsEmpty() && (Font.Color.IsEmpty() || Font.Color.IsAutoColor());
+
+        /// <summary>Scales the font size by a zoom (a format drawn zoomed).</summary>
+        public void ScaleFont(double zoom)
+        {
+            if (zoom <= 0 || zoom == 1 || Font.Size <= 0) return;
+            var f = Font;
+            f.Size = f.Size * zoom;
+            Font = f;
+        }
+
         /// <summary>Takes the parts <paramref name="other"/> sets: all when <paramref name="overwrite"/>, else only those unset here.</summary>
         public void Merge(StyleFormat other, bool overwrite)
         {

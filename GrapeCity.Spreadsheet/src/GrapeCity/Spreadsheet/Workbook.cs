@@ -48,6 +48,9 @@ namespace GrapeCity.Spreadsheet
 
         public bool LegacyMode { get; }
 
+        /// <summary>True while cells of this workbook are cut (not copied) to be pasted.</summary>
+        public bool IsClipboardCutting => WorkbookSet?.CutCopyMode == CutCopyMode.Cut && WorkbookSet.CopyingWorkbook == this;
+
         public Worksheets Worksheets { get; }
 
         public override Names Names => names;

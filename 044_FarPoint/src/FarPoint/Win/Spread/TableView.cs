@@ -3133,7 +3133,7 @@ namespace FarPoint.Win.Spread
 			// validated it.
 			if (!skipNameValidation)
 			{
-				if (!GrapeCity.Spreadsheet.Workbook.IsValidName(name, null, null))
+				if (!GrapeCity.Spreadsheet.Names.IsValidName(name))
 				{
 					throw new Exception(global::SpreadResources.ResourceStrings2.GetString("Message.InvalidName"));
 				}

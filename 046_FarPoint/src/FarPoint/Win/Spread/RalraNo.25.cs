@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread
                                 if (this.Site != null && this.Site.DesignMode
                                     && sheetIndex < this.Sheets.Count) {
                                     SheetView oSheetView = this.Sheets[sheetIndex];
-                                    oSheetView.Worksheet.WorkbookSet.BeginUpdate();
+                                    oSheetView.Worksheet.WorkbookSet.InitializeBatching();
 
                                     // clear sheet settings before apply serialized sheet settings.
                                     oSheetView.Reset(); 
@@ -559,7 +559,7 @@ namespace FarPoint.Win.Spread
                                         oSheetView.serializedVersion = XmlConvert.ToInt32(reader.Value);
                                     }
                                     ((ISerializeSettings)oSheetView).Deserialize(Serializer.ExtractNode(reader));
-                                    oSheetView.Worksheet.WorkbookSet.EndUpdate();
+                                    oSheetView.Worksheet.WorkbookSet.TerminateBatching();
                                 }
                                 else {
                                     SheetView tempView = null;

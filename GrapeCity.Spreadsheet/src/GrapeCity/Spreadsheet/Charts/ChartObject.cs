@@ -16,6 +16,15 @@ namespace GrapeCity.Spreadsheet.Charts
         {
         }
 
+        public bool Visible
+        {
+            get => Parent?.Visible ?? false;
+            set { if (Parent != null) Parent.Visible = value; }
+        }
+
+        /// <summary>Takes the chart's frame off its sheet.</summary>
+        public void Delete() => Parent?.Delete();
+
         /// <summary>How the chart follows the cells under it; null when it follows its frame.</summary>
         public Placement? Anchor { get; set; }
 

@@ -6,5 +6,11 @@ namespace GrapeCity.Spreadsheet.Charts
         string Name { get; }
 
         IChart Chart { get; }
+
+        /// <summary>True when the chart's frame shows.</summary>
+        bool Visible { get; set; }
+
+        /// <summary>Takes the chart (its frame) off the sheet.</summary>
+        void Delete();
     }
 }

@@ -67,6 +67,9 @@ namespace GrapeCity.Spreadsheet.Commands
         private readonly bool duplicate;
         private readonly Rectangle cropRectangle, sourceRectangle;
         private readonly Action<WorksheetDrawing, Shape> edit;
+        private bool adding, removeHyperlinks;
+        private DrawingObject chartFrame;
+        private readonly Dictionary<Shape, Hyperlink> links = new Dictionary<Shape, Hyperlink>();
         private List<Shape> before;
         private Dictionary<Shape, ShapeState> states;
 
@@ -233,6 +236,21 @@ namespace GrapeCity.Spreadsheet.Commands
             this.duplicate = duplicate;
         }
 
+        /// <summary>Puts a new shape (drawn by the user) on its sheet.</summary>
+        public static ShapeActionsCommand AddShape(Worksheet worksheet, Shape shape)
+            => new ShapeActionsCommand(worksheet, new[] { shape }, Actions.Unknown) { adding = true };
+
+        /// <summary>Puts a new shape (drawn by the user) on a chart: the shape goes with the chart's frame.</summary>
+        public static ShapeActionsCommand AddShape(Charts.ChartObject chart, Shape shape)
+            => new ShapeActionsCommand(chart.Parent?.Root.WorksheetDrawing?.Worksheet ?? shape.WorksheetDrawing?.Worksheet, new[] { shape }, Actions.Unknown) { adding = true, chartFrame = chart.Parent };
+
+        /// <summary>Takes the hyperlink off a shape.</summary>
+        public static ShapeActionsCommand RemoveHyperlinks(Shape shape)
+            => new ShapeActionsCommand(new[] { shape }, Actions.Unknown) { removeHyperlinks = true };
+
+        /// <summary>Deletes a shape (a note's box, a picture...).</summary>
+        public static ShapeActionsCommand Delete(Shape shape) => new ShapeActionsCommand(new[] { shape }, Actions.Delete);
+
         public static ShapeActionsCommand Create(Shape[] shapes, Actions action, bool rightToLeft, Size offset, object state = null)
             => new ShapeActionsCommand(shapes, action, rightToLeft, offset, state);
 
@@ -265,6 +283,23 @@ namespace GrapeCity.Spreadsheet.Commands
             states = new Dictionary<Shape, ShapeState>();
             foreach (var s in before.Concat(shapes).Where(s => s != null).Distinct()) states[s] = new ShapeState(s);
             var targets = shapes.Where(s => s != null).ToArray();
+            if (adding)
+            {
+                foreach (var s in targets)
+                {
+                    if (!drawing.Contains(s)) drawing.Add(s);
+                    if (chartFrame != null) s.Parent = chartFrame;
+                    result.ActiveObject = s;
+                }
+                result.ActionCategory = UI.ActionCategory.Drawing;
+                return;
+            }
+            if (removeHyperlinks)
+            {
+                foreach (var s in targets) { links[s] = s.Hyperlink; s.Hyperlink = null; }
+                result.ActionCategory = UI.ActionCategory.Drawing;
+                return;
+            }
             if (edit != null)
             {
                 foreach (var s in targets) edit(drawing, s);
@@ -428,6 +463,7 @@ namespace GrapeCity.Spreadsheet.Commands
         public override CommandResult Undo(bool notify = true)
         {
             if (before == null) return CommandResult.Succeed;
+            foreach (var kv in links) kv.Key.Hyperlink = kv.Value;
             Worksheet.Drawing.Restore(before);
             foreach (var kv in states) kv.Value.Restore(kv.Key);
             return CommandResult.Succeed;

@@ -59,6 +59,10 @@ namespace GrapeCity.Spreadsheet.Drawing
             if (begin) StartAnchorPoint = anchor; else EndAnchorPoint = anchor;
         }
 
+        void IConnectorFormat.BeginConnect(IShape shape, int site) => BeginConnect(shape as Shape, site);
+
+        void IConnectorFormat.EndConnect(IShape shape, int site) => EndConnect(shape as Shape, site);
+
         public void BeginDisconnect() => BeginConnectedShape = null;
 
         public void EndDisconnect() => EndConnectedShape = null;

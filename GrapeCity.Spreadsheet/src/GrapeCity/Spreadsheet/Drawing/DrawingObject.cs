@@ -102,6 +102,9 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new Rectangle(x, y, x + c.Width * sx, y + c.Height * sy);
         }
 
+        /// <summary>The scrolling form control (list box, scroll bar, spinner) the object is, or null.</summary>
+        public FormControls.ScrollableControl GetScrollableControl() => (this as FormControls.ControlShape)?.Control as FormControls.ScrollableControl;
+
         /// <summary>The bounds of the object on the sheet, from its anchors.</summary>
         public Rectangle Bounds => WorksheetDrawing?.GetRectangle(StartAnchorPoint, EndAnchorPoint) ?? Rectangle.Empty;
     }

@@ -22,8 +22,13 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public bool ContainsSelectedChild() => items.Exists(s => s.Selected);
 
-        IShapes IGroupShape.GroupItems => new ShapeList(items);
+        /// <summary>The shapes of the group that are selected.</summary>
+        public Shape[] GetSelectedChilds() => items.FindAll(s => s.Selected).ToArray();
 
-        IShapes IShapeBase.GroupItems => new ShapeList(items);
+        public IShapes GroupItems => new ShapeList(items);
+
+        IShapes IGroupShape.GroupItems => GroupItems;
+
+        IShapes IShapeBase.GroupItems => GroupItems;
     }
 }

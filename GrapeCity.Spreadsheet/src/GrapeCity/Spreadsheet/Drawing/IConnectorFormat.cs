@@ -14,5 +14,14 @@ namespace GrapeCity.Spreadsheet.Drawing
         IShape EndConnectedShape { get; }
 
         int EndConnectionSite { get; }
+
+        /// <summary>Joins the begin of the connector to a connection site of a shape.</summary>
+        void BeginConnect(IShape shape, int site);
+
+        void BeginDisconnect();
+
+        void EndConnect(IShape shape, int site);
+
+        void EndDisconnect();
     }
 }

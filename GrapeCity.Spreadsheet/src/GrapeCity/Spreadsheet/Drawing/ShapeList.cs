@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>Shapes of a group or a sheet as <see cref="IShapes"/>.</summary>
-    internal sealed class ShapeList : IShapes
+    internal sealed class ShapeList : IShapeRange
     {
         private readonly IList<Shape> items;
 
@@ -22,6 +22,15 @@ namespace GrapeCity.Spreadsheet.Drawing
                 foreach (var s in items) if (string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase)) return s;
                 return null;
             }
+        }
+
+        public IShapeRange SelectedShapes => new ShapeList(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(items, s => s.Selected)));
+
+        public IShapeRange Range(Shape[] shapes) => new ShapeList(shapes ?? new Shape[0]);
+
+        public void Delete()
+        {
+            foreach (var s in System.Linq.Enumerable.ToArray(items)) s.Delete();
         }
 
         public IEnumerator<IShape> GetEnumerator()

@@ -39,6 +39,16 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public bool Contains(Shape shape) => shapes.Contains(shape);
 
+        public IShapeRange SelectedShapes => new ShapeList(SelectedDrawingObjects);
+
+        public IShapeRange Range(Shape[] list) => new ShapeList(list ?? new Shape[0]);
+
+        /// <summary>Deletes every object of the sheet.</summary>
+        public void Delete()
+        {
+            foreach (var s in shapes.ToArray()) Remove(s);
+        }
+
         /// <summary>The shape whose look new shapes take (set by the user), or null.</summary>
         public Shape DefaultShape { get; internal set; }
 

@@ -9,6 +9,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         IPivotField Field { get; }
 
+        /// <summary>The item's place among its field's items.</summary>
+        int Index { get; }
+
         bool Visible { get; set; }
     }
 }

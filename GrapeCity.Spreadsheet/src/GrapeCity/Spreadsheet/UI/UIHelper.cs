@@ -323,6 +323,16 @@ namespace GrapeCity.Spreadsheet.UI
 
         #region names and addresses
 
+        /// <summary>A name no sheet of the workbook has yet, for a new sheet of a kind ("Chart1", "Sheet2"...).</summary>
+        public static string GenerateNewSheetName(IWorkbook workbook, WorksheetType type)
+        {
+            string prefix = type == WorksheetType.ChartSheet ? "Chart" : "Sheet";
+            var book = workbook as Workbook;
+            int n = 1;
+            while (book?.FindSheet(prefix + n.ToString(CultureInfo.InvariantCulture)) != null) n++;
+            return prefix + n.ToString(CultureInfo.InvariantCulture);
+        }
+
         /// <summary>The names (workbook and sheet ones, visible) and the tables the name box lists for a sheet.</summary>
         public static object[] GetNameBoxList(Worksheet sheet)
         {

@@ -155,12 +155,12 @@ namespace FarPoint.Win.Spread.Model
         {
             get
             {
-                return _worksheet.WorkbookSet.CalculationEngine.Iterative;
+                return _worksheet.WorkbookSet.CalculationEngine.EnableIterativeCalculation;
             }
 
             set
             {
-                _worksheet.WorkbookSet.CalculationEngine.Iterative = value;
+                _worksheet.WorkbookSet.CalculationEngine.EnableIterativeCalculation = value;
             }
         }
 

@@ -22,7 +22,7 @@ internal class ClipboardInsertAction : CommandAction
         command.QueryData -= ClipboardInsertCommand_QueryData;
 
         // If the dialog is cancelled, e.Result is left unset and the command gets no direction.
-        if (ActionHelpers.m_b((SpreadWorksheet2)command.TargetWorksheet, false, out var direction))
+        if (ActionHelpers.ShowShiftDirectionDialog((SpreadWorksheet2)command.TargetWorksheet, false, out var direction))
         {
             e.Result = (InsertShiftDirection)direction;
         }

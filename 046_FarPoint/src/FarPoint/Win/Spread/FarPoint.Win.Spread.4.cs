@@ -225,11 +225,11 @@ namespace FarPoint.Win.Spread {
             }
         }
         private bool ShouldSerializeVisible() {
-            if (this.OwnerSheet.parentSheet != null) {
+            if (this.OwnerSheet.Parent != null) {
                 // Visibility is written only when it differs from the owning view's
                 // ShowColumnHeader. With no owning view, it is written only when the header is
                 // hidden.
-                return !(this.Visible == this.OwnerSheet.parentSheet.ShowColumnHeader);
+                return !(this.Visible == this.OwnerSheet.Parent.ShowColumnHeader);
             }
             return !this.Visible;
         }

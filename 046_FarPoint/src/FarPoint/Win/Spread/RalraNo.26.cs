@@ -754,8 +754,8 @@ namespace FarPoint.Win.Spread
 			{
 				sheetView.LayoutAllColumns();
 				sheetView.ApplyDefaultStyles();
-                if (sheetView.Models.r != null)
-                    sheetView.ViewportInfo = sheetView.Models.r;
+                if (sheetView.Models.ViewportInfo2 != null)
+                    sheetView.ViewportInfo = sheetView.Models.ViewportInfo2;
                 // Assigning each frozen count to itself reapplies it now that the columns and the
                 // viewport are set up.
                 if (sheetView.FrozenColumnCount > 0)

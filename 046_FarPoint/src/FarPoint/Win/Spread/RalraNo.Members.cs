@@ -48,14 +48,6 @@ namespace FarPoint.Win.Spread
                 spreadView.Invalidate();
         }
 
-        /// <summary>Repaints the part of the control a rectangle in control coordinates covers (its children too when asked).</summary>
-        internal void InvalidateRectangle(GrapeCity.Drawing.Rectangle rectangle, bool invalidateChildren)
-        {
-            int left = (int)Math.Floor(rectangle.X), top = (int)Math.Floor(rectangle.Y);
-            int right = (int)Math.Ceiling(rectangle.X + rectangle.Width), bottom = (int)Math.Ceiling(rectangle.Y + rectangle.Height);
-            Invalidate(new System.Drawing.Rectangle(left, top, right - left, bottom - top), invalidateChildren);
-        }
-
         /// <summary>Tells accessibility clients that the cells of the control changed.</summary>
         internal void InvalidateAccessibilityObject()
         {

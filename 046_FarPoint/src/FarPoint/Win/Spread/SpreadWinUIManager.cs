@@ -974,7 +974,7 @@ namespace FarPoint.Win.Spread
 					}
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Cell) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 					{
-						sheetView.dataValidationNote?.m_a(sheetView);
+						sheetView.dataValidationNote?.Update(sheetView);
 					}
 					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.View) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 					{
@@ -1558,7 +1558,7 @@ namespace FarPoint.Win.Spread
 								spreadView2.ClearLayoutState();
 								if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Cell) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 								{
-									sheetView.dataValidationNote?.m_a(sheetView);
+									sheetView.dataValidationNote?.Update(sheetView);
 								}
 								if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Table) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 								{
@@ -1601,7 +1601,7 @@ namespace FarPoint.Win.Spread
 							}
 							if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Cell) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 							{
-								sheetView.dataValidationNote?.m_a(sheetView);
+								sheetView.dataValidationNote?.Update(sheetView);
 							}
 						}
 						if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.ActiveCell) != GrapeCity.Spreadsheet.UI.ActionCategory.None)

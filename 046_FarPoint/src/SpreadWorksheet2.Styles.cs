@@ -249,36 +249,6 @@ internal sealed partial class SpreadWorksheet2
 
     /// <summary>
     /// Of the columns <paramref name="columns"/> (sorted), the next after position
-    /// <paramref name="position"/> whose cell in the row has a style id; -1 when none. The position
-    /// moves to it.
-    /// </summary>
-    internal int NextNonEmptyColumnInRowInCellStylesFromSortedListIndex(int row, List<int> columns, ref int position)
-    {
-        for (int i = position + 1; columns != null && i < columns.Count; i++)
-            if (GetDirectStyleId(row, columns[i]) != SpreadWorkbook.NoStyle)
-            {
-                position = i;
-                return columns[i];
-            }
-        position = columns == null ? -1 : columns.Count;
-        return -1;
-    }
-
-    /// <summary>As <see cref="NextNonEmptyColumnInRowInCellStylesFromSortedListIndex"/>, backwards.</summary>
-    internal int PreviousNonEmptyColumnInRowInCellStylesFromSortedListIndex(int row, List<int> columns, ref int position)
-    {
-        for (int i = Math.Min(position, columns == null ? 0 : columns.Count) - 1; i >= 0; i--)
-            if (GetDirectStyleId(row, columns[i]) != SpreadWorkbook.NoStyle)
-            {
-                position = i;
-                return columns[i];
-            }
-        position = -1;
-        return -1;
-    }
-
-    /// <summary>
-    /// Of the columns <paramref name="columns"/> (sorted), the next after position
     /// <paramref name="position"/> whose cell in the row holds the contents asked for; -1 when none.
     /// </summary>
     internal int NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(int row, List<int> columns, ref int position, IncludeContents contents)

@@ -756,14 +756,14 @@ namespace FarPoint.Win.Spread
             int nRuleCount = 0;
             for (int i = 0, cnt = rRets.Count; i < cnt; i++)
             {
-                nRuleCount += rRets[i]._a.RulesInternal.Count;
+                nRuleCount += rRets[i].Value.RulesInternal.Count;
             }
             formattingRuleArray = new IConditionalFormattingRule[nRuleCount];
             nRuleCount = 0;
             for (int i = 0, cnt = rRets.Count; i < cnt; i++)
             {
-                rRets[i]._a.RulesInternal.CopyTo(formattingRuleArray, nRuleCount);
-                nRuleCount += rRets[i]._a.RulesInternal.Count;
+                rRets[i].Value.RulesInternal.CopyTo(formattingRuleArray, nRuleCount);
+                nRuleCount += rRets[i].Value.RulesInternal.Count;
             }
             return formattingRuleArray;
         }
@@ -790,8 +790,8 @@ namespace FarPoint.Win.Spread
             Hashtable ht = new Hashtable();
             for (int i = 0; i < nRuleCount; i++)
             {
-                if (!ht.ContainsKey(rRets[i]._a))
-                    ht.Add(rRets[i]._a, rRets[i]._a);
+                if (!ht.ContainsKey(rRets[i].Value))
+                    ht.Add(rRets[i].Value, rRets[i].Value);
             }
 
             ConditionalFormatting[] rets = new ConditionalFormatting[ht.Count];

@@ -1226,9 +1226,9 @@ namespace FarPoint.Win.Spread {
                         {
                             foreach (TableView tableView in savedAutoFilterTableList)
                             {
-                                if (tableView.Table?.AutoFilter != null)
+                                if (tableView.BoundTable?.AutoFilter != null)
                                 {
-                                    tableView.Table.AutoFilter.ShowAllData(true);
+                                    tableView.BoundTable.AutoFilter.ShowAllData(true);
                                 }
                             }
                         }

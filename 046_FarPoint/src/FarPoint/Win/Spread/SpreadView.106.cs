@@ -618,7 +618,7 @@ namespace FarPoint.Win.Spread
                     
                     if (!IsSheetUnlockedFor(ws, WorksheetLocks.Objects) && spreadControl.FeatureSet.EnhancedShapeEngine)
                     {
-                        var hr = spreadControl.AnnotationHandler.m_dh(this, FindRowViewportAt(column), FindColumnViewportAt(row), ws, row, column);
+                        var hr = spreadControl.AnnotationHandler.HitTestAt(this, FindRowViewportAt(column), FindColumnViewportAt(row), ws, row, column);
                         if (hr.Target != null)
                             return ContextMenuType.None;
                     }

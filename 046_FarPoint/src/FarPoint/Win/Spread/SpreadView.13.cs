@@ -1017,7 +1017,7 @@ namespace FarPoint.Win.Spread
             this.UpdateSelectionInvalidation(sender, e);
             if (this.spreadControl.StatusBar2 != null && this.spreadControl.StatusBar2.Visible)
             {
-                this.spreadControl.StatusBar2.UpdateStatus(sheet, EventArgs.Empty);
+                this.spreadControl.StatusBar2.OnSheetModified(sheet, EventArgs.Empty);
             }
             if (!this.spreadControl.EditMode)
             {

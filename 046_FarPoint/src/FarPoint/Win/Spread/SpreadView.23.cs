@@ -1263,7 +1263,7 @@ namespace FarPoint.Win.Spread
 
             this.Invalidate();
 
-            spreadControl.FindDrawingSurface()?.RefreshSurface(false);
+            spreadControl.FindDrawingSurface()?.RefreshLayout(false);
 
             // Only when asked does this restart the drag fill to refresh the child views.
             if (refreshChildView)

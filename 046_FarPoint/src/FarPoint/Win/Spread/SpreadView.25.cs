@@ -491,7 +491,7 @@ private void ScrollColumnPane(int columnPane, int leftColumn, int leftOffset, bo
   if (!flag && IsTouchStatus && spreadControl.AnnotationHandler != null)
   {
     for (int index = -1; index < GetActiveSheetRowPaneCount(); ++index)
-      spreadControl.AnnotationHandler.m_cs(this, index, columnPane, sheet.Worksheet);
+      spreadControl.AnnotationHandler.PaintObjectAt(this, index, columnPane, sheet.Worksheet);
   }
   // The cache is cleared only after every step above has read the viewport, so later reads see the
   // new values.

@@ -158,7 +158,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (spreadControl.AnnotationHandler.IsTracking)
                     {
-                        spreadControl.AnnotationHandler.EndTracking(this, false);
+                        spreadControl.AnnotationHandler.EndResize();
                     }
                     else if (spreadControl.AnnotationHandler.IsPanning)
                     {
@@ -637,7 +637,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int i = -1; i < GetActiveSheetColumnPaneCount(); i++)
                 {
-                    spreadControl.AnnotationHandler.UpdateTracking(this, rowPane, i, activeSheet.Worksheet);
+                    spreadControl.AnnotationHandler.PaintObjectAt(this, rowPane, i, activeSheet.Worksheet);
                 }
             }
         }

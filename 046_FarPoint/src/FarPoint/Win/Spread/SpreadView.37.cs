@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread {
             else
             {
               sheet.SetFilterItem(FilterBarActiveRow, null, false, true, -1, -1);
-              sheet.FilterBar.SetPendingFilterItem(item, FilterBarActiveRow);
+              sheet.FilterBar.SetFilterItem(item, FilterBarActiveRow);
             }
           }
         }
@@ -429,7 +429,7 @@ namespace FarPoint.Win.Spread {
               else
               {
                 sheet.AddFilterItem(FilterBarActiveRow, null, false, -1, -1);
-                sheet.FilterBar.SetPendingFilterItem(item, FilterBarActiveRow);
+                sheet.FilterBar.SetFilterItem(item, FilterBarActiveRow);
               }
             }
           }

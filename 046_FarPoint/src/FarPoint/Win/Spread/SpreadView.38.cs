@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread
 						return;
 					}
 				}
-					style.CellPadding.m_c();
+					style.CellPadding.Reset();
 					style.GetAppearance(appearance);
 					if ((appearance.Font == null))
 					{

@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
                     // is kept.
                     if (innerWidth > 0 && innerHeight > 0 && !(styleInfo.Renderer is IRenderCellGridLine))
                         cellRect = new Rectangle(x, y, innerWidth, innerHeight);
-                    styleInfo.CellPadding.m_c();
+                    styleInfo.CellPadding.Reset();
                     styleInfo.GetAppearance(appearance);
                     // One Appearance instance is reused for every column, so each property set
                     // here must be set on every pass or it carries over from the previous column.

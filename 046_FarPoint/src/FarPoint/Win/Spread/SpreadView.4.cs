@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread
 
                         if (!(currentStyleInfo.Locked && activeSheetViewInternal.Protect) && !(currentStyleInfo.CellType is IStaticSupport && ((IStaticSupport)currentStyleInfo.CellType).Static) && !(currentStyleInfo.CellType is IReadOnlySupport && ((IReadOnlySupport)currentStyleInfo.CellType).ReadOnly))
                         {
-                            activeSheetViewInternal.Cells[r3, c2].m_ak();
+                            activeSheetViewInternal.Cells[r3, c2].ResetValue();
                         }
                     }
                 }

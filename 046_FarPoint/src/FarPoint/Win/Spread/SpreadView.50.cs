@@ -496,7 +496,7 @@ namespace FarPoint.Win.Spread
 
                 // A reference that touches a merged cell is widened to the whole merged area, so
                 // the outline never cuts through a merge.
-                Reference reference = editor.SheetView.Worksheet.p_i.FindOverlapMergedCell(range.Row, range.Column, range.Row2, range.Column2);
+                Reference reference = editor.SheetView.Worksheet.LayoutManager.FindOverlapMergedCell(range.Row, range.Column, range.Row2, range.Column2);
                 if (!reference.IsEmpty())
                     range = new CellRange(reference);
 

@@ -716,6 +716,29 @@ namespace FarPoint.Win.Spread
             return new AnchorPoint(-1, 0, -1, 0);
         }
 
+        /// <summary>
+        /// Whether a range of the chart indicator (category, series name or a data range) meets the
+        /// visible cells.
+        /// </summary>
+        private static bool IndicatorIntersects(FarPoint.Win.Spread.Chart.IIndicator indicator, CellRange visible)
+        {
+            if (indicator == null || visible == null)
+                return false;
+            if (indicator.Category != null && indicator.Category.Intersects(visible))
+                return true;
+            if (indicator.SeriesName != null && indicator.SeriesName.Intersects(visible))
+                return true;
+            if (indicator.Data != null)
+            {
+                foreach (FarPoint.Win.Spread.Chart.SheetCellRange range in indicator.Data)
+                {
+                    if (range != null && range.Intersects(visible))
+                        return true;
+                }
+            }
+            return false;
+        }
+
         private void PaintChartIndicators(System.Drawing.Graphics gr, int topIndex, int leftIndex, bool paintExtended)
         {
             SheetView sheet = GetSheetView();
@@ -742,7 +765,7 @@ namespace FarPoint.Win.Spread
 
             // Indicators are painted only when some indicator range intersects this viewport's
             // visible cells.
-            bool drawIndicator = this.ActiveIndicator.Intersects(visibleRange);
+            bool drawIndicator = IndicatorIntersects(this.ActiveIndicator, visibleRange);
             // The chart shape should be drawn with the skin's indicator style instead of the chart shape's default style.
             if (drawIndicator)
             {

@@ -1038,9 +1038,9 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     // this will cancel any of the selection range if mouse released.
-                    if (this.spreadControl.AnnotationHandler.IsSelecting)
+                    if (this.spreadControl.AnnotationHandler.AllowsTextEdit)
                     {
-                        this.spreadControl.AnnotationHandler.CancelSelecting();
+                        this.spreadControl.AnnotationHandler.EndRectangleSelection(true);
                     }
                 }
                 // With undo enabled the level change runs through an undo action so it can be

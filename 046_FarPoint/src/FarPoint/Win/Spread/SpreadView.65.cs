@@ -638,7 +638,7 @@ namespace FarPoint.Win.Spread
 
                     // A preferred-size provider can take the event through the worksheet. When it
                     // returns false, no editor is created.
-                    if (!(activeEditor is IPreferredSizeProvider sizeProvider && !sizeProvider.HandleWorksheetEvent(sheet.Worksheet, sheet.GetModelRowFromViewRow(rowView), sheet.GetModelColumnFromViewColumn(columnView), eventArgs)))
+                    if (!(activeEditor is IPreferredSizeProvider sizeProvider && !sizeProvider.HandleCellEvent(sheet.Worksheet, sheet.GetModelRowFromViewRow(rowView), sheet.GetModelColumnFromViewColumn(columnView), eventArgs)))
                     {
                         if (activeEditor != null)
                         {

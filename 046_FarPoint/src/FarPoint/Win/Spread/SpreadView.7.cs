@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread
                 this.Sheets[this.activeSheet].NotesContainer.RowPane = 0;
                 this.Sheets[this.activeSheet].NotesContainer.ColumnPane = 0;
             }
-            this.TitleInfo.m_a(false);
+            this.TitleInfo.Initialize(false);
             int count = this.sheetViews.Count;
             // Sheets are removed unless exactly the first one is to be kept and nothing else
             // exists. With recreateFirstSheet and resetAll, one sheet means nothing to remove;

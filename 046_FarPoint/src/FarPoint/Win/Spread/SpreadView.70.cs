@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
                             IEditorHost host = editorControl as IEditorHost;
                             if (host != null)
                             {
-                                GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ConvertToStyleFormatFromStyleInfo(styleInfo);
+                                GrapeCity.Spreadsheet.StyleFormat format = sheet.Worksheet.WorkbookImpl.ToStyleFormat(styleInfo);
                                 host.ApplyStyleFormat(ref format);
                             }
                         }
@@ -610,7 +610,7 @@ namespace FarPoint.Win.Spread
             // without keeping the text.
             if (drawing.ShapeEditingData?.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.ShapeText)
             {
-                spreadControl.AnnotationHandler.StopTextEditing(false);
+                spreadControl.AnnotationHandler.EndTextEdit(spreadControl.ActiveView, true);
             }
         }
 

@@ -341,7 +341,7 @@ namespace FarPoint.Win.Spread
 
                         if (this.spreadControl.AnnotationHandler.IsEditing)
                         {
-                            editingSheetView = this.spreadControl.AnnotationHandler.m_bb();
+                            editingSheetView = this.spreadControl.AnnotationHandler.GetFormulaSheetView();
                         }
                         else {
 	                        editingSheetView = EditingSheetView;

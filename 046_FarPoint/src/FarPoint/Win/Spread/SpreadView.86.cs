@@ -951,7 +951,7 @@ namespace FarPoint.Win.Spread {
                                 var viewportIndex = info.RowViewportIndex;
                                 var viewportIndex2 = info.ColumnViewportIndex;
                                 var drawHelper = spreadControl.AnnotationHandler;
-                                var hitInfo = drawHelper.m_dd(this, viewportIndex, viewportIndex2, sheetView.Worksheet, x, y);
+                                var hitInfo = drawHelper.HitTestShapes(this, viewportIndex, viewportIndex2, sheetView.Worksheet, x, y);
                                 if ((int)hitInfo.HitTest != -1)
                                 {
                                     info.ViewportInfo.HitKind = Sequence2.Item6;

@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread
 
                 if (this.spreadControl.Features.EnhancedShapeEngine)
                 {
-                    this.spreadControl.AnnotationHandler.ResetHover();
+                    this.spreadControl.AnnotationHandler.EndEditing();
                 }
 
                 activeTabButton = TabStripButton.None;
@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread
                 object chart = null;
                 if (this.spreadControl.Features.EnhancedShapeEngine)
                 {
-                    GrapeCity.Spreadsheet.Charts.ChartObject chartObject = this.spreadControl.AnnotationHandler.activeObject as GrapeCity.Spreadsheet.Charts.ChartObject;
+                    GrapeCity.Spreadsheet.Charts.ChartObject chartObject = this.spreadControl.AnnotationHandler.ActiveDrawingObject as GrapeCity.Spreadsheet.Charts.ChartObject;
                     if (chartObject != null)
                     {
                         chart = (FarPoint.Win.Spread.Chart.SpreadChart)chartObject.AssociatedObject;

@@ -41,15 +41,15 @@ namespace FarPoint.Win.Spread
 				// index is a real pane and is passed through.
 				if ((viewportColumn < 0 && sheetView.FrozenColumnCount == 0) || (viewportColumn == this.GetActiveSheetColumnPaneCount() && sheetView.FrozenTrailingColumnCount == 0))
 				{
-					viewportColumn = this.spreadControl.AnnotationHandler.LastColumn;
+					viewportColumn = this.spreadControl.AnnotationHandler.ActiveColumn;
 				}
 				if ((viewportRow < 0 && sheetView.FrozenRowCount == 0) || (viewportRow == this.GetActiveSheetRowPaneCount() && sheetView.FrozenTrailingRowCount == 0))
 				{
-					viewportRow = this.spreadControl.AnnotationHandler.LastRow;
+					viewportRow = this.spreadControl.AnnotationHandler.ActiveRow;
 				}
 				// A true result means the tracker consumed the move, so nothing else, including
 				// the mouseDownLocation update at the end, happens for this event.
-				if (this.spreadControl.AnnotationHandler.TrackMouseMove(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
+				if (this.spreadControl.AnnotationHandler.ProcessMouseMove2(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
 				{
 					return;
 				}
@@ -1222,7 +1222,7 @@ namespace FarPoint.Win.Spread
 				{
 					this.FinishChartAction(this.spreadControl.activeChartAction);
 				}
-				this.spreadControl.AnnotationHandler.EndHover();
+				this.spreadControl.AnnotationHandler.EndEditing();
 			}
 			else if (this.activeTipPopup != null && this.activeTipPopup.Visible)
 			{

@@ -228,11 +228,11 @@ private void SyncRangeGroups(SheetView sheetView, int level, bool isRow)
 					// group state changes.
 					if (this.spreadControl.AnnotationHandler.IsEditing)
 					{
-						this.spreadControl.AnnotationHandler.EndEdit(this, false);
+						this.spreadControl.AnnotationHandler.EndTextEdit(this, false);
 					}
-					else if (this.spreadControl.AnnotationHandler.IsSelected)
+					else if (((GrapeCity.Spreadsheet.Worksheet)this.GetSheetView().Worksheet).Drawing.ContainsSelectedDrawingObjects)
 					{
-						this.spreadControl.AnnotationHandler.ClearSelection();
+						this.spreadControl.AnnotationHandler.ClearShapeSelection(this, this.GetSheetView().Worksheet);
 					}
 
 					// With undo enabled, the undo action performs the toggle, so ToggleRangeGroup

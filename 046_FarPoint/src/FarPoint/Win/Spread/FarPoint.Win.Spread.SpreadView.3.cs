@@ -56,7 +56,7 @@ namespace FarPoint.Win.Spread
                             CommentBase commentBase = worksheet.Cells[activeCommentRow, activeCommentColumn].CommentThreaded as CommentBase;
                             if (commentBase != null && worksheet.Cells[activeCommentRow, activeCommentColumn].Comment == null)
                             {
-                                cellComment2 = commentBase;
+                                cellComment2 = (ICommentThreaded)commentBase;
                             }
                         }
                         if (cellComment2 != null)

@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread {
                         }
                     }
                     // Only the first sort entry for the column picks the icon.
-                    ComplexSortInfo[] sortInfos = table.GetColumnSortInfo(column);
+                    ComplexSortInfo[] sortInfos = table.GetSortInfosForColumn(column);
                     ComplexSortInfo sortInfo = sortInfos != null ? sortInfos[0] : null;
                     if (sortInfo != null) {
                         if (sortInfo.Ascending) {
@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread {
                 // List indices must match the order of the items added above and the mapping in
                 // GetTotalsCalculationForIndex. A value of -1 means a custom totals formula, so
                 // "more functions" (index 9) is selected.
-                GrapeCity.Spreadsheet.TotalsCalculation current = table.GetTotalsCalculation(sheet.ActiveColumnIndex - table.DataRange.Column);
+                GrapeCity.Spreadsheet.TotalsCalculation current = table.GetColumnTotalsFunction(sheet.ActiveColumnIndex - table.DataRange.Column);
                 if (current != (GrapeCity.Spreadsheet.TotalsCalculation)(-1)) {
                     switch (current) {
                     case GrapeCity.Spreadsheet.TotalsCalculation.Maximum:
@@ -413,9 +413,9 @@ namespace FarPoint.Win.Spread {
                 // While an editor is active, the calculation is stored on the table and the editor
                 // text is refreshed. The undo stack is not used.
                 if (activeEditor != null) {
-                    string formula = FarPoint.Win.Spread.Model.Parser.Default.BuildTotalsFormula(table.TableColumns[sheet.ActiveColumnIndex - table.DataRange.Column].Name, calculation, false, table.Name);
+                    string formula = FarPoint.Win.Spread.Model.Parser.Default.FormatSubtotal(table.TableColumns[sheet.ActiveColumnIndex - table.DataRange.Column].Name, calculation);
                     int columnOffset = sheet.ActiveColumnIndex - table.DataRange.Column;
-                    table.SetTotalsCalculation(columnOffset, calculation);
+                    table.SetColumnTotalsFunction(columnOffset, calculation);
                     // In permanent edit mode without user formulas, the editor shows the computed
                     // total and is marked unmodified. This keeps leaving the editor from writing
                     // the value back over the formula.
@@ -446,7 +446,7 @@ namespace FarPoint.Win.Spread {
                         }
                     }
                     else {
-                        table.SetTotalsCalculation(sheet.ActiveColumnIndex - table.DataRange.Column, calculation);
+                        table.SetColumnTotalsFunction(sheet.ActiveColumnIndex - table.DataRange.Column, calculation);
                     }
                 }
             }
@@ -468,7 +468,7 @@ namespace FarPoint.Win.Spread {
                 formula = formula.Remove(0, 1);
             }
             if (activeEditor != null) {
-                table.SetTotalsFormula(sheet.ActiveColumnIndex - table.DataRange.Column, formula);
+                table.SetColumnTotalFormula(sheet.ActiveColumnIndex - table.DataRange.Column, formula);
                 activeEditor.SetEditorValue(string.Format("={0}", formula));
             }
             else {
@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread {
                     }
                 }
                 else {
-                    table.SetTotalsFormula(sheet.ActiveColumnIndex - table.DataRange.Column, formula);
+                    table.SetColumnTotalFormula(sheet.ActiveColumnIndex - table.DataRange.Column, formula);
                 }
             }
         }

@@ -11,7 +11,7 @@ using GrapeCity.Spreadsheet.Win;
 /// column over sheet, then the named style each one names as parent), the sheet's sort, background
 /// picture and protection cache, and the backups taken around an export.
 /// </summary>
-internal sealed partial class SpreadWorksheet2
+internal sealed partial class SpreadWorksheet2 : ISortOwner
 {
     private const int MaxParentDepth = 16;
     private Sort sort;
@@ -289,6 +289,9 @@ internal sealed partial class SpreadWorksheet2
 
     /// <summary>The sort settings of the sheet (made on first use).</summary>
     internal Sort Sort => sort ?? (sort = new Sort(this));
+
+    /// <summary>The sort settings a sort of the sheet's cells starts from.</summary>
+    Sort ISortOwner.Sort => Sort;
 
     /// <summary>True when the sheet has sort settings of its own.</summary>
     internal bool IsSortAvailable() => sort != null;

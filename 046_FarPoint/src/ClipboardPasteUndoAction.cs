@@ -7,6 +7,7 @@ using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Commands;
+using ActionCategory = GrapeCity.Spreadsheet.UI.ActionCategory;
 
 /// <summary>
 /// Performs the ClipboardPaste undo action

@@ -1023,7 +1023,7 @@ namespace FarPoint.Win.Spread
 				if (GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsEmpty(formatting))
 					return style;
 				var ret = new StyleInfo();
-				wb.ConvertToStyleInfo(formatting, ret);
+				wb.ConvertToStyleInfo(formatting.StyleFormat, ret);
 				// Remembers the named style's number format so it can be restored if the merged
 				// GeneralCellType ends up without one.
 				string formatStr = null;
@@ -1086,7 +1086,7 @@ namespace FarPoint.Win.Spread
 				if (GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsEmpty(formatting))
 					return style;
 				var ret = new StyleInfo();
-				wb.ConvertToStyleInfo(formatting, ret);
+				wb.ConvertToStyleInfo(formatting.StyleFormat, ret);
 				string formatStr = null;
 				if (style != null)
 				{
@@ -1145,7 +1145,7 @@ namespace FarPoint.Win.Spread
 				if (GrapeCity.Spreadsheet.Win.SCStyleExtensions.IsEmpty(formatting))
 					return style;
 				var ret = new StyleInfo();
-				wb.ConvertToStyleInfo(formatting, ret);
+				wb.ConvertToStyleInfo(formatting.StyleFormat, ret);
 				string formatStr = null;
 				if (style != null)
 				{
@@ -1653,7 +1653,7 @@ namespace FarPoint.Win.Spread
 						if (GrapeCity.Spreadsheet.Win.TableCommonExtensions.HasTableBorderFormatting(this.BoundTable))
 							formatting.Border = this.BoundTable.BorderFormatting.Border;
 						var dataStyle = new StyleInfo();
-						Workbook.ConvertToStyleInfo(formatting, dataStyle);
+						Workbook.ConvertToStyleInfo(formatting.StyleFormat, dataStyle);
 						return dataStyle;
 					}
 					return null;
@@ -1772,7 +1772,7 @@ namespace FarPoint.Win.Spread
 						if (GrapeCity.Spreadsheet.Win.TableCommonExtensions.HasHeaderRowBorderFormatting(this.BoundTable))
 							formatting.Border = this.BoundTable.HeaderRowBorderFormatting.Border;
 						var stlye = new StyleInfo();
-						Workbook.ConvertToStyleInfo(formatting, stlye);
+						Workbook.ConvertToStyleInfo(formatting.StyleFormat, stlye);
 						return stlye;
 					}
 					return null;
@@ -1884,7 +1884,7 @@ namespace FarPoint.Win.Spread
 						if (GrapeCity.Spreadsheet.Win.TableCommonExtensions.HasTotalsRowBorderFormatting(this.BoundTable))
 							formatting.Border = this.BoundTable.TotalsRowBorderFormatting.Border;
 						var stlye = new StyleInfo();
-						Workbook.ConvertToStyleInfo(formatting, stlye);
+						Workbook.ConvertToStyleInfo(formatting.StyleFormat, stlye);
 						return stlye;
 					}
 					return null;
@@ -2077,13 +2077,13 @@ namespace FarPoint.Win.Spread
 							throw new IndexOutOfRangeException(string.Format(global::SpreadResources.ResourceStrings2.GetString("Table.SortInfoOutOfRangeMessage"), i.ToString(CultureInfo.InvariantCulture), tblsSortInfo[i].Index.ToString(CultureInfo.InvariantCulture)));
 						}
 						// Two keys on the same column with the same SortBy clash as follows: a
-						// value sort (SortBy.None) always clashes, color sorts clash only with the
+						// value sort (SortBy.Values) always clashes, color sorts clash only with the
 						// same color, and icon sorts clash only with the same icon index.
 						for (int j = 0; j < length; j++)
 						{
 							if (tblsSortInfo[j] != null && i != j && tblsSortInfo[i].Index == tblsSortInfo[j].Index && tblsSortInfo[i].SortBy == tblsSortInfo[j].SortBy)
 							{
-								if (tblsSortInfo[i].SortBy == SortBy.None || ((tblsSortInfo[i].SortBy == SortBy.CellColor || tblsSortInfo[i].SortBy == SortBy.FontColor) && tblsSortInfo[i].Color == tblsSortInfo[j].Color) || (tblsSortInfo[i].SortBy == SortBy.CellIcon && tblsSortInfo[i].IconSetIndex == tblsSortInfo[j].IconSetIndex))
+								if (tblsSortInfo[i].SortBy == SortBy.Values || ((tblsSortInfo[i].SortBy == SortBy.CellColor || tblsSortInfo[i].SortBy == SortBy.FontColor) && tblsSortInfo[i].Color == tblsSortInfo[j].Color) || (tblsSortInfo[i].SortBy == SortBy.CellIcon && tblsSortInfo[i].IconSetIndex == tblsSortInfo[j].IconSetIndex))
 								{
 									throw new NotSupportedException(string.Format(global::SpreadResources.ResourceStrings2.GetString("Table.SortInfoDuplicate"), this.TableColumns[tblsSortInfo[i].Index].Name));
 								}
@@ -3756,7 +3756,7 @@ namespace FarPoint.Win.Spread
 					if (command != null)
 					{
 						var cmdResult = ((GrapeCity.Spreadsheet.Commands.Command)command).Execute(GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet(this.BoundTable).Workbook);
-						result = cmdResult.Success ? new GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>(this.BoundTable, cmdResult.ActionCategory) : new GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>(cmdResult.CustomData?.ToString());
+						result = cmdResult.Success ? new GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>(this.BoundTable) : GrapeCity.Spreadsheet.ActionResult<GrapeCity.Spreadsheet.Table>.Failed(null, cmdResult.ActionCategory, default(GrapeCity.Spreadsheet.Reference), cmdResult.CustomData?.ToString());
 					}
 					else
 					{

@@ -6,7 +6,6 @@ using System.IO;
 using System.Drawing;
 using FarPoint.Excel;
 using FarPoint.CalcEngine;
-using FarPoint.Win.Spread.ConditionalFormatting;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using GrapeCity.Spreadsheet;
@@ -699,6 +698,28 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         object refobj;
         object value;
         return ExcelSetCellFormula(sheetIndex, row, column, formula, false, 0, out refobj, out value);
+    }
+
+    /// <summary>
+    /// A formula of an .xlsx file on the cells that share it: the text is parsed at the anchor
+    /// cell and the expression set on every {row, column} pair of sharedList, so its relative
+    /// references follow each cell.
+    /// </summary>
+    public bool ExcelSetCellFormula(short sheetIndex, int row, int column, string formula, System.Collections.ArrayList sharedList)
+    {
+        object refobj;
+        object value;
+        bool result = ExcelSetCellFormula(sheetIndex, row, column, formula, false, 0, out refobj, out value);
+        Expression exp = refobj as Expression;
+        IExpressionSupport support = GetSheetView(sheetIndex).DataModel as IExpressionSupport;
+        if (exp != null && support != null && sharedList != null)
+        {
+            foreach (object[] cell in sharedList)
+            {
+                support.SetExpression((int)cell[0], (int)cell[1], exp);
+            }
+        }
+        return result;
     }
 
     public bool ExcelSetCellFormula(short sheetIndex, int row, int column, string formula, bool isARAddress, uint sheetid, out object refobj, out object value)

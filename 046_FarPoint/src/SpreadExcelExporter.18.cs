@@ -13,7 +13,6 @@ using FarPoint.Excel;
 using FarPoint.Win;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.Cells;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.DrawingSpace;
 using FarPoint.Win.Spread.Model;

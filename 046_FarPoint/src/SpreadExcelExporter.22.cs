@@ -109,7 +109,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             // Graphic frames are only inspected when one of the two chart-related open flags is
             // set. A frame holding a chart element returns true without creating a shape.
             // Otherwise shape stays null and the method returns false.
-            bool loadCharts = ((this.openFlags & 0x800) == 0x800) || ((this.openFlags & 0x200) == 0x200);
+            bool loadCharts = (((int)this.openFlags & 0x800) == 0x800) || (((int)this.openFlags & 0x200) == 0x200);
             if (loadCharts)
             {
                 CT_GraphicalObjectFrame frame = (CT_GraphicalObjectFrame) drawingObject;
@@ -291,7 +291,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 // The PSShape extension is only looked for under the 0x40000000 open flag. It
                 // holds serialized shape properties that are applied after everything else, at the
                 // end of this method.
-                if (((this.openFlags & 0x40000000L) != 0L) && ((spShape.spPr.extLst != null) && (spShape.spPr.extLst.ext != null)))
+                if ((((long)this.openFlags & 0x40000000L) != 0L) && ((spShape.spPr.extLst != null) && (spShape.spPr.extLst.ext != null)))
                 {
                     int extCount = spShape.spPr.extLst.ext.Length;
                     CT_OfficeArtExtension[] spExtensions = spShape.spPr.extLst.ext;
@@ -723,7 +723,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 shape.CanPrint = clientData.fPrintsWithSheet;
                 // The lock state is only taken from the client data under the 0x40000000 flag.
                 // Print state is always taken.
-                if ((this.openFlags 
+                if (((long)this.openFlags 
                   & 0x40000000L) 
                   != (
                   0L))
@@ -1228,7 +1228,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     shape.Text = builder.ToString();
                     // Text rendering is switched on only when the 0x40000000 flag is clear and
                     // there is text.
-                    if (((this.openFlags 
+                    if ((((long)this.openFlags 
                       & 0x40000000L) 
                       == 0L) 
                       && !string.IsNullOrEmpty(

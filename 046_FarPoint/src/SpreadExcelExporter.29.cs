@@ -5,7 +5,6 @@ using System.Xml;
 
 using FarPoint.Excel;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
-using FarPoint.Win.Serializer;
 using FarPoint.Win.Spread;
 using EntityClassLibrary = FarPoint.Excel.EntityClassLibrary;
 
@@ -794,6 +793,17 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// Get from OOXML Format
     /// </summary>
     /// <param name="sheetIndex">Sheet index</param>
+    /// <summary>The shapes and pictures of a sheet for a writer without charts of its own; the sheet's charts are left out.</summary>
+    public bool ExcelGetShapes(short sheetIndex, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AbsoluteAnchor> absoluteAnchors, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_OneCellAnchor> oneCellAnchors, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor> twoCellAnchors, List<FarPoint.Excel.Blip> blips)
+    {
+        if (absoluteAnchors == null || oneCellAnchors == null || twoCellAnchors == null)
+        {
+            return false;
+        }
+        this.ExcelGetShapesAndCharts(sheetIndex, absoluteAnchors, oneCellAnchors, twoCellAnchors, blips, new List<FarPoint.Excel.BlipChart>());
+        return true;
+    }
+
     public void ExcelGetShapesAndCharts(short sheetIndex, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AbsoluteAnchor> absoluteAnchors, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_OneCellAnchor> oneCellAnchors, List<FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor> twoCellAnchors, List<FarPoint.Excel.Blip> blips, List<FarPoint.Excel.BlipChart> blipCharts)
     {
         // blips and blipCharts are not checked here and are passed on as given.

@@ -9,7 +9,6 @@ using FarPoint.Excel;
 using System.Resources;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
-using FarPoint.Win.Spread.Model.Parser;
 using CalcEngine = FarPoint.CalcEngine;
 using Spread = FarPoint.Win.Spread;
 using Model = FarPoint.Win.Spread.Model;

@@ -134,13 +134,13 @@ internal sealed partial class ShapeEditor
               // rectangle rather than the whole sheet.
               if (hitTestResult == null || hitTestResult.Type != ChartHitTestType.Ribbon)
               {
-                Rectangle chartBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, targetChart, worksheet, displayFormulas, true, scaleFactor);
+                Rectangle chartBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, targetChart, worksheet, displayFormulas, true, scaleFactor);
                 // At a zoom other than 1, the effective scale is recalculated as the ratio of the
                 // scaled chart height to the unscaled one. The scaled rectangle is then trimmed to
                 // whole pixels so the clamp cannot overshoot the chart's edge.
                 if (scaleFactor != 1f)
                 {
-                  Rectangle unscaledBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, targetChart, worksheet, displayFormulas, true, 1.0);
+                  Rectangle unscaledBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, targetChart, worksheet, displayFormulas, true, 1.0);
                   scaleFactor = (float) (chartBounds.Height / unscaledBounds.Height);
                   ShrinkToWholePixels(ref chartBounds);
                 }
@@ -219,7 +219,7 @@ internal sealed partial class ShapeEditor
           {
             if (hasTargetChart)
             {
-              Rectangle chartRectangle = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, targetChart, worksheet, displayFormulas, true, scaleFactor);
+              Rectangle chartRectangle = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, targetChart, worksheet, displayFormulas, true, scaleFactor);
               Rectangle shapeBounds = targetChart.CalculateRect((GrapeCity.Drawing.IDrawingContext) null, shapes[0], chartRectangle, (double) scaleFactor);
               shapeBounds.Offset(-chartRectangle.X, -chartRectangle.Y);
               double right = shapeBounds.Right;
@@ -233,7 +233,7 @@ internal sealed partial class ShapeEditor
             }
             else
             {
-              Rectangle rootBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, shapes[0].Root, worksheet, displayFormulas, true, scaleFactor);
+              Rectangle rootBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, shapes[0].Root, worksheet, displayFormulas, true, scaleFactor);
               unionBounds.X += rootBounds.Right - unionBounds.Right;
             }
           }
@@ -382,7 +382,7 @@ internal sealed partial class ShapeEditor
             if (view.IsRightToLeftLayout() && !isChartSheet)
               offsetX = -offsetX;
           }
-          Rectangle shapeBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, dragTarget, worksheet, displayFormulas, true, scaleFactor);
+          Rectangle shapeBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, dragTarget, worksheet, displayFormulas, true, scaleFactor);
           Point center = new Point(shapeBounds.X + shapeBounds.Width / 2.0, shapeBounds.Y + shapeBounds.Height / 2.0);
           PendingOffset = new Size(offsetX, offsetY);
           // For a rotated shape the drag vector is rotated back into the shape's own frame, so the
@@ -445,7 +445,7 @@ internal sealed partial class ShapeEditor
                 if (connectorDirection == ConnectorDirection.Begin)
                 {
                   ((ConnectionShape) dragTarget).BeginConnect(ConnectionTarget, ConnectionSite, false, false);
-                  beginBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, ConnectionTarget, worksheet, displayFormulas, true, 1.0);
+                  beginBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, ConnectionTarget, worksheet, displayFormulas, true, 1.0);
                   drawing.FlipShape(ConnectionTarget, true);
                   beginPoint = ConnectionTarget.GetConnectionSiteLocation(ConnectionSite, beginBounds, true);
                   drawing.FlipShape(ConnectionTarget, true);
@@ -455,7 +455,7 @@ internal sealed partial class ShapeEditor
                 else
                 {
                   ((ConnectionShape) dragTarget).EndConnect(ConnectionTarget, ConnectionSite, false, false);
-                  endBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, ConnectionTarget, worksheet, displayFormulas, true, 1.0);
+                  endBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, ConnectionTarget, worksheet, displayFormulas, true, 1.0);
                   beginPoint = StartPoint;
                   drawing.FlipShape(ConnectionTarget, true);
                   endPoint = ConnectionTarget.GetConnectionSiteLocation(ConnectionSite, endBounds, true);
@@ -501,7 +501,7 @@ internal sealed partial class ShapeEditor
               if (isChartSheet)
                 shapeBounds = drawing.GetRectangle((GrapeCity.Drawing.IDrawingContext) null, (DrawingObject) connectionShape, 1.0, 1.0, true);
               else
-                shapeBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Spreadsheet.IChart) null, dragTarget, worksheet, displayFormulas, true, scaleFactor);
+                shapeBounds = GetObjectRectangle(view, view.GetViewportWidth(columnViewportIndex, true), view.GetViewportHeight(rowViewportIndex, true), (GrapeCity.Drawing.IDrawingContext) null, dragTarget, worksheet, displayFormulas, true, scaleFactor);
               if (shapeBounds.Width == 0.0)
                 shapeBounds.Width = 1.0;
               if (shapeBounds.Height == 0.0)

@@ -154,6 +154,46 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new[] { this };
         }
 
+        /// <summary>The radius (pixels at the context's zoom) of the marks of a shape's points.</summary>
+        private const double PointRadius = 4;
+
+        /// <summary>
+        /// The outlines a selection frame follows for the shape in <paramref name="bounds"/>: a free-form's paths (with their
+        /// points), else the shape's rectangle; <paramref name="pointRadius"/> is the size of the point marks.
+        /// </summary>
+        public IGeometry[] GetSelectionGeometries(IDrawingContext context, Rectangle bounds, out double pointRadius)
+        {
+            pointRadius = PointRadius * (context?.ZoomScale ?? 1.0);
+            var path = new System.Drawing.Drawing2D.GraphicsPath();
+            var points = new List<System.Drawing.PointF>();
+            var builder = Geometry != null ? FreeFormBuilder.FromShape(this, bounds, false, false) : null;
+            if (builder != null && builder.PathCount > 0)
+            {
+                for (int p = 0; p < builder.PathCount; p++)
+                {
+                    var nodes = builder.GetNodes(p, out int count, false);
+                    path.StartFigure();
+                    for (int i = 1; i < count; i++)
+                    {
+                        var a = nodes[i - 1].Location;
+                        var b = nodes[i].Location;
+                        if (nodes[i].SegmentType == SegmentType.Curve && nodes[i].Control1.HasValue && nodes[i].Control2.HasValue)
+                            path.AddBezier((float)a.X, (float)a.Y, (float)nodes[i].Control1.Value.X, (float)nodes[i].Control1.Value.Y,
+                                (float)nodes[i].Control2.Value.X, (float)nodes[i].Control2.Value.Y, (float)b.X, (float)b.Y);
+                        else
+                            path.AddLine((float)a.X, (float)a.Y, (float)b.X, (float)b.Y);
+                    }
+                    if (builder.GetNodes(p, out int all, true).Length > count) path.CloseFigure();
+                    foreach (var n in nodes) points.Add(new System.Drawing.PointF((float)n.Location.X, (float)n.Location.Y));
+                }
+            }
+            else
+            {
+                path.AddRectangle(new System.Drawing.RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
+            }
+            return new IGeometry[] { new ShapeGeometry(Type, path, points.Count > 0 ? points.ToArray() : null) };
+        }
+
         private sealed class ConnectorArray : IReadonlyArray<ConnectionShape>
         {
             private readonly List<ConnectionShape> items;

@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet.UI
     /// Lays out the cell borders and grid lines of one sheet area (cells, headers or footer) for a pass of
     /// painting at a zoom: the painter takes it between <see cref="StartPainting"/> and <see cref="StopPainting"/>.
     /// </summary>
-    public class BorderLayoutEngine
+    public partial class BorderLayoutEngine
     {
         public BorderLayoutEngine(Worksheet worksheet, double zoom, bool rightToLeft, bool enhancedZeroSizeIndicator)
         {

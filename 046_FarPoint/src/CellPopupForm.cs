@@ -443,7 +443,7 @@ internal class CellPopupForm : Form
         {
             if (owner.Features.EnhancedShapeEngine)
             {
-                owner.AnnotationHandler.m_z(view, sheet.Worksheet);
+                owner.AnnotationHandler.ClearShapeSelection(view, sheet.Worksheet);
             }
             owner.ActiveWindowlessObject = null;
             view.DetachActiveChildControl(sheet);

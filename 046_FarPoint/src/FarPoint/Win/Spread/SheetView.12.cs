@@ -190,7 +190,7 @@ namespace FarPoint.Win.Spread
             }
             if (ChildControlContainer != null)
             {
-                ChildControlContainer.ClearControls();
+                ChildControlContainer.ClearChildren();
             }
             if (rangeGroupModel != null)
             {

@@ -852,7 +852,7 @@ namespace FarPoint.Win.Spread
 			this.CachedLinearRangeAxisManager.ResetRowSizes(viewRowIndex, 1);
 			this.DrawingContainer.ShiftShapesForRowChange(viewRowIndex, oldHeight, height);
 			this.NotesContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);
-			this.ControlContainer.UpdateTopByRowSizeChanged(viewRowIndex, oldHeight, height);
+			this.ControlContainer.OnRowHeightChanged(viewRowIndex, oldHeight, height);
 		}
 
 		internal bool HasRowCustomSize(int viewRowIndex)

@@ -19,8 +19,8 @@ namespace FarPoint.Win.Spread
                 }
             }
             RalraNo spread = this.spreadControl;
-            // While _bh is nonzero, the wheel is ignored completely and is not marked handled.
-            if (spread.AnnotationHandler._bh != 0) {
+            // While a shape is dragged, the wheel is ignored completely and is not marked handled.
+            if (spread.AnnotationHandler.IsTracking) {
                 return;
             }
             if (spread.touchStripPending) {

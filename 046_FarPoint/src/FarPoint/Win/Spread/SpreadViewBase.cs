@@ -947,7 +947,7 @@ namespace FarPoint.Win.Spread
 					{
 						// Shape activity counts only when requested and only with the enhanced
 						// shape engine.
-						return includeShapes && this.spreadControl.Features.EnhancedShapeEngine && (this.spreadControl.AnnotationHandler._aj != 0 || (sheet != null && ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing.ContainsSelectedDrawingObjects));
+						return includeShapes && this.spreadControl.Features.EnhancedShapeEngine && (this.spreadControl.AnnotationHandler.CurrentInteraction != ShapeInteraction.None || (sheet != null && ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing.ContainsSelectedDrawingObjects));
 					}
 				}
 			}

@@ -700,6 +700,18 @@ namespace FarPoint.Win.Spread.Chart
 
         #region Mouse and keys
 
+        /// <summary>A key pressed while the chart is active (the spread forwards it): the chart acts on its selected part.</summary>
+        internal void OnKeyDown(KeyEventArgs e)
+        {
+            this.rallaTec.OnKeyDown(e);
+        }
+
+        /// <summary>A key released while the chart is active (the spread forwards it).</summary>
+        internal void OnKeyUp(KeyEventArgs e)
+        {
+            this.rallaTec.OnKeyUp(e);
+        }
+
         /// <summary>Handles the keys the chart takes (Delete, Escape).</summary>
         protected internal virtual bool ProcessDialogKey(Keys keyData)
         {
@@ -962,7 +974,7 @@ namespace FarPoint.Win.Spread.Chart
         /// </summary>
         internal sealed class ChartRenderHost : IDisposable
         {
-            private readonly RallaTec control = new RallaTec();
+            private readonly KeyedRallaTec control = new KeyedRallaTec();
             private readonly Chart2DRenderer renderer2D = new Chart2DRenderer();
             private readonly Chart3DRenderer renderer3D = new Chart3DRenderer();
             private float scaleFactor = 1f;
@@ -995,6 +1007,31 @@ namespace FarPoint.Win.Spread.Chart
             public UndoRedoManager UndoManager
             {
                 get { return this.control.UndoManager; }
+            }
+
+            /// <summary>Hands a key pressed while the chart is active to the chart (Delete removes the selected part; Ctrl+C, X, V copy, cut and paste it).</summary>
+            public void OnKeyDown(KeyEventArgs e)
+            {
+                this.control.ForwardKeyDown(e);
+            }
+
+            public void OnKeyUp(KeyEventArgs e)
+            {
+                this.control.ForwardKeyUp(e);
+            }
+
+            /// <summary>The chart control with its key handling reachable from the host.</summary>
+            private sealed class KeyedRallaTec : RallaTec
+            {
+                internal void ForwardKeyDown(KeyEventArgs e)
+                {
+                    this.OnKeyDown(e);
+                }
+
+                internal void ForwardKeyUp(KeyEventArgs e)
+                {
+                    this.OnKeyUp(e);
+                }
             }
 
             /// <summary>Gets or sets the scale of the output device over the screen.</summary>

@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 						}
 						if (sheetView.ControlContainer.DesignMode)
 						{
-							sheetView.ControlContainer.SelectChild((Control)child);
+							sheetView.ControlContainer.SetFocusChild((Control)child);
 						}
 						if (!spreadView.Owner.ContainsFocus)
 						{

@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 						{
 							// increase size to account for selection adorners in design mode
 							controlBounds.Inflate(7, 7);
-							sheetView.ControlContainer.SelectChild((Control)child);
+							sheetView.ControlContainer.SetFocusChild((Control)child);
 						}
 						this.spreadView.Invalidate(controlBounds);
 						this.spreadView.Owner.Update();
@@ -610,7 +610,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			ctl.SetBounds(oldBounds.Left, oldBounds.Top, oldBounds.Width, oldBounds.Height);
 			if (view.ControlContainer.DesignMode)
 			{
-				view.ControlContainer.SelectChild(ctl);
+				view.ControlContainer.SetFocusChild(ctl);
 			}
 			this.spreadView.Invalidate();
 			this.spreadView.Owner.Focus();
@@ -729,7 +729,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 				ctl.SetBounds(newBounds.Left, newBounds.Top, newBounds.Width, newBounds.Height);
 				if (sheetView.ControlContainer.DesignMode)
 				{
-					sheetView.ControlContainer.SelectChild(ctl);
+					sheetView.ControlContainer.SetFocusChild(ctl);
 				}
 				this.spreadView.Invalidate();
 				this.spreadView.Owner.Focus();
@@ -781,7 +781,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			}
 			if (sheetView.ControlContainer.DesignMode)
 			{
-				sheetView.ControlContainer.SelectChild(ctl);
+				sheetView.ControlContainer.SetFocusChild(ctl);
 			}
 			this.spreadView.Invalidate();
 			this.spreadView.Owner.Focus();

@@ -954,11 +954,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             {
                 if (!string.IsNullOrEmpty(tbFormula.Text) && tbFormula.Text.StartsWith("="))
                 {
-                    ConditionalFormattingUtils.ParseRuleFormulaCore(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Formula, out expr, out valueType);
+                    ConditionalFormattingUtils.ParseRuleFormula(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Formula, out expr, out valueType);
                 }
                 else
                 {
-                    ConditionalFormattingUtils.ParseRuleFormulaCore(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Number, out expr, out valueType);
+                    ConditionalFormattingUtils.ParseRuleFormula(spread, startSheet, cfEditor, tbFormula.Text, ConditionalFormattingValueType.Number, out expr, out valueType);
                 }
             }
 

@@ -487,7 +487,7 @@ namespace FarPoint.Win.Spread
 
                     // CheckFormulaEditing may turn formula editing on or off, or cancel the edit.
                     // It also reports whether rich text editing is requested for this cell.
-                    editFormula = spreadControl.CheckFormulaEditing(editFormula, value is RichText, ref cancel, out var richTextRequested);
+                    editFormula = spreadControl.BeginEdit(editFormula, value is RichText, ref cancel, out var richTextRequested);
 
                     if (cancel)
                         return;
@@ -715,7 +715,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else if (renderer2 is UniversalCellType ut)
                                 {
-                                    appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(ut.GetGeneralAlignment(ref style, cellValue, spreadControl.RenderContext));
+                                    appearance.HorizontalAlignment = AlignmentHelper.ToCellHorizontalAlignment(ut.GetGeneralAlignment(ref style, cellValue, spreadControl.Workbook));
                                 }
                             }
 

@@ -997,7 +997,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (this.spreadControl != null)
                     {
-                        this.spreadControl.m_gu();
+                        this.spreadControl.RaiseActiveSpreadViewChanging();
                     }
                     if (activeSpreadView != null)
                     {
@@ -1010,7 +1010,7 @@ namespace FarPoint.Win.Spread
                     CellTypeRegistry = value;
                     if (this.spreadControl != null)
                     {
-                        this.spreadControl.m_gv();
+                        this.spreadControl.RaiseActiveSpreadViewChanged();
                     }
                     SetAutoImeMode();
                     if (CellTypeRegistry.ActiveSheetIndex != -1)

@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread
                         {
                             // A double-click ends the drag that the first click began before it
                             // auto-fits, so the two width changes do not mix.
-                            Owner.EndColumnResizing();
+                            this.CancelColumnResizing();
                             this.ApplyColumnAutoFit(columnHeaderColumn.Index);
                         }
                     }
@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread
                         }
                         else if(me.Clicks == 2)
                         {
-                            Owner.EndColumnResizing();
+                            this.CancelColumnResizing();
                             this.ApplyColumnAutoFit(columnFrontColumn.Index);
                         }
                     }

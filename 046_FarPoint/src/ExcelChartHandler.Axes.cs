@@ -355,5 +355,40 @@ internal partial class ExcelChartHandler
         }
         return true;
     }
-}
 
+    public bool ExcelSetAxisLabelFormat(short sheetIndex, int chartIndex, FarPoint.Excel.PlotAreaType plotAreaType, FarPoint.Excel.AxisType axisType, int index, bool isBiff, int formatId, string formatCode)
+    {
+        return this.ExcelSetAxisLabelFormat(sheetIndex, chartIndex, plotAreaType, axisType, index, isBiff, formatId, formatCode, false);
+    }
+
+    /// <summary>
+    /// The number format of the axis labels, by format id or code (false when neither is given);
+    /// category axes format dates when the file says the axis holds dates; value axes show
+    /// negative numbers red when the format says so.
+    /// </summary>
+    public bool ExcelSetAxisLabelFormat(short sheetIndex, int chartIndex, FarPoint.Excel.PlotAreaType plotAreaType, FarPoint.Excel.AxisType axisType, int index, bool isBiff, int formatId, string formatCode, bool isDateAxis)
+    {
+        if (string.IsNullOrEmpty(formatCode) && formatId < 0)
+        {
+            return false;
+        }
+        foreach (object axis in this.FindAxes(sheetIndex, chartIndex, plotAreaType, axisType, index))
+        {
+            FarPoint.Win.ILabelFormatter formatter;
+            bool negativeRed;
+            if (axis is IndexAxis)
+                this.FormatLabelWithOptions(formatId, formatCode, out formatter, out negativeRed, isDateAxis);
+            else
+                this.FormatLabel(formatId, formatCode, out formatter, out negativeRed);
+            if (formatter != null)
+            {
+                ((FarPoint.Win.Chart.Axis)axis).LabelFormatter = formatter;
+            }
+            if (axis is ValueAxis)
+                ((ValueAxis)axis).LabelNegativeRed = negativeRed;
+            else if (axis is RadarValueAxis)
+                ((RadarValueAxis)axis).LabelNegativeRed = negativeRed;
+        }
+        return true;
+    }
+}

@@ -265,11 +265,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 }
                 if (!spread.LegacyBehaviors.HasFlag(LegacyBehaviors.Style))
                 {
-                    // RegisterFormatting must run before NewCfRuleInternal is read, since the copy
+                    // RegisterFormatting must run before InnerRule is read, since the copy
                     // below writes the differential format into the rule that registration
                     // produced.
                     RegisterFormatting(cf);
-                    ClassicCfRule newCfRule = (ClassicCfRule)rule.NewCfRuleInternal;
+                    ClassicCfRule newCfRule = (ClassicCfRule)rule.InnerRule;
                     if (newCfRule.GetFormatConditions() != null)
                     {
                         ConditionalFormattingUtils.CopyToDifferentialFormat(spread.Workbook, newCfRule.Formatting, ref formatStyle_orig, ref formatCell_orig);
@@ -310,7 +310,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                         GradientFillEffect emptyFill = GrapeCity.Spreadsheet.GradientFillEffect.Empty;
 
                         RegisterFormatting(cf);
-                        ClassicCfRule newCfRule = (ClassicCfRule)rule.NewCfRuleInternal;
+                        ClassicCfRule newCfRule = (ClassicCfRule)rule.InnerRule;
                         if (newCfRule.GetFormatConditions() != null)
                         {
                             ConditionalFormattingUtils.CopyToDifferentialFormat(spread.Workbook, newCfRule.Formatting, ref emptyStyle, ref emptyFill);
@@ -333,7 +333,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                     if (!spread.LegacyBehaviors.HasFlag(LegacyBehaviors.Style))
                     {
                         RegisterFormatting(cf);
-                        ClassicCfRule newCfRule = (ClassicCfRule)rule.NewCfRuleInternal;
+                        ClassicCfRule newCfRule = (ClassicCfRule)rule.InnerRule;
                         if (newCfRule.GetFormatConditions() != null)
                         {
                             ConditionalFormattingUtils.CopyToDifferentialFormat(spread.Workbook, newCfRule.Formatting, ref formatStyle_orig, ref formatCell_orig);
@@ -359,7 +359,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 if (!spread.LegacyBehaviors.HasFlag(LegacyBehaviors.Style))
                 {
                     RegisterFormatting(cf);
-                    ClassicCfRule newCfRule = (ClassicCfRule)rule.NewCfRuleInternal;
+                    ClassicCfRule newCfRule = (ClassicCfRule)rule.InnerRule;
                     if (newCfRule.GetFormatConditions() != null)
                     {
                         ConditionalFormattingUtils.CopyToDifferentialFormat(spread.Workbook, newCfRule.Formatting, ref formatStyle_orig, ref formatCell_orig);
@@ -385,7 +385,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 {
                     RegisterFormatting(cf);
 
-                    ClassicCfRule newCfRule = (ClassicCfRule)rule.NewCfRuleInternal;
+                    ClassicCfRule newCfRule = (ClassicCfRule)rule.InnerRule;
                     if (newCfRule.GetFormatConditions() != null)
                     {
                         ConditionalFormattingUtils.CopyToDifferentialFormat(spread.Workbook, newCfRule.Formatting, ref formatStyle_orig, ref formatCell_orig);

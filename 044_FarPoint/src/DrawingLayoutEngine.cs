@@ -406,16 +406,16 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		Point commentIndicatorLocation = base.GetCommentIndicatorLocation(context, cellNote, zoomFactor, applyDisplayFormulas);
 		// The indicator location is made relative to the comment rectangle.
 		commentIndicatorLocation.Offset(-rectangle.X, -rectangle.Y);
-		if (spread != null && spread.IsDesignLoaded)
+		if (spread != null && spread.IsInitializing2)
 		{
 			SheetView activeSheet = spread.ActiveSheet;
 			// For printing, the location is recomputed from page anchors as the indicator's offset
 			// from the comment's start anchor.
 			if (context.IsPrinting)
 			{
-				Rectangle indicatorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.DrawingSurface, activeSheet, commentIndicatorPoint, commentIndicatorPoint, zoom);
+				Rectangle indicatorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, commentIndicatorPoint, commentIndicatorPoint, zoom);
 				commentIndicatorLocation = indicatorRectangle.Location;
-				Rectangle anchorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.DrawingSurface, activeSheet, startAnchor, startAnchor, zoom);
+				Rectangle anchorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, startAnchor, startAnchor, zoom);
 				Point location = anchorRectangle.Location;
 				commentIndicatorLocation.Offset(-location.X, -location.Y);
 			}

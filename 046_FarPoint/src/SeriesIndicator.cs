@@ -37,6 +37,31 @@ using FarPoint.Win.Spread.Chart;
     internal bool IsConvertible {
       get { return this.arraySegments; }
     }
+
+    /// <summary>
+    /// Whether the series can be outlined on a sheet: its references are intact and its data are
+    /// cell ranges (not arrays or mixed data).
+    /// </summary>
+    internal bool IsValidIndicator {
+      get { return !this.hasReference && this.arraySegments; }
+    }
+
+    /// <summary>Whether no range is set at all: no category, no series name and no data range.</summary>
+    internal bool IsAllNull {
+      get {
+        if (this.category != null || this.seriesName != null) {
+          return false;
+        }
+        if (this.data != null) {
+          foreach (SheetCellRange range in this.data) {
+            if (range != null) {
+              return false;
+            }
+          }
+        }
+        return true;
+      }
+    }
     internal FarPoint.Win.Chart.Series Series{
       get { return series; }
     }

@@ -213,13 +213,6 @@ internal sealed partial class SpreadWorksheet2
         return DateTime.FromOADate(number);
     }
 
-    /// <summary>The text of a formula for the cell (row, column), in the workbook set's reference style.</summary>
-    internal string UnParseScExpression(Expression expression, int row, int column)
-    {
-        bool r1c1 = WorkbookSet != null && WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
-        return UnParseFormula(expression, Math.Max(0, row), Math.Max(0, column), r1c1);
-    }
-
     /// <summary>Puts an array formula over a block.</summary>
     internal void SetArrayExpression(int row, int column, int row2, int column2, Expression expression)
     {

@@ -247,42 +247,6 @@ internal sealed partial class SpreadWorksheet2 : ISortOwner
             SetDirectStyleId(-1, -1, book.SetStyleInfo(info, 1));
     }
 
-    /// <summary>
-    /// Of the columns <paramref name="columns"/> (sorted), the next after position
-    /// <paramref name="position"/> whose cell in the row holds the contents asked for; -1 when none.
-    /// </summary>
-    internal int NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(int row, List<int> columns, ref int position, IncludeContents contents)
-    {
-        for (int i = position + 1; columns != null && i < columns.Count; i++)
-            if (Holds(row, columns[i], contents))
-            {
-                position = i;
-                return columns[i];
-            }
-        position = columns == null ? -1 : columns.Count;
-        return -1;
-    }
-
-    /// <summary>As <see cref="NextNonEmptyColumnInRowInDataStorageFromSortedListIndex"/>, backwards.</summary>
-    internal int PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(int row, List<int> columns, ref int position, IncludeContents contents)
-    {
-        for (int i = Math.Min(position, columns == null ? 0 : columns.Count) - 1; i >= 0; i--)
-            if (Holds(row, columns[i], contents))
-            {
-                position = i;
-                return columns[i];
-            }
-        position = -1;
-        return -1;
-    }
-
-    private bool Holds(int row, int column, IncludeContents contents)
-    {
-        if ((contents & IncludeContents.Formula) != 0 && HasFormula(row, column))
-            return true;
-        return (contents & IncludeContents.Value) != 0 && HasCellGotData(row, column, false);
-    }
-
     #endregion
 
     #region sort, background and protection cache

@@ -292,6 +292,49 @@ namespace GrapeCity.Spreadsheet.Win
 
         #endregion
 
+        /// <summary>
+        /// Of the columns <paramref name="columns"/> (sorted), the next after position
+        /// <paramref name="position"/> whose cell in the row holds the contents asked for; -1 when none.
+        /// </summary>
+        public static int NextNonEmptyColumnInRowInDataStorageFromSortedListIndex(this Worksheet sheet, int row, List<int> columns, ref int position, IncludeContents contents)
+        {
+            for (int i = position + 1; columns != null && i < columns.Count; i++)
+                if (Holds(sheet, row, columns[i], contents))
+                {
+                    position = i;
+                    return columns[i];
+                }
+            position = columns == null ? -1 : columns.Count;
+            return -1;
+        }
+
+        /// <summary>As <see cref="NextNonEmptyColumnInRowInDataStorageFromSortedListIndex"/>, backwards.</summary>
+        public static int PreviousNonEmptyColumnInRowInDataStorageFromSortedListIndex(this Worksheet sheet, int row, List<int> columns, ref int position, IncludeContents contents)
+        {
+            for (int i = Math.Min(position, columns == null ? 0 : columns.Count) - 1; i >= 0; i--)
+                if (Holds(sheet, row, columns[i], contents))
+                {
+                    position = i;
+                    return columns[i];
+                }
+            position = -1;
+            return -1;
+        }
+
+        private static bool Holds(Worksheet sheet, int row, int column, IncludeContents contents)
+        {
+            if ((contents & IncludeContents.Formula) != 0 && sheet.HasFormula(row, column))
+                return true;
+            return (contents & IncludeContents.Value) != 0 && sheet.HasCellGotData(row, column, false);
+        }
+
+        /// <summary>The text of a formula for the cell (row, column), in the workbook set's reference style.</summary>
+        public static string UnParseScExpression(this Worksheet sheet, Expression expression, int row, int column)
+        {
+            bool r1c1 = sheet.WorkbookSet != null && sheet.WorkbookSet.CalculationEngine.ReferenceStyle == GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
+            return sheet.UnParseFormula(expression, Math.Max(0, row), Math.Max(0, column), r1c1);
+        }
+
         #region style ids
 
         public static int GetDirectStyleId(Worksheet sheet, int row, int column)

@@ -14,6 +14,7 @@ using FarPoint.Win.Spread.CellType;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
 using FontStyle = System.Drawing.FontStyle;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 namespace FarPoint.Win.Spread
 {
     class ConditionalBetweenDialog : ConditionalFormatForm

@@ -845,7 +845,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     RalraNo thisSpread = sheet.GetFirstOwnerSpread();
                     if (thisSpread != null && external.Source is FarPoint.Win.Spread.Model.INameSupport)
                     {
-                        if (spreadControl.Sheets.ContainsName(((INameSupport)external.Source).Name))
+                        if (spreadControl.Sheets.HasSheetName(((INameSupport)external.Source).Name))
                             sheet = spreadControl.Sheets[((INameSupport)external.Source).Name];
                     }
                     ret.Add(sheet);
@@ -867,7 +867,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     RalraNo thisSpread = sheet.GetFirstOwnerSpread();
                     if (thisSpread != null && external.Source is FarPoint.Win.Spread.Model.INameSupport)
                     {
-                        if (spreadControl.Sheets.ContainsName(((INameSupport)external.Source).Name))
+                        if (spreadControl.Sheets.HasSheetName(((INameSupport)external.Source).Name))
                             sheet = spreadControl.Sheets[((INameSupport)external.Source).Name];
                     }
                     ret.Add(sheet);

@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread {
                 // Visibility is written only when it differs from the owning view's
                 // ShowColumnHeader. With no owning view, it is written only when the header is
                 // hidden.
-                return !(this.Visible == this.OwnerSheet.Parent.ShowColumnHeader);
+                return !(this.Visible == this.OwnerSheet.Parent.ColumnHeaderVisible);
             }
             return !this.Visible;
         }

@@ -859,7 +859,7 @@ namespace FarPoint.Win.Spread
             // their normal behaviour in one step.
             foreach (KeyValuePair<string, OperationMode> pair in dicSheetNameToIsModelessFormShowings)
             {
-                if (this.ralraNo.Sheets.ContainsName(pair.Key))
+                if (this.ralraNo.Sheets.HasSheetName(pair.Key))
                 {
                     this.ralraNo.Sheets[pair.Key].OperationMode = pair.Value;
                 }

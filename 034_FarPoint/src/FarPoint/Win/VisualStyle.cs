@@ -46,6 +46,13 @@ namespace FarPoint.Win
 		[DllImport("uxtheme.dll")]
 		public static extern int DrawThemeBackground(IntPtr hTheme, IntPtr hdc, int partId, int stateId, ref RECT rect, ref RECT clipRect);
 
+		/// <summary>
+		/// The file, colour scheme and size names of the current visual style (uxtheme
+		/// GetCurrentThemeName); each buffer gets at most its given number of characters.
+		/// </summary>
+		[DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+		public static extern int GetCurrentThemeName(System.Text.StringBuilder themeFileName, int maxNameChars, System.Text.StringBuilder colorName, int maxColorChars, System.Text.StringBuilder sizeName, int maxSizeChars);
+
 		[DllImport("uxtheme.dll")]
 		public static extern int GetThemeInt(IntPtr hTheme, int partId, int stateId, int propId, ref int value);
 

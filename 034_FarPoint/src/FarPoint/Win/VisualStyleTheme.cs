@@ -52,6 +52,20 @@ namespace FarPoint.Win
 			}
 		}
 
+		/// <summary>
+		/// Closes the theme data opened for the class and stops following the system's visual
+		/// style changes.
+		/// </summary>
+		public void Dispose()
+		{
+			SystemEvents.UserPreferenceChanged -= new UserPreferenceChangedEventHandler(OnUserPreferenceChanged);
+			if (handle != IntPtr.Zero)
+			{
+				CloseThemeData(handle);
+				handle = IntPtr.Zero;
+			}
+		}
+
 		private void OnUserPreferenceChanged(object sender, UserPreferenceChangedEventArgs e)
 		{
 			if (e.Category != UserPreferenceCategory.VisualStyle)

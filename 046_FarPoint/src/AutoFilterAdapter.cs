@@ -54,8 +54,8 @@ internal sealed class AutoFilterAdapter : SpreadAutoFilterBase
     internal DefaultRowFilter GetRowFilter()
     {
         TableHandle table = ScContainer as TableHandle;
-        if (table != null && table.Domain != null)
-            return table.Domain.TableRowFilterInternal as DefaultRowFilter;
+        if (table != null && table.TableView != null)
+            return table.TableView.TableRowFilterInternal as DefaultRowFilter;
         SpreadWorksheet2 sheet = OwnerWorksheet;
         if (sheet == null || sheet.SheetView == null)
             return null;

@@ -668,6 +668,30 @@ internal sealed partial class SpreadWorksheet2
 
     #endregion
 
+    #region shapes and filters
+
+    /// <summary>Removes the shapes that lie wholly in a block of cells (cell notes stay).</summary>
+    internal ActionResult<object> ClearShapes(int row, int column, int rowCount, int columnCount)
+    {
+        int row2 = row + rowCount - 1, column2 = column + columnCount - 1;
+        foreach (GrapeCity.Spreadsheet.Drawing.Shape shape in Drawing.QueryObjects(row, column, row2, column2, true, false))
+        {
+            if (shape.StartAnchorPoint.Row >= row && shape.StartAnchorPoint.Column >= column
+                && shape.EndAnchorPoint.Row <= row2 && shape.EndAnchorPoint.Column <= column2)
+                Drawing.Remove(shape);
+        }
+        return ActionResult<object>.Succeeded(null);
+    }
+
+    /// <summary>Filters the rows again with the filter's settings (after the filter or its table changed).</summary>
+    internal void UpdateAutoFilterState(AutoFilter filter)
+    {
+        if (filter != null)
+            filter.ApplyFilter();
+    }
+
+    #endregion
+
     #region used area
 
     /// <summary>The block from the first cell to the last row and column holding a value or formula; Reference.Empty when none does.</summary>

@@ -41,6 +41,17 @@ internal sealed class TableHandle : GrapeCity.Spreadsheet.Table
         AutoFilter = filter;
     }
 
+    /// <summary>
+    /// Sets the formula of the totals row cell of a column from a parsed expression (null clears it),
+    /// written as the sheet writes the formula of that cell.
+    /// </summary>
+    internal bool SetTotalsRowExpression(int index, GrapeCity.CalcEngine.Expression expression)
+    {
+        GrapeCity.Spreadsheet.Worksheet sheet = Worksheet as GrapeCity.Spreadsheet.Worksheet;
+        string formula = expression == null || sheet == null ? null : sheet.GetFormula(Location.Row2, Location.Column + index, expression, false);
+        return SetTotalsRowFormula(index, formula == null ? null : formula.TrimStart('='));
+    }
+
     /// <summary>The table as a range of the grid's table model.</summary>
     internal ITableRange TableRange
     {

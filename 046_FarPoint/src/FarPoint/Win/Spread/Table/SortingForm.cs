@@ -221,7 +221,7 @@ namespace FarPoint.Win.Spread.Table
 			else if (domainOwner is GrapeCity.Spreadsheet.Table)
 			{
 				var tableContainer = (TableHandle) domainOwner;
-				TableView tableView = tableContainer.Domain;
+				TableView tableView = tableContainer.TableView;
 				CellRange datatable = tableView.DataRange;
 				this.sheetView = ((SpreadWorksheet2) GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet((GrapeCity.Spreadsheet.Table) tableContainer)).SheetView;
 				for (int i = 0, count = tableView.TableColumns.Count; i < count; i++)

@@ -47,6 +47,10 @@ namespace FarPoint.Win.Touch
         /// <remarks>Currently FpDropDown List Does not Support Pens So This Restricts user interaction of using pens.
         /// </remarks>
         /// </summary>
-        Pen
+        Pen,
+        /// <summary>
+        /// A mouse, whose pointer input never pans or zooms a view.
+        /// </summary>
+        Mouse
     }
 }

@@ -116,8 +116,8 @@ namespace FarPoint.Win.Spread
                         rowHeader.InitDefaultStyle();
 
                     // clear alternate colors
-                    TemplateSheet.StyleModel.AlternatingRows.Count = 0;
-                    TemplateSheet.StyleModel.AlternatingColumns.Count = 0;
+                    ((GrapeCity.Spreadsheet.IWorksheet)TemplateSheet).Styles.AlternatingRows.Count = 0;
+                    ((GrapeCity.Spreadsheet.IWorksheet)TemplateSheet).Styles.AlternatingColumns.Count = 0;
 
                     if (this.drawingShapes != null)
                         this.drawingShapes.ClearObjects();

@@ -224,7 +224,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 	{
 		if (shape is SpreadChart)
 		{
-			return ExcelChartHandler.IsChartSupported((SpreadChart)shape, false);
+			return ExcelChartHandler.IsSupportedChartType((SpreadChart)shape, false);
 		}
 		return false;
 	}

@@ -51,7 +51,7 @@ internal class FormatControlSpinnerTab : UserControl, IDataAcceptor
         bool loadValues = true;
         switch (a.Shape.FormControlType)
         {
-            case FormControl.SpinButton:
+            case FormControl.Spinner:
                 // A spin button has no page step, so its row is removed; nmPage then has no
                 // parent, and that is how the rest of the tab tells the two types apart.
                 tblMain.Controls.Remove(lbPageChange);

@@ -58,5 +58,7 @@ namespace GrapeCity.Drawing
         WideDownwardDiagonal = 56,
         WideUpwardDiagonal = 57,
         ZigZag = 58,
+        /// <summary>No pattern.</summary>
+        None = 59,
     }
 }

@@ -4,7 +4,7 @@ namespace GrapeCity.Native
 {
     /// <summary>TextFormatFlags values as the callers name them.</summary>
     [Flags]
-    public enum TextFormatFlags
+    public enum TextFormatFlags : long
     {
         Default = 0,
         Bottom = 1,

@@ -18,7 +18,8 @@ namespace GrapeCity.Native
             public static TextPaintingData Create(Spreadsheet.Workbook workbook, Drawing.IDrawingContext context, ref Spreadsheet.Font font)
                 => new TextPaintingData { Font = font, ZoomFactor = 1 };
 
-            public Spreadsheet.Font Font { get; set; }
+            /// <summary>A field: callers pass it by reference and set its colour in place.</summary>
+            public Spreadsheet.Font Font;
 
             public object Value { get; set; }
 

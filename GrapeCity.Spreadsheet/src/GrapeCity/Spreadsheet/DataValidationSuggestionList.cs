@@ -19,10 +19,11 @@ namespace GrapeCity.Spreadsheet
 
         public DataValidationSuggestionItem this[int index] => shown[index];
 
-        /// <summary>Keeps the items whose text starts with <paramref name="prefix"/> (all when empty).</summary>
-        public void Filter(string prefix)
+        /// <summary>Keeps the items whose text starts with <paramref name="prefix"/> (all when empty) and gives them.</summary>
+        public DataValidationSuggestionItem[] Filter(string prefix)
         {
             shown = string.IsNullOrEmpty(prefix) ? all : all.FindAll(i => i.Text != null && i.Text.StartsWith(prefix, StringComparison.CurrentCultureIgnoreCase));
+            return shown.ToArray();
         }
     }
 }

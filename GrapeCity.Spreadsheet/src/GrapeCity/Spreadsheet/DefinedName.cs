@@ -68,6 +68,13 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>What the name stands for as seen from the cell (row, column) (its relative references moved there).</summary>
+        /// <summary>True when the name refers to an error (a deleted cell: #REF!, an unknown name...), or to nothing.</summary>
+        public bool ContainsErrors()
+        {
+            if (Expression == null) return true;
+            return System.Text.RegularExpressions.Regex.IsMatch(RefersTo ?? string.Empty, @"#(REF!|NAME\?|VALUE!|DIV/0!|N/A|NUM!|NULL!)");
+        }
+
         public string GetRefersTo(int row, int column) => "=" + owner.Workbook.FormulaEngine.Unparse(Expression, owner.ContextSheet, row, column);
 
         /// <summary>Sets what the name stands for, written for the cell (row, column); false when the formula is not valid.</summary>

@@ -8,7 +8,5 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>The value typed text stands for.</summary>
         public static object Parse(this IFormatter formatter, string text) => formatter.ParseText(text);
-
-        public static bool IsGeneral(this IFormatter formatter) => formatter.FormatCode.Length == 0 || string.Equals(formatter.FormatCode, "General", System.StringComparison.OrdinalIgnoreCase);
     }
 }

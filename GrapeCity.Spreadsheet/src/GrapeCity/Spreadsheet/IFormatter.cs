@@ -53,6 +53,9 @@ namespace GrapeCity.Spreadsheet
 
         bool IsDateGeneral();
 
+        /// <summary>True when the format is "General" (or empty).</summary>
+        bool IsGeneral();
+
         bool IsExportCustomizable();
 
         bool IsFormattedAsNumeric(double value);

@@ -10,5 +10,8 @@ namespace GrapeCity.Spreadsheet
         IName this[string name] { get; }
 
         IName Add(string name, string refersTo);
+
+        /// <summary>The names of the scopes asked for, filtered as <paramref name="options"/> says.</summary>
+        IName[] GetNames(FilterOptions options, FilterScopes scopes, bool includeWorkbook);
     }
 }

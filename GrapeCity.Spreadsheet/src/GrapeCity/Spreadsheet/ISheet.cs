@@ -21,6 +21,9 @@ namespace GrapeCity.Spreadsheet
 
         void Activate();
 
+        /// <summary>Selects the sheet's tab (the only selected one with <paramref name="replace"/>).</summary>
+        void Select(bool replace);
+
         /// <summary>Puts a copy of the sheet before the sheet at <paramref name="index"/>.</summary>
         void Copy(int index);
 

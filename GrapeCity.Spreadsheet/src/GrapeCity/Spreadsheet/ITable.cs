@@ -44,5 +44,8 @@ namespace GrapeCity.Spreadsheet
         bool ShowTableStyleFirstColumn { get; set; }
 
         bool ShowTableStyleLastColumn { get; set; }
+    
+        /// <summary>The slicers that filter the table.</summary>
+        System.Collections.Generic.IList<Slicers.ISlicer> Slicers { get; }
     }
 }

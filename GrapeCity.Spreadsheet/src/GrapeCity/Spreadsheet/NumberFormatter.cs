@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet
 
         public int SectionCount => sections.Length;
 
-        private bool IsGeneral() => FormatString.Length == 0 || string.Equals(FormatString, "General", StringComparison.OrdinalIgnoreCase);
+        public bool IsGeneral() => FormatString.Length == 0 || string.Equals(FormatString, "General", StringComparison.OrdinalIgnoreCase);
 
         #region IFormatter
 

@@ -30,6 +30,21 @@ namespace GrapeCity.Spreadsheet
         public Sparkline this[int index] => items[index];
 
         /// <summary>Adds a sparkline; a group not on a sheet yet keeps it until the sheet takes the group.</summary>
+        /// <summary>The block covering the cells of the group's sparklines (empty for none).</summary>
+        public Reference GetUnionedRange()
+        {
+            if (items.Count == 0) return default(Reference);
+            int row = int.MaxValue, column = int.MaxValue, row2 = -1, column2 = -1;
+            foreach (var s in items)
+            {
+                row = System.Math.Min(row, s.Row);
+                column = System.Math.Min(column, s.Column);
+                row2 = System.Math.Max(row2, s.Row);
+                column2 = System.Math.Max(column2, s.Column);
+            }
+            return new Reference(row, column, row2, column2);
+        }
+
         public Sparkline Add(int row, int column, string dataFormula)
         {
             var s = new Sparkline(this, row, column, dataFormula);

@@ -61,6 +61,18 @@ namespace GrapeCity.Spreadsheet
 
         public IWorksheet Worksheet => sheet;
 
+        public System.Collections.Generic.IList<Slicers.ISlicer> Slicers
+        {
+            get
+            {
+                var list = new System.Collections.Generic.List<Slicers.ISlicer>();
+                var caches = (sheet?.Workbook as Workbook)?.SlicerCaches;
+                for (int i = 0; caches != null && i < caches.Count; i++)
+                    if (string.Equals(caches[i].SourceName, Name, StringComparison.OrdinalIgnoreCase)) list.AddRange(caches[i].Slicers);
+                return list;
+            }
+        }
+
         public IRange Range => sheet.Range(Location.Row, Location.Column, Location.RowCount, Location.ColumnCount);
 
         public IRange DataRange

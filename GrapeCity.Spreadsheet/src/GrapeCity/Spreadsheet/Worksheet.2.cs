@@ -126,6 +126,14 @@ namespace GrapeCity.Spreadsheet
             if (Workbook != null) Workbook.ActiveSheet = this;
         }
 
+        public void Select(bool replace)
+        {
+            if (replace && Workbook != null)
+                foreach (var s in Workbook.Worksheets)
+                    if (s is Worksheet w && w != this) w.View.TabSelected = false;
+            View.TabSelected = true;
+        }
+
         /// <summary>The active cell of the view.</summary>
         public IRange ActiveCell => new WorksheetRange(this, View.ActiveRow, View.ActiveColumn, 1, 1);
 

@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        Rule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(formula, CfValueType.Expression));
+                        Rule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(formula, CfValueType.Formula));
                     }
                     OnPropertyChanged("Formula");
                 }

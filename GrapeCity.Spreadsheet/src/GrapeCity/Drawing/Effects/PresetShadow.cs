@@ -19,5 +19,6 @@ namespace GrapeCity.Drawing.Effects
         Shadow3 = 13,
         Shadow6 = 14,
         Shadow7 = 15,
+        Shadow5 = 16,
     }
 }

@@ -44,6 +44,9 @@ namespace GrapeCity.Spreadsheet.Commands
 
         public decimal? LargeChange { get; set; }
 
+        /// <summary>The state a check box takes (null keeps it).</summary>
+        public CheckState? CheckState { get; set; }
+
         public override void SaveUndoState() => saved = shape.Clone();
 
         protected override void ExecuteCore(ref CommandResult result, bool preCheck)
@@ -63,6 +66,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 if (LargeChange.HasValue) f.LargeChange = LargeChange.Value;
                 if (Display3DShading.HasValue) cs.Control.Display3DShading = Display3DShading.Value;
                 if (MultiSelect.HasValue && cs.Control is ListBox list) list.MultiSelect = MultiSelect.Value;
+                if (CheckState.HasValue && cs.Control is CheckBox box) box.Value = CheckState.Value;
                 if (Value.HasValue)
                 {
                     if (cs.Control is ScrollBar bar) bar.Value = (int)Value.Value;
@@ -91,6 +95,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 f.Value = o.Value;
                 cs.Control.Display3DShading = old.Control.Display3DShading;
                 if (cs.Control is ListBox list && old.Control is ListBox oldList) list.MultiSelect = oldList.MultiSelect;
+                if (CheckState.HasValue && cs.Control is CheckBox box && old.Control is CheckBox oldBox) box.Value = oldBox.Value;
             }
             var result = CommandResult.Succeed;
             result.Worksheet = Worksheet;

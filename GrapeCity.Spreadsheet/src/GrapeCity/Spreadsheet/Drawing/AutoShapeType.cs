@@ -6,5 +6,6 @@ namespace GrapeCity.Spreadsheet.Drawing
         Unknown = 0,
         Rectangle = 1,
         RoundedRectangle = 2,
+        Line = 3,
     }
 }

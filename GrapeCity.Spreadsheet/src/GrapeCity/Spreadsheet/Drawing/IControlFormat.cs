@@ -18,5 +18,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         decimal SmallChange { get; set; }
 
         decimal LargeChange { get; set; }
+
+        /// <summary>How many items of a list box may be selected.</summary>
+        SelectionMode MultiSelect { get; set; }
     }
 }

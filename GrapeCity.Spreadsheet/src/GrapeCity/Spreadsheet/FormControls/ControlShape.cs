@@ -5,11 +5,12 @@ namespace GrapeCity.Spreadsheet.FormControls
     /// <summary>A shape holding a form control: the control, its settings (linked cell, list range, value bounds) and its text.</summary>
     public class ControlShape : Shape
     {
-        private ControlFormatData format = new ControlFormatData();
+        private ControlFormatData format;
 
         public ControlShape(WorksheetDrawing drawing, FormControl kind)
             : base(drawing, ShapeType.ControlShape)
         {
+            format = new ControlFormatData { Owner = this };
             FormControlType = kind;
             Control = CreateControl(kind);
         }
@@ -43,12 +44,22 @@ namespace GrapeCity.Spreadsheet.FormControls
         {
             var copy = (ControlShape)base.Clone();
             copy.format = (ControlFormatData)format.Copy();
+            copy.format.Owner = copy;
             copy.Control = Control.CloneFor(copy);
             return copy;
         }
 
         private sealed class ControlFormatData : IControlFormat
         {
+            internal ControlShape Owner;
+
+            /// <summary>The list box's selection mode (one item for other controls).</summary>
+            public SelectionMode MultiSelect
+            {
+                get => Owner?.Control is ListBox list ? list.MultiSelect : SelectionMode.One;
+                set { if (Owner?.Control is ListBox list) list.MultiSelect = value; }
+            }
+
             public string LinkedCell { get; set; }
 
             public string ListFillRange { get; set; }

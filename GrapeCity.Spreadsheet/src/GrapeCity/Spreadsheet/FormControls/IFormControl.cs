@@ -7,5 +7,8 @@ namespace GrapeCity.Spreadsheet.FormControls
         ControlShape Shape { get; }
 
         bool Enabled { get; set; }
+
+        /// <summary>True when the control is drawn with 3-D shading.</summary>
+        bool Display3DShading { get; set; }
     }
 }

@@ -132,6 +132,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 {
                     var v = r[SourceIndex];
                     if (v == null) continue;
+                    if (v is string) return PivotFieldDataType.Text;
                     if (!(v is DateTime)) return PivotFieldDataType.Number;
                     any = true;
                 }

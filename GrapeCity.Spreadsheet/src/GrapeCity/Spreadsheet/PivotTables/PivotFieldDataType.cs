@@ -5,5 +5,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
     {
         Date = 0,
         Number = 1,
+        /// <summary>A field holding texts.</summary>
+        Text = 2,
     }
 }

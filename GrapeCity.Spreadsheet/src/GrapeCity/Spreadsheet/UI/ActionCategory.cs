@@ -31,5 +31,7 @@ namespace GrapeCity.Spreadsheet.UI
         Viewport = 2097152,
         Visibility = 4194304,
         WindowSize = 8388608,
+        /// <summary>The action changed charts.</summary>
+        ModifyCharts = 16777216,
     }
 }

@@ -21,6 +21,8 @@ namespace GrapeCity.Spreadsheet.UI
             CardViewCaption,
             FunctionArgument,
             StructureReferenceSelector,
+            /// <summary>A value typed as it is (the "@" operator, an error value).</summary>
+            ScalarValue,
         }
 
         /// <summary>One entry: the name to insert, what it stands for, a description and the object itself.</summary>
@@ -47,6 +49,9 @@ namespace GrapeCity.Spreadsheet.UI
             public object Value { get; }
 
             public override string ToString() => Name;
+
+            /// <summary>No entry (a choice cancelled).</summary>
+            public static readonly Entry Invalid = new Entry(string.Empty, ItemType.Function, null, null);
         }
 
         private static readonly string[] selectors = { "#All", "#Data", "#Headers", "#Totals", "#This Row" };

@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread.Visualization
                     var pic = new Picture(imgStream, "image/png");
                     // Free placement keeps the picture from moving or resizing with the cells it
                     // covers.
-                    pic.Placement = Placement.Free;
+                    pic.Placement = Placement.FreeFloating;
                     pic.StartAnchorPoint = startAnchorPoint;
                     pic.EndAnchorPoint = endAnchorPoint;
                     // A true return tells the caller the cell was exported as a picture.

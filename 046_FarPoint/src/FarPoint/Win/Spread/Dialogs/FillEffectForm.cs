@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread.Dialogs
         PatternType.LightHorizontal,
         PatternType.DashedUpwardDiagonal,
         PatternType.Wave,
-        PatternType.DotGrid,
+        PatternType.DottedGrid,
         PatternType.LargeGrid,
         PatternType.Percent20,
         PatternType.Percent70,

@@ -426,7 +426,7 @@ namespace FarPoint.Win.Spread
             WorksheetDataModel wdm = dataModel as WorksheetDataModel;
             if (wdm == null || targetTable == null)
                 return;
-            GrapeCity.Spreadsheet.Reference range = targetTable.Range;
+            GrapeCity.Spreadsheet.Reference range = targetTable.Location;
 
             // totalsrow set totals row function for table column
             if (wdm.GetGcExpression(startRow, -1) is GrapeCity.Spreadsheet.Win.RowColumnFormulaWrapGCExpression wrapper)

@@ -794,12 +794,14 @@ internal enum Sign2 {
 
 namespace FarPoint.Win.Spread {
 	/// <summary>
-	/// Implicit values 0..2. EditCell is the default.
+	/// Implicit values 0..3. EditCell is the default; Fill is an entry put into every cell of the
+	/// selection at once.
 	/// </summary>
 	public enum ActionType {
 		EditCell,
 		EditMultipleCells,
-		EditFormulaArray
+		EditFormulaArray,
+		Fill
 	}
 	public delegate void ActiveSheetChangingEventHandler(object sender, ActiveSheetChangingEventArgs e);
 	public delegate void AdvanceEventHandler(object sender, AdvanceEventArgs e);

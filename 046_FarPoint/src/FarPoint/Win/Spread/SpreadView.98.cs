@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread
             ActionMap map = new ActionMap();
             map.Put(SpreadActions.RotateReference, new RefreshSelection2());
             map.Put(SpreadActions.StartEditing, new EditStartAction(false));
-            map.Put(SpreadActions.StartOverEditing, new EditStartAction(true));
+            map.Put(SpreadActions.StartEditingExcelCompatibleKeyboard, new EditStartAction(true));
             map.Put(SpreadActions.StartEditingFormula, new StartEditingFormulaAction());
             map.Put(SpreadActions.StopEditing, new EditKeyAction(global::Layout.Layout0));
             map.Put(SpreadActions.CSEStopEditing, new EditKeyAction(global::Layout.Layout2));

@@ -80,7 +80,7 @@ internal class SheetStateBackup
                 styleBackups[i, 0] = wrapperSheet.Export_BackupStyleStorage();
                 styleBackups[i, 1] = (wrapperSheet.RowHeader as SpreadWorksheet).Export_BackupStyleStorage();
                 styleBackups[i, 2] = (wrapperSheet.ColumnHeader as SpreadWorksheet).Export_BackupStyleStorage();
-                var aggDataModel = sheetView.Models.AggregationData as AggregationDataModel;
+                var aggDataModel = sheetView.Models.ColumnFooterDataModel3 as AggregationDataModel;
                 if (aggDataModel != null)
                 {
                     aggregationStyleBackups[i] = aggDataModel.footerSheet.Export_BackupStyleStorage();
@@ -188,7 +188,7 @@ internal class SheetStateBackup
 
                 if (aggregationStyleBackups != null && aggregationStyleBackups[i] != null)
                 {
-                    ((sheetView.Models.AggregationData as AggregationDataModel).footerSheet).Export_RestoreStyleStorage(aggregationStyleBackups[i]);
+                    ((sheetView.Models.ColumnFooterDataModel3 as AggregationDataModel).footerSheet).Export_RestoreStyleStorage(aggregationStyleBackups[i]);
                 }
 
                 // The flag is reset unless the backup marked it as explicitly set.

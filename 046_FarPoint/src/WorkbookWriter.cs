@@ -1074,7 +1074,7 @@ internal class WorkbookWriter
                      borders[2], borders[3], borders[4],
                      diagonalUp, diagonalDown);
 
-            ST.WorksheetStyleModel model = sheetView.Models.l as ST.WorksheetStyleModel;
+            ST.WorksheetStyleModel model = sheetView.Models.StyleModel2 as ST.WorksheetStyleModel;
             if (model != null)
             {
                int styleId = model.GetStyleId(row1, column1);

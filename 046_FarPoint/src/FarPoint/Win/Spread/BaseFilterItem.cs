@@ -247,14 +247,14 @@ namespace FarPoint.Win.Spread
             if (container is SpreadWorksheet2)
             {
                 worksheet = (SpreadWorksheet2)container;
-                SheetView = worksheet.View;
+                SheetView = worksheet.SheetView;
             }
             else if (container is GrapeCity.Spreadsheet.Table)
             {
                 worksheet = SheetViewLocator.FindWorksheet((GrapeCity.Spreadsheet.Table)container);
                 if (worksheet != null)
                 {
-                    SheetView = worksheet.View;
+                    SheetView = worksheet.SheetView;
                 }
             }
 

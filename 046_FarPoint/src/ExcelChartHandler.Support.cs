@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread.Chart;
 using PlotArea = FarPoint.Win.Chart.PlotArea;
@@ -61,5 +63,56 @@ internal partial class ExcelChartHandler
             return !radarReducedOnly;
         }
         return plotArea is XYPlotArea || plotArea is RadarPlotArea || plotArea is SunburstPlotArea || plotArea is TreemapPlotArea;
+    }
+
+    /// <summary>
+    /// The anchor of a chart placed freely on the sheet: its size in EMU (pixels at the screen's
+    /// dpi), position 0,0, printing and locking as the chart says, and its graphic frame; an
+    /// unnamed chart is named "Chart n". A chart the writer cannot export (without the enhanced
+    /// shape engine) gets a warning and no anchor.
+    /// </summary>
+    public bool ExcelGetChartAnchor(short sheetIndex, int chartIndex, out string name, out CT_AbsoluteAnchor anchor)
+    {
+        name = string.Empty;
+        anchor = null;
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        if (chart == null)
+        {
+            return true;
+        }
+        FarPoint.Win.Spread.SheetView sheetView = this.GetSheetView(sheetIndex);
+        bool enhanced = sheetView != null && sheetView.RalraNo != null && sheetView.RalraNo.Features.EnhancedShapeEngine;
+        if (!enhanced && !IsSupportedChartType(chart, false))
+        {
+            this.AddChartWarningIfMissing(false, Resources.GetString("ExcelNotSupportChartType"), chart.Name, sheetIndex, chartIndex);
+            return true;
+        }
+        name = string.IsNullOrEmpty(chart.Name) ? "Chart " + chartIndex.ToString(CultureInfo.InvariantCulture) : chart.Name;
+        anchor = new CT_AbsoluteAnchor();
+        anchor.clientData = new CT_AnchorClientData();
+        anchor.clientData.fPrintsWithSheet = chart.CanPrint;
+        anchor.clientData.fLocksWithSheet = chart.Locked;
+        anchor.pos = new CT_Point2D();
+        anchor.ext = new CT_PositiveSize2D();
+        anchor.ext.cx = (long)(chart.Width * EmuPerInch / this.dpiX);
+        anchor.ext.cy = (long)(chart.Height * EmuPerInch / this.dpiY);
+        anchor.Item = CreateGraphicFrame(chartIndex, name, true);
+        return true;
+    }
+
+    /// <summary>The frame of a chart in a drawing: drawing id chart index + 1, its name, hidden when not visible, no offset or size of its own.</summary>
+    private static CT_GraphicalObjectFrame CreateGraphicFrame(int chartIndex, string name, bool visible)
+    {
+        CT_GraphicalObjectFrame frame = new CT_GraphicalObjectFrame();
+        frame.nvGraphicFramePr = new CT_GraphicalObjectFrameNonVisual();
+        frame.nvGraphicFramePr.cNvPr = new CT_NonVisualDrawingProps();
+        frame.nvGraphicFramePr.cNvPr.id = (uint)(chartIndex + 1);
+        frame.nvGraphicFramePr.cNvPr.name = name;
+        frame.nvGraphicFramePr.cNvPr.hidden = !visible;
+        frame.nvGraphicFramePr.cNvGraphicFramePr = new CT_NonVisualGraphicFrameProperties();
+        frame.xfrm = new CT_Transform2D();
+        frame.xfrm.off = new CT_Point2D();
+        frame.xfrm.ext = new CT_PositiveSize2D();
+        return frame;
     }
 }

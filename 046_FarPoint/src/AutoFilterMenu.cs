@@ -27,7 +27,7 @@ using IconFilter = GrapeCity.Spreadsheet.IconFilter;
 using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
 using MultiValuesFilter = GrapeCity.Spreadsheet.MultiValuesFilter;
 using Sort = GrapeCity.Spreadsheet.Sort;
-using SortOrder = GrapeCity.Spreadsheet.SortOrder;
+using SheetSortOrder = GrapeCity.Spreadsheet.SortOrder;
 using Top10Filter = GrapeCity.Spreadsheet.Top10Filter;
 using Workbook = GrapeCity.Spreadsheet.Workbook;
 using Worksheet = GrapeCity.Spreadsheet.Worksheet;
@@ -333,7 +333,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 					ISortField sortField = ((ISort)_checkSort).SortFields[i];
 					if (sortField.Key.Column == columnIndex && sortField.SortOn == SortOn.Value)
 					{
-						if (sortField.Order == SortOrder.Ascending)
+						if (sortField.Order == SheetSortOrder.Ascending)
 						{
 							asc.Checked = true;
 							break;
@@ -1449,12 +1449,12 @@ internal class AutoFilterMenu : PaddedContextMenu
 				bool btn = !cellColorLabel.Name.Contains("BackColor");
 				if (btn)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 						cellColorLabel.SuppressCheckMark.PatternColor;
 				}
 				else
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 						cellColorLabel.SuppressCheckMark;
 				}
 				OnCustomSortChanged(true);
@@ -1462,23 +1462,23 @@ internal class AutoFilterMenu : PaddedContextMenu
 			else if (e.ClickedItem is ConditionalIconMenuItem)
 			{
 				var iconLabel = e.ClickedItem as ConditionalIconMenuItem;
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 					iconLabel.SuppressCheckMark.ToCfIcon();
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "NoFill")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = Fill.NoFill;
+				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Fill.NoFill;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "Automatic")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = Color.Auto;
+				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Color.Auto;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "NoCellIcon")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = CfIcon.NoIcon;
+				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = CfIcon.NoIcon;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "CustomSort")
@@ -1622,7 +1622,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
 					Fill labelFill = (Fill)cfForm.SelectedValue;
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = labelFill;
+					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = labelFill;
 					OnCustomSortChanged(true);
 				}
 				else
@@ -1663,7 +1663,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((Fill)cfForm.SelectedValue).PatternColor;
+					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((Fill)cfForm.SelectedValue).PatternColor;
 					OnCustomSortChanged(true);
 				}
 				else
@@ -1680,7 +1680,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((ConditionalFormattingIconSetIndex)cfForm.SelectedValue).ToCfIcon();
+					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((ConditionalFormattingIconSetIndex)cfForm.SelectedValue).ToCfIcon();
 					OnCustomSortChanged(true);
 				}
 				else
@@ -2124,12 +2124,12 @@ internal class AutoFilterMenu : PaddedContextMenu
 		}
 		else if (e.ClickedItem.Name == "SmallestToLargest")
 		{
-			((ISort)this._sort).SortFields.Add(columnIndex - this._sort.Range.Column, SortOn.Value, SortOrder.Ascending, SortDataOption.Normal);
+			((ISort)this._sort).SortFields.Add(columnIndex - this._sort.Range.Column, SortOn.Value, SheetSortOrder.Ascending, SortDataOption.Normal);
 			OnCustomSortChanged(true);
 		}
 		else if (e.ClickedItem.Name == "LargestToSmallest")
 		{
-			((ISort)this._sort).SortFields.Add(columnIndex - this._sort.Range.Column, SortOn.Value, SortOrder.Descending, SortDataOption.Normal);
+			((ISort)this._sort).SortFields.Add(columnIndex - this._sort.Range.Column, SortOn.Value, SheetSortOrder.Descending, SortDataOption.Normal);
 			OnCustomSortChanged(true);
 		}
 	}

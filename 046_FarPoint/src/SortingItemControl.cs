@@ -7,7 +7,7 @@ using FarPoint.Win.DPISupporting;
 using FarPoint.Win.Spread;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
-using SortOrder = GrapeCity.Spreadsheet.SortOrder;
+using SheetSortOrder = GrapeCity.Spreadsheet.SortOrder;
 
 /// <summary>
 /// One row of the multi-level sort dialog. The index of _cbSortOn is used as a code throughout: 0
@@ -208,19 +208,19 @@ internal class SortingItemControl : UserControl
         {
             case 0:
                 (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Value,
-                    _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending);
+                    _cbOrderBy2.SelectedIndex == 0? SheetSortOrder.Ascending: SheetSortOrder.Descending, SortDataOption.Normal);
                 return true;
             case 1:
                 (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Background, 
-                    _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending).SortOnValue = _cbOrderBy1.Picker.SelectedFill;
+                    _cbOrderBy2.SelectedIndex == 0? SheetSortOrder.Ascending: SheetSortOrder.Descending, SortDataOption.Normal).SortOnValue = _cbOrderBy1.Picker.SelectedFill;
                 return true;
             case 2:
                 (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Foreground,
-                    _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending).SortOnValue = _cbOrderBy1.Picker.SelectedFill.PatternColor;
+                    _cbOrderBy2.SelectedIndex == 0? SheetSortOrder.Ascending: SheetSortOrder.Descending, SortDataOption.Normal).SortOnValue = _cbOrderBy1.Picker.SelectedFill.PatternColor;
                 return true;
             case 3:
                 (sort as ISort).SortFields.Add((int)this._cbSortBy.SelectedValue, SortOn.Icon,
-                    _cbOrderBy2.SelectedIndex == 0? SortOrder.Ascending: SortOrder.Descending).SortOnValue = _cbOrderBy1.Picker.SelectedIcon.ToCfIcon();
+                    _cbOrderBy2.SelectedIndex == 0? SheetSortOrder.Ascending: SheetSortOrder.Descending, SortDataOption.Normal).SortOnValue = _cbOrderBy1.Picker.SelectedIcon.ToCfIcon();
                 return true;
             default:
                 return false;

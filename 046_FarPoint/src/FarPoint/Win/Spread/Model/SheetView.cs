@@ -338,7 +338,7 @@ namespace FarPoint.Win.Spread {
                             }
                         }
                     }
-                    Dictionary<ITableRange, ITableRange> excludedList = null;
+                    Dictionary<string, ITableRange> excludedList = null;
 
                     if (options == 0 && _cir != null)
                     {

@@ -349,6 +349,57 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The first column after <paramref name="column"/> in <paramref name="row"/> holding data, or -1.</summary>
         public int NextNonEmptyDataColumnInRow(int row, int column, bool includeFormulas) => DataCells().Where(x => x.r == row && x.c > column && (includeFormulas || x.d.Value != null)).Select(x => x.c).DefaultIfEmpty(-1).Min();
 
+        /// <summary>
+        /// The last column before <paramref name="column"/> in <paramref name="row"/> holding data (formulas too with
+        /// <paramref name="includeFormulas"/>, styles too with <paramref name="includeStyles"/>), or -1.
+        /// </summary>
+        public int PreviousNonEmptyColumnInRow(int row, int column, bool includeStyles, bool includeHidden, bool includeFormulas)
+        {
+            int data = DataCells().Where(x => x.r == row && x.c < column && (includeFormulas || x.d.Value != null)
+                && (includeHidden || LayoutManager.IsColumnVisible(x.c))).Select(x => x.c).DefaultIfEmpty(-1).Max();
+            if (!includeStyles) return data;
+            int style = StyleCells().Where(x => x.r == row && x.c < column && (includeHidden || LayoutManager.IsColumnVisible(x.c))).Select(x => x.c).DefaultIfEmpty(-1).Max();
+            return Math.Max(data, style);
+        }
+
+        /// <summary>
+        /// Widens a block (-1 row or column: whole columns or rows, kept) to the whole merged blocks and array formulas it
+        /// crosses, so that a backup of it holds everything a change of it can touch.
+        /// </summary>
+        public void FindBackupRange(ref int row, ref int column, ref int rowCount, ref int columnCount, bool ignoreMerges, bool ignoreArrays, bool ignoreTables)
+        {
+            if (row < 0 || column < 0) return;
+            int row2 = row + rowCount - 1, column2 = column + columnCount - 1;
+            bool grown = true;
+            while (grown)
+            {
+                grown = false;
+                var blocks = new List<Reference>();
+                if (!ignoreMerges) blocks.AddRange(LayoutManager.MergedCells.Find(row, column, row2, column2));
+                if (!ignoreArrays)
+                    foreach (var kv in CellsIn(row, column, row2 - row + 1, column2 - column + 1))
+                        if (kv.Value.InArray) blocks.Add(kv.Value.Array);
+                if (!ignoreTables)
+                    foreach (var t in Tables)
+                    {
+                        var r = ((Table)t).Range;
+                        if (r.Row <= row2 && r.Row2 >= row && r.Column <= column2 && r.Column2 >= column) blocks.Add(new Reference(r.Row, r.Column, r.Row2, r.Column2));
+                    }
+                foreach (var b in blocks)
+                {
+                    if (b.Row < row) { row = b.Row; grown = true; }
+                    if (b.Column < column) { column = b.Column; grown = true; }
+                    if (b.Row2 > row2) { row2 = b.Row2; grown = true; }
+                    if (b.Column2 > column2) { column2 = b.Column2; grown = true; }
+                }
+            }
+            rowCount = row2 - row + 1;
+            columnCount = column2 - column + 1;
+        }
+
+        /// <summary>True when the sheet's rows come from a bound data source.</summary>
+        public bool IsBindingData() => DataManager?.IsBound ?? false;
+
         public int NextNonEmptyRowInCellStyles(int row) => StyleCells().Where(x => x.r > row).Select(x => x.r).DefaultIfEmpty(-1).Min();
 
         public int NextNonEmptyColumnInRowInCellStyles(int row, int column) => StyleCells().Where(x => x.r == row && x.c > column).Select(x => x.c).DefaultIfEmpty(-1).Min();

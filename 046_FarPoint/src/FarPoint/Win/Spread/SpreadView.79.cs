@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
 			
 	        var worksheet = refSheet ?? hostView.Worksheet;
 
-	        worksheet.RefineAccessibleReferences(ref refInScope);
+	        worksheet.RefineAccessibleRangeReference(ref refInScope);
 
 	        var startRow = refInScope.Row;
 	        var startCol = refInScope.Column;

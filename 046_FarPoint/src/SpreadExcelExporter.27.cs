@@ -401,7 +401,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             try
             {
-                List<Chart.ISegmentData> data = FormulaSegmentParser.m_a(referenceSequence, spreadControl, sheet, out external);
+                List<Chart.ISegmentData> data = FormulaSegmentParser.Parse(referenceSequence, spreadControl, sheet, out external);
                 if (data != null && data.Count > 0)
                 {
                     setting.Formula = referenceSequence;
@@ -496,7 +496,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             {
                 try
                 {
-                    List<Chart.ISegmentData> data = FormulaSegmentParser.m_a(referenceSequence, spreadControl, sheet, out external);
+                    List<Chart.ISegmentData> data = FormulaSegmentParser.Parse(referenceSequence, spreadControl, sheet, out external);
                     if (data == null || data.Count == 0)
                     {
                         referenceSequence = null;

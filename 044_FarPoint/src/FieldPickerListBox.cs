@@ -278,7 +278,7 @@ internal sealed class FieldPickerListBox : ListBox
             if (formattedCellValue != null)
             {
                 // If formatting fails, the unformatted text of the basic value is used instead.
-                GrapeCity.Spreadsheet.FormatResult formatResult = formattedCellValue.Formatter.Format(formattedCellValue.BasicValue, GrapeCity.Spreadsheet.FormatOptions.Default);
+                GrapeCity.Spreadsheet.FormatResult formatResult = formattedCellValue.Formatter.Format(formattedCellValue.BasicValue, GrapeCity.Spreadsheet.FormatOptions.None);
                 if (formatResult.Success)
                 {
                     return formatResult.Text;

@@ -44,6 +44,30 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsGeneral => FormatCode.Length == 0 || string.Equals(FormatCode, "General", StringComparison.OrdinalIgnoreCase);
 
+        /// <summary>
+        /// True when a value typed with <paramref name="hinted"/> (the format its text implies: a date, a percentage, a currency...)
+        /// may take that format in place of this one: this is General, or the hint is of another kind than this format (a
+        /// date typed over a number format). A text format keeps typed values as text and is never replaced.
+        /// </summary>
+        public bool CanBeOverridden(ref NumberFormat hinted)
+        {
+            if (hinted == null || hinted.IsGeneral) return false;
+            if (IsGeneral) return true;
+            if (FormatCode == "@") return false;
+            return Kind(GetFormatter(CultureInfo.InvariantCulture)) != Kind(hinted.GetFormatter(CultureInfo.InvariantCulture));
+        }
+
+        // The kind of a format for CanBeOverridden: 1 date/time, 2 percentage, 3 scientific, 4 fraction, 5 currency, 0 other numbers.
+        private static int Kind(IFormatter f)
+        {
+            if (f == null) return 0;
+            if (f.ContainsDateTimeFormat()) return 1;
+            if (f.ContainsPercentage(0)) return 2;
+            if (f.ContainsScientificFormat(0)) return 3;
+            if (f.ContainsFraction()) return 4;
+            return f.ContainsCurrencyFormat(0) ? 5 : 0;
+        }
+
         public IFormatter GetFormatter(CultureInfo culture)
         {
             if (CellType is IFormatter f) return f;

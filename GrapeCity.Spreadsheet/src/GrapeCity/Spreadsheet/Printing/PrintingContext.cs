@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet.Printing
         public System.Drawing.Graphics Graphics { get; }
 
         /// <summary>The page being printed, set by the host.</summary>
-        public object Page { get; set; }
+        public DocumentPage Page { get; set; }
 
         public void PushClip(Rectangle clip)
         {

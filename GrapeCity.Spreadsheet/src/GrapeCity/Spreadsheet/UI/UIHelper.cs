@@ -16,7 +16,7 @@ namespace GrapeCity.Spreadsheet.UI
     /// box (names, tables, addresses), hyperlink targets, the pick list of a column, auto-fill previews, and the
     /// sizes of line ends and new shapes.
     /// </summary>
-    public static class UIHelper
+    public static partial class UIHelper
     {
         #region typed text
 

@@ -813,13 +813,13 @@ namespace FarPoint.Win.Spread.CellType {
 			}
 
 			// UI Area color.
-			if (formatResult.Color != default(FormatColorEnum))
+			if (formatResult.ColorCode != default(FormatColorEnum))
 			{
 				// A colour from the number format applies only when the font does not already set
 				// its own colour.
 				if (!paintingData.Font.IsSet(_ForeColorAttribute))
 				{
-					paintingData.Font.Color = GrapeCity.Spreadsheet.Color.FromFormatColorEnum(formatResult.Color);
+					paintingData.Font.Color = GrapeCity.Spreadsheet.Color.FromFormatColorEnum(formatResult.ColorCode);
 				}
 			}
 

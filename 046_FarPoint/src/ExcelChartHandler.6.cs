@@ -494,7 +494,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         PointF legendPosion = PointF.Empty;
         // The second argument is passed as true so a legend area is available to configure. The
         // loop below reads it without a null check.
-        FarPoint.Win.Chart.LegendArea legend = GetLegendArea(spreadChart.Model.LegendAreas, true);
+        FarPoint.Win.Chart.LegendArea legend = GetOrCreateLegendArea(sheetIndex, chartIndex);
         // Right is the default, so an import with no "LegendPosition" entry leaves the legend's
         // position unchanged.
         FarPoint.Excel.LegendPosition lp = FarPoint.Excel.LegendPosition.Right;

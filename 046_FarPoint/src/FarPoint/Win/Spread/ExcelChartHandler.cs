@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.IO;
 using FarPoint.Win.Spread;
 using Series = FarPoint.Win.Chart.Series;
+using Model = FarPoint.Win.Spread.Model;
 
 	internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartReader, JalneFenChartWriter2, JalneFenChartWriter, JalneFenChartWriter6, JalneFenChartWriter5, JalneFenChartWriter4, JalneFenChartReader4, JalneFenChartReader3, JalneFenChartReader7, JalneFenChartReader8, JalneFenChartReader9, JalneFenChartReader6, JalneFenChartWriter7, JalneFenChartReaderSetting, JalneFenChartWriterSupportCustomNames, JalneFenChartDesingTime
 	{
@@ -26,7 +27,7 @@ using Series = FarPoint.Win.Chart.Series;
 			series.ShowMeanMarkers = showMeanMarkers;
 			series.ShowMeanLine = showMeanLine;
 			// Any quartile method other than Exclusive maps to Inclusive.
-			series.QuartileMethod = ((quartileMethod == BoxWhiskerQuartileMethodType.Exclusive) ? QuartileMethodType.Exclusive : QuartileMethodType.Inclusive);
+			series.QuartileMethod = ((quartileMethod == BoxWhiskerQuartileMethodType.ExclusiveMedian) ? QuartileMethodType.Exclusive : QuartileMethodType.Inclusive);
 		}
 
 		/// <summary>
@@ -161,12 +162,12 @@ using Series = FarPoint.Win.Chart.Series;
 				// A field read from the binary reader keeps its defaults.
 				if (!string.IsNullOrEmpty(orientation))
 				{
-					((FarPoint.Win.Spread.Chart.DataField)result).DataOrientation = ((!orientation.Equals("Horizontal")) ? FarPoint.Win.Spread.Chart.DataOrientation.Vertical : FarPoint.Win.Spread.Chart.DataOrientation.Horizontal);
+					result.DataOrientation = ((!orientation.Equals("Horizontal")) ? FarPoint.Win.Spread.Chart.DataOrientation.Vertical : FarPoint.Win.Spread.Chart.DataOrientation.Horizontal);
 				}
 				if (setting != null)
 				{
-					((FarPoint.Win.Spread.Chart.DataField)result).DataSetting.EmptyValueStyle = setting.EmptyValueStyle;
-					((FarPoint.Win.Spread.Chart.DataField)result).DataSetting.NotANumberAsZero = setting.NotANumberAsZero;
+					result.DataSetting.EmptyValueStyle = setting.EmptyValueStyle;
+					result.DataSetting.NotANumberAsZero = setting.NotANumberAsZero;
 				}
 			}
 			return result;
@@ -404,11 +405,11 @@ using Series = FarPoint.Win.Chart.Series;
 					// count and at least one range dimension are known.
 					if (!string.IsNullOrEmpty(orientation))
 					{
-						((FarPoint.Win.Spread.Chart.DataField)result).DataOrientation = ((!orientation.Equals("Horizontal")) ? FarPoint.Win.Spread.Chart.DataOrientation.Vertical : FarPoint.Win.Spread.Chart.DataOrientation.Horizontal);
+						result.DataOrientation = ((!orientation.Equals("Horizontal")) ? FarPoint.Win.Spread.Chart.DataOrientation.Vertical : FarPoint.Win.Spread.Chart.DataOrientation.Horizontal);
 					}
 					else if (valueCount != -1 && (rowCount != -1 || columnCount != -1))
 					{
-						((FarPoint.Win.Spread.Chart.DataField)result).DataOrientation = GetDataOrientation(valueCount, rowCount, columnCount);
+						result.DataOrientation = GetDataOrientation(valueCount, rowCount, columnCount);
 					}
 				}
 			}
@@ -755,7 +756,7 @@ using Series = FarPoint.Win.Chart.Series;
 			{
 				series.LabelSeparator = separator;
 			}
-			series.LabelTextDirection = ToLabelTextDirection(textDirection);
+			series.LabelTextDirection = ToTextDirection(textDirection);
 			series.LabelRotationAngle = rotationAngle;
 			FormatLabel(formatIndex, formatCode, out var labelFormatter, out var redNegative);
 			// A null formatter leaves the current one in place. The red-negative flag is always

@@ -6,7 +6,7 @@ using FarPoint.Win.Spread.Model;
 /// header and total rows and columns as the sheet view shows them). The grid's factory makes the
 /// tables of its workbooks of this kind.
 /// </summary>
-internal sealed class TableHandle : GrapeCity.Spreadsheet.Table
+internal sealed class TableHandle : GrapeCity.Spreadsheet.Win.SpreadTable
 {
     private TableView tableView;
 

@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+
 namespace FarPoint.Win.Spread
 {
     public partial class RalraNo
@@ -15,6 +17,22 @@ namespace FarPoint.Win.Spread
 
         /// <summary>Set by the view while a modeless form (a range picker of a dialog) is shown over the control; the formula bar is not reloaded meanwhile.</summary>
         internal bool modelessFormShowing;
+
+        /// <summary>Set while a view must not start editing when it gets the focus (the view checks it first).</summary>
+        internal bool suspendEditing;
+
+        /// <summary>
+        /// Whether the active child control holds the focus itself, so a press on it does not take
+        /// the focus back to the control.
+        /// </summary>
+        internal bool ChildControlKeepsFocus
+        {
+            get
+            {
+                Control child = ActiveChildControl;
+                return child != null && child.ContainsFocus;
+            }
+        }
 
         /// <summary>Set by the view while a touch gesture hides the auto-fill indicator; the indicator is painted again once the gesture ends.</summary>
         internal bool autoFillIndicatorSuspended;

@@ -535,9 +535,9 @@ namespace FarPoint.Win.Spread
                 ShapeEditor spreadToSheetViewerDragDrop;
                 spreadToSheetViewerDragDrop = spread.AnnotationHandler;
                 // Annotation shapes get the release when it lands in a cell pane, or when
-                // interaction Digit7 is in progress anywhere. A true return means the release was
+                // annotating (pen) is in progress anywhere. A true return means the release was
                 // consumed.
-                if ((pane1 != -2 && pane2 != -2) || spreadToSheetViewerDragDrop.CurrentInteraction == Digit.Digit7)
+                if ((pane1 != -2 && pane2 != -2) || spreadToSheetViewerDragDrop.CurrentInteraction == ShapeInteraction.Annotating)
                 {
                     if (spreadToSheetViewerDragDrop.HandleMouseAction(this, pane1, pane2, sheetView_My.Worksheet, a))
                     {

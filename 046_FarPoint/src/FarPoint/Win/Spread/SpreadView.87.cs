@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread
                         }
                         else if (!IsModelessFormShowing)
                         {
-                            if (spreadControl.AnnotationHandler.CurrentInteraction != global::Digit.Digit7)
+                            if (spreadControl.AnnotationHandler.CurrentInteraction != global::ShapeInteraction.Annotating)
                             {
                                 Point location = e.Location;
                                 int viewportRow = FindRowViewportAt(location.Y);

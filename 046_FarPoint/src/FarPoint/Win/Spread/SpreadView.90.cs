@@ -1218,9 +1218,9 @@ namespace FarPoint.Win.Spread
 				{
 					this.SetChartDataIndicatorHover(SpreadView.ChartDataIndicatorHoveringType.None, -1);
 				}
-				if (this.spreadControl.activeChartAction != null)
+				if (this.spreadControl.ActiveWindowlessObject != null)
 				{
-					this.FinishChartAction(this.spreadControl.activeChartAction);
+					this.FinishChartAction(this.spreadControl.ActiveWindowlessObject);
 				}
 				this.spreadControl.AnnotationHandler.EndEditing();
 			}

@@ -815,7 +815,7 @@ internal class CustomAutoFilterDialog : Form
     /// <summary>
     /// Unwraps a calc-engine value into a plain object; an unhandled type gives null.
     /// </summary>
-    public static object ConvertPrimitiveValue(GrapeCity.CalcEngine.IPrimitiveValue value)
+    public static object ConvertPrimitiveValue(GrapeCity.CalcEngine.IReadonlyPrimitiveValue value)
     {
         switch (value.ValueType)
         {

@@ -46,15 +46,15 @@ internal partial class PivotFilterDialog : Form
         switch (a.ValueType)
         {
             case PrimitiveValueType.Logical:
-                return a.GetLogical();
+                return a.GetLogical(null, true);
             case PrimitiveValueType.Number:
-                return a.GetNumber();
+                return a.GetNumber(null, true);
             case PrimitiveValueType.Text:
-                return a.GetText();
+                return a.GetText(null, true);
             case PrimitiveValueType.Error:
-                return a.GetError();
+                return a.GetError(null);
             case PrimitiveValueType.Date:
-                return a.GetDate();
+                return a.GetDate(null, true);
         }
 
         return null;

@@ -15,5 +15,8 @@ namespace GrapeCity.CalcEngine
         }
 
         public string Member { get; }
+
+        /// <summary>True when <see cref="Member"/> is a field, false for a property.</summary>
+        public bool IsField { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace GrapeCity.CalcEngine
         /// <summary>True when the value draws itself (an image, a chart) rather than as text.</summary>
         bool IsVisual { get; }
 
-        /// <summary>True when the cell (row, column) shows the visual.</summary>
-        bool IsShowCell(int row, int column);
+        /// <summary>True when a cell holding <paramref name="cellValue"/> still shows the cell (its text) besides the visual.</summary>
+        bool IsShowCell(object cellValue);
     }
 }

@@ -167,6 +167,9 @@ namespace GrapeCity.Native
         }
 
         /// <summary>The height a row needs for the font.</summary>
+        /// <summary>The row height a font of the device needs: its line height and the cell's padding.</summary>
+        public int GetPreferredRowHeight(WindowsFont font) => font.GetLineHeight() + 4;
+
         public int GetPreferredRowHeight(Spreadsheet.Font font)
         {
             using (var wf = GetWindowsFont(font)) return wf.GetLineHeight() + 4;

@@ -14,7 +14,7 @@ using GrapeCity.Spreadsheet.Data;
 /// of adding rows. Rows and columns of the model map to the source through it; reading and writing
 /// values stays with the sheet's data model.
 /// </summary>
-internal class DataBindingManager : DataManager
+internal class DataBindingManager : SpreadDataManagerBase
 {
     private readonly List<int> rowIndexes = new List<int>();
     private readonly SortedDictionary<int, ColumnInfo> columnInfos = new SortedDictionary<int, ColumnInfo>();
@@ -107,7 +107,7 @@ internal class DataBindingManager : DataManager
     }
 
     /// <summary>Binds to a data source: the columns and rows are made again from it.</summary>
-    internal void SetDataSource(object dataSource)
+    internal override void SetDataSource(object dataSource)
     {
         DataSource = dataSource;
         Init();

@@ -290,7 +290,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             foreach (CellNoteInfo n in notes)
             {
-                sheet.Cells[n.Row, n.Column].NoteStyle = n.NoteStyle;
+                sheet.Cells[n.Row, n.Column].NoteStyle = n.Style;
             }
             this.namedRanges.Remove(sheetIndex);
         }

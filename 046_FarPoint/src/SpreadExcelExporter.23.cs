@@ -552,7 +552,7 @@ internal partial class SpreadExcelExporter :
         else if (pattFill != null && pattFill.prstSpecified)
         {
             // A pattern reports its background colour, and only when a preset pattern is named.
-            return ExcelXMLHelpers.GetColorByCT_Color(pattFill.bgClr);
+            return ExcelXMLHelpers.GetColorByDrawingColor(pattFill.bgClr, OSS);
         }
         else if (gradFill != null && gradFill.gsLst.Length >= 2 && gradFill.lin != null && gradFill.lin.angSpecified)
         {

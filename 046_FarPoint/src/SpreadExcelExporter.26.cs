@@ -393,7 +393,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 			num3 = 20;
 			if (index < sheetView.RowCount)
 			{
-				num3 = (flag ? sheetView.ComputePreferredRowHeightFromFlags(index, false, false, false, false, true) : sheetView.RowAxisModel.GetSize(sheetView.GetModelRowFromViewRow(index)));
+				num3 = (int)(flag ? sheetView.ComputePreferredRowHeightFromFlags(index, false, false, false, false, true) : sheetView.RowAxisModel.GetSize(sheetView.GetModelRowFromViewRow(index)));
 			}
 			// Floor of size times fraction. For example, a height of 20 at 0.25 gives 5.
 			num2 = (int)Math.Floor((float)num3 * percent);

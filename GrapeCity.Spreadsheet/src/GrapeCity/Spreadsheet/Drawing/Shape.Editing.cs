@@ -154,6 +154,32 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new[] { this };
         }
 
+        /// <summary>The shape's text with how it sits in the shape (margins in pixels, anchoring, wrapping), or null without text.</summary>
+        public TextDocument TextDocument
+        {
+            get
+            {
+                if (!IsSupportedText() || string.IsNullOrEmpty(Text)) return null;
+                var f = (ShapeTextFrame)TextFrame;
+                const double pixelsPerPoint = 96.0 / 72.0;
+                var body = new TextBodyProperties
+                {
+                    InsetLeft = f.MarginLeft * pixelsPerPoint,
+                    InsetTop = f.MarginTop * pixelsPerPoint,
+                    InsetRight = f.MarginRight * pixelsPerPoint,
+                    InsetBottom = f.MarginBottom * pixelsPerPoint,
+                    VerticalAnchor = f.VerticalAlignment == VerticalAlignment.Center ? VerticalAnchor.Center
+                        : f.VerticalAlignment == VerticalAlignment.Bottom ? VerticalAnchor.Bottom : VerticalAnchor.Top,
+                    HorizontalCenter = f.HorizontalAlignment == HorizontalAlignment.Center,
+                    WrapText = !f.AutoSize,
+                    HorizontalOverflow = f.HorizontalOverflow ? TextOverflowType.Overflow : TextOverflowType.Clip,
+                    VerticalOverflow = f.VerticalOverflow ? TextOverflowType.Overflow : TextOverflowType.Clip,
+                    VerticalText = f.Orientation,
+                };
+                return new TextDocument(Text, body, TextFont);
+            }
+        }
+
         /// <summary>The radius (pixels at the context's zoom) of the marks of a shape's points.</summary>
         private const double PointRadius = 4;
 

@@ -904,9 +904,9 @@ namespace FarPoint.Win.Spread
                                 if (reservedObject == null)
                                 {
                                     var chartShapeHit = false;
-                                    if (this.spreadControl.HoveredElement != null)
+                                    if (this.spreadControl.ActiveWindowlessObject != null)
                                     {
-                                        chartShapeHit = IsChartShapeHit(this.spreadControl.HoveredElement);
+                                        chartShapeHit = IsChartShapeHit(this.spreadControl.ActiveWindowlessObject);
                                     }
                                     // The cell cursor is not applied over a hovered chart shape,
                                     // so the chart keeps its own cursor.

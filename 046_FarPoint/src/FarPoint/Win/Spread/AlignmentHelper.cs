@@ -10,7 +10,7 @@ namespace FarPoint.Win.Spread
     /// </summary>
     internal static class AlignmentHelper
     {
-        internal static GcHorizontalAlignment ToSCHorizontalAlignment(CellHorizontalAlignment alignment)
+        internal static GcHorizontalAlignment ToSCHorizontalAlignment(this CellHorizontalAlignment alignment)
         {
             switch (alignment)
             {
@@ -54,7 +54,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal static GcVerticalAlignment ToSCVerticalAlignment(CellVerticalAlignment alignment)
+        internal static GcVerticalAlignment ToSCVerticalAlignment(this CellVerticalAlignment alignment)
         {
             switch (alignment)
             {

@@ -788,9 +788,9 @@ namespace FarPoint.Win.Spread
                                     // the style extend data and the number-format data. Each step
                                     // below advances the style id it was given, so the order
                                     // matters.
-                                    if (this.TryGetCellTypeData(value, index, this.ExtendDataStore, out an, out type))
+                                    if (Cell.TryGetCellTypeData(value, index, this.ExtendDataStore, out an, out type))
                                     {
-                                        if (this.TryGetNumberFormat(index, value, this.ExtendDataStore, out ep2, out formatter))
+                                        if (Cell.TryGetNumberFormat(index, value, this.ExtendDataStore, out ep2, out formatter))
                                         {
                                             // Writing the formatter gives a new style id, and
                                             // GetStyleId is read again just below. Without that
@@ -814,7 +814,7 @@ namespace FarPoint.Win.Spread
                                         this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, index, this.ExtendDataStore.SetExtendData(index, an, false), sheetStyleModel, this.isGroupStyle, 0x4000000, false, false, true);
                                         this.NotifyCellTypeChanged(this.rowField, this.columnField, type, value);
                                     }
-                                    else if (this.TryGetNumberFormat(index, value, this.ExtendDataStore, out ep3, out formatter3))
+                                    else if (Cell.TryGetNumberFormat(index, value, this.ExtendDataStore, out ep3, out formatter3))
                                     {
                                         this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, index, this.ExtendDataStore.SetFormatter(index, ep3, false), sheetStyleModel, this.isGroupStyle, 0x100, false, false, true);
                                     }

@@ -5508,11 +5508,11 @@ namespace FarPoint.Win.Spread
                 }
                 if (this.isHeader)
                 {
-                    return !ParentStyleName.Equals(DefaultStyleCollection.p_a.Name);
+                    return !ParentStyleName.Equals(DefaultStyleCollection.HeaderDefault.Name);
                 }
                 if (this.isFooter)
                 {
-                    return !ParentStyleName.Equals(DefaultStyleCollection.p_b.Name);
+                    return !ParentStyleName.Equals(DefaultStyleCollection.HeaderDefault.Name);
                 }
                 return !ParentStyleName.Equals(DefaultStyleCollection.DataAreaDefault.Name);
             }

@@ -827,7 +827,7 @@ namespace FarPoint.Win.Spread
         {
             SheetView activeSheet = _spread.ActiveSheet;
             GrapeCity.Spreadsheet.Reference[] refs;
-            ISheetSelectionModel m = activeSheet.Models.SelectionModel;
+            ISheetSelectionModel m = activeSheet.Models.SelectionModel2;
             int num = m.Count;
             if (num > 0)
             {

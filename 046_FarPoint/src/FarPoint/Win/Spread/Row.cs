@@ -10,6 +10,7 @@ using System.Globalization;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
 using MergePolicy = FarPoint.Win.Spread.Model.MergePolicy;
+using ImeMode = System.Windows.Forms.ImeMode;
 
 namespace FarPoint.Win.Spread
 {
@@ -908,7 +909,7 @@ namespace FarPoint.Win.Spread
             {
                 if (isRowHeader || isColHeader || isFooter)
                 {
-                    return !ParentStyleName.Equals(DefaultStyleCollection.DefaultHeaderAreaStyle.Name);
+                    return !ParentStyleName.Equals(DefaultStyleCollection.HeaderDefault.Name);
                 }
                 else
                 {
@@ -1985,7 +1986,7 @@ namespace FarPoint.Win.Spread
 					// The range-wide SetFormula path is used only for worksheet models when the
 					// sheet can be saved as Excel and has no column mapping or horizontal grid
 					// lines. The end check allows viewrow2 up to RowCount.
-					bool recalc = m_parent.CanSaveAsExcel(ExcelSaveFlags.NoFlags);
+					bool recalc = m_parent.CanSaveAsExcel(ExcelSaveFlags.NoFlagsSet);
 					if (dm is WorksheetDataModel wdm && recalc && !m_parent.HasColumnMapping && !m_parent.HasHorizontalGridLines)
 					{
 						if (viewrow >= 0 && viewrow2 <= wdm.RowCount)

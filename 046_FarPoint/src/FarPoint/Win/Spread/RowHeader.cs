@@ -286,7 +286,7 @@ namespace FarPoint.Win.Spread
             // Saved when any attribute is set locally, or when the parent is not the standard row
             // header default.
             return (!info.IsEmpty ||
-                !savedParent.Equals(DefaultStyleCollection.RowDefaultHeader.Name));
+                !savedParent.Equals(DefaultStyleCollection.RowHeaderDefault.Name));
         }
 
         [
@@ -360,8 +360,8 @@ namespace FarPoint.Win.Spread
             // When the sheet follows a parent pattern, visibility is saved only if it differs from
             // that pattern's ShowRowHeader; otherwise only a hidden header is saved, since visible
             // is the default.
-            if (this.OwnerSheet.parentSheet != null)
-                return (Visible != this.OwnerSheet.parentSheet.ShowRowHeader);
+            if (this.OwnerSheet.Parent != null)
+                return (Visible != this.OwnerSheet.Parent.ShowRowHeader);
             else
                 return !Visible;
         }

@@ -700,6 +700,12 @@ namespace FarPoint.Win.Spread.Chart
 
         #region Mouse and keys
 
+        /// <summary>The part of the chart under a point of the spread (zoomed coordinates), or null.</summary>
+        internal HitTest HitTest(int x, int y)
+        {
+            return this.rallaTec.HitTest(this.ZoomedRectangle, this.rallaTec.ZoomFactor, x, y);
+        }
+
         /// <summary>A key pressed while the chart is active (the spread forwards it): the chart acts on its selected part.</summary>
         internal void OnKeyDown(KeyEventArgs e)
         {
@@ -1097,6 +1103,32 @@ namespace FarPoint.Win.Spread.Chart
                 finally
                 {
                     g.Restore(state);
+                }
+            }
+
+            /// <summary>
+            /// The part of the chart drawn into the rectangle at the zoom (as <see cref="Paint"/> draws
+            /// it) under the point, or null.
+            /// </summary>
+            public HitTest HitTest(RectangleF rect, float zoom, float x, float y)
+            {
+                ChartModel model = this.control.Model;
+                if (model == null)
+                {
+                    return null;
+                }
+                float scale = (zoom > 0 ? zoom : 1f) * this.scaleFactor;
+                RectangleF target = new RectangleF(0, 0, rect.Width / scale, rect.Height / scale);
+                float px = (x - rect.X) / scale;
+                float py = (y - rect.Y) / scale;
+                using (Bitmap bitmap = new Bitmap(1, 1))
+                using (Graphics g = Graphics.FromImage(bitmap))
+                {
+                    if (this.control.ViewType == ChartViewType.View3D)
+                    {
+                        return this.renderer3D.HitTest(g, target, model, px, py);
+                    }
+                    return this.renderer2D.HitTest(g, target, model, px, py);
                 }
             }
 

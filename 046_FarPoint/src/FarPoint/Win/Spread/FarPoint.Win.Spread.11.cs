@@ -943,6 +943,28 @@ namespace FarPoint.Win.Spread.UndoRedo
 		}
 
 		/// <summary>
+		/// The undoable sort of a sort description (a GrapeCity.Spreadsheet.Sort) on the active
+		/// sheet of the control: over the sort's range, or over the active selection when the sort
+		/// has none; null when there is nothing to sort.
+		/// </summary>
+		internal static Action CreateSortAction(RalraNo spread, object sort)
+		{
+			GrapeCity.Spreadsheet.Sort sortDescription = sort as GrapeCity.Spreadsheet.Sort;
+			SheetView sheet = spread != null ? spread.ActiveSheet : null;
+			if (sortDescription == null || sheet == null)
+				return null;
+			FarPoint.Win.Spread.Model.CellRange range;
+			GrapeCity.Spreadsheet.Reference sortRange = sortDescription.Range;
+			if (!sortRange.IsEmpty())
+				range = new FarPoint.Win.Spread.Model.CellRange(sortRange.Row, sortRange.Column, sortRange.RowCount, sortRange.ColumnCount);
+			else
+				range = sheet.SelectionCount > 0 ? sheet.GetSelection(0) : null;
+			if (range == null)
+				return null;
+			return new SortUndoAction2(sheet, range, sortDescription);
+		}
+
+		/// <summary>
 		/// The generic action entry point always runs the undoable path, so every subclass goes
 		/// through PerformUndoAction and its result is discarded here.
 		/// </summary>

@@ -48,6 +48,8 @@ namespace GrapeCity.CalcEngine
 
         void SetValue(double value);
 
+        void SetValue(IEvaluationContext context, double value);
+
         void SetValue(string value);
 
         void SetValue(bool value);

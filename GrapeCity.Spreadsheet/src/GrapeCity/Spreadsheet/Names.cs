@@ -44,6 +44,23 @@ namespace GrapeCity.Spreadsheet
             return n;
         }
 
+        /// <summary>
+        /// Adds (or redefines) a name with a comment; relative references in <paramref name="refersTo"/> count from cell
+        /// (<paramref name="baseRow"/>, <paramref name="baseColumn"/>); <paramref name="scope"/> (null: these names) is unused here.
+        /// </summary>
+        public DefinedName Add(string name, string refersTo, string comment, int baseRow, int baseColumn, Worksheet scope)
+        {
+            if (!IsValidName(name))
+                throw new ArgumentException("Not a valid name: " + name, nameof(name));
+            var expr = Workbook.FormulaEngine.Parse(refersTo, ContextSheet, baseRow, baseColumn);
+            var n = Find(name);
+            if (n != null) n.Expression = expr;
+            else items.Add(n = new DefinedName(this, name, expr));
+            n.Comment = comment;
+            Workbook.Invalidate();
+            return n;
+        }
+
         /// <summary>The name, or null.</summary>
         public DefinedName Get(string name) => Find(name);
 

@@ -51,6 +51,13 @@ namespace GrapeCity.Spreadsheet
 
         public void Clear() => levels.Clear();
 
+        /// <summary>Takes the rows (columns) [start, end] out of every group.</summary>
+        public void Clear(int start, int end)
+        {
+            foreach (var i in System.Linq.Enumerable.ToList(levels.Keys))
+                if (i >= start && i <= end) levels.Remove(i);
+        }
+
         internal Dictionary<int, int> SaveLevels() => new Dictionary<int, int>(levels);
 
         internal void RestoreLevels(Dictionary<int, int> saved)

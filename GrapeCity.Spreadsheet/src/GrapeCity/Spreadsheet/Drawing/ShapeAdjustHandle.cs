@@ -63,9 +63,17 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>Where the handle is (from the shape's top-left corner, unflipped and unturned) at <paramref name="scale"/>.</summary>
         public Point GetLocation(double scale)
         {
+            GetValues(out double a, out double b);
+            return Place(a, b, scale);
+        }
+
+        /// <summary>Where the handle would be (at zoom 1) with the values given.</summary>
+        public Point GetLocation(double firstValue, double secondValue) => Place(firstValue, secondValue, 1);
+
+        private Point Place(double a, double b, double scale)
+        {
             var bounds = Shape.Bounds;
             double w = bounds.Width * scale, h = bounds.Height * scale;
-            GetValues(out double a, out double b);
             switch (Shape.AutoShapeType)
             {
                 case AutoShapeType.RoundedRectangle:

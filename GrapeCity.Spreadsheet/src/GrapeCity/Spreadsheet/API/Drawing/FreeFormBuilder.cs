@@ -159,6 +159,27 @@ namespace GrapeCity.Spreadsheet.API.Drawing
             for (int p = pathIndex; p < paths.Count; p++) Renumber(p);
         }
 
+        /// <summary>Removes a node and puts the new geometry in <paramref name="shape"/>.</summary>
+        public void RemoveNode(ref Shape shape, int pathIndex, int nodeIndex, bool keepBounds, bool notify)
+        {
+            RemoveNode(pathIndex, nodeIndex);
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>Opens the path of a node there and puts the new geometry in <paramref name="shape"/>.</summary>
+        public void OpenPath(ref Shape shape, FreeFormNode node, bool keepBounds, bool notify)
+        {
+            OpenPath(node.PathIndex, node.NodeIndex);
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>Closes a path and puts the new geometry in <paramref name="shape"/>.</summary>
+        public void ClosePath(ref Shape shape, int pathIndex, bool keepBounds, bool notify)
+        {
+            ClosePath(pathIndex);
+            Apply(ref shape, keepBounds);
+        }
+
         /// <summary>The path two nodes are on (-1 when they are on different paths).</summary>
         public int GetPathIndex(FreeFormNode first, FreeFormNode second) => first.PathIndex == second.PathIndex ? first.PathIndex : -1;
 

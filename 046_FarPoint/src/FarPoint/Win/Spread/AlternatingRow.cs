@@ -62,22 +62,22 @@ namespace FarPoint.Win.Spread
             }
             if (rowHeader)
             {
-                _sheet.RaisePropertyChanged(ViewProperty.RowHeaderStyleModel.ToString());
+                _sheet.RaisePropertyChanged("RowHeaderStyleModel");
                 return;
             }
             else if (columnHeader)
             {
-                _sheet.RaisePropertyChanged(ViewProperty.ColumnHeaderStyleModel.ToString());
+                _sheet.RaisePropertyChanged("ColumnHeaderStyleModel");
                 return;
             }
             else if (sheetCorner)
             {
-                _sheet.RaisePropertyChanged(ViewProperty.SheetCornerStyleModel.ToString());
+                _sheet.RaisePropertyChanged("SheetCornerStyleModel");
                 return;
             }
             else if (columnFooter)
             {
-                _sheet.RaisePropertyChanged(ViewProperty.ColumnFooterStyleModel.ToString());
+                _sheet.RaisePropertyChanged("ColumnFooterStyleModel");
                 return;
             }
             else

@@ -359,6 +359,16 @@ namespace GrapeCity.Spreadsheet.Win
             });
         }
 
+        /// <summary>Sets the worksheet font of the style as given (with its color).</summary>
+        internal int SetFont(int id, Font font, bool inPlace)
+        {
+            return Modify(id, inPlace, (ref StyleFormat f) =>
+            {
+                f.Font = font;
+                f.Applyment |= StyleFormatApplyment.Font;
+            });
+        }
+
         /// <summary>Drops the font of the style but keeps its color (the fore color is a part of its own).</summary>
         internal int ResetFont(int id, bool inPlace)
         {

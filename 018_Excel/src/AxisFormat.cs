@@ -213,7 +213,7 @@ internal class AxisFormat : ChartRecordBase
         {
             if (item is ChartRecordItem)
             {
-                IBiff8Structure structure = (item as ChartRecordItem).p_e;
+                IBiff8Structure structure = (item as ChartRecordItem).Structure;
                 switch (structure.Type)
                 {
                     case BiffRec.IFMTRECORD:

@@ -95,9 +95,9 @@ internal class AxisScale : ChartRecordBase
     {
         foreach (ChartItem item in this.p_f)
         {
-            if (item is ChartRecordItem && (item as ChartRecordItem).p_e.Type == BiffRec.YMULT)
+            if (item is ChartRecordItem && (item as ChartRecordItem).Structure.Type == BiffRec.YMULT)
             {
-                YMult ymult = (item as ChartRecordItem).p_e as YMult;
+                YMult ymult = (item as ChartRecordItem).Structure as YMult;
                 // A known id gives a power of ten; for any other id the custom value stored in the
                 // record is used.
                 this.multiplier = this.MultiplierFromId(ymult.axmid);

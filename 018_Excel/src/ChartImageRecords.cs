@@ -60,7 +60,7 @@ internal class ChartImageRecords : ChartRecordBase
             if (qu != null)
             {
                 ChartRecordItem qu2 = qu;
-                IBiff8Structure p_e = qu2.p_e;
+                IBiff8Structure p_e = qu2.Structure;
                 switch (p_e.Type)
                 {
                     case BiffRec.BKHIM:

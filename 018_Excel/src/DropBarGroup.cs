@@ -129,7 +129,7 @@ internal class DropBarGroup : ChartRecordBase
             if (cycle2 is ChartRecordItem)
             {
                 ChartRecordItem v = cycle2 as ChartRecordItem;
-                IBiff8Structure structure = v.p_e;
+                IBiff8Structure structure = v.Structure;
                 switch (structure.Type)
                 {
                     case BiffRec.LINEFORMAT:

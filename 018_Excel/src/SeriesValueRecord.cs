@@ -179,7 +179,7 @@ internal class SeriesValueRecord : ChartRecordBase
 			if (item is ChartRecordItem)
 			{
 				ChartRecordItem recordItem = item as ChartRecordItem;
-				IBiff8Structure record = recordItem.p_e;
+				IBiff8Structure record = recordItem.Structure;
 				BiffRec type = record.Type;
 				if (type != BiffRec.SERIESTEXT)
 				{

@@ -256,10 +256,11 @@ namespace GrapeCity.Spreadsheet.API.Drawing
         {
             var n = paths[pathIndex][nodeIndex];
             var location = n.Location;
-            var c1 = n.Control1;
-            var c2 = n.Control2;
+            var c1 = n.Control1 ?? n.Location;
+            var c2 = n.Control2 ?? n.Location;
             AdjustNode(n.EditingType, ref location, ref c1, ref c2, offset, types);
-            paths[pathIndex][nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, location, n.SegmentType, n.EditingType, c1, c2, n.IsClosedNode);
+            paths[pathIndex][nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, location, n.SegmentType, n.EditingType,
+                n.Control1.HasValue ? c1 : (Point?)null, n.Control2.HasValue ? c2 : (Point?)null, n.IsClosedNode);
             Apply(ref shape, keepBounds);
         }
 
@@ -267,26 +268,25 @@ namespace GrapeCity.Spreadsheet.API.Drawing
         /// Moves a node with its handles, or one handle (<see cref="AdjustEditingShapeTypes.Control1"/>: the first,
         /// <see cref="AdjustEditingShapeTypes.Control"/>: the second); a smooth node turns its other handle to stay in line.
         /// </summary>
-        public static void AdjustNode(EditingType editingType, ref Point location, ref Point? control1, ref Point? control2, Size offset, AdjustEditingShapeTypes adjustType)
+        public static void AdjustNode(EditingType editingType, ref Point location, ref Point control1, ref Point control2, Size offset, AdjustEditingShapeTypes adjustType)
         {
             bool first = (adjustType & AdjustEditingShapeTypes.Control1) != 0;
             bool second = !first && (adjustType & AdjustEditingShapeTypes.Control) != 0;
             if (!first && !second)
             {
                 location = Move(location, offset);
-                if (control1.HasValue) control1 = Move(control1.Value, offset);
-                if (control2.HasValue) control2 = Move(control2.Value, offset);
-                return;
+                control1 = Move(control1, offset);
+                control2 = Move(control2, offset);
             }
-            if (first && control1.HasValue)
+            else if (first)
             {
-                control1 = Move(control1.Value, offset);
-                if (editingType == EditingType.Smooth && control2.HasValue) control2 = Mirror(location, control1.Value, control2.Value);
+                control1 = Move(control1, offset);
+                if (editingType == EditingType.Smooth) control2 = Mirror(location, control1, control2);
             }
-            else if (second && control2.HasValue)
+            else
             {
-                control2 = Move(control2.Value, offset);
-                if (editingType == EditingType.Smooth && control1.HasValue) control1 = Mirror(location, control2.Value, control1.Value);
+                control2 = Move(control2, offset);
+                if (editingType == EditingType.Smooth) control1 = Mirror(location, control2, control1);
             }
         }
 

@@ -21,6 +21,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         private PivotFieldCalculation calculation;
         private string numberFormat;
         private readonly HashSet<object> hidden = new HashSet<object>(KeyComparer.Instance);
+        private readonly HashSet<object> collapsed = new HashSet<object>(KeyComparer.Instance);
 
         internal PivotField(PivotTable owner, int sourceIndex, string sourceName)
         {
@@ -171,6 +172,16 @@ namespace GrapeCity.Spreadsheet.PivotTables
         public bool EnableMultiplePageItems { get; set; }
 
         /// <summary>The distinct values of the field's source column, ordered as the table shows them.</summary>
+        /// <summary>True when the item <paramref name="value"/> shows collapsed: one line, the fields after it not broken out.</summary>
+        public bool IsCollapsed(object value) => collapsed.Contains(value);
+
+        /// <summary>Collapses or expands the item <paramref name="value"/> (the table lays itself out again on refresh).</summary>
+        internal void SetCollapsed(object value, bool collapse)
+        {
+            if (collapse) collapsed.Add(value);
+            else collapsed.Remove(value);
+        }
+
         internal List<object> Values()
         {
             if (SourceIndex < 0)
@@ -194,7 +205,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             orientation, Order, currentPage, name, function, subtotals, autoSortOrder, autoSortField, calculation, numberFormat,
             new List<object>(hidden), BaseField, BaseItem, ShowAllItems, RepeatLabels, LayoutCompactRow, LayoutBlankLine, LayoutForm,
-            LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems,
+            LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems, new List<object>(collapsed),
         };
 
         internal void RestoreState(object[] s)
@@ -221,6 +232,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             LayoutSubtotalLocation = (SubtotalLocationType)s[18];
             IncludeNewItemsInFilter = (bool)s[19];
             EnableMultiplePageItems = (bool)s[20];
+            collapsed.Clear();
+            if (s.Length > 21) foreach (var v in (List<object>)s[21]) collapsed.Add(v);
         }
 
         /// <summary>Hides exactly the items whose indexes (in <see cref="Values"/>) are set in <paramref name="hiddenItems"/>.</summary>

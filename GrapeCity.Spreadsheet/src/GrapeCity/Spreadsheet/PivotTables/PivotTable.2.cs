@@ -92,7 +92,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             var keyFields = Placed(orientation);
             var list = new List<PivotItem>();
             if (key != null)
-                for (int i = 0; i < key.Length && i < keyFields.Count; i++) list.Add(new PivotItem(keyFields[i], key[i]));
+                for (int i = 0; i < key.Length && i < keyFields.Count && !ReferenceEquals(key[i], CollapsedKey); i++) list.Add(new PivotItem(keyFields[i], key[i]));
             return new PivotItems(list);
         }
 

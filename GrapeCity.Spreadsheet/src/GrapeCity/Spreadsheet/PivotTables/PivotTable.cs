@@ -149,6 +149,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             var colKeys = Keys(records, colFields);
             SortByValues(rowKeys, rowFields, records);
             SortByValues(colKeys, colFields, records);
+            rowKeys = Collapse(rowKeys, rowFields);
+            colKeys = Collapse(colKeys, colFields);
             bool dataRows = DataOnRows && dataFields.Count > 1;
             int labelCols = Math.Max(1, rowFields.Count + (dataRows ? 1 : 0));
             int dataCount = dataRows ? 1 : Math.Max(1, dataFields.Count);
@@ -164,7 +166,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 for (int level = 0; level < colFields.Count - 1; level++, row++)
                     for (int k = 0; k < colKeys.Count; k++)
                     {
-                        Put(row, left + labelCols + k * dataCount, colKeys[k][level]);
+                        Put(row, left + labelCols + k * dataCount, Label(colKeys[k][level]));
                         Role(row, left + labelCols + k * dataCount, PivotCellType.PivotItem, colFields[level], null, null, colKeys[k]);
                     }
             }
@@ -175,7 +177,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             for (int k = 0; k < colKeys.Count; k++)
                 for (int d = 0; d < dataCount; d++)
                 {
-                    object head = columnHeader ? colKeys[k][colFields.Count - 1] : (dataFields.Count > 0 && !dataRows ? dataFields[d].Name : null);
+                    object head = columnHeader ? Label(colKeys[k][colFields.Count - 1]) : (dataFields.Count > 0 && !dataRows ? dataFields[d].Name : null);
                     if (columnHeader && dataFields.Count > 1 && !dataRows) head = Convert.ToString(head, CultureInfo.CurrentCulture) + " - " + dataFields[d].Name;
                     if (head == null) continue;
                     Put(row, left + labelCols + k * dataCount + d, head);
@@ -200,7 +202,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
                 for (int s = 0; s < dataSets.Count; s++)
                 {
                     if (s == 0)
-                        for (int i = 0; i < rowFields.Count; i++) { Put(row, left + i, rk[i]); Role(row, left + i, PivotCellType.PivotItem, rowFields[i], null, rk, null); }
+                        for (int i = 0; i < rowFields.Count; i++) { Put(row, left + i, Label(rk[i])); Role(row, left + i, PivotCellType.PivotItem, rowFields[i], null, rk, null); }
                     if (dataRows) { Put(row, left + rowFields.Count, dataSets[s][0].Name); Role(row, left + rowFields.Count, PivotCellType.DataField, dataPivotField, dataSets[s][0], rk, null); }
                     WriteValues(row, labelCols, dataSets[s], grandColumn, matching, colFields, colKeys, rk, Put, Role);
                     row++;
@@ -273,10 +275,45 @@ namespace GrapeCity.Spreadsheet.PivotTables
             });
         }
 
+        /// <summary>Stands in a key for the levels under a collapsed item: any value matches it, and its label is empty.</summary>
+        internal static readonly object CollapsedKey = new object();
+
+        private static object Label(object key) => ReferenceEquals(key, CollapsedKey) ? null : key;
+
+        // The keys with the levels under a collapsed item merged into one line (sorted order is kept).
+        private static List<object[]> Collapse(List<object[]> keys, List<PivotField> keyFields)
+        {
+            var result = new List<object[]>(keys.Count);
+            object[] last = null;
+            foreach (var key in keys)
+            {
+                var k = key;
+                for (int i = 0; i < keyFields.Count - 1; i++)
+                    if (keyFields[i].IsCollapsed(key[i]))
+                    {
+                        k = (object[])key.Clone();
+                        for (int j = i + 1; j < k.Length; j++) k[j] = CollapsedKey;
+                        break;
+                    }
+                if (last != null && ReferenceEquals(k[k.Length - 1], CollapsedKey) && SameKey(last, k)) continue;
+                result.Add(k);
+                last = k;
+            }
+            return result;
+        }
+
+        private static bool SameKey(object[] a, object[] b)
+        {
+            for (int i = 0; i < a.Length; i++)
+                if (!(ReferenceEquals(a[i], b[i]) || (!ReferenceEquals(a[i], CollapsedKey) && !ReferenceEquals(b[i], CollapsedKey) && KeyComparer.Instance.Equals(a[i], b[i]))))
+                    return false;
+            return true;
+        }
+
         private static bool Match(object[] record, List<PivotField> keyFields, object[] key)
         {
             for (int i = 0; i < keyFields.Count; i++)
-                if (!KeyComparer.Instance.Equals(record[keyFields[i].SourceIndex], key[i])) return false;
+                if (!ReferenceEquals(key[i], CollapsedKey) && !KeyComparer.Instance.Equals(record[keyFields[i].SourceIndex], key[i])) return false;
             return true;
         }
 

@@ -12,7 +12,7 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
     /// removing fields, sorting, filtering by items, label or value, page filters, field settings, grand totals, refreshing,
     /// creating and deleting tables. Undo puts the table's layout (and its cells) back.
     /// </summary>
-    public class PivotTableCommand : Command
+    public partial class PivotTableCommand : Command
     {
         private readonly PivotTable table;
         private readonly Action<PivotTable> change;

@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
 				{
 					// A group style model wraps the real model, so the worksheet test below is
 					// made against its Target.
-					customStyleModel = ((GroupStyleModel)customStyleModel).Target;
+					customStyleModel = (ISheetStyleModel)((GroupStyleModel)customStyleModel).Target;
 				}
 				if (customStyleModel is WorksheetStyleModel)
 				{
@@ -674,7 +674,7 @@ namespace FarPoint.Win.Spread
 					}
 					StyleExtendData iWinExtendData = new StyleExtendData
 					{
-						ParentName = value
+						Parent = value
 					};
 					StyleExtendModifier modifier = new StyleExtendModifier(iWinExtendData, 1024);
 					// With view indexes, view and model positions can differ, so the modifier is

@@ -19,6 +19,14 @@ namespace GrapeCity.Spreadsheet
             ByFillColor = false;
         }
 
+        /// <summary>A filter by a colour: the cells' fill colour with <paramref name="byFillColor"/>, else their font colour.</summary>
+        public ColorFilter(Color color, bool byFillColor)
+        {
+            ByFillColor = byFillColor;
+            if (byFillColor) Fill = new Fill(color);
+            else FontColor = color;
+        }
+
         public bool ByFillColor { get; set; }
 
         public Fill Fill { get; set; }

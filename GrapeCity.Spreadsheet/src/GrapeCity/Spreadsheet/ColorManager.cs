@@ -4,13 +4,13 @@ namespace GrapeCity.Spreadsheet
     public class ColorManager
     {
         /// <summary>The colour as an ARGB colour, its theme colour taken from the workbook's theme; automatic and empty stay as they are.</summary>
-        public Color ToArgbColor(Workbook workbook, Color color)
+        public Color ToArgbColor(IWorkbook workbook, Color color)
         {
             if (color.IsEmpty() || color.IsAutoColor() || color.Type == ColorType.RGB) return color;
             return Color.FromArgb(color.ToArgb(workbook?.Theme?.Colors));
         }
 
-        public int ToArgb(Workbook workbook, Color color) => color.IsEmpty() ? 0 : color.ToArgb(workbook?.Theme?.Colors);
+        public int ToArgb(IWorkbook workbook, Color color) => color.IsEmpty() ? 0 : color.ToArgb(workbook?.Theme?.Colors);
 
         /// <summary>
         /// The model colour of a drawing colour: a theme colour stays a theme colour with its lightening or darkening as

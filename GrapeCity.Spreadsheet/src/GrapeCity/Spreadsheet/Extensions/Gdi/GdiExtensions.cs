@@ -11,6 +11,9 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
     public static class GdiExtensions
     {
         /// <summary>The colour as a GDI+ colour (theme colours from the workbook's theme; empty is transparent).</summary>
+        /// <summary>A scheme colour (with its changes) as a GDI colour; empty for none.</summary>
+        public static System.Drawing.Color ToGdiColor(this GrapeCity.Core.SchemeColor color, IWorkbook workbook) => color?.ToGdiColor(workbook) ?? System.Drawing.Color.Empty;
+
         public static System.Drawing.Color ToGdiColor(this Color color, IWorkbook workbook)
         {
             if (color.IsEmpty())

@@ -183,7 +183,7 @@ internal class ShapeFill : ChartRecordBase
                 if (u is ChartRecordItem)
                 {
                     ChartRecordItem v = u as ChartRecordItem;
-                    IBiff8Structure str = v.p_e;
+                    IBiff8Structure str = v.Structure;
                     switch (str.Type)
                     {
                         case BiffRec.GELFRAME:
@@ -221,20 +221,20 @@ internal class ShapeFill : ChartRecordBase
             // Without a fillType entry the fill is treated as solid for shading purposes, but
             // neither fill flag is set.
             MsoFillType fillType = MsoFillType.MSO_FILL_SOLID;
-            OfficeArtRGFOPTE.Property p = a.GetProperty(OfficeArtFOPTEOPID.fillType);
+            OfficeArtRGFOPTE.Property p = a.GetProperty(OfficeArtFOPTEOPID.FILL_TYPE);
             if (p != null)
             {
                 fillType = (MsoFillType)p.Value;
                 SetFillFlags(fillType);
             }
 
-            OfficeArtRGFOPTE.Property p1 = a.GetProperty(OfficeArtFOPTEOPID.fillColor);
+            OfficeArtRGFOPTE.Property p1 = a.GetProperty(OfficeArtFOPTEOPID.FILL_COLOR);
             if (p1 != null)
             {
                 foreColor = ToColor(p1.Value, palette);
             }
 
-            OfficeArtRGFOPTE.Property p2 = a.GetProperty(OfficeArtFOPTEOPID.fillOpacity);
+            OfficeArtRGFOPTE.Property p2 = a.GetProperty(OfficeArtFOPTEOPID.FILL_OPACITY);
             if (p2 != null)
             {
                 // The stored opacity is scaled to 0..255 and truncated. For example, 0.5 becomes
@@ -254,13 +254,13 @@ internal class ShapeFill : ChartRecordBase
                 }
             }
 
-            OfficeArtRGFOPTE.Property p3 = a.GetProperty(OfficeArtFOPTEOPID.fillBackColor);
+            OfficeArtRGFOPTE.Property p3 = a.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_COLOR);
             if (p3 != null)
             {
                 backColor = ToBackColor(p3.Value, foreColor, palette);
             }
 
-            OfficeArtRGFOPTE.Property p4 = a.GetProperty(OfficeArtFOPTEOPID.fillBackOpacity);
+            OfficeArtRGFOPTE.Property p4 = a.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_OPACITY);
             if (p4 != null)
             {
                 float f = FixedPointConverter.FromFixedPoint(p4.Value);
@@ -275,37 +275,37 @@ internal class ShapeFill : ChartRecordBase
             // The four fillTo edges default to 0 when absent. This matters because the all-zero
             // combination is itself mapped to a shading style below.
             int fillToLeft = 0;
-            OfficeArtRGFOPTE.Property pm = a.GetProperty(OfficeArtFOPTEOPID.fillToLeft);
+            OfficeArtRGFOPTE.Property pm = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_LEFT);
             if (pm != null)
             {
                 fillToLeft = pm.Value;
             }
             int fillToRight = 0;
-            OfficeArtRGFOPTE.Property p9 = a.GetProperty(OfficeArtFOPTEOPID.fillToRight);
+            OfficeArtRGFOPTE.Property p9 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_RIGHT);
             if (p9 != null)
             {
                 fillToRight = p9.Value;
             }
             int fillToTop = 0;
-            OfficeArtRGFOPTE.Property p10 = a.GetProperty(OfficeArtFOPTEOPID.fillToTop);
+            OfficeArtRGFOPTE.Property p10 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_TOP);
             if (p10 != null)
             {
                 fillToTop = p10.Value;
             }
             int fillToBottom = 0;
-            OfficeArtRGFOPTE.Property p11 = a.GetProperty(OfficeArtFOPTEOPID.fillToBottom);
+            OfficeArtRGFOPTE.Property p11 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM);
             if (p11 != null)
             {
                 fillToBottom = p11.Value;
             }
             int IPFillAngle = 0;
-            OfficeArtRGFOPTE.Property p5 = a.GetProperty(OfficeArtFOPTEOPID.fillAngle);
+            OfficeArtRGFOPTE.Property p5 = a.GetProperty(OfficeArtFOPTEOPID.FILL_ANGLE);
             if (p5 != null)
             {
                 IPFillAngle = p5.Value;
             }
             int IPFillFocus = 0;
-            OfficeArtRGFOPTE.Property p6 = a.GetProperty(OfficeArtFOPTEOPID.fillFocus);
+            OfficeArtRGFOPTE.Property p6 = a.GetProperty(OfficeArtFOPTEOPID.FILL_FOCUS);
             if (p6 != null)
             {
                 IPFillFocus = p6.Value;
@@ -615,46 +615,46 @@ internal class ShapeFill : ChartRecordBase
             List<OfficeArtFOPTE> opids = new List<OfficeArtFOPTE>();
 
             OfficeArtFOPTE opi1 = new OfficeArtFOPTE();
-            opi1.OptionId = OfficeArtFOPTEOPID.fillType;
+            opi1.OptionId = (ushort)OfficeArtFOPTEOPID.FILL_TYPE;
             // A fill with no shading style is written as type 0, and any other style as type 7.
             opi1.OperandValue = (shadingStyle == ShadingStyle.None ? 0 : 7);
             opids.Add(opi1);
 
             OfficeArtFOPTE opi2 = new OfficeArtFOPTE();
-            opi2.OptionId = OfficeArtFOPTEOPID.fillColor;
+            opi2.OptionId = (ushort)OfficeArtFOPTEOPID.FILL_COLOR;
             opi2.OperandValue = ToColorValue(foreColor);
             opids.Add(opi2);
 
             OfficeArtFOPTE opi3 = new OfficeArtFOPTE();
-            opi3.OptionId = OfficeArtFOPTEOPID.fillOpacity;
+            opi3.OptionId = (ushort)OfficeArtFOPTEOPID.FILL_OPACITY;
             // Alpha is written as a fraction of 255. For example, A = 255 gives 1.0.
             opi3.OperandValue = FixedPointConverter.ToFixedPoint((float)foreColor.A / (float)255);
             opids.Add(opi3);
 
             OfficeArtFOPTE opi4 = new OfficeArtFOPTE();
-            opi4.OptionId = OfficeArtFOPTEOPID.fillBackColor;
+            opi4.OptionId = (ushort)OfficeArtFOPTEOPID.FILL_BACK_COLOR;
             opi4.OperandValue = ToColorValue(backColor);
             opids.Add(opi4);
 
             OfficeArtFOPTE opi5 = new OfficeArtFOPTE();
-            opi5.OptionId = (OfficeArtFOPTEOPID)388;
-            opi5.OperandValue = FixedPointConverter.ToFixedPoint((float)backColor.A / (float)255); //OfficeArtFOPTEOPID.fillBackOpacity
+            opi5.OptionId = (ushort)(OfficeArtFOPTEOPID)388;
+            opi5.OperandValue = FixedPointConverter.ToFixedPoint((float)backColor.A / (float)255); //OfficeArtFOPTEOPID.FILL_BACK_OPACITY
             opids.Add(opi5);
 
             OfficeArtFOPTE opia = new OfficeArtFOPTE();
-            opia.OptionId = (OfficeArtFOPTEOPID)389;
+            opia.OptionId = (ushort)(OfficeArtFOPTEOPID)389;
             opia.OperandValue = 268435700;
             opids.Add(opia);
 
             OfficeArtFOPTE opib = new OfficeArtFOPTE();
             // Entries 390 and 391 are flagged as complex blip references but carry no data.
-            opib.OptionId = (OfficeArtFOPTEOPID)390; //fillBlip
+            opib.OptionId = (ushort)(OfficeArtFOPTEOPID)390; //fillBlip
             opib.IsBlip = (true);
             opib.fComplex = (true);
             opids.Add(opib);
 
             OfficeArtFOPTE opic = new OfficeArtFOPTE();
-            opic.OptionId = (OfficeArtFOPTEOPID)391;
+            opic.OptionId = (ushort)(OfficeArtFOPTEOPID)391;
             opic.IsBlip = (true);
             opic.fComplex = (true);
             opids.Add(opic);
@@ -662,19 +662,19 @@ internal class ShapeFill : ChartRecordBase
             // The fill options are written as a consecutive run of ids even when unset. Entries
             // left at their defaults keep their slots in that run.
             OfficeArtFOPTE opi6 = new OfficeArtFOPTE();
-            opi6.OptionId = (OfficeArtFOPTEOPID)392;
+            opi6.OptionId = (ushort)(OfficeArtFOPTEOPID)392;
             opids.Add(opi6);
 
             OfficeArtFOPTE opi14 = new OfficeArtFOPTE();
-            opi14.OptionId = (OfficeArtFOPTEOPID)393;
+            opi14.OptionId = (ushort)(OfficeArtFOPTEOPID)393;
             opids.Add(opi14);
 
             OfficeArtFOPTE opi13 = new OfficeArtFOPTE();
-            opi13.OptionId = (OfficeArtFOPTEOPID)394;
+            opi13.OptionId = (ushort)(OfficeArtFOPTEOPID)394;
             opids.Add(opi13);
 
             OfficeArtFOPTE opi7 = new OfficeArtFOPTE();
-            opi7.OptionId = (OfficeArtFOPTEOPID)395; //fillAngle
+            opi7.OptionId = (ushort)(OfficeArtFOPTEOPID)395; //fillAngle
             // The angle comes from the shading style through the same mapping the reader accepts.
             // So Vertical, Horizontal and the diagonal styles read back as the same style.
             float fAngle = GetFillAngle(shadingStyle);
@@ -682,81 +682,81 @@ internal class ShapeFill : ChartRecordBase
             opids.Add(opi7);
 
             OfficeArtFOPTE opi8 = new OfficeArtFOPTE();
-            opi8.OptionId = (OfficeArtFOPTEOPID)396; //fillFocus
+            opi8.OptionId = (ushort)(OfficeArtFOPTEOPID)396; //fillFocus
             // Focus is always written as 100. A centre or corner fill therefore reads back as
             // FromCenter only if its fillTo edges are all 32768. The edges are written unset here.
             opi8.OperandValue = 100;
             opids.Add(opi8);
 
             OfficeArtFOPTE opi15 = new OfficeArtFOPTE();
-            opi15.OptionId = (OfficeArtFOPTEOPID)397; //fillToLeft
+            opi15.OptionId = (ushort)(OfficeArtFOPTEOPID)397; //fillToLeft
             opids.Add(opi15);
 
             OfficeArtFOPTE opi16 = new OfficeArtFOPTE();
-            opi16.OptionId = (OfficeArtFOPTEOPID)398; //fillToTop
+            opi16.OptionId = (ushort)(OfficeArtFOPTEOPID)398; //fillToTop
             opids.Add(opi16);
 
             OfficeArtFOPTE opi17 = new OfficeArtFOPTE();
-            opi17.OptionId = (OfficeArtFOPTEOPID)399; //fillToRight
+            opi17.OptionId = (ushort)(OfficeArtFOPTEOPID)399; //fillToRight
             opids.Add(opi17);
 
             OfficeArtFOPTE opi18 = new OfficeArtFOPTE();
-            opi18.OptionId = (OfficeArtFOPTEOPID)400; //fillToBottom
+            opi18.OptionId = (ushort)(OfficeArtFOPTEOPID)400; //fillToBottom
             opids.Add(opi18);
 
             OfficeArtFOPTE opi19 = new OfficeArtFOPTE();
-            opi19.OptionId = (OfficeArtFOPTEOPID)401; //fillRectLeft
+            opi19.OptionId = (ushort)(OfficeArtFOPTEOPID)401; //fillRectLeft
             opids.Add(opi19);
 
             OfficeArtFOPTE opi1a = new OfficeArtFOPTE();
-            opi1a.OptionId = (OfficeArtFOPTEOPID)402; //fillRectTop
+            opi1a.OptionId = (ushort)(OfficeArtFOPTEOPID)402; //fillRectTop
             opids.Add(opi1a);
 
             OfficeArtFOPTE opi1b = new OfficeArtFOPTE();
-            opi1b.OptionId = (OfficeArtFOPTEOPID)403; //fillRectRight
+            opi1b.OptionId = (ushort)(OfficeArtFOPTEOPID)403; //fillRectRight
             opids.Add(opi1b);
 
             OfficeArtFOPTE opi1c = new OfficeArtFOPTE();
-            opi1c.OptionId = (OfficeArtFOPTEOPID)404; //fillRectBottom
+            opi1c.OptionId = (ushort)(OfficeArtFOPTEOPID)404; //fillRectBottom
             opids.Add(opi1c);
 
             OfficeArtFOPTE opi1d = new OfficeArtFOPTE();
-            opi1d.OptionId = (OfficeArtFOPTEOPID)405; //fillDztype
+            opi1d.OptionId = (ushort)(OfficeArtFOPTEOPID)405; //fillDztype
             opids.Add(opi1d);
 
             OfficeArtFOPTE opi1e = new OfficeArtFOPTE();
-            opi1e.OptionId = (OfficeArtFOPTEOPID)406; //fillShadePreset
+            opi1e.OptionId = (ushort)(OfficeArtFOPTEOPID)406; //fillShadePreset
             opids.Add(opi1e);
 
             OfficeArtFOPTE opi9 = new OfficeArtFOPTE();
-            opi9.OptionId = (OfficeArtFOPTEOPID)407; //fillShadeColors
+            opi9.OptionId = (ushort)(OfficeArtFOPTEOPID)407; //fillShadeColors
             opi9.IsBlip = (true);
             opi9.fComplex = (true);
             opids.Add(opi9);
 
             OfficeArtFOPTE opi1f = new OfficeArtFOPTE();
-            opi1f.OptionId = (OfficeArtFOPTEOPID)408; //fillOriginX
+            opi1f.OptionId = (ushort)(OfficeArtFOPTEOPID)408; //fillOriginX
             opids.Add(opi1f);
 
             OfficeArtFOPTE opi20 = new OfficeArtFOPTE();
-            opi20.OptionId = (OfficeArtFOPTEOPID)409; //fillOriginY
+            opi20.OptionId = (ushort)(OfficeArtFOPTEOPID)409; //fillOriginY
             opids.Add(opi20);
 
             OfficeArtFOPTE opia1 = new OfficeArtFOPTE();
-            opia1.OptionId = (OfficeArtFOPTEOPID)410; //fillShapeOriginX
+            opia1.OptionId = (ushort)(OfficeArtFOPTEOPID)410; //fillShapeOriginX
             opids.Add(opia1);
 
             OfficeArtFOPTE opia2 = new OfficeArtFOPTE();
-            opia2.OptionId = (OfficeArtFOPTEOPID)411; //fillShapeOriginY
+            opia2.OptionId = (ushort)(OfficeArtFOPTEOPID)411; //fillShapeOriginY
             opids.Add(opia2);
 
             OfficeArtFOPTE opib5 = new OfficeArtFOPTE();
-            opib5.OptionId = (OfficeArtFOPTEOPID)412; //fillShadeType
+            opib5.OptionId = (ushort)(OfficeArtFOPTEOPID)412; //fillShadeType
             opib5.OperandValue = 1073741827;
             opids.Add(opib5);
 
             OfficeArtFOPTE opib6 = new OfficeArtFOPTE();
-            opib6.OptionId = (OfficeArtFOPTEOPID)447;
+            opib6.OptionId = (ushort)(OfficeArtFOPTEOPID)447;
             opib6.OperandValue = 2031644;
             opids.Add(opib6);
 
@@ -768,56 +768,56 @@ internal class ShapeFill : ChartRecordBase
             List<OfficeArtFOPTE> opids = new List<OfficeArtFOPTE>();
 
             OfficeArtFOPTE opi2 = new OfficeArtFOPTE();
-            opi2.OptionId = (OfficeArtFOPTEOPID)414;
+            opi2.OptionId = (ushort)(OfficeArtFOPTEOPID)414;
             opi2.OperandValue = -1;
             opids.Add(opi2);
 
             OfficeArtFOPTE opi3 = new OfficeArtFOPTE();
-            opi3.OptionId = (OfficeArtFOPTEOPID)415;
+            opi3.OptionId = (ushort)(OfficeArtFOPTEOPID)415;
             opi3.OperandValue = -1;
             opids.Add(opi3);
 
             OfficeArtFOPTE opib = new OfficeArtFOPTE();
-            opib.OptionId = (OfficeArtFOPTEOPID)416;
+            opib.OptionId = (ushort)(OfficeArtFOPTEOPID)416;
             opib.OperandValue = 536870912;
             opids.Add(opib);
 
             OfficeArtFOPTE opi4 = new OfficeArtFOPTE();
-            opi4.OptionId = (OfficeArtFOPTEOPID)417;
+            opi4.OptionId = (ushort)(OfficeArtFOPTEOPID)417;
             opids.Add(opi4);
 
             OfficeArtFOPTE opi5 = new OfficeArtFOPTE();
-            opi5.OptionId = (OfficeArtFOPTEOPID)418;
+            opi5.OptionId = (ushort)(OfficeArtFOPTEOPID)418;
             opi5.OperandValue = -1;
             opids.Add(opi5);
 
             OfficeArtFOPTE opi6 = new OfficeArtFOPTE();
-            opi6.OptionId = (OfficeArtFOPTEOPID)419;
+            opi6.OptionId = (ushort)(OfficeArtFOPTEOPID)419;
             opi6.OperandValue = -1;
             opids.Add(opi6);
 
             OfficeArtFOPTE opic = new OfficeArtFOPTE();
-            opic.OptionId = (OfficeArtFOPTEOPID)420;
+            opic.OptionId = (ushort)(OfficeArtFOPTEOPID)420;
             opic.OperandValue = 536870912;
             opids.Add(opic);
 
             OfficeArtFOPTE opi7 = new OfficeArtFOPTE();
-            opi7.OptionId = (OfficeArtFOPTEOPID)421;
+            opi7.OptionId = (ushort)(OfficeArtFOPTEOPID)421;
             opi7.OperandValue = -1;
             opids.Add(opi7);
 
             OfficeArtFOPTE opi8 = new OfficeArtFOPTE();
-            opi8.OptionId = (OfficeArtFOPTEOPID)422;
+            opi8.OptionId = (ushort)(OfficeArtFOPTEOPID)422;
             opi8.OperandValue = -1;
             opids.Add(opi8);
 
             OfficeArtFOPTE opi1 = new OfficeArtFOPTE();
-            opi1.OptionId = (OfficeArtFOPTEOPID)423;
+            opi1.OptionId = (ushort)(OfficeArtFOPTEOPID)423;
             opi1.OperandValue = -1;
             opids.Add(opi1);
 
             OfficeArtFOPTE opib2 = new OfficeArtFOPTE();
-            opib2.OptionId = (OfficeArtFOPTEOPID)447;
+            opib2.OptionId = (ushort)(OfficeArtFOPTEOPID)447;
             opib2.OperandValue = 6291456;
             opids.Add(opib2);
 

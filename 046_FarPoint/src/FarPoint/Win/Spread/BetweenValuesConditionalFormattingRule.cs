@@ -12,6 +12,7 @@ using System.Xml;
 
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win.ConditionalFormatting;
+using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
 
 namespace FarPoint.Win.Spread
 {

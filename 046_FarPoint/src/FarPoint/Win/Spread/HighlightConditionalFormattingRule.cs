@@ -6,6 +6,7 @@ using System.Xml;
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
 using Color = System.Drawing.Color;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 namespace FarPoint.Win.Spread
 {

@@ -236,7 +236,7 @@ internal class ChartGroup : ChartRecordBase
             if (item is ChartRecordItem)
             {
                 ChartRecordItem recordItem = item as ChartRecordItem;
-                IBiff8Structure structure = recordItem.p_e;
+                IBiff8Structure structure = recordItem.Structure;
                 switch (structure.Type)
                 {
                     case BiffRec.AXISPARENT:

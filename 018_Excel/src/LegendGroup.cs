@@ -178,7 +178,7 @@ internal class LegendGroup : ChartRecordBase
             if (cycle2 is ChartRecordItem)
             {
                 ChartRecordItem v = cycle2 as ChartRecordItem;
-                IBiff8Structure structure = v.p_e;
+                IBiff8Structure structure = v.Structure;
                 if (structure is Legend)
                 {
                     legend = structure as Legend;

@@ -76,7 +76,7 @@ internal class ProtectionRecords : ChartRecordBase
             if (qu is ChartRecordItem)
             {
                 ChartRecordItem qu2 = qu as ChartRecordItem;
-                IBiff8Structure p_e = qu2.p_e;
+                IBiff8Structure p_e = qu2.Structure;
                 switch (p_e.Type)
                 {
                     case BiffRec.PROTECT:

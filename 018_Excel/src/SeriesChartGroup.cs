@@ -240,7 +240,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (item is ChartRecordItem)
 			{
 				ChartRecordItem recordItem = item as ChartRecordItem;
-				IBiff8Structure record = recordItem.p_e;
+				IBiff8Structure record = recordItem.Structure;
 				BiffRec type = record.Type;
 				if (type == BiffRec.SERIES)
 				{

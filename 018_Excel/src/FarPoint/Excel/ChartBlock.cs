@@ -487,7 +487,7 @@ namespace FarPoint.Excel
 
                     AxesUsed axesUsed;
 
-                    IBiff8Structure structure = biffItem.p_e;
+                    IBiff8Structure structure = biffItem.Structure;
                     switch (structure.Type)
                     {
                         case BiffRec.CHART:

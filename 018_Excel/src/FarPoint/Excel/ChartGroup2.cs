@@ -406,7 +406,7 @@ namespace FarPoint.Excel
             {
                 if (item is ChartRecordItem rec)
                 {
-                    var pObj = rec.p_e;
+                    var pObj = rec.Structure;
                     switch (pObj.Type)
                     {
                         case BiffRec.CHARTFORMAT:

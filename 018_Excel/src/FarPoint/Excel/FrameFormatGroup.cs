@@ -151,7 +151,7 @@ namespace FarPoint.Excel
                 if (struc is ChartRecordItem)
                 {
                     ChartRecordItem tmpStruc = struc as ChartRecordItem;
-                    IBiff8Structure structure = tmpStruc.p_e;
+                    IBiff8Structure structure = tmpStruc.Structure;
                     switch (structure.Type)
                     {
                         case BiffRec.LINEFORMAT:

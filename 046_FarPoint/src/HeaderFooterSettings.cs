@@ -6,6 +6,7 @@ using FarPoint.Win.Spread;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Printing;
+using PageSetup = GrapeCity.Spreadsheet.Printing.PageSetup;
 
 internal class HeaderFooterSettings : UserControl
 {
@@ -255,7 +256,7 @@ internal class HeaderFooterSettings : UserControl
         }
         // Takes the localized page-field text from FormatCode, dropping its first two characters
         // and any trailing ']' so it can be used as a plain word in the preset labels.
-        string text = PageSetupHeaderFooterForm.FormatCode(worksheet.Workbook, HeaderFooterParser.Codes.Page).Substring(2).TrimEnd(']');
+        string text = PageSetupHeaderFooterForm.FormatCode(worksheet.Workbook, HeaderFooterParser.Codes.PageNumber).Substring(2).TrimEnd(']');
         string text2 = string.Format(resources.GetString("Predefined_PageText"), text, 1);
         string arg = string.Format(resources.GetString("Predefined_PageCode"), text, pageCode);
         // Date and time are captured once per fill, so the labels show the moment the list was

@@ -274,7 +274,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                         switch (result)
                         {
                             case HorizontalAlignment.General:
-                            case HorizontalAlignment.CenterAcrossSelection:                            
+                            case HorizontalAlignment.CenterContinuous:                            
                                 valStyle = text.DisplayStyle;
                                 switch (valStyle)
                                 {
@@ -337,7 +337,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                     }
                     else
                     {
-                        if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterAcrossSelection || result == HorizontalAlignment.Distributed))
+                        if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterContinuous || result == HorizontalAlignment.Distributed))
                         {
                             valStyle = result2.DisplayStyle;
                             switch (valStyle)
@@ -367,13 +367,13 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
 
                     if (cv != null)
                     {
-                        var formatter1 = new NumberFormat(cv.Format);
+                        var formatter1 = cv.Format;
                         formatter = formatter1.GetFormatter(workbook, System.Globalization.CultureInfo.CurrentCulture);
                         var pv = cv.BasicValue;
                         FormatResult text = formatter.Format((object)pv, ConvertFormatOptions(workbook));
                         switch (pv.ValueType)
                         {
-                            case PrimitiveValueType.Boolean:
+                            case PrimitiveValueType.Logical:
                             case PrimitiveValueType.Error:
                                 if (result == HorizontalAlignment.General && !enterKeyDown)
                                 {
@@ -385,7 +385,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                 switch (result)
                                 {
                                     case HorizontalAlignment.General:
-                                    case HorizontalAlignment.CenterAcrossSelection:
+                                    case HorizontalAlignment.CenterContinuous:
                                         switch (text.DisplayStyle)
                                         {
                                             case DisplayValueStyle.Number:
@@ -421,9 +421,9 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                                 zText = text.Text;
                                 break;
 
-                            case PrimitiveValueType.DateTime:
-                            case PrimitiveValueType.TimeSpan:
-                                if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterAcrossSelection || result == HorizontalAlignment.Distributed))
+                            case PrimitiveValueType.Date:
+                            case PrimitiveValueType.Time:
+                                if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterContinuous || result == HorizontalAlignment.Distributed))
                                 {
                                     switch (text.DisplayStyle)
                                     {
@@ -449,7 +449,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                         }
                         else
                         {
-                            if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterAcrossSelection || result == HorizontalAlignment.Distributed))
+                            if ((result == HorizontalAlignment.General || result == HorizontalAlignment.Fill || result == HorizontalAlignment.Justify || result == HorizontalAlignment.CenterContinuous || result == HorizontalAlignment.Distributed))
                             {
                                 valStyle = result3.DisplayStyle;
                                 switch (valStyle)
@@ -686,7 +686,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
     {
         if (!this.cachedCellValue)
         {
-            FarPoint.Win.Spread.CellType.UniversalCellType.CalcFormula(this.sheet, this.EditingRow, this.EditingColumn, this, out this.formula, out this.numberFormat, out this.cachedInvalidFormatPattern);
+            FarPoint.Win.Spread.CellType.UniversalCellType.UpdateCellValue(this.sheet, this.EditingRow, this.EditingColumn, this, out this.formula, out this.numberFormat, out this.cachedInvalidFormatPattern);
             this.cachedCellValue = true;
         }
     }

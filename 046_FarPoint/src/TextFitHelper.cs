@@ -35,8 +35,8 @@ internal class TextFitHelper
         // Stays -1 when the function returns early because padding leaves no room.
         autoFitFontSize = -1f;
 
-        if (orientation == TextOrientation.Down || orientation == TextOrientation.Up
-            || orientation == TextOrientation.Downwards || orientation == TextOrientation.Upwards)
+        if (orientation == TextOrientation.TextVertical || orientation == TextOrientation.TextVerticalFlipped
+            || orientation == TextOrientation.TextTopDown || orientation == TextOrientation.TextTopDownRTL)
         {
             #region Downwards or Upwards
             // Vertical text runs along the height, so padding is taken from the height here and
@@ -71,7 +71,7 @@ internal class TextFitHelper
             return (scaleFactor < 1f);
             #endregion
         }
-        else if (orientation == TextOrientation.Horizontal)
+        else if (orientation == TextOrientation.TextHorizontal)
         {
             #region Standard
             // Horizontal text can overflow in either direction, so the smaller of the two ratios
@@ -251,7 +251,7 @@ internal class TextFitHelper
         float defaultSize = -1f;
 
         float fAdjustRatio = 1f - autoFitCount / (float)100;
-        if (orientation == TextOrientation.Horizontal)
+        if (orientation == TextOrientation.TextHorizontal)
         {
             // For a positive angle the size is also multiplied by |sin(angle)|; e.g. 30 degrees
             // halves it. Zero or negative angles use 1.

@@ -197,10 +197,10 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
         {
             int idxItem = SelectedIndex == -1 ? 0 : SelectedIndex;
             CheckItem o = (CheckItem)Items[idxItem];
-            System.Windows.Forms.CheckState oldValue = o.p_b ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
+            System.Windows.Forms.CheckState oldValue = o.Checked ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
             // Raised with the opposite of the item's stored state; allowCheck is normally true
             // here, so the change goes through.
-            OnItemCheck(new System.Windows.Forms.ItemCheckEventArgs(idxItem, o.p_b ? System.Windows.Forms.CheckState.Unchecked : System.Windows.Forms.CheckState.Checked, oldValue));
+            OnItemCheck(new System.Windows.Forms.ItemCheckEventArgs(idxItem, o.Checked ? System.Windows.Forms.CheckState.Unchecked : System.Windows.Forms.CheckState.Checked, oldValue));
             return true;
         }
 
@@ -230,7 +230,7 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
         // The item's own flag always follows the final value, reverted or not, so it stays in step
         // with what the list shows.
         CheckItem od = (CheckItem)Items[ice.Index];
-        od.p_b = newValue == System.Windows.Forms.CheckState.Checked;
+        od.Checked = newValue == System.Windows.Forms.CheckState.Checked;
 
         // The shared list is matched on _d and only the first match is updated; items with no
         // match are left alone.
@@ -238,9 +238,9 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
         {
             for (int i = 0, j = syncedItems.Count; i < j; i++)
             {
-                if (syncedItems[i]._d == od._d)
+                if (syncedItems[i].Index == od.Index)
                 {
-                    syncedItems[i].p_b = od.p_b;
+                    syncedItems[i].Checked = od.Checked;
                     break;
                 }
             }
@@ -315,7 +315,7 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
 
             g.Graphics.FillRectangle(new System.Drawing.SolidBrush(bgColor), e.Bounds);
             CheckItem li = (CheckItem)Items[e.Index];
-            string strText = li._c;
+            string strText = li.Name;
             var size = System.Drawing.SizeF.Empty;
 
             if (UseCompatibleTextRendering)
@@ -330,11 +330,11 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
             int spacing = (e.Bounds.Height - glyphSize) / 2;
             int y = (int)((e.Bounds.Height - size.Height) / 2.0);
             bool bChecked = GetItemChecked(e.Index);
-            bool collexp = li.p_a;
+            bool collexp = li.HasFieldValueFilter;
 
             // An item with _d of -1 is a header: centred text with no checkbox, icons or focus
             // border.
-            if (li._d != -1)
+            if (li.Index != -1)
             {
                 if (System.Windows.Forms.Application.RenderWithVisualStyles)
                 {
@@ -372,7 +372,7 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
                 }
                 if (e.Index == hoverIndex)
                 {
-                    if (!li._g)
+                    if (!li.IsCalc)
                     {
                         DrawArrowDown(g.Graphics, e.Bounds);
                     }

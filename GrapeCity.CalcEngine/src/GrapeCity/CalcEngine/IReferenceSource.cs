@@ -9,6 +9,9 @@ namespace GrapeCity.CalcEngine
         /// <summary>The sheet name used in references such as Sheet1!A1.</summary>
         string Name { get; }
 
+        /// <summary>The place of the source among the sheets a 3-D reference runs over (its sheet index).</summary>
+        int Get3DReferenceIndex();
+
         int RowCount { get; }
 
         int ColumnCount { get; }

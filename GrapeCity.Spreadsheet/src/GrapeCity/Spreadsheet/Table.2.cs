@@ -69,6 +69,35 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>Renames a column (its header cell too while headers show).</summary>
+        /// <summary>
+        /// A structured reference to the table as text ("Table1[[#This Row],[A]:[B]]"): the parts <paramref name="specifiers"/> names,
+        /// columns <paramref name="firstColumn"/>..<paramref name="lastColumn"/> (-1: all); the sheet and cell it is written in do not change it.
+        /// </summary>
+        public string CreateFormula(Worksheet worksheet, int row, int column, GrapeCity.CalcEngine.StructuredItemSpecifiers specifiers, int firstColumn, int lastColumn, bool useThisRow)
+        {
+            var parts = new List<string>();
+            if (useThisRow || (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.ThisRow) != 0 && specifiers != GrapeCity.CalcEngine.StructuredItemSpecifiers.All) parts.Add("[#This Row]");
+            else if (specifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.All) parts.Add("[#All]");
+            else
+            {
+                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Headers) != 0) parts.Add("[#Headers]");
+                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Data) != 0) parts.Add("[#Data]");
+                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Totals) != 0) parts.Add("[#Totals]");
+            }
+            if (firstColumn >= 0)
+            {
+                string columns = "[" + Escape(GetColumnName(firstColumn)) + "]";
+                if (lastColumn > firstColumn) columns += ":[" + Escape(GetColumnName(lastColumn)) + "]";
+                parts.Add(columns);
+            }
+            if (parts.Count == 0) return Name + "[]";
+            if (parts.Count == 1 && firstColumn >= 0 && lastColumn <= firstColumn) return Name + parts[0];
+            return Name + "[" + string.Join(",", parts) + "]";
+        }
+
+        /// <summary>A column name with the characters a structured reference escapes ([ ] # ') escaped by '.</summary>
+        private static string Escape(string name) => System.Text.RegularExpressions.Regex.Replace(name ?? string.Empty, @"([\[\]#'])", "'$1");
+
         public void SetColumnName(int index, string name)
         {
             SyncColumns();

@@ -397,6 +397,8 @@ namespace GrapeCity.Spreadsheet
             columnCount = column2 - column + 1;
         }
 
+        public int Get3DReferenceIndex() => Index;
+
         /// <summary>True when the sheet's rows come from a bound data source.</summary>
         public bool IsBindingData() => DataManager?.IsBound ?? false;
 

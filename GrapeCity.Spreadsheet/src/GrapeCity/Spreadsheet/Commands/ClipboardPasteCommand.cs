@@ -65,6 +65,31 @@ namespace GrapeCity.Spreadsheet.Commands
             => new ClipboardPasteCommand((Worksheet)worksheet, Kind.Link, PasteType.All, PasteSpecialOperation.None, false, false, ManipulationOptions.All);
 
         /// <summary>Pastes the text on the system clipboard (tabs between cells, a line a row), typed into the cells.</summary>
+        /// <summary>
+        /// The command pasting what the clipboard holds as a picture at the active cell: its image, or else the shapes copied
+        /// last; null when there is neither. <paramref name="asLink"/> (a picture linked to its source) keeps no link here.
+        /// </summary>
+        public static Command PastePicture(Worksheet worksheet, bool asLink)
+        {
+            System.Drawing.Image image = null;
+            try
+            {
+                if (System.Windows.Forms.Clipboard.ContainsImage()) image = System.Windows.Forms.Clipboard.GetImage();
+            }
+            catch (System.Runtime.InteropServices.ExternalException)
+            {
+            }
+            catch (System.Threading.ThreadStateException)
+            {
+            }
+            if (image == null)
+                return ClipboardCopyShapeCommand.Clipboard.Count > 0 ? new ClipboardPasteShapeCommand(worksheet) : null;
+            var stream = new System.IO.MemoryStream();
+            using (image) image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+            stream.Position = 0;
+            return new ShapeActionsCommand(worksheet, stream);
+        }
+
         public static ClipboardPasteCommand PasteText(IWorksheet worksheet)
             => new ClipboardPasteCommand((Worksheet)worksheet, Kind.Text, PasteType.Values, PasteSpecialOperation.None, false, false, ManipulationOptions.All);
 

@@ -1,3 +1,6 @@
+using System;
+using GrapeCity.Drawing;
+
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>A connector: a line that may join two shapes at their connection sites.</summary>
@@ -62,6 +65,24 @@ namespace GrapeCity.Spreadsheet.Drawing
         void IConnectorFormat.BeginConnect(IShape shape, int site) => BeginConnect(shape as Shape, site);
 
         void IConnectorFormat.EndConnect(IShape shape, int site) => EndConnect(shape as Shape, site);
+
+        /// <summary>
+        /// Lays the connector out between the sites it is joined to (in <paramref name="beginBounds"/> and
+        /// <paramref name="endBounds"/>, the rectangles of the joined shapes): a straight run from one to the other,
+        /// flipped to follow the direction.
+        /// </summary>
+        public void AutoLayout(Rectangle beginBounds, Rectangle endBounds, bool updateAnchors, bool notify, bool displayFormulas, bool keepFlips, IWorksheet worksheet)
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing == null) return;
+            var bounds = Bounds;
+            var from = BeginConnectedShape != null ? BeginConnectedShape.GetConnectionSiteLocation(BeginConnectionSite, beginBounds, true) : new Point(HorizontalFlip ? bounds.Right : bounds.Left, VerticalFlip ? bounds.Bottom : bounds.Top);
+            var to = EndConnectedShape != null ? EndConnectedShape.GetConnectionSiteLocation(EndConnectionSite, endBounds, true) : new Point(HorizontalFlip ? bounds.Left : bounds.Right, VerticalFlip ? bounds.Top : bounds.Bottom);
+            HorizontalFlip = to.X < from.X;
+            VerticalFlip = to.Y < from.Y;
+            var rect = new Rectangle(Math.Min(from.X, to.X), Math.Min(from.Y, to.Y), Math.Max(from.X, to.X), Math.Max(from.Y, to.Y));
+            if (updateAnchors) drawing.UpdateDrawingObjectAnchorPoints(this, ref rect);
+        }
 
         public void BeginDisconnect() => BeginConnectedShape = null;
 

@@ -1233,7 +1233,7 @@ namespace FarPoint.Win.Spread
             {
                 if (pdf != null && border is IBorder3 && pdf != null)
                 {
-                    ((IBorder3)border).Paint(pdf, (float)left + indent, (float)top, (float)width - indent, (float)height, false);
+                    ((IBorder3)border).Paint(new PdfBorderGraphics(pdf), (float)left + indent, (float)top, (float)width - indent, (float)height, false);
                 }
                 // Keep printing and PDF comparable: group bar borders are painted on screen only when not previewing
                 if (!preview)
@@ -1245,7 +1245,7 @@ namespace FarPoint.Win.Spread
             {
                 if (pdf != null && border is IBorder3 && pdf != null)
                 {
-                    ((IBorder3)border).Paint(pdf, (float)left, (float)top, (float)width - indent, (float)height, true);
+                    ((IBorder3)border).Paint(new PdfBorderGraphics(pdf), (float)left, (float)top, (float)width - indent, (float)height, true);
                 }
                 // Keep printing and PDF comparable: group bar borders are painted on screen only when not previewing
                 if (!preview)

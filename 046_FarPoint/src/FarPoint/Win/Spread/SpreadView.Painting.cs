@@ -701,7 +701,7 @@ namespace FarPoint.Win.Spread
 
                     if (b != null && az is IBorder3 border3)
                     {
-                        border3.Paint(b, d.X, d.Y, d.Width, d.Height, false);
+                        border3.Paint(new PdfBorderGraphics(b), d.X, d.Y, d.Width, d.Height, false);
                     }
 
                     if (b == null && a != null && az is IBorder2 border2)

@@ -162,4 +162,26 @@ internal partial class ExcelChartHandler
         }
         return this.firstColumn > this.firstRow;
     }
+
+    /// <summary>
+    /// The number format of the labels of the axis written: its label formatter's format code
+    /// (a custom format, id -1); a category axis without one that the writer treats as a date axis
+    /// while it holds no dates gets General; else no format.
+    /// </summary>
+    public bool ExcelGetAxisLabelFormat(short sheetIndex, int chartIndex, FarPoint.Excel.PlotAreaType plotAreaType, FarPoint.Excel.AxisType axisType, int index, bool isPercentStacked, out int formatId, out string formatCode, bool isDateAxis)
+    {
+        formatId = -1;
+        formatCode = string.Empty;
+        object axis = this.FindExportedAxis(sheetIndex, chartIndex, plotAreaType, axisType, index);
+        FarPoint.Win.ILabelFormatter formatter = axis is FarPoint.Win.Chart.Axis ? ((FarPoint.Win.Chart.Axis)axis).LabelFormatter : null;
+        if (formatter != null)
+        {
+            formatCode = formatter.FormatString;
+        }
+        else if (isDateAxis && axis is IndexAxis && ((IndexAxis)axis).AxisType != IndexAxisType.Date)
+        {
+            formatCode = "General";
+        }
+        return true;
+    }
 }

@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread
                             commentBase &&
                         !commentBase.IsLegacyComment())
                     {
-                        threadedComment = commentBase;
+                        threadedComment = (GrapeCity.Spreadsheet.ICommentThreaded)commentBase;
                     }
                 }
                 var previousPopup = commentPopup;

@@ -175,6 +175,44 @@ internal abstract class ControlInteractionBase<T> : ViewInteractionBase
 
     protected abstract bool ClearHoverState(SpreadView view, T drawingObject, Rectangle hitRect);
 
+    // The shape editor hands every object as a drawing object; the handler acts on its own kind only
+    // and reports any other object as not handled.
+    internal override bool HandleMouseDown(SpreadView view, SpreadCellPainter painter, DrawingObject hitDrawingObject, Rectangle hitRect, ref HitTestInfo hitResult, MouseEventArgs e)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.HandleMouseDown(view, target, hitRect, ref hitResult, e);
+    }
+
+    internal override bool HandleMouseUp(SpreadView view, DrawingObject hitDrawingObject, Rectangle hitRect, ref HitTestInfo hitResult, MouseEventArgs e)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.HandleMouseUp(view, target, hitRect, ref hitResult, e);
+    }
+
+    internal override bool HandleMouseMove(SpreadView view, DrawingObject hitDrawingObject, Rectangle hitRect, ref HitTestInfo hitResult, MouseEventArgs e)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.HandleMouseMove(view, target, hitRect, ref hitResult, e);
+    }
+
+    internal override bool SetHoverState(SpreadView view, DrawingObject hitDrawingObject, Rectangle hitRect, ref HitTestInfo hitResult)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.SetHoverState(view, target, hitRect, ref hitResult);
+    }
+
+    internal override bool ClearHoverState(SpreadView view, DrawingObject hitDrawingObject, Rectangle hitRect)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.ClearHoverState(view, target, hitRect);
+    }
+
+    internal override bool ResetPressedState(SpreadView view, DrawingObject hitDrawingObject)
+    {
+        T target = hitDrawingObject as T;
+        return target != null && this.ResetPressedState(view, target);
+    }
+
     /// <summary>
     /// Per-control state is created lazily in Data and dropped again once it returns to default, so
     /// idle controls carry none.

@@ -28,7 +28,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 	/// </summary>
 	private int[] initialSelection;
 
-	private protected override bool HandleMouseDown(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
+	protected override bool HandleMouseDown(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
 	{
 		if (base.HandleMouseDown(view, listbox, rect, ref hi, e))
 		{
@@ -47,7 +47,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 					}
 					else if (System.Windows.Forms.Control.ModifierKeys == Keys.Shift)
 					{
-						listbox.SelectRange(hostInfo.p_a, hi.Value);
+						listbox.SelectRange(hostInfo.AnchorIndex, hi.Value);
 						rangeSelected = true;
 					}
 					else
@@ -75,7 +75,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 		return false;
 	}
 
-	private protected override bool IsPressBlocked(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
+	protected override bool IsPressBlocked(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
 	{
 		ListSelectionMode multiSelect = ((FormControls.IListBox)listbox).MultiSelect;
 		// Control-clicking an unselected Extended list box is never blocked, so Control can add
@@ -85,7 +85,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 		return base.IsPressBlocked(view, listbox, rect, ref hi, e);
 	}
 
-	private protected override bool HandleMouseMove(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
+	protected override bool HandleMouseMove(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
 	{
 		if (hi.HitTest == -1)
 		{
@@ -151,7 +151,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 		return false;
 	}
 
-	private protected override bool HandleMouseUp(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
+	protected override bool HandleMouseUp(FarPoint.Win.Spread.SpreadView view, FormControls.ListBox listbox, GrapeCity.Drawing.Rectangle rect, ref HitTestInfo hi, MouseEventArgs e)
 	{
 		if (!listbox.Selected && listbox.Enabled)
 		{
@@ -159,7 +159,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 			this.dragging = false;
 			InteractionState hostInfo = this.GetInteractionState(listbox);
 			// The released item becomes the anchor for the next Shift-click range.
-			hostInfo.p_a = hi.Value;
+			hostInfo.AnchorIndex = hi.Value;
 		}
 		return base.HandleMouseUp(view, listbox, rect, ref hi, e);
 	}

@@ -184,4 +184,25 @@ internal partial class ExcelChartHandler
         }
         return true;
     }
+
+    /// <summary>
+    /// The number formats of the data labels of the active plot area's series that hold data, in
+    /// series order: each its label formatter's code (custom, id -1), or none.
+    /// </summary>
+    public void ExcelGetSeriesExcelLableFormat(short sheetIndex, int chartIndex, List<int> formatIds, List<string> formats)
+    {
+        PlotArea plotArea = this.GetActivePlotArea(sheetIndex, chartIndex);
+        if (formatIds == null || formats == null || plotArea == null)
+        {
+            return;
+        }
+        foreach (FarPoint.Win.Chart.Series series in plotArea.Series)
+        {
+            if (series != null && this.HasSeriesData(series))
+            {
+                formatIds.Add(-1);
+                formats.Add(series.LabelFormatter != null ? series.LabelFormatter.FormatString : string.Empty);
+            }
+        }
+    }
 }

@@ -22,6 +22,8 @@ using Reference = GrapeCity.Spreadsheet.Reference;
 using Row = FarPoint.Win.Spread.Row;
 using Column = FarPoint.Win.Spread.Column;
 using StyleInfo = FarPoint.Win.Spread.StyleInfo;
+using LegacyBehaviors = FarPoint.Win.Spread.LegacyBehaviors;
+using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
 #endregion //NameSpaces
 

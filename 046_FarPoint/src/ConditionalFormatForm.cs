@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Resources;
 using System.Text;
 using System.Windows.Forms;
+using Parser = FarPoint.Win.Spread.Model.Parser;
 
 /// <summary>
 /// Base form for the conditional-format dialogs. On open it snapshots the rules already on the

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
+using ConditionalFormatting = FarPoint.Win.Spread.ConditionalFormatting;
 
 /// <summary>
 /// Records one rule's before and after values. The "Original" members hold the values from

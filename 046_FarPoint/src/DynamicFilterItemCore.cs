@@ -8,6 +8,8 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.CellType;
 using FarPoint.Win.Spread.Model;
 using FarPoint.CalcEngine;
+using Serializer = FarPoint.Win.Spread.Serializer;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 #region DynamicFilterItem
 [Serializable]

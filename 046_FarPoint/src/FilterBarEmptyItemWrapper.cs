@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Xml;
 using FarPoint.Win;
 using FarPoint.Win.Spread;
+using Serializer = FarPoint.Win.Spread.Serializer;
 
 
 /// <summary>

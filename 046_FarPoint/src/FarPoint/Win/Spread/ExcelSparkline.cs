@@ -11,6 +11,7 @@ using FarPoint.Win.Spread.Chart;
 using FarPoint.CalcEngine;
 using FarPoint.Win.Spread.Design;
 using GrapeCity.CalcEngine;
+using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
 
 namespace FarPoint.Win.Spread
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using FarPoint.Win.Spread.CellType;
 using Buffalo = GrapeCity.Spreadsheet;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 namespace FarPoint.Win.Spread
 {

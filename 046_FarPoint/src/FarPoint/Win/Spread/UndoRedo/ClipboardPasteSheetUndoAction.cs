@@ -11,6 +11,8 @@ namespace FarPoint.Win.Spread.UndoRedo
     using System.IO;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
+    using ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle;
+    using ISparklineGroup = FarPoint.Win.Spread.ISparklineGroup;
 
     /// <summary>
     /// Pastes a sheet taken from the clipboard as a new sheet at the active index. The sheet gets a

@@ -15,7 +15,7 @@ namespace GrapeCity.Spreadsheet
             IsTableStyle = isTableStyle;
         }
 
-        public string Name { get; }
+        public string Name { get; internal set; }
 
         public bool IsPivotStyle { get; }
 

@@ -39,6 +39,12 @@ namespace GrapeCity.Spreadsheet
             if (items.Remove(style)) style.Owner = null;
         }
 
+        /// <summary>The name of the style new tables take, or null for the built-in one.</summary>
+        public string DefaultTableStyle { get; set; }
+
+        /// <summary>The name of the style new pivot tables take, or null for the built-in one.</summary>
+        public string DefaultPivotStyle { get; set; }
+
         public int Count => items.Count;
 
         public ITableStyle this[string name] => items.Find(s => string.Equals(s.Name, name, StringComparison.OrdinalIgnoreCase));

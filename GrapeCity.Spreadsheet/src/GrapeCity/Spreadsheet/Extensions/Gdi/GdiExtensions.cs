@@ -83,6 +83,13 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
             return new HatchBrush(hatch, fore, back.IsEmpty ? System.Drawing.Color.White : back);
         }
 
+        /// <summary>A gradient fill as a GDI brush over a rectangle (null for an empty gradient); <paramref name="dispose"/> tells the caller to dispose it.</summary>
+        public static System.Drawing.Brush GetGradientBrush(this GradientFillEffect effect, IWorkbook workbook, ref System.Drawing.Rectangle rect, out bool dispose)
+        {
+            dispose = !effect.IsEmpty();
+            return effect.IsEmpty() ? null : CreateGradientBrush(effect, workbook, rect, false);
+        }
+
         private static System.Drawing.Brush CreateGradientBrush(GradientFillEffect effect, IWorkbook workbook, System.Drawing.Rectangle rect, bool gray)
         {
             var stops = new System.Collections.Generic.List<GradientFillEffect.Stop>();

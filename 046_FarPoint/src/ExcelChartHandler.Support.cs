@@ -115,4 +115,48 @@ internal partial class ExcelChartHandler
         frame.xfrm.ext = new CT_PositiveSize2D();
         return frame;
     }
+
+    /// <summary>
+    /// The anchor of a chart placed on cells: the cells its top-left and bottom-right corners fall
+    /// in (with their offsets in EMU) as the chart lies on the sheet, moving and sizing with the
+    /// cells as the chart does; name, printing, locking and frame as for the free-floating anchor.
+    /// </summary>
+    public bool ExcelGetChartAnchor(short sheetIndex, int chartIndex, out string name, out CT_TwoCellAnchor anchor)
+    {
+        anchor = null;
+        CT_AbsoluteAnchor absolute;
+        this.ExcelGetChartAnchor(sheetIndex, chartIndex, out name, out absolute);
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        FarPoint.Win.Spread.SheetView sheetView = this.GetSheetView(sheetIndex);
+        if (absolute == null || chart == null || sheetView == null)
+        {
+            return true;
+        }
+        anchor = new CT_TwoCellAnchor();
+        anchor.editAs = chart.DynamicMove && chart.DynamicSize ? ST_EditAs.twoCell : chart.DynamicMove ? ST_EditAs.oneCell : ST_EditAs.absolute;
+        anchor.from = this.ToCellMarker(sheetView, chart.Location.X, chart.Location.Y);
+        anchor.to = this.ToCellMarker(sheetView, chart.Location.X + chart.Width, chart.Location.Y + chart.Height);
+        anchor.clientData = absolute.clientData;
+        anchor.Item = absolute.Item;
+        return true;
+    }
+
+    /// <summary>The cell a point of the sheet (pixels from its first cell) falls in, and the offset into that cell in EMU.</summary>
+    private CT_Marker2 ToCellMarker(FarPoint.Win.Spread.SheetView sheetView, double x, double y)
+    {
+        CT_Marker2 marker = new CT_Marker2();
+        while (marker.col < sheetView.ColumnCount - 1 && x >= sheetView.GetColumnWidth(marker.col))
+        {
+            x -= sheetView.GetColumnWidth(marker.col);
+            marker.col++;
+        }
+        while (marker.row < sheetView.RowCount - 1 && y >= sheetView.GetRowHeight(marker.row))
+        {
+            y -= sheetView.GetRowHeight(marker.row);
+            marker.row++;
+        }
+        marker.colOff = (long)(Math.Max(0d, x) * EmuPerInch / this.dpiX);
+        marker.rowOff = (long)(Math.Max(0d, y) * EmuPerInch / this.dpiY);
+        return marker;
+    }
 }

@@ -449,6 +449,46 @@ internal partial class ExcelChartHandler
         return null;
     }
 
+    /// <summary>
+    /// The 3-D view of the active plot area, the reverse of ApplyPlotArea3DView for a single plot
+    /// area: elevation as is; a perspective projection gives its angle doubled as the distance
+    /// and the rotation mirrored back; any other projection right-angle axes with the rotation
+    /// shifted by 180; depth * 200 for bar, line, area and surface series, else * 1000. Null for a
+    /// 2-D chart.
+    /// </summary>
+    public bool ExcelGetPlotArea3DView(short sheetIndex, int chartIndex, bool isChart3D, out View3DInfo view3D)
+    {
+        view3D = null;
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        PlotArea plotArea = this.GetActivePlotArea(sheetIndex, chartIndex);
+        if (chart == null || plotArea == null || (chart.ViewType != ChartViewType.View3D && !isChart3D))
+        {
+            return true;
+        }
+        view3D = new View3DInfo();
+        view3D.anElev = (short)Math.Round(plotArea.Elevation);
+        float rotation = plotArea.Rotation;
+        PerspectiveProjection perspective = plotArea.Projection as PerspectiveProjection;
+        if (perspective != null)
+        {
+            view3D.RightAngle = false;
+            view3D.FPerspective = 1;
+            view3D.pcDist = (short)Math.Round(perspective.PerspectiveAngle * 2f);
+            view3D.anRot = (short)Math.Round(rotation <= 0f ? -rotation : 360f - rotation);
+        }
+        else
+        {
+            view3D.RightAngle = true;
+            view3D.FPerspective = 0;
+            float angle = rotation + 180f;
+            view3D.anRot = (short)Math.Round(angle >= 360f ? angle - 360f : angle < 0f ? angle + 360f : angle);
+        }
+        Type seriesType = plotArea.Series.Count > 0 ? plotArea.Series[0].GetType() : null;
+        bool deepSeries = seriesType == typeof(BarSeries) || seriesType == typeof(LineSeries) || seriesType == typeof(AreaSeries) || seriesType == typeof(XYZSurfaceSeries);
+        view3D.pcDepth = (short)Math.Round(plotArea.Depth * (deepSeries ? 200f : 1000f));
+        return true;
+    }
+
     public bool ExcelGetPlotAreaTypes(short sheetIndex, int chartIndex, out List<FarPoint.Excel.PlotAreaType> types)
     {
         types = this.plotAreaTypes;

@@ -403,7 +403,7 @@ internal class PivotTableCreationForm : ModelessFormBase
 
                     switch (value.ValueType)
                     {
-                        case ValueType.ReferenceList:
+                        case ValueType.UniReference:
                         case ValueType.Reference:
                             {
                                 var reference = CreateReference(value);
@@ -511,7 +511,7 @@ internal class PivotTableCreationForm : ModelessFormBase
                     {
                         switch (value.ValueType)
                         {
-                            case ValueType.ReferenceList:
+                            case ValueType.UniReference:
                             case ValueType.Reference:
                                 {
                                     var reference = CreateReference(value);
@@ -553,7 +553,7 @@ internal class PivotTableCreationForm : ModelessFormBase
                                     break;
                                 }
                             // A union of separate areas cannot serve as a single placement cell.
-                            case ValueType.Union:
+                            case ValueType.ReferenceArray:
                                 {
                                     message = resource.GetString("DestinationReferenceNonAdjacentCells.Text");
                                     isValid = false;

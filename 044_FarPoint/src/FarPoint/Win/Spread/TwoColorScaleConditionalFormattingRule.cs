@@ -144,7 +144,7 @@ namespace FarPoint.Win.Spread
 						case ConditionalFormattingValueType.Formula:
 						case ConditionalFormattingValueType.Min:
 						case ConditionalFormattingValueType.Percentile:
-						case ConditionalFormattingValueType.Percentage:
+						case ConditionalFormattingValueType.Percent:
 							break;
 						default:
 							throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MinValue"));
@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread
 						case ConditionalFormattingValueType.Formula:
 						case ConditionalFormattingValueType.Max:
 						case ConditionalFormattingValueType.Percentile:
-						case ConditionalFormattingValueType.Percentage:
+						case ConditionalFormattingValueType.Percent:
 							break;
 						default:
 							throw new ArgumentOutOfRangeException(SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MaxValue"));

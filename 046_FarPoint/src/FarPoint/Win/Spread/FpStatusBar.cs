@@ -1251,7 +1251,7 @@ namespace FarPoint.Win.Spread
 		{
 			// Only default-size and appearance changes in columns that intersect the selection
 			// trigger a refresh.
-			if(e.Type != SheetAxisModelEventType.DefaultSizeChanged && e.Type != SheetAxisModelEventType.AppearanceItemsUpdated)
+			if(e.Type != SheetAxisModelEventType.ModelUpdated && e.Type != SheetAxisModelEventType.AppearanceItemsUpdated)
 				return;
 			// -1 for the row and the row count makes the range cover whole columns.
 			CellRange cr = new CellRange(-1, e.Index, -1, e.Count);
@@ -1268,7 +1268,7 @@ namespace FarPoint.Win.Spread
 		private void OnRowAxisModelChanged(object o, SheetAxisModelEventArgs e)
 		{
 			// Only default-size changes in rows that intersect the selection trigger a refresh.
-			if(e.Type != SheetAxisModelEventType.DefaultSizeChanged)
+			if(e.Type != SheetAxisModelEventType.ModelUpdated)
 				return;
 			CellRange cr = new CellRange(e.Index, -1, e.Count, -1);
 			foreach(CellRange sel in sheetView.SelectionModel)

@@ -609,7 +609,7 @@ namespace FarPoint.Win.Spread
             writer.WriteAttributeString("ignoreCreateWorksheet", this.IgnoreCreateWorksheet.ToString(CultureInfo.InvariantCulture));
 
             bool xOldSyntax = false;
-            ReferenceStyle xOldReferenceStyle = ReferenceStyle.XlA1;
+            ReferenceStyle xOldReferenceStyle = ReferenceStyle.A1;
             SpreadWorksheet2 xWorksheet = this.OwnerWorksheet;
             var xxFormulaEngine = xWorksheet?.WorkbookImpl.FormulaEngine;
 
@@ -619,7 +619,7 @@ namespace FarPoint.Win.Spread
                 // Formulas are written in R1C1 with full syntax and the invariant culture so the
                 // saved text does not depend on the current settings. The finally block puts the
                 // old state back.
-                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;    // 这里没有其他选择的余地
+                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.R1C1;    // 这里没有其他选择的余地
 
                 // 为了序列化
                 if (xxFormulaEngine != null)
@@ -675,7 +675,7 @@ namespace FarPoint.Win.Spread
             if (xWorksheet != null)
             {
                 xOldReferenceStyle = xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle;
-                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.XlR1C1;
+                xWorksheet.OwnerWorkbookSet.CalculationEngine.ReferenceStyle = ReferenceStyle.R1C1;
 
                 // 为了序列化
                 if (xxFormulaEngine != null)

@@ -1335,11 +1335,11 @@ namespace FarPoint.Win.Spread.Design
                 FarPoint.Win.Spread.Chart.SpreadChart activeWindowlessObject = (FarPoint.Win.Spread.Chart.SpreadChart)component.ActiveWindowlessObject;
                 Rectangle rectangle = activeWindowlessObject.Rectangle;
                 float scale = 1f;
-                if (component.SpreadScaleMode == ScaleMode.Normal)
+                if (component.SpreadScaleMode == ScaleMode.ZoomDpiSupport)
                 {
                     scale = FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor;
                 }
-                // The grab margin is 8 pixels, scaled by DPI in Normal scale mode. For example, at
+                // The grab margin is 8 pixels, scaled by DPI in zoom-DPI scale mode. For example, at
                 // a scale of 1.5 it is 12 pixels.
                 int inflateSize = (int)(scale * 8f);
                 rectangle.Inflate(inflateSize, inflateSize);
@@ -1362,7 +1362,7 @@ namespace FarPoint.Win.Spread.Design
             point = control.ActiveSheet.DrawingContainer.AdjustPointForViewport(point);
             FarPoint.Win.Spread.Chart.SpreadChart activeWindowlessObject = (FarPoint.Win.Spread.Chart.SpreadChart)control.ActiveWindowlessObject;
             float scale = 1f;
-            if (control.SpreadScaleMode == ScaleMode.Normal)
+            if (control.SpreadScaleMode == ScaleMode.ZoomDpiSupport)
             {
                 scale = FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor;
             }

@@ -447,7 +447,7 @@ internal class CellRangeConverter2
 	        union = enumerator.Current.Clone2 ();
 	        while (enumerator.MoveNext ())
 	        {
-	            union.UnionWith (enumerator.Current);
+	            union.Union (enumerator.Current);
 	        }
 	        return union;
 	    }

@@ -447,7 +447,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                                         // not overlap flushes the block built so far.
                                         if (autoFitRow.Intersects(range))
                                         {
-                                            autoFitRow.UnionWith(range);
+                                            autoFitRow.Union(range);
                                             continue;
                                         }
                                         else

@@ -386,17 +386,17 @@ namespace FarPoint.Win.Spread.UndoRedo
                     // point is a single cell.
                     if (current.Y == -1)
                     {
-                        cellRange.UnionWith(new CellRange(current.X, -1, 1, -1));
+                        cellRange.Union(new CellRange(current.X, -1, 1, -1));
                     }
                     else
                     {
                         if (current.X == -1)
                         {
-                            cellRange.UnionWith(new CellRange(-1, current.Y, -1, -1));
+                            cellRange.Union(new CellRange(-1, current.Y, -1, -1));
                         }
                         else
                         {
-                            cellRange.UnionWith(new CellRange(current.X, current.Y, 1, 1));
+                            cellRange.Union(new CellRange(current.X, current.Y, 1, 1));
                         }
                     }
                 }

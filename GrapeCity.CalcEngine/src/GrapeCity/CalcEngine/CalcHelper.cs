@@ -30,5 +30,44 @@ namespace GrapeCity.CalcEngine
                 default: return false;
             }
         }
+
+        /// <summary>
+        /// The date of a worksheet serial number: day 1 is 1 January 1900 (1904: day 0 is 1 January 1904), the fraction the
+        /// time of day. False for serials past 31 December 9999, NaN, and negative ones unless <paramref name="allowNegative"/>.
+        /// </summary>
+        public static bool TryToDate(double serial, bool date1904, bool allowNegative, out DateTime date)
+        {
+            date = DateTime.MinValue;
+            if (double.IsNaN(serial) || double.IsInfinity(serial) || (serial < 0 && !allowNegative)) return false;
+            double oa = date1904 ? serial + 1462 : serial < 61 ? serial + 1 : serial;
+            // The worksheet counts a 29 February 1900 that never was: serials before 1 March 1900 are one day behind OLE dates.
+            if (oa < -657434 || oa > 2958465.99999999) return false;
+            date = DateTime.FromOADate(oa);
+            return true;
+        }
+
+        /// <summary>The least and greatest of the values (NaN skipped); MaxValue and MinValue when there are none.</summary>
+        public static void MinMax(double[] values, out double min, out double max) => MinMax(values, out min, out max, double.MinValue);
+
+        /// <summary>The least and greatest of the values not below <paramref name="lowerBound"/> (NaN skipped).</summary>
+        public static void MinMax(double[] values, out double min, out double max, double lowerBound)
+        {
+            min = double.MaxValue;
+            max = double.MinValue;
+            if (values == null) return;
+            foreach (var v in values)
+            {
+                if (double.IsNaN(v) || v < lowerBound) continue;
+                if (v < min) min = v;
+                if (v > max) max = v;
+            }
+        }
+
+        /// <summary>The smooth step from 0 (at or below <paramref name="edge0"/>) to 1 (at or above <paramref name="edge1"/>): 3t^2 - 2t^3.</summary>
+        public static double Smoothstep(double edge0, double edge1, double x)
+        {
+            double t = edge1 == edge0 ? (x < edge0 ? 0 : 1) : Math.Max(0, Math.Min(1, (x - edge0) / (edge1 - edge0)));
+            return t * t * (3 - 2 * t);
+        }
     }
 }

@@ -137,7 +137,7 @@ internal class ConditionalFormattingUndoAction : FarPoint.Win.Spread.UndoRedo.Un
                 {
                     // An Initial entry was added by the action, so undoing it removes the whole
                     // formatting from the sheet.
-                    sheetView.Models.ConditionalFormattings.Remove(state.Formatting);
+                    sheetView.Models.ConditionalFormattingModel.Remove(state.Formatting);
                     state.Formatting.InvalidateUI();
                 }
                 else if (state.ChangeKind == Phase.Complete)
@@ -246,7 +246,7 @@ internal class ConditionalFormattingUndoAction : FarPoint.Win.Spread.UndoRedo.Un
                     // Redo of an added rule attaches the rule to the formatting before the
                     // formatting is added to the sheet.
                     state2.Formatting.Add(state2.Rule);
-                    sheetView.Models.ConditionalFormattings.Add(state2.Formatting);
+                    sheetView.Models.ConditionalFormattingModel.Add(state2.Formatting);
                     this.ApplyDifferentialFormat(spreadView.Owner, state2, false);
                     state2.Formatting.InvalidateUI();
                 }

@@ -347,7 +347,7 @@ namespace FarPoint.Win.Spread
 			}
 			else
 			{
-				_defaultStyle = new SheetNamedStyle(_sheetView, null, DefaultStyleCollection.memberDefaultNamedStyle.Name);
+				_defaultStyle = new SheetNamedStyle(_sheetView, null, DefaultStyleCollection.FilterBarDefault.Name);
 			}
 			_defaultStyle.Changed += new EventHandler(_defaultStyle_Changed);
 
@@ -641,7 +641,7 @@ namespace FarPoint.Win.Spread
 				}
 				else
 				{
-					_defaultStyle = new SheetNamedStyle(_sheetView, null, DefaultStyleCollection.memberDefaultNamedStyle.Name);
+					_defaultStyle = new SheetNamedStyle(_sheetView, null, DefaultStyleCollection.FilterBarDefault.Name);
 				}
 				_defaultStyle.Changed += new EventHandler(_defaultStyle_Changed);
                 // The model stores the value that was passed in, which may be null, not the
@@ -699,7 +699,7 @@ namespace FarPoint.Win.Spread
 			string Parent = DefaultStyleClone.Parent;
 			DefaultStyleClone.Parent = null;
 
-			return (!DefaultStyleClone.IsEmpty || !Parent.Equals(DefaultStyleCollection.memberDefaultNamedStyle.Name));
+			return (!DefaultStyleClone.IsEmpty || !Parent.Equals(DefaultStyleCollection.FilterBarDefault.Name));
 		}
 
 		/// <summary>

@@ -164,7 +164,7 @@ namespace FarPoint.Win.Spread
                     // An empty or inverted range skips PaintData, but the saved graphics state is
                     // still restored.
                     if (minimum <= maximum)
-                        PaintData(context, rectangle, values, minimum, maximum, dates, minValue, maxValue, sparklineGroup);
+                        PaintData(context, rectangle, values, minimum, maximum, dates, minValue, maxValue, sparklineGroup.Setting);
                     graphics.Restore(state);
                 }
             }

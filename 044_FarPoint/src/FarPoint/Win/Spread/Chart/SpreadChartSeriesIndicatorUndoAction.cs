@@ -5,6 +5,8 @@ using FarPoint.Win.Spread.UndoRedo;
 using FarPoint.Win.Spread.Model;
 using FarPoint.CalcEngine;
 using FarPoint.Win.Chart;
+using UndoAction = FarPoint.Win.Spread.UndoRedo.UndoAction;
+using Parser = FarPoint.Win.Spread.Model.Parser;
 
 namespace FarPoint.Win.Spread.Chart
 {
@@ -220,7 +222,7 @@ namespace FarPoint.Win.Spread.Chart
             }
             // Only a redo puts the earlier selection back; on the first apply the user's current
             // selection stays as it is.
-            if (view.UndoManager.IsRedoing)
+            if (view.UndoManager.IsRedoAction)
             {
                 SetSelectedObject();
             }

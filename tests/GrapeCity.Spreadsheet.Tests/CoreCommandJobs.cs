@@ -123,5 +123,20 @@ namespace GrapeCity.Spreadsheet.Tests
             new AutoFillCommand(sheet, new Reference(5, 0), 5, 0, 6, 0, AutoFillType.FillMonths).Execute();
             Assert.Equal(new System.DateTime(2024, 2, 29), sheet.GetValue(6, 0));
         }
+            [Fact]
+        public void ShapeHitTestsFollowLinesAndTurns()
+        {
+            var drawing = NewSheet().Drawing;
+            var box = drawing.CreateNewShape(ShapeType.AutoShape, new GrapeCity.Drawing.Rectangle(0, 0, 100, 20));
+            var bounds = new GrapeCity.Drawing.Rectangle(0, 0, 100, 20);
+            Assert.Same(box, box.HitTest(null, 90, 10, bounds, 1).Target);
+            box.Rotation = 90;
+            Assert.Equal(HitTestInfo.Transparent.HitTest, box.HitTest(null, 90, 10, bounds, 1).HitTest);
+            Assert.Same(box, box.HitTest(null, 50, 45, bounds, 1).Target);
+            var line = drawing.Add(new ConnectionShape(drawing));
+            var lineBounds = new GrapeCity.Drawing.Rectangle(0, 0, 100, 100);
+            Assert.Same(line, line.HitTest(null, 51, 49, lineBounds, 1).Target);
+            Assert.Equal(HitTestInfo.Transparent.HitTest, line.HitTest(null, 90, 10, lineBounds, 1).HitTest);
+        }
     }
 }

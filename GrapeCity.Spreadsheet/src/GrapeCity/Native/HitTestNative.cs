@@ -5,5 +5,7 @@ namespace GrapeCity.Native
     {
         Transparent = -1,
         ControlBorder = 1,
+        /// <summary>The point is on the object (its area, or near a line).</summary>
+        Inside = 2,
     }
 }

@@ -180,6 +180,63 @@ namespace GrapeCity.Spreadsheet.Drawing
             }
         }
 
+        /// <summary>The pixels (at zoom 1) a point may miss a line or connector by and still hit it.</summary>
+        private const double HitTolerance = 3;
+
+        /// <summary>
+        /// What the point (x, y) hits of the shape laid out in <paramref name="bounds"/> at <paramref name="scale"/>: the
+        /// shape (its turned rectangle; for a connector or line, near its line), or nothing (transparent).
+        /// </summary>
+        public HitTestInfo HitTest(IDrawingContext context, double x, double y, Rectangle bounds, double scale)
+        {
+            if (!Visible) return HitTestInfo.Transparent;
+            var center = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);
+            var p = Rotation != 0 ? GeometryHelper.Rotate(center, new Point(x, y), -GeometryHelper.ToRadians(Rotation)) : new Point(x, y);
+            double tolerance = HitTolerance * (scale > 0 ? scale : 1);
+            bool hit;
+            if (this is ConnectionShape || AutoShapeType == AutoShapeType.Line)
+            {
+                double x1 = HorizontalFlip ? bounds.Right : bounds.Left, y1 = VerticalFlip ? bounds.Bottom : bounds.Top;
+                double x2 = HorizontalFlip ? bounds.Left : bounds.Right, y2 = VerticalFlip ? bounds.Top : bounds.Bottom;
+                hit = DistanceToSegment(p.X, p.Y, x1, y1, x2, y2) <= tolerance;
+            }
+            else
+            {
+                var r = bounds;
+                r.Inflate(tolerance, tolerance);
+                hit = r.Contains(p.X, p.Y);
+            }
+            return hit ? new HitTestInfo((int)GrapeCity.Native.HitTestNative.Inside, this) : HitTestInfo.Transparent;
+        }
+
+        private static double DistanceToSegment(double px, double py, double x1, double y1, double x2, double y2)
+        {
+            double dx = x2 - x1, dy = y2 - y1, len = dx * dx + dy * dy;
+            double t = len == 0 ? 0 : System.Math.Max(0, System.Math.Min(1, ((px - x1) * dx + (py - y1) * dy) / len));
+            double cx = x1 + t * dx - px, cy = y1 + t * dy - py;
+            return System.Math.Sqrt(cx * cx + cy * cy);
+        }
+
+        /// <summary>The rectangle the shape's text goes in: <paramref name="bounds"/> less the text frame's margins (points) at <paramref name="scale"/>.</summary>
+        public Rectangle GetTextRectangle(Rectangle bounds, double scale)
+        {
+            var f = (ShapeTextFrame)TextFrame;
+            double k = 96.0 / 72.0 * (scale > 0 ? scale : 1);
+            double left = bounds.Left + f.MarginLeft * k, top = bounds.Top + f.MarginTop * k;
+            double right = System.Math.Max(left, bounds.Right - f.MarginRight * k), bottom = System.Math.Max(top, bounds.Bottom - f.MarginBottom * k);
+            return new Rectangle(left, top, right, bottom);
+        }
+
+        /// <summary>The tip shown over a part of a chart: the part's kind and, for a series or its labels, the series.</summary>
+        public string GetToolTip(Charts.ChartHitTestResult hitTestResult)
+        {
+            if (hitTestResult == null) return GetHyperlink()?.ScreenTip;
+            string text = hitTestResult.Type.ToString();
+            if (hitTestResult.Series != null) text += " \"" + hitTestResult.Series + "\"";
+            if (hitTestResult.Index >= 0) text += " " + (hitTestResult.Index + 1).ToString(System.Globalization.CultureInfo.CurrentCulture);
+            return text;
+        }
+
         /// <summary>The radius (pixels at the context's zoom) of the marks of a shape's points.</summary>
         private const double PointRadius = 4;
 

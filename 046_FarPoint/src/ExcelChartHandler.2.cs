@@ -37,7 +37,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         {
                             // With no explicit line color, the border is the node's palette color
                             // darkened by 20% (factor -0.2), so it stays tied to the node fill.
-                            lineColor = ColorHelper2.AdjustBrightness(cache.SeriesPattern.GetColor(count, index), -0.2f);
+                            lineColor = ColorHelper.AdjustBrightness(cache.SeriesPattern.GetColor(count, index), -0.2f);
                         }
                         Line line = null;
                         // A zero width means no width was given: a thin 0.75 pt line is drawn only
@@ -151,7 +151,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                                 // colorIndex is used instead of index so that skipped zero-total
                                 // nodes do not shift the palette. The divisor stays at the full
                                 // child count.
-                                lineColor = ColorHelper2.AdjustBrightness(cache.SeriesPattern.GetColor(count, colorIndex), -0.2f);
+                                lineColor = ColorHelper.AdjustBrightness(cache.SeriesPattern.GetColor(count, colorIndex), -0.2f);
                             }
                             Line line = null;
                             if (defaultBorder.Width == 0f)
@@ -850,7 +850,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                             }
                             else
                             {
-                                lineColor = ColorHelper2.AdjustBrightness(cache.SeriesPattern.GetColor(seriesCount, seriesIndex), -0.2f);
+                                lineColor = ColorHelper.AdjustBrightness(cache.SeriesPattern.GetColor(seriesCount, seriesIndex), -0.2f);
                             }
                         }
                         series.Border = new SolidLine(lineColor, width);

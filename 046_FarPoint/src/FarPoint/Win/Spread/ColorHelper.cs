@@ -35,5 +35,15 @@ namespace FarPoint.Win.Spread
 
             return Color.FromArgb(Math.Min(red, 255), Math.Min(green, 255), Math.Min(blue, 255));
         }
+        /// <summary>
+        /// The color lightened toward white (amount above 0) or darkened toward black (below 0) by
+        /// that fraction; -0.2 takes a fifth off each channel. The alpha stays.
+        /// </summary>
+        public static Color AdjustBrightness(Color c, float amount)
+        {
+            amount = Math.Max(-1f, Math.Min(1f, amount));
+            Func<int, int> adjust = v => (int)Math.Round(amount < 0 ? v * (1 + amount) : v + (255 - v) * amount);
+            return Color.FromArgb(c.A, adjust(c.R), adjust(c.G), adjust(c.B));
+        }
     }
 }

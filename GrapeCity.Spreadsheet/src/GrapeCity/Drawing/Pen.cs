@@ -16,7 +16,7 @@ namespace GrapeCity.Drawing
             Brush = brush;
             Width = width;
             Visible = true;
-            MiterLimit = 8;
+            miterLimit = 8;
         }
 
         public Brush Brush { get; set; }
@@ -36,7 +36,30 @@ namespace GrapeCity.Drawing
 
         public LineJoin LineJoin { get; set; }
 
-        public double MiterLimit { get; set; }
+        /// <summary>The attributes a pen may have set apart from its defaults.</summary>
+        [System.Flags]
+        public enum Attributes
+        {
+            None = 0,
+            miterLimit = 1,
+        }
+
+        private Attributes setAttributes;
+        private double miterLimit;
+
+        /// <summary>How far a mitred join may reach (in widths); setting it marks <see cref="Attributes.miterLimit"/> as set.</summary>
+        public double MiterLimit
+        {
+            get => miterLimit;
+            set
+            {
+                miterLimit = value;
+                setAttributes |= Attributes.miterLimit;
+            }
+        }
+
+        /// <summary>True when the attribute was set on the pen (not left at its default).</summary>
+        public bool IsSet<T>(T attribute) where T : struct => attribute is Attributes a && (setAttributes & a) == a && a != Attributes.None;
 
         public PenAlignment Alignment { get; set; }
 

@@ -279,11 +279,12 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
                 return false;
 
             form.Tag = drawingObject;
-            var node = (IDropDown)drawingObject;
-            form.MaxVisibleItems = node.DropDownLines;
+            // The number of lines the list shows is a setting of the control's format.
+            int dropDownLines = drawingObject.Shape.ControlFormat.DropDownLines;
+            form.MaxVisibleItems = dropDownLines;
             form.SetItems(view.Owner, drawingObject.Items, null);
             form.ApplyScale(view.GetSheetView().ZoomFactor);
-            form.CurrentIndex = node.ListIndex;
+            form.CurrentIndex = drawingObject.ListIndex;
             form.Width = (int)Math.Round(hitRect.Width);
 
             // The viewport layout is refreshed before converting the hit rectangle so pane offsets
@@ -295,7 +296,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
             double availableHeight = displayRect.Height - anchor.Y - convertedRect.Height;
             // Never asks for more rows than there are items, so a short list does not reserve
             // empty space.
-            int numberOfLines = Math.Min(node.DropDownLines, drawingObject.Items.Count);
+            int numberOfLines = Math.Min(dropDownLines, drawingObject.Items.Count);
             // One extra row is added to the item rows, so 5 lines at 20 px per row need 120 px.
             int listHeight = form.AnchorLocation * (numberOfLines + 1);
             // The list opens downward when the full list fits below the control, or when there is

@@ -7,6 +7,9 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Rectangle = System.Drawing.Rectangle;
+using Image = System.Drawing.Image;
+using Brush = System.Drawing.Brush;
+using Pen = System.Drawing.Pen;
 
 internal static class DrawingHelpers
 {

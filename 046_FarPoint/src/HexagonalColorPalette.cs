@@ -756,11 +756,11 @@ internal class BrushColorPicker : ColorPicker
         }
         else if (this.fillBrush is GrapeCity.Drawing.SolidColorBrush)
         {
-            color = ((GrapeCity.Spreadsheet.WorkbookBase) _f).WorkbookSet.ColorManager.ToColor((GrapeCity.Spreadsheet.IWorkbook) _f, ((GrapeCity.Drawing.SolidColorBrush) this.fillBrush).Color);
+            color = ((GrapeCity.Spreadsheet.WorkbookBase) base._workbook).WorkbookSet.ColorManager.ToColor((GrapeCity.Spreadsheet.IWorkbook) base._workbook, ((GrapeCity.Drawing.SolidColorBrush) this.fillBrush).Color);
         }
         base.Color = color;
         // A colour is only added to the recent list when it is defined.
-        if ((addToRecent && m_b().IsNoDefinedColor()) && !color.IsNoDefinedColor())
+        if ((addToRecent && base.GetSelectedColorInDropDown().IsNoDefinedColor()) && !color.IsNoDefinedColor())
         {
             base.AddRecentSelectedColor(color);
         }
@@ -838,7 +838,7 @@ internal class BrushColorPicker : ColorPicker
                 bounds.Inflate(-2, -3);
                 bounds.Width--;
                 bounds.Height--;
-                System.Drawing.Brush brush = GraphicsDrawingContext.CreateBrush(_f, this.fillBrush, bounds, null, true, this.ContrastColor, null);
+                System.Drawing.Brush brush = GraphicsDrawingContext.CreateBrush(base._workbook, this.fillBrush, bounds, null, true, this.ContrastColor, null);
                 if (brush != null)
                 {
                     graphics.FillRectangle(brush, bounds);
@@ -852,7 +852,7 @@ internal class BrushColorPicker : ColorPicker
     protected override void OnEffects()
     {
         base.OnEffects();
-        FillEffectForm effectForm = (FillEffectForm) BuiltInDialogs.FillEffects(_f, this.fillBrush, this.IndexedColor, this.ThemeColor, this.AllowTransparency);
+        FillEffectForm effectForm = (FillEffectForm) BuiltInDialogs.FillEffects(base._workbook, this.fillBrush, this.IndexedColor, this.ThemeColor, this.AllowTransparency);
         if (effectForm.ShowDialog(base.FindForm()) == DialogResult.OK)
         {
             // A brush is reported only when the dialog returns OK. Cancel leaves the current brush

@@ -66,7 +66,7 @@ internal class RangeSnapshot
             this.rowIndexBackups = new SparseArray2[endRow - row + 1][];
             this.rowViewIndexBackups = new SparseArray2[endRow - row + 1][];
             // Skips the per-cell table lookup entirely when the sheet has no tables.
-            bool hasTable = sheetView.TableViewManager.p_b > 0;
+            bool hasTable = sheetView.TableViewManager.Count > 0;
             for (int r = row; r <= endRow; r++)
             {
                 this.values[r - row] = new object[endColumn - column + 1];
@@ -83,7 +83,7 @@ internal class RangeSnapshot
                     this.modelColumns[r - row][c - column] = -1;
                     if (hasTable)
                     {
-                        var table = sheetView.TableViewManager.m_y(r, c) as TableView;
+                        var table = sheetView.TableViewManager.GetTableAt(r, c) as TableView;
                         if (table != null)
                         {
                             if (tableStates == null)
@@ -91,7 +91,7 @@ internal class RangeSnapshot
                             // A table spanning many cells is saved only once, under its name, from
                             // the first cell found in it.
                             if (!tableStates.ContainsKey(table.Name))
-                                tableStates.Add(table.Name, table.m_ar());
+                                tableStates.Add(table.Name, table.CaptureColumnNames());
                         }
                     }
                     int modelRow = sheetView.GetModelRowFromViewRow(r);
@@ -223,7 +223,7 @@ internal class RangeSnapshot
                 }
 
                 //redraw range
-                foreach (var view in sheetView.SpreadViews)
+                foreach (SpreadView view in sheetView.SpreadViews)
                 {
                     for (var i = range.Row; i < range.Row + range.RowCount; i++)
                     {
@@ -366,7 +366,7 @@ internal class RangeSnapshot
             {
                 var table = sheetView.GetTable(item.Key);
                 if (table != null)
-                    table.m_as(item.Value);
+                    table.RestoreColumnNames(item.Value);
             }
             tableStates.Clear();
             tableStates = null;

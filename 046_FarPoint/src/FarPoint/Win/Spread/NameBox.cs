@@ -158,7 +158,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        selectedShape = childShape[0];
+                        selectedShape = childShape[0] as GrapeCity.Spreadsheet.Drawing.Shape;
                     }
                 }
             }
@@ -1488,7 +1488,7 @@ namespace FarPoint.Win.Spread
                         {
                             SetTextSilently("");
                         }
-                        else if (GrapeCity.Spreadsheet.UI.UIHelper.TryGetNameBoxReference(_spread.ActiveSheet.AsWorksheet(),
+                        else if (GrapeCity.Spreadsheet.UI.UIHelper.TryGetNameBoxReference((GrapeCity.Spreadsheet.Worksheet)_spread.ActiveSheet.AsWorksheet(),
                                                                                           _spread.ActiveSheet.ActiveRowIndex,
                                                                                           _spread.ActiveSheet.ActiveColumnIndex,
                                                                                           s,

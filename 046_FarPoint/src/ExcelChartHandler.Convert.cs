@@ -137,4 +137,48 @@ internal partial class ExcelChartHandler
             default: return ArrowType.NoArrow;
         }
     }
+
+    /// <summary>
+    /// The border and fill of one data point, kept at the point's index in the series' lists
+    /// (padded with nulls up to it), as the treemap and sunburst point patterns are.
+    /// </summary>
+    void ApplyPointPattern(LineCollection borders, FillCollection fills, int pointIndex, Pattern pattern)
+    {
+        if (pattern == null || pointIndex < 0)
+        {
+            return;
+        }
+        Line line = this.CreateLine(pattern.Border);
+        if (line != null && borders != null)
+        {
+            if (pointIndex < borders.Count)
+            {
+                borders[pointIndex] = line;
+            }
+            else
+            {
+                while (borders.Count < pointIndex)
+                {
+                    borders.Add(null);
+                }
+                borders.Add(line);
+            }
+        }
+        Fill fill = this.CreateFill(pattern.Fill);
+        if (fill != null && fills != null)
+        {
+            if (pointIndex < fills.Count)
+            {
+                fills[pointIndex] = fill;
+            }
+            else
+            {
+                while (fills.Count < pointIndex)
+                {
+                    fills.Add(null);
+                }
+                fills.Add(fill);
+            }
+        }
+    }
 }

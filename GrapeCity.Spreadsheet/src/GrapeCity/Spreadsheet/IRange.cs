@@ -180,5 +180,15 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>The range of <paramref name="rowCount"/> by <paramref name="columnCount"/> cells from the same first cell.</summary>
         IRange Resize(int rowCount, int columnCount);
+
+        /// <summary>
+        /// Fills the range as a what-if data table: the formula(s) of its first row or column computed again with the input
+        /// cell(s) given each value of its first column (<paramref name="columnInput"/>) or first row (<paramref name="rowInput"/>);
+        /// with both inputs, the formula is the top-left cell. <see cref="GrapeCity.CalcEngine.CellReference.Empty"/>: no such input.
+        /// </summary>
+        void DataTable(GrapeCity.CalcEngine.CellReference rowInput, GrapeCity.CalcEngine.CellReference columnInput);
+
+        /// <summary><see cref="DataTable(GrapeCity.CalcEngine.CellReference, GrapeCity.CalcEngine.CellReference)"/> with the inputs as A1 references of the sheet (empty: none).</summary>
+        void DataTable(string rowInput, string columnInput);
     }
 }

@@ -7,7 +7,7 @@ using GrapeCity.Spreadsheet.PivotTables;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A block of cells of a <see cref="Worksheet"/>.</summary>
-    internal sealed class WorksheetRange : StyleTarget, IRange
+    internal sealed partial class WorksheetRange : StyleTarget, IRange
     {
         private readonly Worksheet sheet;
 

@@ -878,7 +878,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
         return Color.Black;
     }
-    MarkerType ConvertMarker(Marker a, out int b)
+    MarkerType ConvertMarker(FarPoint.Win.Chart.Marker a, out int b)
     {
         b = 0;
         // Any marker that is neither NoMarker nor BuiltinMarker, including null, is reported as an

@@ -57,6 +57,18 @@ namespace GrapeCity.CalcEngine
         /// <summary>A copy of the function (for a workbook taking functions from another); a plain member-wise copy here.</summary>
         protected virtual Function Clone() => (Function)MemberwiseClone();
 
+        /// <summary>
+        /// How the arguments <paramref name="startIndex"/>.. (<paramref name="argCount"/> of them) are shown while typed: references
+        /// for a function taking references, the whole formula for a context-sensitive one, an error past its arguments.
+        /// </summary>
+        public virtual ArgumentType GetArgumentType(int startIndex, int argCount)
+        {
+            if (startIndex < 0 || startIndex >= MaxArgs) return ArgumentType.Error;
+            if ((Attributes & FunctionAttributes.AcceptsReferences) != 0) return ArgumentType.Reference;
+            if ((Attributes & FunctionAttributes.ContextSensitive) != 0) return ArgumentType.Formula;
+            return ArgumentType.IdentifierOrFormula;
+        }
+
         public override string ToString() => Name;
     }
 }

@@ -44,6 +44,9 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>Judges the value of the cell (row, column) by the rule covering it.</summary>
+        /// <summary>Takes the circles off the invalid cells of the sheet (the UI is told no cell is circled).</summary>
+        public void ClearCircles() => Worksheet.WorkbookSet?.UIManager?.NotifyCircleInvalid(Worksheet, null);
+
         public DataValidationExecutedResult Execute(int row, int column, object context)
         {
             var v = this[row, column];

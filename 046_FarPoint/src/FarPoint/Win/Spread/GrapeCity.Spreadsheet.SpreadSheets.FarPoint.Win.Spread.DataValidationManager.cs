@@ -792,8 +792,8 @@ namespace FarPoint.Win.Spread
 
     internal void WriteValidations(XmlTextWriter xmlWriter)
     {
-      int count = this.DataValidationLength;
-      if (this.DataValidationLength <= 0)
+      int count = this.Count;
+      if (this.Count <= 0)
         return;
       // Formulas are written in invariant culture with index wrapping on, so files read the same
       // on any locale. The finally block restores both settings even if writing throws.
@@ -866,7 +866,7 @@ namespace FarPoint.Win.Spread
     internal void SerializeValidations(SerializationInfo info)
     {
       int cellValidatorsCount = 0;
-      int count = this.DataValidationLength;
+      int count = this.Count;
       bool flag = false;
       if (count > 0)
       {

@@ -413,9 +413,9 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			// from the comment's start anchor.
 			if (context.IsPrinting)
 			{
-				Rectangle indicatorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, commentIndicatorPoint, commentIndicatorPoint, zoom);
+				Rectangle indicatorRectangle = ShapeResolver.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, commentIndicatorPoint, commentIndicatorPoint, zoom);
 				commentIndicatorLocation = indicatorRectangle.Location;
-				Rectangle anchorRectangle = ShapePrinter.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, startAnchor, startAnchor, zoom);
+				Rectangle anchorRectangle = ShapeResolver.GetRectangleFromAnchors(drawingContext.Canvas, activeSheet, startAnchor, startAnchor, zoom);
 				Point location = anchorRectangle.Location;
 				commentIndicatorLocation.Offset(-location.X, -location.Y);
 			}

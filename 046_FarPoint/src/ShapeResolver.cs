@@ -17,7 +17,7 @@ using Rectangle = GrapeCity.Drawing.Rectangle;
 /// the move, resize and rotate previews (PaintShapes), and their printing (RenderOneDrawingObject,
 /// CalculatePrintExtent); 044 ShapePrinter holds an older form of them.
 /// </remarks>
-internal sealed class ShapeResolver
+internal sealed partial class ShapeResolver
 {
     /// <summary>The margin kept around the paper of a page sheet (at 96 DPI).</summary>
     internal static readonly System.Windows.Forms.Padding ContentPadding = new System.Windows.Forms.Padding(25, 25, 50, 50);

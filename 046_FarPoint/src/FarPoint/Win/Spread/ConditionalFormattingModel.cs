@@ -437,7 +437,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    var m = model as global::SheetConditionalFormattingModel;
+                    var m = model as SheetConditionalFormattingModel;
                     m.Remove(conditionalFormatting);
                     conditionalFormatting.SetRanges(oldFiltered, true);
                     m.AddFormatting(false, conditionalFormatting, true);

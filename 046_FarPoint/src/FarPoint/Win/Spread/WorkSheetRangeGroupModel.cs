@@ -315,11 +315,11 @@ namespace FarPoint.Win.Spread
 
 			if (isRowGroup)
 			{
-				layoutManager.RowOutline.Group(startIndex, endIndex: startIndex + count - 1);
+				layoutManager.RowOutline.Group(startIndex, startIndex + count - 1);
 			}
 			else
 			{
-				layoutManager.ColumnOutline.Group(startIndex: startIndex, endIndex: startIndex + count - 1);
+				layoutManager.ColumnOutline.Group(startIndex, startIndex + count - 1);
 			}
 		}
 		#endregion AddGroup
@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (isRowGroup)
 			{
-				layoutManager.RowOutline.Ungroup(startIndex: startIndex, endIndex: startIndex + count - 1);
+				layoutManager.RowOutline.Ungroup(startIndex, startIndex + count - 1);
 			}
 			else
 			{

@@ -80,7 +80,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
         // A value above zero means the sheet holds tables, whose header, total and formula cells
         // need special handling.
-        bool flag5 = sv.TableViewManager.p_b > 0;
+        bool flag5 = sv.TableViewManager.Count > 0;
         bool flag6 = false;
         if (!useReportFooterColumn)
         {

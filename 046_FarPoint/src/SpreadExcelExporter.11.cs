@@ -798,7 +798,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 SheetView sheet = this.GetSheetView((short)sheetIndex);
                 // When table views exist and all content is exported, table references are
                 // converted to plain ranges.
-                if (this.ExportMode == ExportMode2.Standard && sheet.TableViewManager.p_b > 0)
+                if (this.ExportMode == ExportMode2.Standard && sheet.TableViewManager.Count > 0)
                 {
                     t = TableUtils.ConvertTableReferences(null, -1, -1, (Expression)t, true, null,
                         new ConvertTableToRangeEventArgs(-1, -1), true, true);

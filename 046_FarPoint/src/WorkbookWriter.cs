@@ -1114,7 +1114,7 @@ internal class WorkbookWriter
         this.FrozenPanes.AddCustomNameIndex(sheetView.SheetName, frozenRows);
 
       // Tables overlapping the frozen columns or rows are removed before those cells go.
-      if (convertColumns && frozenColumns > 0 && sheetView.TableViewManager.p_b > 0)
+      if (convertColumns && frozenColumns > 0 && sheetView.TableViewManager.Count > 0)
       {
          var table = sheetView.TableViewManager.Find(0, 0, sheetView.RowCount, frozenColumns);
          if (table != null)
@@ -1126,7 +1126,7 @@ internal class WorkbookWriter
          }
       }
 
-      if (convertRows && frozenRows > 0 && sheetView.TableViewManager.p_b > 0)
+      if (convertRows && frozenRows > 0 && sheetView.TableViewManager.Count > 0)
       {
          var table = sheetView.TableViewManager.Find(0, 0, frozenRows, sheetView.ColumnCount);
          if (table != null)

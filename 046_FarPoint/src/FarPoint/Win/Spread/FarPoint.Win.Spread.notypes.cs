@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread
             // The whole TableViewCollection element is left out when there is no TableModel or p_b
             // is not positive. An empty collection element is never written.
             if (((this.TableModel != null) 
-                        && (this.TableModel.p_b > 0)))
+                        && (this.TableModel.Count > 0)))
             {
                 writer.WriteStartElement("TableViewCollection");
                 GrapeCity.Spreadsheet.Tables tables = this.worksheet.Tables;
@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread
         private void WriteTablePresentation(System.Xml.XmlTextWriter writer)
         {
             if (((this.TableModel != null) 
-                        && (this.TableModel.p_b > 0)))
+                        && (this.TableModel.Count > 0)))
             {
                 writer.WriteStartElement("TableViewCollection");
                 GrapeCity.Spreadsheet.Tables tables = this.worksheet.Tables;

@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread
             if (isWorkSheet)
             {
                 TableViewManager = new TableManager(this);
-                TableViewManager.AutoCreateTableView();
+                TableViewManager.Initialize();
             }
             isLoading = false;
             // Views are attached again only after all models and containers exist.

@@ -331,7 +331,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (copyOptions == ClipboardCopyOptions.All)
                     {
-                        if (TableModel.TableCount > 0)
+                        if (TableModel.Count > 0)
                         {
                             // Receives row and column as given, -1 for a whole axis included. Only
                             // TableView entries are cloned.

@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread
             if (CellPainter.IsCellTypeLinked(ref format))
             {
                 FarPoint.Win.Spread.CellType.ICellType cellType = CellPainter.GetCellType(ref format);
-                if (TableModel.p_b > 0)
+                if (TableModel.Count > 0)
                 {
                     TableView table = GetTable(row, column);
                     if (table != null)
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
             if (info.IsCellTypeSet())
             { 
                 FarPoint.Win.Spread.CellType.ICellType cellType = info.CellType;
-                if (TableModel.p_b > 0)
+                if (TableModel.Count > 0)
                 {
                     TableView table = GetTable(row, column);
                     if (table != null)

@@ -249,10 +249,10 @@ namespace FarPoint.Win.Spread {
                 this.ApplyFilteredRowStyles((DefaultRowFilter) this.RowFilter, newStyle, outStyle);
                 if (this.TableModel != null)
                 {
-                    int count = this.TableModel.TableCount;
+                    int count = this.TableModel.Count;
                     if (count > 0)
                     {
-                        global::GrapeCity.Spreadsheet.Tables tableCollection = this.TableModel.TableCollection;
+                        global::GrapeCity.Spreadsheet.Tables tableCollection = this.TableModel.Tables;
                         for (int i = 0; i < count; i++)
                         {
                             TableHandle table = (object)tableCollection[i] as TableHandle;

@@ -25,7 +25,7 @@ namespace FarPoint.Win.Spread
                 throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveColumn.HaveTableNotSupportMoveIndex"));
             }
 
-            if (!moveContent && this.TableModel.TableCount > 0)
+            if (!moveContent && this.TableModel.Count > 0)
             {
                 throw new System.NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveColumn.HaveTableNotSupportMoveIndex"));
             }
@@ -648,7 +648,7 @@ namespace FarPoint.Win.Spread
             }
             if ((scope & Scope2.Shared) != Scope2.None)
             {
-                if (this.TableModel.TableCount > 0)
+                if (this.TableModel.Count > 0)
                 {
                     if (this.TableViewManager.IntersectsMovedRange(-1, fromIndex, -1, toIndex, -1, count))
                     {
@@ -685,7 +685,7 @@ namespace FarPoint.Win.Spread
 
             if ((scope & Scope2.Shared) != Scope2.None)
             {
-                var hasTables = this.TableModel.TableCount > 0;
+                var hasTables = this.TableModel.Count > 0;
                 if (hasTables)
                 {
                     // For rows, any table on the sheet blocks a move that leaves content in place,
@@ -855,12 +855,12 @@ namespace FarPoint.Win.Spread
             }
             // Single-row moves check tables directly here rather than through
             // GetRowMoveRestrictions; array formulas are not checked on this path.
-            if (this.TableModel.TableCount > 0 && this.TableModel.IntersectsMovedRange(fromIndex, -1, toIndex, -1, 1, -1))
+            if (this.TableModel.Count > 0 && this.TableModel.IntersectsMovedRange(fromIndex, -1, toIndex, -1, 1, -1))
             {
                 throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveRow.HaveTableNotSupportMoveIndex"));
             }
 
-            if (!moveContent && this.TableModel.TableCount > 0)
+            if (!moveContent && this.TableModel.Count > 0)
             {
                 throw new System.NotSupportedException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveRow.HaveTableNotSupportMoveIndex"));
             }

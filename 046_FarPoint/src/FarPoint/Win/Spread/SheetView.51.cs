@@ -1024,7 +1024,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
 
             if (this.TableModel.Count > 0)
             {
-                List<ITableRange> tableViews = this.TableModel.GetTableViews(row, column, rowCount, columnCount);
+                List<ITableRange> tableViews = this.TableModel.GetTablesInRange(row, column, rowCount, columnCount);
                 if (tableViews != null && tableViews.Count > 0)
                 {
                     foreach (ITableRange tableView in tableViews)

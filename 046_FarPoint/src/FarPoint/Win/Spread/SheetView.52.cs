@@ -23,9 +23,9 @@ namespace FarPoint.Win.Spread
 	{
 		internal FarPoint.Win.Spread.Model.ITableRange GetTableRange(string tableName)
 		{
-			if (TableModel.TableCount <= 0)
+			if (TableModel.Count <= 0)
 				return null;
-			return TableModel.FindTable(tableName);
+			return TableModel.FindTableByName(tableName);
 		}
 		
 		internal TableStyleCollection TableStyleCollection { get => tableStyles; set => tableStyles = value; }
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
 
 		public TableView GetTable(int row, int column)
 		{
-			if (TableModel != null && TableModel.TableCount > 0)
+			if (TableModel != null && TableModel.Count > 0)
 				return TableViewManager.GetTableAt(row, column) as TableView;
 			return null;
 		}
@@ -194,7 +194,7 @@ namespace FarPoint.Win.Spread
         {
             // Returns null when no table intersects the range. Each sheet of the owner gets an
             // entry so that dependents on other sheets can be recorded as well.
-            if (TableModel.TableCount > 0)
+            if (TableModel.Count > 0)
             {
                 List<ITableRange> tables = TableViewManager.GetTablesInRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
                 if (tables != null && tables.Count > 0)

@@ -345,7 +345,7 @@ namespace FarPoint.Win.Spread
                 var tables = this.worksheet.Tables;
                 for (int i = 0, c = tables.Count; i < c; i++)
                 {
-                    var tableViewInternal = (tables[i] as TableHandle).p_a;
+                    var tableViewInternal = (tables[i] as TableHandle).TableView;
                     tableViewInternal.TableRowFilterInternal = new HideRowFilter();
                     // The flag is held true for the whole setup and cleared at the end, bracketing
                     // changes made while the table is being wired.
@@ -370,7 +370,7 @@ namespace FarPoint.Win.Spread
                     // Each call adds another handler, so calling this twice for the same tables
                     // subscribes twice.
                     tableViewInternal.PropertyChanged += new TablePropertyChangedEventHandler(OnTablePropertyChanged);
-                    TableViewManager.m_l(tableViewInternal);
+                    TableViewManager.SubscribeTableEvents(tableViewInternal);
                     tableViewInternal._d = false;
                 }
             }

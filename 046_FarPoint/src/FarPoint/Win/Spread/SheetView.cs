@@ -634,7 +634,7 @@ namespace FarPoint.Win.Spread
                 {
                     // A table is rebuilt only when the clear removed it. It is reset before being
                     // added back, and for Formulas its last row is restored in between.
-                    if (TableViewManager.GetTable(table.Name) == null)
+                    if (TableViewManager.FindTableByName(table.Name) == null)
                     {
                         (table as TableView)?.ResetTable();
                         if (copyOptions == ClipboardCopyOptions.Formulas)
@@ -825,7 +825,7 @@ namespace FarPoint.Win.Spread
                     foreach (ITableRange table in tables)
                     {
                         // Only tables that the clear removed are reset and added back.
-                        if (TableViewManager.GetTable(table.Name) == null)
+                        if (TableViewManager.FindTableByName(table.Name) == null)
                         {
                             (table as TableView)?.ResetTable();
                             TableViewManager.AddTable(table, false, true);

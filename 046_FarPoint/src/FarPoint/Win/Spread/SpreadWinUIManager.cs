@@ -1565,7 +1565,7 @@ namespace FarPoint.Win.Spread
 									TableHandle table = context as TableHandle;
 									if (table != null)
 									{
-										sheetView.TableViewManager.m_ai(row, column, row2, column2, table);
+										sheetView.TableViewManager.RefreshTableAfterMove(row, column, row2, column2, table);
 									}
 								}
 							}
@@ -1584,7 +1584,7 @@ namespace FarPoint.Win.Spread
 								TableHandle table2 = context as TableHandle;
 								if (table2 != null)
 								{
-									sheetView.TableViewManager.m_ai(row, column, row2, column2, table2);
+									sheetView.TableViewManager.RefreshTableAfterMove(row, column, row2, column2, table2);
 									sheetView.InvalidateSpreadViews(row, column, rowCount, columnCount);
 								}
 							}

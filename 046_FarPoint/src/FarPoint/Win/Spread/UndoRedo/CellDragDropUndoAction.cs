@@ -455,7 +455,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     //save a deep copy of accessories for table, which will be moved
                     if (hasTableView)
                     {
-                        targets = sheetView.TableViewManager.FindOverlapping(row, column, rowCount, columnCount);
+                        targets = sheetView.TableViewManager.Find(row, column, rowCount, columnCount);
                         if (targets != null && targets.Count > 0)
                         {
                             //save a deep copy of accessories for table, which will be moved

@@ -943,6 +943,12 @@ namespace FarPoint.Win.Spread.UndoRedo
 		}
 
 		/// <summary>
+		/// Set by the view on an action that is one step of a larger gesture (the ungroup before
+		/// a column is moved back from the group bar, the column or row move that follows it).
+		/// </summary>
+		internal bool IsIntermediateStep { get; set; }
+
+		/// <summary>
 		/// The undoable sort of a sort description (a GrapeCity.Spreadsheet.Sort) on the active
 		/// sheet of the control: over the sort's range, or over the active selection when the sort
 		/// has none; null when there is nothing to sort.

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Windows.Forms;
 
 namespace FarPoint.Win.Spread
@@ -53,6 +54,75 @@ namespace FarPoint.Win.Spread
         internal int ChartsheetOffsetY
         {
             get { return (int)(ShapeResolver.ContentPadding.Top * BaseZoomFactor); }
+        }
+
+        private TableInteraction tableInteraction;
+
+        /// <summary>The pointer feedback over the tables of the sheets (the column select edge of a table header).</summary>
+        internal TableInteraction TableInteraction
+        {
+            get { return tableInteraction ?? (tableInteraction = new TableInteraction(this)); }
+        }
+
+        /// <summary>
+        /// Whether a rich value shows its card: the card is opened by the ShowCard action, so the
+        /// views offer it (the shortcut tip over a rich value) only while the action map holds it.
+        /// </summary>
+        internal bool ShowRichValueCards
+        {
+            get
+            {
+                ActionMap actionMap = GetActionMap();
+                return actionMap != null && actionMap.Get(SpreadActions.ShowCard) != null;
+            }
+        }
+
+        /// <summary>
+        /// The column footer band of a print page (below the cells), for the page's header/footer
+        /// variant (first page, even page, default); offset by the page's centring offsets when asked.
+        /// </summary>
+        internal RectangleF GetColumnFooterPrintBounds(SheetView sheet, int pageIndex, bool applyOffset)
+        {
+            return SelectPageArea(sheet, pageIndex, applyOffset, sheet.PrintInfo.ColumnHeaderBounds, sheet.PrintInfo.ColumnFooterBounds, sheet.PrintInfo.RowHeaderBounds);
+        }
+
+        /// <summary>The corner of the column footer band under the row headers of a print page.</summary>
+        internal RectangleF GetColumnFooterCornerPrintBounds(SheetView sheet, int pageIndex, bool applyOffset)
+        {
+            return SelectPageArea(sheet, pageIndex, applyOffset, sheet.PrintInfo.RowFooterBounds, sheet.PrintInfo.TitleBounds, sheet.PrintInfo.SubtitleBounds);
+        }
+
+        /// <summary>The sheet corner of a print page, where the row headers and the column headers meet.</summary>
+        internal RectangleF GetSheetCornerPrintBounds(SheetView sheet, int pageIndex, bool applyOffset)
+        {
+            return SelectPageArea(sheet, pageIndex, applyOffset, sheet.PrintInfo.SheetBounds, sheet.PrintInfo.HeaderBodyBounds, sheet.PrintInfo.FooterBodyBounds);
+        }
+
+        // The print layout keeps each area three times (default page, different first page, even
+        // page; see CalculatePrintLayout): the one of the page is taken as GetHeaderBounds does.
+        private RectangleF SelectPageArea(SheetView sheet, int pageIndex, bool applyOffset, RectangleF page, RectangleF firstPage, RectangleF evenPage)
+        {
+            GrapeCity.Spreadsheet.Worksheet wkSheet = sheet.Worksheet;
+            RectangleF area;
+            float offsetY;
+            if (!IsExcelLayout && wkSheet.PageSetup.DifferentFirstPageHeaderFooter && pageIndex == 0)
+            {
+                area = firstPage;
+                offsetY = sheet.PrintInfo.ContentWidth;
+            }
+            else if (!IsExcelLayout && wkSheet.PageSetup.OddAndEvenPagesHeaderFooter && pageIndex % 2 == 1)
+            {
+                area = evenPage;
+                offsetY = sheet.PrintInfo.ContentHeight;
+            }
+            else
+            {
+                area = page;
+                offsetY = sheet.PrintInfo.FooterOffset;
+            }
+            if (applyOffset)
+                area.Offset(sheet.PrintInfo.HeaderOffset, offsetY);
+            return area;
         }
     }
 }

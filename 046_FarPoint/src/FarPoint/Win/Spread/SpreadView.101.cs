@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
                     // A bound table can only grow sideways, so a horizontal-only resize cursor is
                     // shown. An unbound table resizes diagonally, and the diagonal is mirrored for
                     // right-to-left layout.
-                    if (table.DataSourceInfo.IsBinding())
+                    if (table.BoundTable.IsBinding())
                     {
                         this.spreadControl.Cursor = Cursors.SizeWE;
                     }

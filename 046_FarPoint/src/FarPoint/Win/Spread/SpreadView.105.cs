@@ -970,13 +970,13 @@ namespace FarPoint.Win.Spread
                                         FarPoint.Win.Spread.UndoRedo.GroupColumnUndoAction intermediateAction = new FarPoint.Win.Spread.UndoRedo.GroupColumnUndoAction(sheetView_My, clickedViewColumn, false, this.InputMapHelper, groupSortColumn);
                                         // This is marked as an intermediate step, so the column
                                         // move that follows can follow it in undo.
-                                        intermediateAction.p_c = true;
+                                        intermediateAction.IsIntermediateStep = true;
                                         UndoManager.PerformUndoAction(intermediateAction);
                                     }
                                     else
                                     {
                                         FarPoint.Win.Spread.UndoRedo.GroupColumnUndoAction intermediateAction = new FarPoint.Win.Spread.UndoRedo.GroupColumnUndoAction(sheetView_My, clickedViewColumn, false, this.InputMapHelper, groupSortColumn);
-                                        intermediateAction.p_c = true;
+                                        intermediateAction.IsIntermediateStep = true;
                                         intermediateAction.PerformUndoAction(this);
                                         // Without undo, volatile cells are recalculated directly
                                         // after the ungroup.
@@ -1088,7 +1088,7 @@ namespace FarPoint.Win.Spread
                                             if (!l3)
                                             {
                                                 FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction columnMoveUndoAction = new FarPoint.Win.Spread.UndoRedo.ColumnMoveUndoAction(sheetView_My, clickedViewColumn, columnViewportInfo.Index, columnPaneWidth, g7);
-                                                columnMoveUndoAction.p_c = true;
+                                                columnMoveUndoAction.IsIntermediateStep = true;
                                                 moveSucceeded = UndoManager.PerformUndoAction(columnMoveUndoAction);
                                             }
                                         }
@@ -1380,7 +1380,7 @@ namespace FarPoint.Win.Spread
                             else if (this.AllowUndoInternal)
                             {
                                 FarPoint.Win.Spread.UndoRedo.RowMoveUndoAction rowMoveUndoAction = new FarPoint.Win.Spread.UndoRedo.RowMoveUndoAction(sheetView_My, anchorRow, rowViewportInfo.Origin, columnViewportCount, g7);
-                                rowMoveUndoAction.p_c = true;
+                                rowMoveUndoAction.IsIntermediateStep = true;
                                 moveSucceeded = UndoManager.PerformUndoAction(rowMoveUndoAction);
 
                             }

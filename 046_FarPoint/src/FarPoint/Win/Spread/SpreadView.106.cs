@@ -603,7 +603,7 @@ namespace FarPoint.Win.Spread
                             var type = shape.Type;
                             if (type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart)
                                 return ContextMenuType.Chart;
-                            if (type == GrapeCity.Spreadsheet.Drawing.ShapeType.Group)
+                            if (type == GrapeCity.Spreadsheet.Drawing.ShapeType.GroupShape)
                             {
                                 GrapeCity.Spreadsheet.Drawing.IGroupShape group = (GrapeCity.Spreadsheet.Drawing.IGroupShape) shape;
                                 for (int i = 0; i < group.GroupItems.Count; i++)

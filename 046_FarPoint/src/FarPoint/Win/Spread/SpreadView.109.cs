@@ -590,7 +590,7 @@ namespace FarPoint.Win.Spread {
 		/// </summary>
 		internal static System.Drawing.Image TryGetImageFromValue(ref ImageCellType cellType, ref object value, out bool ownsImage) {
 			bool isInvalid;
-			System.Drawing.Image image = UniversalCellType.GetImage(value, out isInvalid, out ownsImage);
+			System.Drawing.Image image = UniversalCellType.ResolveImage(value, out isInvalid, out ownsImage);
 			if (isInvalid) {
 				if (ownsImage)
 					image.Dispose();

@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread
                 // or when it lies in the table's add range even if outside that range.
                 if (activeRow >= startRow && activeRow <= endRow
                     && activeColumn >= startCol && activeColumn <= endCol
-                    || table != null && table.AddRange != null && table.AddRange.Range.Contains(activeRow, activeColumn))
+                    || table != null && table.BoundTable != null && table.BoundTable.Range.Contains(activeRow, activeColumn))
                 {
                     // An overlay with fields on the active cell is only closed. Any other state is
                     // closed and then rebuilt for the active cell.

@@ -64,7 +64,7 @@ namespace FarPoint.Win.Spread
             }
             if (sheet.PrintInfo.IsColumnFooterPage())
             {
-                lineLen += RoundToInt(spreadControl.GetTitlePrintRectangle(sheet, sheet.PrintInfo.currentPageIndex, false).Height);
+                lineLen += RoundToInt(spreadControl.GetColumnFooterPrintBounds(sheet, sheet.PrintInfo.currentPageIndex, false).Height);
             }
             if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal))
             {

@@ -552,7 +552,7 @@ namespace FarPoint.Win.Spread
 			int cornerColumn;
 			object value;
 			// The corner rectangle is rounded to whole pixels; its origin is truncated.
-			System.Drawing.RectangleF values = this.spreadControl.m_dg(sheet, sheet.PrintInfo.currentPageIndex, this.IsLeftToRight());
+			System.Drawing.RectangleF values = this.spreadControl.GetSheetCornerPrintBounds(sheet, sheet.PrintInfo.currentPageIndex, this.IsLeftToRight());
 			int cornerLeft = (int)values.X;
 			int cornerTop = (int)values.Y;
 			int cornerWidth = (int)System.Math.Round((double)values.Width);

@@ -68,7 +68,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     Color ktm = Color.FromArgb(((int)(0)), ((int)(255)), ((int)(255)), ((int)(255)));
     SolidBrush wmc = new SolidBrush(ktm);
     Rectangle adt;
-    RectangleF rectangle = spreadControl.GetViewportBounds2(sheet, sheet.PrintInfo.currentPageIndex, true);
+    RectangleF rectangle = spreadControl.GetColumnFooterPrintBounds(sheet, sheet.PrintInfo.currentPageIndex, true);
     // In right-to-left layout the horizontal centering offset is subtracted instead of added, so
     // the footer area mirrors the left-to-right position.
     if (IsLeftToRight())
@@ -445,7 +445,7 @@ public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     int ctlWidth;
     int ctlHeight;
     object value;
-    RectangleF vp = spreadControl.GetCornerViewportBounds(sheet, sheet.PrintInfo.currentPageIndex, true);
+    RectangleF vp = spreadControl.GetColumnFooterCornerPrintBounds(sheet, sheet.PrintInfo.currentPageIndex, true);
     startX = (int)vp.X;
     startY = (int)vp.Y;
     width = (int)vp.Width;

@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread
 						bool showBorder = viewInfo.PrintInfo.ShowBorder;
 						int height;
 						pageBounds = Rectangle.Truncate(GetPrintRegion(renderState, showBorder, out height));
-						bool padeCustomized = this.spreadControl.IsPadeCustomized;
+						bool padeCustomized = this.spreadControl.IsExcelLayout;
 						switch (subType)
 						{
 							case WorksheetSubType.None:
@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread
 								break;
 							case WorksheetSubType.RowHeader:
 								// Printing Row Header
-								RectangleF rowPrintOutRectF = this.spreadControl.GetRowHeaderPrintBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
+								RectangleF rowPrintOutRectF = this.spreadControl.GetHeaderBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
 								int rowPrintoutY = (int)rowPrintOutRectF.Y;
 								int rowPrintOutHeight = RoundToInt(rowPrintOutRectF.Height);
 								if (viewInfo.PrintInfo.ShowBorder)
@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread
 								break;
 							case WorksheetSubType.ColumnHeader:
 								// Printing Column Header
-								RectangleF colPrintOutRectF = this.spreadControl.GetColumnHeaderPrintBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
+								RectangleF colPrintOutRectF = this.spreadControl.GetFooterBounds(printSheet, printSheet.PrintInfo.currentPageIndex, true);
 								int colPrintoutY = (int)colPrintOutRectF.Y;
 								int colPrintOutHeight = RoundToInt(colPrintOutRectF.Height);
 								if (viewInfo.PrintInfo.ShowBorder)

@@ -873,7 +873,7 @@ namespace FarPoint.Win.Spread
                 if (shape != null)
                 {
                     if (shape.Type != GrapeCity.Spreadsheet.
-                                                       Drawing.ShapeType.Comment)
+                                                       Drawing.ShapeType.CellNote)
                     {
                         ba = GetShapeFormula(obj as GrapeCity.Spreadsheet.
                                      Drawing.IShape);

@@ -201,7 +201,7 @@ namespace FarPoint.Win.Spread
                 int offsetY = y - startY;
                 // The axis is chosen by the larger total move since the start, so only rows or
                 // only columns change at a time. Bound row drag filling always resizes columns.
-                if (!resizingTable.TableRowDragFilling.IsBinding() && Math.Abs(offsetY) > Math.Abs(offsetX))
+                if (!resizingTable.BoundTable.IsBinding() && Math.Abs(offsetY) > Math.Abs(offsetX))
                 {
                     // The edge on the other axis snaps back to its start position.
                     this.m_nTResizeX = m_nTResizeStartX;

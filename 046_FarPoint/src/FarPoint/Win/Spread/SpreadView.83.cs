@@ -286,7 +286,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            menu.tableView.m_at(menu.AutoSizeItems as GrapeCity.Spreadsheet.Sort, null, true);
+                            menu.tableView.ApplySort(menu.AutoSizeItems as GrapeCity.Spreadsheet.Sort, null, true);
                         }
                     }
                     else if (AllowUndoInternal)
@@ -304,7 +304,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        menu.tableView.m_ax(menu.ItemHeightScale, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter));
+                        menu.tableView.ApplyCustomFilter(menu.ItemHeightScale, FilterHelpers.ToSpreadFilterItem(sheet.Worksheet, menu.AutoSizeItems as GrapeCity.Spreadsheet.Filter));
                     }
                 }
                 else if (menu.enhancedMenuMode && menu.isSorting)

@@ -1,4 +1,6 @@
+using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 /// <summary>
@@ -8,7 +10,10 @@ using System.Windows.Forms;
 /// </summary>
 internal class AnchoredFloatingForm : Form
 {
-    private readonly Control anchorControl;
+    private const int DWMWA_WINDOW_CORNER_PREFERENCE = 33;
+    private const int DWMWCP_ROUNDSMALL = 3;
+
+    private Control anchorControl;
     private Point anchorLocation;
     private bool dragging;
     private Point dragStart;
@@ -23,10 +28,21 @@ internal class AnchoredFloatingForm : Form
         this.OnInitialize();
     }
 
-    /// <summary>The control the window belongs to.</summary>
+    /// <summary>The control the window belongs to (a shared list window is handed to the control it opens for).</summary>
     public Control AnchorControl
     {
         get { return this.anchorControl; }
+        internal set { this.anchorControl = value; }
+    }
+
+    /// <summary>
+    /// The corner the desktop window manager gives the window when its handle is made (a
+    /// DWMWA_WINDOW_CORNER_PREFERENCE value: small round corners by default); 0 leaves the system's
+    /// choice alone.
+    /// </summary>
+    private protected virtual int CornerPreference
+    {
+        get { return DWMWCP_ROUNDSMALL; }
     }
 
     /// <summary>The place of the window in the client coordinates of the anchor control.</summary>
@@ -53,6 +69,24 @@ internal class AnchoredFloatingForm : Form
     private protected virtual void OnInitialize()
     {
     }
+
+    /// <summary>Puts a control into the window (derived windows call it from OnInitialize).</summary>
+    private protected void AttachControl(Control control)
+    {
+        this.Controls.Add(control);
+    }
+
+    protected override void OnHandleCreated(EventArgs e)
+    {
+        base.OnHandleCreated(e);
+        int preference = this.CornerPreference;
+        // Windows before 11 do not know the attribute and refuse it; the window then keeps square corners.
+        if (preference != 0)
+            DwmSetWindowAttribute(this.Handle, DWMWA_WINDOW_CORNER_PREFERENCE, ref preference, 4);
+    }
+
+    [DllImport("dwmapi.dll")]
+    private static extern int DwmSetWindowAttribute(IntPtr hWnd, int attribute, ref int value, int size);
 
     /// <summary>Moves the window to this screen location.</summary>
     public void SetLocation(Point screenLocation)

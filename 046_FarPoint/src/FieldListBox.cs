@@ -136,7 +136,7 @@ internal sealed class FieldListBox : ListBox
 			{
 				// A field whose value cannot be read keeps height 0 in the array. OnMeasureItem
 				// then reports 0 for that item.
-				if (richValue.TryGetFieldValue(index, out cellValue))
+				if (richValue.TryGetFieldValue(index, ref cellValue))
 				{
 					object value = cellValue.Box();
 					if (value != null)
@@ -533,7 +533,7 @@ internal sealed class FieldListBox : ListBox
 			int valueHeight = bounds.Height - nameArea;
 			bounds.Height = valueHeight;
 			CellValue cellValue = default(CellValue);
-			if (this.richValue.TryGetFieldValue(e.Index, out cellValue))
+			if (this.richValue.TryGetFieldValue(e.Index, ref cellValue))
 			{
 				item = cellValue.Box();
 				if (item != null)

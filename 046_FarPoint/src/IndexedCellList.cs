@@ -77,7 +77,7 @@ internal class IndexedCellList<T>
 
 	public T GetByPosition(int position)
 	{
-		int index = IndexSearch._f(position, 0, this.Count - 1, positions);
+		int index = SortedIndexSearch.BinarySearchExact(position, 0, this.Count - 1, positions);
 		return this[index];
 	}
 
@@ -104,7 +104,7 @@ internal class IndexedCellList<T>
 	{
 		// The index returned is the last position not above the new one, or negative when there is
 		// none, so the item goes after equal positions or at the front.
-		int index = IndexSearch._a(position, 0, positions.Count - 1, positions, true);
+		int index = SortedIndexSearch.BinarySearchBeforeKey(position, 0, positions.Count - 1, positions, true);
 		positions.Insert(index < 0 ? 0 : index + 1, position);
 		items.Insert(index < 0 ? 0 : index + 1, item);
 	}
@@ -121,7 +121,7 @@ internal class IndexedCellList<T>
 
 	public void RemoveByPosition(int position)
 	{
-		int index = IndexSearch._f(position, 0, this.Positions.Count - 1, positions);
+		int index = SortedIndexSearch.BinarySearchExact(position, 0, this.Positions.Count - 1, positions);
 		this.RemoveAtIndex(index);
 	}
 }

@@ -118,7 +118,7 @@ internal class AreaListBox : ListBox
         this._RalraNo = spread;
         if (this.menu != null)
         {
-            this.menu.Renderer = this._RalraNo.ActiveSkin.Renderer;
+            this.menu.Renderer = this._RalraNo.ActiveSkin.ContextMenuRenderer;
         }
     }
 
@@ -128,7 +128,7 @@ internal class AreaListBox : ListBox
         ResourceManager resourceManager = new ComponentResourceManager(typeof(AreaListBox));
         if (this._RalraNo != null)
         {
-            this.menu.Renderer = this._RalraNo.ActiveSkin.Renderer;
+            this.menu.Renderer = this._RalraNo.ActiveSkin.ContextMenuRenderer;
         }
 
         this.menu.Items.Add(new ToolStripMenuItem(resourceManager.GetString("MoveUp")) { Name = "MoveUp" });

@@ -105,7 +105,7 @@ internal class TextToColumnThirdStep : UserControl
         // Row 2 fills the rest of the viewport below the caption row, so the multi-line column
         // text shows as one tall cell.
         workBook.Rows[2].RowHeight = (int)(previewSpread.ClientSize.Height - workBook.Rows[1].Height - 1);
-        workBook.Rows[2].VerticalAlignment = VerticalAlignment.Top;
+        workBook.Rows[2].VerticalAlignment = GrapeCity.Spreadsheet.VerticalAlignment.Top;
         workBook.Rows[2].WrapText = true;
         workBook.Rows[2].Locked = true;
 
@@ -270,7 +270,7 @@ internal class TextToColumnThirdStep : UserControl
     {
         previewSpread.AutoFitColumnOptions = PreferredSizeColumnOptions.ExcludeHeaders;
         Worksheet workbook = previewSpread.ActiveSheet.Worksheet;
-        int width = 0;
+        double width = 0;
         int rowCount = _csvContent.Length;
         for (int j = 0; j < this._columnCount; j++)
         {

@@ -1,5 +1,6 @@
 #nullable disable
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -691,7 +692,7 @@ internal partial class ThreadedCommentView : UserControl
 		if (this.comment != null)
 		{
 			this.CommentDate = this.comment.Date;
-			this.CommentText = this.comment.Text(null, -1, null);
+			this.CommentText = this.comment.Text();
 		}
 		this.confirmSavePanel.Visible = false;
 		this.confirmSaveLabel.Text = this.resources.GetString("ConfirmPost_Text");
@@ -888,7 +889,7 @@ internal partial class ThreadedCommentView : UserControl
 			// Cancel reloads the stored text and rewrites bare "\n" line ends to
 			// Environment.NewLine, so the text box shows the same line breaks it did before
 			// editing.
-			this.commentTextBox.Text = this.NormalizeNewLines(this.comment.Text(null, -1, null));
+			this.commentTextBox.Text = this.NormalizeNewLines(this.comment.Text());
 			bool c2 = this.isEditing = false;
 			this.SetEditMode(c2);
 			this.commentTextBox.DeselectAll();
@@ -1342,9 +1343,48 @@ internal partial class ThreadedCommentView : UserControl
 		this.PerformAction(command);
 	}
 
+	/// <summary>
+	/// The letters shown in the author's round icon: null for no name, the first letters of the first
+	/// two words of a name of several words ("alpha  beta gamma" gives "AB"), else the first two
+	/// letters of the one word, upper-cased.
+	/// </summary>
+	private static string GetInitials(string name)
+	{
+		if (string.IsNullOrEmpty(name))
+		{
+			return null;
+		}
+
+		string initials = string.Empty;
+		name = name.Trim();
+		if (name.Length > 0)
+		{
+			if (name.Any(char.IsWhiteSpace))
+			{
+				initials = name.Substring(0, 1);
+				name = name.Substring(name.IndexOf(' ') + 1);
+				// Repeated spaces between the first and the second word are skipped.
+				while (name.StartsWith(" "))
+				{
+					name = name.Substring(1);
+				}
+				if (name.Length > 0)
+				{
+					initials += name.Substring(0, 1);
+				}
+			}
+			else
+			{
+				initials = name.Substring(0, Math.Min(2, name.Length));
+			}
+			initials = initials.ToUpper();
+		}
+		return initials;
+	}
+
 	private void OnIconPaint(object sender, PaintEventArgs e)
 	{
-		string text = this.GetInitials(this.nameLabel.Text);
+		string text = GetInitials(this.nameLabel.Text);
 		int width = e.ClipRectangle.Width;
 		Graphics graphics = e.Graphics;
 		// The box is cleared to the view's back color first so the anti-aliased circle edge blends

@@ -193,7 +193,7 @@ namespace FarPoint.Win.Spread
             tmp.Parent = null;
             // If the style has no parent, parentname is null and Equals throws a
             // NullReferenceException.
-            return (!tmp.IsEmpty || !parentname.Equals(FarPoint.Win.Spread.DefaultStyleCollection.DefaultStyle.Name));
+            return (!tmp.IsEmpty || !parentname.Equals(FarPoint.Win.Spread.DefaultStyleCollection.HeaderDefault.Name));
         }
 
         /// <summary>
@@ -395,14 +395,14 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// With a sheet report attached, Visible is written only when it differs from the report's
+        /// With a sheet skin applied, Visible is written only when it differs from the skin's
         /// ShowColumnHeader. Without one, it is written only when it is false.
         /// </summary>
         private bool ShouldSerializeVisible()
         {
-            if ( owner.parentSheet != null )
+            if ( owner.activeSkin != null )
             {
-                return (Visible != owner.parentSheet.ShowColumnHeader);
+                return (Visible != owner.activeSkin.ShowColumnHeader);
             }
             else
             {

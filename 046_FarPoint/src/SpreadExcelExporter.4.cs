@@ -675,7 +675,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         // A sheet index of -1 skips the SharedFormulas call.
         if (sheetIndex != -1 && SharedFormulas != null)
-            SharedFormulas.m_e();
+            SharedFormulas.Reset();
         SheetView sheet = GetSheetView(sheetIndex);
         // ExcelData is created once per sheet and reused; its active pane is reset to 3 on every call.
         if (sheet.ExcelData == null)

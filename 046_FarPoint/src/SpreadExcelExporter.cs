@@ -440,7 +440,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         dataModels.Clear();
         ExternSheetRanges.Clear();
         SupbookPlaceholders.Clear();
-        SharedFormulas.m_e();
+        SharedFormulas.Reset();
         // A new warning list replaces the old one, so any reference obtained earlier through
         // Warnings no longer receives new entries. The new list also does not get the current
         // MultiThreading value, because that is passed on only when the property changes.
@@ -610,7 +610,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
         if (SharedFormulas != null)
         {
-            SharedFormulas.m_e();
+            SharedFormulas.Reset();
         }
 
         if (SupbookNames != null)

@@ -23,6 +23,14 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsAvailable() => !cells.IsEmpty();
 
+        /// <summary>The sparklines in the block (row, column)-(row2, column2), with their cells.</summary>
+        public IEnumerable<KeyValuePair<Reference, Sparkline>> EnumerateNonEmptyItems(int row, int column, int row2, int column2)
+        {
+            foreach (var item in cells.Items())
+                if (item.Key.Row >= row && item.Key.Row <= row2 && item.Key.Column >= column && item.Key.Column <= column2)
+                    yield return item;
+        }
+
         public bool IsAvailable(int row, int column) => cells[row, column] != null;
 
         public void AddSparklineGroup(SparklineGroup group)

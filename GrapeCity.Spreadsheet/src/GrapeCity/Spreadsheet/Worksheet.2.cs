@@ -210,6 +210,9 @@ namespace GrapeCity.Spreadsheet
             public IRange this[int first, int last] => rows
                 ? new WorksheetRange(sheet, first, 0, last - first + 1, sheet.ColumnCount)
                 : new WorksheetRange(sheet, 0, first, sheet.RowCount, last - first + 1);
+
+            /// <summary>Fits every row (or column) of the sheet to its contents (see <see cref="IRange.AutoFit"/>).</summary>
+            public void AutoFit(bool columns, bool fitRows) => new WorksheetRange(sheet, 0, 0, sheet.RowCount, sheet.ColumnCount).AutoFit(columns, fitRows);
         }
 
         /// <summary>Clips a block to the sheet (a whole row or column given as -1 becomes all of it).</summary>

@@ -102,6 +102,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new Rectangle(x, y, x + c.Width * sx, y + c.Height * sy);
         }
 
+        /// <summary>What the point (x, y) hits of the object laid out in <paramref name="bounds"/>: the object (within its rectangle), or nothing.</summary>
+        public virtual HitTestInfo HitTest(IDrawingContext context, double x, double y, Rectangle bounds, double scale)
+        {
+            if (!Visible) return HitTestInfo.Transparent;
+            return bounds.Contains(x, y) ? new HitTestInfo((int)GrapeCity.Native.HitTestNative.Inside, this) : HitTestInfo.Transparent;
+        }
+
         /// <summary>The scrolling form control (list box, scroll bar, spinner) the object is, or null.</summary>
         public FormControls.ScrollableControl GetScrollableControl() => (this as FormControls.ControlShape)?.Control as FormControls.ScrollableControl;
 

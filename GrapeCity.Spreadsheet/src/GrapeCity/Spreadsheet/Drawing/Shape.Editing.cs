@@ -187,7 +187,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// What the point (x, y) hits of the shape laid out in <paramref name="bounds"/> at <paramref name="scale"/>: the
         /// shape (its turned rectangle; for a connector or line, near its line), or nothing (transparent).
         /// </summary>
-        public HitTestInfo HitTest(IDrawingContext context, double x, double y, Rectangle bounds, double scale)
+        public override HitTestInfo HitTest(IDrawingContext context, double x, double y, Rectangle bounds, double scale)
         {
             if (!Visible) return HitTestInfo.Transparent;
             var center = new Point(bounds.X + bounds.Width / 2, bounds.Y + bounds.Height / 2);

@@ -30,5 +30,8 @@ namespace GrapeCity.Spreadsheet.Slicers
 
         /// <summary>The items the slicers show as selected (all when empty).</summary>
         public HashSet<string> SelectedItems { get; } = new HashSet<string>();
+
+        /// <summary>Takes the filter of the slicers off: every item shows as selected again.</summary>
+        public void ClearAllFilters() => SelectedItems.Clear();
     }
 }

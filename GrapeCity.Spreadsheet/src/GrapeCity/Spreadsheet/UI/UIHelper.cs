@@ -323,6 +323,17 @@ namespace GrapeCity.Spreadsheet.UI
 
         #region names and addresses
 
+        /// <summary>True when a node may be taken out of a free-form shape: its path keeps two nodes at least (three when closed).</summary>
+        public static bool IsShapePointsRemovable(Shape shape, API.Drawing.FreeFormNode node)
+        {
+            if (shape == null) return false;
+            var builder = API.Drawing.FreeFormBuilder.FromShape(shape, shape.Bounds, false, false);
+            if (node.PathIndex < 0 || node.PathIndex >= builder.PathCount) return false;
+            var all = builder.GetNodes(node.PathIndex, out int count, true);
+            bool closed = all.Length > count;
+            return count > (closed ? 3 : 2);
+        }
+
         /// <summary>A name no sheet of the workbook has yet, for a new sheet of a kind ("Chart1", "Sheet2"...).</summary>
         public static string GenerateNewSheetName(IWorkbook workbook, WorksheetType type)
         {

@@ -10,6 +10,7 @@ using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using Parser = FarPoint.Win.Spread.Model.Parser;
 using CellRange = FarPoint.Win.Spread.Model.CellRange;
 using Expression = FarPoint.CalcEngine.Expression;
+using Model = FarPoint.Win.Spread.Model;
 
 internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead, JalneFenWrite, JalneFenBiffWrite, IFormatApplier, JalneFenBiffRead3, JalneFenBiffRead2, JalneFenXml2, JalneFenWrite2, JalneFenRead3, JalneFenReadOptimized, JalneFenXMlOptimized, JalneFenLossless2, JalneFenLossless, JalneFenXml3, ISupportedProduct, IProtectionSupport2, IProtectionSupport, JalneFenBiffWrite3, JalneFenBiffWrite2, JalneFenBiffWrite4, JalneFenBiffWrite5, JalneFenBiffWrite6, JalneFenXml7,JalneFenXml6, JalneFenBiffRead4, JalneFenSheetBackgroundSupport, IOptimizedExcel, ISupportMultiThreading, JalneFenXml5,IOptimizedExcel3,IOptimizedExcel2,IOptimizedMemoryExcelExport,JalneFenRangeGroupSupport,JalneFenBiffRead8,IUnsupportedData, IBackwardCompatibility, IOptimizedExcel4
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Security.Permissions;
 using System.Drawing;
 using System.Text;

@@ -207,12 +207,12 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 			// Math.Max keeps the sheet at least as large as the format's maximum grid. A RowEnd or
 			// ColEnd smaller than that limit never shrinks it.
 			sheet.DataModel.RowCount = Math.Max(RowEnd, Excel2007MaxRows);
-			sheet.DataModel.ColumnCount = Math.Max(ColEnd, Excel2007ColumnCount);
+			sheet.DataModel.ColumnCount = Math.Max((int)ColEnd, Excel2007ColumnCount);
 		}
 		else if (FileHandler.OpeningWorkbookType == ExcelWorkbookType.BIFF)
 		{
 			sheet.DataModel.RowCount = Math.Max(RowEnd, Excel2003MaxRows);
-			sheet.DataModel.ColumnCount = Math.Max(ColEnd, ColumnLimit);
+			sheet.DataModel.ColumnCount = Math.Max((int)ColEnd, ColumnLimit);
 		}
 
 		//Required for performance improvement (causing empty rows).

@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
 	[Serializable]
 	[TypeConverter(typeof(TableViewConverter))]
 	[DesignerSerializer(typeof(TableViewCodeDomSerializer), typeof(CodeDomSerializer))]
-	public class TableView: ITableRange, ISerializeData, ISerializePresentation, ISerializable, ICloneable
+	public partial class TableView: ITableRange, ISerializeData, ISerializePresentation, ISerializable, ICloneable
 	{
 		// Fields
 		[NonSerialized]

@@ -3230,7 +3230,7 @@ namespace FarPoint.Win.Spread
                             newCellRange.ColumnCount = this.ColumnCount - newCellRange.Column;
 
                         global::DataValidationSnapshot[] validationInfos = cells.DataValidationInfos;
-                        ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.DataValidator, GrapeCity.Spreadsheet.DataValidation, GrapeCity.Spreadsheet.DataValidationExecutedResult>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).DataValidations).Clear(newCellRange.Row, newCellRange.Column, newCellRange.Row + rowCount - 1, newCellRange.Column + columnCount - 1);
+                        ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.DataValidator, GrapeCity.Spreadsheet.DataValidation, GrapeCity.Spreadsheet.DataValidationExecutedResult>)((GrapeCity.Spreadsheet.Worksheet)Worksheet).DataValidations).Clear(new[] { new GrapeCity.Spreadsheet.Reference(newCellRange.Row, newCellRange.Column, newCellRange.Row + rowCount - 1, newCellRange.Column + columnCount - 1) });
 
                         FarPoint.Win.Spread.Model.ReferenceStyle rs = this.ReferenceStyle;
                         this.ReferenceStyle = cells.ReferenceStyle;

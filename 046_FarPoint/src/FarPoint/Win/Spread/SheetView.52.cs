@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread
                     foreach (ITableRange tableRange in tables)
                     {
                         TableView tableView = tableRange as TableView;
-                        Worksheet.GetDependentCellsAndDefinedNames(tableView.DataCalculationRange, ref dependentCells, ref modifiedDefinedNames, ref needUpdateDefinedNamesSheetNames);
+                        Worksheet.GetDependentCellsAndDefinedNames(tableView.BoundTable, ref dependentCells, ref modifiedDefinedNames, ref needUpdateDefinedNamesSheetNames);
                     }
                     return FormulaSnapshot.CreateFromCells(GetFirstOwnerSpread(), dependentCells, modifiedDefinedNames, needUpdateDefinedNamesSheetNames);
                 }

@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                     int newRow = tableRow + deltaRow;
                     // shiftToTop only applies across files; within the same sheet it is always
                     // passed as false.
-                    clonedTable.MoveTo(newRow, clonedTable.FirstColumnIndex + deltaCol, sameFile ? false : shiftToTop);
+                    clonedTable.MoveToInternal(newRow, clonedTable.FirstColumnIndex + deltaCol, sameFile ? false : shiftToTop);
 
                     // MarkRowRangeDirty takes the lower row first, so the order of the arguments
                     // depends on the direction of the move.
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread
                             // table pasted from another file gets a new unique name.
                             workbook.IncreaseTableGeneratedSuffixNumber();
                             string newName = GcWin.TableCommonExtensions.GetGeneratedTableName(((GcExcel.Worksheet)worksheet).Tables, name, true);
-                            clonedTable.tableName = newName;
+                            clonedTable.Name = newName;
                         }
 
                         tablesToPaste.Add(clonedTable);
@@ -232,6 +232,7 @@ namespace FarPoint.Win.Spread
 
                         // rename current table
                         string filler = string.Format("tbl____{0}", DateTime.Now.Ticks);
+                        curTable.originalName = curTable.Name;
                         curTable.Name = filler;
 
                         // map cloned table with current table

@@ -839,7 +839,7 @@ namespace FarPoint.Win.Spread
                 {
                     TableView tableView = tableViews[tableIndex];
                     tableView.IgnoreCheckColumnName = ignoreCheckStates[tableIndex];
-                    tableView.RefreshLayout(true, true, false, true);
+                    tableView.SyncColumnNames(true, true, false, true);
                 }
             }
         }

@@ -247,7 +247,7 @@ namespace FarPoint.Win.Spread
 				{
 					TableView table = changedTables[i];
 					table.IgnoreCheckColumnName = savedFlags[i];
-					table.RefreshTable(true, true, false, true);
+					table.SyncColumnNames(true, true, false, true);
 				}
 			}
 		}

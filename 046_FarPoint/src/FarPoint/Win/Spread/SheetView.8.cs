@@ -268,7 +268,7 @@ namespace FarPoint.Win.Spread
             {
                 var collection = this.Charts;
                 collection.ClearInternal();
-                var chartObjects = this.worksheet.Drawing;
+                var chartObjects = ((GrapeCity.Spreadsheet.Worksheet)this.worksheet).ChartObjects;
                 var chartCount = chartObjects == null ? 0 : chartObjects.Count;
                 if (chartCount > 0)
                 {
@@ -349,29 +349,29 @@ namespace FarPoint.Win.Spread
                     tableViewInternal.TableRowFilterInternal = new HideRowFilter();
                     // The flag is held true for the whole setup and cleared at the end, bracketing
                     // changes made while the table is being wired.
-                    tableViewInternal._d = true;
-                    var id=tableViewInternal._j;
+                    tableViewInternal.IsRefreshing = true;
+                    var id=tableViewInternal.HeaderStyleNameCache;
                     // A pending style name is applied only when the view is hosted in a spread
                     // control, and then cleared so it is not applied twice.
                     if (this.RalraNo != null && !string.IsNullOrEmpty(id))
                     {
                         tableViewInternal.StyleNameInternal = id;
-                        tableViewInternal._j = null;
+                        tableViewInternal.HeaderStyleNameCache = null;
                     }
                     tableViewInternal.Owner = this;
                     if (restored)
                     {
-                        tableViewInternal.m_c(tables[i]);
+                        tableViewInternal.Attach(tables[i]);
                     }
                     else
                     {
-                        tableViewInternal.m_e(tables[i]);
+                        tableViewInternal.PushToTable(tables[i]);
                     }
                     // Each call adds another handler, so calling this twice for the same tables
                     // subscribes twice.
                     tableViewInternal.PropertyChanged += new TablePropertyChangedEventHandler(OnTablePropertyChanged);
                     TableViewManager.SubscribeTableEvents(tableViewInternal);
-                    tableViewInternal._d = false;
+                    tableViewInternal.IsRefreshing = false;
                 }
             }
         }

@@ -454,12 +454,12 @@ namespace FarPoint.Win.Spread
                     var table = this.savedTables[i] as TableView;
                     // Flags mark each table as loading and silence its events while its range is
                     // refreshed and registered. Both are cleared before the next table.
-                    table.isDeserializing = true;
-                    table.suspendEvents = true;
-                    table.RefreshRange();
+                    table.StyleNameFallback = true;
+                    table.IsRefreshing = true;
+                    table.ClearPositiveColumnIds();
                     ((ITableRangeManager)TableViewManager).AddRangeObject(table);
-                    table.suspendEvents = false;
-                    table.isDeserializing = false;
+                    table.IsRefreshing = false;
+                    table.StyleNameFallback = false;
                 }
                 if (this.dataModel is ISuspendFormulaParsing)
                 {

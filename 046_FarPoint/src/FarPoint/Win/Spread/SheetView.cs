@@ -636,7 +636,7 @@ namespace FarPoint.Win.Spread
                     // added back, and for Formulas its last row is restored in between.
                     if (TableViewManager.FindTableByName(table.Name) == null)
                     {
-                        (table as TableView)?.ResetTable();
+                        (table as TableView)?.Detach();
                         if (copyOptions == ClipboardCopyOptions.Formulas)
                         {
                             int firstColumn = table.FirstColumnIndex;
@@ -827,7 +827,7 @@ namespace FarPoint.Win.Spread
                         // Only tables that the clear removed are reset and added back.
                         if (TableViewManager.FindTableByName(table.Name) == null)
                         {
-                            (table as TableView)?.ResetTable();
+                            (table as TableView)?.Detach();
                             TableViewManager.AddTable(table, false, true);
                         }
                     }

@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
                 {
                     // With no Sort object passed in, a new one is built from sortInfo over exactly
                     // this block, with no header row.
-                    s = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.Workbook.Factory).GetSort(worksheet);
+                    s = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.WorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)worksheet);
                     if (visible)
                     {
                         s.Orientation = GrapeCity.Spreadsheet.SortOrientation.Rows;

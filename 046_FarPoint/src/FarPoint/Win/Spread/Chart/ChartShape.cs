@@ -591,6 +591,7 @@ namespace FarPoint.Win.Spread.Chart
         internal Point ClipboardOffset
         {
             get { return this.clipboardOffset; }
+            set { this.clipboardOffset = value; }
         }
 
         #endregion

@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread.Model
                     // the third column gets suffix 3.
                     if (String.IsNullOrEmpty(this._name) && this.Id != 0)
                     {
-                        return TableView.ac + (this._id == -1 ? _owner.GetColumnIndexInTable(this) + 1 : this._id).ToString();
+                        return TableView.ColumnNamePrefix + (this._id == -1 ? _owner.GetColumnIndexInTable(this) + 1 : this._id).ToString();
                     }
                     return this._name;
                 }

@@ -1350,7 +1350,7 @@ internal class CellFormatConverter
 	internal string GetCellNumberFormat(ICellType cellType, ref short excelid, bool useRegional) 
 	{
 		NumberFormatInfo numberFormat = (NumberFormatInfo)System.Globalization.NumberFormatInfo.CurrentInfo.Clone();
-		FormatKind formatType = FormatKind.None2;
+		FormatKind formatType = FormatKind.General;
 
 		bool isIndeterminate = false;
 		bool isFixedPoint = false;
@@ -1582,7 +1582,7 @@ internal class CellFormatConverter
 	}
 	internal enum FormatKind
 	{
-		None2 = 0,
+		General = 0,
 		Integer = 1,
 		Number = 2,
 		Currency = 3,

@@ -169,7 +169,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                               // in every list refers to the same rule.
                                               if (firstExpression != null)
                                                   {
-                                                  rangeFirstFormulas.Add(parser.ConvertExpression(sheetIndex, firstExpression, this.SharedFormulaRecords, this.dataModels, FormulaParser.ArgumentKind.Reference, FormulaParser.AddressMode.Range));
+                                                  rangeFirstFormulas.Add(parser.ConvertExpression(sheetIndex, firstExpression, this.SharedFormulaRecords, this.dataModels, FormulaParser.ArgumentKind.Reference, FormulaParser.AddressMode.Default));
                                                   }
                                               else
                                                   {
@@ -178,7 +178,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                                               if (secondExpression != null)
                                                   {
-                                                  rangeSecondFormulas.Add(parser.ConvertExpression(sheetIndex, secondExpression, this.SharedFormulaRecords, this.dataModels, FormulaParser.ArgumentKind.Reference, FormulaParser.AddressMode.Range));
+                                                  rangeSecondFormulas.Add(parser.ConvertExpression(sheetIndex, secondExpression, this.SharedFormulaRecords, this.dataModels, FormulaParser.ArgumentKind.Reference, FormulaParser.AddressMode.Default));
                                                   }
                                               else
                                                   {

@@ -66,6 +66,17 @@ namespace GrapeCity.Spreadsheet
                 s.Copy(index++);
         }
 
+        /// <summary>Selects these sheets (their tabs); <paramref name="replace"/> unselects the other sheets first.</summary>
+        public void Select(bool replace)
+        {
+            bool first = true;
+            foreach (var s in new List<Worksheet>(Items))
+            {
+                s.Select(replace && first);
+                first = false;
+            }
+        }
+
         public IEnumerator<ISheet> GetEnumerator()
         {
             foreach (var s in Items) yield return s;

@@ -23,6 +23,9 @@ namespace GrapeCity.Spreadsheet.FormControls
 
         public bool Display3DShading { get; set; }
 
+        /// <summary>How the mouse is with the control (over it, pressing it): the host sets it while the user acts.</summary>
+        public ControlState State { get; set; }
+
         /// <summary>True for controls that keep their value in a linked cell (not buttons, labels or group boxes).</summary>
         public virtual bool IsLinkedCellSupported() => Kind != FormControl.Button && Kind != FormControl.Label && Kind != FormControl.GroupBox;
 

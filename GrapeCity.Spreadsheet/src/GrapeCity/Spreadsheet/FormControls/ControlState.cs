@@ -1,9 +1,13 @@
+using System;
+
 namespace GrapeCity.Spreadsheet.FormControls
 {
-    /// <summary>ControlState values as the callers name them.</summary>
+    /// <summary>How the mouse is with a form control: over it, pressing it.</summary>
+    [Flags]
     public enum ControlState
     {
-        Hover = 0,
-        Pressed = 1,
+        None = 0,
+        Hover = 1,
+        Pressed = 2,
     }
 }

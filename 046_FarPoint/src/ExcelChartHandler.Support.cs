@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Win.Chart;
@@ -158,5 +159,19 @@ internal partial class ExcelChartHandler
         marker.colOff = (long)(Math.Max(0d, x) * EmuPerInch / this.dpiX);
         marker.rowOff = (long)(Math.Max(0d, y) * EmuPerInch / this.dpiY);
         return marker;
+    }
+
+    private ArrayList chartExDefinedNames;
+
+    /// <summary>The defined names extended charts refer to, as read from the workbook.</summary>
+    public void SetCustomNamesForChartEx(FarPoint.Excel.EntityClassLibrary.SpreadsheetML.CT_DefinedName[] definedNames)
+    {
+        this.chartExDefinedNames = definedNames != null ? new ArrayList(definedNames) : null;
+    }
+
+    /// <summary>The defined names extended charts refer to, given back for writing; null when none were read.</summary>
+    public ArrayList GetCustomNamesForChartEx()
+    {
+        return this.chartExDefinedNames;
     }
 }

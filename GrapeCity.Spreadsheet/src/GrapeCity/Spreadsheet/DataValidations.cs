@@ -39,7 +39,7 @@ namespace GrapeCity.Spreadsheet
 
         public void Add(DataValidation validation, Reference[] ranges)
         {
-            foreach (var r in ranges) DumpConditions(r.Row, r.Column, r.Row2, r.Column2);
+            foreach (var r in ranges) Clear(r.Row, r.Column, r.Row2, r.Column2);
             AddGroup(validation, ranges);
         }
 

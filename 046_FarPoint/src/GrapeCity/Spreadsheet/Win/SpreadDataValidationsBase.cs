@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.Win
         /// </summary>
         internal void Clear(int row, int column, int row2, int column2)
         {
-            DumpConditions(row, column, row2, column2);
+            Clear(new[] { new Reference(row, column, row2, column2) });
         }
 
         /// <summary>

@@ -119,11 +119,44 @@ namespace GrapeCity.Spreadsheet.Conditional
         {
             if (ranges == null) return;
             foreach (var r in ranges)
-                DumpConditions(r.Row, r.Column, r.Row2, r.Column2);
+                Clear(r.Row, r.Column, r.Row2, r.Column2);
+        }
+
+        /// <summary>An item of a group together with the group, as <see cref="DumpConditions"/> gives them.</summary>
+        public sealed class Condition
+        {
+            internal Condition(TItem item, TGroup container)
+            {
+                Item = item;
+                Container = container;
+            }
+
+            /// <summary>The item (a rule, a validator).</summary>
+            public TItem Item { get; }
+
+            /// <summary>The group holding the item.</summary>
+            public TGroup Container { get; }
+        }
+
+        /// <summary>The items of the groups covering some cell of the block, with their groups, in slot order.</summary>
+        public Condition[] DumpConditions(int row, int column, int row2, int column2)
+        {
+            var block = new Reference(row, column, row2, column2);
+            var found = new List<Condition>();
+            foreach (var g in Groups)
+            {
+                bool covers = false;
+                foreach (var r in g.RangeReferences)
+                    if (r.IsIntersected(ref block)) { covers = true; break; }
+                if (!covers) continue;
+                foreach (var item in g.GetItems())
+                    found.Add(new Condition(item, g));
+            }
+            return found.ToArray();
         }
 
         /// <summary>Takes a block out of every group (a group left with no cells goes).</summary>
-        public void DumpConditions(int row, int column, int row2, int column2)
+        public void Clear(int row, int column, int row2, int column2)
         {
             var block = new Reference(row, column, row2, column2);
             foreach (var g in groups.ToArray())

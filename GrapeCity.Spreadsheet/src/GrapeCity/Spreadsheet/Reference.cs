@@ -24,13 +24,13 @@ namespace GrapeCity.Spreadsheet
         /// <summary>No block at all (every index -1).</summary>
         public static readonly Reference Empty = new Reference(-1, -1, -1, -1);
 
-        public int Row { get; private set; }
+        public int Row { get; set; }
 
-        public int Column { get; private set; }
+        public int Column { get; set; }
 
-        public int Row2 { get; private set; }
+        public int Row2 { get; set; }
 
-        public int Column2 { get; private set; }
+        public int Column2 { get; set; }
 
         public int RowCount => Row2 - Row + 1;
 

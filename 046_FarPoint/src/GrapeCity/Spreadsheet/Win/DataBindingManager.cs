@@ -6,6 +6,7 @@ using System.Data;
 using FarPoint.Win.Spread.Model;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
+using GrapeCity.Spreadsheet.Win;
 
 /// <summary>
 /// The data binding of a grid sheet: the data source (a data table, view or set, or a list), the

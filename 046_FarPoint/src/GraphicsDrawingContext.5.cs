@@ -693,7 +693,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				GrapeCity.Spreadsheet.Drawing.ShapeEditingData shapeEditingData = ((GrapeCity.Spreadsheet.Drawing.DrawingObject)d.SourceShape)?.WorksheetDrawing?.ShapeEditingData;
 				// While effects are being applied to this shape or its source image, and the state
 				// is not reverting, no picture format is passed on.
-				bool flag = shapeEditingData != null && shapeEditingData.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.ApplyingEffects && shapeEditingData.ProcessingState != GrapeCity.Spreadsheet.Drawing.ShapeEditingData.State.Reverting && ((d.SourceShape == shapeEditingData.Shape) || (d.SourceShape == shapeEditingData.SourceImage));
+				bool flag = shapeEditingData != null && shapeEditingData.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.ApplyingEffects && shapeEditingData.ProcessingState != (int)GrapeCity.Spreadsheet.Drawing.ShapeEditingData.State.Reverting && ((d.SourceShape == shapeEditingData.Shape) || (d.SourceShape == shapeEditingData.SourceImage));
 				GrapeCity.Spreadsheet.Drawing.IPictureFormat pictureFormat = (d.SourceShape == null || flag) ? null : ((GrapeCity.Spreadsheet.Drawing.IShapeBase)d.SourceShape).PictureFormat;
 				System.Drawing.Brush brush = GraphicsDrawingContext.CreateBrush(a, b, c2, null, f, g, pictureFormat);
 				// Rotating brushes take the shape's transform appended after their own, so the

@@ -501,7 +501,7 @@ internal sealed partial class ShapeEditor
             if (!ignoreEditing && wd.ShapeEditingData != null &&
                 wd.ShapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.BackgroundRemoval)
             {
-                if (wd.ShapeEditingData.ProcessingState == ShapeEditingData.State.Entering)
+                if (wd.ShapeEditingData.ProcessingState == (int)ShapeEditingData.State.Entering)
                 {
                     return new GrapeCity.Spreadsheet.Drawing.Shape[]
                     {

@@ -48,6 +48,18 @@ namespace GrapeCity.Spreadsheet.Drawing
             EditingMouseDown = 1,
         }
 
+        /// <summary>The steps of a crop drag kept in <see cref="ProcessingState"/>.</summary>
+        public static class ProcessingEditState
+        {
+            public const int None = 0;
+
+            /// <summary>Another object than the cropped picture is dragged (its source image, the shadow): only the crop frame moves.</summary>
+            public const int ProcessingShadow = 1;
+
+            /// <summary>The cropped picture itself is dragged: the picture moves, the crop frame stays.</summary>
+            public const int ProcessingDetermine = 2;
+        }
+
         public ShapeEditingData(ShapeEditingType editingType, Shape shape)
         {
             EditingType = editingType;

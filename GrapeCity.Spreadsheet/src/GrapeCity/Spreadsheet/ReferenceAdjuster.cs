@@ -9,8 +9,10 @@ namespace GrapeCity.Spreadsheet
     /// </summary>
     internal static class ReferenceAdjuster
     {
+        /// <param name="bandStart">With <paramref name="bandEnd"/>: only the columns (rows moving) or rows (columns moving) between them
+        /// moved (cells inserted or deleted, not whole rows or columns); a reference moves only when it lies within them. -1: all.</param>
         internal static Expression Adjust(Expression formula, Worksheet owner, Worksheet target, int row, int column, int newRow, int newColumn,
-                                          bool rows, int index, int count, bool delete)
+                                          bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
         {
             return formula.Rewrite(re =>
             {
@@ -20,7 +22,9 @@ namespace GrapeCity.Spreadsheet
                 // The absolute cells named now, and the ones named after the move.
                 var abs = r.GetAbsoluteReference(row, column);
                 int a1 = rows ? abs.Row : abs.Column, a2 = rows ? abs.Row2 : abs.Column2;
-                if (sheet == target && a1 != -1)
+                int b1 = rows ? abs.Column : abs.Row, b2 = rows ? abs.Column2 : abs.Row2;
+                bool inBand = bandStart < 0 || (b1 != -1 && b1 >= bandStart && b2 <= bandEnd);
+                if (sheet == target && a1 != -1 && inBand)
                 {
                     if (delete)
                     {

@@ -407,23 +407,24 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>Rewrites this sheet's formulas after rows or columns of <paramref name="target"/> moved.</summary>
-        internal void AdjustFormulas(Worksheet target, bool rows, int index, int count, bool delete)
+        internal void AdjustFormulas(Worksheet target, bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
         {
             foreach (var kv in cells)
             {
                 if (kv.Value.Formula == null) continue;
                 int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
                 int newR = r, newC = c;
-                if (this == target)
+                int b = rows ? c : r;
+                if (this == target && (bandStart < 0 || (b >= bandStart && b <= bandEnd)))
                 {
                     int p = rows ? r : c;
                     if (delete) { if (p >= index + count) p -= count; }
                     else if (p >= index) p += count;
                     if (rows) newR = p; else newC = p;
                 }
-                kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete);
+                kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete, bandStart, bandEnd);
             }
-            AdjustExpressionViews(target, rows, index, count, delete);
+            if (bandStart < 0) AdjustExpressionViews(target, rows, index, count, delete);
         }
 
         #endregion

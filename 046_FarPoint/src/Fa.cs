@@ -318,7 +318,7 @@ internal class MarqueeFocusRenderer : FarPoint.Win.Spread.MarqueeFocusIndicatorR
             // The line width is clamped to the smaller side so a thin cell does not get a line
             // wider than itself. Example: thickness 2 in a 1-pixel-high range gives lineWidth 1
             // and halfWidth 0.
-            int lineWidth = Math.Min(base.thickness, Math.Min(width, height));
+            int lineWidth = Math.Min(base.Thickness, Math.Min(width, height));
             int halfWidth = lineWidth / 2;
             // Vertical edges take their dash offset from the height and horizontal edges from the
             // width, so each edge's pattern wraps at its own length.

@@ -1100,7 +1100,7 @@ namespace FarPoint.Win.Spread
 			bool oneSelection = count == 1;
 
 			worksheet.RefineAccessibleRangeReference( ref selection );
-			Reference range = t.Range;
+			Reference range = t.Location;
 
 			if (vertical)
 			{
@@ -1245,7 +1245,7 @@ namespace FarPoint.Win.Spread
 					}
 
 					table = tables[0];
-					Reference range = table.Range;
+					Reference range = table.Location;
 
 					if (range.IsIntersected( ref selection ) && !selection.IsOverlapped( range.Row, range.Column, range.Row2, range.Column2 ))
 					{
@@ -1286,7 +1286,7 @@ namespace FarPoint.Win.Spread
 						}
 
 						table = tables[0];
-						Reference range = table.Range;
+						Reference range = table.Location;
 
 						if (range.IsIntersected( ref selection ) && !selection.IsOverlapped( range.Row, range.Column, range.Row2, range.Column2 ))
 						{
@@ -3746,7 +3746,7 @@ namespace FarPoint.Win.Spread
 			WorksheetView wsView = sheet.View;
 			int count = wsView.SelectionCount;
 			GrapeCity.Spreadsheet.Table activeTable = (GrapeCity.Spreadsheet.Table)sheet.ActiveCell.Table;
-			Reference tableDataRange = activeTable.Range;
+			Reference tableDataRange = activeTable.Location;
 			int tableHeaderRow = activeTable.DataRow;
 			List<Reference> targets = new List<Reference>();
 

@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread
                 DataValidationManager validationsInternal = activeSheetViewInternal.ValidationsInternal;
                 ValidateActionContext context = new ValidateActionContext() { sheetView = activeSheetViewInternal, column = activeColumnIndex, row = activeRowIndex };
 
-                GrapeCity.Spreadsheet.DataValidationExecutedResult dataValidationExecutedResult = ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<GrapeCity.Spreadsheet.DataValidator, GrapeCity.Spreadsheet.DataValidation, GrapeCity.Spreadsheet.DataValidationExecutedResult>)validationsInternal).Execute(activeRowIndex, activeColumnIndex, context);
+                GrapeCity.Spreadsheet.DataValidationExecutedResult dataValidationExecutedResult = ((GrapeCity.Spreadsheet.DataValidations)validationsInternal).Execute(activeRowIndex, activeColumnIndex, context);
 
                 GrapeCity.Spreadsheet.BuiltInDataValidation builtInDataValidation = dataValidationExecutedResult.DataValidation as GrapeCity.Spreadsheet.BuiltInDataValidation;
 

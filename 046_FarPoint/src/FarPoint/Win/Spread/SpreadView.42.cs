@@ -662,7 +662,7 @@ namespace FarPoint.Win.Spread
                     for (int i = 0; i < tables.Length; i++)
                     {
                         global::TableHandle table = (global::TableHandle)(object)tables[i];
-                        Reference tableRange = ((GrapeCity.Spreadsheet.Table)table).Range;
+                        Reference tableRange = ((GrapeCity.Spreadsheet.Table)table).Location;
                         int column2 = tableRange.Column2;
                         int row2 = tableRange.Row2;
                         column = 0;

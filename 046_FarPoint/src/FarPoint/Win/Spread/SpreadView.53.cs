@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         var layoutManager = worksheet.LayoutManager;
-                        tableRange = table.Range;
+                        tableRange = table.Location;
                         row = tableRange.Row;
                         // A hidden header row or right column is replaced by the nearest visible
                         // one, so the button anchors to a cell that has a rectangle.
@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (table != null)
                     {
-                        tableRange = table.Range;
+                        tableRange = table.Location;
                         // The table lies entirely below or left of the pane's visible cells.
                         // Otherwise the anchor cell is pulled inside the pane so the button stays
                         // at its edge.

@@ -404,10 +404,10 @@ namespace FarPoint.Win.Spread {
                     if (useActiveCell) {
                         worksheet.View.GetActiveCell(out row, out column);
                     } else {
-                        tableRange = table.Range;
+                        tableRange = table.Location;
                         column = tableRange.Column2;
                     }
-                    tableRange = table.Range;
+                    tableRange = table.Location;
                     row = tableRange.Row;
                 } else {
                     worksheet.View.GetActiveCell(out row, out column);
@@ -455,7 +455,7 @@ namespace FarPoint.Win.Spread {
                 // In a table the range is the table's data rows in its last column.
                 startRow = table.DataRow;
                 endRow = table.DataRow2;
-                GrapeCity.Spreadsheet.Reference tableRange = table.Range;
+                GrapeCity.Spreadsheet.Reference tableRange = table.Location;
                 startColumn = endColumn = tableRange.Column2;
             }
         }

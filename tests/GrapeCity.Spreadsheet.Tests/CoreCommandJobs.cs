@@ -138,5 +138,25 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Same(line, line.HitTest(null, 51, 49, lineBounds, 1).Target);
             Assert.Equal(HitTestInfo.Transparent.HitTest, line.HitTest(null, 90, 10, lineBounds, 1).HitTest);
         }
+            [Fact]
+        public void FreeFormDrawnThenAPointRemovedAndUndone()
+        {
+            var drawing = NewSheet().Drawing;
+            var builder = drawing.BuildFreeform(true, false, true);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, 10, 10, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, 110, 10, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, 60, 90, double.NaN, double.NaN, double.NaN, double.NaN);
+            builder.AddNodes(SegmentType.Line, EditingType.Corner, 10, 60, double.NaN, double.NaN, double.NaN, double.NaN);
+            var shape = builder.ConvertToShape(null, false, true, true);
+            Assert.Equal(1, drawing.Count);
+            Assert.Equal(new GrapeCity.Drawing.Rectangle(10, 10, 110, 90), shape.Bounds);
+            Assert.True(GrapeCity.Spreadsheet.UI.UIHelper.IsShapePointsRemovable(shape, builder.GetNode(0, 3)));
+            var remove = new ShapeActionsCommand(shape, 0, 3, GrapeCity.Drawing.Size.Empty);
+            remove.Execute();
+            Assert.Equal(3, shape.Geometry.GetNodes(0, out _, false).Length);
+            Assert.Equal(new GrapeCity.Drawing.Rectangle(10, 10, 110, 90), shape.Bounds);
+            remove.Undo();
+            Assert.Equal(4, shape.Geometry.GetNodes(0, out _, false).Length);
+        }
     }
 }

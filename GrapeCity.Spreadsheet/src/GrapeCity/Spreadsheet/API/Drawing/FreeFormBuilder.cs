@@ -14,7 +14,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
     /// </summary>
     public class FreeFormBuilder
     {
-        private readonly List<List<FreeFormNode>> paths = new List<List<FreeFormNode>>();
+        private List<List<FreeFormNode>> paths = new List<List<FreeFormNode>>();
 
         /// <summary>The scale (columns, rows) the builder's host draws at; empty = asked through <see cref="GetScaleDimension"/>.</summary>
         protected Size _scaleDimensions;
@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.API.Drawing
         public FreeFormBuilder Clone()
         {
             var copy = (FreeFormBuilder)MemberwiseClone();
-            copy.paths.Clear();
+            copy.paths = new List<List<FreeFormNode>>();
             foreach (var p in paths) copy.paths.Add(new List<FreeFormNode>(p));
             return copy;
         }

@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread
         formats = (sheet.ConditionalFormatting as SheetConditionalFormattingModel).Formattings;
         // With no manager the null-conditional leaves validations null, while
         // RestoreDataValidations reads its Count without a check.
-        validations = manager?.Find(-1, -1, -1, -1, GrapeCity.Spreadsheet.Win.DataValidationEnum.DataValidation);
+        validations = manager?.Find(-1, -1, -1, -1, GrapeCity.Spreadsheet.Win.DataValidationEnum.All);
       }
       else
       {
@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
             }
           }
 
-          foundValidations = manager?.Find(range.Row, range.Column, range.RowCount, range.ColumnCount, GrapeCity.Spreadsheet.Win.DataValidationEnum.DataValidation);
+          foundValidations = manager?.Find(range.Row, range.Column, range.RowCount, range.ColumnCount, GrapeCity.Spreadsheet.Win.DataValidationEnum.All);
           if (foundValidations != null)
           {
             // AddRange does not deduplicate, so a validation spanning two requested ranges is
@@ -618,7 +618,7 @@ namespace FarPoint.Win.Spread
         }
 
         FarPoint.Win.Spread.ValidateActionContext context;
-        result = this.ValidationsInternal.ValidateCell(modelRow, modelColumn, doAction, FarPoint.Win.Spread.ValidateReasons.CellValidating | FarPoint.Win.Spread.ValidateReasons.EndEdit | FarPoint.Win.Spread.ValidateReasons.CancelEdit, null, this.GetValue(row, column), out context, GrapeCity.Spreadsheet.Win.DataValidationEnum.DataValidation);
+        result = this.ValidationsInternal.ValidateCell(modelRow, modelColumn, doAction, FarPoint.Win.Spread.ValidateReasons.CellValidating | FarPoint.Win.Spread.ValidateReasons.EndEdit | FarPoint.Win.Spread.ValidateReasons.CancelEdit, null, this.GetValue(row, column), out context, GrapeCity.Spreadsheet.Win.DataValidationEnum.All);
         if ((doAction == true && context.pendingActions != null && context.pendingActions.Count > 0 && this.SpreadViews != null && this.SpreadViews.Count > 0))
         {
           foreach (FarPoint.Win.Spread.SpreadView view in this.SpreadViews)
@@ -656,7 +656,7 @@ namespace FarPoint.Win.Spread
     public BaseDataValidator[] GetValidators(int row, int column, int rowCount, int columnCount)
     {
       FarPoint.Win.Spread.DataValidationManager manager = (FarPoint.Win.Spread.DataValidationManager)this.Validations;
-      System.Collections.Generic.List<GrapeCity.Spreadsheet.DataValidation> found = manager.Find(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.Win.DataValidationEnum.DataValidator);
+      System.Collections.Generic.List<GrapeCity.Spreadsheet.DataValidation> found = manager.Find(row, column, rowCount, columnCount, GrapeCity.Spreadsheet.Win.DataValidationEnum.SpreadNative);
       if (found != null)
       {
         System.Collections.Generic.List<BaseDataValidator> validators = new System.Collections.Generic.List<BaseDataValidator>();
@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread
           DataValidationFactory factory = validation as DataValidationFactory;
           if (factory != null)
           {
-            GrapeCity.Spreadsheet.DataValidator[] dataValidators = factory.GetDataValidator();
+            GrapeCity.Spreadsheet.DataValidator[] dataValidators = factory.GetItems();
             if (dataValidators != null)
             {
               for (int index = 0; index < dataValidators.Length; index++)

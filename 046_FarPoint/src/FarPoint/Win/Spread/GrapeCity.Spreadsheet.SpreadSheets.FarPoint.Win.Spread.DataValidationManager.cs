@@ -746,7 +746,7 @@ namespace FarPoint.Win.Spread
     [EditorBrowsable(EditorBrowsableState.Never)]
     public DataValidation GetObject(int index)
     {
-      return base.GetObject(index);
+      return base.GetGroup(index);
     }
 
     internal void ClearRange(int rowIndex, int columnIndex, int rowCount, int columnCount, bool clearBuiltIn)

@@ -664,15 +664,15 @@ internal class InputMapEditorForm : Form
         if (e.Column != SortColumn_ActionList)
         {
             SortColumn_ActionList = e.Column;
-            listViewAction.Sorting = SortOrder.Ascending;
+            listViewAction.Sorting = System.Windows.Forms.SortOrder.Ascending;
         }
-        else if (listViewAction.Sorting == SortOrder.Ascending)
+        else if (listViewAction.Sorting == System.Windows.Forms.SortOrder.Ascending)
         {
-            listViewAction.Sorting = SortOrder.Descending;
+            listViewAction.Sorting = System.Windows.Forms.SortOrder.Descending;
         }
         else
         {
-            listViewAction.Sorting = SortOrder.Ascending;
+            listViewAction.Sorting = System.Windows.Forms.SortOrder.Ascending;
         }
         listViewAction.Sort();
         listViewAction.ListViewItemSorter = new ListViewItemComparer2(e.Column, listViewAction.Sorting, SpreadActions.None.ToString(), 0);
@@ -683,15 +683,15 @@ internal class InputMapEditorForm : Form
         if (e.Column != SortColumn_InputMap)
         {
             SortColumn_InputMap = e.Column;
-            listViewCurrentSetting.Sorting = SortOrder.Ascending;
+            listViewCurrentSetting.Sorting = System.Windows.Forms.SortOrder.Ascending;
         }
-        else if (listViewCurrentSetting.Sorting == SortOrder.Ascending)
+        else if (listViewCurrentSetting.Sorting == System.Windows.Forms.SortOrder.Ascending)
         {
-            listViewCurrentSetting.Sorting = SortOrder.Descending;
+            listViewCurrentSetting.Sorting = System.Windows.Forms.SortOrder.Descending;
         }
         else
         {
-            listViewCurrentSetting.Sorting = SortOrder.Ascending;
+            listViewCurrentSetting.Sorting = System.Windows.Forms.SortOrder.Ascending;
         }
         listViewCurrentSetting.Sort();
         listViewCurrentSetting.ListViewItemSorter = new ListViewItemComparer2(e.Column, listViewCurrentSetting.Sorting);

@@ -8,5 +8,12 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>The colour of the frozen line (empty for the gridline colour).</summary>
         public Color FrozenLineColor { get; set; }
+
+        /// <summary>Puts every option back to its default (a sheet being reset).</summary>
+        public void Delete()
+        {
+            FrozenLineThickness = 1;
+            FrozenLineColor = default(Color);
+        }
     }
 }

@@ -109,6 +109,14 @@ namespace GrapeCity.CalcEngine
             => UnparseR1C1Reference(new RangeReference(reference, reference), source, otherSource);
 
         /// <summary>Appends the A1 text of a reference to <paramref name="sb"/> and gives the text appended.</summary>
+        /// <summary>A cell reference in A1 form, appended to <paramref name="sb"/> (and given back).</summary>
+        public static string UnparseA1Reference(CellReference reference, StringBuilder sb, IReferenceSource source, IReferenceSource otherSource)
+            => UnparseA1Reference(new RangeReference(reference, reference), sb, source, otherSource);
+
+        /// <summary>A cell reference in R1C1 form, appended to <paramref name="sb"/> (and given back).</summary>
+        public static string UnparseR1C1Reference(CellReference reference, StringBuilder sb, IReferenceSource source, IReferenceSource otherSource)
+            => UnparseR1C1Reference(new RangeReference(reference, reference), sb, source, otherSource);
+
         public static string UnparseA1Reference(RangeReference reference, StringBuilder sb, IReferenceSource source, IReferenceSource otherSource)
         {
             string text = UnparseA1Reference(reference, source, otherSource);

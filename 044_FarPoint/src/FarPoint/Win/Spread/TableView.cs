@@ -2127,7 +2127,7 @@ namespace FarPoint.Win.Spread
 					if (indices != null)
 					{
 						var undoRange = new GrapeCity.Spreadsheet.Reference(firstDataRowIndex, this.BoundTable.Range.Column, lastDataRowIndex, this.BoundTable.Range.Column2);
-						((GrapeCity.Spreadsheet.Win.SortData.SpreadSort)(object)this.BoundTable.Sort).Undo(ref undoRange, indices);
+						RestoreSortOrder(undoRange, indices);
 					}
 					else
 						indices = (int[])this.BoundTable.Sort.Apply(true, true);

@@ -22,6 +22,9 @@ namespace FarPoint.Win.Spread
         /// <summary>Set while a view must not start editing when it gets the focus (the view checks it first).</summary>
         internal bool suspendEditing;
 
+        /// <summary>Set while the sheets' header and footer area models raise their own cell changes; their inner model then forwards only note, error text and tag changes.</summary>
+        internal bool suppressCellChanged;
+
         /// <summary>
         /// Whether the active child control holds the focus itself, so a press on it does not take
         /// the focus back to the control.

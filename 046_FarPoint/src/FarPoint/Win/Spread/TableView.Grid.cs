@@ -42,5 +42,21 @@ namespace FarPoint.Win.Spread
 			FarPoint.Win.Spread.Model.CellRange range = this.DataRange;
 			this.owner.InvalidateRange(range.Row, range.Column, range.RowCount, range.ColumnCount);
 		}
+		/// <summary>
+		/// Undoes a sort of the data rows: <paramref name="indices"/> holds, for each row of
+		/// <paramref name="range"/> from its first, the sheet row it came from; every row goes back there.
+		/// </summary>
+		internal void RestoreSortOrder(GrapeCity.Spreadsheet.Reference range, int[] indices)
+		{
+			GrapeCity.Spreadsheet.Worksheet sheet = GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet(this.BoundTable);
+			int count = indices == null ? 0 : indices.Length;
+			if (sheet == null || count == 0)
+				return;
+			int width = range.ColumnCount;
+			var saved = new GrapeCity.Spreadsheet.Worksheet(sheet.Workbook, "~unsort") { RowCount = count, ColumnCount = width };
+			for (int i = 0; i < count; i++)
+				sheet.Copy(range.Row + i, range.Column, indices[i] - range.Row, 0, 1, width, GrapeCity.Spreadsheet.ManipulationOptions.All, saved);
+			saved.Copy(0, 0, range.Row, range.Column, count, width, GrapeCity.Spreadsheet.ManipulationOptions.All, sheet);
+		}
 	}
 }

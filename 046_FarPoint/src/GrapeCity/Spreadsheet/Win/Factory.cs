@@ -65,6 +65,12 @@ namespace GrapeCity.Spreadsheet.Win
             return new AutoFilterAdapter(table, range, hiddenRows);
         }
 
+        /// <summary>The tables of a grid sheet.</summary>
+        internal override Tables GetTables(Worksheet worksheet)
+        {
+            return new SpreadTables(worksheet);
+        }
+
         /// <summary>A table of a grid sheet (the worksheet table with the grid's view of it).</summary>
         internal override Table GetTable()
         {

@@ -59,11 +59,11 @@ namespace FarPoint.Win.Spread.Model
 
         void Model_Changed(object sender, SheetDataModelEventArgs e)
         {
-            // When the sheet is a SpreadWorksheet2 whose owning control has _ap set, only row
+            // When the sheet is a SpreadWorksheet2 whose owning control has suppressCellChanged set, only row
             // error text, note, error text and tag changes from the inner model are forwarded.
             // Cell value changes are raised by this class itself through FireChanged, so
             // forwarding them as well would report them twice.
-            if (this._worksheet is SpreadWorksheet2 sheet && sheet.SheetView != null && sheet.SheetView.RalraNo != null && sheet.SheetView.RalraNo._ap)
+            if (this._worksheet is SpreadWorksheet2 sheet && sheet.SheetView != null && sheet.SheetView.RalraNo != null && sheet.SheetView.RalraNo.suppressCellChanged)
             {
                 var type = e.Type;
                 if (!(type == SheetDataModelEventType.RowErrorTextUpdated || type == SheetDataModelEventType.CellNotesUpdated ||

@@ -17,6 +17,10 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         public int Compare(object x, object y)
         {
+            // Groups come before the items left out of them.
+            if (x is PivotGroupKey gx && y is PivotGroupKey gy) return gx.CompareTo(gy);
+            if (x is PivotGroupKey) return -1;
+            if (y is PivotGroupKey) return 1;
             x = Norm(x);
             y = Norm(y);
             if (x == null || y == null) return x == null ? (y == null ? 0 : 1) : -1;

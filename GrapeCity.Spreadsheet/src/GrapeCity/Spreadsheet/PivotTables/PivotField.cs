@@ -23,6 +23,9 @@ namespace GrapeCity.Spreadsheet.PivotTables
         private readonly HashSet<object> hidden = new HashSet<object>(KeyComparer.Instance);
         private readonly HashSet<object> collapsed = new HashSet<object>(KeyComparer.Instance);
 
+        /// <summary>How the field groups its items, or null.</summary>
+        internal PivotFieldGrouping Grouping { get; set; }
+
         internal PivotField(PivotTable owner, int sourceIndex, string sourceName)
         {
             this.owner = owner;
@@ -205,7 +208,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         {
             orientation, Order, currentPage, name, function, subtotals, autoSortOrder, autoSortField, calculation, numberFormat,
             new List<object>(hidden), BaseField, BaseItem, ShowAllItems, RepeatLabels, LayoutCompactRow, LayoutBlankLine, LayoutForm,
-            LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems, new List<object>(collapsed),
+            LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems, new List<object>(collapsed), Grouping,
         };
 
         internal void RestoreState(object[] s)
@@ -234,6 +237,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             EnableMultiplePageItems = (bool)s[20];
             collapsed.Clear();
             if (s.Length > 21) foreach (var v in (List<object>)s[21]) collapsed.Add(v);
+            Grouping = s.Length > 22 ? (PivotFieldGrouping)s[22] : null;
         }
 
         /// <summary>Hides exactly the items whose indexes (in <see cref="Values"/>) are set in <paramref name="hiddenItems"/>.</summary>

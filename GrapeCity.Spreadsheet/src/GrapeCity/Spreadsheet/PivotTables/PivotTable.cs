@@ -145,6 +145,15 @@ namespace GrapeCity.Spreadsheet.PivotTables
             var placed = pages.Concat(rowFields).Concat(colFields).ToList();
             var records = cache.Records.Where(r => pages.All(p => p.CurrentPage == null || KeyComparer.Instance.Equals(r[p.SourceIndex], p.CurrentPage))
                                                    && placed.All(f => !f.Hides(r[f.SourceIndex]))).ToList();
+            // Grouped fields are laid out by their groups: each record names the group of its value.
+            var grouped = rowFields.Concat(colFields).Where(f => f.Grouping != null).ToList();
+            if (grouped.Count > 0)
+                records = records.Select(r =>
+                {
+                    var g = (object[])r.Clone();
+                    foreach (var f in grouped) g[f.SourceIndex] = f.Grouping.Map(r[f.SourceIndex]);
+                    return g;
+                }).ToList();
             var rowKeys = Keys(records, rowFields);
             var colKeys = Keys(records, colFields);
             SortByValues(rowKeys, rowFields, records);
@@ -278,7 +287,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         /// <summary>Stands in a key for the levels under a collapsed item: any value matches it, and its label is empty.</summary>
         internal static readonly object CollapsedKey = new object();
 
-        private static object Label(object key) => ReferenceEquals(key, CollapsedKey) ? null : key;
+        private static object Label(object key) => ReferenceEquals(key, CollapsedKey) ? null : key is PivotGroupKey g ? g.Label : key;
 
         // The keys with the levels under a collapsed item merged into one line (sorted order is kept).
         private static List<object[]> Collapse(List<object[]> keys, List<PivotField> keyFields)

@@ -542,9 +542,10 @@ internal class BrushPalette : GridBase
 
             patternShape.Fill.Patterned(pattern.Preset);
 
-            patternShape.Fill.BackColor.Color = workbook.WorkbookSet.ColorManager.ToSchemeColor(workbook, Columns);
+            // The shape's fill keeps workbook colours as they are (no scheme colour form in between).
+            patternShape.Fill.BackColor = Columns;
 
-            patternShape.Fill.ForeColor.Color = workbook.WorkbookSet.ColorManager.ToSchemeColor(workbook, ShowGridLines);
+            patternShape.Fill.ForeColor = ShowGridLines;
 
             source = shape.Brush;
         }

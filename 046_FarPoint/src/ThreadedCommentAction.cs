@@ -38,10 +38,11 @@ internal class ThreadedCommentAction : CommandAction
             var col = sheetView.GetModelColumnFromViewColumn(sheetView.ActiveColumnIndex);
             var cell = worksheet.Cells[row, col];
 
-            var comment = cell.CommentThreaded as CommentBase;
+            var thread = cell.CommentThreaded;
+            var comment = thread as CommentBase;
             if (comment != null && !comment.IsLegacyComment())
             {
-                return new ThreadedCommentCommand(comment, null, _action);
+                return new ThreadedCommentCommand(thread, null, _action);
             }
         }
         return null;

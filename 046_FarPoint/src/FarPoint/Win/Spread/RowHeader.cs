@@ -357,11 +357,10 @@ namespace FarPoint.Win.Spread
         }
         internal bool ShouldSerializeVisible()
         {
-            // When the sheet follows a parent pattern, visibility is saved only if it differs from
-            // that pattern's ShowRowHeader; otherwise only a hidden header is saved, since visible
-            // is the default.
-            if (this.OwnerSheet.Parent != null)
-                return (Visible != this.OwnerSheet.Parent.ShowRowHeader);
+            // With a sheet skin applied, visibility is saved only if it differs from the skin's
+            // ShowRowHeader; otherwise only a hidden header is saved, since visible is the default.
+            if (this.OwnerSheet.activeSkin != null)
+                return (Visible != this.OwnerSheet.activeSkin.ShowRowHeader);
             else
                 return !Visible;
         }

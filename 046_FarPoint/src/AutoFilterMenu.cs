@@ -455,7 +455,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			// custom one. Both the submenu and the tree view then show it like a value selection.
 			if (custom.Criteria1.Operator != CustomFilterOperator.None && custom.Criteria2.Operator == CustomFilterOperator.None && custom.Criteria1.Operator == CustomFilterOperator.NotEqual)
 			{
-				IPrimitiveValue value = custom.Criteria1.Value;
+				IReadonlyPrimitiveValue value = custom.Criteria1.Value;
 				if (value != null && value.ValueType == PrimitiveValueType.Text && value.GetText(null, true).Equals(" "))
 				{
 					hasFilterItems = true;
@@ -1438,7 +1438,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			// Range.Column is simply the column index.
 			if (this._sort == null)
 			{
-				this._sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.OwnerWorkbookSet.Factory).GetSort(sheet);
+				this._sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)sheet);
 				this._sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, sheet.RowCount - 1, sheet.ColumnCount - 1);
 			}
 			if (e.ClickedItem is FillSwatchMenuItem)
@@ -2113,7 +2113,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		if (null == _sort)
 		{
 			SpreadWorksheet2 worksheet = sheetView.Worksheet;
-			_sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbookSet.Factory).GetSort(worksheet);
+			_sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)worksheet);
 			_sort.Range = new GrapeCity.Spreadsheet.Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1);
 		}
 		// Clear drops the filter and reports it as an applied filter change, not a cancel.

@@ -223,7 +223,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
                     if (rangeType == CellRangeType.Sheet)
                     {
                         if (noValue)
-                            cf = new ConditionalFormat(null, null, style, operatorType);
+                            cf = new ConditionalFormat((string)null, (string)null, style, operatorType);
                         else if (bFormula)
                             cf = new ConditionalFormat(tbFormula.Text.Substring(1), null, style, operatorType);
                         else
@@ -250,7 +250,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
                             if (rangeType == CellRangeType.Cell)
                             {
                                 if (noValue)
-                                    cf = new ConditionalFormat(null, null, style, operatorType);
+                                    cf = new ConditionalFormat((string)null, (string)null, style, operatorType);
                                 else if (bFormula)
                                     cf = new ConditionalFormat(tbFormula.Text.Substring(1), null, style, operatorType);
                                 else
@@ -286,7 +286,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
                         }
 
                         if (noValue)
-                            cf = new ConditionalFormat(null, null, style, operatorType);
+                            cf = new ConditionalFormat((string)null, (string)null, style, operatorType);
                         else if (bFormula)
                             cf = new ConditionalFormat(tbFormula.Text.Substring(1), null, style, operatorType);
                         else

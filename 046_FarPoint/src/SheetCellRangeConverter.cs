@@ -96,7 +96,7 @@ class SheetCellRangeConverter : ExpandableObjectConverter {
                 {
                     // Anything other than a plain range, such as a single value or a formula,
                     // becomes an empty range instead of an error.
-                    return new SheetCellRange(null, 0, 0, 0, 0);
+                    return new SheetCellRange((string)null, 0, 0, 0, 0);
                 }
 
             }
@@ -104,7 +104,7 @@ class SheetCellRangeConverter : ExpandableObjectConverter {
             {
                 // Any parse failure also gives an empty range, so bad input is never reported to
                 // the designer.
-                return new SheetCellRange(null, 0, 0, 0, 0);
+                return new SheetCellRange((string)null, 0, 0, 0, 0);
             }
         }
 		return base.ConvertFrom (context, culture, value);

@@ -218,7 +218,7 @@ namespace FarPoint.Win.Spread.Dialogs
             }
             if (sort == null)
             {
-                sort = ((GrapeCity.Spreadsheet.Win.Factory)gcSheet.OwnerWorkbookSet.Factory).GetSort(gcSheet);
+                sort = ((GrapeCity.Spreadsheet.Win.Factory)gcSheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)gcSheet);
                 sort.SetRange(reference);
             }
             // An empty range, such as on a sheet with no rows or columns, leaves nothing to sort,

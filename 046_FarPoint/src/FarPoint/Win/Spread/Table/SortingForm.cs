@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread.Table
 		{
 			SpreadWorksheet2 worksheet = this.sheetView.Worksheet;
 			this.sheetView.GetFirstOwnerSpread().GetRootWorkbook();
-			GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.WorkbookImpl.Factory).GetSort(worksheet);
+			GrapeCity.Spreadsheet.Sort sort = ((GrapeCity.Spreadsheet.Win.Factory)worksheet.WorkbookImpl.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)worksheet);
 			// The scratch sort covers the whole worksheet, 0..RowCount-1 by 0..ColumnCount-1; only
 			// its fields are used, and the range is not copied back by the code here.
 			sort.Range = new Reference(0, 0, worksheet.RowCount - 1, worksheet.ColumnCount - 1);

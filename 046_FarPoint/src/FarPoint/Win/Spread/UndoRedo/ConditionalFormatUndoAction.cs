@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 // An empty first condition builds a format with no conditions at
                                 // all, only the style and operator.
-                                cf = new ConditionalFormat(null, null, this.nameStyle, this.comparisonOperator);
+                                cf = new ConditionalFormat((string)null, (string)null, this.nameStyle, this.comparisonOperator);
                             }
                             // range.Row and range.Column are both -1 here, so this is the
                             // sheet-level call.
@@ -179,7 +179,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     }
                                     else
                                     {
-                                        cf = new ConditionalFormat(null, null, this.nameStyle, this.comparisonOperator);
+                                        cf = new ConditionalFormat((string)null, (string)null, this.nameStyle, this.comparisonOperator);
                                     }
                                     this.SetConditionalFormat(row + i, column + j, cf);
                                 }
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             }
                             else
                             {
-                                cf = new ConditionalFormat(null, null, this.nameStyle, this.comparisonOperator);
+                                cf = new ConditionalFormat((string)null, (string)null, this.nameStyle, this.comparisonOperator);
                             }
                             this.SetConditionalFormat(targetRow, targetColumn, cf);
                         }

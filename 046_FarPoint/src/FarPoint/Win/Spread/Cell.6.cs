@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
             if (ValidateCellIndex(row, column))
             {
                 // A null group is passed on as is, and RegroupSparkline treats it as a no-op.
-                FarPoint.Win.Spread.Model.ISparklineGroup group = this.Sparkline != null
+                FarPoint.Win.Spread.ISparklineGroup group = this.Sparkline != null
                     ? this.Sparkline.Group
                     : null;
                 RegroupSparkline(row, column, group);
@@ -48,7 +48,7 @@ namespace FarPoint.Win.Spread
         /// own that keeps the same settings. Cells whose sparkline is missing, ungrouped, or in a
         /// different group are left untouched.
         /// </summary>
-        private void RegroupSparkline(int row, int column, FarPoint.Win.Spread.Model.ISparklineGroup group)
+        private void RegroupSparkline(int row, int column, FarPoint.Win.Spread.ISparklineGroup group)
         {
             if (group != null)
             {
@@ -59,10 +59,10 @@ namespace FarPoint.Win.Spread
                 {
                     // The settings are copied into a fresh group, so the split-off sparkline keeps
                     // its look but no longer shares later edits with the old group.
-                    FarPoint.Win.Spread.Model.ISparklineGroup uGroup = sparkline.Group.CloneSetting();
+                    FarPoint.Win.Spread.ISparklineGroup uGroup = sparkline.Group.CloneSetting();
                     // The line data is copied before it is removed from the old group. The new
                     // group then owns its own instance rather than the one just detached.
-                    FarPoint.Win.Spread.Model.ISparkline line = (FarPoint.Win.Spread.Model.ISparkline)sparkline.Data.Clone();
+                    FarPoint.Win.Spread.ISparkline line = (FarPoint.Win.Spread.ISparkline)sparkline.Data.Clone();
                     // The line is removed from the old group first and only then added to the new
                     // one, so it is never a member of both groups.
                     sparkline.Group.Remove(sparkline.Data);
@@ -80,7 +80,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public void UnGroupSparkline(FarPoint.Win.Spread.Model.CellRange cellRange)
         {
-            FarPoint.Win.Spread.Model.ISparklineGroup group = this.Sparkline != null
+            FarPoint.Win.Spread.ISparklineGroup group = this.Sparkline != null
                     ? this.Sparkline.Group
                     : null;
             // The bounds are half-open, so the last row is Row + RowCount - 1. For example, Row 2

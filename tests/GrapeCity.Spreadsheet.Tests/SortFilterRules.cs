@@ -50,11 +50,11 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Same(sheet.FormatConditions, rule.GetFormatConditions());
             Assert.Equal(3.0, sheet.FormatConditions.GetCfAverageValue(0));
 
-            sheet.FormatConditions.DumpConditions(2, 0, 3, 0);
+            sheet.FormatConditions.Clear(2, 0, 3, 0);
             Assert.Equal(new[] { new Reference(1, 0, 1, 0), new Reference(4, 0, 4, 0) }, group.RangeReferences);
             Assert.True(rule.Contains(4, 0) && !rule.Contains(2, 0));
 
-            sheet.FormatConditions.DumpConditions(0, 0, 10, 0);
+            sheet.FormatConditions.Clear(0, 0, 10, 0);
             Assert.True(sheet.FormatConditions.IsDeleteCfIndex(0));
             Assert.Null(rule.GetFormatConditions());
         }

@@ -483,7 +483,7 @@ namespace FarPoint.Win.Spread.Dialogs
             GradientBrush gb = gradientfore as GradientBrush;
             if (gb != null)
             {
-              global::GradientStops.GetGradientColors(gb.Variant, gb.GradientStyle, gb.GradientStops,
+              global::GradientStops.GetGradientColors(gb.Variant, (GradientStyle)gb.GradientStyle, gb.GradientStops.ToArray(),
                 out GrapeCity.Core.SchemeColor startColor, out GrapeCity.Core.SchemeColor endColor);
               Color color1 = wb.WorkbookSet.ColorManager.ToColor(wb, startColor);
               Color color2 = wb.WorkbookSet.ColorManager.ToColor(wb, endColor);
@@ -746,7 +746,7 @@ namespace FarPoint.Win.Spread.Dialogs
     /// </summary>
     private void LoadGradient(GradientBrush fore)
     {
-      switch (fore.GradientStyle)
+      switch ((GradientStyle)fore.GradientStyle)
       {
         case GradientStyle.Horizontal:
           this.rdoHoziShade.Checked = true;
@@ -769,7 +769,7 @@ namespace FarPoint.Win.Spread.Dialogs
       }
 
       this.GradientVariant = fore.Variant;
-      this.CurrentGradientStyle = fore.GradientStyle;
+      this.CurrentGradientStyle = (GradientStyle)fore.GradientStyle;
       // Palette cells are 0-based and variants are 1-based.
       this.previewVariantGradient.FocusedIndex = this.GradientVariant - 1;
       this.m_shape.Fill.Gradient(this.CurrentGradientStyle, this.GradientVariant, fore.GradientStops);
@@ -797,7 +797,7 @@ namespace FarPoint.Win.Spread.Dialogs
           this.cboPreset.SelectedIndex = (int)fore.PresetGradientType;
           this.rdoPreset.Checked = true;
           // A Mixed preset has no combo entry, so the preset panel is not set up for it.
-          if (fore.PresetGradientType != PresetGradientType.Mixed)
+          if ((PresetGradientType)fore.PresetGradientType != PresetGradientType.Mixed)
             OnPresetCheckedChanged(null, null);
           break;
       }
@@ -1230,8 +1230,8 @@ namespace FarPoint.Win.Spread.Dialogs
     /// Maps the darkness scroll bar to a colour transform, with 50 as the neutral point. The bar's
     /// Maximum is 119 and its LargeChange is 20, so the highest value a user can reach is 100, and
     /// the coefficient runs from 0 to 1. From 0 to 0.5 it builds a Lum transform of 2c; from 0.5 to
-    /// 1 it builds a Dark transform of 2 - 2c. For example, 30 gives 0.3 and Lum 0.6, while 80
-    /// gives 0.8 and Dark 0.4.
+    /// 1 it builds a Shade transform of 2 - 2c. For example, 30 gives 0.3 and Lum 0.6, while 80
+    /// gives 0.8 and Shade 0.4.
     /// </summary>
     private GrapeCity.Core.ColorTransform GetDarknessTransform()
     {
@@ -1244,7 +1244,7 @@ namespace FarPoint.Win.Spread.Dialogs
       float num = flag ? coefficient * 2f : 2f - coefficient * 2f;
       return GrapeCity.Core.ColorTransform.Create(flag
           ? GrapeCity.Core.ColorTransformType.Lum
-          : GrapeCity.Core.ColorTransformType.Dark,
+          : GrapeCity.Core.ColorTransformType.Shade,
         (double) num);
     }
 

@@ -14,7 +14,7 @@ namespace FarPoint.Win.Spread
     /// when there are no values or the scale limits are unusable.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public static class SparklineHelper
+    public static partial class SparklineHelper
     {
         // Fields
         private const int DefaultLowColor = -3145728;
@@ -55,8 +55,8 @@ namespace FarPoint.Win.Spread
                 length = Math.Min(length, dateAxisValues.Length);
             }
             bool rightToLeft = (sparklineSetting != null) && sparklineSetting.RightToLeft;
-            bool customMin = (sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.Custom);
-            bool customMax = (sparklineSetting != null) && (sparklineSetting.MaxAxisType == GrapeCity.Spreadsheet.SparkScale.Custom);
+            bool customMin = (sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue);
+            bool customMax = (sparklineSetting != null) && (sparklineSetting.MaxAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue);
             double minY = customMin ? sparklineSetting.ManualMin : MinValue;
             double maxY = customMax ? sparklineSetting.ManualMax : MaxValue;
             // A flat range gives no vertical span. With custom limits the line is not drawn at
@@ -432,8 +432,8 @@ namespace FarPoint.Win.Spread
 
             bool rightToLeft = (sparklineSetting != null) && sparklineSetting.RightToLeft;
 
-            bool customMin = (sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.Custom);
-            bool customMax = (sparklineSetting != null) && (sparklineSetting.MaxAxisType == GrapeCity.Spreadsheet.SparkScale.Custom);
+            bool customMin = (sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue);
+            bool customMax = (sparklineSetting != null) && (sparklineSetting.MaxAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue);
             double lower = customMin ? sparklineSetting.ManualMin : minValue;
             double upper = customMax ? sparklineSetting.ManualMax : maxValue;
             if (lower == upper)
@@ -837,12 +837,12 @@ namespace FarPoint.Win.Spread
             if (isNANMinValue)
             {
                 double lower = 0d;
-                if ((sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.Custom))
+                if ((sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue))
                 {
                     lower = Math.Max(sparklineSetting.ManualMin, -1);
                 }
                 double upper = 0d;
-                if ((sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.Custom))
+                if ((sparklineSetting != null) && (sparklineSetting.MinAxisType == GrapeCity.Spreadsheet.SparkScale.CustomValue))
                 {
                     lower = Math.Max(sparklineSetting.ManualMin, 1);
                 }

@@ -83,6 +83,14 @@ namespace GrapeCity.Spreadsheet.Extensions.Gdi
             return new HatchBrush(hatch, fore, back.IsEmpty ? System.Drawing.Color.White : back);
         }
 
+        /// <summary>The brush of a fill's pattern and colours (a hatch, or the plain colour for solid fills); null when it paints nothing or is a gradient.</summary>
+        public static System.Drawing.Brush GetPatternBrush(this Fill fill, IWorkbook workbook)
+        {
+            if (fill.HasGradientEffect) return null;
+            var rect = new System.Drawing.Rectangle(0, 0, 1, 1);
+            return CreateBrush(fill, workbook, ref rect, out _, false);
+        }
+
         /// <summary>A gradient fill as a GDI brush over a rectangle (null for an empty gradient); <paramref name="dispose"/> tells the caller to dispose it.</summary>
         public static System.Drawing.Brush GetGradientBrush(this GradientFillEffect effect, IWorkbook workbook, ref System.Drawing.Rectangle rect, out bool dispose)
         {

@@ -195,7 +195,7 @@ internal sealed partial class SpreadWorksheet2
     /// The linked data value of the active cell with the table and field it comes from; null when
     /// the cell holds none (the worksheet model keeps no linked data types).
     /// </summary>
-    internal object GetRichValue(out Table table, out int fieldIndex)
+    internal IRichValue GetRichValue(out Table table, out int fieldIndex)
     {
         table = null;
         fieldIndex = -1;
@@ -424,6 +424,11 @@ internal sealed partial class SpreadWorksheet2
     {
         expression = ParseFormula(formula, row, column, r1c1, false);
         return expression != null;
+    }
+
+    /// <summary>Forgets the array constants of the sheet's formulas kept apart from them (none are kept here: each formula holds its own).</summary>
+    internal void ClearArrayConstantList()
+    {
     }
 
     /// <summary>Drops the stand-in tables <see cref="BuildAdjustTables"/> made (it makes none here).</summary>

@@ -696,6 +696,23 @@ internal class AutoFilterPopup : IDisposable
     #endregion
 
     #region -- < This Module - Supporting Methods > --
+    /// <summary>
+    /// Releases the zoomed font the list was given when it was last shown (the view's render
+    /// cache is reset): the list takes the control's font again.
+    /// </summary>
+    internal void ResetFont()
+    {
+        if (this._isListBoxFontCreated && this._listBox_FilterList != null)
+        {
+            if (this._listBox_FilterList.Font != null)
+            {
+                this._listBox_FilterList.Font.Dispose();
+            }
+            this._listBox_FilterList.Font = this._spreadView.Owner.Font;
+            this._isListBoxFontCreated = false;
+        }
+    }
+
     internal bool HandleEscapeKey(KeyEventArgs e)
     {
         if (e.KeyCode == Keys.Escape)

@@ -328,7 +328,7 @@ using FarPoint.Win.Spread.Chart;
         /// </summary>
         internal void CopySelectionWithCharts(ClipboardCopyOptions options, ref List<SpreadChart> charts) {
                 if (AutoClipboardInternal) {
-                Sheets[ActiveSheetIndex].ClipboardCopy(options, ref charts);
+                Sheets[ActiveSheetIndex].CopyCellsWithCharts(false, null, options, ref charts);
             }
             Owner.RefreshVolatileCells();
         }

@@ -777,7 +777,7 @@ namespace FarPoint.Win.Spread
                     shape = ((GrapeCity.Spreadsheet.Worksheet)od.Worksheet).Drawing.
                                                        SelectedDrawingObjects[0];
                     GrapeCity.Spreadsheet.Drawing.
-                           Shape[] shapes = null;
+                           DrawingObject[] shapes = null;
                     // The loop walks down through composite shapes while exactly one child is
                     // selected. With several children selected, shape becomes null. The bar is
                     // then read-only and LoadShapeFormula shows empty text.
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread
                             break;
                         shapes = icompositeShape.GetSelectedChilds();
                         if (shapes.Length == 1)
-                            shape = shapes[0];
+                            shape = shapes[0] as GrapeCity.Spreadsheet.Drawing.Shape;
                         else
                             shape = null;
                     }

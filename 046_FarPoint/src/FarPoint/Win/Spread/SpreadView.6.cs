@@ -661,7 +661,7 @@ namespace FarPoint.Win.Spread
                 FarPoint.Win.Spread.Chart.SpreadChart tmpChart = (FarPoint.Win.Spread.Chart.SpreadChart)obj;
                 if (tmpChart.ClearSelection || tmpChart.ModifySelection || tmpChart.ToggleSelection || tmpChart.ReplaceSelection)
                 {    
-                    tmpChart.OnMouseDown(evArg);
+                    tmpChart.DoMouseDown(Owner, evArg);
                     return true;
                 }
             }

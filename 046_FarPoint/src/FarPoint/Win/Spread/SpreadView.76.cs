@@ -426,11 +426,11 @@ namespace FarPoint.Win.Spread
                     {
                         // A row with its own direct style gets a floor of 1 so its style-based
                         // height wins; other rows use the normal font height.
-                        defaultRowHeight = ((Worksheet)view.Worksheet).GetDirectStyleId(index, -1) >= 0 ? 1 : view.Worksheet.GetPreferredNormalFontHeight(false);
+                        defaultRowHeight = view.Worksheet.GetDirectStyleId(index, -1) >= 0 ? 1 : view.Worksheet.GetPreferredNormalFontHeight(false);
                     }
                     else
                     {
-                        SpreadWorksheetAxisStorage rowAxis = view.Worksheet.LayoutManager.RowAxis;
+                        SpreadWorksheetAxisStorage rowAxis = view.Worksheet.Layout.RowAxis;
                         if (rowAxis.HasCustomSize(-1))
                         {
                             defaultRowHeight = view.CalculateAutoRowHeight(this.spreadControl, false);

@@ -559,7 +559,7 @@ namespace FarPoint.Win.Spread
 			        IsAwaitingRichValue = true;
 
 			        if (initialRangeStartRow >= 0 && initialRangeStartCol >= 0) {
-				        var FFormulaLatestCmtActionRec = ((GrapeCity.Spreadsheet.Worksheet)FActiveSheetView.Worksheet).GetRichValue(initialRangeStartRow,
+				        var FFormulaLatestCmtActionRec = FActiveSheetView.Worksheet.GetRichValue(initialRangeStartRow,
 					        initialRangeStartCol,
 					        initialRangeEndRow, initialRangeEndCol);
 

@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
             columnSelectionColumnSpan = selectionColumnCount = columnCount;
             
             DrawCopyDragFeedback(dragFillAnchorRow, dragFillAnchorColumn, columnSelectionRow, columnSelectionColumn, columnSelectionRowSpan, columnSelectionColumnSpan);
-            Owner.UpdateEditState(Step2.Stage4);
+            Owner.TryBeginEdit(Step2.Stage4);
         }
         
         /// <summary>
@@ -903,7 +903,7 @@ namespace FarPoint.Win.Spread
                                                 val = sheetview.GetValue(row, column);
                                                 // GetText takes model indexes, so the view row and
                                                 // column are converted first.
-                                                toolTipStr = ((GrapeCity.Spreadsheet.Worksheet)sheetview.Worksheet).GetText(sheetview.GetModelRowFromViewRow(row), sheetview.GetModelColumnFromViewColumn(column), val);
+                                                toolTipStr = ((GrapeCity.Spreadsheet.Worksheet)sheetview.Worksheet).GetText(sheetview.GetModelRowFromViewRow(row), sheetview.GetModelColumnFromViewColumn(column));
                                             }
                                             else
                                             {

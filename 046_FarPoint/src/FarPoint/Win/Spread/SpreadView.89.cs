@@ -465,7 +465,8 @@ namespace FarPoint.Win.Spread
                 object chart = null;
                 if (this.spreadControl.Features.EnhancedShapeEngine)
                 {
-                    GrapeCity.Spreadsheet.Charts.ChartObject chartObject = this.spreadControl.AnnotationHandler.ActiveDrawingObject as GrapeCity.Spreadsheet.Charts.ChartObject;
+                    GrapeCity.Spreadsheet.Drawing.GraphicFrame chartFrame = this.spreadControl.AnnotationHandler.ActiveDrawingObject as GrapeCity.Spreadsheet.Drawing.GraphicFrame;
+                    GrapeCity.Spreadsheet.Charts.ChartObject chartObject = chartFrame == null ? null : chartFrame.GraphicObject as GrapeCity.Spreadsheet.Charts.ChartObject;
                     if (chartObject != null)
                     {
                         chart = (FarPoint.Win.Spread.Chart.SpreadChart)chartObject.AssociatedObject;

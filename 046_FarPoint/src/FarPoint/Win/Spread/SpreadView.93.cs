@@ -1009,7 +1009,7 @@ namespace FarPoint.Win.Spread
 
 		internal void ResetRenderCache ()
 		{
-			this.InputState.m_b();
+			this.InputState.ResetFont();
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread {
                 table = this.ActiveEditorOverlay.Table;
             } else {
                 int fieldIndex;
-                worksheet.GetRichValue(out table, out fieldIndex);
+                sheet.Worksheet.GetRichValue(out table, out fieldIndex);
                 // Inside a table, the column is the table's last column unless the active cell is
                 // used, and the row is the table's first row.
                 if (table != null) {

@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread
 		private MarqueeFocusRenderer clipboardOverlay;
 		private Array overlayData;
 		internal bool isChartLocked;
-		internal FarPoint.Win.Spread.Chart.ChartShape.ChartShapeInfo chartShapeInfo;
+		internal object chartShapeInfo; // its type (ChartShape.ChartShapeInfo) is declared nowhere and nothing reads the field
 		private static Color LegendHighlightColor;
 		private static Color TitleHighlightColor;
 		private static Color highlightBlue;

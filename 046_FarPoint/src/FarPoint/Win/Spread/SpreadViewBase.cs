@@ -876,7 +876,7 @@ namespace FarPoint.Win.Spread
 			if (workbook != previous)
 			{
 				SheetView worksheetView = previous.GetSheetView();
-				previous.m_mf();
+				previous.InvalidateActiveCellArea();
 				if (previous != null)
 				{
 					if (!previous.StopCellEditing())

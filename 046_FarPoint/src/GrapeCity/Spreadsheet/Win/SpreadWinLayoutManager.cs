@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.Win
     /// axes, the rows the filter hides, the groups of the outline with their collapsed state, and the
     /// first and last shown rows and columns.
     /// </summary>
-    public class SpreadWinLayoutManager : LayoutManager
+    public class SpreadWinLayoutManager : LayoutManager, GrapeCity.Spreadsheet.Printing.IWorksheetNavigator
     {
         private readonly IndexBitmap filterApplied = new IndexBitmap();
         private readonly HashSet<long> collapsedRowGroups = new HashSet<long>();
@@ -23,6 +23,38 @@ namespace GrapeCity.Spreadsheet.Win
             RowAxis = new SpreadWorksheetAxisStorage(this, true);
             ColumnAxis = new SpreadWorksheetAxisStorage(this, false);
         }
+
+        // The views walk the shown rows and columns through the layout (hidden ones, and rows the
+        // filter hides, are skipped); -1 when there is none in that direction.
+        int GrapeCity.Spreadsheet.Printing.IWorksheetNavigator.NextRow(IWorksheet worksheet, int row)
+        {
+            for (int r = row + 1; r < Worksheet.RowCount; r++)
+                if (IsRowShown(r)) return r;
+            return -1;
+        }
+
+        int GrapeCity.Spreadsheet.Printing.IWorksheetNavigator.NextColumn(IWorksheet worksheet, int column)
+        {
+            for (int c = column + 1; c < Worksheet.ColumnCount; c++)
+                if (IsColumnVisible(c)) return c;
+            return -1;
+        }
+
+        int GrapeCity.Spreadsheet.Printing.IWorksheetNavigator.PreviousRow(IWorksheet worksheet, int row)
+        {
+            for (int r = Math.Min(row, Worksheet.RowCount) - 1; r >= 0; r--)
+                if (IsRowShown(r)) return r;
+            return -1;
+        }
+
+        int GrapeCity.Spreadsheet.Printing.IWorksheetNavigator.PreviousColumn(IWorksheet worksheet, int column)
+        {
+            for (int c = Math.Min(column, Worksheet.ColumnCount) - 1; c >= 0; c--)
+                if (IsColumnVisible(c)) return c;
+            return -1;
+        }
+
+        private bool IsRowShown(int row) => IsRowVisible(row) && !AutoFilterHiddenStorage.Get(row);
 
         /// <summary>The rows of the sheet as the grid's axis models see them.</summary>
         public SpreadWorksheetAxisStorage RowAxis { get; }

@@ -2463,7 +2463,7 @@ namespace FarPoint.Win.Spread
                                                                         // model onto this model before it is added at model
                                                                         // scope. Without this, its references would still
                                                                         // point at the source sheet.
-                                                                        FarPoint.CalcEngine.Expression convertedName = parser.ConvertCustomNameExpression(sourceName, this.dataModel, sourceModel);
+                                                                        FarPoint.CalcEngine.Expression convertedName = parser.RebindExternalExpression(sourceName, this.dataModel, sourceModel);
                                                                         (this.dataModel as IEnhancedCustomNameSupport).AddModelScopeCustomName(nameExpression.Name, convertedName, string.Empty);
                                                                     }
                                                                 }

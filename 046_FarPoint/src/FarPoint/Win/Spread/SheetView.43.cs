@@ -308,7 +308,7 @@ namespace FarPoint.Win.Spread {
         [DesignerSerializationVisibilityAttribute(DesignerSerializationVisibility.Visible)]
         [FpDescriptionAttribute("SheetView.ActiveSkin")]
         [TypeConverterAttribute(typeof(global::SheetSkinConverter))]
-        [EditorAttribute(typeof(SheetSkinEditor), typeof(System.Drawing.Design.UITypeEditor))]
+        [EditorAttribute(typeof(SpreadSkinEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [DefaultValueAttribute((string)null)]
         public virtual SheetSkin ActiveSkin {
             get {

@@ -508,7 +508,7 @@ namespace FarPoint.Win.Spread
         {
             if (dataValidationNote == null)
             {
-                dataValidationNote = new DataValidationNote(this);
+                dataValidationNote = new FarPoint.Win.Spread.DrawingSpace.DataValidationNote(this);
                 dataValidationNote.AddRangeChanged(this);
             }
         }

@@ -693,7 +693,7 @@ namespace FarPoint.Win.Spread
                             // found in either format.
                             if (has_builtInDataValidation && dataValidationNote == null)
                             {
-                                dataValidationNote = new DataValidationNote(this);
+                                dataValidationNote = new FarPoint.Win.Spread.DrawingSpace.DataValidationNote(this);
                             }
 
                             // Only the fallback path fills validations; the newer path leaves it

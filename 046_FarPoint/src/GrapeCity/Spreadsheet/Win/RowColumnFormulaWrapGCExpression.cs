@@ -22,6 +22,15 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>True for a row formula, false for a column formula.</summary>
         public bool IsRowFormula { get; }
 
+        /// <summary>The number of rows or columns of the sheet that carry this (shared) formula.</summary>
+        internal int RefCount { get; private set; }
+
+        /// <summary>Counts one more row or column carrying the formula.</summary>
+        internal void IncreaseRefCount()
+        {
+            RefCount++;
+        }
+
         public override Expression Rewrite(Func<ReferenceExpression, Expression> map)
         {
             Expression inner = WrapGCExpression == null ? null : WrapGCExpression.Rewrite(map);

@@ -734,7 +734,7 @@ namespace FarPoint.Win.Spread.Model
                 }
             }
 
-            _worksheet.CalcOwner.Calculator?.Recalculate(false, true, true);
+            _worksheet.Calculate();
         }
 
         /// <summary>

@@ -996,7 +996,7 @@ namespace FarPoint.Win.Spread.Model
             bool result = false;
             try
             {
-                List<GrapeCity.Spreadsheet.Table> tables = _worksheet.BuildAdjustTables(tableNames);
+                List<GrapeCity.Spreadsheet.Table> tables = _worksheet.BuildAdjustTables(tableNames.Values);
                 result = _worksheet.AdjustFormulaWhenClipboardPaste(formula, 0 <= row ? row : 0, 0 <= column ? column : 0, tables.ToArray(), isR1C1, out expr);
             }
             catch

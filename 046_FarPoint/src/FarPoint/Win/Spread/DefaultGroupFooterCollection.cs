@@ -4,7 +4,7 @@ namespace FarPoint.Win.Spread
 {
     /// <summary>DefaultGroupFooterCollection provides data-binding support.</summary>
   [System.Serializable]
-    public class DefaultGroupFooterCollection:System.Runtime.Serialization.ISerializable, ICanSerializeXml, FarPoint.Win.Spread.ISerializeSupport
+    public class DefaultGroupFooterCollection:System.Runtime.Serialization.ISerializable, ICanSerializeXml, FarPoint.Win.ISerializeSupport
     {
 
         /// <summary>
@@ -411,7 +411,7 @@ namespace FarPoint.Win.Spread
     /// DefaultGroupFooter is a default group footer for a DefaultGroupFooterCollection.
     /// </summary>
     [System.Serializable]
-    public class DefaultGroupFooter : System.Runtime.Serialization.ISerializable, ICanSerializeXml, FarPoint.Win.Spread.ISerializeSupport
+    public class DefaultGroupFooter : System.Runtime.Serialization.ISerializable, ICanSerializeXml, FarPoint.Win.ISerializeSupport
     {
 
         private FarPoint.Win.Spread.Model.ISheetDataModel _swmodel;

@@ -172,12 +172,41 @@ namespace FarPoint.Win.Spread
             private static Type GetAdapterType(Type handlerType)
             {
                 // Adapter types are built once per delegate type and then reused from the cache.
-                if (!typeCache.m_b(handlerType, out Type type))
+                if (!typeCache.TryGet(handlerType, out Type type))
                 {
                     type = BuildAdapterType(handlerType);
-                    typeCache.m_a(handlerType, type);
+                    type = typeCache.Add(handlerType, type);
                 }
                 return type;
+            }
+
+            /// <summary>
+            /// The adapter type built for each delegate type, shared by every thread: when two
+            /// threads build one for the same delegate type, the first one kept is used by both.
+            /// </summary>
+            private sealed class AdapterTypeCache
+            {
+                private readonly Dictionary<Type, Type> types = new Dictionary<Type, Type>();
+
+                internal bool TryGet(Type handlerType, out Type adapterType)
+                {
+                    lock (this.types)
+                    {
+                        return this.types.TryGetValue(handlerType, out adapterType);
+                    }
+                }
+
+                /// <summary>Keeps the adapter type of the delegate type unless one is kept already; returns the one kept.</summary>
+                internal Type Add(Type handlerType, Type adapterType)
+                {
+                    lock (this.types)
+                    {
+                        if (this.types.TryGetValue(handlerType, out Type kept))
+                            return kept;
+                        this.types.Add(handlerType, adapterType);
+                        return adapterType;
+                    }
+                }
             }
 
             private static Type BuildAdapterType(Type handlerType)

@@ -547,7 +547,7 @@ namespace FarPoint.Win.Spread
 			return result;
 		}
 
-		[Editor(typeof(AboutEditor), typeof(UITypeEditor))]
+		[Editor(typeof(GrapeCity.Licenses.AboutEditor), typeof(UITypeEditor))]
 		[FpDescription("RalraNo.About")]
 		public virtual object About
 		{

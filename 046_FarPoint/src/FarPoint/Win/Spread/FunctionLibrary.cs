@@ -753,7 +753,7 @@ namespace FarPoint.Win.Spread
                     {
                         int row, column;
                         this.ConditionalFormatting.FindTopLeft(out row, out column);
-                        Rule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(formula, row, column, this.ConditionalFormatting.SheetView.ReferenceStyle == Model.ReferenceStyle.R1C1, Rule.GetWorksheet(), text));
+                        Rule.SetValue(0, ConditionalFormattingUtils.CreateValueFromFormula(formula, row, column, this.ConditionalFormatting.SheetView.ReferenceStyle == Model.ReferenceStyle.R1C1, Rule.GetWorksheet(), text));
                     }
                     else
                     {

@@ -297,7 +297,7 @@ namespace FarPoint.Win.Spread
                 SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)this.ConditionalFormatting, out row, out column);
                 // An attached rule parses the formula at the top-left cell, in R1C1 or A1 style to
                 // match the sheet. A detached rule stores the text without a cell position.
-                ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(normalized, row, column, this.ConditionalFormatting.SheetView.ReferenceStyle == Model.ReferenceStyle.R1C1, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), null));
+                ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromFormula(normalized, row, column, this.ConditionalFormatting.SheetView.ReferenceStyle == Model.ReferenceStyle.R1C1, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), null));
             }
             else
             {

@@ -39,6 +39,14 @@ namespace GrapeCity.Spreadsheet.Commands
             return new SheetActionsCommand(sheet, () => !sheet.IsProtected, () => sheet.Protect(locks, password), () => sheet.Unprotect(password));
         }
 
+        /// <summary>Protects the sheet of a chart, locking what <paramref name="locks"/> names (its objects stay editable unless named).</summary>
+        public static SheetActionsCommand ProtectSheet(Charts.IChart chart, ChartLocks locks, string password)
+        {
+            var sheet = chart as Worksheet ?? (chart as Drawing.DrawingObject)?.WorksheetDrawing?.Worksheet;
+            var allowed = (locks & ChartLocks.Objects) != 0 ? WorksheetLocks.None : WorksheetLocks.Objects;
+            return new SheetActionsCommand(sheet, () => sheet != null && !sheet.IsProtected, () => sheet.Protect(allowed, password), () => sheet.Unprotect(password));
+        }
+
         /// <summary>Removes a sheet's protection when the password matches (the command fails otherwise).</summary>
         public static SheetActionsCommand UnprotectSheet(ISheet sheet, string password)
         {

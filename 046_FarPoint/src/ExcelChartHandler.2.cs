@@ -19,16 +19,15 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         if (cache != null)
         {
             series = new TreemapSeries();
-            series.TreeData.State = TreeDataState.None;
             this.ApplyTreemapData(sheetIndex, sheet, series, cache);
             if (cache.SeriesPattern != null)
             {
                 // Only top-level nodes get palette styling; the color index runs over this count,
                 // so with 4 top nodes the palette is split into 4 and node 2 takes GetColor(4, 2).
-                int count = series.TreeData.RootNode.ChildNodes.Count;
+                int count = series.TreeData.Root.ChildNodes.Count;
                 for (int index = 0; index < count; index++)
                 {
-                    ChartTreeNode node = series.TreeData.RootNode.ChildNodes[index];
+                    ChartTreeNode node = series.TreeData.Root.ChildNodes[index];
                     if (cache.SeriesPattern.DefaultBorder != null && cache.SeriesPattern.Border == null)
                     {
                         BorderLine defaultBorder = cache.SeriesPattern.DefaultBorder;
@@ -112,12 +111,11 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 series.LabelTextFill = new SolidFill(cache.SeriesLabelForeColor);
             }
         }
-        // TreeData is kept in state None while data and styles are attached and is switched to
-        // Treemap only at the end; Refresh then rebuilds the layout once with everything in place.
+        // The tree is marked dirty once data and styles are attached; its next read rebuilds the
+        // layout once with everything in place.
         if (series != null && series.TreeData != null)
         {
-            series.TreeData.State = TreeDataState.Treemap;
-            series.TreeData.Refresh();
+            series.TreeData.MarkDirty();
         }
         return series;
     }
@@ -128,19 +126,18 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         if (cache != null)
         {
             series = new SunburstSeries();
-            series.TreeData.State = TreeDataState.None;
             this.ApplySunburstData(sheetIndex, sheet, series, cache);
             if (cache.SeriesPattern != null)
             {
-                int count = series.TreeData.RootNode.ChildNodes.Count;
+                int count = series.TreeData.Root.ChildNodes.Count;
                 int colorIndex = 0;
                 for (int index = 0; index < count; index++)
                 {
-                    ChartTreeNode node = series.TreeData.RootNode.ChildNodes[index];
+                    ChartTreeNode node = series.TreeData.Root.ChildNodes[index];
                     // Top nodes with a total of zero or less are skipped and do not advance
                     // colorIndex, so the visible nodes take consecutive palette colors with no
                     // gaps.
-                    if (series.TreeData.RootNode.ChildNodes[index].TotalValue > 0)
+                    if (series.TreeData.Root.ChildNodes[index].TotalValue > 0)
                     {
                         if (cache.SeriesPattern.DefaultBorder != null && cache.SeriesPattern.Border == null)
                         {
@@ -227,12 +224,40 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
         }
         if (series != null && series.TreeData != null)
         {
-            // Same deferred state switch as the treemap: layout is computed once, as a sunburst,
-            // after all data and styles are applied.
-            series.TreeData.State = TreeDataState.Sunburst;
-            series.TreeData.Refresh();
+            // As for the treemap: the layout is rebuilt once, after all data and styles are applied.
+            series.TreeData.MarkDirty();
         }
         return series;
+    }
+
+    /// <summary>
+    /// The fill the file gives a node's data point, or NoFill when it gives none.
+    /// </summary>
+    Fill GetNodeFill(SeriesCache cache, ChartTreeNode node)
+    {
+        FarPoint.Excel.Pattern pattern;
+        if (cache.DataPointPattern != null && cache.DataPointPattern.TryGetValue(node.PointIndex, out pattern) && pattern.Fill != null)
+        {
+            return this.CreateFill(pattern.Fill);
+        }
+        return new NoFill();
+    }
+
+    /// <summary>
+    /// Gives <paramref name="fill"/> to the descendants of a node whose own fill is empty (NoFill
+    /// or a fully transparent solid color), so ring segments take their parent's color.
+    /// </summary>
+    void ApplyNodeFill(SeriesCache cache, SunburstSeries series, ChartTreeNode node, Fill fill)
+    {
+        foreach (ChartTreeNode child in node.ChildNodes)
+        {
+            Fill childFill = this.GetNodeFill(cache, child);
+            if ((childFill is NoFill) || (childFill is SolidFill && ((SolidFill)childFill).Color.A == 0))
+            {
+                series.Fills[child.PointIndex] = fill;
+                this.ApplyNodeFill(cache, series, child, fill);
+            }
+        }
     }
 
     /// <summary>
@@ -392,14 +417,14 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     // The treemap refreshes its tree after each data source change so the nodes
                     // track the current name and values; the sunburst version has no refresh until
                     // the final state switch.
-                    series.TreeData.Refresh();
+                    series.TreeData.MarkDirty();
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(cache.SeriesName))
                     {
                         series.SeriesNameDataSource = this.CreateLiteralNameField(sheetIndex, sheet, cache.SeriesName);
-                        series.TreeData.Refresh();
+                        series.TreeData.MarkDirty();
                     }
                 }
             }
@@ -412,7 +437,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             if (valueField != null)
             {
                 series.Values.DataSource = valueField;
-                series.TreeData.Refresh();
+                series.TreeData.MarkDirty();
                 valueCount = valueField.Count;
             }
             else
@@ -421,7 +446,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                 {
                     valueField = this.CreateNumericListField(sheetIndex, sheet, cache.ValueList);
                     series.Values.DataSource = valueField;
-                    series.TreeData.Refresh();
+                    series.TreeData.MarkDirty();
                     valueCount = valueField.Count;
                 }
             }
@@ -449,22 +474,22 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     }
                 }
             }
-            // Value shares the assignment after the switch; any option other than Percent, None or
-            // Value leaves LabelOption at its default.
+            // Banner shares the assignment after the switch; any option other than Overlapping, None or
+            // Banner leaves LabelOption at its default.
             switch (cache.LabelOption)
             {
-                case FarPoint.Excel.LabelOption.Percent:
-                    series.LabelOption = FarPoint.Win.Chart.LabelOption.Percent;
+                case FarPoint.Excel.LabelOption.Overlapping:
+                    series.LabelOption = FarPoint.Win.Chart.LabelOption.Overlapping;
                     return;
                 case FarPoint.Excel.LabelOption.None:
                     series.LabelOption = FarPoint.Win.Chart.LabelOption.None;
                     return;
-                case FarPoint.Excel.LabelOption.Value:
+                case FarPoint.Excel.LabelOption.Banner:
                     break;
                 default:
                     return;
             }
-            series.LabelOption = FarPoint.Win.Chart.LabelOption.Value;
+            series.LabelOption = FarPoint.Win.Chart.LabelOption.Banner;
         }
     }
 

@@ -703,7 +703,7 @@ using Excel = FarPoint.Excel;
                 area.AlignmentX = 0.5f;
                 area.AlignmentY = 0f;
                 // (0.5, 0.02) is the default title location. Only a different position from the
-                // workbook moves the title, and only when LabelArea.m_d accepts the point.
+                // workbook moves the title, and only to a point inside the chart (0..1 both ways).
                 bool changeLoaction = !(position.Equals(new PointF(0.5f, 0.02f)));
 
                 if (size.IsEmpty)
@@ -717,7 +717,7 @@ using Excel = FarPoint.Excel;
                     // A negative Y is clamped to the top edge.
                     var y = position.Y >= 0 ? position.Y : 0;
                 area.LocationInternal = new PointF(0.5f, 0.02f);
-                if (changeLoaction && LabelArea.m_d(new PointF(x, y)))
+                if (changeLoaction && 0f <= x && x <= 1f && 0f <= y && y <= 1f)
                 {
                     area.LocationInternal = new PointF(x, y);
                 }

@@ -684,7 +684,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                     // it.
                     case "TitleFormula":
 
-                        title.TextDataSource = this.CreateTitleDataSource(sheetIndex, sheet, (string)entry.Value, reader);
+                        title.TextDataSource = this.CreateTitleDataField(sheetIndex, sheet, (string)entry.Value, reader);
                         break;
                     case "Text":
                         title.Text = (string)entry.Value;

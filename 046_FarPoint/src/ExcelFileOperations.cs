@@ -664,26 +664,26 @@ internal class ExcelFileOperations
             (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0,
             password == null ? null : new Func<string>(() => password), suspendFpl);
         if ((openFlags & ExcelOpenFlags.PreferSharedStrings) != 0)
-            context.Options |= ImportOptions.PreferSharedStrings;
+            ((ImportContext)context).Options |= ImportOptions.PreferSharedStrings;
 
         switch(openFlags & ( ExcelOpenFlags.IgnoreExtendedCellFormat | ExcelOpenFlags.IgnoreExtendedFont))
         {
             case ExcelOpenFlags.IgnoreExtendedFont:
-                context.Options |= ImportOptions.IgnoreExtendedCellFormat;
+                ((ImportContext)context).Options |= ImportOptions.IgnoreExtendedCellFormat;
                 break;
             case ExcelOpenFlags.IgnoreExtendedCellFormat:
-                context.Options |= ImportOptions.IgnoreExtendedFont;
+                ((ImportContext)context).Options |= ImportOptions.IgnoreExtendedFont;
                 break;
         }
 
         if ((openFlags & ExcelOpenFlags.PreferCachedFormulaValues) != 0)
-            context.Options |= ImportOptions.PreferCachedFormulaValues;
+            ((ImportContext)context).Options |= ImportOptions.PreferCachedFormulaValues;
 
         if ((openFlags & ExcelOpenFlags.SkipHiddenRowCol) != 0)
-            context.Options |= ImportOptions.SkipHiddenRowCol;
+            ((ImportContext)context).Options |= ImportOptions.SkipHiddenRowCol;
 
         if ((openFlags & ExcelOpenFlags.LegacyExcelCompatibility) != 0)
-            context.Options |= ImportOptions.LegacyExcelCompatibility;
+            ((ImportContext)context).Options |= ImportOptions.LegacyExcelCompatibility;
 
         var sourceStream = stream;
 
@@ -801,7 +801,7 @@ internal class ExcelFileOperations
             // tables were turned on by the import options.
             if (openResult.Reason == Reason.None)
             {
-                var importOption = context.Options;
+                var importOption = ((ImportContext)context).Options;
                 bool isEnableDataBinding = (importOption & ImportOptions.EnableDataBinding) != 0;
                 bool isEnablePivotTable = (importOption & ImportOptions.EnablePivotTable) != 0;
                 if ((isEnableDataBinding || isEnablePivotTable) && this.spread != null)

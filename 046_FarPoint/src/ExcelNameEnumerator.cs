@@ -98,9 +98,6 @@ internal class FunctionInfoAdapter : Function, ISerializable
         : base(functionInfo.Name, functionInfo.MinArgs, functionInfo.MaxArgs, FunctionAttributes.ContextSensitive)
     {
         _functionInfo = functionInfo;
-        // A new adapter starts detached; Clone and deserialization both go through the
-        // constructor, so copies start detached too.
-        IsAttached = false;
     }
 
     /// <summary>
@@ -208,7 +205,8 @@ internal class ValueConverter
         }
         else if (funcRes is FarPoint.CalcEngine.CalcError)
         {
-            arg.SetValue(((FarPoint.CalcEngine.CalcError)funcRes).Error);
+            GrapeCity.CalcEngine.CalcErrors.TryParse(funcRes.ToString(), out GrapeCity.CalcEngine.CalcError error);
+            arg.SetValue(error);
         }
         else if (CalcArrayHelper.IsArrayOrReference(funcRes))
         {
@@ -286,7 +284,7 @@ internal class ValueConverter
                     arg.SetValue(context, (double)(Single)funcRes);
                     break;
                 case TypeCode.String:
-                    arg.SetValue(context, (string)funcRes);
+                    arg.SetValue((string)funcRes);
                     break;
                 case TypeCode.UInt16:
                     arg.SetValue(context, (double)(UInt16)funcRes);
@@ -362,12 +360,12 @@ internal class ValueConverter
                     break;
                 case ValueType.Number:
                     var number = arg.GetNumber(context, true);
-                    if (refArg != null) refArg.SetValue(number, false);
+                    if (refArg != null) refArg.SetValue(number);
                     res = number;
                     break;
                 case ValueType.Text:
                     var text = arg.GetText(context, true);
-                    if (refArg != null) refArg.SetValue(text, false);
+                    if (refArg != null) refArg.SetValue(text);
                     res = text;
                     break;
                 case ValueType.Reference:
@@ -434,12 +432,12 @@ internal class ValueConverter
                     }
                     res = FarPoint.CalcEngine.CalcError.Value;
                     break;
-                case ValueType.Date:
+                case ValueType.DateTime:
                     var date = arg.GetDate(context, true);
                     if (refArg != null) refArg.SetValue(date);
                     res = date;
                     break;
-                case ValueType.Time:
+                case ValueType.TimeSpan:
                     var time = arg.GetTime(context, true);
                     if (refArg != null) refArg.SetValue(time);
                     res = time;

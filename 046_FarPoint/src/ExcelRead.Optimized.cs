@@ -526,7 +526,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             CalcError error = value as CalcError;
             if (error != null)
             {
-                optimizeData.Worksheet.ImportValue(row, column, error.Error);
+                GrapeCity.CalcEngine.CalcErrors.TryParse(error.ToString(), out GrapeCity.CalcEngine.CalcError errorCode);
+                optimizeData.Worksheet.ImportValue(row, column, errorCode);
             }
             else
             {

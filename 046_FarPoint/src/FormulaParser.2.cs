@@ -872,6 +872,71 @@ internal partial class FormulaParser
     }
     #endregion AddWarning method
 
+    /// <summary>
+    /// The data model the parsed formula belongs to; sub-parsers of IF branches take the same one.
+    /// </summary>
+    internal FarPoint.Win.Spread.Model.ISheetDataModel DataModel
+    {
+        get
+        {
+            return dataModel;
+        }
+        set
+        {
+            dataModel = value;
+        }
+    }
+
+    /// <summary>
+    /// Reads a string constant as formula text: a character count of <paramref name="countSize"/>
+    /// bytes (1 in a string token, 2 in an array constant), an option byte whose bit 0 means two
+    /// bytes a character, then the characters. The text is quoted, inner quotes doubled.
+    /// </summary>
+    private string m_y(BinaryReader source, int countSize)
+    {
+        int count = countSize == 1 ? source.ReadByte() : source.ReadUInt16();
+        byte options = source.ReadByte();
+        string text;
+        if ((options & 0x01) != 0)
+        {
+            text = System.Text.Encoding.Unicode.GetString(source.ReadBytes(count * 2));
+        }
+        else
+        {
+            byte[] bytes = source.ReadBytes(count);
+            char[] chars = new char[bytes.Length];
+            for (int i = 0; i < bytes.Length; i++)
+            {
+                chars[i] = (char)bytes[i];
+            }
+            text = new string(chars);
+        }
+        return "\"" + text.Replace("\"", "\"\"") + "\"";
+    }
+
+    /// <summary>
+    /// Replaces the top <paramref name="argumentCount"/> expressions of the stack with one call of
+    /// <paramref name="function"/> on them, in stack order.
+    /// </summary>
+    private void SetFunction(ArrayList arguments, FarPoint.CalcEngine.FunctionInfo function, int argumentCount)
+    {
+        try
+        {
+            FarPoint.CalcEngine.Expression[] operands = new FarPoint.CalcEngine.Expression[argumentCount];
+            int index = arguments.Count - argumentCount;
+            for (int i = 0; i < argumentCount; i++)
+            {
+                operands[i] = (FarPoint.CalcEngine.Expression)arguments[index + i];
+            }
+            arguments.RemoveRange(index, argumentCount);
+            arguments.Add(new FarPoint.CalcEngine.FunctionExpression(function, operands));
+        }
+        catch (Exception e)
+        {
+            throw new ExcelException("ExcelFormula.BuildFn", e);
+        }
+    }
+
     public enum ArgumentKind
     {
         Default = 1,

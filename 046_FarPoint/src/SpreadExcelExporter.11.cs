@@ -748,7 +748,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 if (!localNames && addScopeName)
                 {
                     Parser _parser = new FarPoint.Win.Spread.Model.Parser();
-                    temp = _parser.m_au(temp as Expression, dataModel, true);
+                    temp = _parser.ExternalizeExpressionCore(temp as Expression, dataModel, true);
                 }
 
                 ArrayList _defRef = helper.m_o(sheetIndex, temp as Expression, this.SharedFormulaRecords, this.dataModels);
@@ -899,7 +899,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (worksheetModel != null)
         {
             var parser = new Parser();
-            parser.ajt = true;
+            parser.IsExcel12 = true;
             Expression _temp;
             var dataModelList = new ArrayList();
             for (int i = 0; i < this.spreadControl.Sheets.Count; i++)

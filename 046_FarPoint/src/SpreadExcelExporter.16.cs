@@ -729,7 +729,7 @@ partial class SpreadExcelExporter :
                     if (flag2)
                     {
                         row = num10;
-                        cellType = view.StyleModel.GetCompositeInfo(row, -1, row % view.StyleModel.AltRowCount).CellType as FarPoint.Win.Spread.CellType.ComboBoxCellType;
+                        cellType = view.StyleModel.GetCompositeInfo(row, -1, row % view.StyleModel.AltRowCount, null).CellType as FarPoint.Win.Spread.CellType.ComboBoxCellType;
                     }
                     else
                     {
@@ -742,7 +742,7 @@ partial class SpreadExcelExporter :
                 else if (flag2)
                 {
                     row = numArray[num10];
-                    cellType = view.StyleModel.GetCompositeInfo(row, -1, row % view.StyleModel.AltRowCount).CellType as FarPoint.Win.Spread.CellType.ComboBoxCellType;
+                    cellType = view.StyleModel.GetCompositeInfo(row, -1, row % view.StyleModel.AltRowCount, null).CellType as FarPoint.Win.Spread.CellType.ComboBoxCellType;
                 }
                 else
                 {
@@ -752,7 +752,7 @@ partial class SpreadExcelExporter :
                 // Under flag2, a row without a combo row type can still get one from its
                 // alternating row style, chosen by row % AltRowCount. dragonflyOptRowStyle2 is
                 // assigned only on that path.
-                if (cellType != null || flag2 && (dragonflyOptRowStyle2 = view.StyleModel.GetDirectAltRowInfo(row % view.StyleModel.AltRowCount)) != null && dragonflyOptRowStyle2.CellType is FarPoint.Win.Spread.CellType.ComboBoxCellType)
+                if (cellType != null || flag2 && (dragonflyOptRowStyle2 = view.StyleModel.GetDirectAltRowInfo(row % view.StyleModel.AltRowCount, null)) != null && dragonflyOptRowStyle2.CellType is FarPoint.Win.Spread.CellType.ComboBoxCellType)
                 {
                     if (cellType == null)
                     {

@@ -110,9 +110,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		{
 			CellNote cellNote = sheet.NotesContainer.FindNoteAt(modelRowIndex, modelColumnIndex);
 			NoteStyle noteStyle = sheet.GetNoteStyle(rowIndex, columnIndex);
-			// Popup and supporting-value notes may have no stored note object, so one is built
+			// Popup and popup-sticky notes may have no stored note object, so one is built
 			// from the text.
-			if (cellNote == null && (noteStyle == NoteStyle.PopupNote || noteStyle == NoteStyle.AttachToSupportingValue))
+			if (cellNote == null && (noteStyle == NoteStyle.PopupNote || noteStyle == NoteStyle.PopupStickyNote))
 			{
 				cellNote = sheet.CreateCellNote(rowIndex, columnIndex, modelRowIndex, modelColumnIndex, text);
 			}
@@ -436,7 +436,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 	{
 		SheetView sheetView = this.spreadControl != null ? this.spreadControl.Sheets[sheetIndex] : this.activeSheet;
 		ArrayList arrayList = new ArrayList();
-		bool hasRowMapping = sheetView.RowIndexes != null && sheetView.RowIndexes.p_f > 0;
+		bool hasRowMapping = sheetView.RowIndexes != null && sheetView.RowIndexes.PopulatedEnd > 0;
 		WorksheetStyleEnumerator worksheetStyleEnumerator = null;
 		// Without a row mapping, the worksheet style enumerators are used, and a dictionary keyed
 		// by (row, column) keeps one entry per cell.
@@ -710,7 +710,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				}
 			}
 
-			bool hasColumnMapping = sheetView.ColumnIndexes.p_f > 0;
+			bool hasColumnMapping = sheetView.ColumnIndexes.PopulatedEnd > 0;
 			if (!hasColumnMapping)
 			{
 				worksheetStyleEnumerator = sheetView.Worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Column);

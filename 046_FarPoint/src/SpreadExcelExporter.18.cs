@@ -182,7 +182,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			case ShapeType.TEXT_SLANT_DOWN:
 			case ShapeType.TEXT_CAN_UP:
 			case ShapeType.TEXT_CAN_DOWN:
-				shape = new TextShape();
+				shape = new FarPoint.Win.Spread.DrawingSpace.TextShape();
 				break;
 			case ShapeType.HEXAGON:
 				shape = new MultiSideShape();
@@ -262,7 +262,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 		if (bExcel)
 			return null;
 
-		if (shape is TextShape) {
+		if (shape is FarPoint.Win.Spread.DrawingSpace.TextShape) {
 			float fontSize = RotationMath.FromFixedPoint(eShape.GeoTextSize);
 
 			// Any failure building the font is swallowed. The text below is still assigned with
@@ -274,9 +274,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 				if (eShape.GeoTextFItalic)
 					fs |= FontStyle.Italic;
 				Font font = new Font(eShape.GeoTextFont, fontSize, fs, GraphicsUnit.Point);
-				((TextShape)shape).Font = font;
+				((FarPoint.Win.Spread.DrawingSpace.TextShape)shape).Font = font;
 			} catch { }
-			((TextShape)shape).Text = eShape.GeoText;
+			((FarPoint.Win.Spread.DrawingSpace.TextShape)shape).Text = eShape.GeoText;
 		}
 
 		ArrayList list1 = new ArrayList();
@@ -428,7 +428,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 		// A TextShape already got its text from GeoText; every other shape renders the drawing's
 		// plain text.
-		if (!(shape is TextShape)) {
+		if (!(shape is FarPoint.Win.Spread.DrawingSpace.TextShape)) {
 			shape.CanRenderText = true;
 			shape.Text = eShape.Text;
 			if (null != eShape.Font)

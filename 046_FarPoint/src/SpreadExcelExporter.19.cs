@@ -402,7 +402,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             }
 
             // Text shapes skip this block; their text is written to GeoText below.
-            if (!(shape is TextShape))
+            if (!(shape is FarPoint.Win.Spread.DrawingSpace.TextShape))
             {
                 if (shape is ChartShape)
                 {
@@ -541,7 +541,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
             }
 
-            if (shape is TextShape)
+            if (shape is FarPoint.Win.Spread.DrawingSpace.TextShape)
             {
                 es.GeoText = shape.Text;
 
@@ -691,7 +691,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         {
             ret = ShapeType.ARROW;
         }
-        else if (shape is TextShape)
+        else if (shape is FarPoint.Win.Spread.DrawingSpace.TextShape)
         {
             ret = ShapeType.TEXT_PLAIN_TEXT;
         }

@@ -667,7 +667,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       / 2L)) 
                       * PixelsPerInch) 
                       / 914400.0);
-                    shape.Rotate(new Point(centerX, centerY), ((float) rotatedGroup.grpSpPr.xfrm.rot) / 60000f);
+                    // The shape turns with the group: its centre goes round the group's centre
+                    // by the group angle, and the shape turns by the same angle.
+                    float groupAngle = ((float) rotatedGroup.grpSpPr.xfrm.rot) / 60000f;
+                    double radians = groupAngle * Math.PI / 180.0;
+                    double dx = shape.Left + shape.Width / 2.0 - centerX;
+                    double dy = shape.Top + shape.Height / 2.0 - centerY;
+                    shape.Left = (int) Math.Round(centerX + dx * Math.Cos(radians) - dy * Math.Sin(radians) - shape.Width / 2.0);
+                    shape.Top = (int) Math.Round(centerY + dx * Math.Sin(radians) + dy * Math.Cos(radians) - shape.Height / 2.0);
+                    shape.Rotate(groupAngle);
                 }
             }
             // The shape's own angle comes after the group rotations. Negative bounds left over

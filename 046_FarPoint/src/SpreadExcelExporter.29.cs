@@ -408,7 +408,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             for (int i = 0; i < cfCount; i++)
             {
                 FarPoint.Win.Spread.ConditionalFormatting cf =
-                    mdlCF[i];
+                    System.Linq.Enumerable.ElementAt(mdlCF, i);
                 List<FarPoint.Win.Spread.Model.CellRange> ranges = cf.RangesInternal;
                 string[] sqref = new string[ranges.Count];
                 if (sqref.Length == 0)
@@ -591,7 +591,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
 
         parser.IsExcel12 = true;
-        parser.IsExporting = true;
+        parser.Flagged = true;
         parser.Source = dataModel;
         bool useR1C1 = (sheetView.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1);
         for (int i = 0; i < cfs.Length; i++)
@@ -629,7 +629,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             catch { }
                             if (exp != null)
                             {
-                                rule.formula[k] = parser.Unparse(exp, 0, 0, useR1C1, true);
+                                rule.formula[k] = parser.FormatExpression(exp, 0, 0, useR1C1, true);
                             }
                         }
                     }
@@ -650,7 +650,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             catch { }
                             if (exp != null)
                             {
-                                rule.iconSet.cfvo[n].val = parser.Unparse(exp, 0, 0, useR1C1, true);
+                                rule.iconSet.cfvo[n].val = parser.FormatExpression(exp, 0, 0, useR1C1, true);
                             }
                         }
                     }
@@ -670,7 +670,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 catch { }
                                 if (exp != null)
                                 {
-                                    rule.dataBar.cfvo[n].val = parser.Unparse(exp, 0, 0, useR1C1, true);
+                                    rule.dataBar.cfvo[n].val = parser.FormatExpression(exp, 0, 0, useR1C1, true);
                                 }
                             }
                         }
@@ -690,7 +690,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                     catch { }
                                     if (exp != null)
                                     {
-                                        rule.colorScale.cfvo[n].val = parser.Unparse(exp, 0, 0, useR1C1, true);
+                                        rule.colorScale.cfvo[n].val = parser.FormatExpression(exp, 0, 0, useR1C1, true);
                                     }
                                 }
                             }

@@ -137,7 +137,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     rule0 = rule1;
                 }
-                rule0.Style.SetCompatibilityStyle(prop);
+                rule0.Style.LoadFrom(prop);
 
                 var startRow = rStarts[i];
                 var startCol = cStarts[i];

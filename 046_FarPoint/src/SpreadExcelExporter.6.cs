@@ -397,7 +397,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
         Parser p = new Parser();
         p.IsExcel12 = true;
-        p.p_a = true;
+        p.Flagged = true;
         return p.Unparse(expr, column, row, false);
     }
 

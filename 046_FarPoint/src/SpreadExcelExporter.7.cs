@@ -836,7 +836,6 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // Formula text is written in Excel 2007 syntax. The header counts taken from hx and hy at
         // cfIndex shift references past any exported custom headers.
         pr.IsExcel12 = true;
-        pr.IsExcel2007 = true;
         if (IsSaveCompatibilityFlagSet() || IsSaveStylesFlagSet())
             pr.ContainCustomRowOrColumnHeaders = true;
         if (IsSaveCompatibilityFlagSet())

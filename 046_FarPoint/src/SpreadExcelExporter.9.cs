@@ -780,7 +780,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
       internal void GetBackgroundInfo(SheetView sheet, out int styleIndex, out StyleInfo style)
           {
-          style = sheet.StyleModel.GetCompositeInfo(-1, -1, -1);
+          style = sheet.StyleModel.GetCompositeInfo(-1, -1, -1, null);
           Image loImage = sheet.GetBackgroundImage((this.saveFlags & ExcelSaveFlags.UseOOXMLFormat) == ExcelSaveFlags.UseOOXMLFormat);
           // Without a background image, a window-colored or transparent back color is treated as
           // no color, so the sheet does not get an explicit fill. With an image the color is kept.
@@ -824,7 +824,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
               // an alternating style.
               if (row < loModel.RowCount)
                   {
-                  style = loStyleModel_false.GetDirectInfo(row, -1);
+                  style = loStyleModel_false.GetDirectInfo(row, -1, null);
                   }
 
               if (style != null)
@@ -837,7 +837,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                   if (lbExcelAlternatingRowColor)
                       {
                       // AltRowCount must be non-zero here, or the modulo throws.
-                      style = loStyleModel_false.GetDirectAltRowInfo(rowIndex % loStyleModel_false.AltRowCount);
+                      style = loStyleModel_false.GetDirectAltRowInfo(rowIndex % loStyleModel_false.AltRowCount, null);
                       if (style != null)
                           {
                           rowHeaderCalculated = true;
@@ -845,7 +845,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       }
                   }
 
-              StyleInfo loRowFooter = loStyleModel_true.GetDirectInfo(row, -1);
+              StyleInfo loRowFooter = loStyleModel_true.GetDirectInfo(row, -1, null);
               if (loRowFooter != null)
                   {
                   rowFooterCalculated = true;
@@ -854,7 +854,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                   {
                   if (lbExcelAlternatingRowColor)
                       {
-                      loRowFooter = loStyleModel_true.GetDirectAltRowInfo(rowIndex % loStyleModel_true.AltRowCount);
+                      loRowFooter = loStyleModel_true.GetDirectAltRowInfo(rowIndex % loStyleModel_true.AltRowCount, null);
                       if (loRowFooter != null)
                           {
                           rowFooterCalculated = true;
@@ -896,16 +896,16 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       {
                       if (row < loModel.RowCount)
                           {
-                          style = loStyleModel_false.GetCompositeInfo(row, -1, rowIndex % loStyleModel_false.AltRowCount);
+                          style = loStyleModel_false.GetCompositeInfo(row, -1, rowIndex % loStyleModel_false.AltRowCount, null);
                           }
                       else
                           {
-                          style = loStyleModel_false.GetCompositeInfo(-1, -1, rowIndex % loStyleModel_false.AltRowCount);
+                          style = loStyleModel_false.GetCompositeInfo(-1, -1, rowIndex % loStyleModel_false.AltRowCount, null);
                           }
                       }
                   else
                       {
-                      style = loStyleModel_false.GetCompositeInfo(row, -1, -1);
+                      style = loStyleModel_false.GetCompositeInfo(row, -1, -1, null);
                       }
 
                   rowHeaderCalculated = true;

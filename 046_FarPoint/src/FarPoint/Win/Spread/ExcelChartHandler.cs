@@ -62,7 +62,7 @@ using Model = FarPoint.Win.Spread.Model;
 			SeriesDataField seriesDataField2 = CreateDataFieldWithSetting(sheetIndex, sheet, cache.ValueReader, cache.ValueFormula, cache.DataOrientation, chartDataSetting);
 			if (seriesDataField2 != null)
 			{
-				((Series)series).Values.DataSource = seriesDataField2;
+				series.Values.DataSource = seriesDataField2;
 				// The value count is passed on to the category field, where it decides
 				// orientation. It stays -1 when no values were found, and then no orientation is
 				// inferred.
@@ -71,7 +71,7 @@ using Model = FarPoint.Win.Spread.Model;
 			else if (cache.ValueList != null && cache.ValueList.Count > 0)
 			{
 				seriesDataField2 = CreateNumericListField(sheetIndex, sheet, cache.ValueList);
-				((Series)series).Values.DataSource = seriesDataField2;
+				series.Values.DataSource = seriesDataField2;
 				num = seriesDataField2.Count;
 			}
 			SeriesDataField seriesDataField3 = CreateOrientedCategoryField(sheetIndex, sheet, cache.CategoryReader, cache.CategotyFormula, num, SegmentDataType.Text, cache.CategoryOrientation);

@@ -39,6 +39,16 @@ namespace GrapeCity.Spreadsheet.Win
             Error = CalcError.None;
         }
 
+        /// <summary>
+        /// Reads the value of one cell of <paramref name="source"/> (a worksheet; this context's
+        /// sheet when it is none) into <paramref name="value"/>.
+        /// </summary>
+        public void GetValueInternal(IReferenceSource source, int row, int column, IValue value)
+        {
+            var worksheet = source as WorksheetBase ?? sheet;
+            value.SetValue(worksheet?.GetValue(row, column));
+        }
+
         public void Evaluate(Expression expression, IValue value)
         {
             if (sheet == null || FormulaEngine == null)

@@ -137,7 +137,7 @@ internal sealed class FieldInsertCommand : ICommand
 			}
 			else
 			{
-				Reference range = table.Range;
+				Reference range = table.Location;
 				int newColumn = range.Column2 + 1;
 				firstRow = range.Row;
 				lastRow = range.Row2;
@@ -164,7 +164,7 @@ internal sealed class FieldInsertCommand : ICommand
 					if (performed)
 					{
 						worksheet.View.SetActiveCell(savedRow, savedColumn, false, false);
-						Reference tableRange = table.Range;
+						Reference tableRange = table.Location;
 						undoAction = new TableResizeUndoAction(spread, activeSheet, ((TableHandle)table).TableView, tableRange.RowCount, tableRange.ColumnCount + 1, -1);
 						if (activeView.ExecuteAction(undoAction, false))
 						{

@@ -19,6 +19,9 @@ internal class PathGeometry : IGeometry, IDisposable
     public bool Stroke { get => stroke; set => stroke = value; }
     internal System.Drawing.PointF[] Points => points;
 
+    /// <summary>A geometry built as a path of moves, lines, curves and arcs: a free form.</summary>
+    public ShapeType Type => ShapeType.FreeForm;
+
     public PathGeometry()
     {
         graphicsPath = new System.Drawing.Drawing2D.GraphicsPath();

@@ -66,7 +66,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
         get
         {
             SpreadWorksheet2 worksheet = (SpreadWorksheet2)this.sheet;
-            return worksheet.WorkbookImpl.spreadControl.EditState.EditingRowModelIndex;
+            return worksheet.WorkbookImpl.spreadControl.ActiveView2.EditingRowModelIndex;
         }
     }
 
@@ -75,7 +75,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
         get
         {
             SpreadWorksheet2 worksheet = (SpreadWorksheet2)this.sheet;
-            return worksheet.WorkbookImpl.spreadControl.EditState.EditingColumnModelIndex;
+            return worksheet.WorkbookImpl.spreadControl.ActiveView2.EditingColumnModelIndex;
         }
     }
 

@@ -30,7 +30,7 @@ internal static class MessageBoxHelper
     /// licence is asked when the component sits in a designer, the run-time licence otherwise. No
     /// licence at all is not an expired one.
     /// </summary>
-    internal static bool IsLicenseExpired(Component component)
+    internal static bool IsLicenseExpired(IComponent component)
     {
         bool designTime = component != null && component.Site != null && component.Site.DesignMode;
         LicenseData<SpreadProduct> data = designTime

@@ -143,8 +143,8 @@ internal sealed partial class ShapeEditor
                             if ((keyData & Keys.Shift) != Keys.None)
                             {
                                 sp = (keyData & Keys.Control) != Keys.None ?
-                                    ShapeActionsCommand.Actions.MoveLeftBottom :
-                                    ShapeActionsCommand.Actions.MoveLeft;
+                                    ShapeActionsCommand.Actions.ResizeLeftBottom :
+                                    ShapeActionsCommand.Actions.ResizeLeft;
                             }
                             else
                             {
@@ -171,8 +171,8 @@ internal sealed partial class ShapeEditor
                             if ((keyData & Keys.Shift) != Keys.None)
                             {
                                 sp = (keyData & Keys.Control) != Keys.None ?
-                                    ShapeActionsCommand.Actions.MoveRightBottom :
-                                    ShapeActionsCommand.Actions.MoveRight;
+                                    ShapeActionsCommand.Actions.ResizeRightBottom :
+                                    ShapeActionsCommand.Actions.ResizeRight;
                             }
                             else
                             {

@@ -542,7 +542,7 @@ internal sealed partial class ShapeEditor
 		GrapeCity.Spreadsheet.Worksheet activeSheet = ((GrapeCity.Spreadsheet.Workbook)this.spread.Workbook).ActiveSheet;
 		GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = activeSheet.Drawing;
 		GrapeCity.Spreadsheet.Drawing.Picture picture = (GrapeCity.Spreadsheet.Drawing.Picture)(object)drawing.ShapeEditingData.Shape;
-		bool flag = drawing.ShapeEditingData.ProcessingState == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.EditingProcessingState.EditingMouseDown;
+		bool flag = drawing.ShapeEditingData.ProcessingState == (int)GrapeCity.Spreadsheet.Drawing.ShapeEditingData.EditingProcessingState.EditingMouseDown;
 		GrapeCity.Drawing.Rectangle rectangle = this.CropStart;
 		GrapeCity.Drawing.Rectangle rectangle2 = this.CropEnd;
 		bool flag2 = this.spread.GetRootWorkbook().IsRightToLeftLayout() && ((GrapeCity.Spreadsheet.ISheet)activeSheet).Type != GrapeCity.Spreadsheet.WorksheetType.ChartSheet;

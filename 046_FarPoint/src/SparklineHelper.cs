@@ -3,7 +3,10 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.Chart;
 
-internal class SparklineHelper
+namespace FarPoint.Win.Spread;
+
+// The serialization helpers of the sparkline class; its painting helpers are the other part (044 SparklineHelper.cs).
+public static partial class SparklineHelper
 {
     /// <summary>
     /// Append source to destination

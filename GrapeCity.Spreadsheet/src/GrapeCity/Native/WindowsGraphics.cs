@@ -70,7 +70,11 @@ namespace GrapeCity.Native
         protected WindowsGraphics(int overrideDpi)
         {
             DeviceDpiY = overrideDpi > 0 ? overrideDpi : 96;
+            DeviceDpiX = DeviceDpiY;
         }
+
+        /// <summary>The horizontal resolution of the device (the same override as the vertical one).</summary>
+        public int DeviceDpiX { get; }
 
         public int DeviceDpiY { get; }
 

@@ -134,7 +134,7 @@ namespace FarPoint.Win.Spread
                 float lineWeight = (sparklineSetting != null) ? Math.Max(1f, (float)sparklineSetting.LineWeight) : 1f;
                 float markerSize = lineWeight + 2f;
 
-                var windowsGraphics = ((CellPaintingContext)context).nativeGraphics;
+                var windowsGraphics = ((SpreadCellPainter)context).WindowGraphics;
                 float dpi = (float)(windowsGraphics == null ? 96 : windowsGraphics.DeviceDpiY);
                 // A line weight in points is turned into device pixels: a weight of 1 at 96 DPI
                 // becomes about 1.33 pixels.

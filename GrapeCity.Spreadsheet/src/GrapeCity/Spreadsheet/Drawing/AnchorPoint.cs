@@ -16,13 +16,13 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public static readonly AnchorPoint Origin = new AnchorPoint(0, 0, 0, 0);
 
-        public int Row { get; }
+        public int Row { get; set; }
 
-        public double RowOffset { get; }
+        public double RowOffset { get; set; }
 
-        public int Column { get; }
+        public int Column { get; set; }
 
-        public double ColumnOffset { get; }
+        public double ColumnOffset { get; set; }
 
         public bool Equals(AnchorPoint other) => Row == other.Row && Column == other.Column && RowOffset == other.RowOffset && ColumnOffset == other.ColumnOffset;
 

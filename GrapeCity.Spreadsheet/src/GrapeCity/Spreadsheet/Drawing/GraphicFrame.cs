@@ -1,3 +1,5 @@
+using GrapeCity.Drawing;
+
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>The shape that holds a graphic object (a chart, a slicer) on a sheet.</summary>
@@ -12,13 +14,32 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public GraphicObject GraphicObject { get; }
 
-        public double Left => Bounds.Left;
+        /// <summary>The frame's place and size in sheet pixels (zoom 1); setting one moves the anchors, the other three stay.</summary>
+        public double Left
+        {
+            get => Bounds.Left;
+            set { var r = Bounds; r.X = value; SetBounds(r); }
+        }
 
-        public double Top => Bounds.Top;
+        public double Top
+        {
+            get => Bounds.Top;
+            set { var r = Bounds; r.Y = value; SetBounds(r); }
+        }
 
-        public double Width => Bounds.Width;
+        public double Width
+        {
+            get => Bounds.Width;
+            set { var r = Bounds; r.Width = value; SetBounds(r); }
+        }
 
-        public double Height => Bounds.Height;
+        public double Height
+        {
+            get => Bounds.Height;
+            set { var r = Bounds; r.Height = value; SetBounds(r); }
+        }
+
+        private void SetBounds(Rectangle rectangle) => WorksheetDrawing?.UpdateDrawingObjectAnchorPoints(this, ref rectangle);
 
         public void Unselect() => WorksheetDrawing?.Deselect(this);
     }

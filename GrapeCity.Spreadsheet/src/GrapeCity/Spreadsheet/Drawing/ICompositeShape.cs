@@ -11,7 +11,8 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         bool ContainsSelectedChild();
 
-        DrawingObject[] GetSelectedChilds();
+        /// <summary>The child shapes that are selected.</summary>
+        Shape[] GetSelectedChilds();
 
         /// <summary>The bounds of a child, in the coordinates of <paramref name="bounds"/> (the composite's bounds) at <paramref name="zoom"/>.</summary>
         Rectangle CalculateRect(IDrawingContext context, DrawingObject child, Rectangle bounds, double zoom);

@@ -15,5 +15,11 @@ namespace FarPoint.Win.Spread.CellType
         bool IsGrayscale { get; }
         Color SelectionBackColor { get; }
         Color LockBackColor { get; }
+        /// <summary>The zoom the cell is painted at, the screen DPI included.</summary>
+        float ZoomFactorIncludeDpi { get; }
+        /// <summary>A workbook colour as the GDI colour it paints with (a gray one when painting in grayscale).</summary>
+        Color ToGdiColor(GrapeCity.Core.SchemeColor schemeColor);
+        /// <summary>A cell colour as the GDI colour it paints with (a gray one when painting in grayscale).</summary>
+        Color ToGdiColor(GrapeCity.Spreadsheet.Color sheetColor);
     }
 }

@@ -177,5 +177,27 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         #endregion
 
+        /// <summary>
+        /// A path given to the shape is kept in the shape's own coordinates: a path that reaches
+        /// into negative coordinates is moved so that its bounds start at 0,0.
+        /// </summary>
+        private static void DeserializeSetCoordinate(object shape)
+        {
+            GraphicsPath path = shape as GraphicsPath;
+            if (path == null)
+            {
+                return;
+            }
+            RectangleF bounds = path.GetBounds();
+            if (bounds.X < 0 || bounds.Y < 0)
+            {
+                using (Matrix matrix = new Matrix())
+                {
+                    matrix.Translate(Math.Max(0f, -bounds.X), Math.Max(0f, -bounds.Y));
+                    path.Transform(matrix);
+                }
+            }
+        }
+
     }
 }

@@ -1992,10 +1992,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         // The undo action is built before the property changes and performed after
-                        // it, with BypassEvent set; every undoable edit in this file follows that
+                        // it, with Enabled set (the undo step raises its completion event); every undoable edit in this file follows that
                         // order.
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         shape.BackColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2019,7 +2019,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         shape.BackColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2091,7 +2091,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         shape.ForeColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2113,7 +2113,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         shape.ForeColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2183,7 +2183,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         ((PSShape)shape).ShapeOutlineColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2205,7 +2205,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (sp != null && sp.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(sp.ActiveSheet, shape);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         ((PSShape)shape).ShapeOutlineColor = cPicker.Color;
                         sp.UndoManager.PerformUndoAction(cAction);
                     }
@@ -2535,7 +2535,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (spread != null && spread.AllowUndo)
             {
                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                cAction.BypassEvent = true;
+                cAction.Enabled = true;
                 ((PSShape)sh).Top += distance;
                 spread.UndoManager.PerformUndoAction(cAction);
             }
@@ -2575,7 +2575,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (spread != null && spread.AllowUndo)
             {
                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                cAction.BypassEvent = true;
+                cAction.Enabled = true;
                 ((PSShape)sh).Left += distance;
                 spread.UndoManager.PerformUndoAction(cAction);
             }
@@ -2695,7 +2695,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     ((PSShape)sh).Rotate(dResult - defaultAngle);
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -2819,7 +2819,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (spread != null && spread.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         try
                         {
                             ((PSShape)sh).Scale((dResult / 100.0f), (dResult / 100.0f));
@@ -2879,7 +2879,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     for (int i = this.shapeContainer.ContainedObjects.Count - 1; i >= 0; i--)
                     {
                         DeleteChildObjectUndoAction cAction2 = new DeleteChildObjectUndoAction(spread.ActiveSheet, this.shapeContainer.ContainedObjects[i]);
-                        cAction2.BypassEvent = true;
+                        cAction2.Enabled = true;
                         spread.UndoManager.PerformUndoAction(cAction2);
                     }
                     RemoveChildViewShapes(spread.ActiveSheet, spread);
@@ -2889,7 +2889,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // Every mode other than -1 deletes only the spread's current windowless
                     // element.
                     DeleteChildObjectUndoAction cAction = new DeleteChildObjectUndoAction(spread.ActiveSheet, spread.windowlessElement);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
             }
@@ -2974,7 +2974,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     for (int i = sheet.DrawingContainer.ContainedObjects.Count - 1; i >= 0; i--)
                     {
                         DeleteChildObjectUndoAction cAction2 = new DeleteChildObjectUndoAction(sheet, sheet.DrawingContainer.ContainedObjects[i]);
-                        cAction2.BypassEvent = true;
+                        cAction2.Enabled = true;
                         spread.UndoManager.PerformUndoAction(cAction2);
                     }
                 }
@@ -3490,7 +3490,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     ((PSShape)sh).ShapeOutlineThickness = dResult;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -3526,7 +3526,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (spread != null && spread.AllowUndo)
             {
                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                cAction.BypassEvent = true;
+                cAction.Enabled = true;
                 ((PSShape)sh).ShapeOutlineStyle = s;
                 spread.UndoManager.PerformUndoAction(cAction);
             }
@@ -3581,7 +3581,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (spread != null && spread.AllowUndo)
             {
                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                cAction.BypassEvent = true;
+                cAction.Enabled = true;
                 ((PSShape)sh).ShadowDirection = s;
                 spread.UndoManager.PerformUndoAction(cAction);
             }
@@ -3907,7 +3907,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     sh.BackColor = clr;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -3945,7 +3945,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     sh.ForeColor = color;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -3974,7 +3974,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     ((PSShape)sh).ShapeOutlineColor = color;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -4016,7 +4016,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     ((PSShape)sh).ShapeOutlineThickness = thickness;
                     spread.UndoManager.PerformUndoAction(cAction);
                 }
@@ -4151,7 +4151,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     if (angle == 0)
                     {
                         ((PSShape)sh).RotationAngle = 0;
@@ -4199,7 +4199,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     if (horizontal)
                     {
                         ((PSShape)sh).FlipShapeHorizontal();
@@ -4253,7 +4253,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 if (spread != null && spread.AllowUndo)
                 {
                     ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                    cAction.BypassEvent = true;
+                    cAction.Enabled = true;
                     // A failed scale shows its message, and the undo action is still performed.
                     try
                     {
@@ -4313,7 +4313,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             if (spread != null && spread.AllowUndo)
                             {
                                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                                cAction.BypassEvent = true;
+                                cAction.Enabled = true;
                                 ((PSShape)sh).Picture = System.Drawing.Image.FromFile(fd.FileName);
                                 spread.UndoManager.PerformUndoAction(cAction);
                             }
@@ -4351,7 +4351,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (spread != null && spread.AllowUndo)
             {
                 ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                cAction.BypassEvent = true;
+                cAction.Enabled = true;
                 ((PSShape)sh).Picture = null;
                 spread.UndoManager.PerformUndoAction(cAction);
             }
@@ -5567,7 +5567,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (spread != null && spread.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         ((PSShape)sh).Rotate(1);
                         spread.UndoManager.PerformUndoAction(cAction);
                     }
@@ -5594,7 +5594,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (spread != null && spread.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         ((PSShape)sh).RotationAngle = 0;
                         spread.UndoManager.PerformUndoAction(cAction);
                     }
@@ -5619,7 +5619,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if (spread != null && spread.AllowUndo)
                     {
                         ChildChangeUndoAction cAction = new ChildChangeUndoAction(spread.ActiveSheet, sh);
-                        cAction.BypassEvent = true;
+                        cAction.Enabled = true;
                         ((PSShape)sh).RotationAngle = 90;
                         spread.UndoManager.PerformUndoAction(cAction);
                     }

@@ -2861,7 +2861,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             // unzoomed column widths.
                             preferredSize = new Size((int)Math.Ceiling((double)(preferredSize.Width / zoom)), (int)Math.Ceiling((double)(preferredSize.Height / zoom)));
                         }
-                        alignment = global::AlignmentHelper.m_i(actualAlignment);
+                        alignment = AlignmentHelper.ToCellHorizontalAlignment(actualAlignment);
                     }
                 }
                 else
@@ -3237,7 +3237,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 FarPoint.Win.Spread.Chart.SheetCellRange captuedSource = null;
                 FarPoint.Win.Spread.Model.Parser parser = new FarPoint.Win.Spread.Model.Parser();
-                parser.ajt = true;
+                parser.UseLocalCulture = true;
                 parser.Source = dataModel;
                 bool designerParseError = false;
                 try
@@ -3259,7 +3259,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     ce = UnparseExpressionIfItsANameExpression(ce, functionList);
                     if (ce is FarPoint.CalcEngine.MultiRangeExpression)
                     {
-                        ce = global::MultiRangeEvaluator.m_e(0, 0, (FarPoint.CalcEngine.MultiRangeExpression)ce, m_sheet.DataModel);
+                        ce = global::MultiRangeEvaluator.ResolveMultiRange(0, 0, (FarPoint.CalcEngine.MultiRangeExpression)ce, m_sheet.DataModel);
                     }
                     if (ce is FarPoint.CalcEngine.ExternalRangeExpression)
                     {

@@ -990,7 +990,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         if (!oldBounds.Location.Equals(moveLocation))
                         {
                             ChildChangeUndoAction undoAction = new ChildChangeUndoAction(selectedControl, oldBounds, newBounds);
-                            undoAction.p_c = true;
+                            undoAction.Enabled = true;
                             owner.UndoManager.PerformUndoAction(undoAction);
                         }
                     }
@@ -1028,7 +1028,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         if (!oldBounds.Equals(resizeBounds))
                         {
                             ChildChangeUndoAction undoAction = new ChildChangeUndoAction(selectedControl, oldBounds, resizeBounds);
-                            undoAction.p_c = true;
+                            undoAction.Enabled = true;
                             owner.UndoManager.PerformUndoAction(undoAction);
                         }
                     }

@@ -1389,8 +1389,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         internal void RemoveChartComponent(SheetView sheet, SpreadChart chart)
         {
-            // If the user chooses to keep the chart, the designer component is left in place.
-            if (MessageBoxHelper.ShouldKeepChart(chart))
+            // With an expired licence the designer component is left in place.
+            if (MessageBoxHelper.IsLicenseExpired(chart))
                 return;
 
             IDesignerHost designerHost = sheet.GetDesignerHost();

@@ -759,7 +759,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 // The rectangle's third and fourth values are passed as right and
                                 // bottom edges, not as width and height; the left and top are
                                 // moved out by half the outline.
-                                context.DrawImage(chunkedMemoryStream, new GrapeCity.Drawing.Rectangle(left - (double)halfOutline + originX, top - (double)halfOutline + originY, right + originX, bottom + originY), GrapeCity.CalcEngine.SizingMode.Stretch, null, GrapeCity.Drawing.RectAlignment.NW);
+                                context.DrawImage(chunkedMemoryStream, new GrapeCity.Drawing.Rectangle(left - (double)halfOutline + originX, top - (double)halfOutline + originY, right + originX, bottom + originY));
                             }
                         }
                     }

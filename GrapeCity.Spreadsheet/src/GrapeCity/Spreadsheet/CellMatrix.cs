@@ -33,6 +33,13 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
+        /// <summary>The item of a cell, and whether there is one.</summary>
+        public bool TryGet(int row, int column, out T value)
+        {
+            value = this[row, column];
+            return value != null;
+        }
+
         public bool IsEmpty() => Count == 0;
 
         public void Clear()

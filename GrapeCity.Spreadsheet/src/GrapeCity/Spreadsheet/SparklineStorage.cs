@@ -33,6 +33,14 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsAvailable(int row, int column) => cells[row, column] != null;
 
+        /// <summary>True when some cell of the block (row, column)-(row2, column2) holds a sparkline.</summary>
+        public bool IsAvailable(int row, int column, int row2, int column2)
+        {
+            foreach (var item in EnumerateNonEmptyItems(row, column, row2, column2))
+                return true;
+            return false;
+        }
+
         public void AddSparklineGroup(SparklineGroup group)
         {
             if (!groups.Contains(group)) groups.Add(group);
@@ -83,6 +91,24 @@ namespace GrapeCity.Spreadsheet
         }
 
         public int NextNonEmptyRow(int row) => cells.NextNonEmptyRow(row);
+
+        /// <summary>The last row before <paramref name="row"/> holding a sparkline (with -1, the last of all), or -1.</summary>
+        public int PreviousNonEmptyRow(int row)
+        {
+            int found = -1;
+            foreach (var item in cells.Items())
+                if ((row < 0 || item.Key.Row < row) && item.Key.Row > found) found = item.Key.Row;
+            return found;
+        }
+
+        /// <summary>The last column holding a sparkline, or -1.</summary>
+        public int LastNonEmptyColumn()
+        {
+            int found = -1;
+            foreach (var item in cells.Items())
+                if (item.Key.Column > found) found = item.Key.Column;
+            return found;
+        }
 
         public int NextNonEmptyColumnInRow(int row, int column) => cells.NextNonEmptyColumnInRow(row, column);
 

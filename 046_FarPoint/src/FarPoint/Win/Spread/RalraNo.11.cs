@@ -229,9 +229,9 @@ if (((Worksheet)sheet.Worksheet).IsSparklineAvailable())
 
 SparklineStorage sparklines = ((Worksheet)sheet.Worksheet).Sparklines;
 
-lastRow = Math.Max(lastRow, ((CellMatrix<GrapeCity.Spreadsheet.Sparkline>) sparklines).PreviousNonEmptyRow(-1));
+lastRow = Math.Max(lastRow, sparklines.PreviousNonEmptyRow(-1));
 
-lastColumn = Math.Max(lastColumn, ((CellMatrix<GrapeCity.Spreadsheet.Sparkline>) sparklines).LastNonEmptyColumn());
+lastColumn = Math.Max(lastColumn, sparklines.LastNonEmptyColumn());
 }
 
 // The requested end is first cut back to the content, then widened again by the shape and comment

@@ -761,7 +761,7 @@ namespace FarPoint.Win.Spread
 
 								// Transpose is refused when a source range touches a table or
 								// sparklines.
-								if (sourceSheet.Tables.Query(cellRange, false).Length > 0 || ( sourceSheet.IsSparklineAvailable() && ((CellMatrix<Sparkline>)sourceSheet.Sparklines).IsAvailable( cellRange.Row, cellRange.Column, cellRange.Row2, cellRange.Column2 ) ) )
+								if (sourceSheet.Tables.Query(cellRange, false).Length > 0 || ( sourceSheet.IsSparklineAvailable() && sourceSheet.Sparklines.IsAvailable( cellRange.Row, cellRange.Column, cellRange.Row2, cellRange.Column2 ) ) )
 								{
 									allowPasteTranspose = false;
 									break;
@@ -1646,7 +1646,7 @@ namespace FarPoint.Win.Spread
 							}
 
 							table = tables[0];
-							if (!table.Range.Overlaps( selections[i].Row, selections[i].Column, selections[i].Row2, selections[i].Column2 ))
+							if (!table.Location.IsIntersected( selections[i].Row, selections[i].Column, selections[i].Row2, selections[i].Column2 ))
 							{
 								int activeRow, activeColumn;
 								sheet.View.GetActiveCell( out activeRow, out activeColumn );
@@ -2993,9 +2993,9 @@ namespace FarPoint.Win.Spread
 				{
 					if (arg is ManipulationOptions)
 					{
-						// Clear works on a copy of the processed shapes array; without options,
+						// Clearing deletes the processed shapes (a copy of the array); without options,
 						// hyperlinks are removed from a single shape.
-						command = new ShapeActionsCommand( GrapeCity.CalcEngine.ArrayHelper.Clone( shapes, 0, shapes.Length ), ShapeActionsCommand.Actions.Clear );
+						command = new ShapeActionsCommand( GrapeCity.CalcEngine.ArrayHelper.Clone( shapes, 0, shapes.Length ), ShapeActionsCommand.Actions.Delete );
 					}
 					else if (shapes.Length == 1)
 					{
@@ -3059,8 +3059,8 @@ namespace FarPoint.Win.Spread
 								e.DataChanged = true;
 								break;
 							case ManipulationOptions.Formatting:
-								this._spread.ActiveSheet.ClearRange( reference.Row, reference.Column,
-									reference.RowCount, reference.ColumnCount, false, ClipboardCopyOptions.Formatting );
+								this._spread.ActiveSheet.ClearRange2( reference.Row, reference.Column,
+									reference.RowCount, reference.ColumnCount, false, ClipboardCopyOptions.Formatting, false );
 								break;
 							case ManipulationOptions.Comments:
 								this._spread.ActiveSheet.Cells[reference.Row, reference.Column, reference.Row2, reference.Column2].Note
@@ -3821,7 +3821,7 @@ namespace FarPoint.Win.Spread
 					{
 						if (comment.IsLegacyComment())
 						{
-							ShapeActionsCommand command = ShapeActionsCommand.Delete( ( (IComment)comment ).Shape );
+							ShapeActionsCommand command = ShapeActionsCommand.Delete( (GrapeCity.Spreadsheet.Drawing.Shape)( (IComment)comment ).Shape );
 							_spread.UndoManager.Execute( command );
 						}
 						else

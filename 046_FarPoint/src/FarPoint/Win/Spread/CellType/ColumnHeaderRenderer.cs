@@ -102,6 +102,86 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets the size of the square of a sort or filter mark at the scale of the sheet.
         /// </summary>
+        /// <summary>
+        /// The bounds of the header picture in the cell, laid out with the caption as the header
+        /// button lays them out (picture and text side by side or stacked by the text alignment, 2
+        /// pixels apart, the block placed by the alignments inside the face less the shadow); empty
+        /// when there is no picture.
+        /// </summary>
+        internal Rectangle GetImageBox(Graphics g, Rectangle r, Font font, HorizontalAlignment halign, VerticalAlignment valign, string text, ButtonTextAlign textAlign, Image image)
+        {
+            if (image == null)
+                return Rectangle.Empty;
+            const int spacing = 2;
+            int shadow = ShadowSize;
+            r.Inflate(-shadow, -shadow);
+            int imageWidth = image.Width;
+            int imageHeight = image.Height;
+            int textWidth = 0;
+            int textHeight = 0;
+            if (!string.IsNullOrEmpty(text) && g != null && font != null)
+            {
+                Size measured = Size.Ceiling(g.MeasureString(text, font));
+                textWidth = measured.Width;
+                textHeight = measured.Height;
+            }
+            int x = r.X;
+            int y = r.Y;
+            int w;
+            int h;
+            switch (textAlign)
+            {
+                case ButtonTextAlign.TextLeftPictRight:
+                    h = Math.Max(imageHeight, textHeight);
+                    x = r.X + textWidth + spacing;
+                    y = r.Y + (h - imageHeight) / 2;
+                    w = textWidth + imageWidth + spacing;
+                    break;
+                case ButtonTextAlign.TextTopPictBottom:
+                    w = Math.Max(imageWidth, textWidth);
+                    x = r.X + (w - imageWidth) / 2;
+                    y = r.Y + textHeight + spacing;
+                    h = imageHeight + textHeight + spacing;
+                    break;
+                case ButtonTextAlign.TextBottomPictTop:
+                    w = Math.Max(imageWidth, textWidth);
+                    x = r.X + (w - imageWidth) / 2;
+                    h = imageHeight + textHeight + spacing;
+                    break;
+                default:
+                    h = Math.Max(imageHeight, textHeight);
+                    y = r.Y + (h - imageHeight) / 2;
+                    w = textWidth + imageWidth + spacing;
+                    break;
+            }
+            if (halign == HorizontalAlignment.Center)
+                x += (int)Math.Round((r.Width - w) / 2.0, MidpointRounding.AwayFromZero);
+            else if (halign == HorizontalAlignment.Right)
+                x += r.Width - w;
+            if (valign == VerticalAlignment.Center)
+                y += (int)Math.Round((r.Height - h) / 2.0, MidpointRounding.AwayFromZero);
+            else if (valign == VerticalAlignment.Bottom)
+                y += r.Height - h;
+            return new Rectangle(x, y, imageWidth, imageHeight);
+        }
+
+        /// <summary>The picture bounds as above, in the cell less its text indent on the left.</summary>
+        internal Rectangle GetImageBox(Graphics g, Rectangle r, Font font, HorizontalAlignment halign, VerticalAlignment valign, string text, ButtonTextAlign textAlign, Image image, int textIndent)
+        {
+            if (textIndent > 0)
+            {
+                r.X += textIndent;
+                r.Width -= textIndent;
+            }
+            return GetImageBox(g, r, font, halign, valign, text, textAlign, image);
+        }
+
+        /// <summary>Lets go of the appearance of the last cell painted (the view disposes its renderers with it).</summary>
+        internal void Dispose()
+        {
+            appearance = null;
+        }
+
         internal static int GetFilterSortButtonSize(float scale)
         {
             if (scale <= 0f)

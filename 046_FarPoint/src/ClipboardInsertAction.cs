@@ -61,11 +61,12 @@ internal class ClipboardInsertAction : CommandAction
                 if (sheet2.WorkbookSet.CopyingWorkbook is SpreadWorkbookImpl gcWorkbook)
                 {
                     var spread = gcWorkbook.spreadControl;
-                    var copyMode = spread.ActiveView.IsUICopySelecting;
+                    // The view keeps 0 (not the copy source), 1 (copied) or 2 (cut): the values of CutCopyMode.
+                    var copyMode = (GrapeCity.Spreadsheet.CutCopyMode)spread.ActiveView.IsUICopySelecting;
 
                     // The rich path handles only a single copied or cut range from a workbook of
                     // this control.
-                    if (copyMode != CopyMode.None && gcWorkbook.CopyingRanges.Length == 1)
+                    if (copyMode != GrapeCity.Spreadsheet.CutCopyMode.None && gcWorkbook.CopyingRanges.Length == 1)
                     {
                         var sourceSheet = (Worksheet)gcWorkbook.CopyingRanges[0].Worksheet;
                         var destRange = gcWorkbook.CopyingRanges[0].Range;
@@ -104,13 +105,13 @@ internal class ClipboardInsertAction : CommandAction
                                 // range copy whose new selection equals the source.
                                 if (destRange.Contains(startRow, startColumn))
                                 {
-                                    if (copyMode != CopyMode.Range || !destRange.Equals(cellRange))
+                                    if (copyMode != GrapeCity.Spreadsheet.CutCopyMode.Copy || !destRange.Equals(cellRange))
                                     {
                                         MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSelection"), sheet.RalraNo.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                                         return null;
                                     }
                                 }
-                                if (copyMode == CopyMode.CutAndCopy)
+                                if (copyMode == GrapeCity.Spreadsheet.CutCopyMode.Cut)
                                 {
                                     // A cut moved along its own row shifts cells right; along its
                                     // own column it shifts down. No dialog is needed for these.
@@ -141,7 +142,7 @@ internal class ClipboardInsertAction : CommandAction
 
                             if (allowDialog)
                             {
-                                command = ClipboardInsertCommand.InsertCells(sourceSheet, destRange.Row, destRange.Column, sheet2, ManipulationOptions.All, copyMode == CopyMode.CutAndCopy, dir, true);
+                                command = ClipboardInsertCommand.InsertCells(sourceSheet, destRange.Row, destRange.Column, sheet2, ManipulationOptions.All, copyMode == GrapeCity.Spreadsheet.CutCopyMode.Cut, dir, true);
 
                                 if (useDestRange && command is ClipboardInsertCommand cmd)
                                 {

@@ -13,10 +13,10 @@ internal class NoteEditOrAddAction : CommandAction
         var r = sheetView.ActiveRowIndex;
         var c = sheetView.ActiveColumnIndex;
 
-        // The storage check comes first so TryGet is only reached when comment storage exists;
+        // The storage check comes first so the storage is only read when comment storage exists;
         // without storage the action falls back to Add.
         if (sheetView.Worksheet.IsCommentStorageAvailable() &&
-            sheetView.Worksheet.GetCommentStorage().TryGet(r, c, out var comment))
+            sheetView.Worksheet.GetCommentStorage()[r, c] != null)
         {
             return NoteActionsCommand.Edit(sheetView.Worksheet);
         }

@@ -12,8 +12,8 @@ namespace GrapeCity.Drawing
 
         public bool Scaled { get; set; }
 
-        /// <summary>The kind of path gradient ("circle", "rect", "shape"), or null for a linear one.</summary>
-        public string PathShadeType { get; set; }
+        /// <summary>The kind of path gradient (circle, rectangle, shape), or None for a linear one.</summary>
+        public PathShadeType PathShadeType { get; set; }
 
         public Rectangle FillToRect { get; set; }
 

@@ -1,9 +1,11 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>The styles a worksheet keeps for itself (not the workbook's named styles): its alternating row styles.</summary>
+    /// <summary>The styles a worksheet keeps for itself (not the workbook's named styles): its alternating row and column styles.</summary>
     public interface IWorksheetStyles
     {
         IAlternatingRows AlternatingRows { get; }
+
+        IAlternatingColumns AlternatingColumns { get; }
     }
 
     /// <summary>

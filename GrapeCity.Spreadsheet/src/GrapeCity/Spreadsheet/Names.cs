@@ -107,6 +107,38 @@ namespace GrapeCity.Spreadsheet
             return !string.Equals(name, "TRUE", StringComparison.OrdinalIgnoreCase) && !string.Equals(name, "FALSE", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// After cells were pasted from <paramref name="source"/> into the block (row, column, rowCount x columnCount) of this sheet:
+        /// each name the pasted formulas use that the source sheet defines for itself and this sheet does not is defined here too,
+        /// its references staying on the source sheet.
+        /// </summary>
+        public void CreateCustomNameWhenClipBoardPaste(int row, int column, int rowCount, int columnCount, Worksheet source)
+        {
+            if (Sheet == null || source == null || source == Sheet) return;
+            foreach (var cell in Sheet.FormulaCellsIn(row, column, rowCount, columnCount))
+                CopySheetNames(cell.formula, source);
+        }
+
+        private void CopySheetNames(Expression e, Worksheet source)
+        {
+            switch (e)
+            {
+                case NameExpression n:
+                    var def = source.Names.Find(n.Name);
+                    if (def == null || Find(n.Name) != null) return;
+                    var expr = def.Expression?.Rewrite(r => r.SheetName == null ? new ReferenceExpression(r.Reference, source.Name) : r);
+                    items.Add(new DefinedName(this, def.Name, expr) { Comment = def.Comment, Hidden = def.Hidden });
+                    Workbook.Invalidate();
+                    CopySheetNames(def.Expression, source);
+                    break;
+                case ParenthesesExpression p: CopySheetNames(p.Inner, source); break;
+                case OperatorExpression o: CopySheetNames(o.Left, source); CopySheetNames(o.Right, source); break;
+                case FunctionExpression f:
+                    foreach (var a in f.Arguments) CopySheetNames(a, source);
+                    break;
+            }
+        }
+
         IName INames.this[string name] => Find(name);
 
         IName INames.Add(string name, string refersTo) => Add(name, refersTo);

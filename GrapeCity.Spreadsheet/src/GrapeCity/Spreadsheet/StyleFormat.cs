@@ -27,6 +27,9 @@ namespace GrapeCity.Spreadsheet
 
         public Fill Fill;
 
+        /// <summary>The gradient the fill paints, when the fill refers to one (read out of the workbook's styles; travels with <see cref="Fill"/>).</summary>
+        public GradientFillEffect GradientFillEffect;
+
         public Alignment Alignment;
 
         public Border Border;
@@ -68,7 +71,11 @@ namespace GrapeCity.Spreadsheet
             if (other.numberFormat != null && !other.numberFormat.IsEmpty() && (overwrite || numberFormat == null || numberFormat.IsEmpty()))
                 numberFormat = other.numberFormat;
             Font.Merge(other.Font, overwrite);
-            if (!other.Fill.IsEmpty() && (overwrite || Fill.IsEmpty())) Fill = other.Fill;
+            if (!other.Fill.IsEmpty() && (overwrite || Fill.IsEmpty()))
+            {
+                Fill = other.Fill;
+                GradientFillEffect = other.GradientFillEffect;
+            }
             Alignment.Merge(other.Alignment, overwrite);
             Border.Merge(other.Border, overwrite);
             Protection.Merge(other.Protection, overwrite);

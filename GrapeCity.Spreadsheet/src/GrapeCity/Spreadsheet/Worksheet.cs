@@ -252,6 +252,7 @@ namespace GrapeCity.Spreadsheet
             if (rowStyles.TryGetValue(row, out var rs)) f.Merge(rs, false);
             if (columnStyles.TryGetValue(column, out var cs)) f.Merge(cs, false);
             styles?.ComposeRow(row, ref f);
+            styles?.ComposeColumn(column, ref f);
             Workbook.Styles.ComposeLayers(this, row, column, ref f);
             f.Merge(Workbook.Styles.NormalStyle, false);
             return f;

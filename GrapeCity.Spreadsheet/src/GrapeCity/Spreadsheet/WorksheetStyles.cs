@@ -3,35 +3,47 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>The styles of one worksheet: its alternating row styles.</summary>
-    public sealed class WorksheetStyles : IWorksheetStyles, IAlternatingRows
+    /// <summary>The styles of one worksheet: its alternating row and column styles.</summary>
+    public sealed class WorksheetStyles : IWorksheetStyles, IAlternatingRows, IAlternatingColumns
     {
         private readonly Worksheet sheet;
         private readonly List<StyleFormat> rows = new List<StyleFormat>();
+        private readonly List<StyleFormat> columns = new List<StyleFormat>();
 
         internal WorksheetStyles(Worksheet sheet) { this.sheet = sheet; }
 
         public IAlternatingRows AlternatingRows => this;
 
+        public IAlternatingColumns AlternatingColumns => this;
+
         int IAlternatingRows.Count
         {
             get => rows.Count;
-            set
-            {
-                if (value < 0) throw new ArgumentOutOfRangeException(nameof(value));
-                while (rows.Count > value) rows.RemoveAt(rows.Count - 1);
-                while (rows.Count < value) rows.Add(StyleFormat.Empty);
-                sheet.Workbook?.Invalidate();
-            }
+            set => SetCount(rows, value);
         }
 
-        IStyle IAlternatingRows.this[int index]
+        IStyle IAlternatingRows.this[int index] => GetStyle(rows, index);
+
+        int IAlternatingColumns.Count
         {
-            get
-            {
-                if (index < 0 || index >= rows.Count) throw new ArgumentOutOfRangeException(nameof(index));
-                return new AlternatingRowStyle(this, index);
-            }
+            get => columns.Count;
+            set => SetCount(columns, value);
+        }
+
+        IStyle IAlternatingColumns.this[int index] => GetStyle(columns, index);
+
+        private void SetCount(List<StyleFormat> list, int value)
+        {
+            if (value < 0) throw new ArgumentOutOfRangeException(nameof(value));
+            while (list.Count > value) list.RemoveAt(list.Count - 1);
+            while (list.Count < value) list.Add(StyleFormat.Empty);
+            sheet.Workbook?.Invalidate();
+        }
+
+        private IStyle GetStyle(List<StyleFormat> list, int index)
+        {
+            if (index < 0 || index >= list.Count) throw new ArgumentOutOfRangeException(nameof(index));
+            return new AlternatingRowStyle(this, list, index);
         }
 
         /// <summary>Puts the alternating style of <paramref name="row"/> under the parts <paramref name="format"/> has not set.</summary>
@@ -41,14 +53,23 @@ namespace GrapeCity.Spreadsheet
             format.Merge(rows[row % rows.Count], false);
         }
 
+        /// <summary>Puts the alternating style of <paramref name="column"/> under the parts <paramref name="format"/> has not set.</summary>
+        internal void ComposeColumn(int column, ref StyleFormat format)
+        {
+            if (columns.Count == 0 || column < 0) return;
+            format.Merge(columns[column % columns.Count], false);
+        }
+
         private sealed class AlternatingRowStyle : StyleTarget, IStyle
         {
             private readonly WorksheetStyles owner;
+            private readonly List<StyleFormat> list;
             private readonly int index;
 
-            public AlternatingRowStyle(WorksheetStyles owner, int index)
+            public AlternatingRowStyle(WorksheetStyles owner, List<StyleFormat> list, int index)
             {
                 this.owner = owner;
+                this.list = list;
                 this.index = index;
             }
 
@@ -56,14 +77,14 @@ namespace GrapeCity.Spreadsheet
 
             public bool BuiltIn => false;
 
-            internal override StyleFormat Read() => index < owner.rows.Count ? owner.rows[index] : StyleFormat.Empty;
+            internal override StyleFormat Read() => index < list.Count ? list[index] : StyleFormat.Empty;
 
             internal override void Modify(StyleModifier modifier)
             {
-                if (index >= owner.rows.Count) return;
-                var f = owner.rows[index];
+                if (index >= list.Count) return;
+                var f = list[index];
                 modifier(ref f);
-                owner.rows[index] = f;
+                list[index] = f;
                 owner.sheet.Workbook?.Invalidate();
             }
 

@@ -9,7 +9,8 @@ namespace GrapeCity.Spreadsheet.Charts
     /// <summary>The object a graphic frame on a sheet shows (a chart, a slicer): it paints, saves and loads itself.</summary>
     public interface IGraphicAssociatedObject
     {
-        GraphicObject GraphicObject { get; }
+        /// <summary>The core object on the sheet the host object shows (set when the host is joined to another one).</summary>
+        GraphicObject GraphicObject { get; set; }
 
         IGraphicAssociatedObject Clone();
 
@@ -42,5 +43,8 @@ namespace GrapeCity.Spreadsheet.Charts
         void NotifyUI();
 
         void Delete();
+
+        /// <summary>Takes the selection off the object, or with <paramref name="onlyInnerElement"/> only off a part inside it.</summary>
+        void Deselect(bool onlyInnerElement);
     }
 }

@@ -12,7 +12,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         {
         }
 
-        public CheckState Value
+        public new CheckState Value
         {
             get
             {

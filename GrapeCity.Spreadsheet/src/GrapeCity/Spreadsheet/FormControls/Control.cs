@@ -26,6 +26,14 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// <summary>How the mouse is with the control (over it, pressing it): the host sets it while the user acts.</summary>
         public ControlState State { get; set; }
 
+        /// <summary>The control's current value as a whole number (the control format's value; a scroll bar keeps it in its linked cell,
+        /// a list gives the first item shown).</summary>
+        public virtual int Value
+        {
+            get => (int)(Shape?.ControlFormat.Value ?? 0);
+            set { if (Shape != null) Shape.ControlFormat.Value = value; }
+        }
+
         /// <summary>True for controls that keep their value in a linked cell (not buttons, labels or group boxes).</summary>
         public virtual bool IsLinkedCellSupported() => Kind != FormControl.Button && Kind != FormControl.Label && Kind != FormControl.GroupBox;
 

@@ -43,7 +43,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         }
 
         /// <summary>The value, kept between <see cref="Min"/> and <see cref="Max"/> (in the linked cell when there is one).</summary>
-        public int Value
+        public override int Value
         {
             get => GetLinkedValue() is double d ? (int)d : value;
             set

@@ -36,6 +36,13 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// <summary>The first item shown.</summary>
         public int TopIndex { get; set; }
 
+        /// <summary>The value of a list: the first item shown (what its scroll bar steps).</summary>
+        public override int Value
+        {
+            get => TopIndex;
+            set => TopIndex = value;
+        }
+
         /// <summary>The list's scroll bar (vertical; a list has no horizontal one, so null is given for it).</summary>
         public ScrollBar GetScrollBar(bool vertical)
         {

@@ -57,6 +57,48 @@ namespace GrapeCity.Spreadsheet.API.Drawing
                 path.Add(new FreeFormNode(p, n, new Point(x1, y1), segmentType, editingType, null, null, false));
         }
 
+        /// <summary>Puts a new node in place of the last node of the last path (the node being drawn follows the mouse); arguments as <see cref="AddNodes"/>.</summary>
+        public void ReplaceLastNode(SegmentType segmentType, EditingType editingType, double x1, double y1, double x2, double y2, double x3, double y3)
+        {
+            if (paths.Count > 0 && paths[paths.Count - 1].Count > 0)
+                paths[paths.Count - 1].RemoveAt(paths[paths.Count - 1].Count - 1);
+            AddNodes(segmentType, editingType, x1, y1, x2, y2, x3, y3);
+        }
+
+        /// <summary>Opens the last path when it is closed (its closing node goes), so that nodes added go on from its last node.</summary>
+        public void OpenPath()
+        {
+            if (paths.Count == 0) return;
+            var path = paths[paths.Count - 1];
+            if (path.Count > 0 && path[path.Count - 1].IsClosedNode) path.RemoveAt(path.Count - 1);
+        }
+
+        /// <summary>True when the path ends with the node closing it back to its first node.</summary>
+        public bool IsClosedPath(int pathIndex)
+        {
+            var path = paths[pathIndex];
+            return path.Count > 0 && path[path.Count - 1].IsClosedNode;
+        }
+
+        /// <summary>
+        /// The node before (<paramref name="previous"/>) or after a node on its path; on a closed path the first and last nodes
+        /// are neighbours; null at the ends of an open path.
+        /// </summary>
+        public FreeFormNode? GetNeighborNode(FreeFormNode node, bool previous)
+        {
+            if (node.PathIndex < 0 || node.PathIndex >= paths.Count) return null;
+            var nodes = paths[node.PathIndex].Where(n => !n.IsClosedNode).ToList();
+            int i = Math.Min(node.NodeIndex, nodes.Count - 1);
+            if (nodes.Count < 2 || i < 0) return null;
+            int j = previous ? i - 1 : i + 1;
+            if (j < 0 || j >= nodes.Count)
+            {
+                if (!IsClosedPath(node.PathIndex)) return null;
+                j = j < 0 ? nodes.Count - 1 : 0;
+            }
+            return nodes[j];
+        }
+
         /// <summary>Closes the last path back to its first node.</summary>
         public void Close()
         {
@@ -210,6 +252,39 @@ namespace GrapeCity.Spreadsheet.API.Drawing
         {
             var n = paths[pathIndex][nodeIndex];
             paths[pathIndex][nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, n.Location, n.SegmentType, editingType, n.Control1, n.Control2, n.IsClosedNode);
+        }
+
+        /// <summary>
+        /// Gives a node another kind (smooth, straight, corner) and puts the new geometry in <paramref name="shape"/>: a smooth or
+        /// straight node gets its two handles on one line through it (smooth: each at the same distance), a corner keeps them.
+        /// </summary>
+        public void ChangeEditingType(ref Shape shape, int pathIndex, int nodeIndex, EditingType editingType, bool keepBounds, bool notify)
+        {
+            SetEditingType(pathIndex, nodeIndex, editingType);
+            var path = paths[pathIndex];
+            var n = path[nodeIndex];
+            int nextIndex = nodeIndex + 1 < path.Count ? nodeIndex + 1 : (IsClosedPath(pathIndex) ? 0 : -1);
+            if ((editingType == EditingType.Smooth || editingType == EditingType.Straight) && n.Control2.HasValue && nextIndex >= 0 && path[nextIndex].Control1.HasValue)
+            {
+                var next = path[nextIndex];
+                var handles = FindSmoothCurveControlPoint(GetNeighborNode(n, true)?.Location ?? n.Control2.Value, n.Location, next.Location);
+                Point before = handles[0] ?? n.Control2.Value, after = handles[1] ?? next.Control1.Value;
+                if (editingType == EditingType.Smooth)
+                    after = new Point(2 * n.Location.X - before.X, 2 * n.Location.Y - before.Y);
+                path[nodeIndex] = new FreeFormNode(n.PathIndex, n.NodeIndex, n.Location, n.SegmentType, n.EditingType, n.Control1, before, n.IsClosedNode);
+                path[nextIndex] = new FreeFormNode(next.PathIndex, next.NodeIndex, next.Location, next.SegmentType, next.EditingType, after, next.Control2, next.IsClosedNode);
+            }
+            Apply(ref shape, keepBounds);
+        }
+
+        /// <summary>
+        /// Makes the segment ending at node <paramref name="nodeIndex"/> of a path a line or a curve and puts the new geometry in
+        /// <paramref name="shape"/> (<paramref name="segmentPathIndex"/>: the path as the segment's ends give it, used when the first is -1).
+        /// </summary>
+        public void ChangeSegment(ref Shape shape, int pathIndex, int segmentPathIndex, int nodeIndex, SegmentType segmentType, bool keepBounds, bool notify)
+        {
+            SetSegmentType(pathIndex >= 0 ? pathIndex : segmentPathIndex, nodeIndex, segmentType);
+            Apply(ref shape, keepBounds);
         }
 
         /// <summary>Makes the segment ending at a node a line, or a curve (its handles at a third of the way from each end).</summary>

@@ -303,7 +303,7 @@ namespace FarPoint.Win.Spread
                                     }
 
                                     if (obj is TableView)
-                                        ((TableView)obj).m_bx();
+                                        ((TableView)obj).ClearPositiveColumnIds();
 
                                     ((FarPoint.Win.Spread.Model.ITableRangeManager)this.TableViewManager).AddRangeObject((FarPoint.Win.Spread.Model.ITableRange)obj);
 
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
                                         // reused if it already exists.
                                         if (this.dataValidationNote == null)
                                         {
-                                            this.dataValidationNote = new DataValidationNote(this);
+                                            this.dataValidationNote = new FarPoint.Win.Spread.DrawingSpace.DataValidationNote(this);
                                         }
                                         isValidating = true;
                                     }

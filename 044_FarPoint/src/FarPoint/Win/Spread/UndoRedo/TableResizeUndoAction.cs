@@ -336,7 +336,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             int end = num + count;
             while (num < end)
             {
-                TableColumn tableColumn = tableView.TableColumns[num].p_a;
+                TableColumn tableColumn = tableView.TableColumns[num].DataColumn;
                 string totalFormula = tableColumn.TotalFormula;
                 string dataFormula = tableColumn.DataFormula;
                 string totalLabel = tableColumn.TotalLabel;
@@ -462,7 +462,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									// The current filter is cleared, and the drop-down is forced
 									// on while the saved filter is installed; the user's drop-down
 									// setting is put back afterwards.
-									currentTable.TableRowFilterInternal.m_u();
+									currentTable.TableRowFilterInternal.DeleteAutoFilter();
 									currentTable.BoundTable.ShowAutoFilterDropDown = true;
 									currentTable.TableRowFilterInternal = this._rowFilter;
 									currentTable.EnsureRowFilter(true);
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 DependencyNameHelper.m_c(this._spread, this._dependencies, null);
 
                             if (_rowFilter != null)
-                                _sheetView.RaiseChanged(true);
+                                _sheetView.RaiseChanged();
                             
                             _sheetView.ClearSelection();
 
@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 if (this._columnFormulas.ContainsKey(num))
                 {
                     TableResizeUndoAction.ColumnFormulaState state = (TableResizeUndoAction.ColumnFormulaState)this._columnFormulas[num];
-                    TableColumn result = tableView.TableColumns[num].p_a;
+                    TableColumn result = tableView.TableColumns[num].DataColumn;
                     if (!string.IsNullOrEmpty(state.DataFormula))
                     {
                         tableView.TableColumns[num].DataFormula = state.DataFormula;

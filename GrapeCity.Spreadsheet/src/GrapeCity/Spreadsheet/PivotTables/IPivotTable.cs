@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
         IRange TableRange2 { get; }
 
         /// <summary>The cell the table starts at (its top-left cell, page fields left out).</summary>
-        IRange Location { get; }
+        WorksheetReference Location { get; }
 
         /// <summary>Whether the table shows the grand total row below its rows.</summary>
         bool ColumnGrand { get; set; }

@@ -45,7 +45,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         public IRange TableRange2 => TableRange;
 
-        public IRange Location => sheet.Range(bodyTop > 0 || written.HasValue ? System.Math.Max(top, bodyTop) : top, left, 1, 1);
+        public WorksheetReference Location => new WorksheetReference(sheet, bodyTop > 0 || written.HasValue ? System.Math.Max(top, bodyTop) : top, left);
 
         public bool ColumnGrand
         {

@@ -8,5 +8,8 @@ namespace GrapeCity.Spreadsheet
         bool IsPivotStyle { get; }
 
         bool IsTableStyle { get; }
+
+        /// <summary>The parts of the style.</summary>
+        ITableStyleElements TableStyleElements { get; }
     }
 }

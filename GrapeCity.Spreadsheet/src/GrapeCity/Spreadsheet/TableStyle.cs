@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A table style of a workbook: a format for each part of a table (header row, stripes, totals row...).</summary>
-    public sealed class TableStyle : ITableStyle
+    public sealed class TableStyle : ITableStyle, ITableStyleElements
     {
         private readonly Dictionary<TableStyleElementType, TableStyleElement> elements = new Dictionary<TableStyleElementType, TableStyleElement>();
 
@@ -26,6 +26,8 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>The styles holding this one, or null.</summary>
         internal TableStyles Owner { get; set; }
+
+        public ITableStyleElements TableStyleElements => this;
 
         /// <summary>The part of the style for <paramref name="type"/> (made empty on first use).</summary>
         public TableStyleElement this[TableStyleElementType type]

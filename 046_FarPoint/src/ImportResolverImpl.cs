@@ -262,8 +262,8 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
                     // absolute URI of the part it points to.
                     if (relID != null && basePackagePart.RelationshipExists(relID))
                     {
-                        PackageRelationship relSection = basePackagePart.GetRelationship(relID);
-                        PackagePart packagePart = basePackagePart.Package.GetPart(PackUriHelper.ResolvePartUri(relSection.SourceUri, new Uri(relSection.TargetUri, UriKind.RelativeOrAbsolute)));
+                        System.IO.Packaging.PackageRelationship relSection = basePackagePart.GetRelationship(relID);
+                        System.IO.Packaging.PackagePart packagePart = basePackagePart.Package.GetPart(System.IO.Packaging.PackUriHelper.ResolvePartUri(relSection.SourceUri, relSection.TargetUri));
                         if (tagName == "picture")
                             request.pictureUris.Add(sheet.Name, packagePart.Uri);
                         else if (tagName == "legacyDrawing")

@@ -298,9 +298,9 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                     if (string.IsNullOrEmpty(sheetName) || sheetName == key)
                     {
                         Uri uri = this.excelOpenSetting.legacyDrawingUris[key];
-                        GrapeCity.IO.Packaging.PackagePart sheetPart = Package.GetPart(uri);
+                        GrapeCity.IO.Packaging.PackagePart sheetPart = new GrapeCity.IO.Packaging.PackagePart(Package.GetPart(uri));
                         Uri sheetDrawingPropUri = this.excelOpenSetting.worksheetUris[key];
-                        GrapeCity.IO.Packaging.PackagePart sheetDrawingPropPart = Package.GetPart(sheetDrawingPropUri);
+                        GrapeCity.IO.Packaging.PackagePart sheetDrawingPropPart = new GrapeCity.IO.Packaging.PackagePart(Package.GetPart(sheetDrawingPropUri));
                         SheetViewSynchronizer.ToSpread_DrawingAndNote((JalneFenRead)Reader, Styles, (short)sheets2.IndexOf(sheets2[key]), this.excelOpenSetting.OpenFlags, sheetPart, sheetDrawingPropPart);
 
                         if (IsDocumentCacheing)
@@ -318,7 +318,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                     {
                         short sheetIndex = (short)sheets2.IndexOf(sheets2[key]);
                         Uri uri = this.excelOpenSetting.drawingUris[key];
-                        GrapeCity.IO.Packaging.PackagePart drawingPart = Package.GetPart(uri);
+                        GrapeCity.IO.Packaging.PackagePart drawingPart = new GrapeCity.IO.Packaging.PackagePart(Package.GetPart(uri));
                         // A copy of the drawing part is kept in memory and rewound to 0 so it can
                         // be cached later; the drawing is parsed from a fresh part stream.
                         System.IO.Stream drawingPartStream = new System.IO.MemoryStream();

@@ -441,7 +441,7 @@ internal class FillColorEditor : UserControl
         var newColor = (Color)e.Result;
         // The picker's recent list is copied to the spread, so other colour pickers share it.
         this.cmbPatternColor.AddRecentSelectedColor(newColor);
-        this._formatCells.Spread._recentColors = this.cmbPatternColor.RecentColors;
+        this._formatCells.Spread.ColorPalette = this.cmbPatternColor.RecentColors;
 
         this.cmbPatternStyle.PatternColor = newColor;
         this._gradientFillEffect = GradientFillEffect.Empty;

@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread
             // Saved when local attributes exist or the parent is not the standard sheet corner
             // default.
             return (!info.IsEmpty ||
-                !savedParent.Equals(DefaultStyleCollection.SheetCornerDefault.Name));
+                !savedParent.Equals(DefaultStyleCollection.CornerDefault.Name));
         }
 
 

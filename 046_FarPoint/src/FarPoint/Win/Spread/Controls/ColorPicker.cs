@@ -943,7 +943,7 @@ namespace FarPoint.Win.Spread.Controls
                     flag = spread.ColorPalette == colors4;
                     if (!flag)
                     {
-                        flag2 = spread._recentColorsCustom == colors4;
+                        flag2 = spread.AlternateColorPalette == colors4;
                     }
                 }
                 int length = colors4.Length;
@@ -977,7 +977,7 @@ namespace FarPoint.Win.Spread.Controls
             }
             else if (flag2)
             {
-                spread._recentColorsCustom = colors4;
+                spread.AlternateColorPalette = colors4;
             }
         }
 

@@ -181,7 +181,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 if (isOptimized)
                 {
                     optimizeData.DataStore.RowCount = rowCount;
-                    optimizeData.DataStore.SetColumnCount(colCount);
+                    optimizeData.DataStore.ColumnCount = colCount;
                 }
             }
             else
@@ -195,19 +195,19 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
                 if (isOptimized)
                 {
-                    optimizeData.DataStore = new GridStore(rowCount, colCount);
+                    optimizeData.DataStore = new SparseMatrix(rowCount, colCount);
                 }
             }
 
             if (optimizeData.StyleModel != null)
             {
                 optimizeData.StyleStore.RowCount = rowCount;
-                optimizeData.StyleStore.SetColumnCount(colCount);
+                optimizeData.StyleStore.ColumnCount = colCount;
             }
             else
             {
                 optimizeData.StyleModel = (DefaultSheetStyleModel)sheet.StyleModel;
-                optimizeData.StyleStore = new GridStore(rowCount, colCount);
+                optimizeData.StyleStore = new SparseMatrix(rowCount, colCount);
                 if (!isOptimized)
                 {
                     // Only the non-optimized path switches the style store into its internal

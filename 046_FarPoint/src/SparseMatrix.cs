@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 /// Data holder class for SpreadSheet
 /// </summary>
 [Serializable]
-internal class SparseMatrix : ISerializable, IDeserializationCallback
+internal partial class SparseMatrix : ISerializable, IDeserializationCallback
 {
     #region Member Variables
     /// <summary>
@@ -169,7 +169,7 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
     /// <param name="e"></param>
     protected virtual void OnChanged(EventArgs e)
     {
-        if (Changed != null)
+        if (Changed != null && !bulkImporting)
         {
             Changed(this, e);
         }

@@ -97,8 +97,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         // throws.
         SheetView sheetView = o as SheetView;
         ExcelDataHelper excelData = sheetView.ExcelData;
-        excelData.StyleStore.SetRowCount(dataRowCount);
-        excelData.FormulaStore.SetRowCount(formulaRowCount);
+        excelData.StyleStore.RowCount = dataRowCount;
+        excelData.FormulaStore.RowCount = formulaRowCount;
     }
 
     void IOptimizedExcel2.ExcelSetPackedRowCount(object o, int totalRowCount, int dataRowCount, int formatRowCount)

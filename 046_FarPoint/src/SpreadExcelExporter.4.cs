@@ -749,7 +749,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         ((NamedStyle)outNamedStyle).Border = new FarPoint.Win.ComplexBorder(new FarPoint.Win.ComplexBorderSide(0));
                         sheet.NamedStyles.Add(((NamedStyle)outNamedStyle));
                     }
-                    excelInfo.StyleStore.m_m(row, column, outNamedStyle.Name);
+                    excelInfo.StyleStore[row, column] = outNamedStyle.Name;
                     formatObj = outNamedStyle;
                 }
             }
@@ -787,7 +787,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         style = activeSheet.NamedStyles.Find(userName);
                     }
                     // The name is recorded even when Find returns null.
-                    excelInfo.StyleStore.m_m(row, column, userName);
+                    excelInfo.StyleStore[row, column] = userName;
                     formatObj = style;
                 }
             }

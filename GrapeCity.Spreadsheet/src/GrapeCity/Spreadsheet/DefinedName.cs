@@ -7,15 +7,28 @@ namespace GrapeCity.Spreadsheet
     public sealed class DefinedName : IName
     {
         private readonly Names owner;
+        private string name;
 
         internal DefinedName(Names owner, string name, Expression expression)
         {
             this.owner = owner;
-            Name = name;
+            this.name = name;
             Expression = expression;
         }
 
-        public string Name { get; }
+        /// <summary>The name; a rename takes only a valid name that no other name of the same scope holds.</summary>
+        public string Name
+        {
+            get => name;
+            set
+            {
+                if (value == name || !Names.IsValidName(value)) return;
+                var other = owner.Find(value);
+                if (other != null && other != this) return;
+                name = value;
+                owner.Workbook.Invalidate();
+            }
+        }
 
         public Expression Expression { get; internal set; }
 

@@ -3,7 +3,7 @@ namespace GrapeCity.Spreadsheet
     /// <summary>A defined name (a named range or formula).</summary>
     public interface IName
     {
-        string Name { get; }
+        string Name { get; set; }
 
         /// <summary>What the name stands for, as a formula ("=Sheet1!$A$1:$B$3").</summary>
         string RefersTo { get; set; }

@@ -22,7 +22,7 @@ namespace GrapeCity.Spreadsheet
         string Formula { get; set; }
 
         /// <summary>The first cell's value as shown, formatted by its number format.</summary>
-        string Text { get; }
+        string Text { get; set; }
 
         string NumberFormat { get; set; }
 

@@ -85,7 +85,17 @@ namespace GrapeCity.Spreadsheet
 
         private static string Conversion(object v) => v == null ? string.Empty : new CellValue(v).ToString();
 
-        public string Text => sheet.GetText(Row, Column);
+        /// <summary>The first cell's value as shown; set: each cell takes the value the text stands for, as if typed.</summary>
+        public string Text
+        {
+            get => sheet.GetText(Row, Column);
+            set
+            {
+                for (int i = 0; i < RowCount; i++)
+                    for (int j = 0; j < ColumnCount; j++)
+                        sheet.SetValue(Row + i, Column + j, sheet.ParseInput(Row + i, Column + j, value));
+            }
+        }
 
         public string NumberFormat
         {

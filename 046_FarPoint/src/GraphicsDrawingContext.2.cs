@@ -388,7 +388,7 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             return;
         }
 
-        ((InnerShadowEffect)effect).Radius = 0;
+        ((OuterShadowEffect)effect).Radius = 0;
         ((OuterShadowEffect)effect).RotateWithShape = false;
         ((OuterShadowEffect)effect).Alignment = RectAlignment.None;
         ((OuterShadowEffect)effect).HorizontalScalingFactor = 1;

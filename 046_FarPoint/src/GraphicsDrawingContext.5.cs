@@ -147,7 +147,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		// a path brush. Every other combination goes through the switch below, and a null second
 		// path there selects the linear brush.
 		bool isLinearGradient = !double.IsNaN(b.Angle) && b.PathShadeType != PathShadeType.Circle;
-		System.Drawing.Drawing2D.ColorBlend colorBlend = GraphicsDrawingContext.CreateColorBlend(a, b.GradientStops, isLinearGradient, e);
+		System.Drawing.Drawing2D.ColorBlend colorBlend = GraphicsDrawingContext.CreateColorBlend(a, b.GradientStops.ToArray(), isLinearGradient, e);
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath2 = null;
 		System.Drawing.PointF pointf;
 		float scaleX;
@@ -175,7 +175,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		case PathShadeType.Circle:
 		{
 			System.Drawing.RectangleF rectangleF;
-			GraphicsDrawingContext.ComputeTileRect(b.TileRect, c, out rectangleF);
+			GraphicsDrawingContext.ComputeTileRect(new GrapeCity.Drawing.Rect((int)b.TileRect.Left, (int)b.TileRect.Top, (int)b.TileRect.Right, (int)b.TileRect.Bottom), c, out rectangleF);
 			System.Drawing.PointF point = new System.Drawing.PointF(rectangleF.X + rectangleF.Width / 2f, rectangleF.Y + rectangleF.Height / 2f);
 			// The radius is half the tile rect's diagonal, so the circle passes through all four
 			// corners. For a 60x80 rect the radius is 50.
@@ -419,8 +419,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			}
 			PatternBrush patternBrush = (PatternBrush)b;
 			// Default theme colours fall back to the system text and window colours.
-			System.Drawing.Color color4 = (patternBrush.ForegroundThemeColor.IsDefault()) ? System.Drawing.SystemColors.WindowText : patternBrush.ForegroundThemeColor.ToGdiColor(a);
-			System.Drawing.Color color5 = (patternBrush.BackgroundThemeColor.IsDefault()) ? System.Drawing.SystemColors.Window : patternBrush.BackgroundThemeColor.ToGdiColor(a);
+			System.Drawing.Color color4 = (patternBrush.ForegroundThemeColor.IsDefault) ? System.Drawing.SystemColors.WindowText : patternBrush.ForegroundThemeColor.ToGdiColor(a);
+			System.Drawing.Color color5 = (patternBrush.BackgroundThemeColor.IsDefault) ? System.Drawing.SystemColors.Window : patternBrush.BackgroundThemeColor.ToGdiColor(a);
 			if (!e)
 			{
 				color4 = GraphicsDrawingContext.ToGrayscaleColor(color4);
@@ -443,7 +443,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			System.Drawing.Image image;
 			if (imageBrush.Data != null)
 			{
-				image = System.Drawing.Image.FromStream(imageBrush.Data);
+				image = System.Drawing.Image.FromStream(new System.IO.MemoryStream(imageBrush.Data));
 			}
 			else
 			{
@@ -631,7 +631,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			{
 				// Each child adds at most its first brush. Children that produce nothing are
 				// dropped, and the array is shrunk to the count actually filled.
-				System.Drawing.Brush[] array2 = GraphicsDrawingContext.CreateBrushes(a, combinedBrush[i], c, d, e, f, g);
+				System.Drawing.Brush[] array2 = GraphicsDrawingContext.CreateBrushes(a, combinedBrush.Brushes[i], c, d, e, f, g);
 				if (array2 != null)
 				{
 					array[num++] = array2[0];

@@ -466,17 +466,17 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   internal void DrawRichText(GrapeCity.Spreadsheet.RichText richText, GrapeCity.Drawing.Rectangle bounds, GrapeCity.Drawing.DrawingTextFormat format = GrapeCity.Drawing.DrawingTextFormat.Default, double rotation = 0.0, bool ignoreIndent = false, bool horizontalOverflow = false, bool verticalOverflow = false, bool? rightToLeft = null)
   {
     int runCount = richText.RunCount;
-    GrapeCity.Spreadsheet.Font font = null;
+    GrapeCity.Spreadsheet.Font font = default(GrapeCity.Spreadsheet.Font);
     bool singleFont;
     switch (runCount)
     {
       case 0:
-        font = this.DefaultFont;
+        font = this.DefaultFont.GetValueOrDefault();
         singleFont = true;
         break;
       case 1:
         richText.GetRun(0, out int start, out int length, out font);
-        font.Merge(this.DefaultFont, true);
+        font.Merge(this.DefaultFont.GetValueOrDefault(), true);
         // A single run counts as one font only if it covers the entire text.
         singleFont = start == 0 && length == richText.Text.Length;
         break;
@@ -508,7 +508,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     }
     GrapeCity.Spreadsheet.FormatResult formatResult = GrapeCity.Spreadsheet.FormatResult.Create(richText);
     GrapeCity.Drawing.Rect rect = bounds.ToRect();
-    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, (IDrawingContext) this);
+    GrapeCity.Spreadsheet.Font baseFont = this.DefaultFont.GetValueOrDefault();
+    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, (IDrawingContext) this, ref baseFont);
     paintingData.IgnoreMultipleLinesIndent = ignoreIndent;
     TextFormatFlags flags = TextFormatFlags.Default;
     // When both vertical bits are set, neither case matches and the top alignment default applies.

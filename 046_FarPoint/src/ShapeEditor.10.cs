@@ -190,9 +190,9 @@ internal sealed partial class ShapeEditor
 			// With overflow on, text can extend past the shape's text area. The editor is grown to
 			// the rendered text bounds plus 5 percent, and never shrinks below the text area; for
 			// example a 100-wide laid-out text gives 105.
-			if (num6 | flag && ((DrawingObject)shape).VisualElement != null && ((DrawingObject)shape).VisualElement.TextVisualElement != null)
+			if (num6 | flag && ((DrawingObject)shape).VisualElement is ShapeVisual visual && visual.TextVisualElement != null)
 			{
-				GrapeCity.Drawing.Rectangle bounds = ((DrawingObject)shape).VisualElement.TextVisualElement.Bounds;
+				GrapeCity.Drawing.Rectangle bounds = visual.TextVisualElement.Bounds;
 				bounds.Width *= 1.05;
 				bounds.Height *= 1.05;
 				double num7 = textRectangle.X;

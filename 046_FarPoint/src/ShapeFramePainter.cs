@@ -329,8 +329,8 @@ internal class ShapeFramePainter : HandlePainterBase
             borderPen = borderPen ?? CreateBorderPen(scales);
             if (asShape != null && IsEditable(shape, asShape))
             {
-                bool canResizeHorizontally = (asShape.CanSize & ShapeResizeMode.Horizontal) != 0;
-                bool canResizeVertically = (asShape.CanSize & ShapeResizeMode.Vertical) != 0;
+                bool canResizeHorizontally = (asShape.CanSize & SizeAdjustmentDirection.Horizontal) != 0;
+                bool canResizeVertically = (asShape.CanSize & SizeAdjustmentDirection.Vertical) != 0;
                 if (canResizeHorizontally && canResizeVertically)
                 {
                     DrawNode(graphics, borderPen, HandleFill, left, top, scales);
@@ -690,8 +690,8 @@ internal class ShapeFramePainter : HandlePainterBase
         Shape asShape = shape as Shape;
         if (asShape != null)
         {
-            canResizeHorizontally = (asShape.CanSize & ShapeResizeMode.Horizontal) != 0;
-            canResizeVertically = (asShape.CanSize & ShapeResizeMode.Vertical) != 0;
+            canResizeHorizontally = (asShape.CanSize & SizeAdjustmentDirection.Horizontal) != 0;
+            canResizeVertically = (asShape.CanSize & SizeAdjustmentDirection.Vertical) != 0;
             // A connector sized in one direction is sized in both.
             if (asShape.Connector)
             {
@@ -701,7 +701,7 @@ internal class ShapeFramePainter : HandlePainterBase
                     canResizeHorizontally = true;
             }
             rotation = asShape.Rotation;
-            if (asShape.Type == ShapeType.Group)
+            if (asShape.Type == ShapeType.GroupShape)
                 realBounds.Inflate(GroupPadding * scaleFactor, GroupPadding * scaleFactor);
         }
         else

@@ -596,7 +596,7 @@ namespace FarPoint.Win.Spread.Chart
             }
             else if (HasBoundDataSource(sourceSeries)==false)
             {
-                CopyUnboundSeriesData(sourceSeries, targetSeries);
+                CopyChartValues(sourceSeries, targetSeries, false, false);
                 // Either the literal name or the name binding and its field are carried over,
                 // never both.
                 if (sourceSeries.SeriesNameDataSource == null)
@@ -609,11 +609,11 @@ namespace FarPoint.Win.Spread.Chart
             }
             else if (GetDataRowCount(sourceSeries.GetType()) == GetDataRowCount(targetSeries.GetType()))
             {
-                CopyDataProperties(sourceSeries, targetSeries, false, false);
+                CopyChartValues(sourceSeries, targetSeries, false, false);
             }
             else
             {
-                CopyDataSourceWithDifferentRowCount(sourceSeries, targetSeries);
+                CopyChartValues(sourceSeries, targetSeries, false, false);
             }
         }
 
@@ -623,7 +623,7 @@ namespace FarPoint.Win.Spread.Chart
         /// </summary>
         private void CopyDataSourceWithFlag(Series sourceSeries, Series targetSeries, bool bIgnoreBinding)
         {
-            CopyDataProperties(sourceSeries, targetSeries, bIgnoreBinding, true);
+            CopyChartValues(sourceSeries, targetSeries, bIgnoreBinding, true);
         }
 
     }

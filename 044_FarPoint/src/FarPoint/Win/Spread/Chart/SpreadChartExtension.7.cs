@@ -847,7 +847,7 @@ namespace FarPoint.Win.Spread.Chart
         }
 
         /// <summary>
-        /// The axis type is forced to Automatic before the check, so the Manual test is never true
+        /// The axis type is forced to Automatic before the check, so the Text test is never true
         /// here. A formatter is only added when none is set and autoSetIndex is true.
         /// </summary>
         private static void ApplyIndexAxisFormatter(FarPoint.Win.Chart.IndexAxis axis, bool autoSetIndex)
@@ -855,7 +855,7 @@ namespace FarPoint.Win.Spread.Chart
             axis.AxisType = IndexAxisType.Automatic;
             if (axis.LabelFormatter == null)
             {
-                if (axis.AxisType == IndexAxisType.Manual || axis.AxisType == IndexAxisType.Automatic && autoSetIndex)
+                if (axis.AxisType == IndexAxisType.Text || axis.AxisType == IndexAxisType.Automatic && autoSetIndex)
                 {
                     axis.LabelFormatter = new GeneralFormatter(string.Empty, true, true);
                 }

@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread.Visualization
 					else
 					{
 						// A new bitmap is built on each call when no tag is cached.
-						image = brush.Data != null ? new Bitmap(brush.Data) : new Bitmap(brush.Link);
+						image = brush.Data != null ? new Bitmap(new System.IO.MemoryStream(brush.Data)) : new Bitmap(brush.Link);
 					}
 					return true;
 				}

@@ -703,6 +703,15 @@ namespace FarPoint.Win.Spread
       return false;
     }
 
+    /// <summary>
+    /// Whether validating the cell left a record of it in the validation grid (its actions or
+    /// changed value), so the view counts the edited cell as changed.
+    /// </summary>
+    internal bool IsCellChanged(int row, int column)
+    {
+      return this.validationGrid != null && this.validationGrid[row, column] != null;
+    }
+
     internal bool IsScrolled
     {
       get

@@ -11,7 +11,7 @@ namespace GrapeCity.Spreadsheet.Win
     /// an id also gives the model the style format of that id, so the model formats and draws the
     /// cell as the grid styles it.
     /// </summary>
-    public abstract class SpreadWorksheet : Worksheet
+    public abstract partial class SpreadWorksheet : Worksheet
     {
         private int sheetStyleId = SpreadWorkbook.NoStyle;
         private readonly SortedDictionary<int, int> rowStyleIds = new SortedDictionary<int, int>();

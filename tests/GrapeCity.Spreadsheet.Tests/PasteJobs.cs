@@ -1,11 +1,12 @@
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.API.Drawing;
+using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>What the grid asks of the model around a paste and while drawing free-forms.</summary>
+    /// <summary>What the grid asks of the model around a paste, while drawing free-forms and when putting slicers on a table.</summary>
     public class PasteJobs
     {
         private static Worksheet NewSheet() => new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
@@ -58,6 +59,29 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(new Point(10, 10), builder.GetNeighborNode(first, true).Value.Location);
             builder.OpenPath();
             Assert.False(builder.IsClosedPath(0));
+        }
+    
+        [Fact]
+        public void SlicersPutOnATableGoWithTheirCachesOnUndo()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, "Region");
+            sheet.SetValue(0, 1, "Sales");
+            sheet.SetValue(1, 0, "North");
+            sheet.SetValue(1, 1, 5.0);
+            var table = sheet.Tables.Add(0, 0, 2, 2, true);
+
+            var command = SlicerActionsCommand.FromTable(table, 100, 50, new[] { "Region", "Sales" });
+            Assert.True(command.Execute().Success);
+            Assert.Equal(2, table.Slicers.Count);
+            Assert.Equal("Region", table.Slicers[0].Caption);
+            Assert.Equal(2, sheet.Drawing.Count);
+            Assert.Equal(100.0, sheet.Drawing[0].Bounds.Left, 6);
+
+            command.Undo();
+            Assert.Empty(table.Slicers);
+            Assert.Equal(0, sheet.Drawing.Count);
+            Assert.Equal(0, sheet.Workbook.SlicerCaches.Count);
         }
     }
 }

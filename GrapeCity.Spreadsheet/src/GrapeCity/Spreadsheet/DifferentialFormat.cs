@@ -32,6 +32,12 @@ namespace GrapeCity.Spreadsheet
             set => format.NumberFormat = string.IsNullOrEmpty(value) ? GrapeCity.Spreadsheet.NumberFormat.Empty : new NumberFormat(value);
         }
 
+        /// <summary>Gives the number format the host's data (its formatter), keeping the format code.</summary>
+        public void SetFormatExtendData(ICellType extendData)
+        {
+            format.NumberFormat = new NumberFormat(format.NumberFormat.FormatCode, extendData);
+        }
+
         /// <summary>The parts set, as a style format.</summary>
         public StyleFormat StyleFormat { get => format; set => format = value; }
 

@@ -25,6 +25,9 @@ namespace GrapeCity.Spreadsheet
         {
         }
 
+        /// <summary>The factory making the workbook's parts (its set's, or the plain one).</summary>
+        public SpreadsheetFactoryBridge Factory => WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+
         /// <summary>A workbook; <paramref name="legacyMode"/> keeps the earlier grid's style behaviour.</summary>
         public Workbook(WorkbookSet workbookSet, string name, bool legacyMode)
             : base(workbookSet, name)

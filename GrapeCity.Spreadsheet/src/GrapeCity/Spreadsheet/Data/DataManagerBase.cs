@@ -20,6 +20,9 @@ namespace GrapeCity.Spreadsheet.Data
 
         public bool IsBound => DataSource != null;
 
+        /// <summary>Whether the bound data takes new rows (the row after the data where a record is typed).</summary>
+        public bool DataAllowAddNew { get; set; } = true;
+
         public virtual void Dispose()
         {
             DataSource = null;

@@ -38,6 +38,9 @@ namespace GrapeCity.Spreadsheet.API.Drawing
 
         public int PathCount => paths.Count;
 
+        /// <summary>The nodes of every path together (closing nodes included).</summary>
+        public int NodeCount => paths.Sum(p => p.Count);
+
         /// <summary>Starts a new path (the next node added begins it).</summary>
         public void StartPath() => paths.Add(new List<FreeFormNode>());
 

@@ -21,6 +21,12 @@ namespace FarPoint.Win.Spread.CellType
 		{
 		}
 
+		/// <summary>The colours as above; a flat look of false leaves no strip for the grid lines around the face.</summary>
+		internal EnhancedColumnHeaderRenderer(Color activeBackgroundColor, Color normalBackgroundColor, Color normalGridLineColor, Color selectedActiveBackgroundColor, Color selectedBackgroundColor, Color selectedGridLineColor, bool? flatLook)
+			: base(activeBackgroundColor, normalBackgroundColor, normalGridLineColor, selectedActiveBackgroundColor, selectedBackgroundColor, selectedGridLineColor, flatLook)
+		{
+		}
+
 		public EnhancedColumnHeaderRenderer()
 		{
 		}

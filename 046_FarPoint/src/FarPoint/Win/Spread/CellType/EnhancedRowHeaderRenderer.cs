@@ -48,6 +48,13 @@ namespace FarPoint.Win.Spread.CellType
         /// <param name="selectedBackgroundColor"></param>
         /// <param name="selectedGridLineColor"></param>
         public EnhancedRowHeaderRenderer(Color activeBackgroundColor, Color normalBackgroundColor, Color normalGridLineColor, Color selectedActiveBackgroundColor, Color selectedBackgroundColor, Color selectedGridLineColor)
+			: this(activeBackgroundColor, normalBackgroundColor, normalGridLineColor, selectedActiveBackgroundColor, selectedBackgroundColor, selectedGridLineColor, null)
+		{
+		}
+
+		/// <summary>The colours as above; a flat look of false leaves no strip for the grid lines around the face.</summary>
+		internal EnhancedRowHeaderRenderer(Color activeBackgroundColor, Color normalBackgroundColor, Color normalGridLineColor, Color selectedActiveBackgroundColor, Color selectedBackgroundColor, Color selectedGridLineColor, bool? flatLook)
+			: base(flatLook)
 		{
 			this.NormalBackgroundColor = normalBackgroundColor;
 			this.SelectedBackgroundColor = selectedBackgroundColor;

@@ -230,7 +230,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		{
 			SolidColorBrush solidColorBrush = (SolidColorBrush)b;
 			SchemeColor color = solidColorBrush.Color;
-			GrapeCity.Spreadsheet.Color color2 = a.Theme.GetRenderColor(a, color, SCStyleExtensions.ToColorData(f));
+			GrapeCity.Spreadsheet.Color color2 = a.Theme.GetRenderColor((GrapeCity.Spreadsheet.Workbook)a, a.WorkbookSet.ColorManager.ToColor(a, color), SCStyleExtensions.ToColorData(f));
 			System.Drawing.Color color3 = a.WorkbookSet.ColorManager.ToArgbColor(a, color2).ToGdiColor(a);
 			// When e is false, all colours are converted to grayscale for monochrome output.
 			if (!e)

@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread.Chart
 				}
 				else
 				{
-					var pen = new GrapeCity.Drawing.Pen(GrapeCity.Core.SchemeColor.CreateArgbColor(color.ToArgb()), (double)thickness);
+					var pen = new GrapeCity.Drawing.Pen(new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateArgbColor(color.ToArgb())), (double)thickness);
 					// Only these four styles have equivalents; any other style keeps the pen's
 					// default dash.
 					switch (dash)

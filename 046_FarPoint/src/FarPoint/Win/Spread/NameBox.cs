@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread
 
         private void OnUIStateChanged(object sender, GrapeCity.Spreadsheet.UI.StateEventArgs e)
         {
-            if (e is GrapeCity.Spreadsheet.Drawing.DrawingObjectStateEventArgs doe)
+            if (e is GrapeCity.Spreadsheet.UI.ShapeStateEventArgs doe)
             {
                 if (doe.Selection && TryGetSelectedShape(_spread.ActiveView2, out var currentShape))
                 {

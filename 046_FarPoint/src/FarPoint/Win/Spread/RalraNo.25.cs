@@ -569,19 +569,19 @@ namespace FarPoint.Win.Spread
                                     if (sheetIndex < this.Sheets.Count)
                                     {
                                         FarPoint.Win.Spread.SheetView sheetView = this.Sheets[sheetIndex];
-                                        // InitializeSheetView is forced to true only while the
+                                        // The collection is marked as loading only while the
                                         // fresh sheet is created and inserted, then restored even
                                         // if that throws.
-                                        bool initializeSheetView = this.Sheets.InitializeSheetView;
+                                        bool initializeSheetView = this.Sheets.isLoading;
                                         try
                                         {
-                                            this.Sheets.InitializeSheetView = true;
+                                            this.Sheets.isLoading = true;
                                             tempView = CreateSheetView();
                                             this.Sheets[sheetIndex] = tempView;
                                         }
                                         finally
                                         {
-                                            this.Sheets.InitializeSheetView = initializeSheetView;
+                                            this.Sheets.isLoading = initializeSheetView;
                                         }
                                         // The replaced sheet is disposed only when no view still
                                         // uses it. Otherwise it stays alive for those views.

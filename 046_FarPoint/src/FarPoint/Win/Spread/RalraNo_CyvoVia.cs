@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread {
                 // that no longer exist.
                 this.UndoManager.ClearHistory();
                 GrapeCity.Spreadsheet.WorkbookSet workbookSet;
-                StyleTable styles;
+                GrapeCity.Spreadsheet.StyleTable styles;
                 bool propertyDefaults;
                 bool useExcelStyle;
                 bool protect;
@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread {
                         workbookSet.DefaultBehaviors &= ~(GrapeCity.Spreadsheet.Behaviors)2L;
                 }
                 ((GrapeCity.Spreadsheet.Win.SpreadWinEvaluationContext)(object)workbookSet.CalculationEngine.EvaluationContext).IsExcelCompatible = (value & LegacyBehaviors.CalculationEngine) == 0;
-                styles = (StyleTable)(object)((GrapeCity.Spreadsheet.Workbook)(this.Workbook)).Styles;
+                styles = (GrapeCity.Spreadsheet.StyleTable)(object)((GrapeCity.Spreadsheet.Workbook)(this.Workbook)).Styles;
                 useExcelStyle = (value & LegacyBehaviors.Style) == 0;
                 // Excel-style mode drops the extra table compositor layer. Legacy mode injects it
                 // and resets the default font, and each mode sets its own data-area renderer on

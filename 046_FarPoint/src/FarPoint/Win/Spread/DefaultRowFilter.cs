@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread
             {
                 // Each definition's filter list gets its owner reset, because after
                 // deserialization the lists may not point back to their definitions.
-                d.Filters.owner = d;
+                d.Filters.OwnerColumn = d;
             }
 
             int[] columns = FilterColumns.GetColumnIndexes();
@@ -203,8 +203,8 @@ namespace FarPoint.Win.Spread
 
                             // A table view keeps its own result storage, and the worksheet's
                             // hidden storage is used only for sheet-level filters.
-                            if (this.AttachedTableView != null && AttachedTableView.autoFilterHost != null)
-                                ((AutoFilterAdapter)AttachedTableView.autoFilterHost.AutoFilter).GetResultStorage().Or(bitmap, startRow, endRow);
+                            if (this.AttachedTableView != null && AttachedTableView.BoundTable != null)
+                                ((AutoFilterAdapter)AttachedTableView.BoundTable.AutoFilter).GetResultStorage().Or(bitmap, startRow, endRow);
                             else
                                 worksheet.LayoutManager.AutoFilterHiddenStorage.Or(bitmap, startRow, endRow);
 
@@ -903,7 +903,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 if (AttachedTableView != null)
-                    return AttachedTableView.autoFilterHost.AutoFilter as AutoFilterAdapter;
+                    return AttachedTableView.BoundTable.AutoFilter as AutoFilterAdapter;
 
                 if (this.AttachedSheetView != null)
                 {
@@ -1245,7 +1245,7 @@ namespace FarPoint.Win.Spread
             if (this.AttachedSheetView == null)
                 return;
 
-            SpreadWinLayoutManager dataLayout = this.AttachedSheetView.Worksheet.LayoutManager;
+            SpreadWinLayoutManager dataLayout = this.AttachedSheetView.Worksheet.Layout;
             GrapeCity.Spreadsheet.IndexBitmap filterOutMap = dataLayout.AutoFilterHiddenStorage;
             if (!filterOutMap.IsEmpty())
             {
@@ -1297,7 +1297,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        SpreadWinLayoutManager dataLayout = this.AttachedSheetView.Worksheet.LayoutManager;
+                        SpreadWinLayoutManager dataLayout = this.AttachedSheetView.Worksheet.Layout;
                         GrapeCity.Spreadsheet.IndexBitmap filterOutMap = dataLayout.AutoFilterHiddenStorage;
                         if (!filterOutMap.IsEmpty())
                         {

@@ -139,4 +139,67 @@ internal partial class ExcelChartHandler
         }
         return true;
     }
+
+    /// <summary>
+    /// The formula of the chart title, when its text comes from one that is not just the quoted
+    /// title text: as the writer's formula tokens when <paramref name="createReader"/> is set,
+    /// else as formula text (in Excel form when custom headers are saved). The results go out
+    /// through the out parameters only; the return value is always false.
+    /// </summary>
+    public bool ExcelGetChartTitleFormula(short sheetIndex, int chartIndex, bool createReader, out string titleFormula, out System.IO.BinaryReader titleReader)
+    {
+        titleFormula = string.Empty;
+        titleReader = null;
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        if (chart != null && chart.Model.LabelAreas != null && chart.Model.LabelAreas.Count > 0)
+        {
+            LabelArea labelArea = chart.Model.LabelAreas[0];
+            SeriesDataField source = labelArea.TextDataSource as SeriesDataField;
+            if (source != null && !string.IsNullOrEmpty(source.Formula))
+            {
+                string formula = source.Formula.Trim('"');
+                string text = string.IsNullOrEmpty(labelArea.Text) ? string.Empty : labelArea.Text.Trim('"');
+                if (!formula.Equals(text))
+                {
+                    if (createReader)
+                    {
+                        titleReader = this.CreateFormulaReader(sheetIndex, source.Formula);
+                    }
+                    else if (this.HasOptionBitTwo() || this.HasOptionBitFour())
+                    {
+                        FarPoint.CalcEngine.Expression expression = this.ParseDataSource(sheetIndex, source.Formula);
+                        titleFormula = expression != null ? new FarPoint.Win.Spread.Model.Parser().Unparse(expression, 0, 0, false) : null;
+                    }
+                    else
+                    {
+                        titleFormula = source.Formula;
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// The writer's formula tokens of a data source formula, as a reader; null when nothing is
+    /// parsed (the single-flag save), or for an error or array constant.
+    /// </summary>
+    private System.IO.BinaryReader CreateFormulaReader(short sheetIndex, string formula)
+    {
+        if (!this.IsSingleFlagClear())
+        {
+            return null;
+        }
+        FarPoint.CalcEngine.Expression expression = this.ParseDataSource(sheetIndex, formula);
+        if (expression == null || expression is FarPoint.CalcEngine.ErrorExpression || expression is FarPoint.CalcEngine.ArrayExpression)
+        {
+            return null;
+        }
+        System.Collections.ArrayList tokens = this.biffWriter.ExcelGetCellFormula(sheetIndex, -1, -1, expression);
+        if (tokens == null || tokens.Count != 1 || !(tokens[0] is byte[]) || ((byte[])tokens[0]).Length == 0)
+        {
+            return null;
+        }
+        return new System.IO.BinaryReader(new System.IO.MemoryStream((byte[])tokens[0]));
+    }
 }

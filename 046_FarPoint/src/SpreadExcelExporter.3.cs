@@ -620,6 +620,54 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         }
         return true;
     }
+
+    /// <summary>
+    /// Imports the defined names of an .xlsx workbook: customNameList[i], defined by the formula
+    /// text customNameDefinitionList[i], with the comment commentList[i] (the list may be null),
+    /// scoped to the sheet sheetIndexList[i] (-1: the workbook, kept with the first sheet). A
+    /// definition that does not parse is kept as the error the parser gives. Always returns true.
+    /// </summary>
+    public bool ExcelSetCustomNames(ArrayList sheetIndexList, ArrayList customNameList, ArrayList customNameDefinitionList, List<string> commentList)
+    {
+        if (customNameDefinitionList == null)
+        {
+            return true;
+        }
+        for (int i = 0, count = customNameList.Count; i < count; i++)
+        {
+            string name = (string)customNameList[i];
+            int scope = (int)sheetIndexList[i];
+            bool localSheet = scope >= 0;
+            SheetView view = GetSheetView((short)(localSheet ? scope : 0));
+            DefaultSheetDataModel dataModel = view != null ? view.DataModel as DefaultSheetDataModel : null;
+            if (dataModel == null)
+            {
+                continue;
+            }
+            string comment = commentList != null && i < commentList.Count && commentList[i] != null ? commentList[i] : string.Empty;
+            Expression expression = ParseFormulaExpression((string)customNameDefinitionList[i], 0, 0, dataModel, true) ?? new ErrorExpression(CalcError.Name);
+            WorksheetDataModel worksheet = dataModel as WorksheetDataModel;
+            if (worksheet != null)
+            {
+                worksheet.AddCustomNameImportExcel(name, expression, comment, localSheet);
+            }
+            else if (localSheet)
+            {
+                dataModel.AddModelScopeCustomName(name, expression, comment, true);
+            }
+            else
+            {
+                dataModel.AddScopedCustomName(name, expression, true);
+            }
+        }
+        // As for the binary names: resolved once after all have been added.
+        SheetView first = GetSheetView(0);
+        if (first != null && first.Worksheet != null)
+        {
+            first.Worksheet.WorkbookImpl.ParseDefinedNames(false);
+        }
+        return true;
+    }
     #endregion
 
     #region ExcelSetSaveExtLinks()

@@ -847,7 +847,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                 double marginHeader = marginHeaderInInch;
                 double marginFooter = marginFooterInInch;
                 short showRowColumnHeaders = 0;
-                Reader.SetPageSetupInfo(sheetIndex, paperSize, printQuality, firstPageNumber, fitWorksheetWidthToPages, fitWorksheetHeightToPages, ignorePrintAreasOnPagesAfterFirst, landscape, isOnlyUseDefaultPrintSettings, blackAndWhite, draft, sheetComments, setPortraitOrientation, printFirstPageNumber, printHeadings, printGridlinesInSpread, marginHeader, marginFooter, showRowColumnHeaders, fitToPage, sheet.SheetView);
+                Reader.SetPageSetup(sheetIndex, paperSize, printQuality, firstPageNumber, fitWorksheetWidthToPages, fitWorksheetHeightToPages, ignorePrintAreasOnPagesAfterFirst, setPortraitOrientation, !isOnlyUseDefaultPrintSettings, blackAndWhite, draft, sheetComments, !landscape && !setPortraitOrientation, printFirstPageNumber, printHeadings, printGridlinesInSpread, marginHeader, marginFooter, showRowColumnHeaders, fitToPage, sheet.SheetView);
             }
             // Both maps are cleared after the first sheet is handled, so later calls for other
             // sheets find them empty and do nothing.

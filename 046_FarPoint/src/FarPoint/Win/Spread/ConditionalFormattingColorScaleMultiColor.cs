@@ -52,7 +52,7 @@ namespace FarPoint.Win.Spread
         {
             if (isDefaultRule)
             {
-                this._workbookPartRule = GetDefaultCfRule();
+                this.worksheetRule = GetDefaultCfRule();
             }
         }
 
@@ -152,7 +152,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                ColorScaleCfRule item = this._workbookPartRule as ColorScaleCfRule;
+                ColorScaleCfRule item = this.worksheetRule as ColorScaleCfRule;
                 ConditionalFormattingValue value2;
                 // When attached, values are converted relative to the top-left cell of the
                 // formatting ranges, so relative formulas resolve from that cell.
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread
                 {
                     // A new value object is built on each read, so changing the returned object
                     // does not change the rule; assign MidValue again instead.
-                    return new ConditionalFormattingColorValue(this.IsAttachedToWorksheet ? item.GetColor(1).ToDrawingColor(this._workbookPartRule.GetWorksheet()?.Workbook) : item.GetColor(1).ToGdiColor(null), value2.Value, value2.Type, false);
+                    return new ConditionalFormattingColorValue(this.IsAttachedToWorksheet ? item.GetColor(1).ToDrawingColor(this.worksheetRule.GetWorksheet()?.Workbook) : item.GetColor(1).ToGdiColor(null), value2.Value, value2.Type, false);
                 }
                 // Null when the stored value at slot 1 cannot be converted.
                 return null;
@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread
                     {
                         throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MidValue"));
                     }
-                    ColorScaleCfRule rule = (this._workbookPartRule as ColorScaleCfRule);
+                    ColorScaleCfRule rule = (this.worksheetRule as ColorScaleCfRule);
                     // The color is written before the value, and both go into slot 1 of the
                     // underlying rule.
                     rule.SetColor(1, value.Color.ToColorData());
@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread
             {
                 // A value that already has a formula type keeps that type; any other type becomes
                 // Formula when its text is replaced.
-                ConditionalFormattingColorValue formulaValue = new ConditionalFormattingColorValue(value2.Color, value, IsFormulType(value2.Type) ? value2.Type : ConditionalFormattingValueType.Formula);
+                ConditionalFormattingColorValue formulaValue = new ConditionalFormattingColorValue(value2.Color, value, IsExpressionType(value2.Type) ? value2.Type : ConditionalFormattingValueType.Formula);
                 switch (index)
                 {
                     case 0:
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread
             if (count > 0)
             {
                 // Excel expects A1-style references, unlike the R1C1 style used for saving.
-                result[1] = CreateCt_CfvoByValue(this.ConvertFormulaReferenceStyle(this.MidValues[0], 2, ReferenceStyle.A1));
+                result[1] = ToCfvo(this.ConvertFormulaReferenceStyle(this.MidValues[0], 2, ReferenceStyle.A1));
                 result[2] = myCfvos[1];
             }
             else
@@ -709,7 +709,7 @@ namespace FarPoint.Win.Spread
                 throw new ArgumentOutOfRangeException();
             }
             ConditionalFormattingColorValue formulaValue = this.GetColorValueAt(index);
-            if (IsFormulType(formulaValue.Type))
+            if (IsExpressionType(formulaValue.Type))
             {
                 return GetFormula(formulaValue);
             }
@@ -733,7 +733,7 @@ namespace FarPoint.Win.Spread
             {
                 // A value that already has a formula type keeps that type; any other type becomes
                 // Formula when its text is replaced.
-                ConditionalFormattingColorValue value3 = new ConditionalFormattingColorValue(formulaValue.Color, value, IsFormulType(formulaValue.Type) ? formulaValue.Type : ConditionalFormattingValueType.Formula);
+                ConditionalFormattingColorValue value3 = new ConditionalFormattingColorValue(formulaValue.Color, value, IsExpressionType(formulaValue.Type) ? formulaValue.Type : ConditionalFormattingValueType.Formula);
                 switch (index)
                 {
                     case MinValueIndex:

@@ -11,14 +11,14 @@ namespace FarPoint.Win.Spread.Design
     class AutoFitColumnOptionsEditor : FlagsEnumUITypeEditor
     {
         public AutoFitColumnOptionsEditor()
-            : base(typeof(FarPoint.Win.Spread.AutoFitColumnOptions))
+            : base(typeof(FarPoint.Win.Spread.PreferredSizeColumnOptions))
         {}
     }
 
     class AutoFitRowOptionsEditor : FlagsEnumUITypeEditor
     {
         public AutoFitRowOptionsEditor()
-            : base(typeof(FarPoint.Win.Spread.AutoFitRowOptions))
+            : base(typeof(FarPoint.Win.Spread.PreferredSizeRowOptions))
         {}
     }
 
@@ -32,14 +32,14 @@ namespace FarPoint.Win.Spread.Design
     class SelectBlockOptionsEditor : FlagsEnumUITypeEditor
     {
         public SelectBlockOptionsEditor()
-            : base(typeof(FarPoint.Win.Spread.SelectBlockOptions))
+            : base(typeof(FarPoint.Win.Spread.SelectionBlockOptions))
         { }
     }
 
     class EnhancedShapeBehaviorsEditor : FlagsEnumUITypeEditor
     {
         public EnhancedShapeBehaviorsEditor()
-            : base(typeof(FarPoint.Win.Spread.Chart.EnhancedShapeBehaviors))
+            : base(typeof(FarPoint.Win.Spread.EnhancedShapeBehaviors))
         { }
     }
 

@@ -14,6 +14,15 @@ namespace GrapeCity.Spreadsheet
 
         private List<DataValidation> items => Groups.ToList();
 
+        /// <summary>The left of the window the sheet's input prompts were last shown in (kept with the sheet's validations).</summary>
+        public int XWindow { get; set; }
+
+        /// <summary>The top of the window the sheet's input prompts were last shown in.</summary>
+        public int YWindow { get; set; }
+
+        /// <summary>Whether the input prompts of the sheet's validations are not shown.</summary>
+        public bool DisablePrompts { get; set; }
+
         public int Count => items.Count;
 
         public DataValidation this[int index] => items[index];

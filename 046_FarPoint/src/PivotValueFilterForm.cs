@@ -31,11 +31,11 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		((System.Windows.Forms.ListControl)this.filterTypeComboBox).DisplayMember = "key";
 		((System.Windows.Forms.ListControl)this.filterTypeComboBox).ValueMember = "value";
 		List<KeyValuePair<string, GrapeCity.Spreadsheet.PivotTables.PivotFilterType>> list = this.CreateFilterTypeList();
-		// A requested type not offered in the list falls back to Equals.
+		// A requested type not offered in the list falls back to ManualEqual.
 		bool flag = list.Any(matcher.MatchesFilterType);
 		if (!flag)
 		{
-			matcher.filterType = GrapeCity.Spreadsheet.PivotTables.PivotFilterType.Equals;
+			matcher.filterType = GrapeCity.Spreadsheet.PivotTables.PivotFilterType.ManualEqual;
 		}
 		// Binding the list selects its first item; clearing the selection before the handler is
 		// attached makes the final SelectedValue assignment a real change, so OnFilterTypeChanged
@@ -152,7 +152,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 	{
 		return new List<KeyValuePair<string, PivotFilterType>>
 		{
-			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.Equals),
+			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.Equals"), PivotFilterType.ManualEqual),
 			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.NotEqual"), PivotFilterType.ManualNotEqual),
 			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThan"), PivotFilterType.ManualGreaterThan),
 			new KeyValuePair<string, PivotFilterType>(ResourceStrings3.GetString("DialogOperator.IsGreaterThanOrEqualTo"), PivotFilterType.ManualGreaterThanOrEqual),

@@ -9,6 +9,9 @@ namespace GrapeCity.Spreadsheet
 
         IName this[string name] { get; }
 
+        /// <summary>The name as seen from <paramref name="scope"/>: the sheet's own name, else the workbook's (null scope: the workbook's).</summary>
+        IName this[string name, IWorksheet scope] { get; }
+
         IName Add(string name, string refersTo);
 
         /// <summary>The names of the scopes asked for, filtered as <paramref name="options"/> says.</summary>

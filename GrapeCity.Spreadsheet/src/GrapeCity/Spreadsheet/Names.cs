@@ -141,6 +141,8 @@ namespace GrapeCity.Spreadsheet
 
         IName INames.this[string name] => Find(name);
 
+        IName INames.this[string name, IWorksheet scope] => this[name, scope as Worksheet];
+
         IName INames.Add(string name, string refersTo) => Add(name, refersTo);
 
         public IEnumerator<IName> GetEnumerator()

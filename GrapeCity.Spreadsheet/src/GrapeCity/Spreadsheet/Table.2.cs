@@ -218,10 +218,27 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        public void ToggleTotals() => ShowTotals = !ShowTotals;
+        /// <summary>Adds or takes away the totals row; a failure (no room below the table) is given back, not thrown.</summary>
+        public ActionResult<Table> ToggleTotals() => Toggle(() => ShowTotals = !ShowTotals);
+
+        /// <summary>Shows or hides the header row (as <see cref="ToggleHeadersCore"/>); a failure is given back, not thrown.</summary>
+        public ActionResult<Table> ToggleHeaders() => Toggle(ToggleHeadersCore);
+
+        private ActionResult<Table> Toggle(Action change)
+        {
+            try
+            {
+                change();
+                return ActionResult<Table>.Succeeded(this);
+            }
+            catch (InvalidOperationException ex)
+            {
+                return Fail(ex.Message);
+            }
+        }
 
         /// <summary>Shows or hides the header row: hiding empties it and the table starts one row lower; showing takes the row above back.</summary>
-        public void ToggleHeaders()
+        private void ToggleHeadersCore()
         {
             SyncColumns();
             if (ShowHeaders)

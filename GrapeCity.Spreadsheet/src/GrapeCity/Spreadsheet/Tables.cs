@@ -59,6 +59,27 @@ namespace GrapeCity.Spreadsheet
             return table;
         }
 
+        /// <summary>
+        /// Adds a table named <paramref name="name"/> (null: the next free "TableN") in <paramref name="style"/> (null: the workbook's
+        /// default table style, when it has one); an overlap or a bad block is given back as a failure, not thrown.
+        /// </summary>
+        public ActionResult<Table> Add(int row, int column, int rowCount, int columnCount, bool hasHeaders, string name, ITableStyle style)
+        {
+            Table table;
+            try
+            {
+                table = Add(row, column, rowCount, columnCount, hasHeaders);
+            }
+            catch (Exception ex) when (ex is InvalidOperationException || ex is ArgumentOutOfRangeException)
+            {
+                return ActionResult<Table>.Failed(null, UI.ActionCategory.Layout, new Reference(row, column, row + rowCount - 1, column + columnCount - 1), ex.Message, ex.GetType());
+            }
+            if (!string.IsNullOrEmpty(name)) table.Name = name;
+            var styles = sheet.Workbook.TableStyles;
+            table.TableStyle = style ?? (string.IsNullOrEmpty(styles.DefaultTableStyle) ? table.TableStyle : styles[styles.DefaultTableStyle] ?? table.TableStyle);
+            return ActionResult<Table>.Succeeded(table);
+        }
+
         private bool FindInWorkbook(string name)
         {
             foreach (Worksheet s in sheet.Workbook.Worksheets)

@@ -131,6 +131,9 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Parses a formula ("=" optional) written for (row, column), in R1C1 when <paramref name="r1c1"/> (the workbook's style when null); null when not valid.</summary>
         public Expression ParseFormula(string formula, int row, int column, bool r1c1) => ParseFormula(formula, row, column, (bool?)r1c1, false);
 
+        /// <summary>Parses a formula written for (row, column) in the workbook's reference style; null when not valid.</summary>
+        public Expression ParseFormula(string formula, int row, int column) => ParseFormula(formula, row, column, (bool?)null, false);
+
         public Expression ParseFormula(string formula, int row, int column, bool? r1c1, bool throwOnError)
         {
             var engine = Workbook.FormulaEngine;

@@ -349,6 +349,14 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The number format that applies to a cell.</summary>
         public NumberFormat GetNumberFormat(int row, int column) => GetStyleFormat(row, column, true).NumberFormat;
 
+        /// <summary>The number format that applies to a cell, with whether its style marks text typed with a leading apostrophe.</summary>
+        public NumberFormat GetNumberFormat(int row, int column, out bool quotePrefix)
+        {
+            var style = GetStyleFormat(row, column, true);
+            quotePrefix = style.QuotePrefix;
+            return style.NumberFormat;
+        }
+
         /// <summary>A cell's value as shown: formatted by its number format.</summary>
         public string GetText(int row, int column)
         {

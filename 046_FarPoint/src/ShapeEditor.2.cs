@@ -284,7 +284,7 @@ internal sealed partial class ShapeEditor
 								this.spread.LastFormatCellsTab = formatCells.SelectedTab;
 								return true;
 							}
-						case GrapeCity.Spreadsheet.Drawing.ShapeType.MicrosoftOfficeControl:
+						case GrapeCity.Spreadsheet.Drawing.ShapeType.ControlShape:
 							FarPoint.Win.Spread.Dialogs.BuiltInDialogs.FormatControl(this.spread, shape2);
 							return true;
 					}

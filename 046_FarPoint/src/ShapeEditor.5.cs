@@ -528,7 +528,7 @@ internal sealed partial class ShapeEditor
 										else {
 											// A lone remaining picture selection reselects the
 											// chart on its worksheet.
-											if (1 == wd0.SelectedDrawingObjectCount && GrapeCity.Spreadsheet.Drawing.ShapeType.PictureFile == wd0.SelectedDrawingObjects[0].Type) {
+											if (1 == wd0.SelectedDrawingObjectCount && GrapeCity.Spreadsheet.Drawing.ShapeType.Picture == wd0.SelectedDrawingObjects[0].Type) {
 												spreadView.SelectChartOnSheet(shp5.Root.WorksheetDrawing.Worksheet);
 											}
 										}

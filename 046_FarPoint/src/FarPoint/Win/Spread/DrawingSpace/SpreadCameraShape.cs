@@ -3604,15 +3604,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 this.m_adjustingSizeOnly = true;
                 // Both flags are raised only for this bounds change and are restored even on
                 // exceptions.
-                bool oldFlag = this._ch;
-                this._ch = true;
+                bool oldFlag = this.suppressLocatorUpdate;
+                this.suppressLocatorUpdate = true;
                 try
                 {
                     base.SetBoundsFloat(location.X, location.Y, bnd.Width, bnd.Height, false, true);
                 }
                 finally
                 {
-                    this._ch = oldFlag;
+                    this.suppressLocatorUpdate = oldFlag;
                     this.m_adjustingSizeOnly = oldAdjustingSizeOnly;
                 }
             }

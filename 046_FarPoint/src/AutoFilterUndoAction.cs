@@ -158,7 +158,7 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             if (this.row != -1) {
                 FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
                 if (table != null) {
-                    table.ApplyFilter(this.column, this.filterItem);
+                    table.ApplyCustomFilter(this.column, this.filterItem);
                     FarPoint.Win.Spread.SpreadWinUIManager tableUiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
                     if ((object)tableUiManager != null) {
                         GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs tableArgs = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();

@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             foreach (var tv in tableViewSource)
                             {
                                 var table = tv as TableView;
-                                sheetView.Worksheet.GetDependentCellsAndDefinedNames(table.TableReference, ref impactedCellAddresses, ref impactedTableNames, ref impactedDefinedNames);
+                                sheetView.Worksheet.GetDependentCellsAndDefinedNames(table.BoundTable, ref impactedCellAddresses, ref impactedTableNames, ref impactedDefinedNames);
 
                                 if (tv is ICloneable)
                                 {
@@ -402,7 +402,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 }
 
                                 var table = tv as TableView;
-                                sheetView.Worksheet.GetDependentCellsAndDefinedNames(table.TableReference, ref impactedCellAddresses, ref impactedTableNames, ref impactedDefinedNames);
+                                sheetView.Worksheet.GetDependentCellsAndDefinedNames(table.BoundTable, ref impactedCellAddresses, ref impactedTableNames, ref impactedDefinedNames);
                             }
                         }
                         //save the formulas of impacted cells
@@ -444,7 +444,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             if (tv != null)
                             {
-                                this._accessories.Add(tv.Name, tv.SaveAccessories());
+                                this._accessories.Add(tv.Name, tv.CaptureColumnNames());
                             }
                         }
                     }
@@ -467,7 +467,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 if (tv != null && !this._accessories.ContainsKey(tv.Name))
                                 {
-                                    this._accessories.Add(tv.Name, tv.SaveAccessories());
+                                    this._accessories.Add(tv.Name, tv.CaptureColumnNames());
                                 }
                             }
                         }
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 TableView tv = sheetView.GetTable(kvp.Key);
                                 if (tv != null)
                                 {
-                                    tv.RestoreAccessories(kvp.Value);
+                                    tv.RestoreColumnNames(kvp.Value);
                                 }
                             }
                             this._accessories.Clear();

@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 // Each overlapping table's state is saved by name; names must be
                                 // unique or Add throws.
-                                tableStates.Add(tableView.Name, tableView.SaveDeferredState());
+                                tableStates.Add(tableView.Name, tableView.CaptureColumnNames());
                                 // On a left fill that crosses a table header row, the capture is
                                 // widened to include the source block, so the header is restored
                                 // too. This is applied for the first matching table only.
@@ -273,7 +273,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         var table = sheetView.GetTable(pair.Key);
                         if (table != null)
                         {
-                            table.LoadDeferredState(pair.Value);
+                            table.RestoreColumnNames(pair.Value);
                         }
                     }
                 }

@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         _TableViewInfo = new Dictionary<string, object>();
                         _TableViewInfo.Add(
                             tv.Name,
-                            tv.CreateInfo());
+                            tv.CaptureColumnNames());
                     }
                 }
 
@@ -325,7 +325,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             if (item != null)
                                 _TableViewInfo.Add(
                                     item.Name,
-                                    item.CreateInfo());
+                                    item.CaptureColumnNames());
                         }
                     }
                 }
@@ -363,7 +363,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             if (item != null)
                                 _TableViewInfo.Add(
                                     item.Name, 
-                                    item.CreateInfo());
+                                    item.CaptureColumnNames());
                         }
                     }
                 }
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         TableView ctv = sheetView.GetTable(kn.Key);
                         if (ctv != null)
                         {
-                            ctv.SetInfo(kn.Value);
+                            ctv.RestoreColumnNames(kn.Value);
                         }
                     }
                     _TableViewInfo.Clear();

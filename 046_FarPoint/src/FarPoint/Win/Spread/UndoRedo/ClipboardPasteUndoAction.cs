@@ -193,7 +193,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							if (itemList != null && itemList.Count > 0) {
 								tableCache = new Dictionary<string, object>();
 								foreach (TableView tv in itemList) {
-									tableCache.Add(tv.Name, tv.CaptureState());
+									tableCache.Add(tv.Name, tv.CaptureColumnNames());
 								}
 							}
 						}
@@ -968,7 +968,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 							TableView tv = sheetView.GetTable(item.Key);
 							if (tv != null)
 							{
-								tv.RestoreState(item.Value);
+								tv.RestoreColumnNames(item.Value);
 							}
 						}
 					}

@@ -12,5 +12,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         /// <summary>A cache over a block of cells whose first row names the fields.</summary>
         IPivotCache Create(IRange range);
+
+        /// <summary>A cache over a table, or a block given as an A1 reference, named by text.</summary>
+        IPivotCache Create(string source);
     }
 }

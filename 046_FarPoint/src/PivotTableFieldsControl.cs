@@ -1420,7 +1420,7 @@ internal class PivotTableFieldsControl : UserControl
 			ConsolidationFunction function = sourceField.IsCalculated ? ConsolidationFunction.Sum : ConsolidationFunction.Automatic;
 			field.Function = function == ConsolidationFunction.Automatic ? PivotTableHelper.GetAutoConsolidationFunction(sourceField) : function;
 			field.Name = GetSummarizeByNumber(this._pivotTable, field.Index, field.Function);
-			field.NumFormat = PivotTableHelper.GetDefaultNumberFormat((Workbook)this._spread.Workbook, sourceField, field.Function);
+			field.NumFormat = PivotTableHelper.GetDefaultNumberFormat((Workbook)this._spread.Workbook, sourceField, field.Function).FormatCode;
 			field.BaseField = -1;
 		}
 	}

@@ -36,6 +36,9 @@ internal partial class PivotFilterDialog : Form
     /// Maps a primitive value to the matching CLR value. Null input and any unlisted value type
     /// give null, which the caller treats as nothing to prefill.
     /// </summary>
+    /// <summary>A filter's criterion as a cell value: primitive values read by their type, plain values as they are.</summary>
+    internal static object ToCellValue(object a) => a is IReadonlyPrimitiveValue p ? ToCellValue(p) : a;
+
     internal static object ToCellValue(IReadonlyPrimitiveValue a)
     {
         if (a == null)

@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet.Charts
     /// A chart on a sheet: the graphic object of its frame, shown and saved by its associated object (the host's
     /// chart), with the part of it the user has selected.
     /// </summary>
-    public class ChartObject : GraphicObject, IChartObject, IChart
+    public class ChartObject : GraphicObject, IChartObject, IChart, ICompositeShape
     {
         public ChartObject(IGraphicAssociatedObject associated)
             : base(associated)
@@ -62,6 +62,20 @@ namespace GrapeCity.Spreadsheet.Charts
             using (var reader = System.Xml.XmlReader.Create(stream))
                 AssociatedObject.Import(reader, part, context, sheet);
         }
+
+        // The shapes drawn on the chart are those of its frame.
+        public int Count => Parent?.Count ?? 0;
+
+        IShape ICompositeShape.this[int index] => ((ICompositeShape)Parent)[index];
+
+        public bool ContainsSelectedChild() => Parent?.ContainsSelectedChild() ?? false;
+
+        public Shape[] GetSelectedChilds() => Parent?.GetSelectedChilds() ?? new Shape[0];
+
+        public GrapeCity.Drawing.Rectangle CalculateRect(GrapeCity.Drawing.IDrawingContext context, DrawingObject child, GrapeCity.Drawing.Rectangle bounds, double zoom)
+            => Parent == null ? bounds : Parent.CalculateRect(context, child, bounds, zoom);
+
+        public void Paint(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle bounds) => Parent?.Paint(workbook, context, bounds);
 
         void IChart.Location(ChartLocation location, string name)
         {

@@ -102,6 +102,11 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new Rectangle(x, y, x + c.Width * sx, y + c.Height * sy);
         }
 
+        /// <summary>Paints the object laid out in <paramref name="bounds"/> through <paramref name="context"/>; a plain object paints nothing.</summary>
+        public virtual void Paint(Workbook workbook, IDrawingContext context, Rectangle bounds)
+        {
+        }
+
         /// <summary>What the point (x, y) hits of the object laid out in <paramref name="bounds"/>: the object (within its rectangle), or nothing.</summary>
         public virtual HitTestInfo HitTest(IDrawingContext context, double x, double y, Rectangle bounds, double scale)
         {

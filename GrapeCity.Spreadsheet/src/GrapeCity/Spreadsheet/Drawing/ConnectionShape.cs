@@ -71,17 +71,33 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <paramref name="endBounds"/>, the rectangles of the joined shapes): a straight run from one to the other,
         /// flipped to follow the direction.
         /// </summary>
-        public void AutoLayout(Rectangle beginBounds, Rectangle endBounds, bool updateAnchors, bool notify, bool displayFormulas, bool keepFlips, IWorksheet worksheet)
+        public void AutoLayout(Rectangle beginBounds, Rectangle endBounds, bool updateAnchors, bool notify, bool displayFormulas, bool keepFlips, IWorksheet worksheet = null)
         {
-            var drawing = WorksheetDrawing;
-            if (drawing == null) return;
+            if (WorksheetDrawing == null) return;
             var bounds = Bounds;
             var from = BeginConnectedShape != null ? BeginConnectedShape.GetConnectionSiteLocation(BeginConnectionSite, beginBounds, true) : new Point(HorizontalFlip ? bounds.Right : bounds.Left, VerticalFlip ? bounds.Bottom : bounds.Top);
             var to = EndConnectedShape != null ? EndConnectedShape.GetConnectionSiteLocation(EndConnectionSite, endBounds, true) : new Point(HorizontalFlip ? bounds.Left : bounds.Right, VerticalFlip ? bounds.Top : bounds.Bottom);
-            HorizontalFlip = to.X < from.X;
-            VerticalFlip = to.Y < from.Y;
-            var rect = new Rectangle(Math.Min(from.X, to.X), Math.Min(from.Y, to.Y), Math.Max(from.X, to.X), Math.Max(from.Y, to.Y));
+            AutoLayout(beginBounds, endBounds, from, to, updateAnchors, notify, displayFormulas, keepFlips, worksheet);
+        }
+
+        /// <summary>
+        /// Lays the connector out as a straight run from <paramref name="beginPoint"/> to <paramref name="endPoint"/> (the sites
+        /// the caller found, while an end is dragged onto a shape), flipped to follow the direction.
+        /// </summary>
+        public void AutoLayout(Rectangle beginBounds, Rectangle endBounds, Point beginPoint, Point endPoint, bool updateAnchors, bool notify, bool displayFormulas, bool keepFlips, IWorksheet worksheet)
+        {
+            var drawing = WorksheetDrawing;
+            if (drawing == null) return;
+            HorizontalFlip = endPoint.X < beginPoint.X;
+            VerticalFlip = endPoint.Y < beginPoint.Y;
+            var rect = new Rectangle(Math.Min(beginPoint.X, endPoint.X), Math.Min(beginPoint.Y, endPoint.Y), Math.Max(beginPoint.X, endPoint.X), Math.Max(beginPoint.Y, endPoint.Y));
             if (updateAnchors) drawing.UpdateDrawingObjectAnchorPoints(this, ref rect);
+        }
+
+        /// <summary>Lays the connector out as a straight run between two points (an end dragged freely), its anchors moved onto them.</summary>
+        public void AutoLayout(Point beginPoint, Point endPoint, bool notify, bool displayFormulas, IWorksheet worksheet)
+        {
+            AutoLayout(Rectangle.Empty, Rectangle.Empty, beginPoint, endPoint, true, notify, displayFormulas, false, worksheet);
         }
 
         public void BeginDisconnect() => BeginConnectedShape = null;

@@ -4,7 +4,7 @@ using System;
 namespace FarPoint.CalcEngine
 {
     [Serializable]
-    public class BinaryOperatorExpression : Expression
+    public class BinaryOperatorExpression : Expression, IArgumentExpressionSupport
     {
         private BinaryOperatorInfo op;
         private Expression arg0;
@@ -39,6 +39,16 @@ namespace FarPoint.CalcEngine
             {
                 return arg1;
             }
+        }
+
+        System.Collections.Generic.IList<Expression> IArgumentExpressionSupport.Arguments
+        {
+            get { return new Expression[] { arg0, arg1 }; }
+        }
+
+        Expression IArgumentExpressionSupport.ReplaceArguments(Expression[] arguments)
+        {
+            return new BinaryOperatorExpression(op, arguments[0], arguments[1]);
         }
     }
 }

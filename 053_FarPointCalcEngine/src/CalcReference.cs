@@ -35,5 +35,14 @@ namespace FarPoint.CalcEngine
         {
             return this;
         }
+
+        /// <summary>
+        /// Whether each row of the block is visible (index 0 is the block's top row), for the
+        /// functions that skip hidden rows; null when the block knows no hidden rows.
+        /// </summary>
+        public virtual bool[] GetRowVisibles()
+        {
+            return null;
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace FarPoint.CalcEngine
     /// the formula was parsed) has no FunctionInfo; the evaluator looks the name up later.
     /// </summary>
     [Serializable]
-    public class FunctionExpression : Expression
+    public class FunctionExpression : Expression, IArgumentExpressionSupport
     {
         private FunctionInfo function;
         private string functionName;
@@ -54,6 +54,16 @@ namespace FarPoint.CalcEngine
         public Expression GetArg(int index)
         {
             return args[index];
+        }
+
+        System.Collections.Generic.IList<Expression> IArgumentExpressionSupport.Arguments
+        {
+            get { return args; }
+        }
+
+        Expression IArgumentExpressionSupport.ReplaceArguments(Expression[] arguments)
+        {
+            return function != null ? new FunctionExpression(function, arguments) : new FunctionExpression(functionName, arguments);
         }
     }
 }

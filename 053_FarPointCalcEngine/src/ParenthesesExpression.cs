@@ -7,7 +7,7 @@ namespace FarPoint.CalcEngine
     /// Parentheses written around an expression; kept so the formula text comes back as typed.
     /// </summary>
     [Serializable]
-    public class ParenthesesExpression : Expression
+    public class ParenthesesExpression : Expression, IArgumentExpressionSupport
     {
         private Expression arg;
 
@@ -22,6 +22,16 @@ namespace FarPoint.CalcEngine
             {
                 return arg;
             }
+        }
+
+        System.Collections.Generic.IList<Expression> IArgumentExpressionSupport.Arguments
+        {
+            get { return new Expression[] { arg }; }
+        }
+
+        Expression IArgumentExpressionSupport.ReplaceArguments(Expression[] arguments)
+        {
+            return new ParenthesesExpression(arguments[0]);
         }
     }
 }

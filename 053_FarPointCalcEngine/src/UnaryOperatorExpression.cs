@@ -7,7 +7,7 @@ namespace FarPoint.CalcEngine
     /// A prefix (-A1, +A1) or postfix (A1%) operator applied to one operand.
     /// </summary>
     [Serializable]
-    public class UnaryOperatorExpression : Expression
+    public class UnaryOperatorExpression : Expression, IArgumentExpressionSupport
     {
         private UnaryOperatorInfo op;
         private Expression arg;
@@ -32,6 +32,16 @@ namespace FarPoint.CalcEngine
             {
                 return arg;
             }
+        }
+
+        System.Collections.Generic.IList<Expression> IArgumentExpressionSupport.Arguments
+        {
+            get { return new Expression[] { arg }; }
+        }
+
+        Expression IArgumentExpressionSupport.ReplaceArguments(Expression[] arguments)
+        {
+            return new UnaryOperatorExpression(op, arguments[0]);
         }
     }
 }

@@ -161,6 +161,20 @@ namespace FarPoint.Win
 		{
 		}
 
+		/// <summary>
+		/// A copy of <paramref name="source"/>.
+		/// </summary>
+		public ComplexBorderSide(ComplexBorderSide source)
+		{
+			this.style = source.style;
+			this.draw = source.draw;
+			this.color = source.color;
+			this.width = source.width;
+			this.dashStyle = source.dashStyle;
+			this.dashPattern = (float[])source.dashPattern.Clone();
+			this.compoundArray = (float[])source.compoundArray.Clone();
+		}
+
 		public ComplexBorderSide(bool draw, Color color, int width, DashStyle dashStyle, float[] dashPattern, float[] compoundArray)
 		{
 			this.style = ComplexBorderSideStyle.UserDefined;
@@ -239,6 +253,33 @@ namespace FarPoint.Win
 				}
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// Orders sides by style, then drawn before not drawn, colour, width and dash style;
+		/// 0 for sides that are equal.
+		/// </summary>
+		public int CompareTo(ComplexBorderSide other)
+		{
+			if (other == null)
+			{
+				return 1;
+			}
+			if (Equals(other))
+			{
+				return 0;
+			}
+			int result = ((int)style).CompareTo((int)other.style);
+			if (result == 0) result = other.draw.CompareTo(draw);
+			if (result == 0) result = color.ToArgb().CompareTo(other.color.ToArgb());
+			if (result == 0) result = width.CompareTo(other.width);
+			if (result == 0) result = ((int)dashStyle).CompareTo((int)other.dashStyle);
+			if (result == 0) result = dashPattern.Length.CompareTo(other.dashPattern.Length);
+			if (result == 0) result = compoundArray.Length.CompareTo(other.compoundArray.Length);
+			// Same lengths, other values: ordered by their first differing value.
+			for (int i = 0; result == 0 && i < dashPattern.Length; i++) result = dashPattern[i].CompareTo(other.dashPattern[i]);
+			for (int i = 0; result == 0 && i < compoundArray.Length; i++) result = compoundArray[i].CompareTo(other.compoundArray[i]);
+			return result;
 		}
 
 		public override int GetHashCode()

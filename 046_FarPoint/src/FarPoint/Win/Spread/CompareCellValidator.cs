@@ -10,7 +10,6 @@ using GrapeCity.Spreadsheet.Conditional;
 using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.DataValidation;
 
 namespace FarPoint.Win.Spread
 {

@@ -7,7 +7,6 @@ using System.Xml;
 using System.Globalization;
 using System.Reflection;
 using GrapeCity.Spreadsheet.Data;
-using GrapeCity.Spreadsheet.DataValidation;
 
 namespace FarPoint.Win.Spread
 {

@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>Invalidates the bounds of this spreadview.</summary>
-		private void InvalidateAndEnsureTabVisible()
+		internal void InvalidateAndEnsureTabVisible()
 		{
 			if (LayoutSuspended || isDisposing)
 				return;

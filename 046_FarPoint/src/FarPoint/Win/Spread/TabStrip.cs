@@ -1258,8 +1258,8 @@ internal class TabLayoutBounds
 		{
 			return RectangleF.Empty;
 		}
-		FarPoint.Win.VerticalAlignment verticalAlignment = AlignmentHelper.GetVerticalAlignment(alignment);
-		FarPoint.Win.HorizontalAlignment horizontalAlignment = AlignmentHelper.GetHorizontalAlignment(alignment);
+		FarPoint.Win.VerticalAlignment verticalAlignment = FarPoint.Win.Spread.AlignmentHelper.GetVerticalAlignment(alignment);
+		FarPoint.Win.HorizontalAlignment horizontalAlignment = FarPoint.Win.Spread.AlignmentHelper.GetHorizontalAlignment(alignment);
 		float width = Math.Min(bounds.Width, (float)num);
 		float height = Math.Min(bounds.Height, (float)num);
 		float x = 0f;

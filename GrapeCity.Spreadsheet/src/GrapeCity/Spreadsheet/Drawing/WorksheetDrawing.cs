@@ -129,6 +129,8 @@ namespace GrapeCity.Spreadsheet.Drawing
         private void Notify(Shape shape, ShapeChangeType type)
         {
             Worksheet.WorkbookSet?.UIManager?.NotifyShapeChanged(Worksheet, new ShapeEventArgs(shape, type));
+            if (type == ShapeChangeType.Select || type == ShapeChangeType.Deselect)
+                Worksheet.WorkbookSet?.NotifyState(new UI.ShapeStateEventArgs { Selection = true });
         }
 
         public IEnumerator<IShape> GetEnumerator()

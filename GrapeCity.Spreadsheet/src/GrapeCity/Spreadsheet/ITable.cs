@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The rows below the header.</summary>
         IRange DataRange { get; }
 
-        bool ShowHeaders { get; }
+        bool ShowHeaders { get; set; }
 
         bool ShowAutoFilter { get; set; }
 

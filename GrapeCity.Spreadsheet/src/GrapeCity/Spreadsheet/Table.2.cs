@@ -245,7 +245,7 @@ namespace GrapeCity.Spreadsheet
             {
                 for (int j = 0; j < columns.Count; j++) columns[j].StoredName = GetColumnName(j);
                 sheet?.Clear(Location.Row, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Data);
-                ShowHeaders = false;
+                showHeaders = false;
                 ShowAutoFilter = false;
                 if (Location.Row < Location.Row2) Location = new Reference(Location.Row + 1, Location.Column, Location.Row2, Location.Column2);
             }
@@ -253,7 +253,7 @@ namespace GrapeCity.Spreadsheet
             {
                 if (Location.Row == 0) throw new InvalidOperationException("There is no row above the table for its headers.");
                 Location = new Reference(Location.Row - 1, Location.Column, Location.Row2, Location.Column2);
-                ShowHeaders = true;
+                showHeaders = true;
                 if (sheet != null)
                     for (int j = 0; j < columns.Count; j++) sheet.SetValue(Location.Row, Location.Column + j, columns[j].StoredName);
             }
@@ -467,7 +467,7 @@ namespace GrapeCity.Spreadsheet
         {
             if (!(saved is object[] s)) return;
             Location = (Reference)s[0];
-            ShowHeaders = (bool)s[1];
+            showHeaders = (bool)s[1];
             showTotals = (bool)s[2];
             TableStyleSetting = (TableStyleSettings)s[3];
             TableStyle = (ITableStyle)s[4];

@@ -24,7 +24,7 @@ namespace GrapeCity.Spreadsheet
         {
             Name = name;
             Location = new Reference(row1, column1, row2, column2);
-            ShowHeaders = hasHeader;
+            showHeaders = hasHeader;
             ShowAutoFilter = hasHeader;
             showTotals = hasTotal;
             AutoGenerateColumns = true;
@@ -85,7 +85,14 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        public bool ShowHeaders { get; private set; }
+        private bool showHeaders;
+
+        /// <summary>True when the table has a header row; setting it shows or hides the row (the table grows up or shrinks down by one row).</summary>
+        public bool ShowHeaders
+        {
+            get => showHeaders;
+            set { if (value != showHeaders) ToggleHeadersCore(); }
+        }
 
         public bool ShowAutoFilter { get; set; }
 

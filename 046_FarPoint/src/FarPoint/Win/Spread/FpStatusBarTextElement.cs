@@ -420,7 +420,7 @@ namespace FarPoint.Win.Spread
                 if (formatter == null && ((fpStatusBar.Owner.LegacyBehaviors & LegacyBehaviors.Style) == 0))
                 {
                     GrapeCity.Spreadsheet.StyleFormat format = activeSheet.GetStyleFormat(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex);
-                    this.SpreadFormatter = format.GetFormatter((GrapeCity.Spreadsheet.IWorkbook)fpStatusBar.Owner.InternalWorkbook, System.Globalization.CultureInfo.CurrentCulture);
+                    this.SpreadFormatter = format.GetFormatter((GrapeCity.Spreadsheet.IWorkbook)fpStatusBar.Owner.Workbook, System.Globalization.CultureInfo.CurrentCulture);
                 }
                 else
                 {

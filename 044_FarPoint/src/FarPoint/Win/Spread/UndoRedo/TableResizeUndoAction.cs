@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread.UndoRedo
         private ComplexSortInfo[] _sortInfo;
         private HideRowFilter _rowFilter; // Filter
 
-        private Dictionary<string, DependencyNameHelper> _dependencies = null;
+        private Dictionary<string, FormulaSnapshot> _dependencies = null;
         private CellInfoRange _backupInfo;
         private CellInfoRange _leftInfo;
         private CellInfoRange _rightInfo;
@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     if (!command)
                     {
                         this._sheetView.Worksheet.GetDependentCellsAndDefinedNames(tableView.BoundTable, ref dictionary, ref set2, ref set3);
-                        this._dependencies = DependencyNameHelper.m_b(this._spread, dictionary, set2, set3);
+                        this._dependencies = FormulaSnapshot.CreateFromCells(this._spread, dictionary, set2, set3);
                         this._dependentRange = ToCellRange(set);
                     }
                     RalraNo ralraNo = this._sheetView.GetFirstOwnerSpread();
@@ -541,7 +541,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
                             // Update Dependant
                             if (!specialTableResizeMethod || _command == null)
-                                DependencyNameHelper.m_c(this._spread, this._dependencies, null);
+                                FormulaSnapshot.ApplyToSpread(this._spread, this._dependencies, null);
 
                             if (_rowFilter != null)
                                 _sheetView.RaiseChanged();
@@ -573,7 +573,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 _sheetView.RefreshSpreadViews();
                             }
                             // ralraNo is dereferenced without a null check here.
-                            ralraNo.m_nx();
+                            ralraNo.RefreshAllStates();
 
                             return true;
                         }
@@ -711,7 +711,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         }
 
                         SV.UpdateFormulaTextBox(true);
-                        ralraNo.m_nx();
+                        ralraNo.RefreshAllStates();
                         return true;
                     }
                 }
@@ -719,7 +719,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             return false;
         }
 
-        internal override bool IsEnabledForView(SpreadView view)
+        internal bool IsEnabledForView(SpreadView view)
         {
             // This action is never offered as enabled for a view.
             return false;

@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			get
 			{
 				if (this.command != null) {
-					return this.command.UndoSupport != GrapeCity.Spreadsheet.Commands.CommandUndoSupport.None;
+					return this.command.UndoSupport != GrapeCity.Spreadsheet.Commands.UndoSupport.None;
 				}
 				// A data-bound table cannot be undone.
 				return !this.sheetView.GetTable(this.tableName).BoundTable.IsBinding();

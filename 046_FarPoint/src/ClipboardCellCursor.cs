@@ -44,9 +44,10 @@ internal class ClipboardCellCursor
         DefaultSheetSpanModel spanModel = sheet.SpanModel as DefaultSheetSpanModel;
         DefaultSheetStyleModel styleModel = sheet.StyleModel as DefaultSheetStyleModel;
         DefaultSparklineContainer sparklineContainer = sheet.SparklineContainer as DefaultSparklineContainer;
-        // The fast path needs all default models, no old-style conditional formats and no frozen
-        // rows or columns; otherwise the cursor just steps one row or column at a time.
-        this.UseFastPath = model != null && spanModel != null && styleModel != null && !styleModel.HaveOldConditionalFormat() && sparklineContainer != null && sheet.RowIndexes.FrozenCount == 0 && sheet.ColumnIndexes.FrozenCount == 0;
+        // The fast path needs all default models, no old-style conditional formats and rows and
+        // columns in model order (empty view index maps, as CellNote tests them); otherwise the
+        // cursor just steps one row or column at a time.
+        this.UseFastPath = model != null && spanModel != null && styleModel != null && !styleModel.HaveOldConditionalFormat() && sparklineContainer != null && sheet.RowIndexes.Count == 0 && sheet.ColumnIndexes.Count == 0;
         if (this.UseFastPath)
         {
             this._helpers = new List<ICursorPosition>();

@@ -7,7 +7,7 @@ using GrapeCity.Spreadsheet.API.Drawing;
 namespace GrapeCity.Spreadsheet.Drawing
 {
     /// <summary>What the shape editor asks of a shape: how it may be moved, sized, rotated, selected and edited, its fill and outline.</summary>
-    public partial class Shape
+    public partial class Shape : IShapeConnectionSites
     {
         /// <summary>The fill the shape paints with; <see cref="Brush.Group"/> takes the fill of its group; null = none set.</summary>
         public Brush Brush { get; set; }
@@ -28,10 +28,10 @@ namespace GrapeCity.Spreadsheet.Drawing
         }
 
         /// <summary>The directions the shape may be sized in (a note box and a connector only as a whole, a form control too).</summary>
-        public virtual SizeAdjustmentDirection CanSize => SizeAdjustmentDirection.Horizontal | SizeAdjustmentDirection.Vertical;
+        public virtual SizeAdjustmentDirection CanSize { get; set; } = SizeAdjustmentDirection.Horizontal | SizeAdjustmentDirection.Vertical;
 
         /// <summary>How the shape may be moved (freely; a shape in a chart sheet's chart only inside the chart).</summary>
-        public virtual Moving CanMove => Moving.Free;
+        public virtual Moving CanMove { get; set; } = Moving.Free;
 
         /// <summary>True for shapes that turn: not note boxes, charts or form controls.</summary>
         public virtual bool CanRotate => !(this is CellNote) && !(this is GraphicFrame) && !(this is FormControls.ControlShape);
@@ -122,6 +122,9 @@ namespace GrapeCity.Spreadsheet.Drawing
                 return new ConnectorArray(list);
             }
         }
+
+        /// <summary>The number of connection sites: the middles of the four sides (see <see cref="GetConnectionSiteLocation"/>).</summary>
+        int IShapeConnectionSites.Count => 4;
 
         /// <summary>
         /// Where a connection site of the shape lies in <paramref name="bounds"/>: 0 top, 1 left, 2 bottom, 3 right

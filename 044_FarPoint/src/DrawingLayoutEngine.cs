@@ -827,5 +827,12 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		return drawingController.AllowsTextEdit;
 	}
 
+	/// <summary>The size of a new chart, in pixels at the zoom: 5 by 3 inches at 96 pixels an inch.</summary>
+	internal void GetDefaultChartSize(float zoom, out double width, out double height)
+	{
+		width = 480.0 * zoom;
+		height = 288.0 * zoom;
+	}
+
 	private SpreadWorksheet2 worksheet;
 }

@@ -584,7 +584,7 @@ namespace FarPoint.Win.Spread
             // The default chart is a bar series sized from the drawing layer's default chart size
             // at scale 1.
             var chart = new SpreadChart(typeof(FarPoint.Win.Chart.BarSeries));
-            ((DrawingCore)this.worksheet.Drawing).GetDefaultChartSize(1f, out double w, out double h);
+            ((DrawingLayoutEngine)this.worksheet.Drawing).GetDefaultChartSize(1f, out double w, out double h);
             // Halves round away from zero, so a width of 480.5 becomes 481 and not 480.
             chart.Size = new Size((int)Math.Round(w, MidpointRounding.AwayFromZero), (int)Math.Round(h, MidpointRounding.AwayFromZero));
             this.Charts.Add(chart);

@@ -65,6 +65,16 @@ namespace GrapeCity.Spreadsheet.Win
             return new AutoFilterAdapter(table, range, hiddenRows);
         }
 
+        /// <summary>The drawing layer of a sheet view's worksheet is the grid's (it tells the control of selections); others keep the model's.</summary>
+        public override GrapeCity.Spreadsheet.Drawing.WorksheetDrawing CreateWorksheetDrawing(Worksheet worksheet)
+        {
+            if (worksheet is SpreadWorksheet2)
+            {
+                return new DrawingLayoutEngine(worksheet);
+            }
+            return base.CreateWorksheetDrawing(worksheet);
+        }
+
         /// <summary>The tables of a grid sheet.</summary>
         internal override Tables GetTables(Worksheet worksheet)
         {

@@ -888,9 +888,9 @@ internal partial class FormulaParser
     }
 
     /// <summary>
-    /// Reads a string constant as formula text: a character count of <paramref name="countSize"/>
-    /// bytes (1 in a string token, 2 in an array constant), an option byte whose bit 0 means two
-    /// bytes a character, then the characters. The text is quoted, inner quotes doubled.
+    /// Reads a string constant: a character count of <paramref name="countSize"/> bytes (1 in a
+    /// string token, 2 in an array constant), an option byte whose bit 0 means two bytes a
+    /// character, then the characters.
     /// </summary>
     private string m_y(BinaryReader source, int countSize)
     {
@@ -911,7 +911,7 @@ internal partial class FormulaParser
             }
             text = new string(chars);
         }
-        return "\"" + text.Replace("\"", "\"\"") + "\"";
+        return text;
     }
 
     /// <summary>

@@ -1242,7 +1242,7 @@ internal partial class FormulaParser
     public Expression ParseExpression(ArrayList listSheetNames, ArrayList listExcelNames, CalcContext cbli, ArrayList lstExternNameIndicies, bool fCellR1C1Mode, ref CalcError ceErrCode, List<object> icallback)
     {
         int refIdx = -1;
-        return m_g(listSheetNames, listExcelNames, cbli, lstExternNameIndicies, fCellR1C1Mode, ref ceErrCode, ref refIdx, icallback);
+        return Parse(listSheetNames, listExcelNames, cbli, lstExternNameIndicies, fCellR1C1Mode, ref ceErrCode, ref refIdx, icallback);
     }
 
     /// <summary>

@@ -501,7 +501,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         br.ArgumentList = SupbookNames;
                         br.DataModel = model.DataModel;
                         br.IsInitialized = true;
-                        parsedExp = br.ParseNameExpression(SupbookPlaceholders, SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref ce, ref lns, FormulaObjects);
+                        parsedExp = br.Parse(SupbookPlaceholders, SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref ce, ref lns, FormulaObjects);
                         warnings.AddWarnings(br.Warnings);
 
                         reader.Close();

@@ -117,7 +117,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 int refRemov = -1;
                 // Byte entries are parsed and written back into printArea, so the caller's list is
                 // changed.
-                printArea[i] = bytes.m_g(SupbookPlaceholders, SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
+                printArea[i] = bytes.Parse(SupbookPlaceholders, SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
             }
             if (printArea[i] is ExternalReferenceExpression)
             {
@@ -244,7 +244,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 biff = new BinaryReader(mem);
                 bytes = new FormulaParser(biff);
 
-                titleRanges[0] = bytes.m_g(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
+                titleRanges[0] = bytes.Parse(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
             }
             else if (printTitlesData.Length > 11 && printTitlesData.Length <= 26)
             {
@@ -261,7 +261,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     mem = new MemoryStream(titleRange);
                     biff = new BinaryReader(mem);
                     bytes = new FormulaParser(biff);
-                    titleRanges[0] = bytes.m_g(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
+                    titleRanges[0] = bytes.Parse(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
                     // The same 11-byte buffer is reused for the second token. This works because
                     // the first parse has already finished reading it.
                     for (int i = 0; i < 11; i++)
@@ -271,7 +271,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     mem = new MemoryStream(titleRange);
                     biff = new BinaryReader(mem);
                     bytes = new FormulaParser(biff);
-                    titleRanges[1] = bytes.m_g(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
+                    titleRanges[1] = bytes.Parse(SharedFormulaRecords, this.SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, false, ref error, ref refRemov, FormulaObjects);
                 }
                 catch
                 {

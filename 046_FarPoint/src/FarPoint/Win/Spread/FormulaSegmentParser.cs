@@ -14,7 +14,7 @@ namespace FarPoint.Win.Spread
     internal static class FormulaSegmentParser
     {
         private static readonly Regex A1Reference = new Regex(
-            @"^(?:(?<sheet>'(?:[^']|'')+'|[^!]+)!)?\$?(?<c1>[A-Za-z]{1,3})\$?(?<r1>\d+)(?::\$?(?<c2>[A-Za-z]{1,3})\$?(?<r2>\d+))?$",
+            @"^(?:(?<sheet>'(?:[^']|'')+'|[^!]+)!)?(?<cabs>\$)?(?<c1>[A-Za-z]{1,3})(?<rabs>\$)?(?<r1>\d+)(?::\$?(?<c2>[A-Za-z]{1,3})\$?(?<r2>\d+))?$",
             RegexOptions.CultureInvariant);
         private static readonly Regex R1C1Reference = new Regex(
             @"^(?:(?<sheet>'(?:[^']|'')+'|[^!]+)!)?R(?<r1>\d+)C(?<c1>\d+)(?::R(?<r2>\d+)C(?<c2>\d+))?$",
@@ -146,7 +146,11 @@ namespace FarPoint.Win.Spread
                 }
                 return new SheetCellRange(sheetName, row, column, rowCount, columnCount);
             }
-            return new SheetCellRange(sheet, row, column, rowCount, columnCount);
+            // A range of a known sheet follows it; a row or column written without $ (A1 style)
+            // is relative, and the sparklines made from the range take the same relations.
+            bool relativeRow = a1 && !m.Groups["rabs"].Success;
+            bool relativeColumn = a1 && !m.Groups["cabs"].Success;
+            return new CellRangeSegmentData(sheet, row, column, rowCount, columnCount, relativeRow, relativeColumn, null, relativeRow, null, relativeColumn);
         }
 
         private static int ColumnIndex(string letters)

@@ -382,10 +382,12 @@ namespace GrapeCity.Spreadsheet.API.Drawing
 
         /// <summary>
         /// The two handles a smooth curve gives <paramref name="current"/> between its neighbours: along the line from
-        /// the previous to the next node, a third of the distance to each neighbour.
+        /// the previous to the next node, a third of the distance to each neighbour. A missing neighbour (the first
+        /// or the last node of an open path) stands at the node itself.
         /// </summary>
-        public static Point?[] FindSmoothCurveControlPoint(Point previous, Point current, Point? next)
+        public static Point?[] FindSmoothCurveControlPoint(Point? previousNode, Point current, Point? next)
         {
+            var previous = previousNode ?? current;
             var to = next ?? current;
             double tx = to.X - previous.X, ty = to.Y - previous.Y;
             double len = Math.Sqrt(tx * tx + ty * ty);

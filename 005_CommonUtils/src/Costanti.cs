@@ -175,7 +175,7 @@ namespace CommonUtils {
         /// <summary>
         /// Same address as the G: entry in RemoteConnections.Host1.
         /// </summary>
-        public const string UrlDiscoG = "192.168.2.4";
+        public static readonly string UrlDiscoG = Properties.Settings.Default.ServerAddress;
 
         public const string UrlGoogle = "www.google.it";
 
@@ -256,9 +256,9 @@ namespace CommonUtils {
         /// <summary>
         /// Address with port, in host:port form.
         /// </summary>
-        public const string CentralinoCastello = "192.168.1.6:82";
+        public static readonly string CentralinoCastello = Properties.Settings.Default.ServerAddress + ":82";
 
-        public const string CentralinoPietralunga = "192.168.2.6:82";
+        public static readonly string CentralinoPietralunga = Properties.Settings.Default.ServerAddress + ":82";
 
         public const string ConfigFolder = @"G:\Appoggio\DevTeam\GbLauncherConfigFiles\";
 

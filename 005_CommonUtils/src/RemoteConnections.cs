@@ -39,14 +39,14 @@ namespace CommonUtils {
 
         public const string Cloud9 = "9.cloud.example";
 
-        public const string Host1 = "G:    192.168.2.4";
+        public static readonly string Host1 = "G:    " + Properties.Settings.Default.ServerAddress;
 
-        public const string Host2 = "M:    192.168.2.5";
+        public static readonly string Host2 = "M:    " + Properties.Settings.Default.ServerAddress;
 
-        public const string Host3 = "Exe:  192.168.2.148";
+        public static readonly string Host3 = "Exe:  " + Properties.Settings.Default.ServerAddress;
 
-        public const string Host4 = "Dev7: 192.168.2.150";
+        public static readonly string Host4 = "Dev7: " + Properties.Settings.Default.ServerAddress;
 
-        public const string Host5 = "Node: 203.0.113.44";
+        public static readonly string Host5 = "Node: " + Properties.Settings.Default.ServerAddress;
     }
 }

@@ -9,7 +9,7 @@ namespace spreadsheet_pivot_tables
             // These settings must run before any window is created.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+            // No SetHighDpiMode on .NET Framework 4.8: the process keeps its default DPI mode.
         }
     }
 }

@@ -20,6 +20,25 @@ namespace GrapeCity.Spreadsheet.Data
                 var named = System.Drawing.Color.FromName(text.Trim());
                 return named.IsKnownColor ? Color.FromArgb(named.ToArgb()) : Color.Empty;
             }
+
+            /// <summary>
+            /// A colour back as <typeparamref name="T"/>: as text "#RRGGBB" ("#AARRGGBB" when not opaque; theme colours resolved
+            /// through the workbook's theme, empty text for an empty colour), or the colour itself when <typeparamref name="T"/> is a colour.
+            /// </summary>
+            public static T ConvertBack<T>(Color color, IWorkbook workbook)
+            {
+                if (typeof(T) == typeof(Color)) return (T)(object)color;
+                string text = string.Empty;
+                if (!color.IsEmpty())
+                {
+                    int argb = new ColorManager().ToArgbColor(workbook, color).ToArgb();
+                    uint value = unchecked((uint)argb);
+                    text = (value >> 24) == 0xFF
+                        ? "#" + (value & 0xFFFFFF).ToString("X6", CultureInfo.InvariantCulture)
+                        : "#" + value.ToString("X8", CultureInfo.InvariantCulture);
+                }
+                return (T)System.Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
+            }
         }
     }
 }

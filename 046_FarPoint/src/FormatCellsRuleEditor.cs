@@ -93,7 +93,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             LegacyFormatDialog dialog = new LegacyFormatDialog(legacyFormatter, legacyFontStyle, legacyForeColor, legacyBorder, legacyBackColor);
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                SetLegacyFormat(dialog.Formatter, dialog.FontStyle, dialog.ForeColor, dialog.Border, dialog.BackColor);
+                SetLegacyFormat(dialog.Formatter, dialog.FontStyle, dialog.TextColor, dialog.CellBorder, dialog.FillColor);
             }
             dialog.Dispose();
         }
@@ -324,12 +324,12 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             }
             else if (formatter.ContainsDateFormat())
             {
-                var result = formatter.Format(40000.0);
+                var result = formatter.Format(40000.0, default(GrapeCity.Spreadsheet.FormatOptions));
                 text = result.Text;
             }
             else
             {
-                var result = formatter.Format(-1234.56);
+                var result = formatter.Format(-1234.56, default(GrapeCity.Spreadsheet.FormatOptions));
                 text = result.Text;
             }
             // A font with no size is given 11 points for the preview only; the stored style is
@@ -359,7 +359,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             alignment.VAlignment = GrapeCity.Spreadsheet.VerticalAlignment.Center;
             executedResult.Format.Alignment = alignment;
 
-            var result2 = executedResult.Format.GetFormatter(workbook, workbook.WorkbookSet.Culture).Format(text);
+            var result2 = executedResult.Format.GetFormatter(workbook, workbook.WorkbookSet.Culture).Format(text, default(GrapeCity.Spreadsheet.FormatOptions));
             previewCellType.PaintContent(context, rectangle, text, ref executedResult);
 
             // The border is painted after the content so the lines lie on top of the fill and

@@ -225,7 +225,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 {
                     if (ConditionalFormattingUtils.TryParseValueLiteral(val2, out val))
                         rule.Value = val;
-                    else if (ConditionalFormattingUtils.IsFormula(val2))
+                    else if (!ConditionalFormattingUtils.IsParsableAsCellValue(val2))
                     {
                         try
                         {
@@ -906,10 +906,10 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 if (frm.DialogResult == DialogResult.OK)
                 {
                     sz.Formatter = frm.Formatter;
-                    sz.ForeColor = frm.CellForeColor;
+                    sz.ForeColor = frm.TextColor;
                     _fontStyle = frm.FontStyle;
-                    sz.Border = frm.Border;
-                    sz.BackColor = frm.CellBackColor;
+                    sz.Border = frm.CellBorder;
+                    sz.BackColor = frm.FillColor;
                 }
 
             }

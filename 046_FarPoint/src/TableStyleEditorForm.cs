@@ -907,9 +907,9 @@ internal class TableStyleEditorForm : Form
             hd.ShowDialog();
             if (DialogResult.OK == hd.DialogResult)
             {
-                new_element_style = new TableElementStyle(hd.p_a, hd.p_c,
-                    hd.p_d, hd.p_e.RegularBoldItalic, hd.p_e.Strikeout,
-                    hd.p_e.Underline);
+                new_element_style = new TableElementStyle(hd.TableBorderSettings, hd.FillColor,
+                    hd.TextColor, hd.FontStyle.RegularBoldItalic, hd.FontStyle.Strikeout,
+                    hd.FontStyle.Underline);
             }
         }
 

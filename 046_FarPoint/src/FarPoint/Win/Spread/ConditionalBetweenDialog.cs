@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        if (ConditionalFormattingUtils.IsFormula(sText))
+                        if (!ConditionalFormattingUtils.IsParsableAsCellValue(sText))
                         {
                             // A leading "=" whose expression is a single cell reference falls
                             // through and is stored as a value. Any other expression is kept as
@@ -491,10 +491,10 @@ namespace FarPoint.Win.Spread
                     if (dialog.DialogResult == DialogResult.OK && this.nameStyle != null)
                     {
                         this.nameStyle.Formatter = dialog.Formatter;
-                        this.nameStyle.ForeColor = dialog.Forecolor;
-                        this.tempfontstyle = dialog.FontStyleNew;
-                        this.nameStyle.Border = dialog.Border;
-                        this.nameStyle.BackColor = dialog.BackColor;
+                        this.nameStyle.ForeColor = dialog.TextColor;
+                        this.tempfontstyle = dialog.FontStyle;
+                        this.nameStyle.Border = dialog.CellBorder;
+                        this.nameStyle.BackColor = dialog.FillColor;
                     }
                 }
                 this.isEnabled = false;

@@ -81,7 +81,7 @@ namespace FarPoint.Win.Spread
             if (!IsSorted(rules))
             {
                 List<IPrePaintConditionalFormattingRule> list = new List<IPrePaintConditionalFormattingRule>(rules);
-                list.Sort(new Comparison<IPrePaintConditionalFormattingRule>(global::_ix.RuleComparer.Compare));
+                list.Sort(new Comparison<IPrePaintConditionalFormattingRule>(global::RulePriorityComparer.RuleComparer.Compare));
                 this.rules = list.ToArray();
             }
             else
@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int i = 1; i < rules.Length; i++)
                 {
-                    if (global::_ix.RuleComparer.Compare(rules[i - 1], rules[i]) > 0)
+                    if (global::RulePriorityComparer.RuleComparer.Compare(rules[i - 1], rules[i]) > 0)
                     {
                         return false;
                     }

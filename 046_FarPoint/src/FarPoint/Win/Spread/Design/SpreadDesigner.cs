@@ -1257,8 +1257,7 @@ namespace FarPoint.Win.Spread.Design
                 Filter = FarPoint.Win.Spread.DesignTime.Description.SpreadDesigner_SaveFileFilter,
                 FilterIndex = 0,
                 CheckFileExists = false,
-                CheckPathExists = true,
-                DefaultExt = "xml"
+                CheckPathExists = true
             };
             if (dialog.ShowDialog() == DialogResult.OK)
             {

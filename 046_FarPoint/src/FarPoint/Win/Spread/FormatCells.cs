@@ -927,7 +927,7 @@ namespace FarPoint.Win.Spread
                             font = this.styleFormat.Font;
                             // The font is marked as applied only when it equals the workbook's
                             // Normal style font.
-                            this.fontEditorControl.LoadFont(this.worksheet, font, new bool?(wbk.Styles.GetNormalStyleRef().Font.Equals(ref font)));
+                            this.fontEditorControl.LoadFont(this.worksheet, font, new bool?(wbk.Styles.GetNormalStyleRef().Font.Equals(font)));
                         }
                         if (this.borderEditorControl.Parent.Parent != null)
                         {

@@ -880,7 +880,7 @@ namespace FarPoint.Win.Spread
             SheetView sheetView = this.GetSheetView();
             if (sheetView != null)
             {
-                shapeEditor.m_eo(this, sheetView.Worksheet, changeSelectedObject, false);
+                shapeEditor.EndChildEditing(this, sheetView.Worksheet, changeSelectedObject, false);
             }
 
             if (changeSelectedObject)

@@ -142,7 +142,7 @@ internal sealed class GalleryPanel : Control {
             continue;
 
           builder.Append('&');
-          builder.Append(item.p_b);
+          builder.Append(item.Mnemonic);
         }
       }
       return StringBuilderCache.GetStringAndRelease(builder);
@@ -161,7 +161,7 @@ internal sealed class GalleryPanel : Control {
       var item = GetItem(hoverIndex, out group);
       var text = item.Text;
       if (!string.IsNullOrEmpty(text)) {
-        ShowToolTip(item.p_a);
+        ShowToolTip(item.DisplayText);
         toolTipShown = true;
         StopToolTipTimer();
         return;
@@ -348,7 +348,7 @@ internal sealed class GalleryPanel : Control {
           StopToolTipTimer();
           toolTipShown = false;
         } else if (toolTipShown)
-          ShowToolTip(item.p_a);
+          ShowToolTip(item.DisplayText);
         else
           StartToolTipTimer();
       }
@@ -381,7 +381,7 @@ internal sealed class GalleryPanel : Control {
       if (menu != null) {
         foreach (ToolStripItem item in menu.Items) {
           var gallery = item as ToolStripGallery;
-          if (gallery != null && gallery.p_a == this)
+          if (gallery != null && gallery.Gallery == this)
             return gallery;
         }
       }
@@ -997,7 +997,7 @@ internal sealed class GalleryPanel : Control {
 
       for (int itemIndex = 0, itemCount = group.Count; itemIndex < itemCount; ++itemIndex) {
         var item = group[itemIndex];
-        if (!item.Visible || !item.Enabled || item.p_b != charCode) {
+        if (!item.Visible || !item.Enabled || item.Mnemonic != charCode) {
           ++index;
           continue;
         }

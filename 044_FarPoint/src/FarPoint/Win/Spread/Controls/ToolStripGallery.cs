@@ -13,15 +13,15 @@ namespace FarPoint.Win.Spread.Controls
     [EditorBrowsable(EditorBrowsableState.Never)]
     public sealed class ToolStripGallery : ToolStripControlHost
     {
-        private GalleryControl _control;
+        private GalleryPanel _control;
 
         public ToolStripGallery(string name)
-            : base(new GalleryControl(), name)
+            : base(new GalleryPanel(), name)
         {
-            _control = (GalleryControl)Control;
+            _control = (GalleryPanel)Control;
         }
 
-        internal GalleryControl Gallery
+        internal GalleryPanel Gallery
         {
             get
             {
@@ -43,12 +43,12 @@ namespace FarPoint.Win.Spread.Controls
             {
                 // Reads the private "state" bit vector of ToolStripItem by reflection; if the
                 // field is not found, this falls back to false instead of throwing.
-                FieldInfo field = typeof(ToolStripItem).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic);
-                if (field != null)
+                FieldInfo stateField = typeof(ToolStripItem).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (stateField != null)
                 {
                     // Bit 64 of that vector is combined with base.Selected below, so the item also
                     // counts as selected while that flag is set.
-                    return ((BitVector32)field.GetValue(this))[64];
+                    return ((BitVector32)stateField.GetValue(this))[64];
                 }
 
                 return false;
@@ -64,10 +64,21 @@ namespace FarPoint.Win.Spread.Controls
             }
         }
 
+        /// <summary>
+        /// True when the gallery shows more than one group; the menu then leaves mnemonics to it.
+        /// </summary>
+        internal bool HasMultipleGroups
+        {
+            get
+            {
+                return _control.Groups.Count > 1;
+            }
+        }
+
         internal bool MatchesMnemonic(char c)
         {
             // The gallery control decides the match from the mnemonic character.
-            return _control.ProcessMnemonic(c, true);
+            return _control.TryActivateMnemonic(c, true);
         }
 
         public List<Group> Groups
@@ -82,11 +93,11 @@ namespace FarPoint.Win.Spread.Controls
         {
             get
             {
-                return _control.ItemsPerRow;
+                return _control.ColumnCount;
             }
             set
             {
-                _control.ItemsPerRow = value;
+                _control.ColumnCount = value;
             }
         }
 
@@ -105,12 +116,12 @@ namespace FarPoint.Win.Spread.Controls
         protected override void OnSubscribeControlEvents(Control control)
         {
             base.OnSubscribeControlEvents(control);
-            // The control passed in is always the GalleryControl created in the constructor, so
+            // The control passed in is always the GalleryPanel created in the constructor, so
             // the cast holds.
-            GalleryControl obj = (GalleryControl)control;
+            GalleryPanel obj = (GalleryPanel)control;
             // Item picks are passed on with this item as the sender, so listeners never see the
             // inner control.
-            obj.ItemSelected += OnGalleryItemSelected;
+            obj.ValueChosen += OnGalleryItemSelected;
         }
 
         private void OnGalleryItemSelected(object sender, QueryValueEventArgs e)
@@ -123,8 +134,8 @@ namespace FarPoint.Win.Spread.Controls
             // Unhooks the same handler that OnSubscribeControlEvents added, so a replaced control
             // keeps no reference back to this item.
             base.OnUnsubscribeControlEvents(control);
-            GalleryControl obj = (GalleryControl)control;
-            obj.ItemSelected -= OnGalleryItemSelected;
+            GalleryPanel obj = (GalleryPanel)control;
+            obj.ValueChosen -= OnGalleryItemSelected;
         }
 
         public event EventHandler<QueryValueEventArgs> ItemSelected;

@@ -444,12 +444,12 @@ namespace FarPoint.Win.Spread.Controls
 						// gallery is looked at.
 						if (g.HasMultipleGroups)
 						{
-							g.ProcessMnemonic(charCode);
+							g.MatchesMnemonic(charCode);
 							break;
 						}
-						else if (g.Text.Contains(char.ToUpperInvariant(charCode)))
+						else if (g.Text.IndexOf(char.ToUpperInvariant(charCode)) >= 0)
 						{
-							GalleryPanel p = g.MyControl;
+							GalleryPanel p = g.Gallery;
 							// Focus moves back to the menu before the highlight is cleared, so the
 							// gallery does not keep focus with no item selected.
 							if (p.Focused)

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>What the grid asks of the model around a paste, while drawing free-forms and when putting slicers on a table.</summary>
+    /// <summary>What the grid asks of the model around a paste, while drawing free-forms, when putting slicers on a table and formatting a note.</summary>
     public class PasteJobs
     {
         private static Worksheet NewSheet() => new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
@@ -82,6 +82,29 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Empty(table.Slicers);
             Assert.Equal(0, sheet.Drawing.Count);
             Assert.Equal(0, sheet.Workbook.SlicerCaches.Count);
+        }
+    
+        [Fact]
+        public void NoteFormattedThroughACopyTakesItsSizeLineAndTextAndUndoes()
+        {
+            var sheet = NewSheet();
+            var comment = sheet.AddComment(0, 0, "plain");
+            var note = sheet.Drawing.Add(new CellNote(sheet.Drawing, comment) { StartAnchorPoint = new AnchorPoint(0, 0, 1, 0), EndAnchorPoint = new AnchorPoint(3, 0, 3, 0) });
+            var copy = note.Clone();
+            copy.EndAnchorPoint = new AnchorPoint(6, 0, 4, 0);
+            copy.Pen = new Pen(new SolidColorBrush(GrapeCity.Core.SchemeColor.CreateArgbColor(255, 1, 2, 3)), 2);
+            var text = new RichText("bold");
+
+            var command = new ShapeActionsCommand(note, copy, text);
+            Assert.True(command.Execute().Success);
+            Assert.Equal(new AnchorPoint(6, 0, 4, 0), note.EndAnchorPoint);
+            Assert.Same(copy.Pen, note.Pen);
+            Assert.Equal("bold", comment.RichText.Text);
+
+            command.Undo();
+            Assert.Equal(new AnchorPoint(3, 0, 3, 0), note.EndAnchorPoint);
+            Assert.Null(note.Pen);
+            Assert.Equal("plain", comment.RichText.Text);
         }
     }
 }

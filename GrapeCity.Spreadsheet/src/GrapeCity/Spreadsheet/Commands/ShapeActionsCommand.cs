@@ -130,6 +130,25 @@ namespace GrapeCity.Spreadsheet.Commands
         {
         }
 
+        /// <summary>
+        /// Gives a shape (a note box) the place, size and format of <paramref name="settings"/> (a changed copy of it, as the format
+        /// dialog fills it) and, for a note, its comment the rich text <paramref name="richText"/>; undone as a whole.
+        /// </summary>
+        public ShapeActionsCommand(Shape shape, Shape settings, RichText richText)
+            : this(new[] { shape }, Actions.Unknown)
+        {
+            edit = (d, s) =>
+            {
+                if (settings != null)
+                {
+                    s.StartAnchorPoint = settings.StartAnchorPoint;
+                    s.EndAnchorPoint = settings.EndAnchorPoint;
+                    ShapeFormat.Capture(settings).ApplyTo(s);
+                }
+                if (richText != null && s is CellNote note && note.Comment != null) note.Comment.RichText = richText;
+            };
+        }
+
         /// <summary>Turns shapes by <paramref name="angle"/> degrees.</summary>
         public ShapeActionsCommand(Shape[] shapes, double angle, bool rightToLeft)
             : this(shapes, Actions.Rotate)
@@ -481,9 +500,11 @@ namespace GrapeCity.Spreadsheet.Commands
             private readonly API.Drawing.FreeFormBuilder geometry;
             private readonly double[] adjust;
             private readonly int cropLeft, cropTop, cropRight, cropBottom;
+            private readonly ShapeFormat format;
 
             internal ShapeState(Shape s)
             {
+                format = ShapeFormat.Capture(s);
                 start = s.StartAnchorPoint;
                 end = s.EndAnchorPoint;
                 name = s.Name;
@@ -507,6 +528,7 @@ namespace GrapeCity.Spreadsheet.Commands
 
             internal void Restore(Shape s)
             {
+                format.ApplyTo(s);
                 s.StartAnchorPoint = start;
                 s.EndAnchorPoint = end;
                 s.Name = name;

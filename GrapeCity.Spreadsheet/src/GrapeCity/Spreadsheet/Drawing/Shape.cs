@@ -62,7 +62,13 @@ namespace GrapeCity.Spreadsheet.Drawing
             s.SetSelected(false);
             s.FillFormat = new ShapeFill(s) { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
             s.LineFormat = new ShapeLine { Visible = LineFormat.Visible, ForeColor = LineFormat.ForeColor, Weight = LineFormat.Weight };
-            s.Frame = new ShapeTextFrame();
+            s.Frame = new ShapeTextFrame
+            {
+                AutoSize = Frame.AutoSize, Orientation = Frame.Orientation, HorizontalAlignment = Frame.HorizontalAlignment,
+                VerticalAlignment = Frame.VerticalAlignment, AutoMargins = Frame.AutoMargins, MarginLeft = Frame.MarginLeft,
+                MarginTop = Frame.MarginTop, MarginRight = Frame.MarginRight, MarginBottom = Frame.MarginBottom,
+                HorizontalOverflow = Frame.HorizontalOverflow, VerticalOverflow = Frame.VerticalOverflow,
+            };
             s.Frame.TextRange.Text = Frame.TextRange.Text;
             return s;
         }

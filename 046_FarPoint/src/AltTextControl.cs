@@ -67,7 +67,7 @@ internal class AltTextControl : UserControl, IDataAcceptor
 		CellNote a)
 		: this()
 	{
-		this.DisplayAltText(a.Comment.Text());
+		this.DisplayAltText(a.Comment.Text);
 	}
 
 	public AltTextControl(

@@ -141,7 +141,7 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 		if (!useNextRow && useRowUsed) {
 			row = startRow;
 		}
-		FarPoint.Win.Spread.IOptimizedFilterStyleModel filterStyleModel = sheetView.StyleModel as FarPoint.Win.Spread.IOptimizedFilterStyleModel;
+		FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel filterStyleModel = sheetView.StyleModel as FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;
 		bool sortResult = sheetView.HasHorizontalGridLines;
 		bool hideZero = !sheetView.DisplayZero;

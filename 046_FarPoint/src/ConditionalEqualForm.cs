@@ -83,7 +83,7 @@ internal class ConditionalEqualForm : ConditionalFormatForm
         // These operators compare against no value. The value box and its label are hidden, and
         // the style list moves left into the space they used.
         if ((oper == ComparisonOperator.IsEmpty)
-            || (oper == ComparisonOperator.IsError)
+            || (oper == ComparisonOperator.IsTrue)
             || (oper == ComparisonOperator.IsFalse))
         {
             noValue = true;

@@ -252,7 +252,7 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
 
     bool bSupportSheetStyleModel = sheetView.DataSource != null;
     FarPoint.Win.Spread.Model.ISheetStyleModel styleModel = sheetView.StyleModel;
-    var optStyleModel = styleModel as IOptimizedFilterStyleModel;
+    var optStyleModel = styleModel as FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel;
     bool bSupportOptStyle = optStyleModel != null;
 
     // With flag set, the alternating-row count passed to the style model is 0.
@@ -315,8 +315,8 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
         obj1 = dataModel.GetValue(startRow, index);
         if (bSupportOptStyle)
         {
-          if (optStyleModel is ICompositeStyleSource)
-            cellRenderer = ((ICompositeStyleSource)optStyleModel).GetCompositeInfo(startRow, index, 0, styleinfo, flag).Renderer;
+          if (optStyleModel is FarPoint.Win.Spread.Model.ICompositeStyleSource)
+            cellRenderer = ((FarPoint.Win.Spread.Model.ICompositeStyleSource)optStyleModel).GetCompositeInfo(startRow, index, 0, styleinfo, flag).Renderer;
           else
             cellRenderer = optStyleModel.GetCompositeInfo(startRow, index, startRow % altRowCount, styleinfo).Renderer;
         }

@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The parse format is captured once, when the formatter is set, with -1, -1
                     // meaning no particular cell.
-                    p.GetParseFormat(-1, -1, out parseFormat, out parseFormatProvider);
+                    p.GetParseFormat(-1, -1, ref parseFormat, ref parseFormatProvider);
                 }
                 else
                 {

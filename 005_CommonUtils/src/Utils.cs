@@ -213,9 +213,9 @@ namespace CommonUtils {
             spread.AllowDragFill = false;
             spread.AllowSheetMove = false;
             spread.AllowUserFormulas = false;
-            spread.BorderCollapse = BorderCollapse.Default;
+            spread.BorderCollapse = BorderCollapse.Separate;
             spread.BorderStyle = BorderStyle.FixedSingle;
-            spread.ButtonDrawMode = ButtonDrawModes.None;
+            spread.ButtonDrawMode = ButtonDrawModes.Always;
             spread.ClipboardOptions = ClipboardOptions.NoHeaders;
             spread.ColumnSplitBoxPolicy = SplitBoxPolicy.Always;
             spread.DefaultSkin = DefaultSpreadSkins.Default;

@@ -107,7 +107,7 @@ namespace GrapeCity.Spreadsheet
             owner.UIManager?.NotifyInvalidate(sheet, row, column, row2, column2, UI.ActionCategory.Redraw);
         }
 
-        public void NotifyVisualChanged(Worksheet sheet, Reference[] ranges)
+        public void NotifyVisualChanged(IWorksheet sheet, Reference[] ranges)
         {
             foreach (var r in ranges ?? new Reference[0]) NotifyVisualChanged(sheet, r.Row, r.Column, r.Row2, r.Column2);
         }

@@ -67,13 +67,7 @@ namespace GrapeCity.Spreadsheet
         public FormatConditions GetFormatConditions() => owner;
 
         /// <summary>The conditional format (the group with its ranges) holding the rule, or null when the rule is on no sheet.</summary>
-        public ConditionalFormatting GetRangeItem()
-        {
-            if (owner == null) return null;
-            foreach (var g in owner.ConditionalFormattings)
-                if (g != null && System.Array.IndexOf(g.GetItems(), this) >= 0) return g;
-            return null;
-        }
+        public ConditionalFormatting GetRangeItem() => owner == null ? null : RangeItem;
 
         public Worksheet GetWorksheet() => owner?.Worksheet;
 

@@ -29,6 +29,16 @@ namespace GrapeCity.Spreadsheet
             if (notify) item.InvalidateUI();
         }
 
+        /// <summary>Puts one rule on the sheet over <paramref name="ranges"/>, in a group of its own (given back).</summary>
+        public ConditionalFormatting Add(Reference[] ranges, CfRule rule, bool notify)
+        {
+            if (rule == null) return null;
+            var group = new ConditionalFormatting(this);
+            group.AddSpreadCommonRule(rule);
+            Add(ranges, group, notify);
+            return group;
+        }
+
         /// <summary>A host's mark that it is loading rules (it sets it around a load and reads it back).</summary>
         public bool suspendParser;
 
@@ -181,6 +191,14 @@ namespace GrapeCity.Spreadsheet
         {
             foreach (var r in rules)
                 if (r.Contains(row, column)) yield return r;
+        }
+
+        /// <summary>What the rules covering a cell give it (its format, data bar, icon), the cell's own style left out; <paramref name="context"/> is unused.</summary>
+        public CfExecutedResult Execute(int row, int column, object context)
+        {
+            var result = CfExecutedResult.Empty;
+            Execute(row, column, ref result);
+            return result;
         }
 
         /// <summary>Runs the rules of a cell over <paramref name="result"/>; true when one matched.</summary>

@@ -6,7 +6,7 @@ namespace GrapeCity.Spreadsheet.FormControls
     /// The control a form-control shape holds (a check box, list box, scroll bar...; a plain one for buttons, labels
     /// and group boxes): it reads and writes its linked cell through the shape's <see cref="ControlShape.ControlFormat"/>.
     /// </summary>
-    public class Control : DrawingObject, IFormControl
+    public class Control : DrawingObject, IFormControl, IControlFormat
     {
         public Control(ControlShape shape, FormControl kind)
             : base(shape?.WorksheetDrawing)
@@ -33,6 +33,27 @@ namespace GrapeCity.Spreadsheet.FormControls
             get => (int)(Shape?.ControlFormat.Value ?? 0);
             set { if (Shape != null) Shape.ControlFormat.Value = value; }
         }
+
+        // The control's settings are those of its shape's control format.
+        private IControlFormat Format => Shape.ControlFormat;
+
+        string IControlFormat.LinkedCell { get => Format.LinkedCell; set => Format.LinkedCell = value; }
+
+        string IControlFormat.ListFillRange { get => Format.ListFillRange; set => Format.ListFillRange = value; }
+
+        int IControlFormat.DropDownLines { get => Format.DropDownLines; set => Format.DropDownLines = value; }
+
+        decimal IControlFormat.Value { get => Format.Value; set => Format.Value = value; }
+
+        decimal IControlFormat.Min { get => Format.Min; set => Format.Min = value; }
+
+        decimal IControlFormat.Max { get => Format.Max; set => Format.Max = value; }
+
+        decimal IControlFormat.SmallChange { get => Format.SmallChange; set => Format.SmallChange = value; }
+
+        decimal IControlFormat.LargeChange { get => Format.LargeChange; set => Format.LargeChange = value; }
+
+        SelectionMode IControlFormat.MultiSelect { get => Format.MultiSelect; set => Format.MultiSelect = value; }
 
         /// <summary>True for controls that keep their value in a linked cell (not buttons, labels or group boxes).</summary>
         public virtual bool IsLinkedCellSupported() => Kind != FormControl.Button && Kind != FormControl.Label && Kind != FormControl.GroupBox;

@@ -75,7 +75,7 @@ namespace FarPoint.Win.Spread.Model
 			// Formulas that begin with '(' are returned unchanged without counting.
 			if (!formula.StartsWith("(",false,System.Globalization.CultureInfo.InvariantCulture))
 			{
-				while (lexer.Advance())
+				while (lexer.ReadToken())
 				{
 					string str = lexer.Token;
 					if (string.Compare(str,"(",false,System.Globalization.CultureInfo.InvariantCulture) == 0)

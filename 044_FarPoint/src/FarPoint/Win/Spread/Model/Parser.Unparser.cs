@@ -16,13 +16,13 @@ namespace FarPoint.Win.Spread.Model
             // Each branch writes one node kind, and operator and function nodes recurse into their
             // children. The result is false if any column label or row number could not be
             // written; the text is still appended, so callers must check the flag.
-            if (expr is SheetReferenceExpression)
+            if (expr is SheetExpression)
             {
-                SheetReferenceExpression me = (SheetReferenceExpression)expr;
-                // A sheet-qualified expression is unparsed as a whole by FormulaUnparser with the
+                SheetExpression me = (SheetExpression)expr;
+                // A sheet-qualified expression is unparsed as a whole by the worksheet engine with the
                 // sheet passed in. It returns at once, so the rowBase, colBase and display flags
                 // set here do not reach its children through this method.
-                buffer.Append(FormulaUnparser.UnparseFormula(me.Expression, rowBase, colBase, useR1C1Notation, me.Sheet));
+                buffer.Append(GrapeCity.Spreadsheet.Win.ExpressionUtils.UnparseFormula(me.InnerExpression, rowBase, colBase, useR1C1Notation, me.Worksheet));
                 return true;
             }
             else if (expr is FarPoint.CalcEngine.DoubleExpression)
@@ -670,7 +670,7 @@ namespace FarPoint.Win.Spread.Model
                             return "[#Data],[#Totals]";
                         else
                             return "[" + KeywordData + "]" + columnRef + "[" + KeywordTotals + "]";
-                    case StructuredTableReferenceKeywordType.HeadersAndData:
+                    case StructuredTableReferenceKeywordType.DataAndHeaders:
                         if (processTwoReferences)
                         {
                             if (useR1C1Notation)

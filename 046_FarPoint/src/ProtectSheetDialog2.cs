@@ -19,7 +19,7 @@ internal class ProtectSheetDialog2 : InputTextDialog
 	private IContainer components;
 
 	internal ProtectSheetDialog2(RalraNo spread)
-		: base(hasShowPassword: true)
+		: base(capsLockVisible: true)
 	{
 		this.spread = spread;
 		InitializeComponent();
@@ -56,7 +56,7 @@ internal class ProtectSheetDialog2 : InputTextDialog
 		{
 			// A wrong password leaves the dialog open and returns focus to the textbox so the user
 			// can retry.
-			if (!spread.SetProtect(structureProtect: false, Text))
+			if (!spread.SetProtect(protect: false, Text))
 			{
 				MessageBox.Show(resources.GetString("Unprotected.WrongPassword", CultureInfo.CurrentCulture), spread.MessageBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				SetTextboxFocus();
@@ -79,7 +79,7 @@ internal class ProtectSheetDialog2 : InputTextDialog
 					return;
 				}
 			}
-			spread.SetProtect(structureProtect: true, text);
+			spread.SetProtect(protect: true, text);
 		}
 		SpreadWinUIManager spreadWinUIManager = spread.AsWorkbook().WorkbookSet.UIManager as SpreadWinUIManager;
 		// A full cell update is raised after either change so the UI reflects the new protection
@@ -94,7 +94,7 @@ internal class ProtectSheetDialog2 : InputTextDialog
 	/// </summary>
 	private bool InputPasswordAgain(string pwd)
 	{
-		using InputTextDialog inputTextDialog = new InputTextDialog(hasShowPassword: true);
+		using InputTextDialog inputTextDialog = new InputTextDialog(capsLockVisible: true);
 		inputTextDialog.UseSystemPasswordChar = true;
 		CultureInfo currentCulture = CultureInfo.CurrentCulture;
 		inputTextDialog.Title = resources.GetString("ProtectedConfirm.Title", currentCulture);

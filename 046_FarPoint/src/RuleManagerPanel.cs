@@ -40,7 +40,7 @@ class RuleManagerPanel : UserControl
 
     string GetRuleText(IConditionalFormattingRule rule)
     {
-        IDisplayTextProvider provider = rule as IDisplayTextProvider;
+        FarPoint.Win.Spread.IDisplayTextProvider provider = rule as FarPoint.Win.Spread.IDisplayTextProvider;
         if (provider == null)
         {
             return string.Empty;

@@ -365,7 +365,7 @@ internal class SparklineFormDialog : InputFormulaForm
                     ((Control)this.txtLocationRange).Text = "=" + formula;
                 }
 
-                ((Control)this.txtDataRange).Text = ((ISparklineGroup)this._currentSparklineGroup.Group).SourceData;
+                ((Control)this.txtDataRange).Text = ((GrapeCity.Spreadsheet.ISparklineGroup)this._currentSparklineGroup.Group).SourceData;
                 base.ActiveControl = this.txtLocationRange;
             }
         }

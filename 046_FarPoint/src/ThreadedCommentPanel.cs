@@ -1213,7 +1213,7 @@ internal class ThreadedCommentPanel : UserControl
                 {
                     this.headerView.Comment = this.rootView.Comment = changed;
                     this.comment = changed;
-                    this.rootView.CommentText = changed.Text((string)null, -1, null);
+                    this.rootView.CommentText = changed.Text();
                     return;
                 }
                 else
@@ -1222,7 +1222,7 @@ internal class ThreadedCommentPanel : UserControl
                     if (editIndex >= 0 && replyViews[editIndex] != editingView)
                     {
                         this.replyViews[editIndex].Comment = changed;
-                        this.replyViews[editIndex].CommentText = changed.Text((string)null, -1, null);
+                        this.replyViews[editIndex].CommentText = changed.Text();
                         return;
                     }
                 }

@@ -425,14 +425,21 @@ namespace FarPoint.Win.Spread.Chart
 			get
 			{
 				if (this._WrappedChart is ChartObject)
-					return (Sizing)(this._WrappedChart as ChartObject).Parent.CanSize;
+				{
+					// The frame keeps directions: horizontal is the width, vertical the height.
+					var direction = (this._WrappedChart as ChartObject).Parent.CanSize;
+					bool width = (direction & GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.Horizontal) != 0;
+					bool height = (direction & GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.Vertical) != 0;
+					return width ? (height ? Sizing.HeightAndWidth : Sizing.Width) : (height ? Sizing.Height : Sizing.None);
+				}
 				return base.CanSize;
 			}
 			set
 			{
 				var chartObj = this._WrappedChart as ChartObject;
 				if (chartObj != null)
-					chartObj.Parent.CanSize = (GrapeCity.Spreadsheet.Drawing.Sizing)(byte)(short)value;
+					chartObj.Parent.CanSize = (value == Sizing.Width || value == Sizing.HeightAndWidth ? GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.Horizontal : GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.None)
+						| (value == Sizing.Height || value == Sizing.HeightAndWidth ? GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.Vertical : GrapeCity.Spreadsheet.Drawing.SizeAdjustmentDirection.None);
 				else
 					base.CanSize = value;
 			}

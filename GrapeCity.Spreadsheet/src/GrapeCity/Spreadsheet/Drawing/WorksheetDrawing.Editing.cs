@@ -303,6 +303,19 @@ namespace GrapeCity.Spreadsheet.Drawing
             return drawingObject;
         }
 
+        /// <summary>
+        /// Selects (or deselects) any drawing object (the root of a group, a form control): a shape as the shape overload does,
+        /// another object in the selection without being given back.
+        /// </summary>
+        public Shape Select(DrawingObject drawingObject, bool isSelected, bool clear, bool showGripper, bool isKeyboardAction, bool checkSheetDrawingManager)
+        {
+            if (drawingObject is Shape shape) return Select(shape, isSelected, clear, showGripper, isKeyboardAction, checkSheetDrawingManager);
+            if (drawingObject == null) return null;
+            if (!isSelected) Deselect(drawingObject);
+            else if (!checkSheetDrawingManager || drawingObject.Root.WorksheetDrawing == this) Select(drawingObject, !clear);
+            return null;
+        }
+
         /// <summary>Deselects an object (every object when null); with <paramref name="notify"/> the sheet repaints.</summary>
         public void Deselect(DrawingObject drawingObject, bool notify, bool deselectChildren, bool clearEditing)
         {

@@ -17,7 +17,7 @@ namespace FarPoint.Excel
     /// Helpers of the Open XML reader and writer: entity objects to and from part streams, and
     /// colors to and from their Open XML form.
     /// </summary>
-    internal static class ExcelXMLHelpers
+    internal static partial class ExcelXMLHelpers
     {
         internal const string RelationshipsNamespace = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
 

@@ -1267,7 +1267,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if (isMulti)
 							{
-								multiRange.LastReference = mergedExpression;
+								rangeStart = multiRange = new MultiRangeExpression(multiRange.FirstReference, mergedExpression);
 							}
 							else
 							{
@@ -1289,7 +1289,7 @@ namespace FarPoint.Win.Spread.Model
 					}
 					else if (isMulti)
 					{
-						multiRange.LastReference = mergedExpression;
+						rangeStart = multiRange = new MultiRangeExpression(multiRange.FirstReference, mergedExpression);
 						mergedExpression = rangeStart;
 					}
 					if (mergedExpression != null)
@@ -1333,8 +1333,7 @@ namespace FarPoint.Win.Spread.Model
 				}
 				if (topMulti != null)
 				{
-					topMulti.LastReference = top;
-					top = topMulti;
+					top = new MultiRangeExpression(topMulti.FirstReference, top);
 				}
 				operands.Push(top);
 			}

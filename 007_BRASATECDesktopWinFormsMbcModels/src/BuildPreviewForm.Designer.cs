@@ -97,7 +97,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
       // 
       this.gridData.AccessibleDescription = "";
       this.gridData.AllowUserZoom = false;
-      this.gridData.ClipboardOptions = FarPoint.Win.Spread.ClipboardOptions.None;
+      this.gridData.ClipboardOptions = FarPoint.Win.Spread.ClipboardOptions.NoHeaders;
       this.gridData.ColumnSplitBoxPolicy = FarPoint.Win.Spread.SplitBoxPolicy.Never;
       this.gridData.Dock = DockStyle.Fill;
       this.gridData.FocusRenderer = defaultFocusIndicatorRenderer1;

@@ -94,15 +94,15 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                                          AttributeCodingMethod.PartWorth.ToDescription(),
                                          AttributeCodingMethod.Linear.ToDescription(),
                                          AttributeCodingMethod.LogLinear.ToDescription(),
-                                         AttributeCodingMethod.Demographic.ToDescription()
+                                         AttributeCodingMethod.None.ToDescription()
                                      };
 
-            // Rows whose coding is UserSpecifiedContinuous get this shorter list instead of the
+            // Rows whose coding is Continuous get this shorter list instead of the
             // regular codings.
             this._cellUserSpecifiedCoding.Items = new[]
                                                   {
-                                                      AttributeCodingMethod.UserSpecifiedContinuous.ToDescription(),
-                                                      AttributeCodingMethod.Demographic.ToDescription()
+                                                      AttributeCodingMethod.Continuous.ToDescription(),
+                                                      AttributeCodingMethod.None.ToDescription()
                                                   };
         }
 
@@ -264,7 +264,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             List<string> vars = new List<string>();
             for (int i = 0; i < this._variableInfo.VariableCount; i++)
             {
-                if (this._variableInfo.GetVariableType(i) != MbcVariableType.Outcome)
+                if (this._variableInfo.GetVariableType(i) != MbcVariableType.Dependent)
                 {
                     vars.Add(this._variableInfo.GetVariableLabel(i));
                 }
@@ -344,7 +344,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                     this._model.GetVariableSpec(i, ref var, ref coding, ref categoryIndices);
 
                     this.sheetModel.RowCount++;
-                    this.SetNormalStyle(currentRow, i, coding == AttributeCodingMethod.UserSpecifiedContinuous);
+                    this.SetNormalStyle(currentRow, i, coding == AttributeCodingMethod.Continuous);
                     this.sheetModel.Cells[currentRow, IndexColumn].Value    = i;
                     // -1 marks a blank spec with no variable yet; its variable cell is left empty.
                     if (var != -1)
@@ -374,7 +374,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                     this.sheetModel.RowCount += variables.Length;
                     for (int j = 0; j < variables.Length; j++)
                     {
-                        this.SetGroupStyle(currentRow + j, i, j == 0, coding == AttributeCodingMethod.UserSpecifiedContinuous);
+                        this.SetGroupStyle(currentRow + j, i, j == 0, coding == AttributeCodingMethod.Continuous);
                         this.sheetModel.Cells[currentRow + j, IndexColumn].Value    = i;
                         this.sheetModel.Cells[currentRow + j, VariableColumn].Value = this._variableLabels[variables[j]];
                         if (j == 0)
@@ -480,16 +480,16 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                             int index = this._variableLabels.IndexOf((string)this.sheetModel.Cells[e.Row, VariableColumn].Value);
                             // Continuous variables are always given UserSpecifiedContinuous coding
                             // when chosen.
-                            if (this._variableInfo.GetVariableType(index) == MbcVariableType.Continuous)
+                            if (this._variableInfo.GetVariableType(index) == MbcVariableType.IndependentContinuous)
                             {
-                                this._model.SetVariableSpecVariable(var, index, AttributeCodingMethod.UserSpecifiedContinuous);
+                                this._model.SetVariableSpecVariable(var, index, AttributeCodingMethod.Continuous);
                             }
                             else
                             {
                                 this._model.SetVariableSpecVariable(var, index);
 
                                 //Make sure model is not still coded with UserContinuous
-                                if (((string)this.sheetModel.Cells[e.Row, CodingColumn].Value).FromDescription<AttributeCodingMethod>() == AttributeCodingMethod.UserSpecifiedContinuous)
+                                if (((string)this.sheetModel.Cells[e.Row, CodingColumn].Value).FromDescription<AttributeCodingMethod>() == AttributeCodingMethod.Continuous)
                                 {
                                     this._model.SetVariableSpecCoding(var, AttributeCodingMethod.Linear);
                                     this.sheetModel.Cells[e.Row, CodingColumn].Value = AttributeCodingMethod.Linear.ToDescription();
@@ -505,7 +505,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
                     // Restyling swaps the coding combo between the continuous list and the regular
                     // list to match the coding now in the model.
-                    this.SetNormalStyle(e.Row, var, this._model.GetVariableSpecCoding(var) == AttributeCodingMethod.UserSpecifiedContinuous);
+                    this.SetNormalStyle(e.Row, var, this._model.GetVariableSpecCoding(var) == AttributeCodingMethod.Continuous);
                 }
                 else if (e.Column == CodingColumn)
                 {
@@ -857,16 +857,16 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             {
                 switch (this._variableInfo.GetVariableType(i))
                 {
-                    case MbcVariableType.Categorical:
+                    case MbcVariableType.Independent:
                         this._model.AddVariableSpec(i, AttributeCodingMethod.PartWorth, variableindices);
                         break;
 
-                    case MbcVariableType.Continuous:
-                        this._model.AddVariableSpec(i, AttributeCodingMethod.UserSpecifiedContinuous, variableindices);
+                    case MbcVariableType.IndependentContinuous:
+                        this._model.AddVariableSpec(i, AttributeCodingMethod.Continuous, variableindices);
                         break;
 
                     // Outcome variables are never predictors.
-                    case MbcVariableType.Outcome:
+                    case MbcVariableType.Dependent:
                         break;
                 }
             }
@@ -892,15 +892,15 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             {
                 switch (this._variableInfo.GetVariableType(i))
                 {
-                    case MbcVariableType.Categorical:
+                    case MbcVariableType.Independent:
                         this._model.AddVariableSpec(i, AttributeCodingMethod.Linear, variableindices);
                         break;
 
-                    case MbcVariableType.Continuous:
-                        this._model.AddVariableSpec(i, AttributeCodingMethod.UserSpecifiedContinuous, variableindices);
+                    case MbcVariableType.IndependentContinuous:
+                        this._model.AddVariableSpec(i, AttributeCodingMethod.Continuous, variableindices);
                         break;
 
-                    case MbcVariableType.Outcome:
+                    case MbcVariableType.Dependent:
                         break;
                 }
             }
@@ -925,7 +925,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
         private void Excluded_Click(object sender, EventArgs e)
         {
-            this.SetCodingOnSelection(AttributeCodingMethod.Demographic);
+            this.SetCodingOnSelection(AttributeCodingMethod.None);
         }
 
         private void SetCodingOnSelection(AttributeCodingMethod coding)
@@ -939,15 +939,15 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             // selected.
             foreach (int specIndex in this.SelectedRows.Select(r => this.SpecIndices[r]).Distinct())
             {
-                // Demographic (the Excluded menu) applies to every selected spec. Any other coding
+                // None (the Excluded menu) applies to every selected spec. Any other coding
                 // silently skips continuous variables, groups whose first variable is continuous,
                 // and groups the model says cannot take that coding.
-                if (coding != AttributeCodingMethod.Demographic)
+                if (coding != AttributeCodingMethod.None)
                 {
                     if (this._model.IsGroup(specIndex))
                     {
                         int[] variables = this._model.GetVariableSpecVariables(specIndex);
-                        if (variables.Length > 0 && this._variableInfo.GetVariableType(variables[0]) == MbcVariableType.Continuous)
+                        if (variables.Length > 0 && this._variableInfo.GetVariableType(variables[0]) == MbcVariableType.IndependentContinuous)
                         {
                             continue;
                         }
@@ -960,7 +960,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                     else
                     {
                         int variable = this._model.GetVariableSpecVariable(specIndex);
-                        if (variable != -1 && this._variableInfo.GetVariableType(variable) == MbcVariableType.Continuous)
+                        if (variable != -1 && this._variableInfo.GetVariableType(variable) == MbcVariableType.IndependentContinuous)
                         {
                             continue;
                         }

@@ -19,5 +19,21 @@ namespace BRASATEC.Extensions.Core
 
             return name;
         }
+
+        /// <summary>
+        /// The member of <typeparamref name="T"/> whose description (see <see cref="ToDescription"/>) is the given text.
+        /// </summary>
+        public static T FromDescription<T>(this string description) where T : struct, Enum
+        {
+            foreach (T value in Enum.GetValues(typeof(T)))
+            {
+                if (((Enum)(object)value).ToDescription() == description)
+                {
+                    return value;
+                }
+            }
+
+            throw new ArgumentException($"No member of {typeof(T).Name} has the description '{description}'.", nameof(description));
+        }
     }
 }

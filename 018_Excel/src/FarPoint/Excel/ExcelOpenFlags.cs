@@ -65,5 +65,7 @@ namespace FarPoint.Excel
         ShareExternalLinks = 134217728,
         /// <summary>The file is opened into the workbook set of the control.</summary>
         WorkbookSet = 268435456,
+        /// <summary>Custom names of the file that repeat one another are kept as they are.</summary>
+        DuplicateCustomNames = 536870912,
     }
 }

@@ -756,14 +756,14 @@ internal class ShapeVisual : IVisualShape, IDisposable
         FontStyle fontStyle = format.Bold ? FontStyle.Bold : FontStyle.Regular;
         if (format.Italic)
             fontStyle |= FontStyle.Italic;
-        if (format.Underline != TextUnderline.None)
+        if (format.Underline != GrapeCity.Spreadsheet.UnderlineStyle.None)
             fontStyle |= FontStyle.Underline;
 
         this.FontSizeValue = fontSizeInPoint;
         // Points are converted to pixels at this visual's DPI. For example, 11 pt at 96 DPI gives
         // 14.67 px.
         float emSize = (float)(fontSizeInPoint / 72d * this.Dpi);
-        var renderFontName = format.GetRenderFontName(workbook, out _);
+        format.GetRenderFontName(workbook, out string renderFontName);
         var wgs = ((GraphicsDrawingContext)dc).NativeGraphics;
         // A font that is not installed is replaced by the fallback of the workbook's normal style
         // font.

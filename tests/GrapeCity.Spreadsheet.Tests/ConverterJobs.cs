@@ -1,9 +1,10 @@
+using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Data;
 using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>Colours written into formulas as text by the grid's data visualization dialog and read back.</summary>
+    /// <summary>Texts the grid's dialogs show and read back: colours written into formulas, the data range of a sparkline group.</summary>
     public class ConverterJobs
     {
         [Fact]
@@ -17,6 +18,17 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("#80123456", seeThrough);
             Assert.Equal(Color.FromArgb(unchecked((int)0x80123456)), BuiltInConverters.ColorConverter.Convert(seeThrough, workbook));
             Assert.Equal(string.Empty, BuiltInConverters.ColorConverter.ConvertBack<string>(Color.Empty, workbook));
+        }
+    
+        [Fact]
+        public void SparklineGroupShowsTheBlockItsSparklinesRead()
+        {
+            var sheet = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
+            Assert.True(SparklineCommand.AddSparklineGroup(sheet, SparkType.Line, "A1:C2", "E1:E2").Execute().Success);
+
+            ISparklineGroup group = sheet.Sparklines[0, 4].Group;
+
+            Assert.Equal(sheet.Name + "!A1:C2", group.SourceData);
         }
     }
 }

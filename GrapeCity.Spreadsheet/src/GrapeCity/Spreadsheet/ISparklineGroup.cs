@@ -17,6 +17,9 @@ namespace GrapeCity.Spreadsheet
 
         SparklinePoints Points { get; }
 
+        /// <summary>The cells the group's sparklines read, as one reference with its sheet ("Sheet1!A2:D5"); empty for none.</summary>
+        string SourceData { get; }
+
         void Delete();
     }
 }

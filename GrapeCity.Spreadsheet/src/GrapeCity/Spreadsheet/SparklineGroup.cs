@@ -45,6 +45,27 @@ namespace GrapeCity.Spreadsheet
             return new Reference(row, column, row2, column2);
         }
 
+        /// <summary>The block covering the cells every sparkline of the group reads, after its sheet's name; empty when they read none.</summary>
+        public string SourceData
+        {
+            get
+            {
+                IWorksheet sheet = null;
+                int row = int.MaxValue, column = int.MaxValue, row2 = -1, column2 = -1;
+                foreach (var s in items)
+                {
+                    var wr = s.DataRange?.Reference ?? WorksheetReference.Empty;
+                    if (wr.IsEmpty) continue;
+                    sheet = sheet ?? wr.Worksheet;
+                    row = System.Math.Min(row, wr.Range.Row);
+                    column = System.Math.Min(column, wr.Range.Column);
+                    row2 = System.Math.Max(row2, wr.Range.Row2);
+                    column2 = System.Math.Max(column2, wr.Range.Column2);
+                }
+                return sheet == null ? string.Empty : UI.UIHelper.GetAddress(new WorksheetReference(sheet, row, column, row2, column2), true, true);
+            }
+        }
+
         public Sparkline Add(int row, int column, string dataFormula)
         {
             var s = new Sparkline(this, row, column, dataFormula);

@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
 				return;
 			
 			SpreadView view = owner.GetRootWorkbook();
-			var zoomVal = CellSizeCalculator.m_s(sheet, owner.AnnotationHandler.GetViewportWidth(view, 0), owner.AnnotationHandler.GetViewportHeight(view, 0));
+			var zoomVal = ShapeResolver.PaperZoomFactor(sheet, owner.AnnotationHandler.GetViewportWidth(view, 0), owner.AnnotationHandler.GetViewportHeight(view, 0));
 			// The fit factor becomes a whole percent, with halves rounded away from zero. Example:
 			// 0.4567 gives 45.67 and then 46.
 			var zoomPercent = (float)Math.Round((double)(zoomVal * 100), MidpointRounding.AwayFromZero);

@@ -428,7 +428,7 @@ namespace FarPoint.Win.Spread
 
         internal virtual string CreateFormulaText(Worksheet sheet, SpreadTable table, int row, int column, StructuredItemSpecifiers specs, int columnStart, int columnCount, bool reference)
         {
-            return ((Table)table).CreateFormula(sheet, row, column, specs, columnStart, columnCount, reference);
+            return ((GrapeCity.Spreadsheet.Table)table).CreateFormula(sheet, row, column, specs, columnStart, columnCount, reference);
         }
 
         private void ActiveTextBox_Disposed(object sender, EventArgs e)
@@ -776,7 +776,7 @@ namespace FarPoint.Win.Spread
                             var worksheet = referenceExpression.Source as SpreadWorksheet2;
                             if (worksheet != null)
                             {
-                                sheetView = worksheet.Owner;
+                                sheetView = worksheet.SheetView;
                             }
                             else if (referenceExpression.Source == null)
                             {
@@ -1578,7 +1578,7 @@ namespace FarPoint.Win.Spread
                     var exp = expression as SheetExpression;
                     // The worksheet is cast with "as", so a different kind of worksheet makes this
                     // line throw.
-                    sheetView = (exp.Worksheet as SpreadWorksheet2).Owner;
+                    sheetView = (exp.Worksheet as SpreadWorksheet2).SheetView;
                     if (exp.IsDirectReference(true))
                     {
                         var row = sheetView == null || (useStartSheetReferenceStyle ? referenceStyle : sheetView.ReferenceStyle) != ReferenceStyle.R1C1 ||

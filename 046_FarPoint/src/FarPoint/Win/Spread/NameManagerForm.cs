@@ -1501,7 +1501,7 @@ namespace FarPoint.Win.Spread
 			{
 				return table;
 			}
-			ITableModelSupport tableModelSupport = this.spread.ActiveSheet.Models.Table as ITableModelSupport;
+			ITableModelSupport tableModelSupport = this.spread.ActiveSheet.Models.Data as ITableModelSupport;
 			if (tableModelSupport != null)
 			{
 				int row = (this.spread.ActiveSheet.ActiveRowIndex < 0) ? 0 : this.spread.ActiveSheet.ActiveRowIndex;

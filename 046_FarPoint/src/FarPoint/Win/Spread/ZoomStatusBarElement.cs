@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
                     if (((activeSheet != null) && ((GrapeCity.Spreadsheet.Worksheet) activeSheet.Worksheet).View.ZoomToFit) && (((GrapeCity.Spreadsheet.ISheet) activeSheet.Worksheet).Type == (GrapeCity.Spreadsheet.WorksheetType) 4))
                     {
                         SpreadView rootView = spread.GetRootWorkbook();
-                        factor = (float) CellSizeCalculator.ZoomFactor(activeSheet.Worksheet, spread.AnnotationHandler.GetViewportWidth(rootView, 0), spread.AnnotationHandler.GetViewportHeight(rootView, 0));
+                        factor = (float) ShapeResolver.PaperZoomFactor((GrapeCity.Spreadsheet.Worksheet) activeSheet.Worksheet, spread.AnnotationHandler.GetViewportWidth(rootView, 0), spread.AnnotationHandler.GetViewportHeight(rootView, 0));
                     }
                     // Rounds half away from zero: a factor of 1.255 gives 125.5, shown as "126%".
                     this.zoomText = ((int) Math.Round((double) (((float) factor) * 100f), MidpointRounding.AwayFromZero)) + "%";

@@ -80,10 +80,10 @@ namespace FarPoint.Win.Spread.Dialogs
 			AcceptButton = btOk;
 			int row = range.Row;
 			int column = range.Column;
-			Table table = worksheet.Tables.Find(row, column);
+			GrapeCity.Spreadsheet.Table table = worksheet.Tables.Find(row, column);
 			// A table overlapping the range decides the header flag; otherwise the worksheet
 			// guesses it from the data.
-			bool @checked = ((table != null && table.Range.Overlaps(row, column, range.Row2, range.Column2)) ? table.ShowHeaders : worksheet.HasHeaders(row, column, range.Row2, range.Column2));
+			bool @checked = ((table != null && table.Location.Overlaps(row, column, range.Row2, range.Column2)) ? table.ShowHeaders : worksheet.HasHeaders(row, column, range.Row2, range.Column2));
 			chkMyDataHeader.Checked = @checked;
 			if (@checked)
 			{

@@ -140,7 +140,7 @@ namespace FarPoint.Win.Spread.Table
 			if (worksheet != null)
 			{
 				var domain = (SpreadWorksheet2) domainOwner;
-				this.sheetView = domain.Layout;
+				this.sheetView = domain.SheetView;
 				var cellRange = new CellRange(sort.Range);
 				for (int i = 0; i < cellRange.ColumnCount; i++)
 				{

@@ -342,7 +342,7 @@ namespace FarPoint.Win.Spread.Model
                     // In Excel 2007 mode, a name is sheet-qualified only when its definition
                     // refers to cells of this sheet. Display-only output never gets the prefix.
                     if (nameSource is ISheetDataModel)
-                        isInternalRef = SpreadExcelBridge.ContainsCellReference(expr, (ISheetDataModel)nameSource);
+                        isInternalRef = SpreadExcelExporter.ContainsCellReference(expr, (ISheetDataModel)nameSource);
 
                     if (isInternalRef && !setDisplayOnly)
                     {

@@ -10,6 +10,57 @@ namespace GrapeCity.Native
     /// </summary>
     public abstract class WindowsGraphics : IDisposable
     {
+        /// <summary>
+        /// Splits text into the columns of stacked (one letter under another) text: a line break starts a new column,
+        /// and a column longer than the letters that fit the height goes on in the next one (not in a chart frame,
+        /// where each line keeps one column).
+        /// </summary>
+        public unsafe struct TextStackedLayout
+        {
+            private readonly char* text;
+            private readonly int length;
+            private readonly bool isChartFrame;
+            private readonly int limit;
+            private int position;
+            private bool done;
+
+            public TextStackedLayout(char* text, int length, bool isChartFrame, int textLengthLimit)
+            {
+                this.text = text;
+                this.length = length;
+                this.isChartFrame = isChartFrame;
+                this.limit = textLengthLimit;
+                this.position = 0;
+                this.done = false;
+            }
+
+            /// <summary>The next column: its first letter and its letter count (line breaks left out); false after the last one.</summary>
+            public bool MoveToNextColumn(out int start, out int count)
+            {
+                start = position;
+                count = 0;
+                if (done) return false;
+                while (position < length && !IsBreak(text[position]) && (isChartFrame || limit <= 0 || count < limit))
+                {
+                    position++;
+                    count++;
+                }
+                if (position < length && IsBreak(text[position]))
+                {
+                    // A CR LF pair is one break.
+                    if (text[position] == '\r' && position + 1 < length && text[position + 1] == '\n') position++;
+                    position++;
+                }
+                else if (position >= length)
+                {
+                    done = true;
+                }
+                return true;
+            }
+
+            private static bool IsBreak(char c) => c == '\n' || c == '\r';
+        }
+
         /// <summary>What drawing a cell's text needs besides the text: font, padding, indent, rotation, overflow, zoom.</summary>
         public struct TextPaintingData
         {

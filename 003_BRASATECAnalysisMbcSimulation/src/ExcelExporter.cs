@@ -22,7 +22,7 @@ using BRASATEC.Desktop.Legacy.Progress;
 using BRASATEC.Diagnostics.Core;
 using BRASATEC.Extensions.Core;
 using BRASATEC.Files.Archive;
-using BRASATEC.Files.Readers.Legacy.Csv;
+using BRASATEC.Files.Readers.Csv;
 
 namespace BRASATEC.Analysis.Mbc.Simulation
 {
@@ -96,7 +96,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     int iCategoryRow = 0;
                     for (var v = 0; v < varinfo.VariableCount; v++)
                     {
-                        if (varinfo.GetVariableType(v) == VariableType.Independent)
+                        if (varinfo.GetVariableType(v) == MbcVariableType.Independent)
                         {
                             dicCategoryCellRefs[v] = new Dictionary<int, string>();
                             for (var c = 0; c < varinfo.GetVariableCategoryCount(v); c++)
@@ -142,7 +142,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     int iIVRow = 0;
                     for (var v = 0; v < varinfo.VariableCount; v++)
                     {
-                        if (varinfo.GetVariableType(v) == VariableType.Independent)
+                        if (varinfo.GetVariableType(v) == MbcVariableType.Independent)
                         {
                             dicIVCodeRow[v] = iIVRow;
                             sheetCodes.Cells[iIVRow, 0].Value = varinfo.GetVariableLabel(v);
@@ -154,7 +154,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                             sheetCodes.Cells[iIVRow, 2].Formula = $"IF(OR({ToCellRef(iIVRow, 1)}=\"N/A\", {ToCellRef(iIVRow, 1)}=\"NA\"),NotAvailable(),ToLevelCode_Range({ToCellRef(iIVRow, 1)}, Categories!{dicCategoryCellRefs[v][0]}:{dicCategoryCellRefs[v][varinfo.GetVariableCategoryCount(v) - 1]}))";
                             iIVRow++;
                         }
-                        else if (varinfo.GetVariableType(v) == VariableType.Numeric)
+                        else if (varinfo.GetVariableType(v) == MbcVariableType.IndependentContinuous)
                         {
                             dicIVCodeRow[v] = iIVRow;
                             sheetCodes.Cells[iIVRow, 0].Value = varinfo.GetVariableLabel(v);
@@ -512,12 +512,12 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                     }
                                     switch (coding)
                                     {
-                                        case AttributeCodingMethod.Splined:
-                                            // Splined specs write no columns and are skipped.
+                                        case AttributeCodingMethod.None:
+                                            // Specs left out of the model write no columns and are skipped.
                                             continue;
-                                        case AttributeCodingMethod.Categorical:
+                                        case AttributeCodingMethod.PartWorth:
                                             {
-                                                if (varinfo.GetVariableType(iIndex) != VariableType.Independent)
+                                                if (varinfo.GetVariableType(iIndex) != MbcVariableType.Independent)
                                                 {
                                                     throw new Exception(
                                                         string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(iIndex)));
@@ -555,7 +555,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                             }
                                         case AttributeCodingMethod.Linear:
                                             {
-                                                if (varinfo.GetVariableType(iIndex) != VariableType.Independent)
+                                                if (varinfo.GetVariableType(iIndex) != MbcVariableType.Independent)
                                                 {
                                                     throw new Exception(
                                                         string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(iIndex)));
@@ -581,7 +581,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                             }
                                         case AttributeCodingMethod.LogLinear:
                                             {
-                                                if (varinfo.GetVariableType(iIndex) != VariableType.Independent)
+                                                if (varinfo.GetVariableType(iIndex) != MbcVariableType.Independent)
                                                 {
                                                     throw new Exception(
                                                         string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(iIndex)));
@@ -605,9 +605,9 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                                 iColModel++;
                                                 break;
                                             }
-                                        case AttributeCodingMethod.Numeric:
+                                        case AttributeCodingMethod.Continuous:
                                             {
-                                                if (varinfo.GetVariableType(iIndex) != VariableType.Numeric)
+                                                if (varinfo.GetVariableType(iIndex) != MbcVariableType.IndependentContinuous)
                                                 {
                                                     throw new Exception(
                                                         string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(iIndex)));
@@ -645,9 +645,9 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                     // own category. All members share the same block of columns.
                                     switch (coding)
                                     {
-                                        case AttributeCodingMethod.Splined:
+                                        case AttributeCodingMethod.None:
                                             break;
-                                        case AttributeCodingMethod.Categorical:
+                                        case AttributeCodingMethod.PartWorth:
                                             {
                                                 // The number of columns comes from the first member,
                                                 // so all members are expected to have the same
@@ -710,7 +710,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                                 iColModel++;
                                                 break;
                                             }
-                                        case AttributeCodingMethod.Numeric:
+                                        case AttributeCodingMethod.Continuous:
                                             {
                                                 for (int ii = 0; ii < aiIndex.Length; ii++)
                                                 {
@@ -790,7 +790,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                     int iDepVar = 0;
                                     int[]? iDepCat = null;
                                     varinfo.GetDependency(v, ref iDepVar, ref iDepCat);
-                                    if (varinfo.GetVariableType(iDepVar) == VariableType.Dependent)
+                                    if (varinfo.GetVariableType(iDepVar) == MbcVariableType.Dependent)
                                     {
                                         bDependentShare = true;
                                         var strDepSharesSheet = $"DV{iDepVar + 1}_Shares"; //$NON-NLS-1$
@@ -874,7 +874,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                     int iDepVar = 0;
                                     int[]? iDepCat = null;
                                     varinfo.GetDependency(v, ref iDepVar, ref iDepCat);
-                                    if (varinfo.GetVariableType(iDepVar) == VariableType.Dependent)
+                                    if (varinfo.GetVariableType(iDepVar) == MbcVariableType.Dependent)
                                     {
                                         bDependentShare = true;
                                         var strDepSharesSheet = $"DV{iDepVar + 1}_Shares"; //$NON-NLS-1$
@@ -995,7 +995,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     int iRowDepVarFrontPage = iRowFrontPage + 3;
                     for (var v = 0; v < varinfo.VariableCount; v++)
                     {
-                        if (varinfo.GetVariableType(v) == VariableType.Independent)
+                        if (varinfo.GetVariableType(v) == MbcVariableType.Independent)
                         {
                             sheetFront.Cells[iRowDepVarFrontPage, 0].Value = varinfo.GetVariableLabel(v);
                             // Independent inputs start at their first category value and numeric
@@ -1004,7 +1004,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                             dicIVRow[v] = iRowDepVarFrontPage;
                             iRowDepVarFrontPage++;
                         }
-                        else if (varinfo.GetVariableType(v) == VariableType.Numeric)
+                        else if (varinfo.GetVariableType(v) == MbcVariableType.IndependentContinuous)
                         {
                             sheetFront.Cells[iRowDepVarFrontPage, 0].Value = varinfo.GetVariableLabel(v);
                             sheetFront.Cells[iRowDepVarFrontPage, 1].Value = 1;
@@ -1203,7 +1203,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     {
                         iDep = varinfo.GetDependencyVariable(iDep);
                     }
-                    if (varinfo.GetVariableType(iDep) == VariableType.Independent)
+                    if (varinfo.GetVariableType(iDep) == MbcVariableType.Independent)
                     {
                         dic[dv] = iDep;
                     }
@@ -1230,7 +1230,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     aiCat = varinfo.GetDependencyCategories(iDep);
                     iDep = varinfo.GetDependencyVariable(iDep);
                 }
-                if (varinfo.GetVariableType(iDep) == VariableType.Independent)
+                if (varinfo.GetVariableType(iDep) == MbcVariableType.Independent)
                 {
                     return aiCat;
                 }
@@ -1260,7 +1260,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                 int iVar = 0;
                 int[]? iCat = null;
                 varinfo.GetDependency(v, ref iVar, ref iCat);
-                if (varinfo.GetVariableType(iVar) == VariableType.Independent)
+                if (varinfo.GetVariableType(iVar) == MbcVariableType.Independent)
                 {
                     lstToAdd.Add(v);
                 }

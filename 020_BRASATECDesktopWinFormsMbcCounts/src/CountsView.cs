@@ -96,13 +96,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Counts
 				// Report types not listed here leave the suggested file name empty.
 				switch (ReportType)
 				{
-					case CountsReportType.Frequencies:
+					case CountsReportType.OneWayFrequencies:
 						dlgExport.FileName = "One Way Frequencies Report.xlsx";
 						break;
-					case CountsReportType.IvEffects:
+					case CountsReportType.EffectsIVonDV:
 						dlgExport.FileName = "IV Effects Report.xlsx";
 						break;
-					case CountsReportType.MostFrequentCombinations:
+					case CountsReportType.MostFreqCombo:
 						dlgExport.FileName = "Most Frequent Combinations Report.xlsx";
 						break;
 				}

@@ -69,7 +69,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
           int weightvariable = scenario.Settings.RespondentWeightInfo.WeightingVariable;
           int[] segmentationvariablearray = segmentationvariables.ToArray();
           // make sure the output workbook is available
-          string strTemplate = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Template.xlsm");
+          string strTemplate = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "Template.xlsm");
           RalraNo f = new RalraNo();
           // The template supplies the FrontPage sheet that is fetched by name further down. All
           // other sheets are added to it.
@@ -151,7 +151,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
 
               rowVariable++;
             }
-            else if (varinfo.GetVariableType(iv) == MbcVariableType.Continuous)
+            else if (varinfo.GetVariableType(iv) == MbcVariableType.IndependentContinuous)
             {
               //write the independent variables...ugh
               dicVariableRow[iv] = rowVariable;
@@ -449,7 +449,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 switch (method)
                 {
                   // Individual intercepts add no model columns.
-                  case AttributeCodingMethod.PI:
+                  case AttributeCodingMethod.None:
                     //Nothing for individual intercepts
                     break;
                   case AttributeCodingMethod.PartWorth:
@@ -517,9 +517,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                       column++;
                     }
                     break;
-                  case AttributeCodingMethod.ASC:
+                  case AttributeCodingMethod.Continuous:
                     {
-                      if (varinfo.GetVariableType(independentVariable) != MbcVariableType.Continuous)
+                      if (varinfo.GetVariableType(independentVariable) != MbcVariableType.IndependentContinuous)
                         throw new Exception(string.Format("For the model '{0}', the variable '{1}' type has changed since the estimation run.  Please re-run the estimation and try again.", varinfo.GetVariableLabel(model.DependentVariable), varinfo.GetVariableLabel(independentVariable)));
                       // no loop necessary
                       for (int iDepCat = 0; iDepCat < numcategories; iDepCat++)
@@ -549,7 +549,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                 model.GetVariableSpec(i, ref strName, ref independentVariablesArray, ref method, ref groupIndices);
                 switch (method)
                 {
-                  case AttributeCodingMethod.PI:
+                  case AttributeCodingMethod.None:
                     break;
                   case AttributeCodingMethod.PartWorth:
                     {
@@ -603,7 +603,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                       column++;
                     }
                     break;
-                  case AttributeCodingMethod.ASC:
+                  case AttributeCodingMethod.Continuous:
                     for (int iGroup = 0; iGroup < independentVariablesArray.Length; iGroup++)
                     {
                       int iv2 = independentVariablesArray[iGroup];
@@ -852,7 +852,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
               dvlabelmap[iv] = r;
               r++;
             }
-            else if (varinfo.GetVariableType(iv) == MbcVariableType.Continuous)
+            else if (varinfo.GetVariableType(iv) == MbcVariableType.IndependentContinuous)
             {
               viewfrontpage.Cells[r, 0].Value = varinfo.GetVariableLabel(iv);
               viewfrontpage.Cells[r, 1].Value = 1;

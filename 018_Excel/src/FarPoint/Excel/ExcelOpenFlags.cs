@@ -67,5 +67,7 @@ namespace FarPoint.Excel
         WorkbookSet = 268435456,
         /// <summary>Custom names of the file that repeat one another are kept as they are.</summary>
         DuplicateCustomNames = 536870912,
+        /// <summary>Text in Traditional Chinese encodings is read as such.</summary>
+        AllowTraditionalChinese = 1073741824,
     }
 }

@@ -54,5 +54,7 @@ namespace FarPoint.Excel
         EnablePerformanceMemorySavingMode = 1048576,
         /// <summary>The sheet background is written as it is drawn (after its transform).</summary>
         EnablePreTransformExport = 2097152,
+        /// <summary>Formulas are not recalculated when the saved file is opened.</summary>
+        NoAutoRecalcFormulaOnOpen = 4194304,
     }
 }

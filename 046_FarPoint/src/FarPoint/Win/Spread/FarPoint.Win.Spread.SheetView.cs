@@ -99,9 +99,9 @@ public partial class SheetView : System.ComponentModel.Component,
                     if (sheets.Count > 0)
                     {
                         Parser p = new Parser();
-                        p.OnlyParseReference = true;
                         p.Source = model;
-                        var exp = p.Parse(dataRef, 0, 0, ReferenceStyle == ReferenceStyle.R1C1, null, null, sheets);
+                        // Parsed as a chart data source: references only.
+                        var exp = p.ParseChartDataSource(dataRef, 0, 0, ReferenceStyle == ReferenceStyle.R1C1, null, null, sheets);
                         if (exp == null)
                             throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("Sparkline.InvalidFormula"));
                         if (exp is FarPoint.CalcEngine.ExternalReferenceExpression)

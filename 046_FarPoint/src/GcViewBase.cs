@@ -28,9 +28,9 @@ internal class ColumnExportInfo : FarPoint.Excel.IExportExcelColumnInfo
         _viewIndex = viewIndex;
         _viewIndexIsInt = viewIndexIsInt;
         // Style is resolved before size and visibility because the resolved style index is passed
-        // into GetExportInfo on the next line; swapping the two calls would send -1.
+        // into GetAxisEntry on the next line; swapping the two calls would send -1.
         excelInfo.Context.GetCellStyleInfo(excelInfo, modelIndex, _viewIndex, viewIndexIsInt, excelInfo.rowInfoList, out _hasStyleOverride, out _styleIndex, out _si);
-        Visible = excelInfo.Context.GetExportInfo(excelInfo, modelIndex, false, viewIndexIsInt, _styleIndex, out _width, out _hidden, out _outlineLevel, out _isZeroWidth, out _isCollapsed);
+        Visible = excelInfo.Context.GetAxisEntry(excelInfo, modelIndex, false, viewIndexIsInt, _styleIndex, out _width, out _hidden, out _outlineLevel, out _isZeroWidth, out _isCollapsed);
     }
 
     /// <summary>
@@ -157,7 +157,7 @@ internal class RowExportInfo : FarPoint.Excel.IExportExcelRowInfo1, FarPoint.Exc
         // the row is not hidden.
         if (!excelInfo.SkipBody)
         {
-            HasCustomHeight = _excelInfo.Context.GetExportInfo(excelInfo, modelIndex, true, viewIndexIsInt, styleId, out _height, out _hidden, out _outlineLevel, out _isZeroHeight, out _collapsed);
+            HasCustomHeight = _excelInfo.Context.GetAxisEntry(excelInfo, modelIndex, true, viewIndexIsInt, styleId, out _height, out _hidden, out _outlineLevel, out _isZeroHeight, out _collapsed);
         }
         // A zero height row counts as hidden. A stored height of 0 becomes -1, which reports no
         // explicit height rather than a height of zero.
@@ -325,7 +325,7 @@ internal class RowExportInfo : FarPoint.Excel.IExportExcelRowInfo1, FarPoint.Exc
             _isRowEnum = usesRowRanges;
             _enumerateAllColumns = enumerateAllColumns;
             _useUnionTableRange = useUnionTableRange;
-            _isExtendedMode = rowInfo._excelInfo.Context.ExportMode == SpreadExcelExporter.ExportMode2.Extended;
+            _isExtendedMode = rowInfo._excelInfo.Context.ExportMode == SpreadExcelExporter.ExportMode2.Optimized;
             rowInfo._excelInfo.GetBorderRanges(usesRowRanges, rowInfo._viewIndexIsInt, rowInfo._modelIndex, out _ranges, out _borders);
             _viewIndexIsInt = rowInfo._viewIndexIsInt;
             _hasDataStyleInfos = rowInfo._hasDataStyleInfos;

@@ -172,7 +172,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
 
     public bool IsSupportedText()
     {
-        if (SourceShape != null && SourceShape.RequireTextSharpness)
+        if (SourceShape != null && SourceShape.IsSupportedText())
             return true;
         return false;
     }

@@ -379,6 +379,8 @@ internal partial class FormulaParser
     /// </summary>
     private void WriteName(ArrayList tokens, string name, ArgumentKind argumentKind)
     {
+        // The list holds a name once per scope (sheetIndexes gives the scope sheet, -1 for the
+        // workbook): the current sheet's own name comes before the workbook's.
         int index = -1;
         if (parsedTokens != null)
         {
@@ -386,8 +388,16 @@ internal partial class FormulaParser
             {
                 if (string.Equals(parsedTokens[i] as string, name, StringComparison.OrdinalIgnoreCase))
                 {
-                    index = i;
-                    break;
+                    int scope = (sheetIndexes != null && i < sheetIndexes.Count) ? sheetIndexes[i] : -1;
+                    if (scope == currentIndex)
+                    {
+                        index = i;
+                        break;
+                    }
+                    if (scope == -1 && index < 0)
+                    {
+                        index = i;
+                    }
                 }
             }
         }
@@ -524,7 +534,7 @@ internal partial class FormulaParser
             case Xlf.Sumxmy2: case Xlf.Syd: case Xlf.T: case Xlf.Tan: case Xlf.Tanh:
             case Xlf.Tdist: case Xlf.Time: case Xlf.Timevalue: case Xlf.Tinv: case Xlf.Today:
             case Xlf.Transpose: case Xlf.Trim: case Xlf.Trimmean: case Xlf.True: case Xlf.Ttest:
-            case Xlf.Type: case Xlf.Upper: case Xlf.Value: case Xlf.Weibull: case Xlf.Year:
+            case Xlf.Type: case Xlf.Upper: case Xlf.Value: case Xlf.Weibull: case Xlf.Year: case Xlf.Text:
                 return true;
             default:
                 return false;

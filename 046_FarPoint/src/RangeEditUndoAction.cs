@@ -336,7 +336,7 @@ internal class RangeEditUndoAction : UndoAction
                 // Protection is turned off while the style backup is replayed and then set back to
                 // its previous state.
                 this.sheetView.Protect = false;
-                ReadableWorkbook wb = CommandExtension.ProcessStream(sheet, this.backupRange.Row, this.backupRange.Column, this.backupRange.Row2, this.backupRange.Column2,
+                GrapeCity.Spreadsheet.Workbook wb = CommandExtension.ProcessStream(sheet, this.backupRange.Row, this.backupRange.Column, this.backupRange.Row2, this.backupRange.Column2,
                 SheetView.CellManipulationOptions | ManipulationOptions.IncludeUndoManager, this.styleBackup, null, false, false).Workbook;
                 wb.Close(false, null, true);
                 this.sheetView.Protect = protct;

@@ -240,7 +240,7 @@ class RuleManagerPanel : UserControl
             return;
         }
         var sourceSpread = ManagerForm.AnchorCell.RalraNo;
-        var legacyBehaviors = sourceSpread != null ? sourceSpread.LegacyBehaviors : LegacyBehaviors.S2019all;
+        var legacyBehaviors = sourceSpread != null ? sourceSpread.LegacyBehaviors : LegacyBehaviors.All;
         var previewSpread = new RalraNo(legacyBehaviors);
         previewSpread.AddNewSheetView(-1, null, -1, -1, true, false);
         var controls = listPanel.Controls;
@@ -425,7 +425,7 @@ class RuleManagerPanel : UserControl
             row.Rule.Ranges = ranges;
             if (row.Rule.ChangeKind == Phase.Initial)
             {
-                row.Rule.Formatting.m_y(ranges, false);
+                row.Rule.Formatting.SetRanges(ranges, false);
             }
             // The applies-to text is rebuilt here only for a single range whose four values are
             // all -1.

@@ -5,7 +5,7 @@ internal class SparklineAxisValueDialog : Form
 {
     private RalraNo spread;
     private bool isMaximum;
-    private MatComponentResourceManager resources;
+    private FarPoint.MultilingualResourcesManager resources;
     private System.ComponentModel.IContainer components;
     internal Label captionLabel;
     internal TextBox valueTextBox;
@@ -27,7 +27,7 @@ internal class SparklineAxisValueDialog : Form
         // One decimal place is always shown, so 2 shows as "2.0" and 2.25 is rounded for display.
         valueTextBox.Text = string.Format("{0:0.0}", value);
 
-        resources = new MatComponentResourceManager(typeof(SparklineAxisValueDialog));
+        resources = new FarPoint.MultilingualResourcesManager(typeof(SparklineAxisValueDialog));
         // Applying resources may replace texts set in InitializeComponent, so the caption is set
         // again afterwards.
         resources.ApplyResources(this, null);

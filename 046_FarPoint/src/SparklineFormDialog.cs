@@ -937,7 +937,7 @@ internal class SparklineFormDialog : InputFormulaForm
             SheetView sv = (_sheetView == null) ? spread.ActiveSheet : _sheetView;
             // The axis change runs through the undo manager so it can be undone.
             var command = SparklineCommand.ChangeAxisType(sv.AsWorksheet(), !isCancel, dataRange);
-            this.spreadControl.UndoManager.Execute(command);
+            this.spread.UndoManager.Execute(command);
             base.DialogResult = DialogResult.OK;
             ClearSelectionInSheets(spread);
             this.Close();

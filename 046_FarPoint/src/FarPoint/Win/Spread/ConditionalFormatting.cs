@@ -927,7 +927,7 @@ namespace FarPoint.Win.Spread
         {
         }
 
-        internal ConditionalFormatting(ConditionalFormattingStore store)
+        internal ConditionalFormatting(GrapeCity.Spreadsheet.FormatConditions store)
             : base((GrapeCity.Spreadsheet.FormatConditions)store)
         {
         }
@@ -1239,7 +1239,7 @@ namespace FarPoint.Win.Spread
             writer.WriteStartElement("Ranges");
             GrapeCity.Spreadsheet.Reference[] cellRanges = this.RangeReferences;
             for (int i = 0, ecount = cellRanges.Length; i < ecount; i++)
-                Serializer.SerializeObject(new Range(cellRanges[i]), typeof(ISerializeSupport), "Range", writer, executingAssembly, null, false);
+                Serializer.SerializeObject(new Range(cellRanges[i]), typeof(ISerializeSupport), "Range", writer, executingAssembly, null);
             writer.WriteEndElement();//ranges  
             writer.WriteStartElement("Rules");
             for (int i = 0, strCount = GetRuleLength(); i < strCount; i++)

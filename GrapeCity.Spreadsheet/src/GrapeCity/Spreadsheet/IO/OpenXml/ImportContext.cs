@@ -12,6 +12,9 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         public ImportOptions Options { get; set; }
 
+        /// <summary>The package of the file being read (set by the reader that opened it), or null.</summary>
+        public System.IO.Packaging.Package Package { get; set; }
+
         /// <summary>The sheet being read, or null.</summary>
         public Worksheet Worksheet { get; set; }
     }

@@ -384,7 +384,10 @@ namespace FarPoint.Win.Spread
             // 重置条件格式
             ClearConditionalFormatings();
             // 重置数据有效性
-            ValidationsInternal?.ValidationHelper?.Reset();
+            // The validation results of the cells (invalid-cell styles and messages) are forgotten;
+            // the manager makes its result grid again on the next validation.
+            if (ValidationsInternal != null)
+                ValidationsInternal.validationGrid = null;
             (ValidationsInternal as DataValidations)?.ClearCircles();
             this.dataValidationNote = null;
             SetBackgroundImage(null);

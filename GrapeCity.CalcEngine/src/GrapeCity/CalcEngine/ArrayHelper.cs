@@ -11,6 +11,12 @@ namespace GrapeCity.CalcEngine
             return copy;
         }
 
+        /// <summary>A new array with the items of <paramref name="array"/> (null for null).</summary>
+        public static T[] Clone<T>(T[] array) => array == null ? null : (T[])array.Clone();
+
+        /// <summary>Puts <paramref name="keys"/> in ascending order, moving <paramref name="items"/> in step with them.</summary>
+        public static void Sort(int[] items, double[] keys) => System.Array.Sort(keys, items);
+
         /// <summary>Sets <paramref name="count"/> items of <paramref name="array"/> from <paramref name="start"/> to <paramref name="value"/>.</summary>
         public static void Fill<T>(T[] array, T value, int start, int count)
         {

@@ -443,7 +443,7 @@ internal sealed partial class ShapeEditor
 	/// </summary>
 	internal bool HasSelectedGroupItem(GroupShape pShape)
 	{
-		IGroupShapes groupShapes = pShape.GroupItems;
+		IShapes groupShapes = pShape.GroupItems;
 		for(int i = 0; i < groupShapes.Count; i++)
 		{
 			if(groupShapes[i].Selected)
@@ -777,12 +777,12 @@ internal sealed partial class ShapeEditor
 			fixedFormBuilder = FreeFormBuilder.FromShape(shape, vpRect, false, true);
 		}
 
-		var fixedBuilder = fixedFormBuilder as FreeFormBuilderState;
-		// Only a FreeFormBuilderState records the viewport.
+		var fixedBuilder = fixedFormBuilder as FreeFormBuilderAdapter;
+		// Only the grid's builder (FreeFormBuilderAdapter) records the viewport.
 		if(fixedBuilder != null)
 		{
-			fixedBuilder.Row = row;
-			fixedBuilder.Column = column;
+			fixedBuilder.RowViewportIndex = row;
+			fixedBuilder.ColumnViewportIndex = column;
 		}
 
 		return fixedFormBuilder;

@@ -465,6 +465,51 @@ internal partial class CustomDocumentPropertiesTab : UserControl
     return true;
   }
 
+  /// <summary>
+  /// The typed value of the text entered for a property of the chosen type: a whole number is a
+  /// Long, another number a Float, a date a DateTime; text that does not parse as the chosen
+  /// type (accepted after the warning of ValidInput) is kept as Text.
+  /// </summary>
+  private void SetEditedValue(string text, DocumentPropertyType type, out object value, out DocumentPropertyType valueType)
+  {
+    switch (type)
+    {
+      case DocumentPropertyType.Long:
+        double number;
+        if (!string.IsNullOrWhiteSpace(text) && double.TryParse(text, out number))
+        {
+          if (number == Math.Floor(number) && number >= int.MinValue && number <= int.MaxValue)
+          {
+            value = (int)number;
+            valueType = DocumentPropertyType.Long;
+          }
+          else
+          {
+            value = number;
+            valueType = DocumentPropertyType.Float;
+          }
+          return;
+        }
+        break;
+      case DocumentPropertyType.DateTime:
+        DateTime date;
+        if (DateTime.TryParse(text, out date))
+        {
+          value = date;
+          valueType = DocumentPropertyType.DateTime;
+          return;
+        }
+        break;
+      case DocumentPropertyType.Boolean:
+        // The caller reads a Boolean from the Yes/No buttons.
+        value = null;
+        valueType = DocumentPropertyType.Boolean;
+        return;
+    }
+    value = text;
+    valueType = DocumentPropertyType.Text;
+  }
+
   private bool IsParseLong(string text)
   {
     double res;

@@ -246,12 +246,12 @@ namespace FarPoint.Win.Spread
             SpreadWorksheet2 worksheet;
             if (container is SpreadWorksheet2)
             {
-                worksheet = (SpreadWorksheet2)container;
+                worksheet = (SpreadWorksheet2)(object)container;
                 SheetView = worksheet.SheetView;
             }
             else if (container is GrapeCity.Spreadsheet.Table)
             {
-                worksheet = SheetViewLocator.FindWorksheet((GrapeCity.Spreadsheet.Table)container);
+                worksheet = ((GrapeCity.Spreadsheet.Table)container).Worksheet as SpreadWorksheet2;
                 if (worksheet != null)
                 {
                     SheetView = worksheet.SheetView;

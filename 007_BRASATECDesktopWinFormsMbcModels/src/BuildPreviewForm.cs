@@ -55,7 +55,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
         this.Model = model;
 
         // Check to see if the license allows this operation
-        var nMaxRespondents = licenseManager.GetLicenseLimit(ProductCode.ProSM, LicenseComponent.Respondents);
+        var nMaxRespondents = licenseManager.GetLicenseLimit(ProductCode.MBC, LicenseComponent.Respondents);
         this.iNumLicensedRespondents = nMaxRespondents;
 
         this.iItemsPerTask = this.VariableInfo.GetVariableCategoryCount(this.Model.DependentVariable);
@@ -115,9 +115,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
         }
 
         var result = this.Build.GetNextRespondent();
-        // Respondents without a design are skipped rather than shown. Any status other than OK
+        // Respondents the filter rejects (no design is built for them) are skipped rather than shown. Any status other than OK
         // after them ends the search.
-        while (result.Status == BuildRespondentResultStatus.NoDesign)
+        while (result.Status == BuildRespondentResultStatus.RejectedByRespFilter)
         {
           result = this.Build.GetNextRespondent();
         }
@@ -235,7 +235,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
           try
           {
             var result = this.Build.GetNextRespondent();
-            while (result.Status == BuildRespondentResultStatus.NoDesign)
+            while (result.Status == BuildRespondentResultStatus.RejectedByRespFilter)
             {
               result = this.Build.GetNextRespondent();
             }
@@ -377,14 +377,14 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
     #region IEmbeddedControlSupport implementation
     /// <summary>
-    /// These setters discard their value, so the control always activates by cell and cannot be
+    /// These setters discard their value, so the control always activates on the first click and cannot be
     /// moved or sized.
     /// </summary>
     FarPoint.Win.Spread.DrawingSpace.ChildActivationPolicy FarPoint.Win.Spread.DrawingSpace.IEmbeddedControlSupport.ActivationPolicy
     {
       get
       {
-        return FarPoint.Win.Spread.DrawingSpace.ChildActivationPolicy.Cell;
+        return FarPoint.Win.Spread.DrawingSpace.ChildActivationPolicy.Click;
       }
       set
       {

@@ -52,6 +52,39 @@ namespace BRASATEC.Extensions.Core
         }
 
         /// <summary>
+        /// Returns a new matrix holding the columns of the matrix followed by the given column (one
+        /// value per row).
+        /// </summary>
+        public static T[][] ConcatColumn<T>(this T[][] matrix, T[] column)
+        {
+            if (matrix.Length != column.Length)
+            {
+                throw new ArgumentException("The column must have one value per row of the matrix.");
+            }
+
+            var result = new T[matrix.Length][];
+            for (int i = 0; i < matrix.Length; i++)
+            {
+                result[i] = new T[matrix[i].Length + 1];
+                Array.Copy(matrix[i], result[i], matrix[i].Length);
+                result[i][matrix[i].Length] = column[i];
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Returns a new matrix holding the rows of the matrix followed by those of below.
+        /// </summary>
+        public static T[][] ConcatRows<T>(this T[][] matrix, T[][] below)
+        {
+            var result = new T[matrix.Length + below.Length][];
+            Array.Copy(matrix, result, matrix.Length);
+            Array.Copy(below, 0, result, matrix.Length, below.Length);
+            return result;
+        }
+
+        /// <summary>
         /// A copy of the matrix whose rows are new arrays.
         /// </summary>
         public static T[][] Copy<T>(this T[][] matrix)

@@ -21,9 +21,17 @@ namespace FarPoint.Win.Spread
             Color.Empty, Color.Empty, false, false, false, true, true);
 
         /// <summary>
+        /// Gets the classic skin, named Classic: the system colours, grid lines and raised headers of
+        /// the default look.
+        /// </summary>
+        public static readonly SheetSkin Classic = new SheetSkin("Classic", SystemColors.Control, SystemColors.Window, SystemColors.WindowText,
+            Color.LightGray, GridLines.Both, SystemColors.Control, SystemColors.ControlText, SystemColors.Highlight, SystemColors.HighlightText,
+            Color.Empty, Color.Empty, false, false, false, true, true);
+
+        /// <summary>
         /// The built-in skins; a skin saved by the user comes after them.
         /// </summary>
-        public static readonly SheetSkin[] Skins = new SheetSkin[] { Default };
+        public static readonly SheetSkin[] Skins = new SheetSkin[] { Default, Classic };
 
         /// <summary>
         /// Gets the number of built-in skins.

@@ -60,6 +60,34 @@ namespace FarPoint.Win.Spread.CellType
         }
 
         /// <summary>
+        /// Gets or sets the name of the renderer, by which the designer refers to it.
+        /// </summary>
+        [DefaultValue(null)]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// Gets or sets the back colour the designer gives the renderer.
+        /// </summary>
+        public Color BackColor { get; set; }
+
+        /// <summary>
+        /// Gets or sets the text colour the designer gives the renderer.
+        /// </summary>
+        public Color ForeColor { get; set; }
+
+        /// <summary>
+        /// Gets or sets the font the designer gives the renderer.
+        /// </summary>
+        [DefaultValue(null)]
+        public Font Font { get; set; }
+
+        /// <summary>
+        /// Gets or sets whether the designer lays the renderer out from right to left.
+        /// </summary>
+        [DefaultValue(RightToLeft.No)]
+        public RightToLeft RightToLeft { get; set; }
+
+        /// <summary>
         /// Initializes a new instance from serialized data.
         /// </summary>
         protected ColumnHeaderRenderer(SerializationInfo info, StreamingContext context)

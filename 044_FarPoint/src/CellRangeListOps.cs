@@ -94,7 +94,7 @@ internal class CellRangeConverter2
 	                    break;
 	                }
 	                current = rest;
-	                current.SplitAtColumn (column, count, out left, out rest);
+	                current.SplitByColumn (column, count, out left, out rest);
 	                if (left != null)
 	                {
 	                    result.Add (left);
@@ -128,7 +128,7 @@ internal class CellRangeConverter2
 	    List<CellRange> outside;
 	    foreach (CellRange range in ranges)
 	    {
-	        if (range.GetDifference (block.Row, block.Column, block.RowCount, block.ColumnCount, maxRows, maxColumns, out outside, out inside))
+	        if (range.Subtract (block.Row, block.Column, block.RowCount, block.ColumnCount, maxRows, maxColumns, out outside, out inside))
 	        {
 	            removed.Add (inside);
 	            if (outside != null)
@@ -208,7 +208,7 @@ internal class CellRangeConverter2
 	    }
 	    foreach (CellRange range in ranges)
 	    {
-	        range.Shift (rowOffset, columnOffset);
+	        range.Offset (rowOffset, columnOffset);
 	    }
 	}
 	/// <summary>
@@ -364,13 +364,13 @@ internal class CellRangeConverter2
 	    for (int i = ranges.Count - 1; i >= 0; i--)
 	    {
 	        CellRange range = ranges[i];
-	        if (range.GetDifference (fromRow, fromColumn, rowCount, columnCount, maxRows, maxColumns, out outside, out inside))
+	        if (range.Subtract (fromRow, fromColumn, rowCount, columnCount, maxRows, maxColumns, out outside, out inside))
 	        {
 	            if (outside != null)
 	            {
 	                for (int j = 0, n = outside.Count; j < n; j++)
 	                {
-	                    if (outside[j].GetDifference (toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out targetOutside, out targetInside))
+	                    if (outside[j].Subtract (toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out targetOutside, out targetInside))
 	                    {
 	                        if (targetOutside != null)
 	                        {
@@ -389,7 +389,7 @@ internal class CellRangeConverter2
 	            ranges[i] = inside;
 	            changed = true;
 	        }
-	        else if (range.GetDifference (toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out targetOutside, out targetInside))
+	        else if (range.Subtract (toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out targetOutside, out targetInside))
 	        {
 	            if (targetOutside != null)
 	            {
@@ -411,7 +411,7 @@ internal class CellRangeConverter2
 	    bool changed = false;
 	    for (int i = ranges.Count - 1; i >= 0; i--)
 	    {
-	        if (ranges[i].GetRemainderAfterMove (fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out pieces))
+	        if (ranges[i].ExcludeRange (fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, maxRows, maxColumns, out pieces))
 	        {
 	            ranges[i] = pieces[0];
 	            for (int j = pieces.Count - 1; j >= 1; j--)
@@ -497,7 +497,7 @@ internal class CellRangeConverter2
 	        for (int i = 0; i < ranges.Count; i++)
 	        {
 	            CellRange range = ranges[i];
-	            if (range.GetDifference (row, column, rowCount, columnCount, maxRows, maxColumns, out outside, out inside))
+	            if (range.Subtract (row, column, rowCount, columnCount, maxRows, maxColumns, out outside, out inside))
 	            {
 	                if (outside != null)
 	                {

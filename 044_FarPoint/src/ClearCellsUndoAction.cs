@@ -58,10 +58,10 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
         /// </summary>
         int[][] _autoHeights;
         /// <summary>
-        /// Style data produced by the legacy clipboard copy. It is replayed into each entry of
-        /// _rangeRefs on undo, so both fields must describe the same ranges in the same order.
+        /// Style data produced by the legacy clipboard copy, one stream per entry of _rangeRefs
+        /// (same order); each is replayed into its range on undo.
         /// </summary>
-        MemoryStream _styleStream;
+        MemoryStream[] _styleStream;
         Reference[] _rangeRefs;
         RangeActionsCommand _command;
         Reference[] _commandSelection;
@@ -142,13 +142,19 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 
                 // A clipboard copy is run only to serialize styles into a stream, so the styles
                 // can be pasted back over the same references on undo.
-                GrapeCity.Spreadsheet.Commands.Command copyCommand = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCopyCommand(
-                    worksheet, selectionRanges, SheetView.RowManipulationOption, false);
+                // One copy per range (the copy command takes one range).
                 // spread is dereferenced without a null check here, although changeHeight above
                 // tolerates a null owner.
-                RalraNoWorkbook spreadWorkbook = spread.Workbook;
-                CommandResult result = spreadWorkbook.WorkbookSet.CommandManager.Execute(copyCommand, spreadWorkbook, true);
-                _styleStream = result.CustomData as System.IO.MemoryStream;
+                SpreadWorkbookImpl spreadWorkbook = spread.Workbook;
+                _styleStream = new MemoryStream[count];
+                for (int i = 0; i < count; i++)
+                {
+                    Reference r = selectionRanges[i];
+                    GrapeCity.Spreadsheet.Commands.Command copyCommand = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCopyCommand(
+                        worksheet, r.Row, r.Column, r.Row2, r.Column2, SheetView.CellManipulationOptions, false, false);
+                    CommandResult result = copyCommand.Execute(spreadWorkbook);
+                    _styleStream[i] = result.CustomData as System.IO.MemoryStream;
+                }
                 _rangeRefs = selectionRanges;
             }
 
@@ -220,12 +226,13 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                     for (int i = 0, count = _rangeRefs.Length; i < count; i++)
                     {
                         Reference rangeRef = _rangeRefs[i];
-                        // The returned temporary worksheet is passed into the next call so the
-                        // stream is parsed once and reused for every range. It is closed after the
-                        // loop without saving.
-                        tempWorkbook = worksheet.ProcessStream(rangeRef.Row, rangeRef.Column, rangeRef.Row2, rangeRef.Column2, SheetView.RowManipulationOption, _styleStream, tempWorkbook, false, false);
+                        if (_styleStream[i] == null)
+                            continue;
+                        // Each range has its own stream; its temporary worksheet is closed
+                        // without saving.
+                        tempWorkbook = GrapeCity.Spreadsheet.Win.CommandExtension.ProcessStream(worksheet, rangeRef.Row, rangeRef.Column, rangeRef.Row2, rangeRef.Column2, SheetView.CellManipulationOptions, _styleStream[i], null, false, false);
+                        tempWorkbook?.Workbook.Close(false, null, true);
                     }
-                    tempWorkbook?.Workbook.Close(false, null, true);
                     _sheet.Protect = isProtect;
                 }
                 // The selection and heights are restored only when the value restore succeeded. A
@@ -283,23 +290,23 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
             {
                 // During redo the sheet captured on the first run is kept, because the active
                 // sheet may differ by then.
-                if (!workbook.IsRedoing)
+                if (!workbook.UndoManager.IsRedoAction)
                 {
                     _sheet = workbook.GetSheetView();
                 }
                 if (_sheet != null && _sheet.OperationModeInternal != OperationMode.ReadOnly)
                 {
-                    SpreadWorksheetAdapter worksheet = _sheet.Worksheet;
+                    SpreadWorksheet2 worksheet = _sheet.Worksheet;
                     int row, column;
                     // When a cell is being edited, its position is tracked so the edit can be
                     // cancelled if the clear covers it. A null cursorChanged means no edit is in
                     // progress.
-                    SpreadView.ActiveEditState pos = workbook.ActiveEditStateValue;
+                    SpreadView.ButtonHitInfo pos = workbook.ActiveEditorOverlay;
                     bool? cursorChanged = null;
                     if (pos != null)
                     {
-                        row = pos.rowIndex;
-                        column = pos.columnIndex;
+                        row = pos.RowIndex;
+                        column = pos.ColumnIndex;
                         cursorChanged = false;
                     }
                     else
@@ -316,7 +323,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                         Reference[] refs;
                         // On redo the stored selection ranges are reused, because the live
                         // selection may have changed since the first run.
-                        if (workbook.IsRedoing)
+                        if (workbook.UndoManager.IsRedoAction)
                         {
                             count = _backupRanges.Count;
                             refs = new Reference[count];
@@ -343,7 +350,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                         {
                             // convert excel special cells references to individual cells.
                             Reference reference = refs[i];
-                            worksheet.RefineAccessibleReferences(ref reference);
+                            worksheet.RefineAccessibleRangeReference(ref reference);
                             refs[i] = reference;
                             if (cursorChanged.HasValue && !cursorChanged.Value
                                 && reference.Contains(row, column))
@@ -352,11 +359,11 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                             }
                         }
 
-                        _command = new RangeActionsCommand(worksheet, refs, ManipulationOptions.Undo | SheetView.RowManipulationOption);
+                        _command = new RangeActionsCommand(worksheet, refs, ManipulationOptions.IncludeUndoManager | SheetView.CellManipulationOptions);
                     }
                     // Redo does not take a snapshot again; the state captured on the first run is
                     // what undo restores.
-                    if (workbook.IsRedoing || SaveUndoState())
+                    if (workbook.UndoManager.IsRedoAction || SaveUndoState())
                     {
                         if (_command != null)
                         {
@@ -368,7 +375,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                         else
                         {
                         ISheetSelectionModel selectionModel = _sheet.SelectionModel;
-                        if(workbook.IsRedoing)
+                        if(workbook.UndoManager.IsRedoAction)
                         {
                             int count = _backupRanges.Count;
                             selectionModel.ClearSelection();
@@ -418,7 +425,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                         for (int ii = 0, ie = selectionModel.Count; ii < ie; ii++)
                         {
                             CellRange range = selectionModel[ii];
-                                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].Clear(SheetView.RowManipulationOption);
+                                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].Clear(SheetView.CellManipulationOptions);
                                     worksheet.SetQuotePrefix(range.Row, range.Column, range.Row2, range.Column2, false);
                         }
                             }
@@ -468,7 +475,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                         // text does not get committed back.
                         if (cursorChanged.HasValue && cursorChanged.Value)
                         {
-                            workbook.ClearActiveEditState();
+                            workbook.EndCellEdit();
                         }
                         return true; // success
                     }
@@ -670,15 +677,15 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                     if (model != null && clear)
                     {
                         ClearDataAndFormula(backupInfo.ExtraRow, backupInfo.ExtraColumn);
-                        bool oldFlag = model.isCalculating;
-                        // isCalculating is dropped briefly so that turning auto calculation back
+                        bool oldFlag = model.autoCalcEnabled;
+                        // autoCalcEnabled is dropped briefly so that turning auto calculation back
                         // on can start a recalculation, and then the old flag is put back.
-                        model.isCalculating = false;
+                        model.autoCalcEnabled = false;
                         if (!isSheetModel)
                         {
                             model.AutoCalculation = true;
                         }
-                        model.isCalculating = oldFlag;
+                        model.autoCalcEnabled = oldFlag;
                     }
 
 
@@ -703,7 +710,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                     // above cannot break them up.
                     foreach (GrapeCity.CalcEngine.RangeReference range in _arraysBackup.Keys)
                     {
-                        this._sheet.SetArrayFormulaRange(range.Row, range.Column, range.Row2, range.Column2, _arraysBackup[range], true);
+                        this._sheet.SetArrayFormulaCore(range.Row, range.Column, range.Row2 - range.Row + 1, range.Column2 - range.Column + 1, _arraysBackup[range], true);
                     }
                 }
 
@@ -777,7 +784,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                             // When committing fails, the clear is rolled back through Undo before
                             // the edit error is raised with the failing row.
                             Undo(view);
-                            view.Owner.RaiseEditError(view, false, EditError.Cancel, undoErrorRow, -1, SpreadResources.HelpStrings.GetString("RalraNo.ClearSelectedCellsUnSuccess"), ex, false);
+                            view.Owner.RaiseErrorWithDefaults(view, false, default(EditError), undoErrorRow, -1, SpreadResources.ResourceStrings2.GetString("RalraNo.ClearSelectedCellsUnSuccess"), ex, false);
                         }
                         return false;
                     }
@@ -791,7 +798,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                     {
                         // Grouping is rebuilt only when it was active before this call; if the
                         // caller had already suspended it, regrouping is left to the caller.
-                        _sheet.RegroupSortedRange(groupSupport, 0, _sheet.ColumnCount, 0, 0, _sheet.RowCount);
+                        _sheet.RegroupAffectedRows(groupSupport, 0, _sheet.ColumnCount, 0, 0, _sheet.RowCount);
                     }
                 }
             }
@@ -864,9 +871,9 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
 		CutCellSnapshot GetBackupCellInfo(int row, int col)
 		{
             StyleFormat resolveStyle = _sheet.GetStyleFormat(row, col);
-            if (!StyleBridge.IsLocked(ref resolveStyle, ((GrapeCity.Spreadsheet.Workbook)this._sheet.Worksheet.SpreadBook).Styles.IsFlattenStyles) || !_sheet.Protect)
+            if (!CellPainter.IsLocked(ref resolveStyle, ((GrapeCity.Spreadsheet.Workbook)this._sheet.Worksheet.SpreadBook).Styles.IsFlattenStyles) || !_sheet.Protect)
             {
-                ICellType cell = StyleBridge.GetCellType(ref resolveStyle);
+                ICellType cell = CellPainter.GetCellType(ref resolveStyle);
                 if (cell is IStaticSupport && ((IStaticSupport)cell).Static)
                 {
                     return null;
@@ -890,7 +897,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                     {
                         if (_sheet.Worksheet.IsBindingData())
                         {
-                            val = _sheet.Worksheet.DataManager.GetValue(row, col);
+                            val = _sheet.DataModel.GetValue(GetModelRow(row), _sheet.GetModelColumnFromViewColumn(col));
                             if (val != null)
                             {
                                 return new CutCellSnapshot(row, col, val, null, GetModelRow(row), _sheet.GetModelColumnFromViewColumn(col));
@@ -907,7 +914,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
                 }
                 if (val != null || exp != null)
 				{
-                    if (exp != null && exp is SheetReferenceExpression && ExpressionUtils.IsArrayFormulaExpression((exp as SheetReferenceExpression).innerExpression))
+                    if (exp != null && !String.IsNullOrEmpty(_sheet.Worksheet.Cells[row, col].FormulaArray))
                     {
                         GrapeCity.CalcEngine.RangeReference refRange;
                         string ss = this._sheet.GetFormulaArray(row, col, out refRange);
@@ -934,7 +941,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
             if ( _sheet.DataModel is IGroupSupport )
             {
                 IGroupSupport groupSupport = (IGroupSupport)_sheet.DataModel;
-                return groupSupport.TargetModel.GetFormula( modelRow, modelCol );
+                return ((IExpressionSupport)groupSupport.TargetModel).GetFormula( modelRow, modelCol );
             } 
 
             return GetFormula( row, col );
@@ -1191,7 +1198,7 @@ using ICellType = FarPoint.Win.Spread.CellType.ICellType;
             {
                 // optimize now
 
-                if (!(_sheet.DataModel is WorksheetDataModel) && _sheet.DataModel is IOptimizedEnumerationSupport6 && _sheet.rowLayout.Offset == 0 && _sheet.columnLayout.Offset == 0)
+                if (!(_sheet.DataModel is WorksheetDataModel) && _sheet.DataModel is IOptimizedEnumerationSupport6 && _sheet.RowIndexes.Count == 0 && _sheet.ColumnIndexes.Count == 0)
                 {
                     infoBackup = BuildManualBackupInfo(selections);
                 }

@@ -547,6 +547,24 @@ namespace GrapeCity.Spreadsheet.Win
 
         internal void SetQuotePrefix(int row, int column, bool quotePrefix) => WorksheetExtension.SetQuotePrefix(this, row, column, quotePrefix);
 
+        /// <summary>Sets the quote prefix of every cell of the inclusive range (-1 = whole rows/columns) that differs
+        /// (only the used area can hold cells of their own).</summary>
+        internal void SetQuotePrefix(int row, int column, int row2, int column2, bool quotePrefix)
+        {
+            IRange used = UsedRange;
+            int r1 = Math.Max(row, 0), c1 = Math.Max(column, 0);
+            int r2 = Math.Min(row == -1 ? RowCount - 1 : row2, used.RowCount - 1);
+            int c2 = Math.Min(column == -1 ? ColumnCount - 1 : column2, used.ColumnCount - 1);
+            for (int r = r1; r <= r2; r++)
+            {
+                for (int c = c1; c <= c2; c++)
+                {
+                    if (GetStyleFormat(r, c, false).QuotePrefix != quotePrefix)
+                        SetQuotePrefix(r, c, quotePrefix);
+                }
+            }
+        }
+
         internal NumberFormat GetManualFlattenCellNumberFormat(int row, int column) => WorksheetExtension.GetManualFlattenCellNumberFormat(this, row, column);
 
         internal void SpreadWinCopyTo(Worksheet target, out int[] styleIdMap, out int[] extraMap, bool includeDrawings) => WorksheetExtension.SpreadWinCopyTo(this, target, out styleIdMap, out extraMap, includeDrawings);

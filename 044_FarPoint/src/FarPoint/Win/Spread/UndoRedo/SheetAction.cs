@@ -90,7 +90,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 							// For a single sheet, undo is the reverse Move from to back to from.
 							spreadView.Sheets.Move(this.to, this.from);
 							spreadView.Owner.AsWorkbook().Sheets[new int[] { this.from }].Select(true);
-							spreadView.UpdateActiveSheetState(true, true);
+							spreadView.RefreshActiveSheet(true, true);
 							return true;
 						}
 						else //'this.list is not null
@@ -163,7 +163,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 							}
 
 							spreadView.ActiveSheetIndex = this.prevActiveSheetIndex;
-							spreadView.RefreshFormulaSheetSets();
+							spreadView.RefreshActiveSheet(true, true);
 							return true;
 						}
 					}
@@ -306,7 +306,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 		/// A copy cannot be reverted in the sense this property defines, although Undo removes the
 		/// inserted sheets.
 		/// </summary>
-		internal override bool IsRevertible
+		internal override bool IsUndoable
 		{
 			get { return false; }
 		}
@@ -450,7 +450,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 
 							if (view.ActiveSheetIndex == this.to)
 							{
-								view.UpdateActiveSheetState(true, true);
+								view.RefreshActiveSheet(true, true);
 							}
 							else
 							{
@@ -524,7 +524,7 @@ movingcount:   2  3  4  5  6 -> 2 to end
 		/// <summary>
 		/// This always returns false for any view.
 		/// </summary>
-		internal override bool IsEnabledForView(SpreadView sender)
+		internal override bool CanPerformInView(SpreadView sender)
 		{
 			return false;
 		}

@@ -396,6 +396,10 @@ namespace FarPoint.Win.Spread
 		private bool dragFillPending;
 		internal FillRange activeDragFill;
 		private FillRange activeEditState;
+		// Where the last shape pasted into the drawing container was put (each paste moves 5 pixels
+		// on, wrapping at the container's margins).
+		internal int ShapePastedX;
+		internal int ShapePastedY;
 		private const int DragFillIconSize = 20;
 		private const int PageDownKeyCode = 34;
 		private const int DragFillButtonSize = 23;

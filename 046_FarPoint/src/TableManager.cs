@@ -190,14 +190,14 @@ internal class TableManager : ITableRangeManager
     /// Makes the worksheet table of a view's range (header and totals rows as the view shows them,
     /// its name and style). A failure throws the reason found for it.
     /// </summary>
-    private Table CreateWorksheetTable(TableView tableView, bool makeUniqueName)
+    private Table CreateWorksheetTable(TableView tableView)
     {
         CellRange dataRange = tableView.DataRange;
         int minRowCount = 1 + (tableView.HeaderRowVisible ? 1 : 0) + (tableView.TotalRowVisible ? 1 : 0);
         if (dataRange.Row < 0 || dataRange.Column < 0 || dataRange.RowCount < minRowCount || dataRange.ColumnCount < 1)
             throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
         string name = tableView.Name;
-        if (!string.IsNullOrEmpty(name) && !makeUniqueName)
+        if (!string.IsNullOrEmpty(name))
         {
             foreach (Worksheet sheet in ((Worksheet)this.sheetView.Worksheet).Workbook.Worksheets)
                 if (sheet.Tables[name] != null)
@@ -219,7 +219,7 @@ internal class TableManager : ITableRangeManager
         {
             throw new ArgumentException(string.Format(global::SpreadResources.ResourceStrings2.GetString("Table.CannotCreateWithReason"), ex.Message));
         }
-        if (!string.IsNullOrEmpty(name) && Tables[name] == null)
+        if (!string.IsNullOrEmpty(name))
             table.Name = name;
         if (tableView.TotalRowVisible)
             table.ShowTotals = true;
@@ -244,7 +244,7 @@ internal class TableManager : ITableRangeManager
         if (raiseEvents)
             RaiseItemChanging(-1, -1, -1, -1, tableRange, TableItemChangeEventType.AddItem);
 
-        Table table = CreateWorksheetTable(tableView, createOption);
+        Table table = CreateWorksheetTable(tableView);
         SubscribeTableEvents(tableRange);
         tableView.Owner = this.sheetView;
         tableView.PropertyChanged += new TablePropertyChangedEventHandler(this.sheetView.OnTablePropertyChanged);
@@ -261,7 +261,7 @@ internal class TableManager : ITableRangeManager
         if (tableView.TotalRowVisible && !tableView.HeaderRowVisible && dataRange.RowCount == 1)
             throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("Table.Exp_TableSizeOutOfRange"));
         RaiseItemChanging(-1, -1, -1, -1, tableView, TableItemChangeEventType.AddItem);
-        Table table = CreateWorksheetTable(tableView, createOption);
+        Table table = CreateWorksheetTable(tableView);
         SubscribeTableEvents(tableView);
         tableView.Owner = this.sheetView;
         tableView.PropertyChanged += new TablePropertyChangedEventHandler(this.sheetView.OnTablePropertyChanged);

@@ -75,6 +75,17 @@ namespace GrapeCity.Spreadsheet.Win
             return base.CreateWorksheetDrawing(worksheet);
         }
 
+        /// <summary>Free-form builders of the grid take the zoom of the pane they are laid out for (FreeFormBuilderAdapter).</summary>
+        public override GrapeCity.Spreadsheet.API.Drawing.FreeFormBuilder CreateFreeFormBuilder(GrapeCity.Spreadsheet.Drawing.IShapes shapeContainer)
+        {
+            return new FreeFormBuilderAdapter(shapeContainer);
+        }
+
+        public override GrapeCity.Spreadsheet.API.Drawing.FreeFormBuilder CreateFreeFormBuilder(GrapeCity.Spreadsheet.Drawing.IShapes shapeContainer, GrapeCity.Spreadsheet.Drawing.EditingType editingType, double x, double y)
+        {
+            return new FreeFormBuilderAdapter(shapeContainer, editingType, x, y);
+        }
+
         /// <summary>The tables of a grid sheet.</summary>
         internal override Tables GetTables(Worksheet worksheet)
         {

@@ -16,7 +16,7 @@ using FarPoint.Win.Spread.Dialogs;
 /// Option tab for a check box or option button in the format control dialog. It loads the control's
 /// state, validates the typed cell link and writes the choices into a FormatControlCommand.
 /// </summary>
-internal sealed class FormatControlCheckBoxTab : UserControl, IControlDataBinder
+internal sealed class FormatControlCheckBoxTab : UserControl, IDataAcceptor
 {
 
     #region Controls

@@ -1,5 +1,4 @@
 using FarPoint.Win.Spread;
-using FarPoint.Win.Spread.UI;
 using System.Drawing;
 
 /// <summary>

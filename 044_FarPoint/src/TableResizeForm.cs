@@ -1,5 +1,4 @@
 using FarPoint.CalcEngine;
-using FarPoint.Utility;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;

@@ -50,7 +50,7 @@ internal class DescriptionWindow : AnchoredFloatingForm
         if (_layout != null)
         {
             // Rich text is drawn only when a layout exists; GetPreferredSize builds it.
-            using (var g = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(e.Graphics, RenderMode.Default))
+            using (var g = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(e.Graphics))
             {
                 g.DrawText(_workbook, _layout);
             }
@@ -94,7 +94,7 @@ internal class DescriptionWindow : AnchoredFloatingForm
                     // Unbounded width and height so the layout takes its natural size starting at
                     // the padding.
                     GrapeCity.Drawing.Rect bounds = new GrapeCity.Drawing.Rect(margin.Left, margin.Top, int.MaxValue, int.MaxValue);
-                    using (var g = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(graphics, RenderMode.Default))
+                    using (var g = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(graphics))
                     {
                         // The layout is cached until the text changes, so later size queries do
                         // not lay out again.

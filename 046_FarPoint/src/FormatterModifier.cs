@@ -1,5 +1,6 @@
 using FarPoint.Win.Spread.CellType;
 using GrapeCity.Spreadsheet;
+using IFormatter = FarPoint.Win.Spread.CellType.IFormatter;
 
 /// <summary>
 /// Gives the number formats of a block of styles the formatter of a cell type (the formatter is the

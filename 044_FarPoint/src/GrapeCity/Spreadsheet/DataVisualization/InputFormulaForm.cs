@@ -4,7 +4,7 @@ namespace GrapeCity.Spreadsheet.DataVisualization
     using FarPoint.Win.Spread.Model;
     using GrapeCity.Spreadsheet;
     using GrapeCity.Spreadsheet.Commands;
-    using GrapeCity.Spreadsheet.Data.BuiltInConverters;
+    using CellReference = GrapeCity.CalcEngine.CellReference;
     using System;
     using System.ComponentModel;
     using System.Drawing;

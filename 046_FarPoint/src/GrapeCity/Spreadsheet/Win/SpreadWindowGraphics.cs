@@ -347,5 +347,37 @@ namespace GrapeCity.Spreadsheet.Win
             return GraphicsDrawingContext.CreatePictureAttributes(colorType, contrast, brightness, gammaCorrection, alphaValue, alpha, grayscale);
         }
 
+        /// <summary>Lays out rich text from the top left of the bounds (see <see cref="RichTextLayout"/>).</summary>
+        public RichTextLayout LayoutRichText(Workbook workbook, RichText text, Rect bounds, ref TextPaintingData data, GrapeCity.Native.TextFormatFlags flags, bool wrap)
+        {
+            if (m_deviceContext is Graphics g)
+                return RichTextLayout.Create(this, g, text, bounds, ref data, wrap);
+            using (var bitmap = new Bitmap(1, 1))
+            using (var measuring = Graphics.FromImage(bitmap))
+                return RichTextLayout.Create(this, measuring, text, bounds, ref data, wrap);
+        }
+
+        /// <summary>Draws rich text laid out by <see cref="LayoutRichText"/> on the device.</summary>
+        public void DrawText(Workbook workbook, RichTextLayout layout)
+        {
+            if (layout == null)
+                return;
+            if (m_deviceContext is Graphics g)
+            {
+                layout.Draw(this, g, workbook);
+                return;
+            }
+            IntPtr hdc = m_deviceContext.GetHdc();
+            try
+            {
+                using (var surface = Graphics.FromHdc(hdc))
+                    layout.Draw(this, surface, workbook);
+            }
+            finally
+            {
+                m_deviceContext.ReleaseHdc();
+            }
+        }
+
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>What the grid asks of the model around a paste, while drawing free-forms, when putting slicers on a table and formatting a note.</summary>
+    /// <summary>What the grid asks of the model around a paste, while drawing free-forms, when putting slicers on a table, formatting a note and starting a comment.</summary>
     public class PasteJobs
     {
         private static Worksheet NewSheet() => new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
@@ -105,6 +105,21 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(new AnchorPoint(3, 0, 3, 0), note.EndAnchorPoint);
             Assert.Null(note.Pen);
             Assert.Equal("plain", comment.RichText.Text);
+        }
+    
+        [Fact]
+        public void NewCommentTakesTheActiveCellAndUndoGivesItsNoteBack()
+        {
+            var sheet = NewSheet();
+            sheet.View.SetActiveCell(2, 1);
+            var note = sheet.AddComment(2, 1, "old note");
+
+            var command = new CommentCommand(sheet);
+            Assert.True(command.Execute().Success);
+            Assert.Same(command.Comment, sheet.GetComment(2, 1));
+
+            command.Undo();
+            Assert.Same(note, sheet.GetComment(2, 1));
         }
     }
 }

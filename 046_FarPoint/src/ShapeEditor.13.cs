@@ -774,9 +774,10 @@ internal sealed partial class ShapeEditor
             // there is no sheet, no frame, or the chart has no associated SpreadChart.
             while (true)
             {
-                if (graphicObject is ChartObject)
+                ChartObject chartObject = graphicObject is GraphicFrame graphicFrame ? graphicFrame.GraphicObject as ChartObject : null;
+                if (chartObject != null)
                 {
-                    FarPoint.Win.Spread.Chart.SpreadChart associatedObject = ((ChartObject)graphicObject).AssociatedObject as FarPoint.Win.Spread.Chart.SpreadChart;
+                    FarPoint.Win.Spread.Chart.SpreadChart associatedObject = chartObject.AssociatedObject as FarPoint.Win.Spread.Chart.SpreadChart;
                     if (associatedObject == null)
                     {
                         break;
@@ -790,11 +791,12 @@ internal sealed partial class ShapeEditor
                     break;
                 }
                 GraphicFrame frame = (GraphicFrame)this.ResolveTargetShape(worksheet, graphicObject);
-                if (frame == null)
+                // The frame holds the chart; a frame that is the object itself holds none.
+                if (frame == null || frame == graphicObject)
                 {
                     break;
                 }
-                graphicObject = frame.GraphicObject;
+                graphicObject = frame;
             }
         }
     }

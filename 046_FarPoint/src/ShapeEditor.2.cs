@@ -16,7 +16,8 @@ internal sealed partial class ShapeEditor
 		GrapeCity.Spreadsheet.Drawing.Shape shape = FarPoint.Win.Spread.SpreadWinUIManager.GetSingleSelectedShape(this.spread.ActiveSheet.Worksheet, true);
 		if (shape != null)
 		{
-			return ((GrapeCity.Spreadsheet.Drawing.GraphicFrame)shape).GraphicObject;
+			// The frame of the selected chart takes the keys (the chart target hands them to its chart).
+			return (GrapeCity.Spreadsheet.Drawing.GraphicFrame)shape;
 		}
 		GrapeCity.Spreadsheet.Drawing.Shape[] selectedDrawingObjects = ((GrapeCity.Spreadsheet.Worksheet)this.spread.ActiveSheet.Worksheet).Drawing.SelectedDrawingObjects;
 		if (selectedDrawingObjects != null && selectedDrawingObjects.Length == 1)

@@ -328,9 +328,9 @@ internal sealed partial class ShapeEditor {
 						skipHandler = true;
 					else {
 						if (shape7 == null) {
-							GraphicObject graphicObject = drawingObject as GraphicObject;
-							if (graphicObject != null) {
-								Shape shape8 = ((DrawingObject)graphicObject).Parent as Shape;
+							GraphicFrame graphicFrame = drawingObject as GraphicFrame;
+							if (graphicFrame != null) {
+								Shape shape8 = graphicFrame;
 								if (shape8 != null) {
 									flag5 = !shape8.Selected && shape8.IsAssignedAction();
 									flag7 = (int)shape8.CanMove != 0;

@@ -833,7 +833,7 @@ namespace FarPoint.Win.Spread
 		public static Form ConditionalFormattingManagerForm(Form parent, RalraNo spread)
 		{
 			global::ConditionalFormattingManagerForm manageForm = new global::ConditionalFormattingManagerForm(spread);
-			manageForm.OwnerForm = parent;
+			manageForm.SyncTextOnSelectionEnabled = parent;
 			return manageForm;
 		}
 
@@ -1141,7 +1141,7 @@ namespace FarPoint.Win.Spread
 					// with the same ranges instead of creating a duplicate.
 					foreach (ConditionalFormatting cf in model)
 					{
-						if (cf.IsSameRanges(ranges))
+						if (cf.HasSameRanges(ranges))
 						{
 							cf.AddRange(rules);
 							return;
@@ -1574,7 +1574,7 @@ namespace FarPoint.Win.Spread
 				}
 				// The rule's inner rule is passed for the restriction check. For a rule that is
 				// not a ConditionalFormattingRule it is null.
-				ThrowExceptionByDataRestrictions(sheet.Worksheet, expression, (rule as ConditionalFormattingRule)?.InnerRule);
+				ThrowExceptionByDataRestrictions(sheet.Worksheet, expression, (rule as ConditionalFormattingRule)?.worksheetRule);
 			}
 		}
 

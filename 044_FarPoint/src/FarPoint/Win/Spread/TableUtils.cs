@@ -418,7 +418,7 @@ namespace FarPoint.Win.Spread
                 if (editor.DialogResult == DialogResult.OK)
                 {
                     isDefaultStyle = editor.IsDefaultStyle;
-                    return editor.CurrentStyle;
+                    return editor.EditedStyle;
                 }
             }
             return null;
@@ -433,11 +433,11 @@ namespace FarPoint.Win.Spread
             global::TableStyleEditorForm editor = tableStyleEditorForm as global::TableStyleEditorForm;
             if (editor != null)
             {
-                editor.EditStyle(tbStyle, executeCommand);
+                editor.EditExistingStyle(tbStyle);
                 if (editor.DialogResult == DialogResult.OK)
                 {
                     isDefaultStyle = editor.IsDefaultStyle;
-                    return editor.CurrentStyle;
+                    return editor.EditedStyle;
                 }
             }
             return tbStyle;
@@ -584,11 +584,11 @@ namespace FarPoint.Win.Spread
             global::TableStyleEditorForm editor = tableStyleEditorForm as global::TableStyleEditorForm;
             if (editor != null)
             {
-                editor.EditNamedStyle(styleName, executeCommand);
+                editor.DuplicateStyle(styleName);
                 if (editor.DialogResult == DialogResult.OK)
                 {
                     isDefaultStyle = editor.IsDefaultStyle;
-                    return editor.CurrentStyle;
+                    return editor.EditedStyle;
                 }
             }
             return null;

@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread.CellType
     /// here too, so that the editor is set up the same way for all of them.</para>
     /// </remarks>
     [Serializable]
-    public abstract class EditBaseCellType : BaseCellType, ISerializeSupport, ISerializable, IReadOnlySupport, IStaticSupport, IWordWrapSupport, IShrinkToFitSupport, ITextOrientationSupport, IRenderAlignment
+    public abstract class EditBaseCellType : BaseCellType, ISerializeSupport, ISerializable, IReadOnlySupport, IStaticSupport, IWordWrapSupport, IShrinkToFitSupport, ITextOrientationSupport, IRenderAlignment, IStringTrimmingSupport
     {
         private static Font defaultFont;
 

@@ -756,7 +756,7 @@ internal sealed partial class ShapeEditor
             {
                 return controlCache;
             }
-            if (drawingObject is GrapeCity.Spreadsheet.Charts.IChartObject)
+            if ((drawingObject as GraphicFrame)?.GraphicObject is GrapeCity.Spreadsheet.Charts.IChartObject)
             {
                 return ChartTarget.Instance;
             }

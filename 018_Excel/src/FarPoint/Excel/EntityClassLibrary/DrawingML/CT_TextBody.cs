@@ -11,6 +11,9 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         [System.Xml.Serialization.XmlElementAttribute("bodyPr")]
         public CT_TextBodyProperties bodyPr;
 
+        [System.Xml.Serialization.XmlElementAttribute("lstStyle")]
+        public CT_TextListStyle lstStyle;
+
         [System.Xml.Serialization.XmlElementAttribute("p")]
         public CT_TextParagraph[] p;
     }

@@ -28,6 +28,11 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         private bool vertSpecifiedField;
         private ST_TextWrappingType wrapField;
         private bool wrapSpecifiedField;
+        private bool rtlColField;
+        private bool rtlColSpecifiedField;
+        private ST_TextHorzOverflowType horzOverflowField;
+        private bool horzOverflowSpecifiedField;
+        private bool uprightField;
 
         [System.Xml.Serialization.XmlAttributeAttribute("anchor")]
         public ST_TextAnchoringType anchor
@@ -299,6 +304,72 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             set
             {
                 this.wrapSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("rtlCol")]
+        public bool rtlCol
+        {
+            get
+            {
+                return this.rtlColField;
+            }
+            set
+            {
+                this.rtlColField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool rtlColSpecified
+        {
+            get
+            {
+                return this.rtlColSpecifiedField;
+            }
+            set
+            {
+                this.rtlColSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("horzOverflow")]
+        public ST_TextHorzOverflowType horzOverflow
+        {
+            get
+            {
+                return this.horzOverflowField;
+            }
+            set
+            {
+                this.horzOverflowField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool horzOverflowSpecified
+        {
+            get
+            {
+                return this.horzOverflowSpecifiedField;
+            }
+            set
+            {
+                this.horzOverflowSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlAttributeAttribute("upright")]
+        [System.ComponentModel.DefaultValueAttribute(false)]
+        public bool upright
+        {
+            get
+            {
+                return this.uprightField;
+            }
+            set
+            {
+                this.uprightField = value;
             }
         }
     }

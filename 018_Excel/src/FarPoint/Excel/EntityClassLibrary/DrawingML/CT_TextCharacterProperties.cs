@@ -8,6 +8,9 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
     public class CT_TextCharacterProperties
     {
+        [System.Xml.Serialization.XmlElementAttribute("ln")]
+        public CT_LineProperties ln;
+
         [System.Xml.Serialization.XmlElementAttribute("noFill")]
         public CT_NoFillProperties noFill;
 
@@ -64,5 +67,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool szSpecified;
+
+        [System.Xml.Serialization.XmlAttributeAttribute("lang")]
+        public string lang;
     }
 }

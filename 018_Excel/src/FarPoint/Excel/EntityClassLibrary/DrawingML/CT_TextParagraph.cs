@@ -13,5 +13,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlElementAttribute("r")]
         public CT_RegularTextRun[] r;
+
+        [System.Xml.Serialization.XmlElementAttribute("endParaRPr")]
+        public CT_TextCharacterProperties endParaRPr;
     }
 }

@@ -1,0 +1,11 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+{
+    using System.Xml.Serialization;
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public enum ST_TextHorzOverflowType
+    {
+        overflow,
+        clip,
+    }
+}

@@ -41,8 +41,8 @@ internal class MoreOptionsForm : FarPoint.Win.Spread.ModelessFormBase
     private  void LocalizeText()
     {
         this.resources = new FarPoint.MultilingualResourcesManager(typeof(MoreOptionsForm));
-        this.btnCancel.Text = LocalizedStrings.GetString("Button.Cancel");
-        btnOk.Text = LocalizedStrings.GetString("Button.OK");
+        this.btnCancel.Text = ResourceStrings3.GetString("Button.Cancel");
+        btnOk.Text = ResourceStrings3.GetString("Button.OK");
         groupAutoSort.Text = resources.GetString("groupAutoSort.Text");
         chkSort.Text = resources.GetString("checkBoxSort.Text");
         groupSortBy.Text = resources.GetString("groupSortBy.Text");

@@ -180,8 +180,8 @@ class TabItemBounds
         if (alignment == ContentAlignment.MiddleCenter)
             return RectangleF.Empty;
 
-        FarPoint.Win.VerticalAlignment verticalAlignment = ConvHelper.ToVertical(alignment);
-        FarPoint.Win.HorizontalAlignment horizontalAlignment = ConvHelper.ToHorizontal(alignment);
+        FarPoint.Win.VerticalAlignment verticalAlignment = AlignmentHelper.GetVerticalAlignment(alignment);
+        FarPoint.Win.HorizontalAlignment horizontalAlignment = AlignmentHelper.GetHorizontalAlignment(alignment);
 
         // Clamped to the rectangle, so a tab smaller than 14 pixels gets a smaller image box.
         float width = Math.Min(rect.Width, size);

@@ -88,7 +88,7 @@ internal sealed class AutoSumUndoAction : CommandAction
         if (!IsSelectionAllowed(sheetView))
             return CommandResult.Failed;
 
-        bool isEnterIssued = _view.IsEnterIssued;
+        bool isEnterIssued = _view.o7;
         // When Enter was issued the selection save is skipped and the command runs in edit mode.
         if (isEnterIssued || SaveSelections(sheetView))
         {

@@ -19,10 +19,10 @@ namespace FarPoint.Win.Spread
             : base(spread)
         {
             // ボタン定義
-            TouchStripButton firstButton = new CellTouchStripFirstButton(this);
+            TouchStripButton firstButton = new CutButton(this);
             // Each button is given this strip as its owner.
-            TouchStripButton secondButton = new CellTouchStripSecondButton(this);
-            TouchStripButton thirdButton = new CellTouchStripThirdButton(this);
+            TouchStripButton secondButton = new PasteButton(this);
+            TouchStripButton thirdButton = new CopyCellsButton(this);
 
             // Items are added in this order, so the first button sits leftmost on the strip.
             this.Items.AddRange(new ToolStripItem[] { firstButton, secondButton, thirdButton });

@@ -71,9 +71,9 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                if (this.Worksheet is global::SpreadWorksheetAdapter)
+                if (this.Worksheet is global::SpreadWorksheet2)
                 {
-                    return ((global::SpreadWorksheetAdapter)this.Worksheet).View;
+                    return ((global::SpreadWorksheet2)this.Worksheet).SheetView;
                 }
                 return null;
             }

@@ -8,6 +8,7 @@ using System.Xml;
 using System.Windows.Forms;
 using GrapeCity.Spreadsheet;
 using GrapeCity.CalcEngine;
+using ArrayHelper = GrapeCity.CalcEngine.ArrayHelper;
 
 namespace FarPoint.Win.Spread
 {

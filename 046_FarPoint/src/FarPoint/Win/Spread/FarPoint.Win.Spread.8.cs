@@ -130,7 +130,7 @@ namespace FarPoint.Win.Spread
                     InvalidateColumnFooterCells(-1, LastFooterColumn, -1, 1);
                 }
                 // repaint footers for cell and row
-                if (col != this.LastFooterColumn || ((this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Spans) && (row != this.LastFooterRow)))
+                if (col != this.LastFooterColumn || ((this.CellSpanSelectionPolicy != CellSpanSelectionPolicy.Default) && (row != this.LastFooterRow)))
                 {
                     InvalidateColumnFooterCells(-1, col, -1, 1);
                 }

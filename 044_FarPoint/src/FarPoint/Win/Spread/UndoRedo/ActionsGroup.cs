@@ -109,14 +109,14 @@ namespace FarPoint.Win.Spread.UndoRedo
 							{
 								groupedRowHeaderAOColumns = new System.Collections.Hashtable();
 								int oldColumn = -1;
-								// GetColumnIndex moves the ref index on to the next recorded
+								// GetNext moves the ref index on to the next recorded
 								// entry. A value of -1 or less ends the walk, which is why it
 								// starts at -1.
-								sheetView.ColumnIndexes.GetColumnIndex(ref oldColumn);
+								sheetView.ColumnIndexes.GetNext(ref oldColumn);
 								while(oldColumn > -1)
 								{
 									groupedRowHeaderAOColumns.Add(oldColumn, sheetView.ColumnIndexes[oldColumn]);
-									sheetView.ColumnIndexes.GetColumnIndex(ref oldColumn);
+									sheetView.ColumnIndexes.GetNext(ref oldColumn);
 								}
 							}
 						}
@@ -490,7 +490,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 											System.Collections.Hashtable curGroupedAOColumns = new System.Collections.Hashtable();
 											int oldColumn3 = -1, oldColumn4 = -1;
 											int index = -1;
-											sheetView.ColumnIndexes.GetColumnIndex(ref index);
+											sheetView.ColumnIndexes.GetNext(ref index);
 											while(index > -1)
 											{
 												if(oldColumn3 == -1)
@@ -502,7 +502,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 												// compared with the one SaveUndoState records. The
 												// move chain below therefore undoes that layout.
 												curGroupedAOColumns.Add(sheetView.ColumnIndexes[index], index);
-												sheetView.ColumnIndexes.GetColumnIndex(ref index);
+												sheetView.ColumnIndexes.GetNext(ref index);
 											}
 
 											// The layout state is cleared before the columns are

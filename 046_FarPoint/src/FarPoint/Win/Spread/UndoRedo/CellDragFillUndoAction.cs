@@ -367,7 +367,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
                     // The menu flags are resolved again only when the menu is not already open, so
                     // choosing from the menu keeps its settings.
-                    if (spread != null && !spread.IsMenuShown)
+                    if (spread != null && !spread.o7)
                     {
                         this.fillDataOnly = dataOnly;
                         this.fillFlags = dataOnly ? ModifierFlags.Shift : ModifierFlags.AllModifiers;

@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         
                         //set quote prefix
 
-                        if (!view.SuppressQuotePrefixTracking)
+                        if (!view.o7)
                         {
                             // The quote prefix counts as changed only when the requested prefix
                             // differs from the state read by GetNumberFormat during SaveUndoState.

@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                 Cursor.Current = cursor;
                 if (this.spreadView != null)
                 {
-                    this.spreadView.Owner.m_my();
+                    this.spreadView.Owner.OnModelChanged();
                 }
             }
         }

@@ -692,7 +692,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					row = -1;
 					column = -1;
 					bool needRestoreActiveCell = false;
-					if (!spreadViewb.SkipActiveCellChange && cr != null) {
+					if (!spreadViewb.ClipboardPasteToFill && cr != null) {
 						bool b =
 						   spreadViewb.OperationMode == OperationMode.ExtendedSelect || spreadViewb.OperationMode == OperationMode.MultiSelect || spreadViewb.OperationMode == OperationMode.SingleSelect;
 						row = Math.Max(cr.Row, 0);

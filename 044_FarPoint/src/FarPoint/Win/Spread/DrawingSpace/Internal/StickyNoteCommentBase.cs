@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
             anchorPointField = new Point(Rectangle.X, Rectangle.Y);
             //set drawing properties
             TextOrientation = TextOrientation.TextHorizontal;
-            AlignText = TextAlign.TopLeft;
+            AlignText = TextAlign.TextTopPictBottom;
             AlignHorz = HorizontalAlignment.Left;
             AlignVert = VerticalAlignment.Top;
             TextWrap = true;

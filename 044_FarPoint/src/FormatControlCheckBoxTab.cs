@@ -155,7 +155,8 @@ internal sealed class FormatControlCheckBoxTab : UserControl, IDataAcceptor
             switch (value.ValueType)
             {
                 case GrapeCity.CalcEngine.ValueType.Reference:
-                case GrapeCity.CalcEngine.ValueType.MultiReference:
+                case GrapeCity.CalcEngine.ValueType.UniReference:
+                case GrapeCity.CalcEngine.ValueType.ReferenceArray:
                     {
                         // Restricting the source to WorksheetBase means a reference resolving
                         // elsewhere is refused.
@@ -170,7 +171,7 @@ internal sealed class FormatControlCheckBoxTab : UserControl, IDataAcceptor
     {
         // The spread used here comes from the hosting form, which must be a ModelessFormBase or
         // the cast throws. _spread is used only for the caption.
-        if (!IsValidReference(this.txtCellLink.Text, ((ModelessFormBase)(this.FindForm())).UsingSpread)) {
+        if (!IsValidReference(this.txtCellLink.Text, ((ModelessFormBase)(this.FindForm())).OwnerSpread)) {
           // The message text is shared with GoalSeekForm's resources.
           System.Resources.ResourceManager rm = new System.Resources.ResourceManager(typeof(GoalSeekForm));
           string message = rm.GetString("ReferenceInvalid");

@@ -2,7 +2,7 @@ using System.Resources;
 
 internal class LocalizedText
 {
-	private static ResourceManager resourceManager = SpreadResources.ConditionalFormattingResources;
+	private static ResourceManager resourceManager = SpreadResources.ResourceStrings2;
 
 	/// <summary>
 	/// Returns whatever the resource manager gives for the key, which is null when the key is

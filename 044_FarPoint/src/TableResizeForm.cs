@@ -37,8 +37,8 @@ internal partial class TableResizeForm : ModelessFormBase
             Close();
         }
         this.useStartSheetReferenceStyle = true;
-        this.m_verticalPosition = VerticalPosition.Center;
-        this.m_horizontalPosition = HorizontalPosition.Center;
+        this.verticalAnchor = VerticalPosition.Center;
+        this.horizontalAnchor = HorizontalPosition.Center;
         this.InitializeComponent();
         SetLanguage();
         this.tableDataTextBox.AutoExcludeSheetName = true;
@@ -269,7 +269,7 @@ internal partial class TableResizeForm : ModelessFormBase
                     return;
                 }
                 // Any overlap with a table other than this one rejects the range.
-                bool isOutOfArea = TableCreatorForm.OverlapsExistingTable(activeSheet, this.m_tableView, tmpRanges[0], ref msgFlag, ref isOverlap);
+                bool isOutOfArea = TableCreatorForm.IntersectsTable(activeSheet, this.m_tableView, tmpRanges[0], ref msgFlag, ref isOverlap);
                              
                 //returning validation of  range message when range is not valid.
                 if (isOutOfArea)

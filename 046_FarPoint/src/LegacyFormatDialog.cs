@@ -10,7 +10,7 @@ internal class LegacyFormatDialog : System.Windows.Forms.Form
 	private NumberFormatPanel numberFormatPanel;
 	private FontEditor fontEditor;
 	private BorderEditorControl borderEditor;
-	private FillColorEditor fillColorEditor;
+	private LegacyFillColorEditor fillColorEditor;
 	private System.ComponentModel.IContainer components;
 	private System.Windows.Forms.Splitter splitter;
 	private System.Windows.Forms.TabControl tabControl;
@@ -56,7 +56,7 @@ internal class LegacyFormatDialog : System.Windows.Forms.Form
 		}
 
 		borderEditor.Dock = System.Windows.Forms.DockStyle.Fill;
-		fillColorEditor = new FillColorEditor();
+		fillColorEditor = new LegacyFillColorEditor();
 		fillColorEditor.Dock = System.Windows.Forms.DockStyle.Fill;
 		// Editors are added to their pages before the property setters below run, since those
 		// setters forward straight into the editors.

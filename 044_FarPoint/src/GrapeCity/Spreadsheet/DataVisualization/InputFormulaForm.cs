@@ -149,12 +149,12 @@ namespace GrapeCity.Spreadsheet.DataVisualization
             bool referenceStyle = this.spread.ActiveSheet.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.A1;
             // Parses relative to the active cell in the sheet's current reference style; a leading
             // '=' is trimmed because ParseFormula takes the bare expression.
-            GrapeCity.CalcEngine.Expression expression = sheet.ParseFormula(formula.Trim('='), this.ActiveCell.Row.Index, this.ActiveCell.Column.Index, new bool?(referenceStyle), false);
+            GrapeCity.CalcEngine.Expression expression = sheet.ParseFormula(formula.Trim('='), this.AnchorCell.Row.Index, this.AnchorCell.Column.Index, new bool?(referenceStyle), false);
             // An unparsable formula gives an empty array, not null.
             if (expression == null)
                 return new Reference[0];
             GrapeCity.CalcEngine.IValue value;
-            sheet.Evaluate(this.ActiveCell.Row.Index, this.ActiveCell.Column.Index, expression, out value, true);
+            sheet.Evaluate(this.AnchorCell.Row.Index, this.AnchorCell.Column.Index, expression, out value, true);
             int count = value.ReferenceCount;
             Reference[] references = new Reference[count];
             for (int i = 0; i < count; i++)
@@ -465,11 +465,11 @@ namespace GrapeCity.Spreadsheet.DataVisualization
                 GrapeCity.CalcEngine.IValue value;
                 activeSheet.Evaluate(row, column, expression, out value, true);
                 GrapeCity.CalcEngine.ValueType valueType = value.ValueType;
-                if (valueType != GrapeCity.CalcEngine.ValueType.Value)
+                if (valueType != GrapeCity.CalcEngine.ValueType.Object)
                 {
                     // Accepts the reference type and the one right after it; all other non-value
                     // results fail.
-                    if (valueType >= GrapeCity.CalcEngine.ValueType.SingleReference && valueType - GrapeCity.CalcEngine.ValueType.SingleReference <= 1)
+                    if (valueType >= GrapeCity.CalcEngine.ValueType.Reference && valueType - GrapeCity.CalcEngine.ValueType.Reference <= 1)
                     {
                         isReference = true;
                         // Only the first reference is returned when several are present.

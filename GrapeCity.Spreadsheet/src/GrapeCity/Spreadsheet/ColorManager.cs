@@ -10,6 +10,13 @@ namespace GrapeCity.Spreadsheet
             return Color.FromArgb(color.ToArgb(workbook?.Theme?.Colors));
         }
 
+        /// <summary>The fill with its colours as ARGB colours (theme colours taken from the workbook's theme).</summary>
+        public Fill ToArgb(IWorkbook workbook, ref Fill fill)
+        {
+            if (fill.IsEmpty() || fill.HasGradientEffect) return fill;
+            return new Fill(fill.PatternType, ToArgbColor(workbook, fill.PatternColor), ToArgbColor(workbook, fill.BackgroundColor));
+        }
+
         public int ToArgb(IWorkbook workbook, Color color) => color.IsEmpty() ? 0 : color.ToArgb(workbook?.Theme?.Colors);
 
         /// <summary>

@@ -240,8 +240,8 @@ namespace GrapeCity.Spreadsheet
             return common;
         }
 
-        /// <summary>The style every cell of the range has alike; <paramref name="isCommon"/> is false when some part differs.</summary>
-        public static StyleFormat GetCommonStyle(IRange range, out bool isCommon)
+        /// <summary>The style every cell of the range has alike; <paramref name="isCommon"/> is false when some part differs (never null here).</summary>
+        public static StyleFormat GetCommonStyle(IRange range, out bool? isCommon)
         {
             isCommon = true;
             StyleFormat common = StyleFormat.Empty;

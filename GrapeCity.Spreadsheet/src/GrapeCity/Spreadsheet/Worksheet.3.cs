@@ -104,6 +104,10 @@ namespace GrapeCity.Spreadsheet
             return "=" + UnparseFormula(e, ar, ac, r1c1);
         }
 
+        /// <summary>The formula of a cell as text (its array's formula for a cell of an array), with whether the cell is part of a spill range.</summary>
+        public string GetFormula(int row, int column, out bool isDynamicArrayFormula, bool r1c1)
+            => GetFormula(row, column, out _, out _, r1c1, out isDynamicArrayFormula);
+
         /// <summary>An expression as formula text for the cell (row, column).</summary>
         public string GetFormula(int row, int column, Expression expression, bool r1c1) => expression == null ? null : "=" + UnparseFormula(expression, row, column, r1c1);
 

@@ -813,7 +813,7 @@ internal sealed partial class ShapeEditor
 										}
 										if (selectedDrawingObjects != null && selectedDrawingObjects.Length != 0 && selectedTarget.Root != selectedDrawingObjects[0].Root)
 										{
-											targetShape = drawing.Select(selectedTarget.Root, singleSelect, true, false, true, true);
+											targetShape = drawing.Select((Shape)selectedTarget.Root, singleSelect, true, false, true, true);
 										}
 										else
 										{

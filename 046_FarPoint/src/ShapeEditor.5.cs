@@ -449,7 +449,7 @@ internal sealed partial class ShapeEditor
 					shp3 = null;
 				}
 				if (null != shp3) {
-					GrapeCity.Spreadsheet.Drawing.Shape shp4 = shp3.Root;
+					GrapeCity.Spreadsheet.Drawing.Shape shp4 = (GrapeCity.Spreadsheet.Drawing.Shape)shp3.Root;
 					if (!b1 && sheet.SheetView.CanShowContextMenu(shp4) && (shp4.Selected)) {
 						// This walks up to the nearest selected ancestor. It ends because the root
 						// was checked as selected above.

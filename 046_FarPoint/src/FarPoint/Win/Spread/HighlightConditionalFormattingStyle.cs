@@ -564,7 +564,7 @@ namespace FarPoint.Win.Spread
                 extendData.Formatter = Formatter;
                 // The formatter has no direct counterpart in the workbook format, so it travels as
                 // extended number-format data on the differential format.
-                Buffalo.Win.SCStyleExtensions.SetFormatExtendData(diffFormat, (Buffalo.Win.ISpreadWinNumberFormatExtendData)extendData);
+                diffFormat.SetFormatExtendData(extendData);
             }
 
             return diffFormat;

@@ -205,6 +205,14 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
+        /// Gives the style back the name of a new style (none).
+        /// </summary>
+        public void ResetName()
+        {
+            Name = null;
+        }
+
+        /// <summary>
         /// The workbook the style is registered with; null when it is not.
         /// </summary>
         internal virtual SpreadWorkbook Book

@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread.Design
             List<SpreadChart> listChart = new List<SpreadChart>();
             // This is a snapshot of the charts before the dialog, used afterwards to find the
             // charts the dialog removed.
-            listChart.AddRange(sheetView.Charts);
+            listChart.AddRange(System.Linq.Enumerable.Cast<SpreadChart>(sheetView.Charts));
             try
             {
                 bool orginInternalChange = sheetView.Charts.InternalChange;
@@ -293,7 +293,7 @@ namespace FarPoint.Win.Spread.Design
             finally
             {
                 List<SpreadChart> destinationChart = new List<SpreadChart>();
-                destinationChart.AddRange(sheetView.Charts);
+                destinationChart.AddRange(System.Linq.Enumerable.Cast<SpreadChart>(sheetView.Charts));
                 // The finally block lines up the drawing container with the chart list even if the
                 // dialog throws. Charts that were removed leave the container and are disposed.
                 // Charts that were added join the container.

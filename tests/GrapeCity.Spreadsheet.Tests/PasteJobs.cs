@@ -121,5 +121,21 @@ namespace GrapeCity.Spreadsheet.Tests
             command.Undo();
             Assert.Same(note, sheet.GetComment(2, 1));
         }
+    
+        [Fact]
+        public void NoteLineMeetsTheBoxWhereItIsNearestTheCell()
+        {
+            var sheet = NewSheet();
+            var note = new CellNote(sheet.Drawing, sheet.AddComment(0, 0, "n"));
+            var box = new Rectangle(100, 10, 200, 60);
+
+            var beside = new Point(80, 20);
+            var above = new Point(150, 0);
+            var within = new Point(150, 30);
+
+            Assert.Equal(new Point(100, 20), note.GetStartPointLocation(ref beside, box, false));
+            Assert.Equal(new Point(150, 10), note.GetStartPointLocation(ref above, box, false));
+            Assert.Equal(new Point(200, 30), note.GetStartPointLocation(ref within, box, true));
+        }
     }
 }

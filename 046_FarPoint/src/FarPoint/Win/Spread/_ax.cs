@@ -957,7 +957,7 @@ internal class ListViewItemComparer2 : IComparer
     #region private fields
 
     private int sortColumnIndex;
-    private SortOrder sortOrder;
+    private System.Windows.Forms.SortOrder sortOrder;
     private String filterText = string.Empty;
     private bool filterTextFound;
     private int filterSubItemIndex;
@@ -972,7 +972,7 @@ internal class ListViewItemComparer2 : IComparer
     {
 
         sortColumnIndex = 0;
-        sortOrder = SortOrder.Ascending;
+        sortOrder = System.Windows.Forms.SortOrder.Ascending;
     }
 
     /// <summary>
@@ -980,13 +980,13 @@ internal class ListViewItemComparer2 : IComparer
     /// </summary>
     /// <param name="sortColumnIndex">Integer specifying the index of the sub item column to use when when sorting list view items.</param>
     /// <param name="sortOrder">The sortring order to use when sorting list view items.</param>
-    public ListViewItemComparer2(int sortColumnIndex, SortOrder sortOrder)
+    public ListViewItemComparer2(int sortColumnIndex, System.Windows.Forms.SortOrder sortOrder)
     {
         this.sortColumnIndex = sortColumnIndex;
         this.sortOrder = sortOrder;
     }
 
-    public ListViewItemComparer2(int sortColumnIndex, SortOrder sortOrder, string filterText, int filterSubItemIndex)
+    public ListViewItemComparer2(int sortColumnIndex, System.Windows.Forms.SortOrder sortOrder, string filterText, int filterSubItemIndex)
         : this(sortColumnIndex, sortOrder)
     {
         this.filterTextFound = true;
@@ -1031,7 +1031,7 @@ internal class ListViewItemComparer2 : IComparer
         }
 
         compareResult = String.Compare(itemX, itemY);
-        if (sortOrder == SortOrder.Descending && foundMatch == false)
+        if (sortOrder == System.Windows.Forms.SortOrder.Descending && foundMatch == false)
         {
             compareResult *= -1;
         }

@@ -389,10 +389,10 @@ internal sealed partial class ShapeEditor
 		// control coordinates.
 		System.Windows.Forms.MouseEventArgs ne0 = new System.Windows.Forms.MouseEventArgs(e0.Button, e0.Clicks, (int)(dbl0 + dbl7), (int)(dbl1 + dbl8), e0.Delta);
 		GrapeCity.Spreadsheet.Drawing.HitTestInfo hti0;
-		// While a resize anchor is active, the release is treated as a text hit on the active
+		// While a resize anchor is active, the release is treated as a hit inside the active
 		// object instead of a new hit test.
 		if (GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None != resizeAnchor2) {
-			hti0 = new GrapeCity.Spreadsheet.Drawing.HitTestInfo(GrapeCity.Spreadsheet.Drawing.HitTestType.Text, ActiveDrawingObject);
+			hti0 = new GrapeCity.Spreadsheet.Drawing.HitTestInfo((int)GrapeCity.Native.HitTestNative.Inside, ActiveDrawingObject);
 		}
 		else {
 			hti0 = HitTestAt(spreadView, viewportIndex, columnViewportIndex, sheet, e0.X, e0.Y);

@@ -1,0 +1,83 @@
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.UndoRedo;
+using Xunit;
+
+public class SheetTests
+{
+    private static SheetView NewSheet()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 3;
+        return sheet;
+    }
+
+    [Fact]
+    public void TypedValuesReadBack()
+    {
+        var sheet = NewSheet();
+        sheet.SetValue(0, 0, 12.5);
+        sheet.SetText(1, 0, "north");
+        Assert.Equal(12.5, System.Convert.ToDouble(sheet.GetValue(0, 0)));
+        Assert.Equal("north", sheet.GetText(1, 0));
+    }
+
+    [Fact]
+    public void FormulaRecomputesWhenItsInputChanges()
+    {
+        var sheet = NewSheet();
+        sheet.SetValue(0, 0, 2);
+        sheet.SetValue(0, 1, 3);
+        sheet.SetFormula(0, 2, "A1*B1");
+        Assert.Equal(6.0, System.Convert.ToDouble(sheet.GetValue(0, 2)));
+        sheet.SetValue(0, 0, 10);
+        Assert.Equal(30.0, System.Convert.ToDouble(sheet.GetValue(0, 2)));
+        Assert.Equal("A1*B1", sheet.GetFormula(0, 2));
+    }
+
+    [Fact]
+    public void CopiedRangePastesElsewhere()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 0, "a");
+        sheet.SetText(1, 0, "b");
+        string clip = sheet.GetClip(0, 0, 2, 1);
+        sheet.SetClip(2, 1, 2, 1, clip);
+        Assert.Equal("a", sheet.GetText(2, 1));
+        Assert.Equal("b", sheet.GetText(3, 1));
+    }
+
+    [Fact]
+    public void EditIsUndoneAndRedone()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 0, "old");
+        var edit = new CellEditUndoAction(sheet, 0, 0, "new", false, null, null, null, null, false);
+        Assert.True(edit.PerformUndoAction(null));
+        Assert.Equal("new", sheet.GetText(0, 0));
+        Assert.True(edit.Undo(null));
+        Assert.Equal("old", sheet.GetText(0, 0));
+        Assert.True(edit.PerformUndoAction(null));
+        Assert.Equal("new", sheet.GetText(0, 0));
+    }
+
+    [Fact]
+    public void RowsSortAndFilter()
+    {
+        var sheet = NewSheet();
+        string[] names = { "pear", "apple", "fig", "apple" };
+        for (int r = 0; r < names.Length; r++)
+            sheet.SetText(r, 0, names[r]);
+
+        Assert.True(sheet.SortRows(0, true, false));
+        Assert.Equal("apple", sheet.GetText(0, 0));
+        Assert.Equal("pear", sheet.GetText(3, 0));
+
+        sheet.Columns[0].AllowAutoFilter = true;
+        sheet.AutoFilterColumn(0, "apple", -1);
+        Assert.False(sheet.RowFilter.IsRowFilteredOut(0));
+        Assert.False(sheet.RowFilter.IsRowFilteredOut(1));
+        Assert.True(sheet.RowFilter.IsRowFilteredOut(2));
+        Assert.True(sheet.RowFilter.IsRowFilteredOut(3));
+    }
+}

@@ -14,6 +14,20 @@ namespace GrapeCity.Spreadsheet.Drawing
             LockAspectRatio = true;
         }
 
+        /// <summary>
+        /// A picture not on a sheet yet (a cell exported as an image): its image read from <paramref name="image"/>
+        /// (<paramref name="contentType"/>, "image/png", names the kind the bytes carry themselves).
+        /// </summary>
+        public Picture(System.IO.Stream image, string contentType)
+            : this((WorksheetDrawing)null)
+        {
+            using (var copy = new System.IO.MemoryStream())
+            {
+                image.CopyTo(copy);
+                Picture = copy.ToArray();
+            }
+        }
+
         public IGraphic Graphic { get; } = new Printing.HeaderFooterPicture();
 
         /// <summary>The image as a brush (filling the picture's rectangle), or null without an image.</summary>

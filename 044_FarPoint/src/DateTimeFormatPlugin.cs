@@ -32,7 +32,7 @@ internal class DateTimeFormatPlugin : ILabelEditor, ICloneable, IDisposable
     {
         get
         {
-            return SpreadResources.ResourceManager.GetString("NumberDateTimeFormatPlugin.DateFormatterName");
+            return SpreadResources.ResourceStrings2.GetString("NumberDateTimeFormatPlugin.DateFormatterName");
         }
     }
 
@@ -173,7 +173,7 @@ internal class DateTimeFormatPlugin : ILabelEditor, ICloneable, IDisposable
         get
         {
             DateTimeFormatPanel dt = (DateTimeFormatPanel)this.LabelControl;
-            string fcode = dt.GetFormatCode();
+            string fcode = dt.FormatCode;
             // Each access builds a new GeneralFormatter from the panel's current code and
             // date-time info.
             GeneralFormatter formatter = new GeneralFormatter(fcode, true, true);
@@ -206,7 +206,7 @@ internal class DateTimeFormatPlugin : ILabelEditor, ICloneable, IDisposable
     public string GetLabelText()
     {
         DateTimeFormatPanel dt = (DateTimeFormatPanel)this.LabelControl;
-        return dt.GetLabelText();
+        return dt.FormatCode;
     }
 
     /// <summary>

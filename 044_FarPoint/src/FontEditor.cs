@@ -442,14 +442,14 @@ internal class FontEditor : System.Windows.Forms.UserControl
 
     /// <summary>
     /// Uses the workbook from the workbook constructor and expects its active sheet to be a
-    /// SpreadWorksheetAdapter, because the cast below needs that type. The picked colour is added
+    /// SpreadWorksheet2, because the cast below needs that type. The picked colour is added
     /// to the picker's recent list, then copied to the spread so other pickers share it.
     /// </summary>
     private void OnColorSelected(object sender, QueryValueEventArgs e)
     {
         FarPoint.Win.Spread.Controls.ColorPicker picker = (FarPoint.Win.Spread.Controls.ColorPicker)sender;
         picker.AddRecentSelectedColor((GrapeCity.Spreadsheet.Color)e.Result);
-        ((SpreadWorksheetAdapter)this.workbook.ActiveSheet).ActiveView.RalraNo.RecentColors = picker.RecentColors;
+        ((SpreadWorksheet2)this.workbook.ActiveSheet).SheetView.GetFirstOwnerSpread().ColorPalette = picker.RecentColors;
         this.panelPreview.Invalidate();
     }
 

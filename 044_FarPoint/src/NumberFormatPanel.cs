@@ -352,7 +352,7 @@ internal class NumberFormatPanel : UserControl
     /// <param name="formatter">Cell type.</param>
     public void SetCellType(GeneralCellType formatter)
     {
-        this.SetLabelFormatter(formatter.Formatter);
+        this.SetLabelFormatter(formatter.InnerFormatter);
         cbNegativeRed.Checked = formatter.NegativeRed;
         formatterAssigned = true;
         holder = formatter;
@@ -491,7 +491,7 @@ internal class NumberFormatPanel : UserControl
                 {
                     GeneralCellType _gtype = new GeneralCellType();
                     _gtype.NegativeRed = true;
-                    _gtype.Formatter = (GeneralFormatter)plugin.Formatter;
+                    _gtype.InnerFormatter = (GeneralFormatter)plugin.Formatter;
                     return _gtype;
                 }
                 return plugin.Formatter;// ユーザーが定義したPlugInフォーマッタ
@@ -508,7 +508,7 @@ internal class NumberFormatPanel : UserControl
                         {
                             GeneralCellType _gtype = new GeneralCellType();
                             _gtype.NegativeRed = true;
-                            _gtype.Formatter = (GeneralFormatter)plugin.Formatter;
+                            _gtype.InnerFormatter = (GeneralFormatter)plugin.Formatter;
                             return _gtype;
                         }
                         return plugin.Formatter;

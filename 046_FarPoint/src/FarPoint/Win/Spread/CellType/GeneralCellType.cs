@@ -77,6 +77,15 @@ namespace FarPoint.Win.Spread.CellType
         internal GeneralFormatter InnerFormatter
         {
             get { return innerFormatter; }
+            set
+            {
+                // A formatter given whole (by the number format panel): its parts count as set.
+                innerFormatter = value ?? new GeneralFormatter();
+                SetFlag(FormatFlag.FormatStringFlag.ordinal, !string.IsNullOrEmpty(innerFormatter.FormatString));
+                SetFlag(FormatFlag.IsDateFormatFlag.ordinal, innerFormatter.IsDateFormat);
+                SetFlag(FormatFlag.DateTimeFormatFlag.ordinal, innerFormatter.DateTimeFormat != null);
+                SetFlag(FormatFlag.NumberFormatFlag.ordinal, innerFormatter.NumberFormat != null);
+            }
         }
 
         internal bool HasDateTimeFormat()

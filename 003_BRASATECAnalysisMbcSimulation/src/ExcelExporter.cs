@@ -70,7 +70,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                     var aiSegmentationVariables = segmentationvariables.ToArray();
                     // The template sits next to the executable and must already contain a
                     // FrontPage sheet. Formulas refer to it by name and it is looked up later.
-                    var strTemplateWorkbook = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath)!, "Template.xlsm"); //$NON-NLS-1$
+                    var strTemplateWorkbook = Path.Combine(Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath)!, "Template.xlsm"); //$NON-NLS-1$
                     RalraNo spread = new RalraNo();
                     spread.OpenExcel(strTemplateWorkbook, ExcelOpenFlags.DocumentCaching);
                     // Cross-sheet references must be turned on, because nearly every formula here

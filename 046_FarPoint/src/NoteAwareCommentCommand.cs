@@ -20,7 +20,7 @@ internal class NoteAwareCommentCommand : CommentCommand
 	/// </summary>
 	protected override CommandResult BeforeExecute(bool notifyOnly)
 	{
-		SheetView sheet = ((SpreadWorksheet2)(object)Worksheet).p_j;
+		SheetView sheet = ((SpreadWorksheet2)(object)Worksheet).SheetView;
 		((Worksheet)(object)Worksheet).View.GetActiveCell(out int row, out int column);
 		int modelRow = sheet.GetModelRowFromViewRow(row);
 		int modelColumn = sheet.GetModelColumnFromViewColumn(column);
@@ -41,8 +41,8 @@ internal class NoteAwareCommentCommand : CommentCommand
 	/// <returns>The result of the undo.</returns>
 	public override CommandResult Undo(bool notify = true)
 	{
-		RalraNo ralraNo = ((SpreadWorksheet2)(object)Worksheet).p_j.GetFirstOwnerSpread();
-		// Runs m_bh first when p_j is set on the annotation handler, before the base undo runs.
+		RalraNo ralraNo = ((SpreadWorksheet2)(object)Worksheet).SheetView.GetFirstOwnerSpread();
+		// Runs m_bh first when the annotation handler is tracking, before the base undo runs.
 		if (ralraNo.AnnotationHandler.IsTracking)
 		{
 			ralraNo.AnnotationHandler.FinishShapeEdit();

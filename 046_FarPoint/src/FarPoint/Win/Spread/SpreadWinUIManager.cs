@@ -1464,8 +1464,11 @@ namespace FarPoint.Win.Spread
 		/// Cell-range invalidate driven by category flags; -1 for row or column means the whole
 		/// axis. While suspended, the sheet is only recorded.
 		/// </summary>
-		protected override void Invalidate(IWorksheet worksheet, int row, int column, int row2, int column2, GrapeCity.Spreadsheet.UI.ActionCategory category = GrapeCity.Spreadsheet.UI.ActionCategory.None, object context = null)
+		protected override void Invalidate(IWorksheet worksheet, int row, int column, int row2, int column2, GrapeCity.Spreadsheet.UI.ActionCategory category = GrapeCity.Spreadsheet.UI.ActionCategory.None)
 		{
+			// The core's range invalidate carries no context object (a changed table, drawing
+			// object, thread or workbook); the branches below read none.
+			object context = null;
 			if (this._suspendCount == 0)
 			{
 				SpreadWorksheet2 sheet = worksheet as SpreadWorksheet2;

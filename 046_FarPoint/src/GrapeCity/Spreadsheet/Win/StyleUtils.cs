@@ -27,6 +27,11 @@ namespace GrapeCity.Spreadsheet.Win
             format.Extended = data;
         }
 
+        internal static void SetBorderExtendData(ref Border border, SpreadWinBorderExtendData data)
+        {
+            border.Extended = data;
+        }
+
         /// <summary>
         /// The grid's number format held as the cell type of the format's number format; null when
         /// it has none.

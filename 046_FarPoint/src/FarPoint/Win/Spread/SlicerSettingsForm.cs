@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int i = 0; i < _book.SlicerCaches.Count; i++)
                     {
-                        if (_book.SlicerCaches[i].Slicers[this.txtName.Text] != null)
+                        if (_book.SlicerCaches[i].Slicers.Exists(s => string.Equals(s.Name, this.txtName.Text, StringComparison.OrdinalIgnoreCase)))
                             return false;
                     }
 

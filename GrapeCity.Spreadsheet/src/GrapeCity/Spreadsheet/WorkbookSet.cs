@@ -71,6 +71,13 @@ namespace GrapeCity.Spreadsheet
         public string UserName { get; set; } = Environment.UserName;
 
         /// <summary>The workbook the user works in; the base gives the first one.</summary>
+        /// <summary>
+        /// Reads an .xlsx file into the workbook <paramref name="context"/> gives (the active one by default): its sheets, values and,
+        /// unless <paramref name="valuesOnly"/>, formulas. The result tells why a file did not open (encrypted, not a spreadsheet file).
+        /// </summary>
+        public IO.OpenXml.OpenResult Load(System.IO.Stream stream, IO.OpenXml.ImportContext context, bool valuesOnly)
+            => IO.OpenXml.XlsxReader.Read(stream, context ?? new IO.OpenXml.ImportContext(null), this, valuesOnly);
+
         public Workbook ActiveWorkbook => GetActiveWorkbook() ?? (Workbooks.Count > 0 ? Workbooks[0] : null);
 
         #region UI and commands

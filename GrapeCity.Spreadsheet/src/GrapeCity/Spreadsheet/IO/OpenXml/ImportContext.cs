@@ -15,6 +15,20 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// <summary>The package of the file being read (set by the reader that opened it), or null.</summary>
         public System.IO.Packaging.Package Package { get; set; }
 
+        /// <summary>The workbook a file is read into: the set's active workbook (a new one when it has none).</summary>
+        protected internal virtual Workbook CreateImportingWorkbook(WorkbookSet workbookSet, string name)
+            => workbookSet.ActiveWorkbook ?? (name == null ? workbookSet.Workbooks.Add() : workbookSet.Workbooks.Add(name));
+
+        /// <summary>Called before the cells are read into <paramref name="workbook"/>.</summary>
+        protected internal virtual void StartImporting(Workbook workbook)
+        {
+        }
+
+        /// <summary>Called after the cells were read, while <see cref="Package"/> is still open (the host reads its own parts here).</summary>
+        protected internal virtual void FinalizeImporting()
+        {
+        }
+
         /// <summary>The sheet being read, or null.</summary>
         public Worksheet Worksheet { get; set; }
     }

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Xml.Linq;
+using GrapeCity.CalcEngine;
+
+namespace GrapeCity.Spreadsheet.IO.OpenXml
+{
+    /// <summary>
+    /// Reads the cells of an .xlsx file into a workbook: its sheets by name and order, their values (numbers, shared and inline
+    /// text, logicals, errors) and formulas. The package stays on the context while the reading runs, for the host's own parts.
+    /// </summary>
+    internal static class XlsxReader
+    {
+        private static readonly XNamespace Main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+        private static readonly XNamespace Rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
+        internal static OpenResult Read(Stream stream, ImportContext context, WorkbookSet workbookSet, bool valuesOnly)
+        {
+            var data = new MemoryStream();
+            stream.CopyTo(data);
+            var bytes = data.GetBuffer();
+            if (data.Length >= 4 && bytes[0] == 0xD0 && bytes[1] == 0xCF && bytes[2] == 0x11 && bytes[3] == 0xE0)
+                return new OpenResult(Reason.Encrypted);
+            if (data.Length < 2 || bytes[0] != (byte)'P' || bytes[1] != (byte)'K')
+                return new OpenResult(Reason.IncorrectFormat);
+            data.Position = 0;
+            using (var package = System.IO.Packaging.Package.Open(data, FileMode.Open, FileAccess.Read))
+            {
+                var workbookPart = FindWorkbookPart(package);
+                if (workbookPart == null) return new OpenResult(Reason.IncorrectFormat);
+                context.Package = package;
+                var workbook = context.CreateImportingWorkbook(workbookSet, null);
+                context.StartImporting(workbook);
+                var strings = ReadSharedStrings(package, workbookPart);
+                var sheets = XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "sheets")?.Elements(Main + "sheet").ToList() ?? new List<XElement>();
+                for (int i = 0; i < sheets.Count; i++)
+                {
+                    string name = (string)sheets[i].Attribute("name");
+                    var sheet = i < workbook.Worksheets.Count ? workbook.Worksheets[i] : workbook.Worksheets.Add(name);
+                    if (!string.Equals(sheet.Name, name, StringComparison.Ordinal)) sheet.Name = name;
+                    sheet.Clear(0, 0, sheet.RowCount, sheet.ColumnCount);
+                    var part = Target(package, workbookPart, (string)sheets[i].Attribute(Rel + "id"));
+                    if (part == null) continue;
+                    context.Worksheet = sheet;
+                    ReadCells(sheet, XDocument.Load(part.GetStream()), strings, valuesOnly);
+                }
+                context.Worksheet = null;
+                context.FinalizeImporting();
+                workbook.Calculate();
+            }
+            return OpenResult.Succeeded;
+        }
+
+        private static System.IO.Packaging.PackagePart FindWorkbookPart(System.IO.Packaging.Package package)
+        {
+            foreach (var r in package.GetRelationships())
+                if (r.RelationshipType.EndsWith("/officeDocument", StringComparison.Ordinal))
+                {
+                    var uri = PackUriHelper.ResolvePartUri(new Uri("/", UriKind.Relative), r.TargetUri);
+                    return package.PartExists(uri) ? package.GetPart(uri) : null;
+                }
+            return null;
+        }
+
+        private static System.IO.Packaging.PackagePart Target(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart source, string id)
+        {
+            if (string.IsNullOrEmpty(id) || !source.RelationshipExists(id)) return null;
+            var uri = PackUriHelper.ResolvePartUri(source.Uri, source.GetRelationship(id).TargetUri);
+            return package.PartExists(uri) ? package.GetPart(uri) : null;
+        }
+
+        private static List<string> ReadSharedStrings(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart)
+        {
+            var list = new List<string>();
+            var r = workbookPart.GetRelationships().FirstOrDefault(x => x.RelationshipType.EndsWith("/sharedStrings", StringComparison.Ordinal));
+            if (r == null) return list;
+            var part = Target(package, workbookPart, r.Id);
+            if (part == null) return list;
+            foreach (var si in XDocument.Load(part.GetStream()).Root.Elements(Main + "si"))
+                list.Add(Text(si));
+            return list;
+        }
+
+        // The text of a string item: its plain text, or its runs' texts one after another (phonetic runs left out).
+        private static string Text(XElement item)
+        {
+            var t = item.Element(Main + "t");
+            if (t != null) return t.Value;
+            return string.Concat(item.Elements(Main + "r").Select(r => (string)r.Element(Main + "t")));
+        }
+
+        private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, bool valuesOnly)
+        {
+            var data = document.Root.Element(Main + "sheetData");
+            if (data == null) return;
+            foreach (var c in data.Elements(Main + "row").Elements(Main + "c"))
+            {
+                if (!TryParseCell((string)c.Attribute("r"), out int row, out int column)) continue;
+                string type = (string)c.Attribute("t") ?? "n";
+                string v = (string)c.Element(Main + "v");
+                object value = null;
+                switch (type)
+                {
+                    case "s":
+                        if (int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int index) && index >= 0 && index < strings.Count) value = strings[index];
+                        break;
+                    case "inlineStr":
+                        var inline = c.Element(Main + "is");
+                        value = inline == null ? null : Text(inline);
+                        break;
+                    case "str":
+                        value = v;
+                        break;
+                    case "b":
+                        value = v == "1";
+                        break;
+                    case "e":
+                        value = Error(v);
+                        break;
+                    default:
+                        if (double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out double number)) value = number;
+                        break;
+                }
+                if (value != null) sheet.SetValue(row, column, value);
+                string formula = (string)c.Element(Main + "f");
+                if (!valuesOnly && !string.IsNullOrEmpty(formula))
+                {
+                    try
+                    {
+                        sheet.SetFormula(row, column, "=" + formula);
+                    }
+                    catch (FormatException)
+                    {
+                        // A formula this engine cannot read keeps the value the file saved for it.
+                    }
+                }
+            }
+        }
+
+        private static object Error(string text)
+        {
+            switch (text)
+            {
+                case "#NULL!": return CalcError.Null;
+                case "#DIV/0!": return CalcError.DivideByZero;
+                case "#VALUE!": return CalcError.Value;
+                case "#REF!": return CalcError.Reference;
+                case "#NAME?": return CalcError.Name;
+                case "#NUM!": return CalcError.Number;
+                case "#N/A": return CalcError.NotAvailable;
+                default: return text;
+            }
+        }
+
+        // "B12" -> row 11, column 1.
+        private static bool TryParseCell(string reference, out int row, out int column)
+        {
+            row = column = -1;
+            if (string.IsNullOrEmpty(reference)) return false;
+            int i = 0, col = 0;
+            while (i < reference.Length && char.IsLetter(reference[i])) col = col * 26 + (char.ToUpperInvariant(reference[i++]) - 'A' + 1);
+            if (i == 0 || !int.TryParse(reference.Substring(i), NumberStyles.None, CultureInfo.InvariantCulture, out int r) || r < 1) return false;
+            row = r - 1;
+            column = col - 1;
+            return true;
+        }
+    }
+}

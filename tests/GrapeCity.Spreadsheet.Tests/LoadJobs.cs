@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.IO.Packaging;
+using System.Text;
+using GrapeCity.Spreadsheet.IO.OpenXml;
+using Xunit;
+
+namespace GrapeCity.Spreadsheet.Tests
+{
+    /// <summary>An .xlsx file opened into the grid's workbook set (the grid's Excel open goes through WorkbookSet.Load).</summary>
+    public class LoadJobs
+    {
+        private const string Main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
+        private const string Rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
+        private static void AddPart(System.IO.Packaging.Package package, string uri, string contentType, string xml)
+        {
+            var part = package.CreatePart(new Uri(uri, UriKind.Relative), contentType);
+            var bytes = Encoding.UTF8.GetBytes(xml);
+            using (var s = part.GetStream()) s.Write(bytes, 0, bytes.Length);
+        }
+
+        private static MemoryStream Xlsx()
+        {
+            var stream = new MemoryStream();
+            using (var package = System.IO.Packaging.Package.Open(stream, FileMode.Create))
+            {
+                AddPart(package, "/xl/workbook.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml",
+                    "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets></workbook>");
+                AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
+                    "<worksheet xmlns='" + Main + "'><sheetData><row r='1'><c r='A1' t='s'><v>0</v></c><c r='B1'><v>2.5</v></c>"
+                    + "<c r='C1'><f>B1*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData></worksheet>");
+                AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
+                    "<sst xmlns='" + Main + "'><si><t>Price</t></si></sst>");
+                package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
+                    "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
+                var workbook = package.GetPart(new Uri("/xl/workbook.xml", UriKind.Relative));
+                workbook.CreateRelationship(new Uri("worksheets/sheet1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/worksheet", "rId1");
+                workbook.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), TargetMode.Internal, Rel + "/sharedStrings", "rId2");
+            }
+            stream.Position = 0;
+            return stream;
+        }
+
+        [Fact]
+        public void WorkbookFileOpensWithItsSheetTextNumbersFormulasAndErrors()
+        {
+            var set = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture);
+            set.Workbooks.Add();
+
+            var result = set.Load(Xlsx(), new ImportContext(null), false);
+
+            Assert.True(result.Success);
+            var sheet = set.ActiveWorkbook.Worksheets[0];
+            Assert.Equal("Data", sheet.Name);
+            Assert.Equal("Price", sheet.GetValue(0, 0));
+            Assert.Equal("=B1*4", sheet.GetFormula(0, 2));
+            Assert.Equal(10.0, sheet.GetValue(0, 2));
+            Assert.Equal(GrapeCity.CalcEngine.CalcError.NotAvailable, sheet.GetValue(0, 3));
+        }
+
+        [Fact]
+        public void OtherFilesAreRefusedWithTheirReason()
+        {
+            var set = new WorkbookSet();
+            Assert.Equal(Reason.IncorrectFormat, set.Load(new MemoryStream(Encoding.ASCII.GetBytes("a,b,c")), null, false).Reason);
+            Assert.Equal(Reason.Encrypted, set.Load(new MemoryStream(new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0, 0 }), null, false).Reason);
+        }
+    }
+}

@@ -41,6 +41,24 @@ namespace FarPoint.Win.DPISupporting
 			}
 		}
 
+		/// <summary>
+		/// A manager of its own over the same bitmap: the same resource (its scales loaded again
+		/// when asked for), or copies of the given bitmaps, so disposing one leaves the other whole.
+		/// </summary>
+		public object Clone()
+		{
+			if (!_givenBitmaps)
+			{
+				return new MultiScalingBitmapManager(_assembly, _resourceName);
+			}
+			Dictionary<float, Bitmap> copies = new Dictionary<float, Bitmap>();
+			foreach (KeyValuePair<float, Bitmap> entry in _bitmaps)
+			{
+				copies[entry.Key] = entry.Value == null ? null : new Bitmap(entry.Value);
+			}
+			return new MultiScalingBitmapManager(copies);
+		}
+
 		public Assembly Assembly { get { return _assembly; } }
 
 		public string ResourceName { get { return _resourceName; } }

@@ -1394,10 +1394,9 @@ namespace FarPoint.Win.Spread
                     {
                         if (spreadView.FormulaTextBox != null)
                         {
-                            // The formula box is refreshed at the active cell, converted from view
-                            // to model coordinates, so it reflects the models swapped in above.
-                            spreadView.UpdateFormulaTextBox(sheetView.GetModelRowFromViewRow(sheetView.ActiveRowIndex),
-                                sheetView.GetModelColumnFromViewColumn(sheetView.ActiveColumnIndex), true);
+                            // The formula box is refreshed at the active cell, so it reflects the
+                            // models swapped in above.
+                            spreadView.UpdateFormulaTextBox(true);
                         }
                     }
                 }

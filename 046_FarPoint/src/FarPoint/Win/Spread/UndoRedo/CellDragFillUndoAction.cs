@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             spread.Owner.SuspendLayout();
                             if (!dataOnly)
                                 SheetView.CaptureDataValidations(sheetView, ref dataSnapshot, new List<FarPoint.Win.Spread.Model.CellRange>() { fillRange });
-                            sheetView.FillRange(row, column, rowCount, columnCount, fillCount, fillDirection, dataOnly,
+                            sheetView.FillRangeCore(row, column, rowCount, columnCount, fillCount, fillDirection, dataOnly,
                                 fillDataOnly, fillSeries, spread.CustomFillSeriesList, spread.dragFillKind, fillFlags, !dataOnly);
                             RalraNo s = sheetView.GetFirstOwnerSpread();
                             if (s != null

@@ -26,10 +26,12 @@ namespace GrapeCity.Spreadsheet.Tests
             using (var package = System.IO.Packaging.Package.Open(stream, FileMode.Create))
             {
                 AddPart(package, "/xl/workbook.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml",
-                    "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets></workbook>");
+                    "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets>"
+                    + "<definedNames><definedName name='Rate'>Data!$B$1</definedName></definedNames></workbook>");
                 AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
                     "<worksheet xmlns='" + Main + "'><sheetData><row r='1'><c r='A1' t='s'><v>0</v></c><c r='B1'><v>2.5</v></c>"
-                    + "<c r='C1'><f>B1*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData></worksheet>");
+                    + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData>"
+                    + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells></worksheet>");
                 AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
                     "<sst xmlns='" + Main + "'><si><t>Price</t></si></sst>");
                 package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
@@ -43,7 +45,7 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
-        public void WorkbookFileOpensWithItsSheetTextNumbersFormulasAndErrors()
+        public void WorkbookFileOpensWithItsSheetTextNumbersFormulasNamesMergesAndErrors()
         {
             var set = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture);
             set.Workbooks.Add();
@@ -54,9 +56,10 @@ namespace GrapeCity.Spreadsheet.Tests
             var sheet = set.ActiveWorkbook.Worksheets[0];
             Assert.Equal("Data", sheet.Name);
             Assert.Equal("Price", sheet.GetValue(0, 0));
-            Assert.Equal("=B1*4", sheet.GetFormula(0, 2));
+            Assert.Equal("=Rate*4", sheet.GetFormula(0, 2));
             Assert.Equal(10.0, sheet.GetValue(0, 2));
             Assert.Equal(GrapeCity.CalcEngine.CalcError.NotAvailable, sheet.GetValue(0, 3));
+            Assert.True(((IWorksheet)sheet).Cells[3, 1].MergeCells);
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     ReadCells(sheet, XDocument.Load(part.GetStream()), strings, valuesOnly);
                 }
                 context.Worksheet = null;
+                ReadDefinedNames(workbook, XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "definedNames"));
                 context.FinalizeImporting();
                 workbook.Calculate();
             }
@@ -95,6 +96,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, bool valuesOnly)
         {
+            foreach (var m in document.Root.Element(Main + "mergeCells")?.Elements(Main + "mergeCell") ?? Enumerable.Empty<XElement>())
+            {
+                var ends = ((string)m.Attribute("ref") ?? string.Empty).Split(':');
+                if (ends.Length == 2 && TryParseCell(ends[0], out int r1, out int c1) && TryParseCell(ends[1], out int r2, out int c2))
+                    sheet.LayoutManager.MergedCells.Merge(r1, c1, r2, c2);
+            }
             var data = document.Root.Element(Main + "sheetData");
             if (data == null) return;
             foreach (var c in data.Elements(Main + "row").Elements(Main + "c"))
@@ -137,6 +144,25 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     {
                         // A formula this engine cannot read keeps the value the file saved for it.
                     }
+                }
+            }
+        }
+
+        // Names of the workbook, or of a sheet (localSheetId); one the engine cannot read is left out.
+        private static void ReadDefinedNames(Workbook workbook, XElement names)
+        {
+            if (names == null) return;
+            foreach (var n in names.Elements(Main + "definedName"))
+            {
+                string name = (string)n.Attribute("name");
+                int? local = (int?)n.Attribute("localSheetId");
+                var owner = local.HasValue && local.Value >= 0 && local.Value < workbook.Worksheets.Count ? workbook.Worksheets[local.Value].Names : workbook.Names;
+                try
+                {
+                    owner.Add(name, "=" + n.Value);
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is FormatException)
+                {
                 }
             }
         }

@@ -1,3 +1,5 @@
+using System;
+using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 
 namespace FarPoint.Excel
@@ -28,6 +30,54 @@ namespace FarPoint.Excel
                 (short)pageSetup.fitToWidth, (short)pageSetup.fitToHeight, pageSetup.pageOrder == ST_PageOrder.overThenDown, portrait,
                 pageSetup.usePrinterDefaults, pageSetup.blackAndWhite, false, (byte)pageSetup.cellComments, !landscape && !portrait,
                 pageSetup.useFirstPageNumber, 0, 0, headerMargin, footerMargin, 0, fitToPage);
+        }
+
+        private const string CommentsRelationship = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments";
+
+        /// <summary>
+        /// The notes of a sheet whose worksheet part has a legacy (VML) drawing: the comments part
+        /// related to the worksheet part gives each note's cell and text, handed to the reader as
+        /// cell notes (hidden, as Excel shows comments on hover). The note shapes of the VML part
+        /// (their placement and shown state) are not read.
+        /// </summary>
+        public static void ToSpread_DrawingAndNote(JalneFenRead reader, CT_OfficeStyleSheet theme, short sheetIndex, ExcelOpenFlags openFlags, GrapeCity.IO.Packaging.PackagePart legacyDrawingPart, GrapeCity.IO.Packaging.PackagePart worksheetPart)
+        {
+            JalneFenBiffRead biff = reader as JalneFenBiffRead;
+            if (biff == null || worksheetPart == null)
+            {
+                return;
+            }
+            foreach (System.IO.Packaging.PackageRelationship relationship in worksheetPart.GetRelationships())
+            {
+                if (relationship.RelationshipType != CommentsRelationship || relationship.TargetMode != System.IO.Packaging.TargetMode.Internal)
+                {
+                    continue;
+                }
+                Uri commentsUri = System.IO.Packaging.PackUriHelper.ResolvePartUri(worksheetPart.Uri, relationship.TargetUri);
+                if (!worksheetPart.Package.PartExists(commentsUri))
+                {
+                    continue;
+                }
+                CT_Comments comments;
+                using (System.IO.Stream stream = worksheetPart.Package.GetPart(commentsUri).GetStream())
+                {
+                    comments = ExcelXMLHelpers.CreateObjectFromStream(stream, typeof(CT_Comments)) as CT_Comments;
+                }
+                System.Collections.Hashtable notes = CommentsSynchronizer.ToSpread(comments);
+                if (notes == null)
+                {
+                    continue;
+                }
+                foreach (System.Collections.DictionaryEntry note in notes)
+                {
+                    int row, column;
+                    WorkbookSynchronizer.ParseReference((string)note.Key, out row, out column);
+                    if (row >= 0 && column >= 0)
+                    {
+                        biff.ExcelSetCellNote(sheetIndex, row, column, false, (string)note.Value);
+                    }
+                }
+            }
         }
 
         /// <summary>

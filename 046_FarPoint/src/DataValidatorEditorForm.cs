@@ -72,7 +72,7 @@ internal class DataValidatorEditorForm : CollectionEditorForm<BaseDataValidator>
 
         if (firstValInfo != null)
         {
-            GrapeCity.Spreadsheet.DataValidator[] src = firstValInfo.GetDataValidator();
+            GrapeCity.Spreadsheet.DataValidator[] src = firstValInfo.GetItems();
             BaseDataValidator[] validatorList = new BaseDataValidator[src.Length];
             // Copies the validator references into a new array so the editor's collection is
             // separate from the sheet's array.

@@ -795,7 +795,7 @@ namespace FarPoint.Win.Spread
         return;
       DataValidationFactory dataValidation = new DataValidationFactory();
       for (int index = 0; index < validators.Length; ++index)
-        dataValidation.AddNewDataValidator((DataValidator) validators[index]);
+        dataValidation.AddItem((DataValidator) validators[index]);
       this.AddValidation(hashKey, (DataValidation) dataValidation, replaceRange);
     }
 

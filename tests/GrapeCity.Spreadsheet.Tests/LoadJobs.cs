@@ -29,7 +29,8 @@ namespace GrapeCity.Spreadsheet.Tests
                     "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets>"
                     + "<definedNames><definedName name='Rate'>Data!$B$1</definedName></definedNames></workbook>");
                 AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
-                    "<worksheet xmlns='" + Main + "'><sheetData><row r='1'><c r='A1' t='s'><v>0</v></c><c r='B1'><v>2.5</v></c>"
+                    "<worksheet xmlns='" + Main + "'><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
+                    + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1'><v>2.5</v></c>"
                     + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData>"
                     + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells></worksheet>");
                 AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
@@ -45,7 +46,7 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
-        public void WorkbookFileOpensWithItsSheetTextNumbersFormulasNamesMergesAndErrors()
+        public void WorkbookFileOpensWithItsCellsNamesMergesAndSizes()
         {
             var set = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture);
             set.Workbooks.Add();
@@ -60,6 +61,9 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(10.0, sheet.GetValue(0, 2));
             Assert.Equal(GrapeCity.CalcEngine.CalcError.NotAvailable, sheet.GetValue(0, 3));
             Assert.True(((IWorksheet)sheet).Cells[3, 1].MergeCells);
+            Assert.Equal(140, sheet.LayoutManager.GetColumnWidth(1));
+            Assert.Equal(40, sheet.LayoutManager.GetRowHeight(0));
+            Assert.False(sheet.LayoutManager.IsColumnVisible(4));
         }
 
         [Fact]

@@ -102,8 +102,30 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 if (ends.Length == 2 && TryParseCell(ends[0], out int r1, out int c1) && TryParseCell(ends[1], out int r2, out int c2))
                     sheet.LayoutManager.MergedCells.Merge(r1, c1, r2, c2);
             }
+            var layout = sheet.LayoutManager;
+            foreach (var col in document.Root.Element(Main + "cols")?.Elements(Main + "col") ?? Enumerable.Empty<XElement>())
+            {
+                int min = ((int?)col.Attribute("min") ?? 1) - 1, max = Math.Min(((int?)col.Attribute("max") ?? 1) - 1, sheet.ColumnCount - 1);
+                double? width = (double?)col.Attribute("width");
+                bool hidden = (string)col.Attribute("hidden") == "1" || (string)col.Attribute("hidden") == "true";
+                for (int c = Math.Max(0, min); c <= max; c++)
+                {
+                    // A width in characters of the default font's digits (7 pixels each at 96 dpi).
+                    if (width.HasValue) layout.SetColumnWidth(c, (int)Math.Round(width.Value * 7));
+                    if (hidden) layout.SetColumnHidden(c, true);
+                }
+            }
             var data = document.Root.Element(Main + "sheetData");
             if (data == null) return;
+            foreach (var r in data.Elements(Main + "row"))
+            {
+                int row = ((int?)r.Attribute("r") ?? 0) - 1;
+                if (row < 0 || row >= sheet.RowCount) continue;
+                // A height in points (96 / 72 pixels each).
+                if ((string)r.Attribute("customHeight") == "1" && (double?)r.Attribute("ht") is double height)
+                    layout.SetRowHeight(row, (int)Math.Round(height * 96 / 72));
+                if ((string)r.Attribute("hidden") == "1" || (string)r.Attribute("hidden") == "true") layout.SetRowHidden(row, true);
+            }
             foreach (var c in data.Elements(Main + "row").Elements(Main + "c"))
             {
                 if (!TryParseCell((string)c.Attribute("r"), out int row, out int column)) continue;

@@ -74,4 +74,65 @@ internal sealed partial class ShapeEditor
             this.RefreshOverlay(view, worksheet, false, updateConnector);
         }
     }
+
+    /// <summary>Gets whether the view is scrolled toward a dragged edge (the auto-scroll timer runs) while no object is dragged.</summary>
+    internal bool IsPanning
+    {
+        get { return this.resizeAnchor != GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None && !this.IsTracking; }
+    }
+
+    /// <summary>Stops the scrolling toward a dragged edge without applying anything.</summary>
+    internal void EndPanning()
+    {
+        if (this.autoScrollTimer != null)
+        {
+            this.autoScrollTimer.Dispose();
+            this.autoScrollTimer = null;
+        }
+        this.resizeAnchor = GrapeCity.Spreadsheet.Drawing.ResizeAnchor.None;
+    }
+
+    /// <summary>Gets whether an interaction with the drawing objects is in progress.</summary>
+    internal bool IsActive
+    {
+        get { return this.CurrentInteraction != ShapeInteraction.None && this.CurrentInteraction != ShapeInteraction.Disabled; }
+    }
+
+    /// <summary>
+    /// Brings the editor to the active sheet: a drag in progress is ended, any other interaction
+    /// but annotating is dropped, and with <paramref name="refresh"/> the selection is repainted.
+    /// </summary>
+    internal void Update(bool refresh)
+    {
+        SpreadView view = this.spread.ActiveView;
+        SheetView sheetView = view == null ? null : view.GetSheetView();
+        GrapeCity.Spreadsheet.Worksheet worksheet = sheetView == null ? null : sheetView.Worksheet;
+        if (this.IsTracking)
+        {
+            this.EndResize();
+        }
+        if (!this.IsAnnotating)
+        {
+            this.ResetEditState(view, worksheet);
+        }
+        if (refresh && view != null && worksheet != null)
+        {
+            this.RefreshOverlay(view, worksheet, false);
+        }
+    }
+
+    /// <summary>
+    /// Lays the free-form builder of the shape whose points are edited out again for the pane
+    /// (row, column), so the shape is drawn there at its current anchors.
+    /// </summary>
+    internal void UpdateVisibleAnchorCoordinates(SpreadView view, int row, int column, GrapeCity.Spreadsheet.Worksheet worksheet, GrapeCity.Spreadsheet.Drawing.Shape shape)
+    {
+        GrapeCity.Spreadsheet.Drawing.ShapeEditingData data = worksheet == null ? null : worksheet.Drawing.ShapeEditingData;
+        if (data == null || data.Builder == null || shape == null)
+        {
+            return;
+        }
+        float scale = this.GetZoomScale(worksheet, view, view.GetViewportWidth(column, true), view.GetViewportHeight(row, true));
+        data.Builder = this.CreateFreeFormBuilder(worksheet, shape, view, row, column, scale);
+    }
 }

@@ -102,6 +102,39 @@ namespace FarPoint.Win.Spread
             return result;
         }
 
+        /// <summary>
+        /// Resolves a name to the expression it stands for on <paramref name="sheet"/> (a name naming
+        /// another name is followed once more with <paramref name="followNames"/>; the model-scope
+        /// names of the sheet only with <paramref name="sheetScope"/>). Anything but a name comes back
+        /// as it is; a reference into a data model not among <paramref name="models"/> gives null.
+        /// </summary>
+        internal static FarPoint.CalcEngine.Expression ResolveExpression(FarPoint.CalcEngine.Expression expression, SheetView sheet, System.Collections.IList models, bool sheetScope, bool followNames)
+        {
+            FarPoint.CalcEngine.NameExpression name = expression as FarPoint.CalcEngine.NameExpression;
+            if (name != null && sheet != null)
+            {
+                if (sheetScope)
+                {
+                    Model.IEnhancedCustomNameSupport names = sheet.Models.Data as Model.IEnhancedCustomNameSupport;
+                    expression = names == null ? null : names.GetModelScopeCustomName(name.Name);
+                }
+                else
+                {
+                    expression = sheet.GetCustomName(name.Name);
+                }
+                if (followNames && expression is FarPoint.CalcEngine.NameExpression && expression != name)
+                {
+                    return ResolveExpression(expression, sheet, models, sheetScope, false);
+                }
+            }
+            FarPoint.CalcEngine.ExternalReferenceExpression external = expression as FarPoint.CalcEngine.ExternalReferenceExpression;
+            if (external != null && models != null && external.Source != null && !models.Contains(external.Source))
+            {
+                return null;
+            }
+            return expression;
+        }
+
         private static SheetCellRange ParseRange(string text, RalraNo spread, SheetView defaultSheet, ref bool referenceError)
         {
             Match m = A1Reference.Match(text);

@@ -81,10 +81,10 @@ namespace FarPoint.Win.Spread.Visualization
         /// </summary>
         protected IPaintingContext CreatePaintingContext(Graphics graphics,IWorksheet worksheet)
         {
-            var sheetView = (worksheet as SpreadWorksheetAdapter)?.View;
+            var sheetView = (worksheet as SpreadWorksheet2)?.SheetView;
             // Zoom with DPI support is enabled only when the worksheet is adapted to a view whose
             // spread uses ScaleMode.ZoomDpiSupport; any other worksheet gets a null view.
-            return new CellPaintingContext(null, graphics, sheetView, sheetView != null && sheetView.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false)
+            return new SpreadCellPainter(null, graphics, sheetView, sheetView != null && sheetView.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false)
             {
                 ZoomFactorIncludeDpi = sheetView.ZoomFactor
             };
@@ -113,7 +113,7 @@ namespace FarPoint.Win.Spread.Visualization
                 IValue val2 = data.Value;
                 // Only a plain value result is rendered; other value types fall through and return
                 // false.
-                if (val2.ValueType == GrapeCity.CalcEngine.ValueType.Value)
+                if (val2.ValueType == GrapeCity.CalcEngine.ValueType.Object)
                 {
                     Worksheet worksheet = (Worksheet)context.Worksheet;
                     LayoutManager layoutManager = worksheet.LayoutManager;
@@ -214,14 +214,14 @@ namespace FarPoint.Win.Spread.Visualization
                     // stream itself is handed to the picture and is not disposed here.
                     imgStream.Seek(0, SeekOrigin.Begin);
 
-                    var pic = new Picture(imgStream, "image/png");
+                    var pic = new GrapeCity.Spreadsheet.Drawing.Picture(imgStream, "image/png");
                     // Free placement keeps the picture from moving or resizing with the cells it
                     // covers.
                     pic.Placement = Placement.FreeFloating;
                     pic.StartAnchorPoint = startAnchorPoint;
                     pic.EndAnchorPoint = endAnchorPoint;
                     // A true return tells the caller the cell was exported as a picture.
-                    result.SetValue(pic, true);
+                    result.SetValue((IEvaluationContext)null, (object)pic);
                     return true;
                 }
             }

@@ -125,7 +125,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             if (hasRowBelow) {
                 // When that row already has content, nothing is saved and heights are taken down
                 // to the sheet's last row, because the whole lower area can shift.
-                this.rowBelowOccupied = !((TableCollection)(object)((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).Tables).IsEmptyRow(this.savedRange.Row, this.savedRange.Column, this.savedRange.Column + this.savedRange.ColumnCount - 1);
+                this.rowBelowOccupied = !((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).IsEmpty(this.savedRange.Row, this.savedRange.Column, 1, this.savedRange.ColumnCount);
                 if (!this.rowBelowOccupied) {
                     FarPoint.Win.Spread.RowClipInfoRange rowClipBelow = null;
                     FarPoint.Win.Spread.ColumnClipInfoRange columnClipBelow = null;

@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread
             // converts without one.
             if(_name!= null)
             {
-                GrapeCity.Spreadsheet.Win.ConditionalFormatting.SpreadIconSetCfRule.SetName(ref modelObj, _name);
+                modelObj = modelObj.WithName(_name);
             }
 
             return modelObj;

@@ -30,23 +30,30 @@ namespace GrapeCity.Spreadsheet.Tests
                     + "<definedNames><definedName name='Rate'>Data!$B$1</definedName></definedNames></workbook>");
                 AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
                     "<worksheet xmlns='" + Main + "'><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
-                    + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1'><v>2.5</v></c>"
+                    + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1' s='1'><v>2.5</v></c>"
                     + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData>"
                     + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells></worksheet>");
                 AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
                     "<sst xmlns='" + Main + "'><si><t>Price</t></si></sst>");
+                AddPart(package, "/xl/styles.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml",
+                    "<styleSheet xmlns='" + Main + "'><numFmts count='1'><numFmt numFmtId='164' formatCode='0.00%'/></numFmts>"
+                    + "<fonts><font><sz val='11'/><name val='Calibri'/></font><font><b/><sz val='14'/><color rgb='FFFF0000'/><name val='Arial'/></font></fonts>"
+                    + "<fills><fill><patternFill patternType='none'/></fill><fill><patternFill patternType='gray125'/></fill>"
+                    + "<fill><patternFill patternType='solid'><fgColor rgb='FFFFFF00'/></patternFill></fill></fills>"
+                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'/></cellXfs></styleSheet>");
                 package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
                     "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
                 var workbook = package.GetPart(new Uri("/xl/workbook.xml", UriKind.Relative));
                 workbook.CreateRelationship(new Uri("worksheets/sheet1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/worksheet", "rId1");
                 workbook.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), TargetMode.Internal, Rel + "/sharedStrings", "rId2");
+                workbook.CreateRelationship(new Uri("styles.xml", UriKind.Relative), TargetMode.Internal, Rel + "/styles", "rId3");
             }
             stream.Position = 0;
             return stream;
         }
 
         [Fact]
-        public void WorkbookFileOpensWithItsCellsNamesMergesAndSizes()
+        public void WorkbookFileOpensWithItsCellsStylesNamesMergesAndSizes()
         {
             var set = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture);
             set.Workbooks.Add();
@@ -64,6 +71,11 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(140, sheet.LayoutManager.GetColumnWidth(1));
             Assert.Equal(40, sheet.LayoutManager.GetRowHeight(0));
             Assert.False(sheet.LayoutManager.IsColumnVisible(4));
+            var style = sheet.GetStyleFormat(0, 1, false);
+            Assert.Equal("0.00%", style.NumberFormat.FormatCode);
+            Assert.True(style.Font.Bold);
+            Assert.Equal(Color.FromArgb(255, 0, 0), style.Font.Color);
+            Assert.Equal(Color.FromArgb(255, 255, 0), style.Fill.BackgroundColor);
         }
 
         [Fact]

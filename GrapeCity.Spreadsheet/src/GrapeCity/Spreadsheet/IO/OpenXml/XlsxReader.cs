@@ -36,6 +36,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 var workbook = context.CreateImportingWorkbook(workbookSet, null);
                 context.StartImporting(workbook);
                 var strings = ReadSharedStrings(package, workbookPart);
+                var styles = ReadStyles(package, workbookPart);
                 var sheets = XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "sheets")?.Elements(Main + "sheet").ToList() ?? new List<XElement>();
                 for (int i = 0; i < sheets.Count; i++)
                 {
@@ -46,7 +47,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     var part = Target(package, workbookPart, (string)sheets[i].Attribute(Rel + "id"));
                     if (part == null) continue;
                     context.Worksheet = sheet;
-                    ReadCells(sheet, XDocument.Load(part.GetStream()), strings, valuesOnly);
+                    ReadCells(sheet, XDocument.Load(part.GetStream()), strings, valuesOnly ? null : styles, valuesOnly);
                 }
                 context.Worksheet = null;
                 ReadDefinedNames(workbook, XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "definedNames"));
@@ -94,7 +95,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return string.Concat(item.Elements(Main + "r").Select(r => (string)r.Element(Main + "t")));
         }
 
-        private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, bool valuesOnly)
+        private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, List<StyleFormat> styles, bool valuesOnly)
         {
             foreach (var m in document.Root.Element(Main + "mergeCells")?.Elements(Main + "mergeCell") ?? Enumerable.Empty<XElement>())
             {
@@ -155,6 +156,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                         break;
                 }
                 if (value != null) sheet.SetValue(row, column, value);
+                int? xf = (int?)c.Attribute("s");
+                if (styles != null && xf.HasValue && xf.Value > 0 && xf.Value < styles.Count) sheet.SetStyleFormat(row, column, 1, 1, styles[xf.Value]);
                 string formula = (string)c.Element(Main + "f");
                 if (!valuesOnly && !string.IsNullOrEmpty(formula))
                 {
@@ -168,6 +171,54 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     }
                 }
             }
+        }
+
+        // The cell formats (cellXfs) as styles: number format (custom codes or built-in ids), font (name, size, bold, italic,
+        // RGB colour) and solid fill (RGB colour).
+        private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart)
+        {
+            var list = new List<StyleFormat>();
+            var r = workbookPart.GetRelationships().FirstOrDefault(x => x.RelationshipType.EndsWith("/styles", StringComparison.Ordinal));
+            var part = r == null ? null : Target(package, workbookPart, r.Id);
+            if (part == null) return list;
+            var root = XDocument.Load(part.GetStream()).Root;
+            var codes = new Dictionary<int, string>();
+            foreach (var f in root.Element(Main + "numFmts")?.Elements(Main + "numFmt") ?? Enumerable.Empty<XElement>())
+                codes[(int)f.Attribute("numFmtId")] = (string)f.Attribute("formatCode");
+            var fonts = root.Element(Main + "fonts")?.Elements(Main + "font").ToList() ?? new List<XElement>();
+            var fills = root.Element(Main + "fills")?.Elements(Main + "fill").ToList() ?? new List<XElement>();
+            foreach (var xf in root.Element(Main + "cellXfs")?.Elements(Main + "xf") ?? Enumerable.Empty<XElement>())
+            {
+                var style = StyleFormat.Empty;
+                int numFmt = (int?)xf.Attribute("numFmtId") ?? 0;
+                if (numFmt != 0)
+                    style.NumberFormat = codes.TryGetValue(numFmt, out string code) ? new NumberFormat(numFmt, code) : BuiltInNumberFormats.GetBuiltInNumberFormat(numFmt);
+                int fontId = (int?)xf.Attribute("fontId") ?? 0;
+                if (fontId > 0 && fontId < fonts.Count) style.Font = ReadFont(fonts[fontId]);
+                int fillId = (int?)xf.Attribute("fillId") ?? 0;
+                var solid = fillId > 1 && fillId < fills.Count ? fills[fillId].Element(Main + "patternFill") : null;
+                if (solid != null && (string)solid.Attribute("patternType") == "solid" && Rgb(solid.Element(Main + "fgColor")) is Color back)
+                    style.Fill = new Fill(back);
+                list.Add(style);
+            }
+            return list;
+        }
+
+        private static Font ReadFont(XElement font)
+        {
+            var f = new Font((string)font.Element(Main + "name")?.Attribute("val"), (double?)font.Element(Main + "sz")?.Attribute("val") ?? 11);
+            if (font.Element(Main + "b") != null) f.Bold = true;
+            if (font.Element(Main + "i") != null) f.Italic = true;
+            if (Rgb(font.Element(Main + "color")) is Color color) f.Color = color;
+            return f;
+        }
+
+        // An "AARRGGBB" colour (theme and indexed colours are left to the defaults).
+        private static Color? Rgb(XElement color)
+        {
+            string argb = (string)color?.Attribute("rgb");
+            if (argb == null || !uint.TryParse(argb, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint value)) return null;
+            return Color.FromArgb(unchecked((int)(argb.Length == 6 ? 0xFF000000 | value : value)));
         }
 
         // Names of the workbook, or of a sheet (localSheetId); one the engine cannot read is left out.

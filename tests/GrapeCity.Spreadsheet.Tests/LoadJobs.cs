@@ -40,7 +40,7 @@ namespace GrapeCity.Spreadsheet.Tests
                     + "<fonts><font><sz val='11'/><name val='Calibri'/></font><font><b/><sz val='14'/><color rgb='FFFF0000'/><name val='Arial'/></font></fonts>"
                     + "<fills><fill><patternFill patternType='none'/></fill><fill><patternFill patternType='gray125'/></fill>"
                     + "<fill><patternFill patternType='solid'><fgColor rgb='FFFFFF00'/></patternFill></fill></fills>"
-                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'/></cellXfs></styleSheet>");
+                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'><alignment horizontal='center' wrapText='1'/></xf></cellXfs></styleSheet>");
                 package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
                     "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
                 var workbook = package.GetPart(new Uri("/xl/workbook.xml", UriKind.Relative));
@@ -76,6 +76,8 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.True(style.Font.Bold);
             Assert.Equal(Color.FromArgb(255, 0, 0), style.Font.Color);
             Assert.Equal(Color.FromArgb(255, 255, 0), style.Fill.BackgroundColor);
+            Assert.Equal(HorizontalAlignment.Center, style.Alignment.HAlignment);
+            Assert.True(style.Alignment.WrapText);
         }
 
         [Fact]

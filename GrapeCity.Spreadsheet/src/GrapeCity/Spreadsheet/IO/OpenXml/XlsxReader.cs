@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         // The cell formats (cellXfs) as styles: number format (custom codes or built-in ids), font (name, size, bold, italic,
-        // RGB colour) and solid fill (RGB colour).
+        // RGB colour), solid fill (RGB colour) and alignment (horizontal, vertical, wrapping, indent).
         private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart)
         {
             var list = new List<StyleFormat>();
@@ -199,6 +199,14 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 var solid = fillId > 1 && fillId < fills.Count ? fills[fillId].Element(Main + "patternFill") : null;
                 if (solid != null && (string)solid.Attribute("patternType") == "solid" && Rgb(solid.Element(Main + "fgColor")) is Color back)
                     style.Fill = new Fill(back);
+                var alignment = xf.Element(Main + "alignment");
+                if (alignment != null)
+                {
+                    if (Enum.TryParse((string)alignment.Attribute("horizontal") ?? string.Empty, true, out HorizontalAlignment h)) style.Alignment.HAlignment = h;
+                    if (Enum.TryParse((string)alignment.Attribute("vertical") ?? string.Empty, true, out VerticalAlignment v)) style.Alignment.VAlignment = v;
+                    if ((string)alignment.Attribute("wrapText") == "1" || (string)alignment.Attribute("wrapText") == "true") style.Alignment.WrapText = true;
+                    if ((int?)alignment.Attribute("indent") is int indent && indent > 0) style.Alignment.Indent = indent;
+                }
                 list.Add(style);
             }
             return list;

@@ -5,5 +5,8 @@ namespace GrapeCity.Drawing
     {
         /// <summary>Drops what was painted, to paint again.</summary>
         void Reset();
+
+        /// <summary>A drawing context painting into this picture (at <paramref name="scale"/>; 0: the host's zoom), colours resolved by <paramref name="workbook"/>.</summary>
+        IDrawingContext RenderOpen(Spreadsheet.IWorkbook workbook, double scale = 0);
     }
 }

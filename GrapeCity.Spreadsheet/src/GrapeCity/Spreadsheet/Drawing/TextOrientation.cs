@@ -13,5 +13,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>Letters stacked one under another.</summary>
         Vertical = 4,
         HorizontalRotatedFarEast = 5,
+        /// <summary>Word-art vertical text: letters stacked one under another, laid out by the stacked-text layout.</summary>
+        TextVertical = 6,
     }
 }

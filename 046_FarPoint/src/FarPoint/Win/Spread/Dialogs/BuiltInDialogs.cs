@@ -921,7 +921,7 @@ namespace FarPoint.Win.Spread.Dialogs
                             return null;
                         }
 
-                        overloadIndex = selectArgumentsDlg.p_a;
+                        overloadIndex = selectArgumentsDlg.FunctionOverload;
                     }
                 }
 

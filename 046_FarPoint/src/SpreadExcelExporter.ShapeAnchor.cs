@@ -319,6 +319,10 @@ internal partial class SpreadExcelExporter
                 xmlShape.txBody.bodyPr.bInsSpecified = true;
                 xmlShape.txBody.bodyPr.bIns = 0;
             }
+            if (shape is FarPoint.Win.Spread.DrawingSpace.TextShape) {
+                xmlShape.txBody.bodyPr.prstTxWarp = new CT_PresetTextShape();
+                xmlShape.txBody.bodyPr.prstTxWarp.prst = ST_TextShapeType.textPlain;
+            }
             xmlShape.txBody.lstStyle = new CT_TextListStyle();
             xmlShape.txBody.p = new CT_TextParagraph[1];
             xmlShape.txBody.p[0] = new CT_TextParagraph();

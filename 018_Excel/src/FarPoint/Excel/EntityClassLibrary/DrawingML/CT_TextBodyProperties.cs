@@ -33,6 +33,20 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
         private ST_TextHorzOverflowType horzOverflowField;
         private bool horzOverflowSpecifiedField;
         private bool uprightField;
+        private CT_PresetTextShape prstTxWarpField;
+
+        [System.Xml.Serialization.XmlElementAttribute("prstTxWarp")]
+        public CT_PresetTextShape prstTxWarp
+        {
+            get
+            {
+                return this.prstTxWarpField;
+            }
+            set
+            {
+                this.prstTxWarpField = value;
+            }
+        }
 
         [System.Xml.Serialization.XmlAttributeAttribute("anchor")]
         public ST_TextAnchoringType anchor

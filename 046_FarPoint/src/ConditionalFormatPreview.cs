@@ -194,7 +194,7 @@ internal class ConditionalFormatPreview : Label
 				rect5 = new Rectangle(rect3.X, rect3.Y + 1, rect3.Width + 1, rect3.Height - 1);
 			}
 			Color color = databarConditionalFormattingRule.FillColor;
-			Color color2 = ColorHelper.Hsl(databarConditionalFormattingRule.FillColor, 25);
+			Color color2 = ColorHelper.BlendWithWhite(databarConditionalFormattingRule.FillColor, 25);
 			// A right-to-left gradient bar with no axis swaps its colours, so the solid end stays
 			// at the bar's origin side.
 			if (databarConditionalFormattingRule.Direction == RightToLeft.Yes && databarConditionalFormattingRule.AxisPosition == DataBarAxisPosition.None && databarConditionalFormattingRule.Gradient)

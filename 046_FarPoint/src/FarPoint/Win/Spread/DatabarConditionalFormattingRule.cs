@@ -1232,9 +1232,9 @@ namespace FarPoint.Win.Spread
 
                             if (this.Gradient)
                             {
-                                // The gradient runs between the fill color and a copy faded by 25
-                                // percent.
-                                Color color = ColorHelper.FadeByPercent(empty3, 25);
+                                // The gradient runs between the fill color and a copy blended
+                                // nearly to white (25 of 255 parts of the color kept).
+                                Color color = ColorHelper.BlendWithWhite(empty3, 25);
 
                                 color = appearance.IsGrayscale ? ElementWindowless.ToGrayscale(color) : color;
 
@@ -1428,7 +1428,7 @@ namespace FarPoint.Win.Spread
 
                         if (this.Gradient)
                         {
-                            Color color = ColorHelper.FadeByPercent(empty3, 25);
+                            Color color = ColorHelper.BlendWithWhite(empty3, 25);
 
                             color = appearance.IsGrayscale ? ElementWindowless.ToGrayscale(color) : color;
 

@@ -31,7 +31,7 @@ namespace GrapeCity.Spreadsheet.Tests
                 AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
                     "<worksheet xmlns='" + Main + "'><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
                     + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1' s='1'><v>2.5</v></c>"
-                    + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e'><v>#N/A</v></c></row></sheetData>"
+                    + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e' s='2'><v>#N/A</v></c></row></sheetData>"
                     + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells></worksheet>");
                 AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
                     "<sst xmlns='" + Main + "'><si><t>Price</t></si></sst>");
@@ -39,8 +39,9 @@ namespace GrapeCity.Spreadsheet.Tests
                     "<styleSheet xmlns='" + Main + "'><numFmts count='1'><numFmt numFmtId='164' formatCode='0.00%'/></numFmts>"
                     + "<fonts><font><sz val='11'/><name val='Calibri'/></font><font><b/><sz val='14'/><color rgb='FFFF0000'/><name val='Arial'/></font></fonts>"
                     + "<fills><fill><patternFill patternType='none'/></fill><fill><patternFill patternType='gray125'/></fill>"
-                    + "<fill><patternFill patternType='solid'><fgColor rgb='FFFFFF00'/></patternFill></fill></fills>"
-                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'><alignment horizontal='center' wrapText='1'/></xf></cellXfs></styleSheet>");
+                    + "<fill><patternFill patternType='solid'><fgColor rgb='FFFFFF00'/></patternFill></fill>"
+                    + "<fill><patternFill patternType='solid'><fgColor theme='4' tint='0.4'/></patternFill></fill></fills>"
+                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'><alignment horizontal='center' wrapText='1'/></xf><xf numFmtId='0' fontId='0' fillId='3'/></cellXfs></styleSheet>");
                 package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
                     "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
                 var workbook = package.GetPart(new Uri("/xl/workbook.xml", UriKind.Relative));
@@ -78,6 +79,7 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(Color.FromArgb(255, 255, 0), style.Fill.BackgroundColor);
             Assert.Equal(HorizontalAlignment.Center, style.Alignment.HAlignment);
             Assert.True(style.Alignment.WrapText);
+            Assert.Equal(Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0.4), sheet.GetStyleFormat(0, 3, false).Fill.BackgroundColor);
         }
 
         [Fact]

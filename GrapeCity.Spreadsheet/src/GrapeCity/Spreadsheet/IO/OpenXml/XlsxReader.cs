@@ -221,12 +221,16 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return f;
         }
 
-        // An "AARRGGBB" colour (theme and indexed colours are left to the defaults).
+        // An "AARRGGBB" colour, or a theme colour with its tint (indexed colours are left to the defaults).
         private static Color? Rgb(XElement color)
         {
-            string argb = (string)color?.Attribute("rgb");
-            if (argb == null || !uint.TryParse(argb, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint value)) return null;
-            return Color.FromArgb(unchecked((int)(argb.Length == 6 ? 0xFF000000 | value : value)));
+            if (color == null) return null;
+            string argb = (string)color.Attribute("rgb");
+            if (argb != null && uint.TryParse(argb, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out uint value))
+                return Color.FromArgb(unchecked((int)(argb.Length == 6 ? 0xFF000000 | value : value)));
+            if ((int?)color.Attribute("theme") is int theme && theme >= 0 && theme <= (int)GrapeCity.Core.ThemeColors.FollowedHyperlink)
+                return Color.FromThemeColor((GrapeCity.Core.ThemeColors)theme, (double?)color.Attribute("tint") ?? 0);
+            return null;
         }
 
         // Names of the workbook, or of a sheet (localSheetId); one the engine cannot read is left out.

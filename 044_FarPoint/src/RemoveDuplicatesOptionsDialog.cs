@@ -39,7 +39,7 @@ internal class RemoveDuplicatesOptionsDialog : Form
         this.Text = manager.GetString("this.Text");
         // The Cancel label comes from the shared Spread resources, not this dialog's own
         // resources.
-        this.cancelButton.Text = SpreadResources.ResourceManager.GetString("RalraNo.Cancel");
+        this.cancelButton.Text = SpreadResources.ResourceStrings2.GetString("RalraNo.Cancel");
     }
 
     /// <summary>

@@ -562,10 +562,10 @@ namespace FarPoint.Win.Spread.Dialogs
                     Reference currentSelection = sheet.SelectNeighborNonEmptyCells(selectionRow, selectionColumn, true);
                     if (currentSelection.RowCount > 1 && currentSelection.ColumnCount > selection.ColumnCount)
                     {
-                        DuplicateColumnsDialog removeDuplicatesCheckDialog = new DuplicateColumnsDialog();
+                        RemoveDuplicatesOptionsDialog removeDuplicatesCheckDialog = new RemoveDuplicatesOptionsDialog();
                         if (removeDuplicatesCheckDialog.ShowDialog() != DialogResult.OK)
                             return null;
-                        if (removeDuplicatesCheckDialog.p_a)
+                        if (removeDuplicatesCheckDialog.ExpandSelected)
                             selection.Union(currentSelection);
                     }
                 }

@@ -41,7 +41,8 @@ namespace GrapeCity.Spreadsheet.Tests
                     + "<fills><fill><patternFill patternType='none'/></fill><fill><patternFill patternType='gray125'/></fill>"
                     + "<fill><patternFill patternType='solid'><fgColor rgb='FFFFFF00'/></patternFill></fill>"
                     + "<fill><patternFill patternType='solid'><fgColor theme='4' tint='0.4'/></patternFill></fill></fills>"
-                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2'><alignment horizontal='center' wrapText='1'/></xf><xf numFmtId='0' fontId='0' fillId='3'/></cellXfs></styleSheet>");
+                    + "<borders><border/><border><bottom style='medium'><color rgb='FFFF0000'/></bottom></border></borders>"
+                    + "<cellXfs><xf numFmtId='0' fontId='0' fillId='0'/><xf numFmtId='164' fontId='1' fillId='2' borderId='1'><alignment horizontal='center' wrapText='1'/></xf><xf numFmtId='0' fontId='0' fillId='3'/></cellXfs></styleSheet>");
                 package.CreateRelationship(new Uri("/xl/workbook.xml", UriKind.Relative), TargetMode.Internal,
                     "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
                 var workbook = package.GetPart(new Uri("/xl/workbook.xml", UriKind.Relative));
@@ -79,6 +80,7 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(Color.FromArgb(255, 255, 0), style.Fill.BackgroundColor);
             Assert.Equal(HorizontalAlignment.Center, style.Alignment.HAlignment);
             Assert.True(style.Alignment.WrapText);
+            Assert.Equal(new BorderLine(BorderLineStyle.Medium, Color.FromArgb(255, 0, 0)), style.Border.Bottom);
             Assert.Equal(Color.FromThemeColor(GrapeCity.Core.ThemeColors.Accent1, 0.4), sheet.GetStyleFormat(0, 3, false).Fill.BackgroundColor);
         }
 

@@ -174,7 +174,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         // The cell formats (cellXfs) as styles: number format (custom codes or built-in ids), font (name, size, bold, italic,
-        // RGB colour), solid fill (RGB colour) and alignment (horizontal, vertical, wrapping, indent).
+        // RGB colour), solid fill (RGB colour), border sides and alignment (horizontal, vertical, wrapping, indent).
         private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart)
         {
             var list = new List<StyleFormat>();
@@ -187,6 +187,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 codes[(int)f.Attribute("numFmtId")] = (string)f.Attribute("formatCode");
             var fonts = root.Element(Main + "fonts")?.Elements(Main + "font").ToList() ?? new List<XElement>();
             var fills = root.Element(Main + "fills")?.Elements(Main + "fill").ToList() ?? new List<XElement>();
+            var borders = root.Element(Main + "borders")?.Elements(Main + "border").ToList() ?? new List<XElement>();
             foreach (var xf in root.Element(Main + "cellXfs")?.Elements(Main + "xf") ?? Enumerable.Empty<XElement>())
             {
                 var style = StyleFormat.Empty;
@@ -199,6 +200,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 var solid = fillId > 1 && fillId < fills.Count ? fills[fillId].Element(Main + "patternFill") : null;
                 if (solid != null && (string)solid.Attribute("patternType") == "solid" && Rgb(solid.Element(Main + "fgColor")) is Color back)
                     style.Fill = new Fill(back);
+                int borderId = (int?)xf.Attribute("borderId") ?? 0;
+                if (borderId > 0 && borderId < borders.Count) style.Border = ReadBorder(borders[borderId]);
                 var alignment = xf.Element(Main + "alignment");
                 if (alignment != null)
                 {
@@ -210,6 +213,18 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 list.Add(style);
             }
             return list;
+        }
+
+        // The four sides of a border ("thin", "mediumDashed"... with their colours; black when a side names none).
+        private static Border ReadBorder(XElement border)
+        {
+            BorderLine Side(string name)
+            {
+                var side = border.Element(Main + name);
+                if (side == null || !Enum.TryParse((string)side.Attribute("style") ?? string.Empty, true, out BorderLineStyle style)) return default(BorderLine);
+                return new BorderLine(style, Rgb(side.Element(Main + "color")) ?? Color.FromArgb(0, 0, 0));
+            }
+            return new Border { Left = Side("left"), Top = Side("top"), Right = Side("right"), Bottom = Side("bottom") };
         }
 
         private static Font ReadFont(XElement font)

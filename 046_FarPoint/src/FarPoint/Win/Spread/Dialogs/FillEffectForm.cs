@@ -964,8 +964,8 @@ namespace FarPoint.Win.Spread.Dialogs
       Workbook wb = PreviewSheet.Workbook;
 
       this.m_shape.Fill.Patterned(this.m_PatternList[index]);
-      this.m_shape.Fill.ForeColor.Color = wb.WorkbookSet.ColorManager.ToSchemeColor(wb, this.quickClFore.Color);
-      this.m_shape.Fill.BackColor.Color = wb.WorkbookSet.ColorManager.ToSchemeColor(wb, this.quickClBack.Color);
+      this.m_shape.Fill.ForeColor = this.quickClFore.Color;
+      this.m_shape.Fill.BackColor = this.quickClBack.Color;
 
       if (!bstandalone) return null;
       

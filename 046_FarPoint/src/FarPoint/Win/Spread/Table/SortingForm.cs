@@ -330,10 +330,10 @@ namespace FarPoint.Win.Spread.Table
 
 		private void UpdateButtonImages()
 		{
-			// The icons are embedded resources of the assembly that holds SeriesNameSelector,
+			// The icons are embedded resources of the grid assembly (this form's),
 			// loaded at the current scale; old images are disposed first because each rescale
 			// replaces them.
-			Assembly assembly = typeof(SeriesNameSelector).Assembly;
+			Assembly assembly = typeof(SortingForm).Assembly;
 			if (this.btAddLevel.Image != null)
 				this.btAddLevel.Image.Dispose();
 			if (this.btDeleteLevel.Image != null)

@@ -422,6 +422,10 @@ internal partial class FormulaParser
             tokens.Add(new byte[] { 0x1C, ErrorCode(CalcError.Name) });
             return true;
         }
+        if (index == Xlf.If && (function.ArgCount == 2 || function.ArgCount == 3))
+        {
+            return WriteIf(tokens, arrayData, function, newSST, addressMode);
+        }
         ArgumentKind[] signature = functionSignatures != null ? (ArgumentKind[])functionSignatures[name.ToUpperInvariant()] : null;
         ArgumentKind defaultKind = TakesReferences(index) ? ArgumentKind.Default : (argumentKind == ArgumentKind.Array ? ArgumentKind.Array : ArgumentKind.Reference);
         for (int i = 0; i < function.ArgCount; i++)
@@ -452,6 +456,50 @@ internal partial class FormulaParser
         }
         tokens.Add(b);
         return true;
+    }
+
+    /// <summary>
+    /// IF with the jumps Excel evaluates it by: the condition, tAttrIf jumping past the true part
+    /// when the condition is false, the true part, tAttrSkip to the function token, the false
+    /// part, tAttrSkip, then the function token itself. Jump offsets count the bytes to skip
+    /// minus one for tAttrSkip.
+    /// </summary>
+    private bool WriteIf(ArrayList tokens, ArrayList arrayData, FunctionExpression function, ArrayList newSST, AddressMode addressMode)
+    {
+        byte[][] parts = new byte[function.ArgCount][];
+        for (int i = 0; i < function.ArgCount; i++)
+        {
+            ArrayList part = new ArrayList();
+            if (!WriteExpression(part, arrayData, function.GetArg(i), newSST, ArgumentKind.Reference, addressMode))
+            {
+                return false;
+            }
+            parts[i] = JoinTokens(part);
+        }
+        tokens.Add(parts[0]);
+        tokens.Add(AttributeToken(0x02, parts[1].Length + 4));
+        tokens.Add(parts[1]);
+        tokens.Add(AttributeToken(0x08, (parts.Length == 3 ? parts[2].Length + 4 : 0) + 3));
+        if (parts.Length == 3)
+        {
+            tokens.Add(parts[2]);
+            tokens.Add(AttributeToken(0x08, 3));
+        }
+        byte[] b = new byte[4];
+        b[0] = 0x42;
+        b[1] = (byte)function.ArgCount;
+        BitConverter.GetBytes((short)Xlf.If).CopyTo(b, 2);
+        tokens.Add(b);
+        return true;
+    }
+
+    private static byte[] AttributeToken(byte kind, int offset)
+    {
+        byte[] b = new byte[4];
+        b[0] = 0x19;
+        b[1] = kind;
+        BitConverter.GetBytes((short)offset).CopyTo(b, 2);
+        return b;
     }
 
     /// <summary>

@@ -123,7 +123,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		Shape shape = drawingObject as Shape;
 		// The centre is taken from the unrotated bounds and passed by reference to RotateBounds.
 		Point centerPoint = new Point(bounds.X + bounds.Width / 2.0, bounds.Y + bounds.Height / 2.0);
-		IVisualShape visualShape = shape.DrawShape(this.worksheet.WorkbookImpl, context, bounds.Size);
+		IVisualShape visualShape = ((GraphicsDrawingContext)context).CreateVisualShape(shape, bounds.Size);
 		if (visualShape.Bounds.IsEmpty)
 		{
 			// An empty visual bound would measure as nothing, so the layout size anchored at the
@@ -421,7 +421,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			}
 			// The render state offset is removed so the location is relative to the current
 			// drawing origin.
-			commentIndicatorLocation.Offset((double)(-drawingContext.renderState._k), (double)(-drawingContext.renderState._l));
+			commentIndicatorLocation.Offset((double)(-(drawingContext.layoutState?.StartRow ?? 0)), (double)(-(drawingContext.layoutState?.StartColumn ?? 0)));
 		}
 		return commentIndicatorLocation;
 	}
@@ -672,7 +672,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 				rectangle.Width = (double)width;
 			}
 			// The shape is moved to the printed area's top, less the page's vertical origin.
-			rectangle.Offset(0.0, (double)((double)top - sheetView.PrintInfo.an));
+			rectangle.Offset(0.0, (double)((double)top - (sheetView.PrintInfo.PrintableBounds.Y + sheetView.PrintInfo.FooterOffset)));
 			// When a page index is set, the rows and columns printed before this page are
 			// subtracted, taking repeated or frozen ranges into account.
 			if (sheetView.PrintInfo.currentPageIndex > 0)
@@ -686,11 +686,11 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 			// print area.
 			if (context.RightToLeft)
 			{
-				rectangle.X = right + sheetView.PrintInfo.am - rectangle.Right;
+				rectangle.X = right + (sheetView.PrintInfo.PrintableBounds.X + sheetView.PrintInfo.HeaderOffset) - rectangle.Right;
 			}
 			else
 			{
-				rectangle.X += (double)((float)left - sheetView.PrintInfo.am);
+				rectangle.X += (double)((float)left - (sheetView.PrintInfo.PrintableBounds.X + sheetView.PrintInfo.HeaderOffset));
 			}
 			return rectangle;
 		}

@@ -424,13 +424,13 @@ namespace FarPoint.Win.Spread.Dialogs
         }
 
         /// <summary>
-        /// Returns a <see cref="ForecastDialog"/>.
+        /// Returns a <see cref="CreateForecastForm"/>.
         /// </summary>
         /// <param name="spread"></param>
         /// <returns></returns>
         public static Form ForecastSheet(RalraNo spread)
         {
-            return new ForecastDialog(spread, spread.ActiveSheet.Worksheet.View.GetSelections(false));
+            return new CreateForecastForm(spread, spread.ActiveSheet.Worksheet.View.GetSelections(false));
         }
 
         /// <summary>

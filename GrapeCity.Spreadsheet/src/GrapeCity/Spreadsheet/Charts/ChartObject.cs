@@ -16,14 +16,14 @@ namespace GrapeCity.Spreadsheet.Charts
         {
         }
 
-        public bool Visible
+        public new bool Visible
         {
             get => Parent?.Visible ?? false;
             set { if (Parent != null) Parent.Visible = value; }
         }
 
         /// <summary>Takes the chart's frame off its sheet.</summary>
-        public void Delete() => Parent?.Delete();
+        public override void Delete() => Parent?.Delete();
 
         /// <summary>How the chart follows the cells under it; null when it follows its frame.</summary>
         public Placement? Anchor { get; set; }
@@ -72,10 +72,10 @@ namespace GrapeCity.Spreadsheet.Charts
 
         public Shape[] GetSelectedChilds() => Parent?.GetSelectedChilds() ?? new Shape[0];
 
-        public GrapeCity.Drawing.Rectangle CalculateRect(GrapeCity.Drawing.IDrawingContext context, DrawingObject child, GrapeCity.Drawing.Rectangle bounds, double zoom)
+        public override GrapeCity.Drawing.Rectangle CalculateRect(GrapeCity.Drawing.IDrawingContext context, DrawingObject child, GrapeCity.Drawing.Rectangle bounds, double zoom)
             => Parent == null ? bounds : Parent.CalculateRect(context, child, bounds, zoom);
 
-        public void Paint(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle bounds) => Parent?.Paint(workbook, context, bounds);
+        public override void Paint(Workbook workbook, GrapeCity.Drawing.IDrawingContext context, GrapeCity.Drawing.Rectangle bounds) => Parent?.Paint(workbook, context, bounds);
 
         void IChart.Location(ChartLocation location, string name)
         {

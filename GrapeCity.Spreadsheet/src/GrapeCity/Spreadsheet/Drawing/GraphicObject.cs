@@ -2,19 +2,22 @@ using GrapeCity.Spreadsheet.Charts;
 
 namespace GrapeCity.Spreadsheet.Drawing
 {
-    /// <summary>What a graphic frame shows (a chart, a slicer), with the frame it is in.</summary>
-    public abstract class GraphicObject
+    /// <summary>What a graphic frame shows (a chart, a slicer), with the frame it is in: a drawing object inside its frame.</summary>
+    public abstract class GraphicObject : DrawingObject
     {
         protected GraphicObject(IGraphicAssociatedObject associated)
+            : base(null)
         {
             AssociatedObject = associated;
         }
 
         public IGraphicAssociatedObject AssociatedObject { get; set; }
 
-        public string Name { get; set; }
-
         /// <summary>The frame the object is in.</summary>
-        public GraphicFrame Parent { get; internal set; }
+        public new GraphicFrame Parent
+        {
+            get => base.Parent as GraphicFrame;
+            internal set => base.Parent = value;
+        }
     }
 }

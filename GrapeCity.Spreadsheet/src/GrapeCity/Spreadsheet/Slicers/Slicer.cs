@@ -24,10 +24,5 @@ namespace GrapeCity.Spreadsheet.Slicers
         public int HoveredIndex { get; set; } = -1;
 
         public int ColumnCount { get; set; } = 1;
-
-        /// <summary>Data a host keeps with the slicer (its scroll and selection state).</summary>
-        public object Data { get; set; }
-
-        public Drawing.DrawingObject Root => Parent?.Root;
     }
 }

@@ -81,7 +81,7 @@ namespace GrapeCity.Spreadsheet.Win
             int plain = layout.fonts.Count;
             layout.fonts.Add(data.Font);
 
-            var format = StringFormat.GenericTypographic;
+            var format = (StringFormat)StringFormat.GenericTypographic.Clone();
             format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
             var widths = new Dictionary<long, float>();
             var heights = new int[layout.fonts.Count];
@@ -137,13 +137,14 @@ namespace GrapeCity.Spreadsheet.Win
             layout.lines.Add(new Line { Top = top, Height = lineHeight });
             maxWidth = Math.Max(maxWidth, x);
             layout.Size = new SizeInt((int)Math.Ceiling(maxWidth), top + lineHeight);
+            format.Dispose();
             return layout;
         }
 
         /// <summary>Draws the text, each piece of one line and one font at once, in the colour of its font.</summary>
         internal void Draw(WindowsGraphics graphics, Graphics surface, Workbook workbook)
         {
-            var format = StringFormat.GenericTypographic;
+            var format = (StringFormat)StringFormat.GenericTypographic.Clone();
             format.FormatFlags |= StringFormatFlags.MeasureTrailingSpaces;
             string s = Text.Text;
             for (int g = 0; g < glyphs.Count;)
@@ -163,6 +164,7 @@ namespace GrapeCity.Spreadsheet.Win
                 }
                 g = end;
             }
+            format.Dispose();
         }
 
         /// <summary>The line and the character under a point (in the coordinates of the bounds laid out in).</summary>

@@ -86,6 +86,8 @@ internal sealed partial class ShapeResolver
         {
             context.IsPrinting = true;
             context.ShowColor = showColor;
+            context.renderState = info.Transform;
+            context.layoutState = info;
             this.RenderRegion(g, context, ref info, 0, 0);
         }
     }
@@ -109,6 +111,8 @@ internal sealed partial class ShapeResolver
                 {
                     context.IsPrinting = true;
                     context.ShowColor = showColor;
+                    context.renderState = info.Transform;
+                    context.layoutState = info;
                     this.RenderRegion(g, context, ref info, -info.StartRow, -info.StartColumn);
                 }
             }

@@ -821,6 +821,15 @@ namespace GrapeCity.Spreadsheet.Drawing
             return shape;
         }
 
+        /// <summary>
+        /// A new shape of a preset geometry belonging to no sheet yet (a shape to be drawn; the sheet it is added to
+        /// takes it, <paramref name="drawing"/> gives it that sheet's default look at once).
+        /// </summary>
+        public static Shape CreateShape(AutoShapeType type, WorksheetDrawing drawing = null)
+        {
+            return drawing != null ? drawing.CreateShape(type) : new Shape(null, ShapeType.AutoShape) { AutoShapeType = type };
+        }
+
         /// <summary>A new shape of a preset geometry, not yet on the sheet (its anchors are set when it is drawn).</summary>
         public Shape CreateShape(AutoShapeType type)
         {

@@ -581,7 +581,7 @@ internal class ExcelFileOperations
         spread.ActiveView.ResetAllLayouts(false);
         if (spread.StatusBarVisible)
             spread.StatusBar2.Invalidate();
-        spread.ActiveView.m_jp();
+        spread.ActiveView.Invalidate();
     }
 
     /// <summary>

@@ -58,13 +58,14 @@ namespace GrapeCity.Spreadsheet.Tests
         public void WorkbookFileOpensWithItsCellsStylesNamesMergesAndSizes()
         {
             var set = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture);
-            set.Workbooks.Add();
+            set.Workbooks.Add().Worksheets.Add("Data");
 
             var result = set.Load(Xlsx(), new ImportContext(null), false);
 
             Assert.True(result.Success);
             var sheet = set.ActiveWorkbook.Worksheets[0];
             Assert.Equal("Data", sheet.Name);
+            Assert.Equal("Data (1)", set.ActiveWorkbook.Worksheets[1].Name);
             Assert.Equal("Price", sheet.GetValue(0, 0));
             Assert.Equal("=Rate*4", sheet.GetFormula(0, 2));
             Assert.Equal(10.0, sheet.GetValue(0, 2));

@@ -42,7 +42,18 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 {
                     string name = (string)sheets[i].Attribute("name");
                     var sheet = i < workbook.Worksheets.Count ? workbook.Worksheets[i] : workbook.Worksheets.Add(name);
-                    if (!string.Equals(sheet.Name, name, StringComparison.Ordinal)) sheet.Name = name;
+                    if (!string.Equals(sheet.Name, name, StringComparison.Ordinal))
+                    {
+                        // A sheet still holding the name (one read later, or one the file lacks) steps aside first.
+                        var holder = workbook.FindSheet(name);
+                        if (holder != null && holder != sheet)
+                        {
+                            int n = 1;
+                            while (workbook.FindSheet(holder.Name + " (" + n + ")") != null) n++;
+                            holder.Name = holder.Name + " (" + n + ")";
+                        }
+                        sheet.Name = name;
+                    }
                     sheet.Clear(0, 0, sheet.RowCount, sheet.ColumnCount);
                     var part = Target(package, workbookPart, (string)sheets[i].Attribute(Rel + "id"));
                     if (part == null) continue;

@@ -40,7 +40,8 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     return true;
                 }
                 this.savedSort = ((GrapeCity.Spreadsheet.Win.Factory)(object)this.sheet.Worksheet.Workbook.Factory).GetSort((GrapeCity.Spreadsheet.ISortOwner)table.BoundTable);
-                ((GrapeCity.Spreadsheet.Win.SortData.SpreadSort)(object)table.BoundTable.Sort).CopyInternal(this.savedSort);
+                this.savedSort.Range = table.BoundTable.Sort.Range;
+                SortApplier.CopySort(this.savedSort, table.BoundTable.Sort, true);
                 // In the legacy style path, the save counts as failed when the table had no prior
                 // sort keys.
                 return this.savedSort.Count != 0;

@@ -79,7 +79,11 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				rangeCommand.SaveUndoState();
 			}
 			if (this.sheetView.Worksheet.AutoFilter.Sort.Count != 0) {
-				this.sortConditions = (this.sheetView.Worksheet.AutoFilter.Sort as GrapeCity.Spreadsheet.Win.SortData.SpreadSort).GetSortConditions();
+				// A copy of the sort (range, keys, header and case settings) is kept to put back on undo.
+				var savedSort = new GrapeCity.Spreadsheet.Sort(this.sheetView.Worksheet);
+				savedSort.SetRange(this.sheetView.Worksheet.AutoFilter.Sort.Range);
+				SortApplier.CopySort(savedSort, this.sheetView.Worksheet.AutoFilter.Sort, true);
+				this.sortConditions = savedSort;
 			} else {
 				this.sortConditions = null;
 			}
@@ -105,8 +109,8 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 			// Old header cells are repainted before the sort conditions change, and again after
 			// they are restored.
 			InvalidateSortHeaders();
-			var sort = this.sheetView.Worksheet.AutoFilter.Sort as GrapeCity.Spreadsheet.Win.SortData.SpreadSort;
-			sort.SetSortConditions(this.sortConditions);
+			var sort = this.sheetView.Worksheet.AutoFilter.Sort;
+			SortApplier.CopySort(sort, this.sortConditions as GrapeCity.Spreadsheet.Sort, true);
 			if (this.sheetView.AutoSortEnhancedMode == SortingMode.RangeSorting || this.range.Row != -1) {
 				if (this.range.Row != -1) {
 					if (this.rangeCommand != null) {
@@ -214,11 +218,11 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 					// success.
 					if (this.newSort.Count != 0) {
 						SortApplier.CopySort(autoFilter.Sort, this.newSort, true);
-						var sortResult = autoFilter.Sort.Apply(true, this.sheetView.AutoSortFrozenRows, null);
-						sorted = sortResult.Success;
+						var sortResult = autoFilter.Sort.Apply(true, this.sheetView.AutoSortFrozenRows, false) as int[];
+						sorted = sortResult != null;
 						// The permutation is kept so undo can reverse the sort and row heights can
 						// follow rows.
-						this.rowOrder = sortResult.Value;
+						this.rowOrder = sortResult;
 					} else {
 						this.sheetView.Worksheet.AutoFilter.Sort.Clear();
 						this.sheetView.ResetRowOrder(true);

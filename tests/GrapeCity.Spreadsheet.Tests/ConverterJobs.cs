@@ -4,7 +4,7 @@ using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>Texts the grid's dialogs show and read back: colours written into formulas, the data range of a sparkline group.</summary>
+    /// <summary>What the grid's dialogs show and read back: colours written into formulas, the data range of a sparkline group, workbook parameters.</summary>
     public class ConverterJobs
     {
         [Fact]
@@ -29,6 +29,20 @@ namespace GrapeCity.Spreadsheet.Tests
             ISparklineGroup group = sheet.Sparklines[0, 4].Group;
 
             Assert.Equal(sheet.Name + "!A1:C2", group.SourceData);
+        }
+    
+        [Fact]
+        public void OnlyWorkbookNamesStandingForAValueAreParameters()
+        {
+            var workbook = new WorkbookSet().Workbooks.Add();
+            var sheet = workbook.Worksheets[0];
+            workbook.Names.Add("Slicer_Region", "=#N/A");
+            workbook.Names.Add("Cells", "=" + sheet.Name + "!$A$1");
+            sheet.Names.Add("Local", "=#N/A");
+
+            Assert.True(workbook.Names.Find("Slicer_Region").ValidWorkbookParameter);
+            Assert.False(workbook.Names.Find("Cells").ValidWorkbookParameter);
+            Assert.False(sheet.Names.Find("Local").ValidWorkbookParameter);
         }
     }
 }

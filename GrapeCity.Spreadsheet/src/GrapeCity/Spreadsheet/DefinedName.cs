@@ -108,6 +108,8 @@ namespace GrapeCity.Spreadsheet
             return sheet?.Range(r.Row, r.Column, r.Row2 - r.Row + 1, r.Column2 - r.Column + 1);
         }
 
+        public bool ValidWorkbookParameter => owner.Sheet == null && (Expression is ConstantExpression || Expression is ErrorExpression);
+
         public void Delete() => owner.Remove(this);
 
         public override string ToString() => Name;

@@ -26,6 +26,9 @@ namespace GrapeCity.Spreadsheet
 
         IRange RefersToRange(int row, int column);
 
+        /// <summary>True for a workbook name that stands for a value, not cells (a workbook parameter such as a slicer cache's "=#N/A").</summary>
+        bool ValidWorkbookParameter { get; }
+
         void Delete();
     }
 }

@@ -36,10 +36,10 @@ namespace FarPoint.Win.Spread
 				// FindTopLeft gives the anchor cell. For ranges B2:C3 and A5:A6 that is row 1,
 				// column 0 (zero-based).
 				spCf.FindTopLeft(out row, out column);
-				// Enter and Exit must stay paired around UpdateRuleFormatting. Otherwise the
+				// Enter and Exit must stay paired around RefreshRule. Otherwise the
 				// engine keeps this sheet and cell as its context for later evaluations.
 				calcService.EnterContext(sheet, row, column);
-				spCf.UpdateRuleFormatting(rule, calcService, sheet.SpreadBook);
+				spCf.RefreshRule(rule, calcService, sheet.SpreadBook);
 				calcService.ExitContext();
 			}
 		}
@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread
 			// validate. Other types pass without checks.
 			if (value.ValueType <= CfValueType.Formula)
 			{
-				GrapeCity.CalcEngine.Expression expr = SCConditionFormattingExtensions.GetExpression(value);
+				GrapeCity.CalcEngine.Expression expr = value.Formula;
 				// A missing expression is rejected before restriction checks, which need a parsed
 				// expression.
 				if (expr == null)
@@ -193,8 +193,7 @@ namespace FarPoint.Win.Spread
 
 		internal static CfValue CreateFormulaValue(string value, CfValueType cfType)
 		{
-			CfValue ValueObject = CfValue.Undefined;
-			CfUtils.SetFormula(ref ValueObject, value, cfType);
+			CfValue ValueObject = CfValue.FromFormulaText(value, cfType);
 
 			return ValueObject;
 		}
@@ -270,7 +269,7 @@ namespace FarPoint.Win.Spread
 		public static bool IsUsedForeColorFromConditionalFormatting(Appearance appearance, ExtraRendererSettings extraRendererSettings, object value, ref Color foreColor)
 		{
 			// If the appearance font is dirty, the method returns true with foreColor unchanged.
-			bool bUseConditionalFormatForeColor = appearance.IsFontDirty;
+			bool bUseConditionalFormatForeColor = appearance.IsDirty;
 
 			if (!bUseConditionalFormatForeColor)
 			{

@@ -398,7 +398,7 @@ internal sealed partial class ShapeEditor {
 				else {
 					int num17 = this.GetViewportHeight(f.View, f.Row);
 					if (builtInIcons.HasValue) {
-						System.Drawing.Rectangle slicerIconRectangle = RalraNoTreeHelper.GetSlicerIconRectangle(this.spread, f.Row, f.Column, (Slicer)drawingObject, builtInIcons.Value);
+						System.Drawing.Rectangle slicerIconRectangle = RalraNoTreeHelper.GetSlicerIconRectangle(this.spread, f.Row, f.Column, (drawingObject as GraphicFrame)?.GraphicObject as Slicer, builtInIcons.Value);
 						Rectangle rectangle7 = new Rectangle((double)slicerIconRectangle.Left, (double)slicerIconRectangle.Top, (double)(slicerIconRectangle.Left + slicerIconRectangle.Width), (double)(slicerIconRectangle.Top + slicerIconRectangle.Height));
 						System.Drawing.Point toolTipLocation = default(System.Drawing.Point);
 						toolTipLocation.X = (int)(rectangle7.X + rectangle7.Width / 2.0);

@@ -1,12 +1,13 @@
 using GrapeCity.Drawing;
 using GrapeCity.Spreadsheet.API.Drawing;
+using GrapeCity.Spreadsheet.Charts;
 using GrapeCity.Spreadsheet.Commands;
 using GrapeCity.Spreadsheet.Drawing;
 using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
 {
-    /// <summary>What the grid asks of the model around a paste, while drawing free-forms, when putting slicers on a table, formatting a note and starting a comment.</summary>
+    /// <summary>What the grid asks of the model around a paste, while drawing free-forms, when putting slicers on a table, formatting a note, starting a comment and moving a chart.</summary>
     public class PasteJobs
     {
         private static Worksheet NewSheet() => new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
@@ -136,6 +137,25 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(new Point(100, 20), note.GetStartPointLocation(ref beside, box, false));
             Assert.Equal(new Point(150, 10), note.GetStartPointLocation(ref above, box, false));
             Assert.Equal(new Point(200, 30), note.GetStartPointLocation(ref within, box, true));
+        }
+    
+        [Fact]
+        public void ChartMovedToANewChartSheetComesBackOnUndo()
+        {
+            var sheet = NewSheet();
+            var chart = new ChartObject(null);
+            var frame = sheet.Drawing.Add(new GraphicFrame(sheet.Drawing, chart) { StartAnchorPoint = new AnchorPoint(1, 0, 1, 0), EndAnchorPoint = new AnchorPoint(8, 0, 5, 0) });
+
+            var command = new ChartActionsCommand(sheet, chart, "Chart1", true);
+            Assert.True(command.Execute().Success);
+            var chartSheet = sheet.Workbook.Worksheets["Chart1"];
+            Assert.Same(chartSheet.Drawing, frame.WorksheetDrawing);
+            Assert.Equal(0, sheet.Drawing.Count);
+
+            command.Undo();
+            Assert.Same(sheet.Drawing, frame.WorksheetDrawing);
+            Assert.Null(sheet.Workbook.Worksheets["Chart1"]);
+            Assert.Equal(new AnchorPoint(8, 0, 5, 0), frame.EndAnchorPoint);
         }
     }
 }

@@ -33,6 +33,9 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>The image as a brush (filling the picture's rectangle), or null without an image.</summary>
         public ImageBrush PictureBrush => Picture == null ? null : new ImageBrush(new System.IO.MemoryStream(Picture));
 
+        /// <summary>The colour of the image shown transparent (set by clicking it with the set-transparent-colour tool), or null.</summary>
+        public GrapeCity.Core.SchemeColor TransparentColor { get; set; }
+
         /// <summary>The share of the image (0..1) cut away on each side.</summary>
         internal double CropLeft => Graphic.Width > 0 ? Graphic.CropLeft / (double)Graphic.Width : 0;
 

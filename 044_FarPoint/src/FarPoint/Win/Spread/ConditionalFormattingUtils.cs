@@ -801,8 +801,9 @@ namespace FarPoint.Win.Spread
 				}
 			}
 
-			RuleEditorContext form = new RuleEditorContext(spread, rule, true, styleFormat, gradientFillEffect);
-			form.UpdateConditionalFormattingRule = false;
+			global::ConditionalFormatEditForm form = new global::ConditionalFormatEditForm(spread, rule, true, styleFormat, gradientFillEffect);
+			// OK leaves the rule as it is on the sheet (the caller applies it).
+			form.StartSheet = true;
 			return form;
 		}
 

@@ -32,7 +32,8 @@ namespace GrapeCity.Spreadsheet.Tests
                     "<worksheet xmlns='" + Main + "'><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
                     + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1' s='1'><v>2.5</v></c>"
                     + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e' s='2'><v>#N/A</v></c></row></sheetData>"
-                    + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells></worksheet>");
+                    + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells>"
+                    + "<hyperlinks><hyperlink ref='A1' r:id='rIdLink' tooltip='Open' xmlns:r='" + Rel + "'/></hyperlinks></worksheet>");
                 AddPart(package, "/xl/sharedStrings.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.sharedStrings+xml",
                     "<sst xmlns='" + Main + "'><si><t>Price</t></si></sst>");
                 AddPart(package, "/xl/styles.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.styles+xml",
@@ -49,6 +50,8 @@ namespace GrapeCity.Spreadsheet.Tests
                 workbook.CreateRelationship(new Uri("worksheets/sheet1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/worksheet", "rId1");
                 workbook.CreateRelationship(new Uri("sharedStrings.xml", UriKind.Relative), TargetMode.Internal, Rel + "/sharedStrings", "rId2");
                 workbook.CreateRelationship(new Uri("styles.xml", UriKind.Relative), TargetMode.Internal, Rel + "/styles", "rId3");
+                package.GetPart(new Uri("/xl/worksheets/sheet1.xml", UriKind.Relative))
+                    .CreateRelationship(new Uri("http://example.com/price", UriKind.Absolute), TargetMode.External, Rel + "/hyperlink", "rIdLink");
             }
             stream.Position = 0;
             return stream;
@@ -66,6 +69,7 @@ namespace GrapeCity.Spreadsheet.Tests
             var sheet = set.ActiveWorkbook.Worksheets[0];
             Assert.Equal("Data", sheet.Name);
             Assert.Equal("Data (1)", set.ActiveWorkbook.Worksheets[1].Name);
+            Assert.Equal("http://example.com/price", sheet.GetHyperlink(0, 0).Address);
             Assert.Equal("Price", sheet.GetValue(0, 0));
             Assert.Equal("=Rate*4", sheet.GetFormula(0, 2));
             Assert.Equal(10.0, sheet.GetValue(0, 2));

@@ -58,7 +58,11 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     var part = Target(package, workbookPart, (string)sheets[i].Attribute(Rel + "id"));
                     if (part == null) continue;
                     context.Worksheet = sheet;
-                    ReadCells(sheet, XDocument.Load(part.GetStream()), strings, valuesOnly ? null : styles, valuesOnly);
+                    string state = (string)sheets[i].Attribute("state");
+                    sheet.Visible = state == "hidden" ? SheetVisibility.Hidden : state == "veryHidden" ? SheetVisibility.VeryHidden : SheetVisibility.Visible;
+                    var document = XDocument.Load(part.GetStream());
+                    ReadCells(sheet, document, strings, valuesOnly ? null : styles, valuesOnly);
+                    if (!valuesOnly) ReadHyperlinks(sheet, document, part);
                 }
                 context.Worksheet = null;
                 ReadDefinedNames(workbook, XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "definedNames"));
@@ -257,6 +261,25 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             if ((int?)color.Attribute("theme") is int theme && theme >= 0 && theme <= (int)GrapeCity.Core.ThemeColors.FollowedHyperlink)
                 return Color.FromThemeColor((GrapeCity.Core.ThemeColors)theme, (double?)color.Attribute("tint") ?? 0);
             return null;
+        }
+
+        // The links of cells: to an address outside (the sheet part's relationship) and/or a place inside the workbook.
+        private static void ReadHyperlinks(Worksheet sheet, XDocument document, System.IO.Packaging.PackagePart part)
+        {
+            foreach (var h in document.Root.Element(Main + "hyperlinks")?.Elements(Main + "hyperlink") ?? Enumerable.Empty<XElement>())
+            {
+                if (!TryParseCell(((string)h.Attribute("ref") ?? string.Empty).Split(':')[0], out int row, out int column)) continue;
+                string id = (string)h.Attribute(Rel + "id");
+                string address = !string.IsNullOrEmpty(id) && part.RelationshipExists(id) ? part.GetRelationship(id).TargetUri.OriginalString : null;
+                var link = new Hyperlink(HyperlinkType.Range)
+                {
+                    Address = address,
+                    SubAddress = (string)h.Attribute("location"),
+                    ScreenTip = (string)h.Attribute("tooltip"),
+                    TextToDisplay = (string)h.Attribute("display"),
+                };
+                sheet.SetHyperlink(row, column, link);
+            }
         }
 
         // Names of the workbook, or of a sheet (localSheetId); one the engine cannot read is left out.

@@ -29,7 +29,7 @@ namespace GrapeCity.Spreadsheet.Tests
                     "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets>"
                     + "<definedNames><definedName name='Rate'>Data!$B$1</definedName></definedNames></workbook>");
                 AddPart(package, "/xl/worksheets/sheet1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml",
-                    "<worksheet xmlns='" + Main + "'><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
+                    "<worksheet xmlns='" + Main + "'><sheetViews><sheetView workbookViewId='0' zoomScale='150'><pane ySplit='1' topLeftCell='A2' state='frozen'/></sheetView></sheetViews><cols><col min='2' max='2' width='20' customWidth='1'/><col min='5' max='5' width='9' hidden='1'/></cols>"
                     + "<sheetData><row r='1' ht='30' customHeight='1'><c r='A1' t='s'><v>0</v></c><c r='B1' s='1'><v>2.5</v></c>"
                     + "<c r='C1'><f>Rate*4</f><v>10</v></c><c r='D1' t='e' s='2'><v>#N/A</v></c></row></sheetData>"
                     + "<mergeCells count='1'><mergeCell ref='A3:B4'/></mergeCells>"
@@ -70,6 +70,8 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("Data", sheet.Name);
             Assert.Equal("Data (1)", set.ActiveWorkbook.Worksheets[1].Name);
             Assert.Equal("http://example.com/price", sheet.GetHyperlink(0, 0).Address);
+            Assert.Equal(1, sheet.LayoutManager.FrozenRowCount);
+            Assert.Equal(150, sheet.View.ZoomScale);
             Assert.Equal("Price", sheet.GetValue(0, 0));
             Assert.Equal("=Rate*4", sheet.GetFormula(0, 2));
             Assert.Equal(10.0, sheet.GetValue(0, 2));

@@ -62,7 +62,11 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     sheet.Visible = state == "hidden" ? SheetVisibility.Hidden : state == "veryHidden" ? SheetVisibility.VeryHidden : SheetVisibility.Visible;
                     var document = XDocument.Load(part.GetStream());
                     ReadCells(sheet, document, strings, valuesOnly ? null : styles, valuesOnly);
-                    if (!valuesOnly) ReadHyperlinks(sheet, document, part);
+                    if (!valuesOnly)
+                    {
+                        ReadHyperlinks(sheet, document, part);
+                        ReadView(sheet, document);
+                    }
                 }
                 context.Worksheet = null;
                 ReadDefinedNames(workbook, XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "definedNames"));
@@ -261,6 +265,21 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             if ((int?)color.Attribute("theme") is int theme && theme >= 0 && theme <= (int)GrapeCity.Core.ThemeColors.FollowedHyperlink)
                 return Color.FromThemeColor((GrapeCity.Core.ThemeColors)theme, (double?)color.Attribute("tint") ?? 0);
             return null;
+        }
+
+        // The sheet's view: gridlines, zoom and frozen rows and columns.
+        private static void ReadView(Worksheet sheet, XDocument document)
+        {
+            var view = document.Root.Element(Main + "sheetViews")?.Element(Main + "sheetView");
+            if (view == null) return;
+            if ((string)view.Attribute("showGridLines") == "0" || (string)view.Attribute("showGridLines") == "false") sheet.View.DisplayGridlines = false;
+            if ((int?)view.Attribute("zoomScale") is int zoom && zoom > 0) sheet.View.ZoomScale = zoom;
+            var pane = view.Element(Main + "pane");
+            if (pane != null && ((string)pane.Attribute("state") == "frozen" || (string)pane.Attribute("state") == "frozenSplit"))
+            {
+                sheet.LayoutManager.FrozenRowCount = (int?)(double?)pane.Attribute("ySplit") ?? 0;
+                sheet.LayoutManager.FrozenColumnCount = (int?)(double?)pane.Attribute("xSplit") ?? 0;
+            }
         }
 
         // The links of cells: to an address outside (the sheet part's relationship) and/or a place inside the workbook.

@@ -52,6 +52,11 @@ namespace GrapeCity.Spreadsheet.Tests
                 workbook.CreateRelationship(new Uri("styles.xml", UriKind.Relative), TargetMode.Internal, Rel + "/styles", "rId3");
                 package.GetPart(new Uri("/xl/worksheets/sheet1.xml", UriKind.Relative))
                     .CreateRelationship(new Uri("http://example.com/price", UriKind.Absolute), TargetMode.External, Rel + "/hyperlink", "rIdLink");
+                AddPart(package, "/xl/comments1.xml", "application/vnd.openxmlformats-officedocument.spreadsheetml.comments+xml",
+                    "<comments xmlns='" + Main + "'><authors><author>Ann</author></authors><commentList>"
+                    + "<comment ref='B1' authorId='0'><text><r><t>Ann:</t></r><r><t> net price</t></r></text></comment></commentList></comments>");
+                package.GetPart(new Uri("/xl/worksheets/sheet1.xml", UriKind.Relative))
+                    .CreateRelationship(new Uri("../comments1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/comments", "rIdNotes");
             }
             stream.Position = 0;
             return stream;
@@ -72,6 +77,9 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("http://example.com/price", sheet.GetHyperlink(0, 0).Address);
             Assert.Equal(1, sheet.LayoutManager.FrozenRowCount);
             Assert.Equal(150, sheet.View.ZoomScale);
+            var note = (Comment)sheet.GetComment(0, 1);
+            Assert.Equal("Ann: net price", note.Text);
+            Assert.Equal("Ann", note.Author);
             Assert.Equal("Price", sheet.GetValue(0, 0));
             Assert.Equal("=Rate*4", sheet.GetFormula(0, 2));
             Assert.Equal(10.0, sheet.GetValue(0, 2));

@@ -66,6 +66,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     {
                         ReadHyperlinks(sheet, document, part);
                         ReadView(sheet, document);
+                        ReadNotes(sheet, package, part);
                     }
                 }
                 context.Worksheet = null;
@@ -265,6 +266,24 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             if ((int?)color.Attribute("theme") is int theme && theme >= 0 && theme <= (int)GrapeCity.Core.ThemeColors.FollowedHyperlink)
                 return Color.FromThemeColor((GrapeCity.Core.ThemeColors)theme, (double?)color.Attribute("tint") ?? 0);
             return null;
+        }
+
+        // The notes of the sheet's cells (the comments part: text and author).
+        private static void ReadNotes(Worksheet sheet, System.IO.Packaging.Package package, System.IO.Packaging.PackagePart sheetPart)
+        {
+            var r = sheetPart.GetRelationships().FirstOrDefault(x => x.RelationshipType.EndsWith("/comments", StringComparison.Ordinal));
+            var part = r == null ? null : Target(package, sheetPart, r.Id);
+            if (part == null) return;
+            var root = XDocument.Load(part.GetStream()).Root;
+            var authors = root.Element(Main + "authors")?.Elements(Main + "author").Select(a => a.Value).ToList() ?? new List<string>();
+            foreach (var c in root.Element(Main + "commentList")?.Elements(Main + "comment") ?? Enumerable.Empty<XElement>())
+            {
+                if (!TryParseCell((string)c.Attribute("ref"), out int row, out int column)) continue;
+                var text = c.Element(Main + "text");
+                var note = sheet.AddComment(row, column, text == null ? string.Empty : Text(text));
+                int author = (int?)c.Attribute("authorId") ?? -1;
+                if (author >= 0 && author < authors.Count) note.Author = authors[author];
+            }
         }
 
         // The sheet's view: gridlines, zoom and frozen rows and columns.

@@ -199,7 +199,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         }
                 }
                 DataValidationManager dvManager = sheetview.ValidationsInternal;
-                if (dvManager != null && dvManager.loadDvAsCombo)
+                if (dvManager != null && IsLoadDataAsCombo())
                 {
                     int startRow = 0;
                     int sheetDvCount = 0;
@@ -211,7 +211,9 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         startRow = temp[0];
                         sheetDvCount = temp[1];
                     }
-                    dvManager.LoadAfterImportInternal(startRow, sheetDvCount);
+                    // The validations finish loading as the manager does after any import; the
+                    // table gives no sheet an offset (it is never filled), so none is applied.
+                    dvManager.LoadAfterImport(this);
                 }
                 sheetview.AttachTables(true);
                 // we must create autofiltersettings after cell styles loaded, because the Comparers use styles to filter cells

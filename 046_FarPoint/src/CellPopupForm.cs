@@ -681,7 +681,7 @@ internal class CellPopupForm : Form
                 {
                     // Shows without activation so the grid keeps the keyboard, then gives focus
                     // back to the grid if focusOnShow is set.
-                    NativeMethods.ShowWindow(this.Handle, _visibleDelay / 4, NativeMethods.SW_NOACTIVATE | NativeMethods.SW_SHOWNA);
+                    NativeMethods.ShowWindow(this.Handle, NativeMethods.Eight);  // SW_SHOWNA
                     ShowOverOwner();
                     if (focusOnShow)
                     {

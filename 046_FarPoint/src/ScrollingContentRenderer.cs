@@ -458,7 +458,7 @@ internal class ScrollingContentRenderer
                 {
                     fnt = ChangeFontSize(fnt, scaleDimensionY);
                 }
-                Image BtnImg = _spreadView.GetImage(Appearance.ButtonImage.ExpandLg);
+                Image BtnImg = _spreadView.GetImage(FarPoint.Win.Spread.SpreadView.ExpandImage);
                 // When no image is available, 21 pixels is used as the expand-button width.
                 int BtnWidth = (BtnImg != null) ? BtnImg.Width : 21;
                 if (BtnImg != null)

@@ -1631,7 +1631,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 if (Control.MouseButtons != MouseButtons.Left)
                 {
-                    m_ag(e, true);
+                    OnMouseUp(e);
                 }
 
                 if (IsLockObject == false && Parent != null)

@@ -424,13 +424,14 @@ namespace FarPoint.Win.Spread.Dialogs
         }
 
         /// <summary>
-        /// Returns a <see cref="CreateForecastForm"/>.
+        /// Returns the forecast sheet dialog; null, because its forecasting (ETS) core is not in this build.
         /// </summary>
         /// <param name="spread"></param>
         /// <returns></returns>
         public static Form ForecastSheet(RalraNo spread)
         {
-            return new CreateForecastForm(spread, spread.ActiveSheet.Worksheet.View.GetSelections(false));
+            // Like the other dialogs that cannot open, this returns null.
+            return null;
         }
 
         /// <summary>

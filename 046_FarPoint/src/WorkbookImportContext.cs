@@ -327,7 +327,24 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         drawingPart.GetStream().CopyTo(drawingPartStream);
                         drawingPartStream.Seek(0, System.IO.SeekOrigin.Begin);
                         var drawing = ExcelXMLHelpers.CreateObjectFromStream(drawingPart.GetStream(), typeof(CT_Drawing1)) as CT_Drawing1;
-                        DrawingSynchronizer.ToSpread((JalneFenRead)Reader, Styles, sheetIndex, ref drawing, drawingPart, IsDocumentCacheing, this);
+                        // The shapes and pictures of the drawing go to the reader, with the images its
+                        // image relationships point at (charts of the drawing are not read here).
+                        List<Blip> blips = new List<Blip>();
+                        foreach (System.IO.Packaging.PackageRelationship rel in drawingPart.GetRelationships())
+                        {
+                            if (rel.TargetMode == System.IO.Packaging.TargetMode.External || rel.RelationshipType != "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image")
+                                continue;
+                            System.IO.Packaging.PackagePart imagePart = drawingPart.Package.GetPart(System.IO.Packaging.PackUriHelper.ResolvePartUri(drawingPart.Uri, rel.TargetUri));
+                            Blip blip = new Blip();
+                            blip.Id = rel.Id;
+                            blip.Name = System.IO.Path.GetFileName(imagePart.Uri.OriginalString);
+                            blip.Stream = new System.IO.MemoryStream();
+                            using (System.IO.Stream imageStream = imagePart.GetStream())
+                                imageStream.CopyTo(blip.Stream);
+                            blip.Stream.Seek(0, System.IO.SeekOrigin.Begin);
+                            blips.Add(blip);
+                        }
+                        ((JalneFenXml)Reader).ExcelSetShapes(sheetIndex, Styles, drawing, blips);
 
                         if (IsDocumentCacheing && drawing != null)
                         {

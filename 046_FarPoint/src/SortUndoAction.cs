@@ -94,7 +94,7 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 if (autoHeight) {
                     // The row order is computed before sorting so that row heights can follow
                     // their rows afterwards.
-                    indexes = ((object)sort as GrapeCity.Spreadsheet.Win.SortData.SpreadSort).GetSortedIndexes(ref sortRange, true, out newOrder);
+                    indexes = sort.GetSortedIndexes(ref sortRange, true, out newOrder);
                 }
                 this.sortedIndexes = table.ApplySort(this.newSort, null, true);
                 FarPoint.Win.Spread.SpreadWinUIManager uiManager;

@@ -54,16 +54,42 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Sorts the range; gives the new order (the old index of each row or column, in its new place).</summary>
         public object Apply(bool notify, bool includeFrozen, bool includeTrailingFrozen)
         {
-            if (SortFields.Count == 0) return new int[0];
-            bool byRows = Orientation == SortOrientation.Rows;
             var range = Range;
-            int first = byRows ? range.Row : range.Column;
+            var order = GetOrder(ref range, out int first);
+            if (order == null) return new int[0];
+            int n = order.Length;
+            Reorder(Orientation == SortOrientation.Rows, first, order, range);
+            var result = new int[n];
+            for (int i = 0; i < n; i++) result[i] = first + order[i];
+            if (notify)
+                sheet.WorkbookSet?.NotifyState(new UI.WorksheetStateEventArgs { Sort = true });
+            return result;
+        }
+
+        /// <summary>The order the sort would give, without moving anything: the old index of each row or column in its new
+        /// place, and in <paramref name="newOrder"/> the same relative to the first sorted one; <paramref name="range"/> is
+        /// narrowed to the rows or columns that sort (null when nothing does).</summary>
+        public int[] GetSortedIndexes(ref Reference range, bool includeFrozen, out int[] newOrder)
+        {
+            newOrder = GetOrder(ref range, out int first);
+            if (newOrder == null) return null;
+            var result = new int[newOrder.Length];
+            for (int i = 0; i < result.Length; i++) result[i] = first + newOrder[i];
+            return result;
+        }
+
+        private int[] GetOrder(ref Reference range, out int first)
+        {
+            bool byRows = Orientation == SortOrientation.Rows;
+            first = byRows ? range.Row : range.Column;
+            if (SortFields.Count == 0) return null;
             int last = byRows ? range.Row2 : range.Column2;
             if (Header == YesNoGuess.Yes || (Header == YesNoGuess.Guess && sheet.HasHeaders(range.Row, range.Column, range.Row2, range.Column2))) first++;
             // Entire rows or columns sort only as far as the data goes.
             sheet.GetUsedBounds(out int lastRow, out int lastCol);
             last = Math.Min(last, byRows ? lastRow : lastCol);
-            if (last <= first) return new int[0];
+            if (last <= first) return null;
+            range = byRows ? new Reference(first, range.Column, last, range.Column2) : new Reference(range.Row, first, range.Row2, last);
             int n = last - first + 1;
             var order = new int[n];
             for (int i = 0; i < n; i++) order[i] = i;
@@ -89,12 +115,7 @@ namespace GrapeCity.Spreadsheet
                 return a.CompareTo(b);
             });
             // A stable sort keeps equal rows in place: Array.Sort is not stable, so ties compare by position above.
-            Reorder(byRows, first, order, range);
-            var result = new int[n];
-            for (int i = 0; i < n; i++) result[i] = first + order[i];
-            if (notify)
-                sheet.WorkbookSet?.NotifyState(new UI.WorksheetStateEventArgs { Sort = true });
-            return result;
+            return order;
         }
 
         private object KeyOf(SortField f, int row, int column)

@@ -58,6 +58,10 @@ namespace GrapeCity.Spreadsheet.FormControls
         /// <summary>True for controls that keep their value in a linked cell (not buttons, labels or group boxes).</summary>
         public virtual bool IsLinkedCellSupported() => Kind != FormControl.Button && Kind != FormControl.Label && Kind != FormControl.GroupBox;
 
+        /// <summary>True when a click released over the control runs its action; list boxes, scroll bars and spinners act
+        /// through their own parts (items, arrows, thumb) instead.</summary>
+        public virtual bool PerformActionOnClick => Kind != FormControl.ListBox && Kind != FormControl.ScrollBar && Kind != FormControl.Spinner;
+
         /// <summary>What the control does when the user works it (a button runs its action, a drop-down opens); nothing by default.</summary>
         public virtual void PerformAction()
         {

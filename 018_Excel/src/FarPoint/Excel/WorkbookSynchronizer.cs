@@ -14,7 +14,7 @@ namespace FarPoint.Excel
     /// package and the host: ToObject builds them from what a JalneFenWrite supplies, ToSpread
     /// hands what they hold to a JalneFenRead.
     /// </summary>
-    internal class WorkbookSynchronizer
+    internal partial class WorkbookSynchronizer
     {
         private const string WorksheetFolder = "/xl/worksheets/";
         private const string StylesFileName = "/xl/styles.xml";

@@ -2,9 +2,11 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
 {
     using System.Xml.Serialization;
     [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/diagram")]
     public enum ST_ConstraintRelationship
     {
-        none,
+        self,
+        ch,
+        des,
     }
 }

@@ -2,9 +2,11 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
 {
     using System.Xml.Serialization;
     [System.SerializableAttribute()]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:office:office")]
     public enum ST_ExtrusionPlane
     {
-        none,
+        XY,
+        ZX,
+        YZ,
     }
 }

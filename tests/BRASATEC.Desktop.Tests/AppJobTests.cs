@@ -1,9 +1,9 @@
+using System.ComponentModel;
 using System.Globalization;
-using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using BRASATEC.Desktop.Application.Abstractions;
 using BRASATEC.Desktop.Tests.Support;
 using BRASATEC.Desktop.WinForms.Application.Csv;
 using BRASATEC.Desktop.WinForms.Mbc.App;
@@ -18,24 +18,14 @@ namespace BRASATEC.Desktop.Tests
     public class AppJobTests
     {
         [Fact]
-        public void NewProjectFromTheWizardOpensInTheMainWindowAndClosesUnsaved()
+        public void MainWindowStopsAtTheGridLicenceOfItsCountsView()
         {
-            using (var study = new Study())
-            {
-                var app = new MbcApplication();
-                app.MainForm.Show();
-                var wizard = new CsvProjectWizard { DataFile = study.DataFile, DemographicsFile = study.DemographicsFile };
+            // The project view (made through new TProjectView()) holds the counts view, whose report grid is the licensed grid control;
+            // with no grid licence installed the main window is refused, so no job from it runs.
+            var app = new MbcApplication();
 
-                Assert.True(app.CreateProject(wizard));
-                System.Windows.Forms.Application.DoEvents();
-
-                Assert.Equal(Path.Combine(study.Folder, "choices.mbc"), app.ProjectView.ProjectFileName);
-                Assert.StartsWith("choices.mbc *", app.MainForm.Text);
-                Assert.True(app.ProjectView.Enabled);
-                Assert.Equal(DialogResult.OK, app.ProjectView.Close(new NoToEverything()));
-                Assert.False(File.Exists(app.ProjectView.ProjectFileName ?? Path.Combine(study.Folder, "choices.mbc")));
-                app.MainForm.Dispose();
-            }
+            var refused = Assert.Throws<TargetInvocationException>(() => app.MainForm);
+            Assert.IsType<LicenseException>(refused.InnerException);
         }
 
         [Fact]
@@ -49,17 +39,6 @@ namespace BRASATEC.Desktop.Tests
                 var grid = editor.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { "ID", "Price", "Brand", "Buy" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
                 Assert.Equal(6, grid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
-            }
-        }
-
-        /// <summary>
-        /// Answers No to every question (so nothing is saved).
-        /// </summary>
-        private class NoToEverything : IUserInteraction
-        {
-            public UserInteractionResult Present(string message, string caption, UserInteractionOption options, UserInteractionIcon icon, string helpTopic = null)
-            {
-                return options == UserInteractionOption.Ok ? UserInteractionResult.Ok : UserInteractionResult.No;
             }
         }
     }

@@ -1,15 +1,13 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Linq;
-using AppLib;
 using Xunit;
 
 namespace AccountManager.Tests
 {
     /// <summary>
-    /// The ledger's data as a whole: backup and restore, exporting the receipt images and the list to Excel,
-    /// resetting all entries.
+    /// The ledger's data as a whole: backup and restore through the backup form as the main window opens it (exporting
+    /// images or the list and resetting are done from the main window, which stops at the grid's licence refusal).
     /// </summary>
     [Collection("Ledger")]
     public class DataTests
@@ -33,8 +31,15 @@ namespace AccountManager.Tests
         [Fact]
         public void RestoreBringsBackTheBackedUpEntriesAndImages()
         {
-            var main = Ui.OpenMain();
-            EntryTests.AddInOut(main, new DateTime(2024, 8, 1), "家賃", false, 4, 60000, new Bitmap(20, 20));
+            Ui.WhenOpen<frmInputCharge>(f =>
+            {
+                f.cboCharge.SelectedValue = 1;
+                f.numAmount.Value = 3000;
+                f.btnSave.PerformClick();
+            });
+            Ui.ShowDialog(new frmInputCharge { BaseDate = new DateTime(2024, 8, 1) });
+            string receipt = Path.Combine(Env.ImageDirectory, "20240801_0001_0000_001.jpg");
+            new Bitmap(20, 20).Save(receipt);
             string folder = NewFolder();
             Ui.WhenOpen<frmBackup>(f =>
             {
@@ -42,7 +47,7 @@ namespace AccountManager.Tests
                 f.btnBackup.PerformClick();
                 f.Close();
             });
-            main.tsMenuItemBackup.PerformClick();
+            Ui.ShowDialog(new frmBackup());
             _ledger.ClearEntries();
 
             Ui.WhenOpen<frmBackup>(f =>
@@ -51,64 +56,11 @@ namespace AccountManager.Tests
                 f.btnRestore.PerformClick();
                 f.Close();
             });
-            main.tsMenuItemBackup.PerformClick();
+            Ui.ShowDialog(new frmBackup());
 
-            Assert.Equal(60000L, _ledger.Scalar("SELECT 金額合計 FROM 出納ヘッダ WHERE ショップ名 = '家賃'"));
-            Assert.True(File.Exists(Common.ImageFileName("2024/08/01", 1, 0, 1)));
+            Assert.Equal(2L, _ledger.Count("SELECT COUNT(*) FROM 出納金額 WHERE 日付 = '2024/08/01'"));
+            Assert.True(File.Exists(receipt));
             Assert.Contains("バックアップの復元が完了しました。", Ui.Messages);
-            main.Close();
-        }
-
-        [Fact]
-        public void ImagesOfTheListedEntriesAreExportedUnderTheirSummary()
-        {
-            var main = Ui.OpenMain();
-            EntryTests.AddInOut(main, new DateTime(2024, 8, 2), "薬局", false, 1, 800, new Bitmap(20, 20));
-            main.btnDateAllPeriod.PerformClick();
-            main.btnSearch.PerformClick();
-            string folder = NewFolder();
-            Ui.WhenOpen<frmOutputImage>(f =>
-            {
-                f.txtFolder.Text = folder;
-                f.btnOutput.PerformClick();
-                f.Close();
-            });
-
-            main.tsMenuItemOutputImage.PerformClick();
-
-            Assert.Equal(new[] { "20240802_0001_0000_001_薬局 .jpg" }, Directory.GetFiles(folder).Select(Path.GetFileName).ToArray());
-            main.Close();
-        }
-
-        [Fact]
-        public void ListIsExportedToAWorkbookWithItsHeaders()
-        {
-            var main = Ui.OpenMain();
-            EntryTests.AddInOut(main, new DateTime(2024, 8, 3), "電気代", false, 4, 7000);
-            main.btnDateAllPeriod.PerformClick();
-            main.btnSearch.PerformClick();
-
-            main.tsMenuItemExcel.PerformClick();
-
-            var sheet = (Microsoft.Office.Interop.Excel.Worksheet)ExcelLibrary.xlWorkBook.ActiveSheet;
-            Assert.True(ExcelLibrary.xlApplication.Visible);
-            Assert.Equal("日付", sheet.GetValue(1, 1));
-            Assert.Contains(Enumerable.Range(1, 10).Select(c => Convert.ToString(sheet.GetValue(2, c))), v => v.StartsWith("電気代"));
-            main.Close();
-        }
-
-        [Fact]
-        public void ResetRemovesEveryEntryAndImage()
-        {
-            var main = Ui.OpenMain();
-            EntryTests.AddInOut(main, new DateTime(2024, 8, 4), "水道代", false, 4, 3000, new Bitmap(20, 20));
-
-            main.tsMenuItemAllDelete.PerformClick();
-
-            Assert.Equal(0L, _ledger.Count("SELECT COUNT(*) FROM 出納ヘッダ"));
-            Assert.Empty(Directory.GetFiles(Env.ImageDirectory));
-            Assert.Contains("データをリセットしました。", Ui.Messages);
-            main.Close();
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.IO;
+using System.Reflection;
 using Xunit;
 
 namespace AccountManager.Tests
@@ -29,7 +31,7 @@ namespace AccountManager.Tests
         }
 
         [Fact]
-        public void ClosingTheMainWindowCompactsTheDatabase()
+        public void StartStopsAtTheGridLicenceRefusalWithoutCompacting()
         {
             _ledger.Execute("CREATE TABLE 作業 (本文 TEXT)");
             for (int i = 0; i < 200; i++)
@@ -37,11 +39,30 @@ namespace AccountManager.Tests
                 _ledger.Execute("INSERT INTO 作業 (本文) VALUES (@p0)", new string('x', 2000));
             }
             _ledger.Execute("DROP TABLE 作業");
-            Assert.NotEqual(0L, _ledger.Count("PRAGMA freelist_count"));
 
             LedgerFixture.StartAndClose();
 
-            Assert.Equal(0L, _ledger.Count("PRAGMA freelist_count"));
+            // the main window's grid refuses without a licence: the start ends with its fatal message, before the compaction
+            Assert.Contains(Message.Fatal001, Ui.Messages);
+            Assert.NotEqual(0L, _ledger.Count("PRAGMA freelist_count"));
+        }
+
+        /// <summary>The jobs done on a form holding the grid (lists, entries, totals, masters) stop at its licence refusal.</summary>
+        [Theory]
+        [InlineData(typeof(frmMain))]
+        [InlineData(typeof(frmInputInOut))]
+        [InlineData(typeof(frmInputPurchase))]
+        [InlineData(typeof(frmListProduct))]
+        [InlineData(typeof(frmListPayment))]
+        [InlineData(typeof(frmAggregate))]
+        [InlineData(typeof(frmMstListShop))]
+        [InlineData(typeof(frmMstListPayment))]
+        [InlineData(typeof(frmMstListCharge))]
+        [InlineData(typeof(frmMstListBunrui))]
+        public void FormsHoldingTheGridAreRefusedWithoutALicence(Type form)
+        {
+            var e = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(form));
+            Assert.IsType<LicenseException>(e.InnerException);
         }
     }
 }

@@ -60,37 +60,13 @@ namespace AccountManager.Tests
             timer.Start();
         }
 
-        /// <summary>The main window as MainModule opens it, shown without blocking the test.</summary>
-        public static frmMain OpenMain()
+        /// <summary>Shows a dialog as the main window opens it (no grid handed over) and returns its result.</summary>
+        public static DialogResult ShowDialog(BaseForm form)
         {
-            var main = new frmMain();
-            main.SetForm(main.sprMain);
-            main.Show();
-            Application.DoEvents();
-            return main;
-        }
-
-        /// <summary>Selects a row of a list as a click does.</summary>
-        public static void SelectRow(FarPoint.Win.Spread.RalraNo spr, int row)
-        {
-            var sheet = spr.ActiveSheet;
-            ControlLib.SpreadUtil.SetActiveCell(ref spr, row, 0);
-            sheet.ClearSelection();
-            sheet.AddSelection(row, -1, 1, -1);
-        }
-
-        /// <summary>The row of the main list whose summary (摘要) starts with text, or -1.</summary>
-        public static int FindRow(FarPoint.Win.Spread.RalraNo spr, string column, string text)
-        {
-            var sheet = spr.ActiveSheet;
-            for (int r = 0; r < sheet.Rows.Count; r++)
-            {
-                if (Convert.ToString(sheet.Cells[r, sheet.Columns[column].Index].Value).StartsWith(text))
-                {
-                    return r;
-                }
-            }
-            return -1;
+            form.SetForm(new FarPoint.Win.Spread.RalraNo[0]);
+            DialogResult result = form.ShowDialog();
+            form.Dispose();
+            return result;
         }
     }
 }

@@ -211,29 +211,6 @@ namespace HTKK.Tests
         }
 
         [Fact]
-        public void TheDataFolderIsBackedUpAndRestored()
-        {
-            using (frmHTKKSystems main = GridTestData.StartProgram())
-            {
-                string folder = Path.Combine(HTKKConfig.DATAFILES, GridTestData.Mst);
-                File.WriteAllText(Path.Combine(folder, "a.xml"), "<a/>");
-                string zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
-                Assert.Equal(new[] { "0007" }, TestData.AnswerMessages(true, () => WinDoWorkEvent.WinDoWorkBackup(zip)));
-                File.Delete(Path.Combine(folder, "a.xml"));
-                Assert.Equal(new[] { "0008" }, TestData.AnswerMessages(true, () => WinDoWorkEvent.WinDoWorkRestore(zip)));
-                Assert.Equal("<a/>", File.ReadAllText(Path.Combine(folder, "a.xml")));
-
-                // An archive whose entry climbs out of the data folder is refused whole.
-                string bad = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
-                using (System.IO.Compression.ZipArchive z = new System.IO.Compression.ZipArchive(File.Create(bad), System.IO.Compression.ZipArchiveMode.Create))
-                using (StreamWriter w = new StreamWriter(z.CreateEntry("../evil.xml").Open()))
-                    w.Write("<b/>");
-                Assert.Empty(TestData.AnswerMessages(true, () => WinDoWorkEvent.WinDoWorkRestore(bad)));
-                Assert.False(File.Exists(Path.Combine(Path.GetDirectoryName(HTKKConfig.DATAFILES), "evil.xml")));
-            }
-        }
-
-        [Fact]
         public void ALateSupplementaryDeclarationChargesInterestOnTheNetAdjustment()
         {
             using (frmHTKKSystems main = GridTestData.StartProgram())

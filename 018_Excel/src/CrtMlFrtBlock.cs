@@ -19,7 +19,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
     public CrtMlFrtBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-        _icon = ReadRecords(structs, start);
+        _c = ReadRecords(structs, start);
     }
     /// <summary>
     /// Constructor for writer context
@@ -42,7 +42,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
             CrtMlFrt crtFrt = new CrtMlFrt(icon.Size);
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             crtFrt.Read(reader);
-            _contexts.Add(m_ReadRecord(crtFrt));
+            p_f.Add(m_a(crtFrt));
             index++;
 
             // Takes up every continuation record that directly follows, stopping at the first
@@ -55,7 +55,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
                 CrtMlFrtContinue crtContinue = new CrtMlFrtContinue(icon.Size);
                 reader = new BinaryReader(new MemoryStream(icon.Bytes));
                 crtContinue.Read(reader);
-                _contexts.Add(m_ReadRecord(crtContinue));
+                p_f.Add(m_a(crtContinue));
                 index++;
             }
         }
@@ -80,12 +80,12 @@ internal class CrtMlFrtBlock : ChartRecordBase
         // not-implemented exception.
         if ((reader as JalneFenChartReader7) != null)
         {
-            foreach (ChartItem c in _contexts)
+            foreach (ChartItem c in p_f)
             {
                 if (c is ChartRecordItem)
                 {
                     ChartRecordItem rc = c as ChartRecordItem;
-                    IBiff8Structure str = rc.BiffRecord;
+                    IBiff8Structure str = rc.Structure;
                     switch (str.Type)
                     {
                         case BiffRec.CRTMLFRT:

@@ -312,7 +312,7 @@ internal class AxisFormat : ChartRecordBase
             if (item is ChartContainer && item is ShapeFill)
             {
                 ShapeFill shapeFill = item as ShapeFill;
-                shapeFill.ReadShapes(_jalnefen);
+                shapeFill.ReadChart(_jalnefen);
                 // The shape fill only refines a fill created by the area format, which must come
                 // first in the list; with no fill object it is read but ignored.
                 if (this.style.Fill != null)
@@ -582,7 +582,7 @@ internal class AxisFormat : ChartRecordBase
         shapeFill.ForeColor = this.style.Fill.ForeColor;
         shapeFill.BackColor = this.style.Fill.BackColor;
         shapeFill.ShadingStyle = this.style.Fill.ShadingStyle;
-        shapeFill.WriteShapes(_jalnefen);
+        shapeFill.WriteRecords(_jalnefen);
         this.p_f.Add((ChartItem)shapeFill);
     }
 }

@@ -188,7 +188,7 @@ internal class DropBarGroup : ChartRecordBase
             if (cycle2 is ShapeFill)
             {
                 ShapeFill item = cycle2 as ShapeFill;
-                item.ReadShapes(a);
+                item.ReadChart(a);
                 if ((this.dropBarInfo.DropBarFormat != null) && (this.dropBarInfo.DropBarFormat.Fill != null))
                 {
                     if (item.HasSolidFill)
@@ -334,7 +334,7 @@ internal class DropBarGroup : ChartRecordBase
                 BackColor = this.dropBarInfo.DropBarFormat.Fill.BackColor,
                 ShadingStyle = this.dropBarInfo.DropBarFormat.Fill.ShadingStyle
             };
-            item.WriteShapes(a);
+            item.WriteRecords(a);
             p_f.Add(item);
         }
     }

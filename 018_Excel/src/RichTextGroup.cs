@@ -13,7 +13,7 @@ internal class RichTextGroup : ChartRecordBase
 	public RichTextGroup(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this.iSize = this.ReadRecords(recs, idx);
+		this._c = this.ReadRecords(recs, idx);
 	}
 
 	/// <summary>
@@ -36,7 +36,7 @@ internal class RichTextGroup : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			richTextStream.Read(br);
 
-			rgbFrtStrList.Add(Add(richTextStream));
+			p_f.Add(m_a(richTextStream));
 			size++;
 
 			usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -46,7 +46,7 @@ internal class RichTextGroup : ChartRecordBase
 				br = new BinaryReader(new MemoryStream(usr.Bytes));
 				continueFrt12.Read(br);
 
-				rgbFrtStrList.Add(Add(continueFrt12));
+				p_f.Add(m_a(continueFrt12));
 				size++;
 				usr = (UndefinedBiff8Structure)recs[idx + size];
 			}
@@ -58,7 +58,7 @@ internal class RichTextGroup : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			textPropsStream.Read(br);
 
-			rgbFrtStrList.Add(Add(textPropsStream));
+			p_f.Add(m_a(textPropsStream));
 			size++;
 
 			usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -68,7 +68,7 @@ internal class RichTextGroup : ChartRecordBase
 				br = new BinaryReader(new MemoryStream(usr.Bytes));
 				continueFrt12.Read(br);
 
-				rgbFrtStrList.Add(Add(continueFrt12));
+				p_f.Add(m_a(continueFrt12));
 				size++;
 				usr = (UndefinedBiff8Structure)recs[idx + size];
 			}

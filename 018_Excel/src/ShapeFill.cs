@@ -201,7 +201,7 @@ internal class ShapeFill : ChartRecordBase
                 if (u is ChartContainer && u is ShapeGroup2)
                 {
                     ShapeGroup2 ad = u as ShapeGroup2;
-                    ad.ReadShapes(a);
+                    ad.ReadChart(a);
                 }
             }
         }
@@ -375,7 +375,7 @@ internal class ShapeFill : ChartRecordBase
             else if (ct == ColorKind._e)
             {
                 int index = (ColorIndexMask & a);
-                ret = ChartFormat2.m_h(index, 255, b);
+                ret = Utilities.ColorFromIndex(index, 255, b);
             }
             else if (ct == ColorKind._f)
             {

@@ -232,7 +232,7 @@ namespace FarPoint.Excel
                 if (struc is ChartContainer && struc is ShapeFill)
                 {
                     ShapeFill gelStruc = struc as ShapeFill;
-                    gelStruc.ReadShapes(chartReader);
+                    gelStruc.ReadChart(chartReader);
                     if (pattern.Fill != null)
                     {
                         // A solid fill has no back color, so BackColor is cleared. ForeColor is
@@ -288,7 +288,7 @@ namespace FarPoint.Excel
                 shapeFill.ShadingStyle = pattern.Fill.ShadingStyle;
                 shapeFill.ForeColor = pattern.Fill.ForeColor;
                 shapeFill.BackColor = pattern.Fill.BackColor;
-                shapeFill.WriteShapes(chartWriter);
+                shapeFill.WriteRecords(chartWriter);
                 p_f.Add(shapeFill);
             }
 

@@ -265,7 +265,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				if (item is SeriesValueRecord)
 				{
 					SeriesValueRecord reference = item as SeriesValueRecord;
-					reference.ReadReference(reader);
+					reference.ReadChart(reader);
 					if (this.cache != null)
 					{
 						switch (reference.ReferenceKind)
@@ -297,7 +297,7 @@ internal class SeriesChartGroup : ChartRecordBase
 					if (this.hasSeriesHeader)
 					{
 						format.Cache = this.cache;
-						format.ReadFrom(reader);
+						format.ReadChart(reader);
 						List<double> values;
 						if (hasCustomValues && this.ValueLists != null && this.ValueLists.TryGetValue(this.cache.SeriesIndex, out values))
 						{
@@ -436,7 +436,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				reference.IsBubbleLiteral = true;
 				break;
 			}
-			reference.WriteReference(writer);
+			reference.WriteRecords(writer);
 			base.p_f.Add(reference);
 		}
 	}
@@ -467,7 +467,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			format.Pattern.Fill = new FillInfo();
 			format.Pattern.LineMarker = MarkerType.None;
 		}
-		format.WriteTo(writer);
+		format.WriteRecords(writer);
 		base.p_f.Add(format);
 	}
 
@@ -535,7 +535,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				}
 				break;
 			}
-			reference.WriteReference(writer);
+			reference.WriteRecords(writer);
 			base.p_f.Add(reference);
 		}
 	}
@@ -547,7 +547,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		format.Cache = this.cache;
 		format.SeriesOrdinalValue = this.cache.SeriesIndex;
 		format.Pattern = this.cache.SeriesPattern;
-		format.WriteTo(writer);
+		format.WriteRecords(writer);
 		base.p_f.Add(format);
 		// After the whole-series format, one format block follows for each data point, keyed by
 		// point index and sharing the series ordinal.
@@ -560,7 +560,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				pointFormat.Cache = this.cache;
 				pointFormat.SeriesOrdinalValue = this.cache.SeriesIndex;
 				pointFormat.Pattern = keyValuePair.Value;
-				pointFormat.WriteTo(writer);
+				pointFormat.WriteRecords(writer);
 				base.p_f.Add(pointFormat);
 			}
 		}

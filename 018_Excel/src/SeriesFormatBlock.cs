@@ -28,7 +28,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     public SeriesFormatBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-      _icon = ReadRecords(structs,start);
+      _c = ReadRecords(structs,start);
     }
 
     /// <summary>
@@ -98,7 +98,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             DataFormat datafmt = new DataFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             datafmt.Read(reader);
-            _contexts.Add(m_ReadRecord(datafmt));
+            p_f.Add(m_a(datafmt));
             index++;
             // Each step reads the next entry before the next check. The list must therefore go on
             // past every record consumed before End, or indexing throws.
@@ -110,7 +110,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             Begin begin = new Begin();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             begin.Read(reader);
-            _contexts.Add(m_ReadRecord(begin));
+            p_f.Add(m_a(begin));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -120,7 +120,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             Chart3DBarShape chart3dBarShape = new Chart3DBarShape();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             chart3dBarShape.Read(reader);
-            _contexts.Add(m_ReadRecord(chart3dBarShape));
+            p_f.Add(m_a(chart3dBarShape));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -130,7 +130,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             LineFormat lineFmt = new LineFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             lineFmt.Read(reader);
-            _contexts.Add(m_ReadRecord(lineFmt));
+            p_f.Add(m_a(lineFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -140,7 +140,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             AreaFormat areaFmt = new AreaFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             areaFmt.Read(reader);
-            _contexts.Add(m_ReadRecord(areaFmt));
+            p_f.Add(m_a(areaFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -150,7 +150,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             PieFormat pieFmt = new PieFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             pieFmt.Read(reader);
-            _contexts.Add(m_ReadRecord(pieFmt));
+            p_f.Add(m_a(pieFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -160,7 +160,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             SerFmt serFmt = new SerFmt();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             serFmt.Read(reader);
-            _contexts.Add(m_ReadRecord(serFmt));
+            p_f.Add(m_a(serFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -171,10 +171,10 @@ internal class SeriesFormatBlock : ChartRecordBase
             // A gel frame can take up several entries. Only its Consumed count moves the index
             // forward, and if nothing was consumed the block is not kept.
             ShapeFill gelFrame = new ShapeFill(this, structs, start + index);
-            if (gelFrame.Consumed > 0)
+            if (gelFrame.ewq > 0)
             {
-                index += gelFrame.Consumed;
-                _contexts.Add(gelFrame);
+                index += gelFrame.ewq;
+                p_f.Add(gelFrame);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -184,7 +184,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             MarkerFormat markerFmt = new MarkerFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             markerFmt.Read(reader);
-            _contexts.Add(m_ReadRecord(markerFmt));
+            p_f.Add(m_a(markerFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -194,7 +194,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             AttachedLabel attachedLabel = new AttachedLabel();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             attachedLabel.Read(reader);
-            _contexts.Add(m_ReadRecord(attachedLabel));
+            p_f.Add(m_a(attachedLabel));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -205,10 +205,10 @@ internal class SeriesFormatBlock : ChartRecordBase
         while (icon.Type == BiffRec.SHAPEPROPSSTREAM)
         {
             ShapePropertiesBlock shapeProps = new ShapePropertiesBlock(this, structs, start + index);
-            if (shapeProps.Consumed > 0)
+            if (shapeProps.ewq > 0)
             {
-                index += shapeProps.Consumed;
-                _contexts.Add(shapeProps);
+                index += shapeProps.ewq;
+                p_f.Add(shapeProps);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -216,10 +216,10 @@ internal class SeriesFormatBlock : ChartRecordBase
         if (icon.Type == BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock crtFrt = new CrtMlFrtBlock(this, structs, start + index);
-            if (crtFrt.Consumed > 0)
+            if (crtFrt.ewq > 0)
             {
-                index += crtFrt.Consumed;
-                _contexts.Add(crtFrt);
+                index += crtFrt.ewq;
+                p_f.Add(crtFrt);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -229,7 +229,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             End end = new End();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             end.Read(reader);
-            _contexts.Add(m_ReadRecord(end));
+            p_f.Add(m_a(end));
             index++;
         }
     
@@ -255,12 +255,12 @@ internal class SeriesFormatBlock : ChartRecordBase
         if(Cache == null)
             Cache = new SeriesCache();
 
-        foreach (ChartItem c in _contexts)
+        foreach (ChartItem c in p_f)
         {
             if (c is ChartRecordItem)
             {
                 ChartRecordItem rc = c as ChartRecordItem;
-                IBiff8Structure str = rc.BiffRecord;
+                IBiff8Structure str = rc.Structure;
                 switch (str.Type)
                 {
                     case BiffRec.DATAFORMAT:
@@ -338,7 +338,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             {
                 // gel frame
                 ShapeFill gelFrameInterp = c as ShapeFill;
-                gelFrameInterp.ReadShapes(reader);
+                gelFrameInterp.ReadChart(reader);
                 if (Pattern.Fill != null)
                 {
                     if (gelFrameInterp.HasSolidFill)
@@ -455,7 +455,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         AddDataFormat();
 
         // begin
-        _contexts.Add(m_ReadRecord(new Begin()));
+        p_f.Add(m_a(new Begin()));
 
         // With no Pattern, only DataFormat, Begin and End are written.
         if (Pattern != null)
@@ -491,7 +491,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 AddAttachedLable();
         }
         
-        _contexts.Add(m_ReadRecord(new End()));
+        p_f.Add(m_a(new End()));
     }
 
     private void AddAttachedLable()
@@ -503,7 +503,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             label.fShowLabel = 1;
         if (Cache.ShowPercentageOnLabels)
             label.fShowPercent = 1;
-        _contexts.Add(m_ReadRecord(label));
+        p_f.Add(m_a(label));
     }
 
     private bool IsBar(SeriesType type)
@@ -530,7 +530,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = 65535;
             dataFormat.YiField = (UInt16)_aiLinkIndex;
             dataFormat.IssField = (UInt16)_aiLinkIndex;
-            _contexts.Add(m_ReadRecord(dataFormat));
+            p_f.Add(m_a(dataFormat));
         }
         else if (_formatIndex != -1)
         {
@@ -538,7 +538,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = (UInt16)_formatIndex;
             dataFormat.YiField = (UInt16)_aiLinkIndex;
             dataFormat.IssField = (UInt16)_aiLinkIndex;
-            _contexts.Add(m_ReadRecord(dataFormat));
+            p_f.Add(m_a(dataFormat));
         }
         else if (_haveDataFormat)
         {
@@ -546,7 +546,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = 0;
             dataFormat.YiField = 0;
             dataFormat.IssField = 65533;
-            _contexts.Add(m_ReadRecord(dataFormat));
+            p_f.Add(m_a(dataFormat));
         }
     }
 
@@ -586,7 +586,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 chartBarShape.TaperField = 2;
                 break;
         }
-        _contexts.Add(m_ReadRecord(chartBarShape));
+        p_f.Add(m_a(chartBarShape));
     }
 
     private void AddLineFormatting()
@@ -643,7 +643,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         }
 
        
-         _contexts.Add(m_ReadRecord(lfmt));
+         p_f.Add(m_a(lfmt));
     }
 
     private void AddFillInformation()
@@ -708,7 +708,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             area.fls = 1;
         }
 
-        _contexts.Add(m_ReadRecord(area));
+        p_f.Add(m_a(area));
 
         
     }
@@ -721,11 +721,11 @@ internal class SeriesFormatBlock : ChartRecordBase
         if (Pattern.PieExplode > 0)
         {
             piefmt.pcExplode = (short)Math.Round((double)(Pattern.PieExplode * 100f));
-            _contexts.Add(m_ReadRecord(piefmt));
+            p_f.Add(m_a(piefmt));
         }
         else
         {
-            _contexts.Add(m_ReadRecord(piefmt));
+            p_f.Add(m_a(piefmt));
         }
     }
 
@@ -741,7 +741,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             serFmt.fSmoothedLine = Pattern.SmoothLine;
             serFmt.f3DBubbles = Pattern.Bubbles3D;
             serFmt.fArShadow = Pattern.ArShadow;
-            _contexts.Add(m_ReadRecord(serFmt));
+            p_f.Add(m_a(serFmt));
         }
     }
 
@@ -777,7 +777,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 markerFmt.rgbFore = markerFmt.rgbBack;
                 markerFmt.rgbBack = tempRgb;
             }
-           _contexts.Add(m_ReadRecord(markerFmt));
+           p_f.Add(m_a(markerFmt));
         }
         else if (_autoMarker)
         {   // write default marker
@@ -792,7 +792,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             markerFmt.icvBackColor = Color.Empty;
             markerFmt.rgbFore.color = Color.Empty;
             markerFmt.icvForeColor = Color.Empty;
-            _contexts.Add(m_ReadRecord(markerFmt));
+            p_f.Add(m_a(markerFmt));
 
         }
         
@@ -875,7 +875,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         gel.ForeColor = fill.ForeColor;
         gel.BackColor = fill.BackColor;
          gel.ShadingStyle = fill.ShadingStyle;
-        gel.WriteShapes(writer);
-        _contexts.Add(gel);
+        gel.WriteRecords(writer);
+        p_f.Add(gel);
     }
 }

@@ -186,12 +186,12 @@ namespace FarPoint.Win.Spread
         #region Name and workbook registration
 
         /// <summary>
-        /// Gets or sets the name of the style.
+        /// Gets or sets the name of the style; an unnamed style reads as the empty name.
         /// </summary>
         [FpDescription("NamedStyle.Name")]
         public string Name
         {
-            get { return name; }
+            get { return name ?? ""; }
             set
             {
                 if (name == value)

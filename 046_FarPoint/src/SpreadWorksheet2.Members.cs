@@ -64,7 +64,7 @@ internal sealed partial class SpreadWorksheet2
     internal object Holder { get; set; }
 
     /// <summary>The bound data source of the data model (null when the sheet is not bound).</summary>
-    internal object DataHost => DataModel?.DataSource;
+    internal object DataHost => DataManager?.DataSource;
 
     /// <summary>The calculation the sheet shares with the other sheets of its workbook set.</summary>
     internal CalculationEngine CalcService => WorkbookSet?.CalculationEngine;

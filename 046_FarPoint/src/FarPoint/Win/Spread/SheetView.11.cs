@@ -476,10 +476,10 @@ namespace FarPoint.Win.Spread
                 this.ColumnHeaderAutoText2 = HeaderAutoText.Letters;
                 this.RowHeaderAutoTextIndex2 = -1;
                 ((AutoTextSettings)TemplateSheet.ColumnHeader).AutoTextIndex = -1;
-                ((GrapeCity.Spreadsheet.IColumnHeader)TemplateSheet.ColumnHeader).Visible = true;
-                ((GrapeCity.Spreadsheet.IRowHeader)TemplateSheet.RowHeader).Visible = true;
+                TemplateSheet.ColumnHeaderInternal.Visible = true;
+                TemplateSheet.RowHeaderInternal.Visible = true;
                 this.AutoFilterState = AutoFilterMode.FilterGadget;
-                ((GrapeCity.Spreadsheet.IColumnFooter)TemplateSheet.ColumnFooter).Visible = false;
+                TemplateSheet.ColumnFooterInternal.Visible = false;
 
                 dataColumnViews = null;
                 // This uses the sheet's own RowCount, read after the data model was rebuilt.

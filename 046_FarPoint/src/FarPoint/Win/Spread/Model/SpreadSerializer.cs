@@ -2643,8 +2643,9 @@ namespace FarPoint.Win.Spread.Model
                 if (lookForLast)
                 {
                     // Only the first character of the newline is searched for. The second is
-                    // stepped over when it follows, so "\r\n" counts as one row break.
-                    if (data[start] == rowDelimiter[1])
+                    // stepped over when it follows, so "\r\n" counts as one row break (a one
+                    // character newline has none).
+                    if (rowDelimiter.Length > 1 && data[start] == rowDelimiter[1])
                     {
                         start++;
                     }
@@ -2728,7 +2729,7 @@ namespace FarPoint.Win.Spread.Model
                         break;
                     column = new List<string>();
                     row.Add(column);
-                    if (data[start] == rowDelimiterchar[1])
+                    if (rowDelimiterchar.Length > 1 && data[start] == rowDelimiterchar[1])
                     {
                         start++;
                     }

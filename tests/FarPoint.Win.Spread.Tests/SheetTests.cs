@@ -45,7 +45,7 @@ public class SheetTests
         Assert.Equal("b", sheet.GetText(3, 1));
     }
 
-    [Fact(Skip = "not yet: the worksheet sort stops on an unset part (Sort.GetOrder)")]
+    [Fact(Skip = "not yet: the sorted rows come back with one row written twice (SheetView.SortRows over the worksheet sort)")]
     public void RowsSortAndFilter()
     {
         var sheet = NewSheet();

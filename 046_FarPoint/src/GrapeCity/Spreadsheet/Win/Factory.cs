@@ -109,9 +109,11 @@ namespace GrapeCity.Spreadsheet.Win
             return new Sort(worksheet);
         }
 
-        /// <summary>A sort owned by a table or a filter, on the owner's sheet.</summary>
+        /// <summary>A sort owned by a table or a filter, on the owner's sheet; a sheet's own sort is a plain range sort.</summary>
         internal Sort GetSort(ISortOwner owner)
         {
+            if (owner is Worksheet worksheet)
+                return GetSort(worksheet);
             Worksheet sheet = owner is Table table ? (Worksheet)table.Worksheet : owner is GrapeCity.Spreadsheet.AutoFilter filter ? filter.Worksheet : null;
             return new Sort(sheet, owner);
         }

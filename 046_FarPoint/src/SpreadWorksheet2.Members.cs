@@ -191,17 +191,6 @@ internal sealed partial class SpreadWorksheet2
         return values;
     }
 
-    /// <summary>
-    /// The linked data value of the active cell with the table and field it comes from; null when
-    /// the cell holds none (the worksheet model keeps no linked data types).
-    /// </summary>
-    internal IRichValue GetRichValue(out Table table, out int fieldIndex)
-    {
-        table = null;
-        fieldIndex = -1;
-        return null;
-    }
-
     /// <summary>The date of a number in the workbook's date system (1900 or 1904).</summary>
     internal DateTime ConvertNumberToDateTime(object value)
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
 
-internal class FillColorEditor : System.Windows.Forms.UserControl
+internal class LegacyFillColorEditor : System.Windows.Forms.UserControl
 {
     private System.ComponentModel.IContainer myComponents = null;
     private FarPoint.Win.Spread.Office2010ColorPicker colorPicker;
@@ -11,7 +11,7 @@ internal class FillColorEditor : System.Windows.Forms.UserControl
     private System.Windows.Forms.GroupBox groupBoxPreview;
     private System.Windows.Forms.Panel panelPreview;
 
-    public FillColorEditor()
+    public LegacyFillColorEditor()
     {
         InitializeComponent();
         LocalizeText();

@@ -99,6 +99,10 @@ namespace FarPoint.Web.Spread
             return true;
         }
 
+        public bool ExcelSetPageSetup(short sheet, short paperSize, short scale, short pageStart, short fitWidth, short fitHeight, bool leftToRight, bool isPortrait, bool noPls, bool noColor, bool draft, bool notes, bool noOrient, bool usePage, bool endNotes, short printRes, short vertPrintRes, double numHdr, double numFtr, short copies, bool useSmartPrint) {
+            return ExcelSetPageSetup(sheet, paperSize, scale, pageStart, fitWidth, fitHeight, leftToRight, isPortrait, noPls, noColor, draft, notes, noOrient, usePage, printRes, vertPrintRes, numHdr, numFtr, copies);
+        }
+
         /// <summary>
         /// Hands back comment object ids in the same order ExcelSetCommentObjId queued them (first
         /// in, first out). Returns -1 only when nothing was ever queued; once the list has been

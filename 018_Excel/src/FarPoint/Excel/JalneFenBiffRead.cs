@@ -53,6 +53,8 @@ namespace FarPoint.Excel
         bool ExcelSetLeftMargin(short sheetIndex, double margin);
         bool ExcelSetMergeCells(short sheetIndex, int firstRow, int lastRow, int firstColumn, int lastColumn);
         bool ExcelSetPageSetup(short sheetIndex, short paperSize, short scale, short pageStart, short fitWidth, short fitHeight, bool leftToRight, bool portrait, bool noPls, bool noColor, bool draft, bool notes, bool noOrient, bool usePage, short horizontalResolution, short verticalResolution, double headerMargin, double footerMargin, short copies);
+        /// <summary>The page setup of a chart sheet: notes printed at the end (endNotes), and whether its scale is a fit-to-page one.</summary>
+        bool ExcelSetPageSetup(short sheetIndex, short paperSize, short scale, short pageStart, short fitWidth, short fitHeight, bool leftToRight, bool portrait, bool noPls, bool noColor, bool draft, bool notes, bool noOrient, bool usePage, bool endNotes, short horizontalResolution, short verticalResolution, double headerMargin, double footerMargin, short copies, bool useSmartPrint);
         bool ExcelSetPane(short sheetIndex, int x, int y, int topRow, int leftColumn, int activePane, bool isFrozen);
         bool ExcelSetPassword(bool isSheet, int passwordKey);
         bool ExcelSetPrintArea(short sheetIndex, ArrayList printArea);

@@ -13,5 +13,7 @@ namespace FarPoint.Excel
         bool ExcelGetDefaultRowHeight(short sheetIndex, ref short height);
         /// <summary>The default column width of a sheet, in characters.</summary>
         bool ExcelGetDefColWidth(short sheetIndex, ref short width);
+        /// <summary>Whether the sheet is protected.</summary>
+        bool ExcelGetProtect(short sheetIndex, ref bool isProtected);
     }
 }

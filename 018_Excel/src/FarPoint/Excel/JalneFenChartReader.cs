@@ -11,6 +11,9 @@ namespace FarPoint.Excel
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
     public interface JalneFenChartReader
     {
+        /// <summary>The binary format reader, which the chart sheet's page setup and protection go to.</summary>
+        JalneFenBiffRead BiffRead { get; }
+
         bool ExcelAddChart(short sheetIndex, int chartIndex, string chartName, bool isVisible);
 
         bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex, ExcelShape shape);

@@ -33,7 +33,7 @@ public class SheetTests
         Assert.Equal(30.0, System.Convert.ToDouble(sheet.GetValue(0, 2)));
     }
 
-    [Fact(Skip = "not yet: the clip pasted back leaves the target cells empty (SetClip)")]
+    [Fact]
     public void CopiedRangePastesElsewhere()
     {
         var sheet = NewSheet();

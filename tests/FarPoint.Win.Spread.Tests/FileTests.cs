@@ -28,7 +28,7 @@ public class FileTests
         Assert.Equal(42.0, System.Convert.ToDouble(opened.GetValue(1, 1)));
     }
 
-    [Fact(Skip = "not yet: the HTML export stops on an unset part of the sheet (NullReferenceException in SaveHtmlRange)")]
+    [Fact(Skip = "cannot run here: the HTML export sizes headers and columns from the control showing the sheet (sheetView.RalraNo), null for a sheet on its own, and the control refuses without a licence")]
     public void SheetExportsAsHtml()
     {
         var stream = new MemoryStream();

@@ -428,12 +428,13 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Loads the HTML export add-on by strong name, with the same version as this assembly.
+        /// Loads the HTML export add-on by name, with the same version as this assembly; both are
+        /// built unsigned here, so the add-on is asked for without a public key token.
         /// Assembly.Load throws if the add-on cannot be found, so the null checks in the callers do
         /// not catch a missing add-on.
         /// </summary>
         internal Assembly GetHtmlAssembly() {
-            string publicKeyToken = "327c3516b1b18457";
+            string publicKeyToken = "null";
             string version = typeof(SheetView).Assembly.GetName().Version.ToString();
             Assembly html = Assembly.Load(string.Format("FarPoint.Win.Spread.Html, version={0}, Culture=neutral, PublicKeyToken={1}", version, publicKeyToken));
             return html;

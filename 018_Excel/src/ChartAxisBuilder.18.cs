@@ -3,17 +3,10 @@ using System.Collections.Generic;
 using System.Text;
 
 internal partial class ChartAxisBuilder {
-    public const int ChartIdOffset = 93124768;
     // default font name for charts
     public static string DefaultFontName;
     // default font
     public static System.Drawing.Font DefaultFont;
-    /// <summary>
-    /// When null, the SpreadWin-only paths in BuildShapePattern and ApplyLineProperties are
-    /// skipped.
-    /// </summary>
-    private static FarPoint.Excel.ISupportedProduct supportedProduct;
-
     // Title, legend and label text may contain a "StrRef" element which
     // refers to a formula.
     private static void ApplyStringReference(FarPoint.Excel.EntityClassLibrary.DrawingML.CT_StrRef stringReferenceRef, CellTextFormat textFormat) {

@@ -8,19 +8,6 @@ using EntityClassLibrary = FarPoint.Excel.EntityClassLibrary;
 
 internal partial class ChartAxisBuilder
 {
-    /// <summary>
-    /// Each axis id is the passed value plus one of these bases. The bases are 10000 apart, so ids
-    /// for different values stay distinct only while the value stays below 10000.
-    /// </summary>
-    public const int PrimaryShapeId = 93104768;
-    public const int SecondaryShapeId = 93114768;
-    public const int ChartIdOffset = 93124768;
-
-    /// <summary>
-    /// When this is null, every Fill method below takes the per-series varyColors path.
-    /// </summary>
-    static ISupportedProduct supportedProduct = null;
-
     #region AreaChart
 
     /// <summary>

@@ -4,12 +4,9 @@ using FarPoint.Excel.EntityClassLibrary.DrawingEx;
 
 using A = FarPoint.Excel.EntityClassLibrary.DrawingML;
 
-namespace FarPoint.Excel
-{
+using FarPoint.Excel;
 	internal partial class ChartAxisBuilder
 	{
-		public const float EmuPerPoint = 12700; //1 point = 12700 EMU
-		private static ISupportedProduct supportedProduct;
 		/// <summary>
 		/// Replaces any existing line on shapeProperties with one built from borderLine. A null
 		/// borderLine or null shapeProperties leaves shapeProperties untouched. Width, fill and
@@ -339,4 +336,3 @@ namespace FarPoint.Excel
 			ApplyBorderLine(shapeProperties, borderLine, false);
 		}
 	}
-}

@@ -2,8 +2,7 @@ using System.Drawing;
 using FarPoint.Excel.EntityClassLibrary.DrawingEx;
 using CT_OfficeStyleSheet = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_OfficeStyleSheet;
 
-namespace FarPoint.Excel
-{
+using FarPoint.Excel;
     internal partial class ChartAxisBuilder
     {
         /// <summary>
@@ -31,4 +30,3 @@ namespace FarPoint.Excel
             }
         }
     }
-}

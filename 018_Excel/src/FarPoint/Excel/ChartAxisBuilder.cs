@@ -7,8 +7,7 @@ using FarPoint.Excel.EntityClassLibrary;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using DrawingEx = FarPoint.Excel.EntityClassLibrary.DrawingEx;
 
-namespace FarPoint.Excel
-{
+using FarPoint.Excel;
     partial class ChartAxisBuilder
     {
 
@@ -498,4 +497,3 @@ namespace FarPoint.Excel
         }
         
     }
-}

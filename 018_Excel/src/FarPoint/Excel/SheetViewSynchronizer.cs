@@ -1,6 +1,7 @@
 using System;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
+using ST_Orientation = FarPoint.Excel.EntityClassLibrary.SpreadsheetML.ST_Orientation;
 
 namespace FarPoint.Excel
 {

@@ -2,10 +2,77 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A date axis.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_DateAx
     {
+        [System.Xml.Serialization.XmlElementAttribute("axId")]
+        public CT_UnsignedInt axId;
+
+        [System.Xml.Serialization.XmlElementAttribute("scaling")]
+        public CT_Scaling scaling;
+
+        [System.Xml.Serialization.XmlElementAttribute("delete")]
+        public CT_Boolean delete;
+
+        [System.Xml.Serialization.XmlElementAttribute("axPos")]
+        public CT_AxPos axPos;
+
+        [System.Xml.Serialization.XmlElementAttribute("majorGridlines")]
+        public CT_ChartLines majorGridlines;
+
+        [System.Xml.Serialization.XmlElementAttribute("minorGridlines")]
+        public CT_ChartLines minorGridlines;
+
+        [System.Xml.Serialization.XmlElementAttribute("title")]
+        public CT_Title title;
+
+        [System.Xml.Serialization.XmlElementAttribute("numFmt")]
+        public CT_NumFmt numFmt;
+
+        [System.Xml.Serialization.XmlElementAttribute("majorTickMark")]
+        public CT_TickMark majorTickMark;
+
+        [System.Xml.Serialization.XmlElementAttribute("minorTickMark")]
+        public CT_TickMark minorTickMark;
+
+        [System.Xml.Serialization.XmlElementAttribute("tickLblPos")]
+        public CT_TickLblPos tickLblPos;
+
+        [System.Xml.Serialization.XmlElementAttribute("spPr")]
+        public CT_ShapeProperties spPr;
+
+        [System.Xml.Serialization.XmlElementAttribute("txPr")]
+        public CT_TextBody txPr;
+
+        [System.Xml.Serialization.XmlElementAttribute("crossAx")]
+        public CT_UnsignedInt crossAx;
+
+        [System.Xml.Serialization.XmlElementAttribute("crosses", typeof(CT_Crosses))]
+        [System.Xml.Serialization.XmlElementAttribute("crossesAt", typeof(CT_Double))]
+        public object Item;
+
+        [System.Xml.Serialization.XmlElementAttribute("auto")]
+        public CT_Boolean auto;
+
+        [System.Xml.Serialization.XmlElementAttribute("lblOffset")]
+        public CT_LblOffset lblOffset;
+
+        [System.Xml.Serialization.XmlElementAttribute("baseTimeUnit")]
+        public CT_TimeUnit baseTimeUnit;
+
+        [System.Xml.Serialization.XmlElementAttribute("majorUnit")]
+        public CT_AxisUnit majorUnit;
+
+        [System.Xml.Serialization.XmlElementAttribute("majorTimeUnit")]
+        public CT_TimeUnit majorTimeUnit;
+
+        [System.Xml.Serialization.XmlElementAttribute("minorUnit")]
+        public CT_AxisUnit minorUnit;
+
+        [System.Xml.Serialization.XmlElementAttribute("minorTimeUnit")]
+        public CT_TimeUnit minorTimeUnit;
     }
 }

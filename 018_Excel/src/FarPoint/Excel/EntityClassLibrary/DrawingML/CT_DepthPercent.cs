@@ -2,10 +2,13 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The depth of a 3-D chart, in percent of its base (val).</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_DepthPercent
     {
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public ushort val;
     }
 }

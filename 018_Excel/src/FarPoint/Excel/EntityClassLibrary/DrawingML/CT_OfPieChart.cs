@@ -2,10 +2,19 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A pie-of-pie or bar-of-pie chart.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_OfPieChart
     {
+        [System.Xml.Serialization.XmlElementAttribute("ofPieType")]
+        public CT_OfPieType ofPieType;
+
+        [System.Xml.Serialization.XmlElementAttribute("varyColors")]
+        public CT_Boolean varyColors;
+
+        [System.Xml.Serialization.XmlElementAttribute("ser")]
+        public CT_PieSer[] ser;
     }
 }

@@ -2,10 +2,43 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>A series of a scatter chart.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_ScatterSer
     {
+        [System.Xml.Serialization.XmlElementAttribute("idx")]
+        public CT_UnsignedInt idx;
+
+        [System.Xml.Serialization.XmlElementAttribute("order")]
+        public CT_UnsignedInt order;
+
+        [System.Xml.Serialization.XmlElementAttribute("tx")]
+        public CT_SerTx tx;
+
+        [System.Xml.Serialization.XmlElementAttribute("spPr")]
+        public CT_ShapeProperties spPr;
+
+        [System.Xml.Serialization.XmlElementAttribute("marker")]
+        public CT_Marker marker;
+
+        [System.Xml.Serialization.XmlElementAttribute("dPt")]
+        public CT_DPt[] dPt;
+
+        [System.Xml.Serialization.XmlElementAttribute("dLbls")]
+        public CT_DLbls dLbls;
+
+        [System.Xml.Serialization.XmlElementAttribute("errBars")]
+        public CT_ErrBars[] errBars;
+
+        [System.Xml.Serialization.XmlElementAttribute("xVal")]
+        public CT_AxDataSource xVal;
+
+        [System.Xml.Serialization.XmlElementAttribute("yVal")]
+        public CT_NumDataSource yVal;
+
+        [System.Xml.Serialization.XmlElementAttribute("smooth")]
+        public CT_Boolean smooth;
     }
 }

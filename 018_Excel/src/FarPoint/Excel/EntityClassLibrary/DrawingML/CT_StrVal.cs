@@ -2,10 +2,16 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>One cached string point.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_StrVal
     {
+        [System.Xml.Serialization.XmlElementAttribute("v")]
+        public string v;
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public uint idx;
     }
 }

@@ -386,5 +386,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
                 this.uprightField = value;
             }
         }
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool spcFirstLastPara;
     }
 }

@@ -13,5 +13,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public bool algnSpecified;
+
+        [System.Xml.Serialization.XmlElementAttribute("defRPr")]
+        public CT_TextCharacterProperties defRPr;
     }
 }

@@ -2,24 +2,13 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The alignment of category labels.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class ST_LblAlgn
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
+    public enum ST_LblAlgn
     {
-        private object ctrField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ctr
-        {
-            get
-            {
-                return this.ctrField;
-            }
-            set
-            {
-                this.ctrField = value;
-            }
-        }
+        ctr,
+        l,
+        r,
     }
 }

@@ -2,24 +2,14 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 {
     using System.Xml.Serialization;
 
+    /// <summary>Where the tick labels of an axis stand.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class ST_TickLblPos
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
+    public enum ST_TickLblPos
     {
-        private object nextToField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object nextTo
-        {
-            get
-            {
-                return this.nextToField;
-            }
-            set
-            {
-                this.nextToField = value;
-            }
-        }
+        high,
+        low,
+        nextTo,
+        none,
     }
 }

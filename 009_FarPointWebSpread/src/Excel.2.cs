@@ -127,6 +127,11 @@ namespace FarPoint.Web.Spread
             return true;
         }
 
+        /// <summary>The web control's sheet tabs carry no colour: a tab colour read from a file is not applied, none is written.</summary>
+        public bool ExcelSetSheetTabColor(short sheet, Color color) { return false; }
+
+        public bool ExcelGetSheetTabColor(short sheet, out Color color) { color = Color.Empty; return false; }
+
         public bool ExcelSetProtect(short sheet, bool isProtect) {
             if (spread != null) {
                 spread.Sheets[IndexMap(sheet)].Protect = isProtect;

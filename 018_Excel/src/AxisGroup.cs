@@ -293,15 +293,15 @@ internal class AxisGroup : ChartRecordBase
                 if (item is FrameFormatGroup)
                 {
                     FrameFormatGroup frameGroup = item as FrameFormatGroup;
-                    frameGroup.Load(reader);
+                    frameGroup.ReadChart(reader);
                     _areaPattern = frameGroup.Pattern;
                 }
 
                 if (item is TextRecord)
                 {
                     TextRecord axisName = item as TextRecord;
-                    axisName.m_cz(reader);
-                    CellTextFormat title = axisName.p_c;
+                    axisName.ReadChart(reader);
+                    CellTextFormat title = axisName.Format;
 
                     if (title.Link == LinkObject.CategoryAxis)
                     {
@@ -379,7 +379,7 @@ internal class AxisGroup : ChartRecordBase
                 }
 
                 categoryAxis.CrossIndex = (short)_crossValue;
-                categoryAxis.WriteChart(writer);
+                categoryAxis.WriteRecords(writer);
                 p_f.Add(categoryAxis);
                 // The return stops the CategoryAxisSettings branch from also adding a value axis
                 // record.
@@ -392,7 +392,7 @@ internal class AxisGroup : ChartRecordBase
                 valueRange.Settings = _primaryAxis;
                 valueRange.Location = _crossLocation;
                 valueRange.CrossValue = _crossValue;
-                valueRange.WriteChart(writer);
+                valueRange.WriteRecords(writer);
                 p_f.Add(valueRange);
             }
         }
@@ -410,7 +410,7 @@ internal class AxisGroup : ChartRecordBase
             valueRange2.Settings = _secondaryAxis;
             valueRange2.Location = _secondaryCrossLocation;
             valueRange2.CrossValue = _secondaryCrossValue;
-            valueRange2.WriteChart(writer);
+            valueRange2.WriteRecords(writer);
             p_f.Add(valueRange2);
         }
     }
@@ -421,7 +421,7 @@ internal class AxisGroup : ChartRecordBase
         {
             SeriesAxisRecord seriesAxis = new SeriesAxisRecord(this);
             seriesAxis.Settings = _depthAxis;
-            seriesAxis.WriteChart(writer);
+            seriesAxis.WriteRecords(writer);
             p_f.Add(seriesAxis);
         }
     }
@@ -431,24 +431,24 @@ internal class AxisGroup : ChartRecordBase
         if (_primaryAxisTitle != null)
         {
             TextRecord axisLabel = new TextRecord(this);
-            axisLabel.p_c = _primaryAxisTitle;
-            axisLabel.m_db(writer);
+            axisLabel.Format = _primaryAxisTitle;
+            axisLabel.WriteRecords(writer);
             p_f.Add(axisLabel);
         }
 
         if (_secondaryAxisTitle != null)
         {
             TextRecord axisLabel = new TextRecord(this);
-            axisLabel.p_c = _secondaryAxisTitle;
-            axisLabel.m_db(writer);
+            axisLabel.Format = _secondaryAxisTitle;
+            axisLabel.WriteRecords(writer);
             p_f.Add(axisLabel);
         }
 
         if (_depthAxisTitle != null)
         {
             TextRecord axisLabel = new TextRecord(this);
-            axisLabel.p_c = _depthAxisTitle;
-            axisLabel.m_db(writer);
+            axisLabel.Format = _depthAxisTitle;
+            axisLabel.WriteRecords(writer);
             p_f.Add(axisLabel);
         }
     }

@@ -1,3 +1,5 @@
+using FarPoint.Excel;
+
 /// <summary>
 /// Category axis block: parses the AXIS/BEGIN/.../END run for a category axis into settings and
 /// writes the same run back on save. The settings object is a ValueAxisSettings, so the fields
@@ -136,7 +138,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             if (myEnumerator.Current is ChartRecordItem)
             {
                 ChartRecordItem kind = myEnumerator.Current as ChartRecordItem;
-                FarPoint.Excel.IBiff8Structure data = kind.p_e;
+                FarPoint.Excel.IBiff8Structure data = kind.Structure;
                 switch (data.Type)
                 {
                     case FarPoint.Excel.BiffRec.CHARTFRTINFO:
@@ -237,7 +239,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             if (myEnumerator.Current is ChartContainer && myEnumerator.Current is AxisFormat)
             {
                 AxisFormat tx = myEnumerator.Current as AxisFormat;
-                tx.LoadFormatting(_reader);
+                tx.ReadChart(_reader);
                 this._catSeriesData.Format = tx.AxisOptions;
                 this._catSeriesData.IsLogarithmic = tx.AxisLineVisible;
                 this._catSeriesData.LabelSkip = tx.NumberFormat;
@@ -389,12 +391,12 @@ internal class CategoryAxisRecord : ChartRecordBase
             lt.AxisLineVisible = this._catSeriesData.IsLogarithmic;
             lt.NumberFormat = this._catSeriesData.LabelSkip;
             lt.AxisKind = FarPoint.Excel.AxisType.CategoryAxis;
-            lt.WriteStructures(_writer);
+            lt.WriteRecords(_writer);
             this.p_f.Add(lt);
         }
     }
 
-    private AxisBase _catSeriesData;
+    private ValueAxisSettings _catSeriesData;
 
     private FarPoint.Excel.AxisLocation _location;
 
@@ -428,7 +430,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         }
         set
         {
-            this._catSeriesData = value;
+            this._catSeriesData = (ValueAxisSettings)value;
         }
     }
     private short _crossIndex = 1;

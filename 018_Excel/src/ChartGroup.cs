@@ -265,7 +265,7 @@ internal class ChartGroup : ChartRecordBase
                 if (item is AxisGroup)
                 {
                     AxisGroup axes = item as AxisGroup;
-                    axes.Read(reader);
+                    axes.ReadChart(reader);
                     // The pattern replaces the whole plot-area fill, including any value from an
                     // earlier axis group.
                     PlotAreaFormat.Pattern = axes.AreaPattern;
@@ -309,14 +309,14 @@ internal class ChartGroup : ChartRecordBase
                         if (_primaryAxis.p_h && _secondaryAxis.p_w != AxisLocation.Custom)
                         {
                             //値軸の最大カテゴリでクロス をちょうど反対の設定にする
-                            _secondaryAxis.p_w = (_secondaryAxis.p_w == AxisLocation.Default) ? AxisLocation.AtMaximum : AxisLocation.Default;
+                            _secondaryAxis.p_w = (_secondaryAxis.p_w == AxisLocation.Auto) ? AxisLocation.AtMaximum : AxisLocation.Auto;
                         }
 
                         //カテゴリ軸の最大値固定が選択されていて、値軸の値でクロスが選択されている時
                         if (_secondaryAxis.p_h && _primaryAxis.p_w != AxisLocation.Custom)
                         {
                             // 軸の最大カテゴリでクロス が選択されている場合，軸値に最大の値を設定する
-                            _primaryAxis.p_w = (_primaryAxis.p_w == AxisLocation.Default) ? AxisLocation.AtMaximum : AxisLocation.Default;
+                            _primaryAxis.p_w = (_primaryAxis.p_w == AxisLocation.Auto) ? AxisLocation.AtMaximum : AxisLocation.Auto;
                         }
                     }
 
@@ -343,7 +343,7 @@ internal class ChartGroup : ChartRecordBase
                 if (item is ChartGroup2)
                 {
                     ChartGroup2 cht = item as ChartGroup2;
-                    cht.m_cz(reader);
+                    cht.ReadChart(reader);
                     PlotAreaFormat.IsVisible = cht.IsVertical;
                     _varyByCategory = cht.Has3DChart;
 
@@ -616,23 +616,23 @@ internal class ChartGroup : ChartRecordBase
                 {
                     // ExcelはValueを最大値または0でクロス指定が出来る。
                     // 最大値固定の方が的確。
-                    _axes.CrossLocation = _secondaryAxis.p_w == AxisLocation.Default ? AxisLocation.AtMaximum : AxisLocation.Default;
+                    _axes.CrossLocation = _secondaryAxis.p_w == AxisLocation.Auto ? AxisLocation.AtMaximum : AxisLocation.Auto;
                 }
                 else
                 {
                     // Without a fixed maximum, only AtMaximum is kept; every other location is
                     // written as Default.
-                    _axes.CrossLocation = _secondaryAxis.p_w == AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Default;
+                    _axes.CrossLocation = _secondaryAxis.p_w == AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Auto;
                 }
 
                 //Categoryの位置によってValueをクロスする場所が変わる。
                 if (_secondaryAxis.p_h)//Categoryの最大項目数固定
                 {
-                    _axes.SecondaryCrossLocation = _primaryAxis.p_w == AxisLocation.Default ? AxisLocation.AtMaximum : AxisLocation.Default;
+                    _axes.SecondaryCrossLocation = _primaryAxis.p_w == AxisLocation.Auto ? AxisLocation.AtMaximum : AxisLocation.Auto;
                 }
                 else
                 {
-                    _axes.SecondaryCrossLocation = _primaryAxis.p_w == AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Default;
+                    _axes.SecondaryCrossLocation = _primaryAxis.p_w == AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Auto;
                 }
             }
         }
@@ -640,7 +640,7 @@ internal class ChartGroup : ChartRecordBase
         _axes.SecondaryAxisTitle = _secondaryAxisTitle;
         _axes.DepthAxis = _depthAxis;
         _axes.DepthAxisTitle = _depthAxisTitle;
-        _axes.Write(writer);
+        _axes.WriteRecords(writer);
         p_f.Add(_axes);
     }
 
@@ -731,11 +731,11 @@ internal class ChartGroup : ChartRecordBase
                 // Each format copies the radar label setting from the primary axis.
                 if (_primaryAxis.p_x != null)
                 {
-                    _chart.ShowRadarLabels = _primaryAxis.p_x.p_c;
+                    _chart.ShowRadarLabels = _primaryAxis.p_x.IsMerged;
                 }
             }
 
-            _chart.m_db(writer);
+            _chart.WriteRecords(writer);
             p_f.Add(_chart);
         }
     }

@@ -26,7 +26,7 @@ internal class DefaultTextItem : ChartRecordBase
 	public DefaultTextItem(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this.iSize = this.ReadRecords(recs, idx);
+		this._c = this.ReadRecords(recs, idx);
 	}
 
     public DefaultTextItem(ChartContainer chartSheet)
@@ -53,7 +53,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             dataLabExt.Read(br);
 
-            rgbFrtStrList.Add(Add(dataLabExt));
+            p_f.Add(m_a(dataLabExt));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -64,7 +64,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             startClickableObject.Read(br);
 
-            rgbFrtStrList.Add(Add(startClickableObject));
+            p_f.Add(m_a(startClickableObject));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -75,7 +75,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             defaultText.Read(br);
 
-            rgbFrtStrList.Add(Add(defaultText));
+            p_f.Add(m_a(defaultText));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -83,10 +83,10 @@ internal class DefaultTextItem : ChartRecordBase
         if (usr.Type == BiffRec.TEXT)
         {
             TextRecord textRecord = new TextRecord(this, recs, idx + size);
-            if (textRecord.ntIdEL > 0)
+            if (textRecord.ewq > 0)
             {
-                size += textRecord.ntIdEL;
-                rgbFrtStrList.Add(textRecord);
+                size += textRecord.ewq;
+                p_f.Add(textRecord);
             }
             // The text block's END is already counted, so the next record is read directly.
             usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -98,7 +98,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             endObject.Read(br);
 
-            rgbFrtStrList.Add(Add(endObject));
+            p_f.Add(m_a(endObject));
             size++;
         }
 
@@ -114,14 +114,14 @@ internal class DefaultTextItem : ChartRecordBase
 	/// </summary>
 	public override void ReadChart(JalneFenChartReader chartReader)
 	{
-        foreach (ChartItem krs in rgbFrtStrList)
+        foreach (ChartItem krs in p_f)
         {
             if (krs is ChartContainer)
             {
                 if (krs is TextRecord)
                 {
                     TextRecord textRecord = krs as TextRecord;
-                    textRecord.Read(chartReader);
+                    textRecord.ReadChart(chartReader);
                     this.nDataPointIndex = textRecord.Format.DefaultIndex;
                 }
             }
@@ -140,7 +140,7 @@ internal class DefaultTextItem : ChartRecordBase
         // The DEFAULTTEXT id is taken from SeriesIndex and truncated to ushort.
         defaultText.id = (ushort)this.nSeriesIndex;
 
-        this.rgbFrtStrList.Add(Add(defaultText));
+        this.p_f.Add(m_a(defaultText));
     }
 
     private void WriteText(JalneFenChartWriter chartWriter)
@@ -153,8 +153,8 @@ internal class DefaultTextItem : ChartRecordBase
         textRecord.Format = new CellTextFormat();
         textRecord.Format.DefaultIndex = (short)nDataPointIndex;
 
-        textRecord.Write(chartWriter);
+        textRecord.WriteRecords(chartWriter);
 
-        rgbFrtStrList.Add(textRecord);
+        p_f.Add(textRecord);
     }
 }

@@ -251,13 +251,13 @@ internal class LegendGroup : ChartRecordBase
                 if (cycle2 is TextRecord)
                 {
                     TextRecord item = cycle2 as TextRecord;
-                    item.m_cz(a);
-                    this.settings.TextFormat = item.p_c;
+                    item.ReadChart(a);
+                    this.settings.TextFormat = item.Format;
                 }
                 if (cycle2 is FrameFormatGroup)
                 {
                     FrameFormatGroup item = cycle2 as FrameFormatGroup;
-                    item.Load(a);
+                    item.ReadChart(a);
                     this.settings.Pattern = item.Pattern;
                 }
                 // The overlay flag comes only from the future-record block, and only when the
@@ -265,7 +265,7 @@ internal class LegendGroup : ChartRecordBase
                 if ((a is JalneFenChartReader8) && (cycle2 is CrtMlFrtBlock))
                 {
                     CrtMlFrtBlock item = cycle2 as CrtMlFrtBlock;
-                    item.ReadFrom(a);
+                    item.ReadChart(a);
                     this.settings.IsIncludedInLayout = item.XmlTkEnabled;
                 }
             }
@@ -595,9 +595,9 @@ internal class LegendGroup : ChartRecordBase
     {
         TextRecord item = new TextRecord(this);
         // The TEXT record is always written, even when TextFormat is null.
-        item.p_b = true;
-        item.p_c = this.settings.TextFormat;
-        item.m_db(a);
+        item.UseFixedOffset = true;
+        item.Format = this.settings.TextFormat;
+        item.WriteRecords(a);
         p_f.Add(item);
     }
 

@@ -1,3 +1,5 @@
+using FarPoint.Excel;
+
 /// <summary>
 /// Series axis block, used for the depth axis of 3-D charts: AXIS, BEGIN, CATSERRANGE, format and
 /// END, held in a SeriesAxisSettings.
@@ -89,7 +91,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             if (lv is ChartRecordItem)
             {
                 ChartRecordItem kind = lv as ChartRecordItem;
-                FarPoint.Excel.IBiff8Structure data = kind.p_e;
+                FarPoint.Excel.IBiff8Structure data = kind.Structure;
                 switch (data.Type)
                 {
                     case FarPoint.Excel.BiffRec.AXIS:
@@ -122,7 +124,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             if (lv is ChartContainer && lv is AxisFormat)
             {
                 AxisFormat tx = lv as AxisFormat;
-                tx.LoadFormatting(_reader);
+                tx.ReadChart(_reader);
                 this._seriesAxisData.Format = tx.AxisOptions;
                 this._seriesAxisData.IsStacked = tx.AxisLineVisible;
                 this._seriesAxisData.LabelSkip = tx.NumberFormat;
@@ -194,12 +196,12 @@ internal class SeriesAxisRecord : ChartRecordBase
             lt.AxisKind = FarPoint.Excel.AxisType.SeriesAxis;
             // IsStacked is not passed back as AxisLineVisible, so the value read from the line
             // format is not written out.
-            lt.WriteStructures(_writer);
+            lt.WriteRecords(_writer);
             this.p_f.Add(lt);
         }
     }
 
-    private AxisBase _seriesAxisData;
+    private SeriesAxisSettings _seriesAxisData;
 
     public AxisBase Settings
     {
@@ -209,7 +211,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         }
         set
         {
-            this._seriesAxisData = value;
+            this._seriesAxisData = (SeriesAxisSettings)value;
         }
     }
 }

@@ -5,7 +5,7 @@ using FarPoint.Excel;
 
 /// <summary>
 /// Owns one text-label block of a chart: the records from TEXT through the matching END are kept in
-/// order in rgbFrtStrList so they can be read back into a CellTextFormat or rebuilt from one.
+/// order in p_f so they can be read back into a CellTextFormat or rebuilt from one.
 /// </summary>
 internal class TextRecord : ChartRecordBase
 {
@@ -35,7 +35,7 @@ internal class TextRecord : ChartRecordBase
 	public TextRecord(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this.iSize = this.ReadRecords(recs, idx);
+		this._c = this.ReadRecords(recs, idx);
 	}
 
 	public TextRecord(ChartContainer chartSheet)
@@ -67,35 +67,35 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					text.Read(br);
 
-					rgbFrtStrList.Add(Add(text));
+					p_f.Add(m_a(text));
 					break;
 				case BiffRec.BEGIN:
 					Begin begin = new Begin();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					begin.Read(br);
 
-					rgbFrtStrList.Add(Add(begin));
+					p_f.Add(m_a(begin));
 					break;
 				case BiffRec.POS:
 					Pos pos = new Pos();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					pos.Read(br);
 
-					rgbFrtStrList.Add(Add(pos));
+					p_f.Add(m_a(pos));
 					break;
 				case BiffRec.FONTX:
 					FontX fontx = new FontX();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					fontx.Read(br);
 
-					rgbFrtStrList.Add(Add(fontx));
+					p_f.Add(m_a(fontx));
 					break;
 				case BiffRec.ALRUNS:
 					AlRuns alruns = new AlRuns();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					alruns.Read(br);
 
-					rgbFrtStrList.Add(Add(alruns));
+					p_f.Add(m_a(alruns));
 					break;
 				// Group parsers consume several records themselves; size is advanced by their
 				// count and then decremented once because the loop's own size++ would otherwise
@@ -103,19 +103,19 @@ internal class TextRecord : ChartRecordBase
 				// beyond the loop step.
 				case BiffRec.BRAI:
 					SeriesValueRecord brai = new SeriesValueRecord(this, recs, idx + size);
-					if (brai.ntIdEL > 0)
+					if (brai.ewq > 0)
 					{
-						size += brai.ntIdEL;
-						rgbFrtStrList.Add(brai);
+						size += brai.ewq;
+						p_f.Add(brai);
 					}
 					size--;
 					break;
 				case BiffRec.FRAME:
 					FrameFormatGroup frame = new FrameFormatGroup(this, recs, idx + size);
-					if (frame.ntIdEL > 0)
+					if (frame.ewq > 0)
 					{
-						size += frame.ntIdEL;
-						rgbFrtStrList.Add(frame);
+						size += frame.ewq;
+						p_f.Add(frame);
 					}
 					size--;
 					break;
@@ -124,14 +124,14 @@ internal class TextRecord : ChartRecordBase
 					ObjectLink objectLink = new ObjectLink();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					objectLink.Read(br);
-					rgbFrtStrList.Add(Add(objectLink));
+					p_f.Add(m_a(objectLink));
 					break;
 
 				case BiffRec.DATALABEXTCONTENTS:
 					DataLabExtContents dataLabExtContents = new DataLabExtContents();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					dataLabExtContents.Read(br);
-					rgbFrtStrList.Add(Add(dataLabExtContents));
+					p_f.Add(m_a(dataLabExtContents));
 					break;
 
 				case BiffRec.CRTLAYOUT12:
@@ -139,26 +139,26 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					crtLayout.Read(br);
 
-					rgbFrtStrList.Add(Add(crtLayout));
+					p_f.Add(m_a(crtLayout));
 					break;
 
 				case BiffRec.TEXTPROPSSTREAM:
 				case BiffRec.RICHTEXTSTREAM:
 					RichTextGroup richText = new RichTextGroup(this, recs, idx + size);
-					if (richText.ntIdEL > 0)
+					if (richText.ewq > 0)
 					{
-						size += richText.ntIdEL;
-						rgbFrtStrList.Add(richText);
+						size += richText.ewq;
+						p_f.Add(richText);
 					}
 					size--;
 					break;
 
 				case BiffRec.CRTMLFRT:
 					CrtMlFrtBlock crtMlFrtBlock = new CrtMlFrtBlock(this, recs, idx + size);
-					if (crtMlFrtBlock.ntIdEL > 0)
+					if (crtMlFrtBlock.ewq > 0)
 					{
-						size += crtMlFrtBlock.ntIdEL;
-						rgbFrtStrList.Add(crtMlFrtBlock);
+						size += crtMlFrtBlock.ewq;
+						p_f.Add(crtMlFrtBlock);
 					}
 					size--;
 					break;
@@ -175,7 +175,7 @@ internal class TextRecord : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			endText.Read(br);
 
-			rgbFrtStrList.Add(Add(endText));
+			p_f.Add(m_a(endText));
 			size++;
 		}
 
@@ -204,12 +204,12 @@ internal class TextRecord : ChartRecordBase
 			format.IsHidden = true;
 		}
 
-		foreach (ChartItem item in rgbFrtStrList)
+		foreach (ChartItem item in p_f)
 		{
 			if (item is ChartRecordItem)
 			{
 				ChartRecordItem ci = item as ChartRecordItem;
-				IBiff8Structure ibs = ci.ePtbk;
+				IBiff8Structure ibs = ci.Structure;
 				switch (ibs.Type)
 				{
 					case BiffRec.TEXT:
@@ -229,8 +229,8 @@ internal class TextRecord : ChartRecordBase
 						AlRuns alruns = ibs as AlRuns;
 						// Only the first run's font is used, and only when every link in the chain
 						// is present.
-						if (alruns.rgRuns != null && alruns.rgRuns.Length > 0 && alruns.rgRuns[0] != null && alruns.rgRuns[0].ifnt != null)
-							this.format.DefaultIndex = (short)alruns.rgRuns[0].ifnt.ifnt;
+						if (alruns.rgRuns != null && alruns.rgRuns.Length > 0 && alruns.rgRuns[0] != null && alruns.rgRuns[0].Font != null)
+							this.format.DefaultIndex = (short)alruns.rgRuns[0].Font.ifnt;
 						break;
 
 					case BiffRec.OBJECTLINK:
@@ -266,7 +266,7 @@ internal class TextRecord : ChartRecordBase
 				if (item is SeriesValueRecord)
 				{
 					SeriesValueRecord brai = item as SeriesValueRecord;
-					brai.ReadReference(chartReader);
+					brai.ReadChart(chartReader);
 
 					format.FormulaText = brai.SeriesName;
 					format.Reader = brai.ValueReader;
@@ -276,7 +276,7 @@ internal class TextRecord : ChartRecordBase
 				if (item is FrameFormatGroup)
 				{
 					FrameFormatGroup frame = item as FrameFormatGroup;
-					frame.Load(chartReader);
+					frame.ReadChart(chartReader);
 
 					format.Pattern = frame.Pattern;
 				}
@@ -289,7 +289,7 @@ internal class TextRecord : ChartRecordBase
 					CrtMlFrtBlock crtMlFrtBlock = item as CrtMlFrtBlock;
 					if (chartReader is JalneFenChartReader7)
 					{
-						crtMlFrtBlock.ReadFrom(chartReader);
+						crtMlFrtBlock.ReadChart(chartReader);
 						format.IsLocked = crtMlFrtBlock.XmlTkEnabled;
 					}
 				}
@@ -388,7 +388,7 @@ internal class TextRecord : ChartRecordBase
 			}
 			// Record order is TEXT, BEGIN, POS, FONTX, series value, frame, link, optional
 			// extensions, END; Read relies on BEGIN/END bracketing.
-			rgbFrtStrList.Add(Add(new Begin()));
+			p_f.Add(m_a(new Begin()));
 			WritePos();
 			WriteFontx();
 			WriteBrai(chartWriter);
@@ -422,7 +422,7 @@ internal class TextRecord : ChartRecordBase
 					WriteCrtMlFrt();
 				}
 			}
-			rgbFrtStrList.Add(Add(new End()));
+			p_f.Add(m_a(new End()));
 		}
 	}
 
@@ -437,7 +437,7 @@ internal class TextRecord : ChartRecordBase
 		crtLayout12.wXMode = CrtLayout12Mode.L12MAUTO;
 		crtLayout12.wYMode = CrtLayout12Mode.L12MAUTO;
 
-		rgbFrtStrList.Add(Add(crtLayout12));
+		p_f.Add(m_a(crtLayout12));
 	}
 
 	private void WriteCrtMlFrt()
@@ -461,7 +461,7 @@ internal class TextRecord : ChartRecordBase
 		crtMlFrt.xmltkChain.ChainStructureRecords.Add(xmlTkOverlay);
 		crtMlFrt.cb = crtMlFrt.xmltkChain.Size;
 
-		rgbFrtStrList.Add(Add(crtMlFrt));
+		p_f.Add(m_a(crtMlFrt));
 	}
 
 	/// <summary>
@@ -493,7 +493,7 @@ internal class TextRecord : ChartRecordBase
 		xLUnicodeStringMin2.Strings = new XLUnicodeStringNoCch[xLUnicodeStringMin2.CharCount];
 		dataLabExtContents.rgchSep = xLUnicodeStringMin2;
 
-		rgbFrtStrList.Add(Add(dataLabExtContents));
+		p_f.Add(m_a(dataLabExtContents));
 	}
 
 	private void WriteText()
@@ -531,10 +531,10 @@ internal class TextRecord : ChartRecordBase
 		}
 		else
 		{
-			text.at = (byte)this.format.Anchor.p_a;
-			text.vat = (byte)this.format.Anchor.p_b;
-			text.trot = (ushort)this.format.Anchor.p_d;
-			text.iReadingOrder = (byte)this.format.Anchor.p_c;
+			text.at = (byte)this.format.Anchor.HorizontalCellAlign;
+			text.vat = (byte)this.format.Anchor.VerticalCellAlign;
+			text.trot = (ushort)this.format.Anchor.TextRotationAngle;
+			text.iReadingOrder = (byte)this.format.Anchor.TextIndent;
 		}
 
 		if (seriesCache != null)
@@ -586,7 +586,7 @@ internal class TextRecord : ChartRecordBase
 		}
 		text.fAutoMode = 1;
 
-		rgbFrtStrList.Add(Add(text));
+		p_f.Add(m_a(text));
 	}
 
 	private void WritePos()
@@ -607,7 +607,7 @@ internal class TextRecord : ChartRecordBase
 			pos.mdBotRt = PositionMode.MDPARENT;
 		}
 
-		rgbFrtStrList.Add(Add(pos));
+		p_f.Add(m_a(pos));
 	}
 
 	private void WriteFontx()
@@ -617,7 +617,7 @@ internal class TextRecord : ChartRecordBase
 		{
 			FontX fontX = new FontX();
 			fontX.iFont = (ushort)this.format.DefaultIndex;
-			rgbFrtStrList.Add(Add(fontX));
+			p_f.Add(m_a(fontX));
 		}
 	}
 
@@ -637,8 +637,8 @@ internal class TextRecord : ChartRecordBase
 			brai.KeepUnlinked = true;
 		}
 
-		brai.WriteReference(chartWriter);
-		rgbFrtStrList.Add(brai);
+		brai.WriteRecords(chartWriter);
+		p_f.Add(brai);
 	}
 
 	private void WriteFrame(JalneFenChartWriter chartWriter)
@@ -648,7 +648,7 @@ internal class TextRecord : ChartRecordBase
 			FrameFormatGroup frame = new FrameFormatGroup(this);
 			frame.Pattern = this.format.Pattern;
 			frame.WriteRecords(chartWriter);
-			rgbFrtStrList.Add(frame);
+			p_f.Add(frame);
 		}
 	}
 
@@ -665,7 +665,7 @@ internal class TextRecord : ChartRecordBase
 				objectLink.wLinkVar1 = this.format.ColumnSpan;
 				objectLink.wLinkVar2 = this.format.RowSpan;
 			}
-			rgbFrtStrList.Add(Add(objectLink));
+			p_f.Add(m_a(objectLink));
 		}
 	}
 }

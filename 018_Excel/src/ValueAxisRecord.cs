@@ -1,3 +1,5 @@
+using FarPoint.Excel;
+
 /// <summary>
 /// Value axis block: parses AXIS, BEGIN, VALUERANGE, the optional scale and format blocks and END
 /// into settings, and writes them back. It uses a CategoryAxisSettings whose property names do not
@@ -107,7 +109,7 @@ internal class ValueAxisRecord : ChartRecordBase
             if (lv is ChartRecordItem)
             {
                 ChartRecordItem kind = lv as ChartRecordItem;
-                FarPoint.Excel.IBiff8Structure data = kind.p_e;
+                FarPoint.Excel.IBiff8Structure data = kind.Structure;
                 switch (data.Type)
                 {
                     case FarPoint.Excel.BiffRec.AXIS:
@@ -163,13 +165,13 @@ internal class ValueAxisRecord : ChartRecordBase
                 if (lv is AxisScale)
                 {
                     AxisScale scale = lv as AxisScale;
-                    scale.LoadScale(_reader);
+                    scale.ReadChart(_reader);
                     (this._valueSeriesData as CategoryAxisSettings).Width = scale.Multiplier;
                 }
                 else if (lv is AxisFormat)
                 {
                     AxisFormat tx = lv as AxisFormat;
-                    tx.LoadFormatting(_reader);
+                    tx.ReadChart(_reader);
                     this._valueSeriesData.Format = tx.AxisOptions;
                     this._valueSeriesData.IsReversed = tx.AxisLineVisible;
                     this._valueSeriesData.LabelSkip = tx.NumberFormat;
@@ -244,7 +246,7 @@ internal class ValueAxisRecord : ChartRecordBase
             {
                 AxisScale scale = new AxisScale(this);
                 scale.Multiplier = settings.Width;
-                scale.WriteStructures(_writer);
+                scale.WriteRecords(_writer);
                 this.p_f.Add(scale);
             }   
         }
@@ -259,12 +261,12 @@ internal class ValueAxisRecord : ChartRecordBase
             lt.NumberFormat = this._valueSeriesData.LabelSkip;
             lt.AxisKind = FarPoint.Excel.AxisType.ValueAxis;
             lt.AxisLineVisible = this._valueSeriesData.IsReversed;
-            lt.WriteStructures(_writer);
+            lt.WriteRecords(_writer);
             this.p_f.Add(lt);
         }
     }
 
-    private AxisBase _valueSeriesData;
+    private CategoryAxisSettings _valueSeriesData;
 
     private double _crossValue;
 
@@ -300,7 +302,7 @@ internal class ValueAxisRecord : ChartRecordBase
         }
         set
         {
-            this._valueSeriesData = value;
+            this._valueSeriesData = (CategoryAxisSettings)value;
         }
     }
 }

@@ -66,4 +66,23 @@ internal partial class ExcelChartHandler
         }
         return added;
     }
+
+    /// <summary>
+    /// Called once the series of an imported chart are in: a series the user adds later is made
+    /// like the chart's first imported series. False when the chart is missing or has no series.
+    /// </summary>
+    public bool ChangedSeriesTypeInSpreadChart(short sheetIndex, int chartIndex)
+    {
+        SpreadChart chart = this.GetSpreadChart(sheetIndex, chartIndex);
+        if (chart == null)
+        {
+            return false;
+        }
+        foreach (FarPoint.Win.Chart.Series series in SpreadChartExtension.Instance.GetAllSeries(chart.Model))
+        {
+            chart.SetLastModifiedSeries(series);
+            return true;
+        }
+        return false;
+    }
 }

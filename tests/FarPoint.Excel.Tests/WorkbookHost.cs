@@ -226,6 +226,7 @@ namespace FarPoint.Excel.Tests
         public bool ExcelSetPrintHeaders(short sheetIndex, bool print) { return true; }
         public bool ExcelSetPrintTitles(short sheetIndex, Hashtable printTitles) { return true; }
         public bool ExcelSetProtect(short sheetIndex, bool isProtected) { return true; }
+        public bool ExcelSetSheetTabColor(short sheetIndex, Color color) { return true; }
         public bool ExcelSetPageSetup(short sheetIndex, short paperSize, short scale, short pageStart, short fitWidth, short fitHeight, bool leftToRight, bool portrait, bool noPls, bool noColor, bool draft, bool notes, bool noOrient, bool usePage, bool endNotes, short horizontalResolution, short verticalResolution, double headerMargin, double footerMargin, short copies, bool useSmartPrint) { return true; }
         public bool ExcelSetRefMode(short sheetIndex, int refMode) { return true; }
         public bool ExcelSetRightMargin(short sheetIndex, double margin) { return true; }
@@ -275,6 +276,7 @@ namespace FarPoint.Excel.Tests
         public bool ExcelGetDefaultRowHeight(short sheetIndex, ref short height) { return true; }
         public bool ExcelGetDefColWidth(short sheetIndex, ref short width) { return true; }
         public bool ExcelGetProtect(short sheetIndex, ref bool isProtected) { return true; }
+        public bool ExcelGetSheetTabColor(short sheetIndex, out Color color) { color = Color.Empty; return false; }
         public bool ExcelGetRightToLeft() { return true; }
         public bool ExcelXML() { return true; }
         public bool ExcelGetDefaultRowHeight(short sheet, ref double rowHeight) { return true; }

@@ -603,16 +603,16 @@ namespace FarPoint.Excel
                     if (item is DefaultTextItem && defaultFontIndex == -1)
                     {
                         DefaultTextItem textItem = (item as DefaultTextItem);
-                        textItem.m_cz(excelReader);
-                        if (textItem.p_b > 0)
+                        textItem.ReadChart(excelReader);
+                        if (textItem.DataPointIndex > 0)
                         {
-                            defaultFontIndex = textItem.p_b;
+                            defaultFontIndex = textItem.DataPointIndex;
                         }
                     }
                     if (item is ChartGroup)
                     {
                         ChartGroup group = (item as ChartGroup);
-                        group.Read(excelReader);
+                        group.ReadChart(excelReader);
                         // Axis index 0 is the primary group and supplies the plot area, axes,
                         // legend and 3D view; index 1 is the secondary group and adds only its
                         // series, axes and titles.
@@ -658,31 +658,31 @@ namespace FarPoint.Excel
                     if (item is TextRecord)
                     {
                         TextRecord blockHeader = (item as TextRecord);
-                        blockHeader.m_cz(excelReader);
+                        blockHeader.ReadChart(excelReader);
                         // A text linked to the chart and positioned relative to its parent is
                         // taken as the chart title; a later match overwrites an earlier one.
-                        if (blockHeader.p_c.Link == LinkObject.Chart && blockHeader.p_c.Position.HorizontalMode == PositionMode.MDPARENT && blockHeader.p_c.Position.VerticalMode == PositionMode.MDPARENT)
+                        if (blockHeader.Format.Link == LinkObject.Chart && blockHeader.Format.Position.HorizontalMode == PositionMode.MDPARENT && blockHeader.Format.Position.VerticalMode == PositionMode.MDPARENT)
                         {
-                            chartTitle = blockHeader.p_c;
+                            chartTitle = blockHeader.Format;
                         }
-                        else if (blockHeader.p_c.Link == LinkObject.SeriesOrDataPoints && blockHeader.p_c.RowSpan == 0xFFFF)
+                        else if (blockHeader.Format.Link == LinkObject.SeriesOrDataPoints && blockHeader.Format.RowSpan == 0xFFFF)
                         {
                             JalneFenChart excelChart = excelReader as JalneFenChart;
                             if (excelChart == null || excelChart.SupportCrossAxis())
                             {
-                                int seriesIndex = blockHeader.p_c.ColumnSpan;
+                                int seriesIndex = blockHeader.Format.ColumnSpan;
                                 // A series index outside the list of headed series is ignored.
                                 if (this.seriesList.Count > seriesIndex && this.seriesList[seriesIndex] != null)
                                 {
                                     SeriesCache series = this.seriesList[seriesIndex];
-                                    series.LabelTextDirection = blockHeader.p_c.VerticalText;
-                                    series.LabelTextRotationAngle = blockHeader.p_c.TextRotation;
+                                    series.LabelTextDirection = blockHeader.Format.VerticalText;
+                                    series.LabelTextRotationAngle = blockHeader.Format.TextRotation;
 
                                     // The number format id travels in the indent level and the
                                     // format text in the caption; when only the id is present, the
                                     // text is looked up from the id.
-                                    series.LabelNumberFormatID = blockHeader.p_c.IndentLevel;
-                                    series.LabelNumberFormat = blockHeader.p_c.Caption;
+                                    series.LabelNumberFormatID = blockHeader.Format.IndentLevel;
+                                    series.LabelNumberFormat = blockHeader.Format.Caption;
                                     if (series.LabelNumberFormatID >= 0 && string.IsNullOrEmpty(series.LabelNumberFormat))
                                     {
                                         series.LabelNumberFormat = GetNumberFormat((short)series.LabelNumberFormatID);
@@ -691,11 +691,11 @@ namespace FarPoint.Excel
                                     // The label flags are stored in unrelated style bits; these
                                     // pairings must stay identical to the ones WriteSeriesLabel
                                     // writes.
-                                    series.ShowValuesOnLabels = blockHeader.p_c.IsMerged;
-                                    series.ShowPercentageOnLabels = blockHeader.p_c.IsItalic;
-                                    series.ShowBubbleSize = blockHeader.p_c.IsShrinkToFit;
-                                    series.ShowCatogryNameOnLabels = blockHeader.p_c.IsBold;
-                                    series.ShowSeriesNameOnLabels = blockHeader.p_c.IsStrikethrough;
+                                    series.ShowValuesOnLabels = blockHeader.Format.IsMerged;
+                                    series.ShowPercentageOnLabels = blockHeader.Format.IsItalic;
+                                    series.ShowBubbleSize = blockHeader.Format.IsShrinkToFit;
+                                    series.ShowCatogryNameOnLabels = blockHeader.Format.IsBold;
+                                    series.ShowSeriesNameOnLabels = blockHeader.Format.IsStrikethrough;
                                 }
                             }
                         }
@@ -1393,7 +1393,7 @@ namespace FarPoint.Excel
             Pattern pattern;
             if (frame != null)
             {
-                frame.Load(excelReader);
+                frame.ReadChart(excelReader);
                 pattern = frame.Pattern;
                 // In this mode a missing chart border becomes a zero-width line so the host still
                 // gets a border call.
@@ -2386,8 +2386,8 @@ namespace FarPoint.Excel
                 labelFormat.IsStrikethrough = cache.ShowSeriesNameOnLabels;
             }
 
-            textRecord.p_c = labelFormat;
-            textRecord.m_b(excelWriter, cache);
+            textRecord.Format = labelFormat;
+            textRecord.Write(excelWriter, cache);
             p_f.Add(textRecord);
         }
 
@@ -2735,7 +2735,7 @@ namespace FarPoint.Excel
                 {
                     SeriesChartGroup bitItem = new SeriesChartGroup(this);
                     bitItem.Cache = series;
-                    bitItem.WriteChart(excelWriter);
+                    bitItem.WriteRecords(excelWriter);
                     p_f.Add(bitItem);
 
                     if (series.SeriesType == SeriesType.HLCStock ||
@@ -2853,8 +2853,8 @@ namespace FarPoint.Excel
             for (int i = 0; i < 2; i++)
             {
                 textItem = new DefaultTextItem(this);
-                textItem.p_a = 2 + i;
-                textItem.m_db(excelWriter);
+                textItem.SeriesIndex = 2 + i;
+                textItem.WriteRecords(excelWriter);
                 p_f.Add(textItem);
             }
         }
@@ -2933,7 +2933,7 @@ namespace FarPoint.Excel
                         ReadFloor(excelWriter, ref es);
                     }
                 }
-                group.Write(excelWriter);
+                group.WriteRecords(excelWriter);
                 p_f.Add(group);
             }
             if (this.hasSecondAxis && exceptionBarLines != null && exceptionBarLines.Count > 0)
@@ -2947,7 +2947,7 @@ namespace FarPoint.Excel
                 group.PrimaryAxisTitle = CreateCategoryAxisTitle(excelWriter, 1);
                 group.SecondaryAxis = CreateValueAxis(excelWriter, 1, type1);
                 group.SecondaryAxisTitle = CreateValueAxisTitle(excelWriter, 1);
-                group.Write(excelWriter);
+                group.WriteRecords(excelWriter);
                 p_f.Add(group);
             }
             else if (extraSeries != null && extraSeries.Count > 0)
@@ -2975,7 +2975,7 @@ namespace FarPoint.Excel
                     }
                 }
 
-                group.Write(excelWriter);
+                group.WriteRecords(excelWriter);
                 p_f.Add(group);
             }
             if (this.useDefaultGroup)
@@ -2996,7 +2996,7 @@ namespace FarPoint.Excel
                 plotFrame.Position.Column = (short)Math.Round(0.85 * 4000);
                 plotFrame.Position.Row = (short)Math.Round(0.9 * 4000);
                 group.PlotAreaFormat = plotFrame;
-                group.Write(excelWriter);
+                group.WriteRecords(excelWriter);
                 p_f.Add(group);
 
             }
@@ -4024,10 +4024,10 @@ namespace FarPoint.Excel
                 if (string.IsNullOrEmpty(name) && reval == null)
                 {
                     titleFormat.IsAutoSized = true;
-                    titleRecord.p_a = true;
+                    titleRecord.IsDefaultText = true;
                 }
-                titleRecord.p_c = titleFormat;
-                titleRecord.m_db(excelWriter);
+                titleRecord.Format = titleFormat;
+                titleRecord.WriteRecords(excelWriter);
                 p_f.Add(titleRecord);
             }
             else if (this.seriesList != null)
@@ -4037,12 +4037,12 @@ namespace FarPoint.Excel
                 if (this.seriesList.Count == 1 || CountSeriesWithValues(this.seriesList) == 1 || this.onlyPieSeries)
                 {
                     TextRecord titleRecord = new TextRecord(this);
-                    titleRecord.p_a = true;
+                    titleRecord.IsDefaultText = true;
                     CellTextFormat titleFormat = new CellTextFormat();
                     titleFormat.Link = LinkObject.Chart;
                     titleFormat.IsAutoSized = true;
-                    titleRecord.p_c = titleFormat;
-                    titleRecord.m_db(excelWriter);
+                    titleRecord.Format = titleFormat;
+                    titleRecord.WriteRecords(excelWriter);
                     p_f.Add(titleRecord);
                 }
             }

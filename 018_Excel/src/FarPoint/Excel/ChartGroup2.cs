@@ -650,7 +650,7 @@ namespace FarPoint.Excel
                                 _seriesCache.SeriesType = SeriesType.HLCStock;
                             }
                         }
-                        fDf.ReadFrom(reader);
+                        fDf.ReadChart(reader);
                     }
                 }
             }
@@ -1101,9 +1101,9 @@ namespace FarPoint.Excel
                     for (var i = 0; i < 2; i++)
                     {
                         var dt = new DefaultTextItem(this);
-                        dt.p_a = i;
-                        dt.p_b = 0x04;
-                        dt.m_db(writer);
+                        dt.SeriesIndex = i;
+                        dt.DataPointIndex = 0x04;
+                        dt.WriteRecords(writer);
                         p_f.Add(dt);
                     }
                 }
@@ -1129,7 +1129,7 @@ namespace FarPoint.Excel
                 {
                     pdf.Pattern.SmoothLine = true;
                 }
-                pdf.WriteTo(writer);
+                pdf.WriteRecords(writer);
                 p_f.Add(pdf);
             }
             else if (_seriesCache.SeriesType == SeriesType.HLCStock || _seriesCache.SeriesType == SeriesType.OHLCStock || _seriesCache.SeriesType == SeriesType.VOHLCStock)
@@ -1143,7 +1143,7 @@ namespace FarPoint.Excel
                 pdf.Pattern.Fill = new FillInfo();
                 pdf.Pattern.LineMarker = MarkerType.None;
                 pdf.Pattern.MarkSize = 3;
-                pdf.WriteTo(writer);
+                pdf.WriteRecords(writer);
                 p_f.Add(pdf);
             }
         }

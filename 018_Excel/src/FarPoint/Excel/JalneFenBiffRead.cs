@@ -62,6 +62,8 @@ namespace FarPoint.Excel
         bool ExcelSetPrintHeaders(short sheetIndex, bool print);
         bool ExcelSetPrintTitles(short sheetIndex, Hashtable printTitles);
         bool ExcelSetProtect(short sheetIndex, bool isProtected);
+        /// <summary>The colour of the sheet's tab (a chart sheet's SHEETEXT record).</summary>
+        bool ExcelSetSheetTabColor(short sheetIndex, Color color);
         bool ExcelSetRefMode(short sheetIndex, int refMode);
         bool ExcelSetRightMargin(short sheetIndex, double margin);
         bool ExcelSetRowColGridColor(short sheetIndex, Color color);

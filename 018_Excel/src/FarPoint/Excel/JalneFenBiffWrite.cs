@@ -15,5 +15,7 @@ namespace FarPoint.Excel
         bool ExcelGetDefColWidth(short sheetIndex, ref short width);
         /// <summary>Whether the sheet is protected.</summary>
         bool ExcelGetProtect(short sheetIndex, ref bool isProtected);
+        /// <summary>The colour of the sheet's tab; false when it has none.</summary>
+        bool ExcelGetSheetTabColor(short sheetIndex, out System.Drawing.Color color);
     }
 }

@@ -16,6 +16,12 @@ namespace FarPoint.Excel
 
         bool ExcelAddChart(short sheetIndex, int chartIndex, string chartName, bool isVisible);
 
+        /// <summary>Reports a chart (a combined one when isCombined) whose type the host cannot show.</summary>
+        void AddImportChartWaring(bool isCombined, string chartName, int sheetIndex, int chartIndex);
+
+        /// <summary>Called once the series of a chart are read, so the host can settle the chart's series type.</summary>
+        bool ChangedSeriesTypeInSpreadChart(short sheetIndex, int chartIndex);
+
         bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex, ExcelShape shape);
 
         bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex, double left, double top, double right, double bottom);

@@ -399,27 +399,27 @@ namespace FarPoint.Excel
                     if (chartunit is PageSetupRecords)
                     {
                         PageSetupRecords _container = chartunit as PageSetupRecords;
-                        _container.ApplyPageSetup(reader);
+                        _container.ReadChart(reader);
                     }
                     else if (chartunit is ChartImageRecords)
                     {
                         ChartImageRecords chartCondata = chartunit as ChartImageRecords;
-                        chartCondata.ApplyImageData(reader);
+                        chartCondata.ReadChart(reader);
                     }
                     else if (chartunit is ProtectionRecords)
                     {
                         ProtectionRecords seriesList = chartunit as ProtectionRecords;
-                        seriesList.ApplyProtection(reader);
+                        seriesList.ReadChart(reader);
                     }
                     else if (chartunit is DrawingObjectRecords)
                     {
                         DrawingObjectRecords _lineFormat = chartunit as DrawingObjectRecords;
-                        _lineFormat.ApplyNoneDrawing(reader);
+                        _lineFormat.ReadChart(reader);
                     }
                     else if (chartunit is ChartBlock)
                     {
                         ChartBlock _plotArea = chartunit as ChartBlock;
-                        _plotArea.ApplyToReader(reader);
+                        _plotArea.ReadChart(reader);
                         // The protection flag reflects only the last chart block applied.
                         this._o = _plotArea.HasPlotAreas;
                     }
@@ -454,7 +454,7 @@ namespace FarPoint.Excel
             }
 
             PageSetupRecords _container = new PageSetupRecords(this);
-            _container.WritePageSetupDefaults(writer);
+            _container.WriteRecords(writer);
             base.p_f.Add(_container);
 
             PrintSize _psize = new PrintSize();

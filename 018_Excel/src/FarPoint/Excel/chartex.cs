@@ -518,6 +518,29 @@ using FarPoint.Excel;
             set { _isTickMarksVisible = value; }
             get { return _isTickMarksVisible; }
         }
+
+        // The slots of AxisBase this axis keeps in its own properties.
+        internal override bool p_g { get { return IsLogarithmic; } set { IsLogarithmic = value; } }
+        internal override bool p_h { get { return IsReversed; } set { IsReversed = value; } }
+        internal override bool p_i { get { return IsAutoMax; } set { IsAutoMax = value; } }
+        internal override bool p_j { get { return IsAutoMin; } set { IsAutoMin = value; } }
+        internal override bool fvz { get { return IsVisible; } set { IsVisible = value; } }
+        internal override bool p_k { get { return IsAutoMajor; } set { IsAutoMajor = value; } }
+        internal override double p_l { get { return Maximum; } set { Maximum = value; } }
+        internal override bool p_m { get { return IsGridLinesVisible; } set { IsGridLinesVisible = value; } }
+        internal override double p_n { get { return Minimum; } set { Minimum = value; } }
+        internal override bool p_o { get { return IsAutoMinor; } set { IsAutoMinor = value; } }
+        internal override double p_p { get { return Origin; } set { Origin = value; } }
+        internal override bool p_q { get { return IsCrossingAtMax; } set { IsCrossingAtMax = value; } }
+        internal override double p_r { get { return LogBase; } set { LogBase = value; } }
+        internal override bool p_s { get { return IsInverted; } set { IsInverted = value; } }
+        internal override double p_t { get { return CrossesAt; } set { CrossesAt = value; } }
+        internal override int p_u { get { return LabelSkip; } set { LabelSkip = value; } }
+        internal override string p_v { get { return Title; } set { Title = value; } }
+        internal override AxisLocation p_w { get { return Location; } set { Location = value; } }
+        internal override CellStyle p_x { get { return Format; } set { Format = value; } }
+        internal override double kcc { get { return MajorUnit; } set { MajorUnit = value; } }
+        internal override byte oiz { get { return (byte)Precision; } set { Precision = value; } }
     }
 
     internal class CategoryAxisSettings : AxisBase
@@ -730,6 +753,29 @@ using FarPoint.Excel;
             set { _isCrossingAtMax = value; }
             get { return _isCrossingAtMax; }
         }
+
+        // The slots of AxisBase this axis keeps in its own properties.
+        internal override bool p_g { get { return IsReversed; } set { IsReversed = value; } }
+        internal override bool p_h { get { return IsLabelsVisible; } set { IsLabelsVisible = value; } }
+        internal override bool p_i { get { return IsTickMarksVisible; } set { IsTickMarksVisible = value; } }
+        internal override bool p_j { get { return IsAutoMin; } set { IsAutoMin = value; } }
+        internal override bool fvz { get { return IsVisible; } set { IsVisible = value; } }
+        internal override bool p_k { get { return IsAutoMax; } set { IsAutoMax = value; } }
+        internal override double p_l { get { return Maximum; } set { Maximum = value; } }
+        internal override bool p_m { get { return IsAutoMinor; } set { IsAutoMinor = value; } }
+        internal override double p_n { get { return Minimum; } set { Minimum = value; } }
+        internal override bool p_o { get { return IsAutoMajor; } set { IsAutoMajor = value; } }
+        internal override double p_p { get { return MajorUnit; } set { MajorUnit = value; } }
+        internal override bool p_q { get { return IsLogarithmic; } set { IsLogarithmic = value; } }
+        internal override double p_r { get { return MinorUnit; } set { MinorUnit = value; } }
+        internal override bool p_s { get { return IsInverted; } set { IsInverted = value; } }
+        internal override double p_t { get { return Origin; } set { Origin = value; } }
+        internal override int p_u { get { return LabelSkip; } set { LabelSkip = value; } }
+        internal override string p_v { get { return Title; } set { Title = value; } }
+        internal override AxisLocation p_w { get { return Location; } set { Location = value; } }
+        internal override CellStyle p_x { get { return Format; } set { Format = value; } }
+        internal override double kcc { get { return Spacing; } set { Spacing = value; } }
+        internal override byte oiz { get { return (byte)Index; } set { Index = value; } }
 	}
 
     internal class SeriesAxisSettings : AxisBase
@@ -900,6 +946,29 @@ using FarPoint.Excel;
             set { _isOpposite = value; }
             get { return _isOpposite; }
         }
+
+        // The slots of AxisBase this axis keeps in its own properties.
+        internal override bool p_g { get { return IsStacked; } set { IsStacked = value; } }
+        internal override bool p_h { get { return IsReversed; } set { IsReversed = value; } }
+        internal override bool p_i { get { return IsLabelsVisible; } set { IsLabelsVisible = value; } }
+        internal override bool p_j { get; set; }
+        internal override bool fvz { get; set; }
+        internal override bool p_k { get { return IsAutoMin; } set { IsAutoMin = value; } }
+        internal override double p_l { get { return Maximum; } set { Maximum = value; } }
+        internal override bool p_m { get { return IsAutoMax; } set { IsAutoMax = value; } }
+        internal override double p_n { get { return Minimum; } set { Minimum = value; } }
+        internal override bool p_o { get { return IsAutoMajor; } set { IsAutoMajor = value; } }
+        internal override double p_p { get { return MajorUnit; } set { MajorUnit = value; } }
+        internal override bool p_q { get { return IsLogarithmic; } set { IsLogarithmic = value; } }
+        internal override double p_r { get { return MinorUnit; } set { MinorUnit = value; } }
+        internal override bool p_s { get { return IsInverted; } set { IsInverted = value; } }
+        internal override double p_t { get { return Origin; } set { Origin = value; } }
+        internal override int p_u { get { return LabelSkip; } set { LabelSkip = value; } }
+        internal override string p_v { get { return Title; } set { Title = value; } }
+        internal override AxisLocation p_w { get { return Location; } set { Location = value; } }
+        internal override CellStyle p_x { get { return Format; } set { Format = value; } }
+        internal override double kcc { get; set; }
+        internal override byte oiz { get { return (byte)Index; } set { Index = value; } }
     }
 
 	internal class CellStyle : TextFormatBase

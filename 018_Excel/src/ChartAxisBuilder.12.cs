@@ -11,6 +11,10 @@ using System.Drawing;
 using System.Xml;
 using Ex = FarPoint.Excel.EntityClassLibrary.DrawingEx;
 using Dml = FarPoint.Excel.EntityClassLibrary.DrawingML;
+using CT_ShapeProperties = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties;
+using CT_Boolean = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Boolean;
+using CT_DispBlanksAs = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_DispBlanksAs;
+using ST_DispBlanksAs = FarPoint.Excel.EntityClassLibrary.DrawingML.ST_DispBlanksAs;
 
 internal partial class ChartAxisBuilder {
     private const ImportOptions EnhancedShapeChartOption = (ImportOptions)16;

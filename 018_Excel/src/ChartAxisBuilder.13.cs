@@ -436,7 +436,7 @@ internal partial class ChartAxisBuilder
 			global::FarPoint.Excel.SeriesType seriesType = ChartAxisBuilder.GetAreaSeriesType(areaChart.grouping, out isPercent);
 			bool hasDropLines;
 			global::FarPoint.Excel.BorderLine dropLineBorder = ChartAxisBuilder.CreateDropLineBorder(areaChart.dropLines, styleSheet, out hasDropLines);
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(areaChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(areaChart.axId);
 			// 2-D area charts have no gap depth element, so they use a fixed 1.5, the same as the
 			// 3-D default of 150 percent.
 			ChartAxisBuilder.CreateAreaSeries(chart, areaChart.ser, 1.5f, styleSheet, startIndex, seriesType, varyColors, isPercent, hasDropLines, dropLineBorder, axisIds, out seriesCaches);
@@ -459,7 +459,7 @@ internal partial class ChartAxisBuilder
 			// gapDepth is a percentage. For example, 150 becomes 1.5, and a missing element also
 			// gives 1.5.
 			float gapDepth = (area3DChart.gapDepth != null) ? ((float)area3DChart.gapDepth.val / 100f) : 1.5f;
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(area3DChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(area3DChart.axId);
 			ChartAxisBuilder.CreateAreaSeries(chart, area3DChart.ser, gapDepth, styleSheet, startIndex, seriesType, varyColors, isPercent, hasDropLines, dropLineBorder, axisIds, out seriesCaches);
 		}
 	}
@@ -560,7 +560,7 @@ internal partial class ChartAxisBuilder
 		{
 			bool varyColors = (scatterChart.varyColors != null) ? scatterChart.varyColors.val : false;
 			global::FarPoint.Excel.SeriesType seriesType = ChartAxisBuilder.GetScatterSeriesType(scatterChart.scatterStyle);
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(scatterChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(scatterChart.axId);
 			ChartAxisBuilder.CreateScatterSeries(chart, scatterChart.ser, styleSheet, startIndex, seriesType, varyColors, axisIds, out seriesCaches);
 		}
 	}
@@ -710,7 +710,7 @@ internal partial class ChartAxisBuilder
 					downBarInfo.PcGap = gapWidth;
 				}
 			}
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(stockChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(stockChart.axId);
 			ChartAxisBuilder.CreateStockSeries(chart, stockChart.ser, styleSheet, startIndex, seriesType, upBarInfo, downBarInfo, highLowBorder, hasHighLowLines, axisIds, out seriesCaches);
 		}
 	}
@@ -830,7 +830,7 @@ internal partial class ChartAxisBuilder
 		seriesCaches = null;
 		if (surfaceChart != null)
 		{
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(surfaceChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(surfaceChart.axId);
 			global::FarPoint.Excel.SeriesType seriesType = global::FarPoint.Excel.SeriesType.Surface;
 			// The wireframe element only has to be present to select the wire-frame type. Its
 			// value is not read.
@@ -850,7 +850,7 @@ internal partial class ChartAxisBuilder
 		seriesCaches = null;
 		if (surface3DChart != null)
 		{
-			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(surface3DChart.AxisIds);
+			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(surface3DChart.axId);
 			global::FarPoint.Excel.SeriesType seriesType = global::FarPoint.Excel.SeriesType.Surface;
 			if (surface3DChart.wireframe != null)
 			{

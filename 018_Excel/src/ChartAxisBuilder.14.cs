@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using FarPoint.Excel.EntityClassLibrary.DrawingEx;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using System.Globalization;
+using CT_UnsignedInt = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_UnsignedInt;
 
 internal partial class ChartAxisBuilder
 {
@@ -740,7 +741,7 @@ internal partial class ChartAxisBuilder
                             {
                                 objFormula = (tagCatDimension.Items[0] as CT_Formula).Value;
                                 var dir = (tagCatDimension.Items[0] as CT_Formula).dir;
-                                if ((int)dir == (int)ST_DataDimensionDir.vert)
+                                if ((int)dir == (int)ST_FormulaDirection.col)
                                 {
                                     orientation = "Vertical";
                                 }
@@ -771,7 +772,7 @@ internal partial class ChartAxisBuilder
                             {
                                 objFormula = (tagValDimension.Items[0] as CT_Formula).Value;
                                 var dir = (tagValDimension.Items[0] as CT_Formula).dir;
-                                if ((int)dir == (int)ST_DataDimensionDir.vert)
+                                if ((int)dir == (int)ST_FormulaDirection.col)
                                 {
                                     orientation = "Vertical";
                                 }

@@ -635,7 +635,7 @@ internal partial class ChartAxisBuilder
                                 }
                                 if (crossedAxis != null && crossedAxis.IsLabelsVisible != categoryAxes[0].IsLabelsVisible)
                                 {
-                                    currentAxis.Location = currentAxis.Location != AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.AutoZero;
+                                    currentAxis.Location = currentAxis.Location != AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Auto;
                                 }
                             }
                         }

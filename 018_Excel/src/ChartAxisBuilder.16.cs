@@ -5,6 +5,7 @@ using System.Drawing;
 using FarPoint.Excel;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using FarPoint.Excel.EntityClassLibrary.DrawingEx;
+using CT_TextBody = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TextBody;
 
 #region Excel Chart Read/Write
 
@@ -95,8 +96,8 @@ internal partial class ChartAxisBuilder
             c = new ValueAxisSettings();
             c.IsAutoMin = true;
             // -1 marks an element that was absent from the file.
-            c.Precision = a.p_a == null ? -1 : (int)a.p_a.val;
-            c.TickCount = a.p_b == null ? -1 : (int)a.p_b.val;
+            c.Precision = a.axId == null ? -1 : (int)a.axId.val;
+            c.TickCount = a.crossAx == null ? -1 : (int)a.crossAx.val;
             c.Format = new CellStyle();
             if (a.delete != null && a.delete.val)
                 c.IsLogarithmic = false;
@@ -112,12 +113,12 @@ internal partial class ChartAxisBuilder
             }
             // Units and scaling are read only when the base time unit is absent or is day; other
             // base units leave these settings at their defaults.
-            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.day)))
+            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.days)))
             {
                 ApplyAxisUnits(a.majorUnit, a.minorUnit, c);
             }
             m_jd(a.auto, c);
-            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.day)))
+            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.days)))
             {
                 ApplyScaling(a.scaling, c);
             }
@@ -180,8 +181,8 @@ internal partial class ChartAxisBuilder
                     d.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
             c = new CategoryAxisSettings();
-            c.Index = a.p_a == null ? -1 : (int)a.p_a.val;
-            c.Count = a.p_b == null ? -1 : (int)a.p_b.val;
+            c.Index = a.axId == null ? -1 : (int)a.axId.val;
+            c.Count = a.crossAx == null ? -1 : (int)a.crossAx.val;
             if (isSupportSpreadWin)
             {
                 if (a.title != null && a.title.overlay != null)

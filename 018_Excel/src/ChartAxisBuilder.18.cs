@@ -134,7 +134,7 @@ internal partial class ChartAxisBuilder {
 
     // Canonicalize a given angle into an angle between -90 and 90.
     private static int NormalizeRotation(int nAngle, FarPoint.Excel.TextVerticalType vertDirection) {
-        if (vertDirection == FarPoint.Excel.TextVerticalType.Horizontal) {
+        if (vertDirection == FarPoint.Excel.TextVerticalType.horz) {
             // A drawing coordinate of -1000 is 0 degrees
             if (nAngle == -1000) {
                 nAngle = 0;
@@ -248,10 +248,10 @@ internal partial class ChartAxisBuilder {
             if (textCharacterProperties.b) {
                 pFontStyle |= System.Drawing.FontStyle.Bold;
             }
-            if (textCharacterProperties.strike != FarPoint.Excel.EntityClassLibrary.DrawingEx.ST_TextStrikeType.NoStrike) {
+            if (textCharacterProperties.strike != FarPoint.Excel.EntityClassLibrary.DrawingEx.ST_TextStrikeType.noStrike) {
                 pFontStyle |= System.Drawing.FontStyle.Strikeout;
             }
-            if (textCharacterProperties.u != FarPoint.Excel.EntityClassLibrary.DrawingEx.ST_TextUnderlineType.NoUnderline) {
+            if (textCharacterProperties.u != FarPoint.Excel.EntityClassLibrary.DrawingEx.ST_TextUnderlineType.none) {
                 pFontStyle |= System.Drawing.FontStyle.Underline;
             }
             byte charset = 0;

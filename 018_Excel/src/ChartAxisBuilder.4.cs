@@ -217,7 +217,7 @@ partial class ChartAxisBuilder
             barChart.barDir = new CT_BarDir();
             barChart.barDir.val = ST_BarDir.col;
             barChart.grouping = CreateBarGrouping(SeriesType.ClusteredBar);
-            barChart.p_a = CreateTwoAxisIds(0);
+            barChart.axId = CreateTwoAxisIds(0);
             items.Add(barChart);
         }
         return items.ToArray();
@@ -334,13 +334,13 @@ partial class ChartAxisBuilder
                     series.layoutId = DrawingEx.ST_SeriesLayout.clusteredColumn;
                     // Axis ids here are one-based. YAxisID 0 becomes axis id 1. Convert.ToUInt16
                     // throws if YAxisID + 1 is negative or above 65535.
-                    series.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt(Convert.ToUInt16(cache.YAxisID + 1)) };
+                    series.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt((uint)Convert.ToUInt16(cache.YAxisID + 1)) };
                     series.layoutPr = new DrawingEx.CT_SeriesLayoutProperties();
                     ApplyHistogramBinning(series.layoutPr, cache);
                     break;
                 case SeriesType.Pareto:
                     series.layoutId = DrawingEx.ST_SeriesLayout.clusteredColumn;
-                    series.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt(Convert.ToUInt16(cache.YAxisID + 1)) };
+                    series.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt((uint)Convert.ToUInt16(cache.YAxisID + 1)) };
                     // The line is the first cache whose OwnerIndex equals this series'
                     // SeriesIndex. Without a match the Pareto series is written with no line.
                     SeriesCache lineCache = FindParetoLineSeries(seriesCaches, cache);
@@ -354,7 +354,7 @@ partial class ChartAxisBuilder
                         // above 65535.
                         paretoLine.ownerIdx = Convert.ToUInt16(lineCache.OwnerIndex);
                         paretoLine.ownerIdxSpecified = true;
-                        paretoLine.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt(Convert.ToUInt16(lineCache.YAxisID + 1)) };
+                        paretoLine.axisId = new DrawingEx.CT_UnsignedInt[] { CreateUnsignedInt((uint)Convert.ToUInt16(lineCache.YAxisID + 1)) };
                         paretoLine.spPr = new CT_ShapeProperties();
                         ApplyPatternFormat(paretoLine.spPr, lineCache.SeriesPattern);
                         paretoLine.dataLabels = CreateExDataLabels(lineCache.ShowCatogryNameOnLabels, lineCache.ShowSeriesNameOnLabels, lineCache.ShowValuesOnLabels, lineCache.LabelSeparator, lineCache.SeriesType, lineCache.LabelNumberFormat);
@@ -674,7 +674,7 @@ partial class ChartAxisBuilder
             CT_Bar3DChart bar3DChart = new CT_Bar3DChart();
             bar3DChart.grouping = CreateBarGrouping(seriesType);
             // 3-D bar charts reference three axis ids, while 2-D bar charts reference two.
-            bar3DChart.p_a = CreateThreeAxisIds(axisIndex);
+            bar3DChart.axId = CreateThreeAxisIds(axisIndex);
             PopulateBar3DChart(bar3DChart, caches);
             items.Add(bar3DChart);
             return;
@@ -684,7 +684,7 @@ partial class ChartAxisBuilder
         if (seriesType == SeriesType.None)
             seriesType = SeriesType.ClusteredBar;
         barChart.grouping = CreateBarGrouping(seriesType);
-        barChart.p_a = CreateTwoAxisIds(axisIndex);
+        barChart.axId = CreateTwoAxisIds(axisIndex);
         PopulateBarChart(barChart, caches);
         items.Add(barChart);
     }

@@ -349,7 +349,7 @@ internal partial class ChartAxisBuilder
             CT_Line3DChart lineSeriesRecord = new CT_Line3DChart();
             lineSeriesRecord.grouping = CreateGrouping(lineSeriesType);
             // A 3D line chart carries three axis ids, while the 2D chart below carries two.
-            lineSeriesRecord.p_a = CreateThreeAxisIds(groupAxis);
+            lineSeriesRecord.axId = CreateThreeAxisIds(groupAxis);
             PopulateLine3DChart(lineSeriesRecord, seriesCollection);
             xlBarSeriesRecordList.Add(lineSeriesRecord);
         }
@@ -357,7 +357,7 @@ internal partial class ChartAxisBuilder
         {
             CT_LineChart lineSeriesRecord = new CT_LineChart();
             lineSeriesRecord.grouping = CreateGrouping(lineSeriesType);
-            lineSeriesRecord.p_a = CreateTwoAxisIds(groupAxis);
+            lineSeriesRecord.axId = CreateTwoAxisIds(groupAxis);
             PopulateLineChart(lineSeriesRecord, seriesCollection);
             xlBarSeriesRecordList.Add(lineSeriesRecord);
         }
@@ -894,7 +894,7 @@ internal partial class ChartAxisBuilder
         {
             CT_Area3DChart areaSeriesRecord = new CT_Area3DChart();
             areaSeriesRecord.grouping = GetAreaGrouping(areaSeriesType);
-            areaSeriesRecord.p_a = CreateThreeAxisIds(groupAxis);
+            areaSeriesRecord.axId = CreateThreeAxisIds(groupAxis);
             PopulateArea3DChart(areaSeriesRecord, seriesCollection);
             xlBarSeriesRecordList.Add(areaSeriesRecord);
         }
@@ -902,7 +902,7 @@ internal partial class ChartAxisBuilder
         {
             CT_AreaChart areaSeriesRecord = new CT_AreaChart();
             areaSeriesRecord.grouping = GetAreaGrouping(areaSeriesType);
-            areaSeriesRecord.p_a = CreateTwoAxisIds(groupAxis);
+            areaSeriesRecord.axId = CreateTwoAxisIds(groupAxis);
             FillAreaChart(areaSeriesRecord, seriesCollection);
             xlBarSeriesRecordList.Add(areaSeriesRecord);
         }

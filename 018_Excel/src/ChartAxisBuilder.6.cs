@@ -189,7 +189,7 @@ internal partial class ChartAxisBuilder
         scatterChart.scatterStyle = GetScatterStyle(type);
 
         //Set the value of index
-        scatterChart.p_a = CreateTwoAxisIds(gapWidth);
+        scatterChart.axId = CreateTwoAxisIds(gapWidth);
 
         //Add other part of the chart part
         FillScatterChart(scatterChart, seriesCacheList);
@@ -396,7 +396,7 @@ internal partial class ChartAxisBuilder
         EntityClassLibrary.DrawingML.CT_StockChart stockChart = new EntityClassLibrary.DrawingML.CT_StockChart();
 
         //Set the value of index
-        stockChart.p_a = CreateTwoAxisIds(gapWidth);
+        stockChart.axId = CreateTwoAxisIds(gapWidth);
 
         //Add the stock series of the chart
         FillStockChart(stockChart, seriesCacheList, type);
@@ -652,7 +652,7 @@ internal partial class ChartAxisBuilder
 
         // Surface charts get three axis ids, while the other chart types here use
         // CreateTwoAxisIds.
-        surface3DChart.p_a = CreateSurfaceAxisIds(gapWidth);
+        surface3DChart.axId = CreateSurfaceAxisIds(gapWidth);
         FillSurfaceChart(surface3DChart, seriesCacheList);
 
         //Add the surface3DChart in the plot area
@@ -775,7 +775,7 @@ internal partial class ChartAxisBuilder
         EntityClassLibrary.DrawingML.CT_BubbleChart bubbleChart = new EntityClassLibrary.DrawingML.CT_BubbleChart();
 
         //Set the index
-        bubbleChart.p_a = CreateTwoAxisIds(gapWidth);
+        bubbleChart.axId = CreateTwoAxisIds(gapWidth);
 
         FillBubbleChart(bubbleChart, seriesCacheList, has3DEffect);
 

@@ -588,7 +588,7 @@ internal partial class ChartAxisBuilder
 
 
                         CT_ValAx valueAxisType = new CT_ValAx();
-                        valueAxisType.p_a = m_ce(pocket.Index, true);
+                        valueAxisType.axId = m_ce(pocket.Index, true);
                         // Tick mark visibility selects between-category crossing. Charts that do
                         // not support a cross axis use isIntersectionAtMaximum instead.
                         bool isCrossBetween = pocket.IsTickMarksVisible;
@@ -686,7 +686,7 @@ internal partial class ChartAxisBuilder
                 }
             }
             // Category axes pass true and value axes pass false to m_ce along with the same Index.
-            axis.p_b = m_ce(settings.Index, true);
+            axis.crossAx = m_ce(settings.Index, true);
         }
         else if (axisType == AxisType.ValueAxis)
         {
@@ -720,7 +720,7 @@ internal partial class ChartAxisBuilder
                     }
                 }
             }
-            axis.p_b = m_ce(settings.Index, false);
+            axis.crossAx = m_ce(settings.Index, false);
         }
         switch (settings.Location)
         {

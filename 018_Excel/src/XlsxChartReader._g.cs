@@ -4,6 +4,7 @@ using FarPoint.Excel.EntityClassLibrary.DrawingEx;
 using FarPoint.Excel.EntityClassLibrary.DrawingML;
 using DrawingEx = FarPoint.Excel.EntityClassLibrary.DrawingEx;
 using DrawingML = FarPoint.Excel.EntityClassLibrary.DrawingML;
+using CT_ShapeProperties = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties;
 
 internal partial class ChartAxisBuilder
 {
@@ -318,84 +319,84 @@ internal partial class ChartAxisBuilder
         if (chart is CT_BarChart)
         {
             CT_BarChart barChart = chart as CT_BarChart;
-            CollectUnsignedIds(barChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(barChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_Bar3DChart)
         {
             CT_Bar3DChart bar3DChart = chart as CT_Bar3DChart;
-            CollectUnsignedIds(bar3DChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(bar3DChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_LineChart)
         {
             CT_LineChart lineChart = chart as CT_LineChart;
-            CollectUnsignedIds(lineChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(lineChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_Line3DChart)
         {
             CT_Line3DChart line3DChart = chart as CT_Line3DChart;
-            CollectUnsignedIds(line3DChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(line3DChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_AreaChart)
         {
             CT_AreaChart areaChart = chart as CT_AreaChart;
-            CollectUnsignedIds(areaChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(areaChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_Area3DChart)
         {
             CT_Area3DChart area3DChart = chart as CT_Area3DChart;
-            CollectUnsignedIds(area3DChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(area3DChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_ScatterChart)
         {
             CT_ScatterChart scatterChart = chart as CT_ScatterChart;
-            CollectUnsignedIds(scatterChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(scatterChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_StockChart)
         {
             CT_StockChart stockChart = chart as CT_StockChart;
-            CollectUnsignedIds(stockChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(stockChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_SurfaceChart)
         {
             CT_SurfaceChart surfaceChart = chart as CT_SurfaceChart;
-            CollectUnsignedIds(surfaceChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(surfaceChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_Surface3DChart)
         {
             CT_Surface3DChart surface3DChart = chart as CT_Surface3DChart;
-            CollectUnsignedIds(surface3DChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(surface3DChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_BubbleChart)
         {
             CT_BubbleChart bubbleChart = chart as CT_BubbleChart;
-            CollectUnsignedIds(bubbleChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(bubbleChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
         else if (chart is CT_RadarChart)
         {
             CT_RadarChart radarChart = chart as CT_RadarChart;
-            CollectUnsignedIds(radarChart.p_a, primaryIds, secondaryIds);
+            CollectUnsignedIds(radarChart.axId, primaryIds, secondaryIds);
             StoreSeriesIds(plotAreaType, primaryIds, primaryAxisIds);
             StoreSeriesIds(plotAreaType, secondaryIds, secondaryAxisIds);
         }
@@ -560,7 +561,7 @@ internal partial class ChartAxisBuilder
             // an overlap of -25 gives -0.25. Missing values default to 1.5 and 0.
             float gapWidth = barChart.gapWidth != null ? barChart.gapWidth.val / 100f : 1.5f;
             float overlap = barChart.overlap != null ? barChart.overlap.val / 100f : 0;
-            List<int> axisIds = ReadUnsignedIntList(barChart.p_a);
+            List<int> axisIds = ReadUnsignedIntList(barChart.axId);
 
             // 2D bars pass a fixed gap depth of 1.5, while 3D bars pass an overlap of 0.
             BuildBarSeriesCaches(chart, barChart.ser, styleSheet, seriesOffset, seriesType, BarShape.Box, percent, varyColors, gapWidth, 1.5f, overlap, axisIds, out seriesCaches);
@@ -580,7 +581,7 @@ internal partial class ChartAxisBuilder
             // A missing gapDepth defaults to 1.5, the same as gapWidth. A stored 200 gives 2.0.
             float gapDepth = bar3DChart.gapDepth != null ? bar3DChart.gapDepth.val / 100f : 1.5f;
             float gapWidth = bar3DChart.gapWidth != null ? bar3DChart.gapWidth.val / 100f : 1.5f;
-            List<int> axisIds = ReadUnsignedIntList(bar3DChart.p_a);
+            List<int> axisIds = ReadUnsignedIntList(bar3DChart.axId);
             BarShape shape = GetBarShape(bar3DChart.shape);
 
             BuildBarSeriesCaches(chart, bar3DChart.ser, styleSheet, seriesOffset, seriesType, shape, percent, varyColors, gapWidth, gapDepth, 0, axisIds, out seriesCaches);
@@ -724,7 +725,7 @@ internal partial class ChartAxisBuilder
             bool showDropLines;
             BorderLine dropLine = CreateDropLineBorder(lineChart.dropLines, styleSheet, out showDropLines);
 
-            List<int> axisIds = ReadUnsignedIntList(lineChart.p_a);
+            List<int> axisIds = ReadUnsignedIntList(lineChart.axId);
 
             CreateLineSeriesCaches(chart, lineChart.ser, styleSheet, seriesOffset, seriesType, varyColors, percent, showDropLines, dropLine, axisIds, out seriesCaches);
         }
@@ -747,7 +748,7 @@ internal partial class ChartAxisBuilder
             // Follows the same rule as bars: a gapDepth of 150 gives 1.5, and a missing value
             // gives 1.5.
             float gapDepth = line3DChart.gapDepth != null ? line3DChart.gapDepth.val / 100f : 1.5f;
-            List<int> axisIds = ReadUnsignedIntList(line3DChart.p_a);
+            List<int> axisIds = ReadUnsignedIntList(line3DChart.axId);
 
             CreateLineSeriesCachesWithGapDepth(chart, line3DChart.ser, styleSheet, seriesOffset, seriesType, varyColors, percent, showDropLines, dropLine, gapDepth, axisIds, out seriesCaches);
         }

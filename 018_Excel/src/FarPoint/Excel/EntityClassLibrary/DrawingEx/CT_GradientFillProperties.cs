@@ -11,5 +11,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
         [System.Xml.Serialization.XmlArrayAttribute("gsLst")]
         [System.Xml.Serialization.XmlArrayItemAttribute("gs", IsNullable=false)]
         public CT_GradientStop[] gsLst;
+
+        [System.Xml.Serialization.XmlElementAttribute("lin")]
+        public CT_LinearShadeProperties lin;
     }
 }

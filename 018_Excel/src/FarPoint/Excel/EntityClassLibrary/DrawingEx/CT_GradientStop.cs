@@ -13,5 +13,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 
         [System.Xml.Serialization.XmlAttributeAttribute("pos")]
         public string pos;
+
+        [System.Xml.Serialization.XmlElementAttribute("srgbClr")]
+        public CT_SRgbColor srgbClr;
     }
 }

@@ -13,5 +13,11 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 
         [System.Xml.Serialization.XmlElementAttribute("gradFill")]
         public CT_GradientFillProperties gradFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("noFill")]
+        public CT_NoFillProperties noFill;
+
+        [System.Xml.Serialization.XmlElementAttribute("ln")]
+        public CT_LineProperties ln;
     }
 }

@@ -10,5 +10,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     {
         [System.Xml.Serialization.XmlElementAttribute("schemeClr")]
         public CT_SchemeColor schemeClr;
+
+        [System.Xml.Serialization.XmlElementAttribute("srgbClr")]
+        public CT_SRgbColor srgbClr;
     }
 }

@@ -5,6 +5,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public enum ST_FormulaDirection
     {
+        col,
         row,
     }
 }

@@ -37,5 +37,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlElementAttribute("dispBlanksAs")]
         public CT_DispBlanksAs dispBlanksAs;
+
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string DesignName;
     }
 }

@@ -1,11 +1,14 @@
-namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 {
     using System.Xml.Serialization;
-
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class CT_Data
+    public enum ST_TextAnchoringType
     {
+        t,
+        ctr,
+        b,
+        just,
+        dist,
     }
 }

@@ -1,11 +1,14 @@
-namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 {
     using System.Xml.Serialization;
 
+    /// <summary>The strike-through of a text run.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class CT_TickMarks
+    public enum ST_TextStrikeType
     {
+        noStrike,
+        sngStrike,
+        dblStrike,
     }
 }

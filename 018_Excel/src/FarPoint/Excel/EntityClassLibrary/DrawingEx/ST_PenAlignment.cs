@@ -1,11 +1,13 @@
-namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 {
     using System.Xml.Serialization;
 
+    /// <summary>Where a line is drawn relative to the path: centred or inside.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class CT_ParentLabelLayout
+    public enum ST_PenAlignment
     {
+        ctr,
+        @in,
     }
 }

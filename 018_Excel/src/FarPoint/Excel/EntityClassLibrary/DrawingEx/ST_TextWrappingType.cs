@@ -1,11 +1,11 @@
-namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 {
     using System.Xml.Serialization;
-
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class CT_CategoryAxisScaling
+    public enum ST_TextWrappingType
     {
+        none,
+        square,
     }
 }

@@ -1,11 +1,14 @@
-namespace FarPoint.Excel.EntityClassLibrary.DrawingML
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
 {
     using System.Xml.Serialization;
 
+    /// <summary>The width of a line end decoration.</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
-    public class CT_Aggregation
+    public enum ST_LineEndWidth
     {
+        sm,
+        med,
+        lg,
     }
 }

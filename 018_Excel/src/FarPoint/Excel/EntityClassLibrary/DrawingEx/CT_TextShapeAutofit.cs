@@ -1,0 +1,12 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
+{
+    using System.Xml.Serialization;
+
+    /// <summary>Text that resizes its shape to fit.</summary>
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
+    public class CT_TextShapeAutofit
+    {
+    }
+}

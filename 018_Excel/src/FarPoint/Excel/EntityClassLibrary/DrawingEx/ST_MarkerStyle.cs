@@ -1,0 +1,20 @@
+namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
+{
+    using System.Xml.Serialization;
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/main")]
+    public enum ST_MarkerStyle
+    {
+        circle,
+        dash,
+        diamond,
+        dot,
+        none,
+        picture,
+        plus,
+        square,
+        star,
+        triangle,
+        x,
+    }
+}

@@ -200,9 +200,9 @@ class DrawingGroupBuilder
 		result.drawingPrimaryOptions.PropertyTable   = new OfficeArtRGFOPTE();
 		// These three default properties fill the table before its Size is read for recLen below,
 		// so adding a property here must stay ahead of that line.
-		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.textBooleanProperties, 0x00080008, false);
-		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.fillColor, 0x08000041, false);
-		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.lineColor, 0x08000040, false);
+		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.F_FIT_TEXT_TO_SHAPE, 0x00080008, false);
+		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.FILL_COLOR, 0x08000041, false);
+		result.drawingPrimaryOptions.PropertyTable.SetProperty(OfficeArtFOPTEOPID.LINE_COLOR, 0x08000040, false);
 		result.drawingPrimaryOptions.Header              = new OfficeArtRecordHeader();
 		result.drawingPrimaryOptions.Header.recInstance  = 0x0003;
 		result.drawingPrimaryOptions.Header.recLen       = (uint)(result.drawingPrimaryOptions.Size-8);
@@ -277,11 +277,11 @@ class DrawingGroupBuilder
 	public void AddImage(Image data, int imageWriterIndex, System.Collections.Generic.Dictionary<Image, ExcelShape> shapeMap)
 	{
 		// The shape map is not used, and an empty list means no link is registered for this image.
-		StoreImage(data, imageWriterIndex, new System.Collections.Generic.List<ImageCacheKey>());
+		StoreImage(data, imageWriterIndex, new System.Collections.Generic.List<RenderedChartImage>());
 	}
 
 
-	internal void StoreImage(Image data, int imageWriterIndex, System.Collections.Generic.List<ImageCacheKey> renderedChartObjects)
+	internal void StoreImage(Image data, int imageWriterIndex, System.Collections.Generic.List<RenderedChartImage> renderedChartObjects)
 	{
 		using (MemoryStream ms = new MemoryStream())
 		{
@@ -311,7 +311,7 @@ class DrawingGroupBuilder
 			for (int i = 0; i < renderedChartObjects.Count; i++)
 			{
 
-				ImageCacheKey chart = renderedChartObjects[i];
+				RenderedChartImage chart = renderedChartObjects[i];
 				// The index is that of the image just added, so every link in the list points at
 				// this one picture.
 				int index = images.Count - 1;

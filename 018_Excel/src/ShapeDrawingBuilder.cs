@@ -147,21 +147,21 @@ internal class ShapeDrawingBuilder
 			OfficeArtRGFOPTE officeArtRGFOPTE = new OfficeArtRGFOPTE();
 			if (shapes[i].RotateAngle != 0)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.R76, shapes[i].RotateAngle);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.ROTATE_ANGLE, shapes[i].RotateAngle);
 			}
-			officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FFILLED, 524296);
+			officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_FIT_TEXT_TO_SHAPE, 524296);
 			if (ShapeType.TEXT_PLAIN_TEXT == shapes[i].Type && string.Empty != shapes[i].GeoText)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.GTEXTUNICODE, shapes[i].GeoText);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.G_TEXT_UNICODE, shapes[i].GeoText);
 			}
 			// A size of 2359296 is treated as the default and is left out.
 			if (ShapeType.TEXT_PLAIN_TEXT == shapes[i].Type && 2359296 != shapes[i].GeoTextSize)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.GTEXTSIZE, shapes[i].GeoTextSize);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.G_TEXT_SIZE, shapes[i].GeoTextSize);
 			}
 			if (ShapeType.TEXT_PLAIN_TEXT == shapes[i].Type && string.Empty != shapes[i].GeoTextFont)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.GTEXTFONT, shapes[i].GeoTextFont);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.G_TEXT_FONT, shapes[i].GeoTextFont);
 			}
 			if (ShapeType.TEXT_PLAIN_TEXT == shapes[i].Type && string.Empty != shapes[i].GeoTextFont)
 			{
@@ -178,13 +178,13 @@ internal class ShapeDrawingBuilder
 				{
 					num = ExcelShape.G_FONT_ITALIC;
 				}
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.GTEXT_FORMAT, num);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.G_TEXT_F_STRIKE_THROUGH, num);
 			}
 			// The three geometry properties are written only when both the points and the segment
 			// info are present.
 			if (_shapes[i].GPoints != null && _shapes[i].GraphicsSegmentInfo != null)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SEGMENTINFO, (int)_shapes[i].Path);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHAPE_PATH, (int)_shapes[i].Path);
 			}
 			if (_shapes[i].GPoints != null && _shapes[i].GraphicsSegmentInfo != null)
 			{
@@ -200,7 +200,7 @@ internal class ShapeDrawingBuilder
 					binaryWriter.Write(_shapes[i].GPoints[j].X);
 					binaryWriter.Write(_shapes[i].GPoints[j].Y);
 				}
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.PVERTICES, memoryStream.ToArray());
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.P_VERTICES, memoryStream.ToArray());
 				binaryWriter.Close();
 				memoryStream.Close();
 			}
@@ -217,109 +217,109 @@ internal class ShapeDrawingBuilder
 				{
 					_shapes[i].GraphicsSegmentInfo[k].Write(binaryWriter2);
 				}
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.PSEGMENTINFO, memoryStream2.ToArray());
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.P_SEGMENT_INFO, memoryStream2.ToArray());
 				binaryWriter2.Close();
 				memoryStream2.Close();
 			}
 			if (ShapeType.NOTCHED_CIRCULAR_ARROW == shapes[i].Type)
 			{
 				List<byte> list2 = new List<byte>();
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.ADJUST10_VALUE, list2.ToArray());
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.P_ADJUSTHANDLES, list2.ToArray());
 			}
-			officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTYPE, (int)shapes[i].FillType);
+			officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TYPE, (int)shapes[i].FillType);
 			// Fill color and the other gradient settings apply when there is no blip, or always
 			// for pictures, whose blip goes into PIBLIP rather than the fill.
 			if (-1 == shapes[i].BlipId || shapes[i] is ExcelPictShape)
 			{
-				Color color = shapes[i].FillColorSource.m_c();
+				Color color = shapes[i].FillColorSource.GetColor();
 				if (flag && color.IsEmpty)
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048576);
 				}
 				else if (ColorDefaults.m_c(ExcelShape.DEFAULT_FILL_COLOR) != ColorDefaults.m_c(color))
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLCOLOR, shapes[i].FillColorSource.m_a());
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_COLOR, shapes[i].FillColorSource.ToRgb());
 				}
 			}
 			// For the flagged product, a transparent color with no image gives opacity 0, and a
 			// zero back opacity forces 1. Otherwise 65535 is the default and is left out.
-			if (flag && shapes[i].FillColorSource.m_c() == Color.Transparent && null == shapes[i].Image)
+			if (flag && shapes[i].FillColorSource.GetColor() == Color.Transparent && null == shapes[i].Image)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLOPACITY, 0);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_OPACITY, 0);
 			}
 			else if (flag && 0 == _shapes[i].FillBackOpacity)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLOPACITY, 1);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_OPACITY, 1);
 			}
 			else if (65535 != shapes[i].FillOpacity)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLOPACITY, shapes[i].FillOpacity);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_OPACITY, shapes[i].FillOpacity);
 			}
 			if (-1 == shapes[i].BlipId || shapes[i] is ExcelPictShape)
 			{
-				if (ColorDefaults.m_c(ExcelShape.DEFAULT_FILL_BACK_COLOR) != ColorDefaults.m_c(shapes[i].FillBackColorSource.m_c()))
+				if (ColorDefaults.m_c(ExcelShape.DEFAULT_FILL_BACK_COLOR) != ColorDefaults.m_c(shapes[i].FillBackColorSource.GetColor()))
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLBACKCOLOR, shapes[i].FillBackColorSource.m_a());
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_BACK_COLOR, shapes[i].FillBackColorSource.ToRgb());
 				}
 			}
 			if (65535 != shapes[i].FillBackOpacity)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.BACKOPACITY, shapes[i].FillBackOpacity);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_BACK_OPACITY, shapes[i].FillBackOpacity);
 			}
 			if (-1 != shapes[i].BlipId)
 			{
 				if (shapes[i] is ExcelPictShape)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.PIBLIP, shapes[i].BlipId, true);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.PIC_BLIP_ID, shapes[i].BlipId, true);
 				}
 				else
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLBLIP, shapes[i].BlipId, true);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.BLIP_ID, shapes[i].BlipId, true);
 				}
 			}
 			if (-1 == shapes[i].BlipId || shapes[i] is ExcelPictShape)
 			{
 				if (shapes[i].FillAngle != 0)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLANGLE, shapes[i].FillAngle);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_ANGLE, shapes[i].FillAngle);
 				}
 			}
 			if (-1 == shapes[i].BlipId || shapes[i] is ExcelPictShape)
 			{
 				if (shapes[i].FillFocus != 0)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLFOCUS, shapes[i].FillFocus);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_FOCUS, shapes[i].FillFocus);
 				}
 				if (MsoFillType.MSO_FILL_SHADE_SHAPE == shapes[i].FillType)
 				{
 					// A shape-shaded fill centers its focus at 32768 on every side. Nonzero FillTo
 					// values set just below override these.
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOLEFT, 32768);
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOTOP, 32768);
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTORIGHT, 32768);
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOBOTTOM, 32768);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_LEFT, 32768);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_TOP, 32768);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_RIGHT, 32768);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM, 32768);
 				}
 			}
 			if (shapes[i].FillToLeft != 0)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOLEFT, shapes[i].FillToLeft);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_LEFT, shapes[i].FillToLeft);
 			}
 			if (shapes[i].FillToTop != 0)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOTOP, shapes[i].FillToTop);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_TOP, shapes[i].FillToTop);
 			}
 			if (shapes[i].FillToRight != 0)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTORIGHT, shapes[i].FillToRight);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_RIGHT, shapes[i].FillToRight);
 			}
 			if (shapes[i].FillToBottom != 0)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILLTOBOTTOM, shapes[i].FillToBottom);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM, shapes[i].FillToBottom);
 			}
 			// The fill is marked as not filled when the flagged product has an empty or
 			// transparent fill and no image, or when the fill equals ColorDefaults._b. Pictures
 			// that do not meet this get the other flag value.
-			if ((flag && ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && (_shapes[i].FillColorSource.m_c().IsEmpty || _shapes[i].FillColorSource.m_c() == Color.Transparent))) || ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && ColorDefaults.m_c(_shapes[i].FillColorSource.m_c()) == ColorDefaults.m_c(ColorDefaults._b)))
+			if ((flag && ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && (_shapes[i].FillColorSource.GetColor().IsEmpty || _shapes[i].FillColorSource.GetColor() == Color.Transparent))) || ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && ColorDefaults.m_c(_shapes[i].FillColorSource.GetColor()) == ColorDefaults.m_c(ColorDefaults._b)))
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048576);
 			}
@@ -327,34 +327,34 @@ internal class ShapeDrawingBuilder
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048592);
 			}
-			if (ColorDefaults.m_c(ExcelShape.DEFAULT_LINE_COLOR) != ColorDefaults.m_c(shapes[i].LineColorSource.m_c()))
+			if (ColorDefaults.m_c(ExcelShape.DEFAULT_LINE_COLOR) != ColorDefaults.m_c(shapes[i].LineColorSource.GetColor()))
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINECOLOR, shapes[i].LineColorSource.m_a());
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_COLOR, shapes[i].LineColorSource.ToRgb());
 			}
-			Color color2 = shapes[i].LineColorSource.m_c();
+			Color color2 = shapes[i].LineColorSource.GetColor();
 			if (flag && Color.Transparent == color2)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_SHAPE, 0);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINEOPACITY, 0);
 			}
 			if (9525 != shapes[i].LineWidthEMU)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINEWIDTH, shapes[i].LineWidthEMU);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_WIDTH, shapes[i].LineWidthEMU);
 			}
 			if (0 != shapes[i].LineDashValue)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINESTYLE, (int)shapes[i].LineDashValue);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_DASHING, (int)shapes[i].LineDashValue);
 			}
 			if (0 != shapes[i].StartCapValue)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINEDASHING, (int)shapes[i].StartCapValue);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_START_ARROW_HEAD, (int)shapes[i].StartCapValue);
 			}
 			if (0 != shapes[i].EndCapValue)
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_START_ARROWHEAD, (int)shapes[i].EndCapValue);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_END_ARROW_HEAD, (int)shapes[i].EndCapValue);
 			}
 			// The line is suppressed when the width is 0, when the color matches ColorDefaults._b,
 			// or, for the flagged product, when the color is empty or fully transparent.
-			if ((flag && (_shapes[i].LineColorSource.m_c().IsEmpty || Color.Transparent == color2 || 0 == color2.A)) || 0 == shapes[i].LineWidthEMU || ColorDefaults.m_c(_shapes[i].LineColorSource.m_c()) == ColorDefaults.m_c(ColorDefaults._b) || 0 == shapes[i].LineWidthEMU)
+			if ((flag && (_shapes[i].LineColorSource.GetColor().IsEmpty || Color.Transparent == color2 || 0 == color2.A)) || 0 == shapes[i].LineWidthEMU || ColorDefaults.m_c(_shapes[i].LineColorSource.GetColor()) == ColorDefaults.m_c(ColorDefaults._b) || 0 == shapes[i].LineWidthEMU)
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_LINE_DRAW_DASH, 524288);
 			}
@@ -364,7 +364,7 @@ internal class ShapeDrawingBuilder
 			}
 			if (!string.IsNullOrEmpty(_shapes[i].Name))
 			{
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.WZNAME, _shapes[i].Name);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.NAME, _shapes[i].Name);
 			}
 			if (_shapes[i] is ExcelNoteShape)
 			{
@@ -380,25 +380,25 @@ internal class ShapeDrawingBuilder
 			{
 				if (0 != shapes[i].ShadowType)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOWSTYLE, (int)shapes[i].ShadowType);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_TYPE, (int)shapes[i].ShadowType);
 				}
-				if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shapes[i].ShadowColorSource.m_c()))
+				if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shapes[i].ShadowColorSource.GetColor()))
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOWCOLOR, shapes[i].ShadowColorSource.m_a());
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_COLOR, shapes[i].ShadowColorSource.ToRgb());
 				}
 				if (65535 != shapes[i].ShadowOpacity)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOWOPACITY, shapes[i].ShadowOpacity);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_OPACITY, shapes[i].ShadowOpacity);
 				}
 				if (25400 != shapes[i].ShadowOffSetX)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOWOFFSETX, shapes[i].ShadowOffSetX);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_OFFSET_X, shapes[i].ShadowOffSetX);
 				}
 				if (25400 != shapes[i].ShadowOffSetY)
 				{
-					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOWOFFSETY, shapes[i].ShadowOffSetY);
+					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_OFFSET_Y, shapes[i].ShadowOffSetY);
 				}
-				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FSHADOWOBSCURED, ExcelShape.SHADOW_ON);
+				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_SHADOW_OBSCURED, ExcelShape.SHADOW_ON);
 			}
 			officeArtSpContainer.shapePrimaryOptions = new OfficeArtFOPT();
 			officeArtSpContainer.shapePrimaryOptions.PropertyTable = officeArtRGFOPTE;
@@ -618,7 +618,7 @@ internal class ShapeDrawingBuilder
 		for (int i = 0; i < array.Length && !flag; i++)
 		{
 			bool num2 = (null == shape.Font && null == array[i]) || (null != shape.Font && shape.Font.Equals(array[i]));
-			bool flag2 = ColorDefaults.m_c(shape.ForeColorSource.m_c()) == ColorDefaults.m_c(array2[i]);
+			bool flag2 = ColorDefaults.m_c(shape.ForeColorSource.GetColor()) == ColorDefaults.m_c(array2[i]);
 			if (num2 && flag2)
 			{
 				num = (short)i;

@@ -21,6 +21,9 @@ namespace FarPoint.Excel
 
             public MemoryFolder Folder { get; private set; }
 
+            /// <summary>The VML drawing parts whose notes or pictures were read with document caching on.</summary>
+            internal System.Collections.Generic.List<string> _f = new System.Collections.Generic.List<string>();
+
             /// <summary>Stores a part, replacing one of the same name.</summary>
             internal bool m_d(string partName, Stream stream)
             {

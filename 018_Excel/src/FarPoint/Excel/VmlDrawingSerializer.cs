@@ -176,7 +176,7 @@ namespace FarPoint.Excel
                 {
                     // The drawing file name is recorded in the cache state only when caching is on
                     // and at least one note or picture was read.
-                    CacheContext.CacheState us = des.p_a;
+                    CacheContext.CacheState us = des.Cache;
                     us._f.Add(xRels.FileName);
                 }
             }
@@ -473,12 +473,12 @@ namespace FarPoint.Excel
                     CT_ImageData imgData = (CT_ImageData)shape.Items[indexImg];
                     if(imgData != null && !string.IsNullOrEmpty(imgData.relid))
                     {
-                        PackageRelationship rId = p.GetRelationship(imgData.relid);
+                        System.IO.Packaging.PackageRelationship rId = p.GetRelationship(imgData.relid);
                         // The relationship target is relative to the drawing part
                         // ("../media/..."). Rewriting the leading "../" to "/xl/" makes it an
                         // absolute part name within the package.
-                        string imgLocation = rId.TargetUri.Replace("../", "/xl/");
-                        PackagePart origimgPart = p.Package.GetPart(
+                        string imgLocation = rId.TargetUri.OriginalString.Replace("../", "/xl/");
+                        System.IO.Packaging.PackagePart origimgPart = p.Package.GetPart(
                             new Uri(imgLocation, UriKind.RelativeOrAbsolute));
                         // The part stream is copied into memory so the image stays readable after
                         // the package is closed. Reading uses a fixed 4096-byte buffer and stops
@@ -953,7 +953,7 @@ namespace FarPoint.Excel
                 CT_ShapeChoice3List.Add(aCT_Shadow);
                 aCT_Shadow.onSpecified = true;
                 aCT_Shadow.Enabled = ST_TrueFalse.t;
-                if (shape.ShadowType != ST_ShadowType.single)
+                if (shape.ShadowType != MsoShadowType.MSO_SHADOW_OFFSET)
                 {
                     aCT_Shadow.typeSpecified = true;
                     aCT_Shadow.ShadowKind = ST_ShadowType.single;
@@ -961,9 +961,9 @@ namespace FarPoint.Excel
 
                 // The colour is written only when it differs from the default shadow colour. Alpha
                 // is dropped because ColorToHex writes RGB only.
-                if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shape.ShadowColorSource.m_c()))
+                if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shape.ShadowColorSource.GetColor()))
                 {
-                    aCT_Shadow.color = ColorToHex(shape.ShadowColorSource.m_c());
+                    aCT_Shadow.color = ColorToHex(shape.ShadowColorSource.GetColor());
                 }
               
                 // The opacity is written with an "f" suffix, and only when it differs from 65535.
@@ -1253,25 +1253,25 @@ namespace FarPoint.Excel
                 // Desktop with JalneFenXml6 converts an index and an offset back to an anchor
                 // offset. All other cases pass the fractional position, whose whole part was taken
                 // as the index.
-                int leftOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, left, shape.LeftOffset, false) : wb.ExcelGetOffset(sheetIndex, shape.Left, false);
+                int leftOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, left, shape.LeftOffset, false) : ((JalneFenXml)wb).ExcelGetOffset(sheetIndex, shape.Left, false);
                 int top;
                 if (isDesktop)
                     top = shape.Top_New;
                 else
                     top = (int)Math.Floor(shape.Top);
-                int topOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, top, shape.TopOffset, true) : wb.ExcelGetOffset(sheetIndex, shape.Top, true);
+                int topOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, top, shape.TopOffset, true) : ((JalneFenXml)wb).ExcelGetOffset(sheetIndex, shape.Top, true);
                 int right;
                 if (isDesktop)
                     right = shape.Right_New;
                 else
                     right = (int)Math.Floor(shape.Right);
-                int rightOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, right, shape.RightOffset, false) : wb.ExcelGetOffset(sheetIndex, shape.Right, false);
+                int rightOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, right, shape.RightOffset, false) : ((JalneFenXml)wb).ExcelGetOffset(sheetIndex, shape.Right, false);
                 int bottom;
                 if (isDesktop)
                     bottom = shape.Bottom_New;
                 else
                     bottom = (int)Math.Floor(shape.Bottom);
-                int bottomOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, bottom, shape.BottomOffset, true) : wb.ExcelGetOffset(sheetIndex, shape.Bottom, true);
+                int bottomOffset = (isDesktop && web6 != null) ? web6.ExcelGetOffset(sheetIndex, bottom, shape.BottomOffset, true) : ((JalneFenXml)wb).ExcelGetOffset(sheetIndex, shape.Bottom, true);
                 // Invariant culture keeps the numbers free of locale separators. The ", " spacing
                 // is accepted by the reader because Convert.ToInt32 allows surrounding spaces.
                 anchor = string.Format(System.Globalization.CultureInfo.InvariantCulture.NumberFormat, "{0}, {1}, {2}, {3}, {4}, {5}, {6}, {7}",

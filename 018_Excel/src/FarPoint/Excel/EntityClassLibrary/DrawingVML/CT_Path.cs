@@ -7,15 +7,15 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
     public class CT_Path
     {
-        private object connecttypeField;
+        private ST_ConnectType connecttypeField;
         private bool connecttypeSpecifiedField;
-        private object extrusionokField;
+        private ST_TrueFalse extrusionokField;
         private bool extrusionokSpecifiedField;
-        private object gradientshapeokField;
+        private ST_TrueFalse gradientshapeokField;
         private bool gradientshapeokSpecifiedField;
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object connecttype
+        public ST_ConnectType connecttype
         {
             get
             {
@@ -41,7 +41,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object extrusionok
+        public ST_TrueFalse extrusionok
         {
             get
             {
@@ -67,7 +67,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object gradientshapeok
+        public ST_TrueFalse gradientshapeok
         {
             get
             {

@@ -7,10 +7,10 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
     public class CT_Shadow
     {
-        private object EnabledField;
-        private object ShadowKindField;
+        private ST_TrueFalse EnabledField;
+        private ST_ShadowType ShadowKindField;
         private string colorField;
-        private object obscuredField;
+        private ST_TrueFalse obscuredField;
         private bool obscuredSpecifiedField;
         private string offsetField;
         private bool onSpecifiedField;
@@ -18,7 +18,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         private bool typeSpecifiedField;
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object Enabled
+        public ST_TrueFalse Enabled
         {
             get
             {
@@ -31,7 +31,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ShadowKind
+        public ST_ShadowType ShadowKind
         {
             get
             {
@@ -57,7 +57,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object obscured
+        public ST_TrueFalse obscured
         {
             get
             {

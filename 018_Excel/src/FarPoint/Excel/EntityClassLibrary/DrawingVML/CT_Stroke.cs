@@ -8,7 +8,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     public class CT_Stroke
     {
         private string dashstyleField;
-        private object joinstyleField;
+        private ST_StrokeJoinStyle joinstyleField;
         private bool joinstyleSpecifiedField;
         private string opacityField;
 
@@ -26,7 +26,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object joinstyle
+        public ST_StrokeJoinStyle joinstyle
         {
             get
             {

@@ -2,38 +2,29 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
 {
     using System.Xml.Serialization;
 
+    /// <summary>The kind of object a VML shape's client data describes (a note, a picture, a form control...).</summary>
     [System.SerializableAttribute()]
-    [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
-    public class ST_ObjectType
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:office:excel")]
+    public enum ST_ObjectType
     {
-        private ST_ObjectType NoteField;
-        private ST_ObjectType PictField;
-
-        [System.Xml.Serialization.XmlAttributeAttribute("Note")]
-        public ST_ObjectType Note
-        {
-            get
-            {
-                return this.NoteField;
-            }
-            set
-            {
-                this.NoteField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlAttributeAttribute("Pict")]
-        public ST_ObjectType Pict
-        {
-            get
-            {
-                return this.PictField;
-            }
-            set
-            {
-                this.PictField = value;
-            }
-        }
+        Button,
+        Checkbox,
+        Dialog,
+        Drop,
+        Edit,
+        GBox,
+        Label,
+        LineA,
+        List,
+        Movie,
+        Note,
+        Pict,
+        Radio,
+        RectA,
+        Scroll,
+        Spin,
+        Shape,
+        Group,
+        Rect,
     }
 }

@@ -127,6 +127,12 @@ namespace FarPoint.Web.Spread
             return true;
         }
 
+        /// <summary>The web control takes no charts from a file.</summary>
+        public JalneFenChartReader ExcelChartReader { get { return null; } }
+
+        /// <summary>The web control writes no charts to a file.</summary>
+        public JalneFenChartWriter ExcelChartWriter { get { return null; } }
+
         /// <summary>The web control's sheet tabs carry no colour: a tab colour read from a file is not applied, none is written.</summary>
         public bool ExcelSetSheetTabColor(short sheet, Color color) { return false; }
 

@@ -72,4 +72,32 @@ internal abstract class AxisBase
         get { return this.p_u; }
         set { this.p_u = value; }
     }
+
+    // The axis settings the Open XML chart builder reads and writes through the base; each kind of
+    // axis overrides those it holds, the others keep their value here.
+    public virtual double CrossesAt { get; set; }
+    public virtual CellStyle Format { get; set; }
+    public virtual int Index { get; set; }
+    public virtual bool IsAutoMajor { get; set; }
+    public virtual bool IsAutoMax { get; set; }
+    public virtual bool IsAutoMin { get; set; }
+    public virtual bool IsAutoMinor { get; set; }
+    public virtual bool IsCrossingAtMax { get; set; }
+    public virtual bool IsGridLinesVisible { get; set; }
+    public virtual bool IsInverted { get; set; }
+    public virtual bool IsLabelsVisible { get; set; }
+    public virtual bool IsLogarithmic { get; set; }
+    public virtual bool IsReversed { get; set; }
+    public virtual bool IsTickMarksVisible { get; set; }
+    public virtual bool IsVisible { get; set; }
+    public virtual AxisLocation Location { get; set; }
+    public virtual double LogBase { get; set; }
+    public virtual double MajorUnit { get; set; }
+    public virtual double Maximum { get; set; }
+    public virtual double Minimum { get; set; }
+    public virtual double MinorUnit { get; set; }
+    public virtual double Origin { get; set; }
+    public virtual int Precision { get; set; }
+    public virtual double Spacing { get; set; }
+    public virtual string Title { get; set; }
 }

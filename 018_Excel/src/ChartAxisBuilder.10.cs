@@ -250,7 +250,7 @@ internal partial class ChartAxisBuilder
             style.Font = font;
             style.ForeColor = color;
             style.VerticalText = textVerticalType;
-            style.TextRotation = GetTextRotation(rotation, textVerticalType);
+            style.TextRotation = NormalizeRotation(rotation, textVerticalType);
             style.TopBorder = BuildAxisLine(writer, plotAreaType, axisType, sheetIndex, chartIndex, axisIndex);
             style.BottomBorder = BuildMajorGridLines(writer, plotAreaType, axisType, sheetIndex, chartIndex, axisIndex);
             style.LeftBorder = BuildMinorGridLines(writer, plotAreaType, axisType, sheetIndex, chartIndex, axisIndex);
@@ -349,7 +349,7 @@ internal partial class ChartAxisBuilder
                     title.IsHidden = hidden;
                 }
                 title.VerticalText = textVerticalType;
-                title.TextRotation = GetTextRotation(rotation, textVerticalType);
+                title.TextRotation = NormalizeRotation(rotation, textVerticalType);
                 // A position is stored only when the writer is not an JalneFenChartWriter4 and both
                 // coordinates are non-zero. A title at x = 0 or y = 0 keeps its automatic
                 // placement.
@@ -524,7 +524,7 @@ internal partial class ChartAxisBuilder
                 crosses.val = ST_Crosses.autoZero;
             }
             serAx.Item = crosses;
-            serAx.crossAx = BuildCrossAxisId(0, true);
+            serAx.crossAx = CreateAxisId(0, true);
             serAx.tickMarkSkip = new CT_Skip();
             // A tick mark skip is always written. It defaults to 1 when the major unit is
             // automatic or below 1.

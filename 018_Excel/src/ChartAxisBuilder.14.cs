@@ -516,11 +516,11 @@ internal partial class ChartAxisBuilder
                 if (j.SeriesPattern.Fill == null)
                 {
                     FillInfo fillInfo2 = null;
-                    GetStyleFill(c, dataPointStyle, pTagColorStyle, out fillInfo2);
+                    m_lt(c, dataPointStyle, pTagColorStyle, out fillInfo2);
                     j.SeriesPattern.DefaultFill = fillInfo2;
                 }
 
-                ApplyChartExDataLabels(c, tagSer.dataLabels, j);
+                ApplyDataLabels(tagSer.dataLabels, j);
 
                 CT_DataPoint[] dPt = tagSer.dataPt;
                 if (dPt != null && dPt.Length > 0)

@@ -87,9 +87,9 @@ internal partial class ChartAxisBuilder
                 // DefaultFontName at 10 points is used.
                 if (d.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : m_lh(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = m_lh(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
                 if (d.ForeColor.IsEmpty)
                     d.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
@@ -117,13 +117,13 @@ internal partial class ChartAxisBuilder
             {
                 ApplyAxisUnits(a.majorUnit, a.minorUnit, c);
             }
-            m_jd(a.auto, c);
+            ApplyAutoFlag(a.auto, c);
             if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.days)))
             {
                 ApplyScaling(a.scaling, c);
             }
-            m_je(a.lblOffset, c);
-            m_jg(a.numFmt, c);
+            ApplyLabelOffset(a.lblOffset, c);
+            ApplyAxisNumberFormat(a.numFmt, c);
             // The date axis always gets a CrossesAt of 1.0, whatever the file holds.
             c.CrossesAt = 1.0;
             c.IsInverted = true;
@@ -174,9 +174,9 @@ internal partial class ChartAxisBuilder
                 ReadTitleProperties(a.title, b, d, 10F, out fontStyle);
                 if (d.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : m_lh(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = m_lh(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
                 if (d.ForeColor.IsEmpty)
                     d.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
@@ -206,7 +206,7 @@ internal partial class ChartAxisBuilder
             ApplyScaling(a.scaling, c);
             ApplyAxisUnits(a.majorUnit, a.minorUnit, c);
             ApplyDisplayUnits(a.dispUnits, c);
-            m_jg(a.numFmt, c);
+            ApplyAxisNumberFormat(a.numFmt, c);
             // For value axes a missing major tick mark element sets IsHidden to true, unlike the
             // date axis.
             if (a.majorTickMark == null)
@@ -370,9 +370,9 @@ internal partial class ChartAxisBuilder
                 ReadTitleProperties(a.title, b, d, 10F, out fontStyle);
                 if (d.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : m_lh(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = m_lh(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
                 if (d.ForeColor.IsEmpty)
                     d.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
@@ -380,7 +380,7 @@ internal partial class ChartAxisBuilder
             if (a.delete != null && a.delete.val)
                 c.IsStacked = false;
             ApplyScaling(a.scaling, c);
-            m_jg(a.numFmt, c);
+            ApplyAxisNumberFormat(a.numFmt, c);
             // The label skip is set before tickMarkSkip is read, so a tick-mark skip above 1
             // overrides the IsInverted value set here.
             c.Origin = GetTickLabelSkip(a.tickLblSkip);
@@ -680,12 +680,12 @@ internal partial class ChartAxisBuilder
         if (b != null)
         {
             Pattern pattern;
-            m_lk(b, c, out pattern);
+            GetShapePattern(b, c, out pattern);
             if (pattern != null)
                 style.Fill = pattern.Fill;
         }
         if (a != null)
-            m_kv(style, a.bodyPr);
+            ApplyBodyProperties(style, a.bodyPr);
     }
 
     /// <summary>
@@ -696,13 +696,13 @@ internal partial class ChartAxisBuilder
         if (a != null)
         {
             FontStyle fontstyle;
-            style.Font = m_ky(a, b, 10F, out fontstyle);
+            style.Font = GetTextBodyFont(a, b, 10F, out fontstyle);
             if (style.Font == null)
             {
                 if (ChartAxisBuilder.DefaultFont != null)
-                    style.Font = m_lh(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontstyle);
+                    style.Font = CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontstyle);
                 else
-                    style.Font = m_lh(ChartAxisBuilder.DefaultFontName, 10F, fontstyle);
+                    style.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontstyle);
             }
             // Only the default run fill of the first paragraph sets the label color; later
             // paragraphs are ignored.
@@ -713,7 +713,7 @@ internal partial class ChartAxisBuilder
         }
         // This fallback also covers a null text body, so style.Font is never left null.
         if (style.Font == null)
-            style.Font = m_li();
+            style.Font = GetDefaultFont();
         if (style.ForeColor.IsEmpty)
             style.ForeColor = ChartAxisBuilder.DefaultTextColor;
     }

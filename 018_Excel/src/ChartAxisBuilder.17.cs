@@ -273,7 +273,7 @@ internal partial class ChartAxisBuilder
             floorWall_2.RightBorder = CreateLineBorder(floor.spPr, theme);
             // 是否使用Pattern信息
             FarPoint.Excel.Pattern floorPatter;
-            ReadPattern(floor.spPr, theme, out floorPatter);
+            GetShapePattern(floor.spPr, theme, out floorPatter);
 
             if (floorWall_2.RightBorder != null)
             {
@@ -311,7 +311,7 @@ internal partial class ChartAxisBuilder
                 backWall.RightBorder = CreateLineBorder(cT_Chart.backWall.spPr, theme);
                 // 是否使用Pattern信息
                 FarPoint.Excel.Pattern backPatter;
-                ReadPattern(cT_Chart.backWall.spPr, theme, out backPatter);
+                GetShapePattern(cT_Chart.backWall.spPr, theme, out backPatter);
 
                 if (backWall.RightBorder != null)
                 {
@@ -332,7 +332,7 @@ internal partial class ChartAxisBuilder
             {
                 // The final false separates this legacy spPr path from the DrawingEx plot-surface
                 // path, which passes true.
-                WriteWallFill(host, sheetIndex, chartIndex, theme, cT_PlotArea.spPr, false);
+                ApplyPlotAreaStyle(host, sheetIndex, chartIndex, theme, cT_PlotArea.spPr, false);
             }
             else
                 // 2DChart
@@ -351,7 +351,7 @@ internal partial class ChartAxisBuilder
             && cT_PlotArea.plotAreaRegion.plotSurface != null
             && cT_PlotArea.plotAreaRegion.plotSurface.spPr != null)
         {
-            WriteWallFill(host, sheetIndex, chartIndex, theme,
+            ApplyPlotAreaStyle(host, sheetIndex, chartIndex, theme,
                 cT_PlotArea.plotAreaRegion.plotSurface.spPr, true);
         }
         else
@@ -388,7 +388,7 @@ internal partial class ChartAxisBuilder
             floorWall_2.RightBorder = CreateLineBorder(floor.spPr, theme);
             // 是否使用Pattern信息
             FarPoint.Excel.Pattern floorPatter;
-            ReadPattern(floor.spPr, theme, out floorPatter);
+            GetShapePattern(floor.spPr, theme, out floorPatter);
 
             if (floorWall_2.RightBorder != null)
             {
@@ -553,8 +553,8 @@ internal partial class ChartAxisBuilder
                 FontStyle font_style = FontStyle.Regular;
                 // Only the first paragraph's default run properties are read, and pPr is
                 // dereferenced without a check. Output font style is discarded.
-                textFont = ReadRunFont(title.txPr.p[0].pPr.defRPr, theme, 10, out font_style);
-                textFill = ReadTextColor(title.txPr, theme);
+                textFont = GetCharacterFont(title.txPr.p[0].pPr.defRPr, theme, 10, out font_style);
+                textFill = GetTextColor(title.txPr, theme);
                 if (textFont != null)
                     title_2.Font = textFont;
                 if (textFill != Color.Empty)
@@ -593,7 +593,7 @@ internal partial class ChartAxisBuilder
             if (title.spPr != null)
             {
                 FarPoint.Excel.Pattern pattern = null;
-                ReadPatternEx(title.spPr, theme, out pattern, false, null, true);
+                BuildShapePattern(title.spPr, theme, out pattern, false, null, true);
                 title_2.Pattern = pattern;
             }
             // Keys are read by the host by name, so renaming "Fill", "Border", "IsOverlay",
@@ -757,8 +757,8 @@ internal partial class ChartAxisBuilder
             if (legend.txPr != null && legend.txPr.p != null)
             {
                 FontStyle font_style = FontStyle.Regular;
-                textFont = ReadRunFont(legend.txPr.p[0].pPr.defRPr, theme, 10, out font_style);
-                textFill = ReadTextColor(legend.txPr, theme);
+                textFont = GetCharacterFont(legend.txPr.p[0].pPr.defRPr, theme, 10, out font_style);
+                textFill = GetTextColor(legend.txPr, theme);
                 if (textFont != null)
                     legendSettings.TextFormat.Font = textFont;
                 if (textFill != Color.Empty)
@@ -768,7 +768,7 @@ internal partial class ChartAxisBuilder
             if (legend.spPr != null)
             {
                 FarPoint.Excel.Pattern pattern = null;
-                ReadPatternEx(legend.spPr, theme, out pattern, false, null, true);
+                BuildShapePattern(legend.spPr, theme, out pattern, false, null, true);
                 legendSettings.Pattern = pattern;
             }
             legendSettings.IsIncludedInLayout = legend.overlay;
@@ -843,7 +843,7 @@ internal partial class ChartAxisBuilder
         if (spPr != null)
         {
             FarPoint.Excel.Pattern pattern;
-            ReadPattern(spPr, theme, out pattern);
+            GetShapePattern(spPr, theme, out pattern);
             legend.Pattern = pattern;
         }
     }
@@ -853,7 +853,7 @@ internal partial class ChartAxisBuilder
         if (txPr != null)
         {
             FontStyle textStyle;
-            ReadTextFormat(theme, txPr, legend.TextFormat, 10, out textStyle);
+            ApplyTextBodyStyle(theme, txPr, legend.TextFormat, 10, out textStyle);
             // A txPr without a font still takes DefaultFont's name and size with the style read
             // from the runs, falling back to DefaultFontName at 10 pt.
             if (legend.TextFormat.Font == null)
@@ -871,7 +871,7 @@ internal partial class ChartAxisBuilder
         // Runs whether or not txPr exists, so the legend always ends with a font and a colour.
         if (legend.TextFormat.Font == null)
         {
-            legend.TextFormat.Font = CreateDefaultFont();
+            legend.TextFormat.Font = GetDefaultFont();
         }
         if (legend.TextFormat.ForeColor.IsEmpty)
         {
@@ -884,7 +884,7 @@ internal partial class ChartAxisBuilder
     {
         PointF location;
         SizeF size;
-        ReadLayout(layout, out location, out size);
+        GetManualLayout(layout, out location, out size);
         bool isWin = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
         // On SpreadWin, the legendPos placement applies for JalneFenChartReader8 hosts even when a
         // full manual layout exists. Elsewhere, and on other products, it applies only when the
@@ -946,7 +946,7 @@ internal partial class ChartAxisBuilder
                     // 返回或已指定的标题信息(如果存在需要指定)
                     // 推荐的字体大小(如果返回的标题信息缺省)
                     string text = axisTitle_2.FormulaText;
-                    ReadTextFormat(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
+                    ApplyTextBodyStyle(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
                     font = axisTitle_2.Font;
                     // 发生变化则清除公式标题信息
                     if (!string.Equals(text, axisTitle_2.FormulaText))
@@ -957,14 +957,14 @@ internal partial class ChartAxisBuilder
                 else if (title.tx.Item is CT_StrRef)
                 {
                     CT_StrRef defaultStrRef = title.tx.Item as CT_StrRef;
-                    ReadTitleFormula(defaultStrRef, axisTitle_2);
+                    ApplyStringReference(defaultStrRef, axisTitle_2);
                 }
             }
 
             if (title.txPr != null)
             {
                 // 获取格式化得到的Text和Font
-                ReadTextFormat(theme, title.txPr, axisTitle_2, defaultPoint, out textStyle);
+                ApplyTextBodyStyle(theme, title.txPr, axisTitle_2, defaultPoint, out textStyle);
                 // A font read from the rich text wins over the one from txPr, because txPr is read
                 // second and would otherwise overwrite it.
                 if (font != null)
@@ -976,7 +976,7 @@ internal partial class ChartAxisBuilder
                 // 位置信息
                 PointF location;
                 SizeF size;
-                ReadLayout(title.layout, out location, out size);
+                GetManualLayout(title.layout, out location, out size);
                 axisTitle_2.Position = new PositionInfo();
                 axisTitle_2.Position.Location = location;
                 axisTitle_2.Position.Size = size;
@@ -999,7 +999,7 @@ internal partial class ChartAxisBuilder
             {
                 // 指定背景/边线信息
                 FarPoint.Excel.Pattern ft_Pattern = null;
-                ReadPattern(title.spPr, theme, out ft_Pattern);
+                GetShapePattern(title.spPr, theme, out ft_Pattern);
                 axisTitle_2.Pattern = ft_Pattern;
             }
         }
@@ -1023,7 +1023,7 @@ internal partial class ChartAxisBuilder
                     // 返回或已指定的标题信息(如果存在需要指定)
                     // 推荐的字体大小(如果返回的标题信息缺省)
                     string text = axisTitle_2.FormulaText;
-                    ReadTextFormat(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
+                    ApplyTextBodyStyle(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
                     // 发生变化则清除公式标题信息
                     if (!string.Equals(text, axisTitle_2.FormulaText))
                     {
@@ -1049,14 +1049,14 @@ internal partial class ChartAxisBuilder
             if (axisTitle.txPr != null)
             {
                 // 获取格式化得到的Text和Font
-                ReadTextFormat(theme, axisTitle.txPr, axisTitle_2, defaultPoint, out textStyle);
+                ApplyTextBodyStyle(theme, axisTitle.txPr, axisTitle_2, defaultPoint, out textStyle);
             }
 
             if (axisTitle.spPr != null)
             {
                 // 指定背景/边线信息
                 FarPoint.Excel.Pattern ft_Pattern = null;
-                ReadPatternEx(axisTitle.spPr, theme, out ft_Pattern, false, null, true);
+                BuildShapePattern(axisTitle.spPr, theme, out ft_Pattern, false, null, true);
                 axisTitle_2.Pattern = ft_Pattern;
             }
         }
@@ -1077,7 +1077,7 @@ internal partial class ChartAxisBuilder
                 if (textBody != null)
                 {
                     string text = axisTitle_2.FormulaText;
-                    ReadTextFormat(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
+                    ApplyTextBodyStyle(theme, textBody, axisTitle_2, defaultPoint, out textStyle);
                     // 发生变化则清除公式标题信息
                     if (!string.Equals(text, axisTitle_2.FormulaText))
                     {
@@ -1100,14 +1100,14 @@ internal partial class ChartAxisBuilder
 
             if (title.txPr != null)
             {
-                ReadTextFormat(theme, title.txPr, axisTitle_2, defaultPoint, out textStyle);
+                ApplyTextBodyStyle(theme, title.txPr, axisTitle_2, defaultPoint, out textStyle);
             }
 
             if (title.spPr != null)
             {
                 // 指定背景/边线信息
                 FarPoint.Excel.Pattern ft_Pattern = null;
-                ReadPatternEx(title.spPr, theme, out ft_Pattern, false, null, true);
+                BuildShapePattern(title.spPr, theme, out ft_Pattern, false, null, true);
                 axisTitle_2.Pattern = ft_Pattern;
             }
             // Overlay is always copied here, unlike the legacy reader, which sets it only on

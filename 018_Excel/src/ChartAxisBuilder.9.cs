@@ -98,7 +98,7 @@ internal partial class ChartAxisBuilder
         }
         axis.auto = new CT_Boolean();
         axis.auto.val = settings.IsVisible;
-        axis.crossAx = m_ce(settings.Precision, true);
+        axis.crossAx = CreateAxisId(settings.Precision, true);
         axis.numFmt = new CT_NumFmt();
         // The Specified flag must be true, or XmlSerializer drops the sourceLinked attribute
         // whichever value is set below.
@@ -404,7 +404,7 @@ internal partial class ChartAxisBuilder
         {
             if (border.IsVisible)
             {
-                m_fl(shapeProperties, border.Line);
+                ApplyBorderLine(shapeProperties, border.Line);
             }
         }
     }
@@ -588,7 +588,7 @@ internal partial class ChartAxisBuilder
 
 
                         CT_ValAx valueAxisType = new CT_ValAx();
-                        valueAxisType.axId = m_ce(pocket.Index, true);
+                        valueAxisType.axId = CreateAxisId(pocket.Index, true);
                         // Tick mark visibility selects between-category crossing. Charts that do
                         // not support a cross axis use isIntersectionAtMaximum instead.
                         bool isCrossBetween = pocket.IsTickMarksVisible;
@@ -686,7 +686,7 @@ internal partial class ChartAxisBuilder
                 }
             }
             // Category axes pass true and value axes pass false to m_ce along with the same Index.
-            axis.crossAx = m_ce(settings.Index, true);
+            axis.crossAx = CreateAxisId(settings.Index, true);
         }
         else if (axisType == AxisType.ValueAxis)
         {
@@ -720,7 +720,7 @@ internal partial class ChartAxisBuilder
                     }
                 }
             }
-            axis.crossAx = m_ce(settings.Index, false);
+            axis.crossAx = CreateAxisId(settings.Index, false);
         }
         switch (settings.Location)
         {

@@ -43,7 +43,7 @@ internal partial class ChartAxisBuilder
 
             #region MS-Excel compatibility: Native OOXML
             // chart sheet or embedded chart
-            var chart = m_d(writer, sheetIndex, chartIndex);
+            var chart = BuildChart(writer, sheetIndex, chartIndex);
             if (chart != null)
             {
                 chartSpace.chart = chart;
@@ -74,7 +74,7 @@ internal partial class ChartAxisBuilder
                 }
             }
 
-            var shapeProperties = m_h(writer, sheetIndex, chartIndex, out var roundedCorners);
+            var shapeProperties = BuildShapeProperties(writer, sheetIndex, chartIndex, out var roundedCorners);
             if (shapeProperties != null)
             {
                 chartSpace.spPr = shapeProperties;
@@ -83,7 +83,7 @@ internal partial class ChartAxisBuilder
             // Runs after chartSpace.chart is set but before the rounded-corner default below, so
             // anything it sets on the chart or chart space is already in place. chart may be null
             // here when m_d returned nothing.
-            m_i(writer.ExcelChartWriter, sheetIndex, chartIndex, chart);
+            ApplyHiddenDataSettings(writer.ExcelChartWriter, sheetIndex, chartIndex, chart);
 
             // Only fills roundedCorners when nothing set it earlier, so the value from m_h is a
             // fallback and never overwrites an existing setting.
@@ -138,12 +138,12 @@ internal partial class ChartAxisBuilder
                 chartWriter.ExcelGetSeries(sheetIndex, chartIndex, false, categories, xValues);
             }
 
-            var chartData = m_f(writer, sheetIndex, chartIndex, categories);
+            var chartData = BuildChartData(writer, sheetIndex, chartIndex, categories);
             if (chartData != null)
                 chartSpace.chartData = chartData;
 
             // chart
-            var chart = m_e(writer, sheetIndex, chartIndex, categories, xValues);
+            var chart = BuildExChart(writer, sheetIndex, chartIndex, categories, xValues);
             if (chart != null)
             {
                 chartSpace.chart = chart;
@@ -181,7 +181,7 @@ internal partial class ChartAxisBuilder
                 }
             }
 
-            var shapeProperties = m_h(writer, sheetIndex, chartIndex, out var roundedCorners);
+            var shapeProperties = BuildShapeProperties(writer, sheetIndex, chartIndex, out var roundedCorners);
             if (shapeProperties != null)
                 chartSpace.spPr = shapeProperties;
 
@@ -194,7 +194,7 @@ internal partial class ChartAxisBuilder
                seriesLayout = chart.plotArea.plotAreaRegion.series[0].layoutId;
 
             // exchangeable style.
-            ApplyChartStyle(chartStyle, seriesLayout);
+            InitBaseChartStyle(chartStyle, seriesLayout);
 
         }
         finally

@@ -189,6 +189,8 @@ namespace FarPoint.Excel.Tests
 
         // The calls below carry settings the tests do not look at: the host keeps the defaults.
         public void Finish() { }
+        public JalneFenChartReader ExcelChartReader { get { return null; } }
+        public JalneFenChartWriter ExcelChartWriter { get { return null; } }
         public bool ExcelBof(short sheetIndex) { return true; }
         public short ExcelGetCommentObjId() { return default; }
         public ArrayList ExcelGetSharedFormula(int row, int column) { return default; }

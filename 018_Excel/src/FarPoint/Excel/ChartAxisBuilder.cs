@@ -47,7 +47,7 @@ using FarPoint.Excel;
                     {
                         legend.spPr = new CT_ShapeProperties();
                     }
-                    ApplyBorderToShape(legend.spPr, bl);
+                    ApplyBorderLine(legend.spPr, bl);
                 }
 
                 Font font;
@@ -172,7 +172,7 @@ using FarPoint.Excel;
                 {
                     List<string> values = new List<string>();
                     values.Add(cachedValue);
-                    strRef.strCache = CreateStringCache(values);
+                    strRef.strCache = CreateStringData(values);
                 }
             }
         }
@@ -330,7 +330,7 @@ using FarPoint.Excel;
             if (pattern != null && shapeProperties != null)
             {
                 // The border is applied before the fill.
-                ApplyBorderToShape(shapeProperties, pattern.Border);
+                ApplyBorderLine(shapeProperties, pattern.Border);
                 ApplyFillToShape(shapeProperties, pattern.Fill);
             }
         }

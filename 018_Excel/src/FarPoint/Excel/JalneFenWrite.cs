@@ -56,5 +56,8 @@ namespace FarPoint.Excel
         bool ExcelGetDelta(short sheetIndex, ref double delta);
         bool ExcelGetRefMode(short sheetIndex, ref int refMode);
         void Finish();
+
+        /// <summary>The host's source of the charts written; null when the host writes no charts.</summary>
+        JalneFenChartWriter ExcelChartWriter { get; }
     }
 }

@@ -318,21 +318,21 @@ using FarPoint.Excel;
     {
         bool _isVisible = true;
 
-        public bool IsVisible
+        public override bool IsVisible
         {
             get { return _isVisible; }
             set { _isVisible = value; }
         }
         double _majorUnit;
 
-        public double MajorUnit
+        public override double MajorUnit
         {
             get { return _majorUnit; }
             set { _majorUnit = value; }
         }
         int _precision;
 
-        public int Precision
+        public override int Precision
         {
             get { return _precision; }
             set { _precision = value; }
@@ -352,63 +352,63 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies a logarithmic scale for the values.
         /// </summary>
-        public bool IsLogarithmic
+        public override bool IsLogarithmic
         {
             get { return _isLogarithmic; }
             set { _isLogarithmic = value; }
         }
         bool _isReversed;
 
-        public bool IsReversed
+        public override bool IsReversed
         {
             get { return _isReversed; }
             set { _isReversed = value; }
         }
         bool _isAutoMin;
 
-        public bool IsAutoMin
+        public override bool IsAutoMin
         {
             get { return _isAutoMin; }
             set { _isAutoMin = value; }
         }
         bool _isAutoMax = true;
 
-        public bool IsAutoMax
+        public override bool IsAutoMax
         {
             get { return _isAutoMax; }
             set { _isAutoMax = value; }
         }
         bool _isAutoMajor = true;
 
-        public bool IsAutoMajor
+        public override bool IsAutoMajor
         {
             get { return _isAutoMajor; }
             set { _isAutoMajor = value; }
         }
         double _maximum;
 
-        public double Maximum
+        public override double Maximum
         {
             get { return _maximum; }
             set { _maximum = value; }
         }
         bool _isGridLinesVisible = true;
 
-        public bool IsGridLinesVisible
+        public override bool IsGridLinesVisible
         {
             get { return _isGridLinesVisible; }
             set { _isGridLinesVisible = value; }
         }
         double _minimum;
 
-        public double Minimum
+        public override double Minimum
         {
             get { return _minimum; }
             set { _minimum = value; }
         }
         bool _isAutoMinor = true;
 
-        public bool IsAutoMinor
+        public override bool IsAutoMinor
         {
             get { return _isAutoMinor; }
             set { _isAutoMinor = value; }
@@ -418,35 +418,35 @@ using FarPoint.Excel;
         /// </summary>
         double _origin = 1;
 
-        public double Origin
+        public override double Origin
         {
             get { return _origin; }
             set { _origin = value; }
         }
         bool _isCrossingAtMax = true;
 
-        public bool IsCrossingAtMax
+        public override bool IsCrossingAtMax
         {
             get { return _isCrossingAtMax; }
             set { _isCrossingAtMax = value; }
         }
         double _logBase = 1;
 
-        public double LogBase
+        public override double LogBase
         {
             get { return _logBase; }
             set { _logBase = value; }
         }
         bool _isInverted;
 
-        public bool IsInverted
+        public override bool IsInverted
         {
             get { return _isInverted; }
             set { _isInverted = value; }
         }
         double _crossesAt;
 
-        public double CrossesAt
+        public override double CrossesAt
         {
             get { return _crossesAt; }
             set { _crossesAt = value; }
@@ -464,7 +464,7 @@ using FarPoint.Excel;
         }
         string _title = null;
 
-        public string Title
+        public override string Title
         {
             get { return _title; }
             set { _title = value; }
@@ -481,7 +481,7 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the position of axis.
         /// </summary>
-        public AxisLocation Location
+        public override AxisLocation Location
         {
             get { return _location; }
             set { _location = value; }
@@ -491,7 +491,7 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the appearance of the specified text.
         /// </summary>
-        public CellStyle Format
+        public override CellStyle Format
         {
             // Unlike the category axis, this getter does not create a default, so it can return
             // null.
@@ -507,13 +507,13 @@ using FarPoint.Excel;
         }
 
         bool _isLabelsVisible;
-        public bool IsLabelsVisible
+        public override bool IsLabelsVisible
         {
             set { _isLabelsVisible = value; }
             get { return _isLabelsVisible; }
         }
         bool _isTickMarksVisible;
-        public bool IsTickMarksVisible
+        public override bool IsTickMarksVisible
         {
             set { _isTickMarksVisible = value; }
             get { return _isTickMarksVisible; }
@@ -548,14 +548,14 @@ using FarPoint.Excel;
         int _index;
         bool _isVisible = true;
 
-        public bool IsVisible
+        public override bool IsVisible
         {
             get { return _isVisible; }
             set { _isVisible = value; }
         }
         double _spacing;
 
-        public double Spacing
+        public override double Spacing
         {
             get { return _spacing; }
             set { _spacing = value; }
@@ -582,7 +582,7 @@ using FarPoint.Excel;
             set { _offset = value; }
         }
 
-        public int Index
+        public override int Index
         {
             get { return _index; }
             set { _index = value; }
@@ -592,7 +592,7 @@ using FarPoint.Excel;
         /// </summary>
         bool _isReversed = true;
 
-        public bool IsReversed
+        public override bool IsReversed
         {
             get { return _isReversed; }
             set { _isReversed = value; }
@@ -602,91 +602,91 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the position of axis.
         /// </summary>
-        public AxisLocation Location
+        public override AxisLocation Location
         {
             get { return _location; }
             set { _location = value; }
         }
         bool _isLabelsVisible;
 
-        public bool IsLabelsVisible
+        public override bool IsLabelsVisible
         {
             get { return _isLabelsVisible; }
             set { _isLabelsVisible = value; }
         }
         bool _isAutoMin;
 
-        public bool IsAutoMin
+        public override bool IsAutoMin
         {
             get { return _isAutoMin; }
             set { _isAutoMin = value; }
         }
         bool _isTickMarksVisible = true;
 
-        public bool IsTickMarksVisible
+        public override bool IsTickMarksVisible
         {
             get { return _isTickMarksVisible; }
             set { _isTickMarksVisible = value; }
         }
         bool _isAutoMax = true;
 
-        public bool IsAutoMax
+        public override bool IsAutoMax
         {
             get { return _isAutoMax; }
             set { _isAutoMax = value; }
         }
         bool _isAutoMinor = true;
 
-        public bool IsAutoMinor
+        public override bool IsAutoMinor
         {
             get { return _isAutoMinor; }
             set { _isAutoMinor = value; }
         }
         bool _isAutoMajor = true;
 
-        public bool IsAutoMajor
+        public override bool IsAutoMajor
         {
             get { return _isAutoMajor; }
             set { _isAutoMajor = value; }
         }
         bool _isLogarithmic = true;
 
-        public bool IsLogarithmic
+        public override bool IsLogarithmic
         {
             get { return _isLogarithmic; }
             set { _isLogarithmic = value; }
         }
         double _maximum;
 
-        public double Maximum
+        public override double Maximum
         {
             get { return _maximum; }
             set { _maximum = value; }
         }
         double _minimum;
 
-        public double Minimum
+        public override double Minimum
         {
             get { return _minimum; }
             set { _minimum = value; }
         }
         bool _isInverted;
 
-        public bool IsInverted
+        public override bool IsInverted
         {
             get { return _isInverted; }
             set { _isInverted = value; }
         }
         double _minorUnit;
 
-        public double MinorUnit
+        public override double MinorUnit
         {
             get { return _minorUnit; }
             set { _minorUnit = value; }
         }
         double _origin = 1;
 
-        public double Origin
+        public override double Origin
         {
             get { return _origin; }
             set { _origin = value; }
@@ -703,7 +703,7 @@ using FarPoint.Excel;
         }
         double _majorUnit = 1;
 
-		public double MajorUnit
+		public override double MajorUnit
 		{
 			get { return _majorUnit;}
 			set { _majorUnit = value;}
@@ -717,7 +717,7 @@ using FarPoint.Excel;
         }
         string _title = null;
 
-        public string Title
+        public override string Title
         {
             get { return _title; }
             set { _title = value; }
@@ -727,7 +727,7 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the appearance of the specified text.
         /// </summary>
-        public CellStyle Format
+        public override CellStyle Format
         {
             get
             {
@@ -748,7 +748,7 @@ using FarPoint.Excel;
 		}	
 		
         bool _isCrossingAtMax;
-        public bool IsCrossingAtMax
+        public override bool IsCrossingAtMax
         {
             set { _isCrossingAtMax = value; }
             get { return _isCrossingAtMax; }
@@ -782,14 +782,14 @@ using FarPoint.Excel;
     {                
         int _index;
 
-        public int Index
+        public override int Index
         {
             get { return _index; }
             set { _index = value; }
         }
         bool _isVisible = true;
 
-        public bool IsVisible
+        public override bool IsVisible
         {
             get { return _isVisible; }
             set { _isVisible = value; }
@@ -806,56 +806,56 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the position of axis.
         /// </summary>
-        public AxisLocation Location
+        public override AxisLocation Location
         {
 			get	{ return _location;}
 			set	{ _location = value;}
         }
         bool _isReversed;
 
-        public bool IsReversed
+        public override bool IsReversed
         {
 			get	{ return _isReversed;}
 			set	{ _isReversed = value;}
         }
         bool _isLabelsVisible = true;
 
-        public bool IsLabelsVisible
+        public override bool IsLabelsVisible
         {
 			get	{ return _isLabelsVisible;}
 			set	{ _isLabelsVisible = value;}
         }
         bool _isTickMarksVisible;
 
-        public bool IsTickMarksVisible
+        public override bool IsTickMarksVisible
         {
 			get	{ return _isTickMarksVisible;}
 			set	{ _isTickMarksVisible = value;}
         }
         bool _isAutoMin = true;
 
-        public bool IsAutoMin
+        public override bool IsAutoMin
         {
 			get	{ return _isAutoMin;}
 			set	{ _isAutoMin = value;}
         }
         bool _isAutoMax = true;
 
-        public bool IsAutoMax
+        public override bool IsAutoMax
         {
 			get	{ return _isAutoMax;}
 			set	{ _isAutoMax = value;}
         }
         bool _isAutoMajor = true;
 
-        public bool IsAutoMajor
+        public override bool IsAutoMajor
         {
 			get	{ return _isAutoMajor;}
 			set	{ _isAutoMajor = value;}
         }
         bool _isLogarithmic = true;
 
-        public bool IsLogarithmic
+        public override bool IsLogarithmic
         {
 			get	{ return _isLogarithmic;}
 			set	{ _isLogarithmic = value;}
@@ -863,42 +863,42 @@ using FarPoint.Excel;
 
 		bool _isInverted;
 
-		public bool IsInverted
+		public override bool IsInverted
 		{
 			get { return _isInverted;}
 			set { _isInverted = value;}
 		}
         double _minorUnit = 1;
 
-        public double MinorUnit
+        public override double MinorUnit
         {
 			get	{ return _minorUnit;}
 			set	{ _minorUnit = value;}
         }
         double _majorUnit = 1;
 
-        public double MajorUnit
+        public override double MajorUnit
         {
 			get	{ return _majorUnit;}
 			set	{ _majorUnit = value;}
         }
         double _maximum;
 
-        public double Maximum
+        public override double Maximum
         {
 			get	{ return _maximum;}
 			set	{ _maximum = value;}
         }
         double _minimum;
 
-        public double Minimum
+        public override double Minimum
         {
 			get	{ return _minimum;}
 			set	{ _minimum = value;}
         }
         double _origin = 1;
 
-        public double Origin
+        public override double Origin
         {
 			get	{ return _origin;}
 			set	{ _origin = value;}
@@ -913,7 +913,7 @@ using FarPoint.Excel;
 		}
         string _title = null;
 
-        public string Title
+        public override string Title
         {
             get { return _title; }
             set { _title = value; }
@@ -934,7 +934,7 @@ using FarPoint.Excel;
         /// <summary>
         ///Specifies the appearance of the specified text.
         /// </summary>
-        public CellStyle Format
+        public override CellStyle Format
         {
             // This getter can return null; it has no lazy creation.
             get { return _format; }

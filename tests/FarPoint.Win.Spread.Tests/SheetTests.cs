@@ -45,6 +45,16 @@ public class SheetTests
         Assert.Equal("b", sheet.GetText(3, 1));
     }
 
+    [Fact]
+    public void ClipboardTextPastesIntoRange()
+    {
+        var sheet = NewSheet();
+        var data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.Text, "x\ty\r\nz\tw");
+        sheet.ClipboardPaste(ClipboardPasteOptions.All, data, new FarPoint.Win.Spread.Model.CellRange(1, 1, 2, 2));
+        Assert.Equal("y", sheet.GetText(1, 2));
+        Assert.Equal("z", sheet.GetText(2, 1));
+    }
+
     [Fact(Skip = "not yet: the sorted rows come back with one row written twice (SheetView.SortRows over the worksheet sort)")]
     public void RowsSortAndFilter()
     {

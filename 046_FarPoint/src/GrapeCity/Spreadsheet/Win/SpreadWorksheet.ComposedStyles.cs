@@ -15,8 +15,8 @@ namespace GrapeCity.Spreadsheet.Win
         /// The style of a cell as the grid composes it from the style ids of the sheet alone (not from
         /// conditional formats): the cell's own style over its row's, its column's and the sheet's
         /// (the sheet's left out with <paramref name="ignoreSheetLevel"/>), each completed by the named
-        /// style it names as parent, and all by the workbook's Normal style. With <paramref name="extendDataOnly"/> only the grid-only parts are
-        /// looked for.
+        /// style it names as parent; a lock none of them sets is the workbook's Normal style's. With
+        /// <paramref name="extendDataOnly"/> only the grid-only parts are looked for.
         /// </summary>
         internal StyleFormat GetCompositeStyleFormatFromModelOnly(int row, int column, int altIndex, bool extendDataOnly, bool ignoreSheetLevel)
         {
@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Win
             if (!ignoreSheetLevel)
                 MergeLevel(ref result, book, GetDirectStyleId(-1, -1), extendDataOnly);
             if (!extendDataOnly)
-                result.Merge(book.Styles.NormalStyle, false);
+                result.Protection.Merge(book.Styles.NormalStyle.Protection, false);
             return result;
         }
 

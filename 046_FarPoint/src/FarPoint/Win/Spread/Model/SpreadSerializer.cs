@@ -2672,7 +2672,8 @@ namespace FarPoint.Win.Spread.Model
             char dquote = '\"';
             char rdquote = '\"';
             char columnDelimiterchar = '\t';
-            string rowDelimiterchar = System.Environment.NewLine;
+            // The callers give text whose line ends NormalizeLineEndings made "\r\n" on every platform.
+            string rowDelimiterchar = "\r\n";
 
             List<List<string>> row = new List<List<string>>();
 

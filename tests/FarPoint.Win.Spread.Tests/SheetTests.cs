@@ -22,6 +22,20 @@ public class SheetTests
     }
 
     [Fact]
+    public void RowHeightsAndColumnWidthsStayOnTheirAxes()
+    {
+        var sheet = NewSheet();
+        Assert.Equal(60f, sheet.Columns[0].Width);
+        Assert.Equal(20f, sheet.Rows[0].Height);
+        sheet.Columns[1].Width = 77;
+        sheet.Rows[3].Height = 44;
+        Assert.Equal(77f, sheet.Columns[1].Width);
+        Assert.Equal(44f, sheet.Rows[3].Height);
+        Assert.Equal(60f, sheet.Columns[0].Width);
+        Assert.Equal(20f, sheet.Rows[0].Height);
+    }
+
+    [Fact]
     public void FormulaRecomputesWhenItsInputChanges()
     {
         var sheet = NewSheet();

@@ -6,11 +6,11 @@ namespace FarPoint.Win.Spread.Model
     public enum SheetAxisOrientation
     {
         /// <summary>
-        /// Represents the row axis.
+        /// Represents the column axis.
         /// </summary>
         Horizontal,
         /// <summary>
-        /// Represents the column axis.
+        /// Represents the row axis.
         /// </summary>
         Vertical
     }

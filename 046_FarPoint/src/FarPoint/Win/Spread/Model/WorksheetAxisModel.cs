@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread.Model
 
 		private SpreadWorksheetAxisStorage GetAxisStorage()
 		{
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				var layoutManager = (SpreadWinLayoutManager)worksheet.LayoutManager;
 				return layoutManager.ColumnAxis;
@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread.Model
 		internal void CopyFrom(WorksheetAxisModel sourceModel)
 		{
 			sourceModel.worksheetAxisStorage.CopyTo(this.worksheetAxisStorage);
-			if (this.orientation == SheetAxisOrientation.Vertical)
+			if (this.orientation == SheetAxisOrientation.Horizontal)
 			{
 				CopyPageBreaks(sourceModel.worksheet.LayoutManager.ColumnBreaks, this.worksheet.LayoutManager.ColumnBreaks);
 			}
@@ -178,10 +178,10 @@ namespace FarPoint.Win.Spread.Model
 						// so this relies on "orientation" and "count" being enumerated before
 						// "ignoreCreateWorksheet"; GetObjectDataInternal adds them in that order.
 						bool isHorizontal = (orientation == SheetAxisOrientation.Horizontal);
-						// A horizontal axis holds rows, so the sheet gets count rows and one
-						// column; a vertical axis gets one row and count columns. With count 50
-						// and a vertical axis, that is 1 x 50.
-						worksheet = WorksheetFactory.CreateWorksheet(isHorizontal ? count : 1, isHorizontal ? 1 : count, null, LegacyBehaviors.All);
+						// A vertical axis holds rows, so the sheet gets count rows and one
+						// column; a horizontal axis gets one row and count columns. With count 50
+						// and a horizontal axis, that is 1 x 50.
+						worksheet = WorksheetFactory.CreateWorksheet(isHorizontal ? 1 : count, isHorizontal ? count : 1, null, LegacyBehaviors.All);
 						worksheetAxisStorage = GetAxisStorage();
 
 						break;
@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread.Model
 				{
 					// throw a exception
 					string resstr = SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidAxisSize");
-					if (orientation == SheetAxisOrientation.Vertical)
+					if (orientation == SheetAxisOrientation.Horizontal)
 						resstr = string.Format(resstr, "Column", Count);
 					else
 						resstr = string.Format(resstr, "Row", Count);
@@ -360,7 +360,7 @@ namespace FarPoint.Win.Spread.Model
 				return false;
 			}
 			bool hasBreak;
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				hasBreak = worksheet.LayoutManager.ColumnBreaks.Count > 0;
 			}
@@ -454,12 +454,12 @@ namespace FarPoint.Win.Spread.Model
 
 				if (isAutoSize)
 				{
-					if (orientation == SheetAxisOrientation.Vertical)
+					if (orientation == SheetAxisOrientation.Horizontal)
 						worksheetAxisStorage.SetAutoSize(index, value);
 					else
 						worksheet.LayoutManager.SetAutoRowHeight(index, value);
 				}
-				else if (orientation == SheetAxisOrientation.Vertical)
+				else if (orientation == SheetAxisOrientation.Horizontal)
 				{
 					worksheet.LayoutManager.SetColumnWidth(index, value);
 				}
@@ -573,7 +573,7 @@ namespace FarPoint.Win.Spread.Model
 
 				FireChanging(index, 1, SheetAxisModelEventType.LayoutItemsUpdated, axisSize, axisSize, v, value);
 
-				if (orientation == SheetAxisOrientation.Vertical)
+				if (orientation == SheetAxisOrientation.Horizontal)
 				{
 					worksheet.LayoutManager.SetColumnHidden(index, !value);
 				}
@@ -588,7 +588,7 @@ namespace FarPoint.Win.Spread.Model
 
 		internal void SetVisibleInternal(int index, bool visible)
 		{
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				worksheet.LayoutManager.SetColumnHidden(index, !visible);
 			}
@@ -624,7 +624,7 @@ namespace FarPoint.Win.Spread.Model
 		{
 			get
 			{
-				if (orientation == SheetAxisOrientation.Vertical)
+				if (orientation == SheetAxisOrientation.Horizontal)
 				{
 					return ((SpreadWorksheet2)this.worksheet).SheetView.ColumnCount;
 				}
@@ -676,7 +676,7 @@ namespace FarPoint.Win.Spread.Model
 		#region PageBreak
 		public override bool GetPageBreak(int index)
 		{
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				return worksheet.LayoutManager.ColumnBreaks.GetBreak(index) == PageBreak.Vertical;
 			}
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 
 			PageBreak old;
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				old = worksheet.LayoutManager.ColumnBreaks.GetBreak(index);
 				worksheet.LayoutManager.ColumnBreaks.SetBreak(index, value ? PageBreak.Vertical : PageBreak.None);
@@ -717,7 +717,7 @@ namespace FarPoint.Win.Spread.Model
 		#region MergePolicy
 		public override MergePolicy GetMergePolicy(int index)
 		{
-			if (orientation == SheetAxisOrientation.Vertical)
+			if (orientation == SheetAxisOrientation.Horizontal)
 			{
 				return (MergePolicy)(int)worksheet.LayoutManager.GetColumnMergePolicy(index);
 			}
@@ -737,7 +737,7 @@ namespace FarPoint.Win.Spread.Model
 			{
 				if (!worksheetAxisStorage.IsMergePolicySet(index) || GetMergePolicy(index) != value)
 				{
-					if (orientation == SheetAxisOrientation.Vertical)
+					if (orientation == SheetAxisOrientation.Horizontal)
 					{
 						// The enum is converted through its byte value to the library's
 						// MergePolicy; both enums must keep the same numeric values.
@@ -1005,8 +1005,7 @@ namespace FarPoint.Win.Spread.Model
 					index = 0;
 					count = this.Count;
 				}
-				// A vertical axis clears rows and a horizontal axis clears columns; this is the
-				// reverse of how the other members map orientation.
+				// A vertical axis clears rows and a horizontal axis clears columns.
 				if (this.orientation == SheetAxisOrientation.Vertical)
 				{
 					this.worksheet.LayoutManager.ClearRows(index, count, false);
@@ -1155,17 +1154,17 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else if (prop == SheetAxisProperty.Visible && worksheetAxisStorage.IsHiddenSet(index))
 			{
-				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Vertical ? AxisProperty.ColumnVisible : AxisProperty.RowVisible);
+				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Horizontal ? AxisProperty.ColumnVisible : AxisProperty.RowVisible);
 				isResetted = true;
 			}
 			else if (prop == SheetAxisProperty.Size && worksheetAxisStorage.IsSizeSet(index))
 			{
-				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Vertical ? AxisProperty.ColumnSize : AxisProperty.RowSize);
+				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Horizontal ? AxisProperty.ColumnSize : AxisProperty.RowSize);
 				isResetted = true;
 			}
 			else if (prop == SheetAxisProperty.Resizable && worksheetAxisStorage.IsResizableSet(index))
 			{
-				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Vertical ? AxisProperty.ColumnResizable : AxisProperty.RowResizable);
+				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Horizontal ? AxisProperty.ColumnResizable : AxisProperty.RowResizable);
 				isResetted = true;
 			}
 			else if (prop == SheetAxisProperty.PageBreak && GetPageBreak(index))
@@ -1175,7 +1174,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else if (prop == SheetAxisProperty.MergePolicy && worksheetAxisStorage.IsMergePolicySet(index))
 			{
-				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Vertical ? AxisProperty.ColumnMergePolicy : AxisProperty.RowMergePolicy);
+				this.worksheet.LayoutManager.ResetAxisProperty(index, orientation == SheetAxisOrientation.Horizontal ? AxisProperty.ColumnMergePolicy : AxisProperty.RowMergePolicy);
 				isResetted = true;
 			}
 			else
@@ -1280,7 +1279,7 @@ namespace FarPoint.Win.Spread.Model
 				}
 
 				bool isHorizontal = (orientation == SheetAxisOrientation.Horizontal);
-				this.worksheet = WorksheetFactory.CreateWorksheet(isHorizontal ? count : 1, isHorizontal ? 1 : count, null, LegacyBehaviors.All);
+				this.worksheet = WorksheetFactory.CreateWorksheet(isHorizontal ? 1 : count, isHorizontal ? count : 1, null, LegacyBehaviors.All);
 				worksheetAxisStorage = GetAxisStorage();
 			}
 
@@ -1588,7 +1587,7 @@ namespace FarPoint.Win.Spread.Model
 			int nextIndex = -1;
 			nextIndex = worksheetAxisStorage.NextNonEmptyIndex(index);
 
-			PageBreaks pg = orientation == SheetAxisOrientation.Vertical ? this.worksheet.LayoutManager.ColumnBreaks : this.worksheet.LayoutManager.RowBreaks;
+			PageBreaks pg = orientation == SheetAxisOrientation.Horizontal ? this.worksheet.LayoutManager.ColumnBreaks : this.worksheet.LayoutManager.RowBreaks;
 			// Page breaks are searched from 0 when index is negative.
 			int nextPBIndex = pg.NextNonEmptyPageBreak(index < 0 ? 0 : index);
 			if (nextIndex == -1)
@@ -1648,7 +1647,7 @@ namespace FarPoint.Win.Spread.Model
 				worksheetAxisStorage = GetAxisStorage();
 				// Storage is taken again from the deserialized worksheet before page breaks are
 				// applied.
-				worksheetAxisStorage.TransferPageBreakResizable(orientation == SheetAxisOrientation.Horizontal);
+				worksheetAxisStorage.TransferPageBreakResizable(orientation == SheetAxisOrientation.Vertical);
 				if (_rowPageBreaks != null || _colPageBreaks != null)
 				{
 					SetPageBreakData(_rowPageBreaks, _colPageBreaks);
@@ -1716,7 +1715,7 @@ namespace FarPoint.Win.Spread.Model
 					{
 						worksheetAxisStorage.UpdateHiddenBitmap(i, !parent.GetVisible(i));
 						var layoutManager = (SpreadWinLayoutManager)worksheet.LayoutManager;
-						if (orientation == SheetAxisOrientation.Vertical)
+						if (orientation == SheetAxisOrientation.Horizontal)
 						{
 							layoutManager.MarkColumnRangeDirty(i, i);
 						}

@@ -53,6 +53,36 @@ namespace FarPoint.Web.Spread
             return false;
         }
 
+        /// <summary>
+        /// The notes of a sheet, one hidden note shape per cell that holds a note, placed as Excel
+        /// places a new note: from the next column, two columns wide and four rows high.
+        /// </summary>
+        public ExcelShape[] ExcelGetNoteAsShape(int sheetIndex)
+        {
+            SheetView s = spread != null ? spread.Sheets[IndexMap(sheetIndex)] : this.sheet;
+            List<ExcelShape> notes = new List<ExcelShape>();
+            for (int row = 0; row < s.DataModel.RowCount; row++)
+            {
+                for (int column = 0; column < s.DataModel.ColumnCount; column++)
+                {
+                    string note = s.DataModel.GetNote(row, column);
+                    if (!string.IsNullOrEmpty(note))
+                    {
+                        ExcelNoteShape shape = new ExcelNoteShape();
+                        shape.Row = row;
+                        shape.Column = column;
+                        shape.Text = note;
+                        shape.Left = column + 1;
+                        shape.Right = column + 3;
+                        shape.Top = row;
+                        shape.Bottom = row + 4;
+                        notes.Add(shape);
+                    }
+                }
+            }
+            return notes.ToArray();
+        }
+
         public int ExcelGetOffset(short sheet, double index, bool isRowOffset)
         {
             return (int)index;

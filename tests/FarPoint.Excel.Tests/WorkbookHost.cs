@@ -21,6 +21,7 @@ namespace FarPoint.Excel.Tests
             public object Value;
             public object Formula;
             public int Style = -1;
+            public string Note;
         }
 
         public class Sheet
@@ -199,7 +200,22 @@ namespace FarPoint.Excel.Tests
         public bool ExcelSetBottomMargin(short sheetIndex, double margin) { return true; }
         public bool ExcelSetCalcCount(short sheetIndex, int iterations) { return true; }
         public bool ExcelSetCalcMode(short sheetIndex, short calcMode) { return true; }
-        public bool ExcelSetCellNote(short sheetIndex, int row, int column, bool show, string note) { return true; }
+        public bool ExcelSetCellNote(short sheetIndex, int row, int column, bool show, string note)
+        {
+            Sheets[sheetIndex][row, column].Note = note;
+            return true;
+        }
+
+        public ExcelShape[] ExcelGetNoteAsShape(int sheetIndex)
+        {
+            List<ExcelShape> notes = new List<ExcelShape>();
+            foreach (KeyValuePair<long, Cell> entry in Sheets[sheetIndex].Cells)
+            {
+                if (entry.Value.Note != null)
+                    notes.Add(new ExcelNoteShape { Row = (int)(entry.Key >> 16), Column = (int)(entry.Key & 0xFFFF), Text = entry.Value.Note });
+            }
+            return notes.ToArray();
+        }
         public bool ExcelSetColInfo(short sheetIndex, short firstColumn, short lastColumn, short styleIndex, int width, bool hidden, byte outlineLevel, bool collapsed, bool isDataCell) { return true; }
         public bool ExcelSetColumnPageBreaks(short sheetIndex, int[] pageBreaks) { return true; }
         public bool ExcelSetCommentObjId(short objId) { return true; }

@@ -86,5 +86,18 @@ namespace FarPoint.Excel.Tests
             Assert.Equal("first", read.Sheets[0].Find(1, 1).Value);
             Assert.Equal(42.0, read.Sheets[1].Find(2, 0).Value);
         }
+
+        [Fact]
+        public void XlsxKeepsACellNote()
+        {
+            WorkbookHost host = new WorkbookHost();
+            WorkbookHost.Sheet sheet = host.AddSheet("Notes");
+            sheet[2, 1].Value = 7.0;
+            sheet[2, 1].Note = "Check the total";
+
+            WorkbookHost read = SaveAndOpen(host, ExcelSaveFlags.UseOOXMLFormat);
+
+            Assert.Equal("Check the total", read.Sheets.Single().Find(2, 1).Note);
+        }
     }
 }

@@ -14,6 +14,8 @@ namespace FarPoint.Excel
     public interface JalneFenWrite
     {
         bool ExcelGetSheetCount(ref short sheetCount);
+        /// <summary>The notes of a sheet as note shapes (cell, text, shown or not), for its comments and VML drawing parts.</summary>
+        ExcelShape[] ExcelGetNoteAsShape(int sheetIndex);
         /// <summary>The sheet's name; hidden comes back set for hidden sheets.</summary>
         string ExcelGetSheetInfo(short sheetIndex, ref bool hidden);
         /// <summary>The used size of the sheet: the column count and the row count.</summary>

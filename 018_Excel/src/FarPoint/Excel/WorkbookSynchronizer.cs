@@ -78,6 +78,8 @@ namespace FarPoint.Excel
                 CT_Worksheet worksheet = ToWorksheet(writer, i, strings, dataOnly, noFormulas, i == activeSheet);
                 XFile sheetFile = new XFile(WorksheetFolder + "sheet" + (i + 1) + ".xml", RelationshipSynchronizer.RELATIONSHIP_WORKSHEET_TYPE);
                 string id = workbookFile.AddRelationFile(sheetFile);
+                if (!dataOnly)
+                    ToNoteParts(writer, i, worksheet, sheetFile, memorys);
                 memorys.CreateMemoryFile(sheetFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(worksheet, typeof(CT_Worksheet)));
 
                 CT_Sheet sheet = new CT_Sheet();
@@ -131,6 +133,49 @@ namespace FarPoint.Excel
             calc.fullCalcOnLoadSpecified = true;
             workbook.calcPr = calc;
             return workbook;
+        }
+
+        /// <summary>
+        /// The notes of a sheet: a comments part with the cell and text of each note, and a VML
+        /// drawing part with their shapes (which Excel shows them by), both related to the sheet
+        /// part, which refers to the drawing.
+        /// </summary>
+        private static void ToNoteParts(JalneFenWrite writer, short sheet, CT_Worksheet worksheet, XFile sheetFile, MemoryFolder memorys)
+        {
+            ExcelShape[] shapes = writer.ExcelGetNoteAsShape(sheet);
+            if (shapes == null)
+                return;
+            List<CT_Comment> comments = new List<CT_Comment>();
+            foreach (ExcelShape shape in shapes)
+            {
+                ExcelNoteShape note = shape as ExcelNoteShape;
+                if (note == null)
+                    continue;
+                CT_Comment comment = new CT_Comment();
+                comment.@ref = CellReference(note.Row, note.Column);
+                comment.text = new CT_Rst();
+                comment.text.t = note.Text ?? string.Empty;
+                comments.Add(comment);
+            }
+            if (comments.Count == 0)
+                return;
+            CT_Comments part = new CT_Comments();
+            part.authors = new string[] { string.Empty };
+            part.commentList = comments.ToArray();
+            XFile commentsFile = new XFile("/xl/comments" + (sheet + 1) + ".xml", RelationshipSynchronizer.RELATIONSHIP_COMMENT_TYPE);
+            sheetFile.AddRelationFile(commentsFile);
+            memorys.CreateMemoryFile(commentsFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(part, typeof(CT_Comments)));
+
+            // Excel reads VML with its usual prefixes only.
+            System.Xml.Serialization.XmlSerializerNamespaces prefixes = new System.Xml.Serialization.XmlSerializerNamespaces();
+            prefixes.Add("v", "urn:schemas-microsoft-com:vml");
+            prefixes.Add("o", "urn:schemas-microsoft-com:office:office");
+            prefixes.Add("x", "urn:schemas-microsoft-com:office:excel");
+            XFile drawingFile = new XFile("/xl/drawings/vmlDrawing" + (sheet + 1) + ".vml", RelationshipHelper.VmlDrawingRelType);
+            worksheet.legacyDrawing = new CT_LegacyDrawing();
+            worksheet.legacyDrawing.id = sheetFile.AddRelationFile(drawingFile);
+            memorys.CreateMemoryFile(drawingFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(VmlDrawingSerializer.CreateVmlDrawing(writer, sheet, sheet + 1, shapes),
+                typeof(EntityClassLibrary.DrawingVML.CT_VMLDrawing), prefixes, null));
         }
 
         /// <summary>Builds the part of one sheet.</summary>

@@ -38,5 +38,8 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 
         [System.Xml.Serialization.XmlElementAttribute("headerFooter")]
         public CT_HeaderFooter headerFooter;
+
+        [System.Xml.Serialization.XmlElementAttribute("legacyDrawing")]
+        public CT_LegacyDrawing legacyDrawing;
     }
 }

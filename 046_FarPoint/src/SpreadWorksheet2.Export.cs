@@ -257,7 +257,7 @@ internal sealed partial class SpreadWorksheet2
         {
             if (!includeCustomSize && !layout.IsAutoRowHeight(r) && layout.GetRowSize(r) != layout.DefaultRowHeight)
                 continue;
-            layout.SetAutoRowHeight(r, r);
+            layout.SetAutoRowHeight(r, -1);
             changed = true;
         }
         if (changed && notify)
@@ -429,7 +429,7 @@ internal sealed partial class SpreadWorksheet2
         {
             layout.SetRowHeight(r, state.Item1[r]);
             if (state.Item2[r])
-                layout.SetAutoRowHeight(r, r);
+                layout.SetAutoRowHeight(r, state.Item1[r]);
         }
     }
 

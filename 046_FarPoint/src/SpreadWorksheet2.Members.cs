@@ -562,7 +562,7 @@ internal sealed partial class SpreadWorksheet2
         {
             layout.SetRowHeight(firstRow + i, heights[i]);
             if (auto[i])
-                layout.SetAutoRowHeight(firstRow + i, firstRow + i);
+                layout.SetAutoRowHeight(firstRow + i, heights[i]);
         }
     }
 
@@ -582,8 +582,7 @@ internal sealed partial class SpreadWorksheet2
             layout.DefaultRowHeight = height;
             return;
         }
-        layout.SetRowHeight(row, height);
-        layout.SetAutoRowHeight(row, row);
+        layout.SetAutoRowHeight(row, height);
     }
 
     /// <summary>Widens a size by the grid line drawn beside it.</summary>

@@ -80,14 +80,14 @@ namespace GrapeCity.Spreadsheet
             Changed();
         }
 
-        /// <summary>Sets rows [row, row2] to fit their content (the default height here; the host measures).</summary>
-        public void SetAutoRowHeight(int row, int row2)
+        /// <summary>Marks a row as fitting its content at the height the host measured (below 0: the default height).</summary>
+        public void SetAutoRowHeight(int row, int height)
         {
-            for (int r = row; r <= row2; r++)
-            {
-                rowHeights.Remove(r);
-                autoHeightRows.Set(r);
-            }
+            if (height < 0)
+                rowHeights.Remove(row);
+            else
+                rowHeights[row] = height;
+            autoHeightRows.Set(row);
             Changed();
         }
 

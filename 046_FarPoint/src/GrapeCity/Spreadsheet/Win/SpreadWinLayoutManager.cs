@@ -114,7 +114,7 @@ namespace GrapeCity.Spreadsheet.Win
         {
             for (int r = 0; r < Worksheet.RowCount; r++)
                 if (!IsAutoRowHeight(r))
-                    SetAutoRowHeight(r, r);
+                    SetAutoRowHeight(r, GetRowSize(r));
         }
 
         /// <summary>Deletes rows of the sheet (its cells and row settings move up).</summary>

@@ -100,7 +100,7 @@ namespace GrapeCity.Spreadsheet.Win
             if (rows)
             {
                 layout.SetRowHeight(index, size);
-                layout.SetAutoRowHeight(index, index);
+                layout.SetAutoRowHeight(index, size);
             }
             else
             {

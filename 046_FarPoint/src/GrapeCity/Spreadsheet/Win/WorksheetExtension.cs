@@ -258,7 +258,7 @@ namespace GrapeCity.Spreadsheet.Win
                 if (heights[i] < 0)
                     continue;
                 layout.SetRowHeight(row + i, heights[i]);
-                layout.SetAutoRowHeight(row + i, row + i);
+                layout.SetAutoRowHeight(row + i, heights[i]);
             }
         }
 

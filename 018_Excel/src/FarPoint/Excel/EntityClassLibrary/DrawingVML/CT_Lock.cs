@@ -7,12 +7,12 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
     public class CT_Lock
     {
-        private object aspectratioField;
+        private ST_TrueFalse aspectratioField;
         private bool aspectratioSpecifiedField;
-        private object extField;
+        private ExtMode extField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object aspectratio
+        [System.Xml.Serialization.XmlAttributeAttribute("aspectratio")]
+        public ST_TrueFalse aspectratio
         {
             get
             {
@@ -37,8 +37,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ext
+        [System.Xml.Serialization.XmlAttributeAttribute("ext", Form=System.Xml.Schema.XmlSchemaForm.Qualified, Namespace="urn:schemas-microsoft-com:vml")]
+        public ExtMode ext
         {
             get
             {

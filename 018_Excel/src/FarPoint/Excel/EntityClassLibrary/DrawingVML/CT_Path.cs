@@ -14,7 +14,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         private ST_TrueFalse gradientshapeokField;
         private bool gradientshapeokSpecifiedField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("connecttype", Form=System.Xml.Schema.XmlSchemaForm.Qualified, Namespace="urn:schemas-microsoft-com:office:office")]
         public ST_ConnectType connecttype
         {
             get
@@ -40,7 +40,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("extrusionok", Form=System.Xml.Schema.XmlSchemaForm.Qualified, Namespace="urn:schemas-microsoft-com:office:office")]
         public ST_TrueFalse extrusionok
         {
             get
@@ -66,7 +66,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("gradientshapeok")]
         public ST_TrueFalse gradientshapeok
         {
             get

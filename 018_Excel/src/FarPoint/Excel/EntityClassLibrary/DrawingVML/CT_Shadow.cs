@@ -17,7 +17,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         private string opacityField;
         private bool typeSpecifiedField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("on")]
         public ST_TrueFalse Enabled
         {
             get
@@ -30,7 +30,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("type")]
         public ST_ShadowType ShadowKind
         {
             get
@@ -56,7 +56,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("obscured")]
         public ST_TrueFalse obscured
         {
             get

@@ -7,12 +7,12 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-microsoft-com:vml")]
     public class CT_ShapeLayout
     {
-        private object extField;
+        private ExtMode extField;
         private bool extSpecifiedField;
         private CT_IdMap idmapField;
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object ext
+        [System.Xml.Serialization.XmlAttributeAttribute("ext", Form=System.Xml.Schema.XmlSchemaForm.Qualified, Namespace="urn:schemas-microsoft-com:vml")]
+        public ExtMode ext
         {
             get
             {
@@ -37,7 +37,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlElementAttribute("idmap")]
+        [System.Xml.Serialization.XmlElementAttribute("idmap", Namespace="urn:schemas-microsoft-com:office:office")]
         public CT_IdMap idmap
         {
             get

@@ -15,7 +15,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
         private string sptField;
         private CT_Stroke[] strokeField;
 
-        [System.Xml.Serialization.XmlElementAttribute("lock")]
+        [System.Xml.Serialization.XmlElementAttribute("lock", Namespace="urn:schemas-microsoft-com:office:office")]
         public CT_Lock[] @lock
         {
             get
@@ -67,7 +67,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlAttributeAttribute("path1")]
+        [System.Xml.Serialization.XmlAttributeAttribute("path")]
         public string path1
         {
             get
@@ -80,7 +80,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlAttributeAttribute("spt")]
+        [System.Xml.Serialization.XmlAttributeAttribute("spt", Form=System.Xml.Schema.XmlSchemaForm.Qualified, Namespace="urn:schemas-microsoft-com:office:office")]
         public string spt
         {
             get

@@ -25,7 +25,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        [System.Xml.Serialization.XmlAttributeAttribute("joinstyle")]
         public ST_StrokeJoinStyle joinstyle
         {
             get

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.Tests
             sheet.SetValue(3, 1, "row of null");
             var sort = new Sort(sheet) { Range = new Reference(0, 0, 5, 1), Header = YesNoGuess.Yes };
             sort.SortFields.Add(0, SortOn.Value, SortOrder.Ascending, SortDataOption.Normal);
-            sort.Apply(false, false);
+            sort.Apply(true, false);
             Assert.Equal(new object[] { 1.0, 3.0, "a", "b", null }, new[] { sheet.GetValue(1, 0), sheet.GetValue(2, 0), sheet.GetValue(3, 0), sheet.GetValue(4, 0), sheet.GetValue(5, 0) });
             Assert.Equal("row of null", sheet.GetValue(5, 1));
         }

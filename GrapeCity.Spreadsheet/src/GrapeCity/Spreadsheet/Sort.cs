@@ -51,18 +51,21 @@ namespace GrapeCity.Spreadsheet
 
         public object Apply(bool notify, bool includeFrozen) => Apply(notify, includeFrozen, false);
 
-        /// <summary>Sorts the range; gives the new order (the old index of each row or column, in its new place).</summary>
+        /// <summary>Gives the new order (the old index of each row or column, in its new place); with <paramref name="notify"/>
+        /// the range is sorted and the change told, without it the caller moves the rows (the grid by its view order).</summary>
         public object Apply(bool notify, bool includeFrozen, bool includeTrailingFrozen)
         {
             var range = Range;
             var order = GetOrder(ref range, out int first);
             if (order == null) return new int[0];
             int n = order.Length;
-            Reorder(Orientation == SortOrientation.Rows, first, order, range);
             var result = new int[n];
             for (int i = 0; i < n; i++) result[i] = first + order[i];
             if (notify)
+            {
+                Reorder(Orientation == SortOrientation.Rows, first, order, range);
                 sheet.WorkbookSet?.NotifyState(new UI.WorksheetStateEventArgs { Sort = true });
+            }
             return result;
         }
 

@@ -15,6 +15,8 @@ using CT_ShapeProperties = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeP
 using CT_Boolean = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Boolean;
 using CT_DispBlanksAs = FarPoint.Excel.EntityClassLibrary.DrawingML.CT_DispBlanksAs;
 using ST_DispBlanksAs = FarPoint.Excel.EntityClassLibrary.DrawingML.ST_DispBlanksAs;
+using PackageRelationship = System.IO.Packaging.PackageRelationship;
+using PackUriHelper = System.IO.Packaging.PackUriHelper;
 
 internal partial class ChartAxisBuilder {
     private const ImportOptions EnhancedShapeChartOption = (ImportOptions)16;
@@ -48,7 +50,7 @@ internal partial class ChartAxisBuilder {
             if (isXSSF) {
                 // The extended chart format is tried first. The classic format is read only when
                 // this yields nothing.
-                objChartSpace = oDeserializer.GetObject(xFile.FileName, typeof(Ex.CT_ChartSpace), null, sheetIndex, null, ExcelOpenFlags.NoFlagsSet, null, false, true) as Ex.CT_ChartSpace;
+                objChartSpace = oDeserializer.GetObject(xFile.FileName, typeof(Ex.CT_ChartSpace)) as Ex.CT_ChartSpace;
             }
             else {
                 objChartSpace = ExcelXMLHelpers.CreateObjectFromStream(part.GetStream(), typeof(Ex.CT_ChartSpace)) as Ex.CT_ChartSpace;
@@ -74,7 +76,7 @@ internal partial class ChartAxisBuilder {
                             // Relationship targets may be relative to the charts folder. Example:
                             // "style1.xml" becomes "/xl/charts/style1.xml", while a target already
                             // under "/xl/charts/" is kept as is.
-                            string path = (relation.TargetUri.StartsWith("/xl/charts/") ? "" : "/xl/charts/") + relation.TargetUri;
+                            string path = (relation.TargetUri.OriginalString.StartsWith("/xl/charts/") ? "" : "/xl/charts/") + relation.TargetUri.OriginalString;
                             var packagePart = part.Package.GetPart(new Uri(path, UriKind.RelativeOrAbsolute));
                             if (relation.RelationshipType == "http://schemas.microsoft.com/office/2011/relationships/chartStyle") {
                                 beChartStyle = ExcelXMLHelpers.DeserializeObjectFromStream(packagePart.GetStream(), typeof(CT_ChartStyle), true, excelRead, sheetIndex, null, ExcelOpenFlags.NoFlagsSet, null) as CT_ChartStyle;
@@ -200,7 +202,7 @@ internal partial class ChartAxisBuilder {
                             else if (!isXSSF) {
                                 var relation = part.GetRelationship(drawingChartSpace.userShapes.id);
                                 // The target URI is resolved against the chart part's own URI.
-                                var packagePart = part.Package.GetPart(PackUriHelper.ResolvePartUri(relation.SourceUri, new Uri(relation.TargetUri, UriKind.RelativeOrAbsolute)));
+                                var packagePart = part.Package.GetPart(PackUriHelper.ResolvePartUri(relation.SourceUri, new Uri(relation.TargetUri.OriginalString, UriKind.RelativeOrAbsolute)));
                                 UserShapeImporter.UpdateObjectWithoutShape(excelRead, beStyleSheetInfo, sheetIndex, shapeID, packagePart, rect);
                             }
                             else {
@@ -351,7 +353,7 @@ internal partial class ChartAxisBuilder {
             Font fontInfo = null;
             Color color = Color.Empty;
             Dictionary<string, object> args = new Dictionary<string, object>();
-            GetLineCharacteristics(beStyleSheetInfo, ceChartArea, beColorStyle, out beFillInfo,
+            ReadStyleEntry(beStyleSheetInfo, ceChartArea, beColorStyle, out beFillInfo,
                 out beBorderInfo, out fontInfo, out color);
             Pattern pattern = null;
             BuildShapePattern(chartSpace.spPr, beStyleSheetInfo, out pattern, true, null, true);

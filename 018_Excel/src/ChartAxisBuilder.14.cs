@@ -445,7 +445,7 @@ internal partial class ChartAxisBuilder
                 Color foreColor = System.Drawing.Color.White;
                 // Each style part below overrides the series only when the style sheet actually
                 // produced it.
-                GetDataLabelStyle(c, tagChartStyle.dataLabel, pTagColorStyle, out fillInfo, out border, out font, out foreColor);
+                ReadStyleEntry(c, tagChartStyle.dataLabel, pTagColorStyle, out fillInfo, out border, out font, out foreColor);
 
                 if (font != null)
                 {

@@ -17,7 +17,7 @@ internal partial class ChartAxisBuilder
     {
         if (numFmt == null || axisScaleAndTicksInfo == null)
             return;
-        axisScaleAndTicksInfo.LabelSkip = ChartFormat2.m_p(numFmt.formatCode);
+        axisScaleAndTicksInfo.LabelSkip = ChartFormat2.FromFormatCode(numFmt.formatCode);
         axisScaleAndTicksInfo.Title = numFmt.formatCode;
     }
 
@@ -590,7 +590,7 @@ internal partial class ChartAxisBuilder
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
-                borderLine.LineColor = m_lv(a.ln.solidFill, b);
+                borderLine.LineColor = GetSolidFillColor(a.ln.solidFill, b);
                 // The line width is stored in EMUs and converted to points. If EmuPerPoint is
                 // 12700, a width of 25400 gives 2 points.
                 borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
@@ -605,7 +605,7 @@ internal partial class ChartAxisBuilder
                 // becomes the line color. If every stop is empty, LineColor keeps its default.
                 for (int i = 0; i < a.ln.gradFill.gsLst.Length; i++)
                 {
-                    Color color = m_md(a.ln.gradFill.gsLst[i], b);
+                    Color color = GetGradientStopColor(a.ln.gradFill.gsLst[i], b);
                     if (!color.IsEmpty)
                     {
                         borderLine.LineColor = color;
@@ -642,7 +642,7 @@ internal partial class ChartAxisBuilder
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
-                borderLine.LineColor = m_lz(a.ln.solidFill, b);
+                borderLine.LineColor = GetSolidFillColor(a.ln.solidFill, b);
                 // The width is again converted from EMUs to points.
                 borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
                 borderLine.Style = LineStyle.Solid;
@@ -655,7 +655,7 @@ internal partial class ChartAxisBuilder
                 // The first gradient stop with a non-empty color wins, as in CreateLineBorder.
                 for (int i = 0; i < a.ln.gradFill.gsLst.Length; i++)
                 {
-                    Color color = m_mc(a.ln.gradFill.gsLst[i], b);
+                    Color color = GetGradientStopColor(a.ln.gradFill.gsLst[i], b);
                     if (!color.IsEmpty)
                     {
                         borderLine.LineColor = color;
@@ -708,7 +708,7 @@ internal partial class ChartAxisBuilder
             // paragraphs are ignored.
             if (a != null && a.p != null && a.p.Length > 0 && a.p[0].pPr != null && a.p[0].pPr.defRPr != null && a.p[0].pPr.defRPr.solidFill != null)
             {
-                style.ForeColor = m_lv(a.p[0].pPr.defRPr.solidFill, b);
+                style.ForeColor = GetSolidFillColor(a.p[0].pPr.defRPr.solidFill, b);
             }
         }
         // This fallback also covers a null text body, so style.Font is never left null.

@@ -48,7 +48,7 @@ internal partial class ChartAxisBuilder {
                     pThis.Font = GetCharacterFont(pTextBody.p[0].pPr.defRPr, pStyleSheet, fontSizeDefault, out pFontStyle);
 
                     if (pTextBody.p[0].pPr.defRPr.solidFill != null) {
-                        pThis.ForeColor = m_lv(pTextBody.p[0].pPr.defRPr.solidFill, pStyleSheet);
+                        pThis.ForeColor = GetSolidFillColor(pTextBody.p[0].pPr.defRPr.solidFill, pStyleSheet);
                     }
                 }
 
@@ -65,7 +65,7 @@ internal partial class ChartAxisBuilder {
                         // without a fill therefore keeps the existing ForeColor, even when the run
                         // has a fill.
                         if (pTextBody.p[0].r[0].rPr.solidFill != null) {
-                            pThis.ForeColor = m_lv(pTextBody.p[0].r[0].rPr.solidFill, pStyleSheet);
+                            pThis.ForeColor = GetSolidFillColor(pTextBody.p[0].r[0].rPr.solidFill, pStyleSheet);
                         }
                     }
                 }
@@ -119,12 +119,12 @@ internal partial class ChartAxisBuilder {
             // slide. If vert is specified, then the text will be displayed vertically. The attribute
             // value for this field must come from the ST_TextVerticalType simple type.
 
-            pThis.VerticalText = FarPoint.Excel.ExcelXMLHelpers.m_w(pTextBodyProperties.vert);
+            pThis.VerticalText = FarPoint.Excel.ExcelXMLHelpers.IsVerticalText(pTextBodyProperties.vert);
 
             // The angle returned from the file is in units per degree.  The file also returns angles between
             // 0 and 360.  We don't actually support that much detail, and so will "canonicalize" the angle
             // between -90 and 90.
-            pThis.TextRotation = nDrawingRotationAngle / FarPoint.Excel.ExcelXMLHelpers._e;
+            pThis.TextRotation = nDrawingRotationAngle / FarPoint.Excel.ExcelXMLHelpers.RotationUnit;
             // This must follow the VerticalText assignment, because NormalizeRotation reads it and
             // returns 0 for anything but Horizontal. TextRotation is an int, so the division above
             // is integer division and truncates toward zero before normalizing.
@@ -471,11 +471,11 @@ internal partial class ChartAxisBuilder {
         // the run's.
         if (pTextBody != null && pTextBody.p != null && pTextBody.p.Length > 0) {
             if (pTextBody.p[0].pPr != null && pTextBody.p[0].pPr.defRPr != null && pTextBody.p[0].pPr.defRPr.solidFill != null) {
-                fontColor = m_lv(pTextBody.p[0].pPr.defRPr.solidFill, pStyleSheet);
+                fontColor = GetSolidFillColor(pTextBody.p[0].pPr.defRPr.solidFill, pStyleSheet);
             } else if (pTextBody.p[0].r != null && pTextBody.p[0].r.Length > 0
                 && pTextBody.p[0].r[0] != null && pTextBody.p[0].r[0].rPr != null
                 && pTextBody.p[0].r[0].rPr.solidFill != null) {
-                fontColor = m_lv(pTextBody.p[0].r[0].rPr.solidFill, pStyleSheet);
+                fontColor = GetSolidFillColor(pTextBody.p[0].r[0].rPr.solidFill, pStyleSheet);
             } else {
                 fontColor = System.Drawing.Color.Black;
             }

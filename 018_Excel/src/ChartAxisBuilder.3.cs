@@ -347,7 +347,7 @@ internal partial class ChartAxisBuilder
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
 					// The rotation reaches the output only in this scaled form.
-					result.txPr.bodyPr.rot = num * ExcelXMLHelpers._e;
+					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
 					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
 					ExcelXMLHelpers.m_x(result.txPr.bodyPr);
 					result.txPr.lstStyle = new Excel.CT_TextListStyle();
@@ -470,7 +470,7 @@ internal partial class ChartAxisBuilder
 					list.Add(paragraph);
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
-					result.txPr.bodyPr.rot = num * ExcelXMLHelpers._e;
+					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
 					// XmlSerializer emits a value-type attribute only when its matching *Specified
 					// flag is true. Without these flags the body settings would be dropped from
 					// the output.
@@ -521,11 +521,11 @@ internal partial class ChartAxisBuilder
 					list2.Add(paragraph2);
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
-					result.txPr.bodyPr.rot = num * ExcelXMLHelpers._e;
+					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
 					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
-					result.txPr.bodyPr.rot = num * ExcelXMLHelpers._e;
+					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
 					result.txPr.bodyPr.rotSpecified = true;
 					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
 					result.txPr.bodyPr.vertSpecified = true;

@@ -464,7 +464,7 @@ partial class ChartAxisBuilder
         DrawingEx.CT_Statistics statistics = new DrawingEx.CT_Statistics();
         statistics.quartileMethodSpecified = true;
         // Any quartile method other than Exclusive is written as inclusive.
-        statistics.quartileMethod = cache.QuartileMethod == QuartileMethod.Exclusive
+        statistics.quartileMethod = cache.QuartileMethod == BoxWhiskerQuartileMethodType.ExclusiveMedian
             ? DrawingEx.ST_QuartileMethod.exclusive
             : DrawingEx.ST_QuartileMethod.inclusive;
         layoutProperties.statistics = statistics;

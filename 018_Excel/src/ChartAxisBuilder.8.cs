@@ -598,13 +598,13 @@ internal partial class ChartAxisBuilder
                 // Gridlines are switched off on this radar value axis.
                 if (radarAxisX.Format != null)
                 {
-                    if (radarAxisX.Format.MajorGridlines != null)
+                    if (radarAxisX.Format.BottomBorder != null)
                     {
-                        radarAxisX.Format.MajorGridlines.Visible = false;
+                        radarAxisX.Format.BottomBorder.IsVisible = false;
                     }
-                    if (radarAxisX.Format.MinorGridlines != null)
+                    if (radarAxisX.Format.LeftBorder != null)
                     {
-                        radarAxisX.Format.MinorGridlines.Visible = false;
+                        radarAxisX.Format.LeftBorder.IsVisible = false;
                     }
                 }
 

@@ -334,7 +334,7 @@ internal partial class ChartAxisBuilder
             bodyType.bodyPr = new CT_TextBodyProperties();
             bodyType.bodyPr.vert = ExcelXMLHelpers.m_y(verticalType);
             // The rotation is scaled by ExcelXMLHelpers._e per unit before it is stored in rot.
-            bodyType.bodyPr.rot = ExcelXMLHelpers._e * rotation;
+            bodyType.bodyPr.rot = ExcelXMLHelpers.RotationUnit * rotation;
             ExcelXMLHelpers.m_x(bodyType.bodyPr);
             List<CT_TextParagraph> paragraphList = new List<CT_TextParagraph>();
             CT_TextParagraph paragraphType = new CT_TextParagraph();
@@ -544,7 +544,7 @@ internal partial class ChartAxisBuilder
     {
         CT_TextBody bodyType = new CT_TextBody();
         bodyType.bodyPr = new CT_TextBodyProperties();
-        bodyType.bodyPr.rot = rotation * ExcelXMLHelpers._e;
+        bodyType.bodyPr.rot = rotation * ExcelXMLHelpers.RotationUnit;
         bodyType.bodyPr.vert = ExcelXMLHelpers.m_y(verticalType);
         ExcelXMLHelpers.m_x(bodyType.bodyPr);
         bodyType.lstStyle = new CT_TextListStyle();

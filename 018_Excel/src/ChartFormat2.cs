@@ -44,4 +44,15 @@ internal static class ChartFormat2
         string code;
         return builtIn.TryGetValue(index, out code) ? code : null;
     }
+
+    /// <summary>The built-in number format index of a format code; -1 for a code that is not built in.</summary>
+    public static int FromFormatCode(string code)
+    {
+        foreach (KeyValuePair<int, string> format in builtIn)
+        {
+            if (format.Value == code)
+                return format.Key;
+        }
+        return -1;
+    }
 }

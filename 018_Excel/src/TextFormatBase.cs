@@ -4,4 +4,9 @@
 /// </summary>
 internal abstract class TextFormatBase
 {
+    /// <summary>The rotation of the text, in degrees.</summary>
+    public abstract int TextRotation { get; set; }
+
+    /// <summary>The direction of the text.</summary>
+    public abstract FarPoint.Excel.TextVerticalType VerticalText { get; set; }
 }

@@ -689,7 +689,7 @@ internal partial class ChartAxisBuilder
 
                 if (ser.errBars != null)
                 {
-                    ser.errBars.m_a(styleSheet);
+                    ser.errBars.ApplyStyleSheet(styleSheet);
                     // The error bars are kept as a one-element array.
                     cache.ErrorBars = new CT_ErrBars[] { ser.errBars };
                 }

@@ -493,7 +493,7 @@ using FarPoint.Excel;
 
         private static void ApplyBorderToExShape(DrawingEx.CT_ShapeProperties shapeProperties, BorderLine border)
         {
-            ApplyBorderToExShape(shapeProperties, border, false);
+            ApplyLineProperties(shapeProperties, border, false);
         }
         
     }

@@ -28,6 +28,9 @@ namespace FarPoint.Excel
         /// <summary>The package as a cache for a later save with document caching.</summary>
         public CacheContext.CacheState Cache { get; private set; }
 
+        /// <summary>The parts read through this deserializer.</summary>
+        public ObjectDescriptors Descriptors { get; } = new ObjectDescriptors();
+
         /// <summary>True when the package holds the part.</summary>
         internal bool m_a(string partName)
         {

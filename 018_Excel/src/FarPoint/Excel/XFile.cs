@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using FarPoint.Excel.EntityClassLibrary.Package;
 
 namespace FarPoint.Excel
@@ -60,6 +62,37 @@ namespace FarPoint.Excel
                     return file;
             }
             return null;
+        }
+
+        /// <summary>The parts this one refers to with any of the given relationship types, in no set order.</summary>
+        public XFile[] GetFileListByType(params string[] fileTypes)
+        {
+            List<XFile> files = new List<XFile>();
+            foreach (object value in relationFiles.Values)
+            {
+                XFile file = value as XFile;
+                if (file != null && Array.IndexOf(fileTypes, file.FileType) >= 0)
+                    files.Add(file);
+            }
+            return files.ToArray();
+        }
+
+        /// <summary>The relationship id under which this part refers to the named part, or null.</summary>
+        public string GetIDByName(string fileName)
+        {
+            foreach (DictionaryEntry entry in relationFiles)
+            {
+                XFile file = entry.Value as XFile;
+                if (file != null && string.Equals(file.FileName, fileName, StringComparison.OrdinalIgnoreCase))
+                    return (string)entry.Key;
+            }
+            return null;
+        }
+
+        /// <summary>The part this one refers to under a relationship id, or null.</summary>
+        public XFile GetFileByRelationID(string id)
+        {
+            return id == null ? null : relationFiles[id] as XFile;
         }
     }
 }

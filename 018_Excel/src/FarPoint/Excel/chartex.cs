@@ -171,7 +171,7 @@ using FarPoint.Excel;
 		}
 		int _textRotation;
 
-		public int TextRotation
+		public override int TextRotation
 		{
 			get { return _textRotation;}
 			set { _textRotation = value;}
@@ -234,7 +234,7 @@ using FarPoint.Excel;
 		/// <summary>
 		///	Specifies whether the text is horizontal, vertical or rotated. 
 		/// </summary>
-		public TextVerticalType VerticalText
+		public override TextVerticalType VerticalText
 		{
 			get { return _verticalText; }
 			set { _verticalText = value; }
@@ -1051,7 +1051,7 @@ using FarPoint.Excel;
 		}
 		int _textRotation;
 
-		public int TextRotation
+		public override int TextRotation
 		{
             get { return _textRotation; }
             set { _textRotation = value; }
@@ -1076,7 +1076,7 @@ using FarPoint.Excel;
 		}
 		TextVerticalType _verticalText;
 
-		public TextVerticalType VerticalText
+		public override TextVerticalType VerticalText
 		{
             get { return _verticalText; }
             set { _verticalText = value; }

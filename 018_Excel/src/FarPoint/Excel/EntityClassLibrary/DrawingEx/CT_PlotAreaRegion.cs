@@ -7,6 +7,9 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingEx
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/drawing/2014/chartex")]
     public class CT_PlotAreaRegion
     {
+        [System.Xml.Serialization.XmlElementAttribute("plotSurface")]
+        public CT_PlotSurface plotSurface;
+
         private CT_Series[] seriesField;
 
         [System.Xml.Serialization.XmlElementAttribute("series")]

@@ -6,7 +6,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
-    public class CT_CatAx
+    public class CT_CatAx : FarPoint.Excel.ICT_Ax
     {
         [System.Xml.Serialization.XmlElementAttribute("axId")]
         public CT_UnsignedInt axId;
@@ -71,5 +71,23 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
 
         [System.Xml.Serialization.XmlElementAttribute("noMultiLvlLbl")]
         public CT_Boolean noMultiLvlLbl;
+
+        object FarPoint.Excel.ICT_Ax.Item { get { return Item; } set { Item = value; } }
+        CT_Boolean FarPoint.Excel.ICT_Ax.auto { get { return auto; } set { auto = value; } }
+        CT_UnsignedInt FarPoint.Excel.ICT_Ax.axId { get { return axId; } set { axId = value; } }
+        CT_AxPos FarPoint.Excel.ICT_Ax.axPos { get { return axPos; } set { axPos = value; } }
+        CT_UnsignedInt FarPoint.Excel.ICT_Ax.crossAx { get { return crossAx; } set { crossAx = value; } }
+        CT_Boolean FarPoint.Excel.ICT_Ax.delete { get { return delete; } set { delete = value; } }
+        CT_LblOffset FarPoint.Excel.ICT_Ax.lblOffset { get { return lblOffset; } set { lblOffset = value; } }
+        CT_ChartLines FarPoint.Excel.ICT_Ax.majorGridlines { get { return majorGridlines; } set { majorGridlines = value; } }
+        CT_TickMark FarPoint.Excel.ICT_Ax.majorTickMark { get { return majorTickMark; } set { majorTickMark = value; } }
+        CT_ChartLines FarPoint.Excel.ICT_Ax.minorGridlines { get { return minorGridlines; } set { minorGridlines = value; } }
+        CT_TickMark FarPoint.Excel.ICT_Ax.minorTickMark { get { return minorTickMark; } set { minorTickMark = value; } }
+        CT_NumFmt FarPoint.Excel.ICT_Ax.numFmt { get { return numFmt; } set { numFmt = value; } }
+        CT_Scaling FarPoint.Excel.ICT_Ax.scaling { get { return scaling; } set { scaling = value; } }
+        CT_ShapeProperties FarPoint.Excel.ICT_Ax.spPr { get { return spPr; } set { spPr = value; } }
+        CT_TickLblPos FarPoint.Excel.ICT_Ax.tickLblPos { get { return tickLblPos; } set { tickLblPos = value; } }
+        CT_Title FarPoint.Excel.ICT_Ax.title { get { return title; } set { title = value; } }
+        CT_TextBody FarPoint.Excel.ICT_Ax.txPr { get { return txPr; } set { txPr = value; } }
     }
 }

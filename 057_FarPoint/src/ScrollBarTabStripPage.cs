@@ -129,7 +129,7 @@ internal partial class ScrollBarTabStripPage : WizardPage
 			this.VScrollAsNeededRadio.Checked=true;
 		else if (this.Spread.VerticalScrollBarPolicy==ScrollBarPolicy.Never)
 			this.VScrollNeverRadio.Checked=true;
-		if (this.Spread.TabStripPlacement==TabStripPlacement.WithHScrollBar)
+		if (this.Spread.TabStripPlacement==TabStripPlacement.WithHorizontalScrollBar)
 			this.TabStripWithHScrollRadio.Checked=true;
 		else if (this.Spread.TabStripPlacement==TabStripPlacement.Top)
 			this.TabStripTopRadio.Checked=true;
@@ -193,7 +193,7 @@ internal partial class ScrollBarTabStripPage : WizardPage
 				this.Spread.VerticalScrollBarPolicy = ScrollBarPolicy.Never;
 				break;
 			case "rdo_tabStrip_WithHScrollLocation":
-				this.Spread.TabStripPlacement = TabStripPlacement.WithHScrollBar;
+				this.Spread.TabStripPlacement = TabStripPlacement.WithHorizontalScrollBar;
 				break;
 			case "rdo_tabStrip_TopLocation":
 				this.Spread.TabStripPlacement = TabStripPlacement.Top;

@@ -23,7 +23,7 @@ internal class WizardController : PresenterBase
 	#endregion
 	#region methods
 
-	public void NotifyComponentChanged()
+	public override void NotifyComponentChanged()
 	{
 		// Spread.Site is dereferenced without a check, so this must only run for a sited control.
 		IComponentChangeService svc = (IComponentChangeService)Spread.Site.GetService(typeof(IComponentChangeService));
@@ -36,7 +36,7 @@ internal class WizardController : PresenterBase
 		}
 	}
 
-	public void RefreshDesignerActions()
+	public override void RefreshDesignerActions()
 	{
 		DesignerActionUIService dsui = (DesignerActionUIService)Spread.Site.GetService(typeof(DesignerActionUIService));
 		if (dsui  != null)
@@ -196,7 +196,7 @@ internal class WizardController : PresenterBase
 		}
 	}
 
-	public RalraNo Spread
+	public override RalraNo Spread
 	{
 		get { return _uiData.Spread; }
 	}

@@ -95,7 +95,7 @@ internal class WizardPage : UserControl
 	internal FarPoint.Win.Spread.RalraNo Spread{
 		get{
 			if (m_host!=null){
-				return m_host.sqr;
+				return m_host.Spread;
 			}
 			return null;
 		}

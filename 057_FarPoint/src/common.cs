@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Resources;
+using System.Windows.Forms;
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Chart;
+
+/// <summary>
+/// Helpers the designer's forms and the wizard pages share: the designer's string resources and
+/// the context menus of charts, which a spread saved to a stream and opened again does not keep.
+/// </summary>
+internal class common
+{
+	/// <summary>
+	/// The designer's strings; null until <see cref="LoadResourceManagerForStrings"/> runs.
+	/// </summary>
+	internal static ResourceManager rm;
+
+	internal static void LoadResourceManagerForStrings()
+	{
+		rm = new ResourceManager("FarPoint.Win.Spread.Design.Resources.Language.SpreadWinDesigner", typeof(common).Assembly);
+	}
+
+	/// <summary>
+	/// Draws an etched line to the right of a label's text, halfway down the text.
+	/// </summary>
+	internal static void PaintSeparator(object sender, PaintEventArgs e)
+	{
+		Control control = sender as Control;
+		if (control == null)
+			return;
+		SizeF size = e.Graphics.MeasureString(control.Text, control.Font);
+		float start = size.Width + 3;
+		float y = size.Height / 2;
+		using (Pen darkPen = new Pen(SystemColors.ControlDark))
+		using (Pen lightPen = new Pen(Color.White))
+		{
+			e.Graphics.DrawLine(darkPen, start, y, control.Width, y);
+			e.Graphics.DrawLine(lightPen, start, y + 1, control.Width, y + 1);
+		}
+	}
+
+	/// <summary>
+	/// Takes note, by chart name, of the context menu set on each chart of the spread and of the
+	/// sheet the chart stands on.
+	/// </summary>
+	internal static void m_c(RalraNo spread, ref Dictionary<string, ContextMenuStrip> menus, ref Dictionary<string, string> sheets)
+	{
+		menus = new Dictionary<string, ContextMenuStrip>();
+		sheets = new Dictionary<string, string>();
+		foreach (SheetView sheet in spread.Sheets)
+		{
+			foreach (SpreadChart chart in sheet.Charts)
+			{
+				if (chart.Name == null || menus.ContainsKey(chart.Name) || chart.HasDefaultContextMenu())
+					continue;
+				menus.Add(chart.Name, chart.ContextMenuStrip);
+				sheets.Add(chart.Name, sheet.SheetName);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Takes the context menus off the spread's charts before the spread is opened again, so the
+	/// charts that are dropped hold none of them.
+	/// </summary>
+	internal static void m_e(RalraNo spread)
+	{
+		foreach (SheetView sheet in spread.Sheets)
+		{
+			foreach (SpreadChart chart in sheet.Charts)
+			{
+				if (!chart.HasDefaultContextMenu())
+					chart.ResetContextMenu();
+			}
+		}
+	}
+
+	/// <summary>
+	/// Gives the charts of the opened spread back the context menus noted by <see cref="m_c"/>,
+	/// matching chart and sheet names.
+	/// </summary>
+	internal static void m_d(RalraNo spread, Dictionary<string, ContextMenuStrip> menus, Dictionary<string, string> sheets)
+	{
+		if (menus == null || menus.Count == 0)
+			return;
+		foreach (SheetView sheet in spread.Sheets)
+		{
+			foreach (SpreadChart chart in sheet.Charts)
+			{
+				ContextMenuStrip menu;
+				string sheetName;
+				if (chart.Name != null && menus.TryGetValue(chart.Name, out menu)
+					&& sheets.TryGetValue(chart.Name, out sheetName) && sheetName == sheet.SheetName)
+					chart.ContextMenuStrip = menu;
+			}
+		}
+	}
+}

@@ -2,6 +2,7 @@ namespace FarPoint.Excel
 {
 	using System;
 	using System.Collections;
+	using System.Collections.Generic;
 	using System.Drawing;
 	using System.Globalization;
 	using System.IO;
@@ -45,6 +46,10 @@ namespace FarPoint.Excel
 
 		private ArrayList sheetStreamPosList;
 
+		/// <summary>The records of the chart substream being read, from its BOF; null outside one.</summary>
+		private List<IBiff8Structure> chartRecords;
+		/// <summary>The embedded charts of the current sheet read so far.</summary>
+		private short embeddedChartCount;
 		internal ArrayList fontList = new ArrayList();
 		internal ArrayList fontColorList = new ArrayList();
 		internal Hashtable formatTable = new Hashtable();
@@ -88,7 +93,7 @@ namespace FarPoint.Excel
 		internal int stringPendingRow;
 		internal int stringPendingCol;
 
-		private byte[,] palette;
+		internal byte[,] palette;
 		#endregion
 
 		#region Constructor (3)
@@ -337,6 +342,20 @@ namespace FarPoint.Excel
 				continueRecordType = ContinueRecordType.Empty;
 			}
 
+			// The records of a chart substream go to its record tree, which is read at its EOF.
+			if (chartRecords != null)
+			{
+				byte[] data = new byte[biff.dataLen];
+				Array.Copy(buffer, data, biff.dataLen);
+				chartRecords.Add(new UndefinedBiff8Structure(biff.dataLen, biff.recType, data));
+				if (biff.recType != BiffRec.EOF)
+				{
+					reader.Close();
+					return readStatus;
+				}
+				ReadChartSubstream();
+			}
+
 			if (skipToEOF && biff.recType != BiffRec.EOF)
 			{
 				reader.ReadBytes(biff.dataLen);
@@ -372,12 +391,25 @@ namespace FarPoint.Excel
 							else if(isSheet)
 							{
 								sheet++;
+								embeddedChartCount = 0;
 								this.biffRead.ExcelBof(sheet);
 
 								this.txoStringTable.Clear();
 								this.isPanesFrozen=false;
 								this.isInFirstWorksheetViewSettingsBlock=false;
 								this.skipThisWorksheetViewSettingsBlock=false;
+							}
+							// A chart substream, of a chart sheet or embedded in a worksheet, is kept
+							// whole for a host that takes charts (not for a data-only import, nor for
+							// the sheet name listing, which reads BOF records at position 0).
+							if (readStatus == ReadStatus.OK && streamPos > 0 && !getDataOnly
+								&& BitConverter.ToUInt16(buffer, 2) == ChartSubstream.ChartBofType
+								&& biffRead.ExcelChartReader != null && (excelSheetIndex == -1 || sheet == excelSheetIndex))
+							{
+								chartRecords = new List<IBiff8Structure>();
+								byte[] bof = new byte[biff.dataLen];
+								Array.Copy(buffer, bof, biff.dataLen);
+								chartRecords.Add(new UndefinedBiff8Structure(biff.dataLen, biff.recType, bof));
 							}
 							break;
 						case BiffRec.BOOKBOOL:
@@ -696,6 +728,20 @@ namespace FarPoint.Excel
 			reader.Close();
 			return readStatus;
 		}
+		/// <summary>
+		/// Reads the chart substream just kept into its record tree and hands the chart to the
+		/// host's chart reader: the chart of a chart sheet, or the next embedded chart of the sheet.
+		/// </summary>
+		private void ReadChartSubstream()
+		{
+			List<IBiff8Structure> records = chartRecords;
+			chartRecords = null;
+			ChartSheetType sheetType = isSheet ? ChartSheetType.ChartSheet : ChartSheetType.EmbeddedChartSheet;
+			short chartIndex = isSheet ? (short)0 : embeddedChartCount++;
+			ChartSubstream chart = new ChartSubstream(sheet, chartIndex, sheetType, records, this);
+			chart.ReadChart(biffRead.ExcelChartReader);
+		}
+
 		internal bool IsSheetLoad()
 		{
 			if (isSheet && sheet != -1 && worksheetCount > 0)

@@ -21,5 +21,8 @@ namespace FarPoint.Excel
 
         /// <summary>Called once after the whole workbook has been read or written.</summary>
         void Finish();
+
+        /// <summary>The host's receiver of the charts read; null when the host takes no charts.</summary>
+        JalneFenChartReader ExcelChartReader { get; }
     }
 }

@@ -1,0 +1,146 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace FarPoint.Excel
+{
+    /// <summary>
+    /// The root of the record tree of one chart substream of a .xls file, from its BOF of type
+    /// chart to its EOF, on a chart sheet or embedded in a worksheet. It holds the chart sheet
+    /// block (SheetLayout) and gives the blocks below it the palette, fonts and number formats of
+    /// the workbook the binary reader has read.
+    /// </summary>
+    internal class ChartSubstream : SheetBlock, FontCache
+    {
+        /// <summary>The BOF type of a chart substream.</summary>
+        internal const ushort ChartBofType = 0x0020;
+
+        private readonly BiffReader workbook;
+
+        /// <summary>Builds the tree from the records of the substream, its BOF first.</summary>
+        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, List<IBiff8Structure> records, BiffReader workbook)
+            : base(sheetIndex, chartIndex, sheetType, records)
+        {
+            this.workbook = workbook;
+            this._c = this.ReadRecords(records, 0);
+        }
+
+        protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
+        {
+            int count = 0;
+            if (startIndex < records.Count && records[startIndex].Type == BiffRec.BOF)
+            {
+                this.p_f.Add(this.m_a(records[startIndex]));
+                count++;
+            }
+            SheetLayout layout = new SheetLayout(this, records, startIndex + count);
+            if (layout.ewq > 0)
+            {
+                count += layout.ewq;
+                this.p_f.Add(layout);
+            }
+            // The chart sheet block leaves the EOF that closes the substream.
+            if (startIndex + count < records.Count && records[startIndex + count].Type == BiffRec.EOF)
+            {
+                this.p_f.Add(this.m_a(records[startIndex + count]));
+                count++;
+            }
+            return count;
+        }
+
+        public override void ReadChart(JalneFenChartReader reader)
+        {
+            foreach (ChartItem item in this.p_f)
+            {
+                if (item is SheetLayout)
+                {
+                    ((SheetLayout)item).ReadChart(reader);
+                }
+            }
+        }
+
+        /// <summary>A BOF of type chart, then the chart sheet block, which ends with the EOF.</summary>
+        public override void WriteRecords(JalneFenChartWriter writer)
+        {
+            BOF bof = new BOF();
+            bof.vers = 0x0600;
+            bof.dt = ChartBofType;
+            this.p_f.Add(this.m_a(bof));
+            SheetLayout layout = new SheetLayout(this);
+            layout.WriteRecords(writer);
+            this.p_f.Add(layout);
+        }
+
+        public byte[,] p_c
+        {
+            get { return this.workbook.palette; }
+        }
+
+        /// <summary>
+        /// The binary reader reads no drawing shapes: the chart takes its default place. (The
+        /// tree's own p_f holds the child nodes.)
+        /// </summary>
+        ExcelShape FontCache.p_f
+        {
+            get { return null; }
+        }
+
+        public string p_g
+        {
+            get { return null; }
+        }
+
+        /// <summary>FONT indexes skip 4, so index 5 is the fifth font read.</summary>
+        public Font m_f(int index, out Color color)
+        {
+            int i = index > 4 ? index - 1 : index;
+            color = Color.Empty;
+            if (i < 0 || i >= this.workbook.fontList.Count)
+            {
+                return null;
+            }
+            color = Utilities.ColorFromIndex((short)this.workbook.fontColorList[i], 255, this.workbook.palette);
+            return (Font)this.workbook.fontList[i];
+        }
+
+        /// <summary>The FONT index of a font of the workbook with that colour; 0 (the default font) for another.</summary>
+        public int m_g(Font font, Color color)
+        {
+            for (int i = 0; i < this.workbook.fontList.Count; i++)
+            {
+                Color fontColor;
+                if (font.Equals(this.m_f(i > 3 ? i + 1 : i, out fontColor)) && color == fontColor)
+                {
+                    return i > 3 ? i + 1 : i;
+                }
+            }
+            return 0;
+        }
+
+        /// <summary>A built-in format index, or one of the workbook's FORMAT records.</summary>
+        public string m_h(short index)
+        {
+            string code = ChartFormat2.m_o(index);
+            return code ?? (string)this.workbook.formatTable[index];
+        }
+
+        /// <summary>The index of a built-in or workbook number format; -1 for another.</summary>
+        public int m_i(string formatCode)
+        {
+            for (short i = 0; i < 50; i++)
+            {
+                if (ChartFormat2.m_o(i) == formatCode)
+                {
+                    return i;
+                }
+            }
+            foreach (System.Collections.DictionaryEntry entry in this.workbook.formatTable)
+            {
+                if ((string)entry.Value == formatCode)
+                {
+                    return (short)entry.Key;
+                }
+            }
+            return -1;
+        }
+    }
+}

@@ -675,12 +675,13 @@ namespace FarPoint.Win.Spread.Design
 
         
         /// <summary>
-        /// An empty collection is returned here, so this list adds no items of its own to the
-        /// panel.
+        /// The panel offers the setup wizard, which nothing else starts.
         /// </summary>
         public override DesignerActionItemCollection GetSortedActionItems()
         {
             DesignerActionItemCollection items = new DesignerActionItemCollection();
+            // The setup wizard (in the design assembly) is started from here only.
+            items.Add(new DesignerActionMethodItem(this, "SpreadWizard", "Spread Wizard..."));
 
             return items;
         }

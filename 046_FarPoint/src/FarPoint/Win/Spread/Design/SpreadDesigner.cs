@@ -523,7 +523,8 @@ namespace FarPoint.Win.Spread.Design
             // Substring(9) drops the leading space and "Culture=", leaving "neutral".
             string str4 = fullName.Split(new char[] { ',' }, StringSplitOptions.None)[2].Substring(9);
             byte[] publicKeyToken = name2.GetPublicKeyToken();
-            string str5 = ConvertToHexString(publicKeyToken);
+            // An assembly without a strong name has no token; its name then reads "PublicKeyToken=null".
+            string str5 = publicKeyToken.Length == 0 ? "null" : ConvertToHexString(publicKeyToken);
             string assemblyName = string.Format("{0}, Version={1}, Culture={2}, PublicKeyToken={3}", str2, str3, str4, str5);
             return Assembly.Load(assemblyName);
         }
@@ -970,9 +971,11 @@ namespace FarPoint.Win.Spread.Design
                         }
                         else
                         {
+                            // AttachSpread's last parameter (a custom UI service) is optional; reflection passes it as missing.
                             object[] args = new object[] {
                             control,
-                            step
+                            step,
+                            Type.Missing
                         };
                             try
                             {

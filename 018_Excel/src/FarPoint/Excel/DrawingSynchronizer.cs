@@ -10,6 +10,10 @@ namespace FarPoint.Excel
 	using FarPoint.Excel.EntityClassLibrary;
 	using FarPoint.Excel.EntityClassLibrary.DrawingML;
 	using FarPoint.Excel.EntityClassLibrary.DrawingEx;
+	using PackageRelationship = System.IO.Packaging.PackageRelationship;
+	using PackageRelationshipCollection = System.IO.Packaging.PackageRelationshipCollection;
+	using PackUriHelper = System.IO.Packaging.PackUriHelper;
+	using TargetMode = System.IO.Packaging.TargetMode;
 
 	/// <summary>
 	/// Used to map drawing data objects from the file to Spread.
@@ -52,7 +56,7 @@ namespace FarPoint.Excel
 					blip.Id = drawingFile.GetIDByName(imageFiles[i].FileName);
 					blip.Name = Path.GetFileName(imageFiles[i].FileName);
 
-					Stream stream = drawingPackagePart.ReadStreamEx(imageFiles[i].FileName, true, true);
+					Stream stream = drawingPackagePart.m_j(imageFiles[i].FileName);
 					blip.Stream = stream;
 
 					// Hashtable.Add throws if two image files resolve to the same relationship id.
@@ -71,12 +75,12 @@ namespace FarPoint.Excel
 					Blip blip = new Blip();
 					blip.Id = drawingFile.GetIDByName(imageFiles[i].FileName);
 					blip.Name = Path.GetFileName(imageFiles[i].FileName);
-					blip.Stream =  drawingPackagePart.ReadStream(imageFiles[i].FileName);
+					blip.Stream =  drawingPackagePart.m_j(imageFiles[i].FileName);
 
 					blips.Add(blip);
 				}
 				if (!(spread is JalneFenXml7))
-					spread.ExcelSetShapes(sheetIndex, themes, drawing, blips);
+					((JalneFenXml)spread).ExcelSetShapes(sheetIndex, themes, drawing, blips);
 			}
 
 			// Anchors are merged in the order absolute, one-cell, two-cell. The index i used in
@@ -143,7 +147,7 @@ namespace FarPoint.Excel
 						    // chartCount advances only on a successful import, so the index passed
 						    // to the importer counts charts already placed rather than anchors or
 						    // chart parts.
-						    bool flag2 = ChartAxisBuilder.ImportChart(spread, item, sheetIndex, chartCount, graphicalObjectName, isChartEx, chartRelId, obj, themes, objectMapper, default(System.Drawing.Rectangle));
+						    bool flag2 = ChartAxisBuilder.ReadObjectsFromFile(spread, item, sheetIndex, chartCount, graphicalObjectName, isChartEx, chartRelId, obj, themes, objectMapper, default(System.Drawing.Rectangle));
 							if (flag2)
 							{
 								chartCount++;
@@ -231,7 +235,7 @@ namespace FarPoint.Excel
 						if ((anchor is CT_AbsoluteAnchor && FindChartName(((CT_AbsoluteAnchor)anchor).Item, chartRelId, ref graphicalObjectName))
 							|| (anchor is CT_TwoCellAnchor && FindChartName(((CT_TwoCellAnchor)anchor).Item, chartRelId, ref graphicalObjectName)))
 						{
-						    bool flag2 = ChartAxisBuilder.ImportChart(spread, chartxfile, sheetIndex, chartCount, graphicalObjectName, isChartEx, chartRelId, anchor, themes, objectMapper, default(System.Drawing.Rectangle));
+						    bool flag2 = ChartAxisBuilder.ReadObjectsFromFile(spread, chartxfile, sheetIndex, chartCount, graphicalObjectName, isChartEx, chartRelId, anchor, themes, objectMapper, default(System.Drawing.Rectangle));
 							if (flag2)
 							{
 								// If the document not cached add to list.
@@ -353,8 +357,8 @@ namespace FarPoint.Excel
                         {
                             // Targets relative to the drawing folder are rewritten to rooted paths
                             // under /xl/ so that GetPart can resolve them from the package root.
-                            string targetUrl = rel.TargetUri.Replace("../", "/xl/");
-                            PackagePart targetPart = packagePart.Package.GetPart(PackUriHelper.CreatePartUri(new Uri(targetUrl, UriKind.RelativeOrAbsolute)));
+                            string targetUrl = rel.TargetUri.OriginalString.Replace("../", "/xl/");
+                            PackagePart targetPart = new PackagePart(packagePart.Package.GetPart(PackUriHelper.CreatePartUri(new Uri(targetUrl, UriKind.RelativeOrAbsolute))));
                             if (rel.RelationshipType == "http://schemas.openxmlformats.org/officeDocument/2006/relationships/image")
                             {
                                 Blip blip = new Blip();
@@ -404,7 +408,7 @@ namespace FarPoint.Excel
                         if ((obj is CT_AbsoluteAnchor && FindChartName(((CT_AbsoluteAnchor)obj).Item, chartRelId, ref graphicalObjectName))
                             || (obj is CT_TwoCellAnchor && FindChartName(((CT_TwoCellAnchor)obj).Item, chartRelId, ref graphicalObjectName)))
                         {
-                            isValidChart = ChartAxisBuilder.ImportChartPart(spread, null, sheetIndex, index, graphicalObjectName, isChartEx, chartRelId, obj, themes, null, default(System.Drawing.Rectangle), true, chartPackagePartCollection[j], importContext);
+                            isValidChart = ChartAxisBuilder.ImportChart(spread, null, sheetIndex, index, graphicalObjectName, isChartEx, chartRelId, obj, themes, null, default(System.Drawing.Rectangle), true, chartPackagePartCollection[j], importContext);
                             if (isValidChart)
                             {
                                 index++;
@@ -604,7 +608,7 @@ namespace FarPoint.Excel
 							var chartSpaceEx = new EntityClassLibrary.DrawingEx.CT_ChartSpace();
 							var chartStyle = new EntityClassLibrary.DrawingEx.CT_ChartStyle();
 							var colorMap = new EntityClassLibrary.DrawingEx.CT_ColorStyle();
-							ChartAxisBuilder.CreateChartSpaceEx(spread, sheetIndex, i, ref chartSpaceEx, ref chartStyle, ref colorMap, saveFlags);
+							ChartAxisBuilder.m_b(spread, sheetIndex, i, ref chartSpaceEx, ref chartStyle, ref colorMap, saveFlags);
 							chartList[i].ChartSpaceEx = chartSpaceEx;
 							chartList[i].ChartStyle = chartStyle;
 							if (chartList[i].GraphicalObject != null)
@@ -616,7 +620,7 @@ namespace FarPoint.Excel
 						}
 						else
 						{
-							chartList[i].ChartSpace = ChartAxisBuilder.CreateChartSpace(spread, sheetIndex, i, saveFlags);
+							chartList[i].ChartSpace = ChartAxisBuilder.m_a(spread, sheetIndex, i, saveFlags);
 							if (chartList[i].GraphicalObject != null)
 							{
 								chartList[i].GraphicalObject.graphicData.uri = "http://schemas.openxmlformats.org/drawingml/2006/chart";
@@ -627,7 +631,7 @@ namespace FarPoint.Excel
 			}
 			else
 			{
-				spread.ExcelGetShapes(sheetIndex, absList, oneCellList, twoCellList, blips);
+				((JalneFenXml)spread).ExcelGetShapes(sheetIndex, absList, oneCellList, twoCellList, blips);
 				//Get the chart related to activesheet
 				if (spread.ExcelChartWriter != null)
 				{
@@ -641,7 +645,7 @@ namespace FarPoint.Excel
 						{
 							BlipChart chart = new BlipChart();
 							chart.Name = chartName;
-							EntityClassLibrary.DrawingML.CT_ChartSpace chartSpace = ChartAxisBuilder.CreateChartSpace(spread, sheetIndex, i, saveFlags);
+							EntityClassLibrary.DrawingML.CT_ChartSpace chartSpace = ChartAxisBuilder.m_a(spread, sheetIndex, i, saveFlags);
 							chart.ChartSpace = chartSpace;
 							CT_GraphicalObjectFrame graphicFrame = anchor.Item as CT_GraphicalObjectFrame;// graphicalObjectFrame element
 							if (graphicFrame != null)

@@ -9,6 +9,25 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlRootAttribute("wsDr", Namespace="http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing", IsNullable=false)]
     public class CT_Drawing1
     {
+        public CT_Drawing1()
+        {
+        }
+
+        /// <summary>A sheet drawing to be written for the host, with the drawing data the host kept from the file it read.</summary>
+        public CT_Drawing1(IUnsupportedData unsupportedData, short sheetIndex)
+        {
+            UnsupportedData = unsupportedData;
+            SheetIndex = sheetIndex;
+        }
+
+        /// <summary>The host's kept drawing data, written into the part after the anchors; null for none.</summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public IUnsupportedData UnsupportedData;
+
+        /// <summary>The sheet the drawing belongs to.</summary>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public short SheetIndex;
+
         [System.Xml.Serialization.XmlElementAttribute("twoCellAnchor")]
         public CT_TwoCellAnchor[] twoCellAnchor;
 

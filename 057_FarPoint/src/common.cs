@@ -22,6 +22,22 @@ internal class common
 	}
 
 	/// <summary>
+	/// A 0-based column index as column letters: 0 gives "A", 26 gives "AA".
+	/// </summary>
+	internal static string ConvertIndexToLetters(int index)
+	{
+		return GrapeCity.CalcEngine.FormulaEngine.ColumnName(index);
+	}
+
+	/// <summary>
+	/// Opens the help topic of a designer form.
+	/// </summary>
+	internal static void DisplayHelp(Form owner, string topic)
+	{
+		RalraNo.DisplayHelp(owner, topic, null, null);
+	}
+
+	/// <summary>
 	/// Draws an etched line to the right of a label's text, halfway down the text.
 	/// </summary>
 	internal static void PaintSeparator(object sender, PaintEventArgs e)

@@ -53,6 +53,11 @@ namespace FarPoint.Win.Spread
         /// </summary>
         NewFileFormat = 128,
         /// <summary>
+        /// Set on the grid the design-time header editor shows its headers in (the editor reads
+        /// it back from the sheet it edits).
+        /// </summary>
+        IgnoreCornerScrollBarVisibility = 256,
+        /// <summary>
         /// Combination of Style, AutoRowHeight, CalculationEngine, PropertyDefaults and Protect.
         /// </summary>
         All = Style + AutoRowHeight + CalculationEngine + PropertyDefaults + Protect,

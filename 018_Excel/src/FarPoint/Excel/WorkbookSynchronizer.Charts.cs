@@ -1,4 +1,8 @@
 using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Serialization;
+using FarPoint.Excel.EntityClassLibrary.DrawingML;
+using static FarPoint.Excel.ZipHelper;
 using System.Runtime.CompilerServices;
 
 namespace FarPoint.Excel
@@ -6,8 +10,8 @@ namespace FarPoint.Excel
     /// <summary>
     /// The charts of an Open XML export, by name, for the export context that writes them: the
     /// drawing synchronizer hands them in as it writes each sheet's drawing, and a chart of the grid
-    /// asks for its own when the context exports it. (The drawing synchronizer is not yet in this
-    /// build, so no chart is handed in and charts are not written to .xlsx.)
+    /// asks for its own when the context exports it. The drawing part of a sheet, with its charts,
+    /// is written and read here.
     /// </summary>
     internal partial class WorkbookSynchronizer
     {
@@ -33,6 +37,57 @@ namespace FarPoint.Excel
             if (name != null && context != null && chartsByContext.TryGetValue(context, out byName) && byName.TryGetValue(name, out chart))
                 return chart;
             return null;
+        }
+
+        private const string ChartNamespace = "http://schemas.openxmlformats.org/drawingml/2006/chart";
+
+        /// <summary>
+        /// The drawing part of a sheet with the charts the writer gives for it: each chart is
+        /// written as its own chart part, related to the drawing, and its graphic frame refers to
+        /// it by that relationship id; the sheet refers to the drawing. The charts are kept for the
+        /// writer (the export context). Nothing is written for a sheet without a drawing.
+        /// </summary>
+        private static void ToDrawingParts(JalneFenWrite writer, short sheet, EntityClassLibrary.SpreadsheetML.CT_Worksheet worksheet, XFile sheetFile, MemoryFolder memorys, ExcelSaveFlags saveFlags, ref int chartCount)
+        {
+            List<Blip> blips = new List<Blip>();
+            List<BlipChart> charts = new List<BlipChart>();
+            CT_Drawing1 drawing = DrawingSynchronizer.ToObject(writer, sheet, blips, charts, saveFlags);
+            if (drawing == null)
+                return;
+            XFile drawingFile = new XFile("/xl/drawings/drawing" + (sheet + 1) + ".xml", RelationshipHelper.DrawingRelType);
+            worksheet.drawing = new EntityClassLibrary.SpreadsheetML.CT_Drawing();
+            worksheet.drawing.id = sheetFile.AddRelationFile(drawingFile);
+            XmlDocument document = new XmlDocument();
+            XmlSerializerNamespaces chartPrefixes = new XmlSerializerNamespaces();
+            chartPrefixes.Add("c", ChartNamespace);
+            chartPrefixes.Add("a", "http://schemas.openxmlformats.org/drawingml/2006/main");
+            chartPrefixes.Add("r", ExcelXMLHelpers.RelationshipsNamespace);
+            foreach (BlipChart chart in charts)
+            {
+                if (chart == null || chart.ChartSpace == null || chart.GraphicalObject == null || chart.GraphicalObject.graphicData == null)
+                    continue;
+                chartCount++;
+                XFile chartFile = new XFile("/xl/charts/chart" + chartCount + ".xml", RelationshipHelper.ChartRelType);
+                string id = drawingFile.AddRelationFile(chartFile);
+                XmlElement reference = document.CreateElement("c", "chart", ChartNamespace);
+                reference.SetAttribute("id", ExcelXMLHelpers.RelationshipsNamespace, id);
+                chart.GraphicalObject.graphicData.Any = new XmlElement[] { reference };
+                memorys.CreateMemoryFile(chartFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(chart.ChartSpace, typeof(CT_ChartSpace), chartPrefixes, null));
+            }
+            XmlSerializerNamespaces drawingPrefixes = new XmlSerializerNamespaces();
+            drawingPrefixes.Add("xdr", "http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing");
+            drawingPrefixes.Add("a", "http://schemas.openxmlformats.org/drawingml/2006/main");
+            drawingPrefixes.Add("r", ExcelXMLHelpers.RelationshipsNamespace);
+            memorys.CreateMemoryFile(drawingFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(drawing, typeof(CT_Drawing1), drawingPrefixes, null));
+            SetCharts(writer, charts);
+        }
+
+        /// <summary>The drawing part of a sheet handed to the reader: its pictures, shapes and charts, in the workbook's theme.</summary>
+        private static void ToDrawing(JalneFenRead reader, XFile workbookFile, short sheet, XFile drawingFile, ExcelOpenFlags openFlags, MemoryFolder memorys)
+        {
+            XFile themeFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_THEME_TYPE);
+            CT_OfficeStyleSheet theme = themeFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(themeFile.FileName), typeof(CT_OfficeStyleSheet)) as CT_OfficeStyleSheet;
+            DrawingSynchronizer.ToSpread(reader, theme, sheet, drawingFile, new ObjectsDeserializer(memorys, true), openFlags);
         }
     }
 }

@@ -69,6 +69,7 @@ namespace FarPoint.Excel
             workbook.bookViews = new CT_BookView[] { view };
 
             List<CT_Sheet> sheets = new List<CT_Sheet>();
+            int chartCount = 0;
             for (short i = 0; i < sheetCount; i++)
             {
                 bool hidden = false;
@@ -80,6 +81,8 @@ namespace FarPoint.Excel
                 string id = workbookFile.AddRelationFile(sheetFile);
                 if (!dataOnly)
                     ToNoteParts(writer, i, worksheet, sheetFile, memorys);
+                if (!dataOnly)
+                    ToDrawingParts(writer, i, worksheet, sheetFile, memorys, saveFlags, ref chartCount);
                 memorys.CreateMemoryFile(sheetFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(worksheet, typeof(CT_Worksheet)));
 
                 CT_Sheet sheet = new CT_Sheet();
@@ -667,6 +670,9 @@ namespace FarPoint.Excel
                     XFile commentsFile = sheetFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_COMMENT_TYPE);
                     if (commentsFile != null && reader is JalneFenBiffRead)
                         ToNotes((JalneFenBiffRead)reader, target, ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(commentsFile.FileName), typeof(CT_Comments)) as CT_Comments);
+                    XFile drawingFile = sheetFile.GetFileByType(RelationshipHelper.DrawingRelType);
+                    if (drawingFile != null && !dataOnly)
+                        ToDrawing(reader, workbookFile, target, drawingFile, openFlags, memorys);
                 }
                 target++;
             }

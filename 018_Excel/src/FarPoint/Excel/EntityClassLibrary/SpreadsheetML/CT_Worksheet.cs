@@ -39,6 +39,9 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
         [System.Xml.Serialization.XmlElementAttribute("headerFooter")]
         public CT_HeaderFooter headerFooter;
 
+        [System.Xml.Serialization.XmlElementAttribute("drawing")]
+        public CT_Drawing drawing;
+
         [System.Xml.Serialization.XmlElementAttribute("legacyDrawing")]
         public CT_LegacyDrawing legacyDrawing;
     }

@@ -39,6 +39,8 @@ internal sealed class DefaultFilterCreator : Filter, IFilterItemProvider
             if (keptRows == null)
                 return true;
         }
-        return keptRows.Contains(row);
+        // The item gives view rows; the worksheet filters its own (model) rows.
+        SheetView view = (sheet as SpreadWorksheet2)?.SheetView;
+        return keptRows.Contains(view == null ? row : view.GetViewRowFromModelRow(row));
     }
 }

@@ -69,7 +69,7 @@ public class SheetTests
         Assert.Equal("z", sheet.GetText(2, 1));
     }
 
-    [Fact(Skip = "not yet: the sorted rows come back with one row written twice (SheetView.SortRows over the worksheet sort)")]
+    [Fact]
     public void RowsSortAndFilter()
     {
         var sheet = NewSheet();

@@ -85,7 +85,8 @@ namespace GrapeCity.Spreadsheet
         {
             foreach (var c in columns.Values) c.ResetPass();
             Worksheet.GetUsedBounds(out int lastRow, out _);
-            int last = Math.Min(Range.Row2, Math.Max(lastRow, Range.Row));
+            // A range of whole columns (rows -1, as the grid keeps it) filters as far as the data goes.
+            int last = Range.Row2 < 0 ? lastRow : Math.Min(Range.Row2, Math.Max(lastRow, Range.Row));
             var layout = Worksheet.LayoutManager;
             for (int r = Range.Row + 1; r <= last; r++)
             {

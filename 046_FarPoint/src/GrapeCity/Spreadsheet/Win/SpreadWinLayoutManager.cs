@@ -62,8 +62,12 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>The columns of the sheet as the grid's axis models see them.</summary>
         public SpreadWorksheetAxisStorage ColumnAxis { get; }
 
-        /// <summary>The rows the filter hides (the grid's row filter sets them; <see cref="NotifyRowVisibilityChangedInternal"/> applies them).</summary>
-        public IndexBitmap AutoFilterHiddenStorage { get; } = new IndexBitmap();
+        /// <summary>A row the filter hides or lets through is kept in <see cref="LayoutManager.AutoFilterHiddenStorage"/>, apart from the rows hidden by hand, and applied.</summary>
+        public override void SetRowFilteredOut(int row, bool filteredOut)
+        {
+            AutoFilterHiddenStorage.Set(row, filteredOut);
+            NotifyRowVisibilityChangedInternal(row, row, false);
+        }
 
         /// <summary>Where the summary rows of the row groups are.</summary>
         public SummaryRow SummaryRow

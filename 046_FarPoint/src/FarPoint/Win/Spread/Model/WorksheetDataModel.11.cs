@@ -562,7 +562,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
 
         /// <summary>
         /// Picks the enumerator for a range. formulaOnly returns a plain formula enumerator. A data
-        /// source gives the merged enumerator. Otherwise a plain expression enumerator is returned.
+        /// source gives the merged enumerator. Otherwise the enumerator walks values and formulas.
         /// </summary>
         public static GrapeCity.Spreadsheet.Win.IWorksheetDataEnumerator CreateEnumeratorForRange(
             WorksheetDataModel model, int row1, int column1, int row2, int column2, bool formulaOnly = false)
@@ -591,7 +591,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
             }
 
             return new GrapeCity.Spreadsheet.Win.WorksheetDataEnumerator((GrapeCity.Spreadsheet.Worksheet)model._worksheet,
-                GrapeCity.Spreadsheet.Win.IncludeContents.Formula, row1, column1, row2, column2);
+                GrapeCity.Spreadsheet.Win.IncludeContents.AllCellContents, row1, column1, row2, column2);
         }
 
         private bool dataMoveNext;

@@ -70,14 +70,15 @@ namespace FarPoint.Win.Spread.Chart
             }
         }
 
-        /// <summary>Puts the chart on the sheet; returns its index.</summary>
+        /// <summary>Puts the chart on the sheet; returns its index (a chart already on the sheet keeps its place).</summary>
         public int Add(SpreadChart chart)
         {
             if (chart == null)
             {
                 throw new ArgumentNullException("chart");
             }
-            return this.List.Add(chart);
+            int index = this.List.IndexOf(chart);
+            return index >= 0 ? index : this.List.Add(chart);
         }
 
         public void AddRange(SpreadChart[] charts)
@@ -134,13 +135,17 @@ namespace FarPoint.Win.Spread.Chart
             }
         }
 
-        /// <summary>Adds the chart to the list and sets its sheet, without putting it into the drawing container.</summary>
+        /// <summary>Adds a new chart to the list, sets its sheet and puts it into the drawing container of the sheet.</summary>
         internal void AddChartInternal(SpreadChart chart)
         {
             this.AddInternal(chart);
             if (chart != null)
             {
                 chart.SheetView = this.owner;
+                if (this.owner.DrawingContainer != null && !this.owner.DrawingContainer.ContainedObjects.Contains(chart))
+                {
+                    this.owner.DrawingContainer.AddShapeInternal(chart);
+                }
             }
         }
 

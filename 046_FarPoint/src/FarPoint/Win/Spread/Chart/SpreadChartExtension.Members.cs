@@ -47,7 +47,7 @@ namespace FarPoint.Win.Spread.Chart
         /// they run along the rows. Names and categories are null when the range has no text
         /// header for them.
         /// </summary>
-        internal bool DetectRangesForIndicator(SheetView sheetView, int row, int column, int rowCount, int columnCount, Type seriesType, out CellRange data, out CellRange seriesName, out CellRange category)
+        internal bool DetectRangesForIndicator(SheetView sheetView, int row, int column, int rowCount, int columnCount, Type seriesType, out CellRange seriesName, out CellRange category, out CellRange data)
         {
             data = null;
             seriesName = null;

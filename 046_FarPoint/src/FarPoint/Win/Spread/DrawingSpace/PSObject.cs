@@ -1236,7 +1236,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 this.Parent = owner;
             }
-            if (recursive)
+            // A shape keeps no child list (PSShape.Reset does not make one).
+            if (recursive && this.Elements != null)
             {
                 foreach (object o in this.Elements)
                 {
@@ -1754,7 +1755,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         PSObject c = child as PSObject;
                         if (c != null)
                         {
-                            c.Serialize(w);
+                            ((ISerializeSupport)c).Serialize(w);
                         }
                     }
                     w.WriteEndElement();
@@ -1809,6 +1810,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             o.Font = Serializer.DeserializeFont(r);
                             continue;
                         case "ContainedObjects":
+                            // Each child is created from its class and reads itself.
+                            if (!r.IsEmptyElement)
+                            {
+                                r.Read();
+                                while (r.NodeType == XmlNodeType.Element)
+                                {
+                                    PSObject child = Serializer.CreateObjectInstanceAndDeserialize(r, typeof(PSObject)) as PSObject;
+                                    if (child != null)
+                                    {
+                                        o.ContainedObjects.Add(child);
+                                    }
+                                }
+                            }
                             continue;
                     }
                     if (r.IsEmptyElement)

@@ -8,19 +8,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/drawingml/2006/chart")]
     public class CT_DispBlanksAs
     {
-        private object valField;
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public object val
-        {
-            get
-            {
-                return this.valField;
-            }
-            set
-            {
-                this.valField = value;
-            }
-        }
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public ST_DispBlanksAs val;
     }
 }

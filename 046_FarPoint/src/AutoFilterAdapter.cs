@@ -311,6 +311,10 @@ internal sealed class AutoFilterAdapter : SpreadAutoFilterBase
             return rows;
         }
         rows = (int[])rows.Clone();
+        // The item gives view rows; the filter keeps model rows.
+        SheetView view = OwnerWorksheet?.SheetView;
+        for (int i = 0; view != null && i < rows.Length; i++)
+            rows[i] = view.GetModelRowFromViewRow(rows[i]);
         Array.Sort(rows);
         return rows;
     }

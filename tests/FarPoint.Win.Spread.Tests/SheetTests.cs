@@ -87,5 +87,9 @@ public class SheetTests
         Assert.False(sheet.RowFilter.IsRowFilteredOut(1));
         Assert.True(sheet.RowFilter.IsRowFilteredOut(2));
         Assert.True(sheet.RowFilter.IsRowFilteredOut(3));
+        var xml = new System.IO.MemoryStream(); Assert.True(sheet.Save(xml, false)); xml.Position = 0;
+        var opened = new SheetView(); Assert.True(opened.Open(xml));
+        for (int r = 0; r < names.Length; r++)
+            Assert.Equal(opened.GetText(r, 0) != "apple", opened.RowFilter.IsRowFilteredOut(r));
     }
 }

@@ -1236,7 +1236,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 this.Parent = owner;
             }
-            // A shape keeps no child list (PSShape.Reset does not make one).
             if (recursive && this.Elements != null)
             {
                 foreach (object o in this.Elements)

@@ -399,6 +399,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 		[EditorBrowsable (EditorBrowsableState.Never)]
 		public override void Reset()
 		{
+			base.Reset();
 			// The first call keeps the current bounds. The second runs only when a shape path
 			// exists and resets the bounds to an empty rectangle.
 			this.SetShape(false);

@@ -20,8 +20,6 @@ internal abstract class PresenterBase
 	public void RefreshActiveSpread()
 	{
 		RalraNo spread = this.Spread;
-		if (spread == null)
-			return;
 		if (spread.Site != null)
 			NotifyComponentChanged();
 		spread.Invalidate();
@@ -33,8 +31,6 @@ internal abstract class PresenterBase
 	/// </summary>
 	public void UpdateSpreadWithSelectedStyle()
 	{
-		if (this.Spread == null)
-			return;
 		this.Spread.PerformLayout();
 		RefreshActiveSpread();
 	}
@@ -55,7 +51,7 @@ internal abstract class PresenterBase
 	/// </summary>
 	public void UpdateFormStatus()
 	{
-		if (this.Spread != null && this.Spread.Site != null)
+		if (this.Spread.Site != null)
 			RefreshDesignerActions();
 	}
 
@@ -66,8 +62,6 @@ internal abstract class PresenterBase
 	public void RefreshForm()
 	{
 		RalraNo spread = this.Spread;
-		if (spread == null)
-			return;
 		if (spread.Site != null)
 			NotifyComponentChanged();
 		spread.PerformLayout();

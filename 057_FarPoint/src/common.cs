@@ -42,9 +42,7 @@ internal class common
 	/// </summary>
 	internal static void PaintSeparator(object sender, PaintEventArgs e)
 	{
-		Control control = sender as Control;
-		if (control == null)
-			return;
+		Control control = (Control)sender;
 		SizeF size = e.Graphics.MeasureString(control.Text, control.Font);
 		float start = size.Width + 3;
 		float y = size.Height / 2;
@@ -98,8 +96,6 @@ internal class common
 	/// </summary>
 	internal static void m_d(RalraNo spread, Dictionary<string, ContextMenuStrip> menus, Dictionary<string, string> sheets)
 	{
-		if (menus == null || menus.Count == 0)
-			return;
 		foreach (SheetView sheet in spread.Sheets)
 		{
 			foreach (SpreadChart chart in sheet.Charts)

@@ -14,7 +14,7 @@ public class DesignTests
         var data = new WizardData();
         data.Steps.Add(first);
         data.Steps.Add(second);
-        var dialog = new SpreadWizardContext(null);
+        var dialog = new WizardDialog();
         var controller = new WizardController { Dialog = dialog, Data = data };
         bool backOnFirst = true, secondShown = false, nextOnLast = true;
         dialog.Shown += (s, e) =>

@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread.Design
 			this.Controls.Add(this.buttonPanel);
 			this.Name = "Designer";
 			this.StartPosition = FormStartPosition.CenterParent;
-			this.Text = "Spread Designer";
+			this.Text = "Designer";
 			this.buttonPanel.ResumeLayout(false);
 			this.ResumeLayout(false);
 		}

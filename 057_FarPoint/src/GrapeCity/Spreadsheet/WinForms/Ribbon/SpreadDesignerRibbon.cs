@@ -74,7 +74,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				case "Open":
 					using (OpenFileDialog dialog = new OpenFileDialog())
 					{
-						dialog.Filter = "Spread XML (*.xml)|*.xml|All files (*.*)|*.*";
+						dialog.Filter = "XML files (*.xml)|*.xml|All files (*.*)|*.*";
 						if (dialog.ShowDialog(this) == DialogResult.OK && this.spread.Open(dialog.FileName))
 							this.fileName = dialog.FileName;
 					}
@@ -85,7 +85,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					{
 						using (SaveFileDialog dialog = new SaveFileDialog())
 						{
-							dialog.Filter = "Spread XML (*.xml)|*.xml";
+							dialog.Filter = "XML files (*.xml)|*.xml";
 							if (dialog.ShowDialog(this) != DialogResult.OK)
 								break;
 							this.fileName = dialog.FileName;

@@ -20,7 +20,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		public override DialogResult m_l()
 		{
 			IUIService uiService = null;
-			if (this.spread != null && this.spread.Site != null)
+			if (this.spread.Site != null)
 				uiService = this.spread.Site.GetService(typeof(IUIService)) as IUIService;
 			if (uiService != null)
 				return uiService.ShowDialog(this);

@@ -129,10 +129,8 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// </summary>
 		public void m_j(int index)
 		{
-			if (index < 0 || index >= this.stepList.Items.Count)
-				return;
-			WizardPage page = this.pagePanel.Controls[index] as WizardPage;
-			if (page != null && page.StepName != null)
+			WizardPage page = (WizardPage)this.pagePanel.Controls[index];
+			if (page.StepName != null)
 				this.stepList.Items[index] = page.StepName;
 			this.stepList.SelectionMode = SelectionMode.One;
 			this.stepList.SelectedIndex = index;
@@ -170,25 +168,23 @@ namespace FarPoint.Win.Spread.Design.Wizard
 
 		private void backButton_Click(object sender, EventArgs e)
 		{
-			if (this.controller != null)
-				this.controller.MovePrevious();
+			this.controller.MovePrevious();
 		}
 
 		private void nextButton_Click(object sender, EventArgs e)
 		{
-			if (this.controller != null)
-				this.controller.MoveNext();
+			this.controller.MoveNext();
 		}
 
 		private void finishButton_Click(object sender, EventArgs e)
 		{
-			if (this.controller == null || this.controller.CommitActiveStep())
+			if (this.controller.CommitActiveStep())
 				this.DialogResult = DialogResult.OK;
 		}
 
 		private void cancelButton_Click(object sender, EventArgs e)
 		{
-			if (this.controller == null || this.controller.CanCancel())
+			if (this.controller.CanCancel())
 				this.DialogResult = DialogResult.Cancel;
 		}
 	}

@@ -301,7 +301,7 @@ internal class ChartGroup : ChartRecordBase
 
                     JalneFenChart chart = reader as JalneFenChart;
                     // This only runs when the reader is a chart that cannot cross axes and both
-                    // axes exist. A fixed maximum on one axis flips the other axis between Default
+                    // axes exist. A fixed maximum on one axis flips the other axis between Auto
                     // and AtMaximum, and a Custom location is left unchanged.
                     if (chart != null && chart.SupportCrossAxis() == false && _primaryAxis != null && _secondaryAxis != null)
                     {
@@ -621,7 +621,7 @@ internal class ChartGroup : ChartRecordBase
                 else
                 {
                     // Without a fixed maximum, only AtMaximum is kept; every other location is
-                    // written as Default.
+                    // written as Auto.
                     _axes.CrossLocation = _secondaryAxis.p_w == AxisLocation.AtMaximum ? AxisLocation.AtMaximum : AxisLocation.Auto;
                 }
 

@@ -50,6 +50,8 @@ namespace FarPoint.Excel
 		private List<IBiff8Structure> chartRecords;
 		/// <summary>The embedded charts of the current sheet read so far.</summary>
 		private short embeddedChartCount;
+		/// <summary>The last anchored shape of the sheet's drawing records; an embedded chart after it sits there.</summary>
+		private ExcelShape drawingShape;
 		internal ArrayList fontList = new ArrayList();
 		internal ArrayList fontColorList = new ArrayList();
 		internal Hashtable formatTable = new Hashtable();
@@ -379,6 +381,9 @@ namespace FarPoint.Excel
 					{
 						case BiffRec.EOF:
 							skipToEOF = false;
+							// The EOF of a substream embedded in a sheet (a chart) returns to the sheet.
+							if (!isWorkbookOrSheet)
+								isSheet = true;
 							break;
 						case BiffRec.CONTINUE:
 							ReadCONTINUE(biff);
@@ -574,6 +579,10 @@ namespace FarPoint.Excel
 								ReadOBJ();
 
 							break;
+						case BiffRec.MSODRAWING:
+							if (!getDataOnly && IsSheetLoad())
+								ReadMSODRAWING(biff);
+							break;
 						case BiffRec.PALETTE:
 							break;
 						case BiffRec.PANE:
@@ -738,7 +747,7 @@ namespace FarPoint.Excel
 			chartRecords = null;
 			ChartSheetType sheetType = isSheet ? ChartSheetType.ChartSheet : ChartSheetType.EmbeddedChartSheet;
 			short chartIndex = isSheet ? (short)0 : embeddedChartCount++;
-			ChartSubstream chart = new ChartSubstream(sheet, chartIndex, sheetType, records, this);
+			ChartSubstream chart = new ChartSubstream(sheet, chartIndex, sheetType, records, this, isSheet ? null : drawingShape);
 			chart.ReadChart(biffRead.ExcelChartReader);
 		}
 
@@ -1800,6 +1809,65 @@ namespace FarPoint.Excel
 			bool f_show = show == 0x0002;
 			biffRead.ExcelSetCellNote(sheet, row, col, f_show, (string)txoStringTable[objId]);
 			return true;
+		}
+
+		/// <summary>
+		/// Reads the shape containers of a drawing record of the sheet. The first drawing record
+		/// opens the drawing and its shape group; each record ends with the shape of the object
+		/// whose OBJ record (and chart substream) follows. The last shape with a cell anchor is kept.
+		/// </summary>
+		internal bool ReadMSODRAWING(Biff biff)
+		{
+			int offset = 0;
+			while (offset + 8 <= biff.dataLen)
+			{
+				OfficeArtRecordType type = (OfficeArtRecordType)BitConverter.ToUInt16(buffer, offset + 2);
+				int length = BitConverter.ToInt32(buffer, offset + 4);
+				if (type == OfficeArtRecordType.DrawingContainer || type == OfficeArtRecordType.ShapeGroupContainer)
+				{
+					// Into the container: its children follow, here or in the next drawing records.
+					offset += 8;
+					continue;
+				}
+				if (type == OfficeArtRecordType.ShapeContainer)
+				{
+					OfficeArtSpContainer container = new OfficeArtSpContainer(ClientAnchorType.Sheet);
+					container.Read(new BinaryReader(new MemoryStream(buffer, offset, biff.dataLen - offset)));
+					if (container.shapeProp != null && container.clientAnchor is OfficeArtClientAnchorSheet)
+						drawingShape = ReadDrawingShape(container);
+				}
+				offset += 8 + length;
+			}
+			return true;
+		}
+
+		/// <summary>The shape of a chart's drawing object: its id, type, name and cell anchor.</summary>
+		private static ExcelShape ReadDrawingShape(OfficeArtSpContainer container)
+		{
+			OfficeArtClientAnchorSheet anchor = (OfficeArtClientAnchorSheet)container.clientAnchor;
+			ExcelChartShape shape = new ExcelChartShape();
+			shape.Id = (int)container.shapeProp.spid;
+			shape.Type = container.shapeProp.ShapeType;
+			shape.Anchor = anchor.Anchor;
+			shape.Left_New = anchor.Left_New;
+			shape.LeftOffset = anchor.LeftOffset;
+			shape.Top_New = anchor.Top_New;
+			shape.TopOffset = anchor.TopOffset;
+			shape.Right_New = anchor.Right_New;
+			shape.RightOffset = anchor.RightOffSet;
+			shape.Bottom_New = anchor.Bottom_New;
+			shape.BottomOffset = anchor.BottomOffset;
+			shape.Left = anchor.Left;
+			shape.Top = anchor.Top;
+			shape.Right = anchor.Right;
+			shape.Bottom = anchor.Bottom;
+			int op;
+			bool fBid;
+			byte[] name;
+			if (container.shapePrimaryOptions != null
+				&& container.shapePrimaryOptions.PropertyTable.GetProperty(OfficeArtFOPTEOPID.NAME, out op, out fBid, out name) && name != null)
+				shape.Name = System.Text.Encoding.Unicode.GetString(name).TrimEnd('\0');
+			return shape;
 		}
 
 		internal bool ReadOBJ()

@@ -215,6 +215,10 @@ namespace FarPoint.Excel
             if (names != null && names.Length > 0)
                 names.WriteTo(ms);
 
+            OfficeArtDggContainer drawings = BuildDrawingGroup();
+            if (drawings != null)
+                BiffWriter2.WriteStructureTo(drawings, ms);
+
             MemoryStream sst = null;
             WriteSharedStringTable(ref sst);
             if (sst != null)
@@ -530,6 +534,7 @@ namespace FarPoint.Excel
             WriteRecord(ms, BiffRec.DEFCOLWIDTH, w => w.Write((ushort)defaultColumnWidth));
 
             WriteCells(sheet, ms, rows, columns, saveFlags);
+            WriteCharts(sheet, ms, rows, columns);
 
             WriteWindow2(sheet, ms);
             WriteSelections(sheet, ms);

@@ -16,12 +16,26 @@ namespace FarPoint.Excel
 
         private readonly BiffReader workbook;
 
+        /// <summary>The shape of the chart's drawing object on its sheet; null for a chart sheet.</summary>
+        private readonly ExcelShape shape;
+
         /// <summary>Builds the tree from the records of the substream, its BOF first.</summary>
-        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, List<IBiff8Structure> records, BiffReader workbook)
+        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, List<IBiff8Structure> records, BiffReader workbook, ExcelShape shape)
             : base(sheetIndex, chartIndex, sheetType, records)
         {
             this.workbook = workbook;
+            this.shape = shape;
             this._c = this.ReadRecords(records, 0);
+        }
+
+        /// <summary>
+        /// A tree to be filled by WriteRecords from the host's chart writer, for a chart embedded
+        /// in a sheet the binary writer writes (which keeps no workbook fonts or palette for it).
+        /// </summary>
+        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, JalneFenChartWriter writer, ExcelShape shape)
+            : base(sheetIndex, chartIndex, sheetType, writer)
+        {
+            this.shape = shape;
         }
 
         protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
@@ -72,21 +86,21 @@ namespace FarPoint.Excel
 
         public byte[,] p_c
         {
-            get { return this.workbook.palette; }
+            get { return this.workbook != null ? this.workbook.palette : null; }
         }
 
         /// <summary>
-        /// The binary reader reads no drawing shapes: the chart takes its default place. (The
-        /// tree's own p_f holds the child nodes.)
+        /// The shape the drawing records of the sheet gave the chart; without one the chart takes
+        /// its default place. (The tree's own p_f holds the child nodes.)
         /// </summary>
         ExcelShape FontCache.p_f
         {
-            get { return null; }
+            get { return this.shape; }
         }
 
         public string p_g
         {
-            get { return null; }
+            get { return this.shape != null ? this.shape.Name : null; }
         }
 
         /// <summary>FONT indexes skip 4, so index 5 is the fifth font read.</summary>
@@ -94,7 +108,7 @@ namespace FarPoint.Excel
         {
             int i = index > 4 ? index - 1 : index;
             color = Color.Empty;
-            if (i < 0 || i >= this.workbook.fontList.Count)
+            if (this.workbook == null || i < 0 || i >= this.workbook.fontList.Count)
             {
                 return null;
             }
@@ -105,7 +119,7 @@ namespace FarPoint.Excel
         /// <summary>The FONT index of a font of the workbook with that colour; 0 (the default font) for another.</summary>
         public int m_g(Font font, Color color)
         {
-            for (int i = 0; i < this.workbook.fontList.Count; i++)
+            for (int i = 0; this.workbook != null && i < this.workbook.fontList.Count; i++)
             {
                 Color fontColor;
                 if (font.Equals(this.m_f(i > 3 ? i + 1 : i, out fontColor)) && color == fontColor)
@@ -120,7 +134,7 @@ namespace FarPoint.Excel
         public string m_h(short index)
         {
             string code = ChartFormat2.m_o(index);
-            return code ?? (string)this.workbook.formatTable[index];
+            return code ?? (this.workbook != null ? (string)this.workbook.formatTable[index] : null);
         }
 
         /// <summary>The index of a built-in or workbook number format; -1 for another.</summary>
@@ -132,6 +146,10 @@ namespace FarPoint.Excel
                 {
                     return i;
                 }
+            }
+            if (this.workbook == null)
+            {
+                return -1;
             }
             foreach (System.Collections.DictionaryEntry entry in this.workbook.formatTable)
             {

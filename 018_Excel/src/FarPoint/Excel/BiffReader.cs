@@ -1829,7 +1829,7 @@ namespace FarPoint.Excel
 					offset += 8;
 					continue;
 				}
-				if (type == OfficeArtRecordType.ShapeContainer)
+				if (type == OfficeArtRecordType.ShapeContainer && offset + 8 + length <= biff.dataLen)
 				{
 					OfficeArtSpContainer container = new OfficeArtSpContainer(ClientAnchorType.Sheet);
 					container.Read(new BinaryReader(new MemoryStream(buffer, offset, biff.dataLen - offset)));

@@ -1,4 +1,4 @@
-// Stand-in for the spread designer program (the ribbon window that edits a grid control, with
+// Stand-in for the designer program (the ribbon window that edits a grid control, with
 // its plug-ins, which no part holds): a plain window holding the command tool strip and a grid
 // with a copy of the grid it edits; OK and Apply write the copy back to that grid.
 using System;

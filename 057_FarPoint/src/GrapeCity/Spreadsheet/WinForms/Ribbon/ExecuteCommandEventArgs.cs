@@ -1,4 +1,4 @@
-// Stand-in: part of the spread designer program's ribbon, which no part holds (see SpreadDesignerRibbon).
+// Stand-in: part of the designer program's ribbon, which no part holds (see SpreadDesignerRibbon).
 using System;
 
 namespace GrapeCity.Spreadsheet.WinForms.Ribbon

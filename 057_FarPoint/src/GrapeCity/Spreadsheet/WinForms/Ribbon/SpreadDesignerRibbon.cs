@@ -1,4 +1,4 @@
-// Stand-in for the ribbon of the spread designer program (its command ribbon over the grid it
+// Stand-in for the ribbon of the designer program (its command ribbon over the grid it
 // edits), which no part holds: a tool strip with the file and print commands over a grid control.
 // Each command is announced through CommandExecuting first; when no handler takes it, the plain
 // action runs (open or save the grid's XML, print the active sheet as its print settings say).
@@ -97,8 +97,7 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 				case "PrintPdf":
 				case "PrintPreview":
 					// The active sheet's print settings (printer, PDF, preview) decide how it prints.
-					if (this.spread.ActiveSheet != null)
-						this.spread.PrintSheet(this.spread.ActiveSheet);
+					this.spread.PrintSheet(this.spread.ActiveSheet);
 					break;
 			}
 		}

@@ -52,6 +52,8 @@ namespace FarPoint.Excel
 		private short embeddedChartCount;
 		/// <summary>The last anchored shape of the sheet's drawing records; an embedded chart after it sits there.</summary>
 		private ExcelShape drawingShape;
+		/// <summary>The embedded charts of the current sheet, read at the sheet's EOF once the host has their shapes.</summary>
+		private List<ChartSubstream> sheetCharts = new List<ChartSubstream>();
 		internal ArrayList fontList = new ArrayList();
 		internal ArrayList fontColorList = new ArrayList();
 		internal Hashtable formatTable = new Hashtable();
@@ -384,6 +386,8 @@ namespace FarPoint.Excel
 							// The EOF of a substream embedded in a sheet (a chart) returns to the sheet.
 							if (!isWorkbookOrSheet)
 								isSheet = true;
+							else if (sheetCharts.Count > 0)
+								ReadSheetCharts();
 							break;
 						case BiffRec.CONTINUE:
 							ReadCONTINUE(biff);
@@ -747,8 +751,34 @@ namespace FarPoint.Excel
 			chartRecords = null;
 			ChartSheetType sheetType = isSheet ? ChartSheetType.ChartSheet : ChartSheetType.EmbeddedChartSheet;
 			short chartIndex = isSheet ? (short)0 : embeddedChartCount++;
-			ChartSubstream chart = new ChartSubstream(sheet, chartIndex, sheetType, records, this, isSheet ? null : drawingShape);
-			chart.ReadChart(biffRead.ExcelChartReader);
+			ExcelShape shape = isSheet ? null : drawingShape;
+			if (shape != null)
+				shape.IsChartShape = true;
+			drawingShape = null;
+			ChartSubstream chart = new ChartSubstream(sheet, chartIndex, sheetType, records, this, shape);
+			if (isSheet)
+				chart.ReadChart(biffRead.ExcelChartReader);
+			else
+				sheetCharts.Add(chart);
+		}
+
+		/// <summary>
+		/// Hands the shapes of the sheet's embedded charts to a host that takes the sheet's shapes
+		/// (and adds the charts among them itself), then reads the charts.
+		/// </summary>
+		private void ReadSheetCharts()
+		{
+			List<ExcelShape> shapes = new List<ExcelShape>();
+			foreach (FontCache chart in sheetCharts)
+			{
+				if (chart.p_f != null)
+					shapes.Add(chart.p_f);
+			}
+			if (biffRead is JalneFenBiffRead2 && shapes.Count > 0)
+				((JalneFenBiffRead2)biffRead).ExcelSetShapeList(sheet, shapes.ToArray());
+			foreach (ChartSubstream chart in sheetCharts)
+				chart.ReadChart(biffRead.ExcelChartReader);
+			sheetCharts.Clear();
 		}
 
 		internal bool IsSheetLoad()

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -11,16 +12,15 @@ namespace FarPoint.Excel.Tests
     public class XlsChartJobs
     {
         /// <summary>
-        /// A workbook host with charts: it gives its charts (name, cell anchor and series) to the
-        /// chart writer callbacks and keeps the charts, shapes and series the chart reader
-        /// callbacks hand it; the other chart settings are left at their defaults.
+        /// A workbook host with charts: it gives its charts (shape and series) to the binary
+        /// writer and chart writer callbacks and keeps the charts, shapes and series the chart
+        /// reader callbacks hand it; the other chart settings are left at their defaults.
         /// </summary>
-        private class XlsChartHost : WorkbookHost, JalneFenWrite, JalneFenRead, JalneFenChartWriter, JalneFenChartReader
+        private class XlsChartHost : WorkbookHost, JalneFenWrite, JalneFenRead, JalneFenBiffWrite3, JalneFenChartWriter, JalneFenChartReader
         {
             public class Chart
             {
                 public string Name;
-                public CT_TwoCellAnchor Anchor;
                 public ExcelShape Shape;
                 public List<SeriesCache> Series = new List<SeriesCache>();
             }
@@ -29,16 +29,18 @@ namespace FarPoint.Excel.Tests
 
             JalneFenChartWriter JalneFenWrite.ExcelChartWriter { get { return this; } }
             JalneFenChartReader JalneFenRead.ExcelChartReader { get { return this; } }
+            bool JalneFenBiffWrite2.ExcelGetNames(ArrayList names, ArrayList definitions, ArrayList uniqueSheets, bool haveExternNames, List<short> sheetIndexes) { return true; }
+            List<ExcelChartShape> JalneFenBiffWrite3.ExcelGetChartShape(int sheetIndex) { return Charts.Select(c => (ExcelChartShape)c.Shape).ToList(); }
 
             JalneFenBiffWrite JalneFenChartWriter.BiffWrite { get { return this; } }
             short JalneFenChartWriter.ExcelGetChartCount(short sheet) { return (short)Charts.Count; }
-            short JalneFenChartWriter.ExcelGetChartIndex(short sheet, string chartName) { return default; }
+            short JalneFenChartWriter.ExcelGetChartIndex(short sheet, string chartName) { return (short)Charts.FindIndex(c => c.Name == chartName); }
             bool JalneFenChartWriter.ExcelGetChartInfo(short sheet, int chartIndex, out bool is3D) { is3D = default; return default; }
             bool JalneFenChartWriter.ExcelGetShowHiddenData(short sheetIndex, int chartIndex, out bool showHiddenData, out short dispBlanksAs) { showHiddenData = default; dispBlanksAs = default; return default; }
             bool JalneFenChartWriter.ExcelGetChartSize(short sheet, int chartIndex, out PointF location, out SizeF chartSize) { location = default; chartSize = default; return default; }
             bool JalneFenChartWriter.ExcelGetChartBorder(short sheet, int chartIndex, out BorderLine border, out bool showShadow, out bool showRoundCorner) { border = default; showShadow = default; showRoundCorner = default; return default; }
             bool JalneFenChartWriter.ExcelGetChartArea(short sheet, int chartIndex, out FillInfo fill) { fill = default; return default; }
-            bool JalneFenChartWriter.ExcelGetChartAnchor(short sheetIndex, int chartIndex, out string chartName, out CT_TwoCellAnchor twoCellAnchorList) { chartName = Charts[chartIndex].Name; twoCellAnchorList = Charts[chartIndex].Anchor; return true; }
+            bool JalneFenChartWriter.ExcelGetChartAnchor(short sheetIndex, int chartIndex, out string chartName, out CT_TwoCellAnchor twoCellAnchorList) { chartName = default; twoCellAnchorList = default; return default; }
             bool JalneFenChartWriter.ExcelGetChartTitle(short sheetIndex, int chartIndex) { return default; }
             bool JalneFenChartWriter.ExcelGetChartTitleFormula(short sheet, int chartIndex, bool isBiff, out string chartTitleFormula, out BinaryReader chartTitleReader) { chartTitleFormula = default; chartTitleReader = default; return default; }
             bool JalneFenChartWriter.ExcelGetChartTitle(short sheet, int chartIndex, out string chartTitle, out Font font, out Color fontColor) { chartTitle = default; font = default; fontColor = default; return default; }
@@ -117,18 +119,15 @@ namespace FarPoint.Excel.Tests
         }
 
         /// <summary>A clustered bar chart of one series over the cells from (column, row) to (column2, row2).</summary>
-        private static XlsChartHost.Chart BarChart(string name, int column, int row, int column2, int row2, string series, params double[] values)
+        private static XlsChartHost.Chart BarChart(int id, string name, int column, int row, int column2, int row2, string series, params double[] values)
         {
-            CT_TwoCellAnchor anchor = new CT_TwoCellAnchor();
-            anchor.from = new CT_Marker2 { col = column, row = row };
-            anchor.to = new CT_Marker2 { col = column2, row = row2 };
-            anchor.clientData = new CT_AnchorClientData();
+            ExcelChartShape shape = new ExcelChartShape { Id = ExcelShape.ROOT_SPGR_ID + id, Type = ShapeType.HOST_CONTROL, ChartName = name, Left = column, Top = row, Right = column2, Bottom = row2 };
             SeriesCache cache = new SeriesCache();
             cache.SeriesType = SeriesType.ClusteredBar;
             cache.SeriesName = series;
             cache.ValueList = values.ToList();
             cache.CategoryValueList = new List<string> { "Jan", "Feb", "Mar" };
-            return new XlsChartHost.Chart { Name = name, Anchor = anchor, Series = { cache } };
+            return new XlsChartHost.Chart { Name = name, Shape = shape, Series = { cache } };
         }
 
         /// <summary>
@@ -140,8 +139,8 @@ namespace FarPoint.Excel.Tests
         {
             XlsChartHost host = new XlsChartHost();
             host.AddSheet("Sales")[0, 0].Value = 1.0;
-            host.Charts.Add(BarChart("North chart", 1, 1, 5, 9, "North", 1, 2, 3));
-            host.Charts.Add(BarChart("South chart", 7, 12, 10, 20, "South", 4, 5, 6));
+            host.Charts.Add(BarChart(1, "North chart", 1, 1, 5, 9, "North", 1, 2, 3));
+            host.Charts.Add(BarChart(2, "South chart", 7, 12, 10, 20, "South", 4, 5, 6));
 
             MemoryStream file = new MemoryStream();
             Assert.True(new ExcelFileHandler(host).Save(file, ExcelSaveFlags.NoFlagsSet));

@@ -534,7 +534,7 @@ namespace FarPoint.Excel
             WriteRecord(ms, BiffRec.DEFCOLWIDTH, w => w.Write((ushort)defaultColumnWidth));
 
             WriteCells(sheet, ms, rows, columns, saveFlags);
-            WriteCharts(sheet, ms, rows, columns);
+            WriteCharts(sheet, ms);
 
             WriteWindow2(sheet, ms);
             WriteSelections(sheet, ms);

@@ -6,8 +6,9 @@ namespace FarPoint.Excel
     /// <summary>
     /// The root of the record tree of one chart substream of a .xls file, from its BOF of type
     /// chart to its EOF, on a chart sheet or embedded in a worksheet. It holds the chart sheet
-    /// block (SheetLayout) and gives the blocks below it the palette, fonts and number formats of
-    /// the workbook the binary reader has read.
+    /// block (SheetLayout) and gives the blocks below it the shape of the chart's drawing object and
+    /// the palette, fonts and number formats of the workbook the binary reader has read (written, a
+    /// chart has the default palette and font and the built-in number formats).
     /// </summary>
     internal class ChartSubstream : SheetBlock, FontCache
     {

@@ -681,7 +681,7 @@ namespace FarPoint.Win.Spread.Design
         {
             DesignerActionItemCollection items = new DesignerActionItemCollection();
             // The setup wizard (in the design assembly) is started from here only.
-            items.Add(new DesignerActionMethodItem(this, "SpreadWizard", "Spread Wizard..."));
+            items.Add(new DesignerActionMethodItem(this, "SpreadWizard", "Setup Wizard..."));
 
             return items;
         }

@@ -90,6 +90,7 @@ namespace FarPoint.Excel
             Host.ExcelGetFormats(formats);
             if (formats.Count == 0)
                 formats.Add(new ExcelXFormat());
+            CollectFonts(formats);
 
             // The sheet substreams go first into their own buffers, because the cells fill the
             // shared string table that the globals hold.
@@ -186,8 +187,7 @@ namespace FarPoint.Excel
             WriteRecord(ms, BiffRec.REFRESHALL, w => w.Write((ushort)0));
             WriteRecord(ms, BiffRec.BOOKBOOL, w => w.Write((ushort)0));
 
-            List<FontEntry> fonts = new List<FontEntry>();
-            WriteFonts(ms, formats, fonts);
+            WriteFonts(ms);
             Dictionary<string, short> formatIds = WriteNumberFormats(ms, formats);
             WriteCellFormats(ms, formats, fonts, formatIds);
             WriteStyles(ms);
@@ -276,11 +276,10 @@ namespace FarPoint.Excel
             public Color Color;
         }
 
-        /// <summary>
-        /// Writes the FONT table: the font of the default format four times (indexes 0 to 3, index
-        /// 4 is never used), then each further font the formats use.
-        /// </summary>
-        private void WriteFonts(MemoryStream ms, ArrayList formats, List<FontEntry> fonts)
+        /// <summary>The FONT table: the font of the default format, each further font the formats use, then those the charts of the sheets add.</summary>
+        private readonly List<FontEntry> fonts = new List<FontEntry>();
+
+        private void CollectFonts(ArrayList formats)
         {
             JalneFenXF defaultFormat = (JalneFenXF)formats[0];
             FontEntry defaultFont = new FontEntry { Font = defaultFormat.Font ?? new Font("Arial", 10f), Color = defaultFormat.ForeColor };
@@ -292,6 +291,11 @@ namespace FarPoint.Excel
                 if (FindFont(fonts, font, xf.ForeColor) < 0)
                     fonts.Add(new FontEntry { Font = font, Color = xf.ForeColor });
             }
+        }
+
+        /// <summary>Writes the FONT table: the default font four times (indexes 0 to 3, index 4 is never used), then the others.</summary>
+        private void WriteFonts(MemoryStream ms)
+        {
             for (int i = 0; i < 4; i++)
                 WriteFont(ms, fonts[0]);
             for (int i = 1; i < fonts.Count; i++)
@@ -316,6 +320,20 @@ namespace FarPoint.Excel
         private static short FontIndex(int listIndex)
         {
             return (short)(listIndex == 0 ? 0 : listIndex + 4);
+        }
+
+        /// <summary>The font index of a font of a chart written, added to the FONT table when new; the default font for none.</summary>
+        private int ChartFontIndex(Font font, Color color)
+        {
+            if (font == null)
+                return 0;
+            int i = FindFont(fonts, font, color);
+            if (i < 0)
+            {
+                fonts.Add(new FontEntry { Font = font, Color = color });
+                i = fonts.Count - 1;
+            }
+            return FontIndex(i);
         }
 
         private void WriteFont(MemoryStream ms, FontEntry entry)

@@ -54,7 +54,7 @@ namespace FarPoint.Excel
                 WriteRecord(ms, BiffRec.MSODRAWING, w => w.Write(bytes, start, length));
                 BiffWriter2.WriteStructureTo(objects[i], ms);
                 short index = charts.ExcelGetChartIndex(sheet, shapes[i].ChartName);
-                ChartSubstream chart = new ChartSubstream(sheet, index, ChartSheetType.EmbeddedChartSheet, charts, shapes[i]);
+                ChartSubstream chart = new ChartSubstream(sheet, index, ChartSheetType.EmbeddedChartSheet, charts, shapes[i], ChartFontIndex);
                 chart.WriteRecords(charts);
                 foreach (IBiff8Structure record in chart.GetAllStructures())
                     BiffWriter2.WriteStructureTo(record, ms);

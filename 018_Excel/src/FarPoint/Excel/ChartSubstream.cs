@@ -8,7 +8,8 @@ namespace FarPoint.Excel
     /// chart to its EOF, on a chart sheet or embedded in a worksheet. It holds the chart sheet
     /// block (SheetLayout) and gives the blocks below it the shape of the chart's drawing object and
     /// the palette, fonts and number formats of the workbook the binary reader has read (written, a
-    /// chart has the default palette and font and the built-in number formats).
+    /// chart has the default palette and the built-in number formats, and its fonts go to the FONT
+    /// table of the binary writer).
     /// </summary>
     internal class ChartSubstream : SheetBlock, FontCache
     {
@@ -19,6 +20,9 @@ namespace FarPoint.Excel
 
         /// <summary>The shape of the chart's drawing object on its sheet; null for a chart sheet.</summary>
         private readonly ExcelShape shape;
+
+        /// <summary>Written, the FONT index the binary writer gives a font of the chart.</summary>
+        private readonly System.Func<Font, Color, int> fontIndex;
 
         /// <summary>Builds the tree from the records of the substream, its BOF first.</summary>
         public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, List<IBiff8Structure> records, BiffReader workbook, ExcelShape shape)
@@ -31,12 +35,13 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// A tree to be filled by WriteRecords from the host's chart writer, for a chart embedded
-        /// in a sheet the binary writer writes (which keeps no workbook fonts or palette for it).
+        /// in a sheet the binary writer writes (which keeps no palette for it and gives the FONT index of each of its fonts).
         /// </summary>
-        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, JalneFenChartWriter writer, ExcelShape shape)
+        public ChartSubstream(short sheetIndex, short chartIndex, ChartSheetType sheetType, JalneFenChartWriter writer, ExcelShape shape, System.Func<Font, Color, int> fontIndex)
             : base(sheetIndex, chartIndex, sheetType, writer)
         {
             this.shape = shape;
+            this.fontIndex = fontIndex;
         }
 
         protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
@@ -117,9 +122,13 @@ namespace FarPoint.Excel
             return (Font)this.workbook.fontList[i];
         }
 
-        /// <summary>The FONT index of a font of the workbook with that colour; 0 (the default font) for another.</summary>
+        /// <summary>The FONT index of a font of the workbook with that colour; 0 (the default font) for another. Written, the index the binary writer gives it.</summary>
         public int m_g(Font font, Color color)
         {
+            if (this.fontIndex != null)
+            {
+                return this.fontIndex(font, color);
+            }
             for (int i = 0; this.workbook != null && i < this.workbook.fontList.Count; i++)
             {
                 Color fontColor;

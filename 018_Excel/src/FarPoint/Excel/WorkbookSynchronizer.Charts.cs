@@ -8,10 +8,11 @@ using System.Runtime.CompilerServices;
 namespace FarPoint.Excel
 {
     /// <summary>
-    /// The charts of an Open XML export, by name, for the export context that writes them: the
-    /// drawing synchronizer hands them in as it writes each sheet's drawing, and a chart of the grid
-    /// asks for its own when the context exports it. The drawing part of a sheet, with its charts,
-    /// is written and read here.
+    /// The charts of an Open XML export, by name, for the object they are kept under: a chart of
+    /// the grid asks for its own by the export context of the sheet drawing it writes (the context
+    /// the grid hands the drawing export of this assembly; that export is not here), while the
+    /// drawing parts written below keep theirs under the writer. The drawing part of a sheet, with
+    /// its charts, is written and read here.
     /// </summary>
     internal partial class WorkbookSynchronizer
     {
@@ -44,8 +45,8 @@ namespace FarPoint.Excel
         /// <summary>
         /// The drawing part of a sheet with the charts the writer gives for it: each chart is
         /// written as its own chart part, related to the drawing, and its graphic frame refers to
-        /// it by that relationship id; the sheet refers to the drawing. The charts are kept for the
-        /// writer (the export context). Nothing is written for a sheet without a drawing.
+        /// it by that relationship id; the sheet refers to the drawing. The charts are kept under the
+        /// writer (not an export context). Nothing is written for a sheet without a drawing.
         /// </summary>
         private static void ToDrawingParts(JalneFenWrite writer, short sheet, EntityClassLibrary.SpreadsheetML.CT_Worksheet worksheet, XFile sheetFile, MemoryFolder memorys, ExcelSaveFlags saveFlags, ref int chartCount)
         {

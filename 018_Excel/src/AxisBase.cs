@@ -9,42 +9,42 @@ using FarPoint.Excel;
 /// </summary>
 internal abstract class AxisBase
 {
-    /// <summary>A flag of the axis, per axis kind and caller; see the overrides.</summary>
+    /// <summary>Whether the axis is visible.</summary>
     internal abstract bool p_g { get; set; }
 
-    /// <summary>A flag of the axis, per axis kind and caller; see the overrides.</summary>
+    /// <summary>Whether the axis runs in reverse order.</summary>
     internal abstract bool p_h { get; set; }
 
-    /// <summary>A flag of the axis, per axis kind and caller; see the overrides.</summary>
+    /// <summary>Whether the value axis crosses between categories (CATSERRANGE fBetween).</summary>
     internal abstract bool p_i { get; set; }
 
-    /// <summary>A flag of the axis, per axis kind and caller; see the overrides.</summary>
+    /// <summary>Whether the category axis is a date axis.</summary>
     internal abstract bool p_j { get; set; }
 
-    /// <summary>A flag of the axis, per axis kind and caller; see the overrides.</summary>
+    /// <summary>Whether the date axis type was chosen automatically.</summary>
     internal abstract bool fvz { get; set; }
 
-    /// <summary>A flag of the axis (p_k) and the value paired with it (p_l), per axis kind; see the overrides.</summary>
+    /// <summary>Automatic minimum (p_k) and the minimum (p_l).</summary>
     internal abstract bool p_k { get; set; }
 
     internal abstract double p_l { get; set; }
 
-    /// <summary>A flag of the axis (p_m) and the value paired with it (p_n), per axis kind; see the overrides.</summary>
+    /// <summary>Automatic maximum (p_m) and the maximum (p_n).</summary>
     internal abstract bool p_m { get; set; }
 
     internal abstract double p_n { get; set; }
 
-    /// <summary>A flag of the axis (p_o) and the value paired with it (p_p), per axis kind; see the overrides.</summary>
+    /// <summary>Automatic major unit (p_o) and the major unit (p_p).</summary>
     internal abstract bool p_o { get; set; }
 
     internal abstract double p_p { get; set; }
 
-    /// <summary>A flag of the axis (p_q) and the value paired with it (p_r), per axis kind; see the overrides.</summary>
+    /// <summary>Automatic minor unit (p_q) and the minor unit (p_r).</summary>
     internal abstract bool p_q { get; set; }
 
     internal abstract double p_r { get; set; }
 
-    /// <summary>A flag of the axis (p_s) and the value paired with it (p_t), per axis kind; see the overrides.</summary>
+    /// <summary>Automatic label unit (p_s) and the label unit (p_t).</summary>
     internal abstract bool p_s { get; set; }
 
     internal abstract double p_t { get; set; }
@@ -54,16 +54,16 @@ internal abstract class AxisBase
 
     internal abstract string p_v { get; set; }
 
-    /// <summary>Where the other axis crosses this one.</summary>
+    /// <summary>Where this axis crosses the other one (kept in the other axis's record).</summary>
     internal abstract AxisLocation p_w { get; set; }
 
-    /// <summary>The format of the axis (its font index and borders).</summary>
+    /// <summary>Ticks, font, axis line and gridlines of the axis.</summary>
     internal abstract CellStyle p_x { get; set; }
 
-    /// <summary>A value of the axis, per axis kind (the chart group keeps the crossing value in it); see the overrides.</summary>
+    /// <summary>The value of the other axis at which this axis crosses it (kept in the other axis's record).</summary>
     internal abstract double kcc { get; set; }
 
-    /// <summary>The axis group of the axis as the axis group writes and reads it: AxisType.Primary or AxisType.Secondary.</summary>
+    /// <summary>The AXIS record's type: 0 for the primary (category or X) axis, 1 for the secondary one.</summary>
     internal abstract byte oiz { get; set; }
 
     /// <summary>The number format id of the labels (p_u).</summary>

@@ -519,7 +519,9 @@ using FarPoint.Excel;
             get { return _isTickMarksVisible; }
         }
 
-        // The slots of AxisBase this axis keeps in its own properties.
+        // The slots of AxisBase this axis keeps in its own properties. As the category axis record
+        // holds them, IsLogarithmic is the visible flag, IsAutoMax between categories, IsAutoMajor and
+        // Maximum the minimum, IsGridLinesVisible and Minimum the maximum, MajorUnit the crossing value.
         internal override bool p_g { get { return IsLogarithmic; } set { IsLogarithmic = value; } }
         internal override bool p_h { get { return IsReversed; } set { IsReversed = value; } }
         internal override bool p_i { get { return IsAutoMax; } set { IsAutoMax = value; } }
@@ -754,7 +756,9 @@ using FarPoint.Excel;
             get { return _isCrossingAtMax; }
         }
 
-        // The slots of AxisBase this axis keeps in its own properties.
+        // The slots of AxisBase this axis keeps in its own properties. As the value axis record holds
+        // them, IsReversed is the visible flag, IsLabelsVisible the reverse order, IsTickMarksVisible
+        // between categories, IsAutoMax and Maximum the minimum, IsAutoMinor and Minimum the maximum.
         internal override bool p_g { get { return IsReversed; } set { IsReversed = value; } }
         internal override bool p_h { get { return IsLabelsVisible; } set { IsLabelsVisible = value; } }
         internal override bool p_i { get { return IsTickMarksVisible; } set { IsTickMarksVisible = value; } }
@@ -947,7 +951,8 @@ using FarPoint.Excel;
             get { return _isOpposite; }
         }
 
-        // The slots of AxisBase this axis keeps in its own properties.
+        // The slots of AxisBase this axis keeps in its own properties (IsStacked is the visible flag,
+        // IsLabelsVisible between categories, as the series axis record holds them).
         internal override bool p_g { get { return IsStacked; } set { IsStacked = value; } }
         internal override bool p_h { get { return IsReversed; } set { IsReversed = value; } }
         internal override bool p_i { get { return IsLabelsVisible; } set { IsLabelsVisible = value; } }

@@ -154,8 +154,9 @@ namespace FarPoint.Win
         {
             if (updatesLink != null && updatesLink.Length > 0)
             {
+                LinkArea area = UpdatesLink.LinkArea;
                 UpdatesLink.Links.Clear();
-                UpdatesLink.Links.Add(UpdatesLink.LinkArea.Start, UpdatesLink.LinkArea.Length, updatesLink);
+                UpdatesLink.Links.Add(area.Start, area.Length, updatesLink);
             }
         }
 

@@ -48,6 +48,7 @@ namespace FarPoint.Web.Spread.Design4.Tests
         [InlineData("namedStyleEditorToolStripMenuItem", "StyleManForm")]
         [InlineData("moreSettingsToolStripMenuItem", "DesignerSettingForm")]
         [InlineData("columnsButton", "MiniDesigner")]
+        [InlineData("aboutToolStripMenuItem", "AboutDialog")]
         public void EachSheetDialogOpensFromTheDesigner(string item, string dialog)
         {
             using (DesignerForm form = Open(Control()))

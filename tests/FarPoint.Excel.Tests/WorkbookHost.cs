@@ -193,13 +193,17 @@ namespace FarPoint.Excel.Tests
         public JalneFenChartReader ExcelChartReader { get { return null; } }
         public JalneFenChartWriter ExcelChartWriter { get { return null; } }
         public bool ExcelBof(short sheetIndex) { return true; }
-        public short ExcelGetCommentObjId() { return default; }
         public ArrayList ExcelGetSharedFormula(int row, int column) { return default; }
         public bool ExcelSet1904(bool is1904) { return true; }
         public bool ExcelSetArrayFormula(int sheetIndex, int firstRow, int lastRow, short firstColumn, short lastColumn, byte[] parsedExpression, byte[] extra) { return true; }
         public bool ExcelSetBottomMargin(short sheetIndex, double margin) { return true; }
         public bool ExcelSetCalcCount(short sheetIndex, int iterations) { return true; }
         public bool ExcelSetCalcMode(short sheetIndex, short calcMode) { return true; }
+        /// <summary>The object ids of the notes read, in order: each note's text comes with the next one.</summary>
+        private readonly Queue<short> commentObjIds = new Queue<short>();
+        public bool ExcelSetCommentObjId(short objId) { commentObjIds.Enqueue(objId); return true; }
+        public short ExcelGetCommentObjId() { return commentObjIds.Dequeue(); }
+
         public bool ExcelSetCellNote(short sheetIndex, int row, int column, bool show, string note)
         {
             Sheets[sheetIndex][row, column].Note = note;
@@ -218,7 +222,6 @@ namespace FarPoint.Excel.Tests
         }
         public bool ExcelSetColInfo(short sheetIndex, short firstColumn, short lastColumn, short styleIndex, int width, bool hidden, byte outlineLevel, bool collapsed, bool isDataCell) { return true; }
         public bool ExcelSetColumnPageBreaks(short sheetIndex, int[] pageBreaks) { return true; }
-        public bool ExcelSetCommentObjId(short objId) { return true; }
         public bool ExcelSetConditionalFormat(short sheetIndex, int[] firstRows, int[] lastRows, int[] firstColumns, int[] lastColumns, byte condition, JalneFenXF format, bool isFontSet, FontStyle fontStyle, int fontHeight, int backColorIndex, byte[] operand1, byte[] operand2) { return true; }
         public bool ExcelSetCustomNames(short sheetIndex, ArrayList customNames) { return true; }
         public bool ExcelSetDefColWidth(short sheetIndex, short width) { return true; }

@@ -87,17 +87,21 @@ namespace FarPoint.Excel.Tests
             Assert.Equal(42.0, read.Sheets[1].Find(2, 0).Value);
         }
 
-        [Fact]
-        public void XlsxKeepsACellNote()
+        [Theory]
+        [InlineData(ExcelSaveFlags.NoFlagsSet)]
+        [InlineData(ExcelSaveFlags.UseOOXMLFormat)]
+        public void CellNotesAreKept(ExcelSaveFlags format)
         {
             WorkbookHost host = new WorkbookHost();
             WorkbookHost.Sheet sheet = host.AddSheet("Notes");
             sheet[2, 1].Value = 7.0;
             sheet[2, 1].Note = "Check the total";
+            sheet[5, 3].Note = "Ask Ann";
 
-            WorkbookHost read = SaveAndOpen(host, ExcelSaveFlags.UseOOXMLFormat);
+            WorkbookHost read = SaveAndOpen(host, format);
 
             Assert.Equal("Check the total", read.Sheets.Single().Find(2, 1).Note);
+            Assert.Equal("Ask Ann", read.Sheets.Single().Find(5, 3).Note);
         }
     }
 }

@@ -1,13 +1,14 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 
 namespace FarPoint.Excel
 {
     /// <summary>
-    /// The charts of a sheet in its substream: the drawing of the sheet (one drawing record a
-    /// chart, holding its shape, the first also opening the drawing and its shape group), each
-    /// followed by the chart's OBJ record and its chart substream; the drawing group of the
-    /// workbook counts the drawings and shapes written.
+    /// The charts and notes of a sheet in its substream: the drawing of the sheet (one drawing
+    /// record a shape, the first also opening the drawing and its shape group), each followed by
+    /// the shape's OBJ record and the chart substream or the note's text; the drawing group of
+    /// the workbook counts the drawings and shapes written.
     /// </summary>
     internal partial class BiffWriter
     {
@@ -15,17 +16,26 @@ namespace FarPoint.Excel
         private DrawingGroupBuilder drawingGroupBuilder;
 
         /// <summary>
-        /// Writes the charts of the sheet: the host gives their shapes, each chart is found by its
-        /// name among the charts of the host's chart writer and written from it.
+        /// Writes the charts and notes of the sheet: the host gives their shapes, each chart is
+        /// found by its name among the charts of the host's chart writer and written from it, each
+        /// note's text box follows its OBJ record with its TXO records; the NOTE records close the
+        /// drawing.
         /// </summary>
         private void WriteCharts(short sheet, MemoryStream ms)
         {
             JalneFenChartWriter charts = Host.ExcelChartWriter;
             JalneFenBiffWrite3 host = Host as JalneFenBiffWrite3;
-            if (charts == null || host == null)
-                return;
-            List<ExcelChartShape> shapes = host.ExcelGetChartShape(sheet);
-            if (shapes == null || shapes.Count == 0)
+            List<ExcelShape> shapes = new List<ExcelShape>();
+            if (charts != null && host != null && host.ExcelGetChartShape(sheet) != null)
+                shapes.AddRange(host.ExcelGetChartShape(sheet));
+            ExcelShape[] notes = Host.ExcelGetNoteAsShape(sheet) ?? new ExcelShape[0];
+            foreach (ExcelShape note in notes)
+            {
+                // The drawing numbers its shapes on from the patriarch (its spidCur counts them so).
+                note.Id = ExcelShape.ROOT_SPGR_ID + shapes.Count + 1;
+                shapes.Add(note);
+            }
+            if (shapes.Count == 0)
                 return;
 
             if (drawingGroupBuilder == null)
@@ -33,34 +43,74 @@ namespace FarPoint.Excel
             int drawing = drawingGroupBuilder.DrawingCount++;
             drawingGroupBuilder.ShapeCount += shapes.Count + 1;
             drawingGroupBuilder.AddIdclEntry(drawing + 1, shapes.Count + 1);
+            // The text runs of a note find their font in the FONT table (indexes 0 to 3 the default font).
+            drawingGroupBuilder.Groups = new ArrayList();
+            drawingGroupBuilder.Links = new ArrayList();
+            for (int i = 0; i < fonts.Count; i++)
+            {
+                for (int n = i == 0 ? 4 : 1; n > 0; n--)
+                {
+                    drawingGroupBuilder.Groups.Add(fonts[i].Font);
+                    drawingGroupBuilder.Links.Add(fonts[i].Color);
+                }
+            }
             ShapeDrawingBuilder builder = new ShapeDrawingBuilder(drawingGroupBuilder);
             builder.SetShapes(shapes.ToArray());
             List<IBiff8Structure> objects = new List<IBiff8Structure>();
-            OfficeArtDgContainer container = builder.BuildDrawingContainer(drawing, objects, new List<IBiff8Structure>(), Host as ISupportedProduct);
+            List<IBiff8Structure> texts = new List<IBiff8Structure>();
+            OfficeArtDgContainer container = builder.BuildDrawingContainer(drawing, objects, texts, Host as ISupportedProduct);
 
             MemoryStream data = new MemoryStream();
             container.Write(new BinaryWriter(data));
             byte[] bytes = data.ToArray();
             // The shape containers follow the patriarch in the group: the first drawing record
-            // runs to the end of the first chart's shape, each next one holds one shape.
+            // runs to the end of the first shape, each next one holds one shape; a shape's text box
+            // record ends it and goes in a drawing record of its own after the OBJ record.
             IOfficeDrawingStructure[] blocks = container.groupShape.rgfb;
             int start = 0;
             int end = bytes.Length;
+            int text = 0;
             for (int i = 2; i < blocks.Length; i++)
                 end -= ((IBiff8Structure)blocks[i]).Size;
             for (int i = 0; i < shapes.Count; i++)
             {
-                int length = end - start;
-                WriteRecord(ms, BiffRec.MSODRAWING, w => w.Write(bytes, start, length));
+                OfficeArtClientTextbox textbox = ((OfficeArtSpContainer)blocks[i + 1]).clientTextbox;
+                int textStart = textbox != null ? end - textbox.Size : end;
+                WriteRecord(ms, BiffRec.MSODRAWING, w => w.Write(bytes, start, textStart - start));
                 BiffWriter2.WriteStructureTo(objects[i], ms);
-                short index = charts.ExcelGetChartIndex(sheet, shapes[i].ChartName);
-                ChartSubstream chart = new ChartSubstream(sheet, index, ChartSheetType.EmbeddedChartSheet, charts, shapes[i], ChartFontIndex);
-                chart.WriteRecords(charts);
-                foreach (IBiff8Structure record in chart.GetAllStructures())
-                    BiffWriter2.WriteStructureTo(record, ms);
+                if (textbox != null)
+                {
+                    WriteRecord(ms, BiffRec.MSODRAWING, w => w.Write(bytes, textStart, end - textStart));
+                    BiffWriter2.WriteStructureTo(texts[text++], ms);
+                    while (text < texts.Count && texts[text].Type == BiffRec.CONTINUE)
+                        BiffWriter2.WriteStructureTo(texts[text++], ms);
+                }
+                if (shapes[i] is ExcelChartShape)
+                {
+                    ExcelChartShape shape = (ExcelChartShape)shapes[i];
+                    short index = charts.ExcelGetChartIndex(sheet, shape.ChartName);
+                    ChartSubstream chart = new ChartSubstream(sheet, index, ChartSheetType.EmbeddedChartSheet, charts, shape, ChartFontIndex);
+                    chart.WriteRecords(charts);
+                    foreach (IBiff8Structure record in chart.GetAllStructures())
+                        BiffWriter2.WriteStructureTo(record, ms);
+                }
                 start = end;
                 if (i + 2 < blocks.Length)
                     end += ((IBiff8Structure)blocks[i + 2]).Size;
+            }
+            foreach (ExcelNoteShape note in notes)
+            {
+                WriteRecord(ms, BiffRec.NOTE, w =>
+                {
+                    w.Write((ushort)note.Row);
+                    w.Write((ushort)note.Column);
+                    w.Write((ushort)(note.Show ? 0x0002 : 0));
+                    w.Write((ushort)note.GetObjectId());
+                    // No author: an empty string, then the unused byte.
+                    w.Write((ushort)0);
+                    w.Write((byte)0);
+                    w.Write((byte)0);
+                });
             }
         }
 

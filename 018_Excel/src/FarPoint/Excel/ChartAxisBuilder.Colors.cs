@@ -25,14 +25,8 @@ internal partial class ChartAxisBuilder
     {
         if (fill == null)
             return Color.Empty;
-        Color? color = fill.srgbClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.srgbClr, theme)
-            : fill.schemeClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.schemeClr, theme)
-            : fill.sysClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.sysClr, theme)
-            : fill.scrgbClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.scrgbClr, theme)
-            : fill.hslClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.hslClr, theme)
-            : fill.prstClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(fill.prstClr, theme)
-            : null;
-        return color ?? Color.Empty;
+        Dml.CT_Color color = new Dml.CT_Color { srgbClr = fill.srgbClr, schemeClr = fill.schemeClr, sysClr = fill.sysClr, scrgbClr = fill.scrgbClr, hslClr = fill.hslClr, prstClr = fill.prstClr };
+        return ExcelXMLHelpers.GetColorByDrawingColor(color, theme) ?? Color.Empty;
     }
 
     /// <summary>The colour of a solid fill of an extended chart: its theme colour or its own; empty for none.</summary>
@@ -50,14 +44,8 @@ internal partial class ChartAxisBuilder
     {
         if (stop == null)
             return Color.Empty;
-        Color? color = stop.srgbClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.srgbClr, theme)
-            : stop.schemeClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.schemeClr, theme)
-            : stop.sysClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.sysClr, theme)
-            : stop.scrgbClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.scrgbClr, theme)
-            : stop.hslClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.hslClr, theme)
-            : stop.prstClr != null ? ExcelXMLHelpers.GetColorByDrawingColor(stop.prstClr, theme)
-            : null;
-        return color ?? Color.Empty;
+        Dml.CT_Color color = new Dml.CT_Color { srgbClr = stop.srgbClr, schemeClr = stop.schemeClr, sysClr = stop.sysClr, scrgbClr = stop.scrgbClr, hslClr = stop.hslClr, prstClr = stop.prstClr };
+        return ExcelXMLHelpers.GetColorByDrawingColor(color, theme) ?? Color.Empty;
     }
 
     /// <summary>The colour of one gradient stop of an extended chart; empty for none.</summary>

@@ -31,8 +31,6 @@ namespace FarPoint.Excel
         /// <summary>Marks the rotation and direction just set on a text body as written.</summary>
         public static void m_x(CT_TextBodyProperties bodyProperties)
         {
-            if (bodyProperties == null)
-                return;
             bodyProperties.rotSpecified = true;
             bodyProperties.vertSpecified = true;
         }
@@ -58,7 +56,7 @@ namespace FarPoint.Excel
             }
             finally
             {
-                if (closeStream && stream != null)
+                if (closeStream)
                     stream.Close();
             }
         }

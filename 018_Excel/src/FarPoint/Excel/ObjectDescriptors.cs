@@ -11,8 +11,7 @@ namespace FarPoint.Excel
         /// <summary>Records that the named part was read.</summary>
         public void AddDescriptor(string partName)
         {
-            if (!string.IsNullOrEmpty(partName))
-                partNames.Add(partName);
+            partNames.Add(partName);
         }
     }
 }

@@ -5,8 +5,8 @@ namespace FarPoint.Excel
 {
     /// <summary>
     /// The user shapes of a chart (the drawing part its chart space refers to) for a host that does
-    /// not keep shapes in charts: they are not taken into the chart; on the part-list route the part
-    /// is recorded as read, so it is not kept as unread data of the file.
+    /// not keep shapes in charts (the chart reader callbacks take none): they are not taken into the
+    /// chart; on the part-list route the part is recorded among the parts read.
     /// </summary>
     internal static class UserShapeImporter
     {
@@ -18,8 +18,7 @@ namespace FarPoint.Excel
         /// <summary>The user shapes part of a chart read from the part list of the file.</summary>
         internal static void UpdateObjectWithoutShape(JalneFenRead reader, CT_OfficeStyleSheet theme, short sheetIndex, int shapeId, XFile userShapesFile, ObjectsDeserializer deserializer, Rectangle chartBounds)
         {
-            if (userShapesFile != null && deserializer != null)
-                deserializer.Descriptors.AddDescriptor(userShapesFile.FileName);
+            deserializer.Descriptors.AddDescriptor(userShapesFile.FileName);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingML
             SheetIndex = sheetIndex;
         }
 
-        /// <summary>The host's kept drawing data, written into the part after the anchors; null for none.</summary>
+        /// <summary>The host's kept drawing data; null for none. (Not yet written into the part.)</summary>
         [System.Xml.Serialization.XmlIgnoreAttribute()]
         public IUnsupportedData UnsupportedData;
 

@@ -215,9 +215,7 @@ namespace FarPoint.Excel
             if (names != null && names.Length > 0)
                 names.WriteTo(ms);
 
-            OfficeArtDggContainer drawings = BuildDrawingGroup();
-            if (drawings != null)
-                BiffWriter2.WriteStructureTo(drawings, ms);
+            WriteDrawingGroup(ms);
 
             MemoryStream sst = null;
             WriteSharedStringTable(ref sst);

@@ -5,10 +5,10 @@ using System.IO;
 namespace FarPoint.Excel
 {
     /// <summary>
-    /// The charts and notes of a sheet in its substream: the drawing of the sheet (one drawing
+    /// The charts, shapes and notes of a sheet in its substream: the drawing of the sheet (one drawing
     /// record a shape, the first also opening the drawing and its shape group), each followed by
-    /// the shape's OBJ record and the chart substream or the note's text; the drawing group of
-    /// the workbook counts the drawings and shapes written.
+    /// the shape's OBJ record and the chart substream or the shape's text; the drawing group of
+    /// the workbook counts the drawings and shapes written and keeps the pictures.
     /// </summary>
     internal partial class BiffWriter
     {
@@ -16,34 +16,41 @@ namespace FarPoint.Excel
         private DrawingGroupBuilder drawingGroupBuilder;
 
         /// <summary>
-        /// Writes the charts and notes of the sheet: the host gives their shapes, each chart is
-        /// found by its name among the charts of the host's chart writer and written from it, each
-        /// note's text box follows its OBJ record with its TXO records; the NOTE records close the
-        /// drawing.
+        /// Writes the charts, shapes, pictures and notes of the sheet: the host gives their shapes,
+        /// each chart is found by its name among the charts of the host's chart writer and written
+        /// from it, a shape's text box follows its OBJ record with its TXO records; the NOTE
+        /// records close the drawing.
         /// </summary>
         private void WriteCharts(short sheet, MemoryStream ms)
         {
             JalneFenChartWriter charts = Host.ExcelChartWriter;
             JalneFenBiffWrite3 host = Host as JalneFenBiffWrite3;
             List<ExcelShape> shapes = new List<ExcelShape>();
-            if (charts != null && host != null && host.ExcelGetChartShape(sheet) != null)
-                shapes.AddRange(host.ExcelGetChartShape(sheet));
+            List<ExcelChartShape> chartShapes = charts != null && host != null ? host.ExcelGetChartShape(sheet) : null;
+            if (chartShapes != null)
+                shapes.AddRange(chartShapes);
+            ExcelShape[] drawn = Host is JalneFenBiffWrite4 ? ((JalneFenBiffWrite4)Host).ExcelGetExcelShape(sheet) : null;
+            if (drawn != null)
+                shapes.AddRange(drawn);
             ExcelShape[] notes = Host.ExcelGetNoteAsShape(sheet) ?? new ExcelShape[0];
-            foreach (ExcelShape note in notes)
-            {
-                // The drawing numbers its shapes on from the patriarch (its spidCur counts them so).
-                note.Id = ExcelShape.ROOT_SPGR_ID + shapes.Count + 1;
-                shapes.Add(note);
-            }
+            shapes.AddRange(notes);
             if (shapes.Count == 0)
                 return;
 
             if (drawingGroupBuilder == null)
                 drawingGroupBuilder = new DrawingGroupBuilder();
+            for (int i = 0; i < shapes.Count; i++)
+            {
+                // The drawing numbers its shapes on from the patriarch (its spidCur counts them so).
+                shapes[i].Id = ExcelShape.ROOT_SPGR_ID + i + 1;
+                // A picture goes once into the blip store of the drawing group, where its shape finds it.
+                if (shapes[i].Image != null && drawingGroupBuilder.FindImage(shapes[i].Image) < 0)
+                    drawingGroupBuilder.AddImage(shapes[i].Image, 1, null);
+            }
             int drawing = drawingGroupBuilder.DrawingCount++;
             drawingGroupBuilder.ShapeCount += shapes.Count + 1;
             drawingGroupBuilder.AddIdclEntry(drawing + 1, shapes.Count + 1);
-            // The text runs of a note find their font in the FONT table (indexes 0 to 3 the default font).
+            // The text runs of a shape find their font in the FONT table (indexes 0 to 3 the default font).
             drawingGroupBuilder.Groups = new ArrayList();
             drawingGroupBuilder.Links = new ArrayList();
             for (int i = 0; i < fonts.Count; i++)
@@ -111,6 +118,25 @@ namespace FarPoint.Excel
                     w.Write((byte)0);
                     w.Write((byte)0);
                 });
+            }
+        }
+
+        /// <summary>
+        /// Writes the drawing group of the workbook when a sheet has a drawing: a drawing group
+        /// record, continued in CONTINUE records past the 8224 bytes a record body holds.
+        /// </summary>
+        private void WriteDrawingGroup(MemoryStream ms)
+        {
+            OfficeArtDggContainer drawings = BuildDrawingGroup();
+            if (drawings == null)
+                return;
+            MemoryStream data = new MemoryStream();
+            drawings.Write(new BinaryWriter(data));
+            byte[] bytes = data.ToArray();
+            for (int start = 0; start < bytes.Length; start += 8224)
+            {
+                int offset = start;
+                WriteRecord(ms, offset == 0 ? BiffRec.MSODRAWINGGROUP : BiffRec.CONTINUE, w => w.Write(bytes, offset, System.Math.Min(8224, bytes.Length - offset)));
             }
         }
 

@@ -276,8 +276,12 @@ class DrawingGroupBuilder
 	/// <param name="data">The image.</param>
 	public void AddImage(Image data, int imageWriterIndex, System.Collections.Generic.Dictionary<Image, ExcelShape> shapeMap)
 	{
-		// The shape map is not used, and an empty list means no link is registered for this image.
-		StoreImage(data, imageWriterIndex, new System.Collections.Generic.List<RenderedChartImage>());
+		// The image's shape in the map, when it is an image cell's, links the picture to its cell.
+		ExcelShape shape;
+		List<RenderedChartImage> links = new List<RenderedChartImage>();
+		if (shapeMap != null && shapeMap.TryGetValue(data, out shape))
+			links.Add(new RenderedChartImage { IsLink = shape.ConvertedFromImageCellType, Row = shape.ImageCellTypeRow, Column = shape.ImageCellTypeColumn, Sheet = shape.ImageCellTypeSheetIndex });
+		StoreImage(data, imageWriterIndex, links);
 	}
 
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// A chart rendered as a picture for the binary drawing: when it is a link, the cell (row,
+/// A picture of the binary drawing (an image cell's picture): when it is a link, the cell (row,
 /// column, sheet) whose picture it is, so that later pictures of that cell reuse the stored one.
 /// </summary>
 internal class RenderedChartImage

@@ -38,7 +38,7 @@ internal class ShapeDrawingBuilder
 				// BlipId is one more than the image index returned by the drawing group, so the
 				// first image gets 1. Shapes without an image keep their BlipId, and the property
 				// code below treats -1 as no image.
-				shape.BlipId = _drawingGroup.FindImageIndex(shape.Image, shape.ConvertedFromImageCellType, shape.ImageCellTypeSheetIndex, shape.ImageCellTypeRow, shape.ImageCellTypeColumn) + 1;
+				shape.BlipId = _drawingGroup.FindImageIndex(shape.Image, shape.ConvertedFromImageCellType, shape.ImageCellTypeRow, shape.ImageCellTypeSheetIndex, shape.ImageCellTypeColumn) + 1;
 			}
 		}
 		List<OfficeArtSpContainer> list = CreateShapeContainers(_shapes, product);

@@ -54,6 +54,8 @@ namespace FarPoint.Excel
 		private ExcelShape drawingShape;
 		/// <summary>The embedded charts of the current sheet, read at the sheet's EOF once the host has their shapes.</summary>
 		private List<ChartSubstream> sheetCharts = new List<ChartSubstream>();
+		/// <summary>The drawing shapes of the current sheet's notes, by the object id of their OBJ record.</summary>
+		private Dictionary<short, ExcelShape> noteShapes = new Dictionary<short, ExcelShape>();
 		internal ArrayList fontList = new ArrayList();
 		internal ArrayList fontColorList = new ArrayList();
 		internal Hashtable formatTable = new Hashtable();
@@ -404,6 +406,7 @@ namespace FarPoint.Excel
 								this.biffRead.ExcelBof(sheet);
 
 								this.txoStringTable.Clear();
+								noteShapes.Clear();
 								this.isPanesFrozen=false;
 								this.isInFirstWorksheetViewSettingsBlock=false;
 								this.skipThisWorksheetViewSettingsBlock=false;
@@ -1838,13 +1841,18 @@ namespace FarPoint.Excel
 
 			bool f_show = show == 0x0002;
 			biffRead.ExcelSetCellNote(sheet, row, col, f_show, (string)txoStringTable[objId]);
+			// A host that places its notes (JalneFenRead3) gets the note's shape and cell anchor.
+			ExcelShape noteShape;
+			if (biffRead is JalneFenRead3 && noteShapes.TryGetValue(objId, out noteShape))
+				((JalneFenRead3)biffRead).ExcelSetStickyNoteShapeInfo(sheet, noteShape, row, col);
 			return true;
 		}
 
 		/// <summary>
 		/// Reads the shape containers of a drawing record of the sheet. The first drawing record
 		/// opens the drawing and its shape group; each record ends with the shape of the object
-		/// whose OBJ record (and chart substream) follows. The last shape with a cell anchor is kept.
+		/// whose OBJ record (and chart substream) follows; a note's shape ends in its text box, which
+		/// opens the next drawing record. The last shape with a cell anchor is kept.
 		/// </summary>
 		internal bool ReadMSODRAWING(Biff biff)
 		{
@@ -1859,7 +1867,7 @@ namespace FarPoint.Excel
 					offset += 8;
 					continue;
 				}
-				if (type == OfficeArtRecordType.ShapeContainer && offset + 8 + length <= biff.dataLen)
+				if (type == OfficeArtRecordType.ShapeContainer)
 				{
 					OfficeArtSpContainer container = new OfficeArtSpContainer(ClientAnchorType.Sheet);
 					container.Read(new BinaryReader(new MemoryStream(buffer, offset, biff.dataLen - offset)));
@@ -1871,7 +1879,7 @@ namespace FarPoint.Excel
 			return true;
 		}
 
-		/// <summary>The shape of a chart's drawing object: its id, type, name and cell anchor.</summary>
+		/// <summary>The shape of a chart's or note's drawing object: its id, type, name and cell anchor.</summary>
 		private static ExcelShape ReadDrawingShape(OfficeArtSpContainer container)
 		{
 			OfficeArtClientAnchorSheet anchor = (OfficeArtClientAnchorSheet)container.clientAnchor;
@@ -1912,6 +1920,7 @@ namespace FarPoint.Excel
 
 				if(opcode == 0x19)
 				{
+					noteShapes[objId] = drawingShape;
 					biffRead.ExcelSetCommentObjId(objId);
 					commentObjCount++;
 				}

@@ -32,6 +32,9 @@ namespace FarPoint.Excel
             ExcelShape[] drawn = Host is JalneFenBiffWrite4 ? ((JalneFenBiffWrite4)Host).ExcelGetExcelShape(sheet) : null;
             if (drawn != null)
                 shapes.AddRange(drawn);
+            ExcelShape[] cells = Host is JalneFenBiffWrite5 ? ((JalneFenBiffWrite5)Host).ExcelGetImageCellAsShape(sheet) : null;
+            if (cells != null)
+                shapes.AddRange(cells);
             ExcelShape[] notes = Host.ExcelGetNoteAsShape(sheet) ?? new ExcelShape[0];
             shapes.AddRange(notes);
             if (shapes.Count == 0)
@@ -43,9 +46,10 @@ namespace FarPoint.Excel
             {
                 // The drawing numbers its shapes on from the patriarch (its spidCur counts them so).
                 shapes[i].Id = ExcelShape.ROOT_SPGR_ID + i + 1;
-                // A picture goes once into the blip store of the drawing group, where its shape finds it.
-                if (shapes[i].Image != null && drawingGroupBuilder.FindImage(shapes[i].Image) < 0)
-                    drawingGroupBuilder.AddImage(shapes[i].Image, 1, null);
+                // A picture goes once into the blip store of the drawing group, where its shape finds
+                // it; an image cell's picture goes in for its cell, by which its shape finds it.
+                if (shapes[i].Image != null && (shapes[i].ConvertedFromImageCellType || drawingGroupBuilder.FindImage(shapes[i].Image) < 0))
+                    drawingGroupBuilder.AddImage(shapes[i].Image, 1, new Dictionary<System.Drawing.Image, ExcelShape> { { shapes[i].Image, shapes[i] } });
             }
             int drawing = drawingGroupBuilder.DrawingCount++;
             drawingGroupBuilder.ShapeCount += shapes.Count + 1;

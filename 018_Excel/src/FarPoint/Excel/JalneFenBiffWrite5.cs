@@ -3,11 +3,13 @@ using System;
 namespace FarPoint.Excel
 {
     /// <summary>
-    /// Marks a BIFF8 writer host of the fifth generation of the callbacks (no members of its own).
+    /// A BIFF8 writer host of the fifth generation of the callbacks: it gives the pictures of its image cells.
     /// </summary>
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
     [CLSCompliant(false)]
     public interface JalneFenBiffWrite5 : JalneFenBiffWrite4
     {
+        /// <summary>The pictures of a sheet's image cells as shapes, each naming its cell and sheet.</summary>
+        ExcelShape[] ExcelGetImageCellAsShape(int sheetIndex);
     }
 }

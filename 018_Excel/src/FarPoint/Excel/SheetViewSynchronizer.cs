@@ -38,8 +38,8 @@ namespace FarPoint.Excel
         /// <summary>
         /// The notes of a sheet whose worksheet part has a legacy (VML) drawing: the comments part
         /// related to the worksheet part gives each note's cell and text, handed to the reader as
-        /// cell notes (hidden, as Excel shows comments on hover). The note shapes of the VML part
-        /// (their placement and shown state) are not read.
+        /// cell notes, each shown as its note shape in the VML part says; a reader that places its
+        /// notes gets a shown note's shape with its cell anchor.
         /// </summary>
         public static void ToSpread_DrawingAndNote(JalneFenRead reader, CT_OfficeStyleSheet theme, short sheetIndex, ExcelOpenFlags openFlags, GrapeCity.IO.Packaging.PackagePart legacyDrawingPart, GrapeCity.IO.Packaging.PackagePart worksheetPart)
         {
@@ -48,6 +48,9 @@ namespace FarPoint.Excel
             {
                 return;
             }
+            System.Collections.Hashtable shown = new System.Collections.Hashtable(), noteShapes = new System.Collections.Hashtable();
+            if (legacyDrawingPart != null)
+                VmlDrawingSerializer.LoadNoteAndPictureShapes(reader, theme, sheetIndex, shown, noteShapes, openFlags, legacyDrawingPart);
             foreach (System.IO.Packaging.PackageRelationship relationship in worksheetPart.GetRelationships())
             {
                 if (relationship.RelationshipType != CommentsRelationship || relationship.TargetMode != System.IO.Packaging.TargetMode.Internal)
@@ -64,20 +67,7 @@ namespace FarPoint.Excel
                 {
                     comments = ExcelXMLHelpers.CreateObjectFromStream(stream, typeof(CT_Comments)) as CT_Comments;
                 }
-                System.Collections.Hashtable notes = CommentsSynchronizer.ToSpread(comments);
-                if (notes == null)
-                {
-                    continue;
-                }
-                foreach (System.Collections.DictionaryEntry note in notes)
-                {
-                    int row, column;
-                    WorkbookSynchronizer.ParseReference((string)note.Key, out row, out column);
-                    if (row >= 0 && column >= 0)
-                    {
-                        biff.ExcelSetCellNote(sheetIndex, row, column, false, (string)note.Value);
-                    }
-                }
+                WorkbookSynchronizer.ToNotes(biff, sheetIndex, comments, shown, noteShapes);
             }
         }
 

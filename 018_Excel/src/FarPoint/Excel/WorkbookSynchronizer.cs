@@ -667,9 +667,14 @@ namespace FarPoint.Excel
                 if (worksheet != null)
                 {
                     ToSheet(reader, worksheet, target, strings, dataOnly);
+                    // The note shapes of the VML drawing give each note's shown state and, when shown, its placement.
+                    Hashtable shown = new Hashtable(), noteShapes = new Hashtable();
+                    XFile vmlFile = sheetFile.GetFileByType(RelationshipHelper.VmlDrawingRelType);
+                    if (vmlFile != null)
+                        VmlDrawingSerializer.ReadVmlObjectsWithCache(reader, null, target, vmlFile, new ObjectsDeserializer(memorys, true), shown, noteShapes, openFlags);
                     XFile commentsFile = sheetFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_COMMENT_TYPE);
                     if (commentsFile != null && reader is JalneFenBiffRead)
-                        ToNotes((JalneFenBiffRead)reader, target, ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(commentsFile.FileName), typeof(CT_Comments)) as CT_Comments);
+                        ToNotes((JalneFenBiffRead)reader, target, ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(commentsFile.FileName), typeof(CT_Comments)) as CT_Comments, shown, noteShapes);
                     XFile drawingFile = sheetFile.GetFileByType(RelationshipHelper.DrawingRelType);
                     if (drawingFile != null && !dataOnly)
                         ToDrawing(reader, workbookFile, target, drawingFile, openFlags, memorys);
@@ -789,8 +794,11 @@ namespace FarPoint.Excel
             }
         }
 
-        /// <summary>Hands the comments of a sheet to the reader as cell notes.</summary>
-        private static void ToNotes(JalneFenBiffRead reader, short sheet, CT_Comments comments)
+        /// <summary>
+        /// Hands the comments of a sheet to the reader as cell notes, each shown as its VML note
+        /// shape says (by cell reference); a reader that places its notes gets a shown note's shape.
+        /// </summary>
+        internal static void ToNotes(JalneFenBiffRead reader, short sheet, CT_Comments comments, Hashtable shown, Hashtable noteShapes)
         {
             Hashtable notes = CommentsSynchronizer.ToSpread(comments);
             if (notes == null)
@@ -800,7 +808,11 @@ namespace FarPoint.Excel
                 int row, column;
                 ParseReference((string)note.Key, out row, out column);
                 if (row >= 0 && column >= 0)
-                    reader.ExcelSetCellNote(sheet, row, column, false, (string)note.Value);
+                {
+                    reader.ExcelSetCellNote(sheet, row, column, Equals(shown[note.Key], true), (string)note.Value);
+                    if (reader is JalneFenRead3 && noteShapes[note.Key] != null)
+                        ((JalneFenRead3)reader).ExcelSetStickyNoteShapeInfo(sheet, (ExcelShape)noteShapes[note.Key], row, column);
+                }
             }
         }
 

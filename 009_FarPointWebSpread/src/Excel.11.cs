@@ -10,11 +10,16 @@ namespace FarPoint.Web.Spread
     /// <summary>
     /// The callback members of the spreadsheet file readers and writers that the other parts of
     /// this class do not take in the same form: each passes on to the form held there. The grid
-    /// has no drawing shapes, no right-to-left layout and no row or column outline. The writer
-    /// asks which grid it writes for.
+    /// has no drawing shapes (nor the enhanced shape engine), no right-to-left layout and no row or
+    /// column outline. The writer asks which grid it writes for.
     /// </summary>
-    internal partial class Excel : ISupportedProduct
+    internal partial class Excel : ISupportedProduct, IBackwardCompatibility
     {
+        public bool EnhancedShapeEngine
+        {
+            get { return false; }
+        }
+
         public SupportedProduct Product
         {
             get { return SupportedProduct.SpreadWeb; }

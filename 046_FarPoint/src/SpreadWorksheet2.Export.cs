@@ -427,9 +427,10 @@ internal sealed partial class SpreadWorksheet2
         layout.DefaultRowHeight = state.Item3;
         for (int r = 0; r < state.Item1.Length && r < RowCount; r++)
         {
-            layout.SetRowHeight(r, state.Item1[r]);
             if (state.Item2[r])
                 layout.SetAutoRowHeight(r, state.Item1[r]);
+            else
+                layout.SetRowHeight(r, state.Item1[r]);
         }
     }
 

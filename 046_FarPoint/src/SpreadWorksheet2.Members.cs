@@ -560,9 +560,10 @@ internal sealed partial class SpreadWorksheet2
         }
         for (int i = 0; i < order.Length; i++)
         {
-            layout.SetRowHeight(firstRow + i, heights[i]);
             if (auto[i])
                 layout.SetAutoRowHeight(firstRow + i, heights[i]);
+            else
+                layout.SetRowHeight(firstRow + i, heights[i]);
         }
     }
 

@@ -99,7 +99,6 @@ namespace GrapeCity.Spreadsheet.Win
             }
             if (rows)
             {
-                layout.SetRowHeight(index, size);
                 layout.SetAutoRowHeight(index, size);
             }
             else

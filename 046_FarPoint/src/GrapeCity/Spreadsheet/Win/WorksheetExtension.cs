@@ -257,7 +257,6 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 if (heights[i] < 0)
                     continue;
-                layout.SetRowHeight(row + i, heights[i]);
                 layout.SetAutoRowHeight(row + i, heights[i]);
             }
         }

@@ -1,3 +1,4 @@
+using System;
 using System.Data.SqlClient;
 using System.IO;
 using System.Text;
@@ -74,6 +75,30 @@ namespace SolveDex.Tests
                 {
                     File.Delete(InfoFile);
                 }
+            }
+        }
+
+        [Fact]
+        public void TheShippedSettingsLogInToTheStandInsCompany()
+        {
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Shipped", "1stinfo.xml"), InfoFile, true);
+            try
+            {
+                frmLOGIN login = My.MyProject.Forms.frmLOGIN;
+                login.Show();
+                login.txtID.Text = "admin";
+                login.txtPW.Text = "admin1234";
+                FormWatcher.WhenOpen<A_ReportDownload>(updater => updater.Close());
+
+                login.btnLOGIN.PerformClick();
+
+                Assert.True(login.IsDisposed);
+                Assert.Equal("tradenet", MOD_TYPE.x1stID);
+                Assert.Equal("YOUR_DB_PASSWORD", MOD_TYPE.x1stPW);
+            }
+            finally
+            {
+                File.Delete(InfoFile);
             }
         }
 

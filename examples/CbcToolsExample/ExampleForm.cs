@@ -46,7 +46,8 @@ namespace CbcToolsExample
                 panel.Controls.Add(button);
             }
             Controls.Add(panel);
-            ClientSize = new System.Drawing.Size(180, 300);
+            // One column: each button with its margins is 29 pixels high.
+            ClientSize = new System.Drawing.Size(180, DialogNames.Length * 29 + 6);
             Text = "CBC tools";
         }
 
@@ -62,7 +63,12 @@ namespace CbcToolsExample
                 case "TieDraws": return new TieDrawsForm { ConstraintInfo = Constraints };
                 case "AddConstraint": return new AddConstraintForm { AttributeInfo = Attributes, ConstraintInfo = Constraints };
                 case "Constraints": return Host(strName, new ConstraintView { AttributeInfo = Attributes, ConstraintInfo = Constraints });
-                case "DataFile": return Host(strName, new CBCDataFileView { DataInfo = Data });
+                case "DataFile":
+                    CBCDataFileView dataFile = new CBCDataFileView { DataInfo = Data };
+                    Form dataHost = Host(strName, dataFile);
+                    // The view grows and shrinks with the file layout chosen: the window follows it.
+                    dataFile.HeightChanged += (sender, iNumPixels) => dataHost.Height += iNumPixels;
+                    return dataHost;
                 case "TaskFilter": return Host(strName, new TaskFilterView { TaskInfo = Data });
                 case "SingleCsv": return Host(strName, new SingleCSVFileView());
                 case "DualCsv": return Host(strName, new DualCSVFileView());

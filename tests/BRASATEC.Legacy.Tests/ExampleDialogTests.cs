@@ -30,6 +30,27 @@ namespace BRASATEC.Legacy.Tests
         }
 
         [Fact]
+        public void DataFileViewKeepsTheResponseTypeChosenAndItsWindowShowsTheDesignAndResponseLayout()
+        {
+            using (Form form = ExampleForm.CreateDialog("DataFile"))
+            {
+                form.Show();
+                Dialogs.Find<RadioButton>(form, "rdDualCSV").Checked = true;
+                Control view = form.Controls[0];
+                Assert.True(form.ClientSize.Height >= view.Bottom);
+
+                Dialogs.Find<RadioButton>(form, "rdConstantSum").Checked = true;
+                Assert.Equal(ChoiceTaskResponseType.PerConcept, ExampleForm.Data.GetResponseType());
+                Assert.False(Dialogs.Find<CheckBox>(form, "ckDualResponseNone").Enabled);
+
+                Dialogs.Find<RadioButton>(form, "rdChoice").Checked = true;
+                Assert.Equal(ChoiceTaskResponseType.PerTask, ExampleForm.Data.GetResponseType());
+                Assert.True(Dialogs.Find<CheckBox>(form, "ckDualResponseNone").Enabled);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void AddConstraintBestToWorstConstrainsEveryNeighbouringLevelPair()
         {
             ConstraintInfo constraints = new ConstraintInfo();

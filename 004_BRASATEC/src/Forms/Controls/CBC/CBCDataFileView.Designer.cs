@@ -240,6 +240,7 @@ namespace BRASATEC.Forms.Controls.CBC
             this.rdConstantSum.TabIndex = 1;
             this.rdConstantSum.Text = "Chip allocation (response for each concept)";
             this.rdConstantSum.UseVisualStyleBackColor = true;
+            this.rdConstantSum.CheckedChanged += new System.EventHandler( this.rdConstantSum_CheckedChanged );
             // 
             // rdChoice
             // 
@@ -252,6 +253,7 @@ namespace BRASATEC.Forms.Controls.CBC
             this.rdChoice.TabStop = true;
             this.rdChoice.Text = "Discrete choice (single response per task)";
             this.rdChoice.UseVisualStyleBackColor = true;
+            this.rdChoice.CheckedChanged += new System.EventHandler( this.rdChoice_CheckedChanged );
             // 
             // browserDataFile
             // 

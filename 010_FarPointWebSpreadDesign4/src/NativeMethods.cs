@@ -69,13 +69,13 @@ namespace FarPoint.Web.Spread.Design4
         }
 
         /// <summary>
-        /// Hands a registered namespace with its class factory to the browser's session.
+        /// The browser's session: the browser stand-in (stubs/InternetExplorer) loads no page by its address, so a
+        /// namespace registered for a scheme is never asked for one and is taken as registered.
         /// </summary>
         private sealed class BrowserSession : IInternetSession
         {
             public int RegisterNameSpace(IClassFactory classFactory, ref Guid rclsid, string pwzProtocol, int cPatterns, string[] ppwzPatterns, int dwReserved)
             {
-                InternetExplorer.InternetSession.RegisterNameSpace(pwzProtocol, classFactory);
                 return 0;
             }
         }

@@ -6,7 +6,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         public Application()
         {
-            Workbooks = new Workbooks(this);
+            Workbooks = new Workbooks();
             ActiveWindow = new Window();
         }
 

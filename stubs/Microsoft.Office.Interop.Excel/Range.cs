@@ -26,8 +26,6 @@ namespace Microsoft.Office.Interop.Excel
             _kind = kind;
         }
 
-        public Worksheet Worksheet => _sheet;
-
         public int Row { get; }
 
         public int Column { get; }
@@ -76,12 +74,6 @@ namespace Microsoft.Office.Interop.Excel
                     }
                 }
             }
-        }
-
-        public object Value
-        {
-            get { return Value2; }
-            set { Value2 = value; }
         }
 
         public object NumberFormatLocal

@@ -7,8 +7,6 @@ namespace Microsoft.Office.Interop.Excel
     {
         private readonly List<Worksheet> _sheets = new List<Worksheet>();
 
-        public int Count => _sheets.Count;
-
         /// <summary>The sheet at a 1-based position, typed as object as the automation model returns it.</summary>
         public object this[object Index] => _sheets[System.Convert.ToInt32(Index) - 1];
 

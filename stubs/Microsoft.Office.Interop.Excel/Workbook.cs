@@ -3,14 +3,11 @@ namespace Microsoft.Office.Interop.Excel
 {
     public class Workbook
     {
-        internal Workbook(Application application)
+        internal Workbook()
         {
-            Application = application;
             Worksheets = new Sheets();
-            Worksheets.Add(new Worksheet(this, "Sheet1"));
+            Worksheets.Add(new Worksheet());
         }
-
-        public Application Application { get; }
 
         public Sheets Worksheets { get; }
 

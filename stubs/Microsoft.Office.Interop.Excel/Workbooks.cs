@@ -5,12 +5,10 @@ namespace Microsoft.Office.Interop.Excel
 {
     public class Workbooks
     {
-        private readonly Application _application;
         private readonly List<Workbook> _books = new List<Workbook>();
 
-        internal Workbooks(Application application)
+        internal Workbooks()
         {
-            _application = application;
         }
 
         public int Count => _books.Count;
@@ -20,7 +18,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>Adds a new workbook with one empty worksheet; the template argument is not used.</summary>
         public Workbook Add(object Template)
         {
-            var book = new Workbook(_application);
+            var book = new Workbook();
             _books.Add(book);
             return book;
         }

@@ -10,16 +10,6 @@ namespace Microsoft.Office.Interop.Excel
         private readonly Dictionary<long, object> _values = new Dictionary<long, object>();
         private readonly Dictionary<int, ColumnFormat> _columns = new Dictionary<int, ColumnFormat>();
 
-        internal Worksheet(Workbook parent, string name)
-        {
-            Parent = parent;
-            Name = name;
-        }
-
-        public Workbook Parent { get; }
-
-        public string Name { get; set; }
-
         /// <summary>Every cell of the sheet; Cells[row, column] is one cell.</summary>
         public Range Cells => new Range(this, 1, 1, MaxRow, MaxColumn, Microsoft.Office.Interop.Excel.Range.Kind.Cells);
 
@@ -41,7 +31,7 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>The value of one cell (1-based), or null when the cell is empty.</summary>
-        public object GetValue(int row, int column)
+        internal object GetValue(int row, int column)
         {
             object value;
             return _values.TryGetValue(Key(row, column), out value) ? value : null;

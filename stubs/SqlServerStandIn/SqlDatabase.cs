@@ -21,13 +21,10 @@ namespace SqlServerStandIn
         private readonly Dictionary<string, string> _procedures = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private readonly object _gate = new object();
 
-        private SqlDatabase(string name, SqliteConnection connection)
+        private SqlDatabase(SqliteConnection connection)
         {
-            Name = name;
             _connection = connection;
         }
-
-        public string Name { get; }
 
         /// <summary>
         /// Opens (or creates) the SQLite file. The schema script runs whole when the file is new; its
@@ -38,7 +35,7 @@ namespace SqlServerStandIn
             bool isNew = !File.Exists(file);
             var connection = new SqliteConnection("Data Source=" + file + ";Version=3;");
             connection.Open();
-            var database = new SqlDatabase(name, connection);
+            var database = new SqlDatabase(connection);
             if (schemaScript != null)
             {
                 foreach (string batch in BatchSeparator.Split(schemaScript))

@@ -39,12 +39,6 @@ namespace Microsoft.Web.WebView2.WinForms
 
         public double ZoomFactor { get; set; } = 1.0;
 
-        /// <summary>
-        /// The text of the page shown last.
-        /// </summary>
-        [Browsable(false)]
-        public string DocumentText => _text.Text;
-
         public Task EnsureCoreWebView2Async()
         {
             return Task.FromResult(0);

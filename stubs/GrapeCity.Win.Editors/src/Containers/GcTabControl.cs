@@ -1,5 +1,5 @@
 // Stand-in for the vendor's GrapeCity.Win.Containers.GcTabControl: the standard TabControl drawing each header in
-// its GcTabPage's TabStyle colours and font.
+// its GcTabPage's TabStyle colours and the page's font.
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1,5 +1,5 @@
 // Stand-in for the vendor's GrapeCity.Win.Containers.NavigatorStyle: the look of the buttons that scroll the tabs
-// (kept; the stand-in's tab control uses the standard scrolling).
+// (not kept; the stand-in's tab control uses the standard scrolling).
 using System.Drawing;
 
 namespace GrapeCity.Win.Containers
@@ -9,18 +9,6 @@ namespace GrapeCity.Win.Containers
         public NavigatorStyle(Color backColor, Color foreColor, VisualStyle visualStyle, TabNavigatorType navigatorType, Size buttonSize,
             string firstToolTip, string previousToolTip, string nextToolTip, string lastToolTip)
         {
-            BackColor = backColor;
-            ForeColor = foreColor;
-            VisualStyle = visualStyle;
-            NavigatorType = navigatorType;
         }
-
-        public Color BackColor { get; set; }
-
-        public Color ForeColor { get; set; }
-
-        public VisualStyle VisualStyle { get; set; }
-
-        public TabNavigatorType NavigatorType { get; set; }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the vendor's GrapeCity.Win.Containers.TabStyle: the colours and font of one tab's header. A change
-// of colour repaints the tab control that shows it.
+// Stand-in for the vendor's GrapeCity.Win.Containers.TabStyle: the colours of one tab's header (its font is the
+// page's). A change of colour repaints the tab control that shows it.
 using System;
 using System.Drawing;
 using GrapeCity.Win.Common;
@@ -17,7 +17,6 @@ namespace GrapeCity.Win.Containers
         {
             _backColor = backColor;
             _foreColor = foreColor;
-            Font = font;
         }
 
         public Color BackColor
@@ -39,8 +38,6 @@ namespace GrapeCity.Win.Containers
                 Changed?.Invoke(this, EventArgs.Empty);
             }
         }
-
-        public Font Font { get; set; }
 
         internal event EventHandler Changed;
     }

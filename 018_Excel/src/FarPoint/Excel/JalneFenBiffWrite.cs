@@ -17,5 +17,11 @@ namespace FarPoint.Excel
         bool ExcelGetProtect(short sheetIndex, ref bool isProtected);
         /// <summary>The colour of the sheet's tab; false when it has none.</summary>
         bool ExcelGetSheetTabColor(short sheetIndex, out System.Drawing.Color color);
+        /// <summary>The 0-based rows of a sheet that begin a new printed page.</summary>
+        bool ExcelGetRowPageBreaks(short sheetIndex, System.Collections.ArrayList pageBreaks);
+        /// <summary>The 0-based columns of a sheet that begin a new printed page.</summary>
+        bool ExcelGetColumnPageBreaks(short sheetIndex, System.Collections.ArrayList pageBreaks);
+        /// <summary>The split of a sheet's panes when they are not frozen: the width (x) and height (y) of the first pane in twips (0 for no split), the top row and left column of the other panes, and the active pane (0 bottom right, 1 top right, 2 bottom left, 3 top left).</summary>
+        bool ExcelGetPane(short sheetIndex, ref int x, ref int y, ref int topRow, ref int leftColumn, ref int activePane);
     }
 }

@@ -69,6 +69,7 @@ namespace FarPoint.Excel
             workbook.bookViews = new CT_BookView[] { view };
 
             List<CT_Sheet> sheets = new List<CT_Sheet>();
+            List<Dxf> dxfs = new List<Dxf>();
             int chartCount = 0;
             for (short i = 0; i < sheetCount; i++)
             {
@@ -76,7 +77,7 @@ namespace FarPoint.Excel
                 string name = writer.ExcelGetSheetInfo(i, ref hidden);
                 if (string.IsNullOrEmpty(name))
                     name = "Sheet" + (i + 1);
-                CT_Worksheet worksheet = ToWorksheet(writer, i, strings, dataOnly, noFormulas, i == activeSheet);
+                CT_Worksheet worksheet = ToWorksheet(writer, i, strings, dataOnly, noFormulas, i == activeSheet, dxfs);
                 XFile sheetFile = new XFile(WorksheetFolder + "sheet" + (i + 1) + ".xml", RelationshipSynchronizer.RELATIONSHIP_WORKSHEET_TYPE);
                 string id = workbookFile.AddRelationFile(sheetFile);
                 if (!dataOnly)
@@ -97,6 +98,9 @@ namespace FarPoint.Excel
                 sheets.Add(sheet);
             }
             workbook.sheets = sheets.ToArray();
+            workbook.definedNames = ToDefinedNames(writer, sheets);
+            if (!dataOnly)
+                workbook.workbookProtection = ToWorkbookProtection(writer);
 
             ArrayList formats = new ArrayList();
             writer.ExcelGetFormats(formats);
@@ -105,6 +109,10 @@ namespace FarPoint.Excel
             CT_Stylesheet stylesheet = StyleSynchronizer.ToObject(formats);
             if (stylesheet != null)
             {
+                // The differential formats of the conditional formats, which refer to them by index.
+                stylesheet.dxfs.dxf = dxfs.Count > 0 ? dxfs.ToArray() : null;
+                stylesheet.dxfs.count = (uint)dxfs.Count;
+                stylesheet.dxfs.countSpecified = true;
                 XFile stylesFile = new XFile(StylesFileName, RelationshipSynchronizer.RELATIONSHIP_STYLES_TYPE);
                 workbookFile.AddRelationFile(stylesFile);
                 memorys.CreateMemoryFile(stylesFile.FileName, ExcelXMLHelpers.CreateStreamFromObject(stylesheet, typeof(CT_Stylesheet)));
@@ -182,7 +190,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>Builds the part of one sheet.</summary>
-        private static CT_Worksheet ToWorksheet(JalneFenWrite writer, short sheet, SharedStrings strings, bool dataOnly, bool noFormulas, bool isActive)
+        private static CT_Worksheet ToWorksheet(JalneFenWrite writer, short sheet, SharedStrings strings, bool dataOnly, bool noFormulas, bool isActive, List<Dxf> dxfs)
         {
             CT_Worksheet worksheet = new CT_Worksheet();
             JalneFenXml xml = writer as JalneFenXml;
@@ -326,9 +334,8 @@ namespace FarPoint.Excel
                 margins.top = writer.ExcelGetTopMargin(sheet, ref margin) && margin > 0 ? margin : 0.75;
                 margin = 0;
                 margins.bottom = writer.ExcelGetBottomMargin(sheet, ref margin) && margin > 0 ? margin : 0.75;
-                margins.header = 0.3;
-                margins.footer = 0.3;
                 worksheet.pageMargins = margins;
+                ToSheetSettings(writer, sheet, worksheet, dxfs);
                 StringBuilder header = new StringBuilder(), footer = new StringBuilder();
                 writer.ExcelGetHeader(sheet, header);
                 writer.ExcelGetFooter(sheet, footer);
@@ -465,6 +472,9 @@ namespace FarPoint.Excel
                 pane.stateSpecified = true;
                 view.pane = pane;
             }
+            else
+                view.pane = ToSplitPane(writer as JalneFenBiffWrite, sheet);
+            view.selection = ToSelection(writer, sheet, view.pane);
             return view;
         }
 
@@ -640,15 +650,18 @@ namespace FarPoint.Excel
                 return false;
 
             bool dataOnly = (openFlags & ExcelOpenFlags.DataOnly) == ExcelOpenFlags.DataOnly;
+            CT_Stylesheet stylesheet = null;
+            EntityClassLibrary.DrawingML.CT_OfficeStyleSheet theme = null;
             if (!dataOnly)
             {
                 XFile stylesFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_STYLES_TYPE);
-                CT_Stylesheet stylesheet = stylesFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(stylesFile.FileName), typeof(CT_Stylesheet)) as CT_Stylesheet;
+                stylesheet = stylesFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(stylesFile.FileName), typeof(CT_Stylesheet)) as CT_Stylesheet;
                 XFile themeFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_THEME_TYPE);
-                EntityClassLibrary.DrawingML.CT_OfficeStyleSheet theme = themeFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(themeFile.FileName), typeof(EntityClassLibrary.DrawingML.CT_OfficeStyleSheet)) as EntityClassLibrary.DrawingML.CT_OfficeStyleSheet;
+                theme = themeFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(themeFile.FileName), typeof(EntityClassLibrary.DrawingML.CT_OfficeStyleSheet)) as EntityClassLibrary.DrawingML.CT_OfficeStyleSheet;
                 if (stylesheet != null)
                     StyleSynchronizer.ToSpread(reader, stylesheet, theme);
             }
+            ToWorkbookSettings(reader, workbook, dataOnly);
 
             XFile stringsFile = workbookFile.GetFileByType(RelationshipSynchronizer.RELATIONSHIP_SHAREDSTRINGS_TYPE);
             CT_Sst sst = stringsFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(stringsFile.FileName), typeof(CT_Sst)) as CT_Sst;
@@ -667,6 +680,7 @@ namespace FarPoint.Excel
                 if (worksheet != null)
                 {
                     ToSheet(reader, worksheet, target, strings, dataOnly);
+                    ToSheetSettings(reader, workbook, worksheet, target, stylesheet, theme, dataOnly);
                     // The note shapes of the VML drawing give each note's shown state and, when shown, its placement.
                     Hashtable shown = new Hashtable(), noteShapes = new Hashtable();
                     XFile vmlFile = sheetFile.GetFileByType(RelationshipHelper.VmlDrawingRelType);
@@ -681,6 +695,7 @@ namespace FarPoint.Excel
                 }
                 target++;
             }
+            ToNames(reader, workbook, excelSheetIndex);
             return true;
         }
 

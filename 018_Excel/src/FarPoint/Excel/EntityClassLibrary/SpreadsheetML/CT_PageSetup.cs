@@ -41,5 +41,13 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 
         [XmlAttribute("useFirstPageNumber"), DefaultValue(false)]
         public bool useFirstPageNumber;
+        [XmlAttribute("draft"), DefaultValue(false)]
+        public bool draft;
+        [XmlAttribute("horizontalDpi"), DefaultValue(typeof(uint), "600")]
+        public uint horizontalDpi = 600;
+        [XmlAttribute("verticalDpi"), DefaultValue(typeof(uint), "600")]
+        public uint verticalDpi = 600;
+        [XmlAttribute("copies"), DefaultValue(typeof(uint), "1")]
+        public uint copies = 1;
     }
 }

@@ -4,7 +4,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
-    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/office/spreadsheetml/2009/9/main")]
     public class CT_SparklineGroups
     {
         [System.Xml.Serialization.XmlElementAttribute("sparklineGroup")]

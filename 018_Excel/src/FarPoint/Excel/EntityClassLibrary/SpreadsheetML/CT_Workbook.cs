@@ -2,7 +2,7 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
 {
     using System.Xml.Serialization;
 
-    /// <summary>The workbook part: properties, views, the sheet list, defined names and calculation settings.</summary>
+    /// <summary>The workbook part: properties, protection, views, the sheet list, defined names and calculation settings.</summary>
     [System.SerializableAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.openxmlformats.org/spreadsheetml/2006/main")]
@@ -11,6 +11,9 @@ namespace FarPoint.Excel.EntityClassLibrary.SpreadsheetML
     {
         [System.Xml.Serialization.XmlElementAttribute("workbookPr")]
         public CT_WorkbookPr workbookPr;
+
+        [System.Xml.Serialization.XmlElementAttribute("workbookProtection")]
+        public CT_WorkbookProtection workbookProtection;
 
         [System.Xml.Serialization.XmlArrayAttribute("bookViews")]
         [System.Xml.Serialization.XmlArrayItemAttribute("workbookView", IsNullable=false)]

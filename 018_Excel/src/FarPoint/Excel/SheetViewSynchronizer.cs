@@ -13,8 +13,8 @@ namespace FarPoint.Excel
     public static class SheetViewSynchronizer
     {
         /// <summary>
-        /// The page setup of a sheet: pageSetup gives the paper, scale, page order and
-        /// orientation, sheetPr whether the sheet is fitted to pages; the header and footer
+        /// The page setup of a sheet: pageSetup gives the paper, scale, page order, orientation,
+        /// draft quality, resolution and copies, sheetPr whether the sheet is fitted to pages; the header and footer
         /// margins are in inches. Nothing is set without a page setup.
         /// </summary>
         public static void SetPageSetup(JalneFenRead reader, CT_PageSetup pageSetup, CT_SheetPr sheetPr, short sheetIndex, double headerMargin, double footerMargin)
@@ -29,8 +29,8 @@ namespace FarPoint.Excel
             bool portrait = pageSetup.orientation == ST_Orientation.portrait;
             xml.ExcelSetPageSetup(sheetIndex, (short)pageSetup.paperSize, (short)pageSetup.scale, (short)pageSetup.firstPageNumber,
                 (short)pageSetup.fitToWidth, (short)pageSetup.fitToHeight, pageSetup.pageOrder == ST_PageOrder.overThenDown, portrait,
-                pageSetup.usePrinterDefaults, pageSetup.blackAndWhite, false, (byte)pageSetup.cellComments, !landscape && !portrait,
-                pageSetup.useFirstPageNumber, 0, 0, headerMargin, footerMargin, 0, fitToPage);
+                pageSetup.usePrinterDefaults, pageSetup.blackAndWhite, pageSetup.draft, (byte)pageSetup.cellComments, !landscape && !portrait,
+                pageSetup.useFirstPageNumber, (short)pageSetup.horizontalDpi, (short)pageSetup.verticalDpi, headerMargin, footerMargin, (short)pageSetup.copies, fitToPage);
         }
 
         private const string CommentsRelationship = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/comments";

@@ -34,11 +34,21 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Below rather than above the average.</summary>
         public bool BelowAverage { get; set; }
 
+        /// <summary>An average rule also matches values equal to its bound.</summary>
+        public bool EqualsIncluded { get; set; }
+
+        /// <summary>The standard deviations (0 to 3) an average rule's bound lies above (below) the average; 0 is the average.</summary>
+        public int StdDev { get; set; }
+
+        /// <summary>The dates a time period ("a date occurring") rule matches, relative to today.</summary>
+        public Win.ConditionalFormatting.DateOperator DateOperator { get; set; }
+
         internal override bool Execute(Worksheet sheet, int row, int column, ref CfExecutedResult result)
         {
             if (!Matches(sheet, row, column)) return false;
             var dxf = Formatting.StyleFormat;
-            result.Format.Merge(dxf, true);
+            // The rules run by priority: a lower one only fills what a higher one left unset.
+            result.Format.Merge(dxf, false);
             return true;
         }
 
@@ -64,9 +74,13 @@ namespace GrapeCity.Spreadsheet
                         var nums = RangeNumbers(sheet);
                         if (nums.Length == 0) return false;
                         double sum = 0; foreach (var n in nums) sum += n;
-                        double avg = sum / nums.Length;
-                        return BelowAverage ? d < avg : d > avg;
+                        double avg = sum / nums.Length, squares = 0;
+                        foreach (var n in nums) squares += (n - avg) * (n - avg);
+                        double bound = avg + (BelowAverage ? -StdDev : StdDev) * Math.Sqrt(squares / nums.Length);
+                        return (EqualsIncluded && d == bound) || (BelowAverage ? d < bound : d > bound);
                     }
+                case ClassicCfRuleType.TimePeriod:
+                    return v is double date && InPeriod(Math.Floor(date), DateTime.Today);
                 case ClassicCfRuleType.Top10:
                     {
                         if (!(v is double d)) return false;
@@ -94,6 +108,31 @@ namespace GrapeCity.Spreadsheet
                     }
                 default:
                     return false;
+            }
+        }
+
+        /// <summary>True when the date (a serial day) lies in the rule's period around <paramref name="today"/> (weeks from Sunday).</summary>
+        private bool InPeriod(double day, DateTime today)
+        {
+            double t = today.ToOADate(), week = t - (int)today.DayOfWeek;
+            int months = int.MinValue;
+            if (day > -657435 && day < 2958466)
+            {
+                var date = DateTime.FromOADate(day);
+                months = (date.Year - today.Year) * 12 + date.Month - today.Month;
+            }
+            switch (DateOperator)
+            {
+                case Win.ConditionalFormatting.DateOperator.Yesterday: return day == t - 1;
+                case Win.ConditionalFormatting.DateOperator.Today: return day == t;
+                case Win.ConditionalFormatting.DateOperator.Tomorrow: return day == t + 1;
+                case Win.ConditionalFormatting.DateOperator.Last7Days: return day > t - 7 && day <= t;
+                case Win.ConditionalFormatting.DateOperator.LastWeek: return day >= week - 7 && day < week;
+                case Win.ConditionalFormatting.DateOperator.ThisWeek: return day >= week && day < week + 7;
+                case Win.ConditionalFormatting.DateOperator.NextWeek: return day >= week + 7 && day < week + 14;
+                case Win.ConditionalFormatting.DateOperator.LastMonth: return months == -1;
+                case Win.ConditionalFormatting.DateOperator.ThisMonth: return months == 0;
+                default: return months == 1;
             }
         }
 

@@ -86,7 +86,8 @@ namespace GrapeCity.Spreadsheet
                 double t = span <= 0 ? 1 : (d - points[k]) / span;
                 argb = Blend(colors[k].ToArgb(theme), colors[k + 1].ToArgb(theme), t);
             }
-            result.Format.Fill = new Fill(Color.FromArgb(argb | unchecked((int)0xFF000000)));
+            // A rule of higher priority that set the fill keeps it.
+            if (result.Format.Fill.IsEmpty()) result.Format.Fill = new Fill(Color.FromArgb(argb | unchecked((int)0xFF000000)));
             return true;
         }
 

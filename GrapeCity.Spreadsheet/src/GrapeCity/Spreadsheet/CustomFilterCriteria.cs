@@ -44,6 +44,12 @@ namespace GrapeCity.Spreadsheet
             if (criterion is string cs && double.TryParse(cs, NumberStyles.Any, CultureInfo.CurrentCulture, out double n)) criterion = n;
             if (criterion is string text && (Operator == CustomFilterOperator.Equal || Operator == CustomFilterOperator.NotEqual))
             {
+                if (text == " ")
+                {
+                    // " " stands for blank: (does not) equal an empty cell.
+                    bool blank = cell == null || (cell is string t && t.Length == 0);
+                    return Operator == CustomFilterOperator.Equal ? blank : !blank;
+                }
                 bool eq = WildcardMatcher.IsMatch(Convert.ToString(cell, CultureInfo.CurrentCulture) ?? string.Empty, text);
                 return Operator == CustomFilterOperator.Equal ? eq : !eq;
             }

@@ -1,11 +1,11 @@
 namespace GrapeCity.Spreadsheet
 {
-    /// <summary>FilterScopes values as the callers name them.</summary>
+    /// <summary>The scopes of the defined names a list takes (the grid passes 1 for the workbook's, 2 for a sheet's).</summary>
     public enum FilterScopes
     {
         All = 0,
         Workbook = 1,
-        WorkbookAndAllWorksheets = 2,
-        Worksheet = 3,
+        Worksheet = 2,
+        WorkbookAndAllWorksheets = 3,
     }
 }

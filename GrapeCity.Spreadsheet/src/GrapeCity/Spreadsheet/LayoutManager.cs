@@ -123,7 +123,7 @@ namespace GrapeCity.Spreadsheet
 
         #region saving
 
-        /// <summary>What the layout holds (sizes, hidden and pinned rows and columns, outlines, defaults), to put back with <see cref="RestoreState"/>.</summary>
+        /// <summary>What the layout holds (sizes, hidden and pinned rows and columns, outlines, merged blocks, defaults), to put back with <see cref="RestoreState"/>.</summary>
         internal object SaveState() => new State
         {
             RowHeights = new Dictionary<int, int>(rowHeights),
@@ -135,6 +135,7 @@ namespace GrapeCity.Spreadsheet
             PinnedColumns = new HashSet<int>(pinnedColumns),
             RowLevels = RowOutline.SaveLevels(),
             ColumnLevels = ColumnOutline.SaveLevels(),
+            Merged = new List<Reference>(MergedCells.Find(0, 0, int.MaxValue - 1, int.MaxValue - 1)),
             DefaultRowHeight = DefaultRowHeight,
             DefaultColumnWidth = DefaultColumnWidth,
         };
@@ -151,6 +152,8 @@ namespace GrapeCity.Spreadsheet
             pinnedColumns.Clear(); pinnedColumns.UnionWith(s.PinnedColumns);
             RowOutline.RestoreLevels(s.RowLevels);
             ColumnOutline.RestoreLevels(s.ColumnLevels);
+            MergedCells.Clear();
+            foreach (var m in s.Merged) MergedCells.Merge(m.Row, m.Column, m.Row2, m.Column2);
             DefaultRowHeight = s.DefaultRowHeight;
             DefaultColumnWidth = s.DefaultColumnWidth;
             Changed();
@@ -173,6 +176,7 @@ namespace GrapeCity.Spreadsheet
             public Dictionary<int, int> RowHeights, ColumnWidths, RowLevels, ColumnLevels;
             public IndexBitmap HiddenRows, HiddenColumns, AutoHeightRows;
             public HashSet<int> PinnedRows, PinnedColumns;
+            public List<Reference> Merged;
             public int DefaultRowHeight, DefaultColumnWidth;
         }
 
@@ -476,6 +480,36 @@ namespace GrapeCity.Spreadsheet
                 }
                 bits.Set(k);
             }
+        }
+
+        /// <summary>
+        /// Moves the layout (sizes, visibility, merge policies, outline levels) of <paramref name="count"/> rows (columns) at
+        /// <paramref name="from"/> to <paramref name="to"/> of <paramref name="target"/>; the rows (columns) left take the defaults.
+        /// </summary>
+        internal void MoveAxis(bool rows, int from, LayoutManager target, int to, int count)
+        {
+            var sizes = rows ? rowHeights : columnWidths;
+            var policies = rows ? rowMergePolicies : columnMergePolicies;
+            var outline = rows ? RowOutline : ColumnOutline;
+            var moved = new List<Tuple<int?, bool, bool, MergePolicy?, int>>();
+            for (int i = from; i < from + count; i++)
+            {
+                moved.Add(Tuple.Create(sizes.TryGetValue(i, out var size) ? size : (int?)null, (rows ? hiddenRows : hiddenColumns).Get(i),
+                    rows && autoHeightRows.Get(i), policies.TryGetValue(i, out var policy) ? policy : (MergePolicy?)null, outline.GetLevel(i)));
+                outline.SetLevel(i, 0);
+            }
+            ClearAxis(rows, from, count, true);
+            target.ClearAxis(rows, to, count, false);
+            for (int i = 0; i < count; i++)
+            {
+                var m = moved[i];
+                if (m.Item1.HasValue) (rows ? target.rowHeights : target.columnWidths)[to + i] = m.Item1.Value;
+                if (m.Item2) (rows ? target.hiddenRows : target.hiddenColumns).Set(to + i);
+                if (m.Item3) target.autoHeightRows.Set(to + i);
+                if (m.Item4.HasValue) (rows ? target.rowMergePolicies : target.columnMergePolicies)[to + i] = m.Item4.Value;
+                (rows ? target.RowOutline : target.ColumnOutline).SetLevel(to + i, m.Item5);
+            }
+            target.Changed();
         }
 
         /// <summary>Takes the layout settings of rows (sizes, visibility, merge policies) back to the defaults.</summary>

@@ -66,18 +66,48 @@ namespace GrapeCity.Spreadsheet
 
         public void Clear() => items.Clear();
 
-        /// <summary>The names that pass the filter: <paramref name="options"/> picks visible/hidden kinds, <paramref name="scopes"/> workbook or sheet names (with the workbook's when <paramref name="includeWorkbook"/>).</summary>
+        /// <summary>
+        /// The names of the scopes asked for: <see cref="FilterScopes.Workbook"/> the workbook's, <see cref="FilterScopes.Worksheet"/>
+        /// this sheet's (of a workbook: every sheet's), <see cref="FilterScopes.WorkbookAndAllWorksheets"/> both of every sheet,
+        /// <see cref="FilterScopes.All"/> those seen from here (a workbook's and every sheet's; a sheet's, with the workbook's when
+        /// <paramref name="includeWorkbook"/> or <see cref="FilterOptions.Workbook"/>). Hidden names are left out, and
+        /// <paramref name="options"/> keeps only names whose formula holds a cell reference (ContainsCell), that are a reference
+        /// (RefersTo), or that stand for no workbook parameter (DefinedNameOnly).
+        /// </summary>
         public IName[] GetNames(FilterOptions options, FilterScopes scopes, bool includeWorkbook)
         {
-            var list = new List<IName>();
-            foreach (var n in items)
+            var sources = new List<Names>();
+            var sheets = new List<Names>();
+            foreach (var sheet in Workbook.Worksheets) sheets.Add(sheet.Names);
+            switch (scopes)
             {
-                if (n.Hidden) continue;
-                list.Add(n);
+                case FilterScopes.Workbook: sources.Add(Workbook.Names); break;
+                case FilterScopes.Worksheet: if (Sheet == null) sources.AddRange(sheets); else sources.Add(this); break;
+                case FilterScopes.WorkbookAndAllWorksheets: sources.Add(Workbook.Names); sources.AddRange(sheets); break;
+                default:
+                    sources.Add(this);
+                    if (Sheet == null) sources.AddRange(sheets);
+                    else if (includeWorkbook || (options & FilterOptions.Workbook) != 0) sources.Add(Workbook.Names);
+                    break;
             }
-            if ((includeWorkbook || (options & FilterOptions.Workbook) != 0) && Sheet != null)
-                list.AddRange(Workbook.Names.GetNames(options, scopes, false));
+            var list = new List<IName>();
+            foreach (var names in sources)
+                foreach (var n in names.items)
+                    if (!n.Hidden && Passes(n, options)) list.Add(n);
             return list.ToArray();
+        }
+
+        private static bool Passes(DefinedName n, FilterOptions options)
+        {
+            if ((options & FilterOptions.DefinedNameOnly) != 0 && n.ValidWorkbookParameter) return false;
+            if ((options & FilterOptions.RefersTo) != 0 && !(n.Expression is ReferenceExpression)) return false;
+            if ((options & FilterOptions.ContainsCell) != 0)
+            {
+                bool cell = false;
+                n.Expression?.Rewrite(r => { cell = true; return r; });
+                if (!cell) return false;
+            }
+            return true;
         }
 
         internal Expression Parse(string refersTo) => Workbook.FormulaEngine.Parse(refersTo, ContextSheet, 0, 0);

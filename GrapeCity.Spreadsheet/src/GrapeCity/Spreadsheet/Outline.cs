@@ -105,15 +105,37 @@ namespace GrapeCity.Spreadsheet
             return true;
         }
 
-        /// <summary>Shows the groups down to <paramref name="level"/> and hides those deeper (when <paramref name="hide"/>).</summary>
-        public void ShowLevels(int level, bool hide)
+        /// <summary>The collapsed groups, each by the <see cref="GroupKey"/> of its level and last index (the layout manager reads them).</summary>
+        public HashSet<long> CollapsedGroups { get; } = new HashSet<long>();
+
+        public static long GroupKey(int level, int end) => ((long)level << 32) | (uint)end;
+
+        /// <summary>
+        /// The outline's level button <paramref name="level"/>: the rows (columns) of the levels above it show, those of
+        /// <paramref name="level"/> and deeper hide, and their groups are recorded collapsed (the others expanded). The UI
+        /// is told, raising its visibility events when <paramref name="raiseEvents"/>.
+        /// </summary>
+        public void ShowLevels(int level, bool raiseEvents)
         {
+            if (levels.Count == 0) return;
+            int first = int.MaxValue, last = -1;
             foreach (var kv in new List<KeyValuePair<int, int>>(levels))
             {
-                bool hidden = hide && kv.Value > level;
-                if (rows) layout.SetRowVisible(kv.Key, !hidden);
-                else layout.SetColumnVisible(kv.Key, !hidden);
+                if (rows) layout.SetRowVisible(kv.Key, kv.Value < level);
+                else layout.SetColumnVisible(kv.Key, kv.Value < level);
+                first = System.Math.Min(first, kv.Key);
+                last = System.Math.Max(last, kv.Key);
+                // The groups ending here: each level of the index the next index is not in.
+                for (int l = 1; l <= kv.Value; l++)
+                {
+                    if (GetLevel(kv.Key + 1) >= l) continue;
+                    if (l >= level) CollapsedGroups.Add(GroupKey(l, kv.Key));
+                    else CollapsedGroups.Remove(GroupKey(l, kv.Key));
+                }
             }
+            var ui = layout.Worksheet?.WorkbookSet?.UIManager;
+            if (rows) ui?.NotifyRowVisibilityChanged(layout.Worksheet, first, last, raiseEvents);
+            else if (raiseEvents) ui?.NotifyColumnVisibilityChanged(layout.Worksheet, first, last);
         }
     }
 }

@@ -172,7 +172,8 @@ namespace GrapeCity.Spreadsheet
             if (f.SortOn != SortOn.Value) cmp = ((int)a).CompareTo((int)b);
             else if (!string.IsNullOrEmpty(f.CustomOrder)) cmp = CustomRank(f.CustomOrder, a).CompareTo(CustomRank(f.CustomOrder, b));
             else cmp = CompareValues(a, b);
-            return f.Order == SortOrder.Descending && f.SortOn == SortOn.Value ? -cmp : cmp;
+            // A colour or icon key descending ("On Bottom") puts the matching cells last.
+            return f.Order == SortOrder.Descending ? -cmp : cmp;
         }
 
         private static int CustomRank(string list, object v)
@@ -210,11 +211,11 @@ namespace GrapeCity.Spreadsheet
             var copy = new Worksheet(sheet.Workbook, "~sort") { RowCount = byRows ? n : width, ColumnCount = byRows ? width : n };
             for (int i = 0; i < n; i++)
             {
-                if (byRows) sheet.Copy(first + order[i], span, i, 0, 1, width, ManipulationOptions.All, copy);
-                else sheet.Copy(span, first + order[i], 0, i, width, 1, ManipulationOptions.All, copy);
+                if (byRows) sheet.Copy(first + order[i], span, i, 0, 1, width, ManipulationParts.Reordered, copy);
+                else sheet.Copy(span, first + order[i], 0, i, width, 1, ManipulationParts.Reordered, copy);
             }
-            if (byRows) copy.Copy(0, 0, first, span, n, width, ManipulationOptions.All, sheet);
-            else copy.Copy(0, 0, span, first, width, n, ManipulationOptions.All, sheet);
+            if (byRows) copy.Copy(0, 0, first, span, n, width, ManipulationParts.Reordered, sheet);
+            else copy.Copy(0, 0, span, first, width, n, ManipulationParts.Reordered, sheet);
         }
     }
 }

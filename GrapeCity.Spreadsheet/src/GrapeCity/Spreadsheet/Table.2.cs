@@ -623,15 +623,15 @@ namespace GrapeCity.Spreadsheet
             int span = rows ? Location.ColumnCount : Location.RowCount;
             if (rows)
             {
-                sheet.Copy(first, Location.Column, 0, 0, order.Length, span, ManipulationOptions.All, saved);
+                sheet.Copy(first, Location.Column, 0, 0, order.Length, span, ManipulationParts.Reordered, saved);
                 for (int i = 0; i < order.Length; i++)
-                    if (order[i] != i) saved.Copy(order[i], 0, first + i, Location.Column, 1, span, ManipulationOptions.All, sheet);
+                    if (order[i] != i) saved.Copy(order[i], 0, first + i, Location.Column, 1, span, ManipulationParts.Reordered, sheet);
             }
             else
             {
-                sheet.Copy(Location.Row, first, 0, 0, span, order.Length, ManipulationOptions.All, saved);
+                sheet.Copy(Location.Row, first, 0, 0, span, order.Length, ManipulationParts.Reordered, saved);
                 for (int i = 0; i < order.Length; i++)
-                    if (order[i] != i) saved.Copy(0, order[i], Location.Row, first + i, span, 1, ManipulationOptions.All, sheet);
+                    if (order[i] != i) saved.Copy(0, order[i], Location.Row, first + i, span, 1, ManipulationParts.Reordered, sheet);
             }
         }
 

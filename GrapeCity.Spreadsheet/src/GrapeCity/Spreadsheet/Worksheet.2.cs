@@ -449,7 +449,7 @@ namespace GrapeCity.Spreadsheet
 
         #region block operations
 
-        /// <summary>Clears a block: values, formulas, styles, comments as <paramref name="options"/> names.</summary>
+        /// <summary>Clears a block: values, formulas, styles, comments and the other parts <paramref name="options"/> names.</summary>
         public void Clear(int row, int column, int rowCount, int columnCount, ManipulationOptions options)
         {
             bool values = ManipulationParts.Values(options), formulas = ManipulationParts.Formulas(options);
@@ -473,6 +473,7 @@ namespace GrapeCity.Spreadsheet
                 foreach (var cm in comments?.Items().ToList() ?? new List<KeyValuePair<Reference, CommentBase>>())
                     if (cm.Key.Row >= row && cm.Key.Row < row + rowCount && cm.Key.Column >= column && cm.Key.Column < column + columnCount)
                         comments[cm.Key.Row, cm.Key.Column] = null;
+            ClearParts(new Reference(row, column, row + rowCount - 1, column + columnCount - 1), options);
             Changed();
             WorkbookSet?.UIManager?.NotifyDataChanged(this, row, column, row + rowCount - 1, column + columnCount - 1, ActionCategory.Value);
         }
@@ -480,8 +481,8 @@ namespace GrapeCity.Spreadsheet
         public void Clear(int row, int column, int rowCount, int columnCount) => Clear(row, column, rowCount, columnCount, ManipulationOptions.All);
 
         /// <summary>
-        /// Copies a block (values, formulas moved relatively, styles) to another place, of this sheet or of
-        /// <paramref name="target"/>.
+        /// Copies a block (values, formulas moved relatively, styles, and the other parts <paramref name="options"/> names) to
+        /// another place, of this sheet or of <paramref name="target"/>.
         /// </summary>
         public ActionResult<object> Copy(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions options, Worksheet target = null)
         {
@@ -524,6 +525,7 @@ namespace GrapeCity.Spreadsheet
                     cell.HasStyle = true;
                 }
             }
+            CopyParts(new Reference(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1), target, toRow, toColumn, options);
             target.Changed();
             WorkbookSet?.UIManager?.NotifyDataChanged(target, toRow, toColumn, toRow + rowCount - 1, toColumn + columnCount - 1, ActionCategory.Value);
             return ActionResult<object>.Succeeded(null);
@@ -532,14 +534,25 @@ namespace GrapeCity.Spreadsheet
         public ActionResult<object> Copy(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions options)
             => Copy(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, options, null);
 
-        /// <summary>Moves a block: copies it, then clears the cells of the source the target doesn't cover.</summary>
+        /// <summary>
+        /// Moves a block: copies it, then clears the cells of the source the target doesn't cover. A row of -1 moves whole
+        /// columns, a column of -1 whole rows, their layout and (with the styles) their styles going along.
+        /// </summary>
         public ActionResult<object> Move(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions options, Worksheet target = null)
         {
             target = target ?? this;
+            bool columns = fromRow < 0, rows = fromColumn < 0;
+            if (columns) { fromRow = toRow = 0; rowCount = Math.Min(RowCount, target.RowCount); }
+            if (rows) { fromColumn = toColumn = 0; columnCount = Math.Min(ColumnCount, target.ColumnCount); }
+            int from = rows ? fromRow : fromColumn, count = rows ? rowCount : columnCount;
+            var axisStyles = (rows || columns) && ManipulationParts.Styles(options)
+                ? (rows ? rowStyles : columnStyles).Where(kv => kv.Key >= from && kv.Key < from + count).ToList() : null;
             var saved = new Worksheet(Workbook, "~move") { RowCount = rowCount, ColumnCount = columnCount };
             Copy(fromRow, fromColumn, 0, 0, rowCount, columnCount, options, saved);
             Clear(fromRow, fromColumn, rowCount, columnCount, options);
-            return saved.Copy(0, 0, toRow, toColumn, rowCount, columnCount, options, target);
+            var result = saved.Copy(0, 0, toRow, toColumn, rowCount, columnCount, options, target);
+            if (result.Success && (rows || columns)) MoveAxes(rows, from, rows ? toRow : toColumn, count, target, axisStyles);
+            return result;
         }
 
         /// <summary>Swaps two blocks of the same size.</summary>

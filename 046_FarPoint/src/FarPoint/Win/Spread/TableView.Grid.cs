@@ -54,9 +54,11 @@ namespace FarPoint.Win.Spread
 				return;
 			int width = range.ColumnCount;
 			var saved = new GrapeCity.Spreadsheet.Worksheet(sheet.Workbook, "~unsort") { RowCount = count, ColumnCount = width };
+			// The conditional formats, validations and merges stay over their ranges.
+			var parts = GrapeCity.Spreadsheet.ManipulationOptions.All & ~(GrapeCity.Spreadsheet.ManipulationOptions.ConditionalFormats | GrapeCity.Spreadsheet.ManipulationOptions.DataValidations | GrapeCity.Spreadsheet.ManipulationOptions.MergedCells);
 			for (int i = 0; i < count; i++)
-				sheet.Copy(range.Row + i, range.Column, indices[i] - range.Row, 0, 1, width, GrapeCity.Spreadsheet.ManipulationOptions.All, saved);
-			saved.Copy(0, 0, range.Row, range.Column, count, width, GrapeCity.Spreadsheet.ManipulationOptions.All, sheet);
+				sheet.Copy(range.Row + i, range.Column, indices[i] - range.Row, 0, 1, width, parts, saved);
+			saved.Copy(0, 0, range.Row, range.Column, count, width, parts, sheet);
 		}
 	}
 }

@@ -12,8 +12,6 @@ namespace GrapeCity.Spreadsheet.Win
     public class SpreadWinLayoutManager : LayoutManager, GrapeCity.Spreadsheet.Printing.IWorksheetNavigator
     {
         private readonly IndexBitmap filterApplied = new IndexBitmap();
-        private readonly HashSet<long> collapsedRowGroups = new HashSet<long>();
-        private readonly HashSet<long> collapsedColumnGroups = new HashSet<long>();
         private bool defaultRowHeightSet;
         private bool defaultColumnWidthSet;
 
@@ -245,9 +243,9 @@ namespace GrapeCity.Spreadsheet.Win
 
         private int CountOf(bool rows) => rows ? Worksheet.RowCount : Worksheet.ColumnCount;
 
-        private HashSet<long> CollapsedOf(bool rows) => rows ? collapsedRowGroups : collapsedColumnGroups;
+        private HashSet<long> CollapsedOf(bool rows) => OutlineOf(rows).CollapsedGroups;
 
-        private static long GroupKey(int level, int end) => ((long)level << 32) | (uint)end;
+        private static long GroupKey(int level, int end) => Outline.GroupKey(level, end);
 
         public bool IsOutlineAvailable(bool rows) => OutlineOf(rows).MaxLevel > 0;
 

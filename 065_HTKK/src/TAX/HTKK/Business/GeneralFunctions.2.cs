@@ -12,12 +12,14 @@ namespace TAX.HTKK.Business
     {
         /// <summary>
         /// A cell's value for the exported declaration: check box "1"/"0", number without
-        /// grouping, date yyyy-MM-dd, month MM/yyyy, otherwise the text; "" when the cell is
-        /// empty, so the template's value stays.
+        /// grouping, date yyyy-MM-dd, month MM/yyyy, otherwise the text; an empty cell gives
+        /// <paramref name="defaultValue"/> ("" when it has none, so the template's value stays).
         /// </summary>
         public static object GetValueExportXML(SheetView sView, string controlType, int row, int col, string defaultValue)
         {
             string value = WinSpreadProcess.GetCellValue(sView, row, col, controlType);
+            if (value == "")
+                return defaultValue ?? "";
             switch (controlType)
             {
                 case "2":

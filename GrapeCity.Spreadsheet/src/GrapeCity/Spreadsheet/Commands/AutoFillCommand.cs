@@ -6,9 +6,11 @@ namespace GrapeCity.Spreadsheet.Commands
 {
     /// <summary>
     /// Fills a block from a source block inside it (a drag of the fill handle, or the Fill Series dialog): each cell
-    /// past the source repeats the source cell at its place in the cycle (its style, and its formula moved relatively),
+    /// past the source repeats the source cell at its place in the cycle (its formats, and its formula moved relatively),
     /// or, for values, goes on as the fill type says - an automatic fill (series of numbers, dates and numbered texts,
-    /// copies of the rest), a linear or growth series, or dates stepping by days, weekdays, months or years.
+    /// copies of the rest), a series (a single number counting on), a linear or growth series, or dates stepping by days,
+    /// weekdays, months or years. A copy repeats the values too; "formatting only" takes no value, the fills "without
+    /// formatting" no formats.
     /// Undo puts the block back.
     /// </summary>
     public class AutoFillCommand : Command
@@ -58,9 +60,11 @@ namespace GrapeCity.Spreadsheet.Commands
             int cycle = ((index % length) + length) % length;
             int fromRow = vertical ? source.Row + cycle : source.Row + line, fromColumn = vertical ? source.Column + line : source.Column + cycle;
             int toRow = vertical ? source.Row + index : source.Row + line, toColumn = vertical ? source.Column + line : source.Column + index;
-            // The source cell's style, and its formula moved relatively, go first; a value is then worked out for cells without a formula.
-            Worksheet.Copy(fromRow, fromColumn, toRow, toColumn, 1, 1, ManipulationOptions.Formulas | ManipulationOptions.Values | ManipulationOptions.Formatting);
-            if (Worksheet.GetFormula(fromRow, fromColumn) != null) return;
+            // The source cell's formats, and its formula moved relatively (or value), go first as the type takes them; a value is
+            // then worked out for cells without a formula unless the type copies.
+            bool data = type != AutoFillType.FillFormats, formats = type != AutoFillType.FillValues && type != AutoFillType.SeriesValues;
+            Worksheet.Copy(fromRow, fromColumn, toRow, toColumn, 1, 1, (data ? ManipulationOptions.Data : ManipulationOptions.None) | (formats ? ManipulationOptions.Formatting : ManipulationOptions.None));
+            if (!data || type == AutoFillType.FillCopy || type == AutoFillType.FillValues || Worksheet.GetFormula(fromRow, fromColumn) != null) return;
             var value = NextValue(vertical, line, index, length, fromRow, fromColumn);
             Worksheet.SetValue(toRow, toColumn, value);
         }
@@ -81,9 +85,10 @@ namespace GrapeCity.Spreadsheet.Commands
                 case AutoFillType.FillYears:
                     if (AsDate(last, out var date)) return Step(date, offset, type);
                     break;
+                case AutoFillType.Series:
+                case AutoFillType.SeriesValues:
                 case AutoFillType.LinearTrend:
                 case AutoFillType.GrowthTrend:
-                case AutoFillType.Series:
                     if (AsNumbers(values, out var numbers))
                     {
                         bool growth = type == AutoFillType.GrowthTrend;
@@ -92,7 +97,8 @@ namespace GrapeCity.Spreadsheet.Commands
                         double n = growth ? start * Math.Pow(step, offset) : start + step * offset;
                         return values[0] is DateTime ? (object)DateTime.FromOADate(n) : n;
                     }
-                    break;
+                    if (type == AutoFillType.LinearTrend || type == AutoFillType.GrowthTrend) break;
+                    goto default;
                 default:
                     {
                         var block = vertical

@@ -3,32 +3,32 @@ using System.Collections.Generic;
 namespace GrapeCity.Spreadsheet.Commands
 {
     /// <summary>
-    /// What blocks of a sheet hold (values, formulas, styles, comments, hyperlinks) and how its rows and columns are laid
-    /// out, kept to be put back when a command is undone.
+    /// What blocks of a sheet hold (values, formulas, styles, comments, hyperlinks, sparklines), the sheet's conditional
+    /// formats and validations, and how its rows and columns are laid out (merged blocks too), kept to be put back when a
+    /// command is undone.
     /// </summary>
     internal sealed class CellsSnapshot
     {
+        // The conditional formats and validations are put back as groups, the merged blocks with the layout (not copied block by
+        // block), so an undo keeps them whole.
+        private const ManipulationOptions Parts = ManipulationOptions.All & ~(ManipulationOptions.ConditionalFormats | ManipulationOptions.DataValidations | ManipulationOptions.MergedCells);
         private readonly Worksheet sheet;
         private readonly List<Reference> blocks = new List<Reference>();
         private readonly Worksheet saved;
-        private readonly object layout;
-        private readonly List<KeyValuePair<Reference, string>> notes = new List<KeyValuePair<Reference, string>>();
-        private readonly List<KeyValuePair<Reference, Hyperlink>> links = new List<KeyValuePair<Reference, Hyperlink>>();
+        private readonly object layout, formats, validations;
 
         public CellsSnapshot(Worksheet sheet, IEnumerable<Reference> ranges)
         {
             this.sheet = sheet;
             saved = new Worksheet(sheet.Workbook, "~snapshot") { RowCount = sheet.RowCount, ColumnCount = sheet.ColumnCount };
             layout = sheet.LayoutManager.SaveState();
+            formats = sheet.FormatConditions.SaveState();
+            validations = sheet.DataValidations.SaveState();
             foreach (var r in ranges)
             {
                 var b = Whole(r);
                 blocks.Add(b);
-                sheet.Copy(b.Row, b.Column, b.Row, b.Column, b.RowCount, b.ColumnCount, ManipulationOptions.All, saved);
-                foreach (var cm in sheet.GetCommentStorage().Items())
-                    if (b.Contains(cm.Key.Row, cm.Key.Column) && cm.Value is Comment c)
-                        notes.Add(new KeyValuePair<Reference, string>(cm.Key, c.Text));
-                links.AddRange(sheet.HyperlinksIn(b));
+                sheet.Copy(b.Row, b.Column, b.Row, b.Column, b.RowCount, b.ColumnCount, Parts, saved);
             }
         }
 
@@ -41,19 +41,13 @@ namespace GrapeCity.Spreadsheet.Commands
 
         public IList<Reference> Blocks => blocks;
 
-        /// <summary>Puts the blocks and the layout back as they were.</summary>
+        /// <summary>Puts the blocks, the conditional formats, validations and the layout back as they were.</summary>
         public void Restore()
         {
             foreach (var b in blocks)
-            {
-                saved.Copy(b.Row, b.Column, b.Row, b.Column, b.RowCount, b.ColumnCount, ManipulationOptions.All, sheet);
-                var storage = sheet.GetCommentStorage();
-                foreach (var cm in new List<KeyValuePair<Reference, CommentBase>>(storage.Items()))
-                    if (b.Contains(cm.Key.Row, cm.Key.Column)) storage[cm.Key.Row, cm.Key.Column] = null;
-                foreach (var h in sheet.HyperlinksIn(b)) sheet.SetHyperlink(h.Key.Row, h.Key.Column, null);
-            }
-            foreach (var n in notes) sheet.AddComment(n.Key.Row, n.Key.Column, n.Value);
-            foreach (var l in links) sheet.SetHyperlink(l.Key.Row, l.Key.Column, l.Value);
+                saved.Copy(b.Row, b.Column, b.Row, b.Column, b.RowCount, b.ColumnCount, Parts, sheet);
+            sheet.FormatConditions.RestoreState(formats);
+            sheet.DataValidations.RestoreState(validations);
             sheet.LayoutManager.RestoreState(layout);
             sheet.MarkChanged();
         }

@@ -60,12 +60,12 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         /// <summary>
-        /// True when cells can be inserted at the selection: one block of an unprotected sheet; whole rows or columns set
+        /// True when cells can be inserted at the selection: one block, of an unprotected sheet or of one whose protection lets its whole rows (columns) be inserted; whole rows or columns set
         /// <paramref name="direction"/> to <see cref="InsertShiftDirection.EntireRow"/> or <see cref="InsertShiftDirection.EntireColumn"/>.
         /// </summary>
         public static bool CanExecute(Worksheet worksheet, out string reason, ref InsertShiftDirection? direction)
         {
-            bool ok = InsertDeleteRules.Check(worksheet, out reason, out Reference block);
+            bool ok = InsertDeleteRules.Check(worksheet, true, WholeRows(direction), out reason, out Reference block);
             if (ok && direction == null)
             {
                 if (InsertDeleteRules.IsWholeRows(worksheet, block)) direction = InsertShiftDirection.EntireRow;
@@ -76,15 +76,20 @@ namespace GrapeCity.Spreadsheet.Commands
 
         protected override CommandResult BeforeExecute(bool preCheck)
         {
-            if (Worksheet == null || Worksheet.IsProtected || Worksheet.View.SelectionCount == 0) return CommandResult.Failed;
+            if (Worksheet == null || Worksheet.View.SelectionCount == 0) return CommandResult.Failed;
             if (direction == null && !preCheck)
             {
                 var e = new ReturnEventArgs<InsertShiftDirection?>();
                 QueryData?.Invoke(this, e);
                 direction = e.Result;
             }
-            return direction == null && !preCheck ? CommandResult.Failed : CommandResult.Succeed;
+            return direction == null ? (preCheck && !Worksheet.IsProtected ? CommandResult.Succeed : CommandResult.Failed)
+                : InsertDeleteRules.Allows(Worksheet, true, WholeRows(direction)) ? CommandResult.Succeed : CommandResult.Failed;
         }
+
+        /// <summary>True for whole rows, false for whole columns, null for cells shifted (or no direction yet).</summary>
+        private static bool? WholeRows(InsertShiftDirection? direction)
+            => direction == InsertShiftDirection.EntireRow ? true : direction == InsertShiftDirection.EntireColumn ? false : (bool?)null;
 
         private Reference Block() => InsertDeleteRules.Whole(Worksheet, Worksheet.View.GetSelection(Worksheet.View.SelectionCount - 1));
 

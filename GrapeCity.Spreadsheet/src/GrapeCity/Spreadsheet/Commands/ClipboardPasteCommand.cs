@@ -7,9 +7,10 @@ namespace GrapeCity.Spreadsheet.Commands
 {
     /// <summary>
     /// Pastes the cells being copied (the workbook set's copy, see <see cref="WorkbookSet.StartClipboardUI"/>) at the
-    /// active cell of a sheet: all of them or some parts (values, formulas, formats, comments, column widths), combined
-    /// with the numbers there, skipping blanks, transposed, as links, or the clipboard's text. A cut moves the cells (the
-    /// source is emptied). Undo puts the target (and a cut's source) back.
+    /// active cell of a sheet: all of them or some parts (values, formulas, formats, comments, hyperlinks, conditional
+    /// formats, validations, sparklines, merges; or only the column widths), combined with the numbers there, skipping
+    /// blanks, transposed, as links, or the clipboard's text. A cut moves the cells (the source is emptied). Undo puts the
+    /// target (and a cut's source) back.
     /// </summary>
     public class ClipboardPasteCommand : Command
     {
@@ -254,18 +255,15 @@ namespace GrapeCity.Spreadsheet.Commands
             var scratch = new Worksheet(source.Workbook, "~paste") { RowCount = source.RowCount, ColumnCount = source.ColumnCount };
             source.Copy(src.Row, src.Column, src.Row, src.Column, src.RowCount, src.ColumnCount, ManipulationOptions.All, scratch);
             if (kind == Kind.Link) PasteLinks(src, target);
-            else PasteCells(scratch, src, target);
+            else if (pasteType != PasteType.ColumnWidths) PasteCells(scratch, src, target);
             if (kind == Kind.ColumnWidths)
                 for (int j = 0; j < src.ColumnCount && target.Column + j < sheet.ColumnCount; j++)
                     sheet.LayoutManager.SetColumnWidth(target.Column + j, source.LayoutManager.GetColumnWidth(src.Column + j));
             if (ClearSource)
             {
-                // A cut empties the source cells the target does not cover.
-                foreach (var kv in source.CellsIn(src.Row, src.Column, src.RowCount, src.ColumnCount))
-                {
-                    if (source == sheet && target.Contains(kv.Key.r, kv.Key.c)) continue;
-                    source.Clear(kv.Key.r, kv.Key.c, 1, 1, ManipulationOptions.All);
-                }
+                // A cut empties the source block where the target does not cover it, of every part.
+                foreach (var part in FormatConditions.Cut(src, source == sheet ? target : Reference.Empty))
+                    source.Clear(part.Row, part.Column, part.RowCount, part.ColumnCount, ManipulationOptions.All);
                 sheet.WorkbookSet?.StopClipboardUI();
             }
             To = target;
@@ -298,7 +296,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private void PasteCells(Worksheet scratch, Reference src, Reference target)
         {
             var sheet = Worksheet;
-            bool all = kind == Kind.ColumnWidths || pasteType == PasteType.All || pasteType == PasteType.AllMergingConditionalFormats
+            bool all = pasteType == PasteType.All || pasteType == PasteType.AllMergingConditionalFormats
                        || pasteType == PasteType.AllUsingSourceTheme || pasteType == PasteType.AllExceptBorders;
             bool values = all || pasteType == PasteType.Values || pasteType == PasteType.ValuesAndNumberFormats || pasteType == PasteType.ValuesAndSourceFormats
                           || pasteType == PasteType.Formulas || pasteType == PasteType.FormulasAndNumberFormats;
@@ -306,13 +304,22 @@ namespace GrapeCity.Spreadsheet.Commands
             bool styles = all || pasteType == PasteType.Formats || pasteType == PasteType.ValuesAndSourceFormats;
             bool numberFormats = pasteType == PasteType.ValuesAndNumberFormats || pasteType == PasteType.FormulasAndNumberFormats;
             bool comments = all || pasteType == PasteType.CommentsAndNotes;
+            // The parts beyond the cells' values and styles, copied block-wise after them.
+            var parts = all ? ManipulationOptions.All & ~(ManipulationOptions.Data | ManipulationOptions.Styles | ManipulationOptions.NumberFormats)
+                : pasteType == PasteType.Formats ? ManipulationOptions.ConditionalFormats | ManipulationOptions.MergedCells
+                : pasteType == PasteType.Validations ? ManipulationOptions.DataValidations : ManipulationOptions.None;
             if (kind == Kind.Cells && options != ManipulationOptions.All && options != ManipulationOptions.None)
             {
                 values = ManipulationParts.Values(options);
                 formulas = ManipulationParts.Formulas(options);
                 styles = ManipulationParts.Styles(options);
                 comments = ManipulationParts.Comments(options);
+                parts = options & (ManipulationOptions.Hyperlinks | ManipulationOptions.ConditionalFormats | ManipulationOptions.DataValidations
+                                   | ManipulationOptions.Sparklines | ManipulationOptions.MergedCells);
             }
+            // Transposed, the notes go cell by cell below; the other parts keep their shape and are left.
+            if (transpose) parts = ManipulationOptions.None;
+            else if (comments) parts |= ManipulationOptions.Comments;
             foreach (var offset in Offsets(scratch, src, target))
             {
                 int r = offset.Key, c = offset.Value;
@@ -340,9 +347,11 @@ namespace GrapeCity.Spreadsheet.Commands
                     else to = from;
                     sheet.SetStyleFormat(tr, tc, 1, 1, to);
                 }
-                if (comments && source.GetComment(sr, sc) is Comment note)
-                    sheet.AddComment(tr, tc, note.Text);
+                if (comments && transpose && scratch.GetComment(sr, sc) is CommentBase note)
+                    sheet.GetCommentStorage()[tr, tc] = Worksheet.CopyComment(note, sheet, tr, tc);
             }
+            if (parts != ManipulationOptions.None)
+                scratch.Copy(src.Row, src.Column, target.Row, target.Column, src.RowCount, src.ColumnCount, parts, sheet);
         }
 
         /// <summary>

@@ -37,12 +37,12 @@ namespace GrapeCity.Spreadsheet.Commands
         }
 
         /// <summary>
-        /// True when the selection can be deleted: one block of an unprotected sheet; whole rows or columns set
+        /// True when the selection can be deleted: one block, of an unprotected sheet or of one whose protection lets its whole rows (columns) be deleted; whole rows or columns set
         /// <paramref name="direction"/> to <see cref="DeleteShiftDirection.EntireRow"/> or <see cref="DeleteShiftDirection.EntireColumn"/>.
         /// </summary>
         public static bool CanExecute(Worksheet worksheet, out string reason, ref DeleteShiftDirection? direction)
         {
-            bool ok = InsertDeleteRules.Check(worksheet, out reason, out Reference block);
+            bool ok = InsertDeleteRules.Check(worksheet, false, WholeRows(direction), out reason, out Reference block);
             if (ok && direction == null)
             {
                 if (InsertDeleteRules.IsWholeRows(worksheet, block)) direction = DeleteShiftDirection.EntireRow;
@@ -55,7 +55,7 @@ namespace GrapeCity.Spreadsheet.Commands
 
         protected override CommandResult BeforeExecute(bool preCheck)
         {
-            if (Worksheet == null || Worksheet.IsProtected) return CommandResult.Failed;
+            if (Worksheet == null) return CommandResult.Failed;
             var blocks = Blocks();
             if (blocks == null || blocks.Length != 1) return CommandResult.Failed;
             if (direction == null && !preCheck)
@@ -64,8 +64,13 @@ namespace GrapeCity.Spreadsheet.Commands
                 QueryData?.Invoke(this, e);
                 direction = e.Result;
             }
-            return direction == null && !preCheck ? CommandResult.Failed : CommandResult.Succeed;
+            return direction == null ? (preCheck && !Worksheet.IsProtected ? CommandResult.Succeed : CommandResult.Failed)
+                : InsertDeleteRules.Allows(Worksheet, false, WholeRows(direction)) ? CommandResult.Succeed : CommandResult.Failed;
         }
+
+        /// <summary>True for whole rows, false for whole columns, null for cells shifted (or no direction yet).</summary>
+        private static bool? WholeRows(DeleteShiftDirection? direction)
+            => direction == DeleteShiftDirection.EntireRow ? true : direction == DeleteShiftDirection.EntireColumn ? false : (bool?)null;
 
         public override void SaveUndoState() => snapshot = new WorkbookCellsSnapshot(Worksheet, 0, 0);
 

@@ -3,12 +3,18 @@ namespace GrapeCity.Spreadsheet.Commands
     /// <summary>What inserting and deleting cells of the selection asks of a sheet (shared by the insert and delete commands).</summary>
     internal static class InsertDeleteRules
     {
-        internal static bool Check(Worksheet worksheet, out string reason, out Reference block)
+        /// <summary>
+        /// True when the selection is one block and the sheet's protection (if any) lets it be inserted (deleted): only whole
+        /// rows or columns (<paramref name="rows"/> true or false; null: decided by the block), and only where the protection
+        /// leaves their insert (delete) unlocked.
+        /// </summary>
+        internal static bool Check(Worksheet worksheet, bool insert, bool? rows, out string reason, out Reference block)
         {
             reason = null;
             block = Reference.Empty;
             if (worksheet == null || worksheet.View.SelectionCount == 0) return false;
-            if (worksheet.IsProtected)
+            var first = Whole(worksheet, worksheet.View.GetSelection(0));
+            if (!Allows(worksheet, insert, rows ?? (IsWholeRows(worksheet, first) ? true : IsWholeColumns(worksheet, first) ? false : (bool?)null)))
             {
                 reason = "The cell or chart is on a protected sheet.";
                 return false;
@@ -18,8 +24,20 @@ namespace GrapeCity.Spreadsheet.Commands
                 reason = "This command cannot be used on multiple selections.";
                 return false;
             }
-            block = Whole(worksheet, worksheet.View.GetSelection(0));
+            block = first;
             return true;
+        }
+
+        /// <summary>
+        /// True when the sheet is unprotected, or its protection lets whole rows (<paramref name="rows"/> true) or columns (false)
+        /// be inserted (deleted); shifting cells (null) a protected sheet never lets.
+        /// </summary>
+        internal static bool Allows(Worksheet worksheet, bool insert, bool? rows)
+        {
+            if (!worksheet.IsProtected) return true;
+            if (rows == null) return false;
+            var locked = insert ? (rows.Value ? WorksheetLocks.InsertRows : WorksheetLocks.InsertColumns) : (rows.Value ? WorksheetLocks.DeleteRows : WorksheetLocks.DeleteColumns);
+            return (worksheet.Locks & locked) == 0;
         }
 
         /// <summary>The block with whole-row or whole-column parts (-1) made concrete.</summary>

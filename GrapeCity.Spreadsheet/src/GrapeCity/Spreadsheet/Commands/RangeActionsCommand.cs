@@ -221,10 +221,10 @@ namespace GrapeCity.Spreadsheet.Commands
             }
             if (keep.Count == block.Row2 - first + 1) return;
             var scratch = new Worksheet(sheet.Workbook, "~unique") { RowCount = sheet.RowCount, ColumnCount = sheet.ColumnCount };
-            sheet.Copy(first, block.Column, first, block.Column, block.Row2 - first + 1, block.ColumnCount, ManipulationOptions.All, scratch);
-            sheet.Clear(first, block.Column, block.Row2 - first + 1, block.ColumnCount, ManipulationOptions.All);
+            sheet.Copy(first, block.Column, first, block.Column, block.Row2 - first + 1, block.ColumnCount, ManipulationParts.Reordered, scratch);
+            sheet.Clear(first, block.Column, block.Row2 - first + 1, block.ColumnCount, ManipulationParts.Reordered);
             for (int i = 0; i < keep.Count; i++)
-                scratch.Copy(keep[i], block.Column, first + i, block.Column, 1, block.ColumnCount, ManipulationOptions.All, sheet);
+                scratch.Copy(keep[i], block.Column, first + i, block.Column, 1, block.ColumnCount, ManipulationParts.Reordered, sheet);
             RemovedRowCount = block.Row2 - first + 1 - keep.Count;
         }
 

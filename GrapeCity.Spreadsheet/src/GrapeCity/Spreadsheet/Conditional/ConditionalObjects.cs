@@ -170,7 +170,8 @@ namespace GrapeCity.Spreadsheet.Conditional
             }
         }
 
-        private static IEnumerable<Reference> Cut(Reference r, Reference block)
+        /// <summary>The parts of <paramref name="r"/> outside <paramref name="block"/> (r itself when they don't meet).</summary>
+        internal static IEnumerable<Reference> Cut(Reference r, Reference block)
         {
             if (!r.IsIntersected(ref block)) { yield return r; yield break; }
             // The parts of the range around the block stay covered.
@@ -179,6 +180,69 @@ namespace GrapeCity.Spreadsheet.Conditional
             int top = Math.Max(r.Row, block.Row), bottom = Math.Min(r.Row2, block.Row2);
             if (r.Column < block.Column) yield return new Reference(top, r.Column, bottom, block.Column - 1);
             if (r.Column2 > block.Column2) yield return new Reference(top, block.Column2 + 1, bottom, r.Column2);
+        }
+
+        /// <summary>
+        /// Gives the block of these conditions at (<paramref name="toRow"/>, <paramref name="toColumn"/>) the groups of
+        /// <paramref name="source"/> over <paramref name="from"/> (the same size), each over its part of the block moved
+        /// there; the groups that covered the target block leave it. Within one sheet a group covers its copy itself.
+        /// </summary>
+        internal void CopyFrom(ConditionalObjects<TItem, TGroup, TResult> source, Reference from, int toRow, int toColumn)
+        {
+            int dr = toRow - from.Row, dc = toColumn - from.Column;
+            var copies = new List<KeyValuePair<TGroup, List<Reference>>>();
+            foreach (var g in source.Groups)
+            {
+                var parts = new List<Reference>();
+                foreach (var r in g.RangeReferences)
+                {
+                    var common = r.IntersectWith(ref from);
+                    if (!common.IsEmpty()) parts.Add(new Reference(common.Row + dr, common.Column + dc, common.Row2 + dr, common.Column2 + dc));
+                }
+                if (parts.Count > 0) copies.Add(new KeyValuePair<TGroup, List<Reference>>(g, parts));
+            }
+            Clear(toRow, toColumn, toRow + from.RowCount - 1, toColumn + from.ColumnCount - 1);
+            int slot = CurrentIndex;
+            CurrentIndex = -1;
+            foreach (var kv in copies)
+            {
+                if (kv.Key.Manager == this)
+                {
+                    var ranges = new List<Reference>(kv.Key.RangeReferences);
+                    ranges.AddRange(kv.Value);
+                    kv.Key.SetRangesReferenceInternal(ranges.ToArray());
+                }
+                else AddGroup((TGroup)kv.Key.CloneGroup(true), kv.Value.ToArray());
+            }
+            CurrentIndex = slot;
+        }
+
+        /// <summary>The groups with their slots and cells, to put back with <see cref="RestoreState"/> (an undo).</summary>
+        internal object SaveState()
+        {
+            var state = new List<Tuple<int, TGroup, Reference[]>>();
+            for (int i = 0; i < groups.Count; i++)
+                if (groups[i] != null) state.Add(Tuple.Create(i, groups[i], groups[i].RangeReferences));
+            return state;
+        }
+
+        /// <summary>Puts the groups saved by <see cref="SaveState"/> back in their slots over their cells; groups added since go.</summary>
+        internal void RestoreState(object saved)
+        {
+            var state = (List<Tuple<int, TGroup, Reference[]>>)saved;
+            foreach (var g in groups.ToArray())
+                if (g != null && !state.Exists(s => s.Item2 == g)) RemoveGroup(g);
+            int slot = CurrentIndex;
+            foreach (var s in state)
+            {
+                if (s.Item2.Manager != this)
+                {
+                    CurrentIndex = s.Item1 < groups.Count ? s.Item1 : -1;
+                    AddGroup(s.Item2, s.Item3);
+                }
+                else s.Item2.SetRangesReferenceInternal(s.Item3);
+            }
+            CurrentIndex = slot;
         }
 
         /// <summary>Copies every group into another sheet's conditions (header columns mapped by <paramref name="headerColumnMap"/> when given).</summary>

@@ -278,7 +278,8 @@ namespace GrapeCity.Spreadsheet.UI
         public static object GetAutoFillValue(Worksheet sheet, Reference source, Reference target, out AutoFillType type, out NumberFormat format)
         {
             bool vertical = target.ColumnCount == source.ColumnCount && target.Column == source.Column;
-            bool forward = vertical ? target.Row2 >= source.Row2 : target.Column2 >= source.Column2;
+            // A fill upwards or leftwards starts before the source (its end is the source's).
+            bool forward = vertical ? target.Row >= source.Row : target.Column >= source.Column;
             int length = vertical ? source.RowCount : source.ColumnCount;
             int lastRow = forward ? target.Row2 : target.Row, lastColumn = forward ? target.Column2 : target.Column;
             int line = vertical ? lastColumn : lastRow;

@@ -4,9 +4,8 @@ using GrapeCity.Spreadsheet;
 namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
 {
     /// <summary>
-    /// A classic worksheet rule with the settings the grid's highlight rules read and write:
-    /// the above/below average settings, the percent of a top/bottom rule, the dates of a time
-    /// period rule.
+    /// A classic worksheet rule with the settings the grid's highlight rules read and write under
+    /// their own names: above (not below) the average, the percent of a top/bottom rule.
     /// </summary>
     public class SpreadClassicRule : ClassicCfRule
     {
@@ -33,17 +32,6 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
         }
 
         /// <summary>
-        /// Gets or sets whether an average rule also matches values equal to the average.
-        /// </summary>
-        public bool EqualsIncluded { get; set; }
-
-        /// <summary>
-        /// Gets or sets the number of standard deviations (0 to 3) an average rule compares with;
-        /// 0 compares with the average itself.
-        /// </summary>
-        public int StdDev { get; set; }
-
-        /// <summary>
         /// Gets or sets whether the rank of a top/bottom rule is a percent of the values.
         /// </summary>
         public bool IsPercent
@@ -51,11 +39,6 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
             get { return Percent; }
             set { Percent = value; }
         }
-
-        /// <summary>
-        /// Gets or sets the dates a time period rule matches.
-        /// </summary>
-        public DateOperator DateOperator { get; set; }
 
         /// <summary>
         /// Gets the differential format of the rule.

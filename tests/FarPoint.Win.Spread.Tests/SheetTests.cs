@@ -36,6 +36,39 @@ public class SheetTests
     }
 
     [Fact]
+    public void WholeColumnsMoveWithTheirWidths()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 0, "a");
+        sheet.Columns[0].Width = 90;
+        sheet.MoveRange(-1, 0, -1, 2, -1, 1, false);
+        Assert.Equal("a", sheet.GetText(0, 2));
+        Assert.Equal("", sheet.GetText(0, 0));
+        Assert.Equal(90f, sheet.Columns[2].Width);
+        Assert.Equal(60f, sheet.Columns[0].Width);
+    }
+
+    [Fact]
+    public void ALevelButtonHidesAndCollapsesTheDeeperGroups()
+    {
+        var sheet = NewSheet();
+        sheet.RowCount = 10;
+        sheet.AddRangeGroup(1, 6, true);
+        sheet.AddRangeGroup(2, 2, true);
+        var outline = ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).LayoutManager.RowOutline;
+        // As the grid's level button 2 calls it, with no group event listeners.
+        outline.ShowLevels(2, false);
+        Assert.True(sheet.GetRowVisible(1));
+        Assert.False(sheet.GetRowVisible(2));
+        Assert.False(sheet.GetRowVisible(3));
+        Assert.Equal(GroupState.Collapsed, sheet.GetRangeGroupInfo(2, true)[0].State);
+        Assert.Equal(GroupState.Expanded, sheet.GetRangeGroupInfo(1, true)[0].State);
+        outline.ShowLevels(1, false);
+        Assert.False(sheet.GetRowVisible(1));
+        Assert.Equal(GroupState.Collapsed, sheet.GetRangeGroupInfo(1, true)[0].State);
+    }
+
+    [Fact]
     public void FormulaRecomputesWhenItsInputChanges()
     {
         var sheet = NewSheet();

@@ -69,6 +69,51 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
+        public void CutPasteMovesEveryPartAndPasteSpecialTakesOnlyTheOneNamed()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, 1.0);
+            sheet.AddComment(0, 0, "note");
+            sheet.SetHyperlink(0, 1, new Hyperlink(HyperlinkType.Range) { SubAddress = "Sheet1!C3" });
+            sheet.FormatConditions.Add(new[] { new Reference(0, 0, 1, 1) }, new ClassicCfRule(ClassicCfRuleType.ContainsBlanks), false);
+            sheet.DataValidations.Add(new[] { new Reference(1, 0, 1, 0) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "9");
+            sheet.LayoutManager.MergedCells.Merge(1, 0, 1, 1);
+            sheet.LayoutManager.SetColumnWidth(0, 120);
+            var set = sheet.WorkbookSet;
+
+            set.StartClipboardUI(new[] { new WorksheetReference(sheet, new Reference(0, 0, 1, 1)) }, true);
+            sheet.View.SetActiveCell(0, 4, false, true);
+            var cut = ClipboardPasteCommand.Paste(sheet, ManipulationOptions.All);
+            Assert.True(cut.Execute().Success);
+            Assert.Equal("note", ((Comment)sheet.GetComment(0, 4)).Text);
+            Assert.Equal("Sheet1!C3", sheet.GetHyperlink(0, 5).SubAddress);
+            Assert.Single(sheet.FormatConditions.GetRules(1, 5));
+            Assert.NotNull(sheet.DataValidations[1, 4]);
+            Assert.True(sheet.LayoutManager.FindMergedCell(1, 5, out _));
+            Assert.Null(sheet.GetComment(0, 0));
+            Assert.Null(sheet.GetHyperlink(0, 1));
+            Assert.Empty(sheet.FormatConditions.GetRules(0, 0));
+            Assert.Null(sheet.DataValidations[1, 0]);
+            Assert.False(sheet.LayoutManager.FindMergedCell(1, 0, out _));
+            cut.Undo();
+            Assert.Equal("note", ((Comment)sheet.GetComment(0, 0)).Text);
+            Assert.Null(sheet.GetComment(0, 4));
+            Assert.Empty(sheet.FormatConditions.GetRules(1, 5));
+            Assert.NotNull(sheet.DataValidations[1, 0]);
+
+            set.StartClipboardUI(new[] { new WorksheetReference(sheet, new Reference(0, 0, 1, 1)) }, false);
+            sheet.View.SetActiveCell(5, 2, false, true);
+            Assert.True(ClipboardPasteCommand.PasteSpecial(sheet, PasteType.ColumnWidths, PasteSpecialOperation.None, false, false).Execute().Success);
+            Assert.Equal(120, sheet.LayoutManager.GetColumnWidth(2));
+            Assert.Null(sheet.GetValue(5, 2));
+            Assert.Null(sheet.GetComment(5, 2));
+            Assert.True(ClipboardPasteCommand.PasteSpecial(sheet, PasteType.Validations, PasteSpecialOperation.None, false, false).Execute().Success);
+            Assert.NotNull(sheet.DataValidations[6, 2]);
+            Assert.Null(sheet.GetValue(5, 2));
+            Assert.Empty(sheet.FormatConditions.GetRules(5, 2));
+        }
+
+        [Fact]
         public void RemovingDuplicateRowsKeepsTheFirstOfEach()
         {
             var sheet = NewSheet();

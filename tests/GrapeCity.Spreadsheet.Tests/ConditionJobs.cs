@@ -19,5 +19,34 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(Color.FromArgb(200, 0, 0), sheet.FormatConditions.Execute(0, 0, null).Format.Fill.BackgroundColor);
             Assert.False(sheet.FormatConditions.Execute(1, 0, null).IsMatchedStylishRule());
         }
+
+        [Fact]
+        public void RulesApplyByPriorityDatesByTodayAndAveragesWithTheirSettings()
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            var red = Color.FromArgb(200, 0, 0);
+            var blue = Color.FromArgb(0, 0, 200);
+            sheet.SetValue(0, 0, System.DateTime.Today.AddDays(-1));
+            sheet.SetValue(1, 0, System.DateTime.Today);
+            var yesterday = new ClassicCfRule(ClassicCfRuleType.TimePeriod) { DateOperator = Win.ConditionalFormatting.DateOperator.Yesterday };
+            yesterday.Formatting.Fill = new Fill(red);
+            var blanks = new ClassicCfRule(ClassicCfRuleType.NotContainsBlanks);
+            blanks.Formatting.Fill = new Fill(blue);
+            sheet.FormatConditions.Add(new[] { new Reference(0, 0, 1, 0) }, yesterday, false);
+            sheet.FormatConditions.Add(new[] { new Reference(0, 0, 1, 0) }, blanks, false);
+            Assert.Equal(red, sheet.FormatConditions.Execute(0, 0, null).Format.Fill.BackgroundColor);
+            Assert.Equal(blue, sheet.FormatConditions.Execute(1, 0, null).Format.Fill.BackgroundColor);
+
+            // 1, 2, 3, 4, 5: average 3, population standard deviation about 1.41.
+            for (int i = 0; i < 5; i++) sheet.SetValue(i, 2, i + 1.0);
+            var above = new ClassicCfRule(ClassicCfRuleType.AboveAverage) { EqualsIncluded = true };
+            above.Formatting.Fill = new Fill(red);
+            sheet.FormatConditions.Add(new[] { new Reference(0, 2, 4, 2) }, above, false);
+            Assert.True(sheet.FormatConditions.Execute(2, 2, null).IsMatchedStylishRule());
+            above.EqualsIncluded = false;
+            above.StdDev = 1;
+            Assert.False(sheet.FormatConditions.Execute(3, 2, null).IsMatchedStylishRule());
+            Assert.True(sheet.FormatConditions.Execute(4, 2, null).IsMatchedStylishRule());
+        }
     }
 }

@@ -123,6 +123,35 @@ namespace GrapeCity.Spreadsheet.Tests
             new AutoFillCommand(sheet, new Reference(5, 0), 5, 0, 6, 0, AutoFillType.FillMonths).Execute();
             Assert.Equal(new System.DateTime(2024, 2, 29), sheet.GetValue(6, 0));
         }
+
+        [Fact]
+        public void DragFillKindsTakeTheirPartsAndAFillUpwardsStepsBack()
+        {
+            var sheet = NewSheet();
+            var red = Color.FromArgb(200, 0, 0);
+            for (int c = 0; c < 4; c++)
+            {
+                sheet.SetValue(0, c, 5.0);
+                ((IWorksheet)sheet).Cells[0, c].Interior.ApplyInterior(new Fill(red));
+            }
+            sheet.SetValue(1, 2, "kept");
+            // The numbers the grid's drag-fill menu passes: 1 copy cells, 2 fill series, 3 formatting only, 4 without formatting.
+            for (int c = 0; c < 4; c++)
+                new AutoFillCommand(sheet, new Reference(0, c), 0, c, 1, c, (AutoFillType)(c + 1)).Execute();
+            Assert.Equal(5.0, sheet.GetValue(1, 0));
+            Assert.Equal(red, sheet.GetStyleFormat(1, 0, true).Fill.BackgroundColor);
+            Assert.Equal(6.0, sheet.GetValue(1, 1));
+            Assert.Equal("kept", sheet.GetValue(1, 2));
+            Assert.Equal(red, sheet.GetStyleFormat(1, 2, true).Fill.BackgroundColor);
+            Assert.Equal(5.0, sheet.GetValue(1, 3));
+            Assert.NotEqual(red, sheet.GetStyleFormat(1, 3, true).Fill.BackgroundColor);
+
+            sheet.SetValue(7, 4, 1.0);
+            sheet.SetValue(8, 4, 2.0);
+            new AutoFillCommand(sheet, new Reference(7, 4, 8, 4), 5, 4, 8, 4, AutoFillType.AutoFill).Execute();
+            Assert.Equal(0.0, sheet.GetValue(6, 4));
+            Assert.Equal(-1.0, sheet.GetValue(5, 4));
+        }
             [Fact]
         public void ShapeHitTestsFollowLinesAndTurns()
         {

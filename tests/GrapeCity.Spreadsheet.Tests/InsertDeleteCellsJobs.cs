@@ -37,5 +37,24 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(2.0, sheet.GetValue(1, 0));
             Assert.Null(sheet.GetValue(3, 0));
         }
+
+        [Fact]
+        public void AProtectedSheetInsertsAndDeletesWholeRowsOnlyWhereItsProtectionAllows()
+        {
+            var sheet = (Worksheet)new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().ActiveSheet;
+            sheet.SetValue(2, 0, "moved");
+            sheet.View.AddSelection(1, 0, 1, sheet.ColumnCount - 1, true, true);   // row 2
+            sheet.Protect(WorksheetLocks.All & ~WorksheetLocks.InsertRows, null);
+
+            InsertShiftDirection? insertDirection = null;
+            Assert.True(ClipboardInsertCommand.CanExecute(sheet, out _, ref insertDirection));
+            Assert.Equal(InsertShiftDirection.EntireRow, insertDirection);
+            Assert.True(ClipboardInsertCommand.InsertRows(sheet).Execute().Success);
+            Assert.Equal("moved", sheet.GetValue(3, 0));
+            DeleteShiftDirection? deleteDirection = null;
+            Assert.False(DeleteCellsRangeCommand.CanExecute(sheet, out _, ref deleteDirection));
+            Assert.False(DeleteCellsRangeCommand.Create(sheet, DeleteShiftDirection.EntireRow).Execute().Success);
+            Assert.False(ClipboardInsertCommand.InsertColumns(sheet).Execute().Success);
+        }
     }
 }

@@ -19,5 +19,21 @@ namespace GrapeCity.Spreadsheet.Tests
             paste.Undo();
             Assert.Null(sheet.GetValue(4, 2));
         }
+
+        [Fact]
+        public void NamesAreListedByTheScopesAndOptionsAsked()
+        {
+            var book = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            var sheet = book.Worksheets[0];
+            book.Names.Add("Rate", "=Sheet1!$A$1");
+            book.Names.Add("Half", "=0.5");
+            sheet.Names.Add("Local", "=Sheet1!$B$1");
+            string Listed(IName[] names) => string.Join(",", System.Linq.Enumerable.Select(names, n => n.Name));
+            // As the grid saves a sheet's names: the workbook's (scope 1), then the sheet's own (scope 2), each once.
+            Assert.Equal("Rate,Half", Listed(book.Names.GetNames((FilterOptions)2, (FilterScopes)1, true)));
+            Assert.Equal("Local", Listed(sheet.Names.GetNames((FilterOptions)2, (FilterScopes)2, true)));
+            // As the grid asks whether a sheet holds anything: names holding a cell, of the workbook and every sheet.
+            Assert.Equal("Rate,Local", Listed(book.Names.GetNames(FilterOptions.ContainsCell, FilterScopes.WorkbookAndAllWorksheets, false)));
+        }
     }
 }

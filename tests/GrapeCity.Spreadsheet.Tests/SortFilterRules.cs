@@ -26,6 +26,31 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
+        public void AColourKeyOnBottomPutsTheMatchingRowsLast()
+        {
+            var sheet = Sheet("red", "plain", "red", "plain");
+            var red = Color.FromArgb(200, 0, 0);
+            ((IWorksheet)sheet).Cells[1, 0].Interior.ApplyInterior(new Fill(red));
+            ((IWorksheet)sheet).Cells[3, 0].Interior.ApplyInterior(new Fill(red));
+            var sort = new Sort(sheet) { Range = new Reference(0, 0, 4, 0), Header = YesNoGuess.Yes };
+            sort.SortFields.Add(0, SortOn.Background, SortOrder.Descending, SortDataOption.Normal).SortOnValue = new Fill(red);
+            sort.Apply(true, false);
+            Assert.Equal(new object[] { "plain", "plain", "red", "red" }, new[] { sheet.GetValue(1, 0), sheet.GetValue(2, 0), sheet.GetValue(3, 0), sheet.GetValue(4, 0) });
+            Assert.Equal(red, sheet.GetStyleFormat(4, 0, true).Fill.BackgroundColor);
+        }
+
+        [Fact]
+        public void ABlankCriterionMatchesEmptyCells()
+        {
+            // The custom filter dialog writes " " for blank.
+            var notBlank = new CustomFilterCriteria(CustomFilterOperator.NotEqual, " ");
+            Assert.False(notBlank.IsMatch(null));
+            Assert.False(notBlank.IsMatch(""));
+            Assert.True(notBlank.IsMatch("x"));
+            Assert.True(new CustomFilterCriteria(CustomFilterOperator.Equal, " ").IsMatch(null));
+        }
+
+        [Fact]
         public void AutoFilterHidesRowsFailingTheCriterionAndShowAllDataBringsThemBack()
         {
             var sheet = Sheet(5.0, 15.0, 25.0);

@@ -56,6 +56,23 @@ namespace HTKK.Tests
         }
 
         [Fact]
+        public void AnEmptyNumberExportsTheDefaultItIsGiven()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView sheet = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenVatSheet(sheet);
+                GridTestData.Set(sheet, "E7", null);
+                GridTestData.Set(sheet, "D14", 5000000d);
+                // Forms 78, A1 and A3 give their empty number indicators "0,00".
+                WinSettings.MenuID = "78";
+                XmlDocument xml = WinDoWorkEvent.WinDoWorkGetExportSheetXML(sheet, sInfo);
+                Assert.Equal("0,00", xml.SelectSingleNode("HSoThueDTu/HSoKhaiThue/CTieuTKhaiChinh/ct22").InnerText);
+                Assert.Equal("5000000", xml.SelectSingleNode("HSoThueDTu/HSoKhaiThue/CTieuTKhaiChinh/ct32").InnerText);
+            }
+        }
+
+        [Fact]
         public void TheBarcodeTextCarriesTheEncodedCells()
         {
             using (frmHTKKSystems main = GridTestData.StartProgram())

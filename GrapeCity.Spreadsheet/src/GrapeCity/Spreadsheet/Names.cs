@@ -71,8 +71,8 @@ namespace GrapeCity.Spreadsheet
         /// this sheet's (of a workbook: every sheet's), <see cref="FilterScopes.WorkbookAndAllWorksheets"/> both of every sheet,
         /// <see cref="FilterScopes.All"/> those seen from here (a workbook's and every sheet's; a sheet's, with the workbook's when
         /// <paramref name="includeWorkbook"/> or <see cref="FilterOptions.Workbook"/>). Hidden names are left out, and
-        /// <paramref name="options"/> keeps only names whose formula holds a cell reference (ContainsCell), that are a reference
-        /// (RefersTo), or that stand for no workbook parameter (DefinedNameOnly).
+        /// <paramref name="options"/> keeps only names whose formula holds a cell reference (ContainsCell) or refers to
+        /// anything but an error (RefersTo); the lists hold defined names only (DefinedNameOnly: tables are never among them).
         /// </summary>
         public IName[] GetNames(FilterOptions options, FilterScopes scopes, bool includeWorkbook)
         {
@@ -99,8 +99,7 @@ namespace GrapeCity.Spreadsheet
 
         private static bool Passes(DefinedName n, FilterOptions options)
         {
-            if ((options & FilterOptions.DefinedNameOnly) != 0 && n.ValidWorkbookParameter) return false;
-            if ((options & FilterOptions.RefersTo) != 0 && !(n.Expression is ReferenceExpression)) return false;
+            if ((options & FilterOptions.RefersTo) != 0 && (n.Expression == null || n.Expression is ErrorExpression)) return false;
             if ((options & FilterOptions.ContainsCell) != 0)
             {
                 bool cell = false;

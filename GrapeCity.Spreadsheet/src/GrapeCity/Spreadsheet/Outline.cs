@@ -113,7 +113,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>
         /// The outline's level button <paramref name="level"/>: the rows (columns) of the levels above it show, those of
         /// <paramref name="level"/> and deeper hide, and their groups are recorded collapsed (the others expanded). The UI
-        /// is told, raising its visibility events when <paramref name="raiseEvents"/>.
+        /// is told (of rows, raising its row events when <paramref name="raiseEvents"/>).
         /// </summary>
         public void ShowLevels(int level, bool raiseEvents)
         {
@@ -135,7 +135,7 @@ namespace GrapeCity.Spreadsheet
             }
             var ui = layout.Worksheet?.WorkbookSet?.UIManager;
             if (rows) ui?.NotifyRowVisibilityChanged(layout.Worksheet, first, last, raiseEvents);
-            else if (raiseEvents) ui?.NotifyColumnVisibilityChanged(layout.Worksheet, first, last);
+            else ui?.NotifyColumnVisibilityChanged(layout.Worksheet, first, last);
         }
     }
 }

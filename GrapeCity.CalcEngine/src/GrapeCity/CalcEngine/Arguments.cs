@@ -9,10 +9,12 @@ namespace GrapeCity.CalcEngine
     public sealed class Arguments : IArguments
     {
         private readonly CellValue[] values;
+        private readonly Expression[] formulas;
 
-        internal Arguments(CellValue[] values, IEvaluationContext context)
+        internal Arguments(CellValue[] values, IEvaluationContext context, Expression[] formulas = null)
         {
             this.values = values;
+            this.formulas = formulas;
             EvaluationContext = context;
         }
 
@@ -21,6 +23,12 @@ namespace GrapeCity.CalcEngine
         public IValue this[int index] => values[index];
 
         public IEvaluationContext EvaluationContext { get; }
+
+        /// <summary>The formula of argument i, for a function that evaluates its arguments itself (null for the others).</summary>
+        internal Expression Formula(int i) => formulas?[i];
+
+        /// <summary>Evaluates the formula of argument i in <paramref name="context"/> (a reference stays a reference).</summary>
+        internal object Evaluate(int i, IEvaluationContext context) => context.FormulaEngine.Eval(formulas[i], context);
 
         internal bool IsReference(int i) => values[i].BasicValue is RangeReference;
 

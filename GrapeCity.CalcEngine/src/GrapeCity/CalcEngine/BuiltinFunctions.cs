@@ -10,7 +10,7 @@ namespace GrapeCity.CalcEngine
     /// <summary>
     /// The table of built-in worksheet functions.
     /// </summary>
-    internal static class BuiltinFunctions
+    internal static partial class BuiltinFunctions
     {
         internal static readonly Dictionary<string, Function> Table = Build();
 
@@ -149,6 +149,10 @@ namespace GrapeCity.CalcEngine
             });
             Add("ENCODEURL", 1, 1, FunctionCategory.Web, a => Uri.EscapeDataString(a.Text(0)));
             Add("VALUETOTEXT", 1, 2, T, a => a.Number(1, 0) == 1 && a.Scalar(0) is string s ? "\"" + s + "\"" : a.Text(0));
+            AddLookupFunctions(t);
+            AddArrayFunctions(t);
+            AddLambdaFunctions(t);
+            AddWebAndEngineeringFunctions(t);
             return t;
         }
 

@@ -24,7 +24,7 @@ namespace GrapeCity.CalcEngine
             source2 = null;
         }
 
-        /// <summary>The value as the engine computes with it: null, double, string, bool, CalcError, RangeReference, RangeReference[] or object[,].</summary>
+        /// <summary>The value as the engine computes with it: null, double, string, bool, CalcError, RangeReference, RangeReference[], object[,] or a LAMBDA's <see cref="Function"/>.</summary>
         public object BasicValue => value is DateTime || value is TimeSpan ? Normalize(value) : value;
 
         public ValueType ValueType
@@ -152,6 +152,7 @@ namespace GrapeCity.CalcEngine
                 case RangeReference r: return r;
                 case RangeReference[] rs: return rs;
                 case object[,] a: return a;
+                case Function f: return f;
                 case DateTime dt: return dt.ToOADate();
                 case TimeSpan ts: return ts.TotalDays;
                 case char c: return c.ToString();

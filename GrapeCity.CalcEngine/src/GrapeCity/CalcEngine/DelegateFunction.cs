@@ -11,14 +11,18 @@ namespace GrapeCity.CalcEngine
         private readonly Func<Arguments, object> body;
         private readonly FunctionCategory category;
 
-        internal DelegateFunction(string name, int minArgs, int maxArgs, FunctionCategory category, Func<Arguments, object> body, bool isVolatile = false)
+        internal DelegateFunction(string name, int minArgs, int maxArgs, FunctionCategory category, Func<Arguments, object> body, bool isVolatile = false, bool takesFormulas = false)
             : base(name, minArgs, maxArgs, FunctionAttributes.ExcelFunction | FunctionAttributes.EndUserFunction | (isVolatile ? FunctionAttributes.Volatile : 0))
         {
             this.body = body;
             this.category = category;
+            TakesFormulas = takesFormulas;
         }
 
         public override FunctionCategory Category => category;
+
+        /// <summary>True for a function that evaluates its arguments itself (LET, LAMBDA, ISOMITTED): it is given their formulas.</summary>
+        internal bool TakesFormulas { get; }
 
         protected override void Evaluate(IArguments arguments, IValue result)
         {

@@ -138,13 +138,14 @@ namespace GrapeCity.CalcEngine
             object v = Eval(expression, ctx);
             if (v is RangeReference r && !keepReference)
                 v = Dereference(ctx, r);
-            return v;
+            return v is Function ? CalcError.Calc : v;
         }
 
         /// <summary>Evaluates an expression for a context's cell into a value slot (a reference stays a reference).</summary>
         internal void EvaluateInto(Expression expression, IEvaluationContext ctx, IValue value)
         {
             object v = Eval(expression, ctx);
+            if (v is Function && !(ctx is ParameterContext)) v = CalcError.Calc;
             if (v is CalcError e) ctx.Error = e;
             if (v is RangeReference r) value.SetReference(ctx, r, r.Source ?? ctx.ReferenceSource);
             else value.SetValue(v);
@@ -162,6 +163,7 @@ namespace GrapeCity.CalcEngine
                 case ReferenceExpression re: return ResolveReference(re, ctx);
                 case NameExpression n:
                     {
+                        if (ParameterContext.TryFind(ctx, n.Name, out object bound)) return bound;
                         IReferenceSource nameSource = null;
                         var def = ctx.ReferenceSource?.FindName(n.Name, out nameSource);
                         if (def == null) return CalcError.Name;
@@ -171,7 +173,8 @@ namespace GrapeCity.CalcEngine
                     {
                         if (f.Function == null)
                         {
-                            var late = GetFunction(f.Name);
+                            // A name LET binds or a defined name may hold a LAMBDA, called as a function.
+                            var late = GetFunction(f.Name) ?? Eval(new NameExpression(f.Name), ctx) as Function;
                             if (late == null) return CalcError.Name;
                             return Call(late, f.Arguments, ctx);
                         }
@@ -185,13 +188,20 @@ namespace GrapeCity.CalcEngine
         private object Call(Function function, Expression[] argExprs, IEvaluationContext ctx)
         {
             var values = new CellValue[argExprs.Length];
-            for (int i = 0; i < values.Length; i++)
+            bool takesFormulas = function is DelegateFunction d && d.TakesFormulas;
+            for (int i = 0; i < values.Length && !takesFormulas; i++)
             {
                 var ex = argExprs[i];
                 values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, ctx));
             }
+            return Invoke(function, new Arguments(values, ctx, takesFormulas ? argExprs : null));
+        }
+
+        /// <summary>The result of a function for arguments already evaluated (a reference stays a reference).</summary>
+        internal static object Invoke(Function function, Arguments arguments)
+        {
             IValue result = new CellValue();
-            function.Invoke(new Arguments(values, ctx), result);
+            function.Invoke(arguments, result);
             return ((CellValue)result).BasicValue;
         }
 

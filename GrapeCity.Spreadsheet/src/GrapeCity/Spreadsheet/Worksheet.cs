@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
     /// A worksheet: cells holding values, formulas and styles. A formula's value is computed when read and kept
     /// until anything in the workbook changes.
     /// </summary>
-    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource
+    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource, IPivotDataSource
     {
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
         private string name;
@@ -454,6 +454,9 @@ namespace GrapeCity.Spreadsheet
             nameSource = n?.Worksheet ?? (IReferenceSource)this;
             return n?.Expression;
         }
+
+        object IPivotDataSource.GetPivotData(int row, int column, string dataField, string[] fields, object[] items)
+            => Range(row, column, 1, 1).PivotTable is PivotTables.PivotTable table ? table.GetData(dataField, fields, items) : CalcError.Reference;
 
         #endregion
 

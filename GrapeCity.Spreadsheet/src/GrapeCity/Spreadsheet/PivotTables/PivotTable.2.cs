@@ -87,6 +87,41 @@ namespace GrapeCity.Spreadsheet.PivotTables
             return new PivotCell(this, row, column, role);
         }
 
+        /// <summary>
+        /// What GETPIVOTDATA gives: the value cell of the data field named where each row or column field named shows its
+        /// item and the fields not named are totalled (the grand total, or the levels under a collapsed item); #REF! when
+        /// the table shows no such cell.
+        /// </summary>
+        internal object GetData(string dataField, string[] fieldNames, object[] items)
+        {
+            var data = new PivotFields(dataFields)[dataField] as PivotField;
+            List<PivotField> rowFields = Placed(PivotFieldOrientation.Row), colFields = Placed(PivotFieldOrientation.Column);
+            var wanted = new Dictionary<PivotField, object>();
+            for (int i = 0; i < fieldNames.Length; i++)
+            {
+                var f = new PivotFields(rowFields.Concat(colFields).ToList())[fieldNames[i]] as PivotField;
+                if (f == null) return GrapeCity.CalcEngine.CalcError.Reference;
+                wanted[f] = items[i];
+            }
+            foreach (var kv in cells)
+                if (data != null && kv.Value.Type == PivotCellType.Value && kv.Value.DataField == data
+                    && Shows(kv.Value.RowKey, rowFields, wanted) && Shows(kv.Value.ColumnKey, colFields, wanted))
+                    return sheet.GetValue((int)(kv.Key >> 20), (int)(kv.Key & 0xFFFFF));
+            return GrapeCity.CalcEngine.CalcError.Reference;
+        }
+
+        /// <summary>Whether a row or column key has the items wanted for its fields and stands for the total of each other field.</summary>
+        private static bool Shows(object[] key, List<PivotField> keyFields, Dictionary<PivotField, object> wanted)
+        {
+            for (int i = 0; i < keyFields.Count; i++)
+            {
+                bool total = key == null || ReferenceEquals(key[i], CollapsedKey);
+                if (wanted.TryGetValue(keyFields[i], out object item) ? total || !KeyComparer.Instance.Equals(Label(key[i]), item) : !total)
+                    return false;
+            }
+            return true;
+        }
+
         internal IPivotItems ItemsOf(object[] key, PivotFieldOrientation orientation)
         {
             var keyFields = Placed(orientation);

@@ -37,5 +37,85 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(2.0, sheet.GetValue(1, 0));
             Assert.Null(sheet.GetValue(3, 0));
         }
+
+        [Fact]
+        public void WholeRowsCarryTheirLayoutStylesLinksConditionsAndShapes()
+        {
+            var sheet = (Worksheet)new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().ActiveSheet;
+            var layout = sheet.LayoutManager;
+            layout.SetRowHeight(3, 40);
+            layout.SetRowHidden(4, true);
+            layout.RowBreaks.SetBreak(5, PageBreak.Normal);
+            layout.Merge(3, 0, 4, 1, false, false, false, false, false, true);
+            sheet.SetStyleFormat(3, 0, 1, sheet.ColumnCount, new StyleFormat { NumberFormat = new NumberFormat("0.0") });
+            sheet.SetHyperlink(3, 2, new Hyperlink(HyperlinkType.Range) { SubAddress = "A1" });
+            sheet.FormatConditions.Add(new[] { new Reference(3, 0, 5, 0) }, new ClassicCfRule(ClassicCfRuleType.ContainsBlanks), false);
+            sheet.DataValidations.Add(new[] { new Reference(4, 3, 4, 3) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");
+            Assert.True(Commands.SparklineCommand.AddSparklineGroup(sheet, SparkType.Line, "A4:C4", "F4").Execute().Success);
+            var shape = sheet.Drawing.CreateNewShape(Drawing.ShapeType.AutoShape, new GrapeCity.Drawing.Rectangle(10, 65, 60, 105)); // rows 3 to 6
+
+            sheet.View.AddSelection(1, 0, 2, 0, true, true);
+            var insert = ClipboardInsertCommand.InsertRows(sheet);
+            Assert.True(insert.Execute().Success);
+            Assert.Equal(40, layout.GetRowSize(5));
+            Assert.False(layout.IsRowVisible(6));
+            Assert.True(layout.IsRowVisible(4));
+            Assert.Equal(PageBreak.Normal, layout.RowBreaks.GetBreak(7));
+            Assert.True(layout.FindMergedCell(6, 1, out var merged) && merged == new Reference(5, 0, 6, 1));
+            Assert.Equal("0.0", sheet.GetRowStyleFormat(5).NumberFormat.FormatCode);
+            Assert.NotNull(sheet.GetHyperlink(5, 2));
+            Assert.Equal(new[] { new Reference(5, 0, 7, 0) }, sheet.FormatConditions.ConditionalFormattings[0].RangeReferences);
+            Assert.NotNull(sheet.DataValidations[6, 3]);
+            Assert.Equal("A6:C6", sheet.Sparklines[5, 5].DataRange.GetRefersTo(0, 0));
+            Assert.Equal(5, shape.StartAnchorPoint.Row);
+
+            insert.Undo();
+            Assert.Equal(40, layout.GetRowSize(3));
+            Assert.True(layout.FindMergedCell(3, 0, out merged) && merged == new Reference(3, 0, 4, 1));
+            Assert.NotNull(sheet.GetHyperlink(3, 2));
+            Assert.NotNull(sheet.Sparklines[3, 5]);
+            Assert.Equal(3, shape.StartAnchorPoint.Row);
+
+            sheet.View.AddSelection(4, 0, 4, 0, true, true);           // row 5 goes: the merge keeps one row, the validation goes
+            Assert.True(DeleteCellsRangeCommand.Create(sheet, DeleteShiftDirection.EntireRow).Execute().Success);
+            Assert.True(layout.FindMergedCell(3, 1, out merged) && merged == new Reference(3, 0, 3, 1));
+            Assert.Null(sheet.DataValidations[4, 3]);
+            Assert.Equal(new[] { new Reference(3, 0, 4, 0) }, sheet.FormatConditions.ConditionalFormattings[0].RangeReferences);
+            Assert.Equal(PageBreak.Normal, layout.RowBreaks.GetBreak(4));
+        }
+
+        [Fact]
+        public void CellsShiftedDownTakeTheirMergesLinksAndConditionsUnlessAMergeStraddlesTheBand()
+        {
+            var sheet = (Worksheet)new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().ActiveSheet;
+            sheet.LayoutManager.Merge(2, 0, 2, 1, false, false, false, false, false, true);   // A3:B3
+            sheet.SetHyperlink(2, 0, new Hyperlink(HyperlinkType.Range) { SubAddress = "D1" });
+            sheet.FormatConditions.Add(new[] { new Reference(2, 0, 3, 2) }, new ClassicCfRule(ClassicCfRuleType.ContainsBlanks), false);
+            sheet.DataValidations.Add(new[] { new Reference(2, 1, 2, 1) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");
+            sheet.Names.Add("Here", "=Sheet1!$A$3");
+            sheet.SetFormula(0, 4, "=A3");
+
+            sheet.View.AddSelection(1, 0, 1, 1, true, true);            // A2:B2, shifted down
+            var insert = ClipboardInsertCommand.InsertCells(sheet, (s, e) => e.Result = InsertShiftDirection.Down);
+            Assert.True(insert.Execute().Success);
+            Assert.True(sheet.LayoutManager.FindMergedCell(3, 1, out var merged) && merged == new Reference(3, 0, 3, 1));
+            Assert.NotNull(sheet.GetHyperlink(3, 0));
+            Assert.Null(sheet.GetHyperlink(2, 0));
+            Assert.Equal(new[] { new Reference(2, 2, 3, 2), new Reference(3, 0, 4, 1) }, sheet.FormatConditions.ConditionalFormattings[0].RangeReferences);
+            Assert.NotNull(sheet.DataValidations[3, 1]);
+            Assert.Equal("=A4", sheet.GetFormula(0, 4));
+            Assert.Equal("=Sheet1!$A$4", sheet.Names["Here"].RefersTo);
+
+            insert.Undo();
+            Assert.True(sheet.LayoutManager.FindMergedCell(2, 1, out merged) && merged == new Reference(2, 0, 2, 1));
+            Assert.NotNull(sheet.DataValidations[2, 1]);
+
+            sheet.View.AddSelection(1, 1, 1, 2, true, true);            // B2:C2: the merge A3:B3 lies half in the band
+            var refused = DeleteCellsRangeCommand.Create(sheet, DeleteShiftDirection.ShiftUp).Execute();
+            Assert.False(refused.Success);
+            Assert.IsType<string>(refused.CustomData);
+            Assert.True(sheet.LayoutManager.FindMergedCell(2, 0, out merged) && merged == new Reference(2, 0, 2, 1));
+            Assert.NotNull(sheet.GetHyperlink(2, 0));
+        }
     }
 }

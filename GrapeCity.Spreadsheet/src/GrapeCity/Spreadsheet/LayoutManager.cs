@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GrapeCity.Spreadsheet.Storages;
 
 namespace GrapeCity.Spreadsheet
@@ -123,7 +124,10 @@ namespace GrapeCity.Spreadsheet
 
         #region saving
 
-        /// <summary>What the layout holds (sizes, hidden and pinned rows and columns, outlines, defaults), to put back with <see cref="RestoreState"/>.</summary>
+        /// <summary>
+        /// What the layout holds (sizes, hidden and pinned rows and columns, merge policies, merged blocks, page breaks, outlines,
+        /// defaults), to put back with <see cref="RestoreState"/>.
+        /// </summary>
         internal object SaveState() => new State
         {
             RowHeights = new Dictionary<int, int>(rowHeights),
@@ -137,6 +141,10 @@ namespace GrapeCity.Spreadsheet
             ColumnLevels = ColumnOutline.SaveLevels(),
             DefaultRowHeight = DefaultRowHeight,
             DefaultColumnWidth = DefaultColumnWidth,
+            RowPolicies = new Dictionary<int, MergePolicy>(rowMergePolicies),
+            ColumnPolicies = new Dictionary<int, MergePolicy>(columnMergePolicies),
+            Merges = MergedCells.Find(0, 0, int.MaxValue, int.MaxValue).ToList(),
+            Breaks = new[] { RowBreaks, ColumnBreaks }.Select(b => Enumerable.Range(0, b.Count).Select(i => b[i]).ToList()).ToArray(),
         };
 
         internal void RestoreState(object saved)
@@ -153,10 +161,20 @@ namespace GrapeCity.Spreadsheet
             ColumnOutline.RestoreLevels(s.ColumnLevels);
             DefaultRowHeight = s.DefaultRowHeight;
             DefaultColumnWidth = s.DefaultColumnWidth;
+            Replace(rowMergePolicies, s.RowPolicies);
+            Replace(columnMergePolicies, s.ColumnPolicies);
+            MergedCells.Clear();
+            foreach (var m in s.Merges) MergedCells.Merge(m.Row, m.Column, m.Row2, m.Column2);
+            for (int i = 0; i < 2; i++)
+            {
+                var breaks = i == 0 ? RowBreaks : ColumnBreaks;
+                breaks.Clear();
+                foreach (var b in s.Breaks[i]) breaks.SetBreak(b.Id, b.Attributes);
+            }
             Changed();
         }
 
-        private static void Replace(Dictionary<int, int> target, Dictionary<int, int> source)
+        private static void Replace<T>(Dictionary<int, T> target, Dictionary<int, T> source)
         {
             target.Clear();
             foreach (var kv in source) target[kv.Key] = kv.Value;
@@ -174,6 +192,9 @@ namespace GrapeCity.Spreadsheet
             public IndexBitmap HiddenRows, HiddenColumns, AutoHeightRows;
             public HashSet<int> PinnedRows, PinnedColumns;
             public int DefaultRowHeight, DefaultColumnWidth;
+            public Dictionary<int, MergePolicy> RowPolicies, ColumnPolicies;
+            public List<Reference> Merges;
+            public List<Break>[] Breaks;
         }
 
         #endregion
@@ -435,21 +456,10 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Moves the layout after rows or columns were inserted (count &gt; 0) or deleted (count &lt; 0).</summary>
         internal void Shift(bool rows, int index, int count)
         {
-            var sizes = rows ? rowHeights : columnWidths;
-            var moved = new Dictionary<int, int>();
-            foreach (var kv in sizes)
-            {
-                int k = kv.Key;
-                if (k >= index)
-                {
-                    if (count < 0 && k < index - count) continue;
-                    k += count;
-                }
-                moved[k] = kv.Value;
-            }
-            sizes.Clear();
-            foreach (var kv in moved) sizes[kv.Key] = kv.Value;
+            ShiftKeys(rows ? rowHeights : columnWidths, index, count);
+            ShiftKeys(rows ? rowMergePolicies : columnMergePolicies, index, count);
             ShiftBits(rows ? hiddenRows : hiddenColumns, index, count);
+            if (rows) ShiftBits(autoHeightRows, index, count);
             (rows ? RowBreaks : ColumnBreaks).Shift(index, count);
             if (rows)
             {
@@ -459,6 +469,23 @@ namespace GrapeCity.Spreadsheet
             {
                 if (count > 0) MergedCells.InsertColumns(index, count); else MergedCells.RemoveColumns(index, -count, true);
             }
+        }
+
+        /// <summary>Moves the entries kept by row or column index after an insert (count &gt; 0) or delete (count &lt; 0) at index.</summary>
+        internal static void ShiftKeys<T>(Dictionary<int, T> items, int index, int count)
+        {
+            var moved = new Dictionary<int, T>();
+            foreach (var kv in items)
+            {
+                int k = kv.Key;
+                if (k >= index)
+                {
+                    if (count < 0 && k < index - count) continue;
+                    k += count;
+                }
+                moved[k] = kv.Value;
+            }
+            Replace(items, moved);
         }
 
         private static void ShiftBits(IndexBitmap bits, int index, int count)

@@ -87,12 +87,12 @@ namespace GrapeCity.Spreadsheet
             if (items.Remove(name)) Workbook.Invalidate();
         }
 
-        internal void Adjust(Worksheet target, bool rows, int index, int count, bool delete)
+        internal void Adjust(Worksheet target, bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
         {
             var context = ContextSheet;
             if (context == null) return;
             foreach (var n in items)
-                n.Expression = ReferenceAdjuster.Adjust(n.Expression, context, target, 0, 0, 0, 0, rows, index, count, delete);
+                n.Expression = ReferenceAdjuster.Adjust(n.Expression, context, target, 0, 0, 0, 0, rows, index, count, delete, bandStart, bandEnd);
         }
 
         /// <summary>A name starts with a letter, '_' or '\', holds no spaces, and is not a cell address or TRUE/FALSE.</summary>

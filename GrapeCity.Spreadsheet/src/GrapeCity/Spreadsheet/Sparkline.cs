@@ -15,9 +15,9 @@ namespace GrapeCity.Spreadsheet
 
         public Worksheet Worksheet => Group?.Worksheet;
 
-        public int Row { get; private set; }
+        public int Row { get; internal set; }
 
-        public int Column { get; private set; }
+        public int Column { get; internal set; }
 
         public SparklineDataSource DataRange { get; private set; }
 

@@ -76,6 +76,9 @@ namespace GrapeCity.Spreadsheet
 
         internal void Remove(Sparkline s) => items.Remove(s);
 
+        /// <summary>Takes back a sparkline of the group (undo).</summary>
+        internal void Restore(Sparkline s) => items.Add(s);
+
         /// <summary>Drops every sparkline of the group (the storage's cells are left to the caller).</summary>
         internal void RemoveAll() => items.Clear();
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet
@@ -88,6 +89,75 @@ namespace GrapeCity.Spreadsheet
                 kv.Value.Group?.Remove(kv.Value);
             }
             if (removeEmptyGroups) groups.RemoveAll(g => g.Count == 0);
+        }
+
+        /// <summary>Moves the sparklines with cells inserted or deleted (those of deleted cells go, and groups left empty).</summary>
+        internal void Move(CellMove move)
+        {
+            var all = new List<KeyValuePair<Reference, Sparkline>>(cells.Items());
+            cells.Clear();
+            foreach (var kv in all)
+            {
+                int r = kv.Key.Row, c = kv.Key.Column;
+                if (move.Map(ref r, ref c))
+                {
+                    kv.Value.Row = r;
+                    kv.Value.Column = c;
+                    cells[r, c] = kv.Value;
+                }
+                else kv.Value.Group?.Remove(kv.Value);
+            }
+            groups.RemoveAll(g => g.Count == 0);
+        }
+
+        /// <summary>Rewrites the cells the sparklines and their date axes read after rows or columns of <paramref name="target"/> moved.</summary>
+        internal void AdjustData(Worksheet target, bool rows, int index, int count, bool delete, int bandStart, int bandEnd)
+        {
+            string Adjust(SparklineDataSource source)
+            {
+                var re = source.Parse(source.Formula, 0, 0, null);
+                if (re == null) return source.Formula;
+                var e = ReferenceAdjuster.Adjust(re, source.Worksheet, target, 0, 0, 0, 0, rows, index, count, delete, bandStart, bandEnd);
+                return source.Worksheet.UnparseFormula(e, 0, 0, !source.Worksheet.Workbook.FormulaEngine.IsA1Reference);
+            }
+            foreach (var g in groups)
+            {
+                foreach (var s in g) s.DataRange.Formula = Adjust(s.DataRange);
+                g.DateRange.Formula = Adjust(g.DateRange);
+            }
+        }
+
+        /// <summary>The groups with their sparklines, cells and data, to put back with <see cref="RestoreState"/>.</summary>
+        internal object SaveState()
+        {
+            var saved = new List<Tuple<SparklineGroup, string, List<object[]>>>();
+            foreach (var g in groups)
+            {
+                var items = new List<object[]>();
+                foreach (var s in g) items.Add(new object[] { s, s.Row, s.Column, s.DataRange.Formula });
+                saved.Add(Tuple.Create(g, g.DateRange.Formula, items));
+            }
+            return saved;
+        }
+
+        internal void RestoreState(object state)
+        {
+            cells.Clear();
+            groups.Clear();
+            foreach (var g in (List<Tuple<SparklineGroup, string, List<object[]>>>)state)
+            {
+                g.Item1.RemoveAll();
+                g.Item1.DateRange.Formula = g.Item2;
+                foreach (var item in g.Item3)
+                {
+                    var s = (Sparkline)item[0];
+                    s.Row = (int)item[1];
+                    s.Column = (int)item[2];
+                    s.DataRange.Formula = (string)item[3];
+                    g.Item1.Restore(s);
+                }
+                AddSparklineGroup(g.Item1);
+            }
         }
 
         public int NextNonEmptyRow(int row) => cells.NextNonEmptyRow(row);

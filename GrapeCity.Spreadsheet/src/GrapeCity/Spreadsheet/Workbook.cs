@@ -275,14 +275,14 @@ namespace GrapeCity.Spreadsheet
             WorkbookSet?.Workbooks.Remove(this, dispose);
         }
 
-        /// <summary>Rewrites the references of every formula and name pointing at <paramref name="sheet"/> after rows or columns moved.</summary>
-        internal void AdjustReferences(Worksheet sheet, bool rows, int index, int count, bool delete)
+        /// <summary>Rewrites the references of every formula and name pointing at <paramref name="sheet"/> after rows or columns moved (within a band only: see <see cref="Worksheet.AdjustFormulas"/>).</summary>
+        internal void AdjustReferences(Worksheet sheet, bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
         {
             foreach (Worksheet s in Worksheets)
-                s.AdjustFormulas(sheet, rows, index, count, delete);
-            Names.Adjust(sheet, rows, index, count, delete);
+                s.AdjustFormulas(sheet, rows, index, count, delete, bandStart, bandEnd);
+            Names.Adjust(sheet, rows, index, count, delete, bandStart, bandEnd);
             foreach (Worksheet s in Worksheets)
-                s.Names.Adjust(sheet, rows, index, count, delete);
+                s.Names.Adjust(sheet, rows, index, count, delete, bandStart, bandEnd);
             Invalidate();
         }
 

@@ -389,29 +389,22 @@ namespace GrapeCity.Spreadsheet
 
         public void DeleteColumns(int column, int count) => Shift(false, column, count, true);
 
+        /// <summary>
+        /// Inserts or deletes whole rows or columns: the cells move with everything on them (formulas and names that name them
+        /// follow), and so do the tables, the layout (sizes, hidden rows and columns, page breaks, merged blocks), the row and
+        /// column styles and the shapes.
+        /// </summary>
         private void Shift(bool rows, int index, int count, bool delete)
         {
             if (count <= 0) return;
             // References are rewritten first, while the formulas still sit at their old cells.
             Workbook.AdjustReferences(this, rows, index, count, delete);
-            var moved = new Dictionary<long, CellData>();
-            foreach (var kv in cells)
-            {
-                int r = (int)(kv.Key >> 20), c = (int)(kv.Key & 0xFFFFF);
-                int p = rows ? r : c;
-                if (delete)
-                {
-                    if (p >= index && p < index + count) continue;
-                    if (p >= index + count) p -= count;
-                }
-                else if (p >= index)
-                    p += count;
-                if (p >= (rows ? RowCount : ColumnCount)) continue;
-                moved[rows ? Key(p, c) : Key(r, p)] = kv.Value;
-            }
-            cells.Clear();
-            foreach (var kv in moved) cells[kv.Key] = kv.Value;
+            var shapes = drawing?.GetRectangles();
+            MoveCells(new CellMove(this, rows, index, count, delete));
             Tables.Shift(rows, index, count, delete);
+            LayoutManager.Shift(rows, index, delete ? -count : count);
+            LayoutManager.ShiftKeys(rows ? rowStyles : columnStyles, index, delete ? -count : count);
+            drawing?.Move(new CellMove(this, rows, index, count, delete), shapes);
             Changed();
         }
 
@@ -433,6 +426,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete, bandStart, bandEnd);
             }
+            sparklines?.AdjustData(target, rows, index, count, delete, bandStart, bandEnd);
             if (bandStart < 0) AdjustExpressionViews(target, rows, index, count, delete);
         }
 

@@ -103,8 +103,9 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 case InsertShiftDirection.EntireRow: Worksheet.InsertRows(b.Row, b.RowCount); break;
                 case InsertShiftDirection.EntireColumn: Worksheet.InsertColumns(b.Column, b.ColumnCount); break;
-                case InsertShiftDirection.Down: Worksheet.ShiftCells(b, true, false); break;
-                default: Worksheet.ShiftCells(b, false, false); break;
+                default:
+                    if (!InsertDeleteRules.ShiftCells(Worksheet, b, vertical, false, ref result)) return;
+                    break;
             }
             if (paste && source != null)
             {

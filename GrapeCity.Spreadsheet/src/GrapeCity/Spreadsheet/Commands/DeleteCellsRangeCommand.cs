@@ -76,8 +76,9 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 case DeleteShiftDirection.EntireRow: Worksheet.DeleteRows(b.Row, b.RowCount); break;
                 case DeleteShiftDirection.EntireColumn: Worksheet.DeleteColumns(b.Column, b.ColumnCount); break;
-                case DeleteShiftDirection.ShiftUp: Worksheet.ShiftCells(b, true, true); break;
-                default: Worksheet.ShiftCells(b, false, true); break;
+                default:
+                    if (!InsertDeleteRules.ShiftCells(Worksheet, b, direction.Value == DeleteShiftDirection.ShiftUp, true, ref result)) return;
+                    break;
             }
             result.Worksheet = Worksheet;
             Worksheet.WorkbookSet?.UIManager?.NotifyInvalidate(Worksheet.Workbook, UI.ActionCategory.Value);

@@ -30,6 +30,16 @@ namespace GrapeCity.Spreadsheet.Commands
             return new Reference(row, column, row2, column2);
         }
 
+        /// <summary>Moves the cells of a block as <see cref="Worksheet.ShiftCells"/> does; when the sheet refuses, <paramref name="result"/> fails with the reason.</summary>
+        internal static bool ShiftCells(Worksheet worksheet, Reference block, bool vertical, bool delete, ref CommandResult result)
+        {
+            var done = worksheet.ShiftCells(block, vertical, delete);
+            if (done.Success) return true;
+            result = CommandResult.Failed;
+            result.CustomData = done.Details;
+            return false;
+        }
+
         internal static bool IsWholeRows(Worksheet worksheet, Reference b) => b.Column == 0 && b.Column2 >= worksheet.ColumnCount - 1;
 
         internal static bool IsWholeColumns(Worksheet worksheet, Reference b) => b.Row == 0 && b.Row2 >= worksheet.RowCount - 1;

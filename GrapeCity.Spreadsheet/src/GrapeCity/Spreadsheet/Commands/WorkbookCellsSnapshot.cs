@@ -5,14 +5,19 @@ namespace GrapeCity.Spreadsheet.Commands
 {
     /// <summary>
     /// The cells of every sheet of a workbook, kept before cells are inserted or deleted (they move, and formulas on any sheet
-    /// may be rewritten); the sheet changed is kept <c>extra</c> rows and columns beyond its used cells, where cells move to.
+    /// may be rewritten); the sheet changed is kept <c>extra</c> rows and columns beyond its used cells, where cells move to,
+    /// together with what moves with its cells (row and column styles, hyperlinks, conditions, sparklines, shapes, tables).
     /// </summary>
     internal sealed class WorkbookCellsSnapshot
     {
         private readonly List<CellsSnapshot> sheets = new List<CellsSnapshot>();
+        private readonly Worksheet changed;
+        private readonly object moved;
 
         public WorkbookCellsSnapshot(Worksheet changed, int extraRows, int extraColumns)
         {
+            this.changed = changed;
+            moved = changed.SaveShiftState();
             foreach (Worksheet s in changed.Workbook.Worksheets)
             {
                 s.GetUsedBounds(out int lastRow, out int lastColumn);
@@ -29,6 +34,7 @@ namespace GrapeCity.Spreadsheet.Commands
         public void Restore()
         {
             foreach (var s in sheets) s.Restore();
+            changed.RestoreShiftState(moved);
         }
     }
 }

@@ -170,6 +170,46 @@ namespace GrapeCity.Spreadsheet.Conditional
             }
         }
 
+        /// <summary>Moves the cells of every group with cells inserted or deleted (a group left with no cells goes).</summary>
+        internal void Move(CellMove move)
+        {
+            foreach (var g in groups.ToArray())
+            {
+                if (g == null) continue;
+                var kept = new List<Reference>();
+                foreach (var r in g.RangeReferences) kept.AddRange(move.MapRange(r));
+                g.SetRangesReferenceInternal(kept.ToArray());
+                if (kept.Count == 0) RemoveGroup(g);
+            }
+        }
+
+        /// <summary>The groups in their slots with their cells, to put back with <see cref="RestoreRanges"/>.</summary>
+        internal object SaveRanges()
+        {
+            var saved = new List<KeyValuePair<TGroup, Reference[]>>();
+            foreach (var g in groups) saved.Add(new KeyValuePair<TGroup, Reference[]>(g, g?.RangeReferences));
+            return saved;
+        }
+
+        /// <summary>Puts the groups back in their slots over their cells (a group removed since comes back).</summary>
+        internal void RestoreRanges(object state)
+        {
+            var saved = (List<KeyValuePair<TGroup, Reference[]>>)state;
+            for (int i = 0; i < saved.Count; i++)
+            {
+                var g = saved[i].Key;
+                if (g == null) continue;
+                while (groups.Count <= i) groups.Add(null);
+                if (groups[i] != g)
+                {
+                    groups[i] = g;
+                    g.Attach(this, i);
+                    OnGroupAdded(g);
+                }
+                g.SetRangesReferenceInternal(saved[i].Value);
+            }
+        }
+
         private static IEnumerable<Reference> Cut(Reference r, Reference block)
         {
             if (!r.IsIntersected(ref block)) { yield return r; yield break; }

@@ -119,6 +119,85 @@ namespace GrapeCity.Spreadsheet.Drawing
             return new AnchorPoint(row, y - top, column, x - left);
         }
 
+        /// <summary>The shapes of the sheet and the shapes in their groups.</summary>
+        private IEnumerable<Shape> AllShapes()
+        {
+            var stack = new Stack<Shape>(shapes);
+            while (stack.Count > 0)
+            {
+                var s = stack.Pop();
+                yield return s;
+                if (s is GroupShape g) foreach (var c in g.Items) stack.Push(c);
+            }
+        }
+
+        /// <summary>The rectangles of every shape now, for <see cref="Move"/> once rows or columns moved.</summary>
+        internal Dictionary<Shape, Rectangle> GetRectangles() => AllShapes().ToDictionary(s => s, s => GetRectangle(s.StartAnchorPoint, s.EndAnchorPoint));
+
+        /// <summary>
+        /// Anchors the shapes again after rows or columns were inserted or deleted (the layout has moved; <paramref name="before"/>
+        /// holds the rectangles from before): a shape that moves and sizes with its cells keeps its cells, one that moves keeps its
+        /// size, a free-floating one keeps its place; the shapes of a group keep their share of the group.
+        /// </summary>
+        internal void Move(CellMove move, Dictionary<Shape, Rectangle> before)
+        {
+            foreach (var s in shapes)
+            {
+                var old = before[s];
+                if (s.Placement == Placement.MoveAndSize)
+                {
+                    s.StartAnchorPoint = Map(s.StartAnchorPoint, move);
+                    s.EndAnchorPoint = Map(s.EndAnchorPoint, move);
+                }
+                else
+                {
+                    var start = s.Placement == Placement.Move ? GetRectangle(Map(s.StartAnchorPoint, move), Map(s.StartAnchorPoint, move)) : old;
+                    Place(s, new Rectangle(start.X, start.Y, start.X + old.Width, start.Y + old.Height));
+                }
+                if (s is GroupShape g) PlaceItems(g, old, GetRectangle(s.StartAnchorPoint, s.EndAnchorPoint), before);
+            }
+        }
+
+        private void PlaceItems(GroupShape group, Rectangle old, Rectangle now, Dictionary<Shape, Rectangle> before)
+        {
+            double sx = old.Width > 0 ? now.Width / old.Width : 1, sy = old.Height > 0 ? now.Height / old.Height : 1;
+            foreach (var c in group.Items)
+            {
+                var r = before[c];
+                double x = now.X + (r.X - old.X) * sx, y = now.Y + (r.Y - old.Y) * sy;
+                var placed = new Rectangle(x, y, x + r.Width * sx, y + r.Height * sy);
+                Place(c, placed);
+                if (c is GroupShape g) PlaceItems(g, r, placed, before);
+            }
+        }
+
+        private void Place(Shape s, Rectangle r)
+        {
+            s.StartAnchorPoint = GetAnchorPoint(r.Left, r.Top);
+            s.EndAnchorPoint = GetAnchorPoint(r.Right, r.Bottom);
+        }
+
+        /// <summary>An anchor after the move: on a deleted row (column) it goes to the start of the cells that follow.</summary>
+        private static AnchorPoint Map(AnchorPoint a, CellMove move)
+        {
+            int q = move.Map(move.Rows ? a.Row : a.Column);
+            double offset = move.Rows ? a.RowOffset : a.ColumnOffset;
+            if (q < 0) { q = move.Delete ? move.Index : move.Limit - 1; offset = 0; }
+            return move.Rows ? new AnchorPoint(q, offset, a.Column, a.ColumnOffset) : new AnchorPoint(a.Row, a.RowOffset, q, offset);
+        }
+
+        /// <summary>The anchors of every shape, to put back with <see cref="RestoreAnchors"/>.</summary>
+        internal object SaveAnchors() => AllShapes().Select(s => Tuple.Create(s, s.StartAnchorPoint, s.EndAnchorPoint)).ToList();
+
+        internal void RestoreAnchors(object state)
+        {
+            foreach (var a in (List<Tuple<Shape, AnchorPoint, AnchorPoint>>)state)
+            {
+                a.Item1.StartAnchorPoint = a.Item2;
+                a.Item1.EndAnchorPoint = a.Item3;
+            }
+        }
+
         /// <summary>Adds a shape of a kind over a rectangle (pixels).</summary>
         public Shape CreateNewShape(ShapeType type, Rectangle bounds)
         {

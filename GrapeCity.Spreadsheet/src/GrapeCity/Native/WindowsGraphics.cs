@@ -203,7 +203,7 @@ namespace GrapeCity.Native
         {
             using (var wf = GetWindowsFont(data.DrawingFont, (int)Math.Round((data.ZoomFactor <= 0 ? 1 : data.ZoomFactor) * 100)))
             {
-                var s = limit.Width > 0 ? Surface.MeasureString(text.Text ?? string.Empty, wf.Font, limit.Width) : Surface.MeasureString(text.Text ?? string.Empty, wf.Font);
+                var s = limit.Width > 0 ? Surface.MeasureString(text.UnformattedText ?? string.Empty, wf.Font, limit.Width) : Surface.MeasureString(text.UnformattedText ?? string.Empty, wf.Font);
                 return new Drawing.SizeInt((int)Math.Ceiling(s.Width) + data.PaddingLeft + data.PaddingRight + data.TextPadding, (int)Math.Ceiling(s.Height) + data.PaddingTop + data.PaddingBottom);
             }
         }
@@ -217,7 +217,21 @@ namespace GrapeCity.Native
             using (var brush = new SolidBrush(font.Color.IsEmpty() || font.Color.IsAutoColor() ? System.Drawing.Color.Black : System.Drawing.Color.FromArgb(font.Color.ToArgb(workbook?.Theme?.Colors))))
             {
                 var r = new RectangleF(bounds.Left + data.PaddingLeft + data.TextPadding, bounds.Top + data.PaddingTop, bounds.Width - data.PaddingLeft - data.PaddingRight - data.TextPadding, bounds.Height - data.PaddingTop - data.PaddingBottom);
-                g.DrawString(text.Text ?? string.Empty, wf.Font, brush, r);
+                g.DrawString(Filled(text, wf.Font, r.Width), wf.Font, brush, r);
+            }
+        }
+
+        /// <summary>The text with the character of a "*x" fill (<see cref="FormatResult.RepeatIndex"/>) repeated to fill <paramref name="width"/>.</summary>
+        private string Filled(FormatResult text, System.Drawing.Font font, float width)
+        {
+            string plain = text.UnformattedText ?? string.Empty;
+            if (text.RepeatIndex < 0 || text.RepeatIndex >= (text.Text ?? string.Empty).Length) return plain;
+            using (var format = new StringFormat(StringFormat.GenericTypographic) { FormatFlags = StringFormatFlags.MeasureTrailingSpaces })
+            {
+                string fill = text.Text.Substring(text.RepeatIndex, 1);
+                float each = Surface.MeasureString(fill + fill, font, PointF.Empty, format).Width - Surface.MeasureString(fill, font, PointF.Empty, format).Width;
+                int count = each > 0 ? (int)((width - Surface.MeasureString(plain, font, PointF.Empty, format).Width) / each) : 0;
+                return plain.Insert(text.RepeatIndex, new string(fill[0], Math.Max(0, count)));
             }
         }
 

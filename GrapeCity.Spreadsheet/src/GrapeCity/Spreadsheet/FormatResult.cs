@@ -38,7 +38,7 @@ namespace GrapeCity.Spreadsheet
         public RichText RichText { get; }
 
         /// <summary>The text without the repeat marker of a "*x" fill character.</summary>
-        public string UnformattedText => Text;
+        public string UnformattedText => RepeatIndex >= 0 && Text != null && RepeatIndex < Text.Length ? Text.Remove(RepeatIndex, 1) : Text;
 
         public DisplayValueStyle DisplayStyle { get; }
 

@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>
-    /// Formats values by an Excel number format code: up to four sections (positive;negative;zero;text),
-    /// digit placeholders 0 # ?, thousands separators, percent, exponent, quoted and escaped literals, '@' for
-    /// the text, colour and condition brackets (ignored), and the date/time codes y m d h s AM/PM.
+    /// Formats values by an Excel number format code: up to four sections (positive;negative;zero;text, or chosen by
+    /// their conditions such as [&gt;=1000]), digit placeholders 0 # ?, thousands separators, percent, exponent,
+    /// fractions (# ?/?, ?/8), quoted and escaped literals, '@' for the text, colour brackets, '_x' spaces and a '*x'
+    /// fill, and the date/time codes y m d h s AM/PM with elapsed [h] [m] [s] and fractions of seconds (ss.0).
     /// </summary>
     internal sealed class NumberFormatter : IFormatter
     {
@@ -41,7 +43,15 @@ namespace GrapeCity.Spreadsheet
             if (value is DateTime dt && (options & FormatOptions.Date1904) != 0) value = dt.ToOADate() - 1462;
             object n = value is string || value is bool || value is CalcError || value == null ? value : CellValue.Normalize(value);
             var style = n is double ? DisplayValueStyle.Number : n is bool || n is CalcError ? DisplayValueStyle.Logical : DisplayValueStyle.Default;
-            return FormatResult.Create(FormatText(value), style, SectionColor(n));
+            string text = Render(value);
+            // A "*x" fill leaves its character where the fill goes: the painter repeats it across the cell when allowed.
+            int repeat = text.IndexOf(Fill);
+            if (repeat >= 0)
+            {
+                text = text.Remove(repeat, 1);
+                if ((options & FormatOptions.AllowRepeat) == 0 && repeat < text.Length) { text = text.Remove(repeat, 1); repeat = -1; }
+            }
+            return FormatResult.Create(text.Replace(Fill.ToString(), string.Empty), style, SectionColor(n), repeat < text.Length ? repeat : -1);
         }
 
         public FormatResult Format(double value, FormatOptions options) => Format((object)value, options);
@@ -114,7 +124,7 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsExportCustomizable() => !IsGeneral();
 
-        public bool IsFormattedAsNumeric(double value) => !IsFormattedAsText(value) && !IsDateFormat(Body(SectionOf(value)));
+        public bool IsFormattedAsNumeric(double value) => !IsFormattedAsText(value) && !IsDateFormat(Body(SectionOf(value, out _)));
 
         public bool IsFormattedAsText(double value) => FormatCode == "@";
 
@@ -126,11 +136,59 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsFormattedWithParenthesesForPositiveValues() => sections.Length > 0 && HasOutsideQuotes(Body(0), c => c == '(');
 
-        private int SectionOf(double d) => d < 0 && sections.Length >= 2 ? 1 : d == 0 && sections.Length >= 3 ? 2 : 0;
+        /// <summary>
+        /// The section a number takes: by the conditions of the first two sections when they have any (the first whose
+        /// condition holds, else the next without one), else positive;negative;zero. <paramref name="absolute"/>: the
+        /// negative section shows the number without its sign.
+        /// </summary>
+        private int SectionOf(double d, out bool absolute)
+        {
+            absolute = false;
+            var first = Condition(sections[0]);
+            var second = sections.Length > 1 ? Condition(sections[1]) : null;
+            if (first == null && second == null)
+            {
+                absolute = d < 0 && sections.Length >= 2;
+                return absolute ? 1 : d == 0 && sections.Length >= 3 ? 2 : 0;
+            }
+            if (first != null && first(d)) return 0;
+            if (second != null && second(d)) return 1;
+            if (first == null) return 0;
+            return second != null ? Math.Min(2, sections.Length - 1) : Math.Min(1, sections.Length - 1);
+        }
+
+        /// <summary>The condition of a section ([&lt;&gt;0], [&gt;=1000]...), or null when it has none.</summary>
+        private static Func<double, bool> Condition(string section)
+        {
+            bool quoted = false;
+            for (int i = 0; i < section.Length; i++)
+            {
+                char c = section[i];
+                if (c == '"') quoted = !quoted;
+                if (quoted || c != '[') continue;
+                int end = section.IndexOf(']', i);
+                if (end < 0) break;
+                string inner = section.Substring(i + 1, end - i - 1).Trim();
+                int n = 0;
+                while (n < inner.Length && (inner[n] == '<' || inner[n] == '>' || inner[n] == '=')) n++;
+                if (n > 0 && double.TryParse(inner.Substring(n), NumberStyles.Float, CultureInfo.InvariantCulture, out double x))
+                    switch (inner.Substring(0, n))
+                    {
+                        case "<": return v => v < x;
+                        case "<=": return v => v <= x;
+                        case ">": return v => v > x;
+                        case ">=": return v => v >= x;
+                        case "<>": return v => v != x;
+                        default: return v => v == x;
+                    }
+                i = end;
+            }
+            return null;
+        }
 
         private FormatColorEnum SectionColor(object value)
         {
-            if (value is double d) return SectionColorCode(sections[SectionOf(d)]);
+            if (value is double d) return SectionColorCode(sections[SectionOf(d, out _)]);
             if (value is string && sections.Length >= 4) return SectionColorCode(sections[3]);
             return FormatColorEnum.None;
         }
@@ -150,7 +208,17 @@ namespace GrapeCity.Spreadsheet
 
         #endregion
 
+        /// <summary>The character a "*x" fill leaves in the text just before x.</summary>
+        private const char Fill = '\u0001';
+
         internal string FormatText(object value)
+        {
+            string text = Render(value);
+            int repeat = text.IndexOf(Fill);
+            return repeat < 0 ? text : text.Remove(repeat, Math.Min(2, text.Length - repeat)).Replace(Fill.ToString(), string.Empty);
+        }
+
+        private string Render(object value)
         {
             switch (value)
             {
@@ -169,16 +237,13 @@ namespace GrapeCity.Spreadsheet
         {
             if (IsGeneral())
                 return isDate ? DateTime.FromOADate(d).ToString("d", culture) : General(d);
-            string section = sections[0];
-            bool negativeSection = false;
-            if (d < 0 && sections.Length >= 2) { section = sections[1]; negativeSection = true; }
-            else if (d == 0 && sections.Length >= 3) section = sections[2];
-            string body = StripBrackets(section, out bool elapsed);
+            string body = StripBrackets(sections[SectionOf(d, out bool absolute)], out _);
             if (IsDateFormat(body))
                 return FormatDate(d, body);
             if (body.Trim().Length == 0) return string.Empty;
-            double v = negativeSection ? Math.Abs(d) : d;
+            double v = absolute ? Math.Abs(d) : d;
             if (string.Equals(body, "General", StringComparison.OrdinalIgnoreCase)) return General(v);
+            if (HasOutsideQuotes(body, c => c == '/')) return FormatFraction(v, body);
             return v.ToString(ToNetNumeric(body), culture);
         }
 
@@ -206,7 +271,7 @@ namespace GrapeCity.Spreadsheet
             return list.ToArray();
         }
 
-        /// <summary>Drops [Red], [&gt;100] and locale brackets; notes [h] style elapsed time.</summary>
+        /// <summary>Drops [Red], [&gt;100] and locale brackets; keeps (and notes) [h] style elapsed time.</summary>
         private static string StripBrackets(string s, out bool elapsed)
         {
             elapsed = false;
@@ -221,7 +286,7 @@ namespace GrapeCity.Spreadsheet
                     int end = s.IndexOf(']', i);
                     if (end < 0) break;
                     string inner = s.Substring(i + 1, end - i - 1).ToLowerInvariant();
-                    if (inner == "h" || inner == "hh" || inner == "m" || inner == "mm" || inner == "s" || inner == "ss") { elapsed = true; sb.Append(inner); }
+                    if (inner.Length > 0 && "hms".IndexOf(inner[0]) >= 0 && inner.Trim(inner[0]).Length == 0) { elapsed = true; sb.Append('[').Append(inner).Append(']'); }
                     i = end;
                     continue;
                 }
@@ -245,16 +310,29 @@ namespace GrapeCity.Spreadsheet
             return false;
         }
 
+        /// <summary>
+        /// A serial date and time by date/time codes: the time is rounded to the seconds (or the fractions of seconds, ss.0)
+        /// shown; [h], [m] and [s] give the hours, minutes or seconds elapsed in all, the codes after them what is left over.
+        /// </summary>
         private string FormatDate(double d, string body)
         {
+            var fraction = System.Text.RegularExpressions.Regex.Match(System.Text.RegularExpressions.Regex.Replace(body, "\"[^\"]*\"", ""), @"[sS]\]?\.(0+)");
+            int digits = fraction.Success ? Math.Min(3, fraction.Groups[1].Length) : 0;
+            long scale = (long)Math.Pow(10, digits);
+            double units = Math.Round(d * 86400 * scale, MidpointRounding.AwayFromZero);
+            if (d < 0 || units >= long.MaxValue) return new string('#', 8);
+            long seconds = (long)units / scale, parts = (long)units % scale;
             DateTime dt;
-            try { dt = DateTime.FromOADate(d); }
+            try { dt = DateTime.FromOADate(seconds / 86400); }
             catch (ArgumentException) { return new string('#', 8); }
+            int secondOfDay = (int)(seconds % 86400), hour = secondOfDay / 3600, minute = secondOfDay / 60 % 60, second = secondOfDay % 60;
             var sb = new StringBuilder();
-            bool ampm = body.IndexOf("AM/PM", StringComparison.OrdinalIgnoreCase) >= 0;
+            bool ampm = body.IndexOf("AM/PM", StringComparison.OrdinalIgnoreCase) >= 0, afterSeconds = false;
             for (int i = 0; i < body.Length; i++)
             {
                 char c = body[i];
+                bool seconds0 = afterSeconds;
+                afterSeconds = false;
                 if (c == '"')
                 {
                     int end = body.IndexOf('"', i + 1);
@@ -264,35 +342,58 @@ namespace GrapeCity.Spreadsheet
                     continue;
                 }
                 if (c == '\\' && i + 1 < body.Length) { sb.Append(body[++i]); continue; }
+                if (c == '_' && i + 1 < body.Length) { sb.Append(' '); i++; continue; }
+                if (c == '*' && i + 1 < body.Length) { sb.Append(Fill).Append(body[++i]); continue; }
+                if (c == '[')
+                {
+                    int end = body.IndexOf(']', i);
+                    string inner = body.Substring(i + 1, end - i - 1);
+                    long elapsed = inner[0] == 'h' ? seconds / 3600 : inner[0] == 'm' ? seconds / 60 : seconds;
+                    sb.Append(elapsed.ToString(new string('0', inner.Length), culture));
+                    afterSeconds = inner[0] == 's';
+                    i = end;
+                    continue;
+                }
+                if (c == '.' && seconds0 && i + 1 < body.Length && body[i + 1] == '0')
+                {
+                    int n = 1;
+                    while (i + 1 + n < body.Length && body[i + 1 + n] == '0') n++;
+                    sb.Append(culture.NumberFormat.NumberDecimalSeparator).Append(parts.ToString(new string('0', digits), culture), 0, Math.Min(n, digits));
+                    i += n;
+                    continue;
+                }
                 if (string.Compare(body, i, "AM/PM", 0, 5, StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    sb.Append(dt.Hour < 12 ? "AM" : "PM");
+                    sb.Append(hour < 12 ? "AM" : "PM");
                     i += 4;
                     continue;
                 }
                 char l = char.ToLowerInvariant(c);
-                int n = 1;
-                while (i + n < body.Length && char.ToLowerInvariant(body[i + n]) == l) n++;
+                int n2 = 1;
+                while (i + n2 < body.Length && char.ToLowerInvariant(body[i + n2]) == l) n2++;
                 switch (l)
                 {
-                    case 'y': sb.Append(n <= 2 ? dt.ToString("yy", culture) : dt.Year.ToString("0000", culture)); break;
+                    case 'y': sb.Append(n2 <= 2 ? dt.ToString("yy", culture) : dt.Year.ToString("0000", culture)); break;
                     case 'd':
-                        sb.Append(n == 1 ? dt.Day.ToString(culture) : n == 2 ? dt.Day.ToString("00", culture) : n == 3 ? culture.DateTimeFormat.GetAbbreviatedDayName(dt.DayOfWeek) : culture.DateTimeFormat.GetDayName(dt.DayOfWeek));
+                        sb.Append(n2 == 1 ? dt.Day.ToString(culture) : n2 == 2 ? dt.Day.ToString("00", culture) : n2 == 3 ? culture.DateTimeFormat.GetAbbreviatedDayName(dt.DayOfWeek) : culture.DateTimeFormat.GetDayName(dt.DayOfWeek));
                         break;
                     case 'h':
-                        int h = ampm ? (dt.Hour % 12 == 0 ? 12 : dt.Hour % 12) : dt.Hour;
-                        sb.Append(n >= 2 ? h.ToString("00", culture) : h.ToString(culture));
+                        int h = ampm ? (hour % 12 == 0 ? 12 : hour % 12) : hour;
+                        sb.Append(n2 >= 2 ? h.ToString("00", culture) : h.ToString(culture));
                         break;
-                    case 's': sb.Append(n >= 2 ? dt.Second.ToString("00", culture) : dt.Second.ToString(culture)); break;
+                    case 's':
+                        sb.Append(n2 >= 2 ? second.ToString("00", culture) : second.ToString(culture));
+                        afterSeconds = true;
+                        break;
                     case 'm':
-                        if (IsMinute(body, i, n))
-                            sb.Append(n >= 2 ? dt.Minute.ToString("00", culture) : dt.Minute.ToString(culture));
+                        if (IsMinute(body, i, n2))
+                            sb.Append(n2 >= 2 ? minute.ToString("00", culture) : minute.ToString(culture));
                         else
-                            sb.Append(n == 1 ? dt.Month.ToString(culture) : n == 2 ? dt.Month.ToString("00", culture) : n == 3 ? culture.DateTimeFormat.GetAbbreviatedMonthName(dt.Month) : culture.DateTimeFormat.GetMonthName(dt.Month));
+                            sb.Append(n2 == 1 ? dt.Month.ToString(culture) : n2 == 2 ? dt.Month.ToString("00", culture) : n2 == 3 ? culture.DateTimeFormat.GetAbbreviatedMonthName(dt.Month) : culture.DateTimeFormat.GetMonthName(dt.Month));
                         break;
-                    default: sb.Append(c, n); break;
+                    default: sb.Append(c, n2); break;
                 }
-                i += n - 1;
+                i += n2 - 1;
             }
             return sb.ToString();
         }
@@ -316,7 +417,64 @@ namespace GrapeCity.Spreadsheet
             return false;
         }
 
-        /// <summary>Excel numeric codes map onto .NET custom numeric formats; '?' becomes '#', '_x' a space, '*x' is dropped.</summary>
+        private static bool IsDigitPlaceholder(char c) => c == '0' || c == '#' || c == '?';
+
+        /// <summary>
+        /// A number as a fraction by a code like "# ?/?", "# ??/??" or "?/8": the whole number when the code has digits before the
+        /// numerator, then the nearest fraction with as many denominator digits (or the fixed denominator), the numerator and
+        /// denominator padded as their placeholders say ('?' a space, '0' a zero); a whole number shows blanks for its fraction.
+        /// </summary>
+        private string FormatFraction(double v, string body)
+        {
+            int slash = -1;
+            bool quoted = false;
+            for (int i = 0; i < body.Length && slash < 0; i++)
+            {
+                if (body[i] == '"') quoted = !quoted;
+                else if (body[i] == '\\') i++;
+                else if (body[i] == '/' && !quoted) slash = i;
+            }
+            int start = slash, end = slash + 1;
+            while (start > 0 && IsDigitPlaceholder(body[start - 1])) start--;
+            while (end < body.Length && (IsDigitPlaceholder(body[end]) || char.IsDigit(body[end]))) end++;
+            string head = body.Substring(0, start), numerator = body.Substring(start, slash - start), denominator = body.Substring(slash + 1, end - slash - 1);
+            bool whole = HasOutsideQuotes(head, IsDigitPlaceholder);
+            double a = Math.Abs(v), w = whole ? Math.Floor(a) : 0, f = a - w;
+            long num = 0, den = 1;
+            if (denominator.Length > 0 && denominator.All(char.IsDigit))
+            {
+                den = Math.Max(1, long.Parse(denominator, CultureInfo.InvariantCulture));
+                num = (long)Math.Round(f * den, MidpointRounding.AwayFromZero);
+            }
+            else
+            {
+                double best = double.MaxValue;
+                long most = (long)Math.Pow(10, Math.Max(1, denominator.Length)) - 1;
+                for (long q = 1; q <= most && best > 0; q++)
+                {
+                    long p = (long)Math.Round(f * q, MidpointRounding.AwayFromZero);
+                    double error = Math.Abs(f - (double)p / q);
+                    if (error < best) { best = error; num = p; den = q; }
+                }
+            }
+            if (whole && num == den) { w++; num = 0; }
+            var sb = new StringBuilder(v < 0 && (w > 0 || num > 0) ? culture.NumberFormat.NegativeSign : string.Empty);
+            if (whole) sb.Append(w.ToString(num == 0 && w == 0 ? ToNetNumeric(head).Replace('#', '0') : ToNetNumeric(head), culture));
+            if (whole && num == 0)
+                sb.Append(' ', numerator.Length + 1 + denominator.Length);
+            else
+            {
+                string n = num.ToString(CultureInfo.InvariantCulture), d = den.ToString(CultureInfo.InvariantCulture);
+                for (int i = 0; i < numerator.Length - n.Length; i++) if (numerator[i] != '#') sb.Append(numerator[i] == '0' ? '0' : ' ');
+                sb.Append(n).Append('/');
+                int pad = Math.Max(0, denominator.Length - d.Length);
+                if (denominator.IndexOf('0') >= 0) sb.Append('0', pad).Append(d);
+                else sb.Append(d).Append(' ', denominator.IndexOf('?') >= 0 ? pad : 0);
+            }
+            return sb.Append(Apply(body.Substring(end), string.Empty)).ToString();
+        }
+
+        /// <summary>Excel numeric codes map onto .NET custom numeric formats; '?' becomes '#', '_x' a space, '*x' the fill mark and x.</summary>
         private static string ToNetNumeric(string body)
         {
             var sb = new StringBuilder();
@@ -331,7 +489,7 @@ namespace GrapeCity.Spreadsheet
                     i = end;
                 }
                 else if (c == '_' && i + 1 < body.Length) { sb.Append(' '); i++; }
-                else if (c == '*' && i + 1 < body.Length) i++;
+                else if (c == '*' && i + 1 < body.Length) sb.Append(Fill).Append('\\').Append(body[++i]);
                 else if (c == '?') sb.Append('#');
                 else if (c == '@') continue;
                 else sb.Append(c);
@@ -355,6 +513,7 @@ namespace GrapeCity.Spreadsheet
                 }
                 else if (c == '\\' && i + 1 < section.Length) sb.Append(section[++i]);
                 else if (c == '_' && i + 1 < section.Length) { sb.Append(' '); i++; }
+                else if (c == '*' && i + 1 < section.Length) sb.Append(Fill).Append(section[++i]);
                 else sb.Append(c);
             }
             return sb.ToString();

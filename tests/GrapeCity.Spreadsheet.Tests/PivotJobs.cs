@@ -1,3 +1,4 @@
+using GrapeCity.Spreadsheet.Commands.PivotTables;
 using GrapeCity.Spreadsheet.PivotTables;
 using Xunit;
 
@@ -111,6 +112,48 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("C", worksheet.Cells["E3"].Value);
             sort.Undo();
             Assert.Equal("A", worksheet.Cells["E2"].Value);
+        }
+
+        [Fact]
+        public void FieldFiltersStayOnTheFieldApplyOnRefreshAndClearOneByOne()
+        {
+            IWorkbook workbook = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add();
+            IWorksheet worksheet = workbook.ActiveSheet;
+            worksheet.SetValue(0, 0, new object[,] { { "City", "Qty" }, { "A", 1 }, { "B", 5 }, { "C", 3 }, { "A", 1 } });
+            var cache = workbook.PivotCaches.Create(worksheet.Tables.Add(0, 0, 5, 2));
+            var pivot = cache.CreatePivotTable(worksheet.Cells["E1"]);
+            PivotTableCommand.AddField(pivot, 0, PivotFieldOrientation.Row, 0).Execute();
+            PivotTableCommand.AddField(pivot, 1, PivotFieldOrientation.Data, 0).Execute();
+            var city = pivot.PivotFields[0];
+            var hideC = new IndexBitmap();
+            hideC.Set(2);
+            PivotTableCommand.Filter(pivot, 0, hideC).Execute();                       // the user's own choice: no C
+
+            PivotTableCommand.Filter(pivot, 0, PivotFilterType.CaptionBeginsWith, "B", null).Execute();
+            Assert.Equal(1, city.PivotFilters.Count);
+            Assert.Equal(PivotFilterType.CaptionBeginsWith, city.PivotFilters[0].FilterType);
+            Assert.Equal("B", city.PivotFilters[0].Value1);
+            worksheet.SetValue(4, 0, "Z");
+            cache.Refresh();                                                            // a new item the label filter leaves out
+            Assert.Equal("B", worksheet.Cells["E2"].Value);
+            Assert.Equal("Grand Total", worksheet.Cells["E3"].Value);
+
+            PivotTableCommand.Filter(pivot, 0, PivotFilterType.ManualGreaterThanOrEqual, 1.0, null, 1).Execute();
+            Assert.Equal(2, city.PivotFilters.Count);
+            var label = city.PivotFilters[0];
+            Assert.Equal(1.0, ((IFilters)city.PivotFilters[1].AutoFilter)[0].Criteria1);
+            var clearLabel = PivotTableCommand.ClearFilters(pivot, 0, label);
+            clearLabel.Execute();
+            Assert.Equal(1, city.PivotFilters.Count);
+            Assert.Equal(PivotFilterType.ManualGreaterThanOrEqual, city.PivotFilters[0].FilterType);
+            Assert.Equal(new object[] { "A", "B", "Z", "Grand Total" }, new[] { worksheet.Cells["E2"].Value, worksheet.Cells["E3"].Value, worksheet.Cells["E4"].Value, worksheet.Cells["E5"].Value });
+
+            PivotTableCommand.ClearFilters(pivot, 0, null).Execute();
+            Assert.Equal(0, city.PivotFilters.Count);
+            Assert.Equal(0, city.HiddenItems.Count);
+            Assert.Equal("C", worksheet.Cells["E4"].Value);
+            clearLabel.Undo();
+            Assert.Equal(2, city.PivotFilters.Count);
         }
     }
 }

@@ -22,6 +22,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
         private string numberFormat;
         private readonly HashSet<object> hidden = new HashSet<object>(KeyComparer.Instance);
         private readonly HashSet<object> collapsed = new HashSet<object>(KeyComparer.Instance);
+        private readonly List<PivotFilter> filters = new List<PivotFilter>();
+        private HashSet<object> filterKeep;
 
         /// <summary>How the field groups its items, or null.</summary>
         internal PivotFieldGrouping Grouping { get; set; }
@@ -201,7 +203,37 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         public IPivotItems CalculatedItems => new PivotItems(new List<PivotItem>());
 
-        public IPivotFilters PivotFilters => new PivotFilters();
+        public IPivotFilters PivotFilters => new PivotFilters(filters);
+
+        /// <summary>Keeps a label, date or value filter on the field (replacing the one of its kind) and lays the table out again.</summary>
+        internal void SetFilter(PivotFilter filter)
+        {
+            filters.RemoveAll(f => f.IsValueFilter == filter.IsValueFilter);
+            filters.Add(filter);
+            owner.Refresh();
+        }
+
+        /// <summary>Drops one filter of the field (every one with null).</summary>
+        internal void ClearFilter(IPivotFilter filter)
+        {
+            if (filter == null) filters.Clear();
+            else filters.Remove(filter as PivotFilter);
+        }
+
+        /// <summary>Finds the items the field's filters let through, over the items and totals the cache holds now.</summary>
+        internal void ApplyFilters()
+        {
+            filterKeep = null;
+            foreach (var f in filters)
+            {
+                var data = f.DataField as PivotField;
+                if (data == null || !owner.DataFieldList.Contains(data)) data = owner.DataFieldList.FirstOrDefault();
+                var totals = data != null ? owner.TotalsBy(this, data, owner.Cache.Records) : new Dictionary<object, double>(KeyComparer.Instance);
+                var keep = Commands.PivotTables.PivotFilterRules.Keep(f.FilterType, Values(), totals, f.Value1, f.Value2, f.WholeDayFilter);
+                if (filterKeep == null) filterKeep = keep;
+                else filterKeep.IntersectWith(keep);
+            }
+        }
 
         /// <summary>The field's settings, to put back with <see cref="RestoreState"/>.</summary>
         internal object[] SaveState() => new object[]
@@ -209,6 +241,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             orientation, Order, currentPage, name, function, subtotals, autoSortOrder, autoSortField, calculation, numberFormat,
             new List<object>(hidden), BaseField, BaseItem, ShowAllItems, RepeatLabels, LayoutCompactRow, LayoutBlankLine, LayoutForm,
             LayoutSubtotalLocation, IncludeNewItemsInFilter, EnableMultiplePageItems, new List<object>(collapsed), Grouping,
+            new List<PivotFilter>(filters),
         };
 
         internal void RestoreState(object[] s)
@@ -238,6 +271,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
             collapsed.Clear();
             if (s.Length > 21) foreach (var v in (List<object>)s[21]) collapsed.Add(v);
             Grouping = s.Length > 22 ? (PivotFieldGrouping)s[22] : null;
+            filters.Clear();
+            if (s.Length > 23) filters.AddRange((List<PivotFilter>)s[23]);
         }
 
         /// <summary>Hides exactly the items whose indexes (in <see cref="Values"/>) are set in <paramref name="hiddenItems"/>.</summary>
@@ -276,8 +311,8 @@ namespace GrapeCity.Spreadsheet.PivotTables
 
         internal void SetCurrentPageQuiet(object value) => currentPage = value;
 
-        /// <summary>True when the table leaves out records whose value of this field is <paramref name="value"/>.</summary>
-        internal bool Hides(object value) => hidden.Count > 0 && hidden.Contains(value);
+        /// <summary>True when the table leaves out records whose value of this field is <paramref name="value"/> (hidden, or filtered out).</summary>
+        internal bool Hides(object value) => (hidden.Count > 0 && hidden.Contains(value)) || (filterKeep != null && !filterKeep.Contains(value));
 
         internal bool IsItemVisible(object value) => !hidden.Contains(value);
 

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 
 namespace GrapeCity.Spreadsheet.PivotTables
 {
-    /// <summary>The label and value filters of a pivot field (the model filters by hidden items only, so none).</summary>
+    /// <summary>The label, date and value filters a pivot field keeps (at most one label or date filter and one value filter).</summary>
     public sealed class PivotFilters : IPivotFilters
     {
-        private readonly List<IPivotFilter> items = new List<IPivotFilter>();
+        private readonly List<PivotFilter> items;
+
+        internal PivotFilters(List<PivotFilter> items) { this.items = items; }
 
         public int Count => items.Count;
 

@@ -143,6 +143,7 @@ namespace GrapeCity.Spreadsheet.PivotTables
             bodyTop = row;
 
             var placed = pages.Concat(rowFields).Concat(colFields).ToList();
+            foreach (var f in placed) f.ApplyFilters();
             var records = cache.Records.Where(r => pages.All(p => p.CurrentPage == null || KeyComparer.Instance.Equals(r[p.SourceIndex], p.CurrentPage))
                                                    && placed.All(f => !f.Hides(r[f.SourceIndex]))).ToList();
             // Grouped fields are laid out by their groups: each record names the group of its value.

@@ -281,18 +281,17 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
             => Filter(pivotTable, fieldIndex, filterType, value1, value2, dataFieldPosition, false);
 
         /// <summary>
-        /// Keeps the items of a field that pass a label filter (their captions), a value filter (the totals of data field
-        /// <paramref name="dataFieldPosition"/>, 1-based; top/bottom counts, percents and sums too) or a date filter.
+        /// Puts a label filter (the items' captions), a value filter (the totals of data field <paramref name="dataFieldPosition"/>,
+        /// 1-based; top/bottom counts, percents and sums too) or a date filter on a field, in place of the one of its kind; the
+        /// field keeps it and the table applies it each time it is laid out.
         /// </summary>
         public static PivotTableCommand Filter(IPivotTable pivotTable, int fieldIndex, PivotFilterType filterType, object value1, object value2, int dataFieldPosition, bool wholeDays)
             => new PivotTableCommand(pivotTable, t =>
             {
                 var f = Field(t, fieldIndex);
-                var values = f.Values();
-                var data = dataFieldPosition >= 1 ? t.FieldAt(PivotFieldOrientation.Data, dataFieldPosition) : t.DataFieldList.FirstOrDefault();
-                var totals = data != null ? t.TotalsBy(f, data, t.Cache.Records) : new Dictionary<object, double>(KeyComparer.Instance);
-                var keep = PivotFilterRules.Keep(filterType, values, totals, value1, value2, wholeDays);
-                f.SetHiddenValues(values.Where(v => !keep.Contains(v)));
+                var data = filterType > PivotFilterType.ManualDoesNotBetween ? null
+                    : dataFieldPosition >= 1 ? t.FieldAt(PivotFieldOrientation.Data, dataFieldPosition) : t.DataFieldList.FirstOrDefault();
+                f.SetFilter(new PivotFilter(f, filterType, data, value1, value2, wholeDays));
             });
 
         /// <summary>Shows a page field's item at <paramref name="itemIndex"/> only (-1 or past the items: all).</summary>
@@ -306,13 +305,20 @@ namespace GrapeCity.Spreadsheet.Commands.PivotTables
 
         public static PivotTableCommand ClearFilters(IPivotTable pivotTable, int fieldIndex) => ClearFilters(pivotTable, fieldIndex, null);
 
-        /// <summary>Shows every item of a field again (and its page filter shows all).</summary>
+        /// <summary>
+        /// Drops <paramref name="filter"/> from a field; with null, every filter of the field, its hidden items and its page
+        /// filter go, so every item shows again.
+        /// </summary>
         public static PivotTableCommand ClearFilters(IPivotTable pivotTable, int fieldIndex, IPivotFilter filter)
             => new PivotTableCommand(pivotTable, t =>
             {
                 var f = Field(t, fieldIndex);
-                f.SetCurrentPageQuiet(null);
-                f.ClearHiddenItems();
+                f.ClearFilter(filter);
+                if (filter == null)
+                {
+                    f.SetCurrentPageQuiet(null);
+                    f.ClearHiddenItems();
+                }
                 t.Refresh();
             });
 

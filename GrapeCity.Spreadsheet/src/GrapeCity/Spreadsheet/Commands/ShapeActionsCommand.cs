@@ -78,6 +78,7 @@ namespace GrapeCity.Spreadsheet.Commands
             : base(worksheet)
         {
             Action = Actions.InsertPicture;
+            shapes = new Shape[0];
             using (var ms = new MemoryStream())
             {
                 stream.CopyTo(ms);

@@ -30,8 +30,14 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         public IGraphic Graphic { get; } = new Printing.HeaderFooterPicture();
 
-        /// <summary>The image as a brush (filling the picture's rectangle), or null without an image.</summary>
-        public ImageBrush PictureBrush => Picture == null ? null : new ImageBrush(new System.IO.MemoryStream(Picture));
+        /// <summary>The image as a brush filling the picture's rectangle, its crop as (negative) offsets of the whole image; null without an image.</summary>
+        public ImageBrush PictureBrush => Picture == null ? null : new ImageBrush(new System.IO.MemoryStream(Picture))
+        {
+            LeftOffset = -CropLeft,
+            TopOffset = -CropTop,
+            RightOffset = -CropRight,
+            BottomOffset = -CropBottom,
+        };
 
         /// <summary>The colour of the image shown transparent (set by clicking it with the set-transparent-colour tool), or null.</summary>
         public GrapeCity.Core.SchemeColor TransparentColor { get; set; }

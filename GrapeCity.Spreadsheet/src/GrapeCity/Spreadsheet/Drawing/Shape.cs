@@ -60,6 +60,7 @@ namespace GrapeCity.Spreadsheet.Drawing
         {
             var s = (Shape)MemberwiseClone();
             s.SetSelected(false);
+            s.pictureFormat = null;
             s.FillFormat = new ShapeFill(s) { Visible = FillFormat.Visible, BackColor = FillFormat.BackColor, ForeColor = FillFormat.ForeColor };
             s.LineFormat = new ShapeLine { Visible = LineFormat.Visible, ForeColor = LineFormat.ForeColor, Weight = LineFormat.Weight };
             s.Frame = new ShapeTextFrame
@@ -97,7 +98,16 @@ namespace GrapeCity.Spreadsheet.Drawing
 
         ILineFormat IShapeBase.Line => LineFormat;
 
-        IPictureFormat IShapeBase.PictureFormat => null;
+        private PictureFormat pictureFormat;
+
+        /// <summary>
+        /// The picture format of a picture (over its graphic) or of a shape filled with a picture (over a graphic of the fill's
+        /// own); null for a shape that shows no picture.
+        /// </summary>
+        IPictureFormat IShapeBase.PictureFormat
+            => this is Picture p ? pictureFormat ?? (pictureFormat = new PictureFormat(this, p.Graphic))
+             : Brush is ImageBrush ? pictureFormat ?? (pictureFormat = new PictureFormat(this, new Printing.HeaderFooterPicture()))
+             : null;
 
         public ITextFrame TextFrame => Frame;
 

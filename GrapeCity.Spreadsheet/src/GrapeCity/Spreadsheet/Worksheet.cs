@@ -400,11 +400,12 @@ namespace GrapeCity.Spreadsheet
             // References are rewritten first, while the formulas still sit at their old cells.
             Workbook.AdjustReferences(this, rows, index, count, delete);
             var shapes = drawing?.GetRectangles();
-            MoveCells(new CellMove(this, rows, index, count, delete));
+            var move = new CellMove(this, rows, index, count, delete);
+            MoveCells(move);
             Tables.Shift(rows, index, count, delete);
             LayoutManager.Shift(rows, index, delete ? -count : count);
             LayoutManager.ShiftKeys(rows ? rowStyles : columnStyles, index, delete ? -count : count);
-            drawing?.Move(new CellMove(this, rows, index, count, delete), shapes);
+            drawing?.Move(move, shapes);
             Changed();
         }
 

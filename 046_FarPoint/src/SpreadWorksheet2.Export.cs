@@ -472,11 +472,24 @@ internal sealed partial class SpreadWorksheet2
         View.ScrollColumn = copy.ScrollColumn;
     }
 
-    /// <summary>The data validations of the sheet (the export works on them and gets them back).</summary>
-    internal DataValidations Export_BackUpValidations() => DataValidations;
+    /// <summary>
+    /// A copy of the data validations of the sheet (null when it has none), for
+    /// <see cref="Export_RestoreValidations"/> after an export added its lists to them.
+    /// </summary>
+    internal DataValidations Export_BackUpValidations()
+    {
+        if (DataValidations.Count == 0)
+            return null;
+        var copy = new DataValidationManager(this);
+        DataValidations.SpreadWinCopyTo(copy, null);
+        return copy;
+    }
 
+    /// <summary>Puts back the validations a backup took (the sheet's own are dropped); null leaves none.</summary>
     internal void Export_RestoreValidations(DataValidations validations)
     {
+        DataValidations.Clear();
+        validations?.SpreadWinCopyTo(DataValidations, null);
     }
 
     /// <summary>

@@ -260,19 +260,29 @@ namespace GrapeCity.Spreadsheet.Win
 
         #region saving
 
-        /// <summary>
-        /// Writes the workbook. The worksheet model has no writer of its own; the grid's workbook saves
-        /// through its Excel exporter, so a workbook without it cannot be written here.
-        /// </summary>
+        /// <summary>Writes the workbook (see <see cref="Save"/>).</summary>
         protected virtual bool SaveAsCore(Stream stream, FileFormat format = FileFormat.OpenXMLWorkbook, string password = null, ExportContext context = null)
         {
             return Save(stream, context, format);
         }
 
-        /// <summary>Writes the workbook with the context's options.</summary>
+        /// <summary>
+        /// Writes the workbook as an Open XML package with the options of the grid's context: the
+        /// worksheet model has no writer of its own, so the grid's Excel exporter writes the sheets of
+        /// the control the context names, with its save flags and password. False when no control is
+        /// named (the exporter writes a control's sheets).
+        /// </summary>
         internal bool Save(Stream stream, ExportContext context, FileFormat format)
         {
-            throw new NotSupportedException("The worksheet model has no " + format + " writer; the workbook is saved through the grid's Excel export.");
+            var grid = context as ExportContextImpl;
+            if (grid == null || grid.spread == null)
+                return false;
+            var flags = grid.SaveFlags | FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat;
+            if (format == FileFormat.StrictOpenXml)
+                flags |= FarPoint.Excel.ExcelSaveFlags.SaveAsStrictOpenXml;
+            var exporter = new SpreadExcelExporter(grid.spread);
+            exporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
+            return exporter.SaveStreamWithOptions(stream, flags, grid.PasswordProvider?.Invoke());
         }
 
         /// <summary>Writes the workbook as <paramref name="format"/>; false when it could not be written.</summary>

@@ -26,4 +26,19 @@ public class FileTests
         Assert.Equal("north", opened.GetText(0, 0));
         Assert.Equal(42.0, System.Convert.ToDouble(opened.GetValue(1, 1)));
     }
+
+    [Fact]
+    public void ValidatorsSaveToXmlAndLoad()
+    {
+        var sheet = FilledSheet();
+        sheet.AddValidators(new FarPoint.Win.Spread.Model.CellRange(0, 0, 2, 1), new IncludeListValidator { Candidates = new[] { "north", "south" } });
+        var stream = new MemoryStream();
+        Assert.True(sheet.Save(stream, false));
+        stream.Position = 0;
+
+        var opened = new SheetView();
+        Assert.True(opened.Open(stream));
+        Assert.IsType<IncludeListValidator>(Assert.Single(opened.GetValidators(1, 0, 1, 1)));
+        Assert.Null(opened.GetValidators(0, 1, 1, 1));
+    }
 }

@@ -92,4 +92,16 @@ public class SheetTests
         for (int r = 0; r < names.Length; r++)
             Assert.Equal(opened.GetText(r, 0) != "apple", opened.RowFilter.IsRowFilteredOut(r));
     }
+
+    [Fact]
+    public void ShapeCopiesAsAPicture()
+    {
+        var worksheet = (GrapeCity.Spreadsheet.Worksheet)NewSheet().AsWorksheet();
+        var shape = new GrapeCity.Spreadsheet.Drawing.Shape(worksheet.Drawing, GrapeCity.Spreadsheet.Drawing.ShapeType.AutoShape)
+        {
+            StartAnchorPoint = new GrapeCity.Spreadsheet.Drawing.AnchorPoint(0, 0, 0, 0),
+            EndAnchorPoint = new GrapeCity.Spreadsheet.Drawing.AnchorPoint(2, 0, 2, 0)
+        };
+        Assert.NotNull(shape.CopyPicture(GrapeCity.Spreadsheet.Drawing.CopyPictureFormat.Bitmap, null, true));
+    }
 }

@@ -86,6 +86,18 @@ namespace GrapeCity.Spreadsheet.Win
             return new FreeFormBuilderAdapter(shapeContainer, editingType, x, y);
         }
 
+        /// <summary>The data validations of a sheet are the grid's (they keep the grid's validators by cell).</summary>
+        internal override DataValidations GetDataValidations(Worksheet worksheet)
+        {
+            return new FarPoint.Win.Spread.DataValidationManager(worksheet);
+        }
+
+        /// <summary>The picture of a shape is drawn on a grid picture (a bitmap, on the screen's device context when compatible, or a metafile).</summary>
+        public override GrapeCity.Drawing.IDrawingVisual CreateDrawingVisual(int width, int height, GrapeCity.Spreadsheet.Drawing.CopyPictureFormat format, bool compatible, GrapeCity.Spreadsheet.Drawing.IShape shape, bool makeTransparent = false)
+        {
+            return new PictureVisual(width, height, format, (GrapeCity.Spreadsheet.Drawing.Shape)shape, false, compatible, makeTransparent);
+        }
+
         /// <summary>The tables of a grid sheet.</summary>
         internal override Tables GetTables(Worksheet worksheet)
         {

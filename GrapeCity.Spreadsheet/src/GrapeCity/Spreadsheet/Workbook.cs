@@ -106,15 +106,27 @@ namespace GrapeCity.Spreadsheet
 
         public string[] LinkSources => new string[0];
 
-        public IChart ActiveChart => null;
+        /// <summary>The active sheet when it is a chart sheet, else the chart selected on the active sheet, else null.</summary>
+        public IChart ActiveChart
+        {
+            get
+            {
+                var sheet = ActiveSheet;
+                if (sheet == null) return null;
+                return sheet.Type == WorksheetType.ChartSheet ? sheet : sheet.FindChart(true);
+            }
+        }
 
         #region protection
 
-        public void Protect(WorkbookLocks locks, string password)
+        /// <summary>Protects the workbook with the locks; false (nothing changed) when it is protected under another password.</summary>
+        public bool Protect(WorkbookLocks locks, string password)
         {
+            if (Locks != WorkbookLocks.None && !string.IsNullOrEmpty(ProtectionPassword) && ProtectionPassword != password) return false;
             Locks = locks;
             ProtectionPassword = password;
             WorkbookSet?.NotifyState(new WorkbookStateEventArgs { DocumentProperties = true });
+            return true;
         }
 
         /// <summary>Removes the protection when the password matches; true when unprotected.</summary>

@@ -935,8 +935,7 @@ namespace FarPoint.Win.Spread
             // alone.
             if (protect)
             {
-                this.Workbook.Protect(WorkbookLocks.LockStructure, password);
-                return true;
+                return this.Workbook.Protect(WorkbookLocks.LockStructure, password);
             }
             return this.Workbook.Unprotect(password);
         }

@@ -33,9 +33,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
         private TabStripItem tabModels;
         private TabStripItem tabHBSettings;
         private HBSettingsView viewHBSettings;
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
         private SubModelGrid viewModel;
-#endif
         private TabStripItem tabLogitSettings;
         private LogitSettingsView viewLogitSettings;
         private TabStripItem tabGeneral;
@@ -52,24 +50,16 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
         public event Action<IModel> BuildPreview
         {
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             // Subscriptions live on the grid, so they need viewModel to exist and follow that
             // control's lifetime.
             add { viewModel.BuildPreview += value; }
             remove { viewModel.BuildPreview -= value; }
-#else
-            add { } remove { }
-#endif
         }
 
         public event Action<IModel> ExportBuild
         {
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             add { viewModel.ExportBuild += value; }
             remove { viewModel.ExportBuild -= value; }
-#else
-            add { } remove { }
-#endif
         }
 
         public delegate void ApplySettingsHandler(int dv);
@@ -199,9 +189,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
             // The grid receives the model even when it is null. The settings views below are
             // initialized only for a real model and otherwise keep what they last showed.
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             this.viewModel.Initialize(Model, varinfo, appsettings);
-#endif
 
             if (Model != null)
             {
@@ -228,9 +216,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             ComponentResourceManager resources = new ComponentResourceManager(typeof(ModelSettingsView));
             this.tabStripModelSettings = new TabStrip();
             this.tabModels = new TabStripItem();
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             this.viewModel = new SubModelGrid();
-#endif
             this.tabGeneral = new TabStripItem();
             this.viewGeneralSettings = new GeneralModelSettingsView();
             this.tabLogitSettings = new TabStripItem();
@@ -271,14 +257,11 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             // 
             // tabModels
             // 
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             this.tabModels.Controls.Add(this.viewModel);
-#endif
             this.tabModels.Name = "tabModels";
             this.tabModels.Size = new System.Drawing.Size(798, 554);
             this.tabModels.TabIndex = 0;
             this.tabModels.Title = "Variable Codings";
-#if SPREAD // the model specification grid (SubModelGrid) needs FarPoint.Win.Spread, not yet in the build
             // 
             // viewModel
             // 
@@ -287,7 +270,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             this.viewModel.Name = "viewModel";
             this.viewModel.Size = new System.Drawing.Size(798, 554);
             this.viewModel.TabIndex = 0;
-#endif
             // 
             // tabGeneral
             // 

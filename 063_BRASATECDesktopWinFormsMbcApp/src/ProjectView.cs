@@ -85,15 +85,11 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       private FilterWeightsView viewFilterWeights;
       private EstimationView viewEstimation;
       private BRASATEC.Desktop.WinForms.Mbc.Utilities.UtilityManagerView viewUtilityManager;
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
       private BRASATEC.Desktop.WinForms.Mbc.Simulation.SimulatorView viewSimulator;
-#endif
       private System.Windows.Forms.ToolStripSeparator toolStripSeparatorSaveResults;
       private System.Windows.Forms.ToolStripMenuItem menuItemFileSaveCounts;
       private System.Windows.Forms.ToolStripMenuItem menuItemFileSaveSimulations;
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
       private BRASATEC.Desktop.WinForms.Mbc.Counts.CountsView viewCounts;
-#endif
       private System.Windows.Forms.ToolStrip toolsSimulatorExtras;
       private System.Windows.Forms.ToolStripButton tsbtExcelExport;
       private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
@@ -172,9 +168,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
             _status.RestoreDefaultMessage();
          });
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewCounts.SaveResultsClicked += FileSaveCounts_Click;
-#endif
 
          viewModelList.SelectionChanged += ((int var) =>
          {
@@ -190,7 +184,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
 
          viewModelList.ImportModelsClicked += EditImportModels_Click;
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewModelSettings.BuildPreview += (model =>
          {
             BuildPreviewForm frm = new BuildPreviewForm();
@@ -200,7 +193,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                frm.ShowDialog(this);
             }
          });
-#endif
 
          viewModelSettings.ExportBuild += (model =>
          {
@@ -351,7 +343,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
             }
          });
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewSimulator.SaveResultsClicked += FileSaveSimulations_Click;
 
          // merge in the simulator toolstrip
@@ -359,7 +350,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          // The extra buttons are merged into the simulator's toolbar and the source strip is
          // hidden, so they appear only once.
          toolsSimulatorExtras.Visible = false;
-#endif
       }
 
       internal bool IsDirty => _project?.IsDirty ?? false;
@@ -561,9 +551,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
 
          viewFilterWeights.Initialize(_project);
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewCounts.Initialize(_project.CountsSettingsInfo, _project.VariableInfo);
-#endif
 
          viewModelList.Initialize(_project.VariableInfo, true);
 
@@ -571,9 +559,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
 
          viewUtilityManager.Initialize(_project.UtilityManager, AppSettings.CurrentCulture);
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewSimulator.Initialize(_project.ScenarioManager, AppSettings.CurrentCulture);
-#endif
 
          _project.InitializingUI = false;
 
@@ -609,9 +595,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          listViewCheckList.Items.Clear();
          richTextBoxNotes.Clear();
          tabStripMain.SelectedItem = tabHome;
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewCounts.Clear();
-#endif
 
          _status.RestoreDefaultMessage();
          // Error display goes back to trapping, ready for the next project load.
@@ -644,7 +628,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          // the variable table.
          viewVariableInfo.Enabled = !_isCountsRunning && viewEstimation.NumEstimatingRuns == 0;
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          // Idle can fire before the designer fields are assigned.
          if (viewSimulator == null || viewCounts == null)
          {
@@ -655,7 +638,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          menuItemFileSaveSimulations.Visible = viewSimulator.ShowSaveResultsMenu;
          // The separator is shown only when at least one of the save-results items is visible.
          toolStripSeparatorSaveResults.Visible = (menuItemFileSaveSimulations.Visible || menuItemFileSaveCounts.Visible);
-#endif
       }
 
       private void Project_DirtyChanged(object sender, DirtyEventArgs e)
@@ -712,9 +694,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       {
          try
          {
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
             viewCounts.SaveResults(_project.GetProjectPath());
-#endif
          }
          catch (Exception)
          {
@@ -726,9 +706,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       {
          try
          {
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
             viewSimulator.SaveResults(_project.GetProjectPath());
-#endif
          }
          catch (Exception)
          {
@@ -1008,7 +986,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          viewFilterWeights.RestoreDefaults();
       }
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
       private void Counts_RunCounts(object sender, EventArgs e)
       {
          try
@@ -1044,7 +1021,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
             _status.RestoreDefaultMessage();
          }
       }
-#endif
 
       /// <summary>
       /// The logit settings of the chosen dependent variable are copied onto every other dependent
@@ -1407,16 +1383,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          }
       }
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
       private void ExcelExport_Click(object sender, EventArgs e)
       {
          HelpEventHandler helpnotused = ((o, he) => ApplicationInstance.ShowHelpTopic("ExcelSimulator", this));
 
          Export(this, _project.GetProjectPath(), _project.DataInfo, _project.VariableInfo, _project.UtilityManager, _project.DemographicData, helpnotused, _status);
       }
-#endif
 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
       private void Export(IWin32Window wnd, string strProjectFolder, IData data, IVariableInfo varinfo, IUtilityManager utilmgr, IDemographicData demographics, HelpEventHandler help, IProgressMeter progress)
       {
          ExcelExportForm frmExport;
@@ -1443,7 +1416,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
             MessageBox.Show("The following error occurred:\n\n" + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
          }
       }
-#endif
 
       private void ProjectView_HelpRequested(object sender, HelpEventArgs hlpevent)
       {
@@ -1548,9 +1520,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          restoreRespFilterWeights = new BRASATEC.Desktop.WinForms.Core.RestoreContainer();
          viewFilterWeights = new FilterWeightsView();
          tabCounts = new BRASATEC.Desktop.WinForms.Core.TabStripItem();
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewCounts = new BRASATEC.Desktop.WinForms.Mbc.Counts.CountsView();
-#endif
          tabModels = new BRASATEC.Desktop.WinForms.Core.TabStripItem();
          splitContainer1 = new System.Windows.Forms.SplitContainer();
          viewModelList = new BRASATEC.Desktop.WinForms.Mbc.Models.ModelListView();
@@ -1564,9 +1534,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
          tsbtNets = new System.Windows.Forms.ToolStripButton();
          tsbtExcelExport = new System.Windows.Forms.ToolStripButton();
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          viewSimulator = new BRASATEC.Desktop.WinForms.Mbc.Simulation.SimulatorView();
-#endif
          workerErrorCheck = new System.ComponentModel.BackgroundWorker();
          timerErrorCheck = new System.Windows.Forms.Timer(components);
          menuProject = new System.Windows.Forms.MenuStrip();
@@ -1809,14 +1777,11 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          // 
          // tabCounts
          // 
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          tabCounts.Controls.Add(viewCounts);
-#endif
          tabCounts.Name = "tabCounts";
          tabCounts.Size = new System.Drawing.Size(998, 679);
          tabCounts.TabIndex = 2;
          tabCounts.Title = "Counts";
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          // 
          // viewCounts
          // 
@@ -1826,7 +1791,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          viewCounts.Size = new System.Drawing.Size(998, 679);
          viewCounts.TabIndex = 0;
          viewCounts.RunCounts += Counts_RunCounts;
-#endif
          // 
          // tabModels
          // 
@@ -1901,9 +1865,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          // tabSimulator
          // 
          tabSimulator.Controls.Add(toolsSimulatorExtras);
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          tabSimulator.Controls.Add(viewSimulator);
-#endif
          tabSimulator.Name = "tabSimulator";
          tabSimulator.Size = new System.Drawing.Size(998, 679);
          tabSimulator.TabIndex = 5;
@@ -1943,10 +1905,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          tsbtExcelExport.Size = new System.Drawing.Size(143, 22);
          tsbtExcelExport.Text = "Create Excel simulator";
          tsbtExcelExport.ToolTipText = "Create an Excel-based simulator spreadsheet";
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          tsbtExcelExport.Click += ExcelExport_Click;
-#endif
-#if SPREAD // the counts and simulator views, the design preview and the Excel simulator need FarPoint.Win.Spread and FarPoint.Excel, not yet in the build
          // 
          // viewSimulator
          // 
@@ -1961,7 +1920,6 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
          viewSimulator.EditScenario += Simulator_EditScenario;
          viewSimulator.RemoveScenario += Simulator_RemoveScenario;
          viewSimulator.SimulateScenario += Simulator_SimulateScenarioAsync;
-#endif
          // 
          // workerErrorCheck
          // 

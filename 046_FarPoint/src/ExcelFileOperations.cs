@@ -239,8 +239,8 @@ internal class ExcelFileOperations
                     ExcelWarningCode code = ExcelWarningCode.General;
                     switch (ex.Code)
                     {
-                        case ExcelExceptionCode.Unknown:
-                            code = ExcelWarningCode.CannotOpen;
+                        case ExcelExceptionCode.FileProtected:
+                            code = ExcelWarningCode.FileProtected;
                             break;
                     }
 
@@ -367,10 +367,10 @@ internal class ExcelFileOperations
                         case Reason.Encrypted:
                         case Reason.IncorrectPassword:
                             msg = FarPoint.Excel.ExcelFileHandler.GetResources().GetString("errExcelIncorrectPassword");
-                            code = ExcelExceptionCode.IncorrectPassword;
+                            code = ExcelExceptionCode.ExternalFileProtectionIncorrectKey;
                             break;
                         default:
-                            code = ExcelExceptionCode.Unknown;
+                            code = ExcelExceptionCode.FileProtected;
                             msg = SpreadResources.ResourceStrings2.GetString("RalraNo.OpenFileError");
                             break;
                     }
@@ -388,11 +388,11 @@ internal class ExcelFileOperations
                     ExcelWarningCode code = ExcelWarningCode.General;
                     switch (excelEx.Code)
                     {
-                        case FarPoint.Excel.ExcelExceptionCode.Unknown:
-                            code = ExcelWarningCode.CannotOpen;
+                        case FarPoint.Excel.ExcelExceptionCode.FileProtected:
+                            code = ExcelWarningCode.FileProtected;
                             break;
-                        case ExcelExceptionCode.IncorrectPassword:
-                            code = ExcelWarningCode.CannotOpen;
+                        case ExcelExceptionCode.ExternalFileProtectionIncorrectKey:
+                            code = ExcelWarningCode.InvalidPassword;
                             break;
                     }
 
@@ -499,11 +499,11 @@ internal class ExcelFileOperations
                     ExcelWarningCode code = ExcelWarningCode.General;
                     switch (ex.Code)
                     {
-                        case FarPoint.Excel.ExcelExceptionCode.Unknown:
-                            code = ExcelWarningCode.CannotOpen;
+                        case FarPoint.Excel.ExcelExceptionCode.FileProtected:
+                            code = ExcelWarningCode.FileProtected;
                             break;
-                        case ExcelExceptionCode.IncorrectPassword:
-                            code = ExcelWarningCode.CannotOpen;
+                        case ExcelExceptionCode.ExternalFileProtectionIncorrectKey:
+                            code = ExcelWarningCode.InvalidPassword;
                             break;
                     }
 

@@ -124,9 +124,9 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
             if (n) // formatColumns
                 locks |= WorksheetLocks.FormatColumns;
             if (o) // sheet
-                locks |= WorksheetLocks.All;
+                locks |= WorksheetLocks.Sheet;
             if (p) //content
-                locks |= WorksheetLocks.FormatCells;
+                locks |= WorksheetLocks.Content;
             if (q) //objects
                 locks |= WorksheetLocks.Objects;
             if (r) // scenarios

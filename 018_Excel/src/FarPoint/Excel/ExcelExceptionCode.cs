@@ -29,5 +29,9 @@ namespace FarPoint.Excel
         SpreadSheetIndexNotValid = 10,
         /// <summary>No sheet of the grid has the name given.</summary>
         SpreadSheetNameNotValid = 11,
+        /// <summary>The file cannot be opened: it is protected, or damaged in a way the open cannot tell.</summary>
+        FileProtected = 12,
+        /// <summary>The key (password) of an encrypted package does not open it.</summary>
+        ExternalFileProtectionIncorrectKey = 13,
     }
 }

@@ -37,5 +37,9 @@ namespace FarPoint.Excel
         UnsupportedFunction = 14,
         /// <summary>The file holds a function the grid does not support.</summary>
         UnsupportedFunctionFound = 15,
+        /// <summary>The file was not opened: it is protected, or could not be read.</summary>
+        FileProtected = 16,
+        /// <summary>The file was not opened: the password does not open it.</summary>
+        InvalidPassword = 17,
     }
 }

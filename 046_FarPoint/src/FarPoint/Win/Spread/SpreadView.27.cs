@@ -716,7 +716,7 @@ namespace FarPoint.Win.Spread
             float printingZoomFactor = sheetView.PrintInfo.PrintingZoomFactor;
             bool validHeader = this.spreadControl.IsExcelLayout;
             Worksheet worksheet = sheetView.Worksheet;
-            System.Drawing.RectangleF printArea = spreadControl.GetFooterBounds(sheetView, sheetView.PrintInfo.currentPageIndex, true);
+            System.Drawing.RectangleF printArea = spreadControl.GetColumnFooterPrintBounds(sheetView, sheetView.PrintInfo.currentPageIndex, true);
 
             float maxY = printArea.Y;
             float printY = printArea.Bottom;

@@ -137,7 +137,7 @@ namespace FarPoint.Win.Spread
             bool paintSelection = CanPaintSelectionBlock() & selectionAllowed;
             Image picture = null;
             bool modernStyles = (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == 0;
-            bool suppressHeaderChrome = spreadControl.IsPrinting;
+            bool enhancedBorders = spreadControl.UsesEnhancedBorders();
             IContentPainter contentPainter = spreadControl.ActiveSkinPalette;
             bool legacyProtect = (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) != 0;
             outerState = graphics.Save();
@@ -375,9 +375,9 @@ namespace FarPoint.Win.Spread
                             styleInfo.CellPadding.All = 0;
                         }
 
-                        // Borders are dropped entirely while the control prints. The same check
+                        // Borders are dropped entirely when borders are enhanced. The same check
                         // also suppresses grid lines and sets IsFocused below.
-                        IBorder border = (spreadControl.IsPrinting ? null : styleInfo.Border);
+                        IBorder border = (spreadControl.UsesEnhancedBorders() ? null : styleInfo.Border);
                         int insetLeft = GetBorderLeftInset(border, rightToLeftLayout);
                         int insetRight = GetBorderRightInset(border, rightToLeftLayout);
                         int insetTop = GetBorderTopInset(border);
@@ -385,12 +385,12 @@ namespace FarPoint.Win.Spread
                         styleInfo.GetAppearance(appearance);
                         appearance.ShowActive = false;
                         appearance.NeedsRefresh = wordWrap;
-                        appearance.IsFocused = spreadControl.IsPrinting;
+                        appearance.IsFocused = spreadControl.UsesEnhancedBorders();
                         appearance.IsMerged = isLastHeaderRow && ContainsPinnedIndex(viewColumn, pinnedIndexes);
                         SpreadSkin spreadSkin = Owner.Skin ?? Owner.ActiveSkin;
-                        // The skin's header back color is applied only when header chrome is
-                        // shown. Otherwise an empty back color stays empty.
-                        if (!suppressHeaderChrome)
+                        // The skin's header back color is applied only when borders are not
+                        // enhanced. Otherwise an empty back color stays empty.
+                        if (!enhancedBorders)
                         {
                             if (appearance.BackColor.IsEmpty)
                             {
@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread
                             // painting and restored after it, so scaling applied during painting
                             // does not persist on the appearance.
                             bool rescaleFonts = scaleDimensionX != ZoomFactor;
-                            appearance.ScaleDimensionX = spreadControl.BaseZoomFactor;
+                            appearance.ScaleDimensionX = spreadControl.EffectiveZoomFactor;
                             if (rescaleFonts)
                             {
                                 appearance.BackupFonts();
@@ -776,7 +776,7 @@ namespace FarPoint.Win.Spread
                                 CellPainter.PaintCell(styleInfo.Renderer, sheetView, PaintingLocation.ColumnHeader, headerRow, viewColumn, graphics, cellBounds, appearance, value, paintSelection && isColumnSelected, paintDisabled, ScaleDimensionX, null);
                             }
 
-                            if (styleInfo.Renderer is IRangeSelectionRenderer && appearance.ContainsSelection && appearance.IsReadOnly && !suppressHeaderChrome && contentPainter != null)
+                            if (styleInfo.Renderer is IRangeSelectionRenderer && appearance.ContainsSelection && appearance.IsReadOnly && !enhancedBorders && contentPainter != null)
                             {
                                 contentPainter.PaintCellContent(painter, cellBounds, Shape2.Shape0);
                             }
@@ -849,7 +849,7 @@ namespace FarPoint.Win.Spread
                             }
                         }
 
-                        if (!spreadControl.IsPrinting && !(styleInfo.Renderer is IRenderCellGridLine))
+                        if (!spreadControl.UsesEnhancedBorders() && !(styleInfo.Renderer is IRenderCellGridLine))
                         {
                             DrawGridLines(graphics, cellX, cellY, cellWidth, cellHeight, horizontalGridLine, verticalGridLine, appearance.BackColor, IsRightToLeftLayout(), appearance.IsGrayscale);
                         }

@@ -11,7 +11,7 @@
             OnUpdateCommand="RalraNo1_UpdateCommand" OnInsertCommand="RalraNo1_InsertCommand"
             OnDeleteCommand="RalraNo1_DeleteCommand" OnCreateButton="RalraNo1_CreateButton">
             <Sheets>
-                <FarPoint:SheetView SheetName="Employees" DataSourceID="SqlDataSource1" />
+                <FarPoint:SheetView SheetName="Employees" DataSourceID="SqlDataSource1" DataKeyNames="EmployeeID" />
             </Sheets>
         </FarPoint:RalraNo>
         <asp:SqlDataSource ID="SqlDataSource1" runat="server" ConnectionString="<%$ ConnectionStrings:CRUDSample %>"

@@ -61,15 +61,23 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
-        public void Page071BindsEmployeesThroughSqlDataSource()
+        public void Page071BindsEmployeesThroughSqlDataSourceAndDeletesTheActiveRow()
         {
             using (var db = new CrudDatabase())
             using (var site = new Site("071_SpreadASPCRUD", db.WebConfig))
             {
-                string html = site.Get("SpreadDataSource_Binding.aspx");
+                const string page = "SpreadDataSource_Binding.aspx";
+                string html = site.Get(page);
 
                 Assert.Contains("Takahashi", html);
                 Assert.Contains("Osaka", html);
+
+                // A plain post keeps the grid's state, active cell included; the next post's active row is the one
+                // deleted, by its EmployeeID key.
+                site.PostBack(page, "", "", site.GridData("RalraNo1", 0, 1));
+                site.PostBack(page, "RalraNo1", "Delete", site.GridData("RalraNo1", 2, 1));
+                Assert.Equal(0L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM Employees WHERE EmployeeID = @id", Id(3))));
+                Assert.Equal(2L, Convert.ToInt64(db.Scalar("SELECT COUNT(*) FROM Employees")));
             }
         }
 }

@@ -124,7 +124,8 @@ namespace FarPoint.Web.Spread.Tests
 
         /// <summary>
         /// The data field a grid's client script posts: the grid's state XML from the last page, with the given cell
-        /// edits (row, column, text) and active cell put in as the script puts them, URL-encoded.
+        /// edits (row, column, text) and active cell put in as the script puts them (replacing the active cell the page
+        /// sent), URL-encoded.
         /// </summary>
         public Dictionary<string, string> GridData(string grid, int activeRow, int activeColumn, params object[] edits)
         {
@@ -135,8 +136,15 @@ namespace FarPoint.Web.Spread.Tests
             {
                 cells.Append("<row key=\"" + edits[i] + "\"><cell key=\"" + edits[i + 1] + "\">" + HttpUtility.HtmlEncode(edits[i + 2]) + "</cell></row>");
             }
-            xml = xml.Replace("<data></data>", "<data>" + cells + "</data>")
-                .Replace("</state>", "<activerow>" + activeRow + "</activerow><activecolumn>" + activeColumn + "</activecolumn></state>");
+            xml = xml.Replace("<data></data>", "<data>" + cells + "</data>");
+            foreach (var (name, value) in new[] { ("activerow", activeRow), ("activecolumn", activeColumn) })
+            {
+                xml = Regex.Replace(xml, "<(" + name + ")>[^<]*</\\1>", "<$1>" + value + "</$1>", RegexOptions.IgnoreCase);
+                if (!xml.Contains("<" + name + ">"))
+                {
+                    xml = xml.Replace("</state>", "<" + name + ">" + value + "</" + name + "></state>");
+                }
+            }
             return new Dictionary<string, string> { [grid + "$data"] = HttpUtility.UrlEncode(xml) };
         }
 

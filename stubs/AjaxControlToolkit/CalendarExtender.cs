@@ -12,7 +12,7 @@ namespace AjaxControlToolkit
         [ExtenderControlProperty]
         public bool Animated
         {
-            get { return GetPropertyValue("Animated", default(bool)); }
+            get { return GetPropertyValue("Animated", true); }
             set { SetPropertyValue("Animated", value); }
         }
 
@@ -26,7 +26,7 @@ namespace AjaxControlToolkit
         [ExtenderControlProperty]
         public bool EnabledOnClient
         {
-            get { return GetPropertyValue("EnabledOnClient", default(bool)); }
+            get { return GetPropertyValue("EnabledOnClient", true); }
             set { SetPropertyValue("EnabledOnClient", value); }
         }
 

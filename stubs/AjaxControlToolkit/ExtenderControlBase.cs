@@ -1,11 +1,13 @@
 // Stand-in for AjaxControlToolkit.ExtenderControlBase: the base of the extenders. An extender keeps its settings in
 // view state and describes them to the client as a behavior ("AjaxControlToolkit.<Name>Behavior") on the control it
-// extends; the behavior scripts themselves are not part of the stand-in.
+// extends, registering the script that defines the behaviors (Behaviors.js, a plain form of each).
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Reflection;
 using System.Web.UI;
+
+[assembly: WebResource("AjaxControlToolkit.Behaviors.js", "text/javascript")]
 
 namespace AjaxControlToolkit
 {
@@ -46,7 +48,8 @@ namespace AjaxControlToolkit
 
         protected override IEnumerable<ScriptReference> GetScriptReferences()
         {
-            return new ScriptReference[0];
+            string url = Page.ClientScript.GetWebResourceUrl(typeof(ExtenderControlBase), "AjaxControlToolkit.Behaviors.js");
+            return new ScriptReference[] { new ScriptReference(url) };
         }
     }
 }

@@ -1,4 +1,6 @@
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace FarPoint.Web.Spread.Tests
@@ -33,7 +35,15 @@ namespace FarPoint.Web.Spread.Tests
 
                 // The posted text is parsed with the column's MM/dd/yyyy format and shown back in it.
                 Assert.Contains("03/05/2024", site.Html);
-                Assert.Contains("AjaxControlToolkit.CalendarBehavior", site.Html);
+                Assert.Contains("$create(AjaxControlToolkit.CalendarBehavior", site.Html);
+
+                // The page loads the script that defines the calendar behaviour it creates.
+                var scripts = new StringBuilder();
+                foreach (Match m in Regex.Matches(site.Html, "<script src=\"/([^\"]+)\""))
+                {
+                    scripts.Append(site.Get(HttpUtility.HtmlDecode(m.Groups[1].Value)));
+                }
+                Assert.Contains("behavior(\"CalendarBehavior\"", scripts.ToString());
             }
         }
 }

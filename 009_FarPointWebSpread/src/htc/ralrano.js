@@ -1,11 +1,16 @@
 // Client script of the web grid (RalraNo). The page calls the_ralraNo.Init(element) for each grid; the command bar,
 // pager and header cells call the element's command methods (Update(), Next(), Print()...) or CallBack(command).
-// Edited cells, the active cell and scroll positions are kept in the XML of the grid's hidden "data" field
-// (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
-// reads back on the next post (URL-encoded); a command posts the form with the grid as the event target.
+// Edited cells, the active cell, the selection and scroll positions are kept in the XML of the grid's hidden "data"
+// field (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
+// reads back on the next post (URL-encoded); a command posts the form with the grid as the event target. A click
+// selects a cell (shift+click a range); Copy, Cut (the command bar's Clear) and Paste work on the selection in the
+// browser. The page's client event handlers (AttachEvent, or the element's on<Event>) of the active cell, editing,
+// data, selection and scrolling get an object with the type, the grid and, where there is one, the row and column;
+// ActiveCellChanging and EditStart are cancelled by setting its cancel to true.
 var the_ralraNo = (function () {
-    var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete", "Copy", "Cut", "Paste", "Clear",
+    var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete",
         "Next", "Prev", "First", "Last", "Print", "ExportToExcel", "TabLeft", "TabRight"];
+    var clip = null; // the texts of the cells last copied or cut (rows of columns), for Paste in any grid of the page
 
     function formOf(spread) {
         var e = spread;
@@ -49,7 +54,18 @@ var the_ralraNo = (function () {
         if (url) img.src = url;
     }
 
+    function raise(spread, name, e) {
+        e.type = name;
+        e.spread = spread;
+        e.cancel = false;
+        var handlers = ((spread.fpHandlers || {})[name] || []).slice();
+        if (typeof spread["on" + name] == "function") handlers.unshift(spread["on" + name]);
+        for (var i = 0; i < handlers.length; i++) handlers[i].call(spread, e);
+        return !e.cancel;
+    }
+
     function setActive(spread, row, column) {
+        if (!raise(spread, "ActiveCellChanging", { row: row, col: column })) return false;
         var state = node(xml(spread).documentElement, "state");
         node(state, "activeRow").textContent = row;
         node(state, "activerow").textContent = row;
@@ -57,6 +73,8 @@ var the_ralraNo = (function () {
         node(state, "activecolumn").textContent = column;
         spread.ActiveRow = row;
         spread.ActiveCol = column;
+        raise(spread, "ActiveCellChanged", { row: row, col: column });
+        return true;
     }
 
     function setValue(spread, row, column, text) {
@@ -64,6 +82,78 @@ var the_ralraNo = (function () {
         node(node(data, "row", String(row)), "cell", String(column)).textContent = text;
         enableButton(spread, "Update");
         enableButton(spread, "Cancel");
+        raise(spread, "DataChanged", { row: row, col: column });
+    }
+
+    // The viewport cell of a row and model column, if it is on the page.
+    function cellAt(spread, row, column) {
+        var view = document.getElementById(spread.id + "_viewport");
+        for (var r = 0, rows = view ? view.rows : []; r < rows.length; r++) {
+            if (rows[r].getAttribute("RalraNo") != "r" || rows[r].getAttribute("FpKey") != String(row)) continue;
+            for (var c = 0; c < rows[r].cells.length; c++) if (columnOf(rows[r].cells[c]) == column) return rows[r].cells[c];
+        }
+        return null;
+    }
+
+    function text(td) {
+        return td ? td.textContent.replace(/\u00a0/g, "") : "";
+    }
+
+    function write(spread, row, column, value) {
+        var td = cellAt(spread, row, column);
+        if (!td) return;
+        setValue(spread, row, column, value);
+        td.textContent = value.length ? value : "\u00a0";
+    }
+
+    // Calls act(row, column, rowInRange, columnInRange) for each cell of the selected range.
+    function eachSelected(spread, act) {
+        var s = spread.fpSelection;
+        for (var r = 0; s && r < s.rowCount; r++) {
+            for (var c = 0; c < s.colCount; c++) act(s.row + r, s.col + c, r, c);
+        }
+    }
+
+    function paint(spread, on) {
+        var color = spread.getAttribute("selectedBackColor") || "#EAECF5";
+        eachSelected(spread, function (row, column) {
+            var td = cellAt(spread, row, column);
+            if (!td) return;
+            if (td.fpBack == null) td.fpBack = td.style.backgroundColor;
+            td.style.backgroundColor = on ? color : td.fpBack;
+        });
+    }
+
+    function select(spread, row, column, rowCount, columnCount) {
+        paint(spread, false);
+        spread.fpSelection = { row: row, col: column, rowCount: rowCount, colCount: columnCount };
+        var selection = node(node(xml(spread).documentElement, "state"), "selection");
+        selection.textContent = "";
+        var range = selection.ownerDocument.createElement("range");
+        range.setAttribute("row", row);
+        range.setAttribute("col", column);
+        range.setAttribute("rowcount", rowCount);
+        range.setAttribute("colcount", columnCount);
+        selection.appendChild(range);
+        paint(spread, true);
+        enableButton(spread, "Copy");
+        enableButton(spread, "Clear");
+        raise(spread, "SelectionChanged", { row: row, col: column });
+    }
+
+    function copy(spread) {
+        clip = [];
+        eachSelected(spread, function (row, column, r) {
+            (clip[r] = clip[r] || []).push(text(cellAt(spread, row, column)));
+        });
+        enableButton(spread, "Paste");
+    }
+
+    function paste(spread) {
+        var s = spread.fpSelection || { row: Number(spread.ActiveRow), col: Number(spread.ActiveCol) };
+        for (var r = 0; clip && r < clip.length; r++) {
+            for (var c = 0; c < clip[r].length; c++) write(spread, s.row + r, s.col + c, clip[r][c]);
+        }
     }
 
     function hidden(form, name) {
@@ -80,6 +170,7 @@ var the_ralraNo = (function () {
 
     function post(spread, command) {
         var form = formOf(spread);
+        if (spread.fpEndEdit) spread.fpEndEdit(true);
         store(spread);
         hidden(form, "__EVENTTARGET").value = spread.getAttribute("name") || spread.id;
         hidden(form, "__EVENTARGUMENT").value = command;
@@ -95,26 +186,50 @@ var the_ralraNo = (function () {
         return col && col.getAttribute("FpCol") != null ? parseInt(col.getAttribute("FpCol"), 10) : td.cellIndex;
     }
 
-    function edit(spread, td) {
+    // The data row and model column of a viewport cell, or null for a header or other cell.
+    function place(td) {
         var tr = td.parentNode;
-        if (tr.getAttribute("RalraNo") != "r" || td.fpEditor) return;
-        var row = tr.getAttribute("FpKey"), column = columnOf(td);
-        setActive(spread, row, column);
-        var input = document.createElement("input");
-        input.type = "text";
-        input.style.width = "100%";
-        input.value = td.textContent.replace(/\u00a0/g, "");
-        td.fpEditor = input;
+        return tr.getAttribute("RalraNo") == "r" ? { row: tr.getAttribute("FpKey"), col: columnOf(td) } : null;
+    }
+
+    // Edits a cell in its column's editor (the hidden editor element the cell names by FpEditorID, or the grid's
+    // default one), shown in the cell while editing, or else in a text box.
+    function edit(spread, td) {
+        var at = place(td);
+        if (!at || td.fpEditor) return;
+        var row = at.row, column = at.col;
+        if (!setActive(spread, row, column) || !raise(spread, "EditStart", { row: row, col: column })) return;
+        var id = td.getAttribute("FpEditorID") || spread.getAttribute("FpDefaultEditorID");
+        var holder = id ? document.getElementById(id) : null;
+        var input = holder && (/^(INPUT|SELECT|TEXTAREA)$/.test(holder.tagName) ? holder : holder.querySelector("input,select,textarea"));
+        var home = holder && holder.parentNode, next = holder && holder.nextSibling, shown = text(td);
+        if (!input) {
+            home = null;
+            holder = input = document.createElement("input");
+            input.type = "text";
+            input.style.width = "100%";
+        }
+        input.value = shown;
+        for (var o = 0; input.options && o < input.options.length; o++) if (input.options[o].text == shown) input.selectedIndex = o;
+        td.fpEditor = holder;
         td.textContent = "";
-        td.appendChild(input);
+        td.appendChild(holder);
+        holder.style.display = "";
+        holder.style.position = "static";
         input.focus();
-        var done = function (keep) {
+        var done = spread.fpEndEdit = function (keep) {
             if (!td.fpEditor) return;
-            td.fpEditor = null;
-            var text = input.value;
-            td.removeChild(input);
-            td.textContent = text.length ? text : "\u00a0";
-            if (keep) setValue(spread, row, column, text);
+            td.fpEditor = spread.fpEndEdit = null;
+            var value = input.value, label = input.options ? (input.selectedIndex >= 0 ? input.options[input.selectedIndex].text : "") : value;
+            td.removeChild(holder);
+            if (home) {
+                holder.style.display = "none";
+                holder.style.position = "absolute";
+                home.insertBefore(holder, next);
+            }
+            td.textContent = label.length ? label : "\u00a0";
+            if (keep) setValue(spread, row, column, value);
+            raise(spread, "EditStopped", { row: row, col: column });
         };
         input.onblur = function () { done(true); };
         input.onkeydown = function (e) {
@@ -129,6 +244,14 @@ var the_ralraNo = (function () {
             for (var i = 0; i < commands.length; i++) {
                 (function (name) { spread[name] = function () { post(spread, name); }; })(commands[i]);
             }
+            spread.Copy = function () { copy(spread); };
+            spread.Cut = spread.Clear = function () {
+                copy(spread);
+                eachSelected(spread, function (row, column) { write(spread, row, column, ""); });
+            };
+            spread.Paste = function () { paste(spread); };
+            spread.ExpandRow = function (row) { post(spread, "ExpandView," + row); };
+            spread.EndEdit = function () { if (spread.fpEndEdit) spread.fpEndEdit(true); };
             spread.CallBack = function (command) { post(spread, command); };
             spread.SetValue = function (row, column, text) { setValue(spread, row, column, text); };
             spread.GetValue = function (row, column) {
@@ -144,8 +267,32 @@ var the_ralraNo = (function () {
                 while (td && td != spread && td.tagName != "TD") td = td.parentNode;
                 if (td && td.tagName == "TD") edit(spread, td);
             };
+            spread.fpClick = function (e) {
+                var td = e.target;
+                while (td && td != spread && td.tagName != "TD") td = td.parentNode;
+                var at = td && td.tagName == "TD" && !td.fpEditor ? place(td) : null;
+                if (!at) return;
+                var s = spread.fpSelection, row = Number(at.row), column = at.col;
+                if (e.shiftKey && s && spread.ActiveRow != null) {
+                    var r0 = Number(spread.ActiveRow), c0 = Number(spread.ActiveCol);
+                    select(spread, Math.min(r0, row), Math.min(c0, column), Math.abs(row - r0) + 1, Math.abs(column - c0) + 1);
+                } else if (setActive(spread, row, column)) {
+                    select(spread, row, column, 1, 1);
+                }
+            };
+            spread.fpScroll = function () { raise(spread, "Scroll", {}); };
+            var range = xml(spread).getElementsByTagName("range")[0];
+            if (range) {
+                spread.fpSelection = { row: Number(range.getAttribute("row")), col: Number(range.getAttribute("col")),
+                    rowCount: Number(range.getAttribute("rowcount")), colCount: Number(range.getAttribute("colcount")) };
+            }
             var view = document.getElementById(spread.id + "_viewport");
-            if (view) view.addEventListener("dblclick", spread.fpDblClick, false);
+            if (view) {
+                view.addEventListener("dblclick", spread.fpDblClick, false);
+                view.addEventListener("click", spread.fpClick, false);
+            }
+            var scroller = document.getElementById(spread.id + "_view");
+            if (scroller) scroller.addEventListener("scroll", spread.fpScroll, false);
             var form = formOf(spread);
             if (form) {
                 spread.fpSubmit = function () { store(spread); };
@@ -166,9 +313,33 @@ var the_ralraNo = (function () {
             if (!spread) return;
             var view = document.getElementById(spread.id + "_viewport");
             if (view && spread.fpDblClick) view.removeEventListener("dblclick", spread.fpDblClick, false);
+            if (view && spread.fpClick) view.removeEventListener("click", spread.fpClick, false);
+            var scroller = document.getElementById(spread.id + "_view");
+            if (scroller && spread.fpScroll) scroller.removeEventListener("scroll", spread.fpScroll, false);
             var form = formOf(spread);
             if (form && spread.fpSubmit) form.removeEventListener("submit", spread.fpSubmit, false);
             spread.fpXml = null;
+        },
+
+        ExpandRow: function (spread, row) {
+            spread.ExpandRow(row);
+        },
+
+        // A button cell was clicked: its cell becomes the active one (an open edit is kept) before its post.
+        CellClicked: function (button) {
+            var td = button, spread = button;
+            while (td && td.tagName != "TD") td = td.parentNode;
+            while (spread && (!spread.getAttribute || spread.getAttribute("RalraNo") != "Spread")) spread = spread.parentNode;
+            if (!td || !spread) return;
+            spread.EndEdit();
+            var at = place(td);
+            if (at) setActive(spread, at.row, at.col);
+            store(spread);
+        },
+
+        AttachEvent: function (spread, name, handler) {
+            spread.fpHandlers = spread.fpHandlers || {};
+            (spread.fpHandlers[name] = spread.fpHandlers[name] || []).push(handler);
         },
 
         CancelDefault: function (e) {

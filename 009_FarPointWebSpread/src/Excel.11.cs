@@ -88,9 +88,17 @@ namespace FarPoint.Web.Spread
             return notes.ToArray();
         }
 
+        /// <summary>
+        /// The offset in pixels within its row or column of a shape edge at a fractional position (the
+        /// whole part is the row or column, as the note shapes above give it): that fraction of the
+        /// row's height or the column's width. For example, 3.25 on a column 40 wide gives 10.
+        /// </summary>
         public int ExcelGetOffset(short sheet, double index, bool isRowOffset)
         {
-            return (int)index;
+            SheetView s = spread != null ? spread.Sheets[IndexMap(sheet)] : this.sheet;
+            int whole = (int)Math.Floor(index);
+            int size = isRowOffset ? s.RowAxisModel.GetSize(s.GetModelRowFromViewRow(whole)) : s.ColumnAxisModel.GetSize(s.GetModelColumnFromViewColumn(whole));
+            return (int)Math.Floor(size * (index - whole));
         }
 
         /// <summary>

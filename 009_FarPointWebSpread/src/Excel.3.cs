@@ -647,7 +647,7 @@ namespace FarPoint.Web.Spread
                 fontInfo.Name = font.Name;
                 fontInfo.Strikeout = font.Strikeout;
                 fontInfo.Underline = font.Underline;
-                fontInfo.Size = new FontUnit(font.Size.ToString());
+                fontInfo.Size = new FontUnit(new Unit(font.Size, UnitType.Point));
             }
 
             if (xmlStyle.HorizontalAlignment != null)

@@ -379,8 +379,7 @@ namespace FarPoint.Web.Spread
 		}
 
 		/// <summary>
-		/// Every format type except Text maps to a general cell type. A type not listed here leaves
-		/// the style with a null cell type.
+		/// Every format type except Text maps to a general cell type.
 		/// </summary>
 		public void SetFormatType(FormatType type, object o)
 		{
@@ -393,6 +392,8 @@ namespace FarPoint.Web.Spread
 				case FormatType.Currency:
 				case FormatType.Percent:
 				case FormatType.Scientific:
+				case FormatType.Float:
+				case FormatType.Integer:
 				case FormatType.General:
 					celltype = new GeneralCellType();
 					break;

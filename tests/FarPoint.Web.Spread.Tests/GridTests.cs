@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Text;
+using FarPoint.Excel;
 using Xunit;
 
 namespace FarPoint.Web.Spread.Tests
@@ -45,6 +48,35 @@ namespace FarPoint.Web.Spread.Tests
             var pdf = new MemoryStream();
             spread.SavePdf(pdf);
             Assert.StartsWith("%PDF", Encoding.ASCII.GetString(pdf.ToArray(), 0, 8));
+        }
+
+        [Fact]
+        public void TheGridSavesANoteAtItsCellAndOpensADecimalFormatInXlsx()
+        {
+            RalraNo spread = GridOfTenRows();
+            SheetView sheet = spread.Sheets[0];
+            sheet.SetNote(2, 0, "checked");
+            sheet.Cells[1, 0].CellType = new GeneralCellType { FormatString = "0.00" };
+            var xlsx = new MemoryStream();
+            Assert.True(spread.SaveExcel(xlsx, ExcelSaveFlags.UseOOXMLFormat, null));
+
+            // The note shape spans columns 1 to 3 and rows 2 to 6, each edge at no offset within its cell.
+            using (var zip = new ZipArchive(new MemoryStream(xlsx.ToArray())))
+            using (var vml = new StreamReader(zip.GetEntry("xl/drawings/vmlDrawing1.vml").Open()))
+            {
+                Assert.Contains("<x:Anchor>1, 0, 2, 0, 3, 0, 6, 0</x:Anchor>", vml.ReadToEnd());
+            }
+
+            // A decimal number format comes back as a general cell type with that format.
+            var opened = new RalraNo();
+            opened.Sheets.Add(new SheetView());
+            Assert.True(opened.OpenExcel(new MemoryStream(xlsx.ToArray())));
+            var formatted = new List<string>();
+            for (int i = 0; i < opened.NamedStyles.Count; i++)
+            {
+                formatted.Add(opened.NamedStyles[i].CellType.Format(2.5));
+            }
+            Assert.Contains("2.50", formatted);
         }
     }
 

@@ -6,10 +6,11 @@
 #   tools/site.sh start <part folder> <port> [site folder]     (site folder defaults to bin/sites/<part folder>)
 #   tools/site.sh stop <part folder> [site folder]
 set -e
-cd "$(dirname "$0")/.."
 action=$1
 part=${2%/}
 [ "$action" = start ] && { port=$3; site=$4; } || site=$3
+[ -n "$site" ] && site=$(realpath -m "$site")
+cd "$(dirname "$0")/.."
 site=$(realpath -m "${site:-bin/sites/$part}")
 if [ -z "$part" ] || [ ! -d "$part/src" ] || { [ "$action" = start ] && [ -z "$port" ]; } || [[ "$action" != st* ]]; then
     echo "usage: $0 start <part folder> <port> [site folder] | stop <part folder> [site folder]" >&2

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
-/// Entries in directory order. Deleted entries are kept at the front and all others are appended.
+/// Entries in directory order; each entry added or created is appended.
 /// </summary>
 internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryEntry>, System.Collections.Generic.IEnumerable<DirectoryEntry>, System.Collections.IEnumerable
 {
@@ -53,24 +53,16 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		{
 			this.entries = new List<DirectoryEntry>();
 		}
-		if (item.IsDeleted)
-		{
-			this.entries.Insert(0, item);
-		}
-		else
-		{
-			this.entries.Add(item);
-		}
+		// A new entry (the blank padding of a saved directory) follows the others: the root
+		// entry stays first.
+		this.entries.Add(item);
 		return item;
 	}
 
 	public void Add(DirectoryEntry a)
 	{
-		if (a.IsDeleted)
-		{
-			this.entries.Insert(0, a);
-			return;
-		}
+		// A deleted entry (the blank padding of a loaded directory, copied by Clone) keeps its
+		// place too: the indexes of the tree links must not move.
 		this.entries.Add(a);
 	}
 
@@ -125,8 +117,7 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		obj.entries = new List<DirectoryEntry>();
 		foreach (DirectoryEntry item in this.entries)
 		{
-			// Entries go through Add, so deleted ones move to the front. Clones share streams with
-			// the source.
+			// Entries keep their order. Clones share streams with the source.
 			obj.Add(item.Clone());
 		}
 		return obj;

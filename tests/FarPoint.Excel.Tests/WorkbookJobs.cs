@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -37,6 +39,78 @@ namespace FarPoint.Excel.Tests
             WorkbookHost read = new WorkbookHost();
             Assert.True(new ExcelFileHandler(read).Open(null, file, null, -1, ExcelOpenFlags.NoFlagsSet, null));
             return read;
+        }
+
+        /// <summary>
+        /// A host that gives its defined names (of the workbook, each a number or no formula at
+        /// all) in the order of its list and keeps the names of the workbook it reads.
+        /// </summary>
+        private class NamesHost : WorkbookHost, JalneFenWrite, JalneFenBiffRead
+        {
+            public List<KeyValuePair<string, byte[]>> Names = new List<KeyValuePair<string, byte[]>>();
+            public List<string> ReadNames = new List<string>();
+
+            bool JalneFenWrite.ExcelGetNames(ArrayList names, ArrayList definitions, ArrayList uniqueSheets, bool haveExternNames)
+            {
+                foreach (KeyValuePair<string, byte[]> name in Names)
+                {
+                    names.Add(name.Key);
+                    definitions.Add(name.Value == null ? null : new ArrayList { name.Value });
+                }
+                return true;
+            }
+
+            bool JalneFenBiffRead.ExcelSetCustomNames(short sheetIndex, ArrayList customNames)
+            {
+                // The names come with each sheet and once more for the workbook (-1).
+                if (sheetIndex == -1)
+                {
+                    foreach (object[] name in customNames)
+                        ReadNames.Add((string)name[0]);
+                }
+                return true;
+            }
+        }
+
+        /// <summary>The parsed formula of a whole number constant.</summary>
+        private static byte[] Number(byte value)
+        {
+            return new byte[] { 0x1E, value, 0x00 };
+        }
+
+        [Fact]
+        public void XlsOpenedWithDocumentCachingKeepsItsDefinedNamesInOrder()
+        {
+            // A macro workbook (its VBA storage lets the save write cached records back) whose
+            // names are not in alphabetical order, one of them without a formula.
+            NamesHost source = new NamesHost();
+            source.AddSheet("Data")[0, 0].Value = 1.0;
+            source.Names.Add(new KeyValuePair<string, byte[]>("Zeta", Number(1)));
+            source.Names.Add(new KeyValuePair<string, byte[]>("Pending", null));
+            source.Names.Add(new KeyValuePair<string, byte[]>("Alpha", Number(2)));
+            MemoryStream file = new MemoryStream();
+            Assert.True(new ExcelFileHandler(source).Save(file, ExcelSaveFlags.NoFlagsSet));
+            file.Position = 0;
+            CompoundFile container = new CompoundFile(source);
+            container.Load(file);
+            container.AddStorage("_VBA_PROJECT_CUR");
+            MemoryStream macroFile = new MemoryStream();
+            container.Save(macroFile);
+            macroFile.Position = 0;
+
+            // The grid keeps the names with formulas, sorted, and saves with document caching.
+            NamesHost grid = new NamesHost();
+            ExcelFileHandler handler = new ExcelFileHandler(grid);
+            Assert.True(handler.Open(null, macroFile, null, -1, ExcelOpenFlags.NoFlagsSet, null));
+            grid.Names.Add(new KeyValuePair<string, byte[]>("Alpha", Number(2)));
+            grid.Names.Add(new KeyValuePair<string, byte[]>("Zeta", Number(1)));
+            MemoryStream saved = new MemoryStream();
+            Assert.True(handler.Save(saved, ExcelSaveFlags.DocumentCaching));
+
+            saved.Position = 0;
+            NamesHost read = new NamesHost();
+            Assert.True(new ExcelFileHandler(read).Open(null, saved, null, -1, ExcelOpenFlags.NoFlagsSet, null));
+            Assert.Equal(new[] { "Zeta", "Pending", "Alpha" }, read.ReadNames);
         }
 
         [Fact]

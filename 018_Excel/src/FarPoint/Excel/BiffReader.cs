@@ -221,6 +221,7 @@ namespace FarPoint.Excel
 				stream.Read(buffer, 0, biff.dataLen);
 				if (sheetNames == null)
 				{
+					KeepRecord(biff, buffer);
 					readStatus = ReadRecord(biff, (int)stream.Position, openFlags);
 				}
 				else
@@ -304,6 +305,14 @@ namespace FarPoint.Excel
 
 			biffRead.Finish();
 			return ReadStatus.OK;
+		}
+
+		/// <summary>
+		/// Called with each record of the stream (its header and data) before it is read; a
+		/// reader that keeps the records of the workbook (BiffStreamReader) keeps it here.
+		/// </summary>
+		protected virtual void KeepRecord(Biff biff, byte[] data)
+		{
 		}
 
 		private void CheckRecordLength(Biff biff)

@@ -128,13 +128,17 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
-        /// Writes the ActiveX and control data streams of the workbook. The host supplies no
-        /// controls, so both streams are left empty.
+        /// Writes the ActiveX and control data streams of the workbook: those of the workbook this
+        /// one was opened from (the host supplies no controls of its own), else empty streams.
         /// </summary>
         internal void m_ac(MemoryStream activeX, MemoryStream controlData)
         {
             activeX.SetLength(0);
             controlData.SetLength(0);
+            if (Workbook != null && Workbook.ActiveXStream != null)
+                activeX.Write(Workbook.ActiveXStream, 0, Workbook.ActiveXStream.Length);
+            if (Workbook != null && Workbook.ControlDataStream != null)
+                controlData.Write(Workbook.ControlDataStream, 0, Workbook.ControlDataStream.Length);
         }
 
         #region Workbook globals

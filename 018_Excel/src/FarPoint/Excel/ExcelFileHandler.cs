@@ -266,7 +266,7 @@ namespace FarPoint.Excel{
 				openingWorkbookType = ExcelWorkbookType.BIFF;
 				lastOpeningWorkbookType = openingWorkbookType;
 
-				BiffReader _biffStreamHandler = null;
+				BiffStreamReader _biffStreamHandler = null;
 				// Starts at the success value. The later checks treat any other value as a failure
 				// or a password case.
 				ReadStatus _openingStatus = ReadStatus.OK;
@@ -389,7 +389,7 @@ namespace FarPoint.Excel{
 
 					if( _openingStatus == ReadStatus.OK )
 					{
-						_biffStreamHandler = new BiffReader( biffReader, workbookStream );
+						_biffStreamHandler = new BiffStreamReader( biffReader, workbookStream );
 
 						// The password is passed on so that the reader can handle protection
 						// records that appear after the header.
@@ -414,6 +414,13 @@ namespace FarPoint.Excel{
 							_openingStatus = _biffStreamHandler.GetSheetNames( sheetNames );
 						}
 
+						// The control streams are applied only when both are present and a target
+						// workbook exists. A single one of the two is ignored.
+						if( workbook != null && hasControDataString && hasActiveXString )
+						{
+							_biffStreamHandler.m_g( compoundFile.GetStream( KnownNames._w ), compoundFile.GetStream( KnownNames._k ) );
+						}
+
 						// When a protected file was opened with no password at all, this is
 						// reported as an incorrect password rather than the generic
 						// password-protected error.
@@ -421,6 +428,8 @@ namespace FarPoint.Excel{
 						{
 							_openingStatus = ReadStatus.IncorrectPassword;
 						}
+
+						biffWorkbook = _biffStreamHandler.p_a;
 					}
 				}
 

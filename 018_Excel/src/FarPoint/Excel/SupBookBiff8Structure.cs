@@ -76,5 +76,30 @@ namespace FarPoint.Excel
                 return size;
             }
         }
+
+        /// <summary>
+        /// Two supporting books are equal when they name the same book and sheets (a SUPBOOK of the
+        /// cached workbook is written once, beside an equal one of the workbook written).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            SupBookBiff8Structure other = obj as SupBookBiff8Structure;
+            if (other == null || ctab != other.ctab || cch != other.cch || virtPath != other.virtPath)
+                return false;
+            int count = rgst == null ? 0 : rgst.Length;
+            if (count != (other.rgst == null ? 0 : other.rgst.Length))
+                return false;
+            for (int i = 0; i < count; i++)
+            {
+                if (rgst[i].Text != other.rgst[i].Text)
+                    return false;
+            }
+            return true;
+        }
+
+        public override int GetHashCode()
+        {
+            return (ctab << 16) ^ cch;
+        }
     }
 }

@@ -61,5 +61,27 @@ namespace FarPoint.Excel
         {
             get { return 1 + (rgb == null ? 0 : rgb.Length); }
         }
+
+        /// <summary>Two strings are equal when their texts are (a NAME of the cached workbook is found among those written by its text).</summary>
+        public override bool Equals(object obj)
+        {
+            XLUnicodeStringNoCch other = obj as XLUnicodeStringNoCch;
+            return other != null && Text == other.Text;
+        }
+
+        public override int GetHashCode()
+        {
+            return Text == null ? 0 : Text.GetHashCode();
+        }
+
+        public static bool operator ==(XLUnicodeStringNoCch a, XLUnicodeStringNoCch b)
+        {
+            return ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
+        }
+
+        public static bool operator !=(XLUnicodeStringNoCch a, XLUnicodeStringNoCch b)
+        {
+            return !(a == b);
+        }
     }
 }

@@ -298,6 +298,11 @@ namespace FarPoint.Excel.Tests
         public bool ExcelGetDefColWidth(short sheetIndex, ref short width) { return true; }
         public bool ExcelGetProtect(short sheetIndex, ref bool isProtected) { return true; }
         public bool ExcelGetSheetTabColor(short sheetIndex, out Color color) { color = Color.Empty; return false; }
+        public bool ExcelGetRowPageBreaks(short sheetIndex, ArrayList pageBreaks) { return true; }
+        public bool ExcelGetColumnPageBreaks(short sheetIndex, ArrayList pageBreaks) { return true; }
+        public bool ExcelGetPane(short sheetIndex, ref int x, ref int y, ref int topRow, ref int leftColumn, ref int activePane) { return true; }
+        public bool ExcelGetConditionalFormats(short sheetIndex, ref int[] rows, ref int[] columns, ref ArrayList[] formats, ref ArrayList[] firstConditions, ref ArrayList[] lastConditions, ref ArrayList[] operators) { return true; }
+        public void ExcelGetValidationData(int sheetIndex, ArrayList items, ArrayList rows, ArrayList columns, ArrayList editable) { }
         public bool ExcelGetRightToLeft() { return true; }
         public bool ExcelXML() { return true; }
         public bool ExcelGetDefaultRowHeight(short sheet, ref double rowHeight) { return true; }

@@ -93,6 +93,16 @@ namespace FarPoint.Excel
 
 		private ArrayList printAreaList = new ArrayList();
 		private Hashtable printTitlesTable = new Hashtable();
+		/// <summary>The area of each sheet's autofilter (its _FilterDatabase name), by sheet.</summary>
+		private Hashtable filterDatabaseTable = new Hashtable();
+		/// <summary>The criteria of the autofilter of the sheet being read, one string a column; null when it has none.</summary>
+		private ArrayList autoFilterCriteria;
+		/// <summary>The protection of the workbook globals or the sheet being read, handed to a host that takes protection at its EOF.</summary>
+		private bool isProtected;
+		private bool isWindowProtected;
+		private bool isObjectProtected;
+		private bool isScenarioProtected;
+		private int passwordKey;
 
 		internal bool isStringPending;
 		internal short stringPendingSheet;
@@ -399,6 +409,8 @@ namespace FarPoint.Excel
 								isSheet = true;
 							else if (sheetCharts.Count > 0)
 								ReadSheetCharts();
+							if (isWorkbookOrSheet)
+								ReadSubstreamEnd();
 							break;
 						case BiffRec.CONTINUE:
 							ReadCONTINUE(biff);
@@ -614,6 +626,32 @@ namespace FarPoint.Excel
 						case BiffRec.PROTECT:
 							if (!getDataOnly && IsSheetLoad() && sheet > -1)
 								ReadPROTECT();
+							else if (!getDataOnly && !isSheet)
+								isProtected = reader.ReadInt16() == 0x0001;
+							break;
+						case BiffRec.WINDOWPROTECT:
+							if (!getDataOnly && !isSheet)
+								isWindowProtected = reader.ReadInt16() == 0x0001;
+							break;
+						case BiffRec.OBJPROTECT:
+							if (!getDataOnly && IsSheetLoad())
+								isObjectProtected = reader.ReadInt16() == 0x0001;
+							break;
+						case BiffRec.SCENPROTECT:
+							if (!getDataOnly && IsSheetLoad())
+								isScenarioProtected = reader.ReadInt16() == 0x0001;
+							break;
+						case BiffRec.SHEETEXT:
+							if (!getDataOnly && IsSheetLoad())
+								ReadSHEETEXT();
+							break;
+						case BiffRec.AUTOFILTERINFO:
+							if (!getDataOnly && IsSheetLoad())
+								autoFilterCriteria = ArrayList.Repeat(string.Empty, reader.ReadUInt16());
+							break;
+						case BiffRec.AUTOFILTER:
+							if (!getDataOnly && IsSheetLoad() && autoFilterCriteria != null)
+								ReadAUTOFILTER();
 							break;
 						case BiffRec.PROT4REV:
 							break;
@@ -1819,6 +1857,10 @@ namespace FarPoint.Excel
 					case 0x000c:
 						name = "Sheet_Title";
 						break;
+					case 0x000d:
+						name = "_FilterDatabase";
+						filterDatabaseTable[(short)(itab - 1)] = reader.ReadBytes(formulaLength);
+						break;
 				}
 				data[0] = null;
 				data[1] = null;
@@ -1968,6 +2010,7 @@ namespace FarPoint.Excel
 		internal bool ReadPASSWORD()
 		{
 			int wPassword = reader.ReadUInt16();
+			passwordKey = wPassword;
 			biffRead.ExcelSetPassword(isSheet, wPassword);
 			return true;
 		}
@@ -1981,10 +2024,64 @@ namespace FarPoint.Excel
 			return true;
 		}
 
+		/// <summary>The tab colour of the sheet.</summary>
+		internal bool ReadSHEETEXT()
+		{
+			SheetExt ext = new SheetExt();
+			ext.Read(reader);
+			biffRead.ExcelSetSheetTabColor(sheet, ext.TabColor);
+			return true;
+		}
+
+		/// <summary>
+		/// The criteria of one column of the autofilter: the string its first condition compares
+		/// with (empty for a condition of another kind).
+		/// </summary>
+		internal bool ReadAUTOFILTER()
+		{
+			ushort entry = reader.ReadUInt16();
+			reader.ReadUInt16();
+			byte[] first = reader.ReadBytes(10);
+			reader.ReadBytes(10);
+			string text = null;
+			if (first[0] == 0x06 && first[6] > 0)
+				ReadBiffStr(ref text, first[6]);
+			if (entry < autoFilterCriteria.Count)
+				autoFilterCriteria[entry] = text ?? string.Empty;
+			return true;
+		}
+
+		/// <summary>
+		/// At the EOF of the workbook globals or of a sheet: a host that takes protection gets the
+		/// locks and password of the workbook or of a protected sheet (objects and scenarios as
+		/// read; a sheet protected in this format locks all else but selecting cells), a host that
+		/// takes autofilters the sheet's autofilter over the area of its _FilterDatabase name.
+		/// </summary>
+		private void ReadSubstreamEnd()
+		{
+			IProtectionSupport protection = biffRead as IProtectionSupport;
+			byte[] password = passwordKey == 0 ? null : new byte[] { (byte)(passwordKey >> 8), (byte)passwordKey };
+			if (protection != null && isSheet && isProtected)
+				protection.ExcelSetSheetViewProtection(sheet, password, true, isObjectProtected, isScenarioProtected, true, true, true, true, true, true, true, true, false, true, true, true, false);
+			else if (protection != null && !isSheet && (isProtected || isWindowProtected))
+				protection.ExcelSetWorkbookProtection(password, null, isProtected, isWindowProtected, false);
+			byte[] area = filterDatabaseTable[sheet] as byte[];
+			JalneFenXml filterHost = biffRead as JalneFenXml;
+			if (isSheet && autoFilterCriteria != null && area != null && area.Length >= 11 && filterHost != null)
+			{
+				filterHost.ExcelSetAutoFilter(sheet, BitConverter.ToUInt16(area, 7), BitConverter.ToUInt16(area, 9),
+					BitConverter.ToUInt16(area, 3), BitConverter.ToUInt16(area, 5), autoFilterCriteria);
+			}
+			autoFilterCriteria = null;
+			isProtected = isWindowProtected = isObjectProtected = isScenarioProtected = false;
+			passwordKey = 0;
+		}
+
 		internal bool ReadPROTECT()
 		{
 			short protect = reader.ReadInt16();
 			bool f_lock = protect == 0x0001;
+			isProtected = f_lock;
 			biffRead.ExcelSetProtect(sheet, f_lock);
 			return true;
 		}
@@ -2471,7 +2568,11 @@ namespace FarPoint.Excel
 			short sbool = reader.ReadInt16();
 			isPrintFitToPage = (sbool & 0x0100) == 0x0100;
 
-			// we are ignoring the other options like Autobreaks and Applystyles
+			// A host with outline groups learns where their summary rows and columns sit; the
+			// automatic page breaks and the applied styles are not read.
+			JalneFenRangeGroupSupport groups = biffRead as JalneFenRangeGroupSupport;
+			if (groups != null)
+				groups.ExcelSetRangeGroupButton(sheet, (sbool & 0x0040) == 0x0040, (sbool & 0x0080) == 0x0080);
 
 			return true;
 		}

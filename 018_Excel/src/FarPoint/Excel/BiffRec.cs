@@ -86,6 +86,8 @@ namespace FarPoint.Excel
         CODENAME = 0x01BA,
         PROT4REVPASS = 0x01BC,
         DV = 0x01BE,
+        /// <summary>The data validations of the sheet: the number of DV records that follow.</summary>
+        DVAL = 0x01B2,
         DIMENSIONS = 0x0200,
         BLANK = 0x0201,
         NUMBER = 0x0203,
@@ -202,6 +204,12 @@ namespace FarPoint.Excel
         SAVERECALC = 0x005F,
         COUNTRY = 0x008C,
         FNGROUPCOUNT = 0x009C,
+        /// <summary>The sheet has rows filtered out by its autofilter.</summary>
+        FILTERMODE = 0x009B,
+        /// <summary>The number of columns of the autofilter of the sheet.</summary>
+        AUTOFILTERINFO = 0x009D,
+        /// <summary>The criteria of one column of the autofilter.</summary>
+        AUTOFILTER = 0x009E,
         MMS = 0x00C1,
         INTERFACEHDR = 0x00E1,
         INTERFACEEND = 0x00E2,

@@ -13,7 +13,7 @@ namespace FarPoint.Excel
     {
         #region WriteCells
         /// <summary>
-        /// Emits COLINFO, DIMENSIONS, ROW and per-cell records for sheet nPage into ms, in that
+        /// Emits COLINFO, the autofilter, DIMENSIONS, ROW and per-cell records for sheet nPage into ms, in that
         /// order. rgwrData must be sorted by row (_first), because the lookup below only walks
         /// forward. Both lists are cleared before returning, so callers can't reuse them.
         /// </summary>
@@ -359,6 +359,10 @@ namespace FarPoint.Excel
                     }
                 }
             }
+
+            // The autofilter of the sheet stands between its columns and its dimensions.
+            if (!SkipDefinedNames)
+                WriteAutoFilter(nPage, ms);
 
             // Writes dimension record.
             cv.RecordType = BiffRec.DIMENSIONS;

@@ -178,9 +178,7 @@ namespace FarPoint.Excel
                     w.Write((ushort)(i + 1));
             });
             WriteRecord(ms, BiffRec.FNGROUPCOUNT, w => w.Write((ushort)0x000E));
-            WriteRecord(ms, BiffRec.WINDOWPROTECT, w => w.Write((ushort)0));
-            WriteRecord(ms, BiffRec.PROTECT, w => w.Write((ushort)0));
-            WriteRecord(ms, BiffRec.PASSWORD, w => w.Write((ushort)0));
+            WriteWorkbookProtection(ms);
             WriteRecord(ms, BiffRec.PROT4REV, w => w.Write((ushort)0));
             WriteRecord(ms, BiffRec.PROT4REVPASS, w => w.Write((ushort)0));
             WriteWindow1(ms, sheetNames.Length);
@@ -536,15 +534,18 @@ namespace FarPoint.Excel
                 defaultColumnFormat = 255;
             WriteRecord(ms, BiffRec.DEFAULTROWHEIGHT, w => { w.Write((ushort)0); w.Write((ushort)defaultColumnFormat); });
 
+            bool fitToPage = false;
+            Setup setup = SkipDefinedNames ? null : GetPageSetup(sheet, out fitToPage);
             WsBool wsBool = new WsBool();
             wsBool.fShowAutoBreaks = true;
-            wsBool.fRowSumsBelow = true;
-            wsBool.fColSumsRight = true;
+            GetSummaryDirection(sheet, wsBool);
             wsBool.fApplyStyles = false;
+            wsBool.fFitToPage = fitToPage;
             BiffWriter2.WriteStructureTo(wsBool, ms);
 
             if (!SkipDefinedNames)
-                WritePageSettings(sheet, ms);
+                WritePageSettings(sheet, ms, setup);
+            WriteSheetProtection(sheet, ms);
 
             short columnWidth = 8;
             if (Host.ExcelGetDefColWidth(sheet, ref columnWidth) && columnWidth > 0)
@@ -559,6 +560,12 @@ namespace FarPoint.Excel
             WriteWindow2(sheet, ms);
             WriteSelections(sheet, ms);
             WriteMergeCells(sheet, ms);
+            if (!SkipDefinedNames)
+            {
+                WriteConditionalFormats(sheet, ms);
+                WriteValidation(sheet, ms);
+            }
+            WriteTabColor(sheet, ms);
             WriteRecord(ms, BiffRec.EOF, w => { });
         }
 
@@ -626,8 +633,9 @@ namespace FarPoint.Excel
             }
         }
 
-        private void WritePageSettings(short sheet, MemoryStream ms)
+        private void WritePageSettings(short sheet, MemoryStream ms, Setup setup)
         {
+            WritePageBreaks(sheet, ms);
             StringBuilder header = new StringBuilder();
             if (Host.ExcelGetHeader(sheet, header) && header.Length > 0)
                 WriteRecord(ms, BiffRec.HEADER, w => BiffWriter2.WriteStringToWriter(header.ToString(), w, 2));
@@ -651,6 +659,8 @@ namespace FarPoint.Excel
             margin = 0;
             if (Host.ExcelGetBottomMargin(sheet, ref margin) && margin > 0)
                 WriteMargin(ms, BiffRec.BOTTOMMARGIN, margin);
+            if (setup != null)
+                BiffWriter2.WriteStructureTo(setup, ms);
         }
 
         private void WriteMargin(MemoryStream ms, BiffRec type, double inches)
@@ -720,6 +730,8 @@ namespace FarPoint.Excel
                     w.Write((ushort)(frozenRows > 0 && frozenColumns > 0 ? 0 : frozenRows > 0 ? 2 : 1));
                 });
             }
+            else
+                WriteSplitPane(sheet, ms);
         }
 
         private int ActiveSheet()

@@ -347,6 +347,7 @@ namespace FarPoint.Excel
                 }
             }
 
+            AddFilterDatabaseNames(names, supBooks, externSheet);
             // Formula remapping may append supporting books and XTIs after the fixed ones, so
             // existing XTI indexes stay valid.
             CollectFormulaReferences(names, supBooks, extNames, externSheet);

@@ -17,5 +17,18 @@ namespace FarPoint.Excel
         bool ExcelGetProtect(short sheetIndex, ref bool isProtected);
         /// <summary>The colour of the sheet's tab; false when it has none.</summary>
         bool ExcelGetSheetTabColor(short sheetIndex, out System.Drawing.Color color);
+        /// <summary>The rows before which the pages of a sheet break.</summary>
+        bool ExcelGetRowPageBreaks(short sheetIndex, System.Collections.ArrayList pageBreaks);
+        /// <summary>The columns before which the pages of a sheet break.</summary>
+        bool ExcelGetColumnPageBreaks(short sheetIndex, System.Collections.ArrayList pageBreaks);
+        /// <summary>The split of a sheet's window that is not frozen: its position in twips (0 for none), the top row and left column of the other panes and the active pane.</summary>
+        bool ExcelGetPane(short sheetIndex, ref int x, ref int y, ref int topRow, ref int leftColumn, ref int activePane);
+        /// <summary>
+        /// The conditional formats of a sheet, one block for each range: rows and columns hold the
+        /// first and last of each range (-1 for an open end); for each block the formats, the
+        /// first and last conditions (parsed token lists) and the operators of its rules (0 a
+        /// formula, 1 to 8 a comparison of the cell value).
+        /// </summary>
+        bool ExcelGetConditionalFormats(short sheetIndex, ref int[] rows, ref int[] columns, ref System.Collections.ArrayList[] formats, ref System.Collections.ArrayList[] firstConditions, ref System.Collections.ArrayList[] lastConditions, ref System.Collections.ArrayList[] operators);
     }
 }

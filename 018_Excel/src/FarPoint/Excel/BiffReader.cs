@@ -626,11 +626,11 @@ namespace FarPoint.Excel
 						case BiffRec.PROTECT:
 							if (!getDataOnly && IsSheetLoad() && sheet > -1)
 								ReadPROTECT();
-							else if (!getDataOnly && !isSheet)
+							else if (!getDataOnly && !isSheet && isWorkbookOrSheet)
 								isProtected = reader.ReadInt16() == 0x0001;
 							break;
 						case BiffRec.WINDOWPROTECT:
-							if (!getDataOnly && !isSheet)
+							if (!getDataOnly && !isSheet && isWorkbookOrSheet)
 								isWindowProtected = reader.ReadInt16() == 0x0001;
 							break;
 						case BiffRec.OBJPROTECT:

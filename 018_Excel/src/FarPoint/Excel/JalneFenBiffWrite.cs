@@ -23,5 +23,12 @@ namespace FarPoint.Excel
         bool ExcelGetColumnPageBreaks(short sheetIndex, System.Collections.ArrayList pageBreaks);
         /// <summary>The split of a sheet's panes when they are not frozen: the width (x) and height (y) of the first pane in twips (0 for no split), the top row and left column of the other panes, and the active pane (0 bottom right, 1 top right, 2 bottom left, 3 top left).</summary>
         bool ExcelGetPane(short sheetIndex, ref int x, ref int y, ref int topRow, ref int leftColumn, ref int activePane);
+        /// <summary>
+        /// The conditional formats of a sheet, one block for each range: rows and columns hold the
+        /// first and last of each range (-1 for an open end); for each block the formats, the
+        /// first and last conditions (parsed token lists) and the operators of its rules (0 a
+        /// formula, 1 to 8 a comparison of the cell value).
+        /// </summary>
+        bool ExcelGetConditionalFormats(short sheetIndex, ref int[] rows, ref int[] columns, ref System.Collections.ArrayList[] formats, ref System.Collections.ArrayList[] firstConditions, ref System.Collections.ArrayList[] lastConditions, ref System.Collections.ArrayList[] operators);
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for AjaxControlToolkit.ClientCssResourceAttribute: names the style sheet resource an extender's client part uses.
+// Stand-in for AjaxControlToolkit.ClientCssResourceAttribute: names the style sheet resource an extender's client part uses
+// (not kept: the stand-in's client behaviours use no style sheet).
 using System;
 
 namespace AjaxControlToolkit
@@ -8,9 +9,6 @@ namespace AjaxControlToolkit
     {
         public ClientCssResourceAttribute(string resourceName)
         {
-            ResourceName = resourceName;
         }
-
-        public string ResourceName { get; }
     }
 }

@@ -89,5 +89,32 @@ namespace GrapeCity.Spreadsheet.Tests
             sheet.SetValue(2, 0, 50.0);
             Assert.False(sheet.DataValidations.Execute(2, 0, new Approval { Ok = true }).IsValid);
         }
+
+        private sealed class Typed : Win.SpreadValidateActionContext
+        {
+            public object Value;
+            public bool Matches = true;
+            public override object CellValue => Value;
+            public override bool IsMatched(DataValidation validation) => Matches;
+        }
+
+        [Fact]
+        public void ValidationJudgesTheTypedValueWithFormulasMovedToTheCell()
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            var custom = sheet.DataValidations.Add(new[] { new Reference(0, 0, 9, 0) }, DataValidationType.Custom, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "=B1>0", null);
+            sheet.SetValue(0, 1, 1.0);
+            sheet.SetValue(1, 1, -1.0);
+            Assert.True(sheet.DataValidations.Execute(0, 0, "x").IsValid);
+            Assert.False(sheet.DataValidations.Execute(1, 0, "x").IsValid);
+            Assert.Equal("=B3>0", custom.GetFormula(true, 2, 0));
+            Assert.Null(custom.GetFormula(false, 2, 0));
+
+            sheet.DataValidations.Add(new[] { new Reference(0, 2, 2, 2) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "1", "10");
+            sheet.SetValue(0, 2, 5.0);
+            Assert.False(sheet.DataValidations.Execute(0, 2, new Typed { Value = 50.0 }).IsValid);
+            Assert.True(sheet.DataValidations.Execute(0, 2, new Typed { Value = 50.0, Matches = false }).IsValid);
+            Assert.True(sheet.DataValidations.Execute(0, 2, new Typed { Value = 7.0 }).IsValid);
+        }
     }
 }

@@ -37,20 +37,37 @@ namespace GrapeCity.Spreadsheet
 
         public string Formula2 { get; set; }
 
-        /// <summary>The formula as written for cell (row, column) ("=" first when <paramref name="withEquals"/>).</summary>
-        public string GetFormula(bool second, int row, int column)
+        /// <summary>
+        /// Formula1 (<paramref name="first"/>) or Formula2 as written for the cell (row, column): the formulas are written
+        /// for the top-left cell of the rule, so their relative references move with the cell.
+        /// </summary>
+        public string GetFormula(bool first, int row, int column)
         {
-            var f = second ? Formula2 : Formula1;
-            return f;
+            var f = first ? Formula1 : Formula2;
+            var sheet = Owner?.Worksheet;
+            if (sheet == null || string.IsNullOrEmpty(f) || (Type == DataValidationType.List && !f.StartsWith("=", StringComparison.Ordinal))) return f;
+            var e = Parse(sheet, f, row, column);
+            if (e == null) return f;
+            return (f.StartsWith("=", StringComparison.Ordinal) ? "=" : string.Empty) + sheet.Workbook.FormulaEngine.Unparse(e, sheet, row, column);
         }
 
+        /// <summary>
+        /// The formula read as written for the top-left cell of the rule (for the cell (row, column) while the rule
+        /// covers none), or null when it does not parse.
+        /// </summary>
+        private Expression Parse(Worksheet sheet, string formula, int row, int column)
+        {
+            ArrayHelper.FindTopLeft(GetRangeRefs(), out int top, out int left);
+            string text = formula.StartsWith("=", StringComparison.Ordinal) ? formula : "=" + formula;
+            return sheet.Workbook.FormulaEngine.TryParse(text, sheet, top < 0 ? row : top, left < 0 ? column : left, out var e) ? e : null;
+        }
+
+        /// <summary>The value of a formula at the cell (row, column) (the formula's text when it does not parse).</summary>
         private object Evaluate(Worksheet sheet, string formula, int row, int column)
         {
             if (string.IsNullOrEmpty(formula)) return null;
-            string text = formula.StartsWith("=", StringComparison.Ordinal) ? formula : "=" + formula;
-            if (!text.StartsWith("=", StringComparison.Ordinal) || !sheet.Workbook.FormulaEngine.TryParse(text, sheet, row, column, out var e))
-                return formula;
-            return sheet.Workbook.FormulaEngine.Evaluate(e, sheet, row, column);
+            var e = Parse(sheet, formula, row, column);
+            return e == null ? formula : sheet.Workbook.FormulaEngine.Evaluate(e, sheet, row, column);
         }
 
         private IEnumerable<object> ListValues(Worksheet sheet, int row, int column)

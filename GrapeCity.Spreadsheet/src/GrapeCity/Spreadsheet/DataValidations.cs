@@ -52,16 +52,23 @@ namespace GrapeCity.Spreadsheet
             AddGroup(validation, ranges);
         }
 
-        /// <summary>Judges the value of the cell (row, column) by the rule covering it.</summary>
         /// <summary>Takes the circles off the invalid cells of the sheet (the UI is told no cell is circled).</summary>
         public void ClearCircles() => Worksheet.WorkbookSet?.UIManager?.NotifyCircleInvalid(Worksheet, null);
 
+        /// <summary>
+        /// Judges a value of the cell (row, column) by the latest rule covering it: the value given as
+        /// <paramref name="context"/>, the one a grid's context holds (its rules that do not match it passed over),
+        /// else the cell's own.
+        /// </summary>
         public DataValidationExecutedResult Execute(int row, int column, object context)
         {
-            var v = this[row, column];
+            var grid = context as Win.SpreadValidateActionContext;
+            var v = items.LastOrDefault(g => g.Contains(row, column) && (grid == null || grid.IsMatched(g)));
             if (v == null) return new DataValidationExecutedResult(null, true);
             bool isValue = context is string || (context != null && context.GetType().IsPrimitive) || context is System.DateTime;
-            var match = new MatchData(Worksheet, row, column) { Value = isValue ? context : Worksheet.GetValue(row, column), ContextData = isValue ? null : context };
+            object value = grid != null ? grid.CellValue : isValue ? context : Worksheet.GetValue(row, column);
+            if (value is GrapeCity.CalcEngine.CellValue typed) value = typed.BasicValue;
+            var match = new MatchData(Worksheet, row, column) { Value = value, ContextData = isValue ? null : context };
             return v.Execute(ref match);
         }
     }

@@ -98,10 +98,10 @@ namespace GrapeCity.Spreadsheet.Win
 
         /// <summary>
         /// Adds an Excel-style data validation over the ranges, its formulas written for the
-        /// top-left cell (anchorRow, anchorColumn) of the ranges. The worksheet model evaluates a
-        /// rule's formulas at each judged cell as they are written, so the anchor only says for which
-        /// cell they were written. When replace is set, the cells are first taken out of the
-        /// validations covering them.
+        /// top-left cell (anchorRow, anchorColumn) of the ranges: the worksheet model reads a rule's
+        /// formulas as written for its top-left cell and moves their relative references to each
+        /// judged cell. When replace is set, the cells are first taken out of the validations
+        /// covering them.
         /// </summary>
         internal DataValidation AddDataValidation(int anchorRow, int anchorColumn, Reference[] ranges, DataValidationType type, DataValidationErrorStyle errorStyle, DataValidationOperator op, bool replace, string formula1, string formula2)
         {

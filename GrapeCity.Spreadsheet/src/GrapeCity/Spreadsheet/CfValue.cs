@@ -88,16 +88,21 @@ namespace GrapeCity.Spreadsheet
                 case CfValueType.HighestValue: return max;
                 case CfValueType.AutoMin: return Math.Min(0, min);
                 case CfValueType.AutoMax: return Math.Max(0, max);
-                case CfValueType.Percent: return min + (max - min) * Convert.ToDouble(value) / 100;
-                case CfValueType.Percentile: return Percentile(sorted, Convert.ToDouble(value) / 100);
-                default:
-                    if (formula != null)
-                    {
-                        var v = CellValue.Normalize(sheet.Workbook.FormulaEngine.Evaluate(formula, sheet, row, column));
-                        return v is double d ? d : 0;
-                    }
-                    return value is double n ? n : double.TryParse(Convert.ToString(value), out var p) ? p : 0;
+                case CfValueType.Percent: return min + (max - min) * Number(sheet, row, column) / 100;
+                case CfValueType.Percentile: return Percentile(sorted, Number(sheet, row, column) / 100);
+                default: return Number(sheet, row, column);
             }
+        }
+
+        /// <summary>The number the value gives: its formula evaluated at the cell (row, column), or its constant.</summary>
+        private double Number(Worksheet sheet, int row, int column)
+        {
+            if (formula != null)
+            {
+                var v = CellValue.Normalize(sheet.Workbook.FormulaEngine.Evaluate(formula, sheet, row, column));
+                return v is double d ? d : 0;
+            }
+            return value is double n ? n : double.TryParse(Convert.ToString(value), out var p) ? p : 0;
         }
 
         private static double Percentile(double[] sorted, double k)

@@ -32,12 +32,12 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
-        public void HeadersOnTheFirstRowCannotComeBackAndSaySo()
+        public void HeadersWithNoRoomBelowToMoveTheDataCannotComeBackAndSaySo()
         {
             var sheet = NewSheet();
             var table = sheet.Tables.Add(0, 0, 3, 2, true);
             Assert.True(table.ToggleHeaders().Success);
-            table.Location = new Reference(0, 0, 1, 1);
+            sheet.SetValue(sheet.RowCount - 1, 0, "last");
 
             var result = table.ToggleHeaders();
 

@@ -1,4 +1,6 @@
+using GrapeCity.CalcEngine;
 using GrapeCity.Spreadsheet;
+using GrapeCity.Spreadsheet.Commands;
 using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
@@ -54,6 +56,77 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.True(table.RemoveColumns(0, 1).Success);
             Assert.Equal("Item", table[0].Name);
             Assert.Equal(2, table.Location.ColumnCount);
+        }
+
+        [Fact]
+        public void TableWithHeadersFiltersItsRowsAndClearingASlicerShowsThemAgain()
+        {
+            var (sheet, table) = Table3();
+            Assert.Equal(new Reference(0, 0, 3, 1), table.AutoFilter.Range);
+            table.AutoFilter.AddFilter(1, new CustomFilter(new CustomFilterCriteria(CustomFilterOperator.GreaterThan, 1.5)), true, true, false, false);
+            Assert.False(sheet.LayoutManager.IsRowVisible(1));
+            Assert.True(sheet.LayoutManager.IsRowVisible(2));
+            Assert.True(SlicerActionsCommand.FromTable(table, 0, 0, new[] { "Qty" }).Execute().Success);
+            table.Slicers[0].SlicerCache.ClearAllFilters();
+            Assert.True(sheet.LayoutManager.IsRowVisible(1));
+            Assert.Null(table.AutoFilter[1].ActiveFilter);
+        }
+
+        [Fact]
+        public void HeaderRowsMoveTheDataDownInsteadOfOverwritingTheRowAbove()
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            sheet.SetValue(0, 0, "above");
+            sheet.SetValue(1, 0, new object[,] { { 1.0, 2.0 }, { 3.0, 4.0 } });
+            var create = TableActionsCommand.Create(sheet, new Reference(1, 0, 2, 1), YesNoGuess.No, null, false);
+            Assert.True(create.Execute().Success);
+            Assert.Equal(new Reference(1, 0, 3, 1), sheet.Tables[0].Location);
+            Assert.Equal(new object[] { "above", "Column1", 1.0, 3.0 }, new[] { sheet.GetValue(0, 0), sheet.GetValue(1, 0), sheet.GetValue(2, 0), sheet.GetValue(3, 0) });
+            create.Undo();
+            Assert.Equal(new object[] { "above", 1.0, 3.0 }, new[] { sheet.GetValue(0, 0), sheet.GetValue(1, 0), sheet.GetValue(2, 0) });
+
+            var (sheet2, table) = Table3();
+            table.ShowHeaders = false;
+            Assert.Null(table.AutoFilter);
+            table.ShowHeaders = true;
+            Assert.Equal(new Reference(1, 0, 4, 1), table.Location);
+            Assert.Equal(new object[] { "Item", "a", "below" }, new[] { sheet2.GetValue(1, 0), sheet2.GetValue(2, 0), sheet2.GetValue(6, 1) });
+            Assert.NotNull(table.AutoFilter);
+        }
+
+        [Fact]
+        public void BuiltInTableStylesFormatTheirPartsInThemeColours()
+        {
+            var styles = new WorkbookSet().Workbooks.Add().TableStyles;
+            var medium = (TableStyle)styles["TableStyleMedium2"];
+            Assert.Equal(Core.ThemeColors.Accent1, medium[TableStyleElementType.HeaderRow].Formatting.Fill.BackgroundColor.ToThemeColors());
+            Assert.True(medium[TableStyleElementType.HeaderRow].Formatting.Font.Bold);
+            Assert.True(medium.IsDefined(TableStyleElementType.FirstRowStripe) && medium.IsDefined(TableStyleElementType.TotalRow));
+            var light = (TableStyle)styles["TableStyleLight1"];
+            Assert.Equal(Core.ThemeColors.Text1, light[TableStyleElementType.FirstRowStripe].Formatting.Fill.BackgroundColor.ToThemeColors());
+            Assert.True(light[TableStyleElementType.FirstColumn].Formatting.Font.Bold && light[TableStyleElementType.LastColumn].Formatting.Font.Bold);
+        }
+
+        [Fact]
+        public void StructuredReferencesParseAndResolveThroughTheTable()
+        {
+            var (sheet, table) = Table3();
+            Assert.True(table.InsertColumns(2, 1).Success);
+            Assert.True(table.SetColumnFormula(2, "=[@Qty]*10", true, false));
+            Assert.Equal(new object[] { 10.0, 20.0, 40.0 }, new[] { sheet.GetValue(1, 2), sheet.GetValue(2, 2), sheet.GetValue(3, 2) });
+            Assert.Equal("=[@Qty]*10", sheet.GetFormula(2, 2));
+            table.ShowTotals = true;
+            Assert.True(table.SetTotalsRowFormula(1, TotalsCalculation.Sum));
+            sheet.SetFormula(8, 0, "=SUM(Table1[Qty])");
+            sheet.SetFormula(8, 1, "=ROWS(Table1[#All])");
+            sheet.SetFormula(8, 2, "=Table1[[#Headers],[Qty]]");
+            sheet.SetFormula(8, 3, "=COUNTA(" + table.CreateFormula(sheet, 8, 4, StructuredItemSpecifiers.Headers, 0, 1, false) + ")");
+            sheet.SetFormula(8, 4, "=SUM(Table1[[#Data],[#Totals],[Qty]])");
+            sheet.SetFormula(9, 0, "=Table1[@Qty]");
+            sheet.SetFormula(9, 1, "=SUM(Table1[Nope])");
+            Assert.Equal(new object[] { 7.0, 5.0, "Qty", 2.0, 14.0 }, new[] { sheet.GetValue(8, 0), sheet.GetValue(8, 1), sheet.GetValue(8, 2), sheet.GetValue(8, 3), sheet.GetValue(8, 4) });
+            Assert.Equal(CalcError.Value, sheet.GetValue(9, 0));
+            Assert.Equal(CalcError.Reference, sheet.GetValue(9, 1));
         }
     }
 }

@@ -160,6 +160,7 @@ namespace GrapeCity.CalcEngine
                 case ParenthesesExpression p: return Eval(p.Inner, ctx);
                 case ArrayExpression a: return a.Values;
                 case ReferenceExpression re: return ResolveReference(re, ctx);
+                case StructuredReferenceExpression sr: return sr.Resolve(ctx);
                 case NameExpression n:
                     {
                         IReferenceSource nameSource = null;

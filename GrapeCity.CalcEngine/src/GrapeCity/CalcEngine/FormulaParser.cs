@@ -141,6 +141,8 @@ namespace GrapeCity.CalcEngine
                 return new ConstantExpression(ReadString());
             if (c == '{')
                 return ParseArray();
+            if (c == '[')
+                return ParseStructured(null);
             if (c == '#')
             {
                 var err = ReadError();
@@ -174,6 +176,8 @@ namespace GrapeCity.CalcEngine
                 pos++;
                 return TryReference(ident) ?? throw Error("Bad reference");
             }
+            if (pos < text.Length && text[pos] == '[')
+                return ParseStructured(ident);
             SkipSpaces();
             if (pos < text.Length && text[pos] == '(')
             {
@@ -201,6 +205,72 @@ namespace GrapeCity.CalcEngine
             if (string.Equals(ident, "TRUE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(true);
             if (string.Equals(ident, "FALSE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(false);
             return new NameExpression(ident);
+        }
+
+        /// <summary>
+        /// Reads the brackets of a structured reference after its table name (null: the table of the formula's cell):
+        /// "[Col]", "[]", "[#All]", "[@Col]", "[@[A]:[B]]", "[[#Headers],[#Data],[A]:[B]]".
+        /// </summary>
+        private Expression ParseStructured(string table)
+        {
+            pos++;
+            var specifiers = StructuredItemSpecifiers.None;
+            string first = null, last = null;
+            if (Take("@")) specifiers = StructuredItemSpecifiers.ThisRow;
+            SkipSpaces();
+            if (pos >= text.Length || text[pos] != '[')
+            {
+                string item = ReadBracketed();
+                if (item.TrimStart().StartsWith("#", StringComparison.Ordinal)) specifiers |= Specifier(item);
+                else if (item.Length > 0) first = item;
+                return new StructuredReferenceExpression(table, specifiers, first, last);
+            }
+            do
+            {
+                if (!Take("[")) throw Error("Bad structured reference");
+                string item = ReadBracketed();
+                if (item.TrimStart().StartsWith("#", StringComparison.Ordinal)) specifiers |= Specifier(item);
+                else
+                {
+                    first = item;
+                    if (Take(":"))
+                    {
+                        if (!Take("[")) throw Error("Bad structured reference");
+                        last = ReadBracketed();
+                    }
+                }
+            }
+            while (Take(ListSeparator.ToString()));
+            if (!Take("]")) throw Error("Missing ']'");
+            return new StructuredReferenceExpression(table, specifiers, first, last);
+        }
+
+        /// <summary>The text up to the closing ']' (read past it), a ' escaping the character after it.</summary>
+        private string ReadBracketed()
+        {
+            var sb = new StringBuilder();
+            while (true)
+            {
+                if (pos >= text.Length) throw Error("Missing ']'");
+                char ch = text[pos++];
+                if (ch == ']') return sb.ToString();
+                if (ch == '[') throw Error("Unexpected '['");
+                if (ch == '\'' && pos < text.Length) ch = text[pos++];
+                sb.Append(ch);
+            }
+        }
+
+        private StructuredItemSpecifiers Specifier(string item)
+        {
+            switch (item.Trim().ToUpperInvariant())
+            {
+                case "#ALL": return StructuredItemSpecifiers.All;
+                case "#DATA": return StructuredItemSpecifiers.Data;
+                case "#HEADERS": return StructuredItemSpecifiers.Headers;
+                case "#TOTALS": return StructuredItemSpecifiers.Totals;
+                case "#THIS ROW": return StructuredItemSpecifiers.ThisRow;
+                default: throw Error("Unknown table item " + item);
+            }
         }
 
         private string ReadIdentifier()
@@ -301,7 +371,7 @@ namespace GrapeCity.CalcEngine
         {
             int save = pos;
             var r = r1c1 ? ReadR1C1Range() : ReadA1Range();
-            if (r == null || (pos < text.Length && (char.IsLetterOrDigit(text[pos]) || text[pos] == '_' || text[pos] == '(' || text[pos] == '!')))
+            if (r == null || (pos < text.Length && (char.IsLetterOrDigit(text[pos]) || text[pos] == '_' || text[pos] == '(' || text[pos] == '!' || text[pos] == '[')))
             {
                 pos = save;
                 return null;

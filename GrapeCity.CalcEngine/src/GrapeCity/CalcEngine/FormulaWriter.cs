@@ -49,6 +49,9 @@ namespace GrapeCity.CalcEngine
                 case NameExpression n:
                     sb.Append(n.Name);
                     break;
+                case StructuredReferenceExpression sr:
+                    sb.Append(sr);
+                    break;
                 case FunctionExpression f:
                     if (fullSyntax && FormulaEngine.IsFutureFunction(f.Name)) sb.Append("_xlfn.");
                     sb.Append(f.Name).Append('(');

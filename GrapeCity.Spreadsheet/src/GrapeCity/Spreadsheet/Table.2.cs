@@ -68,36 +68,55 @@ namespace GrapeCity.Spreadsheet
             return columns[index].StoredName;
         }
 
-        /// <summary>Renames a column (its header cell too while headers show).</summary>
         /// <summary>
-        /// A structured reference to the table as text ("Table1[[#This Row],[A]:[B]]"): the parts <paramref name="specifiers"/> names,
+        /// A structured reference to the table as text ("Table1[@[A]:[B]]", "Table1[[#Headers],[A]]"): the parts <paramref name="specifiers"/> names,
         /// columns <paramref name="firstColumn"/>..<paramref name="lastColumn"/> (-1: all); the sheet and cell it is written in do not change it.
         /// </summary>
         public string CreateFormula(Worksheet worksheet, int row, int column, GrapeCity.CalcEngine.StructuredItemSpecifiers specifiers, int firstColumn, int lastColumn, bool useThisRow)
         {
-            var parts = new List<string>();
-            if (useThisRow || (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.ThisRow) != 0 && specifiers != GrapeCity.CalcEngine.StructuredItemSpecifiers.All) parts.Add("[#This Row]");
-            else if (specifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.All) parts.Add("[#All]");
-            else
-            {
-                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Headers) != 0) parts.Add("[#Headers]");
-                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Data) != 0) parts.Add("[#Data]");
-                if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Totals) != 0) parts.Add("[#Totals]");
-            }
-            if (firstColumn >= 0)
-            {
-                string columns = "[" + Escape(GetColumnName(firstColumn)) + "]";
-                if (lastColumn > firstColumn) columns += ":[" + Escape(GetColumnName(lastColumn)) + "]";
-                parts.Add(columns);
-            }
-            if (parts.Count == 0) return Name + "[]";
-            if (parts.Count == 1 && firstColumn >= 0 && lastColumn <= firstColumn) return Name + parts[0];
-            return Name + "[" + string.Join(",", parts) + "]";
+            var parts = useThisRow || (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.ThisRow) != 0 && specifiers != GrapeCity.CalcEngine.StructuredItemSpecifiers.All
+                ? GrapeCity.CalcEngine.StructuredItemSpecifiers.ThisRow : specifiers;
+            string first = firstColumn >= 0 ? GetColumnName(firstColumn) : null;
+            string last = firstColumn >= 0 && lastColumn > firstColumn ? GetColumnName(lastColumn) : null;
+            return new GrapeCity.CalcEngine.StructuredReferenceExpression(Name, parts, first, last).ToString();
         }
 
-        /// <summary>A column name with the characters a structured reference escapes ([ ] # ') escaped by '.</summary>
-        private static string Escape(string name) => System.Text.RegularExpressions.Regex.Replace(name ?? string.Empty, @"([\[\]#'])", "'$1");
+        /// <summary>The index of the column of that name (case ignored), or -1.</summary>
+        public int GetColumnIndex(string columnName) => Array.FindIndex(ColumnNames, n => string.Equals(n, columnName, StringComparison.OrdinalIgnoreCase));
 
+        /// <summary>The lasting number of the column of that name, as text; null when there is none.</summary>
+        public string GetColumnId(string columnName)
+        {
+            int index = GetColumnIndex(columnName);
+            return index < 0 ? null : GetTableColumnId(index).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The cells a structured reference to the table names (see <see cref="GrapeCity.CalcEngine.IStructuredObject"/>), on its sheet.</summary>
+        bool GrapeCity.CalcEngine.IStructuredObject.TryGetRange(GrapeCity.CalcEngine.StructuredItemSpecifiers specifiers, int firstColumn, int lastColumn, int row, out GrapeCity.CalcEngine.RangeReference range)
+        {
+            range = default(GrapeCity.CalcEngine.RangeReference);
+            int c1 = firstColumn < 0 ? Location.Column : Location.Column + firstColumn, c2 = lastColumn < 0 ? Location.Column2 : Location.Column + lastColumn;
+            int r1, r2;
+            if (specifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.All) { r1 = Location.Row; r2 = Location.Row2; }
+            else if ((specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.ThisRow) != 0)
+            {
+                if (row < DataRow || row > DataRow2) return false;
+                r1 = r2 = row;
+            }
+            else
+            {
+                bool headers = ShowHeaders && (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Headers) != 0;
+                bool totals = showTotals && (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Totals) != 0;
+                bool data = specifiers == GrapeCity.CalcEngine.StructuredItemSpecifiers.None || (specifiers & GrapeCity.CalcEngine.StructuredItemSpecifiers.Data) != 0;
+                if (!headers && !data && !totals) return false;
+                r1 = headers ? Location.Row : data ? DataRow : Location.Row2;
+                r2 = totals ? Location.Row2 : data ? DataRow2 : Location.Row;
+            }
+            range = new GrapeCity.CalcEngine.RangeReference(r1, c1, r2, c2).WithSource(sheet);
+            return sheet != null;
+        }
+
+        /// <summary>Renames a column (its header cell too while headers show).</summary>
         public void SetColumnName(int index, string name)
         {
             SyncColumns();
@@ -237,13 +256,17 @@ namespace GrapeCity.Spreadsheet
             }
         }
 
-        /// <summary>Shows or hides the header row: hiding empties it and the table starts one row lower; showing takes the row above back.</summary>
+        /// <summary>
+        /// Shows or hides the header row: hiding empties it (the filter goes) and the table starts one row lower; showing
+        /// moves the table's cells (and those below, in its columns) one row down for the headers and gives it its filter.
+        /// </summary>
         private void ToggleHeadersCore()
         {
             SyncColumns();
             if (ShowHeaders)
             {
                 for (int j = 0; j < columns.Count; j++) columns[j].StoredName = GetColumnName(j);
+                AutoFilter?.Delete();
                 sheet?.Clear(Location.Row, Location.Column, 1, Location.ColumnCount, ManipulationOptions.Data);
                 showHeaders = false;
                 ShowAutoFilter = false;
@@ -251,13 +274,27 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                if (Location.Row == 0) throw new InvalidOperationException("There is no row above the table for its headers.");
-                Location = new Reference(Location.Row - 1, Location.Column, Location.Row2, Location.Column2);
-                showHeaders = true;
+                if (sheet != null) InsertHeaderRow(sheet, Location.Row, Location.Column, Location.Column2);
+                Location = new Reference(Location.Row, Location.Column, Location.Row2 + 1, Location.Column2);
+                showHeaders = ShowAutoFilter = true;
                 if (sheet != null)
+                {
                     for (int j = 0; j < columns.Count; j++) sheet.SetValue(Location.Row, Location.Column + j, columns[j].StoredName);
+                    AutoFilter = AutoFilter ?? CreateAutoFilterInternal();
+                }
             }
             Invalidate();
+        }
+
+        /// <summary>
+        /// Makes room for a header row at <paramref name="row"/>: the cells of columns <paramref name="column"/>..<paramref name="column2"/>
+        /// from that row down move one row down (none may fall off the sheet).
+        /// </summary>
+        internal static void InsertHeaderRow(Worksheet sheet, int row, int column, int column2)
+        {
+            sheet.GetUsedBounds(out int lastRow, out _);
+            if (Math.Max(lastRow, row) + 1 >= sheet.RowCount) throw new InvalidOperationException("There is no room below the data to move it down for the table's headers.");
+            sheet.ShiftCells(new Reference(row, column, row, column2), true, false);
         }
 
         private bool ColumnHasNumbers(int index)

@@ -8,7 +8,7 @@ using System.Linq;
 namespace GrapeCity.Spreadsheet
 {
     /// <summary>A table on a <see cref="Worksheet"/>.</summary>
-    public partial class Table : ITable
+    public partial class Table : ITable, GrapeCity.CalcEngine.IStructuredObject
     {
         private Worksheet sheet;
         private object dataSource;
@@ -36,7 +36,10 @@ namespace GrapeCity.Spreadsheet
             Attach(sheet);
         }
 
-        /// <summary>Puts the table on its sheet: a header cell left empty gets "ColumnN", as a worksheet names new table columns.</summary>
+        /// <summary>
+        /// Puts the table on its sheet: a header cell left empty gets "ColumnN", as a worksheet names new table columns,
+        /// and a table with headers gets its filter.
+        /// </summary>
         internal void Attach(Worksheet worksheet)
         {
             sheet = worksheet;
@@ -51,6 +54,17 @@ namespace GrapeCity.Spreadsheet
                     columns[j].StoredName = Convert.ToString(sheet.GetValue(range.Row, range.Column + j), CultureInfo.CurrentCulture);
                     columns[j].IsAutoNamed = false;
                 }
+            if (ShowAutoFilter && AutoFilter == null) AutoFilter = CreateAutoFilterInternal();
+        }
+
+        /// <summary>
+        /// A new filter over the table's header and data rows, of the kind the set's factory makes for tables (the
+        /// table keeps its own filter; undo actions keep the new one as a copy to put back).
+        /// </summary>
+        internal AutoFilter CreateAutoFilterInternal()
+        {
+            var factory = sheet?.WorkbookSet?.Factory ?? DefaultSpreadsheetFactory.Instance;
+            return factory.GetAutoFilterInternal(this, new GrapeCity.CalcEngine.RangeReference(Location.Row, Location.Column, DataRow2, Location.Column2), null);
         }
 
         private bool showTotals;

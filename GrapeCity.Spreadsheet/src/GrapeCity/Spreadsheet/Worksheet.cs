@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
     /// A worksheet: cells holding values, formulas and styles. A formula's value is computed when read and kept
     /// until anything in the workbook changes.
     /// </summary>
-    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource
+    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource, IStructuredReferenceSource
     {
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
         private string name;
@@ -454,6 +454,8 @@ namespace GrapeCity.Spreadsheet
             nameSource = n?.Worksheet ?? (IReferenceSource)this;
             return n?.Expression;
         }
+
+        IStructuredObject IStructuredReferenceSource.FindTable(string name, int row, int column) => name == null ? Tables.Find(row, column) : Workbook?.GetTable(name);
 
         #endregion
 

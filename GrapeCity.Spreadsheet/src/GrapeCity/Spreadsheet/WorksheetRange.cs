@@ -410,7 +410,7 @@ namespace GrapeCity.Spreadsheet
             }
             else if (table != null)
             {
-                table.AutoFilter = new AutoFilter(sheet, table, new RangeReference(table.Location.Row, table.Location.Column, table.Location.Row2, table.Location.Column2));
+                table.AutoFilter = table.AutoFilter ?? table.CreateAutoFilterInternal();
                 table.ShowAutoFilter = true;
             }
             else

@@ -16,6 +16,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private object saved;
         private CellsSnapshot cells;
         private bool removed;
+        private bool headerRowInserted;
 
         private TableActionsCommand(Table table, Action<Table> change)
             : base(table?.GetWorksheet())
@@ -94,22 +95,28 @@ namespace GrapeCity.Spreadsheet.Commands
 
         public static TableActionsCommand DeleteColumns(Table table, int index, int count) => new TableActionsCommand(table, t => t.RemoveColumns(index, count).ThrowIfFailed());
 
-        /// <summary>Makes a table over <paramref name="range"/> (its first row the header when <paramref name="header"/> is Yes) with a table style.</summary>
+        /// <summary>
+        /// Makes a table over <paramref name="range"/> with a table style: its first row is the header when
+        /// <paramref name="header"/> is Yes, else the data moves one row down (in its columns) for a new header row.
+        /// </summary>
         public static TableActionsCommand Create(Worksheet worksheet, Reference range, YesNoGuess header, string styleName, bool isReadOnly)
-            => new TableActionsCommand(worksheet, () =>
+        {
+            TableActionsCommand command = null;
+            command = new TableActionsCommand(worksheet, () =>
             {
-                int row = range.Row, rows = range.RowCount;
+                int rows = range.RowCount;
                 if (header != YesNoGuess.Yes)
                 {
-                    // Without a header row the table takes a new one above its data.
-                    if (row == 0) throw new InvalidOperationException("There is no row above the data for the table's headers.");
-                    row--;
+                    Table.InsertHeaderRow(worksheet, range.Row, range.Column, range.Column2);
+                    command.headerRowInserted = true;
                     rows++;
                 }
-                var t = worksheet.Tables.Add(row, range.Column, rows, range.ColumnCount, true);
+                var t = worksheet.Tables.Add(range.Row, range.Column, rows, range.ColumnCount, true);
                 if (!string.IsNullOrEmpty(styleName)) t.ApplyTableStyle(styleName);
                 return t;
             });
+            return command;
+        }
 
         private Reference Area()
         {
@@ -153,6 +160,9 @@ namespace GrapeCity.Spreadsheet.Commands
             if (create != null)
             {
                 sheet.Tables.Remove(table);
+                // The header row made for data without one goes, the data moving back up.
+                if (headerRowInserted) sheet.ShiftCells(new Reference(table.Location.Row, table.Location.Column, table.Location.Row, table.Location.Column2), true, true);
+                headerRowInserted = false;
             }
             else
             {

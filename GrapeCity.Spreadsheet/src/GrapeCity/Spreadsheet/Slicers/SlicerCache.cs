@@ -31,7 +31,21 @@ namespace GrapeCity.Spreadsheet.Slicers
         /// <summary>The items the slicers show as selected (all when empty).</summary>
         public HashSet<string> SelectedItems { get; } = new HashSet<string>();
 
-        /// <summary>Takes the filter of the slicers off: every item shows as selected again.</summary>
-        public void ClearAllFilters() => SelectedItems.Clear();
+        /// <summary>
+        /// Takes the filter of the slicers off: every item shows as selected again, and the filter of the source
+        /// table's field is cleared (its rows show again).
+        /// </summary>
+        public void ClearAllFilters()
+        {
+            SelectedItems.Clear();
+            foreach (var slicer in Slicers)
+            {
+                var table = slicer.Root?.WorksheetDrawing?.Worksheet?.Workbook?.GetTable(SourceName);
+                int column = table == null ? -1 : table.GetColumnIndex(FieldName);
+                if (column < 0 || table.AutoFilter == null) continue;
+                table.AutoFilter.Clear(column, true, true, false);
+                return;
+            }
+        }
     }
 }

@@ -1657,7 +1657,7 @@ internal class BorderControl2 : UserControl
         this.btDashType.TabIndex = 13;
         this.btDashType.Text = "splitButton1";
         this.btDashType.UseVisualStyleBackColor = true;
-        this.btDashType.ValueChanged += new System.EventHandler(this.btCompoundType_ValueChanged);
+        this.btDashType.ValueChanged += new System.EventHandler(this.btDashType_ValueChanged);
         // 
         // fpNumericUpDownTransparency
         // 

@@ -794,6 +794,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
 
         this.printToolStripButton.Click += new EventHandler(this.printToolStripButton_Click);
         this.pageSetting.Click += new EventHandler(this.pageSetting_Click);
+        this.zoomToolStripSplitButton.ButtonClick += new EventHandler(this.zoomToolStripSplitButton_ButtonClick);
         this.autoToolStripMenuItem.Click += new EventHandler(this.zoomAuto_Click);
         this.toolStripMenuItem1.Click += new EventHandler(this.zoom500_Click);
         this.toolStripMenuItem2.Click += new EventHandler(this.zoom250_Click);

@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 
 using BRASATEC.Forms.CBC;
 using BRASATEC.Forms.Controls;
@@ -38,6 +40,19 @@ namespace BRASATEC.Legacy.Tests
                 string[] means = File.ReadAllLines(Path.Combine(files.Folder, "study_tiedmeans.csv"));
                 Assert.Equal("101,0.40000,0.15000,-0.55000,-0.10000,-0.05000,0.05000", means[1]);
                 Assert.Contains(means[1], strReport);
+            }
+        }
+
+        [Fact]
+        public void F1ReleasedOnTheTieDrawsFormAsksForOnlineHelp()
+        {
+            using (TieDrawsForm form = (TieDrawsForm)ExampleForm.CreateDialog("TieDraws"))
+            {
+                bool asked = false;
+                form.OnlineHelpRequested += (sender, e) => asked = true;
+                var args = new KeyEventArgs(Keys.F1);
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { args });
+                Assert.True(asked && args.Handled);
             }
         }
     }

@@ -275,6 +275,7 @@ namespace BRASATEC.Forms.CBC
             this.Controls.Add(this.lblDescription);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.KeyPreview = true;
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.FormTieDraws_KeyUp);
             this.Name = "TieDrawsForm";
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;

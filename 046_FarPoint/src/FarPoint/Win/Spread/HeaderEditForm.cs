@@ -118,6 +118,7 @@ namespace FarPoint.Win.Spread
         {
             this.headerLabel = new System.Windows.Forms.Label();
             this.Closing += new System.ComponentModel.CancelEventHandler(this.HeaderEditForm_Closing);
+            this.Activated += new System.EventHandler(this.HeaderEditForm_Activated);
             this.okButton = new System.Windows.Forms.Button();
             this.okButton.Click += new System.EventHandler(this.HeaderOKBtn_Click);
             this.cancelButton = new System.Windows.Forms.Button();
@@ -148,6 +149,7 @@ namespace FarPoint.Win.Spread
             this.editSpread.CellClick += new FarPoint.Win.Spread.CellClickEventHandler(this.RalraNo1_CellClick);
             this.editSpread.SelectionChanged += new FarPoint.Win.Spread.SelectionChangedEventHandler(this.RalraNo1_SelectionChanged);
             this.editSpread.EditModeOff += new System.EventHandler(this.RalraNo1_EditModeOff);
+            this.editSpread.KeyDown += new System.Windows.Forms.KeyEventHandler(this.RalraNo1_F1KeyDown);
             this.editSheet = new FarPoint.Win.Spread.SheetView();
             this.splitter = new System.Windows.Forms.Splitter();
             this.propertyGrid = new System.Windows.Forms.PropertyGrid();

@@ -192,6 +192,7 @@ namespace FarPoint.Win.Spread.Design
 			this.RalraNo1.CellClick += new FarPoint.Win.Spread.CellClickEventHandler( this.RalraNo1_CellClick );
 			this.RalraNo1.SelectionChanged += new FarPoint.Win.Spread.SelectionChangedEventHandler( this.RalraNo1_SelectionChanged );
 			this.RalraNo1.EditModeOff += new System.EventHandler( this.RalraNo1_OnEditChanged );
+			this.RalraNo1.KeyDown += new System.Windows.Forms.KeyEventHandler( this.RalraNo1_KeyDown );
 			this.sheetView2 = new SheetView();
 			this.Splitter1 = new System.Windows.Forms.Splitter( );
 			this.PropertyGrid1 = new System.Windows.Forms.PropertyGrid( );

@@ -86,8 +86,12 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(new object[] { "above", 1.0, 3.0 }, new[] { sheet.GetValue(0, 0), sheet.GetValue(1, 0), sheet.GetValue(2, 0) });
 
             var (sheet2, table) = Table3();
-            table.ShowHeaders = false;
+            var hide = new TableActionsCommand(table, TableActions.HeaderRowVisibility, false);
+            Assert.True(hide.Execute().Success);
             Assert.Null(table.AutoFilter);
+            hide.Undo();
+            Assert.NotNull(table.AutoFilter);
+            table.ShowHeaders = false;
             table.ShowHeaders = true;
             Assert.Equal(new Reference(1, 0, 4, 1), table.Location);
             Assert.Equal(new object[] { "Item", "a", "below" }, new[] { sheet2.GetValue(1, 0), sheet2.GetValue(2, 0), sheet2.GetValue(6, 1) });

@@ -513,6 +513,7 @@ namespace GrapeCity.Spreadsheet
             Name = (string)s[7];
             columns.Clear();
             columns.AddRange((List<TableColumn>)s[8]);
+            if (sheet != null && ShowHeaders && ShowAutoFilter) AutoFilter = AutoFilter ?? CreateAutoFilterInternal();
             if (AutoFilter != null) AutoFilter.Range = new Reference(Location.Row, Location.Column, DataRow2, Location.Column2);
             Invalidate();
         }

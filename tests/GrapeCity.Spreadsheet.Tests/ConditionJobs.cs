@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace GrapeCity.Spreadsheet.Tests
@@ -47,6 +48,26 @@ namespace GrapeCity.Spreadsheet.Tests
             above.StdDev = 1;
             Assert.False(sheet.FormatConditions.Execute(3, 2, null).IsMatchedStylishRule());
             Assert.True(sheet.FormatConditions.Execute(4, 2, null).IsMatchedStylishRule());
+        }
+
+        [Fact]
+        public void PercentAndPercentileThresholdsGivenByFormulasAreEvaluated()
+        {
+            var sheet = new WorkbookSet().Workbooks.Add().Worksheets[0];
+            for (int i = 0; i <= 10; i++) sheet.SetValue(i, 0, i * 10.0);
+            sheet.SetValue(0, 1, 80.0);
+            var engine = sheet.Workbook.FormulaEngine;
+            var percent = new IconSetCfRule(IconSetType.ThreeArrows);
+            percent.SetValue(1, CfValue.FromFormula("=$B$1-40", CfValueType.Percent, engine));
+            percent.SetValue(2, CfValue.FromFormula("=$B$1", CfValueType.Percent, engine));
+            sheet.FormatConditions.Add(new[] { new Reference(0, 0, 10, 0) }, percent, false);
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { 30, 40, 80 }.Select(v => sheet.FormatConditions.Execute(v / 10, 0, null).Icon.IconId));
+
+            var percentile = new IconSetCfRule(IconSetType.ThreeArrows);
+            percentile.SetValue(1, CfValue.FromFormula("=10*2", CfValueType.Percentile, engine));
+            percentile.SetValue(2, CfValue.FromFormula("=90", CfValueType.Percentile, engine));
+            sheet.FormatConditions.Add(new[] { new Reference(0, 0, 10, 0) }, percentile, false);
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { 10, 20, 90 }.Select(v => sheet.FormatConditions.Execute(v / 10, 0, null).Icon.IconId));
         }
     }
 }

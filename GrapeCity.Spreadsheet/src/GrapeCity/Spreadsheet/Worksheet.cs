@@ -9,7 +9,7 @@ namespace GrapeCity.Spreadsheet
     /// A worksheet: cells holding values, formulas and styles. A formula's value is computed when read and kept
     /// until anything in the workbook changes.
     /// </summary>
-    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource, IPivotDataSource
+    public partial class Worksheet : WorksheetBase, IWorksheet, IReferenceSource, IPivotDataSource, IStructuredReferenceSource
     {
         private readonly Dictionary<long, CellData> cells = new Dictionary<long, CellData>();
         private string name;
@@ -452,6 +452,8 @@ namespace GrapeCity.Spreadsheet
 
         object IPivotDataSource.GetPivotData(int row, int column, string dataField, string[] fields, object[] items)
             => Range(row, column, 1, 1).PivotTable is PivotTables.PivotTable table ? table.GetData(dataField, fields, items) : CalcError.Reference;
+
+        IStructuredObject IStructuredReferenceSource.FindTable(string name, int row, int column) => name == null ? Tables.Find(row, column) : Workbook?.GetTable(name);
 
         #endregion
 

@@ -110,6 +110,34 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(1.0, Value(sheet, "=LET(f,LAMBDA(a,b,IF(ISOMITTED(b),a,a+b)),f(1))"));
             Assert.Equal(3.0, Value(sheet, "=LET(f,LAMBDA(a,b,IF(ISOMITTED(b),a,a+b)),f(1,2))"));
             Assert.Equal(false, Value(sheet, "=ISOMITTED(A1)"));
+            Assert.Equal(3.0, Value(sheet, "=LAMBDA(x,x+1)(2)"));
+            Assert.Equal(4.0, Value(sheet, "=LAMBDA(x,x+1)(A3)"));
+            Assert.Equal("=LAMBDA(x,x+1)(A3)", sheet.GetFormula(9, 9));
+            Assert.Equal(12.0, Value(sheet, "=LET(f,LAMBDA(a,LAMBDA(b,a*b)),f(3)(4))"));
+            Assert.Equal("#VALUE!", Value(sheet, "=LAMBDA(x,x)(1,2)"));
+            Assert.Equal(new object[,] { { 6.0, 60.0 } }, Result(sheet, "=REDUCE(0,A1:A3,LAMBDA(acc,v,acc+v*{1,10}))"));
+            Assert.Equal(new object[,] { { 6.0, 5.0 } }, Result(sheet, "=REDUCE(SEQUENCE(1,2,0,-1),A1:A3,LAMBDA(acc,v,acc+v))"));
+            Assert.Equal(60.0, Value(sheet, "=INDEX(REDUCE(0,A1:A3,LAMBDA(acc,v,acc+v*{1,10})),1,2)"));
+        }
+
+        [Fact]
+        public void OperatorsOverArrays()
+        {
+            var sheet = NewSheet(new object[,] { { 1, 10 }, { 4, 20 }, { 2, 30 }, { 5, 40 }, { 3, 50 } });
+            Assert.Equal(new object[,] { { 4.0 }, { 5.0 }, { 3.0 } }, Result(sheet, "=FILTER(A1:A5,A1:A5>2)"));
+            Assert.Equal(new object[,] { { 20.0 }, { 40.0 } }, Result(sheet, "=FILTER(B1:B5,(A1:A5>2)*(B1:B5<50))"));
+            Assert.Equal(110.0, Value(sheet, "=SUMPRODUCT((A1:A5>2)*B1:B5)"));
+            Assert.Equal(110.0, Value(sheet, "=SUMPRODUCT(--(A1:A5>2),B1:B5)"));
+            Assert.Equal(55.0, Value(sheet, "=SUMPRODUCT(A1:A2*{1,10})"));
+            Assert.Equal("#N/A", Value(sheet, "=SUMPRODUCT(A1:A3+B1:B2)"));
+            Assert.Equal(new object[,] { { "4x" }, { "2x" }, { "1x" } }, Result(sheet, "=SORTBY(A1:A3&\"x\",-A1:A3)"));
+            Assert.Equal(new object[,] { { 22.0 }, { 48.0 } }, Result(sheet, "=BYROW(A1:B2,LAMBDA(r,SUM(r*2)))"));
+            // A plain formula takes the cell in line with it; an array formula works element by element.
+            sheet.SetFormula(1, 2, "=A1:A5*2");
+            Assert.Equal(8.0, sheet.GetValue(1, 2));
+            sheet.SetFormulaArray(0, 3, 4, 3, "=A1:A5*B1:B5", false);
+            Assert.Equal(60.0, sheet.GetValue(2, 3));
+            Assert.Equal(150.0, sheet.GetValue(4, 3));
         }
 
         [Fact]

@@ -25,7 +25,7 @@ namespace GrapeCity.CalcEngine
                 if (a.Count % 2 == 0) return CalcError.Value;
                 var scope = new ParameterContext(a.EvaluationContext);
                 for (int i = 0; i < a.Count - 1; i += 2)
-                    scope.Bind(Name(a, i), a.Evaluate(i + 1, scope));
+                    scope.Bind(Name(a, i), a.Evaluate(i + 1, new ParameterContext(scope, true)));
                 return a.Evaluate(a.Count - 1, scope);
             }, takesFormulas: true);
             Add(t, "ISOMITTED", 1, 1, L, a => a.Formula(0) is NameExpression n && ParameterContext.IsOmitted(a.EvaluationContext, n.Name), takesFormulas: true);
@@ -83,11 +83,18 @@ namespace GrapeCity.CalcEngine
         /// <summary>One value a LAMBDA gives for an item: a reference is read, an array or another LAMBDA is #CALC!.</summary>
         private static object Apply(Arguments a, Function lambda, params object[] items)
         {
+            object v = Call(a, lambda, items);
+            if (v is RangeReference r) v = FormulaEngine.Dereference(a.EvaluationContext, r);
+            if (v is object[,] array) v = array.Length == 1 ? CellValue.Normalize(array[0, 0]) : CalcError.Calc;
+            return v;
+        }
+
+        /// <summary>What a LAMBDA gives for its arguments, as it is (another LAMBDA is #CALC!).</summary>
+        private static object Call(Arguments a, Function lambda, params object[] items)
+        {
             var values = new CellValue[items.Length];
             for (int i = 0; i < items.Length; i++) values[i] = new CellValue(items[i]);
             object v = FormulaEngine.Invoke(lambda, new Arguments(values, a.EvaluationContext));
-            if (v is RangeReference r) v = FormulaEngine.Dereference(a.EvaluationContext, r);
-            if (v is object[,] array) v = array.Length == 1 ? CellValue.Normalize(array[0, 0]) : CalcError.Calc;
             return v is Function ? CalcError.Calc : v;
         }
 
@@ -104,13 +111,17 @@ namespace GrapeCity.CalcEngine
         private static object[,] Slice(object[,] table, int index, bool row)
             => row ? MakeArray(1, table.GetLength(1), (r, c) => table[index, c]) : MakeArray(table.GetLength(0), 1, (r, c) => table[r, index]);
 
-        /// <summary>REDUCE (the last accumulated value) and SCAN (each one, in the array's shape): LAMBDA(accumulator, value), row by row.</summary>
+        /// <summary>
+        /// REDUCE (the last accumulated value, which may be an array) and SCAN (each one, a single value, in the array's
+        /// shape): LAMBDA(accumulator, value), row by row.
+        /// </summary>
         private static object Accumulate(Arguments a, bool each)
         {
-            object accumulator = a.IsMissing(0) ? null : ((CellValue)a[0]).Scalar(a.EvaluationContext);
+            var start = (CellValue)a[0];
+            object accumulator = a.IsMissing(0) ? null : each ? start.Scalar(a.EvaluationContext) : start.BasicValue;
             var table = a.Table(1);
             var lambda = Lambda(a, 2, 2);
-            var steps = MakeArray(table.GetLength(0), table.GetLength(1), (r, c) => accumulator = Apply(a, lambda, accumulator, table[r, c]));
+            var steps = MakeArray(table.GetLength(0), table.GetLength(1), (r, c) => accumulator = each ? Apply(a, lambda, accumulator, table[r, c]) : Call(a, lambda, accumulator, table[r, c]));
             return each ? steps : accumulator;
         }
     }

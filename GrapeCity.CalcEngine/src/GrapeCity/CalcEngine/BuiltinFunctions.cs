@@ -153,6 +153,16 @@ namespace GrapeCity.CalcEngine
             AddArrayFunctions(t);
             AddLambdaFunctions(t);
             AddWebAndEngineeringFunctions(t);
+            // The arguments that take arrays (their indexes, -1 for every one): operators in them work element by element.
+            foreach (var spec in new[]
+            {
+                "SUMPRODUCT -1", "SORTBY -1", "MAP -1", "FILTER 0 1", "SORT 0", "UNIQUE 0", "ARRAYTOTEXT 0", "REDUCE 0 1", "SCAN 0 1",
+                "BYROW 0", "BYCOL 0", "XLOOKUP 1 2", "XMATCH 1", "INDEX 0", "MATCH 1", "VLOOKUP 1", "HLOOKUP 1", "ROWS 0", "COLUMNS 0",
+            })
+            {
+                var parts = spec.Split(' ');
+                ((DelegateFunction)t[parts[0]]).ArrayArguments = parts.Skip(1).Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToArray();
+            }
             return t;
         }
 

@@ -24,6 +24,11 @@ namespace GrapeCity.CalcEngine
         /// <summary>True for a function that evaluates its arguments itself (LET, LAMBDA, ISOMITTED): it is given their formulas.</summary>
         internal bool TakesFormulas { get; }
 
+        /// <summary>The indexes of the arguments that take arrays; -1 first for every one; null for none.</summary>
+        internal int[] ArrayArguments { get; set; }
+
+        internal override bool TakesArray(int index) => ArrayArguments != null && (ArrayArguments[0] < 0 || Array.IndexOf(ArrayArguments, index) >= 0);
+
         protected override void Evaluate(IArguments arguments, IValue result)
         {
             object r;

@@ -11,6 +11,9 @@ namespace GrapeCity.CalcEngine
             ContextColumn = column;
         }
 
+        /// <summary>True for an array formula: operators work element by element.</summary>
+        internal bool IsArray { get; set; }
+
         public IReferenceSource ReferenceSource { get; private set; }
 
         public int ContextRow { get; private set; }

@@ -133,13 +133,23 @@ namespace GrapeCity.CalcEngine
 
         /// <summary>As <see cref="Evaluate(Expression, IReferenceSource, int, int)"/>; a reference result stays a reference when <paramref name="keepReference"/>.</summary>
         public object Evaluate(Expression expression, IReferenceSource source, int row, int column, bool keepReference)
+            => Evaluate(expression, source, row, column, keepReference, false);
+
+        /// <summary>
+        /// As <see cref="Evaluate(Expression, IReferenceSource, int, int, bool)"/>; for an array formula (<paramref name="arrayFormula"/>)
+        /// operators work element by element and a reference result is read as the array of its cells.
+        /// </summary>
+        public object Evaluate(Expression expression, IReferenceSource source, int row, int column, bool keepReference, bool arrayFormula)
         {
-            var ctx = new EvaluationContext(this, source, row, column);
+            var ctx = new EvaluationContext(this, source, row, column) { IsArray = arrayFormula };
             object v = Eval(expression, ctx);
             if (v is RangeReference r && !keepReference)
-                v = Dereference(ctx, r);
+                v = arrayFormula ? ReadBlock(ctx, r) : Dereference(ctx, r);
             return v is Function ? CalcError.Calc : v;
         }
+
+        /// <summary>True where operators work element by element: an array formula, an argument taking an array, a LAMBDA's calculation.</summary>
+        internal static bool IsArrayContext(IEvaluationContext ctx) => ctx is EvaluationContext e ? e.IsArray : ctx is ParameterContext p && p.IsArray;
 
         /// <summary>Evaluates an expression for a context's cell into a value slot (a reference stays a reference).</summary>
         internal void EvaluateInto(Expression expression, IEvaluationContext ctx, IValue value)
@@ -167,7 +177,7 @@ namespace GrapeCity.CalcEngine
                         IReferenceSource nameSource = null;
                         var def = ctx.ReferenceSource?.FindName(n.Name, out nameSource);
                         if (def == null) return CalcError.Name;
-                        return Eval(def, new EvaluationContext(this, nameSource ?? ctx.ReferenceSource, ctx.ContextRow, ctx.ContextColumn));
+                        return Eval(def, new EvaluationContext(this, nameSource ?? ctx.ReferenceSource, ctx.ContextRow, ctx.ContextColumn) { IsArray = IsArrayContext(ctx) });
                     }
                 case FunctionExpression f:
                     {
@@ -180,6 +190,8 @@ namespace GrapeCity.CalcEngine
                         }
                         return Call(f.Function, f.Arguments, ctx);
                     }
+                case CallExpression call:
+                    return Eval(call.Callee, ctx) is Function lambda ? Call(lambda, call.Arguments, ctx) : CalcError.Value;
                 case OperatorExpression o: return Operate(o, ctx);
             }
             return CalcError.Value;
@@ -192,7 +204,8 @@ namespace GrapeCity.CalcEngine
             for (int i = 0; i < values.Length && !takesFormulas; i++)
             {
                 var ex = argExprs[i];
-                values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, ctx));
+                var argCtx = function.TakesArray(i) && !IsArrayContext(ctx) ? new ParameterContext(ctx, true) : ctx;
+                values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, argCtx));
             }
             return Invoke(function, new Arguments(values, ctx, takesFormulas ? argExprs : null));
         }
@@ -234,9 +247,36 @@ namespace GrapeCity.CalcEngine
             return new RangeReference(r1, c1, r2, c2).WithSource(r.Source);
         }
 
+        /// <summary>
+        /// An operator's result. In an array context, where an operand is a block of cells or an array, it works element by
+        /// element: a single value, row or column is spread over the other operand, and a place past the smaller one is #N/A.
+        /// </summary>
         private object Operate(OperatorExpression o, IEvaluationContext ctx)
         {
-            object a = Scalar(Eval(o.Left, ctx), ctx);
+            object left = Eval(o.Left, ctx), right = o.Right == null ? null : Eval(o.Right, ctx);
+            if (!IsArrayContext(ctx) || !(IsBlock(left) || IsBlock(right)))
+                return Operate(o, Scalar(left, ctx), Scalar(right, ctx));
+            object[,] x = Block(left, ctx), y = o.Right == null ? x : Block(right, ctx);
+            int Spread(int m, int n) => m == 1 ? n : n == 1 ? m : Math.Max(m, n);
+            object At(object[,] t, int i, int j)
+            {
+                int r = t.GetLength(0) == 1 ? 0 : i, c = t.GetLength(1) == 1 ? 0 : j;
+                return r < t.GetLength(0) && c < t.GetLength(1) ? CellValue.Normalize(t[r, c]) : CalcError.NotAvailable;
+            }
+            var result = new object[Spread(x.GetLength(0), y.GetLength(0)), Spread(x.GetLength(1), y.GetLength(1))];
+            for (int i = 0; i < result.GetLength(0); i++)
+                for (int j = 0; j < result.GetLength(1); j++)
+                    result[i, j] = Operate(o, At(x, i, j), o.Right == null ? null : At(y, i, j));
+            return result;
+        }
+
+        private static bool IsBlock(object v) => v is object[,] || v is RangeReference r && (r.Row != r.Row2 || r.Column != r.Column2 || r.Row < 0 || r.Column < 0);
+
+        private static object[,] Block(object v, IEvaluationContext ctx) => v is RangeReference r ? ReadBlock(ctx, r) : v as object[,] ?? new object[,] { { Scalar(v, ctx) } };
+
+        /// <summary>An operator's result for single values (the operands already read).</summary>
+        private static object Operate(OperatorExpression o, object a, object b)
+        {
             if (o.Right == null)
             {
                 if (a is CalcError) return a;
@@ -248,7 +288,6 @@ namespace GrapeCity.CalcEngine
                     default: return o.Kind == OperatorKind.Plus ? a ?? 0.0 : x;
                 }
             }
-            object b = Scalar(Eval(o.Right, ctx), ctx);
             if (a is CalcError) return a;
             if (b is CalcError) return b;
             switch (o.Kind)

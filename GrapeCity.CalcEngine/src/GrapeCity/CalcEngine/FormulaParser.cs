@@ -177,30 +177,41 @@ namespace GrapeCity.CalcEngine
             SkipSpaces();
             if (pos < text.Length && text[pos] == '(')
             {
-                pos++;
-                var args = new List<Expression>();
-                SkipSpaces();
-                if (!Take(")"))
-                {
-                    while (true)
-                    {
-                        SkipSpaces();
-                        if (pos < text.Length && (text[pos] == ListSeparator || text[pos] == ')'))
-                            args.Add(new ConstantExpression(null));
-                        else
-                            args.Add(ParseComparison());
-                        if (Take(")")) break;
-                        if (!Take(ListSeparator.ToString())) throw Error("Missing ')'");
-                    }
-                }
+                var args = ParseArguments();
                 // Files write newer functions with a prefix ("_xlfn.CONCAT", "_xlws.SORT"): the function is the same.
                 string name = ident.StartsWith("_xlfn.", StringComparison.OrdinalIgnoreCase) || ident.StartsWith("_xlws.", StringComparison.OrdinalIgnoreCase) ? ident.Substring(6) : ident;
                 var fn = engine?.GetFunction(name);
-                return new FunctionExpression(fn != null ? fn.Name : name.ToUpperInvariant(), fn, args.ToArray());
+                Expression call = new FunctionExpression(fn != null ? fn.Name : name.ToUpperInvariant(), fn, args);
+                // A call written right after one (LAMBDA(x,x+1)(2)) calls the LAMBDA it gives.
+                while (pos < text.Length && text[pos] == '(')
+                    call = new CallExpression(call, ParseArguments());
+                return call;
             }
             if (string.Equals(ident, "TRUE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(true);
             if (string.Equals(ident, "FALSE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(false);
             return new NameExpression(ident);
+        }
+
+        /// <summary>Reads "(argument, ...)" from the '(' at the current position; a left-out argument is an empty constant.</summary>
+        private Expression[] ParseArguments()
+        {
+            pos++;
+            var args = new List<Expression>();
+            SkipSpaces();
+            if (!Take(")"))
+            {
+                while (true)
+                {
+                    SkipSpaces();
+                    if (pos < text.Length && (text[pos] == ListSeparator || text[pos] == ')'))
+                        args.Add(new ConstantExpression(null));
+                    else
+                        args.Add(ParseComparison());
+                    if (Take(")")) break;
+                    if (!Take(ListSeparator.ToString())) throw Error("Missing ')'");
+                }
+            }
+            return args.ToArray();
         }
 
         private string ReadIdentifier()

@@ -51,13 +51,12 @@ namespace GrapeCity.CalcEngine
                     break;
                 case FunctionExpression f:
                     if (fullSyntax && FormulaEngine.IsFutureFunction(f.Name)) sb.Append("_xlfn.");
-                    sb.Append(f.Name).Append('(');
-                    for (int i = 0; i < f.Arguments.Length; i++)
-                    {
-                        if (i > 0) sb.Append(',');
-                        Write(sb, f.Arguments[i], source, row, column, r1c1);
-                    }
-                    sb.Append(')');
+                    sb.Append(f.Name);
+                    WriteArguments(sb, f.Arguments, source, row, column, r1c1);
+                    break;
+                case CallExpression call:
+                    Write(sb, call.Callee, source, row, column, r1c1);
+                    WriteArguments(sb, call.Arguments, source, row, column, r1c1);
                     break;
                 case ParenthesesExpression p:
                     sb.Append('(');
@@ -89,6 +88,17 @@ namespace GrapeCity.CalcEngine
                     Write(sb, o.Right, source, row, column, r1c1);
                     break;
             }
+        }
+
+        private static void WriteArguments(StringBuilder sb, Expression[] arguments, IReferenceSource source, int row, int column, bool r1c1)
+        {
+            sb.Append('(');
+            for (int i = 0; i < arguments.Length; i++)
+            {
+                if (i > 0) sb.Append(',');
+                Write(sb, arguments[i], source, row, column, r1c1);
+            }
+            sb.Append(')');
         }
 
         internal static string OperatorText(OperatorKind k)

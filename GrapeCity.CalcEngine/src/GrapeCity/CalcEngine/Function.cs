@@ -44,6 +44,9 @@ namespace GrapeCity.CalcEngine
         /// <summary>Computes the result from the evaluated arguments into <paramref name="result"/>.</summary>
         protected abstract void Evaluate(IArguments arguments, IValue result);
 
+        /// <summary>True for an argument that takes an array: operators in it work element by element (see <see cref="FormulaEngine"/>).</summary>
+        internal virtual bool TakesArray(int index) => false;
+
         internal void Invoke(IArguments arguments, IValue result)
         {
             if (arguments.Count < MinArgs || (MaxArgs >= 0 && arguments.Count > MaxArgs))

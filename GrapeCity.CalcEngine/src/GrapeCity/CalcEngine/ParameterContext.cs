@@ -13,10 +13,14 @@ namespace GrapeCity.CalcEngine
         private readonly IEvaluationContext outer;
         private readonly Dictionary<string, object> names = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
-        internal ParameterContext(IEvaluationContext outer)
+        internal ParameterContext(IEvaluationContext outer, bool isArray = false)
         {
             this.outer = outer;
+            IsArray = isArray || FormulaEngine.IsArrayContext(outer);
         }
+
+        /// <summary>True where operators work element by element (an argument taking an array, an array formula, a LAMBDA's calculation).</summary>
+        internal bool IsArray { get; }
 
         internal void Bind(string name, object value) => names[name] = value;
 

@@ -213,7 +213,7 @@ namespace GrapeCity.Spreadsheet
             c.Evaluating = true;
             try
             {
-                c.Computed = Workbook.FormulaEngine.Evaluate(c.Formula, this, row, column);
+                c.Computed = Workbook.FormulaEngine.Evaluate(c.Formula, this, row, column, false, c.InArray);
                 c.ComputedVersion = version;
             }
             finally

@@ -32,13 +32,18 @@ public class FileTests
     {
         var sheet = FilledSheet();
         sheet.AddValidators(new FarPoint.Win.Spread.Model.CellRange(0, 0, 2, 1), new IncludeListValidator { Candidates = new[] { "north", "south" } });
+        sheet.AddValidators(new FarPoint.Win.Spread.Model.CellRange(0, 1, 1, 1), new RangeValidator { MinValue = 1, MaxValue = 10 });
         var stream = new MemoryStream();
         Assert.True(sheet.Save(stream, false));
         stream.Position = 0;
 
         var opened = new SheetView();
         Assert.True(opened.Open(stream));
-        Assert.IsType<IncludeListValidator>(Assert.Single(opened.GetValidators(1, 0, 1, 1)));
-        Assert.Null(opened.GetValidators(0, 1, 1, 1));
+        var list = Assert.IsType<IncludeListValidator>(Assert.Single(opened.GetValidators(1, 0, 1, 1)));
+        Assert.Equal(new[] { "north", "south" }, list.Candidates);
+        var range = Assert.IsType<RangeValidator>(Assert.Single(opened.GetValidators(0, 1, 1, 1)));
+        Assert.Equal(1, System.Convert.ToInt32(range.MinValue));
+        Assert.Equal(10, System.Convert.ToInt32(range.MaxValue));
+        Assert.Null(opened.GetValidators(1, 1, 1, 1));
     }
 }

@@ -380,6 +380,12 @@ using System.Text;
             // Boolean.Parse throws if the attribute is missing or not "True"/"False".
             this.enabled = System.Boolean.Parse(r.GetAttribute("enabled"));
 
+            // Only an Actions block (written first) is read here; without one the reader stays on
+            // the validator's element, for a subclass's Deserialize reads on to its own elements.
+            XmlNodeReader first = Serializer.CloneNodeReader(r);
+            if (first == null || !first.Read() || first.MoveToContent() != XmlNodeType.Element || !first.Name.Equals("Actions"))
+                return true;
+
             while (!isFinished)
             {
                 if (mRead)
@@ -415,8 +421,7 @@ using System.Text;
                         }
                         else if(!nActionNeedToRead)
                         {
-                            // Any other element outside the Actions block ends the loop, leaving
-                            // the reader on it for a subclass's Deserialize.
+                            // Any other element outside the Actions block ends the loop.
                             isFinished = true;
                         }
                         break;

@@ -377,9 +377,8 @@ namespace FarPoint.Win.Spread
 		/// method for every such object must be called here to deserialize it.</remarks>
 		public override bool Deserialize(XmlNodeReader r) 
 		{
-			// The base leaves the reader after its own content, so this loop reads what follows.
-			// If the base stopped on an element, the first Read here skips that element's start
-			// tag.
+			// The base leaves the reader on the last node of its own content (the validator's
+			// element or the end of the Actions block), so this loop reads what follows.
 			base.Deserialize(r);
 			
 			bool mRead = true;

@@ -97,40 +97,42 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
             // Protect is set from c on its own. The lock flags are imported whatever c is.
             sv.Protect = c;
 
-            // Flags are combined with OR, so their order does not matter.
+            // The flags come in the order IProtectionSupport declares (after the sheet flag c).
             var locks = WorksheetLocks.None;
-            if (d) // selectLockedCells
+            if (n) // selectLockedCells
                 locks |= WorksheetLocks.SelectLockedCells;
-            if (d) // selectLockedCells
-                locks |= WorksheetLocks.SelectLockedCells;
-            if (e) // selectUnlockedCells
+            if (k) // insertHyperlinks
+                locks |= WorksheetLocks.InsertHyperlinks;
+            if (r) // selectUnlockedCells
                 locks |= WorksheetLocks.SelectUnlockedCells;
-            if (f) // insertRows
+            if (j) // insertRows
                 locks |= WorksheetLocks.InsertRows;
-            if (g) //sortCells
+            if (o) //sortCells
                 locks |= WorksheetLocks.Sort;
-            if (h) // deleteRows
+            if (m) // deleteRows
                 locks |= WorksheetLocks.DeleteRows;
-            if (i) // autoFilter
+            if (p) // autoFilter
                 locks |= WorksheetLocks.AutoFilter;
-            if (j) // insertColumns
+            if (i) // insertColumns
                 locks |= WorksheetLocks.InsertColumns;
-            if (k) //deleteColumns
+            if (l) //deleteColumns
                 locks |= WorksheetLocks.DeleteColumns;
-            if (l) //formatCells
+            if (f) //formatCells
                 locks |= WorksheetLocks.FormatCells;
-            if (m) //formatRows
+            if (h) //formatRows
                 locks |= WorksheetLocks.FormatRows;
-            if (n) // formatColumns
+            if (g) // formatColumns
                 locks |= WorksheetLocks.FormatColumns;
-            if (o) // sheet
+            if (c) // sheet
                 locks |= WorksheetLocks.Sheet;
-            if (p) //content
+            if (c) // the sheet flag protects the contents too
                 locks |= WorksheetLocks.Content;
-            if (q) //objects
+            if (d) //objects
                 locks |= WorksheetLocks.Objects;
-            if (r) // scenarios
+            if (e) // scenarios
                 locks |= WorksheetLocks.Scenarios;
+            if (q) // pivotTables
+                locks |= WorksheetLocks.PivotTables;
 
             sv.Worksheet.ImportProtection(locks, b);
             return true;

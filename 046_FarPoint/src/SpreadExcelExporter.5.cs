@@ -430,9 +430,9 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		return true;
 	}
 
-	public bool ExcelSetPane(short nSheetId, int left, int top, int leftColumn, int topRow, int activePane, bool isFrozen)
+	public bool ExcelSetPane(short nSheetId, int left, int top, int topRow, int leftColumn, int activePane, bool isFrozen)
 	{
-		return ExcelLayoutHelper.ApplyPaneLayout(left, top, leftColumn, topRow, activePane, isFrozen, GetSheetView(nSheetId));
+		return ExcelLayoutHelper.ApplyPaneLayout(left, top, topRow, leftColumn, activePane, isFrozen, GetSheetView(nSheetId));
 	}
 	/// <summary>
 	/// Reports the split of the first viewport in the units the writer expects. Both pane sizes are
@@ -866,11 +866,11 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		}
 		return true;
 	}
-	public bool ExcelSetAutoFilter(short sheetId, int rwFirst, int colFirst, int rwLast, int colLast, ArrayList crt)
+	public bool ExcelSetAutoFilter(short sheetId, int colFirst, int colLast, int rwFirst, int rwLast, ArrayList crt)
 	{
 		return true;
 	}
-	public bool ExcelGetAutoFilter(short nSheetId, ref int colFirst, ref int rwFirst, ref int rwLast, ref int colLast, ref ArrayList crt, ref Hashtable hidden)
+	public bool ExcelGetAutoFilter(short nSheetId, ref int colFirst, ref int colLast, ref int rwFirst, ref int rwLast, ref ArrayList crt, ref Hashtable hidden)
 	{
 		SheetView sheet = null;
 		if (spreadControl != null)
@@ -982,12 +982,12 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 	}
 
 	/// <summary>
-	/// Names are sanitized only when saving neither with the OOXML schema nor with the horizontal
-	/// page breaks flag.
+	/// Custom names are collected (and sanitized) for both file formats unless the save keeps only
+	/// the data (DataOnly, which leaves out the print areas too) or has the horizontal page breaks flag.
 	/// </summary>
 	private bool NeedsNameSanitizing()
 	{
-		return ((((this.saveFlags & ExcelSaveFlags.UseOOXMLFormat) != ExcelSaveFlags.UseOOXMLFormat)) && (!((saveFlags & ExcelSaveFlags.UseHorizontalPageBreaks) == ExcelSaveFlags.UseHorizontalPageBreaks)));
+		return ((((this.saveFlags & ExcelSaveFlags.DataOnly) != ExcelSaveFlags.DataOnly)) && (!((saveFlags & ExcelSaveFlags.UseHorizontalPageBreaks) == ExcelSaveFlags.UseHorizontalPageBreaks)));
 	}
 
 	public bool ExcelGetCustomNames(Hashtable _nameTable)

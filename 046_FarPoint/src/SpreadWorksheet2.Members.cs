@@ -454,26 +454,25 @@ internal sealed partial class SpreadWorksheet2
         Protect(locks, password == null ? null : Convert.ToBase64String(password));
     }
 
-    /// <summary>The protection locks of the sheet, one flag each, in the order of an Excel sheet protection record.</summary>
-    internal void GetValueInternal(out bool selectLockedCells, out bool selectUnlockedCells, out bool insertRows, out bool sort, out bool deleteRows, out bool autoFilter, out bool insertColumns, out bool deleteColumns, out bool formatCells, out bool formatRows, out bool formatColumns, out bool sheet, out bool content, out bool objects, out bool scenarios)
+    /// <summary>The protection locks of the sheet, one flag each, in the order the host's sheet protection callbacks (IProtectionSupport) give them after the sheet flag.</summary>
+    internal void GetValueInternal(out bool objects, out bool scenarios, out bool formatCells, out bool formatColumns, out bool formatRows, out bool insertColumns, out bool insertRows, out bool insertHyperlinks, out bool deleteColumns, out bool deleteRows, out bool selectLockedCells, out bool sort, out bool autoFilter, out bool pivotTables, out bool selectUnlockedCells)
     {
         WorksheetLocks locks = Locks;
-        selectLockedCells = (locks & WorksheetLocks.SelectLockedCells) != 0;
-        selectUnlockedCells = (locks & WorksheetLocks.SelectUnlockedCells) != 0;
-        insertRows = (locks & WorksheetLocks.InsertRows) != 0;
-        sort = (locks & WorksheetLocks.Sort) != 0;
-        deleteRows = (locks & WorksheetLocks.DeleteRows) != 0;
-        autoFilter = (locks & WorksheetLocks.AutoFilter) != 0;
-        insertColumns = (locks & WorksheetLocks.InsertColumns) != 0;
-        deleteColumns = (locks & WorksheetLocks.DeleteColumns) != 0;
-        formatCells = (locks & WorksheetLocks.FormatCells) != 0;
-        formatRows = (locks & WorksheetLocks.FormatRows) != 0;
-        formatColumns = (locks & WorksheetLocks.FormatColumns) != 0;
-        // The sheet and its contents are protected together by the worksheet's protection.
-        sheet = IsProtected;
-        content = IsProtected;
         objects = (locks & WorksheetLocks.Objects) != 0;
         scenarios = (locks & WorksheetLocks.Scenarios) != 0;
+        formatCells = (locks & WorksheetLocks.FormatCells) != 0;
+        formatColumns = (locks & WorksheetLocks.FormatColumns) != 0;
+        formatRows = (locks & WorksheetLocks.FormatRows) != 0;
+        insertColumns = (locks & WorksheetLocks.InsertColumns) != 0;
+        insertRows = (locks & WorksheetLocks.InsertRows) != 0;
+        insertHyperlinks = (locks & WorksheetLocks.InsertHyperlinks) != 0;
+        deleteColumns = (locks & WorksheetLocks.DeleteColumns) != 0;
+        deleteRows = (locks & WorksheetLocks.DeleteRows) != 0;
+        selectLockedCells = (locks & WorksheetLocks.SelectLockedCells) != 0;
+        sort = (locks & WorksheetLocks.Sort) != 0;
+        autoFilter = (locks & WorksheetLocks.AutoFilter) != 0;
+        pivotTables = (locks & WorksheetLocks.PivotTables) != 0;
+        selectUnlockedCells = (locks & WorksheetLocks.SelectUnlockedCells) != 0;
     }
 
     /// <summary>True when the block (row to row2, column to column2) has a locked cell.</summary>

@@ -1121,9 +1121,7 @@ namespace FarPoint.Web.Spread
 				fi.Name = f.Name;
 				fi.Strikeout = f.Strikeout;
 				fi.Underline = f.Underline;
-				// The point size passes through its string form, which depends on the current
-				// culture's decimal separator.
-				fi.Size = new System.Web.UI.WebControls.FontUnit(f.Size.ToString());
+				fi.Size = new System.Web.UI.WebControls.FontUnit(new System.Web.UI.WebControls.Unit(f.Size, System.Web.UI.WebControls.UnitType.Point));
 			}
 
 

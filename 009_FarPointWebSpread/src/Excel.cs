@@ -283,10 +283,6 @@ namespace FarPoint.Web.Spread
                 supBookList.Clear();
             }
 
-            if (warningList != null)
-            {
-                warningList.WarningList.Clear();
-            }
             if (spread != null)
             {
                 foreach (SheetView sv in spread.Sheets)
@@ -396,7 +392,7 @@ namespace FarPoint.Web.Spread
                     spread.EnableCrossSheetReference = true;
                 }
 
-                result = handler.Open(fileName, excelSheetIndex, openFlags);
+                result = handler.Open(fileName, null, null, excelSheetIndex, openFlags, password, warningList);
             }
             catch (Exception e)
             {
@@ -557,7 +553,7 @@ namespace FarPoint.Web.Spread
                     spread.EnableCrossSheetReference = true;
                 }
 
-                result = handler.Open((string)null, stream, (ArrayList)null, excelSheetIndex, openFlags);
+                result = handler.Open((string)null, stream, (ArrayList)null, excelSheetIndex, openFlags, password, warningList);
             }
             catch (Exception e)
             {

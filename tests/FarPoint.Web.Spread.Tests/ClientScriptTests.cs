@@ -31,7 +31,7 @@ namespace FarPoint.Web.Spread.Tests
             var posted = function () { grid.UpdatePostbackData(); return decodeURIComponent(document.getElementById('G_data').value); };";
 
         [Fact]
-        public void TheGridScriptCutsAndPastesTheSelectionEndsEditsAndPostsCellAndRowCommands()
+        public void TheGridScriptCutsAndPastesTheSelectionEndsEditsAndPostsCellRowAndSortCommands()
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
             var engine = new Engine();
@@ -57,9 +57,12 @@ namespace FarPoint.Web.Spread.Tests
             Assert.Contains("<activecolumn>2</activecolumn>", data);
             Assert.Equal("0,0 0,1 1,0 1,1 2,0 2,1 0,2", engine.Evaluate("changed.join(' ')").AsString());
 
-            // Opening a child view posts ExpandView with its row, the grid being the event target.
+            // Opening a child view posts ExpandView with its row, a header's sort SortColumn with its column, the grid
+            // being the event target.
             engine.Execute("the_ralraNo.ExpandRow(grid, 1);");
             Assert.Equal("G ExpandView,1 true", engine.Evaluate("form.elements.__EVENTTARGET.value + ' ' + form.elements.__EVENTARGUMENT.value + ' ' + form.submitted").AsString());
+            engine.Execute("the_ralraNo.SortColumn(grid, 2);");
+            Assert.Equal("SortColumn,2", engine.Evaluate("form.elements.__EVENTARGUMENT.value").AsString());
         }
     }
 }

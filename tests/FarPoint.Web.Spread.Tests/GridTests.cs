@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
@@ -25,7 +26,7 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
-        public void TheGridSortsPagesAndExportsToExcelAndPdf()
+        public void TheGridSortsPagesExportsToExcelAndPdfAndOpensItsExcelFile()
         {
             RalraNo spread = GridOfTenRows();
             SheetView sheet = spread.Sheets[0];
@@ -43,6 +44,15 @@ namespace FarPoint.Web.Spread.Tests
             var excel = new MemoryStream();
             Assert.True(spread.SaveExcel(excel));
             Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, excel.ToArray().Take4());
+            // The file opens again, its rows in the model's order (the sort orders the view); one that is no workbook
+            // opens with a warning.
+            var opened = new RalraNo();
+            opened.Sheets.Add(new SheetView());
+            Assert.True(opened.OpenExcel(new MemoryStream(excel.ToArray())));
+            Assert.Equal("item 8", opened.Sheets[0].GetText(2, 1));
+            var warnings = new ExcelWarningList();
+            Assert.False(opened.OpenExcel(new MemoryStream(Encoding.ASCII.GetBytes("no workbook")), warnings));
+            Assert.Equal(1, warnings.Count);
 
             Printer.Ensure();
             var pdf = new MemoryStream();
@@ -51,7 +61,7 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
-        public void TheGridSavesANoteAtItsCellAndOpensADecimalFormatInXlsx()
+        public void TheGridSavesItsCellsAndANoteAtItsCellAndOpensThemAndADecimalFormatInXlsx()
         {
             RalraNo spread = GridOfTenRows();
             SheetView sheet = spread.Sheets[0];
@@ -67,10 +77,12 @@ namespace FarPoint.Web.Spread.Tests
                 Assert.Contains("<x:Anchor>1, 0, 2, 0, 3, 0, 6, 0</x:Anchor>", vml.ReadToEnd());
             }
 
-            // A decimal number format comes back as a general cell type with that format.
+            // The cells come back with their values; a decimal number format as a general cell type with that format.
             var opened = new RalraNo();
             opened.Sheets.Add(new SheetView());
             Assert.True(opened.OpenExcel(new MemoryStream(xlsx.ToArray())));
+            Assert.Equal("item 7", opened.Sheets[0].GetText(3, 1));
+            Assert.Equal(7.0, Convert.ToDouble(opened.Sheets[0].GetValue(3, 0)));
             var formatted = new List<string>();
             for (int i = 0; i < opened.NamedStyles.Count; i++)
             {

@@ -1,5 +1,6 @@
 // Client script of the web grid (RalraNo). The page calls the_ralraNo.Init(element) for each grid; the command bar,
-// pager and header cells call the element's command methods (Update(), Next(), Print()...) or CallBack(command).
+// pager and header cells call the element's command methods (Update(), Next(), Print(), SortColumn(column)...) or
+// CallBack(command).
 // Edited cells, the active cell, the selection and scroll positions are kept in the XML of the grid's hidden "data"
 // field (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
 // reads back on the next post (URL-encoded); a command posts the form with the grid as the event target. A click
@@ -251,6 +252,7 @@ var the_ralraNo = (function () {
             };
             spread.Paste = function () { paste(spread); };
             spread.ExpandRow = function (row) { post(spread, "ExpandView," + row); };
+            spread.SortColumn = function (column) { post(spread, "SortColumn," + column); };
             spread.EndEdit = function () { if (spread.fpEndEdit) spread.fpEndEdit(true); };
             spread.CallBack = function (command) { post(spread, command); };
             spread.SetValue = function (row, column, text) { setValue(spread, row, column, text); };
@@ -323,6 +325,10 @@ var the_ralraNo = (function () {
 
         ExpandRow: function (spread, row) {
             spread.ExpandRow(row);
+        },
+
+        SortColumn: function (spread, column) {
+            spread.SortColumn(column);
         },
 
         // A button cell was clicked: its cell becomes the active one (an open edit is kept) before its post.

@@ -68,6 +68,12 @@ namespace FarPoint.Excel
             view.tabRatioSpecified = tabRatio > 0;
             workbook.bookViews = new CT_BookView[] { view };
 
+            // The formats come first, as in the binary writer: a host gathers its cells while it lists them.
+            ArrayList formats = new ArrayList();
+            writer.ExcelGetFormats(formats);
+            if (formats.Count == 0)
+                formats.Add(new ExcelXFormat());
+
             List<CT_Sheet> sheets = new List<CT_Sheet>();
             List<Dxf> dxfs = new List<Dxf>();
             int chartCount = 0;
@@ -102,10 +108,6 @@ namespace FarPoint.Excel
             if (!dataOnly)
                 workbook.workbookProtection = ToWorkbookProtection(writer);
 
-            ArrayList formats = new ArrayList();
-            writer.ExcelGetFormats(formats);
-            if (formats.Count == 0)
-                formats.Add(new ExcelXFormat());
             CT_Stylesheet stylesheet = StyleSynchronizer.ToObject(formats);
             if (stylesheet != null)
             {
@@ -712,6 +714,16 @@ namespace FarPoint.Excel
         private static void ToSheet(JalneFenRead reader, CT_Worksheet worksheet, short sheet, string[] strings, bool dataOnly)
         {
             JalneFenXml xml = reader as JalneFenXml;
+            // The used range, handed on as the binary reader hands its DIMENSIONS record: the host sizes the sheet by it
+            // before the columns and cells come.
+            if (worksheet.dimension != null && !string.IsNullOrEmpty(worksheet.dimension.@ref) && reader is JalneFenBiffRead)
+            {
+                string[] ends = worksheet.dimension.@ref.Split(':');
+                int r1, c1, r2, c2;
+                ParseReference(ends[0], out r1, out c1);
+                ParseReference(ends[ends.Length - 1], out r2, out c2);
+                ((JalneFenBiffRead)reader).ExcelSetDimensions(sheet, r1, r2 + 1, (short)c1, (short)(c2 + 1));
+            }
             if (xml != null && !dataOnly)
             {
                 if (worksheet.sheetFormatPr != null)

@@ -22,7 +22,7 @@ using Label = System.Windows.Forms.Label;
 using Reference = GrapeCity.Spreadsheet.Reference;
 using Worksheet = GrapeCity.Spreadsheet.Worksheet;
 
-internal class CreateForecastForm : ModelessFormBase
+internal class ForecastDialog : ModelessFormBase
 {
     #region constants
     const int RoundingDigits = 6;
@@ -118,7 +118,7 @@ internal class CreateForecastForm : ModelessFormBase
     #endregion
 
     #region properties
-    private protected override bool CancelRequested
+    private protected override bool ShouldRestoreStartSheet
     {
         get
         {
@@ -222,7 +222,7 @@ internal class CreateForecastForm : ModelessFormBase
     #endregion
 
     #region ctor
-    public CreateForecastForm(RalraNo spread, Reference[] selection)
+    public ForecastDialog(RalraNo spread, Reference[] selection)
         : base(spread)
     {
         this.m_bAutoSeason = true;
@@ -231,13 +231,12 @@ internal class CreateForecastForm : ModelessFormBase
         this.m_bHasChart = this.m_isCollapsed = true;
         this.m_scaledMargin = 8;
 
-        this.m_resManager = new FarPoint.MultilingualResourcesManager(typeof(CreateForecastForm));
+        this.m_resManager = new FarPoint.MultilingualResourcesManager(typeof(ForecastDialog));
         this.InitializeComponent(spread.ActiveSheet.Worksheet, selection);
 
         this.updownConfidence.Suffix = "%";
         this.updownConfidence.CurrencyFormat = true;
         this.updownConfidence.DecimalPlaces = 2;
-        this.mdtTimelineRange.TextBox.AllowMultiRange = this.mdtValueRange.TextBox.AllowMultiRange = false;
 
         this.HookEvents();
     }
@@ -746,7 +745,7 @@ internal class CreateForecastForm : ModelessFormBase
 
         ModelessTextBox mdbTextBox = (ModelessTextBox)control;
         // Nothing is evaluated while the user is still picking a range.
-        if (mdbTextBox.TextBox.IsPickingRange)
+        if (mdbTextBox.TextBox.IsChoosing)
             return;
 
         string expString = mdbTextBox.Text;
@@ -765,7 +764,7 @@ internal class CreateForecastForm : ModelessFormBase
         {
             worksheet.Evaluate(0, 0, expression, out IValue expressionValue, true);
             GrapeCity.CalcEngine.ValueType valueType = expressionValue.ValueType;
-            if (valueType == GrapeCity.CalcEngine.ValueType.Reference || valueType == GrapeCity.CalcEngine.ValueType.MultiAreaReference)
+            if (valueType == GrapeCity.CalcEngine.ValueType.Reference || valueType == GrapeCity.CalcEngine.ValueType.ReferenceArray)
             {
                 Worksheet refWorkSheet
                     = (Worksheet)expressionValue.GetReferenceSource(null);
@@ -780,7 +779,7 @@ internal class CreateForecastForm : ModelessFormBase
 
                 // The reference is clipped to the accessible area of its sheet before it is
                 // checked.
-                WorksheetExtension.RefineAccessibleReferences(refWorkSheet, ref refRef);
+                refWorkSheet.RefineAccessibleRangeReference(ref refRef);
 
                 // Only a single row or a single column is accepted as a timeline or value range.
                 if (refRef.RowCount == 1 || refRef.ColumnCount == 1)
@@ -792,7 +791,7 @@ internal class CreateForecastForm : ModelessFormBase
                         // avoids rebuilding when the formula text is re-entered.
                         if (!hasError
                             && ReferenceEquals(refWorkSheet, worksheetRef.Worksheet)
-                            && worksheetRef.Range.Equals(ref refRef))
+                            && worksheetRef.Range.Equals(refRef))
                             return;
 
                         // A new timeline resets the start and end defaults on the next rebuild.
@@ -805,7 +804,7 @@ internal class CreateForecastForm : ModelessFormBase
                         WorksheetReference worksheetRef = this._valueRef;
                         if (!hasError
                             && ReferenceEquals(refWorkSheet, worksheetRef.Worksheet)
-                            && worksheetRef.Range.Equals(ref refRef))
+                            && worksheetRef.Range.Equals(refRef))
                             return;
 
                         this._valueRef = new WorksheetReference(refWorkSheet, refRef);
@@ -892,7 +891,7 @@ internal class CreateForecastForm : ModelessFormBase
 
             if (baseSheet.GetValue(row, first) == null)
             {
-                first = sheet.NextNonEmptyColumnInRow(row, first, true);
+                first = sheet.NextNonEmptyDataColumnInRow(row, first, true);
                 if (first < 0 || first > range.Column2)
                     return false;
             }
@@ -901,15 +900,15 @@ internal class CreateForecastForm : ModelessFormBase
             if (requireNumericEnd)
             {
                 while (last >= 0 && !CalcHelper.IsNumericValue(baseSheet.GetValue(row, last)))
-                    last = sheet.PreviousNonEmptyColumnInRow(row, last, true, false);
+                    last = sheet.PreviousNonEmptyColumnInRow(row, last, false, true, true);
             }
             else if (baseSheet.GetValue(row, last) == null)
-                last = sheet.PreviousNonEmptyColumnInRow(row, last, true, false);
+                last = sheet.PreviousNonEmptyColumnInRow(row, last, false, true, true);
 
             if (last <= first)
                 return false;
 
-            int previous = sheet.PreviousNonEmptyColumnInRow(row, last, true, false);
+            int previous = sheet.PreviousNonEmptyColumnInRow(row, last, false, true, true);
             if (previous < 0)
                 return false;
 
@@ -934,7 +933,7 @@ internal class CreateForecastForm : ModelessFormBase
 
             if (baseSheet.GetValue(first, column) == null)
             {
-                first = baseSheet.NextNonEmptyRowInColumn(column, first, true);
+                first = sheet.NextNonEmptyRowInColumn(column, first, true);
                 if (first < 0 || first > range.Row2)
                     return false;
             }
@@ -942,15 +941,15 @@ internal class CreateForecastForm : ModelessFormBase
             if (requireNumericEnd)
             {
                 while (last >= 0 && !CalcHelper.IsNumericValue(baseSheet.GetValue(last, column)))
-                    last = baseSheet.PreviousNonEmptyRowInColumn(column, last, true);
+                    last = sheet.PreviousNonEmptyRowInColumn(column, last, true);
             }
             else if (baseSheet.GetValue(last, column) == null)
-                last = baseSheet.PreviousNonEmptyRowInColumn(column, last, true);
+                last = sheet.PreviousNonEmptyRowInColumn(column, last, true);
 
             if (last <= first)
                 return false;
 
-            int previous = baseSheet.PreviousNonEmptyRowInColumn(column, last, true);
+            int previous = sheet.PreviousNonEmptyRowInColumn(column, last, true);
             if (previous < 0)
                 return false;
 
@@ -967,10 +966,10 @@ internal class CreateForecastForm : ModelessFormBase
         return true;
     }
 
-    string GetRangeFormula(Reference range, SpreadWorksheetAdapter sheet)
+    string GetRangeFormula(Reference range, SpreadWorksheet2 sheet)
     {
         return GetFormula(new CellRange[] { new CellRange(range.Row, range.Column, range.RowCount, range.ColumnCount) },
-                          false, false, false, (SheetView)null, sheet.ActiveView);
+                          false, false, false, (SheetView)null, sheet.SheetView);
     }
 
     /// <summary>
@@ -1304,7 +1303,7 @@ internal class CreateForecastForm : ModelessFormBase
         ChartModel generator;
         ChartViewType rule;
 
-        FarPoint.Win.Chart.Design.ChartType type = isLineChart ? FarPoint.Win.Chart.Design.ChartType.Line : FarPoint.Win.Chart.Design.ChartType.Bar;
+        FarPoint.Win.Chart.Design.ChartType type = isLineChart ? FarPoint.Win.Chart.Design.ChartType.LineIn2DChart : FarPoint.Win.Chart.Design.ChartType.ClusteredColumnChart;
         InsertChart.GetChartModel(type, out generator, out rule);
 
         SpreadChart chart = view.AddChart(new CellRange(legend.Row, legend.Column, legend.RowCount, legend.ColumnCount),
@@ -1408,7 +1407,7 @@ internal class CreateForecastForm : ModelessFormBase
         // at -45 degrees.
         int labelAngle = dataRowLength <= 5 ? 0 : (dataRowLength > 30 ? -90 : -45);
 
-        xAxis.LabelTextDirection = FarPoint.Win.Chart.TextDirection.HorizontalAuto;
+        xAxis.LabelTextDirection = FarPoint.Win.Chart.TextDirection.Horizontal;
         xAxis.LabelRotationAngle = labelAngle;
     }
     #endregion
@@ -1582,8 +1581,8 @@ internal class CreateForecastForm : ModelessFormBase
         {
             WorksheetReference timelineRef = this._timelineRef;
             WorksheetReference valueRef = this._valueRef;
-            SpreadWorksheetAdapter timelineSheet = (SpreadWorksheetAdapter)timelineRef.Worksheet;
-            SpreadWorksheetAdapter valueSheet = (SpreadWorksheetAdapter)valueRef.Worksheet;
+            SpreadWorksheet2 timelineSheet = (SpreadWorksheet2)timelineRef.Worksheet;
+            SpreadWorksheet2 valueSheet = (SpreadWorksheet2)valueRef.Worksheet;
             // If either reference was reset to an empty WorksheetReference, its sheet is null and
             // no model can be built.
             if (timelineSheet == null || valueSheet == null)
@@ -1963,7 +1962,7 @@ internal class CreateForecastForm : ModelessFormBase
 
         // P_Level returns NaN when the confidence box is unchecked. That turns off the bound
         // series.
-        bool hasConfidence = !GrapeCity.CoreRT.IsInfinityOrNaN(level);
+        bool hasConfidence = !(double.IsNaN(level) || double.IsInfinity(level));
         Reference output = ((WorksheetReference)result.Value).Range;
         int top = output.Row;
         int bottom = output.Row2;

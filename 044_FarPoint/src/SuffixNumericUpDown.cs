@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using FarPoint.Win;
+using HorizontalAlignment = System.Windows.Forms.HorizontalAlignment;
 
 /// <summary>
 /// New NumericUpDown control. Enhancements are specified in below. 

@@ -65,6 +65,23 @@ internal sealed partial class SpreadWorksheet2 : SpreadWorksheet
             WorkbookSet?.UIManager?.NotifyInvalidate(Workbook, GrapeCity.Spreadsheet.UI.ActionCategory.TabStrip);
     }
 
+    /// <summary>
+    /// Draws a forecast table just written on the sheet as the forecast dialog's chart: headers and values for the
+    /// series, the timeline column for the categories, placed one column right of the table.
+    /// </summary>
+    protected internal override void OnCreateForecastWorksheet(bool lineChart, Reference range, string labels)
+    {
+        SheetView view = SheetView;
+        if (view == null)
+            return;
+        int x = 0;
+        for (int c = 0; c <= range.Column2 + 1; c++)
+            x += view.GetColumnWidth(c);
+        var values = new Reference(range.Row, range.Column + 1, range.Row2, range.Column2);
+        var timeline = new Reference(range.Row + 1, range.Column, range.Row2, range.Column);
+        ForecastDialog.CreateForecastChart(lineChart, view, values, timeline, new Rectangle(x, view.GetRowHeight(0), 650, 370), true, labels);
+    }
+
     #endregion
 
     #region updates and release

@@ -65,6 +65,7 @@ namespace GrapeCity.CalcEngine
                 if (n.Count == 0) return CalcError.Number;
                 return n.Count % 2 == 1 ? n[n.Count / 2] : (n[n.Count / 2 - 1] + n[n.Count / 2]) / 2;
             });
+            Forecast.EtsFunctions.Register(t);
 
             // Logic
             Add("IF", 1, 3, L, a => a.Logical(0) ? (a.Count > 1 ? Pass(a, 1) : true) : (a.Count > 2 ? Pass(a, 2) : false));

@@ -46,6 +46,19 @@ namespace GrapeCity.CalcEngine
             return true;
         }
 
+        /// <summary>True when the value is a number (<see cref="TryConvertToNumber"/>).</summary>
+        public static bool IsNumericValue(object value) => TryConvertToNumber(value, out _);
+
+        /// <summary>The date of a worksheet serial number (<see cref="TryToDate"/>; a negative serial only with <paramref name="allowOverflow"/>); MinValue when it has none.</summary>
+        public static DateTime ToDate(double serial, bool date1904, bool allowOverflow) => TryToDate(serial, date1904, allowOverflow, out var date) ? date : DateTime.MinValue;
+
+        /// <summary>The worksheet serial number of a date, as <see cref="TryToDate"/> reads it back; NaN for a date before the first day unless <paramref name="allowOverflow"/>.</summary>
+        public static double ToNumber(DateTime date, bool date1904, bool allowOverflow)
+        {
+            double oa = date.ToOADate(), serial = date1904 ? oa - 1462 : oa < 61 ? oa - 1 : oa;
+            return serial < 0 && !allowOverflow ? double.NaN : serial;
+        }
+
         /// <summary>The least and greatest of the values (NaN skipped); MaxValue and MinValue when there are none.</summary>
         public static void MinMax(double[] values, out double min, out double max) => MinMax(values, out min, out max, double.MinValue);
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.CalcEngine;
+using GrapeCity.CalcEngine.Forecast;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -24,6 +26,25 @@ namespace GrapeCity.Spreadsheet
             starts = s.ToArray();
             ends = e.ToArray();
             return starts.Length;
+        }
+
+        /// <summary>
+        /// The series of FORECAST.ETS over the cells of <paramref name="values"/> and <paramref name="timeline"/> (each read
+        /// row by row): sorted by time, duplicates aggregated, missing points interpolated (<paramref name="fillMissing"/> 1)
+        /// or zeros (0). Null with <paramref name="error"/> None when the timeline has no even step.
+        /// </summary>
+        public static IEtsModel GenerateEtsModel(WorksheetReference values, WorksheetReference timeline, int fillMissing, AggregateFunction aggregation, out CalcError error)
+            => EtsModel.Create(Cells(values), Cells(timeline), fillMissing == 1, aggregation, out error);
+
+        private static List<object> Cells(WorksheetReference reference)
+        {
+            var sheet = (WorksheetBase)reference.Worksheet;
+            var r = reference.Range;
+            var list = new List<object>();
+            for (int row = r.Row; row <= r.Row2; row++)
+                for (int column = r.Column; column <= r.Column2; column++)
+                    list.Add(CellValue.Normalize(sheet.GetValue(row, column)));
+            return list;
         }
 
         /// <summary>

@@ -145,6 +145,14 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Called when a cell is double-clicked; true when the sheet handled it (the cell is then not edited).</summary>
         public virtual bool OnBeforeDoubleClick(int row, int column) => false;
 
+        /// <summary>
+        /// Called on a forecast sheet just written (<see cref="Commands.CreateForecastSheetCommand"/>): a host with charts
+        /// draws the table's <paramref name="range"/> (headers on top, the timeline on the left) as a line or column chart.
+        /// </summary>
+        protected internal virtual void OnCreateForecastWorksheet(bool lineChart, Reference range, string labels)
+        {
+        }
+
         /// <summary>The block of non-empty cells around (row, column), as Ctrl+A selects it; the whole sheet when <paramref name="wholeWhenEmpty"/> and the cell stands alone.</summary>
         public Reference SelectNeighborNonEmptyCells(int row, int column, bool wholeWhenEmpty)
         {
@@ -351,6 +359,12 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>The first column after <paramref name="column"/> in <paramref name="row"/> holding data, or -1.</summary>
         public int NextNonEmptyDataColumnInRow(int row, int column, bool includeFormulas) => DataCells().Where(x => x.r == row && x.c > column && (includeFormulas || x.d.Value != null)).Select(x => x.c).DefaultIfEmpty(-1).Min();
+
+        /// <summary>The first row after <paramref name="row"/> in <paramref name="column"/> holding data, or -1.</summary>
+        public int NextNonEmptyRowInColumn(int column, int row, bool includeFormulas) => DataCells().Where(x => x.c == column && x.r > row && (includeFormulas || x.d.Value != null)).Select(x => x.r).DefaultIfEmpty(-1).Min();
+
+        /// <summary>The last row before <paramref name="row"/> in <paramref name="column"/> holding data, or -1.</summary>
+        public int PreviousNonEmptyRowInColumn(int column, int row, bool includeFormulas) => DataCells().Where(x => x.c == column && x.r < row && (includeFormulas || x.d.Value != null)).Select(x => x.r).DefaultIfEmpty(-1).Max();
 
         /// <summary>
         /// The last column before <paramref name="column"/> in <paramref name="row"/> holding data (formulas too with

@@ -569,6 +569,21 @@ namespace GrapeCity.Spreadsheet.UI
         /// <summary>The size a shape gets when clicked in without dragging (pixels).</summary>
         public static Size GetDefaultSize(AutoShapeType type) => type == AutoShapeType.Unknown ? new Size(100, 100) : new Size(96, 96);
 
+        /// <summary>
+        /// The number of digits after the decimal point in the shortest text of <paramref name="value"/> (at most 15 in
+        /// fixed notation; with <paramref name="allowExponent"/> the round-trip text, whose mantissa digits count when
+        /// <paramref name="exponent"/> says it took an exponent).
+        /// </summary>
+        public static int GetFractionDigits(double value, bool allowExponent, out bool exponent)
+        {
+            string text = value.ToString(allowExponent ? "R" : "0.###############", CultureInfo.InvariantCulture);
+            int e = text.IndexOf('E');
+            exponent = e >= 0;
+            string mantissa = exponent ? text.Substring(0, e) : text;
+            int dot = mantissa.IndexOf('.');
+            return dot < 0 ? 0 : mantissa.Length - dot - 1;
+        }
+
         #endregion
     }
 }

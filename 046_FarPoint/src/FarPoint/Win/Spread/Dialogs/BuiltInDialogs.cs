@@ -424,14 +424,13 @@ namespace FarPoint.Win.Spread.Dialogs
         }
 
         /// <summary>
-        /// Returns the forecast sheet dialog; null, because its forecasting (ETS) core is not in this build.
+        /// Returns a <see cref="ForecastDialog"/>.
         /// </summary>
         /// <param name="spread"></param>
         /// <returns></returns>
         public static Form ForecastSheet(RalraNo spread)
         {
-            // Like the other dialogs that cannot open, this returns null.
-            return null;
+            return new ForecastDialog(spread, spread.ActiveSheet.Worksheet.View.GetSelections(false));
         }
 
         /// <summary>

@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
+using System.Linq;
 using FarPoint.Win.Spread.CellType;
+using FarPoint.Win.Spread.CellType.BarCode;
 using Xunit;
 
 public class CellTypeTests
@@ -50,5 +53,19 @@ public class CellTypeTests
         date.UserDefinedFormat = "yyyy-MM-dd";
         Assert.Equal("2024-03-05", date.Format(new DateTime(2024, 3, 5)));
         Assert.Equal(new DateTime(2024, 3, 5), Convert.ToDateTime(date.Parse("2024-03-05")).Date);
+    }
+
+    [Fact]
+    public void Code49DrawsItsRowsForAText()
+    {
+        var cell = new BarCodeCellType { Type = new Code49() };
+        var bitmap = (Bitmap)cell.CreateBitmap(96, "A");
+        // One module a pixel at 96 dpi: ten quiet modules, then separator, row 1 (eight high), separator, row 2,
+        // separator. The rows are those of the published symbology for "A" (data row, then check row).
+        Assert.Equal(2 * 8 + 3, bitmap.Height);
+        Func<int, string> modules = y => new string(Enumerable.Range(10, 70).Select(x => bitmap.GetPixel(x, y).GetBrightness() < 0.5f ? '1' : '0').ToArray());
+        Assert.Equal(new string('1', 70), modules(0));
+        Assert.Equal("1011100011001001001100111100101110110011110010111011101011000011101111", modules(1));
+        Assert.Equal("1011001111001011101101111110101110111010011110011010011111011001101111", modules(10));
     }
 }

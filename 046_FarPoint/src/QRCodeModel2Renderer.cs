@@ -15,7 +15,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     private const int MaxSymbols = 16;
     private const string Alphanumerics = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ $%*+-./:";
 
-    private enum Mode { Numeric = 1, Alphanumeric = 2, Byte = 4, Kanji = 8 }
+    private protected enum Mode { Numeric = 1, Alphanumeric = 2, Byte = 4, Kanji = 8 }
 
     // Error correction codewords per block and number of blocks, per level (L, M, Q, H) and version.
     private static readonly int[][] EccCodewordsPerBlock =
@@ -34,8 +34,11 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         new[] { -1, 1, 1, 2, 4, 4, 4, 5, 6, 8, 8, 11, 11, 16, 16, 18, 16, 19, 21, 25, 25, 25, 34, 30, 32, 35, 37, 40, 42, 45, 48, 51, 54, 57, 60, 63, 66, 70, 74, 77, 81 },
     };
 
-    private int size;
-    private bool[,] isFunction;
+    /// <summary>The pattern the format bits are XORed with (model 1 has its own).</summary>
+    private protected virtual int FormatMask => 0x5412;
+
+    private protected int size;
+    private protected bool[,] isFunction;
 
     protected override bool[,] Encode(byte[] data)
     {
@@ -96,7 +99,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     }
 
     /// <summary>The row of the level in the block tables (the enum holds the format bits).</summary>
-    private static int LevelIndex(QRCode.QRCodeErrorLevel level)
+    private protected static int LevelIndex(QRCode.QRCodeErrorLevel level)
     {
         switch (level)
         {
@@ -153,7 +156,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return index + 1 < data.Length && ((b >= 0x81 && b <= 0x9F) || (b >= 0xE0 && b <= 0xFC));
     }
 
-    private static Mode ChooseMode(byte[] data, bool binary)
+    private protected static Mode ChooseMode(byte[] data, bool binary)
     {
         bool numeric = true;
         bool alphanumeric = true;
@@ -213,7 +216,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     }
 
     /// <summary>The length in bits of the data as one segment (mode, count and data).</summary>
-    private static int SegmentBits(byte[] data, Mode mode, int ver)
+    private protected static int SegmentBits(byte[] data, Mode mode, int ver)
     {
         int n = data.Length;
         int dataBits;
@@ -230,7 +233,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return 4 + CountBits(mode, ver) + dataBits;
     }
 
-    private static void AppendSegment(BitBuffer bits, byte[] data, Mode mode, int ver)
+    private protected static void AppendSegment(BitBuffer bits, byte[] data, Mode mode, int ver)
     {
         bits.Append((int)mode, 4);
         bits.Append(mode == Mode.Kanji ? data.Length / 2 : data.Length, CountBits(mode, ver));
@@ -324,7 +327,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return result;
     }
 
-    private static byte[] ReedSolomonDivisor(int degree)
+    private protected static byte[] ReedSolomonDivisor(int degree)
     {
         byte[] result = new byte[degree];
         result[degree - 1] = 1;
@@ -342,7 +345,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return result;
     }
 
-    private static byte[] ReedSolomonRemainder(byte[] data, byte[] divisor)
+    private protected static byte[] ReedSolomonRemainder(byte[] data, byte[] divisor)
     {
         byte[] result = new byte[divisor.Length];
         foreach (byte b in data)
@@ -368,7 +371,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return z & 0xFF;
     }
 
-    private bool[,] BuildMatrix(byte[] codewords, int ver, int level)
+    private protected bool[,] BuildMatrix(byte[] codewords, int ver, int level)
     {
         size = ver * 4 + 17;
         bool[,] matrix = new bool[size, size];
@@ -397,13 +400,13 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return matrix;
     }
 
-    private void SetFunction(bool[,] matrix, int x, int y, bool dark)
+    private protected void SetFunction(bool[,] matrix, int x, int y, bool dark)
     {
         matrix[y, x] = dark;
         isFunction[y, x] = true;
     }
 
-    private void DrawFunctionPatterns(bool[,] matrix, int ver)
+    private protected virtual void DrawFunctionPatterns(bool[,] matrix, int ver)
     {
         for (int i = 0; i < size; i++)
         {
@@ -446,7 +449,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         }
     }
 
-    private void DrawFinder(bool[,] matrix, int x, int y)
+    private protected void DrawFinder(bool[,] matrix, int x, int y)
     {
         for (int dy = -4; dy <= 4; dy++)
         {
@@ -477,13 +480,13 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     /// The 15 format bits (level and mask with their BCH code, XOR 101010000010010) in both copies,
     /// and the dark module.
     /// </summary>
-    private void DrawFormatBits(bool[,] matrix, int maskPattern)
+    private protected void DrawFormatBits(bool[,] matrix, int maskPattern)
     {
         int data = (int)errorLevel << 3 | maskPattern;
         int rem = data;
         for (int i = 0; i < 10; i++)
             rem = (rem << 1) ^ ((rem >> 9) * 0x537);
-        int bits = (data << 10 | rem) ^ 0x5412;
+        int bits = (data << 10 | rem) ^ FormatMask;
         for (int i = 0; i <= 5; i++)
             SetFunction(matrix, 8, i, Bit(bits, i));
         SetFunction(matrix, 8, 7, Bit(bits, 6));
@@ -504,7 +507,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     }
 
     /// <summary>Places the codewords in the two-module-wide zigzag from the bottom right.</summary>
-    private void DrawCodewords(bool[,] matrix, byte[] data)
+    private protected virtual void DrawCodewords(bool[,] matrix, byte[] data)
     {
         int i = 0;
         for (int right = size - 1; right >= 1; right -= 2)
@@ -529,7 +532,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     }
 
     /// <summary>Inverts the data modules the mask pattern selects (applying it twice undoes it).</summary>
-    private void ApplyMask(bool[,] matrix, int maskPattern)
+    private protected void ApplyMask(bool[,] matrix, int maskPattern)
     {
         for (int y = 0; y < size; y++)
         {
@@ -558,7 +561,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     /// finder-like 1:1:3:1:1 patterns with four light modules on a side, and the distance of the
     /// dark share from half.
     /// </summary>
-    private int Penalty(bool[,] matrix)
+    private protected int Penalty(bool[,] matrix)
     {
         int result = 0;
         for (int pass = 0; pass < 2; pass++)
@@ -614,7 +617,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     }
 
     /// <summary>A growing sequence of bits, most significant first.</summary>
-    private sealed class BitBuffer
+    private protected sealed class BitBuffer
     {
         private readonly List<bool> bits = new List<bool>();
 

@@ -12,12 +12,12 @@ namespace FarPoint.Excel.Tests
 {
     /// <summary>
     /// The test workbook with the settings the grid keeps beside the cells, answered and taken
-    /// through its view, print, break, tab colour, protection, name, filter, validation,
+    /// through its view, print, break, tab colour, protection, name, filter, list validation,
     /// conditional format, sparkline, picture and calculation callbacks. The writer is answered
     /// from the same fields the reader fills, so a workbook saved from one host and opened into
     /// another compares field by field.
     /// </summary>
-    public class SettingsHost : WorkbookHost, JalneFenBiffRead, JalneFenBiffWrite, JalneFenXml5, JalneFenXml3, IProtectionSupport
+    public class SettingsHost : WorkbookHost, JalneFenBiffRead, JalneFenBiffWrite2, JalneFenXml5, JalneFenXml3, IProtectionSupport
     {
         public class SheetSettings
         {
@@ -52,6 +52,8 @@ namespace FarPoint.Excel.Tests
             public CT_SparklineGroups Sparklines;
             /// <summary>The list validations read: cells {first row, last row, first column, last column}, formula and whether editable.</summary>
             public List<object[]> Validations = new List<object[]>();
+            /// <summary>The lists given the writer: items, cells (each {first row, last row, first column, last column}) and whether editable.</summary>
+            public List<object[]> Lists = new List<object[]>();
             public CT_Drawing1 Drawing;
             public List<Blip> Pictures = new List<Blip>();
         }
@@ -271,6 +273,25 @@ namespace FarPoint.Excel.Tests
             Of(sheet).Validations.Add(new object[] { cellRgnList, formula, isEditable });
             return true;
         }
+
+        public new void ExcelGetValidationData(int sheet, ArrayList items, ArrayList rows, ArrayList columns, ArrayList editable)
+        {
+            foreach (object[] list in Of(sheet).Lists)
+            {
+                items.Add(list[0]);
+                ArrayList rowRanges = new ArrayList(), columnRanges = new ArrayList();
+                foreach (int[] cells in (int[][])list[1])
+                {
+                    rowRanges.Add(new object[] { cells[0], cells[1] });
+                    columnRanges.Add(new object[] { cells[2], cells[3] });
+                }
+                rows.Add(rowRanges);
+                columns.Add(columnRanges);
+                editable.Add(list[2]);
+            }
+        }
+
+        public bool ExcelGetNames(ArrayList names, ArrayList definitions, ArrayList uniqueSheets, bool haveExternNames, List<short> sheetIndexes) { return true; }
 
         public bool ExcelGetConditionalFormats(short sheet, out CT_ConditionalFormatting[] cfCF) { cfCF = Of(sheet).ConditionalFormats; return true; }
         public bool ExcelSetConditionalFormat(short sheet, CT_ConditionalFormatting[] cfCF, ArrayList themeColors, CT_RgbColor[] indexedRgbColors) { Of(sheet).ConditionalFormats = cfCF; return true; }

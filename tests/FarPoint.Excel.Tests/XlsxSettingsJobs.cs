@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.IO.Compression;
@@ -208,6 +209,23 @@ namespace FarPoint.Excel.Tests
             blipBack.Stream.Position = 0;
             blipBack.Stream.CopyTo(bytes);
             Assert.Equal(png, bytes.ToArray());
+        }
+
+        [Fact]
+        public void ListValidationsAreKept()
+        {
+            SettingsHost host = new SettingsHost();
+            host.AddSheet("Form")[0, 0].Value = "Answer";
+            List<object[]> lists = host.Of(0).Lists;
+            lists.Add(new object[] { new[] { "Yes", "No" }, new[] { new[] { 1, 4, 1, 1 }, new[] { 1, 1, 3, 3 } }, false });
+            lists.Add(new object[] { new[] { "Red", "Blue" }, new[] { new[] { 6, 6, 0, 2 } }, true });
+            // Longer than a list may be in all: left out.
+            lists.Add(new object[] { new[] { new string('x', 200), new string('y', 60) }, new[] { new[] { 8, 8, 0, 0 } }, false });
+
+            SettingsHost read = Open(Save(host));
+
+            Assert.Equal(new[] { "1,4,1,1 1,1,3,3|\"Yes,No\"|False", "6,6,0,2|\"Red,Blue\"|True" },
+                read.Of(0).Validations.Select(v => string.Join(" ", ((ArrayList)v[0]).Cast<object[]>().Select(r => string.Join(",", r))) + "|" + v[1] + "|" + v[2]));
         }
 
         /// <summary>Replaces text in one part of a saved package.</summary>

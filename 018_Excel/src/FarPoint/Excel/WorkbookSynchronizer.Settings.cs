@@ -33,7 +33,7 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// The page setup (with the header and footer margins), page breaks, tab colour,
-        /// protection, autofilter, conditional formats and sparklines of a sheet. The differential
+        /// protection, autofilter, conditional formats, list validations and sparklines of a sheet. The differential
         /// format of each conditional rule is moved to dxfs, the rule keeping its index.
         /// </summary>
         private static void ToSheetSettings(JalneFenWrite writer, short sheet, CT_Worksheet worksheet, List<Dxf> dxfs)
@@ -141,6 +141,10 @@ namespace FarPoint.Excel
                 worksheet.conditionalFormatting = formats;
             }
 
+            CT_DataValidation[] validations = ToValidations(writer as JalneFenBiffWrite2, sheet);
+            if (validations.Length > 0)
+                worksheet.dataValidations = new CT_DataValidations { dataValidation = validations, count = (uint)validations.Length };
+
             CT_SparklineGroups groups;
             JalneFenXml3 xml3 = writer as JalneFenXml3;
             if (xml3 != null && xml3.ExcelGetSparklineGroups(sheet, out groups) && groups != null && groups.sparklineGroup != null)
@@ -158,6 +162,35 @@ namespace FarPoint.Excel
                     worksheet.extLst.ext = new XmlElement[] { ToSparklineExtension(groups) };
                 }
             }
+        }
+
+        /// <summary>
+        /// The lists the host gives a sheet's cells, as the binary writer's DV records have them:
+        /// each an explicit list of its items (at most 255 characters in all, in quotes, split by
+        /// commas) over its ranges, allowing blanks, with an error alert unless the list is editable.
+        /// </summary>
+        private static CT_DataValidation[] ToValidations(JalneFenBiffWrite2 host, short sheet)
+        {
+            List<CT_DataValidation> validations = new List<CT_DataValidation>();
+            ArrayList items = new ArrayList(), rows = new ArrayList(), columns = new ArrayList(), editable = new ArrayList();
+            if (host != null)
+                host.ExcelGetValidationData(sheet, items, rows, columns, editable);
+            for (int i = 0; i < items.Count; i++)
+            {
+                string list = string.Join(",", (string[])items[i]);
+                if (list.Length > 255)
+                    continue;
+                ArrayList rowRanges = (ArrayList)rows[i], columnRanges = (ArrayList)columns[i];
+                string[] cells = new string[rowRanges.Count];
+                for (int r = 0; r < cells.Length; r++)
+                {
+                    object[] rowRange = (object[])rowRanges[r], columnRange = (object[])columnRanges[r];
+                    cells[r] = ExcelXMLHelpers.GetCellRange(Convert.ToInt32(rowRange[0]), Convert.ToInt32(columnRange[0]), Convert.ToInt32(rowRange[1]), Convert.ToInt32(columnRange[1]));
+                }
+                bool isEditable = i < editable.Count && (bool)editable[i];
+                validations.Add(new CT_DataValidation { type = ST_DataValidationType.list, allowBlank = true, showErrorMessage = !isEditable, sqref = cells, formula1 = "\"" + list + "\"" });
+            }
+            return validations.ToArray();
         }
 
         /// <summary>The manual page breaks before the given rows or columns, each reaching to max; null for none.</summary>

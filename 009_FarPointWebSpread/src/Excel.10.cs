@@ -12,7 +12,7 @@ using FarPoint.Web.Spread.Model;
 
 namespace FarPoint.Web.Spread
 {
-    internal partial class Excel : JalneFenRead, JalneFenBiffRead, JalneFenWrite, JalneFenXml, JalneFenBiffWrite, IParseFormatHandler
+    internal partial class Excel : JalneFenRead, JalneFenBiffRead, JalneFenWrite, JalneFenXml, JalneFenBiffWrite, JalneFenBiffWrite2, IParseFormatHandler
     {
         /// <summary>
         /// Walks the parsed formula tree and returns true at the first call that needs an external
@@ -314,6 +314,23 @@ namespace FarPoint.Web.Spread
         /// row ranges, a list of column ranges and the items, at the same position in the three
         /// lists. Ranges are shifted by the header sizes when headers are saved.
         /// </summary>
+        /// <summary>The lists of the combo box cells as the writers ask for them: a web combo box takes no other value.</summary>
+        void JalneFenBiffWrite2.ExcelGetValidationData(int sheetIndex, ArrayList items, ArrayList rows, ArrayList columns, ArrayList editable)
+        {
+            ExcelGetValidationData(sheetIndex, items, rows, columns);
+            while (editable.Count < items.Count)
+                editable.Add(false);
+        }
+
+        /// <summary>The names as the writers ask for them: the web grid's names all belong to the workbook.</summary>
+        bool JalneFenBiffWrite2.ExcelGetNames(ArrayList names, ArrayList definitions, ArrayList uniqueSheets, bool haveExternNames, List<short> sheetIndexes)
+        {
+            bool result = ExcelGetNames(names, definitions, uniqueSheets, haveExternNames);
+            while (sheetIndexes.Count < names.Count)
+                sheetIndexes.Add(-1);
+            return result;
+        }
+
         public void ExcelGetValidationData(int sheet, ArrayList m_dvStringArr, ArrayList m_dvRowArr, ArrayList m_dvColumnArr)
         {
             SheetView s = null;

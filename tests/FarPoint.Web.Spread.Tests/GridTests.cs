@@ -30,6 +30,7 @@ namespace FarPoint.Web.Spread.Tests
         {
             RalraNo spread = GridOfTenRows();
             SheetView sheet = spread.Sheets[0];
+            sheet.Cells[9, 1].CellType = new ComboBoxCellType(new[] { "red", "green" });
 
             sheet.SortRows(0, true, true);
             Assert.Equal("item 1", sheet.GetText(0, 1));
@@ -50,6 +51,8 @@ namespace FarPoint.Web.Spread.Tests
             opened.Sheets.Add(new SheetView());
             Assert.True(opened.OpenExcel(new MemoryStream(excel.ToArray())));
             Assert.Equal("item 8", opened.Sheets[0].GetText(2, 1));
+            // The combo box cell's list comes back as the cell's list.
+            Assert.Equal(new[] { "red", "green" }, ((ComboBoxCellType)opened.Sheets[0].Cells[9, 1].CellType).Items);
             var warnings = new ExcelWarningList();
             Assert.False(opened.OpenExcel(new MemoryStream(Encoding.ASCII.GetBytes("no workbook")), warnings));
             Assert.Equal(1, warnings.Count);

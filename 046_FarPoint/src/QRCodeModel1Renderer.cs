@@ -1,24 +1,38 @@
-using System;
 using System.Collections.Generic;
 using FarPoint.Win.Spread.CellType.BarCode;
 
 /// <summary>
-/// QR Code model 1 (the original symbology): finder and timing patterns as model 2, no alignment patterns, format
-/// bits XORed with 010100000100101. Its codewords are blocks of 2 x 4 modules read from the bottom right: up the two
-/// right strips (the first codeword holds only the mode indicator, four bits, above the unused 2 x 2 corner; every
-/// other block of the rightmost strip is an extension pattern), then 4 x 2 blocks up each strip of four columns from
-/// right to left (the bottom block of every other one an extension pattern), then up the 2 x 4 blocks left of the
-/// timing column. Data blocks follow one another, then their error correction blocks. Versions 1 to 6 (up to 41 x 41
-/// modules); from version 7 on the symbol carries version information over part of the data area, a layout this
-/// renderer does not draw, so those versions are refused with a parameter error.
+/// QR Code model 1 (the original symbology), versions 1 to 14 (21 to 73 modules): finder and timing patterns as model
+/// 2, no alignment patterns and no version information, format bits XORed with 010100000100101. Its codewords are
+/// blocks of 2 x 4 modules read from the bottom right: up the two right strips (the first codeword holds only four
+/// bits, above the unused 2 x 2 corner, so the data starts with four zero bits; every other block of the rightmost
+/// strip is an extension pattern), then 4 x 2 blocks up each strip of four columns from right to left (the bottom
+/// block of every other one an extension pattern), then up the 2 x 4 blocks left of the timing column. The data is
+/// split into blocks of equal length; the data blocks follow one another, then their error correction blocks, and the
+/// codewords left over at the end stay light before masking. Structured append works as in model 2.
 /// </summary>
 internal class QRCodeModel1Renderer : QRCodeModel2Renderer
 {
-    private const int MaxVersion = 6;
+    // Blocks, error correction codewords per block and data codewords per block, per version (1 to 14) and level (L, M, Q, H).
+    private static readonly int[,] BlockCount =
+    {
+        { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 2 }, { 1, 2, 2, 2 }, { 1, 2, 2, 3 },
+        { 2, 2, 2, 3 }, { 2, 2, 3, 3 }, { 2, 2, 3, 4 }, { 2, 4, 4, 5 }, { 2, 4, 4, 5 }, { 3, 4, 4, 6 }, { 3, 4, 5, 6 },
+    };
 
-    // Blocks and error correction codewords per block, per version (1 to 6) and level (L, M, Q, H).
-    private static readonly int[,] BlockCount = { { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 1 }, { 1, 1, 1, 2 }, { 1, 2, 2, 2 } };
-    private static readonly int[,] EccPerBlock = { { 7, 10, 13, 17 }, { 10, 16, 22, 30 }, { 15, 28, 36, 48 }, { 20, 40, 50, 66 }, { 26, 52, 66, 44 }, { 34, 32, 42, 56 } };
+    private static readonly int[,] EccPerBlock =
+    {
+        { 7, 10, 13, 17 }, { 10, 16, 22, 30 }, { 15, 28, 36, 48 }, { 20, 40, 50, 66 }, { 26, 52, 66, 44 },
+        { 34, 32, 42, 56 }, { 42, 40, 52, 46 }, { 24, 48, 64, 56 }, { 30, 60, 50, 68 }, { 34, 68, 58, 58 },
+        { 40, 40, 52, 54 }, { 46, 46, 58, 62 }, { 36, 52, 66, 58 }, { 40, 60, 60, 66 },
+    };
+
+    private static readonly int[,] DataPerBlock =
+    {
+        { 19, 16, 13, 9 }, { 36, 30, 24, 16 }, { 57, 44, 36, 24 }, { 80, 60, 50, 34 }, { 108, 82, 68, 23 },
+        { 136, 53, 43, 29 }, { 170, 66, 54, 24 }, { 104, 80, 64, 29 }, { 123, 93, 52, 34 }, { 145, 111, 61, 31 },
+        { 168, 64, 52, 29 }, { 192, 73, 61, 33 }, { 144, 83, 69, 32 }, { 163, 92, 62, 35 },
+    };
 
     /// <summary>A codeword block: its kind ('x' the half first codeword, 'v' 2 x 4, 'h' 4 x 2) and bottom right module.</summary>
     private struct Block
@@ -39,58 +53,24 @@ internal class QRCodeModel1Renderer : QRCodeModel2Renderer
 
     private protected override int FormatMask => 0x2825;
 
-    protected override bool[,] Encode(byte[] data)
+    private protected override int MaxVersion => 14;
+
+    private protected override int LeadBits => 4;
+
+    private protected override int DataCodewords(int ver, int level)
     {
-        if (connection)
-            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError);
-        int level = LevelIndex(errorLevel);
-        Mode mode = ChooseMode(data, isBinaryValue);
-        int ver = version;
-        if (ver > MaxVersion)
-            throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError);
-        if (ver == -1)
-        {
-            for (ver = 1; ver <= MaxVersion && SegmentBits(data, mode, ver) > DataBits(ver, level); ver++)
-            {
-            }
-            if (ver > MaxVersion)
-                throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
-        }
-        else if (SegmentBits(data, mode, ver) > DataBits(ver, level))
-            throw new BarCodeException(BarCodeException.EnumErrorCode.TooBigValue);
-
-        // The first codeword carries the mode indicator in its low four bits; the rest follows byte by byte.
-        BitBuffer bits = new BitBuffer();
-        bits.Append(0, 4);
-        AppendSegment(bits, data, mode, ver);
-        int capacity = DataBits(ver, level) + 4;
-        bits.Append(0, Math.Min(4, capacity - bits.Length));
-        bits.Append(0, (8 - bits.Length % 8) % 8);
-        for (int pad = 0xEC; bits.Length < capacity; pad ^= 0xEC ^ 0x11)
-            bits.Append(pad, 8);
-
-        byte[] dataCodewords = bits.ToBytes();
-        int blocks = BlockCount[ver - 1, level];
-        int ecc = EccPerBlock[ver - 1, level];
-        byte[] divisor = ReedSolomonDivisor(ecc);
-        List<byte> codewords = new List<byte>(dataCodewords);
-        for (int i = 0, start = 0; i < blocks; i++)
-        {
-            int length = dataCodewords.Length / blocks + (i < blocks - dataCodewords.Length % blocks ? 0 : 1);
-            byte[] block = new byte[length];
-            Array.Copy(dataCodewords, start, block, 0, length);
-            codewords.AddRange(ReedSolomonRemainder(block, divisor));
-            start += length;
-        }
-        Layout(ver);
-        return BuildMatrix(codewords.ToArray(), ver, level);
+        return BlockCount[ver - 1, level] * DataPerBlock[ver - 1, level];
     }
 
-    /// <summary>The data bits a version holds at a level (after the first codeword's four).</summary>
-    private int DataBits(int ver, int level)
+    /// <summary>The data blocks, then the error correction codewords of each block.</summary>
+    private protected override byte[] AddErrorCorrection(byte[] data, int ver, int level)
     {
-        Layout(ver);
-        return (codewordBlocks.Count - BlockCount[ver - 1, level] * EccPerBlock[ver - 1, level] - 1) * 8 + 4;
+        int length = DataPerBlock[ver - 1, level];
+        byte[] divisor = ReedSolomonDivisor(EccPerBlock[ver - 1, level]);
+        List<byte> codewords = new List<byte>(data);
+        for (int start = 0; start < data.Length; start += length)
+            codewords.AddRange(ReedSolomonRemainder(Slice(data, start, start + length), divisor));
+        return codewords.ToArray();
     }
 
     /// <summary>The codeword blocks of a version in reading order, and its extension patterns.</summary>
@@ -157,6 +137,7 @@ internal class QRCodeModel1Renderer : QRCodeModel2Renderer
 
     private protected override void DrawFunctionPatterns(bool[,] matrix, int ver)
     {
+        Layout(ver);
         for (int i = 0; i < size; i++)
         {
             SetFunction(matrix, 6, i, i % 2 == 0);

@@ -11,7 +11,6 @@ using FarPoint.Win.Spread.CellType.BarCode;
 internal class QRCodeModel2Renderer : QRCodeRenderer
 {
     private const int MinVersion = 1;
-    private const int MaxVersion = 40;
     private const int MaxSymbols = 16;
     private const string Alphanumerics = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ $%*+-./:";
 
@@ -37,6 +36,12 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     /// <summary>The pattern the format bits are XORed with (model 1 has its own).</summary>
     private protected virtual int FormatMask => 0x5412;
 
+    /// <summary>The highest version of the model.</summary>
+    private protected virtual int MaxVersion => 40;
+
+    /// <summary>The bits the data starts with ahead of the first mode indicator (none in model 2).</summary>
+    private protected virtual int LeadBits => 0;
+
     private protected int size;
     private protected bool[,] isFunction;
 
@@ -60,7 +65,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
             symbolCount = parts.Count;
         }
         Mode mode = ChooseMode(part, isBinaryValue);
-        int header = connection ? 20 : 0;
+        int header = (connection ? 20 : 0) + LeadBits;
         if (ver == -1)
         {
             for (ver = MinVersion; ver <= MaxVersion; ver++)
@@ -77,6 +82,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         }
 
         BitBuffer bits = new BitBuffer();
+        bits.Append(0, LeadBits);
         if (connection)
         {
             int parity = 0;
@@ -118,7 +124,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     private List<byte[]> Split(byte[] data, int ver, int level)
     {
         List<byte[]> parts = new List<byte[]>();
-        int capacity = DataCodewords(ver, level) * 8 - 20;
+        int capacity = DataCodewords(ver, level) * 8 - 20 - LeadBits;
         int start = 0;
         while (start < data.Length)
         {
@@ -143,7 +149,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return parts;
     }
 
-    private static byte[] Slice(byte[] data, int start, int end)
+    private protected static byte[] Slice(byte[] data, int start, int end)
     {
         byte[] result = new byte[end - start];
         Array.Copy(data, start, result, 0, result.Length);
@@ -283,7 +289,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
         return result;
     }
 
-    private static int DataCodewords(int ver, int level)
+    private protected virtual int DataCodewords(int ver, int level)
     {
         return RawDataModules(ver) / 8 - EccCodewordsPerBlock[level][ver] * ErrorCorrectionBlocks[level][ver];
     }
@@ -292,7 +298,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
     /// Splits the data codewords into the blocks of the version and level, adds each block's
     /// error correction codewords and interleaves them (data first, then error correction).
     /// </summary>
-    private static byte[] AddErrorCorrection(byte[] data, int ver, int level)
+    private protected virtual byte[] AddErrorCorrection(byte[] data, int ver, int level)
     {
         int blocks = ErrorCorrectionBlocks[level][ver];
         int eccLength = EccCodewordsPerBlock[level][ver];

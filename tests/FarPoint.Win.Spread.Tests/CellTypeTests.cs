@@ -72,27 +72,33 @@ public class CellTypeTests
     [Fact]
     public void QrModel1DrawsASymbolForAText()
     {
-        var qr = new QRCode();
-        qr.Model = QRCode.QRCodeModel.Model1;
-        var cell = new BarCodeCellType { Type = qr };
-        var bitmap = (Bitmap)cell.CreateBitmap(96, "Hello, World!");
-        // Version 1: 21 modules and a quiet zone of four on each side, one module a pixel at 96 dpi.
-        Assert.Equal(29, bitmap.Width);
-        Func<int, int, bool> dark = (x, y) => bitmap.GetPixel(4 + x, 4 + y).GetBrightness() < 0.5f;
-        Assert.True(dark(0, 0) && !dark(1, 1) && dark(3, 3) && dark(20, 0) && dark(0, 20));
-        // The format bits beside the top left finder, XORed with model 1's pattern: level L (01), and a valid BCH code.
-        int format = 0;
-        for (int i = 0; i < 15; i++)
+        // A short text takes version 1 (21 modules); 200 characters take version 8 (49 modules), past version 7's 168.
+        string longText = string.Concat(Enumerable.Repeat("Hello, World! ", 15)).Substring(0, 200);
+        foreach (var (text, size) in new[] { ("Hello, World!", 21), (longText, 49) })
         {
-            int x = i < 6 ? 8 : i == 6 ? 8 : i == 7 ? 8 : i == 8 ? 7 : 14 - i;
-            int y = i < 6 ? i : i == 6 ? 7 : 8;
-            format |= (dark(x, y) ? 1 : 0) << i;
+            var qr = new QRCode();
+            qr.Model = QRCode.QRCodeModel.Model1;
+            var cell = new BarCodeCellType { Type = qr };
+            var bitmap = (Bitmap)cell.CreateBitmap(96, text);
+            // The modules and a quiet zone of four on each side, one module a pixel at 96 dpi.
+            Assert.Equal(size + 8, bitmap.Width);
+            Func<int, int, bool> dark = (x, y) => bitmap.GetPixel(4 + x, 4 + y).GetBrightness() < 0.5f;
+            int last = size - 1;
+            Assert.True(dark(0, 0) && !dark(1, 1) && dark(3, 3) && dark(last, 0) && dark(last - 3, 3) && dark(0, last) && dark(3, last - 3));
+            // The format bits beside the top left finder, XORed with model 1's pattern: level L (01), and a valid BCH code.
+            int format = 0;
+            for (int i = 0; i < 15; i++)
+            {
+                int x = i < 6 ? 8 : i == 6 ? 8 : i == 7 ? 8 : i == 8 ? 7 : 14 - i;
+                int y = i < 6 ? i : i == 6 ? 7 : 8;
+                format |= (dark(x, y) ? 1 : 0) << i;
+            }
+            format ^= 0x2825;
+            Assert.Equal(1, format >> 13);
+            int remainder = format >> 10;
+            for (int i = 0; i < 10; i++)
+                remainder = (remainder << 1) ^ ((remainder >> 9) * 0x537);
+            Assert.Equal(format & 0x3FF, remainder & 0x3FF);
         }
-        format ^= 0x2825;
-        Assert.Equal(1, format >> 13);
-        int remainder = format >> 10;
-        for (int i = 0; i < 10; i++)
-            remainder = (remainder << 1) ^ ((remainder >> 9) * 0x537);
-        Assert.Equal(format & 0x3FF, remainder & 0x3FF);
     }
 }

@@ -38,7 +38,7 @@ namespace SqlServerStandIn
                             }
                         }
                     }
-                    database = SqlDatabase.Open(name, Path.Combine(DataFolder, name.ToLowerInvariant() + ".db"), script);
+                    database = SqlDatabase.Open(Path.Combine(DataFolder, name.ToLowerInvariant() + ".db"), script);
                     _databases.Add(name, database);
                 }
                 return database;

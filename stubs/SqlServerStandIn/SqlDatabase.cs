@@ -30,7 +30,7 @@ namespace SqlServerStandIn
         /// Opens (or creates) the SQLite file. The schema script runs whole when the file is new; its
         /// CREATE PROCEDURE batches are taken in every time, so the procedures need no table of their own.
         /// </summary>
-        public static SqlDatabase Open(string name, string file, string schemaScript)
+        public static SqlDatabase Open(string file, string schemaScript)
         {
             bool isNew = !File.Exists(file);
             var connection = new SqliteConnection("Data Source=" + file + ";Version=3;");

@@ -115,7 +115,7 @@ namespace FarPoint.Excel.Tests
             host.Names.Add(new object[] { 1, "Local", "Sums!$A$1:$A$3" });
             SettingsHost.SheetSettings sheet = host.Of(1);
             sheet.Protected = true;
-            sheet.Password = new byte[] { 0x3D, 0xCC };
+            sheet.Password = new byte[] { 0xCC, 0x3D };
             sheet.Locks = new[] { true, true, false, true, false, true, true, true, true, true, true, false, true, true, true, true };
             host.LockStructure = true;
             host.WorkbookPassword = new byte[] { 0x12, 0x83 };
@@ -123,13 +123,19 @@ namespace FarPoint.Excel.Tests
             host.IterationCount = 50;
             host.Delta = 0.01;
 
-            SettingsHost read = Open(Save(host));
+            MemoryStream file = Save(host);
+            // The hash is written high byte first, as the .xls reader and writer keep it.
+            using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Read, true))
+            using (StreamReader part = new StreamReader(zip.Entries.Single(e => e.FullName.TrimStart('/') == "xl/worksheets/sheet2.xml").Open()))
+                Assert.Contains("password=\"CC3D\"", part.ReadToEnd());
+            file.Position = 0;
+            SettingsHost read = Open(file);
 
             // A workbook name comes with sheet -1, a sheet name with its sheet.
             Assert.Equal(new[] { "Local|1|Sums!$A$1:$A$3", "Rate|-1|Rates!$B$1" }, read.Names.Select(n => n[1] + "|" + n[0] + "|" + n[2]).OrderBy(n => n));
             Assert.False(read.Of(0).Protected);
             Assert.True(read.Of(1).Protected);
-            Assert.Equal(new byte[] { 0x3D, 0xCC }, read.Of(1).Password);
+            Assert.Equal(new byte[] { 0xCC, 0x3D }, read.Of(1).Password);
             Assert.Equal(sheet.Locks, read.Of(1).Locks);
             Assert.True(read.LockStructure);
             Assert.False(read.LockWindows);

@@ -211,21 +211,21 @@ namespace FarPoint.Excel
             return p;
         }
 
-        /// <summary>A 16-bit password hash (two bytes, low byte first) as the four hex digits of the file; null for none.</summary>
+        /// <summary>A 16-bit password hash (two bytes, high byte first, as the binary reader and writer keep it) as the four hex digits of the file; null for none.</summary>
         private static string PasswordHash(byte[] password)
         {
             if (password == null || password.Length < 2)
                 return null;
-            return (password[0] | password[1] << 8).ToString("X4", CultureInfo.InvariantCulture);
+            return (password[0] << 8 | password[1]).ToString("X4", CultureInfo.InvariantCulture);
         }
 
-        /// <summary>The hash of four hex digits as two bytes, low byte first; null for none.</summary>
+        /// <summary>The hash of four hex digits as two bytes, high byte first; null for none.</summary>
         private static byte[] PasswordBytes(string hash)
         {
             int value;
             if (hash == null || !int.TryParse(hash, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
                 return null;
-            return new byte[] { (byte)value, (byte)(value >> 8) };
+            return new byte[] { (byte)(value >> 8), (byte)value };
         }
 
         /// <summary>The worksheet extension holding the sparkline groups.</summary>

@@ -81,7 +81,8 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>
         /// What inserting or deleting cells moves besides the cells and the layout (row and column styles, hyperlinks, notes,
-        /// condition ranges, sparklines, shape anchors, tables), to put back with <see cref="RestoreShiftState"/>.
+        /// the ranges of rules, sparklines, shape anchors, tables), to put back with <see cref="RestoreShiftState"/>; the
+        /// groups of conditional formats and validations are put back by the sheet's <see cref="Commands.CellsSnapshot"/>.
         /// </summary>
         internal object SaveShiftState() => new object[]
         {
@@ -89,9 +90,7 @@ namespace GrapeCity.Spreadsheet
             new Dictionary<int, StyleFormat>(columnStyles),
             hyperlinks == null ? null : new Dictionary<long, Hyperlink>(hyperlinks),
             comments?.Items().ToList(),
-            formatConditions?.SaveRanges(),
             formatConditions?.Rules.Select(r => Tuple.Create(r, r.Priority, r.Ranges.ToArray())).ToList(),
-            dataValidations?.SaveRanges(),
             sparklines?.SaveState(),
             drawing?.SaveAnchors(),
             Tables.Cast<Table>().Select(t => Tuple.Create(t, t.Location)).ToList(),
@@ -120,8 +119,7 @@ namespace GrapeCity.Spreadsheet
             }
             if (s[4] != null)
             {
-                formatConditions.RestoreRanges(s[4]);
-                foreach (var r in (List<Tuple<CfRule, int, Reference[]>>)s[5])
+                foreach (var r in (List<Tuple<CfRule, int, Reference[]>>)s[4])
                 {
                     if (r.Item1.GetFormatConditions() != formatConditions) formatConditions.Add(r.Item1);
                     r.Item1.Priority = r.Item2;
@@ -129,10 +127,9 @@ namespace GrapeCity.Spreadsheet
                 }
                 formatConditions.Renumber();
             }
-            if (s[6] != null) dataValidations.RestoreRanges(s[6]);
-            if (s[7] != null) sparklines.RestoreState(s[7]);
-            if (s[8] != null) drawing.RestoreAnchors(s[8]);
-            foreach (var t in (List<Tuple<Table, Reference>>)s[9])
+            if (s[5] != null) sparklines.RestoreState(s[5]);
+            if (s[6] != null) drawing.RestoreAnchors(s[6]);
+            foreach (var t in (List<Tuple<Table, Reference>>)s[7])
             {
                 Tables.Restore(t.Item1);
                 t.Item1.Location = t.Item2;

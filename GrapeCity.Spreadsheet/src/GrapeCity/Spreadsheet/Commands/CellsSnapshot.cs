@@ -11,7 +11,7 @@ namespace GrapeCity.Spreadsheet.Commands
     {
         // The conditional formats and validations are put back as groups, the merged blocks with the layout (not copied block by
         // block), so an undo keeps them whole.
-        private const ManipulationOptions Parts = ManipulationOptions.All & ~(ManipulationOptions.ConditionalFormats | ManipulationOptions.DataValidations | ManipulationOptions.MergedCells);
+        private const ManipulationOptions Parts = ManipulationParts.Reordered;
         private readonly Worksheet sheet;
         private readonly List<Reference> blocks = new List<Reference>();
         private readonly Worksheet saved;

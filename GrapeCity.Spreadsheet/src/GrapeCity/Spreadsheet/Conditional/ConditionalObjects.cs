@@ -183,33 +183,6 @@ namespace GrapeCity.Spreadsheet.Conditional
             }
         }
 
-        /// <summary>The groups in their slots with their cells, to put back with <see cref="RestoreRanges"/>.</summary>
-        internal object SaveRanges()
-        {
-            var saved = new List<KeyValuePair<TGroup, Reference[]>>();
-            foreach (var g in groups) saved.Add(new KeyValuePair<TGroup, Reference[]>(g, g?.RangeReferences));
-            return saved;
-        }
-
-        /// <summary>Puts the groups back in their slots over their cells (a group removed since comes back).</summary>
-        internal void RestoreRanges(object state)
-        {
-            var saved = (List<KeyValuePair<TGroup, Reference[]>>)state;
-            for (int i = 0; i < saved.Count; i++)
-            {
-                var g = saved[i].Key;
-                if (g == null) continue;
-                while (groups.Count <= i) groups.Add(null);
-                if (groups[i] != g)
-                {
-                    groups[i] = g;
-                    g.Attach(this, i);
-                    OnGroupAdded(g);
-                }
-                g.SetRangesReferenceInternal(saved[i].Value);
-            }
-        }
-
         /// <summary>The parts of <paramref name="r"/> outside <paramref name="block"/> (r itself when they don't meet).</summary>
         internal static IEnumerable<Reference> Cut(Reference r, Reference block)
         {

@@ -298,6 +298,13 @@ internal sealed partial class SpreadWorksheet2
         var parentheses = expression as ParenthesesExpression;
         if (parentheses != null)
             Collect(parentheses.Inner, source, found);
+        var call = expression as CallExpression;
+        if (call != null)
+        {
+            Collect(call.Callee, source, found);
+            foreach (Expression argument in call.Arguments)
+                Collect(argument, source, found);
+        }
     }
 
     /// <summary>The cells whose formulas refer to the cell (row, column), as (column, row) points.</summary>

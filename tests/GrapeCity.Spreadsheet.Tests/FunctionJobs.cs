@@ -141,6 +141,19 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
+        public void FunctionsTakingSingleValuesApplyToEachElementInArrays()
+        {
+            var sheet = NewSheet(new object[,] { { "ab", 1, 3 }, { "abcd", 4, 1 }, { "abc", 2, 5 }, { "x", 0, 0 }, { "wxyz", 0, 0 } });
+            Assert.Equal(8.0, Value(sheet, "=SUMPRODUCT(ABS(B1:B3-C1:C3))"));
+            Assert.Equal(new object[,] { { "abcd" }, { "abc" }, { "wxyz" } }, Result(sheet, "=FILTER(A1:A5,LEN(A1:A5)>2)"));
+            // A range a function takes as it is stays whole while its single values are taken one by one; a row and a column spread.
+            Assert.Equal(4.0, Value(sheet, "=SUMPRODUCT(COUNTIF(B1:C3,B1:B3))"));
+            Assert.Equal(4.3, Value(sheet, "=ROUND(SUMPRODUCT(ROUND(B1:B3/3,{0,1})),6)"));
+            sheet.SetFormulaArray(9, 9, 9, 9, "=SUM(IF(B1:B3>1,C1:C3))", false);
+            Assert.Equal(6.0, sheet.GetValue(9, 9));
+        }
+
+        [Fact]
         public void PivotDataAndFieldValues()
         {
             var sheet = NewSheet(new object[,]

@@ -128,9 +128,14 @@ namespace GrapeCity.Spreadsheet.Tests
             sheet.SetFormula(8, 4, "=SUM(Table1[[#Data],[#Totals],[Qty]])");
             sheet.SetFormula(9, 0, "=Table1[@Qty]");
             sheet.SetFormula(9, 1, "=SUM(Table1[Nope])");
+            // A table's name alone stands for its data.
+            sheet.SetFormula(10, 0, "=SUM(Table1)");
+            sheet.SetFormula(10, 1, "=ROWS(Table1)");
+            sheet.SetFormula(10, 2, "=SUM(Table9)");
             Assert.Equal(new object[] { 7.0, 5.0, "Qty", 2.0, 14.0 }, new[] { sheet.GetValue(8, 0), sheet.GetValue(8, 1), sheet.GetValue(8, 2), sheet.GetValue(8, 3), sheet.GetValue(8, 4) });
             Assert.Equal(CalcError.Value, sheet.GetValue(9, 0));
             Assert.Equal(CalcError.Reference, sheet.GetValue(9, 1));
+            Assert.Equal(new object[] { 77.0, 3.0, CalcError.Name }, new[] { sheet.GetValue(10, 0), sheet.GetValue(10, 1), sheet.GetValue(10, 2) });
         }
     }
 }

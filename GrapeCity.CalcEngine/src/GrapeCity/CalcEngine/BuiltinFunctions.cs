@@ -155,16 +155,26 @@ namespace GrapeCity.CalcEngine
             AddLambdaFunctions(t);
             AddWebAndEngineeringFunctions(t);
             // The arguments that take arrays (their indexes, -1 for every one): operators in them work element by element.
-            foreach (var spec in new[]
-            {
+            Flag(t, (f, indexes) => f.ArrayArguments = indexes,
                 "SUMPRODUCT -1", "SORTBY -1", "MAP -1", "FILTER 0 1", "SORT 0", "UNIQUE 0", "ARRAYTOTEXT 0", "REDUCE 0 1", "SCAN 0 1",
-                "BYROW 0", "BYCOL 0", "XLOOKUP 1 2", "XMATCH 1", "INDEX 0", "MATCH 1", "VLOOKUP 1", "HLOOKUP 1", "ROWS 0", "COLUMNS 0",
-            })
+                "BYROW 0", "BYCOL 0", "XLOOKUP 1 2", "XMATCH 1", "INDEX 0", "MATCH 1", "VLOOKUP 1", "HLOOKUP 1", "ROWS 0", "COLUMNS 0");
+            // The other arguments that take ranges or arrays as they are. Every argument besides these takes a single value: in an
+            // array context a function given a block of cells or an array there is applied to each element.
+            Flag(t, (f, indexes) => f.RangeArguments = indexes,
+                "SUM -1", "PRODUCT -1", "SUMSQ -1", "AVERAGE -1", "COUNT -1", "COUNTA -1", "MIN -1", "MAX -1", "MEDIAN -1", "AND -1", "OR -1",
+                "CONCAT -1", "SUBTOTAL -1", "COUNTBLANK 0", "COUNTIF 0", "SUMIF 0 2", "ROW 0", "COLUMN 0", "OFFSET 0", "GETPIVOTDATA 1", "SORT 1 2",
+                "FORECAST.ETS 1 2", "FORECAST.ETS.CONFINT 1 2", "FORECAST.ETS.SEASONALITY 0 1", "FORECAST.ETS.STAT 0 1");
+            return t;
+        }
+
+        /// <summary>Sets what <paramref name="set"/> sets of each function named first in a spec to the argument indexes after its name.</summary>
+        private static void Flag(Dictionary<string, Function> t, Action<DelegateFunction, int[]> set, params string[] specs)
+        {
+            foreach (var spec in specs)
             {
                 var parts = spec.Split(' ');
-                ((DelegateFunction)t[parts[0]]).ArrayArguments = parts.Skip(1).Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToArray();
+                set((DelegateFunction)t[parts[0]], parts.Skip(1).Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToArray());
             }
-            return t;
         }
 
         [ThreadStatic] private static Random randomField;

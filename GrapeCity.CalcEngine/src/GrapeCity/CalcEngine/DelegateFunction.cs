@@ -27,7 +27,15 @@ namespace GrapeCity.CalcEngine
         /// <summary>The indexes of the arguments that take arrays; -1 first for every one; null for none.</summary>
         internal int[] ArrayArguments { get; set; }
 
-        internal override bool TakesArray(int index) => ArrayArguments != null && (ArrayArguments[0] < 0 || Array.IndexOf(ArrayArguments, index) >= 0);
+        /// <summary>The indexes of the other arguments that take ranges or arrays as they are; -1 first for every one; null for none.</summary>
+        internal int[] RangeArguments { get; set; }
+
+        internal override bool TakesArray(int index) => Has(ArrayArguments, index);
+
+        /// <summary>Every argument besides those taking arrays or ranges takes a single value (the formulas a function evaluates itself none).</summary>
+        internal override bool TakesValue(int index) => !TakesFormulas && !TakesArray(index) && !Has(RangeArguments, index);
+
+        private static bool Has(int[] indexes, int index) => indexes != null && (indexes[0] < 0 || Array.IndexOf(indexes, index) >= 0);
 
         protected override void Evaluate(IArguments arguments, IValue result)
         {

@@ -177,7 +177,10 @@ namespace GrapeCity.CalcEngine
                         if (ParameterContext.TryFind(ctx, n.Name, out object bound)) return bound;
                         IReferenceSource nameSource = null;
                         var def = ctx.ReferenceSource?.FindName(n.Name, out nameSource);
-                        if (def == null) return CalcError.Name;
+                        // A name that is no defined name but a table's stands for the table's data, as Table1[].
+                        if (def == null)
+                            return (ctx.ReferenceSource as IStructuredReferenceSource)?.FindTable(n.Name, ctx.ContextRow, ctx.ContextColumn) == null
+                                ? CalcError.Name : new StructuredReferenceExpression(n.Name, StructuredItemSpecifiers.None, null, null).Resolve(ctx);
                         return Eval(def, new EvaluationContext(this, nameSource ?? ctx.ReferenceSource, ctx.ContextRow, ctx.ContextColumn) { IsArray = IsArrayContext(ctx) });
                     }
                 case FunctionExpression f:
@@ -208,7 +211,36 @@ namespace GrapeCity.CalcEngine
                 var argCtx = function.TakesArray(i) && !IsArrayContext(ctx) ? new ParameterContext(ctx, true) : ctx;
                 values[i] = new CellValue(ex is ConstantExpression ce && ce.Value == null ? null : Eval(ex, argCtx));
             }
-            return Invoke(function, new Arguments(values, ctx, takesFormulas ? argExprs : null));
+            return (IsArrayContext(ctx) ? Lift(function, values, ctx) : null) ?? Invoke(function, new Arguments(values, ctx, takesFormulas ? argExprs : null));
+        }
+
+        /// <summary>
+        /// A function applied element by element: where an argument taking a single value is given a block of cells or an
+        /// array, the function is called for each place of the blocks, spread as the operators spread them, the other
+        /// arguments as they are; null when no argument is given one.
+        /// </summary>
+        private static object[,] Lift(Function function, CellValue[] values, IEvaluationContext ctx)
+        {
+            var blocks = new object[values.Length][,];
+            int rows = 0, columns = 0;
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (!function.TakesValue(i) || !IsBlock(values[i].BasicValue)) continue;
+                blocks[i] = Block(values[i].BasicValue, ctx);
+                rows = rows == 0 ? blocks[i].GetLength(0) : Spread(rows, blocks[i].GetLength(0));
+                columns = columns == 0 ? blocks[i].GetLength(1) : Spread(columns, blocks[i].GetLength(1));
+            }
+            if (rows == 0 || columns == 0) return null;
+            var result = new object[rows, columns];
+            for (int r = 0; r < rows; r++)
+                for (int c = 0; c < columns; c++)
+                {
+                    var items = (CellValue[])values.Clone();
+                    for (int i = 0; i < items.Length; i++)
+                        if (blocks[i] != null) items[i] = new CellValue(At(blocks[i], r, c));
+                    result[r, c] = Scalar(Invoke(function, new Arguments(items, ctx)), ctx);
+                }
+            return result;
         }
 
         /// <summary>The result of a function for arguments already evaluated (a reference stays a reference).</summary>
@@ -258,17 +290,21 @@ namespace GrapeCity.CalcEngine
             if (!IsArrayContext(ctx) || !(IsBlock(left) || IsBlock(right)))
                 return Operate(o, Scalar(left, ctx), Scalar(right, ctx));
             object[,] x = Block(left, ctx), y = o.Right == null ? x : Block(right, ctx);
-            int Spread(int m, int n) => m == 1 ? n : n == 1 ? m : Math.Max(m, n);
-            object At(object[,] t, int i, int j)
-            {
-                int r = t.GetLength(0) == 1 ? 0 : i, c = t.GetLength(1) == 1 ? 0 : j;
-                return r < t.GetLength(0) && c < t.GetLength(1) ? CellValue.Normalize(t[r, c]) : CalcError.NotAvailable;
-            }
             var result = new object[Spread(x.GetLength(0), y.GetLength(0)), Spread(x.GetLength(1), y.GetLength(1))];
             for (int i = 0; i < result.GetLength(0); i++)
                 for (int j = 0; j < result.GetLength(1); j++)
                     result[i, j] = Operate(o, At(x, i, j), o.Right == null ? null : At(y, i, j));
             return result;
+        }
+
+        /// <summary>The size two blocks spread to along one side: a single row or column spreads over the other's, else the larger.</summary>
+        private static int Spread(int m, int n) => m == 1 ? n : n == 1 ? m : Math.Max(m, n);
+
+        /// <summary>The item (i, j) of a block spread as <see cref="Spread"/> does; #N/A past it.</summary>
+        private static object At(object[,] t, int i, int j)
+        {
+            int r = t.GetLength(0) == 1 ? 0 : i, c = t.GetLength(1) == 1 ? 0 : j;
+            return r < t.GetLength(0) && c < t.GetLength(1) ? CellValue.Normalize(t[r, c]) : CalcError.NotAvailable;
         }
 
         private static bool IsBlock(object v) => v is object[,] || v is RangeReference r && (r.Row != r.Row2 || r.Column != r.Column2 || r.Row < 0 || r.Column < 0);

@@ -47,6 +47,12 @@ namespace GrapeCity.CalcEngine
         /// <summary>True for an argument that takes an array: operators in it work element by element (see <see cref="FormulaEngine"/>).</summary>
         internal virtual bool TakesArray(int index) => false;
 
+        /// <summary>
+        /// True for an argument that takes a single value: in an array context, given a block of cells or an array there, the
+        /// function is applied to each of its elements (see <see cref="FormulaEngine"/>). False for one taking a range or an array.
+        /// </summary>
+        internal virtual bool TakesValue(int index) => false;
+
         internal void Invoke(IArguments arguments, IValue result)
         {
             if (arguments.Count < MinArgs || (MaxArgs >= 0 && arguments.Count > MaxArgs))

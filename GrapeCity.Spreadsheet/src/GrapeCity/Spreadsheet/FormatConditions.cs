@@ -147,15 +147,22 @@ namespace GrapeCity.Spreadsheet
                 case OperatorExpression o:
                     var left = Check(sheet, o.Left, scaled);
                     return left != DataRestrictions.None ? left : Check(sheet, o.Right, scaled);
-                case FunctionExpression f:
-                    foreach (var a in f.Arguments)
-                    {
-                        var r = Check(sheet, a, false);
-                        if (r != DataRestrictions.None) return r;
-                    }
-                    return DataRestrictions.None;
+                case FunctionExpression f: return CheckArguments(sheet, f.Arguments);
+                case CallExpression call:
+                    var callee = Check(sheet, call.Callee, false);
+                    return callee != DataRestrictions.None ? callee : CheckArguments(sheet, call.Arguments);
                 default: return DataRestrictions.None;
             }
+        }
+
+        private static DataRestrictions CheckArguments(Worksheet sheet, Expression[] arguments)
+        {
+            foreach (var a in arguments)
+            {
+                var r = Check(sheet, a, false);
+                if (r != DataRestrictions.None) return r;
+            }
+            return DataRestrictions.None;
         }
 
         public CfRule this[int index] => rules[index];

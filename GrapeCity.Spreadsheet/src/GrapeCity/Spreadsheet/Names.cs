@@ -165,6 +165,10 @@ namespace GrapeCity.Spreadsheet
                 case FunctionExpression f:
                     foreach (var a in f.Arguments) CopySheetNames(a, source);
                     break;
+                case CallExpression call:
+                    CopySheetNames(call.Callee, source);
+                    foreach (var a in call.Arguments) CopySheetNames(a, source);
+                    break;
             }
         }
 

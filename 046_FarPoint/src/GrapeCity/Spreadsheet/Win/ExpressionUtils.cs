@@ -427,6 +427,15 @@ namespace GrapeCity.Spreadsheet.Win
                     Visit(argument, action);
                 }
             }
+            CallExpression call = expression as CallExpression;
+            if (call != null)
+            {
+                Visit(call.Callee, action);
+                foreach (CalcExpression argument in call.Arguments)
+                {
+                    Visit(argument, action);
+                }
+            }
         }
 
         #endregion

@@ -21,11 +21,14 @@ namespace GrapeCity.Spreadsheet.Tests
             source.Names.Add("Rate", "=$A$1");
             target.SetValue(0, 0, 100.0);
             target.SetFormula(0, 1, "=Rate*2");
+            source.Names.Add("Step", "=$A$1+1");
+            target.SetFormula(0, 2, "=LAMBDA(x,x*2)(Step)");
 
-            target.Names.CreateCustomNameWhenClipBoardPaste(0, 0, 1, 2, source);
+            target.Names.CreateCustomNameWhenClipBoardPaste(0, 0, 1, 3, source);
 
             Assert.NotNull(target.Names.Find("Rate"));
             Assert.Equal(8.0, target.GetValue(0, 1));
+            Assert.Equal(10.0, target.GetValue(0, 2));
         }
 
         [Fact]
